@@ -1,0 +1,31 @@
+using System.Runtime.Serialization;
+
+using Pellarex.EstroAF;
+using Pellarex.Enum;
+
+namespace Pellarex.Contabilita
+{
+	[DataContract(Namespace = GlobalConstants.ENTITY_NAMESPACE)]
+	public class LivelloContiMaskXML : EntityDataInfoBase
+	{
+		/// <summary>
+		/// DataMember sits on the private field because TreeXml is get-only and could not be
+		/// deserialized as a data member.
+		/// </summary>
+		[DataMember]
+		private string mTreeXml;  
+
+		public LivelloContiMaskXML(string treeXml)
+		{
+			mTreeXml = treeXml;
+		}
+
+		public string TreeXml
+		{
+			get
+			{
+				return mTreeXml;
+			}
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Runtime.Serialization;
+using Pellarex.EstroAF;
+using Pellarex.Utility;
+
+namespace Pellarex.Contabilita
+{
+	/// <summary>
+	/// Payments-made report. It adds only the fixed report type to its base.
+	/// </summary>
+	[DataContract(Namespace = "http://www.pellarex.it/entity")]
+    public class VersamentiEffettuatiEntity : DichiarazioneIvaReportEntity
+    {
+        public VersamentiEffettuatiEntity() : base() {}
+
+        public override Enum.TipoStampaIva TipoStampaIvaAnnuale
+        {
+            get { return Enum.TipoStampaIva.VersamentiEffettuati; }
+        }
+    }
+}

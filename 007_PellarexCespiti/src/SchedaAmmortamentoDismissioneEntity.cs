@@ -1,0 +1,7 @@
+using Pellarex.EstroAF;
+using Pellarex.Enum;
+using Pellarex.Common;
+
+namespace Pellarex.Cespiti
+{
+}

@@ -1,0 +1,33 @@
+namespace Pellarex.Tabelle
+{
+    using Pellarex.EstroAF;
+
+    public class CausaliIntrastatReportManager : UIManagerBase
+    {
+        protected ReportCommand mServerCommand;
+
+        public CodeControlDescriptor Codici { get; protected set; }
+
+        /// <summary>
+        /// Direct cast, so an entity of another type throws InvalidCastException rather than
+        /// returning null.
+        /// </summary>
+        public CausaliIntrastatReportEntity Entity => (CausaliIntrastatReportEntity)this.mEntity;
+
+        public CausaliIntrastatReportManager()
+        {
+        }
+
+        public override void OnInit()
+        {
+            this.mServerCommand = this.CreateCommand<ReportCommand>();
+            // Codici must already be assigned when OnInit runs, because it is used here unchecked.
+            this.Codici.ViewName = "CausaliIntra";
+        }
+
+        protected override void OnDataLoaded()
+        {
+            base.OnDataLoaded();
+        }
+    }
+}

@@ -1,0 +1,33 @@
+namespace Pellarex.Tabelle
+{
+    using Pellarex.EstroAF;
+
+    public class NazioniReportManager : UIManagerBase
+    {
+        protected ReportCommand mServerCommand;
+
+        public CodeControlDescriptor Codici { get; protected set; }
+
+        /// <summary>
+        /// Direct cast, so an entity of another type throws InvalidCastException rather than
+        /// returning null.
+        /// </summary>
+        public NazioniReportEntity Entity => (NazioniReportEntity)this.mEntity;
+
+        public NazioniReportManager()
+        {
+        }
+
+        public override void OnInit()
+        {
+            this.mServerCommand = this.CreateCommand<ReportCommand>();
+            // Codici must already be assigned when OnInit runs.
+            this.Codici.ViewName = "Nazioni";
+        }
+
+        protected override void OnDataLoaded()
+        {
+            base.OnDataLoaded();
+        }
+    }
+}

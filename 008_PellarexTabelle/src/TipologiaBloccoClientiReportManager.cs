@@ -1,0 +1,16 @@
+namespace Pellarex.Tabelle
+{
+    using System.ComponentModel;
+
+    /// <summary>
+    /// Hidden alias that only inherits the customer behaviour. It is sealed, so nothing derives
+    /// from it.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public sealed class TipologiaBloccoClientiReportManager : TipologiaBloccoClienteReportManager
+    {
+        public TipologiaBloccoClientiReportManager()
+        {
+        }
+    }
+}

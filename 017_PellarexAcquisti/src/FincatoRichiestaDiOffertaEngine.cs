@@ -1,0 +1,48 @@
+using Pellarex.Acquisti;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
+using Pellarex.EstroAF.Factories;
+using Pellarex.Operativi;
+using Pellarex.Operativi.Common;
+
+namespace Pellarex.Acquisti
+{
+	/// <summary>
+	/// Report Engine per la stampa delle richieste di offerta
+	/// </summary>
+	/// <creation date="23/10/2006"></creation>
+	public class FincatoRichiestaDiOffertaEngine : FincatoDocumentoAcquistoEngine
+	{	
+		// constructors
+		protected FincatoRichiestaDiOffertaEngine(string itemName) : base(itemName) { }
+
+		// provate properties
+		protected FincatoRichiestaDiOffertaEntity Entity
+		{
+			get
+			{
+				// Returns null for another entity type. An empty StatoChiusuraArray adds no
+				// StatoChiusura filter, so offer requests in every closure state are selected.
+				return this.mEntity as FincatoRichiestaDiOffertaEntity;
+			}
+		}
+
+		// override
+		protected override DataParameters GetRecordSelections()
+		{
+			// get super
+			DataParameters parameters = base.GetRecordSelections();
+
+			// check if need
+			if (Entity.StatoChiusuraArray.Length != 0)
+			{
+				// add stato chiusura
+				parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Integer, Operator.In, Entity.StatoChiusuraArray));
+			}
+
+			// save parameters
+			return parameters;
+		}
+
+	}
+}

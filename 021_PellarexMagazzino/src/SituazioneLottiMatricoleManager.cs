@@ -1,0 +1,102 @@
+namespace Pellarex.Magazzino
+{
+	using System;
+	using System.Collections.Generic;
+	using Pellarex.EstroAF;
+	using Pellarex.Common;
+	using Pellarex.EstroAF.Logger;
+
+	/// <summary>
+	/// Current lots or serial numbers. The lookup views follow TipoDettaglio as it stands at load.
+	/// </summary>
+	public class SituazioneLottiMatricoleManager : CategorieArticoliRptManager
+	{
+		protected ReportCommand mServerCommand;
+
+		public SituazioneLottiMatricoleEntity Entity
+		{
+			get { return (SituazioneLottiMatricoleEntity)mEntity; }
+		}
+
+		public CodeControlDescriptor Articolo { get; protected set; }
+		public CodeControlDescriptor Dettaglio { get; protected set; }
+		public ComboControlDescriptor TipoGiacenza { get; protected set; }
+
+		public SituazioneLottiMatricoleManager() : base()
+		{
+
+		}
+
+		public override void OnInit()
+		{
+			base.OnInit();
+			mServerCommand = CreateCommand<ReportCommand>();
+
+			Dettaglio.BrowserFilter = Dettaglio_BrowserFilter;
+		}
+
+		protected override void OnDataLoaded()
+		{
+			base.OnDataLoaded();
+			TipoGiacenza.HiddenValues.Add(7);
+			switch (Entity.TipoDettaglio)
+			{
+				case Enum.TipoDettaglio.Lotti:
+					Articolo.ViewName = "AnagraficaArticoliLotti";
+					Dettaglio.ViewName = "AnagraficaLotti";
+					break;
+				case Enum.TipoDettaglio.Matricole:
+					Articolo.ViewName = "AnagraficaArticoliMatricole";
+					Dettaglio.ViewName = "AnagraficaMatricole";
+					break;
+			}
+
+			// The stock update warning shows on load and again after every change of registration
+			// date.
+			CheckMagazzinoDaAggiornare();
+		}
+
+		protected override void OnDataChanged(DataChangedEventArgs e)
+		{
+			base.OnDataChanged(e);
+
+			switch (e.Property)
+			{
+				case "DataRegistrazione":
+					// The fiscal year is reloaded from the new date before the stock update flag
+					// is checked again.
+					Esercizio lEsercizio = AlbeTorCommon.GetEsercizio(mServerCommand.AlbeTor, Entity.DataRegistrazione);
+					Entity.SetEsercizio(lEsercizio);
+					CheckMagazzinoDaAggiornare();
+					break;
+			}
+		}
+
+		/// <summary>
+		/// The detail lookup is limited to one item only when both item bounds are filled and
+		/// equal. A range or an empty bound removes the item filter.
+		/// </summary>
+		private void Dettaglio_BrowserFilter(BrowserFilterArg arg)
+		{
+			if (!string.IsNullOrEmpty(Entity.ArticoloDa) && !string.IsNullOrEmpty(Entity.ArticoloA) &&
+				Entity.ArticoloDa == Entity.ArticoloA)
+			{
+				arg.Filters.Add(new DataParameter("Articolo", "CodArt", null, DataType.Text, Operator.Equal, Entity.ArticoloDa));
+			}
+			else
+			{
+				arg.Filters.Remove(new DataParameter("Articolo", "CodArt", null, DataType.Text, Operator.Equal, Entity.ArticoloDa));
+			}
+		}
+
+		private void CheckMagazzinoDaAggiornare()
+		{
+			if (Entity.MagazzinoDaAggiornare)
+			{
+				MessageList lMessageList = new MessageList();
+				lMessageList.Add(new MessageItem("Il Magazzino non è stato ancora aggiornato. I dati potrebbero presentare delle incongruenze.", -1, EstroAF.MessageType.Warning));
+				ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), lMessageList);
+			}
+		}
+	}
+}

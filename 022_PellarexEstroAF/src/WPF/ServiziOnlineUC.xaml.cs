@@ -1,0 +1,61 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Pellarex.EstroAF.WPF
+{
+  public partial class ServiziOnlineUC : UserControl
+  {
+    private const string ServiziOnlineUrl = "https://www.vendor.example/servizi-online/";
+
+    public ServiziOnlineUC() => this.InitializeComponent();
+
+    protected override void OnInitialized(EventArgs e)
+    {
+      base.OnInitialized(e);
+      if (WpfUtility.IsDesignMode((DependencyObject) this))
+        return;
+      this.LoadPage();
+      this.mWebBrowser.NavigationStarting += new Action(this.WebBrowser_NavigationStarting);
+      this.mWebBrowser.NavigationCompleted += new Action(this.WebBrowser_NavigationCompleted);
+    }
+
+    private void LoadPage() => this.mWebBrowser.Url = ServiziOnlineUrl;
+
+    private void WebBrowser_NavigationCompleted() => this.SetEnabledOnToolbarItems(true);
+
+    private void WebBrowser_NavigationStarting() => this.SetEnabledOnToolbarItems(false);
+
+    /// <summary>
+    /// Toolbar items are matched by CommandParameter, so it must be a string or null, or the cast
+    /// throws. Every item is disabled while a page loads. Back and forward also need browser
+    /// history.
+    /// </summary>
+    private void SetEnabledOnToolbarItems(bool enabled)
+    {
+      foreach (MenuItem toolbarMenuItem in NavigatorToolbarMenu.GetItems((UserControl) this))
+      {
+        string commandParameter = (string) toolbarMenuItem.CommandParameter;
+        // SOL_BACK and SOL_FORWARD are the only ids with extra conditions; every other item just
+        // follows the loading state.
+        if (!(commandParameter == "SOL_BACK"))
+        {
+          if (!(commandParameter == "SOL_FORWARD"))
+            toolbarMenuItem.IsEnabled = enabled;
+          else
+            toolbarMenuItem.IsEnabled = enabled && this.mWebBrowser.CanGoForward();
+        }
+        else
+          toolbarMenuItem.IsEnabled = enabled && this.mWebBrowser.CanGoBack();
+      }
+    }
+
+    public void Reload() => this.mWebBrowser.Reload();
+
+    public void GoHome() => this.mWebBrowser.Navigate();
+
+    public void GoBack() => this.mWebBrowser.GoBack();
+
+    public void GoForward() => this.mWebBrowser.GoForward();
+  }
+}

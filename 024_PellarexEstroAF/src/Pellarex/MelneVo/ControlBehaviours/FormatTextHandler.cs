@@ -1,0 +1,7 @@
+namespace Pellarex.MelneVo.ControlBehaviours
+{
+    /// <summary>
+    /// Follows the usual sender-plus-arguments event delegate shape.
+    /// </summary>
+    public delegate void FormatTextHandler(object sender, FormatTextHandlerArgs e);
+}

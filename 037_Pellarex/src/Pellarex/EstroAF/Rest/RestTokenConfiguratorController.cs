@@ -1,0 +1,92 @@
+using System;
+using System.Web.Http;
+using System.Web.ModelBinding;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Core.Auth;
+using System.Security.Claims;
+using System.Linq;
+using System.Collections.Generic;
+using Pellarex.EstroAF.Core.Auth.jwt;
+
+namespace Pellarex.EstroAF.Rest
+{
+    [RestAuthentication(AllowedAuthentication = RestAuthentication.JWT)]
+    public class RestTokenConfiguratorController : ApiController
+    {
+        [HttpGet()]
+        [Route("api/Token/Configurator/{idTenant}")]
+        public IHttpActionResult Get(int idTenant)
+        {
+            RestServiceProxy restService = new RestServiceProxy();
+            try
+            {
+                RestServiceProxy proxy = new RestServiceProxy();
+                UserContext userContext = this.RequestContext.Principal as UserContext;
+                IAuthenticationEngine authenticationEngine;
+
+                if (userContext != null)
+                {
+                    authenticationEngine = proxy.CreateAuthenticationEngine(this.Request.Headers.Authorization.Scheme);
+                    var authenticationResult = authenticationEngine.GetAuthenticationResult(this.Request.Headers);
+                    if (authenticationResult != null)
+                    {
+                        return Ok(this.Request.Headers.Authorization.Parameter);
+                    }
+                    else
+                    {
+                        return Unauthorized();
+                    }
+                }
+
+                // token estro
+                if (!(this.RequestContext.Principal is ClaimsPrincipal principal))
+                    return Unauthorized();
+
+                var identity = (ClaimsIdentity)principal.Identity;
+                var user = identity.Claims.FirstOrDefault(a => a.Type == "User");
+                var pwd = identity.Claims.FirstOrDefault(a => a.Type == "Password");
+                if (user == null || pwd == null)
+                    return Unauthorized();
+
+                var X_headers = GetRequestCustomHeaders();
+
+                //utente realizer
+                userContext = restService.LoginConfigurator(idTenant, user.Value, pwd.Value);
+
+                //rigenero un nuovo token con le informazioni del nuovo utente
+                authenticationEngine = proxy.CreateAuthenticationEngine("Bearer");
+                var tokenPack = authenticationEngine.CreateNewToken(userContext);
+                return Ok(tokenPack);
+            }
+            catch (Exception ex)
+            {
+                return InternalServerError(ex);
+            }
+        }
+
+
+        private Dictionary<string, string> GetRequestCustomHeaders()
+        {
+            if (this.Request.Headers != null && this.Request.Headers.Count() > 0)
+            {
+                Dictionary<string, string> X_headers = new Dictionary<string, string>();
+                foreach (var hdr in this.Request.Headers.Where(a => a.Key.StartsWith("X-")))
+                {
+                    //header a più valori non vengono gestiti
+                    var values = hdr.Value.ToArray();
+                    if (values.Length == 1)
+                    {
+                        X_headers.Add(hdr.Key, values[0]);
+                    }
+                    else
+                    {
+                        X_headers.Add(hdr.Key, String.Join("| ", values));
+                    }
+                }
+                return X_headers;
+            }
+            return null;
+        }
+
+    }
+}

@@ -1,0 +1,11 @@
+namespace Pellarex.EstroAF.Core
+{
+    /// <summary>
+    /// After is zero and the default.
+    /// </summary>
+    public enum AnchorType
+    {
+        After,
+        Before
+    }
+}

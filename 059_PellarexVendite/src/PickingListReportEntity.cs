@@ -1,0 +1,109 @@
+using System.Runtime.Serialization;
+
+using Pellarex.EstroAF;
+using Pellarex.DocumentUtility;
+using Pellarex.Operativi;
+using Pellarex.Common;
+using Pellarex.Enum;
+
+namespace Pellarex.Vendite
+{
+    /// <summary>
+    /// Print parameters for the picking list. Document rows and detail rows are carried as temp
+    /// tables.
+    /// </summary>
+    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    public class PickingListReportEntity : InvioMailBaseReportEntity
+    {
+        #region Member Variables
+        /// <summary>
+        /// Both flags start false.
+        /// </summary>
+        private bool mMostraTotali = false;
+        private bool mVisualizzaSoloSelezionati = false;
+        private TempTable mRigheDocumenti;
+        private TempTable mRigheDettagli;
+        #endregion
+
+        #region Public Properties
+
+        /// <summary>
+        /// IgnoreIfDefault is false, so a false value is still passed to the report formula.
+        /// </summary>
+        [DataMember]
+        [DataParameter(Name = "MostraTotali", Group = "Formulas", IgnoreIfDefault = false)]
+        public bool MostraTotali
+        {
+            get { return mMostraTotali; }
+            set
+            {
+                if (mMostraTotali != value)
+                {
+                    RaiseNotifyPropertyChanging(GetPropertyName(() => MostraTotali));
+                    mMostraTotali = value;
+                    RaiseNotifyPropertyChanged(GetPropertyName(() => MostraTotali));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Not a report parameter: it is only serialized.
+        /// </summary>
+        [DataMember]
+        public bool VisualizzaSoloSelezionati
+        {
+            get { return mVisualizzaSoloSelezionati; }
+            set
+            {
+                if (mVisualizzaSoloSelezionati != value)
+                {
+                    RaiseNotifyPropertyChanging(GetPropertyName(() => VisualizzaSoloSelezionati));
+                    mVisualizzaSoloSelezionati = value;
+                    RaiseNotifyPropertyChanged(GetPropertyName(() => VisualizzaSoloSelezionati));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The setter compares references. A notification fires only when a different table
+        /// instance is assigned, not when rows change inside the same table.
+        /// </summary>
+        [DataMember]
+        public TempTable RigheDocumenti
+        {
+            get { return mRigheDocumenti; }
+            set
+            {
+                if (mRigheDocumenti != value)
+                {
+                    RaiseNotifyPropertyChanging(GetPropertyName(() => RigheDocumenti));
+                    mRigheDocumenti = value;
+                    RaiseNotifyPropertyChanged(GetPropertyName(() => RigheDocumenti));
+                }
+            }
+        }
+
+        [DataMember]
+        public TempTable RigheDettagli
+        {
+            get { return mRigheDettagli; }
+            set
+            {
+                if (mRigheDettagli != value)
+                {
+                    RaiseNotifyPropertyChanging(GetPropertyName(() => RigheDettagli));
+                    mRigheDettagli = value;
+                    RaiseNotifyPropertyChanged(GetPropertyName(() => RigheDettagli));
+                }
+            }
+        }
+
+        #endregion
+
+        #region Constuctor
+        public PickingListReportEntity()
+        {
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+using Pellarex.EstroAF;
+using Pellarex.Operativi;
+using Pellarex.Enum;
+
+namespace Pellarex.Vendite
+{
+    /// <summary>
+    /// Carries the document and detail row tables for picking-list processing.
+    /// </summary>
+    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    public class PickingListReportParamEntity : GenericParamEntity
+    {
+        [DataMember]
+        public TempTable RigheDocumenti { get; set; }
+        [DataMember]
+        public TempTable RigheDettagli { get; set; }
+    }
+}

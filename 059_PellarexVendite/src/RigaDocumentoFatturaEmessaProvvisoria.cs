@@ -1,0 +1,15 @@
+using System.Runtime.Serialization;
+
+namespace Pellarex.Vendite
+{
+    /// <summary>
+    /// Adds nothing to RigaDocumentoVendita. The sealed type only distinguishes provisional invoice
+    /// lines.
+    /// </summary>
+    [DataContract(Namespace = "http://www.pellarex.it/entity")]
+    public sealed class RigaDocumentoFatturaEmessaProvvisoria : RigaDocumentoVendita
+    {
+        public RigaDocumentoFatturaEmessaProvvisoria()
+        { }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Pellarex.Enum
+{
+    public enum TipoDecodifica
+    {
+        Esatta = 0,
+
+        QualunqueValoreFinale = 1,
+    }
+}

@@ -1,0 +1,16 @@
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// Nessuno is 0; Periodica = 3 is the highest declaration kind.
+    /// </summary>
+    public enum TipoDichiarazioneIntento
+    {
+        Nessuno = 0,
+
+        SingolaOperazione = 1,
+
+        Importo = 2,
+
+        Periodica = 3,
+    }
+}

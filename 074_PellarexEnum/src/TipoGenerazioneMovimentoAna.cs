@@ -1,0 +1,16 @@
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// Nessuna is 0; the three generation scopes are numbered 1 to 3.
+    /// </summary>
+    public enum TipoGenerazioneMovimentoAna
+    {
+        Nessuna = 0,
+
+        SoloProdottoFinito = 1,
+
+        TutteLeMaterieELavorazioni = 2,
+
+        MaterieDaFatturareELavorazioni = 3
+    }
+}

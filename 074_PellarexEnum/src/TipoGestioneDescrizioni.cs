@@ -1,0 +1,18 @@
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// No explicit values: members number 0 to 4 in order, so reordering changes them.
+    /// </summary>
+    public enum TipoGestioneDescrizioni
+    {
+        Nessuno,
+
+        PelderoInAggiunta,
+
+        PelderoInSostituzione,
+
+        DocumentiInAggiunta,
+
+        DocumentiInSostituzione
+    }
+}

@@ -1,0 +1,21 @@
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// SedeAmministrativa is 0, so an unset address type reads as SedeAmministrativa.
+    /// </summary>
+    public enum TipoIndirizzo
+    {
+        SedeAmministrativa = 0,
+
+        SpedizioneMerce = 1,
+
+        Riba = 2,
+
+        Solleciti = 3,
+
+        EstrattoConto = 4,
+
+        UbicazioneProdotto = 5,
+
+    }
+}

@@ -1,0 +1,14 @@
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// Periodica is 0, so default(TipoLiquidazioneIva) is Periodica.
+    /// </summary>
+    public enum TipoLiquidazioneIva
+    {
+        Periodica = 0,
+
+        Acconto = 1,
+
+        Annuale = 2
+    }
+}

@@ -1,0 +1,14 @@
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// Nessuna is 0; CDC and Commessa are 1 and 2.
+    /// </summary>
+    public enum TipoMovimentazioneAnalitica
+    {
+        Nessuna = 0,
+
+        CDC = 1,
+
+        Commessa = 2,
+    }
+}

@@ -1,0 +1,12 @@
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// default(TipoOrdinamento) is DataCompetenza, not DataRegistrazione.
+    /// </summary>
+    public enum TipoOrdinamento
+    {
+        DataCompetenza = 0,
+        
+        DataRegistrazione = 1
+    }
+}

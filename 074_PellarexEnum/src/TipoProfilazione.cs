@@ -1,0 +1,14 @@
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// Tutte is 0, so default(TipoProfilazione) is Tutte, not Anagrafiche.
+    /// </summary>
+    public enum TipoProfilazione
+    {
+        Tutte = 0,
+
+        Anagrafiche = 1,
+
+        Ticket = 2,
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// Costante = 0 is the default commission scale.
+    /// </summary>
+    public enum TipoScalaProvvigione
+    {
+        Costante = 0,
+        PercentualeSconto = 1,
+        ValoreUnitario = 2
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// Nessuno = 0 is the default; Prepagato 1 and Detratto 2 are distinct.
+    /// </summary>
+    public enum TipoServizioPrepagato
+    {
+        Nessuno = 0,
+        Prepagato = 1,
+        Detratto = 2
+    }
+}

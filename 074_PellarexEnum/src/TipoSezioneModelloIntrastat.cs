@@ -1,0 +1,16 @@
+using System;
+
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// The numbering is zero-based: IntraBis is 0 and IntraSexsies is 4.
+    /// </summary>
+    public enum TipoSezioneModelloIntrastat
+    {
+        IntraBis = 0,
+        IntraTer = 1,
+        IntraQuater = 2,
+        IntraQuinquies = 3,
+        IntraSexsies = 4
+    }
+}

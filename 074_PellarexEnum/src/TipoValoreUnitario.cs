@@ -1,0 +1,13 @@
+using System;
+
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// NonIvato = 0, so an unset unit value is taken as excluding VAT.
+    /// </summary>
+    public enum TipoValoreUnitario
+    {
+        NonIvato = 0,
+        Ivato = 1
+    }
+}

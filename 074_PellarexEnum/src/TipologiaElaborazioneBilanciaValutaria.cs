@@ -1,0 +1,13 @@
+using System;
+
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// ContiPatrimoniali = 0 is the default processing basis.
+    /// </summary>
+    public enum TipologiaElaborazioneBilanciaValutaria
+    {
+        ContiPatrimoniali = 0,
+        Scadenze = 1,
+    }
+}

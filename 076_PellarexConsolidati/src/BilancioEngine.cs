@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Pellarex.Enum;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Engines;
+using Pellarex.Extensions;
+using OfficeOpenXml;
+
+namespace Pellarex.Consolidati
+{
+    public class BilancioEngine : ActionViewEngineBase
+    {
+        protected BilancioEngine(string itemName) : base(itemName)
+        {
+        }
+
+        public BilancioEntity Entity => mEntity as BilancioEntity;
+
+        protected override AbstractActionViewEntity Read(GenericParamEntity param)
+        {
+            mEntity = base.Read(param);
+            var db = DataDBFactory.DBCreate();
+            var sqlAziende = new StringBuilder();
+            if (Entity.TipoBilancioConsolidato == TipologiaBilancioConsolidato.BilancioQuadraturaIntercompany)
+            {
+                sqlAziende.Append("SELECT  CodiceStringa = CNSPerimetroConsolidamento.CodAzienda, CNSPerimetroConsolidamento.Descrizione FROM CNSPerimetroConsolidamento");
+                sqlAziende.Append(" ORDER BY  Descrizione");
+            }
+            else
+            {
+                sqlAziende.Append("SELECT  CodiceStringa = CNSPerimetroConsolidamento.CodAzienda, CNSPerimetroConsolidamento.Descrizione FROM CNSPerimetroConsolidamento");
+                sqlAziende.Append(" LEFT JOIN CNSUtentiTesta       ON CNSUtentiTesta.UtenteLogin = $USER");
+                sqlAziende.Append(" LEFT JOIN CNSUtentiRighe       ON CNSUtentiTesta.IdUtente = CNSUtentiRighe.IdUtente   AND CNSUtentiRighe.Tipo = 1");
+                sqlAziende.Append(" WHERE(CNSUtentiTesta.UtenteLogin IS NULL OR(CNSUtentiTesta.UtenteLogin IS NOT NULL AND CNSPerimetroConsolidamento.CodAzienda = CNSUtentiRighe.Valore))");
+                sqlAziende.Append(" ORDER BY  Descrizione");
+            }
+
+            var aziende = db.ExecuteRead<List<RigaLista>>(sqlAziende.ToString());
+            Entity.ListaAziende = new ObservableList<RigaLista>(aziende);
+            var modello = db.ExecuteRead<List<RigaLista>>("SELECT CodiceNumerico = IdSchema, Descrizione FROM CNSSchemiExcel WHERE Tipo = @Tipo",
+                new DataParameter("@Tipo", DataType.Int, Entity.TipoBilancioConsolidato));
+            Entity.ListaModelli = new ObservableList<RigaLista>(modello);
+            if (Entity.TipoBilancioConsolidato != TipologiaBilancioConsolidato.BilancioConsolidato && Entity.TipoBilancioConsolidato != TipologiaBilancioConsolidato.BilancioNotaIntegrativa)
+            {
+                var sql = @"SELECT CodiceStringa = CodPeriodo, Descrizione FROM CNSPeriodi";
+                var periodi = db.ExecuteRead<List<RigaLista>>(sql);
+                if (Entity.TipoBilancioConsolidato == TipologiaBilancioConsolidato.BilancioVerificaPreliminare)
+                    ((BilancioVerificaEntity)Entity).ListaPeriodi = new ObservableList<RigaLista>(periodi);
+                else
+                    ((BilancioQuadraturaIntercompanyEntity)Entity).ListaPeriodi = new ObservableList<RigaLista>(periodi);
+            }
+
+            return mEntity;
+        }
+
+        protected virtual string GetSPName()
+        {
+            switch (Entity.TipoBilancioConsolidato)
+            {
+                case TipologiaBilancioConsolidato.BilancioConsolidato:
+                case TipologiaBilancioConsolidato.BilancioVerificaPreliminare:
+                    return "CNSElaboraBilanci";
+                case TipologiaBilancioConsolidato.BilancioQuadraturaIntercompany:
+                    return "CNSQuadraturaBilancio";
+                case TipologiaBilancioConsolidato.BilancioNotaIntegrativa:
+                    return "CNSNotaIntegrativa";
+            }
+
+            return "";
+        }
+        protected override ResultEntity Action(string actionName)
+        {
+            ResultEntity result = null;
+            if (actionName == "Execute")
+            {
+                var parametri = Entity.GetDataParameters(actionName);
+                var aziende = EstraiCodici(Entity.ListaAziende.ToList(), false);
+
+                EstraiCodici(Entity.ListaModelli.ToList(), true);
+
+                var periodi = String.Empty;
+                switch (Entity.TipoBilancioConsolidato)
+                {
+
+                    case TipologiaBilancioConsolidato.BilancioConsolidato:
+                        periodi = ((BilancioConsolidatoEntity)Entity).Periodo;
+                        parametri.Add(new DataParameter("@Verifica",DataType.Bool, false));
+                        break;
+                    case TipologiaBilancioConsolidato.BilancioQuadraturaIntercompany:
+                        periodi = EstraiCodici((((BilancioQuadraturaIntercompanyEntity)Entity).ListaPeriodi).ToList(), true);
+                        break;
+                    case TipologiaBilancioConsolidato.BilancioVerificaPreliminare:
+                        periodi = EstraiCodici((((BilancioVerificaEntity)Entity).ListaPeriodi).ToList(), true);
+                        parametri.Add(new DataParameter("@Verifica", DataType.Bool, true));
+                        break;
+                    case TipologiaBilancioConsolidato.BilancioNotaIntegrativa:
+                        periodi = ((BilancioNotaIntegrativaEntity)Entity).Periodo;
+                        break;
+                }
+                parametri.Add(new DataParameter("@Aziende", DataType.Text, aziende));
+                parametri.Add(new DataParameter("@Periodi", DataType.Text, periodi));
+                string fogliXLS = null;
+                var db = DataDBFactory.DBCreate();
+                TempTable tempTable = null;
+
+                fogliXLS = AlbeTorConsolidati.GetModelloBilancio(AlbeTor, Entity.ListaModelli.FirstOrDefault(a => a.IsChecked).CodiceNumerico).FoglioXLS;
+                tempTable = CreateTempTableSP<BilanciConsolidati>("BilanciConsolidati", GetSPName(), parametri, "");
+                var template = Path.Combine(ServerSettings.RptPath, "Consolidati", fogliXLS);
+                var reportFileInfo = TempFileHelper.GetTempFileName(".xlsx");
+                File.Copy(template, reportFileInfo);
+                File.SetAttributes(reportFileInfo, FileAttributes.Normal);
+                var fileInfo = new FileInfo(reportFileInfo);
+                var excelPackage = new ExcelPackage(fileInfo);
+                var workbook = excelPackage.Workbook;
+                var worksheet = workbook.Worksheets[1];
+                var dataTable1 = new System.Data.DataTable();
+                var sql = $"SELECT * FROM {tempTable.TableName}";
+                db.ExecuteRead(dataTable1, sql);
+                var table = worksheet.Tables["DatiConsolidato"];
+                worksheet.InsertRow(2, dataTable1.Rows.Count - 1);
+                worksheet.Cells[@"A1"].LoadFromDataTable(dataTable1, true);
+                excelPackage.Save();
+                excelPackage.Dispose();
+                result = new BilancioResult
+                {
+                    NomeTabella = tempTable.TableName,
+                    File = new BinaryResultEntity(reportFileInfo),
+                    NomeDataBase = UserContext.Current.DatabaseInfo.DatabaseName,
+                    NomeServer = UserContext.Current.DatabaseInfo.Server,
+                    Utente = UserContext.Current.DatabaseInfo.User,
+                    Password = Base64Helper.Decrypt(UserContext.Current.DatabaseInfo.Password)
+                };
+            }
+            else
+            {
+                throw new NotSupportedException(actionName);
+            }
+
+            return result;
+        }
+        private string EstraiCodici(List<RigaLista> lista, bool soloSelezionati)
+        {
+
+            string[] codici = null;
+            if (lista.Where(a => a.IsChecked).Count() > 0)
+            {
+                codici = lista.Where(a => a.IsChecked).Select(i => i.CodiceStringa).ToArray();
+            }
+            else
+            {
+                codici = lista.Select(i => i.CodiceStringa).ToArray();
+            }
+
+            return string.Join(",", codici);
+        }
+    }
+}

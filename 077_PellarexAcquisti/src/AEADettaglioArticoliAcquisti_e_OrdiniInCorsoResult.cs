@@ -1,0 +1,23 @@
+using System.ComponentModel;
+using System.Runtime.Serialization;
+using Pellarex.Commerciali;
+using Pellarex.Common;
+using Pellarex.EstroAF;
+using Pellarex.Operativi;
+using Pellarex.CommerciaDBContext;
+
+namespace Pellarex.Acquisti
+{
+    /// <summary>
+    /// These rows share the customer order result shape.
+    /// </summary>
+    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [Description("Risultato query per comporre Report Analisi")]
+    [RepositorySubType(typeof(AEADettaglioArticoliAcquisti_e_OrdiniInCorso))]
+    public class AEADettaglioArticoliAcquisti_e_OrdiniInCorsoResult : OrdineClienteResult
+    {
+        public AEADettaglioArticoliAcquisti_e_OrdiniInCorsoResult()
+        {
+        }
+    }
+}

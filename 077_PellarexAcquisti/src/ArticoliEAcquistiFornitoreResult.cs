@@ -1,0 +1,24 @@
+using System.ComponentModel;
+using System.Runtime.Serialization;
+using Pellarex.Commerciali;
+using Pellarex.DatabaseMetadata;
+using Pellarex.Enum;
+using Pellarex.EstroAF;
+using Pellarex.Operativi;
+using Pellarex.CommerciaDBContext;
+
+namespace Pellarex.Acquisti
+{
+    /// <summary>
+    /// These rows share the customer order result shape.
+    /// </summary>
+    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [Description("Risultato query per comporre Report Articoli e Acquisti del Fornitore")]
+    [RepositorySubType(typeof(ArticoliEAcquistiFornitore))]
+    public class ArticoliEAcquistiFornitoreResult : OrdineClienteResult
+    {
+        public ArticoliEAcquistiFornitoreResult()
+        {
+        }
+    }
+}

@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Runtime.Serialization;
+using Pellarex.Commerciali;
+using Pellarex.Enum;
+using Pellarex.EstroAF;
+
+namespace Pellarex.Acquisti
+{
+    /// <summary>
+    /// Supplier classification over the EDI view, ordered by ProgrSconto unless the caller asks
+    /// otherwise.
+    /// </summary>
+    [DataContract(Namespace = AbstractMasterDetailEntity.EntityNamespace)]
+    public class ClassificazioneFornitori : AbstractMasterDetailEntity
+    {
+        public override string SchemaName => "EDI";
+
+        public override string DbView => "FornitoriPerClassificazione";
+
+        public override string DefaultOrderField => DbFields.ProgrSconto.FieldName;
+
+        /// <summary>
+        /// The criterion entity is created here, so it exists before any query is built.
+        /// </summary>
+        public ClassificazioneFornitori()
+        {
+            Anagrafici = new List<ClassificazioneFornitoriResult>();
+           
+            CriterioClassificazioneFornitori = new CriterioClassificazioneFornitoriParamEntity();
+        }
+
+        /// <summary>
+        /// Every filter is a from/to pair of strings, including the supplier id. The field with
+        /// suffix 1 holds the upper bound.
+        /// </summary>
+        protected override IDataParameter[] GetQueryParameters()
+        {
+            List<IDataParameter> list = new List<IDataParameter>();
+            list.Add(DbFields.IdAnagrafica.CreateStringQueryParameter(AnagraficaDa));
+            list.Add(DbFields.IdAnagrafica1.CreateStringQueryParameter(AnagraficaA));
+            list.Add(DbFields.IdZonaCommerciale.CreateStringQueryParameter(ZonaDa));
+            list.Add(DbFields.IdZonaCommerciale1.CreateStringQueryParameter(ZonaA));
+            list.Add(DbFields.IdZonaGeografica.CreateStringQueryParameter(ZonaGeograficaDa));
+            list.Add(DbFields.IdZonaGeografica1.CreateStringQueryParameter(ZonaGeograficaA));
+            list.Add(DbFields.IdLingua.CreateStringQueryParameter(LinguaDa));
+            list.Add(DbFields.IdLingua1.CreateStringQueryParameter(LinguaA));
+            list.Add(DbFields.Prefisso.CreateStringQueryParameter(NazioneDa));
+            list.Add(DbFields.Prefisso1.CreateStringQueryParameter(NazioneA));
+            list.Add(DbFields.IdValuta.CreateStringQueryParameter(ValutaDa));
+            list.Add(DbFields.IdValuta1.CreateStringQueryParameter(ValutaA));
+            list.Add(DbFields.Provincia.CreateStringQueryParameter(ProvinciaDa));
+            list.Add(DbFields.Provincia1.CreateStringQueryParameter(ProvinciaA));
+            list.Add(DbFields.Regione.CreateStringQueryParameter(RegioneDa));
+            list.Add(DbFields.Regione1.CreateStringQueryParameter(RegioneA));
+            // The classification criterion parameters are added last, after all the range pairs.
+            list.Add(CriterioClassificazioneFornitoriParamEntity.CreateCriterioClassificazioneResultQueryParameters());
+            return list.ToArray();
+        }
+    }
+}

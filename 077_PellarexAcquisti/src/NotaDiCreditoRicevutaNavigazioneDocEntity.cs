@@ -1,0 +1,23 @@
+using System;
+using System.Runtime.Serialization;
+using Pellarex.EstroAF;
+using Pellarex.UtilityEntity.Enumerati;
+
+namespace Pellarex.Acquisti
+{
+    [DataContract(Namespace = "http://www.gestionale.example/entity")]
+    public class NotaDiCreditoRicevutaNavigazioneDocEntity : DocumentoAcquistoNavigazioneDocEntity
+    {
+        /// <summary>
+        /// Always reports NotaCreditoRicevuta, whatever data is loaded; one class per document
+        /// type.
+        /// </summary>
+        public override Pellarex.Enum.TipologiaDocumento TipoDocumento
+        {
+            get
+            {
+                return  Pellarex.Enum.TipologiaDocumento.NotaCreditoRicevuta;
+            }
+        }
+    }
+}

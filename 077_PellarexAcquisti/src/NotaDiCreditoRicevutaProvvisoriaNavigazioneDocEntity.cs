@@ -1,0 +1,23 @@
+using System;
+using System.Runtime.Serialization;
+using Pellarex.EstroAF;
+using Pellarex.UtilityEntity.Enumerati;
+
+namespace Pellarex.Acquisti
+{
+    [DataContract(Namespace = "http://www.gestionale.example/entity")]
+    public class NotaDiCreditoRicevutaProvvisoriaNavigazioneDocEntity : DocumentoAcquistoNavigazioneDocEntity
+    {
+        /// <summary>
+        /// Always reports NotaCreditoRicevutaProvvisoria, whatever data is loaded; one class per
+        /// document type.
+        /// </summary>
+        public override Pellarex.Enum.TipologiaDocumento TipoDocumento
+        {
+            get
+            {
+                return Pellarex.Enum.TipologiaDocumento.NotaCreditoRicevutaProvvisoria;
+            }
+        }
+    }
+}

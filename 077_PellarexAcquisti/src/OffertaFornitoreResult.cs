@@ -1,0 +1,22 @@
+using Pellarex.Commerciali;
+using Pellarex.DatabaseMetadata;
+using Pellarex.EstroAF;
+using Pellarex.Operativi;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+
+namespace Pellarex.Acquisti
+{
+    /// <summary>
+    /// Row type for the supplier offer report. It adds nothing to the operating line result.
+    /// </summary>
+    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [Description("Risultato query per comporre Report Offerta Fornitore")]
+    [RepositorySubType(typeof(OffertaFornitore))]
+    public class OffertaFornitoreResult : RigaDocumentoOperativoResult
+    {
+        public OffertaFornitoreResult()
+        {
+        }
+    }
+}

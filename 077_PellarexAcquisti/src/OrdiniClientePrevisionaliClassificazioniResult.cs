@@ -1,0 +1,20 @@
+using System.ComponentModel;
+using System.Data;
+using System.Runtime.Serialization;
+using Pellarex.Common;
+using Pellarex.Enum;
+using Pellarex.EstroAF;
+
+namespace Pellarex.Acquisti
+{
+    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [Description("Risultato query per ordini cliente con consegne previsionali")]
+    public class OrdiniClientePrevisionaliClassificazioniResult : AbstractBindableEntity
+    {
+        protected override void OnGetResults(IRepository repository, IDataParameter[] queryParameters)
+        {
+            // Runs the query with the parameters exactly as given.
+            Execute(repository, queryParameters);
+        }
+    }
+}

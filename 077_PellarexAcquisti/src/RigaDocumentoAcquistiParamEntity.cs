@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+using Pellarex.Common;
+using Pellarex.EstroAF;
+using Pellarex.Operativi;
+using Pellarex.Enum;
+
+namespace Pellarex.Acquisti
+{
+    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [Description("Parametri per riga documento di acquisto")]
+    public class RigaDocumentoAcquistiParamEntity : RigaDocumentoOperativoParamEntity
+    {
+        public RigaDocumentoAcquistiParamEntity()
+        {
+            // The container list starts empty, never null, on a new parameter entity.
+            _Contenitori = new List<RigaDocumentoOperativo>();
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using Pellarex.EstroAF;
+using Pellarex.Distinta;
+using Pellarex.Common;
+
+using Pellarex.Dms;
+using Pellarex.Magazzino;
+
+namespace Pellarex.Anagrafiche
+{
+    /// <summary>
+    /// Parameter screen for the cost report.
+    /// </summary>
+    public class AnagraficaCostiReportManager : UIManagerBase
+    {
+        protected CardCommand mServerCommand;
+        public AnagraficaCostiReportManager()
+        {
+        }
+
+        /// <summary>
+        /// `as` yields null rather than throwing when the loaded entity is another type.
+        /// </summary>
+        public AnagraficaCostiReportEntity Entity { get => mEntity as AnagraficaCostiReportEntity; }
+
+        public override void OnInit()
+        {
+            mServerCommand = CreateCommand<CardCommand>();
+        }
+
+
+        protected override void OnDataLoaded()
+        {
+            base.OnDataLoaded();
+
+        }
+
+    }
+}

@@ -1,0 +1,34 @@
+using Pellarex.Enum;
+using System.Web;
+using Pellarex.ComponentModel;
+using Pellarex.Exceptions;
+using Pellarex.EstroAF;
+using Pellarex.ModelData.Anagrafiche;
+using Pellarex.Funzioni.Anagrafiche;
+using Pellarex.Logic.Anagrafiche;
+using Pellarex.ModelData;
+
+namespace Pellarex.Anagrafiche
+{
+	/// <summary>
+	/// Card for storage and transport reasons. It adds no field rules and only creates the server
+	/// card command after the base init.
+	/// </summary>
+	public class CausaliGiacenzeTrasportiManager : UIManagerBase
+	{
+		private CardCommand mServerCommand;
+
+		public CausaliGiacenzeTrasportiManager()
+		{
+		}
+		public CausaliGiacenzeTrasportiEntity Entity {
+			get{ return this.mEntity as CausaliGiacenzeTrasportiEntity; }
+		}
+
+		public override void OnInit()
+		{
+			base.OnInit();
+			this.mServerCommand = this.CreateCommand<CardCommand>();
+		}
+	}
+}

@@ -1,0 +1,74 @@
+namespace Pellarex.Tabelle
+{
+    using System;
+    using System.ComponentModel;
+    using System.Runtime.Serialization;
+    using Pellarex.UtilityGestionale.Logic;
+    using Pellarex.UtilityGestionale.Logic.Interface;
+    using Pellarex.EstroAF;
+    using Pellarex.Common;
+
+	///<summary>
+	/// ATTENZIONE: non modificare questo file perché verrà sovrascritto dal generatore automatico.
+	///</summary>
+	public class CambiGiornalieriReportEntity : InvioMailBaseReportEntity
+	{
+		#region Members
+		
+		private DateTime mDataDa;
+		private DateTime mDataA;
+		
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Inclusive lower bound on DataFixing in STDFixing, using greater than or equal to. Its
+        /// DynamicDate default is DayStart.
+        /// </summary>
+        [DataMember]
+		[DataParameter(Group="RecordSelections",FieldName="DataFixing",TableName="STDFixing",Operator=Operator.GreaterThanEqualTo,IgnoreIfDefault = true)]
+		[MapInputProperty(SourcePropertyName = "DataFixing")]
+		[DynamicDate(DefaultValue=DynamicDateValues.DayStart)]
+		public DateTime DataDa 
+		{ 
+			get { return mDataDa; }
+			set
+			{
+				if(	mDataDa != value)
+				{
+					this.RaiseNotifyPropertyChanging("DataDa");
+					mDataDa = value;
+					this.RaiseNotifyPropertyChanged("DataDa");
+				}
+			}
+		}
+
+		/// <summary>
+		/// Inclusive upper bound on the same field, with DayEnd where the lower bound uses
+		/// DayStart. Equal bounds still match rows at that value.
+		/// </summary>
+		[DataMember]
+		[DataParameter(Group="RecordSelections",FieldName="DataFixing",TableName="STDFixing",Operator=Operator.LessThanEqualTo,IgnoreIfDefault = true)]
+		[MapInputProperty(SourcePropertyName = "DataFixing")]
+		[DynamicDate(DefaultValue=DynamicDateValues.DayEnd)]
+		public DateTime DataA 
+		{ 
+			get { return mDataA; }
+			set
+			{
+				if(	mDataA != value)
+				{
+					this.RaiseNotifyPropertyChanging("DataA");
+					mDataA = value;
+					this.RaiseNotifyPropertyChanged("DataA");
+				}
+			}
+		}
+
+		#endregion
+
+        #region Methods
+        #endregion
+    }
+}

@@ -1,0 +1,29 @@
+using System.Runtime.Serialization;
+using Pellarex.EstroAF;
+using Pellarex.NUtility.Gestionale.Collection;
+
+
+namespace Pellarex.Tabelle
+{
+	/// <summary>
+	/// Search parameters for the ABI/CAB lookup. It adds only a city to what GenericParamEntity
+	/// carries.
+	/// </summary>
+	[DataContract(Namespace = EDIObjectDescription.DEFAULT_NAMESPACE)]
+	public class RicercaAbicabParamEntity : GenericParamEntity
+    {
+		#region Constructors
+		public RicercaAbicabParamEntity()
+			: base()
+		{
+		}
+		#endregion
+		#region Properties
+
+		[DataMember]
+		public string Citta { get; set; }
+		
+		#endregion
+
+	}
+}

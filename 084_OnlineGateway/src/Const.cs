@@ -1,0 +1,12 @@
+namespace OnlineGateway
+{
+    public class Const
+    {
+        /// <summary>
+        /// Compared case-insensitively with whole arguments, trailing space included.
+        /// </summary>
+        public const string APP_QUIETMODE = "/Q ";
+    
+
+    }
+}

@@ -1,0 +1,69 @@
+using System.Collections.Generic;
+using Pellarex.Common;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
+using Pellarex.EstroAF.DataLayers;
+using Pellarex.EstroAF.Factories;
+using Pellarex.EstroAF.PresentationLayer;
+
+namespace Pellarex.Percipienti
+{
+  /// <summary>
+  /// Report listing withholding payment reasons, optionally limited to a range of reason codes.
+  /// </summary>
+  public class CausaliPercipientiReportEngine : InvioMailBaseReportEngine
+  {
+    #region Constructors
+
+    protected CausaliPercipientiReportEngine(string itemName) : base(itemName)
+    { }
+
+    #endregion
+
+    #region Internal Properties
+
+    protected CausaliPercipientiReportEntity Entity
+    {
+      get { return mEntity as CausaliPercipientiReportEntity; }
+    }
+
+    #endregion
+
+    #region Protected Methods
+
+    protected override List<TextItem> GetHeaderSelection()
+    {
+      // A bound appears in the header only when it is filled in; a blank bound adds no line.
+      List<TextItem> listaSelezioni = base.GetHeaderSelection();
+
+      if (!string.IsNullOrWhiteSpace(Entity.DalCodice))
+        listaSelezioni.Add(new TextItem("Dalla Causale: " + Entity.DalCodice));
+
+      if (!string.IsNullOrWhiteSpace(Entity.AlCodice))
+        listaSelezioni.Add(new TextItem("Alla Causale: " + Entity.AlCodice));
+
+      return listaSelezioni;
+    }
+
+    protected override DataParameters GetRecordSelections()
+    {
+      DataParameters parameters = base.GetRecordSelections();
+
+      UtilityGestionaleDataLayer dataLayer = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
+      // The code length is read from the attribute on AlCodice and used for both bounds.
+      List<string> listaCodici = dataLayer.CodBetween(this.Entity.DalCodice, 
+                                                      this.Entity.AlCodice, 
+                                                      EntityHelper.GetStringLenFromAttribute(this.Entity, "AlCodice"), 
+                                                      false, 
+                                                      "PRCCausaliPerc", 
+                                                      "CodCausale");
+
+      // An empty list adds no filter, so every reason is printed.
+      if (listaCodici.Count > 0)
+        parameters.Add(new DataParameter("CodCausale", "CodCausale", "PRCCausaliPerc", DataType.String, Operator.BT, listaCodici));
+
+      return parameters;
+    }
+    #endregion
+  }
+}

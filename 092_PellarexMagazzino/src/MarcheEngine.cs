@@ -1,0 +1,61 @@
+using Pellarex.Common;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
+using System;
+using System.Data;
+using System.Linq;
+using System.Text;
+
+namespace Pellarex.Magazzino
+{
+    /// <summary>
+    /// Card for brands. Saving stamps the linked articles as modified.
+    /// </summary>
+    public class MarcheEngine : CardEngineBase
+    {
+        protected MarcheEngine(string item) : base(item) { }
+
+        protected MarcheEntity Entity
+        {
+            get
+            {
+                return (MarcheEntity)mBusinessEntity;
+            }
+        }
+
+        protected override void Update(DataDB db)
+        {
+            base.Update(db);
+
+            // A deleted brand skips the stamp; only inserts and changes touch the articles.
+            if (Entity.EntityState != CardEntityState.Deleted)
+            {
+                AggiornaUltimaModificaArticoli();
+            }
+        }
+
+        /// <summary>
+        /// Sets UltimaModifica to the application date (date part only) on every article with this
+        /// CodMarca. It uses its own DataDB from the factory, not the one passed to Update.
+        /// </summary>
+        void AggiornaUltimaModificaArticoli()
+        {
+            DataDB db = DataDBFactory.DBCreate();
+            DataParameters dataParameters = new DataParameters();
+            System.Text.StringBuilder sqlcmd = new System.Text.StringBuilder();
+
+            #region Aggiornamento data Ultima Modifica nella tabella Articoli
+
+            dataParameters = new DataParameters();
+            dataParameters.Add(new DataParameter("@Codice", DataType.Character, Entity.Marca));
+            dataParameters.Add(new DataParameter("@DataApp", DataType.DateTime, UserContext.Current.DataApplicazione.Date));
+
+            sqlcmd.Append("UPDATE MAGAnagraficaArticoli ");
+            sqlcmd.Append("SET UltimaModifica = @DataApp ");
+            sqlcmd.Append("WHERE CodMarca = @Codice ");
+            db.ExecuteCommand(sqlcmd.ToString(), dataParameters);
+
+            #endregion
+        }
+    }
+}

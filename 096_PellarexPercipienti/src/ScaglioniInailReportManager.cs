@@ -1,0 +1,44 @@
+using Pellarex.EstroAF;
+using Pellarex.Common;
+
+namespace Pellarex.Percipienti
+{
+    #region ScaglioniInailReportManager
+    /// <summary>
+    /// Manager per la form ScaglioniInailReportForm
+    /// </summary>
+    public class ScaglioniInailReportManager : UIManagerBase
+    {
+        #region Declarations
+        /// <summary>
+        /// Only the report command is created at init; this form sets no lookup views or filters,
+        /// and the command is null until OnInit runs.
+        /// </summary>
+        protected ReportCommand mServerCommand = null;
+		#endregion
+
+		#region Properties
+
+		/// <summary>
+		/// Gets the Entity object
+		/// </summary>
+		public ScaglioniInailReportEntity Entity
+        {
+            get
+            {
+                return (ScaglioniInailReportEntity)mEntity;
+            }
+        }
+		#endregion
+		
+		/// <summary>
+        /// Handler evento inizializzazione
+        /// </summary>
+        public override void OnInit()
+        {
+            //istanzio ed alloco le variabili
+            mServerCommand = CreateCommand<ReportCommand>();
+		}
+    }
+    #endregion
+}

@@ -1,0 +1,18 @@
+using Pellarex.Common;
+using Pellarex.EstroAF;
+using System.Runtime.Serialization;
+
+namespace Pellarex.Anagrafiche
+{
+    /// <summary>
+    /// Two independent flags; nothing here prevents both from being true.
+    /// </summary>
+    [DataContract(Namespace = Edi.EntityNS)]
+    public class OperazioniAnagraficaResult : ResultEntity
+    {
+        [DataMember]
+        public bool CreaConto { get; set; }
+        [DataMember]
+        public bool CancellaConto { get; set; }
+    }
+}

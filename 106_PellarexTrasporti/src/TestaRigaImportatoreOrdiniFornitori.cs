@@ -1,0 +1,16 @@
+using Pellarex.EstroAF;
+using Pellarex.Core.Entity;
+using Pellarex.Gestionale.Commons;
+using Pellarex.Core.Entity.Access;
+using Pellarex.Logistica.Entity.Logic;
+using Pellarex.Commons.Entity;
+
+namespace Pellarex.Trasporti
+{
+    /// <summary>
+    /// Classe di gestione della sezione Testata Righe di un Arrivo Fornitore
+    /// </summary>
+    public sealed class TestaRigaImportatoreOrdiniFornitori : TestaRigaImportatoreFornitore
+    {
+    }
+}

@@ -1,0 +1,38 @@
+using Pellarex.Common;
+using Pellarex.EstroAF;
+using System.Collections.Generic;
+
+namespace Pellarex.Tabelle
+{
+    /// <summary>
+    /// Prints ports within the from/to code range.
+    /// </summary>
+    public class PortiReportEngine : InvioMailBaseReportEngine
+    {
+        protected PortiReportEngine(string itemName) : base(itemName) { }
+        protected PortiReportEntity Entity => mEntity as PortiReportEntity;
+
+        protected override DataParameters GetRecordSelections()
+        {
+            DataParameters returnValue = base.GetRecordSelections();
+            // The declared length of DalCodice is used for both ends of the range.
+            List<string> codiciBetween = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.DalCodice, Entity.AlCodice,
+                EntityHelper.GetStringLenFromAttribute(Entity, "DalCodice"), false, "STDPorti", "CodPorto");
+            // An empty list adds no filter, so every port is printed.
+            if (codiciBetween.Count > 0)
+                returnValue.Add(new DataParameter("CodPorto", "CodPorto", "STDPorti", DataType.Char, Operator.In, codiciBetween));
+            return returnValue;
+        }
+
+        protected override List<TextItem> GetHeaderSelection()
+        {
+            var listaStampe = base.GetHeaderSelection();
+            // A header line is added only for each end that is not blank.
+            if (!string.IsNullOrWhiteSpace(Entity.DalCodice))
+                listaStampe.Add(new TextItem("Dal Codice: {0}", -1, Entity.DalCodice));
+            if (!string.IsNullOrWhiteSpace(Entity.AlCodice))
+                listaStampe.Add(new TextItem("Al Codice: {0}", -1, Entity.AlCodice));
+            return listaStampe;
+        }
+    }
+}

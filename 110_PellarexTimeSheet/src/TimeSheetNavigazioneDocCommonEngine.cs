@@ -1,0 +1,183 @@
+using System.Collections.Generic;
+using System.Data;
+
+using Analitica;
+using CommonDataLayer;
+using Pellarex.Common;
+using Pellarex.EstroAF;
+
+namespace Pellarex.TimeSheet
+{
+    /// <summary>
+    /// Lists the documents linked to a timesheet: the trips referenced by its hour lines, the
+    /// timesheet itself and, when allowed, analytic movements.
+    /// </summary>
+    public class TimeSheetNavigazioneDocCommonEngine : DocumentoCommonNavigazioneDocEngine
+    {
+		#region Costruttori
+
+		protected TimeSheetNavigazioneDocCommonEngine(string itemName) : base(itemName)
+        {
+          
+        }
+
+		#endregion
+
+		#region Operazioni sui dati
+
+
+
+		protected override List<RecordNavigazioneDocumenti> EseguiLettura()
+		{
+			List<RecordNavigazioneDocumenti> records = new List<RecordNavigazioneDocumenti>();
+			var recordDoc = LeggiDocumentiPrecedenti();
+
+			records.AddRange(recordDoc);
+			// Analytic movements depend on the records read so far, so they are read after them.
+			// They are read only with the first filter checked and the Cantieri module licensed.
+			if (Entity.Filtri[0].IsChecked && LicenseHelper.IsEnabled(Enum.ModuliGestionali.Cantieri))
+			{
+				records.AddRange(LeggiMovimentiAnaliticiCommessa(records));
+				records.AddRange(LeggiMovimentiAnaliticiCdC(records));
+			}
+
+			return records;
+		}
+
+		protected override List<RecordNavigazioneDocumenti> LeggiDocumentiPrecedenti()
+		{
+			DataParameters parameters = new DataParameters();
+			DataDB db = DataDBFactory.DBCreate();
+			DataTable tabella = new DataTable();
+
+			parameters.Add(new DataParameter("IdDoc", DataType.Int, Entity.IdDoc));
+
+			// Probe only: any hour line with a non-zero IdTrasferta means trips are linked.
+			string selectTrasferta =
+@"SELECT Distinct IdTrasferta, TipoDocumento=72 FROM TSHTimeSheetRigheOre WHERE IdTimeSheet = @IdDoc and IdTrasferta <> 0";
+
+			db.ExecuteRead(tabella, selectTrasferta, parameters);
+
+			if (tabella.Rows.Count > 0)
+			{
+				// Only the first row is read, since every row carries the same type value.
+				if (DataTableHelper.GetField<Enum.TipologiaDocumento>(tabella.Rows[0], "TipoDocumento") != Enum.TipologiaDocumento.NonGestito)
+				{
+					// One row per distinct trip at level -1, joined to the trip headers. The
+					// timesheet itself is added afterwards at level 0.
+					string scriptCTE =
+
+									@";WITH PrimoDocumento(TipoDocumentoLink, IdDocumentoLink, IdRigaLink, LivelloLink)
+                                    AS(
+                                        SELECT CAST(72 AS int) AS TipoDocumentoLink, IdTrasferta AS IdDocumentoLink, 0 AS IdRigaLink, -1                    
+                                        FROM TSHTimesheetTeste t
+                                        INNER JOIN TSHTimesheetRigheOre r ON T.IdTimesheet = R.IdTimesheet
+                                        WHERE t.IdTimesheet = @IdDoc                    
+                                        AND IdTrasferta <> 0
+                                        GROUP BY IdTrasferta
+                                        )
+
+                                        SELECT TipoDocumentoLink, IdDocumentoLink As IdDocLink, IdRigaLink, LivelloLink,
+                                               td.Descrizione, ta.NumeroDocumento, ta.DataDocumento, td.Colore, 
+                                               ItemName =  CASE td.TipoDocumento 
+                                                                WHEN 71 THEN 'NoteSpese'
+                                                                WHEN 72 THEN 'Trasferte'
+                                                                WHEN 72 THEN 'TimeSheet'
+                                                            END
+
+
+                                        FROM PrimoDocumento p
+                                        INNER JOIN STDTipologieDocumento td on TipoDocumentoLink = td.TipoDocumento
+                                        INNER JOIN {t} ta ON p.IdDocumentoLink = ta.IdTrasferta AND TipoDocumentoLink = ta.TipoDocumento 
+                                        WHERE TipoDocumentoLink > 0
+                                        ORDER BY LivelloLink ASC
+                                        OPTION(MAXRECURSION 1000)";
+
+                    // The placeholder is filled with the trip header table. @IdDoc stays a
+                    // parameter.
+                    string scriptRigheOrdineVenditaTemp = scriptCTE.Replace("{t}", "TSHTrasferteTeste");
+
+					var retVal = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(scriptRigheOrdineVenditaTemp, parameters);
+
+					// The timesheet is appended after the trips, keeping the level order.
+					retVal.AddRange(AggiungiDocumentoCorrente(Entity.IdDoc));
+					// Links are attached to every record, the current timesheet included.
+					foreach (var rec in retVal)
+					{
+						AggiungiLinkDocumenti(rec);
+					}
+
+					return retVal;
+				}
+				else
+				{
+					// With no referenced trip, only the timesheet's own lines are listed.
+					return LeggiLinkDocumentoCorrente(Entity.IdDoc);
+				}
+			}
+			else
+			{
+				return LeggiLinkDocumentoCorrente(Entity.IdDoc);
+			}
+		}
+
+		/// <summary>
+		/// Returns one record per hour line of the current timesheet, all at level 0, because the
+		/// join to the lines repeats the header.
+		/// </summary>
+		protected override List<RecordNavigazioneDocumenti> AggiungiDocumentoCorrente(int idDoc)
+		{
+			DataParameters parameters = new DataParameters();
+
+			parameters.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+
+			string script =
+@"SELECT t.IdTimeSheet As IdDocLink, t.TipoDocumento As TipoDocumentoLink, r.IdRiga As IdRigaLink, t.NumeroDocumento, t.DataDocumento, td.Colore, td.Descrizione, 0 As LivelloLink,
+                                    ItemName =  'TimeSheet'
+                           FROM {T} t
+                           INNER JOIN {R} r ON T.IdTimeSheet = R.IdTimeSheet
+                           INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
+                           WHERE t.IdTimeSheet = @IdDoc ";
+
+			// Table names come from the entity and are substituted as text. Only IdDoc is a
+			// parameter.
+			script = script.Replace("{T}", Entity.TabellaTeste);
+			script = script.Replace("{R}", Entity.TabellaRighe);
+			script = script.Replace("{DE}", Entity.TabellaDettaglioEvasione);
+
+			DataDB db = DataDBFactory.DBCreate();
+
+			return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(script, parameters);
+		}
+
+		/// <summary>
+		/// Fallback listing used when the timesheet references no trip.
+		/// </summary>
+		protected virtual List<RecordNavigazioneDocumenti> LeggiLinkDocumentoCorrente(int idDoc)
+		{
+			DataParameters parameters = new DataParameters();
+
+			parameters.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+
+			string script =
+@"SELECT t.IdTimeSheet As IdDocLink, t.TipoDocumento As TipoDocumentoLink, r.IdRiga As IdRigaLink, t.NumeroDocumento AS NumeroDocumento, t.DataDocumento AS DataDocumento, 
+                                    td.Colore, td.Descrizione, 0 As LivelloLink,
+                                    ItemName =  CASE td.TipoDocumento 
+                                                    WHEN 73 THEN 'TimeSheet'
+                                                END
+                           FROM {T} t
+                           INNER JOIN {R} r ON T.IdTimeSheet = R.IdTimeSheet
+                           INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
+                           WHERE t.IdTimeSheet = @IdDoc ";
+
+			script = script.Replace("{T}", Entity.TabellaTeste);
+			script = script.Replace("{R}", Entity.TabellaRighe);
+
+			DataDB db = DataDBFactory.DBCreate();
+
+			return db.ExecuteRead<List<RecordNavigazioneDocumenti>>(script, parameters);
+		}
+
+		#endregion
+	}
+}

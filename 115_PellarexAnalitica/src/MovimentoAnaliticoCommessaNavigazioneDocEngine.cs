@@ -1,0 +1,20 @@
+using Pellarex.EstroAF.Engines;
+using Pellarex.EstroAF.DataLayers;
+using Pellarex.EstroAF.Entities;
+
+namespace Pellarex.Analitica
+{
+    public class MovimentoAnaliticoCommessaNavigazioneDocEngine : MovimentoAnaliticoNavigazioneDocEngine
+    {
+        protected MovimentoAnaliticoCommessaNavigazioneDocEngine(string itemName)
+            : base(itemName)
+        { }
+
+        protected MovimentoAnaliticoCommessaNavigazioneDocEntity Entity
+        {
+            // Direct cast, so an entity of another type throws InvalidCastException instead of
+            // returning null.
+            get { return (MovimentoAnaliticoCommessaNavigazioneDocEntity)this.mEntity; }
+        }
+    }
+}

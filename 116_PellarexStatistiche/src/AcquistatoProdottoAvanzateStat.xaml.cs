@@ -1,0 +1,23 @@
+using System.Windows;
+using DatiComuniEntity;
+using Pellarex.EstroAF.WPF;
+using Pellarex.EstroAF.WPF.StampeEC;
+using Pellarex.Utility;
+using StatisticheEntity;
+using Utility;
+
+namespace Pellarex.Statistiche
+{
+    /// <summary>
+    /// Logica di interazione per AcquistatoProdottoAvanzateStat.xaml
+    /// </summary>
+    public partial class AcquistatoProdottoAvanzateStat : DynamicContainerBase
+    {
+        public AcquistatoProdottoAvanzateStat()
+        {
+            // Builds the XAML tree. The group box Fornitore and the code field Fornitore1 need
+            // distinct x:Name values.
+            InitializeComponent();
+        }
+    }
+}

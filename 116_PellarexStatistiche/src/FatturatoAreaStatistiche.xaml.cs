@@ -1,0 +1,26 @@
+using System.Windows;
+using System.Windows.Controls;
+using Pellarex.EstroAF.WPF;
+using Pellarex.EstroAF.WPF.StampeEC;
+using EstroAF.DynamicConfiguration;
+using EstroAF.ParameterNames;
+using EstroAF.Services;
+using Statistiche.Entity;
+using StatisticheEntity;
+using DatiComuniEntity;
+
+namespace Pellarex.Statistiche
+{
+    /// <summary>
+    /// Logica di interazione per FatturatoAreaStatistiche.xaml
+    /// </summary>
+    public partial class FatturatoAreaStatistiche : WindowReportBase
+    {
+        public FatturatoAreaStatistiche()
+        {
+            // Creates the DaArea and AArea range controls from the XAML. Reading them before this
+            // call finds null.
+            InitializeComponent();
+        }     
+    }
+}

@@ -1,0 +1,19 @@
+using Pellarex.EstroAF.RoslynScript;
+namespace Pellarex.EstroAF.Core
+{
+    /// <summary>
+    /// None is zero, so a default value means no placement.
+    /// </summary>
+    public enum DynamicContainerPlacement
+    {
+        None = 0,
+        Tab = 1,
+        FixedBottom = 2,
+        Header = 3,
+    }
+
+    public interface IAccordionControlDescriptorController
+    {
+        EnumDyamicContainerCollection Items { get; }
+    }
+}

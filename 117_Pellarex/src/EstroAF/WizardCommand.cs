@@ -1,0 +1,25 @@
+using Pellarex.EstroAF.CommandPattern;
+
+namespace Pellarex.EstroAF
+{
+    public class WizardCommand : Pellarex.EstroAF.Core.TempTableServerCommandBase
+    {
+        internal WizardCommand(UICommandInvoker invoker)
+            : base(invoker)
+        {
+        }
+
+        public ResultEntity ExecuteAction(string actionName, AbstractWizardEntity entity)
+        {
+            // The result is cast to ResultEntity. Any other type throws InvalidCastException, and
+            // null comes back as null.
+            return (ResultEntity)CommandInvoker.Execute(
+                new UICommand()
+                {
+                    Key = "ExecuteAction",
+                    Params = new object[] { actionName, entity }
+                }
+            );
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Pellarex.MelneVo.Core;
+
+namespace Pellarex.MelneVo
+{
+    /// <summary>
+    /// Carries a control descriptor store and a current item side by side.
+    /// </summary>
+    public class ControlDescriptorState
+    {
+        public IControlDescriptorStore Instance { get; set; }
+        public object CurrentItem { get; set; }
+    }
+}

@@ -1,0 +1,30 @@
+using Pellarex.MelneVo.CommandPattern;
+
+namespace Pellarex.MelneVo.Core
+{
+    /// <summary>
+    /// 接受執行全域函數的結果並回傳值
+    /// </summary>
+    [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+    public class PivotDataQueryServerCommand : ServerCommandBase
+    {
+        internal PivotDataQueryServerCommand(UICommandInvoker invoker)
+            : base(invoker)
+        {
+        }
+
+        /// <summary>
+        /// ExecuteAction
+        /// </summary>
+        /// <param name="actionName"></param>
+        /// <param name="entity"></param>
+        /// <returns></returns>
+        public ResultEntity ExecuteAction(string actionName, PivotDataQueryEntity entity)
+        {
+            // Uses the same key and parameter layout as the other query commands, with a
+            // PivotDataQueryEntity. A result that is not a ResultEntity throws
+            // InvalidCastException.
+            return (ResultEntity)mCommandInvoker.Execute(new UICommand() { Key = "ExecuteAction", Params = new object[] { actionName, entity } });
+        }
+    }
+}

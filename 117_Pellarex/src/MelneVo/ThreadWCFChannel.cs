@@ -1,0 +1,10 @@
+namespace Pellarex.MelneVo
+{
+    /// <summary>
+    /// Holds a thread id together with an EnableWCF flag.
+    /// </summary>
+    internal class ThreadWCFChannel {
+        public int ThreadId { get; set; }
+        public bool EnableWCF { get; set; }
+    }
+}

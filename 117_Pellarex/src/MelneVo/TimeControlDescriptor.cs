@@ -1,0 +1,9 @@
+namespace Pellarex.MelneVo
+{
+  /// <summary>
+  /// Rappresenta il componente ora.
+  /// </summary>
+  public class TimeControlDescriptor : NumericControlDescriptor
+  {
+  }
+}

@@ -1,0 +1,218 @@
+using Pellarex.Acquisti;
+using Pellarex.Agenti.Entity;
+using Pellarex.Common;
+using Pellarex.Core.Anagrafiche;
+using Pellarex.Enum;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
+using Pellarex.Fido;
+using Pellarex.Magazzino;
+using Pellarex.Operativi;
+using Pellarex.SchemaClasse;
+using Pellarex.UtilityGestionale.Entity;
+using Pellarex.UtilityGestionale.Exception;
+using Pellarex.UtilityGestionale.Logging;
+using Pellarex.UtilityGestionale.Parser;
+using Pellarex.UtilityGestionale.SqlUtility;
+using Pellarex.Vendite;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+
+namespace Pellarex.Importatore
+{
+    public class ImportatoreEngine : ModalEngineBase
+    {
+        protected DocumentoOperativoEntity mDocumentoOperativoEntity;
+        private Dictionary<int, List<Pellarex.Common.RigaMovimentoAnaliticoCdcCollegatoEntity>> mRigheSpeseCdcDettagli;
+        private Dictionary<int, List<Pellarex.Common.RigaMovimentoAnaliticoComCollegatoEntity>> mRigheSpeseCommessa;
+        private TipoFamigliaDocumento mFamiglia;
+        private TipoFamigliaDocumento mFamigliaSource;
+
+        protected ImportatoreEntity Entity
+        {
+            get
+            {
+                // The as cast gives null when the modal entity is not an ImportatoreEntity.
+                return this.ModalController.ModalEntity as ImportatoreEntity;
+            }
+        }
+
+        /// <summary>
+        /// Spreads the quantity still to fulfil on each plain line over the received delivery-note
+        /// lines linked to it.
+        /// </summary>
+        protected virtual void ImpostaQtasuLavorazioni()
+        {
+            decimal num = decimal.One;
+            int num1 = 0;
+            int testaPadreCollegato = 0;
+            foreach (RigaDocumentoOperativo rigaDocumentoOperativo in this.mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOperativo>().Where<RigaDocumentoOperativo>(x => x.TipoRiga == TipoRigaDocumento.Riga))
+            {
+                decimal totalecollegato = 0M;
+                List<RigaDettaglioEvasioneCommon> list = this.mDocumentoOperativoEntity.DettaglioEvasione
+                    .Where(a => a.IdDocumento == rigaDocumentoOperativo.IdDocumento && a.IdRiga == rigaDocumentoOperativo.IdRiga)
+                    .ToList();
+
+                StringBuilder stringBuilder = new StringBuilder();
+                DataDB dbcreate = DataDBFactory.DBCreate();
+                DataTable table = new DataTable();
+                foreach (RigaDettaglioEvasioneCommon dettaglioEvasioneCommon in list)
+                {
+                    stringBuilder.Clear();
+                    // The table is reused, so it is cleared before each read; otherwise earlier
+                    // rows would be summed again.
+                    table.Clear();
+                    stringBuilder.Append("SELECT Qta ");
+                    stringBuilder.Append("FROM PASDocRighe ");
+                    stringBuilder.AppendFormat("WHERE IdDoc = {0} ", (object)dettaglioEvasioneCommon.IdDocumentoCollegato);
+                    stringBuilder.AppendFormat("AND  IdRiga = {0} ", (object)dettaglioEvasioneCommon.IdRigaDocumentoCollegato);
+
+                    dbcreate.ExecuteRead(table, stringBuilder.ToString());
+                    if (table.Rows.Count > 0)
+                    {
+                        foreach (DataRow row in (InternalDataCollectionBase)table.Rows)
+                            totalecollegato += row.GetField<decimal>("Qta");
+                    }
+
+                    // Only the ids of the last detail read are kept, and they carry over to later
+                    // lines that have no details of their own.
+                    num1 = dettaglioEvasioneCommon.IdRigaDocumentoCollegato;
+                    testaPadreCollegato = dettaglioEvasioneCommon.IdDocumentoCollegato;
+                }
+                num = rigaDocumentoOperativo.QuantitaDaEvadere;
+                List<RigaDettaglioEvasioneCommon> lista = ((IEnumerable<RigaDettaglioEvasioneCommon>)
+                    this.mDocumentoOperativoEntity.DettaglioEvasione)
+                    .Where(x => x.IdDocumento == testaPadreCollegato).ToList();
+
+                foreach (RigaDettaglioEvasioneCommon rigaEvasione in lista)
+                {
+                    RigaDocumentoOperativo rigaDocumentoDdtRicevuto =
+                        ((IEnumerable<RigaDocumentoDDTRicevuto>)
+                            this.mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevuto>())
+                        .Where(a =>
+                            a.IdDocumentoDdtRicevutoCollegato == rigaDocumentoOperativo.IdDocumento &&
+                            a.IdRigaDdtRicevutoCollegato == rigaDocumentoOperativo.IdRiga &&
+                            a.IdDocumento == rigaEvasione.IdDocumento && a.IdRiga == rigaEvasione.IdRiga).FirstOrDefault();
+                    if (rigaDocumentoDdtRicevuto != null && ((RigaDocumentoBase) rigaDocumentoDdtRicevuto).RigaCollegata == num1)
+                        rigaDocumentoDdtRicevuto.QuantitaDaEvadere = rigaDocumentoDdtRicevuto.Quantita / totalecollegato * num;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Appends the stored cost-centre and job rows to the document's analytic movements. The
+        /// dictionary keys play no part here, and the cost-centre step does not return early, so
+        /// job rows are still added when there are no cost-centre rows.
+        /// </summary>
+        private void AggiungiRigheSpeseAnalitica()
+        {
+            if (this.mRigheSpeseCdcDettagli != null && this.mRigheSpeseCdcDettagli.Count() > 0)
+            {
+                foreach (KeyValuePair<int, List<Pellarex.Common.RigaMovimentoAnaliticoCdcCollegatoEntity>> righeSpeseCdcDettaglio in this.mRigheSpeseCdcDettagli)
+                {
+                    foreach (Pellarex.Common.RigaMovimentoAnaliticoCdcCollegatoEntity newItem in righeSpeseCdcDettaglio.Value)
+                        this.mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.Add(newItem);
+                }
+            }
+            if (this.mRigheSpeseCommessa == null || this.mRigheSpeseCommessa.Count() <= 0)
+                return;
+            foreach (KeyValuePair<int, List<Pellarex.Common.RigaMovimentoAnaliticoComCollegatoEntity>> righeSpeseCommessum in this.mRigheSpeseCommessa)
+            {
+                foreach (Pellarex.Common.RigaMovimentoAnaliticoComCollegatoEntity newItem in righeSpeseCommessum.Value)
+                    this.mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.Add(newItem);
+            }
+        }
+
+        /// <summary>
+        /// Moves the stock link from each linked detail onto its partner detail when building a
+        /// return.
+        /// </summary>
+        private void ModificaLinkDettagliReso(
+          List<RigaDettaglioMovimentazioneBase> dettaglioMovimentazione)
+        {
+            foreach (RigaDettaglioMovimentazioneBase rigaDettaglio in Enumerable.Where<RigaDettaglioMovimentazioneBase>((IEnumerable<RigaDettaglioMovimentazioneBase>)dettaglioMovimentazione, (Func<RigaDettaglioMovimentazioneBase, bool>)(a => a.NrDettaglioMovimentazioneLink != 0)))
+            {
+                RigaDettaglioMovimentazioneBase riga = rigaDettaglio;
+                // First throws InvalidOperationException when no partner exists, so every detail
+                // with a link needs a sibling on the same document and row, with a different
+                // NrDettaglio, whose NrDettaglioMovimentazione equals the link.
+                RigaDettaglioMovimentazioneBase dettaglioMovimentazioneBase = Enumerable.First<RigaDettaglioMovimentazioneBase>(Enumerable.Where<RigaDettaglioMovimentazioneBase>((IEnumerable<RigaDettaglioMovimentazioneBase>)dettaglioMovimentazione, (Func<RigaDettaglioMovimentazioneBase, bool>)(a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga && a.NrDettaglio != riga.NrDettaglio && a.NrDettaglioMovimentazione == riga.NrDettaglioMovimentazioneLink)));
+                if (dettaglioMovimentazioneBase != null)
+                {
+                    dettaglioMovimentazioneBase.FlagQtaDisponibile = Segno.InDisponibilita;
+                    dettaglioMovimentazioneBase.NrDettaglioMovimentazioneLink = riga.NrDettaglioMovimentazione;
+                    dettaglioMovimentazioneBase.NrDettaglioMovOriginale = riga.NrDettaglioMovimentazione;
+                    dettaglioMovimentazioneBase.NrRigaDettaglioFiltrato = riga.NrDettaglioMovimentazione;
+                    riga.NrDettaglioMovimentazioneLink = 0;
+                    riga.NrDettaglioMovOriginale = 0;
+                    riga.NrRigaDettaglioFiltrato = 0;
+                    riga.FlagQtaDisponibile = Segno.Impegno;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns the movement details that had fulfilled quantity deducted. Closed fulfilment
+        /// rows are skipped, and null inputs give an empty list. Nothing is removed from
+        /// dettagliMovimentazione.
+        /// </summary>
+        private List<Pellarex.Common.RigaDettaglioMovimentazioneBase> CancellaDettagliMovimentazioneEvasi(
+          List<Pellarex.Common.RigaDettaglioMovimentazioneBase> dettagliMovimentazione,
+          List<Pellarex.Common.RigaDettaglioEvasioneCommon> dettaglioEvasione)
+        {
+            List<Pellarex.Common.RigaDettaglioMovimentazioneBase> dettaglioMovimentazioneBaseList = new List<Pellarex.Common.RigaDettaglioMovimentazioneBase>();
+            if (dettaglioEvasione != null)
+            {
+                using (IEnumerator<Pellarex.Common.RigaDettaglioEvasioneCommon> enumerator = ((IEnumerable<Pellarex.Common.RigaDettaglioEvasioneCommon>)dettaglioEvasione).Where<Pellarex.Common.RigaDettaglioEvasioneCommon>((Func<Pellarex.Common.RigaDettaglioEvasioneCommon, bool>)(a => !a.Chiusa)).GetEnumerator())
+                {
+                    while (enumerator.MoveNext())
+                    {
+                        Pellarex.Common.RigaDettaglioEvasioneCommon rigaEvasione = enumerator.Current;
+                        if (rigaEvasione != null)
+                        {
+                            decimal num1 = 0M;
+                            decimal num2 = 0M;
+
+                            if (dettagliMovimentazione != null)
+                            {
+                                Pellarex.Common.RigaDettaglioMovimentazioneBase movimentazioneBase = dettagliMovimentazione
+                                   .Where(a => a.IdDocumento == rigaEvasione.IdDocumento && a.IdRiga == rigaEvasione.IdRiga && a.NrDettaglio == rigaEvasione.NrDettaglio && a.NrDettaglioMovimentazione == rigaEvasione.NrDettaglioMovimentazione)
+                                   .FirstOrDefault();
+
+                                // Documents of the same family, and outgoing transport documents
+                                // or customer returns, deduct the plain fulfilled quantity; every
+                                // other destination deducts the cross-area quantity.
+                                if (this.mFamigliaSource == this.mFamiglia || this.Entity.Destination == TipologiaDocumento.DDTUscita || this.Entity.Destination == TipologiaDocumento.ResoCliente)
+                                {
+                                    num1 = rigaEvasione.QtaEvasa;
+                                    num2 = rigaEvasione.QtaEvasaBase;
+                                }
+                                else
+                                {
+                                    num1 = rigaEvasione.QtaCrossAreaEvasa;
+                                    num2 = rigaEvasione.QtaCrossAreaEvasaBase;
+                                }
+                                if (movimentazioneBase != null)
+                                {
+                                    // Quantities are reduced in place on the caller's objects,
+                                    // once for each open fulfilment row that matches; e.g. a
+                                    // detail of 10 hit by rows of 3 and 2 ends at 5.
+                                    movimentazioneBase.QtaDettaglio = movimentazioneBase.QtaDettaglio - num1;
+                                    movimentazioneBase.QtaDettaglioBase = movimentazioneBase.QtaDettaglioBase - num2;
+                                }
+                                // Each touched detail goes into the result once, even when several
+                                // fulfilment rows match it.
+                                if (Enumerable.FirstOrDefault<Pellarex.Common.RigaDettaglioMovimentazioneBase>(Enumerable.Where<Pellarex.Common.RigaDettaglioMovimentazioneBase>((IEnumerable<Pellarex.Common.RigaDettaglioMovimentazioneBase>)dettaglioMovimentazioneBaseList, (Func<Pellarex.Common.RigaDettaglioMovimentazioneBase, bool>)(a => a.IdDocumento == rigaEvasione.IdDocumento && a.IdRiga == rigaEvasione.IdRiga && a.NrDettaglio == rigaEvasione.NrDettaglio && a.NrDettaglioMovimentazione == rigaEvasione.NrDettaglioMovimentazione))) == null && movimentazioneBase != null)
+                                    dettaglioMovimentazioneBaseList.Add(movimentazioneBase);
+                            }
+                        }
+                    }
+                }
+            }
+            return dettaglioMovimentazioneBaseList;
+        }
+    }
+}

@@ -1,0 +1,410 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Pellarex.Acquisti;
+using Pellarex.Agenti;
+using Pellarex.Analitica;
+using Pellarex.Common;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
+using Pellarex.EstroAF.Factories;
+using Pellarex.Operativi;
+using Pellarex.Scadenziario;
+using Pellarex.Terzisti;
+using Pellarex.Vendite;
+using Pellarex.Enum;
+using Pellarex.Intrastat;
+using Pellarex.Qualita;
+using Pellarex.DistintaBase;
+using Pellarex.Terzisti.Factory;
+using Pellarex.ConfigurazioneDatiMancanti;
+using Pellarex.Fido;
+using Pellarex.Magazzino;
+using Pellarex.Magazzino.Factory;
+
+namespace Pellarex.Importatore
+{
+    public partial class ImportatoreEngine : ModalEngineBase
+    {
+        /// <summary>
+        /// Fills the header of the document being created from the rows of the source documents.
+        /// The table must have at least one row, because Rows[0] throws on an empty table. When
+        /// there are several rows, each is one source document and the header fields come from the
+        /// first.
+        /// </summary>
+        protected virtual void SetTestaEntity(DocumentoOperativoEntity documentoOperativoEntity, DataTable dataTable, ImportatoreResult importatoreResult)
+        {
+            DataRow dataRow = dataTable.Rows[0];
+            // An offer uses its own exclusion list even when it is provisional, because this check
+            // comes first.
+            if (documentoOperativoEntity.TipoDocumento == TipologiaDocumento.OffertaVendita)
+            {
+                UtilityGestionale.FillEntityFromDataRow(documentoOperativoEntity, dataRow, 1, this.mProprietaEscluseOfferta);
+            }
+            else if (documentoOperativoEntity.Provvisoria)
+            {
+                UtilityGestionale.FillEntityFromDataRow(documentoOperativoEntity, dataRow, 1, this.mProprietaEscluseProvvisoria);
+            }
+            else
+            {
+                UtilityGestionale.FillEntityFromDataRow(documentoOperativoEntity, dataRow, 1, this.mProprietaEscluse);
+            }            
+            bool flag = false;
+            ControparteResult controparteResult = null;
+            CondizionePagamento condizionePagamento;
+            SezionaliIVA sezionaliIVA;
+
+            if (documentoOperativoEntity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
+            {               
+                    // Credit-limit data is loaded and passed only when the document settings
+                    // enable it.
+                    if (((DocumentoVenditaEntity)(object)documentoOperativoEntity).Impostazioni.FidoAbilitato)
+                    {
+                        controparteResult = AlbeTorVendite.GetControparteResult(base.AlbeTor, (DocumentoVenditaEntity)(object)documentoOperativoEntity, true, AlbeTorFido.GetFido(base.AlbeTor, documentoOperativoEntity.IdAnagrafica));
+                    }
+                    else
+                    {
+                        controparteResult = AlbeTorVendite.GetControparteResult(base.AlbeTor, (DocumentoVenditaEntity)(object)documentoOperativoEntity, true);
+                    }
+                
+
+                // Whether an automatic comment is generated depends on the company parameters of
+                // the document's family.
+                flag = AlbeTorCommon.GetParametriAziendaVendite(base.AlbeTor).GeneraCommentoAutomatico;
+                if (!string.IsNullOrWhiteSpace(((DocumentoVenditaEntity)(object)documentoOperativoEntity).SezionaleIva))
+                {
+                    // The VAT section is looked up for the year of the registration date.
+                    sezionaliIVA = AlbeTorCommon.GetSezionaleIva(base.AlbeTor, TipoRegistro.Vendite, (short)((DocumentoEntityBase)documentoOperativoEntity).DataRegistrazione.Year, ((DocumentoVenditaEntity)(object)documentoOperativoEntity).SezionaleIva);
+                    ((DocumentoVenditaEntity)(object)documentoOperativoEntity).Impostazioni.SetSezionaleIva(sezionaliIVA);
+                }
+            }
+            else
+            {
+                flag = AlbeTorCommon.GetParametriAziendaAcquisti(base.AlbeTor).GeneraCommentoAutomatico;
+                controparteResult = AlbeTorOperativo.GetControparteResult(base.AlbeTor, documentoOperativoEntity, true);
+            }
+            // For production vouchers, the counterparty and its accounts are left as filled from
+            // the row, even though a counterparty result was computed above.
+            if (Entity.Source != TipologiaDocumento.BuoniDiProduzione)
+            {
+                documentoOperativoEntity.SetControparte(controparteResult, false);
+                if (documentoOperativoEntity.IdDichiarazione != 0)
+                {
+                    DichiarazioneIntento dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(base.AlbeTor, documentoOperativoEntity.IdDichiarazione, documentoOperativoEntity.DataDocumento);
+                    // Declaration VAT and type are taken only from a valid declaration. Otherwise
+                    // the values copied from the row remain.
+                    if (dichiarazioneIntento.IsValid)
+                    {
+                        documentoOperativoEntity.IvaDichiarazionePrincipale = dichiarazioneIntento.Iva;
+                        documentoOperativoEntity.TipoDichiarazionePrincipale = dichiarazioneIntento.TipoDichiarazione;
+                    }
+                }
+                // When no account came from the source or the counterparty, the company default
+                // for customers or suppliers is used.
+                if (string.IsNullOrWhiteSpace(documentoOperativoEntity.ContoClienteFornitore))
+                {
+                    if (documentoOperativoEntity.TipologiaAnagrafica == TipoAnagrafica.Cliente)
+                    {
+                        ParametriAziendaVendite parametriAziendaVendite = AlbeTorCommon.GetParametriAziendaVendite(base.AlbeTor);
+                        documentoOperativoEntity.ContoClienteFornitore = parametriAziendaVendite.ContoClienti;
+                    }
+                    else
+                    {
+                        ParametriAziendaAcquisti parametriAziendaAcquisti = AlbeTorCommon.GetParametriAziendaAcquisti(base.AlbeTor);
+                        documentoOperativoEntity.ContoClienteFornitore = parametriAziendaAcquisti.ContoFornitori;
+                    }
+                }
+            }
+            // Both branches can apply. When the destination is AutofatturaVenditaReverseCharge,
+            // its causale replaces the one set above, but the deposit set above stays.
+            if (Entity.Source == TipologiaDocumento.ComunicazioneTerzista)
+            {
+                ParametriAziendaTerzisti parametriAziendaTerzisti = AlbeTorCommon.GetParametriAziendaTerzisti(base.AlbeTor);
+                if (Entity.EntrataProdottiTerzista == false)
+                {
+                    documentoOperativoEntity.CausaleMagazzino = parametriAziendaTerzisti.CausaleEntrataMateriaPrimaReso;
+                    documentoOperativoEntity.Deposito = parametriAziendaTerzisti.DepostioEntrataMateriaPrimaReso;
+                }
+                if (Entity.Destination == TipologiaDocumento.AutofatturaVenditaReverseCharge)
+                {
+                    documentoOperativoEntity.CausaleMagazzino = parametriAziendaTerzisti.CausaleUscitaMateriaPrima;
+                }
+            }
+            // This runs after the subcontractor overrides so that the causale actually in force is
+            // the one applied to the header.
+            if (!string.IsNullOrWhiteSpace(documentoOperativoEntity.CausaleMagazzino))
+            {
+                CausaliMagazzino causaliMagazzino = AlbeTorCommon.GetCausaliMagazzino(base.AlbeTor, documentoOperativoEntity.CausaleMagazzino);
+                documentoOperativoEntity.SetCausaleMagazzinoTesta(causaliMagazzino, false);
+            }
+            documentoOperativoEntity.SetCambio(Entity.CambioDocumentoEDI, true);
+            condizionePagamento = AlbeTorCommon.GetCondizionePagamento(base.AlbeTor, documentoOperativoEntity.CondizionePagamento);
+            documentoOperativoEntity.Impostazioni.SetDefaultPagamento(documentoOperativoEntity, condizionePagamento);
+            // With more than one source document, references and comment would belong to only one
+            // of them, so they are cleared. The automatic comment is added only for a single
+            // source.
+            if (dataTable.Rows.Count > 1)
+            {
+                documentoOperativoEntity.NostroRiferimento = string.Empty;
+                documentoOperativoEntity.VostroRiferimento = string.Empty;
+                documentoOperativoEntity.Commento = string.Empty;
+            }
+            else if (flag)
+            {
+                AggiornaCommentoTesta(documentoOperativoEntity, importatoreResult.CodiceNumerazioneInRiferimento, importatoreResult.DataDocumentoInRiferimento);
+            }
+            // SetDefaultPagamento has just computed default due dates. When due dates were marked
+            // as modified, the stored ones are read here and replace those defaults, so this must
+            // stay after it.
+            if (Entity.Destination != TipologiaDocumento.ContrattoCommessaPadre && Entity.Destination != TipologiaDocumento.RichiestaAcquisto && Entity.Destination != TipologiaDocumento.NoteDiProgrammazioneAssemblaggio && Entity.Destination != TipologiaDocumento.PianoDiLavorazioneTerzista && documentoOperativoEntity.GeneraScadenze && documentoOperativoEntity.ScadenzeModificate)
+            {
+                Scadenze scadenze = this.CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer").Read(documentoOperativoEntity.TipoDocumento, documentoOperativoEntity.IdDocumento);
+                documentoOperativoEntity.SetScadenze(scadenze);
+            }
+            if ((Entity.Source == TipologiaDocumento.FatturaImmediataVendita && Entity.Destination == TipologiaDocumento.ContrattoCommessaPadre) ||( Entity.Source == TipologiaDocumento.FatturaImmediataAcquisto && Entity.Destination == TipologiaDocumento.RichiestaAcquisto))
+            {
+                if (documentoOperativoEntity.Intrastat && !string.IsNullOrWhiteSpace(documentoOperativoEntity.CausaleIntrastat))
+                {
+                    CausaliIntrastat causaliIntrastat = AlbeTorIntrastat.GetCausaliIntrastat(base.AlbeTor, documentoOperativoEntity.CausaleIntrastat);
+                    if (causaliIntrastat.IsValid)
+                    {
+                        // An Intrastat reason that is an adjustment leaves NoIntraQuater false.
+                        // Any other valid reason sets it true.
+                        documentoOperativoEntity.NoIntraQuater = !causaliIntrastat.Rettifica;
+                    }
+                }
+            }
+
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Parcelle) && ((DocumentoEntityBase)documentoOperativoEntity).TipoFamiglia == TipoFamigliaDocumento.Acquisto)
+            {
+                mIdDocToParcelle = new Dictionary<int, DatiParcellaResult>();
+                foreach (DataRow row in dataTable.Rows)
+                {
+                    int field = DataTableHelper.GetField<int>(row, "IdDoc");
+                    if (DataTableHelper.GetField<int>(row, "IdParcella") != 0)
+                    {
+                        // Parcel amounts are read at the exchange rate of the document being
+                        // created.
+                        DatiParcellaResult value = CreateDataLayer<DatiParcelleDataLayer>("DatiParcelleDataLayer").ReadDatiParcellaCompleti(DataTableHelper.GetField<int>(row, "IdParcella"), Entity.CambioDocumentoEDI);
+                        // Keyed by IdDoc. Add throws if two rows carry the same IdDoc with a
+                        // parcel.
+                        mIdDocToParcelle.Add(field, value);
+                    }
+                }
+                if (mIdDocToParcelle != null && mIdDocToParcelle.Count() > 0)
+                {
+                    DatiParcelle datiParcelle = new DatiParcelle();
+                    // Only the parcel data of the entry returned by First() feeds the new
+                    // document. Its lines and IdParcella are not copied, and the id is then set to
+                    // -1, so the new parcel does not reuse the source parcel's id.
+                    DatiParcellaResult datiParcellaResult = new DatiParcellaResult(mIdDocToParcelle[mIdDocToParcelle.First().Key].DatiParcella, mIdDocToParcelle[mIdDocToParcelle.First().Key].ImpostazioniPercipienti, mIdDocToParcelle[mIdDocToParcelle.First().Key].CastellettoIva);
+                    if (datiParcellaResult.DatiParcella != null)
+                    {
+                        EntityMapper.Copy(datiParcellaResult.DatiParcella, datiParcelle, new List<string> { "IdParcella", "Righe" });
+                    }
+                    datiParcelle.IdParcella = -1;
+                    datiParcellaResult.DatiParcella = datiParcelle;
+                    ((DocumentoAcquistoEntity)(object)documentoOperativoEntity).SetDatiParcelleResult(datiParcellaResult);
+                }
+            }
+            // Numbering is recomputed only for these destinations. When it has to be set but the
+            // VAT section is empty, numbering is left untouched. When it does not have to be set,
+            // it is cleared.
+            if (mDestination == TipologiaDocumento.FatturaImmediataVendita || mDestination == TipologiaDocumento.FatturaImmediataAcquisto || mDestination == TipologiaDocumento.ContrattoCommessaPadre || mDestination == TipologiaDocumento.RichiestaAcquisto || mDestination == TipologiaDocumento.NoteDiProgrammazioneAssemblaggio  || mDestination == TipologiaDocumento.PianoDiLavorazioneTerzista)
+            {
+                if (Entity.NumerazioneDaImpostare)
+                {
+                    if (!string.IsNullOrWhiteSpace(mDocumentoOperativoEntity.SezionaleIva))
+                    {
+                        // The numbering uses the parent registration date and register type, not
+                        // the header just filled.
+                        NumerazioneDocumento value = AlbeTorCommon.GetNumerazioneDocumento(base.AlbeTor, mDestination, Entity.DataRegistrazionePadre, mFamiglia, Entity.TipoRegistro, mDocumentoOperativoEntity.SezionaleIva);
+                        mDocumentoOperativoEntity.SetNumerazioneDocumento(value, true, false);
+                    }
+                }
+                else
+                {
+                    mDocumentoOperativoEntity.SetNumerazioneDocumento(null, false, false);
+                }
+            }
+            // The analytics generation flags and split type follow the job causale from the row.
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione) && !string.IsNullOrWhiteSpace(mDocumentoOperativoEntity.CodCausaleCommessa))
+            {
+                CausaleMovimentoAnalitico causaleMovimentoAnalitico = AlbeTorAnalitica.GetCausaleMovimentoAnalitico(base.AlbeTor, mDocumentoOperativoEntity.CodCausaleCommessa);
+                ((DocumentoEntityBase)mDocumentoOperativoEntity).GeneraMovimentoCommessa = causaleMovimentoAnalitico.GeneraMovimentoCommessa;
+                ((DocumentoEntityBase)mDocumentoOperativoEntity).GeneraMovimentoCentroDiCosto = causaleMovimentoAnalitico.GeneraMovimentoCentroDiCosto;
+                ((DocumentoEntityBase)mDocumentoOperativoEntity).TipoRipartoCausaleAnalitica = causaleMovimentoAnalitico.TipoRipartizione;
+            }
+            // DettagliCdc decides which cost-centre structures are created. Only the structures
+            // for the active mode are used below.
+            if (CheckImportaAnalitica())
+            {
+                if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
+                {
+                    if (documentoOperativoEntity.DettagliCdc)
+                    {
+                        mIdDocToMovCdcDettagli = new Dictionary<int, MovimentoAnaliticoCdc>();
+                        mRigheSpeseCdcDettagli = new Dictionary<int, List<RigaMovimentoAnaliticoCdcCollegatoEntity>>();
+                        mMovimentiAnaliticiCdcDettagliDataLayer = CreateDataLayer<MovimentiAnaliticiCDCDettagliDataLayer>("MovimentiAnaliticiCDCDettagliDataLayer");
+                    }
+                    else
+                    {
+                        mIdMovCdcToMovCdc = new Dictionary<int, ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>>();
+                        mMovimentiAnaliticiCDCDataLayer = CreateDataLayer<MovimentiAnaliticiCDCDataLayer>("MovimentiAnaliticiCDCDataLayer");
+                    }
+                    mIdDocToMovCom = new Dictionary<int, MovimentoAnaliticoCom>();
+                    mRigheSpeseCommessa = new Dictionary<int, List<RigaMovimentoAnaliticoComCollegatoEntity>>();
+                    mMovimentiAnaliticiComDataLayer = CreateDataLayer<MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer");
+                }
+
+                bool flag2 = false;
+                bool flag3 = false;
+                // New IdRelation values start at 1 and keep counting across all rows. They link
+                // each copied row to its copied header instead of to the source ids. For example,
+                // two source documents with two headers each give IdRelation 1, 2, 3 and 4.
+                int count = 1;
+                if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
+                {
+                    bool flag4 = false;
+                    foreach (DataRow row2 in dataTable.Rows)
+                    {
+                        int field2 = DataTableHelper.GetField<int>(row2, "IdDoc");
+                        if (documentoOperativoEntity.DettagliCdc)
+                        {
+                            // In detail mode, only rows flagged as manual contribute, and they are
+                            // read through their linked movement id. A duplicate IdDoc makes Add
+                            // throw.
+                            if (DataTableHelper.GetField<bool>(row2, "MovANACdcDettagliManuale"))
+                            {
+                                MovimentoAnaliticoCdc value3 = mMovimentiAnaliticiCdcDettagliDataLayer.Read_Documento(DataTableHelper.GetField<int>(row2, "LinkMovimentoANACdc"), mFamiglia);
+                                if (value3 != null)
+                                {
+                                    flag3 = true;
+                                    mIdDocToMovCdcDettagli.Add(field2, value3);
+                                }
+                            }
+                        }
+                        else
+                        {
+                            int field3 = DataTableHelper.GetField<int>(row2, "MovANACdcManuali");
+                            // Records whether any source row had manual cost-centre movements,
+                            // which triggers the message below.
+                            flag4 = flag4 || field3 > 0;
+                            if (field3 > 0)
+                            {
+                                var observableList1N = mMovimentiAnaliticiCDCDataLayer.Read_Documento(field2, mFamiglia, false);
+                                if (observableList1N != null)
+                                {
+                                    foreach (TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity in observableList1N.Master)
+                                    {
+                                        List<TestaMovimentoAnaliticoCdcCollegatoEntity> list = new List<TestaMovimentoAnaliticoCdcCollegatoEntity>();
+                                        List<RigaMovimentoAnaliticoCdcCollegatoEntity> list2 = new List<RigaMovimentoAnaliticoCdcCollegatoEntity>();
+                                        TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity2 = new TestaMovimentoAnaliticoCdcCollegatoEntity();
+                                        // When the source header is null, an empty header is kept,
+                                        // and it still receives a new IdRelation.
+                                        if (testaMovimentoAnaliticoCdcCollegatoEntity != null)
+                                        {
+                                            EntityMapper.Copy(testaMovimentoAnaliticoCdcCollegatoEntity, testaMovimentoAnaliticoCdcCollegatoEntity2, propertiesIgnoredCdc);
+                                        }
+                                        testaMovimentoAnaliticoCdcCollegatoEntity2.IdRelation = count++;
+                                        testaMovimentoAnaliticoCdcCollegatoEntity2.IdRigheDoc = testaMovimentoAnaliticoCdcCollegatoEntity.IdRigheDoc;
+                                        foreach (RigaMovimentoAnaliticoCdcCollegatoEntity item in from r in observableList1N.UnfilteredSlave
+                                                                                                  where r.IdMovCDC == testaMovimentoAnaliticoCdcCollegatoEntity.IdMovCDC
+                                                                                                  select r)
+                                        {
+                                            RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimentoAnaliticoCdcCollegatoEntity = new RigaMovimentoAnaliticoCdcCollegatoEntity();
+                                            if (item != null)
+                                            {
+                                                EntityMapper.Copy(item, rigaMovimentoAnaliticoCdcCollegatoEntity, propertiesIgnoredCdc);
+                                            }
+                                            rigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation = testaMovimentoAnaliticoCdcCollegatoEntity2.IdRelation;
+                                            list2.Add(rigaMovimentoAnaliticoCdcCollegatoEntity);
+                                        }
+                                        list.Add(testaMovimentoAnaliticoCdcCollegatoEntity2);
+                                        // Keyed by the source IdMovCDC. Dictionary.Add throws if
+                                        // the same id is read twice.
+                                        mIdMovCdcToMovCdc.Add(testaMovimentoAnaliticoCdcCollegatoEntity.IdMovCDC, new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(list, list2, new PropertyRelation("IdRelation", "IdRelation", DataType.Int)));
+                                    }
+                                }
+                            }
+                        }
+                        if (DataTableHelper.GetField<bool>(row2, "MovANAComManuale"))
+                        {
+                            MovimentoAnaliticoCom value4 = mMovimentiAnaliticiComDataLayer.Read_Documento(DataTableHelper.GetField<int>(row2, "LinkMovimentoANACommesse"), mFamiglia);
+                            if (value4 != null)
+                            {
+                                flag2 = true;
+                                mIdDocToMovCom.Add(field2, value4);
+                            }
+                        }
+                    }
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
+                    {
+                        if (mIdDocToMovCom.Count() > 0)
+                        {
+                            MovimentoAnaliticoCom movimentoAnaliticoCom = new MovimentoAnaliticoCom();
+                            // Only the header of the entry returned by First() is used. Ids,
+                            // registration number, dates and the manual flag are excluded so the
+                            // new movement does not inherit them from the source.
+                            if (mIdDocToMovCom[mIdDocToMovCom.First().Key].Testa != null)
+                            {
+                                EntityMapper.Copy(mIdDocToMovCom[mIdDocToMovCom.First().Key].Testa, movimentoAnaliticoCom.Testa, new List<string>
+                                    {
+                                        nameof(TestaMovimentoAnaliticoComEntity.IdMovCommessa),
+                                        nameof(TestaMovimentoAnaliticoComEntity.IdDoc),
+                                        nameof(TestaMovimentoAnaliticoComEntity.TipoDocumento),
+                                        nameof(TestaMovimentoAnaliticoComEntity.NrRegistrazione),
+                                        nameof(TestaMovimentoAnaliticoComEntity.MovimentoManuale),
+                                        nameof(TestaMovimentoAnaliticoComEntity.DataRegistrazione),
+                                        nameof(TestaMovimentoAnaliticoComEntity.DataCompetenza)
+                                    });
+                                // flag2 is set whenever an entry was added to the dictionary, so
+                                // at this point it is always true.
+                                movimentoAnaliticoCom.Testa.MovimentoManuale = flag2;
+                                mDocumentoOperativoEntity.SetMovimentoAnaliticoCom(movimentoAnaliticoCom);
+                            }
+                        }
+                        // This dictionary is created only in the DettagliCdc branch, hence the
+                        // null check. mIdDocToMovCom above is always created under the same
+                        // licence check.
+                        if (mIdDocToMovCdcDettagli != null && mIdDocToMovCdcDettagli.Count() > 0)
+                        {
+                            MovimentoAnaliticoCdc movimentoAnaliticoCdc = new MovimentoAnaliticoCdc();
+                            if (mIdDocToMovCdcDettagli[mIdDocToMovCdcDettagli.First().Key].Testa != null)
+                            {
+                                EntityMapper.Copy(mIdDocToMovCdcDettagli[mIdDocToMovCdcDettagli.First().Key].Testa, movimentoAnaliticoCdc.Testa, new List<string>
+                                    {
+                                        nameof(TestaMovimentoAnaliticoCdcEntity.IdMovCdc),
+                                        nameof(TestaMovimentoAnaliticoCdcEntity.IdDoc),
+                                        nameof(TestaMovimentoAnaliticoCdcEntity.TipoDocumento),
+                                        nameof(TestaMovimentoAnaliticoCdcEntity.NrRegistrazione),
+                                        nameof(TestaMovimentoAnaliticoCdcEntity.MovimentoManuale),
+                                        nameof(TestaMovimentoAnaliticoCdcEntity.DataRegistrazione),
+                                        nameof(TestaMovimentoAnaliticoCdcEntity.DataCompetenza)
+                                    });
+                                // flag3 is set whenever an entry was added, so at this point it is
+                                // always true.
+                                movimentoAnaliticoCdc.Testa.MovimentoManuale = flag3;
+                                mDocumentoOperativoEntity.SetMovimentoAnaliticoCdcDettagli(movimentoAnaliticoCdc);
+                            }
+                        }
+                    }
+                    if (flag4)
+                    {
+                        // With integrity control on, this is a warning with an empty suffix.
+                        // Otherwise it is informational and the suffix mentions possible
+                        // inconsistencies.
+                        importatoreResult.MessageList.Add(new MessageItem("Si stanno importando movimenti analitici per centri di costo manuali.{0}", -1, Entity.ControlloIntegrita ? MessageType.Warning : MessageType.Info, Entity.ControlloIntegrita ? string.Empty : " Potrebbero verificarsi delle incongruenze."));
+                    }
+                }
+            }
+            if (Entity.Source == TipologiaDocumento.FatturaImmediataVendita || Entity.Source == TipologiaDocumento.FatturaImmediataAcquisto)
+            {
+                // Gets the global margin-scheme flag of the VAT section for the parent
+                // registration year and register type.
+                mDocumentoOperativoEntity.SezionaleAlMargine = AlbeTorCommon.GetSezionaleIva(base.AlbeTor, Entity.TipoRegistro, (short)Entity.DataRegistrazionePadre.Year, mDocumentoOperativoEntity.SezionaleIva).RegIvaMargineGlobale;
+            }
+        }
+    }
+}

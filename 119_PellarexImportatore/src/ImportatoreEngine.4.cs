@@ -1,0 +1,330 @@
+using Pellarex.Acquisti;
+using Pellarex.Common;
+using Pellarex.DistintaBase;
+using Pellarex.Enum;
+using Pellarex.EstroAF;
+using Pellarex.Magazzino;
+using Pellarex.Operativi;
+using Pellarex.Varie;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text;
+
+namespace Pellarex.Importatore
+{
+    public partial class ImportatoreEngine : ModalEngineBase
+    {
+        /// <summary>
+        /// Builds a machining-order line from the source row, skipping the properties in
+        /// mProprietaEscluseOrdLav. It then copies the cost-centre and job allocations linked to
+        /// that row. Allocations are handled only when the analytic accounting module is licensed.
+        /// </summary>
+        protected virtual void SetRigheEntityLavorazioni(DataRow r, int indexOf)
+        {
+            RigaDocumentoOperativo geometry = null;
+            geometry = CreaRigaEntity();
+            UtilityGestionale.FillEntityFromDataRow(geometry, r, indexOf, mProprietaEscluseOrdLav);
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
+            {
+                if (mDocumentoOperativoEntity.DettagliCdc)
+                {
+                    if (mIdDocToMovCdcDettagli != null && mIdDocToMovCdcDettagli.ContainsKey(geometry.IdDocumento))
+                    {
+                        // Only allocations whose LinkIdRiga equals the source row's IdRiga belong
+                        // to this line. The row's IdRiga is read again for every allocation
+                        // tested.
+                        List<RigaMovimentoAnaliticoCdcCollegatoEntity> list2 = mIdDocToMovCdcDettagli[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoCdcCollegatoEntity rigaMov) => rigaMov.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).ToList();
+                        if (!mRigheSpeseCdcDettagli.ContainsKey(geometry.IdDocumento))
+                        {
+                            // Allocations with a negative LinkIdRiga are tied to no single row.
+                            // They are stored once per source document, on the first row of that
+                            // document, so importing several rows from one document does not
+                            // collect them again.
+                            mRigheSpeseCdcDettagli.Add(geometry.IdDocumento, mIdDocToMovCdcDettagli[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoCdcCollegatoEntity rigaMov) => rigaMov.LinkIdRiga < 0).ToList());
+                        }
+                        foreach (RigaMovimentoAnaliticoCdcCollegatoEntity item in list2)
+                        {
+                            RigaMovimentoAnaliticoCdcCollegatoEntity t = mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.CreateRow();
+                            EntityMapper.Copy(item, t, propertiesIgnoredCdcDettagli);
+                            // Amounts are reversed only for customer DDT to credit note and
+                            // invoice to supplier credit note. Cost is reversed when it is
+                            // non-zero; otherwise revenue is. If both are set, only the cost
+                            // changes sign. Example: CostoVB 0 and RicavoVB 150 give RicavoVB
+                            // -150.
+                            if ((mSource == TipologiaDocumento.DDTClienti && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoFornitore))
+                            {
+                                if (t.CostoVB != 0m)
+                                {
+                                    t.CostoVB *= -1m;
+                                }
+                                else
+                                {
+                                    t.RicavoVB *= -1m;
+                                }
+                            }
+                            t.LinkNrRiga = geometry.NumeroRiga;
+                            t.DescrizioneLinkIdRiga = $"Riga Nr. {t.LinkNrRiga}";
+                            mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.Add(t);
+                        }
+                    }
+                }
+                else if (mIdMovCdcToMovCdc != null && mIdMovCdcToMovCdc.ContainsKey(geometry.LinkMovimentoAnaliticoCdc) && !Entity.RigheDocumentoList.Exists((RigaDocumentoImportatore rdl) => rdl.IdDocumentoCollegato == geometry.IdDocumento && mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].Master.First().IdRigheDoc.Contains(rdl.IdRigaDocumentoCollegato)))
+                {
+                    // Without per-line cost-centre details, the whole source movement is copied.
+                    // This is skipped when an importer row from the same source document is listed
+                    // in the movement's IdRigheDoc. The collection is created on first use, with
+                    // headers and lines paired by IdRelation.
+                    if (mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC() == null)
+                    {
+                        mDocumentoOperativoEntity.SetMovimentiAnaliticiCDC(new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(new List<TestaMovimentoAnaliticoCdcCollegatoEntity>(), new List<RigaMovimentoAnaliticoCdcCollegatoEntity>(), new PropertyRelation("IdRelation", "IdRelation", DataType.Long)));
+                    }
+                    // A movement shared by several imported rows already has its header at this
+                    // point. It and its lines are copied only once.
+                    TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity = mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.FirstOrDefault((TestaMovimentoAnaliticoCdcCollegatoEntity t) => t.IdMovCDC == geometry.LinkMovimentoAnaliticoCdc);
+                    if (testaMovimentoAnaliticoCdcCollegatoEntity == null)
+                    {
+                        testaMovimentoAnaliticoCdcCollegatoEntity = mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].Master.First();
+                        TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity2 = new TestaMovimentoAnaliticoCdcCollegatoEntity();
+                        EntityMapper.Copy((EntityBase)testaMovimentoAnaliticoCdcCollegatoEntity, testaMovimentoAnaliticoCdcCollegatoEntity2);
+                        // The header and its copied lines keep the source IdRelation, so the lines
+                        // stay attached to this header.
+                        testaMovimentoAnaliticoCdcCollegatoEntity2.IdRelation = testaMovimentoAnaliticoCdcCollegatoEntity.IdRelation;
+                        mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.Add(testaMovimentoAnaliticoCdcCollegatoEntity2);
+                        // UnfilteredSlave holds every line of the source movement, not just those
+                        // matching the current header.
+                        foreach (RigaMovimentoAnaliticoCdcCollegatoEntity item2 in mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].UnfilteredSlave)
+                        {
+                            RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimentoAnaliticoCdcCollegatoEntity = new RigaMovimentoAnaliticoCdcCollegatoEntity();
+                            EntityMapper.Copy((EntityBase)item2, rigaMovimentoAnaliticoCdcCollegatoEntity);
+                            rigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation = item2.IdRelation;
+                            mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().UnfilteredSlave.Add(rigaMovimentoAnaliticoCdcCollegatoEntity);
+                        }
+                    }
+                }
+                // Job allocations are copied whether or not cost-centre details are on, and follow
+                // the same link, one-time collection and reversal rules.
+                if (mIdDocToMovCom != null && mIdDocToMovCom.ContainsKey(geometry.IdDocumento))
+                {
+                    List<RigaMovimentoAnaliticoComCollegatoEntity> list3 = mIdDocToMovCom[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoComCollegatoEntity rigaMov) => rigaMov.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).ToList();
+                    if (!mRigheSpeseCommessa.ContainsKey(geometry.IdDocumento))
+                    {
+                        mRigheSpeseCommessa.Add(geometry.IdDocumento, mIdDocToMovCom[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoComCollegatoEntity rigaMov) => rigaMov.LinkIdRiga < 0).ToList());
+                    }
+                    foreach (RigaMovimentoAnaliticoComCollegatoEntity item3 in list3)
+                    {
+                        RigaMovimentoAnaliticoComCollegatoEntity t2 = mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.CreateRow();
+                        EntityMapper.Copy(item3, t2, propertiesIgnoredCom);
+                        if ((mSource == TipologiaDocumento.DDTClienti && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoFornitore))
+                        {
+                            if (t2.CostoVB != 0m)
+                            {
+                                t2.CostoVB *= -1m;
+                            }
+                            else
+                            {
+                                t2.RicavoVB *= -1m;
+                            }
+                        }
+                        t2.LinkNrRiga = geometry.NumeroRiga;
+                        t2.DescrizioneLinkIdRiga = $"Riga Nr. {t2.LinkNrRiga}";
+                        mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.Add(t2);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Builds a new document line from a selected source row. It applies the extra data that
+        /// each source and destination pair needs, then copies the professional-fee and analytic
+        /// allocations.
+        /// </summary>
+        protected virtual void SetRigheEntity(DataRow r, int indexOf)
+        {
+            RigaDocumentoOperativo geometry = null;
+            geometry = CreaRigaEntity();
+            // A DDT from a subcontractor does not copy the row. It becomes a comment line that
+            // names the finished product and the source DDT. It keeps only the ids, quantity and
+            // conversion factor needed to trace what was evaded.
+            if (Entity.DDTProvenienteTerzista)
+            {
+                StringBuilder sQuery = new StringBuilder();
+                DataDB dataDB = DataDBFactory.DBCreate();
+                sQuery.Append("SELECT NumeroDocumento, DataDocumento ");
+                sQuery.Append("FROM PASDocTeste ");
+                // IdDoc is read as an int and formatted straight into the query text.
+                sQuery.AppendFormat("WHERE IdDoc = {0} ", DataTableHelper.GetField<int>(r, "IdDoc"));
+                DataTable dt = new DataTable();
+                dataDB.ExecuteRead(dt, sQuery.ToString());
+                if (dt.Rows.Count > 0)
+                {
+                    // Every row returned writes the same fields, so if several match, the last
+                    // one's number and date remain. If none match, the line stays as created, with
+                    // no description or ids.
+                    foreach (DataRow dataRow in dt.Rows)
+                    {
+                        geometry.TipoRiga = TipoRigaDocumento.Commento;
+                        // The date is written day first as dd/MM/yyyy.
+                        geometry.Descrizione = "Rif. PF " + DataTableHelper.GetField<string>(r, "CodArt") + " del DDT " + DataTableHelper.GetField<string>(dataRow, "NumeroDocumento") + " del " + DataTableHelper.GetField<DateTime>(dataRow, "DataDocumento").ToString("dd/MM/yyyy");
+                        geometry.IdDocumento = DataTableHelper.GetField<int>(r, "IdDoc");
+                        geometry.IdRiga = DataTableHelper.GetField<int>(r, "IdRiga");
+                        geometry.QuantitaDaEvadere = DataTableHelper.GetField<decimal>(r, "QtaDaEvadere");
+                        geometry.FattoreConversione = DataTableHelper.GetField<decimal>(r, "FattoreConversione");
+                    }
+                }
+            }
+            else
+            {
+                // Properties in mProprietaEscluse are not copied from the row.
+                UtilityGestionale.FillEntityFromDataRow(geometry, r, indexOf, mProprietaEscluse);
+                ImpostaPesiColliArticoloDaImportazione(geometry, r);
+                // Volume is carried over only when the destination is DOC.
+                if (Entity.Destination == TipologiaDocumento.DOC)
+                {
+                    ImpostaVolumeArticoloDaImportazione(r, geometry);
+                }
+                // Packaging fees apply only to sales documents and never to comment lines.
+                if (mFamiglia == TipoFamigliaDocumento.Vendite && geometry.TipoRiga != TipoRigaDocumento.Commento)
+                {
+                    ImpostaCONAI(geometry, r);
+                }
+                if ((mSource == TipologiaDocumento.BollaInstallazioneCliente && mDestination == TipologiaDocumento.OrdineFornitore) || (mSource == TipologiaDocumento.Quotazione && mDestination == TipologiaDocumento.OrdiniConfermaPresaPerCassa))
+                {
+                    ImpostaRigaOrdineCliente(geometry, r);
+                }
+                if (mSource == TipologiaDocumento.BollaInstallazioneCliente && mDestination == TipologiaDocumento.BollaMovimentazione)
+                {
+                    ImpostaRigheMPS(geometry, r);
+                }
+                if (mSource == TipologiaDocumento.RichiestaDiAcquisto)
+                {
+                    ImpostaRigaRichiestaDiAcquisto(geometry, r);
+                }
+                if (Entity.Source == TipologiaDocumento.BollaRicezioneFornitore && Entity.Destination == TipologiaDocumento.BollaInstallazioneCliente)
+                {
+                    ImpostaRigaDDTRicevutoDaCliente(geometry, r);
+                }
+                if ((mSource == TipologiaDocumento.OrdineFornitore && mDestination == TipologiaDocumento.DDTFornitori) || (mSource == TipologiaDocumento.OrdineFornitore && mDestination == TipologiaDocumento.Fattura))
+                {
+                    ImpostaRigaOrdineFornitore(geometry, r);
+                }
+                // Professional-fee details exist only for purchases. The cast below relies on this
+                // family check.
+                if (mFamiglia == TipoFamigliaDocumento.Acquisti && mIdDocToParcelle != null && mIdDocToParcelle.ContainsKey(geometry.IdDocumento))
+                {
+                    // At most one fee row is taken per source row: the first whose LinkIdRiga
+                    // matches IdRiga.
+                    RigaParcellaEntity parcellaEntity = mIdDocToParcelle[geometry.IdDocumento].DatiParcella.Righe.Where((RigaParcellaEntity rigaParc) => rigaParc.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).FirstOrDefault();
+                    if (parcellaEntity != null)
+                    {
+                        RigaParcellaEntity rigaParcellaEntity = ((DocumentoAcquistoEntity)(object)mDocumentoOperativoEntity).GetDatiParcelle().Righe.CreateRow();
+                        EntityMapper.Copy(parcellaEntity, rigaParcellaEntity);
+                        // The fee quantity follows the quantity being imported, not the quantity
+                        // on the source fee row.
+                        rigaParcellaEntity.Qta = geometry.QuantitaDaEvadere;
+                        // The fee row is relinked to the new line number, because the source row
+                        // id does not exist in the new document.
+                        rigaParcellaEntity.LinkIdRiga = geometry.NumeroRiga;
+                        ((DocumentoAcquistoEntity)(object)mDocumentoOperativoEntity).GetDatiParcelle().Righe.Add(rigaParcellaEntity);
+                        ((DocumentoAcquistoEntity)(object)mDocumentoOperativoEntity).GetDatiParcelle().AggiornaImportiTestaParcella();
+                    }
+                }
+                // Analytic allocations follow the same rules as in SetRigheEntityLavorazioni. Rows
+                // linked to a line are copied per line. Unlinked rows are collected once per
+                // source document. Amounts are reversed for the two credit-note imports.
+                if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
+                {
+                    if (mDocumentoOperativoEntity.DettagliCdc)
+                    {
+                        if (mIdDocToMovCdcDettagli != null && mIdDocToMovCdcDettagli.ContainsKey(geometry.IdDocumento))
+                        {
+                            List<RigaMovimentoAnaliticoCdcCollegatoEntity> list2 = mIdDocToMovCdcDettagli[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoCdcCollegatoEntity rigaMov) => rigaMov.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).ToList();
+                            if (!mRigheSpeseCdcDettagli.ContainsKey(geometry.IdDocumento))
+                            {
+                                mRigheSpeseCdcDettagli.Add(geometry.IdDocumento, mIdDocToMovCdcDettagli[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoCdcCollegatoEntity rigaMov) => rigaMov.LinkIdRiga < 0).ToList());
+                            }
+                            foreach (RigaMovimentoAnaliticoCdcCollegatoEntity item in list2)
+                            {
+                                RigaMovimentoAnaliticoCdcCollegatoEntity t = mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.CreateRow();
+                                EntityMapper.Copy(item, t, propertiesIgnoredCdcDettagli);
+                                if ((mSource == TipologiaDocumento.DDTClienti && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoFornitore))
+                                {
+                                    // A non-zero cost is reversed; otherwise revenue is. Example:
+                                    // CostoVB -80 becomes 80, and RicavoVB is left unchanged.
+                                    if (t.CostoVB != 0m)
+                                    {
+                                        t.CostoVB *= -1m;
+                                    }
+                                    else
+                                    {
+                                        t.RicavoVB *= -1m;
+                                    }
+                                }
+                                t.LinkNrRiga = geometry.NumeroRiga;
+                                t.DescrizioneLinkIdRiga = $"Riga Nr. {t.LinkNrRiga}";
+                                mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc().Righe.Add(t);
+                            }
+                        }
+                    }
+                    else if (mIdMovCdcToMovCdc != null && mIdMovCdcToMovCdc.ContainsKey(geometry.LinkMovimentoAnaliticoCdc) && !Entity.RigheDocumentoList.Exists((RigaDocumentoImportatore rdl) => rdl.IdDocumentoCollegato == geometry.IdDocumento && mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].Master.First().IdRigheDoc.Contains(rdl.IdRigaDocumentoCollegato)))
+                    {
+                        if (mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC() == null)
+                        {
+                            mDocumentoOperativoEntity.SetMovimentiAnaliticiCDC(new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(new List<TestaMovimentoAnaliticoCdcCollegatoEntity>(), new List<RigaMovimentoAnaliticoCdcCollegatoEntity>(), new PropertyRelation("IdRelation", "IdRelation", DataType.Long)));
+                        }
+                        // If the header is already present, an earlier imported row copied this
+                        // movement, so nothing is added again.
+                        TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity = mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.FirstOrDefault((TestaMovimentoAnaliticoCdcCollegatoEntity t) => t.IdMovCDC == geometry.LinkMovimentoAnaliticoCdc);
+                        if (testaMovimentoAnaliticoCdcCollegatoEntity == null)
+                        {
+                            testaMovimentoAnaliticoCdcCollegatoEntity = mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].Master.First();
+                            TestaMovimentoAnaliticoCdcCollegatoEntity testaMovimentoAnaliticoCdcCollegatoEntity2 = new TestaMovimentoAnaliticoCdcCollegatoEntity();
+                            EntityMapper.Copy((EntityBase)testaMovimentoAnaliticoCdcCollegatoEntity, testaMovimentoAnaliticoCdcCollegatoEntity2);
+                            testaMovimentoAnaliticoCdcCollegatoEntity2.IdRelation = testaMovimentoAnaliticoCdcCollegatoEntity.IdRelation;
+                            mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().Master.Add(testaMovimentoAnaliticoCdcCollegatoEntity2);
+                            // All movement lines are copied with their source IdRelation, so they
+                            // stay paired with the copied header.
+                            foreach (RigaMovimentoAnaliticoCdcCollegatoEntity item2 in mIdMovCdcToMovCdc[geometry.LinkMovimentoAnaliticoCdc].UnfilteredSlave)
+                            {
+                                RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimentoAnaliticoCdcCollegatoEntity = new RigaMovimentoAnaliticoCdcCollegatoEntity();
+                                EntityMapper.Copy((EntityBase)item2, rigaMovimentoAnaliticoCdcCollegatoEntity);
+                                rigaMovimentoAnaliticoCdcCollegatoEntity.IdRelation = item2.IdRelation;
+                                mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC().UnfilteredSlave.Add(rigaMovimentoAnaliticoCdcCollegatoEntity);
+                            }
+                        }
+                    }
+                    // Job allocations are handled even when cost-centre details are on.
+                    if (mIdDocToMovCom != null && mIdDocToMovCom.ContainsKey(geometry.IdDocumento))
+                    {
+                        List<RigaMovimentoAnaliticoComCollegatoEntity> list3 = mIdDocToMovCom[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoComCollegatoEntity rigaMov) => rigaMov.LinkIdRiga == DataTableHelper.GetField<int>(r, "IdRiga")).ToList();
+                        if (!mRigheSpeseCommessa.ContainsKey(geometry.IdDocumento))
+                        {
+                            mRigheSpeseCommessa.Add(geometry.IdDocumento, mIdDocToMovCom[geometry.IdDocumento].Righe.Where((RigaMovimentoAnaliticoComCollegatoEntity rigaMov) => rigaMov.LinkIdRiga < 0).ToList());
+                        }
+                        foreach (RigaMovimentoAnaliticoComCollegatoEntity item3 in list3)
+                        {
+                            RigaMovimentoAnaliticoComCollegatoEntity t2 = mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.CreateRow();
+                            EntityMapper.Copy(item3, t2, propertiesIgnoredCom);
+                            if ((mSource == TipologiaDocumento.DDTClienti && mDestination == TipologiaDocumento.NotaDiCredito) || (mSource == TipologiaDocumento.Fattura && mDestination == TipologiaDocumento.NotaDiCreditoFornitore))
+                            {
+                                if (t2.CostoVB != 0m)
+                                {
+                                    t2.CostoVB *= -1m;
+                                }
+                                else
+                                {
+                                    t2.RicavoVB *= -1m;
+                                }
+                            }
+                            // The new line number links the allocation back to this line.
+                            t2.LinkNrRiga = geometry.NumeroRiga;
+                            t2.DescrizioneLinkIdRiga = $"Riga Nr. {t2.LinkNrRiga}";
+                            mDocumentoOperativoEntity.GetMovimentoAnaliticoCom().Righe.Add(t2);
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

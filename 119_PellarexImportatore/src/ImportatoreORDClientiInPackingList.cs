@@ -1,0 +1,298 @@
+namespace Pellarex.Importatore
+{
+    using System.Collections.Generic;
+    using System.Text;
+    using DataDB;
+    using EstroAF;
+    using Utility.Helpers;
+    using Enum;
+
+    /// <summary>
+    /// Builds the head and line queries that pick open, issued and registered ordinary customer
+    /// orders for a packing list. Conditions are appended to the third fragment from the base
+    /// composers, so that fragment must already be inside a WHERE clause.
+    /// </summary>
+    public class ImportatoreORDClientiInPackingList : ImportatoreDataLayerBase
+    {
+        #region Constructor
+
+        /// <summary>
+        /// Protected, so instances come only from derived types. ItemName is passed to the base
+        /// unchanged.
+        /// </summary>
+        protected ImportatoreORDClientiInPackingList(string ItemName) : base(ItemName)
+        { }
+
+        #endregion
+
+        #region Public Method
+
+        /// <summary>
+        /// Componi la tempTable con la lista dei documenti prendendo gli ordini aperti
+        /// </summary>
+        /// <returns>TempTable con la lista dei documenti</returns>
+        public override TempTable GetTmpTableRighe(TempTable tempTableRigheDocumento, ref ImportatoreTempTableParameter paramSoloRighe)
+        {
+            #region Query
+
+            List<StringBuilder> list = new List<StringBuilder>();
+            DataParameters parametriWhere = new DataParameters();
+
+            // The final query is list[0] + list[1] + list[2]. Every condition below starts with
+            // "AND" and ends with a space, so the fragments join without extra separators.
+            list = ComponiSQLRighe(tempTableRigheDocumento, ref parametriWhere);
+
+            StringBuilder sqlWhere = list[2];
+
+            // Fully delivered orders are excluded. A null StatoChiusura makes the <> test unknown
+            // in SQL, so such rows are dropped too.
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Evaso));
+
+            sqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
+
+            sqlWhere.Append("AND T.Emesso = 1 AND T.Registrato = 1 ");
+
+            // A null date turns this filter off. Otherwise the confirmed date wins over the
+            // requested one, and lines with neither date always pass. With @DataEvasione = 10 May,
+            // a line confirmed for 12 May but requested for 8 May is left out.
+            if (!(DBHelper.IsNullDate(Entity.DataPresuntaConsegna)))
+            {
+                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                sqlWhere.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
+                sqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
+            }
+
+            if (Entity.StatoOrdine != StatoOrdine.NonApplicabile)
+            {
+                parametriWhere.Add(new DataParameter("@StatoOrdine", DataType.Int, Entity.StatoOrdine));
+                sqlWhere.Append("AND T.StatoOrdine = @StatoOrdine ");
+            }
+
+            // A missing priority counts as 0. With Entity.Priorita at 0 or below, unprioritised
+            // orders pass; with 1 or above they are dropped.
+            parametriWhere.Add(new DataParameter("@Priorita", DataType.Int, Entity.Priorita));
+            sqlWhere.Append("AND ISNULL(T.Priorita,0) >= @Priorita ");
+
+            // A null order type is compared as 0, so only ordinary orders pass this query.
+            parametriWhere.Add(new DataParameter("@TipoOrdineOrdinario", DataType.Int, TipoOrdinePrepagati.Ordinario));
+            sqlWhere.Append("AND ISNULL(T.TipoOrdine,0) = @TipoOrdineOrdinario ");
+
+            // A blank or whitespace series or billing type means no filter on that column.
+            if (!string.IsNullOrWhiteSpace(Entity.Numerazione))
+            {
+                parametriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.Char, Entity.Numerazione));
+                sqlWhere.Append("AND T.CodClasse = @CodClasseOrdine ");
+            }
+
+            if (!string.IsNullOrWhiteSpace(Entity.TipologieFatturazione))
+            {
+                parametriWhere.Add(new DataParameter("@TipologieFatturazione", DataType.Char, Entity.TipologieFatturazione));
+                sqlWhere.Append("AND T.CodTipologiaFat = @TipologieFatturazione ");
+            }
+
+            // Orders with blocked payment are skipped. A null SituazionePagOrdine also fails the
+            // <> test.
+            parametriWhere.Add(new DataParameter("@SituazionePagamento", DataType.Int, TipoSituazionePagamentoOrdini.Bloccato));
+            sqlWhere.Append("AND T.SituazionePagOrdine <> @SituazionePagamento ");
+
+            // For pick lists, only rows with no IdDocumentoLink and no IdRigaLink are kept.
+            // TmpTableLink must be joined in the FROM fragment for this to resolve.
+            if (Entity.Destination == TipologiaDocumento.DistintaDiPrelievo)
+            {
+                sqlWhere.Append("AND TmpTableLink.IdDocumentoLink Is Null AND TmpTableLink.IdRigaLink Is Null ");
+            }
+
+            // These three parameters are always added, and @TipoRigaNota only when notes are
+            // wanted, so the parameters match the placeholders used.
+            parametriWhere.Add(new DataParameter("@TipoRigaArticolo", DataType.Int, TipoRigaDocumento.Articolo));
+            parametriWhere.Add(new DataParameter("@TipoRigaServizio", DataType.Int, TipoRigaDocumento.Servizio));
+            parametriWhere.Add(new DataParameter("@TipoRigaOmaggio", DataType.Int, TipoRigaDocumento.Omaggio));
+            if (Entity.ConsideraNote)
+            {
+                parametriWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, TipoRigaDocumento.Nota));
+                sqlWhere.Append("AND (TipoRiga = @TipoRigaArticolo OR TipoRiga = @TipoRigaServizio OR TipoRiga = @TipoRigaOmaggio OR TipoRiga = @TipoRigaNota) ");
+            }
+            else
+                sqlWhere.Append("AND (TipoRiga = @TipoRigaArticolo OR TipoRiga = @TipoRigaServizio OR TipoRiga = @TipoRigaOmaggio) ");
+
+            // ORDER BY closes the WHERE fragment, so no condition may be appended after it.
+            sqlWhere.Append("ORDER BY ");
+            // Each branch ends with ", " so that R.NrRiga ASC completes the list as the last
+            // tie-break. Ordering by document keeps each document's lines together, newest first;
+            // otherwise priority leads.
+            if (Entity.OrdinaPerDocumento)
+            {
+                sqlWhere.Append("T.DataDocumento DESC, T.NumeroDocumento DESC, Priorita DESC, ");
+                sqlWhere.Append("DataPresConsegna ASC, ");                
+            }
+            else
+            {
+                sqlWhere.Append("Priorita DESC, ");
+                sqlWhere.Append("DataPresConsegna ASC, T.DataDocumento DESC, ");
+                sqlWhere.Append("T.NumeroDocumento DESC, ");
+            }
+            sqlWhere.Append("R.NrRiga ASC ");
+
+            // paramSoloRighe is always filled. A table is built only when mSoloStruttura is set;
+            // otherwise null is returned.
+            paramSoloRighe.SqlQuery = list[0].ToString() + " " + list[1].ToString() + " " + sqlWhere.ToString();
+            paramSoloRighe.ParametriWhere = parametriWhere;
+            paramSoloRighe.TempTableName = "SoloRighe";
+
+            #endregion
+
+            TempTable resultTableTemp = null;
+            if (mSoloStruttura)
+                resultTableTemp = CreateTempTable<TestaRigaImportatoreORDClienteInScontrini>
+                    (paramSoloRighe.TempTableName, list[0].ToString() + " " + list[1].ToString() + " " + sqlWhere.ToString(), parametriWhere);
+
+            return resultTableTemp;
+        }
+
+        #endregion
+
+        #region Overriden Methods
+
+        /// <summary>
+        /// Crea TempTableTesteRighe
+        /// </summary>
+        protected override TempTable1N CreaTestaRigheImportatore(string sqlQueryTesta, DataParameters parametriWhereTesta, string sqlQueryRighe, DataParameters parametriWhereRighe, PropertyRelation propertyRelation)
+        {
+            // Heads and lines go into one 1-N temp table, linked through propertyRelation.
+            return CreateTempTable1N<TestaImportatoreORDClienteInScontrini, RigaImportatoreORDClienteInScontrini>
+                ("TempTableTesteRighe", sqlQueryTesta, parametriWhereTesta, sqlQueryRighe, parametriWhereRighe, propertyRelation);
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Line query for the chosen heads. Only the delivery-date and line-type filters apply
+        /// here; closure, priority, series, billing and payment filters are in the head query.
+        /// </summary>
+        public override ImportatoreTempTableParameter GetTmpTableRighe(TempTable tempTableTeste, TempTable tempTableRigheDocumento)
+        {
+            #region Query
+
+            List<StringBuilder> list = new List<StringBuilder>();
+            DataParameters parametriWhere = new DataParameters();
+
+            list = ComponiSQLRighe(tempTableTeste, tempTableRigheDocumento, ref parametriWhere);
+
+            StringBuilder sqlWhere = list[2];
+
+            if (!(DBHelper.IsNullDate(Entity.DataPresuntaConsegna)))
+            {
+                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                sqlWhere.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
+                sqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
+            }
+
+            parametriWhere.Add(new DataParameter("@TipoRigaArticolo", DataType.Int, TipoRigaDocumento.Articolo));
+            parametriWhere.Add(new DataParameter("@TipoRigaServizio", DataType.Int, TipoRigaDocumento.Servizio));
+            parametriWhere.Add(new DataParameter("@TipoRigaOmaggio", DataType.Int, TipoRigaDocumento.Omaggio));
+            if (Entity.ConsideraNote)
+            {
+                parametriWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, TipoRigaDocumento.Nota));
+                sqlWhere.Append("AND (TipoRiga = @TipoRigaArticolo OR TipoRiga = @TipoRigaServizio OR TipoRiga = @TipoRigaOmaggio OR TipoRiga = @TipoRigaNota) ");
+            }
+            else
+                sqlWhere.Append("AND (TipoRiga = @TipoRigaArticolo OR TipoRiga = @TipoRigaServizio OR TipoRiga = @TipoRigaOmaggio) ");
+
+            // Lines come back in document line order.
+            sqlWhere.Append("ORDER BY R.NrRiga ASC ");
+
+            #endregion
+
+            ImportatoreTempTableParameter result = new ImportatoreTempTableParameter();
+            result.SqlQuery = list[0].ToString() + " " + list[1].ToString() + " " + sqlWhere.ToString();
+            result.ParametriWhere = parametriWhere;
+            result.TempTableName = "Righe";
+            return result;
+        }
+
+        /// <summary>
+        /// Head query for the order list. When SoloRigheDaEvadere is set, the pick-list link filter
+        /// is skipped even for DistintaDiPrelievo.
+        /// </summary>
+        public override ImportatoreTempTableParameter GetTmpTableTeste(TempTable tempTableRigheDocumento)
+        {
+            #region Query
+
+            List<StringBuilder> list = new List<StringBuilder>();
+            DataParameters parametriWhere = new DataParameters();
+
+            list = ComponiSQLTeste(tempTableRigheDocumento, ref parametriWhere);
+
+            StringBuilder sqlWhere = list[2];
+
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Evaso));
+
+            sqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
+
+            sqlWhere.Append("AND Emesso = 1 AND Registrato = 1 ");
+
+            if (!Entity.SoloRigheDaEvadere)
+            {
+
+                if (Entity.Destination == TipologiaDocumento.DistintaDiPrelievo)
+                {
+                    sqlWhere.Append("AND TmpTableLink.IdDocumentoLink Is Null AND TmpTableLink.IdRigaLink Is Null ");
+                }
+            }
+
+            if (Entity.StatoOrdine != StatoOrdine.NonApplicabile)
+            {
+                parametriWhere.Add(new DataParameter("@StatoOrdine", DataType.Int, Entity.StatoOrdine));
+                sqlWhere.Append("AND T.StatoOrdine = @StatoOrdine ");
+            }
+
+            parametriWhere.Add(new DataParameter("@TipoOrdineOrdinario", DataType.Int, TipoOrdinePrepagati.Ordinario));
+            sqlWhere.Append("AND ISNULL(T.TipoOrdine,0) = @TipoOrdineOrdinario ");
+
+            parametriWhere.Add(new DataParameter("@Priorita", DataType.Int, Entity.Priorita));
+            sqlWhere.Append("AND ISNULL(T.Priorita,0) >= @Priorita ");
+
+            if (!string.IsNullOrWhiteSpace(Entity.Numerazione))
+            {
+                parametriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.Char, Entity.Numerazione));
+                sqlWhere.Append("AND T.CodClasse = @CodClasseOrdine ");
+            }
+
+            if (!string.IsNullOrWhiteSpace(Entity.TipologieFatturazione))
+            {
+                parametriWhere.Add(new DataParameter("@TipologieFatturazione", DataType.Char, Entity.TipologieFatturazione));
+                sqlWhere.Append("AND T.CodTipologiaFat = @TipologieFatturazione ");
+            }
+
+            parametriWhere.Add(new DataParameter("@SituazionePagamento", DataType.Int, TipoSituazionePagamentoOrdini.Bloccato));
+            sqlWhere.Append("AND T.SituazionePagOrdine <> @SituazionePagamento ");
+
+            parametriWhere.Add(new DataParameter("@TipoRigaArticolo", DataType.Int, TipoRigaDocumento.Articolo));
+            parametriWhere.Add(new DataParameter("@TipoRigaServizio", DataType.Int, TipoRigaDocumento.Servizio));
+            parametriWhere.Add(new DataParameter("@TipoRigaOmaggio", DataType.Int, TipoRigaDocumento.Omaggio));
+            // The line-type filter also applies to heads, so the FROM fragment from
+            // ComponiSQLTeste must expose TipoRiga.
+            if (Entity.ConsideraNote)
+            {
+                parametriWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, TipoRigaDocumento.Nota));
+                sqlWhere.Append("AND (TipoRiga = @TipoRigaArticolo OR TipoRiga = @TipoRigaServizio OR TipoRiga = @TipoRigaOmaggio OR TipoRiga = @TipoRigaNota) ");
+            }
+            else
+                sqlWhere.Append("AND (TipoRiga = @TipoRigaArticolo OR TipoRiga = @TipoRigaServizio OR TipoRiga = @TipoRigaOmaggio) ");
+
+            // Highest priority first, then earliest delivery. The last fragment has no trailing
+            // space, so nothing can follow it.
+            sqlWhere.Append("ORDER BY Priorita DESC, ");
+            sqlWhere.Append("DataEvasione ASC, DataDocumento DESC, ");
+            sqlWhere.Append("NumeroDocumento DESC");
+
+            #endregion
+
+            ImportatoreTempTableParameter result = new ImportatoreTempTableParameter();
+            result.SqlQuery = list[0].ToString() + " " + list[1].ToString() + " " + sqlWhere.ToString();
+            result.ParametriWhere = parametriWhere;
+            result.TempTableName = "Teste";
+            return result;
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using Pellarex.EstroAF;
+using OfficeOpenXml;
+using System;
+using System.Linq;
+using Pellarex.Enum;
+using System.Data;
+using Pellarex.Contabilita;
+
+namespace Pellarex.Common
+{
+    public partial class ImportaFileDataLayer
+    {
+        /// <summary>
+        /// Reads tab-separated text whose first line names the columns. Lines are split on "\n" and
+        /// empty ones are skipped. Results go only into the returned object, not into
+        /// mFileDaImportare or the Scarti tables.
+        /// </summary>
+        public FileDaImportareResult FillFileXLS<T>(TipologiaDocumento tipoDocumento) where T : RigaImportataBase, new()
+        {
+            mFileDaImportare = new FileDaImportareResult();
+            FileDaImportareResult filerigheresult = new FileDaImportareResult();
+            bool saltaRigaCorrente = false;
+
+            if (!string.IsNullOrWhiteSpace(mFile))
+            {
+                if (mFile.Contains("\n"))
+                {
+                    int i;
+
+                    string stringatotale = mFile;
+                    string[] righeFile = stringatotale.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] dettagliIntestazione = stringatotale.Substring(0, stringatotale.IndexOf("\n")).Split('\t');
+                    string[] valoriSingolaRiga = new string[dettagliIntestazione.Length];
+
+                    for (i = 0; i < righeFile.Length; i++)
+                    {
+                        RigaImportataBase riga = null;
+
+                        riga = (T)Activator.CreateInstance(typeof(T));
+                        valoriSingolaRiga = righeFile[i].Split('\t'); ;
+
+                        bool discart_row = false;
+                        foreach (string v in valoriSingolaRiga)
+                        {
+                            if (!string.IsNullOrWhiteSpace(v))
+                            {
+                                // Set when at least one cell is not blank. An all-blank line keeps
+                                // the empty instance created above and is still checked.
+                                discart_row = true;
+                            }
+                        }
+
+                        if (discart_row)
+                        {
+                            riga = GetRigaImportata<T>(dettagliIntestazione, valoriSingolaRiga);
+                        }
+
+                        saltaRigaCorrente = riga.MessageList.HasErrors || riga.MessageList.HasWarnings;
+
+
+                        if (mSchemaImportazione.TipoDecodificaArticoli != TipoDecodificaProdottiFile.Nessuna)
+                        {
+                            // The file's code is kept for the error message before Codice is
+                            // replaced by the internal code.
+                            string articoloControparte = riga.Field<string>("Codice");
+                            //!!! sostituisce al prodotto cliente il prodotto interno
+                            riga.Fields["Codice"] = LeggiArticoloFornitoreArticoloCliente(riga.Field<string>("Codice"));
+                            saltaRigaCorrente = CheckXlsHeader<RigaImportataBase>(dettagliIntestazione, riga, saltaRigaCorrente, true, articoloControparte, tipoDocumento);
+                        }
+                        else
+                        {
+                            saltaRigaCorrente = CheckXlsHeader<RigaImportataBase>(dettagliIntestazione, riga, saltaRigaCorrente, false, string.Empty, tipoDocumento);
+                        }
+                        
+
+                        if (!saltaRigaCorrente)
+                        {
+                            filerigheresult.RigheImportate.Add(riga);
+                            saltaRigaCorrente = false;
+                        }
+                        else
+                        {
+                            filerigheresult.RigheNonLette.Add(riga);
+                        }
+                        
+                    }
+                }
+                
+            }
+
+            return filerigheresult;
+        }
+
+        /// <summary>
+        /// Only document, warehouse and accounting-entry rows are validated. Any other row type
+        /// returns the flag unchanged.
+        /// </summary>
+        private bool CheckXlsHeader<T>(string[] campi, T rigaDummy, bool saltaRigaCorrente, bool daDecodificaProdottoClienteFornitore, string prodottoClienteFornitore, TipologiaDocumento tipoDocumento) where T : RigaImportataBase, new()
+        {
+            bool rigaLetta = saltaRigaCorrente;
+
+            if (rigaDummy.GetType() == typeof(RigaArticoloImportatoDocumenti) || rigaDummy.GetType() == typeof(RigaArticoloImportatoMagazzino))
+            {
+                rigaLetta = CheckRigaFile<RigaImportataBase>(rigaDummy, saltaRigaCorrente, daDecodificaProdottoClienteFornitore, prodottoClienteFornitore, tipoDocumento);
+            }
+            
+            if (rigaDummy.GetType() == typeof(RigaPrimaNotaImportata))
+            {
+                rigaLetta = CheckRigaFile<RigaImportataBase>(rigaDummy, saltaRigaCorrente, false, string.Empty, tipoDocumento);
+            }
+
+            return rigaLetta;
+        }
+    }
+}

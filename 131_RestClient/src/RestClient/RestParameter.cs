@@ -1,0 +1,16 @@
+namespace RestClient
+{
+    public class RestParameter
+    {
+        public string Name { get; set; }
+        public object Value { get; set; }
+        public int Type { get; set; }
+    }
+
+    public class WSRestParameter
+    {
+        public string Name { get; set; }
+        public object Value { get; set; }
+        public int Type { get; set; }
+    }
+}

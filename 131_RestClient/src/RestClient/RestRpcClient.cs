@@ -1,0 +1,37 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
+namespace RestClient
+{
+    public class RestRpcClient : AbstractRestClient
+    {
+
+        public RestRpcClient(LoginInfo loginInfo) : base(loginInfo)
+        {
+
+        }
+
+        public TResult Call<TResult>(string serviceName, List<WSRestParameter> parameters)
+        {
+            RestRpcEntity rpcEntity = new RestRpcEntity();
+            rpcEntity.Parameters = parameters;
+            rpcEntity.ServiceName = serviceName;
+            rpcEntity.Timeout = mTimeout;
+            string url = GetUrl();
+            return PostEntity<TResult>(rpcEntity, url);
+        }
+
+        private string GetUrl()
+        {
+            return "apirpc";
+        }
+
+    }
+
+    class RestRpcEntity
+    {
+        public string ServiceName { get; set; }
+        public List<WSRestParameter> Parameters { get; set; }
+        public int Timeout { get; set; }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Text;
+
+using Pellarex.Core;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
+using Pellarex.EstroAF.Exceptions;
+using Pellarex.EstroAF.Factories;
+
+namespace Pellarex.Common
+{
+    /// <summary>
+    /// Classe che consente di ottenere la singola istanza di ProdottiFornitori
+    /// </summary>
+    public class ProdottiFornitoriDataInfoProvider : EntityDataInfoProviderBase
+    {
+        protected override System.Type GetEDIType(String EDIName)
+        {
+            return typeof(ProdottiFornitori);
+        }
+
+        protected override Type GetGenericParameterType(string ediName)
+        {
+            return null;
+        }
+
+        protected override EntityDataInfoBase CreateEDI(string entityName)
+        {
+            StringBuilder query = new StringBuilder();
+
+            // Columns use the aliases shared with the customer providers; the supplier-only fields
+            // (validity dates, lead time, reorder lot, qualification class) follow them.
+            query.Append(@"SELECT MAGArticoliFornitori.CodArt, MAGArticoliFornitori.IDAnagrafica, MAGArticoliFornitori.UltSconto, MAGArticoliFornitori.CostoSped, MAGArticoliFornitori.QtaMin, MAGAnagraficaArticoli.CodUnMisBase, ");
+            query.Append(@"MAGArticoliFornitori.ArtFornitore As ArtCliFor, MAGArticoliFornitori.QtaUltAcq As QtaUltimaOperazione, MAGArticoliFornitori.CodUnMis, MAGArticoliFornitori.ImpUltAcq As ImportoUltimaOperazione, ");
+            query.Append(@"MAGArticoliFornitori.DataUltAcq As DataUltimaOperazione, MAGArticoliFornitori.UltCodPag, MAGArticoliFornitori.CodUltDivisa, MAGArticoliFornitori.UltSconto, MAGArticoliFornitori.PercUltimoSconto1, MAGArticoliFornitori.PercUltimoSconto2, MAGArticoliFornitori.PercUltimoSconto3, MAGArticoliFornitori.PercUltimoSconto4, MAGArticoliFornitori.UltScontoAValore, ");
+            query.Append(@"MAGArticoliFornitori.DataFinValidita, MAGArticoliFornitori.DataInValidita, MAGArticoliFornitori.LeadTime, MAGArticoliFornitori.LottoRiordino, MAGArticoliFornitori.Tempo, MAGArticoliFornitori.UltTempo, MAGArticoliFornitori.GestisciMultipli, MAGArticoliFornitori.CodClasseQualificazione ");
+            query.Append(@"FROM MAGArticoliFornitori INNER JOIN STDAnagrafiche ON MAGArticoliFornitori.IdAnagrafica = STDAnagrafiche.IdAnagrafica ");
+            query.Append(@"INNER JOIN MAGAnagraficaArticoli ON MAGArticoliFornitori.CodArt = MAGAnagraficaArticoli.CodArt ");
+            query.Append(@"WHERE MAGAnagraficaArticoli.CodArt = @codArt AND STDAnagrafiche.IdAnagrafica = @idAnagrafica ");
+            
+            return DataDBFactory.DBCreate().ExecuteRead<ProdottiFornitori>(query.ToString(), Parameters);
+        }
+    }
+}

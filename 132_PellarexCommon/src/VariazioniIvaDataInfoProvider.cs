@@ -1,0 +1,40 @@
+using System;
+using Pellarex.EstroAF;
+using Pellarex.Core.Data;
+using Pellarex.EstroAF.Entity;
+using Pellarex.EstroAF.Engines;
+using Pellarex.EstroAF.Globals;
+using Pellarex.EstroAF.Factories;
+using Pellarex.Core;
+using Pellarex.Magazzino;
+using System.Text;
+
+namespace Pellarex.Common
+{
+    public class VariazioniIvaDataInfoProvider : EntityDataInfoProviderBase
+    {
+        #region Override
+
+        protected override Type GetEDIType(string EDIName)
+        {
+            return typeof(VariazioniIva);
+        }
+
+        protected override Type GetGenericParameterType(string ediName)
+        {
+            return null;
+        }
+
+        protected override EntityDataInfoBase CreateEDI(string entityName)
+        {
+            StringBuilder lStr = new StringBuilder();
+
+            lStr.Append("SELECT * FROM COGIvaTipologieVariazioni ");
+            lStr.Append("WHERE CodVariazione = @CodVariazione ");
+
+            return DataDBFactory.DBCreate().ExecuteRead<VariazioniIva>(lStr.ToString(), Parameters);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,10 @@
+namespace Pellarex.MelneVo.Proxy
+{
+    /// <summary>
+    /// Supplies the RestSetting exposed read-only through Settings.
+    /// </summary>
+    public interface IRestSettingProvider
+    {
+        RestSetting Settings { get; }
+    }
+}

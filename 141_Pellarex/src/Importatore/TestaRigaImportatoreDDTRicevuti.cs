@@ -1,0 +1,14 @@
+using Pellarex.EstroAF;
+
+namespace Pellarex.Importatore
+{
+	/// <summary>
+	/// Sealed and adds no members to TestaRigaImportatore; its type alone distinguishes it.
+	/// </summary>
+	public sealed class TestaRigaImportatoreDDTRicevuti : TestaRigaImportatore
+    {
+        public TestaRigaImportatoreDDTRicevuti() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Pellarex.EstroAF;
+
+namespace Pellarex.Importatore
+{
+    /// <summary>
+    /// Sealed and adds no members to TestaRigaImportatore; its type alone distinguishes it.
+    /// </summary>
+    public sealed class TestaRigaImportatoreORDClienteInScontrini : TestaRigaImportatore
+    {
+        public TestaRigaImportatoreORDClienteInScontrini() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,33 @@
+namespace Pellarex.Scadenziari
+{
+	public enum TipoStampaScadenziari
+	{
+		ScadenziarioPassivo, 
+		ScadenziarioAttivo,
+		SituazioneClienti,
+		SituazioneFornitori,
+		AnalisiScadenziarioAttivo,
+		AnalisiScadenziarioPassivo,
+		EstrattoContoClienti
+	}
+
+	public enum TipologiaAnalisi { Attivo, Passivo }
+
+    public enum ConsideraEffetti
+	{
+		Mai, SoloSeDaEmettere, SiaDaEmettereCheEmessi, DaEmettereEmessiIncassatiArischio 
+	}
+
+	public enum TipoScadenze
+	{
+		SoloAperte=0, AncheChiuse=1
+	}
+
+	public enum TipoAnalisiSituazione
+	{
+		/// <summary>
+		/// Rate=0 is the enum default, so an unassigned value reads as Rate.
+		/// </summary>
+		Rate=0, Partite=1
+	}
+}

@@ -1,0 +1,14 @@
+namespace Pellarex.ImportExport
+{
+	public class ImportXMLPianoDeiContiManager : ImportXMLManager
+	{
+
+		public new ImportXMLPianoDeiContiEntity Entity
+		{
+			get
+			{
+				return (ImportXMLPianoDeiContiEntity)mEntity;
+			}
+		}
+	}
+}

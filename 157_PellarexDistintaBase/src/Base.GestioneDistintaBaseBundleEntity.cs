@@ -1,0 +1,13 @@
+using System.Windows.Markup;
+using Pellarex.Enum;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.CollectionEntities;
+using ELib = Pellarex.EstroAF.Library;
+using Store = Pellarex.EstroAF.Store;
+
+namespace Pellarex.DistintaBase
+{
+    public partial class GestioneDistintaBaseBundleEntity
+    {
+    }
+}

@@ -1,0 +1,68 @@
+#region Logic
+
+using System;
+using Pellarex.EstroAF;
+using Pellarex.Enum.Attribute;
+using Pellarex.Manager;
+using Pellarex;
+using Pellarex.Operativi;
+using Pellarex.Comune;
+using Pellarex.ControlliUT;
+using Pellarex.Enum;
+using System.Data.Common;
+using Pellarex.Lite;
+using Pellarex.Utility;
+
+
+namespace Pellarex.Acquisti
+{
+	/// <summary>
+	/// Common base for purchase document navigation; every purchase screen inherits the three
+	/// filters below.
+	/// </summary>
+	public class DocumentoAcquistoNavigazioneDocManager : DocumentoOperativoNavigazioneDocManager 
+	{
+		#region Properties
+        /// <summary>
+        /// The cast throws InvalidCastException when mEntity is not a purchase navigation entity.
+        /// </summary>
+        public DocumentoAcquistoNavigazioneDocEntity Entity
+        {
+			get {
+                return (DocumentoAcquistoNavigazioneDocEntity)this.mEntity;
+            }
+        }
+        #endregion
+
+        #region Methods
+
+        public override void OnInit()
+        {
+            base.OnInit();
+        }
+
+        protected override void OnDataLoaded()
+        {
+            base.OnDataLoaded();
+
+            // These are appended after the base call and before any subclass's own filters, so
+            // subclasses that index the list see them at fixed positions.
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Ordini Cliente", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.OrdineACliente) });
+            // Each filter stays in the list when its module is unlicensed, only disabled, so
+            // positions are the same on every installation.
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "Offerta Vendita", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.OffertaAcliente) });
+            Entity.Filtri.Add(new DocumentNavigatonFilterEntity { Text = "DDT Eme. Forn. Ciclo Incrociato", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.CicloCliForAccredito) });
+        }
+
+        protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e)
+        {
+            base.OnDataSlaveChanged(e);
+        }
+        #endregion
+    }
+}
+
+#endregion
+
+#region End
+#endregion

@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+using OOM.PM3.Utilities;
+using OOM.PM3.ProcessorLoader;
+namespace Pellarex.Common
+{
+	/// <summary>
+	/// Supplier layout, keyed by the numeric IdAnagrafica. Its columns and detail tables match the
+	/// customer layout.
+	/// </summary>
+	public class XLSImportExportAnagraficaFornitoriDataLayer : XLSImportExportDataLayer
+	{
+		public XLSImportExportAnagraficaFornitoriDataLayer(string itemName): base(itemName)
+		{
+			mIsNumericPk = true;
+			// Keep IdAnagrafica first, because the order of these calls is the sheet's column
+			// order.
+			mOrdinamentoProprietaTeste.Add("IdAnagrafica");
+			mOrdinamentoProprietaTeste.Add("RagioneSociale");
+			mOrdinamentoProprietaTeste.Add("RagioneSociale2");
+			mOrdinamentoProprietaTeste.Add("PartitaIva");
+			mOrdinamentoProprietaTeste.Add("CodiceFiscale");
+			mOrdinamentoProprietaTeste.Add("Indirizzo");
+			mOrdinamentoProprietaTeste.Add("Cap");
+			mOrdinamentoProprietaTeste.Add("Citta");
+			mOrdinamentoProprietaTeste.Add("Provincia");
+			mOrdinamentoProprietaTeste.Add("Nazione");
+			mOrdinamentoProprietaTeste.Add("Telefono");
+			mOrdinamentoProprietaTeste.Add("Telefono2");
+			mOrdinamentoProprietaTeste.Add("Portatile");
+			mOrdinamentoProprietaTeste.Add("Fax");
+			mOrdinamentoProprietaTeste.Add("Internet");
+			mOrdinamentoProprietaTeste.Add("E_mail");
+			mOrdinamentoProprietaTeste.Add("E_mailPec");
+			mOrdinamentoProprietaTeste.Add("E_mailPecFatturazioneEl");
+			mOrdinamentoProprietaTeste.Add("Divisa");
+	
+			// AltriDati carries the key followed by FineValidita.
+			List<string> li_1_1 = new List<string>();
+				li_1_1.Add("IdAnagrafica");
+				li_1_1.Add("FineValidita");
+			mOrdinamentoSlaves11.Add("AltriDati", li_1_1);
+			// These two detail tables list only the key column.
+			List<string> li_2_1 = new List<string>();
+				li_2_1.Add("IdAnagrafica");
+			mOrdinamentoSlaves11.Add("DatiDaStoricizzare", li_2_1);
+			List<string> li_3_1 = new List<string>();
+				li_3_1.Add("IdAnagrafica");
+			mOrdinamentoSlaves11.Add("Impostazioni", li_3_1);
+		}
+	}
+}

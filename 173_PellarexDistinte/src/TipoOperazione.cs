@@ -1,0 +1,17 @@
+namespace Pellarex.Distinte
+{
+    /// <summary>
+    /// Tipo operazione del documento(ritiro/accettazione/incasso/insoluto)
+    /// </summary>
+    public enum TipoOperazione
+    {
+        /// <summary>
+        /// Presentazione is the default (0) value of this enum.
+        /// </summary>
+        Presentazione,
+        Accettazione,
+        Richiamo,
+        Incasso,
+        Insoluto
+    }
+}

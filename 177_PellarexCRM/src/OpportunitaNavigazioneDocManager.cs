@@ -1,0 +1,58 @@
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.NativeUI;
+using Pellarex.PeopleServices;
+using Pellarex.PeopleServices.Base.Logic;
+using Pellarex.PeopleServices.Common.CommonEntity;
+using Pellarex.PeopleServices.CRM.CRMEntity;
+using Pellarex.PeopleServices.Smartclient.UIComponentModel;
+using Pellarex.PeopleServices.Common.CommonEntity.SearchCriteria;
+using Pellarex.PeopleServices.Common.CommonEntity.BaseTables;
+using Pellarex.Enum;
+
+namespace Pellarex.CRM
+{
+	public class OpportunitaNavigazioneDocManager : UIManagerBase
+	{
+		#region Properties
+		public OpportunitaNavigazioneDocEntity Entity => (OpportunitaNavigazioneDocEntity)mEntity;
+		#endregion
+
+		#region Eventi
+		public override void OnInit()
+		{
+			base.OnInit();
+		}
+
+		protected override void OnDataLoaded()
+		{
+			base.OnDataLoaded();
+
+			// Filters are added unchecked on every load, and each is enabled only if its module is
+			// licensed. Prime Note and Scadenze both depend on Contabilita.
+			this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimenti Magazzino", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.MagazzinoFacile) });
+			this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Prime Note", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Contabilita) });
+			this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Scadenze", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Contabilita) });
+			this.Entity.Filtri.Add(new DocumentNavigatonFilterEntity() { Text = "Movimentazione Analitica", IsChecked = false, IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica) });
+		}
+
+		/// <summary>
+		/// Changes in the Filtri slave stop here and never reach the base handler. All other slaves
+		/// are passed on.
+		/// </summary>
+		protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e)
+		{
+			if (e.DataSlave == "Filtri")
+			{
+				if (e.Property == "IsChecked")
+				{
+					var tipoNavigazione = ((DocumentNavigatonFilterEntity)e.CurrentItem).Text;
+				}
+			}
+			else
+			{
+				base.OnDataSlaveChanged(e);
+			}
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,54 @@
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.NativeUI;
+using Pellarex.PeopleServices;
+using Pellarex.PeopleServices.Base.Logic;
+using Pellarex.PeopleServices.Common.CommonEntity;
+using Pellarex.PeopleServices.CRM.CRMEntity;
+using Pellarex.PeopleServices.Smartclient.UIComponentModel;
+using Pellarex.PeopleServices.Common.CommonEntity.SearchCriteria;
+using Pellarex.PeopleServices.Common.CommonEntity.BaseTables;
+
+namespace Pellarex.CRM
+{
+	public class RighePNCollegateManager : UIManagerBase
+	{
+
+		#region Costruttoro
+		public RighePNCollegateManager() : base()
+		{
+
+		}
+		#endregion
+
+		#region Properties
+		public RighePNCollegateEntity Entity => (RighePNCollegateEntity)mEntity;
+
+		protected ModalCommand mServerCommand;
+		#endregion
+
+		#region Eventi
+		public override void OnInit()
+		{
+			mServerCommand = CreateCommand<ModalCommand>();
+		}
+
+		protected override void OnDataLoaded()
+		{
+			base.OnDataLoaded();
+
+			ImpostaSimboloDivisa();
+		}
+		#endregion
+
+		#region Metodi
+		/// <summary>
+		/// Registers the document currency format under the "Valuta" key, which fields bound to
+		/// that key use. Requires CambioEDI and its ValutaDocumento to be set once data has loaded.
+		/// </summary>
+		private void ImpostaSimboloDivisa()
+		{
+			this.FormatInfoList["Valuta"] = Entity.CambioEDI.ValutaDocumento.FormatInfoValuta;
+		}
+		#endregion
+	}
+}

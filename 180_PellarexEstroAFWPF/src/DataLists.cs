@@ -1,0 +1,7 @@
+namespace Pellarex.EstroAF.WPF
+{
+    public sealed class DataLists : ItemList<DataListItem>
+    {
+        internal DataLists() { }
+    }
+}

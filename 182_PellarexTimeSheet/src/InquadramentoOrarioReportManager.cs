@@ -1,0 +1,60 @@
+using Pellarex.EstroAF;
+
+namespace Pellarex.TimeSheet
+{
+    public class InquadramentoOrarioReportManager : UIManagerBase
+    {
+        protected ReportCommand mServerCommand;
+
+        public InquadramentoOrarioReportEntity Entity
+        {
+            get { return (InquadramentoOrarioReportEntity)mEntity; }
+        }
+
+        public CodeControlDescriptor Codici { get; protected set; }
+
+        public InquadramentoOrarioReportManager()
+        {
+        }
+
+        public override void OnInit()
+        {
+            base.OnInit();
+            mServerCommand = CreateCommand<ReportCommand>();
+            // Codici browses the InquadramentoOrario view.
+            Codici.ViewName = nameof(TimeSheet.InquadramentoOrario);
+        }
+
+        protected override void OnDataLoaded()
+        {
+            base.OnDataLoaded();
+        }
+
+        protected override void OnDataChanged(DataChangedEventArgs e)
+        {
+            base.OnDataChanged(e);
+
+            switch (e.Property)
+            {
+                // Property1 changes are matched, but nothing runs beyond the base handling.
+                case nameof(Entity.Property1):
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Returns null for every action, so no messages are raised here before preview or print.
+        /// </summary>
+        protected override MessageList OnBeforeAction(string action)
+        {
+            MessageList result = null;
+            switch (action)
+            {
+                case CoreCommand.CommandAction.Preview:
+                case CoreCommand.CommandAction.Print:
+                default:
+                    return result;
+            }
+        }
+    }
+}

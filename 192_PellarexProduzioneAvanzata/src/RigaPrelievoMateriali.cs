@@ -1,0 +1,25 @@
+namespace Pellarex.ProduzioneAvanzata
+{
+	using System.Runtime.Serialization;
+
+	using Pellarex.EstroAF;
+	using Pellarex.Utility;
+
+	[DataContract(Namespace = Constants.DataContractDefaultNamespace)]
+	public class RigaPrelievoMateriali : RigaMateriali
+	{
+        /// <summary>
+        /// Picked amount, kept apart from the inherited Quantita. Nothing here checks one against
+        /// the other.
+        /// </summary>
+        private decimal mQuantitaPrelevata;
+
+        [DataMember]
+		[Column(Name = "QtaPrelevata")]
+		public decimal QuantitaPrelevata
+		{
+			get { return mQuantitaPrelevata; }
+			set { if (mQuantitaPrelevata != value) { this.RaiseNotifyPropertyChanging("QuantitaPrelevata"); mQuantitaPrelevata = value; this.RaiseNotifyPropertyChanged("QuantitaPrelevata"); } }
+		}
+    }
+}

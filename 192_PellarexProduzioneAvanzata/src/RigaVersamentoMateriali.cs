@@ -1,0 +1,24 @@
+namespace Pellarex.ProduzioneAvanzata
+{
+	using System.Runtime.Serialization;
+
+	using Pellarex.EstroAF;
+	using Pellarex.Utility;
+
+	[DataContract(Namespace = Constants.DataContractDefaultNamespace)]
+	public class RigaVersamentoMateriali : RigaMateriali
+	{
+        /// <summary>
+        /// Returned amount, stored beside the inherited Quantita with no check between the two.
+        /// </summary>
+        private decimal mQuantitaVersata;
+
+        [DataMember]
+		[Column(Name = "QtaVersata")]
+		public decimal QuantitaVersata
+        {
+			get { return mQuantitaVersata; }
+			set { if (mQuantitaVersata != value) { this.RaiseNotifyPropertyChanging("QuantitaVersata"); mQuantitaVersata = value; this.RaiseNotifyPropertyChanged("QuantitaVersata"); } }
+		}
+    }
+}

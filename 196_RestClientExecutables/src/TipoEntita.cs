@@ -1,0 +1,8 @@
+namespace RestClientExecutables
+{
+    public enum TipoEntita
+    {
+        Card,
+        Report,
+    }
+}

@@ -1,0 +1,143 @@
+using System;
+using System.Data;
+using System.Text;
+using Pellarex;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
+using Pellarex.EstroAF.Enumerators;
+using Pellarex.Utility;
+
+namespace Pellarex.Servizi
+{
+	/// <summary>Engine della Card _Anagrafica numerazioni TimeSheet_.</summary>
+	public class NumerazioneTimeSheetEngine : CardEngineBase
+	{
+		#region Costruttori
+		/// <summary>
+        /// Il costruttore privato forza l'utilizzo della Factory<br />
+		/// V. <see cref="EngineBase.CreateInstance{TEngine}(string, object[])"/>
+        /// </summary>
+		/// <param name="item">Istanza della ICardEngine da costruire.</param>
+        protected NumerazioneTimeSheetEngine(string item)
+            : base(item)
+		{
+		}
+		#endregion
+
+		#region Proprietà
+
+		/// <summary> Entity della Windows Card gestita dall'engine.</summary>
+		protected NumerazioneTimeSheetEntity Entity
+		{
+			get { return (NumerazioneTimeSheetEntity)mBusinessEntity; }
+		}
+		#endregion
+
+		#region Operazioni su database
+
+		/// <summary>
+		/// Effettua la lettura ed il posizionamento sul vuoto, con l'impostazione dei dati di default.
+		/// </summary>
+		protected override AbstractCardEntity Read()
+		{
+			// Blank card: the year comes from the application date.
+			base.Read();
+			//Abbiamo le date applicative e quindi mettiamo l'anno per ottimizzare
+			Entity.Anno = (short)UserContext.Current.DataApplicazione.Year;
+			return Entity;
+
+		}
+
+		protected override void PrepareUpdate()
+		{
+			base.PrepareUpdate();
+		}
+
+		/// <summary>
+		/// A template copy starts with no year, date or number and is marked unused.
+		/// </summary>
+		protected override AbstractCardEntity ReadFromTemplate(string templateName)
+		{
+			base.ReadFromTemplate (templateName);
+            SvuotaCampi();
+            Entity.ClasseTimeSheetUtilizzata = false;
+			return Entity;
+		}
+
+		/// <summary>
+		/// A clone clears the year, last date and last number.
+		/// </summary>
+		protected override AbstractCardEntity ReadFromEntity(AbstractCardEntity entity)
+		{
+			base.ReadFromEntity (entity);
+			SvuotaCampi();
+			return Entity;
+		}
+
+		/// <summary>
+		/// Effettua i controlli in inserimento ed in aggiornamento.
+		/// </summary>
+		/// <param name="messageList">Lista dei messaggi di errore o di avviso.</param>
+		protected override void CheckUpdate(MessageList messageList)
+		{
+			base.CheckUpdate (messageList);
+			// The duplicate check against TSHClassiTimeSheet runs only when inserting.
+			if (mBusinessEntity.EntityState == CardEntityState.Inserting)
+			{
+				OkAggiorna(messageList);
+			}
+		}
+
+		protected override AbstractCardEntity Read(object pkValue, bool onlyBrowsing)
+		{
+			base.Read (pkValue, onlyBrowsing);
+
+			// Usage is asked of the shared numbering-checks data layer only on a full read.
+			if (!onlyBrowsing)
+			{
+				ControlliNumerazioniDataLayer dlControlli = CreateDataLayer<ControlliNumerazioniDataLayer>("ControlliNumerazioniDataLayer");
+				Entity.ClasseTimeSheetUtilizzata = dlControlli.ClasseTimeSheetUtilizzata(Entity.Anno, Entity.Classe);
+			}
+			return Entity;
+		}
+
+		protected override void Update(DataDB db)
+		{
+			base.Update (db);
+		}
+		#endregion
+
+		/// <summary>
+		/// Adds "Numerazione già inserita" when a row with the same year and class exists. Returns
+		/// true only if no message is in the list.
+		/// </summary>
+		private bool OkAggiorna(MessageList messageList)
+		{
+			DataDB db = DataDBFactory.DBCreate();
+			DataTable tbControllo = new DataTable();
+			DataParameters dpControllo = new DataParameters();
+			StringBuilder sb = new StringBuilder();
+			dpControllo.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
+			dpControllo.Add(new DataParameter("@CodClasse", DataType.Char, Entity.Classe));
+			sb.Append("SELECT TOP 1 IdClasse ");
+			sb.Append("FROM TSHClassiTimeSheet ");
+			sb.Append("WHERE Anno = @Anno ");
+			sb.Append("AND CodClasse = @CodClasse");
+			db.ExecuteRead(tbControllo, sb.ToString(), dpControllo);
+			if (tbControllo.Rows.Count > 0)
+			{
+				messageList.Add(new MessageItem("Numerazione già inserita", -1));
+			}
+
+			return messageList.IsEmpty;
+		}
+
+        private void SvuotaCampi()
+        {
+            // Clearing the year too means a copied series has no year until one is entered.
+            Entity.Anno = 0;
+            Entity.UltimaData = DBHelper.NullDateValue;
+            Entity.UltimoNumero = 0;
+        }
+	}
+}

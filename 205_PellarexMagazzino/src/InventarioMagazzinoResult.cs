@@ -1,0 +1,17 @@
+using Pellarex.EstroAF;
+using Pellarex.EstroFramework;
+using System.Data.SqlTypes;
+using System.Runtime.Serialization;
+
+namespace Pellarex.Magazzino
+{
+	/// <summary>
+	/// Result of an inventory run. The item rows travel as a TempTable.
+	/// </summary>
+	[DataContract(Namespace = EntityConstants.Namespace)]
+	public class InventarioMagazzinoResult : ResultEntity
+	{
+		[DataMember]
+		public TempTable RigheArticoli { get; set; }
+	}
+}

@@ -1,0 +1,52 @@
+namespace Pellarex.EstroAF
+{
+    /// <summary>
+    /// Costanti per i valori dinamici di colonne di tipo Data
+    /// </summary>
+    [System.Runtime.Serialization.DataContract]
+    public enum DynamicDateValues
+    {
+        /// <summary>
+        /// None is 0, the default for an unset value, and gives no dynamic date. The fiscal-year
+        /// members follow the current financial year, while FirstDayOfYear and LastDayOfYear follow
+        /// the calendar year.
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        None = 0,
+        /// <summary>
+        /// Primo giorno del mese corrente in base alla data di sistema
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        FirstDayOfMonth = 1,
+        /// <summary>
+        /// Ultimo giorno del mese corrente in base alla data di sistema
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        LastDayOfMonth = 2,
+        /// <summary>
+        /// Primo giorno dell'esercizio corrente
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        FirstDayOfFiscalYear = 3,
+        /// <summary>
+        /// Ultimo giorno dell'esercizio corrente
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        LastDayOfFiscalYear = 4,
+        /// <summary>
+        /// Primo giorno dell'anno civile corrente
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        FirstDayOfYear = 5,
+        /// <summary>
+        /// Ultimo giorno dell'anno civile corrente
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        LastDayOfYear = 6,
+        /// <summary>
+        /// Data di applicazione (MachineState: App.Date)
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        AppDate = 7
+    }
+}

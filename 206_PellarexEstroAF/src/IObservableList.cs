@@ -1,0 +1,10 @@
+namespace Pellarex.EstroAF
+{
+    public interface IObservableList
+    {
+        /// <summary>
+        /// CreateRow returns object, so callers must cast it to the row type.
+        /// </summary>
+        object CreateRow();
+    }
+}

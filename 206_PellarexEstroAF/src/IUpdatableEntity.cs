@@ -1,0 +1,10 @@
+namespace Pellarex.EstroAF
+{
+    public interface IUpdatableEntity
+    {
+        /// <summary>
+        /// State uses EntityState, whose zero value is Unchanged.
+        /// </summary>
+        EntityState State { get; set; }
+    }
+}

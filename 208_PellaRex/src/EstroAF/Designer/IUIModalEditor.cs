@@ -1,0 +1,10 @@
+namespace Pellarex.EstroAF.Designer
+{
+    public interface IUIModalEditor
+    {
+        /// <summary>
+        /// Open takes no argument, so the caller passes no data in.
+        /// </summary>
+        void Open();
+    }
+}

@@ -1,0 +1,12 @@
+using Pellarex.EstroAF.CommandPattern;
+
+namespace Pellarex.EstroAF.Designer
+{
+    /// <summary>
+    /// Open takes the command receiver the editor works against and returns nothing.
+    /// </summary>
+    public interface IUIScriptCardEditor
+    {
+        void Open(IUICommandReceiver commandReceiver);        
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using System.Windows.Media;
+
+namespace Pellarex.MelneVo.WPF.Core
+{
+    /// <summary>
+    /// A named, non-generic type, so a color list can be declared directly in XAML.
+    /// </summary>
+    public class ColorList : List<Color>
+    {
+    }
+}

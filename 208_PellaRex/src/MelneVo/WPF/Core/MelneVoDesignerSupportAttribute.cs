@@ -1,0 +1,22 @@
+using System;
+using System.ComponentModel;
+using System.Windows;
+
+namespace Pellarex.MelneVo.WPF.Core
+{
+    /// <summary>
+    /// This class tells Visual Studio that the inherited control must be designed by user controls designer
+    /// </summary>
+    public class MelneVoDesignerSupportAttribute : Attribute
+    {
+        public MelneVoDesignerSupportAttribute()
+        {
+            // The design-mode check needs a DependencyObject, so a throwaway one is created.
+            // Outside the designer the constructor does nothing.
+            if (DesignerProperties.GetIsInDesignMode(new DependencyObject()))
+            {
+                var designerSupport = DesignerSupport.Current;
+            }
+        }
+    }
+}
