@@ -1,5 +1,5 @@
 using UIRAFDocumenti.DettagliMovimentazione;
-using PellaRex.TotalOne.UpdatableClasses;
+using Pellarex.TotalOne.UpdatableClasses;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Application.UIComponentModel;
 using Pellarex.EstroAF.Core;

@@ -4,12 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 
-using Pellarex.MelneVo;
-using Pellarex.MelneVo.Engines;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
 
 using Pellarex.Common;
-using static Pellarex.MelneVo.DataParameter;
+using static Pellarex.EstroAF.DataParameter;
 using Pellarex.Utility;
 
 namespace Pellarex.Listini

@@ -1,8 +1,8 @@
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Pellarex.MelneVo;
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
 using OnlineGateway.Entity;
 using System.Collections.Generic;
 
@@ -224,7 +224,7 @@ namespace OnlineGateway
 
             return new SendMessageReturn()
             {
-                Exception = Pellarex.MelneVo.ExceptionHelper.ToString(ex),
+                Exception = Pellarex.EstroAF.ExceptionHelper.ToString(ex),
                 IDMessage = smp != null ? smp.IDMessage : default,
                 IDLog = smp != null ? smp.IDLog : default,
                 Json = string.Empty,

@@ -1,6 +1,6 @@
 using Pellarex.Enum;
-using Pellarex.MelneVo;
-using Pellarex.MelneVo.Engines;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -204,7 +204,7 @@ namespace Pellarex.Common
                                     else
                                     {
                                         //Non deve entrare se lo stiamo facendo all'interno del magazzino poichè entriamo per forza e quindi ci penseranno delle logiche ad hoc
-                                        ParametriAziendaProduzione parsAzP = AlbeTorCommon.GetParametriAziendaProduzione((Pellarex.MelneVo.Factories.EDIAbstractFactoryBase)AlbeTor);
+                                        ParametriAziendaProduzione parsAzP = AlbeTorCommon.GetParametriAziendaProduzione((Pellarex.EstroAF.Factories.EDIAbstractFactoryBase)AlbeTor);
                                         // Only M31 documents use the production-requirement
                                         // parameters, and only when the company setting enables
                                         // them.
@@ -327,7 +327,7 @@ namespace Pellarex.Common
                     AggiornaStatoDettagli(daCremaDettagli, riga);
                 }
 
-                ParametriAzienda parsAz = AlbeTorCommon.GetParametriAzienda((Pellarex.MelneVo.Factories.EDIAbstractFactoryBase)AlbeTor);
+                ParametriAzienda parsAz = AlbeTorCommon.GetParametriAzienda((Pellarex.EstroAF.Factories.EDIAbstractFactoryBase)AlbeTor);
                 // Detail attributes are read only by a non-linked engine and only when the company
                 // setting enables them. The setting is fetched again for every line.
                 if (!LinkedEngine && parsAz.AbilitaGestioneAttributiDettagli)
@@ -383,7 +383,7 @@ namespace Pellarex.Common
                             }
                             else // Se è un documento ripristinato da BO, le varie chiusure potrebbero pre-esistere, quindi vanno rispettate
                             {
-                                ParametriAzienda parsAz = AlbeTorCommon.GetParametriAzienda((Pellarex.MelneVo.Factories.EDIAbstractFactoryBase)AlbeTor);
+                                ParametriAzienda parsAz = AlbeTorCommon.GetParametriAzienda((Pellarex.EstroAF.Factories.EDIAbstractFactoryBase)AlbeTor);
                                 // && binds tighter than ||. This reads as: the line is open, or it
                                 // is a closed empty description line whose sales or purchases
                                 // family has note-line closing disabled. Only then is the manual

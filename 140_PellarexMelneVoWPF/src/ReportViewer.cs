@@ -1,7 +1,7 @@
 using CrystalDecisions.CrystalReports.Engine;
 using CrystalDecisions.CrystalReports.ViewerObjectModel;
 using CrystalDecisions.Shared;
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using SAPBusinessObjects.WPF.Viewer;
 using System;
 using System.Collections.Generic;
@@ -21,7 +21,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using Transitionals.Controls;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
 	public partial class ReportViewer : UserControl, IDisposable, IReportViewer
 	{

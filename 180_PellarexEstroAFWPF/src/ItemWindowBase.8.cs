@@ -41,7 +41,7 @@ namespace Pellarex.EstroAF.WPF
             // creates a new one.
             if(mScriptEditorWindow == null)
             {
-                mScriptEditorWindow = TypeHelper.Create("PellaRex.EstroAF.ScriptEditor.ScriptEditorWindow, WpfScriptEditor") as IScriptEditorWindow;
+                mScriptEditorWindow = TypeHelper.Create("Pellarex.EstroAF.ScriptEditor.ScriptEditorWindow, WpfScriptEditor") as IScriptEditorWindow;
                 // The Owner, state and Closed handler are set only when the created object is a
                 // WPF Window.
                 var wnd = mScriptEditorWindow as System.Windows.Window;

@@ -1,7 +1,7 @@
 using Pellarex.EstroAF;
 using System.Collections.Generic;
 using System.Linq;
-using PellaRex.EstroAF.Extensions;
+using Pellarex.EstroAF.Extensions;
 using Pellarex.OldMonolite.Kernel.Collections;
 using OldMonolite.Kernel.Collections;
 using Pellarex.EstroAF.Collections;

@@ -5,8 +5,8 @@ using System.Linq;
 using Pellarex.Common;
 using Pellarex.Contabilita;
 using Pellarex.Enum;
-using Pellarex.MelneVo;
-using Pellarex.MelneVo.Engines;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
 using Pellarex.Scadenziario;
 
 namespace Pellarex.Servizi

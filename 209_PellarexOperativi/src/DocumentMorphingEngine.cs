@@ -5,7 +5,7 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
-using PellaRex.Cnf;
+using Pellarex.Cnf;
 using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.Common.Enum;

@@ -23,8 +23,8 @@ using Pellarex.EstroAF.WPF;
 using Pellarex.EstroAF.WPF.Core;
 using Pellarex.EstroAF.WPF.Designer;
 using Pellarex.EstroAF.WPF.UserControls;
-using PellaRex.EstroAF.Designer;
-using PellaRex.EstroAF.WPF.Designer;
+using Pellarex.EstroAF.Designer;
+using Pellarex.EstroAF.WPF.Designer;
 using Component = Pellarex.EstroAF.Designer.Component;
 
 namespace Pellarex.EstroAF.WPF

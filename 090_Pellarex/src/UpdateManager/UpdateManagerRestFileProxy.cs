@@ -1,4 +1,4 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 using System.Net.Http;
 using UpdateManager;

@@ -1,6 +1,6 @@
 using System.Data;
 
-namespace Pellarex.MelneVo {
+namespace Pellarex.EstroAF {
     public class AutoDTItem : AbstractBindableEntity
     {
         DataTable mTable;

@@ -1,11 +1,11 @@
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.Items;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Items;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
   /// <summary>
   ///  Indica le caratteristiche di un controllo a scelta libera.

@@ -1,6 +1,6 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     /// <summary>
     /// Carries a control descriptor store and a current item side by side.

@@ -1,8 +1,8 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 using System.ComponentModel;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
   /// <summary>
   /// Indica le caratteristiche di un controllo griglia che visualizza i dati degli oggetti figli in una relazione senior-junior 1-N

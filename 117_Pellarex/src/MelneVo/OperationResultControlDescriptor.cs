@@ -1,8 +1,8 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 using System.ComponentModel;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
   /// <summary>
   /// Descrittore per il controllo che appare al termine di operazioni di massa ed ha il compito di

@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     internal static class PropertyInfoExt
     {

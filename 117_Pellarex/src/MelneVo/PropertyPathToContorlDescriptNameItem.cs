@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     /// <summary>
     /// Maps one property path to the name of a control descriptor.

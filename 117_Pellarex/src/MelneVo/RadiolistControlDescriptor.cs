@@ -1,6 +1,6 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
   /// <summary>
   /// Rappresenta il descrittore di controllo che permette la selezione di una scelta tramite una serie di bottoni a gruppi.

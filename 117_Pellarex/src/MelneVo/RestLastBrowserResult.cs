@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
   /// <summary>
   /// Exposes values produced by a callback, read on first access and cached until DataChanged is

@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     /// <summary>
     /// A menu action node. ChildrenAction has no setter, so the child list created here is the one

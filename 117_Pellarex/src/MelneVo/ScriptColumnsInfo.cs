@@ -1,6 +1,6 @@
-using Pellarex.MelneVo.VBScript;
+using Pellarex.EstroAF.VBScript;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     public class ScriptColumnsInfo
     {

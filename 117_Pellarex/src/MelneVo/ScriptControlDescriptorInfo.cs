@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     /// <summary>
     /// Plain data holder naming a control descriptor, its property and its data type.

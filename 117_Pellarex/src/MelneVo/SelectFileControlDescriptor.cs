@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
   /// <summary>
   /// Rapprenta il descrittore di controllo per la selezione di file da disco

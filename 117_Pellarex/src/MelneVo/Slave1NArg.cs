@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
   /// <summary>
   /// Data shared by the grid and tree callback arguments: the name of the data slave and the

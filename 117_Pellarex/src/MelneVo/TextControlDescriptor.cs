@@ -1,7 +1,7 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
   /// <summary>
   /// Rappresenta il descrittore di controllo che permette l'edit di testo di varia grandezza.

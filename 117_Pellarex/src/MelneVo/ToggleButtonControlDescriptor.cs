@@ -1,8 +1,8 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 using System.ComponentModel;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
   /// <summary>
   /// Implements the interfaces directly instead of deriving from ControlDescriptor, so it has no

@@ -1,7 +1,7 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
   /// <summary>
   /// Controllo che visualizza il risultato di una gerarchia sotto forma di tree.

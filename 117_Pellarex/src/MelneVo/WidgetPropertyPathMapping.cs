@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     internal class WidgetPropertyPathMapping
     {

@@ -20,7 +20,7 @@ using Pellarex.Scadenziario.Entities;
 using Pellarex.TabelleDiSistema;
 using Pellarex.TabelleDiSistema.AlbeTor;
 using Pellarex.DataLayers;
-using PellaRex.Analitica.AlbeTor;
+using Pellarex.Analitica.AlbeTor;
 using Pellarex.Contabilita.DataLayers;
 
 namespace Pellarex.Common

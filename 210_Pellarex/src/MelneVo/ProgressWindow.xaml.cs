@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     public partial class ProgressWindow : Window
     {

@@ -11,15 +11,15 @@ using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Input;
-using Pellarex.MelneVo.ControlBehaviours;
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.ControlBehaviours;
+using Pellarex.EstroAF.Core;
 using System.Windows.Threading;
 using System.Threading;
-using Pellarex.MelneVo.WPF.Core;
+using Pellarex.EstroAF.WPF.Core;
 using System.Windows.Controls.Primitives;
 using DevExpress.Xpf.Core;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     /// <summary>
     /// Chart di tipo descrittivo per piccolo dashboard personal

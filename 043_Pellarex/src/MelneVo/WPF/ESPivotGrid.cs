@@ -2,8 +2,8 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.PivotGrid;
 using DevExpress.Xpf.PivotGrid.Printing;
 using DevExpress.XtraPivotGrid.Localization;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.WPF.Core;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,7 +18,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Threading;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
 	/// <summary>
 	/// Hosts a pivot grid that builds its fields from a DataTable, applies an optional saved layout

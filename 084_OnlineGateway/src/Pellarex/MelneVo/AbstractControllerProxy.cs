@@ -1,4 +1,4 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using OnlineGateway.Entity;
 using System;
 using System.IO;
@@ -8,7 +8,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     /// <summary>
     /// Base for proxies to the on-premise server. The token lives in a field and in a caller-owned

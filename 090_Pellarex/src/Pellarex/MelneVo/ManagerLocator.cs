@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     /// <summary>
     /// Singleton class to hold the manager that was used to start up an update.

@@ -1,4 +1,4 @@
-using Pellarex.MelneVo;
+using Pellarex.EstroAF;
 using System;
 using System.Linq;
 using System.Windows;
@@ -7,7 +7,7 @@ using System.Threading;
 using System.Windows.Threading;
 using UpdateManager.Windows;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     /// <summary>
     /// Interaction logic for ProgressWindow.xaml

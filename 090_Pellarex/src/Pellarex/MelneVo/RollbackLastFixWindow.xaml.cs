@@ -1,11 +1,11 @@
-using Pellarex.MelneVo;
+using Pellarex.EstroAF;
 using System;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using UpdateManager;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     /// <summary>
     /// Interaction logic for RollbackLastFixWindow.xaml

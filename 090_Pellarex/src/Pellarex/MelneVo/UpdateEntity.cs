@@ -1,4 +1,4 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -9,7 +9,7 @@ using System.Net.Http;
 using System.ComponentModel;
 using UpdateManager.Model;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     /// <summary>
     /// Model entity passed in from main window to background worker to perform update processing.
@@ -638,7 +638,7 @@ namespace Pellarex.MelneVo
         /// </summary>
         private string mHyperlinkMessage { get; set; }
         /// <summary>
-        /// A variable used to display the rollback list in the Hyperlink Property Pellarex.MelneVo.Utilities.InformationControl
+        /// A variable used to display the rollback list in the Hyperlink Property Pellarex.EstroAF.Utilities.InformationControl
         /// </summary>
         public string HyperlinkMessage
         {

@@ -6,12 +6,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shapes;
-using Pellarex.MelneVo;
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
 using UpdateManager.Windows;
 using UpdateManager;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     /// <summary>
     /// Interaction logic for UpdateWindow.xaml

@@ -1,8 +1,8 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 using System.Windows;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     public static class WindowExtension
     {

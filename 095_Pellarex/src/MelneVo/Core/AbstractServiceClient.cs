@@ -1,23 +1,23 @@
-using Pellarex.MelneVo.Proxy;
-using Pellarex.MelneVo.Proxy.ControlService;
-using Pellarex.MelneVo.Proxy.CoreService;
-using Pellarex.MelneVo.Proxy.CustomReport;
-using Pellarex.MelneVo.Proxy.DmsEntities;
-using Pellarex.MelneVo.Proxy.DmsService;
-using Pellarex.MelneVo.Proxy.EDI;
-using Pellarex.MelneVo.Proxy.FilePickerService;
-using Pellarex.MelneVo.Proxy.GridService;
-using Pellarex.MelneVo.Proxy.ImageService;
-using Pellarex.MelneVo.Proxy.MailService;
-using Pellarex.MelneVo.Proxy.PagerService;
-using Pellarex.MelneVo.Proxy.ReportServices;
-using Pellarex.MelneVo.Proxy.ScriptService;
-using Pellarex.MelneVo.Proxy.WidgetService;
+using Pellarex.EstroAF.Proxy;
+using Pellarex.EstroAF.Proxy.ControlService;
+using Pellarex.EstroAF.Proxy.CoreService;
+using Pellarex.EstroAF.Proxy.CustomReport;
+using Pellarex.EstroAF.Proxy.DmsEntities;
+using Pellarex.EstroAF.Proxy.DmsService;
+using Pellarex.EstroAF.Proxy.EDI;
+using Pellarex.EstroAF.Proxy.FilePickerService;
+using Pellarex.EstroAF.Proxy.GridService;
+using Pellarex.EstroAF.Proxy.ImageService;
+using Pellarex.EstroAF.Proxy.MailService;
+using Pellarex.EstroAF.Proxy.PagerService;
+using Pellarex.EstroAF.Proxy.ReportServices;
+using Pellarex.EstroAF.Proxy.ScriptService;
+using Pellarex.EstroAF.Proxy.WidgetService;
 using System;
 using System.Collections.Generic;
 using System.Threading;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Base class for service clients. It owns one sub-client per service and gates every callback

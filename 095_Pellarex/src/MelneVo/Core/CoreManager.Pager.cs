@@ -1,10 +1,10 @@
 using System;
 using System.Threading;
 
-using Pellarex.MelneVo;
-using Pellarex.MelneVo.Proxy;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Proxy;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Issues paging requests through a new TempTableServiceProxy per call, and drops success

@@ -1,11 +1,11 @@
-using Pellarex.MelneVo.Proxy;
-using Pellarex.MelneVo.Proxy.ReportServices;
+using Pellarex.EstroAF.Proxy;
+using Pellarex.EstroAF.Proxy.ReportServices;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Every call creates its own ReportServiceProxy. Each result reaches the caller only while

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
-using Pellarex.MelneVo.Proxy;
+using Pellarex.EstroAF.Proxy;
 using System.Threading;
-using Pellarex.MelneVo.Designer;
+using Pellarex.EstroAF.Designer;
 using System.Linq;
 using System.IO;
 using System.Data;
 using System.Windows;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
 	/// <summary>
 	/// Wraps the service proxies for one item, and every call passes mItemName along. Each call

@@ -2,7 +2,7 @@ using Microsoft.SqlServer.TransactSql.ScriptDom;
 using System;
 using System.Linq;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     public class TagSqlLookUpVisitors : TSqlFragmentVisitor
     {

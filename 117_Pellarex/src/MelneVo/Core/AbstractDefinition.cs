@@ -1,8 +1,8 @@
 using System;
 using System.ComponentModel;
-using Pellarex.MelneVo.Deployment;
+using Pellarex.EstroAF.Deployment;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     ///  ColumnHeader or SearchColumnHeader definition.

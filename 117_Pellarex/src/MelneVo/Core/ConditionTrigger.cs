@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Pellarex.MelneVo.Deployment;
+using Pellarex.EstroAF.Deployment;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
 	/// <summary>
 	/// 當欄位數值被異動

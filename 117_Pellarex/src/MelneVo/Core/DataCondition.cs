@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using Pellarex.MelneVo.Statistic;
+using Pellarex.EstroAF.Statistic;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
 	/// <summary>
 	/// 當屬性的值有寫入則觸發

@@ -1,7 +1,7 @@
 using System.Data;
 using System.Collections.Generic;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// 這是 SearchDataDialog 及 SearchDataSimpleDialog 的客製化結果

@@ -5,7 +5,7 @@ using System.Data;
 using System.ComponentModel;
 using System.Threading;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Forwards column changes of a DataTable slave to the manager as DataSlaveChangedEventArgs,

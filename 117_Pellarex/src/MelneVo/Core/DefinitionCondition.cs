@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
 	/// <summary>
 	/// 來源為當datalist table中某列的某欄位與其他欄位或是設定值有特定關係時。

@@ -1,8 +1,8 @@
-using Pellarex.MelneVo;
+using Pellarex.EstroAF;
 using System;
 using System.ComponentModel;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Meets the notifier contract while subscribing to nothing, so it never raises changes of its

@@ -1,6 +1,6 @@
 using System;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
 	/// <summary>
 	/// 直接改變Condition.BackColor, Condition.ForeColor , Condition.Font

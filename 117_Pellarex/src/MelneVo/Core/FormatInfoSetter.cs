@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// 將FormatInfo所含的的色彩，直接當做Setter

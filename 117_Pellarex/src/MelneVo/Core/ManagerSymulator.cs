@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Runs an IUIManager without UI. The manager is created from the type name, its commands go to
@@ -416,7 +416,7 @@ namespace Pellarex.MelneVo.Core
                         WriteLog($"LastBrowserResult Property={dataChangedEventArgs.Property}, Slave={sSlave}, ViewName={cd.ViewName}");
                         // CodeEngine is resolved by assembly-qualified name from the CoreEngines
                         // assembly.
-                        var codeEngineType = Type.GetType("Pellarex.MelneVo.Engines.CodeEngine, CoreEngines");
+                        var codeEngineType = Type.GetType("Pellarex.EstroAF.Engines.CodeEngine, CoreEngines");
                         object value = ReflectionHelper.GetProperty(entity.GetType(), dataChangedEventArgs.Property).GetValue(entity);
                         var leb = (Dictionary<string, object>)TypeHelper.InvokeStaticMethod(codeEngineType, "DaManager", new object[] {
                             cd.ViewName,

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Watches a bindable list and the property changes of each item, and forwards them as slave
@@ -40,7 +40,7 @@ namespace Pellarex.MelneVo.Core
             {
                 mSourceList.ListChanged += BindableListSource_ListChanged;
                 // The list is copied first, and every item must be an IBindableEntity.
-                foreach (var item in mSourceList.Cast<Pellarex.MelneVo.IBindableEntity>().ToList())
+                foreach (var item in mSourceList.Cast<Pellarex.EstroAF.IBindableEntity>().ToList())
                     ItemSubscribeChangedEvent(item);
             }
         }

@@ -1,6 +1,6 @@
-using Pellarex.MelneVo.CommandPattern;
+using Pellarex.EstroAF.CommandPattern;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// 接受執行全域函數的結果並回傳值

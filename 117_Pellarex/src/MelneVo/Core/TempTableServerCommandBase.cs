@@ -1,6 +1,6 @@
-using Pellarex.MelneVo.CommandPattern;
+using Pellarex.EstroAF.CommandPattern;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// TempTable專用的ServerCommand

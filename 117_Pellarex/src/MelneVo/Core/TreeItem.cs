@@ -3,10 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using Pellarex.MelneVo.Builder;
-using Pellarex.MelneVo.Deployment;
+using Pellarex.EstroAF.Builder;
+using Pellarex.EstroAF.Deployment;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// 表示一個樹狀結構節點。具備image的顯示

@@ -3,7 +3,7 @@ using System.Dynamic;
 using Microsoft.ClearScript;
 using System.IO;
 
-namespace Pellarex.MelneVo.VBScript
+namespace Pellarex.EstroAF.VBScript
 {
     public class Base64Proxy
     {

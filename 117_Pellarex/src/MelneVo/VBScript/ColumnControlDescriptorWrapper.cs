@@ -1,7 +1,7 @@
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.Items;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Items;
 
-namespace Pellarex.MelneVo.VBScript  
+namespace Pellarex.EstroAF.VBScript  
 {
     /// <summary>
     /// Column counterpart of ControlDescriptorWrapper. It uses "Script@Column" keys for

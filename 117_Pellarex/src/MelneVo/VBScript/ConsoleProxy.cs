@@ -1,7 +1,7 @@
 using System;
-using Pellarex.MelneVo.CommandPattern;
+using Pellarex.EstroAF.CommandPattern;
 
-namespace Pellarex.MelneVo.VBScript
+namespace Pellarex.EstroAF.VBScript
 {
     public class ConsoleProxy
     {

@@ -1,8 +1,8 @@
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.Items;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Items;
 using System;
 
-namespace Pellarex.MelneVo.VBScript
+namespace Pellarex.EstroAF.VBScript
 {
     /// <summary>
     /// Exposes one control descriptor to scripts. Most properties are read and written through the

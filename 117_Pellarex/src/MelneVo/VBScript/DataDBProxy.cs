@@ -1,9 +1,9 @@
-using Pellarex.MelneVo.CommandPattern;
+using Pellarex.EstroAF.CommandPattern;
 using Pellarex.Utility;
 using System.Data;
 using System.Linq;
 
-namespace Pellarex.MelneVo.VBScript
+namespace Pellarex.EstroAF.VBScript
 {
     /// <summary>
     /// Database access for scripts. Each call is sent as a UICommand whose Key selects the handler

@@ -1,8 +1,8 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using Microsoft.ClearScript;
 using System;
 
-namespace Pellarex.MelneVo.VBScript
+namespace Pellarex.EstroAF.VBScript
 {
     public class EntityVBScriptWrapper : IEntityVBScriptWrapper, IDisposable
     {

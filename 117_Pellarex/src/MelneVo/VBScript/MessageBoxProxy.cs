@@ -1,8 +1,8 @@
-using Pellarex.MelneVo.CommandPattern;
+using Pellarex.EstroAF.CommandPattern;
 using Pellarex.Utility;
 using Microsoft.ClearScript;
 
-namespace Pellarex.MelneVo.VBScript
+namespace Pellarex.EstroAF.VBScript
 {
     public class MessageBoxProxy
     {

@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo.VBScript
+namespace Pellarex.EstroAF.VBScript
 {
     public class MessagesProxy
     {

@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo.VBScript
+namespace Pellarex.EstroAF.VBScript
 {
     /// <summary>
     /// Holds one Enable flag and no other state.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Pellarex.MelneVo.DbEdi;
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.DbEdi;
+using Pellarex.EstroAF.Core;
 
-namespace Pellarex.MelneVo.Engines
+namespace Pellarex.EstroAF.Engines
 {
     public class CrystalReportParams
     {

@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo.Proxy
+namespace Pellarex.EstroAF.Proxy
 {
     /// <summary>
     /// Supplies the RestSetting exposed read-only through Settings.

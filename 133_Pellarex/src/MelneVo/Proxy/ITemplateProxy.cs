@@ -1,7 +1,7 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 
-namespace Pellarex.MelneVo.Proxy
+namespace Pellarex.EstroAF.Proxy
 {
     /// <summary>
     /// Template operations implemented by WizardServiceProxy. The plain Action callbacks signal

@@ -1,8 +1,8 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 using System.Threading;
 
-namespace Pellarex.MelneVo.Proxy
+namespace Pellarex.EstroAF.Proxy
 {
     public class WSServiceProxy : ServiceProxyBase
     {

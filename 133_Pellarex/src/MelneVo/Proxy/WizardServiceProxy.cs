@@ -1,12 +1,12 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Timers;
 using System.ComponentModel;
-using static Pellarex.MelneVo.Proxy.WizardServiceProxy;
+using static Pellarex.EstroAF.Proxy.WizardServiceProxy;
 
-namespace Pellarex.MelneVo.Proxy
+namespace Pellarex.EstroAF.Proxy
 {
     /// <summary>
     /// Client for the server WizardService. It tracks at most one polling job at a time in

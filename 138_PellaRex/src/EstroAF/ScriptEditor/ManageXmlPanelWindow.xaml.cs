@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using System.Windows.Controls;
 
-namespace PellaRex.EstroAF.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
 	/// <summary>
 	/// Logica di interazione per ManageXmlPanelWindow.xaml

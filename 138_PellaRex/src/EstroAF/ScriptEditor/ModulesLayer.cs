@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Documents;
 using System.Windows.Controls;
 
-namespace PellaRex.EstroAF.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
 	/// <summary>
 	/// Adorner that shows one ModulesPanel just below the adorned element, with the right edges

@@ -8,7 +8,7 @@ using Pellarex.EstroAF.Designer;
 using Pellarex.EstroAF.WPF;
 using System.Windows.Controls;
 
-namespace PellaRex.EstroAF.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
 	/// <summary>
 	/// Interaction logic for ModulesPanel.xaml

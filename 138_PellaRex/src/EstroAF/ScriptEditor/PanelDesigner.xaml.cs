@@ -15,7 +15,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Xml;
 
-namespace PellaRex.EstroAF.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
 	/// <summary>
 	/// Logica di interazione per PanelDesigner.xaml

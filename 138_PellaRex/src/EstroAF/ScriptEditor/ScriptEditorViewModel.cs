@@ -11,14 +11,14 @@ using System.Xml;
 using System.Reflection;
 using ICSharpCode.WpfDesign.Designer;
 
-namespace PellaRex.EstroAF.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
     public static class ScriptPanelHelper
     {
         public static void ActivateSyntax(TextEditor textEditor)
         {
             // Must match the embedded resource's full manifest name, namespace folders included.
-            string resourceName = "PellaRex.EstroAF.ScriptEditor.Resources.VBScript.xshd";
+            string resourceName = "Pellarex.EstroAF.ScriptEditor.Resources.VBScript.xshd";
 
             var syntaxFileStream = typeof(ScriptPanelHelper).Assembly.GetManifestResourceStream(resourceName);
             using (XmlTextReader reader = new XmlTextReader(syntaxFileStream))
@@ -201,7 +201,7 @@ namespace PellaRex.EstroAF.ScriptEditor
             // The enum member name picks the resource, e.g. Canvas gives
             // "...XamlDesignTemplateWithCanvas.xml"; every member needs a matching embedded
             // resource, otherwise the stream is null and the reader constructor throws.
-            string resourceName = $"PellaRex.EstroAF.ScriptEditor.Resources.XamlDesignTemplateWith{templateType.ToString()}.xml";
+            string resourceName = $"Pellarex.EstroAF.ScriptEditor.Resources.XamlDesignTemplateWith{templateType.ToString()}.xml";
 
             var designTemplateFileStream = typeof(XamlDesignerHelper).Assembly.GetManifestResourceStream(resourceName);
 

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Documents;
 using ICSharpCode.AvalonEdit;
 
-namespace PellaRex.EstroAF.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
 	/// <summary>
 	/// Adorner that shows the search panel at the top right of the adorned editor.

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace PellaRex.MelneVo.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
     public class AssemblyHelper
     {
@@ -9,7 +9,7 @@ namespace PellaRex.MelneVo.ScriptEditor
         /// Matches the simple name before the first comma among already loaded assemblies only, and
         /// returns null if none is loaded.
         /// </summary>
-        public static System.Reflection.Assembly GetMelneVoWpfControlsAssembly()
+        public static System.Reflection.Assembly GetEstroAFWpfControlsAssembly()
         {
             return AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(assembly => {
               return  assembly.FullName.Split(',')[0] == "WpfControls";

@@ -2,7 +2,7 @@ using ICSharpCode.AvalonEdit.CodeCompletion;
 using System;
 using System.Collections.Generic;
 
-namespace PellaRex.MelneVo.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
     public class SnippetGroup
     {

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace PellaRex.MelneVo.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
     public static class CompletionHelper
     {

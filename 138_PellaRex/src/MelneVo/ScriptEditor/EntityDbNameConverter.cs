@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Data;
 
-namespace PellaRex.MelneVo.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
     /// <summary>
     /// Wraps a name in parentheses, e.g. "Orders" gives "(Orders)". An empty string gives "", and

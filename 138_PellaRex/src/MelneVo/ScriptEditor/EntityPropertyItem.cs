@@ -1,4 +1,4 @@
-namespace PellaRex.MelneVo.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
     /// <summary>
     /// CompletionHelper matches entries by Name, and the Name "&lt;Entità&gt;" marks the root

@@ -7,13 +7,13 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Controls;
 
-namespace PellaRex.MelneVo.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
     /// <summary>
     /// Controls implementing the IControlDesign type expose only the properties they list. Panels
     /// expose only the layout properties below, and all other components expose everything.
     /// </summary>
-    public class MelneVoComponentService : IComponentPropertyService
+    public class EstroAFComponentService : IComponentPropertyService
     {
         private Type mDesignType;
         /// <summary>
@@ -30,13 +30,13 @@ namespace PellaRex.MelneVo.ScriptEditor
 "MaxWidth",
 "Width"
         });
-        public MelneVoComponentService(Assembly assembly)
+        public EstroAFComponentService(Assembly assembly)
         {
             // If the lookup fails, mDesignType stays null and no component counts as a MelneVo
             // control.
             try
             {
-                mDesignType = assembly.GetType("Pellarex.MelneVo.WPF.IControlDesign");
+                mDesignType = assembly.GetType("Pellarex.EstroAF.WPF.IControlDesign");
             }
             catch (Exception)
             {

@@ -1,12 +1,12 @@
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.CommandPattern;
-using Pellarex.MelneVo.AutoEntity;
-using PellaRex.MelneVo.Designer;
-using Pellarex.MelneVo.Designer;
-using PellaRex.MelneVo.WPF.Designer;
-using Pellarex.MelneVo.WPF;
-using Pellarex.MelneVo.WPF.Core;
-using Pellarex.MelneVo.WPF.Designer;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.CommandPattern;
+using Pellarex.EstroAF.AutoEntity;
+using Pellarex.EstroAF.Designer;
+using Pellarex.EstroAF.Designer;
+using Pellarex.EstroAF.WPF.Designer;
+using Pellarex.EstroAF.WPF;
+using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.WPF.Designer;
 using ICSharpCode.AvalonEdit.CodeCompletion;
 using ICSharpCode.AvalonEdit.Document;
 using Microsoft.Win32;
@@ -22,9 +22,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using Pellarex.MelneVo;
+using Pellarex.EstroAF;
 
-namespace PellaRex.MelneVo.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
 	/// <summary>
 	/// Interaction logic for ScriptEditorWindow.xaml
@@ -177,43 +177,43 @@ namespace PellaRex.MelneVo.ScriptEditor
                 {
                     this.WindowState = WindowState.Normal;
                 }
-                MelneVoDesignerContext.Current.Register(Component.For<IFormatInfoEditor>().ImplementedBy<PellaRex.MelneVo.WPF.Designer.FormatInfoService>(null), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IViewNameEditor>().ImplementedBy<ViewNameService>(ServicesContructorParameters), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<ITestSQLEditor>().ImplementedBy<Pellarex.MelneVo.WPF.Designer.TestSQLEditorService>(ServicesContructorParameters), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IUIFormatInfoEditor>().ImplementedBy<Pellarex.MelneVo.WPF.Designer.SelectFormatInfoWindow>(null), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IUIViewNameEditor>().ImplementedBy<Pellarex.MelneVo.WPF.Designer.SelectViewNameWindow>(null), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IUIFieldEditor>().ImplementedBy<Pellarex.MelneVo.WPF.Designer.SelectFieldWindow>(null), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IUISlaveEditor>().ImplementedBy<Pellarex.MelneVo.WPF.Designer.SelectSlaveWindow>(null), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IUIEntityPropertyEditor>().ImplementedBy<Pellarex.MelneVo.WPF.Designer.SelectEntityPropertyWindow>(null), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IUIEnumEditor>().ImplementedBy<Pellarex.MelneVo.WPF.Designer.SelectEnumNameWindow>(null), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IEnumEditor>().ImplementedBy<EnumNameService>(ServicesContructorParameters), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IUIAutoSlave1NSourceEditor>().ImplementedBy<ScriptAutoSlave1NSourceWindow>(ServicesContructorParameters), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<ISlave1NSourceEditor>().ImplementedBy<PellaRex.MelneVo.WPF.Designer.Slave1NSourceService>(ServicesContructorParameters), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IUIColumnsEditor>().ImplementedBy<Pellarex.MelneVo.WPF.Designer.NewOrEditColumnsWindow>(null), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IFormatInfoEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.FormatInfoService>(null), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IViewNameEditor>().ImplementedBy<ViewNameService>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<ITestSQLEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.TestSQLEditorService>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUIFormatInfoEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectFormatInfoWindow>(null), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUIViewNameEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectViewNameWindow>(null), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUIFieldEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectFieldWindow>(null), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUISlaveEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectSlaveWindow>(null), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUIEntityPropertyEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectEntityPropertyWindow>(null), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUIEnumEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectEnumNameWindow>(null), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IEnumEditor>().ImplementedBy<EnumNameService>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUIAutoSlave1NSourceEditor>().ImplementedBy<ScriptAutoSlave1NSourceWindow>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<ISlave1NSourceEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.Slave1NSourceService>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUIColumnsEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.NewOrEditColumnsWindow>(null), this.mItemName);
 
                 this.LoadXamlPanels(userDefinition.XamlUserPanels);
-                MelneVoDesignerContext.Current.Register(Component.For<IDesignerGetConfig>().ImplementedBy<PellaRex.MelneVo.WPF.Designer.DesignerGetConfigService>(ServicesContructorParameters), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<ISelectCardService>().ImplementedBy<PellaRex.MelneVo.WPF.Designer.SelectCardService>(ServicesContructorParameters), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IUISelectCardItemName>().ImplementedBy<Pellarex.MelneVo.WPF.Designer.SelectCardItemWindow>(null), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IDesignerGetConfig>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.DesignerGetConfigService>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<ISelectCardService>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectCardService>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUISelectCardItemName>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectCardItemWindow>(null), this.mItemName);
 
                 // modali
-                MelneVoDesignerContext.Current.Register(Component.For<IUIModalEditor>().ImplementedBy<Pellarex.MelneVo.WPF.Designer.SelectModalItemWindow>(null), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IModalEditor>().ImplementedBy<ModalItemService>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUIModalEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectModalItemWindow>(null), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IModalEditor>().ImplementedBy<ModalItemService>(ServicesContructorParameters), this.mItemName);
 
                 // moduli
-                MelneVoDesignerContext.Current.Register(Component.For<IUIModulesEditor>().ImplementedBy<Pellarex.MelneVo.WPF.Designer.SelectModuleItemWindow>(null), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IModuleEditor>().ImplementedBy<ModuleVBScriptService>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUIModulesEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectModuleItemWindow>(null), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IModuleEditor>().ImplementedBy<ModuleVBScriptService>(ServicesContructorParameters), this.mItemName);
 
                 // cards
-                MelneVoDesignerContext.Current.Register(Component.For<IUIScriptCardEditor>().ImplementedBy<SelectScriptCardItemWindow>(ServicesContructorParameters), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IScriptCardEditor>().ImplementedBy<ScriptCardItemService>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUIScriptCardEditor>().ImplementedBy<SelectScriptCardItemWindow>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IScriptCardEditor>().ImplementedBy<ScriptCardItemService>(ServicesContructorParameters), this.mItemName);
 
                 // reports
-                MelneVoDesignerContext.Current.Register(Component.For<IUIScriptReportEditor>().ImplementedBy<SelectScriptReportItemWindow>(ServicesContructorParameters), this.mItemName);
-                MelneVoDesignerContext.Current.Register(Component.For<IScriptReportEditor>().ImplementedBy<ScriptReportItemService>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUIScriptReportEditor>().ImplementedBy<SelectScriptReportItemWindow>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IScriptReportEditor>().ImplementedBy<ScriptReportItemService>(ServicesContructorParameters), this.mItemName);
 
                 // scriptfieldparameters
-                MelneVoDesignerContext.Current.Register(Component.For<IUIScriptFieldParameter>().ImplementedBy<NewOrEditScriptFieldParameter>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<IUIScriptFieldParameter>().ImplementedBy<NewOrEditScriptFieldParameter>(ServicesContructorParameters), this.mItemName);
 
                 this.Title = "ScriptEditor - " + this.mItemName;
 
@@ -292,7 +292,7 @@ namespace PellaRex.MelneVo.ScriptEditor
         protected override void OnClosed(EventArgs e)
         {
             DeleteHelpFileIfAny(this.mHelpFile);
-            MelneVoDesignerContext.Current.Dispose(this.mItemName);
+            EstroAFDesignerContext.Current.Dispose(this.mItemName);
             base.OnClosed(e);
         }
 
@@ -308,7 +308,7 @@ namespace PellaRex.MelneVo.ScriptEditor
 
         private void LoadHelpFile()
         {
-            Stream manifestResourceStream = EmbeddedResourceHelper.GetResource("PellaRex.MelneVo.ScriptEditor.Resources.Scripting.mht", this.GetType().Assembly);
+            Stream manifestResourceStream = EmbeddedResourceHelper.GetResource("Pellarex.EstroAF.ScriptEditor.Resources.Scripting.mht", this.GetType().Assembly);
             BufferedStream bufferedStream = new BufferedStream(manifestResourceStream);
             byte[] data = new byte[manifestResourceStream.Length];
             bufferedStream.Read(data, 0, data.Length);
@@ -1438,7 +1438,7 @@ namespace PellaRex.MelneVo.ScriptEditor
 
                     // The panel titled Principale gets a report section when the entity is an
                     // AutoReportEntity built from script.
-                    if (item.Title == "Principale" && this.mEntity is Pellarex.MelneVo.AutoEntity.AutoReportEntity && this.mIsFromScript)
+                    if (item.Title == "Principale" && this.mEntity is Pellarex.EstroAF.AutoEntity.AutoReportEntity && this.mIsFromScript)
                     {
                         pnl.AddReportSection();
                     }

@@ -1,11 +1,11 @@
-using PellaRex.MelneVo.CoreFramework;
+using Pellarex.EstroAF.CoreFramework;
 using ICSharpCode.AvalonEdit;
 using ICSharpCode.AvalonEdit.Document;
 using System;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace PellaRex.MelneVo.ScriptEditor
+namespace Pellarex.EstroAF.ScriptEditor
 {
     /// <summary>
     /// Logica di interazione per SearchTextPanel.xaml

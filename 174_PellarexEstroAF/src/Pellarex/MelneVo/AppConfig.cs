@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Pellarex.MelneVo.DataDB;
+using Pellarex.EstroAF.DataDB;
 using System.Collections.Concurrent;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using Pellarex.MelneVo.Engines;
-using Pellarex.MelneVo.AppConfigDAL;
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Engines;
+using Pellarex.EstroAF.AppConfigDAL;
+using Pellarex.EstroAF.Core;
 
-namespace Pellarex.MelneVo
+namespace Pellarex.EstroAF
 {
     public static partial class  AppConfig
     {

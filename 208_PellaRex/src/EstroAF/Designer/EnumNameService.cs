@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Pellarex.EstroAF.Designer;
 
-namespace PellaRex.EstroAF.Designer
+namespace Pellarex.EstroAF.Designer
 {
     /// <summary>
     /// Reads and saves enum names through the host. Every call goes through the receiver passed to

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Pellarex.EstroAF.Designer;
 
 
-namespace PellaRex.EstroAF.Designer
+namespace Pellarex.EstroAF.Designer
 {
     /// <summary>
     /// Host-backed editor for modal items. Replies are cast directly, so a reply of another type

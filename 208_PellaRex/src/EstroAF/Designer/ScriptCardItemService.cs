@@ -4,7 +4,7 @@ using Pellarex.EstroAF.Designer;
 using Pellarex.EstroAF.WPF.Designer;
 
 
-namespace PellaRex.EstroAF.Designer
+namespace Pellarex.EstroAF.Designer
 {
     /// <summary>
     /// Reads and saves script card menu items through the host receiver, one item per save.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Pellarex.EstroAF.Designer;
 using Pellarex.EstroAF.WPF.Designer;
 
-namespace PellaRex.EstroAF.Designer
+namespace Pellarex.EstroAF.Designer
 {
     /// <summary>
     /// Same pattern as the card service, applied to script report menu items; each save sends a

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     public class BeforeDataEditEventArgs: RoutedEventArgs
     {

@@ -4,9 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Windows.Shapes;
-using Pellarex.MelneVo.WPF.Core;
+using Pellarex.EstroAF.WPF.Core;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     /// <summary>
     /// Busy overlay with two layers: the pre-overlay appears as soon as IsBusy is true, while the

@@ -1,11 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Pellarex.MelneVo.WPF;
+using Pellarex.EstroAF.WPF;
 
 
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     /// <summary>
     /// Pairs a colour with its display name for a colour picker. It does not raise change

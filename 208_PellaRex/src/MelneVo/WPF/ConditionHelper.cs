@@ -1,5 +1,5 @@
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.WPF.Core;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF.Core;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -9,7 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     /// <summary>
     /// Applies rule-based formatting to list cells. A single shared instance is the weak-event
@@ -538,7 +538,7 @@ namespace Pellarex.MelneVo.WPF
         /// </summary>
         private static void ApplyFormatInfoAction<T>(T cell, FormatInfoAction action) where T : ContentControl, IBindingCell
         {
-            var b = cell.ColumnDefinition as Pellarex.MelneVo.Core.AbstractNumericDefinition;
+            var b = cell.ColumnDefinition as Pellarex.EstroAF.Core.AbstractNumericDefinition;
             if (b != null)
             {
                 if (!string.IsNullOrEmpty(action.OverrideName) || !string.IsNullOrEmpty(action.OverrideSymbol) || !string.IsNullOrEmpty(action.OverrideDecimalNumber))

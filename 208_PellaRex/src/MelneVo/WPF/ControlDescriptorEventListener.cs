@@ -1,9 +1,9 @@
 using System.ComponentModel;
 using System.Windows;
 
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
 	/// <summary>
 	/// Copies descriptor property changes into the linked definition. IsReadOnly is handled here

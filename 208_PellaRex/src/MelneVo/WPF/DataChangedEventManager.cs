@@ -1,9 +1,9 @@
 using System;
 using System.Windows;
 using System.Windows.Controls.Primitives;
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     /// <summary>
     /// Forwards DataChanged weakly from an INotifyChangedToUIManager, so the data source does not

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     /// <summary>
     /// Holds the dragged element and an associated object during a drag.

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Threading;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     public class ESCodeTimer
     {

@@ -16,12 +16,12 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using System.Xml;
 
-using Pellarex.MelneVo.Builder;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.Items;
-using Pellarex.MelneVo.WPF.Core;
+using Pellarex.EstroAF.Builder;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Items;
+using Pellarex.EstroAF.WPF.Core;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     public class ESGraphicComboBox
         : ListBox, IControlBinding
@@ -45,7 +45,7 @@ namespace Pellarex.MelneVo.WPF
         protected Brush mXamlForeground;
         protected Brush mBorderBackground;
         protected Brush mXamlDescriptionForeground;
-        protected Pellarex.MelneVo.Core.ContainerSettings mContainerSettings;
+        protected Pellarex.EstroAF.Core.ContainerSettings mContainerSettings;
         private double mMaxDropDownHeight;
         protected List<MessageItem> mErrors;
         protected Image mPartSelectedItem;

@@ -22,14 +22,14 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.ControlBehaviours;
-using Pellarex.MelneVo.ControlBehaviours.Core;
-using Pellarex.MelneVo.WPF.Core;
-using Pellarex.MelneVo.WPF.DescriptorExt;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.ControlBehaviours;
+using Pellarex.EstroAF.ControlBehaviours.Core;
+using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.WPF.DescriptorExt;
 using System.Runtime.CompilerServices;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
     public class ESGrid : ListViewBase, IGridBinding

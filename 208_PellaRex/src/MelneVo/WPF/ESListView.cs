@@ -1,9 +1,9 @@
-using Pellarex.MelneVo.ControlBehaviours;
-using Pellarex.MelneVo.ControlBehaviours.Core;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.WPF.Behaviours;
-using Pellarex.MelneVo.WPF.Core;
-using Pellarex.MelneVo.WPF.DescriptorExt;
+using Pellarex.EstroAF.ControlBehaviours;
+using Pellarex.EstroAF.ControlBehaviours.Core;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF.Behaviours;
+using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.WPF.DescriptorExt;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,7 +18,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     public class ESListView : ListViewBase
     {

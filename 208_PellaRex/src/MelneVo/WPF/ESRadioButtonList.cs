@@ -12,15 +12,15 @@ using System.Windows.Data;
 using System.Collections.Generic;
 using System.Windows.Documents;
 using System.Collections.ObjectModel;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.WPF.Core;
-using Pellarex.MelneVo.WPF.WebBrowser;
-using Pellarex.MelneVo.WPF.DescriptorExt;
-using Pellarex.MelneVo.ControlBehaviours;
-using Pellarex.MelneVo.Items;
-using Pellarex.MelneVo.Threading;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.WPF.WebBrowser;
+using Pellarex.EstroAF.WPF.DescriptorExt;
+using Pellarex.EstroAF.ControlBehaviours;
+using Pellarex.EstroAF.Items;
+using Pellarex.EstroAF.Threading;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     public class ESRadioButtonList : System.Windows.Controls.Primitives.Selector, IControlBinding, IDisposable, IDeniedAspectHandle
     {

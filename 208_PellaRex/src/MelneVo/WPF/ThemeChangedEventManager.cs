@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     /// <summary>
     /// Forwards IThemeManager.ThemeChanged weakly, so a theme source does not keep its listeners

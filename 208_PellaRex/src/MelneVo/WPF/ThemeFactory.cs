@@ -4,9 +4,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 
-using Pellarex.MelneVo.WPF.Core;
+using Pellarex.EstroAF.WPF.Core;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
 
 
@@ -353,7 +353,7 @@ namespace Pellarex.MelneVo.WPF
 		/// Does nothing when no loader exists for the assembly. T must be the type that was used
 		/// with ThemeFactory.Create.
 		/// </summary>
-		public void ApplyUserSetting<T>(string assemblyName, Pellarex.MelneVo.Core.UIUserSettings settings) where T : IThemeManager, new()
+		public void ApplyUserSetting<T>(string assemblyName, Pellarex.EstroAF.Core.UIUserSettings settings) where T : IThemeManager, new()
 		{
 			
 			ThemeLoader < T > lLoader = ThemeFactory.GetThemeLoader<T>(assemblyName);
@@ -440,7 +440,7 @@ namespace Pellarex.MelneVo.WPF
 		{
 			string lThemeName = "";
 			lThemeName = "Light";
-            if (themeCode == (int)Pellarex.MelneVo.Core.UIUserSettings.ThemeCode.DarkTheme)
+            if (themeCode == (int)Pellarex.EstroAF.Core.UIUserSettings.ThemeCode.DarkTheme)
 			{
 				lThemeName = "Dark";
             }
@@ -468,7 +468,7 @@ namespace Pellarex.MelneVo.WPF
 		/// Reloads only when the theme code changes. The reload passes no increment, so the font
 		/// sizes return to DefaultFontSize.
 		/// </summary>
-		public void ApplyUserSetting(Pellarex.MelneVo.Core.UIUserSettings settings)
+		public void ApplyUserSetting(Pellarex.EstroAF.Core.UIUserSettings settings)
         {
 			if (_themeCode != settings.Theme)
 			{

@@ -1,7 +1,7 @@
 using System.Windows.Automation.Peers;
 using System.Windows;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     public class TreeItemArgs : RoutedEventArgs
     {

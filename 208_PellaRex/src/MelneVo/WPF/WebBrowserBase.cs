@@ -1,4 +1,4 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
 using System;
@@ -19,7 +19,7 @@ using System.Windows.Media.Imaging;
 using Image = System.Windows.Controls.Image;
 using Point = System.Windows.Point;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     /// <summary>
     /// Base for controls that host a WebView2. The template must contain PART_WebBrowser and

@@ -2,11 +2,11 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Pellarex.MelneVo;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.WPF;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     public partial class DashboardRenameUC : UserControl, IDialogControl, IDisposable
     {

@@ -5,12 +5,12 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Pellarex.MelneVo;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.WPF;
-using Pellarex.MelneVo.WPF.Dashboard;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF;
+using Pellarex.EstroAF.WPF.Dashboard;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     /// <summary>
     /// DashboardUC

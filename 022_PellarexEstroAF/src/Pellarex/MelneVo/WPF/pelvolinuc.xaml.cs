@@ -4,11 +4,11 @@ using System.Threading;
 using System.Web;
 using System.Windows;
 using System.Windows.Controls;
-using Pellarex.MelneVo;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.WPF;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     /// <summary>
     /// PelvoLinUC

@@ -1,8 +1,8 @@
 using System;
 using System.Reflection.Emit;
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 
-namespace Pellarex.MelneVo.ControlBehaviours
+namespace Pellarex.EstroAF.ControlBehaviours
 {
     public enum eErrorType
     {

@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo.ControlBehaviours
+namespace Pellarex.EstroAF.ControlBehaviours
 {
     /// <summary>
     /// Follows the usual sender-plus-arguments event delegate shape.

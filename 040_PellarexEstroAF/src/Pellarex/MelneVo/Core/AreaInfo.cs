@@ -3,9 +3,9 @@ using System.Data;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using Pellarex.MelneVo;
+using Pellarex.EstroAF;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Navigation area record. Plain setters raise no notifications, so changes are tracked only

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-using Pellarex.MelneVo;
+using Pellarex.EstroAF;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Menu entry record. Only Name, Description, Type, CommandTimeout and the four qualified-name

@@ -3,9 +3,9 @@ using System.Data;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using Pellarex.MelneVo;
+using Pellarex.EstroAF;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Links one menu item to another. Setters raise no notifications, so State has to be set by

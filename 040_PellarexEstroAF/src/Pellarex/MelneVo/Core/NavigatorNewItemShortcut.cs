@@ -2,9 +2,9 @@ using System;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using Pellarex.MelneVo;
+using Pellarex.EstroAF;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Shortcut for creating a new item. Property and column names differ: MenuItem maps to "Name"

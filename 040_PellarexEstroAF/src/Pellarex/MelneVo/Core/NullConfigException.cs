@@ -1,6 +1,6 @@
 // Configuration exception class
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Thrown for missing configuration; it carries only a message.

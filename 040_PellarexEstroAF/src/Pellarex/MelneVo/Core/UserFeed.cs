@@ -3,9 +3,9 @@ using System.Data;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using Pellarex.MelneVo;
+using Pellarex.EstroAF;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Per-user feed entry. Setters raise no notifications, so State must be maintained by the

@@ -3,10 +3,10 @@ using System.Data;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using Pellarex.MelneVo;
+using Pellarex.EstroAF;
 using System.ComponentModel;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Sticky note. The contract uses short member names C1–C5, so renaming one breaks data already

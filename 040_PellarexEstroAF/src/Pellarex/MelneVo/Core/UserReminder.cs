@@ -2,10 +2,10 @@ using System;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using Pellarex.MelneVo;
+using Pellarex.EstroAF;
 using System.ComponentModel;
 
-namespace Pellarex.MelneVo.Core
+namespace Pellarex.EstroAF.Core
 {
     /// <summary>
     /// Reminder record. Only ReminderAt is serialized (C6); ReminderDate and ReminderTime are

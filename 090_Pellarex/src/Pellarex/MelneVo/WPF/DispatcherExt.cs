@@ -1,9 +1,9 @@
 using System;
 using System.Threading;
 using System.Windows.Threading;
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 
-namespace Pellarex.MelneVo.WPF
+namespace Pellarex.EstroAF.WPF
 {
     /// <summary>
     /// Dispatcher helpers that skip the work once the token is cancelled. If an exception callback

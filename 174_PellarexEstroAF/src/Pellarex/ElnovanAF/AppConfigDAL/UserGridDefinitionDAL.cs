@@ -1,11 +1,11 @@
-using Pellarex.ElnovanAF.Core;
+using Pellarex.EstroAF.Core;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
 
-namespace Pellarex.ElnovanAF.AppConfigDAL
+namespace Pellarex.EstroAF.AppConfigDAL
 {
     /// <summary>
     /// Keeps each item's superuser layout in a tenant file and other users' layouts in tables.

@@ -1,4 +1,4 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -7,7 +7,7 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 
-namespace Pellarex.MelneVo.AppConfigDAL
+namespace Pellarex.EstroAF.AppConfigDAL
 {
     internal partial class AppConfigSql : IAppConfigDAL
     {
@@ -600,7 +600,7 @@ namespace Pellarex.MelneVo.AppConfigDAL
             else
             {
                 // This is the same ConnectionString property, written with its full name.
-                DataDB db = DataDBFactory.DBCreate(Pellarex.MelneVo.AppConfigDAL.AppConfigSql.ConnectionString);
+                DataDB db = DataDBFactory.DBCreate(Pellarex.EstroAF.AppConfigDAL.AppConfigSql.ConnectionString);
                 DataParameters parameters = new DataParameters
                 {
                     new DataParameter("@IDTenant", DataType.String, UserContextCore.Current.IdTenant),

@@ -1,9 +1,9 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Pellarex.MelneVo.AppConfigDAL
+namespace Pellarex.EstroAF.AppConfigDAL
 {
 	/// <summary>
 	/// Keeps each user's named pivot layouts per item in SysPivotDataQueryDefinition. Every public

@@ -1,10 +1,10 @@
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.Core;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-namespace Pellarex.MelneVo.AppConfigDAL
+namespace Pellarex.EstroAF.AppConfigDAL
 {
     /// <summary>
     /// Lists the .xlsx templates under the tenant's XlsUser folder for one item.

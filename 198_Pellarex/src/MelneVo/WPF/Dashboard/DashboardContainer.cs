@@ -9,15 +9,15 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Collections;
 using System.Data;
-using Pellarex.MelneVo;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.Core.data;
-using Pellarex.MelneVo.WPF;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Core.data;
+using Pellarex.EstroAF.WPF;
 using System.Threading;
-using Pellarex.MelneVo.ControlBehaviours;
+using Pellarex.EstroAF.ControlBehaviours;
 
 
-namespace Pellarex.MelneVo.WPF.Dashboard
+namespace Pellarex.EstroAF.WPF.Dashboard
 {
 	/// <summary>
 	/// This control shows a drop-down of DashboardConfig items from ItemsSource and passes the

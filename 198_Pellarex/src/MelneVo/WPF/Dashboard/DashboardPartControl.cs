@@ -1,6 +1,6 @@
-using Pellarex.MelneVo.ControlBehaviours;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.WPF.Core;
+using Pellarex.EstroAF.ControlBehaviours;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF.Core;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -16,12 +16,12 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Xml;
-using MenuItem = Pellarex.MelneVo.WPF.Core.MenuItem;
-using TabControl = Pellarex.MelneVo.WPF.Core.TabControl;
-using TabItem = Pellarex.MelneVo.WPF.Core.TabItem;
+using MenuItem = Pellarex.EstroAF.WPF.Core.MenuItem;
+using TabControl = Pellarex.EstroAF.WPF.Core.TabControl;
+using TabItem = Pellarex.EstroAF.WPF.Core.TabItem;
 using Timer = System.Timers.Timer;
 
-namespace Pellarex.MelneVo.WPF.Dashboard
+namespace Pellarex.EstroAF.WPF.Dashboard
 {
     public class DashboardPartControl : Control, IDisposable
     {
@@ -636,7 +636,7 @@ namespace Pellarex.MelneVo.WPF.Dashboard
                         // returned table on every load.
                         if (String.IsNullOrEmpty(part.ColumnDefinitions))
                         {
-                            ((IListBinding)mPartValues).SetColumnDefinitions(Pellarex.MelneVo.Builder.ColumnDefinitionBuilder.CreateDefinitions(table.Columns));
+                            ((IListBinding)mPartValues).SetColumnDefinitions(Pellarex.EstroAF.Builder.ColumnDefinitionBuilder.CreateDefinitions(table.Columns));
                         }
 
                         // A hidden list is not bound straight away. The table is parked and bound
@@ -946,9 +946,9 @@ namespace Pellarex.MelneVo.WPF.Dashboard
         /// Generates columns from the detail table and drops helper columns by name, so they are
         /// not shown in the detail list. Missing names are skipped.
         /// </summary>
-        private MelneVo.Core.ColumnDefinitions GetColumnDefinitions(DataTable dataTable)
+        private EstroAF.Core.ColumnDefinitions GetColumnDefinitions(DataTable dataTable)
         {
-            var result = Pellarex.MelneVo.Builder.ColumnDefinitionBuilder.CreateDefinitions(dataTable.Columns);
+            var result = Pellarex.EstroAF.Builder.ColumnDefinitionBuilder.CreateDefinitions(dataTable.Columns);
 
             if (result.ContainsKey("N°"))
             {

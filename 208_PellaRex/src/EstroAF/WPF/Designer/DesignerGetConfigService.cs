@@ -4,7 +4,7 @@ using Pellarex.EstroAF.Designer;
 using Pellarex.EstroAF.WPF.Designer;
 
 
-namespace PellaRex.EstroAF.WPF.Designer
+namespace Pellarex.EstroAF.WPF.Designer
 {
     /// <summary>
     /// Supplies the card configuration from the host to the designer.

@@ -3,7 +3,7 @@ using Pellarex.EstroAF.Designer;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace PellaRex.EstroAF.WPF.Designer
+namespace Pellarex.EstroAF.WPF.Designer
 {
     public class FormatInfoService : IFormatInfoEditor
     {

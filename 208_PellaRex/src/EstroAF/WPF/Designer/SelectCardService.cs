@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Pellarex.EstroAF.Designer;
 using Pellarex.EstroAF.WPF.Designer.ScriptCard;
 
-namespace PellaRex.EstroAF.WPF.Designer
+namespace Pellarex.EstroAF.WPF.Designer
 {
     /// <summary>
     /// Lists card items for selection. The reply is cast to List&lt;CardItemEntity&gt;, so any

@@ -201,7 +201,7 @@ namespace Pellarex.EstroAF.WPF.Designer
             {
                 // The editor type is resolved by name at run time and is used only through
                 // IScriptEditorWindow.
-                this.mScriptEditorWindow = TypeHelper.Create("PellaRex.EstroAF.ScriptEditor.ScriptEditorWindow, WpfScriptEditor") as IScriptEditorWindow;
+                this.mScriptEditorWindow = TypeHelper.Create("Pellarex.EstroAF.ScriptEditor.ScriptEditorWindow, WpfScriptEditor") as IScriptEditorWindow;
                 if (this.mScriptEditorWindow is Window window)
                 {
                     // The owner keeps the editor above this dialog. Closed lets this class drop

@@ -1,6 +1,6 @@
 using Pellarex.EstroAF.Designer;
 
-namespace PellaRex.EstroAF.WPF.Designer
+namespace Pellarex.EstroAF.WPF.Designer
 {
     /// <summary>
     /// Reads and saves one Slave1N source at a time. A source is identified by its name on read and

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Pellarex.EstroAF.Designer;
 
-namespace PellaRex.EstroAF.WPF.Designer
+namespace Pellarex.EstroAF.WPF.Designer
 {
     /// <summary>
     /// Host-backed access to view names and to the standard query of a view.

@@ -6,7 +6,7 @@ using System.Windows.Documents;
 using System.Threading;
 using System.Windows.Data;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Border that shows ErrorBrush while ErrorMessage is non-empty and opens a MessageAdorner

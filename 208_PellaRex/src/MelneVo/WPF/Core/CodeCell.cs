@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Data;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Grid cell for code lookups. When its column names a linked property, that row property is
@@ -33,7 +33,7 @@ namespace Pellarex.MelneVo.WPF.Core
                     if (!string.IsNullOrEmpty(ColumnDefinition.LinkedDataValue))
                     {
                         object linkedValue = ReadLinkedDataValue();
-                        Pellarex.MelneVo.Core.TypeHelper.GetPropertyDescriptor(DataContext, ColumnDefinition.LinkedDataValue).SetValue(DataContext, linkedValue);
+                        Pellarex.EstroAF.Core.TypeHelper.GetPropertyDescriptor(DataContext, ColumnDefinition.LinkedDataValue).SetValue(DataContext, linkedValue);
                     }
                 }
             }
@@ -55,7 +55,7 @@ namespace Pellarex.MelneVo.WPF.Core
 
             if (!string.IsNullOrEmpty(ColumnDefinition.LinkedDataValue))
             {
-                PropertyDescriptor des = Pellarex.MelneVo.Core.TypeHelper.GetPropertyDescriptor(DataContext, ColumnDefinition.LinkedDataValue);
+                PropertyDescriptor des = Pellarex.EstroAF.Core.TypeHelper.GetPropertyDescriptor(DataContext, ColumnDefinition.LinkedDataValue);
                 // Kept so that ValueHasChanged can compare the linked value rather than the cell's
                 // own value.
                 mLastLinkedValue = des.GetValue(DataContext);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Media;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// A named, non-generic type, so a color list can be declared directly in XAML.

@@ -4,7 +4,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// List item drawn as a themed rectangle with an optional icon. Its border shows selection,

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Item that runs a command when clicked and enables itself from the command's CanExecute.

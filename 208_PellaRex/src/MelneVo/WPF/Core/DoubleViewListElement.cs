@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Holds the ShowSelectionOnItem attached property. It defaults to true and inherits down the

@@ -9,7 +9,7 @@ using System.Windows.Input;
 using System.Windows.Shapes;
 using System.ComponentModel;
 
-namespace Pellarex.MelneVo.WPF.Core {
+namespace Pellarex.EstroAF.WPF.Core {
     public class ESListBoxItem : ListBoxItem, IDisposable {
 
         protected Brush mXamlForeground;

@@ -1,6 +1,6 @@
 using ToastNotifications.Core;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     public partial class ESNotificationDisplayPart : NotificationDisplayPart, System.IDisposable
     {
@@ -57,15 +57,15 @@ namespace Pellarex.MelneVo.WPF.Core
         {
             if (mOptions != null)
             {
-                this.Background = mOptions.Background == null ? Pellarex.MelneVo.WPF.Core.ControlTheme.ThemedResources.PanelBackground : mOptions.Background;
-                this.Foreground = mOptions.Foreground == null ? Pellarex.MelneVo.WPF.Core.ControlTheme.ThemedResources.PanelForeground : mOptions.Foreground;
+                this.Background = mOptions.Background == null ? Pellarex.EstroAF.WPF.Core.ControlTheme.ThemedResources.PanelBackground : mOptions.Background;
+                this.Foreground = mOptions.Foreground == null ? Pellarex.EstroAF.WPF.Core.ControlTheme.ThemedResources.PanelForeground : mOptions.Foreground;
                 // A size of zero or below means use the default: 15 for the message and 12 for the
                 // detail label.
                 this.PART_Message.FontSize = mOptions.MessageFontSize > 0 ? mOptions.MessageFontSize : 15;
                 this.PART_DetailLabel.FontSize = mOptions.DetailLabelFontSize > 0 ? mOptions.DetailLabelFontSize : 12;
                 // The close glyph follows the foreground so it stays visible on custom
                 // backgrounds.
-                this.CloseButtonPath.Stroke = mOptions.Foreground == null ? Pellarex.MelneVo.WPF.Core.ControlTheme.ThemedResources.PanelForeground : mOptions.Foreground;
+                this.CloseButtonPath.Stroke = mOptions.Foreground == null ? Pellarex.EstroAF.WPF.Core.ControlTheme.ThemedResources.PanelForeground : mOptions.Foreground;
                 this.PART_CloseButton.Visibility = mOptions.ShowCloseButton ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             }
         }

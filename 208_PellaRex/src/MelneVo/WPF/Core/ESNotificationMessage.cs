@@ -1,7 +1,7 @@
 using ToastNotifications.Core;
 using ToastNotifications.Messages.Core;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Toast message that builds its display part from ESNotificationOptions and forwards clicks to

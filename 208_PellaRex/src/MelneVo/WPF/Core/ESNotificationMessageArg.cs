@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Payload passed to the click and close callbacks. Context carries the options' Context.

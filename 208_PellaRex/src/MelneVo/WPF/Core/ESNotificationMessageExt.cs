@@ -1,6 +1,6 @@
 using ToastNotifications;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     public static class ESNotificationMessageExt
     {

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Media;
 using ToastNotifications.Core;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     public class ESNotificationOptions
     {

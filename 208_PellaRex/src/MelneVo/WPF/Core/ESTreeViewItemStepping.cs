@@ -1,5 +1,5 @@
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.ControlBehaviours;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.ControlBehaviours;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ using System.Windows.Input;
 using System.Collections;
 using System.Windows.Threading;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
 	/// <summary>
 	/// Step strip for a wizard with one marker per WizardDynaminContentItem. Every step up to the

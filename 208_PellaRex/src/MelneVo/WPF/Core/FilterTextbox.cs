@@ -10,10 +10,10 @@ using System.Windows.Input;
 
 using System.Text.RegularExpressions;
 using System.Windows.Data;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.ControlBehaviours;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.ControlBehaviours;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// TextBox that accepts only digits, a leading minus and the decimal or time separator,

@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     using System;
     using System.Collections;
@@ -27,7 +27,7 @@ namespace Pellarex.MelneVo.WPF.Core
     using DragEventArgs = global::System.Windows.DragEventArgs;
     using Timer = System.Timers.Timer;
     using ControlBehaviours;
-    using Pellarex.MelneVo.Core;
+    using Pellarex.EstroAF.Core;
 
     public partial class ListViewBase : System.Windows.Controls.ListView, IWeakEventListener, IListBinding, IDisposable, IControlDesign
     {
@@ -242,7 +242,7 @@ namespace Pellarex.MelneVo.WPF.Core
                 // reading it throws.
                 if (this.mDisposed)
                     return false;
-                Pellarex.MelneVo.Core.DynamicContentItem item = mContainerSettings?.Manager?.DynamicContainers?.SelectedItem;
+                Pellarex.EstroAF.Core.DynamicContentItem item = mContainerSettings?.Manager?.DynamicContainers?.SelectedItem;
                 if (item != null && item.UIExtensionContainer != null)
                     return item.UIExtensionContainer.IsFromScript;
             }
@@ -391,7 +391,7 @@ namespace Pellarex.MelneVo.WPF.Core
             });
         }
 
-        private void KeepStandardColumnDefinitionToPreserve(List<Pellarex.MelneVo.Core.AbstractDefinition> columns)
+        private void KeepStandardColumnDefinitionToPreserve(List<Pellarex.EstroAF.Core.AbstractDefinition> columns)
         {
             ColumnDefinitions orginal = iThis.GetOriginalColumnDefinitions();
             // Join buffers the inner sequence (the filtered new columns) on first enumeration, so
@@ -417,7 +417,7 @@ namespace Pellarex.MelneVo.WPF.Core
             // Same swap for numeric definitions: the original definition object is put back at the
             // new one's index and is updated in place with the new description, widths and Include
             // flag, so the original definitions change too.
-            foreach (var item in orginal.OfType<Pellarex.MelneVo.Core.AbstractNumericDefinition>().Join(columns.Where(a => a is Pellarex.MelneVo.Core.AbstractNumericDefinition).Where(x => !string.IsNullOrEmpty(x.Property)), a => a.Property.ToLower(), b => b.Property.ToLower(), (c, d) => new { CurrentDefinition = c, NewDefinition = d }))
+            foreach (var item in orginal.OfType<Pellarex.EstroAF.Core.AbstractNumericDefinition>().Join(columns.Where(a => a is Pellarex.EstroAF.Core.AbstractNumericDefinition).Where(x => !string.IsNullOrEmpty(x.Property)), a => a.Property.ToLower(), b => b.Property.ToLower(), (c, d) => new { CurrentDefinition = c, NewDefinition = d }))
             {
                 //per memorizzare l'ordine delle colonne
                 int index = columns.IndexOf(item.NewDefinition);

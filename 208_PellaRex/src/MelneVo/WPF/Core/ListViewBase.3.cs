@@ -1,4 +1,4 @@
-using Pellarex.MelneVo.HostUtility;
+using Pellarex.EstroAF.HostUtility;
 using ICSharpCode.WpfDesign;
 using MvvmExt;
 using System;
@@ -16,14 +16,14 @@ using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.Windows;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Windows;
 using System.ComponentModel;
 using static ContextMenuHelper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Rappresenta la griglia di base del framework

@@ -1,4 +1,4 @@
-namespace Pellarex.MelneVo.WPF.Core {
+namespace Pellarex.EstroAF.WPF.Core {
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -11,9 +11,9 @@ namespace Pellarex.MelneVo.WPF.Core {
     using System.Windows.Data;
     using System.Windows.Input;
     using System.Windows.Threading;
-    using Pellarex.MelneVo.Core;
-    using Pellarex.MelneVo.Core.Utility;
-    using Pellarex.MelneVo.WPF.DescriptorExt;
+    using Pellarex.EstroAF.Core;
+    using Pellarex.EstroAF.Core.Utility;
+    using Pellarex.EstroAF.WPF.DescriptorExt;
     using Rectangle = System.Windows.Shapes.Rectangle;
 
     public partial class ListViewBase : ListView, IWeakEventListener, IListBinding, IDisposable, IControlDesign {

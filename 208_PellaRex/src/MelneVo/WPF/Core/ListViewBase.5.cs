@@ -1,5 +1,5 @@
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.WPF.ControlBehaviours;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF.ControlBehaviours;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -15,7 +15,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     public partial class ListViewBase : System.Windows.Controls.ListView, System.Windows.IWeakEventListener, IListBinding, IDisposable, IControlDesign
     {
@@ -77,8 +77,8 @@ namespace Pellarex.MelneVo.WPF.Core
                 else
                 {
                     var oWindow = Window.GetWindow(this);
-                    (GetBehaviour() as MelneVo.ControlBehaviours.GenericBehaviour).ShowMessage(new MelneVo.Core.TextItem("Personalizzazione colonne"),
-                        new MessageList { new MelneVo.Core.MessageItem("Cliccare sulla elenco da personalizzare", -1, MessageType.Information) });
+                    (GetBehaviour() as EstroAF.ControlBehaviours.GenericBehaviour).ShowMessage(new EstroAF.Core.TextItem("Personalizzazione colonne"),
+                        new MessageList { new EstroAF.Core.MessageItem("Cliccare sulla elenco da personalizzare", -1, MessageType.Information) });
                     this.mDetailUCForDesigner = detailUC;
                     // With several lists the choice is deferred to the user's next click in the
                     // window, which is handled by Window_PreviewMouseLeftButtonDown.
@@ -605,7 +605,7 @@ namespace Pellarex.MelneVo.WPF.Core
             else
             {
                 var oWindow = Window.GetWindow(this);
-                (GetBehaviour() as MelneVo.ControlBehaviours.GenericBehaviour).ShowMessage(new MelneVo.Core.TextItem("Personalizzazione formattazione condizionale"), new MessageList { new MelneVo.Core.MessageItem("Cliccare sulla elenco da personalizzare", -1, MessageType.Information) });
+                (GetBehaviour() as EstroAF.ControlBehaviours.GenericBehaviour).ShowMessage(new EstroAF.Core.TextItem("Personalizzazione formattazione condizionale"), new MessageList { new EstroAF.Core.MessageItem("Cliccare sulla elenco da personalizzare", -1, MessageType.Information) });
                 this.mDetailUCForFormatConditionEditor = detailUC;
                 oWindow.PreviewMouseLeftButtonDown += Window_PreviewMouseLeftButtonDown;
             }

@@ -1,9 +1,9 @@
-using Pellarex.MelneVo.ControlBehaviours;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.CoreFramework;
-using Pellarex.MelneVo.CoreFramework.Notify;
-using Pellarex.MelneVo.Items;
-using Pellarex.MelneVo.WPF.Core.Icons;
+using Pellarex.EstroAF.ControlBehaviours;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.CoreFramework;
+using Pellarex.EstroAF.CoreFramework.Notify;
+using Pellarex.EstroAF.Items;
+using Pellarex.EstroAF.WPF.Core.Icons;
 using ICSharpCode.AvalonEdit;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -22,7 +22,7 @@ using System.Windows.Interop;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     public partial class ListViewBase : ListView, IWeakEventListener, IListBinding, IDisposable, IControlDesign
     {

@@ -2,10 +2,10 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Pellarex.MelneVo.WPF.Core;
-using Pellarex.MelneVo.WPF.Unsafe;
+using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.WPF.Unsafe;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Column header for ListViewColumn items. Clicking it sorts, it shows sort arrows, and it

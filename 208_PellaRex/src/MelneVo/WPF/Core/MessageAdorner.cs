@@ -2,14 +2,14 @@ using System;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
-using Pellarex.MelneVo.WPF.Core;
+using Pellarex.EstroAF.WPF.Core;
 using System.Windows;
 using System.Windows.Threading;
 using System.Windows.Media.Effects;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Adorner holding at most one ErrorMessagePanel as its only visual child. While the message is

@@ -1,4 +1,4 @@
-using Pellarex.MelneVo.UI.Core.Library.ControlsTheme;
+using Pellarex.EstroAF.UI.Core.Library.ControlsTheme;
 using System;
 using System.Linq;
 
@@ -8,7 +8,7 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Lays out a fixed 220-wide side panel: a pin toggle button on top, then the children stacked

@@ -1,8 +1,8 @@
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.Core.Data;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Core.Data;
 using System;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     public static class RangeConditionExt
     {

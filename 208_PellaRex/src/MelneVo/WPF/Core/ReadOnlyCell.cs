@@ -11,14 +11,14 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
-using Pellarex.MelneVo.Builder;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.WPF.DescriptorExt;
+using Pellarex.EstroAF.Builder;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF.DescriptorExt;
 using System.Reflection;
 using System.ComponentModel;
 using System.Windows.Threading;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Cella in sola lettura

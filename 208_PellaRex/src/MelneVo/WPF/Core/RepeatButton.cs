@@ -3,10 +3,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
-using Pellarex.MelneVo.WPF.Core;
-using Pellarex.MelneVo.WPF.Unsafe;
+using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.WPF.Unsafe;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// The repeat button.

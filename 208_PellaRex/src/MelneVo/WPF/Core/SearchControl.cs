@@ -1,4 +1,4 @@
-using Pellarex.MelneVo.UI.Core.Library.ControlsTheme;
+using Pellarex.EstroAF.UI.Core.Library.ControlsTheme;
 using System;
 
 using System.Windows;
@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Carries the text as it was when the search was raised.

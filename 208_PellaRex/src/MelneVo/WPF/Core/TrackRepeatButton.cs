@@ -1,10 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Data;
-using Pellarex.MelneVo.WPF.Core;
-using Pellarex.MelneVo.WPF.Unsafe;
+using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.WPF.Unsafe;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// The track repeat button.

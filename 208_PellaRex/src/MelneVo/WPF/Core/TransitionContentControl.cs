@@ -5,11 +5,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.Animation;
-using Pellarex.MelneVo.WPF.Core;
-using Pellarex.MelneVo.WPF.Core.Unsafe;
-using Pellarex.MelneVo.WPF.Unsafe;
+using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.WPF.Core.Unsafe;
+using Pellarex.EstroAF.WPF.Unsafe;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
     /// <summary>
     /// Transition content control.

@@ -3,13 +3,13 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.ControlBehaviours;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.ControlBehaviours;
 using System.Windows.Shapes;
 using System.Threading;
 using System.Windows.Media.Animation;
 
-namespace Pellarex.MelneVo.WPF.Core
+namespace Pellarex.EstroAF.WPF.Core
 {
 	/// <summary>
 	/// Tree item that paints its own themed background and keeps an animated expander button in

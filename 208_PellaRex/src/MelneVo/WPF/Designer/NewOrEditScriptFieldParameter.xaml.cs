@@ -1,6 +1,6 @@
-using Pellarex.MelneVo.CommandPattern;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.WPF.Core;
+using Pellarex.EstroAF.CommandPattern;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF.Core;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -11,9 +11,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace Pellarex.MelneVo.WPF.Designer
+namespace Pellarex.EstroAF.WPF.Designer
 {
-    public partial class NewOrEditScriptFieldParameter : Window, Pellarex.MelneVo.Designer.IUIScriptFieldParameter, IUICommandReceiver, IDisposable
+    public partial class NewOrEditScriptFieldParameter : Window, Pellarex.EstroAF.Designer.IUIScriptFieldParameter, IUICommandReceiver, IDisposable
     {
         private ObservableList<ScriptFieldParameter> mActualFilters;
         private IUICommandReceiver mOwnerCommandReceiver;

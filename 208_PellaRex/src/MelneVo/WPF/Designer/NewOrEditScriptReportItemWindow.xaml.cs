@@ -1,6 +1,6 @@
-using Pellarex.MelneVo.CommandPattern;
-using Pellarex.MelneVo.Core;
-using Pellarex.MelneVo.Designer;
+using Pellarex.EstroAF.CommandPattern;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Designer;
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -9,7 +9,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Pellarex.MelneVo.WPF.Designer
+namespace Pellarex.EstroAF.WPF.Designer
 {
     public partial class NewOrEditScriptReportItemWindow : Window, IUICommandReceiver
     {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Pellarex.MelneVo.ControlBehaviours.Core
+namespace Pellarex.EstroAF.ControlBehaviours.Core
 {
     /// <summary>
     /// ListCommandBase offers a DeclareActions method with this same signature.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Pellarex.MelneVo.CommandPattern;
-using Pellarex.MelneVo.Core;
+using Pellarex.EstroAF.CommandPattern;
+using Pellarex.EstroAF.Core;
 
-namespace Pellarex.MelneVo.ControlBehaviours.Core
+namespace Pellarex.EstroAF.ControlBehaviours.Core
 {
     /// <summary>
     /// Each method packs its arguments into a UICommand and hands it to the invoker. Params is

@@ -4,13 +4,13 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Pellarex.ElnovanAF.Core;
-using Pellarex.ElnovanAF.WPF.Core;
+using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF.Core;
 using ControlTheme;   
 using System.Windows.Input;
 
 
-namespace Pellarex.ElnovanAF.WPF.UserControls
+namespace Pellarex.EstroAF.WPF.UserControls
 	{
 	[DesignerVisibility(DesignerVisibility.Hidden)]
 	public partial class TemplateSaveDialog : UserControl, IDialogControl, IDisposable

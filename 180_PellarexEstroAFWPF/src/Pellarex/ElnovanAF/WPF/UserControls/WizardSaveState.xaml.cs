@@ -2,10 +2,10 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using Pellarex.ElnovanAF;
-using Pellarex.ElnovanAF.WPF.Core;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.WPF.Core;
 
-namespace Pellarex.ElnovanAF.WPF.UserControls
+namespace Pellarex.EstroAF.WPF.UserControls
     {
 	public partial class WizardSaveState : UserControl, IDialogControl, IDisposable, IWeakEventListener
 		{

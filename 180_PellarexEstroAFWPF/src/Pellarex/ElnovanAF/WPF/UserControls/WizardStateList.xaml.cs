@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using Pellarex.ElnovanAF;
-using Pellarex.ElnovanAF.WPF.Core;
-using Pellarex.ElnovanAF.CommandPattern;
+using Pellarex.EstroAF;
+using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.CommandPattern;
 using System.ComponentModel;
 using System.Windows.Data;
 
-namespace Pellarex.ElnovanAF.WPF.UserControls
+namespace Pellarex.EstroAF.WPF.UserControls
     {
 	public partial class WizardStateList : UserControl, IDialogControl, IDisposable, IWeakEventListener
 		{
