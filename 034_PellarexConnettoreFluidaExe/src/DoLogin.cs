@@ -1,3 +1,4 @@
+using Pellarex.Enum;
 using RestClientExecutables;
 using System;
 using System.Collections.Generic;
@@ -22,7 +23,7 @@ namespace Pellarex.ConnettoreFluidaExe
                 List<WSRestParameter> parameters = new List<WSRestParameter>
                 {
                     new WSRestParameter{ Name = "Action", Type = 1, Value = "Completa" },
-                    new WSRestParameter{ Name = "TipoSincronizzazione", Type = 4, Value = (int)TipoSincronizzazione.Completa},
+                    new WSRestParameter{ Name = "TipoSincronizzazione", Type = 4, Value = (int)TipoSincronizzazioneConnettoreFluida.Completa},
                 };
 
                 // Every outcome below ends with a log write, either error lists or a success line.

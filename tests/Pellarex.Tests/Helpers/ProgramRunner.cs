@@ -37,6 +37,7 @@ namespace Pellarex.Tests.Helpers
             info.EnvironmentVariables["HOME"] = WorkDir;
             info.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(WorkDir, "data");
             info.EnvironmentVariables["LOCALAPPDATA"] = Path.Combine(WorkDir, "data");
+            info.EnvironmentVariables["TMPDIR"] = Directory.CreateDirectory(Path.Combine(WorkDir, "tmp")).FullName;
             using (Process process = Process.Start(info))
             {
                 if (input != null)
