@@ -685,7 +685,6 @@ namespace Pellarex.Contabilita
             CalcolaTotali(true);
         }
 
-        public abstract void CalcolaTotali(bool ancheBD);
 
         public virtual void SetProprieta(ProprietaDocumentoContabile proprietaPN, bool applicaDefault)
         {

@@ -13,7 +13,6 @@ namespace Pellarex.Contabilita
 {
 	public abstract partial class PrimaNotaEntity : DocumentoEntityBase
     {
-        public abstract void SetCausaleAnalitica();
 
         /// <summary>
         /// Aggiunge la riga di giroconto automatico per Split Payment, con l'imposta in valore assoluto

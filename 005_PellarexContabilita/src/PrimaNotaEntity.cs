@@ -862,12 +862,6 @@ namespace Pellarex.Contabilita
 		[DataMember]
 		public bool FromGeneraProforma { get; set; }
 
-		/// <summary>
-		/// Implementations must return a sequence, possibly empty, because DocumentoInDivisa
-		/// enumerates the result directly.
-		/// </summary>
-		public abstract IEnumerable<PrimaNotaRigaContabileBase> GetRigheContabili<T>() where T : PrimaNotaRigaContabileBase;
-
 		public abstract void CalcolaTotali(bool ancheBD);
 
 		public abstract void SetCausaleAnalitica();

@@ -3,7 +3,7 @@ namespace Pellarex.Common
     /// <summary>
     /// Classe Manager Locator.
     /// </summary>
-    public class ManagerLocator
+    public partial class ManagerLocator
     {
         #region Constructors
         /// <summary>

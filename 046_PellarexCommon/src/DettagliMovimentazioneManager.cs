@@ -11,7 +11,7 @@ using Pellarex.EstroAF.Core.RenderControl;
 
 namespace Pellarex.Common
 {
-    public class ManagerLocator
+    public partial class ManagerLocator
     {
         public DettagliMovimentazioneDepADepManager DettagliMovimentazioneDepADep { get; set; }
         public DettagliMovimentazioneManager DettagliMovimentazione { get; set; }

@@ -14,19 +14,6 @@ namespace Pellarex.ProduzioneAvanzata
 {
     public partial class ComandoProduzioneDataLayer : DataLayerBase
     {
-        public TempTable RigheDettagliateTestaTempTable { get; set; }
-
-        public TempTable RigheDettagliateRigheTempTable { get; set; }
-
-        /// <summary>
-        /// Head and row temp tables of the orders to deposit.
-        /// PreparaVersamentoProdottoFinitoAutomatico rebuilds them and CompilaDettaglioEvasione
-        /// reads them.
-        /// </summary>
-        public TempTable1N OrdiniProduzione { get; set; }
-
-        public TempTable DettagliMovimentazioneTeste { get; set; }
-
         /// <summary>
         /// Loads the order's fulfilment details into DettagliEvasione: head-level ones first, then
         /// row-level ones appended. OrdiniProduzione must already be built, since both queries join

@@ -8,9 +8,8 @@ using Pellarex.Enum;
 
 namespace Pellarex.Acquisti
 {
-    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
     [Description("Parametri per riga documento di acquisto")]
-    public class RigaDocumentoAcquistiParamEntity : RigaDocumentoOperativoParamEntity
+    public partial class RigaDocumentoAcquistiParamEntity : RigaDocumentoOperativoParamEntity
     {
         public RigaDocumentoAcquistiParamEntity()
         {

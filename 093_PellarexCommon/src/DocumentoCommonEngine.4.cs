@@ -12,8 +12,6 @@ namespace Pellarex.Common
     public partial class DocumentoCommonEngine : CardEngineBase
     {
 
-        protected DocumentoCommonEntity Entity { get; }
-
         protected void CheckNumeroProgressivoAnagraficaDettaglio(MessageList messageList)
         {
             // && binds tighter than ||, so every sales document qualifies, while a warehouse

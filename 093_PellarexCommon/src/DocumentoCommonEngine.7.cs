@@ -18,10 +18,8 @@ using Pellarex.EstroAF.Settings.Capogruppo;
 
 namespace Pellarex.Common
 {
-    public class DocumentoCommonEngine : EstroAF.Engines.CardEngineBase
+    public partial class DocumentoCommonEngine : EstroAF.Engines.CardEngineBase
     {
-        protected DocumentoCommonEntity Entity { get; }
-
 
         /// <summary>
         /// Moves the imported row's movement details onto the linked row of the linked document.

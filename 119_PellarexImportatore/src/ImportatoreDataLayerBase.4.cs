@@ -10,12 +10,6 @@ namespace Pellarex.Importatore
     public abstract partial class ImportatoreDataLayerBase : DataLayerBase
     {
         /// <summary>
-        /// Must be set before the loaders run. GetRigheOrdLav reads the source family and the
-        /// ordering flags from it.
-        /// </summary>
-        protected ImportatoreEntity Entity;
-
-        /// <summary>
         /// Loads the open child lines of the linked production-order line, aggregated per line and
         /// enriched with item, warehouse, causal and price-list data. The rows are merged into
         /// dtRighe.

@@ -23,23 +23,8 @@ using System.Text;
 
 namespace Pellarex.Importatore
 {
-    public class ImportatoreEngine : ModalEngineBase
+    public partial class ImportatoreEngine : ModalEngineBase
     {
-        protected DocumentoOperativoEntity mDocumentoOperativoEntity;
-        private Dictionary<int, List<Pellarex.Common.RigaMovimentoAnaliticoCdcCollegatoEntity>> mRigheSpeseCdcDettagli;
-        private Dictionary<int, List<Pellarex.Common.RigaMovimentoAnaliticoComCollegatoEntity>> mRigheSpeseCommessa;
-        private TipoFamigliaDocumento mFamiglia;
-        private TipoFamigliaDocumento mFamigliaSource;
-
-        protected ImportatoreEntity Entity
-        {
-            get
-            {
-                // The as cast gives null when the modal entity is not an ImportatoreEntity.
-                return this.ModalController.ModalEntity as ImportatoreEntity;
-            }
-        }
-
         /// <summary>
         /// Spreads the quantity still to fulfil on each plain line over the received delivery-note
         /// lines linked to it.

@@ -13,20 +13,8 @@ using Pellarex.Scadenze;
 
 namespace Pellarex.Importatore
 {
-	public class ImportatoreEngine : ModalEngineBase
+	public partial class ImportatoreEngine : ModalEngineBase
     {
-        protected DocumentoOperativoEntity mDocumentoOperativoEntity = null;
-        private TipologiaDocumento mSource;
-        private TipologiaDocumento mDestination;
-        private TipoFamigliaDocumento mFamiglia;
-        private bool mImportaTestaCoda;
-
-
-        protected ImportatoreEntity Entity
-        {
-            get { return (ImportatoreEntity)CurrentBaseEntity; }
-        }
-
         private void AggiornaCommentoTesta(DocumentoOperativoEntity documentoOperativoEntity, bool codiceNumerazioneInRiferimento, bool dataDocumentoInRiferimento)
         {
             string CommentoDocumentoRiferimento = UtilityGestionale.ComponiRiferimentoDocumento(documentoOperativoEntity.TipoDocumento, documentoOperativoEntity.NumeroDocumento, documentoOperativoEntity.DataDocumento, documentoOperativoEntity.CodiceNumerazione, codiceNumerazioneInRiferimento, dataDocumentoInRiferimento);

@@ -14,8 +14,6 @@ namespace Pellarex.Produzione
 {
     public partial class OrdineProduzioneEntity : DocumentoCommonEntity
     {
-        public ObservableSlave1N<RigaLegamiDocumentoOrdineProduzione> RigheDocumento { get; set; }
-
 		#region Funzioni
 
 		/// <summary>

@@ -113,8 +113,6 @@ namespace Pellarex.Produzione
         #region Proprietà
 
 
-        public OpzioniOrdineProduzione OpzioniDocumento { get; set; }
-
         #endregion
         #region Costruttori
 

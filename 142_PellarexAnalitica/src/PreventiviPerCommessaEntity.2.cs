@@ -18,88 +18,8 @@ namespace Pellarex.Analitica
     /// per category, fills defaults on billing-stage rows, and keeps the automatic revenue rows
     /// derived from labour rows and billing stages.
     /// </summary>
-    [DataContract(Namespace = "http://www.pellarex.it/entity")]
-    public class PreventiviPerCommessaEntity : PreventivazioneEntityBase
+    public partial class PreventiviPerCommessaEntity : PreventivazioneEntityBase
     {
-        private decimal mPercentualeMargineMaterialiRilevati;
-        private decimal mTotServiziCosto;
-        private decimal mTotServiziRicavo;
-        private decimal mDifferenzaServizi;
-        private decimal mPercentualeMargineServizi;
-        private decimal mTotLavIntCosto;
-        private decimal mTotLavIntRicavo;
-        private decimal mDifferenzaLavInt;
-        private decimal mPercentualeMargineLavInt;
-        private decimal mTotLavEstCosto;
-        private decimal mTotLavEstRicavo;
-        private decimal mDifferenzaLavEst;
-        private decimal mPercentualeMargineLavEst;
-        private int mTotOreManodoperaCosto;
-        private int mTotOreManodoperaRicavo;
-        private int mDifferenzaOreManodopera;
-        private string mDifferenzaOreManodoperaBinding;
-        private decimal mPercentualeMargineOreManodopera;
-        private int mTotOreManodoperaEsternaCosto;
-        private int mTotOreManodoperaEsternaRicavo;
-        private int mDifferenzaOreManodoperaEsterna;
-        private string mDifferenzaOreManodoperaEsternaBinding;
-        private decimal mPercentualeMargineOreManodoperaEsterna;
-        private int mTotOreLavIntCosto;
-        private int mTotOreLavIntRicavo;
-        private int mDifferenzaOreLavInt;
-        private string mDifferenzaOreLavIntBinding;
-        private decimal mPercentualeMargineOreLavInt;
-        private int mTotOreLavEstCosto;
-        private int mTotOreLavEstRicavo;
-        private int mDifferenzaOreLavEst;
-        private string mDifferenzaOreLavEstBinding;
-        private decimal mPercentualeMargineOreLavEst;
-
-        /// <summary>
-        /// Properties without DataMember are not written by the data contract serializer, so they
-        /// arrive empty or default after a round trip. They must be set again before SetRigheSAL,
-        /// GetCodiceIva or AggiungiRigaGenericaRicavo rely on them.
-        /// </summary>
-        public string SottoCommessaDefault { get; set; }
-
-        public string DescrizioneContoAnaliticoDefault { get; set; }
-        public int IdPreventivo { get; set; }
-
-        public DateTime DataPrevistaConsegna { get; set; }
-
-        public Pellarex.Enum.TipoAnagrafica TipoAnagrafica { get; set; }
-
-        public string CondizionePagamento { get; set; }
-
-        public string CodIvaDefault { get; set; }
-
-        public decimal AliquotaIvaDefault { get; set; }
-
-        public string CodiceIvaCliente { get; set; }
-
-        public decimal AliquotaIvaCliente { get; set; }
-
-        public string CodiceIvaProdotto { get; set; }
-
-        public decimal AliquotaIvaProdotto { get; set; }
-
-        public string CodiceIvaEsente { get; set; }
-
-        public decimal AliquotaIvaEsente { get; set; }
-
-        /// <summary>
-        /// These four values fill the automatic revenue row built in AggiungiRigaGenericaRicavo:
-        /// article, description, unit of measure and category.
-        /// </summary>
-        public string ServizioRigaAutomaticaRicavo { get; set; }
-
-        public string DescrizioneServizioRigaAutomaticaRicavo { get; set; }
-
-        public string UnitaMisuraServizioRigaAutomaticaRicavo { get; set; }
-
-        public string CategoriaServizioRigaAutomaticaRicavo { get; set; }
-
-
         /// <summary>
         /// Every property backed by a field raises PropertyChanging and PropertyChanged only when
         /// the new value differs from the stored one. Assigning the same value is silent.

@@ -7,25 +7,8 @@ using System.Runtime.Serialization;
 
 namespace Pellarex.Analitica
 {
-  [DataContract(Namespace = "http://www.pellarex.it/entity")]
-  public class PreventiviPerCommessaEntity : PreventivazioneEntityBase
+  public partial class PreventiviPerCommessaEntity : PreventivazioneEntityBase
   {
-
-    #region Dati di contorno dettaglio
-
-    public bool AbilitaGestioneDateValidita { get; set; }
-    public int IdPreventivo { get; set; }
-    public DateTime DataPrevistaConsegna { get; set; }
-    public string CondizionePagamento { get; set; }
-    public string CodiceIvaCliente { get; set; }
-    public decimal AliquotaIvaCliente { get; set; }
-    public string CodiceIvaProdotto { get; set; }
-    public decimal AliquotaIvaProdotto { get; set; }
-    public string CodiceIvaEsente { get; set; }
-    public decimal AliquotaIvaEsente { get; set; }
-
-    #endregion Dati di contorno dettaglio
-
     #region Public Method
 
     public void CancellaDettagloPianoFatturazione(RigaPreventivoSAL riga)

@@ -15,7 +15,6 @@ namespace Pellarex.Analitica
 	/// <summary>
 	/// Definisce la classe per la gestione dell'entit&agrave; PreventiviPerCommessa
 	/// </summary>
-	[DataContract(Namespace = "http://www.pellarex.it/entity")]
 	public partial class PreventiviPerCommessaEntity : PreventivazioneEntityBase
 	{
 		#region Proprieta'

@@ -18,17 +18,6 @@ namespace Pellarex.Operativi
 {
     public partial class DocumentoOperativoManager : UIManagerBase
     {
-        protected CardCommand mServerCommand;
-
-        #region Proprietà
-
-        public DocumentoOperativoEntity Entity
-        {
-            get { return (DocumentoOperativoEntity)mCardEntity; }
-        }
-
-        #endregion Proprietà
-
         #region Metodi
 
         /// <summary>

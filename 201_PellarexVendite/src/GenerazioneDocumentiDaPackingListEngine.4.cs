@@ -17,30 +17,8 @@ namespace Pellarex.Vendite
     /// Generates sales documents from packing lists. Analytic movements read from source documents
     /// are cached per source document id across lines.
     /// </summary>
-    public class GenerazioneDocumentiDaPackingListEngine : WizardEngineBase
+    public partial class GenerazioneDocumentiDaPackingListEngine : WizardEngineBase
     {
-        /// <summary>
-        /// These caches are keyed by source document id, so each source movement is read once per
-        /// engine.
-        /// </summary>
-        protected Dictionary<Int32, ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>> mIdDocToMovCdc;
-        protected MovimentiAnaliticiCDCDataLayer mMovimentiAnaliticiCDCDataLayer;
-        protected Dictionary<Int32, MovimentoAnaliticoCom> mIdDocToMovCom;
-        protected Dictionary<Int32, MovimentoAnaliticoCdc> mIdDocToMovCdcDettagli;
-        protected Dictionary<Int32, List<RigaMovimentoAnaliticoCdcCollegatoEntity>> mRigheSpeseCdcDettagli;
-        protected Dictionary<Int32, List<RigaMovimentoAnaliticoComCollegatoEntity>> mRigheSpeseCommessa;
-        protected MovimentiAnaliticiComDataLayer mMovimentiAnaliticiComDataLayer;
-        protected MovimentiAnaliticiCDCDettagliDataLayer mMovimentiAnaliticiCdcDettagliDataLayer;
-        /// <summary>
-        /// These are property names skipped when copying analytic headers and rows to the new
-        /// document.
-        /// </summary>
-        protected List<String> mPropertiesIgnoredCom;
-        protected List<String> mPropertiesIgnoredComRighe;
-        protected List<String> mPropertiesIgnoredCdc;
-        protected List<String> mPropertiesIgnoredCdcDettagli;
-        protected List<String> mPropertiesIgnoredCdcDettagliRighe;
-
         /// <summary>
         /// Links the destination line that evades this source line's linked line to the evasion
         /// line found through the source line's own id.

@@ -19,11 +19,8 @@ namespace Pellarex.Vendite
 	/// <summary>
 	/// Questa classe rappresenta la logica per convertire la picking list in un documento.
 	/// </summary>
-	public class PickingListEngine : DocumentMorphingEngine
+	public partial class PickingListEngine : DocumentMorphingEngine
 	{
-        protected PickingListEntity Entity
-        { get { return (PickingListEntity)mDocumentMorphingEntity; } }
-
         protected override RigaDocumentoOperativo CreaRigaDocumento<R>(DocumentoOperativoEntity entityDestinazione, RigaDocumentoOperativo riga, RigaDocumentoOperativo rigaSimulazione, List<int> righeConsolidateDocumento, int idRigaElaborazione, CriterioTrasformazioneInfo criterioTrasformazione)
         {
             RigaDocumentoOperativo rigaDestinazione = base.CreaRigaDocumento<R>(entityDestinazione, riga, rigaSimulazione, righeConsolidateDocumento, idRigaElaborazione, criterioTrasformazione);

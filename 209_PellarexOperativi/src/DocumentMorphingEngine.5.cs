@@ -12,22 +12,8 @@ using Pellarex.Entity;
 #nullable disable
 namespace Pellarex.Operativi
 {
-  public class DocumentMorphingEngine : CategorieArticoliWizardEngine
+  public partial class DocumentMorphingEngine : CategorieArticoliWizardEngine
   {
-    /// <summary>
-    /// Holds the details from the last CompilaDettaglioMovimentazione call. Each call overwrites
-    /// it.
-    /// </summary>
-    protected List<RigaDettaglioMovimentazioneBase> mDettaglioMovimentazione;
-
-    /// <summary>
-    /// Throws InvalidCastException if FullEntity or its CustomEntity is not of the expected type.
-    /// </summary>
-    protected DocumentMorphingEntity Entity
-    {
-      get => (DocumentMorphingEntity) ((CategorieArticoliWizardEntity) this.FullEntity).CustomEntity;
-    }
-
     /// <summary>
     /// Loads the stock movement details for the source rows of the given simulation relation into
     /// mDettaglioMovimentazione. Incoming details take their quantities from the linked detail, and

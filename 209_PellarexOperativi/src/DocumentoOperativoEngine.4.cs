@@ -8,14 +8,8 @@ using Pellarex.EstroAF;
 
 namespace Pellarex.Operativi
 {
-    public class DocumentoOperativoEngine : Common.DocumentoCommonEngine
+    public partial class DocumentoOperativoEngine : Common.DocumentoCommonEngine
     {
-        /// <summary>
-        /// Hides the base Entity with a cast; a base entity of another type throws
-        /// InvalidCastException.
-        /// </summary>
-        protected new DocumentoOperativoEntity Entity => (DocumentoOperativoEntity)base.Entity;
-        
         /// <summary>
         /// Inner join on NrDettaglio 2, so imported lines with no detail number 2 yield nothing.
         /// Evasion data overrides the movement detail when it is set (non-zero id, type other than

@@ -9,11 +9,8 @@ using Pellarex.Scadenziario;
 
 namespace Pellarex.Operativi
 {
-    public class DocumentoOperativoEngine : DocumentoCommonEngine
+    public partial class DocumentoOperativoEngine : DocumentoCommonEngine
     {
-		protected ControparteResult mControparteResult;
-        protected DocumentoOperativoEntity Entity { get { return (DocumentoOperativoEntity)_documentoEntity; } }
-
         /// <summary>
         /// Adds one message per charge, discount, gift or cash deposit that has a non-zero amount
         /// but no account in the company parameters, or whose account is not in the chart of

@@ -17,51 +17,12 @@ namespace Pellarex.Operativi
     /// contract no longer deserialize. The KnownType entries let DataContractSerializer accept
     /// these derived types where a base type is declared.
     /// </summary>
-    [DataContract(Namespace = "http://www.pellarex.it/entity")]
     [KnownType(typeof(Pellarex.Common.ProprietaDocumentoVendita))]
     [KnownType(typeof(Pellarex.Common.ProprietaDocumentoAcquisto))]
     [KnownType(typeof(CodaDocumentoOperativo))]
     [KnownType(typeof(OpzioniDocumento))]
-    public abstract class DocumentoOperativoEntity : DocumentoCommonEntity
+    public abstract partial class DocumentoOperativoEntity : DocumentoCommonEntity
     {
-        /// <summary>
-        /// The member names T125 and T128 are the wire names, so renaming the fields is safe but
-        /// changing these strings breaks existing payloads.
-        /// </summary>
-        [DataMember(Name = "T125")]
-        private ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity> mMovimentiAnaliticiCDC;
-        [DataMember(Name = "T128")]
-        private ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity> mMovimentiAnaliticiCDCSpese;
-
-        public override DateTime DataRegistrazione { get; set; }
-
-        protected TipoRegistro TipoRegistroIva { get; set; }
-        public bool ValoreUnitarioIvato { get; set; }
-        public DateTime DataCompetenza { get; set; }
-        public string CodiceProprieta { get; set; }
-        public string Divisa { get; set; }
-        public bool QuadraImpostaInValuta { get; set; }
-        public bool CalcoliSuImponibile { get; set; }
-        public decimal TotaleImponibile { get; set; }
-        public decimal TotaleNonImponibile { get; set; }
-        public decimal TotaleImponibileOmaggi { get; set; }
-        public decimal TotaleMerce { get; set; }
-        public decimal TotaleOmaggi { get; set; }
-        public bool SoggettoDichiarazioneIntento { get; set; }
-        public string CodCausaleCommessa { get; set; }
-        public int IdDichiarazione { get; set; }
-        public int IdDichiarazione2 { get; set; }
-        public CodaDocumentoOperativo CodaDocumento { get; set; }
-        private MovimentoAnaliticoCom mMovimentoAnaliticoCom { get; set; }
-        private MovimentoAnaliticoCdc mMovimentoAnaliticoCdcDettagli { get; set; }
-        /// <summary>
-        /// With no CodaDocumento the company default currency is used, so rounding still works
-        /// before the tail exists.
-        /// </summary>
-        public Valuta ValutaDocumento { get { return CodaDocumento != null ? CodaDocumento.Divisa : Impostazioni.Divisa; } }
-
-        public virtual TipoAnagrafica TipologiaAnagrafica { get; set; }
-
         /// <summary>
         /// A line with a non-zero ImportoSconto but no percentage or value discount is only raised
         /// as a Question, so saving can still go ahead.

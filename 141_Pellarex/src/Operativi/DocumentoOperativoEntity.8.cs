@@ -13,12 +13,11 @@ namespace Pellarex.Operativi
     /// KnownType lets the data contract serializer handle the derived property, footer and option
     /// types carried here.
     /// </summary>
-    [DataContract(Namespace = "http://www.gestionale.example/entity")]
     [KnownType(typeof (ProprietaDocumentoVendita))]
     [KnownType(typeof (ProprietaDocumentoAcquisto))]
     [KnownType(typeof (CodaDocumentoOperativo))]
     [KnownType(typeof (OpzioniDocumento))]
-    public abstract class DocumentoOperativoEntity : DocumentoCommonEntity
+    public abstract partial class DocumentoOperativoEntity : DocumentoCommonEntity
     {
         /// <summary>
         /// Rows without an account, or whose type has no accruals, are left untouched.

@@ -11,7 +11,7 @@ namespace Pellarex.Acquisti
     /// method.
     /// </summary>
     [DataContract(Namespace = "http://www.pellarex.it/entity")]
-    public class RigaDocumentoAcquistiParamEntity : Pellarex.Operativi.RigaDocumentoOperativoParamEntity
+    public partial class RigaDocumentoAcquistiParamEntity : Pellarex.Operativi.RigaDocumentoOperativoParamEntity
     {
         [DataMember]
         public TipoRigaParcella TipoRigaParcella { get; set; }

@@ -32,7 +32,6 @@ namespace Pellarex.EstroAF.WPF.Core
 	public partial class ListViewBase : ListView, IWeakEventListener, IListBinding, IDisposable, IControlDesign
 	{
 		#region Protected Members
-        protected ListViewPager mListViewPager;
         #endregion
 
 		/// <summary>
