@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.Model;
 
 using System;
 using System.Linq;
@@ -308,7 +307,7 @@ namespace Pellarex.EstroAF.Online
         /// </summary>
         public bool IsTryAndBuy
         {
-            get { return !Model.DBHelper.IsNullDate(End); }
+            get { return !DBHelper.IsNullDate(End); }
         }
 
         public bool IsNFR
@@ -334,12 +333,12 @@ namespace Pellarex.EstroAF.Online
             get
             {
                 var isValid = false;
-                if (!String.IsNullOrEmpty(Usage) && !Model.DBHelper.IsNullDate(Start))
+                if (!String.IsNullOrEmpty(Usage) && !DBHelper.IsNullDate(Start))
                 {
                     // Days counts whole days only. Start 10:00 on one day and End 09:00 the next
                     // gives 0, so the licence is not valid; End must be at least 24 hours after
                     // Start.
-                    if (!Model.DBHelper.IsNullDate(End))
+                    if (!DBHelper.IsNullDate(End))
                         isValid = (End - Start).Days > 0;
                     else
                         isValid = true;
@@ -353,7 +352,7 @@ namespace Pellarex.EstroAF.Online
             get
             {
                 // A null End date yields an empty string, never a formatted placeholder date.
-                if (Model.DBHelper.IsNullDate(End)) return string.Empty;
+                if (DBHelper.IsNullDate(End)) return string.Empty;
                 // In a .NET custom format "/" is the culture's date separator. The output
                 // therefore follows the current culture, e.g. dots instead of slashes.
                 return End.ToString("dd/MM/yyyy");

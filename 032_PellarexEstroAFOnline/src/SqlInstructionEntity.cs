@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.Model;
 
 using System;
 using System.Runtime.Serialization;

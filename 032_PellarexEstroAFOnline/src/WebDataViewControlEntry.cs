@@ -5,8 +5,6 @@ namespace Pellarex.EstroAF.Online
   using System.ComponentModel;
   using System.Diagnostics.CodeAnalysis;
   using System.Runtime.Serialization;
-  using Pellarex.CoreFramework;
-	using Pellarex.CoreFramework.Service;
 
   /// <summary>
   /// Represent the definition of an element of a View
@@ -99,11 +97,11 @@ namespace Pellarex.EstroAF.Online
       this.mAvaliableControlOperator = new List<AvaliableControlOperatorEntry>();
       this.mAvaliableControlOperator.Add(new AvaliableControlOperatorEntry { Text = "Compreso", Value = Operator.Between });
       this.mAvaliableControlOperator.Add(new AvaliableControlOperatorEntry { Text = " = ", Value = Operator.Equal });
-      this.mAvaliableControlOperator.Add(new AvaliableControlOperatorEntry { Text = " >= ", Value = Operator.GreaterOrEqual });
+      this.mAvaliableControlOperator.Add(new AvaliableControlOperatorEntry { Text = " >= ", Value = Operator.GreatEqual });
       this.mAvaliableControlOperator.Add(new AvaliableControlOperatorEntry { Text = " > ", Value = Operator.Greater });
       this.mAvaliableControlOperator.Add(new AvaliableControlOperatorEntry { Text = " In ", Value = Operator.In });
       this.mAvaliableControlOperator.Add(new AvaliableControlOperatorEntry { Text = " < ", Value = Operator.Less });
-      this.mAvaliableControlOperator.Add(new AvaliableControlOperatorEntry { Text = " <= ", Value = Operator.LessOrEqual });
+      this.mAvaliableControlOperator.Add(new AvaliableControlOperatorEntry { Text = " <= ", Value = Operator.LessEqual });
       this.mAvaliableControlOperator.Add(new AvaliableControlOperatorEntry { Text = " Like ", Value = Operator.Like });
       this.mAvaliableControlOperator.Add(new AvaliableControlOperatorEntry { Text = " <> ", Value = Operator.NotEqual });
       this.mAvaliableControlOperator.Add(new AvaliableControlOperatorEntry { Text = " Not Like ", Value = Operator.NotLike });

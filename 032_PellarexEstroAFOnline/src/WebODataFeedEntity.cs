@@ -4,7 +4,6 @@ namespace Pellarex.EstroAF.Online
   using System.Collections.Generic;
   using System.Diagnostics.CodeAnalysis;
   using System.Runtime.Serialization;
-  using Pellarex.CoreFramework;
 
   /// <summary>
   /// Represent the Web OData Feed

@@ -1,7 +1,4 @@
 using System;
-using Pellarex.Data.Types;
-using Pellarex.EstroAF.DataObjects;
-using Pellarex.EstroAF.BusinessObjects;
 
 namespace Pellarex.EstroAF.Online
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Pellarex.Data.Types;
-using Pellarex.EstroAF.DataObjects;
 
 namespace Pellarex.EstroAF.Online
 {
@@ -49,7 +47,7 @@ namespace Pellarex.EstroAF.Online
                 new AvaliableControlOperatorEntry()
                 {
                     Text = "Compreso",
-                    Value = Operator.Interval
+                    Value = Operator.Between
                 },
                 new AvaliableControlOperatorEntry()
                 {
@@ -59,7 +57,7 @@ namespace Pellarex.EstroAF.Online
                 new AvaliableControlOperatorEntry()
                 {
                     Text = " >= ",
-                    Value = Operator.GreaterOrEqual
+                    Value = Operator.GreatEqual
                 },
                 new AvaliableControlOperatorEntry()
                 {
@@ -79,7 +77,7 @@ namespace Pellarex.EstroAF.Online
                 new AvaliableControlOperatorEntry()
                 {
                     Text = " <= ",
-                    Value = Operator.LessOrEqual
+                    Value = Operator.LessEqual
                 },
                 new AvaliableControlOperatorEntry()
                 {

@@ -1,6 +1,4 @@
 using System;
-using Pellarex.Data.Types;
-using Pellarex.EstroAF.DataObjects;
 
 namespace Pellarex.EstroAF.Online
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Pellarex.Data.Types;
-using Pellarex.EstroAF.DataObjects;
 
 namespace Pellarex.EstroAF.Online
 {

@@ -4,7 +4,6 @@ namespace Pellarex.EstroAF.Online
   using System.Diagnostics.CodeAnalysis;
   using System.Linq;
   using System.Runtime.Serialization;
-  using Pellarex.CoreFramework;
 
   /// <summary>
   /// Represent the pile of tab

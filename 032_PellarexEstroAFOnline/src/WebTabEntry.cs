@@ -3,7 +3,6 @@ namespace Pellarex.EstroAF.Online
   using System;
   using System.Diagnostics.CodeAnalysis;
   using System.Runtime.Serialization;
-  using Pellarex.CoreFramework;
 
   /// <summary>
   /// Represent the web tab

@@ -1,7 +1,6 @@
 namespace Pellarex.EstroAF.Online
 {
   using System.Runtime.Serialization;
-  using Pellarex.CoreFramework;
 
   /// <summary>
   /// Contains the XAF Template Model information

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Pellarex.EstroAF.Serialization;
 
 namespace Pellarex.EstroAF
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.ComponentModel;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Serialization;
 using Pellarex.EstroAF.Interfaces;
 
 namespace Pellarex.EstroAF

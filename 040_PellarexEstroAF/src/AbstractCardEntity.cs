@@ -494,7 +494,7 @@ namespace Pellarex.EstroAF
 					var newRow = oslavedest.CreateRow();
 					EntityMapper.Copy(r, newRow);
 					((IList)oslavedest).Add(newRow);
-					((IUpdatableEntity)newRow).State = Pellarex.EstroAF.EntityState.NoChange;
+					((IUpdatableEntity)newRow).State = Pellarex.EstroAF.EntityState.Unchanged;
 				}
 				initList.DisableRowKeyAutoIncrement = false;
 			}

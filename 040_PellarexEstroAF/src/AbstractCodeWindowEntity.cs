@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.Serialization;
 using System.Runtime.Serialization;
 
 namespace Pellarex.EstroAF

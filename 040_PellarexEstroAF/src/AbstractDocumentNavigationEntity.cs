@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Pellarex.EstroAF.Serialization;
 using Pellarex.EstroAF.Core;
 
 namespace Pellarex.EstroAF

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Runtime.Serialization;
-using DBEngine.DataLibrary;
 using Pellarex.EstroAF.Core;
 using System.ComponentModel;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DBEngine.DataLibrary;
 using Pellarex.EstroAF.Core;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF.Core;
-using DBEngine.DataLibrary;
 
 namespace Pellarex.EstroAF
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DBEngine.DataLibrary;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF.Core;
 

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Interfaces.EMail;
-using Pellarex.EstroAF.Interfaces.Entity;
 using Pellarex.EstroAF.Interfaces;
 using Pellarex.EstroAF;
 
@@ -440,7 +438,7 @@ public class EMailEntity : AbstractUpdatableEntity, ICloneable, IValidationEntit
     public void AddAttachment(DMSEMailFile dmsEMailFile)
     {
         // DMS and template files keep their own keys; only their state is reset to New.
-        dmsEMailFile.State = EntityState.New;
+        dmsEMailFile.State = EntityState.Added;
         AttachmentFiles.Add(dmsEMailFile);
     }
 
@@ -450,7 +448,7 @@ public class EMailEntity : AbstractUpdatableEntity, ICloneable, IValidationEntit
     [EditorBrowsable(EditorBrowsableState.Never)]
     public void AddAttachment(TemplateEMailFile templateEMailFile)
     {
-        templateEMailFile.State = EntityState.New;
+        templateEMailFile.State = EntityState.Added;
         AttachmentFiles.Add(templateEMailFile);
     }
 
@@ -462,7 +460,7 @@ public class EMailEntity : AbstractUpdatableEntity, ICloneable, IValidationEntit
     {
         emailFile.EMailKey = this.EMailKey;
         emailFile.AttachmentKey = Guid.NewGuid().ToString();
-        emailFile.State = EntityState.New;
+        emailFile.State = EntityState.Added;
         AttachmentFiles.Add(emailFile);
     }
 

@@ -37,7 +37,7 @@ namespace Pellarex.EstroAF
 		/// State always reads NoChange and ignores assignments, so this entity never reports
 		/// changes.
 		/// </summary>
-		EntityState IUpdatableEntity.State { get { return EntityState.NoChange; } set { } }
+		EntityState IUpdatableEntity.State { get { return EntityState.Unchanged; } set { } }
 
 		public ExtensionsStorage Extensions { get { return mExtStorage; } }
 

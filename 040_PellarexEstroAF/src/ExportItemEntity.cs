@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Interfaces.Entity;
 namespace Pellarex.EstroAF;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Interfaces.Entity;
 
 namespace Pellarex.EstroAF;
 /// <summary>

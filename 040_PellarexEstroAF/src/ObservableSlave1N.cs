@@ -290,7 +290,7 @@ namespace Pellarex.EstroAF
             IList list = null;
             // Deleted rows are skipped. The message text shows a 1-based position, and the key is
             // "name.index" with a 0-based index.
-            foreach (var row in this.Where(a => a.State != EntityState.Deleted && a.State != EntityState.DeletedByParent && filterCondition((T)a)))
+            foreach (var row in this.Where(a => a.State != EntityState.Deleted && a.State != EntityState.Deleted && filterCondition((T)a)))
             {
                 foreach (var rls in rules.List)
                 {
@@ -360,7 +360,7 @@ namespace Pellarex.EstroAF
                 {
                     list.Insert(index, row);
                 }));
-            });
+            }, null);
         }
         private int SafeGetValue(Object item, string field)
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Runtime.Serialization;
-using DBEngine.DataLibrary;
 using Pellarex.EstroAF.Core;
 
 namespace Pellarex.EstroAF

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using DBEngine.DataLibrary;
 using Pellarex.EstroAF.Core;
 
 namespace Pellarex.EstroAF

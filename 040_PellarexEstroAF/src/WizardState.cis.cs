@@ -1,5 +1,4 @@
 using System;
-using DBEngine.DataLibrary;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF.Core;
 

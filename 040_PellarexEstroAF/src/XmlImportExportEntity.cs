@@ -1,4 +1,3 @@
-using DBEngine.DataLibrary;
 using System.Runtime.Serialization;
 
 namespace Pellarex.EstroAF

@@ -804,7 +804,7 @@ namespace Pellarex.EstroAF {
 
                 // With no row the instance is marked New, so passing it to ExecuteUpdate next
                 // would insert it.
-                instance.State = EntityState.New;
+                instance.State = EntityState.Added;
                 return false;
             }
             catch (Exception e) {
@@ -1009,7 +1009,7 @@ namespace Pellarex.EstroAF {
             cmd.CommandText = sqlCommand;
 
             if (parameters != null) {
-                foreach (var item in parameters) {
+                foreach (DataParameter item in parameters) {
                     cmd.Parameters.Add(GetDbParameter(cmd, item));
                 }
             }
@@ -1434,7 +1434,7 @@ namespace Pellarex.EstroAF {
                         builder.SetParametersValue(cmd, entity);
                         cmd.ExecuteNonQuery();
                         break;
-                    case EntityState.New:
+                    case EntityState.Added:
                         // insert
                         builder.InitInsertCommand(cmd);
                         builder.SetParametersValue(cmd, entity);
@@ -1532,7 +1532,7 @@ namespace Pellarex.EstroAF {
                             builder.SetParametersValue(updateCmd, item);
                             updateCmd.ExecuteNonQuery();
                             break;
-                        case EntityState.New:
+                        case EntityState.Added:
                             // insert
 
                             builder.SetParametersValue(insertCmd, item);
@@ -1748,7 +1748,7 @@ namespace Pellarex.EstroAF {
             }
             
             //Date
-            if (parameter.Type == DataType.DateTime) {
+            if (parameter.Type == DataType.Date) {
                 // The value must be a DateTime here, since the cast throws on null. The null-date
                 // sentinel tested by DBHelper.IsNullDate is sent as NULL.
                 retVal.Value = DBHelper.IsNullDate((DateTime)parameter.Value) 
@@ -1802,11 +1802,11 @@ namespace Pellarex.EstroAF {
             switch (dataType) {
                 case DataType.String:
                     return DbType.String;
-                case DataType.DateTime:
+                case DataType.Date:
                     return DbType.Date;
                 case DataType.Boolean:
                     return DbType.Boolean;
-                case DataType.Integer:
+                case DataType.Int:
                     return DbType.Int32;
                 case DataType.Double:
                     return DbType.Double;
@@ -1910,7 +1910,7 @@ namespace Pellarex.EstroAF {
                 }
                 else {
                     if (entity != null) {
-                        entity.State = EntityState.New;
+                        entity.State = EntityState.Added;
                     }
 
                     retVal = false;
@@ -1986,7 +1986,7 @@ namespace Pellarex.EstroAF {
                     retVal = true;
                 }
                 else {
-                    instance.State = EntityState.New;
+                    instance.State = EntityState.Added;
                     retVal = false;
                 }
 
@@ -2335,13 +2335,13 @@ namespace Pellarex.EstroAF {
                 case DbType.Boolean:
                     return DataType.Boolean;
                 case DbType.Date:
-                    return DataType.DateTime;
+                    return DataType.Date;
                 case DbType.Decimal:
                     return DataType.Decimal;
                 case DbType.Double:
                     return DataType.Double;
                 case DbType.Int32:
-                    return DataType.Integer;
+                    return DataType.Int;
                 case DbType.AnsiString:
                 case DbType.String:
                 case DbType.AnsiStringFixedLength:

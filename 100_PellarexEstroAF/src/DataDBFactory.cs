@@ -1,6 +1,5 @@
 using System;
 using System.Configuration;
-using Pellarex.EstroAF.Security;
 
 namespace Pellarex.EstroAF
 {

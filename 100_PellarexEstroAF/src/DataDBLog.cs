@@ -65,7 +65,7 @@ namespace Pellarex.EstroAF
                     Method = method,
                     Sql = sql,
                     DataParameters = (parameters == null) ? null : SerializeHelper.DataContractSerialize(parameters, false),
-                    State = EntityState.New
+                    State = EntityState.Added
                 };
 
                 mDb.ExecuteUpdate(entity, "SELECT * FROM [SysDBLog]");
@@ -91,7 +91,7 @@ namespace Pellarex.EstroAF
 
             DataParameters prms = new DataParameters();
             prms.Add(new DataParameter("@TableName", DataType.String, tableName));
-            prms.Add(new DataParameter("@RetValue", DataType.Int32, retValue, StoredProcedureDirection.InputOutput));
+            prms.Add(new DataParameter("@RetValue", DataType.Int, retValue, StoredProcedureDirection.InputOutput));
 
             mDb.ExecuteStoredProc("SYSGetNextCounter", prms);
 

@@ -87,7 +87,7 @@ namespace Pellarex.EstroAF
 
             DataParameters parameters = new DataParameters()
             {
-                new DataParameter("IDTenant", DataType.Integer, userEntity.IdTenant)
+                new DataParameter("IDTenant", DataType.Int, userEntity.IdTenant)
             };
 
             var zalnoLioDbSource = db.ExecuteScalar<string>(@"
@@ -259,20 +259,20 @@ namespace Pellarex.EstroAF
             {
                 //Verify if tenant is active, if not, login fails
                 if (!AppConfig.CheckIdTenantIsActive(idTenant))
-                    throw LoginException.Create(LoginExceptionTypeEnum.InvalidTenantLock);
+                    throw LoginException.Create(LoginExceptionTypeEnum.TenantExpired);
             }
 
             //verify user
             UserEntity userEntity = AppConfig.GetUser(userName);
 
             if (userEntity == null)
-                throw LoginException.Create(LoginExceptionTypeEnum.InvalidPass);
+                throw LoginException.Create(LoginExceptionTypeEnum.AuthConfigurator);
 
             if (userEntity.UserName.ToLower() != ("SuperUser").ToLower() && userEntity.AllowConfiguratorAccess == false)
-                throw LoginException.Create(LoginExceptionTypeEnum.ConfiguratorAccessNotAllow);
+                throw LoginException.Create(LoginExceptionTypeEnum.AuthNotPermitted);
 
             if (!userEntity.CryptedPassword.Equals(Base64Helper.Encrypt(password)))
-                throw LoginException.Create(LoginExceptionTypeEnum.InvalidPass);
+                throw LoginException.Create(LoginExceptionTypeEnum.AuthConfigurator);
 
             return userEntity;
         }

@@ -76,7 +76,7 @@ namespace Pellarex.EstroAF
             Random r = new Random();
             Thread.Sleep(r.Next(0, 1000));
 
-            DataParameters pars = new DataParameters(new DataParameter("date", DataType.DateTime, ClassExtensions.ToIt(DateTime.UtcNow)));
+            DataParameters pars = new DataParameters(new DataParameter("date", DataType.Date, ClassExtensions.ToIt(DateTime.UtcNow)));
             var db = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ConnectionString);
             var jobAccess = db.ExecuteStoredProc<JobAccess>("SchJobLoginCheck", pars);
             if (!jobAccess.CanLogin)

@@ -222,7 +222,7 @@ namespace Pellarex.EstroAF
             var tenant = AppConfig.GetTenant(userContext.IdTenant);
             if (tenant == null)
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.NotExistTenantInUpdate);
+                throw LoginException.Create(LoginExceptionTypeEnum.TenantExpired);
             }
 
             var extpath = ExtensionPathHelper.GetPath(idTenant);
@@ -270,7 +270,7 @@ namespace Pellarex.EstroAF
                 {
                     if (updated)
                     {
-                        AppConfig.InsertNotification(NotificationType.Signal, NotificationCategory.Update, new TextItem("E' disponibile un nuovo aggiornamento per la ditta Dimostrativa."), GetAppDbDemoDetail());
+                        AppConfig.InsertNotification(NotificationType.Warning, NotificationCategory.System, new TextItem("E' disponibile un nuovo aggiornamento per la ditta Dimostrativa."), GetAppDbDemoDetail());
                     }
 
                     ewh.Set();
@@ -316,7 +316,7 @@ namespace Pellarex.EstroAF
                                 if (string.IsNullOrWhiteSpace(fixInfoEntity.Version) && !string.IsNullOrWhiteSpace(fixInfoEntity.LicenseError))
                                 {
                                     AppConfig.SetFixToUpdate(fixInfoEntity, string.Empty, parameter.IdTenant);
-                                    AppConfig.InsertNotification(NotificationType.Signal, NotificationCategory.Error, new TextItem("Errore di licenza"), new TextItem("La licenza NON è valida, contattare il dealer od PellaRex per informazioni"));
+                                    AppConfig.InsertNotification(NotificationType.Warning, NotificationCategory.System, new TextItem("Errore di licenza"), new TextItem("La licenza NON è valida, contattare il dealer od PellaRex per informazioni"));
                                 }
                                 break;
                             case VersionEnum.Greater:
@@ -325,7 +325,7 @@ namespace Pellarex.EstroAF
                                     fixInfoEntity.Url = string.Empty;
                                 }
                                 AppConfig.SetFixToUpdate(fixInfoEntity, string.Empty, parameter.IdTenant);
-                                AppConfig.InsertNotification(NotificationType.Signal, NotificationCategory.Update, new TextItem("E' disponibile un nuovo aggiornamento: {0}", -1, fixInfoEntity.Version), GetAutomaticUpdatesDetail(fixInfoEntity.Description));
+                                AppConfig.InsertNotification(NotificationType.Warning, NotificationCategory.System, new TextItem("E' disponibile un nuovo aggiornamento: {0}", -1, fixInfoEntity.Version), GetAutomaticUpdatesDetail(fixInfoEntity.Description));
                                 break;
                         }
                     }
@@ -374,7 +374,7 @@ namespace Pellarex.EstroAF
             var settings = AppConfig.GetUIUserSettings(userEntity.UserName, userEntity.IdTenant);
             if (settings == null)
             {
-                settings = new UIUserSettings() { State = EntityState.New };
+                settings = new UIUserSettings() { State = EntityState.Added };
             }
             userContext.SetUserSettings(settings);
         }
@@ -431,7 +431,7 @@ namespace Pellarex.EstroAF
 
             if (userContext.ExistData("IsServiceConnector") && (bool)userContext.GetData("IsServiceConnector") && !LicenseHelper.IsEnabled(PrimeSessionAllowedFunctionality))
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.PrimeSessionNotAllowed);
+                throw LoginException.Create(LoginExceptionTypeEnum.ConnectorModuleMissing);
             }
 
             if (userContext.ExistData("PrimeSession"))
@@ -442,7 +442,7 @@ namespace Pellarex.EstroAF
                 {
                     if (primeSession && !LicenseHelper.IsEnabled(PrimeSessionAllowedFunctionality))
                     {
-                        throw LoginException.Create(LoginExceptionTypeEnum.PrimeSessionNotAllowed);
+                        throw LoginException.Create(LoginExceptionTypeEnum.ConnectorModuleMissing);
                     }
                 }
             }
@@ -460,7 +460,7 @@ namespace Pellarex.EstroAF
         {
             if (entry.IsBlocked)
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.Block);
+                throw LoginException.Create(LoginExceptionTypeEnum.AdministrativeBlock);
             }
         }
 
@@ -497,7 +497,7 @@ namespace Pellarex.EstroAF
 
             if (userContext.DatabaseInfo.Updating)
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.UpdatingDBSource);
+                throw LoginException.Create(LoginExceptionTypeEnum.DBUpdating);
             }
 
             if (VersionHelper.Compare(VersionHelper.ReadAppConfigReleaseDatabase(), "4.1.000") >= 0)
@@ -539,24 +539,24 @@ namespace Pellarex.EstroAF
 
             if (idTenant != 1 && !AppConfig.CheckIdTenantIsActive(idTenant))
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.NotExistTenantInUpdate);
+                throw LoginException.Create(LoginExceptionTypeEnum.TenantExpired);
             }
 
             UserEntity user = AppConfig.GetUser(userName, idTenant);
 
             if (user == null)
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.UserNotExist);
+                throw LoginException.Create(LoginExceptionTypeEnum.Auth);
             }
 
             if (!(user.CryptedPassword.Equals(Base64Helper.Encrypt(password))))
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.UserNotExist);
+                throw LoginException.Create(LoginExceptionTypeEnum.Auth);
             }
 
             if (user.ForceUpdate && !newPasswordMode)
             {
-                throw new PasswordExpiredException() { ExceptionType = PasswordExpiredExceptionType.ChangePassword };
+                throw new PasswordExpiredException() { ExceptionType = PasswordExpiredExceptionType.ChangePasswordForced };
             }
 
             user.State = EntityState.Unchanged;
@@ -582,7 +582,7 @@ namespace Pellarex.EstroAF
                 {
                     if (StrongPasswordHelper.Validate(userName, password) != PasswordStatus.Valid)
                     {
-                        throw new PasswordExpiredException() { ExceptionType = PasswordExpiredExceptionType.SecurityLaw };
+                        throw new PasswordExpiredException() { ExceptionType = PasswordExpiredExceptionType.StrongPasswordNotValid };
                     }
                 }
 
@@ -590,7 +590,7 @@ namespace Pellarex.EstroAF
                 {
                     if (user.UserName != "SuperUser")
                     {
-                        throw new PasswordExpiredException() { ExceptionType = PasswordExpiredExceptionType.Security };
+                        throw new PasswordExpiredException() { ExceptionType = PasswordExpiredExceptionType.OldPasswordOrNotAccessRecently };
                     }
                 }
 
@@ -598,20 +598,20 @@ namespace Pellarex.EstroAF
                 {
                     if (StrongPasswordHelper.Validate(userName, password, Convert.ToString(loginParameters.FindByName("NewPassword").Value)) != PasswordStatus.Valid)
                     {
-                        throw new PasswordExpiredException() { ExceptionType = PasswordExpiredExceptionType.NotValidNewPassword };
+                        throw new PasswordExpiredException() { ExceptionType = PasswordExpiredExceptionType.StrongNewPasswordNotValid };
                     }
                 }
             }
 
             if (user.UserName.ToLower() != "superuser" && AppConfig.GetUserDbSources(user.UserName).FirstOrDefault(a => a.DBSource.ToLower() == dbSource.ToLower()) == null)
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.DBSourceNotFind);
+                throw LoginException.Create(LoginExceptionTypeEnum.LogToDbSourceNotAllowed);
             }
 
             bool isServiceConnector = false;
             if (loginParameters.Contains("IsServiceConnector"))
             {
-                if (loginParameters["IsServiceConnector"].Type == DataType.Bool)
+                if (loginParameters["IsServiceConnector"].Type == DataType.Boolean)
                 {
                     isServiceConnector = (bool)loginParameters["IsServiceConnector"].Value;
                 }
@@ -632,7 +632,7 @@ namespace Pellarex.EstroAF
 
             if (user.DisableApplicationAccess && !isServiceConnector && !primeSession)
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.DisableApplicationAccess);
+                throw LoginException.Create(LoginExceptionTypeEnum.ApplicationAccessDenied);
             }
 
             bool changeCredential = loginParameters.FindByName("ChangeCredential") != null;
@@ -645,7 +645,7 @@ namespace Pellarex.EstroAF
             {
                 if (!CreateSession(idTenant, userName, dbSource, client, processId, processName))
                 {
-                    throw LoginException.Create(LoginExceptionTypeEnum.UnauthorizedAccess);
+                    throw LoginException.Create(LoginExceptionTypeEnum.Auth);
                 }
             }
 
@@ -767,11 +767,11 @@ namespace Pellarex.EstroAF
             DataDB db = DataDBFactory.DBCreate();
             if (license.Edition == EditionEnum.Express && !license.IsDemo && UserContextCore.Current.IdTenant == 1 && db.ExecuteScalar<string>("select @@version").IndexOf("Express Edition") == -1)
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.SQLExpressLicense);
+                throw LoginException.Create(LoginExceptionTypeEnum.SQLVersion);
             }
             if (!DatabaseHelper.IsMinimumVersion(db))
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.SQLMinimumVersion);
+                throw LoginException.Create(LoginExceptionTypeEnum.SQLVersionLessThen2016);
             }
         }
 
@@ -782,7 +782,7 @@ namespace Pellarex.EstroAF
             int numberOfDB = db.ExecuteScalar<int>(query);
             if (license.NumberOfDB < numberOfDB)
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.NumberOfDBDifferents);
+                throw LoginException.Create(LoginExceptionTypeEnum.NumberDbExcedeed);
             }
         }
 
@@ -796,7 +796,7 @@ namespace Pellarex.EstroAF
                 numberOf = Math.Max(numberOf, Math.Max(db.ExecuteScalar<int>(string.Format(query, "STDAnagrafiche")), db.ExecuteScalar<int>(string.Format(query, "MAGAnagraficaArticoli"))));
                 if (numberOf > 500)
                 {
-                    throw LoginException.Create(LoginExceptionTypeEnum.MaxClients);
+                    throw LoginException.Create(LoginExceptionTypeEnum.DemoLimit);
                 }
                 numberOf = 0;
                 DataParameter startDate = new DataParameter("startDate", DataType.Date, license.Start);
@@ -808,7 +808,7 @@ namespace Pellarex.EstroAF
                 numberOf = Math.Max(numberOf, db.ExecuteScalar<int>(string.Format(query, "MAGMovTeste"), startDate));
                 if (numberOf > 300)
                 {
-                    throw LoginException.Create(LoginExceptionTypeEnum.MaxClients);
+                    throw LoginException.Create(LoginExceptionTypeEnum.DemoLimit);
                 }
             }
         }
@@ -831,7 +831,7 @@ namespace Pellarex.EstroAF
                 var now = DateTime.UtcNow.ToIt();
 
                 var pars = new DataParameters();
-                pars.Add(new DataParameter("IdAttivazione", DataType.Integer, idAttivazione));
+                pars.Add(new DataParameter("IdAttivazione", DataType.Int, idAttivazione));
                 pars.Add(new DataParameter("Date", DataType.Date, now.Date.AddMonths(-1)));
                 pars.Add(new DataParameter("PcName", DataType.String, context.GetData("Client")));
 
@@ -891,7 +891,7 @@ namespace Pellarex.EstroAF
                                 Release = appRelease,
                                 LastUpdateDate = now,
                                 Checked = false,
-                                State = EntityState.New
+                                State = EntityState.Added
                             };
 
                             dbConfig.ExecuteUpdate(logDBSource, "SELECT * FROM [LogHWDBSources]");

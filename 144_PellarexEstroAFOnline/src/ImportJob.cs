@@ -232,7 +232,7 @@ namespace Pellarex.EstroAF.Online
 			DateTime dtOldest = DateTime.UtcNow.ToIt().AddDays(-7);
 			DataParameters param = new DataParameters()
 			{
-				new DataParameter("dt1", DataType.DateTime, dtOldest)
+				new DataParameter("dt1", DataType.Date, dtOldest)
 			};
 			dbConfig.ExecuteCommand("DELETE FROM [OnlineServiceGateways] WHERE [StartDate] < @dt1", param);
 		}
@@ -248,7 +248,7 @@ namespace Pellarex.EstroAF.Online
 				PID = pid,
 				Server = System.Net.Dns.GetHostName(),
 				StartDate = DateTime.UtcNow.ToIt(),
-				State = EntityState.New
+				State = EntityState.Added
 			};
 
 			dbConfig.ExecuteUpdate(rec, "SELECT * FROM [OnlineServiceGateways]");
@@ -258,10 +258,10 @@ namespace Pellarex.EstroAF.Online
 		{
 			DataParameters parameters = new DataParameters()
 			{
-				new DataParameter("IDAttivazione", DataType.Int32, idAttivazione),
-				new DataParameter("IDTenant", DataType.Int32, idTenant),
-				new DataParameter("IDOnline", DataType.Int32, idOnline),
-				new DataParameter("Server", DataType.AnsiString, System.Net.Dns.GetHostName())
+				new DataParameter("IDAttivazione", DataType.Int, idAttivazione),
+				new DataParameter("IDTenant", DataType.Int, idTenant),
+				new DataParameter("IDOnline", DataType.Int, idOnline),
+				new DataParameter("Server", DataType.String, System.Net.Dns.GetHostName())
 			};
 
 			OnlineServiceGatewayItem item = dbConfig.ExecuteRead<OnlineServiceGatewayItem>
@@ -293,8 +293,8 @@ namespace Pellarex.EstroAF.Online
 
 			DataParameters pars = new DataParameters()
 				{
-					new DataParameter("@TableName", DataType.AnsiString, tableName),
-					new DataParameter("@RetValue", DataType.Int32, currValue, StoredProcedureDirection.Output)
+					new DataParameter("@TableName", DataType.String, tableName),
+					new DataParameter("@RetValue", DataType.Int, currValue, StoredProcedureDirection.Output)
 				};
 
 			dbConfig.ExecuteStoredProc("SYSGetNextCounter", pars);

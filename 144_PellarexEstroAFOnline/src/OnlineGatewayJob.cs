@@ -46,7 +46,7 @@ namespace Pellarex.EstroAF.Online
                         }
                         if (idTenants.Error != null)
                         {
-                            messages.Add(new MessageItem("Errore imprevisto", -1, MessageType.ErrorMessage));
+                            messages.Add(new MessageItem("Errore imprevisto", -1, MessageType.Error));
                             AppConfig.SaveServerError(nameof(OnlineGatewayJob), nameof(Run), idTenants.Error);
                         }
                         callback?.Invoke(messages);
@@ -71,7 +71,7 @@ namespace Pellarex.EstroAF.Online
             catch (Exception ex)
             {
                 // errore imprevisto
-                messages.Add(new MessageItem("Errore imprevisto", -1, MessageType.ErrorMessage));
+                messages.Add(new MessageItem("Errore imprevisto", -1, MessageType.Error));
                 AppConfig.SaveServerError(nameof(OnlineGatewayJob), nameof(Run), ex);
 
                 callback?.Invoke(messages);
@@ -451,7 +451,7 @@ namespace Pellarex.EstroAF.Online
                 PID = pid,
                 Server = Dns.GetHostName(),
                 StartDate = DateTime.UtcNow.ToIt(),
-                State = EntityState.New,
+                State = EntityState.Added,
             };
 
             dbConfig.ExecuteUpdate(item, "SELECT * FROM [OnlineServiceGateways]");
@@ -464,7 +464,7 @@ namespace Pellarex.EstroAF.Online
                 new DataParameter("IDAttivazione", DataType.Int, idAttivazione),
                 new DataParameter("IDTenant", DataType.Int, idTenant),
                 new DataParameter("IDOnline", DataType.Int, idOnline),
-                new DataParameter("Server", DataType.NVarChar, Dns.GetHostName()),
+                new DataParameter("Server", DataType.String, Dns.GetHostName()),
             };
             var result = dbConfig.ExecuteRead<List<OnlineServiceGatewayItem>>(@"
                 SELECT * FROM [OnlineServiceGateways] 
@@ -497,7 +497,7 @@ namespace Pellarex.EstroAF.Online
             int counterProgressive = 0;
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@TableName", DataType.NVarChar, tableName));
+            pars.Add(new DataParameter("@TableName", DataType.String, tableName));
             pars.Add(new DataParameter("@RetValue", DataType.Int, counterProgressive, StoredProcedureDirection.Output));
 
             dbConfig.ExecuteStoredProc("SYSGetNextCounter", pars);

@@ -161,7 +161,7 @@ namespace Pellarex.EstroAF.Online
                                         continue;
 
                                     var fullPath = Path.Combine(syncJobLogFolder, onlineDbSource.LocalDBSource);
-                                    SetupHelper.FolderCreate(fullPath, FolderCreateEnum.OnlyFiles);
+                                    SetupHelper.FolderCreate(fullPath, FolderCreateEnum.SkipIfExists);
                                     // A new GUID file name per run keeps runs from overwriting
                                     // each other's logs.
                                     dbSourceSyncLog = new SyncLog(Path.Combine(fullPath, string.Format("{0}.txt", Guid.NewGuid().ToString())));
@@ -182,7 +182,7 @@ namespace Pellarex.EstroAF.Online
                                         var lastSyncDate = onlineDbSource.LastSyncUtcDate.ToLocalTime();
 
                                         var emptyOnlineSysRelease = false;
-                                        VersionEnum result = VersionEnum.SameVersion;
+                                        VersionEnum result = VersionEnum.Nothing;
 
                                         // A cloud database without a sysrelease table counts as
                                         // empty or foreign. It is treated as an incompatible
@@ -191,7 +191,7 @@ namespace Pellarex.EstroAF.Online
                                         if (dbOnline.ExecuteScalar<bool>("if exists(select 1 from sys.tables where name = 'sysrelease') select cast(1 as bit) else select cast(0 as bit)"))
                                         {
                                             result = CheckChangeRelease(dbOnline, dbLocal);
-                                            if (VersionEnum.IncompatibleRelease == result)
+                                            if (VersionEnum.Release == result)
                                             {
                                                 dbSourceSyncLog.StartEvent();
                                                 dbSourceSyncLog.Info("Rilevato cambio di release");
@@ -208,13 +208,13 @@ namespace Pellarex.EstroAF.Online
                                         }
                                         else
                                         {
-                                            result = VersionEnum.IncompatibleRelease;
+                                            result = VersionEnum.Release;
                                             emptyOnlineSysRelease = true;
                                         }
 
 
                                         //Se attivo il flag di forzaggio delle strutture / creazione tabelle di cloud lo faccio.
-                                        if (onlineDbSource.ForceUpdateStructure || result != VersionEnum.SameVersion)
+                                        if (onlineDbSource.ForceUpdateStructure || result != VersionEnum.Nothing)
                                         {
                                             // The structure is updated when forced by the flag or
                                             // when the versions differ in either direction.
@@ -311,7 +311,7 @@ namespace Pellarex.EstroAF.Online
                                                             // <DatabaseName>_DMS to exist on the local server,
                                                             // looked up through master.
                                                             var dbDmsLocal = dbLocal;
-                                                            if (localDatabaseInfo.DMSType == DMSType.External && !DatabaseHelper.ExistDB(DataDBFactory.DBCreate(DataDBType.SqlServer, localDatabaseInfo.Server, "master", localDatabaseInfo.User, localDatabaseInfo.Password), localDatabaseInfo.DatabaseName + "_DMS"))
+                                                            if (localDatabaseInfo.DMSType == DMSType.ExternalDB && !DatabaseHelper.ExistDB(DataDBFactory.DBCreate(DataDBType.SqlServer, localDatabaseInfo.Server, "master", localDatabaseInfo.User, localDatabaseInfo.Password), localDatabaseInfo.DatabaseName + "_DMS"))
                                                                 throw new Exception(string.Format("Errore di configurazione DMS: il database dei contenuti è marcato come esterno ma il database {0}_DMS non è presente", localDatabaseInfo.DatabaseName));
 
                                                             DatabaseUpdaterFacade.SyncDMSData(dbLocal, dbDmsLocal, dbOnline, options, onlineDbSource.SyncYears);
@@ -502,7 +502,7 @@ namespace Pellarex.EstroAF.Online
                                                     IDOnline = idOnline,
                                                     LocalDBSource = onlineDbSource.LocalDBSource,
                                                     HasError = dbSourceSyncLog.HasError,
-                                                    State = EntityState.New
+                                                    State = EntityState.Added
                                                 };
                                                 // The bytes are already held in logEntity, so the
                                                 // archive can be deleted before the upload.
@@ -598,7 +598,7 @@ namespace Pellarex.EstroAF.Online
                                 IDOnline = idOnline,
                                 FailureDate = DateTime.Now,
                                 LogContent = errorMessageBuilder.ToString(),
-                                State = EntityState.New
+                                State = EntityState.Added
                             };
 
                             dbCfg.ExecuteUpdate(fallbackEntity, "SELECT * FROM [OnlineServiceFallback]");
@@ -695,7 +695,7 @@ namespace Pellarex.EstroAF.Online
             List<string> orderedTableListCopy = orderedTableList.ToList();
             orderedTableListCopy.Reverse();
 
-            DataParameter par = new DataParameter("startDate", DataType.DateTime, startDate);
+            DataParameter par = new DataParameter("startDate", DataType.Date, startDate);
             dbLocal.ExecuteStoredProc("CleanAzrDeletedRows", par);
             DataTable dtTablesWithdelete = new DataTable();
             dbLocal.ExecuteRead(dtTablesWithdelete, "SELECT lower([TableName]) as [TableName] FROM [AZRDeletedRows] WHERE [execution] <= @startDate", par);
@@ -855,8 +855,8 @@ namespace Pellarex.EstroAF.Online
             {
                 DateTime now = DateTime.Now;
                 DateTime retrocessDate = now.AddYears(-1 * dbsource.SyncYears);
-                par.Add(new DataParameter("f2", syncTable.FilterColumn, syncTable.Name, DataType.DateTime, Operator.LessThanOrEqual, now));
-                par.Add(new DataParameter("f1", syncTable.FilterColumn, syncTable.Name, DataType.DateTime, Operator.GreaterThanOrEqual, retrocessDate));
+                par.Add(new DataParameter("f2", syncTable.FilterColumn, syncTable.Name, DataType.Date, Operator.LessEqual, now));
+                par.Add(new DataParameter("f1", syncTable.FilterColumn, syncTable.Name, DataType.Date, Operator.GreatEqual, retrocessDate));
             }
 
             return par;

@@ -72,7 +72,7 @@ namespace Pellarex.EstroAF.Online {
         }
 
         public void Section(string name) {
-            this.Write(name, LogLevel.Heading);
+            this.Write(name, LogLevel.SectionTitle);
         }
 
         public void Sql(string statement)
@@ -85,7 +85,7 @@ namespace Pellarex.EstroAF.Online {
 
         public object StartEvent(object input = null)
         {
-            this.Write("Inizio", LogLevel.Heading);
+            this.Write("Inizio", LogLevel.SectionTitle);
             return null;
         }
 
@@ -136,13 +136,13 @@ namespace Pellarex.EstroAF.Online {
                             // it.
                             writer.WriteLine(s);
                             break;
-                        case LogLevel.Heading:
+                        case LogLevel.SectionTitle:
                             writer.WriteLine("");
                             writer.WriteLine("======================================================================");
                             writer.WriteLine(String.Format(@"{0} : {1}", DateTime.Now.ToString(), s));
                             writer.WriteLine("======================================================================");
                             break;
-                        case LogLevel.Sql:
+                        case LogLevel.Detail:
                             writer.WriteLine("\t" + s);
                             break;
                     }

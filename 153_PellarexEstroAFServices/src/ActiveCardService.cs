@@ -72,7 +72,7 @@ namespace Pellarex.EstroAF.Services
                 {
                     // Only information messages from the check are added to the save result. Check
                     // warnings are dropped once the save goes ahead.
-                    res.MessageList.AddRange(scheduleMessageList.Where(a => a.Type == MessageType.Information));
+                    res.MessageList.AddRange(scheduleMessageList.Where(a => a.Type == MessageType.Info));
                 }
                 // Logging happens only after a save, and only when both security and the engine's
                 // log service are on.

@@ -195,7 +195,7 @@ namespace Pellarex.EstroAF.Services
                 {
                     // Only information messages from the check are copied into the save result.
                     // Check warnings are not carried over when the save goes ahead.
-                    res.MessageList.AddRange(scheduleMessageList.Where(a => a.Type == MessageType.Information));
+                    res.MessageList.AddRange(scheduleMessageList.Where(a => a.Type == MessageType.Info));
                 }
                 // Trace logging happens only after ExecuteUpdate returns, and only when both
                 // security and the engine's log service are enabled.

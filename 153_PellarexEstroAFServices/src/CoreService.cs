@@ -1,11 +1,8 @@
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Designer;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.DATABASEINFO;
-using Pellarex.EstroAF.Engines.EdiLib;
 using Pellarex.EstroAF.Engines.Factory;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Utility;
 using System;
 using System.Collections;
 using System.Collections.Generic;

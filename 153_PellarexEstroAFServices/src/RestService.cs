@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Designer;
-using Pellarex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -74,7 +73,7 @@ namespace Pellarex.EstroAF.Services
 		public string CardUpdate(string itemName, string json, bool added, UserContext context, bool checkSecurity = true, ILogHelper log = null)
 		{
 			var engine = new RestCardEngine(context, checkSecurity, log);
-			var state = added ? CardEntityState.Added : CardEntityState.Updated;
+			var state = added ? CardEntityState.Added : CardEntityState.Modified;
 			return engine.Update(itemName, json, state);
 		}
 
@@ -409,7 +408,7 @@ namespace Pellarex.EstroAF.Services
 		/// <returns></returns>
 		public string ImportXml(string itemName, int timeout, string fileName, string xmlFileContent, UserContext context)
 		{
-			return new RestImportExportEngine(context, null).Import(itemName, UIImportExportType.XML, timeout, fileName, xmlFileContent);
+			return new RestImportExportEngine(context, null).Import(itemName, UIImportExportType.Xml, timeout, fileName, xmlFileContent);
 		}
 
 		/// <summary>
@@ -423,7 +422,7 @@ namespace Pellarex.EstroAF.Services
 		/// <returns></returns>
 		public string ImportExcel(string itemName, int timeout, string fileName, byte[] excelFileContent, UserContext context)
 		{
-			return new RestImportExportEngine(context, null).Import(itemName, UIImportExportType.EXCEL, timeout, fileName, excelFileContent);
+			return new RestImportExportEngine(context, null).Import(itemName, UIImportExportType.Excel, timeout, fileName, excelFileContent);
 		}
 		#endregion
 
@@ -438,7 +437,7 @@ namespace Pellarex.EstroAF.Services
 		/// <returns></returns>
 		public byte[] ExportXml(string itemName, string pkvalue, int timeout, UserContext context)
 		{
-			return new RestImportExportEngine(context, null).Export(itemName, pkvalue, UIImportExportType.XML, timeout);
+			return new RestImportExportEngine(context, null).Export(itemName, pkvalue, UIImportExportType.Xml, timeout);
 		}
 
 		/// <summary>
@@ -451,7 +450,7 @@ namespace Pellarex.EstroAF.Services
 		/// <returns></returns>
 		public byte[] ExportExcel(string itemName, string pkvalue, int timeout, UserContext context)
 		{
-			return new RestImportExportEngine(context, null).Export(itemName, pkvalue, UIImportExportType.EXCEL, timeout);
+			return new RestImportExportEngine(context, null).Export(itemName, pkvalue, UIImportExportType.Excel, timeout);
 		}
 		#endregion
 		#endregion

@@ -161,19 +161,19 @@ namespace Pellarex.EstroAF.Services
             // A trailing separator is added because later Substring(setupDir.Length) calls strip
             // this exact prefix.
             string setupDir = setupClient.EndsWith(Path.DirectorySeparatorChar.ToString()) ? setupClient : setupClient + Path.DirectorySeparatorChar.ToString();
-            LogHelper.Write("Setup Client: " + setupDir, LogLevel.Debug);
+            LogHelper.Write("Setup Client: " + setupDir, LogLevel.Detail);
             string launcherFile = Path.Combine(setupDir, "eLauncher.xml");
-            LogHelper.Write("eLauncher.exe: " + launcherFile, LogLevel.Debug);
+            LogHelper.Write("eLauncher.exe: " + launcherFile, LogLevel.Detail);
             if (File.Exists(launcherFile))
             {
-                LogHelper.Write("Carico file xml", LogLevel.Debug);
+                LogHelper.Write("Carico file xml", LogLevel.Detail);
                 XDocument doc = XDocument.Load(launcherFile);
                 System.Collections.Generic.IEnumerable<XElement> excluded = doc.XPathSelectElements("Root/ExcludeFiles/*");
                 List<string> excludedFiles = new List<string>();
                 foreach (XElement fileElement in excluded)
                 {
                     string relativePath = fileElement.GetAttributeValue<string>("RelativePath");
-                    LogHelper.Write("Escludo dalla lista dei file: " + relativePath, LogLevel.Debug);
+                    LogHelper.Write("Escludo dalla lista dei file: " + relativePath, LogLevel.Detail);
                     // Excluded file paths are stored lower-cased for comparison.
                     excludedFiles.Add(relativePath.ToLower());
                 }
@@ -197,7 +197,7 @@ namespace Pellarex.EstroAF.Services
                             relativeDir = Path.Combine(extPath, "bin").Substring(setupDir.ToLower().Length);
                         }
                     }
-                    LogHelper.Write("Directory da Includere: " + relativeDir, LogLevel.Debug);
+                    LogHelper.Write("Directory da Includere: " + relativeDir, LogLevel.Detail);
                     includedDirs.Add(dirPath);
                     if (Directory.Exists(dirPath))
                     {
@@ -228,16 +228,16 @@ namespace Pellarex.EstroAF.Services
                 // client types add none.
                 switch (clientInfo.ClientType)
                 {
-                    case ClientTypeEnum.Client_64Bit:
+                    case ClientTypeEnum.Bit64:
                         excludedDirs.Add(@"Prerequisites\64 Bit".ToLower());
                         break;
-                    case ClientTypeEnum.Client_32Bit:
+                    case ClientTypeEnum.Bit32:
                         excludedDirs.Add(@"Prerequisites\32 Bit".ToLower());
                         break;
                     default:
                         break;
                 }
-                LogHelper.Write("Inizio lettura dei file locali", LogLevel.Debug);
+                LogHelper.Write("Inizio lettura dei file locali", LogLevel.Detail);
                 List<FileEntry> result = SetupHelper.GetFileEntries(setupDir, excludedDirs, excludedFiles);
                 string extensionBinDir = Path.Combine(ConfigurationManager.AppSettings["ExtensionPath"], "bin");
                 int idCloud2 = clientInfo.IDCloud;
@@ -390,19 +390,19 @@ namespace Pellarex.EstroAF.Services
         {
             string setupClient = setupPath;
             string setupDir = setupClient.EndsWith(Path.DirectorySeparatorChar.ToString()) ? setupClient : setupClient + Path.DirectorySeparatorChar.ToString();
-            LogHelper.Write("Setup Client: " + setupDir, LogLevel.Debug);
+            LogHelper.Write("Setup Client: " + setupDir, LogLevel.Detail);
             string launcherFile = Path.Combine(setupDir, "eLauncher.xml");
-            LogHelper.Write("eLauncher.exe: " + launcherFile, LogLevel.Debug);
+            LogHelper.Write("eLauncher.exe: " + launcherFile, LogLevel.Detail);
             if (File.Exists(launcherFile))
             {
-                LogHelper.Write("Carico file xml", LogLevel.Debug);
+                LogHelper.Write("Carico file xml", LogLevel.Detail);
                 XDocument doc = XDocument.Load(launcherFile);
                 System.Collections.Generic.IEnumerable<XElement> excluded = doc.XPathSelectElements("Root/ExcludeFiles/*");
                 List<string> excludedFiles = new List<string>();
                 foreach (XElement fileElement in excluded)
                 {
                     string relativePath = fileElement.GetAttributeValue<string>("RelativePath");
-                    LogHelper.Write("Escludo dalla lista dei file: " + relativePath, LogLevel.Debug);
+                    LogHelper.Write("Escludo dalla lista dei file: " + relativePath, LogLevel.Detail);
                     excludedFiles.Add(relativePath.ToLower());
                 }
                 System.Collections.Generic.IEnumerable<XElement> includeElements = doc.XPathSelectElements("Root/IncludeDirectories/*");
@@ -411,7 +411,7 @@ namespace Pellarex.EstroAF.Services
                 {
                     string relativeDir = dirElement.GetAttributeValue<string>("RelativePath");
                     string dirPath = Path.Combine(setupDir.ToLower(), relativeDir.ToLower());
-                    LogHelper.Write("Directory da Includere: " + relativeDir, LogLevel.Debug);
+                    LogHelper.Write("Directory da Includere: " + relativeDir, LogLevel.Detail);
                     includedDirs.Add(dirPath);
                     if (Directory.Exists(dirPath))
                     {
@@ -434,16 +434,16 @@ namespace Pellarex.EstroAF.Services
                 }
                 switch (clientType)
                 {
-                    case ClientTypeEnum.Client_64Bit:
+                    case ClientTypeEnum.Bit64:
                         excludedDirs.Add(@"Prerequisites\64 Bit".ToLower());
                         break;
-                    case ClientTypeEnum.Client_32Bit:
+                    case ClientTypeEnum.Bit32:
                         excludedDirs.Add(@"Prerequisites\32 Bit".ToLower());
                         break;
                     default:
                         break;
                 }
-                LogHelper.Write("Inizio lettura dei file locali", LogLevel.Debug);
+                LogHelper.Write("Inizio lettura dei file locali", LogLevel.Detail);
                 List<FileEntry> result = SetupHelper.GetFileEntries(setupDir, excludedDirs, excludedFiles);
 
                 List<FileEntry> binExtensions = SetupHelper.GetFileEntries(Path.Combine(ConfigurationManager.AppSettings["ExtensionPath"], "bin"), new List<string>(), new List<string>());
@@ -487,8 +487,8 @@ namespace Pellarex.EstroAF.Services
             }
             catch (Exception ex)
             {
-                Core.MessageList error = new Core.MessageList();
-                error.Add(new Core.MessageItem(string.Format("Si è verificato il seguente errore: {0}", ExceptionHelper.ToString(ex)), -1));
+                MessageList error = new MessageList();
+                error.Add(new MessageItem(string.Format("Si è verificato il seguente errore: {0}", ExceptionHelper.ToString(ex)), -1));
                 return new ResultEntity(error);
             }
         }

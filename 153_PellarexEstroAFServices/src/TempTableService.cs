@@ -437,7 +437,7 @@ namespace Pellarex.EstroAF.Services
 
             var masterSlaveParameters = new DataParameters();
 
-            masterSlaveParameters.Add(new DataParameter(name: pagedData1N.Relation.PropertySlave, field: pagedData1N.Relation.PropertySlave, prefix: pagedData1N.Slave.TableName, type: pagedData1N.Relation.DataType, op: Operator.Eq, value: TypeHelper.GetValue<object>(masterEntity, pagedData1N.Relation.PropertyMaster)));
+            masterSlaveParameters.Add(new DataParameter(parameterName: pagedData1N.Relation.PropertySlave, fieldName: pagedData1N.Relation.PropertySlave, tableName: pagedData1N.Slave.TableName, fieldType: pagedData1N.Relation.DataType, opType: Operator.Equal, value: TypeHelper.GetValue<object>(masterEntity, pagedData1N.Relation.PropertyMaster)));
 
             foreach (DataParameter item in filters)
             {
@@ -522,7 +522,7 @@ namespace Pellarex.EstroAF.Services
         /// </summary>
         /// <param name="tempTable1N">oggetto contenente la tabella temporanea da ripulire</param>
         /// <param name="refreshOption">aggiorna Master e/o Slave</param>
-        public ResultEntity PagedData1NRefresh(IPagedData1N tempTable1N, RefreshOptions refreshOption = RefreshOptions.OnlyMaster)
+        public ResultEntity PagedData1NRefresh(IPagedData1N tempTable1N, RefreshOptions refreshOption = RefreshOptions.OnlySlave)
         {
             try
             {
@@ -557,7 +557,7 @@ namespace Pellarex.EstroAF.Services
 
                 // Always refreshes only the master and passes false for control state, whatever
                 // tempTable1N.KeepControlState holds.
-                TempTableEngine.Refresh(tempTable1N, RefreshOptions.OnlyMaster, false);
+                TempTableEngine.Refresh(tempTable1N, RefreshOptions.OnlySlave, false);
 
                 ResultEntity result = new ResultEntity();
                 result.Data.Add(((AbstractPagedData1N)tempTable1N));
@@ -632,7 +632,7 @@ namespace Pellarex.EstroAF.Services
 
                     // The prefix is empty here, whereas the slave count path prefixes the slave
                     // table name.
-                    masterFiltersCopy.Add(new DataParameter(name: masterSlave.Relation.PropertySlave, field: masterSlave.Relation.PropertySlave, prefix: "", type: masterSlave.Relation.DataType, op: Operator.Eq, value: ent.Fields[masterSlave.Relation.PropertyMaster]));
+                    masterFiltersCopy.Add(new DataParameter(parameterName: masterSlave.Relation.PropertySlave, fieldName: masterSlave.Relation.PropertySlave, tableName: "", fieldType: masterSlave.Relation.DataType, opType: Operator.Equal, value: ent.Fields[masterSlave.Relation.PropertyMaster]));
 
                     pagerResults[pagerResultsIndex] = this.GetData(type.AssemblyQualifiedName, masterSlave.Slave, masterFiltersCopy, 1);
                     pagerResultsIndex += 1;
@@ -651,7 +651,7 @@ namespace Pellarex.EstroAF.Services
 
                     // Runs a slave read with relation value "-1" so slot 1 is filled even when
                     // there are no master rows.
-                    masterFiltersCopy.Add(new DataParameter(name: masterSlave.Relation.PropertySlave, field: masterSlave.Relation.PropertySlave, prefix: "", type: masterSlave.Relation.DataType, op: Operator.Eq, value: "-1"));
+                    masterFiltersCopy.Add(new DataParameter(parameterName: masterSlave.Relation.PropertySlave, fieldName: masterSlave.Relation.PropertySlave, tableName: "", fieldType: masterSlave.Relation.DataType, opType: Operator.Equal, value: "-1"));
 
                     pagerResults[pagerResultsIndex] = this.GetData(type.AssemblyQualifiedName, masterSlave.Slave, masterFiltersCopy, 1);
                 }
@@ -678,7 +678,7 @@ namespace Pellarex.EstroAF.Services
                     filtersCopy.Add(item);
                 }
 
-                filtersCopy.Add(new DataParameter(name: masterSlave.Relation.PropertySlave, field: masterSlave.Relation.PropertySlave, prefix: "", type: masterSlave.Relation.DataType, op: Operator.Eq, value: ent.Fields[masterSlave.Relation.PropertyMaster]));
+                filtersCopy.Add(new DataParameter(parameterName: masterSlave.Relation.PropertySlave, fieldName: masterSlave.Relation.PropertySlave, tableName: "", fieldType: masterSlave.Relation.DataType, opType: Operator.Equal, value: ent.Fields[masterSlave.Relation.PropertyMaster]));
 
                 pagerResults1[pagerResultsIndex1] = GetData(masterSlave.Slave, filtersCopy, 1);
                 pagerResultsIndex1++;

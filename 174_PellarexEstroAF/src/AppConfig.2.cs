@@ -10,9 +10,6 @@ using System.Xml.XPath;
 
 using Pellarex.EstroAF.AppConfigDAL;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Core.DescriptorExtension;
-using Pellarex.EstroAF.Core.DescriptorExtension.DashboardPartExtension;
-using Pellarex.EstroAF.Core.DescriptorExtension.MenuExtension;
 
 namespace Pellarex.EstroAF
 {
@@ -255,7 +252,7 @@ namespace Pellarex.EstroAF
             int idTenant, List<string> notificationReceivers)
         {
             NotificationEntity notification = new NotificationEntity();
-            notification.State = EntityState.INSERT;
+            notification.State = EntityState.Added;
             notification.IDTenant = idTenant;
             notification.Type = type;
             notification.Category = category;
@@ -284,7 +281,7 @@ namespace Pellarex.EstroAF
         {
             NotificationEntity notification = new NotificationEntity();
 
-            notification.State = EntityState.INSERT;
+            notification.State = EntityState.Added;
             notification.IDTenant = idTenant;
             notification.Type = type;
             notification.Category = category;
@@ -304,7 +301,7 @@ namespace Pellarex.EstroAF
         public static bool InsertNotification(NotificationType type, NotificationCategory category, TextItem title, TextItem detail)
         {
             NotificationEntity notification = new NotificationEntity();
-            notification.State = EntityState.INSERT;
+            notification.State = EntityState.Added;
             // With no user context, or a tenant id of 0, the notification falls back to tenant 1.
             notification.IDTenant = UserContextCore.Current == null || UserContextCore.Current.IdTenant == 0 ? 1 : UserContextCore.Current.IdTenant;
             notification.Type = type;
@@ -329,9 +326,9 @@ namespace Pellarex.EstroAF
         public static bool InsertNotification(int idTenant, NotificationCategory category, TextItem title, string detailedDescription)
         {
             NotificationEntity notification = new NotificationEntity();
-            notification.State = EntityState.INSERT;
+            notification.State = EntityState.Added;
             notification.IDTenant = idTenant;
-            notification.Type = NotificationType.ERROR;
+            notification.Type = NotificationType.Error;
             notification.Category = category;
             notification.IdTitle = title.IdMessage;
             notification.Title = title.Text;
@@ -345,10 +342,10 @@ namespace Pellarex.EstroAF
         public static bool InsertNotification(NotificationCategory category, TextItem title, Exception detailedException)
         {
             NotificationEntity notification = new NotificationEntity();
-            notification.State = EntityState.INSERT;
+            notification.State = EntityState.Added;
             // The same tenant fallback as above: no context or tenant 0 means tenant 1.
             notification.IDTenant = UserContextCore.Current == null || UserContextCore.Current.IdTenant == 0 ? 1 : UserContextCore.Current.IdTenant;
-            notification.Type = NotificationType.ERROR;
+            notification.Type = NotificationType.Error;
             notification.Category = category;
             notification.IdTitle = title.IdMessage;
             notification.Title = title.Text;
@@ -420,7 +417,7 @@ namespace Pellarex.EstroAF
                 // nothing is copied or reported.
                 File.SetAttributes(configBackup, FileAttributes.Normal);
 
-                messages.Add(new MessageItem("Backup del file " + configPath + " avvenuto con successo", -1, MessageType.INFO));
+                messages.Add(new MessageItem("Backup del file " + configPath + " avvenuto con successo", -1, MessageType.Info));
             }
         }
 
@@ -451,7 +448,7 @@ namespace Pellarex.EstroAF
 
             try
             {
-                SetupHelper.FolderCreate(extensionBackupFolderSpecific, FolderCreateEnum.ENSURE_FOLDER_CREATED);
+                SetupHelper.FolderCreate(extensionBackupFolderSpecific, FolderCreateEnum.CreateTree);
 
                 string configSchemaFilePhysicalPath = Path.Combine(installationDir, "Config.xsd");
 
@@ -470,15 +467,15 @@ namespace Pellarex.EstroAF
                     string configBackup = System.IO.Path.Combine(extensionBackupFolderSpecific, $"Config.xml.{endVersion}");
 
                     BackupFile(configPath, configBackup, messages);
-                    messages.Add(new MessageItem("Backup del file " + configPath + " nel percorso " + configBackup, -1, MessageType.INFO));
+                    messages.Add(new MessageItem("Backup del file " + configPath + " nel percorso " + configBackup, -1, MessageType.Info));
 
                     // apertura file di config e aggiornamento per versione corrente
                     UpdateExtensionConfig(configPath, sdkFile, endVersion, configSchemaFilePhysicalPath, messages);
-                    messages.Add(new MessageItem("Aggiornamento delle estensioni effettuato correttamente", -1, MessageType.INFO));
+                    messages.Add(new MessageItem("Aggiornamento delle estensioni effettuato correttamente", -1, MessageType.Info));
 
                     FileHelper.RemoveReadonlyAttributeIfSet(configPath);
                     SetupHelper.FileDelete(configPath);
-                    messages.Add(new MessageItem("Cancellazione " + configPath + "avvenuta con successo", -1, MessageType.INFO));
+                    messages.Add(new MessageItem("Cancellazione " + configPath + "avvenuta con successo", -1, MessageType.Info));
                 }
                 else
                 {
@@ -486,17 +483,17 @@ namespace Pellarex.EstroAF
 
                     // in estensione versione 3.0 o superiore la sdk/sdp vanno backuppate direttamente
                     BackupFile(sdkFile, sdkBackupFile, messages);
-                    messages.Add(new MessageItem("Backup del file " + sdkFile + " nel percorso " + sdkBackupFile, -1, MessageType.INFO));
+                    messages.Add(new MessageItem("Backup del file " + sdkFile + " nel percorso " + sdkBackupFile, -1, MessageType.Info));
 
                     // apertura file di estensione e aggiornamento per versione corrente
                     UpdateExtensionConfig(sdkBackupFile, sdkFile, endVersion, configSchemaFilePhysicalPath, messages);
 
                     BackupFile(sdpFile, sdpBackupFile, messages);
-                    messages.Add(new MessageItem("Backup del file " + sdpFile + " nel percorso " + sdpBackupFile, -1, MessageType.INFO));
+                    messages.Add(new MessageItem("Backup del file " + sdpFile + " nel percorso " + sdpBackupFile, -1, MessageType.Info));
 
                     // apertura file di estensione e aggiornamento per versione corrente
                     UpdateExtensionConfig(sdpBackupFile, sdpFile, endVersion, configSchemaFilePhysicalPath, messages);
-                    messages.Add(new MessageItem("Aggiornamento delle estensioni effettuato correttamente", -1, MessageType.INFO));
+                    messages.Add(new MessageItem("Aggiornamento delle estensioni effettuato correttamente", -1, MessageType.Info));
                 }
 
                 // Schema files in the extension folder are removed once the upgrade has finished.
@@ -535,7 +532,7 @@ namespace Pellarex.EstroAF
 
             try
             {
-                SetupHelper.FolderCreate(extensionTenantPathBackupCurrent, FolderCreateEnum.ENSURE_FOLDER_CREATED);
+                SetupHelper.FolderCreate(extensionTenantPathBackupCurrent, FolderCreateEnum.CreateTree);
 
                 // If the SearchEstroDllPath setting is missing, Path.Combine throws
                 // ArgumentNullException, which is handled by the catch below.
@@ -552,31 +549,31 @@ namespace Pellarex.EstroAF
                     string configBackup = System.IO.Path.Combine(extensionTenantPathBackupCurrent, $"Config.xml.{endVersion}");
 
                     BackupFile(convertedConfigCatalogFile, configBackup, messages);
-                    messages.Add(new MessageItem("Backup del file " + convertedConfigCatalogFile + " nel percorso " + configBackup, -1, MessageType.INFO));
+                    messages.Add(new MessageItem("Backup del file " + convertedConfigCatalogFile + " nel percorso " + configBackup, -1, MessageType.Info));
 
                     // apertura file di config e aggiornamento per versione corrente
                     UpdateExtensionConfig(convertedConfigCatalogFile, sdkFile, endVersion, configSchemaFile, messages);
-                    messages.Add(new MessageItem("Aggiornamento delle estensioni effettuato correttamente", -1, MessageType.INFO));
+                    messages.Add(new MessageItem("Aggiornamento delle estensioni effettuato correttamente", -1, MessageType.Info));
 
                     FileHelper.RemoveReadonlyAttributeIfSet(convertedConfigCatalogFile);
                     SetupHelper.FileDelete(convertedConfigCatalogFile);
-                    messages.Add(new MessageItem("Cancellazione " + convertedConfigCatalogFile + "avvenuta con successo", -1, MessageType.INFO));
+                    messages.Add(new MessageItem("Cancellazione " + convertedConfigCatalogFile + "avvenuta con successo", -1, MessageType.Info));
                 }
                 else
                 {
                     // in estensione versione 3.0 o superiore la sdk/sdp vanno backuppate direttamente
                     BackupFile(sdkFile, sdkBackupFile, messages);
-                    messages.Add(new MessageItem("Backup del file " + sdkFile + " nel percorso " + sdkBackupFile, -1, MessageType.INFO));
+                    messages.Add(new MessageItem("Backup del file " + sdkFile + " nel percorso " + sdkBackupFile, -1, MessageType.Info));
 
                     // apertura file di estensione e aggiornamento per versione corrente
                     UpdateExtensionConfig(sdkBackupFile, sdkFile, endVersion, configSchemaFile, messages);
 
                     BackupFile(sdpFile, sdpBackupFile, messages);
-                    messages.Add(new MessageItem("Backup del file " + sdpFile + " nel percorso " + sdpBackupFile, -1, MessageType.INFO));
+                    messages.Add(new MessageItem("Backup del file " + sdpFile + " nel percorso " + sdpBackupFile, -1, MessageType.Info));
 
                     // apertura file di estensione e aggiornamento per versione corrente
                     UpdateExtensionConfig(sdpBackupFile, sdpFile, endVersion, configSchemaFile, messages);
-                    messages.Add(new MessageItem("Aggiornamento delle estensioni effettuato correttamente", -1, MessageType.INFO));
+                    messages.Add(new MessageItem("Aggiornamento delle estensioni effettuato correttamente", -1, MessageType.Info));
                 }
 
                 CleanXSDFiles(idTenant);
@@ -615,7 +612,7 @@ namespace Pellarex.EstroAF
                     File.Delete(configBackup);
                 }
 
-                messages.Add(new MessageItem("Ripristino del file: " + configPath, -1, MessageType.INFO));
+                messages.Add(new MessageItem("Ripristino del file: " + configPath, -1, MessageType.Info));
             }
         }
 
@@ -792,7 +789,7 @@ namespace Pellarex.EstroAF
 
             schemaHeaderNode.SetAttributeValue(att.Name, configXsdPath);
 
-            messages.Add(new MessageItem("Impostazione percorso schema XSD per il file: " + convertedConfigFilePath + " avvenuto con successo", -1, MessageType.INFO));
+            messages.Add(new MessageItem("Impostazione percorso schema XSD per il file: " + convertedConfigFilePath + " avvenuto con successo", -1, MessageType.Info));
 
             LogHelper.Write("Conversione del file " + convertedConfigFilePath + " terminata");
 

@@ -255,7 +255,7 @@ namespace Pellarex.EstroAF
             var attrType = panel.Attribute("Type").Value;
             var panelType = (PanelType)Enum.Parse(typeof(PanelType), attrType);
 
-            if (panelType != PanelType.XAML)
+            if (panelType != PanelType.Xaml)
             {
                 var xmlnsDefault = XNamespace.Get("http://schemas.microsoft.com/winfx/2006/xaml/presentation");
 
@@ -377,7 +377,7 @@ namespace Pellarex.EstroAF
                 panel.Add(new XCData(baseContainerForControlsInXAML.ToString()));
 
                 // 7 tag type is now XAML
-                XDocumentHelper.SafeSetAttrValue(panel, "Type", PanelType.XAML, false);
+                XDocumentHelper.SafeSetAttrValue(panel, "Type", PanelType.Xaml, false);
             }
         }
 

@@ -151,7 +151,7 @@ namespace Pellarex.EstroAF
             string platform = "";
 
 
-            List<Core.MenuItemConfig> toAddItems = ExtensionConfig.Current.GetMenuItemList(platform).Where(a => a.Type == ItemType.MenuItem).ToList();
+            List<Core.MenuItemConfig> toAddItems = ExtensionConfig.Current.GetMenuItemList(platform).Where(a => a.Type == ItemType.Folder).ToList();
 
             int baseListCount = toAddItems.Count;
 

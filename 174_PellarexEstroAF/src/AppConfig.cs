@@ -57,11 +57,11 @@ namespace Pellarex.EstroAF
             #region Inserisce gli item con padre noto a DB e applicazione GUI
 
             // Elenco completo da aggiungere ordinati dall'elemento senza padre
-            List<MenuItemConfig> temp1 = fromScriptItems.Where(a => a.Type != ItemType.LeafCustom).ToList();
+            List<MenuItemConfig> temp1 = fromScriptItems.Where(a => a.Type != ItemType.None).ToList();
 
             // elenco item con parte che inizia da icona personalizzata
             // non devono mai essere verificate le relazioni con il padre
-            List<MenuItemConfig> temp2 = fromScriptItems.Where(a => a.Type == ItemType.LeafCustom).ToList();
+            List<MenuItemConfig> temp2 = fromScriptItems.Where(a => a.Type == ItemType.None).ToList();
 
             //Affinchè possa avvenire l'aggiunta l'item deve assumere il valore TreeLevel >= 0
             int totItems = temp2.Count;

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.AppConfigDAL;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Core.Provider;
 using Pellarex.EstroAF.Engines;
 using System;
 using System.Collections.Concurrent;
@@ -97,7 +96,7 @@ namespace Pellarex.EstroAF
             }
             else
             {
-                List<TemplateEntity> templates = dal.GetTemplates(itemName, TemplateType.ActionViewConfig);
+                List<TemplateEntity> templates = dal.GetTemplates(itemName, TemplateType.ActionView);
                 ret = ExtensionConfig.Current.GetActionViewConfig(itemName, templates);
             }
 
@@ -164,7 +163,7 @@ namespace Pellarex.EstroAF
             if (config != null)
             {
                 var templates = config.Templates ?? new List<TemplateEntity>();
-                var templateEntity = new TemplateEntity { TemplateName = "Base", ItemName = config.ItemName, Type = TemplateType.TemplateBase };
+                var templateEntity = new TemplateEntity { TemplateName = "Base", ItemName = config.ItemName, Type = TemplateType.None };
                 templates.Insert(0, templateEntity);
                 if (templates.FirstOrDefault(a => a.TemplateDefault) == null) templateEntity.TemplateDefault = true;
                 config.Templates = templates;
@@ -238,7 +237,7 @@ namespace Pellarex.EstroAF
                     // hit or a DB config it stays false, and the script extension below is
                     // applied.
                     cacheIsAutoCardConfig = itemMenu.IsFromScript;
-                    var templates = dal.GetTemplates(itemName, TemplateType.CardConfig);
+                    var templates = dal.GetTemplates(itemName, TemplateType.Card);
                     DMSConfig DMSConfig = dal.GetDMSConfig(itemName);
                     if (!itemMenu.IsAuto)
                     {
@@ -258,7 +257,7 @@ namespace Pellarex.EstroAF
 
                     // Event items are always forced to a single row, whichever source produced the
                     // card.
-                    if (itemMenu.Type == ItemType.Event)
+                    if (itemMenu.Type == ItemType.CardOneRow)
                     {
                         retMem.SingleRow = true;
                     }
@@ -286,7 +285,7 @@ namespace Pellarex.EstroAF
             }
 
             // Aggiunta dei template dal DB
-            AddCardItemTemplate(TemplateType.CardConfig, retMem, dal);
+            AddCardItemTemplate(TemplateType.Card, retMem, dal);
 
             // Aggiunta delle configurazioni griglia utente
             AddUserGridDefinitions(itemName, retMem);
@@ -319,8 +318,8 @@ namespace Pellarex.EstroAF
                 {
                     var db = DataDBFactory.DBCreate(UserContext.Current.DatabaseInfo);
 
-                    DataParameter dpItemName = new DataParameter("ItemName", DataType.VarChar, _itemName);
-                    DataParameter dpIdClasse = new DataParameter("IdClasse", DataType.Integer, _idClasseDocumentale);
+                    DataParameter dpItemName = new DataParameter("ItemName", DataType.String, _itemName);
+                    DataParameter dpIdClasse = new DataParameter("IdClasse", DataType.Int, _idClasseDocumentale);
                     DataParameters dps = new DataParameters();
                     dps.Add(dpItemName);
                     dps.Add(dpIdClasse);
@@ -500,7 +499,7 @@ namespace Pellarex.EstroAF
             {
                 // Configurazioni da Extension DLL
                 ExtensionConfig.Current.GetMenuItem(itemName);
-                var templates = dal.GetTemplates(itemName, TemplateType.ActiveCardConfig);
+                var templates = dal.GetTemplates(itemName, TemplateType.ActiveCard);
                 DMSConfig DMSConfig = dal.GetDMSConfig(itemName);
                 ret = ExtensionConfig.Current.GetActiveCardConfig(itemName, templates, DMSConfig);
             }
@@ -528,7 +527,7 @@ namespace Pellarex.EstroAF
             }
             else
             {
-                var templates = dal.GetTemplates(itemName, TemplateType.DataViewConfig);
+                var templates = dal.GetTemplates(itemName, TemplateType.DataView);
                 ret = ExtensionConfig.Current.GetDataViewConfig(itemName, templates);
             }
 
@@ -566,7 +565,7 @@ namespace Pellarex.EstroAF
             AddUserGridDefinitions("QR@" + itemName, ret);
             AddUserFormatConditions("QR@" + itemName, ret);
 
-            var templates = dal.GetTemplates(itemName, TemplateType.DataQueryConfig);
+            var templates = dal.GetTemplates(itemName, TemplateType.DataQuery);
             // The DAL templates replace any carried by the extension configuration before "Base"
             // is added.
             ret.Templates = templates;
@@ -584,7 +583,7 @@ namespace Pellarex.EstroAF
         {
             IAppConfigDAL dal = CreateAppConfigDAL();
             PivotDataQueryConfig ret = ExtensionConfig.Current.GetPivotDataQueryConfig(itemName);
-            var templates = dal.GetTemplates(itemName, TemplateType.DataQueryConfig);
+            var templates = dal.GetTemplates(itemName, TemplateType.DataQuery);
             // The DAL templates replace the extension's list before "Base" is inserted.
             ret.Templates = templates;
             ret.HasTemplate = templates.Count > 0;
@@ -608,7 +607,7 @@ namespace Pellarex.EstroAF
         {
             IAppConfigDAL dal = CreateAppConfigDAL();
             ExcelDataQueryConfig ret = ExtensionConfig.Current.GetExcelDataQueryConfig(itemName);
-            var templates = dal.GetTemplates(itemName, TemplateType.ExcelDataQueryConfig);
+            var templates = dal.GetTemplates(itemName, TemplateType.ExcelDataQuery);
             ret.Templates = templates;
             ret.HasTemplate = templates.Count > 0;
             AddTemplateBase(ret);
@@ -661,7 +660,7 @@ namespace Pellarex.EstroAF
             }
             else
             {
-                var templates = dal.GetTemplates(itemName, TemplateType.WizardConfig);
+                var templates = dal.GetTemplates(itemName, TemplateType.Wizard);
                 ret = ExtensionConfig.Current.GetWizardConfig(itemName, templates);
             }
 
@@ -737,7 +736,7 @@ namespace Pellarex.EstroAF
                 else
                 {
                     MenuItemConfig itemMenu = ExtensionConfig.Current.GetMenuItem(itemName);
-                    var templates = dal.GetTemplates(itemName, TemplateType.ReportConfig);
+                    var templates = dal.GetTemplates(itemName, TemplateType.Report);
                     if (itemMenu is null)
                     {
                         itemMenu = ScriptConfig.Current.GetMenuItem(itemName);

@@ -435,7 +435,7 @@ namespace Pellarex.EstroAF
         {
             if (propertyInfo != null)
             {
-                var attr = propertyInfo.GetAttribute<DynamicDateAttribute>();
+                var attr = ReflectionHelper.GetAttribute<DynamicDateAttribute>(propertyInfo);
                 if (attr != null)
                 {
                     return UserContextCore.Current.ResolveDynamicDate(attr.DefaultValue);

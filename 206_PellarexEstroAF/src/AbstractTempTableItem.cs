@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.Serialization;
 #if !SILVERLIGHT
-using System.Windows.Controls;
 #endif
 
 namespace Pellarex.EstroAF

@@ -8,6 +8,7 @@ namespace Pellarex.EstroAF
         Standard = 0,
         Advanced = 1,
         Enterprise = 2,
+        Express = 3,
     }
 
 }

@@ -296,6 +296,7 @@ namespace Pellarex.EstroAF
         Nothing,
         Release,
         Fix,
+        Con_Database_superiore,
     }
 
     /// <summary>

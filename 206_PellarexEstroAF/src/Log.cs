@@ -205,7 +205,7 @@ namespace Pellarex.EstroAF
     private static XElement DumpDataParameters(DataParameters pars)
     {
       XElement xeDataParams = new XElement("Params");
-      foreach (var par in pars)
+      foreach (DataParameter par in pars)
       {
         string value = par.Value == null ? "" : par.Value.ToString();
 

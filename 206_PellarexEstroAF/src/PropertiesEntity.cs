@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CoreFramework.Entities.Catalog;
 namespace Pellarex.EstroAF
 {
     /// <summary>

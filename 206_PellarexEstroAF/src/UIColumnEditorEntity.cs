@@ -1,5 +1,6 @@
 using System;
 using Pellarex.EstroAF.Interfaces;
+using Pellarex.EstroAF.Designer;
 
 namespace Pellarex.EstroAF
 {

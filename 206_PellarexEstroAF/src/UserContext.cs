@@ -10,8 +10,6 @@
 
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Provider;
-using Pellarex.EstroAF_;
-using Pellarex.EstroAF_.Entity;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

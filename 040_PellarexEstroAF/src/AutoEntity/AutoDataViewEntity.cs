@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using DBEngine.DataLibrary;
 
 namespace Pellarex.EstroAF.AutoEntity
 {

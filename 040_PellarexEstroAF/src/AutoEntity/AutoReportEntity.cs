@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using DBEngine.DataLibrary;
 using Pellarex.EstroAF;
 
 namespace Pellarex.EstroAF.AutoEntity

@@ -38,7 +38,7 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         public AutoCardSlave11()
         {
-            this.State = EntityState.Inserted;
+            this.State = EntityState.Added;
         }
 
         /// <summary>

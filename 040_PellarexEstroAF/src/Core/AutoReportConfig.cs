@@ -1,5 +1,4 @@
 using System.Windows;
-using System.Windows.Controls;
 using System.Runtime.Serialization;
 
 namespace Pellarex.EstroAF.Core

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 namespace Pellarex.EstroAF.Core
@@ -17,6 +18,15 @@ namespace Pellarex.EstroAF.Core
 
         [DataMember]
         public DataParameters EngineParameters { get; set; }
+
+        /// <summary>
+        /// An auto wizard has no entity class to list its steps, so its one state is the
+        /// wizard window's built-in first step, "Filtri".
+        /// </summary>
+        protected override List<string> GetEntityStates()
+        {
+            return new List<string>() { "Filtri" };
+        }
 
         #region IAutoBindableEntity + AbstractExtensibleEntity
         /// <summary>

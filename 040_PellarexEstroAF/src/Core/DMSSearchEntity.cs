@@ -264,9 +264,9 @@ namespace Pellarex.EstroAF.Core
             t = kvrt.FirstOrDefault(a => {
                 switch (a.DataType)
                 {
-                    case DataType.DateTime:
+                    case DataType.Date:
                         return ((DateTime)a.Value) > ((DateTime)a.OtherValue);
-                    case DataType.Integer:
+                    case DataType.Int:
                         return Convert.ToInt32(a.Value) > Convert.ToInt32(a.OtherValue);
                     case DataType.Double:
                         return Convert.ToDouble(a.Value) > Convert.ToDouble(a.OtherValue);

@@ -12,6 +12,8 @@ namespace Pellarex.EstroAF.Core
         Wrap,
         Grid,
         Xaml,
+        Action,
+        DynamicContainer,
     }
 
     public enum PanelPlacementType

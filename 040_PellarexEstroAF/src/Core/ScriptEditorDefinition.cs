@@ -139,7 +139,7 @@ namespace Pellarex.EstroAF.Core
 			// Tenant 1 uses the VBScript folder itself and any other tenant gets a subfolder named
 			// by its id. A server installation replaces both with the tenant's own path. The
 			// folder is created on every call.
-			var path = Path.Combine(ExtensionPathHelper.GetPath(ExtensionPathHelper.ExtensionSubFolderEnum.VBScript), "VBScript");
+			var path = Path.Combine(ExtensionPathHelper.GetPath(1), "VBScript");
 
 			var userContext = UserContextCore.Current;
 			if (userContext != null && userContext.IdTenant != 1)
@@ -327,7 +327,7 @@ namespace Pellarex.EstroAF.Core
 					// Insert and Update both replace any saved entry for the table with the
 					// incoming one and mark it Unchanged. Entries in any other state than the
 					// three handled are ignored.
-					case EntityState.Insert:
+					case EntityState.Added:
 						if (savedSlaveConfigItem != null)
 						{
 							savedSlaveConfigList.Remove(savedSlaveConfigItem);
@@ -335,7 +335,7 @@ namespace Pellarex.EstroAF.Core
 						savedSlaveConfigList.Add(slaveConfigItem);
 						slaveConfigItem.State = EntityState.Unchanged;
 						break;
-					case EntityState.Update:
+					case EntityState.Modified:
 						if (savedSlaveConfigItem != null)
 						{
 							savedSlaveConfigList.Remove(savedSlaveConfigItem);
@@ -343,7 +343,7 @@ namespace Pellarex.EstroAF.Core
 						savedSlaveConfigList.Add(slaveConfigItem);
 						slaveConfigItem.State = EntityState.Unchanged;
 						break;
-					case EntityState.Delete:
+					case EntityState.Deleted:
 						// An unknown table leaves the list unchanged.
 						savedSlaveConfigList.Remove(savedSlaveConfigItem);
 						break;
@@ -815,13 +815,13 @@ namespace Pellarex.EstroAF.Core
 				case "ESInteger":
 				case "ESComboBox":
 				case "ESTime":
-					return DataType.Integer;
+					return DataType.Int;
 				case "ESDecimal":
 					return DataType.Decimal;
 				case "ESDouble":
 					return DataType.Double;
 				case "ESCheckBox":
-					return DataType.YesNo;
+					return DataType.Boolean;
 				case "ESDate":
 					return DataType.Date;
 				default:

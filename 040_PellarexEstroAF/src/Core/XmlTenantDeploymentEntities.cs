@@ -98,7 +98,7 @@ namespace Pellarex.EstroAF.Core {
 			IdDeployment = idDeployment;
 			FunctionalityName = functionality.FunctionalityName;
 			Enabled = functionality.Enabled;
-			State = EntityState.New;
+			State = EntityState.Added;
 		}
 		[Column("IdDeployment")]
 		public int IdDeployment { get; set; }

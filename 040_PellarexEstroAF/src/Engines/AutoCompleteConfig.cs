@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using DBEngine.DataLibrary;
 using System;
 
 namespace Pellarex.EstroAF.Engines

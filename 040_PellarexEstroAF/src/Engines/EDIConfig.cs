@@ -29,9 +29,9 @@ namespace Pellarex.EstroAF.Engines
 	{
 		public EDIExtension()
 		{
-			Definitions = new List<Core.FieldColumnInfo>();
+			Definitions = new List<Pellarex.EstroAF.Core.FieldColumnInfo>();
 		}
 
-		public List<Core.FieldColumnInfo> Definitions { get; set; }
+		public List<Pellarex.EstroAF.Core.FieldColumnInfo> Definitions { get; set; }
 	}
 }

@@ -1,7 +1,5 @@
 using System;
 using Pellarex.EstroAF;
-using DBEngine.DataLibrary;
-using EW5.DataBaseProvider;
 
 namespace Pellarex.EstroAF.Factories
 {

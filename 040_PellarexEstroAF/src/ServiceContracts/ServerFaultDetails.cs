@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Runtime.Serialization;
 using System.Text;
 using Pellarex.EstroAF;
-using DBEngine.DataLibrary;
 
 namespace Pellarex.EstroAF.ServiceContracts
 {

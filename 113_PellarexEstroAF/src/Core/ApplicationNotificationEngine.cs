@@ -85,7 +85,7 @@ namespace Pellarex.EstroAF.Core
                             notificationStatus.Name = notification.Name;
                             notificationStatus.LastCheck = DBHelper.NullDateValue;
                             notificationStatus.ScheduledRun = DBHelper.NullDateValue;
-                            notificationStatus.State = EntityState.New;
+                            notificationStatus.State = EntityState.Added;
                         }
 
                         if (notificationStatus.ScheduledRun == DBHelper.NullDateValue)
@@ -129,7 +129,7 @@ namespace Pellarex.EstroAF.Core
                                     // other DB sources are still processed.
                                     try
                                     {
-                                        AppConfig.InsertNotification(NotificationCategory.IntegrationWarning, new TextItem("Notifica '{0}' fallita", -1, notification.Name), exEsecuzione);
+                                        AppConfig.InsertNotification(NotificationCategory.Application, new TextItem("Notifica '{0}' fallita", -1, notification.Name), exEsecuzione);
                                         //Se notifica fallita, invia notifica interna
                                         SendSystemErrorMail(activeTenant.IDTenant, new TextItem("Servizio Notifiche SQL: Notifica fallita per Azienda {0}", -1, securityConfig.DBSource),
                                             GetSystemMailBody(notification.Name, activeTenant.IDTenant, securityConfig.DBSource, exEsecuzione));
@@ -145,7 +145,7 @@ namespace Pellarex.EstroAF.Core
                             // succeeded or failed.
                             notificationStatus.LastCheck = now;
                             notificationStatus.ScheduledRun = GetNextExecutionTime(now, notification.FrequencyHour);
-                            if (notificationStatus.State != EntityState.New)
+                            if (notificationStatus.State != EntityState.Added)
                                 notificationStatus.State = EntityState.Modified;
 
                             AppConfig.SetApplicationNotificationStatus(notificationStatus);
@@ -156,12 +156,12 @@ namespace Pellarex.EstroAF.Core
             catch (Exception ex)
             {
                 AppConfig.SaveServerError("ApplicationNotificationEngine", "Run", ex);
-                AppConfig.InsertNotification(NotificationCategory.SystemError, new TextItem("Il servizio di notifiche è andato in errore", -1), ex);
+                AppConfig.InsertNotification(NotificationCategory.System, new TextItem("Il servizio di notifiche è andato in errore", -1), ex);
                 messageList.Add(new MessageItem("Esecuzione fallita, consultare il log su server per i dettagli dell'errore", -1, MessageType.Warning));
 
                 try
                 {
-                    AppConfig.InsertNotification(NotificationCategory.IntegrationWarning, new TextItem("Servizio Notifiche SQL in errore", -1), ex);
+                    AppConfig.InsertNotification(NotificationCategory.Application, new TextItem("Servizio Notifiche SQL in errore", -1), ex);
                     //Se fallisce il metodo, invia una mail alla prima azienda
                     SendSystemErrorMail(1, new TextItem("Servizio Notifiche SQL in errore", -1), GetSystemMailBody(null, -1, null, ex));
                 }
@@ -256,9 +256,9 @@ namespace Pellarex.EstroAF.Core
             // settings are found and valid and the addresses are non-empty.
             var epars = new DataParameters
             {
-                new DataParameter("IDTenant", DataType.Integer, idTenant),
+                new DataParameter("IDTenant", DataType.Int, idTenant),
                 new DataParameter("DBSource", DataType.String, securityConfig.DBSource),
-                new DataParameter("EmailType", DataType.Integer, MailType.WebService)
+                new DataParameter("EmailType", DataType.Int, MailType.Normal)
             };
 
             string title = string.Format("Azienda {0}: {1}", securityConfig.DBSource, config.Description);
@@ -306,7 +306,7 @@ namespace Pellarex.EstroAF.Core
                     {
                         // The stored notification gets plain text with the br and pre tags
                         // removed, while the mail sent below keeps the HTML.
-                        AppConfig.InsertNotification(NotificationType.MailError, NotificationCategory.IntegrationWarning,
+                        AppConfig.InsertNotification(NotificationType.Error, NotificationCategory.Application,
                             new TextItem("Servizio Notifiche: invio mail di notifica fallito", -1),
                             new TextItem("{0}", -1, sb.ToString().Replace("<br/>", "\n").Replace("<pre>", "").Replace("</pre>", "")));
 
@@ -337,7 +337,7 @@ namespace Pellarex.EstroAF.Core
         {
             // The message is saved once for all the notification's receivers, identified by user
             // name.
-            AppConfig.InsertNotification(NotificationType.Template, NotificationCategory.UserAlert,
+            AppConfig.InsertNotification(NotificationType.Info, NotificationCategory.UserDefined,
                 new TextItem("{0}", -1, config.Description), new TextItem("{0}", -1, message), idTenant, config.Receivers.Select(a => a.UserName).ToList());
         }
 
@@ -351,7 +351,7 @@ namespace Pellarex.EstroAF.Core
 
             var pars = new DataParameters()
             {
-                new DataParameter("@IDTenant", DataType.Integer, UserContextCore.Current.IdTenant),
+                new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant),
                 new DataParameter("@DBSource", DataType.String, dbsource)
             };
 

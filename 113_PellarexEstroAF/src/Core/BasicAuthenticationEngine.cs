@@ -29,20 +29,20 @@ namespace Pellarex.EstroAF.Core
                 // gives user "a" and password "b:c".
                 var index = auth.IndexOf(':');
                 if (index < 0)
-                    return new AuthenticationResult { Type = RestAuthentication.Basic, StatusCode = HttpStatusCode.Unauthorized };
+                    return new AuthenticationResult { Type = RestAuthentication.BasicAuth, StatusCode = HttpStatusCode.Unauthorized };
                 var user = auth.Substring(0, index);
                 var password = auth.Substring(index + 1);
 				return new AuthenticationResult
 				{
 					User = user,
 					Password = password,
-					Type = RestAuthentication.Basic,
+					Type = RestAuthentication.BasicAuth,
 					StatusCode = HttpStatusCode.OK
 				};
             }
             catch (FormatException)
             {
-                return new AuthenticationResult { Type = RestAuthentication.Basic, StatusCode = HttpStatusCode.Unauthorized };
+                return new AuthenticationResult { Type = RestAuthentication.BasicAuth, StatusCode = HttpStatusCode.Unauthorized };
             }
 
         }

@@ -129,7 +129,7 @@ namespace Pellarex.EstroAF.Core
 
 			var dataParams = new DataParameters();
 
-			dataParams.Add( new DataParameter( "IDTenant", DataType.Int32, ctx.IdTenant ) );
+			dataParams.Add( new DataParameter( "IDTenant", DataType.Int, ctx.IdTenant ) );
 			dataParams.Add( new DataParameter( "User", DataType.String, ctx.User ) );
 
 			var result = db.ExecuteScalar<string>( "SELECT [Password] FROM [Users] WHERE [IDTenant] = @IDTenant AND [UserName] = @User", dataParams );
@@ -180,7 +180,7 @@ namespace Pellarex.EstroAF.Core
 				Context = SerializeHelper.DataContractSerialize(ctx, false),
 				CreationDate = creationDate,
 				ExpireDate = expirationDate,
-				State = EntityState.Inserted
+				State = EntityState.Added
 			};
 
 			// The token is saved before it is cached, so a failed insert leaves nothing in the
@@ -203,7 +203,7 @@ namespace Pellarex.EstroAF.Core
 			{
 				const int count = 1000;
 				var db = DataDBFactory.DBCreate( ConfigurationManager.ConnectionStrings["AppConfig"].ConnectionString );
-				var paramDb = new DataParameter("ExpDate", DataType.DateTime, DateTime.UtcNow.ToIt());
+				var paramDb = new DataParameter("ExpDate", DataType.Date, DateTime.UtcNow.ToIt());
                 var result = db.ExecuteRead<List<CleanWebReleasedToken>>($"SELECT TOP {count} [IDToken] FROM [WebReleasedToken] WHERE [ExpireDate] < @ExpDate", paramDb);
 				// Repeats in chunks of up to 1000 ids until no expired row is left. ExpDate is
 				// fixed at the start, so tokens that expire meanwhile wait for a later run.
@@ -264,7 +264,7 @@ namespace Pellarex.EstroAF.Core
 
 			var parameters = new DataParameters();
 			parameters.Add( new DataParameter( "@TableName", DataType.String, tableName ) );
-			parameters.Add( new DataParameter( "@RetValue", DataType.Int32, output, StoredProcedureDirection.Out ) );
+			parameters.Add( new DataParameter( "@RetValue", DataType.Int, output, StoredProcedureDirection.Output ) );
 
 			dbConfig.ExecuteStoredProc( "SYSGetNextCounter", parameters );
 

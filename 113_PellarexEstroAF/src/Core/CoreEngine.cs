@@ -46,7 +46,7 @@ namespace Pellarex.EstroAF.Core
                     DataDB configDb = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ConnectionString);
                     DataTable parametersTable = new DataTable();
                     configDb.ExecuteRead(parametersTable, "SELECT * FROM PARAMETRI WHERE IDTenant = @IDTenant ",
-                                         new DataParameter("IDTenant", DataType.Integer, UserContextCore.Current.IdTenant));
+                                         new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
                     db = DataDBFactory.DBCreate(AppConfig.GetDBSource(DataTableHelper.GetField<string>(parametersTable.Rows[0], "TargetDBSource"),
                                                                       UserContextCore.Current.IdTenant));
                 }
@@ -489,18 +489,18 @@ namespace Pellarex.EstroAF.Core
                         ExpireCurrentAndTakeAccess(idTenant, userName, dbSource, workstation, processId, processName, itNow, userSession);
                         return true;
                     }
-                    throw LoginException.Create(LoginExceptionTypeEnum.UserAlreadyLogged);
+                    throw LoginException.Create(LoginExceptionTypeEnum.AlreadyLoggedIn);
                 }
-                if (userSession.SessionState == UserSessionState.Valid || userSession.SessionState == UserSessionState.Idle)
+                if (userSession.SessionState == UserSessionState.Valid || userSession.SessionState == UserSessionState.Suspended)
                 {
-                    throw LoginException.Create(LoginExceptionTypeEnum.UserAlreadyLogged);
+                    throw LoginException.Create(LoginExceptionTypeEnum.AlreadyLoggedIn);
                 }
                 if (sessionCount <= GetWorkstationNumber(idTenant))
                 {
                     ExpireCurrentAndTakeAccess(idTenant, userName, dbSource, workstation, processId, processName, itNow, userSession);
                     return true;
                 }
-                throw LoginException.Create(LoginExceptionTypeEnum.WorkstationLimitExceeded);
+                throw LoginException.Create(LoginExceptionTypeEnum.PDLExcedeed);
             }
             if (sessionCount < GetWorkstationNumber(idTenant))
             {
@@ -520,7 +520,7 @@ namespace Pellarex.EstroAF.Core
                 UpdateUserSession(userSession);
                 return true;
             }
-            throw LoginException.Create(LoginExceptionTypeEnum.WorkstationLimitExceeded);
+            throw LoginException.Create(LoginExceptionTypeEnum.PDLExcedeed);
         }
 
         private void ExpireCurrentAndTakeAccess(int idTenant, string userName, string dbSource, string workstation, int processId, string processName,
@@ -552,12 +552,12 @@ namespace Pellarex.EstroAF.Core
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters parameters = new DataParameters
             {
-                new DataParameter("idTenant", DataType.Integer, idTenant),
+                new DataParameter("idTenant", DataType.Int, idTenant),
                 new DataParameter("dbSource", DataType.String, dbSource)
             };
             if ((int)db.ExecuteScalar("select count(*) from DBSources where (@idTenant <= 1 or idTenant = @idTenant) and dbSource = @dbSource", parameters) == 0)
             {
-                throw LoginException.Create(LoginExceptionTypeEnum.InvalidDBSource);
+                throw LoginException.Create(LoginExceptionTypeEnum.DBSource);
             }
         }
 
@@ -566,11 +566,11 @@ namespace Pellarex.EstroAF.Core
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("UserName", DataType.String, userName));
             parameters.Add(new DataParameter("DBSource", DataType.String, dbSource));
-            parameters.Add(new DataParameter("ProcessId", DataType.Integer, processId));
+            parameters.Add(new DataParameter("ProcessId", DataType.Int, processId));
             parameters.Add(new DataParameter("Workstation", DataType.String, workstation));
-            parameters.Add(new DataParameter("SessionExpired", DataType.Integer, UserSessionState.Expired));
-            parameters.Add(new DataParameter("SessionTerminated", DataType.Integer, UserSessionState.Terminated));
-            parameters.Add(new DataParameter("IdTenant", DataType.Integer, idTenant));
+            parameters.Add(new DataParameter("SessionExpired", DataType.Int, UserSessionState.Expired));
+            parameters.Add(new DataParameter("SessionTerminated", DataType.Int, UserSessionState.Terminated));
+            parameters.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             StringBuilder sql = new StringBuilder();
             sql.Append("delete from SysUserSessions ");
@@ -591,11 +591,11 @@ namespace Pellarex.EstroAF.Core
         private void UpdateExpiredSession(DateTime itNow)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("SessionValid", DataType.Integer, UserSessionState.Valid));
-            parameters.Add(new DataParameter("SessionState", DataType.Integer, UserSessionState.Expired));
-            parameters.Add(new DataParameter("SessionTimeout", DataType.Integer, SESSION_TIMEOUT));
+            parameters.Add(new DataParameter("SessionValid", DataType.Int, UserSessionState.Valid));
+            parameters.Add(new DataParameter("SessionState", DataType.Int, UserSessionState.Expired));
+            parameters.Add(new DataParameter("SessionTimeout", DataType.Int, SESSION_TIMEOUT));
             parameters.Add(new DataParameter("Reason", DataType.String, "Timeout scaduto: sessione inattiva"));
-            parameters.Add(new DataParameter("Now", DataType.DateTime, itNow));
+            parameters.Add(new DataParameter("Now", DataType.Date, itNow));
             DataDBFactory.DBCreate(ConnectionString).ExecuteCommand(
                 "update SysUserSessions set SessionState = @SessionState, Reason = @Reason where SessionState = @SessionValid AND DATEDIFF(s, LastAccess, @Now) > @SessionTimeout",
                 parameters);
@@ -604,10 +604,10 @@ namespace Pellarex.EstroAF.Core
         private void RemoveExpiredSession(DateTime itNow)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("SessionTimeout", DataType.Integer, REMOVE_EXPIRED_TIMEOUT));
-            parameters.Add(new DataParameter("SessionExpired", DataType.Integer, UserSessionState.Expired));
-            parameters.Add(new DataParameter("SessionTerminated", DataType.Integer, UserSessionState.Terminated));
-            parameters.Add(new DataParameter("Now", DataType.DateTime, itNow));
+            parameters.Add(new DataParameter("SessionTimeout", DataType.Int, REMOVE_EXPIRED_TIMEOUT));
+            parameters.Add(new DataParameter("SessionExpired", DataType.Int, UserSessionState.Expired));
+            parameters.Add(new DataParameter("SessionTerminated", DataType.Int, UserSessionState.Terminated));
+            parameters.Add(new DataParameter("Now", DataType.Date, itNow));
             DataDBFactory.DBCreate(ConnectionString).ExecuteCommand(
                 "delete from SysUserSessions where DATEDIFF(d, LastAccess, @Now) >= @SessionTimeout and SessionState in (@SessionExpired, @SessionTerminated)",
                 parameters);
@@ -617,9 +617,9 @@ namespace Pellarex.EstroAF.Core
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("DBSource", DataType.String, dbSource));
-            parameters.Add(new DataParameter("SessionExpired", DataType.Integer, 4));
-            parameters.Add(new DataParameter("SessionTerminated", DataType.Integer, 5));
-            parameters.Add(new DataParameter("IdTenant", DataType.Integer, idTenant));
+            parameters.Add(new DataParameter("SessionExpired", DataType.Int, 4));
+            parameters.Add(new DataParameter("SessionTerminated", DataType.Int, 5));
+            parameters.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             StringBuilder sql = new StringBuilder();
             sql.Append("select * ");
@@ -634,8 +634,8 @@ namespace Pellarex.EstroAF.Core
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("Workstation", DataType.String, workstation));
-            parameters.Add(new DataParameter("ProcessId", DataType.Integer, processId));
-            parameters.Add(new DataParameter("IdTenant", DataType.Integer, idTenant));
+            parameters.Add(new DataParameter("ProcessId", DataType.Int, processId));
+            parameters.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             StringBuilder sql = new StringBuilder();
             sql.Append("delete ");
@@ -654,8 +654,8 @@ namespace Pellarex.EstroAF.Core
             parameters.Add(new DataParameter("UserName", DataType.String, userName));
             parameters.Add(new DataParameter("DBSource", DataType.String, dbSource));
             parameters.Add(new DataParameter("Workstation", DataType.String, workstation));
-            parameters.Add(new DataParameter("ProcessId", DataType.Integer, processId));
-            parameters.Add(new DataParameter("IdTenant", DataType.Integer, idTenant));
+            parameters.Add(new DataParameter("ProcessId", DataType.Int, processId));
+            parameters.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             StringBuilder sql = new StringBuilder();
             sql.Append("delete ");
@@ -672,10 +672,10 @@ namespace Pellarex.EstroAF.Core
         public void ClearAllUserSession(string reason)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("SessionState", DataType.Integer, UserSessionState.Terminated));
+            parameters.Add(new DataParameter("SessionState", DataType.Int, UserSessionState.Terminated));
             parameters.Add(new DataParameter("Reason", DataType.String, reason));
-            parameters.Add(new DataParameter("StateExpired", DataType.Integer, 4));
-            parameters.Add(new DataParameter("SessionTerminated", DataType.Integer, 5));
+            parameters.Add(new DataParameter("StateExpired", DataType.Int, 4));
+            parameters.Add(new DataParameter("SessionTerminated", DataType.Int, 5));
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             StringBuilder sql = new StringBuilder();
             sql.Append("update SysUserSessions ");
@@ -688,11 +688,11 @@ namespace Pellarex.EstroAF.Core
         public void ClearAllUserSession(int idTenant, string reason)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdTenant", DataType.Integer, idTenant));
-            parameters.Add(new DataParameter("SessionState", DataType.Integer, UserSessionState.Terminated));
+            parameters.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
+            parameters.Add(new DataParameter("SessionState", DataType.Int, UserSessionState.Terminated));
             parameters.Add(new DataParameter("Reason", DataType.String, reason));
-            parameters.Add(new DataParameter("StateExpired", DataType.Integer, 4));
-            parameters.Add(new DataParameter("SessionTerminated", DataType.Integer, 5));
+            parameters.Add(new DataParameter("StateExpired", DataType.Int, 4));
+            parameters.Add(new DataParameter("SessionTerminated", DataType.Int, 5));
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             StringBuilder sql = new StringBuilder();
             sql.Append("update SysUserSessions ");
@@ -720,13 +720,13 @@ namespace Pellarex.EstroAF.Core
                 parameters.Add(new DataParameter("UserName", DataType.String, userName));
                 parameters.Add(new DataParameter("DBSource", DataType.String, dbSource));
                 parameters.Add(new DataParameter("Workstation", DataType.String, workstation));
-                parameters.Add(new DataParameter("LastAccess", DataType.DateTime, itNow));
-                parameters.Add(new DataParameter("SessionState", DataType.Integer, (int)sessionState));
-                parameters.Add(new DataParameter("ProcessId", DataType.Integer, processId));
+                parameters.Add(new DataParameter("LastAccess", DataType.Date, itNow));
+                parameters.Add(new DataParameter("SessionState", DataType.Int, (int)sessionState));
+                parameters.Add(new DataParameter("ProcessId", DataType.Int, processId));
                 parameters.Add(new DataParameter("Reason", DataType.String, reason));
-                parameters.Add(new DataParameter("StateExpired", DataType.Integer, 4));
-                parameters.Add(new DataParameter("SessionTerminated", DataType.Integer, 5));
-                parameters.Add(new DataParameter("IdTenant", DataType.Integer, idTenant));
+                parameters.Add(new DataParameter("StateExpired", DataType.Int, 4));
+                parameters.Add(new DataParameter("SessionTerminated", DataType.Int, 5));
+                parameters.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
                 db.Open();
                 StringBuilder updateSql = new StringBuilder();
                 updateSql.Append("update SysUserSessions ");
@@ -759,7 +759,7 @@ namespace Pellarex.EstroAF.Core
                         && activeCount < GetWorkstationNumber(idTenant)
                         && activeSessions.FirstOrDefault(a => a.UserName.ToLower() == userName.ToLower()
                                                               && a.Workstation.ToLower() == workstation.ToLower()
-                                                              && (a.SessionState == UserSessionState.Valid || a.SessionState == UserSessionState.Idle)) == null)
+                                                              && (a.SessionState == UserSessionState.Valid || a.SessionState == UserSessionState.Suspended)) == null)
                     {
                         parameters["Reason"].Value = "Sessione riabilitata";
                         parameters["SessionState"].Value = 1;
@@ -889,7 +889,7 @@ namespace Pellarex.EstroAF.Core
         {
             DataTable table = new DataTable();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IDTenant", DataType.Integer, UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
             parameters.Add(new DataParameter("@DBSource", DataType.String, dbSource));
             StringBuilder sql = new StringBuilder();
             sql.Append("SELECT * FROM EMail WHERE IDTenant = @IDTenant AND DBSource = @DBSource ");
@@ -945,8 +945,8 @@ namespace Pellarex.EstroAF.Core
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters
             {
-                new DataParameter("IDTemplate", DataType.Integer, templateEMailFile.IDTemplate),
-                new DataParameter("IDRiga", DataType.Integer, templateEMailFile.IDRiga)
+                new DataParameter("IDTemplate", DataType.Int, templateEMailFile.IDTemplate),
+                new DataParameter("IDRiga", DataType.Int, templateEMailFile.IDRiga)
             };
             byte[] bytes = db.ExecuteScalar<byte[]>("select FileContent from SysMailTemplateAttachments where IDTemplate = @IDTemplate and IDRiga = @IDRiga", parameters);
             return new BinaryFileEntity { Bytes = bytes, TotalParts = 1, Part = 1 };
@@ -1086,8 +1086,8 @@ namespace Pellarex.EstroAF.Core
                 DataDB db = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ConnectionString);
                 DataParameters parameters = new DataParameters
                 {
-                    new DataParameter("Data", DataType.DateTime, DBHelper.NullDateValue),
-                    new DataParameter("IdDeployment", DataType.Integer, idDeployment)
+                    new DataParameter("Data", DataType.Date, DBHelper.NullDateValue),
+                    new DataParameter("IdDeployment", DataType.Int, idDeployment)
                 };
                 db.ExecuteCommand("UPDATE XmlDeployment SET SDKLastUpdateDate=@Data, SDPLastUpdateDate=@Data WHERE IdDeployment = @IdDeployment", parameters);
             }
@@ -1114,7 +1114,7 @@ namespace Pellarex.EstroAF.Core
         {
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IDTenant", DataType.Integer, idTenant));
+            parameters.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
             db.ExecuteCommand("UPDATE [Parametri] SET [CheckDate] = DATEADD(hh, -2, [CheckDate]) WHERE [IDTenant] = @IdTenant AND [IdParametri] = 1", parameters);
         }
         #endregion license
@@ -1311,7 +1311,7 @@ namespace Pellarex.EstroAF.Core
         private DataParameters DecryptParameters(DataParameters pars)
         {
             DataParameter tenant = pars["IdTenant"];
-            tenant.Type = DataType.Integer;
+            tenant.Type = DataType.Int;
             tenant.Value = int.Parse(CryptHelper.DecryptStringAES((string)tenant.Value, mKEY));
             DataParameter userName = pars["UserName"];
             userName.Value = CryptHelper.DecryptStringAES((string)userName.Value, mKEY);
@@ -1325,7 +1325,7 @@ namespace Pellarex.EstroAF.Core
             DataParameter dbSource = pars["DBSource"];
             dbSource.Value = CryptHelper.DecryptStringAES((string)dbSource.Value, mKEY);
             DataParameter applicationDate = pars["ApplicationDate"];
-            applicationDate.Type = DataType.DateTime;
+            applicationDate.Type = DataType.Date;
             applicationDate.Value = DateTime.ParseExact(CryptHelper.DecryptStringAES((string)applicationDate.Value, mKEY), "dd/MM/yyyy", CultureInfo.InvariantCulture);
             if (pars.Contains("ClientName"))
             {
@@ -1335,7 +1335,7 @@ namespace Pellarex.EstroAF.Core
             if (pars.Contains("ProcessId"))
             {
                 DataParameter processId = pars["ProcessId"];
-                processId.Type = DataType.Integer;
+                processId.Type = DataType.Int;
                 processId.Value = int.Parse(CryptHelper.DecryptStringAES((string)processId.Value, mKEY));
             }
             if (pars.Contains("ProcessName"))
@@ -1386,7 +1386,7 @@ namespace Pellarex.EstroAF.Core
                         {
                             LicenseEntry licenseEntry = null;
                             int idAttivazione;
-                            CyteniaCloudRESTClient client;
+                            EdiCloudRESTClient client;
                             if (idTenant == 1)
                             {
                                 licenseEntry = License.LicenseReader.GetLicenseEntry();
@@ -1408,7 +1408,7 @@ namespace Pellarex.EstroAF.Core
                             DataDB db = DataDBFactory.DBCreate(ConnectionString);
                             List<PostClientErrorEntity> clientErrorList = ReadClientErrors(db, idTenant, dbSource, idAttivazione);
                             List<PostServerErrorEntity> serverErrorList = ReadServerErrors(db, idTenant, dbSource, idAttivazione);
-                            client = new CyteniaCloudRESTClient();
+                            client = new EdiCloudRESTClient();
                             if (clientErrorList.Count > 0)
                             {
                                 client.PostClientErrorsAsync(clientErrorList, null, wex =>
@@ -1462,9 +1462,9 @@ namespace Pellarex.EstroAF.Core
         private List<PostClientErrorEntity> ReadClientErrors(DataDB db, int idTenant, string dbSource, int idAttivazione)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IDTenant", DataType.Integer, idTenant));
+            parameters.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
             parameters.Add(new DataParameter("DBSource", DataType.String, dbSource));
-            parameters.Add(new DataParameter("IdAttivazione", DataType.Integer, idAttivazione));
+            parameters.Add(new DataParameter("IdAttivazione", DataType.Int, idAttivazione));
             List<PostClientErrorEntity> errors = db.ExecuteRead<List<PostClientErrorEntity>>(
                 "SELECT @IdAttivazione as [IdAttivazione], * FROM [LogClientError] WHERE [Checked] = 0 AND [IDTenant] = @IDTenant AND [DBSource] = @DBSource", parameters);
             if (errors.Count > 0)
@@ -1482,7 +1482,7 @@ namespace Pellarex.EstroAF.Core
         private List<PostServerErrorEntity> ReadServerErrors(DataDB db, int idTenant, string dbSource, int IdAttivazione)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IDTenant", DataType.Integer, idTenant));
+            parameters.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
             parameters.Add(new DataParameter("DBSource", DataType.String, dbSource));
             List<PostServerErrorEntity> errors = db.ExecuteRead<List<PostServerErrorEntity>>(
                 "SELECT * FROM [LogServerError] WHERE [Checked] = 0 AND [IDTenant] = @IDTenant AND [DBSource] = @DBSource", parameters);
@@ -1618,7 +1618,7 @@ namespace Pellarex.EstroAF.Core
             string innerSelect = null;
             switch (pagedDataRangeConditionType)
             {
-                case RangeConditionPagedData.DataList:
+                case RangeConditionPagedData.Datalist:
                     innerSelect = GetSelectTopDatalistForRangeCondition(itemName.Substring(3), key, top, filters);
                     break;
                 case RangeConditionPagedData.DataQuery:
@@ -1830,7 +1830,7 @@ namespace Pellarex.EstroAF.Core
         public ResultEntity SendBaseMail(string receiver, string subject, string body, string attachmentFileName, byte[] attachmentFileContent)
         {
             ResultEntity result = new ResultEntity();
-            MailSettingsCYTENIA settings = null;
+            MailSettingsEDI settings = null;
             try
             {
                 MailContent content = new MailContent();
@@ -1847,10 +1847,10 @@ namespace Pellarex.EstroAF.Core
                 }
                 MinoTroFactory serverFactory = new MinoTroFactory();
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("IDTenant", DataType.Integer, UserContextCore.Current.IdTenant));
+                parameters.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
                 parameters.Add(new DataParameter("DBSource", DataType.String, UserContext.Current.DatabaseInfo.DBSource));
-                parameters.Add(new DataParameter("EmailType", DataType.Integer, MailType.Default));
-                settings = serverFactory.GetEntityDataInfo<MailSettingsCYTENIA>("DBSourceMailSettings", parameters);
+                parameters.Add(new DataParameter("EmailType", DataType.Int, MailType.Normal));
+                settings = serverFactory.GetEntityDataInfo<MailSettingsEDI>("DBSourceMailSettings", parameters);
                 if (!((EntityDataInfoBase)settings).IsValid)
                 {
                     result.MessageList.Add(new MessageItem("Impossibile procedere con l'invio email, verificare che il server SMTP sia impostato correttamente !", -1));
@@ -1876,7 +1876,7 @@ namespace Pellarex.EstroAF.Core
         public List<Designer.CardItemEntity> ReadCardList()
         {
             return AppConfig.GetMenuTree("Root", UserContext.Current.User, true, UserContext.Current.DatabaseInfo.DBSource)
-                            .Where(a => a.Type == ItemType.Card || a.Type == ItemType.CustomCard)
+                            .Where(a => a.Type == ItemType.Card || a.Type == ItemType.CardOneRow)
                             .Select(a => new Designer.CardItemEntity { ItemName = a.Name, Description = a.Description, IsCustom = a.IsCustomized() })
                             .ToList();
         }
@@ -1890,7 +1890,7 @@ namespace Pellarex.EstroAF.Core
             logEntity.Release = release;
             logEntity.State = EntityState.Added;
             dbConfig.ExecuteUpdate((IUpdatableEntity)logEntity, "SELECT * FROM [LogHW]");
-            DataParameter activationParameter = new DataParameter("IdAttivazione", DataType.Integer, logEntity.IdAttivazione);
+            DataParameter activationParameter = new DataParameter("IdAttivazione", DataType.Int, logEntity.IdAttivazione);
             List<LogHWEntity> logToSend = dbConfig.ExecuteRead<List<LogHWEntity>>(
                 "SELECT * FROM [LogHW] WHERE [IdAttivazione] = @IdAttivazione AND [Checked] = 0", activationParameter);
             if (logToSend.Count > 0)
@@ -1910,7 +1910,7 @@ namespace Pellarex.EstroAF.Core
             logDBSourceToSend.ForEach(a => postHWEntity.LogHWDBSourceEntities.Add(ToDTO(a)));
             if (postHWEntity.LogHWEntities.Count > 0 || postHWEntity.LogHWDBSourceEntities.Count > 0)
             {
-                CyteniaCloudRESTClient client = new CyteniaCloudRESTClient();
+                EdiCloudRESTClient client = new EdiCloudRESTClient();
                 client.PostTelemetryDataAsync(postHWEntity, () => { }, ex =>
                 {
                     AppConfig.SaveServerError("CyteniaCloudRESTClient", "PostTelemetryDataAsync", ex);
@@ -1969,7 +1969,7 @@ namespace Pellarex.EstroAF.Core
                 db.Open();
                 DataParameters parameters = new DataParameters();
                 parameters.Add(new DataParameter("@TableName", DataType.String, tableName));
-                parameters.Add(new DataParameter("@RetValue", DataType.Integer, counter, StoredProcedureDirection.Output));
+                parameters.Add(new DataParameter("@RetValue", DataType.Int, counter, StoredProcedureDirection.Output));
                 db.ExecuteStoredProc("SYSGetNextCounter", parameters);
                 counter = (int)parameters[1].Value;
                 db.Close();

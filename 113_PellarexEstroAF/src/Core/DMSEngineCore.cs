@@ -134,9 +134,9 @@ namespace Pellarex.EstroAF.Core
             parameters.Add(new DataParameter("@IDFile", DataType.Int, idFile));
             parameters.Add(new DataParameter("@FileContent", DataType.Binary, binaryFile.Bytes));
             parameters.Add(new DataParameter("@Version", DataType.Int, version));
-            parameters.Add(new DataParameter("@OpState", DataType.Int, DMSOperationState.Pending));
+            parameters.Add(new DataParameter("@OpState", DataType.Int, DMSOperationState.Uncommitted));
             parameters.Add(new DataParameter("@OpUser", DataType.String, UserContext.Current.User));
-            parameters.Add(new DataParameter("@OpDate", DataType.DateTime, DateTime.UtcNow));
+            parameters.Add(new DataParameter("@OpDate", DataType.Date, DateTime.UtcNow));
 
             if (binaryFile.Part == 1)
             {
@@ -188,7 +188,7 @@ namespace Pellarex.EstroAF.Core
                                         WHERE [TemplateType] = @Type 
                                         AND [ItemName] = 'DMSSearch' 
                                         AND ([User] in ($User, '') OR [User] IS NULL)",
-                new DataParameter("Type", DataType.Int, TemplateType.Pager));
+                new DataParameter("Type", DataType.Int, TemplateType.DMSSearch));
 
             return new DMSSearchEntity { Catagories = categories, Classes = classes, DocInfoList = null, ClassTags = new List<DMSClassTags>(), Templates = templates };
         }
@@ -215,7 +215,7 @@ namespace Pellarex.EstroAF.Core
                 case "Refresh":
                     switch (mEntity.SearchMode)
                     {
-                        case SearchMode.FullText:
+                        case SearchMode.ByFullTextSearch:
                             RefreshDocInfoListByFullText(result);
                             break;
                         case SearchMode.ByClass:
@@ -261,7 +261,7 @@ namespace Pellarex.EstroAF.Core
             }
 
             parameters.Add(new DataParameter("State", DataType.Int, DMSDocInfoState.Valid));
-            parameters.Add(new DataParameter("OpState", DataType.Int, DMSOperationState.Confirmed));
+            parameters.Add(new DataParameter("OpState", DataType.Int, DMSOperationState.Committed));
 
             sqlFilterBuilder.AppendFormat("s.CodGroup IN ({0}) ", string.Join(", ", GetUserGroups().Select(a => string.Format("'{0}'", a))));
             List<DMSClass> selectedClasses = mEntity.Classes.Where(a => a.Checked).ToList();
@@ -290,13 +290,13 @@ namespace Pellarex.EstroAF.Core
                     switch (tag.DataType)
                     {
                         case DataType.Double:
-                        case DataType.Numeric:
+                        case DataType.Decimal:
                             throw new Exception("Tipo di dato non supportato in ricerca");
                         case DataType.Int:
                             sqlFilterBuilder.AppendLine(
                                 string.Format(" AND cast(isnull(m{0}.Valore, '-9999') as int) BETWEEN @{1}_1 AND @{1}_2 ", tagCount, paramCompareValue));
                             break;
-                        case DataType.DateTime:
+                        case DataType.Date:
                             sqlFilterBuilder.AppendLine(
                                 string.Format(" AND convert(datetime, isnull(m{0}.Valore, '19000101'), 112) BETWEEN @{1}_1 AND @{1}_2 ", tagCount, paramCompareValue));
                             break;
@@ -315,13 +315,13 @@ namespace Pellarex.EstroAF.Core
                     switch (tag.DataType)
                     {
                         case DataType.Double:
-                        case DataType.Numeric:
+                        case DataType.Decimal:
                             throw new Exception("Tipo di dato non supportato in ricerca");
                         case DataType.Int:
                             sqlFilterBuilder.AppendLine(
                                 string.Format(" AND cast(isnull(m{0}.Valore, '-9999') as int) {1} @{2} ", tagCount, paramCompareValueOperator, paramCompareValue));
                             break;
-                        case DataType.DateTime:
+                        case DataType.Date:
                             sqlFilterBuilder.AppendLine(
                                 string.Format(" AND convert(datetime, isnull(m{0}.Valore, '19000101'), 112) {1} @{2} ", tagCount, paramCompareValueOperator, paramCompareValue));
                             break;
@@ -365,7 +365,7 @@ namespace Pellarex.EstroAF.Core
                 case Operator.Greater:
                     paramCompareValueOperator = " > ";
                     break;
-                case Operator.GreaterEqual:
+                case Operator.GreatEqual:
                     paramCompareValueOperator = " >= ";
                     break;
                 case Operator.Less:
@@ -458,7 +458,7 @@ namespace Pellarex.EstroAF.Core
                     a.Value = this.FromTagValue(a.Value, a.DataType);
                     a.OtherValue = DBHelper.GetDefaultValue(a.DataType);
 
-                    if (a.UIControlType == DMSUIControlType.Reference)
+                    if (a.UIControlType == DMSUIControlType.ESCode)
                     {
                         a.Operator = Operator.Equal;
                     }
@@ -468,7 +468,7 @@ namespace Pellarex.EstroAF.Core
                     }
                     a.State = EntityState.Detached;
                 });
-                tags.Add(new DMSClassTags() { IDClass = 0, IDTag = 0, Operator = Operator.Like, Description = "Parole chiave libere", DataType = DataType.String, UIControlType = DMSUIControlType.TextBox, State = EntityState.Detached });
+                tags.Add(new DMSClassTags() { IDClass = 0, IDTag = 0, Operator = Operator.Like, Description = "Parole chiave libere", DataType = DataType.String, UIControlType = DMSUIControlType.ESText, State = EntityState.Detached });
             }
             else
             {
@@ -494,7 +494,7 @@ namespace Pellarex.EstroAF.Core
         {
             DMSSearchEntity entity = new DMSSearchEntity();
             TemplateEngine engine = new TemplateEngine();
-            TemplateEntity template = engine.Read(TemplateType.Pager, "DMSSearch", templateName);
+            TemplateEntity template = engine.Read(TemplateType.DMSSearch, "DMSSearch", templateName);
 
             if (template != null)
                 ((ITemplateEntity)entity).CopyFrom(template);
@@ -511,7 +511,7 @@ namespace Pellarex.EstroAF.Core
             {
                 switch (a.DataType)
                 {
-                    case DataType.DateTime:
+                    case DataType.Date:
                         a.Value = ConvertHelper.ToFormattedString((DateTime)(FromTagValue(a.Value, a.DataType)), UserContext.Current.FormatInfoList["Data"]);
                         break;
                     case DataType.Boolean:
@@ -520,7 +520,7 @@ namespace Pellarex.EstroAF.Core
                     case DataType.Double:
                         a.Value = ConvertHelper.ToFormattedString((double)(FromTagValue(a.Value, a.DataType)), UserContext.Current.FormatInfoList["Numerico"]);
                         break;
-                    case DataType.Numeric:
+                    case DataType.Decimal:
                         a.Value = ConvertHelper.ToFormattedString((decimal)(FromTagValue(a.Value, a.DataType)), UserContext.Current.FormatInfoList["Numerico"]);
                         break;
                 }
@@ -599,11 +599,11 @@ namespace Pellarex.EstroAF.Core
                 a.LastMetadataChange = now;
             });
 
-            var reactivateDocInfo = docList.Where(a => a.State == EntityState.Removed).ToList();
+            var reactivateDocInfo = docList.Where(a => a.State == EntityState.Deleted).ToList();
             reactivateDocInfo.ForEach(a =>
             {
                 a.State = EntityState.Modified;
-                a.DocInfoState = DMSDocInfoState.Pending;
+                a.DocInfoState = DMSDocInfoState.Deleted;
                 a.LastChangeTime = DateTime.Now;
             });
             updateDocInfo = updateDocInfo.Union(reactivateDocInfo).ToList();
@@ -637,16 +637,16 @@ namespace Pellarex.EstroAF.Core
 
             if (allocateAndSetState)
             {
-                this.SetStatoOperazione(appDB, insertDocInfo, DMSOperationState.Pending);
+                this.SetStatoOperazione(appDB, insertDocInfo, DMSOperationState.Uncommitted);
             }
             else if (reactivateDocInfo.Count > 0)
             {
-                this.SetStatoOperazione(appDB, reactivateDocInfo, DMSOperationState.Confirmed);
+                this.SetStatoOperazione(appDB, reactivateDocInfo, DMSOperationState.Committed);
             }
 
             if (forceUpdateMetadata)
             {
-                insertDocInfo = docList.Where(a => a.State != EntityState.Removed).ToList();
+                insertDocInfo = docList.Where(a => a.State != EntityState.Deleted).ToList();
             }
 
             MessageList metadataMessages = this.SaveMetadata(appDB, idClass, itemName, idLink, insertDocInfo);
@@ -659,7 +659,7 @@ namespace Pellarex.EstroAF.Core
 
             if (allocateAndSetState)
             {
-                var operations = insertDocInfo.Select(a => new DMSOperationTicket { IDDoc = a.IDDoc, IDClass = idClass, IDFile = this.GetNextCounter("DMSContenutoFile"), IDBound = this.GetNextCounter("DMSDocInfoContenutoFile"), OperationState = DMSOperationState.Pending, ClientFilePath = a.ClientFilePath })
+                var operations = insertDocInfo.Select(a => new DMSOperationTicket { IDDoc = a.IDDoc, IDClass = idClass, IDFile = this.GetNextCounter("DMSContenutoFile"), IDBound = this.GetNextCounter("DMSDocInfoContenutoFile"), OperationState = DMSOperationState.Uncommitted, ClientFilePath = a.ClientFilePath })
                     .ToList();
 
                 insertDocInfo.ForEach(
@@ -740,13 +740,13 @@ namespace Pellarex.EstroAF.Core
                 foreach (var ticket in tickets)
                 {
                     parameters["IDDoc"].Value = ticket.IDDoc;
-                    parameters["OpState"].Value = DMSOperationState.Confirmed;
-                    parameters["DocState"].Value = ticket.OperationState == DMSOperationState.Rollback ? DMSDocInfoState.Pending : DMSDocInfoState.Valid;
+                    parameters["OpState"].Value = DMSOperationState.Committed;
+                    parameters["DocState"].Value = ticket.OperationState == DMSOperationState.ToDelete ? DMSDocInfoState.Deleted : DMSDocInfoState.Valid;
 
                     appDB.ExecuteCommand("UPDATE [DMSDocInfo] SET [StatoOperazione] = @OpState, [Stato] = @DocState WHERE [IdDoc] = @IDDoc", parameters);
 
                     parameters["IDFile"].Value = ticket.IDFile;
-                    parameters["OpState"].Value = DMSOperationState.Confirmed;
+                    parameters["OpState"].Value = DMSOperationState.Committed;
 
                     dmsDB.ExecuteCommand("UPDATE DMSContenutoFile SET StatoOperazione = @OpState WHERE IDFile = @IDFile", parameters);
                 }
@@ -802,16 +802,16 @@ namespace Pellarex.EstroAF.Core
                 foreach (var ticket in tickets)
                 {
                     appParameters["IDDoc"].Value = ticket.IDDoc;
-                    appParameters["OpState"].Value = DMSOperationState.Rollback;
-                    appParameters["OpState2"].Value = DMSOperationState.Confirmed;
+                    appParameters["OpState"].Value = DMSOperationState.ToDelete;
+                    appParameters["OpState2"].Value = DMSOperationState.Committed;
 
                     appDB.ExecuteCommand("UPDATE DMSDocInfo SET StatoOperazione = @OpState2 WHERE StatoOperazione = @OpState AND IdDoc = @IDDoc", appParameters);
 
-                    appParameters["OpState"].Value = DMSOperationState.Pending;
+                    appParameters["OpState"].Value = DMSOperationState.Uncommitted;
 
                     appDB.ExecuteCommand("DELETE FROM DMSDocInfo WHERE IDDoc = @IDDoc AND StatoOperazione = @OpState", appParameters);
 
-                    appParameters["OpState"].Value = DMSOperationState.Pending;
+                    appParameters["OpState"].Value = DMSOperationState.Uncommitted;
                     appParameters["IDFile"].Value = ticket.IDFile;
 
                     dmsDB.ExecuteCommand("DELETE FROM DMSContenutoFile WHERE IDFile = @IDFile AND StatoOperazione = @OpState", appParameters);
@@ -865,7 +865,7 @@ namespace Pellarex.EstroAF.Core
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("IdClass", DataType.Int, idClass));
             parameters.Add(new DataParameter("IdLink", DataType.String, idLink));
-            parameters.Add(new DataParameter("OpState", DataType.Int, DMSOperationState.Confirmed));
+            parameters.Add(new DataParameter("OpState", DataType.Int, DMSOperationState.Committed));
             parameters.Add(new DataParameter("DocState", DataType.Int, DMSDocInfoState.Valid));
 
             string sql = @"SELECT d.*, c.[ItemName] FROM [DMSDocInfo] d INNER JOIN [DMSItemClasse] c on d.[IDClasse] = c.[IDClasse] WHERE d.[Stato] = @DocState AND d.[StatoOperazione] = @OpState and d.[IDClasse] = @IDClass AND d.[IdLink] = @IdLink AND EXISTS(SELECT 1 FROM [DMSClassiSicurezza] s WHERE c.[IDClasse] = s.[IDClasse] and s.[Visualizzazione] = 1)";
@@ -959,9 +959,9 @@ namespace Pellarex.EstroAF.Core
                 DataParameters parameters = new DataParameters();
                 parameters.Add(new DataParameter("OpState", DataType.Int, dMSStatoOperazione));
                 parameters.Add(new DataParameter("OpUser", DataType.String, UserContext.Current.User));
-                parameters.Add(new DataParameter("OpDate", DataType.DateTime, DateTime.Now));
+                parameters.Add(new DataParameter("OpDate", DataType.Date, DateTime.Now));
 
-                if (dMSStatoOperazione == DMSOperationState.Rollback)
+                if (dMSStatoOperazione == DMSOperationState.ToDelete)
                 {
                     appDB.ExecuteCommand(string.Format("UPDATE [DMSDocInfo] SET [StatoOperazione] = @OpState, [UtenteOperazione] = @OpUser, [DataOperazione] = @OpDate, Utente = @OpUser, UltimaModifica = @OpDate WHERE [IDDoc] IN ({0})", string.Join(", ", docs2Update)), parameters);
                 }
@@ -1033,7 +1033,7 @@ namespace Pellarex.EstroAF.Core
             if (counter) pkParam.Value = Convert.ToInt32(idLink);
 
             // Legge i tags legati a colonne
-            List<DMSClassTags> tagsCol = tags.Where(a => a.TagType == DMSTagType.Column).ToList();
+            List<DMSClassTags> tagsCol = tags.Where(a => a.TagType == DMSTagType.MasterTable).ToList();
             if (tagsCol.Count > 0)
             {
                 string sqlReadOwnerData = "SELECT " + string.Join(",", tagsCol.Select(a => "[" + a.LookupField + "]").ToArray()) +
@@ -1056,7 +1056,7 @@ namespace Pellarex.EstroAF.Core
             }
 
             // Legge i tags legate a lookup
-            List<DMSClassTags> tagsLookup = tags.Where(a => a.TagType == DMSTagType.Lookup).ToList();
+            List<DMSClassTags> tagsLookup = tags.Where(a => a.TagType == DMSTagType.LookUp).ToList();
             if (tagsLookup.Count > 0)
             {
                 // Creo un valore di ritorno fittizio per recuperare i tipi sql delle colonne della tabella
@@ -1124,7 +1124,7 @@ namespace Pellarex.EstroAF.Core
                     pIdDoc.Value = docInfo.IDDoc;
 
                     currentMetadataValues = appDB.ExecuteRead<List<DMSDocInfoMetadata>>(@"SELECT * FROM [DMSDocInfoMetadati] WHERE [IdDoc] = @IdDoc", pIdDoc);
-                    currentMetadataValues.ForEach(a => a.State = EntityState.Removed);
+                    currentMetadataValues.ForEach(a => a.State = EntityState.Deleted);
 
                     metadataValues = tags.Select(a =>
                     {
@@ -1149,7 +1149,7 @@ namespace Pellarex.EstroAF.Core
                         }
                     }).
                         ToList();
-                    metadataValues.AddRange(currentMetadataValues.Where(a => a.State == EntityState.Removed)); // da cancellare
+                    metadataValues.AddRange(currentMetadataValues.Where(a => a.State == EntityState.Deleted)); // da cancellare
 
                     foreach (DMSDocInfoMetadata metadataValue in metadataValues.Where(a => a.Value != null && a.Value.Length > 100))
                     {
@@ -1193,15 +1193,15 @@ namespace Pellarex.EstroAF.Core
                 DmsDocInfoFullTextEntity fts = new DmsDocInfoFullTextEntity
                 {
                     IDDoc = doc.IDDoc,
-                    State = doc.DocInfoState == DMSDocInfoState.Pending
-                        ? EntityState.Removed
+                    State = doc.DocInfoState == DMSDocInfoState.Deleted
+                        ? EntityState.Deleted
                         : doc.State
                 };
                 List<DMSDocInfoMetadata> metadataList = appDB.ExecuteRead<List<DMSDocInfoMetadata>>(@"
                 SELECT * FROM DMSDocInfoMetadati d INNER JOIN DMSTag t ON t.IDTag = d.IDMetadato WHERE d.IDDoc = @IDDoc AND t.IncludiFullText = 1",
                     new DataParameter("IDDoc", DataType.Int, doc.IDDoc));
 
-                if (fts.State != EntityState.Removed)
+                if (fts.State != EntityState.Deleted)
                 {
                     if (metadataList.Any() || !string.IsNullOrEmpty(doc.FreeTags))
                     {
@@ -1318,7 +1318,7 @@ namespace Pellarex.EstroAF.Core
             {
                 case DataType.String:
                     return tagValue;
-                case DataType.DateTime:
+                case DataType.Date:
                     return DateTime.ParseExact(tagValue.ToString(), "yyyyMMdd", CultureInfo.InvariantCulture);
                 case DataType.Boolean:
                     return tagValue.ToString() == "1";
@@ -1326,7 +1326,7 @@ namespace Pellarex.EstroAF.Core
                     return Int32.Parse(tagValue.ToString());
                 case DataType.Double:
                     return Double.Parse(tagValue.ToString(), CultureInfo.InvariantCulture);
-                case DataType.Numeric:
+                case DataType.Decimal:
                     return Decimal.Parse(tagValue.ToString(), CultureInfo.InvariantCulture);
             }
 
@@ -1341,9 +1341,9 @@ namespace Pellarex.EstroAF.Core
         {
             switch (UserContext.Current.DatabaseInfo.DMSType)
             {
-                case DMSType.Local:
+                case DMSType.ApplicationDB:
                     return DataDBFactory.DBCreate();
-                case DMSType.Centralized:
+                case DMSType.ExternalDB:
                     var dbName = UserContext.Current.DatabaseInfo.DatabaseName + "_DMS";
                     return DataDBFactory.DBCreate(
                                 DataDBType.SqlServer,
@@ -1403,7 +1403,7 @@ namespace Pellarex.EstroAF.Core
                 dmsDB.ExecuteCommand(String.Format(@"DELETE FROM [DMSContenutoFile] WHERE [IDFile] IN ({0})", string.Join(", ", filesToRemove)));
             }
         }
-        public void DeleteDocumentIfAny(string itemName, string cardPkValue, FeAttachmentType feAttachmentType = FeAttachmentType.Null)
+        public void DeleteDocumentIfAny(string itemName, string cardPkValue, FeAttachmentType feAttachmentType = FeAttachmentType.NotSet)
         {
             var appDB = DataDBFactory.DBCreate();
             try
@@ -1535,7 +1535,7 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
                 { 
                     // la ricerca viene impostata come testuale
                     var tag = tempTags.First();
-                    tag.UIControlType = DMSUIControlType.TextBox;
+                    tag.UIControlType = DMSUIControlType.ESText;
                     tag.Operator = Operator.Like;
 
                     classTags.Add(tag);
@@ -1548,7 +1548,7 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
             }
 
             //Aggiungere sempre il filtro libero
-            classTags.Add(new DMSClassTags() { IDClass = 0, IDTag = 0, Operator = Operator.Like, Description = "Parole chiave libere", DataType = DataType.String, UIControlType = DMSUIControlType.TextBox, State = EntityState.Detached });
+            classTags.Add(new DMSClassTags() { IDClass = 0, IDTag = 0, Operator = Operator.Like, Description = "Parole chiave libere", DataType = DataType.String, UIControlType = DMSUIControlType.ESText, State = EntityState.Detached });
 
             result.Data.Add("ClassTags", classTags);
         }
@@ -1579,7 +1579,7 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
             // Componi la sezione di filtri
             DataParameters parameters = new DataParameters {
                     new DataParameter("State", DataType.Int, DMSDocInfoState.Valid),
-                    new DataParameter("OpState", DataType.Int, DMSOperationState.Confirmed)
+                    new DataParameter("OpState", DataType.Int, DMSOperationState.Committed)
                 };
 
             DMSClassTags freeTag = mEntity.ClassTags.FirstOrDefault(a => a.IDClass == 0 && a.IDTag == 0 && !String.IsNullOrEmpty(Convert.ToString(a.Value)) && a.State == EntityState.Modified);
@@ -1645,13 +1645,13 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
                         switch (tag.DataType)
                         {
                             case DataType.Double:
-                            case DataType.Numeric:
+                            case DataType.Decimal:
                                 throw new Exception("Tipo di dato non supportato in ricerca");
                             case DataType.Int:
                                 sqlFilterBuilder.AppendLine(
                                     String.Format(" AND cast(isnull(m{0}.Valore, '-9999') as int) BETWEEN @{1}_1 AND @{1}_2 ", tagCount, paramCompareValue));
                                 break;
-                            case DataType.DateTime:
+                            case DataType.Date:
                                 sqlFilterBuilder.AppendLine(
                                     String.Format(" AND convert(datetime, isnull(m{0}.Valore, '19000101'), 112) BETWEEN @{1}_1 AND @{1}_2 ", tagCount, paramCompareValue));
                                 break;
@@ -1670,13 +1670,13 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
                         switch (tag.DataType)
                         {
                             case DataType.Double:
-                            case DataType.Numeric:
+                            case DataType.Decimal:
                                 throw new Exception("Tipo di dato non supportato in ricerca");
                             case DataType.Int:
                                 sqlFilterBuilder.AppendLine(
                                     String.Format(" AND cast(isnull(m{0}.Valore, '-9999') as int) {1} @{2} ", tagCount, paramCompareValueOperator, paramCompareValue));
                                 break;
-                            case DataType.DateTime:
+                            case DataType.Date:
                                 sqlFilterBuilder.AppendLine(
                                     String.Format(" AND convert(datetime, isnull(m{0}.Valore, '19000101'), 112) {1} @{2} ", tagCount, paramCompareValueOperator, paramCompareValue));
                                 break;
@@ -1718,7 +1718,7 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
         {
             DataParameters parameters = new DataParameters {
                     new DataParameter("State", "Stato", "d", DataType.Int, Operator.Equal, DMSDocInfoState.Valid),
-                    new DataParameter("OpState", "StatoOperazione", "d", DataType.Int, Operator.Equal, DMSOperationState.Confirmed),
+                    new DataParameter("OpState", "StatoOperazione", "d", DataType.Int, Operator.Equal, DMSOperationState.Committed),
                 };
             
             // Componi la query
@@ -1742,8 +1742,8 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
             //Creation Date - start
             if (!DBHelper.IsNullDate(this.mEntity.FullTextCreationDate))
             {
-                parameters.Add(new DataParameter("DataInserimentoG", "DataInserimento", "d", DataType.DateTime, Operator.GreaterEqual, this.mEntity.FullTextCreationDate));
-                parameters.Add(new DataParameter("DataInserimentoL", "DataInserimento", "d", DataType.DateTime, Operator.Less, this.mEntity.FullTextCreationDate.AddDays(1)));
+                parameters.Add(new DataParameter("DataInserimentoG", "DataInserimento", "d", DataType.Date, Operator.GreatEqual, this.mEntity.FullTextCreationDate));
+                parameters.Add(new DataParameter("DataInserimentoL", "DataInserimento", "d", DataType.Date, Operator.Less, this.mEntity.FullTextCreationDate.AddDays(1)));
             }
 
             //File extension
@@ -1808,7 +1808,7 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
             {
                 DataParameters parameters = new DataParameters();
                 parameters.Add(new DataParameter("IDDoc", DataType.Int, idDoc));
-                parameters.Add(new DataParameter("OpState", DataType.Int, DMSOperationState.Confirmed));
+                parameters.Add(new DataParameter("OpState", DataType.Int, DMSOperationState.Committed));
                 parameters.Add(new DataParameter("DocState", DataType.Int, DMSDocInfoState.Valid));
 
                 string sql = @"
@@ -1966,15 +1966,15 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
                         entity.DocInfoState = DMSDocInfoState.Valid;
                         break;
                     case EntityState.Modified:
-                    case EntityState.Removed:
-                        if (entity.State == EntityState.Removed)
+                    case EntityState.Deleted:
+                        if (entity.State == EntityState.Deleted)
                         {
                             if (!entity.CanDelete)
                             {
                                 throw new Exception("Utente non abilitato alla cancellazione");
                             }
                             entity.State = EntityState.Modified;
-                            entity.DocInfoState = DMSDocInfoState.Pending;
+                            entity.DocInfoState = DMSDocInfoState.Deleted;
                         }
                         else if (!entity.CanModify)
                         {
@@ -1990,7 +1990,7 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
 
                 if (allocateAndSetState)
                 {
-                    this.SetStatoOperazione(appDB, docList, DMSOperationState.Pending);
+                    this.SetStatoOperazione(appDB, docList, DMSOperationState.Uncommitted);
 
                     if (!string.IsNullOrEmpty(entity.ClientFilePath))
                     {
@@ -2001,7 +2001,7 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
                             IDClass = entity.IDClass,
                             IDFile = this.GetNextCounter("DMSContenutoFile"),
                             IDBound = this.GetNextCounter("DMSDocInfoContenutoFile"),
-                            OperationState = DMSOperationState.Pending,
+                            OperationState = DMSOperationState.Uncommitted,
                             ClientFilePath = entity.ClientFilePath
                         };
                         operations.Add(item);
@@ -2018,15 +2018,15 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
                         result.Data.Add("OperationTickets", operations);
                     }
                 }
-                else if (entity.DocInfoState == DMSDocInfoState.Pending)
+                else if (entity.DocInfoState == DMSDocInfoState.Deleted)
                 {
                     //cancellazione allegato web
                     // Imposta lo stato dell'operazione corrente
-                    this.SetStatoOperazione(appDB, docList, DMSOperationState.Confirmed);
+                    this.SetStatoOperazione(appDB, docList, DMSOperationState.Committed);
                 }
 
                 // Legge ed aggiorna i metadati
-                if (entity.DocInfoState != DMSDocInfoState.Pending)
+                if (entity.DocInfoState != DMSDocInfoState.Deleted)
                 {
                     this.SaveCompanyDocumentMetadata(appDB, entity);
                 }
@@ -2036,7 +2036,7 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
 
                 appDB.CommitTransaction();
 
-                if (entity.DocInfoState != DMSDocInfoState.Pending)
+                if (entity.DocInfoState != DMSDocInfoState.Deleted)
                 {
                     result.Data.Add("CreatedBy", entity.CreatedBy);
                     result.Data.Add("CreationTime", entity.CreationTime);
@@ -2097,7 +2097,7 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
             metadataValues.AddRange(currentMetadata.Where(a => entity.MetadataList.FirstOrDefault(b => b.ID == a.ID) == null).Select(a =>
                  {
                      a.IDDoc = entity.IDDoc;
-                     a.State = EntityState.Removed;
+                     a.State = EntityState.Deleted;
                      return a;
                  }));
             metadataValues.AddRange(entity.MetadataList.Where(a => currentMetadata.FirstOrDefault(b => b.ID == a.ID) == null).Select(a =>
@@ -2127,11 +2127,11 @@ where t.IDTag in ({0}) and c.Abilitato = 1";
             if (idClass.HasValue)
             {
                 var parameters = new DataParameters();
-                parameters.Add(new DataParameter("Stato", DataType.Int, DMSDocInfoState.Pending));
+                parameters.Add(new DataParameter("Stato", DataType.Int, DMSDocInfoState.Deleted));
                 parameters.Add(new DataParameter("Utente", DataType.String, UserContext.Current.User));
                 parameters.Add(new DataParameter("Classe", DataType.Int, idClass.Value));
                 parameters.Add(new DataParameter("Id", DataType.String, Convert.ToString(pk)));
-                parameters.Add(new DataParameter("Data", DataType.DateTime, DateTime.Now));
+                parameters.Add(new DataParameter("Data", DataType.Date, DateTime.Now));
 
                 db.ExecuteCommand(@"UPDATE [DMSDocInfo] SET 
                 [Stato] = @Stato

@@ -229,7 +229,7 @@ namespace Pellarex.EstroAF.Core
                 DataType pkType = DataType.Int;
                 if (primaryKey is string)
                 {
-                    pkType = DataType.NVarChar;
+                    pkType = DataType.String;
                 }
                 if (!dlView.IsFromCatalog)
                 {
@@ -417,7 +417,7 @@ namespace Pellarex.EstroAF.Core
 
         private DataParameters CopyDataParametersIfBetweenOperator(DataParameters filters)
         {
-            if (filters.OfType<DataParameter>().FirstOrDefault(a => a.Operator == Operator.BetweenEquals) == null)
+            if (filters.OfType<DataParameter>().FirstOrDefault(a => a.Operator == Operator.Between) == null)
             {
                 return filters;
             }
@@ -505,7 +505,7 @@ IF EXISTS(SELECT 1 FROM [INFORMATION_SCHEMA].[TABLES] WHERE [TABLE_NAME] = @TblN
 BEGIN
 	SELECT [TABLE_NAME], [COLUMN_NAME], [DATA_TYPE] FROM [INFORMATION_SCHEMA].[COLUMNS] WHERE [TABLE_NAME] = @TblName ORDER BY [COLUMN_NAME]
 END
-", new DataParameter("TblName", DataType.NVarChar, item));
+", new DataParameter("TblName", DataType.String, item));
                 if (temp.Count > 0)
                 {
                     result.Add(temp[0].TableName, temp);

@@ -5,9 +5,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Engines.Core;
-using Pellarex.EstroAF.Services.QueryManager.SqlParser;
-using Pellarex.EstroAF.ServicesClient.Common.Logging;
-using Pellarex.EstroAF.ServicesClient.QueryManager;
 
 namespace Pellarex.EstroAF.Core
 {
@@ -112,7 +109,7 @@ namespace Pellarex.EstroAF.Core
             {
                 FieldName = filter.ColumnName, 
                 FilterType = filter.Type,
-                Operator = filter.Type == DataQueryFilterType.Multivalue ? Operator.IN : filter.Operator,
+                Operator = filter.Type == DataQueryFilterType.MultipleSelection ? Operator.In : filter.Operator,
                 ViewName = filter.ViewName,
                 DataType = filter.DataType,
                 IsMandatory = filter.IsMandatory
@@ -129,13 +126,12 @@ namespace Pellarex.EstroAF.Core
             switch (dataType)
             {
                 case DataType.String:
-                    return Operator.LIKE;
-                case DataType.Number:
+                    return Operator.Like;
+                case DataType.Decimal:
                 case DataType.Date:
-                case DataType.DateTime:
-                    return Operator.GE;
+                    return Operator.GreatEqual;
                 default:
-                    return Operator.EQ;
+                    return Operator.Equal;
             }
         }
 
@@ -222,15 +218,14 @@ namespace Pellarex.EstroAF.Core
                 var idx = 0;
                 foreach (var filter in filterGroup)
                 {
-                    if (filter.Operator == Operator.BETWEEN)
+                    if (filter.Operator == Operator.Between)
                     {
                         if (filter.Value != null || filter.OtherValue != null)
                         {
                             switch (filter.DataType)
                             {
-                                case DataType.Number:
+                                case DataType.Decimal:
                                 case DataType.Date:
-                                case DataType.DateTime:
                                     // For numbers and dates, a range is kept if either bound
                                     // differs from the type's default value. Other types below
                                     // need both bounds to differ.
@@ -240,7 +235,7 @@ namespace Pellarex.EstroAF.Core
                                         Convert.ToString(filter.OtherValue))
                                     {
                                         parameters.Add(new DataParameter(filter.FieldName + idx++, filter.FieldName,
-                                            null, filter.DataType, Operator.BETWEEN,
+                                            null, filter.DataType, Operator.Between,
                                             new object[] {filter.Value, filter.OtherValue}));
                                     }
                                     break;
@@ -252,26 +247,26 @@ namespace Pellarex.EstroAF.Core
                                     {
                                         parameters.Add(new DataParameter(filter.FieldName + idx++, filter.FieldName,
                                             null,
-                                            filter.DataType, Operator.BETWEEN,
+                                            filter.DataType, Operator.Between,
                                             new object[] {filter.Value, filter.OtherValue}));
                                     }
                                     break;
                             }
                         }
                     }
-                    else if (filter.FilterType == DataQueryFilterType.Multivalue)
+                    else if (filter.FilterType == DataQueryFilterType.MultipleSelection)
                     {
                         // Empty entries are dropped, so "A,,B" gives the two values A and B.
                         if (filter.Value is string s && !string.IsNullOrEmpty(s))
                         {
                             parameters.Add(new DataParameter(filter.FieldName + idx++, filter.FieldName, null, filter.DataType,
-                                Operator.IN,
+                                Operator.In,
                                 s.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries)));
                         }
                     }
                     else if (filter.Value != null)
                     {
-                        if (filter.Operator == Operator.LIKE)
+                        if (filter.Operator == Operator.Like)
                         {
                             // A value equal to the type's default counts as unset and adds no
                             // parameter. LIKE values are wrapped for a contains match, e.g. "abc"
@@ -313,7 +308,7 @@ namespace Pellarex.EstroAF.Core
         {
             var entity = new DataQueryEntity();
             var templateEngine = new TemplateEngine();
-            var template = templateEngine.Read(TemplateType.Query, mItemName, templateName);
+            var template = templateEngine.Read(TemplateType.DataQuery, mItemName, templateName);
             // When no template is found, a new empty entity is returned.
             if (template != null)
             {

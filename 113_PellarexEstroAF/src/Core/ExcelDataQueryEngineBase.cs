@@ -1,4 +1,5 @@
 using System.Linq;
+using Pellarex.EstroAF.Engines;
 using System.Data;
 using System.IO;
 
@@ -111,7 +112,7 @@ namespace Pellarex.EstroAF.Core
 
 			de.ResetToDefaultValues();
 			// Set after ResetToDefaultValues so the default values do not count as changes.
-			de.State = EntityState.Unmodified;
+			de.State = EntityState.Unchanged;
 			return de;
 		}
 
@@ -141,7 +142,7 @@ namespace Pellarex.EstroAF.Core
 					{
 						// The parameter is true only for the All option and false for any other
 						// option.
-						var value = (ExcelDataQueryBooleanFilter)filter.Value == ExcelDataQueryBooleanFilter.All ? true : false;
+						var value = (ExcelDataQueryBooleanFilter)filter.Value == ExcelDataQueryBooleanFilter.Si ? true : false;
 						parameters.Add(new DataParameter(filter.FieldName, filter.DataType, value));
 					}
 					else

@@ -25,7 +25,7 @@ namespace Pellarex.EstroAF.Core
             {
                 var smtpConfig = new MailSettingsEDI
                 {
-                    EmailType = MailType.Standard,
+                    EmailType = MailType.Normal,
                     SmtpServer = applicationConfiguration.SMTP,
                     SmtpPort = applicationConfiguration.Port,
                     SmtpTimeout = applicationConfiguration.SMTPTimeout,
@@ -62,7 +62,7 @@ namespace Pellarex.EstroAF.Core
 
             var dataParameters = new DataParameters();
             dataParameters.Add(new DataParameter("@TableName", DataType.String, tableName));
-            dataParameters.Add(new DataParameter("@RetValue", DataType.Integer, retval, StoredProcedureDirection.Output));
+            dataParameters.Add(new DataParameter("@RetValue", DataType.Int, retval, StoredProcedureDirection.Output));
 
             db.ExecuteStoredProc("SYSGetNextCounter", dataParameters);
             retval = (int)dataParameters[1].Value;
@@ -221,9 +221,9 @@ namespace Pellarex.EstroAF.Core
                                         executableStatus.LastCheck = currentTime;
                                         executableStatus.ScheduledRun = GetNextExecutionTime(currentTime, (int)item.FrequencyHour);
 
-                                        if (executableStatus.State != EntityState.New)
+                                        if (executableStatus.State != EntityState.Added)
                                         {
-                                            executableStatus.State = EntityState.Updated;
+                                            executableStatus.State = EntityState.Modified;
                                         }
 
                                         AppConfig.SetExecutableStatus(executableStatus);
@@ -240,7 +240,7 @@ namespace Pellarex.EstroAF.Core
                             // items and tenants still run.
                             try
                             {
-                                AppConfig.InsertNotification(NotificationCategory.ServerError, new TextItem("Eseguibile '{0}' fallito", -1, item.ExecutableName), ex);
+                                AppConfig.InsertNotification(NotificationCategory.System, new TextItem("Eseguibile '{0}' fallito", -1, item.ExecutableName), ex);
                                 this.SendSystemErrorMail(idTenant.IDTenant,
                                     new TextItem("Servizio Eseguibili: esecuzione eseguibile fallito", -1), 
                                     this.GetSystemMailBody(item.ExecutableName, idTenant.IDTenant, "", ex)); 
@@ -256,7 +256,7 @@ namespace Pellarex.EstroAF.Core
             catch (Exception ex)
             {
                 AppConfig.SaveServerError("ExecutablesJobEngine", "Run", ex);
-                AppConfig.InsertNotification(NotificationCategory.ServerError, new TextItem("Il servizio di schedulazione degli eseguibili è andato in errore", -1), ex);
+                AppConfig.InsertNotification(NotificationCategory.System, new TextItem("Il servizio di schedulazione degli eseguibili è andato in errore", -1), ex);
                 messages.Add(new MessageItem("Esecuzione fallita, consultare il log su server per i dettagli dell'errore", -1, MessageType.Error));
             }
 

@@ -164,7 +164,7 @@ namespace Pellarex.EstroAF.Core
 				}
 				else
 				{
-					message.MessageList.Add(new MessageItem("Estensioni installate correttamente", -1, type: MessageType.Information));
+					message.MessageList.Add(new MessageItem("Estensioni installate correttamente", -1, type: MessageType.Info));
 				}
 			}
 			catch (Exception ex)
@@ -481,7 +481,7 @@ namespace Pellarex.EstroAF.Core
 			var readFiles = (from a in Directory.GetFiles(rptUserFolderFromZip, "*.*", SearchOption.AllDirectories)
 							 select new { FullPath = a, RelativePath = a.Substring(rptUserFolderFromZip.Length + 1) });
 
-			var filterFiles = entity.SDKItems.Where(a => a.ItemType == SDKItemType.RptUser).Select(a => a.Name + a.ElementName);
+			var filterFiles = entity.SDKItems.Where(a => a.ItemType == SDKItemType.RptUserItem).Select(a => a.Name + a.ElementName);
 
 			// Only files whose relative path exactly equals an SDK item's Name + ElementName are
 			// copied. Other files in the zip are ignored.
@@ -537,7 +537,7 @@ namespace Pellarex.EstroAF.Core
 			var readFiles = (from a in Directory.GetFiles(extensionBinFolderFromZip, "*.*", SearchOption.AllDirectories)
 							 select new { FullPath = a, RelativePath = a.Substring(extensionBinFolderFromZip.Length + 1) });
 
-			var filterFiles = entity.SDKItems.Where(a => a.ItemType == SDKItemType.ExtensionsBin).Select(a => a.Name + a.ElementName);
+			var filterFiles = entity.SDKItems.Where(a => a.ItemType == SDKItemType.BinItem).Select(a => a.Name + a.ElementName);
 
 			var filesToCopy = readFiles.Join(filterFiles,
 				a => a.RelativePath,
@@ -592,7 +592,7 @@ namespace Pellarex.EstroAF.Core
 			var readFiles = (from a in Directory.GetFiles(extensionSqlFolderFromZip, "*.sql", SearchOption.AllDirectories)
 							 select new { FullPath = a, RelativePath = a.Substring(extensionSqlFolderFromZip.Length + 1) });
 
-			var filterFiles = entity.SDKItems.Where(a => a.ItemType == SDKItemType.Sql).Select(a => a.Name + a.ElementName);
+			var filterFiles = entity.SDKItems.Where(a => a.ItemType == SDKItemType.SqlItem).Select(a => a.Name + a.ElementName);
 
 			var filesToCopy = readFiles.Join(filterFiles,
 				a => a.RelativePath, b => b, (c, d) => c);

@@ -52,7 +52,7 @@ namespace Pellarex.EstroAF.Core
 			{
 				//Ho cambiato da InsertError a SaveServerError perchè se per via di un errore inbariamo il framework, poi non potremmo registrarlo nel database stesso dove il framework è bloccato!
 				AppConfig.SaveServerError( nameof(MirrorTableJobEngine), nameof( Run ), ex );
-				AppConfig.InsertNotification( NotificationCategory.SystemErrors, new TextItem( "Il servizio di Sincronizzazione delle ditte è andato in errore", -1 ), ex );
+				AppConfig.InsertNotification( NotificationCategory.System, new TextItem( "Il servizio di Sincronizzazione delle ditte è andato in errore", -1 ), ex );
 
 				Messages.Add( new MessageItem( "Esecuzione fallita, consultare il log su server per i dettagli dell'errore", -1, MessageType.Error ) );
 			}

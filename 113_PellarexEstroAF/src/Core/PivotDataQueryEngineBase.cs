@@ -57,7 +57,7 @@ namespace Pellarex.EstroAF.Core
             };
             // Multi-selection always uses In. Otherwise Boolean uses Equal; Int32, Date and Time
             // use Le; and every other type, decimals included, uses CONTAINS.
-            result.Operator = filter.Type == DataQueryFilterType.MultiSelection
+            result.Operator = filter.Type == DataQueryFilterType.MultipleSelection
                 ? Operator.In
                 : GetOperator(filter.DataType);
 
@@ -74,12 +74,11 @@ namespace Pellarex.EstroAF.Core
             {
                 case DataType.Boolean:
                     return Operator.Equal;
-                case DataType.Int32:
+                case DataType.Int:
                 case DataType.Date:
-                case DataType.Time:
-                    return Operator.Le;
+                    return Operator.LessEqual;
                 default:
-                    return Operator.CONTAINS;
+                    return Operator.Like;
             }
         }
 
@@ -143,7 +142,7 @@ namespace Pellarex.EstroAF.Core
                         // only when a parameter is added.
                         result.Add(new DataParameter(item.FieldName + (i++).ToString(), item.FieldName, null, item.DataType, Operator.Between, new object[] { item.Value, item.OtherValue }));
                     }
-                    else if (item.FilterType == DataQueryFilterType.MultiSelection)
+                    else if (item.FilterType == DataQueryFilterType.MultipleSelection)
                     {
                         // Multi-selection values are a comma list. Empty items are dropped, so
                         // "a,,b" gives a and b, and an empty value adds no filter.
@@ -175,7 +174,7 @@ namespace Pellarex.EstroAF.Core
             TemplateEngine engine = new TemplateEngine();
 
             // A missing template yields an empty entity rather than null.
-            TemplateEntity template = engine.Read(TemplateType.PivotDataQuery, mItemName, templateName);
+            TemplateEntity template = engine.Read(TemplateType.DataQuery, mItemName, templateName);
             if (template != null)
             {
                 ((ITemplateEntity)entity).CopyFrom(template);

@@ -73,7 +73,7 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         public ImageData GetImage( int id, DatabaseInfo dbInfo )
         {
-            var imageData = DataDBFactory.DBCreate( dbInfo ).ExecuteScalar<byte[]>( "SELECT [Immagine] FROM [MAGImmaginiArticoli] WHERE [IdImmagine] = @Id", new DataParameter( "Id", DataType.Int32, id ) );
+            var imageData = DataDBFactory.DBCreate( dbInfo ).ExecuteScalar<byte[]>( "SELECT [Immagine] FROM [MAGImmaginiArticoli] WHERE [IdImmagine] = @Id", new DataParameter( "Id", DataType.Int, id ) );
 
             return new ImageData
             {

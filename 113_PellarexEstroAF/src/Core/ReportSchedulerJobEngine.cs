@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Life;
 using Pellarex.EstroAF.Engines.Jobs;
 
 namespace Pellarex.EstroAF.Core
@@ -68,7 +67,7 @@ namespace Pellarex.EstroAF.Core
             catch (Exception ex)
             {
                 AppConfig.SaveServerError("ReportSchedulerEngine", "Run", ex);
-                AppConfig.InsertNotification(NotificationCategory.SystemError, new TextItem($"Il servizio di schedulazione report è andato in errore"), ex);
+                AppConfig.InsertNotification(NotificationCategory.System, new TextItem($"Il servizio di schedulazione report è andato in errore"), ex);
                 result.Add(new MessageItem($"Esecuzione fallita, consultare il log su server per i dettagli dell'errore", -1, MessageType.Error));
 
                 // This swallows its own errors, so a failing notification or mail does not escape
@@ -84,7 +83,7 @@ namespace Pellarex.EstroAF.Core
             try
             {
                 // Notifiche applicative
-                AppConfig.InsertNotification(NotificationCategory.AppMessage, new TextItem($"Servizio schedulazione report è andato in errore"), ex);
+                AppConfig.InsertNotification(NotificationCategory.Application, new TextItem($"Servizio schedulazione report è andato in errore"), ex);
                 // Notifiche tramite email
                 SendSystemErrorMail(1, new TextItem("Servizio schedulazione report è andato in errore"), GetSystemMailBody(null, -1, null, ex));
             }
@@ -164,7 +163,7 @@ namespace Pellarex.EstroAF.Core
                     isFirstRun = true;
                     schedule.ScheduledRun = last;
                     schedule.LastExecution = now;
-                    schedule.State = EntityState.Changed;
+                    schedule.State = EntityState.Modified;
                 }
 
                 DateTime nextExecution = DBHelper.NullDateValue;
@@ -215,12 +214,12 @@ namespace Pellarex.EstroAF.Core
                         schedule.ScheduledRun = nextExecution;
                     // Failures after this point still reach the finally block, which saves the
                     // advanced ScheduledRun, so a failed run is not retried before its next slot.
-                    schedule.State = EntityState.Changed;
-                    logEntity.State = EntityState.New;
+                    schedule.State = EntityState.Modified;
+                    logEntity.State = EntityState.Added;
                     // Log
                     logEntity.ScheduleName = schedule.ScheduleName;
                     logEntity.LastExecutionTime = now;
-                    logEntity.ScheduleState = ReportScheduleExecutionState.Done;
+                    logEntity.ScheduleState = ReportScheduleExecutionState.Ok;
                     logEntity.IdLog = GetNextCounter(db, "SysReportSchedulesLog");
 
                     Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -283,15 +282,15 @@ namespace Pellarex.EstroAF.Core
                     // An export type other than PDF or Excel keeps PDF output but adds no file
                     // extension. For PDF, "Vendite" becomes "Vendite.pdf".
                     string fileName = schedule.ReportItemNameDescription;
-                    Pellarex.EstroAF.ReportOuputType outputType = Pellarex.EstroAF.ReportOuputType.PDF;
+                    Pellarex.EstroAF.ReportOuputType outputType = Pellarex.EstroAF.ReportOuputType.PdfFormat;
                     switch (schedule.ScheduleExportType)
                     {
                         case ReportScheduleExportType.PDF:
-                            outputType = Pellarex.EstroAF.ReportOuputType.PDF;
+                            outputType = Pellarex.EstroAF.ReportOuputType.PdfFormat;
                             fileName = fileName + ".pdf";
                             break;
                         case ReportScheduleExportType.Excel:
-                            outputType = Pellarex.EstroAF.ReportOuputType.Excel;
+                            outputType = Pellarex.EstroAF.ReportOuputType.MsExcel;
                             fileName = fileName + ".xls";
                             break;
                         default:
@@ -305,7 +304,7 @@ namespace Pellarex.EstroAF.Core
 
                     switch (schedule.MailAddressType)
                     {
-                        case ReportScheduleSendMailType.MailAnagrafica:
+                        case ReportScheduleSendMailType.ElencoDestinatari:
                             EMailEntity email = engine.ExecuteGetMail(schedule.TemplateMail);
 
                             // Recipients go only in Bcc.
@@ -379,7 +378,7 @@ namespace Pellarex.EstroAF.Core
                     ownerProperty = ReflectionHelper.GetProperty(toEntity.GetType(), dsvItem.Property);
                     if (ownerProperty != null)
                     {
-                        if (dsvItem.Value == DynamicDateValues.Custom)
+                        if (dsvItem.Value == DynamicDateValues.None)
                         {
                             // Inizializzo un valore dinamico custom con il valore di default specificato da DynamicDateAttribute
                             accessor.Properties[dsvItem.Property] = InitFromDynamicDateAttribute(ownerProperty);
@@ -422,7 +421,7 @@ namespace Pellarex.EstroAF.Core
         {
             DataTable tableMailingList = new DataTable();
             db.ExecuteRead(tableMailingList, @"select stdmailinglistrighe.IdAnagrafica, stdmailinglist.TipoAnagrafica from stdmailinglist inner join stdmailinglistrighe on stdmailinglist.idmailinglist = stdmailinglistrighe.idmailinglist where stdmailinglist.idmailinglist = @IdMailingList",
-            new DataParameter("@IdMailingList", DataType.Int32, schedule.IdMailingList));
+            new DataParameter("@IdMailingList", DataType.Int, schedule.IdMailingList));
 
             // If the template type lacks either property, SetValue fails for every row and each
             // row is reported as an error.
@@ -438,7 +437,7 @@ namespace Pellarex.EstroAF.Core
                     short tipologiaAnagrafica = dataRow.GetField<short>("TipoAnagrafica");
 
                     String sql = @"SELECT [RagioneSociale] FROM [STDAnagrafiche] WHERE [IdAnagrafica] = @IdAnagrafica";
-                    ragioneSociale = db.ExecuteScalar<String>(sql, new DataParameter("IdAnagrafica", DataType.Int32, idAnagrafica)) ?? String.Empty;
+                    ragioneSociale = db.ExecuteScalar<String>(sql, new DataParameter("IdAnagrafica", DataType.Int, idAnagrafica)) ?? String.Empty;
 
                     // associo l'anagrafica al template
                     idAnagraficaTemplate.SetValue(templateEntity, idAnagrafica);

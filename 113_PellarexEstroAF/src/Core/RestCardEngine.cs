@@ -63,7 +63,7 @@ namespace Pellarex.EstroAF.Core
             }
             catch (Exception ex)
             {
-                WriteLog(ExceptionHelper.ToString(ex), LogLevel.Errors);
+                WriteLog(ExceptionHelper.ToString(ex), LogLevel.Error);
                 throw;
             }
         }
@@ -91,7 +91,7 @@ namespace Pellarex.EstroAF.Core
             {
                 WriteLog("Inizio", LogLevel.Info);
                 // prepara l'engine necessario per comporre la query
-                WriteLog("lettura config", LogLevel.Errors);
+                WriteLog("lettura config", LogLevel.Error);
                 Login();
                 CheckRESTSecurityOnItem(itemName);
                 var engineConfig = AppConfig.GetCardEngineConfig(itemName);
@@ -107,7 +107,7 @@ namespace Pellarex.EstroAF.Core
                 var jsonObject = JObject.Parse(json);
                 jsonObject = SortJsonProperties(itemName, jsonObject, engineConfig, menuConfig.EntityQualifiedName);
 
-                this.WriteLog(JsonHelper.Serialize(jsonObject), LogLevel.Debug);
+                this.WriteLog(JsonHelper.Serialize(jsonObject), LogLevel.Detail);
                 lastWriteElapsed = WriteElapsedToLog(lastWriteElapsed);
 
                 WriteLog("CreateCardEngine", LogLevel.Info);
@@ -124,7 +124,7 @@ namespace Pellarex.EstroAF.Core
                 ResultEntity result;
                 // A New request ignores any key in the JSON and starts from an empty entity. Other
                 // states read the stored record by the key found in the JSON.
-                if (state == CardEntityState.New)
+                if (state == CardEntityState.Added)
                 {
                     entity = engine.ExecuteRead();
                 }
@@ -162,7 +162,7 @@ namespace Pellarex.EstroAF.Core
             }
             catch (Exception ex)
             {
-                WriteLog(ExceptionHelper.ToString(ex), LogLevel.Exceptions);
+                WriteLog(ExceptionHelper.ToString(ex), LogLevel.Error);
                 throw;
             }
             finally
@@ -192,8 +192,8 @@ namespace Pellarex.EstroAF.Core
 
                 // non usiamo il manager perchè in questo flusso bypassiamo i controlli
                 var engine = EngineFactory.CreateCardEngine(itemName);
-                WriteLog("---------------------------------- Entity read ----------------------------------", LogLevel.Errors);
-                WriteLog(String.Format("Pk: {0}", pkValue), LogLevel.Errors);
+                WriteLog("---------------------------------- Entity read ----------------------------------", LogLevel.Error);
+                WriteLog(String.Format("Pk: {0}", pkValue), LogLevel.Error);
                 var pkObject = (object)pkValue;
                 // Numeric keys are converted before reading. "42" becomes (short)42 or 42,
                 // non-numeric text throws FormatException, and "40000" overflows Int16.
@@ -215,12 +215,12 @@ namespace Pellarex.EstroAF.Core
                 entity.EntityState = CardEntityState.Deleted;
                 ResultEntity result;
 
-                WriteLog("---------------------------------- Check Entity ----------------------------------", LogLevel.Errors);
+                WriteLog("---------------------------------- Check Entity ----------------------------------", LogLevel.Error);
                 result = new ResultEntity(engine.ExecuteCheckEntity());
 
                 if (entity.IsValidated)
                 {
-                    WriteLog("---------------------------------- Exec Delete ----------------------------------", LogLevel.Errors);
+                    WriteLog("---------------------------------- Exec Delete ----------------------------------", LogLevel.Error);
                     result = engine.ExecuteUpdate();
                 }
 
@@ -228,12 +228,12 @@ namespace Pellarex.EstroAF.Core
                 // validated.
                 ForceSyncOnlineJobCore();
                 ProcessResultEntity(result, entity);
-                WriteLog("-------------------------------------- End --------------------------------------", LogLevel.Errors);
+                WriteLog("-------------------------------------- End --------------------------------------", LogLevel.Error);
                 return JsonHelper.Serialize(result);
             }
             catch (Exception ex)
             {
-                this.WriteLog(ExceptionHelper.ToString(ex), LogLevel.Errors);
+                this.WriteLog(ExceptionHelper.ToString(ex), LogLevel.Error);
                 throw;
             }
         }
@@ -256,7 +256,7 @@ namespace Pellarex.EstroAF.Core
             var onlinejob = AppConfig.ReadJobs().FirstOrDefault(a => a.Id == 10);
             if (onlinejob != null)
             {
-                onlinejob.JobState = Agent.Schedule.JobState.ReadyPending;
+                onlinejob.JobState = Agent.Schedule.JobState.ForceRunning;
                 AppConfig.UpdateJob(onlinejob);
             }
         }
@@ -281,19 +281,19 @@ namespace Pellarex.EstroAF.Core
                 // nel caso di nuovo record viene letta una nuova entità invece di quella indicata dalla chiave
                 bool isNewRecord = string.IsNullOrEmpty(Convert.ToString(jsonState.PkValue)) || Convert.ToString(jsonState.PkValue) == "0";
                 jsonObject = SortJsonProperties(itemName, jsonObject, engineConfig, menuConfig.EntityQualifiedName);
-                WriteLog("============ json ordinato ============", LogLevel.Errors);
-                WriteLog(JsonHelper.Serialize(jsonObject, new JsonHelperOptions() { ForceRestResolver = true }), LogLevel.Errors);
-                WriteLog("============ json ordinato fine =======", LogLevel.Errors);
+                WriteLog("============ json ordinato ============", LogLevel.Error);
+                WriteLog(JsonHelper.Serialize(jsonObject, new JsonHelperOptions() { ForceRestResolver = true }), LogLevel.Error);
+                WriteLog("============ json ordinato fine =======", LogLevel.Error);
 
                 var engine = EngineFactory.CreateCardEngine(itemName);
                 Thread t = new Thread(() =>
                 {
-                    this.WriteLog(String.Format("(UIContext.Current Tid:{0}) {1}", System.Threading.Thread.CurrentThread.ManagedThreadId, "ctor"), LogLevel.Errors);
+                    this.WriteLog(String.Format("(UIContext.Current Tid:{0}) {1}", System.Threading.Thread.CurrentThread.ManagedThreadId, "ctor"), LogLevel.Error);
                     UIContext.Current.Log = ic;
                 });
                 t.Start();
 
-                this.WriteLog("---------------------------------- Entity read ----------------------------------", LogLevel.Errors);
+                this.WriteLog("---------------------------------- Entity read ----------------------------------", LogLevel.Error);
                 AbstractCardEntity entity = null;
                 if (isNewRecord)
                 {
@@ -304,25 +304,25 @@ namespace Pellarex.EstroAF.Core
                     entity = engine.ExecuteRead(jsonState.PkValue, false);
                 }
 
-                this.WriteLog("---------------------------------- Call SetRestSource ----------------------------------", LogLevel.Errors);
+                this.WriteLog("---------------------------------- Call SetRestSource ----------------------------------", LogLevel.Error);
                 // This runs before the properties are applied so that the entity already knows it
                 // is being handled by a totals recalculation while they are set.
                 CallSetRestSource(entity);
 
-                this.WriteLog("---------------------------------- Apply Changes ----------------------------------", LogLevel.Errors);
+                this.WriteLog("---------------------------------- Apply Changes ----------------------------------", LogLevel.Error);
                 ApplyChangesWithManager(entity, jsonObject, menuConfig, engineConfig);
 
-                this.WriteLog("---------------------------------- RicalcolaRighe ----------------------------------", LogLevel.Errors);
+                this.WriteLog("---------------------------------- RicalcolaRighe ----------------------------------", LogLevel.Error);
                 // RicalcolaRighe is required on every entity served here. The recalculated entity
                 // is returned as JSON and never saved.
                 ReflectionHelper.GetMethod(entity.GetType(), "RicalcolaRighe").Invoke(entity, new object[] { });
-                this.WriteLog("-------------------------------------- End --------------------------------------", LogLevel.Errors);
+                this.WriteLog("-------------------------------------- End --------------------------------------", LogLevel.Error);
                 t.Abort();
                 return JsonHelper.Serialize(entity);
             }
             catch (Exception ex)
             {
-                this.WriteLog(ExceptionHelper.ToString(ex), LogLevel.Exceptions);
+                this.WriteLog(ExceptionHelper.ToString(ex), LogLevel.Error);
                 throw;
             }
             finally
@@ -367,12 +367,12 @@ namespace Pellarex.EstroAF.Core
                     UserContext.Current.DatabaseInfo.CommandTimeOut = menuConfig.CommandTimeout;
                 }
                 var engine = EngineFactory.CreateCardEngine(itemName);
-                this.WriteLog("---------------------------------- Chiamata CheckAllowAction ----------------------------------", LogLevel.Errors);
+                this.WriteLog("---------------------------------- Chiamata CheckAllowAction ----------------------------------", LogLevel.Error);
                 MessageList messageList = new MessageList();
                 // The check runs against the key only, with no entity loaded.
                 // DBHelper.NullDateValue is passed as the date.
                 engine.CheckAllowAction(cardEntityState, pkValue, messageList, DBHelper.NullDateValue);
-                this.WriteLog("--------------------------------------------- End ---------------------------------------------", LogLevel.Errors);
+                this.WriteLog("--------------------------------------------- End ---------------------------------------------", LogLevel.Error);
 
                 //Costruisco un oggetto di output Result del solo MessageList per ottimizzare risultato
                 JsonHelperOptions options = new JsonHelperOptions() { ForceRestResolver = true };
@@ -387,7 +387,7 @@ namespace Pellarex.EstroAF.Core
             }
             catch (Exception ex)
             {
-                this.WriteLog(ExceptionHelper.ToString(ex), LogLevel.Exceptions);
+                this.WriteLog(ExceptionHelper.ToString(ex), LogLevel.Error);
                 throw;
             }
             finally
@@ -557,7 +557,7 @@ namespace Pellarex.EstroAF.Core
                                         if (!entity.AutoSlaves1N[card.Key].Any(a => a.Extension<int>(rowKeyName) == jsonRowKey))
                                         {
                                             var newRow = entity.AutoSlaves1N[card.Key].CreateRow();
-                                            newRow.State = EntityState.New;
+                                            newRow.State = EntityState.Added;
                                             newRow.Extensions[rowKeyName] = jsonRowKey;
                                             entity.AutoSlaves1N[card.Key].AddWithRowKey(newRow, jsonRowKey);
                                         }
@@ -591,7 +591,7 @@ namespace Pellarex.EstroAF.Core
             // New entities start with default data ignored; JSON rows can override this through
             // their own IgnoreDefaultData key.
             var workingObject = this.CreateWorkingObjectWithManager(entity, ewhDataChangedOnEntityChanged);
-            workingObject.IgnoreDefaultData = entity.EntityState == CardEntityState.New;
+            workingObject.IgnoreDefaultData = entity.EntityState == CardEntityState.Added;
 
             bool isEmptyProperty = false;
             try
@@ -610,13 +610,13 @@ namespace Pellarex.EstroAF.Core
                                 // proprietà nulla e non astratta, proviamo a creare l'istanza
                                 if (workingObject.CurrentPropertyType.GetConstructors().Any(a => a.GetParameters().Length == 0))
                                 {
-                                    this.WriteLog("Creazione istanza di tipo " + workingObject.CurrentPropertyType.Name, LogLevel.Errors);
+                                    this.WriteLog("Creazione istanza di tipo " + workingObject.CurrentPropertyType.Name, LogLevel.Error);
                                     workingObjectValue = TypeHelper.Create(workingObject.CurrentPropertyType);
                                     workingObject.SetCurrentProperty(workingObject.CurrentPropertyName);
                                     workingObject.AssignInstance(workingObjectValue);
                                     if (workingObjectValue is IUpdatableEntity comp)
                                     {
-                                        comp.State = EntityState.New;
+                                        comp.State = EntityState.Added;
                                     }
                                 }
                             }
@@ -749,7 +749,7 @@ namespace Pellarex.EstroAF.Core
                             {
                                 if (workingObjectList == null)
                                 {
-                                    this.WriteLog("Creazione lista di tipo " + workingObject.CurrentPropertyType.Name, LogLevel.Errors);
+                                    this.WriteLog("Creazione lista di tipo " + workingObject.CurrentPropertyType.Name, LogLevel.Error);
                                     PropertyInfo propDef = workingObject.Properties.FirstOrDefault(a => a.Name == Convert.ToString(workingObject.CurrentPropertyName));
                                     // Only types that implement IList can be created here; any
                                     // other type has its array skipped instead of failing the
@@ -757,7 +757,7 @@ namespace Pellarex.EstroAF.Core
                                     if (!typeof(IList).IsAssignableFrom(workingObject.CurrentPropertyType))
                                     {
                                         // tipo non ammesso, saltiamo questo elemento
-                                        this.WriteLog("proprietà " + workingObject.CurrentPropertyName + ": Lista di tipo " + workingObject.CurrentPropertyType.Name + " non supporta IList e verrà ignorata", LogLevel.Errors);
+                                        this.WriteLog("proprietà " + workingObject.CurrentPropertyName + ": Lista di tipo " + workingObject.CurrentPropertyType.Name + " non supporta IList e verrà ignorata", LogLevel.Error);
                                         this.SkipArray(reader);
                                         break;
                                     }
@@ -833,7 +833,7 @@ namespace Pellarex.EstroAF.Core
                                 // imposta lo stato nuovo per default
                                 if (item is IUpdatableEntity updatableItem)
                                 {
-                                    updatableItem.State = EntityState.New;
+                                    updatableItem.State = EntityState.Added;
                                 }
 
                                 itemWorkingObject = this.CreateWorkingObjectWithManager(item, ewAllDataChangedCompeted);
@@ -1000,7 +1000,7 @@ namespace Pellarex.EstroAF.Core
                             if (typeof(AbstractUpdatableEntity).IsAssignableFrom(rowType))
                             {
                                 // per le righe aggiornabili escludiamo quelle nuove
-                                itemsToRemove = ((IList)list).OfType<AbstractUpdatableEntity>().Where(a => a.State != EntityState.New).Except(itemSaved).ToList();
+                                itemsToRemove = ((IList)list).OfType<AbstractUpdatableEntity>().Where(a => a.State != EntityState.Added).Except(itemSaved).ToList();
                             }
                             else
                             {
@@ -1287,7 +1287,7 @@ namespace Pellarex.EstroAF.Core
             object managerSymulator,
             EventWaitHandle ewhDataSlaveChanged, EventWaitHandle ewhDataChangedFinished)
         {
-            this.WriteLog("Gestione AutoSlaves1N", LogLevel.Errors);
+            this.WriteLog("Gestione AutoSlaves1N", LogLevel.Error);
             var AutoSlaves1N = JObject.Load(reader);
             // The loop follows the slaves held in memory. JSON slaves without an in-memory
             // counterpart are ignored.
@@ -1300,7 +1300,7 @@ namespace Pellarex.EstroAF.Core
                 // estraiamo la key column delle automatiche per il rowkey
                 var rowKeyName = this.GetRowKeyName(autoSlave1N, typeof(AutoCardRowEntity));
                 var rowNumberName = this.GetRowNumberName(autoSlave1N, typeof(AutoCardRowEntity));
-                this.WriteLog("AutoSlave: " + autoSlaveName + ", rowKey: " + rowKeyName, LogLevel.Errors);
+                this.WriteLog("AutoSlave: " + autoSlaveName + ", rowKey: " + rowKeyName, LogLevel.Error);
 
                 var itemValues = autoSlaveJson.Value as JArray;
                 if (itemValues != null)
@@ -1343,7 +1343,7 @@ namespace Pellarex.EstroAF.Core
                 {
                     // A slave value that is not an array fails the whole request instead of being
                     // skipped.
-                    this.WriteLog("AutoSlave non valido, non è un Array: " + autoSlaveJson.Type.ToString(), LogLevel.Exceptions);
+                    this.WriteLog("AutoSlave non valido, non è un Array: " + autoSlaveJson.Type.ToString(), LogLevel.Error);
                     throw new NotSupportedException($"Slave automatico {autoSlaveName} non valido");
                 }
             }

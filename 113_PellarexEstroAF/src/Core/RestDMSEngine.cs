@@ -86,7 +86,7 @@ namespace Pellarex.EstroAF.Core
             searchEntity.MetadataList = metadataList1.Data.Get<List<DMSGroupedMetadataEntity>>("MetadataList");
             // Every group is checked so that ReadClassTags covers all metadata groups.
             searchEntity.MetadataList.ForEach((Action<DMSGroupedMetadataEntity>)(a => a.IsChecked = true));
-            searchEntity.SearchMode = SearchMode.Complete;
+            searchEntity.SearchMode = SearchMode.ByMetadata;
             dmsEngineCore.SetEntity((AbstractUpdatableEntity)searchEntity);
             ResultEntity metadataList2 = dmsEngineCore.ExecuteAction("ReadClassTags");
             return JsonHelper.Serialize(metadataList2.Data.Get<List<DMSClassTags>>("ClassTags"));
@@ -105,11 +105,11 @@ namespace Pellarex.EstroAF.Core
                 searchEntity.ClassTags = searchParameters;
                 // The supplied tags are flagged Updated so the search treats them as changed
                 // values.
-                searchEntity.ClassTags.ForEach((Action<DMSClassTags>)(a => a.State = EntityState.Updated));
+                searchEntity.ClassTags.ForEach((Action<DMSClassTags>)(a => a.State = EntityState.Modified));
                 // Only groups whose Tag equals the Description of some search parameter are
                 // checked.
                 searchEntity.MetadataList.Where(a => searchParameters.FirstOrDefault(b => b.Description == a.Tag) != null).ToList().ForEach((Action<DMSGroupedMetadataEntity>)(a => a.IsChecked = true));
-                searchEntity.SearchMode = SearchMode.Complete;
+                searchEntity.SearchMode = SearchMode.ByMetadata;
                 dmsEngineCore.SetEntity((AbstractUpdatableEntity)searchEntity);
                 metadataList = dmsEngineCore.ExecuteAction("Refresh");
                 if (!metadataList.MessageList.HasErrors)
@@ -132,7 +132,7 @@ namespace Pellarex.EstroAF.Core
           string fileName,
           byte[] fileContent,
           bool isPrimary = false,
-          FeAttachmentType feAttachmentType = FeAttachmentType.None,
+          FeAttachmentType feAttachmentType = FeAttachmentType.NotSet,
           bool attachToEmailByDefault = false)
         {
             try

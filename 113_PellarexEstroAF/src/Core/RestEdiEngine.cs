@@ -67,7 +67,7 @@ namespace Pellarex.EstroAF.Core
             {
                 var parameters = param as JArray;
                 string name = null;
-                DataType t = DataType.Int16;
+                DataType t = DataType.Int;
                 object value = null;
 
                 var dataParams = new DataParameters();
@@ -77,7 +77,7 @@ namespace Pellarex.EstroAF.Core
                     // Reset for each element so values never carry over from the previous
                     // parameter.
                     name = null;
-                    t = DataType.Int16;
+                    t = DataType.Int;
                     value = null;
                     foreach (var p in parameter.Properties())
                     {

@@ -129,13 +129,13 @@ namespace Pellarex.EstroAF.Core
                                     value = jProp.Value.Type != JTokenType.Null ? jProp.Value.Value<string>() : DBHelper.GetDefaultValue(DataType.String);
                                     break;
                                 case "datetime":
-                                    value = jProp.Value.Type != JTokenType.Null ? jProp.Value.Value<DateTime>() : DBHelper.GetDefaultValue(DataType.DateTime);
+                                    value = jProp.Value.Type != JTokenType.Null ? jProp.Value.Value<DateTime>() : DBHelper.GetDefaultValue(DataType.Date);
                                     break;
                                 case "boolean":
                                     value = jProp.Value.Type != JTokenType.Null ? jProp.Value.Value<bool>() : DBHelper.GetDefaultValue(DataType.Boolean);
                                     break;
                                 case "int32":
-                                    value = jProp.Value.Type != JTokenType.Null ? jProp.Value.Value<int>() : DBHelper.GetDefaultValue(DataType.Int32);
+                                    value = jProp.Value.Type != JTokenType.Null ? jProp.Value.Value<int>() : DBHelper.GetDefaultValue(DataType.Int);
                                     break;
                                 case "double":
                                     value = jProp.Value.Type != JTokenType.Null ? jProp.Value.Value<double>() : DBHelper.GetDefaultValue(DataType.Double);
@@ -190,7 +190,7 @@ namespace Pellarex.EstroAF.Core
         {
             // Error and Fatal messages are written without the thread-id prefix. Without a log
             // helper nothing is written.
-            if (logLevel == LogLevel.Error || logLevel == LogLevel.Fatal)
+            if (logLevel == LogLevel.Error || logLevel == LogLevel.Error)
                 ic?.Write(msg, logLevel);
             else
                 ic?.Write($"(RestEngine Tid:{System.Threading.Thread.CurrentThread.ManagedThreadId}) {msg}", logLevel);
@@ -595,7 +595,7 @@ namespace Pellarex.EstroAF.Core
                 List<PropInfoInclusion> allSlavePropertyInclusion = jsonSlave.Properties().Select(a => new PropInfoInclusion { Included = false, PropName = a.Name }).ToList();
                 JObject sortedJson = new JObject();
                 // Lo stato della slave rientrava nell'ordinamento se manual, causava situazioni strane, solo se non specificato nella UserConfig si deve posizionare all'inizio
-                EntityState state = EntityState.Unknown;
+                EntityState state = EntityState.Detached;
                 if (jsonSlave["State"] == null || !Enum.TryParse<EntityState>(jsonSlave["State"].Value<string>(), out state))
                     state = EntityState.Added;
                 // The returned list replaces slavePropOrderList, so it is also the starting list

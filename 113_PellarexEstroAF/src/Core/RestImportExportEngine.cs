@@ -56,7 +56,7 @@ namespace Pellarex.EstroAF.Core
 
 			importEntity.Timeout = timeout;
 
-			importEntity.SourceType = ImportSourceType.Excel;
+			importEntity.SourceType = ImportSourceType.EXCEL;
 
 			ResultEntity result = engine.ExecuteAction("ImportFolder");
 
@@ -81,7 +81,7 @@ namespace Pellarex.EstroAF.Core
 			var exportIetmEntity = PrepareExportEntity(itemName, pkvalue, engine);
 			if (exportType == UIImportExportType.Excel)
 			{
-				exportIetmEntity.SourceType = ImportSourceType.Excel;
+				exportIetmEntity.SourceType = ImportSourceType.EXCEL;
 			}
 			else
 			{
@@ -108,10 +108,10 @@ namespace Pellarex.EstroAF.Core
 				string filesearchpattern = null;
 				switch (exportIetmEntity.SourceType)
 				{
-					case ImportSourceType.Json:
+					case ImportSourceType.JSON:
 						filesearchpattern = "*.json";
 						break;
-					case ImportSourceType.Excel:
+					case ImportSourceType.EXCEL:
 						filesearchpattern = "*.xlsx";
 						break;
 					default:
@@ -211,7 +211,7 @@ namespace Pellarex.EstroAF.Core
 
 			if (cardConfig.IsPrimaryKeyNumeric)
 			{
-				dataType = DataType.Int32;
+				dataType = DataType.Int;
 
 				if (cardConfig.IsPrimaryKeySmallInt)
 				{
@@ -228,7 +228,7 @@ namespace Pellarex.EstroAF.Core
 									dataListView.PrimaryKeyColumn,
 									dataListView.TableName,
 									dataType,
-									Operator.Eq,
+									Operator.Equal,
 									pkValue));
 			return paramEntity;
 		}

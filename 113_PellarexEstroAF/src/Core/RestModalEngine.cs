@@ -139,7 +139,7 @@ namespace Pellarex.EstroAF.Core
 					}
 					if (hasChanged)
 					{
-						TempTableEngine.Refresh(entityTempOneN, RefreshOptions.NotSet, false);
+						TempTableEngine.Refresh(entityTempOneN, RefreshOptions.MasterAndSlave, false);
 						propInfo.SetValue(entity, entityTempOneN);
 					}
 				}

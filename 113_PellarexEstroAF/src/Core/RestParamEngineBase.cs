@@ -106,7 +106,7 @@ namespace Pellarex.EstroAF.Core
             DateTime start = DateTime.Now;
             try
             {
-                WriteLog("Inizio", LogLevel.Normal);
+                WriteLog("Inizio", LogLevel.Info);
                 Login();
                 CheckRESTSecurityOnItem(itemName);
 
@@ -115,10 +115,10 @@ namespace Pellarex.EstroAF.Core
 
                 start = WriteElapsedToLog(start);
 
-                WriteLog("json ordinato", LogLevel.Normal);
+                WriteLog("json ordinato", LogLevel.Info);
                 JObject jsonObj = JObject.Parse(json);
                 jsonObj = SortJsonProperties(itemName, jsonObj, menuConfig.EntityQualifiedName);
-                WriteLog(JsonHelper.Serialize(jsonObj), LogLevel.Low);
+                WriteLog(JsonHelper.Serialize(jsonObj), LogLevel.Detail);
 
                 start = WriteElapsedToLog(start);
 
@@ -739,7 +739,7 @@ namespace Pellarex.EstroAF.Core
                                     // Deleted rows keep their selection value. Items that are not
                                     // updatable entities are always selected.
                                     if (row == null || row.State != EntityState.Deleted)
-                                        prop.SetValue(item, TempTableColumnIsSelected.Yes);
+                                        prop.SetValue(item, TempTableColumnIsSelected.Selected);
                                 }
 
                                 // The same list is stored again under the same key.

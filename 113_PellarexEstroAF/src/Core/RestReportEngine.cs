@@ -55,7 +55,7 @@ namespace Pellarex.EstroAF.Core
                     // The request body must be a JSON object, or Parse throws. An absent key or an
                     // unmatched name leaves the output at PDF. Enum names match case-sensitively.
                     var jobj = JObject.Parse(json);
-                    ReportOuputType outType = ReportOuputType.PDF;
+                    ReportOuputType outType = ReportOuputType.PdfFormat;
                     if (jobj.ContainsKey("ReportOutputType") &&
                     Enum.TryParse<ReportOuputType>(jobj["ReportOutputType"].Value<string>(), out var outArgv))
                     {

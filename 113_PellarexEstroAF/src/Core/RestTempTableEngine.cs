@@ -52,7 +52,7 @@ namespace Pellarex.EstroAF.Core
             {
                 // Logged at Debug level and rethrown, so the caller still gets the original
                 // exception.
-                this.WriteLog(ExceptionHelper.ToString(ex), LogLevel.Debug);
+                this.WriteLog(ExceptionHelper.ToString(ex), LogLevel.Detail);
                 throw;
             }
         }
@@ -68,7 +68,7 @@ namespace Pellarex.EstroAF.Core
             }
             catch (Exception ex)
             {
-                this.WriteLog(ExceptionHelper.ToString(ex), LogLevel.Debug);
+                this.WriteLog(ExceptionHelper.ToString(ex), LogLevel.Detail);
                 throw;
             }
         }

@@ -85,7 +85,7 @@ namespace Pellarex.EstroAF.Core
                     }
                     else
                     {
-                        result = this.ExecuteCheckIsValid(wizardEntity, wizardEngine, WizardOperation.Validate);
+                        result = this.ExecuteCheckIsValid(wizardEntity, wizardEngine, WizardOperation.LastState);
                         if (result.MessageList.HasErrors)
                         {
                             // Validation errors are returned without running the wizard.
@@ -108,7 +108,7 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         private ResultEntity CallToNextStateTillLastState(AbstractWizardEntity entity, PropertyInfo currentStatePropInfo, WizardEngineBase wizardEngine, string stopToState = null)
         {
-            var validationResult = this.ExecuteCheckIsValid(entity, wizardEngine, WizardOperation.PreNextState);
+            var validationResult = this.ExecuteCheckIsValid(entity, wizardEngine, WizardOperation.NextState);
             if (validationResult.MessageList.HasErrors)
             {
                 return validationResult;

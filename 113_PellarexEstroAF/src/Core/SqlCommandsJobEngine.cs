@@ -99,7 +99,7 @@ namespace Pellarex.EstroAF.Core
                                         // remaining DB sources still run.
                                         try
                                         {
-                                            AppConfig.InsertNotification(NotificationCategory.IntegrationWarning, new TextItem("Comando SQL '{0}' fallito", -1, sqlCommandStatus.CommandName), exEsecuzione);
+                                            AppConfig.InsertNotification(NotificationCategory.Application, new TextItem("Comando SQL '{0}' fallito", -1, sqlCommandStatus.CommandName), exEsecuzione);
                                             //Se comando fallito, invia notifica interna
                                             SendSystemErrorMail(tenant.IDTenant, new TextItem("Servizio Comandi SQL: comando database (SQL) fallito per Azienda {0}", -1, sqlCommands1),
                                                 GetSystemMailBody(sqlCommandStatus.CommandName, tenant.IDTenant, sqlCommands1, exEsecuzione));
@@ -116,7 +116,7 @@ namespace Pellarex.EstroAF.Core
                                 sqlCommandStatus.ScheduledRun = GetNextExecutionTime(now, scheduledSqlcommand.FrequencyHour);
                                 // A New status keeps its state; any other state is marked Modified
                                 // before it is saved.
-                                if (sqlCommandStatus.State != EntityState.New)
+                                if (sqlCommandStatus.State != EntityState.Added)
                                     sqlCommandStatus.State = EntityState.Modified;
 
                                 AppConfig.SetSqlCommandStatus(sqlCommandStatus);
@@ -128,7 +128,7 @@ namespace Pellarex.EstroAF.Core
                             AppConfig.SaveServerError("SqlCommandsJobEngine", string.Concat("Run[", sqlCommandStatus.IDTenant.ToString(), ",", sqlCommandStatus.CommandName, "]"), exCommand);
                             try
                             {
-                                AppConfig.InsertNotification(NotificationCategory.IntegrationWarning, new TextItem("Comando SQL '{0}' fallito", -1, sqlCommandStatus.CommandName), exCommand);
+                                AppConfig.InsertNotification(NotificationCategory.Application, new TextItem("Comando SQL '{0}' fallito", -1, sqlCommandStatus.CommandName), exCommand);
                                 //Se comando fallito, invia notifica interna
                                 SendSystemErrorMail(tenant.IDTenant, new TextItem("Servizio Comandi SQL: comando database (SQL) {0} non è stato eseguito a causa di unu errore", -1, sqlCommandStatus.CommandName), GetSystemMailBody(sqlCommandStatus.CommandName, tenant.IDTenant, "", exCommand));
                             }
@@ -142,7 +142,7 @@ namespace Pellarex.EstroAF.Core
             catch (Exception ex)
             {
                 AppConfig.SaveServerError("SqlCommandsJobEngine", "Run", ex);
-                AppConfig.InsertNotification(NotificationCategory.IntegrationWarning, new TextItem("Il servizio di schedulazione dei comandi SQL è andato in errore", -1), ex);
+                AppConfig.InsertNotification(NotificationCategory.Application, new TextItem("Il servizio di schedulazione dei comandi SQL è andato in errore", -1), ex);
                 messageList.Add(new MessageItem("Esecuzione fallita, consultare il log su server per i dettagli dell'errore", -1, MessageType.Warning));
             }
 

@@ -52,7 +52,7 @@ namespace Pellarex.EstroAF.Core
 
             DataParameters dp = new DataParameters();
             // The enum is passed as an Int32 parameter.
-            dp.Add(new DataParameter("Type", DataType.Int32, type));
+            dp.Add(new DataParameter("Type", DataType.Int, type));
             dp.Add(new DataParameter("Item", DataType.String, itemName));
             dp.Add(new DataParameter("Name", DataType.String, templateName));
            
@@ -147,7 +147,7 @@ namespace Pellarex.EstroAF.Core
         {
             string sql = "DELETE FROM SysTemplates WHERE TemplateType = @Type AND ItemName = @Item AND TemplateName = @Name";
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("Type", DataType.Int32, type));
+            dp.Add(new DataParameter("Type", DataType.Int, type));
             dp.Add(new DataParameter("Item", DataType.String, itemName));
             dp.Add(new DataParameter("Name", DataType.String, templateName));
             DataDBFactory.DBCreate().ExecuteCommand(sql, dp);
@@ -161,7 +161,7 @@ namespace Pellarex.EstroAF.Core
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("Type", DataType.Int32, type));
+            dp.Add(new DataParameter("Type", DataType.Int, type));
             dp.Add(new DataParameter("Item", DataType.String, itemName));
 
             // This runs in two steps: first clear the default flag on every template of this type
@@ -209,7 +209,7 @@ namespace Pellarex.EstroAF.Core
 
             DataDB db = DataDBFactory.DBCreate();
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("TemplateType", DataType.Int32, type));
+            dp.Add(new DataParameter("TemplateType", DataType.Int, type));
             dp.Add(new DataParameter("ItemName", DataType.String, itemName));
             dp.Add(new DataParameter("TemplateName", DataType.String, name));
             string sql = "SELECT TOP 1 * FROM [SysTemplates] WHERE [TemplateType] = @TemplateType AND [ItemName] = @ItemName AND [TemplateName] = @TemplateName";

@@ -76,10 +76,10 @@ namespace Pellarex.EstroAF.Core
                 // returns null.
                 switch (Config.ResultType)
                 {
-                    case WSResultType.Json:
+                    case WSResultType.DataTable:
                         wsr = new WSResult(dt);
                         break;
-                    case WSResultType.JsonString:
+                    case WSResultType.JSon:
                         wsr = new WSResult(JsonHelper.Serialize(dt));
                         break;
                 }
@@ -103,10 +103,10 @@ namespace Pellarex.EstroAF.Core
 
                 switch (Config.ResultType)
                 {
-                    case WSResultType.Json:
+                    case WSResultType.DataTable:
                         wsr = new WSResult(dt);
                         break;
-                    case WSResultType.JsonString:
+                    case WSResultType.JSon:
                         wsr = new WSResult(JsonHelper.Serialize(dt));
                         break;
                 }

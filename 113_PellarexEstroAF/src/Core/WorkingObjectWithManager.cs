@@ -34,7 +34,7 @@ namespace Pellarex.EstroAF.Core
         
         internal EventWaitHandle ewhDataChangedFinished;
 
-                private void WriteLog(string msg, LogLevel logLevel = LogLevel.Debug)
+                private void WriteLog(string msg, LogLevel logLevel = LogLevel.Detail)
         {
             if (this.Log != null)
                 this.Log.Write(string.Format("(WorkingObjectWithManager Tid:{1}) {0}", msg, Thread.CurrentThread.ManagedThreadId), logLevel);
@@ -220,7 +220,7 @@ namespace Pellarex.EstroAF.Core
             if (subEntity is IUpdatableEntity updatableEntity)
             {
                 // Se è Nuovo va attivato il defaulting (05-02-16)
-                IgnoreDefaultData = updatableEntity.State == EntityState.New;
+                IgnoreDefaultData = updatableEntity.State == EntityState.Added;
             }
             else
             {

@@ -30,7 +30,7 @@ namespace Pellarex.EstroAF.Engines
 
 			Type entityType = entity.GetType();
 
-			DataType dataType = DataType.Int32;
+			DataType dataType = DataType.Int;
 
 			// Non-public properties count too. Each DataParameterAttribute on a property yields
 			// its own parameter.
@@ -78,7 +78,7 @@ namespace Pellarex.EstroAF.Engines
 						// Enums are always sent as Int32.
 						if (property.PropertyType.IsEnum)
 						{
-							dataType = DataType.Int32;
+							dataType = DataType.Int;
 						}
 						else
 						{

@@ -12,7 +12,7 @@ namespace Pellarex.EstroAF.Engines
 
         }
 
-        internal Core.ActionViewConfig Config { get; set; }
+        internal Pellarex.EstroAF.Core.ActionViewConfig Config { get; set; }
 
         internal void SetEntity(AbstractActionViewEntity entity) { mEntity = entity; }
 
@@ -47,9 +47,9 @@ namespace Pellarex.EstroAF.Engines
         protected virtual AbstractActionViewEntity ReadFromTemplate(string templateName)
         {
             InitEntity();
-            var engine = new Core.TemplateEngine();
-            var templateEntity = engine.Read(Core.TemplateType.ActionView, mItemName, templateName);
-            if (templateEntity != null) ((Core.ITemplateEntity)mEntity).CopyFrom(templateEntity);
+            var engine = new Pellarex.EstroAF.Core.TemplateEngine();
+            var templateEntity = engine.Read(Pellarex.EstroAF.Core.TemplateType.ActionView, mItemName, templateName);
+            if (templateEntity != null) ((Pellarex.EstroAF.Core.ITemplateEntity)mEntity).CopyFrom(templateEntity);
             SetEntity(mEntity);
             return mEntity;
         }
@@ -58,16 +58,16 @@ namespace Pellarex.EstroAF.Engines
         {
             if (!string.IsNullOrEmpty(this.MenuItemInfo.EntityQualifiedName))
             {
-                mEntity = Core.TypeHelper.Create(this.MenuItemInfo.EntityQualifiedName) as AbstractActionViewEntity;
+                mEntity = Pellarex.EstroAF.Core.TypeHelper.Create(this.MenuItemInfo.EntityQualifiedName) as AbstractActionViewEntity;
             }
             else
             {
-                mEntity = new Core.AutoActionViewEntity();
+                mEntity = new Pellarex.EstroAF.Core.AutoActionViewEntity();
             }
 
             if (Config.Extension.Definitions != null && Config.Extension.Definitions.Count > 0 && this.mEntity != null)
             {
-                ((Core.IEntityExtensions)this.mEntity).Create(Config.Extension.Definitions);
+                ((Pellarex.EstroAF.Core.IEntityExtensions)this.mEntity).Create(Config.Extension.Definitions);
             }
         }
 

@@ -95,7 +95,7 @@ namespace Pellarex.EstroAF.Engines
 
 			// Only a record that was actually found is marked AsBrowsing. New entities stay
 			// InsertNew.
-			this.mBusinessEntity.EntityState = CardEntityState.AsBrowsing;
+			this.mBusinessEntity.EntityState = CardEntityState.None;
 
 			return this.mBusinessEntity;
 		}
@@ -103,7 +103,7 @@ namespace Pellarex.EstroAF.Engines
 		protected virtual AbstractActiveCardEntity ReadFromEntity(AbstractActiveCardEntity entity)
 		{
 			//	Cosa mi serve qua ? Mi servono i valori default della entity
-			mBusinessEntity.EntityState = CardEntityState.InsertNew;
+			mBusinessEntity.EntityState = CardEntityState.Added;
 
 			mBusinessEntity.NoTemplateManagement();
 
@@ -140,7 +140,7 @@ namespace Pellarex.EstroAF.Engines
 
 			// Every created entity starts as InsertNew. Read(pk) overrides this after a successful
 			// load.
-			entity.EntityState = CardEntityState.InsertNew;
+			entity.EntityState = CardEntityState.Added;
 
 			return entity;
 		}
@@ -265,7 +265,7 @@ namespace Pellarex.EstroAF.Engines
 		{
 			// A counter key is drawn only for new entries. It is drawn during validation, before
 			// any save.
-			if (this.mBusinessEntity.EntityState == CardEntityState.InsertNew && this.mConfig.IsCounter == true)
+			if (this.mBusinessEntity.EntityState == CardEntityState.Added && this.mConfig.IsCounter == true)
 			{
 				Int32 counterLocal = GetNextCounter(this.mConfig.TableName);
 
@@ -307,11 +307,11 @@ namespace Pellarex.EstroAF.Engines
 			// with its current State.
 			switch (this.mBusinessEntity.EntityState)
 			{
-				case CardEntityState.InsertNew:
-					this.mBusinessEntity.State = EntityState.New;
+				case CardEntityState.Added:
+					this.mBusinessEntity.State = EntityState.Added;
 					break;
 
-				case CardEntityState.Modify:
+				case CardEntityState.Modified:
 					// Detail (1-N) data is cleared here because the update below writes it again.
 					DeletePreviousData(db, pkValue);//	Cancellazione dei dati del blocco a 1N
 					break;
@@ -324,13 +324,13 @@ namespace Pellarex.EstroAF.Engines
 					this.Delete(db, pkValue);
 					return;
 
-				case CardEntityState.SaveNew:
+				case CardEntityState.Regenerated:
 					// Replaces the row under the same key: delete first, then insert as new. Both
 					// steps share the caller's transaction, so a failed insert also undoes the
 					// delete.
 					Delete(db, pkValue);
-					this.mBusinessEntity.EntityState = CardEntityState.InsertNew;
-					this.mBusinessEntity.State = EntityState.New;
+					this.mBusinessEntity.EntityState = CardEntityState.Added;
+					this.mBusinessEntity.State = EntityState.Added;
 					break;
 			}
 
@@ -371,16 +371,16 @@ namespace Pellarex.EstroAF.Engines
 			UserContext context = UserContext.Current;
 
 			// The card state is passed as the numeric action code.
-			parameters.Add(new DataParameter("@Action", DataType.Int32, entityState));
-			parameters.Add(new DataParameter("@MessageType", DataType.Int32, 0, StoredProcedureDirection.Output));
-			parameters.Add(new DataParameter("@IdMessage", DataType.Int32, 0, StoredProcedureDirection.Output));
-			parameters.Add(new DataParameter("@DataApp", DataType.DateTime, context.DataApplicazione));
+			parameters.Add(new DataParameter("@Action", DataType.Int, entityState));
+			parameters.Add(new DataParameter("@MessageType", DataType.Int, 0, StoredProcedureDirection.Output));
+			parameters.Add(new DataParameter("@IdMessage", DataType.Int, 0, StoredProcedureDirection.Output));
+			parameters.Add(new DataParameter("@DataApp", DataType.Date, context.DataApplicazione));
 
 			// in pk deve essere passato un valore monovalore quindi se il tipo del parametro è una stringa lo ritorna come stringa
 			if (pkValue != null && pkValue.GetType() == Type.GetType("System.String"))
 				parameters.Add(new DataParameter("@pk", DataType.String, pkValue.ToString()));
 			else
-				parameters.Add(new DataParameter("@pk", DataType.Int32, Convert.ToInt32(pkValue)));
+				parameters.Add(new DataParameter("@pk", DataType.Int, Convert.ToInt32(pkValue)));
 
 			DataDB db = DataDBFactory.DBCreate();
 
@@ -427,7 +427,7 @@ namespace Pellarex.EstroAF.Engines
 			// Only new entries report their key back, because the caller does not know it yet. The
 			// unboxing casts must match the stored type: short for smallint keys, int for other
 			// numeric keys.
-			if (this.mBusinessEntity.EntityState == CardEntityState.InsertNew)
+			if (this.mBusinessEntity.EntityState == CardEntityState.Added)
 			{
 				if (mConfig.IsPrimaryKeyNumeric == true)
 				{
@@ -514,7 +514,7 @@ namespace Pellarex.EstroAF.Engines
 				}
 
 				// The row lock is released only after a successful save of a modified entry.
-				if (mBusinessEntity.EntityState == CardEntityState.Modify)
+				if (mBusinessEntity.EntityState == CardEntityState.Modified)
 				{
 					EngineUtility.UnlockRow(mItemName, mBusinessEntity.Fields[Config.PrimaryKey].ToString());
 				}

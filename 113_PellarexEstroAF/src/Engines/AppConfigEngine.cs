@@ -195,7 +195,7 @@ namespace Pellarex.EstroAF.Engines
                         {
                             CommandTimeout = dbCommandTimeout,
                             ConnectionTimeout = dbCommandTimeout,
-                            DatabaseEdition = Pellarex.Engines.DatabaseEdition.Azure,
+                            DatabaseEdition = Pellarex.Engines.DatabaseEdition.AzureBasic,
                             Log = log,
                             ConnectionTestRetryNumber = 6,
                             ConnectionTestRetryDelay = 10

@@ -55,15 +55,12 @@ namespace Pellarex.EstroAF.Engines {
 			}
 
 			switch (logLevel) {
-				case LogLevel.Fatal:
-					mLog?.Write(msg, logLevel);
-					break;
 				case LogLevel.Error:
 					mLog?.Write(msg, logLevel);
 					break;
-				case LogLevel.Warn:
+				case LogLevel.Warning:
 				case LogLevel.Info:
-				case LogLevel.Debug:
+				case LogLevel.Detail:
 				default:
 					mLog?.Write(
 						string.Format("(CardEngineBase Tid:{0}) {1}", Thread.CurrentThread.ManagedThreadId, msg), logLevel);
@@ -114,7 +111,7 @@ namespace Pellarex.EstroAF.Engines {
 			// Only a boxed Int32 key is bound as Int32. Short keys and any other type are sent as
 			// strings, and a null key is sent as an empty string.
 			if (pkValue != null && pkValue.GetType() == Type.GetType("System.Int32")) {
-				parameters.Add(new DataParameter("@pk", DataType.Int32, Convert.ToInt32(pkValue)));
+				parameters.Add(new DataParameter("@pk", DataType.Int, Convert.ToInt32(pkValue)));
 			}
 			else {
 				parameters.Add(new DataParameter("@pk", DataType.String, Convert.ToString(pkValue)));
@@ -124,8 +121,8 @@ namespace Pellarex.EstroAF.Engines {
 			// Only the presence of the IsConfigurator entry is tested here, not its value. The
 			// tenant filter is added only for tenants other than 1.
 			if (UserContext.Current.GetData("IsConfigurator") != null &&
-			    Core.UserContextCore.Current.IdTenant != 1) {
-				parameters.Add(new DataParameter("IDTenant", DataType.Int32, Core.UserContextCore.Current.IdTenant));
+			    Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant != 1) {
+				parameters.Add(new DataParameter("IDTenant", DataType.Int, Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant));
 				modified = db.ExecuteScalar<DateTime?>(
 					"SELECT [UltimaModifica] FROM [" + mEngineConfig.TableName + "] WHERE [" +
 					mEngineConfig.PrimaryKeyName + "] = @pk AND [IDTenant] = @IDTenant", parameters);
@@ -165,17 +162,17 @@ namespace Pellarex.EstroAF.Engines {
 
 			DataParameters parameters = new DataParameters();
 			if (pkValue != null && pkValue.GetType() == Type.GetType("System.Int32")) {
-				parameters.Add(new DataParameter("@pk", DataType.Int32, Convert.ToInt32(pkValue)));
+				parameters.Add(new DataParameter("@pk", DataType.Int, Convert.ToInt32(pkValue)));
 			}
 			else {
 				parameters.Add(new DataParameter("@pk", DataType.String, Convert.ToString(pkValue)));
 			}
 
 			var uc = UserContext.Current;
-			parameters.Add(new DataParameter("@Action", DataType.Int32, entityState));
-			parameters.Add(new DataParameter("@MessageType", DataType.Int32, 0, StoredProcedureDirection.InputOutput));
-			parameters.Add(new DataParameter("@IdMessage", DataType.Int32, 0, StoredProcedureDirection.InputOutput));
-			parameters.Add(new DataParameter("@DataApp", DataType.DateTime, uc.DataApplicazione));
+			parameters.Add(new DataParameter("@Action", DataType.Int, entityState));
+			parameters.Add(new DataParameter("@MessageType", DataType.Int, 0, StoredProcedureDirection.InputOutput));
+			parameters.Add(new DataParameter("@IdMessage", DataType.Int, 0, StoredProcedureDirection.InputOutput));
+			parameters.Add(new DataParameter("@DataApp", DataType.Date, uc.DataApplicazione));
 
 			DataTable rowMessages = new DataTable();
 			db.ExecuteStoredProc(rowMessages, mEngineConfig.SPAllowAction, parameters);
@@ -207,14 +204,14 @@ namespace Pellarex.EstroAF.Engines {
 		}
 
 		public MessageList ExecuteCheckEntity(MessageList messageList) {
-			Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Engines, "ExecuteCheckEntity");
+			Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Engine, "ExecuteCheckEntity");
 
 			messageList = messageList ?? new MessageList();
 
 			// Reset first, so a failed or early-returning pass never leaves an earlier true in
 			// place.
 			mBusinessEntity.IsValidated = false;
-			if (mBusinessEntity.EntityState != CardEntityState.Remove) {
+			if (mBusinessEntity.EntityState != CardEntityState.Deleted) {
 				MessageList checkIsValidMessageList = new MessageList();
 				if (!mBusinessEntity.CheckIsValid(checkIsValidMessageList)) {
 					if (checkIsValidMessageList.HasWarnings) {
@@ -250,7 +247,7 @@ namespace Pellarex.EstroAF.Engines {
 			mBusinessEntity.IsValidated = !messageList.HasErrors &&
 			                              (!messageList.HasWarnings || mBusinessEntity.WarningOff);
 
-			Log.TracePerformance(TracePerformanceType.End, TracePerformanceCategory.Engines, "ExecuteCheckEntity");
+			Log.TracePerformance(TracePerformanceType.Stop, TracePerformanceCategory.Engine, "ExecuteCheckEntity");
 
 			return messageList;
 		}
@@ -284,7 +281,7 @@ namespace Pellarex.EstroAF.Engines {
 		/// Convert.ToInt16 throws OverflowException above 32767.
 		/// </summary>
 		protected virtual void PrepareUpdate() {
-			if (mBusinessEntity.EntityState == CardEntityState.Add && mEngineConfig.IsCounter) {
+			if (mBusinessEntity.EntityState == CardEntityState.Added && mEngineConfig.IsCounter) {
 				int newCounter = GetNextCounter(mEngineConfig.TableName);
 				if (mEngineConfig.IsPrimaryKeySmallInt) {
 					mBusinessEntity.Fields[mEngineConfig.PrimaryKeyName] = Convert.ToInt16(newCounter);
@@ -294,7 +291,7 @@ namespace Pellarex.EstroAF.Engines {
 				}
 			}
 
-			if (mBusinessEntity.EntityState == CardEntityState.Add || mBusinessEntity.EntityState == CardEntityState.Modified) {
+			if (mBusinessEntity.EntityState == CardEntityState.Added || mBusinessEntity.EntityState == CardEntityState.Modified) {
 				// Runs after the key is set, so child rows receive the new value.
 				PropagatePrimaryKey();
 			}
@@ -348,7 +345,7 @@ namespace Pellarex.EstroAF.Engines {
 		public AbstractCardEntity ExecuteReadRegenerate(object pkValue) {
 			mBusinessEntity = Read();
 			mBusinessEntity.Fields[mEngineConfig.PrimaryKeyName] = pkValue;
-			mBusinessEntity.EntityState = CardEntityState.Regenerate;
+			mBusinessEntity.EntityState = CardEntityState.Regenerated;
 
 			mBusinessEntity = ReadRegenerate(pkValue);
 			return mBusinessEntity;
@@ -438,7 +435,7 @@ namespace Pellarex.EstroAF.Engines {
 				((IEntityExtensions)mBusinessEntity).Create(Config.Extension.Definitions);
 			}
 
-			mBusinessEntity.EntityState = CardEntityState.Add;
+			mBusinessEntity.EntityState = CardEntityState.Added;
 			return mBusinessEntity;
 		}
 
@@ -475,7 +472,7 @@ namespace Pellarex.EstroAF.Engines {
 			ReadSlaves(pkValue, db);
 			ReadAutoSlaves(pkValue, db);
 
-			mBusinessEntity.EntityState = CardEntityState.Browse;
+			mBusinessEntity.EntityState = CardEntityState.None;
 
 			return mBusinessEntity;
 		}
@@ -589,7 +586,7 @@ namespace Pellarex.EstroAF.Engines {
 			PropagatePrimaryKey();
 
 			// Master and every slave row are marked new, so a save inserts all of them.
-			mBusinessEntity.EntityState = CardEntityState.Add;
+			mBusinessEntity.EntityState = CardEntityState.Added;
 			UpdateSlaveStateToAdded();
 			return mBusinessEntity;
 		}
@@ -658,7 +655,7 @@ namespace Pellarex.EstroAF.Engines {
 		}
 
 		protected virtual AbstractCardEntity ReadFromEntity(AbstractCardEntity entity) {
-			mBusinessEntity.EntityState = CardEntityState.Add;
+			mBusinessEntity.EntityState = CardEntityState.Added;
 
 			// NoTemplateManagement is bracketed so the list of 1:1 slave names survives it.
 			var tempSlaves = mBusinessEntity.Slaves11;
@@ -755,7 +752,7 @@ namespace Pellarex.EstroAF.Engines {
 		/// </summary>
 		public ResultEntity ExecuteUpdate() {
 			ResultEntity result = new ResultEntity();
-			Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Engines, "ExecuteUpdate");
+			Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Engine, "ExecuteUpdate");
 
 			// Only engines created by NoCardEngine lock here. Screen-driven edits are expected to
 			// hold the lock already. On a lock failure the method returns before opening a
@@ -820,7 +817,7 @@ namespace Pellarex.EstroAF.Engines {
 				EngineUtility.UnlockRow(mItemName, mBusinessEntity.Fields[Config.PrimaryKeyName].ToString());
 			}
 
-			Log.TracePerformance(TracePerformanceType.End, TracePerformanceCategory.Engines, "ExecuteUpdate");
+			Log.TracePerformance(TracePerformanceType.Stop, TracePerformanceCategory.Engine, "ExecuteUpdate");
 
 			// Runs on the thread pool after commit. The caller does not wait, and exceptions are
 			// only written to the server error log.
@@ -884,7 +881,7 @@ namespace Pellarex.EstroAF.Engines {
 		protected virtual void Update(DataDB db) {
 			object pkValue = mBusinessEntity.Fields[mEngineConfig.PrimaryKeyName];
 			switch (mBusinessEntity.EntityState) {
-				case CardEntityState.Add:
+				case CardEntityState.Added:
 					mBusinessEntity.State = EntityState.Added;
 					break;
 				case CardEntityState.Modified:
@@ -892,7 +889,7 @@ namespace Pellarex.EstroAF.Engines {
 					// rewritten.
 					DeletePreviousData(db, pkValue);
 					break;
-				case CardEntityState.Remove:
+				case CardEntityState.Deleted:
 					// Order on Remove: recents, DMS attachments, then linked engines and the
 					// master through Delete, then the cache and the mirror bookkeeping.
 					RemoveRecents(db, mEngineConfig.ItemName, pkValue.ToString());
@@ -902,9 +899,9 @@ namespace Pellarex.EstroAF.Engines {
 					SafeInsertRecordToDeleteFromSlave(db, pkValue.ToString());
 					UpdateMirrorTableFileForSync();
 					return;
-				case CardEntityState.Regenerate:
+				case CardEntityState.Regenerated:
 					Delete(db);
-					mBusinessEntity.EntityState = CardEntityState.Add;
+					mBusinessEntity.EntityState = CardEntityState.Added;
 					mBusinessEntity.State = EntityState.Added;
 
 					break;
@@ -997,7 +994,7 @@ namespace Pellarex.EstroAF.Engines {
 				var linkedMessages = new MessageList();
 
 				if (mLinkedEngines != null) {
-					if (mBusinessEntity.EntityState != CardEntityState.Remove) {
+					if (mBusinessEntity.EntityState != CardEntityState.Deleted) {
 
 
 						foreach (var linkedEngine in mLinkedEngines) {
@@ -1020,10 +1017,10 @@ namespace Pellarex.EstroAF.Engines {
 						}
 					}
 
-					if (mBusinessEntity.EntityState == CardEntityState.Remove) {
+					if (mBusinessEntity.EntityState == CardEntityState.Deleted) {
 						// On Remove, linked engines are not validated. They are only switched to
 						// Remove so that Delete cascades to them.
-						mLinkedEngines.ForEach(a => a.mBusinessEntity.EntityState = CardEntityState.Remove);
+						mLinkedEngines.ForEach(a => a.mBusinessEntity.EntityState = CardEntityState.Deleted);
 					}
 				}
 			}
@@ -1041,7 +1038,7 @@ namespace Pellarex.EstroAF.Engines {
 			ExecuteGenerateLinkedEntity(new MessageList());
 			switch (mBusinessEntity.EntityState) {
 				case CardEntityState.Modified:
-				case CardEntityState.Regenerate:
+				case CardEntityState.Regenerated:
 					// For Modified and Regenerate, only a top-level engine cascades. A linked
 					// engine does not delete its own linked engines.
 					if (!mLinkedEngine && mLinkedEngines != null) {
@@ -1049,7 +1046,7 @@ namespace Pellarex.EstroAF.Engines {
 					}
 
 					break;
-				case CardEntityState.Remove:
+				case CardEntityState.Deleted:
 					if (mLinkedEngines != null) {
 						mLinkedEngines.ForEach(a => a.Delete(db));
 					}
@@ -1068,7 +1065,7 @@ namespace Pellarex.EstroAF.Engines {
 		protected virtual void DeletePreviousData(DataDB db, object primaryKeyValue) { }
 
 		protected virtual void UpdateDataBag(DataBag dataBag) {
-			if (mBusinessEntity.EntityState == CardEntityState.Add) {
+			if (mBusinessEntity.EntityState == CardEntityState.Added) {
 				if (mEngineConfig.IsPrimaryKeyNumeric) {
 					if (mEngineConfig.IsPrimaryKeySmallInt) {
 						// Unboxing must match the stored type exactly. A smallint key has to be
@@ -1171,12 +1168,12 @@ namespace Pellarex.EstroAF.Engines {
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public bool LogServiceEnabled() {
-			return AppConfig.GetParameter(Core.UserContextCore.Current.IdTenant).EnableLogCardService;
+			return AppConfig.GetParameter(Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant).EnableLogCardService;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		public bool LogIntegrationEnabled() {
-			return AppConfig.GetParameter(Core.UserContextCore.Current.IdTenant).EnableIntegrationLog;
+			return AppConfig.GetParameter(Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant).EnableIntegrationLog;
 		}
 
 		/// <summary>
@@ -1260,7 +1257,7 @@ namespace Pellarex.EstroAF.Engines {
 			// Short and long fall under Int32, and float under Double. Each is then read with its
 			// exact CLR type, which GetField needs.
 			switch (ConvertHelper.ToDataType(column.DataType)) {
-				case DataType.DateTime:
+				case DataType.Date:
 					return string.Format("{0}: {1}", description,
 					                     ConvertHelper.ToFormattedString(DataTableHelper.GetField<DateTime>(row, column.ColumnName),
 					                                                     UserContext.Current.FormatInfoList["Data"]));
@@ -1269,7 +1266,7 @@ namespace Pellarex.EstroAF.Engines {
 					                     DataTableHelper.GetField<bool>(row, column.ColumnName)
 					                         ? new TextItem("Sì").Text
 					                         : new TextItem("No").Text);
-				case DataType.Int32:
+				case DataType.Int:
 					if (column.DataType == typeof(short)) {
 						return string.Format("{0}: {1}", description,
 						                     ConvertHelper.ToFormattedString(DataTableHelper.GetField<short>(row, column.ColumnName),
@@ -1510,7 +1507,7 @@ namespace Pellarex.EstroAF.Engines {
 				    !Config.MirrorTableEngineConfig.IsSlave) {
 					DataDB dbApp = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ConnectionString);
 					foreach (var dbConfig in Config.MirrorTableEngineConfig.DBSourceSlave) {
-						var syncDB = DataDBFactory.DBCreate(GetDBSourceInfo(Core.UserContextCore.Current.IdTenant, dbConfig.DBSourceSlave, dbApp));
+						var syncDB = DataDBFactory.DBCreate(GetDBSourceInfo(Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant, dbConfig.DBSourceSlave, dbApp));
 						CheckAllowActionMirrorTables(syncDB, entityState, pkValue, messageList, entityLastUpdate);
 					}
 				}
@@ -1524,17 +1521,17 @@ namespace Pellarex.EstroAF.Engines {
 		private void CheckAllowActionMirrorTables(DataDB db, CardEntityState entityState, object pkValue, MessageList messageList, DateTime entityLastUpdate) {
 			DataParameters parameters = new DataParameters();
 			if (pkValue != null && pkValue.GetType() == Type.GetType("System.Int32")) {
-				parameters.Add(new DataParameter("@pk", DataType.Int32, Convert.ToInt32(pkValue)));
+				parameters.Add(new DataParameter("@pk", DataType.Int, Convert.ToInt32(pkValue)));
 			}
 			else {
 				parameters.Add(new DataParameter("@pk", DataType.String, Convert.ToString(pkValue)));
 			}
 
 			var uc = UserContext.Current;
-			parameters.Add(new DataParameter("@Action", DataType.Int32, entityState));
-			parameters.Add(new DataParameter("@MessageType", DataType.Int32, 0, StoredProcedureDirection.InputOutput));
-			parameters.Add(new DataParameter("@IdMessage", DataType.Int32, 0, StoredProcedureDirection.InputOutput));
-			parameters.Add(new DataParameter("@DataApp", DataType.DateTime, uc.DataApplicazione));
+			parameters.Add(new DataParameter("@Action", DataType.Int, entityState));
+			parameters.Add(new DataParameter("@MessageType", DataType.Int, 0, StoredProcedureDirection.InputOutput));
+			parameters.Add(new DataParameter("@IdMessage", DataType.Int, 0, StoredProcedureDirection.InputOutput));
+			parameters.Add(new DataParameter("@DataApp", DataType.Date, uc.DataApplicazione));
 
 			DataTable rowMessages = new DataTable();
 			db.ExecuteStoredProc(rowMessages, mEngineConfig.SPAllowAction, parameters);
@@ -1565,7 +1562,7 @@ namespace Pellarex.EstroAF.Engines {
 		public DatabaseInfo GetDBSourceInfo(int idTenant, string dbSource, DataDB db) {
 			DataParameters sqlParams = new DataParameters() {
 				new DataParameter("DBSource", DataType.String, dbSource),
-				new DataParameter("IDTenant", DataType.Int32, idTenant)
+				new DataParameter("IDTenant", DataType.Int, idTenant)
 			};
 
 			return db.ExecuteRead<DatabaseInfo>("select * from DBSources where DBSource = @DBSource and IDTenant = @IDTenant", sqlParams);

@@ -12,7 +12,7 @@ namespace Pellarex.EstroAF.Engines
 
         }
 
-        internal Core.CodeWindowConfig Config { get; set; }
+        internal Pellarex.EstroAF.Core.CodeWindowConfig Config { get; set; }
 
         internal void SetEntity(AbstractCodeWindowEntity entity) { mEntity = entity; }
 
@@ -46,7 +46,7 @@ namespace Pellarex.EstroAF.Engines
 
         private void InitEntity()
         {
-            mEntity = Core.TypeHelper.Create(this.MenuItemInfo.EntityQualifiedName) as AbstractCodeWindowEntity;
+            mEntity = Pellarex.EstroAF.Core.TypeHelper.Create(this.MenuItemInfo.EntityQualifiedName) as AbstractCodeWindowEntity;
         }
 
         public AbstractCodeWindowEntity ExecuteRead(GenericParamEntity param)

@@ -51,8 +51,8 @@ namespace Pellarex.EstroAF.Engines
             dataDB.Open();
             int ret = 0;
             DataParameters ps = new DataParameters();
-            ps.Add(new DataParameter("@TableName", DataType.Text, tableName));
-            ps.Add(new DataParameter("@RetValue", DataType.Integer, ret, StoredProcedureDirection.OutPut));
+            ps.Add(new DataParameter("@TableName", DataType.String, tableName));
+            ps.Add(new DataParameter("@RetValue", DataType.Int, ret, StoredProcedureDirection.Output));
             dataDB.ExecuteStoredProc("SYSGetNextCounter", ps);
             // ps[1] is @RetValue only because of the order of the Add calls above; reordering them
             // would read the table name back instead.
@@ -135,7 +135,7 @@ namespace Pellarex.EstroAF.Engines
             EMailEntity mail = new EMailEntity()
             {
                 EMailKey = Guid.NewGuid().ToString(),
-                EmailState = EMailState.Disponibile,
+                EmailState = EMailState.Waiting,
                 InsertDate = DateTime.Now,
                 IsEmailServiceActive = this.IsEmailServiceActive(),
                 EmailLayout = this.GetDBSourceEmailLayout(),
@@ -228,7 +228,7 @@ namespace Pellarex.EstroAF.Engines
             var prm = new DataParameters();
             // Reply-To and BCC depend on the mail type, which comes from the template row, so this
             // step must follow the template read.
-            prm.Add(new DataParameter("EmailType", DataType.Integer, mail.MailType));
+            prm.Add(new DataParameter("EmailType", DataType.Int, mail.MailType));
             var mailSettings = this.AlbeTor.GetEntityDataInfo<MailSettingsEDI>("DBSourceMailSettings", prm);
             mail.ReplyTo = mailSettings.ReplyTo;
             mail.Bcc = mailSettings.BCCEmail;
@@ -248,8 +248,8 @@ namespace Pellarex.EstroAF.Engines
         private DataRow ReadTemplateDataRow(DataDB db, string itemName, int idTemplate)
         {
             var prms = new DataParameters();
-            prms.Add(new DataParameter("itemName", DataType.Text, itemName));
-            prms.Add(new DataParameter("idTemplate", DataType.Integer, idTemplate));
+            prms.Add(new DataParameter("itemName", DataType.String, itemName));
+            prms.Add(new DataParameter("idTemplate", DataType.Int, idTemplate));
 
             var dtMail = new DataTable();
             if (idTemplate != 0)
@@ -298,7 +298,7 @@ namespace Pellarex.EstroAF.Engines
         private void AddTemplateAttachments(DataDB db, EMailEntity mail)
         {
             var prm = new DataParameters();
-            prm.Add(new DataParameter("IdTemplate", "IdTemplate", "a", DataType.Integer, Operator.Equal, mail.idTemplate));
+            prm.Add(new DataParameter("IdTemplate", "IdTemplate", "a", DataType.Int, Operator.Equal, mail.idTemplate));
 
             var attachments = db.ExecuteRead<List<TemplateEMailFile>>(@"
                 select a.IdTemplate, a.IdRiga, a.Name, a.Size
@@ -313,7 +313,7 @@ namespace Pellarex.EstroAF.Engines
                 // CodGroup joins the same parameter set, so the generated WHERE filters on both
                 // the template id and the user's groups. Only documents whose class security
                 // allows viewing to one of those groups are attached.
-                prm.Add(new DataParameter("CodGroup", "CodGroup", "s", DataType.Text, Operator.IN, GetUserGroups()));
+                prm.Add(new DataParameter("CodGroup", "CodGroup", "s", DataType.String, Operator.In, GetUserGroups()));
                 var docinfos = db.ExecuteRead<List<DMSDocInfo>>(@"
                     select d.*
                     from SysMailTemplateDMSAttachments a
@@ -412,8 +412,8 @@ namespace Pellarex.EstroAF.Engines
             int maxNumberRecents = 5;
             DataDB db = DataDBFactory.DBCreate();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@UserName", DataType.Text, UserContextCore.Current.User));
-            pars.Add(new DataParameter("@Item", DataType.Text, itemName));
+            pars.Add(new DataParameter("@UserName", DataType.String, UserContextCore.Current.User));
+            pars.Add(new DataParameter("@Item", DataType.String, itemName));
             DataTable tabRecents = new DataTable();
             db.ExecuteRead(tabRecents, "SELECT * FROM [SysUserRecents] WHERE [UserName] = @UserName AND [Item] = @Item Order by [LastAccess] DESC", pars);
 
@@ -450,9 +450,9 @@ namespace Pellarex.EstroAF.Engines
             if (!UserContext.Current.ExistData("IsConfigurator"))
             {
                 DataParameters pars = new DataParameters();
-                pars.Add(new DataParameter("@UserName", DataType.Text, UserContextCore.Current.User));
-                pars.Add(new DataParameter("@Item", DataType.Text, itemName));
-                pars.Add(new DataParameter("@PkValue", DataType.Text, pkValue));
+                pars.Add(new DataParameter("@UserName", DataType.String, UserContextCore.Current.User));
+                pars.Add(new DataParameter("@Item", DataType.String, itemName));
+                pars.Add(new DataParameter("@PkValue", DataType.String, pkValue));
                 DataTable tabRecents = new DataTable();
                 // Runs on the caller's database object, so it shares whatever connection the
                 // caller uses.
@@ -468,8 +468,8 @@ namespace Pellarex.EstroAF.Engines
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@UserName", DataType.Text, UserContextCore.Current.User));
-            pars.Add(new DataParameter("@Item", DataType.Text, mItemName));
+            pars.Add(new DataParameter("@UserName", DataType.String, UserContextCore.Current.User));
+            pars.Add(new DataParameter("@Item", DataType.String, mItemName));
             DataTable tabRecents = new DataTable();
             db.ExecuteRead(tabRecents, "SELECT * FROM [SysUserRecents] WHERE [UserName] = @UserName AND [Item] = @Item Order by [LastAccess] DESC", pars);
 

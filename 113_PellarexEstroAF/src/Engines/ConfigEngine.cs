@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.Core;
 using System.Collections.Generic;
-using Pellarex.EstroAF.EngineHelper;
 using System.Data;
 
 namespace Pellarex.EstroAF.Engines

@@ -44,9 +44,9 @@ namespace Pellarex.EstroAF.Engines
                     AppConfig.ClearConfigCache();
                     switch (menuItemConfig.Type)
                     {
-                        case ItemType.CardItem:
-                        case ItemType.CardModalItem:
-                        case ItemType.DetailItem:
+                        case ItemType.Card:
+                        case ItemType.CardOneRow:
+                        case ItemType.CardAuto:
                             CardEngineConfig cardEngineConfig = AppConfig.GetCardEngineConfig(itemName);
                             result1.EntityExtension = cardEngineConfig.Extension.Definitions;
                             // One slave entry per value in SlavesConfig, carrying its name and its
@@ -62,7 +62,7 @@ namespace Pellarex.EstroAF.Engines
                             result1.EntityExtension = modalConfig.Extension.Definitions;
                             break;
                         case ItemType.Report:
-                        case ItemType.ReportPlus:
+                        case ItemType.ReportAuto:
                             ReportConfig reportConfig = AppConfig.GetReportConfig(itemName);
                             result1.EntityExtension = reportConfig.Extension.Definitions;
                             break;
@@ -249,7 +249,7 @@ namespace Pellarex.EstroAF.Engines
                         IsFromCatalog = keyInfo.IsFromCatalog,
                         IsOverride = keyInfo.IsOverride,
                         IsFromScript = keyInfo.IsFromScript,
-                        State = EntityState.NotChanged
+                        State = EntityState.Unchanged
                     });
                 }
                 // Prepara lista liste
@@ -260,14 +260,14 @@ namespace Pellarex.EstroAF.Engines
                     {
                         ListName = group.Key,
                         SQL = item.Sql,
-                        State = EntityState.NotChanged,
+                        State = EntityState.Unchanged,
                     });
                 }
 
                 curViewNames.Add(v);
                 // v is already in the list, so setting the state here still affects the stored
                 // entry.
-                v.State = EntityState.NotChanged;
+                v.State = EntityState.Unchanged;
 
             }
 
@@ -292,7 +292,7 @@ namespace Pellarex.EstroAF.Engines
                             IsFromCatalog = key.IsFromCatalog,
                             IsOverride = key.IsOverride,
                             IsFromScript = key.IsFromScript,
-                            State = EntityState.NotChanged
+                            State = EntityState.Unchanged
                         });
                     }
                     // Aggiorno lista

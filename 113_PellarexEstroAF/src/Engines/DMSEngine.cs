@@ -1,6 +1,4 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.EngineHelper;
-using Pellarex.EstroAF.EntityHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +28,7 @@ namespace Pellarex.EstroAF.Engines
             return SaveCardAttachmentCore(itemName, cardPKValue, engineCore, docList);
         }
 
-        public ResultEntity SaveCardAttachment(string itemName, string cardPKValue, string fileName, byte[] fileContent, bool IsPrimary = false, FeAttachmentType feAttachmentType = FeAttachmentType.None, bool attachToEmailByDefault = false)
+        public ResultEntity SaveCardAttachment(string itemName, string cardPKValue, string fileName, byte[] fileContent, bool IsPrimary = false, FeAttachmentType feAttachmentType = FeAttachmentType.NotSet, bool attachToEmailByDefault = false)
         {
             string tempFilePath = null;
             try
@@ -39,7 +37,7 @@ namespace Pellarex.EstroAF.Engines
 
                 // For an FE attachment type, any existing document of that type on the record is
                 // deleted before the new one is written.
-                if (feAttachmentType != FeAttachmentType.None)
+                if (feAttachmentType != FeAttachmentType.NotSet)
                 {
                     engineCore.DeleteDocumentIfAny(itemName, cardPKValue, feAttachmentType);
                 }
@@ -93,7 +91,7 @@ namespace Pellarex.EstroAF.Engines
                 {
                     //Prima salvo la parte binaria del file, poi successivamente il componente
                     //DMS committa i cambiamenti o fa rollback in base all'esito
-                    foreach (var ticket in operationTickets.Where(x => x.OperationState == DMSOperationState.New))
+                    foreach (var ticket in operationTickets.Where(x => x.OperationState == DMSOperationState.Uncommitted))
                     {
                         ProcessOperationTicket(engineCore, ticket);
                     }
@@ -111,7 +109,7 @@ namespace Pellarex.EstroAF.Engines
                         // The client path is cleared and the state reset so these documents are
                         // not treated as new on a later save.
                         x.ClientFilePath = null;
-                        x.State = EntityState.NoChanged;
+                        x.State = EntityState.Unchanged;
                     });
                     engineCore.CommitSaveFromCard(operationTickets);
                 }
@@ -166,7 +164,7 @@ namespace Pellarex.EstroAF.Engines
                 Size = Convert.ToDecimal(fileInfo.Length) / 1024, //In base 1024
                 CreationTime = DateTime.Now,
                 CreatedBy = Pellarex.EstroAF.UserContext.Current.User,
-                State = EntityState.New,
+                State = EntityState.Added,
                 ClientFilePath = fileName,
                 FileLink = null,
                 IsPrimary = isPrimary
@@ -254,7 +252,7 @@ namespace Pellarex.EstroAF.Engines
                 ClientFilePath = fileName,
                 FileLink = null,
                 IDClass = idClass,
-                State = EntityState.New,
+                State = EntityState.Added,
                 MetadataList = new List<DMSCompanyDocumentMetadata>() { }
             };
      

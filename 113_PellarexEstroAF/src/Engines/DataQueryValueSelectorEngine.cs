@@ -39,7 +39,7 @@ namespace Pellarex.EstroAF.Engines
                     ret.Values = this.CreatePagedData("DL#" + itemName + "#" + listName, filters);
                     ret.Description = cfg.Description;
                     ret.UniqueKey = cfg.PrimaryKeyColumn;
-                    ret.UniqueKeyDataType = cardCfg.IsPrimaryKeyNumeric ? DataType.Int : DataType.NChar;
+                    ret.UniqueKeyDataType = cardCfg.IsPrimaryKeyNumeric ? DataType.Int : DataType.String;
                     ret.ColumnDefinitions = cfg.ColumnDefinitions;
                 }
             }
@@ -54,7 +54,7 @@ namespace Pellarex.EstroAF.Engines
             var engine = new PagerEngine(info.Sql, info.PrimaryKeyName, orderBy);
             var pagerResult = engine.GetPageCore(1, filters, true);
             PagedData ret = new PagedData(sqlName, info.TableName, filters);
-            ((Core.IPagedData)ret).SetPagerResult(pagerResult);
+            ((Pellarex.EstroAF.Core.IPagedData)ret).SetPagerResult(pagerResult);
             return ret;
         }
 

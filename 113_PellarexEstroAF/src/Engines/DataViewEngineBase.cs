@@ -11,7 +11,7 @@ namespace Pellarex.EstroAF.Engines
 		protected AbstractDataViewEntity mEntity;
 		protected DataViewEngineBase(String itemName) : base(itemName){ }
 
-		internal Core.DataViewConfig Config { get; set; }
+		internal Pellarex.EstroAF.Core.DataViewConfig Config { get; set; }
 
 		internal void SetEntity(AbstractDataViewEntity entity)
 		{
@@ -51,7 +51,7 @@ namespace Pellarex.EstroAF.Engines
 		{
 			if (!string.IsNullOrEmpty(MenuItemInfo.EntityQualifiedName))
 			{
-				mEntity = Core.TypeHelper.Create(MenuItemInfo.EntityQualifiedName) as AbstractDataViewEntity;
+				mEntity = Pellarex.EstroAF.Core.TypeHelper.Create(MenuItemInfo.EntityQualifiedName) as AbstractDataViewEntity;
 			}
 			else
 			{
@@ -62,7 +62,7 @@ namespace Pellarex.EstroAF.Engines
 			// Extensions are then skipped and callers receive null.
 			if (Config.Extension.Definitions != null && Config.Extension.Definitions.Count > 0 && mEntity != null)
 			{
-				((Core.IEntityExtensions)mEntity).Create(Config.Extension.Definitions);
+				((Pellarex.EstroAF.Core.IEntityExtensions)mEntity).Create(Config.Extension.Definitions);
 			}
 		}
 
@@ -73,14 +73,14 @@ namespace Pellarex.EstroAF.Engines
 		{
 			InitEntity();
 
-			Core.TemplateEngine templateEngine = new Core.TemplateEngine();
+			Pellarex.EstroAF.Core.TemplateEngine templateEngine = new Pellarex.EstroAF.Core.TemplateEngine();
 
-			Core.TemplateEntity templateEntity = templateEngine.Read(Core.TemplateType.LiveView, mItemName, templateName);
+			Pellarex.EstroAF.Core.TemplateEntity templateEntity = templateEngine.Read(Pellarex.EstroAF.Core.TemplateType.DataView, mItemName, templateName);
 
 			// A missing template leaves the freshly built entity unchanged.
 			if (templateEntity != null)
 			{
-				((Core.ITemplateEntity)mEntity).CopyFrom(templateEntity);
+				((Pellarex.EstroAF.Core.ITemplateEntity)mEntity).CopyFrom(templateEntity);
 			}
 
 			return mEntity;
@@ -108,13 +108,13 @@ namespace Pellarex.EstroAF.Engines
 			return mEntity;
 		}
 
-		ResultEntity ILazyLoadData.LoadLazyData(Core.ILazyData lazyData)
+		ResultEntity ILazyLoadData.LoadLazyData(Pellarex.EstroAF.Core.ILazyData lazyData)
 		{
 			try
 			{
 				ResultEntity resultEntity = new ResultEntity();
 
-				Core.IPagedData lazyTempTable = lazyData as Core.IPagedData;
+				Pellarex.EstroAF.Core.IPagedData lazyTempTable = lazyData as Pellarex.EstroAF.Core.IPagedData;
 				if (lazyTempTable != null)
 				{
 					// Subclasses must override OnLoadLazyPagedData. The base returns null, which
@@ -141,14 +141,14 @@ namespace Pellarex.EstroAF.Engines
 			{
 				// Context is attached and the error saved before it is rethrown unchanged.
 				ex.AddInfo("ItemName", this.mItemName);
-				ex.AddInfo("lazyData", lazyData == null ? "lazyData null" : lazyData is Core.IPagedData ? ((Core.IPagedData)lazyData).Name : "");
+				ex.AddInfo("lazyData", lazyData == null ? "lazyData null" : lazyData is Pellarex.EstroAF.Core.IPagedData ? ((Pellarex.EstroAF.Core.IPagedData)lazyData).Name : "");
 				AppConfig.SaveServerError("DataViewEngineBase", "OnLoadLazyTempTable", ex);
 
 				throw;
 			}
 		}
 
-		ResultEntity ILazyLoadData.LoadLazyData1N(Core.ILazyData1N lazyData1N)
+		ResultEntity ILazyLoadData.LoadLazyData1N(Pellarex.EstroAF.Core.ILazyData1N lazyData1N)
 		{
 			try
 			{
@@ -177,7 +177,7 @@ namespace Pellarex.EstroAF.Engines
 			catch (Exception ex)
 			{
 				ex.AddInfo("ItemName", this.mItemName);
-				ex.AddInfo("tempTable", lazyData1N == null ? "lazyData1N null" : lazyData1N is Core.IPagedData1N ? ((Core.IPagedData1N)lazyData1N).Name : "");
+				ex.AddInfo("tempTable", lazyData1N == null ? "lazyData1N null" : lazyData1N is Pellarex.EstroAF.Core.IPagedData1N ? ((Pellarex.EstroAF.Core.IPagedData1N)lazyData1N).Name : "");
 				AppConfig.SaveServerError("DataViewEngineBase", "OnLoadLazyTempTable", ex);
 
 				throw;

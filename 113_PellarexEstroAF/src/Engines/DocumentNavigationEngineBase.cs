@@ -28,7 +28,7 @@ namespace Pellarex.EstroAF.Engines
         {
             if (!string.IsNullOrEmpty(MenuItemInfo.EntityQualifiedName))
             {
-                return Core.TypeHelper.Create(MenuItemInfo.EntityQualifiedName) as AbstractDocumentNavigationEntity;
+                return Pellarex.EstroAF.Core.TypeHelper.Create(MenuItemInfo.EntityQualifiedName) as AbstractDocumentNavigationEntity;
             }
             else
             {

@@ -63,7 +63,7 @@ namespace Pellarex.EstroAF.Engines
                         TableName = itemName,
                         KeyLock = pkValue,
                         UserName = session.User,
-                        State = EntityState.New
+                        State = EntityState.Added
                     };
                     db.ExecuteUpdate(c, baseSql);
                     lr = new LockRowResult() { LockAcquired = true, UserName = c.UserName };
@@ -225,7 +225,7 @@ namespace Pellarex.EstroAF.Engines
             DataDB db = DataDBFactory.DBCreate();
             db.Open();
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("@ID", DataType.Int32, idMemo));
+            p.Add(new DataParameter("@ID", DataType.Int, idMemo));
             string b = "select MemoNote from SysMemoNote where IDMemoNote = @ID";
             object r = db.ExecuteScalar(b, p);
             db.Close();
@@ -269,12 +269,12 @@ namespace Pellarex.EstroAF.Engines
             }
             else
             {
-                parameters.Add(new DataParameter("@PkValue", DataType.Int32, pkValue));
+                parameters.Add(new DataParameter("@PkValue", DataType.Int, pkValue));
             }
-            parameters.Add(new DataParameter("@IDMemo", DataType.Int32, idMemo));
+            parameters.Add(new DataParameter("@IDMemo", DataType.Int, idMemo));
             parameters.Add(new DataParameter("@MemoValue", DataType.String, memoValue));
             // The output parameter starts at idMemo and is read back after the procedure runs.
-            parameters.Add(new DataParameter("@RetIDMemo", DataType.Int32, retIdmemo, StoredProcedureDirection.Out));            
+            parameters.Add(new DataParameter("@RetIDMemo", DataType.Int, retIdmemo, StoredProcedureDirection.Output));            
             db.ExecuteStoredProc("SYSUpdateMemoField", parameters);
             
             db.Close();

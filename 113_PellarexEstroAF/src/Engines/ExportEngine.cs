@@ -1,8 +1,6 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.CoreBase;
 using Pellarex.EstroAF.Engines.Core;
 using Pellarex.EstroAF.Engines.Factory;
-using Pellarex.EstroAF.Engines.Maps;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -31,8 +29,8 @@ namespace Pellarex.EstroAF.Engines
             // to Xml.
             item.Top = 1000;
             item.ExportSchemaList = AppConfig.ReadExportSchemaNames(Convert.ToString(param.Parameters["ItemName"].Value));
-            item.SourceType = ImportSourceType.Xml;
-            item.UIExportType = UIImportExportType.ExportStandard;
+            item.SourceType = ImportSourceType.XML;
+            item.UIExportType = UIImportExportType.Xml;
             
             return item;
         }
@@ -44,10 +42,10 @@ namespace Pellarex.EstroAF.Engines
 
             switch (actionName)
             {
-                case nameof(ExportItemEntity.Export):
+                case "Export":
                     result = DoExport();
                     break;
-                case nameof(ExportItemEntity.CheckState):
+                case "CheckState":
                     result = DoCheckState();
                     break;
             }
@@ -88,7 +86,7 @@ namespace Pellarex.EstroAF.Engines
                     logMsg = new FileLogHelper(logFileName, false);
                     CleanLogFolder(logFileName);
                 }
-                logMsg?.Write("Lettura configurazione", LogLevel.Debug);
+                logMsg?.Write("Lettura configurazione", LogLevel.Detail);
 
                 #region configgggg
                 MenuItemConfig volo = AppConfig.GetMenuItem(Entity.ExportItemName);
@@ -255,7 +253,7 @@ namespace Pellarex.EstroAF.Engines
             try
             {
                 //init
-                exportParams.Log?.Write($"Inizio esportazione", LogLevel.Debug);
+                exportParams.Log?.Write($"Inizio esportazione", LogLevel.Detail);
                 exportParams.Log?.Write($"ExportSchema: {exportParams.Schema}");
                 exportParams.Log?.Write($"ItemName: {exportParams.ItemName}");
                 exportParams.Log?.Write($"ListName: {exportParams.ListName}");
@@ -315,19 +313,19 @@ namespace Pellarex.EstroAF.Engines
 
                     switch (exportParams.SourceType)
                     {
-                        case ImportSourceType.Json:
+                        case ImportSourceType.JSON:
 
                             File.WriteAllText(fileName, jsonValue);
                             tRecordStart = DateTime.UtcNow;
                             break;
 
-                        case ImportSourceType.Xml:
+                        case ImportSourceType.XML:
                             fileName = Path.ChangeExtension(fileName, ".xml");
                             JSonPropertyHelper.ExportToXml(fileName, exportParams.ItemName, jsonValue );
                             recordMessage += $" XML {(DateTime.UtcNow - tRecordStart).TotalMilliseconds}ms";
                             tRecordStart = DateTime.UtcNow;
                             break;
-                        case ImportSourceType.Excel:
+                        case ImportSourceType.EXCEL:
                             // Excel records are only collected here; a single workbook is built
                             // from all of them after the loop.
                             readyToConvertXls.Add(jsonValue);
@@ -336,7 +334,7 @@ namespace Pellarex.EstroAF.Engines
                     exportParams.Log?.Write($"{recordMessage} Totale {(DateTime.UtcNow - tPartialStart).TotalMilliseconds}ms");
                 }
 
-                if (exportParams.SourceType == ImportSourceType.Excel)
+                if (exportParams.SourceType == ImportSourceType.EXCEL)
                 {
                     string filePath = Path.Combine(tempFolder, exportParams.ItemName + ".xlsx");
                     try
@@ -396,7 +394,7 @@ namespace Pellarex.EstroAF.Engines
                 var parameters = new DataParameters()
                 {
                     new DataParameter("state", DataType.String, state),
-                    new DataParameter("pkExported", DataType.Int32, pkExported),
+                    new DataParameter("pkExported", DataType.Int, pkExported),
                     new DataParameter("content", DataType.String, content)
                 };
 

@@ -11,7 +11,7 @@ namespace Pellarex.EstroAF.Engines
     public class FreeDocumentEngine
     {
         public FreeDocumentEngine() { }
-        public ResultEntity UploadLargeFile(Core.FreeDocumentUpdateEntity entity, Core.BinaryFileEntity binaryFile, string chunkFilePath = null)
+        public ResultEntity UploadLargeFile(Pellarex.EstroAF.Core.FreeDocumentUpdateEntity entity, Pellarex.EstroAF.Core.BinaryFileEntity binaryFile, string chunkFilePath = null)
         {
             DataDB DB = null;
             DB = DataDBFactory.DBCreate();
@@ -19,7 +19,7 @@ namespace Pellarex.EstroAF.Engines
             var result = new ResultEntity();
             try
             {
-                entity.DocumentType = Core.FreeDocumentType.File;
+                entity.DocumentType = Pellarex.EstroAF.Core.FreeDocumentType.File;
                 var message = CheckUpdate(entity, DB);
                 if (message.Count() > 0)
                 {
@@ -61,9 +61,9 @@ namespace Pellarex.EstroAF.Engines
                     entity.IDFreeDoc = id;
                     entity.DataInserimento = DateTime.Now.ToIt();
                     entity.UltimaModifica = DateTime.Now.ToIt();
-                    entity.UtenteInserimento = Core.UserContextCore.Current.User;
-                    entity.Utente = Core.UserContextCore.Current.User;
-                    entity.State = EntityState.New;
+                    entity.UtenteInserimento = Pellarex.EstroAF.Core.UserContextCore.Current.User;
+                    entity.Utente = Pellarex.EstroAF.Core.UserContextCore.Current.User;
+                    entity.State = EntityState.Added;
 
                     var sql = "SELECT * FROM DMSFreeDocument";
 
@@ -72,12 +72,12 @@ namespace Pellarex.EstroAF.Engines
                     var dataP = new DataParameters
                     {
                         new DataParameter("pIDFreeDoc", DataType.Int, id),
-                        new DataParameter("pFileContent", DataType.LongBinary, File.ReadAllBytes(filename)),
+                        new DataParameter("pFileContent", DataType.Binary, File.ReadAllBytes(filename)),
                         new DataParameter("pFileSize", DataType.Int, new FileInfo(filename).Length),
-                        new DataParameter("pDataInserimento", DataType.DateTime, DateTime.Now.ToIt()),
-                        new DataParameter("pUltimaModifica", DataType.DateTime, DateTime.Now.ToIt()),
-                        new DataParameter("pUtenteInserimento", DataType.String, Core.UserContextCore.Current.User),
-                        new DataParameter("pUtente", DataType.String, Core.UserContextCore.Current.User)
+                        new DataParameter("pDataInserimento", DataType.Date, DateTime.Now.ToIt()),
+                        new DataParameter("pUltimaModifica", DataType.Date, DateTime.Now.ToIt()),
+                        new DataParameter("pUtenteInserimento", DataType.String, Pellarex.EstroAF.Core.UserContextCore.Current.User),
+                        new DataParameter("pUtente", DataType.String, Pellarex.EstroAF.Core.UserContextCore.Current.User)
                     };
 
                     sql = @"INSERT INTO DMSFreeDocumentFile (IDFreeDoc, FileContent, FileSize, DataInserimento, UltimaModifica, UtenteInserimento, Utente)
@@ -124,9 +124,9 @@ namespace Pellarex.EstroAF.Engines
                 }
             }
         }
-        public Core.BinaryFileEntity DownloadLargeFile(int Id, int part, int chuckSize)
+        public Pellarex.EstroAF.Core.BinaryFileEntity DownloadLargeFile(int Id, int part, int chuckSize)
         {
-            var result = new Core.BinaryFileEntity();
+            var result = new Pellarex.EstroAF.Core.BinaryFileEntity();
 
             var buffer = new byte[chuckSize];
             var DB = DataDBFactory.DBCreate();
@@ -179,9 +179,9 @@ namespace Pellarex.EstroAF.Engines
             }
         }
 
-        public List<Core.FreeDocumentBaseEntity> GetFreeDocuments(FreeDocumentParamsEntity param)
+        public List<Pellarex.EstroAF.Core.FreeDocumentBaseEntity> GetFreeDocuments(FreeDocumentParamsEntity param)
         {
-            string[] groups = (Core.UserContextCore.Current.GetData("GroupList") as string).ToLower().Split(';');
+            string[] groups = (Pellarex.EstroAF.Core.UserContextCore.Current.GetData("GroupList") as string).ToLower().Split(';');
 
             var dataP = new DataParameters
             {
@@ -192,9 +192,9 @@ namespace Pellarex.EstroAF.Engines
 LEFT JOIN[dbo].[DMSFreeDocumentSecurity] S ON D.IDFreeDoc = S.IDFreeDoc
 LEFT JOIN[dbo].[DMSFreeDocumentFile] F ON D.IDFreeDoc = F.IDFreeDoc
 WHERE D.Parent = @pParent ORDER BY DocumentType";
-            var result = DataDBFactory.DBCreate().ExecuteRead<List<Core.FreeDocumentBaseEntity>>(sql, dataP);
+            var result = DataDBFactory.DBCreate().ExecuteRead<List<Pellarex.EstroAF.Core.FreeDocumentBaseEntity>>(sql, dataP);
 
-            foreach (var item in result.Where(x=> string.IsNullOrEmpty(x.Groups) == false && x.DocumentType == Core.FreeDocumentType.Folder))
+            foreach (var item in result.Where(x=> string.IsNullOrEmpty(x.Groups) == false && x.DocumentType == Pellarex.EstroAF.Core.FreeDocumentType.Folder))
             {
                 if (item.Groups.ToLower().Split(';').Intersect(groups).Count() == 0)
                 {
@@ -205,7 +205,7 @@ WHERE D.Parent = @pParent ORDER BY DocumentType";
             return result;
         }
 
-        public List<Core.FreeDocumentBaseEntity> GetSearchFreeDocument(FreeDocumentParamsEntity param)
+        public List<Pellarex.EstroAF.Core.FreeDocumentBaseEntity> GetSearchFreeDocument(FreeDocumentParamsEntity param)
         {
             var dataP = new DataParameter("pFilter", DataType.String, param.Filter);
             string sql = @";WITH Menu_Subtree(parent, IDFreeDoc, idParent, DocumentName, livello, groups, DocumentType)
@@ -226,22 +226,22 @@ AS
 
 SELECT IDFreeDoc,DocumentName,DocumentType,Parent,Groups FROM Menu_Subtree WHERE DocumentName LIKE '%'+@pFilter+'%' order by livello, DocumentType";
 
-            return DataDBFactory.DBCreate().ExecuteRead<List<Core.FreeDocumentBaseEntity>>(sql, dataP);
+            return DataDBFactory.DBCreate().ExecuteRead<List<Pellarex.EstroAF.Core.FreeDocumentBaseEntity>>(sql, dataP);
         }
 
-        public Core.FreeDocumentUpdateEntity NewFolder(string parent)
+        public Pellarex.EstroAF.Core.FreeDocumentUpdateEntity NewFolder(string parent)
         {           
-            string[] groups = (Core.UserContextCore.Current.GetData("GroupList") as string).ToLower().Split(';');
-            var entity = new Core.FreeDocumentUpdateEntity { Parent = parent, FreeAccess = true, State = EntityState.New };
+            string[] groups = (Pellarex.EstroAF.Core.UserContextCore.Current.GetData("GroupList") as string).ToLower().Split(';');
+            var entity = new Pellarex.EstroAF.Core.FreeDocumentUpdateEntity { Parent = parent, FreeAccess = true, State = EntityState.Added };
             foreach (var item in groups)
             {
-                entity.Groups.Add(new Core.FreeDocumentGroups { Group = item, Enabled = false });
+                entity.Groups.Add(new Pellarex.EstroAF.Core.FreeDocumentGroups { Group = item, Enabled = false });
             }
             return entity;
         }
 
 
-        public Core.FreeDocumentUpdateEntity ReadFolderPK(int id)
+        public Pellarex.EstroAF.Core.FreeDocumentUpdateEntity ReadFolderPK(int id)
         {
             DataDB DB = null;
             DB = DataDBFactory.DBCreate();
@@ -254,20 +254,20 @@ SELECT IDFreeDoc,DocumentName,DocumentType,Parent,Groups FROM Menu_Subtree WHERE
             var sql = @"SELECT D.IDFreeDoc,D.DocumentType,D.Parent,D.DocumentName,S.Groups, D.FreeAccess FROM DMSFreeDocument D 
 LEFT JOIN[dbo].[DMSFreeDocumentSecurity] S ON D.IDFreeDoc = S.IDFreeDoc 
 WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
-            var singleRes = DB.ExecuteRead<Core.FreeDocumentBaseEntity>(sql, dataP);
+            var singleRes = DB.ExecuteRead<Pellarex.EstroAF.Core.FreeDocumentBaseEntity>(sql, dataP);
 
-            var entity = new Core.FreeDocumentUpdateEntity { IDFreeDoc = singleRes.IDFreeDoc, DocumentName = singleRes.DocumentName, Parent = singleRes.Parent, FreeAccess = singleRes.FreeAccess };
+            var entity = new Pellarex.EstroAF.Core.FreeDocumentUpdateEntity { IDFreeDoc = singleRes.IDFreeDoc, DocumentName = singleRes.DocumentName, Parent = singleRes.Parent, FreeAccess = singleRes.FreeAccess };
 
             string[] singleGroups = singleRes.Groups.ToLower().Split(';');
-            string[] groups = (Core.UserContextCore.Current.GetData("GroupList") as string).ToLower().Split(';');
+            string[] groups = (Pellarex.EstroAF.Core.UserContextCore.Current.GetData("GroupList") as string).ToLower().Split(';');
             foreach (var item in groups)
             {
                 var enabled = singleGroups.Contains(item);
-                entity.Groups.Add(new Core.FreeDocumentGroups { Group = item, Enabled = enabled });
+                entity.Groups.Add(new Pellarex.EstroAF.Core.FreeDocumentGroups { Group = item, Enabled = enabled });
             }
             return entity;
         }
-        public ResultEntity UpdateNewFolder(Core.FreeDocumentUpdateEntity entity)
+        public ResultEntity UpdateNewFolder(Pellarex.EstroAF.Core.FreeDocumentUpdateEntity entity)
         {
 
             var DB = DataDBFactory.DBCreate();
@@ -276,7 +276,7 @@ WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
             {
                 DB.Open();
                 DB.BeginTransaction();
-                if (entity.State == EntityState.Removed)
+                if (entity.State == EntityState.Deleted)
                 {
 
                     DeleteFreeDocument(entity, DB);
@@ -294,7 +294,7 @@ WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
                     var nameOld = DB.ExecuteScalar<string>(sql, dataP);
 
                     entity.UltimaModifica = DateTime.Now.ToIt();
-                    entity.Utente = Core.UserContextCore.Current.User;
+                    entity.Utente = Pellarex.EstroAF.Core.UserContextCore.Current.User;
 
                     DB.ExecuteUpdate(entity,"SELECT * FROM DMSFreeDocument");
                     
@@ -332,11 +332,11 @@ WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
 
                     int id = GetNextCounter("DMSFreeDocument");
                     entity.IDFreeDoc = id;
-                    entity.DocumentType = Core.FreeDocumentType.Folder;
+                    entity.DocumentType = Pellarex.EstroAF.Core.FreeDocumentType.Folder;
                     entity.DataInserimento = DateTime.Now.ToIt();
                     entity.UltimaModifica = DateTime.Now.ToIt();
-                    entity.UtenteInserimento = Core.UserContextCore.Current.User;
-                    entity.Utente = Core.UserContextCore.Current.User;
+                    entity.UtenteInserimento = Pellarex.EstroAF.Core.UserContextCore.Current.User;
+                    entity.Utente = Pellarex.EstroAF.Core.UserContextCore.Current.User;
 
                     var sql = "SELECT * FROM DMSFreeDocument";
                     DB.ExecuteUpdate(entity, sql);
@@ -380,15 +380,15 @@ WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
 
             var dataP = new DataParameters
             {
-                new DataParameter("DBSource", DataType.String, Core.UserContextCore.Current.DatabaseInfo.DBSource),
-                new DataParameter("IDTenant", DataType.Int, Core.UserContextCore.Current.IdTenant),
+                new DataParameter("DBSource", DataType.String, Pellarex.EstroAF.Core.UserContextCore.Current.DatabaseInfo.DBSource),
+                new DataParameter("IDTenant", DataType.Int, Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant),
             };
 
             singleRes.MaxFileSize = appDB.ExecuteScalar<int>(sql, dataP);            
             return singleRes;
         }
 
-        private void InsertGruops(Core.FreeDocumentUpdateEntity entity, DataDB dataDB, int id)
+        private void InsertGruops(Pellarex.EstroAF.Core.FreeDocumentUpdateEntity entity, DataDB dataDB, int id)
         {
             string groups = string.Empty;
             if (!entity.Groups.All(x=> x.Enabled == true) && !entity.Groups.All(x=> x.Enabled == false)){ //non sono necessari inserimenti isempre tutti a true = tutti
@@ -398,10 +398,10 @@ WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
                     {
                         new DataParameter("pIDFreeDoc", DataType.Int, id),
                         new DataParameter("pgroups", DataType.String, groups),
-                        new DataParameter("pDataInserimento", DataType.DateTime,DateTime.Now.ToIt()),
-                        new DataParameter("pUltimaModifica", DataType.DateTime, DateTime.Now.ToIt()),
-                        new DataParameter("pUtenteInserimento", DataType.String, Core.UserContextCore.Current.User),
-                        new DataParameter("pUtente", DataType.String, Core.UserContextCore.Current.User)
+                        new DataParameter("pDataInserimento", DataType.Date,DateTime.Now.ToIt()),
+                        new DataParameter("pUltimaModifica", DataType.Date, DateTime.Now.ToIt()),
+                        new DataParameter("pUtenteInserimento", DataType.String, Pellarex.EstroAF.Core.UserContextCore.Current.User),
+                        new DataParameter("pUtente", DataType.String, Pellarex.EstroAF.Core.UserContextCore.Current.User)
                     };
 
                 var sql = @"INSERT INTO DMSFreeDocumentSecurity (IDFreeDoc, Groups, DataInserimento, UltimaModifica, UtenteInserimento, Utente)
@@ -413,7 +413,7 @@ WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
         }
 
 
-        private void DeleteFreeDocument(Core.FreeDocumentUpdateEntity entity, DataDB dataDB)
+        private void DeleteFreeDocument(Pellarex.EstroAF.Core.FreeDocumentUpdateEntity entity, DataDB dataDB)
         {
             // delete documents
             var dataP = new DataParameters
@@ -442,7 +442,7 @@ WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
 
         }
 
-        private MessageList CheckUpdate(Core.FreeDocumentUpdateEntity entity, DataDB dataDB)
+        private MessageList CheckUpdate(Pellarex.EstroAF.Core.FreeDocumentUpdateEntity entity, DataDB dataDB)
         {
             var result = new MessageList();
             var dataP = new DataParameters
@@ -456,7 +456,7 @@ WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
             var IDFreeDoc = dataDB.ExecuteScalar<int?>("SELECT TOP 1 IDFreeDoc FROM DMSFreeDocument WHERE DocumentName = @pDocumentName AND DocumentType = @pDocumentType AND Parent = @pParent", dataP);
             if (IDFreeDoc != null)
             {
-                if (entity.DocumentType == Core.FreeDocumentType.Folder)
+                if (entity.DocumentType == Pellarex.EstroAF.Core.FreeDocumentType.Folder)
                 {
                     result.Add(new MessageItem("Cartella già esistente", -1));
                 }
@@ -477,7 +477,7 @@ WHERE D.IDFreeDoc = @pIDFreeDoc ORDER BY DocumentType";
             DataParameters parameters = new DataParameters();
 
             parameters.Add(new DataParameter("@TableName", DataType.String, tableName));
-            parameters.Add(new DataParameter("@RetValue", DataType.Int, result, StoredProcedureDirection.Out));
+            parameters.Add(new DataParameter("@RetValue", DataType.Int, result, StoredProcedureDirection.Output));
 
             DB.ExecuteStoredProc("SYSGetNextCounter", parameters);
 

@@ -36,8 +36,8 @@ namespace Pellarex.EstroAF.Engines
 
             retList.ElaboratedFiles = CreateElaboratedList(new List<ImportFile>(), new List<ImportFileResult>());
 
-            retList.SourceType = ImportSourceType.Xml;
-            retList.UIImportType = UIImportExportType.Append;
+            retList.SourceType = ImportSourceType.XML;
+            retList.UIImportType = UIImportExportType.Xml;
             retList.Timeout = 15;
 
             return retList;
@@ -45,7 +45,7 @@ namespace Pellarex.EstroAF.Engines
 
         private ObservableList1N<ImportFile, ImportFileResult> CreateElaboratedList(List<ImportFile> importFile, List<ImportFileResult> importFileResults)
         {
-            return new ObservableList1N<ImportFile, ImportFileResult>(importFile, importFileResults, new PropertyRelation("IdImportFile", "IdImportFile", DataType.Integer));
+            return new ObservableList1N<ImportFile, ImportFileResult>(importFile, importFileResults, new PropertyRelation("IdImportFile", "IdImportFile", DataType.Int));
         }
 
         protected override ResultEntity Action(string actionName)
@@ -78,7 +78,7 @@ namespace Pellarex.EstroAF.Engines
 
                         switch (Entity.SourceType)
                         {
-                            case ImportSourceType.Xml:
+                            case ImportSourceType.XML:
                                 // Each XML file is rewritten as a .json file next to it and the
                                 // .xml is deleted, so ImportJsonFile then reads only the converted
                                 // JSON files.
@@ -88,7 +88,7 @@ namespace Pellarex.EstroAF.Engines
 
                                 break;
 
-                            case ImportSourceType.Excel:
+                            case ImportSourceType.EXCEL:
                                 // Only the first matching workbook in the top folder is imported;
                                 // the others are removed with the folder.
                                 xmlPath = Directory.EnumerateFiles(unzippedFolder, "*.xls?", SearchOption.TopDirectoryOnly).FirstOrDefault();
@@ -97,7 +97,7 @@ namespace Pellarex.EstroAF.Engines
 
                                 break;
 
-                            case ImportSourceType.Csv:
+                            case ImportSourceType.JSON:
                                 // Csv packages are unzipped with the ".json" filter and imported
                                 // as JSON as they are, with no conversion step.
                                 ImportJsonFile(ret, unzippedFolder, log);
@@ -174,7 +174,7 @@ namespace Pellarex.EstroAF.Engines
                 string fileName = Path.GetFileName(file);
                 // The converted file is reported under its .xml name, so the user sees the kind of
                 // file they uploaded; a suffixed "a_1.json" is reported as "a_1.xml".
-                if (Entity.SourceType == ImportSourceType.Xml)
+                if (Entity.SourceType == ImportSourceType.XML)
                     fileName = Path.ChangeExtension(fileName, ".xml");
                 // counter starts at 1 and becomes IdImportFile, the key that links each ImportFile
                 // to its ImportFileResult rows in the elaborated list.
@@ -252,7 +252,7 @@ namespace Pellarex.EstroAF.Engines
                 {
                     var ce = new RestCardEngine(ctx, false);
                     // The content is always saved as a new item (CardEntityState.New).
-                    var saveResult = ce.Update(Entity.ImportItemName, fileContent, CardEntityState.New);
+                    var saveResult = ce.Update(Entity.ImportItemName, fileContent, CardEntityState.Added);
 
                     var importResult = JsonHelper.Deserialize<JsonResultEntity>(saveResult);
                     var pkValue = GetPkValue(config, pkPropInfo, importResult);
@@ -974,11 +974,11 @@ namespace Pellarex.EstroAF.Engines
             var filterFileExtensions = string.Empty;
             switch (Entity.SourceType)
             {
-                case ImportSourceType.Xml:
+                case ImportSourceType.XML:
                     filterFileExtensions = ".xml";
                     break;
 
-                case ImportSourceType.Excel:
+                case ImportSourceType.EXCEL:
                     filterFileExtensions = ".xls|.xlsx";
                     break;
 

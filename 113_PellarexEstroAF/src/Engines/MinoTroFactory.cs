@@ -32,7 +32,7 @@ namespace Pellarex.EstroAF.Engines
         /// levels carry a class and thread-id prefix. Nothing is written until SetLog supplies a
         /// log.
         /// </summary>
-        void WriteLog(string msg, LogLevel logLevel = LogLevel.Debug, DateTime? start = null)
+        void WriteLog(string msg, LogLevel logLevel = LogLevel.Detail, DateTime? start = null)
         {
             if (start != null)
                 msg = String.Format("{0} - elapsed {1} ms", msg, DateTime.Now.Subtract(start.Value).TotalMilliseconds);
@@ -60,7 +60,7 @@ namespace Pellarex.EstroAF.Engines
                 InvokerBusinessEngine.OnCustomizeGetEntityDataInfo(entityName, new CustomGetEdiOptions(parameters, null));
             // A new provider instance is created for every request.
             EntityDataInfoBase result = CreateProvider(ormConfig.ProviderQualifiedName).CreateEDI(ormConfig, parameters, null);
-            WriteLog("EDI " + entityName, LogLevel.Debug, start);
+            WriteLog("EDI " + entityName, LogLevel.Detail, start);
 
             return result;
         }
@@ -72,7 +72,7 @@ namespace Pellarex.EstroAF.Engines
             if (InvokerBusinessEngine != null)
                 InvokerBusinessEngine.OnCustomizeGetEntityDataInfo(entityName, new CustomGetEdiOptions(parameters, null));
             EntityDataInfoBase[] result = CreateProvider(ormConfig.ProviderQualifiedName).CreateEDIArray(ormConfig, parameters, null);
-            WriteLog("EDIArray " + entityName, LogLevel.Debug, start);
+            WriteLog("EDIArray " + entityName, LogLevel.Detail, start);
 
             return result;
         }
@@ -84,7 +84,7 @@ namespace Pellarex.EstroAF.Engines
             if (InvokerBusinessEngine != null)
                 InvokerBusinessEngine.OnCustomizeGetEntityDataInfo(entityName, new CustomGetEdiOptions(null, ediParam));
             EntityDataInfoBase result = CreateProvider(ormConfig.ProviderQualifiedName).CreateEDI(ormConfig, null, ediParam);
-            WriteLog("EDI " + entityName, LogLevel.Debug, start);
+            WriteLog("EDI " + entityName, LogLevel.Detail, start);
 
             return result;
         }
@@ -96,7 +96,7 @@ namespace Pellarex.EstroAF.Engines
             if (InvokerBusinessEngine != null)
                 InvokerBusinessEngine.OnCustomizeGetEntityDataInfo(entityName, new CustomGetEdiOptions(null, ediParam));
             EntityDataInfoBase[] result = CreateProvider(ormConfig.ProviderQualifiedName).CreateEDIArray(ormConfig, null, ediParam);
-            WriteLog("EDIArray " + entityName, LogLevel.Debug, start);
+            WriteLog("EDIArray " + entityName, LogLevel.Detail, start);
 
             return result;
         }

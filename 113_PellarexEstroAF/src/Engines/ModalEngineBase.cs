@@ -58,7 +58,7 @@ namespace Pellarex.EstroAF.Engines
 			Pellarex.EstroAF.Core.TemplateEngine engine = new Pellarex.EstroAF.Core.TemplateEngine();
 			// Templates are looked up by this engine's item name plus the template name. Null
 			// leaves the entity with its defaults.
-			Pellarex.EstroAF.Core.TemplateEntity template = engine.Read(Pellarex.EstroAF.Core.TemplateType.ModalTemplate, mItemName, templateName);
+			Pellarex.EstroAF.Core.TemplateEntity template = engine.Read(Pellarex.EstroAF.Core.TemplateType.Modal, mItemName, templateName);
 			if (template != null)
 				((ITemplateEntity)entity).CopyFrom(template);
 

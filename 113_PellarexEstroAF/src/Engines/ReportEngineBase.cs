@@ -132,7 +132,7 @@ namespace Pellarex.EstroAF.Engines
                     if (autoReportEntity != null)
                     {
                         dataParameters = autoReportEntity.RecordSelections;
-                        var autoConfig = mConfig as Core.AutoReportConfig;
+                        var autoConfig = mConfig as Pellarex.EstroAF.Core.AutoReportConfig;
 
                         // With an auto config, extension names lose their "Extensions" prefix.
                         // With a script config, they are loaded as they stand. Any other config
@@ -169,7 +169,7 @@ namespace Pellarex.EstroAF.Engines
                     if (autoReportEntity != null)
                     {
                         dataParameters = autoReportEntity.Formulas;
-                        var autoConfig = mConfig as Core.AutoReportConfig;
+                        var autoConfig = mConfig as Pellarex.EstroAF.Core.AutoReportConfig;
                         if (mEntity.Extensions != null)
                         {
                             if (autoConfig != null)
@@ -350,7 +350,7 @@ namespace Pellarex.EstroAF.Engines
             {
                 switch (mConfig.ViewerType)
                 {
-                    case Pellarex.EstroAF.Core.ReportViewerType.DEReports:
+                    case Pellarex.EstroAF.Core.ReportViewerType.DE:
                         return "xRptUser";
                     default:
                         return "RptUser"; 
@@ -359,7 +359,7 @@ namespace Pellarex.EstroAF.Engines
 
             switch (mConfig.ViewerType)
             {
-                case Pellarex.EstroAF.Core.ReportViewerType.DEReports:
+                case Pellarex.EstroAF.Core.ReportViewerType.DE:
                     return "xRpt";
                 default:
                     return "Rpt";
@@ -484,7 +484,7 @@ namespace Pellarex.EstroAF.Engines
                         }
                         break;
 
-                    case Pellarex.EstroAF.DataType.Int2:
+                    case Pellarex.EstroAF.DataType.Int:
                         // Int2 values are read with ToInt32, so any value that fits an int is
                         // accepted.
                         if (Convert.ToInt32(value) > 0)
@@ -507,7 +507,7 @@ namespace Pellarex.EstroAF.Engines
                         }
                         break;
 
-                    case Pellarex.EstroAF.DataType.UniqueIdentifier:
+                    case Pellarex.EstroAF.DataType.Binary:
                         toAdd = false;
                         break;
                 }
@@ -546,7 +546,7 @@ namespace Pellarex.EstroAF.Engines
                         }
                         break;
 
-                    case Pellarex.EstroAF.DataType.Int2:
+                    case Pellarex.EstroAF.DataType.Int:
                         if (Convert.ToInt32(value) > 0)
                         {
                             toAdd = true;
@@ -567,7 +567,7 @@ namespace Pellarex.EstroAF.Engines
                         }
                         break;
 
-                    case Pellarex.EstroAF.DataType.UniqueIdentifier:
+                    case Pellarex.EstroAF.DataType.Binary:
                         toAdd = false;
                         break;
                 }
@@ -660,9 +660,9 @@ namespace Pellarex.EstroAF.Engines
                 // the context info below.
                 switch (mConfig.ViewerType)
                 {
-                    case Pellarex.EstroAF.Core.ReportViewerType.CrystalReport:
+                    case Pellarex.EstroAF.Core.ReportViewerType.CR:
                         return CRReportExecute(entity, outputType);
-                    case Pellarex.EstroAF.Core.ReportViewerType.DEReports:
+                    case Pellarex.EstroAF.Core.ReportViewerType.DE:
                         return DEReportExecute(entity, outputType);
                     default:
                         throw new NotSupportedException();
@@ -673,7 +673,7 @@ namespace Pellarex.EstroAF.Engines
                 // Adds item context to the exception, then rethrows with "throw;" so the original
                 // stack trace stays.
                 ex.AddInfo("ItemName", mConfig.ItemName);
-                ex.AddInfo("Personalizzato", mConfig.IsCustom || mConfig is Core.AutoReportConfig);
+                ex.AddInfo("Personalizzato", mConfig.IsCustom || mConfig is Pellarex.EstroAF.Core.AutoReportConfig);
                 if (mConfig.Extension != null && mConfig.Extension.Definitions != null)
                 {
                     // Extension definitions or a custom file mark the error as customised, even
@@ -704,7 +704,7 @@ namespace Pellarex.EstroAF.Engines
                 mailEntity = ExecuteGetMail();
             }
 
-            var reportResult = Execute(entity, Pellarex.EstroAF.ReportOuputType.PDF);
+            var reportResult = Execute(entity, Pellarex.EstroAF.ReportOuputType.PdfFormat);
             // Warnings block the mail even when the entity has WarningOff, so a mail is sent only
             // when the result has neither errors nor warnings.
             if (reportResult.MessageList.HasErrors || reportResult.MessageList.HasWarnings)
@@ -843,7 +843,7 @@ namespace Pellarex.EstroAF.Engines
             catch (Exception ex)
             {
                 ex.AddInfo("ItemName", mConfig.ItemName);
-                ex.AddInfo("Personalizzato", mConfig.IsCustom || mConfig is Core.AutoReportConfig);
+                ex.AddInfo("Personalizzato", mConfig.IsCustom || mConfig is Pellarex.EstroAF.Core.AutoReportConfig);
                 if (mConfig.Extension != null && mConfig.Extension.Definitions != null)
                 {
                     ex.AddInfo("Personalizzato", true);
@@ -883,14 +883,14 @@ namespace Pellarex.EstroAF.Engines
                 var formulas = new Pellarex.EstroAF.DataParameters { 
                     new Pellarex.EstroAF.DataParameter("DivisaBase", Pellarex.EstroAF.DataType.String, "EUR"),
                     new Pellarex.EstroAF.DataParameter("DivisaBaseSimbolo", Pellarex.EstroAF.DataType.String, "E"),
-                    new Pellarex.EstroAF.DataParameter("DivisaBaseDecimali", Pellarex.EstroAF.DataType.Int2, 4),
-                    new Pellarex.EstroAF.DataParameter("DivisaBaseDecimaliMag", Pellarex.EstroAF.DataType.Int2, 2),
-                    new Pellarex.EstroAF.DataParameter("DivisaBaseDecimaliValUnit", Pellarex.EstroAF.DataType.Int2, 8),
-                    new Pellarex.EstroAF.DataParameter("QuantitaDecimali", Pellarex.EstroAF.DataType.Int2, 2),
-                    new Pellarex.EstroAF.DataParameter("QuantitaMagDecimali", Pellarex.EstroAF.DataType.Int2, 2),
+                    new Pellarex.EstroAF.DataParameter("DivisaBaseDecimali", Pellarex.EstroAF.DataType.Int, 4),
+                    new Pellarex.EstroAF.DataParameter("DivisaBaseDecimaliMag", Pellarex.EstroAF.DataType.Int, 2),
+                    new Pellarex.EstroAF.DataParameter("DivisaBaseDecimaliValUnit", Pellarex.EstroAF.DataType.Int, 8),
+                    new Pellarex.EstroAF.DataParameter("QuantitaDecimali", Pellarex.EstroAF.DataType.Int, 2),
+                    new Pellarex.EstroAF.DataParameter("QuantitaMagDecimali", Pellarex.EstroAF.DataType.Int, 2),
                 };
 
-                return new Core.DEReportParams() {
+                return new Pellarex.EstroAF.Core.DEReportParams() {
                     Locations = new List<Location>(),
                     Formulas = formulas,
                     RecordSelections = new Pellarex.EstroAF.DataParameters(),
@@ -908,7 +908,7 @@ namespace Pellarex.EstroAF.Engines
             catch (Exception ex)
             {
                 ex.AddInfo("ItemName", mConfig.ItemName);
-                ex.AddInfo("Personalizzato", mConfig.IsCustom || mConfig is Core.AutoReportConfig);
+                ex.AddInfo("Personalizzato", mConfig.IsCustom || mConfig is Pellarex.EstroAF.Core.AutoReportConfig);
                 if (mConfig.Extension != null && mConfig.Extension.Definitions != null)
                 {
                     ex.AddInfo("Personalizzato", true);
@@ -930,7 +930,7 @@ namespace Pellarex.EstroAF.Engines
             }
         }
 
-        private Core.DEReportParams DEReportViewerParamsCore(Pellarex.EstroAF.AbstractReportEntity entity, Pellarex.EstroAF.ReportOuputType outputType)
+        private Pellarex.EstroAF.Core.DEReportParams DEReportViewerParamsCore(Pellarex.EstroAF.AbstractReportEntity entity, Pellarex.EstroAF.ReportOuputType outputType)
         {
             var locations = ExecuteGetLocations();
             var subReports = ExecuteGetSubReportInfos();
@@ -940,7 +940,7 @@ namespace Pellarex.EstroAF.Engines
             // twice. The lists are built first because the cleanup needs them.
             DECleanupLocations(locations, subReports);
 
-            var param = new Core.DEReportParams()
+            var param = new Pellarex.EstroAF.Core.DEReportParams()
             {
                 Locations = locations,
                 Formulas = ExecuteGetDataParameters("Formulas"),
@@ -985,7 +985,7 @@ namespace Pellarex.EstroAF.Engines
             catch (Exception ex)
             {
                 ex.AddInfo("ItemName", mConfig.ItemName);
-                ex.AddInfo("Personalizzato", mConfig.IsCustom || mConfig is Core.AutoReportConfig);
+                ex.AddInfo("Personalizzato", mConfig.IsCustom || mConfig is Pellarex.EstroAF.Core.AutoReportConfig);
                 if (mConfig.Extension != null && mConfig.Extension.Definitions != null)
                 {
                     ex.AddInfo("Personalizzato", true);
@@ -1007,7 +1007,7 @@ namespace Pellarex.EstroAF.Engines
             }
         }
 
-        private void DEFillLocations(Core.DEReportParams reportParams)
+        private void DEFillLocations(Pellarex.EstroAF.Core.DEReportParams reportParams)
         {
             foreach (var location in reportParams.Locations)
             {
@@ -1073,7 +1073,7 @@ namespace Pellarex.EstroAF.Engines
             }
         }
 
-        private void DEApplyVBScript(Pellarex.EstroAF.AbstractReportEntity entity, Core.DEReportParams pars)
+        private void DEApplyVBScript(Pellarex.EstroAF.AbstractReportEntity entity, Pellarex.EstroAF.Core.DEReportParams pars)
         {
             // The formula type comes from the runtime type of each Value, and the formulas are
             // appended after the regular ones.

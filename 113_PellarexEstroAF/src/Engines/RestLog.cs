@@ -23,7 +23,7 @@ namespace Pellarex.EstroAF.Engines
 
         public void Write(string message)
         {
-            Write(message, LogLevel.Information);
+            Write(message, LogLevel.Info);
         }
 
         public void Write(string message, LogLevel level)
@@ -42,7 +42,7 @@ namespace Pellarex.EstroAF.Engines
                             mList.Add("======================================> ERROR");
                             mList.Add(DateTime.Now.ToString("HH:mm:ss:fff") + " : " + message);
                             break;
-                        case LogLevel.Verbose:
+                        case LogLevel.SectionTitle:
                             mList.Add("");
                             mList.Add("======================================================================");
                             mList.Add(DateTime.Now.ToString("HH:mm:ss:fff") + " : " + message);

@@ -53,7 +53,7 @@ namespace Pellarex.EstroAF.Engines
             catch (Exception ex)
             {
                 AppConfig.SaveServerError("SCHAccountProcJobEngine", "Run", ex);
-                AppConfig.InsertNotification(NotificationCategory.Error,
+                AppConfig.InsertNotification(NotificationCategory.System,
                     new TextItem("Il servizio di schedulazione dei Processi Gestionali è andato in errore", -1),
                     ex);
                 result.Add(new MessageItem("Esecuzione fallita, consultare il log su server per i dettagli dell'errore", -1, MessageType.Error));
@@ -83,9 +83,9 @@ namespace Pellarex.EstroAF.Engines
             string exe = "";
             switch (schedule.SchAccountProcType)
             {
-                case SchAccountProcType.Produzione:
+                case SchAccountProcType.ProductionConnector:
                     exe = "ConnettoreProduzione.exe"; break;
-                case SchAccountProcType.Tilby:
+                case SchAccountProcType.TilbyConnector:
                     exe = "ConnettoreTilby.exe"; break;
                 default:
                     break;
@@ -193,7 +193,7 @@ namespace Pellarex.EstroAF.Engines
                 }
                 else
                 {
-                    SCHAccountProcPids.State = EntityState.Removed;
+                    SCHAccountProcPids.State = EntityState.Deleted;
                     db.ExecuteUpdate(SCHAccountProcPids, "SELECT * FROM [SCHAccountProcPids]");
                 }
             }
@@ -211,7 +211,7 @@ namespace Pellarex.EstroAF.Engines
                 PID = pid,
                 Server = System.Net.Dns.GetHostName(),
                 StartDate = DateTime.UtcNow.ToIt(),
-                State = EntityState.New
+                State = EntityState.Added
             };
             dbConfig.ExecuteUpdate(SCHAccountProcPids, "SELECT * FROM [SCHAccountProcPids]");
         }
@@ -221,7 +221,7 @@ namespace Pellarex.EstroAF.Engines
             var now = DateTime.UtcNow.ToIt();
             var parameters = new DataParameters
             {
-                new DataParameter("dt1", DataType.DateTime, now.AddDays(-7))
+                new DataParameter("dt1", DataType.Date, now.AddDays(-7))
             };
             db.ExecuteCommand(@"DELETE FROM [SCHAccountProcPids] WHERE [StartDate] < @dt1", parameters);
         }

@@ -51,7 +51,7 @@ namespace Pellarex.EstroAF.Engines
                 {
                     dto.AttachmentFiles.Add(new ServiziOnlineEMailFileDTO
                     {
-                        Type = ServiziOnlineEMailFileType.DMSEMailFile,
+                        Type = ServiziOnlineEMailFileType.DMS,
                         IDDoc = dmsEMailFile.IDDoc,
                         Name = dmsEMailFile.Name,
                         Size = dmsEMailFile.Size
@@ -61,7 +61,7 @@ namespace Pellarex.EstroAF.Engines
                 {
                     dto.AttachmentFiles.Add(new ServiziOnlineEMailFileDTO
                     {
-                        Type = ServiziOnlineEMailFileType.TemplateEMailFile,
+                        Type = ServiziOnlineEMailFileType.Template,
                         IDTemplate = templateEMailFile.IDTemplate,
                         IDRiga = templateEMailFile.IDRiga,
                         Name = templateEMailFile.Name,
@@ -99,10 +99,10 @@ namespace Pellarex.EstroAF.Engines
             {
                 switch (item.Type)
                 {
-                    case ServiziOnlineEMailFileType.DMSEMailFile:
+                    case ServiziOnlineEMailFileType.DMS:
                         eMail.AddAttachment(this.ConvertToDMSEMailFile(item));
                         break;
-                    case ServiziOnlineEMailFileType.UploadedEMailFile:
+                    case ServiziOnlineEMailFileType.Uploaded:
                         eMail.AddAttachment(this.LoadUploadedEMailFile(item));
                         break;
                     default:

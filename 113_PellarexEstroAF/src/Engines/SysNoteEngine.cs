@@ -4,9 +4,9 @@ namespace Pellarex.EstroAF.Engines
 {
     public class SysNoteEngine
     {
-        public ResultEntity UpdateNote(Core.SysNoteEntity entity)
+        public ResultEntity UpdateNote(Pellarex.EstroAF.Core.SysNoteEntity entity)
         {
-            return Core.SysNoteDALFactory.Create().UpdateNote(entity);
+            return Pellarex.EstroAF.Core.SysNoteDALFactory.Create().UpdateNote(entity);
         }
     }
 }

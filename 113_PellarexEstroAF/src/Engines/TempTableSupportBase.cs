@@ -474,7 +474,7 @@ namespace Pellarex.EstroAF.Engines
         /// </summary>
         public void Refresh(TempTable1N tempTable1N)
         {
-            Refresh(tempTable1N, RefreshOptions.None);
+            Refresh(tempTable1N, RefreshOptions.MasterAndSlave);
         }
 
         // Refresh dei dati in TempTable in pratica rilegge la pagina corrente
@@ -508,7 +508,7 @@ namespace Pellarex.EstroAF.Engines
         /// </summary>
         public void Refresh(TempTable1N tempTable1N, bool keepControlState = false)
         {
-            Refresh(tempTable1N, RefreshOptions.None, keepControlState);
+            Refresh(tempTable1N, RefreshOptions.MasterAndSlave, keepControlState);
         }
         #endregion Refresh Temp Tables
 

@@ -15,10 +15,10 @@ namespace Pellarex.EstroAF.Engines
 
             var client = this.GetHttpClient();
 
-            var request = Core.HttpClientHelper.CreateJsonContent(input, null);
+            var request = Pellarex.EstroAF.Core.HttpClientHelper.CreateJsonContent(input, null);
             var response = client.PostAsync("api/zs-ra-auth", request).Result;
             this.ThrowRestExceptionIfNeeded(response);
-            return Core.HttpClientHelper.Get<ValnotiaSearchCreateTokenResult>(response);
+            return Pellarex.EstroAF.Core.HttpClientHelper.Get<ValnotiaSearchCreateTokenResult>(response);
         }
 
         public ValnotiaSearchResult Search(ValnotiaSearchInput input)
@@ -29,10 +29,10 @@ namespace Pellarex.EstroAF.Engines
             if (string.IsNullOrEmpty(input.RicercaPartitaIVA)) throw new ArgumentException("Indicare PartitaIvaDaCercare");
 
             var client = this.GetHttpClient();
-            var request = Core.HttpClientHelper.CreateJsonContent(input, null);
+            var request = Pellarex.EstroAF.Core.HttpClientHelper.CreateJsonContent(input, null);
             var response = client.PostAsync("api/zs-ra", request).Result;
             this.ThrowRestExceptionIfNeeded(response);
-            return Core.HttpClientHelper.Get<ValnotiaSearchResult>(response);
+            return Pellarex.EstroAF.Core.HttpClientHelper.Get<ValnotiaSearchResult>(response);
         }
 
         private HttpClient GetHttpClient()
@@ -74,7 +74,7 @@ namespace Pellarex.EstroAF.Engines
 
             if (response.StatusCode == HttpStatusCode.InternalServerError)
             {
-                throw new Exception(Core.HttpClientHelper.GetResponseContent(response), ex);
+                throw new Exception(Pellarex.EstroAF.Core.HttpClientHelper.GetResponseContent(response), ex);
             }
 
             if (response.StatusCode != HttpStatusCode.OK && response.StatusCode != HttpStatusCode.Accepted)

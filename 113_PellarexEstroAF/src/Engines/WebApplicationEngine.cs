@@ -60,7 +60,7 @@ namespace Pellarex.EstroAF.Engines
                     inputPar.Formulas = new DataParameters();
                     inputPar.RecordSelections = new DataParameters();
                     inputPar.FileInput = fileInput;
-                    inputPar.FileType = ReportOuputType.CrystalReport;
+                    inputPar.FileType = ReportOuputType.NativeReport;
                     inputPar.SubReports = new List<SubReportInfo>();
                     inputPar.Header = string.Empty;
                     inputPar.HeaderSelection = string.Empty;

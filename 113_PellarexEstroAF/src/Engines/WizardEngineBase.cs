@@ -131,9 +131,9 @@ namespace Pellarex.EstroAF.Engines
             var currentPosition = mEntity.EntityStates.IndexOf(currentState);
             switch (operation)
             {
-                case WizardOperation.ToFirst when currentPosition == 0:
+                case WizardOperation.FirstState when currentPosition == 0:
                     throw new Exception(new TextItem("Operazione non consentita, l'entità è già in stato {0}", -1, mEntity.CurrentState).Text);
-                case WizardOperation.ToLast when currentPosition == mEntity.EntityStates.Count - 1:
+                case WizardOperation.LastState when currentPosition == mEntity.EntityStates.Count - 1:
                     throw new Exception(new TextItem("Operazione non consentita, l'entità è già nell'ultimo stato ({0})", -1, mEntity.CurrentState).Text);
                 default:
                     CheckEntity(messageList, operation);
@@ -257,7 +257,7 @@ namespace Pellarex.EstroAF.Engines
         private bool UpdateWizardState(WizardState wizardState)
         {
             var db = DataDBFactory.DBCreate();
-            if (wizardState.State == EntityState.New)
+            if (wizardState.State == EntityState.Added)
             {
                 int counter = GetNextCounter("SysWizardState");
                 wizardState.Id = counter;
@@ -327,7 +327,7 @@ namespace Pellarex.EstroAF.Engines
         public ResultEntity ExecuteToFirstState()
         {
             LoadPersistentObject();
-            ResultEntity resultEntity = CheckEntity(WizardOperation.ToFirst);
+            ResultEntity resultEntity = CheckEntity(WizardOperation.FirstState);
             if (resultEntity != null && resultEntity.MessageList.HasErrors)
             {
                 return resultEntity;
@@ -371,7 +371,7 @@ namespace Pellarex.EstroAF.Engines
             else
             {
                 string pollingTable = CreatePollingTable();
-                ResultEntity executionResult = RunOutOfProcess(pollingTable, WizardOperation.ToNext);
+                ResultEntity executionResult = RunOutOfProcess(pollingTable, WizardOperation.NextState);
                 if (executionResult.HasMessages || executionResult.Data.Contains("#InTime#"))
                 {
                     executionResult.Data.Remove("#InTime#");
@@ -431,11 +431,11 @@ namespace Pellarex.EstroAF.Engines
             string clientName = (string)uContext.GetData("Client");
 
             DataParameters dParams = new DataParameters();
-            dParams.Add(new DataParameter("@TableName", DataType.VarChar, tableName));
-            dParams.Add(new DataParameter("@ItemName", DataType.VarChar, this.mItemName));
-            dParams.Add(new DataParameter("@CreatedUser", DataType.VarChar, uContext.User));
-            dParams.Add(new DataParameter("@CreatedDate", DataType.DateTime, DateTime.UtcNow.ToIt()));
-            dParams.Add(new DataParameter("@Client", DataType.VarChar, clientName)); 
+            dParams.Add(new DataParameter("@TableName", DataType.String, tableName));
+            dParams.Add(new DataParameter("@ItemName", DataType.String, this.mItemName));
+            dParams.Add(new DataParameter("@CreatedUser", DataType.String, uContext.User));
+            dParams.Add(new DataParameter("@CreatedDate", DataType.Date, DateTime.UtcNow.ToIt()));
+            dParams.Add(new DataParameter("@Client", DataType.String, clientName)); 
 
             try
             {
@@ -461,7 +461,7 @@ namespace Pellarex.EstroAF.Engines
 
         private void RemoveFeedbackTableFromSysTempTables(DataDB db, string tableName)
         {
-            DataParameter dParam = new DataParameter("@TableName", DataType.VarChar, tableName);
+            DataParameter dParam = new DataParameter("@TableName", DataType.String, tableName);
 
             string sCommand =
                 "DELETE FROM SysTempTables WHERE TableName = @TableName";
@@ -480,7 +480,7 @@ namespace Pellarex.EstroAF.Engines
                     Message = message,
                     Type = MessageType.Info,
                     FeedbackDate = DateTime.UtcNow.ToIt(),
-                    State = EntityState.New
+                    State = EntityState.Added
                 };
                 db.ExecuteUpdate(feedback, "SELECT * FROM "+ localTableName);
             }
@@ -517,7 +517,7 @@ namespace Pellarex.EstroAF.Engines
         private ResultEntity ExecuteToNextStateCore(string pollingTable)
         {
             LoadPersistentObject();
-            ResultEntity resultEntity = CheckEntity(WizardOperation.ToNext);
+            ResultEntity resultEntity = CheckEntity(WizardOperation.NextState);
             if (resultEntity != null && resultEntity.MessageList.HasErrors)
             {
                 return resultEntity;
@@ -592,7 +592,7 @@ namespace Pellarex.EstroAF.Engines
 
             bool runCompleted = false;
 
-            Core.ThreadPoolHelper.QueueUserWorkItem(() =>
+            Pellarex.EstroAF.Core.ThreadPoolHelper.QueueUserWorkItem(() =>
             {
                 try
                 {
@@ -722,12 +722,12 @@ namespace Pellarex.EstroAF.Engines
         {
             switch (operation)
             {
-                case WizardOperation.ToNext:
+                case WizardOperation.NextState:
                     DoNextState(result, tempTableName);
                     break;
-                case WizardOperation.ToFirst:
-                case WizardOperation.ToPrevious:
-                case WizardOperation.ToLast:
+                case WizardOperation.FirstState:
+                case WizardOperation.PreviousState:
+                case WizardOperation.LastState:
                     break;
                 default:
                     throw new NotSupportedException("Operation non supported");
@@ -755,14 +755,14 @@ namespace Pellarex.EstroAF.Engines
 
                 MergeMessageList(result, toNextResult);
 
-                db.ExecuteCommand("update " + tempTableName + " set result = @value", new DataParameter("value", DataType.VarChar, SerializeHelper.DataContractSerialize(toNextResult)));
+                db.ExecuteCommand("update " + tempTableName + " set result = @value", new DataParameter("value", DataType.String, SerializeHelper.DataContractSerialize(toNextResult)));
             }
             catch (Exception e)
             {
                 ResultEntity exceptionResult = new ResultEntity();
                 exceptionResult.Data.Add("ExecutionMessageException", e.Message);
                 exceptionResult.Data.Add("ExecutionException", ExceptionHelper.ToString(e));
-                db.ExecuteCommand("update " + tempTableName + " set result = @value", new DataParameter("value", DataType.VarChar, SerializeHelper.DataContractSerialize(exceptionResult)));
+                db.ExecuteCommand("update " + tempTableName + " set result = @value", new DataParameter("value", DataType.String, SerializeHelper.DataContractSerialize(exceptionResult)));
                 throw;
             }
         }
@@ -816,7 +816,7 @@ namespace Pellarex.EstroAF.Engines
         public ResultEntity ExecuteToPreviousState()
         {
             LoadPersistentObject();
-            ResultEntity resultEntity = CheckEntity(WizardOperation.ToPrevious);
+            ResultEntity resultEntity = CheckEntity(WizardOperation.PreviousState);
             if (resultEntity != null && resultEntity.MessageList.HasErrors)
             {
                 return resultEntity;
@@ -845,7 +845,7 @@ namespace Pellarex.EstroAF.Engines
 
             string pollingTable = CreatePollingTable();
 
-            ResultEntity executionResult = RunOutOfProcess(pollingTable, WizardOperation.ToLast);
+            ResultEntity executionResult = RunOutOfProcess(pollingTable, WizardOperation.LastState);
             if (executionResult.HasMessages || executionResult.Data.Contains("#InTime#"))
             {
                 executionResult.Data.Remove("#InTime#");
@@ -873,7 +873,7 @@ namespace Pellarex.EstroAF.Engines
         public ResultEntity ExecuteToLastStateCore(string pollingTable)
         {
             LoadPersistentObject();
-            ResultEntity resultEntity = CheckEntity(WizardOperation.ToLast);
+            ResultEntity resultEntity = CheckEntity(WizardOperation.LastState);
             if (resultEntity != null && resultEntity.MessageList.HasErrors)
             {
                 return resultEntity;
@@ -904,7 +904,7 @@ namespace Pellarex.EstroAF.Engines
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters dParams = new DataParameters();
-            dParams.Add(new DataParameter("ItemName", DataType.VarChar, mItemName));
+            dParams.Add(new DataParameter("ItemName", DataType.String, mItemName));
             return db.ExecuteRead<List<WizardState>>("select * from SysWizardState where ItemName=@ItemName", dParams);
         }
 
@@ -941,8 +941,8 @@ namespace Pellarex.EstroAF.Engines
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters dParams = new DataParameters();
-            dParams.Add(new DataParameter("ItemName", DataType.VarChar, mItemName));
-            dParams.Add(new DataParameter("User", DataType.VarChar, UserContext.Current.User));
+            dParams.Add(new DataParameter("ItemName", DataType.String, mItemName));
+            dParams.Add(new DataParameter("User", DataType.String, UserContext.Current.User));
             DataTable tableWithResultsTable = new DataTable();
             db.ExecuteRead(tableWithResultsTable, "SELECT * FROM [SysTempTables] WHERE [ItemName] = @ItemName AND [CreatedUser] = @User", dParams);
             if (tableWithResultsTable.Rows.Count > 0)
@@ -962,7 +962,7 @@ namespace Pellarex.EstroAF.Engines
                     this.Refresh(result);
                     PersistentObjectItem po = result.OfType<PersistentObjectItem>().ElementAt(0);
                     po.Instance = (PersistentObject)SerializeHelper.DataContractDeserialize(po.DataObject);
-                    po.State = EntityState.Original;
+                    po.State = EntityState.Unchanged;
                     mPersistentObject = result;
                     return;
                 }
@@ -980,7 +980,7 @@ namespace Pellarex.EstroAF.Engines
             {
                 string xml = SerializeHelper.DataContractSerialize(mPersistentObject.OfType<PersistentObjectItem>().ElementAt(0).Instance);
                 DataDB db = DataDBFactory.DBCreate();
-                db.ExecuteCommand(string.Format("UPDATE {0} SET DataObject = @Data", mPersistentObject.TableName), new DataParameter("Data", DataType.VarChar, xml));
+                db.ExecuteCommand(string.Format("UPDATE {0} SET DataObject = @Data", mPersistentObject.TableName), new DataParameter("Data", DataType.String, xml));
             }
         }
 
@@ -990,12 +990,12 @@ namespace Pellarex.EstroAF.Engines
             string xml = SerializeHelper.DataContractSerialize(dataObject);
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("DataObject", DataType.VarChar, xml));
+            dataParameters.Add(new DataParameter("DataObject", DataType.String, xml));
 
             TempTable result = CreateTempTable<PersistentObjectItem>("PersistentObject", string.Format("SELECT cast(@DataObject as text) as DataObject INTO {0}", TempTableEngine.TablePlaceHolder), dataParameters);
             PersistentObjectItem po = result.OfType<PersistentObjectItem>().ElementAt(0);
             po.Instance = dataObject;
-            po.State = EntityState.Original;
+            po.State = EntityState.Unchanged;
 
             return result;
         }

@@ -7,7 +7,7 @@ namespace Pellarex.EstroAF.Engines
             var config = AppConfig.GetXMLDALConfig(itemName);
             if (config == null) return null;
             if (string.IsNullOrEmpty(config.XMLDALQualifiedName)) return null;
-            return (IXMLDAL)Core.TypeHelper.Create(config.XMLDALQualifiedName, itemName);
+            return (IXMLDAL)Pellarex.EstroAF.Core.TypeHelper.Create(config.XMLDALQualifiedName, itemName);
         }
     }
 }

@@ -28,6 +28,14 @@ namespace Pellarex.EstroAF
 
         public ObreRaFactory AlbeTor { get; set; }
 
+        /// <summary>
+        /// eseguzione di comandi
+        /// </summary>
+        internal UICommandInvoker CommandInvoker
+        {
+            get { return mCommandInvoker; }
+        }
+
 
         public void GetEntityAsync(String itemName, GenericParamEntity param, Action<AbstractBindableEntity> callback)
         {

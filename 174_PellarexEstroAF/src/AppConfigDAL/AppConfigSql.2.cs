@@ -7,8 +7,6 @@ namespace Pellarex.EstroAF.AppConfigDAL
     using System.Xml;
 
     using Pellarex.EstroAF.Core;
-    using Pellarex.EstroAF.DataDB;
-    using Menu;
 
     #region Main
     internal partial class AppConfigSql : IAppConfigDAL
@@ -66,13 +64,13 @@ namespace Pellarex.EstroAF.AppConfigDAL
         public string GetMenuItemArea(string itemName)
         {
             DataDB sql = DataDBFactory.DBCreate(ConnectionString);
-            string area = sql.ExecuteScalar<string>("select CodArea from menuitems where item = @Item", new DataParameter("@Item", DataType.Text, itemName));
+            string area = sql.ExecuteScalar<string>("select CodArea from menuitems where item = @Item", new DataParameter("@Item", DataType.String, itemName));
 
             if (String.IsNullOrWhiteSpace(area))
             {
                 var args = new DataParameters();
                 args.Add(new DataParameter("@IdDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
-                args.Add(new DataParameter("@Parent", DataType.Text, itemName));
+                args.Add(new DataParameter("@Parent", DataType.String, itemName));
                 area = sql.ExecuteScalar<string>("select CodArea from XmlMenuItem where parent = @Parent and IdDeployment = @IdDeployment", args);                
             }
 
@@ -117,7 +115,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
 
             DateTime now = DateTime.Now;
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("Now", DataType.DateTime, now));
+            parameters.Add(new DataParameter("Now", DataType.Date, now));
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             bool updated = false;
@@ -183,7 +181,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                     {
                         string[] list = modules.Select((a, i) => "@Module" + i).ToArray();
                         for (int i = 0; i < modules.Count; i++)
-                            moduleParameters.Add(new DataParameter(list[i], DataType.Text, modules[i]));
+                            moduleParameters.Add(new DataParameter(list[i], DataType.String, modules[i]));
                         // Each licensed code gets its own parameter. For example, codes A and B
                         // give @Module0='A', @Module1='B' and "CodModule not in
                         // (@Module0,@Module1)". Plain modules are matched on CodModule,
@@ -231,8 +229,8 @@ namespace Pellarex.EstroAF.AppConfigDAL
             SyncModuleInfo();
 
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("@UserName", DataType.Text, UserContext.Current.User));
-            parameters.Add(new DataParameter("@DBSource", DataType.Text, UserContext.Current.DatabaseInfo.DBSource));
+            parameters.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
+            parameters.Add(new DataParameter("@DBSource", DataType.String, UserContext.Current.DatabaseInfo.DBSource));
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
             parameters.Add(new DataParameter("@IDDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
 
@@ -294,7 +292,7 @@ FROM UserGroups ug
 group by CodArea";
 
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("@UserName", DataType.Text, userName));
+            parameters.Add(new DataParameter("@UserName", DataType.String, userName));
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, idTenant));
 
 
@@ -314,8 +312,8 @@ group by CodArea";
             DataDB sql = DataDBFactory.DBCreate(ConnectionString);
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@Item", DataType.Text, menuItem.Name));
-            parameters.Add(new DataParameter("@UserName", DataType.Text, UserContext.Current.User));
+            parameters.Add(new DataParameter("@Item", DataType.String, menuItem.Name));
+            parameters.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             // Inserts only when no pin exists for this tenant, user and item, so repeated calls
@@ -335,8 +333,8 @@ group by CodArea";
             DataDB sql = DataDBFactory.DBCreate(ConnectionString);
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@Item", DataType.Text, menuItem.Name));
-            parameters.Add(new DataParameter("@UserName", DataType.Text, UserContext.Current.User));
+            parameters.Add(new DataParameter("@Item", DataType.String, menuItem.Name));
+            parameters.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             sql.ExecuteCommand("delete from MenuUsers where Item = @Item and UserName = @UserName and IDTenant = @IDTenant", parameters);
@@ -351,7 +349,7 @@ group by CodArea";
             DataDB sql = DataDBFactory.DBCreate(ConnectionString);
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@UserName", DataType.Text, UserContext.Current.User));
+            parameters.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
 
             sql.ExecuteRead(dt, "SELECT Item FROM MenuUsers where UserName = @UserName", parameters);
 
@@ -369,7 +367,7 @@ group by CodArea";
             DataDB sql = DataDBFactory.DBCreate(ConnectionString);
 
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("@UserName", DataType.Text, user));
+            parameters.Add(new DataParameter("@UserName", DataType.String, user));
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             var postits = sql.ExecuteStoredProc<List<UserPostit>>("GetUserPostits", parameters);
@@ -391,10 +389,10 @@ group by CodArea";
             DataDB sql = DataDBFactory.DBCreate(ConnectionString);
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@UserName", DataType.Text, user));
+            parameters.Add(new DataParameter("@UserName", DataType.String, user));
             parameters.Add(new DataParameter("@AllReminder", DataType.Boolean, allReminder));
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
-            parameters.Add(new DataParameter("@DateNowCompare", DataType.DateTime, DateTime.UtcNow.ToIt()));
+            parameters.Add(new DataParameter("@DateNowCompare", DataType.Date, DateTime.UtcNow.ToIt()));
 
             var reminder = sql.ExecuteStoredProc<List<UserReminder>>("GetUserReminders", parameters);
             return reminder;
@@ -414,8 +412,8 @@ group by CodArea";
         public List<UserReminder> DeleteExpiredUserReminder(string user)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@Receiver", DataType.Text, user));
-            parameters.Add(new DataParameter("@Now", DataType.DateTime, DateTime.Now));
+            parameters.Add(new DataParameter("@Receiver", DataType.String, user));
+            parameters.Add(new DataParameter("@Now", DataType.Date, DateTime.Now));
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             var sql = DataDBFactory.DBCreate(ConnectionString);
@@ -432,7 +430,7 @@ group by CodArea";
             DataDB sql = DataDBFactory.DBCreate(ConnectionString);
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@UserName", DataType.Text, user));
+            parameters.Add(new DataParameter("@UserName", DataType.String, user));
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             var feed = sql.ExecuteStoredProc<List<UserFeed>>("GetUserFeeds", parameters);
@@ -451,7 +449,7 @@ group by CodArea";
         public void UpdateUser(UserEntity user)
         {
             // Entities in UNKNOWN state are rejected before any database access.
-            if (user.State == EntityState.UNKNOWN)
+            if (user.State == EntityState.Detached)
                 throw new Exception("stato non valido");
 
             DataDB sql = DataDBFactory.DBCreate(ConnectionString);
@@ -466,7 +464,7 @@ group by CodArea";
             
            
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("@UserName", DataType.Text, user));
+            parameters.Add(new DataParameter("@UserName", DataType.String, user));
             parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             return sql.ExecuteRead<List<DatabaseInfo>>(strSQL, parameters);
@@ -482,7 +480,7 @@ group by CodArea";
            DataDB sql = DataDBFactory.DBCreate(ConnectionString);
 
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("@query", DataType.Text, queryName));
+            parameters.Add(new DataParameter("@query", DataType.String, queryName));
 
             return sql.ExecuteRead<Engines.EngineSqlConfig>(strSQL, parameters);
         }
@@ -493,7 +491,7 @@ group by CodArea";
         {
             DataDB sql = DataDBFactory.DBCreate(ConnectionString);
 
-            var parameter = new DataParameter("@Item", DataType.Text, itemName);
+            var parameter = new DataParameter("@Item", DataType.String, itemName);
 
             var actionView = sql.ExecuteRead<ActionViewConfig>(@"select M.Item from MenuItems M where M.Item = @Item and M.ItemType = 3", parameter);
 
@@ -520,13 +518,13 @@ group by CodArea";
         {
             DataDB sql = DataDBFactory.DBCreate(ConnectionString);
             List<Report> viewReports = GetViewReports(itemName);
-            var parameter = new DataParameter("@Item", DataType.Text, itemName);
+            var parameter = new DataParameter("@Item", DataType.String, itemName);
 
             var editData = sql.ExecuteRead<ActiveCardConfig>(@"select MenuItems.Item, ViewInfo.* from MenuItems inner join ViewInfo ON (MenuItems.Item = ViewInfo.Item) LEFT JOIN MenuItemTimeout MT ON MenuItems.Item = MT.Item where MenuItems.Item = @Item and MenuItems.ItemType = 9", parameter);
             if (editData == null)
                 return null;
 
-            editData.Templates = GetTemplates(itemName, TemplateType.EditData);
+            editData.Templates = GetTemplates(itemName, TemplateType.ActiveCard);
 
             var widgets = GetWidgetContextual(itemName);
             editData.Widgets.AddRange(widgets);
@@ -557,7 +555,7 @@ group by CodArea";
 
             List<Report> viewReports = GetViewReports(itemName);
 
-            var parameter = new DataParameter("@Item", DataType.Text, itemName);
+            var parameter = new DataParameter("@Item", DataType.String, itemName);
 
             var viewData = sql.ExecuteRead<DataViewConfig>(@"select M.Item from MenuItems M where M.Item = @Item and M.ItemType = 5", parameter);
 
@@ -565,7 +563,7 @@ group by CodArea";
             if (viewData == null)
                 return null;
 
-            viewData.Templates = GetTemplates(itemName, TemplateType.ViewData);
+            viewData.Templates = GetTemplates(itemName, TemplateType.DataView);
             viewData.HasTemplate = (viewData.Templates != null && viewData.Templates.Count > 0);
 
             viewData.Reports.AddRange(viewReports);
@@ -582,7 +580,7 @@ group by CodArea";
         {
             DataDB sql = DataDBFactory.DBCreate(ConnectionString);
 
-            var parameter = new DataParameter("@Item", DataType.Text, itemName);
+            var parameter = new DataParameter("@Item", DataType.String, itemName);
 
             var editData = sql.ExecuteRead<ExcelDataQueryConfig>(@"select M.Item from MenuItems M where M.Item = @Item and M.ItemType = 10", parameter);
 
@@ -598,7 +596,7 @@ group by CodArea";
         {
             DataDB sql = DataDBFactory.DBCreate(ConnectionString);
 
-            var parameter = new DataParameter("@Item", DataType.Text, itemName);
+            var parameter = new DataParameter("@Item", DataType.String, itemName);
 
             var modal = sql.ExecuteRead<ModalConfig>(@"select M.Item from MenuItems M where M.Item = @Item and M.ItemType = 20", parameter);
 
@@ -625,8 +623,8 @@ group by CodArea";
 
             var args = new DataParameters();
             args.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
-            args.Add(new DataParameter("@UserName", DataType.Text, UserContextCore.Current.User));
-            args.Add(new DataParameter("@Item", DataType.Text, itemName));
+            args.Add(new DataParameter("@UserName", DataType.String, UserContextCore.Current.User));
+            args.Add(new DataParameter("@Item", DataType.String, itemName));
             var report = sql.ExecuteRead<ReportConfig>(@"
                 select 
                     M.Item, C.SqlAuto, C.TemplateAuto, C.ColumnDefinitionsAuto,

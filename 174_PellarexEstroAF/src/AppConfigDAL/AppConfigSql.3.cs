@@ -250,9 +250,9 @@ namespace Pellarex.EstroAF.AppConfigDAL
             TemplateType templateType = TemplateType.None;
             switch (itemType)
             {
-                case ItemType.DataCard: { templateType = TemplateType.Card; } break;
-                case ItemType.RelationCard: { templateType = TemplateType.RelationCard; } break;
-                case ItemType.DataList: { templateType = TemplateType.DataList; } break;
+                case ItemType.Card: { templateType = TemplateType.Card; } break;
+                case ItemType.Modal: { templateType = TemplateType.Modal; } break;
+                case ItemType.Report: { templateType = TemplateType.Report; } break;
                 default: { return false; }
             }
 
@@ -347,7 +347,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
 
             // The check runs after all keys are built. Any key that is not Int32 or String fails
             // the whole view, and the message names the first such key.
-            var invalidKey = config.SearchKeys.FirstOrDefault(a => a.DataType != DataType.Int32 && a.DataType != DataType.String);
+            var invalidKey = config.SearchKeys.FirstOrDefault(a => a.DataType != DataType.Int && a.DataType != DataType.String);
             if (invalidKey != null)
             {
                 throw new Exception(new TextItem("Le chiavi degli Browser devono essere intere o stringhe. Modificare la configurazione della vista {0} per la chiave {1}", -1, new string[] { config.ViewName, invalidKey.KeyNumber.ToString() }).Text);
@@ -529,7 +529,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // calling user, data source and tenant.
             p.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
             p.Add(new DataParameter("@DBSource", DataType.String, UserContext.Current.DatabaseInfo.DBSource));
-            p.Add(new DataParameter("@IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+            p.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             var sql = @"	
   SELECT 
@@ -569,7 +569,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
 
 
             // Dynamic widgets are returned even when no WidgetMenuItems row links them.
-            var widgetItemListDistinct = widgetItemList.Where(a => a.WidgetType == WidgetType.Dynamic);
+            var widgetItemListDistinct = widgetItemList.Where(a => a.WidgetType == WidgetType.None);
 
             // The join keeps only widgets listed in WidgetMenuItems, and only for the given menu
             // item when one is passed. Distinct removes the repeats a widget gets from several

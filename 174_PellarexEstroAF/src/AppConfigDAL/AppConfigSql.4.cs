@@ -21,7 +21,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
-            parameters.Add(new DataParameter("@IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             string cmdTxt = @"
                 SELECT DISTINCT lower(ga.CodArea) CodArea
@@ -65,7 +65,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             parameters.Add(new DataParameter("@Item", DataType.String, itemName));
             parameters.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
             parameters.Add(new DataParameter("@DBSource", DataType.String, UserContext.Current.DatabaseInfo.DBSource));
-            parameters.Add(new DataParameter("@IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             string cmdTxt = "select WidgetType from WidgetCatalog where Item = @Item";
 
@@ -82,9 +82,9 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 {
                     switch (enumValue)
                     {
-                        case WidgetType.SavedQuery:
+                        case WidgetType.Context:
                             return this.FilterWidgetConfig(itemName);
-                        case WidgetType.XhtmlHtml:
+                        case WidgetType.Detail:
                             return this.FilterWidgetConfig(itemName);
                         default:
                             throw new Exception(new TextItem("Tipo di Widget non gestito", -1).Text);
@@ -113,7 +113,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
             parameters.Add(new DataParameter("@DBSource", DataType.String, UserContext.Current.DatabaseInfo.DBSource));
-            parameters.Add(new DataParameter("@IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             // The full widget list is read before the default items, so it bounds the result
             // below.
@@ -155,7 +155,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             parameters.Add(new DataParameter("@UserName", DataType.String, userName));
             parameters.Add(new DataParameter("@DBSource", DataType.String, dbSource));
             parameters.Add(new DataParameter("@Success", DataType.Boolean, success));
-            parameters.Add(new DataParameter("@IDTenant", DataType.Int32, idTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Int, idTenant));
             parameters.Add(new DataParameter("@IPAddress", DataType.String, ipAddress));
             parameters.Add(new DataParameter("@ClientName", DataType.String, clientName));
             parameters.Add(new DataParameter("@Message", DataType.String, localMessage));
@@ -178,7 +178,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // removes rows earlier than 10:00 ninety days ago, and a row exactly at the cutoff is
             // kept.
             parameters.Add(new DataParameter("@LogDate", DataType.Date, DateTime.Now.AddDays(-90)));
-            parameters.Add(new DataParameter("@IDTenant", DataType.Int32, idTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Int, idTenant));
 
             // Only the given tenant's rows are deleted.
             string cmdTxt = "delete from LogUsers where LogDate < @LogDate and IDTenant = @IDTenant ";
@@ -203,11 +203,11 @@ namespace Pellarex.EstroAF.AppConfigDAL
             parameters.Add(new DataParameter("@LogDate", DataType.Date, DateTime.Now));
             parameters.Add(new DataParameter("@UserName", DataType.String, userName));
             parameters.Add(new DataParameter("@DBSource", DataType.String, dbSource));
-            parameters.Add(new DataParameter("@ServiceType", DataType.Int32, serviceType));
+            parameters.Add(new DataParameter("@ServiceType", DataType.Int, serviceType));
             parameters.Add(new DataParameter("@ItemName", DataType.String, itemName));
             parameters.Add(new DataParameter("@PkValue", DataType.String, pkValue));
-            parameters.Add(new DataParameter("@ActionType", DataType.Int32, actionType));
-            parameters.Add(new DataParameter("@IDTenant", DataType.Int32, idTenant));
+            parameters.Add(new DataParameter("@ActionType", DataType.Int, actionType));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Int, idTenant));
 
             string cmdTxt = "insert into LogServices (LogDate, UserName, DBSource, ServiceType, ItemName, PkValue, ActionType, IDTenant) Values (@LogDate, @UserName, @DBSource, @ServiceType, @ItemName, @PkValue, @ActionType, @IDTenant)";
 
@@ -226,7 +226,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // Same 90-day cutoff as the login log, taken from local time and limited to one
             // tenant.
             parameters.Add(new DataParameter("@LogDate", DataType.Date, DateTime.Now.AddDays(-90)));
-            parameters.Add(new DataParameter("@IDTenant", DataType.Int32, idTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Int, idTenant));
 
             string cmdTxt = "delete from LogServices where LogDate < @LogDate and IDTenant = @IDTenant ";
             dataDB.ExecuteCommand(cmdTxt, parameters);
@@ -239,7 +239,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
         /// <returns></returns>
         public WizardConfig GetWizardConfig(string itemName)
         {
-            const TemplateType WIZARD_TEMPLATE_TYPE = TemplateType.Wizard_Widget;
+            const TemplateType WIZARD_TEMPLATE_TYPE = TemplateType.Wizard;
 
             DataDB dataDB = DataDBFactory.DBCreate(ConnectionString);
             var p = new DataParameter("@Item", DataType.String, itemName);
@@ -323,7 +323,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             var dataDB = DataDBFactory.DBCreate(ConnectionString);
 
             var p = new DataParameters();
-            p.Add(new DataParameter("IdDeployment", DataType.Int32, UserContextCore.Current.IdDeployment));
+            p.Add(new DataParameter("IdDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
             p.Add(new DataParameter("FeedName", DataType.String, feedName));
 
             // The function receives the current deployment, and its rows are the merge of standard
@@ -345,7 +345,7 @@ WHERE FeedName = @FeedName";
             var dataDB = DataDBFactory.DBCreate(ConnectionString);
 
             var p = new DataParameters();
-            p.Add(new DataParameter("IdDeployment", DataType.Int32, UserContextCore.Current.IdDeployment));
+            p.Add(new DataParameter("IdDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
 
             var cmdTxt = "SELECT * FROM FunSDPODataFeeds(@IdDeployment)";
 
@@ -381,7 +381,7 @@ WHERE FeedName = @FeedName";
         {
             var dataDB = DataDBFactory.DBCreate(ConnectionString);
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("FilterType", DataType.Int32, ItemType.Modal));
+            parameters.Add(new DataParameter("FilterType", DataType.Int, ItemType.Modal));
 
             var cmdText = @"
                 SELECT m.Item, m.Description, m.ItemType, 0, 0, m.UIQualifiedName, m.EngineQualifiedName, m.EntityQualifiedName, m.Visible, 
@@ -410,7 +410,7 @@ WHERE FeedName = @FeedName";
 
             var parameters = new DataParameters();
             parameters.Add(new DataParameter("DBSource", DataType.String, UserContext.Current.DatabaseInfo.DBSource));
-            parameters.Add(new DataParameter("IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             dataDB.ExecuteStoredProc("FunctionalitySync", parameters);
 
@@ -461,7 +461,7 @@ WHERE FeedName = @FeedName";
 
             DataParameters parametideliri = new DataParameters();
             parametideliri.Add(new DataParameter("DBSource", DataType.String, UserContext.Current.DatabaseInfo.DBSource));
-            parametideliri.Add(new DataParameter("IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+            parametideliri.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             db05.ExecuteRead(dt, sbCmdTxt.ToString(), parametideliri);
 
@@ -542,7 +542,7 @@ WHERE FeedName = @FeedName";
             var dataDB = DataDBFactory.DBCreate(ConnectionString);
 
             var p = new DataParameters();
-            p.Add(new DataParameter("@IdTenant", DataType.Int32, idTenant));
+            p.Add(new DataParameter("@IdTenant", DataType.Int, idTenant));
 
             // Reads the parameter row of a single tenant.
             var cmdTxt = "select * from parametri where IdTenant = @IdTenant";
@@ -570,7 +570,7 @@ WHERE FeedName = @FeedName";
             var dataDB = DataDBFactory.DBCreate(ConnectionString);
 
             var p = new DataParameters();
-            p.Add(new DataParameter("@IdTenant", DataType.Int32, idTenant));
+            p.Add(new DataParameter("@IdTenant", DataType.Int, idTenant));
             p.Add(new DataParameter("@UserName", DataType.String, userName));
 
             var cmdTxt = @"
@@ -609,7 +609,7 @@ WHERE S.IdTenant = @IdTenant and S.UserName = @UserName";
             var dataDB = DataDBFactory.DBCreate(ConnectionString);
 
             var p = new DataParameters();
-            p.Add(new DataParameter("@IdTenant", DataType.Int32, idTenant));
+            p.Add(new DataParameter("@IdTenant", DataType.Int, idTenant));
 
             // Reads the deployment row of a single tenant.
             var cmdTxt = @"SELECT * FROM TenantDeployment WHERE IDTenant = @IdTenant";
@@ -697,7 +697,7 @@ WHERE S.IdTenant = @IdTenant and S.UserName = @UserName";
             DataDB dataDB = DataDBFactory.DBCreate(ConnectionString);
 
             // recupero oggetto o lo creo se non ne esiste uno
-            var result = dataDB.ExecuteRead<AutomaticUpdatesEntity>("SELECT * FROM AutomaticUpdates WHERE ID = @IDTenant ", new DataParameter("@IDTenant", DataType.Int32, idTenant));
+            var result = dataDB.ExecuteRead<AutomaticUpdatesEntity>("SELECT * FROM AutomaticUpdates WHERE ID = @IDTenant ", new DataParameter("@IDTenant", DataType.Int, idTenant));
             if (result == null)
             {
                 // When no row exists one is created with that id and saved, so later calls for the
@@ -705,7 +705,7 @@ WHERE S.IdTenant = @IdTenant and S.UserName = @UserName";
                 result = new AutomaticUpdatesEntity()
                 {
                     Id = idTenant,
-                    State = EntityState.Partial
+                    State = EntityState.Added
                 };
 
                 dataDB.ExecuteUpdate(result, "SELECT * FROM AutomaticUpdates");

@@ -88,20 +88,20 @@ namespace Pellarex.EstroAF.AppConfigDAL
 
                     switch (dashboard.Layout)
                     {
-                        case DashboardLayout.HalfHalf:
-                        case DashboardLayout.HalfHalfReverse:
+                        case DashboardLayout.TowHorizontally:
+                        case DashboardLayout.TwoVertically:
                             blankValue = 2 - dashboard.Parts.Count;                            
                             break;
 
-                        case DashboardLayout.HalfSmallBigSmall:
-                        case DashboardLayout.HalfBigSmallSmall:
-                        case DashboardLayout.ThreeSmallVert:
-                        case DashboardLayout.ThreeBigVert:
+                        case DashboardLayout.ThreeBigOnBottom:
+                        case DashboardLayout.ThreeBigOnTop:
+                        case DashboardLayout.ThreeBigOnRight:
+                        case DashboardLayout.ThreeBigOnLeft:
 
                             blankValue = 3 - dashboard.Parts.Count;                            
                             break;
 
-                        case DashboardLayout.QuadriGrid:
+                        case DashboardLayout.Four:
 
                             blankValue = 4 - dashboard.Parts.Count;
                             break;                        
@@ -263,24 +263,24 @@ namespace Pellarex.EstroAF.AppConfigDAL
                     // these cases produces a dashboard with no parts.
                     switch (dash.Layout)
                     {
-                        case DashboardLayout.HalfHalf:
-                        case DashboardLayout.HalfHalfReverse:
+                        case DashboardLayout.TowHorizontally:
+                        case DashboardLayout.TwoVertically:
 
                             dash.Parts.Add(new DashboardPartConfig() { Name = row.GetField<string>("PartName1"), Enabled = true, IncludedInPersonalArea = true, ChoosedBySuperUser = isSuperUser });
                             dash.Parts.Add(new DashboardPartConfig() { Name = row.GetField<string>("PartName2"), Enabled = true, IncludedInPersonalArea = true, ChoosedBySuperUser = isSuperUser });
                             break;
 
-                        case DashboardLayout.HalfSmallBigSmall:
-                        case DashboardLayout.HalfBigSmallSmall:
-                        case DashboardLayout.ThreeSmallVert:
-                        case DashboardLayout.ThreeBigVert:
+                        case DashboardLayout.ThreeBigOnBottom:
+                        case DashboardLayout.ThreeBigOnTop:
+                        case DashboardLayout.ThreeBigOnRight:
+                        case DashboardLayout.ThreeBigOnLeft:
 
                             dash.Parts.Add(new DashboardPartConfig() { Name = row.GetField<string>("PartName1"), Enabled = true, IncludedInPersonalArea = true, ChoosedBySuperUser = isSuperUser });
                             dash.Parts.Add(new DashboardPartConfig() { Name = row.GetField<string>("PartName2"), Enabled = true, IncludedInPersonalArea = true, ChoosedBySuperUser = isSuperUser });
                             dash.Parts.Add(new DashboardPartConfig() { Name = row.GetField<string>("PartName3"), Enabled = true, IncludedInPersonalArea = true, ChoosedBySuperUser = isSuperUser });
                             break;
 
-                        case DashboardLayout.QuadriGrid:
+                        case DashboardLayout.Four:
 
                             dash.Parts.Add(new DashboardPartConfig() { Name = row.GetField<string>("PartName1"), Enabled = true, IncludedInPersonalArea = true, ChoosedBySuperUser = isSuperUser });
                             dash.Parts.Add(new DashboardPartConfig() { Name = row.GetField<string>("PartName2"), Enabled = true, IncludedInPersonalArea = true, ChoosedBySuperUser = isSuperUser });
@@ -312,7 +312,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 mParam.Add(new DataParameter("Descr", DataType.String, config.Description));
                 if (dbConfig.ExecuteScalar<int>("SELECT Count(*) FROM [SysUserDashboard] WHERE [UserName] = @User AND [Description] = @Descr", mParam) != 0)
                 {
-                    result.MessageList.Add(new MessageItem("Esistè già una dashboard con nome '{0}'", -1, MessageType.Validation, config.Description));
+                    result.MessageList.Add(new MessageItem("Esistè già una dashboard con nome '{0}'", -1, MessageType.Error, config.Description));
                     return result;
                 }
                 // This removes the Descr parameter, which is the last one added, before Id is
@@ -391,7 +391,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // therefore returns the validation message and changes nothing.
             if (dbConfig.ExecuteScalar<int>("SELECT Count(*) FROM [SysUserDashboard] WHERE [UserName] = @User AND [Description] = @Descr", mParam) != 0)
             {
-                result.MessageList.Add(new MessageItem("Esistè già una dashboard con nome '{0}'", -1, MessageType.Validation, config.Description));
+                result.MessageList.Add(new MessageItem("Esistè già una dashboard con nome '{0}'", -1, MessageType.Error, config.Description));
                 return result;
             }
             // Id is added only after the check, because the count query filters on User and Descr
@@ -434,9 +434,9 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // untouched.
             DataParameters pList = new DataParameters { { new DataParameter("Id", DataType.Int, job.Id) },
                                                         { new DataParameter("JobState", DataType.Int, (int)job.JobState) },
-                                                        { new DataParameter("LastExecution", DataType.DateTime, job.LastExecution) },
+                                                        { new DataParameter("LastExecution", DataType.Date, job.LastExecution) },
                                                         { new DataParameter("LastExecutionMin", DataType.Int, job.LastExecutionMin) },
-                                                        { new DataParameter("NextExecution", DataType.DateTime, job.NextExecution) },
+                                                        { new DataParameter("NextExecution", DataType.Date, job.NextExecution) },
                                                         { new DataParameter("LastError", DataType.String, job.LastError) },
                                                         { new DataParameter("Pid", DataType.String, job.Pid) },
                                                         { new DataParameter("Timeout", DataType.String, job.Timeout) }
@@ -459,8 +459,8 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // The heartbeat promises the next beat one timer period ahead. With a delay of 60000
             // written at 10:00:00, Next is 10:01:00. After that, if no new beat arrives,
             // IsAgentActive returns false.
-            DataParameters pList = new DataParameters { { new DataParameter("Last", DataType.DateTime, DateTime.Now) },
-                                                        { new DataParameter("Next", DataType.DateTime, DateTime.Now.AddMilliseconds(timerDelayMilliSec)) }
+            DataParameters pList = new DataParameters { { new DataParameter("Last", DataType.Date, DateTime.Now) },
+                                                        { new DataParameter("Next", DataType.Date, DateTime.Now.AddMilliseconds(timerDelayMilliSec)) }
                                                       };
 
             //non uso log di recovery perchè altrimenti il log cresce troppo
@@ -481,7 +481,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 if (AppDomain.CurrentDomain.FriendlyName.ToLower().EndsWith(".vshost.exe"))
                 {
                     //se msg è già in coda non lo insersce
-                    AppConfig.InsertNotification(NotificationType.AllUsers, NotificationCategory.Danger,
+                    AppConfig.InsertNotification(NotificationType.Error, NotificationCategory.System,
                                                  new TextItem("Agente di sistema non attivo", -1),
                                                  new TextItem("Senza Agente di sistema attivo molti servizi (Mail, Schedulazioni, etc etc) non possono funzionare.", -1));
                 }
@@ -557,7 +557,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 DataParameter pUserName = new DataParameter ("UserName", DataType.String, string.Empty);
                 DataParameters pList = new DataParameters { new DataParameter("IdNotification", DataType.Int, idNotification), 
                                                             pUserName,
-                                                            new DataParameter("Now",DataType.DateTime, DateTime.UtcNow.ToIt())
+                                                            new DataParameter("Now",DataType.Date, DateTime.UtcNow.ToIt())
                                                           };
 
                 // Each receiver entry inserts one row, duplicates included, and all rows share one
@@ -640,7 +640,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
 
             DateTime tillDateTime = actualDate.AddDays(-14);
             DataParameters pList = new DataParameters { new DataParameter("@IDTenant", DataType.Int, idTenant),
-                                                        new DataParameter("TillDate", DataType.DateTime, tillDateTime)
+                                                        new DataParameter("TillDate", DataType.Date, tillDateTime)
                                                       };
 
             string sql = @"DELETE FROM [notifications] WHERE [IDTenant] = @IDTenant AND [createdate] < @TillDate";
@@ -654,7 +654,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                                    { new DataParameter("@UserName", DataType.String, UserContextCore.Current.User),
                                      new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant),
                                      new DataParameter("@DBSource", DataType.String, UserContextCore.Current.DatabaseInfo.DBSource),
-                                     new DataParameter("@UserDate", DataType.DateTime, DateTime.UtcNow.ToIt())
+                                     new DataParameter("@UserDate", DataType.Date, DateTime.UtcNow.ToIt())
                                    };
             // The call requires DatabaseInfo on the current context; if it is null, building the
             // parameters throws.
@@ -829,7 +829,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                     ErrorMessage = ExceptionHelper.ToString(ex),
                     ErrorDate = DateTime.UtcNow.ToIt(),
                     SysRelease = sysRelease,
-                    State = EntityState.New
+                    State = EntityState.Added
                 };
 
                 //non uso log di recovery perchè... tabella non recovery

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Data;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.XMLEngine;
 using Pellarex.EstroAF.Engines;
 
 namespace Pellarex.EstroAF.AppConfigDAL
@@ -30,7 +29,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 p.Add(new DataParameter("@TableName", DataType.String, "LogClientError"));
                 // The counter comes back through this output parameter, which is read by position
                 // (p[1]). Keep it as the second parameter added.
-                p.Add(new DataParameter("@RetValue", DataType.Int32, 0, StoredProcedureDirection.Out));
+                p.Add(new DataParameter("@RetValue", DataType.Int, 0, StoredProcedureDirection.Output));
 
                 // One parameter set is reused for every error, so RetValue is reset before each
                 // call. Each call yields a separate IdLog. An empty list makes no counter calls
@@ -49,7 +48,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                     }
                     // Every entry is marked Created before the single bulk ExecuteUpdate against
                     // LogClientError.
-                    error.State = EntityState.Created;
+                    error.State = EntityState.Added;
                 }
 
                 db.ExecuteUpdate(clientErrors, "SELECT * FROM [LogClientError]");
@@ -61,7 +60,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 {
                     // The cutoff is one calendar month back from now. An error logged exactly at
                     // the cutoff is also deleted, because the test is <=.
-                    db.ExecuteCommand("DELETE FROM [LogClientError] WHERE [ErrorDate] <= @Date", new DataParameter("Date", DataType.DateTime, DateTime.UtcNow.ToIt().AddMonths(-1)));
+                    db.ExecuteCommand("DELETE FROM [LogClientError] WHERE [ErrorDate] <= @Date", new DataParameter("Date", DataType.Date, DateTime.UtcNow.ToIt().AddMonths(-1)));
                 });
             }
             catch (Exception ex)
@@ -80,7 +79,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
         {
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("IdTenant", DataType.Int32, idTenant));
+            p.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
 
             List<ApplicationNotificationStatus> conf = db.ExecuteRead<List<ApplicationNotificationStatus>>("SELECT * FROM [ApplicationNotificationStatus] WHERE [IDTenant] = @IDTenant", p);
             return conf;
@@ -90,9 +89,9 @@ namespace Pellarex.EstroAF.AppConfigDAL
         {
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("IdTenant", DataType.Int32, idTenant));
+            p.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
             p.Add(new DataParameter("Name", DataType.String, name));
-            p.Add(new DataParameter("Now", DataType.DateTime, date));
+            p.Add(new DataParameter("Now", DataType.Date, date));
 
             // This is an upsert keyed on tenant and notification name. An existing row only has
             // LastCheck replaced. Otherwise a row is inserted with just these three columns.
@@ -120,7 +119,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // a date at 00:01 seven days later give 7, so that row is removed after a little over
             // six days. Rows with a NULL LastCheck are always kept.
             db.ExecuteCommand("DELETE FROM [ApplicationNotificationStatus] WHERE [LastCheck] IS NOT NULL AND DATEDIFF(dd, [LastCheck], @Now) >= 7",
-                new DataParameter("Now", DataType.DateTime, date));
+                new DataParameter("Now", DataType.Date, date));
         }
 
         /// <summary>
@@ -162,7 +161,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             DataParameters p = new DataParameters();
             // Notifications are scoped to the current user context's deployment through the
             // table-valued function.
-            p.Add(new DataParameter("IdDeployment", DataType.Int32, UserContextCore.Current.IdDeployment));
+            p.Add(new DataParameter("IdDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
 
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             List<ApplicationNotificationConfig> notifications = db.ExecuteRead<List<ApplicationNotificationConfig>>("SELECT * FROM FunSDPApplicationNotifications(@IdDeployment)", p);
@@ -173,7 +172,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
         {
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("IdTenant", DataType.Int32, idTenant));
+            p.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
             p.Add(new DataParameter("Name", DataType.String, name));
             db.ExecuteCommand("DELETE FROM [ApplicationNotificationStatus] WHERE [IDTenant] = @IDTenant AND [Name] = @Name", p);
         }
@@ -183,16 +182,16 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // This uses the same seven-boundary DATEDIFF rule and the same NULL exemption as
             // CleanApplicationNotificationStatus.
             db.ExecuteCommand("DELETE FROM [SqlCommandsStatus] WHERE [LastCheck] IS NOT NULL AND DATEDIFF(dd, [LastCheck], @Now) >= 7",
-                new DataParameter("Now", DataType.DateTime, date));
+                new DataParameter("Now", DataType.Date, date));
         }
 
         public void SetApplicationSqlCommandLastDate(int idTenant, string commandName, DateTime date)
         {
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("IDTenant", DataType.Int32, idTenant));
+            p.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
             p.Add(new DataParameter("CommandName", DataType.String, commandName));
-            p.Add(new DataParameter("Now", DataType.DateTime, date));
+            p.Add(new DataParameter("Now", DataType.Date, date));
 
             // This is an upsert keyed on tenant and command name. It only ever touches LastCheck.
             string sql = @"
@@ -215,7 +214,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 WHERE IDTenant = @IDTenant and CommandName = @CommandName ";
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("IDTenant", DataType.Int32, idTenant));
+            p.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
             p.Add(new DataParameter("CommandName", DataType.String, commandName));
             SqlCommandStatusConfig retVal = db.ExecuteRead<SqlCommandStatusConfig>(sql, p);
             // When no status row exists, a new entity is built instead. It has the requested keys,
@@ -228,7 +227,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 retVal.IDTenant = idTenant;
                 retVal.LastCheck = DBHelper.NullDateValue;
                 retVal.ScheduledRun = DBHelper.NullDateValue;
-                retVal.State = EntityState.Created;
+                retVal.State = EntityState.Added;
             }
             return retVal;
         }
@@ -241,54 +240,16 @@ namespace Pellarex.EstroAF.AppConfigDAL
         {
             List<XmlSqlCommandsEntity> list = XmlDeploymentDAL.GetAllSqlCommand();
             if (onlyActiveOnes)
-                return list.Where(a => a.Enabled).Select(sqlCommand =>
-                    new SqlCommandConfig()
-                    {
-                        AppScope = sqlCommand.AppScope,
-                        CodScheduleMode = sqlCommand.CodScheduleMode,
-                        CommandName = sqlCommand.CommandName,
-                        Target = sqlCommand.Target,
-                        Type = sqlCommand.Type,
-                        Params = sqlCommand.Params,
-                        Period = sqlCommand.Period,
-                        Enabled = sqlCommand.Enabled,
-                        IdTenant = sqlCommand.IdTenant,
-                        ScheduleInterval = sqlCommand.ScheduleInterval,
-                        ScheduledTime = sqlCommand.ScheduledTime,
-                        ScheduleDaily = sqlCommand.ScheduleDaily,
-                        ScheduleDailyTimes = sqlCommand.ScheduleDailyTimes,
-                        ScheduleMinutesBetweenEachRun = sqlCommand.ScheduleMinutesBetweenEachRun,
-                        ScheduleWeekly = sqlCommand.ScheduleWeekly,
-                        ScheduleWeeklyDays = sqlCommand.ScheduleWeeklyDays
-                    }).ToList();
+                return list.Where(a => a.Enabled).Select(sqlCommand => ToSqlCommandConfig(sqlCommand)).ToList();
 
-            else return list.Select(sqlCommand =>
-                    new SqlCommandConfig()
-                    {
-                        AppScope = sqlCommand.AppScope,
-                        CodScheduleMode = sqlCommand.CodScheduleMode,
-                        CommandName = sqlCommand.CommandName,
-                        Target = sqlCommand.Target,
-                        Type = sqlCommand.Type,
-                        Params = sqlCommand.Params,
-                        Period = sqlCommand.Period,
-                        Enabled = sqlCommand.Enabled,
-                        IdTenant = sqlCommand.IdTenant,
-                        ScheduleInterval = sqlCommand.ScheduleInterval,
-                        ScheduledTime = sqlCommand.ScheduledTime,
-                        ScheduleDaily = sqlCommand.ScheduleDaily,
-                        ScheduleDailyTimes = sqlCommand.ScheduleDailyTimes,
-                        ScheduleMinutesBetweenEachRun = sqlCommand.ScheduleMinutesBetweenEachRun,
-                        ScheduleWeekly = sqlCommand.ScheduleWeekly,
-                        ScheduleWeeklyDays = sqlCommand.ScheduleWeeklyDays
-                    }).ToList();
+            else return list.Select(sqlCommand => ToSqlCommandConfig(sqlCommand)).ToList();
         }
 
         public void DeleteSqlCommandStatus(int idTenant, string commandName)
         {
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("IDTenant", DataType.Int32, idTenant));
+            p.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
             p.Add(new DataParameter("CommandName", DataType.String, commandName));
             db.ExecuteCommand("DELETE FROM [SqlCommandsStatus] WHERE [IDTenant] = @IDTenant AND [CommandName] = @CommandName", p);
         }
@@ -303,9 +264,9 @@ namespace Pellarex.EstroAF.AppConfigDAL
         {
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("IDTenant", DataType.Int32, idTenant));
+            p.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
             p.Add(new DataParameter("ExecutableName", DataType.String, executableName));
-            p.Add(new DataParameter("Now", DataType.DateTime, now));
+            p.Add(new DataParameter("Now", DataType.Date, now));
 
             // This is an upsert keyed on tenant and executable name. It only ever touches
             // LastCheck.
@@ -326,7 +287,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // This uses the same seven-boundary DATEDIFF rule and the same NULL exemption as the
             // other status cleanups.
             db.ExecuteCommand("DELETE FROM [ExecutablesStatus] WHERE [LastCheck] IS NOT NULL AND DATEDIFF(dd, [LastCheck], @Now) >= 7",
-                new DataParameter("Now", DataType.DateTime, date));
+                new DataParameter("Now", DataType.Date, date));
         }
 
         public List<ExecutableConfig> GetExecutables()
@@ -337,7 +298,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
         private List<ExecutableConfig> GetMergedExecutables()
         {
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("IdDeployment", DataType.Int32, UserContextCore.Current.IdDeployment));
+            p.Add(new DataParameter("IdDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
 
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             // Executables are scoped to the current user context's deployment through the
@@ -355,7 +316,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 WHERE IDTenant = @IDTenant and ExecutableName = @ExecutableName ";
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("IDTenant", DataType.Int32, idTenant));
+            p.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
             p.Add(new DataParameter("ExecutableName", DataType.String, executableName));
             ExecutableStatus retVal = db.ExecuteRead<ExecutableStatus>(sql, p);
             // When no status row exists, a new entity is returned with the requested keys,
@@ -367,7 +328,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 retVal.IDTenant = idTenant;
                 retVal.LastCheck = DBHelper.NullDateValue;
                 retVal.ScheduledRun = DBHelper.NullDateValue;
-                retVal.State = EntityState.Created;
+                retVal.State = EntityState.Added;
             }
             return retVal;
         }
@@ -376,7 +337,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
         {
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("IDTenant", DataType.Int32, idTenant));
+            p.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
             p.Add(new DataParameter("ExecutableName", DataType.String, executableName));
             db.ExecuteCommand(@"DELETE FROM [ExecutablesStatus] WHERE IDTenant = @IDTenant and ExecutableName = @ExecutableName", p);
         }
@@ -438,7 +399,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // then call again with checkSchemaName false.
             if (checkSchemaName && db.ExecuteRead<ExportProperty>("SELECT TOP 1 * FROM [SysExportSchema] WHERE [ItemName] = @ItemName and [SchemaName] = @SchemaName", parms) != null)
             {
-                res.MessageList.Add(new MessageItem("Esiste già uno schema con nome {0}.\nVuoi sovrascrivere lo schema esistente?", -1, MessageType.Confirm, schemaName));
+                res.MessageList.Add(new MessageItem("Esiste già uno schema con nome {0}.\nVuoi sovrascrivere lo schema esistente?", -1, MessageType.Warning, schemaName));
                 return res;
             }
 
@@ -451,7 +412,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
 
             // ItemName and SchemaName on each property are overwritten with the arguments, and
             // every property is saved as a new row.
-            schema.ForEach(s => { s.State = EntityState.Created; s.SchemaName = schemaName; s.ItemName = itemName; });
+            schema.ForEach(s => { s.State = EntityState.Added; s.SchemaName = schemaName; s.ItemName = itemName; });
 
             db.ExecuteUpdate(schema, "select * from SysExportSchema");
 

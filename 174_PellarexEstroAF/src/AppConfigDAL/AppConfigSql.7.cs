@@ -3,16 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using Pellarex.EstroAF.Core;
 
-using SqlSelectHelper.SqlHelper.DataDB.Entity;
 using Pellarex.EstroAF.Engines;
-using SqlSelectHelper.SqlHelper.DataDB;
 using System.Linq;
-using SqlSelectHelper.SqlHelper.Base;
-using static Pellarex.EstroAF.Core.Selection;
-using SqlSelectHelper.SqlHelper.DataDB.Helper;
-using Pellarex.EstroAF.Engines.SyncTables.Engines.SyncTables;
 using System.Security.Cryptography.X509Certificates;
-using Pellarex.EstroAF.Core.Common;
 using Pellarex.EstroAF.AppConfigDAL;
 
 namespace Pellarex.EstroAF.AppConfigDAL

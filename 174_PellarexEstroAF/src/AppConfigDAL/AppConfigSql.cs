@@ -19,8 +19,8 @@ namespace Pellarex.EstroAF.AppConfigDAL
         {
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("@IdDeployment", DataType.STRING, UserContextCore.Current.IdDeployment));
-            dp.Add(new DataParameter("@IDTenant", DataType.STRING, UserContextCore.Current.IdTenant));
+            dp.Add(new DataParameter("@IdDeployment", DataType.String, UserContextCore.Current.IdDeployment));
+            dp.Add(new DataParameter("@IDTenant", DataType.String, UserContextCore.Current.IdTenant));
 
             List<GroupEntity> users = AppConfig.GetUserGroups(user);
 
@@ -50,7 +50,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
 
                 // Each union branch binds its own @CodGroupN, where N is the group's index in the
                 // list.
-                dp.Add(new DataParameter("@CodGroup" + i, DataType.STRING, users[i].CodGroup));
+                dp.Add(new DataParameter("@CodGroup" + i, DataType.String, users[i].CodGroup));
                 
                 // Within one group, a 0 on the area in GroupsArea overrides the item's own value.
                 // Otherwise the item value from FunAllGroupsAreaMenu stands.
@@ -83,7 +83,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             
             // Added after the first query has run, which does not reference @UserName. The same
             // parameter set is reused for the area query.
-            dp.Add(new DataParameter("@UserName", DataType.STRING, user));
+            dp.Add(new DataParameter("@UserName", DataType.String, user));
             sSQL.Clear();
             
             sSQL.Append("select GA.CodArea As Area, ");
@@ -123,8 +123,8 @@ namespace Pellarex.EstroAF.AppConfigDAL
             DataTable dt = new DataTable();
 
             DataParameters dpUserSecurity = new DataParameters();
-            dpUserSecurity.Add(new DataParameter("@IDTenant", DataType.STRING, UserContextCore.Current.IdTenant));
-            dpUserSecurity.Add(new DataParameter("@user", DataType.STRING, user));
+            dpUserSecurity.Add(new DataParameter("@IDTenant", DataType.String, UserContextCore.Current.IdTenant));
+            dpUserSecurity.Add(new DataParameter("@user", DataType.String, user));
 
             return db.ExecuteRead<Rights>("select * from UserSecurity where UserName = @user and IDTenant = @IDTenant", dpUserSecurity);
         }
@@ -134,9 +134,9 @@ namespace Pellarex.EstroAF.AppConfigDAL
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
 
             DataParameters dpUserSecurity = new DataParameters();
-            dpUserSecurity.Add(new DataParameter("@UserName", DataType.STRING, userName));
-            dpUserSecurity.Add(new DataParameter("@GoogleID", DataType.STRING, googleID));
-            dpUserSecurity.Add(new DataParameter("@IDTenant", DataType.STRING, UserContextCore.Current.IdTenant));
+            dpUserSecurity.Add(new DataParameter("@UserName", DataType.String, userName));
+            dpUserSecurity.Add(new DataParameter("@GoogleID", DataType.String, googleID));
+            dpUserSecurity.Add(new DataParameter("@IDTenant", DataType.String, UserContextCore.Current.IdTenant));
 
             string userPassword = db.ExecuteScalar<string>("SELECT GooglePassword FROM Users WHERE UserName = @UserName AND GoogleID = @GoogleID and IDTenant = @IDTenant", dpUserSecurity);
 
@@ -153,8 +153,8 @@ namespace Pellarex.EstroAF.AppConfigDAL
             DataTable dt = new DataTable();
 
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("IDTenant", DataType.INT, idTenant));
-            dp.Add(new DataParameter("UserName", DataType.STRING, user));
+            dp.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
+            dp.Add(new DataParameter("UserName", DataType.String, user));
 
 
             db.ExecuteRead(dt, "SELECT [TFASecret] FROM [Users] WHERE [IdTenant] = @IdTenant AND Username = @Username", dp);
@@ -169,12 +169,12 @@ namespace Pellarex.EstroAF.AppConfigDAL
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
 
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("IdTenant", DataType.INT, idTenant));
-            dp.Add(new DataParameter("UserName", DataType.STRING, user));
-            dp.Add(new DataParameter("MachineName", DataType.STRING, clientName));
+            dp.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
+            dp.Add(new DataParameter("UserName", DataType.String, user));
+            dp.Add(new DataParameter("MachineName", DataType.String, clientName));
             // 60 * 60 * 8 = 28800, compared against DATEDIFF in minutes. A machine therefore stays
             // trusted for 28800 minutes (20 days) after its last ValidationDate.
-            dp.Add(new DataParameter("TimeDiff", DataType.INT, 60 * 60 * 8));
+            dp.Add(new DataParameter("TimeDiff", DataType.Int, 60 * 60 * 8));
 
             // The left join gives a null MachineName when this machine was never validated, which
             // forces TFA for a user with TFAEnabled = 1. An unknown user yields no row at all.
@@ -206,9 +206,9 @@ WHERE U.UserName = @UserName AND U.IDTenant = @IdTenant
             using (DataDB db = DataDBFactory.DBCreate(ConnectionString))
             {
                 DataParameters dp = new DataParameters();
-                dp.Add(new DataParameter("IdTenant", DataType.INT, UserContextCore.Current.IdTenant));
-                dp.Add(new DataParameter("UserName", DataType.STRING, UserContextCore.Current.User));
-                dp.Add(new DataParameter("MachineName", DataType.STRING, UserContextCore.Current.Client));
+                dp.Add(new DataParameter("IdTenant", DataType.Int, UserContextCore.Current.IdTenant));
+                dp.Add(new DataParameter("UserName", DataType.String, UserContextCore.Current.User));
+                dp.Add(new DataParameter("MachineName", DataType.String, UserContextCore.Current.Client));
 
                 db.Open();
                 db.BeginTransaction();
@@ -234,8 +234,8 @@ END", dp);
         {
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("userName", DataType.STRING, user));
-            dp.Add(new DataParameter("IDTenant", DataType.INT, idTenant));
+            dp.Add(new DataParameter("userName", DataType.String, user));
+            dp.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
 
             string sSQL = "SELECT * FROM UserEmails WHERE IDTenant=@IDTenant AND userName=@userName";
             List<UserEmailForDbSources> result = db.ExecuteRead<List<UserEmailForDbSources>>(sSQL, dp);
@@ -250,9 +250,9 @@ END", dp);
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
 
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("IdTenant", DataType.INT, UserContextCore.Current.IdTenant));
-            dp.Add(new DataParameter("UserName", DataType.STRING, UserContextCore.Current.User));
-            dp.Add(new DataParameter("EncryptedKey", DataType.STRING, nuovaKey));
+            dp.Add(new DataParameter("IdTenant", DataType.Int, UserContextCore.Current.IdTenant));
+            dp.Add(new DataParameter("UserName", DataType.String, UserContextCore.Current.User));
+            dp.Add(new DataParameter("EncryptedKey", DataType.String, nuovaKey));
 
             bool isTFAEnabled = db.ExecuteScalar<bool>(@"
 SELECT [TFAEnabled]
@@ -277,8 +277,8 @@ WHERE [IDTenant] = @IdTenant AND [UserName] = @UserName", dp);
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
 
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("IdTenant", DataType.INT, UserContextCore.Current.IdTenant));
-            dp.Add(new DataParameter("UserName", DataType.STRING, UserContextCore.Current.User));
+            dp.Add(new DataParameter("IdTenant", DataType.Int, UserContextCore.Current.IdTenant));
+            dp.Add(new DataParameter("UserName", DataType.String, UserContextCore.Current.User));
 
             bool isTFAEnabled = db.ExecuteScalar<bool>(@"
 SELECT [TFAEnabled]
@@ -301,8 +301,8 @@ WHERE [IDTenant] = @IdTenant AND [UserName] = @UserName", dp);
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
 
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("IdTenant", DataType.INT, idTenant));
-            dp.Add(new DataParameter("UserName", DataType.STRING, user));
+            dp.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
+            dp.Add(new DataParameter("UserName", DataType.String, user));
 
             // Trusted machines are deleted too, so after re-enabling, every machine must be
             // validated again.
@@ -320,7 +320,7 @@ WHERE IdTenant = @IdTenant AND UserName = @UserName
         {
             DataDB dbConfig = DataDBFactory.DBCreate(ConnectionString);
 
-            List<DatabaseInfo> dbSource = dbConfig.ExecuteRead<List<DatabaseInfo>>("select * from DBSources where IDTenant = @IDTenant", new DataParameter("@IDTenant", DataType.STRING, idTenant));
+            List<DatabaseInfo> dbSource = dbConfig.ExecuteRead<List<DatabaseInfo>>("select * from DBSources where IDTenant = @IDTenant", new DataParameter("@IDTenant", DataType.String, idTenant));
             // The timeout is read only when at least one source exists. Every source gets the same
             // tenant-wide value.
             if (dbSource.Count > 0)
@@ -340,8 +340,8 @@ WHERE IdTenant = @IdTenant AND UserName = @UserName
             DataDB dbConfig = DataDBFactory.DBCreate(ConnectionString);
 
             DataParameters dpdbSource = new DataParameters();
-            dpdbSource.Add(new DataParameter("@dbSource", DataType.STRING, dbSource));
-            dpdbSource.Add(new DataParameter("@IDTenant", DataType.STRING, idTenant));
+            dpdbSource.Add(new DataParameter("@dbSource", DataType.String, dbSource));
+            dpdbSource.Add(new DataParameter("@IDTenant", DataType.String, idTenant));
             DatabaseInfo result = dbConfig.ExecuteRead<DatabaseInfo>("select * from DBSources where DBSource = @dbSource and IDTenant = @IDTenant", dpdbSource);
             // Null when no source matches, and the timeout is then not read.
             if (result != null)
@@ -357,7 +357,7 @@ WHERE IdTenant = @IdTenant AND UserName = @UserName
             // The operation timeout is read from the Parametri row with idparametri = 1.
             string sSQL = "select OperationTimeout from Parametri where idparametri = 1 AND IdTenant = @IdTenant";
 
-            return dbConfig.ExecuteScalar<int>(sSQL.ToString(), new DataParameter("@IDTenant", DataType.STRING, idTenant));
+            return dbConfig.ExecuteScalar<int>(sSQL.ToString(), new DataParameter("@IDTenant", DataType.String, idTenant));
         } 
         #endregion
         
@@ -367,7 +367,7 @@ WHERE IdTenant = @IdTenant AND UserName = @UserName
             DataDB dbConfig = DataDBFactory.DBCreate(ConnectionString);
 
             DataTable result = new DataTable();
-            dbConfig.ExecuteRead(result, "select * from MenuModuleInfo WHERE IDTenant = @IDTenant", new DataParameter("@IDTenant", DataType.INT, UserContextCore.Current.IdTenant));
+            dbConfig.ExecuteRead(result, "select * from MenuModuleInfo WHERE IDTenant = @IDTenant", new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
             return result;
 
         }
@@ -375,8 +375,8 @@ WHERE IdTenant = @IdTenant AND UserName = @UserName
         private void FilterItemsForUser(DataDB db, List<MenuItemConfig> menuItems, int idTenant, string user)
         {
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("@UserName", DataType.STRING, user));
-            dp.Add(new DataParameter("@IDTenant", DataType.INT, idTenant));
+            dp.Add(new DataParameter("@UserName", DataType.String, user));
+            dp.Add(new DataParameter("@IDTenant", DataType.Int, idTenant));
 
             string sql = @"
                 SELECT DISTINCT ga.CodArea
@@ -423,8 +423,8 @@ WHERE IdTenant = @IdTenant AND UserName = @UserName
         private void MarkUserMyMenuItems(DataDB db, List<MenuItemConfig> menuItems, int idTenant, string user)
         {
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("@UserName", DataType.STRING, user));
-            dp.Add(new DataParameter("@IDTenant", DataType.INT, idTenant));
+            dp.Add(new DataParameter("@UserName", DataType.String, user));
+            dp.Add(new DataParameter("@IDTenant", DataType.Int, idTenant));
 
             DataTable dt = new DataTable();
             db.ExecuteRead(dt, "SELECT [Item] FROM [MenuUsers] WHERE [IDTenant] = @IDTenant AND [UserName] = @UserName", dp);
@@ -455,8 +455,8 @@ WHERE IdTenant = @IdTenant AND UserName = @UserName
                 this.SyncModuleInfo(false);
 
                 DataParameters dataParameters = new DataParameters();
-                dataParameters.Add(new DataParameter("@DBSource", DataType.STRING, dbsource));
-                dataParameters.Add(new DataParameter("@IDTenant", DataType.INT, UserContextCore.Current.IdTenant));
+                dataParameters.Add(new DataParameter("@DBSource", DataType.String, dbsource));
+                dataParameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
                 // The recursive CTE walks down from 'Root', whose children get level 0. INTERSECT
                 // keeps only items that also pass the second half's filters. These are: an enabled

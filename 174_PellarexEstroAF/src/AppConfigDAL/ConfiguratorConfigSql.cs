@@ -9,10 +9,8 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using System.Configuration;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Resources;
 using Pellarex.EstroAF.Engines;
 using System.Text;
-using Security.Cryptography;
 
 namespace Pellarex.EstroAF.AppConfigDAL
 {
@@ -62,7 +60,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             DataParameters dParams = new DataParameters();
 
             dParams.Add(new DataParameter("@Item", DataType.String, itemName));
-            dParams.Add(new DataParameter("@Type", DataType.Int32, (int)type));
+            dParams.Add(new DataParameter("@Type", DataType.Int, (int)type));
             dParams.Add(new DataParameter("@User", DataType.String, UserContext.Current.User));
             var templates = dbConfig.ExecuteRead<List<TemplateEntity>>(sqlGetTemplates, dParams);
 
@@ -641,7 +639,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                     var menuDbSource = menuModel.FirstOrDefault(a => a.Name.ToLower() == "dbsource");
                     if (menuDbSource != null)
                     {
-                        menuDbSource.Attribute = CardAttribute.ReadOnly;
+                        menuDbSource.Attribute = CardAttribute.OnlyModify;
                     }
                 }
                 return menuModel;
@@ -790,7 +788,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                                 // A plain password is stored encrypted, while crypt_password is
                                 // taken as already encrypted. Either way Password ends up holding
                                 // the encrypted form. If both keys appear, the later one wins.
-                                password = Security.Cryptography.Base64Helper.Encrypt(item.Substring(pos + 1));
+                                password = Base64Helper.Encrypt(item.Substring(pos + 1));
                                 break;
                             case "crypt_password":
                                 password = item.Substring(pos + 1);
@@ -956,13 +954,13 @@ namespace Pellarex.EstroAF.AppConfigDAL
         {
             switch (itemType)
             {
-                case ItemType.Document:
+                case ItemType.Report:
                 case ItemType.Card:
 
                     TemplateType useType = TemplateType.DataView;
-                    if (itemType == ItemType.Document)
+                    if (itemType == ItemType.Report)
                     {
-                        useType = TemplateType.Document;
+                        useType = TemplateType.Report;
                     }
 
                     var templates = GetTemplates(itemName, useType);
@@ -1219,7 +1217,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                     DataParameters dParams = new DataParameters();
                     dParams.Add(new DataParameter("Updating", DataType.Boolean, updating));
                     dParams.Add(new DataParameter("DBSource", DataType.String, dbSource));
-                    dParams.Add(new DataParameter("IDTenant", DataType.Int32, idTenant));
+                    dParams.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
 
                     // Only the row of the given tenant and source is changed. If no such row
                     // exists, the command has no effect and raises no error.
@@ -1549,7 +1547,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 TenantDeployment tenant = new TenantDeployment(idTenant, licenseData);
                 // Added marks the entity as a new row for ExecuteUpdate. UpdateTenant uses
                 // Modified for an existing one.
-                tenant.State = Core.EntityState.Added;
+                tenant.State = EntityState.Added;
                 debugData += "TenantDeployment " + Environment.NewLine;
                 dbConn.ExecuteUpdate(tenant, @"SELECT * FROM [TenantDeployment]");
 
@@ -1701,7 +1699,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             var dbConn = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ConnectionString);
             try
             {
-                DataParameter idTenantParam = new DataParameter("IdTenant", DataType.Int32, idTenant);
+                DataParameter idTenantParam = new DataParameter("IdTenant", DataType.Int, idTenant);
 
                 //  TenantDeployment
                 TenantDeployment tenant = dbConn.ExecuteRead<TenantDeployment>("SELECT * FROM [TenantDeployment] WHERE [IDTenant] = @IdTenant", idTenantParam);
@@ -1709,7 +1707,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 // ExecuteUpdate write it back as a change. No explicit connection or transaction
                 // is opened here.
                 tenant.Load(licenseData);
-                tenant.State = Core.EntityState.Modified;
+                tenant.State = EntityState.Modified;
                 dbConn.ExecuteUpdate(tenant, @"SELECT * FROM [TenantDeployment]");
             }
             catch (Exception ex)
@@ -1728,7 +1726,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             var dbConn = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ConnectionString);
             try
             {
-                DataParameter idTenantParam = new DataParameter("idTenant", DataType.Int32, idTenant);
+                DataParameter idTenantParam = new DataParameter("idTenant", DataType.Int, idTenant);
                 dbConn.Open();
 
                 dbConn.BeginTransaction();
@@ -1773,6 +1771,300 @@ namespace Pellarex.EstroAF.AppConfigDAL
             sqlParams.Add(new DataParameter("IsConfig", DataType.Boolean, isConfig));
 
             return dbConfig.ExecuteRead<List<DBMigrationEntity>>(SqlReadDBMigrations, sqlParams);
+        }
+
+        public void AddToMyMenu(MenuItemConfig menuItem)
+        {
+            var appDal = new AppConfigSql();
+
+            appDal.AddToMyMenu(menuItem);
+        }
+
+        public List<UserReminder> DeleteExpiredUserReminder(string user)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.DeleteExpiredUserReminder(user);
+        }
+
+        public void DeleteExportSchema(string itemName, string schemaName)
+        {
+            var appDal = new AppConfigSql();
+
+            appDal.DeleteExportSchema(itemName, schemaName);
+        }
+
+        public bool DeleteUserDashboard(int idDashboard)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.DeleteUserDashboard(idDashboard);
+        }
+
+        public ActiveCardConfig GetActiveCardConfig(string itemName)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetActiveCardConfig(itemName);
+        }
+
+        public List<DashboardPartConfig> GetAllDashboardParts()
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetAllDashboardParts();
+        }
+
+        public List<ReportScheduleEntity> GetAllReportSchedules()
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetAllReportSchedules();
+        }
+
+        public string GetCloudUserPassword(string user, string cloudUser)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetCloudUserPassword(user, cloudUser);
+        }
+
+        public List<FunctionalityEntity> GetDBSourceFunctionality(string dbSource)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetDBSourceFunctionality(dbSource);
+        }
+
+        public List<AreaInfo> GetDashboardArea()
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetDashboardArea();
+        }
+
+        public List<DashboardConfig> GetDashboardConfig(string codArea)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetDashboardConfig(codArea);
+        }
+
+        public DashboardPartConfig GetDashboardPartConfig(string idPart)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetDashboardPartConfig(idPart);
+        }
+
+        public DataViewConfig GetDataViewConfig(string itemName)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetDataViewConfig(itemName);
+        }
+
+        public List<XmlDealerFunctionalitiesEntity> GetDealerFunctionalities()
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetDealerFunctionalities();
+        }
+
+        public EngineSqlConfig GetEngineSqlConfig(string queryName)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetEngineSqlConfig(queryName);
+        }
+
+        public string GetLocaleMessage(int idMessage)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetLocaleMessage(idMessage);
+        }
+
+        public List<MenuOptionInfo> GetMenuOptions()
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetMenuOptions();
+        }
+
+        public DataTable GetModuleInfo()
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetModuleInfo();
+        }
+
+        public ReportConfig GetReportConfig(string itemName)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetReportConfig(itemName);
+        }
+
+        public List<ReportScheduleEntity> GetReportSchedules(string reportItemName)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetReportSchedules(reportItemName);
+        }
+
+        public List<NavigatorNewItemShortcut> GetShortcuts()
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetShortcuts();
+        }
+
+        public List<DashboardConfig> GetUserDashboardConfig()
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetUserDashboardConfig();
+        }
+
+        public List<UserFeed> GetUserFeed(string user)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetUserFeed(user);
+        }
+
+        public List<UserPostit> GetUserPostit(string user)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetUserPostit(user);
+        }
+
+        public List<UserReminder> GetUserReminder(string user, bool allReminder)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetUserReminder(user, allReminder);
+        }
+
+        public WidgetConfig GetWidgetConfig(string itemName)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetWidgetConfig(itemName);
+        }
+
+        public List<WidgetConfig> GetWidgetGallery(string itemName)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetWidgetGallery(itemName);
+        }
+
+        public XMLDALConfig GetXMLDALConfig(string itemName)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetXMLDALConfig(itemName);
+        }
+
+        public XmlImportExportConfig GetXmlImportExportConfig(string itemName)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.GetXmlImportExportConfig(itemName);
+        }
+
+        public Boolean IsEmailServiceActive()
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.IsEmailServiceActive();
+        }
+
+        public List<ExportProperty> ReadExportSchema(string itemName, string schemaName)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.ReadExportSchema(itemName, schemaName);
+        }
+
+        public List<string> ReadExportSchemaNames(string itemName)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.ReadExportSchemaNames(itemName);
+        }
+
+        public void RemoveFromMyMenu(MenuItemConfig menuItem)
+        {
+            var appDal = new AppConfigSql();
+
+            appDal.RemoveFromMyMenu(menuItem);
+        }
+
+        public ResultEntity RenameDashboard(DashboardConfig config)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.RenameDashboard(config);
+        }
+
+        public ResultEntity SaveExportSchema(string itemName, string schemaName, List<ExportProperty> schema, bool checkSchemaName)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.SaveExportSchema(itemName, schemaName, schema, checkSchemaName);
+        }
+
+        public ResultEntity SaveUserDashboardConfig(DashboardConfig config)
+        {
+            var appDal = new AppConfigSql();
+
+            return appDal.SaveUserDashboardConfig(config);
+        }
+
+        public void SetUIUserSettings(UIUserSettings settings)
+        {
+            var appDal = new AppConfigSql();
+
+            appDal.SetUIUserSettings(settings);
+        }
+
+        public void UpdateUserPostit(UserPostit userPostit)
+        {
+            var appDal = new AppConfigSql();
+
+            appDal.UpdateUserPostit(userPostit);
+        }
+
+        public void UpdateUserReminder(UserReminder userReminder)
+        {
+            var appDal = new AppConfigSql();
+
+            appDal.UpdateUserReminder(userReminder);
+        }
+
+        public void UpdateWatchDog(int timerDelayMilliSec)
+        {
+            var appDal = new AppConfigSql();
+
+            appDal.UpdateWatchDog(timerDelayMilliSec);
+        }
+
+        public void UserUpdateFeed(UserFeed userFeed)
+        {
+            var appDal = new AppConfigSql();
+
+            appDal.UserUpdateFeed(userFeed);
+        }
+
+        public void VerifyAgentIsAlive()
+        {
+            var appDal = new AppConfigSql();
+
+            appDal.VerifyAgentIsAlive();
         }
 
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
-using SqlSelectHelper;
 using System.Data;
 
 namespace Pellarex.EstroAF.AppConfigDAL

@@ -1,4 +1,3 @@
-using SqlSelectHelper;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using Pellarex.EstroAF.Core;

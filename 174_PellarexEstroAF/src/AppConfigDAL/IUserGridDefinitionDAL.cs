@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using SqlSelectHelper;
 using Pellarex.EstroAF.Core;
 
 namespace Pellarex.EstroAF.AppConfigDAL

@@ -1,11 +1,7 @@
 namespace Pellarex.EstroAF.Core
 {
 	using Pellarex.EstroAF.AutoEntity;
-	using Pellarex.EstroAF.DataQuery;
 	using Pellarex.EstroAF.Engines;
-	using Pellarex.EstroAF.ExcelDataQuery;
-	using Pellarex.EstroAF.PivotDataQuery;
-	using Pellarex.EstroAF.ReportDefinition;
 	
 	using System;
 	using System.Collections.Generic;
@@ -17,7 +13,6 @@ namespace Pellarex.EstroAF.Core
 	using System.Xml.XPath;
 
 
-	using Pellarex.EstroAF.Utils;
 
 	/// <summary>
 	/// Builds item configurations from the deployment catalog and merges catalog extensions into
@@ -434,32 +429,32 @@ namespace Pellarex.EstroAF.Core
 			String columnType = String.Empty;
 			switch (columnDefinition.Type)
 			{
-				case ColumnType.String:
+				case ColumnType.TextDefinition:
 					columnType = typeof (string).FullName;
 					break;
-				case ColumnType.Integer:
+				case ColumnType.IntegerDefinition:
 					columnType = typeof (Int32).FullName;
 					break;
-				case ColumnType.Decimal:
+				case ColumnType.DecimalDefinition:
 					columnType = typeof (decimal).FullName;
 					break;
-				case ColumnType.Double:
+				case ColumnType.DoubleDefinition:
 					columnType = typeof (double).FullName;
 					break;
-				case ColumnType.Boolean:
+				case ColumnType.BooleanDefinition:
 					columnType = typeof (Boolean).FullName;
 					break;
-				case ColumnType.DateTime:
+				case ColumnType.DateDefinition:
 					columnType = typeof (DateTime).FullName;
 					break;
-				case ColumnType.Object:
+				case ColumnType.CodeDefinition:
 					DataType columnDataType = DBHelper.GetDbColumnType(columnsSchema.FirstOrDefault(a => a.ColumnName == columnDefinition.Property).DataType);
 					switch (columnDataType)
 					{
 						case DataType.String:
 							columnType = typeof(String).FullName;
 							break;
-						case DataType.Integer:
+						case DataType.Int:
 							columnType = typeof(Int32).FullName;
 							break;
 						default:
@@ -467,7 +462,7 @@ namespace Pellarex.EstroAF.Core
 							break;
 					}
 					break;
-				case ColumnType.Enum:
+				case ColumnType.ComboDefinition:
 					break;
 			}
 			return columnType;
@@ -532,7 +527,7 @@ namespace Pellarex.EstroAF.Core
 					ItemName = itemName,
 					IsCustom = true,
 					IsFromSDK = !menuItem.SDP,
-					ViewerType = xmlReport?.ViewerType ?? ReportViewerType.Crystal
+					ViewerType = xmlReport?.ViewerType ?? ReportViewerType.CR
 				};
 
 				List<XmlEntityExtensionsEntity> entityExtensions = XmlDeploymentDAL.GetEntityExtensions(config.ItemName);
@@ -578,7 +573,7 @@ namespace Pellarex.EstroAF.Core
 					ItemName = itemName,
 					IsCustom = true,
 					IsFromSDK = !menuItem.SDP,
-					ViewerType = xmlReport?.ViewerType ?? ReportViewerType.Crystal
+					ViewerType = xmlReport?.ViewerType ?? ReportViewerType.CR
 				};
 
 				config.Extension.UIContainers = GetUIContainers(XmlDeploymentDAL.GetPanels(config.ItemName));
@@ -595,7 +590,7 @@ namespace Pellarex.EstroAF.Core
 
 		private void AddReportFileFromTxt(ReportConfig reportConfig)
 		{
-			String rptReportFolder = reportConfig.ViewerType == ReportViewerType.SapBusinessObject ? "xRptUser" : "RptUser";
+			String rptReportFolder = reportConfig.ViewerType == ReportViewerType.DE ? "xRptUser" : "RptUser";
 			String userCustomFile = Path.Combine(ExtensionPathHelper.GetPath(UserContextCore.Current.IdTenant), rptReportFolder);
 			foreach (ReportSource rptSource in reportConfig.ReportSources)
 			{
@@ -779,13 +774,13 @@ namespace Pellarex.EstroAF.Core
 					// and ApplyAutoLogic also needs the original AutoCard or AutoReport type.
 					// Moving the remap earlier would give auto items the wrong UI and entity
 					// names.
-					menuItemConfig.IsAuto = (menuItem.ItemType == ItemType.AutoCard) || (menuItem.ItemType == ItemType.AutoReport) || (menuItem.ItemType == ItemType.DataListIESSimple) || (menuItem.ItemType == ItemType.PivotTableIESSimple) || (menuItem.ItemType == ItemType.DataListExcel);
+					menuItemConfig.IsAuto = (menuItem.ItemType == ItemType.CardAuto) || (menuItem.ItemType == ItemType.ReportAuto) || (menuItem.ItemType == ItemType.DataQuery) || (menuItem.ItemType == ItemType.PivotDataquery) || (menuItem.ItemType == ItemType.ExcelDataQuery);
 					menuItemConfig.IsEnabled = menuItem.Enabled;
 
 					menuItemConfig.Type = menuItem.ItemType;
 					// These item types must have view info in the catalog, since its Attribute is
 					// read without a null check.
-					if ((menuItemConfig.Type == ItemType.ViewBase) || (menuItemConfig.Type == ItemType.AutoCard) || (menuItemConfig.Type == ItemType.ActiveCard) || (menuItemConfig.Type == ItemType.View) )
+					if ((menuItemConfig.Type == ItemType.Card) || (menuItemConfig.Type == ItemType.CardAuto) || (menuItemConfig.Type == ItemType.ActiveCard) || (menuItemConfig.Type == ItemType.DataView) )
 					{
 						XmlViewInfoEntity xmlViewInfo = XmlDeploymentDAL.GetViewInfo(menuItem.Item);
 						menuItemConfig.Attribute = xmlViewInfo.Attribute;
@@ -796,11 +791,11 @@ namespace Pellarex.EstroAF.Core
 
 					// Callers see auto cards as ViewBase and auto reports as Report. Only IsAuto
 					// keeps the difference.
-					if (menuItemConfig.Type == ItemType.AutoCard)
+					if (menuItemConfig.Type == ItemType.CardAuto)
 					{
-						menuItemConfig.Type = ItemType.ViewBase;
+						menuItemConfig.Type = ItemType.Card;
 					}
-					if (menuItemConfig.Type == ItemType.AutoReport)
+					if (menuItemConfig.Type == ItemType.ReportAuto)
 					{
 						menuItemConfig.Type = ItemType.Report;
 					}
@@ -829,21 +824,21 @@ namespace Pellarex.EstroAF.Core
 			{
 				switch (menuItem.Type)
 				{
-					case ItemType.AutoCard:
+					case ItemType.CardAuto:
 						menuItem.UIQualifiedName = "Pellarex.EstroAF.WPF.WindowAutoCard, WPFEstro";
 						menuItem.EntityQualifiedName = typeof(AutoCardEntity).AssemblyQualifiedName;
 						break;
-					case ItemType.AutoReport:
+					case ItemType.ReportAuto:
 						menuItem.UIQualifiedName = "Pellarex.EstroAF.WPF.WindowAutoReport, WPFEstro";
 						menuItem.EntityQualifiedName = "Pellarex.EstroAF.AutoEntity.AutoReportEntity, CoreEntity";
 						break;
-					case ItemType.DataListIESSimple:
+					case ItemType.DataQuery:
 						menuItem.UIQualifiedName = "Pellarex.EstroAF.WPF.WindowDataQueryBase, WPFEstro";
 						break;
-					case ItemType.PivotTableIESSimple:
+					case ItemType.PivotDataquery:
 						menuItem.UIQualifiedName = "Pellarex.EstroAF.WPF.WindowPivotDataQueryBase, WPFEstro";
 						break;
-					case ItemType.DataListExcel:
+					case ItemType.ExcelDataQuery:
 						menuItem.UIQualifiedName = "Pellarex.EstroAF.WPF.WindowExcelDataQueryBase, WPFEstro";
 						break;
 					// The IsAuto test in GetMenuItemList allows exactly the five types handled
@@ -1053,7 +1048,7 @@ namespace Pellarex.EstroAF.Core
 								Description = XDocumentHelper.GetAttributeValue<String>(a, "Description"),
 								CharNumber = XDocumentHelper.GetAttributeValue<Int32>(a, "CharNumber"),
 								EnumName = XDocumentHelper.GetAttributeValue<String>(a, "EnumName"),
-								Type = ColumnType.Enum
+								Type = ColumnType.ComboDefinition
 							}).ToList();
 						}
 					}
@@ -1147,7 +1142,7 @@ namespace Pellarex.EstroAF.Core
 							Type = filter.FilterType,
 							DataType = filter.DataType,
 							ViewName = filter.ViewName,
-							Operator = (Operator)(filter.Operator == OperatorDataQuery.Null ? 0 : filter.Operator),
+							Operator = (Operator)(filter.Operator == OperatorDataQuery.NotSet ? 0 : filter.Operator),
 							IsMandatory = filter.IsMandatory
 						};
 						return dqfFilter;
@@ -2180,7 +2175,7 @@ namespace Pellarex.EstroAF.Core
 				{
 					DataType = entityFormula.DataType,
 					Name = entityFormula.Name,
-					Operator = Operator.None,
+					Operator = Operator.Equal,
 					ReportFieldName = String.Empty,
 					ReportTableName = String.Empty
 				});
@@ -2202,7 +2197,7 @@ namespace Pellarex.EstroAF.Core
 				{
 					DataType = property.DataType,
 					Name = property.Name,
-					Operator = Operator.None,
+					Operator = Operator.Equal,
 					ReportFieldName = String.Empty,
 					ReportTableName = String.Empty
 				});
@@ -2261,7 +2256,7 @@ namespace Pellarex.EstroAF.Core
 			}
 
 			// Dynamic containers are handled by GetUIXAMLExtensions and are skipped here.
-			foreach (XmlUIExtensionsEntity element in addPanelList.Where(a => a.PanelType != PanelType.DynamicContainer && a.PanelType != PanelType.XAML))
+			foreach (XmlUIExtensionsEntity element in addPanelList.Where(a => a.PanelType != PanelType.DynamicContainer && a.PanelType != PanelType.Xaml))
 			{
 				UIContainer panel = new UIContainer();
 				uiContainers.Add(panel);

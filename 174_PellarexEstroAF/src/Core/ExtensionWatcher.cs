@@ -934,7 +934,7 @@ namespace Pellarex.EstroAF.Core
                         , xAddProperty.GetOptionalAttributeValue<string>("ReportTableName", FAKE_ENTITY_EXTENSIONS_TABLE_NAME));
                     newEntity.Name = xAddProperty.GetAttributeValue<string>("Name");
                     newEntity.DataType = xAddProperty.GetAttributeValue<DataType>("DataType");
-                    newEntity.Operator = xAddProperty.GetOptionalAttributeValue<Operator>("Operator", Operator.AND);
+                    newEntity.Operator = xAddProperty.GetOptionalAttributeValue<Operator>("Operator", Operator.Equal);
                     newEntity.ReportFieldName = xAddProperty.GetOptionalAttributeValue<string>("ReportFieldName");
                     newEntity.ReportFormulaName = xAddProperty.GetOptionalAttributeValue<string>("ReportFormulaName");
                     newEntity.ReportTableName = xAddProperty.GetOptionalAttributeValue<string>("ReportTableName");
@@ -974,7 +974,7 @@ namespace Pellarex.EstroAF.Core
                     string timeString = xSqlCommand.GetOptionalAttributeValue<string>("StartTime", null);
                     if (!string.IsNullOrEmpty(timeString))
                     {
-                        newEntity.StartTime = ConvertHelper.ToTimeValue(TimeInputFormat.MilitaryTime, timeString);
+                        newEntity.StartTime = ConvertHelper.ToTimeValue(TimeInputFormat.HourMinute, timeString);
                     }
 
                     foreach (XElement element in xSqlCommand.XPathSelectElements("./Security"))
@@ -1019,7 +1019,7 @@ namespace Pellarex.EstroAF.Core
                 string timeString = element.GetOptionalAttributeValue<string>("StartTime", null);
                 if (!string.IsNullOrEmpty(timeString))
                 {
-                    newEntity.StartTime = ConvertHelper.ToTimeValue(TimeInputFormat.MilitaryTime, timeString);
+                    newEntity.StartTime = ConvertHelper.ToTimeValue(TimeInputFormat.HourMinute, timeString);
                 }
 
                 if (element.Name == ("ExecutableOverride"))
@@ -1059,7 +1059,7 @@ namespace Pellarex.EstroAF.Core
                 string timeString = xNotification.GetOptionalAttributeValue<string>("StartTime", null);
                 if (!string.IsNullOrEmpty(timeString))
                 {
-                    return ConvertHelper.ToTimeValue(TimeInputFormat.MilitaryTime, timeString);
+                    return ConvertHelper.ToTimeValue(TimeInputFormat.HourMinute, timeString);
                 }
                 return 0;
             }
@@ -1316,7 +1316,7 @@ namespace Pellarex.EstroAF.Core
                 newEntity.Name = element.GetAttributeValue<string>("Name");
                 newEntity.Description = element.GetAttributeValue<string>("Description");
                 newEntity.Type = element.GetAttributeValue<WSType>("Type");
-                newEntity.ResultType = WSResultType.XML;
+                newEntity.ResultType = WSResultType.DataTable;
 
                 newEntity.Sql = element.GetOptionalAttributeValue<string>("Sql");
                 newEntity.DBSourceList = element.GetOptionalAttributeValue<string>("DBSources");
@@ -1435,7 +1435,7 @@ namespace Pellarex.EstroAF.Core
                 widgetEntity.Item = element.GetAttributeValue<string>("ItemName");
                 widgetEntity.Enabled = element.GetOptionalAttributeValue("Enabled", true);
                 widgetEntity.Override = element.Name.LocalName.EndsWith("Override", StringComparison.OrdinalIgnoreCase);
-                widgetEntity.ItemType = WidgetType.Card;
+                widgetEntity.ItemType = WidgetType.Detail;
 
                 if (!widgetEntity.Override)
                 {
@@ -1604,7 +1604,7 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         private void ReadXmlDataquery(XmlDeployment collection, WatcherDbSource watcherDBSource)
         {
-            foreach (XElement element in GetMenuItemsNode(watcherDBSource, ExtensionsMenuItemType.Dataquery))
+            foreach (XElement element in GetMenuItemsNode(watcherDBSource, ExtensionsMenuItemType.DataQuery))
             {
                 if (!CheckDealerFunctionality(element, watcherDBSource.DealerFunctionalities))
                 {
@@ -1661,7 +1661,7 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         private void ReadXmlPivotDataquery(XmlDeployment collection, WatcherDbSource watcherDBSource)
         {
-            foreach (XElement element in GetMenuItemsNode(watcherDBSource, ExtensionsMenuItemType.PivotDataQuery))
+            foreach (XElement element in GetMenuItemsNode(watcherDBSource, ExtensionsMenuItemType.PivotDaraQuery))
             {
                 if (!CheckDealerFunctionality(element, watcherDBSource.DealerFunctionalities))
                 {
@@ -1790,7 +1790,7 @@ namespace Pellarex.EstroAF.Core
                     newFieldBrowser.KeyDescription = fieldBrowser.GetOptionalAttributeValue<string>("Description");
                     newFieldBrowser.SearchTable = fieldBrowser.GetOptionalAttributeValue<string>("Table");
                     newFieldBrowser.SearchField = fieldBrowser.GetOptionalAttributeValue<string>("Field");
-                    newFieldBrowser.SearchFieldDataType = fieldBrowser.GetOptionalAttributeValue<DataType>("DataType", DataType.Undefined);
+                    newFieldBrowser.SearchFieldDataType = fieldBrowser.GetOptionalAttributeValue<DataType>("DataType", DataType.None);
                     newFieldBrowser.Hide = fieldBrowser.GetOptionalAttributeValue<bool>("Hide", false);
                     newFieldBrowser.KeySearchNumber = keySearchNumber;
                     newFieldBrowser.EditSearchNumber = editSearchNumber;
@@ -1972,8 +1972,8 @@ namespace Pellarex.EstroAF.Core
                     continue;
                 }
 
-                ReportViewerType viewerType = element.GetOptionalAttributeValue<ReportViewerType>("ViewerType", ReportViewerType.NotDefinited);
-                if (viewerType != ReportViewerType.NotDefinited)
+                ReportViewerType viewerType = element.GetOptionalAttributeValue<ReportViewerType>("ViewerType", ReportViewerType.None);
+                if (viewerType != ReportViewerType.None)
                 {
                     collection.ReportDefault.Add(new XmlReportDefaultEntity
                     {
@@ -2194,7 +2194,7 @@ namespace Pellarex.EstroAF.Core
                         RibbonAction = xAddRibbon.GetAttributeValue<string>("Action"),
                         Description = xAddRibbon.GetAttributeValue<string>("Description"),
                         ReportCommandPosition = xAddRibbon.GetOptionalAttributeValue<ReportRibbonPosition>("Position"
-                        , ReportRibbonPosition.OnReport),
+                        , ReportRibbonPosition.Preview),
                         SortOrder = xAddRibbon.GetOptionalAttributeValue<int>("SortOrder", 0)
                     };
 
@@ -2218,7 +2218,7 @@ namespace Pellarex.EstroAF.Core
                         RibbonAction = xAddRibbon.GetAttributeValue<string>("Action"),
                         Description = xAddRibbon.GetAttributeValue<string>("Description"),
                         ReportCommandPosition = xAddRibbon.GetOptionalAttributeValue<ReportRibbonPosition>("Position"
-                        , ReportRibbonPosition.OnReport),
+                        , ReportRibbonPosition.Preview),
                         IsTopButton = true,
                         SortOrder = xAddRibbon.GetOptionalAttributeValue<int>("SortOrder", 0)
                     };
@@ -2323,7 +2323,7 @@ namespace Pellarex.EstroAF.Core
                         ctrlEntity.IsRequired = c.GetOptionalAttributeValue<bool>("IsRequired", false);
                         ctrlEntity.Rows = c.GetOptionalAttributeValue<int>("Rows", 0);
                         ctrlEntity.Margin = c.GetOptionalAttributeValue<string>("Margin", null);
-                        ctrlEntity.TextType = c.GetOptionalAttributeValue<TextType>("TextType", TextType.Normal);
+                        ctrlEntity.TextType = c.GetOptionalAttributeValue<TextType>("TextType", TextType.Text);
                         collection.UIExtensionControls.Add(ctrlEntity);
 
                     }
@@ -2354,7 +2354,7 @@ namespace Pellarex.EstroAF.Core
                     ctrlEntity.Description = string.Empty;
                     ctrlEntity.TableName = string.Empty;
                     ctrlEntity.ControlType = string.Empty;
-                    ctrlEntity.FormatInfo = ControlFormatInfo.Undefined;
+                    ctrlEntity.FormatInfo = ControlFormatInfo.Standard;
                     ctrlEntity.Width = 0;
                     ctrlEntity.DataValue = string.Empty;
                     ctrlEntity.FieldName = xOverride.GetAttributeValue<string>("Property");
@@ -2680,7 +2680,7 @@ namespace Pellarex.EstroAF.Core
             {
                 case ItemType.Card:
                 case ItemType.Report:
-                case ItemType.CardMonoRow:
+                case ItemType.CardOneRow:
                 case ItemType.ActiveCard:
                 case ItemType.CardAuto:
                     hasData = (element.XPathSelectElements("./EntityExtensions/*").Count() > 0) || (element.XPathSelectElements("./UIExtensions/*").Count() > 0);
@@ -2689,25 +2689,25 @@ namespace Pellarex.EstroAF.Core
                     isAuto = element.Name.LocalName.ToLower().EndsWith("auto");
                     break;
 
-                case ItemType.Dataquery:
-                case ItemType.PivotDataQuery:
+                case ItemType.DataQuery:
+                case ItemType.PivotDataquery:
                 case ItemType.ExcelDataQuery:
-                    return MenuItemExtType.OnlyCode;
+                    return MenuItemExtType.OnlyDataquery;
 
 
                 default:
-                    return MenuItemExtType.Standard;
+                    return MenuItemExtType.None;
             }
 
             //Auto e Extension
             if (isAuto && hasLists)
             {
-                return MenuItemExtType.AutoExtendLists;
+                return MenuItemExtType.AutoExtendedWithList;
             }
 
             if (isAuto)
             {
-                return MenuItemExtType.Auto;
+                return MenuItemExtType.AutoExtended;
             }
 
             //No Auto => Card oppure Report
@@ -2719,15 +2719,15 @@ namespace Pellarex.EstroAF.Core
 
             if (hasData)
             {
-                return MenuItemExtType.ExtendedOnlyData;
+                return MenuItemExtType.Extended;
             }
 
             if (hasLists)
             {
-                return MenuItemExtType.ExtendedOnlyGrids;
+                return MenuItemExtType.OnlyDatalist;
             }
 
-            return MenuItemExtType.Standard;
+            return MenuItemExtType.None;
         }
 
         /// <summary>
@@ -2816,10 +2816,10 @@ namespace Pellarex.EstroAF.Core
                 case ExtensionsMenuItemType.ModalOverride:
                     itemType = "ModalOverride";
                     break;
-                case ExtensionsMenuItemType.Dataquery:
+                case ExtensionsMenuItemType.DataQuery:
                     itemType = "DataQuery";
                     break;
-                case ExtensionsMenuItemType.PivotDataQuery:
+                case ExtensionsMenuItemType.PivotDaraQuery:
                     itemType = "PivotDataQuery";
                     break;
                 case ExtensionsMenuItemType.ExcelDataQuery:
@@ -2941,11 +2941,11 @@ namespace Pellarex.EstroAF.Core
             switch (allowedAction)
             {
                 case "All":
-                    return CardAttribute.General;
+                    return CardAttribute.None;
                 case "OnlyModify":
                     return CardAttribute.OnlyModify;
                 case "ModifyDelete":
-                    return CardAttribute.AllowedModifyDelete;
+                    return CardAttribute.ModifyDelete;
 
                 default:
                     throw new NotSupportedException();
@@ -3030,7 +3030,7 @@ namespace Pellarex.EstroAF.Core
                     }
                 case "CardMonoRow":
                     {
-                        return ItemType.CardMonoRow;
+                        return ItemType.CardOneRow;
                     }
                 case "CardAuto":
                     {
@@ -3073,7 +3073,7 @@ namespace Pellarex.EstroAF.Core
 
                 case "ExternalExe":
                     {
-                        return ItemType.ExternalExe;
+                        return ItemType.Exe;
                     }
 
                 case "Folder":
@@ -3082,7 +3082,7 @@ namespace Pellarex.EstroAF.Core
                     }
                 case "DataQuery":
                     {
-                        return ItemType.Dataquery;
+                        return ItemType.DataQuery;
                     }
                 case "CodeWindow":
                     {
@@ -3090,7 +3090,7 @@ namespace Pellarex.EstroAF.Core
                     }
                 case "PivotDataQuery":
                     {
-                        return ItemType.PivotDataQuery;
+                        return ItemType.PivotDataquery;
                     }
                 case "ExcelDataQuery":
                     {
@@ -3098,7 +3098,7 @@ namespace Pellarex.EstroAF.Core
                     }
 
             }
-            return ItemType.Undefined;
+            return ItemType.None;
         }
 
         /// <summary>
@@ -3146,7 +3146,7 @@ namespace Pellarex.EstroAF.Core
             menu.Action = col.GetOptionalAttributeValue("Action", string.Empty);
             menu.Description = col.GetOptionalAttributeValue("Description", string.Empty);
 
-            if (menu.MenuType == ContextMenuInfoType.SubMenu)
+            if (menu.MenuType == ContextMenuInfoType.SubItem)
             {
                 foreach (XElement item in col.Elements())
                 {
@@ -3165,30 +3165,30 @@ namespace Pellarex.EstroAF.Core
         {
             var colDef = new ColumnDefintionInfo();
             colDef.Type = DecodeColumnDefinitionType(col.Name.ToString());
-            colDef.Property = col.GetOptionalAttributeValue("Property", null);
+            colDef.Property = col.GetOptionalAttributeValue<string>("Property", null);
             colDef.Description = col.GetOptionalAttributeValue("Description", string.IsNullOrWhiteSpace(colDef.Property) ? string.Empty : colDef.Property);
             colDef.CharNumber = col.GetOptionalAttributeValue("CharNumber", string.IsNullOrWhiteSpace(colDef.Property) ? 0 : colDef.Property.Length);
-            if (colDef.Type == ColumnType.Action)
+            if (colDef.Type == ColumnType.ActionDefinition)
             {
-                colDef.Description = col.GetOptionalAttributeValue("Action", null);
+                colDef.Description = col.GetOptionalAttributeValue<string>("Action", null);
                 colDef.CharNumber = colDef.Description.Length;
             }
-            colDef.FormatInfoName = col.GetOptionalAttributeValue("FormatInfoName", null); //null permetto di sovrascrivere le informazioni sul formato contenute nella ViewInfo
-            colDef.FilterbarTablePrefix = col.GetOptionalAttributeValue("FilterbarTablePrefix", null);
-            colDef.ControlDescriptor = col.GetOptionalAttributeValue("ControlDescriptor", null);
-            colDef.EnumName = col.GetOptionalAttributeValue("EnumName", null);
-            colDef.ViewName = col.GetOptionalAttributeValue("ViewName", null);
-            colDef.ItemName = col.GetOptionalAttributeValue("ItemName", null);
-            colDef.EditType = col.GetOptionalAttributeValue("EditType", DataType.Undefined);
-            colDef.Action = col.GetOptionalAttributeValue("Action", null);
-            if (colDef.Type == ColumnType.Time)
+            colDef.FormatInfoName = col.GetOptionalAttributeValue<string>("FormatInfoName", null); //null permetto di sovrascrivere le informazioni sul formato contenute nella ViewInfo
+            colDef.FilterbarTablePrefix = col.GetOptionalAttributeValue<string>("FilterbarTablePrefix", null);
+            colDef.ControlDescriptor = col.GetOptionalAttributeValue<string>("ControlDescriptor", null);
+            colDef.EnumName = col.GetOptionalAttributeValue<string>("EnumName", null);
+            colDef.ViewName = col.GetOptionalAttributeValue<string>("ViewName", null);
+            colDef.ItemName = col.GetOptionalAttributeValue<string>("ItemName", null);
+            colDef.EditType = col.GetOptionalAttributeValue("EditType", DataType.None);
+            colDef.Action = col.GetOptionalAttributeValue<string>("Action", null);
+            if (colDef.Type == ColumnType.TimeDefinition)
             {
                 colDef.TimeInputFormat = col.GetAttributeValue<TimeInputFormat>("TimeInputFormat");
             }
 
-            if (colDef.Type == ColumnType.Text)
+            if (colDef.Type == ColumnType.TextDefinition)
             {
-                colDef.TextType = col.GetOptionalAttributeValue<TextType>("TextType", TextType.Normal);
+                colDef.TextType = col.GetOptionalAttributeValue<TextType>("TextType", TextType.Text);
             }
 
             return colDef;
@@ -3199,11 +3199,11 @@ namespace Pellarex.EstroAF.Core
             switch (type)
             {
                 case "MenuAction":
-                    return ContextMenuInfoType.MenuAction;
+                    return ContextMenuInfoType.Item;
                 case "Separator":
                     return ContextMenuInfoType.Separator;
                 case "SubMenu":
-                    return ContextMenuInfoType.SubMenu;
+                    return ContextMenuInfoType.SubItem;
                 default:
                     return ContextMenuInfoType.Separator;
             }
@@ -3214,29 +3214,29 @@ namespace Pellarex.EstroAF.Core
             switch (type)
             {
                 case "IntegerDefinition":
-                    return ColumnType.Integer;
+                    return ColumnType.IntegerDefinition;
                 case "ComboDefinition":
-                    return ColumnType.Combo;
+                    return ColumnType.ComboDefinition;
                 case "TextDefinition":
-                    return ColumnType.Text;
+                    return ColumnType.TextDefinition;
                 case "DecimalDefinition":
-                    return ColumnType.Decimal;
+                    return ColumnType.DecimalDefinition;
                 case "DateDefinition":
-                    return ColumnType.Date;
+                    return ColumnType.DateDefinition;
                 case "DoubleDefinition":
-                    return ColumnType.Double;
+                    return ColumnType.DoubleDefinition;
                 case "BooleanDefinition":
-                    return ColumnType.Boolean;
+                    return ColumnType.BooleanDefinition;
                 case "CodeDefinition":
-                    return ColumnType.Code;
+                    return ColumnType.CodeDefinition;
                 case "ModalDefinition":
-                    return ColumnType.Modal;
+                    return ColumnType.ModalDefinition;
                 case "ActionDefinition":
-                    return ColumnType.Action;
+                    return ColumnType.ActionDefinition;
                 case "TimeDefinition":
-                    return ColumnType.Time;
+                    return ColumnType.TimeDefinition;
                 default:
-                    return ColumnType.Text;
+                    return ColumnType.TextDefinition;
             }
         }
 

@@ -253,7 +253,7 @@ namespace Pellarex.EstroAF.Core
             // Properties. Other item types get no UI name here.
             switch (item.ItemType)
             {
-                case ItemType.C:
+                case ItemType.Card:
                     result.UIQualifiedName = "Pellarex.EstroAF.WPF.WindowScriptCard, WpfEstro";
                     if (string.IsNullOrEmpty(result.EngineQualifiedName))
                         result.EngineQualifiedName = "Pellarex.EstroAF.Engines.CardEngineBase, CoreEngines";
@@ -263,7 +263,7 @@ namespace Pellarex.EstroAF.Core
                     result.Properties.Add("WIDTH", item.Width.ToString());
                     result.Properties.Add("HEIGHT", item.Height.ToString());
                     break;
-                case ItemType.Z:
+                case ItemType.Report:
                     result.UIQualifiedName = "Pellarex.EstroAF.WPF.WindowScriptReport, WpfEstro";
                     if (string.IsNullOrEmpty(result.EngineQualifiedName))
                         result.EngineQualifiedName = "Pellarex.EstroAF.Engines.ReportEngineBase, CoreEngines";
@@ -273,7 +273,7 @@ namespace Pellarex.EstroAF.Core
                     result.Properties.Add("WIDTH", item.Width.ToString());
                     result.Properties.Add("HEIGHT", item.Height.ToString());
                     break;
-                case ItemType.M:
+                case ItemType.Modal:
                     result.UIQualifiedName = result.UIQualifiedName ?? "Pellarex.EstroAF.WPF.WindowAutoModal, WpfEstro";
                     result.IsAuto = true;
                     break;
@@ -305,7 +305,7 @@ namespace Pellarex.EstroAF.Core
                 var linkedCard = AppConfig.GetMenuItem(result.LinkedCard);
                 // A LinkedCardField is filled in only for linked items of type C, K or Q.
                 if (linkedCard != null &&
-                    (linkedCard.Type == ItemType.C || linkedCard.Type == ItemType.K || linkedCard.Type == ItemType.Q))
+                    (linkedCard.Type == ItemType.Card || linkedCard.Type == ItemType.CardOneRow || linkedCard.Type == ItemType.CardAuto))
                 {
                     var cardConfig = AppConfig.GetCardEngineConfig(result.LinkedCard);
                     result.LinkedCardField = cardConfig.PrimaryKeyName;
@@ -494,7 +494,7 @@ namespace Pellarex.EstroAF.Core
             var menu = ScriptExtensionDAL.ReadAllMenuItems();
             // Item types M, G and T never become menu entries. Modal items are listed separately
             // by GetAvailableModalItem.
-            menuList.AddRange(menu.Where(a => a.ItemType != ItemType.M && a.ItemType != ItemType.G && a.ItemType != ItemType.T).Select(a => ToMenuItemConfig(a)));
+            menuList.AddRange(menu.Where(a => a.ItemType != ItemType.Modal && a.ItemType != ItemType.Widget && a.ItemType != ItemType.Wizard).Select(a => ToMenuItemConfig(a)));
         }
 
         public CardEngineConfig GetCardEngineConfig(string itemName)
@@ -608,7 +608,7 @@ namespace Pellarex.EstroAF.Core
                 {
                     ItemName = itemName,
                     ExcelImportExport = false,
-                    ItemType = ItemType.C,
+                    ItemType = ItemType.Card,
                     IsFromScript = true,
                 };
                 var cardMenuItem = ScriptExtensionDAL.ReadScriptCardItems().FirstOrDefault((a) => a.ItemName.ToLower() == itemName.ToLower());

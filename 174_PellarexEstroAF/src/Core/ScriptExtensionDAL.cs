@@ -178,7 +178,7 @@ namespace Pellarex.EstroAF.Core
                     if (dr != null)
                     {
                         entExt.DataType = dr.GetField<Type>("DataType").GetDbColumnType();
-                        if (entExt.DataType == DataType.Stringa)
+                        if (entExt.DataType == DataType.String)
                         {
                             entExt.MaxLength = dr.GetField<int>("ColumnSize");
                         }
@@ -193,7 +193,7 @@ namespace Pellarex.EstroAF.Core
                     var entExt = new ScriptEntityExtension() { Property = cardConfig.PrimaryKeyName };
                     DataRow dr = dtSchema.Rows.OfType<DataRow>().FirstOrDefault(a => a.GetField<string>("ColumnName").ToLower() == entExt.Property.ToLower());
                     entExt.DataType = dr.GetField<Type>("DataType").GetDbColumnType();
-                    if (entExt.DataType == DataType.Stringa)
+                    if (entExt.DataType == DataType.String)
                     {
                         entExt.MaxLength = dr.GetField<int>("ColumnSize");
                     }
@@ -261,7 +261,7 @@ namespace Pellarex.EstroAF.Core
             var rootPath = Path.Combine(ExtensionPathHelper.GetPath(UserContextCore.Current.IdTenant), "VBScript");
 
             //Creazione della cartella se non esiste
-            SetupHelper.FolderCreate(rootPath, FolderCreateEnum.AllowAll);
+            SetupHelper.FolderCreate(rootPath, FolderCreateEnum.SkipIfExists);
 
             return rootPath;
         }
@@ -361,11 +361,11 @@ namespace Pellarex.EstroAF.Core
                 }
 
             }
-            currentList.ForEach(a => a.Keys.RemoveAll(b => b.State == EntityState.Deleted || b.State == EntityState.Replaced));
-            currentList.ForEach(a => a.Keys.ForEach(b => b.State = EntityState.Original));
+            currentList.ForEach(a => a.Keys.RemoveAll(b => b.State == EntityState.Deleted || b.State == EntityState.Detached));
+            currentList.ForEach(a => a.Keys.ForEach(b => b.State = EntityState.Unchanged));
 
             currentList.ForEach(a => a.ListNameEntities.RemoveAll(b => b.State == EntityState.Deleted));
-            currentList.ForEach(a => a.State = EntityState.Original);
+            currentList.ForEach(a => a.State = EntityState.Unchanged);
 
             SaveViewNameEntityList(currentList);
 
@@ -600,7 +600,7 @@ namespace Pellarex.EstroAF.Core
             {
                 switch (item.State)
                 {
-                    case EntityState.Inserted:
+                    case EntityState.Added:
                         if (AppConfig.GetMenuItem(item.ItemName) != null)
                         {
                             resultAccept.MessageList.Add(new MessageItem("Esiste già un item con nome '{0}'", -1, MessageType.Error, item.ItemName));
@@ -608,7 +608,7 @@ namespace Pellarex.EstroAF.Core
                         }
                         scriptMenuItems.Add(item);
                         break;
-                    case EntityState.Updated:
+                    case EntityState.Modified:
                     case EntityState.Deleted:
                         MenuItemEntity oldItem = currentMenuItems.FirstOrDefault(a => a.ItemName == item.ItemName);
                         if (oldItem != null)
@@ -625,7 +625,7 @@ namespace Pellarex.EstroAF.Core
                         }
                         break;
                 }
-                item.State = EntityState.Original;
+                item.State = EntityState.Unchanged;
 
                 ScriptMenuItems.Backup();
                 ScriptMenuItems.Save(scriptMenuItems);
@@ -642,7 +642,7 @@ namespace Pellarex.EstroAF.Core
             catch (Exception ex)
             {
                 ex.AddInfo("ItemName", item?.ItemName ?? string.Empty);
-                ex.AddInfo("State", item?.State ?? EntityState.Original);
+                ex.AddInfo("State", item?.State ?? EntityState.Unchanged);
 
                 ScriptMenuItems.Restore();
 
@@ -671,7 +671,7 @@ namespace Pellarex.EstroAF.Core
             var rootPath = Path.Combine(GetVBScriptPath(), "Modules");
 
             //Creazione della cartella se non esiste
-            SetupHelper.FolderCreate(rootPath, FolderCreateEnum.AllowAll);
+            SetupHelper.FolderCreate(rootPath, FolderCreateEnum.SkipIfExists);
 
             return rootPath;
         }
@@ -692,7 +692,7 @@ namespace Pellarex.EstroAF.Core
             List<ModuleVBScriptEntity> result = new List<ModuleVBScriptEntity>();
             Directory.GetFiles(GetModulesVBScriptPath(), "*.vbs").Select(a => Path.GetFileNameWithoutExtension(a)).ToList().ForEach(a =>
             {
-                result.Add(new ModuleVBScriptEntity() { Name = a, State = EntityState.Original });
+                result.Add(new ModuleVBScriptEntity() { Name = a, State = EntityState.Unchanged });
             });
 
             return result;
@@ -726,7 +726,7 @@ namespace Pellarex.EstroAF.Core
             //Se il body è vuoto segnalo errore
             if (string.IsNullOrEmpty(entity.Body))
             {
-                if (entity.State == EntityState.Inserted || entity.State == EntityState.Updated)
+                if (entity.State == EntityState.Added || entity.State == EntityState.Modified)
                 {
                     resultAccept.MessageList.Add(new MessageItem("Il modulo {0} è privo di contenuto", -1, MessageType.Error, entity.Name));
                     return resultAccept;
@@ -745,8 +745,8 @@ namespace Pellarex.EstroAF.Core
                 }
                 switch (entity.State)
                 {
-                    case EntityState.Inserted:
-                    case EntityState.Updated:
+                    case EntityState.Added:
+                    case EntityState.Modified:
                         if (File.Exists(fileName))
                         {
                             File.Delete(fileName);
@@ -812,7 +812,7 @@ namespace Pellarex.EstroAF.Core
             {
                 switch (entity.State)
                 {
-                    case EntityState.Inserted:
+                    case EntityState.Added:
                         if (AppConfig.GetMenuItem(entity.ItemName) != null)
                         {
                             resultAccept.MessageList.Add(new MessageItem("Esiste già un item con nome '{0}'", -1, MessageType.Error, entity.ItemName));
@@ -827,7 +827,7 @@ namespace Pellarex.EstroAF.Core
 
                         scriptMenuItems.Add(entity);
                         break;
-                    case EntityState.Updated:
+                    case EntityState.Modified:
                     case EntityState.Deleted:
                         ScriptCardMenuItemEntity oldItem = currentMenuItems.FirstOrDefault(a => a.ItemName == entity.ItemName);
 
@@ -857,7 +857,7 @@ namespace Pellarex.EstroAF.Core
                 ScriptMenuItems.Save(scriptMenuItems);
 
                 //Salvo su file i json relativi alla configurazione
-                if (state == EntityState.Inserted)
+                if (state == EntityState.Added)
                 {
                     var se = CreateScriptEditorDefinition(entity);
                     //Eseguo il salvataggio della configurazione
@@ -963,8 +963,8 @@ namespace Pellarex.EstroAF.Core
             //Controllo che la tabella e il PK esistano e reperisco le altre informazioni
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("TblName", DataType.Stringa, entity.TableName));
-            parameters.Add(new DataParameter("PkName", DataType.Stringa, entity.PrimaryKeyName));
+            parameters.Add(new DataParameter("TblName", DataType.String, entity.TableName));
+            parameters.Add(new DataParameter("PkName", DataType.String, entity.PrimaryKeyName));
 
             string pkType = db.ExecuteScalar<string>(@"
                                             select t.[name] 
@@ -1031,7 +1031,7 @@ namespace Pellarex.EstroAF.Core
             {
                 switch (entity.State)
                 {
-                    case EntityState.Inserted:
+                    case EntityState.Added:
                         if (AppConfig.GetMenuItem(entity.ItemName) != null)
                         {
                             resultAccept.MessageList.Add(new MessageItem("Esiste già un item con nome '{0}'", -1, MessageType.Error, entity.ItemName));
@@ -1050,7 +1050,7 @@ namespace Pellarex.EstroAF.Core
 
                         scriptMenuItems.Add(entity);
                         break;
-                    case EntityState.Updated:
+                    case EntityState.Modified:
                     case EntityState.Deleted:
                         ScriptReportMenuItemEntity oldItem = currentMenuItems.FirstOrDefault(a => a.ItemName == entity.ItemName);
 
@@ -1081,7 +1081,7 @@ namespace Pellarex.EstroAF.Core
 
                 ScriptMenuItems.Backup();
                 ScriptMenuItems.Save(scriptMenuItems);
-                if (state == EntityState.Inserted)
+                if (state == EntityState.Added)
                 {
                     //Salvo su file tutte le info necessarie
                     var se = CreateScriptEditorDefinition(entity);
@@ -1096,7 +1096,7 @@ namespace Pellarex.EstroAF.Core
                     resultAccept.Data.Add("ScriptEditorDefinition", JsonHelper.Serialize(se));
                 }
                 //Salvo sulla cartella extension RptUser il file da utilizzare
-                if (state == EntityState.Inserted || state == EntityState.Updated)
+                if (state == EntityState.Added || state == EntityState.Modified)
                 {
                     if (string.IsNullOrEmpty(entity.ReportFile) == false && entity.ReportFileContent != null)
                     {
@@ -1141,7 +1141,7 @@ namespace Pellarex.EstroAF.Core
         private static void SaveReportFile(ScriptReportMenuItemEntity entity)
         {
             //Ottengo la path dove salvare i file. se è xrpt lo salvo nella cartella xRptUser
-            string folderName = entity.ViewerType == ReportViewerType.Web ? "xRptUser" : "RptUser";
+            string folderName = entity.ViewerType == ReportViewerType.DE ? "xRptUser" : "RptUser";
             var rootPath = Path.Combine(ExtensionPathHelper.GetPath(UserContextCore.Current.IdTenant), folderName);
             string filePath = Path.Combine(rootPath, Path.GetFileName(entity.ReportFile));
             //Verifico se il file passato sia uguale a quello che dovrebbe essere salvato nel caso il file sia stato già presente. In questo caso non devo fare nulla
@@ -1285,7 +1285,7 @@ End Sub
             {
                 //Reperisco la tabella effettiva
                 string realTableName = db.ExecuteScalar<string>(@"select name from sys.objects where [name] like @TableName and [type] in ('U', 'V')",
-                                                                new DataParameter("TableName", DataType.Stringa, tblGroup.Key));
+                                                                new DataParameter("TableName", DataType.String, tblGroup.Key));
                 if (string.IsNullOrEmpty(realTableName))
                 {
                     messages.Add(new MessageItem("Non esiste alcuna tabella o vista con nome '{0}'", -1, MessageType.Error, tblGroup.Key));
@@ -1374,7 +1374,7 @@ End Sub
             public static void Save(ScriptMenuItems customItems)
             {
                 File.WriteAllText(GetMenuItemsFileName(), JsonHelper.Serialize(customItems.mMenuItems));
-                customItems.AllMenuItems.Where(a => a.State == EntityState.Inserted || a.State == EntityState.Updated).ToList().ForEach(a => a.State = EntityState.Original);
+                customItems.AllMenuItems.Where(a => a.State == EntityState.Added || a.State == EntityState.Modified).ToList().ForEach(a => a.State = EntityState.Original);
                 if (customItems.AllMenuItems.Any(a => a.State == EntityState.Deleted))
                 {
                     customItems.mMenuItems = customItems.AllMenuItems.Where(a => a.State != EntityState.Deleted).ToList();

@@ -65,7 +65,7 @@ namespace Pellarex.EstroAF.Core
         public static VersionEnum CheckVersions(string version1, string version2, bool ignoreBeta = false)
         {
             // Version parts are compared as text, so "5.02" and "5.2" differ.
-            VersionEnum retVal = VersionEnum.Equale;
+            VersionEnum retVal = VersionEnum.Nothing;
 
             string[] processVersionTagRaw1 = version1.Split('.');
             string[] processVersionTagRaw2 = version2.Split('.');
@@ -82,9 +82,9 @@ namespace Pellarex.EstroAF.Core
             }
 
             if (processVersionTagRaw1[0] != processVersionTagRaw2[0])
-                retVal = VersionEnum.MajorDifferente;
+                retVal = VersionEnum.Release;
             else if (processVersionTagRaw1[1] != processVersionTagRaw2[1])
-                retVal = VersionEnum.MajorDifferente;
+                retVal = VersionEnum.Release;
             else
             {
                 bool checkBeta = true;
@@ -93,7 +93,7 @@ namespace Pellarex.EstroAF.Core
                 if (processVersionTagRaw1.Length == 4 || processVersionTagRaw2.Length == 4)
                     checkBeta = false;
                 if (checkBeta && processVersionTagRaw1[2] != processVersionTagRaw2[2])
-                    retVal = VersionEnum.BuildDifferente;
+                    retVal = VersionEnum.Fix;
                 else if (!ignoreBeta)
                 {
                     // se devo confrontare anche la versione beta
@@ -109,7 +109,7 @@ namespace Pellarex.EstroAF.Core
                             processVersionBeta2 = processVersionTagRaw2[3];
 
                         if (processVersionBeta1 != processVersionBeta2)
-                            retVal = VersionEnum.MajorDifferente;
+                            retVal = VersionEnum.Release;
                     }
                 }
             }
@@ -135,7 +135,7 @@ namespace Pellarex.EstroAF.Core
 
             // Build differences pass here. With ignoreBeta, a four-part release is compared on
             // major and minor only.
-            if (CheckVersions(strCurrAppVers, license.Version, true) == VersionEnum.MajorDifferente)
+            if (CheckVersions(strCurrAppVers, license.Version, true) == VersionEnum.Release)
             {
                 // Tenant 1 always fails on a mismatch. Other tenants pass when the licence number
                 // below is not lower.
@@ -154,7 +154,7 @@ namespace Pellarex.EstroAF.Core
                         return;
                 }
 
-                LoginException exception = LoginException.Create(LoginExceptionTypeEnum.CustomerLicenseIncompatible);
+                LoginException exception = LoginException.Create(LoginExceptionTypeEnum.LicenseVersionApp);
                 exception.Data.Add("AppVersion", strCurrAppVers);
                 exception.Data.Add("LicenseVersion", license.Version);
                 throw exception;
@@ -181,9 +181,9 @@ namespace Pellarex.EstroAF.Core
             string dbVersion = ReadDBReleaseDatabase(DataDBFactory.DBCreate());
             if (dbVersion.StartsWith("5."))
             {
-                return ProductType.Enterprise;
+                return ProductType.iQVision;
             }
-            return ProductType.Mobile;
+            return ProductType.iQ;
         }
 
         public static bool IsRelease(string version)

@@ -235,7 +235,7 @@ namespace Pellarex.EstroAF.Core
             XmlDeploymentInfo value = new XmlDeploymentInfo();
 
             // Marked Inserted so ExecuteUpdate writes a new row instead of updating one.
-            value.State = EntityState.Inserted;
+            value.State = EntityState.Added;
             value.IDTenant = idTenant;
             value.SDKLastUpdateDate = DateTime.MinValue;
             value.SDPLastUpdateDate = DateTime.MinValue;
@@ -762,7 +762,7 @@ namespace Pellarex.EstroAF.Core
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@ViewName", DataType.String, viewName));
             pars.Add(new DataParameter("@TableName", DataType.String, tableName));
-            pars.Add(new DataParameter("@OneToMany", DataType.Bool, oneToMany));
+            pars.Add(new DataParameter("@OneToMany", DataType.Boolean, oneToMany));
 
             DataTable dt = new DataTable();
             GetDataDB().ExecuteRead(dt, sql, pars);
@@ -779,7 +779,7 @@ namespace Pellarex.EstroAF.Core
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@ViewName", DataType.String, viewName));
             pars.Add(new DataParameter("@SlaveName", DataType.String, slaveName));
-            pars.Add(new DataParameter("@OneToMany", DataType.Bool, oneToMany));
+            pars.Add(new DataParameter("@OneToMany", DataType.Boolean, oneToMany));
 
             DataTable dt = new DataTable();
             GetDataDB().ExecuteRead(dt, sql, pars);
@@ -1084,8 +1084,8 @@ namespace Pellarex.EstroAF.Core
             DataParameters par = new DataParameters();
             // The XmlDeployment row is not deleted in child-only mode, so its dates are updated in
             // place.
-            par.Add(new DataParameter("@SDKUpdateDate", DataType.DateTime, xmlDeployment.Info.SDKLastUpdateDate));
-            par.Add(new DataParameter("@SDPUpdateDate", DataType.DateTime, xmlDeployment.Info.SDPLastUpdateDate));
+            par.Add(new DataParameter("@SDKUpdateDate", DataType.Date, xmlDeployment.Info.SDKLastUpdateDate));
+            par.Add(new DataParameter("@SDPUpdateDate", DataType.Date, xmlDeployment.Info.SDPLastUpdateDate));
             par.Add(new DataParameter("@IdDeployment", DataType.Int, idDeployment));
 
             db.ExecuteCommand("UPDATE XmlDeployment SET SDKLastUpdateDate = @SDKUpdateDate, SDPLastUpdateDate = @SDPUpdateDate WHERE IdDeployment = @IdDeployment", par);

@@ -30,7 +30,7 @@ namespace Pellarex.EstroAF.Core
             configFileMap.ExeConfigFilename = _DesignConfigPath;
             if (System.IO.File.Exists(configFileMap.ExeConfigFilename))
             {
-                Configuration cfgMain = ConfigurationManager.OpenMappedExeConfiguration(configFileMap, ConfigurationUserLevel.None);
+                Configuration cfgMain = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(configFileMap, ConfigurationUserLevel.None);
 
                 // If the file exists, both keys must be present. A missing key gives null, and
                 // reading Value then throws.

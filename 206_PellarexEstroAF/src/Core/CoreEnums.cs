@@ -123,5 +123,7 @@ namespace Pellarex.EstroAF.Core
         CodeWindow,
         DataQuery,
         ExcelDataQuery,
+        ColorTemplates,
+        ExtensionTemplates,
     }
 }

@@ -23,6 +23,6 @@ namespace Pellarex.EstroAF.Core
     {
         ExtensionsStorage Extensions { get; }
 
-        Core.DataParameters EngineParameters { get; set; }
+        DataParameters EngineParameters { get; set; }
     }
 }

@@ -1,5 +1,3 @@
-using CoreFramework.Cloud.Models;
-using Pellarex.EstroAF.DataLogic;
 using System;
 using System.IO;
 

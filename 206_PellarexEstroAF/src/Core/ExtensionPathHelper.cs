@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.DataLogic;
 using System;
 using System.IO;
 using System.Xml.Linq;

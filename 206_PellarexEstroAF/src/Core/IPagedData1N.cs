@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.MathOperators;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.Core.Serializzazione;
 using Pellarex.EstroAF.Interfaces.Core;
 using Pellarex.EstroAF.Provider;
 using System;

@@ -143,7 +143,7 @@ namespace Pellarex.EstroAF.Core
                     {
                         if (curr.PropertyType.IsClass && curr.PropertyType != typeof(string))
                         {
-                            GetClassIgnorePropertyList(item, returnList, included);
+                            GetClassIgnorePropertyList(curr, returnList, included);
                         }
                         else
                         {

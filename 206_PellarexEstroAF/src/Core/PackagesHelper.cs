@@ -154,7 +154,7 @@ namespace Pellarex.EstroAF.Core
                     Name = Path.GetFileNameWithoutExtension(file),
                     Root = "Sql",
                     ItemType = SDKItemType.SqlItem,
-                    IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                    IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                     State = EntityState.Unchanged
                 });
             }
@@ -209,7 +209,7 @@ namespace Pellarex.EstroAF.Core
                     Name = Path.GetFileNameWithoutExtension(file),
                     Root = "ExtensionBin",
                     ItemType = SDKItemType.BinItem,
-                    IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                    IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                     State = EntityState.Unchanged
                 });
             }
@@ -232,7 +232,7 @@ namespace Pellarex.EstroAF.Core
                     Name = file.Substring(rptUserLocation.Length + 1).Replace(Path.GetExtension(file), ""),
                     Root = "RptUser",
                     ItemType = SDKItemType.RptUserItem,
-                    IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                    IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                     State = EntityState.Unchanged
                 });
             }
@@ -259,7 +259,7 @@ namespace Pellarex.EstroAF.Core
                                 ItemType = SDKItemType.XmlItem,
                                 Name = XDocumentHelper.GetAttributeValue<string>(element, "CodArea"),
                                 Root = parentName,
-                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                                 State = EntityState.Unchanged
                             };
                             break;
@@ -270,7 +270,7 @@ namespace Pellarex.EstroAF.Core
                                 ItemType = SDKItemType.XmlItem,
                                 Name = XDocumentHelper.GetAttributeValue<string>(element, "FeedName"),
                                 Root = parentName,
-                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                                 State = EntityState.Unchanged
                             };
                             break;
@@ -281,7 +281,7 @@ namespace Pellarex.EstroAF.Core
                                 ItemType = SDKItemType.XmlItem,
                                 Name = XDocumentHelper.GetAttributeValue<string>(element, "CardName"),
                                 Root = parentName,
-                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                                 State = EntityState.Unchanged
                             };
                             break;
@@ -307,7 +307,7 @@ namespace Pellarex.EstroAF.Core
                                 ItemType = SDKItemType.XmlItem,
                                 Name = XDocumentHelper.GetAttributeValue<string>(element, "Name"),
                                 Root = parentName,
-                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                                 State = EntityState.Unchanged
                             };
                             break;
@@ -319,7 +319,7 @@ namespace Pellarex.EstroAF.Core
                                 ItemType = SDKItemType.XmlItem,
                                 Name = XDocumentHelper.GetAttributeValue<string>(element, "DataLayerName"),
                                 Root = parentName,
-                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                                 State = EntityState.Unchanged
                             };
                             break;
@@ -330,7 +330,7 @@ namespace Pellarex.EstroAF.Core
                                 ItemType = SDKItemType.XmlItem,
                                 Name = XDocumentHelper.GetAttributeValue<string>(element, "RowQualifiedName"),
                                 Root = parentName,
-                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                                 State = EntityState.Unchanged
                             };
                             break;
@@ -342,7 +342,7 @@ namespace Pellarex.EstroAF.Core
                                 ItemType = SDKItemType.XmlItem,
                                 Name = XDocumentHelper.GetAttributeValue<string>(element, "ViewName"),
                                 Root = parentName,
-                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                                 State = EntityState.Unchanged
                             };
                             break;
@@ -353,7 +353,7 @@ namespace Pellarex.EstroAF.Core
                                 ItemType = SDKItemType.XmlItem,
                                 Name = XDocumentHelper.GetAttributeValue<string>(element, "FeedName"),
                                 Root = parentName,
-                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                                 State = EntityState.Unchanged
                             };
                             break;
@@ -366,7 +366,7 @@ namespace Pellarex.EstroAF.Core
                                 ItemType = SDKItemType.XmlItem,
                                 Name = XDocumentHelper.GetAttributeValue<int>(element, "IdMessage").ToString(),
                                 Root = parentName,
-                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                                 State = EntityState.Unchanged
                             };
                             break;
@@ -377,7 +377,7 @@ namespace Pellarex.EstroAF.Core
                                 ItemType = SDKItemType.XmlItem,
                                 Name = XDocumentHelper.GetAttributeValue<string>(element, "Name"),
                                 Root = parentName,
-                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                                 State = EntityState.Unchanged
                             };
                             break;
@@ -388,7 +388,7 @@ namespace Pellarex.EstroAF.Core
                                 ItemType = SDKItemType.XmlItem,
                                 Name = XDocumentHelper.GetAttributeValue<string>(element, "EdiName"),
                                 Root = parentName,
-                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                                 State = EntityState.Unchanged
                             };
                             break;
@@ -402,7 +402,7 @@ namespace Pellarex.EstroAF.Core
                                 Name = XDocumentHelper.GetAttributeValue<string>(element, "ItemName"),
                                 ParentFolderName = XDocumentHelper.GetOptionalAttributeValue<string>(element, "Parent", null),
                                 Root = parentName,
-                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected,
+                                IsSelected = defaultIsSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected,
                                 State = EntityState.Unchanged
                             };
                             break;

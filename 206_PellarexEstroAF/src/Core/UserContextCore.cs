@@ -1,4 +1,3 @@
-using Pellarex.Interfaces.Core;
 
 namespace Pellarex.EstroAF.Core
 {

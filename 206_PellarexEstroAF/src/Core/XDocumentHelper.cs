@@ -6,7 +6,6 @@ using System.Text;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using Pellarex.Interfaces.Core;
 
 namespace Pellarex.EstroAF.Core
 {
@@ -41,7 +40,7 @@ namespace Pellarex.EstroAF.Core
         /// <param name="attrName">Nome attributo.</param>
         /// <param name="attrValue">Valore di default.</param>
         /// <param name="createAttrIfNotDefault">True se l'attributo viene creato solo quando attrValue è diverso dal valore di default</param>
-        public static void SafeSetAttrValue(XElement xElement, string attrName, object attrValue, bool createAttrIfNotDefault = false)
+        public static void SafeSetAttrValue(this XElement xElement, string attrName, object attrValue, bool createAttrIfNotDefault = false)
         {
             // An existing attribute is always overwritten, even with a default value.
             // createAttrIfNotDefault only decides whether a missing attribute is created.
@@ -71,7 +70,7 @@ namespace Pellarex.EstroAF.Core
         /// <param name="node">Element XML.</param>
         /// <param name="attributeName">Nome attributo.</param>
         /// <returns></returns>
-        public static T GetAttributeValue<T>(XElement node, string attributeName)
+        public static T GetAttributeValue<T>(this XElement node, string attributeName)
         {
             return GetAttributeValueCore<T>(node, attributeName, true);
         }
@@ -122,7 +121,7 @@ namespace Pellarex.EstroAF.Core
         /// <param name="attributeName"></param>
         /// <param name="defaultValue"></param>
         /// <returns></returns>
-        public static T GetOptionalAttributeValue<T>(XElement node, string attributeName, T defaultValue = default)
+        public static T GetOptionalAttributeValue<T>(this XElement node, string attributeName, T defaultValue = default)
         {
             return GetAttributeValueCore<T>(node, attributeName, false, defaultValue);
         }
@@ -166,7 +165,7 @@ namespace Pellarex.EstroAF.Core
         /// <param name="parent">XML element.</param>
         /// <param name="nodeToAdd">Nodo da aggiungere.</param>
         /// <returns></returns>
-        public static XElement AddNodeWithIndent(XElement parent, XElement nodeToAdd)
+        public static XElement AddNodeWithIndent(this XElement parent, XElement nodeToAdd)
         {
             // Example for a parent at depth 1: the first child is written as "\r\n\t\t" + node +
             // "\r\n\t". A later child gets "\t", which joins the trailing "\r\n\t" to indent it at
@@ -206,7 +205,7 @@ namespace Pellarex.EstroAF.Core
         /// <param name="eNew">Nuovo nodo</param>
         /// <param name="parent">element XML parent</param>
         /// <returns></returns>
-        public static XElement SubstituteNode(XElement eOld, XElement eNew, XElement parent)
+        public static XElement SubstituteNode(this XElement eOld, XElement eNew, XElement parent)
         {
             // When eOld exists, parent is ignored and eNew takes eOld's place, keeping eOld's
             // surrounding whitespace.

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Designer.ServiceReferenceDesigner;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Windows;

@@ -101,7 +101,7 @@ namespace Pellarex.EstroAF.Core
     {
       // Delete goes through the same UpdateAsync as save; only the ToDelete state set here tells
       // them apart. The entity keeps this state even if the call fails or its reply is dropped.
-      entity.EntityState = CardEntityState.ToDelete;
+      entity.EntityState = CardEntityState.Deleted;
 
       ActiveCardServiceProxy sProxy = new ActiveCardServiceProxy(CancellationToken, mExceptionCallback);
 

@@ -184,7 +184,7 @@ namespace Pellarex.EstroAF.Core
             // Deletion is sent through the same UpdateAsync call as saving, with the entity state
             // set to Delete beforehand. The state changes on the caller's entity even if the
             // request is later cancelled or fails.
-            entity.EntityState = CardEntityState.Delete;
+            entity.EntityState = CardEntityState.Deleted;
             CardServiceProxy proxy = new CardServiceProxy(CancellationToken, mExceptionCallback);
             // Unlike SaveAsync, the result is not written back into the entity.
             Action<ResultEntity> proxyCallback = delegate (ResultEntity r)

@@ -1,7 +1,6 @@
 using System;
 using Pellarex.EstroAF.Proxy;
 using System.Threading;
-using Pellarex.EstroAF.Core.Exceptions;
 
 namespace Pellarex.EstroAF.Core
 {

@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.Core.Exceptions;
 using Pellarex.EstroAF.Proxy;
 using System;
 using System.Threading;

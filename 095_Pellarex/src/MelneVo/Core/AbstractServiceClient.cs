@@ -1,18 +1,4 @@
 using Pellarex.EstroAF.Proxy;
-using Pellarex.EstroAF.Proxy.ControlService;
-using Pellarex.EstroAF.Proxy.CoreService;
-using Pellarex.EstroAF.Proxy.CustomReport;
-using Pellarex.EstroAF.Proxy.DmsEntities;
-using Pellarex.EstroAF.Proxy.DmsService;
-using Pellarex.EstroAF.Proxy.EDI;
-using Pellarex.EstroAF.Proxy.FilePickerService;
-using Pellarex.EstroAF.Proxy.GridService;
-using Pellarex.EstroAF.Proxy.ImageService;
-using Pellarex.EstroAF.Proxy.MailService;
-using Pellarex.EstroAF.Proxy.PagerService;
-using Pellarex.EstroAF.Proxy.ReportServices;
-using Pellarex.EstroAF.Proxy.ScriptService;
-using Pellarex.EstroAF.Proxy.WidgetService;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -240,7 +226,7 @@ namespace Pellarex.EstroAF.Core
         {
             // The caller's WizardState object is marked for deletion before the request. The mark
             // stays even if the request fails or its result is dropped.
-            wizardState.State = EntityState.Delete;
+            wizardState.State = EntityState.Deleted;
             var proxy = new WizardServiceProxy(CancellationToken, mExceptionCallback);
             proxy.DeleteStateAsync(mItemName, wizardState, (r) =>
             {

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Proxy;
-using Pellarex.EstroAF.Proxy.ReportServices;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -69,19 +68,19 @@ namespace Pellarex.EstroAF.Core
                         // then requested with an empty extension.
                         switch (outputType)
                         {
-                            case ReportOuputType.PDF:
+                            case ReportOuputType.PdfFormat:
                                 ext = ".pdf";
                                 break;
-                            case ReportOuputType.EXCEL:
+                            case ReportOuputType.MsExcel:
                                 ext = ".xlsx";
                                 break;
-                            case ReportOuputType.WORD:
+                            case ReportOuputType.MsWord:
                                 ext = ".docx";
                                 break;
-                            case ReportOuputType.CRYSTAL:
+                            case ReportOuputType.NativeReport:
                                 ext = ".rpt";
                                 break;
-                            case ReportOuputType.XML:
+                            case ReportOuputType.Xml:
                                 ext = ".xml";
                                 break;
                         }

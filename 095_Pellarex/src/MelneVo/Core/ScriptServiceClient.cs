@@ -358,7 +358,7 @@ namespace Pellarex.EstroAF.Core
 			if (differentFileList.Count > 0)
 			{
 				//Extra Files can be deleted
-				foreach (var fileEntry in differentFileList.Where(a => a.State == FileEntryState.Extra).ToList())
+				foreach (var fileEntry in differentFileList.Where(a => a.State == FileEntryState.Deleted).ToList())
 				{
 					File.Delete(CombineInsideFolder(clientVBScriptPath, fileEntry.RelativeFileName));
 					differentFileList.Remove(fileEntry);
@@ -428,7 +428,7 @@ namespace Pellarex.EstroAF.Core
 
 							//Ensure Bin Folder
 							var path = Path.GetDirectoryName(fullFilePath);
-							SetupHelper.FolderCreate(path, FolderCreateEnum.CreateIfNotExists);
+							SetupHelper.FolderCreate(path, FolderCreateEnum.SkipIfExists);
 
 							//Remove File if exists
 							if (File.Exists(fullFilePath))

@@ -54,13 +54,13 @@ namespace Pellarex.EstroAF.Engines.Core
                 log.StartEvent();
 
                 // Con "esterno" mi riferisco al DB sorgente (il master per il db cloud)
-                templateDataDB = DataDBFactory.DBCreate(DataDBType.MSSql, mTargetDatabaseInfo.Server, templateDBName, mTargetDatabaseInfo.User, mTargetDatabaseInfo.Password, 300);
+                templateDataDB = DataDBFactory.DBCreate(DataDBType.SqlServer, mTargetDatabaseInfo.Server, templateDBName, mTargetDatabaseInfo.User, mTargetDatabaseInfo.Password, 300);
 
                 // The check runs against master, so a missing template is reported instead of
                 // failing on connect. This path saves the log itself because it returns early.
                 if (!ExistsDb(mTargetDatabaseInfo.Server, mTargetDatabaseInfo.User, mTargetDatabaseInfo.Password, templateDBName))
                 {
-                    result.MessageList.Add(new MessageItem("Database template mancante", -1, MessageType.Exception));
+                    result.MessageList.Add(new MessageItem("Database template mancante", -1, MessageType.Error));
                     log.Error("Database template mancante");
                     log.Info("Fine esecuzione " + DateTime.UtcNow.ToIt().ToString("dd/MM/yyyy HH:mm:ss"));
                     log.EndEvent(false);
@@ -82,7 +82,7 @@ namespace Pellarex.EstroAF.Engines.Core
                 // Only tenant 1 is treated as single-tenant.
                 DataParameters parameters = new DataParameters()
                 {
-                    new DataParameter("IsMultiTenant", DataType.Bool, (mIdTenant == 1) ? false : true)
+                    new DataParameter("IsMultiTenant", DataType.Boolean, (mIdTenant == 1) ? false : true)
                 };
                 var entity = AlbeTor.GetEntityDataInfo<ParametriBelveNor>("ParametriEstro", parameters);
                 // The timeout from ParametriEstro replaces the one loaded with the source. Every
@@ -100,7 +100,7 @@ namespace Pellarex.EstroAF.Engines.Core
                     log.Error("", "preparazione", ex);
                 }
 
-                result.MessageList.Add(new MessageItem("Si è verificato un errore nella fase iniziale dell'operazione di aggiornamento, nessuno dato è stato modificato.", -1, MessageType.Exception));
+                result.MessageList.Add(new MessageItem("Si è verificato un errore nella fase iniziale dell'operazione di aggiornamento, nessuno dato è stato modificato.", -1, MessageType.Error));
                 AppConfig.SaveServerError("CloudUpdateDBEngine", "Execute", ex);
                 // The event is closed here because the second phase, which would close it, is
                 // skipped.
@@ -135,7 +135,7 @@ namespace Pellarex.EstroAF.Engines.Core
                 {
                     log.Error("", "", ex);
 
-                    result.MessageList.Add(new MessageItem("Si è verificato un errore inatteso nell'aggiornamento dei dati della azienda", -1, MessageType.Exception));
+                    result.MessageList.Add(new MessageItem("Si è verificato un errore inatteso nell'aggiornamento dei dati della azienda", -1, MessageType.Error));
                     AppConfig.SaveServerError("CloudUpdateDBEngine", "Execute", ex);
                     toUpdate = false;
                 }
@@ -239,11 +239,11 @@ namespace Pellarex.EstroAF.Engines.Core
                         // All other update steps pass through with no extra work.
                         switch (step)
                         {
-                            case UpdateSteps.BeforeStart:
+                            case UpdateSteps.a_Start:
                                 ExecuteUpdateBeforeSql(log, targetDatabaseInfo, templateDatabaseName);
                                 break;
 
-                            case UpdateSteps.BeforeEnd:
+                            case UpdateSteps.l_CopyPredefinedData:
                                 ExecuteUpdateAfterSQL(log, targetDatabaseInfo, templateDatabaseName);
                                 break;
                         }
@@ -277,7 +277,7 @@ namespace Pellarex.EstroAF.Engines.Core
             bool result = true;
 
             DataTable dt = ReadBeforeAfterUpdateSql(targetDatabaseInfo, templateDatabaseName, true);
-            DataDB dataDB = DataDBFactory.DBCreate(DataDBType.MSSql, targetDatabaseInfo.Server, targetDatabaseInfo.DatabaseName, targetDatabaseInfo.User, targetDatabaseInfo.Password, targetDatabaseInfo.CommandTimeOut);
+            DataDB dataDB = DataDBFactory.DBCreate(DataDBType.SqlServer, targetDatabaseInfo.Server, targetDatabaseInfo.DatabaseName, targetDatabaseInfo.User, targetDatabaseInfo.Password, targetDatabaseInfo.CommandTimeOut);
 
             log.Info("===========================================================");
             log.Section("UpdateBeforeSQL");
@@ -315,7 +315,7 @@ namespace Pellarex.EstroAF.Engines.Core
             log.Info("===========================================================");
             log.Section("UpdateAfterSQL");
 
-            DataDB dataDB = DataDBFactory.DBCreate(DataDBType.MSSql, targetDatabaseInfo.Server, targetDatabaseInfo.DatabaseName, targetDatabaseInfo.User, targetDatabaseInfo.Password, targetDatabaseInfo.CommandTimeOut);
+            DataDB dataDB = DataDBFactory.DBCreate(DataDBType.SqlServer, targetDatabaseInfo.Server, targetDatabaseInfo.DatabaseName, targetDatabaseInfo.User, targetDatabaseInfo.Password, targetDatabaseInfo.CommandTimeOut);
             DataTable dt = ReadBeforeAfterUpdateSql(targetDatabaseInfo, templateDatabaseName, false);
 
             //uso la stessa logica di GetUnsendScripts perchè alcuni AS400 ignorano la condizione where nel ExecuteRead. Lavorare sulla tabella è affidabile.
@@ -356,7 +356,7 @@ namespace Pellarex.EstroAF.Engines.Core
             var actualRelease = VersionHelper.GetMajorAndMinor(mActualTargetDBRelease);
       
             parameters.Add(new DataParameter("ActualRelease", DataType.String, actualRelease));
-            parameters.Add(new DataParameter("IsConfig", DataType.Bool, false));
+            parameters.Add(new DataParameter("IsConfig", DataType.Boolean, false));
             
             
             DataTable newTable = new DataTable();
@@ -405,7 +405,7 @@ namespace Pellarex.EstroAF.Engines.Core
 
                 // The release is read again because the structure update may have changed it since
                 // Create.
-                var dbVersion = VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.MSSql, targetDatabaseInfo.Server, targetDatabaseInfo.DatabaseName, targetDatabaseInfo.User, targetDatabaseInfo.Password));
+                var dbVersion = VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlServer, targetDatabaseInfo.Server, targetDatabaseInfo.DatabaseName, targetDatabaseInfo.User, targetDatabaseInfo.Password));
                 var appVersion = VersionHelper.ReadApplicationRelease();
 
                 if (VersionHelper.CheckVersions(appVersion, dbVersion, false) == VersionEnum.GreaterThan)
@@ -456,7 +456,7 @@ namespace Pellarex.EstroAF.Engines.Core
             var sql = "update sysrelease set ReleaseDataBase = @ReleaseDataBase";
             var parameters = new DataParameters();
             parameters.Add(new DataParameter("ReleaseDataBase", DataType.String, VersionHelper.ReadApplicationRelease()));
-            var dataDB = DataDBFactory.DBCreate(DataDBType.MSSql, targetDatabaseInfo.Server, targetDatabaseInfo.DatabaseName, targetDatabaseInfo.User, targetDatabaseInfo.Password, targetDatabaseInfo.CommandTimeOut);
+            var dataDB = DataDBFactory.DBCreate(DataDBType.SqlServer, targetDatabaseInfo.Server, targetDatabaseInfo.DatabaseName, targetDatabaseInfo.User, targetDatabaseInfo.Password, targetDatabaseInfo.CommandTimeOut);
             dataDB.ExecuteCommand(sql, parameters);
         }
 
@@ -467,7 +467,7 @@ namespace Pellarex.EstroAF.Engines.Core
         private bool ExistsDb(string server, string user, string password, string database)
         {
             // faccio la ddb su master. sviluppo temporaneo per prova cloud
-            var dataDB = DataDBFactory.DBCreate(DataDBType.MSSql, server, "master", user, password);
+            var dataDB = DataDBFactory.DBCreate(DataDBType.SqlServer, server, "master", user, password);
             var parameters = new DataParameters();
 
             parameters.Add(new DataParameter("DatabaseName", DataType.String, database));

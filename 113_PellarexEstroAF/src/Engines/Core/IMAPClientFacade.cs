@@ -58,10 +58,10 @@ namespace Pellarex.EstroAF.Engines.Core
 			{
 				switch (imapSettings.IMAPEncryptionType)
 				{
-					case IMAPEncryptionType.SslOnConnect:
+					case IMAPEncryptionType.SSL:
 						option = SecureSocketOptions.SslOnConnect;
 						break;
-					case IMAPEncryptionType.StartTLS:
+					case IMAPEncryptionType.TLS:
 						option = SecureSocketOptions.StartTls;
 						break;
 					case IMAPEncryptionType.None:
@@ -145,7 +145,7 @@ namespace Pellarex.EstroAF.Engines.Core
 		{
 			try
 			{
-				if (imapSettings.OAuth2Provider == OAuth2Provider.AzureTenant)
+				if (imapSettings.OAuth2Provider == OAuth2Provider.MicrosoftEntraID)
 				{
 					var client = ConfidentialClientApplicationBuilder.Create(imapSettings.OAuth2ClientId)
 						.WithAuthority(imapSettings.OAuth2Authority)

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.EntityDescription.Implementations;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,7 +28,7 @@ namespace Pellarex.EstroAF.Engines.Core
 
 		public void Write(string message)
 		{
-			Write(message, LogLevel.Debug);
+			Write(message, LogLevel.Detail);
 		}
 
 		public void Write(string message, LogLevel level)

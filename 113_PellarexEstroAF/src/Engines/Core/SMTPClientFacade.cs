@@ -129,7 +129,7 @@ namespace Pellarex.EstroAF.Engines.Core
 				case SmtpEncryptionType.TLS:
 					SendMessageWithTLS(message, mailSettings);
 					break;
-				case SmtpEncryptionType.Undefined:
+				case SmtpEncryptionType.Auto:
 					switch (mailSettings.SmtpPort)
 					{
 						case 465:
@@ -571,7 +571,7 @@ namespace Pellarex.EstroAF.Engines.Core
 				// With Undefined, a client id selects OAuth2 before password is considered, so
 				// when both are configured OAuth2 wins; when neither is, no authentication is
 				// done.
-				if (smtpAuthenticationType == SmtpAuthenticationType.Undefined)
+				if (smtpAuthenticationType == SmtpAuthenticationType.Auto)
 				{
 					if (string.IsNullOrWhiteSpace(mailSettings.OAuth2ClientId) == false)
 					{
@@ -579,13 +579,13 @@ namespace Pellarex.EstroAF.Engines.Core
 					}
 					else if (string.IsNullOrWhiteSpace(mailSettings.SmtpUser) == false && string.IsNullOrEmpty(mailSettings.SmtpPassword) == false)
 					{
-						smtpAuthenticationType = SmtpAuthenticationType.Password;
+						smtpAuthenticationType = SmtpAuthenticationType.Basic;
 					}
 				}
 
 				switch (smtpAuthenticationType)
 				{
-					case SmtpAuthenticationType.Password:
+					case SmtpAuthenticationType.Basic:
 						// The password is stored encrypted and decrypted only here.
 						NetworkCredential credential = new NetworkCredential(mailSettings.SmtpUser, mailSettings.SmtpPassword.Decrypt());
 						smtpClient.Authenticate(credential);
@@ -615,7 +615,7 @@ namespace Pellarex.EstroAF.Engines.Core
 		{
 			try
 			{
-				if (mailSettings.OAuth2Provider == OAuth2Provider.AzureAD)
+				if (mailSettings.OAuth2Provider == OAuth2Provider.MicrosoftEntraID)
 				{
 					var app = ConfidentialClientApplicationBuilder.Create(mailSettings.OAuth2ClientId)
 						.WithAuthority(mailSettings.OAuth2Authority, true)

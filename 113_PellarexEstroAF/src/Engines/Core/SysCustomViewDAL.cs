@@ -134,7 +134,7 @@ namespace Pellarex.EstroAF.Engines.Core
                 var viewEntity = db.ExecuteRead<SysCustomViewEntity>(sql, new DataParameter(nameof(SysCustomViewEntity.ViewName), DataType.String, sysCustomView.ViewName));
 
                 viewEntity.LastWriteDate = DateTime.Now;
-                viewEntity.State = EntityState.Changed;
+                viewEntity.State = EntityState.Modified;
                 DropAndCreateSqlView(viewEntity, mng);
 
                 CacheManager.Remove(GetType(), cacheKey);
@@ -182,7 +182,7 @@ namespace Pellarex.EstroAF.Engines.Core
 
                     if (viewEntityTemp == null)
                     {
-                        CreateSqlView(new SysCustomViewEntity { ViewName = GetViewName(mPrefix, customViewName), State = EntityState.New, HashCode = decodedSql.GetHashCode() }, mng);
+                        CreateSqlView(new SysCustomViewEntity { ViewName = GetViewName(mPrefix, customViewName), State = EntityState.Added, HashCode = decodedSql.GetHashCode() }, mng);
                     }
                     else
                     {
@@ -201,7 +201,7 @@ namespace Pellarex.EstroAF.Engines.Core
 
                     if (viewEntityTemp == null)
                     {
-                        CreateSqlView(new SysCustomViewEntity { State = EntityState.New, ViewName = GetViewNameByUser(mPrefix, customViewName), HashCode = decodedSql.GetHashCode() }, mng);
+                        CreateSqlView(new SysCustomViewEntity { State = EntityState.Added, ViewName = GetViewNameByUser(mPrefix, customViewName), HashCode = decodedSql.GetHashCode() }, mng);
                     }
                     else
                     {
@@ -219,7 +219,7 @@ namespace Pellarex.EstroAF.Engines.Core
             // sql modificata
             if (viewEntity.HashCode != hashCode)
             {
-                DropAndCreateSqlView(new SysCustomViewEntity { State = EntityState.Changed, ViewName = sqlViewName, HashCode = hashCode }, sqlSelectHelper);
+                DropAndCreateSqlView(new SysCustomViewEntity { State = EntityState.Modified, ViewName = sqlViewName, HashCode = hashCode }, sqlSelectHelper);
             }
         }
 
@@ -249,7 +249,7 @@ namespace Pellarex.EstroAF.Engines.Core
                 db.BeginTransaction();
 
                 db.ExecuteCommand(string.Format("create view [{0}] as {1}", listEntity.ViewName, sqlSelectHelper.Sql));
-                listEntity.State = EntityState.New;
+                listEntity.State = EntityState.Added;
                 this.UpdateSysCustomViews(db, listEntity);
                 db.CommitTransaction();
             }

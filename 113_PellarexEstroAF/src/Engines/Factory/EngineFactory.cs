@@ -403,7 +403,7 @@ namespace Pellarex.EstroAF.Engines.Factory
         /// <summary>
         /// Crea l'engine di una widget
         /// </summary>
-        public static WidgetEngineBase CreateWidgetEngine( Core.MenuItemConfig menuInfo, AbstractWidgetEntity entity = null)
+        public static WidgetEngineBase CreateWidgetEngine( Pellarex.EstroAF.Core.MenuItemConfig menuInfo, AbstractWidgetEntity entity = null)
         {
             WidgetConfig config = AppConfig.GetWidgetConfig(menuInfo.Name);
             WidgetEngineBase engine = null;
@@ -439,7 +439,7 @@ namespace Pellarex.EstroAF.Engines.Factory
         /// <summary>
         /// Crea l'engine di una wizard
         /// </summary>
-        public static WizardEngineBase CreateWizard( Core.MenuItemConfig menuInfo, AbstractWizardEntity entity = null)
+        public static WizardEngineBase CreateWizard( Pellarex.EstroAF.Core.MenuItemConfig menuInfo, AbstractWizardEntity entity = null)
         {
             WizardConfig config = AppConfig.GetWizardConfig(menuInfo.Name);
             WizardEngineBase engine = null;
@@ -477,7 +477,7 @@ namespace Pellarex.EstroAF.Engines.Factory
             switch (menuItemInfo.Type)
             {
                 case ItemType.Card:
-                case ItemType.FolderCard:
+                case ItemType.CardOneRow:
                     var pCardEngine = (CardEngineBase)CreateCardEngine(menuItemInfo);
                     engine = pCardEngine as T;
 
@@ -539,7 +539,7 @@ namespace Pellarex.EstroAF.Engines.Factory
                     var pQueryEngine = (DataQueryEngineBase)CreateDataQuery(menuItemInfo);
                     engine = pQueryEngine as T;
                     break;
-                case ItemType.PivotDataQuery:
+                case ItemType.PivotDataquery:
                     break;
             }
 

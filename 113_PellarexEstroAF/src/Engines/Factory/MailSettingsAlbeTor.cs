@@ -31,7 +31,7 @@ namespace Pellarex.EstroAF.Engines.Factory
             // current user context.
             if (!Parameters.Contains("IDTenant"))
             {
-                parameters.Add(new DataParameter("IDTenant", DataType.Integer, Core.UserContextCore.Current.IdTenant));
+                parameters.Add(new DataParameter("IDTenant", DataType.Int, Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant));
             }
             else
             {

@@ -48,7 +48,7 @@ namespace Pellarex.EstroAF.Engines.Factory
             // parameter and falls back to the current user's tenant.
             if (!multiTenant)
             {
-                param.Add(new DataParameter("@IDTenant", DataType.Integer, 1));
+                param.Add(new DataParameter("@IDTenant", DataType.Int, 1));
             }
             else
             {
@@ -58,7 +58,7 @@ namespace Pellarex.EstroAF.Engines.Factory
                 }
                 else
                 {
-                    param.Add(new DataParameter("@IDTenant", DataType.Integer, Core.UserContextCore.Current.IdTenant));
+                    param.Add(new DataParameter("@IDTenant", DataType.Int, Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant));
                 }
             }
 

@@ -122,13 +122,13 @@ namespace Pellarex.EstroAF.Engines.Jobs
 					}
 					catch (Exception ex)
 					{
-						AppConfig.InsertNotification(NotificationCategory.Critical, new TextItem("Il servizio di invio mail è andato in errore"), ex);
+						AppConfig.InsertNotification(NotificationCategory.System, new TextItem("Il servizio di invio mail è andato in errore"), ex);
 					}
 				}
 			}
 			catch (Exception ex)
 			{
-				AppConfig.InsertNotification(NotificationCategory.Critical, new TextItem("Il servizio di invio mail è andato in errore"), ex);
+				AppConfig.InsertNotification(NotificationCategory.System, new TextItem("Il servizio di invio mail è andato in errore"), ex);
 				throw;
 			}
 		}
@@ -206,7 +206,7 @@ namespace Pellarex.EstroAF.Engines.Jobs
 
 				// @EMailKey is already in the list from the attachment query.
 				parameters.Add(new DataParameter("State", (DataType)DataType.Int, EMailState.Sent));
-				parameters.Add(new DataParameter("SentDate", (DataType)DataType.DateTime, DateTime.Now));
+				parameters.Add(new DataParameter("SentDate", (DataType)DataType.Date, DateTime.Now));
 				applicationDB.ExecuteCommand("UPDATE [SysEMail] SET [State] = @State, [SentDate] = @SentDate WHERE [EmailKey] = @EmailKey", parameters);
 
 				return true;
@@ -216,11 +216,11 @@ namespace Pellarex.EstroAF.Engines.Jobs
 				string exceptionMessage = ExceptionHelper.ToString(ex);
 				DataParameters parameters = new DataParameters();
 				parameters.Add(new DataParameter("State", (DataType)DataType.Int, EMailState.Error));
-				parameters.Add(new DataParameter("SentDate", (DataType)DataType.DateTime, DateTime.Now));
+				parameters.Add(new DataParameter("SentDate", (DataType)DataType.Date, DateTime.Now));
 				parameters.Add(new DataParameter("EMailKey", (DataType)DataType.String, email.EMailKey));
 				parameters.Add(new DataParameter("Error", (DataType)DataType.String, exceptionMessage));
 				applicationDB.ExecuteCommand("UPDATE [SysEMail] SET [State] = @State, [SentDate] = @SentDate, [Error] = @Error WHERE [EMailKey] = @EMailKey", parameters);
-				AppConfig.InsertNotification(idTenant, NotificationCategory.Error, new TextItem("Si è presentato un errore nell'invio delle mail"), string.Format("Controllare il 'Cruscotto invio mail'.\nErrore:\n{0}", ExceptionHelper.ToString(ex)));
+				AppConfig.InsertNotification(idTenant, NotificationCategory.System, new TextItem("Si è presentato un errore nell'invio delle mail"), string.Format("Controllare il 'Cruscotto invio mail'.\nErrore:\n{0}", ExceptionHelper.ToString(ex)));
 				return false;
 			}
 		}
@@ -245,7 +245,7 @@ namespace Pellarex.EstroAF.Engines.Jobs
 			DataParameters parameters = new DataParameters
 			{
 				new DataParameter("IDTenant", (DataType)DataType.Int, idTenant),
-				new DataParameter("IsMultiTenant", (DataType)DataType.Bool, idTenant != 1)
+				new DataParameter("IsMultiTenant", (DataType)DataType.Boolean, idTenant != 1)
 			};
 			return serverFactory.GetEntityDataInfo<ParametriBelveNor>("ParametriEstro", parameters);
 		}
@@ -322,7 +322,7 @@ namespace Pellarex.EstroAF.Engines.Jobs
                 WHERE 
                     ([State]=0 AND DATEDIFF(minute, @VisionServerNow, [DelayDate]) <= 0) OR 
                     ([State]=0 AND [DelayDate] IS NULL)
-                ORDER BY [InsertDate] ASC", new DataParameter("VisionServerNow", DataType.DateTime, DateTime.Now));
+                ORDER BY [InsertDate] ASC", new DataParameter("VisionServerNow", DataType.Date, DateTime.Now));
 		}
 
 		public void Dispose() { }

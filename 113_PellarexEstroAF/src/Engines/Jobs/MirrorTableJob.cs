@@ -10,7 +10,7 @@ namespace Pellarex.EstroAF.Engines.Jobs
 
             // An exception from the engine reaches the caller, and the callback is then not
             // invoked.
-            messages = new Core.MirrorTableJobEngine().Run();
+            messages = new Pellarex.EstroAF.Core.MirrorTableJobEngine().Run();
 
             if (callback != null)
             {

@@ -58,8 +58,8 @@ namespace Pellarex.EstroAF.Engines.Jobs
 					{
 						// Parameter types come from the runtime values, so PollingTable must be
 						// non-null, which the table-name check has already ensured.
-						case WizardOperation.ExecuteToNextState: result = InvokeMethod(engine, "ExecuteToNextStateCore", new object[] { obj.PollingTable }) as ResultEntity; break;
-						case WizardOperation.ExecuteToLastState: result = InvokeMethod(engine, "ExecuteToLastStateCore", new object[] { obj.PollingTable }) as ResultEntity; break;
+						case WizardOperation.NextState: result = InvokeMethod(engine, "ExecuteToNextStateCore", new object[] { obj.PollingTable }) as ResultEntity; break;
+						case WizardOperation.LastState: result = InvokeMethod(engine, "ExecuteToLastStateCore", new object[] { obj.PollingTable }) as ResultEntity; break;
 						default: throw new NotSupportedException(obj.Operation.ToString());
 					}
 

@@ -47,7 +47,7 @@ namespace Pellarex.EstroAF.Engines.WSService
                     // the XML from being saved and nothing escapes the pool thread.
                     try
                     {
-                        AppConfig.InsertNotification(UserContextCore.Current.IdTenant, NotificationCategory.WsError, new TextItem("Importazione Xml da Web", -1), e);
+                        AppConfig.InsertNotification(UserContextCore.Current.IdTenant, NotificationCategory.OnlineServices, new TextItem("Importazione Xml da Web", -1), e);
                     }
                     catch (Exception)
                     {
@@ -152,11 +152,11 @@ namespace Pellarex.EstroAF.Engines.WSService
             string description = menuItem != null ? menuItem.Description : "Importazione da web fallita";
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@Id", DataType.Integer, id));
+            parameters.Add(new DataParameter("@Id", DataType.Int, id));
             parameters.Add(new DataParameter("@Data", DataType.String, xml));
-            parameters.Add(new DataParameter("@DataOperazione", DataType.DateTime, DateTime.Now));
+            parameters.Add(new DataParameter("@DataOperazione", DataType.Date, DateTime.Now));
             parameters.Add(new DataParameter("@Item", DataType.String, item));
-            parameters.Add(new DataParameter("@ImportState", DataType.Integer, (int)ImportState.ImportFailed));
+            parameters.Add(new DataParameter("@ImportState", DataType.Int, (int)ImportState.ImportFailed));
             parameters.Add(new DataParameter("@Description", DataType.String, description));
             parameters.Add(new DataParameter("@ImportLog", DataType.String, resultDetails.ToString()));
             parameters.Add(new DataParameter("@LastError", DataType.String, errors.ToString()));

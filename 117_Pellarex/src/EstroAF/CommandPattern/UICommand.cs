@@ -14,4 +14,14 @@ namespace Pellarex.EstroAF.CommandPattern
     {
         object Execute(IUICommand command);
     }
+
+    /// <summary>
+    /// Comando UI: la Key identifica il comando, Params ne porta gli argomenti nell'ordine atteso dal ricevente.
+    /// </summary>
+    public class UICommand : IUICommand
+    {
+        public string Key { get; set; }
+        public object[] Params { get; set; }
+        public bool Processed { get; set; }
+    }
 }

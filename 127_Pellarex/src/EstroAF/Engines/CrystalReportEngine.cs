@@ -15,6 +15,8 @@ using System.Runtime.InteropServices;
 
 namespace Pellarex.EstroAF.Engines
 {
+    using ExportFormatType = CrystalDecisions.Shared.ExportFormatType;
+
     /// <summary>
     /// Keeps the loaded document and the retry count in fields, so one instance serves one run at a
     /// time. The item name tags the temporary rows and their filters.
@@ -431,16 +433,16 @@ namespace Pellarex.EstroAF.Engines
             ExportOptions exportOptions = mReportDocument.ExportOptions;
             switch (engineEntity.FileType)
             {
-                case ReportOuputType.PDF:
+                case ReportOuputType.PdfFormat:
                     exportOptions.ExportFormatType = ExportFormatType.PortableDocFormat;
                     break;
-                case ReportOuputType.Word:
+                case ReportOuputType.MsWord:
                     exportOptions.ExportFormatType = ExportFormatType.WordForWindows;
                     break;
-                case ReportOuputType.Excel:
+                case ReportOuputType.MsExcel:
                     exportOptions.ExportFormatType = ExportFormatType.Excel;
                     break;
-                case ReportOuputType.None:
+                case ReportOuputType.NativeReport:
                     exportOptions.ExportFormatType = ExportFormatType.CrystalReport;
                     break;
                 case ReportOuputType.Xml:
@@ -459,13 +461,13 @@ namespace Pellarex.EstroAF.Engines
         {
             switch (engineEntity.FileType)
             {
-                case ReportOuputType.None:
+                case ReportOuputType.NativeReport:
                     return ExportFormatType.CrystalReport;
-                case ReportOuputType.PDF:
+                case ReportOuputType.PdfFormat:
                     return ExportFormatType.PortableDocFormat;
-                case ReportOuputType.Word:
+                case ReportOuputType.MsWord:
                     return ExportFormatType.WordForWindows;
-                case ReportOuputType.Excel:
+                case ReportOuputType.MsExcel:
                     return ExportFormatType.Excel;
                 case ReportOuputType.Xml:
                     return ExportFormatType.Xml;
@@ -587,7 +589,7 @@ namespace Pellarex.EstroAF.Engines
                                     TmpSqlWhere += " = " + TmpSqlWhereOp;
 
                                 break;
-                            case Operator.GreaterOrEqual:
+                            case Operator.GreatEqual:
                                 TmpSqlWhereOp = GetCRValueByType(filter);
                                 TmpSqlWhere += " >= " + TmpSqlWhereOp;
                                 break;
@@ -599,7 +601,7 @@ namespace Pellarex.EstroAF.Engines
                                 TmpSqlWhereOp = GetCRValueByType(filter);
                                 TmpSqlWhere += " < " + TmpSqlWhereOp;
                                 break;
-                            case Operator.LessOrEqual:
+                            case Operator.LessEqual:
                                 TmpSqlWhereOp = GetCRValueByType(filter);
                                 TmpSqlWhere += " <= " + TmpSqlWhereOp;
                                 break;
@@ -645,14 +647,14 @@ namespace Pellarex.EstroAF.Engines
         {
             switch (par.Type)
             {
-                case DataType.Numeric:
+                case DataType.Decimal:
                     // Unboxing needs the exact type. A Numeric value must be a boxed decimal, a
                     // DateTime value a DateTime and a String value a string; any other boxed type
                     // throws InvalidCastException.
                     return this.CrystalDecimalFormat((decimal)par.Value);
                 case DataType.String:
                     return this.CrystalStringCompareFormat((string)par.Value, par.Operator);
-                case DataType.DateTime:
+                case DataType.Date:
                     return this.CrystalDateTimeFormat((DateTime)par.Value);
                 case DataType.Boolean:
                     // Booleans yield no literal, because ToDbWhereStatement builds their clause
@@ -732,15 +734,15 @@ namespace Pellarex.EstroAF.Engines
             {
                 engineEntity.Formulas.Add(new DataParameter("DivisaBaseSimbolo", DataType.String, this.CrystalStringFormat(UserContext.Current.FormatInfoList["ValutaBase"].Symbol)));
 
-                engineEntity.Formulas.Add(new DataParameter("DivisaBaseDecimali", DataType.Integer, UserContext.Current.FormatInfoList["ValutaBase"].DecimalNumber));
+                engineEntity.Formulas.Add(new DataParameter("DivisaBaseDecimali", DataType.Int, UserContext.Current.FormatInfoList["ValutaBase"].DecimalNumber));
 
-                engineEntity.Formulas.Add(new DataParameter("DivisaBaseDecimaliMag", DataType.Integer, UserContext.Current.FormatInfoList["ValoreMagazzino"].DecimalNumber));
+                engineEntity.Formulas.Add(new DataParameter("DivisaBaseDecimaliMag", DataType.Int, UserContext.Current.FormatInfoList["ValoreMagazzino"].DecimalNumber));
 
-                engineEntity.Formulas.Add(new DataParameter("DivisaBaseDecimaliValUnit", DataType.Integer, UserContext.Current.FormatInfoList["ValoreUnitario"].DecimalNumber));
+                engineEntity.Formulas.Add(new DataParameter("DivisaBaseDecimaliValUnit", DataType.Int, UserContext.Current.FormatInfoList["ValoreUnitario"].DecimalNumber));
 
-                engineEntity.Formulas.Add(new DataParameter("QuantitaDecimali", DataType.Integer, UserContext.Current.FormatInfoList["Quantita"].DecimalNumber));
+                engineEntity.Formulas.Add(new DataParameter("QuantitaDecimali", DataType.Int, UserContext.Current.FormatInfoList["Quantita"].DecimalNumber));
 
-                engineEntity.Formulas.Add(new DataParameter("QuantitaMagDecimali", DataType.Integer, UserContext.Current.FormatInfoList["QuantitaMagazzino"].DecimalNumber));
+                engineEntity.Formulas.Add(new DataParameter("QuantitaMagDecimali", DataType.Int, UserContext.Current.FormatInfoList["QuantitaMagazzino"].DecimalNumber));
             }
             //Loop on Formulas
             LoopOnFormulas(mReportDocument, engineEntity.Formulas, engineEntity.MessageList);
@@ -764,19 +766,19 @@ namespace Pellarex.EstroAF.Engines
                         subReport.Formulas.Add(new DataParameter("DivisaBaseSimbolo", DataType.String, this.CrystalStringFormat(UserContext.Current.FormatInfoList["ValutaBase"].Symbol)));
 
                     if (!subReport.Formulas.Contains("DivisaBaseDecimali"))
-                        subReport.Formulas.Add(new DataParameter("DivisaBaseDecimali", DataType.Integer, UserContext.Current.FormatInfoList["ValutaBase"].DecimalNumber));
+                        subReport.Formulas.Add(new DataParameter("DivisaBaseDecimali", DataType.Int, UserContext.Current.FormatInfoList["ValutaBase"].DecimalNumber));
 
                     if (!subReport.Formulas.Contains("DivisaBaseDecimaliMag"))
-                        subReport.Formulas.Add(new DataParameter("DivisaBaseDecimaliMag", DataType.Integer, UserContext.Current.FormatInfoList["ValoreMagazzino"].DecimalNumber));
+                        subReport.Formulas.Add(new DataParameter("DivisaBaseDecimaliMag", DataType.Int, UserContext.Current.FormatInfoList["ValoreMagazzino"].DecimalNumber));
 
                     if (!subReport.Formulas.Contains("DivisaBaseDecimaliValUnit"))
-                        subReport.Formulas.Add(new DataParameter("DivisaBaseDecimaliValUnit", DataType.Integer, UserContext.Current.FormatInfoList["ValoreUnitario"].DecimalNumber));
+                        subReport.Formulas.Add(new DataParameter("DivisaBaseDecimaliValUnit", DataType.Int, UserContext.Current.FormatInfoList["ValoreUnitario"].DecimalNumber));
 
                     if (!subReport.Formulas.Contains("QuantitaDecimali"))
-                        subReport.Formulas.Add(new DataParameter("QuantitaDecimali", DataType.Integer, UserContext.Current.FormatInfoList["Quantita"].DecimalNumber));
+                        subReport.Formulas.Add(new DataParameter("QuantitaDecimali", DataType.Int, UserContext.Current.FormatInfoList["Quantita"].DecimalNumber));
 
                     if (!subReport.Formulas.Contains("QuantitaMagDecimali"))
-                        subReport.Formulas.Add(new DataParameter("QuantitaMagDecimali", DataType.Integer, UserContext.Current.FormatInfoList["QuantitaMagazzino"].DecimalNumber));
+                        subReport.Formulas.Add(new DataParameter("QuantitaMagDecimali", DataType.Int, UserContext.Current.FormatInfoList["QuantitaMagazzino"].DecimalNumber));
                 }
 
                 LoopOnFormulas(mReportDocument.Subreports[subReport.Name], subReport.Formulas, engineEntity.MessageList);
@@ -797,13 +799,13 @@ namespace Pellarex.EstroAF.Engines
                         // its quotes without getting a second pair.
                         CrystalSetFormula(document, par.Name, this.CrystalStringFormat(Convert.ToString(par.Value)), messages);
                         break;
-                    case DataType.DateTime:
+                    case DataType.Date:
                         CrystalSetFormula(document, par.Name, this.CrystalDateTimeFormat(Convert.ToDateTime(par.Value)), messages);
                         break;
                     case DataType.Binary:
                         throw new Exception(new TextItem("I parametri di tipo Binary non sono accettati !", -1).Text);
-                    case DataType.Int32:
-                    case DataType.Numeric:
+                    case DataType.Int:
+                    case DataType.Decimal:
                         // Numbers use the invariant culture, so the decimal separator is a dot
                         // whatever the thread culture. Example: 2.5 is written as 2.5, never 2,5.
                         // Integer values take the default branch and use ToString.
@@ -1027,7 +1029,7 @@ namespace Pellarex.EstroAF.Engines
                         retValue = retValue.Insert(retValue.Length - 1, "*");
                     }
                     break;
-                case Operator.LessOrEqual:
+                case Operator.LessEqual:
                     // A \x00FF is put before the closing quote so that values beginning with the
                     // bound still compare as less or equal.
                     retValue = retValue.Insert(retValue.Length - 1, "\x00FF");

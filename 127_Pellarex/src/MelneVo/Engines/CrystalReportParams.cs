@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Pellarex.EstroAF.DbEdi;
 using Pellarex.EstroAF.Core;
 
 namespace Pellarex.EstroAF.Engines

@@ -230,7 +230,7 @@ namespace Pellarex.EstroAF.Agents
                             //o comunque che sia inferiore ai 180 del time out
                             Thread.Sleep(60000);
 
-                            UpdateSessionAsync(UserSessionState.Online, (result) =>
+                            UpdateSessionAsync(UserSessionState.Valid, (result) =>
                             {
                                 //Ancora una volta era in errore.
                                 if (!result.MessageList.HasErrors)
@@ -283,7 +283,7 @@ namespace Pellarex.EstroAF.Agents
                     Thread.CurrentPrincipal = UserContext.Current;
                 }
 
-                UpdateSessionAsync(UserSessionState.Inquire, (result) =>
+                UpdateSessionAsync(UserSessionState.Valid, (result) =>
                 {
                     if (result != null)
                     {

@@ -15,7 +15,7 @@ namespace Pellarex.EstroAF.Proxy
   /// </summary>
   public class ConfigServiceProxy : ServiceProxyBase
   {
-    public ConfigServiceProxy(CancellationToken token, Action<Exception> exceptionHandler) : base(token, exceptionHandler)
+    public ConfigServiceProxy(CancellationToken token, Action<Exception> exceptionHandler = null) : base(token, exceptionHandler)
     {
     }
 

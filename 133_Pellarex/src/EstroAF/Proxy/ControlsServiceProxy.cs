@@ -26,7 +26,7 @@ namespace Pellarex.EstroAF.Proxy
 				Pars = new object[] { viewName, key, filters, page },
 				Types = new Type[] { typeof(string), typeof(short), typeof(DataParameters), typeof(int) }
 			};
-			MakeRPCAsync(rpcPars, result => callback(result));
+			MakeRPCAsync<PagerResult>(rpcPars, result => callback(result));
 		}
 
 		public void ESCodeAutoCompleteAsync(string viewName, short key, DataParameters filters, Action<DataTable> callback)
@@ -40,7 +40,7 @@ namespace Pellarex.EstroAF.Proxy
 				Pars = new object[] { viewName, key, filters },
 				Types = new Type[] { typeof(string), typeof(short), typeof(DataParameters) }
 			};
-			MakeRPCAsync(rpcPars, result => callback(result));
+			MakeRPCAsync<DataTable>(rpcPars, result => callback(result));
 		}
 
 		public void ESCodeDecodeLabelsAsync(string[] tickets, string[] viewNames, DataParameters[] filters, Action<IDictionary<string, DataTable>> callback)
@@ -54,7 +54,7 @@ namespace Pellarex.EstroAF.Proxy
 				Pars = new object[] { tickets, viewNames, filters },
 				Types = new Type[] { typeof(string[]), typeof(string[]), typeof(DataParameters[]) }
 			};
-			MakeRPCAsync(rpcPars, result => callback(result));
+			MakeRPCAsync<IDictionary<string, DataTable>>(rpcPars, result => callback(result));
 		}
 
 		/// <summary>
@@ -84,7 +84,7 @@ namespace Pellarex.EstroAF.Proxy
 				Pars = new object[] { viewName, key, value, filters },
 				Types = new Type[] { typeof(string), typeof(short), typeof(Object), typeof(DataParameters) }
 			};
-			MakeRPCAsync(rpcPars, result => callback(result));
+			MakeRPCAsync<PagerResult>(rpcPars, result => callback(result));
 		}
 
 		public void ESCodeGetRecordCountAsync(string viewName, DataParameters filters, Action<PagerResult> callback)
@@ -98,7 +98,7 @@ namespace Pellarex.EstroAF.Proxy
 				Pars = new object[] { viewName, filters },
 				Types = new Type[] { typeof(string), typeof(DataParameters) }
 			};
-			MakeRPCAsync(rpcPars, result => callback(result));
+			MakeRPCAsync<PagerResult>(rpcPars, result => callback(result));
 		}
 
 		public void ESAutoCompleteReadAsync(string queryName, string actualText, DataParameters parameters, Action<List<AutoCompleteItem>> callback)
@@ -112,7 +112,7 @@ namespace Pellarex.EstroAF.Proxy
 				Pars = new object[] { queryName, actualText, parameters },
 				Types = new Type[] { typeof(string), typeof(string), typeof(DataParameters) }
 			};
-			MakeRPCAsync(rpcPars, result => callback(result));
+			MakeRPCAsync<List<AutoCompleteItem>>(rpcPars, result => callback(result));
 		}
 	}
 }

@@ -7,7 +7,6 @@ using System.Windows;
 using Pellarex.EstroAF.Agents;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Designer;
-using Pellarex.EstroAF.UI.Views;
 using System.Data.Common;
 
 namespace Pellarex.EstroAF.Proxy
@@ -815,7 +814,7 @@ namespace Pellarex.EstroAF.Proxy
             });
         }
 
-        public void ReadViewNamesAsync(string itemName, Action<List<EstroAF.Designer.ViewNameEntity>> callback)
+        public void ReadViewNamesAsync(string itemName, Action<List<ViewNameEntity>> callback)
         {
             JsonVisionRPC rpcObj = new JsonVisionRPC
             {
@@ -827,13 +826,13 @@ namespace Pellarex.EstroAF.Proxy
                 Types = new Type[] { }
             };
 
-            MakeRPCAsync(rpcObj, delegate (List<EstroAF.Designer.ViewNameEntity> result)
+            MakeRPCAsync(rpcObj, delegate (List<ViewNameEntity> result)
             {
                 callback.Invoke(result);
                 return;
             });
         }
-        public void UpdateViewNamesAsync(string itemName, List<EstroAF.Designer.ViewNameEntity> viewNameList, Action<ResultEntity> callback)
+        public void UpdateViewNamesAsync(string itemName, List<ViewNameEntity> viewNameList, Action<ResultEntity> callback)
         {
             JsonVisionRPC rpcObj = new JsonVisionRPC
             {
@@ -842,7 +841,7 @@ namespace Pellarex.EstroAF.Proxy
                 Method = "UpdateViewNames",
                 ItemName = itemName,
                 Pars = new object[] { viewNameList },
-                Types = new Type[] { typeof(List<EstroAF.Designer.ViewNameEntity>) }
+                Types = new Type[] { typeof(List<ViewNameEntity>) }
             };
 
             MakeRPCAsync(rpcObj, delegate (ResultEntity result)

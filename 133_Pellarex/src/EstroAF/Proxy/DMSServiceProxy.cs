@@ -287,7 +287,7 @@ namespace Pellarex.EstroAF.Proxy
         {
             // The upload, commit and rollback steps run only when at least one document is new.
             // Otherwise the caller receives the first reply unchanged.
-            bool twoStepSave = docList.FirstOrDefault(a => a.State == EntityState.New) != null;
+            bool twoStepSave = docList.FirstOrDefault(a => a.State == EntityState.Added) != null;
             SaveDocumentAttachmentCoreAsync(itemName, idLink, forceUpdateMetadata, docList, (ResultEntity r) => {
                 if (r.MessageList.HasErrors == false)
                 {
@@ -296,7 +296,7 @@ namespace Pellarex.EstroAF.Proxy
                         var tickets = r.Data.Get<List<DMSOperationTicket>>("OperationTickets");
                         // Only tickets the server marked as Saved are uploaded. The Stack pops
                         // them in reverse order, and the upload chain stops at the first failure.
-                        SaveAllDocumentAsync(new Stack<DMSOperationTicket>(tickets.Where(a => a.OperationState == DMSOperationState.Saved)), (MessageList messages) => {
+                        SaveAllDocumentAsync(new Stack<DMSOperationTicket>(tickets.Where(a => a.OperationState == DMSOperationState.Uncommitted)), (MessageList messages) => {
                             if (messages.HasErrors == true)
                             {
                                 // Rollback is given every ticket, not just the uploaded ones. The
@@ -322,7 +322,7 @@ namespace Pellarex.EstroAF.Proxy
                                 }
 
                                 a.ClientFilePath = null!;
-                                a.State = EntityState.Unmodified;
+                                a.State = EntityState.Unchanged;
                             });
                             // Here the caller receives the commit reply itself, not the first save
                             // reply.

@@ -24,7 +24,7 @@ namespace Pellarex.EstroAF.Proxy
 				Pars = new object[] { itemName, actionName, entity },
 				Types = new Type[] { typeof(string), typeof(string), typeof(AbstractModalEntity) }
 			};
-			MakeRPCAsync(rpcPars, result => callback(result));
+			MakeRPCAsync<ResultEntity>(rpcPars, result => callback(result));
 		}
 
 		/// <summary>

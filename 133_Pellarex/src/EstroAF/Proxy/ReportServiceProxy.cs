@@ -6,7 +6,6 @@ using System.Threading;
 using Pellarex.EstroAF.Agents;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.ServiceContracts;
-using Pellarex.Logger;
 
 namespace Pellarex.EstroAF.Proxy
 {

@@ -2,11 +2,9 @@ using System;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using Pellarex.Bootstrap;
 using Pellarex.EstroAF.Agents;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.ServiceContracts;
-using Pellarex.Logger;
 using System.Net;
 using System.ComponentModel;
 using System.ServiceModel;
@@ -149,7 +147,7 @@ namespace Pellarex.EstroAF.Proxy
                         }
                     }
 
-                    var parsContent = StringHelper.Zip(jsonVisionRPC.Serialize());
+                    var parsContent = StringHelper.Zip(JsonHelper.Serialize(jsonVisionRPC));
                     var httpContent = HttpClientHelper.CreateJsonContent(parsContent);
 
                     var trace = RPCLog.TraceStart(jsonVisionRPC.Method, jsonVisionRPC.Service, RPCLog.GetKB(parsContent));

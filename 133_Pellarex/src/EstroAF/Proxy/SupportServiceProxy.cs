@@ -70,28 +70,28 @@ namespace Pellarex.EstroAF.Proxy
 			// Every text value is encrypted with mKEY before it is sent; only the Boolean flags go
 			// as plain values.
 			string sValue = CryptHelper.EncryptStringAES(idTenant.ToString(), mKEY);
-			parameters.Add(new DataParameter("IdTenant", DataType.Stringa, sValue));
+			parameters.Add(new DataParameter("IdTenant", DataType.String, sValue));
 
 			sValue = CryptHelper.EncryptStringAES(user, mKEY);
-			parameters.Add(new DataParameter("UserName", DataType.Stringa, sValue));
+			parameters.Add(new DataParameter("UserName", DataType.String, sValue));
 
 			// A null password is left out, but an empty one is still sent; a new password is sent
 			// only when it is not empty.
 			if (password != null)
 			{
 				sValue = CryptHelper.EncryptStringAES(password, mKEY);
-				parameters.Add(new DataParameter("Password", DataType.Stringa, sValue));
+				parameters.Add(new DataParameter("Password", DataType.String, sValue));
 			}
 
 			if (!String.IsNullOrEmpty(newPassword))
 			{
 				sValue = CryptHelper.EncryptStringAES(newPassword, mKEY);
-				parameters.Add(new DataParameter("NewPassword", DataType.Stringa, sValue));
+				parameters.Add(new DataParameter("NewPassword", DataType.String, sValue));
 			}
 
-			parameters.Add(new DataParameter("DBSource", DataType.Stringa, CryptHelper.EncryptStringAES(dbSource, mKEY)));
+			parameters.Add(new DataParameter("DBSource", DataType.String, CryptHelper.EncryptStringAES(dbSource, mKEY)));
 			// The "/" in the format is replaced by the current culture's date separator.
-			parameters.Add(new DataParameter("ApplicationDate", DataType.Stringa, CryptHelper.EncryptStringAES(dataApp.ToString("dd/MM/yyyy"), mKEY)));
+			parameters.Add(new DataParameter("ApplicationDate", DataType.String, CryptHelper.EncryptStringAES(dataApp.ToString("dd/MM/yyyy"), mKEY)));
 
 			// Sent only when a user context already exists, marking a login made over an existing
 			// one.
@@ -102,9 +102,9 @@ namespace Pellarex.EstroAF.Proxy
 			// the login before any call is made.
 			string clientName = Dns.GetHostEntry("LocalHost").HostName;
 			if (parameters.FindByName("ClientName") == null)
-				parameters.Add(new DataParameter("ClientName", DataType.Stringa, CryptHelper.EncryptStringAES(clientName, mKEY)));
-			parameters.Add(new DataParameter("ProcessId", DataType.Stringa, CryptHelper.EncryptStringAES(ProcessId.ToString(), mKEY)));
-			parameters.Add(new DataParameter("ProcessName", DataType.Stringa, CryptHelper.EncryptStringAES(ProcessName, mKEY)));
+				parameters.Add(new DataParameter("ClientName", DataType.String, CryptHelper.EncryptStringAES(clientName, mKEY)));
+			parameters.Add(new DataParameter("ProcessId", DataType.String, CryptHelper.EncryptStringAES(ProcessId.ToString(), mKEY)));
+			parameters.Add(new DataParameter("ProcessName", DataType.String, CryptHelper.EncryptStringAES(ProcessName, mKEY)));
             if (isServiceConnector)
             {
                 parameters.Add(new DataParameter("IsServiceConnector", DataType.Boolean, true));
@@ -218,24 +218,24 @@ namespace Pellarex.EstroAF.Proxy
 			DataParameters parameters = new DataParameters();
 
 			string sValue = CryptHelper.EncryptStringAES(idTenant.ToString(), mKEY);
-			parameters.Add(new DataParameter("IdTenant", DataType.Stringa, sValue));
+			parameters.Add(new DataParameter("IdTenant", DataType.String, sValue));
 
 			sValue = CryptHelper.EncryptStringAES(userName, mKEY);
-			parameters.Add(new DataParameter("UserName", DataType.Stringa, sValue));
+			parameters.Add(new DataParameter("UserName", DataType.String, sValue));
 
 			if (password != null)
 			{
 				sValue = CryptHelper.EncryptStringAES(password, mKEY);
-				parameters.Add(new DataParameter("Password", DataType.Stringa, sValue));
+				parameters.Add(new DataParameter("Password", DataType.String, sValue));
 			}
 
 			// Configurator logins always target the "AppConfig" source and today's date, and send
 			// no process data.
-			parameters.Add(new DataParameter("DBSource", DataType.Stringa, CryptHelper.EncryptStringAES("AppConfig", mKEY)));
-			parameters.Add(new DataParameter("ApplicationDate", DataType.Stringa, CryptHelper.EncryptStringAES(DateTime.Now.ToString("dd/MM/yyyy"), mKEY)));
+			parameters.Add(new DataParameter("DBSource", DataType.String, CryptHelper.EncryptStringAES("AppConfig", mKEY)));
+			parameters.Add(new DataParameter("ApplicationDate", DataType.String, CryptHelper.EncryptStringAES(DateTime.Now.ToString("dd/MM/yyyy"), mKEY)));
 			string clientName = Dns.GetHostEntry("LocalHost").HostName;
 			if (parameters.FindByName("ClientName") == null)
-				parameters.Add(new DataParameter("ClientName", DataType.Stringa, CryptHelper.EncryptStringAES(clientName, mKEY)));
+				parameters.Add(new DataParameter("ClientName", DataType.String, CryptHelper.EncryptStringAES(clientName, mKEY)));
 
 			return parameters;
 		}
@@ -687,13 +687,13 @@ namespace Pellarex.EstroAF.Proxy
 			{
 				// The header carries the current UTC time as 14 digits (yyyyMMddHHmmss) encrypted
 				// with the node service key, so its value is different on every call.
-				client.DefaultRequestHeaders.Add("X-VISION-KEY", Base64Helper.Encrypt(DateTime.UtcNow.ToString("yyyyMMddHHmmss"), PRIVATE_NODE_SERVICE_KEY));
+				client.DefaultRequestHeaders.Add("X-VISION-KEY", CryptHelper.EncryptStringAES(DateTime.UtcNow.ToString("yyyyMMddHHmmss"), PRIVATE_NODE_SERVICE_KEY));
 				string address = $"https://privatecloudnode.example/api/Nodes/{idCloud}";
 				// Blocks until the reply arrives or the client timeout passes; any error is thrown
 				// to the caller.
 				var result = client.GetAsync(address).Result;
-				result.ThrowRestExceptionIfAny();
-				var t = JsonHelper.Deserialize<TenantNodeDetails>(result.GetResponseContent());
+				HttpClientHelper.ThrowRestExceptionIfAny(result);
+				var t = JsonHelper.Deserialize<TenantNodeDetails>(HttpClientHelper.GetResponseContent(result));
 				// The node name travels encrypted and is decrypted here before use.
 				return Base64Helper.Decrypt(t.CryptedNodeName);
 			}

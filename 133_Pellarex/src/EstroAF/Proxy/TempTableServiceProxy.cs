@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Model.Plugins.Action;
 using System;
 using System.Windows;
 
@@ -221,7 +220,7 @@ namespace Pellarex.EstroAF.Proxy
             var masterPropertyValue = (pagedData1N.Master.Data[pagedData1N.MasterCurrentPosition] as IFieldAccessor).Fields[pagedData1N.Relation.PropertyMaster];
 
             // Aggiungo il filtro finale e viaa
-            filters.Add(new DataParameter("MasterKeyValue", pagedData1N.Relation.PropertySlave, pagedData1N.Slave.TableName, pagedData1N.Relation.DataType, Operator.EQ, masterPropertyValue));
+            filters.Add(new DataParameter("MasterKeyValue", pagedData1N.Relation.PropertySlave, pagedData1N.Slave.TableName, pagedData1N.Relation.DataType, Operator.Equal, masterPropertyValue));
 
             // filters now also holds the MasterKeyValue condition on the slave key. This same
             // object is sent and later kept as the slave's LastUsedFilters. The slave is read
@@ -302,7 +301,7 @@ namespace Pellarex.EstroAF.Proxy
                 Context = UserContextCore.SerializeForJsonVisionRPC(),
                 Method = "PagedData1NRefresh",
                 ItemName = null,
-                Pars = new object[] { pagedData1N, RefreshOptions.RefreshOptionAll },
+                Pars = new object[] { pagedData1N, RefreshOptions.MasterAndSlave },
                 Types = new Type[] { typeof(IPagedData1N), typeof(RefreshOptions) }
             };
 

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Model.Plugins.Action;
 using System;
 using System.Collections.Generic;
 using System.Windows;

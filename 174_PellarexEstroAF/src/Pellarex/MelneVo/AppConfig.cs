@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Pellarex.EstroAF.DataDB;
 using System.Collections.Concurrent;
 using System.Xml.Linq;
 using System.Xml.XPath;
@@ -179,7 +178,7 @@ namespace Pellarex.EstroAF
             TemplateType type = TemplateType.ColorTemplates;
 
             // Extension items read extension templates, all others read color templates.
-            if (config.ItemType == ItemType.ModalItemExtension)
+            if (config.ItemType == ItemType.Modal)
                 type = TemplateType.ExtensionTemplates;
 
             var list = dal.GetTemplates(itemName, type);

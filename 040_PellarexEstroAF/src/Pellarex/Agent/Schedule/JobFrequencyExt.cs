@@ -14,10 +14,10 @@ namespace Pellarex.Agent.Schedule
             switch (toAdd)
             {
                 case JobFrequency.OneMinute:
-                case JobFrequency.TwoMinute:
-                case JobFrequency.FiveMinute:
-                case JobFrequency.TenMinute:
-                case JobFrequency.QuarterHour:
+                case JobFrequency.TwoMinutes:
+                case JobFrequency.FiveMonutes:
+                case JobFrequency.TenMinutes:
+                case JobFrequency.FifteenMinutes:
                     // For these members the enum's numeric value is used directly as minutes, so
                     // their underlying values must stay equal to their length in minutes.
                     result = instance.AddMinutes((int)toAdd);

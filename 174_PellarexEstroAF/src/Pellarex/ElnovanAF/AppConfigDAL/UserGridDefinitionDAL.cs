@@ -90,7 +90,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                         // user's name.
                         foreach (var definition in userColumnDefintionInfo)
                         {
-                            definition.State = EntityState.New;
+                            definition.State = EntityState.Added;
                             definition.PropertyPath = propertyName;
                             definition.ItemName = itemName;
                             definition.UserName = user;
@@ -255,7 +255,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // there is one file per item per database source. The folder is created if missing, on
             // reads as well.
             var dir = Path.Combine(ExtensionPathHelper.GetPath(UserContextCore.Current.IdTenant), "GridLayout", UserContext.Current.DatabaseInfo.DBSource);
-            SetupHelper.FolderCreate(dir, FolderCreateEnum.NotExist);
+            SetupHelper.FolderCreate(dir, FolderCreateEnum.SkipIfExists);
 
             var filename = itemName + ".js";
             var filePath = Path.Combine(dir, filename);
@@ -547,7 +547,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
 
             if (!HasDefaultValues(userGridSettings))
             {
-                userGridSettings.State = EntityState.New;
+                userGridSettings.State = EntityState.Added;
                 db.ExecuteUpdate(userGridSettings, $"SELECT * FROM {nameof(SysUserGridSetting)}");
             }
 

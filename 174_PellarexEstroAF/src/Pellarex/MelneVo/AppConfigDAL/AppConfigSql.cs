@@ -192,7 +192,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
                 // Inserisco i parametri
                 DataParameters parameters = new DataParameters();
                 parameters.Add(new DataParameter("@Item", DataType.String, itemName));
-                parameters.Add(new DataParameter("@Type", DataType.Int32, (int)type));
+                parameters.Add(new DataParameter("@Type", DataType.Int, (int)type));
                 // A template is visible when it belongs to the current user or has an empty or
                 // NULL user, which makes it shared.
                 parameters.Add(new DataParameter("@User", DataType.String, UserContext.Current.User));
@@ -364,7 +364,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             // validate/filter by user
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
-            parameters.Add(new DataParameter("@IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
             // Query to retrieve the areas associated with the user
             string selectUser = @"
                 SELECT DISTINCT lower(ga.CodArea) CodArea
@@ -422,7 +422,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
         private List<WidgetConfig> ReadContextWidgetList(string itemName, DataDB db)
         {
             // Only entries of type WidgetLink are kept.
-            return GetWidgetItemList(itemName).Where(a => a.WidgetType == WidgetType.WidgetLink).ToList();
+            return GetWidgetItemList(itemName).Where(a => a.WidgetType == WidgetType.Context).ToList();
         }
         private void AddWidgetPropertyPaths(string itemName, DataDB db, List<WidgetConfig> widgetConfigList)
         {
@@ -432,7 +432,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             parameters.Add(new DataParameter("@Name", DataType.String, string.Empty));
             parameters.Add(new DataParameter("@ItemName", DataType.String, itemName));
             // get context widget
-            var contextWidget = widgetConfigList.Where(a => a.WidgetType == WidgetType.WidgetLink);
+            var contextWidget = widgetConfigList.Where(a => a.WidgetType == WidgetType.Context);
             foreach (var item in contextWidget)
             {
                 parameters["Name"].Value = item.Name;
@@ -491,7 +491,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             DataDB db = DataDBFactory.DBCreate(ConnectionString);
             DataParameters parameters = new DataParameters
             {
-                new DataParameter("@IDTenant", DataType.Int32, idTenant),
+                new DataParameter("@IDTenant", DataType.Int, idTenant),
                 new DataParameter("@user", DataType.String, user)
             };
             StringBuilder sb = new StringBuilder();
@@ -530,7 +530,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             DataTable table = new DataTable();
             DataParameters parameters = new DataParameters
             {
-                new DataParameter("@IDTenant", DataType.Int32, idTenant),
+                new DataParameter("@IDTenant", DataType.Int, idTenant),
                 new DataParameter("@user", DataType.String, user)
             };
             StringBuilder sb = new StringBuilder();

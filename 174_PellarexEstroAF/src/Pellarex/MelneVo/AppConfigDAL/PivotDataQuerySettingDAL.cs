@@ -168,7 +168,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
 				newPivotDataEntry.DateModified = DateTime.UtcNow;
 				newPivotDataEntry.LayoutName = layoutName;
 				newPivotDataEntry.IsDefault = isDefault;
-				newPivotDataEntry.State = EntityState.New;
+				newPivotDataEntry.State = EntityState.Added;
 
 				db.ExecuteUpdate(newPivotDataEntry, "SELECT * FROM SysPivotDataQueryDefinition");
 

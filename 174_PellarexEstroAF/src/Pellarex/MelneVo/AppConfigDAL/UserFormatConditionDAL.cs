@@ -163,7 +163,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
 								a.ItemName = itemName;
 								a.UserName = userName;
 								a.PropertyPath = propertyPath;
-								a.State = EntityState.New;
+								a.State = EntityState.Added;
 							});
 
 							db.ExecuteUpdate(conditions, "SELECT * FROM [SysUserFormatCondition]");

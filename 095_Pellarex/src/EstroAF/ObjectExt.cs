@@ -1,0 +1,19 @@
+namespace Pellarex.EstroAF
+{
+    /// <summary>
+    /// Null tests written as extension calls. A Nullable without a value boxes to null, so it
+    /// counts as null too.
+    /// </summary>
+    public static class ObjectExt
+    {
+        public static bool IsNull(this object instance)
+        {
+            return instance == null;
+        }
+
+        public static bool IsNotNull(this object instance)
+        {
+            return instance != null;
+        }
+    }
+}

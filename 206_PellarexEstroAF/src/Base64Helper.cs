@@ -1,0 +1,33 @@
+using System;
+using System.Text;
+
+namespace Pellarex.EstroAF
+{
+    /// <summary>
+    /// Codifica Base64 dei testi (UTF-8), used to keep passwords and labels out of plain sight in
+    /// settings and parameters. It is an encoding, not encryption: Decrypt(Encrypt(x)) == x. A null
+    /// text stays null.
+    /// </summary>
+    public static class Base64Helper
+    {
+        public static string Encrypt(string text)
+        {
+            if (text == null)
+            {
+                return null;
+            }
+
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+        }
+
+        public static string Decrypt(string base64Text)
+        {
+            if (base64Text == null)
+            {
+                return null;
+            }
+
+            return Encoding.UTF8.GetString(Convert.FromBase64String(base64Text));
+        }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the Crystal Reports runtime (SAP Crystal Reports for .NET, assemblies
+// CrystalDecisions.CrystalReports.Engine and CrystalDecisions.Shared), which no package
+// registry serves. Only the members the project calls are here, written from those calls.
+using System.Collections.ObjectModel;
+
+namespace CrystalDecisions.CrystalReports.Engine
+{
+    /// <summary>
+    /// The sections of a report.
+    /// </summary>
+    public class Sections : Collection<Section>
+    {
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for the Crystal Reports runtime (SAP Crystal Reports for .NET, assemblies
+// CrystalDecisions.CrystalReports.Engine and CrystalDecisions.Shared), which no package
+// registry serves. Only the members the project calls are here, written from those calls.
+
+namespace CrystalDecisions.Shared
+{
+    /// <summary>
+    /// Output formats a report can be exported to.
+    /// </summary>
+    public enum ExportFormatType
+    {
+        NoFormat = 0,
+        CrystalReport,
+        PortableDocFormat,
+        WordForWindows,
+        Excel,
+        Xml
+    }
+}
