@@ -1,4 +1,3 @@
-using Database;
 using Pellarex.EstroAF.Core;
 using System;
 using System.Collections.Generic;
@@ -447,7 +446,7 @@ namespace Pellarex.EstroAF.Engines
 
             if (dbPar != null && dbPar.Count > 0)
             {
-                foreach (var p in dbPar)
+                foreach (DataParameter p in dbPar)
                 {
                     par.Add(p);
                 }
@@ -470,7 +469,7 @@ namespace Pellarex.EstroAF.Engines
 
             int lowBound = ((((pageNumber - 1) * mRecordPerPage) + 1));
 
-            if (mDb.DBType == DataDBType.CSharp)
+            if (mDb.DBType == DataDBType.SqlServerCE)
             {
                 if (lowBound == 0)
                     lowBound = 1;
@@ -511,7 +510,7 @@ namespace Pellarex.EstroAF.Engines
 
             int lowBound = ((((pageNumber - 1) * mRecordPerPage) + 1));
 
-            if (mDb.DBType == DataDBType.CSharp)
+            if (mDb.DBType == DataDBType.SqlServerCE)
             {
                 if (lowBound == 0)
                     lowBound = 1;
@@ -728,7 +727,7 @@ namespace Pellarex.EstroAF.Engines
 
                 if (mFilterParArray != null)
                 {
-                    foreach (var p in mFilterParArray)
+                    foreach (DataParameter p in mFilterParArray)
                     {
                         if (!String.IsNullOrEmpty(p.FieldName))
                         {
@@ -758,7 +757,7 @@ namespace Pellarex.EstroAF.Engines
             }
             else
             {
-                rows = mDb.ExecuteScalar<int>(mSqlCount, null);
+                rows = mDb.ExecuteScalar<int>(mSqlCount, (DataParameters)null);
             }
 
             int pages = -1;
@@ -868,7 +867,7 @@ namespace Pellarex.EstroAF.Engines
             }
             return arProperties.Select(a =>
             {
-                var column = rowType.GetAttributeByProperty<ColumnAttribute>(a);
+                var column = ReflectionHelper.GetAttributeByProperty<ColumnAttribute>(rowType, a);
                 if (column == null)
                 {
                     return new TotalPropertyName() { Property = a, Column = a };

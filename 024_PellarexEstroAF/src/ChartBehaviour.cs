@@ -1,9 +1,6 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Command;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DataRetrieve;
-using Pellarex.EstroAF.ViewModel.ActionModel;
 using System;
 using Pellarex.EstroAF.ControlBehaviours.Command;
 using Pellarex.EstroAF.ControlBehaviours.Core;

@@ -1,12 +1,8 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Command;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.ControlBehaviours.Core;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DataRetrieve;
-using Pellarex.EstroAF.Olap;
-using Pellarex.EstroAF.ViewModel.ActionModel;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;

@@ -30,7 +30,7 @@ namespace Pellarex.EstroAF
         /// True for NullDateValue and for any date before MinValidDate, which the database could
         /// not store anyway.
         /// </summary>
-        public static bool IsNullDate(DateTime value)
+        public static bool IsNullDate(this DateTime value)
         {
             return value == NullDateValue || value < MinValidDate;
         }
@@ -38,7 +38,7 @@ namespace Pellarex.EstroAF
         /// <summary>
         /// A missing value counts as a null date.
         /// </summary>
-        public static bool IsNullDate(DateTime? value)
+        public static bool IsNullDate(this DateTime? value)
         {
             return !value.HasValue || IsNullDate(value.Value);
         }
@@ -90,7 +90,7 @@ namespace Pellarex.EstroAF
         /// True when value is null, DBNull, an empty string, a null date or the default of its
         /// value type (0, false, the first enum member with value 0, Guid.Empty).
         /// </summary>
-        public static bool IsDefaultValues(object value)
+        public static bool IsDefaultValues(this object value)
         {
             if (value == null || value == DBNull.Value)
                 return true;

@@ -170,8 +170,8 @@ namespace Pellarex.EstroAF
                 {
                     try
                     {
-                        resp.Result.ThrowRestExceptionIfAny();
-                        callback(resp.Result.Get<BinaryFileEntity>());
+                        HttpClientHelper.ThrowRestExceptionIfAny(resp.Result);
+                        callback(HttpClientHelper.Get<BinaryFileEntity>(resp.Result));
                     }
                     catch (Exception ex)
                     {

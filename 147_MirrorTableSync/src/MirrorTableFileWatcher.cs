@@ -26,7 +26,7 @@ namespace MirrorTableSync
             mFilePath = filePath;
 
             ///Creo la directory se non esiste
-            SetupHelper.FolderCreate(Path.Combine(this.mFilePath, "MirrorTableSync"), FolderCreateEnum.FolderOnly);
+            SetupHelper.FolderCreate(Path.Combine(this.mFilePath, "MirrorTableSync"), FolderCreateEnum.SkipIfExists);
 
             ///Creo il file se non esiste
             string filePathToWatch = Path.Combine(this.mFilePath, "MirrorTableSync", "MirrorTableFileWatcher.txt");

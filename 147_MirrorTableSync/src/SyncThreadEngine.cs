@@ -101,7 +101,7 @@ namespace MirrorTableSync
         /// </summary>
         public async Task<OnPremiseParametersEntity> GetParamFromPremise()
         {
-            mLogEngine.SendLog($"Lettura parametri onpremise", true, LogLevel.Information);
+            mLogEngine.SendLog($"Lettura parametri onpremise", true, LogLevel.Info);
             var msStart = DateTime.Now;
 
             var httpClient = new HttpClient()
@@ -116,7 +116,7 @@ namespace MirrorTableSync
 
             var response = await httpClient.GetAsync($"{mParameter.UrlVision}/syncdata/{mParameter.IdTenant}");
 
-            mLogEngine.SendLog($"Response status code: ({(int)response.StatusCode}) '{response.StatusCode}' tempo esecuzione: {(DateTime.Now - msStart).TotalMilliseconds}ms", true, LogLevel.Information);
+            mLogEngine.SendLog($"Response status code: ({(int)response.StatusCode}) '{response.StatusCode}' tempo esecuzione: {(DateTime.Now - msStart).TotalMilliseconds}ms", true, LogLevel.Info);
 
             // check that there is not a rest error
             HttpClientHelper.ThrowRestExceptionIfAny(response);

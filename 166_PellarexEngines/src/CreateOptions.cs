@@ -1,4 +1,3 @@
-using Pellarex.Engines.DatabaseUpdater.Core;
 using Pellarex.Engines.DatabaseUpdater.Facade;
 
 namespace Pellarex.Engines

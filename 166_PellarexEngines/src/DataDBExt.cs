@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Engines.Core;
-using Pellarex.Setup.Entity;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -641,14 +640,14 @@ where
             CacheManager.Remove(typeof(DataDBExt), cacheKey);
         }
 
-        public static Dictionary<string, Setup.Entity.ScriptStatement> GetAllScripts(this DataDB dbSource, IDatabaseUpdaterLog log = null)
+        public static Dictionary<string, ScriptStatement> GetAllScripts(this DataDB dbSource, IDatabaseUpdaterLog log = null)
         {
             List<string> errors = new List<string>();
             string cacheKey = GetCacheKey(dbSource, "GetAllScripts");
-            Dictionary<string, Setup.Entity.ScriptStatement> script = GetFromCache<Dictionary<string, Setup.Entity.ScriptStatement>>(cacheKey);
+            Dictionary<string, ScriptStatement> script = GetFromCache<Dictionary<string, ScriptStatement>>(cacheKey);
             if (script == null)
             {
-                Dictionary<string, Setup.Entity.ScriptStatement> scriptDictionary = new Dictionary<string, Setup.Entity.ScriptStatement>();
+                Dictionary<string, ScriptStatement> scriptDictionary = new Dictionary<string, ScriptStatement>();
                 // A StringLog stands in for a missing log, so the rest of the method can log
                 // unconditionally.
                 if (log == null)
@@ -673,7 +672,7 @@ END
                     // One dictionary holds all object kinds, keyed by lower-case name.
                     // Dictionary.Add throws if two objects share a name regardless of case.
                     scriptDictionary.Add(name.ToLower(),
-                        new Setup.Entity.ScriptStatement
+                        new ScriptStatement
                         {
                             Name = name,
                             DropStatement = string.Format(dropScriptTemplateFunction, DataTableHelper.GetField<string>(dr, "Name")),
@@ -707,7 +706,7 @@ END
                     if (!string.IsNullOrEmpty(create))
                     {
                         scriptDictionary.Add(name.ToLower(),
-                       new Setup.Entity.ScriptStatement
+                       new ScriptStatement
                        {
                            Name = name,
                            DropStatement = string.Format(dropScriptTemplateFunction, DataTableHelper.GetField<string>(dr, "Name")),
@@ -744,7 +743,7 @@ END
                         if (!string.IsNullOrEmpty(create))
                         {
                             scriptDictionary.Add(name.ToLower(),
-                               new Setup.Entity.ScriptStatement
+                               new ScriptStatement
                                {
                                    Name = name,
                                    DropStatement = string.Format(dropScriptTemplateFunction, DataTableHelper.GetField<string>(dr, "Name")),
@@ -787,7 +786,7 @@ END
                         {
                             string name = DataTableHelper.GetField<string>(dr, "Name");
                             scriptDictionary.Add(name.ToLower(),
-                               new Setup.Entity.ScriptStatement
+                               new ScriptStatement
                                {
                                    Name = name,
                                    DropStatement = string.Format(dropScriptTemplateFunction, DataTableHelper.GetField<string>(dr, "Name")),
@@ -827,7 +826,7 @@ END
 	                        ELSE c.precision
 	                        END 
                          FROM sys.objects o INNER JOIN sys.columns c ON o.object_id = c.object_id WHERE o.object_id = @id
-                ", new DataParameter("@id", DataType.SignedInt32, dr["object_id"]));
+                ", new DataParameter("@id", DataType.Int, dr["object_id"]));
 
                     var sBuilder = new StringBuilder();
                     var userTypeName = RetrieveUserTypeName(dr["name"].ToString());
@@ -841,7 +840,7 @@ END
                     sBuilder.AppendLine(")");
                     log.Info(string.Format("UserType: {0}", userTypeName));
                     scriptDictionary.Add(userTypeName.ToLower(),
-                        new Setup.Entity.ScriptStatement
+                        new ScriptStatement
                         {
                             Name = userTypeName,
                             DropStatement = string.Format(dropScriptTemplateFunction, userTypeName),
@@ -851,7 +850,7 @@ END
                 }
 
                 //rimuovo i userType -> me lo trovo in cima al risultato e mi invalida l'ordinamento per dipendenze
-                List<KeyValuePair<string, Setup.Entity.ScriptStatement>> userTypes = scriptDictionary.Where(a => a.Value.TipoScript == TipoScript.UserType).ToList();
+                List<KeyValuePair<string, ScriptStatement>> userTypes = scriptDictionary.Where(a => a.Value.TipoScript == TipoScript.UserType).ToList();
                 // The table types are put back at the front of the ordered result further down.
                 userTypes.ForEach(x => scriptDictionary.Remove(x.Key));
 
@@ -879,14 +878,14 @@ END
                 // Drops the null slots left behind by the reordering.
                 scriptKeys.RemoveAll(a => string.IsNullOrEmpty(a));
 
-                Dictionary<string, Setup.Entity.ScriptStatement> orderedScriptDictionary = new Dictionary<string, Setup.Entity.ScriptStatement>(); ;
+                Dictionary<string, ScriptStatement> orderedScriptDictionary = new Dictionary<string, ScriptStatement>(); ;
 
                 // Table types are inserted before every module, so each type already exists when
                 // any module in the result is created.
                 userTypes.ForEach(x => orderedScriptDictionary.Add(x.Key, x.Value));
                 foreach (var key in scriptKeys)
                 {
-                    Setup.Entity.ScriptStatement ss = scriptDictionary[key];
+                    ScriptStatement ss = scriptDictionary[key];
                     orderedScriptDictionary.Add(key, ss);
                 }
 

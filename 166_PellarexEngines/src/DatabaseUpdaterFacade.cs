@@ -67,8 +67,8 @@ namespace Pellarex.Engines
             if (options == null) options = new UpdateOptions();
             // The template and target databases share one server and one set of credentials. They
             // differ only by database name.
-            DataDB dbTemplate = DataDBFactory.DBCreate(DataDBType.MSSQL, sqlServer, databaseTemplate, userID, cryptedPassword, options.CommandTimeout);
-            DataDB dbTarget = DataDBFactory.DBCreate(DataDBType.MSSQL, sqlServer, databaseTarget, userID, cryptedPassword, options.CommandTimeout);
+            DataDB dbTemplate = DataDBFactory.DBCreate(DataDBType.SqlServer, sqlServer, databaseTemplate, userID, cryptedPassword, options.CommandTimeout);
+            DataDB dbTarget = DataDBFactory.DBCreate(DataDBType.SqlServer, sqlServer, databaseTarget, userID, cryptedPassword, options.CommandTimeout);
             Pellarex.Engines.DatabaseUpdater.Facade.DatabaseUpdaterEngine.UpdateDB(dbTemplate, dbTarget, zipTemplate, options);
         }
 
@@ -90,8 +90,8 @@ namespace Pellarex.Engines
             if (options == null) options = new UpdateOptions();
             // Unlike the overload above, the template database may sit on a different server with
             // its own user and password.
-            Pellarex.EstroAF.DataDB dbTemplate = DataDBFactory.DBCreate(DataDBType.MSSQL, sqlServerTemplate, databaseTemplate, userIDTemplate, cryptedPasswordTemplate, options.CommandTimeout);
-            DataDB dbTarget = DataDBFactory.DBCreate(DataDBType.MSSQL, sqlServer, databaseTarget, userID, cryptedPassword, options.CommandTimeout);
+            Pellarex.EstroAF.DataDB dbTemplate = DataDBFactory.DBCreate(DataDBType.SqlServer, sqlServerTemplate, databaseTemplate, userIDTemplate, cryptedPasswordTemplate, options.CommandTimeout);
+            DataDB dbTarget = DataDBFactory.DBCreate(DataDBType.SqlServer, sqlServer, databaseTarget, userID, cryptedPassword, options.CommandTimeout);
             Pellarex.Engines.DatabaseUpdater.Facade.DatabaseUpdaterEngine.UpdateDB(dbTemplate, dbTarget, zipTemplate, options);
         }
 
@@ -122,7 +122,7 @@ namespace Pellarex.Engines
             if (options == null) options = new ApplyZippedScriptOptions();
             // The connection gets its command timeout from the options, not from any existing
             // connection.
-            DataDB db = DataDBFactory.DBCreate(DataDBType.MSSQL, sqlServer, databaseTarget, userID, cryptedPassword, options.CommandTimeout);
+            DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, sqlServer, databaseTarget, userID, cryptedPassword, options.CommandTimeout);
             Pellarex.Engines.DatabaseUpdater.Facade.DatabaseUpdaterEngine.ApplyZippedScript(db, zippedScript, options);
         }
         /// <summary>
@@ -215,7 +215,7 @@ namespace Pellarex.Engines
         {
             // The template structure is read from the given database, serialised to JSON and
             // written out. File.WriteAllText replaces any existing cache file at that path.
-            var template = DataDBExt.CreateStructTemplateCache(EstroAF.DataDBFactory.DBCreate(DataDBType.MSSQL, sqlServer, database, userID, cryptedPassword, commandTimeOut));
+            var template = DataDBExt.CreateStructTemplateCache(EstroAF.DataDBFactory.DBCreate(DataDBType.SqlServer, sqlServer, database, userID, cryptedPassword, commandTimeOut));
             string json = JsonHelper.Serialize(template, null);
             File.WriteAllText(cachedTemplateFullFileName, json);
         }

@@ -1,4 +1,3 @@
-using Pellarex.Engines.DatabaseUpdater.Core;
 
 namespace Pellarex.Engines
 {

@@ -1,5 +1,3 @@
-using Pellarex.Engines.DatabaseUpdater.Core;
-using Pellarex.Engines.DatabaseUpdater.Core.Settings;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Pellarex.Engines.DatabaseUpdater.Core;
 using Pellarex.Engines.DatabaseUpdater.Facade;
 
 namespace Pellarex.Engines

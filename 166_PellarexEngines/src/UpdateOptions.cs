@@ -1,5 +1,4 @@
 using System;
-using Pellarex.Engines.DatabaseUpdater.Core;
 using Pellarex.Engines.DatabaseUpdater.Facade;
 
 namespace Pellarex.Engines

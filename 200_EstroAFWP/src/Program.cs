@@ -1,6 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.AssemblyResolver;
-using Pellarex.EstroAF.ConfigurationManager;
+using static Pellarex.EstroAF.ConfigurationManager;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using System;

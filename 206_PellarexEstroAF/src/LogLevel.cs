@@ -9,6 +9,7 @@ namespace Pellarex.EstroAF
         Warning = 1,
         Error = 2,
         SectionTitle = 3,
-        Detail = 4
+        Detail = 4,
+        Custom = 5
     }
 }

@@ -22,6 +22,10 @@ namespace Pellarex.EstroAF
     /// Constructors without a MessageType default to Error, and those without a property leave
     /// Property null.
     /// </summary>
+    public MessageItem(string message) : this(message, -1)
+    {
+    }
+
     public MessageItem(string message, int idMessage) : base(message, idMessage)
     {
       this.mMessageType = MessageType.Error;

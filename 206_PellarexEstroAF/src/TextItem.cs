@@ -41,6 +41,12 @@ namespace Pellarex.EstroAF
         }
 
         /// <summary>
+        /// Messaggio senza id (-1)
+        /// </summary>
+        public TextItem(string message) : this(message, -1)
+        {}
+
+        /// <summary>
         /// Costruttore
         /// </summary>
         /// <param name="message">Messaggio predefinito</param>

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using Pellarex.EstroAF.Utils;
 using System.Linq;
 using Pellarex.EstroAF.Core;
 

@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.Utils;
 using System;
 
 namespace Pellarex.EstroAF.ControlBehaviours

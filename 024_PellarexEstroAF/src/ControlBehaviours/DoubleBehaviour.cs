@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Pellarex.EstroAF.Utils;
 
 namespace Pellarex.EstroAF.ControlBehaviours
 {

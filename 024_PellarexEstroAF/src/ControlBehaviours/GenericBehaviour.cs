@@ -5,9 +5,7 @@ using System.Threading;
 using System.Windows;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.ControlBehaviours.Command;
-using Pellarex.EstroAF.ControlBehaviours.Command.Accelerators;
 using Pellarex.EstroAF.ControlBehaviours.Core;
-using Pellarex.EstroAF.Controls.Interfaces;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Interfaces.Core;
 

@@ -1,18 +1,9 @@
 using System;
 using System.Windows;
-using System.Windows.Controls;
 
 using Pellarex.EstroAF.Interfaces.Core;
-using Pellarex.EstroAF.Controls.Interfaces;
 using Pellarex.EstroAF.ControlBehaviours.Command;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Controls.Interfaces.Metadata;
-using Pellarex.EstroAF.ControlBehaviours.Command.Accelerators;
-using Pellarex.EstroAF.Controls.Interfaces.Widgets;
-using Pellarex.EstroAF.ControlBehaviours.Command.Editor;
-using Pellarex.EstroAF.ControlBehaviours.Command.Grid;
-using Pellarex.EstroAF.ControlBehaviours.Command.Grid.Formatter;
-using Pellarex.EstroAF.ControlBehaviours.Command.Export;
 using Pellarex.EstroAF.ControlBehaviours.Core;
 using Pellarex.EstroAF.CommandPattern;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pellarex.EstroAF.Core.Exceptions;
 using System.Text.RegularExpressions;
 using System.ComponentModel;
 using System.Globalization;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Core.Exceptions;
 using System.ComponentModel;
 
 namespace Pellarex.EstroAF.ControlBehaviours

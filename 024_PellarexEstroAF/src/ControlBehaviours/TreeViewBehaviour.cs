@@ -1,7 +1,5 @@
 using Pellarex.EstroAF.ControlBehaviours.Core;
 using Pellarex.EstroAF.CommandPattern;
-using Pellarex.EstroAF.Core.Exceptions;
-using Pellarex.EstroAF.UICommands;
 using System.Collections.Generic;
 using System.Windows.Input;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Pellarex.EstroAF.ViewModel.ActionModel;
 
 namespace Pellarex.EstroAF.Core
 {

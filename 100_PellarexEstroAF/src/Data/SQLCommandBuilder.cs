@@ -498,13 +498,13 @@ namespace Pellarex.EstroAF.Data
 					return DbType.String;
 				case DataType.Date:
 					return DbType.Date;
-				case DataType.Bool:
+				case DataType.Boolean:
 					return DbType.Boolean;
-				case DataType.Integer:
+				case DataType.Int:
 					return DbType.Int32;
-				case DataType.Long:
-					return DbType.Double;
 				case DataType.Double:
+					return DbType.Double;
+				case DataType.Decimal:
 					return DbType.Decimal;
 				case DataType.Binary:
 					return DbType.Binary;

@@ -43,7 +43,7 @@ namespace Pellarex.EstroAF.Core
                     List<ApplicationNotificationConfig> notifications = null;
                     try
                     {
-                        UserContextCore entity = engine.ConfiguratorLogin(activeTenant.IDTenant, ContextProviderJob.JOB_USER, ContextProviderJob.JOB_CRYPTED_PWD, "AppConfig");
+                        UserContext entity = engine.ConfiguratorLogin(activeTenant.IDTenant, ContextProviderJob.JOB_USER, ContextProviderJob.JOB_CRYPTED_PWD, "AppConfig");
                         if(entity.ExistData("InvalidLicense"))
                             continue;
 
@@ -144,7 +144,7 @@ namespace Pellarex.EstroAF.Core
                             // The status advances after all DB sources are processed, whether they
                             // succeeded or failed.
                             notificationStatus.LastCheck = now;
-                            notificationStatus.ScheduledRun = GetNextExecutionTime(now, notification.FrequencyHour);
+                            notificationStatus.ScheduledRun = GetNextExecutionTime(now, (int)notification.FrequencyHour);
                             if (notificationStatus.State != EntityState.Added)
                                 notificationStatus.State = EntityState.Modified;
 

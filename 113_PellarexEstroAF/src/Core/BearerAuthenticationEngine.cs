@@ -138,7 +138,7 @@ namespace Pellarex.EstroAF.Core
 			if( string.IsNullOrEmpty( result ) )
 				return null;
 
-			return result.Decrypt();
+			return Base64Helper.Decrypt(result);
 		}
 
 		private static void UpdateToken(WebReleasedToken releasedToken)

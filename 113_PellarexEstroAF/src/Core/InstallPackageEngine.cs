@@ -164,7 +164,7 @@ namespace Pellarex.EstroAF.Core
 				}
 				else
 				{
-					message.MessageList.Add(new MessageItem("Estensioni installate correttamente", -1, type: MessageType.Info));
+					message.MessageList.Add(new MessageItem("Estensioni installate correttamente", -1, messageType: MessageType.Info));
 				}
 			}
 			catch (Exception ex)
@@ -386,14 +386,14 @@ namespace Pellarex.EstroAF.Core
 			// A missing or mismatched version only adds warnings; installation goes on.
 			if (String.IsNullOrEmpty(packageConfigVersion))
 			{
-				messages.Add(new MessageItem("Non è indicata una versione dello zip delle personalizzazioni", -1, type: MessageType.Warning));
+				messages.Add(new MessageItem("Non è indicata una versione dello zip delle personalizzazioni", -1, messageType: MessageType.Warning));
 			}
 
 			string strReleaseFileialZipFile = VersionHelper.ReadApplicationRelease();
 
 			if (VersionHelper.CheckVersions(packageConfigVersion, strReleaseFileialZipFile, false) == VersionEnum.NotEqual)
 			{
-				messages.Add(new MessageItem("Le personalizzazioni sono state definite su una versione di prodotto differente dall'attuale: personalizzazioni in {0}, prodotto in {1}", -1, type: MessageType.Warning,
+				messages.Add(new MessageItem("Le personalizzazioni sono state definite su una versione di prodotto differente dall'attuale: personalizzazioni in {0}, prodotto in {1}", -1, messageType: MessageType.Warning,
 					items: new string[] { packageConfigVersion, strReleaseFileialZipFile }));
 			}
 
@@ -512,7 +512,7 @@ namespace Pellarex.EstroAF.Core
 					else
 					{
 						messages.Add(new MessageItem(string.Format("Impossibile installare il package, il file {0} genera un conflitto con gli altri package installati", destinationFullFile),
-							-1, type: MessageType.Warning));
+							-1, messageType: MessageType.Warning));
 
 						return messages;
 					}
@@ -565,7 +565,7 @@ namespace Pellarex.EstroAF.Core
 						else
 						{
 							messages.Add(new MessageItem(string.Format("Impossibile installare il package, il file {0} genera un conflitto con gli altri package installati", destinationFullFile),
-								-1, type: MessageType.Warning));
+								-1, messageType: MessageType.Warning));
 
 							return messages;
 						}
@@ -616,7 +616,7 @@ namespace Pellarex.EstroAF.Core
 					else
 					{
 						messages.Add(new MessageItem(string.Format("Impossibile installare il package, il file {0} genera un conflitto con gli altri package installati", destinationFullFile),
-						   -1, type: MessageType.Warning));
+						   -1, messageType: MessageType.Warning));
 
 						return messages;
 					}

@@ -158,7 +158,7 @@ namespace Pellarex.EstroAF.Core
                     while (executionTime < now)
                     {
                         last = executionTime;
-                        executionTime = GetNextExecutionTime(executionTime, schedule.FrequencyHour);                        
+                        executionTime = GetNextExecutionTime(executionTime, (int)schedule.FrequencyHour);                        
                     }
                     isFirstRun = true;
                     schedule.ScheduledRun = last;
@@ -171,10 +171,10 @@ namespace Pellarex.EstroAF.Core
                 // report then runs on this pass only if that value compares at or before now.
                 if (!isFirstRun)
                 {
-                    nextExecution = GetNextExecutionTime(schedule.ScheduledRun, schedule.FrequencyHour);
+                    nextExecution = GetNextExecutionTime(schedule.ScheduledRun, (int)schedule.FrequencyHour);
 
                     // Occorre evitare che il servizio schedulazione non abbia girato per qualche giorno e si trovi i report schedulati non aggiornati
-                    DateTime c = GetNextExecutionTime(nextExecution, schedule.FrequencyHour);                    
+                    DateTime c = GetNextExecutionTime(nextExecution, (int)schedule.FrequencyHour);                    
                     // If even the slot after the next one has passed, the job missed more than one
                     // interval. Instead of catching up slot by slot, ScheduledRun is rebuilt from
                     // yesterday's start time up to the last slot before now, and a single report
@@ -191,7 +191,7 @@ namespace Pellarex.EstroAF.Core
                         while (executionTime < now)
                         {
                             last = executionTime;
-                            executionTime = GetNextExecutionTime(executionTime, schedule.FrequencyHour);
+                            executionTime = GetNextExecutionTime(executionTime, (int)schedule.FrequencyHour);
                         }
                         schedule.ScheduledRun = last;
                     }

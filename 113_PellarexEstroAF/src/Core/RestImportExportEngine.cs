@@ -42,7 +42,7 @@ namespace Pellarex.EstroAF.Core
 				PrepareImportResultForJson(result, importResultList);
 			}
 
-			return result.Serialize();
+			return JsonHelper.Serialize(result);
 		}
 
 		public string Import(string itemName, UIImportExportType importType, int timeout, string fileName, byte[] excelFileContent)
@@ -67,7 +67,7 @@ namespace Pellarex.EstroAF.Core
 				PrepareImportResultForJson(result, importResultList);
 			}
 
-			return result.Serialize();
+			return JsonHelper.Serialize(result);
 		}
 
 		#region Export
@@ -179,8 +179,8 @@ namespace Pellarex.EstroAF.Core
 		private static void PrepareImportResultForJson(ResultEntity result, ObservableList1N<ImportFile, ImportFileResult> importResultList)
 		{
 			result.Data.Remove("ElaboratedFiles");
-			result.Data["ElaboratedFiles"] = importResultList.Master.ToList().Serialize();
-			result.Data["ElaboratedFileMessages"] = importResultList.UnfilteredSlave.ToList().Serialize();
+			result.Data["ElaboratedFiles"] = JsonHelper.Serialize(importResultList.Master.ToList());
+			result.Data["ElaboratedFileMessages"] = JsonHelper.Serialize(importResultList.UnfilteredSlave.ToList());
 		}
 
 		private Engines.ExportEngine CreateExportEngine()

@@ -155,13 +155,13 @@ namespace Pellarex.EstroAF.Core
 				var result = new ResultEntity();
 				if (!actions.Any(x => x.Trim().ToLower().Equals("ok")) && actions.Count() == 1)
 				{
-					result.Data.Add("Entity", entity.Serialize());
+					result.Data.Add("Entity", JsonHelper.Serialize(entity));
 				}
 				else if (modalEntity.Result != null)
 				{
 					var retVal = modalEntity.Result;
 					modalEntity.Result = null;
-					result.Data.Add("Result", retVal.Serialize());
+					result.Data.Add("Result", JsonHelper.Serialize(retVal));
 				}
 
 				return result;

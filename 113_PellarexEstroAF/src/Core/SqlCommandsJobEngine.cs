@@ -44,7 +44,7 @@ namespace Pellarex.EstroAF.Core
                         // The login has to come first because its result decides whether the
                         // tenant's licence is valid. An invalid licence skips the tenant silently,
                         // with no message added.
-                        UserContextCore entity = engine.ConfiguratorLogin(tenant.IDTenant, ContextProviderJob.JOB_USER, ContextProviderJob.JOB_CRYPTED_PWD, "AppConfig");
+                        UserContext entity = engine.ConfiguratorLogin(tenant.IDTenant, ContextProviderJob.JOB_USER, ContextProviderJob.JOB_CRYPTED_PWD, "AppConfig");
                         if (entity.ExistData("InvalidLicense"))
                             continue;
 
@@ -113,7 +113,7 @@ namespace Pellarex.EstroAF.Core
                                 // The status advances even when some or all DB sources failed, so
                                 // a failed command is not retried until its next scheduled slot.
                                 sqlCommandStatus.LastCheck = now;
-                                sqlCommandStatus.ScheduledRun = GetNextExecutionTime(now, scheduledSqlcommand.FrequencyHour);
+                                sqlCommandStatus.ScheduledRun = GetNextExecutionTime(now, (int)scheduledSqlcommand.FrequencyHour);
                                 // A New status keeps its state; any other state is marked Modified
                                 // before it is saved.
                                 if (sqlCommandStatus.State != EntityState.Added)

@@ -334,8 +334,8 @@ namespace Pellarex.EstroAF.Engines
             };
             // This blocks the calling thread until the response arrives or the timeout expires.
             // Any exception thrown here or on the next line reaches the caller's rollback.
-            var resp = restClient.PostAsync(address, req.CreateJsonContent()).Result;
-            resp.ThrowRestExceptionIfAny();
+            var resp = restClient.PostAsync(address, HttpClientHelper.CreateJsonContent(req)).Result;
+            HttpClientHelper.ThrowRestExceptionIfAny(resp);
 
             log.Info($"Collegamento tenant {licenseEntry.IDCloud} con nodo {nodeName} completato");
         }

@@ -190,7 +190,7 @@ namespace Pellarex.EstroAF.Engines
                 foreach (var elem in masterSlave.Master.Data.Cast<IFieldAccessor>())
                 {
                     var slaveFilters = new DataParameters();
-                    foreach (var slaveFilter in filtersSlave)
+                    foreach (DataParameter slaveFilter in filtersSlave)
                     {
                         slaveFilters.Add(slaveFilter);
                     }
@@ -274,7 +274,7 @@ namespace Pellarex.EstroAF.Engines
                     /// per estrarre la tabella slave non gli passo il filtro  direttamente
                     /// ma riestraggo i parametri ed aggiungo il filtro! [@@32]
                     var slaveFilters = new DataParameters();
-                    foreach (var slaveFilter in filtersSlave)
+                    foreach (DataParameter slaveFilter in filtersSlave)
                     {
                         slaveFilters.Add(slaveFilter);
                     }

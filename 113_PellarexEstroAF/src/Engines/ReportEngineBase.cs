@@ -211,7 +211,7 @@ namespace Pellarex.EstroAF.Engines
 
         private Pellarex.EstroAF.DataParameters ValidateFormulas(Pellarex.EstroAF.DataParameters parameters)
         {
-            foreach (var parameter in parameters)
+            foreach (Pellarex.EstroAF.DataParameter parameter in parameters)
             {
                 // Formulas are passed by name only. A table or field name on a formula parameter
                 // makes the whole run throw, with the parameter name in the message.
@@ -454,7 +454,7 @@ namespace Pellarex.EstroAF.Engines
 
         private void AddExtensionsFormulas(Pellarex.EstroAF.DataParameters extDataParameters, Pellarex.EstroAF.DataParameters pars)
         {
-            foreach (var parameter in extDataParameters)
+            foreach (Pellarex.EstroAF.DataParameter parameter in extDataParameters)
             {
                 // Adds only extension values that count as set: a non-empty string, a non-null
                 // date, true, or a number above zero. Zero, negative numbers and false never
@@ -517,7 +517,7 @@ namespace Pellarex.EstroAF.Engines
 
         private void AddExtensionsRecordSelections(Pellarex.EstroAF.DataParameters extDataParameters, Pellarex.EstroAF.DataParameters pars)
         {
-            foreach (var parameter in extDataParameters)
+            foreach (Pellarex.EstroAF.DataParameter parameter in extDataParameters)
             {
                 // Same acceptance rules as AddExtensionsFormulas: zero, negative, false, empty and
                 // GUID values add nothing.

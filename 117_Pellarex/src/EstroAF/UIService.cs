@@ -4,16 +4,11 @@ using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Items;
 using Pellarex.EstroAF.VBScript;
-using ESCustomData;
-using ESDataBase;
-using EstroWCFClient;
 using Microsoft.ClearScript;
 using Microsoft.ClearScript.Util;
 using Microsoft.ClearScript.V8;
 using Microsoft.ClearScript.Windows;
-using Pellarex.EstroAF.RoslynScript;
 using System.Dynamic;
-using Pellarex.NDArchitecture.Transcoding.Services;
 
 namespace Pellarex.EstroAF
 {

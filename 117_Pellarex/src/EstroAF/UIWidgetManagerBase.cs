@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Xml.Linq;
 using System.Globalization;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DBConfiguration;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Factories;
 
@@ -18,7 +17,7 @@ namespace Pellarex.EstroAF
     /// it can act as its own manager. Many IUIManager members here do nothing or return null, false
     /// or zero.
     /// </summary>
-    public class UIWidgetManagerBase : AbstractUIManager, IUIWidgetController
+    public class UIWidgetManagerBase : AbstractUIManager, IUIWidgetController, IUIManager
     {
         #region Attributi
 

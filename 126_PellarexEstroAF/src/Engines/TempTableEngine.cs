@@ -412,7 +412,7 @@ namespace Pellarex.EstroAF.Engines
             // String columns get the application database's collation instead of tempdb's default.
             // This way, comparisons and joins between the temp table and regular tables do not
             // fail on a collation mismatch.
-            var collation = db.ExecuteScalar<string>(@"SELECT CONVERT (varchar(256), DATABASEPROPERTYEX('" + db.GetDatabaseInfo().DatabaseName + "','collation'));", null);
+            var collation = db.ExecuteScalar<string>(@"SELECT CONVERT (varchar(256), DATABASEPROPERTYEX('" + db.GetDatabaseInfo().DatabaseName + "','collation'));", (DataParameters)null);
 
             StringBuilder stmt = new StringBuilder();
             stmt.AppendFormat("CREATE TABLE {0}(", realTableName);
@@ -579,8 +579,8 @@ namespace Pellarex.EstroAF.Engines
                     (col.DataType.FullName.StartsWith("System")))
                 {
                     DataType datatype = DBHelper.GetDbColumnType(col.DataType);
-                    if (datatype == DataType.Integer || datatype == DataType.Decimal ||
-                        datatype == DataType.TinyInt || datatype == DataType.SmallInt)
+                    if (datatype == DataType.Int || datatype == DataType.Decimal ||
+                        datatype == DataType.Int || datatype == DataType.Int)
                     {
                         ExecuteCommandOnTempdb(db, "ALTER TABLE " + tempTable + " ADD DEFAULT 0 FOR [" + col.ColumnName + "] ");
                     }
@@ -637,14 +637,14 @@ namespace Pellarex.EstroAF.Engines
             DataDB db = DataDBFactory.DBCreate();
 
             DataParameters ps = new DataParameters();
-            ps.Add(new DataParameter("@CreatedUser", DataType.Varchar, ctx.User));
+            ps.Add(new DataParameter("@CreatedUser", DataType.String, ctx.User));
             string client = (string)ctx.GetData("Client");
             if (string.IsNullOrEmpty(client))
             {
                 client = "%";
             }
-            ps.Add(new DataParameter("@Client", DataType.Varchar, client));
-            ps.Add(new DataParameter("@ItemName", DataType.Varchar, itemName));
+            ps.Add(new DataParameter("@Client", DataType.String, client));
+            ps.Add(new DataParameter("@ItemName", DataType.String, itemName));
             string sql = " SELECT TableName FROM SysTempTables WHERE (CreatedUser = @CreatedUser and Client = @Client and ItemName = @ItemName) ";
             DataTable dtRes = new DataTable();
             db.ExecuteRead(dtRes, sql, ps);
@@ -666,7 +666,7 @@ namespace Pellarex.EstroAF.Engines
             DataParameters ps = new DataParameters();
             // Despite the name, this removes every registered table created more than three days
             // ago, for all users.
-            ps.Add(new DataParameter("@Date", DataType.TimeStamp, DateTime.Now.AddDays(-3)));
+            ps.Add(new DataParameter("@Date", DataType.Date, DateTime.Now.AddDays(-3)));
             string sql = " SELECT TableName FROM SysTempTables WHERE CreatedDate < @Date";
             DataTable dtRes = new DataTable();
             try
@@ -769,30 +769,30 @@ namespace Pellarex.EstroAF.Engines
                 {
                     foreach (IUpdatableEntity entity in tc.GetAll())
                     {
-                        if (entity.State == EntityState.IsAdded
-                            || entity.State == EntityState.IsDeleted
-                            || entity.State == EntityState.IsModified)
+                        if (entity.State == EntityState.Added
+                            || entity.State == EntityState.Deleted
+                            || entity.State == EntityState.Modified)
                         {
                             switch (entity.State)
                             {
-                                case EntityState.IsAdded:
-                                    ((IFieldAccessor)entity).Fields["TempTableColumnState"] = TempTableColumnState.IsAdded;
+                                case EntityState.Added:
+                                    ((IFieldAccessor)entity).Fields["TempTableColumnState"] = TempTableColumnState.Added;
                                     break;
-                                case EntityState.IsModified:
-                                    ((IFieldAccessor)entity).Fields["TempTableColumnState"] = TempTableColumnState.IsModified;
+                                case EntityState.Modified:
+                                    ((IFieldAccessor)entity).Fields["TempTableColumnState"] = TempTableColumnState.Modified;
                                     break;
                                 // Deleted entities are not removed from the temp table. They
                                 // become Modified with TempTableColumnState = IsDeleted, so
                                 // UpdateCore writes an UPDATE and every page query hides them.
                                 // UpdateDeletedSlaveItems depends on exactly this pair, IsModified
                                 // plus IsDeleted, to find them.
-                                case EntityState.IsDeleted:
+                                case EntityState.Deleted:
                                     //Se si cancella il record nel database si ricarica l'oggetto ed
                                     //il framework lo cancella
-                                    entity.State = EntityState.IsModified;
+                                    entity.State = EntityState.Modified;
                                     //Viene aggiornato il valore del campo TempTableColumnState in modo
                                     //tale da rilevare in post, che si debba procedere con la cancellazione
-                                    ((IFieldAccessor)entity).Fields["TempTableColumnState"] = TempTableColumnState.IsDeleted;
+                                    ((IFieldAccessor)entity).Fields["TempTableColumnState"] = TempTableColumnState.Deleted;
                                     break;
                             }
                         }
@@ -812,10 +812,10 @@ namespace Pellarex.EstroAF.Engines
                             switch (row.RowState)
                             {
                                 case DataRowState.Added:
-                                    row["TempTableColumnState"] = TempTableColumnState.IsAdded;
+                                    row["TempTableColumnState"] = TempTableColumnState.Added;
                                     break;
                                 case DataRowState.Modified:
-                                    row["TempTableColumnState"] = TempTableColumnState.IsModified;
+                                    row["TempTableColumnState"] = TempTableColumnState.Modified;
                                     break;
                                 case DataRowState.Deleted:
                                     // The order matters. A Deleted row cannot be written to, and
@@ -825,7 +825,7 @@ namespace Pellarex.EstroAF.Engines
                                     // written as a soft delete.
                                     row.RejectChanges();
                                     row.SetModified();
-                                    row["TempTableColumnState"] = TempTableColumnState.IsDeleted;
+                                    row["TempTableColumnState"] = TempTableColumnState.Deleted;
                                     break;
                             }
                         }
@@ -886,11 +886,11 @@ namespace Pellarex.EstroAF.Engines
             {
                 // Only rows that Update stamped as IsAdded are rolled back. Marking them deleted
                 // and writing them removes them from the temp table.
-                var ls = tempTable.Data.Cast<IUpdatableEntity>().Where(a => (int)((IFieldAccessor)a).Fields["TempTableColumnState"] == (int) TempTableColumnState.IsAdded).ToList();
+                var ls = tempTable.Data.Cast<IUpdatableEntity>().Where(a => (int)((IFieldAccessor)a).Fields["TempTableColumnState"] == (int) TempTableColumnState.Added).ToList();
 
                 foreach (var entity in ls)
                 {
-                    entity.State = EntityState.IsDeleted;
+                    entity.State = EntityState.Deleted;
                 }
                 
                 if (ls.Count() > 0)
@@ -901,7 +901,7 @@ namespace Pellarex.EstroAF.Engines
             else
             {
                 // Field<int> requires TempTableColumnState to be non-null in every row.
-                var li = tempTable.DataTable.AsEnumerable().Where(a => a.Field<int>("TempTableColumnState") == (int)TempTableColumnState.IsAdded).ToList();
+                var li = tempTable.DataTable.AsEnumerable().Where(a => a.Field<int>("TempTableColumnState") == (int)TempTableColumnState.Added).ToList();
                 foreach (var row in li)
                 {
                     row.Delete();
@@ -1047,13 +1047,13 @@ namespace Pellarex.EstroAF.Engines
             if (data != null)
             {
                 //Cerco la presenza di almeno un elemnto eliminato: se esiste questo significa che posso controllare la sincronizzazione, altrimenti esco.
-                var dataDeleted = data.OfType<IUpdatableEntity>().FirstOrDefault(a => a.State == EntityState.IsModified && ((IFieldAccessor)a).Field<TempTableColumnState>("TempTableColumnState") == TempTableColumnState.IsDeleted);
+                var dataDeleted = data.OfType<IUpdatableEntity>().FirstOrDefault(a => a.State == EntityState.Modified && ((IFieldAccessor)a).Field<TempTableColumnState>("TempTableColumnState") == TempTableColumnState.Deleted);
                 //Efettua la ricerca degli elementi che sono ancora marcati come isDeleted, effettiva e li riporta come cancellati
                 if (dataDeleted != null)
                 {
                     var db = DataDBFactory.DBCreate();
                     string query = string.Format("UPDATE s SET TempTableColumnState = {0} " +
-                          "FROM {1} m INNER JOIN {2} s ON m.IdColumn = s.IdColumn AND m.TempTableColumnState = {0}", (int)TempTableColumnState.IsDeleted,
+                          "FROM {1} m INNER JOIN {2} s ON m.IdColumn = s.IdColumn AND m.TempTableColumnState = {0}", (int)TempTableColumnState.Deleted,
                         tempMasterSlave.Master.TableName, tempMasterSlave.Slave.TableName);
                     db.ExecuteCommand(query);
                 }
@@ -1116,7 +1116,7 @@ namespace Pellarex.EstroAF.Engines
                 // name, whose value is the full tempdb name it must create. The caller's
                 // DataParameters is added to, not copied. Reusing the same collection for a second
                 // call adds the same parameter names again.
-                parameters.Add(new DataParameter("TT" + names[i], DataType.Varchar, tempTableName));
+                parameters.Add(new DataParameter("TT" + names[i], DataType.String, tempTableName));
 
                 if (orderBy == null)
                 {
@@ -1376,7 +1376,7 @@ namespace Pellarex.EstroAF.Engines
                 // Same rule as in CreateSP. The procedure must create each table under the name
                 // passed in "TT" plus the logical name, and the caller's parameter collection
                 // grows by one entry per name.
-                parameters.Add(new DataParameter("TT" + names[i], DataType.Varchar, tempTableName));
+                parameters.Add(new DataParameter("TT" + names[i], DataType.String, tempTableName));
 
                 if (orderby == null)
                 {
@@ -1421,7 +1421,7 @@ namespace Pellarex.EstroAF.Engines
             // One parameter object is reused, and only its value changes per name. The check
             // requires exactly one matching base table before dropping it. Any ] in the name is
             // doubled inside the brackets.
-            DataParameter filter = new DataParameter("TableName", DataType.Varchar, string.Empty);
+            DataParameter filter = new DataParameter("TableName", DataType.String, string.Empty);
             string checkExists = @"SELECT COUNT(*) FROM [INFORMATION_SCHEMA].[TABLES] WHERE TABLE_TYPE = 'BASE TABLE' and TABLE_SCHEMA = 'dbo' and TABLE_NAME = @TableName";
             string dropTable = "DROP TABLE [{0}]";
             foreach (var name in names)
@@ -1603,11 +1603,11 @@ namespace Pellarex.EstroAF.Engines
             string strClient = (string)ctx.GetData("Client");
 
             DataParameters ps = new DataParameters();
-            ps.Add(new DataParameter("@TableName", DataType.Varchar, tempTable));
-            ps.Add(new DataParameter("@ItemName", DataType.Varchar, itemName));
-            ps.Add(new DataParameter("@CreatedUser", DataType.Varchar, strUsr));
-            ps.Add(new DataParameter("@CreatedDate", DataType.TimeStamp, DateTime.UtcNow.ToIt()));
-            ps.Add(new DataParameter("@Client", DataType.Varchar, strClient));
+            ps.Add(new DataParameter("@TableName", DataType.String, tempTable));
+            ps.Add(new DataParameter("@ItemName", DataType.String, itemName));
+            ps.Add(new DataParameter("@CreatedUser", DataType.String, strUsr));
+            ps.Add(new DataParameter("@CreatedDate", DataType.Date, DateTime.UtcNow.ToIt()));
+            ps.Add(new DataParameter("@Client", DataType.String, strClient));
 
             try
             {
@@ -1647,7 +1647,7 @@ namespace Pellarex.EstroAF.Engines
             }
 
 
-            DataParameter ps = new DataParameter("@TableName", DataType.Varchar, table);
+            DataParameter ps = new DataParameter("@TableName", DataType.String, table);
             string sql = "DELETE FROM SysTempTables WHERE TableName = @TableName";
             db.ExecuteCommand(sql, ps);
         }
@@ -1833,7 +1833,7 @@ namespace Pellarex.EstroAF.Engines
             PagerEngine eng = null;
             // Soft-deleted rows are hidden from every page. IdColumn is the paging key.
             string sql = string.Format("select * from {0} where TempTableColumnState <> {1}", tempTable.TableName,
-                (int)TempTableColumnState.IsDeleted);
+                (int)TempTableColumnState.Deleted);
             // Zero or less, which is what a missing or unparsable setting gives, uses the
             // PagerEngine overload without a page size.
             if (recordPerPage > 0)
@@ -1853,7 +1853,7 @@ namespace Pellarex.EstroAF.Engines
 
         public static int GetSelected(string tempTableName, PagerResult result, DataParameters filters)
         {
-            string countCmd = string.Format("select count(IdColumn) from {0} where TempTableColumnState <> {1} and IsSelected = {2}", tempTableName, (int)TempTableColumnState.IsDeleted, (int)TempTableColumnIsSelected.IsSelected);
+            string countCmd = string.Format("select count(IdColumn) from {0} where TempTableColumnState <> {1} and IsSelected = {2}", tempTableName, (int)TempTableColumnState.Deleted, (int)TempTableColumnIsSelected.Selected);
 
             if (filters != null)
             {
@@ -1874,7 +1874,7 @@ namespace Pellarex.EstroAF.Engines
             if (result.Data != null)
             {
                 //Alla globalità si toglie quanto si è letto in bufffer (che viene riletto)
-                return globalRecordsSelected - result.Data.Cast<IFieldAccessor>().Count(a => a.Field<TempTableColumnIsSelected>("IsSelected") == TempTableColumnIsSelected.IsSelected);
+                return globalRecordsSelected - result.Data.Cast<IFieldAccessor>().Count(a => a.Field<TempTableColumnIsSelected>("IsSelected") == TempTableColumnIsSelected.Selected);
             }
             else if (result.Data == null && result.DataTable != null)
             {
@@ -1900,7 +1900,7 @@ namespace Pellarex.EstroAF.Engines
         {
             PagerEngine eng = null;
             string sql = string.Format("select * from {0} where TempTableColumnState <> {1}", tempTable.TableName,
-                (int)TempTableColumnState.IsDeleted);
+                (int)TempTableColumnState.Deleted);
             if (recordPerPage > 0)
             {
                 eng = new PagerEngine(sql, "IdColumn", tempTable.OrderBy, recordPerPage);
@@ -1980,14 +1980,14 @@ namespace Pellarex.EstroAF.Engines
 
 
 
-            var ii = isSelected ? TempTableColumnIsSelected.IsSelected : TempTableColumnIsSelected.IsNotSelected;
+            var ii = isSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected;
             // Every non-deleted row matching the filters gets the new IsSelected value. It also
             // becomes IsModified unless it is IsAdded, so a selection change is published like an
             // edit, and a new row stays a new row.
             string cmd = string.Format(
                 @"UPDATE {0} SET IsSelected = {4}, TempTableColumnState = case TempTableColumnState when {3} then TempTableColumnState else {1} end where TempTableColumnState <> {2}{5}",
-                tempTable.TableName, (int)TempTableColumnState.IsModified, (int)TempTableColumnState.IsDeleted,
-                  (int)TempTableColumnState.IsAdded, (int)ii, strAnd ?? string.Empty);
+                tempTable.TableName, (int)TempTableColumnState.Modified, (int)TempTableColumnState.Deleted,
+                  (int)TempTableColumnState.Added, (int)ii, strAnd ?? string.Empty);
 
             DataDB db = DataDBFactory.DBCreate();
             db.ExecuteCommand(cmd, ps);
@@ -2032,7 +2032,7 @@ namespace Pellarex.EstroAF.Engines
         {
             DataParameters ps = new DataParameters();
             DataDB db = DataDBFactory.DBCreate();
-            var ii = isSelected ? TempTableColumnIsSelected.IsSelected : TempTableColumnIsSelected.IsNotSelected;
+            var ii = isSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected;
             string cmd = null;
             PagerResult[] result = null;
             // The position is stored before any update. The slave-only branch reads the current
@@ -2064,8 +2064,8 @@ namespace Pellarex.EstroAF.Engines
                 //Costruisce la query per tutte le righe del master, dopo aver applicato i filtri interni
                 cmd = string.Format(
                     @"UPDATE {0} SET IsSelected = {4}, TempTableColumnState = case TempTableColumnState when {3} then TempTableColumnState else {1} end where TempTableColumnState <> {2}{5}",
-                    ((TempTable)tempTable1N.Master).TableName, (int)TempTableColumnState.IsModified, (int)TempTableColumnState.IsDeleted,
-                     (int)TempTableColumnState.IsAdded, (int)ii, strAnd ?? string.Empty);
+                    ((TempTable)tempTable1N.Master).TableName, (int)TempTableColumnState.Modified, (int)TempTableColumnState.Deleted,
+                     (int)TempTableColumnState.Added, (int)ii, strAnd ?? string.Empty);
 
                 db.ExecuteCommand(cmd, ps);
 
@@ -2074,8 +2074,8 @@ namespace Pellarex.EstroAF.Engines
                 {
                     cmd = string.Format(
                         @"UPDATE {0} SET IsSelected = {4}, TempTableColumnState = case TempTableColumnState when {3} then TempTableColumnState else {1} end where TempTableColumnState <> {2}",
-                        ((TempTable)tempTable1N.Slave).TableName, (int)TempTableColumnState.IsModified, (int)TempTableColumnState.IsDeleted,
-                         (int)TempTableColumnState.IsAdded, (int)ii);
+                        ((TempTable)tempTable1N.Slave).TableName, (int)TempTableColumnState.Modified, (int)TempTableColumnState.Deleted,
+                         (int)TempTableColumnState.Added, (int)ii);
                 }
                 else
                 {
@@ -2087,8 +2087,8 @@ namespace Pellarex.EstroAF.Engines
                         SET s.[IsSelected] = {5}, s.[TempTableColumnState] = case s.[TempTableColumnState] when {4} then s.[TempTableColumnState] else {2} end 
                         FROM {0} s INNER JOIN {1} m ON s.[{6}] = m.[{7}] 
                         WHERE s.[TempTableColumnState] <> {3} AND m.[IsSelected] = {5}",
-                        ((TempTable)tempTable1N.Slave).TableName, ((TempTable)tempTable1N.Master).TableName, (int)TempTableColumnState.IsModified, (int)TempTableColumnState.IsDeleted,
-                         (int)TempTableColumnState.IsAdded, (int)ii, tempTable1N.Relation.PropertySlave, tempTable1N.Relation.PropertyMaster
+                        ((TempTable)tempTable1N.Slave).TableName, ((TempTable)tempTable1N.Master).TableName, (int)TempTableColumnState.Modified, (int)TempTableColumnState.Deleted,
+                         (int)TempTableColumnState.Added, (int)ii, tempTable1N.Relation.PropertySlave, tempTable1N.Relation.PropertyMaster
                         );
                 }
 
@@ -2119,8 +2119,8 @@ namespace Pellarex.EstroAF.Engines
                 //Costruisce la query per tutte le righe del slave, con il master corrente, dopo aver applicato i filtri interni
                 cmd = string.Format(
                     @"UPDATE {0} SET IsSelected = {4}, TempTableColumnState = case TempTableColumnState when {3} then TempTableColumnState else {1} end where TempTableColumnState <> {2}{5}",
-                    tempTable1N.Slave.TableName, (int)TempTableColumnState.IsModified, (int)TempTableColumnState.IsDeleted,
-                     (int)TempTableColumnState.IsAdded, (int)ii, strAnd ?? string.Empty);
+                    tempTable1N.Slave.TableName, (int)TempTableColumnState.Modified, (int)TempTableColumnState.Deleted,
+                     (int)TempTableColumnState.Added, (int)ii, strAnd ?? string.Empty);
 
                 //Recupero il valore del master
                 object values = ((IFieldAccessor)tempTable1N.Master.Data[tempTable1N.MasterCurrentPosition]).Fields[tempTable1N.Relation.PropertyMaster];
@@ -2279,7 +2279,7 @@ namespace Pellarex.EstroAF.Engines
                     // The master result is reused as it is, and only the slaves are read again.
                     // The array size assumes SlaveCache holds one entry per master row on the
                     // page. In res[0], Records is the row count of the page, not of the table.
-                    case RefreshOptions.SlaveOnly:
+                    case RefreshOptions.OnlySlave:
                         //A questo punto ciclo su tutte le righe, ma per il solo slave
                         res = new PagerResult[tempTable1N.SlaveCache.Count + 1];
 
@@ -2382,7 +2382,7 @@ namespace Pellarex.EstroAF.Engines
                     }
 
                     break;
-                case RefreshOptions.SlaveOnly:
+                case RefreshOptions.OnlySlave:
                     //A questo punto ciclo su tutte le righe, ma per il solo slave
                     res = new PagerResult[masterSlave.SlaveCache.Count + 1];
 
@@ -2541,7 +2541,7 @@ namespace Pellarex.EstroAF.Engines
 
         private static string PrepareSelectStatement(IPagedData tmpTable)
         {
-            return string.Format(@"select * from {0} where TempTableColumnState <> {1}", tmpTable.TableName, (int)TempTableColumnState.IsDeleted);
+            return string.Format(@"select * from {0} where TempTableColumnState <> {1}", tmpTable.TableName, (int)TempTableColumnState.Deleted);
         }
 
         public static PagerResult GetRecordCount(IPagedData tmpTable, DataParameters filters)

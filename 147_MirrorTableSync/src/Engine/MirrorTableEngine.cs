@@ -166,7 +166,7 @@ namespace MirrorTableSync.Engine
         /// <returns></returns>
         public List<MirrorTableEntity> GetMirrorTables()
         {
-            DataParameter tenantParameter = new DataParameter("IDTenant", DataType.Int32, (object)this.mParameter.IdTenant);
+            DataParameter tenantParameter = new DataParameter("IDTenant", DataType.Int, (object)this.mParameter.IdTenant);
             List<MirrorTableEntity> mirrorTableEntityList = this.mDataDB.ExecuteRead<List<MirrorTableEntity>>("select * from DBSourceMirrorTables where IDTenant = @IDTenant", tenantParameter);
             foreach (MirrorTableEntity mirrorTableEntity in mirrorTableEntityList)
                 mirrorTableEntity.ImportTables = this.GetImportTables(mirrorTableEntity.CodSyncProfile);
@@ -181,13 +181,13 @@ namespace MirrorTableSync.Engine
         {
             this.mLogEngine.SendLog(@"Aggiorno la data di ultima sincronizzazione", false);
             mirrorTable.LastSyncDate = mParameter.SyncStart;
-            mirrorTable.State = EntityState.Updated;
+            mirrorTable.State = EntityState.Modified;
             DataParameters parameters = new DataParameters()
             {
-                new DataParameter("@IDTenant", DataType.Int32, (object) mirrorTable.IDTenant),
+                new DataParameter("@IDTenant", DataType.Int, (object) mirrorTable.IDTenant),
                 new DataParameter("@DBSourceMaster", DataType.String, (object) mirrorTable.DBSourceMaster),
                 new DataParameter("@DBSourceSlave", DataType.String, (object) mirrorTable.DBSourceSlave),
-                new DataParameter("@LastSyncDate", DataType.DateTime, (object) mirrorTable.LastSyncDate)
+                new DataParameter("@LastSyncDate", DataType.Date, (object) mirrorTable.LastSyncDate)
             };
             this.mDataDB.ExecuteCommand("update [DBSourceMirrorTables] set [LastSyncDate] = @LastSyncDate where IDTenant=@IDTenant and DBSourceMaster=@DBSourceMaster and DBSourceSlave=@DBSourceSlave", (DataParameters)parameters);
         }
@@ -220,7 +220,7 @@ namespace MirrorTableSync.Engine
             DataParameters parameters = new DataParameters()
             {
                 new DataParameter("DBSource", DataType.String, (object) dbSource),
-                new DataParameter("IDTenant", DataType.Int32, (object) idTenant)
+                new DataParameter("IDTenant", DataType.Int, (object) idTenant)
             };
             string comando = "select * from DBSources where DBSource = @DBSource and IDTenant = @IDTenant";
             return this.mDataDB.ExecuteRead<DatabaseInfo>(comando, parameters);
@@ -321,7 +321,7 @@ namespace MirrorTableSync.Engine
             reversedTables.Reverse();
             DataParameters parameters = new DataParameters() {
                   new DataParameter("@DBSourceSlave", DataType.String, (object) dbSourceSlave),
-                  new DataParameter("startDate", DataType.DateTime, (object) startDate),
+                  new DataParameter("startDate", DataType.Date, (object) startDate),
                   new DataParameter("Table", DataType.String, (object) "")
             };
             DataTable dataTable = new DataTable();

@@ -58,13 +58,13 @@ namespace MirrorTableSync.Engine
             mLogBuilder.Clear();
         }
 
-        private void Log(StringLog log, string message, bool verbose, LogLevel logLevel = LogLevel.Information)
+        private void Log(StringLog log, string message, bool verbose, LogLevel logLevel = LogLevel.Info)
         {
             switch (logLevel)
             {
                 // Custom is written like Information. A level with no case here skips the
                 // StringLog but still reaches SendLog.
-                case LogLevel.Information:
+                case LogLevel.Info:
                 case LogLevel.Custom:
                     log?.Info(message);
                     break;
@@ -77,7 +77,7 @@ namespace MirrorTableSync.Engine
                     log?.Error(message);
                     break;
 
-                case LogLevel.Digest:
+                case LogLevel.SectionTitle:
                     log?.Section(message);
                     break;
             }
@@ -85,7 +85,7 @@ namespace MirrorTableSync.Engine
             SendLog(message, verbose, logLevel);
         }
 
-        public void SendLog(string message, bool verbose, LogLevel logLevel = LogLevel.Information)
+        public void SendLog(string message, bool verbose, LogLevel logLevel = LogLevel.Info)
         {
             // Every message is kept in mLogBuilder, even when no delegate is set.
             mLogBuilder.AppendLine(message);
@@ -101,7 +101,7 @@ namespace MirrorTableSync.Engine
             }
         }
 
-        public void SendLog(bool verbose, Exception ex, DateTime syncStart, int idTenant, string masterName, string slaveName, DataDB dataDBAppConfig, LogLevel logLevel = LogLevel.Information)
+        public void SendLog(bool verbose, Exception ex, DateTime syncStart, int idTenant, string masterName, string slaveName, DataDB dataDBAppConfig, LogLevel logLevel = LogLevel.Info)
         {
             mLogBuilder.AppendLine(ex.Message);
 
@@ -235,7 +235,7 @@ namespace MirrorTableSync.Engine
                 DeleteOldLog();
                 StoreSyncDataCompletedRecord(logText);
 
-                AppConfig.InsertNotification(mIDTenant, NotificationCategory.Error, new TextItem($"La sincronizzazione del db slave {mSlaveName} con il db master {mMasterName} è andata in errore"), "");
+                AppConfig.InsertNotification(mIDTenant, NotificationCategory.System, new TextItem($"La sincronizzazione del db slave {mSlaveName} con il db master {mMasterName} è andata in errore"), "");
             }
             catch (Exception)
             {
@@ -245,7 +245,7 @@ namespace MirrorTableSync.Engine
         private void DeleteOldLog()
         {
             // Keeps 14 days of LogMirrorTables rows.
-            mDataDbLog.ExecuteCommand("DELETE FROM [LogMirrorTables] WHERE [ErrorDate] <= @Date", new DataParameter("Date", DataType.DateTime, DateTime.UtcNow.ToIt().AddDays(-14)));
+            mDataDbLog.ExecuteCommand("DELETE FROM [LogMirrorTables] WHERE [ErrorDate] <= @Date", new DataParameter("Date", DataType.Date, DateTime.UtcNow.ToIt().AddDays(-14)));
         }
 
         private void StoreSyncDataCompletedRecord(string logText)
@@ -259,7 +259,7 @@ namespace MirrorTableSync.Engine
                 ErrorDate = DateTime.Now.ToIt(),
                 ErrorMessage = logText,
                 SysRelease = "",
-                State = EntityState.New
+                State = EntityState.Added
             };
             mDataDbLog.ExecuteUpdate(record, "select * from LogMirrorTables");
         }
@@ -269,7 +269,7 @@ namespace MirrorTableSync.Engine
             var result = 0;
             var parameters = new DataParameters();
             parameters.Add(new DataParameter("@TableName", DataType.String, tableName));
-            parameters.Add(new DataParameter("@RetValue", DataType.AnsiString, result, StoredProcedureDirection.Output));
+            parameters.Add(new DataParameter("@RetValue", DataType.Int, result, StoredProcedureDirection.Output));
             mDataDbLog.ExecuteStoredProc($"SYSGetNextCounter", parameters);
 
             // Index 1 is @RetValue, so the order of the Add calls above must stay.
@@ -312,7 +312,7 @@ namespace MirrorTableSync.Engine
             // One folder per tenant and database pair:
             // ServerFilePath\Log\MirrorTable\<tenant>_<master>_<slave>.
             var locationPath = System.IO.Path.Combine(mParameter.ServerFilePath, "Log", "MirrorTable", idTenant + "_" + masterName + "_" + slaveName);
-            SetupHelper.FolderCreate(locationPath, FolderCreateEnum.IfNeeded);
+            SetupHelper.FolderCreate(locationPath, FolderCreateEnum.SkipIfExists);
 
             return locationPath;
         }

@@ -41,12 +41,12 @@ namespace MirrorTableSync.Entity
 
 		public void Info(string message)
 		{
-			mLog?.Invoke((message), true, LogLevel.Information);
+			mLog?.Invoke((message), true, LogLevel.Info);
 		}
 
 		public void Section(string name)
 		{
-			mLog?.Invoke(name, true, LogLevel.Digest);
+			mLog?.Invoke(name, true, LogLevel.SectionTitle);
 		}
 
 		public void Sql(string statement)

@@ -333,7 +333,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
             {
                 row = dt.NewRow();
                 // The new ID is the table-wide maximum plus one, or 1 when the table is empty.
-                row["ID"] = dbConfig.ExecuteScalar<int>("select isnull(max(id), 0) from sysuserdashboard ", null) + 1;
+                row["ID"] = dbConfig.ExecuteScalar<int>("select isnull(max(id), 0) from sysuserdashboard ", (DataParameters)null) + 1;
                 row["UserName"] = UserContextCore.Current.User;
                 dt.Rows.Add(row);
             }
@@ -495,7 +495,7 @@ namespace Pellarex.EstroAF.AppConfigDAL
         {
             // The SCHJobs count runs only when the agent is active. The mail service counts as
             // active when an 'EMail' job has a JobState other than 0 or 3.
-            return IsAgentActive() && DataDBFactory.DBCreate(ConnectionString).ExecuteScalar<int>("select count(*) as cnt from SCHJobs where Name = 'EMail' and JobState <> 0 and JobState <> 3", null) > 0;
+            return IsAgentActive() && DataDBFactory.DBCreate(ConnectionString).ExecuteScalar<int>("select count(*) as cnt from SCHJobs where Name = 'EMail' and JobState <> 0 and JobState <> 3", (DataParameters)null) > 0;
         }
 
 

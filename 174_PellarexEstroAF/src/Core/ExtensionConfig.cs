@@ -1039,11 +1039,11 @@ namespace Pellarex.EstroAF.Core
 						// the hidden view as enum columns.
 						config.Views.Remove(view);
 
-						DataListView standardView = config.Views.FirstOrDefault(a => a.Header.ToLower() == view.Header.ToLower());
-						if (standardView != null && !String.IsNullOrEmpty(view.ColumnDefinitions))
+						DataListView sameHeaderView = config.Views.FirstOrDefault(a => a.Header.ToLower() == view.Header.ToLower());
+						if (sameHeaderView != null && !String.IsNullOrEmpty(view.ColumnDefinitions))
 						{
 							XDocument xm = XDocument.Parse(view.ColumnDefinitions);
-							standardView.StandardComboDefinitions = xm.Descendants("ComboDefinition").Select(a => new UserColumnDefinitionInfo() {
+							sameHeaderView.StandardComboDefinitions = xm.Descendants("ComboDefinition").Select(a => new UserColumnDefinitionInfo() {
 								Property = XDocumentHelper.GetAttributeValue<String>(a, "Property"),
 								Description = XDocumentHelper.GetAttributeValue<String>(a, "Description"),
 								CharNumber = XDocumentHelper.GetAttributeValue<Int32>(a, "CharNumber"),

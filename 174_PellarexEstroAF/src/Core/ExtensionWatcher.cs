@@ -1648,7 +1648,7 @@ namespace Pellarex.EstroAF.Core
                         FilterType = queryFilter.GetAttributeValue<DataQueryFilterType>("Type"),
                         DataType = queryFilter.GetAttributeValue<DataType>("DataType"),
                         ViewName = queryFilter.GetOptionalAttributeValue<string>("ViewName"),
-                        Operator = queryFilter.GetOptionalAttributeValue<OperatorDataQuery>("Operator", OperatorDataQuery.Equals),
+                        Operator = queryFilter.GetOptionalAttributeValue<OperatorDataQuery>("Operator", OperatorDataQuery.Equal),
                         IsMandatory = queryFilter.GetOptionalAttributeValue<bool>("IsMandatory", false),
                         State = EntityState.Added
                     });
@@ -2287,7 +2287,7 @@ namespace Pellarex.EstroAF.Core
                     newEntity.AssemblyQualifiedName = p.GetOptionalAttributeValue<string>("AssemblyQualifiedName");
                     newEntity.Position = p.GetOptionalAttributeValue<int>("Position", 0);
                     newEntity.Substitute = p.GetOptionalAttributeValue<string>("Name");
-                    newEntity.Placement = p.GetOptionalAttributeValue<PanelPlacementType>("Placement", PanelPlacementType.In_basso);
+                    newEntity.Placement = p.GetOptionalAttributeValue<PanelPlacementType>("Placement", PanelPlacementType.Tab);
                     // Value is the concatenated text of the panel and all its descendants, trimmed
                     // at both ends.
                     newEntity.XAML = p.Value.TrimStart().TrimEnd() ?? string.Empty;

@@ -16,28 +16,28 @@ namespace Pellarex.EstroAF.Core
 
         public bool IsServerSide { get; set; }
 
+        /// <summary>
+        /// The file is created by the first record, so a storage that never writes leaves no file.
+        /// </summary>
         public bool Open()
         {
-            lock (mSyncObject)
+            return true;
+        }
+
+        private void OpenFile()
+        {
+            string folder = ConfigurationManager.AppSettings["LogPath"];
+            if (String.IsNullOrEmpty(folder))
             {
-                if (mWriter == null)
-                {
-                    string folder = ConfigurationManager.AppSettings["LogPath"];
-                    if (String.IsNullOrEmpty(folder))
-                    {
-                        folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
-                    }
-
-                    Directory.CreateDirectory(folder);
-
-                    mFileDate = DateTime.Today;
-                    string fileName = Path.Combine(folder, String.Format("{0}_{1:yyyyMMdd}.log", IsServerSide ? "Server" : "Client", mFileDate));
-                    var stream = new FileStream(fileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
-                    mWriter = new StreamWriter(stream, Encoding.UTF8);
-                }
-
-                return true;
+                folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
             }
+
+            Directory.CreateDirectory(folder);
+
+            mFileDate = DateTime.Today;
+            string fileName = Path.Combine(folder, String.Format("{0}_{1:yyyyMMdd}.log", IsServerSide ? "Server" : "Client", mFileDate));
+            var stream = new FileStream(fileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+            mWriter = new StreamWriter(stream, Encoding.UTF8);
         }
 
         public void Write(string message)
@@ -52,7 +52,7 @@ namespace Pellarex.EstroAF.Core
 
                 if (mWriter == null)
                 {
-                    Open();
+                    OpenFile();
                 }
 
                 mWriter.WriteLine(message);

@@ -49,12 +49,12 @@ namespace Pellarex.EstroAF.Core
             get
             {
                 // Queued or ExecuteASAP jobs run at once, whatever NextExecution holds.
-                if (JobState == JobState.Queuing || this.ExecuteASAP)
+                if (JobState == JobState.ForceRunning || this.ExecuteASAP)
                     return true;
 
                 // Beyond this point only Ok can run; every other state, Running included, returns
                 // false.
-                if (JobState == JobState.Ok)
+                if (JobState == JobState.Waiting)
                 {
                     // A job that never ran has LastExecution equal to DBHelper.NullDateValue and
                     // runs at once.

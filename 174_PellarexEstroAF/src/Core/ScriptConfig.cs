@@ -230,7 +230,7 @@ namespace Pellarex.EstroAF.Core
         }
 
         #region Converter
-        private MenuItemConfig ToMenuItemConfig(Designer.MenuItemEntity item)
+        private MenuItemConfig ToMenuItemConfig(MenuItemEntity item)
         {
             var result = new MenuItemConfig
             {
@@ -286,7 +286,7 @@ namespace Pellarex.EstroAF.Core
         /// QuickInsertQualifiedAssemblyName come from it, and IsFromScript comes from the entity.
         /// Without one, the view counts as script-only and is linked to the entity's CardItemName.
         /// </summary>
-        private CodeConfig ConvertoToCodeConfig(Designer.ViewNameEntity viewNameEntity, CodeConfig stdCodeConfig = null)
+        private CodeConfig ConvertoToCodeConfig(ViewNameEntity viewNameEntity, CodeConfig stdCodeConfig = null)
         {
             var result = new CodeConfig
             {
@@ -327,7 +327,7 @@ namespace Pellarex.EstroAF.Core
         /// Aggiunge le keys custom allo standard, come prima cosa deve verificare 
         /// se ci sono delle keys standard sostituite o eliminate
         /// </summary>
-        private void AddCustomKeyToStandardView(CodeConfig codeCfg, CodeConfig stdCodeConfig, Designer.ViewNameEntity viewNameEntity, DataDB db)
+        private void AddCustomKeyToStandardView(CodeConfig codeCfg, CodeConfig stdCodeConfig, ViewNameEntity viewNameEntity, DataDB db)
         {
             // The standard key number 1 is the unique key and is always carried over, whatever the
             // script's Include flag says. The script can only supply its SQL, through a list with
@@ -403,7 +403,7 @@ namespace Pellarex.EstroAF.Core
         /// <summary>
         /// Aggiunge tutte le Key custom perchè è una nuova ViewName
         /// </summary>
-        private void AddCustomKeyToNewView(CodeConfig codeCfg, Designer.ViewNameEntity viewNameEntity, IEnumerable<Designer.ViewNameKeyEntity> keys, DataDB db)
+        private void AddCustomKeyToNewView(CodeConfig codeCfg, ViewNameEntity viewNameEntity, IEnumerable<Designer.ViewNameKeyEntity> keys, DataDB db)
         {
             foreach (var viewNameKey in keys)
             {

@@ -177,7 +177,7 @@ namespace Pellarex.EstroAF.Core
                     DataRow dr = dtSchema.Rows.OfType<DataRow>().FirstOrDefault(a => a.GetField<string>("ColumnName").ToLower() == entExt.Property.ToLower());
                     if (dr != null)
                     {
-                        entExt.DataType = dr.GetField<Type>("DataType").GetDbColumnType();
+                        entExt.DataType = DBHelper.GetDbColumnType(dr.GetField<Type>("DataType"));
                         if (entExt.DataType == DataType.String)
                         {
                             entExt.MaxLength = dr.GetField<int>("ColumnSize");
@@ -192,7 +192,7 @@ namespace Pellarex.EstroAF.Core
                     DataTable dtSchema = GetTableSchema(dataDB, dicTableSchemas, cardConfig.TableName.ToLower());
                     var entExt = new ScriptEntityExtension() { Property = cardConfig.PrimaryKeyName };
                     DataRow dr = dtSchema.Rows.OfType<DataRow>().FirstOrDefault(a => a.GetField<string>("ColumnName").ToLower() == entExt.Property.ToLower());
-                    entExt.DataType = dr.GetField<Type>("DataType").GetDbColumnType();
+                    entExt.DataType = DBHelper.GetDbColumnType(dr.GetField<Type>("DataType"));
                     if (entExt.DataType == DataType.String)
                     {
                         entExt.MaxLength = dr.GetField<int>("ColumnSize");
@@ -825,7 +825,7 @@ namespace Pellarex.EstroAF.Core
                             return resultAccept;
                         }
 
-                        scriptMenuItems.Add(entity);
+                        scriptMenuItems.Add((MenuItemEntity)entity);
                         break;
                     case EntityState.Modified:
                     case EntityState.Deleted:
@@ -835,7 +835,7 @@ namespace Pellarex.EstroAF.Core
                         {
                             if (entity.State == EntityState.Deleted)
                             {
-                                scriptMenuItems.Remove(oldItem);
+                                scriptMenuItems.Remove((MenuItemEntity)oldItem);
                                 isDeleting = true;
                             }
                             else
@@ -1048,7 +1048,7 @@ namespace Pellarex.EstroAF.Core
                         //Ricalcolo il nome del report puliandolo dalle informazioni di path
                         entity.ReportFile = Path.GetFileName(entity.ReportFile);
 
-                        scriptMenuItems.Add(entity);
+                        scriptMenuItems.Add((MenuItemEntity)entity);
                         break;
                     case EntityState.Modified:
                     case EntityState.Deleted:
@@ -1058,7 +1058,7 @@ namespace Pellarex.EstroAF.Core
                         {
                             if (entity.State == EntityState.Deleted)
                             {
-                                scriptMenuItems.Remove(oldItem);
+                                scriptMenuItems.Remove((MenuItemEntity)oldItem);
                                 isDeleting = true;
                             }
                             else
@@ -1304,7 +1304,7 @@ End Sub
                         continue;
                     }
 
-                    field.DataType = dataColumn.DataType.GetDbColumnType();
+                    field.DataType = DBHelper.GetDbColumnType(dataColumn.DataType);
                 }
 
                 if (noColumnDefined.Count > 0)
@@ -1374,7 +1374,7 @@ End Sub
             public static void Save(ScriptMenuItems customItems)
             {
                 File.WriteAllText(GetMenuItemsFileName(), JsonHelper.Serialize(customItems.mMenuItems));
-                customItems.AllMenuItems.Where(a => a.State == EntityState.Added || a.State == EntityState.Modified).ToList().ForEach(a => a.State = EntityState.Original);
+                customItems.AllMenuItems.Where(a => a.State == EntityState.Added || a.State == EntityState.Modified).ToList().ForEach(a => a.State = EntityState.Unchanged);
                 if (customItems.AllMenuItems.Any(a => a.State == EntityState.Deleted))
                 {
                     customItems.mMenuItems = customItems.AllMenuItems.Where(a => a.State != EntityState.Deleted).ToList();

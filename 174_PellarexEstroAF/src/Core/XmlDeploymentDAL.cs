@@ -303,7 +303,7 @@ namespace Pellarex.EstroAF.Core
             // On an empty table ISNULL turns the missing maximum into 0, so the first deployment
             // gets id 1.
             string statement = "SELECT ISNULL(MAX(IdDeployment), 0) + 1 as NewID From XmlDeployment";
-            return db.ExecuteScalar<int>(statement, null);
+            return db.ExecuteScalar<int>(statement, (DataParameters)null);
         }
 
         #region MenuItemTimeOut

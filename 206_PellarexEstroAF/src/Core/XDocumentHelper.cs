@@ -376,7 +376,7 @@ namespace Pellarex.EstroAF.Core
         public static XAttribute CreatOptionalAttribute(string name, object value, object defaultValue)
         {
             // value must not be null, since its runtime type is read first.
-            if (value.GetType().GetDbColumnType() == DataType.Decimal)
+            if (DBHelper.GetDbColumnType(value.GetType()) == DataType.Decimal)
             {
                 var val = (decimal)value;
                 // decimal.Equals(object) is true only for a boxed decimal of equal value. A

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Pellarex.EstroAF.AutoComplete;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.ControlBehaviours.Core;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DataAnalyzer;
-using Pellarex.EstroAF.GenericForm;
 using Pellarex.EstroAF.ControlBehaviours.Command;
 using Pellarex.EstroAF.CommandPattern;
 

@@ -587,7 +587,7 @@ namespace Pellarex.EstroAF.Engines.Core
 				{
 					case SmtpAuthenticationType.Basic:
 						// The password is stored encrypted and decrypted only here.
-						NetworkCredential credential = new NetworkCredential(mailSettings.SmtpUser, mailSettings.SmtpPassword.Decrypt());
+						NetworkCredential credential = new NetworkCredential(mailSettings.SmtpUser, Base64Helper.Decrypt(mailSettings.SmtpPassword));
 						smtpClient.Authenticate(credential);
 						break;
 					case SmtpAuthenticationType.OAuth2:
@@ -619,7 +619,7 @@ namespace Pellarex.EstroAF.Engines.Core
 				{
 					var app = ConfidentialClientApplicationBuilder.Create(mailSettings.OAuth2ClientId)
 						.WithAuthority(mailSettings.OAuth2Authority, true)
-						.WithClientSecret(mailSettings.OAuth2ClientSecret.Decrypt())
+						.WithClientSecret(Base64Helper.Decrypt(mailSettings.OAuth2ClientSecret))
 						.Build();
 					// Client credentials flow: ".default" asks for the permissions granted to the
 					// app registration.

@@ -95,7 +95,7 @@ namespace Pellarex.EstroAF.Engines.Core
 
             List<string> fieldsToAdd = new List<string>();
             
-            foreach (var parameter in filters ?? new DataParameters())
+            foreach (DataParameter parameter in filters ?? new DataParameters())
             {
                 if (string.IsNullOrEmpty(parameter.FieldName)) continue;
 

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using System.Linq.Expressions;
 using System.Data;
 using System.Data.Common;
-using Pellarex.EstroAF.Core.ProviderBaseServices;
 
 
 namespace Pellarex.EstroAF.Builder

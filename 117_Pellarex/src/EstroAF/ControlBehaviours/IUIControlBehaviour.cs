@@ -1,10 +1,7 @@
 using System;
-using EntityAccess;
-using ESDataBase;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Items;
 using Pellarex.EstroAF.Core;
-using ESCustomData;
 
 namespace Pellarex.EstroAF.ControlBehaviours
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Data.Common;
-using ESDataBase;
 
 namespace Pellarex.EstroAF.Core
 {

@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.RoslynScript;
 namespace Pellarex.EstroAF.Core
 {
     /// <summary>

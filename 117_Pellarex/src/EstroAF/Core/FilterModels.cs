@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using ESDataBase;
-using EntityAccess;
 using System.Windows;
-using EntityAccess;
 using System.Dynamic;
 using Pellarex.EstroAF.Core;
 

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Pellarex.EntitySpaceFx;
 using System.Resources;
 using Pellarex.EstroAF;
 

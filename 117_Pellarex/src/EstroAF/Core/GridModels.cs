@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF.VBScript;
-using Pellarex.EstroAF.RoslynScript;
 
 namespace Pellarex.EstroAF.Core
 {

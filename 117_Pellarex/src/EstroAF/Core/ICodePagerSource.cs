@@ -1,12 +1,8 @@
 using System;
-using ESDataBase;
-using EntityAccess;
 using System.Windows;
 using System.ComponentModel;
 using System.Data;
 using Pellarex.EstroAF.Core;
-using CoreFramework.Properties;
-using Pellarex.EstroAF.RoslynScript;
 using System.Dynamic;
 using System.Data.SqlClient;
 

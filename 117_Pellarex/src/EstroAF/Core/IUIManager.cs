@@ -4,18 +4,12 @@ using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Security.Policy;
 using System.Threading;
-using EstroWCFClient;
-using ESCustomData;
 using System.Windows;
 using Pellarex.EstroAF.CommandPattern;
-using Pellarex.NDArchitecture.RoslynScript;
 using Pellarex.EstroAF.ControlBehaviours;
 using System.Dynamic;
 using System.Data.Common;
-using ESDataBase;
-using Pellarex.EstroAF.RoslynScript;
 using Pellarex.EstroAF.Core;
-using EntityAccess;
 using Pellarex.EstroAF.Items;
 
 namespace Pellarex.EstroAF.Core

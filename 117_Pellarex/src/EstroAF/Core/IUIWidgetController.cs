@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Runtime.Remoting.Messaging;
 using System.Threading;
 using Pellarex.EstroAF.CommandPattern;
-using Pellarex.NDArchitecture.RoslynScript;
 using Pellarex.EstroAF.ControlBehaviours;
 
 namespace Pellarex.EstroAF.Core

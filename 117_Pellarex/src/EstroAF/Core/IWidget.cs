@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Remoting.Messaging;
-using ESDataBase;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.ControlBehaviours;
 

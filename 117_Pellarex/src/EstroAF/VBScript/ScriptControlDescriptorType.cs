@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using ESDataBase;
 using Microsoft.ClearScript;
 using Microsoft.ClearScript.JavaScript;
 using Microsoft.ClearScript.V8;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Pellarex.EstroAF.Deployment;
 
 namespace Pellarex.EstroAF.Core
 {

@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Pellarex.EstroAF.Deployment;
 
 namespace Pellarex.EstroAF.Core
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Pellarex.EstroAF.Statistic;
 
 namespace Pellarex.EstroAF.Core
 {

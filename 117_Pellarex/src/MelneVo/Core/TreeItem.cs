@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Pellarex.EstroAF.Builder;
-using Pellarex.EstroAF.Deployment;
 
 namespace Pellarex.EstroAF.Core
 {

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.CommandPattern;
-using Pellarex.Utility;
 using System.Data;
 using System.Linq;
 

@@ -378,14 +378,14 @@ namespace Pellarex.EstroAF.Engines.Core
             if (tRef.TableName.StartsWith("_0"))
             {
                 var ps = new DataParameters();
-                ps.Add(new DataParameter("statement", DataType.NVarChar, "SELECT Table_Schema, Table_Name, lower(Column_Name) as Column_Name from INFORMATION_SCHEMA.COLUMNS where TABLE_NAME = '" + tRef.TableName.Replace("'", "''") + "' ORDER BY Ordinal_Position"));
+                ps.Add(new DataParameter("statement", DataType.String, "SELECT Table_Schema, Table_Name, lower(Column_Name) as Column_Name from INFORMATION_SCHEMA.COLUMNS where TABLE_NAME = '" + tRef.TableName.Replace("'", "''") + "' ORDER BY Ordinal_Position"));
                 columns = db.ExecuteStoredProc<List<TableDefinition>>("[tempdb]..[sp_executesql]", ps);
             }
             else
             {
                 // Ordinal_Position keeps the expanded columns in their declared order.
                 columns =  db.ExecuteRead<List<TableDefinition>>("SELECT Table_Schema, Table_Name, lower(Column_Name) as Column_Name from INFORMATION_SCHEMA.COLUMNS where TABLE_NAME = @Table ORDER BY Ordinal_Position",
-                    new DataParameter("Table", DataType.NVarChar, tRef.TableName));
+                    new DataParameter("Table", DataType.String, tRef.TableName));
             }
 
             return columns;

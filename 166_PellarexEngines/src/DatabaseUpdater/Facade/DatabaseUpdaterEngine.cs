@@ -56,8 +56,8 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       try
       {
         DataDB serverDB = options == null
-                            ? DataDBFactory.DBCreate(DataDBType.MSSQL, serverName, "master", user, cryptedPassword)
-                            : DataDBFactory.DBCreate(DataDBType.MSSQL, serverName, "master", user, cryptedPassword, options.CommandTimeout);
+                            ? DataDBFactory.DBCreate(DataDBType.SqlServer, serverName, "master", user, cryptedPassword)
+                            : DataDBFactory.DBCreate(DataDBType.SqlServer, serverName, "master", user, cryptedPassword, options.CommandTimeout);
 
         if (log == null)
           log = new EmptyLog();
@@ -116,9 +116,9 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
 
         DataDB db;
         if (commandTimeout == 0)
-          db = DataDBFactory.DBCreate(DataDBType.MSSQL, serverName, databaseName, user, cryptedPassword);
+          db = DataDBFactory.DBCreate(DataDBType.SqlServer, serverName, databaseName, user, cryptedPassword);
         else
-          db = DataDBFactory.DBCreate(DataDBType.MSSQL, serverName, databaseName, user, cryptedPassword, commandTimeout);
+          db = DataDBFactory.DBCreate(DataDBType.SqlServer, serverName, databaseName, user, cryptedPassword, commandTimeout);
 
         // Waits for the new database to accept connections before the table script runs.
         if (options != null && options.ConnectionTestRetryNumber > 0)
@@ -216,8 +216,8 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
           // A new master connection is used because the failure may have come from the connections
           // above.
           DataDB serverDbRollback = options == null
-                                      ? DataDBFactory.DBCreate(DataDBType.MSSQL, serverName, "master", user, cryptedPassword)
-                                      : DataDBFactory.DBCreate(DataDBType.MSSQL, serverName, "master", user, cryptedPassword, options.CommandTimeout);
+                                      ? DataDBFactory.DBCreate(DataDBType.SqlServer, serverName, "master", user, cryptedPassword)
+                                      : DataDBFactory.DBCreate(DataDBType.SqlServer, serverName, "master", user, cryptedPassword, options.CommandTimeout);
           try
           {
             log.Info("Rimozione database creato per importazione");
@@ -330,7 +330,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
           {
             log.Info("Esecuzione procedure SysAttivaFullText");
             db.ExecFile(null, sysAttivaFullText, decryptScript);
-            db.ExecuteStoredProc("SYSAttivaFullText", new DataParameter("@DBName", DataType.VarChar, databaseName));
+            db.ExecuteStoredProc("SYSAttivaFullText", new DataParameter("@DBName", DataType.String, databaseName));
             log.Info("Esecuzione procedure SysAttivaFullText -Eseguito");
           }
           // The full-text script is taken out of the list in every case. Without full-text support
@@ -570,11 +570,11 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
           {
             if (!DBHelper.IsNullDate(options.StartDate))
             {
-              pars.Add(new DataParameter("um", "UltimaModifica", DataType.Date, Operator.GreaterThanOrEqual, options.StartDate));
+              pars.Add(new DataParameter("um", "UltimaModifica", "", DataType.Date, Operator.GreatEqual, options.StartDate));
             }
             if (!DBHelper.IsNullDate(options.StopDate))
             {
-              pars.Add(new DataParameter("um1", "UltimaModifica", DataType.Date, Operator.LessThanOrEqual, options.StopDate));
+              pars.Add(new DataParameter("um1", "UltimaModifica", "", DataType.Date, Operator.LessEqual, options.StopDate));
             }
           }
         }
@@ -582,7 +582,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
 
         if (pars.Count > 0)
         {
-          sql += " WHERE " + pars.ToDbWhereStatement();
+          sql += " WHERE " + DataParametersConverter.ToDbWhereStatement(pars);
         }
 
         return SyncTableDataCore(dbSource, dbTarget, table, sql, pars, options);
@@ -790,11 +790,11 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       // Here the stop date applies only when a start date is also set.
       if (!DBHelper.IsNullDate(options.StartDate))
       {
-        pars.Add(new DataParameter("um", "UltimaModifica", DataType.Date, Operator.GreaterThanOrEqual, options.StartDate));
+        pars.Add(new DataParameter("um", "UltimaModifica", "", DataType.Date, Operator.GreatEqual, options.StartDate));
       }
       if (!DBHelper.IsNullDate(options.StartDate) && !DBHelper.IsNullDate(options.StopDate))
       {
-        pars.Add(new DataParameter("um1", "UltimaModifica", DataType.Date, Operator.LessThanOrEqual, options.StopDate));
+        pars.Add(new DataParameter("um1", "UltimaModifica", "", DataType.Date, Operator.LessEqual, options.StopDate));
       }
 
       // DMSCategorie
@@ -814,7 +814,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       sqlQueryForEsportazione = string.Format("SELECT {0} FROM [DMSClassi] WHERE [FlagAzure] = 1", dmsCSourceColumnList);
       if (pars.Count > 0)
       {
-        sqlQueryForEsportazione += " AND " + pars.ToDbWhereStatement();
+        sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
       SyncTableDataCore(dbSource, dbTarget, "DMSClassi", sqlQueryForEsportazione, pars, options);
@@ -838,15 +838,15 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
 
       if (!DBHelper.IsNullDate(options.StartDate))
       {
-        pars.Add(new DataParameter("um", "UltimaModifica", "DMSClassi", DataType.Date, Operator.GreaterThanOrEqual, options.StartDate));
+        pars.Add(new DataParameter("um", "UltimaModifica", "DMSClassi", DataType.Date, Operator.GreatEqual, options.StartDate));
       }
       if (!DBHelper.IsNullDate(options.StartDate) && !DBHelper.IsNullDate(options.StopDate))
       {
-        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSClassi", DataType.Date, Operator.LessThanOrEqual, options.StopDate));
+        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSClassi", DataType.Date, Operator.LessEqual, options.StopDate));
       }
       if (pars.Count > 0)
       {
-        sqlQueryForEsportazione += " AND " + pars.ToDbWhereStatement();
+        sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
       SyncTableDataCore(dbSource, dbTarget, "DMSClassiSicurezza", sqlQueryForEsportazione, pars, options);
@@ -866,15 +866,15 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
 
       if (!DBHelper.IsNullDate(options.StartDate))
       {
-        pars.Add(new DataParameter("um", "UltimaModifica", "DMSClassi", DataType.Date, Operator.GreaterThanOrEqual, options.StartDate));
+        pars.Add(new DataParameter("um", "UltimaModifica", "DMSClassi", DataType.Date, Operator.GreatEqual, options.StartDate));
       }
       if (!DBHelper.IsNullDate(options.StartDate) && !DBHelper.IsNullDate(options.StopDate))
       {
-        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSClassi", DataType.Date, Operator.LessThanOrEqual, options.StopDate));
+        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSClassi", DataType.Date, Operator.LessEqual, options.StopDate));
       }
       if (pars.Count > 0)
       {
-        sqlQueryForEsportazione += " AND " + pars.ToDbWhereStatement();
+        sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
       SyncTableDataCore(dbSource, dbTarget, "DMSItemClasse", sqlQueryForEsportazione, pars, options);
@@ -886,11 +886,11 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       pars = new DataParameters();
       if (!DBHelper.IsNullDate(options.StartDate))
       {
-        pars.Add(new DataParameter("um", "UltimaModifica", "DMSTag", DataType.Date, Operator.GreaterThanOrEqual, options.StartDate));
+        pars.Add(new DataParameter("um", "UltimaModifica", "DMSTag", DataType.Date, Operator.GreatEqual, options.StartDate));
       }
       if (!DBHelper.IsNullDate(options.StartDate) && !DBHelper.IsNullDate(options.StopDate))
       {
-        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSTag", DataType.Date, Operator.LessThanOrEqual, options.StopDate));
+        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSTag", DataType.Date, Operator.LessEqual, options.StopDate));
       }
 
       dmsCSourceColumnList = SyncDMSGetColumnList("DMSTag", dbSource, options);
@@ -898,7 +898,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       sqlQueryForEsportazione = string.Format("SELECT {0} FROM [DMSTag]", dmsCSourceColumnList);
       if (pars.Count > 0)
       {
-        sqlQueryForEsportazione += " WHERE " + pars.ToDbWhereStatement();
+        sqlQueryForEsportazione += " WHERE " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
       SyncTableDataCore(dbSource, dbTarget, "DMSTag", sqlQueryForEsportazione, pars, options);
@@ -909,11 +909,11 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       pars = new DataParameters();
       if (!DBHelper.IsNullDate(options.StartDate))
       {
-        pars.Add(new DataParameter("um", "UltimaModifica", "DMSClassi", DataType.Date, Operator.GreaterThanOrEqual, options.StartDate));
+        pars.Add(new DataParameter("um", "UltimaModifica", "DMSClassi", DataType.Date, Operator.GreatEqual, options.StartDate));
       }
       if (!DBHelper.IsNullDate(options.StartDate) && !DBHelper.IsNullDate(options.StopDate))
       {
-        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSClassi", DataType.Date, Operator.LessThanOrEqual, options.StopDate));
+        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSClassi", DataType.Date, Operator.LessEqual, options.StopDate));
       }
 
       dmsCSourceColumnList = SyncDMSGetColumnList("DMSClassiTag", dbSource, options);
@@ -925,7 +925,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
                         WHERE [DMSClassi].[FlagAzure] = 1";
       if (pars.Count > 0)
       {
-        sqlQueryForEsportazione += " AND " + pars.ToDbWhereStatement();
+        sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
       SyncTableDataCore(dbSource, dbTarget, "DMSClassiTag", sqlQueryForEsportazione, pars, options);
@@ -936,11 +936,11 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       pars = new DataParameters();
       if (!DBHelper.IsNullDate(options.StartDate))
       {
-        pars.Add(new DataParameter("um", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.GreaterThanOrEqual, options.StartDate));
+        pars.Add(new DataParameter("um", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.GreatEqual, options.StartDate));
       }
       if (!DBHelper.IsNullDate(options.StartDate) && !DBHelper.IsNullDate(options.StopDate))
       {
-        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.LessThanOrEqual, options.StopDate));
+        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.LessEqual, options.StopDate));
       }
 
       dmsCSourceColumnList = SyncDMSGetColumnList("DMSDocInfo", dbSource, options);
@@ -951,7 +951,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
                         WHERE [DMSClassi].[FlagAzure] = 1";
       if (pars.Count > 0)
       {
-        sqlQueryForEsportazione += " AND " + pars.ToDbWhereStatement();
+        sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
       SyncTableDataCore(dbSource, dbTarget, "DMSDocInfo", sqlQueryForEsportazione, pars, options);
@@ -962,11 +962,11 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       pars = new DataParameters();
       if (!DBHelper.IsNullDate(options.StartDate))
       {
-        pars.Add(new DataParameter("um", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.GreaterThanOrEqual, options.StartDate));
+        pars.Add(new DataParameter("um", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.GreatEqual, options.StartDate));
       }
       if (!DBHelper.IsNullDate(options.StartDate) && !DBHelper.IsNullDate(options.StopDate))
       {
-        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.LessThanOrEqual, options.StopDate));
+        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.LessEqual, options.StopDate));
       }
 
       dmsCSourceColumnList = SyncDMSGetColumnList("DMSDocInfoMetadati", dbSource, options);
@@ -980,7 +980,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       // filtro date
       if (pars.Count > 0)
       {
-        sqlQueryForEsportazione += " AND " + pars.ToDbWhereStatement();
+        sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
       SyncTableDataCore(dbSource, dbTarget, "DMSDocInfoMetadati", sqlQueryForEsportazione, pars, options);
@@ -991,11 +991,11 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       pars = new DataParameters();
       if (!DBHelper.IsNullDate(options.StartDate))
       {
-        pars.Add(new DataParameter("um", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.GreaterThanOrEqual, options.StartDate));
+        pars.Add(new DataParameter("um", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.GreatEqual, options.StartDate));
       }
       if (!DBHelper.IsNullDate(options.StartDate) && !DBHelper.IsNullDate(options.StopDate))
       {
-        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.LessThanOrEqual, options.StopDate));
+        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.LessEqual, options.StopDate));
       }
 
       dmsCSourceColumnList = SyncDMSGetColumnList("DMSDocInfoContenutoFile", dbSource, options);
@@ -1009,7 +1009,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       // filtro date
       if (pars.Count > 0)
       {
-        sqlQueryForEsportazione += " AND " + pars.ToDbWhereStatement();
+        sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
       SyncTableDataCore(dbSource, dbTarget, "DMSDocInfoContenutoFile", sqlQueryForEsportazione, pars, options);
@@ -1020,11 +1020,11 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       pars = new DataParameters();
       if (!DBHelper.IsNullDate(options.StartDate))
       {
-        pars.Add(new DataParameter("um", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.GreaterThanOrEqual, options.StartDate));
+        pars.Add(new DataParameter("um", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.GreatEqual, options.StartDate));
       }
       if (!DBHelper.IsNullDate(options.StartDate) && !DBHelper.IsNullDate(options.StopDate))
       {
-        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.LessThanOrEqual, options.StopDate));
+        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.LessEqual, options.StopDate));
       }
 
       dmsCSourceColumnList = SyncDMSGetColumnList("DMSContenutoFile", dbSourceContenutoFile, options);
@@ -1044,7 +1044,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
         // filtro date
         if (pars.Count > 0)
         {
-          sqlQueryForEsportazione += " AND " + pars.ToDbWhereStatement();
+          sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
         }
       }
       else
@@ -1059,7 +1059,7 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
         // filtro date
         if (pars.Count > 0)
         {
-          sqlQueryForEsportazione += " AND " + pars.ToDbWhereStatement();
+          sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
         }
         DataTable dtIdFiles = new DataTable();
         dbSource.ExecuteRead(dtIdFiles, sqlQueryForEsportazione, pars);
@@ -1104,11 +1104,11 @@ namespace Pellarex.Engines.DatabaseUpdater.Facade
       pars = new DataParameters();
       if (!DBHelper.IsNullDate(options.StartDate))
       {
-        pars.Add(new DataParameter("um", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.GreaterThanOrEqual, options.StartDate));
+        pars.Add(new DataParameter("um", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.GreatEqual, options.StartDate));
       }
       if (!DBHelper.IsNullDate(options.StartDate) && !DBHelper.IsNullDate(options.StopDate))
       {
-        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.LessThanOrEqual, options.StopDate));
+        pars.Add(new DataParameter("um1", "UltimaModifica", "DMSDocInfo", DataType.Date, Operator.LessEqual, options.StopDate));
       }
 
       dmsCSourceColumnList = SyncDMSGetColumnList("DMSDocInfoFullText", dbSource, options);
@@ -1121,7 +1121,7 @@ WHERE [DMSClassi].[FlagAzure] = 1";
       // filtro date
       if (pars.Count > 0)
       {
-        sqlQueryForEsportazione += " AND " + pars.ToDbWhereStatement();
+        sqlQueryForEsportazione += " AND " + DataParametersConverter.ToDbWhereStatement(pars);
       }
 
       SyncTableDataCore(dbSource, dbTarget, "DMSDocInfoFullText", sqlQueryForEsportazione, pars, options);
@@ -1175,11 +1175,11 @@ WHERE [DMSClassi].[FlagAzure] = 1";
         {
           if (!DBHelper.IsNullDate(options.StartDate))
           {
-            pars.Add(new DataParameter("um", "UltimaModifica", relation.ReferencedTable, DataType.Date, Operator.GreaterThanOrEqual, options.StartDate));
+            pars.Add(new DataParameter("um", "UltimaModifica", relation.ReferencedTable, DataType.Date, Operator.GreatEqual, options.StartDate));
           }
           if (!DBHelper.IsNullDate(options.StopDate))
           {
-            pars.Add(new DataParameter("um1", "UltimaModifica", relation.ReferencedTable, DataType.Date, Operator.LessThanOrEqual, options.StopDate));
+            pars.Add(new DataParameter("um1", "UltimaModifica", relation.ReferencedTable, DataType.Date, Operator.LessEqual, options.StopDate));
           }
           if (options.FilterDataCallback != null)
           {
@@ -1471,7 +1471,7 @@ WHERE [DMSClassi].[FlagAzure] = 1";
       // Nothing happens when the destination folder does not exist. No error is raised.
       if (Directory.Exists(destinationFolder))
       {
-        DataDB db = DataDBFactory.DBCreate(DataDBType.MSSQL, sqlServer, database, userID, cryptedPassword);
+        DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, sqlServer, database, userID, cryptedPassword);
 
         IDatabaseUpdaterLog log = options.Log;
 
@@ -1738,7 +1738,7 @@ WHERE [DMSClassi].[FlagAzure] = 1";
           objectName = objectName.Substring(0, objectName.Length - 4);
         }
 
-        db.ExecuteStoredProc("sys.sp_refreshsqlmodule", new DataParameter("name", DataType.VarChar, objectName));
+        db.ExecuteStoredProc("sys.sp_refreshsqlmodule", new DataParameter("name", DataType.String, objectName));
       }
       catch (Exception ex)
       {
@@ -2015,12 +2015,12 @@ WHERE [DMSClassi].[FlagAzure] = 1";
       if (dbTarget.ExecuteScalar<int>(log, "SELECT Count(ReleaseDatabase) FROM SysRelease") == 0)
       {
         dbTarget.ExecuteCommand(log, "INSERT INTO SysRelease(ReleaseDatabase) VALUES(@Release)",
-                                          new DataParameter("Release", DataType.VarChar, sourceRelease));
+                                          new DataParameter("Release", DataType.String, sourceRelease));
       }
       else
       {
         dbTarget.ExecuteCommand(log, "UPDATE SysRelease SET ReleaseDatabase = @Release",
-                                          new DataParameter("Release", DataType.VarChar, sourceRelease));
+                                          new DataParameter("Release", DataType.String, sourceRelease));
       }
     }
 
@@ -2444,7 +2444,7 @@ WHERE [DMSClassi].[FlagAzure] = 1";
     {
       string sql = string.Format(@"if exists(select * from sys.databases where name = @DbName) select cast(1 as bit) else select cast(0 as bit)");
 
-      return db.ExecuteScalar<bool>(sql, new DataParameter("DbName", DataType.VarChar, database));
+      return db.ExecuteScalar<bool>(sql, new DataParameter("DbName", DataType.String, database));
     }
     /// <summary>
     /// Maps the Azure edition to EDITION/SERVICE_OBJECTIVE. An elastic pool needs a pool name. A
@@ -3023,7 +3023,7 @@ WHERE [DMSClassi].[FlagAzure] = 1";
         if (backupzipData.DataFiles.Length == 0)
           throw new Exception("Non sono presenti file dati da importare");
 
-        DataDB db = DataDBFactory.DBCreate(DataDBType.MSSQL, sqlServer, database, userID, cryptedPassword, option.ConnectionTimeout);
+        DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, sqlServer, database, userID, cryptedPassword, option.ConnectionTimeout);
 
         var indexes = db.GetAllIndexes();
         List<RelationEntity> relations = db.GetRelations();
@@ -3304,7 +3304,7 @@ WHERE [DMSClassi].[FlagAzure] = 1";
         {
           iddatabase = Guid.NewGuid().ToString();
           log.Info("Imposto nuovo idDatabase " + iddatabase);
-          db.ExecuteCommand("UPDATE [SysRelease] SET [IdDataBase] = @Id", new DataParameter("Id", DataType.VarChar, iddatabase));
+          db.ExecuteCommand("UPDATE [SysRelease] SET [IdDataBase] = @Id", new DataParameter("Id", DataType.String, iddatabase));
         }
         else
         {
@@ -3328,7 +3328,7 @@ WHERE [DMSClassi].[FlagAzure] = 1";
         if (exist != null && exist.Value == 1)
         {
           log.Info("Trovato il carattere '_' nella tabella STDDivise");
-          db.ExecuteCommand("UPDATE [STDDivise] SET [Simbolo] = @Simbolo WHERE [CodDivisa] = 'EUR'", new DataParameter("Simbolo", DataType.VarChar, "€"));
+          db.ExecuteCommand("UPDATE [STDDivise] SET [Simbolo] = @Simbolo WHERE [CodDivisa] = 'EUR'", new DataParameter("Simbolo", DataType.String, "€"));
           log.Info("Sostituito il carattere '_' con il simbolo '€' nella tabella STDDivise");
         }
       }

@@ -55,7 +55,7 @@ namespace Pellarex.EstroAF
             {
                 DataListView other = view.Clone() as DataListView;
                 other.ListName = string.Format("{0}CreatedByMe", view.ListName);
-                other.Header = new TextItem("Creati da me").Text;
+                other.Header = new TextItem("Creati da me", -1).Text;
 
                 SqlSelectHelper helper = new SqlSelectHelper(other.Sql);
                 XElement cols = null;
@@ -144,7 +144,7 @@ namespace Pellarex.EstroAF
 
                 other = view.Clone() as DataListView;
                 other.ListName = string.Format("{0}ModifiedByMe", view.ListName);
-                other.Header = new TextItem("Modificati da me").Text;
+                other.Header = new TextItem("Modificati da me", -1).Text;
 
                 // Rebuilt from the SQL captured before the "created by me" filter, so this view
                 // keeps the added audit columns but gets only its own filter on Utente, not both.

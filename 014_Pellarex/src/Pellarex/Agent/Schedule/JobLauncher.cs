@@ -1,5 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.Engines.Core;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,7 +62,7 @@ namespace Pellarex.Agent.Schedule
                 var messages = new MessageList();
                 // The job is recorded as failed before the kill. KillProcess detaches the exit
                 // handlers, so no second outcome is written for this run.
-                messages.Add(new MessageItem("il job {0} è stato terminato perchè ha raggiunto il timeout", -1, MessageType.ERROR, new string[] { job.Description }));
+                messages.Add(new MessageItem("il job {0} è stato terminato perchè ha raggiunto il timeout", -1, MessageType.Error, new string[] { job.Description }));
                 UpdateJob(job, messages);
 
                 WPLauncher expired = null;
@@ -120,17 +121,17 @@ namespace Pellarex.Agent.Schedule
                 if (messageList.HasErrors)
                 {
                     // Only ERROR texts are kept, one per line, in LastError.
-                    job.JobState = JobState.FREE;
+                    job.JobState = JobState.Waiting;
                     StringBuilder sb = new StringBuilder();
-                    messageList.Where(a => a.Type == MessageType.ERROR).ToList().ForEach(b => { sb.AppendLine(b.Text); });
+                    messageList.Where(a => a.Type == MessageType.Error).ToList().ForEach(b => { sb.AppendLine(b.Text); });
                     job.LastError = sb.ToString();
 
                     AgentHelper.SendAgentError(job, messageList);
                 }
                 else
                 {
-                    job.State = EntityState.Changed;
-                    job.JobState = JobState.FREE;
+                    job.State = EntityState.Modified;
+                    job.JobState = JobState.Waiting;
                     // The success path recomputes the duration without the floor, so a run of 20
                     // seconds stores 0.
                     job.LastExecutionMin = Convert.ToInt32((DateTime.Now - job.LastExecution).TotalMinutes);

@@ -74,10 +74,10 @@ namespace Pellarex.Agent.Schedule
                                                                 // Jobs left BUSY by a previous run have no live
                                                                 // worker, so they are freed before scheduling
                                                                 // begins.
-                                                                foreach (var job in jobs.Where(a => a.JobState == JobState.BUSY))
+                                                                foreach (var job in jobs.Where(a => a.JobState == JobState.Running))
                                                                 {
-                                                                    job.JobState = JobState.FREE;
-                                                                    job.State = EntityState.Changed;
+                                                                    job.JobState = JobState.Waiting;
+                                                                    job.State = EntityState.Modified;
                                                                 }
 
                                                                 AppConfig.UpdateJobs(jobs);
@@ -152,7 +152,7 @@ namespace Pellarex.Agent.Schedule
                     {
                         // The state is set before Run, so the saved row shows BUSY with the start
                         // time and the PID.
-                        job.JobState = JobState.BUSY;
+                        job.JobState = JobState.Running;
                         job.LastExecution = DateTime.Now;
                         job.LastError = String.Empty;
                         job.ExecuteASAP = false;
@@ -162,7 +162,7 @@ namespace Pellarex.Agent.Schedule
                     {
                         // A launch failure frees the job and records the error, and the loop
                         // continues with the next job.
-                        job.JobState = JobState.FREE;
+                        job.JobState = JobState.Waiting;
                         job.LastError = ExceptionHelper.ToString(ex);
                         job.ExecuteASAP = false;
 
@@ -204,7 +204,7 @@ namespace Pellarex.Agent.Schedule
 
         private void UpdateJob(JobEntity job)
         {
-            job.State = EntityState.Changed;
+            job.State = EntityState.Modified;
             AppConfig.UpdateJob(job);
         }
 
@@ -225,15 +225,15 @@ namespace Pellarex.Agent.Schedule
             var jobList = ReadJobs();
             foreach (var job in jobList)
             {
-                if (job.JobState == JobState.BUSY)
+                if (job.JobState == JobState.Running)
                 {
-                    job.JobState = JobState.FREE;
+                    job.JobState = JobState.Waiting;
                     job.Pid = 0;
                 }
-                if (job.JobState != JobState.DISABLED)
+                if (job.JobState != JobState.Disabled)
                 {
-                    job.State = EntityState.Changed;
-                    job.JobState = JobState.FREE;
+                    job.State = EntityState.Modified;
+                    job.JobState = JobState.Waiting;
                 }
             }
             SaveJobList(jobList);

@@ -59,7 +59,7 @@ namespace Pellarex.Agent.Schedule
                     {
                         // On failure the callback is not called; the error goes only to the
                         // notifications.
-                        AppConfig.InsertNotification(NotificationCategory.AGENT, new TextItem(String.Format("Si è verificato un errore in creazione del: {0}", entity.Description), -1), ex);
+                        AppConfig.InsertNotification(NotificationCategory.System, new TextItem(String.Format("Si è verificato un errore in creazione del: {0}", entity.Description), -1), ex);
                     }
                     finally
                     {
@@ -227,25 +227,25 @@ namespace Pellarex.Agent.Schedule
 
                 if (this.mProcessKilled)
                 {
-                    messageList.Add(new MessageItem("Timeout raggiunto", -1, MessageType.ERROR));
+                    messageList.Add(new MessageItem("Timeout raggiunto", -1, MessageType.Error));
                 }
                 else
                 {
                     if (this.mProcess.ExitCode == 1)
-                        messageList.Add(new MessageItem("Il processo stato terminato forzatamente", -1, MessageType.ERROR));
+                        messageList.Add(new MessageItem("Il processo stato terminato forzatamente", -1, MessageType.Error));
 
                     if (this.mProcess.ExitCode < 0)
-                        messageList.Add(new MessageItem("Codice Errore: {0}", -1, MessageType.ERROR, new string[] { this.mProcess.ExitCode.ToString() }));
+                        messageList.Add(new MessageItem("Codice Errore: {0}", -1, MessageType.Error, new string[] { this.mProcess.ExitCode.ToString() }));
                 }
 
                 // Trim drops trailing newlines, and whitespace-only output adds no message.
                 var outputDataReceived = this.mOutputStrem.ToString().Trim();
                 if (outputDataReceived.Length > 0)
-                    messageList.Add(new MessageItem("OutputDataReceived: {0}", -1, MessageType.TRACE, new string[] { outputDataReceived }));
+                    messageList.Add(new MessageItem("OutputDataReceived: {0}", -1, MessageType.Info, new string[] { outputDataReceived }));
 
                 outputDataReceived = this.mErrorStrem.ToString().Trim();
                 if (outputDataReceived.Length > 0)
-                    messageList.Add(new MessageItem("ErrorDataReceived: {0}", -1, MessageType.ERROR, new string[] { outputDataReceived }));
+                    messageList.Add(new MessageItem("ErrorDataReceived: {0}", -1, MessageType.Error, new string[] { outputDataReceived }));
 
                 // Buffers and references are released after the single exit report. This launcher
                 // cannot report twice.

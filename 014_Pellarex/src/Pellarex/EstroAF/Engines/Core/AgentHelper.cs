@@ -33,7 +33,7 @@ namespace Pellarex.EstroAF.Engines.Core
                     {
                         // In both branches the mail goes out only when InsertNotification returns
                         // true.
-                        if (AppConfig.InsertNotification(NotificationCategory.AGENT, messageTitle, ex))
+                        if (AppConfig.InsertNotification(NotificationCategory.System, messageTitle, ex))
                             SendErrorMail(messageTitle, ExceptionHelper.ToString(ex));
                     }
                     else
@@ -51,7 +51,7 @@ namespace Pellarex.EstroAF.Engines.Core
                             details = new TextItem("{0}", -1, new string[] { sb.ToString() });
                         }
 
-                        if (AppConfig.InsertNotification(NotificationType.MAIL, NotificationCategory.AGENT, messageTitle, details))
+                        if (AppConfig.InsertNotification(NotificationType.Error, NotificationCategory.System, messageTitle, details))
                             SendErrorMail(messageTitle, messages);
                     }
                 }
@@ -65,7 +65,7 @@ namespace Pellarex.EstroAF.Engines.Core
         private static void SendErrorMail(TextItem title, MessageList messages)
         {
             var sb = new StringBuilder();
-            messages.Where(a => a.Type == MessageType.ERROR).ToList().ForEach(b => { sb.AppendLine(b.Text); });
+            messages.Where(a => a.Type == MessageType.Error).ToList().ForEach(b => { sb.AppendLine(b.Text); });
             SendErrorMail(title, sb.ToString());
         }
 
@@ -95,7 +95,7 @@ namespace Pellarex.EstroAF.Engines.Core
                     settings.SmtpEncryptionType = parameter.SMTPEncryptionType;
                     settings.SenderEmail = parameter.From;
                     settings.SenderDisplayName = parameter.FromDisplayName;
-                    settings.EmailType = MailType.NONE;
+                    settings.EmailType = MailType.Normal;
 
                     SMTPClientFacade.SendMessage(email, settings);
                 }
