@@ -115,10 +115,10 @@ namespace Pellarex.ConnettoreProduzioneExe
                         if (cfgLine.NextExecution <= DateTime.Now)
                         {
                             List<WSRestParameter> wsParameters = new List<WSRestParameter>();
-                            wsParameters.Add(new WSRestParameter() { Name = "IdRiga", Type = WSRestParameterType.Int, Value = cfgLine.IdRiga });
-                            wsParameters.Add(new WSRestParameter() { Name = "TipoComando", Type = WSRestParameterType.Int, Value = cfgLine.TipoComando });
-                            wsParameters.Add(new WSRestParameter() { Name = "NomeVista", Type = WSRestParameterType.String, Value = cfgLine.NomeVista });
-                            wsParameters.Add(new WSRestParameter() { Name = "Frequency", Type = WSRestParameterType.Int, Value = cfgLine.Frequency });
+                            wsParameters.Add(new WSRestParameter() { Name = "IdRiga", Type = (int)DataType.Int, Value = cfgLine.IdRiga });
+                            wsParameters.Add(new WSRestParameter() { Name = "TipoComando", Type = (int)DataType.Int, Value = cfgLine.TipoComando });
+                            wsParameters.Add(new WSRestParameter() { Name = "NomeVista", Type = (int)DataType.String, Value = cfgLine.NomeVista });
+                            wsParameters.Add(new WSRestParameter() { Name = "Frequency", Type = (int)DataType.Int, Value = cfgLine.Frequency });
 
                             var lResult = lRestRpcClient.Call<DTOConnettoreProduzioneResult>("ConnettoreProduzione", wsParameters);
 

@@ -357,7 +357,7 @@ namespace Configurator
             var releaseDatabase = VersionHelper.ReadDBReleaseDatabase(db);
             var version = VersionHelper.CheckVersions(releaseApp, releaseDatabase, false);
 
-            if (version == VersionEnum.NewVersion)
+            if (version == VersionEnum.Release)
             {
                 var resultFix = CreateDataLayer<DBSourceDataLayer>("DBSourceDataLayer").ApplySqlFixAndExtensionsSql(dbSource);
                 if (resultFix.HasMessages)

@@ -183,16 +183,16 @@ namespace Configurator
             VersionEnum versionResult = Pellarex.EstroAF.Core.VersionHelper.CheckVersions(appVersion, remoteDBVersion, false);
             // Equal versions on a non-release database build are still treated as a fix package,
             // so the scripts are applied again.
-            if (versionResult == VersionEnum.NoChange)
+            if (versionResult == VersionEnum.Nothing)
             {
                 if (Pellarex.EstroAF.Core.VersionHelper.IsRelease(remoteDBVersion) == false)
                 {
-                    versionResult = VersionEnum.FixPackage;
+                    versionResult = VersionEnum.Fix;
                 }
             }
             switch (versionResult)
             {
-                case VersionEnum.ApplicationMinor:
+                case VersionEnum.Release:
                     {
                         var engine = (UpdateDBStructureEngine)Pellarex.EstroAF.Engines.Factory.EngineFactory.CreateActionView("UpdateDBStructure", null);
                         var entity = engine.ExecuteRead<UpdateDBStructureEntity>(null);
@@ -208,7 +208,7 @@ namespace Configurator
                         }
                         break;
                     }
-                case VersionEnum.FixPackage:
+                case VersionEnum.Fix:
                     {
                         var updateLog = new ApplyfixEngineUpdateLog(resultEntity);
                         string updateDBZippedScriptFullPath = GetUpdateDBZippedScript();
@@ -240,7 +240,7 @@ namespace Configurator
 
                         return resultEntity;
                     }
-                case VersionEnum.NoChange:
+                case VersionEnum.Nothing:
                 default:
                     resultEntity.MessageList.Add(new MessageItem("Il database {0} è già aggiornato alla version {1}", -1, MessageType.Information, result.Database, appVersion));
                     break;

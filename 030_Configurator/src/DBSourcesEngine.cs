@@ -419,7 +419,7 @@ namespace Configurator
 			{
 				DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, Entity.Server, Entity.Database, Entity.User, Entity.Password);
 				var versionEnum = VersionHelper.CheckVersions(VersionHelper.ReadApplicationRelease(), VersionHelper.ReadDBReleaseDatabase(db), false);
-				bool needToUpdate = versionEnum != VersionEnum.TheSame;
+				bool needToUpdate = versionEnum != VersionEnum.Nothing;
 				dataBag.Add("Release", VersionHelper.ReadDBReleaseDatabase(db));
 				dataBag.Add("ApplicationRelease", VersionHelper.ReadApplicationRelease());
 				dataBag.Add("NeedUpdate", needToUpdate);
@@ -673,7 +673,7 @@ namespace Configurator
 				VersionHelper.ReadAppConfigReleaseDatabase(null);
 
 				entity.UpdateType = VersionHelper.CheckVersions(entity.ApplicationRelease, entity.Release, false);
-				entity.NeedUpdate = entity.UpdateType != VersionEnum.TheSame ? true : false;
+				entity.NeedUpdate = entity.UpdateType != VersionEnum.Nothing ? true : false;
 				entity.IsReleaseVersion = VersionHelper.IsRelease(entity.Release);
 
 				entity.CanUpgrade = VersionHelper.CanUpgrade(Entity.Release, Entity.ApplicationRelease);

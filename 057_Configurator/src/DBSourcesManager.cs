@@ -310,7 +310,7 @@ namespace Configurator
                 case "UpgradeDB":
                     switch (Entity.UpdateType)
                     {
-                        case VersionEnum.Update:
+                        case VersionEnum.Release:
                             // Any answer other than Yes cancels the upgrade.
                             if (ClientCommand.ShowUserMessage(new TextItem("Attenzione, Il database {0} sarà aggiornato alla nuova versione,\nSi vuole procedere con l'aggiornamento?", new String[] { Entity.Database }), UserMessageButton.YesNo) != UserMessageResult.Yes)
                                 break;

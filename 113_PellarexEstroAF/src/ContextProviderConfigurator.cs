@@ -170,7 +170,7 @@ namespace Pellarex.EstroAF
                 string applicationRelease = VersionHelper.ReadApplicationRelease();
 
                 //Version checks in case of Cloud or not. In case of ConfiguratorCloud it treat it like as private not public
-                if (VersionHelper.CheckVersions(applicationRelease, licEnt.Version) != VersionEnum.Older)
+                if (VersionHelper.CheckVersions(applicationRelease, licEnt.Version) != VersionEnum.Less)
                 {
                     userContext.SetData("LicenseValid", true);
                     return;
@@ -282,7 +282,7 @@ namespace Pellarex.EstroAF
             string appReleaseNumber = VersionHelper.ReadApplicationRelease();
             string releaseDb = VersionHelper.ReadAppConfigReleaseDatabase();
 
-            bool updateAppConfig = VersionHelper.CheckVersions(appReleaseNumber, releaseDb, false) == VersionEnum.Older;
+            bool updateAppConfig = VersionHelper.CheckVersions(appReleaseNumber, releaseDb, false) == VersionEnum.Less;
             userContext.SetData("UpdateAppConfig", updateAppConfig);
 
             return updateAppConfig;

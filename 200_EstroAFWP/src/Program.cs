@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.AssemblyResolver;
-using static Pellarex.EstroAF.ConfigurationManager;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using System;
@@ -32,9 +31,9 @@ namespace EstroAFWP
 				var jobXmlCommand = TryGetValueAndRemoveKey(keyValuePair, "JobXmlCommand");
 
 				foreach (var keyValue in keyValuePair)
-					AppSettings.SetOverride(keyValue.Key, keyValue.Value);
+					ConfigurationManager.AppSettings.SetOverride(keyValue.Key, keyValue.Value);
 
-				ConnectionStrings.SetOverride("AppConfig", appConfig);
+				ConfigurationManager.ConnectionStrings.SetOverride("AppConfig", appConfig);
 
 				if (!String.IsNullOrWhiteSpace(serializedUserContext))
 				{

@@ -297,6 +297,10 @@ namespace Pellarex.EstroAF
         Release,
         Fix,
         Con_Database_superiore,
+        Less,
+        Greater,
+        Invalid,
+        NotUpgradable,
     }
 
     /// <summary>

@@ -78,7 +78,7 @@ namespace Pellarex
                 throw new Exception(string.Format("Impossibile connettersi al database: {0} sul server: {1}, controllare le credenziali di accesso inserite.", compareDatabase, compareSqlServer), ex);
             }
 
-            if (VersionHelper.CheckVersions(targetRelease, databaseRelease, true) != VersionEnum.Equal)
+            if (VersionHelper.CheckVersions(targetRelease, databaseRelease, true) != VersionEnum.Nothing)
                 return false;
 
             return true;
@@ -112,7 +112,7 @@ namespace Pellarex
             string targetReleaseNoFix = VersionHelper.GetMajorAndMinor(targetRelease) + ".000";
             string databaseReleaseNoFix = VersionHelper.GetMajorAndMinor(databaseRelease) + ".000";
 
-            if (VersionHelper.CheckVersions(targetReleaseNoFix, databaseReleaseNoFix, true) != VersionEnum.Equal)
+            if (VersionHelper.CheckVersions(targetReleaseNoFix, databaseReleaseNoFix, true) != VersionEnum.Nothing)
                 return false;
 
             return true;

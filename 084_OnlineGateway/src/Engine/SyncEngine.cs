@@ -124,7 +124,7 @@ namespace OnlineGateway.Engine
             VersionEnum compareResult = this.CompareVersion();
 
             //Si determina se il cloud database debba essere ricreato dall'inizio
-            if (compareResult == Pellarex.EstroAF.VersionEnum.HigherThan || mParams.CloudSyncInfo.Regenerate)
+            if (compareResult == Pellarex.EstroAF.VersionEnum.Greater || mParams.CloudSyncInfo.Regenerate)
             {
                 // Reached when the on-premises version is HigherThan the cloud's or Regenerate is
                 // set. The cloud database is rebuilt and loaded as empty, directly into its
@@ -138,7 +138,7 @@ namespace OnlineGateway.Engine
             {
                 //Si verifica se il processo di sincronizzazione corrente contenga la sincronizzazione di struttura
                 //In caso affermativo questa informazione la si eredita localmente
-                if (compareResult != VersionEnum.Equal)
+                if (compareResult != VersionEnum.Nothing)
                     doSync = true;
             }
 

@@ -1039,7 +1039,7 @@ namespace Pellarex.EstroAF.Core
                 string applicationRelease = VersionHelper.ReadApplicationRelease();
                 string licenseVersion = License.LicenseReader.VerifyLicenseFile(tempFile).DocumentElement
                                                .SelectSingleNode("//SoftwareRegistration/Versione").InnerText;
-                if (VersionHelper.CheckVersions(applicationRelease, licenseVersion, true) == VersionEnum.Different)
+                if (VersionHelper.CheckVersions(applicationRelease, licenseVersion, true) == VersionEnum.Release)
                 {
                     throw new Exception("la licenza non è relativa alla versione di prodotto installata");
                 }

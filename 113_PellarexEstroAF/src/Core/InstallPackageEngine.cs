@@ -391,7 +391,7 @@ namespace Pellarex.EstroAF.Core
 
 			string strReleaseFileialZipFile = VersionHelper.ReadApplicationRelease();
 
-			if (VersionHelper.CheckVersions(packageConfigVersion, strReleaseFileialZipFile, false) == VersionEnum.NotEqual)
+			if (VersionHelper.CheckVersions(packageConfigVersion, strReleaseFileialZipFile, false) == VersionEnum.Release)
 			{
 				messages.Add(new MessageItem("Le personalizzazioni sono state definite su una versione di prodotto differente dall'attuale: personalizzazioni in {0}, prodotto in {1}", -1, messageType: MessageType.Warning,
 					items: new string[] { packageConfigVersion, strReleaseFileialZipFile }));

@@ -108,7 +108,7 @@ namespace Pellarex.EstroAF.Core
 
                     // Only databases whose release matches the binary release are processed; the
                     // others are skipped without a message.
-                    if (result == VersionEnum.BinIsEqual)
+                    if (result == VersionEnum.Nothing)
                     {
                         List<ReportScheduleEntity> schedules = db.ExecuteRead<List<ReportScheduleEntity>>(sql);
                         foreach (var schedule in schedules)
