@@ -119,7 +119,7 @@ namespace Configurator
                         string appFolderPath = Path.Combine(ConfigurationManager.AppSettings["SearchEstroDllPath"], "UpdateManager.exe");
                         string logFolderPath = Path.Combine(ConfigurationManager.AppSettings["ServerFilesPath"], "Log", "AutomaticUpdates");
                         if(!Directory.Exists(logFolderPath))
-                            SetupHelper.FolderCreate(logFolderPath, FolderCreateEnum.CreateIfNotExist);
+                            SetupHelper.FolderCreate(logFolderPath, FolderCreateEnum.SkipIfExists);
 
                         string args = string.Format(" /UPDATE /QUIET /INSTALLLASTFIX /LOGPATH={0}", "\\\"" + logFolderPath + "\\\"");
                         string installUpdateStartTime = ConvertHelper.ToString(Entity.InstallUpdateStartTime, TimeInputFormat.UnsignedPattern);

@@ -83,7 +83,7 @@ namespace Configurator
                             try
                             {
                                 if (!Directory.Exists(tempFolder))
-                                    SetupHelper.FolderCreate(tempFolder, FolderCreateEnum.AllowNotExisting | FolderCreateEnum.TryToCreateIfNotExisting);
+                                    SetupHelper.FolderCreate(tempFolder, FolderCreateEnum.SkipIfExists | FolderCreateEnum.SkipIfExists);
 
                                 var dbInfo = AppConfig.GetDBSource(Entity.ExistingDBSource, UserContextCore.Current.IdTenant);
 

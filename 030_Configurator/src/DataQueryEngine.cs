@@ -394,7 +394,7 @@ namespace Configurator
                         File.Delete(localpath);
                     }
 
-                    SetupHelper.FolderCreate(Path.GetDirectoryName(localpath), FolderCreateEnum.IfNotExists);
+                    SetupHelper.FolderCreate(Path.GetDirectoryName(localpath), FolderCreateEnum.SkipIfExists);
                     template.BinaryFile.BytesToFile(localpath);
                 }
             }

@@ -313,7 +313,7 @@ namespace Configurator
                     {
                         File.Delete(destFile);
                     }
-                    SetupHelper.FolderCreate(Path.GetDirectoryName(destFile), FolderCreateEnum.IfNotExist);
+                    SetupHelper.FolderCreate(Path.GetDirectoryName(destFile), FolderCreateEnum.SkipIfExists);
                     template.BinaryFile.BytesToFile(destFile);
                 }
             }

@@ -205,7 +205,7 @@ namespace Configurator
                 if (File.Exists(filePath))
                 {
                     var zipPath = Path.Combine(tempFolder, "RPTUSER", reportName);
-                    SetupHelper.FolderCreate(Path.GetDirectoryName(zipPath), FolderCreateEnum.CreateIfNotExists);
+                    SetupHelper.FolderCreate(Path.GetDirectoryName(zipPath), FolderCreateEnum.SkipIfExists);
                     File.Copy(filePath, zipPath);
                 }
             }

@@ -125,7 +125,7 @@ namespace Configurator
                     if (Entity.FilePart.Part == 1)
                     {
                         zipLocalFullPath = (Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
-                        SetupHelper.FolderCreate(zipLocalFullPath, FolderCreateEnum.AllowNotExisting | FolderCreateEnum.TryToCreateIfNotExisting);
+                        SetupHelper.FolderCreate(zipLocalFullPath, FolderCreateEnum.SkipIfExists | FolderCreateEnum.SkipIfExists);
                         zipLocalFullPath = (Path.Combine(zipLocalFullPath, Path.GetFileName(Entity.ZipLocalFullPath)));
                         res.Data.Add("ZipFileOnServer", zipLocalFullPath);
                     }

@@ -150,7 +150,7 @@ namespace Configurator
                     {
                         serverFilesPath = GetPathInside(extensionLocation, Path.Combine(extensionLocation, Entity.SelectedFolder.RelativePath,
                             Entity.NewFileName));
-                        SetupHelper.FolderCreate(global::System.IO.Path.GetDirectoryName(serverFilesPath), FolderCreateEnum.Overwrite);
+                        SetupHelper.FolderCreate(global::System.IO.Path.GetDirectoryName(serverFilesPath), FolderCreateEnum.DeleteIfExists);
                         Entity.FilePart.SaveToDisk(serverFilesPath);
                         var fileEntries = new List<ServerFileEntry>();
                         AddFileEntries(fileEntries);

@@ -127,7 +127,7 @@ namespace Configurator
 
                         string localZippedFileName = Path.Combine(tempFolder, Entity.FileName);
 
-                        SetupHelper.FolderCreate(tempFolder, FolderCreateEnum.UserCommonApplicationData);
+                        SetupHelper.FolderCreate(tempFolder, FolderCreateEnum.CreateTree);
 
                         String log = null;
 
@@ -148,7 +148,7 @@ namespace Configurator
 
                                     var logFilePath = Path.Combine(SystemHelper.GetAppDataFolder() ,"PellaRex" ,"CloudLog", fileName);
 
-                                    SetupHelper.FolderCreate(Path.Combine(SystemHelper.GetAppDataFolder(), "PellaRex", "CloudLog"), FolderCreateEnum.UserCommonApplicationData);
+                                    SetupHelper.FolderCreate(Path.Combine(SystemHelper.GetAppDataFolder(), "PellaRex", "CloudLog"), FolderCreateEnum.CreateTree);
 
                                     File.WriteAllLines(logFilePath, log.Split('\n'));
 
@@ -293,7 +293,7 @@ namespace Configurator
 
             var logFileName = Path.Combine(SystemHelper.GetAppDataFolder(), "PellaRex", "CloudLog", fileName);
 
-            SetupHelper.FolderCreate(Path.Combine(SystemHelper.GetAppDataFolder(), "PellaRex", "CloudLog"), FolderCreateEnum.UserCommonApplicationData);
+            SetupHelper.FolderCreate(Path.Combine(SystemHelper.GetAppDataFolder(), "PellaRex", "CloudLog"), FolderCreateEnum.CreateTree);
 
             File.WriteAllText(logFileName, log);
 

@@ -466,7 +466,7 @@ namespace Configurator
             string fileName = Entity.ExistingDBSource + ".txt";
 
             string logFile = Path.Combine(Pellarex.EstroAF.Core.SystemHelper.GetAppDataFolder(), "PellaRex", "CloudLog", fileName);
-            SetupHelper.FolderCreate(Path.Combine(SystemHelper.GetAppDataFolder(), "PellaRex", "CloudLog"), FolderCreateEnum.DoNotCreateSecurityTree);
+            SetupHelper.FolderCreate(Path.Combine(SystemHelper.GetAppDataFolder(), "PellaRex", "CloudLog"), FolderCreateEnum.SkipIfExists);
             File.WriteAllText(logFile, content);
 
             return logFile;

@@ -288,7 +288,7 @@ namespace Configurator
 
             var logFileName = Path.Combine(SystemHelper.GetAppDataFolder(),"PellaRex", "CloudLog", fileName);
 
-            SetupHelper.FolderCreate(Path.Combine(SystemHelper.GetAppDataFolder(), "PellaRex", "CloudLog"), FolderCreateEnum.UserCommonApplicationData);
+            SetupHelper.FolderCreate(Path.Combine(SystemHelper.GetAppDataFolder(), "PellaRex", "CloudLog"), FolderCreateEnum.CreateTree);
 
             File.WriteAllText(logFileName, log);
 

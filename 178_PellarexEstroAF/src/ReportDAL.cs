@@ -239,7 +239,7 @@ namespace Pellarex.EstroAF
 				rootReportDirectory = GetExtensionsReports();
 			}
 			var destPath = CombineInsideFolder(rootReportDirectory, reportFile);
-			SetupHelper.FolderCreate(Path.GetDirectoryName(destPath), FolderCreateEnum.FolderOnly);
+			SetupHelper.FolderCreate(Path.GetDirectoryName(destPath), FolderCreateEnum.SkipIfExists);
 
 			var result = new ResultEntity();
 			if(updateContext.ReportState == EntityState.Added && File.Exists(destPath))

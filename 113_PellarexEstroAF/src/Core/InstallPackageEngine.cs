@@ -217,7 +217,7 @@ namespace Pellarex.EstroAF.Core
 			entity.UnzippedTempFolder = tempRootFolder;
 
 			//Controlla ed in caso crea la cartella X TUTTI
-			SetupHelper.FolderCreate(entity.UnzippedTempFolder, FolderCreateEnum.AllUsers); //X TUTTI
+			SetupHelper.FolderCreate(entity.UnzippedTempFolder, FolderCreateEnum.CreateTree); //X TUTTI
 			//Scompatta lo zip delle modifiche nella cartella temporanea di Server
 			ZipHelper.Unzip(entity.ZipFileOnServer, entity.UnzippedTempFolder);
 			
@@ -236,7 +236,7 @@ namespace Pellarex.EstroAF.Core
 				SetupHelper.FolderDelete(packageTempFolder);
 			}
 			
-			SetupHelper.FolderCreate(packageTempFolder, FolderCreateEnum.AllUsers); //X TUTTI
+			SetupHelper.FolderCreate(packageTempFolder, FolderCreateEnum.CreateTree); //X TUTTI
 			//Scompatta lo zip delle modifiche nella cartella temporanea di Server
 			ZipHelper.Unzip(zipFileOnServer, packageTempFolder);
 			
@@ -263,7 +263,7 @@ namespace Pellarex.EstroAF.Core
 		private void BackupOldPackageFolder(string folderToBackup, ImportPackageDTO entity)
 		{
 			string parentFolder = Path.Combine(this.PackageFolder(entity.IDTenant), "Backup");
-			SetupHelper.FolderCreate(parentFolder, FolderCreateEnum.AllUsers);
+			SetupHelper.FolderCreate(parentFolder, FolderCreateEnum.CreateTree);
 
 			DirectoryInfo directoryInfo = new DirectoryInfo(folderToBackup);
 			string packageName = directoryInfo.Name;
@@ -412,7 +412,7 @@ namespace Pellarex.EstroAF.Core
 		private string BackupCurrentFiles(string tempFolder, string backRootFolder, ImportPackageDTO entity)
 		{
 			string backupFolder = Path.Combine(backRootFolder, "Backup");
-			SetupHelper.FolderCreate(backupFolder, FolderCreateEnum.AllUsers);
+			SetupHelper.FolderCreate(backupFolder, FolderCreateEnum.CreateTree);
 
 			//Backup files esistenti su Server
 			this.BackupRptUser(Path.Combine(tempFolder, "RPTUSER"), backupFolder, entity);
@@ -492,7 +492,7 @@ namespace Pellarex.EstroAF.Core
 			{
 				string destinationFullFile = Path.Combine(this.RptUser(entity.IDTenant), f.RelativePath);
 
-				SetupHelper.FolderCreate(Path.GetDirectoryName(destinationFullFile), FolderCreateEnum.AllUsers);
+				SetupHelper.FolderCreate(Path.GetDirectoryName(destinationFullFile), FolderCreateEnum.CreateTree);
 
 				bool readOnlyOriginal = false;
 				// An existing target is replaced only when the package is already in the catalog.
@@ -551,7 +551,7 @@ namespace Pellarex.EstroAF.Core
 				{
 					string destinationFullFile = Path.Combine(this.ExtensionBin(entity.IDTenant), f.RelativePath);
 
-					SetupHelper.FolderCreate(Path.GetDirectoryName(destinationFullFile), FolderCreateEnum.AllUsers);
+					SetupHelper.FolderCreate(Path.GetDirectoryName(destinationFullFile), FolderCreateEnum.CreateTree);
 
 					bool readOnlyOriginal = false;
 					if (File.Exists(destinationFullFile))
@@ -602,7 +602,7 @@ namespace Pellarex.EstroAF.Core
 			{
 				string destinationFullFile = Path.Combine(this.SqlScript(entity.IDTenant), f.RelativePath);
 
-				SetupHelper.FolderCreate(Path.GetDirectoryName(destinationFullFile), FolderCreateEnum.AllUsers);
+				SetupHelper.FolderCreate(Path.GetDirectoryName(destinationFullFile), FolderCreateEnum.CreateTree);
 
 				bool readOnlyOriginal = false;
 				if (File.Exists(destinationFullFile))
@@ -864,7 +864,7 @@ namespace Pellarex.EstroAF.Core
 				!string.IsNullOrWhiteSpace(entity.OriginalPackageFolder))
 			{
 				// Copies the backup back over the original folder, then deletes the backup.
-				SetupHelper.FolderCreate(entity.OriginalPackageFolder, FolderCreateEnum.None);
+				SetupHelper.FolderCreate(entity.OriginalPackageFolder, FolderCreateEnum.SkipIfExists);
 				SetupHelper.FolderCopy(entity.BackupFolderIfPackageExists, entity.OriginalPackageFolder, null);
 				SetupHelper.FolderDelete(entity.BackupFolderIfPackageExists);
 			}
@@ -877,7 +877,7 @@ namespace Pellarex.EstroAF.Core
 			SetupHelper.FolderDelete(this.SqlScript(entity.IDTenant));
 			SetupHelper.FolderCopy(oldSqlScriptBackup, this.SqlScript(entity.IDTenant), null);
 			if (!Directory.Exists(this.SqlScript(entity.IDTenant)))
-				SetupHelper.FolderCreate(this.SqlScript(entity.IDTenant), FolderCreateEnum.AllUsers);
+				SetupHelper.FolderCreate(this.SqlScript(entity.IDTenant), FolderCreateEnum.CreateTree);
 		}
 
 		private void RollbackRptUser(string backupFolder, ImportPackageDTO entity)
@@ -888,7 +888,7 @@ namespace Pellarex.EstroAF.Core
 			SetupHelper.FolderDelete(this.RptUser(entity.IDTenant));
 			SetupHelper.FolderCopy(oldRptUserBackup, this.RptUser(entity.IDTenant), null);
 			if (!Directory.Exists(this.RptUser(entity.IDTenant)))
-				SetupHelper.FolderCreate(this.RptUser(entity.IDTenant), FolderCreateEnum.AllUsers);
+				SetupHelper.FolderCreate(this.RptUser(entity.IDTenant), FolderCreateEnum.CreateTree);
 		}
 
 		private void RollbackBIN(string backupFolder, ImportPackageDTO entity)
@@ -899,18 +899,18 @@ namespace Pellarex.EstroAF.Core
 			SetupHelper.FolderDelete(this.ExtensionBin(entity.IDTenant));
 			SetupHelper.FolderCopy(oldBinScriptBackup, this.ExtensionBin(entity.IDTenant), null);
 			if (!Directory.Exists(this.ExtensionBin(entity.IDTenant)))
-				SetupHelper.FolderCreate(this.ExtensionBin(entity.IDTenant), FolderCreateEnum.AllUsers);
+				SetupHelper.FolderCreate(this.ExtensionBin(entity.IDTenant), FolderCreateEnum.CreateTree);
 		}
 
 		private void BackupRptUser(string tempRptUserFolder, string backupFolder, ImportPackageDTO entity)
 		{
 			string oldRptUserBackup = Path.Combine(backupFolder, "RPTUSER");
-			SetupHelper.FolderCreate(oldRptUserBackup, FolderCreateEnum.AllUsers);
+			SetupHelper.FolderCreate(oldRptUserBackup, FolderCreateEnum.CreateTree);
 
 			string rptUserFolder = this.RptUser(entity.IDTenant);
 
 			if (!Directory.Exists(rptUserFolder))
-				SetupHelper.FolderCreate(rptUserFolder, FolderCreateEnum.AllUsers);
+				SetupHelper.FolderCreate(rptUserFolder, FolderCreateEnum.CreateTree);
 
 			SetupHelper.FolderCopy(rptUserFolder, oldRptUserBackup, null);
 		}
@@ -918,11 +918,11 @@ namespace Pellarex.EstroAF.Core
 		private void BackupSqlScript(string tempSqlScriptFolder, string backupFolder, ImportPackageDTO entity)
 		{
 			string oldSqlScriptBackup = Path.Combine(backupFolder, "SQL");
-			SetupHelper.FolderCreate(oldSqlScriptBackup, FolderCreateEnum.AllUsers);
+			SetupHelper.FolderCreate(oldSqlScriptBackup, FolderCreateEnum.CreateTree);
 
 			string sqlFolder = this.SqlScript(entity.IDTenant);
 			if (!Directory.Exists(sqlFolder))
-				SetupHelper.FolderCreate(sqlFolder, FolderCreateEnum.AllUsers);
+				SetupHelper.FolderCreate(sqlFolder, FolderCreateEnum.CreateTree);
 
 			SetupHelper.FolderCopy(sqlFolder, oldSqlScriptBackup, null);
 		}
@@ -930,11 +930,11 @@ namespace Pellarex.EstroAF.Core
 		private void BackupExtensionBin(string tempExtensionBinFolder, string backupFolder, ImportPackageDTO entity)
 		{
 			string oldExtensionBinBackup = Path.Combine(backupFolder, "BIN");
-			SetupHelper.FolderCreate(oldExtensionBinBackup, FolderCreateEnum.AllUsers);
+			SetupHelper.FolderCreate(oldExtensionBinBackup, FolderCreateEnum.CreateTree);
 
 			string binFolder = this.ExtensionBin(entity.IDTenant);
 			if (!Directory.Exists(binFolder))
-				SetupHelper.FolderCreate(binFolder, FolderCreateEnum.AllUsers);
+				SetupHelper.FolderCreate(binFolder, FolderCreateEnum.CreateTree);
 
 			SetupHelper.FolderCopy(binFolder, oldExtensionBinBackup, null);
 		}

@@ -95,7 +95,7 @@ namespace Pellarex.EstroAF.Core
 				//Passo 1 : Creo una cartella temporanea
 				var tempFolderPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 				// directory non esiste, me la creo
-				SetupHelper.FolderCreate(tempFolderPath, FolderCreateEnum.MakeNew);
+				SetupHelper.FolderCreate(tempFolderPath, FolderCreateEnum.DeleteIfExists);
 
 				var zipFilePath = Path.Combine(tempFolderPath, itemName + ".zip");
 
@@ -153,7 +153,7 @@ namespace Pellarex.EstroAF.Core
 			{
 				throw new ArgumentException("Invalid file name.", nameof(fileName));
 			}
-			SetupHelper.FolderCreate(tempFolderPath, FolderCreateEnum.MakeNew);
+			SetupHelper.FolderCreate(tempFolderPath, FolderCreateEnum.DeleteIfExists);
 
 			// salvo il contenuto del file nell'item temporaneo
 			saveFileContent(tempFile);

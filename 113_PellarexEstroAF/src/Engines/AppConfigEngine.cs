@@ -404,7 +404,7 @@ namespace Pellarex.EstroAF.Engines
                 mLogFilePath = logFilePath;
                 if (!string.IsNullOrEmpty(logFilePath) && !Directory.Exists(Path.GetDirectoryName(logFilePath)))
                 {
-                    SetupHelper.FolderCreate(Path.GetDirectoryName(logFilePath), FolderCreateEnum.CreateAllDirectories);
+                    SetupHelper.FolderCreate(Path.GetDirectoryName(logFilePath), FolderCreateEnum.CreateTree);
                 }
             }
 

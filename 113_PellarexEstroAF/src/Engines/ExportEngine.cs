@@ -236,7 +236,7 @@ namespace Pellarex.EstroAF.Engines
         private string GetLogFileName()
         {
             var logFilePath = Path.Combine(ConfigurationManager.AppSettings["ServerFilesPath"], "Log", "ExportEngine");
-            SetupHelper.FolderCreate(logFilePath, FolderCreateEnum.AlwaysCreate);
+            SetupHelper.FolderCreate(logFilePath, FolderCreateEnum.DeleteIfExists);
             // The name combines item, list and time; characters not allowed in file names are
             // removed.
             var logFileName = Entity.ExportItemName + "_" + Entity.ExportListName + "_" + DateTime.UtcNow.ToIt().ToHMS() + ".txt";
@@ -262,7 +262,7 @@ namespace Pellarex.EstroAF.Engines
 
                 // cartella temp
                 string tempFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-                SetupHelper.FolderCreate(tempFolder, FolderCreateEnum.OnlyNew);
+                SetupHelper.FolderCreate(tempFolder, FolderCreateEnum.SkipIfExists);
                 exportParams.Log?.Write($"export temp folder: {tempFolder}", LogLevel.Info);
 
                 //ciclo esportazione

@@ -317,7 +317,7 @@ namespace Pellarex.EstroAF.ScriptEditor
 
             // The name and temp subfolder are fixed, so any earlier copy is deleted and replaced.
             string helpFile = Path.Combine(Path.GetTempPath(), "Pellarex", "Scripting.mht");
-            SetupHelper.FolderCreate(Path.GetDirectoryName(helpFile), FolderCreateEnum.WorkingTempDir);
+            SetupHelper.FolderCreate(Path.GetDirectoryName(helpFile), FolderCreateEnum.SkipIfExists);
             DeleteHelpFileIfAny(helpFile);
             File.WriteAllBytes(helpFile, data);
 

@@ -400,7 +400,7 @@ namespace Pellarex.EstroAF
             string tempExportFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             // A random folder name gives each extraction its own folder, so leftovers from earlier
             // runs are not picked up.
-            SetupHelper.FolderCreate(tempExportFolder, FolderCreateEnum.IfNotExists);
+            SetupHelper.FolderCreate(tempExportFolder, FolderCreateEnum.SkipIfExists);
 
             //Estrazione
             ZipHelper.Unzip(tempZipPath, tempExportFolder, searchPattern);

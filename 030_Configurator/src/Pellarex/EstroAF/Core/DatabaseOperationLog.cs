@@ -24,7 +24,7 @@ namespace Pellarex.EstroAF.Core
             mLogFilePath = logFilePath;
 
             if (!string.IsNullOrEmpty(logFilePath) && !Directory.Exists(Path.GetDirectoryName(logFilePath)))
-                SetupHelper.FolderCreate(Path.GetDirectoryName(logFilePath), FolderCreateEnum.EveryOne);
+                SetupHelper.FolderCreate(Path.GetDirectoryName(logFilePath), FolderCreateEnum.CreateTree);
         }
 
         public void EndEvent(bool successed)
