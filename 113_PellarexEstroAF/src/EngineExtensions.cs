@@ -86,7 +86,7 @@ namespace Pellarex.EstroAF
                 Type type = pagedData.Data.GetRowType();
 
                 return input.Select(a =>{
-                    var column = type.GetAttributeByProperty<ColumnAttribute>( a);
+                    var column = ReflectionHelper.GetAttributeByProperty<ColumnAttribute>(type, a);
                     if(column == null){
                         return new ResolvedName{ Property = a, Column = a};
                     }else{

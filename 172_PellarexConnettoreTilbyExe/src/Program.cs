@@ -28,7 +28,7 @@ namespace Pellarex.ConnettoreTilbyExe
         {
 
             // Seconds between passes; a missing setting converts to 0, so passes run back to back.
-            int SleepTime = Convert.ToInt32(ConfigurationManager.AppSettings["SleepTime"]);
+            int SleepTime = Convert.ToInt32(Pellarex.EstroAF.ConfigurationManager.AppSettings["SleepTime"]);
 
             ConfigurazioneConnettoreTilbyEntity configurazione;
             RestClientExecutables.RestCardClient client;

@@ -20,6 +20,20 @@ namespace Pellarex.EstroAF
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
         }
 
+        /// <summary>
+        /// With a key the text is really encrypted: AES under the shared key (CryptHelper), the
+        /// result Base64 as well. The private node service reads its X-VISION-KEY header this way.
+        /// </summary>
+        public static string Encrypt(string text, string key)
+        {
+            if (text == null)
+            {
+                return null;
+            }
+
+            return Core.CryptHelper.EncryptStringAES(text, key);
+        }
+
         public static string Decrypt(string base64Text)
         {
             if (base64Text == null)

@@ -45,6 +45,10 @@ namespace Pellarex.EstroAF
         [System.Runtime.Serialization.EnumMember]
         ESListBox = 17,
         [System.Runtime.Serialization.EnumMember]
-        ESSelectFile = 18
+        ESSelectFile = 18,
+        [System.Runtime.Serialization.EnumMember]
+        ODataBinding = 19,
+        [System.Runtime.Serialization.EnumMember]
+        UserControlBinding = 20
     }
 }

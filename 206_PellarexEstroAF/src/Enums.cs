@@ -84,6 +84,8 @@ namespace Pellarex.EstroAF
         Between,
         [EnumMember]
         NotLike,
+        [EnumMember]
+        StartsWith,
     }
 
     /// <summary>

@@ -117,18 +117,18 @@ namespace Pellarex.EstroAF.ControlBehaviours
 																if (this.IncludeUserData)
 																{
 																	if (!filters.Contains("User"))
-																		filters.Add(new DataParameter("User", DataType.Text, UserContext.Current.User));
+																		filters.Add(new DataParameter("User", DataType.String, UserContext.Current.User));
 																	
 																	if (!filters.Contains("DBSource"))
-																		filters.Add(new DataParameter("DBSource", DataType.Text, UserContext.Current.DatabaseInfo.DBSource));
+																		filters.Add(new DataParameter("DBSource", DataType.String, UserContext.Current.DatabaseInfo.DBSource));
 																	
 																	if (!filters.Contains("Server"))
-																		filters.Add(new DataParameter("Server", DataType.Text, UserContext.Current.Server));
+																		filters.Add(new DataParameter("Server", DataType.String, UserContext.Current.Server));
 
 																	if (!filters.Contains("IDTenant"))
-																		filters.Add(new DataParameter("IDTenant", DataType.Long, UserContextCore.Current.IdTenant));
+																		filters.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 																	if (!filters.Contains("IDDeployment"))
-																		filters.Add(new DataParameter("IDDeployment", DataType.Long, UserContextCore.Current.IdDeployment));
+																		filters.Add(new DataParameter("IDDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
 																}
 
 																// Richiamo il metodo della classe di comando

@@ -81,7 +81,7 @@ namespace Pellarex.EstroAF.Core
         /// when it has a Symbol. Without a FormatInfo the current culture applies; null gives an
         /// empty string.
         /// </summary>
-        public static string ToFormattedString(object value, FormatInfo formatInfo)
+        public static string ToFormattedString(this object value, FormatInfo formatInfo)
         {
             if (value == null || value == DBNull.Value)
                 return string.Empty;

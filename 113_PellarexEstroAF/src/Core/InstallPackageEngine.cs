@@ -394,7 +394,7 @@ namespace Pellarex.EstroAF.Core
 			if (VersionHelper.CheckVersions(packageConfigVersion, strReleaseFileialZipFile, false) == VersionEnum.Release)
 			{
 				messages.Add(new MessageItem("Le personalizzazioni sono state definite su una versione di prodotto differente dall'attuale: personalizzazioni in {0}, prodotto in {1}", -1, messageType: MessageType.Warning,
-					items: new string[] { packageConfigVersion, strReleaseFileialZipFile }));
+					args: new string[] { packageConfigVersion, strReleaseFileialZipFile }));
 			}
 
 			// A package whose name (case-insensitive) is not yet in the catalog counts as new. New

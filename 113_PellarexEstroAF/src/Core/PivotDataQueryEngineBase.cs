@@ -148,7 +148,7 @@ namespace Pellarex.EstroAF.Core
                         // "a,,b" gives a and b, and an empty value adds no filter.
                         if (item.Value is String && !(String.IsNullOrEmpty((String)item.Value)))
                         {
-                            result.Add(new DataParameter(item.FieldName + (i++).ToString(), item.FieldName, null, item.DataType, Operator.In, ((String)item.Value).Split(','
+                            result.Add(new DataParameter(item.FieldName + (i++).ToString(), item.FieldName, null, item.DataType, Operator.In, ((String)item.Value).Split(new char[] { ',' }
                                     , StringSplitOptions.RemoveEmptyEntries)));
                         }
                     }

@@ -81,13 +81,13 @@ namespace Pellarex.EstroAF.Core
             DMSEngineCore dmsEngineCore = new DMSEngineCore();
             DMSSearchEntity searchEntity = dmsEngineCore.ExecuteReadDMSSearchEntity();
             ResultEntity metadataList1 = dmsEngineCore.GetDMSMetadataList();
-            if (!metadataList1.Data.Contains((object)"MetadataList"))
+            if (!metadataList1.Data.Contains("MetadataList"))
                 return (string)null;
             searchEntity.MetadataList = metadataList1.Data.Get<List<DMSGroupedMetadataEntity>>("MetadataList");
             // Every group is checked so that ReadClassTags covers all metadata groups.
             searchEntity.MetadataList.ForEach((Action<DMSGroupedMetadataEntity>)(a => a.IsChecked = true));
             searchEntity.SearchMode = SearchMode.ByMetadata;
-            dmsEngineCore.SetEntity((AbstractUpdatableEntity)searchEntity);
+            dmsEngineCore.SetEntity(searchEntity);
             ResultEntity metadataList2 = dmsEngineCore.ExecuteAction("ReadClassTags");
             return JsonHelper.Serialize(metadataList2.Data.Get<List<DMSClassTags>>("ClassTags"));
         }
@@ -99,7 +99,7 @@ namespace Pellarex.EstroAF.Core
             ResultEntity metadataList = dmsEngineCore.GetDMSMetadataList();
             // When the metadata list is missing, the messages reported below are the ones from
             // GetDMSMetadataList.
-            if (metadataList.Data.Contains((object)"MetadataList"))
+            if (metadataList.Data.Contains("MetadataList"))
             {
                 searchEntity.MetadataList = metadataList.Data.Get<List<DMSGroupedMetadataEntity>>("MetadataList");
                 searchEntity.ClassTags = searchParameters;
@@ -110,7 +110,7 @@ namespace Pellarex.EstroAF.Core
                 // checked.
                 searchEntity.MetadataList.Where(a => searchParameters.FirstOrDefault(b => b.Description == a.Tag) != null).ToList().ForEach((Action<DMSGroupedMetadataEntity>)(a => a.IsChecked = true));
                 searchEntity.SearchMode = SearchMode.ByMetadata;
-                dmsEngineCore.SetEntity((AbstractUpdatableEntity)searchEntity);
+                dmsEngineCore.SetEntity(searchEntity);
                 metadataList = dmsEngineCore.ExecuteAction("Refresh");
                 if (!metadataList.MessageList.HasErrors)
                 {

@@ -115,7 +115,7 @@ namespace Pellarex.EstroAF.Core
 					//recupero le tempTable che sono il lazy delle proprietà e se ha una tempTableColumIsSelected allora faccio una SelectAll() e imposto il valore
 					if (entityTemp.ListItemType.GetProperties().Any(a => typeof(TempTableColumnIsSelected).IsAssignableFrom(a.PropertyType)))
 					{
-						TempTableEngine.SelectAll(entityTemp);
+						TempTableEngine.SelectAll(entityTemp, null);
 						TempTableEngine.Refresh(entityTemp, false);
 						propInfo.SetValue(entity, entityTemp);
 					}
@@ -129,12 +129,12 @@ namespace Pellarex.EstroAF.Core
 
 					if (entityTempOneN.Master.ListItemType.GetProperties().Any(a => typeof(TempTableColumnIsSelected).IsAssignableFrom(a.PropertyType)))
 					{
-						TempTableEngine.SelectAll(entityTempOneN.Master);
+						TempTableEngine.SelectAll(entityTempOneN.Master, null);
 						hasChanged = true;
 					}
 					if (entityTempOneN.Slave.ListItemType.GetProperties().Any(a => typeof(TempTableColumnIsSelected).IsAssignableFrom(a.PropertyType)))
 					{
-						TempTableEngine.SelectAll(entityTempOneN.Slave);
+						TempTableEngine.SelectAll(entityTempOneN.Slave, null);
 						hasChanged = true;
 					}
 					if (hasChanged)

@@ -676,7 +676,7 @@ namespace Pellarex.EstroAF.Core
                     //siccome in questo servizio non abbiamo un json di input in cui la prop IsSelected non viene serializzata
                     if (pagedData.ListItemType.GetProperties().Any(a => typeof(TempTableColumnIsSelected).IsAssignableFrom(a.PropertyType)))
                     {
-                        TempTableEngine.SelectAll(pagedData);
+                        TempTableEngine.SelectAll(pagedData, null);
                         TempTableEngine.Refresh(pagedData);
                     }
 
@@ -697,7 +697,7 @@ namespace Pellarex.EstroAF.Core
                         bool needRefresh = false;
                         if (pagedData1N.Master.ListItemType.GetProperties().Any(a => typeof(TempTableColumnIsSelected).IsAssignableFrom(a.PropertyType)))
                         {
-                            TempTableEngine.SelectAll(pagedData1N.Master);
+                            TempTableEngine.SelectAll(pagedData1N.Master, null);
                             needRefresh = true;
                         }
 
@@ -710,7 +710,7 @@ namespace Pellarex.EstroAF.Core
 
                         if (pagedData1N.Slave.ListItemType.GetProperties().Any(a => typeof(TempTableColumnIsSelected).IsAssignableFrom(a.PropertyType)))
                         {
-                            TempTableEngine.SelectAll(pagedData1N.Slave);
+                            TempTableEngine.SelectAll(pagedData1N.Slave, null);
                             needRefresh = true;
                         }
 

@@ -188,7 +188,7 @@ namespace Pellarex.EstroAF.Engines
 					messageList = new MessageList();
 				}
 
-				mBusinessEntity.IsValidated = false;
+				((IValidationEntity)mBusinessEntity).IsValidated = false;
 
 				//	Preparo l'entità per l'update, questo vale anche per la cancellazione perché devo comunque inizializzare le info
 				//	tipo l'ultimo utente che ha aggiornato e via dicendo
@@ -227,7 +227,7 @@ namespace Pellarex.EstroAF.Engines
 
 				// Errors always block saving. Warnings block it unless WarningOff is set. Example:
 				// one warning with WarningOff false gives IsValidated false.
-				mBusinessEntity.IsValidated = !messageList.HasErrors && (!messageList.HasWarnings || mBusinessEntity.WarningOff);
+				((IValidationEntity)mBusinessEntity).IsValidated = !messageList.HasErrors && (!messageList.HasWarnings || mBusinessEntity.WarningOff);
 
 				//	Rollback tabelle temporarie
 				if (!mBusinessEntity.IsValidated)

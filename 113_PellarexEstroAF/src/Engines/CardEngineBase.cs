@@ -12,6 +12,7 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Card;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines.Factory;
+using Pellarex.EstroAF.Interfaces;
 
 namespace Pellarex.EstroAF.Engines {
 	public class CardEngineBase : CommonBusinessBase {
@@ -210,10 +211,10 @@ namespace Pellarex.EstroAF.Engines {
 
 			// Reset first, so a failed or early-returning pass never leaves an earlier true in
 			// place.
-			mBusinessEntity.IsValidated = false;
+			((IValidationEntity)mBusinessEntity).IsValidated = false;
 			if (mBusinessEntity.EntityState != CardEntityState.Deleted) {
 				MessageList checkIsValidMessageList = new MessageList();
-				if (!mBusinessEntity.CheckIsValid(checkIsValidMessageList)) {
+				if (!((IValidationEntity)mBusinessEntity).CheckIsValid(checkIsValidMessageList)) {
 					if (checkIsValidMessageList.HasWarnings) {
 						// CheckIsValid may only report errors. Any warning from it is a
 						// programming error and throws.
@@ -244,7 +245,7 @@ namespace Pellarex.EstroAF.Engines {
 			
 			// Validated only with no errors, and either no warnings or warnings switched off by
 			// the user. ExecuteUpdate(DataDB) refuses entities that are not validated.
-			mBusinessEntity.IsValidated = !messageList.HasErrors &&
+			((IValidationEntity)mBusinessEntity).IsValidated = !messageList.HasErrors &&
 			                              (!messageList.HasWarnings || mBusinessEntity.WarningOff);
 
 			Log.TracePerformance(TracePerformanceType.Stop, TracePerformanceCategory.Engine, "ExecuteCheckEntity");
@@ -561,7 +562,7 @@ namespace Pellarex.EstroAF.Engines {
 			TemplateEngine templateEngine = new TemplateEngine();
 			TemplateEntity templateEntity = templateEngine.Read(TemplateType.Card, mItemName, templateName);
 			if (templateEntity != null) {
-				mBusinessEntity.CopyFrom(templateEntity);
+				((ITemplateEntity)mBusinessEntity).CopyFrom(templateEntity);
 			}
 
 			UpdateExtensionsFromTemplate();
@@ -1118,7 +1119,7 @@ namespace Pellarex.EstroAF.Engines {
 				var rowSlave = autoSlave.Value;
 
 				if (rowSlave != null) {
-					rowSlave.Fields[sFieldName] = pkValue;
+					((IFieldAccessor)rowSlave).Fields[sFieldName] = pkValue;
 				}
 			}
 		}
@@ -1138,7 +1139,7 @@ namespace Pellarex.EstroAF.Engines {
 					var slaves = (System.Collections.IList)prop.GetValue(mBusinessEntity, null);
 					foreach (IUpdatableEntity rowSlave in slaves) {
 						if (rowSlave.State == EntityState.Modified || rowSlave.State == EntityState.Added) {
-							rowSlave.Fields[sFieldName] = pkValue;
+							((IFieldAccessor)rowSlave).Fields[sFieldName] = pkValue;
 						}
 					}
 				}

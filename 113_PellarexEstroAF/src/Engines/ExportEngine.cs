@@ -239,7 +239,7 @@ namespace Pellarex.EstroAF.Engines
             SetupHelper.FolderCreate(logFilePath, FolderCreateEnum.DeleteIfExists);
             // The name combines item, list and time; characters not allowed in file names are
             // removed.
-            var logFileName = Entity.ExportItemName + "_" + Entity.ExportListName + "_" + DateTime.UtcNow.ToIt().ToHMS() + ".txt";
+            var logFileName = Entity.ExportItemName + "_" + Entity.ExportListName + "_" + DateHelper.ToHMS(DateTime.UtcNow.ToIt()) + ".txt";
             if (!FileHelper.IsValidName(logFileName))
                 logFileName = logFileName.RemoveForbiddenCharacters();
             var logFile = Path.Combine(logFilePath, logFileName);

@@ -1188,11 +1188,11 @@ namespace Pellarex.EstroAF
                 && !DebugSettings.IgnoreDebugAlert)
                 {
                     MessageList messageList = new MessageList();
-                    if (entity is AbstractCardEntity && ((AbstractCardEntity)entity).EntityState == CardEntityState.New)
+                    if (entity is AbstractCardEntity && ((AbstractCardEntity)entity).EntityState == CardEntityState.Added)
                     {
                         return;
                     }
-                    if (entity is AbstractActiveCardEntity && ((AbstractActiveCardEntity)entity).EntityState == CardEntityState.New)
+                    if (entity is AbstractActiveCardEntity && ((AbstractActiveCardEntity)entity).EntityState == CardEntityState.Added)
                     {
                         return;
                     }
@@ -1207,7 +1207,7 @@ namespace Pellarex.EstroAF
                         {
                             if (!notifiedProperties.Contains(pi.Name))
                             {
-                                messageList.Add(new MessageItem("La proprietà {0} di tipo '{1}' è in stato diverso da Unchanged", -1, type: MessageType.Warning, messageParams: new string[] { pi.Name, pi.PropertyType.Name }));
+                                messageList.Add(new MessageItem("La proprietà {0} di tipo '{1}' è in stato diverso da Unchanged", -1, messageType: MessageType.Warning, args: new string[] { pi.Name, pi.PropertyType.Name }));
                             }
                         }
                         notifiedProperties.Add(pi.Name);
@@ -1222,7 +1222,7 @@ namespace Pellarex.EstroAF
                             {
                                 if (list.Cast<IUpdatableEntity>().FirstOrDefault(a => a.State != EntityState.Unchanged) != null)
                                 {
-                                    messageList.Add(new MessageItem("Nella lista {0} esiste una o più righe di tipo {1} in stato diverso da Unchanged", -1, type: MessageType.Warning, messageParams: new string[] { p.PropertyInfo.Name, p.RowType.Name }));
+                                    messageList.Add(new MessageItem("Nella lista {0} esiste una o più righe di tipo {1} in stato diverso da Unchanged", -1, messageType: MessageType.Warning, args: new string[] { p.PropertyInfo.Name, p.RowType.Name }));
                                 }
                             }
                             notifiedProperties.Add(p.PropertyInfo.Name);
@@ -2055,11 +2055,11 @@ namespace Pellarex.EstroAF
                             case EntityState.Unchanged:
                                 modelView.IsSuspended = modelView.Entity.IsLoaded == false;
                                 break;
-                            case EntityState.New:
+                            case EntityState.Added:
                             case EntityState.Modified:
                                 foreach (var map in mWidgetsPropertyMap.GetProperties(modelView))
                                 {
-                                    object widgetValue = map.WidgetModelView.EvaluatePropertyPath<object>(map.WidgetPropertyPath);
+                                    object widgetValue = ReflectionHelper.EvaluatePropertyPath<object>(map.WidgetModelView, map.WidgetPropertyPath);
                                     if (PropertyInfoExt.CanCompareValueForWidgetState(ReflectionHelper.GetProperty(map.WidgetModelView.GetType(), map.WidgetPropertyPath, -1), widgetValue)
                                         && widgetValue.IsDefaultValues() && map.IsMandatory)
                                     {
@@ -2119,14 +2119,14 @@ namespace Pellarex.EstroAF
                         {
                             case EntityState.Unchanged:
                                 break;
-                            case EntityState.New:
+                            case EntityState.Added:
                             case EntityState.Modified:
                             case EntityState.Deleted:
                                 bool canSuspend = false;
 
                                 foreach (var map in mWidgetsPropertyMap.GetProperties(modelView))
                                 {
-                                    object widgetValue = map.WidgetModelView.EvaluatePropertyPath<object>(map.WidgetPropertyPath);
+                                    object widgetValue = ReflectionHelper.EvaluatePropertyPath<object>(map.WidgetModelView, map.WidgetPropertyPath);
                                     if (PropertyInfoExt.CanCompareValueForWidgetState(ReflectionHelper.GetProperty(map.WidgetModelView.GetType(), map.WidgetPropertyPath, -1), widgetValue)
                                         && widgetValue.IsDefaultValues() && map.IsMandatory)
                                     {
@@ -2158,7 +2158,7 @@ namespace Pellarex.EstroAF
                         bool canSuspend = false;
                         foreach (var map in mWidgetsPropertyMap.GetProperties(modelView))
                         {
-                            object widgetValue = map.WidgetModelView.EvaluatePropertyPath<object>(map.WidgetPropertyPath);
+                            object widgetValue = ReflectionHelper.EvaluatePropertyPath<object>(map.WidgetModelView, map.WidgetPropertyPath);
                             if (PropertyInfoExt.CanCompareValueForWidgetState(ReflectionHelper.GetProperty(map.WidgetModelView.GetType(), map.WidgetPropertyPath, -1), widgetValue)
                                 && widgetValue.IsDefaultValues() && map.IsMandatory)
                             {
@@ -2184,7 +2184,7 @@ namespace Pellarex.EstroAF
         {
             WidgetConfig widgetConfig = widgetInfo.ModelView.Config;
             var describErrors = new MessageList();
-            if ((widgetConfig.WidgetType == WidgetType.UIDataEntryTemplate))
+            if ((widgetConfig.WidgetType == WidgetType.Context))
             {
                 var propertyLinks = widgetConfig.PropertyLinks;
                 if ((propertyLinks != null) && propertyLinks.Count > 0)
@@ -2666,7 +2666,7 @@ namespace Pellarex.EstroAF
                     // so "A/B" counts 1 and produces the warning.
                     if (p.Title.ToArray().Join(invalidChars.ToArray(), a => a, b => b, (c, d) => c == d).Count() > 0)
                     {
-                        messages.Add(new MessageItem("Il titolo {0} contiene caratteri non validi", -1, type: MessageType.Warning));
+                        messages.Add(new MessageItem("Il titolo {0} contiene caratteri non validi", -1, messageType: MessageType.Warning));
                     }
                 }
 
@@ -2698,11 +2698,11 @@ namespace Pellarex.EstroAF
                             {
                                 if (string.IsNullOrEmpty(field) && element.Name.LocalName != "ESGrid" && element.Name.LocalName != "ESListView" && element.Name.LocalName != "ESLabel")
                                 {
-                                    messages.Add(new MessageItem("Pannello <{0}>: definire <Field> per il controllo {1}", -1, type: MessageType.Warning, messageParams: new string[] { panel.Title, name ?? description }));
+                                    messages.Add(new MessageItem("Pannello <{0}>: definire <Field> per il controllo {1}", -1, messageType: MessageType.Warning, args: new string[] { panel.Title, name ?? description }));
                                 }
                                 if (string.IsNullOrEmpty(controldescriptorname))
                                 {
-                                    messages.Add(new MessageItem("Pannello <{0}>: definire <ControlDescriptorName> per il controllo {1}", -1, type: MessageType.Warning, messageParams: new string[] { panel.Title, name ?? description }));
+                                    messages.Add(new MessageItem("Pannello <{0}>: definire <ControlDescriptorName> per il controllo {1}", -1, messageType: MessageType.Warning, args: new string[] { panel.Title, name ?? description }));
                                 }
                                 else
                                 {
@@ -2725,7 +2725,7 @@ namespace Pellarex.EstroAF
                     }
 
                 }
-                messages.AddRange(duplicates.Where(a => a.Value.Count > 1).Select(a => new MessageItem("ControlDescriptorName <{0}> è utilizzazione nei pannelli {1}. I nomi dei control descriptor devono essere univoci", -1, type: MessageType.Warning, messageParams: new string[] { a.Value.First().ControlDescriptorName, string.Join(", ", a.Value.Select(b => b.PanelTitle)) }
+                messages.AddRange(duplicates.Where(a => a.Value.Count > 1).Select(a => new MessageItem("ControlDescriptorName <{0}> è utilizzazione nei pannelli {1}. I nomi dei control descriptor devono essere univoci", -1, messageType: MessageType.Warning, args: new string[] { a.Value.First().ControlDescriptorName, string.Join(", ", a.Value.Select(b => b.PanelTitle)) }
                 )));
                 duplicates.Clear();
 
@@ -2737,7 +2737,7 @@ namespace Pellarex.EstroAF
                     {
                         if (!fields.Any(a => a == item.ControlField.ToLower()))
                         {
-                            messages.Add(new MessageItem("Al filtro automatico per ControlField = {0} non corrisponde un controllo grafico", -1, type: MessageType.Warning, messageParams: new string[] { item.ControlField }));
+                            messages.Add(new MessageItem("Al filtro automatico per ControlField = {0} non corrisponde un controllo grafico", -1, messageType: MessageType.Warning, args: new string[] { item.ControlField }));
                         }
                     }
                 }
@@ -2750,7 +2750,7 @@ namespace Pellarex.EstroAF
             {
                 return new ScriptCheckResult()
                 {
-                    Messages = new MessageList(new MessageItem[] { new MessageItem("Script engine non disponibile", -1, type: MessageType.Warning) })
+                    Messages = new MessageList(new MessageItem[] { new MessageItem("Script engine non disponibile", -1, messageType: MessageType.Warning) })
                 };
             }
         }
@@ -2861,13 +2861,13 @@ namespace Pellarex.EstroAF
                 default:
                     switch (dataType)
                     {
-                        case DataType.Currency:
+                        case DataType.Decimal:
                             retValue1.FormatInfoName = additionalProperty ?? "Valuta";
                             break;
-                        case DataType.Integer:
+                        case DataType.Int:
                             retValue1.FormatInfoName = additionalProperty ?? "Intero";
                             break;
-                        case DataType.Number:
+                        case DataType.Double:
                             retValue1.FormatInfoName = additionalProperty ?? "Numerico";
                             break;
                     }
@@ -2981,19 +2981,19 @@ namespace Pellarex.EstroAF
             switch (descriptorType)
             {
                 case ScriptControlDescriptorType.ESCode:
-                    return CreateScriptControlDescriptor(propName, ControlType.Code);
+                    return CreateScriptControlDescriptor(propName, ControlType.ESCode);
                 case ScriptControlDescriptorType.ESModal:
-                    return CreateScriptControlDescriptor(propName, ControlType.Modal);
+                    return CreateScriptControlDescriptor(propName, ControlType.ESModal);
                 case ScriptControlDescriptorType.ESComboBox:
-                    return CreateScriptControlDescriptor(propName, ControlType.ComboBox);
+                    return CreateScriptControlDescriptor(propName, ControlType.ESComboBox);
                 case ScriptControlDescriptorType.ESTime:
-                    return CreateScriptControlDescriptor(propName, ControlType.Time);
+                    return CreateScriptControlDescriptor(propName, ControlType.ESTime);
                 case ScriptControlDescriptorType.ESGrid:
-                    return CreateScriptControlDescriptor(propName, ControlType.Grid);
+                    return CreateScriptControlDescriptor(propName, ControlType.ESGrid);
                 case ScriptControlDescriptorType.ESListView:
-                    return CreateScriptControlDescriptor(propName, ControlType.ListView);
+                    return CreateScriptControlDescriptor(propName, ControlType.ESListView);
                 default:
-                    return CreateScriptControlDescriptor(propName, ControlType.Custom);
+                    return CreateScriptControlDescriptor(propName, ControlType.None);
             }
         }
         /// <summary>

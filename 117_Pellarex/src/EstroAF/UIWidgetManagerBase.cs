@@ -522,7 +522,7 @@ namespace Pellarex.EstroAF
                 mEntity.RemoveAllEventHandlers();
                 mEntity = entity;
 
-                if (Config.WidgetType != WidgetType.UserDefinedControl)
+                if (Config.WidgetType != WidgetType.None)
                 {
                     if (oldEntity == null)
                     {

@@ -314,7 +314,7 @@ namespace Pellarex.EstroAF.Core
             }
             if (propertyType.IsClass && propertyType != typeof(string))
             { return false; }
-            if (DBHelper.GetDbColumnType(propertyType) == EntityDataType.Undefined) { return false; }
+            if (DBHelper.GetDbColumnType(propertyType) == DataType.None) { return false; }
             RestCardPropertyExcludedEntity ignoreProp = null;
             if (!string.IsNullOrWhiteSpace(slaveName))
             {

@@ -81,7 +81,7 @@ namespace Pellarex.EstroAF.Engines.Core
 						break;
 				}
 
-				imapClient.Connect(server: imapSettings.IMAPServer, port: imapSettings.IMAPPort, options: option);
+				imapClient.Connect(host: imapSettings.IMAPServer, port: imapSettings.IMAPPort, options: option);
 			}
 			catch (Exception ex)
 			{

@@ -156,7 +156,7 @@ namespace Pellarex.EstroAF.Engines.WSService
             parameters.Add(new DataParameter("@Data", DataType.String, xml));
             parameters.Add(new DataParameter("@DataOperazione", DataType.Date, DateTime.Now));
             parameters.Add(new DataParameter("@Item", DataType.String, item));
-            parameters.Add(new DataParameter("@ImportState", DataType.Int, (int)ImportState.ImportFailed));
+            parameters.Add(new DataParameter("@ImportState", DataType.Int, (int)Pellarex.EstroAF.Online.IncomingDataState.Error));
             parameters.Add(new DataParameter("@Description", DataType.String, description));
             parameters.Add(new DataParameter("@ImportLog", DataType.String, resultDetails.ToString()));
             parameters.Add(new DataParameter("@LastError", DataType.String, errors.ToString()));

@@ -165,12 +165,12 @@ namespace Pellarex.EstroAF.Builder
                     case DataType.Decimal:
                         valueOut = System.Convert.ToDecimal(variable);
                         break;
-                    case DataType.Bool:
+                    case DataType.Boolean:
                         valueOut = System.Convert.ToBoolean(variable);
                         break;
                     // NotSupported always throws; enum values with no case here leave the result
                     // null.
-                    case DataType.NotSupported:
+                    case DataType.Binary:
                         throw new Exception(new TextItem("{0} è un tipo non supportato per i valori delle condizioni", -1, type.ToString()).Text);
                     default:
                         break;
@@ -235,7 +235,7 @@ namespace Pellarex.EstroAF.Builder
                         if(condition.GetType() != typeof(DefinitionCondition) || condition is HighlightCondition)
                         {                        
                             color = setterNode.Attributes["Color"] != null ? setterNode.Attributes["Color"].Value : null;
-                            conditionSetter = new PropertySetter(PropertySetterNames.BackgroundColor, color, targetProperty, isWholeRow);
+                            conditionSetter = new PropertySetter(PropertySetterNames.Background, color, targetProperty, isWholeRow);
                             condition.AddConditionSetter(conditionSetter);
                         }
                         else
@@ -247,7 +247,7 @@ namespace Pellarex.EstroAF.Builder
                         if (condition.GetType() != typeof(DefinitionCondition) || condition is HighlightCondition)
                         {                            
                             color = setterNode.Attributes["Color"] != null ? setterNode.Attributes["Color"].Value : null;
-                            conditionSetter = new PropertySetter(PropertySetterNames.ForegroundColor, color, targetProperty, isWholeRow);
+                            conditionSetter = new PropertySetter(PropertySetterNames.Foreground, color, targetProperty, isWholeRow);
                             condition.AddConditionSetter(conditionSetter);
                         }
                         else
@@ -296,7 +296,7 @@ namespace Pellarex.EstroAF.Builder
                                 // handled in document order.
                                 if (att.Name.ToLower() == "formatinfoname")
                                 {
-                                    string name = setterNode.GetAttributeValue<string>(att.Name);
+                                    string name = att.Value;
                                     if (string.IsNullOrWhiteSpace(name))
                                         throw new Exception("SetFormatInfo richiede un valore nell'attributo FormatInfoName quando definito, controllare la defizione");
                                     // An unknown name must come back as null from the list for the
@@ -316,7 +316,7 @@ namespace Pellarex.EstroAF.Builder
                                     // Every other attribute on the node, TargetProperty and
                                     // WholeRow included, becomes a FormatInfoPropertySetter named
                                     // after the attribute.
-                                    color = setterNode.GetAttributeValue<string>(att.Name);
+                                    color = att.Value;
                                     fiSetter = new FormatInfoPropertySetter(att.Name, color, targetProperty);
 
                                     condition.AddConditionSetter(fiSetter);

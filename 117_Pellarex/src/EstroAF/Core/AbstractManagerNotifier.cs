@@ -233,7 +233,7 @@ namespace Pellarex.EstroAF.Core
             }
             // The parent notifier replaced its whole source: move the subscription to the new
             // parent source, then rebind.
-            if (e.PropertyName == "Source" && sender is Pellarex.EstroAF.INotifyChangedToUIManager)
+            if (e.PropertyName == "Source" && sender is Pellarex.EstroAF.Core.INotifyChangedToUIManager)
             {
                 INotifyChangedToUIManager parentNotifier = sender as INotifyChangedToUIManager;
                 if (SourceParent != null)

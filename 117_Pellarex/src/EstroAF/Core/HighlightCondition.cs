@@ -41,7 +41,7 @@ namespace Pellarex.EstroAF.Core
             bool result = false;
             // When the condition's type is DateTime, values are compared as dates. Every other
             // type is compared as decimal.
-            var valueMode = mDataType == DataType.DateTime;
+            var valueMode = mDataType == DataType.Date;
             object value1 = null;
             object value2 = null;
 
@@ -60,10 +60,10 @@ namespace Pellarex.EstroAF.Core
                     // Equal and Different compare string forms, not types. For example, the number
                     // 5 and the text "5" count as equal.
                     return Convert.ToString(value1) == Convert.ToString(value) ? 1 : 0;
-                case Operator.Different:
+                case Operator.NotEqual:
                     return Convert.ToString(value1) == Convert.ToString(value) ? 0 : 1;
                 case Operator.Greater:
-                case Operator.GreaterOrEqual:
+                case Operator.GreatEqual:
                     // A value whose column type differs from the condition's DataType never
                     // matches, and 0 is returned without any conversion.
                     if (mDataType == DBHelper.GetDbColumnType(value.GetType()))
@@ -79,7 +79,7 @@ namespace Pellarex.EstroAF.Core
 
                         // The OrEqual variants reuse the strict test and fall back to an equality
                         // check only when that test failed.
-                        if (!result && mOperator == Operator.GreaterOrEqual)
+                        if (!result && mOperator == Operator.GreatEqual)
                         {
                             if (valueMode)
                             {
@@ -96,7 +96,7 @@ namespace Pellarex.EstroAF.Core
                     else
                         return 0;
                 case Operator.Less:
-                case Operator.LessOrEqual:
+                case Operator.LessEqual:
                     if (mDataType == DBHelper.GetDbColumnType(value.GetType()))
                     {
                         if (valueMode)
@@ -108,7 +108,7 @@ namespace Pellarex.EstroAF.Core
                             result = (decimal)ConvertHelper.ToType(value, typeof(decimal)) < (decimal)ConvertHelper.ToType(value1, typeof(decimal));
                         }
 
-                        if (!result && mOperator == Operator.LessOrEqual)
+                        if (!result && mOperator == Operator.LessEqual)
                         {
                             if (valueMode)
                             {
@@ -124,10 +124,10 @@ namespace Pellarex.EstroAF.Core
                     }
                     else
                         return 0;
-                case Operator.Contains:
+                case Operator.Like:
                     // Contains ignores case and applies only when both the condition and the value
                     // are text. Anything else gives 0.
-                    if (mDataType == DataType.Text && value != null && DataType.Text == DBHelper.GetDbColumnType(value.GetType()))
+                    if (mDataType == DataType.String && value != null && DataType.String == DBHelper.GetDbColumnType(value.GetType()))
                     {
                         return value.ToString().ToLower().Contains(value1.ToString().ToLower()) ? 1 : 0;
                     }

@@ -29,7 +29,7 @@ namespace Pellarex.EstroAF.Core
 
             switch (DataType)
             {
-                case DataType.DateTime:
+                case DataType.Date:
                     var minDate = Convert.ToDateTime(Min);
                     var maxDate = Convert.ToDateTime(Max);
                     var nowDate = Convert.ToDateTime(value);
@@ -48,9 +48,9 @@ namespace Pellarex.EstroAF.Core
                     {
                         return -1;
                     }
-                case DataType.BigInteger:
-                case DataType.Money:
-                case DataType.Integer:
+                case DataType.Int:
+                case DataType.Double:
+                case DataType.Decimal:
 
                     var minValue = Convert.ToDecimal(Min);
                     var maxValue = Convert.ToDecimal(Max);
@@ -68,8 +68,8 @@ namespace Pellarex.EstroAF.Core
                         return -1;
                     }
                 // Text, memo and boolean values cannot be bucketed.
-                case DataType.Text:
-                case DataType.Memo:
+                case DataType.String:
+                case DataType.Binary:
                 case DataType.Boolean:
                     return -1;
             }
@@ -91,28 +91,28 @@ namespace Pellarex.EstroAF.Core
 
             switch (DataType)
             {
-                case DataType.DateTime:
+                case DataType.Date:
                     var minDate = Convert.ToDateTime(Min);
                     var maxDate = Convert.ToDateTime(Max);
                     var nowDate = Convert.ToDateTime(value);
 
                     limitChanged = minDate > nowDate || maxDate < nowDate;
                     break;
-                case DataType.BigInteger:
+                case DataType.Int:
                     var minBigIntValue = Convert.ToInt32(Min);
                     var maxBigIntValue = Convert.ToInt32(Max);
                     var actBigIntValue = Convert.ToInt32(value);
 
                     limitChanged = minBigIntValue > actBigIntValue || maxBigIntValue < actBigIntValue;
                     break;
-                case DataType.Money:
+                case DataType.Double:
                     var minMoneyValue = Convert.ToDouble(Min);
                     var maxMoneyValue = Convert.ToDouble(Max);
                     var actMoneyValue = Convert.ToDouble(value);
 
                     limitChanged = minMoneyValue > actMoneyValue || maxMoneyValue < actMoneyValue;
                     break;
-                case DataType.Integer:
+                case DataType.Decimal:
                     var minValue = Convert.ToDecimal(Min);
                     var maxValue = Convert.ToDecimal(Max);
                     var actValue = Convert.ToDecimal(value);

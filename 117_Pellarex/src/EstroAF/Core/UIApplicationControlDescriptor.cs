@@ -84,36 +84,36 @@ namespace Pellarex.EstroAF.Core
             // back to it as well.
             switch (definition.Type)
             {
-                case ControlType.Text:
-                case ControlType.Non_Controllabile:
+                case ControlType.ESLabel:
+                case ControlType.None:
                 case ControlType.ODataBinding:
                 case ControlType.UserControlBinding:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(ControlDescriptor));
-                case ControlType.Checklist:
+                case ControlType.ESCheckBoxList:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(ChecklistControlDescriptor));
-                case ControlType.Code:
+                case ControlType.ESCode:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(CodeControlDescriptor));
-                case ControlType.Combo:
+                case ControlType.ESComboBox:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(ComboControlDescriptor));
-                case ControlType.Date:
+                case ControlType.ESDate:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(DateControlDescriptor));
-                case ControlType.Percent:
-                case ControlType.Number:
-                case ControlType.Money:
+                case ControlType.ESInteger:
+                case ControlType.ESDouble:
+                case ControlType.ESDecimal:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(NumericControlDescriptor));
-                case ControlType.Radiolist:
+                case ControlType.ESRadioButtonList:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(RadiolistControlDescriptor));
-                case ControlType.TextBox:
+                case ControlType.ESText:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(TextControlDescriptor));
-                case ControlType.ModalList:
+                case ControlType.ESModal:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(ModalControlDescriptor));
-                case ControlType.Time:
+                case ControlType.ESTime:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(TimeControlDescriptor));
-                case ControlType.Grid:
+                case ControlType.ESGrid:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(GridControlDescriptor));
-                case ControlType.ListView:
+                case ControlType.ESListView:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(ListViewControlDescriptor));
-                case ControlType.ListBox:
+                case ControlType.ESListBox:
                     return Builder.BuilderUtil.ControlDescriptorFactory(typeof(ListBoxControlDescriptor));
             }
 

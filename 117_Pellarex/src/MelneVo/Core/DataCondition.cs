@@ -30,7 +30,7 @@ namespace Pellarex.EstroAF.Core
             CheckLimit(value);
 			switch (this.DataType)
 			{
-                case DataType.DateTime:
+                case DataType.Date:
 					DateTime a = Convert.ToDateTime(this.Min);
 					DateTime b = Convert.ToDateTime(this.Max);
 					DateTime c = Convert.ToDateTime(value);
@@ -41,7 +41,7 @@ namespace Pellarex.EstroAF.Core
 					return (decimal)((100 * (c - a).Days) / d.Days);
                 case DataType.Decimal:
                 case DataType.Double:
-                case DataType.Single:
+                case DataType.Int:
 					decimal f = Convert.ToDecimal(this.Min);
 					decimal m = Convert.ToDecimal(this.Max);
 					decimal x = Convert.ToDecimal(value);
