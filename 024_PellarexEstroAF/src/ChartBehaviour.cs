@@ -2,6 +2,7 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
 using System;
+using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.ControlBehaviours.Command;
 using Pellarex.EstroAF.ControlBehaviours.Core;
 

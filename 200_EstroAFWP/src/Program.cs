@@ -82,7 +82,7 @@ namespace EstroAFWP
 		{
 			// Looked up by name at run time, so there is no compile-time reference to
 			// EstroWebReport.
-			var methodInfo = Type.GetType("Pellarex.EstroAF.GlobalReportConfig, EstroWebReport")?.GetMethod("RegisterWP", BindingFlags.Public | BindingFlags.Static);
+			var methodInfo = TypeHelper.GetType("Pellarex.EstroAF.GlobalReportConfig, EstroWebReport")?.GetMethod("RegisterWP", BindingFlags.Public | BindingFlags.Static);
 			methodInfo.Invoke(null, null);
 		}
 	}

@@ -60,6 +60,7 @@ namespace Pellarex.EstroAF
       {
         return this.iThis.Relation;
       }
+      set { this.iThis.Relation = value; }
     }
 
     /// <summary>
@@ -808,6 +809,7 @@ namespace Pellarex.EstroAF
 			{
         return (PagedData)this.iThis.Master;
 			}
+			set { this.iThis.Master = value; }
 		}
     
     public new PagedData Slave
@@ -816,6 +818,7 @@ namespace Pellarex.EstroAF
 			{
         return (PagedData)this.iThis.Slave;
 			}
+			set { this.iThis.Slave = value; }
 		}
 	}
 }

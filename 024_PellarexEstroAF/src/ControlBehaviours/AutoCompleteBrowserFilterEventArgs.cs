@@ -29,7 +29,7 @@ namespace Pellarex.EstroAF.ControlBehaviours
 			// "IDTenant = @IDTenant" with filters IDTenant and User fails on User.
 			if (this.Filters.Count > 0 && !String.IsNullOrEmpty(this.Filters.ForceWherePattern) && this.Filters.ForceWherePattern.Length > 0)
 			{
-				foreach (var filter in this.Filters)
+				foreach (DataParameter filter in this.Filters)
 				{
 					if (this.Filters.ForceWherePattern.ToLower().IndexOf(filter.Name.ToLower()) == -1)
 					{

@@ -12,7 +12,7 @@ namespace Pellarex.EstroAF.ControlBehaviours
     public class TimeBehaviour : NumericBehaviour
     {
         private int mMaxTimeValueAllowed;
-        private TimeInputFormat mTimeInputFormat = TimeInputFormat.Short;
+        private TimeInputFormat mTimeInputFormat = TimeInputFormat.HourMinute;
         private static int mAbsoluteMaxValue;
 
 
@@ -116,9 +116,9 @@ namespace Pellarex.EstroAF.ControlBehaviours
         {
             switch (TimeInputFormat)
             {
-                case TimeInputFormat.MillisecondLond:
+                case TimeInputFormat.ProcessingTime:
                     return @"000\:00\:00";
-                case TimeInputFormat.Long:
+                case TimeInputFormat.HourMinuteSecond:
                     return @"00\:00\:00";
                 default:
                     return @"00\:00";
@@ -173,7 +173,7 @@ namespace Pellarex.EstroAF.ControlBehaviours
                         if (selectionStart < totalLength && !(mTextProvider.ToString().Replace(":", "").Trim().Length == 0))
                         {
                             var result = (int.Parse(mTextProvider.ToDisplayString().Split(':')[0]) / 10);
-                            var fixedLenght = this.TimeInputFormat == TimeInputFormat.MillisecondLond ? 3 : 2;
+                            var fixedLenght = this.TimeInputFormat == TimeInputFormat.ProcessingTime ? 3 : 2;
                             var resultText = result.ToString().PadLeft(fixedLenght, 'x');
                             for (var i = 0; i < resultText.Length; i++)
                             {
@@ -289,21 +289,21 @@ namespace Pellarex.EstroAF.ControlBehaviours
                 {
                     switch (this.TimeInputFormat)
                     {
-                        case TimeInputFormat.Long:
+                        case TimeInputFormat.HourMinuteSecond:
                             if (mTextProvider[0] != '0')
                             {
                                 selectionStart = Math.Min(selectionStart + 1, mTextProvider.ToDisplayString().Length);
                                 position = selectionStart + 1;
                             }
                             break;
-                        case TimeInputFormat.MillisecondLond:
+                        case TimeInputFormat.ProcessingTime:
                             if (mTextProvider[0] != '0')
                             {
                                 selectionStart = Math.Min(selectionStart + 1, mTextProvider.ToDisplayString().Length);
                                 position = selectionStart + 1;
                             }
                             break;
-                        case TimeInputFormat.Short:
+                        case TimeInputFormat.HourMinute:
                             if (mTextProvider[0] != '0')
                             {
                                 selectionStart = Math.Min(selectionStart + 1, mTextProvider.ToDisplayString().Length);
@@ -347,7 +347,7 @@ namespace Pellarex.EstroAF.ControlBehaviours
                         lastPart = lastPart.Substring(1) + charCode;
                         result = result.Substring(0, selectionStart - lastPart.Length) + lastPart + result.Substring(selectionStart);
                     }
-                    else if (TimeInputFormat != TimeInputFormat.Short && selectionStart <= mTextProvider.ToDisplayString().LastIndexOf(":"))
+                    else if (TimeInputFormat != TimeInputFormat.HourMinute && selectionStart <= mTextProvider.ToDisplayString().LastIndexOf(":"))
                     {
                         selectionStart += 1;
                         result = result.Substring(0, selectionStart) + charCode + result.Substring(selectionStart + 1);

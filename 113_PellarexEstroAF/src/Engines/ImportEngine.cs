@@ -319,8 +319,8 @@ namespace Pellarex.EstroAF.Engines
                         MessageType = MessageType.Error
                     });
 
-                    ex.AddInfo("itemName", config?.ItemName)
-                      .AddInfo("file", file);
+                    ex.AddInfo("itemName", config?.ItemName);
+                    ex.AddInfo("file", file);
 
                     AppConfig.SaveServerError(nameof(ImportEngine), nameof(ImportJsonFileCore), ex);
                 }
@@ -858,9 +858,9 @@ namespace Pellarex.EstroAF.Engines
             {
                 // The entity and element being read are added to the exception before it is
                 // rethrown.
-                ex.AddInfo(nameof(entityName), entityName)
-                    .AddInfo(nameof(entityType), entityType.Name)
-                    .AddInfo(nameof(entityPropertyName), entityPropertyName);
+                ex.AddInfo(nameof(entityName), entityName);
+                ex.AddInfo(nameof(entityType), entityType.Name);
+                ex.AddInfo(nameof(entityPropertyName), entityPropertyName);
                 if (xtr != null) 
                     ex.AddInfo("xtr.LocalName", xtr.LocalName ?? "n.d.");
 

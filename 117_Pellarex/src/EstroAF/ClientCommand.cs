@@ -181,7 +181,7 @@ namespace Pellarex.EstroAF
             );
         }
 
-        public void ShowReport(string itemName, AbstractReportEntity reportEntity = null, object clientParam = null, GenericParamEntity serverParam = null, PrintAction action = PrintAction.AnteprimaPDF)
+        public void ShowReport(string itemName, AbstractReportEntity reportEntity = null, object clientParam = null, GenericParamEntity serverParam = null, PrintAction action = PrintAction.Preview)
         {
             CommandInvoker.Execute(
                 new UICommand()

@@ -117,7 +117,7 @@ namespace Pellarex.EstroAF
         /// <summary>
         /// The print action goes in the sixth slot and defaults to the PDF preview.
         /// </summary>
-        public void ShowReportAsync(string itemName, Action callback, AbstractReportEntity reportEntity = null, object clientParam = null, GenericParamEntity serverParam = null, PrintAction action = PrintAction.AnteprimaPDF)
+        public void ShowReportAsync(string itemName, Action callback, AbstractReportEntity reportEntity = null, object clientParam = null, GenericParamEntity serverParam = null, PrintAction action = PrintAction.Preview)
         {
             CommandInvoker.Execute(
                 new UICommand()

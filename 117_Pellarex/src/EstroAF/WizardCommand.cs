@@ -13,7 +13,7 @@ namespace Pellarex.EstroAF
         {
             // The result is cast to ResultEntity. Any other type throws InvalidCastException, and
             // null comes back as null.
-            return (ResultEntity)CommandInvoker.Execute(
+            return (ResultEntity)mCommandInvoker.Execute(
                 new UICommand()
                 {
                     Key = "ExecuteAction",

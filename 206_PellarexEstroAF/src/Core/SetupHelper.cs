@@ -239,7 +239,7 @@ namespace Pellarex.EstroAF.Core
         /// <summary>
         /// File di newFiles da aggiornare rispetto a existingFiles, matched by relative path
         /// without regard to case: Added when missing, Modified when the last write time differs.
-        /// Files present only in existingFiles are not listed.
+        /// Files present only in existingFiles are listed as Deleted.
         /// </summary>
         public static List<FileEntry> CompareFiles(List<FileEntry> newFiles, List<FileEntry> existingFiles)
         {
@@ -263,6 +263,14 @@ namespace Pellarex.EstroAF.Core
                     entry.State = FileEntryState.Modified;
                     result.Add(entry);
                 }
+                existing.Remove(entry.RelativeFileName ?? entry.Name);
+            }
+
+            // What only the existing list holds is extra: callers delete or skip it.
+            foreach (var entry in existing.Values)
+            {
+                entry.State = FileEntryState.Deleted;
+                result.Add(entry);
             }
 
             return result;

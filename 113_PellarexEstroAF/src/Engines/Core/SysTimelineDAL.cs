@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 
@@ -6,6 +7,25 @@ namespace Pellarex.EstroAF.Engines.Core
 {
     public class SysTimelineDAL : ISysTimelineDAL
     {
+        /// <summary>
+        /// All the events of one record, in the order they were appended (IdRiga). The list is
+        /// empty when the record has none.
+        /// </summary>
+        public List<SysTimelineEventEntity> GetTimelineEvents(string itemName, string pkValue)
+        {
+            DataParameters parameters = new DataParameters
+            {
+                new DataParameter("ItemName", DataType.String, itemName),
+                new DataParameter("PkValue", DataType.String, pkValue),
+            };
+
+            return DataDBFactory.DBCreate().ExecuteRead<List<SysTimelineEventEntity>>(@"
+                select *
+                from SysTimelineEvents
+                where ItemName = @ItemName and PkValue = @PkValue
+                order by IdRiga", parameters);
+        }
+
         /// <summary>
         /// Uses the caller's db, so the insert can share the caller's connection. IdRiga continues
         /// per ItemName and PkValue, starting at 1. The state is always forced to Added, and both

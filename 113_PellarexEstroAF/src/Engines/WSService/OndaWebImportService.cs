@@ -66,7 +66,7 @@ namespace Pellarex.EstroAF.Engines.WSService
                 }
             });
 
-            return new WSResult(JsonConvert.SerializeObject(new l<string>("Operazione Schedulata")));
+            return new WSResult(JsonConvert.SerializeObject(new { Message = "Operazione Schedulata" }));
         }
 
         /// <summary>

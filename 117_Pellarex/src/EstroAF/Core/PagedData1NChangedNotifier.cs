@@ -374,7 +374,7 @@ namespace Pellarex.EstroAF.Core
 
             property = e.PropertyName;
 
-            var propertyValue = sender.GetValue<object>(property);
+            var propertyValue = TypeHelper.GetValue<object>(sender, property);
 
             // The old value is removed even when nothing gets posted, so it cannot be reported
             // with a later change of the same property.

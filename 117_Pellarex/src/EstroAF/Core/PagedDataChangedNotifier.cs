@@ -238,7 +238,7 @@ namespace Pellarex.EstroAF.Core
                 }
             });
 
-            var propertyValue = sender.GetValue<object>(property);
+            var propertyValue = TypeHelper.GetValue<object>(sender, property);
 
             var slaveInstance = new DataSlaveChangedEventArgs();
 

@@ -52,8 +52,8 @@ namespace Pellarex.EstroAF.Core
         public VBScriptEngineWrapper(UIManagerBase manager, ClientCommand clientCommand)
         {
             this.mManager = manager;
-            mUIThreadId = manager.UIThreadId;
-            mUICommandInvoker = UICommandInvokerFactory.Create(manager.CommandReceiver);
+            mUIThreadId = ((IUIManager)manager).UIThreadId;
+            mUICommandInvoker = UICommandInvokerFactory.Create(((IUIManager)manager).CommandReceiver);
             InitScriptEngine(manager, clientCommand);
         }
 
@@ -86,7 +86,7 @@ namespace Pellarex.EstroAF.Core
                 }
                 if (isItemTypeEnabled(menuItem.Type))
                 {
-                    if (!string.IsNullOrEmpty(userDefinition.ScriptContent) && manager.ScriptEnabled)
+                    if (!string.IsNullOrEmpty(userDefinition.ScriptContent) && ((IUIManager)manager).ScriptEnabled)
                     {
                         menuItem.IsFromScript = true;
                         // Must be set before Execute, which does nothing while inactive.
@@ -157,11 +157,11 @@ namespace Pellarex.EstroAF.Core
         {
             switch (itemType)
             {
-                case ItemType.DisplayCard:
-                case ItemType.DisplayOneToMany:
-                case ItemType.Statistics:
-                case ItemType.IndexedBrowser:
-                case ItemType.WizardCard:
+                case ItemType.Card:
+                case ItemType.CardOneRow:
+                case ItemType.Report:
+                case ItemType.DataView:
+                case ItemType.Wizard:
                     return true;
             }
             return false;

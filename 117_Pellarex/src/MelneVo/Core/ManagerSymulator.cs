@@ -30,7 +30,7 @@ namespace Pellarex.EstroAF.Core
             mUIManager.CommandReceiver = new CommandReceiverSimulator(mUIManager, albeTor, menuConfig, setLastException, log);
             mUIManager.DataChangedInspector = this;
             // Scripting is enabled only for Page and Graphics menu items.
-            mUIManager.ScriptEnabled = menuConfig.Type == ItemType.Page || menuConfig.Type == ItemType.Graphics;
+            mUIManager.ScriptEnabled = menuConfig.Type == ItemType.Card || menuConfig.Type == ItemType.Report;
             // The manager gets a clone of the current user's format list, not the shared instance.
             mUIManager.SetFormatInfoList((FormatInfoList)UserContext.Current.FormatInfoList.Clone());
             mMenuConfig = menuConfig;
@@ -195,13 +195,13 @@ namespace Pellarex.EstroAF.Core
                         WriteLog("ShowUserException " + ExceptionHelper.ToString(ex));
                         if (mSetLastException != null)
                             mSetLastException?.Invoke(ex);
-                        return UserMessageResult.Ok;
+                        return UserMessageResult.OK;
                     case "ShowUserMessage7":
                         Exception ex2 = command.Params[0] as Exception;
                         WriteLog("ShowUserException " + ExceptionHelper.ToString(ex2));
                         if (mSetLastException != null)
                             mSetLastException?.Invoke(ex2);
-                        return UserMessageResult.Ok;
+                        return UserMessageResult.OK;
                     case "Script_GetMenuItemConfig":
                         return mMenuConfig;
                     case "Script_GetScriptControl":

@@ -26,9 +26,9 @@ namespace Pellarex.EstroAF.Core
         /// <param name="tempTable1N"></param>
         public void Refresh(TempTable1N tempTable1N)
         {
-            // A TempTable1N refresh uses its own key and always passes RefreshOptions.Order. The
+            // A TempTable1N refresh uses its own key and always passes RefreshOptions.MasterAndSlave. The
             // result is discarded.
-            mCommandInvoker.Execute(new UICommand() { Key = "TempTable1NRefresh", Params = new object[] { tempTable1N, RefreshOptions.Order } });
+            mCommandInvoker.Execute(new UICommand() { Key = "TempTable1NRefresh", Params = new object[] { tempTable1N, RefreshOptions.MasterAndSlave } });
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace Pellarex.EstroAF.VBScript
         {
             // Only btn 3 gives Yes/No/Cancel, and any other number shows OK.
             UserMessageButton theBtn = UserMessageButton.OK;
-            if (btn == 3) theBtn = UserMessageButton.PromptYesNoCancel;
+            if (btn == 3) theBtn = UserMessageButton.YesNoCancel;
             var result = mClientCommand.ShowUserMessage(new TextItem(message), theBtn);
             // OK maps to 0, Yes to 1 and No to 2. Every other result also maps to 0, so it reads
             // the same as OK.

@@ -4,7 +4,7 @@ namespace Pellarex.EstroAF.VBScript
     {
         public MessageItem CreateMessage(string message, int messageType)
         {
-            MessageType _messageType = MessageType.MsgError;
+            MessageType _messageType = MessageType.Error;
             // TryParse accepts any numeric string, so messageType is used as given even when no
             // member has that value.
             System.Enum.TryParse<MessageType>(messageType.ToString(), out _messageType);
