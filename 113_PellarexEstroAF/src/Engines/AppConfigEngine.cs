@@ -368,7 +368,7 @@ namespace Pellarex.EstroAF.Engines
             {
                 var db = DataDBFactory.DBCreate(DataDBType.SqlServer, dbServer, "master", dbUser, dbPassword);
                 log.Info("Rimozione ditta");
-                if (db.ExistDB(dbName))
+                if (DatabaseHelper.ExistDB(db, dbName))
                 {
                     log.Info("Impostazione database in SingleUser");
                     DatabaseHelper.SetSingleUser(db, dbName);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Pellarex.EstroAF.CommandPattern;
+using Pellarex.EstroAF.Factories;
 
 namespace Pellarex.EstroAF
 {
@@ -20,6 +21,21 @@ namespace Pellarex.EstroAF
         internal ClientCommand(UICommandInvoker invoker)
         {
             this.mCommandInvoker = invoker;
+            this.AlbeTor = new ObreRaFactory(invoker);
+        }
+
+        /// <summary>
+        /// Factory delle EntityDataInfo, costruita sullo stesso invoker.
+        /// </summary>
+        public ObreRaFactory AlbeTor { get; set; }
+
+        /// <summary>
+        /// Legge dal server l'entity indicata. The cast throws InvalidCastException when the
+        /// returned object is not a T.
+        /// </summary>
+        public T GetEntity<T>(string itemName, GenericParamEntity param) where T : AbstractBindableEntity
+        {
+            return (T)CommandInvoker.Execute(new UICommand() { Key = "GetEntity", Params = new object[] { itemName, param } });
         }
 
         /// <summary>

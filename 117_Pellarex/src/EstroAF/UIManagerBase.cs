@@ -16,6 +16,32 @@ namespace Pellarex.EstroAF
 {
     public class UIManagerBase : AbstractUIManager, Pellarex.EstroAF.Core.IUIManager, IDisposable
     {
+        /// <summary>
+        /// Nomi delle azioni standard inviate dalle finestre (comandi del ribbon).
+        /// </summary>
+        public const string Action_Clean = "Clean";
+        public const string Action_SelectTemplate = "SelectTemplate";
+        public const string Action_SaveTemplate = "SaveTemplate";
+        public const string Action_DeleteTemplate = "DeleteTemplate";
+        public const string Action_MakeDefaultTemplate = "MakeDefaultTemplate";
+        public const string Action_OpenState = "OpenState";
+        public const string Action_SaveState = "SaveState";
+        public const string Action_DeleteState = "DeleteState";
+        public const string Action_FirstPhase = "FirstPhase";
+        public const string Action_PreviousPhase = "PreviousPhase";
+        public const string Action_NextPhase = "NextPhase";
+        public const string Action_LastPhase = "LastPhase";
+
+        /// <summary>
+        /// Permesso di menu richiesto per eseguire le azioni (UserContextCore.GetUserMenuSecurity).
+        /// </summary>
+        public const string Permission_Execute = "Execute";
+
+        /// <summary>
+        /// Chiave del comando UI che esegue un'azione sul server.
+        /// </summary>
+        public const string Command_ExecuteAction = "ExecuteAction";
+
         ClientCommand mClientCommand;
 
         public DynamicContainersDescriptor DynamicContainers
@@ -667,6 +693,15 @@ namespace Pellarex.EstroAF
         {
             get;
             set;
+        }
+
+        /// <summary>
+        /// Oggetto che riceve i comandi UI del manager (la finestra che lo ospita).
+        /// </summary>
+        public IUICommandReceiver CommandReceiver
+        {
+            get { return iThis.CommandReceiver; }
+            set { iThis.CommandReceiver = value; }
         }
 
         /// <summary>

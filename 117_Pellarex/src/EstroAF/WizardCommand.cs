@@ -4,6 +4,13 @@ namespace Pellarex.EstroAF
 {
     public class WizardCommand : Pellarex.EstroAF.Core.TempTableServerCommandBase
     {
+        /// <summary>
+        /// Azioni di navigazione tra le fasi del wizard.
+        /// </summary>
+        public const string PreviousPhaseAction = "PreviousPhase";
+        public const string NextPhaseAction = "NextPhase";
+        public const string LastPhaseAction = "LastPhase";
+
         internal WizardCommand(UICommandInvoker invoker)
             : base(invoker)
         {

@@ -285,6 +285,16 @@ namespace Pellarex.EstroAF
       return null;
     }
 
+    /// <summary>
+    /// Valore di una proprietà impostata da script ("Script@Description", ...); null per una
+    /// chiave sconosciuta.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public object Get(string key)
+    {
+      return GetTrustedProperty(key);
+    }
+
     object ITrustedSetterDescriptor.Get(string key)
     {
       return GetTrustedProperty(key);

@@ -18,28 +18,12 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         protected List<INotifyChangedToUIManager> mNotifierList = new List<INotifyChangedToUIManager>();
 
-        private SingleThreadSynchronizationContext mSynchronizationContext;
-
         /// <summary>
-        /// Contesto su cui sono eseguite le notifiche di modifica dei dati. Un manager che non ne
-        /// assegna uno proprio lo riceve al primo uso, collegato a SyncContextDelegateCompleted.
+        /// Contesto single-thread su cui sono eseguite le notifiche di modifica dei dati. Lo crea
+        /// la classe derivata (UIManagerBase nel costruttore, UIWidgetManagerBase in Init); Dispose
+        /// lo ferma.
         /// </summary>
-        protected SingleThreadSynchronizationContext mDataChangedSynchronizationContext
-        {
-            get
-            {
-                if (mSynchronizationContext == null)
-                {
-                    mSynchronizationContext = new SingleThreadSynchronizationContext();
-                    mSynchronizationContext.AllDelegateExecuted += SyncContextDelegateCompleted;
-                }
-                return mSynchronizationContext;
-            }
-            set
-            {
-                mSynchronizationContext = value;
-            }
-        }
+        protected SingleThreadSynchronizationContext mDataChangedSynchronizationContext;
 
         /// <summary>
         /// True se la finestra è personalizzata.
@@ -56,7 +40,26 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         public object SDKParam { get; set; }
 
-        public bool HasDataChanged { get; set; }
+        /// <summary>
+        /// Lo stato di modifica dei dati del manager (IUIManager.HasDataChanged), per chi tiene il
+        /// manager come AbstractUIManager.
+        /// </summary>
+        public bool HasDataChanged
+        {
+            get
+            {
+                IUIManager manager = this as IUIManager;
+                return manager != null && manager.HasDataChanged;
+            }
+            set
+            {
+                IUIManager manager = this as IUIManager;
+                if (manager != null)
+                {
+                    manager.HasDataChanged = value;
+                }
+            }
+        }
 
         #region Notifiers
 
@@ -186,7 +189,7 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         public void WaitForPendingDataChanged(Action callback)
         {
-            if (mDataChangedSynchronizationContext.QueueIsEmpty)
+            if (mDataChangedSynchronizationContext == null || mDataChangedSynchronizationContext.QueueIsEmpty)
             {
                 callback();
                 return;
@@ -221,11 +224,11 @@ namespace Pellarex.EstroAF.Core
                 DestroyNotifiers();
                 mNotifierList = null;
             }
-            if (mSynchronizationContext != null)
+            if (mDataChangedSynchronizationContext != null)
             {
-                mSynchronizationContext.AllDelegateExecuted = null;
-                mSynchronizationContext.Dispose();
-                mSynchronizationContext = null;
+                mDataChangedSynchronizationContext.AllDelegateExecuted = null;
+                mDataChangedSynchronizationContext.Dispose();
+                mDataChangedSynchronizationContext = null;
             }
         }
     }
