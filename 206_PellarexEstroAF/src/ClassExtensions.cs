@@ -12,9 +12,16 @@ namespace Pellarex.EstroAF
             if (instance.Kind == DateTimeKind.Utc)
             {
                 TimeZoneInfo.GetSystemTimeZones();
-                // FindSystemTimeZoneById throws TimeZoneNotFoundException if this Windows zone id
-                // is missing on the machine.
-                var timeZoneInfo = TimeZoneInfo.FindSystemTimeZoneById("W. Europe Standard Time");
+                // Windows knows the Italian zone by its Windows id; Mono on Linux by its IANA id.
+                TimeZoneInfo timeZoneInfo;
+                try
+                {
+                    timeZoneInfo = TimeZoneInfo.FindSystemTimeZoneById("W. Europe Standard Time");
+                }
+                catch (TimeZoneNotFoundException)
+                {
+                    timeZoneInfo = TimeZoneInfo.FindSystemTimeZoneById("Europe/Rome");
+                }
                 return TimeZoneInfo.ConvertTimeFromUtc(instance, timeZoneInfo);
             }
             return instance;
