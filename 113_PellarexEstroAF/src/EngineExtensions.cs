@@ -16,10 +16,10 @@ namespace Pellarex.EstroAF
             sb.Append(string.Join(",", propertyArray.Select(a => string.Format("SUM({0}) as {1} ", a.Column, a.Property)).ToArray()));
             sb.AppendFormat(@"FROM {0} ", instance.TableName);
             DataParameters parameters = null;
-            if (instance?.Filters != null && instance.Filters.Count > 0)
+            if (((IPagedData)instance)?.Filters != null && ((IPagedData)instance).Filters.Count > 0)
             {
-                parameters = (DataParameters)instance.Filters.Clone();
-                var whereStatement = parameters.ToDbWhereStatement();
+                parameters = (DataParameters)((IPagedData)instance).Filters.Clone();
+                var whereStatement = DataParametersConverter.ToDbWhereStatement(parameters);
 
                 if (!string.IsNullOrEmpty(whereStatement))
                     sb.AppendFormat("WHERE " + whereStatement, new object[] { });
@@ -40,10 +40,10 @@ namespace Pellarex.EstroAF
             sb.Append(string.Join(",", aliasProperties.Select(a => string.Format("SUM({0}) as {1} ", a.Alias, a.Property)).ToArray()));
             sb.AppendFormat(@"FROM {0} ", sqlManager.From);
             DataParameters parameters = null;
-            if (instance?.Filters != null && instance.Filters.Count > 0)
+            if (((IPagedData)instance)?.Filters != null && ((IPagedData)instance).Filters.Count > 0)
             {
-                parameters = (DataParameters)instance.Filters.Clone();
-                string whereStatement = parameters.ToDbWhereStatement();
+                parameters = (DataParameters)((IPagedData)instance).Filters.Clone();
+                string whereStatement = DataParametersConverter.ToDbWhereStatement(parameters);
 
                 if (!string.IsNullOrEmpty(whereStatement))
                 {
