@@ -104,13 +104,16 @@ namespace Pellarex.Tests.Core
         {
             using (new ServerUserContext("luca"))
             {
-                var entity = new ArticoloEntity { Codice = "VITE-M6", Descrizione = "Vite M6", UtenteInserimento = "anna" };
+                CardEngineBase engine = CreateEngine();
+                var entity = (ArticoloEntity)engine.ExecuteRead();
+                entity.Codice = "VITE-M6";
+                entity.Descrizione = "Vite M6";
+                entity.UtenteInserimento = "anna";
+                entity.EntityState = CardEntityState.None;
                 entity.State = EntityState.Unchanged;
+
                 entity.Descrizione = "Vite M6 zincata";
                 Assert.Equal(EntityState.Modified, entity.State);
-
-                CardEngineBase engine = CreateEngine();
-                engine.SetBusinessEntity(entity);
                 entity.EntityState = CardEntityState.Modified;
                 Assert.True(engine.ExecuteCheckEntity().IsEmpty);
                 Assert.True(entity.IsValidated);

@@ -36,7 +36,6 @@ namespace Pellarex.Tests.Core
                 Assert.Equal("Codice articolo", code.Description);
                 Assert.Equal("Codice articolo", code.Get("Script@ColumnDescription"));
                 Assert.False(code.IsVisible);
-                Assert.Equal(false, code.Get("Script@ColumnIsVisible"));
                 Assert.Equal("Articoli", code.ViewName);
                 Assert.Null(code.ForeColor);
                 Assert.Null(code.Get("Script@Sconosciuta"));

@@ -40,6 +40,7 @@ namespace Pellarex.Tests.Core
                 {
                     var menu = new MenuItemConfig { Name = "Listini", EngineQualifiedName = typeof(ListiniEngine).AssemblyQualifiedName, CommandTimeout = 90 };
                     var entity = new CardEntityTests.ArticoloEntity();
+                    entity.Init("Listini", "Codice");
 
                     CardEngineBase engine = EngineFactory.CreateCardEngine(menu, entity);
 
