@@ -976,7 +976,7 @@ namespace Pellarex.EstroAF {
                     // name used once. Example: "WHERE a=@a AND b=@b" with @a, @b becomes "WHERE
                     // a=? AND b=?". Replace works on plain text, so no parameter name may be the
                     // start of another.
-                    sqlCommand = sqlCommand.Replace(parameter.Name, "?");
+                    sqlCommand = sqlCommand.Replace("@" + parameter.Name, "?");
                 }
             }
             #endregion

@@ -35,6 +35,7 @@ namespace Pellarex.Tests.Core
             using (new ServerUserContext("mario"))
             {
                 var config = new CardEngineConfig { ItemName = "Listini", TableName = "LISListini", PrimaryKeyName = "Codice" };
+                config.FieldColumns.Add("Codice", new FieldColumnInfo("Codice", typeof(string), 20));
                 string key = CacheCardEngineConfig(config);
                 try
                 {

@@ -83,8 +83,9 @@ namespace Pellarex.Tests.Core
             Assert.Equal(ParameterDirection.Output, cmd.Parameters["Msg"].Direction);
             Assert.Equal(1024, cmd.Parameters["Msg"].Size);
 
+            var unnamed = new DataParameters(output);
             output.Name = null;
-            Assert.Contains("SetValues", Assert.ThrowsAny<Exception>(() => Prepare(DataDBType.SqlServer, "EXEC Test", new DataParameters(output))).Message);
+            Assert.Contains("SetValues", Assert.ThrowsAny<Exception>(() => Prepare(DataDBType.SqlServer, "EXEC Test", unnamed)).Message);
         }
 
         [Fact]
@@ -131,7 +132,7 @@ namespace Pellarex.Tests.Core
             Assert.Equal("INSERT INTO SCHJOBS ([Description], [Freq], [NextExecution], [LastError], [PID]) VALUES (@p1, @p2, @p3, @p4, @p5)", insert.CommandText);
             Assert.Equal("DELETE FROM SCHJOBS WHERE [Id] = @p1", delete.CommandText);
             Assert.Equal(new object[] { "Backup", 101, DBNull.Value, DBNull.Value, 42, 7 },
-                update.Parameters.Cast<DbParameter>().Select(p => p.Value is Enum ? Convert.ToInt32(p.Value) : p.Value).ToArray());
+                update.Parameters.Cast<DbParameter>().Select(p => p.Value is System.Enum ? Convert.ToInt32(p.Value) : p.Value).ToArray());
             Assert.Equal(new[] { "Description", "Freq", "NextExecution", "LastError", "PID", "Id" }, update.Parameters.Cast<DbParameter>().Select(p => p.SourceColumn).ToArray());
             Assert.Equal(7, delete.Parameters["@p1"].Value);
         }
