@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Engine;
 using OnlineGateway.Engine;
 using OnlineGateway.Entity;
 using System;
@@ -253,7 +252,7 @@ namespace OnlineGateway
 
         private async Task DoSyncCore(string appCnn, SyncThreadOnlineConfig onlineParams, DateTime syncStart)
         {
-            Log("Inizio sincronizzazione UTENTI", false, LogLevel.Section);
+            Log("Inizio sincronizzazione UTENTI", false, LogLevel.SectionTitle);
             Log("SyncStart: " + syncStart.ToString("dd/MM/yyyy HH:mm:ss"), false);
             //segno chiunque stia consultando SyncEngine che sono in lavorazione, evito di salvare log perchè ci occupa tempo prezioso
             //che rallenta la sincronizzazione, il log verrà comunque salvato a fine sincronizzazione.
@@ -348,7 +347,7 @@ namespace OnlineGateway
                     // rethrown.
                     try
                     {
-                        Log(log, "Sincronizzazione Script BI", false, LogLevel.Section);
+                        Log(log, "Sincronizzazione Script BI", false, LogLevel.SectionTitle);
                         
                         Log(log, $"SyncBI Azienda ServiziOnline idtenant: {onlineDBSource.IDTenant}, dbsource: {onlineDBSource.DBSource}", false);
 
@@ -366,7 +365,7 @@ namespace OnlineGateway
                         var premiseDbSourceInfo = premiseConfigSyncEngine.GetDBSourceInfo(premiseDbSource.IDTenant, premiseDbSource.DBSource);
                         premiseDbSourceInfo.CommandTimeOut = onlineDBSource.CommandTimeout;
                         var premiseDb = DataDBFactory.DBCreate(premiseDbSourceInfo);
-                        var cloudDb = DataDBFactory.DBCreate(DataDBType.SqlServer1, onlineDBSource.Server, onlineDBSource.Db, onlineDBSource.UserID, onlineDBSource.CryptedPwd, onlineDBSource.CommandTimeout);
+                        var cloudDb = DataDBFactory.DBCreate(DataDBType.SqlServer, onlineDBSource.Server, onlineDBSource.Db, onlineDBSource.UserID, onlineDBSource.CryptedPwd, onlineDBSource.CommandTimeout);
 
                         var syncEngineParams = new SyncEngineParameters
                         {
@@ -405,7 +404,7 @@ namespace OnlineGateway
 
         private async Task SyncDatabase(DateTime syncStart, SyncThreadOnlineConfig onlineParams, List<PremiseDBSourceSyncInfoEntity> premiseDbSourceSyncInfoList, PremiseConfigSyncEngine premiseConfigSyncEngine)
         {
-            Log("Inizio sincronizzazione DATI", false, LogLevel.Section);
+            Log("Inizio sincronizzazione DATI", false, LogLevel.SectionTitle);
             Log("SyncStart: " + syncStart.ToString("dd/MM/yyyy HH:mm:ss"), false);
             Log($"Configurazione Online: IdTenant: {onlineParams.IDTenant}, IdCloud: {onlineParams.IDCloud}", false);
 
@@ -526,7 +525,7 @@ namespace OnlineGateway
 
         private async Task SyncDatabaseCore(DateTime syncStart, SyncDataDBSource onlineDBsource, SyncThreadOnlineConfig onlineParams, List<PremiseDBSourceSyncInfoEntity> premiseDbSourceSyncInfoList, PremiseConfigSyncEngine premiseConfigSyncEngine, Pellarex.Engines.StringLog log)
         {
-            Log(log, "Sync DBSource Online " + onlineDBsource.DBSource, false, LogLevel.Section);
+            Log(log, "Sync DBSource Online " + onlineDBsource.DBSource, false, LogLevel.SectionTitle);
 
             Log(log, $"- LastSync: {onlineDBsource.LastSync.ToString("dd/MM/yyyy HH:mm:ss:ffff")}, Frequency: {onlineDBsource.UpdateFrequency}min, ForceSync: {onlineDBsource.ForceSync}", true);
             Log(log, "Macchina su cui gira l'onlineGateway " + Dns.GetHostName(), false);
@@ -550,7 +549,7 @@ namespace OnlineGateway
             var premiseDbSourceInfo = premiseConfigSyncEngine.GetDBSourceInfo(premiseDbSource.IDTenant, premiseDbSource.DBSource);
             premiseDbSourceInfo.CommandTimeOut = onlineDBsource.CommandTimeout;
             var premiseDb = DataDBFactory.DBCreate(premiseDbSourceInfo);
-            var cloudDb = DataDBFactory.DBCreate(DataDBType.SqlServer1, onlineDBsource.Server, onlineDBsource.Db, onlineDBsource.UserID, onlineDBsource.CryptedPwd, onlineDBsource.CommandTimeout);
+            var cloudDb = DataDBFactory.DBCreate(DataDBType.SqlServer, onlineDBsource.Server, onlineDBsource.Db, onlineDBsource.UserID, onlineDBsource.CryptedPwd, onlineDBsource.CommandTimeout);
 
             var syncEngineParams = new SyncEngineParameters();
             syncEngineParams.PremiseConfigSyncEngine = premiseConfigSyncEngine;
@@ -596,7 +595,7 @@ namespace OnlineGateway
 
         private async Task SyncUsers(int onpremiseIdTenant, DateTime start, PremiseConfigSyncEngine premiseConfigSyncEngine, List<PremiseDBSourceSyncInfoEntity> premiseDbSourceSyncInfo, SyncThreadOnlineConfig onlineParams)
         {
-            Log("Sincronizzazione utenti", false, LogLevel.Section);
+            Log("Sincronizzazione utenti", false, LogLevel.SectionTitle);
 
             var dbSources = onlineParams.DBSources.Where(a => !string.IsNullOrEmpty(a.LocalDBSource)).ToList();
             // Uses the oldest LastSync among the mapped sources, so users changed since any of
@@ -855,16 +854,16 @@ namespace OnlineGateway
                         {
                             if (onlineParams == null)
                             {
-                                AppConfig.InsertNotification(1, Pellarex.EstroAF.Core.NotificationCategory.Error, new TextItem("La sincronizzazione dei ServiziOnline è andata in errore"), $"Consultare sul Server Onda Vision il log al path: {gatewayLogPath ?? "n.a."}");
+                                AppConfig.InsertNotification(1, Pellarex.EstroAF.Core.NotificationCategory.OnlineServices, new TextItem("La sincronizzazione dei ServiziOnline è andata in errore"), $"Consultare sul Server Onda Vision il log al path: {gatewayLogPath ?? "n.a."}");
                             }
                             else
                             {
-                                AppConfig.InsertNotification(onlineParams.IDCloud, Pellarex.EstroAF.Core.NotificationCategory.Error, new TextItem("La sincronizzazione dei ServiziOnline è andata in errore"), $"Consultare sul Server Onda Vision il log al path: {gatewayLogPath ?? "n.a."}");
+                                AppConfig.InsertNotification(onlineParams.IDCloud, Pellarex.EstroAF.Core.NotificationCategory.OnlineServices, new TextItem("La sincronizzazione dei ServiziOnline è andata in errore"), $"Consultare sul Server Onda Vision il log al path: {gatewayLogPath ?? "n.a."}");
                             }
                         }
                         else
                         {
-                            AppConfig.InsertNotification(onlineParams.IDCloud, Pellarex.EstroAF.Core.NotificationCategory.Error, new TextItem($"La sincronizzazione del database {premiseDBSource} in cloud è andata in errore"), $"Consultare sul Server Onda Vision il log al path: {gatewayLogPath ?? "n.a."}");
+                            AppConfig.InsertNotification(onlineParams.IDCloud, Pellarex.EstroAF.Core.NotificationCategory.OnlineServices, new TextItem($"La sincronizzazione del database {premiseDBSource} in cloud è andata in errore"), $"Consultare sul Server Onda Vision il log al path: {gatewayLogPath ?? "n.a."}");
                         }
                     }
                     catch (Exception) //se il DB remoto non funziona (o se abbandono la connessione)
@@ -1137,7 +1136,7 @@ namespace OnlineGateway
                 case LogLevel.Error:
                     log?.Error(message);
                     break;
-                case LogLevel.Section:
+                case LogLevel.SectionTitle:
                     log?.Section(message);
                     break;
             }

@@ -213,10 +213,10 @@ namespace OnlineGateway
             {
                 // The message context is added to the exception before it is serialized, so it
                 // appears in the returned text.
-                ex.AddInfo("IDMessage", smp.IDMessage)
-                    .AddInfo("DBSource", smp.DBSource)
-                    .AddInfo("ItemName", smp.ItemName)
-                    .AddInfo("Action", smp.Action);
+                ex.AddInfo("IDMessage", smp.IDMessage);
+                ex.AddInfo("DBSource", smp.DBSource);
+                ex.AddInfo("ItemName", smp.ItemName);
+                ex.AddInfo("Action", smp.Action);
             } else
             {
                 ex.AddInfo("smp", "null");

@@ -10,6 +10,7 @@ namespace Pellarex.EstroAF
         Error = 2,
         SectionTitle = 3,
         Detail = 4,
-        Custom = 5
+        Custom = 5,
+        Transient = 6
     }
 }

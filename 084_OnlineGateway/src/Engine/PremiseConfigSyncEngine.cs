@@ -68,8 +68,8 @@ namespace OnlineGateway.Engine
             
             p.Add(new DataParameter("IdTenant", DataType.Int, idTenant));
             // The null date is swapped for 1900-01-01 before it reaches SQL.
-            p.Add(new DataParameter("DateFrom", DataType.DateTime, from == DBHelper.NullDateValue ? new DateTime(1900, 1, 1) : from));
-            p.Add(new DataParameter("DateTo", DataType.DateTime, to));
+            p.Add(new DataParameter("DateFrom", DataType.Date, from == DBHelper.NullDateValue ? new DateTime(1900, 1, 1) : from));
+            p.Add(new DataParameter("DateTo", DataType.Date, to));
 
             // BETWEEN includes both ends of the range.
             var users = mConfigDB.ExecuteRead<List<PremiseUserEntity>>("SELECT * FROM [Users] WHERE [IdTenant] = @IdTenant AND [UltimaModifica] Between @DateFrom AND @DateTo", p);
@@ -80,7 +80,7 @@ namespace OnlineGateway.Engine
                 // parameters added just below.
                 var dbSourceString = string.Join(", ", premiseDbSourceSyncInfo.Select((a, i) => "@DBSource" + i).ToArray());
                 for (int i = 0; i < premiseDbSourceSyncInfo.Count; i++)
-                    p.Add(new DataParameter("DBSource" + i, DataType.Varchar, premiseDbSourceSyncInfo[i].DBSource));
+                    p.Add(new DataParameter("DBSource" + i, DataType.String, premiseDbSourceSyncInfo[i].DBSource));
 
 
                 string queryUserProperties = string.Format(@"
@@ -135,7 +135,7 @@ namespace OnlineGateway.Engine
         public DatabaseInfo GetDBSourceInfo(int idTenant, string dbSource)
         {
             var p = new DataParameters();
-            p.Add(new DataParameter("DBSource", DataType.Varchar, dbSource));
+            p.Add(new DataParameter("DBSource", DataType.String, dbSource));
             p.Add(new DataParameter("IDTenant", DataType.Int, idTenant));
 
             return mConfigDB.ExecuteRead<DatabaseInfo>("select * from DBSources where DBSource = @DBSource and IDTenant = @IDTenant", p);
@@ -147,9 +147,9 @@ namespace OnlineGateway.Engine
          public  void UpdateSyncInfo(PremiseDBSourceSyncInfoEntity premiseSyncInfo)
         {
             var p = new DataParameters();
-            p.Add(new DataParameter("SyncId", DataType.Varchar,premiseSyncInfo.SyncId));
+            p.Add(new DataParameter("SyncId", DataType.String,premiseSyncInfo.SyncId));
             p.Add(new DataParameter("IDTenant", DataType.Int, premiseSyncInfo.IDTenant));
-            p.Add(new DataParameter("DBSource", DataType.Varchar, premiseSyncInfo.DBSource));
+            p.Add(new DataParameter("DBSource", DataType.String, premiseSyncInfo.DBSource));
 
             mConfigDB.ExecuteCommand("UPDATE [DBSourcesSyncInfo] SET [SyncId] = @SyncId WHERE [IDTenant] = @IDTenant AND [DBSource] = @DBSource", p);
        }

@@ -80,7 +80,7 @@ namespace OnlineGateway.Engine
         {
             if (mLog != null)
             {
-                mLog(name, true, LogLevel.Section);
+                mLog(name, true, LogLevel.SectionTitle);
             }
         }
 

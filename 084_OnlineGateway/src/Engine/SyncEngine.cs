@@ -196,7 +196,7 @@ namespace OnlineGateway.Engine
                 Log("Sincronizzazione dati terminata", true);
             }
             else
-                Log("Nessuna Tabella da sincronizzare", false, LogLevel.CriticalError);
+                Log("Nessuna Tabella da sincronizzare", false, LogLevel.Error);
 
             // Reached even when no tables were listed, so the next window always starts at this
             // syncStart. If anything above throws, nothing is saved and the old window is retried.
@@ -320,7 +320,7 @@ namespace OnlineGateway.Engine
                         //Ritorna il database corrente (contiene ana_documenti_facesimile)
                         DataDB dmsDB = premiseDB;
                         //Impostiamo il database dei dati locali
-                        if (premiseDbInfo.DMSType == DMSType.External)
+                        if (premiseDbInfo.DMSType == DMSType.ExternalDB)
                         {
                             // An external DMS must be a database named DatabaseName + "_DMS" on
                             // the same server, checked through master; otherwise the run fails.
@@ -388,8 +388,8 @@ namespace OnlineGateway.Engine
                 DateTime startDate = GetDataInizioEsercizio(syncYears, dbPremise, stopDate);
 
                 //Filtraggio per intervallo di date
-                pars.Add(new DataParameter("f2", syncTable.FilterColumn, syncTable.TableName, DataType.Date, Operator.LessThanOrEqual, stopDate));
-                pars.Add(new DataParameter("f1", syncTable.FilterColumn, syncTable.TableName, DataType.Date, Operator.GreaterOrEqual, startDate));
+                pars.Add(new DataParameter("f2", syncTable.FilterColumn, syncTable.TableName, DataType.Date, Operator.LessEqual, stopDate));
+                pars.Add(new DataParameter("f1", syncTable.FilterColumn, syncTable.TableName, DataType.Date, Operator.GreatEqual, startDate));
             }
 
             //Restituisce il filtraggio

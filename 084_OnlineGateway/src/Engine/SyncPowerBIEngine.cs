@@ -91,9 +91,8 @@ namespace OnlineGateway.Engine
                 {
                     // The script id and name are attached to the exception, which is rethrown, so
                     // later scripts are not run.
-                    exc
-                        .AddInfo("IDScript", biScript.IDScript)
-                        .AddInfo("Name", script.Name);
+                    exc.AddInfo("IDScript", biScript.IDScript);
+                    exc.AddInfo("Name", script.Name);
 
                     Log($"Esecuzione locale script id={biScript.IDScript}, name={script.Name} fallita", true, LogLevel.Error);
                     throw;

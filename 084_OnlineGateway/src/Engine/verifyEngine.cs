@@ -284,9 +284,9 @@ namespace OnlineGateway.Engine
             };
             // Connects to "master" because a database cannot be dropped or created while connected
             // to that same database.
-            var db = DataDBFactory.DBCreate(DataDBType.Sql, cloudConfigParam.server, "master", cloudConfigParam.user, cloudConfigParam.pwd, cloudConfigParam.commandTimeout);
+            var db = DataDBFactory.DBCreate(DataDBType.SqlServer, cloudConfigParam.server, "master", cloudConfigParam.user, cloudConfigParam.pwd, cloudConfigParam.commandTimeout);
             var name = db.ExecuteScalar<string>("SELECT [name] FROM Sys.Databases WHERE [name] = @Name",
-                new DataParameter("Name", DataType.LargeString, cloudConfigParam.newDBName));
+                new DataParameter("Name", DataType.String, cloudConfigParam.newDBName));
             // The existing copy is dropped first because CREATE DATABASE fails if the name is
             // already taken. If the lookup finds nothing, only the create runs.
             if (!string.IsNullOrEmpty(name))

@@ -83,7 +83,6 @@ namespace OndaSetup.Helpers
 
             // Signature Algorithm
             const string signatureAlgorithm = "SHA256WithRSA";
-            certificateGenerator.SetSignatureAlgorithm(signatureAlgorithm);
 
             // Issuer and Subject Name
             var subjectDN = new X509Name(subjectName);
@@ -109,7 +108,7 @@ namespace OndaSetup.Helpers
             certificateGenerator.SetPublicKey(subjectKeyPair.Public);
 
             // bouncy castle certificate
-            var bouncyCert = certificateGenerator.Generate(issuerPrivKey, random);
+            var bouncyCert = certificateGenerator.Generate(new Asn1SignatureFactory(signatureAlgorithm, issuerPrivKey, random));
 
             // net security certificate
             // we use bouncy to generate cert, convert to .net security cert, then add the private key back 
@@ -123,7 +122,7 @@ namespace OndaSetup.Helpers
             // components that RSAParameters needs.
             var seq2 = (Asn1Sequence)Asn1Object.FromByteArray(info.PrivateKey.GetDerEncoded());
 
-            var rsa = new RsaPrivateKeyStructure(seq2);
+            var rsa = RsaPrivateKeyStructure.GetInstance(seq2);
             var rsaparams = new RsaPrivateCrtKeyParameters(
             rsa.Modulus, rsa.PublicExponent, rsa.PrivateExponent, rsa.Prime1, rsa.Prime2, rsa.Exponent1, rsa.Exponent2, rsa.Coefficient);
 
@@ -183,7 +182,6 @@ namespace OndaSetup.Helpers
 
             //  Signature Algorithm  使用哪种hash对钥加密,本例采用hash为 sha256,加密方式为RSA
             const string signatureAlgorithm = "SHA256WithRSA";
-            certificateGenerator.SetSignatureAlgorithm(signatureAlgorithm);
 
             //  Issuer and Subject Name  设置颁发者与使用者
             var subjectDN = new X509Name(subjectName);
@@ -207,7 +205,7 @@ namespace OndaSetup.Helpers
             certificateGenerator.SetPublicKey(subjectKeyPair.Public);
 
             // bouncy castle certificate 开始生成证书
-            var bouncyCert = certificateGenerator.Generate(subjectKeyPair.Private, random);
+            var bouncyCert = certificateGenerator.Generate(new Asn1SignatureFactory(signatureAlgorithm, subjectKeyPair.Private, random));
 
             // net security certificate 仅公钥证书
             var netCert = new X509Certificate2(bouncyCert.GetEncoded());

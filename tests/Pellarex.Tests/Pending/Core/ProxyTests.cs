@@ -18,9 +18,15 @@ namespace Pellarex.Tests.Core
     {
         private const string RpcPath = "/AppServer/Api/RPCService";
 
-        /// <summary>Points the client's session agent at the server the way a client start does (mode, server address, no DNS resolution).</summary>
+        /// <summary>
+        /// Points the client's session agent at the server the way a client start does (mode, server address, no DNS
+        /// resolution). The client posts its answers through AsyncOperations of the calling thread's context, which
+        /// here would be xunit's (it waits for every operation to complete): the calls run with no context, as on a
+        /// worker thread.
+        /// </summary>
         private static void UseServer(FakeAppServer server, Action<Exception> errors)
         {
+            SynchronizationContext.SetSynchronizationContext(null);
             new SupportServiceProxy(CancellationToken.None, errors).InitSessionAgent("WGZipHttp", server.Address, 60, null, errors, null, errors, false);
         }
 
