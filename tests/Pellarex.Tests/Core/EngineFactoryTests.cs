@@ -20,12 +20,14 @@ namespace Pellarex.Tests.Core
             public string ItemName => mItemName;
         }
 
-        /// <summary>The card configuration as AppConfig keeps it after its first read from the configuration database (no SQL Server here).</summary>
+        /// <summary>AppConfig's cache of card configurations, which holds them after their first read from the configuration database (no SQL Server here).</summary>
+        private static readonly ConcurrentDictionary<string, string> CardEngineConfigCache =
+            (ConcurrentDictionary<string, string>)typeof(AppConfig).GetField("mCacheCardEngineConfig", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
         private static string CacheCardEngineConfig(CardEngineConfig config)
         {
             string key = (string)typeof(AppConfig).GetMethod("GetCacheKey", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { config.ItemName, UserContext.Current.User });
-            var cache = (ConcurrentDictionary<string, string>)typeof(AppConfig).GetField("mCacheCardEngineConfig", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            cache[key] = JsonHelper.Serialize(config);
+            CardEngineConfigCache[key] = JsonHelper.Serialize(config);
             return key;
         }
 
@@ -62,7 +64,7 @@ namespace Pellarex.Tests.Core
                 }
                 finally
                 {
-                    ((ConcurrentDictionary<string, string>)typeof(AppConfig).GetField("mCacheCardEngineConfig", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).TryRemove(key, out _);
+                    CardEngineConfigCache.TryRemove(key, out _);
                 }
             }
         }
