@@ -346,7 +346,7 @@ namespace Pellarex.EstroAF
                         ThreadPoolHelper.SafePost(syncContext, x =>
                         {
                             manager.Log.Write(manager.Entity.Message);
-                        });
+                        }, null);
                 };
 
                 manager.Entity.PropertyChanged += handler;
@@ -424,7 +424,7 @@ namespace Pellarex.EstroAF
                         ThreadPoolHelper.SafePost(syncContext, x =>
                         {
                             manager.Log.Write(manager.Entity.Message);
-                        });
+                        }, null);
                 };
 
                 manager.Entity.PropertyChanged += handler;
@@ -468,7 +468,7 @@ namespace Pellarex.EstroAF
                             lastException = ex;
                             ewh.Set();
                         }
-                    });
+                    }, null);
                 },
                     ex =>
                     {

@@ -158,8 +158,8 @@ namespace Pellarex.EstroAF
 
                 BinaryFileEntity.DownloadAsync
                 (
-                    localPath: localPath,
-                    BinaryProxy: fileProxy,
+                    fileName: localPath,
+                    proxy: fileProxy,
                     proxyParams: restProxyParams,
                     callback: () =>
                     {

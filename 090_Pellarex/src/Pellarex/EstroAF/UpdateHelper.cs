@@ -1,4 +1,3 @@
-using AppConfig;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -11,7 +10,6 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using Pellarex.Engines;
 using Pellarex.EstroAF.Core;
-using Pellarex.Logging;
 using UpdateManager.Model;
 
 namespace Pellarex.EstroAF

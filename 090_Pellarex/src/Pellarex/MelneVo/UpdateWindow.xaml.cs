@@ -290,7 +290,7 @@ namespace Pellarex.EstroAF
         private void hyperlinkReleaseNote_Click(object sender, RoutedEventArgs e)
         {
             var manager = (UpdateManager)MainGrid.DataContext;
-            var param = AppConfig.GetParameter(Core.ParameterEnum.AutomaticUpdatesServer);
+            var param = AppConfig.GetParameter(1);
             // The version is the fix file name without its extension, so "5.4.2.zip" gives
             // version=5.4.2. A null file name gives an empty version.
             Core.ProcessHelper.RunProcess($"https://{param.AutomaticUpdatesServer}/releasenote/?version={System.IO.Path.GetFileNameWithoutExtension(manager.Entity.FixFileName)}");
