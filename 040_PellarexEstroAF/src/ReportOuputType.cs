@@ -17,6 +17,11 @@ namespace Pellarex.EstroAF
         /// <summary>
         /// Formato Xml esportazione txt
         /// </summary>
-        Xml = 5
+        Xml = 5,
+
+        /// <summary>
+        /// Visualizzazione nel viewer web
+        /// </summary>
+        Html = 6
     }
 }

@@ -6,18 +6,14 @@ using System.Linq;
 using System.Web.Http;
 using DevExpress.XtraReports.Web.ReportDesigner;
 using Pellarex.EstroAF.Core;
-using DevExpress.XtraReports.Extensions;
 using DevExpress.XtraReports.Expressions;
 using DevExpress.XtraReports.Web.WebDocumentViewer;
 using DevExpress.XtraReports.Web.QueryBuilder;
-using DevExpress.XtraReports.Web.WebDocumentViewer.Native;
 using System.Web.SessionState;
 using DevExpress.XtraReports.Web.ReportDesigner.Services;
 using DevExpress.XtraReports.Web.QueryBuilder.Services;
 using DevExpress.XtraReports.Web.Extensions;
 using DevExpress.XtraReports.Web.ASPxReportDesigner;
-using DevExpress.XtraReports.Web.QueryBuilder.Native;
-using DevExpress.XtraReports.Web.ReportDesigner.Native;
 
 namespace Pellarex.EstroAF
 {

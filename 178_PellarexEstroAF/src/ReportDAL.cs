@@ -93,7 +93,7 @@ namespace Pellarex.EstroAF
 			return Path.GetFileName(reportFile).StartsWith("Sub_", StringComparison.OrdinalIgnoreCase);
 		}
 
-		public static XtraReport Read(string reportFile, DEReportParams pars)
+		public static XtraReport Read(string reportFile, DEReportParams pars = null)
 		{
 			bool fromDesigner = pars == null;
 			if(fromDesigner)
@@ -244,7 +244,7 @@ namespace Pellarex.EstroAF
 			var result = new ResultEntity();
 			if(updateContext.ReportState == EntityState.Added && File.Exists(destPath))
 			{
-				result.MessageList.Add(new MessageItem("Esiste già un file di report con lo stesso nome " + reportUrl, -1, MessageType.Stop));
+				result.MessageList.Add(new MessageItem("Esiste già un file di report con lo stesso nome " + reportUrl, -1, MessageType.Error));
 				return result;
 			}
 
@@ -291,15 +291,15 @@ namespace Pellarex.EstroAF
 
 			switch(pars.FileType)
 			{
-				case ReportOuputType.Pdf:
+				case ReportOuputType.PdfFormat:
 					report.ExportToPdf(stream);
 					break;
 
-				case ReportOuputType.Excel:
+				case ReportOuputType.MsExcel:
 					report.ExportToXlsx(stream, new XlsxExportOptions { RawDataMode = true });
 					break;
 
-				case ReportOuputType.Word:
+				case ReportOuputType.MsWord:
 					report.ExportToDocx(stream);
 					break;
 
@@ -307,7 +307,7 @@ namespace Pellarex.EstroAF
 					report.ExportToHtml(stream);
 					break;
 
-				case ReportOuputType.Schema:
+				case ReportOuputType.NativeReport:
 					report.SaveLayoutToXml(stream);
 					break;
 			}
@@ -336,11 +336,11 @@ namespace Pellarex.EstroAF
 			string reportFileTemplate;
 			switch(pars.TemplateAuto)
 			{
-				case DEReportTemplate.Verticale:
+				case DEReportTemplate.Portrait:
 					reportFileTemplate = "Portrait.rpt";
 					break;
 
-				case DEReportTemplate.Oraizzontale:
+				case DEReportTemplate.Landscape:
 					reportFileTemplate = "Landscape.rpt";
 					break;
 
@@ -743,12 +743,12 @@ namespace Pellarex.EstroAF
 
 			if(currenNodeToMod == null)
 			{
-				result.MessageList.Add(new MessageItem("Personalizzazione mancante", -1, MessageType.Stop));
+				result.MessageList.Add(new MessageItem("Personalizzazione mancante", -1, MessageType.Error));
 				return;
 			}
 			if(!IsSDPNode(currenNodeToMod))
 			{
-				result.MessageList.Add(new MessageItem("Personalizzazione gestita via SDK", -1, MessageType.Stop));
+				result.MessageList.Add(new MessageItem("Personalizzazione gestita via SDK", -1, MessageType.Error));
 				return;
 			}
 
@@ -771,7 +771,7 @@ namespace Pellarex.EstroAF
 			{
 				if(!IsSDPNode(currenNodeToMod))
 				{
-					result.MessageList.Add(new MessageItem("Personalizzazione gestita via SDK", -1, MessageType.Stop));
+					result.MessageList.Add(new MessageItem("Personalizzazione gestita via SDK", -1, MessageType.Error));
 					return;
 				}
 			}
@@ -808,7 +808,7 @@ namespace Pellarex.EstroAF
 				}
 				else
 				{
-					result.MessageList.Add(new MessageItem("Esiste già un file di report con lo stesso nome " + rptUserFile, -1, MessageType.Stop));
+					result.MessageList.Add(new MessageItem("Esiste già un file di report con lo stesso nome " + rptUserFile, -1, MessageType.Error));
 					return;
 				}
 			}

@@ -1,4 +1,3 @@
-using DevExpress.Internal;
 using DevExpress.XtraReports.Expressions;
 using System;
 using System.Collections.Concurrent;

@@ -12,7 +12,7 @@ namespace OndaWebServer.Controllers
     /// Only Basic authentication is accepted here. Every action below also requires the principal
     /// to be a UserContext and answers 401 otherwise.
     /// </summary>
-    [Pellarex.EstroAF.Core.Auth.RestAuthentication(AllowedAuthentication = RestAuthentication.Basic)]
+    [Pellarex.EstroAF.Core.Auth.RestAuthentication(AllowedAuthentication = RestAuthentication.BasicAuth)]
     public class RestActionViewController : ApiControllerBase
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace OndaWebServer.Controllers
     /// Only Basic authentication is allowed, and the principal must be a UserContext or every
     /// action answers 401.
     /// </summary>
-    [Pellarex.EstroAF.Core.Auth.RestAuthentication(AllowedAuthentication = RestAuthentication.Basic)]
+    [Pellarex.EstroAF.Core.Auth.RestAuthentication(AllowedAuthentication = RestAuthentication.BasicAuth)]
     public class RestModalController : ApiControllerBase
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace OndaWebServer.Controllers
     /// Only Basic authentication is accepted, and a principal that is not a UserContext gets 401 in
     /// every action.
     /// </summary>
-    [Pellarex.EstroAF.Core.Auth.RestAuthentication(AllowedAuthentication = RestAuthentication.Basic)]
+    [Pellarex.EstroAF.Core.Auth.RestAuthentication(AllowedAuthentication = RestAuthentication.BasicAuth)]
     public class RestReportController : ApiControllerBase
     {
         /// <summary>

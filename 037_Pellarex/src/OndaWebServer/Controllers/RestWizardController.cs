@@ -10,7 +10,7 @@ namespace OndaWebServer.Controllers
     /// <summary>
     /// Only Basic authentication is accepted, and a non-UserContext principal gets 401.
     /// </summary>
-    [Pellarex.EstroAF.Core.Auth.RestAuthentication(AllowedAuthentication = RestAuthentication.Basic)]
+    [Pellarex.EstroAF.Core.Auth.RestAuthentication(AllowedAuthentication = RestAuthentication.BasicAuth)]
     public class RestWizardController : ApiControllerBase
     {
         /// <summary>

@@ -6,7 +6,7 @@ using System.Web.Http;
 
 namespace Pellarex.EstroAF
 {
-    [RestAuthentication(AllowedAuthentication = RestAuthentication.OAuth)]
+    [RestAuthentication(AllowedAuthentication = RestAuthentication.Bearer)]
 
     public class RestCardController : ApiControllerBase
     {

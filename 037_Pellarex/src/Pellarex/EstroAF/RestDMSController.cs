@@ -11,7 +11,7 @@ using System.Web.Http;
 
 namespace Pellarex.EstroAF
 {
-    [RestAuthentication(AllowedAuthentication = RestAuthentication.OAuth)]
+    [RestAuthentication(AllowedAuthentication = RestAuthentication.Bearer)]
     public class RestDMSController : ApiControllerBase
     {
         public IHttpActionResult Get(int idTenant, string dbSource, string itemName, string pk)
@@ -160,7 +160,7 @@ namespace Pellarex.EstroAF
                 ResultEntity result = new ResultEntity();
                 if (string.IsNullOrEmpty(resultAsString))
                 {
-                    result.MessageList.Add(new MessageItem("Nessun file da allegare al documento", -1, MessageType.ERROR));
+                    result.MessageList.Add(new MessageItem("Nessun file da allegare al documento", -1, MessageType.Error));
                     return new RawJsonActionResult(JsonHelper.Serialize(result));
                 }
                 return new RawJsonActionResult(resultAsString);

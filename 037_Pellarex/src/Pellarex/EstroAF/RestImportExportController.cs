@@ -11,7 +11,7 @@ using System.Web.Http;
 
 namespace Pellarex.EstroAF
 {
-    [RestAuthentication(AllowedAuthentication = RestAuthentication.OAuth)]
+    [RestAuthentication(AllowedAuthentication = RestAuthentication.Bearer)]
     public class RestImportExportController : ApiControllerBase
     {
 

@@ -11,7 +11,7 @@ using System.Web.Http.Results;
 
 namespace Pellarex.EstroAF
 {
-    [RestAuthentication(AllowedAuthentication = RestAuthentication.Basic)]
+    [RestAuthentication(AllowedAuthentication = RestAuthentication.BasicAuth)]
     public class RestRpcController : ApiControllerBase
     {
         /// <summary>
@@ -30,7 +30,7 @@ namespace Pellarex.EstroAF
                 DataParameters parameters = new DataParameters();
                 foreach(var dtoparameter in rpcEntity.Parameters)
                 {
-                    var dtoDataType = (dtoparameter.Type != DTODataType.Null) ? dtoparameter.Type : dtoparameter.DataType;
+                    var dtoDataType = (dtoparameter.Type != DTODataType.None) ? dtoparameter.Type : dtoparameter.DataType;
                     var dataType = (DataType)dtoDataType;
                     var type = ConvertHelper.ToSystemType(dataType);
                     var value = ConvertHelper.ToType(dtoparameter.Value, type);

@@ -16,7 +16,7 @@ namespace Pellarex.EstroAF
     /// </summary>
     public class RestServiceProxy
     {
-        public UserContext Login(int idTenant, string claimUserValue, string claimPasswordValue, string dbSource, Dictionary<string, string> requestHeaders)
+        public UserContext Login(int idTenant, string claimUserValue, string claimPasswordValue, string dbSource, Dictionary<string, string> requestHeaders = null)
         {
             // A new engine instance is created on every call, so nothing set on one instance
             // carries over to the next call.

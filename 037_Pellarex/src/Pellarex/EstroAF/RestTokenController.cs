@@ -6,15 +6,13 @@ using Pellarex.EstroAF.Core.Auth;
 using System.Security.Claims;
 using System.Linq;
 using System.Collections.Generic;
-using Pellarex.EstroAF.Core.Auth.jwt;
 using System.Net.Http;
 using System.Web;
 using System.Net;
-using Pellarex.EstroWebServer.Core;
 
 namespace Pellarex.EstroAF
 {
-    [RestAuthentication(AllowedAuthentication = RestAuthentication.JWT)]
+    [RestAuthentication(AllowedAuthentication = RestAuthentication.None)]
     public class RestTokenController : ApiController
     {
         [HttpGet()]

@@ -135,7 +135,7 @@ namespace Pellarex.EstroAF
                 if (CacheManager.ContainsKey(GetType(), key))
                 {
                     DatabaseInfo cachedDatabaseInfo = CacheManager.Get<DatabaseInfo>(GetType(), key);
-                    userContext.DatabaseInfo = cachedDatabaseInfo.Clone() as DatabaseInfo;
+                    userContext.DatabaseInfo = ((ICloneable)cachedDatabaseInfo).Clone() as DatabaseInfo;
                 }
                 else
                 {

@@ -20,7 +20,7 @@ using System.Net.Http;
 using System.Web;
 using System.Security.Principal;
 using System.Web.OData.Routing;
-using Microsoft.OData.Core;
+using Microsoft.OData;
 
 namespace Pellarex.EstroAF.Core
 {

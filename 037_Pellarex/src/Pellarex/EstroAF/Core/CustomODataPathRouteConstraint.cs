@@ -8,7 +8,7 @@ using System.Web.Http.Routing;
 using System.Web.OData.Extensions;
 using System.Web.OData.Routing;
 using System.Web.OData.Routing.Conventions;
-using Microsoft.OData.Core;
+using Microsoft.OData;
 
 namespace Pellarex.EstroAF.Core
 {
@@ -24,7 +24,7 @@ namespace Pellarex.EstroAF.Core
             Func<HttpRequestMessage, Microsoft.OData.Edm.IEdmModel> modelProvider,
             string routeName,
             IEnumerable<IODataRoutingConvention> routingConventions
-        ) : base(pathHandler, new Microsoft.OData.Edm.Library.EdmModel(), routeName, routingConventions)
+        ) : base(pathHandler, new Microsoft.OData.Edm.EdmModel(), routeName, routingConventions)
         {
             EdmModelProvider = modelProvider;
         }

@@ -6,11 +6,10 @@ using Pellarex.EstroAF.Core.Auth;
 using System.Security.Claims;
 using System.Linq;
 using System.Collections.Generic;
-using Pellarex.EstroAF.Core.Auth.jwt;
 
 namespace Pellarex.EstroAF.Rest
 {
-    [RestAuthentication(AllowedAuthentication = RestAuthentication.JWT)]
+    [RestAuthentication(AllowedAuthentication = RestAuthentication.None)]
     public class RestTokenConfiguratorController : ApiController
     {
         [HttpGet()]

@@ -33,7 +33,7 @@ namespace Pellarex.EstroAF.Core.Auth
 
                 switch (auType)
                 {
-                    case Pellarex.EstroAF.RestAuthentication.Basic:
+                    case Pellarex.EstroAF.RestAuthentication.BasicAuth:
 
                         if (string.IsNullOrEmpty(result.User))
                         {
@@ -44,7 +44,7 @@ namespace Pellarex.EstroAF.Core.Auth
                         identity.AddClaim(new Claim("Password", result.Password));
                         return Task.FromResult<IPrincipal>(new ClaimsPrincipal(identity));
 
-                    case Pellarex.EstroAF.RestAuthentication.Estro:
+                    case Pellarex.EstroAF.RestAuthentication.Bearer:
                        
                         return Task.FromResult<IPrincipal>(result.Context);
 

@@ -1,0 +1,14 @@
+// Stand-in for DevExpress reporting (DevExpress.XtraReports.Web, not served by NuGet):
+// the default handler: the message is the exception's own.
+using System;
+
+namespace DevExpress.XtraReports.Web.ReportDesigner.Services
+{
+    public class ReportDesignerExceptionHandler : IReportDesignerExceptionHandler
+    {
+        public virtual string GetExceptionMessage(Exception ex)
+        {
+            return ex.Message;
+        }
+    }
+}
