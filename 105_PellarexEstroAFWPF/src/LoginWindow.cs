@@ -10,7 +10,6 @@ using System.Windows.Media.Imaging;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
 using Pellarex.EstroAF.WPF.UserControls;
-using CoreFramework.Localization;
 using System.Text.RegularExpressions;
 
 using ConfigurationManager = Pellarex.EstroAF.ConfigurationManager;
@@ -428,9 +427,9 @@ namespace Pellarex.EstroAF.WPF
 
 		private void UpdateReleaseVersion(TextItem message)
 		{
-			this.ShowUserMessage(message, UserMessageButton.YES_NO, r =>
+			this.ShowUserMessage(message, UserMessageButton.YesNo, r =>
 			{
-				if (r == UserMessageResult.YES)
+				if (r == UserMessageResult.Yes)
 				{
 					// The configurator is looked up in the folder named by the SearchEstroDllPath
 					// setting. Skip(1) drops the executable path so only the user's arguments are

@@ -20,6 +20,7 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using Transitionals.Controls;
+using ControlTheme = Pellarex.EstroAF.WPF.Core.ControlTheme;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -823,7 +824,7 @@ namespace Pellarex.EstroAF.WPF
 		{
 			get
 			{
-				return ReportViewerType.Crystal;
+				return ReportViewerType.CR;
 			}
 		}
 

@@ -1,12 +1,7 @@
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF;
 using Pellarex.EstroAF.WPF.Core;
-using Pellarex.EstroAF.WPF.Explore;
-using Pellarex.EstroAF.WPF.Helper.Style;
 using Pellarex.EstroAF.WPF.Interfaces;
-using Pellarex.EstroAF.WPF.ModelCustom;
-using Pellarex.EstroAF.WPF.ViewModel.Explore;
-using Pellarex.EstroAF.WPF.ViewModel.Toolbar;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.ComponentModel;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Utility;
 #if NetCore
 using static System.FormattableString;
 #endif
@@ -475,13 +474,13 @@ namespace Pellarex.EstroAF.WPF
             set;
         }
 
-        public Core.UIImportExportType LastImportType
+        public EstroAF.Core.UIImportExportType LastImportType
         {
             get;
             set;
         }
 
-        public Core.UIImportExportType LastExportType
+        public EstroAF.Core.UIImportExportType LastExportType
         {
             get;
             set;
@@ -561,14 +560,14 @@ namespace Pellarex.EstroAF.WPF
             LastExportSchema = lastExportSchemaNode?.Value;
 
             var lastImportTypeNode = element.Element("LastImportType");
-            Core.UIImportExportType type;
-            if(lastImportTypeNode != null && Enum.TryParse<Core.UIImportExportType>(lastImportTypeNode.Value, out type))
+            EstroAF.Core.UIImportExportType type;
+            if(lastImportTypeNode != null && Enum.TryParse<EstroAF.Core.UIImportExportType>(lastImportTypeNode.Value, out type))
             {
                 LastImportType = type;
             }
 
             var lastExportTypeNode = element.Element("LastExportType");
-            if (lastExportTypeNode != null && Enum.TryParse<Core.UIImportExportType>(lastExportTypeNode.Value, out type))
+            if (lastExportTypeNode != null && Enum.TryParse<EstroAF.Core.UIImportExportType>(lastExportTypeNode.Value, out type))
             {
                 LastExportType = type;
             }

@@ -1,7 +1,5 @@
 using System;
 
-using Pellarex.Managers;
-using Pellarex.Utilities;
 
 namespace Pellarex.EstroAF.WPF
 {

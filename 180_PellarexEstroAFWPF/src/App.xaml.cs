@@ -109,7 +109,7 @@ namespace Pellarex.EstroAF.WPF
                 {
                     mIsClosing = true;
                     ShowUserMessage(
-                        new TextItem("Sei sicuro di abbandonare la registrazione?", MessageClassification.Question),
+                        new TextItem("Sei sicuro di abbandonare la registrazione?", -1),
                         UserMessageButton.YesNo, r =>
                         {
                             if (r == UserMessageResult.Yes)
@@ -403,9 +403,9 @@ namespace Pellarex.EstroAF.WPF
         protected override void OnRibbonInitialized()
         {
             // The menu item constants are combined as bit flags.
-            mRibbonApplicationMenuItems = RibbonApplicationMenuItems_Configuration |
+            mRibbonApplicationMenuItems = RibbonApplicationMenuItems_Info |
                                             RibbonApplicationMenuItems_AlternativeReports |
-                                            RibbonApplicationMenuItems_Recent |
+                                            RibbonApplicationMenuItems_Recents |
                                             RibbonApplicationMenuItems_Memo;
             base.OnRibbonInitialized();
         }
@@ -421,14 +421,14 @@ namespace Pellarex.EstroAF.WPF
                     if (c1 != null)
                         c1.Init(mConfig.Reports, CommandExecuted, CommandCanExecute);
                     break;
-                case RibbonApplicationMenuItems_Configuration:
+                case RibbonApplicationMenuItems_Info:
                     var c2 = uiControl as WPF.Core.UCConfig;
                     if (c2 != null)
                     {
                         c2.Init(mConfig, GetEntity<AbstractBindableEntity>);
                     }
                     break;
-                case RibbonApplicationMenuItems_Recent:
+                case RibbonApplicationMenuItems_Recents:
                     var c3 = uiControl as WPF.Core.UCRecent;
                     if (c3 != null)
                         c3.Init(mServiceClient.ReadRecentItemsAsync, CommandExecuted, CommandCanExecute);
@@ -486,11 +486,11 @@ namespace Pellarex.EstroAF.WPF
                     // On a search mask, Delete is allowed only when the menu item carries the
                     // Report attribute.
                     return (!UserContextCore.Current.UserSecurity.ReadOnly && UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionDelete && UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, action))
-                        && (mCardStatus == CardStatus.None ) && (mConfig.Attribute != CardAttribute.SearchMask || mMenuItemConfig.Attribute == CardAttribute.Report);
+                        && (mCardStatus == CardStatus.None ) && (mConfig.Attribute != CardAttribute.OnlyModify || mMenuItemConfig.Attribute == CardAttribute.ModifyDelete);
                 case "Duplicate":
                     // Duplicate creates a record, so it is governed by Insert rights, not its own.
                     return (UserContextCore.Current.UserSecurity.ReadOnly || !UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionInsert || !UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, "Insert")
-                        || mConfig.Attribute == CardAttribute.Report || mConfig.Attribute == CardAttribute.SearchMask) ? false : mCardStatus == CardStatus.None;
+                        || mConfig.Attribute == CardAttribute.ModifyDelete || mConfig.Attribute == CardAttribute.OnlyModify) ? false : mCardStatus == CardStatus.None;
                 case "Print":
                     // Print needs a default report. An empty reports list disables it, but a null
                     // list does not.
@@ -551,11 +551,11 @@ namespace Pellarex.EstroAF.WPF
                         mCardStatus = CardStatus.Modify;
                         break;
                     case CardAction.Insert:
-                        e.EntityState = CardEntityState.New;
+                        e.EntityState = CardEntityState.Added;
                         mCardStatus = CardStatus.Insert;
                         break;
                     case CardAction.None:
-                        e.EntityState = CardEntityState.Unmodified;
+                        e.EntityState = CardEntityState.None;
                         mCardStatus = CardStatus.None;
                         break;
                 }
@@ -617,7 +617,7 @@ namespace Pellarex.EstroAF.WPF
                     // read-only and the callback is never called.
                     mServiceClient.CheckAllowActionAsync(
                             null,
-                            CardEntityState.New,
+                            CardEntityState.Added,
                             false,
                             r =>
                             {
@@ -653,7 +653,7 @@ namespace Pellarex.EstroAF.WPF
                     // Duplicate checks with the current key but reads a copy through
                     // ReadFromEntityAsync. The key is then cleared and the state set to New, so
                     // the next Save takes the insert path in AfterSaveOperation.
-                    mServiceClient.CheckAllowActionAsync(mCurrentPKValue, CardEntityState.New, false, r =>
+                    mServiceClient.CheckAllowActionAsync(mCurrentPKValue, CardEntityState.Added, false, r =>
                     {
                         UnsetBusyIndicator();
                         ShowResultAndContinue(r, b =>
@@ -666,7 +666,7 @@ namespace Pellarex.EstroAF.WPF
                                 {
                                     ReBind(e);
                                     mCardStatus = CardStatus.Insert;
-                                    e.EntityState = CardEntityState.New;
+                                    e.EntityState = CardEntityState.Added;
                                     mCurrentPKValue = null;
                                     UpdateDMSPanel();
                                     SetControlsInBrowseMode(false);
@@ -709,7 +709,7 @@ namespace Pellarex.EstroAF.WPF
                 case "Delete":
                     // Delete asks for confirmation before the server check, so a refused answer
                     // makes no service call.
-                    ShowUserMessage(new TextItem("Sei sicuro di cancellare?", MessageClassification.Question),
+                    ShowUserMessage(new TextItem("Sei sicuro di cancellare?", -1),
                             UserMessageButton.YesNo, userResult =>
                             {
                                 if (userResult == UserMessageResult.Yes)
@@ -777,7 +777,7 @@ namespace Pellarex.EstroAF.WPF
                                 UnsetBusyIndicator();
                                 if (r1 != null && (r1.MessageList.HasErrors || r1.MessageList.HasWarnings))
                                 {
-                                    if (!ShowResultErrors(r1, new TextItem("Non è possibile salvare", MessageClassification.Information)))
+                                    if (!ShowResultErrors(r1, new TextItem("Non è possibile salvare", -1)))
                                     {
                                         // Warnings are shown as a question. Yes saves again with
                                         // WarningOff set and the second flag true. mErrorOccured
@@ -792,7 +792,7 @@ namespace Pellarex.EstroAF.WPF
                                                 mServiceClient.SaveAsync(cardEntity, true, result2 =>
                                                 {
                                                     UnsetBusyIndicator();
-                                                    if (!ShowResultErrors(result2, new TextItem("Non è possibile salvare", MessageClassification.Information)))
+                                                    if (!ShowResultErrors(result2, new TextItem("Non è possibile salvare", -1)))
                                                     {
                                                         mErrorOccured = false;
                                                         // The key is taken from the bound entity after the
@@ -827,7 +827,7 @@ namespace Pellarex.EstroAF.WPF
                     break;
 
                 case "Cancel":
-                    ShowUserMessage(new TextItem("Sei sicuro di abbandonare la registrazione?", MessageClassification.Question),
+                    ShowUserMessage(new TextItem("Sei sicuro di abbandonare la registrazione?", -1),
                         UserMessageButton.YesNo, userResult =>
                         {
                             if (userResult == UserMessageResult.Yes)
@@ -850,7 +850,7 @@ namespace Pellarex.EstroAF.WPF
                                         ReadAndRebindAsync(null, CardAction.Insert, e =>
                                         {
                                             mCardStatus = CardStatus.Invalid;
-                                            e.EntityState = CardEntityState.Unmodified;
+                                            e.EntityState = CardEntityState.None;
                                             UnsetBusyIndicator();
                                             callback();
                                         });
@@ -962,13 +962,13 @@ namespace Pellarex.EstroAF.WPF
 
             // The entity's New state has to be read before it is reset to Unmodified below. Only a
             // record saved for the first time refreshes the data list and relinks the DMS panel.
-            if (entity.EntityState == CardEntityState.New)
+            if (entity.EntityState == CardEntityState.Added)
             {
                 DatalistRefreshAndRepositionAsync(mCurrentPKValue, () => { });
                 UpdateDMSPanel();
             }
             mCardStatus = CardStatus.None;
-            entity.EntityState = CardEntityState.Unmodified;
+            entity.EntityState = CardEntityState.None;
 
             FocusFirstElement(false);
         }
@@ -1273,7 +1273,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 mServiceClient.CheckAllowActionAsync(
                             null,
-                            CardEntityState.New,
+                            CardEntityState.Added,
                             false,
                             r =>
                             {
@@ -1281,7 +1281,7 @@ namespace Pellarex.EstroAF.WPF
                                 // and Invalid with nothing bound.
                                 if (r.MessageList.HasErrors)
                                 {
-                                    ShowUserMessageCore(new TextItem("Si sono verificati i seguenti errori:", MessageClassification.Question),
+                                    ShowUserMessageCore(new TextItem("Si sono verificati i seguenti errori:", -1),
                                         r.MessageList.Where(a => a.Type == MessageType.Error));
                                     DispatcherExt.SafeInvoke(Dispatcher, () => SetControlsInBrowseMode(true), mCTS.Token);
                                     mCardStatus = CardStatus.Invalid;
@@ -1349,7 +1349,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 UnsetBusyIndicator();
                 mCardStatus = CardStatus.Invalid;
-                ShowUserMessage(new TextItem("L'item richiesto non è più disponibile.", MessageClassification.Question), () => { });
+                ShowUserMessage(new TextItem("L'item richiesto non è più disponibile.", -1), () => { });
                 return;
             }
 

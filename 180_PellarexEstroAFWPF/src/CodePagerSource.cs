@@ -2,7 +2,6 @@ using System;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF;
 using System.Data;
-using Pellarex.EstroAF.Utility;
 #if NetCore
 using static System.FormattableString;
 #endif

@@ -17,6 +17,8 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using Border = System.Windows.Controls.Border;
+using Image = System.Windows.Controls.Image;
 using Pellarex.EstroAF.WPF.UserControls;
 
 namespace Pellarex.EstroAF.WPF {
@@ -321,12 +323,12 @@ namespace Pellarex.EstroAF.WPF {
                                 () => {
                                     DispatcherExt.SafeInvoke(Dispatcher, () => {
                                         switch (btn) {
-                                            case UserMessageButton.Ok: {
+                                            case UserMessageButton.OK: {
                                                     var msg = new UserMessageUC() { Message = message, MessageButtons = MessageBoxButton.OK, MessageIcon = MessageBoxImage.Information };
                                                     ShowUserMessage(msg, showUserMessageCallback, exceptionCallback);
                                                     break;
                                                 }
-                                            case UserMessageButton.OkCancel: {
+                                            case UserMessageButton.OKCancel: {
                                                     var msg = new UserMessageUC() { Message = message, MessageButtons = MessageBoxButton.OKCancel, MessageIcon = MessageBoxImage.Information };
                                                     ShowUserMessage(msg, showUserMessageCallback, exceptionCallback);
                                                     break;

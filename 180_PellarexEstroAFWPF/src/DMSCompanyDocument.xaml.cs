@@ -2,7 +2,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF;
 using Pellarex.EstroAF.WPF.Core;
-using Pellarex.EstroAF.WPF.Plugin.DMS;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -111,7 +110,7 @@ namespace Pellarex.EstroAF.WPF
             documentVisualPanel.Drop -= DocumentVisualPanel_Drop;
 
             DMSCompanyDocumentEntity entity = GetEntity<DMSCompanyDocumentEntity>();
-            if (entity != null && entity.State == EntityState.Insert)
+            if (entity != null && entity.State == EntityState.Added)
             {
                 if (string.IsNullOrEmpty(entity.ClientFilePath))
                 {
@@ -291,8 +290,8 @@ namespace Pellarex.EstroAF.WPF
                     return;
                 }
                 GenericParamEntity genericParam = new GenericParamEntity();
-                genericParam.Parameters.Add(new DataParameter("IDDoc", DataType.Integer, entity.IDDoc));
-                genericParam.Parameters.Add(new DataParameter("IDClass", DataType.Integer, entity.IDClass));
+                genericParam.Parameters.Add(new DataParameter("IDDoc", DataType.Int, entity.IDDoc));
+                genericParam.Parameters.Add(new DataParameter("IDClass", DataType.Int, entity.IDClass));
                 ShowModalAsync("CreazionePraticaSignBook", null, null, genericParam, null, false, (modalResult) =>
                 {
                     // With the id reset to 0, ReadEntityAsync uses the read overload that takes no
@@ -324,7 +323,7 @@ namespace Pellarex.EstroAF.WPF
                     }, CancellationToken);
 
                 // A read entity that is not being inserted starts as unchanged.
-                if (ent.State != EntityState.Insert)
+                if (ent.State != EntityState.Added)
                 {
                     ent.State = EntityState.NoAction;
                 }
@@ -391,7 +390,7 @@ namespace Pellarex.EstroAF.WPF
                 txtDescription.IsReadOnly = isReadOnly;
                 txtFreeTags.IsReadOnly = isReadOnly;
                 // The class can be chosen only while the document is being inserted.
-                cbxClass.IsReadOnly = entity.State != EntityState.Insert;
+                cbxClass.IsReadOnly = entity.State != EntityState.Added;
             }, CancellationToken);
         }
 
@@ -622,7 +621,7 @@ namespace Pellarex.EstroAF.WPF
                     DMSCompanyDocumentEntity entity = GetEntity<DMSCompanyDocumentEntity>();
                     // Deletion goes through the same save call with the state set to Delete. On
                     // success the window closes.
-                    entity.State = EntityState.Delete;
+                    entity.State = EntityState.Deleted;
                     ajf.DMS.SaveCompanyDocumentAsync(entity, (r) =>
                     {
                         UnsetBusyIndicator();
@@ -640,7 +639,7 @@ namespace Pellarex.EstroAF.WPF
                         }, CancellationToken);
                     }, ex => { UnsetBusyIndicator(); ServiceExceptionHandler(ex); });
                 }
-            }, ServiceExceptionHandler, DialogWindowMode.Modal);
+            }, ServiceExceptionHandler, DialogWindowMode.OnlyExternal);
         }
 
         private void CancelCompanyDocument(System.Action callback)
@@ -735,7 +734,7 @@ namespace Pellarex.EstroAF.WPF
             DMSCompanyDocumentEntity entity = GetEntity<DMSCompanyDocumentEntity>();
             // An entity already in insert state is reused, so a new file replaces the unsaved one
             // without a service call.
-            if (entity.State == EntityState.Insert)
+            if (entity.State == EntityState.Added)
             {
                 callback.Invoke(entity);
             }
@@ -759,7 +758,7 @@ namespace Pellarex.EstroAF.WPF
                         UnsetBusyIndicator();
                     }, ex => { UnsetBusyIndicator(); ServiceExceptionHandler(ex); });
                 }
-            }, ServiceExceptionHandler, DialogWindowMode.Modal);
+            }, ServiceExceptionHandler, DialogWindowMode.OnlyExternal);
         }
 
         private void ShowCompanyDocument(System.Action callback)

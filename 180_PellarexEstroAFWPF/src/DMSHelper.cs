@@ -10,6 +10,7 @@ using System.Windows.Controls.Ribbon;
 using System.Windows.Data;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using Ribbon = System.Windows.Controls.Ribbon.Ribbon;
 
 namespace Pellarex.EstroAF.WPF
 {

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.UI;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.WPF.Core;
 using System;

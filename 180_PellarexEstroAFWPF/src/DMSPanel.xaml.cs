@@ -17,6 +17,8 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF;
 using Pellarex.EstroAF.WPF.Core;
+using Ribbon = System.Windows.Controls.Ribbon.Ribbon;
+using RibbonTab = System.Windows.Controls.Ribbon.RibbonTab;
 using Pellarex.EstroAF.WPF.UserControls;
 
 namespace Pellarex.EstroAF.WPF
@@ -185,7 +187,7 @@ namespace Pellarex.EstroAF.WPF
                 foreach (DMSDocInfo docInfo in docInfoList.Where(a => a != currentDocument).ToList())
                 {
                     if (docInfo.FeAttachmentType == FeAttachmentType.XmlFatturaPA)
-                        docInfo.FeAttachmentType = FeAttachmentType.None;
+                        docInfo.FeAttachmentType = FeAttachmentType.NotSet;
                 }
             }
         }
@@ -425,7 +427,7 @@ namespace Pellarex.EstroAF.WPF
                 case "NewAttachment":
                     // New documents cannot be added while the parent card is still in insert
                     // state.
-                    return mViewModel.Entity.CanInsert && mParentEntityState != CardEntityState.InsertState;
+                    return mViewModel.Entity.CanInsert && mParentEntityState != CardEntityState.Added;
                 case "RemoveAttachment":
                     return CurrentDocInfo != null && mViewModel.Entity.CanDelete;
                 case "SignBookAttachment":
@@ -485,7 +487,7 @@ namespace Pellarex.EstroAF.WPF
                         {
                             // The document is removed only if the user confirms; the callback runs
                             // either way.
-                            mParentWindow.ShowUserMessage(new TextItem("Il file '{0}' sarà rimosso dal documento. Vuoi procedere?", CurrentDocInfo.Name), UserMessageButton.YesNo, result =>
+                            mParentWindow.ShowUserMessage(new TextItem("Il file '{0}' sarà rimosso dal documento. Vuoi procedere?", -1, CurrentDocInfo.Name), UserMessageButton.YesNo, result =>
                             {
                                 if (result == UserMessageResult.Yes)
                                 {
@@ -589,9 +591,9 @@ namespace Pellarex.EstroAF.WPF
                                     },
                                     () => new SendBaseMailDialogParameters()
                                     {
-                                        Title = DMSHelper.GetInvioAllegatoSubject(new TextItem("Invio allegato \"{0}\" ", CurrentDocInfo.Name)),
-                                        SubTitle = new TextItem("Allegato con estensione \"{0}\" in allegato", CurrentDocInfo.FileExtension).Text,
-                                        BodyText = new TextItem("In allegato il file \"{0}\". \r\n\r\nAssicurarsi di avere il viewer corretto per la visualizzazione del file.\r\n\r\n\r\nEmail automatica si prega di non rispondere!", CurrentDocInfo.Name + "." + CurrentDocInfo.FileExtension.ToLower()).Text,
+                                        Title = DMSHelper.GetInvioAllegatoSubject(new TextItem("Invio allegato \"{0}\" ", -1, CurrentDocInfo.Name)),
+                                        SubTitle = new TextItem("Allegato con estensione \"{0}\" in allegato", -1, CurrentDocInfo.FileExtension).Text,
+                                        BodyText = new TextItem("In allegato il file \"{0}\". \r\n\r\nAssicurarsi di avere il viewer corretto per la visualizzazione del file.\r\n\r\n\r\nEmail automatica si prega di non rispondere!", -1, CurrentDocInfo.Name + "." + CurrentDocInfo.FileExtension.ToLower()).Text,
                                         AttachmentFileName = DMSHelper.GetInvioAllegatoFileName(CurrentDocInfo)
                                     },
                                     emailEntity =>
@@ -605,8 +607,8 @@ namespace Pellarex.EstroAF.WPF
                                         {
                                             emailEntity.AddAttachment(new DMSEMailFile(CurrentDocInfo));
                                         }
-                                                emailEntity.Subject = DMSHelper.GetInvioAllegatoSubject(new TextItem("Invio allegato \"{0}\" ", CurrentDocInfo.Name));
-                                                emailEntity.Html = new TextItem("In allegato il file \"{0}\". \r\n\r\nAssicurarsi di avere il viewer corretto per la visualizzazione del file.\r\n\r\n\r\nEmail automatica si prega di non rispondere!", path).Text;
+                                                emailEntity.Subject = DMSHelper.GetInvioAllegatoSubject(new TextItem("Invio allegato \"{0}\" ", -1, CurrentDocInfo.Name));
+                                                emailEntity.Html = new TextItem("In allegato il file \"{0}\". \r\n\r\nAssicurarsi di avere il viewer corretto per la visualizzazione del file.\r\n\r\n\r\nEmail automatica si prega di non rispondere!", -1, path).Text;
 
                                     }, callback, mServiceExceptionHandler);
         }
@@ -657,7 +659,7 @@ namespace Pellarex.EstroAF.WPF
             if (mMaxFileSizeMB > 0 && newItem.Size > mMaxFileSizeMB * 1024)
             {
                 MessageList messages = new MessageList();
-                messages.Add(new MessageItem("Il file '{0}' eccede la dimensione massima consentita ({1}MB). ", newItem.Name, mMaxFileSizeMB.ToString()));
+                messages.Add(new MessageItem("Il file '{0}' eccede la dimensione massima consentita ({1}MB). ", -1, newItem.Name, mMaxFileSizeMB.ToString()));
                 mParentWindow.ShowUserMessage(new TextItem("File rifiutati"), messages);
             }
             else
@@ -700,7 +702,7 @@ namespace Pellarex.EstroAF.WPF
         }
         private void PrintAttachment(Action callback)
         {
-            mParentWindow.ShowUserMessage(new TextItem("L'allegato '{0}' sarà stampato sulla stampante predefinita.\nSi vuole procedere?", CurrentDocInfo.Name), UserMessageButton.YesNo,
+            mParentWindow.ShowUserMessage(new TextItem("L'allegato '{0}' sarà stampato sulla stampante predefinita.\nSi vuole procedere?", -1, CurrentDocInfo.Name), UserMessageButton.YesNo,
                 result =>
                 {
                     if (result == UserMessageResult.Yes)
@@ -777,7 +779,7 @@ namespace Pellarex.EstroAF.WPF
                     docList.ItemContainerGenerator.StatusChanged += docList_ItemContainerGenerator_StatusChanged;
                     docList.ItemsSource = savedAttachmentEntity.DocInfoList;
                     // Drop follows the same rule as NewAttachment in AllowAction.
-                    docList.AllowDrop = savedAttachmentEntity.CanInsert && mParentEntityState != CardEntityState.InsertState;
+                    docList.AllowDrop = savedAttachmentEntity.CanInsert && mParentEntityState != CardEntityState.Added;
 
                     txtName.IsReadOnly = !savedAttachmentEntity.CanModify;
                     txtDescription.IsReadOnly = !savedAttachmentEntity.CanModify;
@@ -907,13 +909,13 @@ namespace Pellarex.EstroAF.WPF
             // A MaxLength of 0 means no name length limit.
             if (txtName.MaxLength > 0 && shortFileName.Length > txtName.MaxLength)
             {
-                messages.Add(new MessageItem("'{0}' eccede la dimensione massima predisposta per il nome del file ({1} caratteri)", shortFileName, txtName.MaxLength.ToString()));
+                messages.Add(new MessageItem("'{0}' eccede la dimensione massima predisposta per il nome del file ({1} caratteri)", -1, shortFileName, txtName.MaxLength.ToString()));
             }
             FileInfo fileInfo = new FileInfo(fileName);
             // Zero-byte files are refused. FileInfo.Length throws if the file is missing.
             if (fileInfo.Length == 0)
             {
-                messages.Add(new MessageItem("'{0}' è un file vuoto", fileName));
+                messages.Add(new MessageItem("'{0}' è un file vuoto", -1, fileName));
             }
         }
         /// <summary>

@@ -1,5 +1,4 @@
 using C4F.DevKit.PreviewHandler;
-using Pellarex.EstroAF.UI;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;

@@ -1,12 +1,8 @@
 #pragma warning disable 0168
 
 using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Data;
-using Pellarex.EstroAF.WPF.Controls;
-using Pellarex.EstroAF.WPF.Controls.Calendar;
-using Pellarex.EstroAF.WPF.Controls.DataControls;
-using Pellarex.EstroAF.WPF.Controls.DocumentViewer;
-using Pellarex.EstroAF.WPF.Reporting;
 using Pellarex.EstroAF.WPF.UserControls;
 using System;
 using System.Windows;
@@ -123,13 +119,13 @@ namespace Pellarex.EstroAF.WPF {
             this.SearchByClassUC.Visibility = Visibility.Collapsed;
             this.SearchByFullTextUC.Visibility = Visibility.Collapsed;
             break;
-          case SearchMode.FullText:
-            entity.SearchMode = SearchMode.FullText;
+          case SearchMode.ByFullTextSearch:
+            entity.SearchMode = SearchMode.ByFullTextSearch;
             this.SearchByClassUC.Visibility = Visibility.Collapsed;
             this.SearchByFullTextUC.Visibility = Visibility.Visible;
             break;
           default:
-            entity.SearchMode = SearchMode.FullText;
+            entity.SearchMode = SearchMode.ByFullTextSearch;
             this.SearchByClassUC.Visibility = Visibility.Collapsed;
             this.SearchByFullTextUC.Visibility = Visibility.Visible;
             break;
@@ -271,7 +267,7 @@ namespace Pellarex.EstroAF.WPF {
         break;
       case "PrintAttachment":
         this.ShowUserMessage(
-          new Pellarex.EstroAF.TextItem("Il documento '{0}' sarà stampato sulla stampante predefinita.\nSi vuole procedere?", SelectedDocument.Name),
+          new Pellarex.EstroAF.TextItem("Il documento '{0}' sarà stampato sulla stampante predefinita.\nSi vuole procedere?", -1, SelectedDocument.Name),
           UserMessageButton.YesNo,
           delegate(UserMessageResult r) {
             if (r == UserMessageResult.Yes) {
@@ -335,7 +331,7 @@ namespace Pellarex.EstroAF.WPF {
       var p = new GenericParamEntity();
       // Reads the table name from the last search's result list, so a search must have produced
       // results first.
-      p.Parameters.Add(new DataParameter("DocInfoTableName", DataType.Text, searchEntity.DocInfoList.TableName));
+      p.Parameters.Add(new DataParameter("DocInfoTableName", DataType.String, searchEntity.DocInfoList.TableName));
       foreach (var a in UC.GetListViewFilters()) {
         p.Parameters.Add(a);
       }
@@ -365,21 +361,21 @@ namespace Pellarex.EstroAF.WPF {
         });
       }, () => {
         SendBaseMailDialogParameters dp = new SendBaseMailDialogParameters();
-        dp.Title = DMSHelper.GetInvioAllegatoSubject(new Pellarex.EstroAF.TextItem("Invio allegato \"{0}\" ", currentDocInfo.Name));
-        dp.SubTitle = new Pellarex.EstroAF.TextItem("Allegato con estensione \"{0}\" in allegato", currentDocInfo.FileExtension).Text;
+        dp.Title = DMSHelper.GetInvioAllegatoSubject(new Pellarex.EstroAF.TextItem("Invio allegato \"{0}\" ", -1, currentDocInfo.Name));
+        dp.SubTitle = new Pellarex.EstroAF.TextItem("Allegato con estensione \"{0}\" in allegato", -1, currentDocInfo.FileExtension).Text;
         // The extension is lower-cased in the body text, e.g. name "Report" with extension "PDF"
         // gives "Report.pdf".
         dp.BodyText = new Pellarex.EstroAF.TextItem("In allegato il file \"{0}\". \r\n\r\nAssicurarsi di avere il viewer corretto per la visualizzazione del file.\r\n\r\n\r\nEmail automatica si prega di non rispondere!", 
-                                                       currentDocInfo.Name + "." + currentDocInfo.FileExtension.ToLower()
+                                                       -1, currentDocInfo.Name + "." + currentDocInfo.FileExtension.ToLower()
                                                       ).Text;
         dp.AttachmentFileName = DMSHelper.GetInvioAllegatoFileName(currentDocInfo);
         return dp;
       }, (emailEntity) => {
         DMSEMailFile emailAttachment = new DMSEMailFile(currentDocInfo);
         emailEntity.AddAttachment(emailAttachment);
-        emailEntity.Subject = DMSHelper.GetInvioAllegatoSubject(new Pellarex.EstroAF.TextItem("Invio allegato \"{0}\" ", currentDocInfo.Name));
+        emailEntity.Subject = DMSHelper.GetInvioAllegatoSubject(new Pellarex.EstroAF.TextItem("Invio allegato \"{0}\" ", -1, currentDocInfo.Name));
         emailEntity.Html = new Pellarex.EstroAF.TextItem("In allegato il file \"{0}\". \r\n\r\nAssicurarsi di avere il viewer corretto per la visualizzazione del file.\r\n\r\n\r\nEmail automatica si prega di non rispondere!",
-                                                            emailAttachment.Name
+                                                            -1, emailAttachment.Name
                                                            ).Text;
       }, callback, null);
     }
@@ -394,7 +390,7 @@ namespace Pellarex.EstroAF.WPF {
       //Messaggio nel caso non ci sia un documento selezionato
       if(currentDocInfo == null) {
         Pellarex.EstroAF.MessageList messageList = new MessageList();
-        messageList.Add(new MessageItem("Selezionare un documento dai risultati", MessageType.Attention));
+        messageList.Add(new MessageItem("Selezionare un documento dai risultati", -1, MessageType.Warning));
         this.ShowUserMessage(new TextItem("Operazioni"), messageList);
         callback();
       }
@@ -646,7 +642,7 @@ namespace Pellarex.EstroAF.WPF {
           result = r;
           wh.Set();
           var msgList = new MessageList();
-          msgList.Add(new MessageItem(result, MessageType.Attention));
+          msgList.Add(new MessageItem(result, -1, MessageType.Warning));
           this.ShowUserMessage(new TextItem("Ricerca documenti"), msgList);
         }, delegate(Exception ex) {
           lastServerException = ex;

@@ -5,7 +5,6 @@ using Pellarex.EstroAF;
 using System.Data;
 using System.Windows.Documents;
 using System.Diagnostics.CodeAnalysis;
-using Pellarex.EstroAF.Utility;
 #if NetCore
 using static System.FormattableString;
 #endif

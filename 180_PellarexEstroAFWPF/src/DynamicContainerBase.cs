@@ -10,7 +10,7 @@ namespace Pellarex.EstroAF.WPF
 {
 	[EstroAFDesignerSupport()]
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	[DesignerVisibility(DesignerVisibility.Hidden)]
+	[DesignerVisibility(DesignerVisibility.Never)]
 	public class DynamicContainerBase : UserControl, System.IDisposable
 	{
 		protected ItemWindowBase mParentWindow;

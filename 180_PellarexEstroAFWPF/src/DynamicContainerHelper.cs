@@ -522,7 +522,7 @@ namespace Pellarex.EstroAF.WPF
           case ItemState.Added:
             ((IEnumItem)itemCache).Set(nameof(itemCache.IsVisible), false);
             break;
-          case ItemState.Removed:
+          case ItemState.Deleted:
             ((IEnumItem)itemCache).Set(nameof(itemCache.IsVisible), true);
             break;
           default:

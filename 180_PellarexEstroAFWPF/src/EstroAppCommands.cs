@@ -1219,7 +1219,7 @@ namespace Pellarex.EstroAF.WPF
 			switch (commandName)
 			{
 				case "Insert":
-					imageToLoad = IconImages.FileOutlined;
+					imageToLoad = IconImages.File;
 					// A non-null userBrush always wins. When it is null, the theme colour chosen
 					// for this command is used.
 					brush = userBrush?? ControlTheme.ThemedResources.IconColorGreen;
@@ -1257,7 +1257,7 @@ namespace Pellarex.EstroAF.WPF
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorGray;
 					break;
 				case "Preview":
-					imageToLoad = IconImages.PreviousCircle;
+					imageToLoad = IconImages.ChevronCircleLeft;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorGreen;
 					break;
 				case "PreviewNew":
@@ -1297,11 +1297,11 @@ namespace Pellarex.EstroAF.WPF
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorGray;
 					break;
 				case "Refresh":
-					imageToLoad = IconImages.Refresh;
+					imageToLoad = IconImages.Sync;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorOrange;
 					break;
 				case "SelectTemplate":
-					imageToLoad = IconImages.FileOutlined;
+					imageToLoad = IconImages.File;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorGreen;
 					break;
 				// nameof yields the property name as a string, here "MakeDefaultTemplate", which
@@ -1404,7 +1404,7 @@ namespace Pellarex.EstroAF.WPF
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorOrange;
 					break;
 				case "NewAttachment":
-					imageToLoad = IconImages.FileOutlined;
+					imageToLoad = IconImages.File;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorGreen;
 					break;
 				case "EmailAttachment":
@@ -1424,11 +1424,11 @@ namespace Pellarex.EstroAF.WPF
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorBlue;
 					break;
 				case "ScaleToFit":
-					imageToLoad = IconImages.ExpandWide;
+					imageToLoad = IconImages.Expand;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorGray;
 					break;
 				case "AdaptToScreen":
-					imageToLoad = IconImages.ExpandArrowsAlt;
+					imageToLoad = IconImages.ExpandAllArrow;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorBlue;
 					break;
 				case "ShowRealSize":
@@ -1440,7 +1440,7 @@ namespace Pellarex.EstroAF.WPF
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorDarkBlue;
 					break;
 				case "SavePreview":
-					imageToLoad = IconImages.SaveOutlined;
+					imageToLoad = IconImages.Save;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorBlue;
 					break;
 				case "ZoomIn":
@@ -1452,13 +1452,13 @@ namespace Pellarex.EstroAF.WPF
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorRed;
 					break;
 				case nameof(EstroAppCommands.FilterAlwaysVisible):
-					imageToLoad = IconImages.FilterOutlined;
+					imageToLoad = IconImages.Filter;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorBlue;
 					break;
 				// "RefreshNavDoc" has an icon but no command defined in this class, so
 				// GetRoutedCommand returns null for it.
 				case "RefreshNavDoc":
-					imageToLoad = IconImages.Refresh;
+					imageToLoad = IconImages.Sync;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorOrange;
 					break;
 				case nameof(EstroAppCommands.SaveReportSchedule):
@@ -1470,7 +1470,7 @@ namespace Pellarex.EstroAF.WPF
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorBlue;
 					break;
 				case nameof(EstroAppCommands.InsertReportSchedule):
-					imageToLoad = IconImages.FileOutlined;
+					imageToLoad = IconImages.File;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorGreen;
 					break;
 				case nameof(EstroAppCommands.DeleteReportSchedule):
@@ -1482,7 +1482,7 @@ namespace Pellarex.EstroAF.WPF
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorRed;
 					break;
 				case "ExportItem":
-					imageToLoad = IconImages.FileExportOutlined;
+					imageToLoad = IconImages.FileExport;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorRed;
 					break;
 				case "ScriptEditor":
@@ -1494,15 +1494,15 @@ namespace Pellarex.EstroAF.WPF
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorBlue;
 					break;
 				case "Conservation":
-					imageToLoad = IconImages.FileArchiveOutlined;
+					imageToLoad = IconImages.FileArchive;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorBlue;
 					break;
 				case "CustomizeDataList":
-					imageToLoad = IconImages.EstroLogo;
+					imageToLoad = IconImages.Columns;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorRed;
 					break;
 				case "ShowModel":
-					imageToLoad = IconImages.File_Outlined;
+					imageToLoad = IconImages.File;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorBlue;
 					break;
 				// These group names share one icon. No RoutedCommand in this class has any of
@@ -1511,11 +1511,11 @@ namespace Pellarex.EstroAF.WPF
 				case "Operazioni":
 				case "Associa":
 				case "MassiveOperations":
-					imageToLoad = IconImages.CogsOutlined;
+					imageToLoad = IconImages.Cogs;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorRed;
 					break;
 				case "Collegamenti":
-					imageToLoad = IconImages.LinkOutlined;
+					imageToLoad = IconImages.Link;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorGreen;
 					break;
 				case "Fiscale":
@@ -1523,7 +1523,7 @@ namespace Pellarex.EstroAF.WPF
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorRed;
 					break;
 				case "Scadenze":
-					imageToLoad = IconImages.File_Invoice_Euro;
+					imageToLoad = IconImages.FileInvoiceOutlined;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorGray;
 					break;
 				case "Importazioni":
@@ -1572,7 +1572,7 @@ namespace Pellarex.EstroAF.WPF
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorGray;
 					break;
 				case nameof(EstroAppCommands.JsonExportSchemaCommand):
-					imageToLoad = IconImages.FileExportOutlined;
+					imageToLoad = IconImages.FileExport;
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorOrange;
 					break;
 				case "PublicNotes":
@@ -1584,7 +1584,7 @@ namespace Pellarex.EstroAF.WPF
 					brush = userBrush ?? ControlTheme.ThemedResources.IconColorBlue;
 					break;
                 case "ShowReportDesigner":
-                    imageToLoad = IconImages.FileAltOutlined;
+                    imageToLoad = IconImages.FileAlt;
                     brush = userBrush ?? ControlTheme.ThemedResources.IconColorBlue;
                     break;
                 default:

@@ -101,7 +101,7 @@ namespace Pellarex.EstroAF.WPF
             catch (Exception ex)
             {
                 if (mWindowExcelDataQuery != null)
-                    mWindowExcelDataQuery.ShowUserMessage(ex, () => { }, DialogWindowMode.SystemLog);
+                    mWindowExcelDataQuery.ShowUserMessage(ex, () => { }, DialogWindowMode.NestedOrExternal);
                 else
                 {
                     var msg = new WindowHostMessage();
@@ -119,7 +119,7 @@ namespace Pellarex.EstroAF.WPF
             // the query window.
             EstroApplication.Current.CreateCardOrActiveCardAsync(itemName, r => r.Show(primaryKeyValue), e =>
             {
-                mWindowExcelDataQuery.ShowUserMessage(e, () => { }, DialogWindowMode.SystemLog);
+                mWindowExcelDataQuery.ShowUserMessage(e, () => { }, DialogWindowMode.NestedOrExternal);
             });
         }
 

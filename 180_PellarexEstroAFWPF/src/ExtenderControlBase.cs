@@ -9,7 +9,7 @@ namespace Pellarex.EstroAF.WPF
     /// Hidden from the designer. CardObject stays null until the owning card window calls
     /// SetCardObject.
     /// </summary>
-    [DesignerVisibility(DesignerVisibility.Hide)]
+    [DesignerVisibility(DesignerVisibility.Never)]
     public class ExtenderControlBase : UserControl
     {
         protected WindowCardBase mCardObject;

@@ -8,6 +8,8 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using Border = System.Windows.Controls.Border;
+using Image = System.Windows.Controls.Image;
 
 namespace Pellarex.EstroAF.WPF
 {

@@ -502,7 +502,7 @@ namespace Pellarex.EstroAF.WPF
 
                 DefineWidgets();
 
-                if (mWidgetList != null && aib != null)
+                if (mWidgetList != null && mTitleBar != null)
                 {
                     // The handler reads both mWidgetList and aib, so it is attached only when both
                     // exist.
@@ -518,7 +518,7 @@ namespace Pellarex.EstroAF.WPF
 
         private void MoveMenuCollegamentiToItemLinks()
         {
-            if (aib != null)
+            if (mTitleBar != null)
             {
                 var mollegamenti = RibbonActions.FirstOrDefault(x => x.Name == "Collegamenti");
                 if (mollegamenti != null && mollegamenti.RibbonActions.Count > 0)
@@ -542,7 +542,7 @@ namespace Pellarex.EstroAF.WPF
                         }
                     }
 
-                    aib.ItemLinks = itemLinks;
+                    mTitleBar.ItemLinks = itemLinks;
 
                     var commmando = mCommands.FirstOrDefault(a => a.Title == "Collegamenti" && a.IsMenu);
 
@@ -574,9 +574,9 @@ namespace Pellarex.EstroAF.WPF
 
         protected void ItemLinkCommandExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            if (aib != null)
+            if (mTitleBar != null)
             {
-                aib.ClosePopupIfOpened();
+                mTitleBar.ClosePopupIfOpened();
             }
 
             CommandExecuted(sender, e);
@@ -591,7 +591,7 @@ namespace Pellarex.EstroAF.WPF
                 this.Width = this.ActualWidth + mWidgetList.ListWidth;
                 mWidgetPanelGrownUp = true;
             }
-            mWidgetList.Visibility = aib.IsWidgetPanelVisible ? Visibility.Visible : Visibility.Collapsed;
+            mWidgetList.Visibility = mTitleBar.IsWidgetPanelVisible ? Visibility.Visible : Visibility.Collapsed;
         }
 
         internal virtual void SelectTemplateDelegate(TemplateEntity entity)

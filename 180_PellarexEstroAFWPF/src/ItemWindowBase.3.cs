@@ -548,7 +548,7 @@ namespace Pellarex.EstroAF.WPF
 				if (widgetConfigList == null || widgetConfigList.Count == 0)
 				{
 					mWidgetList.Visibility = Visibility.Collapsed;
-					aib.IsWidgetPanelVisible = false;
+					mTitleBar.IsWidgetPanelVisible = false;
 					return;
 				}
 			}
@@ -598,13 +598,13 @@ namespace Pellarex.EstroAF.WPF
 				}
 				// This mirrors the visibility chosen above, including a panel hidden by user
 				// settings.
-				aib.IsWidgetPanelVisible = mWidgetList.Visibility == Visibility.Visible;
+				mTitleBar.IsWidgetPanelVisible = mWidgetList.Visibility == Visibility.Visible;
 			}
 			else
 			{
 				// When the window template has no widget list, the widget options are removed from
 				// the ribbon entirely.
-				aib.RemoveWidgetsOptions();
+				mTitleBar.RemoveWidgetsOptions();
 			}
 		}
 
@@ -734,7 +734,7 @@ namespace Pellarex.EstroAF.WPF
 								MessageButtons = System.Windows.MessageBoxButton.OK, 
 								MessageIcon = MessageBoxImage.Exclamation
 							};
-							ShowChildWindowAsync(userMessage, null, ServiceExceptionHandler, DialogWindowMode.Long);
+							ShowChildWindowAsync(userMessage, null, ServiceExceptionHandler, DialogWindowMode.NestedOrExternal);
 						}
 					}
 				}), mCTS.Token);

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.UIComponentModel;
 using Pellarex.EstroAF.WPF;
 using Pellarex.EstroAF.WPF.Core;
 using Pellarex.EstroAF.WPF.UserControls;
@@ -12,7 +11,6 @@ using System.Threading;
 using System.Windows.Threading;
 using System.Text;
 using Pellarex.EstroAF.CommandPattern;
-using Pellarex.AspNet;
 using System.Windows.Resources;
 
 namespace Pellarex.EstroAF.WPF
@@ -41,14 +39,14 @@ namespace Pellarex.EstroAF.WPF
 							}
 							catch(Exception ex)
 							{
-								this.ShowUserMessage(ex, () => { }, DialogWindowMode.Popup);
+								this.ShowUserMessage(ex, () => { }, DialogWindowMode.NestedOrExternal);
 							}
 						}), this.CancellationToken);
 					});
 				}
 				catch (Exception x2)
 				{
-					this.ShowUserMessage(x2, () => { }, DialogWindowMode.Popup);
+					this.ShowUserMessage(x2, () => { }, DialogWindowMode.NestedOrExternal);
 				}
 			}, mUIManager, this.mCTS.Token);
 		}
@@ -197,7 +195,7 @@ namespace Pellarex.EstroAF.WPF
 					Question = mainMessage
 				};
 
-				ShowUserMessage(warningUI, uResult => callback(uResult), exceptionCallback, DialogWindowMode.Popup);
+				ShowUserMessage(warningUI, uResult => callback(uResult), exceptionCallback, DialogWindowMode.NestedOrExternal);
 			}
 			else
 				callback(UserMessageResult.ContinueOperation);

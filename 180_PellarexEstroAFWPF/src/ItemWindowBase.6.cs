@@ -171,7 +171,7 @@ namespace Pellarex.EstroAF.WPF
                             ExportExcelData(genericList as System.Data.DataTable, gridColumnDefinition, fileName, enumDefinitions, title, filters);
                         },
                         ServiceExceptionHandler,
-                        DialogWindowMode.AsFloating
+                        DialogWindowMode.OnlyExternal
                         );
 
                     command.Processed = true;
@@ -276,7 +276,7 @@ namespace Pellarex.EstroAF.WPF
                         null,
                         (ex) =>
                         {
-                            ShowUserMessage(new TextItem(ex.Message), ((WindowBaseException)ex).MessageItems, DialogWindowMode.AsFloating);
+                            ShowUserMessage(new TextItem(ex.Message), ((WindowBaseException)ex).MessageItems, DialogWindowMode.OnlyExternal);
                         }
                         );
                     command.Processed = true;
@@ -336,7 +336,7 @@ namespace Pellarex.EstroAF.WPF
                                 this.RunCommand(uiHostElement, new Command(uiHostElement, "LockCustomizedUI"));
                                 return;
                             }
-                            ShowUserMessage(new TextItem(ex.Message), DialogWindowMode.AsFloating);
+                            ShowUserMessage(new TextItem(ex.Message), DialogWindowMode.OnlyExternal);
                         }, false);
                     }
                     else
@@ -345,7 +345,7 @@ namespace Pellarex.EstroAF.WPF
                         detailContainer.CommandReceiver = this;
                         detailContainer.ExceptionCallback = (ex) =>
                         {
-                            ShowUserMessage(new TextItem(ex.Message), DialogWindowMode.AsFloating);
+                            ShowUserMessage(new TextItem(ex.Message), DialogWindowMode.OnlyExternal);
                         };
                         // A container opened as grid content is in browsing mode. The close and
                         // cancel commands below do nothing for browsing containers.
@@ -489,7 +489,7 @@ namespace Pellarex.EstroAF.WPF
                             openCSCallback(csResult);
                             #endregion
 
-                        }, ServiceExceptionHandler, DialogWindowMode.ModalByFocus);
+                        }, ServiceExceptionHandler, DialogWindowMode.OnlyExternal);
 
                     }
                     catch (Exception ex)
@@ -538,7 +538,7 @@ namespace Pellarex.EstroAF.WPF
                     // does the question name that user. Without a current user context the generic
                     // text is used.
                     if (UserContext.Current != null && UserContext.Current.User.ToLower() != remGridDefUserName.ToLower())
-                        message = new TextItem("La personalizzazione delle colonne per l'utente {0} sarà rimossa, si vuole procedere con l'operazione?", remGridDefUserName);
+                        message = new TextItem("La personalizzazione delle colonne per l'utente {0} sarà rimossa, si vuole procedere con l'operazione?", -1, remGridDefUserName);
 
                     ShowUserMessage(message, UserMessageButton.YesNo,
                         (messageResult) =>
@@ -562,7 +562,7 @@ namespace Pellarex.EstroAF.WPF
                                 uiRemoveCallback(false);
                             ServiceExceptionHandler(ex);
                         },
-                        DialogWindowMode.ModalByFocus);
+                        DialogWindowMode.OnlyExternal);
                     command.Processed = true;
                     break;
 

@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.WPF.Core.Report;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -13,15 +12,13 @@ using System.Windows.Controls.Ribbon;
 using System.Windows.Data;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using RibbonTab = System.Windows.Controls.Ribbon.RibbonTab;
 using Pellarex.EstroAF.WPF.UserControls;
-using Pellarex.EstroAF.Events;
 using Pellarex.EstroAF.Interfaces;
 using Pellarex.EstroAF.WPF.Widget;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Builder;
 using System.Windows.Controls.Primitives;
-using Pellarex.EstroAF.WPF.Builder;
-using Pellarex.EstroAF.WPF.Core.Script;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -108,14 +105,14 @@ namespace Pellarex.EstroAF.WPF
 				{
 					var tt = p.GetValue(param, null) as TempTable;
 					if (tt != null)
-						(((IPagedData)tt).Data as System.Collections.IEnumerable).OfType<IUpdatableEntity>().Where(a => a.State != EntityState.New && a.State != EntityState.Selected && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Selected);
+						(((IPagedData)tt).Data as System.Collections.IEnumerable).OfType<IUpdatableEntity>().Where(a => a.State != EntityState.Added && a.State != EntityState.Selected && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Selected);
 
 					var tt1n = p.GetValue(param, null) as TempTable1N;
 					if (tt1n != null)
 					{
-						((IPagedData1N)tt1n).Master.Data.OfType<IUpdatableEntity>().Where(a => a.State != EntityState.New && a.State != EntityState.Selected && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Selected);
-						((IPagedData1N)tt1n).Slave.Data.OfType<IUpdatableEntity>().Where(a => a.State != EntityState.New && a.State != EntityState.Selected && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Selected);
-						((IPagedData1N)tt1n).SlaveCache.ForEach(x => x.Data.OfType<IUpdatableEntity>().Where(a => a.State != EntityState.New && a.State != EntityState.Selected && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Selected));
+						((IPagedData1N)tt1n).Master.Data.OfType<IUpdatableEntity>().Where(a => a.State != EntityState.Added && a.State != EntityState.Selected && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Selected);
+						((IPagedData1N)tt1n).Slave.Data.OfType<IUpdatableEntity>().Where(a => a.State != EntityState.Added && a.State != EntityState.Selected && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Selected);
+						((IPagedData1N)tt1n).SlaveCache.ForEach(x => x.Data.OfType<IUpdatableEntity>().Where(a => a.State != EntityState.Added && a.State != EntityState.Selected && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Selected));
 					}
 				}
 			}
@@ -425,7 +422,7 @@ namespace Pellarex.EstroAF.WPF
 					ServiceExceptionHandler(ex);
 					if (callback != null)
 						callback();
-				}, DialogWindowMode.None);
+				}, DialogWindowMode.NestedOrExternal);
 			});
 		}
 
@@ -609,7 +606,7 @@ namespace Pellarex.EstroAF.WPF
 					if (callback != null)
 						callback(false);
 				}
-			}, ServiceExceptionHandler, DialogWindowMode.None);
+			}, ServiceExceptionHandler, DialogWindowMode.NestedOrExternal);
 		}
 
 	}

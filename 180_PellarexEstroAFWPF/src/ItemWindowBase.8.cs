@@ -1,10 +1,7 @@
-using Pellarex.BusinessCore.Contracts;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.CoreManager;
 using Pellarex.EstroAF.ScriptEditor;
 using Pellarex.EstroAF.WPF.Core;
 using Pellarex.EstroAF.WPF.UserControls;
-using Pellarex.EstroAF.WPF.UserControls.Ribbon;
 using System;
 using System.IO;
 using System.Linq;
@@ -14,19 +11,12 @@ using System.Windows.Automation;
 using System.Windows.Interop;
 using System.ComponentModel;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Diagnostigs;
 using System.Windows.Controls;
 using System.Security.Principal;
-using Pellarex.Pien.Contracts;
 using System.Runtime.Remoting.Contexts;
 using System.Windows.Threading;
-using Security.Cryptography.Signing;
-using Pellarex.EstroAF.Core.Data;
 using System.Windows.Markup;
-using InfoSoftware.SQLAdapter.Helper;
 using System.Windows.Controls.Primitives;
-using Pellarex.EstroAF.WPF.Diagnostigs.ModalWindows;
-using Pellarex.EstroAF.WPF.Diagnostigs;
 using System.Web;
 
 namespace Pellarex.EstroAF.WPF

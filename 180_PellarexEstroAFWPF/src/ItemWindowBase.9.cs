@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Pellarex.EstroAF.Builder;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Media;
 using Pellarex.EstroAF.WPF.Core;
 using Pellarex.EstroAF.WPF.UserControls;
 

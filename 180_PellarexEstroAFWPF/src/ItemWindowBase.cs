@@ -21,11 +21,11 @@ using System.Windows.Input;
 using System.Windows.Threading;
 
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Commands;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF;
 using Pellarex.EstroAF.WPF.Core;
-using Pellarex.EstroAF.WPF.Reports;
+using Ribbon = System.Windows.Controls.Ribbon.Ribbon;
+using RibbonTab = System.Windows.Controls.Ribbon.RibbonTab;
 using Pellarex.EstroAF.WPF.Windows;
 
 namespace Pellarex.EstroAF.WPF
@@ -248,6 +248,8 @@ namespace Pellarex.EstroAF.WPF
         internal abstract void DiscardUserGridDefinitions();
 
         internal abstract void UpdateConfig(UserGridDefinitions extensions);
+
+        protected abstract void ReadEntityAsync(Action<AbstractBindableEntity> callback);
 
         #endregion abstract
         #region costruttore/inizializzazione
@@ -586,7 +588,7 @@ namespace Pellarex.EstroAF.WPF
             // open.
             if(!this.IsChildWindowVisible && !this.IsAttachmentPreviewVisible && !this.IsApplicationMenuVisible && !mIsGridDesignerVisibile)
             {
-                if (aib != null && aib.IsFindMenuOrLinkOpened)
+                if (mTitleBar != null && mTitleBar.IsFindMenuOrLinkOpened)
                     return;
 
                 if (mTemplatePopup != null && mTemplatePopup.IsOpen == true)

@@ -138,7 +138,7 @@ namespace Pellarex.EstroAF.WPF
                 mUIManager.SafePost(() =>
                 {
                     OnSelectAll(
-                        selected == TempTableColumnIsSelected.Yes,
+                        selected == TempTableColumnIsSelected.Selected,
                         mItemName,
                         parentEntity,
                         mPropertyPath.Replace(".Slave", ".Master"));
@@ -467,7 +467,7 @@ namespace Pellarex.EstroAF.WPF
             }
             else
             {
-                Filters.Add(new DataParameter("#USER_ORDERBY#", DataType.StringVarying, orderedByPropertyName));
+                Filters.Add(new DataParameter("#USER_ORDERBY#", DataType.String, orderedByPropertyName));
             }
 
             if (Filters.Contains("#USER_ORDERBY_CRITERIA#"))
@@ -476,7 +476,7 @@ namespace Pellarex.EstroAF.WPF
             }
             else
             {
-                Filters.Add(new DataParameter("#USER_ORDERBY_CRITERIA#", DataType.Int32, ascendingOrder));
+                Filters.Add(new DataParameter("#USER_ORDERBY_CRITERIA#", DataType.Int, ascendingOrder));
             }
 
             if (Filters.Contains("#USER_ORDERBY_MASTER#"))
@@ -485,7 +485,7 @@ namespace Pellarex.EstroAF.WPF
             }
             else
             {
-                Filters.Add(new DataParameter("#USER_ORDERBY_MASTER#", DataType.StringVarying, mIsMaster));
+                Filters.Add(new DataParameter("#USER_ORDERBY_MASTER#", DataType.String, mIsMaster));
             }
         }
 
@@ -547,7 +547,7 @@ namespace Pellarex.EstroAF.WPF
             else
             {
                 TypeHelper.SetValue(mPagedData1N.Master.Data[mPagedData1N.MasterCurrentPosition], "IsSelected",
-                    isChecked ? TempTableColumnIsSelected.Yes : TempTableColumnIsSelected.No);
+                    isChecked ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected);
             }
         }
 

@@ -288,7 +288,7 @@ namespace Pellarex.EstroAF.WPF
             }
             else
             {
-                Filters.Add(new DataParameter("#USER_ORDERBY#", DataType.StringVarying, orderedByPropertyName));
+                Filters.Add(new DataParameter("#USER_ORDERBY#", DataType.String, orderedByPropertyName));
             }
 
             if (Filters.Contains("#USER_ORDERBY_CRITERIA#"))
@@ -297,7 +297,7 @@ namespace Pellarex.EstroAF.WPF
             }
             else
             {
-                Filters.Add(new DataParameter("#USER_ORDERBY_CRITERIA#", DataType.Int32, ascendingOrder));
+                Filters.Add(new DataParameter("#USER_ORDERBY_CRITERIA#", DataType.Int, ascendingOrder));
             }
         }
 

@@ -101,7 +101,7 @@ namespace Pellarex.EstroAF.WPF
             catch (Exception ex)
             {
                 if (mWindowPivotDataQuery != null)
-                    mWindowPivotDataQuery.ShowUserMessage(ex, () => { }, DialogWindowMode.SystemLog);
+                    mWindowPivotDataQuery.ShowUserMessage(ex, () => { }, DialogWindowMode.NestedOrExternal);
                 else
                 {
                     var msg = new WindowHostMessage();
@@ -119,7 +119,7 @@ namespace Pellarex.EstroAF.WPF
             // the pivot window.
             EstroApplication.Current.CreateCardOrActiveCardAsync(itemName, r => r.Show(primaryKeyValue), e =>
             {
-                mWindowPivotDataQuery.ShowUserMessage(e, () => { }, DialogWindowMode.SystemLog);
+                mWindowPivotDataQuery.ShowUserMessage(e, () => { }, DialogWindowMode.NestedOrExternal);
             });
         }
 

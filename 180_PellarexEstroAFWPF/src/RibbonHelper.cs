@@ -9,6 +9,8 @@ using System.Windows.Media.Imaging;
 using Pellarex.EstroAF.Builder;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using Ribbon = System.Windows.Controls.Ribbon.Ribbon;
+using RibbonTab = System.Windows.Controls.Ribbon.RibbonTab;
 
 
 namespace Pellarex.EstroAF.WPF
@@ -116,7 +118,7 @@ namespace Pellarex.EstroAF.WPF
 			}
 		}
 
-		public static string GetActionFromCommand(ICommand command)
+		public static string GetActionFromCommand(this ICommand command)
 		{
 			if (command is RoutedCommand)
 				return ((RoutedCommand)command).Name;

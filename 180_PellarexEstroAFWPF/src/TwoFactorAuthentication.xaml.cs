@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Pellarex.EstroAF.CommandPattern;
-using Pellarex.EstroAF.Controls;
 using Pellarex.EstroAF.WPF.Core;
 
 namespace Pellarex.EstroAF.WPF
@@ -110,7 +109,7 @@ namespace Pellarex.EstroAF.WPF
 
             if (command.Key == "CtrlGetContainerSettings")
             {
-                Core.ContainerSettings res = new Core.ContainerSettings();
+                EstroAF.Core.ContainerSettings res = new EstroAF.Core.ContainerSettings();
                 command.Processed = true;
                 return res;
             }

@@ -29,7 +29,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 // If the WPF message window fails, the message and stack trace are shown in a
                 // Windows Forms MessageBox on a thread-pool thread. The result is OK either way.
-                Core.ThreadPoolHelper.QueueUserWorkItem(new System.Threading.WaitCallback((o) =>
+                EstroAF.Core.ThreadPoolHelper.QueueUserWorkItem(new System.Threading.WaitCallback((o) =>
                 {
                     System.Windows.Forms.MessageBox.Show(exception.Message + System.Environment.NewLine + exception.StackTrace);
                 }), null);

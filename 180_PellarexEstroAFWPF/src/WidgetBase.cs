@@ -13,7 +13,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Shapes;
-using ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -265,7 +265,7 @@ namespace Pellarex.EstroAF.WPF
                 ItemWindowBase itemWindow = ParentWindow as ItemWindowBase;
                 if (itemWindow != null)
                 {
-                    itemWindow.ShowUserMessage(ex, () => { }, DialogWindowMode.NonModal);
+                    itemWindow.ShowUserMessage(ex, () => { }, DialogWindowMode.NestedOrExternal);
                 }
                 else
                 {

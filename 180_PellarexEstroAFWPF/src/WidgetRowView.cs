@@ -1,7 +1,7 @@
-using Pellarex.EstroAF.AppController;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.WPF.Core;
+using ScrollViewer = System.Windows.Controls.ScrollViewer;
 
 using System;
 using System.Collections.Generic;

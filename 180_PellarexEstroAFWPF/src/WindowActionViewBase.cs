@@ -1,13 +1,12 @@
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using RibbonTab = System.Windows.Controls.Ribbon.RibbonTab;
 using Pellarex.EstroAF.WPF.UserControls;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls.Ribbon;
-using Pellarex.EstroAF.WPF.HelpControls;
-using Pellarex.EstroAF.WPF.ViewModels;
 using System.Threading;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
@@ -505,7 +504,7 @@ namespace Pellarex.EstroAF.WPF {
             string templateName = GetSelectedTemplateName();
 
             // {0} is filled with the currently selected template name.
-            MakeDefaultTemplateAsyncCore(new TextItem("Sei sicuro di voler rendere il modello '{0}' come predefinito?", templateName)
+            MakeDefaultTemplateAsyncCore(new TextItem("Sei sicuro di voler rendere il modello '{0}' come predefinito?", -1, templateName)
                 , null
                 , delegate ()
                 {

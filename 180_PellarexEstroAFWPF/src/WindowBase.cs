@@ -1,6 +1,9 @@
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using RibbonTab = System.Windows.Controls.Ribbon.RibbonTab;
+using Border = System.Windows.Controls.Border;
+using Image = System.Windows.Controls.Image;
 using Pellarex.EstroAF.WPF.UserControls;
 using System;
 using System.Collections.Generic;
@@ -269,7 +272,7 @@ namespace Pellarex.EstroAF.WPF
                 mSettings = null;
 
                 MessageList ml = new MessageList();
-                ml.Add(new MessageItem("Le dimensione della finestra sono state portate alla dimensione originale", -1, MessageType.Information));
+                ml.Add(new MessageItem("Le dimensione della finestra sono state portate alla dimensione originale", -1, MessageType.Info));
 
                 ShowUserMessage(new TextItem("Informazione: ", -1), ml);
             }
@@ -825,7 +828,7 @@ namespace Pellarex.EstroAF.WPF
                                 r.Show();
                             }, ServiceExceptionHandler);
                             break;
-                        case ItemType.PivotDataQuery:
+                        case ItemType.PivotDataquery:
                             EstroApplication.Current.CreatePivotDataQueryAsync(itemName, (r) =>
                             {
                                 r.Show();
@@ -866,7 +869,7 @@ namespace Pellarex.EstroAF.WPF
                 uc, 
                 () => {
                     uc.Clear -= WindowMessageListUC_Clear;
-                }, null, DialogWindowMode.Window);
+                }, null, DialogWindowMode.OnlyExternal);
         }
 
         void WindowMessageListUC_Clear(object sender, EventArgs e)
@@ -951,7 +954,7 @@ namespace Pellarex.EstroAF.WPF
                 // DynamicDisplay nests the dialog inside this window only when
                 // CheckChildWindowSize allows it. Nested always nests. Every other mode opens a
                 // separate owned window.
-                if ((renderMode == DialogWindowMode.DynamicDisplay && CheckChildWindowSize(userControl)) || renderMode == DialogWindowMode.Nested)
+                if ((renderMode == DialogWindowMode.NestedOrExternal && CheckChildWindowSize(userControl)) || renderMode == DialogWindowMode.OnlyNested)
                 {
                     CoreShowNestedChildWindow(control, title, closeButtonVisibile, toolbarVisible, () =>
                     {
@@ -1302,12 +1305,12 @@ namespace Pellarex.EstroAF.WPF
         }
 
 
-        protected void ShowChildWindowAsync(IDialogControl control, Action closeAction, Action<Exception> exceptionCallback, DialogWindowMode renderMode = DialogWindowMode.DynamicDisplay)
+        protected void ShowChildWindowAsync(IDialogControl control, Action closeAction, Action<Exception> exceptionCallback, DialogWindowMode renderMode = DialogWindowMode.NestedOrExternal)
         {
             ShowChildWindowAsync(control, null, closeAction, exceptionCallback, renderMode);
         }
 
-        internal void ShowDialogControlAsync(IDialogControl control, Action closeAction, Action<Exception> exceptionCallback, DialogWindowMode renderMode = DialogWindowMode.DynamicDisplay)
+        internal void ShowDialogControlAsync(IDialogControl control, Action closeAction, Action<Exception> exceptionCallback, DialogWindowMode renderMode = DialogWindowMode.NestedOrExternal)
         {
             ShowChildWindowAsync(control, closeAction, exceptionCallback, renderMode);
         }
@@ -1319,7 +1322,7 @@ namespace Pellarex.EstroAF.WPF
         /// <param name="closeAction"></param>
         /// <param name="exceptionCallback"></param>
         /// <param name="renderMode"></param>
-        internal void ShowChildWindowAsync(IDialogControl control, TextItem title, Action closeAction, Action<Exception> exceptionCallback, DialogWindowMode renderMode = DialogWindowMode.DynamicDisplay)
+        internal void ShowChildWindowAsync(IDialogControl control, TextItem title, Action closeAction, Action<Exception> exceptionCallback, DialogWindowMode renderMode = DialogWindowMode.NestedOrExternal)
         {
            
             string windowTitle = string.Empty;
@@ -1441,10 +1444,10 @@ namespace Pellarex.EstroAF.WPF
 
         protected void ShowUserMessage(TextItem message, Action callback)
         {
-            ShowUserMessage(message, UserMessageButton.Informational, r => callback(), ServiceExceptionHandler, DialogWindowMode.DynamicDisplay);
+            ShowUserMessage(message, UserMessageButton.Informational, r => callback(), ServiceExceptionHandler, DialogWindowMode.NestedOrExternal);
         }
 
-        public virtual void ShowUserMessage(Exception exception, Action callback, DialogWindowMode renderMode = DialogWindowMode.DynamicDisplay)
+        public virtual void ShowUserMessage(Exception exception, Action callback = null, DialogWindowMode renderMode = DialogWindowMode.NestedOrExternal)
         {
             DateTime now = DateTime.Now;
 
@@ -1560,7 +1563,7 @@ namespace Pellarex.EstroAF.WPF
         /// <param name="btn">Pulsanti da mostrare</param>
         /// <param name="callback">Action da effettuare al termine del dialog modale</param>
         /// <param name="exceptionCallback">Delegato in caso vada in errore la show</param>
-        public void ShowUserMessage(TextItem message, UserMessageButton btn, Action<UserMessageResult> callback, Action<Exception> exceptionCallback, DialogWindowMode renderMode = DialogWindowMode.DynamicDisplay)
+        public void ShowUserMessage(TextItem message, UserMessageButton btn, Action<UserMessageResult> callback, Action<Exception> exceptionCallback, DialogWindowMode renderMode = DialogWindowMode.NestedOrExternal)
         {
             DispatcherExt.SafeInvoke(Dispatcher, () =>
             {
@@ -1605,7 +1608,7 @@ namespace Pellarex.EstroAF.WPF
             }, mCTS.Token);
         }
         
-        protected void ShowUserMessage(IUserMessageControl control, Action<UserMessageResult> callback, Action<Exception> callbackException, DialogWindowMode renderMode = DialogWindowMode.DynamicDisplay)
+        protected void ShowUserMessage(IUserMessageControl control, Action<UserMessageResult> callback, Action<Exception> callbackException, DialogWindowMode renderMode = DialogWindowMode.NestedOrExternal)
         {
             // The result is read from the control only once the dialog has closed.
             ShowChildWindowAsync(control, () => { if (callback != null) callback(control.Result); }, callbackException, renderMode);
@@ -1842,7 +1845,7 @@ namespace Pellarex.EstroAF.WPF
                 (s) =>
                 {
                     UnsetBusyIndicator();
-                    ShowUserMessage(ex, () => { }, DialogWindowMode.DynamicDisplay);
+                    ShowUserMessage(ex, () => { }, DialogWindowMode.NestedOrExternal);
                 },
                 CancellationToken);
         }
@@ -2070,7 +2073,7 @@ namespace Pellarex.EstroAF.WPF
 
                 // A command that no handler marked as processed is reported to the user as not
                 // supported, and null is returned.
-                ShowUserMessage(new NotSupportedException(new TextItem("Comando non supportato: '{0}'", -1, command.Key).Text), () => { }, DialogWindowMode.DynamicDisplay);
+                ShowUserMessage(new NotSupportedException(new TextItem("Comando non supportato: '{0}'", -1, command.Key).Text), () => { }, DialogWindowMode.NestedOrExternal);
             }
             catch (StopCallingThreadException ste)
             {
@@ -2081,7 +2084,7 @@ namespace Pellarex.EstroAF.WPF
             }
             catch (Exception ex)
             {
-                ShowUserMessage(ex, () => { }, DialogWindowMode.DynamicDisplay);
+                ShowUserMessage(ex, () => { }, DialogWindowMode.NestedOrExternal);
             }
             return null;
         }
@@ -2150,12 +2153,12 @@ namespace Pellarex.EstroAF.WPF
                     command.Processed = true;
                     break;
                 case "CtrlShowUserMessage1":
-                    this.ShowUserMessage((Exception)((object[])command.Params)[0], () => { }, DialogWindowMode.DynamicDisplay);
+                    this.ShowUserMessage((Exception)((object[])command.Params)[0], () => { }, DialogWindowMode.NestedOrExternal);
                     this.OnErrorOccurred(true);
                     command.Processed = true;
                     break;
                 case "CtrlShowUserMessage5":
-                    ShowUserMessage(((object[])command.Params)[0] as TextItem, (UserMessageButton)((object[])command.Params)[1], ((object[])command.Params)[2] as Action<UserMessageResult>, ServiceExceptionHandler, DialogWindowMode.DynamicDisplay);
+                    ShowUserMessage(((object[])command.Params)[0] as TextItem, (UserMessageButton)((object[])command.Params)[1], ((object[])command.Params)[2] as Action<UserMessageResult>, ServiceExceptionHandler, DialogWindowMode.NestedOrExternal);
                     command.Processed = true;
                     break;
                 case "CtrlGetContainerSettings":
@@ -2473,7 +2476,7 @@ namespace Pellarex.EstroAF.WPF
                     {
                         UnsetBusyIndicator();
                         ShowUserMessage(new TextItem("Operazione non consentita"), new MessageList(new MessageItem[]{
-                            new MessageItem("Controllare la configurazione per la navigazione documenti per la voce di menù corrente", -1, MessageType.Information)
+                            new MessageItem("Controllare la configurazione per la navigazione documenti per la voce di menù corrente", -1, MessageType.Info)
                         }
                        ));
                         DispatcherExt.SafeBeginInvoke(Dispatcher, () =>
@@ -2945,14 +2948,14 @@ namespace Pellarex.EstroAF.WPF
                     },
                     (Exception ex) =>
                     {
-                        ShowUserMessage(ex, null, DialogWindowMode.Window);
+                        ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                         parameters?.SaveExceptionCallback?.Invoke(ex);
                     }
                 );
             }
             catch (Exception ex)
             {
-                ShowUserMessage(ex, null, DialogWindowMode.Window);
+                ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                 parameters.SaveExceptionCallback(ex);
             }
         }
@@ -3007,13 +3010,13 @@ namespace Pellarex.EstroAF.WPF
                 return ColumnType.GraphComboColumn;
 
             if (cd.GetType().Name == "ModalDefinition")
-                return ColumnType.ModalColumn;
+                return ColumnType.ModalDefinition;
 
             if (cd.GetType().Name == "SelectDefinition")
                 return ColumnType.SelectColumn;
 
             if (cd.GetType().Name == "TimeDefinition")
-                return ColumnType.TimeColumn;
+                return ColumnType.TimeDefinition;
 
             // The four types above are mapped by their class name. Any other class name must match
             // a ColumnType member, or Enum.Parse throws.

@@ -1,5 +1,7 @@
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.CommandPattern;
+using RibbonTab = System.Windows.Controls.Ribbon.RibbonTab;
 using Pellarex.EstroAF.WPF.UserControls;
 using System;
 using System.Collections.Generic;
@@ -115,11 +117,11 @@ namespace Pellarex.EstroAF.WPF
 
                     CloseApplicationMenu();
                     HideNotificationMessages();
-                    ShowUserMessage(new TextItem("Sei sicuro di abbandonare la registrazione?", FormatItemParamType.CodeString),
-                        UserMessageButton.OkCancel,
+                    ShowUserMessage(new TextItem("Sei sicuro di abbandonare la registrazione?", -1),
+                        UserMessageButton.OKCancel,
                         (r) =>
                         {
-                            if (r == UserMessageResult.Ok)
+                            if (r == UserMessageResult.OK)
                             {
                                 // Only a record being modified has a primary key to pass to
                                 // CancelupdateAsync. For an insert nothing is sent.
@@ -132,7 +134,7 @@ namespace Pellarex.EstroAF.WPF
                             // The flag is reset before the callback, so a later close attempt
                             // prompts again.
                             mIsClosing = false;
-                            callback(r != UserMessageResult.Ok);
+                            callback(r != UserMessageResult.OK);
                         },
                         ServiceExceptionHandler);
                 }
@@ -294,13 +296,13 @@ namespace Pellarex.EstroAF.WPF
 
             var localSettings = mSettings as CardSettings;
             // HierarchicalWindow may be null; the hierarchy visibility is then left as it is.
-            if (localSettings != null && aib != null)
+            if (localSettings != null && mTitleBar != null)
             {
                 if (localSettings.HierarchicalWindow != null)
                 {
-                    aib.IsHierarchyPanelVisible = localSettings.HierarchicalWindow.IsVisible;
+                    mTitleBar.IsHierarchyPanelVisible = localSettings.HierarchicalWindow.IsVisible;
                 }
-                aib.ExecutePreviewOnReportOpen = localSettings.ExecutePreviewOnReportOpen;
+                mTitleBar.ExecutePreviewOnReportOpen = localSettings.ExecutePreviewOnReportOpen;
             }
 
             base.OnSettingsLoad();
@@ -316,9 +318,9 @@ namespace Pellarex.EstroAF.WPF
                 {
                     if (localSettings.HierarchicalWindow != null)
                     {
-                        localSettings.HierarchicalWindow.IsVisible = aib.IsHierarchyPanelVisible;
+                        localSettings.HierarchicalWindow.IsVisible = mTitleBar.IsHierarchyPanelVisible;
                     }
-                    localSettings.ExecutePreviewOnReportOpen = aib.ExecutePreviewOnReportOpen;
+                    localSettings.ExecutePreviewOnReportOpen = mTitleBar.ExecutePreviewOnReportOpen;
                 }
             }
             base.OnSettingsSave();
@@ -387,9 +389,9 @@ namespace Pellarex.EstroAF.WPF
 
                 EnsureCardMode();
 
-                if (aib != null)
+                if (mTitleBar != null)
                 {
-                    aib.IsExecutePreviewOnReportOpenVisible = true;
+                    mTitleBar.IsExecutePreviewOnReportOpenVisible = true;
                 }
 
                 if (mMemoBadge != null)
@@ -410,7 +412,7 @@ namespace Pellarex.EstroAF.WPF
 
         protected override void OnRibbonInitialized()
         {
-            mRibbonApplicationMenuItems = RibbonApplicationMenuItems_History | RibbonApplicationMenuItems_SystemConfig | RibbonApplicationMenuItems_Memo | RibbonApplicationMenuItems_Templates | RibbonApplicationMenuItems_AlternativeReports;
+            mRibbonApplicationMenuItems = RibbonApplicationMenuItems_Recents | RibbonApplicationMenuItems_Info | RibbonApplicationMenuItems_Memo | RibbonApplicationMenuItems_Templates | RibbonApplicationMenuItems_AlternativeReports;
             // XML export is offered only for multi-row cards.
             if (!Config.SingleRow)
             {
@@ -465,7 +467,7 @@ namespace Pellarex.EstroAF.WPF
                         uiControlAlternativeReports.Init(mConfig.Reports, new ExecutedRoutedEventHandler(CommandExecuted), new CanExecuteRoutedEventHandler(CommandCanExecute));
                     }
                     break;
-                case RibbonApplicationMenuItems_SystemConfig:
+                case RibbonApplicationMenuItems_Info:
                     var uiControlConfig = uiControl as UCConfig;
 
                     if (uiControlConfig != null)
@@ -473,7 +475,7 @@ namespace Pellarex.EstroAF.WPF
                         uiControlConfig.Init(mConfig, GetEntity<AbstractBindableEntity>);
                     }
                     break;
-                case RibbonApplicationMenuItems_History:
+                case RibbonApplicationMenuItems_Recents:
                     var uiControlRecent = uiControl as UCRecent;
 
                     if (uiControlRecent != null)
@@ -732,11 +734,11 @@ namespace Pellarex.EstroAF.WPF
             // Invalid and the callback receives null.
             if (mCardStatus == CardStatus.Insert || mCardStatus == CardStatus.SelectTemplate)
             {
-                mServiceClient.CheckAllowActionAsync(null, CardEntityState.New, false, DBHelper.NullDateValue, (r) =>
+                mServiceClient.CheckAllowActionAsync(null, CardEntityState.Added, false, DBHelper.NullDateValue, (r) =>
                 {
                     if (r.MessageList.HasErrors)
                     {
-                        ShowUserMessageCore(new TextItem("Si sono verificati i seguenti errori:", FormatItemParamType.CodeString), r.MessageList.Where(a => a.Type == MessageType.Error));
+                        ShowUserMessageCore(new TextItem("Si sono verificati i seguenti errori:", -1), r.MessageList.Where(a => a.Type == MessageType.Error));
                         this.Dispatcher.SafeInvoke(() => SetControlsInBrowseMode(true), mCTS.Token);
                         mCardStatus = CardStatus.Invalid;
                         innerCallback(null);
@@ -825,7 +827,7 @@ namespace Pellarex.EstroAF.WPF
                 case nameof(CardAction.DeleteTemplate):
                 case nameof(CardAction.OpenRecentItem):
                 case nameof(CardAction.SaveTemplate):
-                case nameof(CardAction.MovePrevious):
+                case nameof(CardAction.Previous):
                 case nameof(CardAction.CardNavigate):
                 case nameof(CardAction.ScriptEditor):
                 case nameof(CardAction.MakeDefaultTemplate):
@@ -833,7 +835,7 @@ namespace Pellarex.EstroAF.WPF
                 case nameof(CardAction.QuickPrint):
                 case nameof(CardAction.CancelMemo):
                 case nameof(CardAction.Print):
-                case nameof(CardAction.MoveNext):
+                case nameof(CardAction.Next):
                 case nameof(CardAction.OpenMemo):
                 case nameof(CardAction.SaveMemo):
                 case nameof(CardAction.Refresh):
@@ -856,8 +858,8 @@ namespace Pellarex.EstroAF.WPF
                         if (!canProcede)
                         {
                             MessageList Messages = new MessageList();
-                            Messages.Add(new MessageItem("Completare la definizione del documento prima di salvare", FormatItemParamType.CodeString));
-                            ShowResultErrors(new ResultEntity(Messages), new TextItem("Non è possibile salvare", FormatItemParamType.CodeString));
+                            Messages.Add(new MessageItem("Completare la definizione del documento prima di salvare", -1));
+                            ShowResultErrors(new ResultEntity(Messages), new TextItem("Non è possibile salvare", -1));
                             callback();
                             return;
                         }
@@ -930,13 +932,13 @@ namespace Pellarex.EstroAF.WPF
                         return true;
                     }
                     break;
-                case CardAction.MovePrevious:
+                case CardAction.Previous:
                     if (mCardStatus == CardStatus.None)
                     {
                         return true;
                     }
                     break;
-                case CardAction.MoveNext:
+                case CardAction.Next:
                     if (mCardStatus == CardStatus.None)
                     {
                         return true;
@@ -985,8 +987,8 @@ namespace Pellarex.EstroAF.WPF
                     // right, on System or Owned cards, and on slave mirror tables.
                     if (UserContextCore.Current.UserSecurity.ReadOnly
                         || !UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionInsert
-                        || mConfig.Attribute == CardAttribute.System
-                        || mConfig.Attribute == CardAttribute.Owned
+                        || mConfig.Attribute == CardAttribute.OnlyModify
+                        || mConfig.Attribute == CardAttribute.ModifyDelete
                         || !UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, action)
                         || (mConfig.MirrorTableConfig.ConfigEnabled && mConfig.MirrorTableConfig.IsSlave))
                     {
@@ -1000,8 +1002,8 @@ namespace Pellarex.EstroAF.WPF
                 case nameof(CardAction.InsertModel):
                     if (UserContextCore.Current.UserSecurity.ReadOnly
                         || !UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionInsert
-                        || mConfig.Attribute == CardAttribute.System
-                        || mConfig.Attribute == CardAttribute.Owned
+                        || mConfig.Attribute == CardAttribute.OnlyModify
+                        || mConfig.Attribute == CardAttribute.ModifyDelete
                         || !UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, CardAction.Insert.ToString())
                         || string.IsNullOrWhiteSpace(mConfig.DefaultTemplateName)
                         || (mConfig.MirrorTableConfig.ConfigEnabled && mConfig.MirrorTableConfig.IsSlave))
@@ -1024,8 +1026,8 @@ namespace Pellarex.EstroAF.WPF
                     if (UserContextCore.Current.UserSecurity.ReadOnly
                         || !UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionInsert
                         || !UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, CardAction.Insert.ToString())
-                        || mConfig.Attribute == CardAttribute.System
-                        || mConfig.Attribute == CardAttribute.Owned
+                        || mConfig.Attribute == CardAttribute.OnlyModify
+                        || mConfig.Attribute == CardAttribute.ModifyDelete
                         || (mConfig.MirrorTableConfig.ConfigEnabled && mConfig.MirrorTableConfig.IsSlave))
                     {
                         return false;
@@ -1039,8 +1041,8 @@ namespace Pellarex.EstroAF.WPF
                     if (UserContextCore.Current.UserSecurity.ReadOnly
                         || !UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionInsert
                         || !UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, CardAction.Insert.ToString())
-                        || mConfig.Attribute == CardAttribute.System
-                        || mConfig.Attribute == CardAttribute.Owned
+                        || mConfig.Attribute == CardAttribute.OnlyModify
+                        || mConfig.Attribute == CardAttribute.ModifyDelete
                         || (!mConfig.HasTemplate)
                         || mConfig.SingleRow)
                     {
@@ -1053,8 +1055,8 @@ namespace Pellarex.EstroAF.WPF
                     if (UserContextCore.Current.UserSecurity.ReadOnly || UserContextCore.Current.UserSecurity.TemplateDeny
                         || !UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionInsert
                         || !UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, CardAction.Insert.ToString())
-                        || mConfig.Attribute == CardAttribute.System
-                        || mConfig.Attribute == CardAttribute.Owned
+                        || mConfig.Attribute == CardAttribute.OnlyModify
+                        || mConfig.Attribute == CardAttribute.ModifyDelete
                         || mConfig.SingleRow)
                     {
                         return false;
@@ -1067,8 +1069,8 @@ namespace Pellarex.EstroAF.WPF
                 case nameof(CardAction.DeleteTemplate):
                     if (UserContextCore.Current.UserSecurity.ReadOnly
                         || UserContextCore.Current.UserSecurity.TemplateDeny
-                        || mConfig.Attribute == CardAttribute.System
-                        || mConfig.Attribute == CardAttribute.Owned
+                        || mConfig.Attribute == CardAttribute.OnlyModify
+                        || mConfig.Attribute == CardAttribute.ModifyDelete
                         || (!mConfig.HasTemplate)
                         || mConfig.SingleRow)
                     {
@@ -1092,8 +1094,8 @@ namespace Pellarex.EstroAF.WPF
                         || UserContextCore.Current.UserSecurity.TemplateDeny
                         || !UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionInsert
                         || !UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, CardAction.Insert.ToString())
-                        || mConfig.Attribute == CardAttribute.System
-                        || mConfig.Attribute == CardAttribute.Owned
+                        || mConfig.Attribute == CardAttribute.OnlyModify
+                        || mConfig.Attribute == CardAttribute.ModifyDelete
                         || (!mConfig.HasTemplate)
                         || mConfig.SingleRow)
                     {
@@ -1146,7 +1148,7 @@ namespace Pellarex.EstroAF.WPF
                     if (UserContextCore.Current.UserSecurity.ReadOnly
                         || !UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionDelete
                         || !UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, action)
-                        || mConfig.Attribute == CardAttribute.System
+                        || mConfig.Attribute == CardAttribute.OnlyModify
                         || !UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, action)
                         || (mConfig.MirrorTableConfig.ConfigEnabled && mConfig.MirrorTableConfig.IsSlave))
                     {
@@ -1187,12 +1189,12 @@ namespace Pellarex.EstroAF.WPF
                 case nameof(CardAction.Cancel):
                     return mCardStatus != CardStatus.None && mCardStatus != CardStatus.Invalid;
 
-                case nameof(CardAction.MovePrevious):
+                case nameof(CardAction.Previous):
                     // Previous and Next need a data list already open for this item and are
                     // disabled while editing.
                     return EstroApplication.Current.DataLists[mConfig.ItemName] != null && EstroApplication.Current.DataLists[mConfig.ItemName].CanShowPrevious() && mCardStatus == CardStatus.None;
 
-                case nameof(CardAction.MoveNext):
+                case nameof(CardAction.Next):
                     return EstroApplication.Current.DataLists[mConfig.ItemName] != null && EstroApplication.Current.DataLists[mConfig.ItemName].CanShowNext() && mCardStatus == CardStatus.None;
 
                 case nameof(CardAction.Refresh):
@@ -1234,8 +1236,8 @@ namespace Pellarex.EstroAF.WPF
                            UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionInsert &&
                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, CardAction.Insert.ToString());
 
-                    if (mMenuItemConfig.Attribute == CardAttribute.System ||
-                        mMenuItemConfig.Attribute == CardAttribute.Owned)
+                    if (mMenuItemConfig.Attribute == CardAttribute.OnlyModify ||
+                        mMenuItemConfig.Attribute == CardAttribute.ModifyDelete)
                         enabled = false;
 
                     return enabled;
@@ -1329,12 +1331,12 @@ namespace Pellarex.EstroAF.WPF
                     cardAction = CardAction.Print;
                     break;
 
-                case nameof(CardAction.MovePrevious):
-                    cardAction = CardAction.MovePrevious;
+                case nameof(CardAction.Previous):
+                    cardAction = CardAction.Previous;
                     break;
 
-                case nameof(CardAction.MoveNext):
-                    cardAction = CardAction.MoveNext;
+                case nameof(CardAction.Next):
+                    cardAction = CardAction.Next;
                     break;
 
                 case nameof(CardAction.Refresh):
@@ -1387,7 +1389,7 @@ namespace Pellarex.EstroAF.WPF
 
             if (!CheckValidAction(action))
             {
-                ShowUserMessage(new TextItem("Operazione non consentita", FormatItemParamType.CodeString), () =>
+                ShowUserMessage(new TextItem("Operazione non consentita", -1), () =>
                 {
                     mErrorOccured = true;
                     callback();
@@ -1427,7 +1429,7 @@ namespace Pellarex.EstroAF.WPF
                     }
                     else
                     {
-                        if (aib != null && !aib.ExecutePreviewOnReportOpen)
+                        if (mTitleBar != null && !mTitleBar.ExecutePreviewOnReportOpen)
                         {
                             CreateAndShowReportAsync(mConfig.DefaultReport.Name, PrintAction.CustomSelection, callback);
                         }
@@ -1448,7 +1450,7 @@ namespace Pellarex.EstroAF.WPF
                 // invoked.
                 case CardAction.Insert:
                     SetBusyIndicator(-1);
-                    mServiceClient.CheckAllowActionAsync(null, CardEntityState.New, false, DBHelper.NullDateValue, r =>
+                    mServiceClient.CheckAllowActionAsync(null, CardEntityState.Added, false, DBHelper.NullDateValue, r =>
                     {
                         UnsetBusyIndicator();
                         ShowResultAndContinue(r, b =>
@@ -1485,7 +1487,7 @@ namespace Pellarex.EstroAF.WPF
                 // Insert/New and clears the key, so the next Save creates a new record.
                 case CardAction.Duplicate:
                     SetBusyIndicator(-1);
-                    mServiceClient.CheckAllowActionAsync(mCurrentPKValue, CardEntityState.New, false, DBHelper.NullDateValue, r =>
+                    mServiceClient.CheckAllowActionAsync(mCurrentPKValue, CardEntityState.Added, false, DBHelper.NullDateValue, r =>
                     {
                         UnsetBusyIndicator();
                         ShowResultAndContinue(r, b =>
@@ -1501,7 +1503,7 @@ namespace Pellarex.EstroAF.WPF
                                     ReBind(ent);
 
                                     mCardStatus = CardStatus.Insert;
-                                    ent.EntityState = CardEntityState.New;
+                                    ent.EntityState = CardEntityState.Added;
                                     mCurrentPKValue = null;
                                     UpdateDMSPanel();
                                     SetControlsInBrowseMode(false);
@@ -1519,7 +1521,7 @@ namespace Pellarex.EstroAF.WPF
                 // through mSimulteAfterActionForInsert.
                 case CardAction.SelectTemplate:
                     SetBusyIndicator(-1);
-                    mServiceClient.CheckAllowActionAsync(mCurrentPKValue, CardEntityState.New, false, DBHelper.NullDateValue, r =>
+                    mServiceClient.CheckAllowActionAsync(mCurrentPKValue, CardEntityState.Added, false, DBHelper.NullDateValue, r =>
                     {
                         UnsetBusyIndicator();
                         ShowResultAndContinue(r, b =>
@@ -1556,7 +1558,7 @@ namespace Pellarex.EstroAF.WPF
                     // change use the same name.
                     var templateName = GetSelectedTemplateName();
                     MakeDefaultTemplateAsync(
-                        new TextItem("Sei sicuro di voler rendere il modello '{0}' come predefinito per il Nuovo da Modello?", FormatItemParamType.CodeString, templateName),
+                        new TextItem("Sei sicuro di voler rendere il modello '{0}' come predefinito per il Nuovo da Modello?", -1, templateName),
                         callback,
                         templateName);
                     break;
@@ -1628,11 +1630,11 @@ namespace Pellarex.EstroAF.WPF
 
                 // If the deletion is cancelled in the prompt, the callback is not invoked.
                 case CardAction.Delete:
-                    ShowUserMessage(new TextItem("Sei sicuro di cancellare?", FormatItemParamType.CodeString),
-                        UserMessageButton.OkCancel,
+                    ShowUserMessage(new TextItem("Sei sicuro di cancellare?", -1),
+                        UserMessageButton.OKCancel,
                         (r0) =>
                         {
-                            if (r0 == UserMessageResult.Ok)
+                            if (r0 == UserMessageResult.OK)
                             {
                                 // With a reload pending, the record is read again in browse mode,
                                 // so the delete works on the current server copy.
@@ -1698,11 +1700,11 @@ namespace Pellarex.EstroAF.WPF
                                 // argument true.
                                 if (r != null && (r.MessageList.HasErrors || r.MessageList.HasWarnings))
                                 {
-                                    if (!ShowResultErrors(r, new TextItem("Non è possibile salvare", FormatItemParamType.CodeString)))
+                                    if (!ShowResultErrors(r, new TextItem("Non è possibile salvare", -1)))
                                     {
                                         ShowResultWarnings(r, (r2) =>
                                         {
-                                            if (r2 == UserMessageResult.Ok)
+                                            if (r2 == UserMessageResult.OK)
                                             {
                                                 // mErrorOccured stays true until the forced save
                                                 // gets through without errors. mRealodEntity makes
@@ -1713,7 +1715,7 @@ namespace Pellarex.EstroAF.WPF
                                                 SetBusyIndicator(-1);
                                                 mServiceClient.SaveAsync(cardEntity, true, r3 =>
                                                 {
-                                                    if (!ShowResultErrors(r3, new TextItem("Non è possibile salvare", FormatItemParamType.CodeString)))
+                                                    if (!ShowResultErrors(r3, new TextItem("Non è possibile salvare", -1)))
                                                     {
                                                         mErrorOccured = false;
                                                         // The key is read back from the bound entity after
@@ -1761,11 +1763,11 @@ namespace Pellarex.EstroAF.WPF
                 case CardAction.Cancel:
                     mUIManager.EnableNotification = false;
 
-                    ShowUserMessage(new TextItem("Sei sicuro di abbandonare la registrazione?", FormatItemParamType.CodeString),
-                        UserMessageButton.OkCancel,
+                    ShowUserMessage(new TextItem("Sei sicuro di abbandonare la registrazione?", -1),
+                        UserMessageButton.OKCancel,
                         (r) =>
                         {
-                            if (r == UserMessageResult.Ok)
+                            if (r == UserMessageResult.OK)
                             {
                                 ResetControlsErrorMessage();
                                 // A record never saved has no key. With a data list open, the
@@ -1797,7 +1799,7 @@ namespace Pellarex.EstroAF.WPF
                                             mUIManager.EnableNotification = true;
                                             mRealodEntity = true;
                                             mCardStatus = CardStatus.Invalid;
-                                            e.EntityState = CardEntityState.Unmodified;
+                                            e.EntityState = CardEntityState.None;
                                             UnsetBusyIndicator();
                                             EnsureCardMode();
                                             callback();
@@ -1833,7 +1835,7 @@ namespace Pellarex.EstroAF.WPF
                         ServiceExceptionHandler);
                     break;
 
-                case CardAction.MovePrevious:
+                case CardAction.Previous:
                     ShowPreviousItemAsync((v) =>
                     {
                         callback();
@@ -1841,7 +1843,7 @@ namespace Pellarex.EstroAF.WPF
 
                     break;
 
-                case CardAction.MoveNext:
+                case CardAction.Next:
                     ShowNextItemAsync((v) =>
                     {
                         callback();
@@ -1951,8 +1953,8 @@ namespace Pellarex.EstroAF.WPF
                                         if (mCardStatus == CardStatus.Invalid && v == null)
                                         {
                                             MessageList messages = new MessageList();
-                                            messages.Add(new MessageItem("Non è stato possibile caricare il prossimo record. Utilizzare l'elenco dati per aprire la maschera di inserimento dati su un elemento valido", FormatItemParamType.CodeString, MessageType.Info));
-                                            ShowUserMessage(new TextItem("Cancellazione eseguita", FormatItemParamType.CodeString), messages);
+                                            messages.Add(new MessageItem("Non è stato possibile caricare il prossimo record. Utilizzare l'elenco dati per aprire la maschera di inserimento dati su un elemento valido", -1, MessageType.Info));
+                                            ShowUserMessage(new TextItem("Cancellazione eseguita", -1), messages);
                                         }
                                         DatalistRefreshAndRepositionAsync(v, () => { });
                                     });
@@ -2008,7 +2010,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         private void QuickPrintAsync(string itemName, Action callback)
         {
-            Core.ThreadPoolHelper.QueueUserWorkItem(new Action(() =>
+            EstroAF.Core.ThreadPoolHelper.QueueUserWorkItem(new Action(() =>
             {
                 try
                 {
@@ -2027,10 +2029,10 @@ namespace Pellarex.EstroAF.WPF
                     {
                         switch (reportConfig.ViewerType)
                         {
-                            case ReportViewerType.Crystal:
+                            case ReportViewerType.CR:
                                 CRQuickPrintAsync(reportServiceClient, reportEntity, callback);
                                 break;
-                            case ReportViewerType.DevExpress:
+                            case ReportViewerType.DE:
                                 DEQuickPrintAsync(reportServiceClient, reportEntity, callback);
                                 break;
                             default:
@@ -2067,7 +2069,7 @@ namespace Pellarex.EstroAF.WPF
 
         private void DEQuickPrintAsync(ReportServiceClient reportServiceClient, AbstractReportEntity reportEntity, Action callback)
         {
-            reportServiceClient.ExecuteReportAsync(reportEntity, ReportOuputType.Pdf, (result, reportFilePath) =>
+            reportServiceClient.ExecuteReportAsync(reportEntity, ReportOuputType.PdfFormat, (result, reportFilePath) =>
             {
                 UnsetBusyIndicator();
                 if (!string.IsNullOrEmpty(reportFilePath))
@@ -2177,7 +2179,7 @@ namespace Pellarex.EstroAF.WPF
         {
             if (IsApplicationMenuVisible)
             {
-                var uiCtrl = (UCRecent)GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_History);
+                var uiCtrl = (UCRecent)GetRibbonApplicationUIItemControl(RibbonApplicationMenuItems_Recents);
                 EstroApplication.Current.CreateCardAsync(uiCtrl.LastSelected.Item,
                     (r) =>
                     {
@@ -2215,7 +2217,7 @@ namespace Pellarex.EstroAF.WPF
                 EstroApplication.Current.CreateDataListAsync(mConfig.ItemName, showDataListCallback,
                     (e) =>
                     {
-                        ShowUserMessage(e, () => { }, DialogWindowMode.Modal);
+                        ShowUserMessage(e, () => { }, DialogWindowMode.OnlyExternal);
                     });
             }
             else
@@ -2235,13 +2237,13 @@ namespace Pellarex.EstroAF.WPF
 
             ShowResultInfos(result);
             SetControlsInBrowseMode(true);
-            if (cardEntity.EntityState == CardEntityState.New)
+            if (cardEntity.EntityState == CardEntityState.Added)
             {
                 DatalistRefreshAndRepositionAsync(mCurrentPKValue, () => { });
                 UpdateDMSPanel();
             }
             mCardStatus = CardStatus.None;
-            cardEntity.EntityState = CardEntityState.Unmodified;
+            cardEntity.EntityState = CardEntityState.None;
             FocusFirstElement(false, false);
         }
 
@@ -2260,7 +2262,7 @@ namespace Pellarex.EstroAF.WPF
                 EstroApplication.Current.CreateDataListAsync(mConfig.ItemName, showDataListCallback,
                     (e) =>
                     {
-                        ShowUserMessage(e, () => { }, DialogWindowMode.Modal);
+                        ShowUserMessage(e, () => { }, DialogWindowMode.OnlyExternal);
                     });
             }
             else
@@ -2345,7 +2347,7 @@ namespace Pellarex.EstroAF.WPF
                 EstroApplication.Current.CreateDataListAsync(mConfig.ItemName, showDataListCallback,
                     (e) =>
                     {
-                        ShowUserMessage(e, () => { }, DialogWindowMode.Modal);
+                        ShowUserMessage(e, () => { }, DialogWindowMode.OnlyExternal);
                     });
             }
             else
@@ -2369,7 +2371,7 @@ namespace Pellarex.EstroAF.WPF
                 EstroApplication.Current.CreateDataListAsync(mConfig.ItemName, showDataListCallback,
                     (e) =>
                     {
-                        ShowUserMessage(e, () => { }, DialogWindowMode.Modal);
+                        ShowUserMessage(e, () => { }, DialogWindowMode.OnlyExternal);
                     });
             }
             else
@@ -2393,7 +2395,7 @@ namespace Pellarex.EstroAF.WPF
                 EstroApplication.Current.CreateDataListAsync(mConfig.ItemName, showDataListCallback,
                     (e) =>
                     {
-                        ShowUserMessage(e, () => { }, DialogWindowMode.Modal);
+                        ShowUserMessage(e, () => { }, DialogWindowMode.OnlyExternal);
                     });
             }
             else
@@ -2415,7 +2417,7 @@ namespace Pellarex.EstroAF.WPF
                     {
                         ReBind(ent);
                         mCardStatus = CardStatus.Insert;
-                        ent.EntityState = CardEntityState.New;
+                        ent.EntityState = CardEntityState.Added;
 
                         SetControlsInBrowseMode(false);
                         FocusFirstElement(false, true);
@@ -2591,11 +2593,11 @@ namespace Pellarex.EstroAF.WPF
                 switch (cardAction)
                 {
                     case CardAction.None:
-                        e.EntityState = CardEntityState.Unmodified;
+                        e.EntityState = CardEntityState.None;
                         mCardStatus = CardStatus.None;
                         break;
                     case CardAction.Insert:
-                        e.EntityState = CardEntityState.New;
+                        e.EntityState = CardEntityState.Added;
                         mCardStatus = CardStatus.Insert;
                         break;
                     case CardAction.Modify:
@@ -2888,7 +2890,7 @@ namespace Pellarex.EstroAF.WPF
                 UnsetBusyIndicator();
                 mRealodEntity = true;
                 mCardStatus = CardStatus.Invalid;
-                ShowUserMessage(new TextItem("Attenzione", FormatItemParamType.CodeString), new MessageList(new MessageItem[] { new MessageItem("Il record richiesto non è più presente su database", FormatItemParamType.CodeString, MessageType.Info) }));
+                ShowUserMessage(new TextItem("Attenzione", -1), new MessageList(new MessageItem[] { new MessageItem("Il record richiesto non è più presente su database", -1, MessageType.Info) }));
             }
             else
             {
@@ -2920,7 +2922,7 @@ namespace Pellarex.EstroAF.WPF
 
                 this.Dispatcher.SafeInvoke(() =>
                 {
-                    if (aib.IsHierarchyPanelVisible)
+                    if (mTitleBar.IsHierarchyPanelVisible)
                     {
                         ShowHierarchyPopup(mCurrentPKValue);
                     }
@@ -2946,7 +2948,7 @@ namespace Pellarex.EstroAF.WPF
                 {
                     popup = new WindowHierarchicalItem();
                     popup.ServiceClient = mServiceClient;
-                    popup.ServiceExceptionHandler = (ex) => ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                    popup.ServiceExceptionHandler = (ex) => ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                     popup.Owner = this;
 
                     popup.SelectionChanged += HierarchyWindow_SelectionChanged;
@@ -2984,7 +2986,7 @@ namespace Pellarex.EstroAF.WPF
         {
             var cardEntity = GetEntity<AbstractCardEntity>();
 
-            if (cardEntity != null && cardEntity.EntityState == CardEntityState.Unmodified)
+            if (cardEntity != null && cardEntity.EntityState == CardEntityState.None)
             {
                 if (Convert.ToString(selectionArg.Value) == Convert.ToString(mCurrentPKValue))
                 {
@@ -3029,7 +3031,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 if (Config != null && Config.HasHierarchy && popup != null)
                 {
-                    if (aib.IsHierarchyPanelVisible)
+                    if (mTitleBar.IsHierarchyPanelVisible)
                     {
                         if (popup.WindowState == WindowState.Minimized)
                         {
@@ -3116,9 +3118,9 @@ namespace Pellarex.EstroAF.WPF
                 }
                 else
                 {
-                    if (cardEntity.EntityState != CardEntityState.Unmodified)
+                    if (cardEntity.EntityState != CardEntityState.None)
                     {
-                        throw new Exception(new TextItem("Non è possibile utilizzare il comando Refresh se il card è in stato {0}", FormatItemParamType.CodeString, cardEntity.EntityState.ToString()).Text);
+                        throw new Exception(new TextItem("Non è possibile utilizzare il comando Refresh se il card è in stato {0}", -1, cardEntity.EntityState.ToString()).Text);
                     }
                     command.Processed = true;
                     this.Dispatcher.SafeInvoke(() =>
@@ -3250,9 +3252,9 @@ namespace Pellarex.EstroAF.WPF
                 {
                     var messages = new MessageList()
                     {
-                        new MessageItem(mConfig.MirrorTableConfig.SlaveConfig.ModifyMessage, FormatItemParamType.CodeString, MessageType.Info)
+                        new MessageItem(mConfig.MirrorTableConfig.SlaveConfig.ModifyMessage, -1, MessageType.Info)
                     };
-                    ShowUserMessage(new TextItem("Modifica Slave", FormatItemParamType.CodeString), messages);
+                    ShowUserMessage(new TextItem("Modifica Slave", -1), messages);
                 }
             }
             catch (Exception ex)

@@ -2,6 +2,7 @@ using Pellarex.EstroAF.Builder;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using RibbonTab = System.Windows.Controls.Ribbon.RibbonTab;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -685,13 +686,13 @@ namespace Pellarex.EstroAF.WPF
                     filters.Add(new DataParameter("DLDaysMin",
                                                   view.OnlineDayColumn,
                                                   tableName,
-                                                  DataType.DateTime,
+                                                  DataType.Date,
                                                   Operator.GreaterThan,
                                                   start)); // Giorni minimi: oggi - giorni in linea
                     filters.Add(new DataParameter("DLDaysMax",
                                                   view.OnlineDayColumn,
                                                   tableName,
-                                                  DataType.DateTime,
+                                                  DataType.Date,
                                                   Operator.LessThanOrEqual,
                                                   currentYear.Date.AddDays(1))); // Giorni massimi: oggi + 1
                     // These filters replace any earlier pager filters and are also passed to the
@@ -1272,7 +1273,7 @@ namespace Pellarex.EstroAF.WPF
                 }
                 catch (Exception e)
                 {
-                    ShowUserMessage(new Exception("Non è stato possibile salvare il file in quanto aperto da un'altra applicazione.", e), null, DialogWindowMode.MainWindow);
+                    ShowUserMessage(new Exception("Non è stato possibile salvare il file in quanto aperto da un'altra applicazione.", e), null, DialogWindowMode.OnlyExternal);
                     return;
                 }
                 finally
@@ -1299,12 +1300,12 @@ namespace Pellarex.EstroAF.WPF
                 }
                 catch (Exception operationException)
                 {
-                    ShowUserMessage(new Exception(new TextItem("Non è stato possibile avviare Excel per la visualizzazione del file esportato \"{0}\" ! Verificare che l'applicativo od un viewer Microsoft sia correttamente installato !", -1, excellFilePath).Text), () => ServiceExceptionHandler(operationException), DialogWindowMode.MainWindow);
+                    ShowUserMessage(new Exception(new TextItem("Non è stato possibile avviare Excel per la visualizzazione del file esportato \"{0}\" ! Verificare che l'applicativo od un viewer Microsoft sia correttamente installato !", -1, excellFilePath).Text), () => ServiceExceptionHandler(operationException), DialogWindowMode.OnlyExternal);
                 }
             }, e =>
             {
                 UnsetBusyIndicator();
-                ShowUserMessage(e, () => ServiceExceptionHandler(e), DialogWindowMode.MainWindow);
+                ShowUserMessage(e, () => ServiceExceptionHandler(e), DialogWindowMode.OnlyExternal);
             });
         }
 
@@ -1559,7 +1560,7 @@ namespace Pellarex.EstroAF.WPF
                     if (templateName?.ToLower() == "base")
                     {
                         this.ShowUserMessage(new TextItem("Non è possibile cancellare il Template Base"),
-                            UserMessageButton.Ok,
+                            UserMessageButton.OK,
                             result =>
                             {
                                 if (callback != null)
@@ -1611,7 +1612,7 @@ namespace Pellarex.EstroAF.WPF
                     else
                     {
                         this.ShowUserMessage(new TextItem("Selezionare un template da cancellare"),
-                                                    UserMessageButton.Ok,
+                                                    UserMessageButton.OK,
                                                     r => callback(), ServiceExceptionHandler);
                         return;
                     }
@@ -1711,7 +1712,7 @@ namespace Pellarex.EstroAF.WPF
                     else
                     {
                         this.ShowUserMessage(new TextItem("Selezionare un template da rendere di default"),
-                                                    UserMessageButton.Ok,
+                                                    UserMessageButton.OK,
                                                     r =>
                                                     {
                                                         if (callback != null)
@@ -1786,7 +1787,7 @@ namespace Pellarex.EstroAF.WPF
                             // l'operazione non comporta la scrittura su tabella ma su file
                             if (this.mMenuItemConfig.Type == ItemType.Elenco || this.mMenuItemConfig.Type == ItemType.DataListCustomizable)
                             {
-                                en &= this.mMenuItemConfig.Attribute != CardAttribute.ReadOnly && this.mMenuItemConfig.Attribute != CardAttribute.VirtualCard;
+                                en &= this.mMenuItemConfig.Attribute != CardAttribute.OnlyModify && this.mMenuItemConfig.Attribute != CardAttribute.ModifyDelete;
                             }
                             return en;
                         // "InsertModel" is never allowed for DataListCustomizable, and it also
@@ -1799,7 +1800,7 @@ namespace Pellarex.EstroAF.WPF
                             }
                             else if (this.mMenuItemConfig.Type == ItemType.Elenco)
                             {
-                                canExecute &= this.mMenuItemConfig.Attribute != CardAttribute.ReadOnly && this.mMenuItemConfig.Attribute != CardAttribute.VirtualCard;
+                                canExecute &= this.mMenuItemConfig.Attribute != CardAttribute.OnlyModify && this.mMenuItemConfig.Attribute != CardAttribute.ModifyDelete;
                             }
                             return canExecute && !string.IsNullOrWhiteSpace(mConfig.DefaultTemplateName);
                         case "Open":
@@ -1810,7 +1811,7 @@ namespace Pellarex.EstroAF.WPF
                             bool canExec = UserContextCore.Current.GetSecurity(this.mMenuItemConfig.Area).ActionInsert && UserContextCore.Current.GetUserMenuSecurity(this.mMenuItemConfig.Name, "Insert") && this.mConfig.HasTemplate;
                             if (this.mMenuItemConfig.Type == ItemType.Elenco || this.mMenuItemConfig.Type == ItemType.DataListCustomizable)
                             {
-                                canExec &= this.mMenuItemConfig.Attribute != CardAttribute.ReadOnly && this.mMenuItemConfig.Attribute != CardAttribute.VirtualCard;
+                                canExec &= this.mMenuItemConfig.Attribute != CardAttribute.OnlyModify && this.mMenuItemConfig.Attribute != CardAttribute.ModifyDelete;
                             }
                             return canExec;
                         case "DeleteTemplate":
@@ -1852,7 +1853,7 @@ namespace Pellarex.EstroAF.WPF
                             {
                                 // Se il tipo di dialogo è elenco allora non è importante verificare se l'attributo della card è readonly perchè
                                 // l'operazione non comporta la scrittura su tabella ma su file
-                                canImport &= this.mMenuItemConfig.Attribute != CardAttribute.ReadOnly && this.mMenuItemConfig.Attribute != CardAttribute.VirtualCard;
+                                canImport &= this.mMenuItemConfig.Attribute != CardAttribute.OnlyModify && this.mMenuItemConfig.Attribute != CardAttribute.ModifyDelete;
                             }
                             return canImport;
                         case "ExportItem":
@@ -2127,7 +2128,7 @@ namespace Pellarex.EstroAF.WPF
                         command.Processed = true;
                         break;
                     case "ShowUserMessage1": // ShowUserMessage
-                        this.ShowUserMessage(command.Params[0] as Exception, () => ewh.Set(), DialogWindowMode.MainWindow);
+                        this.ShowUserMessage(command.Params[0] as Exception, () => ewh.Set(), DialogWindowMode.OnlyExternal);
                         ewh.WaitOne();
                         command.Processed = true;
                         break;
@@ -2152,7 +2153,7 @@ namespace Pellarex.EstroAF.WPF
                                 lastServerException = ex;
                                 ewh.Set();
                             },
-                            DialogWindowMode.MainWindow);
+                            DialogWindowMode.OnlyExternal);
                         ewh.WaitOne();
                         if (lastServerException != null)
                         {
@@ -2195,7 +2196,7 @@ namespace Pellarex.EstroAF.WPF
                                         {
                                             this.DoCtrlPrepareWindowForGridDesigner(listPropertyPathForLock, lockCallback);
                                         }
-                                    }, this.ShowExceptionInExternalWindow, DialogWindowMode.ExternalWindow);
+                                    }, this.ShowExceptionInExternalWindow, DialogWindowMode.OnlyExternal);
                                     command.Processed = true;
                                     return null;
                                 }
@@ -2208,7 +2209,7 @@ namespace Pellarex.EstroAF.WPF
                         }
                         catch (Exception operationExceptioException)
                         {
-                            this.ShowUserMessage(operationExceptioException, null, DialogWindowMode.ExternalWindow);
+                            this.ShowUserMessage(operationExceptioException, null, DialogWindowMode.OnlyExternal);
                         }
                         finally
                         {
@@ -2272,7 +2273,7 @@ namespace Pellarex.EstroAF.WPF
                                 }
                                 catch (Exception operationException)
                                 {
-                                    this.ShowUserMessage(operationException, null, DialogWindowMode.ExternalWindow);
+                                    this.ShowUserMessage(operationException, null, DialogWindowMode.OnlyExternal);
 
                                     openCSCallback.Invoke(null);
                                 }
@@ -2284,12 +2285,12 @@ namespace Pellarex.EstroAF.WPF
                                     EstroApplication.Current.UnsetWaitCursor();
                                 }
                             },
-                            e => { this.ShowUserMessage(e, null, DialogWindowMode.ExternalWindow); },
-                            DialogWindowMode.ExternalWindow);
+                            e => { this.ShowUserMessage(e, null, DialogWindowMode.OnlyExternal); },
+                            DialogWindowMode.OnlyExternal);
                         }
                         catch (Exception opException)
                         {
-                            this.ShowUserMessage(opException, null, DialogWindowMode.ExternalWindow);
+                            this.ShowUserMessage(opException, null, DialogWindowMode.OnlyExternal);
                         }
                         finally
                         {
@@ -2314,7 +2315,7 @@ namespace Pellarex.EstroAF.WPF
                             }
                             catch (Exception opException)
                             {
-                                this.ShowUserMessage(opException, null, DialogWindowMode.ExternalWindow);
+                                this.ShowUserMessage(opException, null, DialogWindowMode.OnlyExternal);
                             }
                             finally
                             {
@@ -2364,9 +2365,9 @@ namespace Pellarex.EstroAF.WPF
                                 }
                             }, ex =>
                             {
-                                this.ShowUserMessage(ex, null, DialogWindowMode.ExternalWindow);
+                                this.ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                 uiRemoveCallback(false);
-                            }, DialogWindowMode.ExternalWindow);
+                            }, DialogWindowMode.OnlyExternal);
 
                             command.Processed = true;
                         }
@@ -2397,8 +2398,8 @@ namespace Pellarex.EstroAF.WPF
                                     }
                                 }, ex =>
                                 {
-                                    base.ShowUserMessage(ex, null, DialogWindowMode.ExternalWindow);
-                                }, DialogWindowMode.ExternalWindow);
+                                    base.ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
+                                }, DialogWindowMode.OnlyExternal);
                             }
 
                             command.Processed = true;
@@ -2462,7 +2463,7 @@ namespace Pellarex.EstroAF.WPF
                                 callback,
                                 ex =>
                                 {
-                                    ShowUserMessage(ex, null, DialogWindowMode.MainWindow);
+                                    ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                 }
                             );
                             command.Processed = true;
@@ -2595,9 +2596,9 @@ namespace Pellarex.EstroAF.WPF
                 }
             }, ex =>
             {
-                this.ShowUserMessage(ex, null, DialogWindowMode.ExternalWindow);
+                this.ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                 designerAdvancedSqlCloseCallback?.Invoke(null);
-            }, DialogWindowMode.ExternalWindow);
+            }, DialogWindowMode.OnlyExternal);
         }
 
         private void ColumnDesignerRemoveColumn(string columnName, List<AbstractDefinition> definitions, Action<bool> callback)
@@ -2631,7 +2632,7 @@ namespace Pellarex.EstroAF.WPF
 
         private void ShowExceptionInExternalWindow(Exception ex)
         {
-            this.ShowUserMessage(ex, null, DialogWindowMode.ExternalWindow);
+            this.ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
         }
 
         /// <summary>
@@ -3028,7 +3029,7 @@ namespace Pellarex.EstroAF.WPF
                     SaveCallback = callback,
                     SaveExceptionCallback = ex =>
                     {
-                        this.ShowUserMessage(ex, null, DialogWindowMode.ExternalWindow);
+                        this.ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                     },
                     GridServiceClient = this.mServiceClient.Grid,
                     UpdateConfigDelegate = UpdateConfig,
@@ -3050,7 +3051,7 @@ namespace Pellarex.EstroAF.WPF
                 {
                     ex.AddInfo("DataList", this.mMenuItemConfig.Name);
                 }
-                this.ShowUserMessage(ex, null, DialogWindowMode.ExternalWindow);
+                this.ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
             }
         }
 
@@ -3104,7 +3105,7 @@ namespace Pellarex.EstroAF.WPF
                 }
                 else
                 {
-                    this.ShowUserMessage(ex, null, DialogWindowMode.ExternalWindow);
+                    this.ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                 }
             }
         }
@@ -3205,7 +3206,7 @@ namespace Pellarex.EstroAF.WPF
              }, e =>
              {
                  this.ShowExceptionInExternalWindow(e);
-             }, DialogWindowMode.ExternalWindow);
+             }, DialogWindowMode.OnlyExternal);
         }
 
         internal override ITemplateConfig GetTemplateConfig()

@@ -1,8 +1,8 @@
 using Pellarex.EstroAF.Builder;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.WPF.UserControls;
-using Pellarex.Utility.UI;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -445,7 +445,7 @@ namespace Pellarex.EstroAF.WPF
                         }
                         catch (Exception ex)
                         {
-                            ShowUserMessage(ex, null, DialogWindowMode.NoOwner);
+                            ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                             break;
                         }
                         finally
@@ -486,7 +486,7 @@ namespace Pellarex.EstroAF.WPF
                                 }
                                 catch (Exception ex)
                                 {
-                                    ShowUserMessage(ex, null, DialogWindowMode.NoOwner);
+                                    ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                     openCSCallback(null);
                                 }
                                 finally
@@ -495,13 +495,13 @@ namespace Pellarex.EstroAF.WPF
                                     EstroApplication.Current.UnsetWaitCursor();
                                 }
 
-                            }, (Exception ex) => { ShowUserMessage(ex, null, DialogWindowMode.NoOwner); }, DialogWindowMode.NoOwner);
+                            }, (Exception ex) => { ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal); }, DialogWindowMode.OnlyExternal);
 
                             break;
                         }
                         catch (Exception ex)
                         {
-                            ShowUserMessage(ex, null, DialogWindowMode.NoOwner);
+                            ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                             break;
                         }
                         finally
@@ -526,7 +526,7 @@ namespace Pellarex.EstroAF.WPF
                         }
                         catch (Exception ex)
                         {
-                            ShowUserMessage(ex, null, DialogWindowMode.NoOwner);
+                            ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                             break;
                         }
                         finally
@@ -566,9 +566,9 @@ namespace Pellarex.EstroAF.WPF
                         },
                           (Exception ex) =>
                           {
-                              ShowUserMessage(ex, null, DialogWindowMode.NoOwner);
+                              ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                               uiRemoveCallback(false);
-                          }, DialogWindowMode.NoOwner);
+                          }, DialogWindowMode.OnlyExternal);
                         command.Processed = true;
                         break;
                     }
@@ -646,7 +646,7 @@ namespace Pellarex.EstroAF.WPF
                     SaveCallback = callback,
                     SaveExceptionCallback = (Exception ex) =>
                     {
-                        ShowUserMessage(ex, null, DialogWindowMode.NoOwner);
+                        ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                     },
                     GridServiceClient = mDataQueryItemServiceClient.Grid,
                     UpdateConfigDelegate = UpdateConfig,
@@ -662,7 +662,7 @@ namespace Pellarex.EstroAF.WPF
                 {
                     ex.AddInfo("DataList", mMenuItemConfig.Name);
                 }
-                ShowUserMessage(ex, null, DialogWindowMode.NoOwner);
+                ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
             }
         }
 
@@ -699,14 +699,14 @@ namespace Pellarex.EstroAF.WPF
                     saveExceptionCallback(ex);
                 }
                 else {
-                    ShowUserMessage(ex, null, DialogWindowMode.NoOwner);
+                    ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                 }
             }
         }
 
         private void ShowExceptionInExternalWindow(Exception ex)
         {
-            ShowUserMessage(ex, null, DialogWindowMode.NoOwner);
+            ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
         }
 
         internal void SetDescriptionOnControls(DataQueryDynamicFilterItem item)
@@ -783,7 +783,7 @@ namespace Pellarex.EstroAF.WPF
             catch (Exception ex)
             {
                 if (errorHappen == false)
-                    ShowUserMessage(ex, () => { }, DialogWindowMode.NoOwner);
+                    ShowUserMessage(ex, () => { }, DialogWindowMode.OnlyExternal);
                 else
                     throw;
             }
@@ -925,13 +925,13 @@ namespace Pellarex.EstroAF.WPF
             // mConfig, and any other control or type is left untouched.
             base.OnInitializeRibbonApplicationMenuItem(ribbonApplicationMenuItem, uiControl);
 
-            switch ((RibbonApplicationMenuItems)ribbonApplicationMenuItem)
+            switch (ribbonApplicationMenuItem)
             {
-                case (RibbonApplicationMenuItems.SelectIniziale):
+                case (RibbonApplicationMenuItems_Templates):
                     if (uiControl is UCTemplates templates)
                         templates.Init(configuration: mConfig, CommandExecuted, CommandCanExecute, SelectTemplateDelegate);
                     break;
-                case (RibbonApplicationMenuItems.Widget):
+                case (RibbonApplicationMenuItems_Info):
                     if (uiControl is UCConfig config)
                         config.Init(configuration: mConfig, GetEntity<AbstractBindableEntity>);
                     break;

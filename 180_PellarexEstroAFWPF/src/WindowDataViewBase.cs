@@ -10,6 +10,7 @@ using System.Windows.Controls.Ribbon;
 using System.Windows.Input;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.CommandPattern;
 
 namespace Pellarex.EstroAF.WPF
 {

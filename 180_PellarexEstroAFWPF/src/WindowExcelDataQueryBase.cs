@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
-using Pellarex.EstroAF.WPF.Resources;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -50,7 +50,7 @@ namespace Pellarex.EstroAF.WPF
 					}
 					if(!string.IsNullOrEmpty(templateName))
 					{
-						ShowUserMessage(new TextItem("Sei sicuro di voler cancellare il template '{0}'?", templateName),
+						ShowUserMessage(new TextItem("Sei sicuro di voler cancellare il template '{0}'?", -1, templateName),
 							UserMessageButton.YesNo, result =>
 						{
 							if(result == UserMessageResult.Yes)
@@ -265,7 +265,7 @@ namespace Pellarex.EstroAF.WPF
 
 
 		#region IScriptEditorHost implementation
-		Ribbon IScriptEditorHost.MainRibbon { get { return mMainRibbon; } }
+		Core.Ribbon IScriptEditorHost.MainRibbon { get { return mMainRibbon as Core.Ribbon; } }
 		ExecutedRoutedEventHandler IScriptEditorHost.CommandExecuted { get { return new ExecutedRoutedEventHandler(CommandExecuted); } }
 		CanExecuteRoutedEventHandler IScriptEditorHost.CommandCanExecute { get { return new CanExecuteRoutedEventHandler(CommandCanExecute); } }
 		Dispatcher IScriptEditorHost.Dispatcher { get { return Dispatcher; } }
@@ -477,7 +477,7 @@ namespace Pellarex.EstroAF.WPF
 				() => UnsetBusyIndicator(),
 				() => ValidateEntity(),
 				r => ResultErrorManagement(r),
-				(ctrl, title, c, ec) => ShowChildWindowAsync(ctrl, title, c, ec, DialogWindowMode.Fullscreen),
+				(ctrl, title, c, ec) => ShowChildWindowAsync(ctrl, title, c, ec, DialogWindowMode.OnlyExternal),
 				(msg, c, ec) => ShowUserMessage(msg, UserMessageButton.OK, _ => c(), ec),
 				ComposeEntityBasicMail
 				);
@@ -547,7 +547,7 @@ namespace Pellarex.EstroAF.WPF
 				ShowChildWindowAsync(dialog, dialog.Caption, () =>
 				{
 					callback(dialog.Result);
-				}, serviceExceptionCallback, DialogWindowMode.Fullscreen);
+				}, serviceExceptionCallback, DialogWindowMode.OnlyExternal);
 			}, CancellationToken);
 		}
 
@@ -563,7 +563,7 @@ namespace Pellarex.EstroAF.WPF
 				ShowChildWindowAsync(dialog, dialog.Caption, () =>
 				{
 					callback(dialog.ResultDocuments);
-				}, serviceExceptionCallback, DialogWindowMode.NoResize);
+				}, serviceExceptionCallback, DialogWindowMode.NestedOrExternal);
 			}, CancellationToken);
 		}
 

@@ -14,12 +14,8 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.CommandPattern;
-using Pellarex.EstroAF.DocumentOutput;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Interface;
 using Pellarex.EstroAF.WPF.Core;
-using Pellarex.UIComponentModel;
-using Pellarex.UIComponentModel.Binding;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -171,7 +167,7 @@ namespace Pellarex.EstroAF.WPF
 				//Associazione test del pulsante di chiusura
 				var closeCommand = new CommandBinding(new RoutedCommand("Cancel", GetType()), CommandExecuted, CancelCommandCanExecute);
 				this.CommandBindings.Add(closeCommand);
-				aib.ReplaceCloseCommandBinding(closeCommand);
+				mTitleBar.ReplaceCloseCommandBinding(closeCommand);
 
 				mCommands = new List<CommandDescriptor>();
 				if (UIModalItem == UIModalItem.Toolbar || UIModalItem == UIModalItem.ToolbarWithRefresh)

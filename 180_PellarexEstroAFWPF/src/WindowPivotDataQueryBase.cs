@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Threading.Tasks;
 using Pellarex.EstroAF.WPF;
 using System.Threading;
 using System.Diagnostics;
@@ -244,7 +243,7 @@ namespace Pellarex.EstroAF.WPF
                     }
                     catch (Exception ex)
                     {
-                        ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                        ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                     }
                     finally
                     {
@@ -294,7 +293,7 @@ namespace Pellarex.EstroAF.WPF
                     }
                     catch (Exception ex)
                     {
-                        ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                        ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                     }
                     finally
                     {
@@ -337,7 +336,7 @@ namespace Pellarex.EstroAF.WPF
                 }
                 else
                 {
-                    ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                    ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                 }
             }
         }

@@ -105,7 +105,7 @@ namespace Pellarex.EstroAF.WPF
 
         protected override void OnPreviewKeyDown(KeyEventArgs e)
         {
-            if (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+            if (mConfig.ViewerType == ReportViewerType.DE)
             {
                 // The mask with ModifierKeys.None is zero, so the test holds whatever modifiers
                 // are down.
@@ -131,7 +131,7 @@ namespace Pellarex.EstroAF.WPF
                 e.Cancel = true;
             }
 
-            if (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+            if (mConfig.ViewerType == ReportViewerType.DE)
             {
                 // Closing is cancelled and a prompt shown. On Yes, mIgnoreDirtyViewers is set, so
                 // the Close() made from the answer passes this check and the window closes. On No
@@ -427,7 +427,7 @@ namespace Pellarex.EstroAF.WPF
 
                 // The designer button is made visible only for this viewer type.
                 // AllowAction("ShowReportDesigner") still decides whether it runs.
-                if (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+                if (mConfig.ViewerType == ReportViewerType.DE)
                 {
                     RibbonButton showReportDesigner = Template.FindName("ShowReportDesigner", this) as RibbonButton;
                     showReportDesigner.Visibility = Visibility.Visible;
@@ -577,7 +577,7 @@ namespace Pellarex.EstroAF.WPF
 
                             EventWaitHandle ewh = new EventWaitHandle(false, EventResetMode.ManualReset);
                             {
-                                if (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+                                if (mConfig.ViewerType == ReportViewerType.DE)
                                 {
                                     DEExportCurrentViewerAsync(exportFormat,
                                         (x) =>
@@ -689,7 +689,7 @@ namespace Pellarex.EstroAF.WPF
                     // the current viewer is not a designer.
                     return !UserContextCore.Current.UserSecurity.ExportDeny &&
                            ((mCurrentViewer != null && !this.CurrentViewerIsDesigner) || (mCreatingDEReportViewerRequest == true ||
-                                                       (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner &&
+                                                       (mConfig.ViewerType == ReportViewerType.DE &&
                                                        IsApplicationMenuVisible &&
                                                        !this.CurrentViewerIsDesigner)));
                 case "FirstPage":
@@ -719,7 +719,7 @@ namespace Pellarex.EstroAF.WPF
                     // user still needs AllowDEReportDesigner. mConfig.ReportSources.SelectedItem
                     // must be set when this runs.
                     bool isPeldero = string.Equals(mConfig.ReportSources.SelectedItem.RelativePath, "Peldero");
-                    return mConfig.ViewerType == ReportViewerType.TelerikReportDesigner && (UserContextCore.Current.SDPEnabled || isPeldero) && UserContextCore.Current.UserSecurity.AllowDEReportDesigner;
+                    return mConfig.ViewerType == ReportViewerType.DE && (UserContextCore.Current.SDPEnabled || isPeldero) && UserContextCore.Current.UserSecurity.AllowDEReportDesigner;
                 case "ShowReportViewer":
                     return true;
                 default:
@@ -748,7 +748,7 @@ namespace Pellarex.EstroAF.WPF
                                 {
                                     ((AbstractReportEntity)this.UIManager.Entity).WarningOff = true;
                                     
-                                    if (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+                                    if (mConfig.ViewerType == ReportViewerType.DE)
                                     {
                                         DEPreviewAsync(callback, ex => ServiceExceptionHandler(ex));
                                     }
@@ -774,7 +774,7 @@ namespace Pellarex.EstroAF.WPF
                                 {
                                     ((AbstractReportEntity)this.UIManager.Entity).WarningOff = true;
 
-                                    if (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+                                    if (mConfig.ViewerType == ReportViewerType.DE)
                                     {
                                         DEPreviewAsync(callback, ex => ServiceExceptionHandler(ex), true);
                                     }
@@ -791,7 +791,7 @@ namespace Pellarex.EstroAF.WPF
                     callback();
                     break;
                 case "Close":
-                    if (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+                    if (mConfig.ViewerType == ReportViewerType.DE)
                     {
                         DEClosePreview(callback);
                     }
@@ -801,7 +801,7 @@ namespace Pellarex.EstroAF.WPF
                     }
                     break;
                 case "SavePreview":
-                    if (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+                    if (mConfig.ViewerType == ReportViewerType.DE)
                     {
                         DESavePreview(callback);
                     }
@@ -832,7 +832,7 @@ namespace Pellarex.EstroAF.WPF
                     callback();
                     break;
                 case "Export":
-                    if(mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+                    if(mConfig.ViewerType == ReportViewerType.DE)
                     {
                         DEExportAsync(callback);
                     }
@@ -842,7 +842,7 @@ namespace Pellarex.EstroAF.WPF
                     }
                     break;
                 case "EmailAttach":
-                    if (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+                    if (mConfig.ViewerType == ReportViewerType.DE)
                     {
                         DEEmailAttachAsync(callback);
                     }
@@ -894,7 +894,7 @@ namespace Pellarex.EstroAF.WPF
                     callback();
                     break;
                 case "Conservation":
-                    if (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+                    if (mConfig.ViewerType == ReportViewerType.DE)
                     {
                         DEExportWithoutDialogAsync(callback);
                     }
@@ -908,7 +908,7 @@ namespace Pellarex.EstroAF.WPF
                     callback();
                     break;
                 case "SignBookAttachment":
-                    if (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+                    if (mConfig.ViewerType == ReportViewerType.DE)
                     {
                         DESignBookShowModalAsync(callback);
                     }
@@ -918,7 +918,7 @@ namespace Pellarex.EstroAF.WPF
                     }
                     break;
                 case "ShowReportDesigner":
-                    if (mConfig.ViewerType == ReportViewerType.TelerikReportDesigner)
+                    if (mConfig.ViewerType == ReportViewerType.DE)
                     {
                         DEDesignerAsync(callback, ex => ServiceExceptionHandler(ex));
                     }
@@ -1965,7 +1965,7 @@ namespace Pellarex.EstroAF.WPF
 
                 // PDF unless the export menu holds a last chosen type. The dialog opens only after
                 // the report has been generated.
-                ExportFormatType exportFormatType = ExportFormatType.PDF;
+                ExportFormatType exportFormatType = ExportFormatType.Pdf;
                 saveDialog.Filter = "PDF File|*.pdf";
                 saveDialog.FileName = this.GetExportFileName(".pdf");
             
@@ -2079,7 +2079,7 @@ namespace Pellarex.EstroAF.WPF
                     ? (AbstractReportEntity)SerializeHelper.DataContractDeserialize(viewer.ReportRequest.SerializedEntity)
                     : (AbstractReportEntity)mUIManager.Entity;
 
-                ExportFormatType exportFormatType = ExportFormatType.PDF;
+                ExportFormatType exportFormatType = ExportFormatType.Pdf;
                 fileExtension = ".pdf";
                 if (IsApplicationMenuVisible)
                 {
@@ -2197,7 +2197,7 @@ namespace Pellarex.EstroAF.WPF
                 SetBusyIndicator();
                 // Always PDF. Every exit clears the busy indicator and runs the callback, through
                 // ShowUserMessage or the dispatcher.
-                mServiceClient.ExecuteReportAsync(entity, ReportOuputType.PDF,
+                mServiceClient.ExecuteReportAsync(entity, ReportOuputType.PdfFormat,
                    (ResultEntity executeResult, string reportFilePath) =>
                    {
                        if (string.IsNullOrEmpty(reportFilePath))
@@ -2260,7 +2260,7 @@ namespace Pellarex.EstroAF.WPF
                 AbstractReportEntity entity = (AbstractReportEntity)SerializeHelper.DataContractDeserialize(((DEReportViewer)mCurrentViewer).ReportRequest.SerializedEntity);
                 string exportedFile = null;
                 SetBusyIndicator();
-                mServiceClient.ExecuteReportAsync(entity, ReportOuputType.PDF,
+                mServiceClient.ExecuteReportAsync(entity, ReportOuputType.PdfFormat,
                    (ResultEntity executeResult, string reportFilePath) =>
                    {
                        if (string.IsNullOrEmpty(reportFilePath))
@@ -3010,12 +3010,12 @@ namespace Pellarex.EstroAF.WPF
         private ReportOuputType MapExportFormatToReportOutput(ExportFormatType format)
         {
             // Formats not listed map to PDF.
-            ReportOuputType outType = ReportOuputType.PDF;
+            ReportOuputType outType = ReportOuputType.PdfFormat;
             switch (format)
             {
-                case ExportFormatType.PDF: outType = ReportOuputType.PDF; break;
-                case ExportFormatType.Excel: outType = ReportOuputType.XLS; break;
-                case ExportFormatType.Word: outType = ReportOuputType.DOC; break;
+                case ExportFormatType.Pdf: outType = ReportOuputType.PdfFormat; break;
+                case ExportFormatType.Excel: outType = ReportOuputType.MsExcel; break;
+                case ExportFormatType.Word: outType = ReportOuputType.MsWord; break;
                 case ExportFormatType.RTF: outType = ReportOuputType.RTF; break;
                 case ExportFormatType.Image: outType = ReportOuputType.TIF; break;
             }

@@ -83,7 +83,7 @@ namespace Pellarex.EstroAF.WPF
 						Description = item.Title,
 						Xaml = item.Xaml,
 						IsFromScript = true
-					}, DynamicContainerPlacement.TabPage))
+					}, DynamicContainerPlacement.Tab))
 					.ToList();
 			// The first panel by Order is always named Filters, so reselection by name matches it
 			// however its title changes.

@@ -574,10 +574,10 @@ namespace Pellarex.EstroAF.WPF
 
             // The four step commands are added to mValidationCommands alongside the base window's
             // own entries.
-            mValidationCommands.Add(UIManager.Action_FirstPhase);
-            mValidationCommands.Add(UIManager.Action_NextPhase);
-            mValidationCommands.Add(UIManager.Action_PreviousPhase);
-            mValidationCommands.Add(UIManager.Action_LastPhase);
+            mValidationCommands.Add(UIManagerBase.Action_FirstPhase);
+            mValidationCommands.Add(UIManagerBase.Action_NextPhase);
+            mValidationCommands.Add(UIManagerBase.Action_PreviousPhase);
+            mValidationCommands.Add(UIManagerBase.Action_LastPhase);
 
         }
 
@@ -607,28 +607,28 @@ namespace Pellarex.EstroAF.WPF
             switch (action)
             {
                 // Templates can be loaded only on step 1.
-                case UIManager.Action_SelectTemplate:
+                case UIManagerBase.Action_SelectTemplate:
                     return UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionInsert &&
                            mConfig.HasTemplate &&
                            mDynamicWizardSteps.CurrentStep == 1;
-                case UIManager.Action_SaveTemplate:
+                case UIManagerBase.Action_SaveTemplate:
                     return !UserContextCore.Current.UserSecurity.TemplateDeny && !IsLastState;
 
-                case UIManager.Action_DeleteTemplate:
+                case UIManagerBase.Action_DeleteTemplate:
                     string templateName = GetSelectedTemplateName();
 
                     // Deletion is allowed with no template selected or any template except "Base".
                     return !UserContextCore.Current.UserSecurity.TemplateDeny &&
                             mConfig.HasTemplate &&
                                  (string.IsNullOrEmpty(templateName) || templateName != "Base");
-                case UIManager.Action_MakeDefaultTemplate:
+                case UIManagerBase.Action_MakeDefaultTemplate:
                     return !UserContextCore.Current.UserSecurity.TemplateDeny &&
                            mConfig.HasTemplate;
 
-                case UIManager.Action_Clean:
+                case UIManagerBase.Action_Clean:
                     return true;
 
-                case UIManager.Action_PreviousPhase:
+                case UIManagerBase.Action_PreviousPhase:
                     return (!UserContextCore.Current.UserSecurity.ReadOnly) &&
                             UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionExecute &&
                             UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManager.Permission_Execute) &&
@@ -637,7 +637,7 @@ namespace Pellarex.EstroAF.WPF
                             mDynamicWizardSteps.CurrentStep > 1 &&
                             base.AllowAction(action);
 
-                case UIManager.Action_NextPhase:
+                case UIManagerBase.Action_NextPhase:
                     return (!UserContextCore.Current.UserSecurity.ReadOnly) &&
                             UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionExecute &&
                             UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManager.Permission_Execute) &&
@@ -648,7 +648,7 @@ namespace Pellarex.EstroAF.WPF
 
                 // Unlike the other step moves, going to the first step does not check IsLastState,
                 // so it stays available after the last state is reached.
-                case UIManager.Action_FirstPhase:
+                case UIManagerBase.Action_FirstPhase:
                     return (!UserContextCore.Current.UserSecurity.ReadOnly) &&
                             UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionExecute &&
                             UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManager.Permission_Execute) &&
@@ -656,7 +656,7 @@ namespace Pellarex.EstroAF.WPF
                             mDynamicWizardSteps.CurrentStep != 1 &&
                             base.AllowAction(action);
 
-                case UIManager.Action_LastPhase:
+                case UIManagerBase.Action_LastPhase:
                     return (!UserContextCore.Current.UserSecurity.ReadOnly) &&
                             UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionExecute &&
                             UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManager.Permission_Execute) &&
@@ -667,8 +667,8 @@ namespace Pellarex.EstroAF.WPF
 
                 // Opening or deleting a saved state needs a WithState wizard and at least one
                 // saved state.
-                case UIManager.Action_OpenState:
-                case UIManager.Action_DeleteState:
+                case UIManagerBase.Action_OpenState:
+                case UIManagerBase.Action_DeleteState:
                     return (!UserContextCore.Current.UserSecurity.ReadOnly) &&
                             UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionExecute &&
                             UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManager.Permission_Execute) &&
@@ -677,7 +677,7 @@ namespace Pellarex.EstroAF.WPF
                             base.AllowAction(action);
 
                 // Saving a state is allowed only past step 1 and before the last state.
-                case UIManager.Action_SaveState:
+                case UIManagerBase.Action_SaveState:
                     return (!UserContextCore.Current.UserSecurity.ReadOnly) &&
                             UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionExecute &&
                             UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManager.Permission_Execute) &&
@@ -698,7 +698,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 // Clean returns here because the callback is called only after the reset finishes,
                 // and then the wizard moves back to the first step's SearchName.
-                case UIManager.Action_Clean:
+                case UIManagerBase.Action_Clean:
                     ResetEntityAsync(() =>
                     {
                         if (mDynamicWizardSteps != null && !mErrorOccured)
@@ -714,23 +714,23 @@ namespace Pellarex.EstroAF.WPF
                     });
                     return;
 
-                case UIManager.Action_SelectTemplate:
+                case UIManagerBase.Action_SelectTemplate:
                     ReadFromTemplateAsync();
                     break;
 
-                case UIManager.Action_SaveTemplate:
+                case UIManagerBase.Action_SaveTemplate:
                     SaveTemplateAsync();
                     return;
 
-                case UIManager.Action_DeleteTemplate:
+                case UIManagerBase.Action_DeleteTemplate:
                     DeleteTemplateAsync();
                     break;
 
-                case UIManager.Action_MakeDefaultTemplate:
+                case UIManagerBase.Action_MakeDefaultTemplate:
                     MakeDefaultTemplateAsync();
                     break;
 
-                case UIManager.Action_PreviousPhase:
+                case UIManagerBase.Action_PreviousPhase:
                     GoToPreviousState(() =>
                     {
                         if (!mErrorOccured) ((AbstractUIManager)mUIManager).HasDataChanged = false;
@@ -740,7 +740,7 @@ namespace Pellarex.EstroAF.WPF
 
                 // Only moving forward validates the entity. The step and data changed flags are
                 // cleared only when the move succeeded.
-                case UIManager.Action_NextPhase:
+                case UIManagerBase.Action_NextPhase:
                     ResetControlsErrorMessage();
 
                     result = ValidateEntity();
@@ -763,7 +763,7 @@ namespace Pellarex.EstroAF.WPF
                     });
                     break;
 
-                case UIManager.Action_FirstPhase:
+                case UIManagerBase.Action_FirstPhase:
                     GoToFirstState(() =>
                         {
                             SetStepHasChangedOnWizardEntity(false);
@@ -771,7 +771,7 @@ namespace Pellarex.EstroAF.WPF
                         });
                     break;
 
-                case UIManager.Action_LastPhase:
+                case UIManagerBase.Action_LastPhase:
                     ResetControlsErrorMessage();
 
                     // Jumping to the last step from the first asks for confirmation. Answering No
@@ -785,21 +785,21 @@ namespace Pellarex.EstroAF.WPF
                     });
                     break;
 
-                case UIManager.Action_SaveState:
+                case UIManagerBase.Action_SaveState:
                     SaveState(() =>
                     {
                         callback();
                     });
                     break;
 
-                case UIManager.Action_OpenState:
+                case UIManagerBase.Action_OpenState:
                     OpenState(() =>
                     {
                         callback();
                     });
                     break;
 
-                case UIManager.Action_DeleteState:
+                case UIManagerBase.Action_DeleteState:
                     DeleteState(() =>
                     {
                         callback();
@@ -867,7 +867,7 @@ namespace Pellarex.EstroAF.WPF
         {
             // After a template is loaded, the shown step is realigned with the entity instead of
             // using the base handling.
-            if (action == UIManager.Action_SelectTemplate)
+            if (action == UIManagerBase.Action_SelectTemplate)
             {
                 SelectWizardStepFromEntity();
             }
@@ -1061,7 +1061,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 WizardState wizardstate = new WizardState()
                 {
-                    State = EntityState.New,
+                    State = EntityState.Added,
                     ItemName = mConfig.ItemName,
                     StateName = GetEntity<AbstractWizardEntity>().CurrentState
                 };
@@ -1416,7 +1416,7 @@ namespace Pellarex.EstroAF.WPF
                     // is non-blocking because this runs off the UI thread while the step is still
                     // running.
                     StopFeedbackTimers();
-                    ShowUserMessage(ex, null, DialogWindowMode.NonBlocking);
+                    ShowUserMessage(ex, null, DialogWindowMode.NestedOrExternal);
                 });
         }
 
@@ -1624,7 +1624,7 @@ namespace Pellarex.EstroAF.WPF
         {
             // Set before base initialisation so the ribbon application menu is built with the
             // template menu.
-            mRibbonApplicationMenuItems = (int)RibbonApplicationMenus.Template;
+            mRibbonApplicationMenuItems = RibbonApplicationMenuItems_Templates;
          
             base.OnRibbonInitialized();
         }
@@ -1633,9 +1633,9 @@ namespace Pellarex.EstroAF.WPF
         {
             base.OnInitializeRibbonApplicationMenuItem(ribbonApplicationMenuItem, uiControl);
 
-            switch ((RibbonApplicationMenus)ribbonApplicationMenuItem)
+            switch (ribbonApplicationMenuItem)
             {
-                case RibbonApplicationMenus.Template:
+                case RibbonApplicationMenuItems_Templates:
                     UCTemplates uctTemplate = uiControl as UCTemplates;
                     if (uctTemplate != null)
                     {

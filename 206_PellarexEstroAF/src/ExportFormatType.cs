@@ -6,6 +6,8 @@ namespace Pellarex.EstroAF
         Excel = 1,
         Word = 2,
         Other = 3,
-        Rpt = 4
+        Rpt = 4,
+        RTF = 5,
+        Image = 6
     }
 }

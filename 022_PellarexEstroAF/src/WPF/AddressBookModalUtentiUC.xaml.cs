@@ -1,7 +1,5 @@
 using DevExpress.Mvvm;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Planner;
-using Pellarex.EstroAF.Trees;
 using System;
 using System.Windows;
 

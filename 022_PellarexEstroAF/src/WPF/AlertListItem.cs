@@ -109,11 +109,11 @@ namespace Pellarex.EstroAF.WPF
                             mTbxCategoryName.Text = new TextItem("SISTEMA").Text;
                             break;
 
-                        case NotificationCategory.Services:
+                        case NotificationCategory.OnlineServices:
                             mTbxCategoryName.Text = new TextItem("SERVIZI ONLINE").Text;
                             break;
 
-                        case NotificationCategory.Applications:
+                        case NotificationCategory.Application:
                             mTbxCategoryName.Text = new TextItem("APPLICAZIONE").Text;
                             break;
 

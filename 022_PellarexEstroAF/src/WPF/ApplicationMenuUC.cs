@@ -118,8 +118,8 @@ namespace Pellarex.EstroAF.WPF
 		private void EnsureIsEnableDMSButtons()
 		{
 			// The module check and a configured DMS type are both required for each button.
-			btnDMSSearch.IsEnabled = UserContextCore.Current.IsModuleActive(95) && UserContext.Current.DatabaseInfo.DMSType != DMSType.NotDefined;
-			btnDMSCompanyDoc.IsEnabled = UserContextCore.Current.IsModuleActive(92) && UserContext.Current.DatabaseInfo.DMSType != DMSType.NotDefined;
+			btnDMSSearch.IsEnabled = UserContextCore.Current.IsModuleActive(95) && UserContext.Current.DatabaseInfo.DMSType != DMSType.None;
+			btnDMSCompanyDoc.IsEnabled = UserContextCore.Current.IsModuleActive(92) && UserContext.Current.DatabaseInfo.DMSType != DMSType.None;
 		}
 
 		private void EnsureIsEnableScript()

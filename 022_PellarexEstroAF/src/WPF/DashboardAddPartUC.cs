@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.Framework.Modules;
 
 
 namespace Pellarex.EstroAF.WPF

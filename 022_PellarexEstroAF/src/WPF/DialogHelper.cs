@@ -1,7 +1,5 @@
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Core.UIComponentModel;
-using Pellarex.EstroAF.Logging;
 using Pellarex.EstroAF.WPF.Core;
 using Pellarex.EstroAF.WPF.UserControls;
 using System;

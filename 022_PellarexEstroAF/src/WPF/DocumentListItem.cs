@@ -7,6 +7,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using ContextMenu = System.Windows.Controls.ContextMenu;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -152,11 +153,11 @@ namespace Pellarex.EstroAF.WPF
 
             if (item.IsDirectory)
             {
-                ctxItems.Add(ItemAction.Open);
+                ctxItems.Add(ItemAction.View);
             }
             else
             {
-                ctxItems.Add(ItemAction.Open);
+                ctxItems.Add(ItemAction.View);
                 ctxItems.Add(ItemAction.OpenWith);
             }
 

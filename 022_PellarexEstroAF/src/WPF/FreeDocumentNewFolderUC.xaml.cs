@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Planner;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,7 +56,7 @@ namespace Pellarex.EstroAF.WPF
 
             mNavigatorCommand = NavigatorCommand.Create(this.FindCommandReceiver());
 
-            lstGroups.IsDataBindingInitialized = true;
+            ((IControlBinding)lstGroups).IsDataBindingInitialized = true;
             // Subscribed only after Loaded, and the handler detaches after its first run, so only
             // the first DataContext change after loading syncs lstGroups from FreeAccess; later
             // toggles go through the checkbox handler.

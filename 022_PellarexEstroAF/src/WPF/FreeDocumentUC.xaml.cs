@@ -494,16 +494,16 @@ namespace Pellarex.EstroAF.WPF
                         {
                             switch (action)
                             {
-                                case ItemAction.Apri:
+                                case ItemAction.View:
                                     OpenFolder(freeDocumentBaseEntity, true);
                                     break;
-                                case ItemAction.Elimina:
+                                case ItemAction.Delete:
                                     // For a folder, deletion also removes all subfolders and their
                                     // files, so the warning says so.
                                     message = "Attenzione verrà cancellata la cartella ed i relativi file di tutte le sotto cartelle, si vuole continuare?";
                                     DeleteDocumentAndFile(updateEntity, message);
                                     break;
-                                case ItemAction.Modifica:
+                                case ItemAction.Modify:
                                     // The folder is re-read so its access groups and FreeAccess
                                     // flag are filled in before the edit dialog opens.
                                     NavigatorManager.ServiceClient.FreeDocument.ReadFolderPK(updateEntity.IDFreeDoc, documents =>
@@ -541,13 +541,13 @@ namespace Pellarex.EstroAF.WPF
                         {
                             switch (action)
                             {
-                                case ItemAction.Apri:
+                                case ItemAction.View:
                                     OpenFile(freeDocumentBaseEntity, (filePath) =>
                                     {
                                         ProcessHelper.RunProcess(filePath);
                                     });
                                     break;
-                                case ItemAction.Elimina:
+                                case ItemAction.Delete:
                                     message = "Attenzione verrà cancellato il file definitivamente, si vuole continuare?";
                                     DeleteDocumentAndFile(updateEntity, message);
                                     break;

@@ -12,7 +12,7 @@ namespace Pellarex.EstroAF.WPF
         /// <summary>
         /// Defaults to Unknown; AffectsRender redraws the icon when the type changes.
         /// </summary>
-        public static readonly DependencyProperty ItemTypeProperty = DependencyProperty.Register("ItemType", typeof(ItemType), typeof(ItemTypeFontIcon), new FrameworkPropertyMetadata(ItemType.Unknown, 
+        public static readonly DependencyProperty ItemTypeProperty = DependencyProperty.Register("ItemType", typeof(ItemType), typeof(ItemTypeFontIcon), new FrameworkPropertyMetadata(ItemType.None, 
             FrameworkPropertyMetadataOptions.AffectsRender, OnItemTypeChanged, OnItemTypeCoerce));
 
 
@@ -25,7 +25,7 @@ namespace Pellarex.EstroAF.WPF
         private static object OnItemTypeCoerce(DependencyObject d, object value)
         {
             if (value is null)
-                return ItemType.Unknown;
+                return ItemType.None;
             return value;
         }
 

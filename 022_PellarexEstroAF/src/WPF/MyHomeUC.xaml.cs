@@ -273,12 +273,12 @@ public partial class MyHomeUC : UserControl
             Folders directories = NavigatorManager.GetDirectoryTree(String.Empty);
             if (directories != null)
             {
-                return NavigatorManager.GetMyFolderElements(directories[0].FullName, MyFolderElementType.Document);
+                return NavigatorManager.GetMyFolderElements(directories[0].FullName, MyFolderElementType.File);
             }
         }
         else
         {
-            return NavigatorManager.GetMyFolderElements(folderPath, MyFolderElementType.Document);
+            return NavigatorManager.GetMyFolderElements(folderPath, MyFolderElementType.File);
         }
         return new List<FolderElement>();
     }
@@ -291,14 +291,14 @@ public partial class MyHomeUC : UserControl
             // shown like any other error, so nothing escapes to the caller.
             switch (action)
             {
-                case ItemAction.Open:
+                case ItemAction.View:
                     NavigatorManager.ShowMyFolderElement(item);
                     break;
                 case ItemAction.Delete:
                     NavigatorManager.DeleteMyFolderElement(item);
                     break;
                 case ItemAction.Open_Window:
-                case ItemAction.Send_Mail:
+                case ItemAction.SendMail:
                 case ItemAction.Send_PEC:
                 default:
                     throw new NotSupportedException(action.ToString());
@@ -351,7 +351,7 @@ public partial class MyHomeUC : UserControl
             if (item.IsDirectory)
                 OpenFolder(item);
             else
-                ExecuteOnDocumentItem(item, ItemAction.Open);
+                ExecuteOnDocumentItem(item, ItemAction.View);
         }
     }
 

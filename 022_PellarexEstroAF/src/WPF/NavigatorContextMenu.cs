@@ -137,7 +137,7 @@ namespace Pellarex.EstroAF.WPF
                             lContainer.Icon = IconImages.new_from_model;
                             lContainer.Header = new TextItem("Nuovo da Modello");
                             break;
-                        case ItemAction.Open:
+                        case ItemAction.View:
                             lContainer.Icon = IconImages.open_icon;
                             lContainer.Header = new TextItem("Apri");
                             break;

@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.WPF.WpfMvCommand;
 using System.Windows;
 using System.Windows.Input;
 

@@ -1,4 +1,3 @@
-using Core.Framework;
 using System.Windows;
 
 namespace Pellarex.EstroAF.WPF

@@ -561,7 +561,7 @@ namespace Pellarex.EstroAF.WPF
                 // to be a boxed int.
                 var dataContractSerializer = SerializeHelper.DataContractSerialize(Reminders.FirstOrDefault(a => a.ID == reminderId), false);
                 var reminder = (UserReminder)SerializeHelper.DataContractDeserialize(dataContractSerializer);
-                reminder.State = EntityState.Unmodified;
+                reminder.State = EntityState.Unchanged;
 
                 mNavigatorCommand.ShowReminder(reminder, () =>
                 {

@@ -26,6 +26,8 @@ using Pellarex.EstroAF.WPF.UserControls;
 using Pellarex.EstroAF.Designer;
 using Pellarex.EstroAF.WPF.Designer;
 using Component = Pellarex.EstroAF.Designer.Component;
+using MenuItem = System.Windows.Controls.MenuItem;
+using Image = System.Windows.Controls.Image;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -287,8 +289,8 @@ namespace Pellarex.EstroAF.WPF
 
             if (!WpfUtility.IsDesignMode(this))
             {
-                searchMenu.IsDataBindingInitialized = true;
-                searchContact.IsDataBindingInitialized = true;
+                ((IControlBinding)searchMenu).IsDataBindingInitialized = true;
+                ((IControlBinding)searchContact).IsDataBindingInitialized = true;
 
                 loggedUser.ShowUserInfoAndSettings();
 
@@ -1271,7 +1273,7 @@ namespace Pellarex.EstroAF.WPF
 
             var notification = new NotificationUserEntity()
             {
-                Category = NotificationCategory.User,
+                Category = NotificationCategory.UserDefined,
                 CreateDate = today,
                 Details = ((TextItem)message).Text,
                 IdNotification = -9999,
@@ -1283,7 +1285,7 @@ namespace Pellarex.EstroAF.WPF
 
             NotificationIcons notIcon = notification.Type == NotificationType.Error ? NotificationIcons.Error : NotificationIcons.Info;
             string label = "Clicca per ulteriori dettagli...";
-            if (notification.Type == NotificationType.Link)
+            if (notification.Type == NotificationType.WebLink)
             {
                 label = "Visualizza";
             }
@@ -2284,7 +2286,7 @@ namespace Pellarex.EstroAF.WPF
                     DataContext = notification
                 };
 
-                if (notification.Type == NotificationType.Link)
+                if (notification.Type == NotificationType.WebLink)
                 {
                     ProcessHelper.RunProcess(notification.WebLink);
                     callback?.Invoke();
@@ -2403,8 +2405,8 @@ namespace Pellarex.EstroAF.WPF
                             case NotificationType.Info:
                                 notIcon = NotificationIcons.Info;
                                 break;
-                            case NotificationType.Link:
-                                notIcon = NotificationIcons.Link;
+                            case NotificationType.WebLink:
+                                notIcon = NotificationIcons.WebLink;
                                 break;
                             default:
                                 break;
@@ -2420,7 +2422,7 @@ namespace Pellarex.EstroAF.WPF
                                     ClickCallback = NotificationClicked,
                                     Context = nu,
                                     Detail = detailString,
-                                    DetailLabel = nu?.Type == NotificationType.Link ? "Visualizza" : "Clicca per ulteriori dettagli..."
+                                    DetailLabel = nu?.Type == NotificationType.WebLink ? "Visualizza" : "Clicca per ulteriori dettagli..."
                                 }
                             );
                         }, mCancellationToken);

@@ -47,8 +47,8 @@ namespace Pellarex.EstroAF.WPF
             cbxPostpone.ItemsSource = UserReminderUC.GetPostponeValues();
             if (!WpfUtility.IsDesignMode(this))
             {
-                cbxPostpone.IsDataBindingInitialized = true;
-                Reminders.IsDataBindingInitialized = true;
+                ((IControlBinding)cbxPostpone).IsDataBindingInitialized = true;
+                ((IControlBinding)Reminders).IsDataBindingInitialized = true;
                 TextElement.SetForeground(BtnDismissAll, NavigatorTheme.ThemedResources.FontColor);
                 TextElement.SetForeground(BtnOpenReminder, NavigatorTheme.ThemedResources.FontColor);
                 TextElement.SetForeground(BtnDismiss, NavigatorTheme.ThemedResources.FontColor);

@@ -48,8 +48,8 @@ namespace Pellarex.EstroAF.WPF
             base.OnInitialized(e);
             // The lists are set up before the Loaded hook, even in design mode.
             cbxPostpone.ItemsSource = GetPostponeValues();
-            cbxPostpone.IsDataBindingInitialized = true;
-            ReceiverAutoComplete.IsDataBindingInitialized = true;
+            ((IControlBinding)cbxPostpone).IsDataBindingInitialized = true;
+            ((IControlBinding)ReceiverAutoComplete).IsDataBindingInitialized = true;
             if (!WpfUtility.IsDesignMode(this))
             {
                 this.Loaded += UserReminderUC_Loaded;
@@ -92,7 +92,7 @@ namespace Pellarex.EstroAF.WPF
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
         {
-            Result = UserMessageResult.Annulla;
+            Result = UserMessageResult.Cancel;
             ParentContainer.ChildResult = false;
         }
 
@@ -102,7 +102,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 // A subject is required only for new reminders. Existing ones can be saved without
                 // one.
-                if (reminder.State == EntityState.New && string.IsNullOrEmpty(reminder.Subject))
+                if (reminder.State == EntityState.Added && string.IsNullOrEmpty(reminder.Subject))
                 {
                     this.DialogHelper.ShowMessage(new TextItem("Inserire il titolo del promemoria"), null);
                     return;
@@ -124,7 +124,7 @@ namespace Pellarex.EstroAF.WPF
                 // reports success only after the navigator calls back.
                 mNavigatorCommand.UpdateReminder(reminder, () =>
                 {
-                    Result = UserMessageResult.Ok;
+                    Result = UserMessageResult.OK;
                     ParentContainer.ChildResult = true;
                 });
             }

@@ -84,7 +84,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 new Type[] { typeof(short), typeof(int), typeof(long) });
             mNumericFormats = numericFormats;
             cbxProperty.ItemsSource = FormatConditionDialogHelper.CreatePropertyEnumCollection(mEntityPropertyDescriptors);
-            cbxProperty.IsDataBindingInitialized = true;
+            ((IControlBinding)cbxProperty).IsDataBindingInitialized = true;
             cbxProperty.SelectionChanged += CbxProperty_SelectionChanged;
             InitComboBoxWithEnum(cbxNumericOperator);
             EnumCollection<ComboItem> propertyDecEvalList = FormatConditionDialogHelper.CreatePropertyEnumCollection(mEntityPropertyDescriptors);
@@ -95,7 +95,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // The combo starts on the -1 entry, so GetResult has an item to read when the user
             // leaves it untouched.
             cbxTargetProperty.DataValue = -1;
-            cbxTargetProperty.IsDataBindingInitialized = true;
+            ((IControlBinding)cbxTargetProperty).IsDataBindingInitialized = true;
             // No property is selected yet, so this call only hides the operator and value
             // controls.
             DefineOperatorAndValueControl();
@@ -105,13 +105,13 @@ namespace Pellarex.EstroAF.WPF.Core
             list1.Insert(0, new ComboItem() { Text = "Standard", Value = -1 });
             cbxFormatInfo.ItemsSource = list1;
             cbxFormatInfo.DataValue = -1;
-            cbxFormatInfo.IsDataBindingInitialized = true;
-            txtSymbol.IsDataBindingInitialized = true;
-            intNumberOfDecimal.IsDataBindingInitialized = true;
-            decValue.IsDataBindingInitialized = true;
-            dblValue.IsDataBindingInitialized = true;
-            decOtherValue.IsDataBindingInitialized = true;
-            dblOtherValue.IsDataBindingInitialized = true;
+            ((IControlBinding)cbxFormatInfo).IsDataBindingInitialized = true;
+            ((IControlBinding)txtSymbol).IsDataBindingInitialized = true;
+            ((IControlBinding)intNumberOfDecimal).IsDataBindingInitialized = true;
+            ((IControlBinding)decValue).IsDataBindingInitialized = true;
+            ((IControlBinding)dblValue).IsDataBindingInitialized = true;
+            ((IControlBinding)decOtherValue).IsDataBindingInitialized = true;
+            ((IControlBinding)dblOtherValue).IsDataBindingInitialized = true;
 
             // With a null condition this is a new rule, and the defaults above are kept.
             if (condition != null)
@@ -134,7 +134,7 @@ namespace Pellarex.EstroAF.WPF.Core
             cbx.ItemsSource = list;
             // The handler always reads cbxNumericOperator, whatever combo raised the event.
             cbx.SelectionChanged += ComboBoxOperator_SelectionChanged;
-            cbx.IsDataBindingInitialized = true;
+            ((IControlBinding)cbx).IsDataBindingInitialized = true;
         }
 
         private void InitUI(UserFormatCondition condition)

@@ -127,7 +127,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // also refreshes the sample number format.
             cbxProperty.SelectionChanged += CbxProperty_SelectionChanged;
             cbxProperty.ItemsSource = FormatConditionDialogHelper.CreatePropertyEnumCollection(mEntityPropertyDescriptors);
-            cbxProperty.IsDataBindingInitialized = true;
+            ((IControlBinding)cbxProperty).IsDataBindingInitialized = true;
 
             ColorNameConverter cnt = new ColorNameConverter();
             EnumCollection<ComboItem> e1 = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
@@ -138,19 +138,19 @@ namespace Pellarex.EstroAF.WPF.Core
             // With no existing condition, each colour combo starts on the first entry of the
             // sorted list.
             cbxBar.SelectedItem = e1[0];
-            cbxBar.IsDataBindingInitialized = true;
+            ((IControlBinding)cbxBar).IsDataBindingInitialized = true;
 
             e1 = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
             e1 = cnt.SortCollection(e1);
             cbxForeground.ItemsSource = e1;
             cbxForeground.SelectedItem = e1[0];
-            cbxForeground.IsDataBindingInitialized = true;
+            ((IControlBinding)cbxForeground).IsDataBindingInitialized = true;
 
             e1 = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
             e1 = cnt.SortCollection(e1);
             cbxBackground.ItemsSource = e1;
             cbxBackground.SelectedItem = e1[0];
-            cbxBackground.IsDataBindingInitialized = true;
+            ((IControlBinding)cbxBackground).IsDataBindingInitialized = true;
 
             if (condition != null)
                 InitUI(condition);
@@ -198,7 +198,7 @@ namespace Pellarex.EstroAF.WPF.Core
             //applica il colore per la barra
             FormatColorsEnum color = (FormatColorsEnum)cbxBar.DataValue;
             // NA means no colour chosen. The bar is then drawn transparent.
-            if (color != FormatColorsEnum.NA)
+            if (color != FormatColorsEnum.NotDefined)
             {
                 Color c = color.ToColor();
                 // Horizontal gradient from left to right. Solid colour runs from 0 to 0.8, then
@@ -218,7 +218,7 @@ namespace Pellarex.EstroAF.WPF.Core
             }
             //applica il colore per il testo
             color = (FormatColorsEnum)cbxForeground.DataValue;
-            if (color != FormatColorsEnum.NA)
+            if (color != FormatColorsEnum.NotDefined)
             {
                 tbxSample.Foreground = color.ToBrush();
             }
@@ -230,7 +230,7 @@ namespace Pellarex.EstroAF.WPF.Core
             }
             //applica il colore di sfondo
             color = (FormatColorsEnum)cbxBackground.DataValue;
-            if (color != FormatColorsEnum.NA)
+            if (color != FormatColorsEnum.NotDefined)
             {
                 bordSample.Background = color.ToBrush();
             }

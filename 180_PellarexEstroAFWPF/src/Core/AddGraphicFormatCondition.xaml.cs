@@ -107,12 +107,12 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             // Unlike the data bar dialog, every property is listed, with no type filter.
             cbxProperty.ItemsSource = FormatConditionDialogHelper.CreatePropertyEnumCollection(entityPropertyDescriptors);
-            cbxProperty.IsDataBindingInitialized = true;
+            ((IControlBinding)cbxProperty).IsDataBindingInitialized = true;
 
             // The font combo gets no default selection, so it stays empty until the user picks an
             // entry or InitUI restores one.
             cbxFont.ItemsSource = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FontWeightFormatCondition));
-            cbxFont.IsDataBindingInitialized = true;
+            ((IControlBinding)cbxFont).IsDataBindingInitialized = true;
 
             ColorNameConverter cnt = new ColorNameConverter();
             EnumCollection<ComboItem> e1 = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
@@ -120,13 +120,13 @@ namespace Pellarex.EstroAF.WPF.Core
             cbxForeground.ItemsSource = e1;
             // With no existing condition, each colour combo starts on the first entry of its list.
             cbxForeground.SelectedItem = e1[0];
-            cbxForeground.IsDataBindingInitialized = true;
+            ((IControlBinding)cbxForeground).IsDataBindingInitialized = true;
 
             EnumCollection<ComboItem> e2 = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
             cnt.SortCollection(e2);
             cbxBackground.ItemsSource = e2;
             cbxBackground.SelectedItem = e2[0];
-            cbxBackground.IsDataBindingInitialized = true;
+            ((IControlBinding)cbxBackground).IsDataBindingInitialized = true;
 
             if (condition != null)
                 InitUI(condition);

@@ -111,7 +111,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // All four operator combos share this handler, so whichever is visible drives the
             // second value box.
             cbx.SelectionChanged += ComboBoxOperator_SelectionChanged;
-            cbx.IsDataBindingInitialized = true;
+            ((IControlBinding)cbx).IsDataBindingInitialized = true;
         }
 
         internal void Init(List<PropertyDescriptor> entityPropertyDescriptors, UserFormatCondition condition, List<NumericFormats> numericFormats)
@@ -122,7 +122,7 @@ namespace Pellarex.EstroAF.WPF.Core
             this.mNumericFormats = numericFormats;
 
             this.cbxProperty.ItemsSource = FormatConditionDialogHelper.CreatePropertyEnumCollection(mEntityPropertyDescriptors);
-            this.cbxProperty.IsDataBindingInitialized = true;
+            ((IControlBinding)this.cbxProperty).IsDataBindingInitialized = true;
             this.cbxProperty.SelectionChanged += CbxProperty_SelectionChanged;
 
             InitComboBoxWithEnum(this.cbxStringOperator);
@@ -139,7 +139,7 @@ namespace Pellarex.EstroAF.WPF.Core
             propertyCollection.Insert(0, new ComboItem() { Value = -1, Text = " " });
             this.cbxTargetProperty.ItemsSource = propertyCollection;
             this.cbxTargetProperty.DataValue = -1;
-            this.cbxTargetProperty.IsDataBindingInitialized = true;
+            ((IControlBinding)this.cbxTargetProperty).IsDataBindingInitialized = true;
 
             // No property is selected yet at this point, so this only collapses every operator and
             // value control.
@@ -158,7 +158,7 @@ namespace Pellarex.EstroAF.WPF.Core
             this.cbxApplyTo.SelectedItem = itemCollection[1];
 
             this.cbxFont.ItemsSource = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FontWeightFormatCondition));
-            this.cbxFont.IsDataBindingInitialized = true;
+            ((IControlBinding)this.cbxFont).IsDataBindingInitialized = true;
 
             ColorNameConverter converter = new ColorNameConverter();
             EnumCollection<ComboItem> foregroundCollection = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
@@ -167,20 +167,20 @@ namespace Pellarex.EstroAF.WPF.Core
             // After sorting, the first colour is the default for new rules. The background combo
             // uses the same default below.
             this.cbxForeground.SelectedItem = foregroundCollection[0];
-            this.cbxForeground.IsDataBindingInitialized = true;
+            ((IControlBinding)this.cbxForeground).IsDataBindingInitialized = true;
 
             EnumCollection<ComboItem> backgroundCollection = FormatConditionDialogHelper.CreateEnumCollectionFromEnum(typeof(FormatColorsEnum));
             backgroundCollection = converter.SortCollection(backgroundCollection);
             this.cbxBackground.ItemsSource = backgroundCollection;
             this.cbxBackground.SelectedItem = backgroundCollection[0];
-            this.cbxBackground.IsDataBindingInitialized = true;
+            ((IControlBinding)this.cbxBackground).IsDataBindingInitialized = true;
 
-            this.txtValue.IsDataBindingInitialized = true;
-            this.dtValue.IsDataBindingInitialized = true;
-            this.intValue.IsDataBindingInitialized = true;
-            this.decValue.IsDataBindingInitialized = true;
-            this.dblValue.IsDataBindingInitialized = true;
-            this.cbxValue.IsDataBindingInitialized = true;
+            ((IControlBinding)this.txtValue).IsDataBindingInitialized = true;
+            ((IControlBinding)this.dtValue).IsDataBindingInitialized = true;
+            ((IControlBinding)this.intValue).IsDataBindingInitialized = true;
+            ((IControlBinding)this.decValue).IsDataBindingInitialized = true;
+            ((IControlBinding)this.dblValue).IsDataBindingInitialized = true;
+            ((IControlBinding)this.cbxValue).IsDataBindingInitialized = true;
 
             // A null condition means a new rule. The defaults set above are kept.
             if (condition != null)

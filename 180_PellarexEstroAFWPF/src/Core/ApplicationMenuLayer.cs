@@ -1,4 +1,4 @@
-using Pellarex.EstroAF.WPF.ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 using System;
 using System.Collections.Generic;
 using System.Linq;

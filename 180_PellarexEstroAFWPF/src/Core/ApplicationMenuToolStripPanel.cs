@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using Pellarex.EstroAF.WPF.ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 
 namespace Pellarex.EstroAF.WPF.Core
 {

@@ -1,7 +1,7 @@
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF;
-using Pellarex.EstroAF.WPF.ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -186,12 +186,12 @@ namespace Pellarex.EstroAF.WPF.Core
             }
             WindowBase win = Window.GetWindow(this) as WindowBase;
             win.ShowUserMessage(msg,
-                UserMessageButton.Si_No,
+                UserMessageButton.YesNo,
                 (result) =>
                 {
                     // The list changes only on an explicit "Si"; any other answer leaves
                     // everything as it was.
-                    if (result == UserMessageResult.Si)
+                    if (result == UserMessageResult.Yes)
                     {
                         (this.lstConditions.ItemsSource as ObservableList<UserFormatCondition>).Clear();
                         // After clearing, the result is an empty condition list owned by the
@@ -209,7 +209,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     win.ShowUserMessage(ex, null);
                 },
-                DialogWindowMode.Dialog);
+                DialogWindowMode.OnlyExternal);
         }
 
         private void BtnCancel_Click(object sender, RoutedEventArgs e)
@@ -319,7 +319,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             },
                                 (ex) =>
                                 {
-                                    wBase.ShowUserMessage(ex, null, DialogWindowMode.None);
+                                    wBase.ShowUserMessage(ex, null, DialogWindowMode.NestedOrExternal);
                                 });
                             break;
                         }
@@ -337,7 +337,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             },
                                 (ex) =>
                                 {
-                                    wBase.ShowUserMessage(ex, null, DialogWindowMode.None);
+                                    wBase.ShowUserMessage(ex, null, DialogWindowMode.NestedOrExternal);
                                 });
                             break;
                         }
@@ -358,7 +358,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             },
                                 (ex) =>
                                 {
-                                    wBase.ShowUserMessage(ex, null, DialogWindowMode.None);
+                                    wBase.ShowUserMessage(ex, null, DialogWindowMode.NestedOrExternal);
                                 });
                             ;
                             break;
@@ -379,7 +379,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             },
                                 (ex) =>
                                 {
-                                    wBase.ShowUserMessage(ex, null, DialogWindowMode.None);
+                                    wBase.ShowUserMessage(ex, null, DialogWindowMode.NestedOrExternal);
                                 });
 
                             break;
@@ -658,7 +658,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 },
                 (ex) =>
                 {
-                    wBase.ShowUserMessage(ex, null, DialogWindowMode.None);
+                    wBase.ShowUserMessage(ex, null, DialogWindowMode.NestedOrExternal);
                 });
             }
         }

@@ -274,7 +274,7 @@ namespace Pellarex.EstroAF.WPF.Core
         }
         #endregion
         #region IReportViewer interface
-        public ReportViewerType ViewerType => ReportViewerType.WebBrowser;
+        public ReportViewerType ViewerType => ReportViewerType.DE;
 
         public bool AllowMouseClick { get; set; }
 

@@ -181,7 +181,7 @@ namespace Pellarex.EstroAF.WPF.Core
 			{
 				Content = GenerateTagFilterContent(),
 				IsSelected = true,
-				DynamicInfo = new DynamicContentItem("Filters", string.Empty, DynamicContainerPlacement.NONE)
+				DynamicInfo = new DynamicContentItem("Filters", string.Empty, DynamicContainerPlacement.None)
 				{
 					IsLoaded = true,
 					Text = new TextItem("Filtri", -1).Text
@@ -194,7 +194,7 @@ namespace Pellarex.EstroAF.WPF.Core
 			{
 				Content = GenerateTagResultContent(),
 				IsSelected = false,
-				DynamicInfo = new DynamicContentItem("Results", string.Empty, DynamicContainerPlacement.NONE)
+				DynamicInfo = new DynamicContentItem("Results", string.Empty, DynamicContainerPlacement.None)
 				{
 					IsLoaded = true,
 					Text = new TextItem("Risultato", -1).Text
@@ -272,11 +272,11 @@ namespace Pellarex.EstroAF.WPF.Core
 			lstView.Description = "Documenti";
 
 			List<ColumnDefintionInfo> columns = new List<ColumnDefintionInfo>(new[] {
-				new ColumnDefintionInfo() {Type = ColumnType.TEXT, Property = "Name", CharNumber = 15, Description = "Nome"},
-				new ColumnDefintionInfo() {Type = ColumnType.TEXT, Property = "FileExtension", CharNumber = 6, Description = "Tipo"},
-				new ColumnDefintionInfo() {Type = ColumnType.TEXT, Property = "ClassName", CharNumber = 12, Description = "Classe documentale"},
-				new ColumnDefintionInfo() {Type = ColumnType.TEXT, Property = "Description", CharNumber = 14, Description = "Descrizione"},
-				new ColumnDefintionInfo() {Type = ColumnType.TEXT, Property = "RicercaLibera", CharNumber = 60, Description = "RicercaLibera"},
+				new ColumnDefintionInfo() {Type = ColumnType.TextDefinition, Property = "Name", CharNumber = 15, Description = "Nome"},
+				new ColumnDefintionInfo() {Type = ColumnType.TextDefinition, Property = "FileExtension", CharNumber = 6, Description = "Tipo"},
+				new ColumnDefintionInfo() {Type = ColumnType.TextDefinition, Property = "ClassName", CharNumber = 12, Description = "Classe documentale"},
+				new ColumnDefintionInfo() {Type = ColumnType.TextDefinition, Property = "Description", CharNumber = 14, Description = "Descrizione"},
+				new ColumnDefintionInfo() {Type = ColumnType.TextDefinition, Property = "RicercaLibera", CharNumber = 60, Description = "RicercaLibera"},
                 new ColumnDefintionInfo() {Type = ColumnType.DATETIME, Property = "CreationTime", CharNumber = 10, Description = "Data creazione"},
                 new ColumnDefintionInfo() {Type = ColumnType.ENUM_TEXT, Property = "FeAttachmentType", CharNumber = 10, Description = "Tipo Allegato FE", EnumName = "FeAttachemtType"},
 			});
@@ -284,11 +284,11 @@ namespace Pellarex.EstroAF.WPF.Core
 			if (LicenseHelper.IsEnabled(Constant.ADDON.SOSTITUTIVA))
 			{
 				columns.Add(new ColumnDefintionInfo() { Type = ColumnType.ENUM_TEXT, Property = "StatoConservazione", CharNumber = 10, Description = "Stato Conservazione", EnumName = "StatoConservazione" });
-                columns.Add(new ColumnDefintionInfo() { Type = ColumnType.TEXT, Property = "NomeFilePortale", CharNumber = 10, Description = "Nome File Portale" });
+                columns.Add(new ColumnDefintionInfo() { Type = ColumnType.TextDefinition, Property = "NomeFilePortale", CharNumber = 10, Description = "Nome File Portale" });
 			}
 			if (LicenseHelper.IsEnabled(Constant.ADDON.FIRMA_REMOTA_EXTERNAL))
 			{
-				columns.Add(new ColumnDefintionInfo() { Type = ColumnType.TEXT, Property = "CodicePraticaFirmaSignBook", CharNumber = 12, Description = "Pratica Signbook" });
+				columns.Add(new ColumnDefintionInfo() { Type = ColumnType.TextDefinition, Property = "CodicePraticaFirmaSignBook", CharNumber = 12, Description = "Pratica Signbook" });
 				columns.Add(new ColumnDefintionInfo() { Type = ColumnType.ENUM_TEXT, Property = "StatoFirmaSignBook", CharNumber = 12, Description = "Stato Pratica Signbook", EnumName = "StatoPraticaSignBook" });
 			}
 

@@ -1,7 +1,5 @@
 using Pellarex.EstroAF.Builder;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.Behaviors;
-using Pellarex.EstroAF.WPF.Charts;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -158,42 +156,42 @@ namespace Pellarex.EstroAF.WPF.Core
                                                     new ColumnDefintionInfo[] {
                                                         new ColumnDefintionInfo()
                                                         {
-                                                            Type = ColumnType.Text,
+                                                            Type = ColumnType.TextDefinition,
                                                             Property = "Name",
                                                             CharNumber = 15,
                                                             Description = "Nome"
                                                         },
                                                         new ColumnDefintionInfo()
                                                         {
-                                                            Type = ColumnType.Text,
+                                                            Type = ColumnType.TextDefinition,
                                                             Property = "FileExtension",
                                                             CharNumber = 6,
                                                             Description = "Tipo"
                                                         },
                                                         new ColumnDefintionInfo()
                                                         {
-                                                            Type = ColumnType.Text,
+                                                            Type = ColumnType.TextDefinition,
                                                             Property = "ClassName",
                                                             CharNumber = 12,
                                                             Description = "Classe documentale"
                                                         },
                                                         new ColumnDefintionInfo()
                                                         {
-                                                            Type = ColumnType.Text,
+                                                            Type = ColumnType.TextDefinition,
                                                             Property = "Description",
                                                             CharNumber = 14,
                                                             Description = "Descrizione"
                                                         },
                                                         new ColumnDefintionInfo()
                                                         {
-                                                            Type = ColumnType.Text,
+                                                            Type = ColumnType.TextDefinition,
                                                             Property = "RicercaLibera",
                                                             CharNumber = 60,
                                                             Description = "RicercaLibera"
                                                         },
                                                         new ColumnDefintionInfo()
                                                         {
-                                                            Type = ColumnType.Date,
+                                                            Type = ColumnType.DateDefinition,
                                                             Property = "CreationTime",
                                                             CharNumber = 10,
                                                             Description = "Data creazione"
@@ -223,7 +221,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                 columns.Add(new ColumnDefintionInfo()
                 {
-                    Type = ColumnType.Text,
+                    Type = ColumnType.TextDefinition,
                     Property = "NomeFilePortale",
                     CharNumber = 10,
                     Description = "Nome File Portale",
@@ -236,7 +234,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 columns.Add(new ColumnDefintionInfo()
                 {
-                    Type = ColumnType.Text,
+                    Type = ColumnType.TextDefinition,
                     Property = "CodicePraticaFirmaSignBook",
                     CharNumber = 12,
                     Description = "Pratica Signbook"

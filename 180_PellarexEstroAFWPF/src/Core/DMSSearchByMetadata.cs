@@ -150,7 +150,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         firstControl.Focus();
                     }
 
-                    foreach (DMSClassTags tag in ((DMSSearchEntity)DMSOwnerWindow.UIManager.Entity).ClassTags.Where(a => a.UIControlType == DMSUIControlType.Code))
+                    foreach (DMSClassTags tag in ((DMSSearchEntity)DMSOwnerWindow.UIManager.Entity).ClassTags.Where(a => a.UIControlType == DMSUIControlType.ESCode))
                     {
                         // ViewName can only be set on the ESCode inside a generated container,
                         // which is why this runs here and not when ClassTags is assigned.
@@ -236,42 +236,42 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 new Core.ColumnDefintionInfo()
                 {
-                    Type = Core.ColumnType.Text,
+                    Type = Core.ColumnType.TextDefinition,
                     Property = "Name",
                     CharNumber = 15,
                     Description = "Nome",
                 },
                 new Core.ColumnDefintionInfo()
                 {
-                    Type = Core.ColumnType.Text,
+                    Type = Core.ColumnType.TextDefinition,
                     Property = "FileExtension",
                     CharNumber = 6,
                     Description = "Tipo",
                 },
                 new Core.ColumnDefintionInfo()
                 {
-                    Type = Core.ColumnType.Text,
+                    Type = Core.ColumnType.TextDefinition,
                     Property = "ClassName",
                     CharNumber = 12,
                     Description = "Classe documentale",
                 },
                 new Core.ColumnDefintionInfo()
                 {
-                    Type = Core.ColumnType.Text,
+                    Type = Core.ColumnType.TextDefinition,
                     Property = "Description",
                     CharNumber = 14,
                     Description = "Descrizione",
                 },
                 new Core.ColumnDefintionInfo()
                 {
-                    Type = Core.ColumnType.Text,
+                    Type = Core.ColumnType.TextDefinition,
                     Property = "RicercaLibera",
                     CharNumber = 60,
                     Description = "RicercaLibera",
                 },
                 new Core.ColumnDefintionInfo()
                 {
-                    Type = Core.ColumnType.DateTime,
+                    Type = Core.ColumnType.DateDefinition,
                     Property = "CreationTime",
                     CharNumber = 10,
                     Description = "Data creazione",
@@ -299,7 +299,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                 columnDefinition.Add(new Core.ColumnDefintionInfo()
                 {
-                    Type = Core.ColumnType.Text,
+                    Type = Core.ColumnType.TextDefinition,
                     Property = "NomeFilePortale",
                     CharNumber = 10,
                     Description = "Nome File Portale",
@@ -310,7 +310,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 columnDefinition.Add(new Core.ColumnDefintionInfo()
                 {
-                    Type = Core.ColumnType.Text,
+                    Type = Core.ColumnType.TextDefinition,
                     Property = "CodicePraticaFirmaSignBook",
                     CharNumber = 12,
                     Description = "Pratica Signbook"

@@ -33,12 +33,12 @@ namespace Pellarex.EstroAF.WPF.Core
 
             switch (DBHelper.GetDbColumnType(entity.Type))
             {
-                case DataType.Text:
+                case DataType.String:
                     {
                         ((ContentPresenter)element).ContentTemplate = this.SafeFindResource<DataTemplate>("DataListDetailItem_Text");
                         break;
                     }
-                case DataType.Integer:
+                case DataType.Int:
                     {
                         ((ContentPresenter)element).ContentTemplate = this.SafeFindResource<DataTemplate>("DataListDetailItem_Integer");
                         break;
@@ -48,7 +48,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         ((ContentPresenter)element).ContentTemplate = this.SafeFindResource<DataTemplate>("DataListDetailItem_Date");
                         break;
                     }
-                case DataType.Float:
+                case DataType.Double:
                     {
                         string masterKey = string.Empty;
                         if (!string.IsNullOrWhiteSpace(entity.FormatInfoName))

@@ -78,7 +78,7 @@ namespace Pellarex.EstroAF.WPF.Core
 			// count as one duplicate. The query is deferred and runs again at Count() and
 			// ToList().
 			var duplicateSelected = mAvailableProperties
-			                        .Where(a => a.IsSelected == TempTableColumnIsSelected.True)
+			                        .Where(a => a.IsSelected == TempTableColumnIsSelected.Selected)
 			                        .GroupBy(a => a.ColumnName.ToLower())
 			                        .Where(a => a.Count() > 1);
 			List<string> selectedColumns;
@@ -89,11 +89,11 @@ namespace Pellarex.EstroAF.WPF.Core
 				string duplicateColumns = String.Join(", ", duplicateSelected.ToList().Select(a => a.First().ColumnName).ToArray());
 				var parentWindow = Window.GetWindow(this) as WindowBase;
 				parentWindow?.ShowUserMessage(new TextItem("Le sequenti colonne sono state selezionate più di una volta: {0}", -1, new[] { duplicateColumns }),
-					UserMessageButton.OK, null, null, DialogWindowMode.Modal);
+					UserMessageButton.OK, null, null, DialogWindowMode.OnlyExternal);
 			}
 			else
 			{
-				var selectedDataListColumns = mAvailableProperties.Where(a => a.IsSelected == TempTableColumnIsSelected.True).ToList();
+				var selectedDataListColumns = mAvailableProperties.Where(a => a.IsSelected == TempTableColumnIsSelected.Selected).ToList();
 				// These are the properties of the columns the grid shows now. The casts require
 				// mListControl to be a ListView whose View is a GridView.
 				selectedColumns = ((GridView)((ListView)mListControl).View).Columns.OfType<GridColumn>().Cast<IBindingColumn>().Select(a => a.Definition.Property).ToList();

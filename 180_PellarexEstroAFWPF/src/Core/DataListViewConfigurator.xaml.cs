@@ -104,14 +104,14 @@ namespace Pellarex.EstroAF.WPF.Core
             if (e.PropertyName == nameof(DataListViewConfigurationEntity.IsVisible))
             {
                 var view = (DataListViewConfigurationEntity)sender;
-                if (view.IsVisible == DataListViewIsVisibleType.No)
+                if (view.IsVisible == DataListViewIsVisibleType.NotVisible)
                 {
                     if (view.Type != DataListViewTypeEnum.Standard)
                     {
                         // Only Standard views may be hidden, so any other type is switched back to
                         // visible. Setting Yes re-enters this handler but does nothing more,
                         // because only No is acted on.
-                        view.IsVisible = DataListViewIsVisibleType.Yes;
+                        view.IsVisible = DataListViewIsVisibleType.Visible;
                         // The error message waits until the list next gets keyboard focus. The
                         // handler removes itself, so each rejected change shows the message once.
                         list.GotKeyboardFocus += ShowMessageCannoSetVisible;
@@ -121,7 +121,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         // Hiding a Standard view closes the gap in the visible order. With visible
                         // positions 1,2,3,4, hiding 2 moves 3 and 4 to 2 and 3. The hidden view
                         // keeps its own Position.
-                        foreach (var item in Entity.Views.Where(a => a.IsVisible == DataListViewIsVisibleType.Yes && a.Position > view.Position))
+                        foreach (var item in Entity.Views.Where(a => a.IsVisible == DataListViewIsVisibleType.Visible && a.Position > view.Position))
                         {
                             item.Position -= 1;
                         }
@@ -148,7 +148,7 @@ namespace Pellarex.EstroAF.WPF.Core
             if (x is DataListViewConfigurationEntity viewEntity)
             {
                 // A view that was never saved is dropped at once, with no confirmation.
-                if (viewEntity.State == EntityState.New)
+                if (viewEntity.State == EntityState.Added)
                 {
                     Entity.Views.Remove(viewEntity);
                 }
@@ -303,16 +303,16 @@ namespace Pellarex.EstroAF.WPF.Core
             var rec = Entity.Views.FirstOrDefault(a => a.ListName == result.SourceListName);
             var view = new DataListViewConfigurationEntity()
             {
-                Position = Entity.Views.Where(a => a.IsVisible == DataListViewIsVisibleType.Yes).Max(a => a.Position) + 1,
+                Position = Entity.Views.Where(a => a.IsVisible == DataListViewIsVisibleType.Visible).Max(a => a.Position) + 1,
                 ListName = result.ListName,
                 Header = result.ListName,
                 DetailSql = result.IncludeSqlDetail == false ? null : (rec.DetailSql ?? Entity.DefaultDetailSql),
                 HasDetailSql = false,
-                IsVisible = DataListViewIsVisibleType.Yes,
+                IsVisible = DataListViewIsVisibleType.Visible,
                 Type = DataListViewTypeEnum.Custom,
                 OnlineDayColumn = Entity.DefaultOnlineDayColumn,
                 SourceListName = result.SourceListName,
-                State = EntityState.New
+                State = EntityState.Added
             };
             // Recomputed here because the initializer has to set HasDetailSql before DetailSql is
             // known.
@@ -337,7 +337,7 @@ namespace Pellarex.EstroAF.WPF.Core
         private void ShowModalDialog(IDialogControl modal, Action callback)
         {
             var mainWindow = (WindowBase)Window.GetWindow(this);
-            mainWindow.ShowChildWindowAsync(modal, null, callback, mExceptionCallback, mode: DialogWindowMode.DialogResult);
+            mainWindow.ShowChildWindowAsync(modal, null, callback, mExceptionCallback, mode: DialogWindowMode.NestedOrExternal);
         }
 
         #region IDialogControl

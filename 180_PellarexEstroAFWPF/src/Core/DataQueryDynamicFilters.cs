@@ -130,7 +130,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 DataQueryFilterEntity newItem = source.Clone() as DataQueryFilterEntity;
                 newItem.ResetToDefaultValues();
                 newItem.AddedByUser = true;
-                newItem.State = EntityState.New;
+                newItem.State = EntityState.Added;
                 int index = iList.IndexOf(source);
                 if (index >= 0)
                 {

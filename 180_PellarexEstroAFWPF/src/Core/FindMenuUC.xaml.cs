@@ -153,15 +153,15 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             // The two toggle buttons act as a pair: checking one unchecks the other.
             btnBigItem.IsChecked = false;
-            lstMenuItems.ViewType = ViewType.Small;
-            lstMenuLinks.ViewType = ViewType.Small;
+            lstMenuItems.ViewType = ViewType.SmallItems;
+            lstMenuLinks.ViewType = ViewType.SmallItems;
         }
 
         private void BtnBigItem_Click(object sender, RoutedEventArgs e)
         {
             btnSmallItem.IsChecked = false;
-            lstMenuItems.ViewType = ViewType.Big;
-            lstMenuLinks.ViewType = ViewType.Big;
+            lstMenuItems.ViewType = ViewType.BigItems;
+            lstMenuLinks.ViewType = ViewType.BigItems;
         }
 
         private void RefreshMenuItems(List<AutoCompleteItem> list)

@@ -244,7 +244,7 @@ namespace Pellarex.EstroAF.WPF.Core
             mCancellationTokenSource.Cancel();
             // Only items the user marked as selected are merged with the XAML and advanced
             // definitions.
-            var selectedProperties = mAvailableProperties.Where(a => a.IsSelected == TempTableColumnIsSelected.IsSelected).ToList();
+            var selectedProperties = mAvailableProperties.Where(a => a.IsSelected == TempTableColumnIsSelected.Selected).ToList();
             mColumnSelectorResult = new DataListViewCustomizationResult { SelectedColumns = mXamlDefinitionAndAdvancedColumn.Merge(selectedProperties) };
             // Cancel also sets ChildResult to true. A null Result is what marks a cancellation.
             iDialogControl.ParentContainer.ChildResult = true;
@@ -275,7 +275,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // Offers only value-type and string properties. It leaves out PropertiesToExclude and
             // any property already included in the current definitions, compared
             // case-insensitively. Each entry starts visible, unselected and marked Added.
-            var l = entityPropertyDescriptor.Where(a => a.PropertyType.IsValueType || a.PropertyType == typeof(string) || a.PropertyType == typeof(DateTime)).Where(b => !PropertiesToExclude.Contains(b.Name) && colDefinitions.FirstOrDefault(c => c.Property.ToLower() == b.Name.ToLower() && c.Include) == null).Select(a => new UserColumnDefinitionInfo { Property = a.Name, Type = GetColumnType(a.PropertyType), IsVisible = true, IsSelected = TempTableColumnIsSelected.NotSelected, Description = GetDescription(a.Name, colDefinitions), CharNumber = GetCharNumber(a.Name, colDefinitions), IsReadOnly = GetIsReadOnlyFromXaml(a.Name), ChangeType = ChangeTypeEnum.Added, FormatInfoName = GetFormatInfoName(a, colDefinitions) }).ToList();
+            var l = entityPropertyDescriptor.Where(a => a.PropertyType.IsValueType || a.PropertyType == typeof(string) || a.PropertyType == typeof(DateTime)).Where(b => !PropertiesToExclude.Contains(b.Name) && colDefinitions.FirstOrDefault(c => c.Property.ToLower() == b.Name.ToLower() && c.Include) == null).Select(a => new UserColumnDefinitionInfo { Property = a.Name, Type = GetColumnType(a.PropertyType), IsVisible = true, IsSelected = TempTableColumnIsSelected.Unselected, Description = GetDescription(a.Name, colDefinitions), CharNumber = GetCharNumber(a.Name, colDefinitions), IsReadOnly = GetIsReadOnlyFromXaml(a.Name), ChangeType = ChangeTypeEnum.Added, FormatInfoName = GetFormatInfoName(a, colDefinitions) }).ToList();
             list.AddRange(l);
 
             var al = new List<UserColumnDefinitionInfo>();
@@ -285,7 +285,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 if (colDefinitions.FirstOrDefault(a => a.Property.ToLower() == actionDef.Property.ToLower()) == null)
                 {
-                    al.Add(new UserColumnDefinitionInfo { Property = actionDef.Property, Type = ColumnType.Link, IsVisible = true, IsSelected = TempTableColumnIsSelected.NotSelected, Description = actionDef.Description, CharNumber = actionDef.CharNumber, IsReadOnly = actionDef.IsReadOnly, ChangeType = ChangeTypeEnum.Added, FormatInfoName = null });
+                    al.Add(new UserColumnDefinitionInfo { Property = actionDef.Property, Type = ColumnType.Link, IsVisible = true, IsSelected = TempTableColumnIsSelected.Unselected, Description = actionDef.Description, CharNumber = actionDef.CharNumber, IsReadOnly = actionDef.IsReadOnly, ChangeType = ChangeTypeEnum.Added, FormatInfoName = null });
                 }
             }
 

@@ -534,7 +534,7 @@ namespace Pellarex.EstroAF.WPF.Core
 					}, (ex) =>
 					{
 						ex.AddDebugData("Da Modale dei dettagli per item " + mModalWindow.MenuItemConfig.Name);
-						mOwner.ShowUserMessage(ex, null, DialogWindowMode.Inline);
+						mOwner.ShowUserMessage(ex, null, DialogWindowMode.OnlyNested);
 					});
 					command.Processed = true;
 					break;
@@ -556,7 +556,7 @@ namespace Pellarex.EstroAF.WPF.Core
 									}
 									catch (Exception ex)
 									{
-										mOwner.ShowUserMessage(ex, null, DialogWindowMode.Inline);
+										mOwner.ShowUserMessage(ex, null, DialogWindowMode.OnlyNested);
 									}
 								}, this.CancellationToken);
 							}
@@ -685,7 +685,7 @@ namespace Pellarex.EstroAF.WPF.Core
 			}
 			catch (Exception ex)
 			{
-				mOwner.ShowUserMessage(ex, () => { }, DialogWindowMode.Inline);
+				mOwner.ShowUserMessage(ex, () => { }, DialogWindowMode.OnlyNested);
 			}
 		}
 
@@ -716,7 +716,7 @@ namespace Pellarex.EstroAF.WPF.Core
 							{
 								if (errorCallback == null)
 								{
-									this.mOwner.ShowUserMessage(ex, null, DialogWindowMode.Inline);
+									this.mOwner.ShowUserMessage(ex, null, DialogWindowMode.OnlyNested);
 								}
 								else
 								{
@@ -730,7 +730,7 @@ namespace Pellarex.EstroAF.WPF.Core
 				{
 					if (errorCallback == null)
 					{
-						this.mOwner.ShowUserMessage(ex, null, DialogWindowMode.Inline);
+						this.mOwner.ShowUserMessage(ex, null, DialogWindowMode.OnlyNested);
 					}
 					else
 					{
@@ -766,7 +766,7 @@ namespace Pellarex.EstroAF.WPF.Core
 			}
 			catch (Exception ex)
 			{
-				mOwner.ShowUserMessage(ex, () => { }, DialogWindowMode.Inline);
+				mOwner.ShowUserMessage(ex, () => { }, DialogWindowMode.OnlyNested);
 			}
 		}
 

@@ -1,4 +1,4 @@
-using Pellarex.EstroAF.WPF.ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 using System;
 using System.Windows;
 using System.Windows.Controls.Ribbon;

@@ -5,7 +5,6 @@ using Pellarex.EstroAF.Designer;
 using Pellarex.EstroAF.VBScript;
 using Pellarex.EstroAF.WPF;
 using Pellarex.EstroAF.WPF.UserControls;
-using Pellarex.EstroAF.WPF.WinIntegration;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -116,7 +115,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         {
                             // A failure is shown modally and the script gets null, not an
                             // exception.
-                            ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                            ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                             ewhScriptTestSQL.Set();
                         });
                         ewhScriptTestSQL.WaitOne();
@@ -298,7 +297,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         },
                         (ex) =>
                         {
-                            ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                            ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                             ewhScriptReadViewNamesCommand.Set();
                         });
                         ewhScriptReadViewNamesCommand.WaitOne();
@@ -326,7 +325,7 @@ namespace Pellarex.EstroAF.WPF.Core
                              },
                              (ex) =>
                              {
-                                 ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                 ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                  // "NoClose" is added only on a transport failure. A reply from
                                  // the server never passes through this path.
                                  updViewNamesResult.Data.Add("NoClose", true);
@@ -364,7 +363,7 @@ namespace Pellarex.EstroAF.WPF.Core
                              },
                              (ex) =>
                              {
-                                 ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                 ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                  // A transport failure returns null, the same as a server reply
                                  // with message errors.
                                  getStdSqlResult = null;
@@ -392,7 +391,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         },
                         (ex) =>
                         {
-                            ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                            ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                             ewhScriptReadEnumNamesCommand.Set();
                         });
                         ewhScriptReadEnumNamesCommand.WaitOne();
@@ -422,7 +421,7 @@ namespace Pellarex.EstroAF.WPF.Core
                              },
                              (ex) =>
                              {
-                                 ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                 ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                  ewhScriptUpdateEnumNamesCommand.Set();
                              }
                             );
@@ -453,7 +452,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             ewhScriptReadSourceCommand.Set();
                         }, (ex) =>
                         {
-                            ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                            ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                             ewhScriptReadSourceCommand.Set();
                         });
                         ewhScriptReadSourceCommand.WaitOne();
@@ -480,7 +479,7 @@ namespace Pellarex.EstroAF.WPF.Core
                              },
                              (ex) =>
                              {
-                                 ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                 ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                  ewhScriptUpdateSourceCommand.Set();
                              }
                         );
@@ -502,7 +501,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             },
                             (ex) =>
                             {
-                                ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                 ewhScriptCardServiceRead.Set();
                             }
                         );
@@ -627,7 +626,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             },
                             (ex) =>
                             {
-                                ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                 ewhScriptModalServiceRead.Set();
                             }
                         );
@@ -653,7 +652,7 @@ namespace Pellarex.EstroAF.WPF.Core
                              },
                              (ex) =>
                              {
-                                 ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                 ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                  ewhScriptUpdateModalItemCommand.Set();
                              }
                             );
@@ -690,7 +689,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     SetCardStatus(cardStatus);
                     if (messageList?.HasErrors == true)
                     {
-                        (mReceiver as ItemWindowBase)?.ShowUserMessage(new TextItem("Non è possibile continuare", MessageType.Warning), messageList);
+                        (mReceiver as ItemWindowBase)?.ShowUserMessage(new TextItem("Non è possibile continuare", -1), messageList);
                     }
                     command.Processed = true;
                     return null;
@@ -718,7 +717,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             (ex) =>
                             {
                                 tableListDBStructInfo = null;
-                                ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                 ewhReadDBStrunctInfoGetTables.Set();
                             }
                         );
@@ -751,7 +750,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             (ex) =>
                             {
                                 columnListDBStructInfo = null;
-                                ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                 ewhReadDBStrunctInfoGetColumns.Set();
                             }
                         );
@@ -798,7 +797,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             },
                             (ex) =>
                             {
-                                ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                 ewhScriptReadModulesVBScript.Set();
                             }
                         );
@@ -820,7 +819,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             },
                             (ex) =>
                             {
-                                ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                 ewhScriptReadModulesVBScriptBody.Set();
                             }
                         );
@@ -844,7 +843,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                   ResultEntity resultModFile = null;
                                   try
                                   {
-                                      if (moduleVBScriptEntity.State == EntityState.ToDelete)
+                                      if (moduleVBScriptEntity.State == EntityState.Deleted)
                                       {
                                           resultModFile = EstroAF.Core.ScriptEditorDefinition.DeleteModuleFile(moduleVBScriptEntity.Name);
                                       }
@@ -855,12 +854,12 @@ namespace Pellarex.EstroAF.WPF.Core
                                   }
                                   catch (Exception efx)
                                   {
-                                      ShowUserMessage(efx, null, DialogWindowMode.Modal);
+                                      ShowUserMessage(efx, null, DialogWindowMode.OnlyExternal);
                                       // If the local write throws, the script gets a new result
                                       // holding only the local error, and the server's reply is
                                       // not part of it.
                                       resultModFile = new ResultEntity();
-                                      resultModFile.MessageList.Add(new MessageItem("Save locale del modulo fallita: {0}", MessageItem.UnknownErrCode, MessageType.Error, efx.Message));
+                                      resultModFile.MessageList.Add(new MessageItem("Save locale del modulo fallita: {0}", -1, MessageType.Error, efx.Message));
                                       updateModuleEntityResult = resultModFile;
                                       ewhModuleVBScriptEntity.Set();
                                       return;
@@ -877,7 +876,7 @@ namespace Pellarex.EstroAF.WPF.Core
                           },
                           (ex) =>
                           {
-                              ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                              ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                               // On a transport failure updateModuleEntityResult stays null and the
                               // script gets null.
                               ewhModuleVBScriptEntity.Set();
@@ -922,7 +921,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 }
                                 catch (Exception e)
                                 {
-                                    ShowUserMessage(e, null, DialogWindowMode.Modal);
+                                    ShowUserMessage(e, null, DialogWindowMode.OnlyExternal);
                                 }
                             }
                         }
@@ -966,8 +965,8 @@ namespace Pellarex.EstroAF.WPF.Core
                                     },
                                     (ex) =>
                                     {
-                                        winBaseShowModal.ShowUserMessage(ex, null, DialogWindowMode.Modal);
-                                    }, DialogWindowMode.Modal);
+                                        winBaseShowModal.ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
+                                    }, DialogWindowMode.OnlyExternal);
                                 // Null is returned at once; the choice arrives later through the
                                 // callback.
                                 command.Processed = true;
@@ -991,7 +990,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             },
                             (ex) =>
                             {
-                                ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                 ewhReadScriptCardItemsAsync.Set();
                             }
                         );
@@ -1029,7 +1028,7 @@ namespace Pellarex.EstroAF.WPF.Core
                              },
                              (ex) =>
                              {
-                                 ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                 ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                  // "HasError" marks a transport failure in the returned result.
                                  scriptCardItemResult.Data.Add("HasError", true);
                                  ewhUpdateScriptCardItemsAsync.Set();
@@ -1054,7 +1053,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             },
                             (ex) =>
                             {
-                                ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                 ewhReadScriptReportItemsAsync.Set();
                             }
                         );
@@ -1092,7 +1091,7 @@ namespace Pellarex.EstroAF.WPF.Core
                              },
                              (ex) =>
                              {
-                                 ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                                 ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                                  scriptReportItemResult.Data.Add("HasError", true);
                                  ewhUpdateScriptReportItemsAsync.Set();
                              }
@@ -1116,10 +1115,10 @@ namespace Pellarex.EstroAF.WPF.Core
                         },
                         (ex) =>
                         {
-                            ShowUserMessage(ex, null, DialogWindowMode.Modal);
+                            ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
                             // An error message is added so a transport failure shows up to the
                             // script as HasErrors, as a server rejection would.
-                            resultScriptFieldParameter.MessageList.Add(new MessageItem("Operazione fallita", MessageItem.UnknownErrCode, MessageType.Error));
+                            resultScriptFieldParameter.MessageList.Add(new MessageItem("Operazione fallita", -1, MessageType.Error));
                             ewhScriptFieldParameter.Set();
                         });
                         ewhScriptFieldParameter.WaitOne();
@@ -1211,7 +1210,7 @@ namespace Pellarex.EstroAF.WPF.Core
         /// exception is not shown. The default render mode is inline, but every call in this class
         /// passes Modal.
         /// </summary>
-        void ShowUserMessage(Exception exception, Action callback, DialogWindowMode renderMode = DialogWindowMode.Inline)
+        void ShowUserMessage(Exception exception, Action callback, DialogWindowMode renderMode = DialogWindowMode.OnlyNested)
         {
             var wb = mReceiver as WindowBase;
             if (wb != null)
@@ -1655,24 +1654,24 @@ namespace Pellarex.EstroAF.WPF.Core
             switch (columnsInfo.DataType)
             {
                 case DataType.Date:
-                case DataType.LongInt:
+                case DataType.Int:
                 case DataType.Timestamp:
                 case DataType.Time:
                     switch (columnsInfo.ControlType)
                     {
-                        case ScriptControlDescriptorType.Code:
+                        case ScriptControlDescriptorType.ESCode:
                             if (colDef is CodeDefinition definitionCode && !string.IsNullOrEmpty(columnsInfo.ViewName))
                                 definitionCode.ViewName = columnsInfo.ViewName;
                             break;
-                        case ScriptControlDescriptorType.Modal:
+                        case ScriptControlDescriptorType.ESModal:
                             if (colDef is ModalDefinition definitionModal && !string.IsNullOrEmpty(columnsInfo.ItemName))
                                 definitionModal.ItemName = columnsInfo.ItemName;
                             break;
-                        case ScriptControlDescriptorType.Combo:
+                        case ScriptControlDescriptorType.ESComboBox:
                             if (colDef is ComboDefinition definitionCombo && !string.IsNullOrEmpty(columnsInfo.EnumName))
                                 definitionCombo.EnumName = columnsInfo.EnumName;
                             break;
-                        case ScriptControlDescriptorType.Time:
+                        case ScriptControlDescriptorType.ESTime:
                             // A negative TimeInputFormat means no format was given.
                             if (colDef is TimeDefinition definitionTime && columnsInfo.TimeInputFormat >= 0)
                                 definitionTime.TimeInputFormat = (TimeInputFormat)columnsInfo.TimeInputFormat;
@@ -1693,11 +1692,11 @@ namespace Pellarex.EstroAF.WPF.Core
                 case DataType.String:
                     switch (columnsInfo.ControlType)
                     {
-                        case ScriptControlDescriptorType.Code:
+                        case ScriptControlDescriptorType.ESCode:
                             if (colDef is CodeDefinition definitionCode && !string.IsNullOrEmpty(columnsInfo.ViewName))
                                 definitionCode.ViewName = columnsInfo.ViewName;
                             break;
-                        case ScriptControlDescriptorType.Modal:
+                        case ScriptControlDescriptorType.ESModal:
                             if (colDef is ModalDefinition definitionModal && !string.IsNullOrEmpty(columnsInfo.ItemName))
                                 definitionModal.ItemName = columnsInfo.ItemName;
                             break;
@@ -1744,48 +1743,48 @@ namespace Pellarex.EstroAF.WPF.Core
             switch (columnInfo.DataType)
             {
                 case DataType.Date:
-                    ct = ColumnType.Date;
+                    ct = ColumnType.DateDefinition;
                     break;
                 case DataType.Decimal:
-                    ct = ColumnType.Decimal;
+                    ct = ColumnType.DecimalDefinition;
                     break;
-                case DataType.LongInt:
+                case DataType.Int:
                     switch (columnInfo.ControlType)
                     {
-                        case ScriptControlDescriptorType.Combo:
-                            ct = ColumnType.Combo;
+                        case ScriptControlDescriptorType.ESComboBox:
+                            ct = ColumnType.ComboDefinition;
                             break;
-                        case ScriptControlDescriptorType.Code:
+                        case ScriptControlDescriptorType.ESCode:
                             ct = ColumnType.ExternalValue;
                             break;
-                        case ScriptControlDescriptorType.Modal:
-                            ct = ColumnType.Modal;
+                        case ScriptControlDescriptorType.ESModal:
+                            ct = ColumnType.ModalDefinition;
                             break;
-                        case ScriptControlDescriptorType.Time:
+                        case ScriptControlDescriptorType.ESTime:
                             ct = ColumnType.IntegerTime;
                             break;
                         default:
-                            ct = ColumnType.Integer;
+                            ct = ColumnType.IntegerDefinition;
                             break;
                     }
                     break;
                 case DataType.Timestamp:
-                    ct = ColumnType.DateTime;
+                    ct = ColumnType.DateDefinition;
                     break;
                 case DataType.Time:
-                    ct = ColumnType.Time;
+                    ct = ColumnType.TimeDefinition;
                     break;
                 case DataType.String:
                     switch (columnInfo.ControlType)
                     {
-                        case ScriptControlDescriptorType.Combo:
-                            ct = ColumnType.Combo;
+                        case ScriptControlDescriptorType.ESComboBox:
+                            ct = ColumnType.ComboDefinition;
                             break;
-                        case ScriptControlDescriptorType.Code:
+                        case ScriptControlDescriptorType.ESCode:
                             ct = ColumnType.ExternalValue;
                             break;
-                        case ScriptControlDescriptorType.Modal:
-                            ct = ColumnType.Modal;
+                        case ScriptControlDescriptorType.ESModal:
+                            ct = ColumnType.ModalDefinition;
                             break;
                         default:
                             ct = ColumnType.AutoText;

@@ -7,7 +7,7 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 
 namespace Pellarex.EstroAF.WPF.Core
 {
@@ -37,8 +37,8 @@ namespace Pellarex.EstroAF.WPF.Core
             if (!WpfUtility.IsDesignMode(this))
             {
                 // The initial toggle state follows the list's current view type.
-                btnBigItem.IsChecked = lstReports.ViewType == ViewType.Large;
-                btnSmallItem.IsChecked = lstReports.ViewType == ViewType.Small;
+                btnBigItem.IsChecked = lstReports.ViewType == ViewType.BigItems;
+                btnSmallItem.IsChecked = lstReports.ViewType == ViewType.SmallItems;
                 btnBigItem.Click += BtnBigItem_Click;
                 btnSmallItem.Click += BtnSmallItem_Click;
 
@@ -59,14 +59,14 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             // The two toggles act as a pair: checking one clears the other.
             btnBigItem.IsChecked = false;
-            lstReports.ViewType = ViewType.Small;
+            lstReports.ViewType = ViewType.SmallItems;
         }
 
 
         private void BtnBigItem_Click(object sender, RoutedEventArgs e)
         {
             btnSmallItem.IsChecked = false;
-            lstReports.ViewType = ViewType.Large;
+            lstReports.ViewType = ViewType.BigItems;
         }
 
         private void InitResources()
@@ -85,7 +85,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
         public static List<string> GetActions()
         {
-            return new List<string> { EstroAppCommands.PrintCommand.Name };
+            return new List<string> { EstroAppCommands.PrintCommand.GetActionFromCommand() };
         }
 
         internal void Init(List<Report> reports, ExecutedRoutedEventHandler commandExecuted,

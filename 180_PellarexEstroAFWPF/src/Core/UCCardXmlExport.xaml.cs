@@ -84,7 +84,7 @@ public partial class UCCardExport:IDisposable, IUIApplicationMenuContent
 
     public static List<string> GetActions()
     {
-        return new List<string>() { EstroAppCommands.SaveSchema.Name, EstroAppCommands.LoadSchema.Name };
+        return new List<string>() { EstroAppCommands.SaveSchema.GetActionFromCommand(), EstroAppCommands.LoadSchema.GetActionFromCommand() };
     }
 
     public void Init(WindowCardBase parentWindow,CardConfig config,ExecutedRoutedEventHandler commandExecuted, CanExecuteRoutedEventHandler commandCanExcecute)

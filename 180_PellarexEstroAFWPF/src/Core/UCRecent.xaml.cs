@@ -35,7 +35,7 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             return new List<string>()
             {
-                EstroAppCommands.OpenRecentItemCommand.Name,
+                EstroAppCommands.OpenRecentItemCommand.GetActionFromCommand(),
             };
         }
 

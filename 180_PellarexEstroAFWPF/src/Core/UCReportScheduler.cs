@@ -10,7 +10,7 @@ using System.Windows.Controls.Primitives;
 
 using Pellarex.EstroAF.WPF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 using Pellarex.EstroAF.WPF.UserControls;
 using System.Xml.Linq;
 using Newtonsoft.Json;
@@ -121,7 +121,7 @@ namespace Pellarex.EstroAF.WPF.Core
         /// </summary>
         public static List<String> GetActions()
         {
-            return new List<String>() { EstroAppCommands.InsertReportSchedule.Name, EstroAppCommands.ModifyReportSchedule.Name, EstroAppCommands.DeleteReportSchedule.Name, EstroAppCommands.SaveReportSchedule.Name, EstroAppCommands.CancelReportSchedule.Name, EstroAppCommands.ReportScheduleOpenMail.Name};
+            return new List<String>() { EstroAppCommands.InsertReportSchedule.GetActionFromCommand(), EstroAppCommands.ModifyReportSchedule.GetActionFromCommand(), EstroAppCommands.DeleteReportSchedule.GetActionFromCommand(), EstroAppCommands.SaveReportSchedule.GetActionFromCommand(), EstroAppCommands.CancelReportSchedule.GetActionFromCommand(), EstroAppCommands.ReportScheduleOpenMail.GetActionFromCommand()};
         }
 
         /// <summary>
@@ -292,7 +292,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 default:
                     break;
             }
-            if (scheduleEntity.FrequencyHour == ReportScheduleFrequency.None)
+            if (scheduleEntity.FrequencyHour == ReportScheduleFrequency.NONE)
             {
                 lstMessage.Add(new MessageItem("Impostare una Frequenza per la schedulazione.", -1, MessageType.Warning));
             }
@@ -315,7 +315,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     // then sees a disabled list and leaves the editing mode alone.
                     EnableDisableEditing(false);
                     ReportScheduleEntity scheduleEntity = new ReportScheduleEntity();
-                    scheduleEntity.State = EntityState.RecordToBeInserted;
+                    scheduleEntity.State = EntityState.Added;
                     scheduleEntity.IsEditing = true;
                     schedules = ((IEnumerable<ReportScheduleEntity>)this.scheduleList.ItemsSource).ToList();
                     schedules.Add(scheduleEntity);
@@ -331,7 +331,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     // The snapshot is taken before the state changes, so Cancel restores the row
                     // with its previous state rather than RecordToBeUpdated.
                     this.mLastEditedEntity = selectedScheduleEntity.Clone() as ReportScheduleEntity;
-                    selectedScheduleEntity.State = EntityState.RecordToBeUpdated;
+                    selectedScheduleEntity.State = EntityState.Modified;
                     // The schedule's saved template is applied to the parent window, so the report
                     // filters show what this schedule will run with.
                     var template = SerializeHelper.DeserializeTemplate(mParentWindow.GetEntityType(), selectedScheduleEntity.TemplateXml) as AbstractReportEntity;
@@ -364,7 +364,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             msgListControl.Init(checkSchedule);
                             mParentWindow.ShowChildWindowAsync(msgListControl, new TextItem("Si sono verificati degli errori", -1),
                                 () => { return; },
-                                (Exception ex) => { return; }, DialogWindowMode.Ok);
+                                (Exception ex) => { return; }, DialogWindowMode.NestedOrExternal);
                             break;
                         }
 
@@ -402,7 +402,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         schedules = ((IEnumerable<ReportScheduleEntity>)this.scheduleList.ItemsSource).ToList();
                         // The two state checks are separate ifs, but only one can match because
                         // the first branch does not change the state.
-                        if (selectedScheduleEntity.State == EntityState.RecordToBeInserted)
+                        if (selectedScheduleEntity.State == EntityState.Added)
                         {
                             schedules.Remove(selectedScheduleEntity);
 
@@ -417,7 +417,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 }
                             }
                         }
-                        if (selectedScheduleEntity.State == EntityState.RecordToBeUpdated)
+                        if (selectedScheduleEntity.State == EntityState.Modified)
                         {
                             // Replacing the selected item in the collection can drop the
                             // selection, so the same index is selected again.
@@ -445,7 +445,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 {
                                     string result = control.Result;
                                 },
-                                (Exception ex) => { return; }, DialogWindowMode.Ok);
+                                (Exception ex) => { return; }, DialogWindowMode.NestedOrExternal);
                             break;
                         }
                         case ReportScheduleSendMailType.MailingListId:
@@ -457,7 +457,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 {
                                     string result = control.Result;
                                 },
-                                (Exception ex) => { return; }, DialogWindowMode.Ok);
+                                (Exception ex) => { return; }, DialogWindowMode.NestedOrExternal);
                         }
                             break;
                     }
@@ -490,21 +490,21 @@ namespace Pellarex.EstroAF.WPF.Core
                     // OpenMail need the selected row to be mid-insert or mid-update.
                     e.CanExecute = mSchAndEmailModuleActive &&
                                     (state == EntityState.Unchanged) &&
-                                    (state != EntityState.RecordToBeInserted) &&
+                                    (state != EntityState.Added) &&
                     UserContextCore.Current.UserSecurity.AllowReportScheduler && this.scheduleList.SelectedItem != null;
                     break;
                 case "DeleteReportSchedule":
                     e.CanExecute = mSchAndEmailModuleActive && (state == EntityState.Unchanged) && UserContextCore.Current.UserSecurity.AllowReportScheduler && this.scheduleList.SelectedItem != null;
                     break;
                 case "SaveReportSchedule":
-                    e.CanExecute = mSchAndEmailModuleActive && ((state == EntityState.RecordToBeInserted) || (state == EntityState.RecordToBeUpdated)) && UserContextCore.Current.UserSecurity.AllowReportScheduler;
+                    e.CanExecute = mSchAndEmailModuleActive && ((state == EntityState.Added) || (state == EntityState.Modified)) && UserContextCore.Current.UserSecurity.AllowReportScheduler;
                     break;
                 case "CancelReportSchedule":
-                    e.CanExecute = mSchAndEmailModuleActive && ((state == EntityState.RecordToBeInserted) || (state == EntityState.RecordToBeUpdated)) && UserContextCore.Current.UserSecurity.AllowReportScheduler;
+                    e.CanExecute = mSchAndEmailModuleActive && ((state == EntityState.Added) || (state == EntityState.Modified)) && UserContextCore.Current.UserSecurity.AllowReportScheduler;
                     break;
                 case "ReportScheduleOpenMail":
                 {
-                    e.CanExecute = mSchAndEmailModuleActive && ((state == EntityState.RecordToBeInserted) || (state == EntityState.RecordToBeUpdated)) && UserContextCore.Current.UserSecurity.AllowReportScheduler;
+                    e.CanExecute = mSchAndEmailModuleActive && ((state == EntityState.Added) || (state == EntityState.Modified)) && UserContextCore.Current.UserSecurity.AllowReportScheduler;
                 }
                     break;
 
@@ -555,8 +555,8 @@ namespace Pellarex.EstroAF.WPF.Core
                 this.DynamicDateValues = UserControls.DynamicValuesHelper.GetDynamicDateAttribute(template);
                 if (this.scheduleList.IsEnabled)
                 {
-                    if ((selectedScheduleEntity.State == EntityState.RecordToBeInserted) ||
-                        (selectedScheduleEntity.State == EntityState.RecordToBeUpdated))
+                    if ((selectedScheduleEntity.State == EntityState.Added) ||
+                        (selectedScheduleEntity.State == EntityState.Modified))
                     {
                         this.EnableDisableEditing(false);
                     }
@@ -715,47 +715,47 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     switch ((ReportScheduleFrequency)value)
                     {
-                        case ReportScheduleFrequency.HalfHour:
+                        case ReportScheduleFrequency.M30:
                         {
                             description = new TextItem("30 minuti", -1).Text;
                         }
                             break;
-                        case ReportScheduleFrequency.SingleHour:
+                        case ReportScheduleFrequency.H1:
                         {
                             description = new TextItem("1 ora", -1).Text;
                         }
                             break;
-                        case ReportScheduleFrequency.TwoHours:
+                        case ReportScheduleFrequency.H2:
                         {
                             description = new TextItem("2 ore", -1).Text;
                         }
                             break;
-                        case ReportScheduleFrequency.FourHours:
+                        case ReportScheduleFrequency.H4:
                         {
                             description = new TextItem("4 ore", -1).Text;
                         }
                             break;
-                        case ReportScheduleFrequency.EigthHours:
+                        case ReportScheduleFrequency.H8:
                         {
                             description = new TextItem("8 ore", -1).Text;
                         }
                             break;
-                        case ReportScheduleFrequency.TwelveHours:
+                        case ReportScheduleFrequency.H12:
                         {
                             description = new TextItem("12 ore", -1).Text;
                         }
                             break;
-                        case ReportScheduleFrequency.Daily:
+                        case ReportScheduleFrequency.H24:
                         {
                             description = new TextItem("Giornaliera", -1).Text;
                         }
                             break;
-                        case ReportScheduleFrequency.Weekly:
+                        case ReportScheduleFrequency.W1:
                         {
                             description = new TextItem("Settimanale", -1).Text;
                         }
                             break;
-                        case ReportScheduleFrequency.Monthly:
+                        case ReportScheduleFrequency.MM1:
                         {
                             description = new TextItem("Mensile", -1).Text;
                         }
@@ -776,11 +776,11 @@ namespace Pellarex.EstroAF.WPF.Core
         /// </summary>
         private Int32 SortEnumValues(ComboItem item)
         {
-            if (item.Value == (Int32)ReportScheduleFrequency.None)
+            if (item.Value == (Int32)ReportScheduleFrequency.NONE)
             {
                 return -2;
             }
-            if (item.Value == (Int32)ReportScheduleFrequency.HalfHour)
+            if (item.Value == (Int32)ReportScheduleFrequency.M30)
             {
                 return -1;
             }

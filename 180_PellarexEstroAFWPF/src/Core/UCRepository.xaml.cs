@@ -30,7 +30,7 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             return new List<string>()
             {
-                EstroAppCommands.SavePreviewCommand.Name,
+                EstroAppCommands.SavePreviewCommand.GetActionFromCommand(),
             };
         }
 
@@ -47,8 +47,8 @@ namespace Pellarex.EstroAF.WPF.Core
             
             List<ExportFormat> lst = new List<ExportFormat>();
             
-            lst.Add(new ExportFormat() { Extension = "rpt", FormatType = ExportFormatType.CrystalReportFile, Description = "Report File" });
-            lst.Add(new ExportFormat() { Extension = "pdf", FormatType = ExportFormatType.PortableDocFormat, Description = "Portable Document Format" });
+            lst.Add(new ExportFormat() { Extension = "rpt", FormatType = ExportFormatType.Rpt, Description = "Report File" });
+            lst.Add(new ExportFormat() { Extension = "pdf", FormatType = ExportFormatType.Pdf, Description = "Portable Document Format" });
             lstFileTypes.ItemsSource = lst;
             this.Loaded += UCRepository_Loaded;
         }
@@ -90,8 +90,8 @@ namespace Pellarex.EstroAF.WPF.Core
             if (!WpfUtility.IsDesignMode(this))
             {
                 // The toggle states start out matching the list's current view type.
-                btnBigItem.IsChecked = lstFileTypes.ViewType == ViewType.Big;
-                btnSmallItem.IsChecked = lstFileTypes.ViewType == ViewType.Small;
+                btnBigItem.IsChecked = lstFileTypes.ViewType == ViewType.BigItems;
+                btnSmallItem.IsChecked = lstFileTypes.ViewType == ViewType.SmallItems;
                 btnBigItem.Click += BtnBigItem_Click;
                 btnSmallItem.Click += BtnSmallItem_Click;
                 // Items raise SavePreviewCommand targeted at this control, so the binding added in
@@ -107,13 +107,13 @@ namespace Pellarex.EstroAF.WPF.Core
         private void BtnSmallItem_Click(object sender, RoutedEventArgs e)
         {
             btnBigItem.IsChecked = false;
-            lstFileTypes.ViewType = ViewType.Small;
+            lstFileTypes.ViewType = ViewType.SmallItems;
         }
 
         private void BtnBigItem_Click(object sender, RoutedEventArgs e)
         {
             btnSmallItem.IsChecked = false;
-            lstFileTypes.ViewType = ViewType.Big;
+            lstFileTypes.ViewType = ViewType.BigItems;
         }
 
         private void InitResources()

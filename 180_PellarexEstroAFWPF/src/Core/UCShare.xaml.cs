@@ -20,7 +20,7 @@ namespace Pellarex.EstroAF.WPF.Core
         public ExportFormat LastExportType { get; private set; }
         public static List<string> GetActions()
         {
-            return new List<string>() { EstroAppCommands.EmailAttachCommand.Name };
+            return new List<string>() { EstroAppCommands.EmailAttachCommand.GetActionFromCommand() };
         }
         /// <summary>
         /// Must run before the email command can fire, since the command handlers call the stored
@@ -120,7 +120,7 @@ namespace Pellarex.EstroAF.WPF.Core
             
             switch (viewerType)
             {
-                case EstroAF.Core.ReportViewerType.oldStyle:
+                case EstroAF.Core.ReportViewerType.CR:
                     loExportList.AddRange(new ExportFormat[]
                     {
                         new ExportFormat()
@@ -130,7 +130,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     });
                     break;
 
-                case EstroAF.Core.ReportViewerType.newStyle:
+                case EstroAF.Core.ReportViewerType.DE:
                     loExportList.AddRange(new ExportFormat[]
                     {
                         new ExportFormat()

@@ -92,7 +92,7 @@ namespace Pellarex.EstroAF.WPF.Core
         /// </summary>
         public static List<string> GetActions()
         {
-            return new List<string>(new string[] { EstroAppCommands.SelectTemplateCommand.Name, EstroAppCommands.SaveTemplateCommand.Name, EstroAppCommands.DeleteTemplateCommand.Name, EstroAppCommands.MakeDefaultTemplate.Name });
+            return new List<string>(new string[] { EstroAppCommands.SelectTemplateCommand.GetActionFromCommand(), EstroAppCommands.SaveTemplateCommand.GetActionFromCommand(), EstroAppCommands.DeleteTemplateCommand.GetActionFromCommand(), EstroAppCommands.MakeDefaultTemplate.GetActionFromCommand() });
         }
 
         /// <summary>
@@ -161,7 +161,7 @@ namespace Pellarex.EstroAF.WPF.Core
             this.txtFilterTemplate.TextChanged += txtFilterTemplate_TextChanged;
 
             // The toggle states mirror the list's current view type.
-            this.btnBigItem.IsChecked = this.templateList.ViewType == ViewType.BigItemView;
+            this.btnBigItem.IsChecked = this.templateList.ViewType == ViewType.BigItems;
             this.btnSmallItem.IsChecked = this.templateList.ViewType == ViewType.SimpleView;
 
             this.btnBigItem.Click += this.BtnBigItem_Click;
@@ -180,7 +180,7 @@ namespace Pellarex.EstroAF.WPF.Core
         private void BtnBigItem_Click(object sender, RoutedEventArgs e)
         {
             this.btnSmallItem.IsChecked = false;
-            this.templateList.ViewType = ViewType.BigItemView;
+            this.templateList.ViewType = ViewType.BigItems;
         }
 
         /// <summary>

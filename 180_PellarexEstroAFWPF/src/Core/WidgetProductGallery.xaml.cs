@@ -1,5 +1,5 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 using System;
 using System.Collections.Generic;
 using System.Threading;

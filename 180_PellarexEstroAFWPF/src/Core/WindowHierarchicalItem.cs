@@ -255,11 +255,11 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 if (mPartMainWindowGrid != null)
                 {
-                    mPartMainWindowGrid.Background = WPF.ControlTheme.ThemedResources.ApplicationBackground;
+                    mPartMainWindowGrid.Background = ControlTheme.ThemedResources.ApplicationBackground;
                 }
                 if (mPartWindowBorder != null)
                 {
-                    mPartWindowBorder.BorderBrush = WPF.ControlTheme.ThemedResources.ApplicationBorder;
+                    mPartWindowBorder.BorderBrush = ControlTheme.ThemedResources.ApplicationBorder;
                 }
                 ImageIconToggleButton imgButton = mPartBackButton as ImageIconToggleButton;
                 if (imgButton != null)
@@ -283,7 +283,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 if (mPartMainWindowGrid != null)
                 {
-                    TextElement.SetForeground(mPartMainWindowGrid, WPF.ControlTheme.ThemedResources.FontColor);
+                    TextElement.SetForeground(mPartMainWindowGrid, ControlTheme.ThemedResources.FontColor);
                 }
                 if (mPartResizeGrip != null)
                 {
@@ -291,13 +291,13 @@ namespace Pellarex.EstroAF.WPF.Core
                     {
                         if (child is Shape)
                         {
-                            ((Shape)child).Stroke = WPF.ControlTheme.ThemedResources.FontColorAlternative;
+                            ((Shape)child).Stroke = ControlTheme.ThemedResources.FontColorAlternative;
                         }
                     }
                 }
                 if (mPartNoData != null)
                 {
-                    mPartNoData.Foreground = WPF.ControlTheme.ThemedResources.FontColor;
+                    mPartNoData.Foreground = ControlTheme.ThemedResources.FontColor;
                 }
             }
         }
@@ -788,8 +788,8 @@ namespace Pellarex.EstroAF.WPF.Core
             Rectangle backRectangle = new Rectangle() 
             { 
                 StrokeThickness = 1, 
-                Stroke = WPF.ControlTheme.ThemedResources.ControlBorder, 
-                Fill = WPF.ControlTheme.ThemedResources.ApplicationBackground 
+                Stroke = ControlTheme.ThemedResources.ControlBorder, 
+                Fill = ControlTheme.ThemedResources.ApplicationBackground 
             };
             Grid.SetColumnSpan(backRectangle, 2);
             Grid.SetRowSpan(backRectangle, 2);
@@ -806,8 +806,8 @@ namespace Pellarex.EstroAF.WPF.Core
                 Margin = new Thickness(8, 8, 8, -2),
                 VerticalAlignment = VerticalAlignment.Bottom,
                 HorizontalAlignment = HorizontalAlignment.Stretch,
-                Icon = WPF.IconImages.IconRicerca,
-                IconBrush = WPF.ControlTheme.ThemedResources.IconColorDarkBlue,
+                Icon = WPF.IconImages.Search,
+                IconBrush = ControlTheme.ThemedResources.IconColorDarkBlue,
                 ClickMode = ClickMode.Press,
                 IconHeight = 14
             };

@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.CoreFramework;
 using Pellarex.EstroAF.WPF;
-using Pellarex.EstroAF.WPF.ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 using Pellarex.EstroAF.WPF.Core;
 using System;
 using System.Collections.Generic;

@@ -8,9 +8,7 @@ using Pellarex.EstroAF.WPF;
 using System.Windows.Data;
 using System.Reflection;
 using Pellarex.EstroAF.WPF.Core;
-using Pellarex.EstroAF.WPF.Controls.WaterMarks;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.Controls;
 
 namespace Pellarex.EstroAF.WPF.Core
 {
@@ -61,7 +59,7 @@ namespace Pellarex.EstroAF.WPF.Core
         private static void BindingActionRoutingForESCheckBoxList(MessageList bindingErrors, ItemWindowBase windowBase, ESCheckBoxList checklist)
         {
             CreateAndVerifyBinding(checklist, bindingErrors, windowBase);
-            checklist.IsDataBindingInitialized = true;
+            ((IControlBinding)checklist).IsDataBindingInitialized = true;
             return;
         }
 
@@ -181,7 +179,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     // For example, field "Code" gives "Entity.Extensions[Code]" as an extension,
                     // or "Entity.Code" otherwise. With slave "Rows" it gives
                     // "Entity.Rows.Extensions[Code]" or "Entity.Rows.Code".
-                    if (isExtension == IsExtensionDesignEnum.True)
+                    if (isExtension == IsExtensionDesignEnum.Si)
                         control.PropertyPath = WindowUtility.GetPropertyPath(@"Entity.Extensions[" + field + "]");
                     else
                         control.PropertyPath = WindowUtility.GetPropertyPath("Entity." + field);
@@ -190,7 +188,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 }
                 else
                 {
-                    if (isExtension == IsExtensionDesignEnum.True)
+                    if (isExtension == IsExtensionDesignEnum.Si)
                         control.PropertyPath = WindowUtility.GetPropertyPath("Entity." + slave + ".Extensions[" + field + "]");
                     else
                         control.PropertyPath = WindowUtility.GetPropertyPath("Entity." + slave + "." + field);
@@ -511,12 +509,12 @@ namespace Pellarex.EstroAF.WPF.Core
                 switch (notifier.Type)
                 {
 
-                    case NotifierType.Paged:
+                    case NotifierType.PagedData:
                         pagerSource = new PagedDataPagerSource(proxy.Pager, notifier as PagedDataChangedNotifier);
                         listControl.ComplexBindingObjectEnum = ComplexBindingObjectEnum.Paged;
                         break;
 
-                    case NotifierType.Paged1N:
+                    case NotifierType.PagedData1N:
                         pagerSource = new PagedData1NPagerSource(proxy.Pager, notifier, listControl.PropertyPath, windowBase.MenuItemConfig.Name, windowBase.UIManager, windowBase.CancellationToken);
                         listControl.ComplexBindingObjectEnum = ComplexBindingObjectEnum.Paged1N;
                         break;

@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Windows.Controls;
 using Pellarex.EstroAF.WPF;
-using Pellarex.EstroAF.WPF.Dialog;
 using Newtonsoft.Json.Converters;
 using ControlDescriptor = Pellarex.EstroAF.ControlDescriptor;
 
@@ -217,7 +216,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         {
                             switch (overrideControl.Action)
                             {
-                                case ControlOverrideAction.Mandatory:
+                                case ControlOverrideAction.Required:
                                     control.OverrideIsRequired = true;
                                     break;
                                 case ControlOverrideAction.Invisible:
@@ -394,7 +393,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                             // Any mapping through a one-to-many relation is
                                             // reported and skipped, whatever its remaining
                                             // segments are.
-                                            messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}' espresso per lo Slave1N '{2}', il path non è corretto", -1, MessageType.WARNING, item.ModelView.Config.Name, link.EntityProperty, fatherEntityProperty.Name));
+                                            messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}' espresso per lo Slave1N '{2}', il path non è corretto", -1, MessageType.Warning, item.ModelView.Config.Name, link.EntityProperty, fatherEntityProperty.Name));
                                             continue;
                                         }
                                         else if (typeof(AbstractBindableEntity).IsAssignableFrom(fatherEntityProperty.PropertyType))
@@ -402,7 +401,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                             PropertyInfo tmp = ReflectionHelper.GetProperty(uiWindowManager.GetType(), link.EntityProperty, -1);
                                             if (tmp == null)
                                             {
-                                                messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}', la proprietà dello Slave {2} non esiste", -1, MessageType.WARNING, item.ModelView.Config.Name, link.EntityProperty, fatherEntityProperty.Name));
+                                                messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}', la proprietà dello Slave {2} non esiste", -1, MessageType.Warning, item.ModelView.Config.Name, link.EntityProperty, fatherEntityProperty.Name));
                                                 continue;
                                             }
                                         }
@@ -430,12 +429,12 @@ namespace Pellarex.EstroAF.WPF.Core
                                                 // third.
                                                 if (arParts.Length == 4)
                                                 {
-                                                    messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}', la proprietà {2} dello Slave {3}{4} non esiste", -1, MessageType.WARNING, item.ModelView.Config.Name, link.EntityProperty, arParts[3], arParts[2], arParts[3]));
+                                                    messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}', la proprietà {2} dello Slave {3}{4} non esiste", -1, MessageType.Warning, item.ModelView.Config.Name, link.EntityProperty, arParts[3], arParts[2], arParts[3]));
                                                     continue;
                                                 }
                                                 else
                                                 {
-                                                    messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}', la proprietà {2} dello Slave {3} non esiste", -1, MessageType.WARNING, item.ModelView.Config.Name, link.EntityProperty, arParts[2], arParts[1]));
+                                                    messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}', la proprietà {2} dello Slave {3} non esiste", -1, MessageType.Warning, item.ModelView.Config.Name, link.EntityProperty, arParts[2], arParts[1]));
                                                     continue;
                                                 }
                                             }
@@ -445,7 +444,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 else
                                 {
                                     // propriet inesistente nell'entity
-                                    messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}', la proprietà dell'entità principale non esiste", -1, MessageType.WARNING, item.ModelView.Config.Name, link.EntityProperty));
+                                    messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}', la proprietà dell'entità principale non esiste", -1, MessageType.Warning, item.ModelView.Config.Name, link.EntityProperty));
                                     // The parent path does not resolve, so the link is reported
                                     // and its widget property check is skipped.
                                     continue;
@@ -455,7 +454,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             // Controllo il match della Widget property
                             if (ReflectionHelper.GetProperty(item.ModelView.GetType(), link.WidgetProperty) == null)
                             {
-                                messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}', la proprietà dell'entità Widget non esiste", -1, MessageType.WARNING, item.ModelView.Config.Name, link.WidgetProperty));
+                                messages.Add(new MessageItem("Widget '{0}': controllare il mapping '{1}', la proprietà dell'entità Widget non esiste", -1, MessageType.Warning, item.ModelView.Config.Name, link.WidgetProperty));
                             }
                         }
                     }
@@ -562,7 +561,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 // Reached when the DataContext is not a UIManagerBase. listControl itself must be
                 // a Control, or the lookup above throws.
-                messages.Add(new MessageItem("Nel contesto del controllo associato alla proprietà {0} non è assegnato alcun manager", -1, MessageType.WARNING, listControl.PropertyPath));
+                messages.Add(new MessageItem("Nel contesto del controllo associato alla proprietà {0} non è assegnato alcun manager", -1, MessageType.Warning, listControl.PropertyPath));
                 return;
             }
 
@@ -589,7 +588,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             ((ITrustedColumnDefinitionAccessor)definitionDetail).Set("ControlDescriptor", descriptor);
                         }
                         else if (!DebugSettings.IgnoreDebugAlert)
-                            messages.Add(new MessageItem("Definizione dettaglio {0}: nel manager {1} non è definito un ControlDescriptor con nome {2}", -1, MessageType.WARNING, definitionDetail.Description, manager.GetType().Name, definitionDetail.ControlDescriptorName));
+                            messages.Add(new MessageItem("Definizione dettaglio {0}: nel manager {1} non è definito un ControlDescriptor con nome {2}", -1, MessageType.Warning, definitionDetail.Description, manager.GetType().Name, definitionDetail.ControlDescriptorName));
                     }
                 }
             }

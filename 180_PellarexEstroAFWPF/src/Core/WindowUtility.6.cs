@@ -15,10 +15,9 @@ using System.Diagnostics;
 using Pellarex.EstroAF.WPF;
 using Pellarex.EstroAF.Core;
 using System.Windows.Controls.Primitives;
-using Pellarex.Utility;
 using Microsoft.Win32;
 using System.Windows.Data;
-using Pellarex.EstroAF.WPF.ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 
 namespace Pellarex.EstroAF.WPF.Core
 {
@@ -137,8 +136,8 @@ namespace Pellarex.EstroAF.WPF.Core
                 switch (uiContainer.Panel)
                 {
                     case PanelType.Grid: pnl = new Grid(); break;
-                    case PanelType.StackPanel: pnl = new StackPanel(); break;
-                    case PanelType.WrapPanel: pnl = new WrapPanel(); break;
+                    case PanelType.Stack: pnl = new StackPanel(); break;
+                    case PanelType.Wrap: pnl = new WrapPanel(); break;
                     default: break;
                 }
                 pnl.Margin = new Thickness(0, 0, 8, 8);
@@ -167,7 +166,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         uiElem.Margin = new Thickness(Convert.ToDouble(split[0]), Convert.ToDouble(split[1]), Convert.ToDouble(split[2]), Convert.ToDouble(split[3]));
                     }
                     // SE RICHIESTO MODIFICO IL COMPORTAMENTO (per le text modifico VerticalAlignment in relazione al numero di righe!)
-                    if (ctrlEnum == ControlType.TextBox)
+                    if (ctrlEnum == ControlType.ESText)
                     {
                         // The casts to ESText hold because ESControlFactory creates an ESText for
                         // ControlType.TextBox.
@@ -264,10 +263,10 @@ namespace Pellarex.EstroAF.WPF.Core
 
             switch (type)
             {
-                case ControlType.CheckBox:
+                case ControlType.ESCheckBox:
                     uiElem = new ESCheckBox();
                     break;
-                case ControlType.CodeText:
+                case ControlType.ESCode:
                     uiElem = new ESCode()
                     {
                         ViewName = definition.ViewName,
@@ -275,7 +274,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         IsLabelVisible = definition.IsLabelVisible
                     };
                     break;
-                case ControlType.Date:
+                case ControlType.ESDate:
                     var esd = new ESDate();
                     // FormatInfoName is set only when the definition provides one, so an empty
                     // value leaves the control's own format in place.
@@ -285,7 +284,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     }
                     uiElem = esd;
                     break;
-                case ControlType.Decimal:
+                case ControlType.ESDecimal:
                     var esdec = new ESDecimal();
                     if (!string.IsNullOrEmpty(definition.FormatInfo))
                     {
@@ -293,7 +292,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     }
                     uiElem = esdec;
                     break;
-                case ControlType.Double:
+                case ControlType.ESDouble:
                     var desdou = new ESDouble();
                     if (!string.IsNullOrEmpty(definition.FormatInfo))
                     {
@@ -301,7 +300,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     }
                     uiElem = desdou;
                     break;
-                case ControlType.Integer:
+                case ControlType.ESInteger:
                     var desi = new ESInteger();
                     if (!string.IsNullOrEmpty(definition.FormatInfo))
                     {
@@ -309,7 +308,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     }
                     uiElem = desi;
                     break;
-                case ControlType.Time:
+                case ControlType.ESTime:
                     var dest = new ESTime();
                     if (!string.IsNullOrEmpty(definition.FormatInfo))
                     {
@@ -317,22 +316,22 @@ namespace Pellarex.EstroAF.WPF.Core
                     }
                     uiElem = dest;
                     break;
-                case ControlType.TextBox:
+                case ControlType.ESText:
                     uiElem = new ESText();
                     break;
-                case ControlType.Label:
+                case ControlType.ESLabel:
                     uiElem = new ESLabel(){ Text = definition.Description};
                     break;
-                case ControlType.Password:
+                case ControlType.ESPassword:
                     uiElem = new ESPassword();
                     break;
-                case ControlType.RadioButtonList:
+                case ControlType.ESRadioButtonList:
                     uiElem = new ESRadioButtonList();
                     break;
-                case ControlType.CheckBoxList:
+                case ControlType.ESCheckBoxList:
                     uiElem = new ESCheckBoxList();
                     break;
-                case ControlType.ComboBox:
+                case ControlType.ESComboBox:
                     uiElem = new ESComboBox() { EnumName = definition.EnumName};
                     break;
                 default:
@@ -609,7 +608,7 @@ namespace Pellarex.EstroAF.WPF.Core
             }
             catch (IOException)
             {
-                win.ShowUserMessage(new TextItem("Non è possibile utilizzare il file \"{0}\" perchè è utilizzato da un'altra applicazione", -1, fileName), UserMessageButton.OK, (button) => { return; }, (ex) => { return; }, DialogWindowMode.ModalMode);
+                win.ShowUserMessage(new TextItem("Non è possibile utilizzare il file \"{0}\" perchè è utilizzato da un'altra applicazione", -1, fileName), UserMessageButton.OK, (button) => { return; }, (ex) => { return; }, DialogWindowMode.OnlyExternal);
                 return;
             }
             if (!string.IsNullOrEmpty(fileName))
@@ -626,7 +625,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     }
                     catch (Exception)
                     {
-                        win.ShowUserMessage(new TextItem("Non è stato possibile visualizzare il file esportato \"{0}\". Verificare sia installato un programma per la visualizzazione", -1, fileName), UserMessageButton.OK, (message) => { return; }, (ex) => { return; }, DialogWindowMode.ModalMode);
+                        win.ShowUserMessage(new TextItem("Non è stato possibile visualizzare il file esportato \"{0}\". Verificare sia installato un programma per la visualizzazione", -1, fileName), UserMessageButton.OK, (message) => { return; }, (ex) => { return; }, DialogWindowMode.OnlyExternal);
                     }
                 }
             }
@@ -782,8 +781,8 @@ namespace Pellarex.EstroAF.WPF.Core
                     }
                 }, (ex) =>
                 {
-                    win.ShowUserMessage(ex, () => { return; }, DialogWindowMode.ModalMode);
-                }, DialogWindowMode.ModalMode);
+                    win.ShowUserMessage(ex, () => { return; }, DialogWindowMode.OnlyExternal);
+                }, DialogWindowMode.OnlyExternal);
             }
             else
             {

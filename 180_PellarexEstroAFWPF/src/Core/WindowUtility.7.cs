@@ -247,7 +247,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         {
                             if (cdInfo.Type == ColumnType.List && !String.IsNullOrEmpty(cdInfo.EnumName))
                                 originalColumnDef = CreateNewColumnDefinition(cdInfo);
-                            else if (cdInfo.Type == ColumnType.Boolean)
+                            else if (cdInfo.Type == ColumnType.BooleanDefinition)
                                 originalColumnDef = CreateNewColumnDefinition(cdInfo);
                             else
                                 originalColumnDef = originalColumnDef.Clone() as AbstractDefinition;

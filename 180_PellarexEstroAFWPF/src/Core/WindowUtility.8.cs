@@ -26,10 +26,10 @@ namespace Pellarex.EstroAF.WPF.Core
             AbstractDefinition columnDefinition = null;
             switch (userColumn.Type)
             {
-                case ColumnType.Text:
+                case ColumnType.TextDefinition:
                     columnDefinition = new TextDefinition();
                     break;
-                case ColumnType.Integer:
+                case ColumnType.IntegerDefinition:
                     columnDefinition = new IntegerDefinition();
                     // A blank format name leaves the definition's own default format in place. The
                     // Decimal and Double cases below follow the same rule.
@@ -38,34 +38,34 @@ namespace Pellarex.EstroAF.WPF.Core
                         ((IntegerDefinition)columnDefinition).FormatInfoName = userColumn.FormatInfoName;
                     }
                     break;
-                case ColumnType.Decimal:
+                case ColumnType.DecimalDefinition:
                     columnDefinition = new DecimalDefinition();
                     if (!string.IsNullOrWhiteSpace(userColumn.FormatInfoName))
                     {
                         ((DecimalDefinition)columnDefinition).FormatInfoName = userColumn.FormatInfoName;
                     }
                     break;
-                case ColumnType.Double:
+                case ColumnType.DoubleDefinition:
                     columnDefinition = new DoubleDefinition();
                     if (!string.IsNullOrWhiteSpace(userColumn.FormatInfoName))
                     {
                         ((DoubleDefinition)columnDefinition).FormatInfoName = userColumn.FormatInfoName;
                     }
                     break;
-                case ColumnType.Bool:
+                case ColumnType.BooleanDefinition:
                     columnDefinition = new BooleanDefinition();
                     break;
-                case ColumnType.Date:
+                case ColumnType.DateDefinition:
                     columnDefinition = new DateDefinition();
                     break;
-                case ColumnType.Code:
+                case ColumnType.CodeDefinition:
                     columnDefinition = new CodeDefinition();
                     if (!string.IsNullOrWhiteSpace(userColumn.ViewName))
                     {
                         ((CodeDefinition)columnDefinition).ViewName = userColumn.ViewName;
                     }
                     break;
-                case ColumnType.Combo:
+                case ColumnType.ComboDefinition:
                     columnDefinition = new ComboDefinition();
                     ((ComboDefinition)columnDefinition).EnumName = userColumn.EnumName;
                     if (!string.IsNullOrWhiteSpace(userColumn.EnumName))
@@ -76,16 +76,16 @@ namespace Pellarex.EstroAF.WPF.Core
                         }
                     }
                     break;
-                case ColumnType.Action:
+                case ColumnType.ActionDefinition:
                     columnDefinition = new ActionDefinition();
                     break;
-                case ColumnType.Time:
+                case ColumnType.TimeDefinition:
                     columnDefinition = new TimeDefinition()
                     {
                         TimeInputFormat = userColumn.TimeInputFormat,
                     };
                     break;
-                case ColumnType.SelectFile:
+                case ColumnType.SelectFileDefinition:
                     columnDefinition = new SelectFileDefinition();
                     break;
                 // None and Empty build no definition object.
@@ -462,7 +462,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 setBusyIndicator();
                 DataParameters parameters = new DataParameters()
                 {
-                    new DataParameter("EmailType", DataType.Integer, MailType.Segnalazione)
+                    new DataParameter("EmailType", DataType.Int, MailType.Segnalazione)
                 };
 
                 ediServiceClient.ReadAsync("DBSourceMailSettings", parameters, a =>

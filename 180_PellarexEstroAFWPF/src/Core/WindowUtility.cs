@@ -19,14 +19,25 @@ namespace Pellarex.EstroAF.WPF.Core
         /// <summary>
         /// Uses the standard filter that stops at any control, grid, list or label binding.
         /// </summary>
-        public static void RecursiveActionOnChildren(FrameworkElement parent, Action<FrameworkElement, FrameworkElement, object> action,
-                                                        object param)
+        public static void RecursiveActionOnChildren(this FrameworkElement parent, Action<FrameworkElement, FrameworkElement, object> action,
+                                                        object param = null)
         {
             bool filter(object c) {
                 return c is IControlBinding || c is IGridBinding || c is IListBinding || c is ILabelBinding;
             }
 
             RecursiveActionOnChildren(parent, filter, action, param);
+        }
+
+        /// <summary>
+        /// Same walk, for actions whose param is an argument array (BindingActionRoutine reads
+        /// entity, messages, manager, settings, tooltips and window from it by position): the
+        /// arguments are passed on as that array.
+        /// </summary>
+        public static void RecursiveActionOnChildren(this FrameworkElement parent, Action<FrameworkElement, FrameworkElement, object> action,
+                                                        params object[] param)
+        {
+            RecursiveActionOnChildren(parent, action, (object)param);
         }
 
         public static void RecursiveActionOnChildren(FrameworkElement parent, Predicate<object> filter, Action<FrameworkElement,

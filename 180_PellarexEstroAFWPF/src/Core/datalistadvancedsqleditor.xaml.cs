@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.Builder;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.UIControlBehaviours;
 using Pellarex.EstroAF.WPF;
 using System;
 using System.Linq;
@@ -80,8 +79,8 @@ namespace Pellarex.EstroAF.WPF.Core
 
                         if (result.MessageList.HasErrors)
                         {
-                            ((WindowBase)Window.GetWindow(this)).ShowUserMessage(new TextItem("Il recupero delle informazioni della lista {0} dell'elenco è fallito", dlView.Header),
-                                   UserMessageButton.Ok, null, null, WPF.DialogWindowMode.ShowModal);
+                            ((WindowBase)Window.GetWindow(this)).ShowUserMessage(new TextItem("Il recupero delle informazioni della lista {0} dell'elenco è fallito", -1, dlView.Header),
+                                   UserMessageButton.OK, null, null, WPF.DialogWindowMode.OnlyExternal);
                             DoCancel();
                         }
                         else
@@ -212,7 +211,7 @@ namespace Pellarex.EstroAF.WPF.Core
 UserMessageButton messageButtons, Action<UserMessageResult> callback)
         {
             (Window.GetWindow(this) as WindowBase).ShowUserMessage(message, messageButtons, callback, ShowException,
-                WPF.DialogWindowMode.ShowModal);
+                WPF.DialogWindowMode.OnlyExternal);
         }
 
 
@@ -247,7 +246,7 @@ UserMessageButton messageButtons, Action<UserMessageResult> callback)
 
         private void ShowException(Exception ex)
         {
-            (Window.GetWindow(this) as WindowBase).ShowUserMessage(ex, null, WPF.DialogWindowMode.ShowModal);
+            (Window.GetWindow(this) as WindowBase).ShowUserMessage(ex, null, WPF.DialogWindowMode.OnlyExternal);
         }
 
         #region IDialogControl Explicit Implementation

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.UIControlBehaviours;
 using Pellarex.EstroAF.WPF;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,7 @@ using System.Windows.Media.Effects;
 
 namespace Pellarex.EstroAF.WPF.UserControls
 {
-    [DesignerVisibility(DesignerVisibility.Hidden)]
+    [DesignerVisibility(DesignerVisibility.Never)]
     public partial class ActionViewSaveAndSetDialog : UserControl, IUserMessageControl, IDialogControl, IDisposable
     {
         /// <summary>
@@ -89,7 +89,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
             }
             catch (Exception ex)
             {
-                ((WindowBase)Window.GetWindow(this)).ShowUserMessage(ex, null, DialogWindowMode.NonModal);
+                ((WindowBase)Window.GetWindow(this)).ShowUserMessage(ex, null, DialogWindowMode.NestedOrExternal);
             }
         }
 

@@ -9,7 +9,7 @@ namespace Pellarex.EstroAF.WPF.UserControls;
 /// <summary>
 /// Interaction logic for ChooseExportSchema.xaml
 /// </summary>
-[DesignerVisibility(DesignerVisibility.Hidden)]
+[DesignerVisibility(DesignerVisibility.Never)]
 public partial class ChooseExportSchema : UserControl, IDialogControl
 {
     /// <summary>

@@ -1,8 +1,6 @@
 using Pellarex.EstroAF.Builder;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.MessageBroker;
-using Pellarex.EstroAF.SqlSelectHelper;
 using Pellarex.EstroAF.WPF.Core;
 
 namespace Pellarex.EstroAF.WPF.UserControls
@@ -139,7 +137,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
                             new TextItem("La Personalizzazione colonne vista {0} non è corretta", -1, new[]
                             {
                                 PART_List.Description
-                            }).Text, UserMessageButton.Ok);
+                            }).Text, UserMessageButton.OK);
                     }
                     // Even when problems are reported, the list is still bound. Here the binding
                     // is queued on the dispatcher with this control's token instead of running

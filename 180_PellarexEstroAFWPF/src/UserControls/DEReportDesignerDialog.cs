@@ -9,7 +9,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
     /// <summary>
     /// Logica di interazione per DEReportDesignerDialog.xaml
     /// </summary>
-    [DesignerVisibility(DesignerVisibility.Hidden)]
+    [DesignerVisibility(DesignerVisibility.Never)]
     public partial class DEReportDesignerDialog : System.Windows.Controls.UserControl, IDialogControl
     {
         private Window mWindow;

@@ -1,4 +1,4 @@
-using Pellarex.EstroAF.ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
 using System.Collections.Generic;
@@ -10,16 +10,14 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Linq;
 using System.ComponentModel;
-using Pellarex.EstroAF.Automation;
 using System.Windows.Input;
 using System;
 using System.Threading;
-using Pellarex.EstroAF.Library.Framework;
 
 namespace Pellarex.EstroAF.WPF.UserControls
 {
     #region class EditEMailDialog
-    [DesignerVisibility(DesignerVisibility.Hidden)]
+    [DesignerVisibility(DesignerVisibility.Never)]
     public partial class EditEMailDialog : UserControl, IDialogControl, IDisposable
     {
         #region Properties
@@ -64,7 +62,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
         {
             InitializeComponent();
             Result = UserMessageResult.Cancel;
-            Editor.IsDataBindingInitialized = true;
+            ((IControlBinding)Editor).IsDataBindingInitialized = true;
             this.Foreground = ThemedResources.FontColor;
             mTextItemPreview = new Pellarex.EstroAF.TextItem("Anteprima");
         }
@@ -294,7 +292,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
                 dialog.Init(dmsDocList);
                 this.mParentWindow.ShowChildWindowAsync(dialog, dialog.Caption, () =>
                 {
-                    if (dialog.Result == UserMessageResult.Ok)
+                    if (dialog.Result == UserMessageResult.OK)
                     {
                         this.AddDialogResultDocuments(dialog.ResultDocuments);
                     }
@@ -312,7 +310,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
             dialog.Init(this.mDmsServiceClient, this.mServiceExceptionHandler);
             this.mParentWindow.ShowChildWindowAsync(dialog, dialog.Caption, () =>
             {
-                if (dialog.Result == UserMessageResult.Ok)
+                if (dialog.Result == UserMessageResult.OK)
                 {
                     this.AddDialogResultDocuments(dialog.ResultDocuments);
                 }
@@ -368,7 +366,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
                 MailOptionList.ItemsSource = menu;
                 MailOptionList.SelectionChanged += MailOptionList_SelectionChanged;
                 MailOptionList.SelectedIndex = 0;
-                this.templateBrowser.IsDataBindingInitialized = true;
+                ((IControlBinding)this.templateBrowser).IsDataBindingInitialized = true;
                 this.templateBrowser.BrowserFilter += TemplateBrowser_BrowserFilter;
                 mParentWindow = Window.GetWindow(this) as WindowBase;
             }
@@ -516,7 +514,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
                 return;
             }
             RedactedEMail.Html = HtmlHelper.EmbedImages(RedactedEMail.Html);
-            Result = UserMessageResult.Ok;
+            Result = UserMessageResult.OK;
             if (Editor != null)
             {
                 ((IDisposable)Editor).Dispose();

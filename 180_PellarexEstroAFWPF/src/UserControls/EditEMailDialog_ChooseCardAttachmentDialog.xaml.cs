@@ -55,7 +55,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
         {
             // Selection lives on each item's IsSelected flag. The result keeps only rows flagged
             // IsSelected, in list order.
-            ResultDocuments = mDmsDocList.DocInfoList.Where(x => x.IsSelected == TempTableColumnIsSelected.IsSelected).ToList();
+            ResultDocuments = mDmsDocList.DocInfoList.Where(x => x.IsSelected == TempTableColumnIsSelected.Selected).ToList();
             Result = UserMessageResult.OK;
             ParentContainer.ChildResult = true;
         }

@@ -12,7 +12,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
     /// <summary>
     /// Interaction logic for EmailPreviewDialog.xaml
     /// </summary>
-    [DesignerVisibility(DesignerVisibility.Hidden)]
+    [DesignerVisibility(DesignerVisibility.Never)]
     public partial class EmailPreviewDialog : UserControl, IDialogControl, IDisposable
     {
         public EmailPreviewDialog()

@@ -132,7 +132,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
             var k = 1;
             foreach (var item in this.mCurrentDefinitions)
             {
-                retVal.Add(new UserColumnDefinitionInfo() { ItemName = "Excel", Index = k, Property = item.Property, Type = this.GetColumnType(item), IsSelected = TempTableColumnIsSelected.True, Description = item.Description } );
+                retVal.Add(new UserColumnDefinitionInfo() { ItemName = "Excel", Index = k, Property = item.Property, Type = this.GetColumnType(item), IsSelected = TempTableColumnIsSelected.Selected, Description = item.Description } );
                 k = k + 1;
             }
             return retVal;
@@ -144,11 +144,11 @@ namespace Pellarex.EstroAF.WPF.UserControls
             {
             case DataType.Boolean:
                 return ColumnType.ED;
-            case DataType.DateTime:
+            case DataType.Date:
                 return ColumnType.DA;
             case DataType.Decimal:
                 return ColumnType.DE;
-            case DataType.Int32:
+            case DataType.Int:
                 return ColumnType.IG;
             case DataType.String:
                 return ColumnType.ET;
@@ -311,7 +311,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
         /// </summary>
         private void ParseColumnDefinitions()
         {
-            var unSelectedList = mDefinition.Where(a => a.IsSelected == TempTableColumnIsSelected.False).ToList();
+            var unSelectedList = mDefinition.Where(a => a.IsSelected == TempTableColumnIsSelected.Unselected).ToList();
             foreach (var unSelected in unSelectedList)
             {
                 var item = mCurrentDefinitions.Where(a => a.Property.ToLower() == unSelected.Property.ToLower()).FirstOrDefault();

@@ -2,8 +2,7 @@ namespace Pellarex.EstroAF.WPF.UserControls {
 	using Pellarex.EstroAF;
 	using Pellarex.EstroAF.CommandPattern;
 	using Pellarex.EstroAF.Core;
-	using Pellarex.EstroAF.WPF.ControlBehaviours;
-	using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.WPF.Core;
 	using System;
 	using System.Collections.Generic;
 	using System.Windows;
@@ -11,7 +10,7 @@ namespace Pellarex.EstroAF.WPF.UserControls {
 	using System.Windows.Data;
 	using System.Windows.Input;
 
-	[DesignerVisibility(DesignerVisibility.Visible)]
+	[DesignerVisibility(DesignerVisibility.Always)]
     public partial class OpenPivotLayout : UserControl, IDialogControl, IDisposable, IUICommandReceiver
     {
 

@@ -66,10 +66,10 @@ namespace Pellarex.EstroAF.WPF.UserControls
                 },
                 (ex) =>
                 {
-                    mParentWindow.ShowUserMessage(ex, () => { }, DialogWindowMode.Modal);
+                    mParentWindow.ShowUserMessage(ex, () => { }, DialogWindowMode.OnlyExternal);
                     mWebBrowser.SwapScreenshotToWebBrowser();
                 },
-                DialogWindowMode.NonModal);
+                DialogWindowMode.NestedOrExternal);
             }
         }
 

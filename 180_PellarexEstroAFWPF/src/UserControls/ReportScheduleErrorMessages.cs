@@ -11,7 +11,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
     /// <summary>
     /// Logica di interazione per ReportScheduleError.xaml
     /// </summary>
-    [DesignerVisibility(DesignerVisibility.Hidden)]
+    [DesignerVisibility(DesignerVisibility.Never)]
     public partial class ReportScheduleErrorMessages : System.Windows.Controls.UserControl, IDialogControl
     {
         private CancellationTokenSource mCancellationTokenSource = new CancellationTokenSource();

@@ -10,7 +10,7 @@ namespace Pellarex.EstroAF.WPF.UserControls;
 /// <summary>
 /// Interaction logic for SaveExportSchema.xaml
 /// </summary>
-[DesignerVisibility(DesignerVisibility.Hidden)]
+[DesignerVisibility(DesignerVisibility.Never)]
 public partial class SaveExportSchema : UserControl, IDialogControl
 {
     /// <summary>

@@ -3,12 +3,11 @@ namespace Pellarex.EstroAF.WPF.UserControls {
 	using System.Windows;
 	using System.Windows.Controls;
 	using System.Windows.Data;
-	using Pellarex.EstroAF.WPF.ControlBehaviours;
-	using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.WPF.Core;
 	using Pellarex.EstroAF;
 	using Pellarex.EstroAF.Core;
 
-	[DesignerVisibility(DesignerVisibility.Visible)]
+	[DesignerVisibility(DesignerVisibility.Always)]
 	public partial class SavePivotLayout : UserControl, IDialogControl, IDisposable {
         
         public UserMessageResult Result = UserMessageResult.NoParentSetted;

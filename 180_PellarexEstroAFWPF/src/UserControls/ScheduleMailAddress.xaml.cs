@@ -10,7 +10,7 @@ namespace Pellarex.EstroAF.WPF.UserControls;
 /// <summary>
 /// Interaction logic for ScheduleMailAddress.xaml
 /// </summary>
-[DesignerVisibility(DesignerVisibility.Hidden)]
+[DesignerVisibility(DesignerVisibility.Never)]
 public partial class ScheduleMailAddress : UserControl, IDialogControl
 {
     private bool mDisposed = false;
@@ -45,7 +45,7 @@ public partial class ScheduleMailAddress : UserControl, IDialogControl
         // The field starts from the schedule's current addresses.
         txtMailAddress.DataValue = ReportSchedule.MailAddress;
 
-        txtMailAddress.IsDataBindingInitialized = true;
+        ((IControlBinding)txtMailAddress).IsDataBindingInitialized = true;
     }
 
     private void W_ContentRendered(object sender, System.EventArgs e)

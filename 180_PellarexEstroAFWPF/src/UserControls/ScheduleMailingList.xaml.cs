@@ -10,7 +10,7 @@ namespace Pellarex.EstroAF.WPF.UserControls;
 /// <summary>
 /// Interaction logic for ScheduleMailingList.xaml
 /// </summary>
-[DesignerVisibility(DesignerVisibility.Hidden)]
+[DesignerVisibility(DesignerVisibility.Never)]
 public partial class ScheduleMailingList : UserControl, IDialogControl
 {
     private bool mDisposed = false;
@@ -44,7 +44,7 @@ public partial class ScheduleMailingList : UserControl, IDialogControl
         // The field starts from the schedule's current mailing list id.
         esCodeMailingList.DataValue = ReportSchedule.IdMailingList;
 
-        esCodeMailingList.IsDataBindingInitialized = true;
+        ((IControlBinding)esCodeMailingList).IsDataBindingInitialized = true;
     }
 
     private void W_ContentRendered(object sender, System.EventArgs e)

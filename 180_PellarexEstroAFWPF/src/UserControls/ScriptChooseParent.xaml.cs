@@ -10,7 +10,7 @@ namespace Pellarex.EstroAF.WPF.UserControls {
 	using System.Windows.Data;
 	using System.Windows.Input;
 
-	[DesignerVisibility(DesignerVisibility.Visible)]
+	[DesignerVisibility(DesignerVisibility.Always)]
 	public partial class ScriptChooseParent : UserControl, IDialogControl, IDisposable, IUICommandReceiver
 	{
 		/// <summary>

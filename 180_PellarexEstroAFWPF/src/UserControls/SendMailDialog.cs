@@ -17,13 +17,13 @@ using System.Windows.Threading;
 using System.Collections.Concurrent;
 using Microsoft.Win32;
 using System.Web;
-using ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 
 #endregion
 
 namespace Pellarex.EstroAF.WPF.UserControls
 {
-    [DesignerVisibility(DesignerVisibility.None)]
+    [DesignerVisibility(DesignerVisibility.Never)]
     public partial class SendBaseMailDialog : UserControl, IDialogControl
     {
         // Fields...
@@ -91,10 +91,10 @@ namespace Pellarex.EstroAF.WPF.UserControls
                     {
                         // Errors from the confirmation message are shown stacked over the current
                         // dialog.
-                        itemWindow.ShowUserMessage(ex, () => { }, DialogWindowMode.Stacked);
+                        itemWindow.ShowUserMessage(ex, () => { }, DialogWindowMode.NestedOrExternal);
                     }
 
-                    itemWindow.ShowUserMessage(new TextItem("Non è stato definito l'oggetto della mail.\nVuoi procedere con l'invio?"), UserMessageButton.YesNo, ButtonResultDelegate, ErrorDelegate, DialogWindowMode.Stacked);
+                    itemWindow.ShowUserMessage(new TextItem("Non è stato definito l'oggetto della mail.\nVuoi procedere con l'invio?"), UserMessageButton.YesNo, ButtonResultDelegate, ErrorDelegate, DialogWindowMode.NestedOrExternal);
                 }
                 else
                 {

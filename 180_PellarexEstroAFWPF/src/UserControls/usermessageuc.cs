@@ -8,6 +8,7 @@ using System.Windows.Input;
 using System.Windows.Data;
 using System.Text;
 using Pellarex.EstroAF;
+using ControlTheme = Pellarex.EstroAF.WPF.Core.ControlTheme;
 
 namespace Pellarex.EstroAF.WPF.UserControls
 {
@@ -254,7 +255,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
             // ChildResult is true for Ok and Yes, and false for Cancel and No.
             if (sender as ESButton == OkButton)
             {
-                Result = UserMessageResult.Ok;
+                Result = UserMessageResult.OK;
                 this.ParentContainer.ChildResult = true;
             }
             if (button == CancelButton)

@@ -1,9 +1,5 @@
 using DevExpress.Xpf.Charts;
 using DevExpress.Xpf.PivotGrid.Internal;
-using Pellarex.EstroAF.WPF.Layouts;
-using Pellarex.EstroAF.WPF.Layouts.Presentation.Model;
-using Pellarex.Utils.Equality;
-using Pellarex.WpfControls.EDiagramSeries;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Windows;

@@ -878,13 +878,13 @@ namespace Pellarex.EstroAF.WPF
 									// applies.
 									FormatInfoName = "Data";
 									break;
-								case DataType.Currency:
+								case DataType.Decimal:
 									FormatInfoName = "Valuta";
 									break;
-								case DataType.NumericDecimal:
+								case DataType.Decimal:
 									FormatInfoName = "Numerico";
 									break;
-								case DataType.Integer:
+								case DataType.Int:
 									FormatInfoName = "Intero";
 									break;
 							}

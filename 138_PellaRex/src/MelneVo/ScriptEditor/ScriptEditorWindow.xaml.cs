@@ -23,6 +23,8 @@ using System.Windows.Input;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using Pellarex.EstroAF;
+using TabItem = System.Windows.Controls.TabItem;
+using MenuItem = System.Windows.Controls.MenuItem;
 
 namespace Pellarex.EstroAF.ScriptEditor
 {

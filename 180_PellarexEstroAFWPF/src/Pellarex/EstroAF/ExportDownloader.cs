@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WpfControls;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,13 +78,13 @@ namespace Pellarex.EstroAF
                 // Any stored type other than Excel falls back to XML export.
                 if (inputParameters.LastExportType == UIImportExportType.Excel)
                 {
-                    Entity.SourceType = ImportSourceType.Excel;
+                    Entity.SourceType = ImportSourceType.EXCEL;
 
                     SetDialogForExcelExport();
                 }
                 else
                 {
-                    Entity.SourceType = ImportSourceType.XmlFile;
+                    Entity.SourceType = ImportSourceType.XML;
 
                     SetDialogForXmlExport();
                 }
@@ -130,7 +129,7 @@ namespace Pellarex.EstroAF
             }
             else
             {
-                DestinationControlDescriptor.DialogType = DialogType.Folder;
+                DestinationControlDescriptor.DialogType = DialogType.SelectDirectory;
             }
         }
 
@@ -156,15 +155,15 @@ namespace Pellarex.EstroAF
         //Methods
         private void SetDialogForXmlExport()
         {
-            Entity.SourceType = ImportSourceType.XmlFile;
+            Entity.SourceType = ImportSourceType.XML;
 
-            DestinationControlDescriptor.DialogType = DialogType.Folder;
+            DestinationControlDescriptor.DialogType = DialogType.SelectDirectory;
             DestinationControlDescriptor.Filter = "";
         }
 
         private void SetDialogForExcelExport()
         {
-            Entity.SourceType = ImportSourceType.Excel;
+            Entity.SourceType = ImportSourceType.EXCEL;
 
             DestinationControlDescriptor.DialogType = DialogType.SaveFile;
             DestinationControlDescriptor.Filter = "Excel file|*.xlsx";
@@ -199,7 +198,7 @@ namespace Pellarex.EstroAF
 
                 if (!messages.HasErrors)
                 {
-                    if (Entity.SourceType == ImportSourceType.Excel)
+                    if (Entity.SourceType == ImportSourceType.EXCEL)
                     {
                         if (File.Exists(Entity.DestinationFolder))
                         {
@@ -211,7 +210,7 @@ namespace Pellarex.EstroAF
                             {
                                 if (ClientCommand.ShowUserMessage(new TextItem("Esiste già un file con il nome selezionato, il file di destinazione verrà sovrascritto. Vuoi procedere con l'operazione?", -1), UserMessageButton.YesNo) == UserMessageResult.No)
                                 {
-                                    messages.Add(new MessageItem("Esportazione interrotta dall'utente.", -1, MessageType.Information));
+                                    messages.Add(new MessageItem("Esportazione interrotta dall'utente.", -1, MessageType.Info));
                                     return messages;
                                 }
                             }
@@ -225,7 +224,7 @@ namespace Pellarex.EstroAF
                     {
                         if (ClientCommand.ShowUserMessage(new TextItem("La cartella di esportazione non è vuota, i file con lo stesso nome di quelli esportati verranno sovrascitti. Vuoi procedere con l'operazione?", -1), UserMessageButton.YesNo) == UserMessageResult.No)
                         {
-                            messages.Add(new MessageItem("Esportazione interrotta dall'utente.", -1, MessageType.Information));
+                            messages.Add(new MessageItem("Esportazione interrotta dall'utente.", -1, MessageType.Info));
                             return messages;
                         }
                     }
@@ -378,10 +377,10 @@ namespace Pellarex.EstroAF
             // empty pattern.
             switch (Entity.SourceType)
             {
-                case ImportSourceType.Json:
+                case ImportSourceType.JSON:
                     searchPattern = ".json";
                     break;
-                case ImportSourceType.Excel:
+                case ImportSourceType.EXCEL:
                     searchPattern = ".xls|.xlsx";
                     break;
                 default:
@@ -405,7 +404,7 @@ namespace Pellarex.EstroAF
             //Estrazione
             ZipHelper.Unzip(tempZipPath, tempExportFolder, searchPattern);
 
-            if (Entity.SourceType == ImportSourceType.Excel)
+            if (Entity.SourceType == ImportSourceType.EXCEL)
             {
                 // For Excel, only the first file found is copied, and it goes to the chosen file
                 // path itself.
@@ -441,7 +440,7 @@ namespace Pellarex.EstroAF
             SetupHelper.FolderDelete(tempExportFolder);
 
             Entity.Feedback = new TextItem("Esportazione conclusa", -1);
-            ClientCommand.ShowUserMessage(new TextItem("Operazione completata", -1), UserMessageButton.Ok);
+            ClientCommand.ShowUserMessage(new TextItem("Operazione completata", -1), UserMessageButton.OK);
 
             //Save last export path and type
             Entity.Result = new ExportItemResult

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WpfControls;
 using System;
 using System.IO;
 using System.Linq;
@@ -35,7 +34,7 @@ namespace Pellarex.EstroAF
             ImportFiles.UserSelect = ImportFiles_UserSelect;
 
             // Folder mode is the default until loaded data switches it to Excel.
-            SourcePathControlDescriptor.DialogType = DialogType.Folder;
+            SourcePathControlDescriptor.DialogType = DialogType.SelectDirectory;
         }
 
         protected override void OnDataLoaded()
@@ -51,13 +50,13 @@ namespace Pellarex.EstroAF
                 // Any type other than Excel is treated as XML.
                 if (inputParameters.UIImportType == UIImportExportType.Excel)
                 {
-                    Entity.SourceType = ImportSourceType.Excel;
+                    Entity.SourceType = ImportSourceType.EXCEL;
 
                     SetDialogForExcelExport();
                 }
                 else
                 {
-                    Entity.SourceType = ImportSourceType.XmlFile;
+                    Entity.SourceType = ImportSourceType.XML;
 
                     SetDialogForXmlExport();
                 }
@@ -76,13 +75,13 @@ namespace Pellarex.EstroAF
             {
                 if (Entity.UIImportType == UIImportExportType.Excel)
                 {
-                    Entity.SourceType = ImportSourceType.Excel;
+                    Entity.SourceType = ImportSourceType.EXCEL;
 
                     SetDialogForExcelExport();
                 }
                 else
                 {
-                    Entity.SourceType = ImportSourceType.XmlFile;
+                    Entity.SourceType = ImportSourceType.XML;
 
                     SetDialogForXmlExport();
                 }
@@ -94,13 +93,13 @@ namespace Pellarex.EstroAF
         //Methods
         private void SetDialogForXmlExport()
         {
-            SourcePathControlDescriptor.DialogType = DialogType.Folder;
+            SourcePathControlDescriptor.DialogType = DialogType.SelectDirectory;
             SourcePathControlDescriptor.Filter = "";
         }
 
         private void SetDialogForExcelExport()
         {
-            SourcePathControlDescriptor.DialogType = DialogType.File;
+            SourcePathControlDescriptor.DialogType = DialogType.OpenFile;
             SourcePathControlDescriptor.Filter = "Excel files|*.xlsx";
         }
 
@@ -137,7 +136,7 @@ namespace Pellarex.EstroAF
 
                     // Only the first failing rule is reported, in this order: directory, missing,
                     // empty, extension. The extension test is case-sensitive, so ".XLSX" fails it.
-                    if (Entity.SourceType == ImportSourceType.Excel)
+                    if (Entity.SourceType == ImportSourceType.EXCEL)
                     {
                         if (isDirectory)
                         {
@@ -193,7 +192,7 @@ namespace Pellarex.EstroAF
             {
                 string zipFile = null;
 
-                if (Entity.SourceType == ImportSourceType.Excel)
+                if (Entity.SourceType == ImportSourceType.EXCEL)
                 {
                     // The zip is expected next to the source with the same base name, so
                     // "C:\data\list.xlsx" gives "C:\data\list.zip".

@@ -232,7 +232,7 @@ namespace Pellarex.EstroAF
         {
             ServiceClient.Menu.ReadMenuItemConfigAsync(item.LinkedItem, config =>
             {
-                ShowItem(config, "", ItemAction.Open, null, null, false, null);
+                ShowItem(config, "", ItemAction.View, null, null, false, null);
             }, null);
         }
 
@@ -284,7 +284,7 @@ namespace Pellarex.EstroAF
                                         callback?.Invoke();
                                     }, ShowException);
                                     break;
-                                case ItemAction.NewFromTemplate:
+                                case ItemAction.NewFromModel:
                                     EstroApplication.Current.CreateCardAsync(item.Name, card =>
                                     {
                                         var cardParam = new WPF.Core.CardClientParam();
@@ -293,7 +293,7 @@ namespace Pellarex.EstroAF
                                         callback?.Invoke();
                                     }, ShowException);
                                     break;
-                                case ItemAction.Search:
+                                case ItemAction.SelectTemplate:
                                     EstroApplication.Current.CreateCardAsync(item.Name, card =>
                                     {
                                         card.Show(null, CardAction.Search);
@@ -304,7 +304,7 @@ namespace Pellarex.EstroAF
                                 // Otherwise they open the item's data list, not the card itself.
                                 // The break inside the if leaves the switch.
                                 case ItemAction.None:
-                                case ItemAction.Open:
+                                case ItemAction.View:
                                     if (EstroApplication.Current.Cards.Contains(item.Name))
                                     {
                                         EstroApplication.Current.Cards[item.Name].Activate();
@@ -329,7 +329,7 @@ namespace Pellarex.EstroAF
                         EstroApplication.Current.CreateActionViewAsync(item.Name, actionView =>
                         {
                             // The Search action reaches the view only as the boolean flag.
-                            actionView.Show((AbstractActionViewEntity)null, clientParam, serverParam, action == ItemAction.Search);
+                            actionView.Show((AbstractActionViewEntity)null, clientParam, serverParam, action == ItemAction.SelectTemplate);
                             callback?.Invoke();
                         }, ShowException);
                         break;
@@ -337,7 +337,7 @@ namespace Pellarex.EstroAF
                     case ItemType.DataView:
                         EstroApplication.Current.CreateDataViewAsync(item.Name, dataView =>
                         {
-                            dataView.Show((AbstractDataViewEntity)null, clientParam, serverParam, action == ItemAction.Search);
+                            dataView.Show((AbstractDataViewEntity)null, clientParam, serverParam, action == ItemAction.SelectTemplate);
                             callback?.Invoke();
                         }, ShowException);
                         break;
@@ -382,17 +382,17 @@ namespace Pellarex.EstroAF
                             switch (action)
                             {
                                 case ItemAction.New:
-                                case ItemAction.Search:
+                                case ItemAction.SelectTemplate:
                                     EstroApplication.Current.CreateActiveCardAsync(item.Name, activeCard =>
                                     {
                                         // For Search, the action value itself is passed in place
                                         // of clientParam.
-                                        activeCard.Show(null, action == ItemAction.Search ? (object)ItemAction.Search : clientParam);
+                                        activeCard.Show(null, action == ItemAction.SelectTemplate ? (object)ItemAction.SelectTemplate : clientParam);
                                         callback?.Invoke();
                                     }, ShowException);
                                     break;
                                 case ItemAction.None:
-                                case ItemAction.Open:
+                                case ItemAction.View:
                                     if (EstroApplication.Current.Cards.Contains(item.Name))
                                     {
                                         EstroApplication.Current.Cards[item.Name].Activate();
@@ -434,7 +434,7 @@ namespace Pellarex.EstroAF
                         }
                         break;
 
-                    case ItemType.PivotDataQuery:
+                    case ItemType.PivotDataquery:
                         {
                             MessageItem error = EstroHelper.CheckDataQueryOperation();
                             if (error == null)
@@ -470,7 +470,7 @@ namespace Pellarex.EstroAF
                         }
                         break;
 
-                    case ItemType.Executable:
+                    case ItemType.Exe:
                         // Runs synchronously, so the cursor is reset here. The callback is not
                         // invoked for this type.
                         ProcessStartHelper.RunExe(item);
@@ -480,7 +480,7 @@ namespace Pellarex.EstroAF
                     case ItemType.Wizard:
                         EstroApplication.Current.CreateWizardAsync(item.Name, wizard =>
                         {
-                            wizard.Show((AbstractWizardEntity)null, clientParam, serverParam, action == ItemAction.Search);
+                            wizard.Show((AbstractWizardEntity)null, clientParam, serverParam, action == ItemAction.SelectTemplate);
                             callback?.Invoke();
                         }, ShowException);
                         break;
@@ -504,7 +504,7 @@ namespace Pellarex.EstroAF
                         {
                             EstroApplication.Current.CreateModalAsync(item.Name, modal =>
                             {
-                                modal.OpenScriptEditor = action == ItemAction.ScriptEditor;
+                                modal.OpenScriptEditor = action == ItemAction.ScriptDesign;
                                 modal.LoadWindowAsync(win =>
                                 {
                                     EstroApplication.Current.UnsetWaitCursor();
@@ -607,16 +607,16 @@ namespace Pellarex.EstroAF
                     if (security.ActionInsert && !UserContextCore.Current.UserSecurity.ReadOnly && UserContextCore.Current.GetUserMenuSecurity(item.Name, "Insert"))
                     {
                         actions.Add(ItemAction.New);
-                        actions.Add(ItemAction.NewFromTemplate);
+                        actions.Add(ItemAction.NewFromModel);
                     }
-                    actions.Add(ItemAction.Open);
+                    actions.Add(ItemAction.View);
                     break;
                 case ItemType.ActiveCard:
                     if (security.ActionInsert && !UserContextCore.Current.UserSecurity.ReadOnly && UserContextCore.Current.GetUserMenuSecurity(item.Name, "Insert"))
                     {
                         actions.Add(ItemAction.New);
                     }
-                    actions.Add(ItemAction.Open);
+                    actions.Add(ItemAction.View);
                     break;
                 case ItemType.ActionView:
                 case ItemType.Wizard:
@@ -624,15 +624,15 @@ namespace Pellarex.EstroAF
                 case ItemType.Report:
                 case ItemType.SingleCard:
                 case ItemType.DataQuery:
-                case ItemType.PivotDataQuery:
+                case ItemType.PivotDataquery:
                 case ItemType.ExcelDataQuery:
                 case ItemType.CodeWindow:
-                    actions.Add(ItemAction.Open);
+                    actions.Add(ItemAction.View);
                     break;
                 case ItemType.Modal:
-                    actions.Add(ItemAction.ScriptEditor);
+                    actions.Add(ItemAction.ScriptDesign);
                     break;
-                case ItemType.Executable:
+                case ItemType.Exe:
                     break;
                 default:
                     throw new NotSupportedException();
@@ -661,7 +661,7 @@ namespace Pellarex.EstroAF
                             if (cardConfig.Attribute != CardAttribute.None)
                             {
                                 actions.Remove(ItemAction.New);
-                                actions.Remove(ItemAction.NewFromTemplate);
+                                actions.Remove(ItemAction.NewFromModel);
                             }
                             callback(actions);
                             cardClient.Dispose();
@@ -744,7 +744,7 @@ namespace Pellarex.EstroAF
                     if (IsOnline)
                     {
                         actions.Add(MyHomeAction.Refresh);
-                        actions.Add(MyHomeAction.Add);
+                        actions.Add(MyHomeAction.New);
                     }
                     break;
                 case MyHomeArea.Dashboards:
@@ -753,8 +753,8 @@ namespace Pellarex.EstroAF
                         actions.Add(MyHomeAction.Refresh);
                         actions.Add(MyHomeAction.Open);
                         actions.Add(MyHomeAction.Delete);
-                        actions.Add(MyHomeAction.Edit);
-                        actions.Add(MyHomeAction.Add);
+                        actions.Add(MyHomeAction.Update);
+                        actions.Add(MyHomeAction.New);
                         actions.Add(MyHomeAction.Share);
                     }
                     break;
@@ -850,7 +850,7 @@ namespace Pellarex.EstroAF
 
             var folder = new DirectoryInfo(folderPath);
 
-            if (filterOn == MyFolderElementType.All || filterOn == MyFolderElementType.Directory)
+            if (filterOn == MyFolderElementType.All || filterOn == MyFolderElementType.Folder)
             {
                 if (string.IsNullOrEmpty(path))
                 {
@@ -933,7 +933,7 @@ namespace Pellarex.EstroAF
 
             if (parent == null)
             {
-                List<FolderElement> subFolders = GetMyFolderElements(elements[0].FullName, MyFolderElementType.Directory);
+                List<FolderElement> subFolders = GetMyFolderElements(elements[0].FullName, MyFolderElementType.Folder);
                 var root = new Folder
                 {
                     FullName = elements[0].FullName,
@@ -958,7 +958,7 @@ namespace Pellarex.EstroAF
             }
             else
             {
-                foreach (FolderElement element in GetMyFolderElements(parentPath, MyFolderElementType.Directory))
+                foreach (FolderElement element in GetMyFolderElements(parentPath, MyFolderElementType.Folder))
                 {
                     var folder = new Folder
                     {
@@ -1089,7 +1089,7 @@ namespace Pellarex.EstroAF
 
         public void ShowItemAndScriptEditor(string itemName)
         {
-            ShowItem(itemName, null, ItemAction.ScriptEditor, () => { });
+            ShowItem(itemName, null, ItemAction.ScriptDesign, () => { });
         }
 
         public string GetUserPassword()

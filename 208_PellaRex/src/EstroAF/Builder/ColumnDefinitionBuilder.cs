@@ -94,7 +94,7 @@ namespace Pellarex.EstroAF.Builder
             {
                 switch (item.Type)
                 {
-                    case ColumnType.String:
+                    case ColumnType.TextDefinition:
                         col = new TextDefinition()
                         {
                             Property = item.Property,
@@ -102,7 +102,7 @@ namespace Pellarex.EstroAF.Builder
                             Include = include
                         };
                         break;
-                    case ColumnType.Integer:
+                    case ColumnType.IntegerDefinition:
                         col = new IntegerDefinition()
                         {
                             Property = item.Property,
@@ -111,7 +111,7 @@ namespace Pellarex.EstroAF.Builder
                             Include = include
                         };
                         break;
-                    case ColumnType.Decimal:
+                    case ColumnType.DecimalDefinition:
                         col = new DecimalDefinition()
                         {
                             Property = item.Property,
@@ -128,7 +128,7 @@ namespace Pellarex.EstroAF.Builder
                             (col as DecimalDefinition).FormatInfoName = formatInfoName;
                         }
                         break;
-                    case ColumnType.Double:
+                    case ColumnType.DoubleDefinition:
                         col = new DoubleDefinition()
                         {
                             Property = item.Property,
@@ -137,7 +137,7 @@ namespace Pellarex.EstroAF.Builder
                             Include = include
                         };
                         break;
-                    case ColumnType.Boolean:
+                    case ColumnType.BooleanDefinition:
                         col = new BooleanDefinition()
                         {
                             Property = item.Property,
@@ -145,7 +145,7 @@ namespace Pellarex.EstroAF.Builder
                             Include = include
                         };
                         break;
-                    case ColumnType.Date:
+                    case ColumnType.DateDefinition:
                         col = new DateDefinition()
                         {
                             Property = item.Property,
@@ -153,7 +153,7 @@ namespace Pellarex.EstroAF.Builder
                             Include = include
                         };
                         break;
-                    case ColumnType.Code:
+                    case ColumnType.CodeDefinition:
                         col = new CodeDefinition()
                         {
                             Property = item.Property,
@@ -176,7 +176,7 @@ namespace Pellarex.EstroAF.Builder
                             (col as ComboDefinition).Items.Add(new ComboItem() { Text = enumEntry.Text, Value = enumEntry.Value });
                         }
                         break;
-                    case ColumnType.Time:
+                    case ColumnType.TimeDefinition:
                         col = new TimeDefinition()
                         {
                             Property = item.Property,
@@ -185,7 +185,7 @@ namespace Pellarex.EstroAF.Builder
                             Include = include
                         };
                         break;
-                    case ColumnType.Modal:
+                    case ColumnType.ModalDefinition:
                         col = new ModalDefinition()
                         {
                             Property = item.Property,
@@ -235,7 +235,7 @@ namespace Pellarex.EstroAF.Builder
                         // keeps the field name, while description, width, filter prefix and view
                         // come from the advanced definition. Other types only overlay width,
                         // prefix and description.
-                        if (advancedColumnDef.Type == ColumnType.Code)
+                        if (advancedColumnDef.Type == ColumnType.CodeDefinition)
                         {
                             col = new CodeDefinition()
                             {
@@ -261,7 +261,7 @@ namespace Pellarex.EstroAF.Builder
                         if (advancedColumnDef == null)
                             break;
 
-                        if (advancedColumnDef.Type == ColumnType.Code)
+                        if (advancedColumnDef.Type == ColumnType.CodeDefinition)
                         {
                             col = new CodeDefinition()
                             {
@@ -397,32 +397,32 @@ namespace Pellarex.EstroAF.Builder
                 AbstractDefinition columnDef = null;
                 switch (item.Type)
                 {
-                    case ColumnType.String:
+                    case ColumnType.TextDefinition:
                         columnDef = new TextDefinition();
                         (columnDef as TextDefinition).TextType = item.TextType;
                         break;
-                    case ColumnType.Integer:
+                    case ColumnType.IntegerDefinition:
                         columnDef = new IntegerDefinition();
                         if (!string.IsNullOrWhiteSpace(item.FormatInfoName))
                             (columnDef as IntegerDefinition).FormatInfoName = item.FormatInfoName;
                         break;
-                    case ColumnType.Decimal:
+                    case ColumnType.DecimalDefinition:
                         columnDef = new DecimalDefinition();
                         if (!string.IsNullOrWhiteSpace(item.FormatInfoName))
                             (columnDef as DecimalDefinition).FormatInfoName = item.FormatInfoName;
                         break;
-                    case ColumnType.Double:
+                    case ColumnType.DoubleDefinition:
                         columnDef = new DoubleDefinition();
                         if (!string.IsNullOrWhiteSpace(item.FormatInfoName))
                             (columnDef as DoubleDefinition).FormatInfoName = item.FormatInfoName;
                         break;
-                    case ColumnType.Boolean:
+                    case ColumnType.BooleanDefinition:
                         columnDef = new BooleanDefinition();
                         break;
-                    case ColumnType.Date:
+                    case ColumnType.DateDefinition:
                         columnDef = new DateDefinition();
                         break;
-                    case ColumnType.Code:
+                    case ColumnType.CodeDefinition:
                         columnDef = new CodeDefinition();
                         (columnDef as CodeDefinition).ViewName = item.ViewName;
                         break;
@@ -436,7 +436,7 @@ namespace Pellarex.EstroAF.Builder
                         break;
                     // The Property is derived from the action name, so an action "Delete" binds to
                     // "Action_Delete". The XML reader derives the same property name.
-                    case ColumnType.Action:
+                    case ColumnType.ActionDefinition:
                         columnDef = new ActionDefinition();
                         (columnDef as ActionDefinition).Image = @"Themes/$Theme/Images/plus.png";
                         (columnDef as ActionDefinition).ImageAssemblyFile = "WpfEstro";
@@ -444,16 +444,16 @@ namespace Pellarex.EstroAF.Builder
                         (columnDef as ActionDefinition).Text = GridColumn.PrepareHeader(item.Description);
                         (columnDef as ActionDefinition).Property = string.Format("Action_{0}", item.Action);
                         break;
-                    case ColumnType.Modal:
+                    case ColumnType.ModalDefinition:
                         columnDef = new ModalDefinition();
                         if (!string.IsNullOrWhiteSpace(item.ItemName))
                             (columnDef as ModalDefinition).ItemName = item.ItemName;
-                        if (item.EditType != DataType.NotSet)
+                        if (item.EditType != DataType.None)
                             (columnDef as ModalDefinition).EditType = item.EditType;
                         if (!string.IsNullOrWhiteSpace(item.FormatInfoName))
                             (columnDef as ModalDefinition).FormatInfoName = item.FormatInfoName;
                         break;
-                    case ColumnType.Time:
+                    case ColumnType.TimeDefinition:
                         columnDef = new TimeDefinition();
                         (columnDef as TimeDefinition).TimeInputFormat = item.TimeInputFormat;
                         break;
@@ -461,7 +461,7 @@ namespace Pellarex.EstroAF.Builder
                         break;
                     case ColumnType.GraphCombo:
                         break;
-                    case ColumnType.Unkwnown:
+                    case ColumnType.None:
                         break;
                 }
                 columnDef.Description = GridColumn.PrepareHeader(item.Description);
@@ -590,7 +590,7 @@ namespace Pellarex.EstroAF.Builder
             // Sentinels for "not given". charNumber stays Int32.MinValue until a CharNumber
             // attribute sets it, and that attribute is mandatory. The decimal extremes for
             // minValue and maxValue are replaced by per-type limits when the definition is built.
-            DataType dataType = DataType.Text;
+            DataType dataType = DataType.String;
             bool isReadOnly = false;
             bool toInclude = true;
             int charNumber = Int32.MinValue;

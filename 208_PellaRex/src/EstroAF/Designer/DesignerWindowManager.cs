@@ -5,8 +5,6 @@ using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.WPF.Designer.TypeEditor;
 using Pellarex.EstroAF.WPF.Designer;
 using Pellarex.EstroAF.WPF;
-using Pellarex.EstroAF.WPF.Designer.ScriptCard;
-using Pellarex.EstroAF.WPF.Designer.ScriptReport;
 
 namespace Pellarex.EstroAF.Designer
 {

@@ -165,7 +165,28 @@ namespace Pellarex.EstroAF.WPF
         Licence = 0xf56c,
         List2 = 0xf022,
         PublicNotes = 0xf249,
-        SignBook = 0xF573
+        SignBook = 0xF573,
+        // Glyphs named by the command icons of EstroAppCommands, at their Font Awesome 5 code points.
+        TimesCircle = 0xf057,
+        PlusCircle = 0xf055,
+        MinusCircle = 0xf056,
+        PlusSquare = 0xf0fe,
+        PaperClip = 0xf0c6,
+        Sign_Out = 0xf2f5,
+        Sign_In = 0xf2f6,
+        Bolt = 0xf0e7,
+        Certificate = 0xf0a3,
+        ArrowLeftAlt = 0xf30a,
+        ArrowRightAlt = 0xf30b,
+        ExternalNewLink = 0xf35d,
+        NewspaperOutlined = 0xf1ea,
+        FileImgOutlined = 0xf1c5,
+        FileWordOutlined = 0xf1c2,
+        FileInvoiceOutlined = 0xf570,
+        AdjustOutlined = 0xf042,
+        ScrollOutlined = 0xf70e,
+        RandomOutlined = 0xf074,
+        PenNibOutlined = 0xf5ad
     }
 
     /// <summary>

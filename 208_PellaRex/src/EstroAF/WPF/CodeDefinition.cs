@@ -96,7 +96,7 @@ namespace Pellarex.EstroAF.WPF
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override bool IsSupported(Type columnType)
         {
-            return DBHelper.GetDbColumnType(columnType) == DataType.Skey || DBHelper.GetDbColumnType(columnType) == DataType.String;
+            return DBHelper.GetDbColumnType(columnType) == DataType.Int || DBHelper.GetDbColumnType(columnType) == DataType.String;
         }
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override bool IsValid()

@@ -67,7 +67,7 @@ namespace Pellarex.EstroAF.WPF
             // Any enum is accepted, whatever its underlying type.
             if (columnType.IsEnum)
                 return true;
-            return DBHelper.GetDbColumnType(columnType) == DataType.Skey;
+            return DBHelper.GetDbColumnType(columnType) == DataType.Int;
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 throw new Exception(new TextItem("Definire gli elementi da visualizzare nel contenuto della colonna {0}", -1, new string[] { this.Description }).Text);
             }
-            foreach (var item in mItems)
+            foreach (EstroAF.Core.ComboItem item in mItems)
             {
                 if (string.IsNullOrWhiteSpace(item.Text))
                 {

@@ -17,7 +17,7 @@ namespace Pellarex.EstroAF.WPF
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override bool IsSupported(Type columnType)
         {
-            return DBHelper.GetDbColumnType(columnType) == DataType.DateTime;
+            return DBHelper.GetDbColumnType(columnType) == DataType.Date;
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Pellarex.EstroAF.WPF
         {
             bool result = false;
 
-            bool isDate = dataType == DataType.DateTime;
+            bool isDate = dataType == DataType.Date;
 
             var cellValue = value;
 
@@ -72,13 +72,13 @@ namespace Pellarex.EstroAF.WPF
 
             switch (this.Operator)
             {
-                case Operator.Equals:
+                case Operator.Equal:
                     // IsEqual receives the rule value first and the cell value second.
                     return IsEqual(dataType, otherValue, cellValue);
-                case Operator.NotEquals:
+                case Operator.NotEqual:
                     return !IsEqual(dataType, otherValue, cellValue);
-                case Operator.GreaterThan:
-                case Operator.GreaterThanEqual:
+                case Operator.Greater:
+                case Operator.GreatEqual:
                     // Ordering compares only when the cell's runtime type maps to the same
                     // DataType as dataType; a mismatch gives false rather than an exception.
                     if (dataType == DBHelper.GetDbColumnType(cellValue.GetType()))
@@ -97,7 +97,7 @@ namespace Pellarex.EstroAF.WPF
                         // GreaterThanEqual reuses the strict test and adds equality only if that
                         // failed: cell 5 with rule 5 fails the strict test, then passes the
                         // equality.
-                        if (!result && this.Operator == Operator.GreaterThanEqual)
+                        if (!result && this.Operator == Operator.GreatEqual)
                         {
                             if (isDate)
                             {
@@ -115,8 +115,8 @@ namespace Pellarex.EstroAF.WPF
                         return false;
                     }
 
-                case Operator.LessThan:
-                case Operator.LessThanEqual:
+                case Operator.Less:
+                case Operator.LessEqual:
                     if (dataType == DBHelper.GetDbColumnType(cellValue.GetType()))
                     {
                         if (isDate)
@@ -129,7 +129,7 @@ namespace Pellarex.EstroAF.WPF
                         }
 
                         // Same strict-then-equal pattern as above, mirrored for less-than.
-                        if (!result && this.Operator == Operator.LessThanEqual)
+                        if (!result && this.Operator == Operator.LessEqual)
                         {
                             if (isDate)
                             {
@@ -180,7 +180,7 @@ namespace Pellarex.EstroAF.WPF
                     }
 
                 // These operators are recognised but not evaluated; each of them throws.
-                case Operator.InList:
+                case Operator.In:
                     throw new NotSupportedException();
 
                 case Operator.MispInLista:
@@ -241,7 +241,7 @@ namespace Pellarex.EstroAF.WPF
                 case DataType.String:
                     return (string)value == ((string)otherValue ?? String.Empty);
 
-                case DataType.DateTime:
+                case DataType.Date:
                     // DateTime, Boolean and Decimal are unboxed directly, so both values must
                     // already be exactly that type; Int64 and Double go through Convert and accept
                     // any convertible number. Unlisted types never match.
@@ -250,7 +250,7 @@ namespace Pellarex.EstroAF.WPF
                 case DataType.Boolean:
                     return (Boolean)value == (Boolean)otherValue;
 
-                case DataType.Int64:
+                case DataType.Int:
                     return Convert.ToInt64(value) == Convert.ToInt64(otherValue);
 
                 case DataType.Double:
@@ -354,10 +354,10 @@ namespace Pellarex.EstroAF.WPF
 
             // With DataType.Unknow the type is inferred from the runtime value; only Int64, Double
             // and Decimal hold, and null never does.
-            DataType t = data == DataType.Unknow ? DBHelper.GetDbColumnType(value.GetType()) : data;
+            DataType t = data == DataType.None ? DBHelper.GetDbColumnType(value.GetType()) : data;
             switch (t)
             {
-                case DataType.Int64:
+                case DataType.Int:
                 case DataType.Double:
                 case DataType.Decimal:
                     return true;
@@ -399,7 +399,7 @@ namespace Pellarex.EstroAF.WPF
 
             switch (t)
             {
-                case DataType.Int64:
+                case DataType.Int:
                     Int64 cellValue = Convert.ToInt64(value);
                     // A cell of exactly zero returns 0 before the bounds are read, so with min -10
                     // and max 10 a zero cell gives 0, not 0.5.

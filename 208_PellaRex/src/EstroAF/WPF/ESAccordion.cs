@@ -16,6 +16,7 @@ using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
 using Timer = System.Timers.Timer;
+using Border = System.Windows.Controls.Border;
 
 namespace Pellarex.EstroAF.WPF
 {

@@ -21,6 +21,7 @@ namespace Pellarex.EstroAF.WPF
     using Pellarex.EstroAF.ControlBehaviours;
     
     using Timer = System.Timers.Timer;
+    using ControlTheme = Pellarex.EstroAF.WPF.Core.ControlTheme;
 
 
     public class ESAutoComplete : TextboxBase
@@ -509,7 +510,7 @@ namespace Pellarex.EstroAF.WPF
 
                 if (mPartAutoCompleteTips != null)
                 {
-                    mPartAutoCompleteTips.BorderBrush = this.ControlTheme.ThemedResources.ControlBorderFocused;
+                    mPartAutoCompleteTips.BorderBrush = ControlTheme.ThemedResources.ControlBorderFocused;
                     mPartAutoCompleteTips.Background = mXamlBackground != null ? mXamlBackground : ControlTheme.ThemedResources.ControlBackground;
                 }
             }

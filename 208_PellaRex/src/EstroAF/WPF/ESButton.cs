@@ -8,6 +8,7 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
+using Border = System.Windows.Controls.Border;
 
 namespace Pellarex.EstroAF.WPF
 {

@@ -813,7 +813,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 switch (e.State)
                 {
-                    case ItemState.Removed:
+                    case ItemState.Deleted:
                         ((IEnumItem)item).Set("IsVisible", false);
                         break;
 
@@ -830,7 +830,7 @@ namespace Pellarex.EstroAF.WPF
                     {
                         // Collapsing the container and forcing its Height to 0 removes its slot
                         // from the panel; Height NaN returns it to automatic sizing.
-                        case ItemState.Removed:
+                        case ItemState.Deleted:
                             if (myRowP != null)
                             {
                                 myRowP.Visibility = Visibility.Collapsed;
@@ -862,7 +862,7 @@ namespace Pellarex.EstroAF.WPF
                 {
                     switch (e.State)
                     {
-                        case ItemState.Removed:
+                        case ItemState.Deleted:
                             ((IEnumItem)item).Set("IsReadOnly", true);
                             break;
 

@@ -16,9 +16,11 @@ using Pellarex.EstroAF.Builder;
 using System.Text.RegularExpressions;
 using System.Linq;
 using System.Windows.Controls;
-using Pellarex.EstroAF.Entities;
 using Pellarex.EstroAF.ControlBehaviours;
 using System.Windows.Shapes;
+using ScrollViewer = System.Windows.Controls.ScrollViewer;
+using ContextMenu = System.Windows.Controls.ContextMenu;
+using Border = System.Windows.Controls.Border;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -1179,7 +1181,7 @@ namespace Pellarex.EstroAF.WPF
                     switch (aKey)
                     {
                         case Key.Back:
-                            skey = Pellarex.EstroAF.ControlBehaviours.SpecialKey.Back;
+                            skey = Pellarex.EstroAF.ControlBehaviours.SpecialKey.BACKSPACE;
 
                             mBehaviour.ReactToSpecialKey(skey, caret, selection, actualText);
 
@@ -1194,7 +1196,7 @@ namespace Pellarex.EstroAF.WPF
                             DataValueHasChanged = true;
                             break;
                         case Key.Delete:
-                            skey = Pellarex.EstroAF.ControlBehaviours.SpecialKey.Delete;
+                            skey = Pellarex.EstroAF.ControlBehaviours.SpecialKey.DEL;
 
                             mBehaviour.ReactToSpecialKey(skey, caret, selection, actualText);
 
@@ -2121,7 +2123,7 @@ namespace Pellarex.EstroAF.WPF
                 
                 // Integer keys may sit in Int16 or Int32 columns. The field is read with the
                 // column's own type and then turned into text for validation.
-                if (ki.DataType == Pellarex.EstroAF.Core.DataType.Integer)
+                if (ki.DataType == Pellarex.EstroAF.DataType.Int)
                 {
                     if (drv.Row.Table.Columns[ki.SearchField].DataType == typeof(short))
                         searchField = DataTableHelper.GetField<short>(drv, ki.SearchField).ToString();

@@ -8,7 +8,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Core.Conditions;
 using Pellarex.EstroAF.Items;
 using Pellarex.EstroAF.WPF.Core;
 
@@ -2056,10 +2055,10 @@ namespace Pellarex.EstroAF.WPF
             {
                 switch (e.State)
                 {
-                    case ItemState.Inactive:
+                    case ItemState.Deleted:
                         ((IEnumItem)ci).Set("IsVisible", false);
                         break;
-                    case ItemState.Active:
+                    case ItemState.Added:
                         ((IEnumItem)ci).Set("IsVisible", true);
                         break;
                 }
@@ -2072,7 +2071,7 @@ namespace Pellarex.EstroAF.WPF
                             ComboBoxItem container = this.ItemContainerGenerator.ContainerFromItem(cboItem) as ComboBoxItem;
                             switch (e.State)
                             {
-                                case ItemState.Inactive:
+                                case ItemState.Deleted:
                                     if (container != null)
                                     {
                                         container.Visibility = System.Windows.Visibility.Collapsed;
@@ -2080,7 +2079,7 @@ namespace Pellarex.EstroAF.WPF
 
                                     break;
 
-                                case ItemState.Active:
+                                case ItemState.Added:
                                     if (container != null)
                                     {
                                         container.Visibility = Visibility.Visible;

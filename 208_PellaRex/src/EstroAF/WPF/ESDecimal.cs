@@ -1,5 +1,4 @@
 using System;
-using Pellarex.EstroAF.WPF.Extensions;
 using System.Windows.Controls;
 using System.Windows;
 using System.ComponentModel;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.ComponentModel;
-using Pellarex.EstroAF.WPF.Extensions;
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.WPF.Design.Converter;
 

@@ -12,6 +12,7 @@ using System.Xaml;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.WPF.Core.Designer;
+using ControlTheme = Pellarex.EstroAF.WPF.Core.ControlTheme;
 
 namespace Pellarex.EstroAF.WPF
 {

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core.Designer;
 using System.Windows.Media;
+using ControlTheme = Pellarex.EstroAF.WPF.Core.ControlTheme;
 
 namespace Pellarex.EstroAF.WPF
 {

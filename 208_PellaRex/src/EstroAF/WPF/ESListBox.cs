@@ -15,10 +15,11 @@ namespace Pellarex.EstroAF.WPF
     using Pellarex.EstroAF.Core;
     using Pellarex.EstroAF.ControlBehaviours;
     using Pellarex.EstroAF.WPF.Core;
-    using ControlTheme;
+    using static Pellarex.EstroAF.WPF.Core.ControlTheme;
     using System.Timers;
     using System.Threading;
     using System.ComponentModel;
+    using Border = System.Windows.Controls.Border;
 
     [TemplatePart(Name = "PART_Description", Type = typeof(TextBlock))]
     [TemplatePart(Name = "PART_Border", Type = typeof(Border))]

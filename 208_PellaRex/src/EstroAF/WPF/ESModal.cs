@@ -492,7 +492,7 @@ namespace Pellarex.EstroAF.WPF
             ComponentResourceKey resourceKey = null;
             switch (EditType)
             {
-                case DataType.Integer:
+                case DataType.Int:
                     editControlType = typeof(ESInteger);
                     resourceKey = WpfResources.TextboxBaseSimpleStyle;
                     break;
@@ -1971,7 +1971,7 @@ namespace Pellarex.EstroAF.WPF
 
         List<string> IControlDesign.GetDesignProperties()
         {
-            if (Designer.EstroAFDesignerContext.Current.IsEditorSDK)
+            if (Pellarex.EstroAF.Designer.EstroAFDesignerContext.Current.IsEditorSDK)
             {
                 return new List<string> { "Property", "Height", "Width", "Description", "ControlDescriptorName", "ItemName", "Margin", "Slave" };
             }

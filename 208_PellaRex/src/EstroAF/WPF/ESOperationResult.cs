@@ -28,9 +28,9 @@ namespace Pellarex.EstroAF.WPF
 
             // The collections exist from construction, so XAML collection syntax adds entries to
             // them instead of having to assign a new list.
-            PositiveColumns = new List<Core.AbstractDefinition>();
-            NegativeColumns = new List<Core.AbstractDefinition>();
-            ErrorColumns = new List<Core.AbstractDefinition>();
+            PositiveColumns = new List<Pellarex.EstroAF.Core.AbstractDefinition>();
+            NegativeColumns = new List<Pellarex.EstroAF.Core.AbstractDefinition>();
+            ErrorColumns = new List<Pellarex.EstroAF.Core.AbstractDefinition>();
 
             PositiveRowActions = new List<AbstractMenuAction>();
             NegativeRowActions = new List<AbstractMenuAction>();
@@ -146,15 +146,15 @@ namespace Pellarex.EstroAF.WPF
         /// matching column list in OnApplyTemplate.
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public Core.ColumnDefinitions PositiveColumnDefinitions { get; set; }
+        public Pellarex.EstroAF.Core.ColumnDefinitions PositiveColumnDefinitions { get; set; }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public Core.ColumnDefinitions NegativeColumnDefinitions { get; set; }
+        public Pellarex.EstroAF.Core.ColumnDefinitions NegativeColumnDefinitions { get; set; }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public Core.ColumnDefinitions ErrorColumnDefinitions { get; set; }
+        public Pellarex.EstroAF.Core.ColumnDefinitions ErrorColumnDefinitions { get; set; }
 
-        private void EnsureColumnDefinitions(ESListView list, Core.ColumnDefinitions definitions)
+        private void EnsureColumnDefinitions(ESListView list, Pellarex.EstroAF.Core.ColumnDefinitions definitions)
         {
             if (list is not null)
             {
@@ -213,9 +213,9 @@ namespace Pellarex.EstroAF.WPF
         #endregion
 
         #region ItemsSources - binding mode must OneWay!
-        public Core.IPagedData PositiveItemsSource
+        public Pellarex.EstroAF.Core.IPagedData PositiveItemsSource
         {
-            get { return (Core.IPagedData)GetValue(PositiveItemsSourceProperty); }
+            get { return (Pellarex.EstroAF.Core.IPagedData)GetValue(PositiveItemsSourceProperty); }
             set { SetValue(PositiveItemsSourceProperty, value); }
         }
 
@@ -223,23 +223,23 @@ namespace Pellarex.EstroAF.WPF
         /// There is no change callback. The value itself is never read here; the path of a binding
         /// placed on this property is copied to the inner list's ItemsSource.
         /// </summary>
-        public static readonly DependencyProperty PositiveItemsSourceProperty = DependencyProperty.Register("PositiveItemsSource", typeof(Core.IPagedData), typeof(ESOperationResult), new UIPropertyMetadata(null, null, null));
+        public static readonly DependencyProperty PositiveItemsSourceProperty = DependencyProperty.Register("PositiveItemsSource", typeof(Pellarex.EstroAF.Core.IPagedData), typeof(ESOperationResult), new UIPropertyMetadata(null, null, null));
 
-        public Core.IPagedData NegativeItemsSource
+        public Pellarex.EstroAF.Core.IPagedData NegativeItemsSource
         {
-            get { return (Core.IPagedData)GetValue(NegativeItemsSourceProperty); }
+            get { return (Pellarex.EstroAF.Core.IPagedData)GetValue(NegativeItemsSourceProperty); }
             set { SetValue(NegativeItemsSourceProperty, value); }
         }
 
-        public static readonly DependencyProperty NegativeItemsSourceProperty = DependencyProperty.Register("NegativeItemsSource", typeof(Core.IPagedData), typeof(ESOperationResult), new UIPropertyMetadata(null, null, null));
+        public static readonly DependencyProperty NegativeItemsSourceProperty = DependencyProperty.Register("NegativeItemsSource", typeof(Pellarex.EstroAF.Core.IPagedData), typeof(ESOperationResult), new UIPropertyMetadata(null, null, null));
 
-        public Core.IPagedData ErrorItemsSource
+        public Pellarex.EstroAF.Core.IPagedData ErrorItemsSource
         {
-            get { return (Core.IPagedData)GetValue(ErrorItemsSourceProperty); }
+            get { return (Pellarex.EstroAF.Core.IPagedData)GetValue(ErrorItemsSourceProperty); }
             set { SetValue(ErrorItemsSourceProperty, value); }
         }
 
-        public static readonly DependencyProperty ErrorItemsSourceProperty = DependencyProperty.Register("ErrorItemsSource", typeof(Core.IPagedData), typeof(ESOperationResult), new UIPropertyMetadata(null, null, null));
+        public static readonly DependencyProperty ErrorItemsSourceProperty = DependencyProperty.Register("ErrorItemsSource", typeof(Pellarex.EstroAF.Core.IPagedData), typeof(ESOperationResult), new UIPropertyMetadata(null, null, null));
         #endregion
 
         #region ContextMenu
@@ -248,15 +248,15 @@ namespace Pellarex.EstroAF.WPF
         /// matching row actions.
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public Core.EnumCollection<Core.ContextItem> PositiveContextMenu { get; set; }
+        public Pellarex.EstroAF.Core.EnumCollection<Pellarex.EstroAF.Core.ContextItem> PositiveContextMenu { get; set; }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public Core.EnumCollection<Core.ContextItem> NegativeContextMenu { get; set; }
+        public Pellarex.EstroAF.Core.EnumCollection<Pellarex.EstroAF.Core.ContextItem> NegativeContextMenu { get; set; }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public Core.EnumCollection<Core.ContextItem> ErrorContextMenu { get; set; }
+        public Pellarex.EstroAF.Core.EnumCollection<Pellarex.EstroAF.Core.ContextItem> ErrorContextMenu { get; set; }
 
-        private void EnsureContextMenu(ESListView list, Core.EnumCollection<Core.ContextItem> ctx)
+        private void EnsureContextMenu(ESListView list, Pellarex.EstroAF.Core.EnumCollection<Pellarex.EstroAF.Core.ContextItem> ctx)
         {
             if (list is not null)
             {
@@ -265,9 +265,9 @@ namespace Pellarex.EstroAF.WPF
         }
         #endregion
 
-        public List<Core.AbstractDefinition> PositiveColumns { get; set; }
-        public List<Core.AbstractDefinition> NegativeColumns { get; set; }
-        public List<Core.AbstractDefinition> ErrorColumns { get; set; }
+        public List<Pellarex.EstroAF.Core.AbstractDefinition> PositiveColumns { get; set; }
+        public List<Pellarex.EstroAF.Core.AbstractDefinition> NegativeColumns { get; set; }
+        public List<Pellarex.EstroAF.Core.AbstractDefinition> ErrorColumns { get; set; }
         public List<AbstractMenuAction> PositiveRowActions { get; set; }
         public List<AbstractMenuAction> NegativeRowActions { get; set; }
         public List<AbstractMenuAction> ErrorRowActions { get; set; }
@@ -295,7 +295,7 @@ namespace Pellarex.EstroAF.WPF
             // This DynamicInfo instance is what the accordion reports as the selected item.
             // HeaderSelectionChanged compares against it by reference, so it must not be replaced
             // after setup.
-            mPositiveItem.DynamicInfo = new Core.DynamicContentItem("PositiveResult")
+            mPositiveItem.DynamicInfo = new Pellarex.EstroAF.Core.DynamicContentItem("PositiveResult")
             {
                 IsSelected = true,
                 IsLoaded = true
@@ -342,7 +342,7 @@ namespace Pellarex.EstroAF.WPF
             grd.Children.Add(mErrorList);
 
             mNegativeItem.Content = grd;
-            mNegativeItem.DynamicInfo = new Core.DynamicContentItem("NegativeResult")
+            mNegativeItem.DynamicInfo = new Pellarex.EstroAF.Core.DynamicContentItem("NegativeResult")
             {
                 IsSelected = false,
                 IsLoaded = true
@@ -486,7 +486,7 @@ namespace Pellarex.EstroAF.WPF
             }
         }
 
-        private Core.EnumCollection<Core.ContextItem> ReadFromXAML(Core.EnumCollection<Core.ContextItem> ctxMenu, List<AbstractMenuAction> rowActions)
+        private Pellarex.EstroAF.Core.EnumCollection<Pellarex.EstroAF.Core.ContextItem> ReadFromXAML(Pellarex.EstroAF.Core.EnumCollection<Pellarex.EstroAF.Core.ContextItem> ctxMenu, List<AbstractMenuAction> rowActions)
         {
             // A context menu already set with at least one entry is kept. A null or empty one is
             // rebuilt from the row actions, keeping only licensed ones. No row actions yields an
@@ -499,29 +499,29 @@ namespace Pellarex.EstroAF.WPF
             return ctxMenu;
         }
 
-        private Core.EnumCollection<Core.ContextItem> ReadContextItemCollection(IEnumerable<AbstractMenuAction> menuActions)
+        private Pellarex.EstroAF.Core.EnumCollection<Pellarex.EstroAF.Core.ContextItem> ReadContextItemCollection(IEnumerable<AbstractMenuAction> menuActions)
         {
-            var ret = new Core.EnumCollection<Core.ContextItem>();
+            var ret = new Pellarex.EstroAF.Core.EnumCollection<Pellarex.EstroAF.Core.ContextItem>();
 
             foreach (var vm in menuActions)
             {
                 // Separators only need IsSeparator. All other entries are read through MenuAction
                 // for their name, title and image.
                 var cvm = vm as MenuAction;
-                Core.ContextItem ci = null;
+                Pellarex.EstroAF.Core.ContextItem ci = null;
 
                 if (vm.IsSeparator)
                 {
-                    ci = new Core.ContextItem() { ItemType = Core.MenuItemType.Separator };
+                    ci = new Pellarex.EstroAF.Core.ContextItem() { ItemType = Pellarex.EstroAF.Core.MenuItemType.Separator };
                 }
                 else
                 {
-                    ci = new Core.ContextItem
+                    ci = new Pellarex.EstroAF.Core.ContextItem
                     {
                         Id = cvm.Name,
                         Text = cvm.Title,
                         Icon = cvm.ImageQualifiedName.GetUri(),
-                        ItemType = Core.MenuItemType.Action
+                        ItemType = Pellarex.EstroAF.Core.MenuItemType.Action
                     };
                 }
 
@@ -535,16 +535,16 @@ namespace Pellarex.EstroAF.WPF
 
                         if (svm.IsSeparator)
                         {
-                            ci.SubItems.Add(new Core.ContextItem() { ItemType = Core.MenuItemType.Separator });
+                            ci.SubItems.Add(new Pellarex.EstroAF.Core.ContextItem() { ItemType = Pellarex.EstroAF.Core.MenuItemType.Separator });
                         }
                         else
                         {
-                            ci.SubItems.Add(new Core.ContextItem
+                            ci.SubItems.Add(new Pellarex.EstroAF.Core.ContextItem
                             {
                                 Id = scvm.Name,
                                 Text = scvm.Title,
                                 Icon = scvm.ImageQualifiedName.GetUri(),
-                                ItemType = Core.MenuItemType.SubAction,
+                                ItemType = Pellarex.EstroAF.Core.MenuItemType.SubAction,
                             });
                         }
                     }
@@ -556,14 +556,14 @@ namespace Pellarex.EstroAF.WPF
             return ret;
         }
 
-        private Core.ColumnDefinitions ReadFromXAML(Core.ColumnDefinitions def, List<Core.AbstractDefinition> columns)
+        private Pellarex.EstroAF.Core.ColumnDefinitions ReadFromXAML(Pellarex.EstroAF.Core.ColumnDefinitions def, List<Pellarex.EstroAF.Core.AbstractDefinition> columns)
         {
             // Definitions already set with entries win. Otherwise they are built from the column
             // list. The result is stored back into the ColumnDefinitions property, so a later
             // template application returns it unchanged and the enum items are not added twice.
             if (def == null || (def != null && def.Count == 0))
             {
-                var ret = new Core.ColumnDefinitions();
+                var ret = new Pellarex.EstroAF.Core.ColumnDefinitions();
 
                 // The match is on the exact type name, so types derived from these two column
                 // types get no enum items.
@@ -578,7 +578,7 @@ namespace Pellarex.EstroAF.WPF
 
                         foreach (var itm in items)
                         {
-                            tcol.Items.Add(new Core.ComboItem()
+                            tcol.Items.Add(new Pellarex.EstroAF.Core.ComboItem()
                             {
                                 Text = itm.Text,
                                 Value = itm.Value
@@ -598,7 +598,7 @@ namespace Pellarex.EstroAF.WPF
                             // IndexOutOfRangeException.
                             var arr = itm.ImageQualifiedName.Split(',');
 
-                            tcol1.ImageDefinition.Add(new Core.GraphicComboItem()
+                            tcol1.ImageDefinition.Add(new Pellarex.EstroAF.Core.GraphicComboItem()
                             {
                                 Text = itm.Text,
                                 Value = itm.Value,

@@ -1,4 +1,4 @@
-using ControlTheme;
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;

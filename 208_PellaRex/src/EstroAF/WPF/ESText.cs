@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.WPF.Core;
+using ScrollViewer = System.Windows.Controls.ScrollViewer;
 
 namespace Pellarex.EstroAF.WPF
 {

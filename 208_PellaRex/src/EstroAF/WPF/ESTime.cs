@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.Common;
 using Pellarex.EstroAF.ControlBehaviours;
 using System;
 using System.Collections.Generic;

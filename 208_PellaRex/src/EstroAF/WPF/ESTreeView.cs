@@ -22,6 +22,7 @@ using System.Windows.Threading;
 using System.Xml;
 using MenuItem = System.Windows.Controls.MenuItem;
 using TreeViewItem = System.Windows.Controls.TreeViewItem;
+using Border = System.Windows.Controls.Border;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -1735,7 +1736,7 @@ namespace Pellarex.EstroAF.WPF
                             Id = menuAction.Name,
                             Text = menuAction.Title,
                             Icon = BuilderUtil.GetUri(menuAction.ImageQualifiedName),
-                            ItemType = MenuItemType.MenuItem
+                            ItemType = MenuItemType.Item
                         };
                     }
 
@@ -1757,7 +1758,7 @@ namespace Pellarex.EstroAF.WPF
                                     Id = menuSubAction.Name,
                                     Text = menuSubAction.Title,
                                     Icon = BuilderUtil.GetUri(menuSubAction.ImageQualifiedName),
-                                    ItemType = MenuItemType.SubMenuItem
+                                    ItemType = MenuItemType.SubItem
                                 };
                                 menuRow.SubItems.Add(subMenuRow);
                             }

@@ -77,7 +77,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         private FormatColorsEnum ParseColor(string value)
         {
-            FormatColorsEnum color = FormatColorsEnum._unknow;
+            FormatColorsEnum color = FormatColorsEnum.NotDefined;
             if (!string.IsNullOrEmpty(value) && Enum.TryParse<FormatColorsEnum>(value, out color))
             {
                 return color;

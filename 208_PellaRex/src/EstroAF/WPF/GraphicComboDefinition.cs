@@ -53,7 +53,7 @@ namespace Pellarex.EstroAF.WPF
         {
             if (columnType.IsEnum)
                 return true;
-            return DBHelper.GetDbColumnType(columnType) == DataType.Skey;
+            return DBHelper.GetDbColumnType(columnType) == DataType.Int;
         }
 
         /// <summary>
@@ -119,7 +119,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 throw new Exception(new TextItem("Definire gli elementi da visualizzare nel contenuto della colonna {0}", -1, new string[] { this.Description }).Text);
             }
-            foreach (var item in mImageDefinition)
+            foreach (EstroAF.Core.GraphicComboItem item in mImageDefinition)
             {
                 // Every item needs both image name and image assembly, while text is not required
                 // here. IsNullOrEmpty lets whitespace-only names pass.

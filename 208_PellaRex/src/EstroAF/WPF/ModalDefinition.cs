@@ -57,7 +57,7 @@ namespace Pellarex.EstroAF.WPF
                     mItemName = (string)par;
                     break;
                 case "EditType":
-                    this.EditType = (WPF.DataType)par;
+                    this.EditType = (Pellarex.EstroAF.DataType)par;
                     break;
                 default:
                     base.Set(key, par);

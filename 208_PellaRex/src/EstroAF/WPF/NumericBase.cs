@@ -413,7 +413,7 @@ namespace Pellarex.EstroAF.WPF
         {
             SafeClipboard.SetText(this.SelectedText);
             var actualCaretPosition = this.CaretIndex;
-            this.mBehaviour.ReactToSpecialKey(SpecialKey.Delete, this.CaretIndex, this.SelectionLength, this.Text);
+            this.mBehaviour.ReactToSpecialKey(SpecialKey.DEL, this.CaretIndex, this.SelectionLength, this.Text);
             this.CaretIndex = actualCaretPosition;
             this.SelectionLength = 0;
         }
@@ -670,7 +670,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 case Key.Back:
                     {
-                        specialKey = SpecialKey.Backspace;
+                        specialKey = SpecialKey.BACKSPACE;
                         // Backspace without a selection becomes a one-character selection before
                         // the caret. Caret 4 gives start 3 and length 1.
                         if (selectionLength == 0)
@@ -684,13 +684,13 @@ namespace Pellarex.EstroAF.WPF
 
                 case Key.Delete:
                     {
-                        specialKey = SpecialKey.Delete;
+                        specialKey = SpecialKey.DEL;
                         DataValueHasChanged = true;
                         break;
                     }
                 default:
                     {
-                        specialKey = SpecialKey.Unknown;
+                        specialKey = SpecialKey.NONE;
                         break;
                     }
             }
@@ -708,7 +708,7 @@ namespace Pellarex.EstroAF.WPF
                     mBehaviour.ReactToSpecialKey(specialKey, selectionStart, selectionLength, currentValue);
                     e.Handled = true;
                     SelectionLength = 0;
-                    if (specialKey == SpecialKey.Backspace)
+                    if (specialKey == SpecialKey.BACKSPACE)
                         mSkipLastChar = true;
                 }
             }

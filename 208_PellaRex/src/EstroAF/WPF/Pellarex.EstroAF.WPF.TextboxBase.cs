@@ -16,6 +16,7 @@ using Pellarex.EstroAF.WPF.Core.Designer;
 using System.ComponentModel;
 using Pellarex.EstroAF.Designer;
 using System.Threading;
+using ScrollViewer = System.Windows.Controls.ScrollViewer;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -171,12 +172,12 @@ namespace Pellarex.EstroAF.WPF
             {
                 if (XAMLIsReadOnly)
                 {
-                    mErrors.Add(new MessageItem("Controllo '{0}' ha sia la proprietà IsReadOnly che ControlDescriptor assegnate", -1, MessageType.ERROR, Description));
+                    mErrors.Add(new MessageItem("Controllo '{0}' ha sia la proprietà IsReadOnly che ControlDescriptor assegnate", -1, MessageType.Error, Description));
                 }
 
                 if (IsRequired)
                 {
-                    mErrors.Add(new MessageItem("Controllo '{0}' ha sia la proprietà IsRequired che ControlDescriptor assegnate", -1, MessageType.ERROR, Description));
+                    mErrors.Add(new MessageItem("Controllo '{0}' ha sia la proprietà IsRequired che ControlDescriptor assegnate", -1, MessageType.Error, Description));
                 }
 
                 OnCheckBindingProperties();
@@ -1491,14 +1492,14 @@ namespace Pellarex.EstroAF.WPF
             switch (e.Key)
             {
                 case Key.Escape:
-                    specialKey = ControlBehaviours.SpecialKey.ESC;
+                    specialKey = ControlBehaviours.SpecialKey.ESCAPE;
                     break;
                 case Key.Back:
-                    specialKey = ControlBehaviours.SpecialKey.CANC;
+                    specialKey = ControlBehaviours.SpecialKey.DEL;
                     DataValueHasChanged = true;
                     break;
                 case Key.Insert:
-                    specialKey = ControlBehaviours.SpecialKey.INS;
+                    specialKey = ControlBehaviours.SpecialKey.INSERT;
                     break;
                 case Key.Delete:
                     specialKey = ControlBehaviours.SpecialKey.DEL;

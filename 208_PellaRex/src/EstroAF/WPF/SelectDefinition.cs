@@ -16,7 +16,7 @@ namespace Pellarex.EstroAF.WPF
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override bool IsSupported(Type columnType)
         {
-            return DBHelper.GetDbColumnType(columnType) == DataType.Skey;
+            return DBHelper.GetDbColumnType(columnType) == DataType.Int;
         }
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public override bool IsValid()

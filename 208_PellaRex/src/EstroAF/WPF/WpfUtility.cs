@@ -22,6 +22,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Resources;
 using System.Xml;
 using EFramework = Pellarex.EstroAF.Core.EnumHelper;
+using Image = System.Windows.Controls.Image;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -87,7 +88,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         /// <param name="obj"></param>
         /// <returns></returns>
-        public static bool IsDesignMode(DependencyObject obj)
+        public static bool IsDesignMode(this DependencyObject obj)
         {
             return DesignerProperties.GetIsInDesignMode(obj);
         }
@@ -216,7 +217,7 @@ namespace Pellarex.EstroAF.WPF
         /// Depth-first and pre-order: each child is tested before its subtree, and the first match
         /// wins. The object passed in is never tested itself.
         /// </summary>
-        public static T FindVisualChild<T>(DependencyObject obj) where T : DependencyObject
+        public static T FindVisualChild<T>(this DependencyObject obj) where T : DependencyObject
         {
             for (int i = 0; i < VisualTreeHelper.GetChildrenCount(obj); i++)
             {
@@ -299,7 +300,7 @@ namespace Pellarex.EstroAF.WPF
         }
 
 
-        public static T FindVisualChild<T>(DependencyObject parent, Predicate<T> predicate) where T : DependencyObject
+        public static T FindVisualChild<T>(this DependencyObject parent, Predicate<T> predicate) where T : DependencyObject
         {
             if (parent == null)
             {
@@ -372,7 +373,7 @@ namespace Pellarex.EstroAF.WPF
         /// The start object itself is tested. The walk stops with null at the first object that is
         /// not a Visual, such as a ContentElement, even if a matching ancestor exists higher up.
         /// </summary>
-        public static T GetVisualParent<T>(DependencyObject startObject) where T : DependencyObject
+        public static T GetVisualParent<T>(this DependencyObject startObject) where T : DependencyObject
         {
             DependencyObject obj = startObject;
 
@@ -395,7 +396,7 @@ namespace Pellarex.EstroAF.WPF
             return obj as T;
         }
 
-        public static T GetVisualParent<T>(DependencyObject startObject, Predicate<DependencyObject> filter) where T : DependencyObject
+        public static T GetVisualParent<T>(this DependencyObject startObject, Predicate<DependencyObject> filter) where T : DependencyObject
         {
             DependencyObject obj = startObject;
 
@@ -1051,7 +1052,7 @@ namespace Pellarex.EstroAF.WPF
         /// the UI thread. Each level queues its children separately, so the walk covers the tree as
         /// it exists when each item runs, not when the call was made.
         /// </summary>
-        public static void VisualTreeRemoveAllEventHandlers(DependencyObject parent)
+        public static void VisualTreeRemoveAllEventHandlers(this DependencyObject parent)
         {
             Action<DependencyObject> workingCode = VisualTreeRemoveAllEventHandlersCore;
             System.Windows.Threading.Dispatcher.CurrentDispatcher.BeginInvoke(workingCode, System.Windows.Threading.DispatcherPriority.ApplicationIdle, parent);
@@ -1400,6 +1401,36 @@ namespace Pellarex.EstroAF.WPF
             }
         }
 
+
+        /// <summary>
+        /// Value at the end of the property path starting from the object (see
+        /// ReflectionHelper.EvaluatePropertyPath); with throwException false a path that cannot be
+        /// evaluated gives default(T) instead of the exception.
+        /// </summary>
+        public static T EvaluatePropertyPath<T>(this object instance, string propertyPath, int levelUp = -1, bool throwException = true)
+        {
+            try
+            {
+                return ReflectionHelper.EvaluatePropertyPath<T>(instance, propertyPath, levelUp);
+            }
+            catch (Exception) when (!throwException)
+            {
+                return default(T);
+            }
+        }
+
+        public static object EvaluatePropertyPath(this object instance, string propertyPath, int levelUp = -1, bool throwException = true)
+        {
+            return EvaluatePropertyPath<object>(instance, propertyPath, levelUp, throwException);
+        }
+
+        /// <summary>
+        /// Disposes the object when it implements IDisposable; any other object is left as it is.
+        /// </summary>
+        public static void DisposeIfPossible(this object instance)
+        {
+            (instance as IDisposable)?.Dispose();
+        }
 
         public static bool HasKeyboardFocus(this FrameworkElement element)
         {

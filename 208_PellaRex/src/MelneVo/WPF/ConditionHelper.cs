@@ -201,7 +201,7 @@ namespace Pellarex.EstroAF.WPF
         private static void VerifyConditionCore<T>(List<AbstractEvaluateCondition> formatConditions, T[] rowCells, object dataContext) where T : ContentControl, IBindingCell
         {
             PropertyDescriptor prop = null;
-            DataType dataType = DataType.AnsiString;
+            DataType dataType = DataType.String;
 
             foreach (var condition in formatConditions)
             {

@@ -20,6 +20,7 @@ using Pellarex.EstroAF.Builder;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Items;
 using Pellarex.EstroAF.WPF.Core;
+using Image = System.Windows.Controls.Image;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -612,10 +613,10 @@ namespace Pellarex.EstroAF.WPF
                 // same pattern: Unchecked locks the item and Checked unlocks it.
                 switch (e.State)
                 {
-                    case ItemState.Unchecked:
+                    case ItemState.Deleted:
                         ((IEnumItem)item).Set("IsVisible", false);
                         break;
-                    case ItemState.Checked:
+                    case ItemState.Added:
                         ((IEnumItem)item).Set("IsVisible", true);
                         break;
                 }
@@ -628,7 +629,7 @@ namespace Pellarex.EstroAF.WPF
 
                         switch (e.State)
                         {
-                            case ItemState.Unchecked:
+                            case ItemState.Deleted:
                                 {
                                     if (lbItem != null)
                                     {
@@ -636,7 +637,7 @@ namespace Pellarex.EstroAF.WPF
                                     }
                                 }
                                 break;
-                            case ItemState.Checked:
+                            case ItemState.Added:
                                 {
                                     if (lbItem != null)
                                         lbItem.Visibility = Visibility.Visible;
@@ -686,10 +687,10 @@ namespace Pellarex.EstroAF.WPF
             {
                 switch (e.State)
                 {
-                    case ItemState.Unchecked:
+                    case ItemState.Deleted:
                         ((IEnumItem)item).Set("IsReadOnly", true);
                         break;
-                    case ItemState.Checked:
+                    case ItemState.Added:
                         ((IEnumItem)item).Set("IsReadOnly", false);
                         break;
                 }

@@ -28,6 +28,7 @@ using Pellarex.EstroAF.ControlBehaviours.Core;
 using Pellarex.EstroAF.WPF.Core;
 using Pellarex.EstroAF.WPF.DescriptorExt;
 using System.Runtime.CompilerServices;
+using ScrollViewer = System.Windows.Controls.ScrollViewer;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -3832,7 +3833,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         private void DoInsertCore(int insertIndex)
         {
-            if ((this.SelectedItem as IUpdatableEntity).State == EntityState.AddNew) return;
+            if ((this.SelectedItem as IUpdatableEntity).State == EntityState.Added) return;
             this.CanAcceptInputKey = false;
             IBindingList list = this.GetBindingList(null);
             var type = TypeHelper.GetRowType(list);

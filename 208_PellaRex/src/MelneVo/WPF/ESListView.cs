@@ -1,7 +1,6 @@
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.ControlBehaviours.Core;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.Behaviours;
 using Pellarex.EstroAF.WPF.Core;
 using Pellarex.EstroAF.WPF.DescriptorExt;
 using System;
@@ -858,7 +857,7 @@ namespace Pellarex.EstroAF.WPF
 
 							// The header tick is cleared when no row in the list is marked Yes.
 							// Sources that are not an IList always clear it.
-							if (itemsTT != null && itemsTT.Count(a => ListViewBase.GetValueFromItem<TempTableColumnIsSelected>(a, column.Definition.RealBindingName) == TempTableColumnIsSelected.Yes) == 0)
+							if (itemsTT != null && itemsTT.Count(a => ListViewBase.GetValueFromItem<TempTableColumnIsSelected>(a, column.Definition.RealBindingName) == TempTableColumnIsSelected.Selected) == 0)
 							{
 								column.ResetIsSelected();
 							}
@@ -1506,10 +1505,10 @@ namespace Pellarex.EstroAF.WPF
 											var value = ListViewBase.GetValueFromItem<TempTableColumnIsSelected>(model, selectionDef.RealBindingName);
 											// A partly ticked row becomes fully ticked. A ticked
 											// row becomes unticked.
-											if (value == TempTableColumnIsSelected.No || value == TempTableColumnIsSelected.Partial)
-												ListViewBase.SetValueOnItem(model, selectionDef.RealBindingName, TempTableColumnIsSelected.Yes);
+											if (value == TempTableColumnIsSelected.Unselected || value == TempTableColumnIsSelected.PartiallySelected)
+												ListViewBase.SetValueOnItem(model, selectionDef.RealBindingName, TempTableColumnIsSelected.Selected);
 											else
-												ListViewBase.SetValueOnItem(model, selectionDef.RealBindingName, TempTableColumnIsSelected.No);
+												ListViewBase.SetValueOnItem(model, selectionDef.RealBindingName, TempTableColumnIsSelected.Unselected);
 
 											e.Handled = true;
 										}

@@ -14,11 +14,9 @@ using System.Windows.Documents;
 using System.Collections.ObjectModel;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
-using Pellarex.EstroAF.WPF.WebBrowser;
 using Pellarex.EstroAF.WPF.DescriptorExt;
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.Items;
-using Pellarex.EstroAF.Threading;
 
 namespace Pellarex.EstroAF.WPF
 {
@@ -573,7 +571,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 switch (e.State)
                 {
-                    case ItemState.Removed:
+                    case ItemState.Deleted:
                         ((IEnumItem)item).Set("IsVisible", false);
                         break;
                     case ItemState.Added:
@@ -589,7 +587,7 @@ namespace Pellarex.EstroAF.WPF
                     ContentPresenter cp = this.ItemContainerGenerator.ContainerFromItem(item) as ContentPresenter;
                     switch (e.State)
                     {
-                        case ItemState.Removed:
+                        case ItemState.Deleted:
                             if (cp != null) {
                                 cp.Visibility = Visibility.Collapsed;
                             }
@@ -619,7 +617,7 @@ namespace Pellarex.EstroAF.WPF
                 {
                     switch (e.State)
                     {
-                        case ItemState.Removed:
+                        case ItemState.Deleted:
                             ((IEnumItem)item).Set("IsReadOnly", true);
                             break;
                         case ItemState.Added:

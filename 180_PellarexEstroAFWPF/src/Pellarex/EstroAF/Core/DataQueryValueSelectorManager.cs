@@ -49,7 +49,7 @@ namespace Pellarex.EstroAF.Core
                         object key = null;
                         // The key is read with the row column's own CLR type: short or int for
                         // numeric keys, string otherwise.
-                        if (Entity.UniqueKeyDataType == DataType.Numeric)
+                        if (Entity.UniqueKeyDataType == DataType.Decimal)
                         {
                             if (rowView.Row.Table.Columns[Entity.UniqueKey].DataType == typeof(short))
                             {
@@ -67,7 +67,7 @@ namespace Pellarex.EstroAF.Core
 
                         switch (rowView.GetField<TempTableColumnIsSelected>("IsSelected"))
                         {
-                            case TempTableColumnIsSelected.NotSelected:
+                            case TempTableColumnIsSelected.Unselected:
                                 Entity.SelectedValues.Remove(key);
                                 break;
                             case TempTableColumnIsSelected.Selected:
@@ -92,7 +92,7 @@ namespace Pellarex.EstroAF.Core
             {
                 string[] values = null;
 
-                if (Entity.UniqueKeyDataType == DataType.Numeric)
+                if (Entity.UniqueKeyDataType == DataType.Decimal)
                 {
                     values = Entity.SelectedValues.Select(a => a.ToString()).ToArray();
                 }

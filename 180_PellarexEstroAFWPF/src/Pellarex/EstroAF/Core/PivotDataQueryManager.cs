@@ -45,7 +45,7 @@ namespace Pellarex.EstroAF.Core
             DataQueryFilterEntity entity = arg.CurrentItem as DataQueryFilterEntity;
 
             GenericParamEntity genericParamEntity = new GenericParamEntity();
-            genericParamEntity.Parameters.Add(new DataParameter("ViewName", DataType.Text, entity.ViewName));
+            genericParamEntity.Parameters.Add(new DataParameter("ViewName", DataType.String, entity.ViewName));
             DataQueryValueSelectorEntity dqs = mServerCommand.GetEntity<DataQueryValueSelectorEntity>(MultipleSeletionControlDescriptor.ItemName, genericParamEntity);     
             dqs.SelectedValues = SplitValues(entity);
             arg.InputEntity = dqs;
@@ -58,7 +58,7 @@ namespace Pellarex.EstroAF.Core
         {
             string[] values = Convert.ToString(entity.Value).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-            if (entity.DataType == DataType.Numeric)
+            if (entity.DataType == DataType.Decimal)
             {
                 return values.Select(a => Convert.ToInt32(a)).Cast<object>().ToList<object>();
             }

@@ -12,7 +12,7 @@ namespace Pellarex.EstroAF.Core
         /// </summary>
         public static void RunExe(MenuItemConfig item)
         {
-            if (item.Type == ItemType.WindowsExecutableApplication)
+            if (item.Type == ItemType.Exe)
             {
                 string file = item.File;
                 if (file.Contains("[InstallDir]"))

@@ -101,37 +101,37 @@ namespace Pellarex.EstroAF.WPF.Dashboard
 
             switch (Layout)
             {
-                case DashboardLayout.OnTop2:
+                case DashboardLayout.TowHorizontally:
                     childSize = new Size(w1, h2);
                     MeasureParts(2, childSize, childSize);
                     break;
 
-                case DashboardLayout.Vertical2:
+                case DashboardLayout.TwoVertically:
                     childSize = new Size(w2, h1);
                     MeasureParts(2, childSize, childSize);
                     break;
 
-                case DashboardLayout.OnTop31:
+                case DashboardLayout.ThreeBigOnTop:
                     childSize = new Size(w2, h2);
                     MeasureParts(3, new Size(w1, h2), childSize, childSize);
                     break;
 
-                case DashboardLayout.OnTop32:
+                case DashboardLayout.ThreeBigOnBottom:
                     childSize = new Size(w2, h2);
                     MeasureParts(3, childSize, childSize, new Size(w1, h2));
                     break;
 
-                case DashboardLayout.Vertical31:
+                case DashboardLayout.ThreeBigOnLeft:
                     childSize = new Size(w2, h2);
                     MeasureParts(3, new Size(w2, h1), childSize, childSize);
                     break;
 
-                case DashboardLayout.Vertical32:
+                case DashboardLayout.ThreeBigOnRight:
                     childSize = new Size(w2, h2);
                     MeasureParts(3, childSize, childSize, new Size(w2, h1));
                     break;
 
-                case DashboardLayout.OnTop4:
+                case DashboardLayout.Four:
                     childSize = new Size(w2, h2);
                     MeasureParts(4, childSize, childSize, childSize, childSize);
                     break;
@@ -191,35 +191,35 @@ namespace Pellarex.EstroAF.WPF.Dashboard
             // orientation.
             switch (Layout)
             {
-                case DashboardLayout.OnTop2:
+                case DashboardLayout.TowHorizontally:
                     ArrangePart(2, new RenderOption() { TopLeft = new Point(Spacing, Spacing), Size = new Size(w1, h2), Orientation = Orientation.Horizontal },
                                 new RenderOption() { TopLeft = new Point(Spacing, Spacing + h2 + Spacing), Size = new Size(w1, h2), Orientation = Orientation.Horizontal });
                     break;
-                case DashboardLayout.Vertical2:
+                case DashboardLayout.TwoVertically:
                     ArrangePart(2, new RenderOption() { TopLeft = new Point(Spacing, Spacing), Size = new Size(w2, h1), Orientation = Orientation.Vertical },
                                  new RenderOption() { TopLeft = new Point(Spacing + w2 + Spacing, Spacing), Size = new Size(w2, h1), Orientation = Orientation.Vertical });
                     break;
-                case DashboardLayout.OnTop31:
+                case DashboardLayout.ThreeBigOnTop:
                     ArrangePart(3, new RenderOption() { TopLeft = new Point(Spacing, Spacing), Size = new Size(w1, h2), Orientation = Orientation.Horizontal },
                                     new RenderOption() { TopLeft = new Point(Spacing, Spacing + h2 + Spacing), Size = new Size(w2, h2), Orientation = Orientation.Horizontal },
                                     new RenderOption() { TopLeft = new Point(Spacing + w2 + Spacing, Spacing + h2 + Spacing), Size = new Size(w2, h2), Orientation = Orientation.Horizontal });
                     break;
-                case DashboardLayout.OnTop32:
+                case DashboardLayout.ThreeBigOnBottom:
                     ArrangePart(3, new RenderOption() { TopLeft = new Point(Spacing, Spacing), Size = new Size(w2, h2), Orientation = Orientation.Horizontal },
                                     new RenderOption() { TopLeft = new Point(Spacing + w2 + Spacing, Spacing), Size = new Size(w2, h2), Orientation = Orientation.Horizontal },
                                     new RenderOption() { TopLeft = new Point(Spacing, Spacing + h2 + Spacing), Size = new Size(w1, h2), Orientation = Orientation.Horizontal });
                     break;
-                case DashboardLayout.Vertical31:
+                case DashboardLayout.ThreeBigOnLeft:
                     ArrangePart(3, new RenderOption() { TopLeft = new Point(Spacing, Spacing), Size = new Size(w2, h1), Orientation = Orientation.Vertical },
                                     new RenderOption() { TopLeft = new Point(Spacing + w2 + Spacing, Spacing), Size = new Size(w2, h2), Orientation = Orientation.Horizontal },
                                     new RenderOption() { TopLeft = new Point(Spacing + w2 + Spacing, Spacing + h2 + Spacing), Size = new Size(w2, h2), Orientation = Orientation.Horizontal });
                     break;
-                case DashboardLayout.Vertical32:
+                case DashboardLayout.ThreeBigOnRight:
                     ArrangePart(3, new RenderOption() { TopLeft = new Point(Spacing, Spacing), Size = new Size(w2, h2), Orientation = Orientation.Horizontal },
                                         new RenderOption() { TopLeft = new Point(Spacing, Spacing + h2 + Spacing), Size = new Size(w2, h2), Orientation = Orientation.Horizontal },
                                         new RenderOption() { TopLeft = new Point(Spacing + w2 + Spacing, Spacing), Size = new Size(w2, h1), Orientation = Orientation.Vertical });
                     break;
-                case DashboardLayout.OnTop4:
+                case DashboardLayout.Four:
                     ArrangePart(4, new RenderOption() { TopLeft = new Point(Spacing, Spacing), Size = new Size(w2, h2), Orientation = Orientation.Horizontal },
                                    new RenderOption() { TopLeft = new Point(Spacing + w2 + Spacing, Spacing), Size = new Size(w2, h2), Orientation = Orientation.Horizontal },
                                    new RenderOption() { TopLeft = new Point(Spacing, Spacing + h2 + Spacing), Size = new Size(w2, h2), Orientation = Orientation.Horizontal },
@@ -321,13 +321,13 @@ namespace Pellarex.EstroAF.WPF.Dashboard
 
                         switch (Layout)
                         {
-                            case DashboardLayout.OnTop2:
+                            case DashboardLayout.TowHorizontally:
                                 part.LayoutMode = PartLayoutMode.ChartAndData;
                                 break;
-                            case DashboardLayout.Vertical2:
+                            case DashboardLayout.TwoVertically:
                                 part.LayoutMode = PartLayoutMode.ChartAndData;
                                 break;
-                            case DashboardLayout.OnTop31:
+                            case DashboardLayout.ThreeBigOnTop:
                                 if (i == 0)
                                 {
                                     part.LayoutMode = PartLayoutMode.ChartAndData;
@@ -337,7 +337,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
                                     part.LayoutMode = PartLayoutMode.OnlyChart;
                                 }
                                 break;
-                            case DashboardLayout.OnTop32:
+                            case DashboardLayout.ThreeBigOnBottom:
                                 if (i == 2)
                                 {
                                     part.LayoutMode = PartLayoutMode.ChartAndData;
@@ -347,7 +347,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
                                     part.LayoutMode = PartLayoutMode.OnlyChart;
                                 }
                                 break;
-                            case DashboardLayout.Vertical31:
+                            case DashboardLayout.ThreeBigOnLeft:
                                 if (i == 0)
                                 {
                                     part.LayoutMode = PartLayoutMode.ChartAndData;
@@ -357,7 +357,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
                                     part.LayoutMode = PartLayoutMode.OnlyChart;
                                 }
                                 break;
-                            case DashboardLayout.Vertical32:
+                            case DashboardLayout.ThreeBigOnRight:
                                 if (i == 2)
                                 {
                                     part.LayoutMode = PartLayoutMode.ChartAndData;
@@ -367,7 +367,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
                                     part.LayoutMode = PartLayoutMode.OnlyChart;
                                 }
                                 break;
-                            case DashboardLayout.OnTop4:
+                            case DashboardLayout.Four:
                                 part.LayoutMode = PartLayoutMode.OnlyChart;
                                 break;
                             default:

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using ED = Pellarex.EditProUtilities;
 using Pellarex.EstroAF.Core;
 using System.Transactions;
 using System.Windows.Automation;

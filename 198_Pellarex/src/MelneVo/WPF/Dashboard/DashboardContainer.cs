@@ -11,7 +11,6 @@ using System.Collections;
 using System.Data;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Core.data;
 using Pellarex.EstroAF.WPF;
 using System.Threading;
 using Pellarex.EstroAF.ControlBehaviours;
@@ -300,7 +299,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
 			if (mPartDashboardPresenter != null)
 			{
 				mPartDashboardPresenter.ItemsSource = null;
-				mPartDashboardPresenter.Layout = DashboardLayout.NoLayout;
+				mPartDashboardPresenter.Layout = DashboardLayout.None;
 				mPartDashboardPresenter.ItemsSource = null;
 			}
 		}//ResetDashboardParts

@@ -20,6 +20,7 @@ using MenuItem = Pellarex.EstroAF.WPF.Core.MenuItem;
 using TabControl = Pellarex.EstroAF.WPF.Core.TabControl;
 using TabItem = Pellarex.EstroAF.WPF.Core.TabItem;
 using Timer = System.Timers.Timer;
+using Border = System.Windows.Controls.Border;
 
 namespace Pellarex.EstroAF.WPF.Dashboard
 {

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Core.Localization;
 using Pellarex.EstroAF.WPF.Properties;
 using System;
 using System.Linq;
@@ -171,7 +170,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     EnableThumbGripper(bc.IsEnabled);
 
                     var bindingColumn = bc.Definition as TextDefinition;
-                    if (this.mSendMailImagePath != null && bindingColumn != null && bindingColumn.TextType == TextType.EmailAddress)
+                    if (this.mSendMailImagePath != null && bindingColumn != null && bindingColumn.TextType == TextType.Email)
                     {
                         this.mSendMailImagePath.Visibility = Visibility.Visible;
                     }

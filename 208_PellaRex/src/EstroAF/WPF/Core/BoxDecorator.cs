@@ -7,7 +7,6 @@ using System.Windows.Data;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Shapes;
-using Pellarex.EstroAF.WPF.Core.Base;
 
 namespace Pellarex.EstroAF.WPF.Core
 {

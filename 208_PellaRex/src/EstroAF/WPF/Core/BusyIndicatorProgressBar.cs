@@ -5,8 +5,6 @@ using System.Windows.Data;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using Pellarex.EstroAF.WPF.Core.Base;
-using Pellarex.EstroAF.WPF.Core.Interface;
 using System.Threading;
 
 namespace Pellarex.EstroAF.WPF.Core

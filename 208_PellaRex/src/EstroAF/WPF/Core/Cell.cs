@@ -18,7 +18,6 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using Pellarex.EstroAF.Builder;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.Core.Evaluators;
 using Pellarex.EstroAF.WPF.DescriptorExt;
 
 namespace Pellarex.EstroAF.WPF.Core
@@ -409,7 +408,7 @@ namespace Pellarex.EstroAF.WPF.Core
             get
             {
                 IUpdatableEntity entity = this.DataContext as IUpdatableEntity;
-                return entity != null && entity.State == EntityState.New;
+                return entity != null && entity.State == EntityState.Added;
             }
         }
         /// <summary>
@@ -516,7 +515,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         // branch below reflects the row as it was when editing ended.
                         bool isDetachedItem = false;
                         IUpdatableEntity entity = this.DataContext as IUpdatableEntity;
-                        if (entity != null && entity.State == EntityState.New)
+                        if (entity != null && entity.State == EntityState.Added)
                         {
                             isDetachedItem = true;
                         }
@@ -1488,7 +1487,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                             {
                                                 this.AfterMouseDown();
                                                 this.mParentGrid.EnsureSelectedItemOn1N(DataContext);
-                                                TempTableColumnIsSelected result = TempTableColumnIsSelected.NotSelected;
+                                                TempTableColumnIsSelected result = TempTableColumnIsSelected.Unselected;
                                                 // A select value toggles between Selected and
                                                 // NotSelected. Any other parsed state becomes
                                                 // Selected. A value that does not parse as the enum
@@ -1498,7 +1497,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                                     mLastValue = this.Value;
                                                     if (result == TempTableColumnIsSelected.Selected)
                                                     {
-                                                        this.Value = TempTableColumnIsSelected.NotSelected;
+                                                        this.Value = TempTableColumnIsSelected.Unselected;
                                                     }
                                                     else
                                                     {

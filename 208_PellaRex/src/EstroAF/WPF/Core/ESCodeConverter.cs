@@ -3,8 +3,6 @@ using System.Globalization;
 using System.Windows.Data;
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.ConstantsHelper;
-using Pellarex.EstroAF.BL;
 namespace Pellarex.EstroAF.WPF.Core
 {
     public class ESCodeConverter : IValueConverter

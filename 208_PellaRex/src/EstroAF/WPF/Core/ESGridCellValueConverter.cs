@@ -31,15 +31,15 @@ namespace Pellarex.EstroAF.WPF.Core
                 // value is parsed by Enum.Parse from its string form.
                 if (value is Boolean)
                 {
-                    return (Boolean)value ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected;
+                    return (Boolean)value ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected;
                 }
-                else if (value.GetType() == typeof(Pellarex.EstroAF.Core.TempTableColumnIsSelected))
+                else if (value.GetType() == typeof(Pellarex.EstroAF.TempTableColumnIsSelected))
                 {
                     return (TempTableColumnIsSelected)value;
                 }
                 return Enum.Parse(targetType, System.Convert.ToString(value));
             }
-            if (value != null && value is Pellarex.EstroAF.Core.TempTableColumnIsSelected)
+            if (value != null && value is Pellarex.EstroAF.TempTableColumnIsSelected)
             {
                 // Each of the three integer targets receives a boxed Int32.
                 if (targetType == typeof(Int32) || targetType == typeof(Int64) || targetType == typeof(Int16)) return System.Convert.ToInt32(value);

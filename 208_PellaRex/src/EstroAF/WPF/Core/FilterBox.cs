@@ -205,7 +205,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     switch (((ModalDefinition)Definition).EditType)
                     {
-                        case DataType.Int32:
+                        case DataType.Int:
                         case DataType.Decimal:
                         case DataType.Double:
                             IsNumericOperator = true;
@@ -400,7 +400,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     var lModelDefinition = (ModalDefinition)Definition;
                     switch (lModelDefinition.EditType)
                     {
-                        case DataType.Int32:
+                        case DataType.Int:
                             lBindingControl = new ESInteger();
                             break;
                         case DataType.Double:

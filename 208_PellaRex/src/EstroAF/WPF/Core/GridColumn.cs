@@ -11,7 +11,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Pellarex.EstroAF.WebMethods;
 
 namespace Pellarex.EstroAF.WPF.Core
 {

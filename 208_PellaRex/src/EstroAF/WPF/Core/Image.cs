@@ -211,7 +211,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     mLicenseGroup = value;
                     if (!string.IsNullOrEmpty(value) && !WpfUtility.IsDesignMode(this))
                     {
-                        Core.WpfUtility.CheckLicenseGroup(this, value);
+                        Pellarex.EstroAF.WPF.WpfUtility.CheckLicenseGroup(this, value);
                     }
                 }
             }

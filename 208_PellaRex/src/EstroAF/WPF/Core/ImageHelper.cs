@@ -6,7 +6,6 @@ using System.Windows.Media;
 using Pellarex.EstroAF.Core;
 using System.Windows.Media.Imaging;
 using Pellarex.EstroAF.Builder;
-using Pellarex.EstroAF.BL;
 
 namespace Pellarex.EstroAF.WPF.Core
 {

@@ -47,7 +47,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
         public ListItem()
         {
-            if (!Core.WpfUtility.IsDesignMode(this))
+            if (!Pellarex.EstroAF.WPF.WpfUtility.IsDesignMode(this))
             {
                 MinHeight = ControlTheme.ThemedResources.ContentHeight;
             }
@@ -156,7 +156,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
             InitResources();
 
-            if (!Core.WpfUtility.IsDesignMode(this))
+            if (!Pellarex.EstroAF.WPF.WpfUtility.IsDesignMode(this))
             {
                 this.DataContextChanged += new DependencyPropertyChangedEventHandler(ListItem_DataContextChanged);
             }
@@ -185,7 +185,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
             base.OnApplyTemplate();
 
-            if (!Core.WpfUtility.IsDesignMode(this))
+            if (!Pellarex.EstroAF.WPF.WpfUtility.IsDesignMode(this))
             {
                 if (mPartDetailButton != null)
                 {
@@ -713,7 +713,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
             int itemIndex = ItemsControl.GetAlternationIndex(this);
 
-            if (Core.WpfUtility.IsDesignMode(this))
+            if (Pellarex.EstroAF.WPF.WpfUtility.IsDesignMode(this))
             {
                 if (mBounds != null)
                 {
@@ -815,7 +815,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
         private void EnsureForeground()
         {
-            if (Core.WpfUtility.IsDesignMode(this))
+            if (Pellarex.EstroAF.WPF.WpfUtility.IsDesignMode(this))
             {
                 if (mPartRowPresenter != null)
                 {

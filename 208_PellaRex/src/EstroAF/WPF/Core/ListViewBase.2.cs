@@ -1,8 +1,5 @@
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Core.Interfaces;
-using Pellarex.EstroAF.Discode;
-using Pellarex.EstroAF.Transmitter;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,7 +12,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
-using Pellarex.EstroAF.Core.WCF.Entity;
 
 namespace Pellarex.EstroAF.WPF.Core
 {

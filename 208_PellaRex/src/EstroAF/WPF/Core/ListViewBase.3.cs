@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Input;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Items;
-using Pellarex.EstroAF.Core.Resources;
 
 using Pellarex.EstroAF.WPF.DescriptorExt;
 

@@ -9,17 +9,13 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Pellarex.EstroAF.BusinessEntity;
-using Pellarex.EstroAF.Browsing;
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.ControlBehaviours.Core;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Data;
 using Pellarex.EstroAF.Items;
-using Pellarex.EstroAF.Resources;
 using System.ComponentModel;
 using System.Data;
-using Pellarex.EstroAF.Languages;
 using System.Xml.Linq;
 using ListControlDescriptorBase = Pellarex.EstroAF.Core.ListControlDescriptorBase;
 using System.Timers;
@@ -93,7 +89,7 @@ namespace Pellarex.EstroAF.WPF.Core
 					if (this.Items.Count == 0)
 					{
 						((GenericBehaviour)behaviour).ShowMessage(new TextItem("Esportazione Excel", -1),
-							new MessageList(new[] { new MessageItem("Nessun dato da esportare", -1, MessageType.Information) }));
+							new MessageList(new[] { new MessageItem("Nessun dato da esportare", -1, MessageType.Info) }));
 						return;
 					}
 
@@ -132,7 +128,7 @@ namespace Pellarex.EstroAF.WPF.Core
 				else if (pagerSource.PagedData != null && pagerSource.PagedData.IsEmpty)
 				{
 					((GenericBehaviour)behaviour).ShowMessage(new TextItem("Esportazione Excel", -1),
-						new MessageList(new[] { new MessageItem("Nessun dato da esportare", -1, MessageType.Information) }));
+						new MessageList(new[] { new MessageItem("Nessun dato da esportare", -1, MessageType.Info) }));
 				}
 				else if (!string.IsNullOrEmpty(iThis.PropertyPath) && iThis.PropertyPath.EndsWith(".Slave"))
 				{
@@ -998,7 +994,7 @@ namespace Pellarex.EstroAF.WPF.Core
 				}
 			}
 
-			EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.NotSelectedColumn);
+			EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Unselected);
         }
 		#endregion
 

@@ -1,13 +1,7 @@
 using Pellarex.EstroAF.ControlBehaviours.Core;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.UIControlBehaviours.Filters;
-using Pellarex.EstroAF.UIControlBehaviours.ListViews;
-using Pellarex.EstroAF.WPF.Editors;
 using Pellarex.EstroAF.WPF.DescriptorExt;
 using Pellarex.EstroAF.WPF.Interfaces;
-using Pellarex.EstroAF.WPF.Printing;
-using Pellarex.EstroAF.WPF.Printing.Descriptors;
-using Pellarex.EstroAF.WPF.Printing.Preview;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,9 +13,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Threading;
-using Pellarex.EstroAF.WPF.Tools.DesignSupport;
-using Pellarex.EstroAF.WPF.Editors.BooleanEditors;
-using Pellarex.EstroAF.ControlBehaviours.Core.Interface.ListViews;
 
 namespace Pellarex.EstroAF.WPF.Core
 {
@@ -341,12 +332,12 @@ namespace Pellarex.EstroAF.WPF.Core
                         par.Type = DataType.Int;
                         dt.Add(par);
                         break;
-                    case DataType.Short:
-                        par.Type = DataType.Short;
+                    case DataType.Int:
+                        par.Type = DataType.Int;
                         dt.Add(par);
                         break;
-                    case DataType.Long:
-                        par.Type = DataType.Long;
+                    case DataType.Int:
+                        par.Type = DataType.Int;
                         dt.Add(par);
                         break;
                     // Complex columns never produce a parameter.
@@ -403,8 +394,8 @@ namespace Pellarex.EstroAF.WPF.Core
                         box.Value = false;
                         break;
                     case DataType.Int:
-                    case DataType.Short:
-                    case DataType.Long:
+                    case DataType.Int:
+                    case DataType.Int:
                     case DataType.Complex:
                         filterValue.Value = 0;
                         box.Value = 0;
@@ -690,7 +681,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 // At design time an Unknown type returns null before DBHelper is asked for a
                 // default.
-                if (dataType == DataType.Unknown)
+                if (dataType == DataType.None)
                 {
                     return null;
                 }

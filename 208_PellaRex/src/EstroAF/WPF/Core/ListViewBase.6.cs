@@ -1,9 +1,6 @@
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DataAccess;
 using Pellarex.EstroAF.Designer;
-using Pellarex.EstroAF.Extensions;
-using Pellarex.EstroAF.Helpers;
 using Pellarex.EstroAF.Items;
 using Newtonsoft.Json;
 using System;
@@ -802,8 +799,8 @@ namespace Pellarex.EstroAF.WPF.Core
             else
             {
                 WpfUtility.SetColumnStateOnList(
-                    data, TempTableColumnIsSelected.NotSelected);
-                EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.NotSelected);
+                    data, TempTableColumnIsSelected.Unselected);
+                EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Unselected);
             }
         }
 

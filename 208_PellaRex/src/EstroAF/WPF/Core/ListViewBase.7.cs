@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.ControlBehaviours;
-using Pellarex.EstroAF.WPF.Core.Helpers;
 namespace Pellarex.EstroAF.WPF.Core
 {
     public partial class ListViewBase : ListView, IWeakEventListener, IListBinding, IDisposable, IControlDesign

@@ -30,7 +30,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // Inside an ESAccordion the adorner layer is taken from the accordion rather than from
             // this list. An adorner layer must exist above the chosen element, because Add below
             // is called on the result.
-            ESAccordion? accordionParent = WpfUtility.GetVisualParent<Core.ESAccordion>(this);
+            ESAccordion? accordionParent = WpfUtility.GetVisualParent<Pellarex.EstroAF.WPF.ESAccordion>(this);
 
             if (accordionParent == null)
             {
@@ -682,7 +682,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 behaviour.ShowMessage(new TextItem("Personalizzazione colonne"), securityMessages: new MessageList()
                 {
-                    new MessageItem("Per personalizzare le colonne l'elenco deve avere almeno una riga", -1, MessageType.Information)
+                    new MessageItem("Per personalizzare le colonne l'elenco deve avere almeno una riga", -1, MessageType.Info)
                 });
                 if (callback != null)
                 {
@@ -781,7 +781,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     {
                         behaviour.ShowMessage(new TextItem("Modalità Sql Avanzata attiva"), securityMessages: new MessageList()
                         {
-                            new MessageItem("Utilizzare 'Sql Avanzata' per ridefinire le colonne", -1, MessageType.Information)
+                            new MessageItem("Utilizzare 'Sql Avanzata' per ridefinire le colonne", -1, MessageType.Info)
                         });
                         return;
                     }

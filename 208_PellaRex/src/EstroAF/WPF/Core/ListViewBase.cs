@@ -9,27 +9,22 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Shapes;
 using Pellarex.EstroAF.Core;
-using ControlDescriptorJSON = Pellarex.EstroAF.Core.ControlDescriptor;
-using Pellarex.EstroAF.CoreEntity;
+using ControlDescriptorJSON = Pellarex.EstroAF.ControlDescriptor;
 using System.Windows.Automation.Peers;
 using System.Windows.Data;
 using System.Linq;
 using System.Threading;
-using Pellarex.EstroAF.Core.Converter;
 using System.Windows.Automation.Provider;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using Pellarex.EstroAF.Util;
 using System.Timers;
-using Pellarex.EstroAF.WPF.Core.Dispatching;
 using System.Security.Claims;
 using ICSharpCode.AvalonEdit.Editing;
-using Pellarex.EstroAF.WPF.Core.Internal;
  
  
 namespace Pellarex.EstroAF.WPF.Core
 {
-    public partial class ListViewBase : ListView , System.Windows.IWeakEventListener, Pellarex.EstroAF.WPF.Core.IListBinding, IDisposable, IControlDesign
+    public partial class ListViewBase : ListView , System.Windows.IWeakEventListener, Pellarex.EstroAF.WPF.IListBinding, IDisposable, IControlDesign
     {
 
         #region proprieta' e attributi
@@ -574,13 +569,13 @@ namespace Pellarex.EstroAF.WPF.Core
                 bool addSeparator = false;
                 if (items.LastOrDefault() is ContextItem lastItem)
                 {
-                    if (lastItem.ItemType != MenuItemType.SEPARATOR)
+                    if (lastItem.ItemType != MenuItemType.Separator)
                         addSeparator = true;
                 }
             
                 if (addSeparator)
                 {
-                    ContextItem separator = new ContextItem { ItemType = MenuItemType.SEPARATOR };
+                    ContextItem separator = new ContextItem { ItemType = MenuItemType.Separator };
                     items.Add(separator);
                 }
 
@@ -602,8 +597,8 @@ namespace Pellarex.EstroAF.WPF.Core
 
             switch (menu.MenuType)
             {
-                case ContextMenuInfoType.ENTRY:
-                    contextMenuItem.ItemType = MenuItemType.ENTRY;
+                case ContextMenuInfoType.Item:
+                    contextMenuItem.ItemType = MenuItemType.Item;
                     // The action string becomes the item Id, which is what the grid action command
                     // handlers receive.
                     contextMenuItem.Id = menu.Action;
@@ -611,8 +606,8 @@ namespace Pellarex.EstroAF.WPF.Core
 
                     break;
 
-                case ContextMenuInfoType.SUBMENU:
-                    contextMenuItem.ItemType = MenuItemType.SUBMENU;
+                case ContextMenuInfoType.SubItem:
+                    contextMenuItem.ItemType = MenuItemType.SubItem;
                     contextMenuItem.Text = menu.Description;
 
                     foreach (ContextMenuInfo item in menu.Childs)
@@ -622,8 +617,8 @@ namespace Pellarex.EstroAF.WPF.Core
 
                     break;
 
-                case ContextMenuInfoType.SEPARATOR:
-                    contextMenuItem.ItemType = MenuItemType.SEPARATOR;
+                case ContextMenuInfoType.Separator:
+                    contextMenuItem.ItemType = MenuItemType.Separator;
                     contextMenuItem.Text = menu.Description;//no verra' visualizzato ma lo mettiamo per completezza
                     break;
             }
@@ -646,7 +641,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                 if (action.IsSeparator)
                 {
-                    coll = new ContextItem() { ItemType = MenuItemType.SEPARATOR };
+                    coll = new ContextItem() { ItemType = MenuItemType.Separator };
                 }
                 else
                 {
@@ -655,7 +650,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         Id = item.Name,
                         Text = item.Title,
                         Icon = Pellarex.EstroAF.Builder.BuilderUtil.GetUri(item.ImageQualifiedName),
-                        ItemType = MenuItemType.ENTRY
+                        ItemType = MenuItemType.Item
                     };
                 }
 
@@ -666,7 +661,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         SubMenuAction subMenuAction = subItem as SubMenuAction;
                         if (subItem.IsSeparator)
                         {
-                            coll.SubItems.Add(new ContextItem() { ItemType = MenuItemType.SEPARATOR });
+                            coll.SubItems.Add(new ContextItem() { ItemType = MenuItemType.Separator });
                         }
                         else
                         {
@@ -675,7 +670,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 Id = subMenuAction.Name,
                                 Text = subMenuAction.Title,
                                 Icon = Pellarex.EstroAF.Builder.BuilderUtil.GetUri(subMenuAction.ImageQualifiedName),
-                                ItemType = MenuItemType.SUBMENU
+                                ItemType = MenuItemType.SubItem
                             });
                         }
                     }
@@ -734,7 +729,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 if (XAMLIsReadOnly)
                 {
-                    mErrors.Add(new MessageItem("Controllo '{0}' ha sia la proprietà IsReadOnly che ControlDescriptor assegnate", -1, MessageType.ERROR, this.Description));
+                    mErrors.Add(new MessageItem("Controllo '{0}' ha sia la proprietà IsReadOnly che ControlDescriptor assegnate", -1, MessageType.Error, this.Description));
                 }
                 OnCheckBindingProperties();
             }

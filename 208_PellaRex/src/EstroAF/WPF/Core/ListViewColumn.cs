@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.Behaviors;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -329,7 +328,7 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             // Applies only to text columns. The address is read from the ReadOnlyCell of the
             // selected row's generated container.
-            if (mDefinition is Core.TextDefinition && mParentListView != null && mParentListView.SelectedItem != null)
+            if (mDefinition is TextDefinition && mParentListView != null && mParentListView.SelectedItem != null)
             {
                 var lvi = mParentListView.ItemContainerGenerator.ContainerFromItem(mParentListView.SelectedItem) as ListViewItem;
                 // ContainerFromItem returns null when no container has been generated for the

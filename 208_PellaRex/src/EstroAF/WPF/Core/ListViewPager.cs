@@ -171,13 +171,13 @@ namespace Pellarex.EstroAF.WPF.Core
                 mPartPage.LostFocus += new RoutedEventHandler(mPartPage_LostFocus);
                 mPartPage.PreviewKeyDown += new KeyEventHandler(mPartPage_PreviewKeyDown);
 
-                mPartPage.ToolTip = new Pellarex.EstroAF.Core.TextItem("Inserisce la pagina da caricare", -1).Text;
-                mPartBtnFirst.ToolTip = new Pellarex.EstroAF.Core.TextItem("Vai alla prima pagina (Home)", -1).Text;
-                mPartBtnPrevious.ToolTip = new Pellarex.EstroAF.Core.TextItem("Vai alla pagina precedente (PageUp)", -1).Text;
-                mPartBtnNext.ToolTip = new Pellarex.EstroAF.Core.TextItem("Vai alla prossima pagina (PageDown)", -1).Text;
-                mPartBtnLast.ToolTip = new Pellarex.EstroAF.Core.TextItem("Vai all'ultima pagina (End)", -1).Text;
+                mPartPage.ToolTip = new Pellarex.EstroAF.TextItem("Inserisce la pagina da caricare", -1).Text;
+                mPartBtnFirst.ToolTip = new Pellarex.EstroAF.TextItem("Vai alla prima pagina (Home)", -1).Text;
+                mPartBtnPrevious.ToolTip = new Pellarex.EstroAF.TextItem("Vai alla pagina precedente (PageUp)", -1).Text;
+                mPartBtnNext.ToolTip = new Pellarex.EstroAF.TextItem("Vai alla prossima pagina (PageDown)", -1).Text;
+                mPartBtnLast.ToolTip = new Pellarex.EstroAF.TextItem("Vai all'ultima pagina (End)", -1).Text;
 
-                mPartRowCount.ToolTip = new Pellarex.EstroAF.Core.TextItem("N° righe", -1).Text;
+                mPartRowCount.ToolTip = new Pellarex.EstroAF.TextItem("N° righe", -1).Text;
                 mPartRowCount.PreviewMouseLeftButtonUp += new MouseButtonEventHandler(partRowCounter_PreviewMouseLeftButtonUp);
                 mPartRowCount.Cursor = Cursors.Hand;
 
@@ -272,11 +272,11 @@ namespace Pellarex.EstroAF.WPF.Core
                         // Only counts above 1 take the plural text; 0 and 1 take the singular.
                         if (this.PagerSource.PagedData.Records > 1)
                         {
-                            this.mPartRowLabel.Text = new Pellarex.EstroAF.Core.TextItem("{0} righe", -1, this.PagerSource.PagedData.Records.ToString()).Text;
+                            this.mPartRowLabel.Text = new Pellarex.EstroAF.TextItem("{0} righe", -1, this.PagerSource.PagedData.Records.ToString()).Text;
                         }
                         else
                         {
-                            this.mPartRowLabel.Text = new Pellarex.EstroAF.Core.TextItem("{0} riga", -1, this.PagerSource.PagedData.Records.ToString()).Text;
+                            this.mPartRowLabel.Text = new Pellarex.EstroAF.TextItem("{0} riga", -1, this.PagerSource.PagedData.Records.ToString()).Text;
                         }
 
 

@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.BL;
-using Pellarex.EstroAF.ConstantsHelper;
 
 namespace Pellarex.EstroAF.WPF.Core
 {

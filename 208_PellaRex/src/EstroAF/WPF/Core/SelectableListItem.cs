@@ -6,7 +6,6 @@ namespace Pellarex.EstroAF.WPF.Core
    using System.Windows.Controls;
    using System.Windows.Data;
    using System.Windows.Shapes;
-   using UIComponentModel.View;
 
    /// <summary>
    /// List item that repaints its template parts from the theme on selection, focus and enabled

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Windows.Media.Imaging;
-using Pellarex.EstroAF.BL;
 
 namespace Pellarex.EstroAF.WPF.Core
 {

@@ -13,7 +13,7 @@ namespace Pellarex.EstroAF.WPF.DescriptorExt
         /// Writes through ITrustedColumnDefinitionAccessor by property name; the instance must
         /// implement it, and the string must match the target property.
         /// </summary>
-        public static void SetFormatInfo(this AbstractNumericDefinition instance, Pellarex.EstroAF.WPF.FormatInfo formatInfo)
+        public static void SetFormatInfo(this AbstractNumericDefinition instance, Pellarex.EstroAF.FormatInfo formatInfo)
         {
             ((ITrustedColumnDefinitionAccessor)instance).Set("FormatInfo", formatInfo);
         }
@@ -46,9 +46,9 @@ namespace Pellarex.EstroAF.WPF.DescriptorExt
                 case nameof(GraphicComboDefinition):
                     return forGrid ? itemsControl.SafeFindResource<DataTemplate>(Pellarex.EstroAF.WPF.WpfResources.GraphicComboCellTemplateKey)
                         : itemsControl.SafeFindResource<DataTemplate>(Pellarex.EstroAF.WPF.WpfResources.ListViewGraphicComboCellTemplateKey);
-                case nameof(Pellarex.EstroAF.Core.IntegerDefinition):
-                case nameof(Pellarex.EstroAF.Core.DecimalDefinition):
-                case nameof(Pellarex.EstroAF.Core.DoubleDefinition):
+                case nameof(Pellarex.EstroAF.WPF.IntegerDefinition):
+                case nameof(Pellarex.EstroAF.WPF.DecimalDefinition):
+                case nameof(Pellarex.EstroAF.WPF.DoubleDefinition):
                     return forGrid ? itemsControl.SafeFindResource<DataTemplate>(Pellarex.EstroAF.WPF.WpfResources.NumericCellTemplateKey)
                         :itemsControl.SafeFindResource<DataTemplate>(Pellarex.EstroAF.WPF.WpfResources.ListViewNumericCellTemplateKey);
                 case nameof(TextDefinition):
@@ -58,7 +58,7 @@ namespace Pellarex.EstroAF.WPF.DescriptorExt
                     return forGrid ? itemsControl.SafeFindResource<DataTemplate>(Pellarex.EstroAF.WPF.WpfResources.DateCellTemplateKey)
                         : itemsControl.SafeFindResource<DataTemplate>(Pellarex.EstroAF.WPF.WpfResources.ListViewTextCellTemplateKey);
                 // Boolean and Select columns share the same templates in both grid and list.
-                case nameof(Pellarex.EstroAF.Core.BooleanDefinition):
+                case nameof(Pellarex.EstroAF.WPF.BooleanDefinition):
                 case nameof(SelectDefinition):
                     return forGrid ? itemsControl.SafeFindResource<DataTemplate>(Pellarex.EstroAF.WPF.WpfResources.BooleanCellTemplateKey)
                         : itemsControl.SafeFindResource<DataTemplate>(Pellarex.EstroAF.WPF.WpfResources.ListViewBooleanCellTemplateKey);
@@ -105,19 +105,19 @@ namespace Pellarex.EstroAF.WPF.DescriptorExt
                     return typeof(ESComboBox);
                 case nameof(GraphicComboDefinition):
                     return typeof(ESGraphicComboBox);
-                case nameof(Pellarex.EstroAF.Core.DecimalDefinition):
+                case nameof(Pellarex.EstroAF.WPF.DecimalDefinition):
                     return typeof(ESDecimal);
-                case nameof(Pellarex.EstroAF.Core.DateDefinition):
+                case nameof(Pellarex.EstroAF.WPF.DateDefinition):
                     return typeof(ESDate);
-                case nameof(Pellarex.EstroAF.Core.IntegerDefinition):
+                case nameof(Pellarex.EstroAF.WPF.IntegerDefinition):
                     return typeof(ESInteger);
-                case nameof(Pellarex.EstroAF.Core.DoubleDefinition):
+                case nameof(Pellarex.EstroAF.WPF.DoubleDefinition):
                     return typeof(ESDouble);
-                case nameof(Pellarex.EstroAF.Core.BooleanDefinition):
+                case nameof(Pellarex.EstroAF.WPF.BooleanDefinition):
                     return typeof(ESCheckBox);
                 case nameof(ModalDefinition):
                     return typeof(ESModal);
-                case nameof(Pellarex.EstroAF.Core.SelectDefinition):
+                case nameof(Pellarex.EstroAF.WPF.SelectDefinition):
                     return typeof(ESCheckBox);
                 case nameof(ActionDefinition):
                     return typeof(ESAction);
@@ -145,21 +145,21 @@ namespace Pellarex.EstroAF.WPF.DescriptorExt
             {
                 case nameof(ComboDefinition):
                 case nameof(GraphicComboDefinition):
-                    return DataType.Int64;
-                case nameof(Pellarex.EstroAF.Core.DecimalDefinition):
+                    return DataType.Int;
+                case nameof(Pellarex.EstroAF.WPF.DecimalDefinition):
                     return DataType.Decimal;
-                case nameof(Pellarex.EstroAF.Core.DateDefinition):
-                    return DataType.DateTime;
-                case nameof(Pellarex.EstroAF.Core.IntegerDefinition):
-                    return DataType.Int64;
-                case nameof(Pellarex.EstroAF.Core.DoubleDefinition):
+                case nameof(Pellarex.EstroAF.WPF.DateDefinition):
+                    return DataType.Date;
+                case nameof(Pellarex.EstroAF.WPF.IntegerDefinition):
+                    return DataType.Int;
+                case nameof(Pellarex.EstroAF.WPF.DoubleDefinition):
                     return DataType.Double;
-                case nameof(Pellarex.EstroAF.Core.BooleanDefinition):
+                case nameof(Pellarex.EstroAF.WPF.BooleanDefinition):
                     return DataType.Boolean;
-                case nameof(Pellarex.EstroAF.Core.SelectDefinition):
+                case nameof(Pellarex.EstroAF.WPF.SelectDefinition):
                     return DataType.Boolean;
                 case nameof(TimeDefinition):
-                    return DataType.Int64;
+                    return DataType.Int;
                 case nameof(ModalDefinition):
                     return ((ModalDefinition)i).EditType;
                 default:

@@ -9,7 +9,6 @@ using ICSharpCode.WpfDesign.Designer;
 using Pellarex.EstroAF.WPF.Core;
 using Pellarex.EstroAF.Designer;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.Contracts;
 using Pellarex.EstroAF.WPF.Services;
 
 namespace Pellarex.EstroAF.WPF.Designer
@@ -105,7 +104,7 @@ namespace Pellarex.EstroAF.WPF.Designer
 
               case nameof(TextDefinition):
                 var textType = ((TextDefinition)newcol).TextType;
-                if (textType == TextType.Default) break;
+                if (textType == TextType.Text) break;
                 newItem.Properties[nameof(TextDefinition.TextType)].SetValue(textType);
                 break;
 

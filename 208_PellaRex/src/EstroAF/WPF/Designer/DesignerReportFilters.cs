@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using Pellarex.EstroAF.WPF.Core;
+using Border = System.Windows.Controls.Border;
 
 namespace Pellarex.EstroAF.WPF.Designer
 {

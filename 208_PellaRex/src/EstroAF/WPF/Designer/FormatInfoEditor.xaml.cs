@@ -6,7 +6,6 @@ using System.Windows.Input;
 using ICSharpCode.WpfDesign.PropertyGrid;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Designer;
-using Pellarex.EstroAF.WPF.Contracts;
 using Pellarex.EstroAF.WPF.Services;
 
 namespace Pellarex.EstroAF.WPF.Designer

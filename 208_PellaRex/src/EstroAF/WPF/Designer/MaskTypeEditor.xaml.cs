@@ -5,7 +5,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using ICSharpCode.WpfDesign.PropertyGrid;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.Contracts;
 using Pellarex.EstroAF.WPF.Services;
 
 namespace Pellarex.EstroAF.WPF.Designer

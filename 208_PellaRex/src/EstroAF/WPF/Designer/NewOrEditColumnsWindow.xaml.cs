@@ -269,7 +269,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                     d = new UIColumnEditorEntity()
                     {
                         Description = "Nuova colonna",
-                        ColumnType = DesignerColumnType.String
+                        ColumnType = DesignerColumnType.TextDefinition
                     };
                 }
 
@@ -364,23 +364,23 @@ namespace Pellarex.EstroAF.WPF.Designer
 
             switch (columnType)
             {
-                case DesignerColumnType.ESCode:
+                case DesignerColumnType.CodeDefinition:
                     ViewNameVisibility = Visibility.Visible;
                     break;
-                case DesignerColumnType.ComboBox:
+                case DesignerColumnType.ComboDefinition:
                     EnumNameVisibility = Visibility.Visible;
                     break;
-                case DesignerColumnType.Modal:
+                case DesignerColumnType.ModalDefinition:
                     ItemNameVisibility = Visibility.Visible;
                     break;
-                case DesignerColumnType.Action:
+                case DesignerColumnType.ActionDefinition:
                     PropertyVisibility = Visibility.Collapsed;
                     if (EstroAFDesignerContext.Current.IsEditorSDK)
                     {
                         ActionVisibility = Visibility.Visible;
                     }
                     break;
-                case DesignerColumnType.String:
+                case DesignerColumnType.TextDefinition:
                     if (EstroAFDesignerContext.Current.IsEditorSDK)
                     {
                         TextTypeVisibility = Visibility.Visible;
@@ -398,19 +398,19 @@ namespace Pellarex.EstroAF.WPF.Designer
             {
                 switch (columnType)
                 {
-                    case DesignerColumnType.Integer:
+                    case DesignerColumnType.IntegerDefinition:
                         curColumn.FormatInfoName = "Intero";
                         break;
-                    case DesignerColumnType.Decimal:
+                    case DesignerColumnType.DecimalDefinition:
                         curColumn.FormatInfoName = "Valuta";
                         break;
-                    case DesignerColumnType.Double:
+                    case DesignerColumnType.DoubleDefinition:
                         curColumn.FormatInfoName = "Numerico";
                         break;
-                    case DesignerColumnType.Date:
+                    case DesignerColumnType.DateDefinition:
                         curColumn.FormatInfoName = "Data";
                         break;
-                    case DesignerColumnType.Time:
+                    case DesignerColumnType.TimeDefinition:
                         curColumn.TimeInputFormat = TimeInputFormat.Time;
                         break;
                     default:
@@ -494,7 +494,7 @@ namespace Pellarex.EstroAF.WPF.Designer
             {
                 switch (mt)
                 {
-                    case TextType.String:
+                    case TextType.Text:
                         return "Testo";
                     case TextType.Email:
                         return "Email";
@@ -512,7 +512,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                 switch (str)
                 {
                     case "Testo":
-                        return TextType.String;
+                        return TextType.Text;
                     case "Email":
                         return TextType.Email;
                     default:
@@ -521,7 +521,7 @@ namespace Pellarex.EstroAF.WPF.Designer
             }
 
             // Unrecognised strings fall back to TextType.String.
-            return TextType.String;
+            return TextType.Text;
         }
     }
 
@@ -533,25 +533,25 @@ namespace Pellarex.EstroAF.WPF.Designer
             {
                 switch (td)
                 {
-                    case DesignerColumnType.Integer:
+                    case DesignerColumnType.IntegerDefinition:
                         return "Intero";
-                    case DesignerColumnType.Decimal:
+                    case DesignerColumnType.DecimalDefinition:
                         return "Decimale";
-                    case DesignerColumnType.Double:
+                    case DesignerColumnType.DoubleDefinition:
                         return "Numero in virgola mobile";
-                    case DesignerColumnType.Boolean:
+                    case DesignerColumnType.BooleanDefinition:
                         return "Booleano";
-                    case DesignerColumnType.Date:
+                    case DesignerColumnType.DateDefinition:
                         return "Data";
-                    case DesignerColumnType.ESCode:
+                    case DesignerColumnType.CodeDefinition:
                         return "ESCode";
-                    case DesignerColumnType.ComboBox:
+                    case DesignerColumnType.ComboDefinition:
                         return "ComboBox";
-                    case DesignerColumnType.Action:
+                    case DesignerColumnType.ActionDefinition:
                         return "Azione";
-                    case DesignerColumnType.Time:
+                    case DesignerColumnType.TimeDefinition:
                         return "Tempo";
-                    case DesignerColumnType.Modal:
+                    case DesignerColumnType.ModalDefinition:
                         return "Modale";
                     default:
                         return "Testo";
@@ -570,31 +570,31 @@ namespace Pellarex.EstroAF.WPF.Designer
                 switch (str)
                 {
                     case "Intero":
-                        return DesignerColumnType.Integer;
+                        return DesignerColumnType.IntegerDefinition;
                     case "Decimale":
-                        return DesignerColumnType.Decimal;
+                        return DesignerColumnType.DecimalDefinition;
                     case "Numero in virgola mobile":
-                        return DesignerColumnType.Double;
+                        return DesignerColumnType.DoubleDefinition;
                     case "Booleano":
-                        return DesignerColumnType.Boolean;
+                        return DesignerColumnType.BooleanDefinition;
                     case "Data":
-                        return DesignerColumnType.Date;
+                        return DesignerColumnType.DateDefinition;
                     case "ESCode":
-                        return DesignerColumnType.ESCode;
+                        return DesignerColumnType.CodeDefinition;
                     case "ComboBox":
-                        return DesignerColumnType.ComboBox;
+                        return DesignerColumnType.ComboDefinition;
                     case "Azione":
-                        return DesignerColumnType.Action;
+                        return DesignerColumnType.ActionDefinition;
                     case "Tempo":
-                        return DesignerColumnType.Time;
+                        return DesignerColumnType.TimeDefinition;
                     case "Modale":
-                        return DesignerColumnType.Modal;
+                        return DesignerColumnType.ModalDefinition;
                     default:
-                        return DesignerColumnType.String;
+                        return DesignerColumnType.TextDefinition;
                 }
             }
 
-            return DesignerColumnType.String;
+            return DesignerColumnType.TextDefinition;
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                 Values = new List<EnumItemEntity> { },
                 IsCustom = true,
                 IsFromScript = !EstroAFDesignerContext.Current.IsEditorSDK,
-                State = EntityState.New
+                State = EntityState.Added
             };
             this.DataContext = entity;
             // The grid edits this copy of the list, so entity.Values only changes when OK writes
@@ -68,7 +68,7 @@ namespace Pellarex.EstroAF.WPF.Designer
 
             btnOk.IsEnabled = entity.IsCustom;
             //Lock enum name change if item isn't new
-            if (entity.State != EntityState.New)
+            if (entity.State != EntityState.Added)
             {
                 tbxName.IsReadOnly = true;
                 tbxName.IsEnabled = false;
@@ -97,8 +97,8 @@ namespace Pellarex.EstroAF.WPF.Designer
                         {
                             PropertyChangedEventManager.AddListener(new_entity, this, "Text");
                             PropertyChangedEventManager.AddListener(new_entity, this, "Value");
-                            ((AbstractUpdatableEntity)new_entity).State = EntityState.New;
-                            if (enumEntity.State != EntityState.New)
+                            ((AbstractUpdatableEntity)new_entity).State = EntityState.Added;
+                            if (enumEntity.State != EntityState.Added)
                             {
                                 enumEntity.State = EntityState.Modified;
                             }
@@ -111,7 +111,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                             PropertyChangedEventManager.RemoveListener(old_entity, this, "Text");
                             PropertyChangedEventManager.RemoveListener(old_entity, this, "Value");
                         }
-                        if (enumEntity.State != EntityState.New)
+                        if (enumEntity.State != EntityState.Added)
                         {
                             enumEntity.State = EntityState.Modified;
                         }

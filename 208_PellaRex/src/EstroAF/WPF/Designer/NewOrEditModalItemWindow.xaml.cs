@@ -57,9 +57,9 @@ namespace Pellarex.EstroAF.WPF.Designer
             {
                 this.mEntity = new MenuItemEntity();
                 this.mEntity.ItemType = ItemType.Modal;
-                this.mEntity.State = EntityState.New;
+                this.mEntity.State = EntityState.Added;
             }
-            this.tbxItemName.IsReadOnly = !(this.mEntity.State == EntityState.New);
+            this.tbxItemName.IsReadOnly = !(this.mEntity.State == EntityState.Added);
 
             this.DataContext = mEntity;
             return this.ShowDialog();

@@ -42,9 +42,9 @@ namespace Pellarex.EstroAF.WPF.Designer
             if (this.mEntity == null)
             {
                 this.mEntity = new ScriptCardMenuItemEntity();
-                this.mEntity.State = EntityState.New;
+                this.mEntity.State = EntityState.Added;
             }
-            this.tbxItemName.IsReadOnly = !(this.mEntity.State == EntityState.New);
+            this.tbxItemName.IsReadOnly = !(this.mEntity.State == EntityState.Added);
 
             this.DataContext = mEntity;
             SetIsDataBindingInitilized(mdlParent, true);

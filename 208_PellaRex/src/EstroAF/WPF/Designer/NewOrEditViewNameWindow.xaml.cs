@@ -12,6 +12,7 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Input;
 using Pellarex.EstroAF.Core;
+using ControlTheme = Pellarex.EstroAF.WPF.Core.ControlTheme;
 
 namespace Pellarex.EstroAF.WPF.Designer {
     /// <summary>
@@ -58,9 +59,9 @@ namespace Pellarex.EstroAF.WPF.Designer {
             for (short i = 1; i <= 10; i++) {
                 if (viewNameEntity.Keys.FirstOrDefault(a=>a.Number == i) == null) {
                     if (EstroAFDesignerContext.Current.IsEditorSDK) {
-                        viewNameEntity.Keys.Add(new ViewNameKeyEntity { Number = i, IsFromCatalog = true, ListName = string.Empty, State = EntityState.New });
+                        viewNameEntity.Keys.Add(new ViewNameKeyEntity { Number = i, IsFromCatalog = true, ListName = string.Empty, State = EntityState.Added });
                     } else {
-                        viewNameEntity.Keys.Add(new ViewNameKeyEntity { Number = i, IsFromScript = true, ListName = string.Empty, State = EntityState.New });
+                        viewNameEntity.Keys.Add(new ViewNameKeyEntity { Number = i, IsFromScript = true, ListName = string.Empty, State = EntityState.Added });
                     }
                 }
             }
@@ -135,7 +136,7 @@ namespace Pellarex.EstroAF.WPF.Designer {
                 IsFromScript = true,
                 Keys = new List<ViewNameKeyEntity>(),
                 ListNameEntities = new List<ViewListNameEntity>(),
-                State = EntityState.New
+                State = EntityState.Added
             };
             return entity;
         }
@@ -155,7 +156,7 @@ namespace Pellarex.EstroAF.WPF.Designer {
                 if (viewList.SQL != newSQL) {
                     viewList.SQL = newSQL;
                     if (entity.State != EntityState.Added) {
-                        entity.State = EntityState.Updated;
+                        entity.State = EntityState.Modified;
                     }
                 }
             } else {
@@ -168,7 +169,7 @@ namespace Pellarex.EstroAF.WPF.Designer {
                 });
                 dataFieldKey.ListName = entity.ViewName;
                 if (entity.State != EntityState.Added) {
-                    entity.State = EntityState.Updated;
+                    entity.State = EntityState.Modified;
                 }
             }
             // Every key with a field is bound to a defined list, falling back to key 1's list. Tab
@@ -185,7 +186,7 @@ namespace Pellarex.EstroAF.WPF.Designer {
                     }
                 }
                 if (listNameDefined != null && listNameDefined.State != EntityState.Unchanged) {
-                    entity.State = EntityState.Updated;
+                    entity.State = EntityState.Modified;
                 }
             }
             // An empty label field falls back to the edit field.
@@ -268,7 +269,7 @@ namespace Pellarex.EstroAF.WPF.Designer {
                       sourceKey.Number == 2) {
                         entity.LabelField = sourceKey.Field;
                     }
-                    entity.State = EntityState.Updated;
+                    entity.State = EntityState.Modified;
                 }
             }
             return true;
@@ -329,7 +330,7 @@ namespace Pellarex.EstroAF.WPF.Designer {
                         if (clonedKey != null) {
                             if (clonedKey.IsFromScript && !clonedKey.IsFromCatalog && !clonedKey.IsOverride) {
                                 ResetKeyEntity(keyEntity);
-                                entity.State = EntityState.Updated;
+                                entity.State = EntityState.Modified;
                             } else {
                                 EntityMapper.Copy(clonedKey, keyEntity);
                                 keyEntity.IsFromScript = false;
@@ -361,7 +362,7 @@ namespace Pellarex.EstroAF.WPF.Designer {
             keyEntity.Description = null;
             keyEntity.ListName = null;
             keyEntity.Table = null;
-            keyEntity.State = EntityState.New;
+            keyEntity.State = EntityState.Added;
         }
 
         /// <summary>

@@ -75,12 +75,12 @@ namespace Pellarex.EstroAF.WPF.Designer
                 if (del != null)
                 {
                     EntityMapper.Copy(sourceEntity, del);
-                    sourceEntity.State = EntityState.Updated;
+                    sourceEntity.State = EntityState.Modified;
                 }
                 else
                 {
                     mSlave1NDefinition.Add(sourceEntity);
-                    sourceEntity.State = EntityState.Inserted;
+                    sourceEntity.State = EntityState.Added;
                 }
                 this.Dispatcher.SafeInvoke(() =>
                 {

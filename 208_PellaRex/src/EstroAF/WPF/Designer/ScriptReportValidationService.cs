@@ -1,9 +1,8 @@
 using Pellarex.EstroAF.Designer;
-using Pellarex.VisualStudio;
-using Pellarex.Utility.Windows;
 using System.Windows;
 using System.ComponentModel.DataAnnotations;
 using System.Reflection;
+using Pellarex.EstroAF.WPF.Services;
   
 
 namespace Pellarex.EstroAF.WPF.Designer
@@ -14,16 +13,16 @@ namespace Pellarex.EstroAF.WPF.Designer
     /// </summary>
     public class ScriptReportValidationService : AbstractValidationService 
     {
-        protected override XceedWpfDataGridLib.MessageItem CheckRequireProperty(object entity, System.Reflection.PropertyInfo propInfo, RequiredAttribute reqAttr)
+        protected override MessageItem CheckRequireProperty(object entity, System.Reflection.PropertyInfo propInfo, RequiredAttribute reqAttr)
         {
             ScriptReportMenuItemEntity scriptReportMenuItemEntity = entity as ScriptReportMenuItemEntity;
             // Items in any other state, and other entity types, report nothing.
-            if (scriptReportMenuItemEntity != null && (scriptReportMenuItemEntity.State == Pellarex.VisualStudio.EntityState.Modified || scriptReportMenuItemEntity.State == Pellarex.VisualStudio.EntityState.New))
+            if (scriptReportMenuItemEntity != null && (scriptReportMenuItemEntity.State == Pellarex.EstroAF.EntityState.Modified || scriptReportMenuItemEntity.State == Pellarex.EstroAF.EntityState.Added))
             { 
                 if (!string.IsNullOrEmpty(reqAttr.Title))
-                     return new XceedWpfDataGridLib.MessageItem("Definire il valore del campo {0}", -1, XceedWpfDataGridLib.MessageType.Error, reqAttr.Title);
+                     return new MessageItem("Definire il valore del campo {0}", -1, MessageType.Error, reqAttr.Title);
                 else
-                    return new XceedWpfDataGridLib.MessageItem("Definire il valore del campo {0}", -1, XceedWpfDataGridLib.MessageType.Error, propInfo.Name);                
+                    return new MessageItem("Definire il valore del campo {0}", -1, MessageType.Error, propInfo.Name);                
             }
             return null;
         }
@@ -31,7 +30,7 @@ namespace Pellarex.EstroAF.WPF.Designer
         /// <summary>
         /// Report scripts have no entity-level rules, so no errors are added here.
         /// </summary>
-        protected override void OnValidate(object entity, XceedWpfDataGridLib.MessageList errors)
+        protected override void OnValidate(object entity, MessageList errors)
         {
         }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Pellarex.EstroAF.Designer;
-using Pellarex.EstroAF.WPF.Designer.ScriptCard;
 
 namespace Pellarex.EstroAF.WPF.Designer
 {

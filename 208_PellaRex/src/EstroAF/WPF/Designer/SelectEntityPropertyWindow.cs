@@ -1,7 +1,5 @@
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Designer;
-using Pellarex.EstroAF.UIControlBehaviours;
-using Pellarex.EstroAF.UIModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;

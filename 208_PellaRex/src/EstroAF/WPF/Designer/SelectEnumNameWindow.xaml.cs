@@ -182,7 +182,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                 {
                     var enumEntity = win.EnumEntity;
                     // ToCreate makes UpdateEnumAndClose include the new enum in the save list.
-                    enumEntity.State = Core.EntityState.ToCreate;
+                    enumEntity.State = Pellarex.EstroAF.EntityState.Added;
 
                     (CollectionViewSource.GetDefaultView(srcCustomViewName.ItemsSource).SourceCollection as ObservableCollection<EnumEntity>).Add(enumEntity);
                 }
@@ -216,7 +216,7 @@ namespace Pellarex.EstroAF.WPF.Designer
         private void UpdateEnumAndClose()
         {
             var resultList = new List<EnumEntity>();
-            resultList.AddRange(srcCustomViewName.Items.OfType<EnumEntity>().Where(a => a.State == Core.EntityState.ToUpdate || a.State == Core.EntityState.ToCreate));
+            resultList.AddRange(srcCustomViewName.Items.OfType<EnumEntity>().Where(a => a.State == Pellarex.EstroAF.EntityState.Modified || a.State == Pellarex.EstroAF.EntityState.Added));
             resultList.AddRange(DeletedEnumNames);
 
             ThreadPoolHelper.QueueUserWorkItem(() =>
@@ -289,7 +289,7 @@ namespace Pellarex.EstroAF.WPF.Designer
 
                         DeletedEnumNames.Add(enumEntity);
 
-                        enumEntity.State = Core.EntityState.ToDelete;
+                        enumEntity.State = Pellarex.EstroAF.EntityState.Deleted;
                     }
                 }
             }
@@ -310,7 +310,7 @@ namespace Pellarex.EstroAF.WPF.Designer
 
                         // A standard enum that comes back as ToUpdate is moved to the custom list
                         // and marked IsCustom, so the next save includes it.
-                        if (newEnum.State == Core.EntityState.ToUpdate)
+                        if (newEnum.State == Pellarex.EstroAF.EntityState.Modified)
                         {
                             (CollectionViewSource.GetDefaultView(srcStandardViewName.ItemsSource).SourceCollection as ObservableCollection<EnumEntity>).Remove(enumEntity);
 

@@ -131,7 +131,7 @@ namespace Pellarex.EstroAF.WPF.Designer
 
             foreach (var col in columns)
             {
-                var sqlDataType = DataType.Unknown;
+                var sqlDataType = DataType.None;
 
                 switch (col.DataType.FullName)
                 {
@@ -160,7 +160,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                 }
 
                 // mDataTypes must be non-null, so Open has to run first.
-                if (sqlDataType != DataType.Unknown && mDataTypes.Contains(sqlDataType))
+                if (sqlDataType != DataType.None && mDataTypes.Contains(sqlDataType))
                 {
                     retDataType.Add(col.ColumnName);
                 }

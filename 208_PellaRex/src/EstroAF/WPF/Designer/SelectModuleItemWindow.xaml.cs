@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Designer;
-using Pellarex.EstroAF.ServiceProxies;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -184,7 +183,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                     };
 
                     // The module stays New until a save without errors sets it to Default.
-                    entity.State = EntityState.New;
+                    entity.State = EntityState.Added;
                     this.Dispatcher.SafeInvoke(() =>
                     {
                         OpenScriptEditor(entity);

@@ -67,7 +67,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                     // Integer.
                     if (typeof(Enum).IsAssignableFrom(column.Value.BaseType))
                     {
-                        dataType = DataType.Integer;
+                        dataType = DataType.Int;
                     }
                     else
                     {
@@ -80,7 +80,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                                 dataType = DataType.String;
                                 break;
                             case "System.DateTime":
-                                dataType = DataType.DateTime;
+                                dataType = DataType.Date;
                                 break;
                             case "System.Boolean":
                                 dataType = DataType.Boolean;
@@ -89,7 +89,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                             case "System.Int32":
                             case "System.Int64":
                             case "System.Enum":
-                                dataType = DataType.Integer;                                
+                                dataType = DataType.Int;                                
                                 break;
                             case "System.Decimal":
                                 dataType = DataType.Decimal;

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Designer;
-using Pellarex.EstroAF.UIControlBehaviours;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -145,8 +144,8 @@ namespace Pellarex.EstroAF.WPF.Designer
         void UpdateViewNameAndClose()
         {
             List<ViewNameEntity> resultList = new List<ViewNameEntity>();
-            resultList.AddRange(srcStandardViewName.Items.OfType<ViewNameEntity>().Where(a => a.State == EntityState.New));
-            resultList.AddRange(srcCustomViewName.Items.OfType<ViewNameEntity>().Where(a => a.State == EntityState.New || a.State == EntityState.Modified));
+            resultList.AddRange(srcStandardViewName.Items.OfType<ViewNameEntity>().Where(a => a.State == EntityState.Added));
+            resultList.AddRange(srcCustomViewName.Items.OfType<ViewNameEntity>().Where(a => a.State == EntityState.Added || a.State == EntityState.Modified));
             resultList.AddRange(DeletedViewNames);
 
             // The save runs off the UI thread. On errors, only the Error texts are shown and the
@@ -275,7 +274,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                             // A New result means the standard view was overridden. It moves from
                             // the Standard list to the Custom list and is saved with the custom
                             // changes.
-                            if(entity.State == EntityState.New)
+                            if(entity.State == EntityState.Added)
                             {
                                 (CollectionViewSource.GetDefaultView(srcStandardViewName.ItemsSource).SourceCollection as ObservableCollection<ViewNameEntity>).Remove(viewEntity);
                                 // diventa uno script

@@ -9,8 +9,6 @@ using ICSharpCode.WpfDesign;
 using Pellarex.EstroAF.Designer;
 using Pellarex.EstroAF.WPF.Core;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.Contracts;
-using ICSharpCode.WpfDesign.Designer.PropertyGrid.Editors;
 
 namespace Pellarex.EstroAF.WPF.Designer
 {
@@ -58,7 +56,7 @@ namespace Pellarex.EstroAF.WPF.Designer
           {
             // ControlDescriptorName is updated only if it is already set on the item. Otherwise it
             // stays unset.
-            var fieldDBProperty = node.FirstProperty.DesignItem.AllSetProperties.FirstOrDefault(a => a.Name == nameof(FieldDefinition.ControlDescriptorName));
+            var fieldDBProperty = node.FirstProperty.DesignItem.AllSetProperties.FirstOrDefault(a => a.Name == nameof(ListViewBase.ControlDescriptorName));
             fieldDBProperty?.SetValue(autoSlave1NEntity.TableName);
           }
         }

@@ -58,7 +58,7 @@ namespace Pellarex.EstroAF.WPF.Designer
           list.Add(DataType.Date);
           break;
         case "escheckbox":
-          list.Add(DataType.Bool);
+          list.Add(DataType.Boolean);
           break;
         case "escombobox":
           list.Add(DataType.String);

@@ -3,8 +3,8 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Controls;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.Contracts;
 using ICSharpCode.WpfDesign.PropertyGrid;
+using Pellarex.EstroAF.WPF.Designer;
 
 namespace Pellarex.EstroAF.WPF.Services
 {
@@ -45,7 +45,7 @@ namespace Pellarex.EstroAF.WPF.Services
               {
                 // Unchanged rows are not checked, while the top entity is checked whatever its
                 // state.
-                if (ie.State == EntityState.Edited || ie.State == EntityState.New)
+                if (ie.State == EntityState.Modified || ie.State == EntityState.Added)
                 {
                   CheckRequiredAttribute(item, errors, propInfo);
                 }

@@ -745,11 +745,11 @@ namespace Pellarex.EstroAF.WPF.Core
 
             switch (def.TimeInputFormat)
             {
-                case TimeInputFormat.HHMMSS:
+                case TimeInputFormat.HourMinuteSecond:
                     // '0' is a required digit slot and "\:" is a literal colon.
                     mask = "000" + "\\" + ":" + "00" + "\\" + ":" + "00";  //"hh:mm:ss";
                     break;
-                case TimeInputFormat.HHMM:
+                case TimeInputFormat.HourMinute:
                     mask = "00" + "\\" + ":" + "00" + "\\" + ":" + "00";  //"hh:mm:ss";
                     break;
                 case TimeInputFormat.MMSS:

@@ -15,14 +15,12 @@ namespace Pellarex.EstroAF.WPF.Core
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using System.Windows.Data;
-    using System.Windows.Data.DataTable;
     using System.Windows.Documents;
     using System.Windows.Input;
     using System.Windows.Markup;
     using System.Windows.Media;
     using System.Windows.Media.Animation;
     using System.Windows.Shapes;
-    using ControlBehaviours.Cross;
     using Drawing = System.Drawing;
     using DragEventArgs = global::System.Windows.DragEventArgs;
     using Timer = System.Timers.Timer;

@@ -1,6 +1,4 @@
-using Pellarex.EstroAF.HostUtility;
 using ICSharpCode.WpfDesign;
-using MvvmExt;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,9 +15,8 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Windows;
 using System.ComponentModel;
-using static ContextMenuHelper;
+using static Pellarex.EstroAF.WPF.ContextMenuHelper;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -175,7 +172,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 // Only selected entities in the New or CreatedByParent state stay
                                 // in testRows. Every other selected entity is removed, so counter
                                 // adds just these rows on top of pd.SelectedRecords.
-                                testRows = testRows.Except(entitiesToCheck.Where(a => a.State != EntityState.New && a.State != EntityState.CreatedByParent));
+                                testRows = testRows.Except(entitiesToCheck.Where(a => a.State != EntityState.Added && a.State != EntityState.CreatedByParent));
                             }
                             else
                             {
@@ -199,7 +196,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 // separated out to show NotSelected instead of Selected.
                                 if (pd.Records == 0)
                                 {
-                                    EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.NotSelected);
+                                    EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Unselected);
                                 }
                                 else
                                 {
@@ -210,11 +207,11 @@ namespace Pellarex.EstroAF.WPF.Core
                             {
                                 if ((counter + pd.SelectedRecords) > 0)
                                 {
-                                    EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Mixed);
+                                    EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.PartiallySelected);
                                 }
                                 else
                                 {
-                                    EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.NotSelected);
+                                    EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Unselected);
                                 }
                             }
                         }
@@ -232,14 +229,14 @@ namespace Pellarex.EstroAF.WPF.Core
                             // selected.
                             if (al.Count == 0)
                             {
-                                EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.NotSelected);
+                                EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Unselected);
                                 return;
                             }
                             // In this branch a row counts only if it is Selected and its state is
                             // neither New nor CreatedByParent. The header shows Selected only when
                             // every row counts.
                             int counter = al.Cast<DataRow>().Count(a => DataTableHelper.GetField<TempTableColumnIsSelected>(a, "IsSelected") == TempTableColumnIsSelected.Selected &&
-                                ((IUpdatableEntity)(object)a).State != EntityState.New && ((IUpdatableEntity)(object)a).State != EntityState.CreatedByParent);
+                                ((IUpdatableEntity)(object)a).State != EntityState.Added && ((IUpdatableEntity)(object)a).State != EntityState.CreatedByParent);
                             if (al.Count - counter == 0)
                             {
                                 EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Selected);
@@ -248,11 +245,11 @@ namespace Pellarex.EstroAF.WPF.Core
                             {
                                 if (counter > 0)
                                 {
-                                    EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Mixed);
+                                    EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.PartiallySelected);
                                 }
                                 else
                                 {
-                                    EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.NotSelected);
+                                    EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Unselected);
                                 }
                             }
                         }
@@ -266,11 +263,11 @@ namespace Pellarex.EstroAF.WPF.Core
                             {
                                 if (al.Count == 0)
                                 {
-                                    EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.NotSelected);
+                                    EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Unselected);
                                     return;
                                 }
                                 int counter = al.Cast<IFieldAccessor>().Count(a => a.Property<TempTableColumnIsSelected>("IsSelected") == TempTableColumnIsSelected.Selected &&
-                                    ((IUpdatableEntity)a).State != EntityState.New && ((IUpdatableEntity)a).State != EntityState.CreatedByParent);
+                                    ((IUpdatableEntity)a).State != EntityState.Added && ((IUpdatableEntity)a).State != EntityState.CreatedByParent);
                                 if (al.Count - counter == 0)
                                 {
                                     EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Selected);
@@ -279,11 +276,11 @@ namespace Pellarex.EstroAF.WPF.Core
                                 {
                                     if (counter > 0)
                                     {
-                                        EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Mixed);
+                                        EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.PartiallySelected);
                                     }
                                     else
                                     {
-                                        EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.NotSelected);
+                                        EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Unselected);
                                     }
                                 }
                             }
@@ -720,7 +717,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                         int gCounter = nl.Cast<object>().Count(a => (TempTableColumnIsSelected)arg.PropertyDescriptor.GetValue(a) == TempTableColumnIsSelected.Selected);
                                         if (gCounter == 0)
                                         {
-                                            EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.NotSelected);
+                                            EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Unselected);
                                         }
                                         else if (gCounter == nl.Count)
                                         {
@@ -728,7 +725,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                         }
                                         else
                                         {
-                                            EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.Mixed);
+                                            EnsureIsSelectedColumnsCore(TempTableColumnIsSelected.PartiallySelected);
                                         }
                                     }
                                 }
@@ -868,7 +865,7 @@ namespace Pellarex.EstroAF.WPF.Core
             TempTableColumnIsSelected sCard = GetValueFromItem<TempTableColumnIsSelected>(rowDataContext, colDef.RealBindingName);
             if (sCard == TempTableColumnIsSelected.Selected)
             {
-                SetValueOnItem(rowDataContext, colDef.RealBindingName, TempTableColumnIsSelected.NotSelected);
+                SetValueOnItem(rowDataContext, colDef.RealBindingName, TempTableColumnIsSelected.Unselected);
             }
             else
             {

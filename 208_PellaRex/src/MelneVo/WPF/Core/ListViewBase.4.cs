@@ -12,7 +12,6 @@ namespace Pellarex.EstroAF.WPF.Core {
     using System.Windows.Input;
     using System.Windows.Threading;
     using Pellarex.EstroAF.Core;
-    using Pellarex.EstroAF.Core.Utility;
     using Pellarex.EstroAF.WPF.DescriptorExt;
     using Rectangle = System.Windows.Shapes.Rectangle;
 
@@ -846,7 +845,7 @@ namespace Pellarex.EstroAF.WPF.Core {
                             return true;
                         }
                     }
-                    if (a.Definition.GetDataType() == DataType.Number) {
+                    if (a.Definition.GetDataType() == DataType.Decimal) {
                         var column = ((GridView)this.View).Columns.OfType<IBindingColumn>().FirstOrDefault(b => b.Definition == a.Definition) as IFilterColumn;
                         if (column != null && column.UIControl != null) {
                             var filterBox = column.UIControl.FilterBox as FilterBox;

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.WPF.ControlBehaviours;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -77,8 +76,8 @@ namespace Pellarex.EstroAF.WPF.Core
                 else
                 {
                     var oWindow = Window.GetWindow(this);
-                    (GetBehaviour() as EstroAF.ControlBehaviours.GenericBehaviour).ShowMessage(new EstroAF.Core.TextItem("Personalizzazione colonne"),
-                        new MessageList { new EstroAF.Core.MessageItem("Cliccare sulla elenco da personalizzare", -1, MessageType.Information) });
+                    (GetBehaviour() as EstroAF.ControlBehaviours.GenericBehaviour).ShowMessage(new Pellarex.EstroAF.TextItem("Personalizzazione colonne"),
+                        new MessageList { new Pellarex.EstroAF.MessageItem("Cliccare sulla elenco da personalizzare", -1, MessageType.Info) });
                     this.mDetailUCForDesigner = detailUC;
                     // With several lists the choice is deferred to the user's next click in the
                     // window, which is handled by Window_PreviewMouseLeftButtonDown.
@@ -473,11 +472,11 @@ namespace Pellarex.EstroAF.WPF.Core
                             }
                             // Colours left at None are not set, so the action does not override
                             // the cell's own colour.
-                            if (condition.ForegroundColor != FormatColorsEnum.None)
+                            if (condition.ForegroundColor != FormatColorsEnum.NotDefined)
                             {
                                 trueAction.Foreground = condition.ForegroundColor;
                             }
-                            if (condition.BackgroundColor != FormatColorsEnum.None)
+                            if (condition.BackgroundColor != FormatColorsEnum.NotDefined)
                             {
                                 trueAction.Background = condition.BackgroundColor;
                             }
@@ -493,11 +492,11 @@ namespace Pellarex.EstroAF.WPF.Core
                             {
                                 action.FontWeight = (FontWeight)fontConvert.ConvertFromString(condition.FontWeight);
                             }
-                            if (condition.ForegroundColor != FormatColorsEnum.None)
+                            if (condition.ForegroundColor != FormatColorsEnum.NotDefined)
                             {
                                 action.Foreground = condition.ForegroundColor;
                             }
-                            if (condition.BackgroundColor != FormatColorsEnum.None)
+                            if (condition.BackgroundColor != FormatColorsEnum.NotDefined)
                             {
                                 action.Background = condition.BackgroundColor;
                             }
@@ -605,7 +604,7 @@ namespace Pellarex.EstroAF.WPF.Core
             else
             {
                 var oWindow = Window.GetWindow(this);
-                (GetBehaviour() as EstroAF.ControlBehaviours.GenericBehaviour).ShowMessage(new EstroAF.Core.TextItem("Personalizzazione formattazione condizionale"), new MessageList { new EstroAF.Core.MessageItem("Cliccare sulla elenco da personalizzare", -1, MessageType.Information) });
+                (GetBehaviour() as EstroAF.ControlBehaviours.GenericBehaviour).ShowMessage(new Pellarex.EstroAF.TextItem("Personalizzazione formattazione condizionale"), new MessageList { new Pellarex.EstroAF.MessageItem("Cliccare sulla elenco da personalizzare", -1, MessageType.Info) });
                 this.mDetailUCForFormatConditionEditor = detailUC;
                 oWindow.PreviewMouseLeftButtonDown += Window_PreviewMouseLeftButtonDown;
             }

@@ -1,9 +1,6 @@
 using Pellarex.EstroAF.ControlBehaviours;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.CoreFramework;
-using Pellarex.EstroAF.CoreFramework.Notify;
 using Pellarex.EstroAF.Items;
-using Pellarex.EstroAF.WPF.Core.Icons;
 using ICSharpCode.AvalonEdit;
 using Microsoft.Win32;
 using Newtonsoft.Json;

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Core.Data;
 using System;
 
 namespace Pellarex.EstroAF.WPF.Core
@@ -36,7 +35,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                         break;
                     }
-                case DataType.Float:
+                case DataType.Double:
                     {
                         var newValue = Convert.ToDouble(value);
                         var curValue = Convert.ToDouble(cond.MaxValue);
@@ -47,7 +46,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                         break;
                     }
-                case DataType.Numeric:
+                case DataType.Decimal:
                     {
                         var newValue = Convert.ToDecimal(value);
                         var curValue = Convert.ToDecimal(cond.MaxValue);
@@ -88,7 +87,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                         break;
                     }
-                case DataType.Float:
+                case DataType.Double:
                     {
                         var newValue = Convert.ToDouble(value);
                         var curValue = Convert.ToDouble(cond.MinValue);
@@ -99,7 +98,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                         break;
                     }
-                case DataType.Numeric:
+                case DataType.Decimal:
                     {
                         var newValue = Convert.ToDecimal(value);
                         var curValue = Convert.ToDecimal(cond.MinValue);

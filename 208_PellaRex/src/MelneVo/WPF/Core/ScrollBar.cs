@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Media;
 using Pellarex.EstroAF.WPF.Core;
-using Pellarex.EstroAF.WPF.Unsafe;
 
 namespace Pellarex.EstroAF.WPF.Core
 {

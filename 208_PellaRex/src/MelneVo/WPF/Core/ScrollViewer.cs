@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
 using Pellarex.EstroAF.WPF.Core;
-using Pellarex.EstroAF.WPF.Unsafe;
 
 namespace Pellarex.EstroAF.WPF.Core
 {

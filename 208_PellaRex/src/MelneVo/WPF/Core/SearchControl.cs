@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.UI.Core.Library.ControlsTheme;
 using System;
 
 using System.Windows;

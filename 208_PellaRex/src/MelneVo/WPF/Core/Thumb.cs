@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Data;
 using Pellarex.EstroAF.WPF.Core;
-using Pellarex.EstroAF.WPF.Unsafe;
 
 namespace Pellarex.EstroAF.WPF.Core
 {

@@ -6,8 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.Animation;
 using Pellarex.EstroAF.WPF.Core;
-using Pellarex.EstroAF.WPF.Core.Unsafe;
-using Pellarex.EstroAF.WPF.Unsafe;
 
 namespace Pellarex.EstroAF.WPF.Core
 {

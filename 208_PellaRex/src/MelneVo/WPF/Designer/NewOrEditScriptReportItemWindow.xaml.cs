@@ -42,13 +42,13 @@ namespace Pellarex.EstroAF.WPF.Designer
         /// </summary>
         public bool? Show(ScriptReportMenuItemEntity entity)
         {
-            mEntity = entity ?? new ScriptReportMenuItemEntity { State = EntityState.New };
+            mEntity = entity ?? new ScriptReportMenuItemEntity { State = EntityState.Added };
 
             EnsureReportFile();
-            tbxItemName.IsReadOnly = mEntity.State != EntityState.New;
+            tbxItemName.IsReadOnly = mEntity.State != EntityState.Added;
             mdlParent.BeforeOpen += mdlParent_BeforeOpen;
             cbxViewerType.ControlDescriptor = Builder.BuilderUtil.ControlDescriptorFactory(typeof(ComboControlDescriptor));
-            cbxViewerType.ControlDescriptor.IsReadOnly = mEntity.State != EntityState.New;
+            cbxViewerType.ControlDescriptor.IsReadOnly = mEntity.State != EntityState.Added;
             cbxViewerType.HiddenValues.Add("0");
             DataContext = mEntity;
             SetIsDataBindingInitilized(mdlParent, true);
@@ -93,10 +93,10 @@ namespace Pellarex.EstroAF.WPF.Designer
             rptFile.Description = "File di stampa (.rpt)";
             switch (mEntity.ViewerType)
             {
-                case ReportViewerType.Crystal:
+                case ReportViewerType.CR:
                     rptFile.Filter = "Crystal Report File (*.rpt)|*.rpt";
                     break;
-                case ReportViewerType.DevExpress:
+                case ReportViewerType.DE:
                     rptFile.Filter = "DevExpress Report File (*.rpt)|*.rpt";
                     break;
             }
@@ -113,9 +113,9 @@ namespace Pellarex.EstroAF.WPF.Designer
                 entity.ReportFileContent = new BinaryResultEntity(mEntity.ReportFile);
                 // Loading new content marks an existing item as changed; a New item keeps its
                 // state.
-                if (entity.State != EntityState.New)
+                if (entity.State != EntityState.Added)
                 {
-                    entity.State = EntityState.Update;
+                    entity.State = EntityState.Modified;
                 }
             }
             catch (System.UnauthorizedAccessException)
@@ -222,7 +222,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                                     // Result and the Original state are set before the close is
                                     // sent to the dispatcher, so the caller can read them once
                                     // ShowDialog returns.
-                                    entity.State = EntityState.Original;
+                                    entity.State = EntityState.Unchanged;
                                     this.Result = entity;
 
                                     this.Dispatcher.SafeInvoke(() =>

@@ -6,13 +6,13 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
-using ControlTheme;   
+using static Pellarex.EstroAF.WPF.Core.ControlTheme;
 using System.Windows.Input;
 
 
 namespace Pellarex.EstroAF.WPF.UserControls
 	{
-	[DesignerVisibility(DesignerVisibility.Hidden)]
+	[DesignerVisibility(DesignerVisibility.Never)]
 	public partial class TemplateSaveDialog : UserControl, IDialogControl, IDisposable
 		{
 		/// <summary>
@@ -128,7 +128,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
 			// Input lengths follow the string length attributes on TemplateEntity.
 			TxtName.MaxLength = EntityHelper.GetStringLenFromAttribute(template, "TemplateName");
 			TxtCategory.MaxLength = EntityHelper.GetStringLenFromAttribute(template, "Category");
-			TxtCategory.IsDataBindingInitialized = true;             
+			((IControlBinding)TxtCategory).IsDataBindingInitialized = true;             
 			}
 
 		private void BtnOk_Click(object sender, RoutedEventArgs e)

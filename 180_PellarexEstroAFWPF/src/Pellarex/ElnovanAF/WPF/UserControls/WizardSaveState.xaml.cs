@@ -50,8 +50,8 @@ namespace Pellarex.EstroAF.WPF.UserControls
             {
 			WizardState entState = DataContext as WizardState;
             // An Original state is marked Changed so the caller saves it; other states are kept.
-            if (entState.State == EntityState.Original)
-                entState.State = EntityState.Changed;
+            if (entState.State == EntityState.Unchanged)
+                entState.State = EntityState.Modified;
 
 			entState.Description = txtDescription.DataValue;
 			SaveState = true;

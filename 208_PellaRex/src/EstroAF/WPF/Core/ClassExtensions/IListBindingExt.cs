@@ -134,14 +134,14 @@ namespace Pellarex.EstroAF.WPF.Core.ClassExtensions
         {
             switch (dbType)
             {
-                case DataType.NVarChar: return ColumnType.Text;
-                case DataType.DateTime: return ColumnType.Date;
-                case DataType.Decimal: return ColumnType.Currency;
-                case DataType.Int: return ColumnType.Integer;
-                case DataType.Float: return ColumnType.Number;
-                case DataType.Bool: return ColumnType.Check;
+                case DataType.String: return ColumnType.TextDefinition;
+                case DataType.Date: return ColumnType.DateDefinition;
+                case DataType.Decimal: return ColumnType.DecimalDefinition;
+                case DataType.Int: return ColumnType.IntegerDefinition;
+                case DataType.Double: return ColumnType.DecimalDefinition;
+                case DataType.Boolean: return ColumnType.BooleanDefinition;
                 // Any unlisted data type is shown as text.
-                default: return ColumnType.Text;
+                default: return ColumnType.TextDefinition;
             }
         }
 

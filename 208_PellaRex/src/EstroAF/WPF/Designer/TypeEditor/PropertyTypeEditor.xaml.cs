@@ -69,13 +69,13 @@ namespace Pellarex.EstroAF.WPF.Designer.TypeEditor
             switch (estroControlType.Name.ToLower())
             {
                 case "escode":
-                    ret.Add(DataType.Integer);
+                    ret.Add(DataType.Int);
                     ret.Add(DataType.String);
                     break;
 
                 case "estime":
                 case "esinteger":
-                    ret.Add(DataType.Integer);
+                    ret.Add(DataType.Int);
                     break;
 
                 case "esdecimal":
@@ -89,7 +89,7 @@ namespace Pellarex.EstroAF.WPF.Designer.TypeEditor
                 // Modal controls accept every listed type, including Object.
                 case "esmodal":
                     ret.Add(DataType.String);
-                    ret.Add(DataType.Integer);
+                    ret.Add(DataType.Int);
                     ret.Add(DataType.Decimal);
                     ret.Add(DataType.Double);
                     ret.Add(DataType.Object);
@@ -100,7 +100,7 @@ namespace Pellarex.EstroAF.WPF.Designer.TypeEditor
                     break;
 
                 case "escheckbox":
-                    ret.Add(DataType.Bool);
+                    ret.Add(DataType.Boolean);
                     break;
 
                 default:

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Designer;
-using Pellarex.EstroAF.ViewLayouts;
 using Pellarex.EstroAF.WPF.Core;
 using Pellarex.EstroAF.WPF.Core.Designer;
 using ICSharpCode.WpfDesign.PropertyGrid;

@@ -10,10 +10,8 @@ using ICSharpCode.WpfDesign;
 using Pellarex.EstroAF.Designer;
 using ICSharpCode.WpfDesign.XamlDom;
 using Pellarex.EstroAF.Core;
-using ICSharpCode.WpfDesign.UIExtensions;
 using ICSharpCode.WpfDesign.Designer.Xaml;
 using System.Windows.Media.TextFormatting;
-using ICSharpCode.WpfDesign.PropertyGrid.Editors;
 
 namespace Pellarex.EstroAF.WPF.Designer.TypeEditor
 {
@@ -41,8 +39,8 @@ namespace Pellarex.EstroAF.WPF.Designer.TypeEditor
                 ControlDescriptorName = a.ControlDescriptorName,
                 FilterbarTablePrefix = a.FilterbarTablePrefix,
                 FormatInfoName = string.Empty,
-                TextType = TextType.Generic,
-                TimeInputFormat = TimeInputFormat.HHmm,
+                TextType = TextType.Text,
+                TimeInputFormat = TimeInputFormat.HourMinute,
                 ViewName = string.Empty,
             }).ToList();
 
@@ -131,37 +129,37 @@ namespace Pellarex.EstroAF.WPF.Designer.TypeEditor
             AbstractDefinition definition = null;
             switch (col.ColumnType)
             {
-                case DesignerColumnType.Text:
+                case DesignerColumnType.TextDefinition:
                     definition = new TextDefinition() { TextType = col.TextType };
                     break;
-                case DesignerColumnType.Integer:
+                case DesignerColumnType.IntegerDefinition:
                     definition = new IntegerDefinition() { FormatInfoName = col.FormatInfoName };
                     break;
-                case DesignerColumnType.Decimal:
+                case DesignerColumnType.DecimalDefinition:
                     definition = new DecimalDefinition() { FormatInfoName = col.FormatInfoName };
                     break;
-                case DesignerColumnType.Double:
+                case DesignerColumnType.DoubleDefinition:
                     definition = new DoubleDefinition() { FormatInfoName = col.FormatInfoName };
                     break;
-                case DesignerColumnType.Boolean:
+                case DesignerColumnType.BooleanDefinition:
                     definition = new BooleanDefinition();
                     break;
-                case DesignerColumnType.Date:
+                case DesignerColumnType.DateDefinition:
                     definition = new DateDefinition() { FormatInfoName = col.FormatInfoName };
                     break;
-                case DesignerColumnType.Code:
+                case DesignerColumnType.CodeDefinition:
                     definition = new CodeDefinition() { ViewName = col.ViewName };
                     break;
-                case DesignerColumnType.Combo:
+                case DesignerColumnType.ComboDefinition:
                     definition = new ComboDefinition() { EnumName = col.EnumName };
                     break;
-                case DesignerColumnType.Action:
+                case DesignerColumnType.ActionDefinition:
                     definition = new ActionDefinition() { Action = col.Action };
                     break;
-                case DesignerColumnType.Time:
+                case DesignerColumnType.TimeDefinition:
                     definition = new TimeDefinition() { TimeInputFormat = col.TimeInputFormat };
                     break;
-                case DesignerColumnType.Modal:
+                case DesignerColumnType.ModalDefinition:
                     // Modal columns always get EditType Code, whatever the row holds.
                     definition = new ModalDefinition() { ItemName = col.ItemName, EditType = DataType.Code };
                     break;
@@ -170,7 +168,7 @@ namespace Pellarex.EstroAF.WPF.Designer.TypeEditor
             }
             // Action columns never receive Property from the row. CheckCommonProperty also exempts
             // ActionDefinition from the Property requirement.
-            if (col.ColumnType != DesignerColumnType.Action)
+            if (col.ColumnType != DesignerColumnType.ActionDefinition)
                 definition.Property = col.Property;
             definition.Description = col.Description;
             // A new column's width is the description length plus 2, e.g. "Customer" (8 chars)

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Reflection;
 using Pellarex.EstroAF.Designer;
+using Pellarex.EstroAF.WPF.Services;
 
 namespace Pellarex.EstroAF.WPF.Designer.TypeEditor.Window.InputValidator
 {
@@ -21,7 +22,7 @@ namespace Pellarex.EstroAF.WPF.Designer.TypeEditor.Window.InputValidator
             EnumEntity me = entity as EnumEntity;
             if (me != null)
             {
-                if (me.State == EntityState.Deleted || me.State == EntityState.Read)
+                if (me.State == EntityState.Deleted || me.State == EntityState.Unchanged)
                     return null;
             }
 

@@ -1,0 +1,13 @@
+namespace Pellarex.EstroAF.WPF
+{
+    /// <summary>
+    /// Theme manager of the controls, created by ThemeFactory under the assembly name "WpfControls".
+    /// </summary>
+    public class ControlThemeManager : AbstractThemeManager<ControlThemeResources>
+    {
+        public ControlThemeManager()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for C4F.DevKit.PreviewHandler.PreviewHandlerHost.PreviewHandlerHostControl (C4F PreviewHandler,
+// not served by any package registry): the Windows Forms control that hosts a shell preview handler.
+using System.Windows.Forms;
+
+namespace C4F.DevKit.PreviewHandler.PreviewHandlerHost
+{
+    public class PreviewHandlerHostControl : Control
+    {
+    }
+}
