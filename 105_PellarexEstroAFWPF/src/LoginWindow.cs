@@ -375,25 +375,25 @@ namespace Pellarex.EstroAF.WPF
 						{
 							UpdateReleaseVersion(new TextItem("La versione del database di configurazione ({0})" + "\r\n" +
 								"non corrisponde a quella dell'applicativo ({1})" + "\r\n" +
-								"Vuoi lanciare il Configuratore per aggiornare?", Sid.None, srExc.Data["SysRelease"].ToString(), srExc.Data["AppVersion"].ToString()));
+								"Vuoi lanciare il Configuratore per aggiornare?", -1, srExc.Data["SysRelease"].ToString(), srExc.Data["AppVersion"].ToString()));
 						}
 						else if (srExc.OriginalType == typeof(DBSourceReleaseException))
 						{
 							UpdateReleaseVersion(new TextItem("La versione del database ({0})" + "\r\n" +
 								"non corrisponde a quella dell'applicativo ({1})" + "\r\n" +
-								"Vuoi lanciare il Configuratore per aggiornare?", Sid.None, srExc.Data["SysRelease"].ToString(), srExc.Data["AppVersion"].ToString()));
+								"Vuoi lanciare il Configuratore per aggiornare?", -1, srExc.Data["SysRelease"].ToString(), srExc.Data["AppVersion"].ToString()));
 						}
                         else if (srExc.OriginalType == typeof(DBSourceFixException))
                         {
                             UpdateReleaseVersion(new TextItem("La versione del database ({0})" + "\r\n" +
                                 "non corrisponde a quella dell'applicativo ({1})" + "\r\n" +
-                                "Vuoi lanciare il Configuratore per aggiornare?", Sid.None, srExc.Data["SysRelease"].ToString(), srExc.Data["AppVersion"].ToString()));
+                                "Vuoi lanciare il Configuratore per aggiornare?", -1, srExc.Data["SysRelease"].ToString(), srExc.Data["AppVersion"].ToString()));
                         }
                         else if (srExc.OriginalType == typeof(ExtensionReleaseException))
 						{
 							UpdateReleaseVersion(new TextItem("La versione del file di estensioni" + "\r\n" +
 								"non corrisponde a quella dell'applicativo" + "\r\n" +
-								"Vuoi lanciare il Configuratore per aggiornare?", sid: Sid.None));
+								"Vuoi lanciare il Configuratore per aggiornare?", -1));
 						}
 						// Inserito per gestione nuovo metodo di login per verifica password SHA1 da applicare ad installazioni con multitenant attivo (aziende)
 						else if (srExc.OriginalType == typeof(ApplicationLoginException))
@@ -403,7 +403,7 @@ namespace Pellarex.EstroAF.WPF
 						// Inserito per gestione nuovo metodo di login che prevede l'utilizzo pw obbligatoria se applicato regole legge sicurezza 
 						else if (srExc.OriginalType == typeof(EmptyPasswordException))
 						{
-							this.ShowUserMessage(new TextItem("La password vuota non è utilizzabile con l'applicazione delle regole legge sicurezza",Sid.None), () => { });
+							this.ShowUserMessage(new TextItem("La password vuota non è utilizzabile con l'applicazione delle regole legge sicurezza",-1), () => { });
 						}
 						else
 						{
@@ -520,9 +520,9 @@ namespace Pellarex.EstroAF.WPF
 		protected override void Dispose()
 		{
 			base.Dispose();
-			txtUtente.Dispose();
-			txtPassword.Dispose();
-			txtDataApp.Dispose();
+			((IDisposable)txtUtente).Dispose();
+			((IDisposable)txtPassword).Dispose();
+			((IDisposable)txtDataApp).Dispose();
 		}
 
 		private bool CanEnableGUI()

@@ -395,7 +395,7 @@ namespace Pellarex.EstroAF.WPF
 			doc.Load(this.mReportSource);
 			switch (format)
 			{
-				case ExportFormatType.PortableDocFormat:
+				case ExportFormatType.Pdf:
 					doc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.PortableDocFormat, fileName);
 					break;
 
@@ -405,7 +405,7 @@ namespace Pellarex.EstroAF.WPF
 				case ExportFormatType.Word:
 					doc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.WordForWindows, fileName);
 					break;
-				case ExportFormatType.Html:
+				case ExportFormatType.Rpt:
 					doc.ExportToDisk(CrystalDecisions.Shared.ExportFormatType.CrystalReport, fileName);
 					break;
 				default:

@@ -56,7 +56,7 @@ namespace Pellarex.EstroAF.Graph
                         Level = b.LivelloLink,
                         DocTypeDescription = b.Descrizione,
                         DocNumber = b.NumeroDocumento,
-                        DocDate = b.DataDocumento.ToString(UserContext.Current.FormatInfoList["Data"]),
+                        DocDate = b.DataDocumento.ToFormattedString(UserContext.Current.FormatInfoList["Data"]),
                         ColorName = b.Colore,
                         ItemName = b.ItemName,
                         Source = b

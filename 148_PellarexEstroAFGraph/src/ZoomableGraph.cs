@@ -449,7 +449,7 @@ namespace Pellarex.EstroAF.Graph
                 {
                     this.Dispatcher.SafeInvoke(() =>
                     {
-                        var levelCountMax = mGraph.Items.GroupBy(a => a.Level).Select(a => new { Key = a.Key, Count = a.Count() })
+                        var levelCountMax = mGraph.Items.Cast<DocumentGraphNode>().GroupBy(a => a.Level).Select(a => new { Key = a.Key, Count = a.Count() })
                             .Max(a => a.Count);
 
                         SetContentSize(mParentWindow);

@@ -325,7 +325,7 @@ namespace Pellarex.EstroAF.WPF
                 // A read entity that is not being inserted starts as unchanged.
                 if (ent.State != EntityState.Added)
                 {
-                    ent.State = EntityState.NoAction;
+                    ent.State = EntityState.Unchanged;
                 }
                 // The flags are cleared after loading, so freshly read values do not count as user
                 // edits.

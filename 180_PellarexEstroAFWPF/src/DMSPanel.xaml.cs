@@ -170,7 +170,7 @@ namespace Pellarex.EstroAF.WPF
                     // XmlFatturaPA file; choosing it on one clears it on the others.
                     if (ItemName == "FattureEmesse" || ItemName == "NoteAccreditoEmesse")
                     {
-                        if (currentDoc.FeAttachmentType == FeAttachmentType.XmlFatturaPA)
+                        if (currentDoc.FeAttachmentType == FeAttachmentType.Xml)
                         {
                             UnsetFeAttachemntTypeOnOthers(currentDoc);
                         }
@@ -186,7 +186,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 foreach (DMSDocInfo docInfo in docInfoList.Where(a => a != currentDocument).ToList())
                 {
-                    if (docInfo.FeAttachmentType == FeAttachmentType.XmlFatturaPA)
+                    if (docInfo.FeAttachmentType == FeAttachmentType.Xml)
                         docInfo.FeAttachmentType = FeAttachmentType.NotSet;
                 }
             }
@@ -248,7 +248,7 @@ namespace Pellarex.EstroAF.WPF
         }
         private static bool IsEMailModuleActive()
         {
-            return UserContextCore.Current.IsModuleActive((int)ModuleIdentifier.EMail);
+            return UserContextCore.Current.IsModuleActive(96);
         }
         private void InitResources()
         {
@@ -416,7 +416,7 @@ namespace Pellarex.EstroAF.WPF
                     // Save and Cancel need modify permission and some pending change: a
                     // ForceUpdateMetadata toggle, an edited document property, or a non-None
                     // entity state.
-                    return mViewModel.Entity.CanModify && (mForceUpdateMetadataChanged || mSomethingChanged || mViewModel.Entity.State != EntityState.None);
+                    return mViewModel.Entity.CanModify && (mForceUpdateMetadataChanged || mSomethingChanged || mViewModel.Entity.State != EntityState.Unchanged);
                 case "ShowAttachment":
                 case "PrintAttachment":
                 case "PreviewAttachment":
@@ -433,7 +433,7 @@ namespace Pellarex.EstroAF.WPF
                 case "SignBookAttachment":
                     // Signing is offered only when there are no unsaved changes (entity State
                     // None).
-                    return LicenseHelper.IsEnabled(91) && CurrentDocInfo != null && mViewModel.Entity.State == EntityState.None;
+                    return LicenseHelper.IsEnabled(91) && CurrentDocInfo != null && mViewModel.Entity.State == EntityState.Unchanged;
                 default:
                     return false;
             }
@@ -537,7 +537,7 @@ namespace Pellarex.EstroAF.WPF
             // every document is sent so its metadata is rewritten.
             List<DMSDocInfo> docList = ((IListTrackingDelete)mViewModel.Entity.DocInfoList).GetAll().OfType<DMSDocInfo>().ToList();
             if (!ForceUpdateMetadata)
-                docList = docList.Where(a => a.State != EntityState.None).ToList();
+                docList = docList.Where(a => a.State != EntityState.Unchanged).ToList();
             SetBusyIndicator();
             mServiceClient.DMS.SaveFromCardAsync(ItemName, IDLink, ForceUpdateMetadata, docList, result =>
             {
@@ -567,7 +567,7 @@ namespace Pellarex.EstroAF.WPF
             WindowCardBase windowCard2 = mParentWindow as WindowCardBase;
             if (windowCard2 != null)
                 return windowCard2.Status;
-            ModalCardHost2 modalCardhost2 = mParentWindow as ModalCardHost2;
+            WindowActiveCardBase modalCardhost2 = mParentWindow as WindowActiveCardBase;
             if (modalCardhost2 != null)
                 return modalCardhost2.Status;
             return CardStatus.Invalid;
@@ -721,7 +721,7 @@ namespace Pellarex.EstroAF.WPF
         }
         private void SignBookAttachment()
         {
-            ParamEntity signBookParams = new GenericParamEntity();
+            GenericParamEntity signBookParams = new GenericParamEntity();
             signBookParams.Parameters.Add(new DataParameter("ItemName", DataType.String, ItemName));
             signBookParams.Parameters.Add(new DataParameter("Pk", DataType.String, CurrentDocInfo.IDLink));
             signBookParams.Parameters.Add(new DataParameter("IDClass", DataType.String, CurrentDocInfo.IDClass));
@@ -771,7 +771,7 @@ namespace Pellarex.EstroAF.WPF
                 mForceUpdateMetadataChanged = false;
                 // A freshly read entity starts clean, so Save and Cancel are disabled until
                 // something changes.
-                savedAttachmentEntity.State = EntityState.None;
+                savedAttachmentEntity.State = EntityState.Unchanged;
                 // The list is bound at Background priority, after the callback below has already
                 // run.
                 Dispatcher.SafeBeginInvoke(() =>
@@ -931,7 +931,7 @@ namespace Pellarex.EstroAF.WPF
             }
 
             IListTrackingDelete attachmentList = mViewModel.Entity.DocInfoList;
-            if (ForceUpdateMetadata || attachmentList.GetAll().OfType<DMSDocInfo>().FirstOrDefault(a => a.State != EntityState.None) != null)
+            if (ForceUpdateMetadata || attachmentList.GetAll().OfType<DMSDocInfo>().FirstOrDefault(a => a.State != EntityState.Unchanged) != null)
             {
                 // The preview is closed so the question is not hidden behind it.
                 if (previewPanelUC.IsPreviewVisible)

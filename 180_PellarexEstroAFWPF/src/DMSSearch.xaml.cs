@@ -46,7 +46,7 @@ namespace Pellarex.EstroAF.WPF {
       base.OnInitialized(e);
       // Without the ARCHIVIAZIONE module the window cannot be built at all.
       if (!WpfUtility.IsDesignMode(this))
-        if (!UserContextCore.Current.IsModuleActive(ModulesCode.ARCHIVIAZIONE))
+        if (!UserContextCore.Current.IsModuleActive((int)EstroModules.Archiviazione))
           throw new Exception(new EstroAF.TextItem("Il modulo ARCHIVIAZIONE non è abilitato, 'Ricerca Documenti' non è accessibile.").Text);
       this.Icon = Application.Current.MainWindow.Icon;
       this.SearchByFullTextUC.DMSOwnerWindow = this;
@@ -133,7 +133,7 @@ namespace Pellarex.EstroAF.WPF {
           // Serve nelle diverse ricerche solo quando passo a ricerca per metadati
           if (entity.MetadataList == null && entity.SearchMode == SearchMode.ByMetadata) {
             this.SetBusyIndicator();
-            base.mServiceClient.DMS.GetMetadataListAsync(entity, 
+            base.ajf.DMS.GetMetadataListAsync(entity, 
               delegate {
                 UC.ReadEntity(entity);
                 this.UnsetBusyIndicator();
@@ -173,7 +173,7 @@ namespace Pellarex.EstroAF.WPF {
       case "EmailAttachment":
         return (UIManager != null && d != null && !mPreviewPanelUc.IsPreviewVisible);
       case "SignBookAttachment":
-        return LicenseHelper.IsEnabled(ModulesCode.PRATICHEFIRMA) && (UIManager != null && d != null && !mPreviewPanelUc.IsPreviewVisible);
+        return LicenseHelper.IsEnabled(91) && (UIManager != null && d != null && !mPreviewPanelUc.IsPreviewVisible);
       case "CardNavigate":
         // Free-class documents open in the company document window, so they need no ItemName.
         return (UIManager != null && d != null && (!string.IsNullOrEmpty(d.ItemName) || d.ClasseLibera));
@@ -211,7 +211,7 @@ namespace Pellarex.EstroAF.WPF {
         this.ShowResultAndContinue(result, (o) => {
           if (o) {
             this.SetBusyIndicator();
-            base.mServiceClient.DMS.ExecuteActionAsync("Refresh", this.GetEntity<DMSSearchEntity>(),
+            base.ajf.DMS.ExecuteActionAsync("Refresh", this.GetEntity<DMSSearchEntity>(),
               delegate(ResultEntity r) {
                 UnsetBusyIndicator();
                 if (!r.MessageList.HasErrors) {
@@ -332,7 +332,7 @@ namespace Pellarex.EstroAF.WPF {
       // Reads the table name from the last search's result list, so a search must have produced
       // results first.
       p.Parameters.Add(new DataParameter("DocInfoTableName", DataType.String, searchEntity.DocInfoList.TableName));
-      foreach (var a in UC.GetListViewFilters()) {
+      foreach (DataParameter a in UC.GetListViewFilters()) {
         p.Parameters.Add(a);
       }
       // Nothing runs after the modal closes.
@@ -424,7 +424,7 @@ namespace Pellarex.EstroAF.WPF {
 
     private void CompanyDocumentWindow_Closed(object sender, EventArgs e) {
       if (mCompanyDocumentWindow != null) {
-        mCompanyDocumentWindow.Dispose();
+        ((IDisposable)mCompanyDocumentWindow).Dispose();
       }
       mCompanyDocumentWindow = null;
     }
@@ -434,7 +434,7 @@ namespace Pellarex.EstroAF.WPF {
       // The file is fetched first; the preview panel is then updated on the dispatcher once the
       // temporary file name is known.
       DMSHelper.GetFile(this.mServiceClient, this.SelectedDocument, this.mCTS.Token, delegate(string tempFileName) {
-        this.Dispatcher.SafeBeginInvoke(delegate {
+        this.Dispatcher.SafeBeginInvoke(delegate () {
           this.UnsetBusyIndicator();
           this.mPreviewPanelUc.ShowPreview(tempFileName, callback);
         }, CancellationToken);
@@ -537,7 +537,7 @@ namespace Pellarex.EstroAF.WPF {
       base.ReadFromTemplateAsyncCore<DMSSearchEntity>(delegate(DMSSearchEntity ent) {
         SetBusyIndicator();
         base.ReBind(ent);
-        this.Dispatcher.SafeBeginInvoke(delegate {
+        this.Dispatcher.SafeBeginInvoke(delegate () {
           DMSSearchEntity entity = this.GetEntity<DMSSearchEntity>();
           // Only ByClass and ByMetadata move the ribbon; a FullText template leaves the current
           // tab selected.
@@ -579,7 +579,7 @@ namespace Pellarex.EstroAF.WPF {
         // The Closed handler is detached before disposing, so CompanyDocumentWindow_Closed does
         // not run during teardown.
         mCompanyDocumentWindow.Closed -= CompanyDocumentWindow_Closed;
-        mCompanyDocumentWindow.Dispose();
+        ((IDisposable)mCompanyDocumentWindow).Dispose();
         mCompanyDocumentWindow = null;
       }
 
@@ -592,10 +592,10 @@ namespace Pellarex.EstroAF.WPF {
       this.mPreviewPanelUc = null;
 
       if (this.SearchByClassUC != null) {
-        this.SearchByClassUC.Dispose();
+        ((IDisposable)this.SearchByClassUC).Dispose();
       }
       if (this.SearchByFullTextUC != null) {
-        this.SearchByFullTextUC.Dispose();
+        ((IDisposable)this.SearchByFullTextUC).Dispose();
       }
       BindingOperations.ClearAllBindings(this);
       WpfUtility.VisualTreeRemoveAllEventHandlers(this);
@@ -669,7 +669,7 @@ namespace Pellarex.EstroAF.WPF {
     /// <param name="callback"></param>
     internal void ReadClassTagsAsync(DMSSearchEntity searchEntity, Action<DMSSearchEntity> callback) {
       SetBusyIndicator();
-      base.mServiceClient.DMS.ExecuteActionAsync("ReadClassTags", searchEntity,
+      base.ajf.DMS.ExecuteActionAsync("ReadClassTags", searchEntity,
         delegate(ResultEntity r) {
           UnsetBusyIndicator();
           // The callback receives the window's current entity, not the argument that was passed

@@ -27,7 +27,7 @@ namespace Pellarex.EstroAF.WPF
         /// <param name="entity">The entity instance representing the data for the binding</param>
         protected virtual void ReBind(AbstractBindableEntity entity)
         {
-            Log.TracePerformance(TracePerformanceType.Begin, TracePerformanceCategory.UI, "ReBind");
+            Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Window, "ReBind");
 
             // A null entity returns before queuing is turned on, so the code queue is left as it
             // was.
@@ -195,7 +195,7 @@ namespace Pellarex.EstroAF.WPF
 
                         // The End trace is written once the UI work has been posted, not after it
                         // has run.
-                        Log.TracePerformance(TracePerformanceType.End, TracePerformanceCategory.UI, "ReBind");
+                        Log.TracePerformance(TracePerformanceType.Stop, TracePerformanceCategory.Window, "ReBind");
                     });
                 }
                 catch (Exception ex)
@@ -606,7 +606,7 @@ namespace Pellarex.EstroAF.WPF
         {
             // The matching End trace is written only when the action completes without errors and
             // the window is still open.
-            Log.TracePerformance(TracePerformanceType.Begin, TracePerformanceCategory.UI, action);
+            Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Window, action);
 
             // Validation commands run only when the current control validates. If it does not,
             // nothing is executed and the callback is never invoked.
@@ -666,7 +666,7 @@ namespace Pellarex.EstroAF.WPF
         /// <param name="callback">A delegate which will invoked after action has been performed</param>
         public void ExecuteActionOnGridRowAsync(string action, object rowItem, Action callback)
         {
-            Log.TracePerformance(TracePerformanceType.Begin, TracePerformanceCategory.UI, action);
+            Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Window, action);
 
             // Same flow as ExecuteActionAsync, but the before and after steps receive the grid
             // row.
@@ -734,7 +734,7 @@ namespace Pellarex.EstroAF.WPF
                             { 
                                 ExecuteAfterActionOnManagerAsync(action, delegate ()
                                 {
-                                    Log.TracePerformance(TracePerformanceType.End, TracePerformanceCategory.UI, action);
+                                    Log.TracePerformance(TracePerformanceType.Stop, TracePerformanceCategory.Window, action);
                                     
                                     if (callback != null)
                                         callback();
@@ -776,7 +776,7 @@ namespace Pellarex.EstroAF.WPF
                             {
                                 ExecuteAfterActionOnGridRowOnManagerAsync(action, rowItem, delegate ()
                                 {
-                                    Log.TracePerformance(TracePerformanceType.End, TracePerformanceCategory.UI, action);
+                                    Log.TracePerformance(TracePerformanceType.Stop, TracePerformanceCategory.Window, action);
 
                                     if (callback != null)
                                         callback();

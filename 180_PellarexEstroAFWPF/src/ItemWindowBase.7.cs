@@ -49,7 +49,7 @@ namespace Pellarex.EstroAF.WPF
 					{
 						var s = new AbstractServiceClient(this.CancellationToken, this.ServiceExceptionHandler);
 						entity = s.Repository.ReadParamEntity(param);
-						(entity as AbstractBindableEntity).State = EntityState.Selected;
+						(entity as AbstractBindableEntity).State = EntityState.Unchanged;
 						(entity as AbstractBindableEntity).FireAllEvents = true;
 					}
 					else
@@ -105,14 +105,14 @@ namespace Pellarex.EstroAF.WPF
 				{
 					var tt = p.GetValue(param, null) as TempTable;
 					if (tt != null)
-						(((IPagedData)tt).Data as System.Collections.IEnumerable).OfType<IUpdatableEntity>().Where(a => a.State != EntityState.Added && a.State != EntityState.Selected && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Selected);
+						(((IPagedData)tt).Data as System.Collections.IEnumerable).OfType<IUpdatableEntity>().Where(a => a.State != EntityState.Added && a.State != EntityState.Unchanged && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Unchanged);
 
 					var tt1n = p.GetValue(param, null) as TempTable1N;
 					if (tt1n != null)
 					{
-						((IPagedData1N)tt1n).Master.Data.OfType<IUpdatableEntity>().Where(a => a.State != EntityState.Added && a.State != EntityState.Selected && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Selected);
-						((IPagedData1N)tt1n).Slave.Data.OfType<IUpdatableEntity>().Where(a => a.State != EntityState.Added && a.State != EntityState.Selected && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Selected);
-						((IPagedData1N)tt1n).SlaveCache.ForEach(x => x.Data.OfType<IUpdatableEntity>().Where(a => a.State != EntityState.Added && a.State != EntityState.Selected && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Selected));
+						((IPagedData1N)tt1n).Master.Data.OfType<IUpdatableEntity>().Where(a => a.State != EntityState.Added && a.State != EntityState.Unchanged && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Unchanged);
+						((IPagedData1N)tt1n).Slave.Data.OfType<IUpdatableEntity>().Where(a => a.State != EntityState.Added && a.State != EntityState.Unchanged && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Unchanged);
+						((IPagedData1N)tt1n).SlaveCache.ForEach(x => x.Data.OfType<IUpdatableEntity>().Where(a => a.State != EntityState.Added && a.State != EntityState.Unchanged && a.State != EntityState.Deleted).ToList().ForEach(a => a.State = EntityState.Unchanged));
 					}
 				}
 			}

@@ -804,7 +804,7 @@ namespace Pellarex.EstroAF.WPF
                                 r.Show();
                             }, ServiceExceptionHandler);
                             break;
-                        case ItemType.ExternalApplication:
+                        case ItemType.Exe:
                             {
                                 try
                                 {
@@ -1444,7 +1444,7 @@ namespace Pellarex.EstroAF.WPF
 
         protected void ShowUserMessage(TextItem message, Action callback)
         {
-            ShowUserMessage(message, UserMessageButton.Informational, r => callback(), ServiceExceptionHandler, DialogWindowMode.NestedOrExternal);
+            ShowUserMessage(message, UserMessageButton.OK, r => callback(), ServiceExceptionHandler, DialogWindowMode.NestedOrExternal);
         }
 
         public virtual void ShowUserMessage(Exception exception, Action callback = null, DialogWindowMode renderMode = DialogWindowMode.NestedOrExternal)
@@ -1573,14 +1573,14 @@ namespace Pellarex.EstroAF.WPF
                 switch (btn)
                 {
                     // Informational shows only OK. Information shows OK and Cancel.
-                    case UserMessageButton.Informational:
+                    case UserMessageButton.OK:
                         {
                             UserMessageUC uc = new UserMessageUC() { Message = message, MessageButtons = MessageBoxButton.OK, MessageIcon = MessageBoxImage.Information };
                             ShowUserMessage(uc, callback, exceptionCallback, renderMode);
                         }
                         break;
 
-                    case UserMessageButton.Information:
+                    case UserMessageButton.OKCancel:
                         {
                             UserMessageUC uc = new UserMessageUC() { Message = message, MessageButtons = MessageBoxButton.OKCancel, MessageIcon = MessageBoxImage.Information };
                             ShowUserMessage(uc, callback, exceptionCallback, renderMode);
@@ -2829,11 +2829,11 @@ namespace Pellarex.EstroAF.WPF
                 List<UserColumnDefinitionInfo> userColumnDefinitionInfoList = new List<UserColumnDefinitionInfo>();
                 // Positions are 1-based and follow the order of the columns in the grid.
                 int position = 0;
-                ChangeTypeEnum changeType = ChangeTypeEnum.None;
+                ChangeTypeEnum changeType = ChangeTypeEnum.NotSet;
 
                 foreach (AbstractDefinition def in uiColumnDefinitions)
                 {
-                    changeType = ChangeTypeEnum.None;
+                    changeType = ChangeTypeEnum.NotSet;
 
                     // Columns are matched to the XAML definitions by property name, without regard
                     // to case. A column with no XAML match counts as Added, and an unchanged one
@@ -2842,13 +2842,13 @@ namespace Pellarex.EstroAF.WPF
                     if (xamlColumnDefinition != null)
                     {
                         if (SomethingIsChangedOnDefinition(def, xamlColumnDefinition))
-                            changeType = ChangeTypeEnum.Edited;
+                            changeType = ChangeTypeEnum.CustomExisting;
                         else
-                            changeType = ChangeTypeEnum.NotModified;
+                            changeType = ChangeTypeEnum.Standard;
                     }
                     else
                     {
-                        changeType = ChangeTypeEnum.Added;
+                        changeType = ChangeTypeEnum.CustomNotExisting;
                     }
 
                     {

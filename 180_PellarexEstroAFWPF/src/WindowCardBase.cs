@@ -2051,7 +2051,7 @@ namespace Pellarex.EstroAF.WPF
         {
             // Crystal reports are produced in Crystal format and DevExpress ones as PDF. The
             // output file is kept until Dispose.
-            reportServiceClient.ExecuteReportAsync(reportEntity, ReportOuputType.CrystalReports, (result, reportFilePath) =>
+            reportServiceClient.ExecuteReportAsync(reportEntity, ReportOuputType.NativeReport, (result, reportFilePath) =>
             {
                 UnsetBusyIndicator();
                 if (!string.IsNullOrEmpty(reportFilePath))

@@ -687,13 +687,13 @@ namespace Pellarex.EstroAF.WPF
                                                   view.OnlineDayColumn,
                                                   tableName,
                                                   DataType.Date,
-                                                  Operator.GreaterThan,
+                                                  Operator.Greater,
                                                   start)); // Giorni minimi: oggi - giorni in linea
                     filters.Add(new DataParameter("DLDaysMax",
                                                   view.OnlineDayColumn,
                                                   tableName,
                                                   DataType.Date,
-                                                  Operator.LessThanOrEqual,
+                                                  Operator.LessEqual,
                                                   currentYear.Date.AddDays(1))); // Giorni massimi: oggi + 1
                     // These filters replace any earlier pager filters and are also passed to the
                     // grid as its external filter.
@@ -1373,7 +1373,7 @@ namespace Pellarex.EstroAF.WPF
                     case "Refresh":
                         // Starts the performance trace. ReadFirstPage then reloads page 1 with
                         // filters and sorting reset.
-                        Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.CatalogInput, commandName);
+                        Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Window, commandName);
                         this.ReadFirstPage();
                         break;
                     case "Import":

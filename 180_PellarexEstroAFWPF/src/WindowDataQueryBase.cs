@@ -726,7 +726,7 @@ namespace Pellarex.EstroAF.WPF
                     if (combo.Name.ToLower() == "cbo")
                         continue;
 
-                if (filterEntity.Operator == Operator.BETWEEN)
+                if (filterEntity.Operator == Operator.Between)
                 {
                     var bindinExpr = BindingOperations.GetBindingExpression(control as System.Windows.DependencyObject, control.DataPropertyName);
 

@@ -1358,7 +1358,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 foreach (IReportViewer viewer in mViewers)
                 {
-                    viewer.Dispose();
+                    ((IDisposable)viewer).Dispose();
                 }
                 mViewers.Clear();
             }
@@ -1581,7 +1581,7 @@ namespace Pellarex.EstroAF.WPF
                             {
                                 rTab = (RibbonTab)mMainRibbon.Items[1];
                                 rTab.Header = "Anteprima";
-                                mViewers[0].Dispose();
+                                ((IDisposable)mViewers[0]).Dispose();
                                 mViewers[0] = mCurrentViewer;
                             }
 
@@ -1854,7 +1854,7 @@ namespace Pellarex.EstroAF.WPF
                     mViewers.Remove(mCurrentViewer);
                     mPreviewPanel.Children.Remove((UIElement)mCurrentViewer);
 
-                    mCurrentViewer.Dispose();
+                    ((IDisposable)mCurrentViewer).Dispose();
                     mCurrentViewer = null;
 
                     // Tab 0 is selected before removal, so the tab being removed is not the
@@ -2459,7 +2459,7 @@ namespace Pellarex.EstroAF.WPF
             mViewers.Remove(mCurrentViewer);
             mPreviewPanel.Children.Remove((UIElement)mCurrentViewer);
 
-            mCurrentViewer.Dispose();
+            ((IDisposable)mCurrentViewer).Dispose();
             mCurrentViewer = null;
 
             mMainRibbon.SelectedIndex = 0;
@@ -3081,7 +3081,7 @@ namespace Pellarex.EstroAF.WPF
             // is closed too.
             if (mCurrentViewer != null && mViewers.IndexOf(mCurrentViewer) == 0)
             {
-                mCurrentViewer.Dispose();
+                ((IDisposable)mCurrentViewer).Dispose();
                 this.CRToggleSearchPopup(false);
                 mCurrentViewer = null;
             }

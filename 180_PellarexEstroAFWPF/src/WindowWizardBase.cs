@@ -631,7 +631,7 @@ namespace Pellarex.EstroAF.WPF
                 case UIManagerBase.Action_PreviousPhase:
                     return (!UserContextCore.Current.UserSecurity.ReadOnly) &&
                             UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionExecute &&
-                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManager.Permission_Execute) &&
+                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManagerBase.Permission_Execute) &&
                             mDynamicWizardSteps != null &&
                             !IsLastState &&
                             mDynamicWizardSteps.CurrentStep > 1 &&
@@ -640,7 +640,7 @@ namespace Pellarex.EstroAF.WPF
                 case UIManagerBase.Action_NextPhase:
                     return (!UserContextCore.Current.UserSecurity.ReadOnly) &&
                             UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionExecute &&
-                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManager.Permission_Execute) &&
+                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManagerBase.Permission_Execute) &&
                             mDynamicWizardSteps != null &&
                             !IsLastState &&
                             mDynamicWizardSteps.CurrentStep < mDynamicWizardSteps.Items.Count &&
@@ -651,7 +651,7 @@ namespace Pellarex.EstroAF.WPF
                 case UIManagerBase.Action_FirstPhase:
                     return (!UserContextCore.Current.UserSecurity.ReadOnly) &&
                             UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionExecute &&
-                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManager.Permission_Execute) &&
+                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManagerBase.Permission_Execute) &&
                             mDynamicWizardSteps != null &&
                             mDynamicWizardSteps.CurrentStep != 1 &&
                             base.AllowAction(action);
@@ -659,7 +659,7 @@ namespace Pellarex.EstroAF.WPF
                 case UIManagerBase.Action_LastPhase:
                     return (!UserContextCore.Current.UserSecurity.ReadOnly) &&
                             UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionExecute &&
-                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManager.Permission_Execute) &&
+                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManagerBase.Permission_Execute) &&
                             mDynamicWizardSteps != null &&
                             !IsLastState &&
                             mDynamicWizardSteps.CurrentStep < mDynamicWizardSteps.Items.Count &&
@@ -671,7 +671,7 @@ namespace Pellarex.EstroAF.WPF
                 case UIManagerBase.Action_DeleteState:
                     return (!UserContextCore.Current.UserSecurity.ReadOnly) &&
                             UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionExecute &&
-                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManager.Permission_Execute) &&
+                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManagerBase.Permission_Execute) &&
                             WizardType == WizardType.WithState &&
                             mConfig.HasSavedState &&
                             base.AllowAction(action);
@@ -680,7 +680,7 @@ namespace Pellarex.EstroAF.WPF
                 case UIManagerBase.Action_SaveState:
                     return (!UserContextCore.Current.UserSecurity.ReadOnly) &&
                             UserContextCore.Current.GetSecurity(mMenuItemConfig.Area).ActionExecute &&
-                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManager.Permission_Execute) &&
+                            UserContextCore.Current.GetUserMenuSecurity(mMenuItemConfig.Name, UIManagerBase.Permission_Execute) &&
                             WizardType == WizardType.WithState &&
                             !IsLastState &&
                             mDynamicWizardSteps != null &&

@@ -551,7 +551,7 @@ namespace Pellarex.EstroAF.WPF
                                     message = "Attenzione verrà cancellato il file definitivamente, si vuole continuare?";
                                     DeleteDocumentAndFile(updateEntity, message);
                                     break;
-                                case ItemAction.Invia:
+                                case ItemAction.SendMail:
                                     SendMail(freeDocumentBaseEntity);
                                     break;
                             }

@@ -11,7 +11,7 @@ namespace Pellarex.EstroAF.WPF
     /// which subclasses set for their layout; selected containers get the theme's selection brush
     /// only when ShowSelectionOnItem is true.
     /// </summary>
-    public abstract class ItemListBase<T> : ListBox where T : class
+    public abstract class ItemListBase<T> : UserSelectableListBox<T> where T : class
     {
         protected double mListFontSize;
 
@@ -77,7 +77,7 @@ namespace Pellarex.EstroAF.WPF
                 uiItem.FontSize = mListFontSize;
             }
 
-            bool isSelected = uiItem is ListBoxItem listItem && listItem.IsSelected;
+            bool isSelected = uiItem is UserSelectableListBoxItem<T> listItem && listItem.IsSelected;
             uiItem.Background = ShowSelectionOnItem && isSelected ? theme.ItemSelectedBrush : System.Windows.Media.Brushes.Transparent;
         }
     }

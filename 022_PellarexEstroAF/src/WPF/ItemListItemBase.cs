@@ -12,7 +12,7 @@ namespace Pellarex.EstroAF.WPF
     /// the entry's NavigatorContextMenu, which lives outside the visual tree, are raised again from
     /// the entry with the entry's item as Context, so they bubble up to the list's owner.
     /// </summary>
-    public abstract class ItemListItemBase<T> : ListBoxItem, IWeakEventListener where T : class
+    public abstract class ItemListItemBase<T> : UserSelectableListBoxItem<T>, IWeakEventListener where T : class
     {
         protected FontIcon mIcon;
         protected ToggleButton mPart_BtnOptions;

@@ -96,6 +96,20 @@ namespace Pellarex.EstroAF.WPF
             }
         }
 
+        bool IWeakEventListener.ReceiveWeakEvent(Type managerType, object sender, EventArgs e)
+        {
+            // A theme change applies the navigator colours again.
+            if (managerType == typeof(ThemeChangedEventManager))
+            {
+                this.Dispatcher.SafeInvoke(() =>
+                {
+                    OnEnsureForeground();
+                    OnEnsureVisualState();
+                }, CancellationToken);
+            }
+            return true;
+        }
+
         protected override void OnEnsureVisualState()
         {
             base.OnEnsureVisualState();

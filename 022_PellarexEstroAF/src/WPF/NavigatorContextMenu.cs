@@ -158,7 +158,7 @@ namespace Pellarex.EstroAF.WPF
                             lContainer.Header = new TextItem("Invia mail");
                             break;
                         default:
-                            lContainer.Icon = IconImages.none;
+                            lContainer.Icon = IconImages.None;
                             lContainer.Header = "";
                             break;
                     }

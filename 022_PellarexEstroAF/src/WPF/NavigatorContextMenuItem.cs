@@ -19,7 +19,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         public static readonly DependencyProperty IsOverBackgroundProperty = DependencyProperty.Register(nameof(IsOverBackground), typeof(Brush), typeof(NavigatorContextMenuItem), new FrameworkPropertyMetadata(null));
         public static readonly DependencyProperty IconBrushProperty = DependencyProperty.Register(nameof(IconBrush), typeof(Brush), typeof(NavigatorContextMenuItem), new FrameworkPropertyMetadata(null));
-        public static readonly DependencyProperty IconProperty = DependencyProperty.Register(nameof(Icon), typeof(IconImages), typeof(NavigatorContextMenuItem), new FrameworkPropertyMetadata(IconImages.none));
+        public static readonly DependencyProperty IconProperty = DependencyProperty.Register(nameof(Icon), typeof(IconImages), typeof(NavigatorContextMenuItem), new FrameworkPropertyMetadata(IconImages.None));
 
         public NavigatorContextMenuItem()
         {

@@ -67,7 +67,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                     // The rule is rejected when a Contains value holds '%'. Result and ChildResult
                     // are left unset, so the dialog stays open with the error on the text box.
-                    if (result.Operator == Operator.Contains && result.Value.Contains("%"))
+                    if (result.Operator == Operator.Like && result.Value.Contains("%"))
                     {
                         this.txtValue.ErrorMessage = new TextItem("Carattere '%' non consentito").Text;
                         return;

@@ -81,7 +81,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                     try
                     {
-                        Entity = (DataListConfigurationEntity)result.Data.Get<string>("@Entity").DataContractDeserialize();
+                        Entity = (DataListConfigurationEntity)SerializeHelper.DataContractDeserialize(result.Data.Get<string>("@Entity"));
                         foreach (var view in Entity.Views)
                         {
                             view.PropertyChanged += View_PropertyChanged;
@@ -135,7 +135,7 @@ namespace Pellarex.EstroAF.WPF.Core
             list.GotKeyboardFocus -= ShowMessageCannoSetVisible;
             // Assumes the hosting window is a WindowBase. Any other window makes this cast throw.
             var winBase = (WindowBase)Window.GetWindow(this);
-            var messageItems = new MessageList { new MessageItem("E' possibile nascondere solo liste Standard", type: MessageType.Error) };
+            var messageItems = new MessageList { new MessageItem("E' possibile nascondere solo liste Standard", -1, MessageType.Error) };
             this.Dispatcher.SafeBeginInvoke(() =>
             {
                 winBase.ShowUserMessage(new TextItem("Operazione non consentita"), messageItems);
@@ -155,10 +155,10 @@ namespace Pellarex.EstroAF.WPF.Core
                 else
                 {
                     var winBase = (WindowBase)Window.GetWindow(this);
-                    var message = new TextItem("La vista personalizzata '{0}' verrà eliminata in modo irreversibile. Vuoi procedere?", parameters: viewEntity.Header);
-                    if (viewEntity.Type == DataListViewTypeEnum.Customized)
+                    var message = new TextItem("La vista personalizzata '{0}' verrà eliminata in modo irreversibile. Vuoi procedere?", -1, viewEntity.Header);
+                    if (viewEntity.Type == DataListViewTypeEnum.Custom)
                     {
-                        message = new TextItem("La vista '{0}' verrà distrutta e si tornerà alla vista standard di prodotto. Vuoi procedere?", parameters: viewEntity.Header);
+                        message = new TextItem("La vista '{0}' verrà distrutta e si tornerà alla vista standard di prodotto. Vuoi procedere?", -1, viewEntity.Header);
                     }
                     winBase.ShowUserMessage(message, UserMessageButton.YesNo, userResponse =>
                     {
@@ -166,7 +166,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         {
                             // A Customized view is kept and reverted to Standard. It is flagged so
                             // the save removes only its customization.
-                            if (viewEntity.Type == DataListViewTypeEnum.Customized)
+                            if (viewEntity.Type == DataListViewTypeEnum.Custom)
                             {
                                 viewEntity.Type = DataListViewTypeEnum.Standard;
                                 viewEntity.DeleteCustomization = true;
@@ -265,7 +265,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         return;
                     }
 
-                    UpdatedConfig = (DataListConfig)result.Data.Get<string>("@NewConfig").DataContractDeserialize();
+                    UpdatedConfig = (DataListConfig)SerializeHelper.DataContractDeserialize(result.Data.Get<string>("@NewConfig"));
                     // Cancels the token before closing, so dispatcher callbacks still queued with
                     // this token are skipped once the dialog has returned.
                     mCancellationTokenSource.Cancel();
@@ -337,7 +337,7 @@ namespace Pellarex.EstroAF.WPF.Core
         private void ShowModalDialog(IDialogControl modal, Action callback)
         {
             var mainWindow = (WindowBase)Window.GetWindow(this);
-            mainWindow.ShowChildWindowAsync(modal, null, callback, mExceptionCallback, mode: DialogWindowMode.NestedOrExternal);
+            mainWindow.ShowChildWindowAsync(modal, null, callback, mExceptionCallback, renderMode: DialogWindowMode.NestedOrExternal);
         }
 
         #region IDialogControl

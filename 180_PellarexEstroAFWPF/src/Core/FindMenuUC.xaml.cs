@@ -89,7 +89,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                 tabHeaders.SelectionChanged += TabHeaders_SelectionChanged;
 
-                AddHandler(SelectionChangedEvent, new SelectionChangedEventHandler(Selector_SelectionChanged));
+                AddHandler(System.Windows.Controls.Primitives.Selector.SelectionChangedEvent, new SelectionChangedEventHandler(Selector_SelectionChanged));
             }
         }
 
@@ -434,7 +434,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     // A new delegate over the same target and method compares equal, so this
                     // removes the handler added in OnInitialized.
-                    this.RemoveHandler(SelectionChangedEvent, new SelectionChangedEventHandler(Selector_SelectionChanged));
+                    this.RemoveHandler(System.Windows.Controls.Primitives.Selector.SelectionChangedEvent, new SelectionChangedEventHandler(Selector_SelectionChanged));
                     MenuItemClicked = null;
                     ItemLinkClicked = null;
                     tabHeaders.SelectionChanged -= TabHeaders_SelectionChanged;
@@ -445,7 +445,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     searchControl.Search -= SearchControl_Search;
                     btnBigItem.Click -= BtnBigItem_Click;
                     btnSmallItem.Click -= BtnSmallItem_Click;
-                    mBehaviour?.Dispose();
+                    ((IDisposable)mBehaviour)?.Dispose();
                     mBehaviour = null;
                     this.searchControl.Dispose();
                     this.lstMenuItems.Dispose();

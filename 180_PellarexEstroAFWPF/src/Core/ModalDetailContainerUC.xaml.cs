@@ -200,7 +200,7 @@ namespace Pellarex.EstroAF.WPF.Core
 								this.mCodeQueueManager.Queuing = false;
 						}), DispatcherPriority.Background, CancellationToken);
 					}), DispatcherPriority.Input, CancellationToken);
-					Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Binding, "ReBind");
+					Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Controlli, "ReBind");
 				}); // end uiManager set entity
 			}
 			, CancellationToken);

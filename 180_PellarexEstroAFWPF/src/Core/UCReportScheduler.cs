@@ -190,8 +190,8 @@ namespace Pellarex.EstroAF.WPF.Core
             this.cboFrequency.ItemsSource = this.CreateEnumCollectionForFrequency();
             this.cboMailSetting.ItemsSource = this.CreateEnumCollectionForMail();
             this.cboExportType.ItemsSource = this.CreateEnumCollectionForExportType();
-            this.esTemplateMail.IsDataBindingInitialized = true;
-            this.esReportUser.IsDataBindingInitialized = true;
+            ((IControlBinding)this.esTemplateMail).IsDataBindingInitialized = true;
+            ((IControlBinding)this.esReportUser).IsDataBindingInitialized = true;
         }
 
         /// <summary>
@@ -275,13 +275,13 @@ namespace Pellarex.EstroAF.WPF.Core
             }
             switch (scheduleEntity.MailAddressType)
             {
-                case ReportScheduleSendMailType.MailingList:
+                case ReportScheduleSendMailType.ElencoDestinatari:
                     if (String.IsNullOrWhiteSpace(scheduleEntity.MailAddress))
                     {
                         lstMessage.Add(new MessageItem("Impostare l'elenco dei destinatari per la schedulazione.", -1, MessageType.Warning));
                     }
                     break;
-                case ReportScheduleSendMailType.MailingListId:
+                case ReportScheduleSendMailType.MailingList:
                     {
                         if (scheduleEntity.IdMailingList == 0)
                         {
@@ -320,7 +320,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     schedules = ((IEnumerable<ReportScheduleEntity>)this.scheduleList.ItemsSource).ToList();
                     schedules.Add(scheduleEntity);
                     // A new schedule runs as the current user until it is changed.
-                    scheduleEntity.ReportUser = this.mParentWindow.UIManager.Entity.UserName;
+                    scheduleEntity.ReportUser = ((AbstractReportEntity)this.mParentWindow.UIManager.Entity).UserName;
                     // The collection is replaced, not appended to, so the bound list regenerates
                     // with the new row.
                     this.SetValue(ScheduleEntitiesKey, new ObservableCollection<ReportScheduleEntity>(schedules));
@@ -371,14 +371,14 @@ namespace Pellarex.EstroAF.WPF.Core
                         // The dynamic values are cleared and then copied again, so repeated saves
                         // do not pile up values. The parent's whole entity is then serialized as
                         // the schedule template.
-                        if (this.mParentWindow.UIManager.Entity.TemplateDynamicValues == null)
+                        if (((ITemplateEntity)this.mParentWindow.UIManager.Entity).TemplateDynamicValues == null)
                         {
-                            this.mParentWindow.UIManager.Entity.TemplateDynamicValues = new List<DynamicDateValue>();
+                            ((ITemplateEntity)this.mParentWindow.UIManager.Entity).TemplateDynamicValues = new List<DynamicDateValue>();
                         }
-                        this.mParentWindow.UIManager.Entity.TemplateDynamicValues.Clear();
+                        ((ITemplateEntity)this.mParentWindow.UIManager.Entity).TemplateDynamicValues.Clear();
                         foreach (DynamicDateValue ddv in this.DynamicDateValues)
                         {
-                            this.mParentWindow.UIManager.Entity.TemplateDynamicValues.Add(ddv);
+                            ((ITemplateEntity)this.mParentWindow.UIManager.Entity).TemplateDynamicValues.Add(ddv);
                         }
 
                         selectedScheduleEntity.TemplateXml = SerializeHelper.SerializeTemplate(this.mParentWindow.UIManager.Entity);
@@ -388,7 +388,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         this.mServiceClient.SaveReportScheduleAsync(selectedScheduleEntity,
                             () =>
                             {
-                                selectedScheduleEntity.State = EntityState.RecordSaved;
+                                selectedScheduleEntity.State = EntityState.Unchanged;
                                 this.EnableDisableEditing(true);
                                 // A state change on an entity does not make WPF re-query commands
                                 // by itself, so Save, Cancel and Insert are re-evaluated here.
@@ -436,26 +436,26 @@ namespace Pellarex.EstroAF.WPF.Core
 
                     switch (selectedScheduleEntity.MailAddressType)
                     {
-                        case ReportScheduleSendMailType.MailingList:
+                        case ReportScheduleSendMailType.ElencoDestinatari:
                         {
                             ScheduleMailAddress control = new ScheduleMailAddress();
                             control.Init(selectedScheduleEntity);
                             mParentWindow.ShowChildWindowAsync(control, new TextItem("Definizione indirizzi mail", -1),
                                 () =>
                                 {
-                                    string result = control.Result;
+                                    UserMessageResult result = control.Result;
                                 },
                                 (Exception ex) => { return; }, DialogWindowMode.NestedOrExternal);
                             break;
                         }
-                        case ReportScheduleSendMailType.MailingListId:
+                        case ReportScheduleSendMailType.MailingList:
                         {
                             ScheduleMailingList control = new ScheduleMailingList();
                             control.Init(selectedScheduleEntity);
                             mParentWindow.ShowChildWindowAsync(control, new TextItem("Definizione Mailing List", -1),
                                 () =>
                                 {
-                                    string result = control.Result;
+                                    UserMessageResult result = control.Result;
                                 },
                                 (Exception ex) => { return; }, DialogWindowMode.NestedOrExternal);
                         }
@@ -683,12 +683,12 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     switch ((ReportScheduleSendMailType)value)
                     {
-                        case ReportScheduleSendMailType.MailingList:
+                        case ReportScheduleSendMailType.ElencoDestinatari:
                         {
                             description = new TextItem("Elenco destinatari", -1).Text;
                         }
                             break;
-                        case ReportScheduleSendMailType.MailingListId:
+                        case ReportScheduleSendMailType.MailingList:
                         {
                             description = new TextItem("Mailing list", -1).Text;
                         }

@@ -511,12 +511,12 @@ namespace Pellarex.EstroAF.WPF.Core
 
                     case NotifierType.PagedData:
                         pagerSource = new PagedDataPagerSource(proxy.Pager, notifier as PagedDataChangedNotifier);
-                        listControl.ComplexBindingObjectEnum = ComplexBindingObjectEnum.Paged;
+                        listControl.ComplexBindingObjectEnum = ComplexBindingObjectEnum.PagedData;
                         break;
 
                     case NotifierType.PagedData1N:
                         pagerSource = new PagedData1NPagerSource(proxy.Pager, notifier, listControl.PropertyPath, windowBase.MenuItemConfig.Name, windowBase.UIManager, windowBase.CancellationToken);
-                        listControl.ComplexBindingObjectEnum = ComplexBindingObjectEnum.Paged1N;
+                        listControl.ComplexBindingObjectEnum = ComplexBindingObjectEnum.PagedData1N;
                         break;
 
                     default:

@@ -315,7 +315,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 }
                 else
                 {
-                    Log.TracePerformance(TracePerformanceType.Enter, TracePerformanceCategory.Init, "GotFocus");
+                    Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Controlli, "GotFocus");
                     // The handler removes itself on the first GotFocus, so each Enter trace is
                     // matched by one Exit trace.
                     element.GotFocus += element_GotFocus;
@@ -327,7 +327,7 @@ namespace Pellarex.EstroAF.WPF.Core
         public static void element_GotFocus(object sender, RoutedEventArgs e)
         {
             ((UIElement)sender).GotFocus -= element_GotFocus;
-            Log.TracePerformance(TracePerformanceType.Exit, TracePerformanceCategory.Init, "GotFocus");
+            Log.TracePerformance(TracePerformanceType.Stop, TracePerformanceCategory.Controlli, "GotFocus");
         }
 
         /// <summary>

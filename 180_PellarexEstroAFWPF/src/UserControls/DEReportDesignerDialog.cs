@@ -50,7 +50,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
                 ItemName = itemName,
                 ReportFile = reportFile,
                 AllowedActions = JsonHelper.Serialize(new string[] {
-                            nameof(DEReportViewer.ShowReportDesigner)
+                            "ShowReportDesigner"
                         })
         };
             mServiceExceptionHandler = serviceExceptionHandler;

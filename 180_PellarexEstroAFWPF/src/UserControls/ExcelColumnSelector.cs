@@ -143,19 +143,19 @@ namespace Pellarex.EstroAF.WPF.UserControls
             switch (DBHelper.GetDbColumnType(propertyType))
             {
             case DataType.Boolean:
-                return ColumnType.ED;
+                return ColumnType.BooleanDefinition;
             case DataType.Date:
-                return ColumnType.DA;
+                return ColumnType.DateDefinition;
             case DataType.Decimal:
-                return ColumnType.DE;
+                return ColumnType.DecimalDefinition;
             case DataType.Int:
-                return ColumnType.IG;
+                return ColumnType.IntegerDefinition;
             case DataType.String:
-                return ColumnType.ET;
+                return ColumnType.TextDefinition;
             case DataType.Double:
-                return ColumnType.NU;
+                return ColumnType.DoubleDefinition;
             default:
-                return ColumnType.ED;
+                return ColumnType.BooleanDefinition;
             }
         }
 
@@ -166,13 +166,13 @@ namespace Pellarex.EstroAF.WPF.UserControls
         private ColumnType GetColumnType(AbstractDefinition cd)
         {
             if (cd.GetType().Name == "GraphicComboDefinition")
-                return ColumnType.PI;
+                return ColumnType.ComboDefinition;
             if (cd.GetType().Name == "ModalDefinition")
-                return ColumnType.ED;
+                return ColumnType.BooleanDefinition;
             if (cd.GetType().Name == "SelectDefinition")
-                return ColumnType.DE;
+                return ColumnType.DecimalDefinition;
             if (cd.GetType().Name == "TimeDefinition")
-                return ColumnType.TM;
+                return ColumnType.TimeDefinition;
 
             return (ColumnType)Enum.Parse(typeof(ColumnType), cd.GetType().Name);
         }
@@ -240,7 +240,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
         {
             if (string.IsNullOrWhiteSpace(this.FilePath))
             {
-                this.ParentWindow.ShowUserMessage(new TextItem("Impostare il percorso del file per l'esportazione"), UserMessageButton.OK);
+                this.ParentWindow.ShowUserMessage(new TextItem("Impostare il percorso del file per l'esportazione"), UserMessageButton.OK, null, null);
                 return;
             }
 
@@ -259,7 +259,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
                         // committed.
                         ReadUserExcelPreference();
                         HideModal();
-                });
+                }, null);
             }
             else
             {

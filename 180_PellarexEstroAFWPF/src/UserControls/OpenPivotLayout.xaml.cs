@@ -27,7 +27,7 @@ using Pellarex.EstroAF.WPF.Core;
 		/// <summary>
 		/// Stays NoParentSetted until the OK or Close path assigns OK or Cancel.
 		/// </summary>
-		public UserMessageResult Result = UserMessageResult.NoParentSetted;
+		public UserMessageResult Result = UserMessageResult.None;
 		public OpenLayoutResultData ResultData;
 
 		/// <summary>

@@ -10,7 +10,7 @@ using Pellarex.EstroAF.WPF.Core;
 	[DesignerVisibility(DesignerVisibility.Always)]
 	public partial class SavePivotLayout : UserControl, IDialogControl, IDisposable {
         
-        public UserMessageResult Result = UserMessageResult.NoParentSetted;
+        public UserMessageResult Result = UserMessageResult.None;
         public SaveLayoutResult ResultData;
 
         public SavePivotLayout() {

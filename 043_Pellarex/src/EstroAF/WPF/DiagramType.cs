@@ -1,5 +1,4 @@
 using DevExpress.Xpf.Charts;
-using DevExpress.Xpf.PivotGrid.Internal;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using System.Windows;

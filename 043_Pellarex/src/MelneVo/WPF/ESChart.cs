@@ -119,7 +119,7 @@ namespace Pellarex.EstroAF.WPF
 		{
 			if (this.ControlDescriptor != null)
 			{
-				this.ControlDescriptor.PropertyChanged -= this.ESChart_ControlDescriptor_PropertyChanged;
+				((INotifyPropertyChanged)this.ControlDescriptor).PropertyChanged -= this.ESChart_ControlDescriptor_PropertyChanged;
 			}
 			if (this.mDXChart != null)
 			{
@@ -365,7 +365,7 @@ namespace Pellarex.EstroAF.WPF
 					{
 						// The slice explode animation runs only for pie and doughnut types. Other
 						// chart types show the selection only through HighlightSelectedItem.
-						if (me.ChartType == ChartType.Pie || me.ChartType == ChartType.Pie3D || me.ChartType == ChartType.Doughnut || me.ChartType == ChartType.Doughnut3D)
+						if (me.ChartType == ChartType.Pie || me.ChartType == ChartType.Pie3D || me.ChartType == ChartType.Donut || me.ChartType == ChartType.Donut3D)
 						{
 							me.ShowSelected(selected, oldSelected);
 						}
@@ -550,24 +550,24 @@ namespace Pellarex.EstroAF.WPF
 			switch (this.ChartType)
 			{
 				case ChartType.Pie:
-				case ChartType.Doughnut:
+				case ChartType.Donut:
 					return DiagramType.Simple2D;
 				case ChartType.Area:
 				case ChartType.SplineArea:
 				case ChartType.Bar:
-				case ChartType.HorizontalBar:
+				case ChartType.Column:
 				case ChartType.Line:
 				case ChartType.Spline:
-				case ChartType.AreaStacked:
-				case ChartType.SplineAreaStacked:
-				case ChartType.BarStacked:
-				case ChartType.HorizontalBarStacked:
-				case ChartType.LineStacked:
-				case ChartType.SplineAreaFullStacked:
-				case ChartType.AreaFullStacked:
-				case ChartType.BarFullStacked:
-				case ChartType.HorizontalBarFullStacked:
-				case ChartType.LineFullStacked:
+				case ChartType.StackedArea:
+				case ChartType.StackedSplineArea:
+				case ChartType.StackedBar:
+				case ChartType.StackedColumn:
+				case ChartType.StackedLine:
+				case ChartType.FullStackedSplineArea:
+				case ChartType.FullStackedArea:
+				case ChartType.FullStackedBar:
+				case ChartType.FullStackedColumn:
+				case ChartType.FullStackedLine:
 				case ChartType.StepLine:
 					return DiagramType.XYDiagram;
 				case ChartType.RadarArea:
@@ -579,13 +579,13 @@ namespace Pellarex.EstroAF.WPF
 				case ChartType.PolarPoint:
 					return DiagramType.Polar;
 				case ChartType.Pie3D:
-				case ChartType.Doughnut3D:
+				case ChartType.Donut3D:
 					return DiagramType.Simple3D;
 				case ChartType.Area3D:
 				case ChartType.Bar3D:
-				case ChartType.HorizontalBar3D:
-				case ChartType.AreaStacked3D:
-				case ChartType.AreaFullStacked3D:
+				case ChartType.Manhattan3D:
+				case ChartType.StackedArea3D:
+				case ChartType.FullStackedArea3D:
 					return DiagramType.XYDiagram3D;
 				default:
 					return DiagramType.NoCompatibility;
@@ -605,10 +605,10 @@ namespace Pellarex.EstroAF.WPF
 			switch (type)
 			{
 				case ChartType.Pie:
-				case ChartType.Doughnut:
+				case ChartType.Donut:
 					serie = new PieSeries2D
 					{
-						HoleRadiusPercent = this.ChartType == ChartType.Doughnut ? 60.00 : 0.00,
+						HoleRadiusPercent = this.ChartType == ChartType.Donut ? 60.00 : 0.00,
 						Model = new BorderlessFlatPie2DModel()
 					};
 					break;
@@ -642,7 +642,7 @@ namespace Pellarex.EstroAF.WPF
 					};
 					break;
 
-				case ChartType.HorizontalBar:
+				case ChartType.Column:
 					serie = new BarSideBySideSeries2D
 					{
 						Model = new SimpleBar2DModel(),
@@ -669,14 +669,14 @@ namespace Pellarex.EstroAF.WPF
 					};
 					break;
 
-				case ChartType.AreaStacked:
+				case ChartType.StackedArea:
 					serie = new AreaStackedSeries2D
 					{
 						Transparency = 0.7
 					};
 					break;
 
-				case ChartType.SplineAreaStacked:
+				case ChartType.StackedSplineArea:
 					serie = new SplineAreaStackedSeries2D
 					{
 						LineTension = 0.8,
@@ -684,7 +684,7 @@ namespace Pellarex.EstroAF.WPF
 					};
 					break;
 
-				case ChartType.BarStacked:
+				case ChartType.StackedBar:
 					serie = new BarSideBySideStackedSeries2D
 					{
 						Model = new SimpleBar2DModel(),
@@ -692,7 +692,7 @@ namespace Pellarex.EstroAF.WPF
 					};
 					break;
 
-				case ChartType.HorizontalBarStacked:
+				case ChartType.StackedColumn:
 					serie = new BarSideBySideStackedSeries2D
 					{
 						Model = new SimpleBar2DModel(),
@@ -701,7 +701,7 @@ namespace Pellarex.EstroAF.WPF
 					((XYDiagram2D)diagram).Rotated = true;
 					break;
 
-				case ChartType.LineStacked:
+				case ChartType.StackedLine:
 					serie = new LineStackedSeries2D
 					{
 						MarkerVisible = true,
@@ -710,7 +710,7 @@ namespace Pellarex.EstroAF.WPF
 					};
 					break;
 
-				case ChartType.SplineAreaFullStacked:
+				case ChartType.FullStackedSplineArea:
 					serie = new SplineAreaFullStackedSeries2D
 					{
 						LineTension = 0.8,
@@ -718,14 +718,14 @@ namespace Pellarex.EstroAF.WPF
 					};
 					break;
 
-				case ChartType.AreaFullStacked:
+				case ChartType.FullStackedArea:
 					serie = new AreaFullStackedSeries2D
 					{
 						Transparency = 0.7
 					};
 					break;
 
-				case ChartType.BarFullStacked:
+				case ChartType.FullStackedBar:
 					serie = new BarFullStackedSeries2D
 					{
 						Model = new SimpleBar2DModel(),
@@ -733,7 +733,7 @@ namespace Pellarex.EstroAF.WPF
 					};
 					break;
 
-				case ChartType.HorizontalBarFullStacked:
+				case ChartType.FullStackedColumn:
 					serie = new BarFullStackedSeries2D
 					{
 						Model = new SimpleBar2DModel(),
@@ -742,7 +742,7 @@ namespace Pellarex.EstroAF.WPF
 					((XYDiagram2D)diagram).Rotated = true;
 					break;
 
-				case ChartType.LineFullStacked:
+				case ChartType.FullStackedLine:
 					serie = new LineFullStackedSeries2D
 					{
 						MarkerVisible = true,
@@ -794,12 +794,12 @@ namespace Pellarex.EstroAF.WPF
 					break;
 
 				case ChartType.Pie3D:
-				case ChartType.Doughnut3D:
+				case ChartType.Donut3D:
 					serie = new PieSeries3D
 					{
-						HoleRadiusPercent = type == ChartType.Doughnut3D ? 50 : 0,
+						HoleRadiusPercent = type == ChartType.Donut3D ? 50 : 0,
 						DepthTransform = 0.7,
-						Model = type == ChartType.Doughnut3D ? new CirclePie3DModel() : (Pie3DModel)new SemiCirclePie3DModel()
+						Model = type == ChartType.Donut3D ? new CirclePie3DModel() : (Pie3DModel)new SemiCirclePie3DModel()
 					};
 
 					break;
@@ -812,17 +812,17 @@ namespace Pellarex.EstroAF.WPF
 					serie = new BarSideBySideSeries3D();
 					break;
 
-				case ChartType.HorizontalBar3D:
+				case ChartType.Manhattan3D:
 					serie = new BarSeries3D();
 					XYDiagram3D xyd = (XYDiagram3D)diagram;
 					xyd.BarDistance = 0.3;
 					xyd.BarDistanceFixed = 5;
 					xyd.SeriesDistance = 1.00;
 					break;
-				case ChartType.AreaStacked3D:
+				case ChartType.StackedArea3D:
 					serie = new AreaStackedSeries3D();
 					break;
-				case ChartType.AreaFullStacked3D:
+				case ChartType.FullStackedArea3D:
 					serie = new AreaFullStackedSeries3D();
 					break;
 			}
@@ -881,7 +881,7 @@ namespace Pellarex.EstroAF.WPF
 								case DataType.Decimal:
 									FormatInfoName = "Valuta";
 									break;
-								case DataType.Decimal:
+								case DataType.Double:
 									FormatInfoName = "Numerico";
 									break;
 								case DataType.Int:
@@ -915,12 +915,12 @@ namespace Pellarex.EstroAF.WPF
 				switch (this.ChartType)
 				{
 					case ChartType.Pie:
-					case ChartType.Doughnut:
+					case ChartType.Donut:
 					case ChartType.Pie3D:
-					case ChartType.Doughnut3D:
+					case ChartType.Donut3D:
 						// This relies on the Legend created in OnApplyTemplate. The series are
 						// generated only after mDXChart exists.
-						this.mDXChart.Legend.Visibility = this.ShowLegend ? Windows.Visibility.Visible : Windows.Visibility.Collapsed;
+						this.mDXChart.Legend.Visibility = this.ShowLegend ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
 						serie.ToolTipPointPattern = "{A}";
 						if (string.IsNullOrEmpty(formatInfo.Symbol))
 						{
@@ -940,21 +940,21 @@ namespace Pellarex.EstroAF.WPF
 					case ChartType.Area:
 					case ChartType.SplineArea:
 					case ChartType.Bar:
-					case ChartType.HorizontalBar:
+					case ChartType.Column:
 					case ChartType.Line:
 					case ChartType.Spline:
-					case ChartType.AreaStacked:
-					case ChartType.SplineAreaStacked:
-					case ChartType.BarStacked:
-					case ChartType.HorizontalBarStacked:
-					case ChartType.LineStacked:
-					case ChartType.SplineAreaFullStacked:
-					case ChartType.AreaFullStacked:
-					case ChartType.BarFullStacked:
-					case ChartType.HorizontalBarFullStacked:
-					case ChartType.LineFullStacked:
+					case ChartType.StackedArea:
+					case ChartType.StackedSplineArea:
+					case ChartType.StackedBar:
+					case ChartType.StackedColumn:
+					case ChartType.StackedLine:
+					case ChartType.FullStackedSplineArea:
+					case ChartType.FullStackedArea:
+					case ChartType.FullStackedBar:
+					case ChartType.FullStackedColumn:
+					case ChartType.FullStackedLine:
 					case ChartType.StepLine:
-						this.mDXChart.Legend.Visibility = this.ShowLegend ? Windows.Visibility.Visible : Windows.Visibility.Collapsed;
+						this.mDXChart.Legend.Visibility = this.ShowLegend ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
 						var xySeries = (DevExpress.Xpf.Charts.XYSeries2D)serie;
 						if (string.IsNullOrEmpty(formatInfo.Symbol))
 						{
@@ -974,14 +974,14 @@ namespace Pellarex.EstroAF.WPF
 					case ChartType.PolarLine:
 					case ChartType.PolarPoint:
 						// Radar and polar charts always hide the legend, whatever ShowLegend says.
-						this.mDXChart.Legend.Visibility = Windows.Visibility.Collapsed;
+						this.mDXChart.Legend.Visibility = System.Windows.Visibility.Collapsed;
 						break;
 					case ChartType.Area3D:
 					case ChartType.Bar3D:
-					case ChartType.HorizontalBar3D:
-					case ChartType.AreaStacked3D:
-					case ChartType.AreaFullStacked3D:
-						this.mDXChart.Legend.Visibility = this.ShowLegend ? Windows.Visibility.Visible : Windows.Visibility.Collapsed;
+					case ChartType.Manhattan3D:
+					case ChartType.StackedArea3D:
+					case ChartType.FullStackedArea3D:
+						this.mDXChart.Legend.Visibility = this.ShowLegend ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
 						var xySeries3D = (DevExpress.Xpf.Charts.XYSeries3D)serie;
 						if (string.IsNullOrEmpty(formatInfo.Symbol))
 						{
@@ -1047,7 +1047,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 this.ChartType = controlDescriptor.ChartType;
                 this.IsHitInfoEnabled = controlDescriptor.IsSelectionEnabled;
-                controlDescriptor.PropertyChanged += this.ESChart_ControlDescriptor_PropertyChanged;
+                ((INotifyPropertyChanged)controlDescriptor).PropertyChanged += this.ESChart_ControlDescriptor_PropertyChanged;
             }
         }
 

@@ -1160,7 +1160,7 @@ namespace Pellarex.EstroAF.Builder
         /// Writes the layout as an indented "Columns" fragment without an XML declaration, leaving
         /// out hidden columns.
         /// </summary>
-        public static string ToXml(Pellarex.EstroAF.Core.ColumnDefinitions definitions, ItemList<string> hiddenColumns)
+        public static string ToXml(Pellarex.EstroAF.Core.ColumnDefinitions definitions, Items.ItemList<string> hiddenColumns)
         {
             StringBuilder stringBuilder = new StringBuilder();
             XmlWriterSettings xwsettings = new XmlWriterSettings()
@@ -1340,9 +1340,9 @@ namespace Pellarex.EstroAF.Builder
                     // entry for the column's format name, or for "Numerico" when the column has
                     // none.
                     if(modalDef.MinValue != 0.0M && modalDef.MinValue != decimal.MinValue)
-                        xw.WriteAttributeString("MinValue", modalDef.MinValue.ToString(UserContext.Current.FormatInfoList[formatInfoName]));
+                        xw.WriteAttributeString("MinValue", modalDef.MinValue.ToFormattedString(UserContext.Current.FormatInfoList[formatInfoName]));
                     if (modalDef.MaxValue != 0.0M && modalDef.MaxValue != decimal.MaxValue)
-                        xw.WriteAttributeString("MaxValue", modalDef.MaxValue.ToString(UserContext.Current.FormatInfoList[formatInfoName]));
+                        xw.WriteAttributeString("MaxValue", modalDef.MaxValue.ToFormattedString(UserContext.Current.FormatInfoList[formatInfoName]));
                     break;
                 case "ComboDefinition":
                     ComboDefinition comboDef = definition as ComboDefinition;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
+using Pellarex.EstroAF.WPF.Designer;
 
 namespace Pellarex.EstroAF.Designer
 {

@@ -113,7 +113,7 @@ namespace Pellarex.EstroAF.WPF
         /// Read on the dispatcher because dependency properties may only be read on their owning
         /// thread. Null when no descriptor is set.
         /// </summary>
-        public IList<string> HiddenValues
+        public Items.ItemList<string> HiddenValues
         {
             get
             {
@@ -227,7 +227,7 @@ namespace Pellarex.EstroAF.WPF
         {
             var result = new List<ESAccordionItem>();
             ESAccordionItem esitem = null;
-            foreach (var item in items)
+            foreach (DynamicContentItem item in items)
             {
                 esitem = new ESAccordionItem();
                 esitem.DynamicInfo = item;

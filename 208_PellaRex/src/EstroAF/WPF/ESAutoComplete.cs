@@ -849,7 +849,7 @@ namespace Pellarex.EstroAF.WPF
                 mBehaviour.FormatText -= FormatText;
                 mBehaviour.PropertyChanged -= AutoCompleteBehaviour_PropertyChanged;
                 Behaviour.BrowserFilter = null;
-                mBehaviour.Dispose();
+                ((IDisposable)mBehaviour).Dispose();
                 mBehaviour = null;
             }
 

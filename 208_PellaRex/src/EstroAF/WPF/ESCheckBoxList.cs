@@ -532,7 +532,7 @@ namespace Pellarex.EstroAF.WPF
         /// Null unless the descriptor is an EnumControlDescriptorBase&lt;CheckItem&gt;; entries are
         /// compared with each item's RealBindingName.
         /// </summary>
-        public IList<string> HiddenValues
+        public Items.ItemList<string> HiddenValues
         {
             get
             {
@@ -563,7 +563,7 @@ namespace Pellarex.EstroAF.WPF
             }
         }
 
-        public IList<string> ReadonlyValues
+        public Items.ItemList<string> ReadonlyValues
         {
             get
             {

@@ -638,7 +638,7 @@ namespace Pellarex.EstroAF.WPF
                     {
                         ErrorMessage = string.Empty;
 
-                        if (LostFocusPolicy == LostFocusPolicy.ForceValidation && !CanLostFocusAccordingPolicy(currentText))
+                        if (LostFocusPolicy == LostFocusPolicy.NotEmpty && !CanLostFocusAccordingPolicy(currentText))
                         {
                             //
                             //  Impedisce che l'utente lasci il controllo se vuoto
@@ -657,7 +657,7 @@ namespace Pellarex.EstroAF.WPF
 
                             }), CancellationToken);
                         }
-                        else if (DataValueHasChanged || LostFocusPolicy == LostFocusPolicy.ForceValidation)
+                        else if (DataValueHasChanged || LostFocusPolicy == LostFocusPolicy.NotEmpty)
                         {
                             // A mask-only text (all prompt characters) counts as no input. The
                             // change flag is cleared, and focus leaves without validation or
@@ -666,7 +666,7 @@ namespace Pellarex.EstroAF.WPF
                             {
                                 DataValueHasChanged = false;
                             }
-                            else if (LostFocusPolicy == LostFocusPolicy.AlwaysAccept )
+                            else if (LostFocusPolicy == LostFocusPolicy.Always )
                             {
                                 // AlwaysAccept stores the raw text as DataValue without looking it
                                 // up, then lets focus move on normally.
@@ -689,7 +689,7 @@ namespace Pellarex.EstroAF.WPF
                                     // key the user had selected for suggestions.
                                     ValidateAsync(CodeBehaviour.Config.UniqueKey.KeyNumber, currentText, new Action<bool>(delegate(bool validated)
                                     {
-                                        if (!validated && LostFocusPolicy != LostFocusPolicy.AlwaysAccept)
+                                        if (!validated && LostFocusPolicy != LostFocusPolicy.Always)
                                         {
                                             e.OldFocus.Focus();
                                         }
@@ -809,13 +809,13 @@ namespace Pellarex.EstroAF.WPF
 
             switch (LostFocusPolicy)
             {
-                case LostFocusPolicy.AcceptOnEmpty:
+                case LostFocusPolicy.Standard:
                     res = false;
                     break;
-                case LostFocusPolicy.AlwaysAccept:
+                case LostFocusPolicy.Always:
                     res = true;
                     break;
-                case LostFocusPolicy.ForceValidation:
+                case LostFocusPolicy.NotEmpty:
                     res = text.Length != 0;
                     break;
             }
@@ -1287,7 +1287,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 return this.LostFocusPolicy;
 
-            }, CancellationToken) == LostFocusPolicy.AlwaysAccept)
+            }, CancellationToken) == LostFocusPolicy.Always)
             {
                 Dispatcher.SafeInvoke(delegate()
                 {
@@ -2380,7 +2380,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         public static readonly DependencyProperty LostFocusPolicyProperty = DependencyProperty.Register("LostFocusPolicy",
         typeof(LostFocusPolicy),
-        typeof(ESCode), new UIPropertyMetadata(LostFocusPolicy.AcceptOnEmpty));
+        typeof(ESCode), new UIPropertyMetadata(LostFocusPolicy.Standard));
 
 
         public LostFocusPolicy LostFocusPolicy
@@ -3241,7 +3241,7 @@ namespace Pellarex.EstroAF.WPF
 
                                 RevealDescription();
 
-                                if (LostFocusPolicy == LostFocusPolicy.AlwaysAccept)
+                                if (LostFocusPolicy == LostFocusPolicy.Always)
                                     this.CodeBehaviour.DisableErrorOnDecodeLabel = true;
 
                                 EnsureKeysOptionsMenuItems();

@@ -395,7 +395,7 @@ namespace Pellarex.EstroAF.WPF
         {
             DispatcherExt.SafeBeginInvoke(
                      this.Dispatcher,
-                     delegate
+                     delegate ()
                      {
                          if (mDescriptionElement != null)
                          {
@@ -450,7 +450,7 @@ namespace Pellarex.EstroAF.WPF
                     // Il problema veniva quando i controlli erano IsRowVisible = false che dopo grid.IniDetailGrid venivano mostrati ma i loro comportamenti e grafica falliva clamorosamente, ora mettendo lo SafeBeginInvoke attendo che il metodo sia stato eseguito completamente e poi opero sui controlli.
                     DispatcherExt.SafeBeginInvoke(
                      this.Dispatcher,
-                     delegate
+                     delegate ()
                      {
                          EnsureVisualState();
                          EnsureForeground();
@@ -658,7 +658,7 @@ namespace Pellarex.EstroAF.WPF
         /// <summary>
         /// Gets HiddenValues
         /// </summary>
-        public IList<string> HiddenValues
+        public Items.ItemList<string> HiddenValues
         {
             get
             {
@@ -686,7 +686,7 @@ namespace Pellarex.EstroAF.WPF
                 {
                     // Each item's IsVisible is the inverse of membership. For example, a hidden
                     // list of ["2"] hides id "2" and shows every other item again.
-                    foreach (var item in items)
+                    foreach (ComboItem item in items)
                     {
                         ((IEnumItem)item).Set("IsVisible", !HiddenValues.Contains(item.Id));
                     }
@@ -697,7 +697,7 @@ namespace Pellarex.EstroAF.WPF
         /// <summary>
         /// Gets ReadonlyValues
         /// </summary>
-        public IList<string> ReadonlyValues
+        public Items.ItemList<string> ReadonlyValues
         {
             get
             {
@@ -721,7 +721,7 @@ namespace Pellarex.EstroAF.WPF
                 var items = this.ItemsSource as EnumCollection<ComboItem>;
                 if (items != null && ReadonlyValues != null)
                 {
-                    foreach (var item in items)
+                    foreach (ComboItem item in items)
                     {
                         ((IEnumItem)item).Set("IsReadOnly", ReadonlyValues.Contains(item.Id));
                     }
@@ -818,7 +818,7 @@ namespace Pellarex.EstroAF.WPF
                     // dispatcher.
                     DispatcherExt.SafeBeginInvoke(
                       this.Dispatcher,
-                      delegate
+                      delegate ()
                       {
                           EnsureErrorVisibility();
                       },
@@ -862,7 +862,7 @@ namespace Pellarex.EstroAF.WPF
         {
             DispatcherExt.SafeBeginInvoke(
                 this.Dispatcher,
-                delegate
+                delegate ()
                 {
                     if (mDescriptionElement != null)
                     {
@@ -1996,7 +1996,7 @@ namespace Pellarex.EstroAF.WPF
                 // hence the null check.
                 DispatcherExt.SafeBeginInvoke(
                   this.Dispatcher,
-                delegate
+                delegate ()
                 {
                     if (this.ControlDescriptor != null)
                     {
@@ -2063,7 +2063,7 @@ namespace Pellarex.EstroAF.WPF
                         break;
                 }
 
-                DispatcherExt.SafeInvoke(this.Dispatcher, delegate
+                DispatcherExt.SafeInvoke(this.Dispatcher, delegate ()
                 {
                     Action<ComboItem> innerHiddenChanged = (cboItem) =>
                     {

@@ -102,7 +102,7 @@ namespace Pellarex.EstroAF.WPF
             if (mBehaviour != null)
             {
                 mBehaviour.PropertyChanged -= NumericBehaviour_PropertyChanged;
-                mBehaviour.Dispose();
+                ((IDisposable)mBehaviour).Dispose();
                 mBehaviour = null;
             }
         }

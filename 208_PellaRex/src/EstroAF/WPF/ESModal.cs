@@ -1654,7 +1654,7 @@ namespace Pellarex.EstroAF.WPF
 
             if (mBehaviour != null)
             {
-                mBehaviour.Dispose();
+                ((IDisposable)mBehaviour).Dispose();
             }
             mBehaviour = null;
 

@@ -574,7 +574,7 @@ namespace Pellarex.EstroAF.WPF
 
                     if (tcol != null)
                     {
-                        var items = Core.EnumHelper.GetEnums(tcol.EnumName);
+                        var items = EstroAF.Core.EnumHelper.GetEnums(tcol.EnumName);
 
                         foreach (var itm in items)
                         {
@@ -588,7 +588,7 @@ namespace Pellarex.EstroAF.WPF
 
                     if (tcol1 != null)
                     {
-                        var items = Core.EnumHelper.GetEnums(tcol1.EnumName);
+                        var items = EstroAF.Core.EnumHelper.GetEnums(tcol1.EnumName);
 
                         foreach (var itm in items)
                         {

@@ -581,7 +581,7 @@ namespace Pellarex.EstroAF.WPF
             mPartBorder = null;
 
             if (mBehaviour != null)
-                mBehaviour.Dispose();
+                ((IDisposable)mBehaviour).Dispose();
             mBehaviour = null;
 
             this.Template = null;

@@ -1840,7 +1840,7 @@ namespace Pellarex.EstroAF.WPF
             if (treeItemContext == null)
                 return false;
 
-            foreach (var item in ItemsSource as EnumCollection<TreeItem>)
+            foreach (TreeItem item in ItemsSource as EnumCollection<TreeItem>)
             {
                 if (item.Context == treeItemContext)
                     return item.IsLeaf;
@@ -2267,7 +2267,7 @@ namespace Pellarex.EstroAF.WPF
             var nodeToRefresh = entities.FirstOrDefault(a => a.Context == itemContext);
             if (nodeToRefresh == null)
             {
-                foreach (var item in entities)
+                foreach (TreeItem item in entities)
                 {
                     nodeToRefresh = item.SubNodes.FirstOrDefault(a => a.Context == itemContext);
                     if (nodeToRefresh != null)
@@ -2412,7 +2412,7 @@ namespace Pellarex.EstroAF.WPF
                 if (parent == null)
                 {
                     // Search to II level.
-                    foreach (var firstItem in entities)
+                    foreach (TreeItem firstItem in entities)
                     {
                         parent = firstItem.SubNodes.FirstOrDefault(a => a.Key == parentName);
                         if (parent != null)
@@ -2501,7 +2501,7 @@ namespace Pellarex.EstroAF.WPF
             TreeItem nodeToDelete = entities.FirstOrDefault(a => a.Context == itemContext);
             if (nodeToDelete == null)
             {
-                foreach (var item in entities)
+                foreach (TreeItem item in entities)
                 {
                     nodeToDelete = item.SubNodes.FirstOrDefault(a => a.Context == itemContext);
                     if (nodeToDelete != null)
@@ -2718,7 +2718,7 @@ namespace Pellarex.EstroAF.WPF
             var enumCollection = ItemsSource as EnumCollection<TreeItem>;
             if (enumCollection != null)
             {
-                foreach (var item in enumCollection)
+                foreach (TreeItem item in enumCollection)
                     item.PropertyChanged -= this.OnTreeItemPropertyChanged;
             }
 

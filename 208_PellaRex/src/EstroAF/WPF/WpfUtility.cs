@@ -594,7 +594,7 @@ namespace Pellarex.EstroAF.WPF
         /// <param name="xmlCollection"></param>
         /// <param name="resolveUserVariable"></param>
         /// <returns></returns>
-        internal static EnumCollection<T> ConvertToEnumCollection<T>(IList<XmlNode> xmlCollection, bool resolveUserVariable) where T : class, IEnumItem, INotifyPropertyChanged, new()
+        internal static EnumCollection<T> ConvertToEnumCollection<T>(this IList<XmlNode> xmlCollection, bool resolveUserVariable) where T : class, IEnumItem, INotifyPropertyChanged, new()
         {
             // Accepts either one <Items> wrapper or a list of <Item> nodes. In the second case the
             // whole parent of the first node is converted, so siblings missing from the list are

@@ -263,7 +263,7 @@ namespace Pellarex.EstroAF.WPF
             EnumCollection<GraphicComboItem> cd = ItemsSource as EnumCollection<GraphicComboItem>;
             if (cd != null)
             {
-                foreach (var item in cd)
+                foreach (GraphicComboItem item in cd)
                 {
                     item.ImageUri = BuilderUtil.GetUri(item.ImageAssembly, item.ImageName, ControlTheme.Instance.ThemeName); ;
                 }
@@ -950,7 +950,7 @@ namespace Pellarex.EstroAF.WPF
         /// Supports descriptors typed either for GraphicComboItem or for ComboItem. Returns null
         /// for any other descriptor or none.
         /// </summary>
-        public IList<string> HiddenValues
+        public Items.ItemList<string> HiddenValues
         {
             get
             {
@@ -978,7 +978,7 @@ namespace Pellarex.EstroAF.WPF
 
                 if (ecs != null && HiddenValues != null)
                 {
-                    foreach (var item in ecs)
+                    foreach (GraphicComboItem item in ecs)
                     {
                         ((IEnumItem)item).Set("IsVisible", !HiddenValues.Contains(item.Id));
                     }
@@ -986,7 +986,7 @@ namespace Pellarex.EstroAF.WPF
             }
         }
 
-        public IList<string> ReadonlyValues
+        public Items.ItemList<string> ReadonlyValues
         {
             get
             {
@@ -1010,7 +1010,7 @@ namespace Pellarex.EstroAF.WPF
 
                 if (ecs != null && ReadonlyValues != null)
                 {
-                    foreach (var item in ecs)
+                    foreach (GraphicComboItem item in ecs)
                     {
                         ((IEnumItem)item).Set("IsReadOnly", ReadonlyValues.Contains(item.Id));
                     }
@@ -1852,7 +1852,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 try
                 {
-                    BitmapImage img = (BitmapImage)ImageHelper.Convert(BuilderUtil.GetUri(item.ImageAssembly, item.ImageName, ControlTheme.Instance.ThemeName));
+                    BitmapImage img = (BitmapImage)Core.ImageHelper.Convert(BuilderUtil.GetUri(item.ImageAssembly, item.ImageName, ControlTheme.Instance.ThemeName));
                     mPartSelectedImage.Visibility = Visibility.Visible;
 
                     mPartSelectedImage.Source = img;

@@ -350,7 +350,7 @@ namespace Pellarex.EstroAF.WPF
 				mFilterBoxHandlerInitialized = false;
 
 				view.ColumnHeaderContainerStyle = headerStyle;
-				this.Dispatcher.SafeBeginInvoke(delegate 
+				this.Dispatcher.SafeBeginInvoke(delegate () 
 					{ 
 						try
 						{
@@ -492,7 +492,7 @@ namespace Pellarex.EstroAF.WPF
 		{
 			// Deferred to Background priority. It only acts once the template, a GridView, a bound
 			// behaviour and at least one definition are all present.
-			this.Dispatcher.SafeBeginInvoke(delegate
+			this.Dispatcher.SafeBeginInvoke(delegate ()
 				{
 					if (this.Template != null && this.View is GridView && mListViewBehaviour.CommandReceiver != null && CurrentColumnDefinitions != null && CurrentColumnDefinitions.Count > 0)
 					{
@@ -509,7 +509,7 @@ namespace Pellarex.EstroAF.WPF
 		{
 			if (mListViewPager != null)
 			{
-				this.Dispatcher.SafeInvoke(delegate 
+				this.Dispatcher.SafeInvoke(delegate () 
 					{ 
 						// On a master change the list goes back to page 1.
 						NavigationCommands.GoToPage.Execute(1, mListViewPager); 
@@ -555,7 +555,7 @@ namespace Pellarex.EstroAF.WPF
 
 		private void DemandUpdateView()
 		{
-			this.Dispatcher.SafeBeginInvoke(delegate
+			this.Dispatcher.SafeBeginInvoke(delegate ()
 				{
 					try
 					{
@@ -610,7 +610,7 @@ namespace Pellarex.EstroAF.WPF
 				string vbCurrentPositionChanged = (string)gDesc.Get("Script@CurrentPositionChanged");
 				if (descriptor.CurrentPositionChanged != null || !String.IsNullOrEmpty(vbCurrentPositionChanged))
 				{
-					IUIManager uiManager = this.Dispatcher.SafeInvoke(delegate
+					IUIManager uiManager = this.Dispatcher.SafeInvoke(delegate ()
 						{
 							return this.DataContext as IUIManager;
 						}, CancellationToken);
@@ -883,7 +883,7 @@ namespace Pellarex.EstroAF.WPF
 				((IUIManager)this.DataContext).CallControlDescriptorDelegate(delegate(object x)
 					{
 						descriptor.UserSelect((UserSelectArg)x);
-						this.Dispatcher.SafeInvoke(delegate { 
+						this.Dispatcher.SafeInvoke(delegate () { 
 							if (arg.CloseWindow)
 							{
 								// With a behaviour, the container is closed and the
@@ -929,7 +929,7 @@ namespace Pellarex.EstroAF.WPF
 			{
 				columnDefinition.SetFormatInfo(fInfo);
 			}
-			this.Dispatcher.SafeInvoke(delegate 
+			this.Dispatcher.SafeInvoke(delegate () 
 				{ 
 					if (!mDisposed && !mIsGeneratingGridView && IsDataBindingInitialized)
 					{
@@ -1014,7 +1014,7 @@ namespace Pellarex.EstroAF.WPF
 						// Errors that arrive while a sort is being applied are not shown.
 						if (PagerSource.LastException != null && !mIsApplingSortOnPagerSource)
 						{
-							this.Dispatcher.SafeInvoke(delegate
+							this.Dispatcher.SafeInvoke(delegate ()
 								{
 									if (this.mListViewBehaviour != null && this.PagerSource != null && this.PagerSource.LastException != null)
 										SafeShowUserMessage(this.PagerSource.LastException);
@@ -1025,7 +1025,7 @@ namespace Pellarex.EstroAF.WPF
 
 					if (epc.PropertyName == "PagedData.Data")
 					{
-						this.Dispatcher.SafeInvoke(delegate 
+						this.Dispatcher.SafeInvoke(delegate () 
 							{ 
 								// nStep records how far the rebinding got. It is attached to the
 								// exception, which is then rethrown.
@@ -1150,7 +1150,7 @@ namespace Pellarex.EstroAF.WPF
 			// changed in the meantime.
 			PostExecuteAction(delegate
 				{
-					this.Dispatcher.SafeInvoke(delegate
+					this.Dispatcher.SafeInvoke(delegate ()
 						{
 							if (CanExecuteAction(action, true))
 							{
@@ -1163,7 +1163,7 @@ namespace Pellarex.EstroAF.WPF
 
 		public void SelectItem(object item)
 		{
-			this.Dispatcher.SafeBeginInvoke(delegate
+			this.Dispatcher.SafeBeginInvoke(delegate ()
 				{
 					// Acts only when the item is in the list and containers are generated.
 					if (this.Items.Contains(item) && this.ItemContainerGenerator.Status == System.Windows.Controls.Primitives.GeneratorStatus.ContainersGenerated)
@@ -1175,7 +1175,7 @@ namespace Pellarex.EstroAF.WPF
 							this.SelectedItem = viewItem;
 							this.SelectedIndex = this.ItemContainerGenerator.IndexFromContainer(viewItem);
 							viewItem.BringIntoView();
-							this.Dispatcher.SafeBeginInvoke(delegate { viewItem.Focus(); }, DispatcherPriority.Input, CancellationToken);
+							this.Dispatcher.SafeBeginInvoke(delegate () { viewItem.Focus(); }, DispatcherPriority.Input, CancellationToken);
 						}
 						else
                         {
@@ -1273,7 +1273,7 @@ namespace Pellarex.EstroAF.WPF
 			// The behaviour is disposed after the bindings are cleared and the base has been
 			// disposed.
 			if (mListViewBehaviour != null)
-				mListViewBehaviour.Dispose();
+				((IDisposable)mListViewBehaviour).Dispose();
 			mListViewBehaviour = null;
 			this.Template = null;
 
@@ -1337,7 +1337,7 @@ namespace Pellarex.EstroAF.WPF
 			set
 			{ 
 				if (mAllowSelection != value)
-					this.Dispatcher.SafeBeginInvoke(delegate 
+					this.Dispatcher.SafeBeginInvoke(delegate () 
 						{ 
 							this.SelectionMode = SelectionMode.Single; 
 						}, CancellationToken);
@@ -1402,7 +1402,7 @@ namespace Pellarex.EstroAF.WPF
 										{
 											this.ItemContainerGenerator.StatusChanged -= placeAtLast;
 
-											this.Dispatcher.SafeBeginInvoke(delegate
+											this.Dispatcher.SafeBeginInvoke(delegate ()
 												{
 													this.SelectedIndex = this.Items.Count - 1;
 													this.BringListItemIntoView();
@@ -1477,7 +1477,7 @@ namespace Pellarex.EstroAF.WPF
 										{
 											this.ItemContainerGenerator.StatusChanged -= placeAtLast;
 
-											this.Dispatcher.SafeBeginInvoke(delegate 
+											this.Dispatcher.SafeBeginInvoke(delegate () 
 												{ 
 													this.SelectedIndex = this.Items.Count - 1;
 													this.BringListItemIntoView();
@@ -1532,7 +1532,7 @@ namespace Pellarex.EstroAF.WPF
 
 		public void FireUserSelect(Action<bool> callback)
 		{
-			this.Dispatcher.SafeInvoke(delegate 
+			this.Dispatcher.SafeInvoke(delegate () 
 				{ 
 					if (SelectedItem != null)
 					{

@@ -690,7 +690,7 @@ namespace Pellarex.EstroAF.WPF
         /// <summary>
         /// Null unless the descriptor is an EnumControlDescriptorBase&lt;RadioItem&gt;.
         /// </summary>
-        public IList<string> HiddenValues
+        public Items.ItemList<string> HiddenValues
         {
             get
             {
@@ -716,7 +716,7 @@ namespace Pellarex.EstroAF.WPF
             }
         }
 
-        public IList<string> ReadonlyValues
+        public Items.ItemList<string> ReadonlyValues
         {
             get
             {

@@ -403,7 +403,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
 			if (mPartDashboardSelector != null)
 			{
 				mPartDashboardSelector.SelectionChanged -= mPartDashboardSelector_SelectionChanged;
-				mPartDashboardSelector.Dispose();
+				((IDisposable)mPartDashboardSelector).Dispose();
 			}
 			mPartDashboardSelector = null;
 			Template = null;

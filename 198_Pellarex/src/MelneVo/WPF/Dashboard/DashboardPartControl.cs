@@ -454,7 +454,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
                 // Only Pie, Donut, Column and Row charts show value labels. The same four types
                 // get the side-by-side layout.
                 mPartChart.ShowLabel = part.ChartType == ChartType.Pie || part.ChartType == ChartType.Donut
-                    || part.ChartType == ChartType.Column || part.ChartType == ChartType.Row;
+                    || part.ChartType == ChartType.Column || part.ChartType == ChartType.Bar;
                 mPartChart.ChartType = part.ChartType;
                 mPartChart.ShowLegend = true;
                 mPartChart.FormatInfoName = part.FormatInfoName;
@@ -1035,7 +1035,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
                         {
                             halfHeight = (constraint.Height - Spacing * 2) / 2;
                             if (part.ChartType == ChartType.Pie || part.ChartType == ChartType.Donut
-                                || part.ChartType == ChartType.Column || part.ChartType == ChartType.Row)
+                                || part.ChartType == ChartType.Column || part.ChartType == ChartType.Bar)
                             {
                                 mPartChart.Measure(new Size((constraint.Width - Spacing * 3) * 0.6, halfHeight));
                                 mPartValues.Measure(new Size((constraint.Width - Spacing * 3) * 0.4, halfHeight));
@@ -1055,7 +1055,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
                         else
                         {
                             if (part.ChartType == ChartType.Pie || part.ChartType == ChartType.Donut
-                                || part.ChartType == ChartType.Column || part.ChartType == ChartType.Row)
+                                || part.ChartType == ChartType.Column || part.ChartType == ChartType.Bar)
                             {
                                 mPartChart.Measure(new Size((constraint.Width - Spacing * 3) * 0.6, halfHeight));
                                 mPartValues.Measure(new Size((constraint.Width - Spacing * 3) * 0.4, halfHeight));
@@ -1190,7 +1190,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
                         if (part.IsDetailEnabled)
                         {
                             if (part.ChartType == ChartType.Pie || part.ChartType == ChartType.Donut
-                                || part.ChartType == ChartType.Column || part.ChartType == ChartType.Row)
+                                || part.ChartType == ChartType.Column || part.ChartType == ChartType.Bar)
                             {
                                 currentWidth = (maxWidth - Spacing * 3) * 0.6;
                                 // The two rows share the height after three spacings. Example:
@@ -1254,7 +1254,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
                         else
                         {
                             if (part.ChartType == ChartType.Pie || part.ChartType == ChartType.Donut
-                                || part.ChartType == ChartType.Column || part.ChartType == ChartType.Row)
+                                || part.ChartType == ChartType.Column || part.ChartType == ChartType.Bar)
                             {
                                 currentWidth = (maxWidth - Spacing * 3) * 0.6;
                                 currentHeight = maxHeight - Spacing * 2;
@@ -1437,7 +1437,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
                             mPartTabControl.Visibility = Visibility.Collapsed;
 
                             if(part.ChartType == ChartType.Pie || part.ChartType == ChartType.Donut 
-                                || part.ChartType == ChartType.Column || part.ChartType == ChartType.Row)
+                                || part.ChartType == ChartType.Column || part.ChartType == ChartType.Bar)
                             {
                                 mPartChart.HighlightSelectedItem = false;
                             }
@@ -1462,7 +1462,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
                             mPartDetailValues.Visibility = part.IsDetailEnabled ? Visibility.Visible : Visibility.Collapsed;
 
                             if(part.ChartType == ChartType.Pie || part.ChartType == ChartType.Donut
-                                || part.ChartType == ChartType.Column || part.ChartType == ChartType.Row)
+                                || part.ChartType == ChartType.Column || part.ChartType == ChartType.Bar)
                             {
                                 mPartTabControl.Visibility = Visibility.Collapsed;
                             }
@@ -1548,7 +1548,7 @@ namespace Pellarex.EstroAF.WPF.Dashboard
             if (mPartChart != null)
             {
                 mPartChart.SelectionChanged -= mPartChart_SelectionChanged;
-                mPartChart.Dispose();
+                ((IDisposable)mPartChart).Dispose();
             }
             mPartChart = null;
 

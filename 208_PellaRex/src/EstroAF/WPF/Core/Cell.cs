@@ -344,14 +344,14 @@ namespace Pellarex.EstroAF.WPF.Core
                     {
                         lValue = this.mConverter.Convert(lValue, null, null, null);
                     }
-                    return lValue == DBNull.Value ? lPropertyDescriptor.PropertyType.GetDefaultValue() : lValue;
+                    return lValue == DBNull.Value ? DBHelper.GetDefaultValue(lPropertyDescriptor.PropertyType) : lValue;
                 }
                 catch (Exception ex)
                 {
                     this.ErrorMessage = new TextItem("Non è stato possibile recuperare il valore della proprietà {0}, controllare la definzione della colonna per tale proprietà, errore: ",
                         -1,
                         new String[] { this.ColumnDefinition.RealBindingName, ex.Message }).Text;
-                    return this.ColumnDefinition.GetDataType().GetDefaultValue();
+                    return DBHelper.GetDefaultValue(this.ColumnDefinition.GetDataType());
                 }
             }
 

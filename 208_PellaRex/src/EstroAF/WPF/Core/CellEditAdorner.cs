@@ -13,7 +13,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using static Pellarex.EstroAF.Core.AbstractListEntity;
 
 namespace Pellarex.EstroAF.WPF.Core
 {
@@ -726,7 +725,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             }
                             else
                             {
-                                Type lPropertyType = mCell.DataContext.GetPropertyType(mCell.ColumnDefinition.RealBindingName);
+                                Type lPropertyType = TypeHelper.GetPropertyType(mCell.DataContext, mCell.ColumnDefinition.RealBindingName);
                                 if (lPropertyType == null)
                                 {
                                     if (mCell.DataContext is IEntityExtensions lEntityExtension && lEntityExtension.IsExtended)
@@ -1452,7 +1451,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     }
                     else
                     {
-                        Type lType = mCell.DataContext.GetPropertyType(ColumnDefinition.RealBindingName);
+                        Type lType = TypeHelper.GetPropertyType(mCell.DataContext, ColumnDefinition.RealBindingName);
                         if (lType != null)
                         {
                             mGridColumn.EditingControlBoundType = lType;

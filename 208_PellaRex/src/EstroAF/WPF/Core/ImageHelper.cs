@@ -19,7 +19,7 @@ namespace Pellarex.EstroAF.WPF.Core
         /// </summary>
         /// <param name="item">GraphicComboItem</param>
         /// <returns>ImageSource</returns>
-        public static ImageSource Convert(GraphicComboItem item)
+        public static ImageSource Convert(this GraphicComboItem item)
         {
             // The URI includes the current theme name, so the same item gives a different image
             // after the theme changes.
@@ -31,7 +31,7 @@ namespace Pellarex.EstroAF.WPF.Core
         /// </summary>
         /// <param name="imageUri">Uri</param>
         /// <returns>ImageSource</returns>
-        public static ImageSource Convert(System.Uri imageUri)
+        public static ImageSource Convert(this System.Uri imageUri)
         {
             // Load errors from BitmapImage reach the caller unchanged.
             try

@@ -610,7 +610,7 @@ namespace Pellarex.EstroAF.WPF.Core
       {
          DispatcherExt.SafeInvoke(
             Dispatcher,
-            delegate
+            delegate ()
             {
                if (mDetailPanel != null)
                {

@@ -298,12 +298,12 @@ namespace Pellarex.EstroAF.WPF.Core
                                     par.Operator = Operator.Between;
                                     par.Value = new object[] { d1, d2 };
                                     break;
-                                case Operator.GreaterThan:
-                                case Operator.LessThanOrEqual:
+                                case Operator.Greater:
+                                case Operator.LessEqual:
                                     par.Value = d2;
                                     break;
-                                case Operator.LessThan:
-                                case Operator.GreaterThanOrEqual:
+                                case Operator.Less:
+                                case Operator.GreatEqual:
                                     par.Value = d1;
                                     break;
                             }

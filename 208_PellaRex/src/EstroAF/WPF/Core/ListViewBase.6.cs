@@ -843,7 +843,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     }
                     else
                     {
-                        Dispatcher.SafeInvoke(delegate
+                        Dispatcher.SafeInvoke(delegate ()
                         {
                             callback(null);
                             ((GenericBehaviour)GetBehaviour()).ShowMessage(new TextItem("Operazione non consentita"), 
@@ -854,7 +854,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 }
                 catch(Exception ex)
                 {
-                    Dispatcher.SafeInvoke(delegate
+                    Dispatcher.SafeInvoke(delegate ()
                     {
                         ShowMessage(ex);
                         callback(null);

@@ -245,7 +245,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             this.PagerSource.PagedData.Pages == System.Int32.MaxValue)
                         {
                             this.PagerSource.PagedData.Pages = 0;
-                            this.PagerSource.GetPageAsync(this.PagerSource.PagedData.Page - 1);
+                            this.PagerSource.GetPageAsync(this.PagerSource.PagedData.Page - 1, null, null);
                             return;
                         }
 
@@ -351,16 +351,16 @@ namespace Pellarex.EstroAF.WPF.Core
             switch (com.Name)
             {
                 case "FirstPage":
-                    PagerSource.GetFirstPageAsync(goPageAction);
+                    PagerSource.GetFirstPageAsync(goPageAction, null);
                     break;
                 case "PreviousPage":
-                    PagerSource.GetPrevPageAsync(goPageAction);
+                    PagerSource.GetPrevPageAsync(goPageAction, null);
                     break;
                 case "NextPage":
-                    PagerSource.GetNextPageAsync(goPageAction);
+                    PagerSource.GetNextPageAsync(goPageAction, null);
                     break;
                 case "LastPage":
-                    PagerSource.GetLastPageAsync(goPageAction);
+                    PagerSource.GetLastPageAsync(goPageAction, null);
                     break;
                 case "GoToPage":
                     // Only a boxed int parameter is handled; any other parameter type does
@@ -373,12 +373,12 @@ namespace Pellarex.EstroAF.WPF.Core
                         {
                             if (p > 0 && p <= PagerSource.PagedData.Pages)
                             {
-                                PagerSource.GetPageAsync((int)e.Parameter, goPageAction);
+                                PagerSource.GetPageAsync((int)e.Parameter, goPageAction, null);
                             }
                         }
                         else if (p > 0)
                         {
-                            PagerSource.GetPageAsync(p, goPageAction);
+                            PagerSource.GetPageAsync(p, goPageAction, null);
                         }
                     }
                     break;
@@ -386,7 +386,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     // Refresh collapses the row label and shows the clickable count again, so the
                     // total must be asked for anew.
                     this.HideRowCount();
-                    PagerSource.GetPageAsync(PagerSource.PagedData.Page, goPageAction);
+                    PagerSource.GetPageAsync(PagerSource.PagedData.Page, goPageAction, null);
                     break;
             }
         }

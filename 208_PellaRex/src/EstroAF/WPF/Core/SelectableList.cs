@@ -177,7 +177,7 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             if (this.mBehaviour != null)
             {
-                this.mBehaviour.Dispose();
+                ((IDisposable)this.mBehaviour).Dispose();
             }
             this.mBehaviour = null;
             this.mContainerSettings = null;

@@ -48,21 +48,21 @@ namespace Pellarex.EstroAF.WPF.Core
                     }
                     if (definition.FormatInfo != null)
                     {
-                        return result.ToString(definition.FormatInfo);
+                        return result.ToFormattedString(definition.FormatInfo);
                     }
                     if(UserContext.Current != null)
                     {
                         if (definition is DecimalDefinition)
                         {
-                            return result.ToString(UserContext.Current.FormatInfoList["Valuta"]);
+                            return result.ToFormattedString(UserContext.Current.FormatInfoList["Valuta"]);
                         }
                         if (definition is IntegerDefinition)
                         {
-                            return result.ToString(UserContext.Current.FormatInfoList["Intero"]);
+                            return result.ToFormattedString(UserContext.Current.FormatInfoList["Intero"]);
                         }
                         if (definition is DoubleDefinition)
                         {
-                            return result.ToString(UserContext.Current.FormatInfoList["Numerico"]);
+                            return result.ToFormattedString(UserContext.Current.FormatInfoList["Numerico"]);
                         }
                     }                    
                 }

@@ -99,7 +99,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                         {
                             // State becomes OnBase and ModalItemEntity is set only after a save
                             // without errors, before the dialog closes.
-                            entity.State = EntityState.OnBase;
+                            entity.State = EntityState.Unchanged;
                             ModalItemEntity = entity;
                             this.Dispatcher.SafeInvoke(() =>
                             {

@@ -121,7 +121,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                                 return;
                             }
 
-                            entity.State = EntityState.OnBase;
+                            entity.State = EntityState.Unchanged;
                             Result = entity;
                             this.Dispatcher.SafeInvoke(()=> 
                             {

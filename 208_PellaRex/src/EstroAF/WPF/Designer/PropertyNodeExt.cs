@@ -35,7 +35,7 @@ namespace Pellarex.EstroAF.WPF.Designer
     {
       if (node.Services.GetService<IDesignPanel>() is DesignPanel designPanel)
       {
-        if (designPanel.DesignSurface.GetVisualParent(a => a is IDesignerEditorComponent) is IDesignerEditorComponent component)
+        if (designPanel.DesignSurface.GetVisualParent<DependencyObject>(a => a is IDesignerEditorComponent) is IDesignerEditorComponent component)
           component.SetIsEnableOnEditor(otherProperty, disabled);
       }
     }
@@ -48,7 +48,7 @@ namespace Pellarex.EstroAF.WPF.Designer
     {
       if (node.Services.GetService<IDesignPanel>() is DesignPanel designPanel)
       {
-        if (designPanel.DesignSurface.GetVisualParent(a => a is IDesignerEditorComponent) is IDesignerEditorComponent component)
+        if (designPanel.DesignSurface.GetVisualParent<DependencyObject>(a => a is IDesignerEditorComponent) is IDesignerEditorComponent component)
         {
           return component.Settings;
         };

@@ -8,7 +8,7 @@ using System.Windows.Controls;
 
 namespace Pellarex.EstroAF.WPF.Designer
 {
-    public partial class ScriptAutoSlave1NSourceWindow : SelectionWindowBase, IUIAutoSlave1NSourceEditor
+    public partial class ScriptAutoSlave1NSourceWindow : SelectionWindowBase, IUIAutoSlave1NSourceEditor, IDesignerPropertyTypeEditorComponent
     {
         /// <summary>
         /// List shared with the caller. BtnOk_Click edits or extends it in place, matching entries

@@ -58,12 +58,12 @@ namespace Pellarex.EstroAF.WPF.Designer
         #region Utilities
         private void SetBusyIndicator()
         {
-            DispatcherExt.SafeInvoke(this.Dispatcher, delegate { busyIndicator.IsBusy = true; }, CancellationToken);
+            DispatcherExt.SafeInvoke(this.Dispatcher, delegate () { busyIndicator.IsBusy = true; }, CancellationToken);
         }
 
         private void UnsetBusyIndicator()
         {
-            DispatcherExt.SafeInvoke(this.Dispatcher, delegate { busyIndicator.IsBusy = false; }, CancellationToken);
+            DispatcherExt.SafeInvoke(this.Dispatcher, delegate () { busyIndicator.IsBusy = false; }, CancellationToken);
         }
         #endregion
 
@@ -86,7 +86,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                           // The collection is built off the UI thread but only bound to the
                           // control inside the dispatcher call below.
                           this.items = new System.Collections.ObjectModel.ObservableCollection<ScriptReportMenuItemEntity>(list);
-                          DispatcherExt.SafeInvoke(this.Dispatcher, delegate
+                          DispatcherExt.SafeInvoke(this.Dispatcher, delegate ()
                           {
                               btnNew.IsEnabled = true;
                               srcReportItems.IsEnabled = true;

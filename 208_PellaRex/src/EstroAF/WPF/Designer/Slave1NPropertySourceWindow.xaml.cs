@@ -6,7 +6,7 @@ using System.Windows;
 
 namespace Pellarex.EstroAF.WPF.Designer
 {
-    public partial class Slave1NPropertySourceWindow : SelectionWindowBase, IUISlave1NPropertySourceEditor
+    public partial class Slave1NPropertySourceWindow : SelectionWindowBase, IUISlave1NPropertySourceEditor, IDesignerPropertyTypeEditorComponent
     {
         private string mPropertySource;
 

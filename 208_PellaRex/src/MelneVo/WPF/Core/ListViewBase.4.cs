@@ -795,12 +795,12 @@ namespace Pellarex.EstroAF.WPF.Core {
                         foreach (var condition in conditions) {
                             text = condition.Property + " " + condition.Operator.ToString() + " ";
                             switch (condition.Operator) {
-                            case Operator.EqualTo:
-                            case Operator.NotEqualTo:
-                            case Operator.GreaterThan:
-                            case Operator.GreaterThanOrEqualTo:
-                            case Operator.LessThan:
-                            case Operator.LessThanOrEqualTo:
+                            case Operator.Equal:
+                            case Operator.NotEqual:
+                            case Operator.Greater:
+                            case Operator.GreatEqual:
+                            case Operator.Less:
+                            case Operator.LessEqual:
                             case Operator.StartsWith:
                             case Operator.Custom:
                                 text += Convert.ToString(condition.Value);

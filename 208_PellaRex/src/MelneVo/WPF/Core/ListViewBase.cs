@@ -627,7 +627,7 @@ namespace Pellarex.EstroAF.WPF.Core
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
-        protected ItemList<string> HiddenColumns { get; set; }
+        protected Items.ItemList<string> HiddenColumns { get; set; }
 
 
         /// <summary>

@@ -1,0 +1,13 @@
+// Stand-in for DevExpress WPF Charts (assembly DevExpress.Xpf.Charts, namespace
+// DevExpress.Xpf.Charts), which no package registry serves. Only the members that ESChart
+// calls are here, written from those calls; the chart draws nothing.
+
+using System.Windows.Media;
+
+namespace DevExpress.Xpf.Charts
+{
+    public class DrawOptions
+    {
+        public Color Color { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+// Stand-in for DevExpress WPF Charts (assembly DevExpress.Xpf.Charts, namespace
+// DevExpress.Xpf.Charts), which no package registry serves. Only the members that ESChart
+// calls are here, written from those calls; the chart draws nothing.
+
+using System.Windows.Controls;
+
+namespace DevExpress.Xpf.Charts
+{
+    /// <summary>
+    /// Caption shown above the chart or beside an axis.
+    /// </summary>
+    public class Title : ContentControl
+    {
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for DevExpress WPF Charts (assembly DevExpress.Xpf.Charts, namespace
+// DevExpress.Xpf.Charts), which no package registry serves. Only the members that ESChart
+// calls are here, written from those calls; the chart draws nothing.
+
+
+namespace DevExpress.Xpf.Charts
+{
+    /// <summary>
+    /// Base of the 2D series drawn on an XYDiagram2D.
+    /// </summary>
+    public abstract class XYSeries2D : Series
+    {
+        public string CrosshairLabelPattern { get; set; }
+
+        public SeriesPointAnimationBase PointAnimation { get; set; }
+    }
+}

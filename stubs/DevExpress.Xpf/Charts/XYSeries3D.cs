@@ -1,0 +1,14 @@
+// Stand-in for DevExpress WPF Charts (assembly DevExpress.Xpf.Charts, namespace
+// DevExpress.Xpf.Charts), which no package registry serves. Only the members that ESChart
+// calls are here, written from those calls; the chart draws nothing.
+
+
+namespace DevExpress.Xpf.Charts
+{
+    /// <summary>
+    /// Base of the 3D series drawn on an XYDiagram3D.
+    /// </summary>
+    public abstract class XYSeries3D : Series
+    {
+    }
+}
