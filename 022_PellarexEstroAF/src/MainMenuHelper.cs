@@ -60,24 +60,24 @@ namespace Pellarex.EstroAF
             switch (name.ToLower())
             {
                 case "principale":
-                    result.Add(new MainMenuItem() { ID = "ApplicationMenu", Title = new TextItem("Menu", -1).Text, Icon = IconImages.fa_list_2 });
-                    result.Add(new MainMenuItem() { ID = "MyMenu", Title = new TextItem("Preferiti", -1).Text, Icon = IconImages.fa_star_4 });
-                    result.Add(new MainMenuItem() { ID = "MyHome", Title = new TextItem("Area personale", -1).Text, Icon = IconImages.fa_home_8 });
-                    result.Add(new MainMenuItem() { ID = "Dashboard", Title = new TextItem("Dashboard", -1).Text, Icon = IconImages.fa_tachometer_4 });
-                    result.Add(new MainMenuItem() { ID = "AddressBook", Title = new TextItem("Rubrica aziendale", -1).Text, Icon = IconImages.fa_address_book_4 });
+                    result.Add(new MainMenuItem() { ID = "ApplicationMenu", Title = new TextItem("Menu", -1).Text, Icon = IconImages.List });
+                    result.Add(new MainMenuItem() { ID = "MyMenu", Title = new TextItem("Preferiti", -1).Text, Icon = IconImages.Star });
+                    result.Add(new MainMenuItem() { ID = "MyHome", Title = new TextItem("Area personale", -1).Text, Icon = IconImages.Home });
+                    result.Add(new MainMenuItem() { ID = "Dashboard", Title = new TextItem("Dashboard", -1).Text, Icon = IconImages.ChartPie });
+                    result.Add(new MainMenuItem() { ID = "AddressBook", Title = new TextItem("Rubrica aziendale", -1).Text, Icon = IconImages.AddressBook });
                     // Shown but disabled when module 95 is not active for the current user.
-                    result.Add(new MainMenuItem() { ID = "FreeDocument", Title = new TextItem("Documenti Liberi", -1).Text, Icon = IconImages.fa_sticky_note_o_1, IsEnabled = Core.UserContextCore.Current.IsModuleActive(95) });
+                    result.Add(new MainMenuItem() { ID = "FreeDocument", Title = new TextItem("Documenti Liberi", -1).Text, Icon = IconImages.StickyNote, IsEnabled = Core.UserContextCore.Current.IsModuleActive(95) });
                     break;
                 case "risorse":
                     // When ProductImagesFolder is set in app settings, this section holds only the
                     // Help entry.
                     var productImagesFolder = Convert.ToString(ConfigurationManager.AppSettings["ProductImagesFolder"]);
-                    result.Add(new MainMenuItem() { ID = "Help", Title = new TextItem("Guida applicativo", -1).Text, Icon = IconImages.fa_question_4 });
+                    result.Add(new MainMenuItem() { ID = "Help", Title = new TextItem("Guida applicativo", -1).Text, Icon = IconImages.Question });
                     if (string.IsNullOrWhiteSpace(productImagesFolder))
                     {                        
-                        result.Add(new MainMenuItem() { ID = "ServiziOnline", Title = new TextItem("Servizi Online", -1).Text, Icon = IconImages.fa_cogs_2 });
-                        result.Add(new MainMenuItem() { ID = "PelvoLin", Title = new TextItem("PelvoLin", -1).Text, Icon = IconImages.fa_graduation_cap_4 });
-                        result.Add(new MainMenuItem() { ID = "IntegrazioniOnda", Title = new TextItem("Integrazioni", -1).Text, Icon = IconImages.fa_align_left });
+                        result.Add(new MainMenuItem() { ID = "ServiziOnline", Title = new TextItem("Servizi Online", -1).Text, Icon = IconImages.Cogs });
+                        result.Add(new MainMenuItem() { ID = "PelvoLin", Title = new TextItem("PelvoLin", -1).Text, Icon = IconImages.BookReader });
+                        result.Add(new MainMenuItem() { ID = "IntegrazioniOnda", Title = new TextItem("Integrazioni", -1).Text, Icon = IconImages.AlignJustify });
                     }
                     break;
             }

@@ -91,7 +91,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         public void Action(CardAction action)
         {
-            if (mWindowActiveCard.Status == CardStatus.OpenNavigation)
+            if (mWindowActiveCard.Status == CardStatus.None)
                 mWindowActiveCard.ExecuteActionAsync(action.ToString(), () => { });
         }
         private void RemoveFromCollection()

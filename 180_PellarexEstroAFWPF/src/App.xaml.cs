@@ -770,7 +770,7 @@ namespace Pellarex.EstroAF.WPF
                             // Notifications stay off for the whole save. Every path that gets past
                             // local validation switches them back on: after a refused save, a
                             // declined warning, the second save, or a clean save.
-                            UIManager.EnableNotification = false;
+                            ((IUIManager)UIManager).EnableNotification = false;
                             SetBusyIndicator();
                             mServiceClient.SaveAsync(cardEntity, false, r1 =>
                             {
@@ -803,23 +803,23 @@ namespace Pellarex.EstroAF.WPF
                                                         AfterSaveOperation(result2);
                                                         callback();
                                                     }
-                                                    UIManager.EnableNotification = true;
+                                                    ((IUIManager)UIManager).EnableNotification = true;
                                                 });
                                             }
                                             else
                                             {
-                                                UIManager.EnableNotification = true;
+                                                ((IUIManager)UIManager).EnableNotification = true;
                                             }
                                         });
                                         return;
                                     }
-                                    UIManager.EnableNotification = true;
+                                    ((IUIManager)UIManager).EnableNotification = true;
                                     return;
                                 }
 
                                 mCurrentPKValue = UIManager.Entity.Fields[mConfig.PrimaryKey];
                                 AfterSaveOperation(r1);
-                                UIManager.EnableNotification = true;
+                                ((IUIManager)UIManager).EnableNotification = true;
                                 callback();
                             });
                         }
@@ -885,7 +885,7 @@ namespace Pellarex.EstroAF.WPF
                     if (mLastReportSelected != null)
                     {
                         // stampa report preso dal SplitButton
-                        CreateAndShowReportAsync(mLastReportSelected.Name, PrintAction.DirectPrint, callback);
+                        CreateAndShowReportAsync(mLastReportSelected.Name, PrintAction.Print, callback);
                     }
                     else
                     {

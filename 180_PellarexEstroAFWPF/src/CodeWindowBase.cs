@@ -138,7 +138,7 @@ namespace Pellarex.EstroAF.WPF {
                 SetBusyIndicator();
                 switch (command.Key) {
                     // Params: [0] action name, [1] entity, [2] callback with the result.
-                    case nameof(ExecuteActionAsync): {
+                    case "ExecuteActionAsync": {
                             var executeActionCallback = ((object[])command.Params)[2] as Action<ResultEntity>;
                             mServiceClient.ExecuteActionAsync(
                                 (string)((object[])command.Params)[0],
@@ -152,7 +152,7 @@ namespace Pellarex.EstroAF.WPF {
                         }
                     // Params: [0] item name, [1] server parameters, [2] callback. ReadParamEntity
                     // blocks, so it runs on the thread pool.
-                    case nameof(GetEntityAsync): {
+                    case "GetEntityAsync": {
                             command.Processed = true;
                             var getEntityCallback = ((object[])command.Params)[2] as Action<AbstractBindableEntity>;
                             ThreadPoolHelper.QueueUserWorkItem(
@@ -168,7 +168,7 @@ namespace Pellarex.EstroAF.WPF {
                         }
                     // Params: [0] item name, [1] and [2] passed to Show, [3] callback run after
                     // the card is shown.
-                    case nameof(ShowCardAsync): {
+                    case "ShowCardAsync": {
                             var showCardCallback = ((object[])command.Params)[3] as Action;
                             item = ((object[])command.Params)[0] as string;
                             command.Processed = true;
@@ -189,7 +189,7 @@ namespace Pellarex.EstroAF.WPF {
                                 );
                             return null;
                         }
-                    case nameof(ShowActiveCardAsync): {
+                    case "ShowActiveCardAsync": {
                             var showActiveCardCallback = ((object[])command.Params)[3] as Action;
                             item = ((object[])command.Params)[0] as string;
                             command.Processed = true;
@@ -211,7 +211,7 @@ namespace Pellarex.EstroAF.WPF {
                         }
                     // Params: [0] item name, [1] callback, [2] entity, [3] client parameter, [4]
                     // server parameters. The view gets this window's entity as source.
-                    case nameof(ShowActionViewAsync): {
+                    case "ShowActionViewAsync": {
                             var showActionViewCallback = ((object[])command.Params)[1] as Action;
                             item = ((object[])command.Params)[0] as string;
                             command.Processed = true;
@@ -236,7 +236,7 @@ namespace Pellarex.EstroAF.WPF {
                             return null;
                         }
                     // Same layout as ShowActionViewAsync, plus [5] the print action.
-                    case nameof(ShowReportAsync): {
+                    case "ShowReportAsync": {
                             var showReportcallback = ((object[])command.Params)[1] as Action;
                             item = ((object[])command.Params)[0] as string;
                             command.Processed = true;
@@ -260,7 +260,7 @@ namespace Pellarex.EstroAF.WPF {
                                 );
                             return null;
                         }
-                    case nameof(ShowDataViewAsync): {
+                    case "ShowDataViewAsync": {
                             var showDataViewCallback = ((object[])command.Params)[1] as Action;
                             item = ((object[])command.Params)[0] as string;
                             command.Processed = true;
@@ -284,7 +284,7 @@ namespace Pellarex.EstroAF.WPF {
                                 );
                             return null;
                         }
-                    case nameof(ShowWizardAsync): {
+                    case "ShowWizardAsync": {
                             var showWizardCommand = ((object[])command.Params)[1] as Action;
                             item = ((object[])command.Params)[0] as string;
                             command.Processed = true;
@@ -312,7 +312,7 @@ namespace Pellarex.EstroAF.WPF {
                     // callback. OK and OK/Cancel use the information icon; Yes/No and
                     // Yes/No/Cancel use the question icon. Any other button value shows nothing
                     // and calls no callback.
-                    case nameof(ShowUserMessageAsync): {
+                    case "ShowUserMessageAsync": {
                             var message = ((object[])command.Params)[0] as TextItem;
                             var btn = (UserMessageButton)((object[])command.Params)[1];
                             var showUserMessageCallback = ((object[])command.Params)[2] as Action<UserMessageResult>;
@@ -350,10 +350,10 @@ namespace Pellarex.EstroAF.WPF {
                                 CancellationToken);
                             return null;
                         }
-                    case nameof(GetEntityDataInfo):
-                    case nameof(GetEntityDataInfoArray):
-                    case nameof(GetEntityDataInfo_Entity):
-                    case nameof(GetEntityDataInfoArray_Entity): {
+                    case "GetEntityDataInfo":
+                    case "GetEntityDataInfoArray":
+                    case "GetEntityDataInfo_Entity":
+                    case "GetEntityDataInfoArray_Entity": {
                             return OnUIEDICommands(command);
                         }
 
@@ -375,7 +375,7 @@ namespace Pellarex.EstroAF.WPF {
 
                     // Synchronous; the settings are returned directly, and the busy state set on
                     // entry is released here.
-                    case nameof(CtrlGetContainerSettings): {
+                    case "CtrlGetContainerSettings": {
                             var settings = OnCreateContainerSettings();
                             command.Processed = true;
                             if (IsBusy()) {
@@ -386,7 +386,7 @@ namespace Pellarex.EstroAF.WPF {
 
                     // Params: [0] and [1] strings, [2] data parameters, [3] result callback, [4]
                     // error callback.
-                    case nameof(Ctrl_AutoCompleteAsync): {
+                    case "Ctrl_AutoCompleteAsync": {
                             mServiceClient.Controls.ESAutoCompleteReadAsync(
                                 (string)((object[])command.Params)[0],
                                 (string)((object[])command.Params)[1],
@@ -427,7 +427,7 @@ namespace Pellarex.EstroAF.WPF {
             EventWaitHandle ewh = new EventWaitHandle(false, EventResetMode.ManualReset);
 
             switch (command.Key) {
-                case nameof(GetEntityDataInfo): {
+                case "GetEntityDataInfo": {
 
                         // The display delay is raised to 1000 ms only when no indicator is already
                         // up, so short reads do not flash the indicator.
@@ -457,7 +457,7 @@ namespace Pellarex.EstroAF.WPF {
                         rval = edi;
                         break;
                     }
-                case nameof(GetEntityDataInfoArray): {
+                case "GetEntityDataInfoArray": {
                         if (!IsBusy()) {
                             SetBusyIndicator(1000);
                         }
@@ -484,7 +484,7 @@ namespace Pellarex.EstroAF.WPF {
                         rval = ediList;
                         break;
                     }
-                case nameof(GetEntityDataInfo_Entity): {
+                case "GetEntityDataInfo_Entity": {
 
                         if (!IsBusy()) {
                             SetBusyIndicator(1000);
@@ -514,7 +514,7 @@ namespace Pellarex.EstroAF.WPF {
                         break;
                     }
 
-                case nameof(GetEntityDataInfoArray_Entity): {
+                case "GetEntityDataInfoArray_Entity": {
 
                         if (!IsBusy()) {
                             SetBusyIndicator(1000);

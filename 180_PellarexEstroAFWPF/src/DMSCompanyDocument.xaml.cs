@@ -23,6 +23,10 @@ namespace Pellarex.EstroAF.WPF
         private bool mEntityValueChanged = false;
         private int mCurrentIdDoc = 0;
         private bool mDisposed = false;
+        /// <summary>
+        /// Bytes per KB: Size is kept in KB, and MaxFileSize (MB) times this gives KB.
+        /// </summary>
+        private const int sSizeDivider = 1024;
 
         /// <summary>
         /// ajf is valid only after SetServiceManager in OnInitialized and before Dispose sets it to
@@ -186,7 +190,7 @@ namespace Pellarex.EstroAF.WPF
                 case "SignBookAttachment":
                     // Sending to the signing workflow also requires the ECM_SIGNBOOK license
                     // feature.
-                    return LicenseHelper.IsEnabled(FeatureMainCode.ECM_SIGNBOOK) && entity.CanOpen && (!string.IsNullOrEmpty(entity.ClientFilePath) || entity.FileLink != null);
+                    return LicenseHelper.IsEnabled(91) && entity.CanOpen && (!string.IsNullOrEmpty(entity.ClientFilePath) || entity.FileLink != null);
 
                 case "Delete":
                     // Only documents already stored on the server, those with a FileLink, can be
@@ -690,7 +694,7 @@ namespace Pellarex.EstroAF.WPF
                     if (entity.Name.Length > txtName.MaxLength)
                     {
                         entity.Name = entity.Name.Substring(0, txtName.MaxLength);
-                        ShowUserMessage(new TextItem("Modifica effettuata", -1), new MessageList(new MessageItem("Il campo 'Nome' è stato troncato alla lunghezza massima consentita ({0} caratteri)", -1, MessageType.Warning, txtName.MaxLength.ToString())));
+                        ShowUserMessage(new TextItem("Modifica effettuata", -1), new MessageList(new[] { new MessageItem("Il campo 'Nome' è stato troncato alla lunghezza massima consentita ({0} caratteri)", -1, MessageType.Warning, txtName.MaxLength.ToString()) }));
                     }
                 }
                 // The extension is stored without its dot and in upper case, so ".pdf" becomes
@@ -711,7 +715,7 @@ namespace Pellarex.EstroAF.WPF
                     if (entity.Size > (entity.MaxFileSize * sSizeDivider))
                     {
                         MessageList msg = new MessageList();
-                        msg.Add(new MessageItem("Il file '{0}' eccede la dimensione massima consentita ({1}MB). ", -1, MessageType.Error, entity.Name, entity.MaxFileSize));
+                        msg.Add(new MessageItem("Il file '{0}' eccede la dimensione massima consentita ({1}MB). ", -1, MessageType.Error, entity.Name, entity.MaxFileSize.ToString()));
                         ShowUserMessage(new TextItem("File rifiutati", -1), msg);
                         return;
                     }

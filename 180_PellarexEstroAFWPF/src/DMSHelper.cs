@@ -298,7 +298,7 @@ namespace Pellarex.EstroAF.WPF
 		/// </summary>
 		private static string ConvertXmlToHtml(DMSDocInfo docInfo, byte[] fileContent, string tempFileName)
 		{
-			if (docInfo.FeAttachmentType == FeAttachmentType.FattureEmesseXml && IsFatturaElettronica(fileContent))
+			if (docInfo.FeAttachmentType == FeAttachmentType.Xml && IsFatturaElettronica(fileContent))
 			{
 				fileContent = TransformFattureEmesseXmlIntoHtml(fileContent);
 				tempFileName = Path.ChangeExtension(tempFileName, "html");

@@ -220,7 +220,7 @@ namespace Pellarex.EstroAF.WPF {
                   // hidden.
                   if (searchEntity.DocInfoList == null || searchEntity.DocInfoList.IsEmpty) {
                     var msgList = new MessageList();
-                    msgList.Add(new MessageItem("Nessuno documento trovato", MessageType.Attention));
+                    msgList.Add(new MessageItem("Nessuno documento trovato", -1, MessageType.Warning));
                     this.ShowUserMessage(new TextItem("Ricerca documenti"), msgList);
                   }
                   else {

@@ -265,7 +265,7 @@ namespace Pellarex.EstroAF.WPF
                         {
                             CardClientParam cardClientParam = new CardClientParam()
                             {
-                                CardAction = CardAction.InsertFromTemplate,
+                                CardAction = CardAction.InsertModel,
                                 TemplateName = templateName
                             };
                             r.Show(null, cardClientParam);

@@ -35,7 +35,7 @@ namespace Pellarex.EstroAF.WPF {
                         }
                     }, CancellationToken);
 
-                    var data = entity.Values;
+                    IPagedData data = entity.Values;
                     if (data != null) {
                         if (data.Filters != null && data.Filters.Count > 0)
                             lstValues.SetExternalFilter(data.Filters);
@@ -104,7 +104,7 @@ namespace Pellarex.EstroAF.WPF {
 
         private void SetIsSelectedOnPage(DataQueryValueSelectorEntity entity) {
             if (entity != null) {
-                var data = entity.Values;
+                IPagedData data = entity.Values;
                 if (data != null) {
                     // Rows.Find only works on a table with a primary key, so the UniqueKey column
                     // is made the key before the selected ids are looked up.

@@ -61,7 +61,7 @@ namespace Pellarex.EstroAF.WPF
         {
             // The token source must exist before the session client is created, since its token is
             // passed in. CancellationToken falls back to None when the source is null.
-            mCancellationTokenSource = CancellationTokenSourceFactory.Create("EstroApplication");
+            mCancellationTokenSource = CancellationTokenSourceFactory.Create("EstroApplication", false, false);
             mUIAsyncOperation = AsyncOperationManager.CreateOperation(Thread.CurrentThread.ManagedThreadId);
             // Sets the default frame rate for every Timeline to 45. Close resets the singleton, so
             // this constructor can run again in the same process. OverrideMetadata throws if the

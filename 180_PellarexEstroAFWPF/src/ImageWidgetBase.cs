@@ -133,7 +133,7 @@ namespace Pellarex.EstroAF.WPF
                         CancellationToken = this.CancellationToken,
                     };
                     carouselControl.Init(manager.Entity.CodArt, mWidgetItemServiceClient.Image, ServiceExceptionHandler);
-                    window.ShowChildWindowAsync(carouselControl, "Galleria immagini", null, ServiceExceptionHandler);
+                    window.ShowChildWindowAsync(carouselControl, new TextItem("Galleria immagini"), null, ServiceExceptionHandler);
                 }
             }
         }

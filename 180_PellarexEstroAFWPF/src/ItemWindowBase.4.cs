@@ -343,7 +343,7 @@ namespace Pellarex.EstroAF.WPF
             CommandBindings.Clear();
 
             if(mCodeQueueManager != null)
-                mCodeQueueManager.Dispose();
+                ((IDisposable)mCodeQueueManager).Dispose();
 
             mCodeQueueManager = null;
 
@@ -357,7 +357,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 mHelpWindow.Closing -= mHelpWindow_Closing;
                 mHelpWindow.Close();
-                mHelpWindow.Dispose();
+                ((IDisposable)mHelpWindow).Dispose();
                 mHelpWindow = null;
             }
 

@@ -149,7 +149,7 @@ namespace Pellarex.EstroAF.WPF
 
 			this.ShowResultWarnings(result, s =>
 			{
-				if (s != UserMessageResult.ContinueOperation)
+				if (s != UserMessageResult.Yes)
 				{
 					callback(false);
 					return;
@@ -198,7 +198,7 @@ namespace Pellarex.EstroAF.WPF
 				ShowUserMessage(warningUI, uResult => callback(uResult), exceptionCallback, DialogWindowMode.NestedOrExternal);
 			}
 			else
-				callback(UserMessageResult.ContinueOperation);
+				callback(UserMessageResult.Yes);
 		}
 
 		internal void ShowResultInfos(ResultEntity result)

@@ -59,7 +59,7 @@ namespace Pellarex.EstroAF.WPF
                 case "CtrlIsWindowShortcut":
                     // Only the key is compared, so a shortcut on the same key with different
                     // modifiers also counts.
-                    bool isShortcutCheck = mWindowShortcutList.FirstOrDefault(m => m.Shortcut.Key == ((Key)((object[])command.Params)[0])) != null;
+                    bool isShortcutCheck = mWindowShortcutList.FirstOrDefault(m => m.Key == ((Key)((object[])command.Params)[0]).ToString()) != null;
                     command.Processed = true;
                     return isShortcutCheck;
                 case "CtrlIsWindowActive":
@@ -336,7 +336,7 @@ namespace Pellarex.EstroAF.WPF
                                 this.RunCommand(uiHostElement, new Command(uiHostElement, "LockCustomizedUI"));
                                 return;
                             }
-                            ShowUserMessage(new TextItem(ex.Message), DialogWindowMode.OnlyExternal);
+                            ShowUserMessage(new TextItem(ex.Message), UserMessageButton.OK, null, null, DialogWindowMode.OnlyExternal);
                         }, false);
                     }
                     else
@@ -345,7 +345,7 @@ namespace Pellarex.EstroAF.WPF
                         detailContainer.CommandReceiver = this;
                         detailContainer.ExceptionCallback = (ex) =>
                         {
-                            ShowUserMessage(new TextItem(ex.Message), DialogWindowMode.OnlyExternal);
+                            ShowUserMessage(new TextItem(ex.Message), UserMessageButton.OK, null, null, DialogWindowMode.OnlyExternal);
                         };
                         // A container opened as grid content is in browsing mode. The close and
                         // cancel commands below do nothing for browsing containers.
@@ -416,7 +416,7 @@ namespace Pellarex.EstroAF.WPF
                         var uiControl = ((object[])command.Params)[0] as IListBinding;
                         var openDetailAsModalCallback = ((object[])command.Params)[1] as Action<GrigDesignerOpenParameters>;
 
-                        var listPropertyPathForLock = uiControl.GetPropertyPath();
+                        var listPropertyPathForLock = uiControl.PropertyPath;
                         // Everything happens only when the window is not already busy. Otherwise
                         // the callback is never called and the designer flag stays unchanged.
                         if (!IsBusy())
@@ -484,7 +484,7 @@ namespace Pellarex.EstroAF.WPF
                         ShowChildWindowAsync(cs, () =>
                         {
                             #region Callback
-                            DataListViewCustomizationResult csResult = gridColumnSelector.GetResult();
+                            DataListViewCustomizationResult csResult = gridColumnSelector.Result;
 
                             openCSCallback(csResult);
                             #endregion
@@ -659,7 +659,7 @@ namespace Pellarex.EstroAF.WPF
                     if (typeof(WindowDataQueryBase).IsAssignableFrom(GetType()))
                     {
                         name = "QR@" + MenuItemConfig.Name;
-                        pagedDataType = RangeConditionPagedData.QueryResult;
+                        pagedDataType = RangeConditionPagedData.DataQuery;
                     }
                     ajf.Grid.CalculateRangeBounds(name, pagedDataType, pagedData.ListItemType, fields, findParameters, actionApply, ServiceExceptionHandler);
                     command.Processed = true;
@@ -815,7 +815,7 @@ namespace Pellarex.EstroAF.WPF
                 GridCustomDefinitionParameters parameters = new GridCustomDefinitionParameters()
                 {
                     ItemName = mMenuItemConfig.Name,
-                    PropertyPath = uiControl.GetPropertyPath(),
+                    PropertyPath = uiControl.PropertyPath,
                     UserName = null,
                     DesignUIControl = designUIControl,
                     UIControl = uiControl,
@@ -852,7 +852,7 @@ namespace Pellarex.EstroAF.WPF
                 GridCustomDefinitionParameters parameters = new GridCustomDefinitionParameters()
                 {
                     ItemName = mMenuItemConfig.Name,
-                    PropertyPath = uiControl.GetPropertyPath(),
+                    PropertyPath = uiControl.PropertyPath,
                     UserName = userName,
                     UIControl = uiControl,
                     SaveCallback =callback,

@@ -551,8 +551,8 @@ namespace Pellarex.EstroAF.WPF
 				// server update returns; on a service error it is not called.
 				if (resultDlg.MessageResult == UserMessageResult.OK)
 				{
-					this.FocusFirstElement();
-					entity.TemplateDynamicValues = tempSaveDialog.DynamicDateValues;
+					this.FocusFirstElement(false);
+					((ITemplateEntity)entity).TemplateDynamicValues = tempSaveDialog.DynamicDateValues;
 
 					serviceClient.Template.UpdateTemplateAsync(resultDlg.Name, resultDlg.Category, resultDlg.User, resultDlg.IsCompanyTemplate, entity, () =>
 					{

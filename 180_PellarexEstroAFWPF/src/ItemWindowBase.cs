@@ -315,7 +315,7 @@ namespace Pellarex.EstroAF.WPF
                                 {
                                     // UI work is marshalled to the dispatcher with the window
                                     // token, so a cancelled window skips the binding.
-                                    this.Dispatcher.SafeInvoke(delegate
+                                    this.Dispatcher.SafeInvoke(delegate ()
                                     {
                                         OnBeforeWindowRendered();
                                         // Rebinds only when the read entity is a different
@@ -398,7 +398,7 @@ namespace Pellarex.EstroAF.WPF
             }
             // The ribbon is disabled during the read, so no command can run before an entity
             // exists.
-            this.Dispatcher.SafeInvoke(delegate
+            this.Dispatcher.SafeInvoke(delegate ()
             {
                 if (mMainRibbon != null)
                 {
@@ -414,7 +414,7 @@ namespace Pellarex.EstroAF.WPF
                 finally
                 {
                     // Runs in finally, so the ribbon is re-enabled even if the callback throws.
-                    this.Dispatcher.SafeInvoke(delegate
+                    this.Dispatcher.SafeInvoke(delegate ()
                     {
                         if (mMainRibbon != null)
                         {
@@ -510,7 +510,7 @@ namespace Pellarex.EstroAF.WPF
 
                         // Deferred so Close runs after this Closing event has finished. It is
                         // skipped if a close is already in progress.
-                        this.Dispatcher.SafeBeginInvoke(delegate
+                        this.Dispatcher.SafeBeginInvoke(delegate ()
                         {
                             if (!this.mIsClosing)
                                 this.Close();

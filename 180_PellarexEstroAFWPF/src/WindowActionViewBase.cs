@@ -388,7 +388,7 @@ namespace Pellarex.EstroAF.WPF {
                                     avssd.UserContent = mSetDataDynamicContainer;
 
                                     Action endDialog = delegate () {
-                                        if (avssd.Result == UserMessageResult.PositiveButton) {
+                                        if (avssd.Result == UserMessageResult.OK) {
                                             base.ExecuteActionOnManagerAsync(action, closingActionDelegate);
                                         }
                                     };

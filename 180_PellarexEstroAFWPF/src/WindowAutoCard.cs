@@ -41,7 +41,7 @@ namespace Pellarex.EstroAF.WPF
                 mainGrid.VerticalAlignment = VerticalAlignment.Top;
                 mainGrid.MinHeight = 120;
 
-                UIGridContainer uiGridContainer = cardConfig.UIMainContainer;
+                UIContainer uiGridContainer = cardConfig.UIMainContainer;
                 System.Windows.Controls.Panel uiGrid = WindowUtility.LoadUIExtension(uiGridContainer, mUIManager);
                 mainGrid.Children.Add(uiGrid);
                 this.Content = mainGrid;

@@ -37,7 +37,7 @@ namespace Pellarex.EstroAF.WPF
 
             if (reportConfig != null)
             {
-                UIGridContainer contentWindow = reportConfig.UIMainContainer;
+                UIContainer contentWindow = reportConfig.UIMainContainer;
                 System.Windows.Controls.Panel uiGrid = WindowUtility.LoadUIExtension(contentWindow, mUIManager);
                 this.Content = uiGrid;
 

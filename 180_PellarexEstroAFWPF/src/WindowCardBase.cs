@@ -127,7 +127,7 @@ namespace Pellarex.EstroAF.WPF
                                 // CancelupdateAsync. For an insert nothing is sent.
                                 if (cardEntity.EntityState == CardEntityState.Modified)
                                 {
-                                    mServiceClient.CancelupdateAsync(((AbstractBindableEntity)cardEntity).Fields[mConfig.PrimaryKeyName]);
+                                    mServiceClient.CancelupdateAsync(((AbstractBindableEntity)cardEntity).Fields[mConfig.PrimaryKeyName], r => { });
                                 }
                             }
 
@@ -2015,7 +2015,7 @@ namespace Pellarex.EstroAF.WPF
                 try
                 {
                     SetBusyIndicator(-1);
-                    var reportEntity = (AbstractReportEntity)ReadParamEntity(itemName);
+                    var reportEntity = (AbstractReportEntity)ReadParamEntity(itemName, null);
                     InitInputParameter(UIManager.Entity, reportEntity);
 
                     var reportServiceClient = new ReportServiceClient(itemName, CancellationToken, (e) =>
@@ -2185,7 +2185,7 @@ namespace Pellarex.EstroAF.WPF
                     {
                         CloseApplicationMenu();
                         mMainRibbon.SelectedIndex = 0;
-                        var pkvalue = uiCtrl.LastSelected.PkValue;
+                        object pkvalue = uiCtrl.LastSelected.PkValue;
                         if (uiCtrl.LastSelected.IsNumeric)
                         {
                             // Numeric keys are converted to Int32, e.g. "42" becomes 42. A value

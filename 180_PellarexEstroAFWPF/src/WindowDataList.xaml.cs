@@ -602,7 +602,7 @@ namespace Pellarex.EstroAF.WPF
             System.Windows.Data.BindingOperations.ClearAllBindings(this.PART_GrdList);
             this.panelList.Dispose();
             // The pager source and the popup are disposed after the grid that uses them.
-            mPagerSource?.Dispose();
+            ((IDisposable)mPagerSource)?.Dispose();
             mPagerSource = null;
             mTemplatePopup?.Dispose();
             mTemplatePopup = null;
@@ -650,7 +650,7 @@ namespace Pellarex.EstroAF.WPF
                 }
                 // The load completes in OnFirstPageLoaded, which applies the description,
                 // formatting and column definitions.
-                mPagerSource.GetFirstPageAsync(OnFirstPageLoaded);
+                mPagerSource.GetFirstPageAsync(OnFirstPageLoaded, ServiceExceptionHandler);
                 mFirstTime = false;
             }
             // The wait cursor is cleared whichever branch ran.
@@ -727,7 +727,7 @@ namespace Pellarex.EstroAF.WPF
             this.PART_GrdList.DisableBusyIndicator = false;
 
             PART_GrdList.Description = new TextItem("Elenco {0}", -1, currentView.Description).Text;
-            PART_GrdList.PropertyPath = currentView.ListName; // È necessario impostare questa proprietà prima di settare sia le definizioni che l'origine dati
+            ((IListBinding)PART_GrdList).PropertyPath = currentView.ListName; // È necessario impostare questa proprietà prima di settare sia le definizioni che l'origine dati
             panelList.SelectedItem = currentView;
             var dataView = mPagerSource.PagedData.DataTable.DefaultView;
 
@@ -812,7 +812,7 @@ namespace Pellarex.EstroAF.WPF
                         }
                     }
                 }
-                this.PART_GrdList.SetColumnDefinitions(currentDefinitions);
+                ((IListBinding)this.PART_GrdList).SetColumnDefinitions(currentDefinitions);
             }
             else
             {
@@ -840,7 +840,7 @@ namespace Pellarex.EstroAF.WPF
                     throw new Exception(new TextItem("Non è possibile convertire la ColunmDefinition per l'elenco dati {0}", -1, CurrentListName).Text, ex);
                 }
                 currentDefinitions = ColumnDefinitionBuilder.ConvertToColumnDefinition(xmlTest.DocumentElement, true);
-                this.PART_GrdList.SetColumnDefinitions(currentDefinitions);
+                ((IListBinding)this.PART_GrdList).SetColumnDefinitions(currentDefinitions);
             }
 
             // User grid definitions are applied after the base definitions, so they take
@@ -850,7 +850,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 MessageList ml = new MessageList();
                 WindowUtility.ApplyUserGridDefinitions(mConfig.UserGridDefinitions, this.PART_GrdList, this, ml, false);
-                if (PART_GrdList.OverrideColumnDefinitions != null)
+                if (((IListBinding)PART_GrdList).OverrideColumnDefinitions != null)
                 {
                     ml = WindowUtility.CheckColumnDefinitionInDataTable(PART_GrdList, mPagerSource.PagedData.DataTable);
                     if (ml.HasErrors)
@@ -929,7 +929,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 // Overrides left from the previous view are cleared first. Then the conditions
                 // whose PropertyPath matches this view are applied, compared case-insensitively.
-                PART_GrdList.SetOverrideFormatConditions(null);
+                ((IListBinding)PART_GrdList).SetOverrideFormatConditions(null);
                 // filtro per nome vista
                 var items = this.mConfig.FormatConditions.Where(a => a.PropertyPath.ToLower() == currentView.ListName.ToLower()).ToList();
                 if (items.Count > 0)
@@ -1008,7 +1008,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 // Aggiungo il bottone per l'importazione se il menu item è sull'area archivio 
                 // e l'utente ha abilitata l'importazione
-                if (UserContextCore.Current.IsModuleActive(93) && this.Config.ItemType == ItemType.Elenco)
+                if (UserContextCore.Current.IsModuleActive(93) && this.Config.ItemType == ItemType.Card)
                 {
                     RibbonGroup groupAzioni = GetOrCreateRibbonGroupAzioni();
                     RibbonButton button = new RibbonButton();
@@ -1225,9 +1225,9 @@ namespace Pellarex.EstroAF.WPF
                 this.PART_GrdList.ResetFilters();
                 this.PART_GrdList.HidePagerRowsNumber();
                 this.PART_GrdList.ResetSortingCriteria();
-                PART_GrdList.SetOverrideFormatConditions(null);
+                ((IListBinding)PART_GrdList).SetOverrideFormatConditions(null);
                 PART_GrdList.ItemsSource = null;
-                PART_GrdList.OverrideColumnDefinitions = null;
+                ((IListBinding)PART_GrdList).OverrideColumnDefinitions = null;
                 // Cleared first, so the online-days filter of the new view is the only filter
                 // carried into the load.
                 mPagerSource.Filters = null;
@@ -1241,7 +1241,7 @@ namespace Pellarex.EstroAF.WPF
                 SetBusyIndicator(-1);
                 this.PART_GrdList.DisableBusyIndicator = true;
 
-                mPagerSource.GetPageAsync(1, OnFirstPageLoaded);
+                mPagerSource.GetPageAsync(1, OnFirstPageLoaded, ServiceExceptionHandler);
             }
         }
 
@@ -1383,7 +1383,7 @@ namespace Pellarex.EstroAF.WPF
                         {
                             ImportItemName = this.mConfig.ItemName,
                             SourcePath = dlSettings?.LastImportPath,
-                            UIImportType = dlSettings?.LastImportType ?? UIImportExportType.SingleFile,
+                            UIImportType = dlSettings?.LastImportType ?? UIImportExportType.Excel,
                             IsExcelImportEnabled = this.mConfig.ExcelImportExport
                         };
                         this.ShowModalAsync(
@@ -1441,7 +1441,7 @@ namespace Pellarex.EstroAF.WPF
 
                             exportItemInput.LastExportPath = dlSettings?.LastExportPath;
                             exportItemInput.LastExportSchema = dlSettings?.LastExportSchema;
-                            exportItemInput.LastExportType = dlSettings?.LastExportType ?? UIImportExportType.SingleFile;
+                            exportItemInput.LastExportType = dlSettings?.LastExportType ?? UIImportExportType.Excel;
                             exportItemInput.IsExcelExportEnabled = this.mConfig.ExcelImportExport;
 
                             GenericParamEntity entity = new GenericParamEntity();
@@ -1499,7 +1499,7 @@ namespace Pellarex.EstroAF.WPF
                         // Lists managed through the SDK can't be customized here.
                         if (Config.IsFromSDK)
                         {
-                            ShowUserMessage(new TextItem("Questa voce di menù è gestita tramite SDK, pertanto non è possibile personalizzare l'elenco dati tramite 'Gestione elenchi'."));
+                            ShowUserMessage(new TextItem("Questa voce di menù è gestita tramite SDK, pertanto non è possibile personalizzare l'elenco dati tramite 'Gestione elenchi'."), () => { });
                             break;
                         }
 
@@ -1785,7 +1785,7 @@ namespace Pellarex.EstroAF.WPF
 
                             // Se il tipo di dialogo è elenco allora non è importante verificare se l'attributo della card è readonly perchè
                             // l'operazione non comporta la scrittura su tabella ma su file
-                            if (this.mMenuItemConfig.Type == ItemType.Elenco || this.mMenuItemConfig.Type == ItemType.DataListCustomizable)
+                            if (this.mMenuItemConfig.Type == ItemType.Card || this.mMenuItemConfig.Type == ItemType.DataListCustomizable)
                             {
                                 en &= this.mMenuItemConfig.Attribute != CardAttribute.OnlyModify && this.mMenuItemConfig.Attribute != CardAttribute.ModifyDelete;
                             }
@@ -1798,7 +1798,7 @@ namespace Pellarex.EstroAF.WPF
                             {
                                 return false;
                             }
-                            else if (this.mMenuItemConfig.Type == ItemType.Elenco)
+                            else if (this.mMenuItemConfig.Type == ItemType.Card)
                             {
                                 canExecute &= this.mMenuItemConfig.Attribute != CardAttribute.OnlyModify && this.mMenuItemConfig.Attribute != CardAttribute.ModifyDelete;
                             }
@@ -1809,7 +1809,7 @@ namespace Pellarex.EstroAF.WPF
                             return this.PART_GrdList.SelectedItem != null;
                         case "SelectTemplate":
                             bool canExec = UserContextCore.Current.GetSecurity(this.mMenuItemConfig.Area).ActionInsert && UserContextCore.Current.GetUserMenuSecurity(this.mMenuItemConfig.Name, "Insert") && this.mConfig.HasTemplate;
-                            if (this.mMenuItemConfig.Type == ItemType.Elenco || this.mMenuItemConfig.Type == ItemType.DataListCustomizable)
+                            if (this.mMenuItemConfig.Type == ItemType.Card || this.mMenuItemConfig.Type == ItemType.DataListCustomizable)
                             {
                                 canExec &= this.mMenuItemConfig.Attribute != CardAttribute.OnlyModify && this.mMenuItemConfig.Attribute != CardAttribute.ModifyDelete;
                             }
@@ -1849,7 +1849,7 @@ namespace Pellarex.EstroAF.WPF
                               UserContextCore.Current.GetSecurity(this.mMenuItemConfig.Area).ActionInsert &&
                                          UserContextCore.Current.GetUserMenuSecurity(this.mMenuItemConfig.Name, "Insert");
 
-                            if (this.mMenuItemConfig.Type == ItemType.Elenco)
+                            if (this.mMenuItemConfig.Type == ItemType.Card)
                             {
                                 // Se il tipo di dialogo è elenco allora non è importante verificare se l'attributo della card è readonly perchè
                                 // l'operazione non comporta la scrittura su tabella ma su file
@@ -2456,7 +2456,7 @@ namespace Pellarex.EstroAF.WPF
                             this.mServiceClient.Grid.CalculateRangeBounds
                             (
                                 this.CurrentListName,
-                                RangeConditionPagedData.Standard,
+                                RangeConditionPagedData.Datalist,
                                 typeof(DataRow),
                                 overrideColumns,
                                 rangeFilters,
@@ -2877,7 +2877,7 @@ namespace Pellarex.EstroAF.WPF
             // Reloads the current page number. PagedData must already be loaded.
             if (this.mPagerSource != null)
             {
-                this.mPagerSource.GetPageAsync(this.mPagerSource.PagedData.Page);
+                this.mPagerSource.GetPageAsync(this.mPagerSource.PagedData.Page, null, ServiceExceptionHandler);
             }
         }
 
@@ -2888,7 +2888,7 @@ namespace Pellarex.EstroAF.WPF
         {
             if (this.mPagerSource != null)
             {
-                this.mPagerSource.GetPageAsync(this.mPagerSource.PagedData.Page, callback);
+                this.mPagerSource.GetPageAsync(this.mPagerSource.PagedData.Page, callback, ServiceExceptionHandler);
             }
         }
 
@@ -2962,7 +2962,7 @@ namespace Pellarex.EstroAF.WPF
             SetBusyIndicator(-1);
             this.PART_GrdList.DisableBusyIndicator = true;
 
-            this.mPagerSource.GetPageAsync(1, this.OnFirstPageLoaded);
+            this.mPagerSource.GetPageAsync(1, this.OnFirstPageLoaded, ServiceExceptionHandler);
         }
 
         /// <summary>

@@ -772,7 +772,7 @@ namespace Pellarex.EstroAF.WPF
                         Show();
                     else
                     {
-                        if (WindowState == WindowState.Minimized)
+                        if (WindowState == System.Windows.WindowState.Minimized)
                             WindowState = System.Windows.WindowState.Normal;
 
                         Activate();
@@ -929,7 +929,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 case (RibbonApplicationMenuItems_Templates):
                     if (uiControl is UCTemplates templates)
-                        templates.Init(configuration: mConfig, CommandExecuted, CommandCanExecute, SelectTemplateDelegate);
+                        templates.Init(config: mConfig, CommandExecuted, CommandCanExecute, SelectTemplateDelegate);
                     break;
                 case (RibbonApplicationMenuItems_Info):
                     if (uiControl is UCConfig config)
@@ -954,7 +954,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 mResultListView = drs.lvResult;
 
-                var data = GetEntity<DataQueryEntity>().Data;
+                IPagedData data = GetEntity<DataQueryEntity>().Data;
                 // The "N°" column is left out of the grid definitions; the entity's data must
                 // already be read when the results container binds.
                 mResultListView.ColumnDefinitions = ColumnDefinitionBuilder.CreateDefinitions(data.DataTable.Columns, (a) => a.ColumnName != "N°");

@@ -339,7 +339,7 @@ namespace Pellarex.EstroAF.WPF
 			{
 				// The cast goes through object, so a parameter entity that is not an
 				// AbstractReportEntity fails with InvalidCastException at run time.
-				var reportEntity = (AbstractReportEntity)(object)ReadParamEntity(itemName);
+				var reportEntity = (AbstractReportEntity)(object)ReadParamEntity(itemName, null);
 				// Report parameters are filled from the current record before the report is
 				// created.
 				InitInputParameter(UIManager.Entity, reportEntity);

@@ -375,7 +375,7 @@ namespace Pellarex.EstroAF.WPF
 						{
 							// After a refresh, focus returns to the first element at background
 							// priority, once the rebuilt content has been laid out.
-							Dispatcher.SafeBeginInvoke(() => FocusFirstElement(), DispatcherPriority.Background, CancellationToken);
+							Dispatcher.SafeBeginInvoke(() => FocusFirstElement(false), DispatcherPriority.Background, CancellationToken);
 						});
 					});
 					break;

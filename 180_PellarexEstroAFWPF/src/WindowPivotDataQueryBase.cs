@@ -417,7 +417,7 @@ namespace Pellarex.EstroAF.WPF
                         DispatcherExt.SafeInvoke(this.Dispatcher, () =>
                         {
  
-                        ExecuteActionAsync("Refresh");
+                        ExecuteActionAsync("Refresh", () => { });
                         }, CancellationToken
                          );
                     }
@@ -617,7 +617,7 @@ namespace Pellarex.EstroAF.WPF
                 {
                     // rebind
                     this.ReBind(ent);
-                    this.FocusFirstElement();
+                    this.FocusFirstElement(false);
                 }
             });
         }

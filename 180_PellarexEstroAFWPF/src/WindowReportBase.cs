@@ -943,7 +943,7 @@ namespace Pellarex.EstroAF.WPF
             List<CommandDescriptor> commandsList = new List<CommandDescriptor>();
             // Only commands placed on the main window go here. Those for the page viewer are built
             // into each preview tab from GetPreviewExtensionCommandDescriptor.
-            foreach (UIReportRibbonCommand uiCommand in mConfig.Extension.UICommands.Where(a => a.CommandPosition == ReportRibbonPosition.MainWindow))
+            foreach (UIReportRibbonCommand uiCommand in mConfig.Extension.UICommands.Where(a => a.CommandPosition == ReportRibbonPosition.Parameters))
             {
                  commandsList.Add(new CommandDescriptor(uiCommand.Name) { Title = uiCommand.Title, RequireValidation = uiCommand.RequireValidation, CustomCommand = true, IsTopCommand = uiCommand.IsTopButton });
             }
@@ -959,7 +959,7 @@ namespace Pellarex.EstroAF.WPF
         {
             //Sono sempre estensioni!
             List<CommandDescriptor> commandsList = new List<CommandDescriptor>();
-            foreach (UIReportRibbonCommand uiCommand in mConfig.Extension.UICommands.Where(a => a.CommandPosition == ReportRibbonPosition.PageViewer))
+            foreach (UIReportRibbonCommand uiCommand in mConfig.Extension.UICommands.Where(a => a.CommandPosition == ReportRibbonPosition.Preview))
             {
                 commandsList.Add(new CommandDescriptor(uiCommand.Name) { Title = uiCommand.Title, RequireValidation = uiCommand.RequireValidation, CustomCommand = true, IsTopCommand = uiCommand.IsTopButton });
             }
@@ -1344,7 +1344,7 @@ namespace Pellarex.EstroAF.WPF
                             // Children of each container are disposed recursively before the
                             // container itself.
                             WindowUtility.RecursiveActionOnChildren(dynamicContainerBase, WindowUtility.DisposeActionRoutine, null);
-                            dynamicContainerBase.Dispose();
+                            ((IDisposable)dynamicContainerBase).Dispose();
                         }
                     }
                 }
@@ -1373,7 +1373,7 @@ namespace Pellarex.EstroAF.WPF
 
             if (mReportCombo != null)
             {
-                mReportCombo.Dispose();
+                ((IDisposable)mReportCombo).Dispose();
 
             }
             mReportCombo = null;

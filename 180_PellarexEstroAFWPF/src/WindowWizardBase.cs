@@ -132,7 +132,7 @@ namespace Pellarex.EstroAF.WPF
 
         public void LoadAction(string action)
         {
-            if (action == UIManager. Action_SelectTemplate)
+            if (action == UIManagerBase. Action_SelectTemplate)
                 ReadFromTemplateAsync();
         }
 
@@ -548,7 +548,7 @@ namespace Pellarex.EstroAF.WPF
 
             // PART_DynamicWizardSteps must exist in the template, because it is used here without
             // a null check.
-            mDynamicWizardSteps.ItemsSource = steps.ConvertList<WizardDynaminContentItem>();
+            mDynamicWizardSteps.ItemsSource = Builder.EnumCollectionBuilder.ConvertList<WizardDynaminContentItem>(steps);
             firstContentItem.ContentItem.IsSelected = true;
             if (mDynamicContainerList != null)
                 mDynamicContainerList.ItemsSource = null;
@@ -884,7 +884,7 @@ namespace Pellarex.EstroAF.WPF
             ResultEntity result = null;
             Exception lastServerException = null;
 
-            if (command.Key == UIManager.Command_ExecuteAction)
+            if (command.Key == UIManagerBase.Command_ExecuteAction)
             {
                 CheckWCFCallConditionsFromManager();
 

@@ -1,4 +1,3 @@
-using DevExpress.Mvvm;
 using Pellarex.EstroAF;
 using System;
 using System.Windows;

@@ -64,22 +64,22 @@ namespace Pellarex.EstroAF.WPF
 				// empty.
 				switch (selectedLayout.Layout)
 				{
-				case DashboardLayout.TwoPartsHorizonatal:
-				case DashboardLayout.TwoPartsVerticals:
+				case DashboardLayout.TowHorizontally:
+				case DashboardLayout.TwoVertically:
 					dashConfig.Parts.AddRange(new DashboardPartConfig[] {
 						new DashboardPartConfig() { Enabled = true, IncludedInPersonalArea=true},
 						new DashboardPartConfig() { Enabled = true, IncludedInPersonalArea = true} });
 					break;
-				case DashboardLayout.ThreePartOneAndTwo:
-				case DashboardLayout.ThreePartTwoAndOne:
-				case DashboardLayout.ThreePartTwoLeftOneRight:
-				case DashboardLayout.ThreePartOneLeftTwoRight:
+				case DashboardLayout.ThreeBigOnTop:
+				case DashboardLayout.ThreeBigOnBottom:
+				case DashboardLayout.ThreeBigOnLeft:
+				case DashboardLayout.ThreeBigOnRight:
 					dashConfig.Parts.AddRange(new DashboardPartConfig[] {
 						new DashboardPartConfig() { Enabled = true, IncludedInPersonalArea = true},
 						new DashboardPartConfig() { Enabled = true, IncludedInPersonalArea = true} ,
 						new DashboardPartConfig() { Enabled = true, IncludedInPersonalArea = true} } );
 					break;
-				case DashboardLayout.FourParts:
+				case DashboardLayout.Four:
 					dashConfig.Parts.AddRange(new DashboardPartConfig[] {
 						new DashboardPartConfig() { Enabled = true, IncludedInPersonalArea = true},
 						new DashboardPartConfig() { Enabled = true, IncludedInPersonalArea = true} ,
@@ -106,13 +106,13 @@ namespace Pellarex.EstroAF.WPF
 		{
 			return new List<DshLayout>()
 			{
-				new DshLayout() { Layout = DashboardLayout.TwoPartsHorizonatal, Decription = new TextItem("Due in orizzontale") },
-				new DshLayout() { Layout = DashboardLayout.TwoPartsVerticals, Decription = new TextItem("Due in verticale") },
-				new DshLayout() { Layout = DashboardLayout.ThreePartOneAndTwo, Decription = new TextItem("Uno in alto e due in basso") },
-				new DshLayout() { Layout = DashboardLayout.ThreePartTwoAndOne, Decription = new TextItem("Due in alto e uno in basso") },
-				new DshLayout() { Layout = DashboardLayout.ThreePartTwoLeftOneRight, Decription = new TextItem("Uno sulla sinistra e due sulla destra") },
-				new DshLayout() { Layout = DashboardLayout.ThreePartOneLeftTwoRight, Decription = new TextItem("Due sinistra e uno sulla destra")  },
-				new DshLayout() { Layout = DashboardLayout.FourParts, Decription = new TextItem("Quattro della stessa dimensione")  }
+				new DshLayout() { Layout = DashboardLayout.TowHorizontally, Decription = new TextItem("Due in orizzontale") },
+				new DshLayout() { Layout = DashboardLayout.TwoVertically, Decription = new TextItem("Due in verticale") },
+				new DshLayout() { Layout = DashboardLayout.ThreeBigOnTop, Decription = new TextItem("Uno in alto e due in basso") },
+				new DshLayout() { Layout = DashboardLayout.ThreeBigOnBottom, Decription = new TextItem("Due in alto e uno in basso") },
+				new DshLayout() { Layout = DashboardLayout.ThreeBigOnLeft, Decription = new TextItem("Uno sulla sinistra e due sulla destra") },
+				new DshLayout() { Layout = DashboardLayout.ThreeBigOnRight, Decription = new TextItem("Due sinistra e uno sulla destra")  },
+				new DshLayout() { Layout = DashboardLayout.Four, Decription = new TextItem("Quattro della stessa dimensione")  }
 			};
 		}
 

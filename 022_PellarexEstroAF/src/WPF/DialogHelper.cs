@@ -332,7 +332,7 @@ namespace Pellarex.EstroAF.WPF
                     // handler.
                     windowHost.Closed -= closedHandler;
                     windowHost.CommandReceiver = null;
-                    windowHost.Dispose();
+                    ((IDisposable)windowHost).Dispose();
 
                     // launch callback on the dialog is closed
                     if (callback != null)

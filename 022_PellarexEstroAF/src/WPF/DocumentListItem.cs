@@ -117,7 +117,7 @@ namespace Pellarex.EstroAF.WPF
 
                         // Every file shares one glyph and only the brush shows the type, e.g.
                         // REPORT.XLSX is drawn dark green.
-                        mIcon.Icon = IconImages.FileCopy;
+                        mIcon.Icon = IconImages.Copy;
 
                     }
 

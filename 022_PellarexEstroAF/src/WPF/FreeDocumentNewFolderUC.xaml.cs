@@ -54,7 +54,7 @@ namespace Pellarex.EstroAF.WPF
         {
             Loaded -= FreeDocumentNewFolderUC_Loaded;
 
-            mNavigatorCommand = NavigatorCommand.Create(this.FindCommandReceiver());
+            mNavigatorCommand = NavigatorCommand.Create(WpfUtility.FindCommandReceiver(this));
 
             ((IControlBinding)lstGroups).IsDataBindingInitialized = true;
             // Subscribed only after Loaded, and the handler detaches after its first run, so only

@@ -63,13 +63,13 @@ namespace Pellarex.EstroAF.WPF
             {
                 ThemeCode = 0,
                 Description = "Chiaro",
-                Icon = IconImages.Sunny,
+                Icon = IconImages.Sun,
             });
             list.Add(new ChooseThemeItem()
             {
                 ThemeCode = 1,
                 Description = "Scuro",
-                Icon = IconImages.EarthMoon,
+                Icon = IconImages.Moon,
             });
             lbxThemes.ItemsSource = list;
 
@@ -201,7 +201,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         private void BtnOpenLoginForm_Click(object sender, RoutedEventArgs e)
         {
-            mNavigatorCommand.ExecuteLogin();
+            mNavigatorCommand.ExecuteLogin(null);
         }
 
         /// <summary>

@@ -130,31 +130,31 @@ namespace Pellarex.EstroAF.WPF
                     switch ((ItemAction)item)
                     {
                         case ItemAction.New:
-                            lContainer.Icon = IconImages.new_icon;
+                            lContainer.Icon = IconImages.Plus;
                             lContainer.Header = new TextItem("Nuovo");
                             break;
                         case ItemAction.NewFromModel:
-                            lContainer.Icon = IconImages.new_from_model;
+                            lContainer.Icon = IconImages.Copy;
                             lContainer.Header = new TextItem("Nuovo da Modello");
                             break;
                         case ItemAction.View:
-                            lContainer.Icon = IconImages.open_icon;
+                            lContainer.Icon = IconImages.FolderOpen;
                             lContainer.Header = new TextItem("Apri");
                             break;
                         case ItemAction.Execute:
-                            lContainer.Icon = IconImages.execute_icon;
+                            lContainer.Icon = IconImages.Bolt;
                             lContainer.Header = new TextItem("Esegui");
                             break;
-                        case ItemAction.Drop:
-                            lContainer.Icon = IconImages.drop;
+                        case ItemAction.Delete:
+                            lContainer.Icon = IconImages.TrashAlt;
                             lContainer.Header = new TextItem("Elimina");
                             break;
                         case ItemAction.Modify:
-                            lContainer.Icon = IconImages.modify;
+                            lContainer.Icon = IconImages.Edit;
                             lContainer.Header = new TextItem("Modifica");
                             break;
                         case ItemAction.SendMail:
-                            lContainer.Icon = IconImages.sendmail;
+                            lContainer.Icon = IconImages.Envelope;
                             lContainer.Header = new TextItem("Invia mail");
                             break;
                         default:
@@ -168,11 +168,11 @@ namespace Pellarex.EstroAF.WPF
                     switch (((BookmarkItem)item).Type)
                     {
                         case BookmarkItemType.Add:
-                            lContainer.Icon = IconImages.add;
+                            lContainer.Icon = IconImages.Star;
                             lContainer.Header = new TextItem("Aggiungi ai Preferiti");
                             break;
                         case BookmarkItemType.Remove:
-                            lContainer.Icon = IconImages.add;
+                            lContainer.Icon = IconImages.Star;
                             lContainer.Header = new TextItem("Rimuovi dai Preferiti");
                             break;
                         // Other bookmark types keep whatever header and icon the base preparation

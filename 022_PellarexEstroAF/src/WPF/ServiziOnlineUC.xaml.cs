@@ -43,10 +43,10 @@ namespace Pellarex.EstroAF.WPF
           if (!(commandParameter == "SOL_FORWARD"))
             toolbarMenuItem.IsEnabled = enabled;
           else
-            toolbarMenuItem.IsEnabled = enabled && this.mWebBrowser.CanGoForward();
+            toolbarMenuItem.IsEnabled = enabled && this.mWebBrowser.CanGoForward;
         }
         else
-          toolbarMenuItem.IsEnabled = enabled && this.mWebBrowser.CanGoBack();
+          toolbarMenuItem.IsEnabled = enabled && this.mWebBrowser.CanGoBack;
       }
     }
 

@@ -62,7 +62,7 @@ namespace Pellarex.EstroAF.WPF
         this.ParentContainer.ChildResult = new bool?(true);
       }
       else
-        this.DialogHelper.ShowMessage(new TextItem("Configurazione non valida, la colonna filtro ha nome diverso dal parametro"), icon: MessageBoxImage.Asterisk);
+        this.DialogHelper.ShowMessage(new TextItem("Configurazione non valida, la colonna filtro ha nome diverso dal parametro"), UserMessageButton.OK, icon: MessageBoxImage.Asterisk);
     }
 
     public IResult ParentContainer { get; set; }
@@ -87,7 +87,7 @@ namespace Pellarex.EstroAF.WPF
       if (this.lstDshFilter.SelectedItem != null)
         this.FilterDashboardPart();
       else
-        this.DialogHelper.ShowMessage(new TextItem("Selezionare un elemento per applicare il filtro"), icon: MessageBoxImage.Asterisk);
+        this.DialogHelper.ShowMessage(new TextItem("Selezionare un elemento per applicare il filtro"), UserMessageButton.OK, icon: MessageBoxImage.Asterisk);
     }
 
     private void btnClose_Click(object sender, RoutedEventArgs e)

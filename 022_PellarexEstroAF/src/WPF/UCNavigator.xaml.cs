@@ -295,7 +295,7 @@ namespace Pellarex.EstroAF.WPF
                 loggedUser.ShowUserInfoAndSettings();
 
                 // Eventi
-                LeftMenu.AddHandler(MainMenu.SelectionChangedEvent, new SelectionChangedEventHandler(LeftMenu_UserSelect));
+                LeftMenu.AddHandler(NavigatorMenu.SelectionChangedEvent, new SelectionChangedEventHandler(LeftMenu_UserSelect));
 
                 // Both Click and mouse-down are handled. A toolbar click acts only when a
                 // left-button press on a menu item was recorded first.
@@ -732,7 +732,7 @@ namespace Pellarex.EstroAF.WPF
                 {
                     if (EstroApplication.Current.CanCloseApplication)
                     {
-                        if (UserMessage.Show(new TextItem("L'applicazione verrà chiusa, confermi l'operazione?").Text, UserMessageButton.ConfirmRefuse) == UserMessageResult.Yes)
+                        if (UserMessage.Show(new TextItem("L'applicazione verrà chiusa, confermi l'operazione?").Text, UserMessageButton.YesNo) == UserMessageResult.Yes)
                         {
                             mParentWindow.Hide();
 
@@ -818,7 +818,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         private void Dispose()
         {
-            mESNotification?.Dispose();
+            ((IDisposable)mESNotification)?.Dispose();
             mESNotification = null;
         }
 
@@ -1003,7 +1003,7 @@ namespace Pellarex.EstroAF.WPF
                         {
                             Dispatcher.SafeInvoke(() =>
                             {
-                                mDialogHelper.ShowMessage((TextItem)result.MessageList.First(a => a.Type == MessageType.Error), icon: MessageBoxImage.Error);
+                                mDialogHelper.ShowMessage((TextItem)result.MessageList.First(a => a.Type == MessageType.Error), UserMessageButton.OK, icon: MessageBoxImage.Error);
                             }, mCancellationToken);
                         }
                     },
@@ -1198,8 +1198,8 @@ namespace Pellarex.EstroAF.WPF
                             BusyIndicator.BusyContent = TryFindResource("BusyIndicatorContent");
                             mDialogHelper.HideBusyIndicator(true);
                             mIsUpdatingDB = false;
-                            mDialogHelper.ShowMessage(new TextItem("L'aggiornamento non è terminato correttamente, contattare l'assistenza! L'applicazione verrà chiusa."), icon: MessageBoxImage.Information
-                                , callback: r =>
+                            mDialogHelper.ShowMessage(new TextItem("L'aggiornamento non è terminato correttamente, contattare l'assistenza! L'applicazione verrà chiusa."), UserMessageButton.OK, icon: MessageBoxImage.Information
+                                , resultCallback: r =>
                             {
                                 DoLogout();
                             });
@@ -1397,7 +1397,7 @@ namespace Pellarex.EstroAF.WPF
                 case "Ctrl_AutoCompleteAsync":
                     // Each autocomplete request uses a new CardServiceClient.
                     CardServiceClient client = new CardServiceClient(null, mCancellationToken, null);
-                    client.Controls.ESAutoCompleteReadAsync((string)((object[])command.Params)[0]!, (string)((object[])command.Params)[1]!, (DataParameters?)((object[])command.Params)[2]!, (Action<List<AutoCompleteItem>?>)((object[])command.Params)[3]!, ui: x => this.ShowException(x));
+                    client.Controls.ESAutoCompleteReadAsync((string)((object[])command.Params)[0]!, (string)((object[])command.Params)[1]!, (DataParameters?)((object[])command.Params)[2]!, (Action<List<AutoCompleteItem>?>)((object[])command.Params)[3]!, exceptionCallback: x => this.ShowException(x));
 
                     command.Processed = true;
                     return null;
@@ -1430,7 +1430,7 @@ namespace Pellarex.EstroAF.WPF
                         () =>
                         {
                             mNavigatorManager.ServiceClient.Dashboard.LoadAsync(partName, dshDataParameters, partCallback,
-                                ui: ex =>
+                                exceptionHandler: ex =>
                                 {
                                     ShowException(ex);
 
@@ -1574,7 +1574,7 @@ namespace Pellarex.EstroAF.WPF
                                     }, mCancellationToken);
                                 }
 
-                            }, ui: null);
+                            }, exceptionHandler: null);
                     }, mCancellationToken);
 
                     command.Processed = true;
@@ -1596,7 +1596,7 @@ namespace Pellarex.EstroAF.WPF
                                         callbackRemoveDashboard(b);
                                     }, mCancellationToken);
                                 }
-                            }, ui: null);
+                            }, exceptionHandler: null);
                     }, mCancellationToken);
 
                     command.Processed = true;
@@ -1615,7 +1615,7 @@ namespace Pellarex.EstroAF.WPF
 
                                 // Bookkeeping columns are removed from the grid definitions so
                                 // that only data columns are shown in the filter list.
-                                ColumnDefinitions definitions = ColumnDefinitionBuilder.CreateDefinitions(tempTable.DataTable.Columns);
+                                ColumnDefinitions definitions = ColumnDefinitionBuilder.CreateDefinitions(((IPagedData)tempTable).DataTable.Columns);
                                 if (definitions.ContainsKey("N°"))
                                 {
                                     definitions.Remove("N°");
@@ -1660,7 +1660,7 @@ namespace Pellarex.EstroAF.WPF
                                             }, ShowException);
 
                                 }, mCancellationToken);
-                            }, ui: ex =>
+                            }, exceptionHandler: ex =>
                             {
                                 ShowException(ex);
 
@@ -2522,7 +2522,7 @@ namespace Pellarex.EstroAF.WPF
         {
             EstroHelper.GetRepositoryPath();
 
-            mDialogHelper.ShowMessage(new TextItem("Sei sicuro di voler eliminare tutte le notifiche?"), UserMessageButton.ConfirmRefuse, MessageBoxImage.Question, qResult =>
+            mDialogHelper.ShowMessage(new TextItem("Sei sicuro di voler eliminare tutte le notifiche?"), UserMessageButton.YesNo, MessageBoxImage.Question, qResult =>
             {
                 if (qResult == UserMessageResult.Yes)
                 {
@@ -2565,7 +2565,7 @@ namespace Pellarex.EstroAF.WPF
                 State = EntityState.Added,
                 UserName = UserContext.Current.User,
                 LastUpdate = DateTime.Now,
-                IDTenant = UserContext.Current.IdTenant,
+                IDTenant = ((IUserContext)UserContext.Current).IdTenant,
                 ReminderAt = date.AddMinutes(5),
                 Receiver = UserContext.Current.User
             };
@@ -2847,7 +2847,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 mDMSSearchWindow.Closed -= DMSSearchWindow_Closed;
 
-                mDMSSearchWindow.Dispose();
+                ((IDisposable)mDMSSearchWindow).Dispose();
             }
 
             mDMSSearchWindow = null;
@@ -2859,7 +2859,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 mDMSCompanyDocumentWindow.Closed -= DMSCompanyDocumentWindow_Closed;
 
-                mDMSCompanyDocumentWindow.Dispose();
+                ((IDisposable)mDMSCompanyDocumentWindow).Dispose();
             }
 
             mDMSCompanyDocumentWindow = null;
@@ -2902,7 +2902,7 @@ namespace Pellarex.EstroAF.WPF
         {
             var repository = Pellarex.EstroAF.Core.EstroHelper.GetRepositoryPath();
 
-            mDialogHelper.ShowMessage(new TextItem("Sei sicuro di voler cancellare tutto il contenuto\ndell'area personale ({0})?", -1, repository), UserMessageButton.ConfirmRefuse, MessageBoxImage.Question,
+            mDialogHelper.ShowMessage(new TextItem("Sei sicuro di voler cancellare tutto il contenuto\ndell'area personale ({0})?", -1, repository), UserMessageButton.YesNo, MessageBoxImage.Question,
                 r =>
                 {
                     if (r == UserMessageResult.Yes)
@@ -3188,7 +3188,7 @@ namespace Pellarex.EstroAF.WPF
                             () => { },
                             r => ResultErrorManagement(r),
                             (ctrl, title, c, ec) => mDialogHelper.ShowDialog(ctrl, _ => c.Invoke(), exceptionCallback: ec, disableCloseButton: false),
-                            (msg, c, ec) => mDialogHelper.ShowMessage(msg, icon: MessageBoxImage.Error, callback: _ => c.Invoke(), exceptionCallback: ec),
+                            (msg, c, ec) => mDialogHelper.ShowMessage(msg, UserMessageButton.OK, icon: MessageBoxImage.Error, resultCallback: _ => c.Invoke(), exceptionCallback: ec),
                             (i, e, c, ec) => { c.Invoke(new CompileBaseMailResult()); }
                 );
         }
@@ -3203,7 +3203,7 @@ namespace Pellarex.EstroAF.WPF
                 {
                     var elemF = result.MessageList.Where(a => a.Type == MessageType.Error);
 
-                    mDialogHelper.ShowMessage((TextItem)elemF.First(), icon: MessageBoxImage.Error, callback: null);
+                    mDialogHelper.ShowMessage((TextItem)elemF.First(), UserMessageButton.OK, icon: MessageBoxImage.Error, resultCallback: null);
                 }
             }
         }

@@ -114,7 +114,7 @@ namespace Pellarex.EstroAF.WPF.Core
             this.rdListConditionTypes.ControlDescriptor = rdListDs;
             // The value-based graphic rule is preselected. BtnAddCondition_Click casts this
             // integer back to FormatConditionType.
-            this.rdListConditionTypes.DataValue = (int)FormatConditionType.GraphicFormatWithValue;
+            this.rdListConditionTypes.DataValue = (int)FormatConditionType.GraphicFormatWithCondition;
             mOwnerUser = UserContext.Current.User;//Setup user owner of filter.
             btnUser.Content = UserContext.Current.User;
 
@@ -135,8 +135,8 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 var rdListDataSource = (RadiolistControlDescriptor)this.rdListConditionTypes.ControlDescriptor;
                 // Read-only entries are keyed by the enum's integer value as a string.
-                rdListDataSource.ReadonlyValues.Add(((int)FormatConditionType.DecimalFormat).ToString());
-                rdListDataSource.ReadonlyValues.Add(((int)FormatConditionType.GraphicFormatBar).ToString());
+                rdListDataSource.ReadonlyValues.Add(((int)FormatConditionType.DecimalFormatWithCondition).ToString());
+                rdListDataSource.ReadonlyValues.Add(((int)FormatConditionType.GraphicRange).ToString());
             }
         }
 
@@ -303,7 +303,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 switch (type)
                 {
-                    case FormatConditionType.GraphicFormatWithValue:
+                    case FormatConditionType.GraphicFormatWithCondition:
                         {
                             var gfValueDialog = new AddGraphicWithValueFormatCondition();
                             gfValueDialog.Init(mEntityPropertyDescriptors, condition, ExtractFormatInfoForPropertyList(mUiControl, mEntityPropertyDescriptors));
@@ -323,7 +323,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 });
                             break;
                         }
-                    case FormatConditionType.DecimalFormat:
+                    case FormatConditionType.DecimalFormatWithCondition:
                         {
                             var gdValueDialog = new AddDecimalWithValueFormatCondition();
                             gdValueDialog.Init(mEntityPropertyDescriptors, condition, ExtractFormatInfoForPropertyList(mUiControl, mEntityPropertyDescriptors));
@@ -341,7 +341,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 });
                             break;
                         }
-                    case FormatConditionType.GraphicFormatBar:
+                    case FormatConditionType.GraphicRange:
                         {
                             var gfbarDialog = new AddGraphicBarFormatCondition();
                             // This dialog's Init takes the format list before the condition,
@@ -403,7 +403,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     UserName = mOwnerUser,
                     PropertyPath = mPropertyPath,
-                    ConditionType = FormatConditionType.GraphicFormatWithValue
+                    ConditionType = FormatConditionType.GraphicFormatWithCondition
                 };
                 c.State = EntityState.Added;
                 this.mConditions.Add(c);
@@ -435,7 +435,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     UserName = mOwnerUser,
                     PropertyPath = mPropertyPath,
-                    ConditionType = FormatConditionType.DecimalFormat//Decimal format
+                    ConditionType = FormatConditionType.DecimalFormatWithCondition//Decimal format
                 };
                 c.State = EntityState.Added;
                 this.mConditions.Add(c);
@@ -467,7 +467,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     UserName = mOwnerUser,
                     PropertyPath = mPropertyPath,
-                    ConditionType = FormatConditionType.GraphicFormatBar
+                    ConditionType = FormatConditionType.GraphicRange
                 };
                 c.State = EntityState.Added;
                 this.mConditions.Add(c);

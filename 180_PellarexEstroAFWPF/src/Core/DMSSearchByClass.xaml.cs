@@ -277,23 +277,23 @@ namespace Pellarex.EstroAF.WPF.Core
 				new ColumnDefintionInfo() {Type = ColumnType.TextDefinition, Property = "ClassName", CharNumber = 12, Description = "Classe documentale"},
 				new ColumnDefintionInfo() {Type = ColumnType.TextDefinition, Property = "Description", CharNumber = 14, Description = "Descrizione"},
 				new ColumnDefintionInfo() {Type = ColumnType.TextDefinition, Property = "RicercaLibera", CharNumber = 60, Description = "RicercaLibera"},
-                new ColumnDefintionInfo() {Type = ColumnType.DATETIME, Property = "CreationTime", CharNumber = 10, Description = "Data creazione"},
-                new ColumnDefintionInfo() {Type = ColumnType.ENUM_TEXT, Property = "FeAttachmentType", CharNumber = 10, Description = "Tipo Allegato FE", EnumName = "FeAttachemtType"},
+                new ColumnDefintionInfo() {Type = ColumnType.DateDefinition, Property = "CreationTime", CharNumber = 10, Description = "Data creazione"},
+                new ColumnDefintionInfo() {Type = ColumnType.ComboDefinition, Property = "FeAttachmentType", CharNumber = 10, Description = "Tipo Allegato FE", EnumName = "FeAttachemtType"},
 			});
 
-			if (LicenseHelper.IsEnabled(Constant.ADDON.SOSTITUTIVA))
+			if (LicenseHelper.IsEnabled(90))
 			{
-				columns.Add(new ColumnDefintionInfo() { Type = ColumnType.ENUM_TEXT, Property = "StatoConservazione", CharNumber = 10, Description = "Stato Conservazione", EnumName = "StatoConservazione" });
+				columns.Add(new ColumnDefintionInfo() { Type = ColumnType.ComboDefinition, Property = "StatoConservazione", CharNumber = 10, Description = "Stato Conservazione", EnumName = "StatoConservazione" });
                 columns.Add(new ColumnDefintionInfo() { Type = ColumnType.TextDefinition, Property = "NomeFilePortale", CharNumber = 10, Description = "Nome File Portale" });
 			}
-			if (LicenseHelper.IsEnabled(Constant.ADDON.FIRMA_REMOTA_EXTERNAL))
+			if (LicenseHelper.IsEnabled(91))
 			{
 				columns.Add(new ColumnDefintionInfo() { Type = ColumnType.TextDefinition, Property = "CodicePraticaFirmaSignBook", CharNumber = 12, Description = "Pratica Signbook" });
-				columns.Add(new ColumnDefintionInfo() { Type = ColumnType.ENUM_TEXT, Property = "StatoFirmaSignBook", CharNumber = 12, Description = "Stato Pratica Signbook", EnumName = "StatoPraticaSignBook" });
+				columns.Add(new ColumnDefintionInfo() { Type = ColumnType.ComboDefinition, Property = "StatoFirmaSignBook", CharNumber = 12, Description = "Stato Pratica Signbook", EnumName = "StatoPraticaSignBook" });
 			}
 
             //se sono attive le licenze di firma sostitutiva o firma signbook i caratteri sono da ridurre per la ricerca libera
-            if (LicenseHelper.IsEnabled(Constant.ADDON.SOSTITUTIVA) || LicenseHelper.IsEnabled(Constant.ADDON.FIRMA_REMOTA_EXTERNAL))
+            if (LicenseHelper.IsEnabled(90) || LicenseHelper.IsEnabled(91))
             {
                 // Narrowed from 60 to 40 characters to make room for the add-on columns. The
                 // column is always in the list above, so the lookup never returns null.

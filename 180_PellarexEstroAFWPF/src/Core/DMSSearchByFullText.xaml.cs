@@ -198,7 +198,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                                         },
                                                         new ColumnDefintionInfo()
                                                         {
-                                                            Type = ColumnType.Enum,
+                                                            Type = ColumnType.ComboDefinition,
                                                             Property = "FeAttachmentType",
                                                             CharNumber = 10,
                                                             Description = "Tipo Allegato FE",
@@ -212,7 +212,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 columns.Add(new ColumnDefintionInfo()
                 {
-                    Type = ColumnType.Enum,
+                    Type = ColumnType.ComboDefinition,
                     Property = "StatoConservazione",
                     CharNumber = 10,
                     Description = "Stato Conservazione",
@@ -242,7 +242,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                 columns.Add(new ColumnDefintionInfo()
                 {
-                    Type = ColumnType.Enum,
+                    Type = ColumnType.ComboDefinition,
                     Property = "StatoFirmaSignBook",
                     CharNumber = 12,
                     Description = "Stato Pratica Signbook",
@@ -291,7 +291,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 Action = "Conservazione",
                 Description = "Conservazione",
                 IsRowAction = true,
-                MenuType = ContextMenuInfoType.EnumSubMenu
+                MenuType = ContextMenuInfoType.SubItem
             };
 
             mDocList.MergeRowActions(new List<ContextMenuInfo>() { info});

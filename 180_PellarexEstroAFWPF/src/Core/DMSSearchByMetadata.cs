@@ -278,7 +278,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 },
                 new Core.ColumnDefintionInfo()
                 {
-                    Type = Core.ColumnType.Enum,
+                    Type = Core.ColumnType.ComboDefinition,
                     Property = "FeAttachmentType",
                     CharNumber = 10,
                     Description = "Tipo Allegato FE",
@@ -290,7 +290,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 columnDefinition.Add(new Core.ColumnDefintionInfo()
                 {
-                    Type = Core.ColumnType.Enum,
+                    Type = Core.ColumnType.ComboDefinition,
                     Property = "StatoConservazione",
                     CharNumber = 10,
                     Description = "Stato Conservazione",
@@ -318,7 +318,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                 columnDefinition.Add(new Core.ColumnDefintionInfo()
                 {
-                    Type = Core.ColumnType.Enum,
+                    Type = Core.ColumnType.ComboDefinition,
                     Property = "StatoFirmaSignBook",
                     CharNumber = 12,
                     Description = "Stato Pratica Signbook",
@@ -552,9 +552,9 @@ namespace Pellarex.EstroAF.WPF.Core
                         mTimer = null;
                     }
 
-                    cbxTagList?.Dispose();
+                    ((IDisposable)cbxTagList)?.Dispose();
                     this.cbxTagList = null;
-                    tbxMetadataFilter?.Dispose();
+                    ((IDisposable)tbxMetadataFilter)?.Dispose();
                     this.tbxMetadataFilter = null;
                     mAccordion?.Dispose();
                     this.mAccordion = null;

@@ -52,15 +52,15 @@ namespace Pellarex.EstroAF.WPF.Core
         /// Members of TempTableColumnDefinition that are never offered as columns. They are matched
         /// against property names exactly, case-sensitive.
         /// </summary>
-        private static string[] PropertiesToExclude = new string[] { nameof(TempTableColumnDefinition.State),
-                                                              nameof(TempTableColumnDefinition.FromTemplate),
-                                                              nameof(TempTableColumnDefinition.Fields),
-                                                              nameof(TempTableColumnDefinition.Extensions),
-                                                              nameof(TempTableColumnDefinition.Input),
-                                                              nameof(TempTableColumnDefinition.IdColumn),
-                                                              nameof(TempTableColumnDefinition.TempTableColumnState),
-                                                              nameof(TempTableColumnDefinition.IsSelected),
-                                                              nameof(TempTableColumnDefinition.DisableStateChange)}; 
+        private static string[] PropertiesToExclude = new string[] { nameof(AbstractTempTableItem.State),
+                                                              nameof(AbstractTempTableItem.FromTemplate),
+                                                              nameof(AbstractTempTableItem.Fields),
+                                                              nameof(AbstractTempTableItem.Extensions),
+                                                              "Input",
+                                                              nameof(AbstractTempTableItem.IdColumn),
+                                                              nameof(AbstractTempTableItem.TempTableColumnState),
+                                                              nameof(AbstractTempTableItem.IsSelected),
+                                                              nameof(AbstractTempTableItem.DisableStateChange)}; 
 
         public GridDesignerColumnSelector()
         {
@@ -275,7 +275,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // Offers only value-type and string properties. It leaves out PropertiesToExclude and
             // any property already included in the current definitions, compared
             // case-insensitively. Each entry starts visible, unselected and marked Added.
-            var l = entityPropertyDescriptor.Where(a => a.PropertyType.IsValueType || a.PropertyType == typeof(string) || a.PropertyType == typeof(DateTime)).Where(b => !PropertiesToExclude.Contains(b.Name) && colDefinitions.FirstOrDefault(c => c.Property.ToLower() == b.Name.ToLower() && c.Include) == null).Select(a => new UserColumnDefinitionInfo { Property = a.Name, Type = GetColumnType(a.PropertyType), IsVisible = true, IsSelected = TempTableColumnIsSelected.Unselected, Description = GetDescription(a.Name, colDefinitions), CharNumber = GetCharNumber(a.Name, colDefinitions), IsReadOnly = GetIsReadOnlyFromXaml(a.Name), ChangeType = ChangeTypeEnum.Added, FormatInfoName = GetFormatInfoName(a, colDefinitions) }).ToList();
+            var l = entityPropertyDescriptor.Where(a => a.PropertyType.IsValueType || a.PropertyType == typeof(string) || a.PropertyType == typeof(DateTime)).Where(b => !PropertiesToExclude.Contains(b.Name) && colDefinitions.FirstOrDefault(c => c.Property.ToLower() == b.Name.ToLower() && c.Include) == null).Select(a => new UserColumnDefinitionInfo { Property = a.Name, Type = GetColumnType(a.PropertyType), IsVisible = true, IsSelected = TempTableColumnIsSelected.Unselected, Description = GetDescription(a.Name, colDefinitions), CharNumber = GetCharNumber(a.Name, colDefinitions), IsReadOnly = GetIsReadOnlyFromXaml(a.Name), ChangeType = ChangeTypeEnum.CustomNotExisting, FormatInfoName = GetFormatInfoName(a, colDefinitions) }).ToList();
             list.AddRange(l);
 
             var al = new List<UserColumnDefinitionInfo>();
@@ -285,7 +285,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 if (colDefinitions.FirstOrDefault(a => a.Property.ToLower() == actionDef.Property.ToLower()) == null)
                 {
-                    al.Add(new UserColumnDefinitionInfo { Property = actionDef.Property, Type = ColumnType.Link, IsVisible = true, IsSelected = TempTableColumnIsSelected.Unselected, Description = actionDef.Description, CharNumber = actionDef.CharNumber, IsReadOnly = actionDef.IsReadOnly, ChangeType = ChangeTypeEnum.Added, FormatInfoName = null });
+                    al.Add(new UserColumnDefinitionInfo { Property = actionDef.Property, Type = ColumnType.ActionDefinition, IsVisible = true, IsSelected = TempTableColumnIsSelected.Unselected, Description = actionDef.Description, CharNumber = actionDef.CharNumber, IsReadOnly = actionDef.IsReadOnly, ChangeType = ChangeTypeEnum.CustomNotExisting, FormatInfoName = null });
                 }
             }
 

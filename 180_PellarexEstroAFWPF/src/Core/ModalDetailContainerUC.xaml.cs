@@ -602,7 +602,7 @@ namespace Pellarex.EstroAF.WPF.Core
 			this.VisualTreeRemoveAllEventHandlers();
 			if (mCodeQueueManager != null)
 			{
-				mCodeQueueManager.Dispose();
+				((IDisposable)mCodeQueueManager).Dispose();
 			}
 			mCodeQueueManager = null;
 			if (mUIManager != null)

@@ -105,13 +105,13 @@ namespace Pellarex.EstroAF.WPF.Core
         private void BtnSmallItem_Click(object sender, RoutedEventArgs e)
         {
             btnBigItem.IsChecked = false;
-            lstTemplates.ViewType = ViewType.SlimView;
+            lstTemplates.ViewType = ViewType.SmallItems;
         }
 
         private void BtnBigItem_Click(object sender, RoutedEventArgs e)
         {
             btnSmallItem.IsChecked = false;
-            lstTemplates.ViewType = ViewType.FullView;
+            lstTemplates.ViewType = ViewType.BigItems;
         }
 
         public override void OnApplyTemplate()

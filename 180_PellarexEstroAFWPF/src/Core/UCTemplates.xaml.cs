@@ -162,7 +162,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
             // The toggle states mirror the list's current view type.
             this.btnBigItem.IsChecked = this.templateList.ViewType == ViewType.BigItems;
-            this.btnSmallItem.IsChecked = this.templateList.ViewType == ViewType.SimpleView;
+            this.btnSmallItem.IsChecked = this.templateList.ViewType == ViewType.SmallItems;
 
             this.btnBigItem.Click += this.BtnBigItem_Click;
             this.btnSmallItem.Click += this.BtnSmallItem_Click;
@@ -174,7 +174,7 @@ namespace Pellarex.EstroAF.WPF.Core
         private void BtnSmallItem_Click(object sender, RoutedEventArgs e)
         {
             this.btnBigItem.IsChecked = false;
-            this.templateList.ViewType = ViewType.SimpleView;
+            this.templateList.ViewType = ViewType.SmallItems;
         }
 
         private void BtnBigItem_Click(object sender, RoutedEventArgs e)

@@ -453,12 +453,12 @@ namespace Pellarex.EstroAF.WPF.Core
                     if (mTree != null)
                     {
                         mTree.UserSelect -= Tree_UserSelect;
-                        mTree.Dispose();
+                        ((IDisposable)mTree).Dispose();
                     }
                     if (mPopupSearchText != null)
                     {
                         mPopupSearchText.PreviewKeyDown -= PopupSearchText_PreviewKeyDown;
-                        mPopupSearchText.Dispose();
+                        ((IDisposable)mPopupSearchText).Dispose();
                     }
                     mPopupSearchText = null;
                     if (mPopupSearchButton != null)

@@ -329,7 +329,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     definitionToModify.Description = userColumn.Description;
                     definitionToModify.CharNumber = userColumn.CharNumber;
                     definitionToModify.IsReadOnly = userColumn.IsReadOnly;
-                    if (userColumn.AnchorType == AnchorType.BeginOfGrid)
+                    if (userColumn.AnchorType == AnchorType.Before)
                     {
                         // An existing column anchored to the start of the grid is not moved. Only
                         // a newly created one is inserted at index 0.
@@ -378,7 +378,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 // 1, and A would land after D.
                 definitions[indexOfParentDefinition] = placeHolder;
 
-                if (userColumn.AnchorType == AnchorType.AfterProperty)
+                if (userColumn.AnchorType == AnchorType.After)
                 {
                     // An anchor in the last position has no following index, so the column is
                     // appended.

@@ -277,7 +277,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     return new Dictionary<string, string>();
                 }
 
-                return (Dictionary<string, string>)xmlContent.DataContractDeserialize();
+                return (Dictionary<string, string>)SerializeHelper.DataContractDeserialize(xmlContent);
             }
             catch (Exception)
             {
@@ -431,7 +431,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     {
                         // The busy indicator is set only after the user confirms, and it is
                         // cleared on both send outcomes. Cancelling still runs callback.
-                        if (dialog.Result == UserMessageResult.YesOrOk)
+                        if (dialog.Result == UserMessageResult.OK)
                         {
                             setBusyIndicator();
                             // The entity is validated before the dialog's RedactedEMail is sent.

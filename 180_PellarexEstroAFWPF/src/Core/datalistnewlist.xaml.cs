@@ -105,7 +105,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                 // verifico che non ci siano duplicati
 
-                var dupl = mInputEntity.Views.FirstOrDefault(a => a.IsVisible == DataListViewIsVisibleType.ListManager && a.Header == tbxInput.Text);
+                var dupl = mInputEntity.Views.FirstOrDefault(a => a.IsVisible == DataListViewIsVisibleType.Visible && a.Header == tbxInput.Text);
                 // A name clashes only with views visible in the list manager. The comparison is
                 // exact and case-sensitive.
                 if (dupl != null)

@@ -67,7 +67,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
             {
                 if (this.ValueToSelect == null)
                 {
-                    PagerSource.GetFirstPageAsync(SetListPagerSource);
+                    PagerSource.GetFirstPageAsync(SetListPagerSource, ExceptionHandler);
                 }
                 else
                 {

@@ -34,7 +34,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
                     }
                     else
                     {
-                        ret.Add(new DynamicDateValue { Property = propInfo.Name, Value = DynamicDateValues.ImmediateValue });
+                        ret.Add(new DynamicDateValue { Property = propInfo.Name, Value = DynamicDateValues.None });
                     }
 
                 }
@@ -43,7 +43,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
             }
             else if (properties.Count > 0)
             {
-                return properties.Select(a => new DynamicDateValue() { Property = a.Name, Value = DynamicDateValues.ImmediateValue }).ToList();
+                return properties.Select(a => new DynamicDateValue() { Property = a.Name, Value = DynamicDateValues.None }).ToList();
             }
 
             return null;

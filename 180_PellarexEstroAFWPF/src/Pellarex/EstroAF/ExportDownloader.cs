@@ -93,7 +93,7 @@ namespace Pellarex.EstroAF
                 // above.
                 if (!inputParameters.IsExcelExportEnabled)
                 {
-                    UIExportTypeControlDescriptor.HiddenValues.Add((int)UIImportExportType.Excel);
+                    UIExportTypeControlDescriptor.HiddenValues.Add(((int)UIImportExportType.Excel).ToString());
                     UIExportTypeControlDescriptor.IsReadOnly = true;
                 }
 

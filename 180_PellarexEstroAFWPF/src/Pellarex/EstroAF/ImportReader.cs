@@ -63,7 +63,7 @@ namespace Pellarex.EstroAF
 
                 if (!inputParameters.IsExcelImportEnabled)
                 {
-                    UIExportTypeControlDescriptor.HiddenValues.Add((int)UIImportExportType.Excel);
+                    UIExportTypeControlDescriptor.HiddenValues.Add(((int)UIImportExportType.Excel).ToString());
                     UIExportTypeControlDescriptor.IsReadOnly = true;
                 }
             }

@@ -419,7 +419,7 @@ namespace Pellarex.EstroAF
                         LogHelper.Write("Numero di File sul Server: " + startUpInfo.ServerFileEntries.Count.ToString());
 
                         var otherFileEntries = SetupHelper.CompareFiles(startUpInfo.ServerFileEntries, localFileEntries);
-                        var data = otherFileEntries.Where(a => a.State != FileEntryStateEnum.sfeNone);
+                        var data = otherFileEntries.Where(a => a.State != FileEntryState.Unchanged);
                         if (data.Count() > 0)
                         {
                                 LogHelper.Write("Sono da aggiornare: " + otherFileEntries.Count.ToString() + " file");

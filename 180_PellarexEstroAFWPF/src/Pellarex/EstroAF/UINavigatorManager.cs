@@ -288,7 +288,7 @@ namespace Pellarex.EstroAF
                                     EstroApplication.Current.CreateCardAsync(item.Name, card =>
                                     {
                                         var cardParam = new WPF.Core.CardClientParam();
-                                        cardParam.CardAction = CardAction.NewFromTemplate;
+                                        cardParam.CardAction = CardAction.InsertModel;
                                         card.Show(null, cardParam);
                                         callback?.Invoke();
                                     }, ShowException);

@@ -162,7 +162,7 @@ namespace Pellarex.EstroAF.Builder
                             Include = include
                         };
                         break;
-                    case ColumnType.Enum:
+                    case ColumnType.ComboDefinition:
                         col = new ComboDefinition()
                         {
                             Property = item.Property,
@@ -426,7 +426,7 @@ namespace Pellarex.EstroAF.Builder
                         columnDef = new CodeDefinition();
                         (columnDef as CodeDefinition).ViewName = item.ViewName;
                         break;
-                    case ColumnType.Enum:
+                    case ColumnType.ComboDefinition:
                         columnDef = new ComboDefinition();
                         (columnDef as ComboDefinition).EnumName = item.EnumName;
                         foreach (EnumEntry enumEntry in EnumHelper.GetEnums(item.EnumName))
@@ -596,7 +596,7 @@ namespace Pellarex.EstroAF.Builder
             int charNumber = Int32.MinValue;
             decimal minValue = decimal.MinValue;
             decimal maxValue = decimal.MaxValue;
-            TimeInputFormat timeInputFormat = TimeInputFormat.Seconds;
+            TimeInputFormat timeInputFormat = TimeInputFormat.HourMinuteSecond;
 
             // Validates and stores one attribute of the column element. An empty value returns at
             // once, so an empty attribute counts as absent: CharNumber="" then fails the mandatory

@@ -183,7 +183,7 @@ namespace Pellarex.EstroAF.WPF
                 case Operator.In:
                     throw new NotSupportedException();
 
-                case Operator.MispInLista:
+                case Operator.NotLike:
                     throw new NotSupportedException();
 
                 default:

@@ -1071,7 +1071,7 @@ namespace Pellarex.EstroAF.WPF
                 if (e.NewValue != null && e.NewValue is EnumCollection<ComboItem>)
                 {
                     var collection = e.NewValue as EnumCollection<ComboItem>;
-                    foreach (var item in collection)
+                    foreach (ComboItem item in collection)
                     {
                         // Weak listeners mean the items do not keep the combo alive.
                         // ReceiveWeakEvent turns IsVisible into container visibility and
@@ -1107,7 +1107,7 @@ namespace Pellarex.EstroAF.WPF
                     var items = e.OldValue as EnumCollection<ComboItem>;
                     if (items != null)
                     {
-                        foreach (var item in items)
+                        foreach (ComboItem item in items)
                         {
                             System.ComponentModel.PropertyChangedEventManager.RemoveListener(item, comboBox, "IsVisible");
                             System.ComponentModel.PropertyChangedEventManager.RemoveListener(item, comboBox, "IsSelected");

@@ -494,7 +494,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 // controlli su controldescriptor settato
                 if (IsReadOnly)
-                    mErrors.Add(new MessageItem("Controllo '{0}' ha sia la proprietà IsReadOnly che ControlDescriptor assegnate", -1, MessageType.Debug, Description));
+                    mErrors.Add(new MessageItem("Controllo '{0}' ha sia la proprietà IsReadOnly che ControlDescriptor assegnate", -1, MessageType.Warning, Description));
                 OnCheckBindingProperties();
             }
         }
@@ -834,13 +834,13 @@ namespace Pellarex.EstroAF.WPF
                 if (mPartDescription != null)
                 {
                     mPartDescription.Foreground = mXamlDescriptionForeground ?? ThemedResources.FontColorOpposite;
-                    mPartDescription.SetFontSize(ThemedResources.HeaderFontSize);
+                    TextElement.SetFontSize(mPartDescription, ThemedResources.HeaderFontSize);
                 }
                 if (mPartItemsPresenter != null)
                 {
-                    mPartItemsPresenter.SetForeground(mXamlForeground ?? ThemedResources.FontColor);
-                    mPartItemsPresenter.SetFontSize(FontSize);
-                    mPartItemsPresenter.SetFontWeight(FontWeight);
+                    TextElement.SetForeground(mPartItemsPresenter, mXamlForeground ?? ThemedResources.FontColor);
+                    TextElement.SetFontSize(mPartItemsPresenter, FontSize);
+                    TextElement.SetFontWeight(mPartItemsPresenter, FontWeight);
                 }
             }
             else
@@ -848,12 +848,12 @@ namespace Pellarex.EstroAF.WPF
                 if (mPartDescription != null)
                 {
                     mPartDescription.Foreground = Brushes.Black;
-                    mPartDescription.SetFontSize(16);
+                    TextElement.SetFontSize(mPartDescription, 16);
                 }
                 if (mPartItemsPresenter != null)
                 {
-                    mPartItemsPresenter.SetForeground(Brushes.Black);
-                    mPartItemsPresenter.SetFontSize(14);
+                    TextElement.SetForeground(mPartItemsPresenter, Brushes.Black);
+                    TextElement.SetFontSize(mPartItemsPresenter, 14);
                 }
             }
         }

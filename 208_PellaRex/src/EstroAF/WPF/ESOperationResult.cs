@@ -68,10 +68,10 @@ namespace Pellarex.EstroAF.WPF
                 }
 
                 mPositiveItem.IsEnabled = ControlDescriptor.ShowPositiveResult;
-                mPositiveItem.DynamicInfo.Set("IsVisible", ControlDescriptor.ShowPositiveResult);
+                ((Pellarex.EstroAF.Core.IEnumItem)mPositiveItem.DynamicInfo).Set("IsVisible", ControlDescriptor.ShowPositiveResult);
 
                 mNegativeItem.IsEnabled = ControlDescriptor.ShowNegativeResult;
-                mNegativeItem.DynamicInfo.Set("IsVisible", ControlDescriptor.ShowNegativeResult);
+                ((Pellarex.EstroAF.Core.IEnumItem)mNegativeItem.DynamicInfo).Set("IsVisible", ControlDescriptor.ShowNegativeResult);
 
                 // When only failures are to be shown, the negative section starts selected instead
                 // of the disabled positive one.
@@ -81,7 +81,7 @@ namespace Pellarex.EstroAF.WPF
                     mNegativeItem.DynamicInfo.IsSelected = true;
                 }
 
-                ControlDescriptor.PropertyChanged += ESOperationResult_ControlDescriptor_PropertyChanged;
+                ((System.ComponentModel.INotifyPropertyChanged)ControlDescriptor).PropertyChanged += ESOperationResult_ControlDescriptor_PropertyChanged;
             }
         }
 
@@ -101,7 +101,7 @@ namespace Pellarex.EstroAF.WPF
                         this.Dispatcher.SafeBeginInvoke(() =>
                         {
                             mPositiveItem.IsEnabled = opd.ShowPositiveResult;
-                            mPositiveItem.DynamicInfo.Set("IsVisible", opd.ShowPositiveResult);
+                            ((Pellarex.EstroAF.Core.IEnumItem)mPositiveItem.DynamicInfo).Set("IsVisible", opd.ShowPositiveResult);
 
                             // Hiding the selected section moves the selection to the other section
                             // and forces that section's flag on, so the selection never rests on a
@@ -120,7 +120,7 @@ namespace Pellarex.EstroAF.WPF
                         this.Dispatcher.SafeBeginInvoke(() =>
                         {
                             mNegativeItem.IsEnabled = opd.ShowNegativeResult;
-                            mNegativeItem.DynamicInfo.Set("IsVisible", opd.ShowNegativeResult);
+                            ((Pellarex.EstroAF.Core.IEnumItem)mNegativeItem.DynamicInfo).Set("IsVisible", opd.ShowNegativeResult);
 
                             // Mirror of the positive case: hiding the selected negative section
                             // selects the positive one and sets its flag.
@@ -295,8 +295,9 @@ namespace Pellarex.EstroAF.WPF
             // This DynamicInfo instance is what the accordion reports as the selected item.
             // HeaderSelectionChanged compares against it by reference, so it must not be replaced
             // after setup.
-            mPositiveItem.DynamicInfo = new Pellarex.EstroAF.Core.DynamicContentItem("PositiveResult")
+            mPositiveItem.DynamicInfo = new Pellarex.EstroAF.Core.DynamicContentItem()
             {
+                Name = "PositiveResult",
                 IsSelected = true,
                 IsLoaded = true
             };
@@ -342,8 +343,9 @@ namespace Pellarex.EstroAF.WPF
             grd.Children.Add(mErrorList);
 
             mNegativeItem.Content = grd;
-            mNegativeItem.DynamicInfo = new Pellarex.EstroAF.Core.DynamicContentItem("NegativeResult")
+            mNegativeItem.DynamicInfo = new Pellarex.EstroAF.Core.DynamicContentItem()
             {
+                Name = "NegativeResult",
                 IsSelected = false,
                 IsLoaded = true
             };
@@ -520,8 +522,8 @@ namespace Pellarex.EstroAF.WPF
                     {
                         Id = cvm.Name,
                         Text = cvm.Title,
-                        Icon = cvm.ImageQualifiedName.GetUri(),
-                        ItemType = Pellarex.EstroAF.Core.MenuItemType.Action
+                        Icon = BuilderUtil.GetUri(cvm.ImageQualifiedName),
+                        ItemType = Pellarex.EstroAF.Core.MenuItemType.Item
                     };
                 }
 
@@ -543,8 +545,8 @@ namespace Pellarex.EstroAF.WPF
                             {
                                 Id = scvm.Name,
                                 Text = scvm.Title,
-                                Icon = scvm.ImageQualifiedName.GetUri(),
-                                ItemType = Pellarex.EstroAF.Core.MenuItemType.SubAction,
+                                Icon = BuilderUtil.GetUri(scvm.ImageQualifiedName),
+                                ItemType = Pellarex.EstroAF.Core.MenuItemType.SubItem,
                             });
                         }
                     }
@@ -647,7 +649,7 @@ namespace Pellarex.EstroAF.WPF
 
             if (ControlDescriptor != null)
             {
-                ControlDescriptor.PropertyChanged -= ESOperationResult_ControlDescriptor_PropertyChanged;
+                ((System.ComponentModel.INotifyPropertyChanged)ControlDescriptor).PropertyChanged -= ESOperationResult_ControlDescriptor_PropertyChanged;
             }
 
             BindingOperations.ClearAllBindings(this);

@@ -203,7 +203,7 @@ namespace Pellarex.EstroAF.WPF
                     mBehaviour.ShowMessage(title, result);
                 else
                 {
-                    result.Add(new MessageItem("SQL sintatticamente corretto", -1, MessageType.Success));
+                    result.Add(new MessageItem("SQL sintatticamente corretto", -1, MessageType.Info));
                     mBehaviour.ShowMessage(title, result);
                 }
             }

@@ -189,7 +189,7 @@ namespace Pellarex.EstroAF.WPF
         /// <param name="parent">il padre</param>
         /// <param name="predicate">il predicato</param>
         /// <returns>il <c>T le tipo</c></returns>
-        internal static T FindVisualChildInList<T>(DependencyObject parent, Predicate<T> predicate) where T : DependencyObject
+        internal static T FindVisualChildInList<T>(this DependencyObject parent, Predicate<T> predicate) where T : DependencyObject
         {
             if (parent == null)
             {
@@ -238,7 +238,7 @@ namespace Pellarex.EstroAF.WPF
         /// The direct child itself is not tested. A null parent gives null, while no matches give
         /// an empty array.
         /// </summary>
-        internal static T[] FindVisualChilds<T>(DependencyObject parent, Predicate<T> predicate) where T : DependencyObject
+        internal static T[] FindVisualChilds<T>(this DependencyObject parent, Predicate<T> predicate) where T : DependencyObject
         {
             if (parent == null)
             {
@@ -271,7 +271,7 @@ namespace Pellarex.EstroAF.WPF
         /// <typeparam name="T">The type of the child.</typeparam>
         /// <param name="parent">The parent.</param>
         /// <returns>The child object.</returns>
-        internal static T[] FindVisualChilds<T>(DependencyObject parent) where T : DependencyObject
+        internal static T[] FindVisualChilds<T>(this DependencyObject parent) where T : DependencyObject
         {
             // The null predicate is turned into an always-true check by FindVisualChild.
             return FindVisualChilds<T>(parent, null);
@@ -282,7 +282,7 @@ namespace Pellarex.EstroAF.WPF
         /// Does not go below an element that matches, so a T nested inside another T is never
         /// passed to the action.
         /// </summary>
-        public static void ApplyAllChildren<T>(DependencyObject parent, Action<T> action) where T : DependencyObject
+        public static void ApplyAllChildren<T>(this DependencyObject parent, Action<T> action) where T : DependencyObject
         {
             for (var i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
             {
@@ -796,12 +796,12 @@ namespace Pellarex.EstroAF.WPF
 
         #region Ricerca child
 
-        public static T[] FindChildrenControls<T>(DependencyObject parent) where T : UIElement
+        public static T[] FindChildrenControls<T>(this DependencyObject parent) where T : UIElement
         {
             return FindChildrenControls<T>(parent, (a) => { return true; });
         }
 
-        public static T[] FindChildrenControls<T>(DependencyObject parent, Predicate<T> verify) where T : UIElement
+        public static T[] FindChildrenControls<T>(this DependencyObject parent, Predicate<T> verify) where T : UIElement
         {
             IList<T> list = new List<T>();
 

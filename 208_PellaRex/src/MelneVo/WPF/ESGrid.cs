@@ -782,7 +782,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         private void EnsureItemsSource()
         {
-            Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.New, "EnsureItemsSource");
+            Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Grid, "EnsureItemsSource");
             if (CurrentCell != null)
             {
                 CurrentCell = null;
@@ -824,7 +824,7 @@ namespace Pellarex.EstroAF.WPF
             EnsureConfigurationButton();
             EnsureConditionFormattingButton();
             EnsureExcelExportMenuItem();
-            Log.TracePerformance(TracePerformanceType.End, TracePerformanceCategory.New, "EnsureItemsSource");
+            Log.TracePerformance(TracePerformanceType.Stop, TracePerformanceCategory.Grid, "EnsureItemsSource");
 
             SetBusyIndicator();
 
@@ -2424,7 +2424,7 @@ namespace Pellarex.EstroAF.WPF
                 {
                     if (CurrentCell != null && CurrentCell.CanLooseFocus && !CurrentCell.IsEditActive)
                     {
-                        Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.New, "Cell MoveDown");
+                        Log.TracePerformance(TracePerformanceType.Start, TracePerformanceCategory.Grid, "Cell MoveDown");
                         ListViewItem currentRow = this.ItemContainerGenerator.ContainerFromItem(this.SelectedItem) as ListViewItem;
                         // Saved so the row reached keeps the same column position.
                         NextColumnIndex = GetColumnIndex();

@@ -1127,7 +1127,7 @@ namespace Pellarex.EstroAF.WPF
 				return;
 
 			EnsureCurrentItemOnControlDescriptor();
-			this.mListViewBehaviour.ExecuteAction(action, this.SelectedItem.GetItemObject(), callback);
+			this.mListViewBehaviour.ExecuteAction(action, WpfUtility.GetItemObject(this.SelectedItem), callback);
 		}
 
 		protected override void ExecuteGridAction(string action)

@@ -165,11 +165,11 @@ namespace Pellarex.EstroAF.WPF
                 switch ((string)item.CommandParameter)
                 {
                     case "PELVOLIN_BACK":
-                        item.IsEnabled = (enabled ? mWebBrowser.CanGoBack() : false);
+                        item.IsEnabled = (enabled ? mWebBrowser.CanGoBack : false);
                         break;
 
                     case "PELVOLIN_FORWARD":
-                        item.IsEnabled = (enabled ? mWebBrowser.CanGoForward() : false);
+                        item.IsEnabled = (enabled ? mWebBrowser.CanGoForward : false);
                         break;
 
                     default:

@@ -1223,7 +1223,7 @@ namespace Pellarex.EstroAF.WPF.Core
             HightLight();
             this.UpdateLayout();
             IsEditing = true;
-            Log.TracePerformance(TracePerformanceType.Info, TracePerformanceCategory.Trace, "Cell MoveDown");
+            Log.TracePerformance(TracePerformanceType.Stop, TracePerformanceCategory.Grid, "Cell MoveDown");
         }
         /// <summary>
         /// Focus moving into this cell's own editing control keeps the message; any other move

@@ -800,7 +800,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 // The panel has only inclusive range operators. Great and Less are shown as
                 // GreatEqual and LessEqual, and PrepareForExecution turns them back into the
                 // inclusive forms.
-                case Operator.Great:
+                case Operator.Greater:
                 case Operator.GreatEqual:
                     return FilterOperator.GreatEqual;
                 case Operator.Less:
@@ -832,7 +832,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     LikePattern = "{0}%";
                     break;
                 case FilterOperator.NotStartWith:
-                    mOperator = Operator.Unlike;
+                    mOperator = Operator.NotLike;
                     LikePattern = "{0}%";
                     break;
                 case FilterOperator.Contains:
@@ -840,7 +840,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     LikePattern = "%{0}%";
                     break;
                 case FilterOperator.NotContains:
-                    mOperator = Operator.Unlike;
+                    mOperator = Operator.NotLike;
                     LikePattern = "%{0}%";
                     break;
                 case FilterOperator.GreatEqual:

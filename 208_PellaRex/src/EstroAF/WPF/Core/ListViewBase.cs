@@ -284,10 +284,10 @@ namespace Pellarex.EstroAF.WPF.Core
         private ToggleButton mBtnGridAction;
         private ToggleButton mBtnShowDetail;
         private ToggleButton mBtnDesignerOk;
-        private ContextMenu mContextMenuDesignerOptions;
-        private MenuItem mCtxDesignerOtherUserOk;
-        private MenuItem mCtxDesignerOpenDetailInModalWindow;
-        private MenuItem mCtxDesignerDelete;
+        private System.Windows.Controls.ContextMenu mContextMenuDesignerOptions;
+        private System.Windows.Controls.MenuItem mCtxDesignerOtherUserOk;
+        private System.Windows.Controls.MenuItem mCtxDesignerOpenDetailInModalWindow;
+        private System.Windows.Controls.MenuItem mCtxDesignerDelete;
         private ToggleButton mBtnDesignerCancel;
         private ToggleButton mBtnDesignerOptions;
         private Shape mRectDesignerSeparator;

@@ -118,7 +118,7 @@ namespace Pellarex.EstroAF.WPF.Designer
 
               case nameof(TimeDefinition):
                 var timeInputFormat = ((TimeDefinition)newcol).TimeInputFormat;
-                if (timeInputFormat == TimeInputFormat.Default) break;
+                if (timeInputFormat == TimeInputFormat.HourMinute) break;
                 newItem.Properties[nameof(TimeDefinition.TimeInputFormat)].SetValue(timeInputFormat);
                 break;
 

@@ -411,7 +411,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                         curColumn.FormatInfoName = "Data";
                         break;
                     case DesignerColumnType.TimeDefinition:
-                        curColumn.TimeInputFormat = TimeInputFormat.Time;
+                        curColumn.TimeInputFormat = TimeInputFormat.HourMinute;
                         break;
                     default:
                         break;

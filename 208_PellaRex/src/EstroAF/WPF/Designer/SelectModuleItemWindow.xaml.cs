@@ -116,7 +116,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                             SetBusyIndicator();
                             var contnet = this.mDAL.Read(moduleEntity.Name);
                             moduleEntity.Body = contnet ?? string.Empty;
-                            moduleEntity.State = EntityState.Default;
+                            moduleEntity.State = EntityState.Unchanged;
                             UnsetBusyIndicator();
                         }
                         // The editor is a window, so it must be opened on the UI thread.
@@ -246,7 +246,7 @@ namespace Pellarex.EstroAF.WPF.Designer
             var result = mDAL.Update(this.mOpenedModule);
             if (!result.MessageList.HasErrors)
             {
-                this.mOpenedModule.State = EntityState.Default;
+                this.mOpenedModule.State = EntityState.Unchanged;
                 //刷新列表内容
                 SetBusyIndicator();
                 // A successful save reloads the whole list, which replaces ItemsSource with new

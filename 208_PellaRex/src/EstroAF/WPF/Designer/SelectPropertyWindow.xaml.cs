@@ -62,7 +62,7 @@ namespace Pellarex.EstroAF.WPF.Designer
             {
                 foreach (var column in columns)
                 {
-                    DataType dataType = DataType.Nope;
+                    DataType dataType = DataType.None;
                     // Enum types have System.Enum as BaseType, so every enum column counts as
                     // Integer.
                     if (typeof(Enum).IsAssignableFrom(column.Value.BaseType))
@@ -102,7 +102,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                         }
                     }
 
-                    if (dataType != DataType.Nope && mDataTypes.Contains(dataType))
+                    if (dataType != DataType.None && mDataTypes.Contains(dataType))
                         list.Add(column.Key);
                 }
             }

@@ -35,7 +35,7 @@ namespace Pellarex.EstroAF.WPF.Designer
       {
         case "escode":
           list.Add(DataType.String);
-          list.Add(DataType.CodeString);
+          list.Add(DataType.String);
           break;
         case "esinteger":
           list.Add(DataType.String);
@@ -48,7 +48,7 @@ namespace Pellarex.EstroAF.WPF.Designer
           break;
         // ESModal accepts every listed type except Bool.
         case "esmodal":
-          list.Add(DataType.CodeString);
+          list.Add(DataType.String);
           list.Add(DataType.String);
           list.Add(DataType.Decimal);
           list.Add(DataType.Double);
@@ -68,7 +68,7 @@ namespace Pellarex.EstroAF.WPF.Designer
           break;
         // Any unlisted control accepts only CodeString.
         default:
-          list.Add(DataType.CodeString);
+          list.Add(DataType.String);
           break;
       }
 

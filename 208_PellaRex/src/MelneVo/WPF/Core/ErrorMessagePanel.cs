@@ -25,7 +25,7 @@ namespace Pellarex.EstroAF.WPF.Core
         protected TextBlock mPartMessage;
         private bool mIsOpened = false;
         private bool mIsOnTop = false;
-        private ArrowHorizontalAlignment mArrowHorizontalAlignment = ArrowHorizontalAlignment.Default;
+        private ArrowHorizontalAlignment mArrowHorizontalAlignment = ArrowHorizontalAlignment.Left;
         private string mErrorMessage = String.Empty;
 
         #endregion
@@ -101,12 +101,12 @@ namespace Pellarex.EstroAF.WPF.Core
             if (mArrowUpElement != null)
             {
                 // Default puts the arrow at the left; every other value puts it at the right.
-                mArrowUpElement.HorizontalAlignment = ArrowHorizontalAlignment == ArrowHorizontalAlignment.Default ? HorizontalAlignment.Left: HorizontalAlignment.Right;
+                mArrowUpElement.HorizontalAlignment = ArrowHorizontalAlignment == ArrowHorizontalAlignment.Left ? HorizontalAlignment.Left: HorizontalAlignment.Right;
             }
 
             if (mArrowDownElement != null)
             {
-                mArrowDownElement.HorizontalAlignment = ArrowHorizontalAlignment == ArrowHorizontalAlignment.Default ? HorizontalAlignment.Left : HorizontalAlignment.Right;
+                mArrowDownElement.HorizontalAlignment = ArrowHorizontalAlignment == ArrowHorizontalAlignment.Left ? HorizontalAlignment.Left : HorizontalAlignment.Right;
             }
         }
 

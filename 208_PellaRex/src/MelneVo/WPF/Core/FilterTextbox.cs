@@ -752,7 +752,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 case TimeInputFormat.HourMinute:
                     mask = "00" + "\\" + ":" + "00" + "\\" + ":" + "00";  //"hh:mm:ss";
                     break;
-                case TimeInputFormat.MMSS:
+                case TimeInputFormat.ProcessingTime:
                 default:
                     mask = "00" + "\\" + ":" + "00";  // "mm:ss";
                     break;

@@ -802,7 +802,7 @@ namespace Pellarex.EstroAF.WPF.Core {
                             case Operator.Less:
                             case Operator.LessEqual:
                             case Operator.StartsWith:
-                            case Operator.Custom:
+                            case Operator.Like:
                                 text += Convert.ToString(condition.Value);
                                 break;
                             case Operator.Between:

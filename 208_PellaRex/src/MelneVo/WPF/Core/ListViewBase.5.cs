@@ -461,7 +461,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     // Condition types not listed here are skipped.
                     switch (condition.ConditionType)
                     {
-                        case FormatConditionType.AlwaysTrue:
+                        case FormatConditionType.GraphicFormat:
                             var trueCondition = new TrueCondition() { Property = condition.Property };
                             var trueAction = new FormatAction();
                             if (!string.IsNullOrEmpty(condition.FontWeight))
@@ -483,7 +483,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             trueCondition.Actions.Add(trueAction);
                             conditionSetter.Add(trueCondition);
                             break;
-                        case FormatConditionType.EvaluateCondition:
+                        case FormatConditionType.GraphicFormatWithCondition:
                             var conditionSetter1 = new EvaluateCondition() { Property = condition.Property, Value = condition.Value, Value1 = condition.OtherValue, Operator = condition.Operator };
                             var action = new FormatAction();
                             action.Property = condition.TargetProperty;
@@ -504,7 +504,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             conditionSetter1.Actions.Add(action);
                             conditionSetter.Add(conditionSetter1);
                             break;
-                        case FormatConditionType.Symbol:
+                        case FormatConditionType.DecimalFormatWithCondition:
                             var conditionSetter2 = new EvaluateCondition() { Property = condition.Property, Value = condition.Value, Value1 = condition.OtherValue, Operator = condition.Operator };
                             var actionDisplay = new FormatInfoAction();
                             actionDisplay.Property = condition.TargetProperty;
@@ -525,7 +525,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             conditionSetter2.Actions.Add(actionDisplay);
                             conditionSetter.Add(conditionSetter2);
                             break;
-                        case FormatConditionType.Range:
+                        case FormatConditionType.GraphicRange:
                             var conditionSetter3 = new RangeCondition() { Property = condition.Property, BarColor = condition.BarColor };
                             conditionSetter3.Actions.Add(new FormatAction() { Background = condition.BackgroundColor });
                             conditionSetter3.Actions.Add(new FormatAction() { Foreground = condition.ForegroundColor });

@@ -54,7 +54,7 @@ namespace Pellarex.EstroAF.WPF.Designer
             SetIsDataBindingInitilized(mdlParent, true);
             SetIsDataBindingInitilized(rptFile, true);
 
-            mEntity.PropertyChanged += NewOrEditScriptReportItemWindow_PropertyChanged;
+            ((System.ComponentModel.INotifyPropertyChanged)mEntity).PropertyChanged += NewOrEditScriptReportItemWindow_PropertyChanged;
 
             return ShowDialog();
         }
@@ -120,19 +120,19 @@ namespace Pellarex.EstroAF.WPF.Designer
             }
             catch (System.UnauthorizedAccessException)
             {
-                var error = new MessageItem("Non è stato possibile accedere al file {0}", MessageType.Error, mEntity.ReportFile);
+                var error = new MessageItem("Non è stato possibile accedere al file {0}", -1, MessageType.Error, mEntity.ReportFile);
                 messages?.Add(error);
                 MessageBox.Show(this, error.Text, "Accesso negato", MessageBoxButton.OK, MessageBoxImage.Error);
             }
             catch (System.IO.IOException)
             {
-                var error = new MessageItem("Non è stato possibile leggere il file {0}", MessageType.Error, mEntity.ReportFile);
+                var error = new MessageItem("Non è stato possibile leggere il file {0}", -1, MessageType.Error, mEntity.ReportFile);
                 messages?.Add(error);
                 MessageBox.Show(this, error.Text, "Errore di I/O", MessageBoxButton.OK, MessageBoxImage.Error);
             }
             catch (System.Exception ex)
             {
-                var error = new MessageItem("Si è verificato un errore imprevisto utilizzando il file {0}: {1}", MessageType.Error, mEntity.ReportFile, ex.Message);
+                var error = new MessageItem("Si è verificato un errore imprevisto utilizzando il file {0}: {1}", -1, MessageType.Error, mEntity.ReportFile, ex.Message);
                 messages?.Add(error);
                 MessageBox.Show(this, error.Text, "Errore", MessageBoxButton.OK, MessageBoxImage.Error);
             }
@@ -290,7 +290,7 @@ namespace Pellarex.EstroAF.WPF.Designer
             mDAL = null;
             if (mEntity != null)
             {
-                mEntity.PropertyChanged -= NewOrEditScriptReportItemWindow_PropertyChanged;
+                ((System.ComponentModel.INotifyPropertyChanged)mEntity).PropertyChanged -= NewOrEditScriptReportItemWindow_PropertyChanged;
             }
             mdlParent.BeforeOpen -= mdlParent_BeforeOpen;
             mEntity = null;

@@ -184,7 +184,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
                     return;
                 }
 
-                win.ShowUserMessage(new TextItem("Modello già esistente, si vuole sovrascriverlo ?"), UserMessageButton.NoYes,
+                win.ShowUserMessage(new TextItem("Modello già esistente, si vuole sovrascriverlo ?"), UserMessageButton.YesNo,
                 result =>
                 {
                     // Declining closes the dialog but leaves Result as it was.

@@ -92,11 +92,11 @@ namespace Pellarex.EstroAF.WPF.Designer.TypeEditor
                     ret.Add(DataType.Int);
                     ret.Add(DataType.Decimal);
                     ret.Add(DataType.Double);
-                    ret.Add(DataType.Object);
+                    ret.Add(DataType.Date);
                     break;
 
                 case "esdate":
-                    ret.Add(DataType.Object);
+                    ret.Add(DataType.Date);
                     break;
 
                 case "escheckbox":

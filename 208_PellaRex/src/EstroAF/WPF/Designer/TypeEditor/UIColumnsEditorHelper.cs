@@ -161,7 +161,7 @@ namespace Pellarex.EstroAF.WPF.Designer.TypeEditor
                     break;
                 case DesignerColumnType.ModalDefinition:
                     // Modal columns always get EditType Code, whatever the row holds.
-                    definition = new ModalDefinition() { ItemName = col.ItemName, EditType = DataType.Code };
+                    definition = new ModalDefinition() { ItemName = col.ItemName, EditType = DataType.String };
                     break;
                 default:
                     throw new NotSupportedException($"Tipo {col.ColumnType} non supportato");
