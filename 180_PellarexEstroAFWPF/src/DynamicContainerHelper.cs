@@ -175,7 +175,7 @@ namespace Pellarex.EstroAF.WPF
     {
       if (collection != null)
       {
-        foreach (var container in collection)
+        foreach (DynamicContentItem container in collection)
         {
           switch (container.Placement)
           {

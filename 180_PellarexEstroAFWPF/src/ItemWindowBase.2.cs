@@ -483,7 +483,7 @@ namespace Pellarex.EstroAF.WPF
                 // containers flagged IsSelected are selected.
                 if (!IsUserSettingsEnabled || string.IsNullOrEmpty(mSettings.SelectedContainerName))
                 {
-                    foreach (var dynamicContainer in mUIManager.DynamicContainers)
+                    foreach (DynamicContentItem dynamicContainer in mUIManager.DynamicContainers)
                     {
                         if (dynamicContainer.IsSelected)
                         {

@@ -308,7 +308,7 @@ namespace Pellarex.EstroAF.WPF
 					{
 						Name = item.Name,
 						Text = item.Title,
-						Placement = item.Placement,
+						Placement = (DynamicContainerPlacement)item.Placement,
 						QualifiedAssemblyName = item.AssemblyQualifiedName
 					});
 				}
@@ -697,7 +697,7 @@ namespace Pellarex.EstroAF.WPF
 				if (defaultTemplate != null && defaultTemplate.TemplateName != "Base" && !mReadFromTemplateOnFirstRender)
 				{
 					mReadFromTemplateOnFirstRender = true;
-					this.ReadFromTemplateAsync(ajf, Config, defaultTemplate.TemplateName, (t) => 
+					this.ReadFromTemplateAsync<AbstractBindableEntity>(ajf, Config, defaultTemplate.TemplateName, (t) => 
                     { 
                         callback(t);
                     });

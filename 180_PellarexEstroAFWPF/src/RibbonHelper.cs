@@ -21,7 +21,7 @@ namespace Pellarex.EstroAF.WPF
 	/// </summary>
 	internal static class RibbonHelper
 	{
-		public static System.Windows.Controls.Control GetItem(Ribbon ribbon, string itemName, int tabIndex = -1)
+		public static System.Windows.Controls.Control GetItem(this Ribbon ribbon, string itemName, int tabIndex = -1)
 		{
 			// si parte dalla selezionata :'(
 			if (tabIndex == -1 && ribbon.SelectedItem == null)
@@ -51,7 +51,7 @@ namespace Pellarex.EstroAF.WPF
 			return null;
 		}
 
-		public static RibbonGroup GetGroup(Ribbon ribbon, string groupName, int tabIndex = -1)
+		public static RibbonGroup GetGroup(this Ribbon ribbon, string groupName, int tabIndex = -1)
 		{
 			// Unlike GetItem there is no fallback here, so with tabIndex -1 a tab must be
 			// selected.
@@ -64,13 +64,13 @@ namespace Pellarex.EstroAF.WPF
 			return null;
 		}
 
-		public static RibbonTab GetCurrentTab(Ribbon ribbon)
+		public static RibbonTab GetCurrentTab(this Ribbon ribbon)
 		{
 			var tabCtrl = (RibbonTab)ribbon.SelectedItem;
 			return tabCtrl;
 		}
 
-		public static void RemoveGroup(Ribbon ribbon, string groupName)
+		public static void RemoveGroup(this Ribbon ribbon, string groupName)
 		{
 			foreach (var tabCtrl in ribbon.Items.OfType<RibbonTab>())
 			{
@@ -86,7 +86,7 @@ namespace Pellarex.EstroAF.WPF
 
 		}
 
-		public static void RemoveItem(RibbonGroup group, string name)
+		public static void RemoveItem(this RibbonGroup group, string name)
 		{
 			// Only RibbonButton children are searched, so toggles, menus and control groups with
 			// that name stay.
@@ -94,7 +94,7 @@ namespace Pellarex.EstroAF.WPF
 			group.Items.Remove(item);
 		}
 
-		public static void RemoveTab(Ribbon ribbon, int tabIndex)
+		public static void RemoveTab(this Ribbon ribbon, int tabIndex)
 		{
 			if (tabIndex < ribbon.Items.Count)
 			{
@@ -424,7 +424,7 @@ namespace Pellarex.EstroAF.WPF
 			}
 		}
 
-		internal static void SetIconOnRibbonMenuButton(RibbonMenuButton menuButton, CommandDescriptor commandDescriptor)
+		internal static void SetIconOnRibbonMenuButton(this RibbonMenuButton menuButton, CommandDescriptor commandDescriptor)
 		{
 			// A null descriptor leaves the current icons untouched.
 			if (commandDescriptor != null)

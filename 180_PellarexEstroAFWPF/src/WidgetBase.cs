@@ -35,6 +35,10 @@ namespace Pellarex.EstroAF.WPF
         public object Input { get; internal set; }
 
         protected IUIWidgetController mModelView;
+        /// <summary>
+        /// The widget's controller; null until the widget is bound.
+        /// </summary>
+        public IUIWidgetController ModelView { get { return mModelView; } }
         protected WidgetServiceClient mWidgetItemServiceClient;
 
         private BusyIndicator mPartBusyIndicator;

@@ -2675,7 +2675,7 @@ namespace Pellarex.EstroAF.WPF
                 WindowUtility.RecursiveActionOnChildren(mFixedContent, ReadOnlyActionRoutine, inBrowseMode);
             }
 
-            foreach (var item in mUIManager.DynamicContainers)
+            foreach (DynamicContentItem item in mUIManager.DynamicContainers)
             {
                 WindowUtility.RecursiveActionOnChildren(mDynamicUserControls[item.Name], ReadOnlyActionRoutine, inBrowseMode);
             }

@@ -593,7 +593,7 @@ namespace Pellarex.EstroAF.WPF
                         var messages = new MessageList();
                         // Columns are not saved here, and only errors are shown; warnings in
                         // messages are ignored.
-                        WindowUtility.ApplyUserGridDefinitions(userGridDefinitions, uiControl, this, messages, saveColumnsDef: false);
+                        WindowUtility.ApplyUserGridDefinitions(userGridDefinitions, uiControl, this, messages, false);
                         if (messages.HasErrors)
                             ShowUserMessage(new TextItem("Personalizzazione utente", -1), messages);
 

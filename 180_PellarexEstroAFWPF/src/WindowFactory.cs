@@ -85,7 +85,7 @@ namespace Pellarex.EstroAF.WPF
             if (w != null)
             {
                 w.Init(config);
-                w.SetApplicationIcon();
+                WindowUtility.SetApplicationIcon(w);
             }
             return (T)win;
         }

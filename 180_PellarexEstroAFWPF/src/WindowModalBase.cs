@@ -590,7 +590,7 @@ namespace Pellarex.EstroAF.WPF
 		internal DynamicContainerHelper InitDynamicContainerHeper(IUIManager uIManager, DynamicContainerList dynamicList, 
 			Grid dynamicContent, StackPanel fixedContent)
 		{
-			mDynamicContainerHelper = new DynamicContainerHelper(this, uIManager, dynamicList, dynamicContent, fixedContent);
+			mDynamicContainerHelper = new DynamicContainerHelper(this, uIManager, dynamicList, dynamicContent, fixedContent, null);
 			mAccordionItemList = new List<ESAccordionItem>();
 			return mDynamicContainerHelper;
 		}

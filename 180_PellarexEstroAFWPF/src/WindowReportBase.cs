@@ -1213,7 +1213,7 @@ namespace Pellarex.EstroAF.WPF
                         {
                             Name = c.Name,
                             Text = c.Title,
-                            Placement = c.Placement,
+                            Placement = (DynamicContainerPlacement)c.Placement,
                             QualifiedAssemblyName = c.AssemblyQualifiedName
                         },
                         Name = c.Name.Replace(" ", ""),

@@ -519,7 +519,7 @@ namespace Pellarex.EstroAF.WPF
             // step's name like any dynamic container.
             mDynamicUserControls.Add(firstContentItem.ContentItem.Name, container);
             container.SetParentWindow(this);
-            container.SetManagerInstance(mUIManager);
+            container.SetManagerInstance((UIManagerBase)mUIManager);
             container.Definition = firstContentItem.ContentItem;
 
             // The content template must define at least two rows: row 0 sizes to its content and

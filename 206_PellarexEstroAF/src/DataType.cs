@@ -25,5 +25,7 @@ namespace Pellarex.EstroAF
         Decimal = 7,
         [System.Runtime.Serialization.EnumMember]
         Binary = 8,
+        [System.Runtime.Serialization.EnumMember]
+        Complex = 9,
     }
 }

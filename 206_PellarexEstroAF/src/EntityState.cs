@@ -10,5 +10,6 @@ namespace Pellarex.EstroAF
         Added = 2,
         Deleted = 3,
         Detached = 4,
+        CreatedByParent = 5,
     }
 }

@@ -6,5 +6,9 @@ namespace C4F.DevKit.PreviewHandler.PreviewHandlerHost
 {
     public class PreviewHandlerHostControl : Control
     {
+        /// <summary>
+        /// File shown by the hosted preview handler; null unloads the current preview.
+        /// </summary>
+        public string FilePath { get; set; }
     }
 }

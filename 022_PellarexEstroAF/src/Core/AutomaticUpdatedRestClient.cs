@@ -52,7 +52,7 @@ namespace Pellarex.EstroAF.Core
             }
             else if (response.StatusCode == HttpStatusCode.InternalServerError)
             {
-                throw new Exception(response.GetResponseContent(), exception);
+                throw new Exception(HttpClientHelper.GetResponseContent(response), exception);
             }
             else if (!(response.StatusCode == HttpStatusCode.Accepted || response.StatusCode == HttpStatusCode.OK))
                 throw exception;
@@ -67,7 +67,7 @@ namespace Pellarex.EstroAF.Core
             HttpClient httpClient = CreateHttpClient();
             HttpResponseMessage httpResponse = httpClient.GetAsync(url).Result;
             ThrowRestExceptionIfNeeded(httpResponse);
-            return httpResponse.Get<T>();
+            return HttpClientHelper.Get<T>(httpResponse);
         }
         
         /// <summary>
@@ -81,7 +81,7 @@ namespace Pellarex.EstroAF.Core
             {
                 HttpResponseMessage httpResponse = httpClient.GetAsync(url).Result;
                 ThrowRestExceptionIfNeeded(httpResponse);
-                T data = httpResponse.Get<T>();
+                T data = HttpClientHelper.Get<T>(httpResponse);
                 if (callback != null)
                     callback(data);
             }

@@ -117,7 +117,7 @@ namespace Pellarex.EstroAF.WPF
                             mTbxCategoryName.Text = new TextItem("APPLICAZIONE").Text;
                             break;
 
-                        case NotificationCategory.Custom:
+                        case NotificationCategory.UserDefined:
                             mTbxCategoryName.Text = new TextItem("PERSONALIZZATA").Text;
                             break;
 

@@ -66,13 +66,13 @@ namespace Pellarex.EstroAF.WPF
             switch (type)
             {
                 case NotificationType.TrackPdf:
-                    return IconImages.Warning;
+                    return IconImages.ExclamationCircle;
                 case NotificationType.Event:
-                    return IconImages.Warning;
+                    return IconImages.ExclamationCircle;
                 case NotificationType.Activity:
-                    return IconImages.TaskList;
+                    return IconImages.Tasks;
                 default:
-                    return IconImages.Warning;
+                    return IconImages.ExclamationCircle;
             }
         }
 

@@ -74,6 +74,16 @@ namespace Pellarex.EstroAF.Core
         ModalDefinition,
 
         /// <summary>
+        /// Colonna di selezione (SelectDefinition)
+        /// </summary>
+        SelectColumn,
+
+        /// <summary>
+        /// Combo grafica (GraphicComboDefinition)
+        /// </summary>
+        GraphComboColumn,
+
+        /// <summary>
         /// Valore di default/non impostato
         /// </summary>
         None = 999,

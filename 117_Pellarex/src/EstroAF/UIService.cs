@@ -19,7 +19,8 @@ namespace Pellarex.EstroAF
     {
         OpenFile,
         SelectDirectory,
-        SaveFile
+        SaveFile,
+        SelectFolder
     }
 
     /// <summary>

@@ -200,7 +200,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 {
                     // Only Between needs a second value. Any other operator, or a missing
                     // selection, falls through to collapse both second-value controls.
-                    if (cbxOperatorCurrentItem.Value == (int)NumericOperator.Between)
+                    if (cbxOperatorCurrentItem.Value == (int)Operator.Between)
                     {
                         switch (mEntityPropertyDescriptors[cbxPropertyCurrentItem.Value].PropertyType.Name.ToLower())
                         {

@@ -192,7 +192,7 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             string exceptionMessage = (string)message.Params["Message"];
             string stackTrace = (string)message.Params["StackTrace"];
-            ServerException ex = new ServerException(exceptionMessage, stackTrace);
+            ServerException ex = new ServerException(exceptionMessage, stackTrace, null, null);
             mBehaviour.ShowMessage(ex);
         }
 

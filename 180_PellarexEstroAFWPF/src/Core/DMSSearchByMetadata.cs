@@ -618,7 +618,7 @@ namespace Pellarex.EstroAF.WPF.Core
         {
             // Recomputes hidden tags from the current filter text before all checks are cleared.
             ApplyMetadataFilter();
-            foreach (var item in this.cbxTagList.ItemsSource as Core.EnumCollection<Core.CheckItem>)
+            foreach (Core.CheckItem item in this.cbxTagList.ItemsSource as Core.EnumCollection<Core.CheckItem>)
             {
                 item.IsSelected = false;
             }

@@ -11,7 +11,7 @@ namespace Pellarex.EstroAF.WPF.Core
         /// Does nothing when the ProductImagesFolder setting is blank, or when the folder or the
         /// file does not exist. The folder is resolved under ExtensionPath\bin.
         /// </summary>
-        public static void SetProductImage(Image imageInstance, string resourceName)
+        public static void SetProductImage(System.Windows.Controls.Image imageInstance, string resourceName)
         {
             string lcPath = ConfigurationManager.AppSettings["ProductImagesFolder"];
             if (!string.IsNullOrWhiteSpace(lcPath))

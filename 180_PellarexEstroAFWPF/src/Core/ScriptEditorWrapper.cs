@@ -909,7 +909,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         CodeConfig codeConfig = null;
                         // Code config is read only for item windows with a non-empty context. The
                         // call is synchronous; a thrown error is shown and null is returned.
-                        WindowBase winBase = mReceiver as ItemWindowBase;
+                        ItemWindowBase winBase = mReceiver as ItemWindowBase;
                         if (winBase != null)
                         {
                             var ctx = ((object[])command.Params)[0] as string;
@@ -1287,7 +1287,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     var uiManager = itemWindow.UIManager;
                     if (uiManager != null)
                     {
-                        foreach (var dynContent in uiManager.DynamicContainers.Where(a => a.IsLoaded))
+                        foreach (var dynContent in ((IUIManager)uiManager).DynamicContainers.Where(a => a.IsLoaded))
                         {
                             var dynUC = itemWindow.DynamicUserControls[dynContent.Name];
                             if (dynUC != null)
@@ -1366,7 +1366,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     var uiManager = itemWindow.UIManager;
                     if (uiManager != null)
                     {
-                        foreach (var dynContent in uiManager.DynamicContainers.Where(a => a.IsLoaded))
+                        foreach (var dynContent in ((IUIManager)uiManager).DynamicContainers.Where(a => a.IsLoaded))
                         {
                             var dynUC = itemWindow.DynamicUserControls[dynContent.Name];
                             if (dynUC != null)
@@ -1739,7 +1739,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // Unknown data types fall back to AutoText. Date, Decimal, Timestamp and Time ignore
             // the control type. LongInt and String map Combo, Code and Modal, and only LongInt
             // maps Time, to IntegerTime.
-            ColumnType ct = ColumnType.AutoText;
+            ColumnType ct = ColumnType.TextDefinition;
             switch (columnInfo.DataType)
             {
                 case DataType.Date:
@@ -1755,13 +1755,13 @@ namespace Pellarex.EstroAF.WPF.Core
                             ct = ColumnType.ComboDefinition;
                             break;
                         case ScriptControlDescriptorType.ESCode:
-                            ct = ColumnType.ExternalValue;
+                            ct = ColumnType.CodeDefinition;
                             break;
                         case ScriptControlDescriptorType.ESModal:
                             ct = ColumnType.ModalDefinition;
                             break;
                         case ScriptControlDescriptorType.ESTime:
-                            ct = ColumnType.IntegerTime;
+                            ct = ColumnType.TimeDefinition;
                             break;
                         default:
                             ct = ColumnType.IntegerDefinition;
@@ -1781,13 +1781,13 @@ namespace Pellarex.EstroAF.WPF.Core
                             ct = ColumnType.ComboDefinition;
                             break;
                         case ScriptControlDescriptorType.ESCode:
-                            ct = ColumnType.ExternalValue;
+                            ct = ColumnType.CodeDefinition;
                             break;
                         case ScriptControlDescriptorType.ESModal:
                             ct = ColumnType.ModalDefinition;
                             break;
                         default:
-                            ct = ColumnType.AutoText;
+                            ct = ColumnType.TextDefinition;
                             break;
                     }
                     break;

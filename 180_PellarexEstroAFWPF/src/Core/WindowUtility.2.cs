@@ -119,7 +119,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
             // This runs in every branch, including when no ItemsSource binding was found or
             // created.
-            ApplyUserGridDefinitions(windowBase.GetUserGridDefinitions(), listControl, windowBase, bindingErrors, isAutoDTBinding: isAutoDTBinding);
+            ApplyUserGridDefinitions(windowBase.GetUserGridDefinitions(), listControl, windowBase, bindingErrors, auto: isAutoDTBinding);
             BoundControlDescriptorOnColumnDefinition(listControl, bindingErrors);
             CheckBindingOnColumns(listControl, bindingErrors, toolTipList);
             // Without window settings, the saved view keys and grid panel states are not applied.
@@ -492,7 +492,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 if (typeof(IObservableList1N).IsAssignableFrom(pi.PropertyType))
                 {
-                    listControl.ComplexBindingObjectEnum = ComplexBindingObjectEnum.LazyView;
+                    listControl.ComplexBindingObjectEnum = ComplexBindingObjectEnum.BindableList1N;
                 }
             }
 

@@ -115,7 +115,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         else
                         {
                             // padre Master Entity identificata dal NB master name ( se non valorizzato entityName ) con il FieldName Bindato
-                            textbox.MaxLength = card.Config.GetMaxLength(bindingProperty);
+                            textbox.MaxLength = card.Config.GetMaxLength(bindingProperty, null);
                         }
                     }
                 }
@@ -219,7 +219,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 case ControlOverrideAction.Required:
                                     control.OverrideIsRequired = true;
                                     break;
-                                case ControlOverrideAction.Invisible:
+                                case ControlOverrideAction.Disabled:
                                     // Invisible does not hide the control; it disables it.
                                     OverrideIsEnabledProperty(control, element);
                                     break;

@@ -507,7 +507,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
 		public static void GenerateToolbarButton(FrameworkElement uiElement,
 			Pellarex.EstroAF.Core.IUIManager uiManager,
-			ToolBar toolBar,
+			ItemsControl toolBar,
 			List<Pellarex.EstroAF.Core.CommandDescriptor> commandDescriptorList,
 			ExecutedRoutedEventHandler commandExecuted, CanExecuteRoutedEventHandler commandCanExecute)
 		{

@@ -450,7 +450,7 @@ namespace Pellarex.EstroAF.WPF.Core
         /// <param name="tempMasterSlave">Nuovo riferimento master slave da aggiornare all'entità passata come parametro. È necessario che il Name coincida con quello della proprietà che definisce il master slave</param>
         internal static void UpdateMasterSlaveProperty(AbstractBindableEntity entity, IPagedData1N tempMasterSlave)
         {
-            var masterSlaveCollection = entity.GetProperties().Cast<PropertyDescriptor>().Where(a => typeof(IPagedData1N).IsAssignableFrom(a.PropertyType)).Select(a => new { PagedData = a.GetValue(entity) as TempTable1N, PropertyDescriptor = a });
+            var masterSlaveCollection = ((ICustomTypeDescriptor)entity).GetProperties().Cast<PropertyDescriptor>().Where(a => typeof(IPagedData1N).IsAssignableFrom(a.PropertyType)).Select(a => new { PagedData = a.GetValue(entity) as TempTable1N, PropertyDescriptor = a });
             if (masterSlaveCollection != null)
             {
                 var currentPropertyDescriptor = masterSlaveCollection.FirstOrDefault(b => b.PagedData is AbstractPagedData1N && ((AbstractPagedData1N)b.PagedData).Name == tempMasterSlave.Name);

@@ -162,7 +162,7 @@ namespace Pellarex.EstroAF.WPF.Core
                             case ControlOverrideAction.Required:
                                 control.OverrideIsRequired = true;
                                 break;
-                            case ControlOverrideAction.Hide:
+                            case ControlOverrideAction.Disabled:
                                 OverrideIsEnabledProperty(control, element);
                                 break;
                             case ControlOverrideAction.ReadOnly:
@@ -625,8 +625,8 @@ namespace Pellarex.EstroAF.WPF.Core
 
                 if (IsBindingExpressionInError(b) && element is IControlDesign)
                 {
-                    var propertyName = ReflectionHelper.EvaluatePropertyPath<string>(element, nameof(IControlDesign.Property), -1, false);
-                    var slaveName = ReflectionHelper.EvaluatePropertyPath<string>(element, nameof(IControlDesign.Slave), -1, false);
+                    var propertyName = ReflectionHelper.EvaluatePropertyPath<string>(element, "Property", -1, false);
+                    var slaveName = ReflectionHelper.EvaluatePropertyPath<string>(element, "Slave", -1, false);
                     if (!string.IsNullOrEmpty(propertyName))
                     {
                         //Se la proprietà di DataBiding su controlDesign è definita, crea a runtime

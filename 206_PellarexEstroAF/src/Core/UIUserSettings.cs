@@ -11,6 +11,15 @@ namespace Pellarex.EstroAF.Core
     [DataContract()]
     public class UIUserSettings : IUpdatableEntity, ICloneable, INotifyPropertyChanged
     {
+        /// <summary>
+        /// Values stored in Theme: 0 light, 1 dark.
+        /// </summary>
+        public enum ThemeCode
+        {
+            LightTheme = 0,
+            DarkTheme = 1
+        }
+
         #region private vars
 
         private int mTheme;

@@ -11,6 +11,7 @@ namespace Pellarex.EstroAF.Core
     {
         Item, 
         SubItem, 
-        Separator
+        Separator,
+        Action
     }
 }

@@ -67,11 +67,11 @@ namespace Pellarex.EstroAF.ScriptEditor
         /// State, EntityState, IsValidated and PrimaryFieldName still appear when completing
         /// Entity.
         /// </summary>
-        List<string> mPropertyToIgnoreList = new List<string>(new string[] { nameof(AbstractBindableEntity.PrimaryFieldName), nameof(AbstractBindableEntity.WarningOff),
-             nameof(AbstractBindableEntity.DisableStateChange), nameof(AbstractBindableEntity.State), nameof(AbstractBindableEntity.FromTemplate),
-             nameof(AbstractBindableEntity.EntityState), nameof(AbstractBindableEntity.IsValidated) });
-        List<string> mCompletionPropertyToIgnoreList = new List<string>(new string[] { nameof(AbstractBindableEntity.WarningOff),
-             nameof(AbstractBindableEntity.DisableStateChange), nameof(AbstractBindableEntity.FromTemplate) });
+        List<string> mPropertyToIgnoreList = new List<string>(new string[] { nameof(AbstractActiveCardEntity.PrimaryFieldName), nameof(AbstractActiveCardEntity.WarningOff),
+             nameof(AbstractActiveCardEntity.DisableStateChange), nameof(AbstractActiveCardEntity.State), nameof(AbstractActiveCardEntity.FromTemplate),
+             nameof(AbstractActiveCardEntity.EntityState), nameof(AbstractActiveCardEntity.IsValidated) });
+        List<string> mCompletionPropertyToIgnoreList = new List<string>(new string[] { nameof(AbstractActiveCardEntity.WarningOff),
+             nameof(AbstractActiveCardEntity.DisableStateChange), nameof(AbstractActiveCardEntity.FromTemplate) });
         public List<string> ControlNameList { get; private set; } = new List<string>();
 
         public ScriptEditorWindow()
@@ -181,7 +181,7 @@ namespace Pellarex.EstroAF.ScriptEditor
                 }
                 EstroAFDesignerContext.Current.Register(Component.For<IFormatInfoEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.FormatInfoService>(null), this.mItemName);
                 EstroAFDesignerContext.Current.Register(Component.For<IViewNameEditor>().ImplementedBy<ViewNameService>(ServicesContructorParameters), this.mItemName);
-                EstroAFDesignerContext.Current.Register(Component.For<ITestSQLEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.TestSQLEditorService>(ServicesContructorParameters), this.mItemName);
+                EstroAFDesignerContext.Current.Register(Component.For<ITestSQLEditor>().ImplementedBy<Pellarex.EstroAF.Designer.TestSQLEditorService>(ServicesContructorParameters), this.mItemName);
                 EstroAFDesignerContext.Current.Register(Component.For<IUIFormatInfoEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectFormatInfoWindow>(null), this.mItemName);
                 EstroAFDesignerContext.Current.Register(Component.For<IUIViewNameEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectViewNameWindow>(null), this.mItemName);
                 EstroAFDesignerContext.Current.Register(Component.For<IUIFieldEditor>().ImplementedBy<Pellarex.EstroAF.WPF.Designer.SelectFieldWindow>(null), this.mItemName);

@@ -457,9 +457,9 @@ namespace Pellarex.EstroAF.Builder
                         columnDef = new TimeDefinition();
                         (columnDef as TimeDefinition).TimeInputFormat = item.TimeInputFormat;
                         break;
-                    case ColumnType.Select:
+                    case ColumnType.SelectColumn:
                         break;
-                    case ColumnType.GraphCombo:
+                    case ColumnType.GraphComboColumn:
                         break;
                     case ColumnType.None:
                         break;

@@ -2742,7 +2742,7 @@ namespace Pellarex.EstroAF.WPF
                     CaretIndex = e.CharPosition;
                 }), CancellationToken);
             }
-            else if (e.ErrorType == eErrorType.ParseError)
+            else if (e.ErrorType == eErrorType.Warning)
             {
                 mTimer.Stop();
                 SetErrorMessage(e.Message.Text, true);

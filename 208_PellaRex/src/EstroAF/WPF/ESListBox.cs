@@ -342,7 +342,7 @@ namespace Pellarex.EstroAF.WPF
                     {
                         mBehaviour.CurrentChanged(SelectedItem, iThis.PropertyPath);
                         object entity = WpfUtility.GetItemObject(this.SelectedItem);
-                        (ControlDescriptor as ITrustedSetterDescriptor).Set(nameof(ListBoxControlDescriptor.UICurrentItem), entity);
+                        (ControlDescriptor as ITrustedSetterDescriptor).Set(nameof(IControlDescriptorStore.UICurrentItem), entity);
                         mBehaviour.QueryAllowAction();
                         // informa il descrittore che si è cambiato il valore
                         if (cd.CurrentPositionChanged != null)

@@ -1142,7 +1142,7 @@ namespace Pellarex.EstroAF.WPF
                 }
                 else
                 {
-                    if (e.ErrorType == ControlBehaviours.eErrorType.CONTROL_MASK && e.Message != null)
+                    if (e.ErrorType == ControlBehaviours.eErrorType.Error && e.Message != null)
                     {
                         SetErrorMessage(e.Message.Text);
                     }

@@ -59,7 +59,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // does not matter.
             if (isDesignMode || processName == "xdesproc")
             {
-                ControlThemeManager mgr = ThemeFactory.Create<ControlThemeManager>("WpfControls");
+                ControlThemeManager mgr = ThemeFactory.Create<ControlThemeManager>((int)UIUserSettings.ThemeCode.LightTheme, "WpfControls");
                 // The resolve handler is hooked only in this branch, so at run time assemblies are
                 // found by normal probing alone.
                 AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(this.CurrentDomain_AssemblyResolve);

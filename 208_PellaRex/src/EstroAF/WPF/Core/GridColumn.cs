@@ -643,7 +643,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 if (mDefinition != null)
                 {
                     input.AppendLine("mDefinition ");
-                    input.AppendLine(mDefinition.ToXml());
+                    input.AppendLine(ColumnDefinitionBuilder.ToXml(mDefinition));
                     if (mDefinition.ControlDescriptor != null)
                     {
                         input.AppendLine("mDefinition.ControlDescriptor: " + mDefinition.ControlDescriptor.GetType().Name);

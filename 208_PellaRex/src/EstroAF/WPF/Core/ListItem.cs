@@ -125,6 +125,22 @@ namespace Pellarex.EstroAF.WPF.Core
             }
         }
 
+        /// <summary>
+        /// The content of the row's detail area; null, and not settable, when the template has no
+        /// detail area.
+        /// </summary>
+        public object DetailContent
+        {
+            get { return mPartDetailArea?.Content; }
+            set
+            {
+                if (mPartDetailArea != null)
+                {
+                    mPartDetailArea.Content = value;
+                }
+            }
+        }
+
         public bool IsSelectedForCopy
         {
             get

@@ -378,7 +378,7 @@ namespace Pellarex.EstroAF.WPF.Core
 			{
 				if (e.PropertyName == "AllowDetail")
 				{
-					AllowDetail = ControlDescriptor.AllowDetail;
+					AllowDetail = !string.IsNullOrEmpty((ControlDescriptor as IDetailControlDescriptor)?.DetailItemName);
 				}
 				OnControlDescriptor_PropertyChanged(e.PropertyName);
 

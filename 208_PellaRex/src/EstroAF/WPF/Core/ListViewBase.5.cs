@@ -332,14 +332,6 @@ namespace Pellarex.EstroAF.WPF.Core
                         par.Type = DataType.Int;
                         dt.Add(par);
                         break;
-                    case DataType.Int:
-                        par.Type = DataType.Int;
-                        dt.Add(par);
-                        break;
-                    case DataType.Int:
-                        par.Type = DataType.Int;
-                        dt.Add(par);
-                        break;
                     // Complex columns never produce a parameter.
                     case DataType.Complex:
                         break;
@@ -393,8 +385,6 @@ namespace Pellarex.EstroAF.WPF.Core
                         filterValue.Value = false;
                         box.Value = false;
                         break;
-                    case DataType.Int:
-                    case DataType.Int:
                     case DataType.Int:
                     case DataType.Complex:
                         filterValue.Value = 0;

@@ -749,7 +749,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     // In server-only mode the server performs the selection and mIsSelectingAll
                     // records that it is in progress. The paged branch always returns and never
                     // touches the local view; empty paged data does nothing.
-                    if(PagerSource.Mode == SelectDefinitionMode.ServerOnly)
+                    if(PagerSource.Mode == SelectDefinitionMode.Auto)
                     {
                         mIsSelectingAll = true;
                         PagerSource.SelectAll(isChecked, GetBehaviour().GetItemName(), @base, iThis.PropertyPath);
@@ -816,7 +816,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // builder replaces it.
             Action<object> callback = (_) =>
             {
-                if(!_.IsNullOrEmpty())
+                if(!_.IsDefaultValues())
                 {
                     var config = new DetailConfiguration(item, _);
                     Border detailContentGrid = new BehaviourSettings.Builder()

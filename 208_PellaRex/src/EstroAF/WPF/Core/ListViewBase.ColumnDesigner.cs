@@ -680,7 +680,7 @@ namespace Pellarex.EstroAF.WPF.Core
             // callback still runs so the caller is not left waiting for a close.
             if (itemSource == null)
             {
-                behaviour.ShowMessage(new TextItem("Personalizzazione colonne"), securityMessages: new MessageList()
+                behaviour.ShowMessage(new TextItem("Personalizzazione colonne"), messages: new MessageList()
                 {
                     new MessageItem("Per personalizzare le colonne l'elenco deve avere almeno una riga", -1, MessageType.Info)
                 });
@@ -779,7 +779,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     // here.
                     if (!mDesignerInfo.UseSimpleMode)
                     {
-                        behaviour.ShowMessage(new TextItem("Modalità Sql Avanzata attiva"), securityMessages: new MessageList()
+                        behaviour.ShowMessage(new TextItem("Modalità Sql Avanzata attiva"), messages: new MessageList()
                         {
                             new MessageItem("Utilizzare 'Sql Avanzata' per ridefinire le colonne", -1, MessageType.Info)
                         });
@@ -787,7 +787,7 @@ namespace Pellarex.EstroAF.WPF.Core
                     }
                     try
                     {
-                        var currentColumn = gr.Columns.OfType<GridColumn>().FirstOrDefault(a => a.Definition.Property == columnControl.BindingColumn.Definition.Property);
+                        var currentColumn = gr.Columns.OfType<GridColumn>().FirstOrDefault(a => a.Definition.Property == columnControl.Definition.Property);
 
                         if (currentColumn != null)
                         {
@@ -805,11 +805,11 @@ namespace Pellarex.EstroAF.WPF.Core
                             {
                                 // Cancel, a null result or an empty column list leave the current
                                 // columns untouched.
-                                if (result != null && result.ResultValue != DialogResult.Cancel && result.Columns != null && result.Columns.Count > 0)
+                                if (result != null && result.SelectedColumns != null && result.SelectedColumns.Count > 0)
                                 {
                                     EstroAF.Core.ColumnDefinitions columnList = new EstroAF.Core.ColumnDefinitions();
                                     bool currentColumnAdded = false;
-                                    foreach (EstroAF.Core.AbstractDefinition col in result.Columns)
+                                    foreach (EstroAF.Core.AbstractDefinition col in result.SelectedColumns)
                                     {
                                         // With delta 0, the existing definition object takes the
                                         // place of the returned entry with the same property,

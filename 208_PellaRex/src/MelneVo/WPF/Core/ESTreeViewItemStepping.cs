@@ -71,7 +71,7 @@ namespace Pellarex.EstroAF.WPF.Core
 			base.OnApplyTemplate();
 			if (!WpfUtility.IsDesignMode(this))
 			{
-				this.InitCommandReceiver(mBehaviour);
+				WpfUtility.InitCommandReceiver(this, mBehaviour);
 				// Settings are fetched after the command receiver is set up. Until then, and in
 				// design mode, the cancellation token falls back to None.
 				mContainerSettings = mBehaviour.GetContainerSettings();

@@ -673,7 +673,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         foundFilter.Operator = filter.Operator;
                         switch (filter.Operator)
                         {
-                            case Operator.OccursIn:
+                            case Operator.StartsWith:
                             case Operator.Like:
                                 {
                                     string operatorValue = filter.Value as string;

@@ -125,7 +125,16 @@ namespace Pellarex.EstroAF.WPF.Core {
             var listControlDescriptor = this.ControlDescriptor as ListControlDescriptorBase;
             if (listControlDescriptor != null && listControlDescriptor.OnDetailGetEntity != null) {
                 (this.DataContext as IUIManager).CallControlDescriptorDelegate(() => {
-                    GetDetailContent(contextItem, listControlDescriptor.OnDetailGetEntity(), item, callback, ShowMessage);
+                    var arg = new OpenDetailArg(contextItem);
+                    listControlDescriptor.OnDetailGetEntity(arg);
+                    if (arg.CancelMessage == null) {
+                        Dispatcher.SafeInvoke(() => DetailOpened(contextItem, arg, item, callback), CancellationToken);
+                    } else {
+                        Dispatcher.SafeInvoke(() => {
+                            callback(null);
+                            ShowMessage(new TextItem("Operazione non consentita"), new MessageList(new[] { arg.CancelMessage }));
+                        }, CancellationToken);
+                    }
                 }, true, CancellationToken);
             } else {
                 GetDetailContent(contextItem, null, item, callback, ShowMessage);

@@ -189,7 +189,7 @@ namespace Pellarex.EstroAF.WPF.Designer
                 if(disposing)
                 {
                     mUIManager.TableFieldControlDescriptor.BrowserFilter = null;
-                    mUIManager.SafePost(x => {
+                    ((IUIManager)mUIManager).SafePost(x => {
                         mUIManager.Dispose();
                         mUIManager = null;
                     }, mUIManager, CancellationToken.None);
