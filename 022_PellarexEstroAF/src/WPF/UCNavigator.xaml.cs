@@ -3127,7 +3127,7 @@ namespace Pellarex.EstroAF.WPF
                                     }
                                 }
                                 callback(false);
-                            }, disableCloseButton: true);
+                            });
                 }, ex =>
                 {
                     // exceptionCallback runs before the error is shown, so the caller can roll
@@ -3162,7 +3162,7 @@ namespace Pellarex.EstroAF.WPF
                                         {
                                             exceptionCallback();
                                             ShowException(ex);
-                                        }, disableCloseButton: true);
+                                        });
             }
         }
 
@@ -3187,7 +3187,7 @@ namespace Pellarex.EstroAF.WPF
                             () => mDialogHelper.HideBusyIndicator(),
                             () => { },
                             r => ResultErrorManagement(r),
-                            (ctrl, title, c, ec) => mDialogHelper.ShowDialog(ctrl, _ => c.Invoke(), exceptionCallback: ec, disableCloseButton: false),
+                            (ctrl, title, c, ec) => mDialogHelper.ShowDialog(ctrl, _ => c.Invoke(), exceptionCallback: ec),
                             (msg, c, ec) => mDialogHelper.ShowMessage(msg, UserMessageButton.OK, icon: MessageBoxImage.Error, resultCallback: _ => c.Invoke(), exceptionCallback: ec),
                             (i, e, c, ec) => { c.Invoke(new CompileBaseMailResult()); }
                 );
