@@ -22,6 +22,8 @@ namespace Pellarex.EstroAF
         /// <summary>
         /// Visualizzazione nel viewer web
         /// </summary>
-        Html = 6
+        Html = 6,
+        RTF = 7,
+        TIF = 8
     }
 }

@@ -292,7 +292,7 @@ namespace Pellarex.EstroAF.WPF
             // always placed at Top.
             if (!String.IsNullOrEmpty(SetDataAssemblyQualifiedName) && !WpfUtility.IsDesignMode(this))
             {
-                DynamicContentItem dyn = new DynamicContentItem("SetData", SetDataAssemblyQualifiedName, DynamicContainerPlacement.Top);
+                DynamicContentItem dyn = new DynamicContentItem("SetData", SetDataAssemblyQualifiedName, DynamicContainerPlacement.SideLeft);
                 mSetDataDynamicContainer = mDynamicContainerHelper.DynamicUserControlFactory(dyn);
             }
         }
@@ -1126,13 +1126,13 @@ namespace Pellarex.EstroAF.WPF
             // Placements not listed here get no read-only pass when they load.
             switch (dyn.Placement)
             {
-                case DynamicContainerPlacement.OverTheBottom:
+                case DynamicContainerPlacement.Tab:
                     WindowUtility.RecursiveActionOnChildren(mDynamicContent, ReadOnlyActionRoutine, IsReadonlyMode);
                     return;
-                case DynamicContainerPlacement.PinPoint:
+                case DynamicContainerPlacement.FixedBottom:
                     WindowUtility.RecursiveActionOnChildren(mFixedContent, ReadOnlyActionRoutine, IsReadonlyMode);
                     return;
-                case DynamicContainerPlacement.Top:
+                case DynamicContainerPlacement.SideLeft:
                     // A Top container must have a matching accordion item by qualified assembly
                     // name. Without one, FirstOrDefault returns null and the lookup throws.
                     WindowUtility.RecursiveActionOnChildren((mAccordionItemList.FirstOrDefault(a => a.DynamicInfo.QualifiedAssemblyName == dyn.QualifiedAssemblyName)).Content as FrameworkElement, ReadOnlyActionRoutine, IsReadonlyMode);

@@ -691,7 +691,7 @@ namespace Pellarex.EstroAF.WPF
                             Description = xamlUserPanel.Title,
                             Xaml = xamlUserPanel.Xaml,
                             IsFromScript = true
-                        }, DynamicContainerPlacement.Side));
+                        }, DynamicContainerPlacement.Tab));
                     }
                 }
             }

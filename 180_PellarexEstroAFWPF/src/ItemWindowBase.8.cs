@@ -129,7 +129,7 @@ namespace Pellarex.EstroAF.WPF
                                       Description = item.Title,
                                       Xaml = item.Xaml,
                                       IsFromScript = true
-                                  }, DynamicContainerPlacement.Down)).ToList();
+                                  }, DynamicContainerPlacement.Tab)).ToList();
 
             // Panels whose root Grid carries the editor designer margin of 50 on all sides have
             // that margin removed before display.

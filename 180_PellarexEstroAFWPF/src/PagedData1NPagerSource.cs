@@ -317,7 +317,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         protected void OnSelectAll(bool isChecked, string itemName, AbstractBindableEntity entity, string propertyPath)
         {
-            if (mPagedData1N != null && Mode == SelectDefinitionMode.SelectAll)
+            if (mPagedData1N != null && Mode == SelectDefinitionMode.Auto)
             {
                 this.IsFetching = true;
                 if (mIsMaster)

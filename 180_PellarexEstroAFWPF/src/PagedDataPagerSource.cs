@@ -102,7 +102,7 @@ namespace Pellarex.EstroAF.WPF
 
             switch (mPagedData.PagedDataType)
             {
-                case IPagedDataType.Data:
+                case IPagedDataType.Unknown:
                     {
                         throw new NotSupportedException("Tipo di PagedData non definito");
                     }
@@ -165,7 +165,7 @@ namespace Pellarex.EstroAF.WPF
         /// </summary>
         protected void OnSelectAll(bool isChecked, string itemName, AbstractBindableEntity entity, string propertyPath)
         {
-            if (mPagedData != null && !mPagedData.IsEmpty && Mode == SelectDefinitionMode.SelectAll)
+            if (mPagedData != null && !mPagedData.IsEmpty && Mode == SelectDefinitionMode.Auto)
             {
                 switch (mPagedData.PagedDataType)
                 {
@@ -173,7 +173,7 @@ namespace Pellarex.EstroAF.WPF
                         IsFetching = true;
                         mPagerServiceClient.PagedData.SelectAllAsync(isChecked, itemName, entity, propertyPath, Filters, (result) => IsFetching = false, (exception) => { LastException = exception; IsFetching = false; });
                         break;
-                    case IPagedDataType.Data:
+                    case IPagedDataType.Unknown:
                     case IPagedDataType.TempTable1N:
                     case IPagedDataType.GroupBy:
                     case IPagedDataType.GroupByChild:
@@ -435,7 +435,7 @@ namespace Pellarex.EstroAF.WPF
 
             switch (mPagedData.PagedDataType)
             {
-                case IPagedDataType.Data:
+                case IPagedDataType.Unknown:
                     {
                         throw new NotSupportedException("Tipo di PagedData non definito");
                     }

@@ -84,7 +84,7 @@ namespace Pellarex.EstroAF.WPF {
             // arrives before the helper exists is lost. The SetAndSave branch of Save therefore
             // calls this again before reading mSetDataDynamicContainer.
             if (!string.IsNullOrEmpty(SetDataAssemblyQualifiedName) && !WpfUtility.IsDesignMode(this) && mDynamicContainerHelper != null) {
-                DynamicContentItem di = new DynamicContentItem("SetData", SetDataAssemblyQualifiedName, DynamicContainerPlacement.MiddleLow);
+                DynamicContentItem di = new DynamicContentItem("SetData", SetDataAssemblyQualifiedName, DynamicContainerPlacement.SideLeft);
                 mSetDataDynamicContainer = mDynamicContainerHelper.DynamicUserControlFactory(di);
             }
         }

@@ -56,7 +56,7 @@ namespace Pellarex.EstroAF.WPF
 
 			// The editor button is added only for script windows, users allowed VBScript and an
 			// active Sviluppo module; without the toolbar part nothing is added.
-			if (MenuItemConfig.IsFromScript && UserContextCore.Current.UserSecurity.AllowVBScript && UserContextCore.Current.IsModuleActive(Modules.Sviluppo))
+			if (MenuItemConfig.IsFromScript && UserContextCore.Current.UserSecurity.AllowVBScript && UserContextCore.Current.IsModuleActive(98))
 			{
 				ModalToolbar part = Template.FindName("PART_StandardToolbar", this) as ModalToolbar;
 

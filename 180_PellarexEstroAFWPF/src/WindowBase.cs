@@ -776,20 +776,20 @@ namespace Pellarex.EstroAF.WPF
                         case ItemType.ActionView:
                             EstroApplication.Current.CreateActionViewAsync(itemName, (r) =>
                             {
-                                r.Show();
+                                r.Show(null, null, null);
                             }, ServiceExceptionHandler);
                             break;
                         case ItemType.DataView:
                             EstroApplication.Current.CreateDataViewAsync(itemName, (r) =>
                             {
-                                r.Show();
+                                r.Show(null, null, null);
                             }, ServiceExceptionHandler);
                             break;
                         case ItemType.Report:
                         case ItemType.ExcelService:
                             EstroApplication.Current.CreateReportAsync(itemName, (r) =>
                             {
-                                r.Show();
+                                r.Show(null, null, null, PrintAction.None);
                             }, ServiceExceptionHandler);
                             break;
                         case ItemType.DataList:
@@ -819,7 +819,7 @@ namespace Pellarex.EstroAF.WPF
                         case ItemType.Wizard:
                             EstroApplication.Current.CreateWizardAsync(itemName, (r) =>
                             {
-                                r.Show();
+                                r.Show(null, null, null);
                             }, ServiceExceptionHandler);
                             break;
                         case ItemType.CodeWindow:

@@ -1420,7 +1420,7 @@ namespace Pellarex.EstroAF.WPF
                         CloseApplicationMenu();
                         if (ucAlternativeReports.LastReportSelected != null)
                         {
-                            CreateAndShowReportAsync(selectedReport.Name, PrintAction.CustomSelection, callback);
+                            CreateAndShowReportAsync(selectedReport.Name, PrintAction.CustomAction, callback);
                         }
                         else
                         {
@@ -1431,7 +1431,7 @@ namespace Pellarex.EstroAF.WPF
                     {
                         if (mTitleBar != null && !mTitleBar.ExecutePreviewOnReportOpen)
                         {
-                            CreateAndShowReportAsync(mConfig.DefaultReport.Name, PrintAction.CustomSelection, callback);
+                            CreateAndShowReportAsync(mConfig.DefaultReport.Name, PrintAction.CustomAction, callback);
                         }
                         else
                         {
@@ -2705,16 +2705,16 @@ namespace Pellarex.EstroAF.WPF
         {
             switch (dyn.Placement)
             {
-                case DynamicContainerPlacement.ActionsBar:
+                case DynamicContainerPlacement.Tab:
                     WindowUtility.RecursiveActionOnChildren(mDynamicContent, ReadOnlyActionRoutine, IsReadonlyMode);
                     break;
-                case DynamicContainerPlacement.Main:
+                case DynamicContainerPlacement.FixedBottom:
                     WindowUtility.RecursiveActionOnChildren(mFixedContent, ReadOnlyActionRoutine, IsReadonlyMode);
                     break;
                 case DynamicContainerPlacement.Header:
                     WindowUtility.RecursiveActionOnChildren(HeaderUserDynamicControl, ReadOnlyActionRoutine, IsReadonlyMode);
                     break;
-                case DynamicContainerPlacement.Detail:
+                case DynamicContainerPlacement.SideLeft:
                     var accordion = mAccordionItemList.FirstOrDefault(a => a.DynamicInfo.QualifiedAssemblyName == dyn.QualifiedAssemblyName);
                     WindowUtility.RecursiveActionOnChildren(accordion.Content as FrameworkElement, ReadOnlyActionRoutine, IsReadonlyMode);
                     break;

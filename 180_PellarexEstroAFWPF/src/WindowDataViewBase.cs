@@ -492,11 +492,11 @@ namespace Pellarex.EstroAF.WPF
                     // default report and lets the user choose how to print.
                     if (mLastReportSelected != null)
                     {
-                        CreateAndShowReportAsync(mLastReportSelected.Name, PrintAction.PrintWithOptions, callback);
+                        CreateAndShowReportAsync(mLastReportSelected.Name, PrintAction.Print, callback);
                     }
                     else
                     {
-                        CreateAndShowReportAsync(mConfig.DefaultReport.Name, PrintAction.SelectAndPrint, callback);
+                        CreateAndShowReportAsync(mConfig.DefaultReport.Name, PrintAction.Print, callback);
                     }
                     break;
                 case "FilterAlwaysVisible":

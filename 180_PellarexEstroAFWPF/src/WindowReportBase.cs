@@ -1099,7 +1099,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 Content = null,
                 IsSelected = true,
-                DynamicInfo = new DynamicContentItem("Filters", string.Empty, DynamicContainerPlacement.DynamicContainerBase) { IsLoaded = true, Text = new TextItem("Generale", -1).Text }
+                DynamicInfo = new DynamicContentItem("Filters", string.Empty, DynamicContainerPlacement.SideLeft) { IsLoaded = true, Text = new TextItem("Generale", -1).Text }
             };
             // The window's own Content is cleared before mMainContainer moves into the accordion
             // container, since a WPF element can have only one logical parent.
@@ -1131,7 +1131,7 @@ namespace Pellarex.EstroAF.WPF
             {
                 foreach (UIContainer uiContainer in extensionContainers)
                 {
-                    DynamicContentItem dynamicContainer = new DynamicContentItem(uiContainer.Description, uiContainer, DynamicContainerPlacement.DynamicContainerBase) { Text = uiContainer.Description };
+                    DynamicContentItem dynamicContainer = new DynamicContentItem(uiContainer.Description, uiContainer, DynamicContainerPlacement.SideLeft) { Text = uiContainer.Description };
                     ESAccordionItem ar = new ESAccordionItem()
                     {
                         Content = null,
@@ -1145,7 +1145,7 @@ namespace Pellarex.EstroAF.WPF
             foreach (DynamicContentItem uiContainer in mUIManager.DynamicContainers.Where(a => a.UIExtensionContainer != null && a.UIExtensionContainer.IsFromScript))
             {
                 //Questi devono finire dopo quelli di estensione.
-                DynamicContentItem dynamicContainer1 = new DynamicContentItem(uiContainer.Name, uiContainer.UIExtensionContainer, DynamicContainerPlacement.DynamicContainerBase) { Text = uiContainer.Text };
+                DynamicContentItem dynamicContainer1 = new DynamicContentItem(uiContainer.Name, uiContainer.UIExtensionContainer, DynamicContainerPlacement.SideLeft) { Text = uiContainer.Text };
                 ESAccordionItem ar = new ESAccordionItem()
                 {
                     Content = null,
@@ -2363,7 +2363,7 @@ namespace Pellarex.EstroAF.WPF
                     // report is executed.
                     DispatcherExt.SafeInvoke(this.Dispatcher, FillReportFilesCombo, this.CancellationToken);
 
-                    mServiceClient.ExecuteReportAsync((AbstractReportEntity)this.UIManager.Entity, ReportOuputType.OPEN, (r, f) =>
+                    mServiceClient.ExecuteReportAsync((AbstractReportEntity)this.UIManager.Entity, ReportOuputType.NativeReport, (r, f) =>
                     {
                         DispatcherExt.SafeInvoke(this.Dispatcher, () =>
                         {
@@ -2407,7 +2407,7 @@ namespace Pellarex.EstroAF.WPF
                 try
                 {
                     mUIManager.CallVBScriptFetchReportFeatures();
-                    mServiceClient.ExecuteReportAsync((AbstractReportEntity)this.UIManager.Entity, ReportOuputType.OPEN, (r, f) =>
+                    mServiceClient.ExecuteReportAsync((AbstractReportEntity)this.UIManager.Entity, ReportOuputType.NativeReport, (r, f) =>
                     {
                         DispatcherExt.SafeInvoke(this.Dispatcher, () =>
                         {
@@ -3406,7 +3406,7 @@ namespace Pellarex.EstroAF.WPF
                 Xaml = item.Xaml,
                 IsFromScript = true
             },
-            DynamicContainerPlacement.ContentControl)).ToList();
+            DynamicContainerPlacement.Tab)).ToList();
 
             // Old script containers leave the content grid and the accordion before the new set is
             // added, so running the script again replaces them rather than stacking.

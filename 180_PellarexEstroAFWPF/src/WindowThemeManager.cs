@@ -10,7 +10,7 @@ namespace Pellarex.EstroAF.WPF
         
         public static void Load(string theme)
         {
-            ThemeFactory.Create<ControlThemeManager>(WpfControls.Theme.CorporateBlue, "WpfControls", WpfControls.Theme.CorporateBlue);  
+            ThemeFactory.Create<ControlThemeManager>((int)Pellarex.EstroAF.Core.UIUserSettings.ThemeCode.LightTheme, "WpfControls", (int)Pellarex.EstroAF.Core.UIUserSettings.ThemeCode.LightTheme);  
             
                 
             // Compares by OriginalString, so calling Load again does not merge Generic.xaml a

@@ -507,7 +507,7 @@ namespace Pellarex.EstroAF.WPF
 
             WizardDynaminContentItem firstContentItem = new WizardDynaminContentItem()
             {
-                ContentItem = new DynamicContentItem("Filtri", string.Empty, DynamicContainerPlacement.Content)
+                ContentItem = new DynamicContentItem("Filtri", string.Empty, DynamicContainerPlacement.SideLeft)
                 {
                     IsLoaded = true,
                 },

@@ -27,5 +27,9 @@ namespace Pellarex.EstroAF
         Binary = 8,
         [System.Runtime.Serialization.EnumMember]
         Complex = 9,
+        [System.Runtime.Serialization.EnumMember]
+        Timestamp = 10,
+        [System.Runtime.Serialization.EnumMember]
+        Time = 11,
     }
 }

@@ -27,6 +27,8 @@ namespace Pellarex.EstroAF
         Share,
         Download,
         Upload,
+        Reply,
+        Forward,
     }
 
     public enum MyHomeArea
@@ -41,6 +43,13 @@ namespace Pellarex.EstroAF
         CloudSections,
         CloudDocuments,
         Alerts,
+        Favorites,
+        History,
+        Shortcuts,
+        Messages,
+        Widgets,
+        Dashboards,
+        Links,
     }
 
     /// <summary>
@@ -317,5 +326,7 @@ namespace Pellarex.EstroAF
         Context = 10,
         [EnumMember]
         Detail = 11,
+        [EnumMember]
+        StandardAction = 12,
     }
 }

@@ -16,6 +16,12 @@ namespace Pellarex.EstroAF
         [System.Runtime.Serialization.EnumMember]
         LazyTempTable = 3,
         [System.Runtime.Serialization.EnumMember]
-        LazyPagedData = 4
+        LazyPagedData = 4,
+        [System.Runtime.Serialization.EnumMember]
+        TempTable1N = 5,
+        [System.Runtime.Serialization.EnumMember]
+        GroupBy = 6,
+        [System.Runtime.Serialization.EnumMember]
+        GroupByChild = 7
     }
 }

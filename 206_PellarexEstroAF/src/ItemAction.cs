@@ -14,6 +14,9 @@ namespace Pellarex.EstroAF
         NewFromModel = 6,
         ScriptDesign = 7,
         Modify = 8,
-        SendMail = 9
+        SendMail = 9,
+        OpenWith = 10,
+        Open_Window = 11,
+        Send_PEC = 12
     }
 }

@@ -109,6 +109,56 @@ namespace Pellarex.EstroAF
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
         ExcelDataQuery = 28,
+        /// <summary>
+        /// Entry types of the navigator's lists (menu items, info entries, documents, dashboards,
+        /// ...), appended after the menu types so that the stored values do not shift.
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        Item = 29,
+        [System.Runtime.Serialization.EnumMember]
+        Info = 30,
+        [System.Runtime.Serialization.EnumMember]
+        Document = 31,
+        [System.Runtime.Serialization.EnumMember]
+        Summary = 32,
+        [System.Runtime.Serialization.EnumMember]
+        SubSummary = 33,
+        [System.Runtime.Serialization.EnumMember]
+        ExternalBrowser = 34,
+        [System.Runtime.Serialization.EnumMember]
+        Dashboard = 35,
+        [System.Runtime.Serialization.EnumMember]
+        Search = 36,
+        [System.Runtime.Serialization.EnumMember]
+        Download = 37,
+        [System.Runtime.Serialization.EnumMember]
+        PowerBi = 38,
+        [System.Runtime.Serialization.EnumMember]
+        DocumentCenter = 39,
+        [System.Runtime.Serialization.EnumMember]
+        DaerOptions = 40,
+        [System.Runtime.Serialization.EnumMember]
+        Exam = 41,
+        [System.Runtime.Serialization.EnumMember]
+        Program = 42,
+        [System.Runtime.Serialization.EnumMember]
+        Event = 43,
+        [System.Runtime.Serialization.EnumMember]
+        PrintReport = 44,
+        [System.Runtime.Serialization.EnumMember]
+        DataListCustomizable = 45,
+        [System.Runtime.Serialization.EnumMember]
+        ModalCard = 46,
+        [System.Runtime.Serialization.EnumMember]
+        ExcelService = 47,
+        [System.Runtime.Serialization.EnumMember]
+        DataList = 48,
+        [System.Runtime.Serialization.EnumMember]
+        SingleCard = 49,
+        [System.Runtime.Serialization.EnumMember]
+        EditWizard = 50,
+        [System.Runtime.Serialization.EnumMember]
+        ListWizard = 51,
 
     }
 }

@@ -12,6 +12,8 @@ namespace Pellarex.EstroAF
         [System.Runtime.Serialization.EnumMember]
         Normal = 0,
         [System.Runtime.Serialization.EnumMember]
-        Pec = 1
+        Pec = 1,
+        [System.Runtime.Serialization.EnumMember]
+        Segnalazione = 2
     }
 }

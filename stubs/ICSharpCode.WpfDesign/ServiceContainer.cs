@@ -52,5 +52,21 @@ namespace ICSharpCode.WpfDesign
         {
             get { return GetService<IComponentService>(); }
         }
+
+        /// <summary>
+        /// The tool service of the context, null when none was added.
+        /// </summary>
+        public IToolService Tool
+        {
+            get { return GetService<IToolService>(); }
+        }
+
+        /// <summary>
+        /// The selection of the context, null when none was added.
+        /// </summary>
+        public Designer.Services.SelectionService Selection
+        {
+            get { return GetService<Designer.Services.SelectionService>(); }
+        }
     }
 }

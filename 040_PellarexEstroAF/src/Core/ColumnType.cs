@@ -82,6 +82,7 @@ namespace Pellarex.EstroAF.Core
         /// Combo grafica (GraphicComboDefinition)
         /// </summary>
         GraphComboColumn,
+        Empty,
 
         /// <summary>
         /// Valore di default/non impostato

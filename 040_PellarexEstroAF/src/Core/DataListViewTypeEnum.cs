@@ -7,6 +7,7 @@ namespace Pellarex.EstroAF.Core
     {
         Standard,
         Custom,
-        CustomNew
+        CustomNew,
+        ElencoReport
     }
 }

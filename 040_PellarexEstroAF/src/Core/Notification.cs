@@ -14,6 +14,9 @@ namespace Pellarex.EstroAF.Core
         Warning,
         Error,
         WebLink,
+        TrackPdf,
+        Event,
+        Activity,
     }
 
     /// <summary>

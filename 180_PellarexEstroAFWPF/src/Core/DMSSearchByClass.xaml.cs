@@ -133,7 +133,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
 					//se un item è una select lo riempio di testo per retro-compatibilità
 					foreach (var tag in ((DMSSearchEntity)(object)DMSOwnerWindow.UIManager.Entity).ClassTags
-						.Where((a)=>a.UIControlType == DMSUIControlType.SELECT_LIST))
+						.Where((a)=>a.UIControlType == DMSUIControlType.ESCode))
 					{
 						// SELECT_LIST tags get their ViewName from ControlSource once their
 						// containers exist.

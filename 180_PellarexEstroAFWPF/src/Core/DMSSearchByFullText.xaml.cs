@@ -69,7 +69,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 Content = this.GenerateTagFilterContent(),
                 IsSelected = true,
-                DynamicInfo = new DynamicContentItem("Filters", string.Empty, DynamicContainerPlacement.LeftBottom)
+                DynamicInfo = new DynamicContentItem("Filters", string.Empty, DynamicContainerPlacement.SideLeft)
                 {
                     IsLoaded = true,
 
@@ -82,7 +82,7 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 Content = this.GenerateTagResultContent(),
                 IsSelected = false,
-                DynamicInfo = new DynamicContentItem("Results", string.Empty, DynamicContainerPlacement.LeftBottom)
+                DynamicInfo = new DynamicContentItem("Results", string.Empty, DynamicContainerPlacement.SideLeft)
                 {
                     IsLoaded = true,
 

@@ -175,13 +175,13 @@ namespace Pellarex.EstroAF.WPF.Core
             {
                 Content = GenerateTagFilterContent(),
                 IsSelected = true,
-                DynamicInfo = new DynamicContentItem("Filters", string.Empty, DynamicContainerPlacement.SelfManaged) { IsLoaded = true, Text = new TextItem("Filtri").Text }
+                DynamicInfo = new DynamicContentItem("Filters", string.Empty, DynamicContainerPlacement.SideLeft) { IsLoaded = true, Text = new TextItem("Filtri").Text }
             };
             ESAccordionItem resultItem = new ESAccordionItem()
             {
                 Content = GenerateTagResultContent(),
                 IsSelected = false,
-                DynamicInfo = new DynamicContentItem("Results", string.Empty, DynamicContainerPlacement.SelfManaged) { IsLoaded = true, Text = new TextItem("Risultato").Text }
+                DynamicInfo = new DynamicContentItem("Results", string.Empty, DynamicContainerPlacement.SideLeft) { IsLoaded = true, Text = new TextItem("Risultato").Text }
             };
             lstItems.Add(tagItem);
             lstItems.Add(resultItem);

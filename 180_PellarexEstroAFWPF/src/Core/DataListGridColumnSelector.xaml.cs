@@ -128,7 +128,7 @@ namespace Pellarex.EstroAF.WPF.Core
 								ItemName = ItemName,
 								PropertyPath = DataListView.ListName,
 								IsVisible = true,
-								ChangeType = ChangeTypeEnum.Important,
+								ChangeType = ChangeTypeEnum.CustomNotExisting,
 								FormatInfoName = column.DataType.GetFormatInfoName()
 							});
 						}

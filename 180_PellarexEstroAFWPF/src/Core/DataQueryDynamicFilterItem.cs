@@ -14,7 +14,7 @@ namespace Pellarex.EstroAF.WPF.Core
     {
         public static readonly DependencyProperty FilterTypeProperty =
             DependencyProperty.Register(nameof(FilterType), typeof(DataQueryFilterType), typeof(DataQueryDynamicFilterItem),
-                new PropertyMetadata(DataQueryFilterType.Value));
+                new PropertyMetadata(DataQueryFilterType.Text));
 
         private SystemButton mButtonAdd;
         private SystemButton mButtonMinus;

@@ -17,7 +17,7 @@ namespace Pellarex.EstroAF.WPF.Core
         /// </summary>
         public static readonly DependencyProperty FilterTypeProperty =
             DependencyProperty.Register(nameof(FilterType), typeof(ExcelDataQueryFilterType), typeof(ExcelDataQueryDynamicFilterItem),
-                new PropertyMetadata(ExcelDataQueryFilterType.Value));
+                new PropertyMetadata(ExcelDataQueryFilterType.Text));
         #region Init logic
         internal DataQueryDynamicFilters Owner { get; set; }
 

@@ -21,6 +21,15 @@ namespace Pellarex.EstroAF.WPF.Core
         public CancellationToken CancellationToken { get; set; } = CancellationToken.None;
 
         /// <summary>
+        /// Rebuilds the view of the items after a theme change, so their texts and brushes are
+        /// read again.
+        /// </summary>
+        public void UIRefresh()
+        {
+            Items.Refresh();
+        }
+
+        /// <summary>
         /// Releases the buttons: each item is disposed when it can be, then the list is emptied.
         /// </summary>
         public void Dispose()

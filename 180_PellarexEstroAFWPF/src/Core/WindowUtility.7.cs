@@ -245,7 +245,7 @@ namespace Pellarex.EstroAF.WPF.Core
                         // original definitions are not modified.
                         if (originalColumnDef is IntegerDefinition intDef)
                         {
-                            if (cdInfo.Type == ColumnType.List && !String.IsNullOrEmpty(cdInfo.EnumName))
+                            if (cdInfo.Type == ColumnType.ComboDefinition && !String.IsNullOrEmpty(cdInfo.EnumName))
                                 originalColumnDef = CreateNewColumnDefinition(cdInfo);
                             else if (cdInfo.Type == ColumnType.BooleanDefinition)
                                 originalColumnDef = CreateNewColumnDefinition(cdInfo);

@@ -218,7 +218,7 @@ namespace Pellarex.EstroAF.WPF.Core
                                 if (property.PropertyType == typeof(DateTime))
                                 {
                                     DynamicDateValues resolveDate = p.CustomAttributes.First().DefaultValue;
-                                    if (resolveDate != DynamicDateValues.Design)
+                                    if (resolveDate != DynamicDateValues.None)
                                     {
                                         value = UserContextCore.Current.ResolveDynamicDate(resolveDate, (DateTime)value);
                                     }

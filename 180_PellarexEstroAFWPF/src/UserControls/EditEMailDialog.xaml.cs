@@ -390,11 +390,11 @@ namespace Pellarex.EstroAF.WPF.UserControls
             {
                 if (this.RedactedEMail.UseGenericTemplate)
                 {
-                    e.Filters.Add(new DataParameter("ItemName", "ItemName", null, DataType.String, Operator.CanIUsePostfix, "Root"));
+                    e.Filters.Add(new DataParameter("ItemName", "ItemName", null, DataType.String, Operator.StartsWith, "Root"));
                 }
                 else if (!String.IsNullOrEmpty(mItemName))
                 {
-                    e.Filters.Add(new DataParameter("ItemName", "ItemName", null, DataType.String, Operator.CanIUsePostfix, mItemName));
+                    e.Filters.Add(new DataParameter("ItemName", "ItemName", null, DataType.String, Operator.StartsWith, mItemName));
                 }
             }
         }

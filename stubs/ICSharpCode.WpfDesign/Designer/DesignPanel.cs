@@ -10,5 +10,10 @@ namespace ICSharpCode.WpfDesign.Designer
         /// The surface that holds this panel.
         /// </summary>
         public DesignSurface DesignSurface { get; set; }
+
+        /// <summary>
+        /// The context of the design shown in the panel.
+        /// </summary>
+        public DesignContext Context { get; set; }
     }
 }

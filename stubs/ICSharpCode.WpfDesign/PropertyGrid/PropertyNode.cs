@@ -26,6 +26,11 @@ namespace ICSharpCode.WpfDesign.PropertyGrid
         }
 
         /// <summary>
+        /// The control that edits the value in the property grid.
+        /// </summary>
+        public System.Windows.FrameworkElement Editor { get; set; }
+
+        /// <summary>
         /// The property of the first selected item.
         /// </summary>
         public DesignItemProperty FirstProperty

@@ -9,6 +9,8 @@ namespace Pellarex.EstroAF.Core
         Tab = 1,
         FixedBottom = 2,
         Header = 3,
+        SideLeft = 4,
+        SideRight = 5,
     }
 
     public interface IAccordionControlDescriptorController

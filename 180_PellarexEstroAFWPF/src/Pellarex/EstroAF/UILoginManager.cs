@@ -396,7 +396,7 @@ namespace Pellarex.EstroAF
 
                     if (ConfigurationManager.AppSettings["Mode"] != "STcp")
                     {
-                        LogHelper.Write("Controllo Updates", LogLevel.Critical);
+                        LogHelper.Write("Controllo Updates", LogLevel.Error);
                         var executablePathLauncher = String.Concat("\"", Path.Combine(ConfigurationManager.AppSettings["SearchEstroDllPath"], "eLauncher.exe"), "\"");
 
                         bool isUpdated = SameServerVersion(startUpInfo.ServerAppVersion);

@@ -699,17 +699,17 @@ namespace Pellarex.EstroAF
 
             switch (area)
             {
-                case MyHomeArea.MyFolder:
+                case MyHomeArea.Folder:
                     actions.Add(MyHomeAction.Refresh);
                     actions.Add(MyHomeAction.Open);
                     actions.Add(MyHomeAction.Delete);
                     actions.Add(MyHomeAction.Rename);
                     break;
-                case MyHomeArea.MyFolderDirectory:
+                case MyHomeArea.FolderOnly:
                     actions.Add(MyHomeAction.Refresh);
                     actions.Add(MyHomeAction.Open);
                     break;
-                case MyHomeArea.MyFolderFile:
+                case MyHomeArea.FolderElement:
                     actions.Add(MyHomeAction.Open);
                     break;
                 case MyHomeArea.Favorites:

@@ -76,7 +76,7 @@ namespace Pellarex.EstroAF.Core
 
                 foreach (ExcelDataQueryFilterEntity entity in Entity.Filters)
                 {
-                    if (entity.IsMandatory && DBHelper.IsDefaultValues(entity.Value) && entity.FilterType != ExcelDataQueryFilterType.CONTROLLO)
+                    if (entity.IsMandatory && DBHelper.IsDefaultValues(entity.Value) && entity.FilterType != ExcelDataQueryFilterType.Boolean)
                     {
                         messages.Add(new MessageItem("Inserire il valore per " + entity.FieldName, -1, MessageType.Error));
                     }
