@@ -152,6 +152,11 @@ namespace ICSharpCode.WpfDesign.Designer
             DesignContext.Services.Selection?.SetSelectedComponents(new[] { item });
         }
 
+        private static DependencyObject GetParent(DependencyObject element)
+        {
+            return element is Visual ? VisualTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element);
+        }
+
         /// <summary>
         /// Selects the child of the root panel that holds the clicked element, or the root itself.
         /// </summary>
@@ -160,9 +165,9 @@ namespace ICSharpCode.WpfDesign.Designer
             var rootItem = DesignContext.RootItem;
             var root = rootItem.Component as DependencyObject;
             DependencyObject current = hit;
-            while (current != null && current != root && VisualTreeHelper.GetParent(current) != root)
+            while (current != null && current != root && GetParent(current) != root)
             {
-                current = current is Visual ? VisualTreeHelper.GetParent(current) : LogicalTreeHelper.GetParent(current);
+                current = GetParent(current);
             }
             DesignItem selected = null;
             if (current == null || current == root)
