@@ -450,7 +450,7 @@ namespace Pellarex.EstroAF.WPF
         if (info.UIExtensionContainer != null)
         {
           if (info.UIExtensionContainer.IsXaml)
-            retUserControl.Content = info.UIExtensionContainer.Xaml.LoadContentFromXaml();
+            retUserControl.Content = WindowUtility.LoadContentFromXaml(info.UIExtensionContainer.Xaml);
           else
             retUserControl.Content = WindowUtility.LoadUIExtension(info.UIExtensionContainer, mUIManager);
         }

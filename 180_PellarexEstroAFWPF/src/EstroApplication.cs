@@ -591,6 +591,40 @@ namespace Pellarex.EstroAF.WPF
             },null);
         }
 
+        /// <summary>
+        /// Saves an item's script definition on the server and then in the client's script
+        /// folder. It blocks until the server answers, so it runs on a worker thread. A failure is
+        /// raised to the caller, tagged with the item and the type of the entity being edited.
+        /// </summary>
+        internal ResultEntity SaveScriptEditorResult(string itemName, AbstractBindableEntity entity, ScriptEditorDefinition result)
+        {
+            ResultEntity saveResult = null;
+            Exception lastException = null;
+            EventWaitHandle ewh = new EventWaitHandle(false, EventResetMode.ManualReset);
+            new Pellarex.EstroAF.Proxy.CoreServiceProxy(CancellationToken, ex =>
+            {
+                lastException = ex;
+                ewh.Set();
+            }).ScriptSaveAsync(itemName, result, r =>
+            {
+                saveResult = r;
+                ewh.Set();
+            });
+            ewh.WaitOne();
+            if (lastException != null)
+            {
+                lastException.AddInfo("itemName", itemName ?? "null");
+                lastException.AddInfo("entity", entity?.GetType().FullName ?? "null");
+                throw new StopCallingThreadException(lastException);
+            }
+            if (!saveResult.MessageList.HasErrors)
+            {
+                ScriptEditorDefinition.SaveScriptOnClient(result);
+                ScriptEditorDefinition.SaveOnClient(result);
+            }
+            return saveResult;
+        }
+
         internal void CreateModalAsync(string itemName, Action<ModalItem> callback, Action<Exception> exceptionCallback)
         {
             CreateItemAsync(itemName, Modals, callback, exceptionCallback);

@@ -255,7 +255,7 @@ namespace Pellarex.EstroAF.WPF
 					case "SelectDynamicContainer":
 						// Runs on the Dispatcher and returns its result directly; Processed is not
 						// set here.
-						return Dispatcher.SafeInvoke(() => SelectDynamicContainerInt((string)((object[])command.Params)[0] as string), mCTS.Token);
+						return Dispatcher.SafeInvoke(() => mDynamicContainerHelper.SelectDynamicContent((string)((object[])command.Params)[0] as string), mCTS.Token);
 					case "GetNotifier":
 						string containerName = ((object[])command.Params)[0] as string;
 						INotifyChangedToUIManager notifier = mUIManager.GetNotifier(containerName);
@@ -305,8 +305,11 @@ namespace Pellarex.EstroAF.WPF
 						// result.
 						ThreadPoolHelper.QueueUserWorkItem(() =>
 						{
-							getProdImageContent = this.GetAbstractServiceClient().WidgetExplorer.GetScaledImage(getProdImage, getProdFileName, getProdHeight);
-							ewhGetProdImage.Set();
+							this.GetAbstractServiceClient().Image.GetScaledImageByNameAsync(getProdImage, getProdFileName, getProdHeight, (image) =>
+							{
+								getProdImageContent = image;
+								ewhGetProdImage.Set();
+							}, (exception) => ewhGetProdImage.Set());
 						}, this.CancellationToken);
 						ewhGetProdImage.WaitOne();
 						command.Processed = true;
@@ -320,16 +323,16 @@ namespace Pellarex.EstroAF.WPF
 						return null;
 					case "UploadLargeFile":
 						string filePath = (string)((object[])command.Params)[0] as string;
-						EntityResult uplResult = null;
+						ResultEntity uplResult = null;
 						EventWaitHandle ewhUploadFile = new EventWaitHandle(false, EventResetMode.ManualReset);
 						ThreadPoolHelper.QueueUserWorkItem(
 							uf =>
 							{
-								this.UploadFile(filePath, false, (uploadResult) =>
+								serviceClient.UploadLargeFileAsync(filePath, (uploadResult) =>
 								{
 									uplResult = uploadResult;
 									ewhUploadFile.Set();
-								});
+								}, (exception) => ewhUploadFile.Set());
 							},
 							this.CancellationToken);
 						ewhUploadFile.WaitOne();

@@ -2,6 +2,7 @@ using Pellarex.EstroAF.Builder;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.WPF.Core.ClassExtensions;
 using Pellarex.EstroAF.WPF.UserControls;
 using System;
 using System.Collections.Generic;
@@ -167,7 +168,7 @@ namespace Pellarex.EstroAF.WPF
                             // The file name is read from the selector only after it is confirmed.
                             // The list reaches ExportExcelData only as a DataTable; any other type
                             // arrives as null.
-                            string fileName = editor.GetValue() as string;
+                            string fileName = editor.GetValue(ExcelColumnSelector.FilePathProperty) as string;
                             ExportExcelData(genericList as System.Data.DataTable, gridColumnDefinition, fileName, enumDefinitions, title, filters);
                         },
                         ServiceExceptionHandler,
@@ -276,7 +277,7 @@ namespace Pellarex.EstroAF.WPF
                         null,
                         (ex) =>
                         {
-                            ShowUserMessage(new TextItem(ex.Message), ((WindowBaseException)ex).MessageItems, DialogWindowMode.OnlyExternal);
+                            ShowUserMessage(new TextItem(ex.Message), ((WindowBaseException)ex).MessageItems);
                         }
                         );
                     command.Processed = true;
@@ -332,7 +333,7 @@ namespace Pellarex.EstroAF.WPF
                             // and no message is shown.
                             if (ex is OperationCanceledException)
                             {
-                                StopBusyIndicator();
+                                UnsetBusyIndicator();
                                 this.RunCommand(uiHostElement, new Command(uiHostElement, "LockCustomizedUI"));
                                 return;
                             }
@@ -785,6 +786,77 @@ namespace Pellarex.EstroAF.WPF
                 System.Globalization.CultureInfo.CurrentCulture);
         }
 
+
+        /// <summary>
+        /// Message of the WindowBaseException thrown when a widget fails to follow the current item.
+        /// </summary>
+        private const string APPLICATION_ERROR_WID_NOT_UPD_TEXT = "Impossibile aggiornare il widget con l'elemento corrente";
+
+        /// <summary>
+        /// Writes the table to the Excel file chosen in the column selector, with the grid's
+        /// columns, enum texts and title, then clears the busy indicator raised before the selector
+        /// opened. No file name or no table means nothing to export.
+        /// </summary>
+        private void ExportExcelData(DataTable table, ColumnDefinitions columnDefinitions, string fileName, Dictionary<string, List<EnumEntry>> enumDefinitions, string title, DataParameters filters)
+        {
+            try
+            {
+                if (table == null || string.IsNullOrEmpty(fileName))
+                    return;
+
+                // The table is already in memory, so all its rows are written (no row limit: the
+                // engine would otherwise drop rows from the caller's table).
+                Pellarex.EstroAF.Engines.ExcelExportResult package = new Pellarex.EstroAF.Engines.ExcelExportEngine().CreatePackageExcelDataQuery(
+                    title, table, ColumnDefinitionBuilder.ToXml(columnDefinitions), enumDefinitions, 0, Pellarex.EstroAF.Engines.ExcelExportEngine.STANDARD_TEMPLATE);
+                if (package.IsEmpty)
+                    return;
+
+                System.IO.File.Copy(package.FileName, fileName, true);
+                System.IO.File.Delete(package.FileName);
+            }
+            catch (Exception ex)
+            {
+                ShowUserMessage(ex, null, DialogWindowMode.OnlyExternal);
+            }
+            finally
+            {
+                UnsetBusyIndicator();
+            }
+        }
+
+        /// <summary>
+        /// Runs on the UI manager's context with the whole "CtrlShowModal" command as state.
+        /// Params: [itemName, inputEntity, clientParam, serverParam, isReadonly, resultCallback].
+        /// </summary>
+        private void OnShowModal(object state)
+        {
+            object[] modalParams = ((IUICommand)state).Params;
+            Action<object> resultCallback = modalParams[5] as Action<object>;
+            ShowModalAsync(modalParams[0] as string, modalParams[1] as AbstractModalEntity, modalParams[2], modalParams[3] as GenericParamEntity, null, (bool)modalParams[4], (modalResult) =>
+            {
+                if (resultCallback != null)
+                    resultCallback(modalResult);
+            }, ServiceExceptionHandler);
+        }
+
+        /// <summary>
+        /// Runs on the UI manager's context (the state is the manager itself) and hands the
+        /// clipboard JSON to its paste handling.
+        /// </summary>
+        private void ExecuteAdvancedPasteOperation(object uiManagerState, string json)
+        {
+            ((Pellarex.EstroAF.Core.IUIManager)uiManagerState).Paste(json);
+        }
+
+        /// <summary>
+        /// Sends a command to a UI element that receives commands. Elements that don't receive
+        /// commands ignore it, and null is returned.
+        /// </summary>
+        private object RunCommand(FrameworkElement target, IUICommand command)
+        {
+            IUICommandReceiver receiver = target as IUICommandReceiver;
+            return receiver != null ? receiver.Execute(command) : null;
+        }
 
         private void ShowExceptionInExternalWindow(Exception ex)
         {

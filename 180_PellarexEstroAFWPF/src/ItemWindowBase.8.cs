@@ -78,12 +78,13 @@ namespace Pellarex.EstroAF.WPF
             EventWaitHandle saveEwh = new EventWaitHandle(false, EventResetMode.ManualReset);
             // The entity is read on the calling thread before the work is queued.
             var entity = this.GetEntity<AbstractBindableEntity>();
+            var culture = Thread.CurrentThread.CurrentUICulture;
             ThreadPoolHelper.QueueUserWorkItem(() =>
             {
                 try
                 {
-                    UserContext.Current.ActiveItem = Entity?.FullName;
-                    Thread.InitializeCultureInfoForWorkerThread();
+                    UserContext.Current.SetData("ActiveItem", entity?.GetType().FullName);
+                    Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = culture;
                     // When nothing changed, no save is made and a success message is returned.
                     if (result.ItemChanged)
                     {
@@ -91,8 +92,7 @@ namespace Pellarex.EstroAF.WPF
                     }
                     else
                     {
-                        resultEntity.Success = true;
-                        resultEntity.Message.Items.Add(new MessageItem() { Message = "Le impostazioni degli script sono state salvate."});
+                        resultEntity.MessageList.Add(new MessageItem("Le impostazioni degli script sono state salvate.", -1, MessageType.Info));
                     }
                 }
                 finally

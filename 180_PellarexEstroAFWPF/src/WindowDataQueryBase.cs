@@ -618,7 +618,7 @@ namespace Pellarex.EstroAF.WPF
                     }
                 case ("Ctrl_AutoCompleteAsync"):
                     {
-                        this.ESAutoCompleteReadAsync((string)((Object[])command.Params)[0], (string)((Object[])command.Params)[1], (DataParameters)((Object[])command.Params)[2], (Action<List<AutoCompleteItem>>)((Object[])command.Params)[3], (Action<Exception>)((Object[])command.Params)[4]);
+                        mDataQueryItemServiceClient.Controls.ESAutoCompleteReadAsync((string)((Object[])command.Params)[0], (string)((Object[])command.Params)[1], (DataParameters)((Object[])command.Params)[2], (Action<List<AutoCompleteItem>>)((Object[])command.Params)[3], (Action<Exception>)((Object[])command.Params)[4]);
                         command.Processed = true;
                         break;
                     }

@@ -306,7 +306,7 @@ namespace Pellarex.EstroAF.WPF
                 case "Ctrl_AutoCompleteAsync":
                     // Params carry five entries in a fixed order: two strings, the DataParameters,
                     // the result callback and the error callback.
-                    AutoCompleteHelper.Controls.ESAutoCompleteReadAsync((string)((object[])command.Params)[0],
+                    mPivotDataQueryItemServiceClient.Controls.ESAutoCompleteReadAsync((string)((object[])command.Params)[0],
                                            (string)((object[])command.Params)[1],
                                            (DataParameters)((object[])command.Params)[2],
                                            (Action<List<AutoCompleteItem>>)((object[])command.Params)[3],

@@ -30,6 +30,31 @@ namespace Pellarex.EstroAF
         public ObreRaFactory AlbeTor { get; set; }
 
         /// <summary>
+        /// Comando di risultato: non ha invoker e descrive solo un esito (Key, Priority, Aspect,
+        /// Params), consegnato al ricevente con Process del comando che lo ha richiesto.
+        /// </summary>
+        public ClientCommand()
+        {
+        }
+
+        public string Key { get; set; }
+
+        public CommandPriority Priority { get; set; }
+
+        public OperationAspect Aspect { get; set; }
+
+        public object[] Params { get; set; }
+
+        /// <summary>
+        /// Consegna al ricevente di questo comando il comando di risultato, con la sua Key e come
+        /// Params [result, value].
+        /// </summary>
+        public object Process(ClientCommand result, object value)
+        {
+            return CommandInvoker.Execute(new UICommand() { Key = result.Key, Params = new object[] { result, value } });
+        }
+
+        /// <summary>
         /// Legge dal server l'entity indicata. The cast throws InvalidCastException when the
         /// returned object is not a T.
         /// </summary>

@@ -47,6 +47,14 @@ namespace Pellarex.EstroAF.WPF.Core
             }
         }
 
+        // True while the report page loads; cleared when its navigation completes.
+        public static readonly DependencyProperty BusyIndicatorVisibleProperty = DependencyProperty.Register("BusyIndicatorVisible", typeof(bool), typeof(DEReportViewer), new FrameworkPropertyMetadata(false));
+        public bool BusyIndicatorVisible
+        {
+            get { return (bool)GetValue(BusyIndicatorVisibleProperty); }
+            set { SetValue(BusyIndicatorVisibleProperty, value); }
+        }
+
         public bool IsDirty { get; set; }
 
         public event ReportFileChanged ReportFileChanged;
@@ -72,6 +80,7 @@ namespace Pellarex.EstroAF.WPF.Core
                 WpfUtility.InitCommandReceiver(this, mBehaviour);
                 EnsureReportRequest();
                 MessageReceived += WebBrowser_MessageReceived;
+                NavigationCompleted += () => BusyIndicatorVisible = false;
             }
         }
 

@@ -897,8 +897,8 @@ namespace Pellarex.EstroAF.WPF.Core
                         using (var uiManager = new UIManagerBase())
                         {
                             uiManager.CommandReceiver = mReceiver;
-                            uiManager.Init();
-                            var scriptCheckResult = uiManager.CheckScriptEditorResult(scriptEditorDefinition);
+                            ((IUIManager)uiManager).Init();
+                            var scriptCheckResult = ((IUIManager)uiManager).CheckScriptEditorResult(scriptEditorDefinition);
                             command.Processed = true;
                             return scriptCheckResult;
                         }
@@ -1392,10 +1392,10 @@ namespace Pellarex.EstroAF.WPF.Core
                 var uiManager = itemWindow.UIManager;
                 if (uiManager != null
                     && itemWindow.ControlList != null
-                    && uiManager.ScriptColumnsInfo != null
-                    && uiManager.ScriptColumnsInfo.Count > 0)
+                    && ((IUIManager)uiManager).ScriptColumnsInfo != null
+                    && ((IUIManager)uiManager).ScriptColumnsInfo.Count > 0)
                 {//gestione ColumnDefinition
-                    var sciGroups = uiManager.ScriptColumnsInfo.GroupBy(a => a.SlaveName).ToList();
+                    var sciGroups = ((IUIManager)uiManager).ScriptColumnsInfo.GroupBy(a => a.SlaveName).ToList();
                     foreach (var sci in sciGroups)
                     {
                         // The grid key is tried as "Entity.X", then "Entity.AutoSlaves1N[X]", then

@@ -384,7 +384,7 @@ namespace Pellarex.EstroAF.WPF.Core
             var gridControl = listControl as IGridBinding;
             if (gridControl != null && windowSettings != null && windowSettings.CodeViewNames != null)
             {
-                var escodeSettings = windowSettings.CodeViewNames.Where(item => item.GridName == gridControl.Name);
+                var escodeSettings = windowSettings.CodeViewNames.Where(item => item.SlaveName == gridControl.PropertyPath);
                 foreach (CodeViewNameSetting viewName in escodeSettings)
                 {
                     gridControl.ViewNamesUserKeys[viewName.ViewName] = viewName.Key;
@@ -600,7 +600,7 @@ namespace Pellarex.EstroAF.WPF.Core
 
                     if (windowSettings != null && windowSettings.CodeViewNames != null)
                     {
-                        var escodeSettinngs = windowSettings.CodeViewNames.FirstOrDefault(a => a.ViewName == code.ViewName && a.Property == code.RealBindingName && a.SlaveName == code.PropertyPath);
+                        var escodeSettinngs = windowSettings.CodeViewNames.FirstOrDefault(a => a.ViewName == code.ViewName && a.Property == code.RealBindingName && a.SlaveName == ((IControlBinding)code).PropertyPath);
                         if (escodeSettinngs != null)
                         {
                             code.UserRequestedKey = escodeSettinngs.Key;

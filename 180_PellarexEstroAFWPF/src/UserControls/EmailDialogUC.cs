@@ -32,7 +32,7 @@ namespace Pellarex.EstroAF.WPF.UserControls
                 // KB".
                 if (File.Size > 0)
                 {
-                    return TypeExtensions.ToString(File.Size / 1024, UserContext.Current.FormatInfoList["Numerico"]) + " KB";
+                    return WpfUtility.FormatValue(File.Size / 1024, UserContext.Current.FormatInfoList["Numerico"]) + " KB";
                 }
                 else
                     return "0 KB";

@@ -1,0 +1,10 @@
+namespace Pellarex.EstroAF
+{
+    /// <summary>
+    /// Priorita' con cui il ricevente tratta un comando di risultato (ClientCommand.Priority).
+    /// </summary>
+    public enum CommandPriority
+    {
+        Medium
+    }
+}
