@@ -324,6 +324,7 @@ namespace Pellarex.EstroAF.WPF
 					case "UploadLargeFile":
 						string filePath = (string)((object[])command.Params)[0] as string;
 						ResultEntity uplResult = null;
+						Exception uplException = null;
 						EventWaitHandle ewhUploadFile = new EventWaitHandle(false, EventResetMode.ManualReset);
 						ThreadPoolHelper.QueueUserWorkItem(
 							uf =>
@@ -332,10 +333,16 @@ namespace Pellarex.EstroAF.WPF
 								{
 									uplResult = uploadResult;
 									ewhUploadFile.Set();
-								}, (exception) => ewhUploadFile.Set());
+								}, (exception) =>
+								{
+									uplException = exception;
+									ewhUploadFile.Set();
+								});
 							},
 							this.CancellationToken);
 						ewhUploadFile.WaitOne();
+						if (uplException != null)
+							throw new StopCallingThreadException(uplException);
 						command.Processed = true;
 						// Returns only the server-side path from the upload result.
 						return uplResult.Data.Get<string>("ServerFilePath");

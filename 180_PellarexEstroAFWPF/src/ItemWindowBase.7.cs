@@ -47,10 +47,7 @@ namespace Pellarex.EstroAF.WPF
 				{
 					if (r)
 					{
-						var s = new AbstractServiceClient(this.CancellationToken, this.ServiceExceptionHandler);
-						entity = s.Repository.ReadParamEntity(param);
-						(entity as AbstractBindableEntity).State = EntityState.Unchanged;
-						(entity as AbstractBindableEntity).FireAllEvents = true;
+						entity = ReadParamEntityByItemType(itemName, i.Type, param);
 					}
 					else
 					{
@@ -88,6 +85,55 @@ namespace Pellarex.EstroAF.WPF
 			ResetEntityStateOnTempTables(param);
 
 			return (AbstractBindableEntity)entity;
+		}
+
+		/// <summary>
+		/// Reads the item's parameter entity through the service of the item's kind, blocking until
+		/// it arrives. A widget is not read: an empty entity of the type named in its configuration
+		/// is made. A failed read is thrown to the caller.
+		/// </summary>
+		private object ReadParamEntityByItemType(string itemName, ItemType itemType, GenericParamEntity param)
+		{
+			object entity = null;
+			Exception readException = null;
+			var readEwh = new EventWaitHandle(false, EventResetMode.ManualReset);
+			Action<Exception> readFailed = ex =>
+			{
+				readException = ex;
+				readEwh.Set();
+			};
+			Action<object> readDone = e =>
+			{
+				entity = e;
+				readEwh.Set();
+			};
+			switch (itemType)
+			{
+				case ItemType.ActionView:
+					new ActionViewServiceClient(itemName, this.CancellationToken, readFailed).ReadAsync(param, readDone);
+					break;
+				case ItemType.DataView:
+					new DataViewServiceClient(itemName, this.CancellationToken, readFailed).ReadAsync(param, readDone);
+					break;
+				case ItemType.Report:
+					new ReportServiceClient(itemName, this.CancellationToken, readFailed).ReadAsync(param, readDone);
+					break;
+				case ItemType.Modal:
+					new ModalServiceClient(itemName, this.CancellationToken, readFailed).ReadAsync(param, readDone);
+					break;
+				case ItemType.Wizard:
+					new WizardServiceClient(itemName, this.CancellationToken, readFailed).ReadAsync(readDone);
+					break;
+				case ItemType.Widget:
+					new WidgetServiceClient(itemName, this.CancellationToken, readFailed).ReadConfigAsync(c => readDone(TypeHelper.Create(c.EntityQualifiedName) as AbstractWidgetEntity));
+					break;
+				default:
+					throw new NotSupportedException();
+			}
+			readEwh.WaitOne();
+			if (readException != null)
+				throw readException;
+			return entity;
 		}
 
 		/// <summary>

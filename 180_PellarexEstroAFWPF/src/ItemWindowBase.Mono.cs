@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -9,6 +10,7 @@ using Pellarex;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF.Core;
+using Pellarex.EstroAF.WPF.UserControls;
 using Microsoft.Win32;
 
 namespace Pellarex.EstroAF.WPF
@@ -96,7 +98,7 @@ namespace Pellarex.EstroAF.WPF
                     command.Processed = true;
                     break;
                 case "ShowModal":
-                    CustomOpenModalResult showModalResult = null;
+                    object showModalResult = null;
                     // I parametri sono 4:
                     // 0 - nomeItem
                     // 1 - entity
@@ -138,67 +140,96 @@ namespace Pellarex.EstroAF.WPF
                     command.Processed = true;
                     break;
                 case "ShowCard":
-                    DispatcherExt.SafeInvoke(Dispatcher, () =>
+                    // Params: [0] item name, [1] primary key, [2] client parameter.
+                    EstroApplication.Current.CreateCardAsync((string)((object[])command.Params)[0], (card) =>
                     {
-                        mUIManager.ShowCard((string)((object[])command.Params)[0],
-                            (Entity)((object[])command.Params)[1],
-                            (object)((object[])command.Params)[2],
-                            (object)((object[])command.Params)[3],
-                            (bool)((object[])command.Params)[4],
-                            (bool)((object[])command.Params)[5],
-                            (EstroApplication.CardSubMenu)((object[])command.Params)[6]);
+                        DispatcherExt.SafeInvoke(Dispatcher, () =>
+                        {
+                            card.Show(((object[])command.Params)[1], ((object[])command.Params)[2]);
+                            ewh.Set();
+                        }, mCTS.Token);
+                    }, (exception) =>
+                    {
+                        lastServerException = exception;
                         ewh.Set();
-                    }, mCTS.Token);
+                    });
                     ewh.WaitOne();
                     if (lastServerException != null)
                         throw new StopCallingThreadException(lastServerException);
                     command.Processed = true;
                     return result;
                 case "ShowActiveCard":
-                    DispatcherExt.SafeInvoke(Dispatcher, () =>
+                    // Params: [0] item name, [1] primary key, [2] client parameter.
+                    EstroApplication.Current.CreateActiveCardAsync((string)((object[])command.Params)[0], (card) =>
                     {
-                        mUIManager.ShowActiveCard((string)((object[])command.Params)[0],
-                            (bool)((object[])command.Params)[1],
-                            (Entity)((object[])command.Params)[2],
-                            (bool)((object[])command.Params)[3],
-                            (EstroApplication.CardSubMenu)((object[])command.Params)[4],
-                            (object)((object[])command.Params)[5],
-                            (object)((object[])command.Params)[6]);
+                        DispatcherExt.SafeInvoke(Dispatcher, () =>
+                        {
+                            card.Show(((object[])command.Params)[1], ((object[])command.Params)[2]);
+                            ewh.Set();
+                        }, mCTS.Token);
+                    }, (exception) =>
+                    {
+                        lastServerException = exception;
                         ewh.Set();
-                    }, mCTS.Token);
+                    });
                     ewh.WaitOne();
                     if (lastServerException != null)
                         throw new StopCallingThreadException(lastServerException);
                     command.Processed = true;
                     return result;
                 case "ShowActionView":
-                    DispatcherExt.SafeInvoke<IUIManager>(Dispatcher, (uiManager) =>
+                    // Params: [0] item name, [1] entity, [2] client parameter, [3] server parameter.
+                    EstroApplication.Current.CreateActionViewAsync((string)((object[])command.Params)[0], (actionView) =>
                     {
-                        uiManager.ShowActionView((string)((object[])command.Params)[0], (IEntityItem)((object[])command.Params)[1], (int)((object[])command.Params)[2]);
+                        DispatcherExt.SafeInvoke(Dispatcher, () =>
+                        {
+                            actionView.Show((AbstractActionViewEntity)((object[])command.Params)[1], ((object[])command.Params)[2], (GenericParamEntity)((object[])command.Params)[3]);
+                            ewh.Set();
+                        }, mCTS.Token);
+                    }, (exception) =>
+                    {
+                        lastServerException = exception;
                         ewh.Set();
-                    }, mUIManager, mCTS.Token);
+                    });
                     ewh.WaitOne();
                     if (lastServerException != null)
                         throw new StopCallingThreadException(lastServerException);
                     command.Processed = true;
                     return result;
                 case "ShowReport":
-                    DispatcherExt.SafeInvoke<IUIManager>(Dispatcher, (uiManager) =>
+                    // Params: [0] item name, [1] entity, [2] client parameter, [3] server parameter,
+                    // [4] print action.
+                    EstroApplication.Current.CreateReportAsync((string)((object[])command.Params)[0], (report) =>
                     {
-                        uiManager.ShowReport((string)((object[])command.Params)[0], (string)((object[])command.Params)[1]);
+                        DispatcherExt.SafeInvoke(Dispatcher, () =>
+                        {
+                            report.Show((AbstractReportEntity)((object[])command.Params)[1], ((object[])command.Params)[2], (GenericParamEntity)((object[])command.Params)[3], (PrintAction)((object[])command.Params)[4]);
+                            ewh.Set();
+                        }, mCTS.Token);
+                    }, (exception) =>
+                    {
+                        lastServerException = exception;
                         ewh.Set();
-                    }, mUIManager, mCTS.Token);
+                    });
                     ewh.WaitOne();
                     if (lastServerException != null)
                         throw new StopCallingThreadException(lastServerException);
                     command.Processed = true;
                     return result;
                 case "ShowDataView":
-                    DispatcherExt.SafeInvoke<IUIManager>(Dispatcher, (uiManager) =>
+                    // Params: [0] item name, [1] entity, [2] client parameter, [3] server parameter.
+                    EstroApplication.Current.CreateDataViewAsync((string)((object[])command.Params)[0], (dataView) =>
                     {
-                        uiManager.ShowDataView((string)((object[])command.Params)[0], (IEntityItem)((object[])command.Params)[1]);
+                        DispatcherExt.SafeInvoke(Dispatcher, () =>
+                        {
+                            dataView.Show((AbstractDataViewEntity)((object[])command.Params)[1], ((object[])command.Params)[2], (GenericParamEntity)((object[])command.Params)[3]);
+                            ewh.Set();
+                        }, mCTS.Token);
+                    }, (exception) =>
+                    {
+                        lastServerException = exception;
                         ewh.Set();
-                    }, mUIManager, mCTS.Token);
+                    });
                     ewh.WaitOne();
                     if (lastServerException != null)
                         throw new StopCallingThreadException(lastServerException);
@@ -206,11 +237,18 @@ namespace Pellarex.EstroAF.WPF
                     return result;
                 case "ShowWizard":
                     // nameItem, entity, viewContext, param
-                    DispatcherExt.SafeInvoke<IUIManager>(Dispatcher, (uiManager) =>
+                    EstroApplication.Current.CreateWizardAsync((string)((object[])command.Params)[0], (wizard) =>
                     {
-                        uiManager.ShowWizard((string)((object[])command.Params)[0], (Entity)((object[])command.Params)[1], (object)((object[])command.Params)[2], (object)((object[])command.Params)[3]);
+                        DispatcherExt.SafeInvoke(Dispatcher, () =>
+                        {
+                            wizard.Show((AbstractWizardEntity)((object[])command.Params)[1], ((object[])command.Params)[2], (GenericParamEntity)((object[])command.Params)[3]);
+                            ewh.Set();
+                        }, mCTS.Token);
+                    }, (exception) =>
+                    {
+                        lastServerException = exception;
                         ewh.Set();
-                    }, mUIManager, mCTS.Token);
+                    });
                     ewh.WaitOne();
                     if (lastServerException != null)
                         throw new StopCallingThreadException(lastServerException);
@@ -219,7 +257,8 @@ namespace Pellarex.EstroAF.WPF
                 case "SaveFileDialog":
                     // Returns the dialog's string directly, with no wait handle and without
                     // setting Processed.
-                    return DispatcherExt.SafeInvoke<string>(Dispatcher, () => mUIManager.OpenSaveFileDialog((Stream)((object[])command.Params)[0], (String)((object[])command.Params)[1]), mCTS.Token);
+                    // Params: [0] the file filter.
+                    return DispatcherExt.SafeInvoke<string>(Dispatcher, () => WindowUtility.SaveFileDialog(this, null, (String)((object[])command.Params)[0]), mCTS.Token);
                 case "SendMail":
                     var mailMessage = ((object[])command.Params)[0] as string;
                     // The empty callback means the calling thread does not wait for the mail to be
@@ -290,10 +329,18 @@ namespace Pellarex.EstroAF.WPF
 
                     DispatcherExt.SafeInvoke(Dispatcher, () =>
                     {
-                        // resultValue is still null here, so the type argument passed is null.
-                        resultValue = mUIManager.ShowInputBox(inputBoxMessage, new System.Runtime.CompilerServices.StrongBox<String>(null),
-                              resultValue?.GetType());
-                        ewh.Set();
+                        // The value stays null unless the user confirms with OK.
+                        InputBoxUC inputBox = new InputBoxUC { Message = inputBoxMessage };
+                        ShowChildWindowAsync(inputBox, () =>
+                        {
+                            if (inputBox.Result == UserMessageResult.OK)
+                                resultValue = inputBox.InputValue;
+                            ewh.Set();
+                        }, (exception) =>
+                        {
+                            ShowUserMessage(exception, () => { });
+                            ewh.Set();
+                        });
                     }, CancellationToken);
                     ewh.WaitOne();
 
@@ -305,7 +352,9 @@ namespace Pellarex.EstroAF.WPF
                     var resultEntity = new ResultEntity();
                     DispatcherExt.SafeInvoke(Dispatcher, () =>
                     {
-                        mUIManager.ShowReportDesigner(itemName, reportFile, resultEntity, outcome =>
+                        // The outcome is whether the designer saved the report (it then reports the
+                        // saved file and its description, which go back in the result's data).
+                        Action<bool> designerClosed = outcome =>
                         {
                             // The notice is shown only when the designer reports a true outcome.
                             // The handle is set either way.
@@ -314,14 +363,28 @@ namespace Pellarex.EstroAF.WPF
                                 string messageText;
                                 // The error text appears only when both BlockingErrors and Errors
                                 // are set; any other combination reports success.
-                                if (resultEntity.BlockingErrors && resultEntity.Errors)
-                                    messageText = "Si sono verificati i seguenti errori durante il salvataggio" + ":\n\n" + resultEntity.ErrorMessages;
+                                if (resultEntity.MessageList.HasErrors)
+                                    messageText = "Si sono verificati i seguenti errori durante il salvataggio" + ":\n\n" + string.Join("\n", resultEntity.MessageList.Select(m => m.Text));
                                 else
                                     messageText = "Le modifiche sono state apportate con successo";
                                 MessageBox.Show(messageText, "Avviso",
                                     MessageBoxButton.OK);
                             }
                             ewh.Set();
+                        };
+                        DEReportDesignerDialog designer = new DEReportDesignerDialog();
+                        designer.Init(itemName, reportFile, ServiceExceptionHandler);
+                        ShowChildWindowAsync(designer, () =>
+                        {
+                            resultEntity.Data.Add("ReportFile", designer.ReportFile);
+                            resultEntity.Data.Add("ReportDescription", designer.ReportDescription);
+                            bool saved = designer.ReportFile != reportFile || !string.IsNullOrEmpty(designer.ReportDescription);
+                            designer.Dispose();
+                            designerClosed(saved);
+                        }, (exception) =>
+                        {
+                            resultEntity.MessageList.Add(new MessageItem(exception.Message));
+                            designerClosed(true);
                         });
                     }, CancellationToken);
                     ewh.WaitOne();

@@ -27,6 +27,12 @@ namespace Pellarex.EstroAF.Core
 		[DataMember()]
 		public bool IsModule { get; set; }
 
+		/// <summary>
+		/// Kept on the client, not sent to the server: false when the editor has nothing new to
+		/// save, so the save is skipped.
+		/// </summary>
+		public bool ItemChanged { get; set; } = true;
+
 		public ScriptEditorDefinition()
 		{
 			XamlUserPanels = new List<XamlUserPanel>();
