@@ -198,6 +198,28 @@ namespace Pellarex.EstroAF.Core
 
             service.ESAutoCompleteReadAsync(queryName, actualText, parameters, doCallbackAction);
         }
+
+        /// <summary>
+        /// Synchronous: waits for the server's answer. The call is made from a pool thread, so the
+        /// answer is not posted back to a caller's UI thread that is waiting here. A server error is
+        /// thrown to the caller.
+        /// </summary>
+        public object ESQuickInsertValue(string dataItemName, List<DataParameter> parameters, out ESResult result)
+        {
+            ESResult answer = null;
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                System.Threading.Tasks.Task.Run(() => new ControlsServiceProxy(mToken, ex => { error = ex; done.Set(); })
+                    .ESQuickInsertValueAsync(dataItemName, parameters, item => { answer = item; done.Set(); }));
+                done.Wait(mToken);
+            }
+            if (error != null)
+                throw error;
+
+            result = answer;
+            return answer?.Result;
+        }
         #endregion
 
         #region IDisposable

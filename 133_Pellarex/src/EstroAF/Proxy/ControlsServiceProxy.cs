@@ -114,5 +114,19 @@ namespace Pellarex.EstroAF.Proxy
 			};
 			MakeRPCAsync<List<AutoCompleteItem>>(rpcPars, result => callback(result));
 		}
+
+		public void ESQuickInsertValueAsync(string dataItemName, List<DataParameter> parameters, Action<ESResult> callback)
+		{
+			JsonVisionRPC rpcPars = new JsonVisionRPC()
+			{
+				Service = "ControlsService",
+				Context = UserContextCore.SerializeForJsonVisionRPC(),
+				Method = "ESQuickInsertValue",
+				ItemName = null,
+				Pars = new object[] { dataItemName, parameters },
+				Types = new Type[] { typeof(string), typeof(List<DataParameter>) }
+			};
+			MakeRPCAsync<ESResult>(rpcPars, result => callback(result));
+		}
 	}
 }
