@@ -422,6 +422,73 @@ namespace Pellarex.EstroAF.WPF
 
         #endregion IsToggleable
 
+        #region IsDefault / IsCancel
+
+        /// <summary>
+        /// As Button.IsDefault: while true, Enter presses the button (access key "\r").
+        /// </summary>
+        public static readonly DependencyProperty IsDefaultProperty = DependencyProperty.Register("IsDefault",
+                                                                                    typeof(bool),
+                                                                                    typeof(ESButton),
+                                                                                    new PropertyMetadata(false, OnIsDefaultChanged));
+
+        public bool IsDefault
+        {
+            get { return (bool)GetValue(IsDefaultProperty); }
+            set { SetValue(IsDefaultProperty, value); }
+        }
+
+        private static void OnIsDefaultChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if ((bool)e.NewValue)
+                AccessKeyManager.Register("\r", (ESButton)d);
+            else
+                AccessKeyManager.Unregister("\r", (ESButton)d);
+        }
+
+        /// <summary>
+        /// As Button.IsCancel: while true, Esc presses the button (access key "\x001B").
+        /// </summary>
+        public static readonly DependencyProperty IsCancelProperty = DependencyProperty.Register("IsCancel",
+                                                                                    typeof(bool),
+                                                                                    typeof(ESButton),
+                                                                                    new PropertyMetadata(false, OnIsCancelChanged));
+
+        public bool IsCancel
+        {
+            get { return (bool)GetValue(IsCancelProperty); }
+            set { SetValue(IsCancelProperty, value); }
+        }
+
+        private static void OnIsCancelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if ((bool)e.NewValue)
+                AccessKeyManager.Register("\x001B", (ESButton)d);
+            else
+                AccessKeyManager.Unregister("\x001B", (ESButton)d);
+        }
+
+        #endregion IsDefault / IsCancel
+
+        #region HotkeyDescriptor
+
+        /// <summary>
+        /// Text of the key that presses the button ("F9", "ESC"), shown by the template beside
+        /// the content.
+        /// </summary>
+        public static readonly DependencyProperty HotkeyDescriptorProperty = DependencyProperty.Register("HotkeyDescriptor",
+                                                                                    typeof(string),
+                                                                                    typeof(ESButton),
+                                                                                    new PropertyMetadata(null));
+
+        public string HotkeyDescriptor
+        {
+            get { return (string)GetValue(HotkeyDescriptorProperty); }
+            set { SetValue(HotkeyDescriptorProperty, value); }
+        }
+
+        #endregion HotkeyDescriptor
+
         #region License Feature
 
         private string mLicenseGroup;

@@ -95,6 +95,15 @@ namespace Pellarex.EstroAF.WPF
                                           FrameworkPropertyMetadataOptions.AffectsRender,
                                           OnIsBusyPropertyChanged));
 
+        /// <summary>
+        /// Register the CanLayout property: when false the indicator asks for no room of its own,
+        /// so it only overlays what shares its cell.
+        /// </summary>
+        public static readonly DependencyProperty CanLayoutProperty = DependencyProperty.Register("CanLayout",
+            typeof(bool),
+            typeof(BusyIndicator),
+            new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.AffectsMeasure));
+
         private BusyIndicatorProgressBarStyle mProgressBarStyle;
 
         /// <summary>
@@ -211,6 +220,21 @@ namespace Pellarex.EstroAF.WPF
         {
             get { return (double)GetValue(BusyContentHeightProperty); }
             set { SetValue(BusyContentHeightProperty, value); }
+        }
+
+        /// <summary>
+        /// Gets or sets the CanLayout property.
+        /// </summary>
+        public bool CanLayout
+        {
+            get { return (bool)GetValue(CanLayoutProperty); }
+            set { SetValue(CanLayoutProperty, value); }
+        }
+
+        protected override Size MeasureOverride(Size constraint)
+        {
+            Size desired = base.MeasureOverride(constraint);
+            return CanLayout ? desired : new Size(0, 0);
         }
 
         /// <summary>

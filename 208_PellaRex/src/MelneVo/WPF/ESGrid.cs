@@ -2755,6 +2755,40 @@ namespace Pellarex.EstroAF.WPF
 
         Boolean IGridBinding.AutoGenerateFieldInfoList { get; set; }
 
+        /// <summary>
+        /// DefaultAutoGenerateColumn sets IGridBinding.AutoGenerateFieldInfoList, so the grid
+        /// generates its column info from the row type of its data.
+        /// </summary>
+        public static readonly DependencyProperty ModeProperty = DependencyProperty.Register("Mode",
+                                                                    typeof(ESGridMode),
+                                                                    typeof(ESGrid),
+                                                                    new PropertyMetadata(ESGridMode.Default, OnModeChanged));
+
+        public ESGridMode Mode
+        {
+            get { return (ESGridMode)GetValue(ModeProperty); }
+            set { SetValue(ModeProperty, value); }
+        }
+
+        private static void OnModeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((IGridBinding)d).AutoGenerateFieldInfoList = (ESGridMode)e.NewValue == ESGridMode.DefaultAutoGenerateColumn;
+        }
+
+        /// <summary>
+        /// Panel of buttons (OK, Annulla, ...) the template shows beside the grid.
+        /// </summary>
+        public static readonly DependencyProperty ButtonsPanelProperty = DependencyProperty.Register("ButtonsPanel",
+                                                                    typeof(UIElement),
+                                                                    typeof(ESGrid),
+                                                                    new PropertyMetadata(null));
+
+        public UIElement ButtonsPanel
+        {
+            get { return (UIElement)GetValue(ButtonsPanelProperty); }
+            set { SetValue(ButtonsPanelProperty, value); }
+        }
+
         #endregion
 
         #region IGridBinding Members

@@ -51,6 +51,33 @@ namespace Pellarex.EstroAF.WPF.Core
             ((DoubleViewList)d).EnsureVisualStateOnItems();
         }
 
+        /// <summary>
+        /// Height of each item in the BigItems view; NaN leaves the item its own size.
+        /// </summary>
+        public double BigItemSize
+        {
+            get { return (double)GetValue(BigItemSizeProperty); }
+            set { SetValue(BigItemSizeProperty, value); }
+        }
+
+        /// <summary>
+        /// Height of each item in the SmallItems view; NaN leaves the item its own size.
+        /// </summary>
+        public double SmallItemSize
+        {
+            get { return (double)GetValue(SmallItemSizeProperty); }
+            set { SetValue(SmallItemSizeProperty, value); }
+        }
+
+        /// <summary>
+        /// When true, a new ItemsSource selects its first row.
+        /// </summary>
+        public bool FirstResultRow
+        {
+            get { return (bool)GetValue(FirstResultRowProperty); }
+            set { SetValue(FirstResultRowProperty, value); }
+        }
+
         public ViewType ViewType
         {
             get { return (ViewType)GetValue(ViewTypeProperty); }
@@ -99,6 +126,9 @@ namespace Pellarex.EstroAF.WPF.Core
 
         public static readonly DependencyProperty BigFontSizeProperty = DependencyProperty.Register("BigFontSize", typeof(double), typeof(DoubleViewList), new PropertyMetadata(20.0, OnFontSizedPropertyChanged));
         public static readonly DependencyProperty SmallFontSizeProperty = DependencyProperty.Register("SmallFontSize", typeof(double), typeof(DoubleViewList), new PropertyMetadata(10.0, OnFontSizedPropertyChanged));
+        public static readonly DependencyProperty BigItemSizeProperty = DependencyProperty.Register("BigItemSize", typeof(double), typeof(DoubleViewList), new PropertyMetadata(double.NaN, OnFontSizedPropertyChanged));
+        public static readonly DependencyProperty SmallItemSizeProperty = DependencyProperty.Register("SmallItemSize", typeof(double), typeof(DoubleViewList), new PropertyMetadata(double.NaN, OnFontSizedPropertyChanged));
+        public static readonly DependencyProperty FirstResultRowProperty = DependencyProperty.Register("FirstResultRow", typeof(bool), typeof(DoubleViewList), new PropertyMetadata(false));
         public static readonly DependencyProperty ViewTypeProperty = DependencyProperty.Register("ViewType", typeof(ViewType), typeof(DoubleViewList), new PropertyMetadata(ViewType.BigItems, OnViewTypePropertyChanged));
         public static readonly DependencyProperty BigItemsTemplateProperty = DependencyProperty.Register("BigItemsTemplate", typeof(DataTemplate), typeof(DoubleViewList), new PropertyMetadata(null, OnViewTypePropertyChanged));
         public static readonly DependencyProperty SmallItemsTemplateProperty = DependencyProperty.Register("SmallItemsTemplate", typeof(DataTemplate), typeof(DoubleViewList), new PropertyMetadata(null, OnViewTypePropertyChanged));
@@ -114,6 +144,10 @@ namespace Pellarex.EstroAF.WPF.Core
         /// design mode it stays 14.
         /// </summary>
         protected double mListFontSize = 14;
+        /// <summary>
+        /// Item height picked by EnsureVisual from BigItemSize or SmallItemSize.
+        /// </summary>
+        protected double mListItemSize = double.NaN;
 
         /// <summary>
         /// A non-null ItemCommand switches container generation to DoubleViewItemWithCommand. Only
@@ -180,6 +214,7 @@ namespace Pellarex.EstroAF.WPF.Core
             if (!WpfUtility.IsDesignMode(this))
             {
                 mListFontSize = ViewType == ViewType.BigItems ? BigFontSize : SmallFontSize;
+                mListItemSize = ViewType == ViewType.BigItems ? BigItemSize : SmallItemSize;
             }
 
             EnsureVisualStateOnItems();
@@ -188,6 +223,10 @@ namespace Pellarex.EstroAF.WPF.Core
         private void EnsureVisualOnListItem(DoubleViewItem uiItem)
         {
             uiItem.FontSize = mListFontSize;
+            if (!double.IsNaN(mListItemSize))
+            {
+                uiItem.Height = mListItemSize;
+            }
             uiItem.EnsureVisualState();
         }
 
@@ -203,6 +242,10 @@ namespace Pellarex.EstroAF.WPF.Core
         protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
         {
             base.OnItemsSourceChanged(oldValue, newValue);
+            if (FirstResultRow && Items.Count > 0)
+            {
+                SelectedIndex = 0;
+            }
             EnsureVisualStateOnItems();
         }
 
