@@ -41,7 +41,7 @@ namespace Configurator
                     ReadJobs(result);
                     break;
                 case "Save":
-                    var toUpdate = ((AgentEntity)mEntity).Jobs.Where(a => a.State != EntityState.Unchanged && a.State != EntityState.Retrieved).ToList();
+                    var toUpdate = ((AgentEntity)mEntity).Jobs.Where(a => a.State != EntityState.Unchanged && a.State != EntityState.Unchanged).ToList();
                     var dbJobs = CollectJobList();
                     var runningJobs = dbJobs.Where(a => a.JobState == JobState.Running).ToList();
                     if (runningJobs.Count > 0)
@@ -56,7 +56,7 @@ namespace Configurator
                     
                     foreach (var item in toUpdate)
                     {
-                        if (item.JobState == JobState.Pending)
+                        if (item.JobState == JobState.Waiting)
                         {
                             item.LastError = null;
                         }
@@ -76,7 +76,7 @@ namespace Configurator
                     var resultStop = ExecProcess("net", "stop \"EstroAFAgent\"");
                     result.MessageList.AddRange(resultStop.ToList());
                     if (!resultStop.HasErrors)
-                        result.Data.Add("AgentState", (int)AgentState.Stop);
+                        result.Data.Add("AgentState", (int)AgentState.NotActive);
                     break;
                 default:
                     throw new NotImplementedException(actionName);
@@ -163,7 +163,7 @@ namespace Configurator
         private AgentState ReadAgentState()
         {
             if (!base.IsAgentActive())
-                return AgentState.Stop;
+                return AgentState.NotActive;
 
             return AgentState.Active;
         }

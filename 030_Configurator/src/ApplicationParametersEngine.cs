@@ -38,7 +38,7 @@ namespace Configurator
                 Entity.SMTPPassword = Base64Helper.Decrypt(Entity.SMTPPassword);
 
                 //Imposto lo stato come originale, altrimenti la password verrebbe criptata un'altra volta
-                Entity.State = EntityState.Original;
+                Entity.State = EntityState.Unchanged;
             }
             Entity.SecurityModuleEnabled = LicenseHelper.IsEnabled(ModuleCode.SecEl);
             Entity.ReportViewerTypes = this.ReadReportViewerTypes();
@@ -58,8 +58,8 @@ namespace Configurator
         {
             switch(Entity.EntityState)
             {
-                case CardEntityState.Insert:
-                case CardEntityState.Update:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     SetIDTenant();
 
                     if(!string.IsNullOrEmpty(Entity.SMTPPassword))
@@ -75,7 +75,7 @@ namespace Configurator
                     db.ExecuteUpdate(Entity.ReportViewerTypes, "select * from DEReportDefault where [IDTenant] = " + Core.UserContextCore.Current.IdTenant.ToString());
                     break;
 
-                case CardEntityState.Delete:
+                case CardEntityState.Deleted:
                     this.DeleteOldData(db);
                     break;
             }
@@ -84,7 +84,7 @@ namespace Configurator
         private void DeleteOldData(DataDB db)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdParametri", DataType.Integer, Entity.IdParametri));
+            parameters.Add(new DataParameter("@IdParametri", DataType.Int, Entity.IdParametri));
             parameters.Add(new DataParameter("@IdTenant", DataType.String, Core.UserContextCore.Current.IdTenant));
             StringBuilder sqlCommand = new StringBuilder();
             sqlCommand.Append("DELETE FROM Parametri ");
@@ -108,7 +108,7 @@ namespace Configurator
         {
             if(Core.UserContextCore.Current.IdTenant == 1)                                                                      //Devo fare update solo se dal tenant Master e in salvataggio o modifica
             {
-                if(Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Update)
+                if(Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
                 {
                     bool isAlreadyExist = SchTasksHelper.TaskAlreadyExist(SCH_SERVICE_NAME);
                     if(Entity.EnableAutoInstallUpdate)
@@ -138,7 +138,7 @@ namespace Configurator
 
         private bool EnsureModified(DataDB db, ApplicationParametersEntity entity)
         {
-            DataParameter parameter = new DataParameter("pIDTenant", DataType.Integer, Core.UserContextCore.Current.IdTenant);
+            DataParameter parameter = new DataParameter("pIDTenant", DataType.Int, Core.UserContextCore.Current.IdTenant);
             string sql = "SELECT AutomaticUpdateTimeout,AutomaticUpdate,EnableAutoInstallUpdate,InstallUpdateStartTime,FrequencyUpdate FROM Parametri WHERE [IDTenant] = @pIDTenant";
             ApplicationParametersEntity oldEntity = db.ExecuteRead<ApplicationParametersEntity>(sql, parameter);
 
@@ -161,19 +161,19 @@ namespace Configurator
             string parameter = string.Empty;
             switch(Entity.FrequencyUpdate)
             {
-                case FrequencyUpdateType.EveryDay:
+                case FrequencyUpdateType.Giornaliero:
                     parameter = "/SC daily /MO 1";
                     break;
-                case FrequencyUpdateType.EveryWeek:
+                case FrequencyUpdateType.Settimanale:
                     parameter = "/SC weekly /MO 1 /D " + DateTime.Now.DayOfWeek.ToString().Substring(0, 3).ToUpper();
                     break;
-                case FrequencyUpdateType.EveryTwoWeek:
+                case FrequencyUpdateType.Bisettimanale:
                     parameter = "/SC weekly /MO 2 /D " + DateTime.Now.DayOfWeek.ToString().Substring(0, 3).ToUpper();
                     break;
-                case FrequencyUpdateType.EveryMonth:
+                case FrequencyUpdateType.Mensile:
                     parameter = string.Format("/SC monthly /D {0}", DateTime.Now.Day);
                     break;
-                case FrequencyUpdateType.EveryQuarter:
+                case FrequencyUpdateType.Trimestrale:
                     List<string> months = new List<string>();
                     int month = DateTime.Now.Month;
                     for(int i = 0; i < 4; i++)
@@ -201,7 +201,7 @@ namespace Configurator
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters {
-                new DataParameter("IDTenant", DataType.Integer, Core.UserContextCore.Current.IdTenant) };
+                new DataParameter("IDTenant", DataType.Int, Core.UserContextCore.Current.IdTenant) };
             return db.ExecuteRead<ObservableList<ReportViewerTypeEntity>>(@"
                 select D.IDTenant, D.Item, D.ViewerType, D.Predefined
                 from DEReportDefault D 

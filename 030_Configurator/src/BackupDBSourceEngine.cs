@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Configuration;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using System;

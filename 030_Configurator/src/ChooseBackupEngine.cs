@@ -27,14 +27,14 @@ namespace Configurator
                 return result;
 
             string password = Base64Helper.Encrypt(entity.Password);
-            DataDB db = DataDBFactory.DBCreate(DataDBType.SQLServer, entity.Server, "master", entity.User, password);
+            DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, entity.Server, "master", entity.User, password);
             this.CreateDataLayer<DBSourceDataLayer>("DBSourceDataLayer");
             string backUpPaths = DatabaseHelper.GetSQLServerPaths("master", entity.Server, entity.User, password).Backup;
             DataTable table = new DataTable();
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@path", DataType.String, backUpPaths));
-            parameters.Add(new DataParameter("@depth", DataType.Integer, 1));
-            parameters.Add(new DataParameter("@file", DataType.Integer, 1));
+            parameters.Add(new DataParameter("@depth", DataType.Int, 1));
+            parameters.Add(new DataParameter("@file", DataType.Int, 1));
             db.ExecuteStoredProc(table, "master.dbo.xp_dirtree", parameters);
 
             foreach (DataRow row in table.Rows)

@@ -26,7 +26,7 @@ namespace Configurator
             DataDB db = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString());
             DataTable table = new DataTable();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IDTenant", DataType.Integer, Core.UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Int, Core.UserContextCore.Current.IdTenant));
             db.ExecuteRead(table, "select DBSource, Description from DBSources Where IDTenant = @IDTenant", parameters);
 
             ObservableList<DisposableDB> availableValues = new ObservableList<DisposableDB>();
@@ -37,7 +37,7 @@ namespace Configurator
                     {
                         DBSource = DataTableHelper.GetField<string>(row, "DBSource"),
                         Description = DataTableHelper.GetField<string>(row, "Description"),
-                        IsSelected = TempTableColumnIsSelected.Yes
+                        IsSelected = TempTableColumnIsSelected.Selected
                     });
             }
             else
@@ -47,7 +47,7 @@ namespace Configurator
                     {
                         DBSource = DataTableHelper.GetField<string>(row, "DBSource"),
                         Description = DataTableHelper.GetField<string>(row, "Description"),
-                        IsSelected = selectedValues.Contains(DataTableHelper.GetField<string>(row, "DBSource").ToLower()) ? TempTableColumnIsSelected.Yes : TempTableColumnIsSelected.No
+                        IsSelected = selectedValues.Contains(DataTableHelper.GetField<string>(row, "DBSource").ToLower()) ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected
                     });                
             }
 

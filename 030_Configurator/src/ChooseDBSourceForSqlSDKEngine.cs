@@ -28,7 +28,7 @@ namespace Configurator
             // with the current IdTenant are returned.
             entity.DBSources = db.ExecuteRead<ObservableList<DBSourceForSqlSDKEntity>>(
                     @"SELECT 1 as [IsSelected], [IdTenant], [DBSource], [Description] FROM [DBSources] WHERE [IdTenant] = @IdTenant",
-                    new DataParameter("IdTenant", DataType.Integer4, UserContextCore.Current.IdTenant)
+                    new DataParameter("IdTenant", DataType.Int, UserContextCore.Current.IdTenant)
             );
 
             return entity;

@@ -18,7 +18,7 @@ namespace Configurator
                     ObservableList<DataBaseInformation> dataBases = new ObservableList<DataBaseInformation>();
                     try
                     {
-                        DataDB db = DataDBFactory.DBCreate(DataDBType.SQLServer, entity.Server, "master", entity.User, Base64Helper.Encrypt(entity.Password));
+                        DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, entity.Server, "master", entity.User, Base64Helper.Encrypt(entity.Password));
                         DataTable table = new DataTable();
                         db.ExecuteStoredProc(table, "sp_databases");
                         foreach(DataRow thisRow in table.Rows)

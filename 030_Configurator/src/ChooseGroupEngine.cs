@@ -26,7 +26,7 @@ namespace Configurator
             DataDB db = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString());
             DataTable table = new DataTable();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IDTenant", DataType.Integer, Core.UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Int, Core.UserContextCore.Current.IdTenant));
             db.ExecuteRead(table, "select CodGroup, Description from Groups where IDTenant = @IDTenant", parameters);
 
             ObservableList<DisposableGroup> availableValues = new ObservableList<DisposableGroup>();
@@ -37,7 +37,7 @@ namespace Configurator
                     {
                         CodGroup = DataTableHelper.GetField<string>(row, "CodGroup"),
                         Description = DataTableHelper.GetField<string>(row, "Description"),
-                        IsSelected = TempTableColumnIsSelected.Yes
+                        IsSelected = TempTableColumnIsSelected.Selected
                     });
             }
             else
@@ -47,7 +47,7 @@ namespace Configurator
                     {
                         CodGroup = DataTableHelper.GetField<string>(row, "CodGroup"),
                         Description = DataTableHelper.GetField<string>(row, "Description"),
-                        IsSelected = selectedValues.Contains(DataTableHelper.GetField<string>(row, "CodGroup").ToLower()) ? TempTableColumnIsSelected.Yes : TempTableColumnIsSelected.No
+                        IsSelected = selectedValues.Contains(DataTableHelper.GetField<string>(row, "CodGroup").ToLower()) ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected
                     });
             }
 

@@ -28,7 +28,7 @@ namespace Configurator
             string[] dirList = Directory.GetDirectories(dir);
             foreach(string fileDir in dirList)
             {
-                list.Add(new FileInformation() { Name = Path.GetFileName(fileDir), Folder = Path.GetDirectoryName(fileDir), RelativeFolder = Path.GetDirectoryName(fileDir).Replace(removePrefix, "").Trim(new char[] { '\\' }), Parent = Path.GetFileName(dir), Type = MyFolderElementType.Directory, TreeLevel = level });
+                list.Add(new FileInformation() { Name = Path.GetFileName(fileDir), Folder = Path.GetDirectoryName(fileDir), RelativeFolder = Path.GetDirectoryName(fileDir).Replace(removePrefix, "").Trim(new char[] { '\\' }), Parent = Path.GetFileName(dir), Type = MyFolderElementType.Folder, TreeLevel = level });
                 RecursiveGetSetupItem(fileDir, searchPattern, list, (short)(level + 1), removePrefix);
             }
         }

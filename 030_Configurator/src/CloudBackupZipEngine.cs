@@ -164,7 +164,7 @@ namespace Configurator
         private void LogTableWrite(string tableName, string log, bool success)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("Log", DataType.Text, log));
+            parameters.Add(new DataParameter("Log", DataType.String, log));
             parameters.Add(new DataParameter("Success", DataType.Boolean, success));
             DataDBFactory.DBCreate().ExecuteCommand(string.Format("INSERT INTO {0}(Log, Success) VALUES(@Log, @Success)", tableName), parameters);
         }

@@ -71,11 +71,11 @@ namespace Configurator
             switch (Entity.SQLType)
             {
                 case SQLStandardType.Function:
-                case SQLStandardType.Trigger:
+                case SQLStandardType.TableValueFunction:
                     drop.AppendFormat("IF  EXISTS (SELECT * FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[{0}]') AND type in (N'FN', N'IF', N'TF', N'FS', N'FT')) ", objectLiteral);
                     drop.AppendFormat("DROP FUNCTION [dbo].[{0}] ", objectName);
                     break;
-                case SQLStandardType.Procedure:
+                case SQLStandardType.StoredProcedure:
                     drop.AppendFormat("IF  EXISTS (SELECT * FROM sys.objects WHERE object_id = OBJECT_ID(N'[dbo].[{0}]') AND type in (N'P', N'PC'))", objectLiteral);
                     drop.AppendFormat("DROP PROCEDURE [dbo].[{0}]", objectName);
                     break;

@@ -105,7 +105,7 @@ namespace Configurator
                                         Log = stringLog,
                                         ConnectionTestRetryNumber = 6,
                                         ConnectionTestRetryDelay = 10,
-                                        DatabaseEdition = DatabaseEdition.Premium,
+                                        DatabaseEdition = DatabaseEdition.AzureP1,
                                         ElasticPoolName = GetElasticPoolName(Entity.ServerTo)
                                     };
 
@@ -155,7 +155,7 @@ namespace Configurator
                                     var checkExistDataTable = new DataTable();
                                     AppConfig.SetUpdatingFlag(UserContextCore.Current.IdTenant, Entity.ExistingDBSource, true, true);
                                     dbMaster.ExecuteRead(checkExistDataTable, "SELECT * FROM sys.sysdatabases where name = @Name",
-                                        new DataParameter("@Name", DataType.VarString, database.DatabaseName));
+                                        new DataParameter("@Name", DataType.String, database.DatabaseName));
                                     if (checkExistDataTable.Rows.Count > 0 && DatabaseHelper.ExistDB(dbMaster, database.DatabaseName))
                                     {
                                         backupDBName = database.DatabaseName + "_" + DateTime.UtcNow.ToIt().ToString("s");
@@ -170,7 +170,7 @@ namespace Configurator
                                         Log = stringLog,
                                         ConnectionTestRetryNumber = 6,
                                         ConnectionTestRetryDelay = 10,
-                                        DatabaseEdition = DatabaseEdition.Premium,
+                                        DatabaseEdition = DatabaseEdition.AzureP1,
                                         ElasticPoolName = GetElasticPoolName(database.Server)
                                     };
                                     stringLog.Info("Inizio creazione database applicativo ");
@@ -203,7 +203,7 @@ namespace Configurator
 
                                         var checkExistBackupDataTable = new DataTable();
                                         masterDB.ExecuteRead(checkExistBackupDataTable, "SELECT * FROM sys.sysdatabases where name = @Name",
-                                            new DataParameter("@Name", DataType.VarString, backupDBName));
+                                            new DataParameter("@Name", DataType.String, backupDBName));
 
                                         stringLog.Info("Rilevato dabase backup " + backupDBName);
 
@@ -315,7 +315,7 @@ namespace Configurator
         {
             var checkBackupDataTable = new DataTable();
             masterDB.ExecuteRead(checkBackupDataTable, "SELECT * FROM sys.sysdatabases where name = @Name",
-                new DataParameter("@Name", DataType.VarString, originalName));
+                new DataParameter("@Name", DataType.String, originalName));
             if (checkBackupDataTable.Rows.Count == 0)       // Nome libero
             {
                 log?.Info("Rinomino database " + actualName + " in " + originalName);
@@ -387,7 +387,7 @@ namespace Configurator
         void LogTableWrite(string tableName, string log, bool success)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("Log", DataType.VarString, log));
+            parameters.Add(new DataParameter("Log", DataType.String, log));
             parameters.Add(new DataParameter("Success", DataType.Boolean, success));
             DataDBFactory.DBCreate().ExecuteCommand($"INSERT INTO {tableName}(Log, Success) VALUES(@Log, @Success)", parameters);
         }

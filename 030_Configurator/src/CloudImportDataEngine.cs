@@ -104,7 +104,7 @@ namespace Configurator
 
                             var derivationDbInfo = AppConfig.GetDBSource(Entity.ExistingDBSource, UserContextCore.Current.IdTenant);
                             DataDBFactory.DBCreate(((object)ConfigurationManager.ConnectionStrings["AppConfig"]).ToString());
-                            DataDBFactory.DBCreate(DataDBType.SqlServer2008, derivationDbInfo.Server, "master", derivationDbInfo.User, derivationDbInfo.Password);
+                            DataDBFactory.DBCreate(DataDBType.SqlServer, derivationDbInfo.Server, "master", derivationDbInfo.User, derivationDbInfo.Password);
 
                               
                             try
@@ -198,7 +198,7 @@ namespace Configurator
         private void LogTableWrite(string tableName, string log, bool success)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("Log", DataType.Text, log));
+            parameters.Add(new DataParameter("Log", DataType.String, log));
             parameters.Add(new DataParameter("Success", DataType.Boolean, success));
             DataDBFactory.DBCreate().ExecuteCommand(string.Format("INSERT INTO {0}(Log, Success) VALUES(@Log, @Success)", tableName), parameters);
         }        

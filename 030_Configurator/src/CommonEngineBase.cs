@@ -27,7 +27,7 @@ namespace Configurator
         protected DataDB GetTemplateDataDB()
         {
             DatabaseInfo templateDb = AppConfig.GetDBSource(GetTemplateDBSource(), UserContextCore.Current.IdTenant);
-            return DataDBFactory.DBCreate(DataDBType.SQLServer, templateDb.Server, templateDb.DatabaseName, templateDb.User, templateDb.Password);
+            return DataDBFactory.DBCreate(DataDBType.SqlServer, templateDb.Server, templateDb.DatabaseName, templateDb.User, templateDb.Password);
         }
 
         protected string GetTemplateDBSource()
@@ -57,14 +57,14 @@ namespace Configurator
                 }
 
                 DataParameters isMultiTenantParameters = new DataParameters();
-                isMultiTenantParameters.Add(new DataParameter("IsMultiTenant", DataType.Bool, isMultiTenant));
+                isMultiTenantParameters.Add(new DataParameter("IsMultiTenant", DataType.Boolean, isMultiTenant));
                 ParameterEntity parameters = AppConfig.GetParameter(UserContextCore.Current.IdTenant);
 
                 if (parameters.LeggeSicurezza != UserContextCore.Current.SecurityEnabled)
                 {
                     DataDB dataDB = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString());
                     DataParameters dataParameters = new DataParameters();
-                    dataParameters.Add(new DataParameter("LeggeSicurezza", DataType.Bool, UserContextCore.Current.SecurityEnabled));
+                    dataParameters.Add(new DataParameter("LeggeSicurezza", DataType.Boolean, UserContextCore.Current.SecurityEnabled));
                     dataParameters.Add(new DataParameter("IdParametri", DataType.Int, parameters.IdParametri));
                     dataParameters.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
                     dataDB.ExecuteCommand("update Parametri set LeggeSicurezza = @LeggeSicurezza Where IdParametri = @IdParametri and IDTenant = @IDTenant", dataParameters);

@@ -119,7 +119,7 @@ namespace Configurator
         private void ReadDatabaseCompatibility(DBSourceInfoResult result, DatabaseInfo dbInfo)
         {
             string commandText = "SELECT SERVERPROPERTY('ProductVersion')";
-            DataDB db = DataDBFactory.DBCreate(DataDBType.SqlClient, dbInfo.Server, dbInfo.DatabaseName, dbInfo.User, dbInfo.Password);
+            DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, dbInfo.Server, dbInfo.DatabaseName, dbInfo.User, dbInfo.Password);
             // ProductVersion "15.0.2000.5" gives "15" + "0" = 150, which matches
             // compatibility_level numbering: "11.0" gives 110.
             string[] versione = db.ExecuteScalar<string>(commandText).Split('.');
@@ -146,7 +146,7 @@ namespace Configurator
             SQLServerPathsResult result = new SQLServerPathsResult();
             try
             {
-                DataDB db = DataDBFactory.DBCreate(DataDBType.SqlClient, server, "master", user, password);
+                DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, server, "master", user, password);
                 SQLServerPaths paths = DatabaseHelper.GetSQLServerPaths("master", server, user, password);
                 result.BackupPath = paths.Backup;
                 result.DataPath = paths.Data;
@@ -179,7 +179,7 @@ namespace Configurator
             ResultEntity resultEntity = new ResultEntity();
             string appVersion = Pellarex.EstroAF.Core.VersionHelper.ReadApplicationRelease();
             string appConfigVersion = Pellarex.EstroAF.Core.VersionHelper.ReadAppConfigReleaseDatabase(null);
-            string remoteDBVersion = VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlClient, result.Server, result.Database, result.User, Base64Helper.Encrypt(result.Password), result.CommandTimeOut));
+            string remoteDBVersion = VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlServer, result.Server, result.Database, result.User, Base64Helper.Encrypt(result.Password), result.CommandTimeOut));
             VersionEnum versionResult = Pellarex.EstroAF.Core.VersionHelper.CheckVersions(appVersion, remoteDBVersion, false);
             // Equal versions on a non-release database build are still treated as a fix package,
             // so the scripts are applied again.
@@ -235,14 +235,14 @@ namespace Configurator
 
                                 throw new Exception(string.Format("Lo script {0} ha generato l'errore {1}", updateLog.LastSqlMessage, ex.Message), ex);
                             }
-                            resultEntity.MessageList.Add(new MessageItem("Sono stati applicati gli script di aggiornamento alla versione {0}", -1, MessageType.Information, appVersion));
+                            resultEntity.MessageList.Add(new MessageItem("Sono stati applicati gli script di aggiornamento alla versione {0}", -1, MessageType.Info, appVersion));
                         }                      
 
                         return resultEntity;
                     }
                 case VersionEnum.Nothing:
                 default:
-                    resultEntity.MessageList.Add(new MessageItem("Il database {0} è già aggiornato alla version {1}", -1, MessageType.Information, result.Database, appVersion));
+                    resultEntity.MessageList.Add(new MessageItem("Il database {0} è già aggiornato alla version {1}", -1, MessageType.Info, result.Database, appVersion));
                     break;
             }
             return resultEntity;
@@ -274,7 +274,7 @@ namespace Configurator
                 }
                 string sqlFileName = null;
 
-                DataDB db = DataDBFactory.DBCreate(DataDBType.SqlClient, dbInfo.Server, dbInfo.Database, dbInfo.User, Base64Helper.Encrypt(dbInfo.Password), dbInfo.CommandTimeOut);
+                DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, dbInfo.Server, dbInfo.Database, dbInfo.User, Base64Helper.Encrypt(dbInfo.Password), dbInfo.CommandTimeOut);
                 // The first failing file stops the rest, and files already run stay applied.
                 foreach (var sqlFilePath in System.IO.Directory.GetFiles(extensionSqlPath, "*.sql"))
                 {
@@ -314,13 +314,13 @@ namespace Configurator
         public string GetDBRelease(string dbSourceName)
         {
             DBSourceInfoResult dbInfo = GetDBSourceInformation(dbSourceName);
-            string dbVersion = Pellarex.EstroAF.Core.VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlClient, dbInfo.Server, dbInfo.Database, dbInfo.User, Base64Helper.Encrypt(dbInfo.Password),dbInfo.CommandTimeOut));            
+            string dbVersion = Pellarex.EstroAF.Core.VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlServer, dbInfo.Server, dbInfo.Database, dbInfo.User, Base64Helper.Encrypt(dbInfo.Password),dbInfo.CommandTimeOut));            
             return dbVersion;
         }
 
         public string GetDBRelease(DBSourceInfoResult dbSourceInfo)
         {
-            string dbVersion = Pellarex.EstroAF.Core.VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlClient, dbSourceInfo.Server, dbSourceInfo.Database, dbSourceInfo.User, Base64Helper.Encrypt(dbSourceInfo.Password)));
+            string dbVersion = Pellarex.EstroAF.Core.VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlServer, dbSourceInfo.Server, dbSourceInfo.Database, dbSourceInfo.User, Base64Helper.Encrypt(dbSourceInfo.Password)));
             return dbVersion;
         }
 

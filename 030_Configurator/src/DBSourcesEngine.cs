@@ -6,13 +6,10 @@ using System.Text;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Core.Reference;
 using Pellarex.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.License;
 using System.IO;
-using Pellarex.EstroAF.Helpers;
-using Pellarex.EstroAF.SchemaMigration;
 
 namespace Configurator
 {
@@ -44,7 +41,7 @@ namespace Configurator
 			entity.DMSMaxFileSizeDefault = 10;
 			// ReadEmailSettings checks State, so this must be set before that call. It makes it
 			// build unsaved default mail settings instead of reading rows.
-			entity.State = EntityState.New;
+			entity.State = EntityState.Added;
 			FunctionalityManagement(entity);
 			entity.DeleteDB = true;
 
@@ -186,7 +183,7 @@ namespace Configurator
 			string cmdText = string.Format("select count(*) from DBSources where DBSource <> '{0}' AND IDTenant = {1}", 
 				NOMEDBDEMO, 
 				UserContextCore.Current.IdTenant);
-			int totalDBSources_1 = db.ExecuteScalar<int>(cmdText, null);
+			int totalDBSources_1 = db.ExecuteScalar<int>(cmdText, (DataParameters)null);
 			return totalDBSources_1;
 		}
 
@@ -212,18 +209,18 @@ namespace Configurator
 
 			if (Entity.EmailSettings != null)
 			{
-				var authType = SmtpAuthenticationType.None;
+				var authType = SmtpAuthenticationType.Auto;
 				var provider = OAuth2Provider.None;
 				// A client id takes priority and always means OAuth2 with the Microsoft provider.
 				// Username/password needs both a user and a password; otherwise the type is None.
 				if (!string.IsNullOrWhiteSpace(Entity.EmailSettings.OAuth2ClientId))
 				{
 					authType = SmtpAuthenticationType.OAuth2;
-					provider = OAuth2Provider.Microsoft;
+					provider = OAuth2Provider.MicrosoftEntraID;
 				}
 				else if (!string.IsNullOrWhiteSpace(Entity.EmailSettings.SmtpUser) && !string.IsNullOrEmpty(Entity.EmailSettings.SmtpPassword))
 				{
-					authType = SmtpAuthenticationType.UsernamePassword;
+					authType = SmtpAuthenticationType.Basic;
 				}
 
 				Entity.EmailSettings.SmtpAuthenticationType = authType;
@@ -241,7 +238,7 @@ namespace Configurator
 
 			switch (Entity.EntityState)
 			{
-				case CardEntityState.New:
+				case CardEntityState.Added:
 					var connectionTestResult = AlbeTorConfigurator.GetTestConnectionResult(
 						this.AlbeTor,
 						Entity.Database,
@@ -377,9 +374,9 @@ namespace Configurator
 			string dmsDBName = Entity.Database + "_DMS";
 			switch (Entity.EntityState)
 			{
-				case CardEntityState.New:
-				case CardEntityState.Updated:
-					if (Entity.DMSType == DMSType.MSSqlDB)
+				case CardEntityState.Added:
+				case CardEntityState.Modified:
+					if (Entity.DMSType == DMSType.ApplicationDB)
 					{
 						// A SQL Server DMS database is allowed only for tenant 1. Any other tenant
 						// throws while saving.
@@ -415,7 +412,7 @@ namespace Configurator
 			{
 				dataBag.Add("FixMessages", Entity.FixMessages.ToList());
 			}
-			if (this.mBusinessEntity.EntityState == CardEntityState.New)
+			if (this.mBusinessEntity.EntityState == CardEntityState.Added)
 			{
 				DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, Entity.Server, Entity.Database, Entity.User, Entity.Password);
 				var versionEnum = VersionHelper.CheckVersions(VersionHelper.ReadApplicationRelease(), VersionHelper.ReadDBReleaseDatabase(db), false);
@@ -456,7 +453,7 @@ namespace Configurator
 				if (DatabaseHelper.IsMinimumVersion(db))
 				{
 					// Verifica esistenza tabella per capire se è un DB dell'applicazione
-					var resultRelease = db.ExecuteScalar<bool>("if exists(select 1 from sys.tables where name = 'sysrelease') select cast(1 as bit) else select cast(0 as bit)", null);
+					var resultRelease = db.ExecuteScalar<bool>("if exists(select 1 from sys.tables where name = 'sysrelease') select cast(1 as bit) else select cast(0 as bit)", (DataParameters)null);
 					if (!resultRelease)
 					{
 						messageList.Add(new MessageItem("Il database {0} non è un database Onda iQ Vision !", -1, MessageType.Error, Entity.Database));
@@ -485,12 +482,12 @@ namespace Configurator
 			// Only new or changed mirror links are checked. A slave already linked to a different
 			// master, compared ignoring case, is an error, while one linked to this same master
 			// passes. With no such links, no query is run.
-			var slaves = Entity.AreaMirrorTables.Where(x => x.State == EntityState.New || x.State == EntityState.Updated).Select(x => x.DBSourceSlave).ToArray();
+			var slaves = Entity.AreaMirrorTables.Where(x => x.State == EntityState.Added || x.State == EntityState.Modified).Select(x => x.DBSourceSlave).ToArray();
 			if (slaves.Count() > 0)
 			{
 				DataParameters parameters = new DataParameters();
 				parameters.Add(new DataParameter("pDBSourceSlave", "DBSourceSlave", "DBSourceMirrorTables", DataType.String, Operator.In, slaves));
-				var command = "select * from [dbo].[DBSourceMirrorTables] where " + parameters.ToDbWhereStatement();
+				var command = "select * from [dbo].[DBSourceMirrorTables] where " + DataParametersConverter.ToDbWhereStatement(parameters);
 				var lists = db.ExecuteRead<List<MirrorTables>>(command, parameters);
 				var errors = lists.Where(x => !string.Equals(x.DBSourceMaster, Entity.DBSource, StringComparison.OrdinalIgnoreCase));
 				foreach (var item in errors)
@@ -562,7 +559,7 @@ namespace Configurator
 			{
 
 				var checkDBFunc = "IF EXISTS(SELECT 1 FROM [INFORMATION_SCHEMA].[TABLES] WHERE [TABLE_NAME] = 'DMSContenutoFile') SELECT cast(1 as bit) ELSE SELECT cast(0 as bit)";
-				var checkTable = db.ExecuteScalar<bool>(checkDBFunc, null);
+				var checkTable = db.ExecuteScalar<bool>(checkDBFunc, (DataParameters)null);
 				// The table is created only when missing, so running this again keeps the stored
 				// file content.
 				if(checkTable == false)
@@ -582,12 +579,12 @@ namespace Configurator
 			{
 				DataParameters parameters = new DataParameters();
 				parameters.Add(new DataParameter("DBSource", DataType.String, Entity.DBSource));
-				parameters.Add(new DataParameter("IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+				parameters.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 				db.ExecuteCommand("delete from DBSourcesFunctionality where DBSource = @DBSource and IDTenant = @IDTenant", parameters);
 
 				foreach (var module in Entity.AreaModules)
 				{
-					module.State = EntityState.New;
+					module.State = EntityState.Added;
 					module.DBSource = Entity.DBSource;
 					module.IDTenant = Entity.IDTenant;
 				}
@@ -595,7 +592,7 @@ namespace Configurator
 
 				foreach (var module in Entity.AreaFunctionalities)
 				{
-					module.State = EntityState.New;
+					module.State = EntityState.Added;
 					module.DBSource = Entity.DBSource;
 					module.IDTenant = Entity.IDTenant;
 				}
@@ -607,11 +604,11 @@ namespace Configurator
 		{
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("DBSource", DataType.String, Entity.DBSource));
-			parameters.Add(new DataParameter("IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+			parameters.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
 			// Selected users are taken before the delete. The links are always removed, and they
 			// are written back only when the card is not being deleted.
-			var avaiableUsers = Entity.AvaiableUsers.Where(a => a.IsSelected == TempTableColumnIsSelected.SelectedTrue).ToList();
+			var avaiableUsers = Entity.AvaiableUsers.Where(a => a.IsSelected == TempTableColumnIsSelected.Selected).ToList();
 
 			db.ExecuteCommand("delete from UserDbsources where DBSource = @DBSource and IDTenant = @IDTenant", parameters);
 
@@ -619,7 +616,7 @@ namespace Configurator
 			{
 				avaiableUsers.ForEach(a =>
 				{
-					a.State = EntityState.New;
+					a.State = Pellarex.EstroAF.EntityState.Added;
 					a.DBSource = Entity.DBSource;
 					a.IDTenant = Entity.IDTenant;
 				});
@@ -633,7 +630,7 @@ namespace Configurator
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@DBSource", DataType.String, NOMEDBDEMO));
 			parameters.Add(
-				new DataParameter("@IDTenant", DataType.Int32, UserContextCore.Current.IdTenant)
+				new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant)
 			);
 
 			StringBuilder select = new StringBuilder();
@@ -691,7 +688,7 @@ namespace Configurator
 
 		private void FunctionalityManagement(DBSourcesEntity entity)
 		{
-			DataParameter parameter = new DataParameter("IDTenant", DataType.Int32, UserContextCore.Current.IdTenant);
+			DataParameter parameter = new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant);
 
 			var db = DataDBFactory.DBCreate();
 
@@ -702,7 +699,7 @@ namespace Configurator
 
 			// A new card takes the module presets from MenuModuleInfo as Enabled. An existing card
 			// first runs FunctionalitySync, then reads its own rows joined to the enabled modules.
-			if (entity.EntityState == CardEntityState.New)
+			if (entity.EntityState == CardEntityState.Added)
 			{
 				listModule = db.ExecuteRead<List<DBSourcesModule>>("select CodModule, Description, Preset as [Enabled] , CodArea, Funzionalita, CodModulelink " +
 					"from MenuModuleInfo where IDTenant = @IDTenant and [enabled] = 1 Order by Description ASC ",
@@ -712,7 +709,7 @@ namespace Configurator
 			{
 				DataParameters paras = new DataParameters();
 				paras.Add(new DataParameter("DBSource", DataType.String, entity.DBSource));
-				paras.Add(new DataParameter("IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+				paras.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
 				db.ExecuteStoredProc("FunctionalitySync", paras);
 
@@ -745,7 +742,7 @@ namespace Configurator
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@DBSource", DataType.String, Entity.DBSource));
 			parameters.Add(
-				new DataParameter("@IDTenant", DataType.Int32, UserContextCore.Current.IdTenant)
+				new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant)
 			);
 
 			var db = DataDBFactory.DBCreate();
@@ -761,14 +758,14 @@ namespace Configurator
 			// New cards get settings in the Unchanged state, so nothing is written until they are
 			// edited. Existing cards with no row get New settings, so the row is inserted on the
 			// next save.
-			if (entity.State == EntityState.New)
+			if (entity.State == EntityState.Added)
 			{
 				// nuovo DBSource, creo i settings nuovi
 				entity.EmailSettings = new DBSourceMailConfig
 				{
 					IDTenant = entity.IDTenant,
 					DBSource = entity.DBSource,
-					EmailType = MailType.Default,
+					EmailType = MailType.Normal,
 					SmtpTimeout = 100,
 					State = EntityState.Unchanged
 				};
@@ -777,7 +774,7 @@ namespace Configurator
 				{
 					IDTenant = entity.IDTenant,
 					DBSource = entity.DBSource,
-					EmailType = MailType.PEC,
+					EmailType = MailType.Pec,
 					SmtpTimeout = 100,
 					State = EntityState.Unchanged
 				};
@@ -785,16 +782,16 @@ namespace Configurator
 			else
 			{
 				var db = DataDBFactory.DBCreate();
-				var config = ReadMailSettingsFromConfig(db, entity, MailType.Default);
+				var config = ReadMailSettingsFromConfig(db, entity, MailType.Normal);
 				if (config == null)
 				{
 					entity.EmailSettings = new DBSourceMailConfig
 					{
 						IDTenant = entity.IDTenant,
 						DBSource = entity.DBSource,
-						EmailType = MailType.Default,
+						EmailType = MailType.Normal,
 						SmtpTimeout = 100,
-						State = EntityState.New
+						State = EntityState.Added
 					};
 				}
 				else
@@ -807,16 +804,16 @@ namespace Configurator
 					entity.EmailSettings.State = EntityState.Unchanged;
 				}
 
-				config = ReadMailSettingsFromConfig(db, entity, MailType.PEC);
+				config = ReadMailSettingsFromConfig(db, entity, MailType.Pec);
 				if (config == null)
 				{
 					entity.PecEmailSettings = new DBSourceMailConfig
 					{
 						IDTenant = entity.IDTenant,
 						DBSource = entity.DBSource,
-						EmailType = MailType.PEC,
+						EmailType = MailType.Pec,
 						SmtpTimeout = 100,
-						State = EntityState.New
+						State = EntityState.Added
 					};
 				}
 				else
@@ -847,9 +844,9 @@ namespace Configurator
 		private static DBSourceMailConfig ReadMailSettingsFromConfig(DataDB db, DBSourcesEntity entity, MailType mailType)
 		{
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("IDTenant", DataType.Int32, entity.IDTenant));
+			parameters.Add(new DataParameter("IDTenant", DataType.Int, entity.IDTenant));
 			parameters.Add(new DataParameter("DBSource", DataType.String, entity.DBSource));
-			parameters.Add(new DataParameter("EmailType", DataType.Int32, mailType));
+			parameters.Add(new DataParameter("EmailType", DataType.Int, mailType));
 			return db.ExecuteRead<DBSourceMailConfig>("SELECT * FROM [DBSourceMailSettings] WHERE [IDTenant] = @IDTenant AND [DBSource] = @DBSource AND [EmailType] = @EmailType", parameters);
 		}
 
@@ -883,7 +880,7 @@ namespace Configurator
 		{
 			DataDB db = DataDBFactory.DBCreate();
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("IDTenant", DataType.Int32, entity.IDTenant));
+			parameters.Add(new DataParameter("IDTenant", DataType.Int, entity.IDTenant));
 			parameters.Add(new DataParameter("DBSourceMaster", DataType.String, entity.DBSource));
 			List<MirrorTables> list = db.ExecuteRead<List<MirrorTables>>("SELECT * FROM [DBSourceMirrorTables] WHERE [IDTenant] = @IDTenant AND [DBSourceMaster] = @DBSourceMaster", parameters);
 			entity.AreaMirrorTables = new ObservableList<MirrorTables>(list);
@@ -897,12 +894,12 @@ namespace Configurator
 			{
 				DataParameters parameters = new DataParameters();
 				parameters.Add(new DataParameter("DBSourceMaster", DataType.String, Entity.DBSource));
-				parameters.Add(new DataParameter("IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+				parameters.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 				db.ExecuteCommand("delete from DBSourceMirrorTables where IDTenant = @IDTenant and [DBSourceMaster] = @DBSourceMaster", parameters);
 
 				foreach (var module in Entity.AreaMirrorTables)
 				{
-					module.State = EntityState.New;
+					module.State = EntityState.Added;
 					module.IDTenant = Entity.IDTenant;
 					module.DBSourceMaster = Entity.DBSource;
 				}
@@ -921,7 +918,7 @@ namespace Configurator
 				DataDB db = DataDBFactory.DBCreate();
 				var cmdTest = "select top 1 1 from [dbo].[DBSourceMirrorTables] where @IDTenant=IDTenant and @DBSourceSlave = DBSourceSlave";
 				DataParameters parameters = new DataParameters();
-				parameters.Add(new DataParameter("IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+				parameters.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 				parameters.Add(new DataParameter("DBSourceSlave", DataType.String, entity.DBSource));
 				var slave = db.ExecuteScalar<int?>(cmdTest, parameters);
 				if (slave.HasValue)

@@ -109,7 +109,7 @@ namespace Configurator
             // opened.
             if (_tablesToImport.Count == 0)
             {
-                retList.Add(new MessageItem("Nessuna tabella da importare!", -1, MessageType.Information));
+                retList.Add(new MessageItem("Nessuna tabella da importare!", -1, MessageType.Info));
 
                 return retList;
             }
@@ -122,13 +122,13 @@ namespace Configurator
                 isMultiTenant = true;
             }
             DataParameters dataParam = new DataParameters();
-            dataParam.Add(new DataParameter("IsMultiTenant", DataType.Bool, isMultiTenant));
+            dataParam.Add(new DataParameter("IsMultiTenant", DataType.Boolean, isMultiTenant));
 
             ParameterEntity _params = AppConfig.GetParameter(UserContextCore.Current.IdTenant);
 
             // The timeout is the larger of the configurator operation timeout and the data source
             // command timeout; 300 and 60 give 300.
-            DataDB db = DataDBFactory.DBCreate(DataDBType.MsSql, _dbs.Server, _dbs.Database, _dbs.User, _pswDecrypt, Math.Max(_params.ConfiguratorOperationTimeout, _dbs.CommandTimeOut));
+            DataDB db = DataDBFactory.DBCreate(DataDBType.SqlServer, _dbs.Server, _dbs.Database, _dbs.User, _pswDecrypt, Math.Max(_params.ConfiguratorOperationTimeout, _dbs.CommandTimeOut));
 
             DataTable dt = null;
             StringBuilder sb = null;
@@ -255,7 +255,7 @@ namespace Configurator
 
             if (!retList.HasErrors)
             {
-                retList.Add(new MessageItem("Importazione eseguita correttamente!", -1, MessageType.Information));
+                retList.Add(new MessageItem("Importazione eseguita correttamente!", -1, MessageType.Info));
             }
 
             return retList;

@@ -36,8 +36,8 @@ namespace Configurator
             entity.Init("SDPDataquery", "Item");
             // Inserted makes CheckUpdate look for an existing menu item with the same name, and
             // Initialize makes Update write a new node.
-            entity.State = EntityState.Inserted;
-            entity.EntityState = CardEntityState.Initialize;
+            entity.State = EntityState.Added;
+            entity.EntityState = CardEntityState.None;
             entity.SDP = true;
             // A new entry starts with the tenant's operation timeout.
             ParameterEntity aParameter = AppConfig.GetParameter(UserContextCore.Current.IdTenant);
@@ -52,7 +52,7 @@ namespace Configurator
             var entity = new DataQueryEntity();
             entity.Init("SDPDataquery", "Item");
             entity.Item = itemName;
-            entity.EntityState = CardEntityState.Browse;
+            entity.EntityState = CardEntityState.None;
 
             XmlDataqueryEntity dataQuery = XmlDeploymentDAL.GetDataQuery(itemName);
             if (dataQuery != null)
@@ -248,8 +248,8 @@ namespace Configurator
 
             switch (Entity.EntityState)
             {
-                case CardEntityState.Modify:
-                case CardEntityState.Initialize:
+                case CardEntityState.Modified:
+                case CardEntityState.None:
 
                     string dbSources = string.Empty;
                     // "Tutte" stands for all sources and is saved as an empty value. Read turns an
@@ -309,7 +309,7 @@ namespace Configurator
 
                         // Operator and IsMandatory are written only when set, so when they are
                         // absent Read gets the default values.
-                        if (filter.OperatorDataQuery != OperatorDataQuery.Unknown)
+                        if (filter.OperatorDataQuery != OperatorDataQuery.NotSet)
                         {
                             dataQueryFilter.Add(new XAttribute("Operator", filter.OperatorDataQuery));
                         }
@@ -349,7 +349,7 @@ namespace Configurator
                     new XAttribute("Seconds", Entity.CommandTimeout)),
                     itemsTimeOutNode);
                     break;
-                case CardEntityState.Delete:
+                case CardEntityState.Deleted:
                     dataqueryNode.Remove();
                     break;
             }
@@ -383,7 +383,7 @@ namespace Configurator
 
             try
             {
-                foreach (var template in Entity.Templates.Where(a => a.State == EntityState.Inserted && a.BinaryFile != null))
+                foreach (var template in Entity.Templates.Where(a => a.State == EntityState.Added && a.BinaryFile != null))
                 {
                     // Only the file name is kept, so a new template always lands directly in the
                     // item folder.

@@ -25,7 +25,7 @@ namespace Configurator
                 string sqlDetail = Convert.ToString(param.Parameters["SqlDetail"].Value);
                 Entity.SqlDetail = sqlDetail;
             }
-            Entity.VerifySQL = VerifySQLType.Notification;
+            Entity.VerifySQL = VerifySQLType.Sql;
 
             return mEntity;
         }
@@ -44,7 +44,7 @@ namespace Configurator
             ResultEntity result = new ResultEntity();
             if (actionName == "Verify")
             {
-                DatabaseInfo dbInfo = AppConfig.GetDBSource(Entity.SelectedDBSource, Core.UserContextCore.Current.IdTenant);
+                DatabaseInfo dbInfo = AppConfig.GetDBSource(Entity.SelectedDBSource, Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant);
                 DataDB db = DataDBFactory.DBCreate(dbInfo);
                 DataTable queryResult = new DataTable()
                 {
@@ -77,10 +77,10 @@ namespace Configurator
 
                 switch (Entity.VerifySQL)
                 {
-                    case VerifySQLType.Notification:
+                    case VerifySQLType.Sql:
                         db.ExecuteRead(queryResult, sql);
                         break;
-                    case VerifySQLType.Agenda:
+                    case VerifySQLType.SqlDetail:
                         DataTable tableCheck = new DataTable();
                         db.ExecuteRead(tableCheck, Entity.Sql.Replace("select ", "select top 1 "));
                         if(tableCheck.Rows.Count > 0)

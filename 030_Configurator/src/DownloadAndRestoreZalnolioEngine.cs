@@ -30,7 +30,7 @@ namespace Configurator
                     File.Move(appDBDemoFilePath, oldAppDBDemoFilePath);
                 }
 
-                ParameterEntity param = AppConfig.GetParameter(Core.UserContextCore.Current.IdTenant);
+                ParameterEntity param = AppConfig.GetParameter(Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant);
                 DownloadAppDbDemoAsync(appDBDemoFilePath, param, fileDownloaded =>
                 {
                     if(!fileDownloaded)

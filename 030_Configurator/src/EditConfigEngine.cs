@@ -66,12 +66,12 @@ namespace Configurator
 
                         var errorNode = string.Format("Errore nel Nodo: {0}-{1}", nodeInError.Name.LocalName, ExtensionWatcher.Current.GetNodeInError(nodeInError));
 
-                        messageList.Add(new MessageItem("{0}\r\n{1}", -1, MessageType.ValidationError, errorNode, e.Message));
+                        messageList.Add(new MessageItem("{0}\r\n{1}", -1, MessageType.Error, errorNode, e.Message));
                     }, true);
                 }
                 catch (Exception e)
                 {
-                    messageList.Add(new MessageItem("Impossibile salvare, il file xml non contiene dei valori validi{0}{1}", -1, MessageType.ValidationError, System.Environment.NewLine, ExceptionHelper.ToString(e)));
+                    messageList.Add(new MessageItem("Impossibile salvare, il file xml non contiene dei valori validi{0}{1}", -1, MessageType.Error, System.Environment.NewLine, ExceptionHelper.ToString(e)));
                 }
             }
             

@@ -39,8 +39,8 @@ namespace Configurator
             // Blank card for a new query. The timeout defaults to the tenant's OperationTimeout.
             var entity = new ExcelDataQueryEntity();
             entity.Init("ExcelDataquery", "Item");
-            entity.State = EntityState.New;
-            entity.EntityState = CardEntityState.Adding;
+            entity.State = EntityState.Added;
+            entity.EntityState = CardEntityState.Added;
 
             var p = AppConfig.GetParameter(UserContextCore.Current.IdTenant);
             entity.CommandTimeout = p.OperationTimeout;
@@ -61,12 +61,12 @@ namespace Configurator
             entity.Item = query;
             // If no query or menu item exists under this name, only the name and state are filled
             // in.
-            entity.EntityState = CardEntityState.Browsing;
+            entity.EntityState = CardEntityState.None;
 
             var dataQuery = XmlDeploymentDAL.GetExcelDataQuery(query);
             if (dataQuery != null)
             {
-                entity.ItemType = ItemType.SdpExecuteExcelQuery;
+                entity.ItemType = ItemType.ExcelDataQuery;
                 var m = XmlDeploymentDAL.GetMenuItem(query);
                 if (m != null)
                 {
@@ -97,7 +97,7 @@ namespace Configurator
                             FilterType = filter.FilterType,
                             ViewName = filter.ViewName,
                             IsMandatory = filter.IsMandatory,
-                            State = EntityState.OldToBeImported
+                            State = EntityState.Added
                         });
                     }
                     entity.Filters = new ObservableList<ExcelDataQueryFilter>(filters);
@@ -117,7 +117,7 @@ namespace Configurator
                 }
             }
 
-            entity.State = EntityState.OldToBeImported;
+            entity.State = EntityState.Added;
             return entity;
         }
 
@@ -152,7 +152,7 @@ namespace Configurator
             var db = GetTemplateDataDB();
             try
             {
-                db.ExecuteRead(dt, query, new DataParameter("dName", DataType.StringType, Entity.StoreProcedureName));
+                db.ExecuteRead(dt, query, new DataParameter("dName", DataType.String, Entity.StoreProcedureName));
                 if (dt.Rows.Count == 0)
                 {
                     messageList.Add(new MessageItem(@"Attenzione non esiste la StoreProcedure inserita nel database definito nei parametri del prodotto",
@@ -168,7 +168,7 @@ namespace Configurator
                 // Clear removes rows only. Columns from the first query stay, and the second read
                 // adds its own.
                 dt.Clear();
-                db.ExecuteRead(dt, query, new DataParameter("dName", DataType.StringType, Entity.StoreProcedureName));
+                db.ExecuteRead(dt, query, new DataParameter("dName", DataType.String, Entity.StoreProcedureName));
                 foreach (var filter in Entity.Filters)
                 {
                     // Names match ignoring '@' and case, e.g. filter "CodArt" matches parameter
@@ -203,8 +203,8 @@ namespace Configurator
             var state = Entity.EntityState;
             switch (state)
             {
-                case CardEntityState.Adding:
-                case CardEntityState.Editing:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     string dbSources = string.Empty;
 
                     // "Tutte" means all companies and is written as an empty value.
@@ -228,7 +228,7 @@ namespace Configurator
                                     where procedures.name = @dName";
                     // Parameter types are read from the procedure so that each ExcelQueryParameter
                     // gets its DataType.
-                    GetTemplateDataDB().ExecuteRead(dt, query, new DataParameter("dName", DataType.StringType, Entity.StoreProcedureName));
+                    GetTemplateDataDB().ExecuteRead(dt, query, new DataParameter("dName", DataType.String, Entity.StoreProcedureName));
 
                     var qpNode = new XElement("ExcelQueryParameters");
                     foreach (var filter in Entity.Filters)
@@ -266,7 +266,7 @@ namespace Configurator
                         new XAttribute("ItemName", Entity.Item),
                         new XAttribute("Seconds", Entity.CommandTimeout)), itemtimeout);
                     break;
-                case CardEntityState.Deleting:
+                case CardEntityState.Deleted:
                     node.Remove();
                     break;
             }
@@ -305,7 +305,7 @@ namespace Configurator
             {
                 // Only new templates that carry file content are written. Existing files are left
                 // as they are.
-                foreach (var template in Entity.Templates.Where(a => a.State == EntityState.New && a.BinaryFile != null))
+                foreach (var template in Entity.Templates.Where(a => a.State == EntityState.Added && a.BinaryFile != null))
                 {
                     destFile = Path.Combine(destFolder, Path.GetFileName(template.LocalTemplatePath));
                     // Any file with the same name is replaced.
@@ -364,7 +364,7 @@ namespace Configurator
                     TemplateName = Path.GetFileNameWithoutExtension(templateName),
                     LocalTemplatePath = Path.GetFileName(templateName),
                     TemplateDate = File.GetLastWriteTimeUtc(templateName).ToIt(),
-                    State = EntityState.OldToBeImported
+                    State = EntityState.Added
                 });
             }
         }

@@ -25,7 +25,7 @@ namespace Configurator
         {
             ExecutableEntity entity = new ExecutableEntity();
 
-            entity.EntityState = CardEntityState.InsertNew;
+            entity.EntityState = CardEntityState.Added;
             entity.Init("Executables", "ExecutableName");
             entity.SDP = true;
 
@@ -63,7 +63,7 @@ namespace Configurator
         ExecutableEntity GetMergedEntity(int idDeployment, string executableName)
         {
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("IdDeployment", DataType.Integer, idDeployment));
+            dataParameters.Add(new DataParameter("IdDeployment", DataType.Int, idDeployment));
             dataParameters.Add(new DataParameter("ExecutableName", DataType.String, executableName));
             return GetDataDB().ExecuteRead<ExecutableEntity>("SELECT * FROM FunSDPExecutable(@IdDeployment) WHERE ExecutableName = @ExecutableName", dataParameters);
         }
@@ -103,11 +103,11 @@ namespace Configurator
 
             base.CheckUpdate(messageList);
 
-            if (Entity.EntityState == CardEntityState.InsertNew || Entity.EntityState == CardEntityState.UpdateData)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
             {
                 // The duplicate-name check applies only to inserts; an update keeps its existing
                 // name.
-                if (Entity.EntityState == CardEntityState.InsertNew && GetMergedEntity(Entity.IdDeployment, Entity.ExecutableName) != null)
+                if (Entity.EntityState == CardEntityState.Added && GetMergedEntity(Entity.IdDeployment, Entity.ExecutableName) != null)
                 {
                     messageList.Add(new MessageItem("Impossibile salvare in quanto esiste un eseguibile con lo stesso nome.", -1, MessageType.Error));
                 }
@@ -144,8 +144,8 @@ namespace Configurator
 
             switch (Entity.EntityState)
             {
-                case CardEntityState.UpdateData:
-                case CardEntityState.InsertNew:
+                case CardEntityState.Modified:
+                case CardEntityState.Added:
                     {
                         XElement theNode = new XElement(Entity.Override ? "ExecutableOverride" : "Executable",
                             new XAttribute("Name", Entity.ExecutableName),
@@ -177,7 +177,7 @@ namespace Configurator
                         XDocumentHelper.SubstituteNode(execNode, theNode, rootNode);
                         break;
                     }
-                case CardEntityState.Delete:
+                case CardEntityState.Deleted:
                     // A missing node is tolerated on delete. The tenant's status record for this
                     // executable is cleared either way.
                     execNode?.Remove();

@@ -1,10 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DbReflection;
-using Pellarex.EstroAF.Diagnostic;
 using Pellarex.EstroAF.Engines;
-using SelectBoxHelper;
-using SqlSelectHelper;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -13,7 +9,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using static Pellarex.EstroAF.Core.ShellHelper;
 
 namespace Configurator
 {
@@ -90,10 +85,10 @@ namespace Configurator
                             Where(a => a.IsSelected == TempTableColumnIsSelected.Selected).ToList().
                             GroupBy(a => a.ItemType);
 
-                        AddXmlItems(tempFolder, fileListGroupByType.FirstOrDefault(a => a.Key == SDKItemType.ConfigXml));
-                        AddRptUserItems(tempFolder, fileListGroupByType.FirstOrDefault(a => a.Key == SDKItemType.Report));
-                        AddExtensionBin(tempFolder, fileListGroupByType.FirstOrDefault(a => a.Key == SDKItemType.Assembly));
-                        AddSqlScript(tempFolder, fileListGroupByType.FirstOrDefault(a => a.Key == SDKItemType.SqlScript));
+                        AddXmlItems(tempFolder, fileListGroupByType.FirstOrDefault(a => a.Key == SDKItemType.XmlItem));
+                        AddRptUserItems(tempFolder, fileListGroupByType.FirstOrDefault(a => a.Key == SDKItemType.RptUserItem));
+                        AddExtensionBin(tempFolder, fileListGroupByType.FirstOrDefault(a => a.Key == SDKItemType.BinItem));
+                        AddSqlScript(tempFolder, fileListGroupByType.FirstOrDefault(a => a.Key == SDKItemType.SqlItem));
 
                         var zipFileName = GenerateZipFile(tempFolder);
 
@@ -108,7 +103,7 @@ namespace Configurator
                             throw new ArgumentException("Percorso del file non valido");
                         zipFileOnServer = Path.GetFullPath(zipFileOnServer);
                         BinaryFileEntity file = BinaryFileEntity.GetFilePart(zipFileOnServer, Entity.FilePart.Part);
-                        result.Data.Add("FileContent", file.DataContractSerialize());
+                        result.Data.Add("FileContent", SerializeHelper.DataContractSerialize(file));
                         if (file.TotalParts == Entity.FilePart.Part)
                             SetupHelper.FolderDelete(Path.GetDirectoryName(zipFileOnServer));
                         return result;
@@ -124,10 +119,10 @@ namespace Configurator
         /// </summary>
         private void AddParentFolder()
         {
-            foreach (var parentFolder in Entity.SDKItems.Where(a => a.ItemType == SDKItemType.ConfigXml && !string.IsNullOrEmpty(a.ParentFolderName) && a.ElementName != "Folder" && a.IsSelected == TempTableColumnIsSelected.Selected).Select(a => a.ParentFolderName).Distinct())
+            foreach (var parentFolder in Entity.SDKItems.Where(a => a.ItemType == SDKItemType.XmlItem && !string.IsNullOrEmpty(a.ParentFolderName) && a.ElementName != "Folder" && a.IsSelected == TempTableColumnIsSelected.Selected).Select(a => a.ParentFolderName).Distinct())
             {
-                var record = Entity.SDKItems.FirstOrDefault(a => a.Name == parentFolder && a.ItemType == SDKItemType.ConfigXml && a.ElementName == "Folder");
-                if (record != null && record.IsSelected == TempTableColumnIsSelected.NotSelected)
+                var record = Entity.SDKItems.FirstOrDefault(a => a.Name == parentFolder && a.ItemType == SDKItemType.XmlItem && a.ElementName == "Folder");
+                if (record != null && record.IsSelected == TempTableColumnIsSelected.Unselected)
                     record.IsSelected = TempTableColumnIsSelected.Selected;
             }
         }

@@ -35,11 +35,11 @@ namespace Configurator
             {
                 if (string.IsNullOrWhiteSpace(Entity.PercorsoFile))
                 {
-                    messageList.Add(new MessageItem("Impostare un percorso per il file di esportazione", -1, MessageType.ValidationError));
+                    messageList.Add(new MessageItem("Impostare un percorso per il file di esportazione", -1, MessageType.Error));
                 }
                 if(!CheckSelectedGroups() && !CheckSelectedUsers())
                 {
-                    messageList.Add(new MessageItem("Selezionare almeno un gruppo od un utente da esportare", -1, MessageType.ValidationError));
+                    messageList.Add(new MessageItem("Selezionare almeno un gruppo od un utente da esportare", -1, MessageType.Error));
                 }
             }
         }

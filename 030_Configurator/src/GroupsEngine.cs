@@ -122,7 +122,7 @@ namespace Configurator
             var selected = Entity.UserMemberships.Where(u => u.IsSelected != 0);
             foreach (var item in selected)
             {
-                item.IsSelected = TempTableColumnIsSelected.None;
+                item.IsSelected = TempTableColumnIsSelected.Unselected;
             }
             return Entity;
         }
@@ -142,9 +142,9 @@ namespace Configurator
         {
             switch (Entity.EntityState)
             {
-                case CardEntityState.New:
+                case CardEntityState.Added:
                 case CardEntityState.Modified:
-                    Entity.State = Entity.EntityState == CardEntityState.New ? EntityState.New : EntityState.Modified;
+                    Entity.State = Entity.EntityState == CardEntityState.Added ? EntityState.Added : EntityState.Modified;
                     // For a locked group, areas, menu items and dashboard parts are left as
                     // stored, and only membership is rewritten.
                     if (!Entity.Locked)
@@ -178,7 +178,7 @@ namespace Configurator
         {
             DataParameters dataParam = new DataParameters();
             dataParam.Add(new DataParameter("CodGroup", DataType.String, Entity.CodGroup));
-            dataParam.Add(new DataParameter("IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+            dataParam.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
             // The selected users are taken before the delete below. Unticked users lose
             // membership, and the ticked ones are inserted again as new, non-predefined rows.
             var usersMembership = Entity.UserMemberships.Where(a => a.IsSelected == TempTableColumnIsSelected.Selected).ToList();
@@ -188,7 +188,7 @@ namespace Configurator
                 //Saving Membership
                 usersMembership.ForEach(a =>
                 {
-                    a.State = EntityState.New;
+                    a.State = EntityState.Added;
                     a.CodGroup = Entity.CodGroup;
                     a.IDTenant = Entity.IdTenant;
                     a.Predefined = false;
@@ -201,9 +201,9 @@ namespace Configurator
         {
             DataParameters dataParam = new DataParameters();
             dataParam.Add(new DataParameter("CodGroup", DataType.String, Entity.CodGroup));
-            dataParam.Add(new DataParameter("IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+            dataParam.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
             // Only enabled parts become rows, with IDDashboardParts stored as IDPart.
-            var rows = Entity.DashboardGroupPartRow.UnfilteredSlave.Where(a => a.IsEnabled).Select(x => new DashboardTenantPartGroups() { IDPart = x.IDDashboardParts, IDTenant = UserContextCore.Current.IdTenant, CodGroup = Entity.CodGroup, State = EntityState.New }).ToList();
+            var rows = Entity.DashboardGroupPartRow.UnfilteredSlave.Where(a => a.IsEnabled).Select(x => new DashboardTenantPartGroups() { IDPart = x.IDDashboardParts, IDTenant = UserContextCore.Current.IdTenant, CodGroup = Entity.CodGroup, State = EntityState.Added }).ToList();
             db.ExecuteUpdate(rows, "select * from DashboardTenantPartGroups");
         }
 
@@ -215,13 +215,13 @@ namespace Configurator
             foreach (AreaRow row in Entity.AreaRows.Master)
             {
                 row.IDTenant = UserContextCore.Current.IdTenant;
-                row.State = EntityState.New;
+                row.State = EntityState.Added;
             }
 
             foreach (MenuItemRow row in Entity.AreaRows.UnfilteredSlave)
             {
                 row.IDTenant = UserContextCore.Current.IdTenant;
-                row.State = EntityState.New;
+                row.State = EntityState.Added;
             }
         }
 
@@ -243,7 +243,7 @@ namespace Configurator
             db.ExecuteCommand(sql.ToString(), dataParam);
             // The parameter is added only now because just this statement uses it. Dashboard rows
             // with Predefined true are kept.
-            dataParam.Add(new DataParameter("@Predefined", DataType.Bool, true));
+            dataParam.Add(new DataParameter("@Predefined", DataType.Boolean, true));
             db.ExecuteCommand("DELETE FROM DashboardTenantPartGroups WHERE IDTenant = @IdTenant AND CodGroup = @CodGroup AND Predefined <> @Predefined", dataParam);
         }
 
@@ -270,7 +270,7 @@ namespace Configurator
             sql.Append("where CodGroup = @CodGroup ");
             sql.Append("AND IdTenant = @IdTenant ");
             db.ExecuteCommand(sql.ToString(), dataParam);
-            dataParam.Add(new DataParameter("@Predefined", DataType.Bool, true));
+            dataParam.Add(new DataParameter("@Predefined", DataType.Boolean, true));
             db.ExecuteCommand("DELETE FROM DashboardTenantPartGroups WHERE IDTenant = @IdTenant AND CodGroup = @CodGroup AND Predefined <> @Predefined", dataParam);
         }
 
@@ -278,7 +278,7 @@ namespace Configurator
         {
             DataDB db = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString());
             DataParameters paramListDataDB = new DataParameters();
-            paramListDataDB.Add(new DataParameter("IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+            paramListDataDB.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
             paramListDataDB.Add(new DataParameter("CodGroup", DataType.String, codGroup));
             StringBuilder sbQuery = new StringBuilder();
             // Every user of the tenant is returned. IsSelected is 1 only where a UserGroups row
@@ -334,7 +334,7 @@ namespace Configurator
         {
             DataParameters dataParam = new DataParameters();
             dataParam.Add(new DataParameter("@CodGroup", DataType.String, codGroup));
-            dataParam.Add(new DataParameter("@IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+            dataParam.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
             // IsEnabled casts the count of matching DashboardTenantPartGroups rows to bit, so any
             // count above zero reads as true. Parts with no row for this group count zero and read
             // as false.
@@ -357,8 +357,8 @@ ORDER BY DP.Description";
             var join = locked ? standardInnerJoin : standardLeftJoin;
             DataParameters dataParam = new DataParameters();
             dataParam.Add(new DataParameter("@CodGroup", DataType.String, codGroup));
-            dataParam.Add(new DataParameter("@IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
-            dataParam.Add(new DataParameter("@IdDeployment", DataType.Int32, UserContextCore.Current.IdDeployment));
+            dataParam.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
+            dataParam.Add(new DataParameter("@IdDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
             // Missing action flags default to 1 through isnull, while a missing Visible defaults
             // to 0. An area with no stored row is therefore hidden but has every action allowed.
             String sql =
@@ -394,8 +394,8 @@ ORDER BY DP.Description";
             sql.Append("select * from FunAllGroupsAreaMenu(@IdDeployment, @IDTenant, @CodGroup) order by description asc ");
             DataParameters dataParam = new DataParameters();
             dataParam.Add(new DataParameter("@CodGroup", DataType.String, codGroup));
-            dataParam.Add(new DataParameter("@IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
-            dataParam.Add(new DataParameter("@IdDeployment", DataType.Int32, UserContextCore.Current.IdDeployment));
+            dataParam.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
+            dataParam.Add(new DataParameter("@IdDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
             return dbConfig.ExecuteRead<List<MenuItemRow>>(sql.ToString(), dataParam);
         }
 

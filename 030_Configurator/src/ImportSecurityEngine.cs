@@ -9,7 +9,6 @@ using Pellarex.EstroAF.Engines;
 using System.Web;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using ConfiguratorEntity;
 using System.Data;
 
 namespace Configurator
@@ -42,7 +41,7 @@ namespace Configurator
                 // The file path is required only for Import; other actions pass with just the base
                 // checks.
                 if (string.IsNullOrWhiteSpace(Entity.PercorsoFile))
-                    messageList.Add(new MessageItem("Specificare un file dal quale importare i gruppi", -1, MessageType.Alert));
+                    messageList.Add(new MessageItem("Specificare un file dal quale importare i gruppi", -1, MessageType.Warning));
             }
         }
 
@@ -230,7 +229,7 @@ namespace Configurator
                 if (area == null)
                 {
                     output = false;
-                    InsertMessage(codGroup, new MessageItem("Area non esistente all'interno del database di configurazione, file xml non coerente con la configurazione esistente", -1, MessageType.Alert), errPrefix);
+                    InsertMessage(codGroup, new MessageItem("Area non esistente all'interno del database di configurazione, file xml non coerente con la configurazione esistente", -1, MessageType.Warning), errPrefix);
                 }
                 else
                 {
@@ -288,7 +287,7 @@ namespace Configurator
                 if (item == null)
                 {
                     output = false;
-                    InsertMessage(codGroup, new MessageItem(string.Format("Voce di Menu <{0}> non esistente all'interno del database di configurazione, file xml non coerente con la configurazione esistente", menuItem), -1, MessageType.Alert), errPrefix);
+                    InsertMessage(codGroup, new MessageItem(string.Format("Voce di Menu <{0}> non esistente all'interno del database di configurazione, file xml non coerente con la configurazione esistente", menuItem), -1, MessageType.Warning), errPrefix);
                 }
                 else
                 {
@@ -333,12 +332,12 @@ namespace Configurator
                 if (dt.Rows.Count > 0)
                 {
                     entity = engine.ExecuteRead<GroupsEntity>(codGroup);
-                    entity.EntityState = CardEntityState.New;
+                    entity.EntityState = CardEntityState.Added;
                 }
                 else
                 {
                     entity = engine.ExecuteRead<GroupsEntity>();
-                    entity.EntityState = CardEntityState.Created;
+                    entity.EntityState = CardEntityState.Added;
                 }
             }
             else
@@ -370,12 +369,12 @@ namespace Configurator
                 if (dt.Rows.Count > 0)
                 {
                     entity = engine.ExecuteRead<UsersEntity>(userName);
-                    entity.EntityState = CardEntityState.New;
+                    entity.EntityState = CardEntityState.Added;
                 }
                 else
                 {
                     entity = engine.ExecuteRead<UsersEntity>();
-                    entity.EntityState = CardEntityState.Created;
+                    entity.EntityState = CardEntityState.Added;
                 }
             }
             else

@@ -28,7 +28,7 @@ namespace Configurator
             retItem.IdDeployment = shortcuts.IdDeployment;
             retItem.MenuItem = shortcuts.MenuItem;
             retItem.Description = shortcuts.Description;
-            retItem.State = EntityState.Old;
+            retItem.State = EntityState.Unchanged;
 
             return retItem;
         }
@@ -38,8 +38,8 @@ namespace Configurator
             var retItem = new NavigatorShortcutsEntity();
             retItem.Init("NavigatorShortcuts", nameof(NavigatorShortcutsEntity.MenuItem));
 
-            retItem.State = EntityState.New;
-            retItem.EntityState = CardEntityState.Insert;
+            retItem.State = EntityState.Added;
+            retItem.EntityState = CardEntityState.Added;
 
             retItem.IdDeployment = UserContextCore.Current.IdDeployment;
 
@@ -50,12 +50,12 @@ namespace Configurator
         {
             base.CheckUpdate(messageList);  
 
-            if(Entity.EntityState == CardEntityState.Insert)
+            if(Entity.EntityState == CardEntityState.Added)
             {
                 var shortcuts = XmlDeploymentDAL.GetShortcuts().FirstOrDefault(a => a.MenuItem == Entity.MenuItem);
                 if(shortcuts != null)
                 {
-                    messageList.Add(new MessageItem("Impossibile salvare, è già presente il collegamento specificato", -1, MessageType.ValidationError));
+                    messageList.Add(new MessageItem("Impossibile salvare, è già presente il collegamento specificato", -1, MessageType.Error));
                 }    
             }
         }
@@ -71,11 +71,11 @@ namespace Configurator
             /* Cosa da fare lato DB */
             switch (Entity.EntityState)
             {
-                case CardEntityState.Browse:
+                case CardEntityState.None:
                     /* Nothing to do */
                     break;
-                case CardEntityState.Insert:
-                case CardEntityState.Modify:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     var contySource = new XElement("AddShortCut",
                                 new XAttribute("Name", Entity.MenuItem),
                                 new XAttribute("Description", Entity.Description));

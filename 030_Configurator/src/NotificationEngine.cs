@@ -32,7 +32,7 @@ namespace Configurator
             aNotificationEntity.Init("Notification", "Name");
 
             aNotificationEntity.IdDeployment = UserContextCore.Current.IdDeployment;
-            aNotificationEntity.EntityState = CardEntityState.New;
+            aNotificationEntity.EntityState = CardEntityState.Added;
             aNotificationEntity.SDP = true;
 
             ReadNotificationReceiver(aNotificationEntity);
@@ -82,7 +82,7 @@ namespace Configurator
                     IdDeployment = aNotificationEntity.IdDeployment,
                     Name = aNotificationEntity.Name,
                     UserName = aApplicationNotificationReceiverConfig.UserName,
-                    State = EntityState.Created
+                    State = EntityState.Added
                 });
             }
 
@@ -93,7 +93,7 @@ namespace Configurator
                     IdDeployment = aNotificationEntity.IdDeployment,
                     Name = aNotificationEntity.Name,
                     DBSource = aApplicationNotificationSecurityConfig.DBSource,
-                    State = EntityState.Created
+                    State = EntityState.Added
                 });
             }
 
@@ -160,7 +160,7 @@ namespace Configurator
             switch (Entity.EntityState)
             {
                 case CardEntityState.Modified:                    
-                case CardEntityState.New:
+                case CardEntityState.Added:
                     XElement newXNotification;
                     if (Entity.Override)
                         newXNotification = new XElement("NotificationOverride");

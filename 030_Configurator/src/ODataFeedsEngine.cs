@@ -27,7 +27,7 @@ namespace Configurator
 
             retItem.Users = new ObservableList<ODataFeedUsersEntity>();
 
-            retItem.EntityState = CardEntityState.Insert;
+            retItem.EntityState = CardEntityState.Added;
             retItem.SDP = true;
             retItem.Override = false;
             retItem.Standard = false;
@@ -41,7 +41,7 @@ namespace Configurator
             retItem.IDTenant = UserContextCore.Current.IdTenant;
             var param = pkValue.ToString();
 
-            retItem.EntityState = CardEntityState.Browse;
+            retItem.EntityState = CardEntityState.None;
 
             var item = GetMergedEntity(UserContextCore.Current.IdDeployment, param);
             retItem.FeedName = item.FeedName;
@@ -61,7 +61,7 @@ namespace Configurator
                 var newuser = new ODataFeedUsersEntity()
                 {
                     UserName = user.UserName,
-                    State = EntityState.Old
+                    State = EntityState.Unchanged
                 };
                 retItem.Users.Add(newuser);
             }
@@ -90,15 +90,15 @@ namespace Configurator
             base.CheckUpdate(messageList);
 
             /* Non è possibile avere lo stesso feed name*/
-            if (Entity.EntityState == CardEntityState.Insert)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 if (XmlDeploymentDAL.GetODataFeed(Entity.FeedName) != null)
                 {
-                    messageList.Add(new MessageItem("Esiste già un feed con nome \"{0}\"", -1, MessageType.ValidationError, Entity.FeedName));
+                    messageList.Add(new MessageItem("Esiste già un feed con nome \"{0}\"", -1, MessageType.Error, Entity.FeedName));
                 }
                 else if (GetMergedEntity(UserContextCore.Current.IdDeployment, Entity.FeedName) != null)
                 {
-                    messageList.Add(new MessageItem("Esiste già un feed con nome \"{0}\"", -1, MessageType.ValidationError, Entity.FeedName));
+                    messageList.Add(new MessageItem("Esiste già un feed con nome \"{0}\"", -1, MessageType.Error, Entity.FeedName));
                 }
             }
 
@@ -109,7 +109,7 @@ namespace Configurator
             }
             catch (Exception e)
             {
-                messageList.Add(new MessageItem(ExceptionHelper.ToString(e), -1, nameof(ODataFeedsEntity.Sql), MessageType.ValidationError));
+                messageList.Add(new MessageItem(ExceptionHelper.ToString(e), -1, nameof(ODataFeedsEntity.Sql), MessageType.Error));
             }
 
            
@@ -132,11 +132,11 @@ namespace Configurator
             /* Cosa da fare lato DB */
             switch (Entity.EntityState)
             {
-                case CardEntityState.Browse:
+                case CardEntityState.None:
                     /* Nothing to do */
                     break;
-                case CardEntityState.Insert:
-                case CardEntityState.Modify:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
 
                     if (Entity.Override)
                         newNode = new XElement("FeedOverride",

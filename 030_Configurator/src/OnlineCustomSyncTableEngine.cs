@@ -58,7 +58,7 @@ namespace Configurator
                 case "CheckTableInsert":
                     DataDB dbs = DataDBFactory.DBCreate(AppConfig.GetDBSource(Entity.DBSource, UserContextCore.Current.IdTenant));
                     var dp = new DataParameters();
-                    dp.Add(new DataParameter("pTABLE_NAME", DataType.Character, Entity.TableNameAdd));
+                    dp.Add(new DataParameter("pTABLE_NAME", DataType.String, Entity.TableNameAdd));
                     string sql = "select TABLE_NAME from INFORMATION_SCHEMA.TABLES where TABLE_NAME = @pTABLE_NAME";
                     // The match is by name only, so a table with this name in any schema counts as
                     // existing.

@@ -26,8 +26,8 @@ namespace Configurator
             PivotDataQueryEntity entity = new PivotDataQueryEntity();
             entity.Init("SDPPivotDataquery", "Item");
             // A new card starts as an insert and is always flagged SDP.
-            entity.State = EntityState.ToAppendWithKeys;
-            entity.EntityState = CardEntityState.InsertNew;
+            entity.State = EntityState.Added;
+            entity.EntityState = CardEntityState.Added;
             entity.SDP = true;
 
             return entity;
@@ -40,14 +40,14 @@ namespace Configurator
             PivotDataQueryEntity entity = new PivotDataQueryEntity();
             entity.Init("SDPPivotDataquery", "Item");
             entity.Item = itemName;
-            entity.EntityState = CardEntityState.Browsing;
+            entity.EntityState = CardEntityState.None;
 
             XmlPivotDataqueryEntity pivotDataquery = XmlDeploymentDAL.GetPivotDataQuery(itemName);
             // If the pivot query or its menu item is missing, the card comes back with only Item
             // set.
             if (pivotDataquery != null)
             {
-                entity.ItemType = ItemType.PivotDataQuery;
+                entity.ItemType = ItemType.PivotDataquery;
 
                 XmlMenuItemEntity menuDataquery = XmlDeploymentDAL.GetMenuItem(itemName);
                 if (menuDataquery != null)
@@ -76,7 +76,7 @@ namespace Configurator
                             Position = filter.Position,
                             FilterType = filter.FilterType,
                             ViewName = filter.ViewName,
-                            State = EntityState.Original
+                            State = EntityState.Unchanged
                         });
                     }
 
@@ -84,7 +84,7 @@ namespace Configurator
                 }
             }
 
-            entity.State = EntityState.Original;
+            entity.State = EntityState.Unchanged;
             return entity;
         }
 
@@ -100,7 +100,7 @@ namespace Configurator
             DataTable dt = new DataTable();
             MessageItem queryCheckMsg = EstroHelper.CheckDataQueryOperation();
             // The existing-item check is skipped for new rows.
-            if (Entity.State != EntityState.ToAppend)
+            if (Entity.State != EntityState.Added)
             {
                 CheckExistingMenuItem(Entity.Item, messageList);
             }
@@ -166,8 +166,8 @@ namespace Configurator
             CheckSDPNode(pivotNode);
             switch (Entity.EntityState)
             {
-                case CardEntityState.UpdateData:
-                case CardEntityState.InsertNew:
+                case CardEntityState.Modified:
+                case CardEntityState.Added:
                     {
                         string dbSources2 = string.Empty;
                         if (Entity.DBSources != "Tutte")
@@ -200,7 +200,7 @@ namespace Configurator
                                 new XAttribute("Position", pos++),
                                 new XAttribute("FieldName", filter.FieldName),
                                 new XAttribute("Type", filter.FilterType.ToString()),
-                                new XAttribute("DataType", dt.Columns[filter.FieldName].DataType.GetDbColumnType()));
+                                new XAttribute("DataType", DBHelper.GetDbColumnType(dt.Columns[filter.FieldName].DataType)));
                             if (!string.IsNullOrEmpty(filter.ViewName))
                             {
                                 queryFilterNode.Add(new XAttribute("ViewName", filter.ViewName));
@@ -212,7 +212,7 @@ namespace Configurator
                         XDocumentHelper.AddNodeWithIndent(theNode, filterNode);
                         break;
                     }
-                case CardEntityState.Delete:
+                case CardEntityState.Deleted:
                     pivotNode.Remove();
                     // The item's timeout entry is removed along with the node.
                     DeleteItemTimeOut(doc, Entity.Item);

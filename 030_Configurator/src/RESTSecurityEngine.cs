@@ -34,12 +34,12 @@ namespace Configurator
 
             string dbSource = pkValue.ToString();
 
-            entity.EntityState = CardEntityState.Reading;
+            entity.EntityState = CardEntityState.None;
             entity.DBSource = dbSource;
 
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("DBSource", DataType.Character, dbSource));
-            param.Add(new DataParameter("IdDeployment", DataType.Integer4, UserContextCore.Current.IdDeployment));
+            param.Add(new DataParameter("DBSource", DataType.String, dbSource));
+            param.Add(new DataParameter("IdDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
 
             DataDB db = DataDBFactory.DBCreate();
 
@@ -63,7 +63,7 @@ namespace Configurator
             RESTSecurityEntity entity = new RESTSecurityEntity();
             entity.Init("RESTSecurity", "DBSource");
             // A new record starts with SDP true and loads no service lists.
-            entity.EntityState = CardEntityState.Insert;
+            entity.EntityState = CardEntityState.Added;
             entity.SDP = true;
 
             return entity;
@@ -95,8 +95,8 @@ namespace Configurator
 
             switch (Entity.EntityState)
             {
-                case CardEntityState.Insert:
-                case CardEntityState.Update:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
 
                     if (serviceCount > 0)
                     {
@@ -133,7 +133,7 @@ namespace Configurator
                         }
                     }
                     break;
-                case CardEntityState.Delete:
+                case CardEntityState.Deleted:
                     if (newNode != null && newNode.Parent != null)
                         newNode.Remove();
                     break;

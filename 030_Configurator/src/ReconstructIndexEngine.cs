@@ -33,7 +33,7 @@ namespace Configurator
                     #region Creazione tabella temporanea
                     string sqlTableTemplate = string.Format("SELECT CONVERT(varchar(max), '') as Log, convert(bit, 0) as Success INTO {0} WHERE 1=0", TempTableEngine.TablePlaceHolder);
 
-                    TempTable table = TempTableEngine.Create<CloudImportDBLogItemEntity>(mItemName, sqlTableTemplate, "ReconstructIndexTable");
+                    TempTable table = TempTableEngine.Create<CloudImportDBLogItemEntity>(mItemName, sqlTableTemplate, "ReconstructIndexTable", null, true);
                     TempDBExt.ExecuteCommandOnTempdb(DataDBFactory.DBCreate(), "ALTER TABLE " + table.TableName + " ALTER COLUMN [LOG] VARCHAR(MAX)");
 
                     StringLog log = new StringLog(true);

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Configuration;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;

@@ -25,12 +25,12 @@ namespace Configurator
             entity.Init("ReportScheduler", "DBSource");
             var fValue = pkValue.ToString();
             // Se è un nuovo inserimento lo stato dell'entity deve essere Browsing e non Inserisci
-            entity.EntityState = CardEntityState.Browsing;
+            entity.EntityState = CardEntityState.None;
             entity.DBSource = fValue;
 
             DataParameters dataParameters = new DataParameters();
             dataParameters.Add(new DataParameter("DBSource", DataType.String, fValue));
-            dataParameters.Add(new DataParameter("IdDeployment", DataType.Integer, UserContextCore.Current.IdDeployment));
+            dataParameters.Add(new DataParameter("IdDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
 
             ReadSchedules(entity, dataParameters, GetDataDB(fValue, UserContextCore.Current.IdTenant));
 
@@ -41,7 +41,7 @@ namespace Configurator
         {
             RESTSecurityEntity item = new RESTSecurityEntity();
             item.Init("RESTSecurity", "DBSource");
-            item.EntityState = CardEntityState.InsertNew;
+            item.EntityState = CardEntityState.Added;
             return item;
         }
         private DataDB GetDataDB(string dbSource, int idTenant)

@@ -152,12 +152,12 @@ namespace Configurator
                             }
                             //Controllo la versione del database remoto
                             string currentDBVersion = Pellarex.EstroAF.Core.VersionHelper.ReadApplicationRelease();
-                            string remoteDBVersion = VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlClient, entity.Server, entity.Database, entity.User, Base64Helper.Encrypt(entity.Password)));
+                            string remoteDBVersion = VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlServer, entity.Server, entity.Database, entity.User, Base64Helper.Encrypt(entity.Password)));
                             // An older database is still registered; the user is only told to
                             // update it.
                             if (VersionHelper.CheckVersions(currentDBVersion, remoteDBVersion, false) == VersionEnum.Release)
                             {
-                                result.MessageList.Add(new MessageItem("La versione del database differisce dalla versione del prodotto. Aggiornare il database per utilizzarlo", -1, MessageType.Information));
+                                result.MessageList.Add(new MessageItem("La versione del database differisce dalla versione del prodotto. Aggiornare il database per utilizzarlo", -1, MessageType.Info));
                             }
 
 

@@ -116,7 +116,7 @@ namespace Configurator
                 if (DBHelper.IsSqlAzureDB(Entity.Server))
                 {
                     options.ElasticPoolName = GetElasticPoolName(Entity.Server);
-                    options.DatabaseEdition = DatabaseEdition.StandardS2;
+                    options.DatabaseEdition = DatabaseEdition.AzureS2;
                     options.ConnectionTestRetryNumber = 6;
                     options.ConnectionTestRetryDelay = 10;
                 }
@@ -149,7 +149,7 @@ namespace Configurator
         protected virtual TempTable CreateTempTable()
         {
             string sqlTableTemplate = string.Format("SELECT CONVERT(varchar(max), '') as Log, convert(bit, 0) as Success INTO {0} WHERE 1=0", TempTableEngine.TablePlaceHolder);
-            TempTable table = TempTableEngine.Create<CloudImportDBLogItemEntity>(mItemName, sqlTableTemplate, "RestoreZalnoLioTable");
+            TempTable table = TempTableEngine.Create<CloudImportDBLogItemEntity>(mItemName, sqlTableTemplate, "RestoreZalnoLioTable", null, true);
             TempDBExt.ExecuteCommandOnTempdb(DataDBFactory.DBCreate(), "ALTER TABLE " + table.TableName + " ALTER COLUMN [LOG] VARCHAR(MAX)");
             return table;
         }

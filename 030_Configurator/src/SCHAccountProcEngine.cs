@@ -55,7 +55,7 @@ namespace Configurator
         private List<SCHAccountProcRigheEntity> GetData()
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IDTenant", DataType.Integer, UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
             // Only the current tenant's rows are loaded, so each tenant sees only its own
             // processes.
             string sqlText = "SELECT * FROM SCHAccountProc WHERE IDTenant = @IDTenant";
@@ -71,9 +71,9 @@ namespace Configurator
             // Stamp and mark every row before the delete, so the whole list is written back as new
             // rows with their keys. An empty list leaves the tenant with no rows.
             this._entity.SCHAccountProcRighe.ToList().ForEach(x => x.IdTenant = UserContextCore.Current.IdTenant);
-            this._entity.SCHAccountProcRighe.ToList().ForEach(x => x.State = EntityState.ToAppendWithKeys);
+            this._entity.SCHAccountProcRighe.ToList().ForEach(x => x.State = EntityState.Added);
             // Deleting first keeps re-added keys from clashing with the tenant's existing rows.
-            db.ExecuteCommand("DELETE SCHAccountProc WHERE @IdTenant = IdTenant", new DataParameter("IdTenant", DataType.Integer, UserContextCore.Current.IdTenant));
+            db.ExecuteCommand("DELETE SCHAccountProc WHERE @IdTenant = IdTenant", new DataParameter("IdTenant", DataType.Int, UserContextCore.Current.IdTenant));
             db.ExecuteUpdate(_entity.SCHAccountProcRighe, sqlText);
 
 

@@ -31,8 +31,8 @@ namespace Configurator
             entity.SDP = true;
             // A new card reads the template database source so CheckUpdate can query the schema.
             ReadTemplateDbSource(entity);
-            entity.State = EntityState.New;
-            entity.EntityState = CardEntityState.MetaData;
+            entity.State = EntityState.Added;
+            entity.EntityState = CardEntityState.None;
             return entity;
         }
 
@@ -43,7 +43,7 @@ namespace Configurator
             entity.Init("SDPCardAuto", "Item");
             entity.Item = itemName;
             ReadConfiguration(entity);
-            entity.State = EntityState.Current;
+            entity.State = EntityState.Unchanged;
             return entity;
         }
         protected override AbstractCardEntity ReadFromTemplate(string templateName)
@@ -101,7 +101,7 @@ namespace Configurator
 
             // The menu item check runs only for new cards. An existing card's own menu entry would
             // otherwise count as a duplicate.
-            if (Entity.State == EntityState.New) {
+            if (Entity.State == EntityState.Added) {
                 CheckExistingMenuItem(Entity.Item, messageList);
             }
 
@@ -125,7 +125,7 @@ namespace Configurator
                 col = columns.FirstOrDefault(a => a.ColumnName.ToLower() == stRow.IDKey.ToLower());
                 if (col == null)
                     messageList.Add(new MessageItem("L'identificatore ID per i dati di riga \"{0}\" non esiste all'interno della tabella \"{1}\" con i dati di riga ", -1, "AutoSlaveTableColumns.Slave", MessageType.Warning, stRow.IDKey, stRow.Table));
-                else if (DBHelper.GetDbColumnType(col.DataType) != DataType.Number)
+                else if (DBHelper.GetDbColumnType(col.DataType) != DataType.Decimal)
                     messageList.Add(new MessageItem("L'identificatore ID per i dati di riga \"{0}\" deve essere un campo di tipo numerico ", -1, "NewSlaveColumns.Slave", MessageType.Warning, stRow.IDKey));
                 // The 'Ordina per' column is optional. When given, it must exist and be int or
                 // smallint.
@@ -163,8 +163,8 @@ namespace Configurator
             CheckSDPNode(eCardAuto);
             // MetaData, the state of a card built by Read(), is written the same way as New.
             switch (Entity.EntityState) {
-                case CardEntityState.New:
-                case CardEntityState.MetaData:
+                case CardEntityState.Added:
+                case CardEntityState.None:
                     string DBSources = string.Empty;
                     // "Tutte" selects every source and is written as an empty value instead of the
                     // literal.
@@ -190,7 +190,7 @@ namespace Configurator
                     AddDataListAndESCode(eCardAuto, xDoc);
                     break;
 
-                case CardEntityState.Delete:
+                case CardEntityState.Deleted:
                     eCardAuto.Remove();
                     // A card with no ESCode entry is still deleted; the null-conditional skips the
                     // removal.

@@ -32,8 +32,8 @@ namespace Configurator
             base.PrepareUpdate();
 
             //Pulisco i colleciton di transazione
-            Entity.PanelControls.Where(a => a.State == EntityState.PhisicalDelete || a.State == EntityState.LogicalDelete).ToList().ForEach(a=> Entity.PanelControls.Remove(a));
-            Entity.NewSlaveColumns.Master.Where(a => a.State == EntityState.PhisicalDelete || a.State == EntityState.LogicalDelete).ToList().ForEach(a=> Entity.NewSlaveColumns.Master.Remove(a));
+            Entity.PanelControls.Where(a => a.State == EntityState.Deleted || a.State == EntityState.Deleted).ToList().ForEach(a=> Entity.PanelControls.Remove(a));
+            Entity.NewSlaveColumns.Master.Where(a => a.State == EntityState.Deleted || a.State == EntityState.Deleted).ToList().ForEach(a=> Entity.NewSlaveColumns.Master.Remove(a));
 
 
             Entity.PanelControls.ToList().ForEach(a =>
@@ -138,7 +138,7 @@ namespace Configurator
                         }
                         slaveControlRow.ControlState = TranslateIsRequired(ctrl.IsRequired);
 
-                        slaveControlRow.State = EntityState.Created;
+                        slaveControlRow.State = EntityState.Added;
                         entity.PanelControls.Add(slaveControlRow);
                     }
                 }
@@ -165,13 +165,13 @@ namespace Configurator
             int Rows = 0;
             switch (controlFormatInfo)
             {
-                case ControlFormatInfo.Text3Rows:
+                case ControlFormatInfo.Testo3Righe:
                     Rows = 3;
                     break;
-                case ControlFormatInfo.Text5Rows:
+                case ControlFormatInfo.Testo5Righe:
                     Rows = 5;
                     break;
-                case ControlFormatInfo.Text8Rows:
+                case ControlFormatInfo.Testo8Righe:
                     Rows = 8;
                     break;
             }
@@ -184,13 +184,13 @@ namespace Configurator
             switch (rows)
             {
                 case 3:
-                    nControlFormatInfo = ControlFormatInfo.Text3Rows;
+                    nControlFormatInfo = ControlFormatInfo.Testo3Righe;
                     break;
                 case 5:
-                    nControlFormatInfo = ControlFormatInfo.Text5Rows;
+                    nControlFormatInfo = ControlFormatInfo.Testo5Righe;
                     break;
                 case 8:
-                    nControlFormatInfo = ControlFormatInfo.Text8Rows;
+                    nControlFormatInfo = ControlFormatInfo.Testo8Righe;
                     break;
             }
             return nControlFormatInfo;

@@ -5,8 +5,6 @@ using System.Xml.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using System.Data;
-using Pellarex.EstroAF.Data.Core;
-using Pellarex.EstroAF.Data.Engines.TemplateData;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 
@@ -39,8 +37,8 @@ namespace Configurator
             returnItem.Init("SDPCardExt", "Item");
             returnItem.PanelType = PanelType.Normal;
             ReadTemplateDbSource(returnItem);
-            returnItem.State = EntityState.SavedInTransaction;
-            returnItem.EntityState = CardEntityState.NewItemInInsert;
+            returnItem.State = EntityState.Unchanged;
+            returnItem.EntityState = CardEntityState.Added;
 
             return returnItem;
         }
@@ -141,7 +139,7 @@ namespace Configurator
             // ToList takes a snapshot first, because removing from Master while enumerating it
             // would throw. Master rows still New or Deleted are dropped here, so the rest of the
             // save sees only rows that were already configured.
-            Entity.ExistingSlaveColumns.Master.Where(a => a.State == EntityState.New || a.State == EntityState.Deleted).ToList().ForEach(a => Entity.ExistingSlaveColumns.Master.Remove(a));
+            Entity.ExistingSlaveColumns.Master.Where(a => a.State == EntityState.Added || a.State == EntityState.Deleted).ToList().ForEach(a => Entity.ExistingSlaveColumns.Master.Remove(a));
         }
 
         protected override void CheckUpdate(MessageList messageList)
@@ -196,7 +194,7 @@ namespace Configurator
             foreach (SDPSlaveTableRow stRow in Entity.ExistingSlaveColumns.Master)
             {
                 // Rows still New or Deleted are not checked against the schema.
-                if (stRow.State != EntityState.Deleted && stRow.State != EntityState.New)
+                if (stRow.State != EntityState.Deleted && stRow.State != EntityState.Added)
                 {
                     // This table match is case-sensitive, unlike the column matches, which ignore
                     // case.
@@ -209,7 +207,7 @@ namespace Configurator
                     cols = dataDB.GetSchemaColumns(stRow.Table);
                     foreach (SDPGridColumnRow acRow in Entity.ExistingSlaveColumns.UnfilteredSlave.Where(a => a.Table.Equals(stRow.Table)))
                     {
-                        if (acRow.State != EntityState.Deleted && acRow.State != EntityState.New)
+                        if (acRow.State != EntityState.Deleted && acRow.State != EntityState.Added)
                         {
                             if (cols.FirstOrDefault(a => a.ColumnName.ToLower() == acRow.FieldName.ToLower()) == null)
                             {
@@ -250,7 +248,7 @@ namespace Configurator
                 {
                     // The grid ID column must map to an integer type. This is checked only when
                     // the column exists.
-                    if (DBHelper.GetDbColumnType(dc.DataType) != Pellarex.EstroAF.DataType.Integer)
+                    if (DBHelper.GetDbColumnType(dc.DataType) != Pellarex.EstroAF.DataType.Int)
                         messageList.Add(new MessageItem("L'identificatore ID per i dati di riga \"{0}\" deve essere un campo di tipo numerico ", -1, "NewSlaveColumns.Slave", MessageType.Error, new string[] { stRow.IDKey }));
                 }
 
@@ -262,7 +260,7 @@ namespace Configurator
 
                 foreach (SDPGridColumnRow acRow in Entity.NewSlaveColumns.UnfilteredSlave.Where(a => a.Table.Equals(stRow.Table)))
                 {
-                    if (acRow.State != EntityState.Deleted && acRow.State != EntityState.New)
+                    if (acRow.State != EntityState.Deleted && acRow.State != EntityState.Added)
                     {
                         dc = cols.FirstOrDefault(a => (a.ColumnName.ToLower() == acRow.FieldName.ToLower()));
                         if (dc == null)
@@ -307,8 +305,8 @@ namespace Configurator
 
             switch (Entity.EntityState)
             {
-                case CardEntityState.NewItemInInsert:
-                case CardEntityState.ChangeinProgress:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     // Any existing ListExtensions node is taken from the old CardOverride before
                     // it is replaced. It is re-added at the end, so list customisations survive a
                     // rebuild of everything else.
@@ -394,7 +392,7 @@ namespace Configurator
                             XDocumentHelper.CreatOptionalAttribute("Width", control.Width, 0),
                             XDocumentHelper.CreatOptionalAttribute("ViewName", control.ViewName),
                             XDocumentHelper.CreatOptionalAttribute("Table", control.Table),
-                            XDocumentHelper.CreatOptionalAttribute("IsRequired", control.ControlState == ControlAttribute.Mandatory ? "true" : "false"),
+                            XDocumentHelper.CreatOptionalAttribute("IsRequired", control.ControlState == ControlAttribute.Required ? "true" : "false"),
                             XDocumentHelper.CreatOptionalAttribute("FormatInfoName",GetFormatInfoName(control.ControlFormatInfo))
 
                             ));
@@ -461,7 +459,7 @@ namespace Configurator
 
                     // Actions set to None are not written. "Tutti" is stored as no Groups
                     // attribute, which ReadConfiguration reads back as "Tutti".
-                    foreach (var actionTOAdd in this.Entity.OverrideActions.Where(a => a.OverrideAction != OverrideAction.None))
+                    foreach (var actionTOAdd in this.Entity.OverrideActions.Where(a => a.OverrideAction != ControlOverrideAction.Standard))
                     {
                         XElement newControl = XDocumentHelper.AddNodeWithIndent(newOverrideControlsNode, new XElement("Control"));
                         newControl.Add(new XAttribute("Property", actionTOAdd.CompletePath));
@@ -480,7 +478,7 @@ namespace Configurator
               
 
                 // Undo deletes the card's whole CardOverride node, including its ListExtensions.
-                case CardEntityState.Undo:
+                case CardEntityState.None:
                     // E' stato fatto l'undo
                     itemNode.Remove();
                     break;

@@ -59,14 +59,14 @@ namespace Configurator
 
             switch (dataType)
             {
-                case DataType.Text:
+                case DataType.String:
                     if (string.IsNullOrWhiteSpace(viewName))
                         return "TextDefinition";
                     else
                         return "CodeDefinition";
                 case DataType.Date:
                     return "DateDefinition";
-                case DataType.Bool:
+                case DataType.Boolean:
                     return "BooleanDefinition";
                 case DataType.Int:
                     if (string.IsNullOrWhiteSpace(viewName))
@@ -88,14 +88,14 @@ namespace Configurator
 
             switch (dataType)
             {
-                case DataType.Text:
+                case DataType.String:
                     if (string.IsNullOrWhiteSpace(viewName))
                         return "ESText";
                     else
                         return "ESCode";
                 case DataType.Date:
                     return "ESDate";
-                case DataType.Bool:
+                case DataType.Boolean:
                     return "ESCheckBox";
                 case DataType.Int:
                     if (string.IsNullOrWhiteSpace(viewName))
@@ -137,9 +137,9 @@ namespace Configurator
         protected ControlAttribute TranslateIsRequired(bool isRequired)
         {
             if (isRequired)
-                return ControlAttribute.NotNull;
+                return ControlAttribute.Required;
 
-            return ControlAttribute.AllowNull;
+            return ControlAttribute.Normal;
         }
 
         protected string TranslateGroups(XmlMenuItemEntity menuItem)
@@ -182,7 +182,7 @@ namespace Configurator
                 dbSource = AppConfig.GetParameter(UserContextCore.Current.IdTenant).TemplateDbSource;
             }
             DatabaseInfo templateDb = AppConfig.GetDBSource(dbSource, UserContextCore.Current.IdTenant);
-            return DataDBFactory.DBCreate(DataDBType.SQLServer, templateDb.Server, templateDb.DatabaseName, templateDb.User, templateDb.Password);
+            return DataDBFactory.DBCreate(DataDBType.SqlServer, templateDb.Server, templateDb.DatabaseName, templateDb.User, templateDb.Password);
         }
 
         protected string GetFormatInfoName(ControlFormatInfo controlFormatInfo)
@@ -203,9 +203,9 @@ namespace Configurator
         protected ControlAttribute GetControlState(XmlUIExtensionsControlsEntity relatedControl)
         {
             if (relatedControl.IsRequired)
-                return ControlAttribute.NotNull;
+                return ControlAttribute.Required;
             else
-                return ControlAttribute.AllowNull;
+                return ControlAttribute.Normal;
         }
 
         protected ControlFormatInfo GetControlFormatInfo(string formatInfoName)
@@ -221,11 +221,11 @@ namespace Configurator
                 case "Percentuale":
                     return ControlFormatInfo.Percentuale;
                 case "Testo3Righe":
-                    return ControlFormatInfo.Text3Rows;
+                    return ControlFormatInfo.Testo3Righe;
                 case "Testo5Righe":
-                    return ControlFormatInfo.Text5Rows;
+                    return ControlFormatInfo.Testo5Righe;
                 case "Testo8Righe":
-                    return ControlFormatInfo.Text8Rows;
+                    return ControlFormatInfo.Testo8Righe;
                 default:
                     return ControlFormatInfo.Standard;
             }
@@ -238,11 +238,11 @@ namespace Configurator
                 switch (relatedControl.Rows)
                 {
                     case 3:
-                        return ControlFormatInfo.Text3Rows;
+                        return ControlFormatInfo.Testo3Righe;
                     case 5:
-                        return ControlFormatInfo.Text5Rows;
+                        return ControlFormatInfo.Testo5Righe;
                     case 8:
-                        return ControlFormatInfo.Text8Rows;
+                        return ControlFormatInfo.Testo8Righe;
                     default:
                         return ControlFormatInfo.Standard;
                 }
@@ -255,7 +255,7 @@ namespace Configurator
 
         protected bool GetRequired(ControlAttribute controlAttribute)
         {
-            if (controlAttribute == ControlAttribute.NotNull)
+            if (controlAttribute == ControlAttribute.Required)
                 return true;
             else
                 return false;

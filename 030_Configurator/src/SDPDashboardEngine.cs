@@ -2,14 +2,11 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using DataDB;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Engines.Factory;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.ORM;
-using EntityEval;
 
 namespace Configurator
 {
@@ -34,14 +31,14 @@ namespace Configurator
 
 			entity.Init("Dashboard", "ItemName");
 			entity.DBSources = ReadAllDBSources();
-			entity.DBSources.ToList().ForEach(c => c.IsSelected = TempTableColumnIsSelected.One);
+			entity.DBSources.ToList().ForEach(c => c.IsSelected = TempTableColumnIsSelected.Selected);
 
 			if (string.IsNullOrEmpty(entity.Groups)) // una nuova entità non ha gruppi selezionati
 			{
 				entity.Groups = new TextItem("Tutti", -1).Text;
 			}
 			entity.Enabled = true;
-			entity.EntityState = CardEntityState.New;
+			entity.EntityState = CardEntityState.Added;
 			entity.State = EntityState.Added;
 			entity.SqlInfo = new TextItem("Per visualizzare i dati estrarre una colonna con nome Label per le etichette e una colonna con nome Value per i valori", -1);
 			return entity;
@@ -70,7 +67,7 @@ namespace Configurator
 				entity.Groups = new TextItem("Tutti", -1).Text;
 			}
 
-			entity.EntityState = CardEntityState.InBrowse;
+			entity.EntityState = CardEntityState.None;
 			entity.State = EntityState.Detached;
 			entity.SqlInfo = new TextItem("Per visualizzare i dati estrarre una colonna con nome Label per le etichette e una colonna con nome Value per i valori", -1);
 			return entity;
@@ -168,7 +165,7 @@ namespace Configurator
 			SDPDashboardEntity entity = base.ReadFromTemplate(templateName) as SDPDashboardEntity;
 
 			entity.DBSources = ReadAllDBSources();
-			entity.DBSources.ToList().ForEach(c => c.IsSelected = TempTableColumnIsSelected.One);
+			entity.DBSources.ToList().ForEach(c => c.IsSelected = TempTableColumnIsSelected.Selected);
 
 
 			return entity;

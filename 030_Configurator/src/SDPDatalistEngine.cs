@@ -53,7 +53,7 @@ namespace Configurator
             entity.Item = string.Empty;
             entity.SDP = true;
             entity.EntityState = default(CardEntityState);
-            entity.State = EntityState.Unmodified;
+            entity.State = EntityState.Unchanged;
             return entity;
         }
 
@@ -115,7 +115,7 @@ namespace Configurator
                 }
 
                 entity.TagDatalists.Add(dlistRow);
-                dlistRow.State = EntityState.Unmodified;
+                dlistRow.State = EntityState.Unchanged;
             }
 
             List<SDPDataListRow> itemAsOverride = new List<SDPDataListRow>();
@@ -123,7 +123,7 @@ namespace Configurator
             foreach (XmlDataListInfoEntity dlist in dlistInfoList.Except(xmlDatalistViewOverridingStdOnes))
             {
                 var dlistRow = this.CreateDataListRow(dlist);
-                dlistRow.Tipo = DataListTypeEnum.UserOverrodingStdDataListViewAndAdd;
+                dlistRow.Tipo = DataListTypeEnum.CustomNew;
 
                 DataListView dlView = dlistList.FirstOrDefault(a => a.Header.ToLower() == dlist.Description.ToLower());
 
@@ -132,12 +132,12 @@ namespace Configurator
                 // view. Otherwise it stays an added view.
                 if (dlView != null && xmlDatalistViewOverridingStdOnes.Any(a => a.Hide && a.Item.ToLower() == itemName.ToLower() && a.ListName.ToLower() == dlView.ListName.ToLower()))
                 {
-                    dlistRow.Tipo = DataListTypeEnum.UserOverrodingStdDataListView;
+                    dlistRow.Tipo = DataListTypeEnum.Custom;
                     itemAsOverride.Add(dlistRow);
                 }
 
                 entity.TagDatalists.Add(dlistRow);
-                dlistRow.State = EntityState.Unmodified;
+                dlistRow.State = EntityState.Unchanged;
             }
 
 
@@ -155,7 +155,7 @@ namespace Configurator
                 // Rows missing from visibleEntry (hidden ones) get IndexOf -1, so their position
                 // stays 0. Example: rows A, B (hidden), C with no stored position become 1, 0, 2.
                 a.Position = visibleEntry.IndexOf(a) + 1;
-                a.State = EntityState.Unmodified;
+                a.State = EntityState.Unchanged;
             });
 
             // A missing position list is treated as empty.
@@ -163,7 +163,7 @@ namespace Configurator
 
             userStandardPositions.ForEach(a =>
             {
-                entity.DatalistViewStandardPosition.Add(new SDPDataListViewStandardPosition() { ListName = a.ListName, Position = a.Position, State = EntityState.Unmodified });
+                entity.DatalistViewStandardPosition.Add(new SDPDataListViewStandardPosition() { ListName = a.ListName, Position = a.Position, State = EntityState.Unchanged });
             });
 
             if (entity.DatalistViewStandardPosition.Count > 0)
@@ -234,7 +234,7 @@ namespace Configurator
         protected SDPDataListRow CreateDataListRow(XmlDataListInfoEntity addDataList)
         {
             var row = new SDPDataListRow();
-            row.State = EntityState.Unmodified;
+            row.State = EntityState.Unchanged;
             row.Name = addDataList.ListName;
             row.Header = addDataList.Description;
             row.Table = addDataList.TableName;
@@ -261,7 +261,7 @@ namespace Configurator
         {
             return new SDPDataListRow()
             {
-                State = EntityState.Unmodified,
+                State = EntityState.Unchanged,
                 Name = addDataList.ListName,
                 Header = addDataList.Header,
                 Table = addDataList.TableName,
@@ -347,8 +347,8 @@ namespace Configurator
 
             switch (Entity.EntityState)
             {
-                case CardEntityState.New:
-                case CardEntityState.Edit:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     if (itemDef == null)
                     {
                         // On New or Edit with no node yet, a CardOverride node is created.
@@ -405,7 +405,7 @@ namespace Configurator
                     }
                     break;
                 // Clear drops the whole item node, including all its list and position elements.
-                case CardEntityState.Clear:
+                case CardEntityState.None:
                     itemDef.Remove();
                     break;
             }
@@ -426,7 +426,7 @@ namespace Configurator
             if (dlistInfoList.Count > 0)
             {
                 entity = (SDPDatalistEntity)base.ExecuteRead(pk);
-                entity.EntityState = CardEntityState.Edit;
+                entity.EntityState = CardEntityState.Modified;
 
                 XmlMenuItemEntity itemSDP = XmlDeploymentDAL.GetMenuItem(pk);
                 if (itemSDP != null)
@@ -442,7 +442,7 @@ namespace Configurator
             else
             {
                 entity = (SDPDatalistEntity)base.ExecuteRead(pk);
-                entity.EntityState = CardEntityState.New;
+                entity.EntityState = CardEntityState.Added;
                 entity.SDP = true;
             }
 
@@ -492,7 +492,7 @@ namespace Configurator
                     CardPK = view?.PrimaryKeyColumn,
                     Table = view.TableName,
                     OnlineDayColumn = view.OnlineDayColumn,
-                    Tipo = view.IsCustomNew ? DataListTypeEnum.UserOverrodingStdDataListViewAndAdd : DataListTypeEnum.UserOverrodingStdDataListView,
+                    Tipo = view.IsCustomNew ? DataListTypeEnum.CustomNew : DataListTypeEnum.Custom,
                     Position = oldPostion,
                     UseSimpleMode = saveColumnDefinitionParams.DataListViewCustomization.UseSimpleMode,
                     ListIdSDP = config.Views.Max(a => a.ListIdSDP) + 1,
@@ -543,7 +543,7 @@ namespace Configurator
                     // Computed before the copy is added, so the new id is one above every row's
                     // current id.
                     viewEntity.ListIdSDP = entity.TagDatalists.Max(a => a.ListIdSDP) + 1;
-                    viewEntity.Tipo = DataListTypeEnum.UserOverrodingStdDataListView;
+                    viewEntity.Tipo = DataListTypeEnum.Custom;
                     entity.TagDatalists.Add(viewEntity);
                 }
                 else
@@ -578,7 +578,7 @@ namespace Configurator
 
             SDPDatalistEntity entity = (SDPDatalistEntity)ReadOrNew(itemName);
             // A new item has nothing stored, so there is nothing to delete.
-            if (entity.EntityState == CardEntityState.New)
+            if (entity.EntityState == CardEntityState.Added)
             {
                 return new ResultEntity();
             }
@@ -610,7 +610,7 @@ namespace Configurator
                 toShow.Hide = false;
             }
 
-            entity.EntityState = CardEntityState.Edit;
+            entity.EntityState = CardEntityState.Modified;
 
             // With no hidden standard view and no user view left, the item is cleared, and Update
             // removes its whole node.
@@ -618,7 +618,7 @@ namespace Configurator
             {
                 if (entity.TagDatalists.Count(a => a.Tipo != DataListTypeEnum.Standard) == 0)
                 {
-                    entity.EntityState = CardEntityState.Clear;
+                    entity.EntityState = CardEntityState.None;
                 }
             }
         }
@@ -641,13 +641,13 @@ namespace Configurator
                 ListName = a.Name,
                 Header = a.Header,
                 Type = this.GetDataListViewTypeEnum(a, entity.TagDatalists),
-                IsVisible = a.Hide ? DataListViewIsVisibleType.No : DataListViewIsVisibleType.Yes,
+                IsVisible = a.Hide ? DataListViewIsVisibleType.NotVisible : DataListViewIsVisibleType.Visible,
                 HasDetailSql = !string.IsNullOrEmpty(a.SqlDetail),
                 DetailSql = a.SqlDetail,
                 UseSimpleMode = a.UseSimpleMode,
                 OnlineDayColumn = a.OnlineDayColumn,
                 IsDefaultView = dataListConfig.DefaultView.ListName == a.Name && a.Tipo == DataListTypeEnum.Standard,
-                State = EntityState.Unmodified
+                State = EntityState.Unchanged
             }).ToList();
 
 
@@ -662,7 +662,7 @@ namespace Configurator
 
             otherViewsOfStdView.ForEach(a => viewList.Remove(a));
             viewList.ForEach(a => {
-                if (a.IsVisible == DataListViewIsVisibleType.Yes)
+                if (a.IsVisible == DataListViewIsVisibleType.Visible)
                 {
                     a.Position = views.IndexOf(a.ListName) + 1;
                 }
@@ -673,12 +673,12 @@ namespace Configurator
                     a.Position = viewListBeforeRemoveHidden.IndexOf(a) + 1;
                 }
 
-                a.State = EntityState.Unmodified;
+                a.State = EntityState.Unchanged;
             });
 
             // Adding 1000 puts hidden views after visible ones. This holds only while positions
             // stay below 1000. Example: visible at 3 sorts as 3, hidden at 2 sorts as 1002.
-            viewList = viewList.OrderBy(a => a.Position + (a.IsVisible == DataListViewIsVisibleType.No ? 1000 : 0)).ToList();
+            viewList = viewList.OrderBy(a => a.Position + (a.IsVisible == DataListViewIsVisibleType.NotVisible ? 1000 : 0)).ToList();
 
             config.Views = new ObservableList<DataListViewConfigurationEntity>(viewList);
 
@@ -691,10 +691,10 @@ namespace Configurator
             {
                 // For script lists, an added view with the script default's header is shown as
                 // overriding it.
-                DataListViewConfigurationEntity hidden = config.Views.FirstOrDefault(a => a.Header == dataListConfig.DefaultView.Header && a.Type == DataListViewTypeEnum.UserOverrodingStdDataListViewAndAdd);
+                DataListViewConfigurationEntity hidden = config.Views.FirstOrDefault(a => a.Header == dataListConfig.DefaultView.Header && a.Type == DataListViewTypeEnum.CustomNew);
                 if (hidden != null)
                 {
-                    hidden.Type = DataListViewTypeEnum.UserOverrodingStdDataListView;
+                    hidden.Type = DataListViewTypeEnum.Custom;
                 }
             }
 
@@ -708,10 +708,10 @@ namespace Configurator
             {
                 case DataListTypeEnum.Standard:
                     return DataListViewTypeEnum.Standard;
-                case DataListTypeEnum.UserOverrodingStdDataListView:
-                    return DataListViewTypeEnum.UserOverrodingStdDataListView;
-                case DataListTypeEnum.UserOverrodingStdDataListViewAndAdd:
-                    return DataListViewTypeEnum.UserOverrodingStdDataListViewAndAdd;
+                case DataListTypeEnum.Custom:
+                    return DataListViewTypeEnum.Custom;
+                case DataListTypeEnum.CustomNew:
+                    return DataListViewTypeEnum.CustomNew;
                 default:
                     // Any other Tipo value has no view type and throws.
                     throw new NotSupportedException("Tipo: " + row.Tipo);
@@ -724,10 +724,10 @@ namespace Configurator
             {
                 case DataListTypeEnum.Standard:
                     return DataListViewTypeEnum.Standard;
-                case DataListTypeEnum.UserOverrodingStdDataListView:
-                    return DataListViewTypeEnum.UserOverrodingStdDataListView;
-                case DataListTypeEnum.UserOverrodingStdDataListViewAndAdd:
-                    return DataListViewTypeEnum.UserOverrodingStdDataListViewAndAdd;
+                case DataListTypeEnum.Custom:
+                    return DataListViewTypeEnum.Custom;
+                case DataListTypeEnum.CustomNew:
+                    return DataListViewTypeEnum.CustomNew;
                 default:
                     throw new NotSupportedException("tipo " + tipo);
             }
@@ -756,14 +756,14 @@ namespace Configurator
             // items are then picked up by the Added loop below.
             foreach (var configViewItem in configEntity.Views.Where(a => a.State == EntityState.Modified).ToList())
             {
-                if (configViewItem.Type == DataListViewTypeEnum.UserOverrodingStdDataListView)
+                if (configViewItem.Type == DataListViewTypeEnum.Custom)
                 {
                     // Picks the row whose hidden state already matches the requested visibility,
                     // then applies the new values to it.
-                    var viewItem = entity.TagDatalists.FirstOrDefault(a => a.Header.ToLower() == configViewItem.Header.ToLower() && (a.Hide == (configViewItem.IsVisible != DataListViewIsVisibleType.Yes)));
+                    var viewItem = entity.TagDatalists.FirstOrDefault(a => a.Header.ToLower() == configViewItem.Header.ToLower() && (a.Hide == (configViewItem.IsVisible != DataListViewIsVisibleType.Visible)));
                     if (viewItem != null)
                     {
-                        viewItem.Hide = configViewItem.IsVisible == DataListViewIsVisibleType.No;
+                        viewItem.Hide = configViewItem.IsVisible == DataListViewIsVisibleType.NotVisible;
                         viewItem.OnlineDayColumn = configViewItem.OnlineDayColumn;
                         viewItem.SqlDetail = configViewItem.DetailSql;
                     }
@@ -771,9 +771,9 @@ namespace Configurator
                 else
                 {
                     SDPDataListRow viewItem = entity.TagDatalists.FirstOrDefault(a => a.Header.ToLower() == configViewItem.Header.ToLower());
-                    if (configViewItem.Type == DataListViewTypeEnum.UserOverrodingStdDataListViewAndAdd)
+                    if (configViewItem.Type == DataListViewTypeEnum.CustomNew)
                     {
-                        viewItem.Hide = configViewItem.IsVisible == DataListViewIsVisibleType.No;
+                        viewItem.Hide = configViewItem.IsVisible == DataListViewIsVisibleType.NotVisible;
                         viewItem.OnlineDayColumn = configViewItem.OnlineDayColumn;
                         viewItem.SqlDetail = configViewItem.DetailSql;
                     }
@@ -798,7 +798,7 @@ namespace Configurator
                                     var dataListRow = this.CreateDataListRow(view);
                                     dataListRow.Tipo = DataListTypeEnum.Standard;
                                     entity.TagDatalists.Add(dataListRow);
-                                    dataListRow.State = EntityState.Unmodified;
+                                    dataListRow.State = EntityState.Unchanged;
                                 }
                                 else
                                 {
@@ -819,12 +819,12 @@ namespace Configurator
                                 configViewItem.ListName = hidden.Name;
                             }
                         }
-                        else if ((viewItem.Hide != (configViewItem.IsVisible == DataListViewIsVisibleType.No)) || (viewItem.OnlineDayColumn != configViewItem.OnlineDayColumn) || (viewItem.SqlDetail != configViewItem.DetailSql))
+                        else if ((viewItem.Hide != (configViewItem.IsVisible == DataListViewIsVisibleType.NotVisible)) || (viewItem.OnlineDayColumn != configViewItem.OnlineDayColumn) || (viewItem.SqlDetail != configViewItem.DetailSql))
                         {
                             // SOVRASCRITTURA SOTTOFORMA DI AGGIUNTA DI UNA NUVOVA VISTA
 
 
-                            if (viewItem.Tipo == DataListTypeEnum.Standard && configViewItem.IsVisible == DataListViewIsVisibleType.Yes)
+                            if (viewItem.Tipo == DataListTypeEnum.Standard && configViewItem.IsVisible == DataListViewIsVisibleType.Visible)
                             {
                                 // A visible standard view cannot carry its own online-day column
                                 // or detail SQL. A change to either hides it and queues a cloned
@@ -838,7 +838,7 @@ namespace Configurator
                                     newList.OnlineDayColumn = configViewItem.OnlineDayColumn;
                                     newList.DetailSql = configViewItem.DetailSql;
                                     newList.HasDetailSql = !string.IsNullOrEmpty(configViewItem.DetailSql);
-                                    newList.Type = DataListViewTypeEnum.UserOverrodingStdDataListViewAndAdd;
+                                    newList.Type = DataListViewTypeEnum.CustomNew;
                                     newList.State = EntityState.Added;
 
                                     viewItem.Hide = true;
@@ -847,7 +847,7 @@ namespace Configurator
                                 }
                             }
 
-                            viewItem.Hide = configViewItem.IsVisible == DataListViewIsVisibleType.No;
+                            viewItem.Hide = configViewItem.IsVisible == DataListViewIsVisibleType.NotVisible;
                             viewItem.OnlineDayColumn = configViewItem.OnlineDayColumn;
                             viewItem.SqlDetail = configViewItem.DetailSql;
                         }
@@ -893,7 +893,7 @@ namespace Configurator
                     Table = existingView.Table,
                     CardPK = existingView.CardPK,
                     Hide = false,
-                    Tipo = DataListTypeEnum.UserOverrodingStdDataListViewAndAdd,
+                    Tipo = DataListTypeEnum.CustomNew,
                     UseSimpleMode = !config.IsFromScript,
                     Sql = sqlToUse,
                     SqlDetail = configViewItem.DetailSql,
@@ -922,7 +922,7 @@ namespace Configurator
             // position order.
             entity.DatalistViewStandardPosition.Clear();
             foreach (var a in configEntity.Views
-                .Where(a => a.IsVisible == DataListViewIsVisibleType.Yes && a.Type == DataListViewTypeEnum.Standard)
+                .Where(a => a.IsVisible == DataListViewIsVisibleType.Visible && a.Type == DataListViewTypeEnum.Standard)
                 .OrderBy(a => a.Position))
             {
                 entity.DatalistViewStandardPosition.Add(new SDPDataListViewStandardPosition() { ListName = a.ListName, Position = a.Position });
@@ -941,7 +941,7 @@ namespace Configurator
                 var resultEntity = this.ExecuteUpdate();
                 if (messageList.HasInfos)
                 {
-                    resultEntity.MessageList.AddRange(messageList.Where(a => a.Type == MessageType.Information));
+                    resultEntity.MessageList.AddRange(messageList.Where(a => a.Type == MessageType.Info));
                 }
                 return resultEntity;
 

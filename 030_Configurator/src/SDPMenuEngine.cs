@@ -29,7 +29,7 @@ namespace Configurator
         protected override AbstractCardEntity Read()
         {
             SDPMenuEntity mi = new SDPMenuEntity();
-            mi.State = EntityState.New;
+            mi.State = EntityState.Added;
 
             // A new entry starts with an empty key.
             mi.Init("", "item");
@@ -81,7 +81,7 @@ namespace Configurator
             {
                 // The duplicate-name check runs only for new entries; edits keep their existing
                 // name.
-                if (Entity.State == EntityState.New)
+                if (Entity.State == EntityState.Added)
                 {
                     CheckExistingMenuItem(Entity.Item, messageList);
                 }
@@ -103,7 +103,7 @@ namespace Configurator
                 case ItemType.Folder:
                     nodeType = "Folder";
                     break;
-                case ItemType.ExternalExe:
+                case ItemType.Exe:
                     nodeType = "ExternalExe";
                     break;
                 default:
@@ -118,8 +118,8 @@ namespace Configurator
             CheckSDPNode(menuXe);
             switch (Entity.EntityState)
             {
-                case CardEntityState.Dirty:
-                case CardEntityState.New:
+                case CardEntityState.Modified:
+                case CardEntityState.Added:
                     string dbSources = string.Empty;
                     // "Tutte" is written as an empty DBSources value rather than as the literal
                     // word.
@@ -139,7 +139,7 @@ namespace Configurator
                                                     itemsXe);
                     break;
                 // Deleting removes the element located above.
-                case CardEntityState.Deleting:
+                case CardEntityState.Deleted:
                     menuXe.Remove();
                     break;
                 default:

@@ -4,9 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.ORM;
-using EntityEval;
-using DataDB;
 
 namespace Configurator
 {
@@ -105,8 +102,8 @@ namespace Configurator
 
 			switch (Entity.EntityState)
 			{
-				case CardEntityState.Edit:
-				case CardEntityState.New:
+				case CardEntityState.Modified:
+				case CardEntityState.Added:
 					string validateDbSources = String.Empty;
 					// "Tutte" is saved as an empty DBSources value, the inverse of Read.
 					if (Entity.DBSources != "Tutte")
@@ -125,13 +122,13 @@ namespace Configurator
 
 
 					// Only entries of type ExternalExe carry a File attribute.
-					if (Entity.ItemType == ItemType.ExternalExe)
+					if (Entity.ItemType == ItemType.Exe)
 					{
 						xmlNode.Add(new XAttribute("File", Entity.File));
 					}
 
 					break;
-				case CardEntityState.Delete:
+				case CardEntityState.Deleted:
 					sdpConfig.Remove();
 					break;
 				default:

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.ORM;
-using DataDB;
 using System.Xml.XPath;
 
 namespace Configurator
@@ -101,8 +99,8 @@ namespace Configurator
 
 			switch (Entity.EntityState)
 			{
-				case CardEntityState.Edit:
-				case CardEntityState.New:
+				case CardEntityState.Modified:
+				case CardEntityState.Added:
 					string validateDbSources = String.Empty;
 					// "Tutte" is saved as an empty DBSources value, the inverse of Read.
 					if (Entity.DBSources != "Tutte")
@@ -118,7 +116,7 @@ namespace Configurator
 					, XDocumentHelper.CreatOptionalAttribute("DBSources", validateDbSources)
 					, XDocumentHelper.CreatOptionalAttribute("Enabled", Entity.Enabled, true)), xmlMenuItems);
 					break;
-				case CardEntityState.Delete:
+				case CardEntityState.Deleted:
 					sdpConfig.Remove();
 					break;
 				default:

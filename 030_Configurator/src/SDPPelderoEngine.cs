@@ -4,13 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.XPath;
-using DataDB;
-using DatabaseUpdaterFacade.Db;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.ORM;
-using EntityEval;
 
 namespace Configurator
 {
@@ -38,7 +34,7 @@ namespace Configurator
 			SDPPelderoEntity entity = new SDPPelderoEntity();
 			entity.Init("SDPPeldero", "Item");
 			entity.State = EntityState.Added;
-			entity.EntityState = CardEntityState.New;
+			entity.EntityState = CardEntityState.Added;
 			return entity;
 		}
 
@@ -262,7 +258,7 @@ namespace Configurator
 
 					// A row is kept only when its ReportDefault item uses the viewer of the folder
 					// being read. Lines found in the other viewer's folder are dropped.
-					ReportDefaultEDI rde = AlbeTor.GetEntityDataInfo<ReportDefaultEDI>("ReportDefault", new DataParameter("Item", DataType.Text, row.ItemName));
+					ReportDefaultEDI rde = AlbeTor.GetEntityDataInfo<ReportDefaultEDI>("ReportDefault", new DataParameter("Item", DataType.String, row.ItemName));
 
 					if (rde.ViewerType == viewerType)
 					{

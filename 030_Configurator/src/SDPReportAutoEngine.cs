@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using System.IO;
 using System.Data;
-using Pellarex.Utility;
 using System.IO.Compression;
 
 namespace Configurator
@@ -44,10 +43,10 @@ namespace Configurator
             entity.Item = string.Empty;
             entity.ReportFileBuffer = null;
             entity.PanelType = PanelType.OneColumn;
-            entity.State = EntityState.New;
-            entity.EntityState = CardEntityState.Inserting;
+            entity.State = EntityState.Added;
+            entity.EntityState = CardEntityState.Added;
             entity.SDP = true;
-            entity.ViewerType = ReportViewerType.CrystalReportsXI;
+            entity.ViewerType = ReportViewerType.CR;
             entity.TemplateDbSource = this.GetTemplateDBSource();
 
             return entity;
@@ -65,7 +64,7 @@ namespace Configurator
 
             XmlReportDefaultEntity file = XmlDeploymentDAL.GetReportDefault(name);
             // With no default-report entry the viewer falls back to Crystal Reports XI.
-            entity.ViewerType = file?.ViewerType ?? ReportViewerType.CrystalReportsXI;
+            entity.ViewerType = file?.ViewerType ?? ReportViewerType.CR;
 
             XmlReportFilesEntity report = XmlDeploymentDAL.GetReports(name).FirstOrDefault();
             if (report != null)
@@ -115,7 +114,7 @@ namespace Configurator
             DataTable dtblTempTable = new DataTable();
             DataDB templateDB = this.GetTemplateDataDB(this.Entity.DBSources);
             // A duplicate menu item can only arise on insert.
-            if (this.Entity.EntityState == CardEntityState.Inserting)
+            if (this.Entity.EntityState == CardEntityState.Added)
                 this.CheckExistingMenuItem(base.Entity.Item, messageList);
 
             foreach (var fRow in this.Entity.ReportFilters)
@@ -184,8 +183,8 @@ namespace Configurator
             //Aggiorno la struttura XML
             switch (this.Entity.EntityState)
             {
-                case CardEntityState.Inserting:
-                case CardEntityState.Updating:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
 
                     string dbSource = string.Empty;
                     // "Tutte" (all sources) is saved as an empty DBSources value.
@@ -222,7 +221,7 @@ namespace Configurator
                     this.AddExtensionProperties(eReportAuto);
 
                     break;
-                case CardEntityState.Deleting:
+                case CardEntityState.Deleted:
 
                     // The file is deleted from the root of the viewer's reports folder, where
                     // Update places it.

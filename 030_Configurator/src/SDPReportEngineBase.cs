@@ -4,7 +4,6 @@ using System.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using System.Xml.Linq;
-using Pellarex.Utility;
 using System.IO.Compression;
 
 namespace Configurator
@@ -134,7 +133,7 @@ namespace Configurator
                     }
 
                     // Marked Original so loaded rows count as unchanged rather than new.
-                    row.State = EntityState.Original;
+                    row.State = EntityState.Unchanged;
                     entity.ReportFilters.Add(row);
                 }
             }

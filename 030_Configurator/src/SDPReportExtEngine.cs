@@ -53,7 +53,7 @@ namespace Configurator
             entity.Init("SDPReportExt", "Item");
 
             entity.State = EntityState.Added;
-            entity.EntityState = CardEntityState.Inserting;
+            entity.EntityState = CardEntityState.Added;
 
             entity.PelderoList = ReadReportPeldero();
             return entity;
@@ -153,10 +153,10 @@ namespace Configurator
             base.PrepareUpdate();
 
             //cancella i filtri non utilizzati
-            Entity.ReportFilters.Where(a => a.State == EntityState.Deleted || a.State == EntityState.Deleting).ToList().ForEach(a => Entity.ReportFilters.Remove(a));
+            Entity.ReportFilters.Where(a => a.State == EntityState.Deleted || a.State == EntityState.Deleted).ToList().ForEach(a => Entity.ReportFilters.Remove(a));
 
             //cancella i custom files o report non utilizzati
-            Entity.CustomFiles.Where(a => a.State == EntityState.Deleted || a.State == EntityState.Deleting).ToList().ForEach(a => Entity.CustomFiles.Remove(a));
+            Entity.CustomFiles.Where(a => a.State == EntityState.Deleted || a.State == EntityState.Deleted).ToList().ForEach(a => Entity.CustomFiles.Remove(a));
 
             // A panel type is always written: None becomes FormCollapsible.
             if (Entity.PanelType == PanelType.None)
@@ -266,8 +266,8 @@ namespace Configurator
             string sgroups;
             switch (Entity.EntityState)
             {
-                case CardEntityState.Inserting:
-                case CardEntityState.Updating:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
 
                     dbsource = string.Empty;
                     // "Tutte" and "Tutti" mean all and are written as empty values.
@@ -372,7 +372,7 @@ namespace Configurator
                     }
 
                     break;
-                case CardEntityState.Deleting:
+                case CardEntityState.Deleted:
                     // Every listed report file is deleted from the reports folder before the node
                     // is removed.
                     foreach (var addCustomFile in Entity.CustomFiles)

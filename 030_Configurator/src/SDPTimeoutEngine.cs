@@ -73,8 +73,8 @@ namespace Configurator
         private ObservableList<MenuItemTimeoutEntity> GetMenuItemTimeoutList()
         {
             DataParameters dataParam = new DataParameters();
-            dataParam.Add(new DataParameter("Server", DataType.Text, GetServerName()));
-            dataParam.Add(new DataParameter("DBSource", DataType.Text, GetConfiguratorWorkingDBSource()));
+            dataParam.Add(new DataParameter("Server", DataType.String, GetServerName()));
+            dataParam.Add(new DataParameter("DBSource", DataType.String, GetConfiguratorWorkingDBSource()));
             dataParam.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             StringBuilder sbQry = new StringBuilder();
@@ -119,8 +119,8 @@ namespace Configurator
             // Any other state saves ItemsTimeout empty, dropping all custom timeouts.
             switch (Entity.State)
             {
-                case EntityState.Dirty:
-                case EntityState.New:
+                case EntityState.Modified:
+                case EntityState.Added:
                     // scrivo nel nodo XML i timeout non standard delle voci
                     foreach (MenuItemTimeoutEntity item in Entity.MenuItemList)
                     {

@@ -87,7 +87,7 @@ namespace Configurator
                         if (dbSourcesNotCompatible.Count > 0)
                         {
                             result.MessageList.Add(new MessageItem("Le seguenti ditte non sono compatibili: {0}",
-                                -1, MessageType.Attention, new[]
+                                -1, MessageType.Warning, new[]
                                 {
                                     string.Join(", ", dbSourcesNotCompatible.Select(a => a.DBSource).ToArray())
                                 }));
@@ -137,7 +137,7 @@ namespace Configurator
                         // cloud. RemoveMappingCloud below is the converse.
                         if (UserContextCore.Current.IdTenant != 1 && UserContextCore.Current.IsPrivateCloud == false)
                         {
-                            result.MessageList.Add(new MessageItem("Operazione non consentita per le installazioni Vision in Public Cloud", -1, MessageType.Attention));
+                            result.MessageList.Add(new MessageItem("Operazione non consentita per le installazioni Vision in Public Cloud", -1, MessageType.Warning));
                             return result;
                         }
 
@@ -152,7 +152,7 @@ namespace Configurator
                     {
                         if(UserContextCore.Current.IdTenant == 1 || UserContextCore.Current.IsPrivateCloud == true)
                         {
-                            result.MessageList.Add(new MessageItem("Operazione non consentita per le installazioni premise e Private Cloud", -1, MessageType.Attention));
+                            result.MessageList.Add(new MessageItem("Operazione non consentita per le installazioni premise e Private Cloud", -1, MessageType.Warning));
                             return result;
                         }
                         UnmapTenantSODatabase(soParameter, Entity.Righe);
@@ -194,7 +194,7 @@ namespace Configurator
             //read from local source
             var sources = dbLocal.ExecuteRead<List<DBSourceSyncInfoEntity>>(
                 "SELECT * FROM [DBSourcesSyncInfo] WHERE [IDTenant] = @IDTenant",
-                new DataParameter("IDTenant", DataType.Integer, UserContextCore.Current.IdTenant));
+                new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
             // Only rows changed since they were read are considered.
             var righeToUpdateState = righe.Where(a => a.State != EntityState.Unchanged).ToList();
@@ -691,7 +691,7 @@ namespace Configurator
             var premisedbSources = CheckSODBSources(paramEntity, righe.Where( a => a.State == EntityState.Modified).ToList());
             foreach (var dbsource in premisedbSources)
             {
-                messageList.Add(new MessageItem("Il nome dell'azienda online '{0}' non è disponibile, sceglierne un altro", -1, MessageType.Attention, new[] { dbsource}));
+                messageList.Add(new MessageItem("Il nome dell'azienda online '{0}' non è disponibile, sceglierne un altro", -1, MessageType.Warning, new[] { dbsource}));
             }
 
             return messageList;
@@ -856,7 +856,7 @@ namespace Configurator
         {
 
             var pars = new DataParameters();
-            pars.Add(new DataParameter("IDTenant", DataType.Integer, UserContextCore.Current.IdTenant));
+            pars.Add(new DataParameter("IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
             pars.Add(new DataParameter("UserName", DataType.String, "SuperUser"));
 
             var dbLocal = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ConnectionString);
@@ -866,7 +866,7 @@ namespace Configurator
             if (string.IsNullOrEmpty(storedPassword)) return false;
 
             var password = Base64Helper.Decrypt(storedPassword);
-            return StrongPasswordHelper.Validate("SuperUser", password) == PasswordStatus.Strong;
+            return StrongPasswordHelper.Validate("SuperUser", password) == PasswordStatus.Valid;
         }
 
         private List<ImportTableEntity> GetSOImportTables(int idOnline, string dbSource)

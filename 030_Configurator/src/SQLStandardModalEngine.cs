@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Configuration;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
@@ -50,16 +49,16 @@ namespace Configurator
             // not user tables. Any other value leaves the filter empty.
             switch (standardType)
             {
-                case SQLStandardType.FUNCTION:
+                case SQLStandardType.Function:
                     typeFilter = "FN";
                     break;
-                case SQLStandardType.PROCEDURE:
+                case SQLStandardType.StoredProcedure:
                     typeFilter = "P";
                     break;
-                case SQLStandardType.TABLE:
+                case SQLStandardType.TableValueFunction:
                     typeFilter = "TF";
                     break;
-                case SQLStandardType.VIEW:
+                case SQLStandardType.View:
                     typeFilter = "V";
                     break;
             }

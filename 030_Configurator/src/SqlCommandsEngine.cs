@@ -30,7 +30,7 @@ namespace Configurator
         {
             var aSqlCommandsEntity = new SqlCommandsEntity
             {
-                EntityState = CardEntityState.New
+                EntityState = CardEntityState.Added
             };
             aSqlCommandsEntity.Init("SqlCommands", "CommandName");
             aSqlCommandsEntity.SDP = true;
@@ -80,7 +80,7 @@ namespace Configurator
         {
             base.CheckUpdate(messageList);
 
-            if (Entity.EntityState == CardEntityState.New)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 var aSqlCommand = XmlDeploymentDAL.GetSqlCommand(Entity.CommandName);
                 if (aSqlCommand != null)
@@ -100,7 +100,7 @@ namespace Configurator
             switch (Entity.EntityState)
             {
                 case CardEntityState.Modified:
-                case CardEntityState.New: 
+                case CardEntityState.Added: 
                     XElement aXElement;
 
                     // The replacement element starts with no Security children, so only the

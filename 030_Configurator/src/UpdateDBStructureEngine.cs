@@ -186,7 +186,7 @@ namespace Configurator //ATTENZIONE: NON CAMBIARE IL NAMESPACE
                 }
 
                 // DEFAULT ACCUMULATIVO
-                var strategy = DBStructureUpdateStrategy.Cumulative;
+                var strategy = DBStructureUpdateStrategy.Comparison;
 
                 var strategyStr = ConfigurationManager.AppSettings["DBStructureUpdateStrategy"];
                 // Parsing ignores case. A missing or unrecognised setting keeps the Cumulative
@@ -197,7 +197,7 @@ namespace Configurator //ATTENZIONE: NON CAMBIARE IL NAMESPACE
                 }
 
                 // SALTO L'ESECUZIONE SE NON SONO NEL CORRETTO STRATEGIA
-                if (strategy != DBStructureUpdateStrategy.Migrations)
+                if (strategy != DBStructureUpdateStrategy.Migration)
                 {
                     return false;
                 }
@@ -408,15 +408,15 @@ namespace Configurator //ATTENZIONE: NON CAMBIARE IL NAMESPACE
                 {
                     switch (step)
                     {
-                        case UpdateSteps.UpdateBreforeSql:
+                        case UpdateSteps.b_PrepareForUpdate:
                             deReportDefaultOverrides = PrepareDEReportDefaultOverrides(log, targetDatabaseInfo, isAppConfig);
                             DeleteAllXmlDeployments(log, isAppConfig);
                             ExecuteUpdateBeforeSql(log, targetDatabaseInfo, templateDatabaseName);
                             break;
-                        case UpdateSteps.UpdateAfterSql:
+                        case UpdateSteps.i_UpdateSysRelease:
                             ExecuteUpdateAfterSQL(log, targetDatabaseInfo, templateDatabaseName);
                             break;
-                        case UpdateSteps.UpdateCompleted:
+                        case UpdateSteps.l_CopyPredefinedData:
                             ApplyDEReportDefaultOverrides(log, targetDatabaseInfo, isAppConfig, deReportDefaultOverrides);
                             break;
                     }
@@ -526,7 +526,7 @@ namespace Configurator //ATTENZIONE: NON CAMBIARE IL NAMESPACE
 
             var parms = new DataParameters();
             var actualRel = VersionHelper.GetMajorAndMinor(Entity.DBVersion);
-            parms.Add(new DataParameter("ActualRelease", DataType.VarChar, actualRel));
+            parms.Add(new DataParameter("ActualRelease", DataType.String, actualRel));
             parms.Add(new DataParameter("IsConfig", DataType.Boolean, Entity.TargetIsConfig));
 
             var dt = new DataTable();
@@ -851,7 +851,7 @@ namespace Configurator //ATTENZIONE: NON CAMBIARE IL NAMESPACE
             public string Item { get; set; }
 
             [Column("ViewerType")]
-            public ReportViewerType ViewerType => ReportViewerType.SAPBusinessObjects;
+            public ReportViewerType ViewerType => ReportViewerType.CR;
 
             [Column("Predefined")]
             public bool Predefined => false;

@@ -26,8 +26,8 @@ namespace Configurator
         private List<SessionEntity> ReadSessions()
         {
             var db = DataDBFactory.DBCreate();
-            var param = new DataParameter("IDTenant", DataType.Numeric, UserContextCore.Current.IdTenant);
-            var list = db.ExecuteRead<List<SessionEntity>>($"SELECT * FROM SysUserSessions WHERE IDTenant = @IDTenant AND SessionState not in ({(int)UserSessionState.Expired}, {(int)UserSessionState.Killed}) order by LastAccess desc", param);
+            var param = new DataParameter("IDTenant", DataType.Decimal, UserContextCore.Current.IdTenant);
+            var list = db.ExecuteRead<List<SessionEntity>>($"SELECT * FROM SysUserSessions WHERE IDTenant = @IDTenant AND SessionState not in ({(int)UserSessionState.Expired}, {(int)UserSessionState.Terminated}) order by LastAccess desc", param);
 
             list.ForEach(a =>
             {
@@ -46,7 +46,7 @@ namespace Configurator
             {
                 case "ExpireSession":
                     result = new ResultEntity();
-                    new CoreEngine().UpdateSession(UserContextCore.Current.IdTenant, Entity.Session.UserName, Entity.Session.DBSource, Entity.Session.Workstation, Entity.Session.ProcessId, UserSessionState.Killed, $"La sessione è stata terminata dall'utente {UserContext.Current.User}", DateTime.UtcNow.ToIt());
+                    new CoreEngine().UpdateSession(UserContextCore.Current.IdTenant, Entity.Session.UserName, Entity.Session.DBSource, Entity.Session.Workstation, Entity.Session.ProcessId, UserSessionState.Terminated, $"La sessione è stata terminata dall'utente {UserContext.Current.User}", DateTime.UtcNow.ToIt(), null);
                     result.Data.Add("SessionList", SerializeHelper.DataContractSerialize(ReadSessions()));
                     break;
                 case "RefreshData":

@@ -80,7 +80,7 @@ namespace Configurator
             Entity.UserEmails = GetUserEmails(Entity.UserName);
 
             var p = new DataParameters();
-            p.Add(new DataParameter("@IDTenant", DataType.Numeric, UserContextCore.Current.IdTenant));
+            p.Add(new DataParameter("@IDTenant", DataType.Decimal, UserContextCore.Current.IdTenant));
             p.Add(new DataParameter("@UserName", DataType.String, Entity.UserName));
 
             var parms = p;
@@ -114,19 +114,19 @@ namespace Configurator
             base.PrepareUpdate();
 
             // Se sono in delete, non modifico, cancello direttamente i gruppi che sono di tipo New
-            Entity.RowGroups.Where(a => a.State == EntityState.NewDeleted || a.State == EntityState.Deleted).ToList().ForEach(a =>
+            Entity.RowGroups.Where(a => a.State == EntityState.Detached || a.State == EntityState.Deleted).ToList().ForEach(a =>
             {
                 Entity.RowGroups.Remove(a);
             });
 
             // Se sono in delete, non modifico, cancello direttamente le properties che sono di tipo New
-            Entity.RowsProperties.Where(a => a.State == EntityState.NewDeleted || a.State == EntityState.Deleted).ToList().ForEach(a =>
+            Entity.RowsProperties.Where(a => a.State == EntityState.Detached || a.State == EntityState.Deleted).ToList().ForEach(a =>
             {
                 Entity.RowsProperties.Remove(a);
             });
 
             var p = new DataParameters();
-            p.Add(new DataParameter("@IDTenant", DataType.Numeric, UserContextCore.Current.IdTenant));
+            p.Add(new DataParameter("@IDTenant", DataType.Decimal, UserContextCore.Current.IdTenant));
             p.Add(new DataParameter("@UserName", DataType.String, Entity.UserName));
 
             var parms = p;
@@ -135,7 +135,7 @@ namespace Configurator
             if (!Base64Helper.Decrypt(passwordOld).Equals(Entity.Password))
                 Entity.PasswordChangeDate = DateTime.Now;
 
-            if (Entity.EntityState == CardEntityState.Creating)
+            if (Entity.EntityState == CardEntityState.Added)
                 Entity.UserAccessDate = Entity.PasswordChangeDate;
 
             Entity.Password = Base64Helper.Encrypt(Entity.Password);
@@ -148,7 +148,7 @@ namespace Configurator
             if (Entity.State == EntityState.Modified)
                 Entity.Predefined = false;
 
-            Entity.UserSecurity.State = EntityState.New;
+            Entity.UserSecurity.State = EntityState.Added;
         }
 
         private void DeleteOldData(DataDB db, bool deleteTesta)
@@ -156,7 +156,7 @@ namespace Configurator
             #region delete testa and all relations
 
             var p = new DataParameters();
-            p.Add(new DataParameter("@IDTenant", DataType.Numeric, UserContextCore.Current.IdTenant));
+            p.Add(new DataParameter("@IDTenant", DataType.Decimal, UserContextCore.Current.IdTenant));
             p.Add(new DataParameter("@UserName", DataType.String, Entity.UserName));
 
             var parms = p;
@@ -217,21 +217,21 @@ namespace Configurator
             {
                 rows.IDTenant = UserContextCore.Current.IdTenant;
                 rows.UserName = Entity.UserName;
-                rows.State = EntityState.New;
+                rows.State = EntityState.Added;
             }
 
             foreach (var rows in Entity.RowsProperties)
             {
                 rows.IDTenant = UserContextCore.Current.IdTenant;
                 rows.UserName = Entity.UserName;
-                rows.State = EntityState.New;
+                rows.State = EntityState.Added;
             }
 
             foreach (var item in Entity.UserEmails)
             {
                 item.IDTenant = UserContextCore.Current.IdTenant;
                 item.UserName = Entity.UserName;
-                item.State = EntityState.New;
+                item.State = EntityState.Added;
             }
 
             Entity.UserSecurity.IDTenant = Entity.IDTenant;
@@ -242,24 +242,24 @@ namespace Configurator
         {
             switch (Entity.EntityState)
             {
-                case CardEntityState.Creating:
-                case CardEntityState.Modifying:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     DeleteOldData(db, false);
 
                     // Aggiorno tenant entità
                     SetIDTenant();
 
-                    Entity.State = (Entity.EntityState == CardEntityState.Creating ? EntityState.New : EntityState.Modified);
+                    Entity.State = (Entity.EntityState == CardEntityState.Added ? EntityState.Added : EntityState.Modified);
                     db.ExecuteUpdate(Entity, "Select * from Users where [IdTenant] = "+ UserContextCore.Current.IdTenant.ToString());
 
                     db.ExecuteUpdate(Entity.UserSecurity, "SELECT * FROM UserSecurity");
                     db.ExecuteUpdate(Entity.RowsProperties, "SELECT * FROM UserProperties");
                     db.ExecuteUpdate(Entity.RowGroups, "SELECT * FROM UserGroups");
                     db.ExecuteUpdate(Entity.UserEmails, "SELECT * FROM UserEmails");
-                    var dbList = Entity.AvaiableDBSources.Where(a => a.IsSelected == TempTableColumnIsSelected.True).ToList();
+                    var dbList = Entity.AvaiableDBSources.Where(a => a.IsSelected == TempTableColumnIsSelected.Selected).ToList();
                     dbList.ForEach(a =>
                     {
-                        a.State = EntityState.New;
+                        a.State = Pellarex.EstroAF.EntityState.Added;
                         a.UserName = Entity.UserName;
                         a.IDTenant = UserContextCore.Current.IdTenant;
                     });
@@ -270,7 +270,7 @@ namespace Configurator
                     if(Entity.PasswordChanged)
                         CacheManager.Clear();
                     break;
-                case CardEntityState.Deleting:
+                case CardEntityState.Deleted:
                     DeleteOldData(db, true);
                     db.ExecuteUpdate(Entity, "Select * from Users");
                     break;
@@ -338,7 +338,7 @@ namespace Configurator
             inSelection.AppendFormat("WHERE IDTenant = @IDTenant AND CodGroup IN {0}", temp.ToString());
 
             DataParameters parms = new DataParameters();
-            parms.Add(new DataParameter("IDTenant", DataType.Numeric, UserContextCore.Current.IdTenant));
+            parms.Add(new DataParameter("IDTenant", DataType.Decimal, UserContextCore.Current.IdTenant));
             for (var i = 0; i < codGroups.Count; i++)
                 parms.Add(new DataParameter("@CodGroup" + i, DataType.String, codGroups[i]));
             var res = db.ExecuteRead<List<GroupEntity>>(inSelection.ToString(), parms);
@@ -355,13 +355,13 @@ namespace Configurator
                 if (dbsource.Count > 0)
                 {
                     DataParameters parametri = new DataParameters();
-                    parametri.Add(new DataParameter("IDTenant", "IDTenant", "D", DataType.Numeric, Operator.EqualTo, UserContextCore.Current.IdTenant));
-                    parametri.Add(new DataParameter("EmailType", "EmailType", "D", DataType.Numeric, Operator.EqualTo, MailType.Email));
-                    parametri.Add(new DataParameter("SmtpAuthenticationType", "SmtpAuthenticationType", "D", DataType.Numeric, Operator.EqualTo, SmtpAuthenticationType.NTLM));
-                    parametri.Add(new DataParameter("DBSources", "DBSource", "D", DataType.String, Operator.InSelection, dbsource));
+                    parametri.Add(new DataParameter("IDTenant", "IDTenant", "D", DataType.Decimal, Operator.Equal, UserContextCore.Current.IdTenant));
+                    parametri.Add(new DataParameter("EmailType", "EmailType", "D", DataType.Decimal, Operator.Equal, MailType.Normal));
+                    parametri.Add(new DataParameter("SmtpAuthenticationType", "SmtpAuthenticationType", "D", DataType.Decimal, Operator.Equal, SmtpAuthenticationType.NTLM));
+                    parametri.Add(new DataParameter("DBSources", "DBSource", "D", DataType.String, Operator.In, dbsource));
 
                     parms = parametri;
-                    var listMail = db.ExecuteRead<List<UserEmail>>("select D.DBSource from DBSourceMailSettings D where " + parms.ToDbWhereStatement(), parms);
+                    var listMail = db.ExecuteRead<List<UserEmail>>("select D.DBSource from DBSourceMailSettings D where " + DataParametersConverter.ToDbWhereStatement(parms), parms);
                     if (listMail.Count > 0)
                         messageList.Add(new MessageItem($"Le aziende ({string.Join(", ", listMail.Select(d => d.DBSource))}) dispongono di autenticazione SMTP tramite OAuth2, le credenziali inserite non possono essere utilizzate.", -1, MessageType.Warning));
                 }
@@ -377,7 +377,7 @@ namespace Configurator
 
             var parameters = new DataParameters();
             parameters.Add(new DataParameter("@UserName", DataType.String, Entity.UserName));
-            parameters.Add(new DataParameter("@IDTenant", DataType.Numeric, UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Decimal, UserContextCore.Current.IdTenant));
 
             return DataDBFactory.DBCreate().ExecuteRead<List<RowDBSources>>(query.ToString(), parameters);
         }
@@ -390,7 +390,7 @@ namespace Configurator
             query.Append("where idtenant = @IdTenant");
 
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IDTenant", DataType.Numeric, UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Decimal, UserContextCore.Current.IdTenant));
 
             return DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString()).ExecuteRead<ObservableList<RowGroup>>(query.ToString(), parameters);
         }
@@ -407,7 +407,7 @@ namespace Configurator
 
             var parameters = new DataParameters();
             parameters.Add(new DataParameter("@UserName", DataType.String, user));
-            parameters.Add(new DataParameter("@IDTenant", DataType.Numeric, UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Decimal, UserContextCore.Current.IdTenant));
 
             return DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString()).ExecuteRead<ObservableList<RowGroup>>(query.ToString(), parameters);
         }
@@ -417,7 +417,7 @@ namespace Configurator
             var query = $"select * from UserEmails where idtenant = @IdTenant and UserName = @UserName";
             var parameters = new DataParameters();
             parameters.Add(new DataParameter("@UserName", DataType.String, userName));
-            parameters.Add(new DataParameter("@IDTenant", DataType.Numeric, UserContextCore.Current.IdTenant));
+            parameters.Add(new DataParameter("@IDTenant", DataType.Decimal, UserContextCore.Current.IdTenant));
 
             return DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString()).ExecuteRead<ObservableList<UserEmail>>(query, parameters);
         }

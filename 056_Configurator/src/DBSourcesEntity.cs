@@ -452,7 +452,7 @@ namespace Configurator
                         if (anthType != default(SmtpAuthenticationType))
                             messageList.Add(new MessageItem("Configurazione autenticazione con Office 365 valorizzata: configurare una sola tra autenticazione semplice e Office 365", -1, MessageType.Error));
                         else
-                            anthType = SmtpAuthenticationType.Office365;
+                            anthType = SmtpAuthenticationType.OAuth2;
                     }
                 }
 
@@ -470,13 +470,13 @@ namespace Configurator
                         if (anthType != default(SmtpAuthenticationType))
                             messageList.Add(new MessageItem("Configurazione autenticazione semplice valorizzata: configurare una sola tra autenticazione semplice e Office 365", -1, MessageType.Error));
                         else
-                            anthType = SmtpAuthenticationType.Simple;
+                            anthType = SmtpAuthenticationType.Basic;
                     }
 
                 }
                 // Only a complete OAuth2 group sets Office365, so the sender display name is
                 // refused only in that case.
-                if (anthType == SmtpAuthenticationType.Office365 && !string.IsNullOrWhiteSpace(EmailSettings.SenderDisplayName))
+                if (anthType == SmtpAuthenticationType.OAuth2 && !string.IsNullOrWhiteSpace(EmailSettings.SenderDisplayName))
                     messageList.Add(new MessageItem("Per ragioni di sicurezza, Office 365 non consente la personalizzazione della descrizione del mittente. Il cambio di tale descrizione, se utile, deve essere eseguito dal portale di Office 365", -1, MessageType.Error));
             }
             // Verifico se la configurazione della mail PEC è stata effettuata correttamente
@@ -516,7 +516,7 @@ namespace Configurator
             CheckPrivateCloudDatabaseName(messageList);
             // Refused only when a current user context exists and is private cloud. With no
             // context the document storage type is not checked.
-            if (UserContextCore.Current != null && UserContextCore.Current.IsPrivateCloud && DMSType == DMSType.ExternalDatabase)
+            if (UserContextCore.Current != null && UserContextCore.Current.IsPrivateCloud && DMSType == DMSType.ExternalDB)
             {
                 messageList.Add(new MessageItem($"Il Tipo di database utilizzato per il Documentale non può essere Base di dati esterna", -1, MessageType.Error));
             }

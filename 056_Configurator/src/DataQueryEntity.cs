@@ -22,7 +22,7 @@ namespace Configurator
         {
             this.DBSources = "Tutte";
             this.Enabled = true;
-            this.ItemType = ItemType.Tutte;
+            this.ItemType = ItemType.None;
             this.Filters = new ObservableList<DataQueryFilter>();
             this.Templates = new ObservableList<DataQueryTemplateEntity>();
         }
@@ -74,12 +74,12 @@ namespace Configurator
             // to the missing one.
             if (!string.IsNullOrEmpty(this.CardItemName) && string.IsNullOrEmpty(this.CardPK))
             {
-                messageList.Add(new MessageItem("Definire il nome della campo chiave per accedere alla maschera di inserimento dati {0}", -1, "CardPK", MessageType.Validazione, this.CardItemName));
+                messageList.Add(new MessageItem("Definire il nome della campo chiave per accedere alla maschera di inserimento dati {0}", -1, "CardPK", MessageType.Error, this.CardItemName));
             }
 
             if (string.IsNullOrEmpty(this.CardItemName) && !string.IsNullOrEmpty(this.CardPK))
             {
-                messageList.Add(new MessageItem("E' stata impostata la chiave {0} di una maschera di inserimento dati senza specificare a quale maschera appartenga.", -1, "CardItemName", MessageType.Validazione, this.CardPK));
+                messageList.Add(new MessageItem("E' stata impostata la chiave {0} di una maschera di inserimento dati senza specificare a quale maschera appartenga.", -1, "CardItemName", MessageType.Error, this.CardPK));
             }
 
             if (this.Filters != null && this.Filters.Count > 0)
@@ -87,21 +87,21 @@ namespace Configurator
                 // The key is the row's index in Filters, so the row can be highlighted.
                 foreach (var item in this.Filters.Where(a => string.IsNullOrEmpty(a.FieldName)))
                 {
-                    messageList.Add(new MessageItem("Impostare il nome del campo su cui eseguire il filtro", -1, "Filters." + this.Filters.IndexOf(item).ToString(), MessageType.Validazione));
+                    messageList.Add(new MessageItem("Impostare il nome del campo su cui eseguire il filtro", -1, "Filters." + this.Filters.IndexOf(item).ToString(), MessageType.Error));
                 }
 
                 // A multi-value filter needs a view to read its choices from. Rows without
                 // FieldName are skipped because the loop above already reported them.
-                foreach (var item in this.Filters.Where(a => !string.IsNullOrEmpty(a.FieldName) && a.FilterType == Core.DataQueryFilterType.MultiValore && string.IsNullOrEmpty(a.ViewName)))
+                foreach (var item in this.Filters.Where(a => !string.IsNullOrEmpty(a.FieldName) && a.FilterType == Core.DataQueryFilterType.MultipleSelection && string.IsNullOrEmpty(a.ViewName)))
                 {
-                    messageList.Add(new MessageItem("Impostare la vista da utilizzare per il filtro in multiselezione sul campo {0}", -1, "Filters." + this.Filters.IndexOf(item).ToString(), MessageType.Validazione, item.FieldName));
+                    messageList.Add(new MessageItem("Impostare la vista da utilizzare per il filtro in multiselezione sul campo {0}", -1, "Filters." + this.Filters.IndexOf(item).ToString(), MessageType.Error, item.FieldName));
                 }
 
                 // Field names are compared ignoring case, so "Codice" and "CODICE" count as
                 // duplicates. The message has no property key and applies to the whole query.
                 foreach (var item in this.Filters.Where(a => !string.IsNullOrEmpty(a.FieldName)).GroupBy(a => a.FieldName.ToLower()).Where(a => a.Count() > 1))
                 {
-                    messageList.Add(new MessageItem("Il filtro sul campo {0} è stato indicato più di una volta", -1, MessageType.Validazione, item.Key));
+                    messageList.Add(new MessageItem("Il filtro sul campo {0} è stato indicato più di una volta", -1, MessageType.Error, item.Key));
 
                 }
 
@@ -120,7 +120,7 @@ namespace Configurator
                 if (dup.Count() > 0)
                 {
                     var listDup = dup.SelectMany(a => a.Select(b => b.FieldName)).ToList();
-                    messageList.Add(new MessageItem("Uno o più filtri occupano la stessa posizione, controllare la posizione di {0}", -1, MessageType.Validazione, string.Join(", ", listDup)));
+                    messageList.Add(new MessageItem("Uno o più filtri occupano la stessa posizione, controllare la posizione di {0}", -1, MessageType.Error, string.Join(", ", listDup)));
                 }
             }
 
@@ -132,12 +132,12 @@ namespace Configurator
                 var dupT = this.Templates.GroupBy(a => a.TemplateName).Where(a => a.Count() > 1).ToList();
                 foreach(var item in dupT)
                 {
-                    messageList.Add(new MessageItem("Esiste già un template con nome {0}", -1, MessageType.Validazione, item.Key));
+                    messageList.Add(new MessageItem("Esiste già un template con nome {0}", -1, MessageType.Error, item.Key));
                 }
 
                 // At most one template may be the default. Having none is accepted.
                 if(this.Templates.Count(x => x.IsMandatory)>1)
-                    messageList.Add(new MessageItem("Selezionare un solo templete di default", -1, MessageType.Validazione));
+                    messageList.Add(new MessageItem("Selezionare un solo templete di default", -1, MessageType.Error));
             }
         }
 

@@ -24,7 +24,7 @@ namespace Configurator {
       /// Deserialized instances skip this constructor and keep the stored value.
       /// </summary>
       public DataQueryFilter() {
-         OperatorDataQuery = OperatorDataQuery.Nessuno;
+         OperatorDataQuery = OperatorDataQuery.NotSet;
       }
 
       [DataMember, Column(Name = "IdDeployment")]
@@ -124,7 +124,7 @@ namespace Configurator {
 	   {
 		   get
 		   {
-			   if (OperatorDataQuery == OperatorDataQuery.Nessuno)
+			   if (OperatorDataQuery == OperatorDataQuery.NotSet)
 				   return Operator.NoOperator;
 			   return (Operator) OperatorDataQuery;
 		   }

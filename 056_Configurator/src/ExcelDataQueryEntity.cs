@@ -22,7 +22,7 @@ namespace Configurator
             DBSources = "Tutte";
             Enabled = true;
             // The enum is named in full because this property has the same name as its type.
-            this.ItemType = Pellarex.EstroAF.ItemType.Query;
+            this.ItemType = Pellarex.EstroAF.ItemType.ExcelDataQuery;
             // Filters and Templates start non-null here, but their setters still accept null.
             this.Filters = new ObservableList<ExcelDataQueryFilter>();
             this.Templates = new ObservableList<ExcelDataQueryTemplateEntity>();

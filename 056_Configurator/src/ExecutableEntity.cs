@@ -30,7 +30,7 @@ namespace Configurator {
 		/// because DataContractSerializer skips constructors.
 		/// </summary>
 		public ExecutableEntity() {
-			FrequencyHour = ExeFrequency.Orario;
+			FrequencyHour = ExeFrequency.H1;
 		}
 
 		[DataMember, Column]

@@ -41,7 +41,7 @@ namespace Configurator
         /// </summary>
         public NotificationEntity() : base()
         {
-            FrequencyHour   = EG.NotificationFrequency.Hour;
+            FrequencyHour   = EG.NotificationFrequency.H1;
             Receivers       = new ES.ObservableList<NotificationReceiver>();
             Security        = new ES.ObservableList<NotificationSecurity>();
         }

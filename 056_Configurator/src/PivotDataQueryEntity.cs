@@ -32,7 +32,7 @@ namespace Configurator {
 		public PivotDataQueryEntity () {
 			DBSources = "Tutte";
 			Enabled = true;
-			ItemType = ItemType.PivotDataQuery;
+			ItemType = ItemType.PivotDataquery;
 			Filters = new ObservableList<DataQueryFilter>();
 	   }
 
@@ -50,7 +50,7 @@ namespace Configurator {
 				// Filters with no field name are skipped here and in the duplicate check, so each
 				// of them yields only the error above.
 				var noViewNameFilters = Filters.Where(a => !String.IsNullOrEmpty(a.FieldName) &&
-					a.FilterType == DataQueryFilterType.MultiSelect && String.IsNullOrEmpty(a.ViewName));
+					a.FilterType == DataQueryFilterType.MultipleSelection && String.IsNullOrEmpty(a.ViewName));
 				foreach (var badFilter in noViewNameFilters)
 				{
 					messageList.Add(new MessageItem("Impostare la vista da utilizzare per il filtro in multiselezione sul campo {0}", -1,

@@ -51,7 +51,7 @@ namespace Configurator
 		{
 			// Rows whose State is Removed or None are skipped, so untouched or deleted controls
 			// never block a save.
-			foreach (var control in PanelControls.Where(a => a.State != EntityState.Removed && a.State != EntityState.None))
+			foreach (var control in PanelControls.Where(a => a.State != Pellarex.EstroAF.EntityState.Deleted && a.State != Pellarex.EstroAF.EntityState.Unchanged))
 			{
 				if (string.IsNullOrEmpty(control.FieldName))
 				{
@@ -68,7 +68,7 @@ namespace Configurator
 
 			// Every live detail table needs Table, ForeignKey and IDKey. All three messages share
 			// one key, so they point at the detail grid and not at a specific row.
-			foreach (var table in NewSlaveColumns.Master.Where(a => a.State != EntityState.Removed && a.State != EntityState.None))
+			foreach (var table in NewSlaveColumns.Master.Where(a => a.State != Pellarex.EstroAF.EntityState.Deleted && a.State != Pellarex.EstroAF.EntityState.Unchanged))
 			{
 				if (string.IsNullOrEmpty(table.Table))
 				{

@@ -63,7 +63,7 @@ namespace Configurator
             base.OnIsValid(messageList);
             // A title is required only while at least one panel control is live. Controls in the
             // Deleted or Removed state don't count, and a title of only spaces counts as missing.
-            if (PanelControls.Where(a => a.State != EntityState.Deleted && a.State != EntityState.Removed).Count() > 0 && string.IsNullOrWhiteSpace(PanelTitle))
+            if (PanelControls.Where(a => a.State != Pellarex.EstroAF.EntityState.Deleted && a.State != Pellarex.EstroAF.EntityState.Deleted).Count() > 0 && string.IsNullOrWhiteSpace(PanelTitle))
             {
                 messageList.Add(new MessageItem("Inserire un Titolo", -1, MessageType.Error, "PanelTitle"));
             }

@@ -39,7 +39,7 @@ namespace Configurator
             {
                 if (string.IsNullOrEmpty(row.Sql) || string.IsNullOrEmpty(row.CardPK) || string.IsNullOrEmpty(row.Header))
                 {
-                    messageList.Add(new MessageItem("Mancano alcune dati essenziali per salvare", -1, "TagDatalists." + this.TagDatalists.IndexOf(row).ToString(), MessageType.Validazione));
+                    messageList.Add(new MessageItem("Mancano alcune dati essenziali per salvare", -1, "TagDatalists." + this.TagDatalists.IndexOf(row).ToString(), MessageType.Error));
                 }
             }
 

@@ -18,7 +18,7 @@ namespace Configurator
             Description = "";
             Enabled = true;
             Parent = "FolderAnagraficheTabelle";
-            EntityState = CardEntityState.Show;
+            EntityState = CardEntityState.None;
             ItemType = ItemType.Folder;
         }
         #region Private Members

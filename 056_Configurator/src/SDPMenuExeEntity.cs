@@ -16,7 +16,7 @@ namespace Configurator
         public SDPMenuExeEntity()
             : base()
         {
-            ItemType = ES.ItemType.SDPMenuExe;
+            ItemType = ES.ItemType.Exe;
         }
 
         protected override void OnIsValid(ES.MessageList messageList)

@@ -28,9 +28,9 @@ namespace Configurator
 			// The missing-filter check applies only to added or modified entities, so an unchanged
 			// one passes even with no filters. Every filter not marked Removed counts, including
 			// those in state None.
-			if (State == EntityState.Added || State == EntityState.Modified)
+			if (State == Pellarex.EstroAF.EntityState.Added || State == Pellarex.EstroAF.EntityState.Modified)
 			{
-				if(ReportFilters.Where(a => a.State != EntityState.Removed).Count() ==0)
+				if(ReportFilters.Where(a => a.State != Pellarex.EstroAF.EntityState.Deleted).Count() ==0)
 				{
 					messageList.Add(new MessageItem("Si sta salvando senza aver impostato nessun filtro, la maschera risulterà vuota.", -1, MessageType.Error));
 				}

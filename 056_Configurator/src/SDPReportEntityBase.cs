@@ -222,7 +222,7 @@ namespace Configurator
         protected override void OnIsValid(MessageList messageList)
         {
             // Rows in state Deleted or DeletedNew stay in the list but are not validated.
-            foreach (var filterRow in ReportFilters.Where(a => a.State != EntityState.Deleted && a.State != EntityState.DeletedNew))
+            foreach (var filterRow in ReportFilters.Where(a => a.State != Pellarex.EstroAF.EntityState.Deleted && a.State != Pellarex.EstroAF.EntityState.Detached))
             {
                 if (string.IsNullOrEmpty(filterRow.FieldName))
                 {

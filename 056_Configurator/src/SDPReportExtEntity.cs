@@ -45,26 +45,26 @@ namespace Configurator
             // repeat.
             if (this.CustomFiles.GroupBy(x => new { x.OriginalFile, x.FileName }).Where(x => x.Skip(1).Any()).Count() >= 1)
             {
-                messageList.Add(new MessageItem("Non si può selezionare due volte lo stesso report da sostituire", -1, "CustomFiles.", MessageType.Validazione));
+                messageList.Add(new MessageItem("Non si può selezionare due volte lo stesso report da sostituire", -1, "CustomFiles.", MessageType.Error));
             }
 
             // Only rows whose State is neither Deleted nor NotModified are checked field by field.
-            foreach (var item in this.CustomFiles.Where(a => a.State != EntityState.Deleted && a.State != EntityState.NotModified))
+            foreach (var item in this.CustomFiles.Where(a => a.State != Pellarex.EstroAF.EntityState.Deleted && a.State != Pellarex.EstroAF.EntityState.Unchanged))
             {
                 
                 if( string.IsNullOrEmpty(item.OriginalFile))
                 {
-                    messageList.Add(new MessageItem("Inserire il file standard che si vuole sostituire con quello personalizzato", -1, "CustomFiles." + this.CustomFiles.IndexOf(item).ToString(), MessageType.Validazione));
+                    messageList.Add(new MessageItem("Inserire il file standard che si vuole sostituire con quello personalizzato", -1, "CustomFiles." + this.CustomFiles.IndexOf(item).ToString(), MessageType.Error));
                 }
                 if(string.IsNullOrEmpty(item.Description))
                 {
-                    messageList.Add(new MessageItem("Inserire una descrizione per il file personalizzato", -1, "CustomFiles." + this.CustomFiles.IndexOf(item).ToString(), MessageType.Validazione));
+                    messageList.Add(new MessageItem("Inserire una descrizione per il file personalizzato", -1, "CustomFiles." + this.CustomFiles.IndexOf(item).ToString(), MessageType.Error));
                 }
                 // File and RelativePath reject whitespace-only values. OriginalFile and
                 // Description reject only null or empty.
                 if(string.IsNullOrWhiteSpace(item.File) || string.IsNullOrWhiteSpace(item.RelativePath))
                 {
-                    messageList.Add(new MessageItem("Specificare un File", -1, "CustomFiles." + this.CustomFiles.IndexOf(item).ToString(), MessageType.Validazione));
+                    messageList.Add(new MessageItem("Specificare un File", -1, "CustomFiles." + this.CustomFiles.IndexOf(item).ToString(), MessageType.Error));
                 }
             }
         }

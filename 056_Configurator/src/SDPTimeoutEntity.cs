@@ -18,7 +18,7 @@ namespace Configurator
         public SDPTimeoutEntity()
         {
             // Every new instance starts in the Inserting state, however it is filled afterwards.
-            State = EntityState.Inserting;
+            State = Pellarex.EstroAF.EntityState.Added;
         }
 
         [DataMember]

@@ -32,7 +32,7 @@ namespace Configurator
         /// </summary>
         public SqlCommandsEntity() : base()
         {
-            FrequencyHour   = EG.SqlCommandFrequency.Hour;
+            FrequencyHour   = EG.SqlCommandFrequency.H1;
         }
 
         #endregion // Constructor

@@ -40,7 +40,7 @@ namespace Configurator
 		/// </summary>
 		public UserSecurity()
 		{
-			this.State = Pellarex.EstroAF.EntityState.New;
+			this.State = Pellarex.EstroAF.EntityState.Added;
 		}
 		#endregion
 

@@ -494,13 +494,13 @@ namespace Configurator
 					case PasswordStatus.TooShort:
 						messageList.Add(new MessageItem("Nuova Password troppo corta, inserire almeno 8 caratteri !", -1, nameof(Password), MessageType.Warning));
 						break;
-					case PasswordStatus.NotConform:
+					case PasswordStatus.NotStrong:
 						messageList.Add(new MessageItem("La nuova Password può contenere Maiuscole, Minuscole, Numerici o Unicode; per validarla almeno tre delle precedenti tipologie dovranno presentarsi !", -1, nameof(Password), MessageType.Warning));
 						break;
-					case PasswordStatus.ExistUserName:
+					case PasswordStatus.ContainUserToken:
 						messageList.Add(new MessageItem("La nuova Password contiene almeno 3 caratteri consecutivi del nome utente !", -1, nameof(Password), MessageType.Warning));
 						break;
-					case PasswordStatus.Ok:
+					case PasswordStatus.Valid:
 						if (string.IsNullOrEmpty(this.PasswordConfirm))
 							messageList.Add(new MessageItem("Confermare la nuova Password !", -1, nameof(this.PasswordConfirm), MessageType.Warning));
 						else

@@ -89,7 +89,7 @@ namespace Configurator {
                 Entity.LastError = job.LastError;
                 // The state can be changed only while the job is waiting to start or waiting for
                 // suspension.
-                JobStateControlDescriptor.IsReadOnly = !(job.JobState == JobState.WaitingForStart || job.JobState == JobState.WaitingForSuspended);
+                JobStateControlDescriptor.IsReadOnly = !(job.JobState == JobState.Waiting || job.JobState == JobState.Disabled);
             }
         }
         #region Gestione Timer
@@ -155,13 +155,13 @@ namespace Configurator {
                         EntityMapper.Copy(job, jobE);
                         // Rows copied from the server are marked Original, so they do not count as
                         // local edits.
-                        jobE.State = EntityState.Original;
+                        jobE.State = EntityState.Unchanged;
                         if (JobsControlDescriptor.CurrentItem == jobE)
                             Entity.LastError = jobE.LastError;
                     }
                     else {
                         Entity.Jobs.Add(job);
-                        job.State = EntityState.Original;
+                        job.State = EntityState.Unchanged;
                     }
                 }
                 // ToList takes a snapshot, so rows can be removed from Entity.Jobs while
@@ -171,7 +171,7 @@ namespace Configurator {
                     .ToList();
                 jobsToDelete
                     .ForEach(a => {
-                        a.State = EntityState.New;
+                        a.State = EntityState.Added;
                         Entity.Jobs.Remove(a);
                     });
                 IsUpdatingList = false;
@@ -198,7 +198,7 @@ namespace Configurator {
                 case AgentState.Active:
                     Entity.AgentStateDescription = new TextItem("Agente di sistema attivo");
                     break;
-                case AgentState.Inactive:
+                case AgentState.NotActive:
                     Entity.AgentStateDescription = new TextItem("Agente di sistema non attivo");
                     break;
             }
@@ -215,7 +215,7 @@ namespace Configurator {
                 UpdateAndReadList();
                 if (e.Property == "JobState") {
                     var job = e.CurrentItem as JobEntity;
-                    if (job != null && job.JobState == JobState.WaitingForStart) {
+                    if (job != null && job.JobState == JobState.Waiting) {
                         // Moving a job back to waiting clears the error shown for it.
                         Entity.LastError = null;
                     }
@@ -258,7 +258,7 @@ namespace Configurator {
                     // With the state Unknown, both Activate and Stop are offered.
                     return Entity.AgentState != AgentState.Active;
                 case "Stop":
-                    return Entity.AgentState != AgentState.Inactive;
+                    return Entity.AgentState != AgentState.NotActive;
                 case "SelectTemplate":
                 case "SaveTemplate":
                 case "DeleteTemplate":

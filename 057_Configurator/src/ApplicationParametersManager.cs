@@ -2,8 +2,6 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Measurements;
-using Pellarex.EstroAF.Util;
 
 namespace Configurator
 {
@@ -40,7 +38,7 @@ namespace Configurator
             mServerCommand = CreateCommand<CardCommand>();
             // When security is disabled in the user context, the LeggeSicurezza control is made
             // read-only. Nothing in this class sets it back to editable.
-            if  (!UserContext.Current.SecurityEnabled) LeggeSicurezza.IsReadOnly = true;
+            if  (!Pellarex.EstroAF.Core.UserContextCore.Current.SecurityEnabled) LeggeSicurezza.IsReadOnly = true;
             TargetDBSourceDescriptor.ViewName = "DBSources";
             ReportItem.IsReadOnly = true;
             ReportItem.ViewName = "ESCodeSDPMenuNoItemType";
@@ -55,7 +53,7 @@ namespace Configurator
             CheckSecurityOperation();
             EnsureEnableAgentErrorMail();
             // For any tenant other than 1, the AutomaticUpdate container is hidden on every load.
-            if (UserContext.Current.IdTenant != 1)
+            if (Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant != 1)
             {
                 DynamicContainers.HiddenContainers.Add("AutomaticUpdate");
             }
@@ -74,7 +72,7 @@ namespace Configurator
             // The tenant check comes first. For tenants other than 1 the logging switches are
             // therefore read-only whatever SecurityModuleEnabled says. For tenant 1 they are
             // read-only only without the security module.
-            if (UserContext.Current.IdTenant != 1)
+            if (Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant != 1)
             {
                 AutomaticUpdate.IsReadOnly = true;
                 EnableLogUsers.IsReadOnly = true;
@@ -162,7 +160,7 @@ namespace Configurator
                         MessageItem message = new MessageItem("La stampa " + reportViewerTypeEntity.Item + " è stata personalizzata. " +
                             "Il cambio di visualizzatore renderà non utilizzabili i report personalizzati (stampa o schedulazioni). " +
                             "I file personalizzati dovranno essere sostituiti da file compatibili con il visualizzatore selezionato. " +
-                            "Vuoi proseguire?", -1, MessageType.Question);
+                            "Vuoi proseguire?", -1, MessageType.Warning);
                         UserMessageResult result = ClientCommand.ShowUserMessage(message, UserMessageButton.YesNo);
                         // Answering No restores the previous value taken from e.OldValue.
                         if(result == UserMessageResult.No)
@@ -201,7 +199,7 @@ namespace Configurator
                 case "SelectTemplate":
                 case "SaveTemplate":
                 case "DeleteTemplate":
-                    if (UserContext.Current.IdTenant != 1) return false;
+                    if (Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant != 1) return false;
                     else return base.OnAllowAction(action);
                 default: return base.OnAllowAction(action);
             }
@@ -237,7 +235,7 @@ namespace Configurator
                         SmtpPassword = Entity.SMTPPassword,
                         SenderEmail = Entity.From,
                         SenderDisplayName = Entity.FromDisplayName,
-                        EmailType = MailType.Standard
+                        EmailType = MailType.Normal
                     };
                     ((AbstractUpdatableEntity)entity.MailSettings).State = EntityState.Unchanged;
                     EmailTest task = AlbeTorConfigurator.GetTestEmailResult(mServerCommand.AlbeTor, entity);
@@ -261,7 +259,7 @@ namespace Configurator
         {
             // The report browser is limited to menu items of type ReportCard. This filter is added
             // on top of the ESCodeSDPMenuNoItemType view.
-            arg.Filters.Add(new DataParameter("ItemType", "ItemType", string.Empty, DataType.Int32, Operator.OrOperator, ItemType.ReportCard));
+            arg.Filters.Add(new DataParameter("ItemType", "ItemType", string.Empty, DataType.Int, Operator.OrOperator, ItemType.ReportCard));
         }
     }
 }

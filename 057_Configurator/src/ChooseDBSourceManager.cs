@@ -47,7 +47,7 @@ namespace Configurator
                 // Matching ignores case and spaces around each name. Unknown names are skipped,
                 // and a repeated name just marks the same source again.
                 var dbToCheck = Entity.AvailableDBSources.Where(a => a.DBSource.ToLower() == item.Trim().ToLower()).FirstOrDefault();
-                if (dbToCheck != null) dbToCheck.IsSelected = TempTableColumnIsSelected.Yes;
+                if (dbToCheck != null) dbToCheck.IsSelected = TempTableColumnIsSelected.Selected;
             }
         }
 
@@ -56,7 +56,7 @@ namespace Configurator
             base.OnAction(action);
             if (action == "Ok")
             {
-                var selectedDB = Entity.AvailableDBSources.Where(a => a.IsSelected == TempTableColumnIsSelected.Yes);
+                var selectedDB = Entity.AvailableDBSources.Where(a => a.IsSelected == TempTableColumnIsSelected.Selected);
                 string s = string.Empty;
                 // Selecting every source and selecting none both give "Tutte". Otherwise the names
                 // are joined with ", ", for example "A, B", and the trailing separator is trimmed.

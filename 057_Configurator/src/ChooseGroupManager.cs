@@ -47,7 +47,7 @@ namespace Configurator
                 // Codes match ignoring case and surrounding spaces. Unknown codes are ignored, and
                 // duplicates mark the same group again.
                 var groupToCheck = Entity.AvailableGroups.Where(a => a.CodGroup.ToLower() == item.Trim().ToLower()).FirstOrDefault();
-                if (groupToCheck != null) groupToCheck.IsSelected = TempTableColumnIsSelected.Yes;
+                if (groupToCheck != null) groupToCheck.IsSelected = TempTableColumnIsSelected.Selected;
             }
         }
 
@@ -56,7 +56,7 @@ namespace Configurator
             base.OnAction(action);
             if (action == "Ok")
             {
-                var selectedGroups = Entity.AvailableGroups.Where(a => a.IsSelected == TempTableColumnIsSelected.Yes);
+                var selectedGroups = Entity.AvailableGroups.Where(a => a.IsSelected == TempTableColumnIsSelected.Selected);
                 string s = string.Empty;
                 // Selecting all groups and selecting none both give the "Tutti" text. Otherwise
                 // the codes are joined with ", ", for example "G1, G2".

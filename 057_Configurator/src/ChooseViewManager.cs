@@ -20,5 +20,19 @@ namespace Configurator
             AvailableView.AllowFilterBar = true;
             AvailableView.UserSelect = ViewSelect;
         }
+
+        /// <summary>
+        /// The chosen view becomes the dialog result and the window closes; with no row the result is null.
+        /// </summary>
+        private void ViewSelect(UserSelectArg arg)
+        {
+            if (arg.CurrentItem != null)
+            {
+                Entity.Result = new ChooseViewResult { Views = new ObservableList<DisposableView> { arg.CurrentItem as DisposableView } };
+                arg.CloseWindow = true;
+            }
+            else
+                Entity.Result = null;
+        }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Basic;
 using Pellarex.EstroAF.Core;
 
 namespace Configurator
@@ -241,7 +240,7 @@ namespace Configurator
         /// </summary>
         private void ExecuteImportAsync(Action<string, bool> callback, Action<Exception> exceptionCallback)
         {
-            this.EnableWCF = true;
+            ((Pellarex.EstroAF.Core.IUIManager)this).EnableWCF = true;
 
             this.mServerCommand.ExecuteAction("StartExportData", this.Entity);
 
@@ -279,7 +278,7 @@ namespace Configurator
                 }
             }
 
-            this.EnableWCF = false;
+            ((Pellarex.EstroAF.Core.IUIManager)this).EnableWCF = false;
         }
 
         private String SaveLog(ResultEntity r)

@@ -1,7 +1,6 @@
 using System; 
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Controls.HTML;
 
 using System.Data;
 

@@ -1,7 +1,6 @@
 using System; 
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Controls.HTML;
 
 
 namespace Configurator
@@ -58,7 +57,7 @@ namespace Configurator
             // The type cannot be changed until a DB source is chosen. The standard picker is
             // available only when the type is not plain SQL.
             SqlType.IsReadOnly = Entity.DBSource == string.Empty;
-            SQLStandard.IsReadOnly = Entity.SQLType == SQLStandardType.SQL; ;
+            SQLStandard.IsReadOnly = Entity.SQLType == SQLStandardType.None; ;
             SQLStandard.BeforeOpen = SQLStandard_BeforeOpen;
         }
 
@@ -69,7 +68,7 @@ namespace Configurator
         {
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@DBSource", DataType.String, Entity.DBSource));
-            pars.Add(new DataParameter("@Type", DataType.Enum, Entity.SQLType));
+            pars.Add(new DataParameter("@Type", DataType.Int, Entity.SQLType));
 
             GenericParamEntity specificParams = new GenericParamEntity();
             specificParams.Parameters = pars;
@@ -129,12 +128,12 @@ namespace Configurator
                 // Any type change clears the instruction. Switching to plain SQL also clears the
                 // selected standard item.
                 case nameof(Entity.SQLType):
-                    if (Entity.SQLType == SQLStandardType.SQL)
+                    if (Entity.SQLType == SQLStandardType.None)
                     {
                         Entity.SqlInstruction = string.Empty;
                         Entity.SqlStardardItem = string.Empty;
                     }   
-                    SQLStandard.IsReadOnly = Entity.SQLType == SQLStandardType.SQL;
+                    SQLStandard.IsReadOnly = Entity.SQLType == SQLStandardType.None;
                     Entity.SqlInstruction = string.Empty;
                     break;
                 // Choosing a standard item copies the definition returned by the modal into the

@@ -430,7 +430,7 @@ namespace Configurator
         /// </summary>
         private void ExecuteImportAsync(Action<string, bool> callback, Action<Exception> exceptionCallback)
         {
-            EnableWCF = true;
+            ((Pellarex.EstroAF.Core.IUIManager)this).EnableWCF = true;
             mServerCommand.ExecuteAction("StartImport", Entity);
             while (true)
             { 
@@ -455,7 +455,7 @@ namespace Configurator
                     exceptionCallback(ex);
                 }
             }
-            EnableWCF = false;
+            ((Pellarex.EstroAF.Core.IUIManager)this).EnableWCF = false;
         }
 
         private string SaveLog(ResultEntity r)

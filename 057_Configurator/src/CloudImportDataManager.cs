@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Basic;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Online;
@@ -197,7 +196,7 @@ namespace Configurator
         {
             // This runs synchronously. It waits 30 seconds before each status check, and
             // OperationEnded wins over ErrorOccurred when both are set.
-            this.EnableWCF = true;
+            ((Pellarex.EstroAF.Core.IUIManager)this).EnableWCF = true;
 
             this.mServerCommand.ExecuteAction("StartImportData", this.Entity);
 
@@ -232,7 +231,7 @@ namespace Configurator
                 }
             }
 
-            this.EnableWCF = false;
+            ((Pellarex.EstroAF.Core.IUIManager)this).EnableWCF = false;
         }
 
         /// <summary>

@@ -67,8 +67,8 @@ namespace Configurator
                 ClientCommand.CustomCommand("CST_SET_TOKEN", mCreateZalnoLioToken);
             }
 
-            bool result = ClientCommand.ShowUserMessage($"Non risulta presente l'azienda di partenza {Entity.DBSource}." +
-                $" Vuoi crearla ora?", UserMessageButton.YesNo) == UserMessageResult.Yes;
+            bool result = ClientCommand.ShowUserMessage(new TextItem($"Non risulta presente l'azienda di partenza {Entity.DBSource}." +
+                $" Vuoi crearla ora?"), UserMessageButton.YesNo) == UserMessageResult.Yes;
 
             // Answering No closes the window with Success false on the token.
             if (result)
@@ -195,7 +195,7 @@ namespace Configurator
                 // Polling goes on until a batch holds a Success item, and an Error item does not
                 // stop it. After an exception polling stops, and the added Error item ends the
                 // display loop.
-                done = logItems.FirstOrDefault(a => a.MessageType == MessageType.Success) != null;
+                done = logItems.FirstOrDefault(a => a.MessageType == MessageType.EndOperation) != null;
                 if (!done)
                     mReadFeedbackTimer.Start();
             }
@@ -238,7 +238,7 @@ namespace Configurator
                     {
                         // The earliest Success or Error in the whole list decides the outcome. An
                         // Error followed by a Success ends as failure.
-                        last = mMessages.FirstOrDefault(a => a.MessageType == MessageType.Success || a.MessageType == MessageType.Error);
+                        last = mMessages.FirstOrDefault(a => a.MessageType == MessageType.EndOperation || a.MessageType == MessageType.Error);
 
                         Entity.Feedbacks.Clear();
                         mMessages.ToList().ForEach(a => Entity.Feedbacks.Add(a));
@@ -253,7 +253,7 @@ namespace Configurator
                             end = true;
                             success = false;
                             break;
-                        case MessageType.Success:
+                        case MessageType.EndOperation:
                             end = true;
                             success = true;
                             break;
@@ -272,7 +272,7 @@ namespace Configurator
                         // outcome is reported through it by CloseWindow.
                         if (mCreateZalnoLioToken == null)
                         {
-                            bool res = ClientCommand.ShowUserMessage($"L'operazione è terminata correttamente, vuoi andare alla gestione dell'azienda?", UserMessageButton.YesNo)
+                            bool res = ClientCommand.ShowUserMessage(new TextItem($"L'operazione è terminata correttamente, vuoi andare alla gestione dell'azienda?"), UserMessageButton.YesNo)
                                 == UserMessageResult.Yes;
 
                             if (res)
@@ -282,14 +282,14 @@ namespace Configurator
                         }
                         else
                         {
-                            ClientCommand.ShowUserMessage($"Creazione effettuata con successo");
+                            ClientCommand.ShowUserMessage(new TextItem($"Creazione effettuata con successo"));
                         }
                         CloseWindow(true);
                     }
                     else
                     {
                         // On failure the window stays open.
-                        bool res = ClientCommand.ShowUserMessage($"Creazione non riuscita, vuoi visualizzare il log?", UserMessageButton.YesNo)
+                        bool res = ClientCommand.ShowUserMessage(new TextItem($"Creazione non riuscita, vuoi visualizzare il log?"), UserMessageButton.YesNo)
                                == UserMessageResult.Yes;
 
                         if (res)

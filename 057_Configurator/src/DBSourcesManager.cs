@@ -142,8 +142,8 @@ namespace Configurator
             // The placeholder takes DBSource, so a company "ACME" is described as using
             // "ACME_DMS". Choosing ExternalDB later does not rebuild this text, so it keeps the
             // DBSource from load time.
-            DMSTypeDescription = new TextItem("Utilizzando 'Base di dati esterna' i documenti sono ospitati nel database con nome '{0}_DMS' sullo stesso database server in cui è definita l'azienda", new[] { Entity.DBSource });
-            if (Entity.EntityState == CardEntityState.Inserting && Entity.DBLimitReached)
+            DMSTypeDescription = new TextItem("Utilizzando 'Base di dati esterna' i documenti sono ospitati nel database con nome '{0}_DMS' sullo stesso database server in cui è definita l'azienda", -1, new[] { Entity.DBSource });
+            if (Entity.EntityState == CardEntityState.Added && Entity.DBLimitReached)
                 ClientCommand.ShowUserMessage(new TextItem("Non è possible creare nuove aziende in quanto si supera il numero dei database indicati nella licenza"));
             if (Entity.HasToBeOptimazed)
                 ClientCommand.ShowUserMessage(new TextItem("L'Azienda risulta in uno stato non ottimale, si consiglia di effettuare l'Ottimizzazione Azienda per non intercorrere in problemi di lentezza"));
@@ -184,7 +184,7 @@ namespace Configurator
                             if (Entity.DMSMaxFileSize == 0)
                                 Entity.DMSMaxFileSize = Entity.DMSMaxFileSizeDefault;
                             break;
-                        case DMSType.Sql:
+                        case DMSType.ApplicationDB:
                             DMSTypeDescription = new TextItem("I documenti saranno ospitati nel database applicativo");
                             DMSMaxFileSizeDescriptor.IsReadOnly = false;
                             if (Entity.DMSMaxFileSize == 0)
@@ -276,16 +276,16 @@ namespace Configurator
 
                     MessageList messages = new MessageList();
                     if (!result.Success)
-                        messages.Add(new MessageItem("Connessione fallita. Verificare i dati di collegamento !", MessageType.Error));
+                        messages.Add(new MessageItem("Connessione fallita. Verificare i dati di collegamento !", -1, MessageType.Error));
                     else
                     {
-                        messages.Add(new MessageItem("Connessione avvenuta correttamente.", MessageType.Ok));
+                        messages.Add(new MessageItem("Connessione avvenuta correttamente.", -1, MessageType.Info));
                         // The server connection worked, so both outcomes are reported as Ok. They
                         // differ only in whether the named database already exists.
                         if (!result.DataBaseAvailable)
-                            messages.Add(new MessageItem("L'Azienda \"{0}\" fa riferimento alla Base Dati \"{1}\" inesistente sul Server \"{2}\" !", MessageType.Ok, new String[] { Entity.DBSource, Entity.Database, Entity.Server }));
+                            messages.Add(new MessageItem("L'Azienda \"{0}\" fa riferimento alla Base Dati \"{1}\" inesistente sul Server \"{2}\" !", -1, MessageType.Info, new String[] { Entity.DBSource, Entity.Database, Entity.Server }));
                         else
-                            messages.Add(new MessageItem("L'Azienda \"{0}\" fa riferimento alla Base Dati \"{1}\" già esistente sul Server \"{2}\" !", MessageType.Ok, new String[] { Entity.DBSource, Entity.Database, Entity.Server }));
+                            messages.Add(new MessageItem("L'Azienda \"{0}\" fa riferimento alla Base Dati \"{1}\" già esistente sul Server \"{2}\" !", -1, MessageType.Info, new String[] { Entity.DBSource, Entity.Database, Entity.Server }));
                     }
                     ClientCommand.ShowUserMessage(new TextItem("Risultati Test Connessione"), messages);
                     break;
@@ -312,7 +312,7 @@ namespace Configurator
                     {
                         case VersionEnum.Release:
                             // Any answer other than Yes cancels the upgrade.
-                            if (ClientCommand.ShowUserMessage(new TextItem("Attenzione, Il database {0} sarà aggiornato alla nuova versione,\nSi vuole procedere con l'aggiornamento?", new String[] { Entity.Database }), UserMessageButton.YesNo) != UserMessageResult.Yes)
+                            if (ClientCommand.ShowUserMessage(new TextItem("Attenzione, Il database {0} sarà aggiornato alla nuova versione,\nSi vuole procedere con l'aggiornamento?", -1, new String[] { Entity.Database }), UserMessageButton.YesNo) != UserMessageResult.Yes)
                                 break;
                             GenericParamEntity param = new GenericParamEntity();
                             param.Parameters.Add(new DataParameter("DBSource", DataType.String, Entity.DBSource));
@@ -367,7 +367,7 @@ namespace Configurator
                     }
                     else
                     {
-                        ClientCommand.ShowUserMessage(new TextItem("Test invio mail"), new MessageList(new MessageItem("Operazione annullata", MessageType.Ok)));
+                        ClientCommand.ShowUserMessage(new TextItem("Test invio mail"), new MessageList() { new MessageItem("Operazione annullata", -1, MessageType.Info) });
                     }
                     break;
 
@@ -379,7 +379,7 @@ namespace Configurator
                         // message.
                         switch (rePreMail.MailType)
                         {
-                            case MailType.Email:
+                            case MailType.Normal:
                                 ConfigureMailSettings(Entity.EmailSettings, rePreMail.Provider);
                                 break;
                             case MailType.Pec:
@@ -390,7 +390,7 @@ namespace Configurator
                     }
                     else
                     {
-                        ClientCommand.ShowUserMessage(new TextItem("Configurazione Email"), new MessageList(new MessageItem("Operazione annullata da utente")));
+                        ClientCommand.ShowUserMessage(new TextItem("Configurazione Email"), new MessageList() { new MessageItem("Operazione annullata da utente") });
 
                     }
                     break;
@@ -452,19 +452,19 @@ namespace Configurator
                 case SMTPProviderEnum.Gmail:
                     emailSettings.SmtpServer = "smtp.gmail.com";
                     emailSettings.SmtpPort = 587;
-                    emailSettings.SmtpEncryptionType = SmtpEncryptionType.Ssl;
+                    emailSettings.SmtpEncryptionType = SmtpEncryptionType.SSL;
                     emailSettings.SmtpTimeout = 100;
                     break;
                 case SMTPProviderEnum.Outlook:
                     emailSettings.SmtpServer = "smtp-mail.outlook.com";
                     emailSettings.SmtpPort = 587;
-                    emailSettings.SmtpEncryptionType = SmtpEncryptionType.Ssl;
+                    emailSettings.SmtpEncryptionType = SmtpEncryptionType.SSL;
                     emailSettings.SmtpTimeout = 100;
                     break;
                 case SMTPProviderEnum.Yahoo:
                     emailSettings.SmtpServer = "smtp.mail.yahoo.com";
                     emailSettings.SmtpPort = 587;
-                    emailSettings.SmtpEncryptionType = SmtpEncryptionType.Ssl;
+                    emailSettings.SmtpEncryptionType = SmtpEncryptionType.SSL;
                     emailSettings.SmtpTimeout = 100;
                     break;
             }
@@ -487,7 +487,7 @@ namespace Configurator
 
             switch (mailType)
             {
-                case MailType.Email:
+                case MailType.Normal:
                     values.MailSettings = Entity.EmailSettings;
                     result = AlbeTorConfigurator.GetTestEmailResult(mServerCommand.AlbeTor, values);
                     break;
@@ -525,13 +525,13 @@ namespace Configurator
                     if (IsCloudPremise())
                         return false;
                     else
-                        return Entity.State == Pellarex.EstroAF.EntityState.New;
+                        return Entity.State == Pellarex.EstroAF.EntityState.Added;
                 case "OpenMemo":
                     return true;
                 case "UpgradeDB":
                     if (IsCloudPremise())
                         return false;
-                    return Entity.EntityState == CardEntityState.Viewing && Entity.CanUpgrade;
+                    return Entity.EntityState == CardEntityState.None && Entity.CanUpgrade;
 
                 case "SelectTemplate":
                 case "DeleteTemplate":
@@ -543,13 +543,13 @@ namespace Configurator
                     break;
                 case "RenameDBSource":
                     //Non si rinomina se nuovo
-                    if (Entity.EntityState != CardEntityState.Viewing || string.IsNullOrWhiteSpace(Entity.DBSource) || Entity.DBSource.ToLower() == "zalnolio")
+                    if (Entity.EntityState != CardEntityState.None || string.IsNullOrWhiteSpace(Entity.DBSource) || Entity.DBSource.ToLower() == "zalnolio")
                         return false;
                     return true;
                 case "Save":
                     // On insert over the license limit, Save stays disabled. The load-time message
                     // only explains why.
-                    if (Entity.EntityState == CardEntityState.Inserting && Entity.DBLimitReached)
+                    if (Entity.EntityState == CardEntityState.Added && Entity.DBLimitReached)
                         return false;
                     break;
                 case "TestMail":
@@ -563,15 +563,15 @@ namespace Configurator
                 case "PredefinedEmailSettings":
                     // Predefined settings and layout reset are offered only while editing. Reset
                     // also needs a layout that differs from the default.
-                    if (Entity.EntityState != CardEntityState.Viewing)
+                    if (Entity.EntityState != CardEntityState.None)
                         return true;
                     return false;
                 case "ResetEmailLayout":
-                    if (Entity.EntityState != CardEntityState.Viewing && mDefaultEmailLayout != Entity.EmailLayout)
+                    if (Entity.EntityState != CardEntityState.None && mDefaultEmailLayout != Entity.EmailLayout)
                         return true;
                     return false;
                 case "ReconstructIndex":
-                    if (Entity.EntityState == CardEntityState.Inserting)
+                    if (Entity.EntityState == CardEntityState.Added)
                         return false;
                     break;
 
@@ -579,7 +579,7 @@ namespace Configurator
                 case "DownloadAndRestoreZalnolio":
                     if (string.IsNullOrWhiteSpace(Entity.DBSource))
                         return false;
-                    if (Entity.State == Pellarex.EstroAF.EntityState.New)
+                    if (Entity.State == Pellarex.EstroAF.EntityState.Added)
                         return false;
                     // Restore needs a saved company named "zalnolio", and the base rule must also
                     // allow it.
@@ -601,13 +601,13 @@ namespace Configurator
             {
                 if (Entity.IsTemplateDBSource)
                 {
-                    messageList.Add(new MessageItem("Impossibile cancellare la azienda è utilizzata come Database per i Metadati nei Parametri.", MessageType.Error));
+                    messageList.Add(new MessageItem("Impossibile cancellare la azienda è utilizzata come Database per i Metadati nei Parametri.", -1, MessageType.Error));
                     return messageList; // annullo l' operazione.
                 }
 
                 if (Entity.IsSlaveDBMirrorTables)
                 {
-                    messageList.Add(new MessageItem("Impossibile cancellare l'azienda perchè è utilizzata come slave per il Database {0}", MessageType.Error, new[] { Entity.DBMasterMirrorTables }));
+                    messageList.Add(new MessageItem("Impossibile cancellare l'azienda perchè è utilizzata come slave per il Database {0}", -1, MessageType.Error, new[] { Entity.DBMasterMirrorTables }));
                     return messageList; // annullo l' operazione.
                 }
 
@@ -625,11 +625,11 @@ namespace Configurator
             // Database are cleared only when they still equal DBSource, meaning they were copied
             // from it when it was entered. A corrected name then fills them again, and names the
             // user typed are kept.
-            if (action == "Save" && Entity.EntityState == CardEntityState.Inserting)
+            if (action == "Save" && Entity.EntityState == CardEntityState.Added)
             {
                 if (!IsValidName(Entity.DBSource))
                 {
-                    messageList.Add(new MessageItem("Il nome azienda è composto da caratteri non validi", "DBSource", MessageType.Error));
+                    messageList.Add(new MessageItem("Il nome azienda è composto da caratteri non validi", -1, "DBSource", MessageType.Error));
                     if (Entity.Description.Equals(Entity.DBSource))
                         Entity.Description = string.Empty;
                     if (Entity.Database.Equals(Entity.DBSource))
@@ -638,7 +638,7 @@ namespace Configurator
                 }
                 if (!IsValidName(Entity.Database))
                 {
-                    messageList.Add(new MessageItem("Il nome della base dati è composto da caratteri non validi", "Database", MessageType.Error));
+                    messageList.Add(new MessageItem("Il nome della base dati è composto da caratteri non validi", -1, "Database", MessageType.Error));
                     return messageList;
                 }
             }
@@ -649,7 +649,7 @@ namespace Configurator
                 // before the mirror table check runs.
                 if (!string.IsNullOrEmpty(Entity.EmailLayout) && Entity.EmailLayout != mDefaultEmailLayout && !Entity.EmailLayout.ToUpper().Contains("CONTENUTO"))
                 {
-                    messageList.Add(new MessageItem("La grafica delle mail deve contenere la parola 'CONTENUTO'", "EmailLayout", MessageType.Error));
+                    messageList.Add(new MessageItem("La grafica delle mail deve contenere la parola 'CONTENUTO'", -1, "EmailLayout", MessageType.Error));
                     return messageList;
                 }
                 // Each mirror table row without a sync profile adds its own error, so all missing
@@ -658,28 +658,28 @@ namespace Configurator
                 {
                     if (string.IsNullOrEmpty(tableSaved.CodSyncProfile))
                     {
-                        messageList.Add(new MessageItem("Attenzione compilare il profilo per la ditta impostata come slave: {0} ", "MirrorTables", MessageType.Error, new[] { tableSaved.DBSourceSlave }));
+                        messageList.Add(new MessageItem("Attenzione compilare il profilo per la ditta impostata come slave: {0} ", -1, "MirrorTables", MessageType.Error, new[] { tableSaved.DBSourceSlave }));
                     }
                 }
             }
 
             if (action == "UpgradeDB")
             {
-                if (Entity.EntityState == CardEntityState.Inserting)
-                    messageList.Add(new MessageItem("La azienda deve essere prima creata", MessageType.Ok));
+                if (Entity.EntityState == CardEntityState.Added)
+                    messageList.Add(new MessageItem("La azienda deve essere prima creata", -1, MessageType.Info));
                 if (!Entity.NeedUpdate)
                 {
                     // Running the update scripts again is optional. Answering No adds the message.
                     if (ClientCommand.ShowUserMessage(new TextItem("L'azienda non richiede aggiornamento, vuoi eseguire nuovamente gli script sql di aggiornamento?"), UserMessageButton.YesNo) == UserMessageResult.No)
-                        messageList.Add(new MessageItem("Operazione annullata", MessageType.Ok));
+                        messageList.Add(new MessageItem("Operazione annullata", -1, MessageType.Info));
                 }
             }
 
             if (action == "RenameDBSource" && Entity.IsTemplateDBSource)
-                messageList.Add(new MessageItem("Impossibile rinominare l'azienda utilizzata come Database per i Metadati nei Parametri.", MessageType.Error));
+                messageList.Add(new MessageItem("Impossibile rinominare l'azienda utilizzata come Database per i Metadati nei Parametri.", -1, MessageType.Error));
 
             if (action == "Insert" && Entity.DBLimitReached)
-                messageList.Add(new MessageItem("Non è possible creare nuove aziende in quanto si supera il numero dei database indicati nella licenza", MessageType.Error));
+                messageList.Add(new MessageItem("Non è possible creare nuove aziende in quanto si supera il numero dei database indicati nella licenza", -1, MessageType.Error));
             return messageList;
         }
 

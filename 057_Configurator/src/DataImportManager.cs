@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using static Pellarex.EstroAF.Core.EstEnumerations;
 
 namespace Configurator
 {

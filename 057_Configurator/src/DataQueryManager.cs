@@ -58,7 +58,7 @@ namespace Configurator
             {
                 // An existing query passes its stored DBSources to the modal. A new one passes an
                 // empty string, since it has no sources yet.
-                if (Entity.State != EntityState.New)
+                if (Entity.State != EntityState.Added)
                 {
                     arg.ClientParam = Entity.DBSources;
                 }
@@ -107,9 +107,9 @@ namespace Configurator
                 if (!string.IsNullOrWhiteSpace(Entity.Sql))
                 {
                     GenericParamEntity request = new GenericParamEntity();
-                    request.Parameters.Add(new DataParameter("Sql", DataType.Text, Entity.Sql));
+                    request.Parameters.Add(new DataParameter("Sql", DataType.String, Entity.Sql));
                     // SqlDetail is sent even when empty; only Sql is checked.
-                    request.Parameters.Add(new DataParameter("SqlDetail", DataType.Text, Entity.SqlDetail));
+                    request.Parameters.Add(new DataParameter("SqlDetail", DataType.String, Entity.SqlDetail));
 
                     var response = mServerCommand.GetEntity<DatalistPreviewEntity>("DatalistPreview", request);
 
@@ -173,7 +173,7 @@ namespace Configurator
             // first entry.
             this.ItemDescriptor.IsReadOnly = true;
 
-            if (Entity.EntityState == CardEntityState.New)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 this.ItemDescriptor.IsReadOnly = false;
             }
@@ -254,7 +254,7 @@ namespace Configurator
                             }
                             else if ((object)filter != e.OldValue)
                             {
-                                filter.OperatorDataQuery = OperatorDataQuery.Nothing;
+                                filter.OperatorDataQuery = OperatorDataQuery.NotSet;
                             }
                             break;
                         case "FieldName":
@@ -391,13 +391,13 @@ namespace Configurator
                 case DataQueryFilterType.Dropbox:
                 case DataQueryFilterType.MultipleSelection:
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Like));
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.minorEqual));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.LessEqual));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.NotEqual));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Equal));
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.majorEqual));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.GreatEqual));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.NotIn));
                     break;
-                case DataQueryFilterType.DateRange:
+                case DataQueryFilterType.Date:
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Like));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.In));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.NotEqual));
@@ -405,34 +405,34 @@ namespace Configurator
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.NotIn));
                     break;
                 case DataQueryFilterType.ESCode:
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Minor));
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Major));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Less));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Greater));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.In));
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.minorEqual));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.LessEqual));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.NotEqual));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Equal));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.NotIn));
                     break;
-                case DataQueryFilterType.TextBox:
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Minor));
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Major));
+                case DataQueryFilterType.Text:
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Less));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Greater));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.In));
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.minorEqual));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.LessEqual));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Equal));
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.majorEqual));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.GreatEqual));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.NotIn));
                     break;
                 case DataQueryFilterType.SingleSelection:
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Default));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.NotSet));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Like));
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Minor));
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Major));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Less));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Greater));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.In));
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.minorEqual));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.LessEqual));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.NotEqual));
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.majorEqual));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.GreatEqual));
                     this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.NotIn));
-                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.Nothing));
+                    this.OperatorDataQueryDescriptor.HiddenValues.Add(Convert.ToInt32(OperatorDataQuery.NotSet));
                     break;
                 default:
                     break;

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.SqlPackage;
 
 namespace Configurator
 {

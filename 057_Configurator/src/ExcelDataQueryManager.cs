@@ -46,7 +46,7 @@ namespace Configurator
 			{
 				// In detail state the DB source chooser gets an empty string instead of the
 				// current sources.
-				if (Entity.State != EntityState.Detail)
+				if (Entity.State != EntityState.CreatedByParent)
 				{
 					arg.ClientParam = Entity.DBSources;
 				}
@@ -67,9 +67,9 @@ namespace Configurator
 			{
 				// The item code browser is limited to item types 2, 8 and 24 only when creating or
 				// copying; in other states no filter is added.
-				if (Entity.State == EntityState.New || Entity.State == EntityState.Copy)
+				if (Entity.State == EntityState.Added || Entity.State == EntityState.Added)
 				{
-					arg.Filters.Add(new DataParameter("ItemTypePar", "ItemType", "", DataType.Integer, Operator.Contained, new int[] { 2, 8, 24 }));
+					arg.Filters.Add(new DataParameter("ItemTypePar", "ItemType", "", DataType.Int, Operator.In, new int[] { 2, 8, 24 }));
 				}
 			};
 
@@ -126,7 +126,7 @@ namespace Configurator
 					if (String.IsNullOrEmpty(Entity.File))
 					{
 						Entity.File = string.Format("Xml\\{0}.xml", Entity.Item);
-						Entity.ItemType = ItemType.CustomPresentation;
+						Entity.ItemType = ItemType.ExcelDataQuery;
 						Entity.DBSources = "Tutte";
 					}
 					break;
@@ -158,7 +158,7 @@ namespace Configurator
 						switch (e.Property)
 						{
 							case "FilterType":
-								if (filterEntity.FilterType == ExcelDataQueryFilterType.MultipleSelection)
+								if (filterEntity.FilterType == ExcelDataQueryFilterType.ESCode)
 								{
 									ModalFilterViewNameDescriptor.IsReadOnly = false;
 								}
@@ -224,7 +224,7 @@ namespace Configurator
 
 			// The item code is editable only on new cards.
 			ItemDescriptor.IsReadOnly = true;
-			if (Entity.EntityState == CardEntityState.New)
+			if (Entity.EntityState == CardEntityState.Added)
 			{
 				ItemDescriptor.IsReadOnly = false;
 			}
@@ -262,7 +262,7 @@ namespace Configurator
 			ExcelDataQueryFilter filterEntity = arg.CurrentItem as ExcelDataQueryFilter;
 			// With no current row the view name modal stays editable. Only a filter that is not
 			// multiple selection locks it.
-			if (filterEntity != null && filterEntity.FilterType != ExcelDataQueryFilterType.MultipleSelection)
+			if (filterEntity != null && filterEntity.FilterType != ExcelDataQueryFilterType.ESCode)
 			{
 				ModalFilterViewNameDescriptor.IsReadOnly = true;
 			}

@@ -45,7 +45,7 @@ namespace Configurator
 		{
 			// Lists users of the chosen DB source plus users whose DB source is empty.
 			string[] dbnames = new string[] { Entity.DBSource, string.Empty };
-            arg.Filters.Add(new DataParameter("DBSource", "DBSource", "", DataType.String, Operator.Contained, dbnames));
+            arg.Filters.Add(new DataParameter("DBSource", "DBSource", "", DataType.String, Operator.In, dbnames));
 		}
         
         protected override void OnDataChanged(DataChangedEventArgs e)

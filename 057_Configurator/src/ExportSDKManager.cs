@@ -79,7 +79,7 @@ namespace Configurator
                     Entity.SDKItems.ToList().ForEach(a => a.IsSelected = TempTableColumnIsSelected.Selected);
                     break;
                 case "DeselectAll":
-                    Entity.SDKItems.ToList().ForEach(a => a.IsSelected = TempTableColumnIsSelected.Deselected);
+                    Entity.SDKItems.ToList().ForEach(a => a.IsSelected = TempTableColumnIsSelected.Unselected);
                     break;
                 default:
                     base.OnAction(action);

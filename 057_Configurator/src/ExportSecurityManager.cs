@@ -39,7 +39,7 @@ namespace Configurator
             base.OnDataLoaded();
             // The filter and the Save dialog type are set again after every data load.
             PercorsoFileControlDescriptor.Filter = "XML | *.xml";
-            PercorsoFileControlDescriptor.DialogType = DialogType.Save;
+            PercorsoFileControlDescriptor.DialogType = DialogType.SaveFile;
         }
 
         /// <summary>

@@ -48,11 +48,11 @@ namespace Configurator
             AreasPermissions.IsReadOnly = false;
             MenuItemsPermissions.IsReadOnly = false;
 
-            if (!UserContext.Current.SecurityEnabled)
+            if (!Pellarex.EstroAF.Core.UserContextCore.Current.SecurityEnabled)
             {
                 // The flag is cleared only outside Insert. A save block set by
                 // OnBeforeAction("Insert") therefore survives the load of the new record.
-                if (Entity.EntityState != CardEntityState.Insert) mDisableSave = false;
+                if (Entity.EntityState != CardEntityState.Added) mDisableSave = false;
                 AreasPermissions.IsReadOnly = true;
                 MenuItemsPermissions.IsReadOnly = true;
                 CheckSecurityOperation();
@@ -87,7 +87,7 @@ namespace Configurator
         {
             // Inserting without security shows the message, locks both grids and disables Save. It
             // then returns the message list instead of the base result.
-            if (action == "Insert" && !UserContext.Current.SecurityEnabled)
+            if (action == "Insert" && !Pellarex.EstroAF.Core.UserContextCore.Current.SecurityEnabled)
             {
                 MessageItem message = EstroHelper.CheckSecurityOperation();
                 MessageList list = new MessageList();
@@ -143,11 +143,11 @@ namespace Configurator
                 case "Rimuovi":
                     // Adding or removing needs security enabled and the card in Modify or Insert
                     // state.
-                    return UserContext.Current.SecurityEnabled && (Entity.EntityState == CardEntityState.Modify || Entity.EntityState == CardEntityState.Insert);
+                    return Pellarex.EstroAF.Core.UserContextCore.Current.SecurityEnabled && (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added);
                 case "Insert":
-                    return UserContext.Current.SecurityEnabled;
+                    return Pellarex.EstroAF.Core.UserContextCore.Current.SecurityEnabled;
                 case "Delete":
-                    return UserContext.Current.SecurityEnabled && Entity.CanDelete;
+                    return Pellarex.EstroAF.Core.UserContextCore.Current.SecurityEnabled && Entity.CanDelete;
                 case "Save":
                     // A save block set during Insert overrides the base rule.
                     if (mDisableSave) return false;
@@ -157,16 +157,16 @@ namespace Configurator
                 case "SelectTemplate":
                 case "DeleteTemplate":
                 case "SaveTemplate":
-                    if (UserContext.Current.IdTenant != 1) return false;
+                    if (Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant != 1) return false;
                     else return base.OnAllowAction(action);
                 case "GCInvisibleAll":
                 case "GCVisibleAll":
                     // Bulk actions follow the grid's read-only state. They are therefore
                     // unavailable for locked groups, without security, and in Search state.
-                    return !MenuItemsPermissions.IsReadOnly && Entity.EntityState != CardEntityState.Search;
+                    return !MenuItemsPermissions.IsReadOnly && Entity.EntityState != CardEntityState.None;
                 case "PartiEnabledALL":
                 case "PartiDisabledALL":
-                    return !DashboardParts.IsReadOnly && Entity.EntityState != CardEntityState.Search;
+                    return !DashboardParts.IsReadOnly && Entity.EntityState != CardEntityState.None;
                 default:
                     return base.OnAllowAction(action);
             }

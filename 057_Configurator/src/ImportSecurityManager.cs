@@ -56,13 +56,13 @@ namespace Configurator
                     // pass.
                     if (string.IsNullOrWhiteSpace(Entity.PercorsoFile))
                     {
-                        mex.Add(new MessageItem("Impossibile continuare, selezionare un file da importare", MessageType.Error));
+                        mex.Add(new MessageItem("Impossibile continuare, selezionare un file da importare", -1, MessageType.Error));
                         return mex;
                     }
 
                     else if (!File.Exists(Entity.PercorsoFile))
                     {
-                        mex.Add(new MessageItem("Impossibile continuare: il file selezionato non esiste più", MessageType.Error));
+                        mex.Add(new MessageItem("Impossibile continuare: il file selezionato non esiste più", -1, MessageType.Error));
                         return mex;
                     }
 

@@ -4,8 +4,6 @@ using System.Xml.Serialization;
 
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Cloud;
-using Pellarex.EstroAF.SqlPackage;
 using Pellarex.EstroAF.Online;
 
 namespace Configurator
@@ -67,7 +65,7 @@ namespace Configurator
 			if (!Entity.SDP)
 			{
 				MessageList mess = new MessageList();
-				mess.Add(new MessageItem("Questa notifica è stata definita incorrettamente in SDKConfig.xml, anziché in SDPConfig.xml.", MessageType.Warning));
+				mess.Add(new MessageItem("Questa notifica è stata definita incorrettamente in SDKConfig.xml, anziché in SDPConfig.xml.", -1, MessageType.Warning));
 				ClientCommand.ShowUserMessage(new TextItem("Operazione di modifica non consentita"), mess);
 			}
 
@@ -104,8 +102,8 @@ namespace Configurator
 				if (!string.IsNullOrWhiteSpace(Entity.ConditionSql))
 				{
 					GenericParamEntity par = new GenericParamEntity();
-					par.Parameters.Add(new DataParameter("Sql", DataType.Text, Entity.ConditionSql));
-					par.Parameters.Add(new DataParameter("SqlDetail", DataType.Text, Entity.DetailSql));
+					par.Parameters.Add(new DataParameter("Sql", DataType.String, Entity.ConditionSql));
+					par.Parameters.Add(new DataParameter("SqlDetail", DataType.String, Entity.DetailSql));
 
 					// The server builds the preview from both queries, and the result opens in the
 					// DatalistPreview modal.

@@ -1,7 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.ICore;
-using Pellarex.EstroAF.Modules;
 
 namespace Configurator
 {
@@ -42,7 +40,7 @@ namespace Configurator
 
             // The feed name is editable only on a new card. OnAfterAction repeats this after each
             // action.
-            FeedName.IsReadOnly = Entity.EntityState != CardEntityState.New;
+            FeedName.IsReadOnly = Entity.EntityState != CardEntityState.Added;
             Description.IsReadOnly = Entity.Override || Entity.Standard;
             SQL.IsReadOnly = Entity.Override || Entity.Standard;
             PrimaryKeyColumn.IsReadOnly = Entity.Override || Entity.Standard;
@@ -97,7 +95,7 @@ namespace Configurator
         {
             base.OnAfterAction(action);
 
-            if (Entity.EntityState == CardEntityState.New)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 FeedName.IsReadOnly = false;
             }

@@ -38,7 +38,7 @@ namespace Configurator
 			ChooseDBSourceDescriptor.ItemName = "ChooseDBSource";
 			ChooseDBSourceDescriptor.BeforeOpen = (BeforeOpenArg arg) =>
 			{
-				if (Entity.State != EntityState.Detail)
+				if (Entity.State != EntityState.CreatedByParent)
 				{
 					arg.ClientParam = Entity.DBSources;
 				}
@@ -123,7 +123,7 @@ namespace Configurator
 			base.OnDataLoaded();
 
 			ItemDescriptor.IsReadOnly = true;
-			if (Entity.EntityState == CardEntityState.New)
+			if (Entity.EntityState == CardEntityState.Added)
 			{
 				ItemDescriptor.IsReadOnly = false;
 			}

@@ -43,7 +43,7 @@ namespace Configurator
 			if (!Entity.SDP)
 			{
 				MessageList mess = new MessageList();
-				mess.Add(new MessageItem("La sicurezza REST per questa azienda è stata definita incorrettamente in SDKConfig.xml, anziché in SDPConfig.xml.", MessageType.Warning));
+				mess.Add(new MessageItem("La sicurezza REST per questa azienda è stata definita incorrettamente in SDKConfig.xml, anziché in SDPConfig.xml.", -1, MessageType.Warning));
 				ClientCommand.ShowUserMessage(new TextItem("Operazione di modifica non consentita"), mess);
 			}
 		}

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.SqlPackage;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -79,7 +78,7 @@ namespace Configurator
         /// </summary>
         private void ExecuteReconstructIndexAsync(Action<string, bool> callback, Action<Exception> exceptionCallback)
         {
-            EnableWCF = true;
+            ((Pellarex.EstroAF.Core.IUIManager)this).EnableWCF = true;
             mServerCommand.ExecuteAction("Execute", Entity);
             while (true)
             {
@@ -106,7 +105,7 @@ namespace Configurator
                     exceptionCallback(ex);
                 }
             }
-            EnableWCF = false;
+            ((Pellarex.EstroAF.Core.IUIManager)this).EnableWCF = false;
         }
 
         private string SaveLog(ResultEntity r)

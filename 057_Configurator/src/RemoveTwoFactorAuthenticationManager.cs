@@ -1,7 +1,5 @@
-using Pellarex.EstroAF.Expression;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Core.Interface;
 namespace Configurator
 {
     public class RemoveTwoFactorAuthenticationManager : UIManagerBase

@@ -3,7 +3,6 @@ namespace Configurator {
     using System.ComponentModel;
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Core;
-    using Pellarex.EstroAF.Core.DbEngineHelper;
 
     /// <summary>
     /// Manager che gestisce il ripristino di una Base Dati

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.SqlPackage;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -87,7 +86,7 @@ namespace Configurator
         /// </summary>
         private void ExecuteRestoreZalnolio(Action<string, bool> callback, Action<Exception> exceptionCallback)
         {
-            EnableWCF = true;
+            ((Pellarex.EstroAF.Core.IUIManager)this).EnableWCF = true;
             mServerCommand.ExecuteAction("Execute", Entity);
             while (true)
             {
@@ -116,7 +115,7 @@ namespace Configurator
                     exceptionCallback(ex);
                 }
             }
-            EnableWCF = false;
+            ((Pellarex.EstroAF.Core.IUIManager)this).EnableWCF = false;
         }
 
         private string SaveLog(ResultEntity r)

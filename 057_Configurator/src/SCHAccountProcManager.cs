@@ -4,7 +4,6 @@ using System.Linq;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF;
 using Configurator;
-using Pellarex.EstroAF.OnlineEntity;
 
 namespace Configurator
 {
@@ -47,7 +46,7 @@ namespace Configurator
                 var currentItem = e.CurrentItem as SCHAccountProcRigheEntity;
                 // A timeout of 30 is filled in only when the type moves from Undefined to a
                 // defined type. A change between two defined types keeps the existing timeout.
-                if(((SchAccountProcType)e.OldValue == SchAccountProcType.Undefined) && (currentItem.SchAccountProcType != SchAccountProcType.Undefined))
+                if(((SchAccountProcType)e.OldValue == SchAccountProcType.None) && (currentItem.SchAccountProcType != SchAccountProcType.None))
                 {
                     currentItem.TimeOut = 30;
                 }

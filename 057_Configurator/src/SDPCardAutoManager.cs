@@ -350,7 +350,7 @@ namespace Configurator
             // This advisory is shown on every data load, whatever the card's state.
             MessageList messaggio = new MessageList()
             {
-                new MessageItem("Dalla versione 4.0 si consiglia di implementare le maschere di inserimento automatiche con la nuova funzionalità 'Inserimento dati' di VBScript.", -1, Pellarex.EstroAF.MessageType.Notification),
+                new MessageItem("Dalla versione 4.0 si consiglia di implementare le maschere di inserimento automatiche con la nuova funzionalità 'Inserimento dati' di VBScript.", -1, Pellarex.EstroAF.MessageType.Info),
             };
             this.ClientCommand.ShowUserMessage(new TextItem("Consiglio", -1), messaggio);
             #endregion
@@ -362,7 +362,7 @@ namespace Configurator
             {
                 MessageList messaggio2 = new MessageList()
                 {
-                    new MessageItem("Questa card è stata definita incorrettamente in SDKConfig.xml, anziché in SDPConfig.xml.", -1, Pellarex.EstroAF.MessageType.Notification),
+                    new MessageItem("Questa card è stata definita incorrettamente in SDKConfig.xml, anziché in SDPConfig.xml.", -1, Pellarex.EstroAF.MessageType.Info),
                 };
                 this.ClientCommand.ShowUserMessage(new TextItem("Operazione di modifica non consentita", -1), messaggio2);
             }
@@ -464,7 +464,7 @@ namespace Configurator
         private void AbilitaCampi()
         {
             // Item can be edited only while the entity is new. Once saved it stays read-only.
-            if (this.Entity.State == EntityState.New)
+            if (this.Entity.State == EntityState.Added)
             {
                 this.ItemControlDescriptor.IsReadOnly = false;
             }

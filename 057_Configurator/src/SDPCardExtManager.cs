@@ -64,15 +64,15 @@ namespace Configurator
             {
                 if (Entity.State == EntityState.Added)
                 {
-                    arg.Filters.Add(new DataParameter("ExtTypePar", "ExtType", "", DataType.Int32, Operator.In, new int[] { 0, 5 }));
-                    arg.Filters.Add(new DataParameter("ItemTypePar", "ItemType", "", DataType.Int32, Operator.In, new int[] { 2, 8 }));
+                    arg.Filters.Add(new DataParameter("ExtTypePar", "ExtType", "", DataType.Int, Operator.In, new int[] { 0, 5 }));
+                    arg.Filters.Add(new DataParameter("ItemTypePar", "ItemType", "", DataType.Int, Operator.In, new int[] { 2, 8 }));
                 }
 
             };
 
             // Descrittore Combo
-            ColumnFormatInfoDescriptor.HiddenValues.Add(System.Convert.ToInt32(ControlFormatInfo.Currency));   // 4
-            ColumnFormatInfoDescriptor.HiddenValues.Add(System.Convert.ToInt32(ControlFormatInfo.Percent));  // 5
+            ColumnFormatInfoDescriptor.HiddenValues.Add(System.Convert.ToInt32(ControlFormatInfo.Valuta));   // 4
+            ColumnFormatInfoDescriptor.HiddenValues.Add(System.Convert.ToInt32(ControlFormatInfo.Percentuale));  // 5
             ColumnFormatInfoDescriptor.HiddenValues.Add(System.Convert.ToInt32(ControlFormatInfo.Scientific));   // 6
 
             // Panello11
@@ -164,7 +164,7 @@ namespace Configurator
 
             // Item stays editable only in EditEntity state, and every other action leaves it
             // read-only.
-            if (Entity.EntityState == CardEntityState.EditEntity)
+            if (Entity.EntityState == CardEntityState.Modified)
                 ItemDescriptor.IsReadOnly = false;
             else
                 ItemDescriptor.IsReadOnly = true;

@@ -154,7 +154,7 @@ namespace Configurator
 
             // Crystal is never offered as a viewer type here. The advice message is shown every
             // time the card initialises.
-            ViewerType.HiddenValues.Add((int)ReportViewerType.Crystal);
+            ViewerType.HiddenValues.Add((int)ReportViewerType.CR);
             var ml = new MessageList()
             {
                 new MessageItem("Dalla versione 4.0 si consiglia di implementare le stampe automatiche con la nuova funzionalità 'Stampe' di VBScript.", -1, MessageType.Warning)
@@ -165,7 +165,7 @@ namespace Configurator
         protected override void OnAfterAction(string action)
         {
             base.OnAfterAction(action);
-            if (Entity.State == EntityState.Inserted)
+            if (Entity.State == EntityState.Added)
             {
                 ItemDescriptor.IsReadOnly = false;
             }
@@ -224,7 +224,7 @@ namespace Configurator
         private void EnsureViewerType()
         {
             // Called on load and on every EntityState change, so the combo follows the card state.
-            ViewerType.IsReadOnly = !(Entity.EntityState == CardEntityState.EditableWithArchive);
+            ViewerType.IsReadOnly = !(Entity.EntityState == CardEntityState.Modified);
         }
 
         /// <summary>

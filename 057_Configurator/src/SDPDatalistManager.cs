@@ -2,7 +2,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using System.Collections.Generic;
 using System;
-using Pellarex.EstroAF.PcUI;
 
 namespace Configurator
 {
@@ -159,8 +158,8 @@ namespace Configurator
             if (!Entity.SDP)
             {
                 var message = new MessageList();
-                message.Add(new MessageItem("L'opzione è gestita da SDK e pertanto non è modificabile da questa maschera", level: MessageType.Warning));
-                ClientCommand.ShowUserMessage("Attenzione", message);
+                message.Add(new MessageItem("L'opzione è gestita da SDK e pertanto non è modificabile da questa maschera", -1, MessageType.Warning));
+                ClientCommand.ShowUserMessage(new TextItem("Attenzione"), message);
             }
         }
     }

@@ -1,7 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DataSource;
-using Pellarex.EstroAF.Utils;
 
 namespace Configurator
 {
@@ -73,7 +71,7 @@ namespace Configurator
                 case "Modify":
                     // The item code is locked only when Modify leaves the card in Modify state.
                     // Any other action makes it editable again.
-                    if (Entity.EntityState == CardEntityState.Modify)
+                    if (Entity.EntityState == CardEntityState.Modified)
                         ItemControlDescriptor.IsReadOnly = true;
                     break;
                 default: ItemControlDescriptor.IsReadOnly = false; break;
@@ -104,7 +102,7 @@ namespace Configurator
                 case "SelectTemplate":
                 case "SaveTemplate":
                 case "DeleteTemplate":
-                    if (UserContext.Current.IdTenant != 1) return false;
+                    if (Pellarex.EstroAF.Core.UserContextCore.Current.IdTenant != 1) return false;
                     else return base.OnAllowAction(action);
                 default: return base.OnAllowAction(action);
             }

@@ -92,16 +92,16 @@ namespace Configurator
                      // The designer needs an Rdlc row, a card in Edit or Save state and a known
                      // original report. With no current row, the null-conditional comparison
                      // yields false.
-                     bool isSaveOrEdit = (Entity.EntityState == CardEntityState.Edit || Entity.EntityState == CardEntityState.Save);
+                     bool isSaveOrEdit = (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Modified);
 
                     SDPTxtFileRow currentRowReport = TXTRowGrid.CurrentItem as SDPTxtFileRow;
-                    return currentRowReport?.ViewerType == ReportViewerType.Rdlc && isSaveOrEdit && !string.IsNullOrWhiteSpace(currentRowReport?.OriginalRptFile);
+                    return currentRowReport?.ViewerType == ReportViewerType.None && isSaveOrEdit && !string.IsNullOrWhiteSpace(currentRowReport?.OriginalRptFile);
                 case "ExtendCustomFile":
                     // Extending has the same rule as the designer, but it does not need an
                     // original report file.
-                    bool isSaveOrEdit1 = (Entity.EntityState == CardEntityState.Edit || Entity.EntityState == CardEntityState.Save);
+                    bool isSaveOrEdit1 = (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Modified);
                     SDPTxtFileRow currentRow1 = TXTRowGrid.CurrentItem as SDPTxtFileRow;
-                    return currentRow1?.ViewerType == ReportViewerType.Rdlc && isSaveOrEdit1;
+                    return currentRow1?.ViewerType == ReportViewerType.None && isSaveOrEdit1;
             }
             return base.OnAllowAction(action);
         }
@@ -178,7 +178,7 @@ namespace Configurator
                             // Clearing the menu item resets the row to Crystal with no original
                             // report.
                             itemNameRow.OriginalRptFile = string.Empty;
-                            itemNameRow.ViewerType = ReportViewerType.Crystal;
+                            itemNameRow.ViewerType = ReportViewerType.CR;
                         }
 
                         // Any change of menu item drops the custom file chosen for the previous
@@ -229,7 +229,7 @@ namespace Configurator
             {
                 case "Save":
                     // Only new or updated rows are checked; unchanged rows are not validated.
-                    var updatedFiles = Entity.TXTRows.Where(a => a.State == EntityState.New || a.State == EntityState.Updated);
+                    var updatedFiles = Entity.TXTRows.Where(a => a.State == EntityState.Added || a.State == EntityState.Modified);
                     var emptyRow = updatedFiles.FirstOrDefault(a => string.IsNullOrEmpty(a.ItemName) || string.IsNullOrEmpty(a.Descrizione) || string.IsNullOrEmpty(a.NomeFileRPT));
                     if (emptyRow != null)
                     {
@@ -279,7 +279,7 @@ namespace Configurator
                     rowToExtend.File = null;
                     rowToExtend.NomeFileRPT = null;
                     rowToExtend.Descrizione = null;
-                    rowToExtend.State = EntityState.New;
+                    rowToExtend.State = EntityState.Added;
                     Entity.TXTRows.Add(rowToExtend);
                     ClientCommand.ShowUserMessage(new MessageItem("La stampa deve essere ora personalizzata e salvata tramite il Designer."));
 
@@ -327,16 +327,16 @@ namespace Configurator
             // A null row is treated as Crystal, which leaves the file selector editable. Only Rdlc
             // rows lock it.
             if (row == null)
-                row = new SDPTxtFileRow() { ViewerType = ReportViewerType.Crystal };
+                row = new SDPTxtFileRow() { ViewerType = ReportViewerType.CR };
             switch (row.ViewerType)
             {
-                case ReportViewerType.Crystal:
+                case ReportViewerType.CR:
                     this.SelectReportFile.IsReadOnly = false;
                     break;
-                case ReportViewerType.JsReport:
+                case ReportViewerType.DE:
                     this.SelectReportFile.IsReadOnly = false;
                     break;
-                case ReportViewerType.Rdlc:
+                case ReportViewerType.None:
                     this.SelectReportFile.IsReadOnly = true;
                     break;
             }

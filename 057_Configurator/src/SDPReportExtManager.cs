@@ -87,12 +87,12 @@ namespace Configurator
             {
                 // The menu item browser is filtered only while the record is new. After that the
                 // item is read-only (see OnAfterAction), so the filter is not needed.
-                if (Entity.State == EntityState.Inserted)
+                if (Entity.State == EntityState.Added)
                 {
                     // Filtro per estensioni di Report
-                    arg.Filters.Add(new DataParameter("ExtTypePar", "ExtType", "", DataType.Integer, Operator.None, 0));
+                    arg.Filters.Add(new DataParameter("ExtTypePar", "ExtType", "", DataType.Int, Operator.None, 0));
                     // Filtro per voci di menu per Report sottomenu
-                    arg.Filters.Add(new DataParameter("ItemTypePar", "ItemType", "", DataType.Integer, Operator.In, new int[] { 6 }));
+                    arg.Filters.Add(new DataParameter("ItemTypePar", "ItemType", "", DataType.Int, Operator.In, new int[] { 6 }));
                 }
             };
             #endregion
@@ -115,7 +115,7 @@ namespace Configurator
             // listed. In any other state the browser is unfiltered.
             ReportFileDescriptor.BrowserFilter = (arg) =>
             {
-                if (Entity.State == EntityState.Inserted || Entity.State == EntityState.Modified)
+                if (Entity.State == EntityState.Added || Entity.State == EntityState.Modified)
                     arg.Filters.Add(new DataParameter("ItemPar", "Item", "", DataType.String, Operator.None, Entity.Item));
             };
             Grid_RealTableName.QueryName = "Tables";
@@ -161,7 +161,7 @@ namespace Configurator
         protected override void OnAfterAction(string action)
         {
             base.OnAfterAction(action);
-            if (Entity.State == EntityState.Inserted)
+            if (Entity.State == EntityState.Added)
             {
                 ItemDescriptor.IsReadOnly = false;
             }
@@ -191,7 +191,7 @@ namespace Configurator
                     currentCustomFile.File = null;
                     currentCustomFile.FileName = null;
                     currentCustomFile.Description = null;
-                    currentCustomFile.State = EntityState.Inserted;
+                    currentCustomFile.State = EntityState.Added;
                     // The row is added before the designer opens, so it is already in the list
                     // when ShowReportDesignerCore updates it. If the designer returns no data, the
                     // row keeps only ExtendedFile.
@@ -219,7 +219,7 @@ namespace Configurator
             {
                 case "Load":
                     // Loading is refused while the card is in the FindTarget state.
-                    if (Entity.EntityState == CardEntityState.FindTarget)
+                    if (Entity.EntityState == CardEntityState.None)
                         return false;
                     return true;
 
@@ -239,18 +239,18 @@ namespace Configurator
                     // The designer is offered only for DevExpress reports, only in an editable
                     // state, and only on a row with a Name. Name is the last fallback for the
                     // source report in ShowReportDesignerCore.
-                    bool motion = Entity.EntityState == CardEntityState.EditableWithArchive || Entity.EntityState == CardEntityState.EditableWithoutArchive;
+                    bool motion = Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Modified;
                     var currentCustomFile = ReportFileListDescriptor.CurrentItem as SDPCustomFileRow;
-                    if (Entity.ViewerType == ReportViewerType.Devexpress && motion)
+                    if (Entity.ViewerType == ReportViewerType.DE && motion)
                     {
                         return !String.IsNullOrWhiteSpace(currentCustomFile?.Name);
                     }
                     return false;
 
                 case "ExtendCustomFile":
-                    bool motion2 = Entity.EntityState == CardEntityState.EditableWithArchive || Entity.EntityState == CardEntityState.EditableWithoutArchive;
+                    bool motion2 = Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Modified;
                     // Extending needs only a current custom file row, not a Name.
-                    return (Entity.ViewerType == ReportViewerType.Devexpress && motion2 && ReportFileListDescriptor.CurrentItem is SDPCustomFileRow);
+                    return (Entity.ViewerType == ReportViewerType.DE && motion2 && ReportFileListDescriptor.CurrentItem is SDPCustomFileRow);
 
                 default:
                     return base.OnAllowAction(action);
@@ -285,7 +285,7 @@ namespace Configurator
                 else
                 {
                     // Predisposizione di default
-                    Entity.ViewerType = ReportViewerType.Crystal;
+                    Entity.ViewerType = ReportViewerType.CR;
                 }
 
                 if (!String.IsNullOrWhiteSpace(Entity.Item) && Entity.IsFincato(Entity.Item))
@@ -431,7 +431,7 @@ namespace Configurator
         {
             switch (Entity.ViewerType)
             {
-                case ReportViewerType.Crystal:
+                case ReportViewerType.CR:
                     SelectReportFile.IsReadOnly = true;
                     // The Contains check keeps the hidden list free of duplicates when this runs
                     // more than once. Only Native allows picking a report file, and only
@@ -449,7 +449,7 @@ namespace Configurator
                         ReportFileListDescriptor.HiddenColumns.Add(nameof(SDPCustomFileRow.Action_ShowReportDesigner));
                     }
                     break;
-                case ReportViewerType.Devexpress:
+                case ReportViewerType.DE:
                     SelectReportFile.IsReadOnly = true;
                     if (ReportFileListDescriptor.HiddenColumns.Contains(nameof(SDPCustomFileRow.Action_ShowReportDesigner)))
                     {

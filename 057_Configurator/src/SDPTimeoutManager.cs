@@ -72,7 +72,7 @@ namespace Configurator {
             var ent = e.CurrentItem as MenuItemTimeoutEntity;
             // New rows are marked SDP so the check below accepts them. Only rows loaded with SDP
             // false reach the rejection branch.
-            if (ent.State == EntityState.New)
+            if (ent.State == EntityState.Added)
                 ent.SDP = true;
 
             var messageError = new MessageList();

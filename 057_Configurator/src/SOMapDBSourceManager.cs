@@ -103,8 +103,8 @@ namespace Configurator
                 if (!Entity.SuperUserHasStrongPassword)
                 {
                     Righe.IsReadOnly = true;
-                    ClientCommand.ShowUserMessage("Per pubblicare Aziende in cloud l'utente SuperUser deve utilizzare una password " +
-                        "che rispecchi i criteri di strong password");
+                    ClientCommand.ShowUserMessage(new TextItem("Per pubblicare Aziende in cloud l'utente SuperUser deve utilizzare una password " +
+                        "che rispecchi i criteri di strong password"));
                 }
 
                 // Tenant 1 and private-cloud users see the sync settings and use the local
@@ -175,14 +175,14 @@ namespace Configurator
                         if (ClientCommand.ShowUserMessage(
                             new TextItem("L'associazione di {0} sarà rimossa, i dati nel database Servizi Online saranno cancellati.\nVuoi procedere con l'operazione?", -1, new string[] { riga.PremiseDBSource }),
                             UserMessageButton.YesNo) == UserMessageResult.No)
-                            return new MessageList() { new MessageItem("Operazione annullata", MessageType.Warning) };
+                            return new MessageList() { new MessageItem("Operazione annullata", -1, MessageType.Warning) };
                     }
                     else
                     {
                         if (ClientCommand.ShowUserMessage(
                             new TextItem("L'associazione di {0} sarà rimossa, i dati non saranno più visibili dal portal Servizi Online.\nVuoi procedere con l'operazione?", -1, new string[] { riga.PremiseDBSource }),
                             UserMessageButton.YesNo) == UserMessageResult.No)
-                            return new MessageList() { new MessageItem("Operazione annullata", MessageType.Warning) };
+                            return new MessageList() { new MessageItem("Operazione annullata", -1, MessageType.Warning) };
                     }
 
                     // Marking the row also keeps it out of DBSourceToCheck in Execute.
@@ -249,7 +249,7 @@ namespace Configurator
                     {
                         ClientCommand.ShowUserMessage(
                             new TextItem("Operazione esegui..."),
-                            new MessageList() { new MessageItem("Nessuna azione eseguita", MessageType.Warning) });
+                            new MessageList() { new MessageItem("Nessuna azione eseguita", -1, MessageType.Warning) });
                     }
                     break;
                 case "RemoveMapping":
@@ -276,7 +276,7 @@ namespace Configurator
                     riga.ForceUpdateStructure = false;
 
                     var result = ClientCommand.ShowModal<OnlineCustomSyncTableResultEntity>(
-                        "OnlineCustomSyncTable", parameterEntity: param);
+                        "OnlineCustomSyncTable", serverParam: param);
 
                     // A null result or an empty table list leaves the row untouched and saves
                     // nothing.
@@ -311,7 +311,7 @@ namespace Configurator
         {
             // Only DB sources of the current tenant can be picked.
             arg.Filters.Add(new DataParameter("IdTenant", "IdTenant", "DBSources",
-                DataType.Int, Operator.Equals, UserContextCore.Current.IdTenant));
+                DataType.Int, Operator.Equal, UserContextCore.Current.IdTenant));
         }
 
         private void Righe_CurrentPositionChanged(CurrentPositionArg arg)

@@ -26,12 +26,12 @@ namespace Configurator
             // Folder allows both.
             switch (Entity.Mode)
             {
-                case SelectionMode.File:
-                    PathControlDescriptor.DialogType = DialogType.File;
+                case SelectionMode.SelectFile:
+                    PathControlDescriptor.DialogType = DialogType.OpenFile;
                     break;
 
-                case SelectionMode.Folder:
-                    PathControlDescriptor.DialogType = DialogType.Directory;
+                case SelectionMode.SelectFolder:
+                    PathControlDescriptor.DialogType = DialogType.SelectDirectory;
                     break;
 
                 default:

@@ -126,7 +126,7 @@ namespace Configurator
 			if (ClientCommand.ShowUserMessage(new TextItem("La cancellazione del file è irreversibile. Sei sicuro di voler cancellare {0}?",
 				-1, Entity.SelectedFile.Name), UserMessageButton.YesNo) == UserMessageResult.Yes)
 			{
-				MessageResultEntity message = mServerCommand.ExecuteAction("DeleteFile", Entity);
+				ResultEntity message = mServerCommand.ExecuteAction("DeleteFile", Entity);
 				if (!message.MessageList.HasErrors)
 				{
 					//refresh after deleting
@@ -159,7 +159,7 @@ namespace Configurator
 		private void UploadFileAction()
 		{
 			var selectFileOrFolderEntity = mServerCommand.GetEntity<SelectFileOrFolderEntity>("SelectFileOrFolder");
-			selectFileOrFolderEntity.Mode = SelectionMode.File;
+			selectFileOrFolderEntity.Mode = SelectionMode.SelectFile;
 			selectFileOrFolderEntity.Message = new TextItem("Il file selezionato verrà caricato nella cartella server '{0}'", -1, Entity.SelectedFolder.Name);
 			string localFileName = ClientCommand.ShowModal("SelectFileOrFolder", selectFileOrFolderEntity, null) as string;
 			if (!string.IsNullOrEmpty(localFileName))
@@ -196,7 +196,7 @@ namespace Configurator
 		private void UploadFolderAction()
 		{
 			var selectFileOrFolderEntity = mServerCommand.GetEntity<SelectFileOrFolderEntity>("SelectFileOrFolder");
-			selectFileOrFolderEntity.Mode = SelectionMode.Folder;
+			selectFileOrFolderEntity.Mode = SelectionMode.SelectFolder;
 			selectFileOrFolderEntity.Message = new TextItem("Il contenuto della cartella selezionata sarà caricata nella cartella '{0}' sul server. " +
 				"Ad esempio per caricare la cartella locale 'Anagrafiche' sotto nella cartella server 'RptUser' in locale si dovrà selezionare una cartella " +
 				"'RptUser' con dentro la cartella 'Anagrafiche'",
@@ -247,7 +247,7 @@ namespace Configurator
 		private void DownloadFileAction(ServerFileEntry serverFile)
 		{
 			var selectFileOrFolderEntity = mServerCommand.GetEntity<SelectFileOrFolderEntity>("SelectFileOrFolder");
-			selectFileOrFolderEntity.Mode = SelectionMode.Folder;
+			selectFileOrFolderEntity.Mode = SelectionMode.SelectFolder;
 			string localFolderName = ClientCommand.ShowModal("SelectFileOrFolder", selectFileOrFolderEntity, null) as string;
 			if (!string.IsNullOrEmpty(localFolderName))
 			{
@@ -285,7 +285,7 @@ namespace Configurator
 		private void DownloadFolderAction(ServerFileEntry serverFile)
 		{
 			var selectFileOrFolderEntity = mServerCommand.GetEntity<SelectFileOrFolderEntity>("SelectFileOrFolder");
-			selectFileOrFolderEntity.Mode = SelectionMode.Folder;
+			selectFileOrFolderEntity.Mode = SelectionMode.SelectFolder;
 			string localFolderName = ClientCommand.ShowModal("SelectFileOrFolder", selectFileOrFolderEntity, null) as string;
 			//folder non vuoto
 			if (!string.IsNullOrEmpty(localFolderName))

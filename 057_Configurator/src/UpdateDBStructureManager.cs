@@ -166,7 +166,7 @@ namespace Configurator
 					{
 						// A success or error message takes priority. All queued feedback is
 						// flushed first, and queued info messages are then never shown.
-						message = mMessages.FirstOrDefault(a => a.MessageType == MessageType.SuccessMessage || a.MessageType == MessageType.ErrorMessage);
+						message = mMessages.FirstOrDefault(a => a.MessageType == MessageType.EndOperation || a.MessageType == MessageType.Error);
 						if (message == null)
 						{
 							// Otherwise show one message per tick, oldest first: 10 queued
@@ -177,7 +177,7 @@ namespace Configurator
 						}
 						else
 						{
-							mMessages.Where(a => a.MessageType == MessageType.FeedbackMessage).ToList().ForEach(a => this.Entity.Feedbacks.Add(a));
+							mMessages.Where(a => a.MessageType == MessageType.Warning).ToList().ForEach(a => this.Entity.Feedbacks.Add(a));
 						}
 					}
 				}
@@ -185,21 +185,21 @@ namespace Configurator
 				{
 					switch (message.MessageType)
 					{
-						case MessageType.InfoMessage:
+						case MessageType.Info:
 							this.Entity.Message = message.Message;
 							break;
 
-						case MessageType.FeedbackMessage:
+						case MessageType.Warning:
 							this.Entity.Feedbacks.Add(message);
 							break;
 
-						case MessageType.ErrorMessage:
+						case MessageType.Error:
 							this.Entity.Message = "Operazione terminata con errori";
 							complete = true;
 							success = false;
 							break;
 
-						case MessageType.SuccessMessage:
+						case MessageType.EndOperation:
 							this.Entity.Message = "Operazione terminata correttamente";
 							complete = true;
 							success = true;
@@ -278,7 +278,7 @@ namespace Configurator
 				}
 				// Keep polling until a batch holds a SuccessMessage; the timer was stopped in
 				// OnDataChanged.
-				if (items.FirstOrDefault(a => a.MessageType == MessageType.SuccessMessage) == null)
+				if (items.FirstOrDefault(a => a.MessageType == MessageType.EndOperation) == null)
 				{
 					this.mReadFeedbackTimer.Start();
 				}
@@ -289,7 +289,7 @@ namespace Configurator
 				{
 					// A queued ErrorMessage makes the display end the operation as failed. The
 					// read timer is not restarted, so polling stops.
-					mMessages.Add(new UpdateStructureLogItemEntity { MessageType = MessageType.ErrorMessage, Message = "Errore" });
+					mMessages.Add(new UpdateStructureLogItemEntity { MessageType = MessageType.Error, Message = "Errore" });
 				}
 				Thread.Sleep(20000);
 			}
@@ -329,7 +329,7 @@ namespace Configurator
 					if (this.mUpdateDBTimer.Enabled == false)
 						break;
 					this.mUpdateDBTimer.Stop();
-					this.Entity.Feedbacks.Add(new UpdateStructureLogItemEntity { MessageType = MessageType.InfoMessage, Message = new TextItem("Inizio operazione di aggiornamento...").Text });
+					this.Entity.Feedbacks.Add(new UpdateStructureLogItemEntity { MessageType = MessageType.Info, Message = new TextItem("Inizio operazione di aggiornamento...").Text });
 					// Closing stays disabled until a final message re-enables it.
 					this.ClientCommand.CustomCommand("WinDisableClose");
 					this.mServerCommand.ExecuteAction("UpdateDBStructure", this.Entity);

@@ -45,7 +45,7 @@ namespace Configurator
 			{
 				// Only a No answer cancels; any other answer falls through to the base check.
 				if (this.ClientCommand.ShowUserMessage(new TextItem("Terminando la sessione, l'utente sarà disconnesso dall'applicazione, vuoi continuare?"), UserMessageButton.YesNo) == UserMessageResult.No)
-					return new MessageList { new MessageItem("Operazione annullata", -1, MessageType.InfoMessage) };
+					return new MessageList { new MessageItem("Operazione annullata", -1, MessageType.Info) };
 			}
 			return base.OnBeforeAction(action);
 		}

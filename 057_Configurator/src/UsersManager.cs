@@ -166,7 +166,7 @@ namespace Configurator
                     rg.UserName = ((RowGroup)this.GruppiResiduiDescriptor.CurrentItem).UserName;
                     rg.CodGroup = ((RowGroup)this.GruppiResiduiDescriptor.CurrentItem).CodGroup;
                     rg.Description = ((RowGroup)this.GruppiResiduiDescriptor.CurrentItem).Description;
-                    rg.State = EntityState.New;
+                    rg.State = EntityState.Added;
 
                     this.Entity.RowGroups.Add(rg);
 
@@ -185,9 +185,9 @@ namespace Configurator
                         var currentEmail = (UserEmail)this.UsersEmailsControlDescriptor.CurrentItem;
 
                         var param = new DataParameters();
-                        param.Add(new DataParameter("IDTenant", DataType.Integer, currentEmail.IDTenant));
+                        param.Add(new DataParameter("IDTenant", DataType.Int, currentEmail.IDTenant));
                         param.Add(new DataParameter("DBSource", DataType.String, currentEmail.DBSource));
-                        param.Add(new DataParameter("EmailType", DataType.Integer, MailType.Normal));
+                        param.Add(new DataParameter("EmailType", DataType.Int, MailType.Normal));
 
                         var testMailEntity = this.mServerCommand.GetEntity<TestSendMailWithParamEntity>("TestSendMailWithParam", param);
 
@@ -302,7 +302,7 @@ namespace Configurator
                 case "Aggiungi":
                 case "Rimuovi":
                     // Adding and removing groups is allowed only in Construction or View state.
-                    return this.Entity.EntityState == CardEntityState.Construction || this.Entity.EntityState == CardEntityState.View;
+                    return this.Entity.EntityState == CardEntityState.None || this.Entity.EntityState == CardEntityState.None;
                 case "OpenMemo":
 
                     return true;
@@ -415,7 +415,7 @@ namespace Configurator
 
                                     this.ClientCommand.ShowUserMessage(new TextItem("Email", -1), msgs);
                                 }
-                                else if (currentUserEmail.State == EntityState.New)
+                                else if (currentUserEmail.State == EntityState.Added)
                                 {
                                     // IDTenant is filled only for new rows, using the tenant of
                                     // the logged-in session.

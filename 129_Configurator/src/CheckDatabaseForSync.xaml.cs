@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Mgr;
 using Pellarex.EstroAF.Online;
 using Pellarex.EstroAF.WPF;
 using Pellarex.EstroAF.WPF.Core;
@@ -11,7 +10,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Input;
-using Configurator.Mgr;
+using TabItem = System.Windows.Controls.TabItem;
 
 namespace Configurator
 {

@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.AppConfigurator;
 using Pellarex.EstroAF.WPF;
 using System;
 using static Pellarex.EstroAF.ConfigurationManager;
@@ -88,7 +87,7 @@ namespace Configurator
                 Name = "Agente di sistema",
                 Description = "Gestione servizi di sistema",
                 IsReadOnly = isReadOnlyForcloudAndCloudPremise,
-                IconCode = IconImages.server,
+                IconCode = IconImages.System,
             });
 
             // No IsReadOnly is set, so this entry and the SQL commands entry stay editable in
@@ -99,7 +98,7 @@ namespace Configurator
                 Name = "Notifiche SQL",
                 Description =
                     "Notifiche di eventi applicativi da database (SQL)",
-                IconCode = IconImages.console,
+                IconCode = IconImages.Code,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -108,7 +107,7 @@ namespace Configurator
                 Name = "Comandi SQL",
                 Description =
                     "Esecuzione di comandi database (SQL)",
-                IconCode = IconImages.database,
+                IconCode = IconImages.LayerGroup,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -118,7 +117,7 @@ namespace Configurator
                 Description =
                     "Esecuzione eseguibile esterno",
                 IsReadOnly = isReadOnlyForcloudAndCloudPremise,
-                IconCode = IconImages.context_menu,
+                IconCode = IconImages.Bars,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -128,7 +127,7 @@ namespace Configurator
                 Description =
                     "Gestione schedulazioni report",
                 IsReadOnly = isReadOnlyForcloudAndCloudPremise,
-                IconCode = IconImages.note,
+                IconCode = IconImages.StickyNote,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -138,7 +137,7 @@ namespace Configurator
                 Description =
                     "Processi Gestionali",
                 IsReadOnly = isReadOnlyForcloudAndCloudPremise,
-                IconCode = IconImages.database,
+                IconCode = IconImages.LayerGroup,
             });
 
             return menuArea;
@@ -161,7 +160,7 @@ namespace Configurator
                 Type = MenuItemType.DBSourceArea,
                 Name = "Aziende",
                 Description = "Anagrafica aziende, gestione database",
-                IconCode = IconImages.business,
+                IconCode = IconImages.Company,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -170,7 +169,7 @@ namespace Configurator
                 Name = "Sicurezza",
                 Description =
                     "Anagrafica utenti,\r\ngruppi e sicurezza",
-                IconCode = IconImages.locked,
+                IconCode = IconImages.Lock,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -179,7 +178,7 @@ namespace Configurator
                 Name = "Visualizzazione dati",
                 Description =
                     "Personalizzazione elenchi dati e servizi OData",
-                IconCode = IconImages.table,
+                IconCode = IconImages.Table,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -188,7 +187,7 @@ namespace Configurator
                 Name = "Maschere automatiche",
                 Description =
                     "Personalizzazione nuove maschere dati e report",
-                IconCode = IconImages.hyperlink,
+                IconCode = IconImages.Link,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -197,7 +196,7 @@ namespace Configurator
                 Name = "Estensione maschere",
                 Description =
                     "Pers. maschere dati e report esistenti",
-                IconCode = IconImages.proxy,
+                IconCode = IconImages.ExchangeAlt,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -206,7 +205,7 @@ namespace Configurator
                 Name = "Sistema",
                 Description =
                     "Opzioni di sistema, licenza, sessioni di lavoro",
-                IconCode = IconImages.stats,
+                IconCode = IconImages.ChartLine,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -215,7 +214,7 @@ namespace Configurator
                 Name = "Personalizzazione menu",
                 Description =
                     "Personalizzazione voci di menu e timeout",
-                IconCode = IconImages.element,
+                IconCode = IconImages.Square,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -224,7 +223,7 @@ namespace Configurator
                 Name = "Servizi Cloud",
                 Description =
                     "Gestione\r\nservizi cloud",
-                IconCode = IconImages.cloud,
+                IconCode = IconImages.CloudUploadAlt,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -233,7 +232,7 @@ namespace Configurator
                 Name = "Servizi Online",
                 Description =
                     "Gestione\r\nservizi online",
-                IconCode = IconImages.planner,
+                IconCode = IconImages.CalendarAlt,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -241,7 +240,7 @@ namespace Configurator
                 Type = MenuItemType.TaskSchedulerArea,
                 Name = "Schedulatore",
                 Description = "Schedulazione processi, agente di sistema",
-                IconCode = IconImages.Timer,
+                IconCode = IconImages.Clock,
             });
 
             return menuArea;
@@ -266,7 +265,7 @@ namespace Configurator
                 Type = MenuItemType.DBSources,
                 Name = "Aziende",
                 Description = "Anagrafica delle aziende gestionali",
-                IconCode = IconImages.business,
+                IconCode = IconImages.Company,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -275,7 +274,7 @@ namespace Configurator
                 Name = "Salva azienda",
                 Description = "Gestione dei backup di Sql server per le aziende",
                 IsReadOnly = isMultitenant && !isEnabledByCloudServices,
-                IconCode = IconImages.save,
+                IconCode = IconImages.Save,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -284,7 +283,7 @@ namespace Configurator
                 Name = "Ripristina azienda",
                 Description = "Gestione dei ripristini di Sql server per le aziende",
                 IsReadOnly = isMultitenant && !isEnabledByCloudServices,
-                IconCode = IconImages.restore,
+                IconCode = IconImages.Undo,
             });
 
             return menuArea;
@@ -314,7 +313,7 @@ namespace Configurator
                         Name = "Download Database",
                         Description = "Permette la creazione di una copia su un server locale dei database attualmente sul cloud",
                         IsReadOnly = isMultitenant & isEnabledByCloudServices && !IsUtfPrivateCloud,
-                        IconCode = IconImages.save,
+                        IconCode = IconImages.Save,
                     },
                     new MenuItem
                     {
@@ -322,28 +321,28 @@ namespace Configurator
                         Name = "Upload Database",
                         Description = "Permette la pubblicazione di un database locale sul cloud",
                         IsReadOnly = isMultitenant & isEnabledByCloudServices,
-                        IconCode = IconImages.restore,
+                        IconCode = IconImages.Undo,
                     },
                     new MenuItem
                     {
                         Type = MenuItemType.CloudDBQuery,
                         Name = "Lettura da SQL",
                         Description = "Permette di eseguire una query SQL per leggere dei dati",
-                        IconCode = IconImages.database_search,
+                        IconCode = IconImages.Search,
                     },
                     new MenuItem
                     {
                         Type = MenuItemType.CloudDBCommand,
                         Name = "Esegui Comando SQL",
                         Description = "Permette di eseguire un comando SQL sul database",
-                        IconCode = IconImages.database,
+                        IconCode = IconImages.LayerGroup,
                     },
                     new MenuItem
                     {
                         Type = MenuItemType.EditSDPConfig,
                         Name = "File delle Estensioni SDP",
                         Description = "Permette la visualizzazione e la modifica del file contente le estensioni SDP situato sul server",
-                        IconCode = IconImages.file_edit,
+                        IconCode = IconImages.Edit,
                     },
                     new MenuItem
                     {
@@ -351,7 +350,7 @@ namespace Configurator
                         Name = "File delle Estensioni SDK",
                         Description = "Permette la visualizzazione e la modifica del file contente le estensioni SDK situato sul server",
                         IsReadOnly = isMultitenant && !isEnabledByCloudServices,
-                        IconCode = IconImages.proxy,
+                        IconCode = IconImages.ExchangeAlt,
                     }
 
                 }
@@ -404,7 +403,7 @@ namespace Configurator
                 Type = MenuItemType.ApplicationParameters,
                 Name = "Parametri",
                 Description = "Impostazione parametri applicazione",
-                IconCode = IconImages.Gear,
+                IconCode = IconImages.Cog,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -412,7 +411,7 @@ namespace Configurator
                 Type = MenuItemType.UserSessions,
                 Name = "Sessioni di lavoro",
                 Description = "Visualizazione\r\nsessioni di lavoro",
-                IconCode = IconImages.users,
+                IconCode = IconImages.Group,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -420,7 +419,7 @@ namespace Configurator
                 Type = MenuItemType.License,
                 Name = "Licenza",
                 Description = "Visualizzazione\r\nlicenza",
-                IconCode = IconImages.key,
+                IconCode = IconImages.Key,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -429,7 +428,7 @@ namespace Configurator
                 Name = "Aggiorna licenza",
                 Description = "Importazione\r\nlicenza",
                 IsReadOnly = isMultitenant && !isEnabledByCloudServices,
-                IconCode = IconImages.restore,
+                IconCode = IconImages.Undo,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -437,7 +436,7 @@ namespace Configurator
                 Type = MenuItemType.LogUser,
                 Name = "Log utenti",
                 Description = "Visualizzazione log\r\naccessi utente",
-                IconCode = IconImages.user_time,
+                IconCode = IconImages.UserClock,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -445,7 +444,7 @@ namespace Configurator
                 Type = MenuItemType.LogServices,
                 Name = "Log operazioni",
                 Description = "Visualizzazione log\r\noperazioni",
-                IconCode = IconImages.database_time,
+                IconCode = IconImages.Clock,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -453,7 +452,7 @@ namespace Configurator
                 Type = MenuItemType.ExportSDK,
                 Name = "Esportazione Package",
                 Description = "Esportazione personalizzazioni SDK",
-                IconCode = IconImages.save,
+                IconCode = IconImages.Save,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -461,7 +460,7 @@ namespace Configurator
                 Type = MenuItemType.ImportSDK,
                 Name = "Installazione Package",
                 Description = "Importazione personalizzazioni SDK",
-                IconCode = IconImages.restore,
+                IconCode = IconImages.Undo,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -469,7 +468,7 @@ namespace Configurator
                 Type = MenuItemType.ServerFiles,
                 Name = "File sul server",
                 Description = "Gestione cartelle\r\nsul server",
-                IconCode = IconImages.element,
+                IconCode = IconImages.Square,
             });
 
             return menuArea;
@@ -491,7 +490,7 @@ namespace Configurator
                 Type = MenuItemType.Users,
                 Name = "Utenti",
                 Description = "Utenti, permessi ed associazione ai gruppi",
-                IconCode = IconImages.user,
+                IconCode = IconImages.User,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -499,7 +498,7 @@ namespace Configurator
                 Type = MenuItemType.Groups,
                 Name = "Gruppi",
                 Description = "Gruppi e permessi di accesso",
-                IconCode = IconImages.users,
+                IconCode = IconImages.Group,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -507,7 +506,7 @@ namespace Configurator
                 Type = MenuItemType.RESTSecurity,
                 Name = "Sicurezza REST",
                 Description = "Gestione\r\n permessi servizi REST",
-                IconCode = IconImages.locked,
+                IconCode = IconImages.Lock,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -515,7 +514,7 @@ namespace Configurator
                 Type = MenuItemType.ExportSecurity,
                 Name = "Esportazione sicurezza",
                 Description = "Esportazione xml impostazioni di sicurezza",
-                IconCode = IconImages.save,
+                IconCode = IconImages.Save,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -523,7 +522,7 @@ namespace Configurator
                 Type = MenuItemType.ImportSecurity,
                 Name = "Importazione sicurezza",
                 Description = "Importazione xml impostazioni di sicurezza",
-                IconCode = IconImages.restore,
+                IconCode = IconImages.Undo,
             });
 
             return menuArea;
@@ -545,7 +544,7 @@ namespace Configurator
                 Type = MenuItemType.SDPMenuFolder,
                 Name = "Cartelle",
                 Description = "Definizione nuove\r\ncartelle",
-                IconCode = IconImages.folder,
+                IconCode = IconImages.Folder,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -553,7 +552,7 @@ namespace Configurator
                 Type = MenuItemType.SDPMenuExe,
                 Name = "Eseguibili",
                 Description = "Definizione nuovi\r\neseguibili",
-                IconCode = IconImages.database,
+                IconCode = IconImages.LayerGroup,
             });
 
 
@@ -562,7 +561,7 @@ namespace Configurator
                 Type = MenuItemType.SDPTimeout,
                 Name = "Tempo di attesa",
                 Description = "Definizione tempi\r\ndi timeout",
-                IconCode = IconImages.clock,
+                IconCode = IconImages.Clock,
             });
 
             return menuArea;
@@ -590,7 +589,7 @@ namespace Configurator
                 Type = MenuItemType.SDPReportExt,
                 Name = "Stampe",
                 Description = "Personalizzazione\r\nreport",
-                IconCode = IconImages.note,
+                IconCode = IconImages.StickyNote,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -598,7 +597,7 @@ namespace Configurator
                 Type = MenuItemType.SDPPeldero,
                 Name = "Peldero",
                 Description = "Personalizzazione\r\npeldero documenti",
-                IconCode = IconImages.books,
+                IconCode = IconImages.BookOpen,
             });
 
 
@@ -620,21 +619,21 @@ namespace Configurator
                 Type = MenuItemType.DataQuery,
                 Name = "Analisi dati",
                 Description = "Gestione elenchi di analisi dati",
-                IconCode = IconImages.user_time,
+                IconCode = IconImages.UserClock,
             });
             menuArea.Items.Add(new MenuItem
             {
                 Type = MenuItemType.PivotDataQuery,
                 Name = "Analisi dati pivot",
                 Description = "Gestione pivot di analisi dati",
-                IconCode = IconImages.pivot,
+                IconCode = IconImages.ChartPie,
             });
             menuArea.Items.Add(new MenuItem
             {
                 Type = MenuItemType.ODataFeeds,
                 Name = "OData Feeds",
                 Description = "Definizione dei Feeds OData",
-                IconCode = IconImages.feed,
+                IconCode = IconImages.NewspaperOutlined,
             });
 
             menuArea.Items.Add(new MenuItem
@@ -642,7 +641,7 @@ namespace Configurator
                 Type = MenuItemType.ExcelDataQuery,
                 Name = "Analisi dati Excel",
                 Description = "Gestione excel per analisi dati",
-                IconCode = IconImages.table,
+                IconCode = IconImages.Table,
             });
             return menuArea;
         }
@@ -662,7 +661,7 @@ namespace Configurator
                 Type = MenuItemType.SDPCardAuto,
                 Name = "Inserimento dati",
                 Description = "Maschere automatiche inserimento dati ",
-                IconCode = IconImages.user_time,
+                IconCode = IconImages.UserClock,
             });
 
 
@@ -671,7 +670,7 @@ namespace Configurator
                 Type = MenuItemType.SDPReportAuto,
                 Name = "Stampe",
                 Description = "Maschere automatiche report",
-                IconCode = IconImages.note,
+                IconCode = IconImages.StickyNote,
             });
 
             return menuArea;

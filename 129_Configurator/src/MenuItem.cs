@@ -14,7 +14,7 @@ namespace Configurator
 		public MenuItem()
 		{
 			Children = new List<MenuItem>();
-			IconCode = IconImages.no_spesa;
+			IconCode = IconImages.None;
 		}
 		public string Name { get; set; }
 		public string Description { get; set; }

@@ -18,7 +18,7 @@ namespace Configurator
     /// <summary>
     /// Interaction logic for UCNavigator.xaml
     /// </summary>
-    public partial class UCNavigator : UserControl, INavigator
+    public partial class UCNavigator : UserControl, INavigator, IUICommandReceiver
     {
         /// <summary>
         /// Falls back to CancellationToken.None when no source exists.
@@ -262,7 +262,7 @@ namespace Configurator
                     this.mParentWindow.Close();
             };
 
-            this.mNavigatorManager.ShowItem("UpdateExtensions", updateToken);
+            this.mNavigatorManager.ShowItem("UpdateExtensions", updateToken, ItemAction.None, null);
         }
 
         /// <summary>
@@ -309,7 +309,7 @@ namespace Configurator
                     this.mParentWindow.Close();
             };
 
-            this.mNavigatorManager.ShowItem("UpdateDBStructure", updateToken);
+            this.mNavigatorManager.ShowItem("UpdateDBStructure", updateToken, ItemAction.None, null);
         }
 
         /// <summary>
@@ -343,7 +343,7 @@ namespace Configurator
                     this.mParentWindow.Close();
             };
 
-            this.mNavigatorManager.ShowItem("CreateZalnoLio", creationToken);
+            this.mNavigatorManager.ShowItem("CreateZalnoLio", creationToken, ItemAction.None, null);
         }
 
         /// <summary>
@@ -356,7 +356,7 @@ namespace Configurator
             dlg.Filter = "File xml (*.xml)|*.xml";
             dlg.Multiselect = false;
 
-            var parentWindow = this.FindBaseContainer() as Window;
+            var parentWindow = WpfUtility.FindBaseContainer(this) as Window;
 
             if (dlg.ShowDialog(parentWindow) == true)
             {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
-using Pellarex.Utility;
 using System.Data;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Api.Engines;
 using Pellarex.EstroAF.Engines;
 using System;
 using System.Linq;
@@ -62,7 +61,7 @@ namespace Configurator
 			finally
 			{
 				if (db != null)
-					db.Dispose();
+					((IDisposable)db).Dispose();
 			}
 			result.IsValid = true;
 			return result;
@@ -77,7 +76,7 @@ namespace Configurator
 			{
 				// db_name() returns the database the connection string opened. A null or empty
 				// name counts as unavailable.
-				result.Database = db.ExecuteScalar<string>("SELECT db_name()", null);
+				result.Database = db.ExecuteScalar<string>("SELECT db_name()", (DataParameters)null);
 				result.Success = true;
 				result.DataBaseAvailable = !string.IsNullOrEmpty(result.Database);
 			}
@@ -89,7 +88,7 @@ namespace Configurator
 			finally
 			{
 				if (db != null)
-					db.Dispose();
+					((IDisposable)db).Dispose();
 			}
 			return result;
 		}

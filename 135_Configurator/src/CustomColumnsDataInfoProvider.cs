@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlClient;
-using Pellarex.Utility;
 using System.Data;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
@@ -66,7 +65,7 @@ namespace Configurator
                     result.Columns.Add(new SDPGridColumnRow()
                     {
                         FieldName = c.ColumnName,
-                        ColumnFormatInfo = ControlFormatInfo.String,
+                        ColumnFormatInfo = ControlFormatInfo.Standard,
                         Table = table,
                         ViewName = string.Empty
                     });

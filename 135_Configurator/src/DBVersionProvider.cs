@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlClient;
-using Pellarex.Utility;
 using Pellarex.EstroAF.Engines;
 
 namespace Configurator

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Api.Engines;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Engines.Core;
@@ -87,7 +86,7 @@ namespace Configurator
 		{
 			var query = @"select EmailLayout from DBSources where idtenant = @IdTenant and DBSource = @DBSource";
 			var parameterBag = new DataParameters();
-			parameterBag.Add(new DataParameter("@IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+			parameterBag.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 			parameterBag.Add(new DataParameter("@DBSource", DataType.String, dbsource));
 			var db = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString());
 			var layout = db.ExecuteScalar<string>(query, parameterBag);
@@ -118,7 +117,7 @@ namespace Configurator
 				var query = @"select Signature from UserEmails where idtenant = @IdTenant and UserName = @UserName and DBSource = @DBSource";
 				var parameterBag = new DataParameters();
 				parameterBag.Add(new DataParameter("@UserName", DataType.String, username));
-				parameterBag.Add(new DataParameter("@IDTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+				parameterBag.Add(new DataParameter("@IDTenant", DataType.Int, UserContextCore.Current.IdTenant));
 				parameterBag.Add(new DataParameter("@DBSource", DataType.String, dbsource));
 				var db = DataDBFactory.DBCreate(ConfigurationManager.ConnectionStrings["AppConfig"].ToString());
 				var signature = db.ExecuteScalar<string>(query, parameterBag);

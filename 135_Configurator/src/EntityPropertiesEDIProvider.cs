@@ -78,10 +78,10 @@ namespace Configurator
 				{
 					// Each row starts as new, with NormalEditing, for group "Tutti".
 					var ed = new SDPOverrideActionRow();
-					ed.OverrideAction = ControlOverrideAction.NormalEditing;
+					ed.OverrideAction = ControlOverrideAction.Standard;
 					ed.Path = entityPath;
 					ed.PropertyName = property.Name;
-					ed.State = EntityState.New;
+					ed.State = EntityState.Added;
 					ed.Groups = "Tutti";
 					ediList.Add(ed);
 				}

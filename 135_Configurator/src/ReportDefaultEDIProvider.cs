@@ -1,5 +1,4 @@
 #region Using Directives
-using Pellarex.Utility;
 using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
@@ -28,8 +27,8 @@ namespace Configurator {
 			var db = DataDBFactory.DBCreate();
 			var parameters = new DataParameters();
 			parameters.Add(this.Parameters.FindByName("Item"));
-			parameters.Add(new DataParameter("IdDeployment", DataType.Int32, UserContextCore.Current.IdDeployment));
-			parameters.Add(new DataParameter("IdTenant", DataType.Int32, UserContextCore.Current.IdTenant));
+			parameters.Add(new DataParameter("IdDeployment", DataType.Int, UserContextCore.Current.IdDeployment));
+			parameters.Add(new DataParameter("IdTenant", DataType.Int, UserContextCore.Current.IdTenant));
 
 			// The union ranks up to three candidates by Priority: the deployment's XML default
 			// (1), the tenant's default (2), then a constant row with ViewerType 1 (3). Because

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Core.Mappers;
 using Pellarex.EstroAF.Engines;
 using System;
 using System.Linq;

@@ -29,7 +29,7 @@ namespace Configurator
 			}
 			else
 			{
-				result.State = AgentState.Inactive;
+				result.State = AgentState.NotActive;
 			}
 
 			return result;

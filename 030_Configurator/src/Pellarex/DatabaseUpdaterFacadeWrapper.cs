@@ -133,7 +133,7 @@ namespace Pellarex
             DataTable dt = new DataTable();
             string sql = $@"select * from sys.databases where name = @Name ";
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@Name", DataType.VarChar, database));
+            pars.Add(new DataParameter("@Name", DataType.String, database));
             dbSyRel.ExecuteRead(dt, sql, pars);
 
             if (dt.Rows.Count > 0)

@@ -211,7 +211,7 @@ namespace Pellarex.Configurator.Log
                 else
                 {
                     string message = string.Format("Session {0} terminata con errori", data.WorkingInstance);
-                    Write(message, MessageType.Success, true);
+                    Write(message, MessageType.EndOperation, true);
                     TableWrite(message, MessageType.Error);
                 }
             }
@@ -240,7 +240,7 @@ namespace Pellarex.Configurator.Log
             if (successed)
             {
                 //Scrivo sulla tabella temporanea che il programma si è concluso
-                TableWrite(string.Format("Operazione terminata", data.WorkingInstance), MessageType.Success);
+                TableWrite(string.Format("Operazione terminata", data.WorkingInstance), MessageType.EndOperation);
             }
         }
         /// <summary>
@@ -302,8 +302,8 @@ namespace Pellarex.Configurator.Log
         private void TableWrite(string message, MessageType type)
         {
             DataParameters ps = new DataParameters();
-            ps.Add(new DataParameter("Message", DataType.VarChar, message));
-            ps.Add(new DataParameter("MessageType", DataType.Integer, type));
+            ps.Add(new DataParameter("Message", DataType.String, message));
+            ps.Add(new DataParameter("MessageType", DataType.Int, type));
 
             var newDb = DataDBFactory.DBCreate(Db.ConnectionString);
             try
