@@ -4,16 +4,11 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Engines.Factory;
-using Pellarex.EstroAF.Managers;
-using Pellarex.EstroAF.Engines.Factory.Attributes;
 using Pellarex.Contabilita;
 using Pellarex.Listini;
 using Pellarex.Magazzino;
 using Pellarex.Common;
-using Pellarex.Articoli;
 using Pellarex.Enum;
-using Pellarex.Enum.EnumMagazzino;
-using Pellarex.Comunicazioni;
 
 namespace Pellarex.Widgets
 {

@@ -6,12 +6,8 @@ using Pellarex.Enum;
 using Pellarex.Listini;
 using Pellarex.Common;
 using Pellarex;
-using Pellarex.EstroAF.Engines.Params;
-using Pellarex.Helpers.Entity;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Fieldbook;
 using Pellarex.Operativi;
-using Pellarex.EstroAF.Helpers;
 using Pellarex.EstroAF.Engines.Factory;
 
 namespace Pellarex.Widgets

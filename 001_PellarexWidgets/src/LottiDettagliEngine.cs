@@ -4,9 +4,7 @@ using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Engines.Factory;
-using Pellarex.EstroAF.Helpers;
 using Pellarex.Common;
-using Pellarex.Fieldbook;
 using Pellarex.Enum;
 
 namespace Pellarex.Widgets

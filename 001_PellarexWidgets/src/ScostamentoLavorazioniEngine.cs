@@ -2,7 +2,6 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Engines.Factory;
-using Pellarex.EstroAF.Helpers;
 using Pellarex;
 using Pellarex.Operativi;
 

@@ -6,7 +6,6 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Utility;
 
 namespace Pellarex.Scadenziario
 {

@@ -6,7 +6,6 @@ using System.Data;
 using System.Linq;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Contabilita;
-using Pellarex.Core;
 using Pellarex.Common;
 using Pellarex.Enum;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Data;
-using Pellarex.Utility;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.Anagrafiche;
@@ -10,7 +9,6 @@ using Pellarex.Tabelle;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Exceptions;
 
 namespace Pellarex.Contabilita
 {

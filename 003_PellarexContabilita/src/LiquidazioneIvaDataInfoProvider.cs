@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
-using CoreEngines;
 using Pellarex.Common;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;

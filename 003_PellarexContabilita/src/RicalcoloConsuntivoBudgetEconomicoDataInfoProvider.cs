@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Exceptions;
 using System;
 
 namespace Pellarex.Contabilita

@@ -5,7 +5,6 @@ using System.Data.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Common;
-using Pellarex.Utility;
 
 namespace Pellarex.Contabilita
 {

@@ -1,10 +1,7 @@
 using Pellarex.Common;
-using Pellarex.Consolidamento;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Utility.StdLibrary;
-using Pellarex.Versioning;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.UtilityGestionale;
 using Pellarex.Enum;
 #endregion
 

@@ -1,8 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Pellarex.AnaliticaEntity;
-using Pellarex.CoreEntity;
-using Pellarex.ScadenzeEntity;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.Common;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.Common;
-using Pellarex.Entity.Common;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Contabilita

@@ -2,7 +2,6 @@ using System.Runtime.Serialization;
 using System.Linq.Expressions;
 using System.Xml.XPath;
 using Pellarex.EstroAF;
-using Pellarex.Framework.Core.Entity.Web;
 
 namespace Pellarex.Contabilita
 {

@@ -1,8 +1,6 @@
 using System;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.Entity;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using System.Runtime.Serialization;
 

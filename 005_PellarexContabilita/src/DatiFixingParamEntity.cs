@@ -1,7 +1,6 @@
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Utility;
 using System;
 using System.Runtime.Serialization;
 

@@ -2,7 +2,6 @@ using Pellarex.Contabilita;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Utility;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Contabilita

@@ -5,12 +5,9 @@ using System.Runtime.Serialization;
 using Pellarex.Contabilita;
 
 
-using Pellarex.GestioneCommerciale;
 
 using Pellarex;
-using Pellarex.UtilityGestionaliPCL;
 
-using Pellarex.Scadenze;
 using Pellarex.Common;
 using Pellarex.Enum;
 

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.Utility;
 using Pellarex.Enum;
 
 namespace Pellarex.Contabilita

@@ -1,9 +1,5 @@
 using Pellarex.Common;
-using Pellarex.Contabilita.DBA;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
-using Pellarex.Utility.Extensions;
-using Pellarex.Utility.Utilita;
 using System;
 using System.Runtime.Serialization;
 

@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Scadenziario;
-using Pellarex.Utility;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Contabilita

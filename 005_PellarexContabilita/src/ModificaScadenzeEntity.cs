@@ -2,7 +2,6 @@ namespace Pellarex.Contabilita {
     using Pellarex.EstroAF;
     using Pellarex.Scadenziario;
     using System.Runtime.Serialization;
-    using UtilityGestionale.utilita;
 
     /// <summary>
     /// The contract namespace and the member names below make up the serialized shape. Renaming a

@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Utility.Gestionale;
 using System;
 using System.Runtime.Serialization;
 

@@ -4,19 +4,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Data;
-using Globals.Entity;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using IEntity = Pellarex.EstroAF.EntityDataInfoNET;
 using ParametriGestione = Pellarex.Contabilita.ParametriGestioneContabilita;
 using OriginaleEntityState = Pellarex.EstroAF.CardEntityState;
 using Pellarex.Enum;
-using Pellarex.Utility;
 using Pellarex.Intrastat;
 using System.Data.SqlTypes;
 using Pellarex.Contabilita;
 using Pellarex.Scadenziario;
-using Pellarex.Intrastat.Entity;
 
 namespace  Pellarex.Contabilita
 {

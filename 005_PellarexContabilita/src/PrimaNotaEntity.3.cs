@@ -1,17 +1,12 @@
-using AnaliticaEntity;
 using CommonEntity;
-using CoreEntity;
 using Pellarex.Common;
 using Pellarex.Contabilita;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Reflection;
 using Pellarex.Scadenziario;
-using Pellarex.VB;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TypeUtility;
 
 namespace Pellarex.Contabilita
 {

@@ -1,10 +1,6 @@
 using Pellarex.EstroAF;
-using Pellarex.Sheet;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Language;
-using Pellarex.PropertyGridEx;
-using Pellarex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,11 +5,9 @@ using Tipi=Pellarex.Enum;
 
 using Pellarex.EstroAF;
 using Contabilita = Pellarex.Contabilita;
-using Pellarex.Core;
 using s = System.Linq.Enumerable;
 using Pellarex.Contabilita;
 using Pellarex.Common;
-using Pellarex.Common.Intrastat;
 using Pellarex.Enum;
 
 namespace Pellarex.Contabilita

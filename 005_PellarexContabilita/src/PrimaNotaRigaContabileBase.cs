@@ -1,8 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Miscellanea;
-using Pellarex.Framework.CommonEntity;
-using Pellarex.Utility;
-using Pellarex.Utility.Extension;
 using Pellarex.Enum;
 using System;
 using System.Linq;

@@ -1,7 +1,5 @@
 using System.Runtime.Serialization;
-using Pellarex.Chiusure;
 using Pellarex.EstroAF;
-using Pellarex.Intf;
 
 namespace Pellarex.Contabilita
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.Serialization;
-using Pellarex.Chiusure;
 using Pellarex.EstroAF;
-using Pellarex.Intf;
 
 namespace Pellarex.Contabilita
 {

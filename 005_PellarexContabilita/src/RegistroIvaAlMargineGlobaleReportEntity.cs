@@ -3,9 +3,6 @@ using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Translation;
-using Pellarex.CSLA.Core;
-using Pellarex.Utility;
 
 namespace Pellarex.Contabilita {
     /// <summary>

@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Pellarex.CoreFramework;
-using Pellarex.CoreEntity;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Contabilita

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using System.Xml.XPath;
 
 using Pellarex.Common;
-using Pellarex.Framework.Core.Entity.Web;
 
 namespace Pellarex.Contabilita
 {

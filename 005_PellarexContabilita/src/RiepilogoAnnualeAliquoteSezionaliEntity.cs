@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using Pellarex.Common;
-using Pellarex.CSLA.Core;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using Pellarex.Enum;
 
 namespace Pellarex.Contabilita {

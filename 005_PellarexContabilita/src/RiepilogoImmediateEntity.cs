@@ -1,9 +1,6 @@
 using Pellarex.Common;
-using Pellarex.Contabilita.DBA;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
-using Pellarex.Utility.Extensions;
 using System;
 using System.Runtime.Serialization;
 

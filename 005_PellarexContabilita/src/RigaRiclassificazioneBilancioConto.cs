@@ -1,10 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using Pellarex.Enum;
-using Pellarex.Exceptions;
 using Pellarex.EstroAF;
-using Pellarex.Functions;
-using ExceptionsPCS3;
 
 namespace Pellarex.Contabilita
 {

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Utils;
 using System;
 using System.Runtime.Serialization;
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
-using Pellarex.Scadenze;
 using Pellarex.Common;
 using Pellarex.Enum;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
-using Pellarex.Utility;
 using Pellarex.Enum;
 
 namespace Pellarex.Contabilita

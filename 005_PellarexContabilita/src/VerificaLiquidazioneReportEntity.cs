@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.Contabilita;
-using Pellarex.CSLA.Core;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using System.Text.RegularExpressions;
 using Pellarex.Enum;
 

@@ -1,12 +1,9 @@
-using Pellarex.AcquistiEntity;
 using Pellarex.Analitica;
-using Pellarex.CommonEntity;
 using Pellarex.DistintaBase;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Operativi;
 using Pellarex.Terzisti;
-using Pellarex.UtilityGestionale;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Pellarex.Common;
-using Pellarex.CommonEntity;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;

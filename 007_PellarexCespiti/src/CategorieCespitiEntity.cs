@@ -4,7 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Cespiti
 {

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Contract;
 using Pellarex.Enum;
 using System.Runtime.Serialization;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using Pellarex.Enum;
-using Pellarex.Anagrafiche.Entity;
 
 namespace Pellarex.Cespiti
 {

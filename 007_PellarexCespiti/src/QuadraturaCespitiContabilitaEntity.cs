@@ -3,11 +3,8 @@ using System;
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.MondoEDP;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.Common;
-using Pellarex.Enum.Cespiti;
 
 namespace Pellarex.Cespiti
 {

@@ -1,4 +1,3 @@
-using Pellarex.DbCommons;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
 

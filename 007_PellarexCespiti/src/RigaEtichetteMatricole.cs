@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.RefEntity;
 using Pellarex.Anagrafiche;
 
 namespace Pellarex.Cespiti

@@ -1,6 +1,5 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.Contract;
 using Pellarex.Enum;
 using System.Runtime.Serialization;
 

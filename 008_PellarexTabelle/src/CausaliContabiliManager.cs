@@ -1,7 +1,6 @@
 using System;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Tabelle.New;
 
 namespace Pellarex.Tabelle
 {

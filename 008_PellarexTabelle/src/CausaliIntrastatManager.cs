@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Tabelle.New;
 
 namespace Pellarex.Tabelle
 {

@@ -1,9 +1,7 @@
 using System;
 using Pellarex.Common;
-using Pellarex.Common.EstroAF;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Tabelle.New;
 
 namespace Pellarex.Tabelle
 {

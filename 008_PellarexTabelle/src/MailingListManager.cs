@@ -1,11 +1,7 @@
 using System;
-using Pellarex.StandardHost;
 using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Common.EstroAF;
-using Pellarex.CoreEntity;
-using Pellarex.Tabelle.New;
 
 namespace Pellarex.Tabelle
 {

@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Common;
-using Pellarex.Utility.Gestionale;
 
 namespace Pellarex.Tabelle
 {

@@ -1,6 +1,5 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Gestionale;
 using System;
 
 namespace Pellarex.Tabelle

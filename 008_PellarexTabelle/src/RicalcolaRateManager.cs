@@ -2,8 +2,6 @@ namespace Pellarex.Tabelle
 {
     using Pellarex.EstroAF;
     using Pellarex.Common;
-    using Pellarex.Tabelle.CommonLibrary;
-    using Pellarex.Common.Core;
     using Pellarex.Enum;
 
     /// <summary>

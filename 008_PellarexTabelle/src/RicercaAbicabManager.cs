@@ -2,7 +2,6 @@ namespace Pellarex.Tabelle
 {
     using Pellarex.EstroAF;
     using Pellarex.Common;
-    using Pellarex.Common.Core;
 
     /// <summary>
     /// Modal bank list. Choosing a row returns that row as the result and closes the window.

@@ -1,4 +1,3 @@
-using Pellarex.CommonEntity;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;

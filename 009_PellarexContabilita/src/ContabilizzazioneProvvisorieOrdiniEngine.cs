@@ -4,11 +4,8 @@ using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Contabilita.Econtab;
 using Pellarex.Scadenziario;
 using Pellarex.Common;
-using Pellarex.Common.EdiField.Fields;
-using Pellarex.Agenti.Agenti.BusinessLogic;
 
 namespace Pellarex.Contabilita
 {

@@ -1,5 +1,4 @@
 using Pellarex.Common;
-using Pellarex.Contabilita.MovimentiManuali;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Scadenziario;

@@ -8,7 +8,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Common;
 using Pellarex.Analitica;
-using Pellarex.Entities;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Factories;
 

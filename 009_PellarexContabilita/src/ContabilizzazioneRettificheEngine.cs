@@ -8,7 +8,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
-using Pellarex.Entities;
 using System.Linq;
 
 namespace Pellarex.Contabilita

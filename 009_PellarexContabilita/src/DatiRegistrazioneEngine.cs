@@ -1,7 +1,5 @@
 using System;
-using Pellarex.CommonEntity;
 using Pellarex.Common;
-using Pellarex.Common.DataLayerInterfaces;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Estro.AF.Generator.Server;
 
 
 namespace Pellarex.Contabilita

@@ -1,21 +1,15 @@
 using Pellarex.Common;
-using Pellarex.ContabilitaEngine;
-using Pellarex.CoreEngines;
 using Pellarex.CRM;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Interfaces;
 using Pellarex.Scadenziario;
-using Pellarex.UtilityGestionale;
-using Pellarex.UtilityGestionale.Reporting;
 using System;
 using System.Text;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Pellarex.Utility;
 
 namespace Pellarex.Contabilita
 {

@@ -9,7 +9,6 @@ namespace Pellarex.Contabilita
     using Pellarex.EstroAF.Core;
     using Pellarex.EstroAF.Engines;
     using Pellarex.EstroAF.Factories;
-    using Factories;
 
     public class GestioneScrittureVerificateEngine : ActionViewEngineBase {
 

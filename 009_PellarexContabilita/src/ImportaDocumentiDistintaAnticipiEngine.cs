@@ -1,11 +1,9 @@
 using Pellarex.Common;
-using Pellarex.EntityExtension;
 using Pellarex.Enum;
 using Pellarex.Scadenziario;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.StandardEntities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.IO;
 
 using Pellarex.Common;
-using Pellarex.Contabilita.Entity;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Helpers;
 using Pellarex.Common;
 using System;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.Common;
-using Pellarex.EstroAF.Helpers;
 
 namespace Pellarex.Contabilita
 {    

@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Estro.AF.Generator.Server;
 using System.Collections.Generic;
 
 

@@ -6,11 +6,7 @@ using System.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
-using Pellarex.EstroAF.Web;
-using Pellarex.Estro.Common;
-using Pellarex.Contabilita.Entity;
 using Pellarex.Anagrafiche;
-using Pellarex.DataSource;
 using Pellarex.Scadenziario;
 
 namespace Pellarex.Contabilita

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Pellarex.Enum;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Contabilita

@@ -1,17 +1,12 @@
 using System;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Impression;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Filters;
-using Pellarex.EstroAF.Controls;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.Analitica;
-using Pellarex.ConservazioneSostitutiva;
 using Pellarex.Common;
 using Pellarex.Scadenziario;
 

@@ -5,24 +5,17 @@ using System.Linq;
 using System.Windows.Forms;
 
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Db;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 
 
 using Pellarex.Common;
-using Pellarex.Common.UtilityGestionale;
 using Pellarex.Contabilita;
-using Pellarex.Contabilita.Exceptions;
 using Pellarex.Scadenziario;
-using Pellarex.Anagrafiche.Agenti;
-using Pellarex.Contabilita.DataLayer.PrimaNota;
-using Pellarex.Contabilita.Enum;
 
 
 
 
-using Pellarex.Mag;
 using Pellarex.Analitica;
 using Pellarex.Cespiti;
 using Pellarex.Enum;

@@ -5,23 +5,14 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
 using Pellarex.Intrastat;
 using Pellarex.Scadenziario;
-using Pellarex.Prodotti;
-using Pellarex.Common.UtilityGestionale;
 using Pellarex.Cespiti;
 using Pellarex.Anagrafiche;
 using Pellarex.Agenti;
-using Pellarex.CESAgenti;
-using Pellarex.OfferteConferme;
 
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Pellarex.Fiscalita;
-using Pellarex.Definizioni;
-using Pellarex.VenditeBanco;
-using Pellarex.DMS;
-using Pellarex.Progetti;
 using Pellarex.Analitica;
 using Pellarex.Servizi;
 

@@ -4,13 +4,8 @@ using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.Contabilita;
 using Pellarex.Common;
-using Pellarex.Utility;
 using Pellarex.Enum;
-using Pellarex.DBDefinition;
-using Pellarex.Messages;
-using Pellarex.Errors;
 using System.Data.SqlClient;
-using Pellarex.EstroAF.Schemas;
 
 namespace Pellarex.Contabilita
 {

@@ -2,27 +2,17 @@ using System;
 using System.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.EntityDataDto;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Contabilita;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Common.UtilityGestionale;
-using Pellarex.Provvigioni;
 using Pellarex.Analitica;
 using Pellarex.Tabelle;
 
 using System.Collections.Generic;
 using Pellarex.Agenti;
-using Pellarex.Agenti.Provvigioni;
 using Pellarex.Scadenziario;
-using Pellarex.Magazzino.DocumentiMagazzino;
 using Pellarex.Magazzino;
-using Pellarex.VenditeServizi.Parcelle;
-using Pellarex.Crm.Attivita;
-using Pellarex.EstroAF.DataLayers.DataFilters;
-using Pellarex.ConservazioneSostitutiva;
-using Pellarex.VenditeServizi;
 using Pellarex.Anagrafiche;
 
 

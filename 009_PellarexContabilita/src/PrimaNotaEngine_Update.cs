@@ -1,7 +1,6 @@
 using Pellarex.Anagrafiche;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.DataLayers;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
@@ -9,15 +8,12 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Text;
-using Pellarex.Utility;
 using Pellarex.Cespiti;
 using Pellarex.Intrastat;
-using Pellarex.Scadenze;
 using Pellarex.Analitica;
 using EntityValidationHelper = Pellarex.EstroAF.EntityValidationHelper;
 using DBHelper = Pellarex.EstroAF.DBHelper;
 using Pellarex.Enum;
-using Pellarex.Utility.ConservazioneSostitutiva;
 
 namespace Pellarex.Contabilita
 {

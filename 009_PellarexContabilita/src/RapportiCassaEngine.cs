@@ -4,7 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
-using Pellarex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -8,7 +8,6 @@ using Pellarex.Common;
 using Pellarex.Servizi;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Estro.AF.Generator.Server;
 
 namespace Pellarex.Contabilita
 {

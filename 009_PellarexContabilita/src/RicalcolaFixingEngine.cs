@@ -1,9 +1,7 @@
 using Pellarex.Common;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DataValidator;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.SystemLibrary;
 using System;
 
 namespace Pellarex.Contabilita

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DataValidator;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using OfficeOpenXml;

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Helpers;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Common;
 using Pellarex.Enum;

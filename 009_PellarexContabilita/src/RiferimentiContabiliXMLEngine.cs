@@ -1,14 +1,8 @@
 using System;
 using System.Linq;
 using System.Text;
-using Pellarex.AdsHelper;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Contabilita.Pdf;
-using Pellarex.UtilityGestionale.Stampe.Libreria;
-using Pellarex.Utility;
-using Pellarex.UtilityGestionale.Contabilita.Entity;
-using Pellarex.UtilityGestionale.Sistema.Entity;
 
 namespace Pellarex.Contabilita
 {

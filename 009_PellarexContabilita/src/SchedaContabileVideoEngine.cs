@@ -1,18 +1,8 @@
 using System;
 using System.Text;
 using System.Data;
-using Pellarex.Campioni;
-using Pellarex.Campioni.DataLayer;
-using Pellarex.Campioni.Entity;
 using Pellarex.Common;
-using Pellarex.Admin.Entity;
-using Pellarex.Admin;
-using Pellarex.CommonDataLayer;
 using Pellarex.EstroAF;
-using Pellarex.Anagrafiche.Entity;
-using Pellarex.Documenti;
-using Pellarex.Contabilita.DataLayer;
-using Pellarex.Contabilita.Entity;
 
 
 

@@ -4,9 +4,6 @@ using System.Text;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Transformations;
-using Pellarex.EstroAF.Engines.Visitors;
-using Pellarex.EstroAF.ViewModel;
 
 namespace Pellarex.Common
 {

@@ -1,8 +1,6 @@
 using System;
 
-using Pellarex.Adapter4ERP;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.ViewModel;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 

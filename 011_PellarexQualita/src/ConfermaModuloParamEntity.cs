@@ -5,7 +5,6 @@
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 using Pellarex.Enum;
 
 namespace Pellarex.Qualita

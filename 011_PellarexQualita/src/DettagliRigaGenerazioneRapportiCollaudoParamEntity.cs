@@ -7,7 +7,6 @@ using System;
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 using Pellarex.Enum;
 
 namespace Pellarex.Qualita

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 using Pellarex.Common;
 
 

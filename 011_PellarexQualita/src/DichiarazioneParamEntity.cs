@@ -8,7 +8,6 @@ using System.Data;
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 using Pellarex.Enum;
 
 namespace Pellarex.Qualita

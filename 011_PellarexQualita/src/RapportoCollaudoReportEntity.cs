@@ -5,7 +5,6 @@ using System;
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Qualita
 {

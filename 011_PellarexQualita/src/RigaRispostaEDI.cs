@@ -1,8 +1,6 @@
 using System.Runtime.Serialization;
-using Pellarex.Constants;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Validation;
 
 namespace Pellarex.Qualita
 {

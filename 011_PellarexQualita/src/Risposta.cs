@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Interface;
 
 namespace Pellarex.Qualita
 {

@@ -7,7 +7,6 @@ using Pellarex.Enum;
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 namespace Pellarex.Qualita
 {
     /// <summary>

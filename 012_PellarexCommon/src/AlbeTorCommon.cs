@@ -1,13 +1,10 @@
 using Pellarex.Cespiti;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.AttachedProperties;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
-using Pellarex.UtilityGestionale;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UtilityGestionale;
 
 namespace Pellarex.Common
 {

@@ -1,8 +1,6 @@
 using Pellarex.EstroAF;
-using Pellarex.Extensions;
 using System;
 using System.Runtime.Serialization;
-using Pellarex.Core;
 using Pellarex.Enum;
 
 namespace Pellarex.Common

@@ -1,7 +1,6 @@
 namespace Pellarex.Common
 {
     using System.Runtime.Serialization;
-    using Pellarex.Utility;
     using Pellarex.EstroAF;
 
     /// <summary>

@@ -1,6 +1,4 @@
-using Pellarex.API.Objects;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 

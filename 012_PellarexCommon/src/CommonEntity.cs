@@ -2,8 +2,6 @@ using System;
 
 using Pellarex;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Entity;
-using Pellarex.EstroAF.Interface;
 using Pellarex.Enum;
 
 using System.Runtime.Serialization;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using System.Xml.Serialization;
 using Pellarex.Common;

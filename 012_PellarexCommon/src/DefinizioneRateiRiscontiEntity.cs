@@ -1,7 +1,6 @@
 using Pellarex.Enum;
 using System.Linq;
 using System.Runtime.Serialization;
-using UtilityGestionale;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Common

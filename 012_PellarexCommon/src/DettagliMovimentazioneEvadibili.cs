@@ -1,8 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Pellarex.Utility;
-using Pellarex.CoreFramework;
-using Pellarex.CoreEntity;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Common

@@ -1,11 +1,8 @@
 using System;
 using System.Runtime.Serialization;
 
-using Pellarex.DatiBaseClient;
 using Pellarex.Enum;
-using Pellarex.EnumPdC;
 using Pellarex.EstroAF;
-using Pellarex.Context;
 
 namespace Pellarex.Common
 {

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

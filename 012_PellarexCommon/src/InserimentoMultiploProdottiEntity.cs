@@ -4,7 +4,6 @@ using Pellarex.Enum;
 using Pellarex.Vendite;
 using Pellarex.Acquisti;
 using Pellarex.Magazzino;
-using UtilityGestionale;
 
 namespace Pellarex.Common
 {

@@ -3,7 +3,6 @@ using System.Text;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Utility;
 
 namespace Pellarex.Common
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 
-using Pellarex.Dao;
-using Pellarex.DAL;
 using Pellarex.Entity;
 using Pellarex.EstroAF;
 

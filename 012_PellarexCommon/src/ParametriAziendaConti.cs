@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.Entity;
 using Pellarex.EstroAF;
-using Pellarex.Functions;
 using System;
 using System.Runtime.Serialization;
 

@@ -4,7 +4,6 @@ namespace Pellarex.Common
     using System.Runtime.Serialization;
     using Pellarex.EstroAF;
     using Pellarex.Enum;
-    using Pellarex.Utility;
 
     /// <summary>
     /// Sales-side company settings layered on ParametriAziendaConti. Every property has a protected

@@ -1,6 +1,4 @@
-using Pellarex.Common.GestioneAgenti;
 using Pellarex.EstroAF;
-using Pellarex.Parametri;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 namespace Pellarex.Common
 {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using ErrorHandlingMessages;
 
 namespace Pellarex.Common
 {

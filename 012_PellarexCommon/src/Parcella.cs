@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Pellarex.Enum;
-using Pellarex.Utility;
 using EDI = Pellarex.EstroAF;
 
 namespace Pellarex.Common

@@ -1,11 +1,5 @@
-using CommonEntity.EntityCache; 
-using CommonEntity.EntityReports; 
-using CoreEntity; 
-using CoreEntity.Enumerators; 
 using Pellarex.EstroAF; 
-using UtilityGestionale; 
 using System.Runtime.Serialization;
-using Pellarex.EstroAF.Interface;
 
 
 namespace Pellarex.Common

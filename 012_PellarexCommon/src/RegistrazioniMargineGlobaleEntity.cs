@@ -1,6 +1,5 @@
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

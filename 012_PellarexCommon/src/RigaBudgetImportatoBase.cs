@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using CoreFramework.Generics;
 using System.Runtime.Serialization;
 namespace Pellarex.Common
 {

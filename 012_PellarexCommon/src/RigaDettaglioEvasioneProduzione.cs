@@ -1,4 +1,3 @@
-using Pellarex.EstroAF; using CoreEntity.Enumerators;
  using System.Runtime.Serialization;
 
 namespace Pellarex.Common

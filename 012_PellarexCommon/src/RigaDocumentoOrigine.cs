@@ -1,5 +1,4 @@
 using Pellarex.Enum;
-using Pellarex.CoreEntity;
 using Pellarex.EstroAF;
 using System;
 using System.Runtime.Serialization;

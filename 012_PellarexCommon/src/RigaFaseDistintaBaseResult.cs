@@ -1,4 +1,3 @@
-using Pellarex.EstroAF; using CoreEntity.Enumerators;
  using System;
  using System.Runtime.Serialization;
 using Pellarex.Enum;

@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 
 using System;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using CoreFramework.Generics;
 using System.Runtime.Serialization;
 namespace Pellarex.Common
 {

@@ -1,6 +1,5 @@
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using System;
 using System.Runtime.Serialization;
 namespace Pellarex.Common

@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.Enum;
-using Pellarex.EntityAF;
 using Pellarex.EstroAF;
 using System;
-using Pellarex.CoreEntity.Magazzino;
-using Pellarex.CoreEntity.Vendite;
 
 namespace Pellarex.Common
 {

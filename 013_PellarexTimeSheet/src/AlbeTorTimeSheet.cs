@@ -1,7 +1,6 @@
 namespace Pellarex.TimeSheet
 {
     using Pellarex.EstroAF;
-    using Pellarex.EstroAF.Entity;
     using Pellarex.EstroAF.Factories;
     using System;
     using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Pellarex.Anagrafiche;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Entity;
 using Pellarex.Tabelle;
 using System;
 using System.Collections.Generic;

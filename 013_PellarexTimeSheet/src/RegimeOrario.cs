@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Entity;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 

@@ -3,8 +3,6 @@ namespace Pellarex.TimeSheet
 	using System;
 	using System.Runtime.Serialization;
 	using Pellarex.EstroAF;
-	using Pellarex.Utility;
-	using Pellarex.Utility.Dictionary;
 
 	#region RigaTimeSheet
 	/// <summary>

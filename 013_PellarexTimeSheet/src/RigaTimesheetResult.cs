@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Entity;
 using System;
 using System.Runtime.Serialization;
 

@@ -2,16 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Pellarex.Common;
-using Pellarex.CoreFramework;
-using Pellarex.CoreFramework.ExceptionManagement;
-using Pellarex.CoreFramework.Localization;
-using Pellarex.DataDB;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Solleciti.Entity;
-using Pellarex.Utility;
-using Pellarex.Utility.Exceptions;
 using Pellarex.Enum;
 
 

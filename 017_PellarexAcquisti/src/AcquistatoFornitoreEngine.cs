@@ -4,7 +4,6 @@ using Pellarex.Acquisti;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.DataLayerClasses;
 using Pellarex.Operativi;
 using Pellarex.Common;
 

@@ -3,7 +3,6 @@ namespace Pellarex.Acquisti
     using Pellarex.Common;
     using Pellarex.Operativi;
     using EstroAF;
-    using EstroAF.Attributes;
     using EstroAF.Core;
     using EstroAF.Engines;
     using System.Linq;

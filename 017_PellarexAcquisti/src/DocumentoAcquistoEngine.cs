@@ -4,7 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Resources;
 using Pellarex.Operativi;
 using Pellarex.Produzione;
 using Pellarex.Qualita;

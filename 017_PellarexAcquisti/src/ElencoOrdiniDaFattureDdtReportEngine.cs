@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Pellarex.Acquisti;
 using Pellarex.Common;
-using Pellarex.Common.Exceptions;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;

@@ -4,7 +4,6 @@ using Pellarex.Acquisti;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Operativi;
-using Pellarex.Operativi.Common;
 using Pellarex.Common;
 using Pellarex.Enum;
 

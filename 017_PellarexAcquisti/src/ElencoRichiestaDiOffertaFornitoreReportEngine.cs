@@ -5,7 +5,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Operativi;
 using Pellarex.Common;
-using Pellarex.Operativi.Common;
 
 namespace Pellarex.Acquisti
 {	

@@ -2,7 +2,6 @@ using Pellarex.Acquisti;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Operativi;
-using Pellarex.Operativi.Common;
 
 namespace Pellarex.Acquisti
 {

@@ -3,7 +3,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Operativi;
-using Pellarex.Operativi.Common;
 
 namespace Pellarex.Acquisti
 {

@@ -1,7 +1,6 @@
 namespace Pellarex.Acquisti
 {
 	using System.Collections.Generic;
-	using Pellarex.EstroDBTypes;
 	using Pellarex.Common;
 	using Pellarex.EstroAF;
 	using Pellarex.EstroAF.Engines;

@@ -6,7 +6,6 @@ namespace Pellarex.Acquisti
     using Pellarex.Enum;
     using Pellarex.Operativi;
     using EstroAF;
-    using EstroAF.Attributes;
     using EstroAF.Core;
     using EstroAF.Engines;
 

@@ -1,20 +1,10 @@
 #region Using Directives
 
 using System;
-using Pellarex.DataLayer;
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
-using Pellarex.CommonEntity;
 using Pellarex.Common;
-using Pellarex.CommonEngines;
-using Pellarex.DataDB;
-using Pellarex.Gemma;
 using Pellarex.Operativi;
 using Pellarex.Enum;
-using Pellarex.MagazzinoDataLayer;
-using Pellarex.CoreEntity;
-using Pellarex.Core;
-using Pellarex.GestioneMistePr;
 using Pellarex.Vendite;
 using Pellarex.Produzione;
 

@@ -5,7 +5,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
-using Pellarex.Common.Exceptions;
 
 namespace Pellarex.Acquisti
 {

@@ -1,9 +1,4 @@
-using Pellarex.AcquistiEntity;
-using Pellarex.CommonEntity;
 using Pellarex.EstroAF;
-using Pellarex.OperativiEntity;
-using Pellarex.OperativiEngine;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Acquisti
 {

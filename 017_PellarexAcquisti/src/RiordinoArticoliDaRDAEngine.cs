@@ -10,7 +10,6 @@ using Pellarex.Analitica;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Enum;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Operativi;
 using Pellarex.Produzione;

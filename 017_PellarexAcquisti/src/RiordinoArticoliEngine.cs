@@ -13,7 +13,6 @@ using Pellarex.Tabelle;
 using Pellarex.Terzisti;
 using Pellarex.Vendite;
 using Pellarex.Enum;
-using Pellarex.Classi;
 
 namespace Pellarex.Acquisti
 {

@@ -2,9 +2,7 @@
 
 
 using Pellarex.Enum;
-using Pellarex.Utility;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Security;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF;
 

@@ -3,7 +3,6 @@ using System;
 
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DataProxy;
 
 using Pellarex.Magazzino;
 

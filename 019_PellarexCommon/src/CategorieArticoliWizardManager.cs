@@ -2,8 +2,6 @@ using CommonEntity;
 using Pellarex.EstroAF;
 using Pellarex.Magazzino;
 using System;
-using UtilityGestionale;
-using Pellarex.Gestionale;
 
 namespace Pellarex.Common
 {

@@ -2,7 +2,6 @@ using System;
 
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Model;
 using Pellarex.EstroAF.Factories;
 using System.Diagnostics;
 using Pellarex.Enum;

@@ -6,7 +6,6 @@ using Pellarex.Enum;
 using Pellarex.Analitica;
 
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Query;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 

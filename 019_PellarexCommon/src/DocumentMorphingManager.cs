@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pellarex.Magazzino;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.Analitica;
 using Pellarex.Operativi;

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Diagnostics;
 
 namespace Pellarex.Common
 {

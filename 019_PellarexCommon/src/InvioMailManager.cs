@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Adapters;
-using Pellarex.EstroAF.Database;
 using System.IO;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Core;

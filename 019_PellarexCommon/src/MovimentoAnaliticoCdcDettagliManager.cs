@@ -2,14 +2,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pellarex.CommonEntity;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.Magazzino;
 using Pellarex.Analitica;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Operativi;
-using Pellarex.Anag;
 
 namespace Pellarex.Common
 {

@@ -4,7 +4,6 @@ using Pellarex.Analitica;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Telerik;
 
 namespace Pellarex.Common
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Model;
 
 using Pellarex.Enum;
 

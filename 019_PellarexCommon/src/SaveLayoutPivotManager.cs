@@ -1,9 +1,4 @@
-using Pellarex.CommonFramework;
-using Pellarex.CoreServerFramework;
-using Pellarex.CoreServices;
 using Pellarex.EstroAF;
-using Pellarex.UtilityBase;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Common
 {

@@ -1,7 +1,5 @@
 using CommonEntity;
 using Pellarex.EstroAF;
-using UtilityGestionale;
-using Pellarex.Gestionale;
 
 namespace Pellarex.Common
 {

@@ -1,12 +1,8 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Attributes;
-using Pellarex.EstroAF.Commands;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Utilities;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;
-using Pellarex.Utility;
 using System;
 using System.Collections;
 using System.Collections.Generic;

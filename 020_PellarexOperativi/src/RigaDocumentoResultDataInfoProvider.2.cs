@@ -5,14 +5,11 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
-using Pellarex.Utility;
 using Pellarex.Common;
 using Pellarex.Vendite;
 using Pellarex.Acquisti;
 using Pellarex.CRM;
-using Pellarex.Common.Factories;
 using Pellarex.Magazzino;
-using Pellarex.Operativi.Factories;
 
 namespace Pellarex.Operativi
 {

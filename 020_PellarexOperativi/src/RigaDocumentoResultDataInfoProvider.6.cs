@@ -3,18 +3,11 @@ using System.Linq;
 using System.Text;
 using Pellarex.Analitica;
 using Pellarex.Common;
-using Pellarex.Common.UtilityGestionale;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroSC.Factories.Vendite;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using System;
-using Pellarex.EstroSC.Factories.Magazzino;
-using Pellarex.EstroSC.Factories.Qualita;
-using Pellarex.Utility.Info;
-using Pellarex.EstroSC.Factories.Operativi;
 using Pellarex.Qualita;
 
 namespace Pellarex.Operativi

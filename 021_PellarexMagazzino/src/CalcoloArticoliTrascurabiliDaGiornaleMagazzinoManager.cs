@@ -1,12 +1,5 @@
 //Riferimenti a namespace di common
 using Pellarex.EstroAF;
-using Pellarex.OperativiEntity;
-using Pellarex.DistintaBaseEntity;
-using Pellarex.MagazzinoEntity;
-using Pellarex.ListiniEntity;
-using Pellarex.AnaliticaEntity;
-using Pellarex.ContabilitaEntity;
-using Pellarex.VenditeEntity;
 
 //Riferimenti a namespace del progetto
 namespace Pellarex.Magazzino

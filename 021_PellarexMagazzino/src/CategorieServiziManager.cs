@@ -1,4 +1,3 @@
-using EntityList;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Magazzino

@@ -2,8 +2,6 @@ using Pellarex.Common;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Exceptions;
-using Pellarex.Magazzino.DBSelect;
 
 namespace Pellarex.Magazzino
 {

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Security;
-using Pellarex.EstroAF.Attributes;
-using Pellarex.EstroAF.Validator;
-using Pellarex.Log;
 using System.Linq;
 using Pellarex.Enum;
 

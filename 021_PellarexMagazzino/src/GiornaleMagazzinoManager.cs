@@ -3,7 +3,6 @@ namespace Pellarex.Magazzino
 	using System.Collections.Generic;
 	using Pellarex.EstroAF;
 	using Pellarex.Enum;
-	using Pellarex.EstroAF.Logger;
 	using Pellarex.Contabilita;
 
 	/// <summary>

@@ -1,7 +1,6 @@
 namespace Pellarex.Magazzino
 {
 	using Pellarex.EstroAF;
-	using Pellarex.EstroAF.Logger;
 
 	public class ListaArticoliInventarioManager : UIManagerBase
 	{

@@ -1,7 +1,5 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.EntityModel;
-using Pellarex.EstroAF.EntityMapping;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;

@@ -4,7 +4,6 @@ namespace Pellarex.Magazzino
 	using System.Collections.Generic;
 	using Pellarex.EstroAF;
 	using Pellarex.Common;
-	using Pellarex.EstroAF.Logger;
 
 	/// <summary>
 	/// Expiring lots or serial numbers. The lookup views follow TipoDettaglio as it stands at load.

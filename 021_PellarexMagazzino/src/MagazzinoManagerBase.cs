@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Entity;
 using Pellarex.EstroAF.Core;
 using Pellarex.Common;
 using Pellarex.Enum;

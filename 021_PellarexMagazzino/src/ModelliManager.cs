@@ -1,6 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.EntityModel;
-using Pellarex.EstroAF.EntityMapping;
 using Pellarex.EstroAF.Core;
 using Pellarex.Common;
 

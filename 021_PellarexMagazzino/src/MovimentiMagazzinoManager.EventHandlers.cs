@@ -1,18 +1,11 @@
 using Pellarex.Analitica;
-using Pellarex.Barcode;
 using Pellarex.Common;
-using Pellarex.ContenitoriDiProcesso;
 using Pellarex.DistintaBase;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Listini;
-using Pellarex.OrdiniFornitore.RigheSpecifiche;
-using Pellarex.OrdiniCliente.RigheSpecifiche;
 using Pellarex.Produzione;
-using Pellarex.Qualita.RigheSpecifiche;
-using Pellarex.UtilityGestionale.RigheSpecifiche;
-using Pellarex.Variants;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -20,9 +13,6 @@ using System.Linq;
 using System.Text;
 
 using Pellarex.Enum;
-using Pellarex.EntrataMerci.RigheSpecifiche;
-using Pellarex.UscitaMerci.RigheSpecifiche;
-using Pellarex.DatiProdottiVendita;
 using System.Diagnostics;
 
 namespace Pellarex.Magazzino

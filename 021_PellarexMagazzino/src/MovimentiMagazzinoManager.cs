@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF;
-using Pellarex.OrdiniCliente.RigheSpecifiche;
 using Newtonsoft.Json.Linq;
 using Pellarex.EstroAF.Core;
 using Pellarex.Common;

@@ -4,7 +4,6 @@ namespace Pellarex.Magazzino
 	using Pellarex.EstroAF;
 	using Pellarex.Common;
 	using Pellarex.Enum;
-	using Pellarex.EstroAF.Logger;
 
 	/// <summary>
 	/// Movements by transaction reason. The counterparty lookup follows the counterparty type taken

@@ -1,6 +1,5 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.DataLayer;
 using Pellarex.Common;
 using Pellarex.Magazzino;
 

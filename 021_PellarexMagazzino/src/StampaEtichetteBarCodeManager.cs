@@ -1,21 +1,11 @@
 using System;
 using System.Linq;
-using Pellarex.Goals;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Manager;
-using Pellarex.UI;
-using Pellarex.EstroAF.Managers;
 using Pellarex.Enum;
-using Pellarex.Forms;
-using Pellarex.Utilities.Services;
-using Pellarex.WinForms.Components;
-using Pellarex.Office;
 using Pellarex.EstroAF.Core;
 using Pellarex.Common;
-using Pellarex.UI.Core;
 using System.IO;
 using System.Windows.Forms;
-using Pellarex.Settings;
 
 namespace Pellarex.Magazzino
 {

@@ -1,5 +1,4 @@
 using Pellarex.Enum;
-using Pellarex.Factories;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;

@@ -3,7 +3,6 @@ using Pellarex;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.RestClient;
 
 
 namespace Pellarex.Magazzino

@@ -1,7 +1,6 @@
 using Pellarex;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.RestClient;
 
 
 namespace Pellarex.Magazzino

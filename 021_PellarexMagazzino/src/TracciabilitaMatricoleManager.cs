@@ -3,7 +3,6 @@ using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.Qualita;
 using Pellarex.EstroAF.Core;
-using Pellarex.Utility;
 
 namespace Pellarex.Magazzino
 {

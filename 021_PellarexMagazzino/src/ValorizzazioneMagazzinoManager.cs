@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.DataLayer;
 using Pellarex.Enum;
 
 namespace Pellarex.Magazzino

@@ -6,7 +6,6 @@ using Pellarex.EstroAF;
 using System.Data;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.DataAccessLayer;
 using Pellarex.Enum;
 using Pellarex.Common;
 using System.Collections;

@@ -3,7 +3,6 @@ namespace Pellarex.Magazzino
 	using Pellarex.Common;
 	using Pellarex.Enum;
 	using Pellarex.EstroAF;
-	using Pellarex.EstroAF.DataLayer;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;

@@ -6,7 +6,6 @@ namespace Pellarex.Magazzino
 	using Pellarex.EstroAF;
 	using Pellarex.EstroAF.Engines;
 	using Pellarex.EstroAF.Factories;
-	using Pellarex.EstroAF.Licenses;
 
 	public class TipoEtichettaBarCodeDataInfoProvider : EntityDataInfoProviderBase
 	{

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.Entity;
 

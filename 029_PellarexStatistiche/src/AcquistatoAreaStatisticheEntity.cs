@@ -4,7 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.Operativi;
 using Pellarex.Common;
-using Pellarex.Utility;
 
 
 namespace Pellarex.Statistiche

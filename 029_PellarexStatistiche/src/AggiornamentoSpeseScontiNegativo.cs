@@ -1,10 +1,8 @@
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.Attivita;
 using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.Magazzino;
-using Pellarex.Utility;
 
 namespace Pellarex.Statistiche
 {

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 using Pellarex.Enum;
-using Pellarex.LibreriaFunzioni;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
-using Pellarex.Utility;
 
 namespace Pellarex.Statistiche
 {

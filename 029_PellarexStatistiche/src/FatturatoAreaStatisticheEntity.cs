@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Pellarex.Common;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
 using Pellarex.Enum;

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using Pellarex.Common;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
 using Pellarex.Enum;

@@ -4,7 +4,6 @@ using Pellarex.EstroAF.Engines;
 using System.Collections.Generic;
 using Pellarex.Common;
 using System;
-using Pellarex.Utility;
 
 
 namespace Pellarex.Produzione

@@ -5,7 +5,6 @@ using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Mappers;
 
 using Pellarex.Enum;
 

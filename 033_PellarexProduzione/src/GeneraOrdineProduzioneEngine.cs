@@ -2,17 +2,14 @@ using System;
 using System.Collections.Generic;
 
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.DataLayers;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Mappers;
 
 using Pellarex.Enum;
 using Pellarex.Common;
 
 using Pellarex.DistintaBase;
 
-using Pellarex.Produzione.Interfaces;
 
 
 namespace Pellarex.Produzione

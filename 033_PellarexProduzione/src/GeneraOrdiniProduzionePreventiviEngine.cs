@@ -1,13 +1,9 @@
-using Pellarex.Column;
 using Pellarex.Common;
 using Pellarex.DistintaBase;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Entities;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Qualita.Common;
-using Pellarex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -4,16 +4,12 @@ using System.Text;
 using System.Data;
 using System.Collections.Generic;
 
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Data;
 using Pellarex.EstroAF.Engines;
 
 using Pellarex.Common;
-using Pellarex.Exception;
-using Pellarex.Data;
-using Pellarex.DataLayer;
 using UG = Pellarex.Common.UtilityGestionale;
 using Pellarex.Magazzino;
 using Pellarex.Tabelle;

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Entity.UIMessages;
 using Pellarex.EstroAF.Core;
 
 namespace Pellarex.Analitica

@@ -2,7 +2,6 @@ using Pellarex.EstroAF;
 using System;
 using Pellarex.Enum;
 using System.ComponentModel;
-using Pellarex.Entity.UIMessages;
 using Pellarex.EstroAF.Core;
 
 namespace Pellarex.Analitica

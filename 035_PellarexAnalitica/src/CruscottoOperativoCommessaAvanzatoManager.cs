@@ -4,7 +4,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.UI;
 
 namespace Pellarex.Analitica
 {

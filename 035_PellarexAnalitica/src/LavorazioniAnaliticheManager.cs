@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
 using System;
 using Pellarex.Enum;
-using Pellarex.Entity.UIMessages;
 using Pellarex.Common;
 using Pellarex.EstroAF.Core;
 using Pellarex.Analitica;

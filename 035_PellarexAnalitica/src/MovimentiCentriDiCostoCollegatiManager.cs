@@ -1,6 +1,5 @@
 using Pellarex.Analitica;
 using Pellarex.Enum;
-using Pellarex.UIComponentModel;
 
 using Pellarex.EstroAF;
 

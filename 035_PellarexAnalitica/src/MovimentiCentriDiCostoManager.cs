@@ -2,7 +2,6 @@ using System;
 
 using Pellarex.Analitica;
 using Pellarex.Enum;
-using Pellarex.UIComponentModel;
 
 using Pellarex.EstroAF;
 

@@ -1,15 +1,10 @@
 using Pellarex.Anagrafiche;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.App;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Extensions;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Interfaces;
 using Pellarex.Magazzino;
-using Pellarex.Produzione.Avanzata;
 using Pellarex.Tabelle;
-using Pellarex.UI;
 using System;
 using System.Linq;
 using Pellarex.Enum;

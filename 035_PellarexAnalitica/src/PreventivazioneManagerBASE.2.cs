@@ -2,7 +2,6 @@ using Pellarex.Analitica;
 using Pellarex.Common;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF;
-using Pellarex.Interfacce;
 
 namespace Pellarex.Analitica
 {

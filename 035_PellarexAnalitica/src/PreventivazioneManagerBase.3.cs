@@ -1,12 +1,10 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Analitica.Preventivazioni;
 using Pellarex.Common;
 using Pellarex.Anagrafiche;
 using Pellarex.Enum;
 using Pellarex.Tabelle;
-using Pellarex.Utility;
 
 namespace Pellarex.Analitica
 {

@@ -1,28 +1,9 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using AnaliticaEntity;
-using AnagraficheEntity;
-using CoreEntity;
-using Pellarex.Controls.Analitica;
-using Pellarex.Controls.Infragistics;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Applicativo.DTO;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Dati;
 using Pellarex.EstroAF.Log;
-using Pellarex.Framework.Excel;
-using Pellarex.Framework.LibreriaClassi.Dati;
-using MagazzinoEntity;
-using OperativiEntity;
-using ProduzioneAvanzataEntity;
-using TabelleEntity;
-using UtilityGestionale;
-using UtilityGestionale.FileSystem;
-using UtilityGestionale.Exceptions;
-using Pellarex.EstroAF.Applicativo.Dati.Generale;
-using Pellarex.Framework.LibreriaClassi.Dati.Impl;
-using Pellarex.Framework.Analitica;
 
 namespace Pellarex.Analitica
 {

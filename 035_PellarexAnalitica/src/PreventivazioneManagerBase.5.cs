@@ -1,11 +1,6 @@
 using Pellarex.Anagrafiche;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Core.Attributes;
-using Pellarex.EstroAF.Extenders;
-using Pellarex.EstroAF.Extenders.Search;
-using Pellarex.EstroAF.Migration;
-using Pellarex.EstroAF.UI;
 using Pellarex.Magazzino;
 using Pellarex.Tabelle;
 using System;

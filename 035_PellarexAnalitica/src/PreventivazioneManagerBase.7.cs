@@ -2,32 +2,15 @@
 
 using System;
 
-using AnaliticaEntity;
-using AnagraficheEntity;
 using CommonEntity;
-using CoreEntity;
-using CoreFramework.Application;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Framework.Services;
 
-using MagazzinoEntity;
 
-using UtilityGestionale.Common;
 
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Expressions;
 using System.Data.SqlTypes;
-using ProduzioneAvanzataEntity;
-using UIParameters;
-using Pellarex.EstroAF.Reflection;
-using Pellarex.EstroAF.Reporting;
-using Pellarex.EstroAF.Xaml.RuntimeBuilder;
-using OperativiEntity;
-using CoreFramework;
-using TabelleEntity;
-using Pellarex.EstroAF.E_Document;
 
 #endregion using
 namespace Pellarex.Analitica {

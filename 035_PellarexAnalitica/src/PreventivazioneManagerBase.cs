@@ -1,12 +1,8 @@
 namespace Pellarex.Analitica
 {
     using Pellarex.EstroAF;
-    using Pellarex.Utility;
     using Pellarex.Analitica;
-    using Pellarex.CommonEntity;
-    using Pellarex.AnagraficheEntity;
     using Pellarex.Tabelle;
-    using Pellarex.MagazzinoEntity;
     using Pellarex.Operativi;
 
     public partial class PreventivazioneManagerBase : UIManagerBase

@@ -1,11 +1,9 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.UI;
 using System;
 using System.Linq;
 using Pellarex.Enum;
-using Pellarex.Utility;
 
 namespace Pellarex.Analitica
 {

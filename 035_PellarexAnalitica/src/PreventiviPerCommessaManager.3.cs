@@ -3,12 +3,8 @@ using System;
 using Pellarex.EstroAF.Factories;
 using System.Linq;
 using Pellarex.Analitica;
-using Pellarex.Enum.Analitica;
 using Pellarex.Common;
-using Pellarex.Common.Operativi.Offerte;
-using Pellarex.Logistica;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.UserMessages;
 
 namespace Pellarex.Analitica
 {

@@ -1,13 +1,9 @@
-using Pellarex.Analitica.Resources;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Core;
 using Pellarex.Operativi;
 using Pellarex.ProduzioneAvanzata;
 using Pellarex.Produzione;
-using Pellarex.ProduzioneAvanzata.Resources;
-using Pellarex.Utility;
 using Pellarex.Analitica;
 using System.Collections.Generic;
 using System.Data.SqlClient;

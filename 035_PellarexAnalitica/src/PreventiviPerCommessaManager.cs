@@ -4,21 +4,9 @@ using System;
 using Pellarex.Entity;
 using Pellarex.Enum;
 using System.Linq;
-using Pellarex.Collections;
 using RA = Pellarex.Analitica.Righe;
 using BL = Pellarex.Analitica.BusinessException;
-using Pellarex.Analitica.GriglieEntity;
-using Pellarex.Analitica.Builder.Preventivi;
-using Pellarex.Analitica.Core.PreventivazioneBase;
-using Pellarex.Analitica.PreventiviManager.Builder;
-using Pellarex.Analitica.Core.ParametriCalcolo;
-using Pellarex.Analitica.Core.Preventivi;
-using Pellarex.Analitica.Batch;
-using Pellarex.Analitica.CommessaContabileEntity;
-using Pellarex.Anagrafiche.AnagraficaPreventivoEntity;
-using Pellarex.Utility;
 using AnagraficaEntity = Pellarex.Anagrafiche.AnagraficaPreventivoEntity.AnagraficaPreventivo;
-using Pellarex.Analitica.PreventivoEntity.PreventivoPerCommessa.Anagrafica.Inquiry;
 
 namespace Pellarex.Analitica
 {

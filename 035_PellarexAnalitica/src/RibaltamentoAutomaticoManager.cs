@@ -4,12 +4,6 @@ using Pellarex.Common;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
-using Pellarex.StandardTypes;
-using Pellarex.UtilityGestionale.Response;
-using Pellarex.Utility.MessageManage;
-using Pellarex.Utility.Exceptions;
-using Pellarex.EstroAF.Api.Registry;
-using Pellarex.EstroAF.Api.Server;
 
 namespace Pellarex.Analitica
 {

@@ -3,7 +3,6 @@ using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.Anagrafiche;
 using Pellarex.Common;
-using Pellarex.Base;
 
 namespace Pellarex.Analitica
 {

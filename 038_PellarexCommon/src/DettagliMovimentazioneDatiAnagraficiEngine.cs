@@ -4,7 +4,6 @@ using Pellarex.Enum;
 using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Resources;
 using System.Text;
 
 #endregion

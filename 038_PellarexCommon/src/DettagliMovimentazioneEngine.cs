@@ -7,11 +7,8 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
-using Pellarex.AttributoMedita;
-using Pellarex.UnitaMisura;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.EstroAF.Controls;
 
 namespace Pellarex.Common
 {

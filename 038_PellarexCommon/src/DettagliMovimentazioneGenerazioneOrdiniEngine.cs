@@ -1,11 +1,7 @@
 using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
-using Pellarex.GestioneMagazzino;
 using Pellarex.Enum;
-using Pellarex.Verticalizations;
-using Pellarex.EstroAF.RangeObject;
-using Pellarex.GestioneProduzione;
 
 namespace Pellarex.Common
 {

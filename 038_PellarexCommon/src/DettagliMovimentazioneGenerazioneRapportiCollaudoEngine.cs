@@ -1,6 +1,5 @@
 using Pellarex;
 using Pellarex.EstroAF;
-using Pellarex.DataLayer;
 using Pellarex.Produzione;
 
 namespace Pellarex.Common

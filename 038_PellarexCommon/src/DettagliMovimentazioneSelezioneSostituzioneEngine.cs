@@ -4,7 +4,6 @@ using Pellarex;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using System;
-using Pellarex.DataLayer;
 using System.Data;
 using Pellarex.Produzione;
 

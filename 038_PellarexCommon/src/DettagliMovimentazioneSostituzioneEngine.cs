@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pellarex;
 using Pellarex.EstroAF;
-using Pellarex.DataLayer;
 using System.Text;
 using System.Data;
 

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Entities;
 using Pellarex.EstroAF.Engines;
 
 namespace Pellarex.Cespiti

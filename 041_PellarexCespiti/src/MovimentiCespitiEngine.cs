@@ -4,7 +4,6 @@ using System.Linq;
 
 
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Entities;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;

@@ -8,7 +8,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
-using Pellarex.EstroAF.GenericHandlerBase;
 using Pellarex.Tabelle;
 
 namespace Pellarex.Cespiti

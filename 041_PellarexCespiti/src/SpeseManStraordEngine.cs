@@ -1,7 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Extensions;
-using Pellarex.EstroAF.TransactionEntityExtension;
 using Pellarex.Common;
 using System.Data;
 using System.Data.SqlClient;

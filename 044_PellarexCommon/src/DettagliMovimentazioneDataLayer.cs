@@ -3,7 +3,6 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
 using Pellarex.Magazzino;
-using Pellarex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,7 +4,6 @@ using System;
 using Pellarex.EstroAF.WPF;
 using System.Windows;
 using System.Windows.Controls;
-using Pellarex.EstroAF; 
 using System.Windows.Data;
 using System.Text.RegularExpressions;
 

@@ -1,4 +1,3 @@
-using Pellarex.EstroAF;
 using Pellarex.EstroAF.CoreFramework;
 using Pellarex.EstroAF.WPF;
 using System;

@@ -1,8 +1,5 @@
-using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Utility;
 using Pellarex.EstroAF.WPF;
-using Pellarex.MagazzinoEntity;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,6 +1,3 @@
-using Pellarex.EstroAF;
-using Pellarex.EstroAF.Utility;
-using Pellarex.MagazzinoEntity;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Pellarex.Enum;
-using Pellarex.Utility;
-using Pellarex.Common.Parameter;
 using System.Linq.Expressions;
 using Pellarex.EstroAF;
-using Pellarex.PDKE5;
-using Pellarex.Common.Core;
 using System.Linq;
 
 namespace Pellarex.Common

@@ -4,7 +4,6 @@ namespace Pellarex.Common
     using System.Linq;
 
     using Pellarex.EstroAF;
-    using Pellarex.Common.Collections;
     using Pellarex.Enum;
 
 	/// <summary>

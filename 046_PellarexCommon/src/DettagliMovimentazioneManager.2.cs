@@ -1,10 +1,6 @@
-using UIRAFDocumenti.DettagliMovimentazione;
-using Pellarex.TotalOne.UpdatableClasses;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Application.UIComponentModel;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
-using Pellarex.MRP;
 using Pellarex.Magazzino;
 using System;
 using System.Collections.Generic;

@@ -1,13 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Core.MetaData;
 using Pellarex.Enum;
-using Pellarex.EstroAF.Errors;
-using Pellarex.Utility;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.UI;
-using Pellarex.EstroAF.Core.RenderControl;
 
 namespace Pellarex.Common
 {

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using Pellarex.Common.Entity;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Authentication;
-using Pellarex.EstroAF.Utilities;
 
 namespace Pellarex.Common
 {

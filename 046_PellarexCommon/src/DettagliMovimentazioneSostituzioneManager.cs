@@ -4,7 +4,6 @@ namespace Pellarex.Common
     using System.Collections.Generic;
     using Pellarex.EstroAF;
     using Pellarex.Enum;
-    using Pellarex.Common.Entity;
     using System.Linq;
     
     

@@ -1,6 +1,5 @@
 namespace Pellarex.Common
 {
-    using Pellarex.Common.Entity;
     using Pellarex.Enum;
     using Pellarex.EstroAF;
     

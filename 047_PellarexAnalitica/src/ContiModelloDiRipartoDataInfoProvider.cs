@@ -4,7 +4,6 @@ using System.Text;
 
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.ErrorManager;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Analitica

@@ -3,8 +3,6 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.ErrorManager;
-using Pellarex.EstroNAF.Utilit.Serialization;
 
 namespace Pellarex.Analitica
 {

@@ -4,8 +4,6 @@ using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.ErrorManager;
-using Pellarex.EstroNAF.Utilit.Serialization;
 
 namespace Pellarex.Analitica
 {

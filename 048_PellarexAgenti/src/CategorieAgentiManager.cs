@@ -2,7 +2,6 @@ namespace Pellarex.Agenti
 {
 	using Pellarex.EstroAF;
 	using Pellarex.EstroAF.Core;
-	using Pellarex.EstroAF.Enum;
 	using Pellarex.Enum;
 
 	/// <summary>

@@ -1,4 +1,3 @@
-using CoreEntity;
 
 namespace Pellarex.Agenti
 {

@@ -1,5 +1,3 @@
-using CoreEntity;
-using EntitySchema;
 
 namespace Pellarex.Agenti
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 namespace Pellarex.Agenti
 {

@@ -1,4 +1,3 @@
-using Pellarex.Utility;
 
 namespace Pellarex.Agenti
 {

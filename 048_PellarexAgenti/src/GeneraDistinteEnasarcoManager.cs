@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.Agenti;
 using Pellarex.Common;
-using Pellarex.Utility;
 using System;
 
 namespace Pellarex.Agenti

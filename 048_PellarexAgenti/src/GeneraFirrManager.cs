@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.Agenti;
-using Pellarex.Utility;
 
 namespace Pellarex.Agenti
 {

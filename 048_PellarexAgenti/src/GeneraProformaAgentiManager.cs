@@ -1,4 +1,3 @@
-using Pellarex.Agenti.Db;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;

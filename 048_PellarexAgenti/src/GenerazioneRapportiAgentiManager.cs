@@ -3,7 +3,6 @@ namespace Pellarex.Agenti
     using System;
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Core;
-    using Pellarex.EstroAF.Enum;
     using Pellarex.Enum;
     using Pellarex.EstroAF.Factories;
     using Pellarex.Common;

@@ -1,10 +1,8 @@
-using Pellarex.Utility;
 
 namespace Pellarex.Agenti
 {
     using Pellarex.EstroAF;
     using Pellarex.Agenti;
-    using CoreEntity;
 
     /// <summary>
     /// Read-only controller listing commission due dates, with bank and payment-type lookups on

@@ -5,16 +5,12 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using System.Data.SqlTypes;
-using Pellarex.EstroAF.Extensions;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Cards;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.QueryObjects;
 using Pellarex.EstroAF.Services;
 using Pellarex.Common;
 using Pellarex.Anagrafiche;
-using Pellarex.EstroAF.QueryLanguage;
 using Pellarex.Produzione;
 
 #endregion

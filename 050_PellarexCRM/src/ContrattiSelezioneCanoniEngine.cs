@@ -3,7 +3,6 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Common;
-using Pellarex.Delegate.CRM;
 
 namespace Pellarex.CRM
 {

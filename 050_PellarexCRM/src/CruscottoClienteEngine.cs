@@ -1,9 +1,6 @@
 using System;
 using Pellarex.Common;
-using Pellarex.CRM.Resources.Strings;
 using Pellarex.EstroAF;
-using Pellarex.Factories;
-using Pellarex.Scadenze;
 
 namespace Pellarex.CRM
 {

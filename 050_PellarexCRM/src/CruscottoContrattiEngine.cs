@@ -1,9 +1,7 @@
 using System;
 using Pellarex.Common;
-using Pellarex.CRM.Resources.Strings;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Factories;
 
 namespace Pellarex.CRM
 {

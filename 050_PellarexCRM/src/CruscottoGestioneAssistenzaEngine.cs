@@ -1,6 +1,5 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Diagnostics;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;

@@ -6,7 +6,6 @@ using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Common;
-using Pellarex.Delegate.CRM;
 
 namespace Pellarex.CRM
 {

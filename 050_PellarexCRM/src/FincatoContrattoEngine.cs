@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 
 using Pellarex.EstroAF.Engines;
-using Pellarex.CommonCore;
 using Pellarex.Common;
-using Pellarex.CommonDataLayer;
-using Pellarex.CommonEntity;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Analitica;
-using Pellarex.Analitica.DataLayers;
 
 
 

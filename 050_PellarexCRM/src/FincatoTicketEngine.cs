@@ -1,16 +1,11 @@
 using System.Collections.Generic;
 
-using Pellarex.CommonCore;
 using Pellarex.Common;
-using Pellarex.Common.CommonDataLayers;
-using Pellarex.CommonDataLayer;
-using Pellarex.CommonEntity;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Analitica;
-using Pellarex.Analitica.DataLayers;
 
 
 

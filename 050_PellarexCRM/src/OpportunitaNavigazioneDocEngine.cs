@@ -1,6 +1,5 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data;

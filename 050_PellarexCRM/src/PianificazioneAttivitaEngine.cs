@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using AnagraficheEntity;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
-using OperativiEngine;
-using OperativiEntity;
 
 namespace Pellarex.CRM
 {

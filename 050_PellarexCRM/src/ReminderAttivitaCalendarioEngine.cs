@@ -2,7 +2,6 @@ namespace Pellarex.CRM
 {
     using System;
     using System.Collections.Generic;
-    using Pellarex.CRM.Enum;
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Engines;
 

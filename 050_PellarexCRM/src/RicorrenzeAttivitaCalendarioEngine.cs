@@ -2,13 +2,8 @@ using DevExpress.XtraScheduler;
 using DevExpress.XtraScheduler.Compatibility;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.CustomAttributes;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.ExpressionBuilder;
-using Pellarex.EstroAF.InformationEngine;
-using Pellarex.EstroAF.Resolvers;
 using System;
-using Pellarex.EstroAF.EDIAttributes.BindingAttributes;
 
 namespace Pellarex.CRM
 {

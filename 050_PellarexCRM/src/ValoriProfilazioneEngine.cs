@@ -1,10 +1,8 @@
 using System;
 using System.Data;
 using System.Text;
-using Pellarex.CRM.Resources.Strings;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Factories;
 
 namespace Pellarex.CRM
 {

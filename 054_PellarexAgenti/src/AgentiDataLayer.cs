@@ -5,7 +5,6 @@ using System.Text;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Entities;
 using Pellarex.EstroAF.Factories;
 
 namespace Pellarex.Agenti

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Pellarex.Documenti;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 

@@ -8,10 +8,7 @@ using Pellarex.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
 using Pellarex.Anagrafiche;
-using Pellarex.Parametri;
-using Pellarex.Documenti;
 using Pellarex.Scadenziario;
-using Pellarex.Logger.Enums;
 
 namespace Pellarex.Agenti
 {

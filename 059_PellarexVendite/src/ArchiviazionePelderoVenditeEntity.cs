@@ -2,7 +2,6 @@ using System;
 using Context = Pellarex.Inizializzazioni.AppContextAF;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
-using Pellarex.Inizializzazioni;
 
 namespace Pellarex.Vendite
 {

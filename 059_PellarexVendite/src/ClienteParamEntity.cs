@@ -2,11 +2,9 @@ using System;
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.DocumentUtility;
 using Pellarex.Operativi;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.CoreFramework;
 
 namespace Pellarex.Vendite
 {

@@ -2,10 +2,8 @@ using System;
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.Reporting;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Anagrafica;
 using Pellarex.Magazzino;
 
 namespace Pellarex.Vendite

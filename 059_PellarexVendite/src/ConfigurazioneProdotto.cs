@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.Common;
-using Pellarex.CommonEntity;
 using Pellarex.EstroAF;
-using Pellarex.MagazzinoEntity;
-using Pellarex.OperativiEntity;
 
 namespace Pellarex.Vendite
 {

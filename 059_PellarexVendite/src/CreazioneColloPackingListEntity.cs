@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.Magazzino;
-using Pellarex.Vendite.Validation;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
@@ -9,7 +8,6 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Pellarex;
 using Pellarex.EstroAF;
-using Pellarex.Validation;
 
 namespace Pellarex.Vendite
 {

@@ -5,9 +5,7 @@ using System.ComponentModel;
 
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.Core;
 using Pellarex.Enum;
-using Pellarex.Utilities;
 
 namespace Pellarex.Vendite
 {

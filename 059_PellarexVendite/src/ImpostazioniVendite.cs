@@ -3,13 +3,10 @@ using System.Runtime.Serialization;
 using System.Xml.Schema;
 
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.Magazzino;
 using Pellarex.Common;
-using Pellarex.Anagrafica;
 using Pellarex.Operativi;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Vendite
 {

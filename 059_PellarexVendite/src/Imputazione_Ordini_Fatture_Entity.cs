@@ -3,12 +3,10 @@
 using System;
 using System.Data.Common;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using System.Transactions;
 using System.Runtime.Serialization;
 using System.Runtime.CompilerServices;
 using Pellarex.Enum;
-using Pellarex.Vendite.EnumVendite;
 
 #endregion
 

@@ -2,9 +2,6 @@ using System;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
-using Pellarex.Utility;
-using Pellarex.EstroAF.TableDefinition;
-using Pellarex.Fidi;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Vendite

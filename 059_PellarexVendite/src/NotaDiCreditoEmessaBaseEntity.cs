@@ -2,9 +2,7 @@ using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.Common.DocumentiVendita;
 using Pellarex.Enum;
-using Pellarex.Vendite.Strumenti;
 
 namespace Pellarex.Vendite
 {       

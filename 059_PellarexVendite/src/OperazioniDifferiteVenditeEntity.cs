@@ -1,8 +1,6 @@
 using System.Runtime.Serialization;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.EntityBase;
-using Pellarex.EstroAF.TableDefinition;
 using Pellarex.Operativi;
 
 namespace Pellarex.Vendite

@@ -5,10 +5,8 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Vendite.Utility;
 using Pellarex.Enum;
 using Pellarex.Operativi;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Vendite
 {

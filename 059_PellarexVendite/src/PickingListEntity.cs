@@ -6,7 +6,6 @@ using System.ComponentModel;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 namespace Pellarex.Vendite
 {

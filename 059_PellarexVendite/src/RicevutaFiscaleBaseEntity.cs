@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.DocumentUtility;
 using Pellarex.Operativi;
 using Pellarex.Common;
 using Pellarex.Enum;

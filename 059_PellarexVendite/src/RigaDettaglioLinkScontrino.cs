@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.Reporting;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.Magazzino;

@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.Core;
 
 using Pellarex.Common;
 

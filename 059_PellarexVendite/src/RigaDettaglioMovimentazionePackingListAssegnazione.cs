@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using Pellarex;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Validation;
 
 namespace Pellarex.Vendite
 {

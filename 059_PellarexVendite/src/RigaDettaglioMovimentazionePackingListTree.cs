@@ -1,11 +1,7 @@
 using System.Xml.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.CommonEntity;
-using Pellarex.OperativiEntity;
-using Pellarex.MagazzinoEntity;
 using System.Runtime.Serialization;
-using Pellarex.CoreEntity;
 
 namespace Pellarex.Vendite
 {

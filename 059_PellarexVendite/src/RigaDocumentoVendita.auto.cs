@@ -1,5 +1,4 @@
 using System;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
 

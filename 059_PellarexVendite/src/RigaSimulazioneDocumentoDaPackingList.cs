@@ -4,7 +4,6 @@ namespace Pellarex.Vendite
     using System.Runtime.Serialization;
     using Pellarex.Common;
     using Pellarex.EstroAF;
-    using Pellarex.Utility;
 
     /// <summary>
     /// Row of a simulated document built from a shipment list. It extends RigaSimulazioneDocumento

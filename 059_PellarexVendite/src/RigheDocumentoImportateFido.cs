@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Magazzino;
-using Pellarex.UtilityGestionale;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Vendite

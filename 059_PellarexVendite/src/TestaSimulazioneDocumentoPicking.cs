@@ -2,7 +2,6 @@ using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Utility;
 using Pellarex.Common;
 
 namespace Pellarex.Vendite

@@ -2,7 +2,6 @@ using System.Runtime.Serialization;
 using System.Data.SqlTypes;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Globals;
 
 
 

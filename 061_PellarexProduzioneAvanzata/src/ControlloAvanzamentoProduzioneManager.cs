@@ -6,8 +6,6 @@ using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
 using Pellarex.Produzione;
 using Pellarex.ProduzioneAvanzata;
-using Pellarex.UtilityGestionale;
-using Pellarex.Utility;
 using System;
 using Pellarex.Common;
 

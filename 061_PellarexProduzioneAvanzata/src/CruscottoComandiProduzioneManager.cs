@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.CLib;
 
 namespace Pellarex.ProduzioneAvanzata
 {

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.Produzione;
-using Pellarex.Utility;
 using Microsoft.Office.Interop.MSProject;
 using System;
 using System.IO;

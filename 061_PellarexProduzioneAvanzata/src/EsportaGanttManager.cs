@@ -2,7 +2,6 @@ namespace Pellarex.ProduzioneAvanzata
 {
     using Pellarex.EstroAF;
     using Pellarex.Produzione;
-    using Pellarex.Utility;
     using Microsoft.Office.Interop.MSProject;
     using System.IO;
 

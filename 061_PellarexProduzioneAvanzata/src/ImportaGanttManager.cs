@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Microsoft.Office.Interop.MSProject;
 

@@ -3,7 +3,6 @@ namespace Pellarex.ProduzioneAvanzata
     using System.Linq;
 
     using Pellarex.EstroAF;
-    using Pellarex.EstroAF.Common;
 
 
     /// <summary>

@@ -5,9 +5,6 @@ using System.Linq;
 using System.Text;
 
 using Pellarex.Common;
-using Pellarex.Common.Attributes;
-using Pellarex.Common.ComponentModel;
-using Pellarex.Common.ComponentModel.ValueProvider;
 using Pellarex.Contabilita;
 using Pellarex.Enum;
 using Pellarex.EstroAF;

@@ -9,7 +9,6 @@ using Pellarex.CRM;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Utility;
 
 namespace Pellarex.Distinte
 {

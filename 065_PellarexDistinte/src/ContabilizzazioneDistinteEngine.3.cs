@@ -7,15 +7,10 @@ using System.Linq;
 
 using Pellarex.Common;
 using Pellarex.Contabilita;
-using Pellarex.Distinte.Enum;
-using Pellarex.Scadenzario;
 using System.Data.SqlClient;
-using Pellarex.Scadenzario.Enum;
 using Pellarex.Enum;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Themes;
 using Pellarex.EstroAF.Engines;
 
 namespace Pellarex.Distinte

@@ -1,30 +1,8 @@
-using Pellarex.CoreEntity.DataLayer;
-using Pellarex.CoreEntity.StaticData;
 using System.Text;
-using Pellarex.Utility;
-using Pellarex.Utility.Generic;
-using Pellarex.Data;
 using Pellarex.Entity;
-using Pellarex.Distinte.DataLayer.Contabilizzazione;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
-using Pellarex.CommonEngine;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Security;
-using Pellarex.CommonEntity;
-using Pellarex.CommonDataLayer;
-using Pellarex.ContabilitaEntity;
-using Pellarex.ContabilitaEngine;
-using Pellarex.ContabilitaDataLayer.StaticData;
-using Pellarex.Entity.Dataset;
-using Pellarex.CommonDataLayer.Bancari;
-using Pellarex.CommonEngine.Common;
-using Pellarex.SKEngine.Sk;
-using Pellarex.ScadenzeEngine;
-using Pellarex.ScadenzeEntity;
-using DistinteEntity.DatasetShared;
-using DistinteEntity;
-using Pellarex.Distinte.Entity;
 
 namespace Pellarex.Distinte {
     public partial class ContabilizzazioneDistinteEngine : WizardEngineBase {

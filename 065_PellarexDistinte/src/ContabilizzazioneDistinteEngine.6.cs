@@ -1,16 +1,9 @@
 using Pellarex.Common;
-using Pellarex.Common.Serialize;
 using Pellarex.Contabilita;
-using Pellarex.Distinte.Database;
-using Pellarex.Distinte.Entity;
-using Pellarex.Distinte.Enum;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Enum;
-using Pellarex.EstroAF.Exceptions;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Lib;
 using Pellarex.EstroAF.Services;
 using Pellarex.Scadenziario;
 using System;

@@ -4,7 +4,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Scadenziario;
-using Pellarex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,12 +1,9 @@
 using Pellarex.Common;
 using Pellarex.Contabilita;
-using Pellarex.Contabilita.Documenti;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Annotations;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Scadenziario;
-using Pellarex.ServiceLayer.Client;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -3,7 +3,6 @@ using Pellarex.Contabilita;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.TextProcessor;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -7,13 +7,9 @@ namespace Pellarex.Distinte
     using System.Text;
 
     using Pellarex.Common;
-    using Pellarex.Contabilita.Data;
-    using Pellarex.Contabilita.Entities;
-    using Pellarex.Distinte.Entities;
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Engines;
     using Pellarex.EstroAF.Factories;
-    using Pellarex.Scadenze.Entities;
     using Pellarex.Enum;
 
     /// <summary>

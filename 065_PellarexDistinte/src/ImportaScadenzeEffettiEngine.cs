@@ -4,7 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Interfacce.Data.DataLayer;
 using System;
 using System.Data;
 using System.Text;

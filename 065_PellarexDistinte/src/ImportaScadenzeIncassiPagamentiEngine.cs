@@ -2,33 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
-using Pellarex.CommonEntity;
-using Pellarex.CommonEntity.Preparazione;
-using Pellarex.Contabilita.Ordinativi;
-using Pellarex.CoreEngine;
-using Pellarex.CoreEngine.Protocols;
 using Pellarex.CRM;
-using Pellarex.CRM.Params;
 using Pellarex.Distinte;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Attributes;
-using Pellarex.EstroAF.Collections;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DataAccessLayer;
-using Pellarex.EstroAF.DataAccessLayer.Attributes;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Enums;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
-using Pellarex.Common.AEC;
-using Pellarex.Utility;
-using Pellarex.Utility.UtilityTTSync;
-using Pellarex.Common.Helper;
-using Pellarex.Common.Param;
-using Pellarex.Distinte.DataLayer;
-using Pellarex.Distinte.Entity;
-using Pellarex.COGPrepareData;
 
 namespace Pellarex.Distinte {
     /// <summary>

@@ -5,11 +5,7 @@ using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Layers;
-using Pellarex.Internal;
-using Pellarex.Internal.SQL.Builder;
 using Pellarex.Enum;
-using Pellarex.System;
 
 namespace Pellarex.Distinte
 {

@@ -6,10 +6,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Layers;
-using Pellarex.Internal;
-using Pellarex.Internal.SQL.Builder;
-using Pellarex.System;
 
 namespace Pellarex.Distinte
 {

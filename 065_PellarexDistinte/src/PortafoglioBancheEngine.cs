@@ -1,5 +1,4 @@
 using System.Data;
-using Pellarex.Distinte.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 

@@ -4,7 +4,6 @@ using System.Runtime;
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 namespace Pellarex.Listini
 {

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Utility.DataSetUtility;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Listini

@@ -4,26 +4,10 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Common;
-using Pellarex.EstroAF.Sicurezza;
-using Pellarex.EstroAF.BusinessComponents;
-using Pellarex.EstroAF.BusinessComponents.DataBaseEntity;
-using Pellarex.EstroAF.Collections;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Multilanguages;
-using Pellarex.EstroAF.Reflection;
-using Pellarex.EstroAF.Sicurezza.Authorizations;
-using Pellarex.EstroAF.Types;
 using Pellarex.Common;
-using Pellarex.Documenti;
-using Pellarex.Documenti.BusinessComponents.DataBaseEntity;
 using Pellarex.Enum;
-using Pellarex.Gestionale;
-using Pellarex.Gestionale.Properties;
-using Pellarex.Gestionale.Detraibili;
-using Pellarex.ModelloDati;
-using Pellarex.Vendite.BusinessComponents.DataBaseEntity;
 
 
 

@@ -4,10 +4,8 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Pellarex.Common;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Xml;
 using Pellarex.Magazzino;
 using Pellarex.Produzione;
 

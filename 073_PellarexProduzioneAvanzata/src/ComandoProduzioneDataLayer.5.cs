@@ -1,10 +1,7 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Magazzino;
-using Pellarex.MagazzinoEntity;
 using Pellarex.Produzione;
-using Pellarex.ProduzioneAvanzataEntity;
-using Pellarex.ProduzioneEntity;
 using System;
 using System.Linq;
 using System.Text;

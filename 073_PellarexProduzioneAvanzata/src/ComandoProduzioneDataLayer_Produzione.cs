@@ -1,7 +1,6 @@
 using System;
 using Pellarex.Enum;
 using Pellarex.Magazzino;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using System.Linq;
 using System.Text;

@@ -1,14 +1,9 @@
-using Pellarex.Base;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.DataInfos;
-using Pellarex.EstroAF.DataInfos.Members;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Security;
 using Pellarex.Magazzino;
 using Pellarex.Produzione;
-using Pellarex.UtilityGestionale;
 using System;
 using System.Collections.Generic;
 using System.Linq;

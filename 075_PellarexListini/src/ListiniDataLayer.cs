@@ -1,7 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Data;
-using Pellarex.EstroAF.Engines.EngineInterface;
 using Pellarex.Enum;
 
 namespace Pellarex.Listini

@@ -10,7 +10,6 @@ using Pellarex.Enum;
 
 using Pellarex.Common;
 using static Pellarex.EstroAF.DataParameter;
-using Pellarex.Utility;
 
 namespace Pellarex.Listini
 {   

@@ -3,8 +3,6 @@ using System.Text;
 using System.Data;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Data;
-using Pellarex.EstroAF.Engines.EngineInterface;
 using Pellarex.Enum;
 
 namespace Pellarex.Listini

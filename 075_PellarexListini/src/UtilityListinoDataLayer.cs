@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Data;
-using Pellarex.EstroAF.Engines.EngineInterface;
 using Pellarex.Enum;
 
 namespace Pellarex.Listini

@@ -8,7 +8,6 @@ using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Entities;
 using Pellarex.EstroAF.Factories;
 using OfficeOpenXml;
 

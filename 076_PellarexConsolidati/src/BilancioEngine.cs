@@ -7,7 +7,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Extensions;
 using OfficeOpenXml;
 
 namespace Pellarex.Consolidati

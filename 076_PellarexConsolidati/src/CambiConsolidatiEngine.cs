@@ -1,7 +1,6 @@
 using System.Data;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Entities;
 
 namespace Pellarex.Consolidati
 {

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Entities;
 
 namespace Pellarex.Consolidati
 {

@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using UtilityGestionale;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Layers.Services;
-using Pellarex.EstroAF.Assembler;
-using Pellarex.EstroAF.Extensions;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Data;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Entities;
 
 namespace Pellarex.Consolidati
 {

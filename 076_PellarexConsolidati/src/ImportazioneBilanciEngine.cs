@@ -1,17 +1,12 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Entities;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Reports.Fastreports;
-using Pellarex.EstroAF.utility;
-using Pellarex.EstroAF.Utility;
 using Pellarex.Common;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using Pellarex.Consolidati.DataLayers;
 using System.IO;
 
 

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.Anagrafiche;
-using Pellarex.EstroAF.Entities;
 
 namespace Pellarex.Consolidati
 {

@@ -1,4 +1,3 @@
-using Clt.Base.Entity;
 using Pellarex.Common;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;

@@ -1,4 +1,3 @@
-using Clt.Base.Entity;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 

@@ -1,13 +1,10 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Commands;
 using Pellarex.EstroAF.Engines;
 using System;
-using Pellarex.Extensions;
 using System.Data;
 using System.Linq;
 using System.Text;
-using Pellarex.EntitiesCommon;
 
 namespace Pellarex.Consolidati
 {

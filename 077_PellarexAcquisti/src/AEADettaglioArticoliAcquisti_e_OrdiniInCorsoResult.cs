@@ -1,10 +1,8 @@
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Pellarex.Commerciali;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
-using Pellarex.CommerciaDBContext;
 
 namespace Pellarex.Acquisti
 {

@@ -1,5 +1,4 @@
 using Pellarex.Acquisti;
-using Pellarex.Commerciali.Evadi;
 using Pellarex.Common;
 using Pellarex.DistintaBase;
 using Pellarex.EstroAF.Factories;

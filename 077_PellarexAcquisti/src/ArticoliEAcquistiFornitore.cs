@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Runtime.Serialization;
-using Pellarex.Commerciali;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;

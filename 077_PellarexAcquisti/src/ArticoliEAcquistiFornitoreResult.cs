@@ -1,11 +1,8 @@
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Pellarex.Commerciali;
-using Pellarex.DatabaseMetadata;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
-using Pellarex.CommerciaDBContext;
 
 namespace Pellarex.Acquisti
 {

@@ -1,8 +1,6 @@
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using PellarexGestionale.Entity;
 using Pellarex.Enum;
-using Pellarex.Attributes;
 using Pellarex.Common;
 
 namespace Pellarex.Acquisti

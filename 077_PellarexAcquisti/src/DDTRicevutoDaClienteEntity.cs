@@ -6,7 +6,6 @@ namespace Pellarex.Acquisti
     using System.Runtime.Serialization;
     using Pellarex.EstroAF;
     using Pellarex.Common;
-    using Pellarex.Utility.Estensioni;
     using Pellarex.Enum;
 
     /// <summary>

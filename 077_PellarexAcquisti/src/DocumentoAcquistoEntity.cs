@@ -4,11 +4,9 @@ using System.Data;
 using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.Common;
-using Pellarex.CoreEntity;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
-using UtilityGestionale;
 
 namespace Pellarex.Acquisti
 {

@@ -1,7 +1,6 @@
 using System;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Enumeratori;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
 using Pellarex.Anagrafiche;

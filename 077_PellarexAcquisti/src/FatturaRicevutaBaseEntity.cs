@@ -5,8 +5,6 @@ namespace Pellarex.Acquisti
     using System.Linq.Expressions;
     using System.Runtime.Serialization;
     using Pellarex.Enum;
-    using Pellarex.Utility;
-    using Pellarex.Utility.Estensioni;
     using Pellarex.EstroAF;
     using Pellarex.Operativi;
     using Pellarex.Common;

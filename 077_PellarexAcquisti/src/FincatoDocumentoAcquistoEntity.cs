@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using Pellarex.CommonEntity;
 using Pellarex.Operativi;
 using Pellarex.EstroAF;
 

@@ -1,7 +1,6 @@
 using Pellarex.Enum;
 using System;
 using System.Runtime.Serialization;
-using Pellarex.CommonEntity;
 using Pellarex.Operativi;
 using Pellarex.EstroAF;
 

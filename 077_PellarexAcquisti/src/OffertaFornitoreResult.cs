@@ -1,5 +1,3 @@
-using Pellarex.Commerciali;
-using Pellarex.DatabaseMetadata;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
 using System.ComponentModel;

@@ -2,10 +2,7 @@ using System;
 
 using System.Runtime.Serialization;
 
-using Pellarex.Utility;
 using Pellarex.Common;
-using Pellarex.Common.Entity.View;
-using Pellarex.Common.Interface;
 
 using Pellarex.Enum;
 using Pellarex.EstroAF;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.UtilityEntity.Enumerati;
 
 namespace Pellarex.Acquisti
 {

@@ -1,10 +1,8 @@
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Enumeratori;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
 using Pellarex.Anagrafiche;
-using Pellarex.Enum.LocationParametersInfo;
 using System.Runtime.Serialization;
 namespace Pellarex.Acquisti
 {

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.Operativi;
-using Pellarex.UtilityEntity.Enumerati;
 
 namespace Pellarex.Acquisti
 {

@@ -3,11 +3,9 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Runtime.Serialization;
-using Pellarex.Commerciali;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.DataParameterHelper;
 
 namespace Pellarex.Acquisti
 {

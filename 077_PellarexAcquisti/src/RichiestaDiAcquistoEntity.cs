@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Pellarex.Acquisti.Base;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;

@@ -3,7 +3,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using System.Collections;
 using System.Linq;
-using Pellarex.Acquisti.Base;
 
 namespace Pellarex.Acquisti
 {

@@ -3,14 +3,6 @@ using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
-using Pellarex.Utility;
-using Pellarex.Utility.Commerciale;
-using Pellarex.Utility.Common;
-using Pellarex.Utility.Costanti;
-using Pellarex.Utility.Model;
-using Pellarex.Utility.Query;
-using EDIWebService.Utility.Common;
-using Pellarex.UtilityEntity.Enumerati;
 
 namespace Pellarex.Acquisti
 {

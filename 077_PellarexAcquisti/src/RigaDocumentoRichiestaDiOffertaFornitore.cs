@@ -1,4 +1,3 @@
-using Pellarex.Acquisti.AcquistiEntity;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 

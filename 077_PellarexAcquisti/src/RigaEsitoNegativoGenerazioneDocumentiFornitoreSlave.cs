@@ -7,9 +7,6 @@ using Pellarex.Enum;
 using Pellarex.Entity;
 using Pellarex.EstroAF;
 
-using Pellarex.Common.Region;
-using Pellarex.Common.Interface;
-using Pellarex.Common.Entity.View;
 using Pellarex.Common;
 
 

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Pellarex.Commerciali;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
 

@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

@@ -6,9 +6,7 @@ using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;
 
-using Pellarex.Acquisti.Data;
 using System.ComponentModel;
-using Pellarex.Operativi.Data;
 using static Pellarex.Utility.MelreroUtility;
 
 namespace Pellarex.Acquisti

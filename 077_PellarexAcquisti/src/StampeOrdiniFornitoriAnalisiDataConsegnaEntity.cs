@@ -2,14 +2,8 @@ using System;
 using System.ComponentModel;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Enum.CausaleAnaliticaRigheInfo;
-using Pellarex.Enum.FincatosInfo;
-using Pellarex.Enum.LocationParametersInfo;
 using Pellarex.EstroAF;
 using Pellarex.Anagrafiche;
-using Pellarex.EstroAF.Business.StaticMappers;
-using Pellarex.Enum.UserRowFiltersInfo;
-using Pellarex.EstroAF.Business.Interfaces;
 using Pellarex.Operativi;
 using System.Runtime.Serialization;
 namespace Pellarex.Acquisti

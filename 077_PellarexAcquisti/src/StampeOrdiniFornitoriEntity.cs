@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Pellarex.CommonEntity;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;

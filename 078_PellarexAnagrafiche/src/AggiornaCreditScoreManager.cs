@@ -3,7 +3,6 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Common;
-using Pellarex.Utility;
 using Pellarex.Enum;
 
 namespace Pellarex.Anagrafiche

@@ -5,9 +5,6 @@ using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
 using AddressBook2 = Pellarex.EstroAF.AddressBook2;
 using Pellarex.Common;
-using Pellarex.Core.DAL;
-using DbAccess;
-using Pellarex.ServizioAzure;
 using System.Net.Http;
 
 

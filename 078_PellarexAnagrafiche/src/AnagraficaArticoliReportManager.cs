@@ -1,7 +1,5 @@
 using Pellarex.EstroAF;
-using Pellarex.Distinta;
 using Pellarex.Common;
-using Pellarex.Dms;
 using Pellarex.Enum;
 using Pellarex.Magazzino;
 

@@ -4,7 +4,6 @@ using System.Linq;
 
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.UI;
 
 namespace Pellarex.Anagrafiche
 {

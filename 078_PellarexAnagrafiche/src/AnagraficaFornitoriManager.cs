@@ -3,7 +3,6 @@ namespace Pellarex.Anagrafiche
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using Pellarex.Utility;
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Factories;
 

@@ -1,6 +1,5 @@
 using System;
 
-using Pellarex.ModelEntity;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;

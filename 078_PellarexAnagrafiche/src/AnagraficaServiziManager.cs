@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,12 +1,5 @@
 using System.Web;
-using Pellarex.ComponentModel;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Formatting;
-using Pellarex.Anagrafiche.Models;
-using Pellarex.ModelData.Anagrafiche;
-using Pellarex.Exceptions;
-using Pellarex.Logic.Anagrafiche;
-using Pellarex.ModelData;
 using Pellarex.EstroAF.Core;
 
 namespace Pellarex.Anagrafiche

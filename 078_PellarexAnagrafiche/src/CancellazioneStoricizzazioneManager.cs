@@ -1,4 +1,3 @@
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 

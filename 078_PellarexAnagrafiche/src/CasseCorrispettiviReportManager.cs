@@ -1,8 +1,6 @@
 using Pellarex.EstroAF;
-using Pellarex.Distinta;
 using Pellarex.Common;
 using Pellarex.Analitica;
-using Pellarex.Dms;
 
 namespace Pellarex.Anagrafiche
 {

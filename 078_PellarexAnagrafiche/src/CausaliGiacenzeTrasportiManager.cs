@@ -1,12 +1,6 @@
 using Pellarex.Enum;
 using System.Web;
-using Pellarex.ComponentModel;
-using Pellarex.Exceptions;
 using Pellarex.EstroAF;
-using Pellarex.ModelData.Anagrafiche;
-using Pellarex.Funzioni.Anagrafiche;
-using Pellarex.Logic.Anagrafiche;
-using Pellarex.ModelData;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,11 +1,4 @@
-using Pellarex.ComponentModel;
-using Pellarex.Exceptions;
 using Pellarex.EstroAF;
-using Pellarex.Lingue;
-using Pellarex.Manager.Common;
-using Pellarex.ModelData.Anagrafiche;
-using Pellarex.Logic.Anagrafiche;
-using Pellarex.ModelData;
 
 namespace Pellarex.Anagrafiche
 {

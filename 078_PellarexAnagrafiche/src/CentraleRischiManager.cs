@@ -1,9 +1,5 @@
-using Pellarex.ComponentModel;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Logic.Anagrafiche;
-using Pellarex.ModelData;
-using Pellarex.ModelData.Anagrafiche;
 using System;
 
 namespace Pellarex.Anagrafiche

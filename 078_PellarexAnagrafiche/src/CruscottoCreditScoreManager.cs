@@ -1,6 +1,5 @@
 using System;
 
-using Pellarex.Utility;
 using Pellarex.Enum;
 
 using Pellarex.EstroAF;

@@ -1,13 +1,6 @@
 using System.Web;
-using Pellarex.ComponentModel;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Formatting;
-using Pellarex.ModelData.Anagrafiche;
-using Pellarex.Exceptions;
-using Pellarex.Logic.Anagrafiche;
-using Pellarex.ModelData;
 using Pellarex.EstroAF.Core;
-using Pellarex.Manager.Common;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,6 +1,5 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.Distinta;
 using Pellarex.Common;
 using Pellarex.Analitica;
 

@@ -1,9 +1,7 @@
 using Pellarex.EstroAF;
-using Pellarex.Distinta;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.Analitica;
-using Pellarex.Core;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,8 +1,6 @@
 using Pellarex.EstroAF;
-using Pellarex.Distinta;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Core;
 using Pellarex.Magazzino;
 using Pellarex.Analitica;
 

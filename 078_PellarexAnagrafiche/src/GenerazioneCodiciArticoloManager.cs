@@ -3,7 +3,6 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.Common;
-using Pellarex.Utility;
 
 namespace Pellarex.Anagrafiche
 {

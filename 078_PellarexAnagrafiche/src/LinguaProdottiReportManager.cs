@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Distinta;
 using Pellarex.Common;
 
 namespace Pellarex.Anagrafiche

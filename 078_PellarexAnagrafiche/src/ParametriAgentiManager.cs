@@ -4,13 +4,7 @@ using System.Net.Http;
 using Pellarex;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.AceMatContabiDettagliMovimentazioneEntity;
-using Pellarex.AceMatContabiMovimentazioneMagazzinoEntity;
-using Pellarex.AceMatContabilitaGenerale;
-using Pellarex.AceMatTabellePredefinite;
-using Pellarex.EstroAF.Common;
 using Pellarex.Enum;
-using Pellarex.AceMatServiziEntity;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,17 +1,7 @@
 using System;
 using Pellarex.Anagrafiche;
-using Pellarex.AnalisiQualita.Entity;
-using Pellarex.ComponentModel;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Logic.Anagrafiche;
-using Pellarex.ModelData.AnalisiQualita;
-using Pellarex.Anagrafiche.Models;
-using Pellarex.ModelData.MagazzinoEntity;
-using Pellarex.MagazzinoConfig.Entity;
-using Pellarex.Funzioni.Tilby2;
-using Pellarex.ModelData.QualitativeAnalysisEntity;
-using Pellarex.ModelData.PRDOperaiOreEntity;
 using Pellarex.Enum;
 
 namespace Pellarex.Anagrafiche

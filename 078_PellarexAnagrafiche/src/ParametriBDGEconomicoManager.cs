@@ -1,7 +1,4 @@
-using Pellarex.ComponentModel;
 using Pellarex.EstroAF;
-using Pellarex.Logic.Anagrafiche;
-using Pellarex.ModelData.Anagrafiche;
 using System;
 
 namespace Pellarex.Anagrafiche

@@ -1,13 +1,7 @@
 using Pellarex.Anagrafiche;
-using Pellarex.AnalisiQualita.Entity;
-using Pellarex.ComponentModel;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Funzioni.Tilby2;
-using Pellarex.Logic.Anagrafiche;
-using Pellarex.ModelData.Common.Util;
-using Pellarex.ModelData.AnalisiQualita;
 using System;
 
 namespace Pellarex.Anagrafiche

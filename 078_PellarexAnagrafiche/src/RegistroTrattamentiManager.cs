@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.UIParameters;
 
 namespace Pellarex.Anagrafiche
 {

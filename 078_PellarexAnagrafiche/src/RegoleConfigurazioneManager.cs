@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Common;

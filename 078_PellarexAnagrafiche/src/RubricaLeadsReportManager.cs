@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Core;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,5 +1,4 @@
 using System;
-using UtilityGestionale;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;

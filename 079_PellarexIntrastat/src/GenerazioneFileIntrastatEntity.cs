@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Runtime.Serialization;
-using Core.Entity.Common;
-using iNERP_PA_Core.Entity;
 using System.Windows;
 
 namespace Pellarex.Intrastat

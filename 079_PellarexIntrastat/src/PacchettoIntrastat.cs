@@ -2,8 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 
-using UtilityGestionale;
-using Pellarex.Tools;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.Common;

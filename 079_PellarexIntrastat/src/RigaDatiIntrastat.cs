@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Intrastat

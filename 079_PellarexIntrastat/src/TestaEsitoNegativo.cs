@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Intrastat

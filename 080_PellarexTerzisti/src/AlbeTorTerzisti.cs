@@ -1,8 +1,5 @@
-using Pellarex.CommonEntity;
-using Pellarex.CoreEntity;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Terzisti.ModelliSemplificatiApiEstero;
 using System;
 using System.Collections.Generic;
 using System.Linq;

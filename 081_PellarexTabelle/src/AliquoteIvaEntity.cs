@@ -6,7 +6,6 @@
 #pragma warning disable 1591, 0612, 3021
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Reporting;
 using System;
 using System.Runtime.Serialization;
 

@@ -5,7 +5,6 @@
 //------------------------------------------------------------------------------
 #pragma warning disable 1591, 0612, 3021
 using Pellarex.EstroAF;
-using Pellarex.Reporting;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Tabelle

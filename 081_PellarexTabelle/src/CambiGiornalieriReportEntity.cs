@@ -3,8 +3,6 @@ namespace Pellarex.Tabelle
     using System;
     using System.ComponentModel;
     using System.Runtime.Serialization;
-    using Pellarex.UtilityGestionale.Logic;
-    using Pellarex.UtilityGestionale.Logic.Interface;
     using Pellarex.EstroAF;
     using Pellarex.Common;
 

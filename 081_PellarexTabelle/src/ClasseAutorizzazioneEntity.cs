@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;

@@ -1,8 +1,6 @@
 namespace Pellarex.Tabelle
 {
     using System.Runtime.Serialization;
-    using Pellarex.UtilityGestionale.Logic;
-    using Pellarex.UtilityGestionale.Logic.Interface;
     using Pellarex.EstroAF;
     using Pellarex.Common;
 

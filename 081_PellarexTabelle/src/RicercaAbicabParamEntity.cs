@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.NUtility.Gestionale.Collection;
 
 
 namespace Pellarex.Tabelle

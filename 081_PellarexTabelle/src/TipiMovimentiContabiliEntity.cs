@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 
 using System.Xml.Serialization;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Tabelle

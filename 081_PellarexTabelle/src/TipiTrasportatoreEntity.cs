@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 
 using System.Xml.Serialization;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Tabelle

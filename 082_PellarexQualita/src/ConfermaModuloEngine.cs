@@ -1,13 +1,10 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Qualita.Enum;
 using Pellarex.Enum;
 using System.Data;
-using Pellarex.EstroFramework;
 
 using static Pellarex.Qualita.ConfermaRapportoCollaudoEngineBase;
 using Pellarex.Common;
-using Pellarex.Common.Enum;
 
 namespace Pellarex.Qualita
 {

@@ -2,13 +2,11 @@ using System.Collections.Generic;
 
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroFramework;
 
 using static Pellarex.EstroAF.EntityMapper;
 using Pellarex.Common;
 using System.Linq;
 using Pellarex.Magazzino;
-using Pellarex.Common.Enum;
 using Pellarex.Enum;
 
 namespace Pellarex.Qualita

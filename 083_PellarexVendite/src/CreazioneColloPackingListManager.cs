@@ -1,6 +1,5 @@
 using Pellarex.CRM;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.FileSystem;
 
 namespace Pellarex.Vendite
 {

@@ -2,17 +2,13 @@ using System;
 using System.Linq;
 using Pellarex.Common;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.DataAccess;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
-using Pellarex.Crm;
 using System.Windows;
 using System.Windows.Controls;
 using System.Data;
-using UIParameters;
 using Pellarex.EstroAF;
 using System.ServiceModel;
-using Pellarex.EstroAF.Business;
 using Pellarex.Operativi;
 
 namespace Pellarex.Vendite

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pellarex.Common;
 using Pellarex.DistintaBase;
-using Pellarex.UIComponentModel;
 using Pellarex.Operativi;
 using Pellarex.EstroAF;
 using Pellarex.Enum;

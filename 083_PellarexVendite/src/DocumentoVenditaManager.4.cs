@@ -9,26 +9,14 @@ using Pellarex.EstroAF.Core;
 using Pellarex.Operativi;
 using Pellarex.Magazzino;
 using Pellarex.Listini;
-using Pellarex.Anagrafica;
-using Pellarex.EstroAF.Format;
-using Pellarex.Utility;
-using Pellarex.Utility.Attributes;
 using Pellarex.Analitica;
 using Pellarex.DistintaBase;
-using Pellarex.RicezioneImpagati;
-using Pellarex.EstroAF.AutoComplete;
 using Pellarex.Scadenziario;
 using System.Data;
-using Pellarex.CustomViews.Documents.Agenti;
-using Pellarex.CustomViews.Documents.TextImport;
-using Pellarex.Utility.Helpers;
 using Pellarex.Trasporti;
-using Pellarex.Commesse;
 using Pellarex.Fido;
 using Pellarex.Intrastat;
 using System.Data.SqlClient;
-using Pellarex.Common.CallOff;
-using Pellarex.ApplicationIntegration.Ditron.VenditePOSDittaE731;
 using System.Security.Policy;
 
 namespace Pellarex.Vendite

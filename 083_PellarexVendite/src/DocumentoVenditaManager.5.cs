@@ -6,15 +6,11 @@ using System.Data;
 using System.Linq;
 using Pellarex.Agenti;
 using Pellarex.Common;
-using Pellarex.Config;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Gestiti;
-using Pellarex.Logistica;
 using Pellarex.Operativi;
 using Pellarex.Produzione;
-using Pellarex.Utility;
 
 #endregion
 

@@ -1,19 +1,12 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Facce;
 using Pellarex.Operativi;
-using Pellarex.Vendite.Stampe;
 using Pellarex.Enum;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Pellarex.Operativi.Params;
-using Pellarex.Facce.Generici;
 using Pellarex;
-using Pellarex.Operativi.Checks;
-using Pellarex.EstroAF.View;
-using Pellarex.FidoEntity;
 
 namespace Pellarex.Vendite
 {

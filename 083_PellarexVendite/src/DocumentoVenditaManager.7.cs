@@ -1,19 +1,12 @@
 using Pellarex.Agenti;
-using Pellarex.Agenti.Enums;
 using Pellarex.Common;
-using Pellarex.Common.Enums;
-using Pellarex.Common.Manager;
-using Pellarex.Common.Utilities;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Constants;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Fido;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;
-using Pellarex.Operativi.Constants;
-using Pellarex.TabelleComuni;
 using System;
 using System.Linq;
 

@@ -3,16 +3,10 @@ using System.Data.SqlClient;
 using System.Data;
 using System.Security.Principal;
 using Pellarex.Enum;
-using Pellarex.Utility.Exceptions;
 using CommonResources = Pellarex.Vendite.VenditeManagerResources;
 using Pellarex.Common;
 using Pellarex.Operativi;
-using Pellarex.Vendite.Listini;
-using Pellarex.Utility;
-using Pellarex.StandardEntities;
-using Pellarex.Financial;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Core.Attributes;
 using UIParam = Pellarex.UIParameters.Parameters;
 namespace Pellarex.Vendite
 {

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.Analitica;

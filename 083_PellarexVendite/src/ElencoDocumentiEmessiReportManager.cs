@@ -1,7 +1,6 @@
 using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.Analitica;

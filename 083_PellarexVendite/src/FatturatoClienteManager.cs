@@ -1,6 +1,3 @@
-using Pellarex.Classi;
-using Pellarex.ClassiExtra;
-using Pellarex.CommonEntity;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
 using System;

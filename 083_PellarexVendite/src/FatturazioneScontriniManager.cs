@@ -4,7 +4,6 @@ using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.SearchHelpers;
 using Pellarex.Enum;
 using Pellarex.Operativi;
 

@@ -1,12 +1,8 @@
-using Pellarex.Classi;
-using Pellarex.ClassiExtra;
-using Pellarex.CommonEntity;
 using Pellarex.Operativi;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using System;
 
-using Pellarex.CRMEntity;
 
 namespace Pellarex.Vendite
 {

@@ -1,9 +1,5 @@
 #region
 
-using Pellarex.Classi;
-using Pellarex.ClassiExtra;
-using Pellarex.CommonEntity;
-using Pellarex.CRMEntity;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;

@@ -5,7 +5,6 @@ using System.Linq;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.DatabaseAccess;
 
 namespace Pellarex.Vendite
 {

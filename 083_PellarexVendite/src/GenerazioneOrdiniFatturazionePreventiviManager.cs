@@ -7,7 +7,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Operativi;
 using Pellarex.Enum;
-using Pellarex.Utility;
 
 namespace Pellarex.Vendite
 {

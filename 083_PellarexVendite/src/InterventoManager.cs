@@ -7,7 +7,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Operativi;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Vendite
 {

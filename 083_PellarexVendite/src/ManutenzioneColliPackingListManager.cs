@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pellarex.Core;
 using Pellarex.Common;
 using Pellarex.Entity;
 using Pellarex.EstroAF;

@@ -1,15 +1,12 @@
 using System;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Core;
-using Pellarex.ContoEconomico;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.Operativi;
 using Pellarex.Magazzino;
 using Pellarex.Analitica;
-using Pellarex.Core;
 
 namespace Pellarex.Vendite
 {

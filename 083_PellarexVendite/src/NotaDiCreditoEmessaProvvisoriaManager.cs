@@ -1,9 +1,6 @@
 using Pellarex.Common;
-using Pellarex.Carta;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.MagazzinoCommon;
-using Pellarex.Vendite.Common;
 
 namespace Pellarex.Vendite
 {

@@ -1,16 +1,13 @@
 using System;
 using System.Linq;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Core;
-using Pellarex.ContoEconomico;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.Operativi;
 using Pellarex.Magazzino;
 using Pellarex.Analitica;
-using Pellarex.Core;
 using Pellarex.Agenti;
 
 namespace Pellarex.Vendite

@@ -1,16 +1,10 @@
 using Pellarex.Analitica;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Adapters;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DataInterfaces;
-using Pellarex.EstroAF.DataUtilities;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.ViewModels;
 using Pellarex.Operativi;
-using Pellarex.Operativi.Utilities;
 using Pellarex.Produzione;
-using Pellarex.UtilityGestionale;
 using System;
 using System.Collections.Generic;
 using System.Linq;

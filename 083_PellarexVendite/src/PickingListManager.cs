@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Dao;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Operativi;
-using Pellarex.Utility.ExpressionDom;
-using Pellarex.ReportDesigner;
 using Pellarex.Enum;
 
 namespace Pellarex.Vendite

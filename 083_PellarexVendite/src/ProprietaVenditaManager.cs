@@ -2,20 +2,10 @@ using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.SystemManager.Entity;
-using Pellarex.Magazzino.UI.EntityManager;
 using Pellarex.Analitica;
-using Pellarex.CodiciAziendali;
 using Pellarex.Enum;
 using Pellarex.Operativi;
-using Pellarex.Transactions;
-using Pellarex.Clienti;
-using Pellarex.MezziDiTrasporto;
 using Pellarex.Trasporti;
-using Pellarex.Utility;
-using Pellarex.Vendite.Labels;
-using Pellarex.Operativi.Adapter;
-using Pellarex.Contabilita.Dichiarazioni;
 
 namespace Pellarex.Vendite
 {

@@ -1,5 +1,3 @@
-using Pellarex.Utility;
-using Pellarex.Vendite.Common;
 
 namespace Pellarex.Vendite
 {

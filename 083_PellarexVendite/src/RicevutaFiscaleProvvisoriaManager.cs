@@ -1,8 +1,3 @@
-using Pellarex.Vendite.Common;
-using Pellarex.Carta;
-using Pellarex.CommonManager;
-using Pellarex.Core;
-using Pellarex.Utility;
 
 namespace Pellarex.Vendite
 {

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.FileSystem;
 
 namespace Pellarex.Vendite
 {

@@ -8,10 +8,7 @@ using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.Magazzino;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Core.Entities;
 using System.Windows.Controls;
-using Pellarex.EstroAF.Extensions;
-using Pellarex.Core;
 
 namespace Pellarex.Vendite
 {

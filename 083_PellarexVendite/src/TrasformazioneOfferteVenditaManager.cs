@@ -4,7 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.Operativi;
-using Pellarex.Utility.Plus;
 
 namespace Pellarex.Vendite
 {

@@ -1,9 +1,7 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Reporting;
 using System.Collections.Generic;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Reporting.Factories;
 using Pellarex.EstroAF.Engines;
 
 namespace Pellarex.Percipienti

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.EstroAF.DataLayers;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.PresentationLayer;
-using Pellarex.EstroAF.Utility;
 using Pellarex.Servizi;
 
 namespace Pellarex.Percipienti

@@ -6,9 +6,7 @@ using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.DataLayers;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.PresentationLayer;
 
 namespace Pellarex.Percipienti
 {

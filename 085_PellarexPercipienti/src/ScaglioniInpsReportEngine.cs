@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.DataLayers;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.PresentationLayer;
 
 namespace Pellarex.Percipienti
 {

@@ -4,9 +4,7 @@ using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Utility;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.PresentationLayer;
 
 namespace Pellarex.Percipienti
 {

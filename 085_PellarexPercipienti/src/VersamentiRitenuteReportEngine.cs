@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.EstroAF.DataLayers;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.PresentationLayer;
 
 namespace Pellarex.Percipienti
 {

@@ -4,9 +4,7 @@ using System.Linq;
 using System.Text;
 using Pellarex.Anticipay;
 using Pellarex.Common;
-using Pellarex.DAL;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Common;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Util;
 using Pellarex.EstroAF.Factories;
 
 namespace Pellarex.Anagrafiche

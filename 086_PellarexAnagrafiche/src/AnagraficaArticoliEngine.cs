@@ -8,7 +8,6 @@ using Pellarex.Magazzino;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Factories;
 using System.Collections.Generic;
-using Pellarex.Gestiti;
 
 namespace Pellarex.Anagrafiche {
 

@@ -2,10 +2,6 @@ using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Mapping;
-using Pellarex.EstroAF.Providers;
-using Pellarex.EstroAF.Providers.DBProviders;
-using Pellarex.EstroAF.TypeFactories;
 using System;
 
 namespace Pellarex.Anagrafiche

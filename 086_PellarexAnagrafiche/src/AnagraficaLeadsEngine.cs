@@ -5,20 +5,7 @@ using Pellarex.EstroAF;
 using System.Data;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
-using Pellarex.Common.Entities.IVA;
 using Pellarex.Common;
-using Pellarex.EstroAF.UI.WinForms;
-using Pellarex.Anagrafiche.Entities;
-using Pellarex.Common.Entities;
-using Pellarex.Common.Entities.ContoCorrente;
-using Pellarex.Anagrafiche.DataLayers;
-using Pellarex.EstroAF.Managers;
-using Pellarex.Common.Entities.Cliente;
-using Pellarex.Common.Entities.ZoneAgenti;
-using Pellarex.Customization;
-using Pellarex.Anagrafiche.Entities.AnagraficaEntityManager;
-using Pellarex.Analitica.Entities.Centri;
-using Pellarex.Common.Entities.DatiAgentiOrganigramma;
 
 namespace Pellarex.Anagrafiche
 {

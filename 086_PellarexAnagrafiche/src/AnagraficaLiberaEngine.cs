@@ -1,21 +1,7 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
-using Pellarex.EstroAF.UI;
-using Pellarex.EstroAF.UI.WinForms;
-using Pellarex.Anagrafiche.Entities;
-using Pellarex.Common.Entities.IVA;
-using Pellarex.Common.Entities;
-using Pellarex.EstroAF.Managers;
 using Pellarex.Common;
-using Pellarex.Common.Entities.Cliente;
-using Pellarex.Anagrafiche.DataLayers;
-using Pellarex.Anagrafiche.Entities.AnagraficaEntityManager;
-using Pellarex.Common.Entities.MovimentazioneGenerale;
-using Pellarex.Common.Entities.MovimentazioneMagazzino;
-using Pellarex.Common.Entities.ScadenzeGenerazioni;
-using Pellarex.Common.Entities.AiutiAgenti;
-using Pellarex.Common.Entities.Pagamenti;
 namespace Pellarex.Anagrafiche
 {
     /// <summary>

@@ -4,7 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
 using System.Data;
-using Pellarex.Common.UtilityGestionale;
 using System.Collections.Generic;
 using Pellarex.Enum;
 using System.Linq;

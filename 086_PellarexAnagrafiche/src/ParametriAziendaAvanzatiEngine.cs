@@ -1,12 +1,9 @@
 using System.Data;
-using Pellarex.Anagrafiche.Dal;
 using Pellarex.Common;
 using Pellarex.Contabilita;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Resources;
-using Pellarex.EstroAF.Utility;
 using System.Text;
 using Pellarex.Analitica;
 

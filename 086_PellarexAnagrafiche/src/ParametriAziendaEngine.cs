@@ -5,26 +5,13 @@ using System.Text;
 using System.Data;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Factories.JalviFenories;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Magazzino.Settings;
-using Pellarex.EstroAF.GestioneFile.Link;
 using Pellarex.Magazzino;
 using Pellarex.Contabilita;
-using Pellarex.Magazzino.Contabilizzazione;
-using Pellarex.Magazzino.ConfigurazioniPDF;
-using Pellarex.Contabilita.GruppoPianoConti;
-using Pellarex.EDIReportManager;
-using Pellarex.GestioneBanche.GestioneDistinte.Settings;
-using Pellarex.EstroAF.Factories.DataLayerFactories;
 using Pellarex.Cespiti;
-using Pellarex.CRM.ConfigurazioneGenerale;
 using Pellarex.Consolidati;
-using Pellarex.EstroAF.Compatibilita.Data;
-using Pellarex.Magazzino.Trasporti.Settings;
-using Pellarex.Documenti.Settings;
 
 namespace Pellarex.Anagrafiche
 {

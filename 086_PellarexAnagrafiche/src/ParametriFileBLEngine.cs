@@ -1,7 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Utility;
-using Pellarex.EstroAF.Resources;
 
 namespace Pellarex.Anagrafiche
 {

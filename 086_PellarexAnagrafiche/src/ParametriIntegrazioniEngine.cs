@@ -5,8 +5,6 @@ namespace Pellarex.Anagrafiche
     using System.Text;
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Engines;
-    using Pellarex.EstroAF.Engines.Helpers;
-    using Pellarex.EstroAF.Reflection;
 
     /// <summary>
     /// Integration parameters card; tracks the Tilby price list change and edits the Fluida sync

@@ -2,14 +2,10 @@ using System;
 
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Factories.JalviFenories;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Utilita;
 using Pellarex.Contabilita;
-using Pellarex.Layout;
-using Pellarex.FormSpeciali.Tessere;
 
 namespace Pellarex.Anagrafiche
 {

@@ -4,8 +4,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Resources;
-using Pellarex.EstroAF.Utility;
 using System.Net;
 
 #endregion

@@ -3,7 +3,6 @@ namespace Pellarex.Anagrafiche
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Engines;
     using Pellarex.EstroAF.Factories;
-    using UtilityGestionaleCommonEntity;
     using System.Text;
     using Pellarex.Common;
     using Pellarex.Enum;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Utility;
 
 namespace Pellarex.Contabilita
 {

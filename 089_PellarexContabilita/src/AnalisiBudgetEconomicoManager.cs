@@ -5,7 +5,6 @@ using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Entity;
 using Pellarex.Enum;
-using UILib.Reporting.DataPivot.Entity;
 
 namespace Pellarex.Contabilita
 {

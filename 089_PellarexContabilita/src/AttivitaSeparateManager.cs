@@ -1,5 +1,3 @@
-using Pellarex.EstroAF; using Pellarex.MagazzinoEntity; using Pellarex.UIContabilita;
-using Pellarex.UICore; using Pellarex.Common; using System;
 
 namespace Pellarex.Contabilita
 {

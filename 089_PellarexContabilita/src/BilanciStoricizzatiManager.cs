@@ -1,6 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.UIContabilita;
-using Pellarex.UICore;
 using System;
 using System.Linq;
 

@@ -1,7 +1,6 @@
 using System;
 
 using Pellarex.EstroAF;
-using CoreFramework;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Core;

@@ -4,7 +4,6 @@ using System.Linq;
 
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using CoreFramework;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Core;
 

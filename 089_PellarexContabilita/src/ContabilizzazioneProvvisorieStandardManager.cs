@@ -1,14 +1,10 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Uow;
 using Pellarex.EstroAF.Factories;
 
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.EDFramework;
 using Pellarex.Tabelle;
-using Pellarex.Scadenze;
 using Pellarex.Intrastat;
-using Pellarex.Server;
 using Pellarex.Magazzino;
 using Pellarex.Servizi;
 

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Uow;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.EDFramework;
 using Pellarex.Intrastat;
 using Pellarex.Magazzino;
-using Pellarex.Scadenze;
-using Pellarex.Server;
 using Pellarex.Servizi;
 using Pellarex.Tabelle;
 

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Aop;
-using Pellarex.Factories;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Core;
-using Pellarex.Core.Server;
 using Pellarex.CRM;
 using System.Linq;
 

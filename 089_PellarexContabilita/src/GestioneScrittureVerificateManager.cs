@@ -3,7 +3,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
 using Pellarex.Magazzino;
-using Pellarex.Utility;
 using System;
 
 namespace Pellarex.Contabilita

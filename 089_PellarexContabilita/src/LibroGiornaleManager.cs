@@ -1,10 +1,7 @@
 using System;
 
 using Pellarex.EstroAF;
-using Pellarex.Adapters.Core;
-using Pellarex.EstroAF.Commands;
 using Pellarex.EstroAF.Core;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Factories;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Utility;
 using Pellarex.Common;
 using Pellarex.Contabilita;
 

@@ -2,7 +2,6 @@ using System;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Core.ParameterProvider;
 using Pellarex.Common;
 using Pellarex.Contabilita;
 

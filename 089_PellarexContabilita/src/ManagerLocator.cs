@@ -1,11 +1,4 @@
 using System.Windows.Forms;
-using Pellarex.Gestionale.Anagrafiche;
-using Pellarex.Gestionale.Anagrafiche.Entity;
-using Pellarex.Gestionale.Anagrafiche.Manager;
-using Pellarex.UI.Gestionale.Entity;
-using Pellarex.Utility;
-using Pellarex.Contabilita.Utility;
-using Pellarex.UI.Library;
 
 
 

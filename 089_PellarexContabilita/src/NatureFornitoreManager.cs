@@ -1,7 +1,5 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Mobile;
-using Pellarex.Utility;
 
 namespace Pellarex.Contabilita
 {

@@ -8,7 +8,6 @@ namespace Pellarex.Contabilita
     using Pellarex.EstroAF.Factories;
     using Pellarex.Intrastat;
     using Pellarex.Scadenziario;
-    using Pellarex.Scontrini;
     using Pellarex.Tabelle;
     using System;
     using System.Collections.Generic;

@@ -3,19 +3,11 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using Pellarex.Authorization;
 using Pellarex.Common;
-using Pellarex.CrmManager;
-using Pellarex.Documents;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Excel;
 using Pellarex.EstroAF.Factories;
-using Pellarex.GesFattStrumenti;
-using Pellarex.MagazzinoManager;
-using Pellarex.Utilities;
-using Pellarex.Documents.DocumentEntityBase;
 
 using Pellarex.Scadenziario;
 

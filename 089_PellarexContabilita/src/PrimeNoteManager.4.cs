@@ -4,14 +4,9 @@ using System.Windows.Forms;
 using System.Data;
 using System.Linq;
 using Pellarex.Common;
-using Pellarex.Commesse;
 using Pellarex.EstroAF;
-using Pellarex.Parameters;
 using Pellarex.Enum;
-using Pellarex.EstroAF.UIControls;
-using Pellarex.Entity.CRMEntity;
 using Pellarex.Scadenziario;
-using Pellarex.Entity.ScadenzeEntity;
 
 namespace Pellarex.Contabilita
 {

@@ -3,20 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
-using Pellarex.CommonManager;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.Analitica;
-using Pellarex.Magazzino.Costing;
 using Pellarex.Scadenziario;
-using Pellarex.Tools;
-using Pellarex.UIParameters;
 using Pellarex.Magazzino;
 using Pellarex.EstroAF.Core;
-using Pellarex.Common.Intrastat;
-using Pellarex.Common.Entities;
-using Pellarex.Common.Entities.ServiziEEK;
 
 namespace Pellarex.Contabilita
 {

@@ -1,21 +1,12 @@
 using System;
 using System.Collections.Generic;
-using Pellarex.Generale;
-using Pellarex.Dashboard;
-using Pellarex.Extenders;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.Common;
-using Pellarex.Magazzino.Common;
 using Pellarex.Magazzino;
 using Pellarex.Scadenziario;
 using Pellarex.Analitica;
-using Pellarex.AnaliticaCOM;
-using Pellarex.ANAGrafica;
-using Pellarex.UIParameters;
-using Pellarex.Effects;
 using Pellarex.Tabelle;
-using Pellarex.Utility;
 using System.Linq;
 using CommonCurrentUserContext = Pellarex.Common.CurrentUserContext;
 

@@ -1,12 +1,9 @@
 using Pellarex.Common;
-using Pellarex.Common.Documenti;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.UI;
 using Pellarex.Scadenziario;
-using Pellarex.Utility.NHibernate;
 using System;
 using System.Collections.Generic;
 using System.Linq;

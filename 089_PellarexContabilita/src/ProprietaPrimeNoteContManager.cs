@@ -1,7 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.UIContabilita;
-using Pellarex.UICore; using System;
 
 namespace Pellarex.Contabilita
 {

@@ -2,7 +2,6 @@ using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.Common;
 
-using UtilityGestionale;
 
 namespace Pellarex.Contabilita
 {

@@ -1,6 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Adapters.Core;
-using Pellarex.EstroAF.Commands;
 using Pellarex.EstroAF.Core;
 using System;
 using System.Collections.Generic;

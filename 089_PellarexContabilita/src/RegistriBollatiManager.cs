@@ -1,14 +1,11 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Utility;
 using Pellarex.EstroAF.Data;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Factories;
 using System.Windows.Forms;
 using System.ComponentModel;
-using Pellarex.TabelleEntity;
-using Pellarex.EstroAF.UIBase;
 
 namespace Pellarex.Contabilita
 {

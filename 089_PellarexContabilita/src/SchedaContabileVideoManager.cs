@@ -4,7 +4,6 @@ using Pellarex.Contabilita;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Attributes;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 

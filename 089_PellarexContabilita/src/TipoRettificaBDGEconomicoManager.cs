@@ -1,5 +1,3 @@
-using Pellarex.UIContabilita;
-using Pellarex.UICore;
 
 namespace Pellarex.Contabilita
 {

@@ -4,7 +4,6 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
 using Pellarex.Magazzino;
-using Pellarex.Contabilita.Finanziario;
 using Pellarex.Enum;
 
 namespace Pellarex.Magazzino

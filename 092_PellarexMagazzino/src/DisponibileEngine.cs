@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Common.DataLayer;
 using System.Data.SqlClient;
 
 namespace Pellarex.Magazzino

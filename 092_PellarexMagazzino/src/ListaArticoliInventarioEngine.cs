@@ -6,8 +6,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Common;
-using Pellarex.Enums;
-using Pellarex.Common.CurrentUserContextExtensions;
 
 namespace Pellarex.Magazzino
 {

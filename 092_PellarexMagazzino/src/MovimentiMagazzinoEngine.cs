@@ -6,19 +6,13 @@ using System.Text;
 using Pellarex.Analitica;
 using Pellarex.Anagrafiche;
 using Pellarex.Common;
-using Pellarex.DettagliMovimentazione;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Scheduler;
 using Pellarex.Magazzino;
 using Pellarex.Servizi;
-using Pellarex.UtilityGestionale;
-using Pellarex.UtilityGestionale.Collaudo;
 using Pellarex.Listini;
-using EstroAF.Scheduler;
-using Pellarex.ConservazioneSostitutiva;
 
 
 namespace Pellarex.Magazzino

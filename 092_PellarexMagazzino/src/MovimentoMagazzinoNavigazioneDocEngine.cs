@@ -4,14 +4,8 @@ using System.Linq;
 using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Enum.XmlIds;
-using Pellarex.EstroAF.UserControls.Grid;
 using Pellarex.Magazzino;
-using Pellarex.Magazzino.Generiche;
-using Pellarex.Contabilita.Common;
 using System.Data;
-using Pellarex.Analitica.AnaliticheEngine;
-using Pellarex.Analitica.AnaliticheEntity;
 
 namespace Pellarex.Magazzino
 {

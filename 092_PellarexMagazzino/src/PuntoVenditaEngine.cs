@@ -12,7 +12,6 @@ namespace Pellarex.Magazzino
     using Pellarex.EstroAF.Core;
     using Pellarex.EstroAF.Engines;
     using Pellarex.EstroAF.Factories;
-    using Pellarex.EstroAF.Messages;
     using Pellarex.Enum;
 
     public class PuntoVenditaEngine : CodeWindowEngineBase

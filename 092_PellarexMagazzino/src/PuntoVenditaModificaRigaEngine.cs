@@ -2,11 +2,8 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Common;
-using Pellarex.Liquidazioni;
 using Pellarex.Enum;
 using Pellarex.Anagrafiche;
-using Pellarex.Contabilita.Finanziario;
-using Pellarex.Documenti;
 
 namespace Pellarex.Magazzino
 {

@@ -1,8 +1,5 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.Framework;
-using Pellarex.Services;
-using Pellarex.Util;
 
 namespace Pellarex.Magazzino
 {

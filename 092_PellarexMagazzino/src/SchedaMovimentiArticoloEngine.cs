@@ -5,10 +5,6 @@ using Pellarex.EstroAF.Data;
 using Pellarex.Common;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Utils.Xml;
-using Pellarex.EstroAF.Utils;
-using Pellarex.EstroAF.Enumerators;
-using Pellarex.Common.Enumerators;
 
 namespace Pellarex.Magazzino
 {

@@ -5,9 +5,7 @@ using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using System.Linq;
-using Pellarex.Core;
 using Pellarex.Anagrafiche;
-using Pellarex.Anagrafiche.Entity;
 using Pellarex.Agenti;
 using System.Data;
 

@@ -1,8 +1,6 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Actions;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Reader;
 using Pellarex.Common;
 using System.Collections.Generic;
 using Pellarex.Magazzino;

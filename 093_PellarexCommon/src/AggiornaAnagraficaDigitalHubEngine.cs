@@ -3,8 +3,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Licensing;
-using Pellarex.Magazzino.Common.DetailListManagement;
 
 namespace Pellarex.Common
 {

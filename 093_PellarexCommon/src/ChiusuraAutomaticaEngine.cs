@@ -2,7 +2,6 @@ using System;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Domain;
 using Pellarex.Enum;
 using Pellarex.Scadenziario;
 

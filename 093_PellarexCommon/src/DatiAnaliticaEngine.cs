@@ -1,4 +1,3 @@
-using Pellarex.Domain;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.ExtensionMethods;
 
 namespace Pellarex.Common
 {

@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Countries.IT.Licensing;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Licensing;
-using Pellarex.Magazzino.Common.DetailListManagement;
 
 namespace Pellarex.Common
 {

@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using Pellarex.Enum;
-using Pellarex.Lib;
 using System.Data;
-using Pellarex.Gestionale.DataLayer;
 using System.Text;
 using System.Data.OleDb;
 

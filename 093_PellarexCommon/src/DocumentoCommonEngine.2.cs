@@ -5,14 +5,7 @@ using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.CoreDataLayer;
-using Pellarex.CoreEngines;
-using Pellarex.CoreEntities;
 using Pellarex.Enum;
-using DettagliMovimentazioneDataLayer;
-using DettagliMovimentazioneEntity;
-using MagazzinoDataLayer;
-using UtilityGestionale;
 
 namespace Pellarex.Common
 {

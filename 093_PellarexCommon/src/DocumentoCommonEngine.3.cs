@@ -7,12 +7,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
 using System.Reflection;
-using Pellarex.EstroAF.CollectionEntities;
-using OperativiEntity;
-using QualitaEntity;
-using AnaliticaEntity;
-using VenditeEntity;
-using MagazzinoEntity;
 
 namespace Pellarex.Common
 {

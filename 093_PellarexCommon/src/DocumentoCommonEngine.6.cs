@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 using CommonEntity;
 
 namespace Pellarex.Common

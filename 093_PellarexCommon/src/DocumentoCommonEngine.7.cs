@@ -4,17 +4,8 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
-using Pellarex.Gestionale.Database;
-using Pellarex.EstroAF.Exceptions;
-using Pellarex.Gestionale;
-using Pellarex.Utility;
 using Pellarex.Enum;
-using Pellarex.Documenti;
-using Pellarex.BusinessObjects;
-using Pellarex.Databases;
-using Gestionale.Common;
 using System.Runtime.Remoting;
-using Pellarex.EstroAF.Settings.Capogruppo;
 
 namespace Pellarex.Common
 {

@@ -4,8 +4,6 @@ using Pellarex.EstroAF.Engines;
 using System.Linq;
 using System.Data;
 using Pellarex.Enum;
-using Pellarex.Utility;
-using UtilityGestionale;
 using System;
 
 namespace Pellarex.Common

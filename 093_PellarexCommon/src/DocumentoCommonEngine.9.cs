@@ -6,14 +6,10 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
 using System.Data;
-using Pellarex.Quality;
 using Pellarex.Acquisti;
 using Pellarex.Analitica;
-using Pellarex.CoreEngines;
-using Pellarex.CoreEntity;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;
-using Pellarex.Utility;
 
 namespace Pellarex.Common
 {

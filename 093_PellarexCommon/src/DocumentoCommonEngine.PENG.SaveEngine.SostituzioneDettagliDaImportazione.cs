@@ -7,7 +7,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using UtilityGestionale;
 
 namespace Pellarex.Common
 {

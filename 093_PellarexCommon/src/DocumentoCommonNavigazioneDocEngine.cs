@@ -2,14 +2,10 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Collections.Generic;
-using Pellarex.EstroAF.BPlusTreeConnection;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.ConnectionServer.InteractiveContext;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
-using CommonViews;
-using CommonFactories;
 
 namespace Pellarex.Common
 {

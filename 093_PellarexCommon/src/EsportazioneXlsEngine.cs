@@ -6,7 +6,6 @@ using System.IO;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.EntityMessaggi;
 using OfficeOpenXml.Style;
 using OfficeOpenXml;
 

@@ -4,7 +4,6 @@ using System.Data;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
-using Pellarex.Servizi.Documenti;
 using Pellarex.Servizi;
 
 namespace Pellarex.Common

@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Describables;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Logic;
-using Pellarex.EstroAF.Pandora;
 using Pellarex.EstroAF.Services;
-using Pellarex.EstroAF.Utils;
 using Pellarex.Acquisti;
 using Pellarex.Vendite;
-using Pellarex.OperazioniPortali;
 using Pellarex.Operativi;
 using Pellarex.Magazzino;
 using Pellarex.Qualita;

@@ -7,8 +7,6 @@ using System.Text;
 
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Excel.Engines;
-using Pellarex.Excel.Entities;
 using Pellarex.Enum;
 using System.IO;
 using Newtonsoft.Json;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.ExtensionMethods;
 using Pellarex.Enum;
 
 namespace Pellarex.Common

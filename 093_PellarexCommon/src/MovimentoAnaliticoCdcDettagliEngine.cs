@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.ExtensionMethods;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Factories;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.ExtensionMethods;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Factories;
 

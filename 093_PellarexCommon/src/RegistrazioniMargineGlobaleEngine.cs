@@ -1,15 +1,9 @@
 using Pellarex.Acquisti;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Describables;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Logic;
-using Pellarex.EstroAF.Pandora;
 using Pellarex.EstroAF.Services;
-using Pellarex.EstroAF.Utils;
 using Pellarex.Operativi;
-using Pellarex.OperazioniPortali;
-using Pellarex.QualitaPortaleLogic;
 using Pellarex.Vendite;
 using System;
 using System.Linq;

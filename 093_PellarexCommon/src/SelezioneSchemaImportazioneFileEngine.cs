@@ -1,7 +1,6 @@
 using System;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.ExtensionMethods;
 
 namespace Pellarex.Common
 {

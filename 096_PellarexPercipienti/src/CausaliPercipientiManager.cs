@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Localization;
 
 
 namespace Pellarex.Percipienti

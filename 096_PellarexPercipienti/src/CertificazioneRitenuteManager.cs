@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Localization;
 using System.IO;
 
 namespace Pellarex.Percipienti

@@ -1,6 +1,5 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Localization;
 
 namespace Pellarex.Percipienti
 {

@@ -12,7 +12,6 @@ using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.EntityFactory;
 using Pellarex.Operativi;
 using Pellarex.Vendite;
 

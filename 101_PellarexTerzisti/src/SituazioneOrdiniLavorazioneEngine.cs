@@ -5,7 +5,6 @@ using System.Text;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Templates;
 
 namespace Pellarex.Terzisti
 {

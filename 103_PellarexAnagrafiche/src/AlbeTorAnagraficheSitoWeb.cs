@@ -1,8 +1,6 @@
 using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Core;
-using Pellarex.Utility;
 
 namespace Pellarex.Anagrafiche
 {

@@ -2,10 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Cam;
 using Pellarex.Qualita;
-using Pellarex.DettagliMovimentazione;
-using Pellarex.UtilityGestionale;
 using Pellarex.Common;
 
 namespace Pellarex.Anagrafiche

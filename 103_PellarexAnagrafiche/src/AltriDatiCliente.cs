@@ -1,6 +1,5 @@
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.ProxyClasses;
 using System;
 using System.Runtime.Serialization;
 

@@ -2,10 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.TabelleEntity;
-using Pellarex.Utility;
-using Pellarex.CommonEntity;
-using Pellarex.CommonEntity.Workflow;
 using Pellarex.Qualita;
 
 namespace Pellarex.Anagrafiche

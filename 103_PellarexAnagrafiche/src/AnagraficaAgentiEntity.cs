@@ -1,9 +1,7 @@
-using Pellarex.Cam;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Qualita;
-using Pellarex.UtilityGestionale;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -3,7 +3,6 @@ namespace Pellarex.Anagrafiche
     using Pellarex.EstroAF;
     using Pellarex.Enum;
     using Pellarex.Common;
-    using Pellarex.Base;
     using System;
     using System.Runtime.Serialization;
 

@@ -5,8 +5,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Tabelle;
-using Pellarex.Tabelle.Custom;
-using Pellarex.Utility;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,9 +1,7 @@
 namespace Pellarex.Anagrafiche
 {
-    using Pellarex.Base;
     using Pellarex.EstroAF;
     using Pellarex.Enum;
-    using Pellarex.Utility;
     using System;
     using System.Collections.Generic;
     using System.Linq;

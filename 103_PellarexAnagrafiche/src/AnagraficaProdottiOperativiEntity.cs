@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Tabelle;
-using Pellarex.Common.Tabelle;
 using Pellarex.Enum;
 
 namespace Pellarex.Anagrafiche

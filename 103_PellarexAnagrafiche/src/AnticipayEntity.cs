@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Tabelle;
-using Pellarex.DettagliMovimentazione;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.DettagliMovimentazione;
 using Pellarex.Tabelle;
 
 namespace Pellarex.Anagrafiche

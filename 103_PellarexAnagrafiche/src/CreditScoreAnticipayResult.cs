@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using System.Diagnostics.CodeAnalysis;
 using Pellarex.EstroAF;
-using Pellarex.DehydratorLib;
 
 #pragma warning disable 0612
 

@@ -2,7 +2,6 @@ using Pellarex.Enum;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using System;
-using Pellarex.Utility;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,6 +1,5 @@
 using System.Data.SqlTypes;
 using Pellarex.EstroAF;
-using Pellarex.AdapterMiddleware.DataBase;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Anagrafiche

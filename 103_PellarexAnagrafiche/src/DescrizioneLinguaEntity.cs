@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
-using Pellarex.Core;
 
 namespace Pellarex.Anagrafiche
 {

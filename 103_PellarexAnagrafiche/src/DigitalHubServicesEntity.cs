@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.Helpers;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using System.Diagnostics.CodeAnalysis;
 using Pellarex.EstroAF;
-using Pellarex.DehydratorLib;
 
 #pragma warning disable 0612
 

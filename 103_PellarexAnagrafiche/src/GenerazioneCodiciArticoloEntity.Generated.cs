@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using Pellarex;
 using Pellarex.Common;
-using Pellarex.Anagrafica;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Anagrafiche

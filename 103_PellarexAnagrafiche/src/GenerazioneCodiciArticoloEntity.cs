@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Pellarex;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Anagrafica;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,14 +1,10 @@
 using System;
 using System.Linq;
-using Pellarex.Collections;
-using Pellarex.EntityConstants;
 using Pellarex.EstroAF;
-using EntityComparison;
 using Pellarex.Enum;
 using System.Runtime.Serialization;
 using System.IO;
 using System.Text.RegularExpressions;
-using Pellarex.EntityConstants.Enum;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,9 +1,6 @@
-using Pellarex.DBC;
 using Pellarex.EstroAF;
 using System;
 using System.Runtime.Serialization;
-using Pellarex.TabelleMap;
-using Pellarex.Collections;
 using Pellarex.Anagrafiche;
 using Pellarex.Enum;
 

@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 
 using Pellarex.Enum;
-using Pellarex.EstroAF.NotifyPropertyChanged;
 
 namespace Pellarex.Anagrafiche
 {

@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
 using Pellarex.Enum;
-using Pellarex.Util.Validator;
 using System;
 
 namespace Pellarex.Anagrafiche {

@@ -1,8 +1,6 @@
 using System.Runtime.Serialization;
-using Pellarex.Core;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 namespace Pellarex.Anagrafiche
 {

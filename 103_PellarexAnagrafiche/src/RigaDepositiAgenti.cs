@@ -1,7 +1,6 @@
 namespace Pellarex.Anagrafiche
 {
     using System.Runtime.Serialization;
-    using Pellarex.Base;
     using Pellarex.EstroAF;
     using System;
 

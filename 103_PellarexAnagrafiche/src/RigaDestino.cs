@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
-using Pellarex.Utility;
 
 namespace Pellarex.Anagrafiche
 {

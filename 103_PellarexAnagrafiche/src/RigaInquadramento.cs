@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.Serialization;
-using Pellarex.Core;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 namespace Pellarex.Anagrafiche
 {

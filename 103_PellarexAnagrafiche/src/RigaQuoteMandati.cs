@@ -2,11 +2,9 @@ namespace Pellarex.Anagrafiche
 {
     using System.Runtime.Serialization;
     using Pellarex.Anagrafiche;
-    using Pellarex.Base;
     using Pellarex.Common;
     using Pellarex.EstroAF;
     using Pellarex.Enum;
-    using Pellarex.Utility;
     using System;
 
     /// <summary>

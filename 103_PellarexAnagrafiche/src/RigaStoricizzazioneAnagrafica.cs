@@ -2,9 +2,7 @@ using System;
 using System.Runtime.Serialization;
 
 
-using Pellarex.ADO;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 
 namespace Pellarex.Anagrafiche

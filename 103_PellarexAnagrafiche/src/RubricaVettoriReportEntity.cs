@@ -1,6 +1,5 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Anagrafiche

@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Anagrafiche
 {

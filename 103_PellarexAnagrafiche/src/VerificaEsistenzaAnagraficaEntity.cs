@@ -1,7 +1,6 @@
 using System;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
-using Pellarex.Core;
 
 namespace Pellarex.Anagrafiche
 {

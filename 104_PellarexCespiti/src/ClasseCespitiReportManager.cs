@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.EstroAF.Setup;
 
 namespace Pellarex.Cespiti
 {

@@ -3,7 +3,6 @@ using Pellarex.Cespiti;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Converters;
 using Pellarex.EstroAF.Core;
 using System;
 

@@ -3,8 +3,6 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
-using Pellarex.EstroAF.AngularValueproviders;
-using Pellarex.EstroAF.DAL.Core;
 
 namespace Pellarex.Cespiti
 {

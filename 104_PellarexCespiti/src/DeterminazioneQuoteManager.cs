@@ -1,10 +1,6 @@
-using Pellarex.EDIGest.Common;
-using Pellarex.EDIGest.Core;
-using Pellarex.EDIGest.UtilityGestionale;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.UI;
 using System;
 
 namespace Pellarex.Cespiti

@@ -1,7 +1,6 @@
 using System;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.EstroAF.Setup;
 
 namespace Pellarex.Cespiti
 {

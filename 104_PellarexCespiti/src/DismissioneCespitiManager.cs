@@ -1,9 +1,7 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.UIComponentModel;
 using System;
 using Pellarex.Enum;
-using Pellarex.Framework;
 
 namespace Pellarex.Cespiti
 {

@@ -4,8 +4,6 @@ using System.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
-using Pellarex.EstroAF.AngularValueproviders;
-using Pellarex.EstroAF.DAL.Core;
 
 namespace Pellarex.Cespiti
 {

@@ -1,9 +1,6 @@
 using System;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.Framework;
-using Pellarex.UIComponentModel;
-using Pellarex.UIParameters;
 
 namespace Pellarex.Cespiti
 {

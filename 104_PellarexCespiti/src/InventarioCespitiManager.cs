@@ -1,4 +1,3 @@
-using Pellarex.Editor;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 

@@ -2,7 +2,6 @@ using System;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Editor;
 
 namespace Pellarex.Cespiti
 {

@@ -1,7 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Cespiti.BO;
-using Pellarex.Cespiti.CO;
 
 namespace Pellarex.Cespiti
 {

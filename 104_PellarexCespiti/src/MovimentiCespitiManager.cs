@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.DAL.Core;
 using System;
 using Pellarex.Common;
 using System.Linq;

@@ -3,7 +3,6 @@ namespace Pellarex.Trasporti
     using Pellarex.Enum;
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Factories;
-    using Pellarex.Trasporti.Entity.DTO;
     using System;
 
     /// <summary>

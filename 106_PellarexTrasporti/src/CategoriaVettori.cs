@@ -2,8 +2,6 @@ using Pellarex.EstroAF;
 using System;
 using System.Runtime.Serialization;
 using Pellarex.Trasporti;
-using Pellarex.Validator;
-using Pellarex.CRMEntity;
 
 
 namespace Pellarex.Trasporti

@@ -1,11 +1,8 @@
 using System;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.Reflection;
 using System.Collections.Generic;
 using Pellarex.Common;
-using Pellarex.FormatoData;
-using Pellarex.Formula;
 
 namespace Pellarex.Trasporti
 {

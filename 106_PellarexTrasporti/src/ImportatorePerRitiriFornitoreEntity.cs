@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Schema;
-using Pellarex.Collections;
 using Pellarex.Common;
 
 namespace Pellarex.Trasporti {

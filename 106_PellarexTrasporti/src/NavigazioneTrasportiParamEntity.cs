@@ -1,6 +1,4 @@
-using Pellarex.Core.Entity;
 using Pellarex.EstroAF;
-using Pellarex.Gestionale.Commons;
 using Pellarex.Enum;
 using System.Runtime.Serialization;
 
@@ -10,14 +8,7 @@ namespace Pellarex.Trasporti
 
 	using System;
 
-	using Pellarex.Core.Entity;
-	using Pellarex.Core.Entity.Access;
-	using Pellarex.Core.Entity.Logic;
 	using Pellarex.EstroAF;
-	using Pellarex.Gestionale.Commons;
-    using Pellarex.Provvigioni.Entity;
-    using Pellarex.Logistica.Entity;
-    using Pellarex.Commons.Entity;
 
 	#endregion
 

@@ -1,10 +1,6 @@
 namespace Pellarex.Trasporti
 {
-    using Pellarex.CRMEntity;
     using Pellarex.EstroAF;
-    using Pellarex.Trasporti.Entity;
-    using Pellarex.Utility;
-    using Pellarex.Validator;
     using System.Runtime.Serialization;
 
     /// <summary>

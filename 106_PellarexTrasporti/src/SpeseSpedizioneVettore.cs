@@ -1,7 +1,5 @@
 namespace Pellarex.Trasporti
 {
-	using Pellarex.CRMEntity;
-	using Pellarex.Trasporti.Entity;
 	using EstroAF;
 	using System.Collections.Generic;
 	using System.Runtime.Serialization;

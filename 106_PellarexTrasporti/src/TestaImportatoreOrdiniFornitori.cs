@@ -1,10 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Core.Entity.Logic;
-using Pellarex.Core.Entity;
-using Pellarex.Gestionale.Commons;
-using Pellarex.Core.Entity.Access;
-using Pellarex.Logistica.Entity.Logic;
-using Pellarex.Commons.Entity;
 
 namespace Pellarex.Trasporti
 {

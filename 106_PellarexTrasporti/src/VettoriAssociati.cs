@@ -1,9 +1,7 @@
 namespace Pellarex.Trasporti
 {
     using Pellarex.EstroAF;
-    using Pellarex.Gestionale;
     using System.Runtime.Serialization;
-    using Pellarex.Utility;
 
     /// <summary>
     /// Row of a carrier linked to a carrier category. The namespace given here is part of the

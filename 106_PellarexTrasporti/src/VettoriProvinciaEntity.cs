@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Validator;
 using System;
 using System.Data.Common;
 using System.Linq;

@@ -5,9 +5,6 @@ using System.Text;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Listini.Entity;
-using Pellarex.ListiniEntity;
-using Pellarex.Utility;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
 

@@ -6,7 +6,6 @@ using Pellarex.Enum;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Pellarex.Utility;
 
 namespace Pellarex.Listini
 {

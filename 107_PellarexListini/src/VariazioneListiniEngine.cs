@@ -6,15 +6,11 @@ using System.Text;
 
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Collections;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Serializer;
 
-using Pellarex.Localization.Core;
 
-using Pellarex.Listini.Query;
 
 namespace Pellarex.Listini
 {

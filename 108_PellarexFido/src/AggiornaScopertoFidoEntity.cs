@@ -1,6 +1,5 @@
 using Pellarex.Entity;
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 

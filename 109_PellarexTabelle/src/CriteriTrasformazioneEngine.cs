@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Exceptions;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
 using Pellarex.Enum;

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text;
-using Pellarex.EstroAF.StorageEngine;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Tabelle;
 using Pellarex.EstroAF;

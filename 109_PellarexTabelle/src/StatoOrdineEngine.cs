@@ -2,7 +2,6 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Tabelle;
-using Pellarex.EstroAF.StorageEngine;
 
 namespace Pellarex.Tabelle
 {

@@ -4,7 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Anagrafiche;
-using Pellarex.EstroAF.Helpers;
 
 namespace Pellarex.Tabelle
 {

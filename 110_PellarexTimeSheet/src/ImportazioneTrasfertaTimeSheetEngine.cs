@@ -1,8 +1,6 @@
-using Pellarex.BusinessCache;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.ViewManager;
 
 namespace Pellarex.TimeSheet
 {

@@ -9,8 +9,6 @@ using Pellarex.Anagrafiche;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Common.UtilityGestionale;
-using Pellarex.TimeSheet.Entity;
 
 namespace Pellarex.TimeSheet
 {

@@ -2,10 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 
 using Pellarex.Common;
-using Pellarex.Common.UtilityGestionale;
 using Pellarex.EstroAF;
-using ControllogiaAF.Plugins.CalcoloCosto;
-using Pellarex.EstroAF.Plugins.CommonNavigation;
 
 namespace Pellarex.TimeSheet
 {

@@ -1,7 +1,6 @@
 using Pellarex.Analitica;
 using Pellarex.Anagrafiche;
 using Pellarex.Common;
-using Pellarex.Common.UtilityGestionale;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
 
-using Analitica;
-using CommonDataLayer;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 

@@ -4,12 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Common;
 using System;
-using Pellarex.EstroAF.Plugins.CommonNavigation;
-using Pellarex.Common.UtilityGestionale;
-using ControllogiaAF.Plugins.CalcoloCosto;
-using Analisi.Engines;
-using CommonDataLayer;
-using Analitica;
 
 namespace Pellarex.TimeSheet
 {

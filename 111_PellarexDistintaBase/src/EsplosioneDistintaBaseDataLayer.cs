@@ -4,7 +4,6 @@ using System.Linq;
 using Pellarex;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.DataDB;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Engines;
 using Pellarex.Common;

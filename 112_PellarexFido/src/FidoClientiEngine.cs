@@ -1,7 +1,6 @@
 #region Usings
 
 using Pellarex.Common;
-using Pellarex.Common.Utils;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;

@@ -1,5 +1,4 @@
 using Pellarex.Acquisti;
-using Pellarex.Acquisti.Ext;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;

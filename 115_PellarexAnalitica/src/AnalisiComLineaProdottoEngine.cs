@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Pellarex.EstroAF.DataLayers;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 

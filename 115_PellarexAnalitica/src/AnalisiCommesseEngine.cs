@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Pellarex.Common;
-using Pellarex.EstroAF.DataLayers;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 

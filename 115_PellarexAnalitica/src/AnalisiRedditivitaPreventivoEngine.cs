@@ -3,8 +3,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Interfaces;
-using Pellarex.EstroAF.System;
-using Pellarex.Framework.BusinessEngines;
 using Pellarex.Enum;
 using System;
 using System.Collections.Generic;

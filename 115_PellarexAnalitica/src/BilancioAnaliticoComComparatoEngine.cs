@@ -1,8 +1,6 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.DynamicAccess;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Entities;
 using Pellarex.EstroAF.Factories;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Common;
-using Pellarex.EstroAF.DataLayers;
 using Pellarex.EstroAF.Factories;
 
 namespace Pellarex.Analitica

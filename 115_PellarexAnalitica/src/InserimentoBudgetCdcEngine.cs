@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Types;
 
 namespace Pellarex.Analitica
 {

@@ -1,7 +1,6 @@
 using System.Data;
 using Pellarex.Analitica;
 using Pellarex.Common;
-using Pellarex.Common.UtilityGestionale;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;

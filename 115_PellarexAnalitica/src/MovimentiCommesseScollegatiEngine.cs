@@ -1,6 +1,5 @@
 using Pellarex.Analitica;
 using Pellarex.Common;
-using Pellarex.Common.UtilityGestionale;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;

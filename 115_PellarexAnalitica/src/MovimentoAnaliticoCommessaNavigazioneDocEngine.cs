@@ -1,6 +1,4 @@
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.DataLayers;
-using Pellarex.EstroAF.Entities;
 
 namespace Pellarex.Analitica
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using Pellarex.Enum;
 using Pellarex.Common;
 using System.Collections.Generic;
-using Pellarex.Gestionale.Anagrafiche;
 using Pellarex.EstroAF;
 using System.Data;
 

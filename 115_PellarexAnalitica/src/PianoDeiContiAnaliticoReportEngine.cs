@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Entities;
 using System.Collections.Generic;
 
 namespace Pellarex.Analitica

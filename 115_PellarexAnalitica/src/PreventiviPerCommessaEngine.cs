@@ -2,7 +2,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Queries;
 using Pellarex.Operativi;
 using System;
 using System.Collections.Generic;

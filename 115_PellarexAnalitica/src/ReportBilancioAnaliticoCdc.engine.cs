@@ -1,5 +1,4 @@
 using Pellarex.Common;
-using CommonEngine;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using System.Collections.Generic;

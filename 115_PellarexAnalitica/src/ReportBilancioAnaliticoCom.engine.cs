@@ -1,6 +1,4 @@
 using Pellarex.Common;
-using CommonDataLayer;
-using CommonEngine;
 using Pellarex.Analitica;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;

@@ -1,4 +1,3 @@
-using CommonEngine;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using System.Collections.Generic;

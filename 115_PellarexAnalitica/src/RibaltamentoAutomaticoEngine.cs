@@ -5,12 +5,9 @@ using System.Text;
 
 using Pellarex.Analitica;
 using Pellarex.Common;
-using Pellarex.ContabilitaGenerale;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Helpers;
-using Pellarex.Magazzino.Fatture;
 using Pellarex.Enum;
 
 namespace Pellarex.Analitica

@@ -1,6 +1,5 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.DynamicAccess;
 using System.Collections.Generic;
 
 namespace Pellarex.Analitica

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Text;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 namespace Pellarex.Analitica
 {

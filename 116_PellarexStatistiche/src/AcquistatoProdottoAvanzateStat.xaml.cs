@@ -2,7 +2,6 @@ using System.Windows;
 using DatiComuniEntity;
 using Pellarex.EstroAF.WPF;
 using Pellarex.EstroAF.WPF.StampeEC;
-using Pellarex.Utility;
 using StatisticheEntity;
 using Utility;
 

@@ -1,4 +1,3 @@
-using Pellarex.EstroAF;
 using Pellarex.EstroAF.WPF;
 using Pellarex.QuickHub;
 using System;

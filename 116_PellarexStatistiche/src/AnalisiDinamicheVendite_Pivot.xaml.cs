@@ -1,6 +1,5 @@
 using DevExpress.Xpf.PivotGrid;
 using Pellarex.Common;
-using Pellarex.EstroAF;
 using Pellarex.EstroAF.WPF;
 using Pellarex.Enum;
 using System;

@@ -4,16 +4,6 @@ using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.MagazzinoEntity;
-using Pellarex.OperativiEntity;
-using Pellarex.VenditeEntity;
-using Pellarex.ProspectEntity;
-using Pellarex.AcquistiEntity;
-using Pellarex.AnGeo;
-using Pellarex.AnagraficheEntity;
-using Pellarex.SottocontiEngine;
-using Pellarex.CoreEntity;
-using Pellarex.AgentiEntity;
 
 namespace Pellarex.Importatore
 {

@@ -4,23 +4,11 @@ using System.Linq;
 using System.Text;
 using Pellarex;
 using Pellarex.EstroAF;
-using Pellarex.RemoteFactories;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Utilities.Data;
 using Pellarex.Common;
-using Pellarex.Utility;
 using Pellarex.Enum;
-using Pellarex.EstroAF.Utilities.Snapshot;
 using Pellarex.EstroAF.Factories;
 using System.Data.SqlClient;
-using Pellarex.Entity.Magazzino;
-using Pellarex.TBridge;
-using Pellarex.Entity.Qualita;
-using Pellarex.Entity.Manutenzioni;
-using Pellarex.Entity.MiePratiche;
-using Pellarex.TBridge.Entity;
-using Pellarex.Entity.Consortium;
-using Pellarex.EstroAF.Engines.Entity;
 
 namespace Pellarex.Importatore
 {

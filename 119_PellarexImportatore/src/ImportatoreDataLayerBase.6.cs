@@ -4,11 +4,7 @@ using System.Text;
 using System.Data;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Importatore.Entity;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Common.BusinessEntity;
-using Pellarex.Common.UtilityGestionale;
-using Pellarex.Common.CoreFramework;
 
 namespace Pellarex.Importatore
 {

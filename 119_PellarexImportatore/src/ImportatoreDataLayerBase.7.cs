@@ -4,18 +4,14 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Entity;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.CommonEntity;
 using Pellarex.Operativi;
 using Pellarex.Enum;
 using Pellarex.Acquisti;
 using Pellarex.Vendite;
-using Pellarex.Distinta;
 using Pellarex.Magazzino;
 using Pellarex.Terzisti;
-using Pellarex.Scadenze;
 
 
 

@@ -1,6 +1,5 @@
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.BLL;
 using Pellarex.EstroAF.Engines;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using Globals=Pellarex.EstroAF.Globals;
 using DBHelper=Pellarex.EstroAF.DBHelper;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Gestionale.Operativi.Entity.Common;
 
 
 namespace Pellarex.Importatore

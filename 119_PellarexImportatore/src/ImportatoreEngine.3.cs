@@ -17,11 +17,8 @@ using Pellarex.Enum;
 using Pellarex.Intrastat;
 using Pellarex.Qualita;
 using Pellarex.DistintaBase;
-using Pellarex.Terzisti.Factory;
-using Pellarex.ConfigurazioneDatiMancanti;
 using Pellarex.Fido;
 using Pellarex.Magazzino;
-using Pellarex.Magazzino.Factory;
 
 namespace Pellarex.Importatore
 {

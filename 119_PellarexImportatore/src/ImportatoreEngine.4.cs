@@ -5,7 +5,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;
-using Pellarex.Varie;
 using System;
 using System.Collections.Generic;
 using System.Data;

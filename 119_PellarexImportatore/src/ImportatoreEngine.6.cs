@@ -13,11 +13,9 @@ using Pellarex.Fido;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;
 using Pellarex.Qualita;
-using Pellarex.Scadenze;
 using Pellarex.Terzisti;
 using Pellarex.Vendite;
 using Pellarex.Acquisti;
-using Pellarex.Core;
 
 namespace Pellarex.Importatore
 {

@@ -9,7 +9,6 @@ using Pellarex.Vendite;
 using Pellarex.Acquisti;
 using Pellarex.Analitica;
 using Pellarex.Terzisti;
-using Pellarex.Scadenze;
 
 namespace Pellarex.Importatore
 {

@@ -2,25 +2,17 @@ using System.Collections.Generic;
 using Pellarex.Agenti;
 using Pellarex.Analitica;
 using Pellarex.Common;
-using Pellarex.Core;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Importatore.ORDClienti;
 using Pellarex.Intrastat;
 using Pellarex.Operativi;
 using Pellarex.Qualita;
-using Pellarex.Scadenze;
 using Pellarex.Terzisti;
 using Pellarex.Fido;
-using Pellarex.Importatore.FATEmesse;
 using Pellarex.Magazzino;
-using Pellarex.Scadenzario.Importatori;
 using Pellarex.Vendite;
 using Pellarex.Acquisti;
 using Pellarex.DistintaBase;
-using Pellarex.Importatore.OfferteDiVendita;
-using Pellarex.Importatore.OrdiniDaClienti;
-using Pellarex.Importatore.DDTEmessi;
 
 namespace Pellarex.Importatore
 {

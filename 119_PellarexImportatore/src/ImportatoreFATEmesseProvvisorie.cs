@@ -3,20 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
-using Pellarex.EstroUtility;
-using Pellarex.AgentiEntity;
 using Pellarex.Enum;
-using Pellarex.MagazzinoEntity;
-using Pellarex.OperativiEntity;
-using Pellarex.VenditeEntity;
-using Pellarex.ProspectEntity;
-using Pellarex.AcquistiEntity;
-using Pellarex.AnGeo;
-using Pellarex.AnagraficheEntity;
-using Pellarex.SottocontiEngine;
-using Pellarex.CoreEntity;
-using Pellarex.AcquistiEngine;
-using Pellarex.CoreEngines;
 
 namespace Pellarex.Importatore
 {

@@ -4,9 +4,6 @@ using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 
-using Pellarex.OperativiEntity;
-using Pellarex.Importatore.BaseEntity;
-using Pellarex.Vendite.Entity;
 
 namespace Pellarex.Importatore
 {

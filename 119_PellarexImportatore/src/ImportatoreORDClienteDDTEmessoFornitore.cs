@@ -5,9 +5,6 @@ using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Magazzino.Entity;
-using Pellarex.OperativiEntity;
-using Pellarex.AnaliticaEntity;
 
 namespace Pellarex.Importatore
 {

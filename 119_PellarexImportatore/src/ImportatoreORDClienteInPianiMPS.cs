@@ -1,8 +1,6 @@
 using System.Data;
 using System.Text;
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale.Core.Services.Gestione.Quantita;
-using Pellarex.OperativiEntity;
 using Pellarex.Enum;
 using System.Collections.Generic;
 using Pellarex.Importatore;

@@ -2,17 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using EdiCore.Engine;
-using EdiCore.Import;
-using EdiCore.Query;
-using EdiPublic.DataProvider;
-using EdiEnumerati;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Enum.Attributes;
-using OperativiEntity.Documenti;
-using OperativiEntity.Righe;
-using EdiStudio.Engine;
 
 namespace Pellarex.Importatore
 {

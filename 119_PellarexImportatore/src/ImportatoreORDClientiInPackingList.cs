@@ -2,9 +2,7 @@ namespace Pellarex.Importatore
 {
     using System.Collections.Generic;
     using System.Text;
-    using DataDB;
     using EstroAF;
-    using Utility.Helpers;
     using Enum;
 
     /// <summary>

@@ -1,17 +1,14 @@
 using Pellarex.EstroAF;
 using Pellarex.DistintaBase;
 using Pellarex.Enum;
-using Pellarex.GestionaleFW;
 using Pellarex.Magazzino;
 using Pellarex.Terzisti;
 using Pellarex.Vendite;
-using Pellarex.VenditeEntity.ClassesTempTable;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using Pellarex.Importatore;
 using System.Linq;
-using Pellarex.ImportatoreDataLayer.ClassesTempTable;
 
 namespace Pellarex.Importatore
 {

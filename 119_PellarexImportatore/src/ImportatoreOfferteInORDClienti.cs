@@ -5,8 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Pellarex.Magazzino;
-using Pellarex.GestionaleFW;
-using Pellarex.ImportatoreDataLayer.ClassesTempTable;
 
 namespace Pellarex.Importatore
 {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Pellarex.EstroAF;
-using Pellarex.BusinessEntity;
-using Pellarex.Base.MiddleTier;
-using Pellarex.DAL;
 using Pellarex.Enum;
 using System.Data;
 

@@ -2,23 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Edi;
 using Pellarex.Enum;
-using Edi.Selections;
-using EdiPublic.DataProvider;
-using EdiPublic.Entity;
 using Pellarex.Entity;
-using OperativiEntity.Documenti;
-using OperativiEntity.Righe;
-using OperativiEntity;
 using Pellarex.EstroAF;
-using CommonDataLayer;
-using EdiStudio.Entity;
-using EdiEnumerati;
-using EdiStudio.Engine;
-using CommonEntity.Datasets;
-using CommonEntity.TabelleBase.BriciRighe;
-using OperativiEngine.Referenze.TabelleDiBase;
 
 namespace Pellarex.Importatore
 {

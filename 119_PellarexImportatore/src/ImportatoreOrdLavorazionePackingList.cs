@@ -3,8 +3,6 @@ using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Magazzino.Entity;
-using Pellarex.OperativiEntity;
 
 namespace Pellarex.Importatore
 {

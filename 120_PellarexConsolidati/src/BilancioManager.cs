@@ -1,10 +1,8 @@
 using System;
 using System.IO;
 
-using UIComponentModel;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Configuration;
 using Pellarex.EstroAF.Core;
 
 namespace Pellarex.Consolidati

@@ -1,6 +1,3 @@
-using UIComponentModel;
-using UIParameters;
-using UtilityGestionale;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;

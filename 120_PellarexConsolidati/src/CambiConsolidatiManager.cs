@@ -2,7 +2,6 @@ using System;
 
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Configuration;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 

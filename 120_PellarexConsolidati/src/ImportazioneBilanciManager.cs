@@ -5,20 +5,11 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using Pellarex.Consolidati;
-using Pellarex.AnagraficheGenerali;
 using System.Data.SqlClient;
-using Pellarex.UtilityGestionale.EstroAF;
-using Pellarex.UtilityGestionale.EstroAF.Common;
-using Pellarex.Common.Entities;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Logging;
-using Pellarex.Logging.Common;
-using Pellarex.EstroAF.Entities;
-using Pellarex.EstroAF.UIManager;
 using System.IO;
-using Pellarex.ImportExportManager.EstroAF;
 
 
 namespace Pellarex.Consolidati

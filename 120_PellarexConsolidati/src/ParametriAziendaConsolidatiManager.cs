@@ -1,9 +1,6 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Controls;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.ClientServer;
-using Pellarex.ServiceBase;
 using Pellarex.Common;
 
 namespace Pellarex.Consolidati

@@ -1,8 +1,5 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Controls;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.ClientServer;
-using Pellarex.ServiceBase;
 using Pellarex.Common;
 using Pellarex.Consolidati;
 

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.ServiceBase;
 
 namespace Pellarex.Consolidati
 {

@@ -1,19 +1,10 @@
 using System;
 using System.Windows.Controls;
 using Pellarex.Consolidati;
-using Pellarex.AnagraficheGenerali;
 using System.Data.SqlClient;
-using Pellarex.UtilityGestionale.EstroAF;
-using Pellarex.UtilityGestionale.EstroAF.Common;
-using Pellarex.Common.Entities;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Logging;
-using Pellarex.Logging.Common;
-using Pellarex.EstroAF.Entities;
-using Pellarex.EstroAF.UIManager;
-using Pellarex.Consolidati.ConsolidatiClientManagers.DettaglioScritture;
 
 namespace Pellarex.Consolidati
 {

@@ -2,7 +2,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Linq;

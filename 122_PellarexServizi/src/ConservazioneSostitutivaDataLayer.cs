@@ -7,7 +7,6 @@ using System.Data;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.EstroAF.DynamicEntities;
 using System.Linq;
 using System.Diagnostics;
 using Pellarex.Enum;

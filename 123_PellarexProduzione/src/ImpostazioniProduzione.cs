@@ -1,6 +1,5 @@
 using System.Runtime.Serialization ;
 
-using Pellarex.Back.Locator ;
 using Pellarex.EstroAF ;
 using Pellarex.Common ;
 
@@ -8,13 +7,7 @@ using Pellarex.DistintaBase ;
 using Pellarex.Anagrafiche ;
 
 using Pellarex.Contabilita ;
-using Pellarex.Inventario ;
 
-using Pellarex.Produzione.Impl ;
-using Pellarex.Addestramento.Impl ;
-using Pellarex.Contabilita.Impl ;
-using Pellarex.Inventario.Impl ;
-using Pellarex.DistintaBase.Impl ;
 
 
 

@@ -1,7 +1,6 @@
 using System.Runtime.Serialization ;
 
 
-using Pellarex.Back.Locator ;
 using Pellarex.EstroAF ;
 using Pellarex.Common ;
 

@@ -2,14 +2,11 @@ using System.Runtime.Serialization ;
 
 using System ;
 
-using Pellarex.Back.Locator ;
 using Pellarex.EstroAF ;
-using Pellarex.Automazione ;
 
 using Pellarex.Analitica ;
 using Pellarex.Anagrafiche ;
 using Pellarex.Contabilita ;
-using Pellarex.Inventario ;
 using Pellarex.DistintaBase ;
 
 

@@ -1,19 +1,9 @@
-using CoreEntity.Enumerate;
-using CoreEntity.General;
-using CoreEntity.Validation;
 using System;
 using System.Linq;
-using UtilityGestionale;
 using Pellarex.Enum;
-using CoreEntity.Attributes;
-using CoreEntity.Lookup;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Enumerate;
 using Pellarex.Tabelle;
-using Pellarex.Utility;
-using Pellarex.Generics;
 using Pellarex.Common;
-using CoreEntity.Helper;
 
 namespace Pellarex.Produzione
 {

@@ -5,7 +5,6 @@ using System.Data.SqlTypes;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
 using Pellarex.Common;
-using Pellarex.Procedure;
 using Pellarex.Enum;
 
 namespace Pellarex.Produzione

@@ -6,8 +6,6 @@ using System.Linq;
 using Pellarex.Common;
 using Pellarex.DistintaBase;
 using Pellarex.Produzione;
-using Pellarex.Core.Framework;
-using Pellarex.DistintaBase.Common;
 using Pellarex.Tabelle;
 
 namespace Pellarex.Produzione

@@ -1,5 +1,4 @@
 using Pellarex.Common;
-using Pellarex.Common.Database;
 using Pellarex.Enum;
 using Pellarex.Tabelle;
 using Pellarex.EstroAF;

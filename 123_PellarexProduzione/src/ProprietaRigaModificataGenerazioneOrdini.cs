@@ -1,11 +1,6 @@
 using System;
-using Pellarex.EstroAF.Product.Proxy;
-using Pellarex.EstroAF.Product.Resource;
-using Pellarex.EstroAF.Product.Utility;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.Enterprise;
-using Pellarex.Commessa;
 
 namespace Pellarex.Produzione
 {

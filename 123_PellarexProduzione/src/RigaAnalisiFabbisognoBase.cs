@@ -1,7 +1,5 @@
 using System.Runtime.Serialization;
 
-using Pellarex.Persistenza;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Transactions;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Core;
 namespace Pellarex.Produzione
 {
 	public partial class RigaDettaglioSlaveMovimentazioneGenerazioneOrdini : Common.RigaDettaglioMovimentazioneBase

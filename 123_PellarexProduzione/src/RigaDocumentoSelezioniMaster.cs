@@ -1,8 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Pellarex.Database;
-using Pellarex.UtilityDB;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Produzione

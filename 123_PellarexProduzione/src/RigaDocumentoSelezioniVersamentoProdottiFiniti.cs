@@ -1,11 +1,7 @@
 namespace Pellarex.Produzione
 {
     using System.Runtime.Serialization;
-    using Pellarex.AccountingFramework;
-    using Pellarex.CommonFramework;
     using Pellarex.EstroAF;
-    using Pellarex.EstroAF.SqlHelper;
-    using Pellarex.Utility.Estro;
     using Enum;
 
     /// <summary>

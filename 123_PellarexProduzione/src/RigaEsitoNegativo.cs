@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Transactions;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Core;
 namespace Pellarex.Produzione
 {
 	[DataContract( Namespace = "http://www.pellarex.it/entity")]

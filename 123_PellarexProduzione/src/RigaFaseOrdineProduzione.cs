@@ -1,17 +1,13 @@
 using System.Runtime.Serialization ;
 
 
-using Pellarex.Back.Locator ;
 using Pellarex.EstroAF ;
-using Pellarex.Automazione ;
 
 using Pellarex.Analitica ;
 using Pellarex.Anagrafiche ;
 using Pellarex.Contabilita ;
-using Pellarex.Inventario ;
 using Pellarex.DistintaBase ;
 
-using Pellarex.Anagrafiche.Impl ;
 using Pellarex.Enum ;
 
 

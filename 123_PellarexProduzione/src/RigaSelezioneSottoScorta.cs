@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 
-using Pellarex.Persistenza;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 

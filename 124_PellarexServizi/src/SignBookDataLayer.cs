@@ -2,7 +2,6 @@ using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using System;
 using System.Linq;

@@ -1,8 +1,5 @@
-using Pellarex.Common.UtilLib;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Containers;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.UtilLib;
 using Pellarex.Enum;
 using System;
 using System.Collections.Generic;

@@ -1,8 +1,5 @@
-using Pellarex.Common.BusinessEntity;
-using Pellarex.Common.UtilLib;
 using Pellarex.Contabilita;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Containers;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
 using System;

@@ -13,7 +13,6 @@ namespace Pellarex.Common
     using System.Data;
     using System.Linq;
     using System.Text;
-    using UtilityGestionale;
 
     /// <summary>
     /// Data layer for cost-centre movements. It reads the heads and rows linked to journal entries

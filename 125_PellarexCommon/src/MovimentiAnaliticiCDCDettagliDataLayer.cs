@@ -9,7 +9,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Operativi;
-using UtilityGestionale;
 
 namespace Pellarex.Common
 {

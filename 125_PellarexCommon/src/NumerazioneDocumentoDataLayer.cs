@@ -5,7 +5,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Common
 {

@@ -1,14 +1,8 @@
 using Microsoft.VisualBasic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Log;
 using System;
-using Pellarex.Common.Enumerativi.Magazzino;
-using Pellarex.Common.MagazzinoDataLayer;
-using UtilityGestionale.Enumerativi.Magazzino;
-using UtilityGestionale.AttributiDinamici;
 using Pellarex.Common;
-using UtilityGestionale.BusinessObject;
 
 namespace Pellarex.Common
 {

@@ -1,9 +1,6 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.Core.Data;
-using Pellarex.EstroAF.Entity;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Globals;
 using System.Collections.Generic;
 using Pellarex.EstroAF.Factories;
 

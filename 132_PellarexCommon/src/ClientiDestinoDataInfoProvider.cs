@@ -2,11 +2,9 @@ using Microsoft.Win32;
 using Microsoft.VisualBasic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Log;
 using System;
 using System.Text;
 using System.Collections.Generic;
-using Pellarex.Common.Enumerativi.Magazzino;
 using System.Linq;
 
 namespace Pellarex.Common

@@ -4,12 +4,8 @@ using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Extensions;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.CommonGestionali.Properties.Resources;
-using Pellarex.EstroAF.Navigation;
-using Pellarex.Common.Entity.Gestionale;
 
 namespace Pellarex.Common
 {

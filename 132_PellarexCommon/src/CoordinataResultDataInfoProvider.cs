@@ -1,10 +1,7 @@
 using Microsoft.VisualBasic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Log;
 using System;
-using Pellarex.Common.Enumerativi.Magazzino;
-using Pellarex.Common.Enumerativi;
 
 namespace Pellarex.Common
 { 

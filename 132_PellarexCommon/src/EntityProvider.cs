@@ -2,9 +2,7 @@ using System;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.BusinessRules;
 using Pellarex.Common;
-using Pellarex.Common.DataContracts;
 
 namespace Pellarex.Common
 {

@@ -1,8 +1,6 @@
 using Microsoft.VisualBasic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Log;
-using Pellarex.Utility.DataAccess;
 using System;
 using System.Text;
 using System.Collections.Generic;

@@ -1,10 +1,8 @@
 using Pellarex.Magazzino;
 using System;
 using Pellarex.Enum;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Debug;
 
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Data;
-using Pellarex.Core;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Navigation;
 using System.Data;
-using Pellarex.EstroAF.Extensions;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
-using Pellarex.Core;
 using Pellarex.Enum;
-using Pellarex.Debug;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 

@@ -1,7 +1,6 @@
 using Microsoft.VisualBasic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Log;
 using System;
 
 namespace Pellarex.Common

@@ -1,8 +1,6 @@
 using Microsoft.VisualBasic;
-using Pellarex.Utility.DataAccess;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Log;
 using System;
 using System.Text;
 using System.Linq;

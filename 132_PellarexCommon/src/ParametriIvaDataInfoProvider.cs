@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Navigation;
 
 namespace Pellarex.Common
 {

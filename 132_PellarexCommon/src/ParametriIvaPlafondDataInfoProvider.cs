@@ -1,7 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Utility.DataAccess;
-using Pellarex.EstroAF.Engines.Log;
 using System;
 using System.Text;
 using System.Linq;

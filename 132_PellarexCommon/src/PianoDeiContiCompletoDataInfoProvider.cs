@@ -2,8 +2,6 @@ using Pellarex.Common;
 using System.Collections.Generic;
 using System.Text;
 using Pellarex.Enum;
-using Pellarex.Core;
-using Pellarex.Debug;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 

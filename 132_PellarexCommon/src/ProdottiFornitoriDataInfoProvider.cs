@@ -1,10 +1,8 @@
 using System;
 using System.Text;
 
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Exceptions;
 using Pellarex.EstroAF.Factories;
 
 namespace Pellarex.Common

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;

@@ -1,7 +1,6 @@
 using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Extensions;
 
 
 namespace Pellarex.Common

@@ -3,7 +3,6 @@ using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.DataLayer;
 
 namespace Pellarex.Common
 {

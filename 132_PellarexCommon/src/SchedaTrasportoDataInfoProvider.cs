@@ -1,8 +1,6 @@
 using System.Data;
 using System.Text;
 using Pellarex.Enum;
-using Pellarex.Core;
-using Pellarex.Debug;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Text;
 using Pellarex.Enum;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Debug;
 
 
 

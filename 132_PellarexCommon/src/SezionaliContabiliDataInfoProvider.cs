@@ -2,9 +2,7 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Data;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Extensions;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Navigation;
 
 namespace Pellarex.Common
 {

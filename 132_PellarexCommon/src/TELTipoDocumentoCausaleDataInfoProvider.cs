@@ -1,8 +1,6 @@
 using Microsoft.VisualBasic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Log;
-using Pellarex.EstroAF.Entity;
 using System;
 
 namespace Pellarex.Common

@@ -1,10 +1,8 @@
 using Microsoft.VisualBasic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Engines.Log;
 using System;
 using System.Text;
-using Pellarex.Common.Enumerativi.Telematica;
 using System.Linq;
 
 namespace Pellarex.Common

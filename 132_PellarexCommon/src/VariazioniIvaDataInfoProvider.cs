@@ -1,11 +1,7 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.Core.Data;
-using Pellarex.EstroAF.Entity;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Globals;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Core;
 using Pellarex.Magazzino;
 using System.Text;
 

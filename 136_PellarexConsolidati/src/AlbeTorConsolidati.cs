@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pellarex.CE;
-using Pellarex.CE.Factories;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;

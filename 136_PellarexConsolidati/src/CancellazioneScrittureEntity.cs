@@ -1,9 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.Gestionale;
-using Pellarex.Gestionale.Common;
-using Pellarex.UtilityGestionale.GestioneLingue;
 
 namespace Pellarex.Consolidati
 {

@@ -4,7 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex.Anagrafiche;
 using Pellarex.Consolidati;
 
-using Pellarex.Utility.Extensions;
 
 using Operator = Pellarex.EstroAF.ConditionItem.OperatorType;
 

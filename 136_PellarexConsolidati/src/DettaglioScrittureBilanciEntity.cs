@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Pellarex.AnagraficheEntity;
-using Pellarex.CommonEntity.Views;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Consolidati

@@ -1,6 +1,5 @@
 namespace Pellarex.Consolidati
 {
-    using Pellarex.Utility;
     using System.Runtime.Serialization;
     using Pellarex.EstroAF;
 

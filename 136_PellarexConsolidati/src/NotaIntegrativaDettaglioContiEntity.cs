@@ -1,8 +1,6 @@
 using System;
-using Pellarex.AnagraficheEntity;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.CommonEntity.Views;
 
 namespace Pellarex.Consolidati
 {

@@ -1,5 +1,4 @@
 using System;
-using Pellarex.AnagraficheEntity;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 

@@ -1,4 +1,3 @@
-using Pellarex.AnagraficheEntity;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using System.Collections.Generic;

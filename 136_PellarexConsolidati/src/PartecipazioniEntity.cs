@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 namespace Pellarex.Consolidati
 {

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 namespace Pellarex.Consolidati
 {

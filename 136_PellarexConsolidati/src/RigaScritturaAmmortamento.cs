@@ -1,8 +1,6 @@
 using System.Data.SqlClient;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Framework;
-using Pellarex.EstroAF.Utility;
 
 namespace Pellarex.Consolidati
 {

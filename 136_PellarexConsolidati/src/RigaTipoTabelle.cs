@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using Pellarex.CE.Bilanci;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 

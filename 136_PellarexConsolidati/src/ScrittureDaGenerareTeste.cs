@@ -2,7 +2,6 @@ namespace Pellarex.Consolidati
 {
     using System.Runtime.Serialization;
     using Pellarex.EstroAF;
-    using Pellarex.Common.Tipi;
 
     /// <summary>
     /// Rappresenta il dataset temporaneo che contiene le teste delle scritture da generare

@@ -1,9 +1,7 @@
 using System.Xml.Serialization;
 
-using Pellarex.Script;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.Utilita;
 using Pellarex.Contabilita;
 
 namespace Pellarex.Distinte

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Core;
-using Pellarex.Utility.Core;
-using Pellarex.Utility.Costanti;
 
 namespace Pellarex.Distinte
 {

@@ -1,5 +1,4 @@
 using System;
-using DistinteEntity;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;

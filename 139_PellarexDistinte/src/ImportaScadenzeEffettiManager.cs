@@ -2,12 +2,10 @@ using System;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 
-using Pellarex.Script;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.Scadenziario;
-using Pellarex.Utilita;
 using Pellarex.Contabilita;
 
 namespace Pellarex.Distinte

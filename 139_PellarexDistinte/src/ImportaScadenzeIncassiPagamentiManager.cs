@@ -1,11 +1,8 @@
 using System;
-using Pellarex.BusinessFramework;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Common;
-using Pellarex.Anagrafica;
 using Pellarex.Contabilita;
-using Pellarex.Common.Elenchi;
 using Pellarex.Scadenziario;
 using Pellarex.Enum;
 

@@ -3,9 +3,7 @@ using System.Xml.Serialization;
 using Pellarex.Distinte;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.Gruppo;
 using Pellarex.Enum;
-using Pellarex.Utilita;
 using Pellarex.Contabilita;
 
 namespace Pellarex.Distinte

@@ -1,6 +1,4 @@
-using Pellarex.CoreFramework;
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 using System;
 using System.Runtime.Serialization;
 

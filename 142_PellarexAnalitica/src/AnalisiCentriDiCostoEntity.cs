@@ -1,9 +1,7 @@
 using System;
-using Pellarex.CoreFramework;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
 using Pellarex.Entity;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Analitica
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.SerializationTypes;
 using Pellarex.Enum;
 
 namespace Pellarex.Analitica

@@ -3,8 +3,6 @@ using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Properties;
-using Pellarex.Utility;
 
 namespace Pellarex.Analitica
 {

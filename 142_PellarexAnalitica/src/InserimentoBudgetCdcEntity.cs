@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Pellarex.Common.Entity.Analitica;
 using Pellarex.EstroAF;
 
 

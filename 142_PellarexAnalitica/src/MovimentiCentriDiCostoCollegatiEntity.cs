@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using Pellarex.Utility;
 using EE = Pellarex.EstroAF;
 using Pellarex.Enum;
 

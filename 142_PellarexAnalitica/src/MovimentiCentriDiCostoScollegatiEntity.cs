@@ -3,12 +3,8 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.Properties;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Interfaces;
-using Pellarex.Library;
-using Pellarex.Utility;
 
 namespace Pellarex.Analitica
 {

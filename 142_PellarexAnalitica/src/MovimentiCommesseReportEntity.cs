@@ -1,6 +1,5 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.CoreFramework;
 using Pellarex.Common;
 using System.Runtime.Serialization;
 

@@ -6,7 +6,6 @@ using System.Data;
 using EE = Pellarex.EstroAF;
 using System.Runtime.Serialization;
 using Pellarex.Enum;
-using Pellarex.Utility;
 
 namespace Pellarex.Analitica
 {

@@ -1,13 +1,7 @@
 namespace Pellarex.Analitica
 {
     using Anagrafiche;
-    using Pellarex.BO;
-    using Pellarex.BusinessObjectStaticConfig;
     using Pellarex.EstroAF;
-    using Pellarex.Menu;
-    using Pellarex.XtraReport;
-    using Entrypoint;
-    using Sistema;
     using System;
     using System.Collections.Generic;
     using System.Linq;

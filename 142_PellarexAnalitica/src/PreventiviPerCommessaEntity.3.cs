@@ -1,9 +1,6 @@
 namespace Pellarex.Analitica
 {
-    using Pellarex.Analitica.Entities;
     using Pellarex.Common;
-    using Pellarex.Utility;
-    using Pellarex.Utility.Security;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -2,10 +2,6 @@ using System.Runtime.Serialization;
 
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Interfaces;
-using Pellarex.Library;
-using Pellarex.Properties;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Analitica

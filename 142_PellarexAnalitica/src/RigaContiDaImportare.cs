@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.SerializationTypes;
 using Pellarex.Enum;
 
 namespace Pellarex.Analitica

@@ -2,9 +2,7 @@ namespace Pellarex.Analitica {
   using System;
   using System.Runtime.Serialization;
   using System.Runtime.Serialization.Json;
-  using Pellarex.Utility;
   using Pellarex.EstroAF;
-  using Pellarex.CommonEntity;
   using Pellarex.Anagrafiche;
 
   /// <summary>

@@ -4,7 +4,6 @@ using UT = Pellarex.Utility;
 using ES = Pellarex.Enum;
 using EE = Pellarex.EstroAF;
 using CM = Pellarex.EstroEntity.Common.Entity;
-using AO;
 
 namespace Pellarex.Analitica
 {

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Utility;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Analitica

@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Analitica;
-using Pellarex.CommonEntity;
 
 namespace Pellarex.Analitica
 {

@@ -1,10 +1,6 @@
 namespace Pellarex.Analitica 
 {
-	using Pellarex.AF.DatabaseElementi;
-	using Pellarex.Base;
-	using Pellarex.CoreEntity;
 	using Pellarex.EstroAF;
-	using Pellarex.utility;
 
 	using System.Runtime.Serialization;
 

@@ -3,9 +3,7 @@ namespace Pellarex.Analitica {
   using System.Runtime.Serialization;
   using System.Runtime.Serialization.Json;
 
-  using Pellarex.Utility;
   using Pellarex.EstroAF;
-  using Pellarex.CommonEntity;
   using Pellarex.Magazzino;
 
   /// <summary>

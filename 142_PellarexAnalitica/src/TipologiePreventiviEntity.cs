@@ -1,7 +1,6 @@
 using Pellarex.Anagrafiche;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Utility;
 using System;
 using System.Linq;
 using System.Runtime.Serialization;

@@ -7,8 +7,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Utility;
-using Pellarex.EstroAF.Utility.Extensions;
 
 namespace Pellarex.Agenti
 {

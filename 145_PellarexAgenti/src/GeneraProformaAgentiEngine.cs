@@ -12,8 +12,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Utility;
-using Pellarex.Scadenze;
 
 namespace Pellarex.Agenti
 {

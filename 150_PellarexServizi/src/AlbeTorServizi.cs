@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.DataLayer;
 
 
 namespace Pellarex.Servizi

@@ -3,7 +3,6 @@ using System;
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.DataLayer;
 using Pellarex.EstroAF.Factories;
 
 

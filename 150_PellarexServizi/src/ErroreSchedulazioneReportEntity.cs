@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.DataLayer;
 using Pellarex.EstroAF.Factories;
 
 namespace Pellarex.Servizi

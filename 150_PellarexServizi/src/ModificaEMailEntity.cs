@@ -2,7 +2,6 @@ using System;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
 using Pellarex.Enum;
-using Pellarex.EntityUtils;
 
 namespace Pellarex.Servizi
 {

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using Pellarex.Enum;
 
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.DataLayer;
 using Pellarex.EstroAF.Factories;
 
 namespace Pellarex.Servizi

@@ -6,7 +6,6 @@ using Pellarex.Enum;
 using Pellarex.Scadenziario;
 using System.Linq;
 using Pellarex.Common;
-using Pellarex.Utility.LogErrori.MessaggiVisualizzareDB;
 
 namespace Pellarex.Servizi
 {

@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.DataLayer;
 
 namespace Pellarex.Servizi
 {

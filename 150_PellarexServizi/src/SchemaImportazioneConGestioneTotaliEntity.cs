@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Extensions;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Servizi

@@ -1,9 +1,7 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Controls;
 using Pellarex.EstroAF.Core;
 using Pellarex.Trasporti;
 using Pellarex.Enum;
-using Pellarex.Utility;
 
 namespace Pellarex.Trasporti
 {

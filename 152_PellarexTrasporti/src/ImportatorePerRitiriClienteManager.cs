@@ -10,7 +10,6 @@ using Pellarex.Common;
 using Pellarex.Importatore;
 using Pellarex.Vendite;
 using Pellarex.Enum;
-using Pellarex.Utility;
 
 namespace Pellarex.Trasporti
 {

@@ -2,7 +2,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Trasporti;
 using Pellarex.Enum;
-using Pellarex.Utility;
 
 namespace Pellarex.Trasporti
 {

@@ -1,4 +1,3 @@
-using Pellarex.EstroAF.Controls;
 
 namespace Pellarex.Trasporti
 {

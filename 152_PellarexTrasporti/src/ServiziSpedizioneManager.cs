@@ -4,7 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Trasporti;
 using Pellarex.Enum;
-using Pellarex.Utility;
 
 namespace Pellarex.Trasporti
 {

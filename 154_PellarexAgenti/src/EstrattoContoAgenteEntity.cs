@@ -1,17 +1,10 @@
 using System;
-using Pellarex.Searchs;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.Provvigioni;
 using Pellarex.Scadenziari;
 using System.Runtime.Serialization;
-using Pellarex.Combos;
-using Pellarex.Amministrativi;
 using System.ComponentModel;
-using Pellarex.Magazzino.Articoli;
-using Pellarex.Magazzino.Giacenze;
 using Pellarex.Enum;
-using Pellarex.Comunicazioni;
 
 
 namespace Pellarex.Agenti

@@ -1,6 +1,4 @@
-using Pellarex.CommonEntity.Commands;
 using Pellarex.EstroAF;
-using Pellarex.ScadenzeEntity.Commands;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

@@ -3,14 +3,10 @@ using System.Runtime.Serialization;
 
 #region Riferimenti Framework
 using Pellarex.EstroAF;
-using Pellarex.CommonEntity;
 #endregion
 
 #region Riferimenti Gestionale
 using Pellarex.Enum;
-using Pellarex.UtilityGestionale;
-using Pellarex.CoreFramework;
-using Pellarex.ScadenzeEntity;
 using Pellarex.Common;
 #endregion
 

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Dati.DataContext;
-using Windows.IoC;
 using Pellarex.EstroAF;
-using Pellarex.Shared;
 
 namespace Pellarex.Agenti
 {

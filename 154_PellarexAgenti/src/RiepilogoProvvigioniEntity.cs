@@ -2,9 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Enum.Entity;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Framework.Entity;
 
 namespace Pellarex.Agenti
 {

@@ -3,11 +3,6 @@ using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.CommonEntity;
-using Pellarex.CoreEntity;
-using Pellarex.UtilityGestionale;
-using Pellarex.CoreFramework;
-using Pellarex.ScadenzeEntity;
 
 namespace Pellarex.Agenti
 {

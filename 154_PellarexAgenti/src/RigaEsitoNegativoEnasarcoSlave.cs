@@ -1,7 +1,5 @@
-using Pellarex.CommonEntity.Commands;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
-using Pellarex.ScadenzeEntity.Commands;
 
 
 namespace Pellarex.Agenti

@@ -1,6 +1,4 @@
-using Pellarex.CommonEntity.Commands;
 using Pellarex.EstroAF;
-using Pellarex.ScadenzeEntity.Commands;
 using Pellarex.Enum;
 using System;
 using System.Runtime.Serialization;

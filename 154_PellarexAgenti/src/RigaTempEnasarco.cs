@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroORM;
 using System;
 using System.Runtime.Serialization;
 

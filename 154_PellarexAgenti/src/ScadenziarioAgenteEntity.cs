@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Enum.Entity;
 
 namespace Pellarex.Agenti
 {

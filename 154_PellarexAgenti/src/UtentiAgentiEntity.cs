@@ -1,6 +1,4 @@
 using System.Runtime.Serialization;
-using Dati.DataContext;
-using Windows.IoC;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Agenti

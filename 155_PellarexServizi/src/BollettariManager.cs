@@ -1,7 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.UI;
-using Pellarex.EstroAF.Updater;
 
 namespace Pellarex.Servizi
 {

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Resources;
 
 namespace Pellarex.Servizi {
     /// <summary>

@@ -1,8 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Gestionali;
-using Pellarex.EstroAF.DMS;
-using Pellarex.EstroAF.MSCloud;
 using System;
 using System.Collections.Generic;
 using Pellarex.Enum;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;

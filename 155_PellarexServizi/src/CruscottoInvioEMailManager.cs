@@ -1,7 +1,6 @@
 using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.UI;
 
 namespace Pellarex.Servizi
 {

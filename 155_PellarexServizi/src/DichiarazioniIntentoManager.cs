@@ -2,11 +2,8 @@ using System;
 using System.Windows.Forms;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Utility;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.GestioneBeni.UIParameters;
-using Pellarex.Mobile;
 
 namespace Pellarex.Servizi
 {

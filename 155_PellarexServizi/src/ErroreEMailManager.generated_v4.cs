@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 namespace Pellarex.Servizi
 {

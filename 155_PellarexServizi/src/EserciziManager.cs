@@ -1,5 +1,4 @@
 using System;
-using Pellarex.EstroAF.Utility;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Servizi

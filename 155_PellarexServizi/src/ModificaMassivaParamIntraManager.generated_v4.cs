@@ -1,9 +1,7 @@
 using System.Windows.Forms;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Utility;
 
 namespace Pellarex.Servizi
 {

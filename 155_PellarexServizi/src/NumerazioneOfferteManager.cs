@@ -1,10 +1,8 @@
 using System.Windows.Forms;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Utility;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
 using Pellarex.Common;
-using Pellarex.Mobile;
 
 namespace Pellarex.Servizi
 {

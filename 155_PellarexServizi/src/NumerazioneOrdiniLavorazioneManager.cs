@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Utility;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
 

@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Resources;
 
 namespace Pellarex.Servizi {
     public class NumerazioniContabiliReportManager : UIManagerBase {

@@ -1,9 +1,6 @@
 using System.Windows.Forms;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using HighLights.Server;
-using HighLights.Client;
 using Pellarex.Enum;
 
 namespace Pellarex.Servizi

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;

@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.UI;
 
 namespace Pellarex.Servizi
 {

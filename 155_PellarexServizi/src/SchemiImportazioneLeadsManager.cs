@@ -1,7 +1,6 @@
 namespace Pellarex.Servizi
 {
     using Pellarex.EstroAF;
-    using Pellarex.Scadenze;
     using System;
     using System.Collections.Generic;
     using System.IO;

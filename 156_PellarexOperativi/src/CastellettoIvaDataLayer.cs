@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.BroCodes;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Labels;
 using Pellarex.Acquisti;
 
 

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
-using Pellarex.Utility.Plugin;
 
 namespace Pellarex.DistintaBase
 {

@@ -3,7 +3,6 @@
 using System;
 
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using System.Runtime.Serialization;
 
 #endregion

@@ -1,4 +1,3 @@
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
 

@@ -5,7 +5,6 @@ namespace Pellarex.DistintaBase
     using System.Windows.Markup;
     using Pellarex.Enum;
     using Pellarex.EstroAF;
-    using Pellarex.EstroAF.CollectionEntities;
     using ELib = Pellarex.EstroAF.Library;
     using Store = Pellarex.EstroAF.Store;
 

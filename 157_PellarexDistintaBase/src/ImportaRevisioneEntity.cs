@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 
 namespace Pellarex.DistintaBase
 {
-	using Pellarex.Utility;
 	using Pellarex.EstroAF;
 
 	/// <summary>

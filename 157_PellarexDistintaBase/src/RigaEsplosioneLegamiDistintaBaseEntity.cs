@@ -1,5 +1,4 @@
 using System;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using System.Runtime.Serialization;

@@ -6,7 +6,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Services.Messages;
 
 using System;
 using System.Collections.Generic;
@@ -14,10 +13,6 @@ using System.Globalization;
 using System.Linq;
 using System.ServiceModel;
 using Newtonsoft.Json.Linq;
-using Pellarex.Anticipay.spiv_fadd_autorizzato;
-using Pellarex.Anticipay.spiv_fgetzscore;
-using Pellarex.Anticipay.spiv_fgetcreditcheck;
-using Pellarex.Anticipay.spiv_fgetcreditreport;
 using Pellarex.Anticipay.spiv_fputscadenze;
 #endregion
 

@@ -2,7 +2,6 @@ using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Operativi;
-using Pellarex.UI;
 
 namespace Pellarex.Acquisti
 {

@@ -9,13 +9,8 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Common;
-using Pellarex.Acquisti_Common;
 using Pellarex.Operativi;
-using Pellarex.AcquistiManager.MessageManager;
-using Pellarex.EstroAF.AppExecutor;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Operativi_Common;
-using Pellarex.OperativiManager;
 using Pellarex.Vendite;
 
 #endregion

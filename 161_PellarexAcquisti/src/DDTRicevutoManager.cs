@@ -5,12 +5,8 @@ using Pellarex.Enum;
 
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.AppExecutor;
-using Pellarex.Acquisti_Common;
 using Pellarex.Common;
-using Pellarex.Common_Common;
 using Pellarex.Operativi;
-using Pellarex.OperativiManager;
 
 namespace Pellarex.Acquisti
 {

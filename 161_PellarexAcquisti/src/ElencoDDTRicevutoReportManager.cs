@@ -1,9 +1,7 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Validation;
 using Pellarex.Operativi;
 using Pellarex.Common;
-using Pellarex.Common.Extensions;
 using Pellarex.Enum;
 
 

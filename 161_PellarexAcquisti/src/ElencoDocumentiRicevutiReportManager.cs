@@ -2,7 +2,6 @@ using Pellarex.Analitica;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Operativi;
-using Pellarex.UI;
 using System;
 
 namespace Pellarex.Acquisti

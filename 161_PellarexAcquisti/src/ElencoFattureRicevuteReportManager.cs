@@ -1,10 +1,8 @@
 using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Validation;
 using Pellarex.Operativi;
 using Pellarex.Common;
-using Pellarex.Common.Extensions;
 using Pellarex.Enum;
 
 namespace Pellarex.Acquisti

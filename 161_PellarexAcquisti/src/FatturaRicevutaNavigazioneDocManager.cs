@@ -2,16 +2,10 @@
 
 using System;
 using Pellarex.EstroAF;
-using Pellarex.Enum.Attribute;
-using Pellarex.Manager;
 using Pellarex;
 using Pellarex.Operativi;
-using Pellarex.Comune;
-using Pellarex.ControlliUT;
 using Pellarex.Enum;
 using System.Data.Common;
-using Pellarex.Lite;
-using Pellarex.Utility;
 
 
 namespace Pellarex.Acquisti

@@ -1,5 +1,4 @@
 using Pellarex.Operativi;
-using Pellarex.UI;
 
 namespace Pellarex.Acquisti
 {

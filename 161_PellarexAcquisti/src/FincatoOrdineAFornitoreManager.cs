@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.Core;
 using Pellarex.Operativi;
-using Pellarex.UI;
 
 namespace Pellarex.Acquisti
 {

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.CustomControls;
 using Pellarex.Common;
-using Pellarex.Common.Extensions;
 using Pellarex.Enum;
 
 namespace Pellarex.Acquisti

@@ -1,13 +1,9 @@
  using Pellarex.Common;
-using Pellarex.Common.Taglio;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Operativi;
 using System;
 using Pellarex.Magazzino;
-using Pellarex.TipiMovimentazioni;
-using Pellarex.Common.Taglio.Documento;
-using Pellarex.Magazzino.DocumentiMagazzino;
 using System.Data.Common;
 using Pellarex.Qualita;
 using Pellarex.Enum;

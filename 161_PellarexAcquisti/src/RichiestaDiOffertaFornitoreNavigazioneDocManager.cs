@@ -1,16 +1,10 @@
 #region Logic
 
 using Pellarex.EstroAF;
-using Pellarex.Enum.Attribute;
-using Pellarex.Manager;
 using Pellarex;
 using Pellarex.Operativi;
-using Pellarex.Comune;
-using Pellarex.ControlliUT;
 using Pellarex.Enum;
 using System.Data.Common;
-using Pellarex.Lite;
-using Pellarex.Utility;
 
 
 namespace Pellarex.Acquisti

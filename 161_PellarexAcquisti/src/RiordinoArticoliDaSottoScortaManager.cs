@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Collections;
 
 using Pellarex.Common;
 using Pellarex.Enum;

@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Operativi;
-using Pellarex.UI;
 
 namespace Pellarex.Acquisti
 {

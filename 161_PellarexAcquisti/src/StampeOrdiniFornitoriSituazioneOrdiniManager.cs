@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.UI;
 
 namespace Pellarex.Acquisti
 {

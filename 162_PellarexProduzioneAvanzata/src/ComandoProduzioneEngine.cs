@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Produzione;
-using Pellarex.EstroAF.Commons.Extensions;
-using Pellarex.EstroAF.Commons.ExtensionMethod;
-using Pellarex.EstroAF.Contexts;
 using Pellarex.Common;
-using Pellarex.Utility.Gestionale.Environment;
 using System.Data;
 
 namespace Pellarex.ProduzioneAvanzata

@@ -3,15 +3,8 @@ using System.Linq;
 using System.Text;
 using Pellarex.ProduzioneAvanzata;
 using Pellarex.EstroAF;
-using Pellarex.Main;
 using Pellarex.Common;
-using Pellarex.Core;
 using Pellarex.Acquisti;
-using Pellarex.Acquisti.Entity;
-using Pellarex.Produzione.Entity;
-using Pellarex.Main.Terzisti;
-using Pellarex.Produzione.Terzisti;
-using Pellarex.Gestionale.Common;
 
 namespace Pellarex.ProduzioneAvanzata
 {

@@ -5,19 +5,8 @@ using System.Data;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.CoreEngines.TabellaTemporanea;
-using Pellarex.Core.Repository.Tipo;
 using Pellarex.Enum;
 using Pellarex.Produzione;
-using Pellarex.Core.Enum;
-using Pellarex.Core.Entity;
-using Pellarex.Core.Repository;
-using Pellarex.Core;
-using Pellarex.Core.Repository.Parametro;
-using Pellarex.ProduzioneAvanzataEngine;
-using Pellarex.ProduzioneAvanzata.Entity;
-using Pellarex.Core.Repository.Nazione;
-using Pellarex.TerzistiEntity;
 
 namespace Pellarex.ProduzioneAvanzata
 {

@@ -6,7 +6,6 @@ using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.Acquisti;
-using Pellarex.Device;
 using Pellarex.Produzione;
 using System.Linq.Expressions;
 using Pellarex.EstroAF.Engines;

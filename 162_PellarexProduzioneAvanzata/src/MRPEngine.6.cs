@@ -6,10 +6,7 @@ using System.Text;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Storage;
-using Pellarex.EstroAF.Collections.Specialized;
 using PropertyCollection = Pellarex.EstroAF.Collections.Specialized.PropertyCollection;
-using Pellarex.ProduzioneAvanzata.Engines;
 namespace Pellarex.ProduzioneAvanzata
 {
     public partial class MRPEngine : Pellarex.Produzione.AnalisiFabbisogniBaseEngine

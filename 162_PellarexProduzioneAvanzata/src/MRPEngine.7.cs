@@ -4,8 +4,6 @@ using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Helpers;
-using Pellarex.Utility;
 using Pellarex.Produzione;
 
 namespace Pellarex.ProduzioneAvanzata

@@ -1,11 +1,8 @@
 using System;
 using System.Text;
-using Pellarex.Utility;
 using Pellarex.Common;
-using Pellarex.Database;
 using Pellarex.EstroAF;
 using System.Data;
-using Pellarex.Documento;
 using Pellarex.Produzione;
 using Pellarex.Enum;
 

@@ -6,13 +6,8 @@ using System.Linq;
 using System.Text;
 
 
-using Pellarex.ProduzioneEntity;
 using Pellarex.Enum;
 using Pellarex.Produzione;
-using Pellarex.TerzistiEntity;
-using Pellarex.TerzistiEngine;
-using Pellarex.UtilityGestionale;
-using Pellarex.Core;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.EstroAF.Engines;

@@ -3,10 +3,6 @@ using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Commons.Extensions;
-using Pellarex.EstroAF.Commons.ExtensionMethod;
-using Pellarex.EstroAF.Contexts;
-using Pellarex.Utility.Gestionale.Environment;
 
 namespace Pellarex.ProduzioneAvanzata
 {

@@ -7,7 +7,6 @@ using Pellarex.DistintaBase;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Exceptions;
 using Pellarex.EstroAF.Factories;
 
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 
-using OOM.PM3.Utilities;
-using OOM.PM3.ProcessorLoader;
 namespace Pellarex.Common
 {
 	/// <summary>

@@ -6,7 +6,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 
-using Pellarex.Cespiti.DataLayer.Web;
 using Pellarex.Enum;
 using Pellarex.Common;
 

@@ -1,6 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Manager;
-using Pellarex.Utility;
 using System.Runtime.Serialization;
 
 namespace Pellarex.CRM

@@ -5,9 +5,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Runtime.Serialization;
 using System.Resources;
 using System.Linq.Expressions;
-using Pellarex.EstroAF.DataPagingSpecification;
-using Pellarex.EstroAF.DataPagingSpecification.RelationalOperators;
-using Pellarex.EstroAF.DataPagingSpecification.LogicalOperators;
 
 namespace Pellarex.CRM
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
-using Pellarex.Utility;
 
 namespace Pellarex.CRM
 {

@@ -2,7 +2,6 @@ using Pellarex.EstroAF;
 using Pellarex.Enum;
 using System.Runtime.Serialization;
 using Pellarex.Common;
-using Pellarex.Utility;
 
 namespace Pellarex.CRM
 {

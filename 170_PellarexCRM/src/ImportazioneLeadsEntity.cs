@@ -1,12 +1,8 @@
 namespace Pellarex.CRM
 {
     using DevExpress.XtraScheduler;
-    using Pellarex.Entity.Analitica;
-    using Pellarex.Entity.Common;
     using Pellarex.Enum;
     using Pellarex.EstroAF;
-    using Pellarex.ExtendedFramework;
-    using Pellarex.UtilityBase;
     using System.Collections.Generic;
 
     /// <summary>

@@ -1,15 +1,11 @@
 namespace Pellarex.CRM
 {
-  using Pellarex.AP;
   using Pellarex.EstroAF;
   using Pellarex.Enum;
   using System;
   using System.Collections.Generic;
   using System.Resources;
   using System.Runtime.Serialization;
-  using Common.Interface;
-  using Common.Language;
-  using Pellarex.EstroCommonEntity;
 
   /// <summary>
   /// The contract namespace and the [DataMember] property names make up the wire contract. Member

@@ -1,15 +1,9 @@
 namespace Pellarex.CRM
 {
     using System;
-    using Pellarex.UtilityBase;
     using Pellarex.Enum;
     using Pellarex.EstroAF;
-    using Pellarex.CrmEnum;
     using DevExpress.XtraScheduler;
-    using Pellarex.ExtendedFramework;
-    using Pellarex.Utility;
-    using Pellarex.Entity.Analitica;
-    using Pellarex.Entity.Common;
 
     /// <summary>
     /// Row of the activity-management simulation: the planning simulation row plus the fields

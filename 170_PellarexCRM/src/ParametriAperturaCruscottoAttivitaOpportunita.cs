@@ -5,8 +5,6 @@ using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 
 using Pellarex.Enum;
-using Pellarex.Data;
-using Pellarex.Utility;
 
 
 namespace Pellarex.CRM

@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Generic;
 using Pellarex.Enum;
 using Pellarex.CRM;
 

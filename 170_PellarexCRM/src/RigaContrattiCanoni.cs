@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.CommonEntity;
 using Pellarex.Enum;
 using System;
 using System.Collections;

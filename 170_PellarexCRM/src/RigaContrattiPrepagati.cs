@@ -1,4 +1,3 @@
-using Pellarex.CommonEntity;
 using Pellarex.EstroAF;
 using System;
 using System.Runtime.Serialization;

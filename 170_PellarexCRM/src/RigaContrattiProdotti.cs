@@ -1,4 +1,3 @@
-using Pellarex.CommonEntity;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
 

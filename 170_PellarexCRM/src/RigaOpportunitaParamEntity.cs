@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Utility;
 
 
 namespace Pellarex.CRM

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.Common;
 

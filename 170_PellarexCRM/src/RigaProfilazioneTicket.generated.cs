@@ -3,12 +3,9 @@ namespace Pellarex.CRM {
 	using System.Runtime.Serialization;
 	using Pellarex;
 	using Pellarex.EstroAF;
-	using Pellarex.EstroAF.Security;
 	using Pellarex.Enum;
 	using Pellarex.Common;
 	using Pellarex.Analitica;
-	using Pellarex.EstroAF.Converters;
-	using Pellarex.EstroAF.Entity;
 	using Pellarex.Magazzino;
 	using orm = Pellarex.EstroAF;
 

@@ -1,9 +1,6 @@
 using System.Runtime.Serialization;
 using System.ServiceModel;
 using Pellarex.EstroAF;
-using Pellarex.CoreFramework;
-using Pellarex.CoreEntity;
-using Pellarex.Utility;
 
 namespace Pellarex.CRM
 {

@@ -8,9 +8,6 @@ namespace Pellarex.CRM {
 	using Pellarex.Analitica;
 	using Pellarex.Common;
 	using Pellarex.EstroAF;
-	using Pellarex.EstroAF.Converters;
-	using Pellarex.EstroAF.Entity;
-	using Pellarex.EstroAF.Security;
 	using Pellarex.Enum;
 	using Pellarex.Magazzino;
 	using orm = Pellarex.EstroAF;

@@ -11,7 +11,6 @@ using System.Xml.Linq;
 using System.Xml.Schema;
 using Pellarex.EstroAF;
 
-using Pellarex.Utility.Gestionale;
 
 namespace Pellarex.Distinte
 {

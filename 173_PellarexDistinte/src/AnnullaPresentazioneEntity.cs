@@ -3,7 +3,6 @@ namespace Pellarex.Distinte
     using System;
     using System.Runtime.Serialization;
     using Pellarex.EstroAF;
-    using Pellarex.EstroAF.Utilities;
 
     /// <summary>
     /// Data for cancelling a slip's submission together with its ledger entry. Here DataMember

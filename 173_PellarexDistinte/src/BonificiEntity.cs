@@ -1,7 +1,6 @@
 namespace Pellarex.Distinte
 {
 	using Pellarex.EstroAF;
-    using Pellarex.Utility;
     using System;
 	using System.Runtime.Serialization;
     using Pellarex.Common;

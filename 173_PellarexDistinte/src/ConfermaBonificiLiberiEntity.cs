@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Utilities;
 
 namespace Pellarex.Distinte
 {

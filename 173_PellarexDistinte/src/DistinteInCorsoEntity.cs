@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.CoreEntity;
 using Pellarex.Common;
 
 namespace Pellarex.Distinte

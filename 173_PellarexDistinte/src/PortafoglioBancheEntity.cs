@@ -3,7 +3,6 @@ namespace Pellarex.Distinte
     using System;
     using System.Runtime.Serialization;
     using Pellarex.EstroAF;
-    using Pellarex.EstroAF.Utilities;
 
     [DataContract(Namespace = Constants.DefaultNamespace)]
     public class PortafoglioBancheEntity : AbstractModalEntity

@@ -3,7 +3,6 @@ namespace Pellarex.Distinte
     using System;
     using System.Runtime.Serialization;
     using Pellarex.EstroAF;
-    using Pellarex.EstroAF.Utilities;
 
     /// <summary>
     /// One bank's row in the credit-limit table: limits, usage, available amounts and fees. Each

@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using System;
 using Pellarex.Enum;
 

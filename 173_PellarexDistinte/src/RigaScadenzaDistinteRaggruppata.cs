@@ -1,8 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using System.Runtime.Serialization;
-using Pellarex.Collections;
-using Pellarex.Reflection;
 
 namespace Pellarex.Distinte
 {

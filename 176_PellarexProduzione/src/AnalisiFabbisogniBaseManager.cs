@@ -4,18 +4,12 @@ using System.Linq;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Base;
-using Pellarex.DBAdapter;
 using Pellarex.Produzione;
-using Pellarex.SIF.UIComponentModel;
 using Pellarex.EstroAF.Factories;
-using Pellarex.MDBAdapter;
 using Pellarex.Magazzino;
 using Pellarex.Analitica;
-using Pellarex.Produzione.ProduzioneAvanzata;
 using Pellarex.DistintaBase;
 using Pellarex.EstroAF.Core;
-using Pellarex.SQLAlbeTor;
 using System.Data;
 
 

@@ -1,6 +1,5 @@
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.ProduzioneEntity;
 using System;
 
 namespace Pellarex.Produzione

@@ -1,9 +1,7 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Database;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
-using Pellarex.Utility;
 
 using Pellarex.Anagrafiche;
 using Pellarex.Tabelle;
@@ -15,7 +13,6 @@ using Pellarex.Produzione;
 using Pellarex.EstroAF;
 using Pellarex.DistintaBase;
 
-using Pellarex.Common.DataModel;
 using Pellarex.Magazzino;
 
 namespace Pellarex.Produzione

@@ -8,7 +8,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Exceptions;
 using Pellarex.Magazzino;
 
 #endregion

@@ -1,16 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using Pellarex.Common;
-using Pellarex.Common.DataModel;
-using Pellarex.Common.DataModel.Report;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Common.ModalFilter;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Core.UIAbstraction;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.XPO;
-using Pellarex.EstroAF.XPO.Statement;
 using Pellarex.Tabelle;
 
 namespace Pellarex.Produzione

@@ -10,7 +10,6 @@ using Pellarex.DistintaBase;
 using Pellarex.Common;
 using Pellarex.Magazzino;
 using Pellarex.Vendite;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Produzione
 {

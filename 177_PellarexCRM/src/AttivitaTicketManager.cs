@@ -1,6 +1,5 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using Pellarex.CRM;
 
 namespace Pellarex.CRM;

@@ -4,8 +4,6 @@ namespace Pellarex.CRM
 	using System.Linq;
 	using Pellarex.EstroAF;
 	using Pellarex.EstroAF.Core;
-	using Pellarex.EstroAF.FileFormat;
-	using Pellarex.Framework;
 
 	public partial class CalendarioAttivitaManager
 	{

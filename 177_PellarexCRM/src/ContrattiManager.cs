@@ -4,7 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Common;
 using System.Linq;
-using Pellarex.UIParameters;
 using Pellarex.Analitica;
 using Pellarex.Magazzino;
 using Pellarex.Vendite;

@@ -4,7 +4,6 @@ namespace Pellarex.CRM
   using Pellarex.Common;
   using Pellarex.Enum;
   using Pellarex.EstroAF;
-  using Pellarex.Utility;
 
   /// <summary>
   /// Customer dashboard. It adds sales sections, unpaid bills and links to the service and contract

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.EstroAF.Factories.Forms;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
 using Pellarex.Scadenziari;

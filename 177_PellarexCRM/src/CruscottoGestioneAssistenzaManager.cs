@@ -1,6 +1,5 @@
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF;
-using Pellarex.AccessoryLib;
 using System;
 
 namespace Pellarex.CRM

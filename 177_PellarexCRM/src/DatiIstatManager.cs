@@ -2,10 +2,6 @@ namespace Pellarex.CRM
 {
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Core;
-    using Pellarex.EstroAF.FileFormat;
-    using Pellarex.EstroAF.Media;
-    using Pellarex.UI;
-    using Pellarex.Framework;
 
     public partial class DatiIstatManager
     {

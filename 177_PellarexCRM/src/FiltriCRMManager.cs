@@ -1,10 +1,7 @@
 using System;
-using CoreEntity;
-using CoreFramework;
 using Pellarex.CRM;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using UtilityGestionali;
 
 namespace Pellarex.CRM {
     /// <summary>

@@ -1,6 +1,4 @@
-using Pellarex.PeopleServices.Utility;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.NativeUI;
 using Pellarex.Common;
 
 namespace Pellarex.CRM

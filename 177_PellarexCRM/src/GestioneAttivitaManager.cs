@@ -1,8 +1,5 @@
-using CoreEntity;
-using CoreFramework;
 using System;
 using Pellarex.EstroAF;
-using UtilityGestionali;
 using Pellarex.CRM;
 using Pellarex.EstroAF.Core;
 

@@ -1,6 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.NativeUI;
-using Pellarex.PeopleServices;
 
 namespace Pellarex.CRM
 {

@@ -3,16 +3,11 @@ using System;
 using System.Linq;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.AbstractProviders;
-using Pellarex.EstroAF.AbstractProviders.EframeworkAdapter;
-using Pellarex.EstroAF.CollectionExtensions;
-using Pellarex.EstroAF.DBHelpers;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using System.Collections.Generic;
 using Pellarex.Magazzino;
-using Pellarex.EstroAF.CollectionExtensions.EntityModel.Details;
 
 namespace Pellarex.CRM
 {

@@ -1,13 +1,5 @@
-using Pellarex.Api.Codice.Entity;
-using Pellarex.CommonEntity;
-using Pellarex.Corrispondenze;
-using Pellarex.CRM.Entity;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Gestionale;
-using Pellarex.OperativiEntity;
-using Pellarex.AnaliticaEntity;
-using Pellarex.MagazzinoEntity;
 
 namespace Pellarex.CRM
 {

@@ -3,7 +3,6 @@ namespace Pellarex.CRM
   using System;
   using Pellarex.Common;
   using Pellarex.EstroAF;
-  using Pellarex.Utility;
 
   /// <summary>
   /// Card manager for a profiling entry. The family lookup depends on the chosen type, and changing

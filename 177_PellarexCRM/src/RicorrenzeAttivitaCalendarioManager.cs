@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.NativeUI;
 using Pellarex.Enum;
 
 namespace Pellarex.CRM

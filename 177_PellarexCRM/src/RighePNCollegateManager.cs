@@ -1,12 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.NativeUI;
-using Pellarex.PeopleServices;
-using Pellarex.PeopleServices.Base.Logic;
-using Pellarex.PeopleServices.Common.CommonEntity;
-using Pellarex.PeopleServices.CRM.CRMEntity;
-using Pellarex.PeopleServices.Smartclient.UIComponentModel;
-using Pellarex.PeopleServices.Common.CommonEntity.SearchCriteria;
-using Pellarex.PeopleServices.Common.CommonEntity.BaseTables;
 
 namespace Pellarex.CRM
 {

@@ -1,7 +1,6 @@
 namespace Pellarex.CRM
 {
   using Pellarex.EstroAF;
-  using Pellarex.Utility;
 
   /// <summary>
   /// Card manager for activity states. Opportunity fields are editable only when opportunity

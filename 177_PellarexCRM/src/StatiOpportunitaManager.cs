@@ -1,7 +1,6 @@
 namespace Pellarex.CRM
 {
   using Pellarex.EstroAF;
-  using Pellarex.Utility;
 
   /// <summary>
   /// Card manager for opportunity states. The flags form a chain: "closed with success" needs

@@ -1,7 +1,6 @@
 namespace Pellarex.CRM
 {
   using Pellarex.EstroAF;
-  using Pellarex.Utility;
 
   /// <summary>
   /// Card manager for ticket states. It only creates the server command on init.

@@ -7,7 +7,6 @@ using Pellarex.Enum;
 using Pellarex.Vendite;
 using Pellarex.Operativi;
 using Pellarex.Magazzino;
-using Pellarex.CommonEntity;
 using Pellarex.CRM;
 
 namespace Pellarex.CRM

@@ -1,7 +1,6 @@
 namespace Pellarex.CRM
 {
   using Pellarex.EstroAF;
-  using Pellarex.Utility;
 
   /// <summary>
   /// Card manager for profiling values. The value field is always read-only, and the row with value

@@ -1,12 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 using System.Windows;
-using Pellarex.EstroArgo.DataHelper;
 using Pellarex.EstroAF;
-using Pellarex.Data;
-using Pellarex.EstroArgo;
-using Pellarex.Utility;
-using Pellarex.EstroArgoTrasporti;
 
 namespace Pellarex.Trasporti
 {

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroArgoTrasporti;
 
 namespace Pellarex.Trasporti
 {

@@ -6,8 +6,6 @@ using System.Text;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Trasporti.Engines;
-using Pellarex.Utility;
 using Pellarex.Importatore;
 
 namespace Pellarex.Trasporti

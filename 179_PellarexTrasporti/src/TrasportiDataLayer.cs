@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 
-using Edi.Utility;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 

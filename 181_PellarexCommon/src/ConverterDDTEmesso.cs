@@ -1,9 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using Pellarex.Utility;
-using Pellarex.Data;
-using Pellarex.CoreBusiness;
 using Pellarex.Enum;
 using Pellarex.Anagrafiche;
 using Pellarex.Vendite;

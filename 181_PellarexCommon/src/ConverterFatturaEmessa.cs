@@ -3,8 +3,6 @@ using System.Linq;
 using System.Data;
 using System.Windows.Forms;
 
-using Pellarex.Utility;
-using Pellarex.UI.Core;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.Common;
@@ -13,9 +11,6 @@ using Pellarex.Terzisti;
 using Pellarex.Operativi;
 using Pellarex.Produzione;
 using Pellarex.Magazzino;
-using Pellarex.Scadenze;
-using Pellarex.TableAdapter;
-using Pellarex.DataFilter;
 
 
 namespace Pellarex.Common

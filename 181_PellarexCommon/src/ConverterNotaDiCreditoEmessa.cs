@@ -1,10 +1,6 @@
 namespace Pellarex.Common
 {
-	using Apos.Gestionale;
 	using Pellarex.EstroAF;
-	using Pellarex.EstroAF.EntityCHHelper;
-	using Pellarex.UtilityGestionale;
-	using Pellarex.UtilityGestionale.Contabilita;
 	using System;
 	using System.Linq;
 	using System.Linq.Expressions;

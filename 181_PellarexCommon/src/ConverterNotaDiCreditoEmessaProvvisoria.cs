@@ -1,5 +1,4 @@
 using Pellarex.Common;
-using Pellarex.DataUtility;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 using Pellarex.Operativi;

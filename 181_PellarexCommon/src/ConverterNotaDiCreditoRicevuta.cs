@@ -1,9 +1,6 @@
 namespace Pellarex.Common
 {
-	using Apos.Gestionale;
 	using Pellarex.EstroAF;
-	using Pellarex.UtilityGestionale;
-	using Pellarex.UtilityGestionale.Contabilita;
 	using System;
 	using System.Linq;
 	using System.Linq.Expressions;

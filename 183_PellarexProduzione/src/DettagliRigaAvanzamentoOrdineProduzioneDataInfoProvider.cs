@@ -1,12 +1,8 @@
 using Pellarex.Common;
-using Pellarex.CommonDataLayer;
-using Pellarex.Core.Classes;
-using Pellarex.Data;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Produzione;
-using Pellarex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data;

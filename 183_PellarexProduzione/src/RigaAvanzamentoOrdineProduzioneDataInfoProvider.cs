@@ -5,7 +5,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
 using Pellarex.Magazzino;
-using Pellarex.Logistica;
 using Pellarex.Enum;
 using Es = Pellarex.Enum.Semaforo;
 

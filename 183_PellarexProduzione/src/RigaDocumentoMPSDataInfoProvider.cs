@@ -1,6 +1,4 @@
 using System;
-using Pellarex.Logistica.DataLayer;
-using Pellarex.EstroAF.DataLayer;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;

@@ -4,11 +4,9 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.Common;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
-using Pellarex.Logistica;
 using Pellarex.Enum;
 using Es = Pellarex.Enum.Semaforo;
 using Pellarex.Qualita;
-using Pellarex.Qualita.It.Mos.Qua.Entity;
 
 namespace Pellarex.Produzione
 {

@@ -1,6 +1,5 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.EntityLayer;
 using Pellarex.EstroAF.Engines;
 using System;
 

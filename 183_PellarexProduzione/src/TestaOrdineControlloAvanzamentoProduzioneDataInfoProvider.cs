@@ -1,18 +1,11 @@
-using Pellarex.Produzione.DataLayer;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.EDILib.Strutture;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
-using Pellarex.EstroAF.EDILib.Common;
-using Pellarex.Magazzino.DataLayer;
 using Pellarex.Common;
-using Pellarex.Qualita.DataLayer;
-using Pellarex.EstroAF.EntityLayer;
-using Pellarex.Generic;
 
 namespace Pellarex.Produzione
 {

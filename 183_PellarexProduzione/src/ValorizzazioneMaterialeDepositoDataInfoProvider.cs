@@ -1,4 +1,3 @@
-using Pellarex.CommonDataLayer;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.Common.FatturazioneElettronica;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using System.IO;

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Collections;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 

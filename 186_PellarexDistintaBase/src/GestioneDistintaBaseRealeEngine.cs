@@ -2,7 +2,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Utility;
 using System;
 using System.Data;
 using System.Linq;

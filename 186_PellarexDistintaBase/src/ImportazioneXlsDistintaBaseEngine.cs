@@ -1,10 +1,6 @@
 using Pellarex.EstroAF;
 using System.Collections.Generic;
 using System.Linq;
-using Pellarex.EstroAF.Extensions;
-using Pellarex.OldMonolite.Kernel.Collections;
-using OldMonolite.Kernel.Collections;
-using Pellarex.EstroAF.Collections;
 using Pellarex.Enum;
 using Pellarex.Common;
 

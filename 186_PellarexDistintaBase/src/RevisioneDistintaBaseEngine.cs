@@ -1,5 +1,4 @@
 using Pellarex.Common;
-using Pellarex.Engine.DistintaBase;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;

@@ -4,7 +4,6 @@ using System.Web.UI.WebControls;
 using System.Diagnostics.CodeAnalysis;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Release;
 
 namespace Pellarex.Anagrafiche
 {

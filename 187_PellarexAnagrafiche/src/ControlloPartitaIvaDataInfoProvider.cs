@@ -1,7 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.LinguaggioJavascript;
-using Pellarex.Release;
 using System;
 using System.Web;
 

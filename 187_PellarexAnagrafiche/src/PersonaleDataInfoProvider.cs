@@ -5,9 +5,7 @@ using System.Data;
 using System.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Data.Caching;
 using Pellarex.Enum;
-using Pellarex.Release;
 
 namespace Pellarex.Anagrafiche
 {

@@ -2,9 +2,7 @@ using System;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Data.Caching;
 using Pellarex.Enum;
-using Pellarex.Release;
 
 namespace Pellarex.Anagrafiche
 {

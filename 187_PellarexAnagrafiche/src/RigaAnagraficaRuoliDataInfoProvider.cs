@@ -3,7 +3,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using System.Text;
 using System.Web;
-using Pellarex.Release;
 
 
 namespace Pellarex.Anagrafiche

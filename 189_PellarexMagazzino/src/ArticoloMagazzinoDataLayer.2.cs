@@ -5,12 +5,9 @@ namespace Pellarex.Magazzino
     using System.Data;
     using System.Text;
     using Pellarex.Common;
-    using Pellarex.Common.Interfacce;
     using Pellarex.Enum;
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Engines;
-    using Pellarex.Magazzino.Entity;
-    using Pellarex.Operativi.Entity;
 
     /// <summary>
     /// ARTICOLO DESCRIPTION

@@ -6,9 +6,7 @@ using System.Data;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Profile;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Exceptions;
 
 namespace Pellarex.Magazzino
 	{

@@ -3,16 +3,10 @@ using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Utility;
-using Pellarex.Tax;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Exceptions;
 using Pellarex.Common;
-using Pellarex.Magazzino.Interface;
-using Pellarex.Current;
 using System.Data.SqlClient;
-using Pellarex.Magazzino.Entity;
 using Pellarex.Magazzino;
 
 namespace Pellarex.Magazzino

@@ -2,7 +2,6 @@ using System;
 using Pellarex.Entity;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.Exceptions;
 using Pellarex.Enum;
 
 namespace Pellarex.Vendite

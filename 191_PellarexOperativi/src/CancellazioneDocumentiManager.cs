@@ -1,7 +1,6 @@
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.EstroAF.Actions;
 using Pellarex.EstroAF.Core;
 using System;
 using System.Collections.Generic;

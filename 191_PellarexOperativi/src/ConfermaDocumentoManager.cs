@@ -2,7 +2,6 @@ using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
-using Pellarex.UIComponentModel.Common;
 
 namespace Pellarex.Operativi
 {

@@ -7,13 +7,11 @@ using Pellarex.Common;
 using Pellarex.Contabilita;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 using Pellarex.Listini;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;
 using Pellarex.Produzione;
 using Pellarex.Terzisti;
-using Pellarex.Converter;
 
 namespace Pellarex.Operativi
 {

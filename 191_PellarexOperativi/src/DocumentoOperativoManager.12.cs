@@ -1,4 +1,3 @@
-using AnaliticaEntity;
 using CommonEntity;
 using Pellarex.Analitica;
 using Pellarex.Common;
@@ -7,13 +6,7 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Intrastat;
-using Pellarex.ORM;
 using Pellarex.Produzione;
-using Pellarex.ReportExtensions;
-using Pellarex.ReportExtensions.Commands;
-using Pellarex.Soluzioni;
-using Pellarex.UtilityGestionale;
-using Pellarex.VenditeEntity.Ricambi;
 using System;
 using System.Collections.Generic;
 using System.Linq;

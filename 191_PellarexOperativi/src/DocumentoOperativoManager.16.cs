@@ -1,14 +1,10 @@
-using Pellarex.Commesse;
 using Pellarex.Common;
 using Pellarex.CRM;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Intrastat;
-using Pellarex.ListeAgenti.Entity;
 using Pellarex.Magazzino;
-using Pellarex.Operativi.Entity;
 using Pellarex.Scadenziario;
-using Pellarex.Utility;
 using Pellarex.Vendite;
 using Newtonsoft.Json.Linq;
 using System;

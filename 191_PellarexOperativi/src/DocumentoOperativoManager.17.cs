@@ -3,7 +3,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Enum;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Vendite;
 using Newtonsoft.Json;

@@ -7,9 +7,6 @@ using Pellarex.EstroAF.Core;
 using Pellarex.Common;
 using Pellarex.Vendite;
 using Pellarex.Entity;
-using Pellarex.Distintabase;
-using Pellarex.Bundle;
-using Pellarex.UI;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Acquisti;
 using Pellarex.CRM;
@@ -19,10 +16,7 @@ using System.Xml.Linq;
 using Pellarex.Trasporti;
 using Pellarex.Terzisti;
 using Pellarex.Qualita;
-using Pellarex.Qualita.Common;
 using Pellarex.Agenti;
-using Pellarex.Utility;
-using Pellarex.DettagliMovimentazione;
 
 namespace Pellarex.Operativi
 {

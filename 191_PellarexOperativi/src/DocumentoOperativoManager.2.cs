@@ -2,7 +2,6 @@ using Pellarex.Analitica;
 using Pellarex.Contabilita;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Gestionale.Common.Scadenze;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;
 using System;

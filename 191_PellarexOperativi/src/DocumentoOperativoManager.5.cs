@@ -1,18 +1,13 @@
 using System;
 using System.Linq;
-using Pellarex.Articoli;
 using Pellarex.Common;
 using Pellarex.CRM;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Common;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.MVVM;
 using Pellarex.Listini;
 using Pellarex.Magazzino;
-using Pellarex.MovimentiAnalitici;
-using Pellarex.Prezzi;
 using Pellarex.Scadenziario;
 
 namespace Pellarex.Operativi

@@ -1,20 +1,12 @@
 using System;
 using System.Linq;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Forms;
-using Pellarex.VisualControls;
-using Pellarex.Utility;
 using Pellarex.Common;
 using Pellarex.Operativi;
-using Pellarex.EstroAF.Common;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Grid;
-using Pellarex.Editors;
 using Pellarex.Enum;
 using Pellarex.Magazzino;
-using Pellarex.Common.Params;
-using Pellarex.CommonEntityParameters;
 using Pellarex.Analitica;
 using Pellarex.Trasporti;
 

@@ -1,17 +1,13 @@
 using Pellarex.Common;
-using Pellarex.CoreFramework;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Analitica;
 using Pellarex.Operativi;
-using Pellarex.Exceptions;
-using Pellarex.Utility;
 using Pellarex.Contabilita;
 using Pellarex.Tabelle;
 using Pellarex.DistintaBase;
 using Pellarex.Magazzino;
 using Pellarex.Acquisti;
-using Pellarex.Dettagli;
 using System;
 using System.Collections.Generic;
 using System.Data;

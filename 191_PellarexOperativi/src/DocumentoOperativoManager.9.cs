@@ -1,19 +1,13 @@
 using Pellarex.Scadenziario;
-using Pellarex.EstroAF.UI;
-using Pellarex.EstroAF.UI.Controls;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
-using Pellarex.EstroAF.Definitions;
-using Pellarex.EstroAF.UI.Helpers;
 using System.Linq;
 using System;
-using Pellarex.EstroAF.UI.Globalization;
 using Pellarex.Analitica;
 using RigaSchedaRichieste = Pellarex.Scadenziario.RigaSchedaRichieste;
 using Pellarex.Tabelle;
-using Pellarex.EstroAF.Connection.Clients;
 
 
 namespace Pellarex.Operativi

@@ -3,8 +3,6 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
-using Pellarex.Minimals;
-using Pellarex.Interfaces;
 using Pellarex.Tabelle;
 using Pellarex.Intrastat;
 using System.Data;

@@ -4,23 +4,12 @@ namespace Pellarex.Operativi
     using Pellarex.DistintaBase;
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Core;
-    using Pellarex.EstroAF.Native;
-    using Pellarex.Operativi.Entities;
-    using Pellarex.PDK.Controls;
-    using Pellarex.Utility;
     using Pellarex.Contabilita;
-    using Pellarex.UIParameters;
-    using Pellarex.PDK.Controls.Browser;
-    using Pellarex.CommonManager;
     using Pellarex.Anagrafiche;
-    using Pellarex.Common.CRMCommon;
     using Pellarex.Analitica;
     using Pellarex.Vendite;
     using Pellarex.Entity;
-    using Pellarex.Common.Confermabilita;
-    using Pellarex.TerzisteVD;
     using Pellarex.Produzione;
-    using Pellarex.Utility.Common;
 
     public partial class DocumentoOperativoManager : UIManagerBase
     {

@@ -2,7 +2,6 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.Common;
-using Pellarex.UI;
 using Pellarex.Enum;
 using Pellarex.Contabilita;
 using Pellarex.Trasporti;

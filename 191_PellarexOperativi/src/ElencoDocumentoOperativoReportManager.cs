@@ -1,7 +1,5 @@
 using Pellarex.Enum;
-using Pellarex.Enum.Common;
 using Pellarex.EstroAF;
-using Pellarex.Common.Logging;
 using Pellarex.Common;
 
 namespace Pellarex.Operativi

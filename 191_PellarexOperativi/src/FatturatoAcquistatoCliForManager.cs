@@ -1,8 +1,6 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Enum.Common;
-using Pellarex.Common.Logging;
 
 namespace Pellarex.Operativi
 {

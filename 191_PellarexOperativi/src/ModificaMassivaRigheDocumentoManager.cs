@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Configuration;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Analitica;

@@ -3,7 +3,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.Finanziaria;
 using System;
 using System.Collections.Generic;
 using System.Linq;

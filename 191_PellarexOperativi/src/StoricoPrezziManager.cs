@@ -2,17 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using Pellarex.Common;
-using Pellarex.CoreEntity.EntityHelper;
-using Pellarex.CoreFramework;
-using Pellarex.CoreFramework.Client;
-using Pellarex.CoreFramework.CodeModel;
-using Pellarex.CoreFramework.Data;
-using Pellarex.CoreFramework.Factories;
-using Pellarex.CoreFramework.Workflow.Client;
-using Pellarex.Diagnostics;
 using Pellarex.Vendite;
-using Pellarex.CoreFramework.Core;
-using Pellarex.EDILoader.Model;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
 

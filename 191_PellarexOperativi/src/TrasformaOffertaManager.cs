@@ -1,6 +1,4 @@
 using Pellarex.Common;
-using Pellarex.Common.Logging;
-using Pellarex.Enum.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using System;

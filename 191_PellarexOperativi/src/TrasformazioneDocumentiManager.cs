@@ -1,7 +1,5 @@
 using Pellarex.Common;
-using Pellarex.Common.Logging;
 using Pellarex.Enum;
-using Pellarex.Enum.Common;
 using Pellarex.EstroAF;
 using System;
 using System.Diagnostics.CodeAnalysis;

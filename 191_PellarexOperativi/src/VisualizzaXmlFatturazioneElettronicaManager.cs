@@ -8,7 +8,6 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Xml.Xsl;
 using Pellarex.Enum;
-using Pellarex.Enum.Common;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Operativi

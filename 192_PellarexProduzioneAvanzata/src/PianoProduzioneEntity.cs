@@ -3,7 +3,6 @@ namespace Pellarex.ProduzioneAvanzata;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using UtilityGestionale;
 using EstroAF;
 
 /// <summary>

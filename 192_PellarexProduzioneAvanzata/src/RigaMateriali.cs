@@ -3,7 +3,6 @@ namespace Pellarex.ProduzioneAvanzata
 	using System.Runtime.Serialization;
 
 	using Pellarex.EstroAF;
-	using Pellarex.Utility;
     using Pellarex.Produzione;
     using Pellarex.Enum;
 

@@ -3,7 +3,6 @@ namespace Pellarex.ProduzioneAvanzata
 	using System.Runtime.Serialization;
 
 	using Pellarex.EstroAF;
-	using Pellarex.Utility;
 
 	/// <summary>
 	/// Missing-material row. QuantitaMancante is stored, not derived: with Quantita 10 and

@@ -4,7 +4,6 @@ namespace Pellarex.ProduzioneAvanzata
 	using System.Runtime.Serialization;
 
 	using Pellarex.EstroAF;
-	using Pellarex.Utility;
 
 	/// <summary>
 	/// Warehouse movement header row. Only members marked DataMember are serialized.

@@ -3,7 +3,6 @@ namespace Pellarex.ProduzioneAvanzata
 	using System.Runtime.Serialization;
 
 	using Pellarex.EstroAF;
-	using Pellarex.Utility;
 
 	[DataContract(Namespace = Constants.DataContractDefaultNamespace)]
 	public class RigaVersamentoMateriali : RigaMateriali

@@ -1,11 +1,7 @@
 #region Using directives
 using System;
 
-using Pellarex.Estro.General;
-using Pellarex.Estro.Magazzino;
-using Pellarex.Estro.Movimentazione;
 
-using Pellarex.Utility;
 using Pellarex.Qualita;
 using Pellarex.Enum;
 using Pellarex.EstroAF;

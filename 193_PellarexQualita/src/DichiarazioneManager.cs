@@ -4,14 +4,8 @@ using System.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Model;
-using Pellarex.EstroAF.ServerModel;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Data;
-using Pellarex.EstroAF.CommercialLogic;
-using Pellarex.EstroAF.OGLogic.GestioneMovimenti;
-using Pellarex.Logic.Pagamenti;
-using Pellarex.Logic.Workflow;
 using System.IO;
 using System.Diagnostics;
 

@@ -3,12 +3,7 @@ using System;
 
 using Pellarex.Enum;
 using Pellarex.Qualita;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
-using Pellarex.Estro.Magazzino;
-using Pellarex.Estro.Commerciale;
-using Pellarex.Estro.Amministrazione;
-using Pellarex.Estro.Movimentazione;
 
 #endregion
 

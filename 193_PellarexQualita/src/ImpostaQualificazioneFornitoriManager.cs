@@ -2,7 +2,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.UIManagers;
 using System;
 
 namespace Pellarex.Qualita

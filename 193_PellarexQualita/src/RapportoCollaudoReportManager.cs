@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.UIManagers;
 using System;
 
 namespace Pellarex.Qualita

@@ -1,9 +1,5 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Utility.Reflection;
-using Pellarex.EstroAF.Xml;
-using Pellarex.EstroAF.Serialize;
-using Pellarex.EstroAF.Utility;
 using Pellarex.EstroAF.Core;
 using Pellarex.Enum;
 using Pellarex.Common;

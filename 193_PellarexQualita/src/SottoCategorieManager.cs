@@ -1,10 +1,6 @@
 #region Using directives
 
-using Pellarex.Estro.General;
-using Pellarex.Estro.Magazzino;
-using Pellarex.Estro.Movimentazione;
 
-using Pellarex.Utility;
 using Pellarex.Qualita;
 using Pellarex.Enum;
 using Pellarex.EstroAF;

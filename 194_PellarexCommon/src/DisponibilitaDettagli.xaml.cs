@@ -1,4 +1,3 @@
-using Pellarex.EstroAF;
 using Pellarex.EstroAF.CommandPattern;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.WPF;

@@ -2,7 +2,6 @@ using System.Runtime.Serialization;
 
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Collections;
 
 namespace Pellarex.Widgets
 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.Collections;
 
 namespace Pellarex.Widgets
 {

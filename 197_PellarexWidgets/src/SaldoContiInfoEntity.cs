@@ -1,6 +1,5 @@
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Collections;
 using System;
 using System.Runtime.Serialization;
 

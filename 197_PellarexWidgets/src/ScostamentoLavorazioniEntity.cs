@@ -1,6 +1,5 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.IntegratedManagementSystem.Entity;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Widgets

@@ -1,13 +1,8 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Attributes;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Extensions;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Validators;
 using Pellarex.Common;
 using Pellarex.Operativi;
-using Pellarex.Vendite.Attributes;
-using Pellarex.Vendite.Validators;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Pellarex.Common;
-using Pellarex.Exceptions;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
 

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
-using Pellarex.Exceptions;
 using Pellarex.Agenti;
-using Pellarex.CoreEngines;
 
 
 namespace Pellarex.Vendite

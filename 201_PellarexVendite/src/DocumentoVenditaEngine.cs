@@ -14,7 +14,6 @@ using Pellarex.Agenti;
 using Pellarex.Magazzino;
 using Pellarex.Common;
 using Pellarex.Fido;
-using Pellarex.Common.UtilityGestionale;
 
 namespace Pellarex.Vendite
 {

@@ -2,16 +2,12 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Magazzino;
-using Pellarex.MMR;
 using Pellarex.Operativi;
-using Pellarex.SettoriMerceologici;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Pellarex.TabelleDiSistema;
 using Pellarex.Tabelle;
 using Pellarex.Contabilita;
-using Pellarex.Utility;
 
 namespace Pellarex.Vendite
 {

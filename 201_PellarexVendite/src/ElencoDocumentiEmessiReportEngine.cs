@@ -4,7 +4,6 @@ using Pellarex.Acquisti;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Query;
 using Pellarex.Operativi;
 using Pellarex.CRM;
 

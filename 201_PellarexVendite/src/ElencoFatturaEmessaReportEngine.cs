@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Pellarex.Acquisti;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Query;
 using Pellarex.Operativi;
 
 namespace Pellarex.Vendite

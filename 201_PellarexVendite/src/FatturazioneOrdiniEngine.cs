@@ -6,9 +6,7 @@ using System.Data;
 using Pellarex.Common;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Operativi;
-using Pellarex.Utility;
 using Pellarex.Enum;
-using Pellarex.Utility.TabellePersonalizzabili;
 using System.Linq;
 using Pellarex.Agenti;
 

@@ -3,7 +3,6 @@ using System.IO;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Vendite
 {

@@ -5,7 +5,6 @@ using Pellarex.Operativi;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
 using Pellarex.Tabelle;
-using Pellarex.Vendite.PrintMessages;
 using Pellarex;
 using Pellarex.EstroAF.Engines;
 using System.IO;

@@ -2,7 +2,6 @@ using System;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.DataDB;
 
 namespace Pellarex.Vendite
 {

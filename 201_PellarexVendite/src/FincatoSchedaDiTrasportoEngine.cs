@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Vendite.PrintMessages;
 using Pellarex.Common;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Tabelle;

@@ -7,13 +7,10 @@ namespace Pellarex.Vendite
 	using System.Linq;
 	using System.Text;
 	using Pellarex.Agenti;
-	using Pellarex.Agenti.Entity;
 	using Pellarex.Common;
 	using Pellarex.EstroAF;
-	using Pellarex.EstroAF.BusinessProcess;
 	using Pellarex.EstroAF.Engines;
 	using Pellarex.EstroAF.Factories;
-	using Pellarex.EstroAF.Tools;
 	using Pellarex.Enum;
 	using Pellarex.Operativi;
 

@@ -5,17 +5,13 @@ using System.Linq;
 using System.Text;
 using Pellarex.Acquisti;
 using Pellarex.Agenti;
-using Pellarex.Anagrafica;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Extensions;
 using Pellarex.Fido;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;
-using Pellarex.Pianificazione;
 using Pellarex.Trasporti;
-using Pellarex.Varie;
 
 using Pellarex.EstroAF.Engines;
 

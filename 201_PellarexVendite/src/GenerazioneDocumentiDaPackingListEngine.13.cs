@@ -7,10 +7,8 @@ using System.Linq;
 using System.Text;
 using Pellarex.Agenti;
 using Pellarex.Analitica;
-using Pellarex.Bluefin.Integrazione.Proxy.Fatture;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Collections;
 using Pellarex.EstroAF.Data;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Fido;
@@ -18,7 +16,6 @@ using Pellarex.Magazzino;
 using Pellarex.Operativi;
 using Pellarex.Acquisti;
 using Pellarex.Tabelle;
-using Pellarex.Utility;
 
 #endregion
 

@@ -5,12 +5,7 @@ using System.Linq;
 using System.Text;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Entities;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Helpers;
-using Pellarex.EstroAF.Logging;
-using Pellarex.EstroAF.Resources;
-using Pellarex.Multicompany.Helpers;
 using Pellarex.Operativi;
 using Pellarex.Enum;
 

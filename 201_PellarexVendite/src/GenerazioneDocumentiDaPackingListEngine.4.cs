@@ -5,8 +5,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Operativi;
-using Pellarex.Utility;
-using Pellarex.Utility.Collections;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,31 +1,8 @@
 #region Using
-using Pellarex.Acquisti.Engines;
 using Pellarex.Agenti;
-using Pellarex.Agenti.Commessa;
-using Pellarex.Analitica.Engines;
 using Pellarex.Anagrafiche;
-using Pellarex.Clienti;
-using Pellarex.CommonConstants;
-using Pellarex.CommonEngines.TabelleStandard;
-using Pellarex.CommonEntities;
-using Pellarex.CommonEntities.Portali;
-using Pellarex.Distinta.Base;
-using Pellarex.Engines.TabelleStandard;
 using Pellarex.Enum;
-using Pellarex.Exceptions;
 using Pellarex.Magazzino;
-using Pellarex.Magazzino.Engines;
-using Pellarex.Magazzino.Entities;
-using Pellarex.Magazzino.Logic;
-using Pellarex.Scadenze;
-using Pellarex.TemplateGestionale.Editable;
-using Pellarex.TemplateGestionale.Engines;
-using Pellarex.TemplateGestionale.EffettiUI;
-using Pellarex.TemplateGestionale.Utility;
-using Pellarex.Utility;
-using Pellarex.Vendite.Entities;
-using Pellarex.Vendite.Fido;
-using Pellarex.Vendite.Fido.Entities;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -34,11 +11,8 @@ using System.Text;
 using System.Windows;
 using Pellarex.EstroAF;
 using Pellarex.Acquisti;
-using Pellarex.Acquisti.Entities;
 using Pellarex.Common;
 using Pellarex.Operativi;
-using Pellarex.Anagrafiche.Engines;
-using Pellarex.Pek;
 #endregion
 
 namespace Pellarex.Vendite

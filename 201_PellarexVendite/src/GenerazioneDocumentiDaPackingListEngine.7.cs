@@ -1,4 +1,3 @@
-using AnagraficheDAL;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
@@ -6,8 +5,6 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Services;
 using Pellarex.Operativi;
-using Pellarex.Operativi.CommonSQL;
-using Pellarex.UtilityBO;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -7,7 +7,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Services;
-using Pellarex.EstroAF.Authorization;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.Operativi;

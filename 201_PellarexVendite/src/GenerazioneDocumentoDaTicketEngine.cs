@@ -8,7 +8,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Operativi;
-using Pellarex.Utility;
 
 namespace Pellarex.Vendite
 {

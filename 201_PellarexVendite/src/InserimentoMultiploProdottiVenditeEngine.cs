@@ -1,15 +1,10 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Entity;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Common;
 using Pellarex.Operativi;
 using Pellarex.EstroAF.Factories;
 using System.Collections.Generic;
 using Pellarex.Enum;
-using Pellarex.Vendite.Attributes;
-using Pellarex.Vendite.Validators;
-using Pellarex.EstroAF.Collections;
-using Pellarex.Common.BusinessLogic;
 
 namespace Pellarex.Vendite
 {

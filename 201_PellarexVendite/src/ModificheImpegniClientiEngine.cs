@@ -1,8 +1,6 @@
 using Pellarex.Common;
-using Pellarex.ConfigLayer;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.WebServices;
 using Pellarex.Vendite;
 using System;
 using System.Collections.Generic;

@@ -4,9 +4,6 @@ using System.ComponentModel;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Operativi;
-using Pellarex.GestionaleWindow.TelerikExtensions;
-using Pellarex.Vendite.Enum;
-using Pellarex.Data;
 
 namespace Pellarex.Vendite
 {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Utils;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.Operativi;

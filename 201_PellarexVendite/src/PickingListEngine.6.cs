@@ -6,7 +6,6 @@ using System.Text;
 using Pellarex.Operativi;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.ServizioComuni;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Vendite

@@ -6,7 +6,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Operativi;
-using Pellarex.Operativi.Enum;
 using Pellarex.Tabelle;
 using System;
 using System.Collections.Generic;

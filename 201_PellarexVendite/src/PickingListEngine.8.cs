@@ -11,7 +11,6 @@ using Pellarex.EstroAF.Factories;
 using n = Pellarex.CoreFramework.CommonHelper.SpecialTriple<Pellarex.Enum.TipologiaDocumento, int, int>;
 using Pellarex.Agenti;
 using System.Text;
-using Pellarex.CoreFramework.DataDB;
 
 namespace Pellarex.Vendite
 {

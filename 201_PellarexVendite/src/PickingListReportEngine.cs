@@ -6,8 +6,6 @@ using Pellarex.Operativi;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.DataDB;
-using Pellarex.CoreEngines;
 using System.Text;
 namespace Pellarex.Vendite
 {

@@ -6,7 +6,6 @@ using Pellarex.Common;
 using Pellarex.Tabelle;
 using Pellarex.Operativi;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Helper;
 namespace Pellarex.Vendite
 {
     /// <summary>

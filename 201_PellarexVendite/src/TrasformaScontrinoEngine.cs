@@ -12,7 +12,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;
-using Pellarex.SystemBase;
 
  
 #endregion

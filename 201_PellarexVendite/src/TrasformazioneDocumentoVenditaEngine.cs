@@ -6,7 +6,6 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.Agenti;
 using Pellarex.Enum;
 using Pellarex.Operativi;
-using Pellarex.Utility;
 
 namespace Pellarex.Vendite
 {

@@ -5,7 +5,6 @@ using Pellarex.DistintaBase;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;
-using Pellarex.Utility;
 
 namespace Pellarex.Vendite
 {

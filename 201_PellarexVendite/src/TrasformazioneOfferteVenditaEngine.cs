@@ -4,21 +4,13 @@ using System.Linq;
 using System.Text;
 using System.Data;
 using Pellarex.Common;
-using Pellarex.Anagrafiche.Common;
-using Pellarex.Anagrafiche.DataLayer;
 using Pellarex.Anagrafiche;
 using Pellarex.Operativi;
 using Pellarex.Agenti;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF;
-using Pellarex.Istat.Entity;
-using Pellarex.Istat;
-using Pellarex.Integrazioni.EProcurement.Entity;
 using Pellarex.Magazzino;
-using Pellarex.Magazzino.Enum;
-using Pellarex.Magazzino.Entity;
-using Pellarex.Common.WCF;
 
 namespace Pellarex.Vendite
 {

@@ -7,7 +7,6 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
 using Pellarex.Operativi;
 using Pellarex.Tabelle;
-using Pellarex.EstroAF.Exceptions;
 using Pellarex.EstroAF.Factories;
 
 namespace Pellarex.Vendite

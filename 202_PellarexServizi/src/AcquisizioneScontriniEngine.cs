@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Context;
 using Pellarex.EstroAF.Engines;
 using Enums = Pellarex.Enum;
 

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Attributes;
 using Pellarex.EstroAF.Engines;
 
 namespace Pellarex.Servizi

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.OrmEngine.EntityImpl;
 
 namespace Pellarex.Servizi
 {

@@ -5,12 +5,10 @@ using System.Linq;
 using System.Text;
 using Pellarex.Anagrafiche;
 using Pellarex.Common;
-using Pellarex.Conservazione;
 using Pellarex.Contabilita;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Forms;
 using Pellarex.Magazzino;
 
 namespace Pellarex.Servizi

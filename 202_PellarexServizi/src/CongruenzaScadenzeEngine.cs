@@ -1,6 +1,5 @@
 using System.Text;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Attributes;
 using Pellarex.EstroAF.Engines;
 
 namespace Pellarex.Servizi

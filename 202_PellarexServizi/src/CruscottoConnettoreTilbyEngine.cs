@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using System.Text;
-using AppConfig;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.ViewItems;
 using Pellarex.Vendite;
 
 namespace Pellarex.Servizi

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Communication.Interfaces;
-using Pellarex.EstroAF.Communication.RemoteCmd;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.ViewItems;
 using Pellarex.Vendite;
 using System.Windows;
 using System;

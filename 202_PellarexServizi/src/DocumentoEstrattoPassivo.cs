@@ -1,7 +1,5 @@
 using System;
-using Pellarex.EstroAF.OrmEngine;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.OrmEngine.EntityImpl;
 
 namespace Pellarex.Servizi
 {

@@ -1,15 +1,6 @@
 using System.Data;
 using Pellarex.EstroAF;
-using Pellarex.Servizi.Entity;
-using Pellarex.Servizi.Engine;
-using Pellarex.AnagraficaDataLayer;
 using System.Data.Common;
-using Pellarex.AnagraficheEntity;
-using Pellarex.AnagraficheEngine;
-using Pellarex.CommonEntity;
-using Pellarex.UtilityGestionale;
-using Pellarex.ServiziEntity;
-using Pellarex.OperativiEntity;
 
 
 namespace Pellarex.Servizi

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.DataLayerHelpers;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
 using Pellarex.Enum;

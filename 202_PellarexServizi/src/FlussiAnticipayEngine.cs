@@ -4,7 +4,6 @@ using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,22 +1,10 @@
 namespace Pellarex.Servizi;
 
-using CommonEngine;
-using CommonEngine.Enumerator;
 using CommonEntity;
-using ContabilitaEngine;
-using ContabilitaEngine.Protocol.Enumerator;
-using ContabilitaEntity;
-using Pellarex.AppConfig.lib;
-using Pellarex.Attribute;
 using Pellarex.Common;
-using Pellarex.CoreEntity;
-using Pellarex.CoreFramework;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Entities;
 using Pellarex.EstroAF.Factories;
-using Pellarex.UtilityGestionale;
-using ServiziEntity;
 using System;
 using System.Collections.Generic;
 using System.Data;

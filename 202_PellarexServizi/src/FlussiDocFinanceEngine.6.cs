@@ -1,8 +1,5 @@
 using System;
 using Pellarex;
-using Pellarex.Utility;
-using Pellarex.Caching;
-using Pellarex.Dati;
 using Pellarex.Scadenziario;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pellarex;
-using Pellarex.Utility;
-using Pellarex.Caching;
-using Pellarex.Dati;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 

@@ -5,8 +5,6 @@ using Pellarex.Servizi;
 using Pellarex;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Enumerators;
-using Pellarex.Utility;
 namespace Pellarex.Servizi
 {
     /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.DataLayerHelpers;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
 using Pellarex.Enum;

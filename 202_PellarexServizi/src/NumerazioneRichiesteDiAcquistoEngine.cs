@@ -4,8 +4,6 @@ using System.Text;
 using Pellarex;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Enumerators;
-using Pellarex.Utility;
 
 namespace Pellarex.Servizi
 {

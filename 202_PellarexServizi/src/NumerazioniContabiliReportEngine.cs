@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.DataLayerHelpers;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Enum;
 using Pellarex.Common;

@@ -1,8 +1,5 @@
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.OrmEngine;
-using Pellarex.EstroAF.OrmEngine.EntityImpl;
-using Pellarex.Interfaces;
 using Pellarex.Servizi;
 
 namespace Pellarex.Servizi

@@ -1,14 +1,5 @@
 using Pellarex.EstroAF;
-using Pellarex.Servizi.Entity;
-using Pellarex.Servizi.Engine;
 using System.Data.Common;
-using Pellarex.AnagraficaDataLayer;
-using Pellarex.AnagraficheEntity;
-using Pellarex.AnagraficheEngine;
-using Pellarex.CommonEntity;
-using Pellarex.UtilityGestionale;
-using Pellarex.ServiziEntity;
-using Pellarex.OperativiEntity;
 
 
 namespace Pellarex.Servizi

@@ -1,11 +1,8 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Enumerators;
 using Pellarex.EstroAF.Engines;
 using System.Data;
-using Pellarex.Utility;
 using System.Linq;
-using Pellarex.EstroAF.DataHandling;
 using Pellarex.Enum;
 
 namespace Pellarex.Servizi

@@ -1,12 +1,9 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Enumerators;
 using Pellarex.EstroAF.Engines;
 using System.Data;
-using Pellarex.Utility;
 using Pellarex.Servizi;
 using Pellarex.Enum;
-using Pellarex.EstroAF.DataHandling;
 
 namespace Pellarex.Servizi
 {

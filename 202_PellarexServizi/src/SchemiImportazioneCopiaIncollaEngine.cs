@@ -1,7 +1,5 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Enumerators;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Utility;
 
 namespace Pellarex.Servizi
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using Pellarex.EstroAF.OrmEngine;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.OrmEngine.EntityImpl;
 
 namespace Pellarex.Servizi
 {

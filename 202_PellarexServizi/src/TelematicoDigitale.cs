@@ -7,7 +7,6 @@ using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
 using Pellarex.Common;
-using Pellarex.Servizi.Common.UtilityGestionale.FatturaElettronica;
 using System.Collections.Generic;
 using Org.BouncyCastle.Math.EC;
 using System.ComponentModel;

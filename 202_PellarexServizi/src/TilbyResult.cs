@@ -5,8 +5,6 @@ using Pellarex.EstroAF;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web;
-using AppConfig;
-using Pellarex.EstroAF.Connections.MsSql;
 
 namespace Pellarex.Servizi
 {     

@@ -1,5 +1,4 @@
 using Pellarex.Common;
-using Pellarex.DistintaBase.Reports;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;

@@ -1,10 +1,6 @@
 using CommonEntity;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Entities;
-using Pellarex.EstroAF.Service;
-using Pellarex.EstroAF.SysComponents.Controls;
-using Pellarex.EstroAF.ValidationRules;
 using System;
 using Pellarex.Enum;
 

@@ -1,18 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pellarex.Anagrafici;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Controls;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
 using System.Data;
-using Pellarex.Utility;
 using Pellarex.DistintaBase;
 using Pellarex.Enum;
-using Pellarex.Utility.GestionaleVerticaliDistinta;
 
 namespace Pellarex.DistintaBase
 {

@@ -3,8 +3,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.Utilities;
-using Pellarex.EstroAF.Entities;
 using Pellarex.EstroAF.Services;
 using Pellarex.Common;
 

@@ -1,8 +1,6 @@
 using Pellarex.Enum;
 using System;
 using Pellarex.EstroAF;
-using Pellarex.CommonEntity;
-using Pellarex.EstroAF.Utility;
 
 #region Jalvelia
 

@@ -1,8 +1,6 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
-using Pellarex.EstroAF.SysComponents;
-using Pellarex.EstroAF.SysComponents.Controls;
 using Pellarex.Enum;
 
 namespace Pellarex.DistintaBase

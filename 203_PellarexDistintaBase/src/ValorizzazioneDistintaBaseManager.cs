@@ -1,5 +1,4 @@
 using Pellarex.Common;
-using Pellarex.DistintaBase.Client;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;

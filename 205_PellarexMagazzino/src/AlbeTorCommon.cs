@@ -5,10 +5,7 @@ using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Collections;
-using Pellarex.ReflectionCore;
 using System.Runtime.Serialization;
-using Pellarex.Magazzino.Contabilizzazione;
 
 namespace Pellarex.Magazzino
 {

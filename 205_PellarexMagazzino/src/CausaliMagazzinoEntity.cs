@@ -1,10 +1,7 @@
 using System;
 using Pellarex.EstroAF;
-using Pellarex.AccountingSettings;
 using Pellarex.Contabilita;
 using Pellarex.DistintaBase;
-using CoreApplication;
-using CoreFramework;
 using Pellarex.Enum;
 
 

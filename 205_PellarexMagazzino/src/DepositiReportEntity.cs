@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.Utility;
 
 namespace Pellarex.Magazzino
 {

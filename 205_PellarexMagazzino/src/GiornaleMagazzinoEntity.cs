@@ -2,7 +2,6 @@ using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.Contabilita;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 namespace Pellarex.Magazzino
 {

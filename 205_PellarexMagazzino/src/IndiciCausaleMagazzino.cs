@@ -3,7 +3,6 @@ using Pellarex.EstroAF;
 using System.Runtime.Serialization;
 using Pellarex.Enum;
 using Pellarex.Common;
-using Pellarex.CoreBusiness.Mapping;
 using Pellarex.Analitica;
 
 namespace Pellarex.Magazzino

@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using System.Runtime.Serialization;
-using Pellarex.Utility;
 using System;
 
 namespace Pellarex.Magazzino

@@ -1,5 +1,4 @@
 using Pellarex.Common;
-using Pellarex.Common.Caching;
 using Pellarex.EstroAF;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroFramework;
 using System.Data.SqlTypes;
 using System.Runtime.Serialization;
 

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Utility;
 
 namespace Pellarex.Magazzino
 {

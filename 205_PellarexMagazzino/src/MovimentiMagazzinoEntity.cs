@@ -4,15 +4,10 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 
-using Pellarex.DBTypes;
-using Pellarex.EntityBase;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Magazzino;
-using Pellarex.Reporting;
 using Pellarex.Enum;
-using Pellarex.Conversion;
-using Pellarex.MathUtil;
 using Pellarex.Common;
 using Contabile = Pellarex.Contabilita;
 using Analitica = Pellarex.Analitica;

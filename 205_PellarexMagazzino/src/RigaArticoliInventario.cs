@@ -2,8 +2,6 @@ using System;
 using System.Runtime.Serialization;
 
 using Pellarex.EstroAF;
-using Pellarex.CoreEntity;
-using Pellarex.Utility;
 
 
 namespace Pellarex.Magazzino

@@ -7,7 +7,6 @@ namespace Pellarex.Magazzino
 	using Pellarex.Common;
 	using Pellarex.Enum;
 	using Pellarex.EstroAF;
-	using Pellarex.Interface;
 
 	/// <summary>
 	/// Every setter below compares the new value with the stored one. Only on a difference does it

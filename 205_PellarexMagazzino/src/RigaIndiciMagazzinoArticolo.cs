@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using Pellarex.ExtensionMethods;
 
 /// <summary>
 /// One article's stock figures in one deposit. Each Column name must match a column of the query

@@ -1,10 +1,7 @@
 using System;
 using System.Runtime.Serialization;
-using Pellarex.Accounting;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.Analytics;
 
 
 namespace Pellarex.Magazzino 

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.ExtensionMethods;
 
 namespace Pellarex.Magazzino
 {

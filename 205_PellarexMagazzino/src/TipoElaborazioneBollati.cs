@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.Core;
 
 namespace Pellarex.Magazzino
 {

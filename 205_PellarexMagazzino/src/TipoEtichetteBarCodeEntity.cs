@@ -7,7 +7,6 @@ namespace Pellarex.Magazzino
 {
 	using Pellarex.Common;
 	using Pellarex.Enum;
-	using Pellarex.Interface;
 	using Pellarex.EstroAF;
 
 	[DataContract(Namespace = "http://www.pellarex.it/entity")]

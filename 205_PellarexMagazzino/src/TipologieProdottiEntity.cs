@@ -7,7 +7,6 @@ namespace Pellarex.Magazzino
 {
 	using Pellarex.Common;
 	using Pellarex.EstroAF;
-	using Pellarex.Interface;
 
 	[DataContract(Namespace = "http://www.pellarex.it/entity")]
 	public class TipologieProdottiEntity : AbstractCardEntity

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Pellarex.Utility;
 using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.Enum;

@@ -8,7 +8,6 @@ namespace Pellarex.Operativi
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Engines;
     using Pellarex.EstroAF.Factories;
-    using Pellarex.Utility.Base;
 
     /// <summary>
     /// Engine del Modale di assegnazione delle contropartite della fattura elettronica

@@ -4,15 +4,8 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Text;
 using Pellarex.Common;
-using Pellarex.CommonEntity;
-using Pellarex.CoreEngines;
-using Pellarex.CoreEntity;
-using Pellarex.CoreFramework;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Operativi.DataLayers;
-using Pellarex.OperativiEntity;
-using Pellarex.AnagraficheEntity;
 
 namespace Pellarex.Operativi
 {

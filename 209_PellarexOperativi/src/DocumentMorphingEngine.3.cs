@@ -7,14 +7,11 @@ using System.Text;
 using Pellarex.Anagrafiche;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Attributes;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Engines;
 
 using Pellarex.Enum;
 using Pellarex.Acquisti;
-using Pellarex.Scadenze;
-using Pellarex.Logistica;
 using Pellarex.Entity;
 using IFactoryAnaOperativo = Pellarex.Anagrafiche.IFactoryAnaOperativo;
 using Pellarex.Servizi;

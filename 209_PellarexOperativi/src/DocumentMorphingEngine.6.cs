@@ -4,7 +4,6 @@ using System.Linq;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.MagEngine;
 
 namespace Pellarex.Operativi
 {

@@ -14,7 +14,6 @@ using System.Text;
 
 using Pellarex.EstroAF.Factories;
 
-using Pellarex.EstroAF.Sorting;
 
 using Pellarex.Common;
 

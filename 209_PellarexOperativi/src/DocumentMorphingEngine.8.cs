@@ -1,7 +1,6 @@
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Operativi.Entity;
 using System;
 using System.Collections.Generic;
 using System.Data;

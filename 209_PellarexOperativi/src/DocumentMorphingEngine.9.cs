@@ -10,17 +10,9 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Contabilita;
-using Pellarex.Operativo;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Operativi;
-using Pellarex.UmeColli;
-using Pellarex.Fiscale;
-using Pellarex.Service;
-using Pellarex.Common.MovimentiMagazzino;
-using Pellarex.Licenza;
 using Pellarex.Servizi;
-using Pellarex.EstroAF.Enum;
-using Pellarex.UtilityGestionale.Enum;
 using Pellarex.Vendite;
 
 namespace Pellarex.Operativi

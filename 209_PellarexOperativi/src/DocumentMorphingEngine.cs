@@ -5,11 +5,8 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
-using Pellarex.Cnf;
 using Pellarex.Enum;
 using Pellarex.Common;
-using Pellarex.Common.Enum;
-using Pellarex.Common.UtilityGestionale;
 
 namespace Pellarex.Operativi
 {

@@ -4,28 +4,13 @@ using System.Data;
 using System.Linq;
 using Pellarex.Analitica;
 using Pellarex.Anagrafiche;
-using Pellarex.Anagrafiche.Contabilita;
 using Pellarex.Common;
-using Pellarex.Common.UtilityGestionale;
 using Pellarex.Contabilita;
-using Pellarex.Core;
-using Pellarex.Core.Filtro;
-using Pellarex.Core.Framework;
-using Pellarex.Crm;
-using Pellarex.Crm.Enums;
-using Pellarex.Data;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Anagrafiche.Contatti;
 using Pellarex.Magazzino;
 using Pellarex.Tabelle;
-using Pellarex.Contabilita.Contatti;
-using Pellarex.Anagrafiche.Magazzino;
 using Pellarex.Operativi;
-using Pellarex.Anagrafiche.Ricerche;
-using Pellarex.Common.DataLayer;
-using Pellarex.Operativi.Contatti;
-using Pellarex.Pagamenti;
 
 namespace Pellarex.Operativi
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pellarex.EstroAF;
-using Pellarex.Common.UtilityGestionale;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Analitica;
 using Pellarex.Common;

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Pellarex.Common;
-using Pellarex.DataDB;
 using Pellarex.Anagrafiche;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
@@ -12,12 +11,8 @@ using Pellarex.Contabilita;
 using Pellarex.Magazzino;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Analitica;
-using Pellarex.DataLayers;
 
-using Pellarex.Scadenze;
 using Pellarex.Servizi;
-using Pellarex.DataLayers.Entity;
-using Pellarex.Common.UtilityGestionale;
 
 namespace Pellarex.Operativi
 {

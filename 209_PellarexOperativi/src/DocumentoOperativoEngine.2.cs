@@ -7,7 +7,6 @@ using System.Text;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
-using Pellarex.Common.UtilityGestionale;
 using Pellarex.Enum;
 using Pellarex.Tabelle;
 using Pellarex.Scadenziario;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pellarex.EntityV2018;
 using System.Data.Common;
 using System.Data;
 using Pellarex.EstroAF;

@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using Pellarex.Analitica;
 using Pellarex.Common;
 using Pellarex.Contabilita;
-using Pellarex.MelreRo;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
-using Pellarex.Operativi.Iva;
-using Pellarex.Operativi.Persistence;
 using Pellarex.Vendite;
-using Pellarex.Common.UtilityGestionale;
 
 namespace Pellarex.Operativi
 {

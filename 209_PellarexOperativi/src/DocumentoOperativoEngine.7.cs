@@ -1,27 +1,20 @@
 using Pellarex.Acquisti;
-using Pellarex.Anagrafica;
 using Pellarex.Common;
 using Pellarex.Contabilita;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Data;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Reporting;
-using Pellarex.EstroAF.UserControls.Buttons;
 using Pellarex.Intrastat;
 using Pellarex.Scadenziario;
-using Pellarex.Scorporo;
 using Pellarex.Servizi;
 using Pellarex.Tabelle;
 using Pellarex.Trasporti;
 using Pellarex.Vendite;
-using Pellarex.Common.UtilityGestionale;
 using LCode = Pellarex.Contabilita.LCode;
 using System;
 using System.Data;
 using System.Linq;
-using EDIOperativi;
-using Pellarex.Attivita;
 
 namespace Pellarex.Operativi
 {

@@ -11,9 +11,7 @@ namespace Pellarex.Operativi
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Engines;
     using Pellarex.Enum;
-    using Pellarex.Operativi.Common;
     using Pellarex.Trasporti;
-    using Pellarex.Scadenze;
 
     public partial class DocumentoOperativoEngine : DocumentoCommonEngine
     {

@@ -16,7 +16,6 @@ using Pellarex.Scadenziario;
 using Pellarex.Trasporti;
 using Pellarex.Intrastat;
 using Pellarex.Vendite;
-using Pellarex.Common.UtilityGestionale;
 
 
 namespace Pellarex.Operativi {

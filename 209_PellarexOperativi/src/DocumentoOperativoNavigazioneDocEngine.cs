@@ -1,5 +1,4 @@
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Enum;
 using Pellarex.Common;
 using System.Collections.Generic;
 using System.Linq;

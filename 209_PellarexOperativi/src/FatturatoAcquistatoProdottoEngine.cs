@@ -2,7 +2,6 @@ namespace Pellarex.Operativi
 {
     using System.Collections.Generic;
     using Pellarex.Common;
-    using Pellarex.Common.Contabilita;
     using Pellarex.Enum;
     using Pellarex.EstroAF;
 

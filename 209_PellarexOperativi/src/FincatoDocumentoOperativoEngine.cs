@@ -8,7 +8,6 @@ using Pellarex.EstroAF;
 using Pellarex.Common;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Cache;
 
 namespace Pellarex.Operativi
 {

@@ -2,15 +2,9 @@ using System;
 using System.Data;
 using System.Text;
 using Pellarex.Common;
-using Pellarex.ComponentModel;
-using Pellarex.CrossText;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.DataValidation;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.Messaging;
-using Pellarex.Translation;
-using Pellarex.Utility;
 
 namespace Pellarex.Operativi
 {

@@ -7,10 +7,8 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.Servizi;
 using Pellarex.Common;
 using Pellarex.Anagrafiche;
-using Pellarex.Documenti;
 using Pellarex.Enum;
 using System.Data;
-using Pellarex.Common.Enum;
 
 namespace Pellarex.Operativi
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Text;
-using DataDB;
 using Pellarex.Anagrafiche;
 using Pellarex.Common;
 using Pellarex.Contabilita;
@@ -12,15 +11,9 @@ using Pellarex.Magazzino;
 using Pellarex.Servizi;
 using Pellarex.Tabelle;
 using Pellarex.Vendite;
-using Pellarex.Vendite.DAL;
 using Pellarex.Enum;
-using Pellarex.Magazzino.Entity;
 using System.Collections.Generic;
 using Pellarex.Acquisti;
-using ScadenzeDataLayer;
-using MagazzinoDataLayer;
-using AnaliticaEngine;
-using AnaliticaEntity;
 
 namespace Pellarex.Operativi
 {

@@ -3,12 +3,8 @@ using System.Text;
 using System.Data;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Cache;
-using Pellarex.EstroAF.Common;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Utility;
-using Pellarex.EstroAF.Engines.Logging;
 
 namespace Pellarex.Operativi
 {

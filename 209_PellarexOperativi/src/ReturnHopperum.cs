@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pellarex.Common;
-using Pellarex.CommonEntity;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Operativi;

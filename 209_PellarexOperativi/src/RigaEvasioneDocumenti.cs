@@ -1,4 +1,3 @@
-using Pellarex.CoreFramework;
 using Pellarex.EstroAF;
 
 namespace Pellarex.Operativi

@@ -4,27 +4,15 @@ using Pellarex.CRM;
 using Pellarex.EstroAF;
 
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.LinqDataDB;
-using Pellarex.Operativi.Scontistica;
-using Pellarex.Operativi.Scontistica.Enum;
 using Pellarex.Scadenziario;
 using Pellarex.Servizi;
 using Pellarex.Tabelle;
 using Pellarex.Trasporti;
-using Pellarex.Trasporti.LinqDataDB;
 using Pellarex.Common;
-using Pellarex.Common.Entity.DataInterface;
-using Pellarex.Common.Enum;
-using Pellarex.Common.LinqDataDB;
 
 using Pellarex.Acquisti;
 using Pellarex.Anagrafiche;
-using Pellarex.Documenti;
-using Pellarex.Documenti.Enum;
 using Pellarex.Magazzino;
-using Pellarex.Servizi.Enum;
-using Pellarex.Sistemistica;
-using Pellarex.Trasporti.Enum;
 using Pellarex.Vendite;
 
 using Pellarex.Enum;

@@ -7,7 +7,6 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
-using Pellarex.Utility.Common;
 
 namespace Pellarex.Operativi
 {

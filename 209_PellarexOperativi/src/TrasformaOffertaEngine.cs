@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.JsonSerialize;
 using Pellarex.EstroAF.Factories;
 using Pellarex.EstroAF.Engines;
-using Pellarex.EstroAF.DataLayers;
 using Pellarex.Common;
-using Pellarex.Utility;
-using Pellarex.Operativi.Common;
 using System.Linq.Expressions;
 
 namespace Pellarex.Operativi

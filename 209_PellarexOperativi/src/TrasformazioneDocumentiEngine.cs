@@ -5,7 +5,6 @@ namespace Pellarex.Operativi
     using Pellarex.EstroAF;
     using Pellarex.EstroAF.Engines;
     using Pellarex.EstroAF.Factories;
-    using Pellarex.EstroAF.Utilities;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -1,6 +1,5 @@
 using Pellarex.Acquisti;
 using Pellarex.Analitica;
-using Pellarex.DistinteApp;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;

@@ -1,5 +1,4 @@
 using Pellarex.Cespiti;
-using Pellarex.CommonPrepareEngine;
 using Pellarex.Contabilita;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Magazzino;

@@ -1,5 +1,4 @@
 using Pellarex.Acquisti;
-using Pellarex.CommonPrepareEngine;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
 using Pellarex.Operativi;

@@ -9,18 +9,14 @@ using Pellarex.Operativi;
 using Pellarex.Contabilita;
 using Pellarex.DistintaBase;
 using Pellarex.Terzisti;
-using Pellarex.Commerciale;
 using Pellarex.Vendite;
 using Pellarex.Magazzino;
-using Pellarex.Timesheet;
 using Pellarex.Acquisti;
 using Pellarex.Analitica;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Factories;
 using Pellarex.ProduzioneAvanzata;
-using Pellarex.ProduzioneAvanzata.Dataset;
 using Pellarex.Qualita;
-using Pellarex.Scadenze;
 
 namespace  Pellarex.Common
 {

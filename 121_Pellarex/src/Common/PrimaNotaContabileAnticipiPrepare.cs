@@ -3,25 +3,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Pellarex.Anagrafiche;
-using Pellarex.CauzioniLocazioni;
 using Pellarex.Common;
 using Pellarex.Contabilita;
-using Pellarex.CoreData;
-using Pellarex.CoreEntity;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Professionisti;
 using Pellarex.Scadenziario;
-using Pellarex.Scadenziario.DataLayers;
-using Pellarex.Scadenziario.AlbeTor;
-using Pellarex.Scadenziario.Entities;
-using Pellarex.TabelleDiSistema;
-using Pellarex.TabelleDiSistema.AlbeTor;
-using Pellarex.DataLayers;
-using Pellarex.Analitica.AlbeTor;
-using Pellarex.Contabilita.DataLayers;
 
 namespace Pellarex.Common
 {

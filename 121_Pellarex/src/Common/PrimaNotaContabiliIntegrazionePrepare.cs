@@ -4,7 +4,6 @@ using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Scadenziario;
-using Pellarex.Scadenziario.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pellarex.Analitica;
-using Pellarex.CentroDiCostoAnalitica;
 using Pellarex.Contabilita;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Helpers;
 using Pellarex.Scadenziario;
 
 namespace Pellarex.Common

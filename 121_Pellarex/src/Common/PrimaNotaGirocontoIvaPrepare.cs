@@ -1,11 +1,8 @@
 using Pellarex.Analitica;
-using Pellarex.Collections;
 using Pellarex.Contabilita;
-using Pellarex.Direct2020;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Operativi;
-using Pellarex.Scadenze;
 using System;
 using System.Data;
 using System.Linq;

@@ -5,11 +5,9 @@ using System.Linq;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.DataLayerProvider;
 using Pellarex.Enum;
 using Pellarex.Contabilita;
 using Pellarex.Scadenziario;
-using Pellarex.EstroAF.DataLayers;
 
 namespace Pellarex.Common
 {

@@ -1,5 +1,4 @@
 using Pellarex.Acquisti;
-using Pellarex.EstroAF.EntityBase;
 using Pellarex.EstroAF.Factories;
 using Pellarex.ProduzioneAvanzata;
 

@@ -9,7 +9,6 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
 using Pellarex.Analitica;
 using Pellarex.Operativi;
-using Pellarex.Secondaria;
 using Pellarex.Vendite;
 using Pellarex.Qualita;
 

@@ -2,8 +2,6 @@ using System;
 
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.EntityBase;
-using Pellarex.Utility;
 using Pellarex.Anagrafiche;
 using Pellarex.Enum;
 using Pellarex.Common;

@@ -1,12 +1,9 @@
 using Pellarex.Analitica;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Enum.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Magazzino;
-using Pellarex.TabelleAmmin;
-using Pellarex.UtilityGestionale;
 
 namespace Pellarex.Qualita
 {

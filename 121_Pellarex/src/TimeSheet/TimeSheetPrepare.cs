@@ -2,13 +2,11 @@ using Pellarex.Anagrafiche;
 using Pellarex.Analitica;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Enum.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
 using Pellarex.Servizi;
-using Pellarex.TabelleAmmin;
 using Pellarex.TimeSheet;
 using System.Linq;
 

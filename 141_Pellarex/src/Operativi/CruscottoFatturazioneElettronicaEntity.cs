@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.Xml.Schema;
 using Pellarex.Common;
 using Pellarex.EstroAF;
-using Pellarex.UtilityGestionale;
 #endregion
 
 namespace Pellarex.Operativi

@@ -7,7 +7,6 @@ using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Entity;
 using Pellarex.Tabelle;
-using Pellarex.Utility;
 
 namespace Pellarex.Operativi
 {

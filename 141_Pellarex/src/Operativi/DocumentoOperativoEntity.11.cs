@@ -8,8 +8,6 @@ using Pellarex.Enum;
 using Pellarex.Common;
 using Pellarex.Tabelle;
 using Pellarex.Intrastat;
-using Pellarex.Scadenze;
-using Pellarex.Commerciale;
 using Pellarex.Agenti;
 using System.Data;
 using Pellarex.Analitica;

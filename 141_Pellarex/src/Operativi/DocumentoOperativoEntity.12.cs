@@ -1,15 +1,8 @@
 using Pellarex.Common;
-using Pellarex.Constants;
-using Pellarex.CoreClientServer.Base_project.Common;
-using Pellarex.CoreFramework;
-using Pellarex.CoreFramework.Entity;
-using Pellarex.CoreFramework.Log;
 using Pellarex.Entity;
 using Pellarex.EstroAF;
 using Pellarex.Scadenziario;
 using Pellarex.Trasporti;
-using Pellarex.UtilityGestionale.ClientServer;
-using Pellarex.WCF;
 using System;
 using System.Collections.Generic;
 

@@ -5,9 +5,7 @@ using System.Linq;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Cantieri;
 using System.Runtime.Serialization;
-using Pellarex.Core;
 using Pellarex.Analitica;
 
 namespace Pellarex.Operativi

@@ -5,11 +5,7 @@ using Pellarex.Agenti;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.Intrastat;
-using Pellarex.LibFramework.Core;
-using Pellarex.Scadenze;
 using Pellarex.Tabelle;
-using Pellarex.Utility;
-using Pellarex.Utility.Extensions;
 
 namespace Pellarex.Operativi
 {

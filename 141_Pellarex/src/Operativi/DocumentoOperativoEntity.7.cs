@@ -2,17 +2,8 @@ using System;
 using System.Collections.Generic;
 using Pellarex.Common;
 using Pellarex.Enum;
-using Pellarex.Estroform.BusinessLogic;
-using Pellarex.Estroform.Context;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.BusinessLogic;
-using Pellarex.EstroAF.Resources;
-using Pellarex.Localization;
-using Pellarex.OperativiModulo;
 using Pellarex.Scadenziario;
-using Pellarex.StampaBase.Journal;
-using Pellarex.StampaBase;
-using Pellarex.Utility;
 
 using System.Linq;
 

@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.Enum;
-using Pellarex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -6,11 +6,6 @@ using Pellarex.EstroAF;
 using Pellarex.Analitica;
 using Pellarex.Common;
 using Pellarex.Tabelle;
-using Pellarex.Clienti;
-using Pellarex.Fornitori;
-using Pellarex.PartiteGenerate;
-using Pellarex.Pagamenti;
-using Pellarex.Abbuono;
 using Pellarex.Magazzino;
 using Pellarex.Scadenziario;
 

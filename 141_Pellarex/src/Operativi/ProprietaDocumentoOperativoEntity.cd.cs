@@ -5,12 +5,10 @@ namespace Pellarex.Operativi
 	using System.Runtime.Serialization;
 	using System.Xml.Serialization;
 
-	using Pellarex.Scadenze;
 	using Pellarex.Intrastat;
 	using Pellarex.Tabelle;
 	using Pellarex.Agenti;
 	using Pellarex.Common;
-	using Pellarex.Common.Ordini;
 	using Pellarex.Analitica;
 
 	/// <summary>

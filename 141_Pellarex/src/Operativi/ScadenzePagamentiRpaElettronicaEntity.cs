@@ -1,13 +1,8 @@
 using System.Linq;
 using System.Runtime.Serialization;
 using System;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Condivisi;
-using Pellarex.Function;
-using Pellarex.Scadenze;
-using Pellarex.Agenzia;
 
 namespace Pellarex.Operativi
 {

@@ -1,12 +1,7 @@
 using System.Runtime.Serialization;
 using System;
-using Pellarex.Utility;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Condivisi;
-using Pellarex.Function;
-using Pellarex.Scadenze;
-using Pellarex.Agenzia;
 using Pellarex.Common;
 using Pellarex.Intrastat;
 

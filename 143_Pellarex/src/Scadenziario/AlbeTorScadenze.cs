@@ -1,8 +1,6 @@
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.DataLayer;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.Logging;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 

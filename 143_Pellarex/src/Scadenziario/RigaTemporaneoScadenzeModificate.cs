@@ -1,7 +1,6 @@
 using System;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.Strutture.Entity;
 using System.Runtime.Serialization;
 
 namespace Pellarex.Scadenziario

@@ -7,7 +7,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Scadenziario;
-using Pellarex.Utility;
 
 namespace Pellarex.Scadenziario {
     /// <summary>

@@ -5,7 +5,6 @@ using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.Scadenziario;
-using Pellarex.Utility;
 
 namespace Pellarex.Scadenziario {
     /// <summary>

@@ -1,9 +1,7 @@
 using Pellarex.Common;
-using Pellarex.CoreEngines;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
-using Pellarex.Utility;
 using Pellarex.Contabilita;
 
 using System;

@@ -1,10 +1,8 @@
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
-using Pellarex.EstroAF.Client;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
-using Pellarex.EstroAF.RestfulService.Entities;
 using Pellarex.Scadenziario;
 using System;
 using System.Collections.Generic;

@@ -1,11 +1,4 @@
-using Pellarex.Estratto.UIHelper;
 using Pellarex.EstroAF;
-using Pellarex.Interfaces;
-using Pellarex.MultiLanguage.Entity;
-using Pellarex.MultiLanguage.UIMultilanguage;
-using Pellarex.UIParameters;
-using Pellarex.UIComponent.ComponentModelHelper;
-using Pellarex.ComponentModel.ComponentModelHelper;
 
 namespace Pellarex.Scadenziario
 {

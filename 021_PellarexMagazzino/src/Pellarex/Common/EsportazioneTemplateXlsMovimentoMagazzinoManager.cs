@@ -3,8 +3,6 @@ using OfficeOpenXml;
 using OfficeOpenXml.Style;
 using Pellarex.EstroAF;
 using Pellarex.Common;
-using Pellarex.UtilityGestionale;
-using Pellarex.QardiaAF;
 using Newtonsoft.Json;
 
 namespace Pellarex.Common

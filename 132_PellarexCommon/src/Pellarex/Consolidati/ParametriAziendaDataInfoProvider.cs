@@ -2,7 +2,6 @@ using System;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Common;
-using Pellarex.EstroAF.Reflection;
 using System.Text;
 
 namespace Pellarex.Consolidati

@@ -1,10 +1,5 @@
-using Acme.Common;
-using Acme.EstroAF;
-using Acme.Analitica;
 using System.Linq;
 using System;
-using Acme.Anagrafiche;
-using Acme.Enum;
 
 namespace Acme.TimeSheet
 {
