@@ -56,7 +56,7 @@ namespace Pellarex.Widgets
                         var dataRow = dataTable.Rows[0];
 
                         base.AddRow(null, new TextItem("Id: {0}", dataRow.Field<int>("IdAnagrafica").ToString()).Text);
-                        base.AddRow(null, dataRow.GetField<string>("RagioneSociale"), new WidgetAction("ApriAnagrafica", null, WidgetActionTemplate.WidgetLink));
+                        base.AddRow(null, dataRow.GetField<string>("RagioneSociale"), new WidgetAction("ApriAnagrafica", null, WidgetActionTemplate.Hyperlink));
                         base.AddOptionalRow(null, dataRow.Field<string>("RagioneSociale2"));
 
                         // The VAT number takes precedence. The tax code is offered only when the
@@ -71,17 +71,17 @@ namespace Pellarex.Widgets
                         }
 
                         // indirizzo per mostrare la mappa
-                        base.AddRow(null, dataRow.Field<string>("Indirizzo"), new WidgetAction("ApriMappa", null, WidgetActionTemplate.WidgetLink));
+                        base.AddRow(null, dataRow.Field<string>("Indirizzo"), new WidgetAction("ApriMappa", null, WidgetActionTemplate.Hyperlink));
                         // Null parts concatenate as empty strings. For example, a null CAP and
                         // province with city "Milano" gives " Milano ()". Both address rows carry
                         // the ApriMappa link.
-                        base.AddRow(null, dataRow.Field<string>("Cap") + " " + dataRow.Field<string>("Citta") + " (" + dataRow.Field<string>("Provincia") + ")", new WidgetAction("ApriMappa", null, WidgetActionTemplate.WidgetLink));
+                        base.AddRow(null, dataRow.Field<string>("Cap") + " " + dataRow.Field<string>("Citta") + " (" + dataRow.Field<string>("Provincia") + ")", new WidgetAction("ApriMappa", null, WidgetActionTemplate.Hyperlink));
                         // The map action is given a separately built address rather than the
                         // displayed rows.
                         result.Data["IndirizzoPerMappa"] = GetShowMapAddress(dataRow);
 
                         string eMail = dataRow.Field<string>("E_mail");
-                        base.AddOptionalRow(null, eMail, new WidgetAction("InviaMail", null, WidgetActionTemplate.WidgetLink));
+                        base.AddOptionalRow(null, eMail, new WidgetAction("InviaMail", null, WidgetActionTemplate.Hyperlink));
                         // The e-mail is also returned in result.Data, next to the row that carries
                         // the InviaMail link.
                         result.Data["E_mail"] = eMail;

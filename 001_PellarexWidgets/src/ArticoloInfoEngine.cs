@@ -78,7 +78,7 @@ namespace Pellarex.Widgets
                              Entity.TipoControlloDisponibilita,
                              Entity.Quantita,
                              Entity.TipoDocumento,
-                             (Entity.CardEntityState == CardEntityState.New ? 0 : Entity.IdDocumento),
+                             (Entity.CardEntityState == CardEntityState.Added ? 0 : Entity.IdDocumento),
                              messageList
                             );
 
@@ -107,7 +107,7 @@ namespace Pellarex.Widgets
                         AddRow(new TextItem("Vendibile"), indici.Vendibile, "Numerico");
                     }
 
-                    AddRow(null, new TextItem("Vai a Cruscotto Articoli").Text, new WidgetAction("ApriCruscottoArticoli", null, WidgetActionTemplate.Drilldown));
+                    AddRow(null, new TextItem("Vai a Cruscotto Articoli").Text, new WidgetAction("ApriCruscottoArticoli", null, WidgetActionTemplate.Hyperlink));
   
                     // Availability messages reach the result only when the first reason is flagged
                     // for available quantity and the card is new or being modified. Otherwise they
@@ -115,7 +115,7 @@ namespace Pellarex.Widgets
                     CausaliMagazzino causale = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.Causale1);
                     if (causale.IsValid && causale.FlagQtaDisponibile == SiNoTipo.Si && messageList.Count > 0)
                     {
-                        if (Entity.CardEntityState == CardEntityState.Modify || Entity.CardEntityState == CardEntityState.New)
+                        if (Entity.CardEntityState == CardEntityState.Modified || Entity.CardEntityState == CardEntityState.Added)
                         {
                             result.MessageList.AddRange(messageList);
                         }

@@ -45,7 +45,7 @@ namespace Pellarex.Widgets
                         (this.AlbeTor, Entity.BancaDitta);
 
                     // bank
-                    base.AddRow(null, bancaDitta.Descrizione, new WidgetAction("ApriBanca", null, WidgetActionTemplate.WidgetLink));
+                    base.AddRow(null, bancaDitta.Descrizione, new WidgetAction("ApriBanca", null, WidgetActionTemplate.Hyperlink));
 
                     // accounting account
                     base.AddRow(new TextItem("Conto:"), bancaDitta.CodiceContoContabile);

@@ -162,7 +162,7 @@ namespace Pellarex.Widgets
                     base.AddRow(new TextItem("Fido"), dataRow.GetField<decimal>("FidoCommerciale"));
                 }
 
-                base.AddRow(null, dataRow.GetField<string>("RagioneSociale"), new WidgetAction("ApriAnagrafica", null, WidgetActionTemplate.WidgetLink));
+                base.AddRow(null, dataRow.GetField<string>("RagioneSociale"), new WidgetAction("ApriAnagrafica", null, WidgetActionTemplate.Hyperlink));
             }
             else
             {

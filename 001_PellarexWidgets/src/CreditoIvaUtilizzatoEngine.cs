@@ -48,7 +48,7 @@ namespace Pellarex.Widgets
 
                     base.AddRow(new TextItem("Utilizzato:"), creditoUtilizzato, "Valuta");
                     base.AddRow(new TextItem("Residuo:"), Entity.CreditoAnnoPrecedente - creditoUtilizzato, "Valuta");
-                    base.AddRow(new TextItem("Dettaglio"), "Dettaglio", new WidgetAction("ShowDetail", null, WidgetActionTemplate.DetailHyperlink));
+                    base.AddRow(new TextItem("Dettaglio"), "Dettaglio", new WidgetAction("ShowDetail", null, WidgetActionTemplate.Hyperlink));
 
                     result.Data.Add("CreditiAnnoPrecedenteUsatiPerMese", Entity.CreditiAnnoPrecedenteUsatiPerMese);
 

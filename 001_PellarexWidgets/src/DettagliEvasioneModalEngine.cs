@@ -40,7 +40,7 @@ namespace Pellarex.Widgets
             DataDB dataDB = DataDBFactory.DBCreate();
             System.Text.StringBuilder sqlSelect = new System.Text.StringBuilder();
 
-            var dataParameter = new DataParameter("Articolo", DataType.Text, Entity.Articolo);
+            var dataParameter = new DataParameter("Articolo", DataType.String, Entity.Articolo);
             // One LEFT JOIN per slot, so a code with no matching category keeps its code with a
             // null description.
             sqlSelect.Append(@"SELECT AV.CodCategoriaVariante1, CV1.Descrizione AS DescrizioneCategoriaVariante1,

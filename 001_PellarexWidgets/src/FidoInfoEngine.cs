@@ -79,7 +79,7 @@ namespace Pellarex.Widgets
         private DataParameters GetOpenCardParameters()
         {
             DataParameters result = new DataParameters();
-            result.Add(new DataParameter("itemName", DataType.Text, "FidoClienti"));
+            result.Add(new DataParameter("itemName", DataType.String, "FidoClienti"));
             result.Add(new DataParameter("id", DataType.Int, (Entity.FidoGestito ? Entity.IdAnagrafica : 0)));
             return result;
         }

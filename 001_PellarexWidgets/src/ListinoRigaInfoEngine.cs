@@ -64,9 +64,9 @@ namespace Pellarex.Widgets
                 if (Entity.IdListino > 0)
                 {
                     ListinoDataLayer dal = CreateDataLayer<ListinoDataLayer>("ListinoDataLayer");
-                    dataParameters.Add(new DataParameter("@IdListino", DataType.Int32, Entity.IdListino));
+                    dataParameters.Add(new DataParameter("@IdListino", DataType.Int, Entity.IdListino));
                     dataParameters.Add(new DataParameter("@CodArt", DataType.String, Entity.Prodotto));
-                    dataParameters.Add(new DataParameter("@DataRiferimento", DataType.DateTime, Entity.DataListino));
+                    dataParameters.Add(new DataParameter("@DataRiferimento", DataType.Date, Entity.DataListino));
                     dataParameters.Add(new DataParameter("@CodUnMis", DataType.String, Entity.UnMis));
 
                     dataDB.ExecuteRead(dataTable, dal.GetSqlStringCommand(SqlCommand.ListinoArticoloTestaPreferenziale, string.Empty, string.Empty, string.Empty), dataParameters);
@@ -133,7 +133,7 @@ namespace Pellarex.Widgets
                     // read may have filled both with its own columns and parameters.
                     dataTable = new DataTable();
                     dataParameters = new DataParameters();
-                    dataParameters.Add(new DataParameter("@IdPromozione", DataType.Int32, Entity.IdPromozione));
+                    dataParameters.Add(new DataParameter("@IdPromozione", DataType.Int, Entity.IdPromozione));
                     dataDB.ExecuteRead(dataTable, dl.GetSqlStringCommandNew(SqlCommandPromozioni.PromozioneDecoded, string.Empty), dataParameters);
 
                     if (dataTable.Rows.Count == 1)

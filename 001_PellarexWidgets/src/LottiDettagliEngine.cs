@@ -78,12 +78,12 @@ namespace Pellarex.Widgets
             int nrDetMov = CalcolaNumeroDettaglio();
 
             dataParameters.Add(new DataParameter("@Articolo", DataType.String, Entity.Articolo));
-            dataParameters.Add(new DataParameter("@IdDoc", DataType.Int32, Entity.IdDocumento));
-            dataParameters.Add(new DataParameter("@NrDettaglio", DataType.Int32, nrDetMov));
+            dataParameters.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
+            dataParameters.Add(new DataParameter("@NrDettaglio", DataType.Int, nrDetMov));
             // @IdRiga is added only for line-level documents, because only the line-level WHERE
             // clause refers to it.
             if (!Entity.TestaProduzione)
-                dataParameters.Add(new DataParameter("@IdRiga", DataType.Int32, Entity.IdRiga));
+                dataParameters.Add(new DataParameter("@IdRiga", DataType.Int, Entity.IdRiga));
 
             // Codice picks one label per row in this order: lot code, then serial description,
             // then the first non-empty of the five variant descriptions, else ''. An article
@@ -352,7 +352,7 @@ namespace Pellarex.Widgets
 
             DettagliEvasioneModalEngine engine = EngineFactory.CreateEngine<DettagliEvasioneModalEngine>("DettagliEvasioneModal", null);
             var entity = new GenericParamEntity();
-            entity.Parameters.Add(new DataParameter("Articolo", DataType.Int32, Entity.Articolo));
+            entity.Parameters.Add(new DataParameter("Articolo", DataType.Int, Entity.Articolo));
             var detailEntity = engine.ExecuteRead<DettagliEvasioneModalEntity>(entity);
 
             detailEntity.RigheDettaglioEvasione = Entity.RigheDettaglioEvasione;

@@ -52,7 +52,7 @@ namespace Pellarex.Widgets
                         parms.Add(new DataParameter("@idAnagrafica", DataType.Int, Entity.IdAnagrafica));
                         // Each notes table has one boolean flag column per document type. A note
                         // is listed when the flag for the current document type is true.
-                        parms.Add(new DataParameter("@documentoSelezionato", DataType.Bool, true));
+                        parms.Add(new DataParameter("@documentoSelezionato", DataType.Boolean, true));
 
                         DataDB db = DataDBFactory.DBCreate();
                         DataTable dataTable = new DataTable();

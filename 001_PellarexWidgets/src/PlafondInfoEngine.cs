@@ -69,7 +69,7 @@ namespace Pellarex.Widgets
             StringBuilder stmt = new StringBuilder();
             stmt.Append("SELECT PlafondDisponibile, PlafondUtilizzato, PlafondResiduo1, PlafondResiduo2 ");
             stmt.Append("FROM COGParametriIva WHERE Anno = YEAR(@DataPlafond)");
-            DataParameter parameter = new DataParameter("@DataPlafond", DataType.DateTime, dataCalcolo);
+            DataParameter parameter = new DataParameter("@DataPlafond", DataType.Date, dataCalcolo);
             DataDB db = DataDBFactory.DBCreate();
             DataTable dt = new DataTable();
             db.ExecuteRead(dt, stmt.ToString(), parameter);

@@ -78,8 +78,8 @@ namespace Pellarex.Widgets
 
             parameters.Add(new DataParameter("DataInizioEsercizio", DataType.Date, esercizio.DataInizio));
             parameters.Add(new DataParameter("DataCalcolo", DataType.Date, Entity.DataCalcolo));
-            parameters.Add(new DataParameter("Articolo", DataType.Text, Entity.Articolo));
-            parameters.Add(new DataParameter("Deposito", DataType.Text, Entity.Deposito));
+            parameters.Add(new DataParameter("Articolo", DataType.String, Entity.Articolo));
+            parameters.Add(new DataParameter("Deposito", DataType.String, Entity.Deposito));
             datadb.ExecuteRead(progressiviValori, sqlQuery.ToString(), parameters);
             // Reads MAGInfoProgressivi a second time to get the names together with their display
             // descriptions.
@@ -103,7 +103,7 @@ namespace Pellarex.Widgets
             {
                 // Added to the shared collection only now, because only the two queries below use
                 // @Magazzino.
-                parameters.Add(new DataParameter("Magazzino", DataType.Text, Entity.Magazzino));
+                parameters.Add(new DataParameter("Magazzino", DataType.String, Entity.Magazzino));
                 DataTable quantitàIniziale = new DataTable();
                 // Matches Magazzino with LIKE, so wildcards in the value cover several warehouses.
                 // ISNULL makes both sums 0 when no opening stock is recorded.

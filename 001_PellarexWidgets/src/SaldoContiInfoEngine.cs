@@ -44,7 +44,7 @@ namespace Pellarex.Widgets
         {
             DataParameters stmtparam = new DataParameters();
 
-            stmtparam.Add(new DataParameter("@Codconto", DataType.Text, Entity.CodiceConto));
+            stmtparam.Add(new DataParameter("@Codconto", DataType.String, Entity.CodiceConto));
             // Manually entered documents always filter by the entity's party. Otherwise the item
             // name decides: SaldoContiInfo asks for the bare account (type Nessuna, id 0) and
             // SaldoAnagInfo for the entity's party. Any other name adds neither parameter.
@@ -69,7 +69,7 @@ namespace Pellarex.Widgets
             }
 
             // A null evaluation date falls back to the application's working date.
-            stmtparam.Add(new DataParameter("@DataCompetenza", DataType.DateTime, (DBHelper.IsNullDate(Entity.DataValutazione) ? UserContext.Current.DataApplicazione : Entity.DataValutazione )));
+            stmtparam.Add(new DataParameter("@DataCompetenza", DataType.Date, (DBHelper.IsNullDate(Entity.DataValutazione) ? UserContext.Current.DataApplicazione : Entity.DataValutazione )));
 
             DataDB db = DataDBFactory.DBCreate();
             DataTable dt = new DataTable();
@@ -84,7 +84,7 @@ namespace Pellarex.Widgets
                 AddRow(new TextItem("Saldo:"), row.Field<decimal>("Saldo"), "Valuta");
                 // Only the account variant offers the drill-down to the ledger card.
                 if (mItemName == "SaldoContiInfo")
-                    AddRow(null, "Vai a Scheda Contabile", new WidgetAction("ApriSchedaContabile", null, WidgetActionTemplate.Drilldown));
+                    AddRow(null, "Vai a Scheda Contabile", new WidgetAction("ApriSchedaContabile", null, WidgetActionTemplate.Hyperlink));
             }
         }
         #endregion

@@ -56,9 +56,9 @@ namespace Pellarex.Widgets
                 AddRow(new TextItem("Costi Consuntivo"), Entity.TotaleCostiConsuntivo);
                 // Times are formatted as hours and minutes through ConvertHelper, while costs are
                 // passed as raw values.
-                AddRow(new TextItem("Tempi Cons."), Pellarex.EstroAF.Core.ConvertHelper.ToString(Entity.TotaleTempoConsuntivo, TimeInputFormat.HoursMinutes));
+                AddRow(new TextItem("Tempi Cons."), Pellarex.EstroAF.Core.ConvertHelper.ToString(Entity.TotaleTempoConsuntivo, TimeInputFormat.HourMinute));
                 AddRow(new TextItem("Costi Preventivo"), Entity.TotaleCostiPreventivo);
-                AddRow(new TextItem("Tempi Prev."), Pellarex.EstroAF.Core.ConvertHelper.ToString(Entity.TotaleTempoPreventivo, TimeInputFormat.HoursMinutes));
+                AddRow(new TextItem("Tempi Prev."), Pellarex.EstroAF.Core.ConvertHelper.ToString(Entity.TotaleTempoPreventivo, TimeInputFormat.HourMinute));
             }
 
             return result;

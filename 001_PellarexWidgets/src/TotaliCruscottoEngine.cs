@@ -55,7 +55,7 @@ namespace Pellarex.Widgets
                 if (!String.IsNullOrWhiteSpace(Entity.Articolo))
                 {
                     sqlSelect.Append("WHERE CodArt = @CodArt ");
-                    dataDB.ExecuteRead(dt, sqlSelect.ToString(), new DataParameter("@CodArt", DataType.Text, Entity.Articolo));
+                    dataDB.ExecuteRead(dt, sqlSelect.ToString(), new DataParameter("@CodArt", DataType.String, Entity.Articolo));
                 }
                 else
                 {

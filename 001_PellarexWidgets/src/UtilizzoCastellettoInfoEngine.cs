@@ -80,8 +80,8 @@ namespace Pellarex.Widgets
         private void RiempiRigheBanche()
         {
             DataParameters args = new DataParameters();
-            args.Add(new DataParameter("@DataDistinta", DataType.DateTime, UserContext.Current.DataApplicazione));
-            args.Add(new DataParameter("@InternalCall", DataType.Bool, false));
+            args.Add(new DataParameter("@DataDistinta", DataType.Date, UserContext.Current.DataApplicazione));
+            args.Add(new DataParameter("@InternalCall", DataType.Boolean, false));
             if (Entity.TipoDocumento == TipologiaDocumento.RibaAccetAnticipi)
             {
                 Entity.RigheBanche = CreateTempTableSP<RigaCastellettoBanche>("Righe", "COGImpegnoPortafoglioAnticipi", args, "Banca");

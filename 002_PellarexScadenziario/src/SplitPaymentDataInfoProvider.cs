@@ -202,7 +202,7 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("RataApertura", DataType.Int, rataApertura));
             // The parameter is added only when a cutoff exists. Both this query and
             // GetTotaleImpostaReverseCharge test for it before adding the date condition.
-            if (!DBHelper.IsNullDate(dataInizioSplitPayment)) { par.Add(new DataParameter("DataInizioSplitPayment", DataType.DateTime, dataInizioSplitPayment)); }            
+            if (!DBHelper.IsNullDate(dataInizioSplitPayment)) { par.Add(new DataParameter("DataInizioSplitPayment", DataType.Date, dataInizioSplitPayment)); }            
 
             StringBuilder cmd = new StringBuilder();
             cmd.Append("SELECT ISNULL(PNT.TotImposta,0) AS TotaleImposta, ISNULL(PNT.TotDocumento,0) AS TotaleDocumento, ");

@@ -40,8 +40,8 @@ namespace Pellarex.Contabilita
             var sqlCommand = new System.Text.StringBuilder();
             var parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("dataRicezione", DataType.DateTime, param.DataRicezione));
-            parameters.Add(new DataParameter("partitaIva", DataType.StringFixedLength, param.PartitaIva));
+            parameters.Add(new DataParameter("dataRicezione", DataType.Date, param.DataRicezione));
+            parameters.Add(new DataParameter("partitaIva", DataType.String, param.PartitaIva));
 
             sqlCommand.Append(@"select STDAnagrafiche.idanagrafica, STDAnagrafiche.codicefiscale, STDAnagrafiche.partitaiva 
                             FROM STDAnagrafiche

@@ -176,7 +176,7 @@ namespace Pellarex.Contabilita
             sqlCommand.Append("INNER JOIN COGParametriIvaAttivitaRighe ON COGParametriIvaAttivitaTeste.CodAttivita = COGParametriIvaAttivitaRighe.CodAttivita ");
             sqlCommand.Append("WHERE Anno = @anno");
 
-            return DataDBFactory.DBCreate().ExecuteRead<List<LiquidazioneIvaAttivita>>(sqlCommand.ToString(), new DataParameter("@anno", Pellarex.EstroAF.DataType.Integer, this.mAnno));
+            return DataDBFactory.DBCreate().ExecuteRead<List<LiquidazioneIvaAttivita>>(sqlCommand.ToString(), new DataParameter("@anno", Pellarex.EstroAF.DataType.Int, this.mAnno));
         }
 
         /// <summary>
@@ -295,8 +295,8 @@ namespace Pellarex.Contabilita
         {
             DataParameters parameters = new DataParameters
             {
-                new DataParameter("@anno", DataType.Integer, anno),
-                new DataParameter("@periodo", DataType.Integer, periodo)
+                new DataParameter("@anno", DataType.Int, anno),
+                new DataParameter("@periodo", DataType.Int, periodo)
             };
 
             StringBuilder sqlCommand = new StringBuilder();
@@ -318,9 +318,9 @@ namespace Pellarex.Contabilita
             DataParameters parameters = new DataParameters();
             DataTable dataProvvisorio = new DataTable();
 
-            parameters.Add(new DataParameter("@Anno", DataType.Integer, this.mAnno));
-            parameters.Add(new DataParameter("@codAttivita", DataType.StringFixedLength, codAttivita));
-            parameters.Add(new DataParameter("@Periodo", DataType.Integer, DICEMBRE));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, this.mAnno));
+            parameters.Add(new DataParameter("@codAttivita", DataType.String, codAttivita));
+            parameters.Add(new DataParameter("@Periodo", DataType.Int, DICEMBRE));
 
             sqlCommand = @"SELECT SUM(ISNULL(COGIvaLiquidazioniAttivita.IVAProrata,0)) As Totale  
                     FROM COGIvaLiquidazioniAttivita 

@@ -243,7 +243,7 @@ namespace Pellarex.Contabilita
 
 			// A non-null scalar means at least one final row matched.
 			return (DataDBFactory.DBCreate().ExecuteScalar(sql.ToString(),
-				new DataParameter("@anno", DataType.Integer, mAnno)) != null);
+				new DataParameter("@anno", DataType.Int, mAnno)) != null);
 		}
 
 		/// <summary>
@@ -257,14 +257,14 @@ namespace Pellarex.Contabilita
 			sql.Append("WHERE Anno >= @anno AND ValoriDefinitivi <> 0 ");
 
 			return (DataDBFactory.DBCreate().ExecuteScalar(sql.ToString(),
-				new DataParameter("@anno", DataType.Integer, mAnno)) != null);
+				new DataParameter("@anno", DataType.Int, mAnno)) != null);
 		}
 
 		private LiquidazioneIva CreaEDILiquidazioni(short anno, short periodo)
 		{
 			DataParameters parametri = new DataParameters();
-			parametri.Add(new DataParameter("@anno", DataType.Integer, anno));
-			parametri.Add(new DataParameter("@periodo", DataType.Integer, periodo));
+			parametri.Add(new DataParameter("@anno", DataType.Int, anno));
+			parametri.Add(new DataParameter("@periodo", DataType.Int, periodo));
 
 			StringBuilder sql = new StringBuilder();
 			sql.Append("SELECT * ");
@@ -277,8 +277,8 @@ namespace Pellarex.Contabilita
 		private Decimal GetTotaleCreditoAnnoPrecUsato()
 		{
 			DataParameters parametri = new DataParameters();
-			parametri.Add(new DataParameter("@anno", DataType.Integer, mAnno));
-			parametri.Add(new DataParameter("@periodo", DataType.Integer, mPeriodo));
+			parametri.Add(new DataParameter("@anno", DataType.Int, mAnno));
+			parametri.Add(new DataParameter("@periodo", DataType.Int, mPeriodo));
 
 			StringBuilder sql = new StringBuilder();
 			sql.Append("SELECT ISNULL(SUM(CreditoAnnoPrecUsato),0) AS TotaleCreditoAnnoPrecUsato ");
@@ -604,7 +604,7 @@ namespace Pellarex.Contabilita
 		private decimal GetSommaIVAProrataProvv(int anno)
 		{
 			DataParameters parametri = new DataParameters();
-			parametri.Add(new DataParameter("@anno", DataType.Integer, anno));
+			parametri.Add(new DataParameter("@anno", DataType.Int, anno));
 
 			StringBuilder sql = new StringBuilder();
 			sql.Append("SELECT ISNULL(SUM(ISNULL(IVAProrata,0)),0) AS Importo ");
@@ -617,8 +617,8 @@ namespace Pellarex.Contabilita
 		private Decimal GetTotaleCreditoAnnoPrecedenteUsatoIva()
 		{
 			DataParameters parametri = new DataParameters();
-			parametri.Add(new DataParameter("@anno", DataType.Integer, mAnno));
-			parametri.Add(new DataParameter("@periodo", DataType.Integer, mPeriodo));
+			parametri.Add(new DataParameter("@anno", DataType.Int, mAnno));
+			parametri.Add(new DataParameter("@periodo", DataType.Int, mPeriodo));
 
 			StringBuilder sql = new StringBuilder();
 			// Excludes the current period so its own VP16 variations are not counted.
@@ -639,7 +639,7 @@ namespace Pellarex.Contabilita
 			sql.Append("FROM COGIvaLiquidazioniVariazioni INNER JOIN COGIvaLiquidazioni ON COGIvaLiquidazioniVariazioni.IdLiquidazione = COGIvaLiquidazioni.IdLiquidazione ");
 			sql.Append("WHERE Anno = @anno AND CodVariazione <> 'VP16' ");
 
-			return DataDBFactory.DBCreate().ExecuteScalar<Decimal>(sql.ToString(), new DataParameter("@anno", DataType.Integer, mAnno));
+			return DataDBFactory.DBCreate().ExecuteScalar<Decimal>(sql.ToString(), new DataParameter("@anno", DataType.Int, mAnno));
 		}
 
 		#region Gestione Totali
@@ -696,7 +696,7 @@ namespace Pellarex.Contabilita
 			}
 
 			return DataDBFactory.DBCreate().ExecuteScalar<Decimal>(sql.ToString(),
-				new DataParameter("@anno", DataType.Integer, mAnno));
+				new DataParameter("@anno", DataType.Int, mAnno));
 		}
 
 		#endregion

@@ -438,7 +438,7 @@ namespace Pellarex.Contabilita
                 }
 
                 DataParameters param = new DataParameters();
-                param.Add(new DataParameter("@tipoPagamento", DataType.Char, this.mEntityInstance.XmlFatturazioneElettronica.TipoPagamento));
+                param.Add(new DataParameter("@tipoPagamento", DataType.String, this.mEntityInstance.XmlFatturazioneElettronica.TipoPagamento));
                 param.Add(new DataParameter("@NrRate", DataType.Int, this.mEntityInstance.NrRate));
                 List<string> giorniParam = new List<string>();
                 foreach (string giorno in this.mEntityInstance.XmlFatturazioneElettronica.GiorniTerminiPagamento.Split(','))
@@ -455,7 +455,7 @@ namespace Pellarex.Contabilita
                 foreach (XmlFatturazioneElettronicaRigaPagamento rigaPag in this.mEntityInstance.XmlFatturazioneElettronica.RighePagamento)
                 {
                     string nomeParam = "@modalitaPagamento" + modalitaParam.Count.ToString();
-                    param.Add(new DataParameter(nomeParam, DataType.Char, rigaPag.ModalitaPagamento ?? string.Empty));
+                    param.Add(new DataParameter(nomeParam, DataType.String, rigaPag.ModalitaPagamento ?? string.Empty));
                     modalitaParam.Add(nomeParam);
                 }
                 // An empty list becomes IN(NULL), which matches no row, so the query returns
@@ -553,7 +553,7 @@ namespace Pellarex.Contabilita
             foreach (XmlFatturazioneElettronicaRigaPagamento riga in this.mEntityInstance.XmlFatturazioneElettronica.RighePagamento)
             {
                 RigaScadenza scadenzaApertura = new RigaScadenza();
-                scadenzaApertura.State = EntityState.New;
+                scadenzaApertura.State = EntityState.Added;
                 scadenzaApertura.BancaDitta = this.mEntityInstance.ContropartePrimaNota.IdBancaDitta;
                 scadenzaApertura.BancaCliente = this.mEntityInstance.ContropartePrimaNota.IdBancaCliente;
                 scadenzaApertura.DescrizioneBancaDitta = AlbeTorCommon.GetBancheDitta(this.AlbeTor, scadenzaApertura.BancaDitta).Descrizione;
@@ -673,7 +673,7 @@ namespace Pellarex.Contabilita
             StringBuilder strQuery = new StringBuilder();
             DataTable dt = new DataTable();
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@modalitaPagamento", DataType.Char, riga.ModalitaPagamento));
+            param.Add(new DataParameter("@modalitaPagamento", DataType.String, riga.ModalitaPagamento));
             strQuery.Clear();
             strQuery.AppendFormat("SELECT IdTipologiaPagamento FROM STDTipologiePagamento WHERE ModalitaPagamento = @modalitaPagamento ", param);
             db.ExecuteRead(dt, strQuery.ToString(), param);

@@ -346,7 +346,7 @@ namespace Pellarex.Contabilita
             DataTable rdtBollatoIva = new DataTable();
             DataParameters param = new DataParameters();
             param.Add(new DataParameter("@Idbollato", DataType.Int, idBollato));
-            param.Add(new DataParameter("@Sezionale", DataType.Char, sezionale));
+            param.Add(new DataParameter("@Sezionale", DataType.String, sezionale));
             string queryRead = @"SELECT * FROM COGBollatiIVA WHERE IDBollato = @idBollato AND SezionaleIva = @Sezionale";
             db.ExecuteRead(rdtBollatoIva, queryRead, param);
             if(rdtBollatoIva.Rows.Count != 0)
@@ -394,7 +394,7 @@ namespace Pellarex.Contabilita
                 param.Add(new DataParameter("@NrPagine", DataType.Int, mNrPagine));
                 if (!string.IsNullOrWhiteSpace(mSezionale))
                 {
-                    param.Add(new DataParameter("@Sezionale", DataType.Char, mSezionale));
+                    param.Add(new DataParameter("@Sezionale", DataType.String, mSezionale));
                 }
                 string campoNrPagine = "";
                 string campoStampato = "";
@@ -464,7 +464,7 @@ namespace Pellarex.Contabilita
             StringBuilder query = new StringBuilder();
             DataParameters param = new DataParameters();
             param.Add(new DataParameter("@anno", DataType.Int, anno));
-            param.Add(new DataParameter("@codAttivita", DataType.Char, codAttivita));
+            param.Add(new DataParameter("@codAttivita", DataType.String, codAttivita));
             if (margine)
             {
                 if (tipoRegistro == TipoRegistro.IVAMargineGlobAcq)
@@ -509,7 +509,7 @@ namespace Pellarex.Contabilita
 
             param.Add(new DataParameter("@anno", DataType.Int, mAnno));
             param.Add(new DataParameter("@mese", DataType.Int, mPeriodo));
-            param.Add(new DataParameter("@codAttivita", DataType.Char, mCodAttivita));
+            param.Add(new DataParameter("@codAttivita", DataType.String, mCodAttivita));
 
             query.Append("SELECT IdBollato, GiorContStampato, RiepilogoStampato, RegIvaMargStampato, GiorMagStampato ");
             query.Append("FROM COGBollati ");
@@ -547,7 +547,7 @@ namespace Pellarex.Contabilita
             else if (mTipoRegistroBollato != TipoRegistro.RiepilogoRegistriIva && mTipoRegistroBollato != TipoRegistro.LibroGiornale && mTipoRegistroBollato != TipoRegistro.RiepilogoRegistroIvaAlMargine)
             {
 
-                param.Add(new DataParameter("@sezionale", DataType.Char, mSezionale));
+                param.Add(new DataParameter("@sezionale", DataType.String, mSezionale));
                 param.Add(new DataParameter("@idBollato", DataType.Int, rdtPeriodoRegBollati.Rows[0].GetField<int>("IdBollato")));
                 param.Add(new DataParameter("@tipoRegistro", DataType.Int, TipoRegistro.RegistroIVACorrispettivi));
                 param.Add(new DataParameter("@tipoVentilazione", DataType.Int, (int)mTipoVentilazione));
@@ -708,7 +708,7 @@ namespace Pellarex.Contabilita
             query.Append(queryOrderBy.ToString());
             DataTable rdtMalusMin = new DataTable();
             DataDB db = DataDBFactory.DBCreate();
-            param.Add(new DataParameter("@sezionaleiva", DataType.Char, sezionaleiva));
+            param.Add(new DataParameter("@sezionaleiva", DataType.String, sezionaleiva));
             db.ExecuteRead(rdtMalusMin, query.ToString(), param);
 
             if (rdtMalusMin.Rows.Count == 0)
@@ -885,7 +885,7 @@ namespace Pellarex.Contabilita
             DataDB db = DataDBFactory.DBCreate();
             DataParameters param = new DataParameters();
             param.Add(new DataParameter("@idBollato", DataType.Int, idBollato));
-            param.Add(new DataParameter("@sezionaleIva", DataType.Char, sezionale));
+            param.Add(new DataParameter("@sezionaleIva", DataType.String, sezionale));
             db.ExecuteRead(rdtQuery, query.ToString(), param);
             if (rdtQuery.Rows.Count == 0)
             {
@@ -1006,7 +1006,7 @@ namespace Pellarex.Contabilita
                 DataParameters param = new DataParameters();
                 param.Add(new DataParameter("@anno", DataType.Int, mAnno));
                 param.Add(new DataParameter("@mese", DataType.Int, mPeriodo));
-                param.Add(new DataParameter("@sezionaleIva", DataType.Char, sezionaleIva));
+                param.Add(new DataParameter("@sezionaleIva", DataType.String, sezionaleIva));
                 param.Add(new DataParameter("@tipoVentilazione", DataType.Int, mTipoVentilazione));
                 db.ExecuteRead(rdtDatiBollati, query.ToString(), param);
 
@@ -1261,7 +1261,7 @@ namespace Pellarex.Contabilita
             DataParameters param = new DataParameters();
             param.Add(new DataParameter("@anno", DataType.Int, anno));
             param.Add(new DataParameter("@periodo", DataType.Int, periodo));
-            param.Add(new DataParameter("@sezionale", DataType.Char, sezionale));
+            param.Add(new DataParameter("@sezionale", DataType.String, sezionale));
             StringBuilder query = new StringBuilder();
             query.Append("SELECT COGBollati.IdBollato ");
             query.Append("FROM COGBollati ");
@@ -1312,7 +1312,7 @@ namespace Pellarex.Contabilita
             DataDB db = DataDBFactory.DBCreate();
             DataParameters param = new DataParameters();
             param.Add(new DataParameter("@anno", DataType.Int, annoPrecente));
-            param.Add(new DataParameter("@sezionale", DataType.Char, sezionale));
+            param.Add(new DataParameter("@sezionale", DataType.String, sezionale));
             param.Add(new DataParameter("@tipoRegistro", DataType.Int, (int)tipoRegistro));
             StringBuilder query = new StringBuilder();
             query.Append("SELECT Descrizione ");

@@ -40,13 +40,13 @@ namespace Pellarex.Contabilita
             {
                 lSQL.Append(@"WHERE CodConto = @conto");
                 return DataDBFactory.DBCreate().ExecuteRead<SaldiSchedaContabileAVideo>(lSQL.ToString(),
-                    new DataParameter("conto", DataType.Char, Parameters["conto"].Value));
+                    new DataParameter("conto", DataType.String, Parameters["conto"].Value));
             }
             else
             {
                 lSQL.Append(@"WHERE IdCliFor = @idAnagrafica");
                 return DataDBFactory.DBCreate().ExecuteRead<SaldiSchedaContabileAVideo>(lSQL.ToString(),
-                    new DataParameter("idAnagrafica", DataType.Char, Parameters["idAnagrafica"].Value));
+                    new DataParameter("idAnagrafica", DataType.String, Parameters["idAnagrafica"].Value));
             }
         }
     }

@@ -37,8 +37,8 @@ namespace Pellarex.Contabilita
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sql = new StringBuilder();
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@anno", DataType.Long, paramAnno));
-            param.Add(new DataParameter("@periodo", DataType.Long, paramPeriodo));
+            param.Add(new DataParameter("@anno", DataType.Int, paramAnno));
+            param.Add(new DataParameter("@periodo", DataType.Int, paramPeriodo));
 
             sql.AppendFormat(@"SELECT COGIvaVersamentiRighe.CodiceTributo, COGIvaVersamentiRighe.AnnoRifVers, COGIvaVersamentiRighe.ImportoTributo, ");
             sql.AppendFormat(@"COGIvaVersamentiBanche.Descrizione, COGIvaVersamentiBanche.Agenzia, COGIvaVersamentiBanche.Provincia, ");

@@ -341,7 +341,7 @@ namespace Pellarex.Listini
 
             // With "Tutti" no filter is added, so every price list is offered.
             if (this.Entity.TipoListino != TipoListino.Tutti)
-                arg.Filters.Add(new DataParameter("TipoListino", "TipoListino", null, DataType.Integer, Operator.EQ, this.Entity.TipoListino));
+                arg.Filters.Add(new DataParameter("TipoListino", "TipoListino", null, DataType.Int, Operator.Equal, this.Entity.TipoListino));
 
         }
 
@@ -351,16 +351,16 @@ namespace Pellarex.Listini
             // With IdListino 0 every validity would be listed, but OnDataLoaded and the IdListino
             // handler lock the field in that case.
             if (this.Entity.IdListino != 0)
-                arg.Filters.Add(new DataParameter("IdListino", "IdListino", null, DataType.Integer, Operator.EQ, this.Entity.IdListino));
+                arg.Filters.Add(new DataParameter("IdListino", "IdListino", null, DataType.Int, Operator.Equal, this.Entity.IdListino));
 
         }
         private void TemplateNameArticolo_BrowserFilter(BrowserFilterArg arg)
         {
 
             // Only insertion templates built for the article registry are offered.
-            arg.Filters.Add(new DataParameter("TemplateType", "TemplateType", null, DataType.Integer, Operator.EQ, (int)TemplateType.Inserimento));
+            arg.Filters.Add(new DataParameter("TemplateType", "TemplateType", null, DataType.Int, Operator.Equal, (int)TemplateType.Inserimento));
 
-            arg.Filters.Add(new DataParameter("ItemName", "ItemName", null, DataType.String, Operator.EQ, "AnagraficaArticoli"));
+            arg.Filters.Add(new DataParameter("ItemName", "ItemName", null, DataType.String, Operator.Equal, "AnagraficaArticoli"));
 
         }
 
@@ -368,17 +368,17 @@ namespace Pellarex.Listini
         {
 
             // Only insertion templates built for the service registry are offered.
-            arg.Filters.Add(new DataParameter("TemplateType", "TemplateType", null, DataType.Integer, Operator.EQ, (int)TemplateType.Inserimento));
+            arg.Filters.Add(new DataParameter("TemplateType", "TemplateType", null, DataType.Int, Operator.Equal, (int)TemplateType.Inserimento));
 
-            arg.Filters.Add(new DataParameter("ItemName", "ItemName", null, DataType.String, Operator.EQ, "AnagraficaServizi"));
+            arg.Filters.Add(new DataParameter("ItemName", "ItemName", null, DataType.String, Operator.Equal, "AnagraficaServizi"));
 
         }
 
         private void CodiceSchemaImportazione_BrowserFilter(BrowserFilterArg obj)
         {
             // Only file-import schemas are offered, and those for XLS files are excluded.
-            obj.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Integer, Operator.EQ, TipoFamigliaSchemaImportazioneFile.ImportazioneFiles));
-            obj.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Integer, Operator.NotEQ, TipoEstensioneFileImportazione.XLS));
+            obj.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, TipoFamigliaSchemaImportazioneFile.ImportazioneFiles));
+            obj.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.XLS));
         }
     }
 }

@@ -79,12 +79,12 @@ namespace Pellarex.Listini
                         }
                         catch (IOException ex) when (ex.GetType() == typeof(IOException))
                         {
-                            ClientCommand.ShowUserMessage((TextItem)new MessageItem("Impossibile accedere al file {0} perchè è in uso da un altro processo", -1, MessageType.Stop, Entity.PercorsoNomeFile));
+                            ClientCommand.ShowUserMessage((TextItem)new MessageItem("Impossibile accedere al file {0} perchè è in uso da un altro processo", -1, MessageType.Error, Entity.PercorsoNomeFile));
                             return;
                         }
                         catch (FileNotFoundException ex) when (ex.GetType() == typeof(FileNotFoundException))
                         {
-                            ClientCommand.ShowUserMessage((TextItem)new MessageItem("Impossibile accedere al file {0} perchè non esiste nel percorso indicato", -1, MessageType.Stop, Entity.PercorsoNomeFile));
+                            ClientCommand.ShowUserMessage((TextItem)new MessageItem("Impossibile accedere al file {0} perchè non esiste nel percorso indicato", -1, MessageType.Error, Entity.PercorsoNomeFile));
                             return;
                         }
                     }

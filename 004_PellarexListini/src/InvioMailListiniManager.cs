@@ -183,7 +183,7 @@ namespace Pellarex.Listini
                             {
                                 var messageList = new MessageList();
 
-                                messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Success));
+                                messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
 
                                 this.ClientCommand.ShowUserMessage(new TextItem("Pianificazione Attività", -1), messageList);
                             }

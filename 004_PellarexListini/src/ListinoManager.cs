@@ -88,7 +88,7 @@ namespace Pellarex.Listini {
 			switch (this.Entity.TipoListino) {
 				case TipoListino.ListinoClienti:
 				this.Anagrafica.ViewName = "AnagraficaClienti";
-				this.Anagrafica.IsReadOnly = this.Entity.EntityState != CardEntityState.New;
+				this.Anagrafica.IsReadOnly = this.Entity.EntityState != CardEntityState.Added;
 				break;
 
 				case TipoListino.ListinoFornitori:
@@ -101,7 +101,7 @@ namespace Pellarex.Listini {
 				this.Ricarico.IsReadOnly = true;
 
 				if (this.Entity.TipoListino != TipoListino.ListinoDistintaBase) {
-					this.Anagrafica.IsReadOnly = this.Entity.EntityState != CardEntityState.New;
+					this.Anagrafica.IsReadOnly = this.Entity.EntityState != CardEntityState.Added;
 				}
 
 				this.TipologiaPrezzoListino.HiddenValues.Add(TipoPrezzoListino.Provvigione);
@@ -204,7 +204,7 @@ namespace Pellarex.Listini {
 				RigaValiditaListino riga = e.CurrentItem as RigaValiditaListino;
 				// On a new card IdListino is not known yet, so the row is only linked to its list
 				// once the card has been stored.
-				if (riga.IdListino == 0 && this.State != EntityState.New) {
+				if (riga.IdListino == 0 && this.State != EntityState.Added) {
 					riga.IdListino = this.Entity.IdListino;
 				}
 
@@ -236,7 +236,7 @@ namespace Pellarex.Listini {
 				}
 
 				if (riga.StatoOperazione == TempTableColumnState.Unchanged) {
-					riga.StatoOperazione = TempTableColumnState.Updated;
+					riga.StatoOperazione = TempTableColumnState.Modified;
 				}
 
 				break;
@@ -267,7 +267,7 @@ namespace Pellarex.Listini {
 					riga2.UltimaModifica = DateTime.Now;
 
 					if (riga2.StatoOperazione == TempTableColumnState.Unchanged) {
-						riga2.StatoOperazione = TempTableColumnState.Updated;
+						riga2.StatoOperazione = TempTableColumnState.Modified;
 					}
 
 					switch (e.Property) {
@@ -343,7 +343,7 @@ namespace Pellarex.Listini {
 		private bool CheckDate(RigaValiditaListino riga) {
 			if (riga.DataFineValidita != DBHelper.NullDateValue) {
 				if (riga.DataFineValidita < riga.DataInizioValidita) {
-					this.ClientCommand.ShowUserMessage(new MessageItem("La data di fine validità deve essere successiva alla data di inizio", -1, MessageType.Informazione));
+					this.ClientCommand.ShowUserMessage(new MessageItem("La data di fine validità deve essere successiva alla data di inizio", -1, MessageType.Info));
 					return false;
 				}
 
@@ -403,7 +403,7 @@ namespace Pellarex.Listini {
 				}
 
 				// The quantity scale dialog opens read-only while the card is in View state.
-				this.ClientCommand.ShowModal<string>(viewName, null, null, param, this.Entity.EntityState == CardEntityState.View);
+				this.ClientCommand.ShowModal<string>(viewName, null, null, param, this.Entity.EntityState == CardEntityState.None);
 				break;
 
 				case "CMImportXls":
@@ -462,14 +462,14 @@ namespace Pellarex.Listini {
 				return false;
 
 				case "CMImportXls":
-				if (this.Entity.EntityState == CardEntityState.New || this.Entity.EntityState == CardEntityState.Edit) {
+				if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified) {
 					return validita != null && (DBHelper.IsNullDate(validita.DataInizioValidita) == false || DBHelper.IsNullDate(validita.DataFineValidita) == false);
 				}
 
 				return false;
 
 				case "CMDuplicaValidita":
-				if (this.Entity.EntityState == CardEntityState.Edit) {
+				if (this.Entity.EntityState == CardEntityState.Modified) {
 					if (validita != null) {
 						if (DBHelper.IsNullDate(validita.DataInizioValidita) == false || DBHelper.IsNullDate(validita.DataFineValidita) == false) {
 							return true;
@@ -539,7 +539,7 @@ namespace Pellarex.Listini {
 				// clause below be appended.
 				arg.Filters.ForceWherePattern += "(DataFineValidita OR FineValiditaNulla) ";
 
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
 			}
@@ -552,10 +552,10 @@ namespace Pellarex.Listini {
 				}
 
 				if (this.Entity.IdAnagrafica != 0) {
-					arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, this.Entity.IdAnagrafica));
+					arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Operator.Equal, this.Entity.IdAnagrafica));
 				}
 				else {
-					arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, TipoAnagrafica.None));
+					arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Operator.Equal, TipoAnagrafica.None));
 				}
 			}
 		}

@@ -84,7 +84,7 @@ namespace Pellarex.Listini
                     // Marks edited rows for the server. Only Unchanged becomes Update, so rows
                     // already marked Insert or Update keep their state.
                     if (rigaQuantita.StatoOperazione == TempTableColumnState.Unchanged)
-                        rigaQuantita.StatoOperazione = TempTableColumnState.Update;
+                        rigaQuantita.StatoOperazione = TempTableColumnState.Modified;
                     // IdValidita 0 marks a row just added in the grid. It takes its keys from the
                     // entity and becomes Insert, overriding the Update set just above.
                     if (rigaQuantita.IdValidita == 0)
@@ -92,7 +92,7 @@ namespace Pellarex.Listini
                         rigaQuantita.IdListino = this.Entity.IdListino;
                         rigaQuantita.IdValidita = this.Entity.IdValidita;
                         rigaQuantita.IdRiga = this.Entity.IdRiga;
-                        rigaQuantita.StatoOperazione = TempTableColumnState.Insert;
+                        rigaQuantita.StatoOperazione = TempTableColumnState.Added;
                     }
                 }
             }

@@ -156,7 +156,7 @@ namespace Pellarex.Listini
 
             // With "Tutti" no filter is added, so the browser lists every price list.
             if (this.Entity.TipoListino != TipoListino.Tutti)
-                arg.Filters.Add(new DataParameter("TipoListino", "TipoListino", null, DataType.Integer, Operator.EQ, this.Entity.TipoListino));
+                arg.Filters.Add(new DataParameter("TipoListino", "TipoListino", null, DataType.Int, Operator.Equal, this.Entity.TipoListino));
 
         }
     }

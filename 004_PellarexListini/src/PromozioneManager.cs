@@ -145,16 +145,16 @@ namespace Pellarex.Listini
                         // Renaming a parameter without changing the pattern breaks the filter.
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                         arg.Filters.Add(new DataParameter(
-                            "FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Data, Operator.Minor, UserContext.Current.DataApplicazione));
+                            "FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Less, UserContext.Current.DataApplicazione));
                         arg.Filters.Add(new DataParameter(
-                            "FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Data, Operator.Equal, null));
+                            "FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
                         break;
                     case TipoAnagrafica.Fornitore:
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                         arg.Filters.Add(new DataParameter(
-                            "FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Data, Operator.Minor, UserContext.Current.DataApplicazione));
+                            "FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Less, UserContext.Current.DataApplicazione));
                         arg.Filters.Add(new DataParameter(
-                            "FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Data, Operator.Equal, null));
+                            "FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
                         break;
                     default:
                         break;
@@ -173,9 +173,9 @@ namespace Pellarex.Listini
             {
                 arg.Filters.ForceWherePattern += "(DataFineValidita OR FineValiditaNulla) ";
                 arg.Filters.Add(new DataParameter(
-                    "DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Data, Operator.Minor, UserContext.Current.DataApplicazione));
+                    "DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Less, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter(
-                        "FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Data, Operator.Equal, null));
+                        "FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
 
             if (arg.CurrentKey == 3 || arg.CurrentKey == 4)
@@ -189,12 +189,12 @@ namespace Pellarex.Listini
                 if (Riga.IdAnagrafica != 0)
                 {
                     arg.Filters.Add(new DataParameter(
-                      nameof(RigaPromozione.IdAnagrafica), nameof(RigaPromozione.IdAnagrafica), "STDAnagrafiche", DataType.IdInt, Operator.Equal, 
+                      nameof(RigaPromozione.IdAnagrafica), nameof(RigaPromozione.IdAnagrafica), "STDAnagrafiche", DataType.Int, Operator.Equal, 
                       Riga.IdAnagrafica));
                 }
                 else
                     arg.Filters.Add(new DataParameter(
-                      nameof(RigaPromozione.IdAnagrafica), nameof(RigaPromozione.IdAnagrafica), "STDAnagrafiche", DataType.IdInt, Operator.Equal, 
+                      nameof(RigaPromozione.IdAnagrafica), nameof(RigaPromozione.IdAnagrafica), "STDAnagrafiche", DataType.Int, Operator.Equal, 
                       Pellarex.Enum.TipoAnagrafica.Fittizio));
             }
         }

@@ -761,7 +761,7 @@ public class VariazioneListiniManager : UIManagerBase
   /// </summary>
   private void ListinoDaVariare_BrowserFilter(BrowserFilterArg arg)
   {
-    arg.Filters.Add(new DataParameter("TipoListino", "TipoListino", null, DataType.Integer, Operator.Equal, Entity.TipoListinoSalvataggio));
+    arg.Filters.Add(new DataParameter("TipoListino", "TipoListino", null, DataType.Int, Operator.Equal, Entity.TipoListinoSalvataggio));
   }
 
   /// <summary>
@@ -769,7 +769,7 @@ public class VariazioneListiniManager : UIManagerBase
   /// </summary>
   private void CodListinoSelezione_BrowserFilter(BrowserFilterArg arg)
   {
-    arg.Filters.Add(new DataParameter("TipoListino", "TipoListino", null, DataType.Integer, Operator.Equal, Entity.TipoSelezioneDati));
+    arg.Filters.Add(new DataParameter("TipoListino", "TipoListino", null, DataType.Int, Operator.Equal, Entity.TipoSelezioneDati));
   }
 
   private void ValiditaImportoBase_BrowserFilter(BrowserFilterArg arg)
@@ -778,7 +778,7 @@ public class VariazioneListiniManager : UIManagerBase
     // the validities of every list.
     if (Entity.DescrizioneListinoImportoBase != 0)
     {
-      arg.Filters.Add(new DataParameter("IdListino", "IdListino", null, DataType.Integer, Operator.Equal, Entity.DescrizioneListinoImportoBase));
+      arg.Filters.Add(new DataParameter("IdListino", "IdListino", null, DataType.Int, Operator.Equal, Entity.DescrizioneListinoImportoBase));
     }
   }
 
@@ -786,7 +786,7 @@ public class VariazioneListiniManager : UIManagerBase
   {
     if (Entity.DescrizioneListinoSalvataggio != 0)
     {
-      arg.Filters.Add(new DataParameter("IdListino", "IdListino", null, DataType.Integer, Operator.Equal, Entity.DescrizioneListinoSalvataggio));
+      arg.Filters.Add(new DataParameter("IdListino", "IdListino", null, DataType.Int, Operator.Equal, Entity.DescrizioneListinoSalvataggio));
     }
   }
 
@@ -794,7 +794,7 @@ public class VariazioneListiniManager : UIManagerBase
   {
     if (Entity.ListinoSelezione != 0)
     {
-      arg.Filters.Add(new DataParameter("IdListino", "IdListino", null, DataType.Integer, Operator.Equal, Entity.ListinoSelezione));
+      arg.Filters.Add(new DataParameter("IdListino", "IdListino", null, DataType.Int, Operator.Equal, Entity.ListinoSelezione));
     }
   }
 

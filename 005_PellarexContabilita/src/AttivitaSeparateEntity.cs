@@ -27,7 +27,7 @@ namespace Pellarex.Contabilita
                     new RowValidation<RigaAttivitaSeparate>
                     {
                         Predicate = (a) => a.Anno == 0,
-                        Message = (row, pos) => new MessageItem("Riga: {0} - Impostare l'anno", -1, MessageType.Validation, pos),
+                        Message = (row, pos) => new MessageItem("Riga: {0} - Impostare l'anno", -1, MessageType.Warning, pos),
                     },
                 };
 

@@ -80,11 +80,11 @@ namespace Pellarex.Contabilita
         /// The previous-period dates start as null dates. ImpostaDate fills them from the previous
         /// exercise, or the fill-in step in OnIsValid fills them from the other end.
         /// </summary>
-        [DataMember, DataParameter(Name = "DataCompetenzaEPDal", Group = LocationParameters.Group), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.Null), MapInputProperty(SourcePropertyName = "DataCompetenzaEPDal")]
+        [DataMember, DataParameter(Name = "DataCompetenzaEPDal", Group = LocationParameters.Group), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.None), MapInputProperty(SourcePropertyName = "DataCompetenzaEPDal")]
         public DateTime DataCompetenzaEPDal { get { return mDataCompetenzaEPDal; } set { if (mDataCompetenzaEPDal != value) { this.RaiseNotifyPropertyChanging("DataCompetenzaEPDal"); mDataCompetenzaEPDal = value; this.RaiseNotifyPropertyChanged("DataCompetenzaEPDal"); } } }
         private DateTime mDataCompetenzaEPDal;
 
-        [DataMember, DataParameter(Name = "DataCompetenzaEPAl", Group = LocationParameters.Group), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.Null), MapInputProperty(SourcePropertyName = "DataCompetenzaEPAl")]
+        [DataMember, DataParameter(Name = "DataCompetenzaEPAl", Group = LocationParameters.Group), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.None), MapInputProperty(SourcePropertyName = "DataCompetenzaEPAl")]
         public DateTime DataCompetenzaEPAl { get { return mDataCompetenzaEPAl; } set { if (mDataCompetenzaEPAl != value) { this.RaiseNotifyPropertyChanging("DataCompetenzaEPAl"); mDataCompetenzaEPAl = value; this.RaiseNotifyPropertyChanged("DataCompetenzaEPAl"); } } }
         private DateTime mDataCompetenzaEPAl;
 

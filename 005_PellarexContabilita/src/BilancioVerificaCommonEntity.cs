@@ -79,7 +79,7 @@ namespace Pellarex.Contabilita
 		/// </summary>
 		private DateTime mDataDal;
 		[DataMember]
-		[DynamicDate(DefaultValue = DynamicDateValues.FirstDayCurrentYear)]
+		[DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
 		public DateTime DataDal
 		{
 			get {
@@ -97,7 +97,7 @@ namespace Pellarex.Contabilita
 
 		private DateTime mDataAl;
 		[DataMember]
-		[DynamicDate(DefaultValue = DynamicDateValues.LastDayCurrentYear)]
+		[DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
 		public DateTime DataAl
 		{
 			get {

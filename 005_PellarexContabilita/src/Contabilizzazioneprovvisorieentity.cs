@@ -47,7 +47,7 @@ namespace Pellarex.Contabilita
         /// default; Required makes it mandatory and supplies the title used for it.
         /// </summary>
         [System.Runtime.Serialization.DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         [Required(Title = "Dalla Data Registrazione")]
         public DateTime DataRegistrazioneDal
         {
@@ -73,7 +73,7 @@ namespace Pellarex.Contabilita
         /// required title.
         /// </summary>
         [System.Runtime.Serialization.DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         [Required(Title = "Alla Data Registrazione")]
         public DateTime DataRegistrazioneAl
         {

@@ -73,7 +73,7 @@ namespace Pellarex.Contabilita
         /// DynamicDate defaults this to today. The check in OnIsValid still rejects a null date if
         /// one is assigned afterwards.
         /// </summary>
-        [DataMember, DataParameter(Name = "DataVerifica", Group = LocationParameters.Group), DynamicDate(DefaultValue = Pellarex.EstroAF.DynamicDateValues.Today)]
+        [DataMember, DataParameter(Name = "DataVerifica", Group = LocationParameters.Group), DynamicDate(DefaultValue = Pellarex.EstroAF.DynamicDateValues.AppDate)]
         public DateTime DataVerifica { get { return mDataVerifica; }
             set { if (mDataVerifica != value) { this.RaiseNotifyPropertyChanging("DataVerifica"); mDataVerifica = value; this.RaiseNotifyPropertyChanged("DataVerifica"); } }
         }

@@ -64,7 +64,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "Refresh", Name = "DataScadenzaDa")]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfCurrentMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataScadenzaDal
         {
             get { return mDataScadenzaDal; }
@@ -83,7 +83,7 @@ namespace Pellarex.Contabilita
 
         [DataMember()]
         [DataParameter(Group = "Refresh", Name = "DataScadenzaA")]
-        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfCurrentMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime DataScadenzaAl
         {
             get { return mDataScadenzaAl; }
@@ -100,7 +100,7 @@ namespace Pellarex.Contabilita
 
         [DataMember()]
         [DataParameter(Group = "Refresh", Name = "DataDocumentoDa")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Empty)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataDocumentoDal
         {
             get { return mDataDocumentoDal; }
@@ -117,7 +117,7 @@ namespace Pellarex.Contabilita
 
         [DataMember()]
         [DataParameter(Group = "Refresh", Name = "DataDocumentoA")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Empty)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataDocumentoAl
         {
             get { return mDataDocumentoAl; }

@@ -38,7 +38,7 @@ namespace Pellarex.Contabilita
         [DataMember]
 		[DataParameter(Group = DataParameterGroupNames.LocationParameters, Name = ParameterNames.DataDistintaDal)]
 		[MapInputProperty(SourcePropertyName = "DataDistinta")]
-		[DynamicDate(DefaultValue = DynamicDateValues.FirstOfYear)]
+		[DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
 		public DateTime DataDistintaDa
 		{
 		    get { return mDataDistintaDa; }
@@ -58,7 +58,7 @@ namespace Pellarex.Contabilita
         [DataMember]
         [DataParameter(Group = DataParameterGroupNames.LocationParameters, Name = ParameterNames.DataDistintaAl)]
         [MapInputProperty(SourcePropertyName = "DataDistinta")]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataDistintaA
 		{
 			get {return mDataDistintaA;}
@@ -118,7 +118,7 @@ namespace Pellarex.Contabilita
         [DataMember]
         [DataParameter(Group = DataParameterGroupNames.LocationParameters, Name = ParameterNames.DataPresentazioneDal)]
         [MapInputProperty(SourcePropertyName = "DataPresentazione")]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataPresentazioneDa
         {
 			get { return mDataPresentazioneDa; }
@@ -136,7 +136,7 @@ namespace Pellarex.Contabilita
         [DataMember]
         [DataParameter(Group = DataParameterGroupNames.LocationParameters, Name = ParameterNames.DataPresentazioneAl)]
         [MapInputProperty(SourcePropertyName = "DataPresentazione")]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataPresentazioneA
 		{
 			get { return mDataPresentazioneA; }

@@ -33,7 +33,7 @@ namespace Pellarex.Contabilita
 		/// the field.
 		/// </summary>
 		[DataMember]
-		[DynamicDate(DefaultValue=DynamicDateValues.StartOfMonth)]
+		[DynamicDate(DefaultValue=DynamicDateValues.FirstDayOfMonth)]
 		[Required(Title="Dalla Data Registrazione")]
 		public System.DateTime DataRegistrazioneDal
 		{
@@ -55,7 +55,7 @@ namespace Pellarex.Contabilita
 		/// Defaults to today, so the untouched range runs from the first of the month to today.
 		/// </summary>
 		[DataMember]
-		[DynamicDate(DefaultValue=DynamicDateValues.Today)]
+		[DynamicDate(DefaultValue=DynamicDateValues.AppDate)]
 		[Required(Title="Alla Data Registrazione")]
 		public System.DateTime DataRegistrazioneAl
 		{

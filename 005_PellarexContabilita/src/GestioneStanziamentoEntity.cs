@@ -49,7 +49,7 @@ namespace Pellarex.Contabilita
             rowValidations.Add(new RowValidation<RigaGestioneStanziamento>()
             {
                 Predicate = a => { return a.Anno == 0; },
-                Message = (row, pos) => new MessageItem("Riga {0}: Impostare l'Anno", -1, MessageType.ERROR, pos)
+                Message = (row, pos) => new MessageItem("Riga {0}: Impostare l'Anno", -1, MessageType.Error, pos)
             });
             if(TipoRipartizione != TipoRipartizioneGestioneStanziamento.ANNUALE)
             { 
@@ -60,7 +60,7 @@ namespace Pellarex.Contabilita
                 rowValidations.Add(new RowValidation<RigaGestioneStanziamento>()
                 {
                     Predicate = a => { return Math.Abs(SommaMesi(a) - a.TotaleAnno) > 0.02M; },
-                    Message = (row, pos) => new MessageItem("Riga {0}: Totale Anno diverso da Somma Mesi", -1, MessageType.ERROR, pos)
+                    Message = (row, pos) => new MessageItem("Riga {0}: Totale Anno diverso da Somma Mesi", -1, MessageType.Error, pos)
                 });
             }
             RigheStanziamento.CheckValidationRules(rowValidations, messageList);

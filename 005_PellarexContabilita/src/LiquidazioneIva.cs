@@ -432,7 +432,7 @@ namespace Pellarex.Contabilita
 			if (	this.TotaleACredito && 
 				(this.ImportoRimborso + this.ImportoCompensato) > -this.Totale)
 			{
-				messageList.Add(new MessageItem("Non è possibile usare in compensazione o a rimborso un importo superiore al saldo", -1, MessageType.Information));
+				messageList.Add(new MessageItem("Non è possibile usare in compensazione o a rimborso un importo superiore al saldo", -1, MessageType.Info));
 			}
 		}
 
@@ -533,7 +533,7 @@ namespace Pellarex.Contabilita
 			base.SetLiquidazioneIva(liquidazioneIva);
 
 			// A new entity that has not been recalculated gets its year reset to 0.
-			if (!liquidazioneIva.Ricalcolato && EntityState == CardEntityState.New)
+			if (!liquidazioneIva.Ricalcolato && EntityState == CardEntityState.Added)
 			{
 				this.Anno = 0;
 			}

@@ -188,7 +188,7 @@ namespace Pellarex.Contabilita
             base.SetLiquidazioneIva(liquidazioneIva);
             // Nel codice 2600 se sono in inserimento rimuovo il valore impostato dalla LiquidazioneIva
             // visto che ha senso solo nella Liquidazione
-            if(!liquidazioneIva.Ricalcolato && EntityState == CardEntityState.Inserting)
+            if(!liquidazioneIva.Ricalcolato && EntityState == CardEntityState.Added)
             {
                 Anno = 0;
             }

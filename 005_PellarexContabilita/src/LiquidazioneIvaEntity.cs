@@ -965,7 +965,7 @@ namespace Pellarex.Contabilita
             // A stored settlement that was not recalculated is left untouched. The warning is set
             // and the fields are not overwritten from the loaded object. This happens only when
             // the entity is in the Loaded state.
-            if ((!LiquidazioneIvaEDI.Ricalcolato) && (EntityState == CardEntityState.Loaded))
+            if ((!LiquidazioneIvaEDI.Ricalcolato) && (EntityState == CardEntityState.None))
             {
                 Messaggi.Add(new MessageItem(@"Per il periodo selezionato esiste già una liquidazione", -1, MessageType.Warning));
                 return;
@@ -979,7 +979,7 @@ namespace Pellarex.Contabilita
             // alert appears only when neither the previous period nor this one is final.
             if (!PeriodoPrecedenteDefinitivo && !ValoriDefinitivi)
             {
-                Messaggi.Add(new MessageItem(@"Il periodo precedente non è stato liquidato in definitivo. La liquidazione potrebbe contenere dati non significativi", -1, MessageType.Alert));
+                Messaggi.Add(new MessageItem(@"Il periodo precedente non è stato liquidato in definitivo. La liquidazione potrebbe contenere dati non significativi", -1, MessageType.Warning));
             }
         }
 

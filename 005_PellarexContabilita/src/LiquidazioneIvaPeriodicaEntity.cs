@@ -211,7 +211,7 @@ namespace Pellarex.Contabilita
             // A new record whose source has not been recalculated starts with no period, so both
             // period fields go to 0. Otherwise, period 12 with an unconfirmed advance only adds a
             // warning and does not block.
-            if (!liquidazioneIvaEDI.Ricalcolato && EntityState == CardEntityState.InsertMode)
+            if (!liquidazioneIvaEDI.Ricalcolato && EntityState == CardEntityState.Added)
             {
                 Periodo = 0;
                 PeriodoTabellato = 0;

@@ -83,9 +83,9 @@ namespace Pellarex.Contabilita
         /// the current month, from its first to its last day.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataRegistrazione", TableName = "COGPrimeNoteTeste", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataRegistrazione", TableName = "COGPrimeNoteTeste", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataRegistrazione")]
-        [DynamicDate(DefaultValue = DynamicDateValues.BeginningOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataRegistrazioneDa
         {
             get
@@ -104,9 +104,9 @@ namespace Pellarex.Contabilita
         }
 
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataRegistrazione", TableName = "COGPrimeNoteTeste", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataRegistrazione", TableName = "COGPrimeNoteTeste", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataRegistrazione")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime DataRegistrazioneA
         {
             get
@@ -129,7 +129,7 @@ namespace Pellarex.Contabilita
         /// proposed. OnIsValid accepts either range as the mandatory one.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "COGPrimeNoteTeste", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "COGPrimeNoteTeste", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataCompetenzaContabile")]
         [DynamicDate(DefaultValue = DynamicDateValues.MinDate)]
         public DateTime DataCompetenzaDa
@@ -150,7 +150,7 @@ namespace Pellarex.Contabilita
         }
 
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "COGPrimeNoteTeste", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "COGPrimeNoteTeste", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataCompetenzaContabile")]
         [DynamicDate(DefaultValue = DynamicDateValues.MinDate)]
         public DateTime DataCompetenzaA
@@ -538,7 +538,7 @@ namespace Pellarex.Contabilita
         /// alone is accepted.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "UltimaModifica", TableName = "COGPrimeNoteTeste", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "UltimaModifica", TableName = "COGPrimeNoteTeste", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime UltimaModificaDa
         {
             get
@@ -557,7 +557,7 @@ namespace Pellarex.Contabilita
         }
 
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "UltimaModifica", TableName = "COGPrimeNoteTeste", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "UltimaModifica", TableName = "COGPrimeNoteTeste", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public DateTime UltimaModificaA
         {
             get

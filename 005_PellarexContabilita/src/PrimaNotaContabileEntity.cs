@@ -128,7 +128,7 @@ namespace Pellarex.Contabilita
         {
             base.SetDatiDefaultAnalitica();
             // The default analytic reason is applied only on insert, and only over a blank code.
-            if (EntityState == CardEntityState.InsertMode)
+            if (EntityState == CardEntityState.Added)
                 SetCausaleAnalitica();
         }
 

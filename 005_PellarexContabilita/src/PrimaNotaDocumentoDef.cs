@@ -66,7 +66,7 @@ namespace Pellarex.Contabilita
             // A number over 20 characters is not copied. NumeroDocumento then stays unset, and
             // OnIsValid reports it as missing.
             if(edi.XmlFatturazioneElettronica.NumeroDocumento.Length > 20)
-                edi.MessaggiAvviso.Add(new MessageItem("Il numero documento supera il numero di caratteri ammessi e non verrà compilato", -1, MessageType.Critical));
+                edi.MessaggiAvviso.Add(new MessageItem("Il numero documento supera il numero di caratteri ammessi e non verrà compilato", -1, MessageType.Error));
             else
                 NumeroDocumento = edi.XmlFatturazioneElettronica.NumeroDocumento;
             CodiceCIG = edi.XmlFatturazioneElettronica.CodiceCIG;
@@ -286,7 +286,7 @@ namespace Pellarex.Contabilita
         {
             if (messaggioBlocco != null)
             {
-                if (messaggioBlocco.Type == MessageType.Critical)
+                if (messaggioBlocco.Type == MessageType.Error)
                 {
                     messaggiAvviso.Add(new MessageItem(messaggioBlocco.ToString(), -1, "IdAnagrafica"));
                     return true;

@@ -1360,7 +1360,7 @@ namespace  Pellarex.Contabilita
         {
             base.SetCausale(causale, applicaDefaultTipoRegistro);
 
-            if (EntityState == CardEntityState.NewRecord || EntityState == CardEntityState.CopiedRecord)
+            if (EntityState == CardEntityState.Added || EntityState == CardEntityState.CopiedRecord)
             {
                 TipoControparte = CausaleEDI.TipoAnagrafica;
             }
@@ -1698,7 +1698,7 @@ namespace  Pellarex.Contabilita
                     InSospensione = controparteResult.InSospensione;
                 }
 
-                if (EntityState == CardEntityState.NewRecord && !string.IsNullOrWhiteSpace(controparteResult.SezionaleIva))
+                if (EntityState == CardEntityState.Added && !string.IsNullOrWhiteSpace(controparteResult.SezionaleIva))
                 {
                     SezionaleIva = controparteResult.SezionaleIva;
                 }
@@ -1755,14 +1755,14 @@ namespace  Pellarex.Contabilita
 
             // The declaration of intent is taken only on new records, so an edited document keeps
             // its own.
-            if (EntityState == CardEntityState.NewRecord)
+            if (EntityState == CardEntityState.Added)
             {
                 IdDichiarazione = controparteResult.IdDichiarazione;
             }
 
             // Proforma documents, and records that are neither new nor being edited, keep their
             // withholding settings.
-            if ((EntityState == CardEntityState.NewRecord || EntityState == CardEntityState.EditRecord) && TipoDocumento != TipologiaDocumento.Proforma)
+            if ((EntityState == CardEntityState.Added || EntityState == CardEntityState.Modified) && TipoDocumento != TipologiaDocumento.Proforma)
             {
                 SoggettoARitenutaAccontoAttiva = controparteResult.SoggettoARitenutaAccontoAttiva;
 
@@ -2475,7 +2475,7 @@ namespace  Pellarex.Contabilita
                 parametri.TestaIntrastat = new TestaIntrastat();
                 parametri.IdIntrastat = 0;
             }
-            parametri.OnlyBrowsing = EntityState == EstroAF.CardEntityState.BrowseRecord ? true : false;
+            parametri.OnlyBrowsing = EntityState == EstroAF.CardEntityState.None ? true : false;
 
             if (IdDocumentoCollegato != 0)
             {

@@ -337,7 +337,7 @@ namespace Pellarex.Contabilita
             // reached.
             get
             {
-                if (EntityState == CardEntityState.New)
+                if (EntityState == CardEntityState.Added)
                 {
                     if (NumeroDocumentoModificato)
                         return false;
@@ -697,7 +697,7 @@ namespace Pellarex.Contabilita
 
             // CausaleEDI is stored in every state, but header fields change only for new or
             // changed documents.
-            if (EntityState == CardEntityState.New || EntityState == CardEntityState.Changed)
+            if (EntityState == CardEntityState.Added || EntityState == CardEntityState.Modified)
             {
                 CausaleContabile = CausaleEDI.CodiceCausale;
 

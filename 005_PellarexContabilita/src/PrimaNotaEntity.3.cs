@@ -388,7 +388,7 @@ namespace Pellarex.Contabilita
             passaggioParametri.DefaultRighe = this.CreateDefaultRigheContabiliPerCom(this.GetRigheContabili().Where(r => r.GeneraMovimentoAnaliticoCom));
             passaggioParametri.CausaleContabile = this.CausaleEDI;
             // Generation runs read-only when the document is only being browsed.
-            passaggioParametri.OnlyBrowsing = this.EntityState == CardEntityState.Browse;
+            passaggioParametri.OnlyBrowsing = this.EntityState == CardEntityState.None;
             // This is the number of the first customer/supplier row, or 0 when the entry has none.
             if (GetRigheContabili().Where(r => r.TipoRiga == TipoRigaPrimaNota.FisCliFor).FirstOrDefault() != null)
             {
@@ -423,7 +423,7 @@ namespace Pellarex.Contabilita
             passaggioParametri.TipoDocumento = this.TipoDocumento;
 
             passaggioParametri.TipoFamiglia = this.TipoFamiglia;
-            passaggioParametri.OnlyBrowsing = this.EntityState == CardEntityState.Browse;
+            passaggioParametri.OnlyBrowsing = this.EntityState == CardEntityState.None;
 
             passaggioParametri.DataRegistrazione = this.DataRegistrazione;
             passaggioParametri.DataCompetenza = this.DataCompetenzaContabile;
@@ -603,7 +603,7 @@ namespace Pellarex.Contabilita
                 if (this.NumerazioneDocumentoEDI == null)
                 {
                     //modifica di variazione
-                    if (this.EntityState != CardEntityState.Browse && numerazione != null)
+                    if (this.EntityState != CardEntityState.None && numerazione != null)
                     {
                         this.Protocollo = numerazione.UltimoNumero;
                         if (string.IsNullOrWhiteSpace(this.Riferimento))

@@ -412,7 +412,7 @@ namespace Pellarex.Contabilita
             }
 
             // Se il movimento analitico per commessa non ha più righe collegate lo si può eliminare
-            if (mMovimentoAnaliticoCom.Righe.Where(r => r.State != Pellarex.EstroAF.EntityState.MarkedForDeletion).Count() == 0)
+            if (mMovimentoAnaliticoCom.Righe.Where(r => r.State != Pellarex.EstroAF.EntityState.Deleted).Count() == 0)
             {
                 // Rows marked for deletion count as gone. The header id is queued for deletion
                 // only if it was saved (id > 0) and no id is already queued, so the first queued
@@ -452,7 +452,7 @@ namespace Pellarex.Contabilita
             }
 
             // Se il movimento analitico di Cdc a dettagli non ha più righe collegate lo si può eliminare
-            if (mMovimentoAnaliticoCdcDettagli.Righe.Where(r => r.State != Pellarex.EstroAF.EntityState.MarkedForDeletion).Count() == 0)
+            if (mMovimentoAnaliticoCdcDettagli.Righe.Where(r => r.State != Pellarex.EstroAF.EntityState.Deleted).Count() == 0)
             {
                 // Same rule as for the commessa movement, using IdMovCDC and
                 // IdMovCdcDettagliDaCancellare.
@@ -472,7 +472,7 @@ namespace Pellarex.Contabilita
             // Defaults apply only to a new entry, so a saved entry keeps its values. Cost-centre
             // defaults need detail analytics switched on, while commessa defaults are always
             // applied.
-            if (EntityState == CardEntityState.Newborn)
+            if (EntityState == CardEntityState.Added)
             {
                 if (Impostazioni.AttivaDettagliAnaliticaCdC)
                 {

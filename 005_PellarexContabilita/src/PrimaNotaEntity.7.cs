@@ -36,7 +36,7 @@ namespace Pellarex.Contabilita
             List<ParametriDefaultRigaPerCom> result = new List<ParametriDefaultRigaPerCom>();
             // A new entry keeps only the rows already linked to a job analytic row. The query is
             // deferred, so the filter is applied during the foreach.
-            if (EntityState == CardEntityState.New && mMovimentoAnaliticoCom != null)
+            if (EntityState == CardEntityState.Added && mMovimentoAnaliticoCom != null)
             {
                 righeContabili = from r in righeContabili where mMovimentoAnaliticoCom.Righe.Any(t => t.LinkIdRigaPrimaNota == r.IdRiga) select r;
             }
@@ -113,7 +113,7 @@ namespace Pellarex.Contabilita
         private List<ParametriDefaultRigaPerCDC> CreateDefaultRigheContabiliPerCdc(IEnumerable<PrimaNotaRigaContabileBase> righeContabili)
         {
             List<ParametriDefaultRigaPerCDC> result = new List<ParametriDefaultRigaPerCDC>();
-            if (EntityState == CardEntityState.New)
+            if (EntityState == CardEntityState.Added)
             {
                 if (mMovimentiAnaliticiCDC != null)
                 {

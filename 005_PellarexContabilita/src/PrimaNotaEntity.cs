@@ -697,7 +697,7 @@ namespace Pellarex.Contabilita
 		/// </summary>
 		public virtual bool CanCheckBudgetEconomici()
 		{
-			return !DisabilitaControlloBDGEconomico && EntityState != CardEntityState.Delete;
+			return !DisabilitaControlloBDGEconomico && EntityState != CardEntityState.Deleted;
 		}
 
 		[DataMember]

@@ -19,7 +19,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         [DataParameter(Group = "LocationParameters"),
          Required]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         [DataMember()]
         public DateTime DataRegistrazioneDa
         {
@@ -38,7 +38,7 @@ namespace Pellarex.Contabilita
         private DateTime mDataRegistrazioneA;
         [DataParameter(Group = "LocationParameters"),
          Required]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [DataMember()]
         public DateTime DataRegistrazioneA
         {

@@ -71,7 +71,7 @@ namespace Pellarex.Contabilita
         /// Nothing here checks that a start date comes before its end date.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue= DynamicDateValues.PrimoGiornoMese )]
+        [DynamicDate(DefaultValue= DynamicDateValues.FirstDayOfMonth )]
         public System.DateTime DataIncassoDa
         {
             get { return this.mDataIncassoDa; }
@@ -87,7 +87,7 @@ namespace Pellarex.Contabilita
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.PrimoGiornoMese)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public System.DateTime DataIncassoA
         {
             get { return this.mDataIncassoA; }
@@ -103,7 +103,7 @@ namespace Pellarex.Contabilita
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.PrimoGiornoMese)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public System.DateTime DataDocumentoDa
         {
             get { return this.mDataDocumentoDa; }
@@ -119,7 +119,7 @@ namespace Pellarex.Contabilita
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.PrimoGiornoMese)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public System.DateTime DataDocumentoA
         {
             get { return this.mDataDocumentoA; }
@@ -135,7 +135,7 @@ namespace Pellarex.Contabilita
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.PrimoGiornoMese)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public System.DateTime DataRegistrazioneDa
         {
             get { return this.mDataRegistrazioneDa; }
@@ -151,7 +151,7 @@ namespace Pellarex.Contabilita
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.PrimoGiornoMese)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public System.DateTime DataRegistrazioneA
         {
             get { return this.mDataRegistrazioneA; }

@@ -58,7 +58,7 @@ namespace Pellarex.Contabilita
         /// using an equality test.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "Anno", TableName = "COGNumerazioniIva", Operator = Operator.EqualTo)]
+        [DataParameter(Group = "RecordSelections", FieldName = "Anno", TableName = "COGNumerazioniIva", Operator = Operator.Equal)]
         public short Anno
         {
             get { return this.mAnno; }

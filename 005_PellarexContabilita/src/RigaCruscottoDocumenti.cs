@@ -500,7 +500,7 @@ namespace Pellarex.Contabilita
             if (propertyName == nameof(IsSelected))
             {
                 // Any IsSelected value other than Checked takes the clearing branch below.
-                if (IsSelected == TempTableColumnIsSelected.Checked)
+                if (IsSelected == TempTableColumnIsSelected.Selected)
                 {
                     // A nonzero amount is kept when the row is ticked, so a partial amount typed
                     // earlier survives. For example, with Saldo 120.50 and ImportoInChiusura 0,

@@ -243,7 +243,7 @@ namespace Pellarex.Contabilita
 
     [DataMember]
     [MapInputProperty]
-    [DynamicDate(DefaultValue = DynamicDateValues.PrimoGiornoAnnoCorrente)]
+    [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
     public DateTime  DataCompetenzaDal
     {
       get
@@ -265,7 +265,7 @@ namespace Pellarex.Contabilita
 
     [DataMember]
     [MapInputProperty]
-    [DynamicDate(DefaultValue = DynamicDateValues.UltimoGiornoAnnoCorrente)]
+    [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
     public DateTime  DataCompetenzaAl
     {
       get
@@ -287,7 +287,7 @@ namespace Pellarex.Contabilita
 
     [DataMember]
     [MapInputProperty]
-    [DynamicDate(DefaultValue = DynamicDateValues.Oggi)]
+    [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
     public DateTime  DataRegistrazioneDal
     {
       get
@@ -307,7 +307,7 @@ namespace Pellarex.Contabilita
 
     [DataMember]
     [MapInputProperty]
-    [DynamicDate(DefaultValue = DynamicDateValues.Oggi)]
+    [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
     public DateTime  DataRegistrazioneAl
     {
       get

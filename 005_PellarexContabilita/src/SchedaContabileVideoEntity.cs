@@ -73,7 +73,7 @@ namespace Pellarex.Contabilita
 
         [DataMember()]
         [DataParameter(Group = "Refresh", Name = "dataCompetenzaDal")]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataCompetenzaDal
         {
             get { return mDataCompetenzaDal; }
@@ -92,7 +92,7 @@ namespace Pellarex.Contabilita
 
         [DataMember()]
         [DataParameter(Group = "Refresh", Name = "dataCompetenzaAl")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime DataCompetenzaAl
         {
             get { return mDataCompetenzaAl; }

@@ -482,13 +482,13 @@ namespace Pellarex.Contabilita
             // bound to the PeriodoTabellato member.
             if (Periodo == 0)
             {
-                messageList.Add(new MessageItem("E' necessario impostare un periodo", -1, "PeriodoTabellato", MessageType.Validation));
+                messageList.Add(new MessageItem("E' necessario impostare un periodo", -1, "PeriodoTabellato", MessageType.Warning));
             }
 
             // Only a negative amount is a credit. Zero passes.
             if (Liquidazione < 0.0M)
             {
-                messageList.Add(new MessageItem("La liquidazione per il periodo selezionato risulta a Credito", -1, MessageType.Validation));
+                messageList.Add(new MessageItem("La liquidazione per il periodo selezionato risulta a Credito", -1, MessageType.Warning));
             }
 
             // The constructor does not assign RigheVersamenti, so it must be set before validation
@@ -498,7 +498,7 @@ namespace Pellarex.Contabilita
             // The checks do not stop at the first failure, so one call can add all three messages.
             if (numRigheNoData != 0)
             {
-                messageList.Add(new MessageItem("Impostare la data versamento su tutte le righe banca", -1, MessageType.Validation));
+                messageList.Add(new MessageItem("Impostare la data versamento su tutte le righe banca", -1, MessageType.Warning));
             }
 
         }

@@ -200,7 +200,7 @@ namespace Pellarex.Terzisti
                             return;
 
                         var messageList = new EstroAF.MessageList();
-                        messageList.Add(new EstroAF.MessageItem("Lista di Controllo eseguita senza errori.", -1, EstroAF.MessageType.Success));
+                        messageList.Add(new EstroAF.MessageItem("Lista di Controllo eseguita senza errori.", -1, EstroAF.MessageType.Info));
                         ClientCommand.ShowUserMessage(new EstroAF.TextItem("Generazione Packing List", -1), messageList);
                         break;
                     case "Esito":
@@ -487,9 +487,9 @@ namespace Pellarex.Terzisti
                 // while its shippable quantity is not 0.
                 riga.QuantitaNonEvadibile = riga.QuantitaRichiesta - riga.QuantitaEvadibile;
                 if (riga.QuantitaEvadibile != 0)
-                    riga.IsSelected = EstroAF.TempTableColumnIsSelected.True;
+                    riga.IsSelected = EstroAF.TempTableColumnIsSelected.Selected;
                 else
-                    riga.IsSelected = EstroAF.TempTableColumnIsSelected.False;
+                    riga.IsSelected = EstroAF.TempTableColumnIsSelected.Unselected;
             }
         }
 
@@ -556,7 +556,7 @@ namespace Pellarex.Terzisti
                 // With validity dates enabled, only agents still valid on the application date or
                 // with no end date are listed.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new EstroAF.DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", EstroAF.DataType.Date, EstroAF.Operator.GreaterEqual, EstroAF.UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new EstroAF.DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", EstroAF.DataType.Date, EstroAF.Operator.GreatEqual, EstroAF.UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new EstroAF.DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", EstroAF.DataType.Date, EstroAF.Operator.Equal, null));
 
             }
@@ -569,7 +569,7 @@ namespace Pellarex.Terzisti
                 // Carriers are checked against the document date being edited, not the application
                 // date, so the list can differ from one document to another.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new EstroAF.DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", EstroAF.DataType.Date, EstroAF.Operator.GreaterEqual, Entity.DataDocumentoInput));
+                arg.Filters.Add(new EstroAF.DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", EstroAF.DataType.Date, EstroAF.Operator.GreatEqual, Entity.DataDocumentoInput));
                 arg.Filters.Add(new EstroAF.DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", EstroAF.DataType.Date, EstroAF.Operator.Equal, null));
 
             }
@@ -688,7 +688,7 @@ namespace Pellarex.Terzisti
                 if (dettagliInseriti.Where(a => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione && a.State == EstroAF.EntityState.Unchanged).Count() > 0)
                     messageList.Add(new EstroAF.MessageItem(
                         "Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità",
-                        -1, EstroAF.MessageType.Success, new string[] { riga.DettaglioSostituzione.ToString() }));
+                        -1, EstroAF.MessageType.Info, new string[] { riga.DettaglioSostituzione.ToString() }));
         }
 
         protected virtual void VisualizzaDocumento(TipologiaDocumento tipoDocumento, int idDocumento)

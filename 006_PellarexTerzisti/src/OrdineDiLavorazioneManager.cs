@@ -82,7 +82,7 @@ namespace Pellarex.Terzisti
         private void CausaleAnalitica_BrowserFilter(BrowserFilterArg filters)
         {
             // Analytic causals are limited to those allocating by Varianti.
-            filters.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", null, DataType.Integer, Operator.Equal, TipoRipartoAnalitico.Varianti));
+            filters.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", null, DataType.Int, Operator.Equal, TipoRipartoAnalitico.Varianti));
         }
 
 
@@ -93,21 +93,21 @@ namespace Pellarex.Terzisti
         /// </summary>
         private void CodClasse_BrowserFilter(BrowserFilterArg filters)
         {
-            filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, Entity.DataRegistrazione.Year));
+            filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
         }
 
         private void TerzistaCaricoProdottoFinito_BrowserFilter(BrowserFilterArg filter)
         {
             // The carrier subcontractor cannot be the order's own subcontractor.
-            filter.Filters.Add(new DataParameter("IdAnagrafica", "STDAnagrafiche.IdAnagrafica", null, DataType.Integer, Operator.NotEqual, Entity.IdAnagrafica));
+            filter.Filters.Add(new DataParameter("IdAnagrafica", "STDAnagrafiche.IdAnagrafica", null, DataType.Int, Operator.NotEqual, Entity.IdAnagrafica));
         }
 
 
         private void IndirizzoCaricoProdottoFinito_BrowserFilter(BrowserFilterArg filter)
         {
             // Shows only destination addresses belonging to the chosen carrier subcontractor.
-            filter.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, Entity.CodaDocumento.TerzistaCaricoProdottoFinito));
-            filter.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Integer, Operator.Equal, TipoIndirizzo.Destinazione));
+            filter.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.CodaDocumento.TerzistaCaricoProdottoFinito));
+            filter.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Destinazione));
         }
 
         protected override void RigheDocumento_AfterDelete(AfterDeleteArg arg)
@@ -144,11 +144,11 @@ namespace Pellarex.Terzisti
                 // step with each parameter added after it.
                 if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                     arg.Filters.ForceWherePattern += "AND TipoArticolo ";
-                arg.Filters.Add(new DataParameter("TipoArticolo", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Integer, Operator.NotEqual, TipoArticolo.Articolo));
+                arg.Filters.Add(new DataParameter("TipoArticolo", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoArticolo.Articolo));
 
                 if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                     arg.Filters.ForceWherePattern += "AND TipoArticoloProduzione ";
-                arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, TipoArticoloProduzione.PF_Raggruppamento));
+                arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.PF_Raggruppamento));
             }
         }
 
@@ -252,9 +252,9 @@ namespace Pellarex.Terzisti
                 // Finished-product rows only see causals with FlagQtaDisponibile Attivo. Every
                 // other row type sees Passivo.
                 if (riga.TipoRiga == TipoRigaDocumento.ProdottoFinito)
-                    arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Attivo));
+                    arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Attivo));
                 else
-                    arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Passivo));
+                    arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Passivo));
 
             }
         }
@@ -268,7 +268,7 @@ namespace Pellarex.Terzisti
 
             // The header causal is always restricted to FlagQtaDisponibile Attivo, whatever row is
             // current.
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Attivo));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Attivo));
         }
 
 
@@ -724,7 +724,7 @@ namespace Pellarex.Terzisti
         private void OnDataChanged_CodClasse()
         {
             //cambio numero doc
-            if (Entity.EntityState == CardEntityState.Insert)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 // The number follows the class only while inserting. Documents already saved keep
                 // their number.

@@ -89,7 +89,7 @@ namespace Pellarex.Terzisti
 
             // Only transformation criteria whose destination document type matches this wizard's
             // destination are offered.
-            arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Integer, Operator.Equal, Entity.TipoDocumentoDestinazione));
+            arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.TipoDocumentoDestinazione));
         }
 
         #region beforeDataEdit
@@ -160,7 +160,7 @@ namespace Pellarex.Terzisti
                 // The two named filters are joined with OR. A carrier is listed if its end of
                 // validity is on or after the document date, or if it has none.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.SupEqual, Entity.DataDocumentoInput));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.GreatEqual, Entity.DataDocumentoInput));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.Equal, null));
             }
         }
@@ -169,10 +169,10 @@ namespace Pellarex.Terzisti
         {
             // Only shipping addresses are offered. When a simulated document is current, they are
             // further limited to its anagrafica.
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Integer, Operator.Equal, TipoIndirizzo.Spedizione));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Spedizione));
             if (mIdAnagraficaSimulazione != 0)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, mIdAnagraficaSimulazione));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, mIdAnagraficaSimulazione));
             }
         }
 
@@ -182,8 +182,8 @@ namespace Pellarex.Terzisti
         {
             // Only movement reasons that unload the available quantity and have the management
             // counterparty can be used for processor materials.
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Scarico));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, TipoControparte.Gestionale));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Scarico));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Gestionale));
         }
 
         protected override bool OnAllowAction(string action)
@@ -329,12 +329,12 @@ namespace Pellarex.Terzisti
                                     // quantity.
                                     if (oldQtaEvadibile != riga.QuantitaEvadibile)
                                     {
-                                        resultMessage.Add(new MessageItem("La Quantità Prelievo è stata modificata in base alle quantità dei dettagli", -1, MessageType.Information));
+                                        resultMessage.Add(new MessageItem("La Quantità Prelievo è stata modificata in base alle quantità dei dettagli", -1, MessageType.Info));
                                     }
 
                                     if (Entity.ConsideraMateriePrimeDisponibiliTerzista && oldQtaEvadibileTerzista != ((RigaDocumentoSelezioniPrelievoMaterialiTerzista)riga).QuantitaEvadibileTerzista)
                                     {
-                                        resultMessage.Add(new MessageItem("La Quantità Utilizzata sul deposito Terzista è stata modificata in base alle quantità dei dettagli", -1, MessageType.Information));
+                                        resultMessage.Add(new MessageItem("La Quantità Utilizzata sul deposito Terzista è stata modificata in base alle quantità dei dettagli", -1, MessageType.Info));
                                     }
 
                                     // The quantity used from the processor's stock may not exceed
@@ -488,12 +488,12 @@ namespace Pellarex.Terzisti
 
                         if (oldQtaEvadibile != riga.QuantitaEvadibile)
                         {
-                            resultMessage.Add(new MessageItem("La Quantità Prelievo è stata modificata in base alle quantità dei dettagli", -1, MessageType.Information));
+                            resultMessage.Add(new MessageItem("La Quantità Prelievo è stata modificata in base alle quantità dei dettagli", -1, MessageType.Info));
                         }
 
                         if (Entity.ConsideraMateriePrimeDisponibiliTerzista && oldQtaEvadibileTerzista != ((RigaDocumentoSelezioniPrelievoMaterialiTerzista)riga).QuantitaEvadibileTerzista)
                         {
-                            resultMessage.Add(new MessageItem("La Quantità Utilizzata sul deposito Terzista è stata modificata in base alle quantità dei dettagli", -1, MessageType.Information));
+                            resultMessage.Add(new MessageItem("La Quantità Utilizzata sul deposito Terzista è stata modificata in base alle quantità dei dettagli", -1, MessageType.Info));
                         }
                     }
 
@@ -757,10 +757,10 @@ namespace Pellarex.Terzisti
                                 // stock already held at the processor.
                                 if (Entity.SoloRighePrelievoTerzista)
                                 {
-                                    msg.Add(new MessageItem("Attenzione, non ci sono righe che generano DDT. Il prelievo materiali attribuirà solo una disponibilità presente sul deposito del terzista alle materie prime elencate ", -1, MessageType.Information));
+                                    msg.Add(new MessageItem("Attenzione, non ci sono righe che generano DDT. Il prelievo materiali attribuirà solo una disponibilità presente sul deposito del terzista alle materie prime elencate ", -1, MessageType.Info));
                                 }
 
-                                msg.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+                                msg.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
 
                                 ClientCommand.ShowUserMessage(new TextItem(ComponiDescrizione()), msg);
                             }
@@ -771,7 +771,7 @@ namespace Pellarex.Terzisti
                             if (Entity.AggiornamenteQtaPrelievoEffettuato)
                             {
                                 var msg = new MessageList();
-                                msg.Add(new MessageItem("Le disponibilità presenti sul deposito del Terzista sono state attribuite agli ordini di lavorazione selezionati.", -1, MessageType.Information));
+                                msg.Add(new MessageItem("Le disponibilità presenti sul deposito del Terzista sono state attribuite agli ordini di lavorazione selezionati.", -1, MessageType.Info));
 
                                 ClientCommand.ShowUserMessage(new TextItem(ComponiDescrizione()), msg);
                             }
@@ -804,10 +804,10 @@ namespace Pellarex.Terzisti
 
                             if (Entity.SoloRighePrelievoTerzista)
                             {
-                                msg.Add(new MessageItem("Attenzione, non ci sono righe che generano DDT. Il prelievo materiali attribuirà solo una disponibilità presente sul deposito del terzista alle materie prime elencate ", -1, MessageType.Information));
+                                msg.Add(new MessageItem("Attenzione, non ci sono righe che generano DDT. Il prelievo materiali attribuirà solo una disponibilità presente sul deposito del terzista alle materie prime elencate ", -1, MessageType.Info));
                             }
 
-                            msg.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+                            msg.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
 
                             ClientCommand.ShowUserMessage(new TextItem(ComponiDescrizione()), msg);
                         }
@@ -848,7 +848,7 @@ namespace Pellarex.Terzisti
             if (Entity.MagazzinoDaAggiornare)
             {
                 var msg = new MessageList();
-                msg.Add(new MessageItem("Il Magazzino non è stato ancora aggiornato. I dati potrebbero presentare delle incongruenze.", -1, MessageType.Information));
+                msg.Add(new MessageItem("Il Magazzino non è stato ancora aggiornato. I dati potrebbero presentare delle incongruenze.", -1, MessageType.Info));
 
                 ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), msg);
             }

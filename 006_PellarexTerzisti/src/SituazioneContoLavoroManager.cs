@@ -99,7 +99,7 @@ namespace Pellarex.Terzisti
     {
       // Only articles whose NoMagazzino is false are listed in the browser.
       arg.Filters.ForceWherePattern = "NoMagazzino";
-      arg.Filters.Add(new DataParameter("NoMagazzino", "NoMagazzino", null, DataType.Bool, Operator.Equal, false));
+      arg.Filters.Add(new DataParameter("NoMagazzino", "NoMagazzino", null, DataType.Boolean, Operator.Equal, false));
     }
 
     /// <summary>

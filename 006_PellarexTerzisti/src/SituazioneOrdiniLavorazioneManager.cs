@@ -121,7 +121,7 @@ namespace Pellarex.Terzisti
     private void CodiceArticolo_BrowserFilter(BrowserFilterArg arg)
     {
       arg.Filters.ForceWherePattern = "NoMagazzino";
-      arg.Filters.Add(new DataParameter("NoMagazzino", "NoMagazzino", null, DataType.Bool, Operator.Equal, false));
+      arg.Filters.Add(new DataParameter("NoMagazzino", "NoMagazzino", null, DataType.Boolean, Operator.Equal, false));
     }
 
     /// <summary>

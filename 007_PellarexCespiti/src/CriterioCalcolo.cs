@@ -784,7 +784,7 @@ namespace Pellarex.Cespiti
 
             parameters.Add(new EstroAF.DataParameter("CodCespite", EstroAF.DataType.String, codCespite));
             // esercizio is a short but is declared as Int32, and the widening loses nothing.
-            parameters.Add(new EstroAF.DataParameter("Esercizio", EstroAF.DataType.Int32, esercizio));
+            parameters.Add(new EstroAF.DataParameter("Esercizio", EstroAF.DataType.Int, esercizio));
 
             return instance.GetEntityDataInfo<DatiStoriciCespite>("DatiStoriciCespite", parameters);
         }
@@ -804,9 +804,9 @@ namespace Pellarex.Cespiti
                                                                     int idRiga)
         {
             var parameters = new EstroAF.DataParameters();
-            parameters.Add(new EstroAF.DataParameter("idPrimaNota", EstroAF.DataType.Int32, idPrimaNota));
+            parameters.Add(new EstroAF.DataParameter("idPrimaNota", EstroAF.DataType.Int, idPrimaNota));
             // The parameter is named idRigaPrimaNota, not after the argument idRiga.
-            parameters.Add(new EstroAF.DataParameter("idRigaPrimaNota", EstroAF.DataType.Int32, idRiga));
+            parameters.Add(new EstroAF.DataParameter("idRigaPrimaNota", EstroAF.DataType.Int, idRiga));
             return instance.GetEntityDataInfo<CespitiInAmmortamento>("CespitiInAmmortamento", parameters);
         }
     }

@@ -61,7 +61,7 @@ namespace Pellarex.Cespiti
 
         private string mAlCodice;
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodCespite", TableName = "CSPCespitiInAmmortamento", Operator = Operator.LessThanEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodCespite", TableName = "CSPCespitiInAmmortamento", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public string AlCodice
         {
             get
@@ -109,7 +109,7 @@ namespace Pellarex.Cespiti
 
         private string mAllaMatricola;
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "Matricola", TableName = "CSPMatricole", Operator = Operator.LessThanEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "Matricola", TableName = "CSPMatricole", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public string AllaMatricola
         {
             get

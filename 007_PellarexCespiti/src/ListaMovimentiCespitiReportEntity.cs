@@ -60,8 +60,8 @@ namespace Pellarex.Cespiti
 		/// Data iniziale per l'estrazione dei movimenti. Default: data inizio anno.
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "DataReg", TableName = "CSPCespitiMovTesta", Operator = Operator.GreaterThanOrEqualTo, IgnoreIfDefault = true)]
-		[DynamicDate(DefaultValue = DynamicDateValues.StartOfYear)]
+		[DataParameter(Group = "RecordSelections", FieldName = "DataReg", TableName = "CSPCespitiMovTesta", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
+		[DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
 		public DateTime DallaData
 		{
 			get { return mDallaData; }
@@ -80,8 +80,8 @@ namespace Pellarex.Cespiti
 		/// Data finale per l'estrazione dei movimenti. Default: data fine anno.
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "DataReg", TableName = "CSPCespitiMovTesta", Operator = Operator.LessThanOrEqualTo, IgnoreIfDefault = true)]
-		[DynamicDate(DefaultValue = DynamicDateValues.EndOfYear)]
+		[DataParameter(Group = "RecordSelections", FieldName = "DataReg", TableName = "CSPCespitiMovTesta", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
+		[DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
 		public DateTime AllaData
 		{
 			get { return mAllaData; }
@@ -136,7 +136,7 @@ namespace Pellarex.Cespiti
 		/// Categoria del cespite da stampare
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "CodCategoria", TableName = "CSPCespitiInAmmortamento", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "CodCategoria", TableName = "CSPCespitiInAmmortamento", Operator = Operator.Equal, IgnoreIfDefault = true)]
 		public string Categoria
 		{
 			get { return mCategoria; }
@@ -155,7 +155,7 @@ namespace Pellarex.Cespiti
 		/// Classe del cespite da stampare
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "CodClasseCespite", TableName = "CSPCespitiInAmmortamento", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "CodClasseCespite", TableName = "CSPCespitiInAmmortamento", Operator = Operator.Equal, IgnoreIfDefault = true)]
 		public string Classe
 		{
 			get { return mClasse; }
@@ -174,7 +174,7 @@ namespace Pellarex.Cespiti
 		/// Sotto Classe del cespite da stampare
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "CodSottoClasseCespite", TableName = "CSPCespitiInAmmortamento", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "CodSottoClasseCespite", TableName = "CSPCespitiInAmmortamento", Operator = Operator.Equal, IgnoreIfDefault = true)]
 		public string SottoClasse
 		{
 			get { return mSottoClasse; }
@@ -193,7 +193,7 @@ namespace Pellarex.Cespiti
 		/// Causale dei movimenti da stampare
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "CodCausale", TableName = "CSPCespitiMovRighe", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "CodCausale", TableName = "CSPCespitiMovRighe", Operator = Operator.Equal, IgnoreIfDefault = true)]
 		public string Causale
 		{
 			get { return mCausale; }
@@ -212,7 +212,7 @@ namespace Pellarex.Cespiti
 		/// Tipo anagrafica da stampare
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "TipoCliFor", TableName = "CSPCespitiMovTesta", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "TipoCliFor", TableName = "CSPCespitiMovTesta", Operator = Operator.Equal, IgnoreIfDefault = true)]
 		public TipoAnagraficaOperativa TipoAnagrafica
 		{
 			get { return mTipoAnagrafica; }
@@ -231,7 +231,7 @@ namespace Pellarex.Cespiti
 		/// Codice dell'anagrafica da stampare
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "IdAnagrafica", TableName = "CSPCespitiMovTesta", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "IdAnagrafica", TableName = "CSPCespitiMovTesta", Operator = Operator.Equal, IgnoreIfDefault = true)]
 		public override int IdAnagrafica
 		{
 			get { return mIdAnagrafica; }

@@ -284,7 +284,7 @@ namespace Pellarex.Cespiti
 		[DataMember]
 		public override bool NumerazioneDaAssegnare
 		{
-			get { return (this.EntityState == CardEntityState.New); }
+			get { return (this.EntityState == CardEntityState.Added); }
 		}
 
 		/// <summary>

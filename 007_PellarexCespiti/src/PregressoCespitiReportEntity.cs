@@ -207,7 +207,7 @@ namespace Pellarex.Cespiti
 		/// </summary>
 		[DataMember]
 		[DataParameter(Group = "LocationParameters")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Today)]
+		[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 		public DateTime DallaDataAcquisizione
 		{
 			get { return mDallaDataAcquisizione; }
@@ -227,7 +227,7 @@ namespace Pellarex.Cespiti
 		/// </summary>
 		[DataMember]
 		[DataParameter(Group = "LocationParameters")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Today)]
+		[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 		public DateTime AllaDataAcquisizione
 		{
 			get { return mAllaDataAcquisizione; }

@@ -153,7 +153,7 @@ namespace Pellarex.Tabelle
         private void Natura_BrowserFilter(BrowserFilterArg arg)
         {
             // Only nature codes starting with "N" are offered.
-            arg.Filters.Add(new DataParameter("Codice", "Codice", null, DataType.Char, Operator.Like, "N%"));
+            arg.Filters.Add(new DataParameter("Codice", "Codice", null, DataType.String, Operator.Like, "N%"));
         }
 
         private void AliquotaScorporoDefault_BrowserFilter(BrowserFilterArg arg)
@@ -164,8 +164,8 @@ namespace Pellarex.Tabelle
                 // below. The two date conditions are ORed, and the zero-deductibility condition
                 // always applies.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND PercIndetraibile";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.DateTime, Operator.DateLesserOrEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.LessEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
             arg.Filters.Add(new DataParameter("PercIndetraibile", "PercIndetraibile", "STDIva", DataType.Decimal, Operator.Equal, (decimal)0));
         }

@@ -37,7 +37,7 @@ namespace Pellarex.Tabelle
         private void CodCausale_BrowserFilter(BrowserFilterArg arg)
         {
             // The reason browser lists only reasons whose TipoRegIva equals 1.
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Integer, Operator.EQ, 1));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, 1));
         }
     }
 }

@@ -126,9 +126,9 @@ namespace Pellarex.Tabelle
             {
                 case "BankTotale":
                     // The bank search is allowed only while inserting or browsing.
-                    return Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Browsing;
+                    return Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.None;
                 case "BankCitta":
-                    return Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Browsing;
+                    return Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.None;
             }
             return true;
         }
@@ -474,15 +474,15 @@ namespace Pellarex.Tabelle
         {
             // Only payment terms with one instalment and without automatic closing of due dates
             // can be chosen.
-            arg.Filters.Add(new DataParameter("NrRate", "NrRate", "STDCondizioniPagamentoTeste", DataType.Integer, Operator.Equal, 1));
+            arg.Filters.Add(new DataParameter("NrRate", "NrRate", "STDCondizioniPagamentoTeste", DataType.Int, Operator.Equal, 1));
             arg.Filters.Add(new DataParameter("ChiusuraAutomaticaScadenze", "ChiusuraAutomaticaScadenze", null, DataType.Boolean, Operator.Equal, false));
         }
 
         private void BancaPrincipale_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("DivisaBanca", "CodDivisa", "STDBancheDitta", DataType.Text, Operator.Equal, Entity.Divisa));
-            arg.Filters.Add(new DataParameter("DivisaVuota", "CodDivisa", "STDBancheDitta", DataType.Text, Operator.Equal, String.Empty));
-            arg.Filters.Add(new DataParameter("CodDivisaNulla", "CodDivisa", "STDBancheDitta", DataType.DateTime, Operator.Equal, null));
+            arg.Filters.Add(new DataParameter("DivisaBanca", "CodDivisa", "STDBancheDitta", DataType.String, Operator.Equal, Entity.Divisa));
+            arg.Filters.Add(new DataParameter("DivisaVuota", "CodDivisa", "STDBancheDitta", DataType.String, Operator.Equal, String.Empty));
+            arg.Filters.Add(new DataParameter("CodDivisaNulla", "CodDivisa", "STDBancheDitta", DataType.Date, Operator.Equal, null));
             // The pattern names refer to the DataParameter names added above, so they must stay in
             // step. A bank matches when its currency equals this one, is empty or is null.
             arg.Filters.ForceWherePattern = "TipoRapporto = 1 AND (DivisaBanca OR  DivisaVuota OR CodDivisaNulla)";
@@ -491,8 +491,8 @@ namespace Pellarex.Tabelle
                 // This replaces the earlier pattern: it also requires the bank's end of validity
                 // to be on or after the application date, or to be unset.
                 arg.Filters.ForceWherePattern = "TipoRapporto = 1 AND (DivisaBanca OR  DivisaVuota OR CodDivisaNulla) AND (FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta", DataType.DateTime, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -500,8 +500,8 @@ namespace Pellarex.Tabelle
         {
             if (Entity.TipoRapporto != Pellarex.Enum.TipoRapporto.Nessuna)
             {
-                arg.Filters.Add(new DataParameter("TipoRapportoPromiscuo", "TipoRapporto", "STDLineeCredito", DataType.Integer, Operator.Equal, Pellarex.Enum.TipoRapporto.Promiscuo));
-                arg.Filters.Add(new DataParameter("TipoRapporto", "TipoRapporto", "STDLineeCredito", DataType.Integer, Operator.Equal, Entity.TipoRapporto));
+                arg.Filters.Add(new DataParameter("TipoRapportoPromiscuo", "TipoRapporto", "STDLineeCredito", DataType.Int, Operator.Equal, Pellarex.Enum.TipoRapporto.Promiscuo));
+                arg.Filters.Add(new DataParameter("TipoRapporto", "TipoRapporto", "STDLineeCredito", DataType.Int, Operator.Equal, Entity.TipoRapporto));
                 // Lists credit lines of the same relationship type or promiscuous ones. The
                 // pattern refers to the two parameter names above.
                 arg.Filters.ForceWherePattern = "(TipoRapporto OR TipoRapportoPromiscuo)";
@@ -509,7 +509,7 @@ namespace Pellarex.Tabelle
 
                 if (Entity.IdBancaPrincipale != 0)
                 {
-                    arg.Filters.Add(new DataParameter("IdBancaPrincipale", "IdBanca", "STDLineeCredito", DataType.Integer, Operator.Equal, Entity.IdBancaPrincipale));
+                    arg.Filters.Add(new DataParameter("IdBancaPrincipale", "IdBanca", "STDLineeCredito", DataType.Int, Operator.Equal, Entity.IdBancaPrincipale));
                     // Once a main bank is chosen, only its credit lines are listed.
                     arg.Filters.ForceWherePattern = "IdBancaPrincipale AND (TipoRapporto OR TipoRapportoPromiscuo)";
                 }
@@ -518,14 +518,14 @@ namespace Pellarex.Tabelle
             {
                 // With no relationship type, only the main bank filter applies and no pattern is
                 // forced.
-                arg.Filters.Add(new DataParameter("IdBancaPrincipale", "IdBanca", "STDLineeCredito", DataType.Integer, Operator.Equal, Entity.IdBancaPrincipale));
+                arg.Filters.Add(new DataParameter("IdBancaPrincipale", "IdBanca", "STDLineeCredito", DataType.Int, Operator.Equal, Entity.IdBancaPrincipale));
             }
         }
 
         private void CodContoTransitorioAnticipi_BrowserFilter(BrowserFilterArg arg)
         {
             // Only customer-type accounts can be chosen as the transit account.
-            arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Cliente));
+            arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Cliente));
         }
 
 

@@ -99,7 +99,7 @@ namespace Pellarex.Tabelle
                     "FineValidita",
                     "ANAPianoConti",
                     DataType.Date,
-                    Operator.GreaterOrEqual,
+                    Operator.GreatEqual,
                     UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter(
                     "DataFineValiditaNulla",

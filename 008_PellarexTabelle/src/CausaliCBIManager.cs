@@ -218,7 +218,7 @@ namespace Pellarex.Tabelle
                 "TipoRegIva",
                 "TipoRegIva",
                 "COGViewCausaliContabili",
-                DataType.Integer,
+                DataType.Int,
                 Operator.Equal,
                 0));
         }

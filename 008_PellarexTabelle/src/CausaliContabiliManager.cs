@@ -46,12 +46,12 @@ namespace Pellarex.Tabelle
 			// below must match. The lookup then offers only TD16 to TD19, TD22 and TD23.
 			arg.Filters.ForceWherePattern = "(Codice16 OR Codice17 OR Codice18 OR Codice19 OR Codice22 OR Codice23)";
 
-			arg.Filters.Add(new DataParameter("Codice16", "Codice", null, DataType.STRING, Operator.AreEqual, "TD16"));
-			arg.Filters.Add(new DataParameter("Codice17", "Codice", null, DataType.STRING, Operator.AreEqual, "TD17"));
-			arg.Filters.Add(new DataParameter("Codice18", "Codice", null, DataType.STRING, Operator.AreEqual, "TD18"));
-			arg.Filters.Add(new DataParameter("Codice19", "Codice", null, DataType.STRING, Operator.AreEqual, "TD19"));
-			arg.Filters.Add(new DataParameter("Codice22", "Codice", null, DataType.STRING, Operator.AreEqual, "TD22"));
-			arg.Filters.Add(new DataParameter("Codice23", "Codice", null, DataType.STRING, Operator.AreEqual, "TD23"));
+			arg.Filters.Add(new DataParameter("Codice16", "Codice", null, DataType.String, Operator.Equal, "TD16"));
+			arg.Filters.Add(new DataParameter("Codice17", "Codice", null, DataType.String, Operator.Equal, "TD17"));
+			arg.Filters.Add(new DataParameter("Codice18", "Codice", null, DataType.String, Operator.Equal, "TD18"));
+			arg.Filters.Add(new DataParameter("Codice19", "Codice", null, DataType.String, Operator.Equal, "TD19"));
+			arg.Filters.Add(new DataParameter("Codice22", "Codice", null, DataType.String, Operator.Equal, "TD22"));
+			arg.Filters.Add(new DataParameter("Codice23", "Codice", null, DataType.String, Operator.Equal, "TD23"));
 		}
 
 		protected override void OnDataChanged(DataChangedEventArgs e)
@@ -138,7 +138,7 @@ namespace Pellarex.Tabelle
 
 			// When a reason already used in accounting is modified, every register and subject
 			// type is locked, along with two IVA options. Free registration stays editable.
-			if (Entity.EntityState == CardEntityState.ModifyingEntity && Entity.UtilizzataInContabilita)
+			if (Entity.EntityState == CardEntityState.Modified && Entity.UtilizzataInContabilita)
 			{
 				TipoRegistrazioneIva.ReadonlyValues.Add("VariazioneSoloIva");
 				TipoRegistrazioneIva.ReadonlyValues.Add("DocumentoStorno");

@@ -193,7 +193,7 @@ namespace Pellarex.Tabelle
                 // below. The pattern joins the two conditions with OR.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti"
-                    , DataType.Date, Operator.Greater_Equal, UserContext.Current.DataApplicazione));
+                    , DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti"
                     , DataType.Date, Operator.Equal, null));
             }
@@ -205,9 +205,9 @@ namespace Pellarex.Tabelle
             // two parameters by name.
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
             arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse"
-                , DataType.Enum, Operator.Equal, Enum.TipoRipartoCdcCom.Commessa));
+                , DataType.Int, Operator.Equal, Enum.TipoRipartoCdcCom.Commessa));
             arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse"
-                , DataType.Enum, Operator.Equal, Enum.TipoRipartoCdcCom.Tutti));
+                , DataType.Int, Operator.Equal, Enum.TipoRipartoCdcCom.Tutti));
         }
 
         private void SottoCommessa_BrowserFilter(BrowserFilterArg arg)

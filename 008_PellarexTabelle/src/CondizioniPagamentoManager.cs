@@ -195,7 +195,7 @@ namespace Pellarex.Tabelle
             {
                 // Simulation is allowed only on a new or duplicated card with at least two
                 // instalments.
-                return (Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Duplicate) && Entity.NumeroRate > 1;
+                return (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Duplicate) && Entity.NumeroRate > 1;
             }
             return true;
         }

@@ -895,11 +895,11 @@ namespace Pellarex.Tabelle
             {
                 if (Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineCliente)
                 {
-                    arg.Filters.Add(new DataParameter("ContoLavoro", "ContoLavoro", "PASProprieta", DataType.Bool, Operator.Equal, true));
+                    arg.Filters.Add(new DataParameter("ContoLavoro", "ContoLavoro", "PASProprieta", DataType.Boolean, Operator.Equal, true));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("ContoLavoro", "ContoLavoro", "PASProprieta", DataType.Bool, Operator.Equal, false));
+                    arg.Filters.Add(new DataParameter("ContoLavoro", "ContoLavoro", "PASProprieta", DataType.Boolean, Operator.Equal, false));
                 }
             }
 
@@ -907,7 +907,7 @@ namespace Pellarex.Tabelle
             // OrdineCliente.
             if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineCliente && Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineCliente)
             {
-                arg.Filters.Add(new DataParameter("OrdineQuadro", "OrdineQuadro", "ATTProprieta", DataType.Bool, Operator.Equal, false));
+                arg.Filters.Add(new DataParameter("OrdineQuadro", "OrdineQuadro", "ATTProprieta", DataType.Boolean, Operator.Equal, false));
             }
         }
         protected virtual void ProprietaDestinazione_BrowserFilter(BrowserFilterArg arg)
@@ -928,7 +928,7 @@ namespace Pellarex.Tabelle
                     )
                     {
                         arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "ATTProprieta", DataType.Int, Operator.Equal, Entity.ProprietaDocumentoOrigineEDI.TipoValoreUnitario));
-                        arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "ATTProprieta", DataType.Bool, Operator.Equal, Entity.ProprietaDocumentoOrigineEDI.CalcoliSuImponibile));
+                        arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "ATTProprieta", DataType.Boolean, Operator.Equal, Entity.ProprietaDocumentoOrigineEDI.CalcoliSuImponibile));
                     }
 
                     //progetto CicloAttivo, destinazione fattura
@@ -936,7 +936,7 @@ namespace Pellarex.Tabelle
                     {
                         // A PackingList turned into FatturaEmessa may only use
                         // accompanying-invoice properties.
-                        arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Bool, Operator.Equal, true));
+                        arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, true));
                     }
                 }
                 else
@@ -949,7 +949,7 @@ namespace Pellarex.Tabelle
                         )
                         {
                             arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "PASProprieta", DataType.Int, Operator.Equal, Entity.ProprietaDocumentoOrigineEDI.TipoValoreUnitario));
-                            arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "PASProprieta", DataType.Bool, Operator.Equal, Entity.ProprietaDocumentoOrigineEDI.CalcoliSuImponibile));
+                            arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "PASProprieta", DataType.Boolean, Operator.Equal, Entity.ProprietaDocumentoOrigineEDI.CalcoliSuImponibile));
                         }
                     }
 
@@ -958,7 +958,7 @@ namespace Pellarex.Tabelle
                     {
                         // A DDTRicevuto origin may only target non-accompanying passive-cycle
                         // properties.
-                        arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "PASProprieta", DataType.Bool, Operator.Equal, false));
+                        arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "PASProprieta", DataType.Boolean, Operator.Equal, false));
                     }
                 }
 
@@ -994,7 +994,7 @@ namespace Pellarex.Tabelle
             // matching the delete rule in RigheTraformazione_BeforeDelete.
             if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.PackingList)
             {
-                arg.Filters.Add(new DataParameter("IsDefault", "IsDefault", "STDViewCampiTrasformazione", DataType.Bool, Operator.Equal, false));
+                arg.Filters.Add(new DataParameter("IsDefault", "IsDefault", "STDViewCampiTrasformazione", DataType.Boolean, Operator.Equal, false));
             }
 
             TipoFamigliaDocumento tipoFamigliaDocumento = (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.InterventiTecnici || Entity.TipoDocumentoOrigine == TipologiaDocumento.PackingList) ? TipoFamigliaDocumento.CicloAttivo : UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine);

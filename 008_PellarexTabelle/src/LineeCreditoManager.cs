@@ -60,7 +60,7 @@ namespace Pellarex.Tabelle
         /// </summary>
         private void Banca_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRapporto", "TipoRapporto", "STDBancheDitta", DataType.Integer, Operator.Equal, 1));
+            arg.Filters.Add(new DataParameter("TipoRapporto", "TipoRapporto", "STDBancheDitta", DataType.Int, Operator.Equal, 1));
 
             // With no currency set, banks in any currency are offered.
             if (!string.IsNullOrEmpty(this.Entity.Divisa))
@@ -72,7 +72,7 @@ namespace Pellarex.Tabelle
             {
                 // Two parameters on the same column: an end date on or after the application date,
                 // or no end date at all.
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.Equal, null));
 
                 if (!string.IsNullOrEmpty(this.Entity.Divisa))

@@ -93,7 +93,7 @@ namespace Pellarex.Tabelle
                 // below. The pattern joins the two conditions with OR.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti"
-                    , DataType.Date, Operator.Greater_Equal, UserContext.Current.DataApplicazione));
+                    , DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti"
                     , DataType.Date, Operator.Equal, null));
             }

@@ -133,7 +133,7 @@ namespace Pellarex.Tabelle
         private void OnAfterAction_Modify()
         {
             //Se siamo in modifica e il conto è assoggettato al piano contabile devo bloccare comunque i campi
-            if (Entity.EntityState != CardEntityState.Insert 
+            if (Entity.EntityState != CardEntityState.Added 
                 && Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.PianoFisso
                 && !Entity.SoloAnalitico)
             {

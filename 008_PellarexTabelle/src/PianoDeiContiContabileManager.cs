@@ -276,7 +276,7 @@ namespace Pellarex.Tabelle
         {
             //-----Visualizza il messaggio solo in caso di salvataggio in stato Insert
             if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica)
-                && Entity.TipoConto == TipoConto.Normale && Entity.EntityState == CardEntityState.Insert && Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.Unificato && Entity.SoloContabile)
+                && Entity.TipoConto == TipoConto.Normale && Entity.EntityState == CardEntityState.Added && Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.Unificato && Entity.SoloContabile)
             {
                 //-----In caso di parametro inibitorio di creazione conti analitici (per CDC o COMMESSA) inserimento non consentito
                 if (Entity.ParametriAziendaAnaliticaEDI.ForzaContoAnaliticoSeNonValorizzatoCdc || Entity.ParametriAziendaAnaliticaEDI.ForzaContoAnaliticoSeNonValorizzatoCom)
@@ -476,7 +476,7 @@ namespace Pellarex.Tabelle
         {
             // The warning is shown only for accounts already saved, never while inserting. Only
             // the first message in the list is shown.
-            if (Entity.EntityState != CardEntityState.Insert)
+            if (Entity.EntityState != CardEntityState.Added)
             {
                 MessageList msglist = new MessageList();
                 if (Entity.MovimentiCDCGenerati)
@@ -513,7 +513,7 @@ namespace Pellarex.Tabelle
         {
             // Same rules as the cost-centre flag, applied to the project flag and its own
             // generated-movements state.
-            if (Entity.EntityState != CardEntityState.Insert)
+            if (Entity.EntityState != CardEntityState.Added)
             {
                 MessageList msglist = new MessageList();
                 if (Entity.MovimentiComGenerati)
@@ -707,7 +707,7 @@ namespace Pellarex.Tabelle
         {
             RigaAbbinamentoRiclassificazioneBilancio riga = Righe.CurrentItem as RigaAbbinamentoRiclassificazioneBilancio;
             // The item browser shows only the items of the balance on the current row.
-            arg.Filters.Add(new DataParameter("IdBilancio", "IdBilancio", "COGBilanciRighe", DataType.Integer, Operator.Equal, riga.IdBilancio));
+            arg.Filters.Add(new DataParameter("IdBilancio", "IdBilancio", "COGBilanciRighe", DataType.Int, Operator.Equal, riga.IdBilancio));
         }
 
         //--------------------------------------------------
@@ -731,12 +731,12 @@ namespace Pellarex.Tabelle
             switch (Entity.Natura)
             {
                 case NaturaConto.Attivita:
-                    arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+                    arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
                     break;
                 case NaturaConto.Economico:
                     break;
                 default:
-                    arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+                    arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
                     break;
             }
         }

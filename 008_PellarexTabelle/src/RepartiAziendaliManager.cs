@@ -29,7 +29,7 @@ namespace Pellarex.Tabelle
         {
             // The head browser hides deactivated workers: only PRDOperai rows whose Disattivo is
             // false are offered.
-            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Bool, Operator.EQ, false));
+            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
         }
     }
 }

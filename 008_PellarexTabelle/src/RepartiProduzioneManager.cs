@@ -31,7 +31,7 @@ namespace Pellarex.Tabelle
         private void Responsabile_BrowserFilter(BrowserFilterArg arg)
         {
             // Same rule as the company departments: deactivated workers are never offered as head.
-            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Bool, Operator.EQ, false));
+            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
         }
     }
 }

@@ -106,8 +106,8 @@ namespace Pellarex.Tabelle
                 // The pattern joins the two named parameters with OR. GT is strict, so an account
                 // whose end date is exactly the application date is left out.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GT, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.EQ, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
 

@@ -52,14 +52,14 @@ namespace Pellarex.Contabilita
 			// on deletion as well as on save.
 			var cancellato = this.Entity.EntityState == Pellarex.EstroAF.CardEntityState.Deleted;
 			var parameters = new Pellarex.EstroAF.DataParameters();
-			parameters.Add(new Pellarex.EstroAF.DataParameter("@AccontoMetodoAnalitico", Pellarex.EstroAF.DataType.Bool, this.Entity.AccontoMetodoAnalitico));
-			parameters.Add(new Pellarex.EstroAF.DataParameter("@DDTEmessiModificati", Pellarex.EstroAF.DataType.Bool, this.Entity.DDTEmessiModificati));
-			parameters.Add(new Pellarex.EstroAF.DataParameter("@DallaData", Pellarex.EstroAF.DataType.DateTime, Pellarex.Common.DateUtility.PrimoGiornoMese(1, this.Entity.Anno)));
+			parameters.Add(new Pellarex.EstroAF.DataParameter("@AccontoMetodoAnalitico", Pellarex.EstroAF.DataType.Boolean, this.Entity.AccontoMetodoAnalitico));
+			parameters.Add(new Pellarex.EstroAF.DataParameter("@DDTEmessiModificati", Pellarex.EstroAF.DataType.Boolean, this.Entity.DDTEmessiModificati));
+			parameters.Add(new Pellarex.EstroAF.DataParameter("@DallaData", Pellarex.EstroAF.DataType.Date, Pellarex.Common.DateUtility.PrimoGiornoMese(1, this.Entity.Anno)));
 			// The window runs from the first day of month 1 to 20 December of the same year. For
 			// example, Anno 2023 gives 01/01/2023 to 20/12/2023.
-			parameters.Add(new Pellarex.EstroAF.DataParameter("@AllaData", Pellarex.EstroAF.DataType.DateTime, new System.DateTime(this.Entity.Anno, 12, 20)));
+			parameters.Add(new Pellarex.EstroAF.DataParameter("@AllaData", Pellarex.EstroAF.DataType.Date, new System.DateTime(this.Entity.Anno, 12, 20)));
 			parameters.Add(new Pellarex.EstroAF.DataParameter("@Anno", Pellarex.EstroAF.DataType.Int, this.Entity.Anno));
-			parameters.Add(new Pellarex.EstroAF.DataParameter("@RecordCancellato", Pellarex.EstroAF.DataType.Bool, cancellato));
+			parameters.Add(new Pellarex.EstroAF.DataParameter("@RecordCancellato", Pellarex.EstroAF.DataType.Boolean, cancellato));
 
 			db.ExecuteStoredProc("COGAggiornaDDTEmessiNonFatturati", parameters);
 		}

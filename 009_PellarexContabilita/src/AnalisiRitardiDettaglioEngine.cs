@@ -30,9 +30,9 @@ namespace Pellarex.Contabilita
                 Entity.DettaglioTableName = paramEntity.DettaglioTableName;
                 Entity.TipoAnalisi = paramEntity.TipoAnalisi;
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, Entity.IdAnagrafica));
-                parameters.Add(new DataParameter("@Mese", DataType.Integer, Entity.Mese));
-                parameters.Add(new DataParameter("@Anno", DataType.Integer, Entity.Anno));
+                parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
+                parameters.Add(new DataParameter("@Mese", DataType.Int, Entity.Mese));
+                parameters.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
                 parameters.Add(new DataParameter("@tassoPassivo", DataType.Decimal, paramEntity.PercTassoPassivo));
 
                 StringBuilder commandText = new StringBuilder();

@@ -106,8 +106,8 @@ namespace Pellarex.Contabilita
 
             var parameters = new DataParameters
             {
-                new DataParameter("@tassoPassivo", DataType.Currency, Entity.PercentualeTassoPassivo),
-                new DataParameter("@CostoRitardo", DataType.Currency, Entity.CostoRitardo)
+                new DataParameter("@tassoPassivo", DataType.Decimal, Entity.PercentualeTassoPassivo),
+                new DataParameter("@CostoRitardo", DataType.Decimal, Entity.CostoRitardo)
             };
 
             // Weighted averages per counterparty: sum of days times amount over sum of amounts.
@@ -147,7 +147,7 @@ namespace Pellarex.Contabilita
             tabella1N.Master.SetTotal("NrScadenze, ImportiScadenzario, ImportiIncassati, CostiRitardo");
             return tabella1N;
         }
-        private PropertyRelation RelationTabelle() => new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.Number);
+        private PropertyRelation RelationTabelle() => new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.Decimal);
 
         private TempTable GetScadenze(DataDB db, DataParameters parameters)
         {
@@ -289,9 +289,9 @@ namespace Pellarex.Contabilita
 
             var parameters = new DataParameters
             {
-                new DataParameter("@CodEsercizio", DataType.Number, Entity.CodEsercizio),
+                new DataParameter("@CodEsercizio", DataType.Decimal, Entity.CodEsercizio),
                 new DataParameter("@DataRiferimento", DataType.Date, Entity.DataCalcolo),
-                new DataParameter("@IdAnagrafica", DataType.Number, Entity.IdAnagrafica)
+                new DataParameter("@IdAnagrafica", DataType.Decimal, Entity.IdAnagrafica)
             };
             if (!string.IsNullOrWhiteSpace(Entity.ListaTipologia))
             {

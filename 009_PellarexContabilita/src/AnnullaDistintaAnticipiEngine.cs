@@ -34,7 +34,7 @@ namespace Pellarex.Contabilita
             PrimaNotaContabileEntity primaNotaContEntity = primaNotaCont.ExecuteRead<PrimaNotaContabileEntity>(idPrimaNotaDaCancellare);
             // The entry is marked for deletion before the check, so validation runs against the
             // delete rules.
-            primaNotaContEntity.EntityState = CardEntityState.Deleting;
+            primaNotaContEntity.EntityState = CardEntityState.Deleted;
             MessageList msgList = new MessageList();
             primaNotaCont.ExecuteCheckEntity(msgList);
             DataDB db = DataDBFactory.DBCreate();

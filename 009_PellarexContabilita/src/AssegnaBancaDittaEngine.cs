@@ -57,7 +57,7 @@ namespace Pellarex.Contabilita
             if (Entity.IdBancaDittaAssegnato != 0)
             {
 
-                pars.Add(new DataParameter("idBancaDitta", DataType.Long, Entity.IdBancaDittaAssegnato));
+                pars.Add(new DataParameter("idBancaDitta", DataType.Int, Entity.IdBancaDittaAssegnato));
                 // The inner join supplies the bank description. If no bank has this id, the join
                 // is empty and no row changes.
                 sb.AppendFormat(@"UPDATE {0} 

@@ -74,7 +74,7 @@ namespace Pellarex.Contabilita
 				{
 					if (currentState == "Selezione")
 					{
-						if (operation != WizardOperation.Next && operation != WizardOperation.Finish)
+						if (operation != WizardOperation.NextState && operation != WizardOperation.LastState)
 						{
 							return;
 						}
@@ -88,7 +88,7 @@ namespace Pellarex.Contabilita
 						}
 					}
 				}
-				else if (operation == WizardOperation.Next || operation == WizardOperation.Finish)
+				else if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
 				{
 					MessageList messageLists = null;
 					messageLists = CheckEsercizioChiuso();
@@ -240,10 +240,10 @@ namespace Pellarex.Contabilita
 			ParametriAzienda parametriAzienda = AlbeTorCommon.GetParametriAzienda(AlbeTor);
 			// This is the calendar year of the processing date, not Entity.Esercizio.
 			parameters.Add(new DataParameter("Esercizio", DataType.Int, Entity.DataElaborazione.Year));
-			parameters.Add(new DataParameter("CodDivisa", DataType.Char, parametriAzienda.DivisaBase));
+			parameters.Add(new DataParameter("CodDivisa", DataType.String, parametriAzienda.DivisaBase));
 			parameters.Add(new DataParameter("DataValutazioneImporti", DataType.Date, Entity.DataElaborazione));
-			parameters.Add(new DataParameter("ContoDal", DataType.Char, Entity.CodContoDa));
-			parameters.Add(new DataParameter("ContoAl", DataType.Char, Entity.CodContoA));
+			parameters.Add(new DataParameter("ContoDal", DataType.String, Entity.CodContoDa));
+			parameters.Add(new DataParameter("ContoAl", DataType.String, Entity.CodContoA));
 			// Rows are sorted by fiscal year, opening currency and account.
 			TempTable tempTable = base.CreateTempTableSP<RigaTemporaneoScadenzeContidaControvalutare>("ScadenzeConti", "COGBilanciaValutaria", parameters, "CodEsercizio ASC, DivisaApertura ASC, CodConto ASC");
 			result.Data.Add(tempTable);
@@ -265,9 +265,9 @@ namespace Pellarex.Contabilita
 		private ResultEntity ElaborazioneAnagrafiche(DataParameters parameters, ResultEntity result)
 		{
 			ParametriAzienda parametriAzienda = AlbeTorCommon.GetParametriAzienda(AlbeTor);
-			parameters.Add(new DataParameter("Definitive", DataType.Bool, true));
-			parameters.Add(new DataParameter("Provvisorie", DataType.Bool, false));
-			parameters.Add(new DataParameter("Sintetica", DataType.Bool, true));
+			parameters.Add(new DataParameter("Definitive", DataType.Boolean, true));
+			parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, false));
+			parameters.Add(new DataParameter("Sintetica", DataType.Boolean, true));
 			// MinValue and MaxValue leave the document period open. The cut-off comes from
 			// DataChiusuraAl and DataDocFinoAl.
 			parameters.Add(new DataParameter("DataDal", DataType.Date, DateTime.MinValue));
@@ -276,27 +276,27 @@ namespace Pellarex.Contabilita
 			// ClientiFornitori is sent to the procedure as Effetti. The query below then keeps
 			// only rows with TipoAnagrafica = 0.
 			parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, (Entity.TipoScadenze == TipoScadenze.ClientiFornitori ? TipoScadenze.Effetti : Entity.TipoScadenze)));
-			parameters.Add(new DataParameter("EscludiPareggiate", DataType.Bool, true));
+			parameters.Add(new DataParameter("EscludiPareggiate", DataType.Boolean, true));
 			parameters.Add(new DataParameter("ConsideraEffetti", DataType.Int, 0));
 			parameters.Add(new DataParameter("DataChiusuraAl", DataType.Date, Entity.DataElaborazione));
 			parameters.Add(new DataParameter("DataDocFinoAl", DataType.Date, Entity.DataElaborazione));
-			parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.Char, string.Empty));
-			parameters.Add(new DataParameter("Partita", DataType.Char, string.Empty));
-			parameters.Add(new DataParameter("CodDivisa", DataType.Char, parametriAzienda.DivisaBase));
+			parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.String, string.Empty));
+			parameters.Add(new DataParameter("Partita", DataType.String, string.Empty));
+			parameters.Add(new DataParameter("CodDivisa", DataType.String, parametriAzienda.DivisaBase));
 			parameters.Add(new DataParameter("DataValutazioneImporti", DataType.Date, Entity.DataElaborazione));
 			parameters.Add(new DataParameter("StatoEffetto", DataType.Int, 0));
-			parameters.Add(new DataParameter("ValutaRischio", DataType.Bool, false));
+			parameters.Add(new DataParameter("ValutaRischio", DataType.Boolean, false));
 			parameters.Add(new DataParameter("DataValutazioneRischio", DataType.Date, DateTime.MinValue));
-			parameters.Add(new DataParameter("InternalCall", DataType.Bool, false));
-			parameters.Add(new DataParameter("Distinta", DataType.Bool, false));
-			parameters.Add(new DataParameter("Categoriasoggetto", DataType.Char, Entity.Categoria));
-			parameters.Add(new DataParameter("AnalisiAttiva", DataType.Bool, Entity.TipoScadenze == TipoScadenze.Scadenze));
-			parameters.Add(new DataParameter("CodContoAnagrafico", DataType.Char, string.Empty));
-			parameters.Add(new DataParameter("UserName", DataType.Char, UserContext.Current.User));
+			parameters.Add(new DataParameter("InternalCall", DataType.Boolean, false));
+			parameters.Add(new DataParameter("Distinta", DataType.Boolean, false));
+			parameters.Add(new DataParameter("Categoriasoggetto", DataType.String, Entity.Categoria));
+			parameters.Add(new DataParameter("AnalisiAttiva", DataType.Boolean, Entity.TipoScadenze == TipoScadenze.Scadenze));
+			parameters.Add(new DataParameter("CodContoAnagrafico", DataType.String, string.Empty));
+			parameters.Add(new DataParameter("UserName", DataType.String, UserContext.Current.User));
 			// The procedure tags the rows it writes to _RPTTMPEstratto with this ItemName and the
 			// user name. The SELECT below and DeleteRecordRPTEstratto filter on the same pair, so
 			// all three must match.
-			parameters.Add(new DataParameter("ItemName", DataType.Char, "BilanciaValutaria"));
+			parameters.Add(new DataParameter("ItemName", DataType.String, "BilanciaValutaria"));
 			DataDB dataDB = DataDBFactory.DBCreate();
 			StringBuilder stringBuilder = new StringBuilder();
 			dataDB.ExecuteStoredProc("COGScadenzeLimiteDataDocumento", parameters);
@@ -345,8 +345,8 @@ namespace Pellarex.Contabilita
 			stringBuilder.Append("DELETE  _RPTTMPEstratto ");
 			stringBuilder.Append("where UserName = @userName and ItemName = @itemName");
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@userName", DataType.Char, UserContext.Current.User));
-			dataParameters.Add(new DataParameter("@itemName", DataType.Char, "BilanciaValutaria"));
+			dataParameters.Add(new DataParameter("@userName", DataType.String, UserContext.Current.User));
+			dataParameters.Add(new DataParameter("@itemName", DataType.String, "BilanciaValutaria"));
 			dataDB.ExecuteCommand(stringBuilder.ToString(), dataParameters);
 			return resultEntity;
 		}
@@ -558,7 +558,7 @@ namespace Pellarex.Contabilita
 		{
 			RigaScadenza rigaScadenza = new RigaScadenza()
 			{
-				State = EntityState.Stored,
+				State = EntityState.Unchanged,
 				TipoRata = TipoRata.Saldo,
 				IdScadenza = -rigaContabile.IdRiga,
 				IdRiga = rigaContabile.IdRiga,
@@ -857,7 +857,7 @@ namespace Pellarex.Contabilita
 		{
 			RigaScadenza rigaScadenza = new RigaScadenza()
 			{
-				State = EntityState.Stored,
+				State = EntityState.Unchanged,
 				TipoRata = TipoRata.Saldo,
 				IdScadenza = -rigaContabile.IdRiga,
 				IdRiga = rigaContabile.IdRiga,
@@ -981,8 +981,8 @@ namespace Pellarex.Contabilita
 			str = string.Concat(str, "(IdPrimaNota, CodCausale, DataRegistrazione, DataDocumento, Protocollo) ");
 			str = string.Concat(str, "VALUES (@idPrimaNota, @codCausale, @dataRegistrazione, @dataDocumento,  @protocollo) ");
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@idPrimaNota", DataType.Char, idPrimaNota));
-			dataParameters.Add(new DataParameter("@codCausale", DataType.Char, ((PrimaNotaEntity)entity).CausaleContabile));
+			dataParameters.Add(new DataParameter("@idPrimaNota", DataType.String, idPrimaNota));
+			dataParameters.Add(new DataParameter("@codCausale", DataType.String, ((PrimaNotaEntity)entity).CausaleContabile));
 			dataParameters.Add(new DataParameter("@dataRegistrazione", DataType.Date, ((DocumentoEntityBase)entity).DataRegistrazione));
 			dataParameters.Add(new DataParameter("@dataDocumento", DataType.Date, ((DocumentoEntityBase)entity).DataDocumento));
 			dataParameters.Add(new DataParameter("@protocollo", DataType.Int, ((DocumentoEntityBase)entity).Protocollo));
@@ -997,7 +997,7 @@ namespace Pellarex.Contabilita
 			stringBuilder.AppendFormat("INSERT INTO {0} (idPrimaNota, Messaggio, TipoErrore) ", objArray);
 			stringBuilder.Append("VALUES (@idPrimaNota, @messaggio, @TipoErrore) ");
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@messaggio", DataType.Char, messaggio));
+			dataParameters.Add(new DataParameter("@messaggio", DataType.String, messaggio));
 			dataParameters.Add(new DataParameter("@idPrimaNota", DataType.Int, idPrimaNota));
 			dataParameters.Add(new DataParameter("@TipoErrore", DataType.Int, tipoErrore));
 			DataDBFactory.DBCreate().ExecuteCommand(stringBuilder.ToString(), dataParameters);

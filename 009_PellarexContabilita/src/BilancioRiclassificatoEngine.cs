@@ -121,21 +121,21 @@ namespace Pellarex.Contabilita
                 // a hyphen is longer and takes the narrow ones.
                 if (titoli[0].Length>12)
                 {
-                    formulas.Add(new DataParameter("periodo1stretto", DataType.Text, titoli[0]));
+                    formulas.Add(new DataParameter("periodo1stretto", DataType.String, titoli[0]));
                     // titoli[1] exists only under this same condition, because ImpostaTitoli adds
                     // a second title only when the schema is comparative and the prior year is
                     // defined. Change both places together.
                     if (Entity.RiclassificazioneBilancioEDI.Comparato && Entity.EsercizioEDI.EsercizioPrecedenteDefinito)
                     {
-                        formulas.Add(new DataParameter("periodo2stretto", DataType.Text, titoli[1]));
+                        formulas.Add(new DataParameter("periodo2stretto", DataType.String, titoli[1]));
                     }
                 }
                 else
                 {
-                    formulas.Add(new DataParameter("periodo1", DataType.Text, titoli[0]));
+                    formulas.Add(new DataParameter("periodo1", DataType.String, titoli[0]));
                     if (Entity.RiclassificazioneBilancioEDI.Comparato && Entity.EsercizioEDI.EsercizioPrecedenteDefinito)
                     {
-                        formulas.Add(new DataParameter("periodo2", DataType.Text, titoli[1]));
+                        formulas.Add(new DataParameter("periodo2", DataType.String, titoli[1]));
                     }
                 }
             }
@@ -159,12 +159,12 @@ namespace Pellarex.Contabilita
                     // on the detail flag: COGBilanciTeste with account detail, the report table
                     // without it.
                     if (Entity.RiclassificazioneBilancioEDI.Tipo != TipoBilancioRiclassificato.DiDestinazione)
-                        recordSelections.Add(new DataParameter("IdBilancio", "IdBilancio", "COGBilanciTeste", DataType.Numeric, Operator.Equal, Entity.IdBilancioRiclassificato));
+                        recordSelections.Add(new DataParameter("IdBilancio", "IdBilancio", "COGBilanciTeste", DataType.Decimal, Operator.Equal, Entity.IdBilancioRiclassificato));
                 }
                 else
                 {
                     if (Entity.RiclassificazioneBilancioEDI.Tipo != TipoBilancioRiclassificato.DiDestinazione)
-                        recordSelections.Add(new DataParameter("IdBilancio", "IdBilancio", "_RPTTMPBilRiclassDescr", DataType.Numeric, Operator.Equal, Entity.IdBilancioRiclassificato));
+                        recordSelections.Add(new DataParameter("IdBilancio", "IdBilancio", "_RPTTMPBilRiclassDescr", DataType.Decimal, Operator.Equal, Entity.IdBilancioRiclassificato));
                 }
             } // if (!Entity.DaCardBilancioStoricizzato)
 
@@ -206,11 +206,11 @@ namespace Pellarex.Contabilita
                                 "SELECT IdBilancio, Descrizione, Saldo1, Saldo2, Sezione, Formato, CodiceTree, VisualizzaTotale, IdRiga, @UserName, @ItemName, TipoOperazione, IdRigaTotale " +
                                 "FROM COGStoricoBilRiclassRighe " +
                                 "WHERE IdBilancio = @IdBilancioStoricizzato");
-                parameters.Add(new DataParameter("IdBilancioStoricizzato", DataType.Numeric, Entity.IdBilancioStoricizzato));
+                parameters.Add(new DataParameter("IdBilancioStoricizzato", DataType.Decimal, Entity.IdBilancioStoricizzato));
             }
             else
             {
-                parameters.Add(new DataParameter("IdBilancio", DataType.Numeric, Entity.IdBilancioRiclassificato));
+                parameters.Add(new DataParameter("IdBilancio", DataType.Decimal, Entity.IdBilancioRiclassificato));
                 string[] procNames = new String[2];
                 procNames[0] = procName;
                 procNames[1] = procNameSlave;
@@ -237,8 +237,8 @@ namespace Pellarex.Contabilita
                 }
             }
 
-            parameters.Add(new DataParameter("UserName", DataType.Text, userName));
-            parameters.Add(new DataParameter("ItemName", DataType.Text, itemName));
+            parameters.Add(new DataParameter("UserName", DataType.String, userName));
+            parameters.Add(new DataParameter("ItemName", DataType.String, itemName));
             Location newLocation = new Location();
             newLocation.ReportTable = reportTable;
             // This only captures the SQL builder and the parameter list; the command runs later,
@@ -298,11 +298,11 @@ namespace Pellarex.Contabilita
 
             // Dati di Testata
             DataParameters testaParams = new DataParameters();
-            testaParams.Add(new DataParameter("@idElaborazione", DataType.Numeric, idElaborazione));
-            testaParams.Add(new DataParameter("@descrizioneStorico", DataType.Text, Entity.Descrizione));
+            testaParams.Add(new DataParameter("@idElaborazione", DataType.Decimal, idElaborazione));
+            testaParams.Add(new DataParameter("@descrizioneStorico", DataType.String, Entity.Descrizione));
             testaParams.Add(new DataParameter("@dataStampa", DataType.Date, UserContext.Current.DataApplicazione));
             testaParams.Add(new DataParameter("@infrannuale", DataType.Boolean, Entity.Infrannuale));
-            testaParams.Add(new DataParameter("@codSchema", DataType.Numeric, Entity.IdBilancioRiclassificato));
+            testaParams.Add(new DataParameter("@codSchema", DataType.Decimal, Entity.IdBilancioRiclassificato));
             testaParams.Add(new DataParameter("@dataDalCorrente", DataType.Date, Entity.DataCompetenzaECDal));
             testaParams.Add(new DataParameter("@dataAlCorrente", DataType.Date, Entity.DataCompetenzaECAl));
             testaParams.Add(new DataParameter("@dataDalPrecedente", DataType.Date, Entity.DataCompetenzaEPDal));
@@ -311,7 +311,7 @@ namespace Pellarex.Contabilita
             testaParams.Add(new DataParameter("@provvisorie", DataType.Boolean, Entity.PrimeNoteProvvisorie));
             // NoInfragruppo is always stored as false by this engine.
             testaParams.Add(new DataParameter("@escludiInfragruppo", DataType.Boolean, false));
-            testaParams.Add(new DataParameter("@utenteInserimento", DataType.Text, UserContext.Current.User));
+            testaParams.Add(new DataParameter("@utenteInserimento", DataType.String, UserContext.Current.User));
             testaParams.Add(new DataParameter("@dataInserimento", DataType.Date, UserContext.Current.DataApplicazione));
 
             // inserimento dei dati di testata in Storico
@@ -321,10 +321,10 @@ namespace Pellarex.Contabilita
             // 6. These four parameters exist only in this branch, matching the longer column list.
             if (Entity.Infrannuale)
             {
-                testaParams.Add(new DataParameter("@esCorrente", DataType.Numeric, Entity.DataCompetenzaECAl.Year));
-                testaParams.Add(new DataParameter("@periodoCorrente", DataType.Numeric, Entity.DataCompetenzaECAl.Month));
-                testaParams.Add(new DataParameter("@esPrecedente", DataType.Numeric, Entity.DataCompetenzaEPAl.Year));
-                testaParams.Add(new DataParameter("@periodoPrecedente", DataType.Numeric, Entity.DataCompetenzaEPAl.Month));
+                testaParams.Add(new DataParameter("@esCorrente", DataType.Decimal, Entity.DataCompetenzaECAl.Year));
+                testaParams.Add(new DataParameter("@periodoCorrente", DataType.Decimal, Entity.DataCompetenzaECAl.Month));
+                testaParams.Add(new DataParameter("@esPrecedente", DataType.Decimal, Entity.DataCompetenzaEPAl.Year));
+                testaParams.Add(new DataParameter("@periodoPrecedente", DataType.Decimal, Entity.DataCompetenzaEPAl.Month));
                 queryTesta.Append("INSERT INTO COGStoricoBilRiclassTeste (IdBilancio, Descrizione, DataStampa, Infrannuale, CodSchemaBil, DataDaCorr, DataACorr, DataDaPrec,\r\n" +
                                                         "DataAPrec, PNDefinitive, PNProvvisorie, NoInfragruppo, CodEsCorr, PeriodoCorr, CodEsPrec, PeriodoPrec, UtenteInserimento, DataInserimento) \r\n" +
                                "                   VALUES (@idElaborazione, @descrizioneStorico, @dataStampa, @infrannuale, @codSchema, @dataDalCorrente, @dataAlCorrente, @dataDalPrecedente, \r\n" +
@@ -357,7 +357,7 @@ namespace Pellarex.Contabilita
                             "INNER JOIN COGBilanciRighe ON (_RPTTMPBilRiclassDescr.IdRiga = COGBilanciRighe.IdRiga AND _RPTTMPBilRiclassDescr.IdBilancio = COGBilanciRighe.IdBilancio)");
 
             
-            DataParameter idParam = new DataParameter("@idElaborazione", DataType.Numeric, idElaborazione);
+            DataParameter idParam = new DataParameter("@idElaborazione", DataType.Decimal, idElaborazione);
             db.ExecuteCommand(queryTesta.ToString(), idParam);
         }
         #endregion

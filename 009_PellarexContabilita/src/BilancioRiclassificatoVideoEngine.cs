@@ -353,7 +353,7 @@ namespace Pellarex.Contabilita
             //carico le righe del dettaglio
             dataParam.Add(new DataParameter("DettaglioConti", DataType.Boolean, true));
             // Detail account rows are linked to their balance-sheet line through IdRiga.
-            PropertyRelation masterDetailRelations = new PropertyRelation("IdRiga", "IdRiga", DataType.Int32);
+            PropertyRelation masterDetailRelations = new PropertyRelation("IdRiga", "IdRiga", DataType.Int);
 
             return CreateTempTable1NSP<RigaBilancioRiclassificatoVideoEntity, RigaContiBilancioRiclassificatoVideoEntity>("BilancioRiclassificato", "COGBilancioRiclassificato", dataParam, masterDetailRelations, "IdBilancio, IdColumn", "IdBilancio, IdRiga");
         }

@@ -266,10 +266,10 @@ namespace Pellarex.Contabilita
                 switch (this.Entity.TipoConti)
                 {
                     case TipoBilancioConto.Patrimoniale:
-                        lparameters.Add(new DataParameter("TipoContoCalcolato", "TipoContoCalcolato", "_RPTTMPSezioniBil", DataType.Numeric, Operator.Equal, NaturaConto.Patrimoniale));
+                        lparameters.Add(new DataParameter("TipoContoCalcolato", "TipoContoCalcolato", "_RPTTMPSezioniBil", DataType.Decimal, Operator.Equal, NaturaConto.Patrimoniale));
                         break;
                     case TipoBilancioConto.Economico:
-                        lparameters.Add(new DataParameter("TipoContoCalcolato", "TipoContoCalcolato", "_RPTTMPSezioniBil", DataType.Numeric, Operator.Equal, NaturaConto.Economico));
+                        lparameters.Add(new DataParameter("TipoContoCalcolato", "TipoContoCalcolato", "_RPTTMPSezioniBil", DataType.Decimal, Operator.Equal, NaturaConto.Economico));
                         break;
                 }
             }

@@ -71,8 +71,8 @@ namespace Pellarex.Contabilita
             StringBuilder sb = new StringBuilder();
             DataTable dt = new DataTable();
             DataParameters pars = new DataParameters(
-                new DataParameter("CodEsercizio", DataType.Numeric, Entity.Esercizio),
-                new DataParameter("IdBudget", DataType.Numeric, Entity.IdBudget)
+                new DataParameter("CodEsercizio", DataType.Decimal, Entity.Esercizio),
+                new DataParameter("IdBudget", DataType.Decimal, Entity.IdBudget)
                 );
             // The budget's own IdBudget is excluded, so saving an existing budget again does not
             // match itself. Any other budget with the same CodEsercizio is an error.
@@ -122,7 +122,7 @@ namespace Pellarex.Contabilita
                                 }
                                 else if (string.IsNullOrEmpty(r.CodSottoCdc))
                                 {
-                                    messageList.Add(new MessageItem("Conto {0}: Riga {1}: Il Sottocentro di Costo non è stato impostato", -1, MessageType.WARNING, new string[] { r.CodConto, r.Descrizione }));
+                                    messageList.Add(new MessageItem("Conto {0}: Riga {1}: Il Sottocentro di Costo non è stato impostato", -1, MessageType.Warning, new string[] { r.CodConto, r.Descrizione }));
                                 }
                                 break;
                             case TipoVisualizzazioneAnalitica.EntrambiTreLivelli:
@@ -132,7 +132,7 @@ namespace Pellarex.Contabilita
                                 }
                                 else if (string.IsNullOrEmpty(r.CodSottoCdc))
                                 {
-                                    messageList.Add(new MessageItem("Conto {0}: Riga {1}: Il Sottocentro di Costo non è stato impostato", -1, MessageType.WARNING, new string[] { r.CodConto, r.Descrizione }));
+                                    messageList.Add(new MessageItem("Conto {0}: Riga {1}: Il Sottocentro di Costo non è stato impostato", -1, MessageType.Warning, new string[] { r.CodConto, r.Descrizione }));
                                 }
 
                                 break;
@@ -153,7 +153,7 @@ namespace Pellarex.Contabilita
             // budget when they are written back in Update.
             foreach (RigaBudgetEconomicoBudget info in Entity.RigheBudgetEconomicoCompleta)
             {
-                info.State = EntityState.UPDATED;
+                info.State = EntityState.Modified;
                 info.IdBudget = Entity.IdBudget;
             }
         }
@@ -162,7 +162,7 @@ namespace Pellarex.Contabilita
         {
             StringBuilder sb = new StringBuilder();
             DataParameters pars = new DataParameters(
-                new DataParameter("IdBudget", DataType.Numeric, Entity.IdBudget)
+                new DataParameter("IdBudget", DataType.Decimal, Entity.IdBudget)
             );
             base.Update(db);
             // Rows are replaced as a whole set: all stored rows of this budget are deleted, then
@@ -172,8 +172,8 @@ namespace Pellarex.Contabilita
             sb.Clear();
             switch (Entity.EntityState)
             {
-                case CardEntityState.NEW:
-                case CardEntityState.MODIFIED:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                 case CardEntityState.QUASISAVED:
                     sb.Append("Select * from BDGBudgetEconomicoRighe");
                     db.ExecuteUpdate(Entity.RigheBudgetEconomicoCompleta, sb.ToString());
@@ -205,7 +205,7 @@ namespace Pellarex.Contabilita
             // The left joins only add descriptions. Rows are kept even when a cost centre,
             // account, adjustment type or supplier no longer exists, and the description is then
             // null.
-            Entity.RigheBudgetEconomicoCompleta = db.ExecuteRead<List<RigaBudgetEconomicoBudget>>(sb.ToString(), new DataParameter("IdBudget", DataType.Numeric, Entity.IdBudget));
+            Entity.RigheBudgetEconomicoCompleta = db.ExecuteRead<List<RigaBudgetEconomicoBudget>>(sb.ToString(), new DataParameter("IdBudget", DataType.Decimal, Entity.IdBudget));
         }
 
         private void GetRigheConti()

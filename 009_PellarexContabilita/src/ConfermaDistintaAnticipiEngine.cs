@@ -95,7 +95,7 @@ namespace Pellarex.Contabilita
             string commento = string.Empty;
             string causaleContabile = string.Empty;
 
-            db.ExecuteRead(tavola, sqlCommand, new DataParameter("@idPrimaNota", DataType.Integer, idPrimaNotaCollegata));
+            db.ExecuteRead(tavola, sqlCommand, new DataParameter("@idPrimaNota", DataType.Int, idPrimaNotaCollegata));
 
             // If the linked entry is not found, the settings are left untouched.
             if(tavola.Rows.Count != 0)
@@ -135,7 +135,7 @@ namespace Pellarex.Contabilita
             {
                 DataDB db = DataDBFactory.DBCreate();
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@DataDistinta", DataType.DateTime, Entity.DataDistinta));
+                parameters.Add(new DataParameter("@DataDistinta", DataType.Date, Entity.DataDistinta));
                 parameters.Add(new DataParameter("@InternalCall", DataType.Boolean, false));
 
                 // The stored procedure fills a temp table of bank availability. Only the row for
@@ -144,7 +144,7 @@ namespace Pellarex.Contabilita
                 DataTable tavola = new DataTable();
 
                 string condizione = "SELECT DisponibileBancaPrinc, DisponibileLineaCredito, CastellettoBanca, CastellettoLinea FROM " + res.TableName + " WHERE IdBanca = @IdBanca";
-                db.ExecuteRead(tavola, condizione, new DataParameter("@IdBanca", DataType.Integer, Entity.BancaDitta));
+                db.ExecuteRead(tavola, condizione, new DataParameter("@IdBanca", DataType.Int, Entity.BancaDitta));
 
                 DataRow row = null;
 

@@ -57,7 +57,7 @@ namespace Pellarex.Contabilita
 		{
 			DataParameters dataParameters = base.GetSPDataParameters();
 			// Only this variant sends the posting type, appended after the base parameters.
-			dataParameters.Add( new DataParameter( "@TipoContabilizzazione", EstroAF.DataType.Integer, Entity.TipoContabilizzazione ) );
+			dataParameters.Add( new DataParameter( "@TipoContabilizzazione", EstroAF.DataType.Int, Entity.TipoContabilizzazione ) );
 
 			return dataParameters;
 		}

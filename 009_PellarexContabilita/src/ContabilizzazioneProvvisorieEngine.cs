@@ -162,7 +162,7 @@ namespace Pellarex.Contabilita
             DataParameters parametri = new DataParameters();
             parametri.Add(new DataParameter("@messaggio", DataType.String, messaggio));
             parametri.Add(new DataParameter("@idPrimaNota", DataType.String, idPrimaNota));
-            parametri.Add(new DataParameter("@TipoErrore", DataType.Integer, tipoErrore));
+            parametri.Add(new DataParameter("@TipoErrore", DataType.Int, tipoErrore));
 
             DataDBFactory.DBCreate().ExecuteCommand(query.ToString(), parametri);
         }
@@ -181,28 +181,28 @@ namespace Pellarex.Contabilita
             query.Append("@partita, @dataIva, @dataPlafond, @tipoRegIva)");
 
             DataParameters parametri = new DataParameters();
-            parametri.Add(new DataParameter("@idPrimaNota", DataType.Integer, entity.IdPrimaNota));
+            parametri.Add(new DataParameter("@idPrimaNota", DataType.Int, entity.IdPrimaNota));
             parametri.Add(new DataParameter("@codCausale", DataType.String, entity.CausaleContabile));
-            parametri.Add(new DataParameter("@dataRegistrazione", DataType.DateTime, entity.DataRegistrazione));
-            parametri.Add(new DataParameter("@dataCompetenza", DataType.DateTime, entity.DataCompetenzaContabile));
+            parametri.Add(new DataParameter("@dataRegistrazione", DataType.Date, entity.DataRegistrazione));
+            parametri.Add(new DataParameter("@dataCompetenza", DataType.Date, entity.DataCompetenzaContabile));
             parametri.Add(new DataParameter("@riferimento", DataType.String, entity.Riferimento));
             parametri.Add(new DataParameter("@totDocumentoVB", DataType.Decimal, entity.TotaleDocumentoVB));
             parametri.Add(new DataParameter("@numeroDocumento", DataType.String, entity.NumeroDocumento));
-            parametri.Add(new DataParameter("@dataDocumento", DataType.DateTime, entity.DataDocumento));
+            parametri.Add(new DataParameter("@dataDocumento", DataType.Date, entity.DataDocumento));
             parametri.Add(new DataParameter("@protocollo", DataType.String, entity.Protocollo));
             parametri.Add(new DataParameter("@partita", DataType.String, entity.Partita));
 
             if (entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento)
             {
-                parametri.Add(new DataParameter("@dataIva", DataType.DateTime, ((PrimaNotaDocumentoEntity)entity).DataCompetenzaIva));
-                parametri.Add(new DataParameter("@dataPlafond", DataType.DateTime, ((PrimaNotaDocumentoEntity)entity).DataPlafond));
+                parametri.Add(new DataParameter("@dataIva", DataType.Date, ((PrimaNotaDocumentoEntity)entity).DataCompetenzaIva));
+                parametri.Add(new DataParameter("@dataPlafond", DataType.Date, ((PrimaNotaDocumentoEntity)entity).DataPlafond));
             }
             else
             {
-                parametri.Add(new DataParameter("@dataIva", DataType.DateTime, DBHelper.NullDateValue));
-                parametri.Add(new DataParameter("@dataPlafond", DataType.DateTime, DBHelper.NullDateValue));
+                parametri.Add(new DataParameter("@dataIva", DataType.Date, DBHelper.NullDateValue));
+                parametri.Add(new DataParameter("@dataPlafond", DataType.Date, DBHelper.NullDateValue));
             }
-            parametri.Add(new DataParameter("@tipoRegIva", DataType.Integer, entity.TipoRegistroIva));
+            parametri.Add(new DataParameter("@tipoRegIva", DataType.Int, entity.TipoRegistroIva));
 
             DataDBFactory.DBCreate().ExecuteCommand(query.ToString(), parametri);
         }
@@ -235,7 +235,7 @@ namespace Pellarex.Contabilita
             query.Append("FROM COGPrimeNoteTeste ");
             query.Append("WHERE 0 = 1 ");
 
-            return this.CreateTempTable1N<RigaTemporaneoProvvisorieDaContabilizzare, ContabilizzazioneProvvisorieRigaEsitoNegativo>("EsitoNegativo", GetSqlEsito(), query.ToString(), new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Integer));
+            return this.CreateTempTable1N<RigaTemporaneoProvvisorieDaContabilizzare, ContabilizzazioneProvvisorieRigaEsitoNegativo>("EsitoNegativo", GetSqlEsito(), query.ToString(), new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int));
         }
 
         private TempTable CreaTabellaTemporanea_EsitoPositivo()
@@ -270,8 +270,8 @@ namespace Pellarex.Contabilita
                 query.Append("GROUP BY ScadenzeApe.ImportoDareVB, ScadenzeApe.ImportoAvereVB");
 
                 DataParameters parametri = new DataParameters();
-                parametri.Add(new DataParameter("@IdScadenza", DataType.Integer, scadenza.LinkApertura));
-                parametri.Add(new DataParameter("@NrRata", DataType.Integer, scadenza.RataApertura));
+                parametri.Add(new DataParameter("@IdScadenza", DataType.Int, scadenza.LinkApertura));
+                parametri.Add(new DataParameter("@NrRata", DataType.Int, scadenza.RataApertura));
 
                 DataTable saldi = new DataTable();
                 DataDBFactory.DBCreate().ExecuteRead(saldi, query.ToString(), parametri);
@@ -552,7 +552,7 @@ namespace Pellarex.Contabilita
 		{
             if (mEntity.CurrentState == "Provvisorie")
             {
-                if (operation == WizardOperation.Next || operation == WizardOperation.Last)
+                if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
                     ControllaSelezionati(messageList);
             }
         }
@@ -632,8 +632,8 @@ namespace Pellarex.Contabilita
             StringBuilder query = new StringBuilder();
 
             DataParameters parametri = new DataParameters();
-            parametri.Add(new DataParameter("@TipoDoc", DataType.Integer, TipologiaDocumento.PrimaNotaProvvisoria));
-            parametri.Add(new DataParameter("@IdPrimaNota", DataType.Integer, riga.IdPrimaNota));
+            parametri.Add(new DataParameter("@TipoDoc", DataType.Int, TipologiaDocumento.PrimaNotaProvvisoria));
+            parametri.Add(new DataParameter("@IdPrimaNota", DataType.Int, riga.IdPrimaNota));
 
             query.Clear();
             query.Append("SELECT TipoDocumentoGenerato, IdDocumentoGenerato FROM _TMPDistintaEnasarcoMaster ");

@@ -48,8 +48,8 @@ namespace Pellarex.Contabilita
             }
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@DataDal", DataType.DateTime, Entity.DataRegistrazioneDal));
-            dataParameters.Add(new DataParameter("@DataAl", DataType.DateTime, Entity.DataRegistrazioneAl));
+            dataParameters.Add(new DataParameter("@DataDal", DataType.Date, Entity.DataRegistrazioneDal));
+            dataParameters.Add(new DataParameter("@DataAl", DataType.Date, Entity.DataRegistrazioneAl));
             dataParameters.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
 
             TempTable1N provvisorie = CreateTempTable1NSP<RigaTemporaneoProvvisorieDaContabilizzare, RigaTemporaneoProvvisorieDaContabilizzare>("Provvisorie", "COGContabilizzazioneProvvisorieOrdini",
@@ -183,7 +183,7 @@ namespace Pellarex.Contabilita
 
            DataParameters sqlParams = new DataParameters();
            sqlParams.Add(new DataParameter("@Pagato", DataType.Int, TipoSituazionePagamentoOrdini.Pagato));
-           sqlParams.Add(new DataParameter("@Dataincasso", DataType.DateTime, dataIncasso));  
+           sqlParams.Add(new DataParameter("@Dataincasso", DataType.Date, dataIncasso));  
            sqlParams.Add(new DataParameter("@IdDocCollegato", DataType.Int, idDocCollegato));
            db.ExecuteCommand(sqlUpdate.ToString(),sqlParams);
            

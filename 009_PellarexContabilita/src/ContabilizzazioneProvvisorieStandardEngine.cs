@@ -64,14 +64,14 @@ namespace Pellarex.Contabilita
                 DropTempTable(Entity.Provvisorie);
 
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@DataDal", DataType.DateTime, Entity.DataRegistrazioneDal));
-            param.Add(new DataParameter("@DataAl", DataType.DateTime, Entity.DataRegistrazioneAl));
+            param.Add(new DataParameter("@DataDal", DataType.Date, Entity.DataRegistrazioneDal));
+            param.Add(new DataParameter("@DataAl", DataType.Date, Entity.DataRegistrazioneAl));
             param.Add(new DataParameter("@CausaleContabile", DataType.String, Entity.CausaleContabile));
-            param.Add(new DataParameter("@TipiMovimenti", DataType.Int16, Entity.TipiMovimenti));
-            param.Add(new DataParameter("@TipoControparte", DataType.Int16, (short)Entity.TipoControparte));
-            param.Add(new DataParameter("@Controparte", DataType.Int16, Entity.Controparte));
-            param.Add(new DataParameter("@TipoPrimaNota", DataType.Int16, (short)Entity.TipoPrimaNota));
-            param.Add(new DataParameter("@IdPrimaNota", DataType.Int16, Entity.IdPrimaNota));
+            param.Add(new DataParameter("@TipiMovimenti", DataType.Int, Entity.TipiMovimenti));
+            param.Add(new DataParameter("@TipoControparte", DataType.Int, (short)Entity.TipoControparte));
+            param.Add(new DataParameter("@Controparte", DataType.Int, Entity.Controparte));
+            param.Add(new DataParameter("@TipoPrimaNota", DataType.Int, (short)Entity.TipoPrimaNota));
+            param.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
             TempTable tempTable = CreateTempTableSP<RigaTemporaneoProvvisorieDaContabilizzare>("Provvisorie", "COGContabilizzazioneProvvisorie_Find", param, "DataRegistrazione");
             result.Data.Add(tempTable);
             Entity.Provvisorie = tempTable;

@@ -38,7 +38,7 @@ namespace Pellarex.Contabilita
 		{
 			DataParameters dataParameters = base.GetSPDataParameters();
 			// No posting type is sent here; the intra-year flag goes in its place.
-			dataParameters.Add( new DataParameter( "@Infrannuali", EstroAF.DataType.Bool, Entity.Infrannuali ) );
+			dataParameters.Add( new DataParameter( "@Infrannuali", EstroAF.DataType.Boolean, Entity.Infrannuali ) );
 			// The period date is sent only for intra-year runs, taken from DataCompetenzaChiusura;
 			// otherwise the null date value is passed.
 			dataParameters.Add( new DataParameter( "@DataElaborazioneInfra", EstroAF.DataType.Date, Entity.Infrannuali ? Entity.DataCompetenzaChiusura : DBHelper.NullDateValue ) );

@@ -499,12 +499,12 @@ namespace Pellarex.Contabilita
 				// The rebuilt lists are set back on the entries, replacing the previous
 				// collections.
 				this.mEntityChiusura.SetMovimentiAnaliticiCDC(new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(testeAperturaChiusura, righeMovimentoAnaliticoAperturaChiusura,
-						new PropertyRelation("IdRelation", "IdRelation", DataType.Integer)));
+						new PropertyRelation("IdRelation", "IdRelation", DataType.Int)));
 
 				if (!infrannuali)
 				{
 					this.mEntityApertura.SetMovimentiAnaliticiCDC(new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(testeChiusuraProvvisoria, righeMovimentoAnaliticoChiusuraProvvisoria,
-						new PropertyRelation("IdRelation", "IdRelation", DataType.Integer)));
+						new PropertyRelation("IdRelation", "IdRelation", DataType.Int)));
 				}
 
 				UtilityGestionale.Logger.StopTime(token);
@@ -1224,7 +1224,7 @@ namespace Pellarex.Contabilita
 
 			protected virtual ObservableList<RigaMovimentoAnaliticoCdcCollegatoEntity> Read_PrimaNota_RigheDettagli(int idPrimaNota, DataDB db)
 			{
-				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Integer, idPrimaNota);
+				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Int, idPrimaNota);
 				String sqlCommand;
 
 				// Amounts, quantities and hours are summed per combination of the other columns,
@@ -1250,7 +1250,7 @@ namespace Pellarex.Contabilita
 
 			private TestaMovimentoAnaliticoCdcCollegatoEntity Read_PrimaNota_TestaDettagli(int idPrimaNota, DataDB db)
 			{
-				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Integer, idPrimaNota);
+				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Int, idPrimaNota);
 
 				StringBuilder sqlCommand = new StringBuilder();
 				sqlCommand.Append("SELECT TMovCdc.IdMovCdc, TMovCdc.CodCausale, TMovCdc.TipoRipartizione, Segno = CM.SegnoPrecompilazione, TMovCdc.DataComp, ");
@@ -1296,7 +1296,7 @@ namespace Pellarex.Contabilita
 
 			private TestaMovimentoAnaliticoComCollegatoEntity Read_PrimaNota_TestaCommesse(int idPrimaNota, DataDB db)
 			{
-				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Integer, idPrimaNota);
+				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Int, idPrimaNota);
 
 				StringBuilder sqlCommand = new StringBuilder();
 				sqlCommand.Append("SELECT TMovCom.IdMovCommessa, TMovCom.CodCausale, TMovCom.TipoRipartizione, Segno = CM.SegnoPrecompilazione, TMovCom.DataComp, ");
@@ -1326,7 +1326,7 @@ namespace Pellarex.Contabilita
 
 			private ObservableList<RigaMovimentoAnaliticoComCollegatoEntity> Read_PrimaNota_RigheCommesse(int idPrimaNota, DataDB db)
 			{
-				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Integer, idPrimaNota);
+				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Int, idPrimaNota);
 				String sqlCommand;
 
 				// Only TipoDocumento 21 heads are read; unlike the CDC query, Ore is grouped, not
@@ -1753,15 +1753,15 @@ namespace Pellarex.Contabilita
 				sqlCommand.Append("VALUES (@IdRateoRisconto, @QuotaEsercizio, @NrGiorniEsercizio, @QuotaRestante, @NrGiorniRestanti, @TipoRateoRisconto, @RigaManuale, @DettaglioCdc, @CausaleAnaCommessaCollegata)");
 
 				DataParameters dataParameters = new DataParameters();
-				dataParameters.Add(new DataParameter("@IdRateoRisconto", DataType.Integer, rigaDaContabilizzare.IdRateoRisconto));
-				dataParameters.Add(new DataParameter("@QuotaEsercizio", DataType.Custom, rigaDaContabilizzare.QuotaEsercizio));
-				dataParameters.Add(new DataParameter("@NrGiorniEsercizio", DataType.Integer, rigaDaContabilizzare.NrGiorniEsercizio));
-				dataParameters.Add(new DataParameter("@QuotaRestante", DataType.Custom, rigaDaContabilizzare.QuotaRestante));
-				dataParameters.Add(new DataParameter("@NrGiorniRestanti", DataType.Integer, rigaDaContabilizzare.NrGiorniRestanti));
-				dataParameters.Add(new DataParameter("@TipoRateoRisconto", DataType.Integer, (int)rigaDaContabilizzare.TipoRateoRisconto));
+				dataParameters.Add(new DataParameter("@IdRateoRisconto", DataType.Int, rigaDaContabilizzare.IdRateoRisconto));
+				dataParameters.Add(new DataParameter("@QuotaEsercizio", DataType.Complex, rigaDaContabilizzare.QuotaEsercizio));
+				dataParameters.Add(new DataParameter("@NrGiorniEsercizio", DataType.Int, rigaDaContabilizzare.NrGiorniEsercizio));
+				dataParameters.Add(new DataParameter("@QuotaRestante", DataType.Complex, rigaDaContabilizzare.QuotaRestante));
+				dataParameters.Add(new DataParameter("@NrGiorniRestanti", DataType.Int, rigaDaContabilizzare.NrGiorniRestanti));
+				dataParameters.Add(new DataParameter("@TipoRateoRisconto", DataType.Int, (int)rigaDaContabilizzare.TipoRateoRisconto));
 				dataParameters.Add(new DataParameter("@RigaManuale", DataType.Boolean, rigaDaContabilizzare.RigaManuale));
 				dataParameters.Add(new DataParameter("@DettaglioCdc", DataType.Boolean, rigaDaContabilizzare.DettagliCdc));
-				dataParameters.Add(new DataParameter("@CausaleAnaCommessaCollegata", DataType.VarChar, rigaDaContabilizzare.CausaleANACommessaCollegata));
+				dataParameters.Add(new DataParameter("@CausaleAnaCommessaCollegata", DataType.String, rigaDaContabilizzare.CausaleANACommessaCollegata));
 
 				db.ExecuteCommand(sqlCommand.ToString(), dataParameters);
 			}

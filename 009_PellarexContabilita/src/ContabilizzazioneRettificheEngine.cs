@@ -150,10 +150,10 @@ namespace Pellarex.Contabilita
 		{
 			DataParameters dataParameters = new DataParameters();
 
-			dataParameters.Add(new DataParameter("@EsercizioChiusura", DataType.Integer, Entity.CodEsercizioChiusura));
-			dataParameters.Add(new DataParameter("@CodContoDa", DataType.VarChar, Entity.CodContoDa));
-			dataParameters.Add(new DataParameter("@CodContoA", DataType.VarChar, Entity.CodContoA));
-			dataParameters.Add(new DataParameter("@TipoRegistrazioniInfragruppo", DataType.Integer, Entity.TipoRegistrazioniInfragruppo));
+			dataParameters.Add(new DataParameter("@EsercizioChiusura", DataType.Int, Entity.CodEsercizioChiusura));
+			dataParameters.Add(new DataParameter("@CodContoDa", DataType.String, Entity.CodContoDa));
+			dataParameters.Add(new DataParameter("@CodContoA", DataType.String, Entity.CodContoA));
+			dataParameters.Add(new DataParameter("@TipoRegistrazioniInfragruppo", DataType.Int, Entity.TipoRegistrazioniInfragruppo));
 
 			return dataParameters;
 		}
@@ -197,13 +197,13 @@ namespace Pellarex.Contabilita
 				sqlCommand.Append("AND Infragruppo = @infragruppo ");
 
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@maxRow", DataType.Integer, maxRow));
-			dataParameters.Add(new DataParameter("@codEsercizio", DataType.Integer, coppiaPrimeNoteRettifica.mEntityChiusura.EsercizioContabileCYTENIA.CodiceEsercizio));
-			dataParameters.Add(new DataParameter("@idPrimaNota", DataType.Integer, coppiaPrimeNoteRettifica.mEntityChiusura.IdPrimaNota));
+			dataParameters.Add(new DataParameter("@maxRow", DataType.Int, maxRow));
+			dataParameters.Add(new DataParameter("@codEsercizio", DataType.Int, coppiaPrimeNoteRettifica.mEntityChiusura.EsercizioContabileCYTENIA.CodiceEsercizio));
+			dataParameters.Add(new DataParameter("@idPrimaNota", DataType.Int, coppiaPrimeNoteRettifica.mEntityChiusura.IdPrimaNota));
 			dataParameters.Add(new DataParameter("@infragruppo", DataType.Boolean, primaRigaDaRottura.Infragruppo));
 			dataParameters.Add(new DataParameter("@anaDettaglio", DataType.Boolean, primaRigaDaRottura.DettagliCdc));
-			dataParameters.Add(new DataParameter("@causaleAnaCommessaCollegata", DataType.VarChar, primaRigaDaRottura.CausaleANACommessaCollegata));
-			dataParameters.Add(new DataParameter("@tipoRateoRisconto", DataType.Integer, primaRigaDaRottura.TipoRateoRisconto));
+			dataParameters.Add(new DataParameter("@causaleAnaCommessaCollegata", DataType.String, primaRigaDaRottura.CausaleANACommessaCollegata));
+			dataParameters.Add(new DataParameter("@tipoRateoRisconto", DataType.Int, primaRigaDaRottura.TipoRateoRisconto));
 
 			db.ExecuteCommand(sqlCommand.ToString(), dataParameters);
 		}
@@ -228,14 +228,14 @@ namespace Pellarex.Contabilita
 			foreach (PrimaNotaEntity primaNota in primeNote)
 			{
 				DataParameters dataParameters = new DataParameters();
-				dataParameters.Add(new DataParameter("@IdPrimaNota", DataType.Integer, primaNota.IdPrimaNota));
-				dataParameters.Add(new DataParameter("@CodCausale", DataType.VarChar, primaNota.CausaleContabile));
-				dataParameters.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, primaNota.DataRegistrazione));
-				dataParameters.Add(new DataParameter("@DataCompetenza", DataType.DateTime, primaNota.DataCompetenzaContabile));
-				dataParameters.Add(new DataParameter("@Riferimento", DataType.VarChar, primaNota.Riferimento));
-				dataParameters.Add(new DataParameter("@TotDocumentoVB", DataType.Custom, primaNota.TotaleDocumentoVB));
-				dataParameters.Add(new DataParameter("@DataDocumento", DataType.DateTime, primaNota.DataDocumento));
-				dataParameters.Add(new DataParameter("@Protocollo", DataType.Integer, primaNota.Protocollo));
+				dataParameters.Add(new DataParameter("@IdPrimaNota", DataType.Int, primaNota.IdPrimaNota));
+				dataParameters.Add(new DataParameter("@CodCausale", DataType.String, primaNota.CausaleContabile));
+				dataParameters.Add(new DataParameter("@DataRegistrazione", DataType.Date, primaNota.DataRegistrazione));
+				dataParameters.Add(new DataParameter("@DataCompetenza", DataType.Date, primaNota.DataCompetenzaContabile));
+				dataParameters.Add(new DataParameter("@Riferimento", DataType.String, primaNota.Riferimento));
+				dataParameters.Add(new DataParameter("@TotDocumentoVB", DataType.Complex, primaNota.TotaleDocumentoVB));
+				dataParameters.Add(new DataParameter("@DataDocumento", DataType.Date, primaNota.DataDocumento));
+				dataParameters.Add(new DataParameter("@Protocollo", DataType.Int, primaNota.Protocollo));
 
 				// The label depends on the entry's comment containing the word Chiusura, that is,
 				// on the text set as CommentoChiusura.
@@ -282,7 +282,7 @@ namespace Pellarex.Contabilita
 			sqlCommandSlave.AppendFormat("SELECT CAST(0 AS SMALLINT) AS IdErrore, REPLICATE(200, '') AS Messaggio, CAST(0 As INT) As TipoErrore INTO {0} WHERE 0 = 1 ", TempTablePlaceHolder);
 
 			mEsitoNegativo = CreateTempTable1N<RigaEsitoNegativo, RigaEsitoNegativoSlave>("EsitoNegativo", sqlCommand.ToString(), sqlCommandSlave.ToString(),
-					new PropertyRelation("IdErrore", "IdErrore", DataType.Integer)
+					new PropertyRelation("IdErrore", "IdErrore", DataType.Int)
 					);
 		}
 
@@ -344,8 +344,8 @@ namespace Pellarex.Contabilita
 			foreach (MessageItem item in messageList)
 			{
 				DataParameters dataParameters = new DataParameters();
-				dataParameters.Add(new DataParameter("@Text", DataType.VarChar, item.Text));
-				dataParameters.Add(new DataParameter("@TipoErrore", DataType.Integer, item.Type));
+				dataParameters.Add(new DataParameter("@Text", DataType.String, item.Text));
+				dataParameters.Add(new DataParameter("@TipoErrore", DataType.Int, item.Type));
 
 				db.ExecuteCommand(sqlCommand.ToString(), dataParameters);
 			}
@@ -355,8 +355,8 @@ namespace Pellarex.Contabilita
 		{
 			CurrentUserContext.Data(UserContext.Current);
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@tipoRateoRisconto", DataType.Integer, coppiaPrimeNoteRettifica.mTipoRateoRisconto));
-			dataParameters.Add(new DataParameter("@descrizioneTipoRateoRisconto", DataType.VarChar, coppiaPrimeNoteRettifica.mDescrizioneTipoRateoRisconto));
+			dataParameters.Add(new DataParameter("@tipoRateoRisconto", DataType.Int, coppiaPrimeNoteRettifica.mTipoRateoRisconto));
+			dataParameters.Add(new DataParameter("@descrizioneTipoRateoRisconto", DataType.String, coppiaPrimeNoteRettifica.mDescrizioneTipoRateoRisconto));
 
 			StringBuilder sqlCommand = new StringBuilder();
 			// One master row per rateo or risconto type however many pairs fail; each failure
@@ -558,11 +558,11 @@ namespace Pellarex.Contabilita
 		private void CheckConti()
 		{
 			DataParameters parms = new DataParameters();
-			parms.Add(new DataParameter("@RiscontoAttivoAnticipiCosti", DataType.Integer, TipoRateoRisconto.RiscontoAttivo));
-			parms.Add(new DataParameter("@RiscontoPassivoAnticipiRicavi", DataType.Integer, TipoRateoRisconto.RiscontoPassivo));
-			parms.Add(new DataParameter("@RateoAttivoPosticipiRicavi", DataType.Integer, TipoRateoRisconto.RateoAttivo));
-			parms.Add(new DataParameter("@RateoPassivoPosticipiCosti", DataType.Integer, TipoRateoRisconto.RateoPassivo));
-			parms.Add(new DataParameter("@Errore", DataType.Integer, MessageType.Error));
+			parms.Add(new DataParameter("@RiscontoAttivoAnticipiCosti", DataType.Int, TipoRateoRisconto.RiscontoAttivo));
+			parms.Add(new DataParameter("@RiscontoPassivoAnticipiRicavi", DataType.Int, TipoRateoRisconto.RiscontoPassivo));
+			parms.Add(new DataParameter("@RateoAttivoPosticipiRicavi", DataType.Int, TipoRateoRisconto.RateoAttivo));
+			parms.Add(new DataParameter("@RateoPassivoPosticipiCosti", DataType.Int, TipoRateoRisconto.RateoPassivo));
+			parms.Add(new DataParameter("@Errore", DataType.Int, MessageType.Error));
 
 			StringBuilder sqlCommand = new StringBuilder();
 
@@ -597,7 +597,7 @@ namespace Pellarex.Contabilita
 			DataTable dt = new DataTable();
 
 			DataParameters dbParam = new DataParameters();
-			dbParam.Add(new DataParameter("@MaxValue", DataType.Integer, MAXVALUE_SMALLINT));
+			dbParam.Add(new DataParameter("@MaxValue", DataType.Int, MAXVALUE_SMALLINT));
 
 			// Values at or above Int16.MaxValue (32767) are counted; COUNT always returns exactly
 			// one row.
@@ -620,8 +620,8 @@ namespace Pellarex.Contabilita
 			DataTable dataTable = new DataTable();
 
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@DataCompetenza", DataType.DateTime, Entity.DataCompetenzaChiusura));
-			dataParameters.Add(new DataParameter("@Causale", DataType.VarChar, Entity.CausaleChiusura));
+			dataParameters.Add(new DataParameter("@DataCompetenza", DataType.Date, Entity.DataCompetenzaChiusura));
+			dataParameters.Add(new DataParameter("@Causale", DataType.String, Entity.CausaleChiusura));
 
 			// Automatica, Rettifica and the closing causale are the flags
 			// CreaTestaPrimaNotaChiusura sets on interim entries; this is how earlier runs are
@@ -664,8 +664,8 @@ namespace Pellarex.Contabilita
 			DataDB db = DataDBFactory.DBCreate();
 			StringBuilder sqlCommand = new StringBuilder();
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@DataCompetenza", DataType.DateTime, Entity.DataCompetenzaChiusura));
-			dataParameters.Add(new DataParameter("@Causale", DataType.VarChar, Entity.CausaleChiusura));
+			dataParameters.Add(new DataParameter("@DataCompetenza", DataType.Date, Entity.DataCompetenzaChiusura));
+			dataParameters.Add(new DataParameter("@Causale", DataType.String, Entity.CausaleChiusura));
 
 			sqlCommand.Clear();
 			sqlCommand.Append("SELECT IdPrimaNota, TipoDocumentoPrimaNota ");

@@ -37,9 +37,9 @@ namespace Pellarex.Contabilita
                     tipoDoc = 22;
                     break;
             }
-            dataParam.Add(new DataParameter("@TipoDocumento", DataType.Int32, tipoDoc));
+            dataParam.Add(new DataParameter("@TipoDocumento", DataType.Int, tipoDoc));
 
-            PropertyRelation masterDetailRelations = new PropertyRelation("IdRelazione", "IdRelazione", DataType.Int32);
+            PropertyRelation masterDetailRelations = new PropertyRelation("IdRelazione", "IdRelazione", DataType.Int);
 
             // Only Refresh produces a result. Any other action returns null.
             if (actionName == "Refresh")

@@ -59,8 +59,8 @@ namespace Pellarex.Contabilita
 
             // The two dates span the whole selected month. They are added to the shared collection
             // that the stored procedure receives.
-            parameters.Add("@DataInizio", DataType.ToDate, DateUtility.PrimoGiornoMese(this.Entity.Periodo, this.Entity.Anno));
-            parameters.Add("@DataFine", DataType.ToDate, DateUtility.UltimoGiornoMese(this.Entity.Periodo, this.Entity.Anno));
+            parameters.Add("@DataInizio", DataType.Date, DateUtility.PrimoGiornoMese(this.Entity.Periodo, this.Entity.Anno));
+            parameters.Add("@DataFine", DataType.Date, DateUtility.UltimoGiornoMese(this.Entity.Periodo, this.Entity.Anno));
 
 
             locations.Add(new Location()

@@ -174,8 +174,8 @@ namespace Pellarex.Contabilita
             // The same currency as @Divisa, used by the query only for rounding contribution
             // shares.
             parameters.Add(new DataParameter("@DivisaDocumento", DataType.String, Entity.Divisa));
-            parameters.Add(new DataParameter("@ConsideraDocumentiProvvisori", DataType.Bool, Entity.ConsideraDocumentiProvvisori));
-            parameters.Add(new DataParameter("@EscludiTipoEffetti", DataType.Bool, Entity.EscludiTipoEffetti));
+            parameters.Add(new DataParameter("@ConsideraDocumentiProvvisori", DataType.Boolean, Entity.ConsideraDocumentiProvvisori));
+            parameters.Add(new DataParameter("@EscludiTipoEffetti", DataType.Boolean, Entity.EscludiTipoEffetti));
             parameters.Add(new DataParameter("@StatoPagamentoDoc", DataType.Int, Entity.StatoPagamentoDoc));
             // Comma-separated payment type ids. An empty string applies no filter.
             parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.String, UtilityContabilita.GeneraStringListaTipologiePagamento(Entity.TipologiePagamentoElenco)));

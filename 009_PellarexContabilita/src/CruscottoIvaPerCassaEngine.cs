@@ -644,8 +644,8 @@ namespace Pellarex.Contabilita
             parameters.Add(new DataParameter("@DataIva", DataType.Date, riga.DataMaturazioneIva));
             // The recreated row carries only tax and no paid amount, like the rows from
             // EseguiMaturazioneIva.
-            parameters.Add(new DataParameter("@ImportoPagatoVB", DataType.Currency, Decimal.Zero));
-            parameters.Add(new DataParameter("@ImpostaVB", DataType.Currency, riga.ImpostaDaPagare));
+            parameters.Add(new DataParameter("@ImportoPagatoVB", DataType.Decimal, Decimal.Zero));
+            parameters.Add(new DataParameter("@ImpostaVB", DataType.Decimal, riga.ImpostaDaPagare));
             parameters.Add(new DataParameter("@IdPrimaNotaChiusura", DataType.Int, riga.IdPrimaNotaChiusura));
             parameters.Add(new DataParameter("@NumeroRiga", DataType.Int, riga.NumeroRiga));
             parameters.Add(new DataParameter("@DataAppoggio", DataType.Date, riga.DataAppoggio));
@@ -753,8 +753,8 @@ namespace Pellarex.Contabilita
 
             parameters.Add(new DataParameter("@DataIva", DataType.Date, riga.DataMaturazioneIva));
             // Only tax is recorded; the paid amount stays 0.
-            parameters.Add(new DataParameter("@ImportoPagatoVB", DataType.Currency, 0));
-            parameters.Add(new DataParameter("@ImpostaVB", DataType.Currency, riga.ImpostaDaPagare));
+            parameters.Add(new DataParameter("@ImportoPagatoVB", DataType.Decimal, 0));
+            parameters.Add(new DataParameter("@ImpostaVB", DataType.Decimal, riga.ImpostaDaPagare));
             // IdLinkPrimaNota equal to IdPrimaNota marks the row as the document's own maturation
             // row, which the other queries look for.
             parameters.Add(new DataParameter("@IdLinkPrimaNota", DataType.Int, riga.IdPrimaNota));

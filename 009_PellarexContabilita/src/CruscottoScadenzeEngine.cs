@@ -53,7 +53,7 @@ namespace Pellarex.Contabilita
             DataParameters parameters =  Entity.GetDataParameters();
             // The relation ties each opening row to its linked closing rows in the 1-N temp table
             // filled by "COGCruscottoScadenzeVideo".
-            PropertyRelation relation = new PropertyRelation("ApertureRelation", "ChiusureRelation", DataType.Object);
+            PropertyRelation relation = new PropertyRelation("ApertureRelation", "ChiusureRelation", DataType.Complex);
             TempTable1N righeScadenze = CreateTempTable1NSP<RigaScadenzeAperture, RigaScadenzeChiusureCollegate>("RigheScadenze", "COGCruscottoScadenzeVideo", parameters, relation);
             Entity.RigheScadenze = righeScadenze;
             Refresh(Entity.RigheScadenze);

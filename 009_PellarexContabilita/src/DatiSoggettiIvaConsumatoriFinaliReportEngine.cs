@@ -86,7 +86,7 @@ namespace Pellarex.Contabilita
             // so the numbering-year filter is left out.
             if (!Entity.DataCompetenzaIva && Entity.Anno != 0)
             {
-                parameters.Add("Anno", "Anno", "COGNumerazioniIva", DataType.ToInteger, Operator.NoOperator, Entity.Anno);
+                parameters.Add("Anno", "Anno", "COGNumerazioniIva", DataType.Int, Operator.NoOperator, Entity.Anno);
             }
             return parameters;
         }
@@ -103,7 +103,7 @@ namespace Pellarex.Contabilita
                 {
                     // Ordering by customer region applies only to the numbering-year layout
                     // without section detail.
-                    parameters.Add("Ordinamento", DataType.OWNString, "{STDAnagraficaClienti.CodRegione}");
+                    parameters.Add("Ordinamento", DataType.String, "{STDAnagraficaClienti.CodRegione}");
                 }
             }
             return parameters;

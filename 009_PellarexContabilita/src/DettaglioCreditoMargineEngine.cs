@@ -50,11 +50,11 @@ namespace Pellarex.Contabilita
             CalcolaPeriodoPrecedente(out annoPrec, out periodoPrec, parametri.IvaTrimestrale);
             #region PARAMETRI
             DataParameters parametersNetti = new DataParameters();
-            parametersNetti.Add(new DataParameter("@dataInizio", DataType.DateTime, dataInizio));
-            parametersNetti.Add(new DataParameter("@dataFine", DataType.DateTime, dataFine));            
-            parametersNetti.Add(new DataParameter("@anno", DataType.Integer, Entity.Anno));
-            parametersNetti.Add(new DataParameter("@annoPrec", DataType.Integer, annoPrec));
-            parametersNetti.Add(new DataParameter("@periodoPrec", DataType.Integer, periodoPrec));
+            parametersNetti.Add(new DataParameter("@dataInizio", DataType.Date, dataInizio));
+            parametersNetti.Add(new DataParameter("@dataFine", DataType.Date, dataFine));            
+            parametersNetti.Add(new DataParameter("@anno", DataType.Int, Entity.Anno));
+            parametersNetti.Add(new DataParameter("@annoPrec", DataType.Int, annoPrec));
+            parametersNetti.Add(new DataParameter("@periodoPrec", DataType.Int, periodoPrec));
             #endregion                       
 
             // ****************************************************************************************************************************

@@ -64,7 +64,7 @@ namespace Pellarex.Contabilita
         {
             DataParameters parameters = base.GetFormulas();
 
-            parameters.Add("StampaProRata", DataType.ToBool, this.Entity.DettaglioConguaglioProRata);
+            parameters.Add("StampaProRata", DataType.Boolean, this.Entity.DettaglioConguaglioProRata);
 
             // The credit formulas are omitted when there is no settlement or it is not valid.
             if (Entity.LiquidazioneIvaEDI != null && Entity.LiquidazioneIvaEDI.IsValid)

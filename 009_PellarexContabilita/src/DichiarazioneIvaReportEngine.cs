@@ -62,13 +62,13 @@ namespace Pellarex.Contabilita
             // activities.
             if (Entity.GestioneAttivitaSeparate && Entity.TipoStampaIvaAnnuale == TipoStampaIva.Multi)
             {
-                parameters.Add("GestioneAttivitaSeparate", DataType.ToBool, this.Entity.GestioneAttivitaSeparate);
+                parameters.Add("GestioneAttivitaSeparate", DataType.Boolean, this.Entity.GestioneAttivitaSeparate);
             }
 
             // The minimum threshold is sent only for the Ufficio and Intermediario print types.
             if (Entity.TipoStampaIvaAnnuale == TipoStampaIva.Ufficio || Entity.TipoStampaIvaAnnuale == TipoStampaIva.Intermediario)
             {
-                parameters.Add("SogliaLiqMin", DataType.ToDecimal, GetSogliaLiqMin());
+                parameters.Add("SogliaLiqMin", DataType.Decimal, GetSogliaLiqMin());
             }
 
             return parameters;

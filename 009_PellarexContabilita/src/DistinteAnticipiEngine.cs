@@ -133,7 +133,7 @@ namespace Pellarex.Contabilita
             if (this.Entity.PresentazioneTransitoria && !this.Entity.PresentazioneDefinitiva)
             {
                 var primaNotaContabileEngine = CreateEngine<PrimeNoteContabiliEngine>("PrimeNoteContabili");
-                if (this.Entity.EntityState != Pellarex.EstroAF.CardEntityState.ToBeDeleted)
+                if (this.Entity.EntityState != Pellarex.EstroAF.CardEntityState.Deleted)
                 {
                     PreparePrimaNotaTransitoria(primaNotaContabileEngine);
                 }
@@ -146,7 +146,7 @@ namespace Pellarex.Contabilita
             else if (this.Entity.PresentazioneDefinitiva)
             {
                 var primaNotaContabileDefEngine = CreateEngine<PrimeNoteContabiliEngine>("PrimeNoteContabili");
-                if (this.Entity.EntityState != Pellarex.EstroAF.CardEntityState.ToBeDeleted)
+                if (this.Entity.EntityState != Pellarex.EstroAF.CardEntityState.Deleted)
                 {
                     PreparePrimaNotaDefinitiva(primaNotaContabileDefEngine);
                 }
@@ -166,7 +166,7 @@ namespace Pellarex.Contabilita
         {
             var lPrimaNotaContabileEntity = primaNotaContabileEngine.ExecuteReadRegenerate<PrimaNotaContabileEntity>(this.Entity.IdPrimaNota);
             lPrimaNotaContabileEntity.SetValoriOriginari();
-            lPrimaNotaContabileEntity.EntityState = Pellarex.EstroAF.CardEntityState.ToBeDeleted;
+            lPrimaNotaContabileEntity.EntityState = Pellarex.EstroAF.CardEntityState.Deleted;
         }
 
         /// <summary>
@@ -233,7 +233,7 @@ namespace Pellarex.Contabilita
         {
             switch (this.Entity.EntityState)
             {
-                case Pellarex.EstroAF.CardEntityState.ToBeInserted:
+                case Pellarex.EstroAF.CardEntityState.Added:
                     this.SetProssimoNumero(db);
                     this.UpdateDistinta(db);
                     break;
@@ -242,7 +242,7 @@ namespace Pellarex.Contabilita
                     break;
                 // The cleanup queries below find their instalments and documents through
                 // IdDistintaAnticipi, so they must run before DeleteDistinta sets it to 0.
-                case Pellarex.EstroAF.CardEntityState.ToBeDeleted:
+                case Pellarex.EstroAF.CardEntityState.Deleted:
                     base.Update(db);
                     this.PulisciBancaDitta(db);
                     this.PulisciTipologiaPagamento(db);

@@ -29,7 +29,7 @@ namespace Pellarex.Contabilita
             // not restricted by balance sheet.
             var codici = UtilityGestionale.CodiciDaA(Entity.IdBilancioDa, Entity.IdBilancioA, false);
             if (codici.Count > 0) {
-                parameters.Add(new DataParameter("IdBilancio", "IdBilancio", "COGBilanciTeste", DataType.Int32, Operator.InList, codici));
+                parameters.Add(new DataParameter("IdBilancio", "IdBilancio", "COGBilanciTeste", DataType.Int, Operator.In, codici));
             }
 
             return parameters;

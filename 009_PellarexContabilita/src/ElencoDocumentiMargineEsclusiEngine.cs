@@ -110,7 +110,7 @@ namespace Pellarex.Contabilita
             }
             // Only sales-register entries count, and only those flagged to be excluded from the
             // margin register.
-            selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int16, DataCondition.Equal, (short)TipoRegistro.Vendite));
+            selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, DataCondition.Equal, (short)TipoRegistro.Vendite));
             selections.Add(new DataParameter("EscludiRegIvaMargine", "EscludiRegIvaMargine", "COGPrimeNoteTeste", DataType.Boolean, DataCondition.Equal, true));
 
 

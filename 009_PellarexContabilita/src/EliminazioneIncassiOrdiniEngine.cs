@@ -28,7 +28,7 @@ namespace Pellarex.Contabilita
         {
             if (mEntity.CurrentState == "Selezione")
             {
-                if (operation == WizardOperation.Salva || operation == WizardOperation.Conferma)
+                if (operation == WizardOperation.SaveState || operation == WizardOperation.Conferma)
                 {
                     ControllaSelezionati(messageList);
                 }
@@ -179,7 +179,7 @@ namespace Pellarex.Contabilita
             sql.Append("FROM COGPrimeNoteTeste ");
             sql.Append("WHERE 0 = 1 ");
 
-            return CreateTempTable1N<RigaTemporaneoDefinitiveDaEliminare, EliminazionePrimeNoteRigaEsitoNegativo>("EsitoNegativo", GetSqlEsito(), sql.ToString(), new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Integer));
+            return CreateTempTable1N<RigaTemporaneoDefinitiveDaEliminare, EliminazionePrimeNoteRigaEsitoNegativo>("EsitoNegativo", GetSqlEsito(), sql.ToString(), new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int));
         }
 
         private List<RigaTemporaneoDefinitiveDaEliminare> GetRigheSimulazione()
@@ -198,15 +198,15 @@ namespace Pellarex.Contabilita
             sql.Append("VALUES (@dataRegistrazione, @codCausale, @riferimento, @codDivisa, @totDocumentoVB, @Commento, @idDoc, @idPrimaNota, @dataDocumento)");
 
             DataParameters pp = new DataParameters();
-            pp.Add(new DataParameter("@dataRegistrazione", DataType.DateTime, entity.DataRegistrazione));
-            pp.Add(new DataParameter("@codCausale", DataType.Text, entity.CausaleContabile));
-            pp.Add(new DataParameter("@riferimento", DataType.Text, entity.Riferimento));
-            pp.Add(new DataParameter("@codDivisa", DataType.Text, entity.Divisa));
-            pp.Add(new DataParameter("@totDocumentoVB", DataType.Currency, entity.TotaleDocumentoVB));
-            pp.Add(new DataParameter("@commento", DataType.Text, entity.Commento));
-            pp.Add(new DataParameter("@idDoc", DataType.Integer, entity.IdDocumento));
-            pp.Add(new DataParameter("@idPrimaNota", DataType.Integer, entity.IdPrimaNota));
-            pp.Add(new DataParameter("@dataDocumento", DataType.DateTime, entity.DataDocumento));
+            pp.Add(new DataParameter("@dataRegistrazione", DataType.Date, entity.DataRegistrazione));
+            pp.Add(new DataParameter("@codCausale", DataType.String, entity.CausaleContabile));
+            pp.Add(new DataParameter("@riferimento", DataType.String, entity.Riferimento));
+            pp.Add(new DataParameter("@codDivisa", DataType.String, entity.Divisa));
+            pp.Add(new DataParameter("@totDocumentoVB", DataType.Decimal, entity.TotaleDocumentoVB));
+            pp.Add(new DataParameter("@commento", DataType.String, entity.Commento));
+            pp.Add(new DataParameter("@idDoc", DataType.Int, entity.IdDocumento));
+            pp.Add(new DataParameter("@idPrimaNota", DataType.Int, entity.IdPrimaNota));
+            pp.Add(new DataParameter("@dataDocumento", DataType.Date, entity.DataDocumento));
 
             DataDBFactory.DBCreate().ExecuteCommand(sql.ToString(), pp);
         }
@@ -219,9 +219,9 @@ namespace Pellarex.Contabilita
             sql.Append("VALUES (@idPrimaNota, @messaggio, @TipoErrore) ");
 
             DataParameters pp = new DataParameters();
-            pp.Add(new DataParameter("@messaggio", DataType.Text, messaggio));
-            pp.Add(new DataParameter("@idPrimaNota", DataType.Text, idPrimaNota));
-            pp.Add(new DataParameter("@TipoErrore", DataType.Integer, tipoErrore));
+            pp.Add(new DataParameter("@messaggio", DataType.String, messaggio));
+            pp.Add(new DataParameter("@idPrimaNota", DataType.String, idPrimaNota));
+            pp.Add(new DataParameter("@TipoErrore", DataType.Int, tipoErrore));
 
             DataDBFactory.DBCreate().ExecuteCommand(sql.ToString(), pp);
         }
@@ -258,7 +258,7 @@ namespace Pellarex.Contabilita
 
                     MessageList msg = new MessageList();
 
-                    pnEntityCancellare.EntityState = CardEntityState.Delete;
+                    pnEntityCancellare.EntityState = CardEntityState.Deleted;
                     msg = pnEngineCancellare.ExecuteCheckEntity();
 
                     // Prima nota provvisoria da ricreare
@@ -386,8 +386,8 @@ namespace Pellarex.Contabilita
             sql.Append("WHERE IdDoc = @IdDocCollegato ");
 
             DataParameters pp = new DataParameters();
-            pp.Add(new DataParameter("@InAttesa", DataType.Integer, TipoSituazionePagamentoOrdini.InAttesa));
-            pp.Add(new DataParameter("@IdDocCollegato", DataType.Integer, idDocCollegato));
+            pp.Add(new DataParameter("@InAttesa", DataType.Int, TipoSituazionePagamentoOrdini.InAttesa));
+            pp.Add(new DataParameter("@IdDocCollegato", DataType.Int, idDocCollegato));
 
             db.ExecuteCommand(sql.ToString(), pp);
         }
@@ -408,7 +408,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void ModificaDati(PrimaNotaEntity pnEntityModificare, RigaTemporaneoDefinitiveDaEliminare row)
         {
-            pnEntityModificare.EntityState = CardEntityState.Modify;
+            pnEntityModificare.EntityState = CardEntityState.Modified;
             pnEntityModificare.TipoPrimaNotaProvvDefinitiva = TipoPrimaNota.Provvisoria;
             pnEntityModificare.DataRegistrazione = row.DataRegOrdine;
             // The fiscal year is derived from DataRegistrazione, so it must be set after the date
@@ -456,7 +456,7 @@ namespace Pellarex.Contabilita
             StringBuilder sql = new StringBuilder();
             sql.Append("select IdPrimaNota from COGPrimeNoteTeste where IdDoc = @idDoc");
 
-            return DataDBFactory.DBCreate().ExecuteScalar<int>(sql.ToString(), new DataParameter("@idDoc", DataType.Integer, idDoc));
+            return DataDBFactory.DBCreate().ExecuteScalar<int>(sql.ToString(), new DataParameter("@idDoc", DataType.Int, idDoc));
         }
 
 
@@ -528,11 +528,11 @@ namespace Pellarex.Contabilita
             }
 
             DataParameters pp = new DataParameters();
-            pp.Add(new DataParameter("@DataDal", DataType.DateTime, Entity.DataRegistrazioneDal));
-            pp.Add(new DataParameter("@DataAl",DataType.DateTime, Entity.DataRegistrazioneAl));
-            pp.Add(new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota));
+            pp.Add(new DataParameter("@DataDal", DataType.Date, Entity.DataRegistrazioneDal));
+            pp.Add(new DataParameter("@DataAl",DataType.Date, Entity.DataRegistrazioneAl));
+            pp.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
 
-            TempTable1N righeEliminate = CreateTempTable1NSP<RigaTemporaneoDefinitiveDaEliminare, RigaTemporaneoOrdiniDaRiaprire>("Incassi", "COGEliminazioneProvvisorieOrdini", pp, new PropertyRelation("IdDoc", "IdDoc", DataType.Integer), "DataRegistrazione","DataRegistrazione");
+            TempTable1N righeEliminate = CreateTempTable1NSP<RigaTemporaneoDefinitiveDaEliminare, RigaTemporaneoOrdiniDaRiaprire>("Incassi", "COGEliminazioneProvvisorieOrdini", pp, new PropertyRelation("IdDoc", "IdDoc", DataType.Int), "DataRegistrazione","DataRegistrazione");
             result.Data.Add(righeEliminate);
 
             // Later steps and the next refresh read the tables from here.

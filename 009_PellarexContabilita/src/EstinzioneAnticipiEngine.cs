@@ -154,29 +154,29 @@ namespace Pellarex.Contabilita
             DataParameters parameters = new DataParameters();
             // A null date parameter means no bound on that side, because the query tests
             // ISNULL(@x, '') = ''.
-            parameters.Add(new DataParameter("@DataScadenzaDa", DataType.DateTime, Entity.DaDataScadenza));
-            parameters.Add(new DataParameter("@DataScadenzaA", DataType.DateTime, Entity.ADataScadenza));
-            parameters.Add(new DataParameter("@DataEstinzioneDa", DataType.DateTime, Entity.DaDataEstinzione));
-            parameters.Add(new DataParameter("@DataEstinzioneA", DataType.DateTime, Entity.ADataEstinzione));
-            parameters.Add(new DataParameter("@DataDistintaDa", DataType.DateTime, Entity.DaDataDistinta));
-            parameters.Add(new DataParameter("@DataDistintaA", DataType.DateTime, Entity.ADataDistinta));
-            parameters.Add(new DataParameter("@BancaDitta", DataType.Integer, Entity.BancaDitta));
-            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, Entity.Cliente));
-            parameters.Add(new DataParameter("@DistintaChiusaTotalmente", DataType.Integer, StatoDistinteAnticipi.Chiusa));
-            parameters.Add(new DataParameter("@IdDistinta", DataType.Integer, Entity.DistintaSelezionata));
-            parameters.Add(new DataParameter("@SoloScadenzeIncassate", DataType.Bool, Entity.SoloScadenzeIncassate));
+            parameters.Add(new DataParameter("@DataScadenzaDa", DataType.Date, Entity.DaDataScadenza));
+            parameters.Add(new DataParameter("@DataScadenzaA", DataType.Date, Entity.ADataScadenza));
+            parameters.Add(new DataParameter("@DataEstinzioneDa", DataType.Date, Entity.DaDataEstinzione));
+            parameters.Add(new DataParameter("@DataEstinzioneA", DataType.Date, Entity.ADataEstinzione));
+            parameters.Add(new DataParameter("@DataDistintaDa", DataType.Date, Entity.DaDataDistinta));
+            parameters.Add(new DataParameter("@DataDistintaA", DataType.Date, Entity.ADataDistinta));
+            parameters.Add(new DataParameter("@BancaDitta", DataType.Int, Entity.BancaDitta));
+            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.Cliente));
+            parameters.Add(new DataParameter("@DistintaChiusaTotalmente", DataType.Int, StatoDistinteAnticipi.Chiusa));
+            parameters.Add(new DataParameter("@IdDistinta", DataType.Int, Entity.DistintaSelezionata));
+            parameters.Add(new DataParameter("@SoloScadenzeIncassate", DataType.Boolean, Entity.SoloScadenzeIncassate));
             // The query treats an empty @Partita as no partita filter, so a null or empty value is
             // sent as an empty string.
             if (!string.IsNullOrEmpty(Entity.Partita))
             {
-                parameters.Add(new DataParameter("@Partita", DataType.Alpha, Entity.Partita));
+                parameters.Add(new DataParameter("@Partita", DataType.String, Entity.Partita));
             }
             else
             {
-                parameters.Add(new DataParameter("@Partita", DataType.Alpha, string.Empty));
+                parameters.Add(new DataParameter("@Partita", DataType.String, string.Empty));
             }
 
-            parameters.Add(new DataParameter("@TipoPresentazione", DataType.Integer, TipoPresentazioneAnticipi.MandatoIncasso));
+            parameters.Add(new DataParameter("@TipoPresentazione", DataType.Int, TipoPresentazioneAnticipi.MandatoIncasso));
 
             StringBuilder sb = new StringBuilder();
 
@@ -313,12 +313,12 @@ namespace Pellarex.Contabilita
                 // Every settlement record gets its own counter value.
                 int idEstinzione = GetNextCounter("COGEstinzioniDistinta");
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@IdDistinta", DataType.Integer, riga.IdDistinta));
-                parameters.Add(new DataParameter("@IdRiga", DataType.Integer, riga.IdRiga));
+                parameters.Add(new DataParameter("@IdDistinta", DataType.Int, riga.IdDistinta));
+                parameters.Add(new DataParameter("@IdRiga", DataType.Int, riga.IdRiga));
                 // Each settlement records the row's full residual as the amount settled.
                 parameters.Add(new DataParameter("@ImportoEstinzione", DataType.Decimal, riga.ImportoDaEstinguere));
-                parameters.Add(new DataParameter("@IdPrimaNotaEstinzione", DataType.Integer, idPrimaNota));
-                parameters.Add(new DataParameter("@IdEstinzione", DataType.Integer, idEstinzione));
+                parameters.Add(new DataParameter("@IdPrimaNotaEstinzione", DataType.Int, idPrimaNota));
+                parameters.Add(new DataParameter("@IdEstinzione", DataType.Int, idEstinzione));
 
                 StringBuilder strInsert = new StringBuilder();
                 strInsert.Append("INSERT INTO COGEstinzioniDistinta(IdEstinzione, IdDistinta, IdRiga, ImportoEstinzione, IdPrimaNotaEstinzione) ");
@@ -388,7 +388,7 @@ namespace Pellarex.Contabilita
             foreach (int distinta in listaDistinte)
             {
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@IdDistinta", DataType.Integer, distinta));
+                parameters.Add(new DataParameter("@IdDistinta", DataType.Int, distinta));
                 bool statoDistinta = true;
                 StringBuilder strSelect = new StringBuilder();
                 DataDB db = DataDBFactory.DBCreate();
@@ -519,9 +519,9 @@ namespace Pellarex.Contabilita
                                                AND COGPrimeNoteRCont.IdCliFor = @IdCliFor 
                                                AND COGPrimeNoteRCont.Partita = @Partita";
                     DataParameters parameters = new DataParameters();
-                    parameters.Add(new DataParameter("@IdPNPresentazione", DataType.Integer, riga.IdPrimaNotaPresentazione));
-                    parameters.Add(new DataParameter("@IdCliFor", DataType.Integer, riga.IdAnagrafica));
-                    parameters.Add(new DataParameter("@Partita", DataType.Alpha, riga.Partita ?? string.Empty));
+                    parameters.Add(new DataParameter("@IdPNPresentazione", DataType.Int, riga.IdPrimaNotaPresentazione));
+                    parameters.Add(new DataParameter("@IdCliFor", DataType.Int, riga.IdAnagrafica));
+                    parameters.Add(new DataParameter("@Partita", DataType.String, riga.Partita ?? string.Empty));
                     DataDB db = DataDBFactory.DBCreate();
                     DataTable data = new DataTable();
                     int idScadenza = 0;
@@ -622,7 +622,7 @@ namespace Pellarex.Contabilita
         {
             rigaContabile.TipoScadenzaCollegata = TipoRata.Apertura;
             RigaScadenza scadenzaApertura = new RigaScadenza();
-            scadenzaApertura.State = EntityState.New;
+            scadenzaApertura.State = EntityState.Added;
 
             scadenzaApertura.TipoRata = TipoRata.Apertura;
 

@@ -120,7 +120,7 @@ namespace Pellarex.Contabilita
                     this.AggiornaDatiEstratto(db, Scadenze);
                 }
                 db.CommitTransaction();
-                result.MessageList.Add(new MessageItem("Aggiornamento Dati eseguito", -1, MessageType.Ok));
+                result.MessageList.Add(new MessageItem("Aggiornamento Dati eseguito", -1, MessageType.Info));
             }
             catch
             {
@@ -137,8 +137,8 @@ namespace Pellarex.Contabilita
         {
             DataParameters parameters = new DataParameters()
             {
-                new DataParameter("@DaData", DataType.DateTime, Entity.DaDataElaborazione),
-                new DataParameter("@AData", DataType.DateTime, Entity.ADataElaborazione)
+                new DataParameter("@DaData", DataType.Date, Entity.DaDataElaborazione),
+                new DataParameter("@AData", DataType.Date, Entity.ADataElaborazione)
             };
 
             //Aggiorno i dati delle scritture extracontabili 
@@ -171,7 +171,7 @@ namespace Pellarex.Contabilita
             {
                 DataParameters parameters = new DataParameters()
                 {                   
-                    new DataParameter("@DataOperazione", DataType.DateTime, scadenza.DataScadenza)                    
+                    new DataParameter("@DataOperazione", DataType.Date, scadenza.DataScadenza)                    
                 };
 
                 queryStr.Clear();
@@ -280,7 +280,7 @@ namespace Pellarex.Contabilita
             StringBuilder queryStr = new StringBuilder();
 
 
-            parameters.Add(new DataParameter("@PercInsoluti", DataType.Percentage, Entity.PercentualeInsoluti));
+            parameters.Add(new DataParameter("@PercInsoluti", DataType.Decimal, Entity.PercentualeInsoluti));
 
             queryStr.Append("INSERT INTO CRDEstrattoContoPrev (DataScadenza, TipoRegistrazione, Entrata, Uscita, TipoDocumento, IdDoc, TipologiaPagamento, IdAnagrafica, RagioneSociale, IdBancaDitta, Partita, Effetto, TipoAnagrafica) ");
             queryStr.Append("SELECT DataScadenza, Annotazioni as TipoRegistrazione, ");

@@ -197,10 +197,10 @@ namespace Pellarex.Contabilita
             // All four parameters are always passed, including those the text does not reference.
             DataParameters pars = new DataParameters
             {
-                new DataParameter("@SaldoIniziale", DataType.Int32, 199),
-                new DataParameter("@IdAnagrafica", DataType.Int32, Entity.Controparte),
+                new DataParameter("@SaldoIniziale", DataType.Int, 199),
+                new DataParameter("@IdAnagrafica", DataType.Int, Entity.Controparte),
                 new DataParameter("@Categoria", DataType.String, Entity.CategoriaAnagrafica),
-                new DataParameter("@TipoAnagrafica", DataType.Int32, Entity.TipoAnagrafica)
+                new DataParameter("@TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica)
             };
             TempTable datiEstrattoConto = CreateTempTable<RigaDatiEstrattoConto>("TemporaneoEstratto", sb.ToString(), pars);
             ValorizzaCastelletto(datiEstrattoConto);
@@ -225,7 +225,7 @@ namespace Pellarex.Contabilita
             {
                 DataParameters par = new DataParameters
                 {
-                    new DataParameter("@DataOperazione", DataType.DateTime, riga.DataOperazione)
+                    new DataParameter("@DataOperazione", DataType.Date, riga.DataOperazione)
                 };
                 sb.Clear();
                 sb.AppendFormat("INSERT INTO {0} (DataOperazione, Entrata, Uscita, Saldo, Banca, BancaOriginale, IdBancaDitta, CastellettoEffetti, Effetto, Fido, CastellettoBanca) ", datiEstrattoConto.TableName);
@@ -306,8 +306,8 @@ namespace Pellarex.Contabilita
             StringBuilder sb = new StringBuilder();
             DataParameters pars = new DataParameters
             {
-                new DataParameter("@PeriodoDa", DataType.DateTime, DateUtility.PrimoGiornoMese((int)Entity.MeseDa, Entity.AnnoDa)),
-                new DataParameter("@PeriodoA", DataType.DateTime, DateUtility.UltimoGiornoMese((int)Entity.MeseA, Entity.AnnoA))
+                new DataParameter("@PeriodoDa", DataType.Date, DateUtility.PrimoGiornoMese((int)Entity.MeseDa, Entity.AnnoDa)),
+                new DataParameter("@PeriodoA", DataType.Date, DateUtility.UltimoGiornoMese((int)Entity.MeseA, Entity.AnnoA))
             };
             sb.AppendFormat("DELETE FROM {0} ", tableName);
             sb.Append("WHERE DataOperazione < @PeriodoDa OR DataOperazione > @PeriodoA ");
@@ -321,7 +321,7 @@ namespace Pellarex.Contabilita
             DataParameters pars = new DataParameters();
             sb.AppendFormat("DELETE FROM {0} ", tableName);
             sb.Append("WHERE TipoDocumento = @EntrataProvvisoria ");
-            pars.Add(new DataParameter("@EntrataProvvisoria", DataType.Int32, 198));
+            pars.Add(new DataParameter("@EntrataProvvisoria", DataType.Int, 198));
 
             db.ExecuteCommand(sb.ToString(), pars);
         }
@@ -331,9 +331,9 @@ namespace Pellarex.Contabilita
             StringBuilder sb = new StringBuilder();
             DataParameters pars = new DataParameters
             {
-                new DataParameter("@PeriodoDa", DataType.DateTime, DateUtility.PrimoGiornoMese((int)Entity.MeseDa, Entity.AnnoDa)),
-                new DataParameter("@PeriodoA", DataType.DateTime, DateUtility.UltimoGiornoMese((int)Entity.MeseA, Entity.AnnoA)),
-                new DataParameter("@Banca", DataType.Int32, bancaDitta)
+                new DataParameter("@PeriodoDa", DataType.Date, DateUtility.PrimoGiornoMese((int)Entity.MeseDa, Entity.AnnoDa)),
+                new DataParameter("@PeriodoA", DataType.Date, DateUtility.UltimoGiornoMese((int)Entity.MeseA, Entity.AnnoA)),
+                new DataParameter("@Banca", DataType.Int, bancaDitta)
             };
             sb.Append("SELECT * ");
             sb.AppendFormat("FROM {0} ", datiEstrattoConto.TableName);
@@ -364,7 +364,7 @@ namespace Pellarex.Contabilita
             sb.Append("WHERE E.TipoDocumento = @SaldoIniziale ");
             DataParameters pars = new DataParameters
             {
-                new DataParameter("@SaldoIniziale", DataType.Int32, 199)
+                new DataParameter("@SaldoIniziale", DataType.Int, 199)
             };
 
             db.ExecuteCommand(sb.ToString(), pars);
@@ -432,7 +432,7 @@ namespace Pellarex.Contabilita
 
             // This parameter is added after SqlWhere has filled the list, since the CASE above
             // uses it too.
-            pars.Add(new DataParameter("@SaldoIniziale", DataType.Int32, 199));
+            pars.Add(new DataParameter("@SaldoIniziale", DataType.Int, 199));
             db.ExecuteRead(t, sb.ToString(), pars);
 
             if (t.Rows.Count > 0)
@@ -454,7 +454,7 @@ namespace Pellarex.Contabilita
             if (Entity.TipoAnagrafica != TipoControparte.Entrambi)
             {
                 sb.Append("WHERE (TipoAnagrafica = @TipoAnagrafica OR TIpoANagrafica = 0) ");
-                pars.Add(new DataParameter("@TipoAnagrafica", DataType.Int32, Entity.TipoAnagrafica));
+                pars.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica));
             }
             if (Entity.Controparte != 0)
             {
@@ -466,7 +466,7 @@ namespace Pellarex.Contabilita
                 {
                     sb.Append("AND E.IdAnagrafica = @IdAnagrafica ");
                 }
-                pars.Add(new DataParameter("@IdAnagrafica", DataType.Int32, Entity.Controparte));
+                pars.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.Controparte));
             }
             if (!string.IsNullOrWhiteSpace(this.Entity.CategoriaAnagrafica))
             {
@@ -515,12 +515,12 @@ namespace Pellarex.Contabilita
             {
                 sb.Append("AND DataScadenza BETWEEN @PeriodoDa AND @PeriodoA ");
             }
-            pars.Add(new DataParameter("@PeriodoDa", DataType.DateTime, DateUtility.PrimoGiornoMese((int)Entity.MeseDa, Entity.AnnoDa)));
-            pars.Add(new DataParameter("@PeriodoA", DataType.DateTime, DateUtility.UltimoGiornoMese((int)Entity.MeseA, Entity.AnnoA)));
+            pars.Add(new DataParameter("@PeriodoDa", DataType.Date, DateUtility.PrimoGiornoMese((int)Entity.MeseDa, Entity.AnnoDa)));
+            pars.Add(new DataParameter("@PeriodoA", DataType.Date, DateUtility.UltimoGiornoMese((int)Entity.MeseA, Entity.AnnoA)));
             // Here the 198 rows are excluded in the query, whereas the export path deletes them
             // from the temp table.
             sb.Append("AND E.TipoDocumento <> @EntrataProvvisoria ");
-            pars.Add(new DataParameter("@EntrataProvvisoria", DataType.Int32, 198));
+            pars.Add(new DataParameter("@EntrataProvvisoria", DataType.Int, 198));
             return sb.ToString();
         }
 

@@ -260,7 +260,7 @@ namespace Pellarex.Contabilita
         {
             DataParameters pars = new DataParameters();
 
-            pars.Add(new DataParameter("@idBancaDitta", DataType.Long, Entity.IdBanca));
+            pars.Add(new DataParameter("@idBancaDitta", DataType.Int, Entity.IdBanca));
             pars.Add(new DataParameter("@dataOperazione", DataType.Date, dataOperazione));
             // Example: monthly on the 15th. A Saturday 15th is written as Monday the 17th, but the
             // next step starts from the 15th again, so later entries stay on the 15th.
@@ -268,11 +268,11 @@ namespace Pellarex.Contabilita
             {
                 mLastDate = mOldDate;
             }
-            pars.Add(new DataParameter("@descrizione", DataType.Char, Entity.Descrizione));
-            pars.Add(new DataParameter("@codScritturaExtra", DataType.Char, Entity.CodScritturaExtra));
-            pars.Add(new DataParameter("@entrata", DataType.Money, Entity.Entrata));
-            pars.Add(new DataParameter("@uscita", DataType.Money, Entity.Uscita));
-            pars.Add(new DataParameter("@tempTableColumnState ", DataType.Long, TempTableColumnState.Added));
+            pars.Add(new DataParameter("@descrizione", DataType.String, Entity.Descrizione));
+            pars.Add(new DataParameter("@codScritturaExtra", DataType.String, Entity.CodScritturaExtra));
+            pars.Add(new DataParameter("@entrata", DataType.Decimal, Entity.Entrata));
+            pars.Add(new DataParameter("@uscita", DataType.Decimal, Entity.Uscita));
+            pars.Add(new DataParameter("@tempTableColumnState ", DataType.Int, TempTableColumnState.Added));
             pars.Add(new DataParameter("@UltimaModifica", DataType.Date, DateTime.Now)); 
 
             StringBuilder sb = new StringBuilder();

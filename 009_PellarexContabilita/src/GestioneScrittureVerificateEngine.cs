@@ -192,7 +192,7 @@ namespace Pellarex.Contabilita
         private void ScriviRigheSelezionate(PrimaNotaContabileDefEntity primaNotaContabileDefEntity, DataDB db) {
             foreach (RigaContabileVerifica riga in db.ExecuteRead<List<RigaContabileVerifica>>(
                 "SELECT * FROM " + this.Entity.RigheContabili.TableName + "  WHERE IsSelected = @IsSelected "
-                , new DataParameter("@IsSelected", DataType.Int32, TempTableColumnIsSelected.Checked))) {
+                , new DataParameter("@IsSelected", DataType.Int, TempTableColumnIsSelected.Selected))) {
 
                 // Dare and avere are passed swapped on purpose, so each selected line is reversed
                 // one for one on the same account. The sum of these reversals equals the single
@@ -354,8 +354,8 @@ namespace Pellarex.Contabilita
             DataDB db = DataDBFactory.DBCreate();
 
             if (selected) {
-                totaleDare = db.ExecuteScalar<decimal>(string.Format("SELECT SUM(ImportoDareVB) from {0} WHERE IsSelected = {1}", pagedData1N.TableName, (int) TempTableColumnIsSelected.Checked));
-                totaleAvere = db.ExecuteScalar<decimal>(string.Format("SELECT SUM(ImportoAvereVB) from {0} WHERE IsSelected = {1}", pagedData1N.TableName, (int) TempTableColumnIsSelected.Checked));
+                totaleDare = db.ExecuteScalar<decimal>(string.Format("SELECT SUM(ImportoDareVB) from {0} WHERE IsSelected = {1}", pagedData1N.TableName, (int) TempTableColumnIsSelected.Selected));
+                totaleAvere = db.ExecuteScalar<decimal>(string.Format("SELECT SUM(ImportoAvereVB) from {0} WHERE IsSelected = {1}", pagedData1N.TableName, (int) TempTableColumnIsSelected.Selected));
                 scostamento = totaleDare - totaleAvere;
             }
 
@@ -373,7 +373,7 @@ namespace Pellarex.Contabilita
         protected virtual void AggiornaRighePrimaNota(ResultEntity result, DataDB db) {
             DataParameters parameters = new DataParameters {
                 new DataParameter("@Verificata", DataType.Boolean, !this.Entity.VisualizzaSoloRigheVerificate),
-                new DataParameter("@IsSelected", DataType.Int32, TempTableColumnIsSelected.Checked)
+                new DataParameter("@IsSelected", DataType.Int, TempTableColumnIsSelected.Selected)
             };
             string query = "UPDATE R SET R.Verificata = @Verificata \r\n                            FROM " + this.Entity.RigheContabili.TableName + " TMP" +
             "\r\n                            INNER JOIN COGPrimeNoteRCont R ON TMP.IdPrimaNota = R.IdPrimaNota AND TMP.IdRiga = R.IdRiga " +
@@ -424,7 +424,7 @@ namespace Pellarex.Contabilita
             }
             else {
                 DataParameters parameters = new DataParameters {
-                    new DataParameter("@idScrittura", DataType.Int32, this.GetNextCounter("COGScrittureVerificateTeste"))
+                    new DataParameter("@idScrittura", DataType.Int, this.GetNextCounter("COGScrittureVerificateTeste"))
                 };
                 this.AggiungiTesta(db, parameters);
                 this.AggiungiRighe(db, parameters);
@@ -445,7 +445,7 @@ namespace Pellarex.Contabilita
                                  LEFT JOIN " + this.Entity.RigheContabili.TableName + @" R
                                  ON  SV.IdPrimaNota = R.IdPrimaNota AND SV.IdRiga = R.IdRiga
                                  WHERE R.IsSelected = @IsSelected";
-            db.ExecuteCommand(deleteRighe, new DataParameter("@IsSelected", DataType.Boolean, TempTableColumnIsSelected.Checked));
+            db.ExecuteCommand(deleteRighe, new DataParameter("@IsSelected", DataType.Boolean, TempTableColumnIsSelected.Selected));
 
             string deleteTesta = @"DELETE T
                                  FROM COGScrittureVerificateTeste T
@@ -455,7 +455,7 @@ namespace Pellarex.Contabilita
         }
 
         private void AggiungiRighe(DataDB db, DataParameters pars) {
-            pars.Add(new DataParameter("@IsSelected", DataType.Boolean, TempTableColumnIsSelected.Checked));
+            pars.Add(new DataParameter("@IsSelected", DataType.Boolean, TempTableColumnIsSelected.Selected));
             string query = @"INSERT INTO COGScrittureVerificateRighe (IdScrittura, IdPrimaNota, idRiga, DareVB, AvereVB)
                              SELECT @idScrittura, IdPrimaNota, IdRiga, ImportoDareVB, ImportoAvereVB
                              FROM " + this.Entity.RigheContabili.TableName + @" WHERE IsSelected = @IsSelected";
@@ -468,7 +468,7 @@ namespace Pellarex.Contabilita
         /// offsetting-account line is left out.
         /// </summary>
         private void AggiungiRighe(DataDB db, DataParameters pars, int idPN) {
-            pars.Add(new DataParameter("@idPrimaNota", DataType.Int32, idPN));
+            pars.Add(new DataParameter("@idPrimaNota", DataType.Int, idPN));
             string query = @"INSERT INTO COGScrittureVerificateRighe (IdScrittura, IdPrimaNota, idRiga, DareVB, AvereVB)
                                  SELECT @idScrittura, IdPrimaNota, IdRiga, ImportoDareVB, ImportoAvereVB
                                  FROM COGPrimeNoteRCont WHERE IdPrimaNota = @idPrimaNota AND Verificata <> 0";

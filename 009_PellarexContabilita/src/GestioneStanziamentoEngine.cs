@@ -81,7 +81,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         protected override void Update(DataDB db)
         {
-            if(Entity.EntityState == CardEntityState.NEW)
+            if(Entity.EntityState == CardEntityState.Added)
                 SetProssimoNumero(db);
 
             base.Update(db);

@@ -88,11 +88,11 @@ namespace Pellarex.Contabilita
 
                     // These parameters feed the grid SQL: @NrGiorni for DataEstinzione,
                     // @ImportoMinimo for the minimum balance, @PercAnticipo for ImportoAnticipato.
-                    parametri.Add(new DataParameter("@NrGiorni", DataType.Integer, Entity.BancheDittaEDI.GiorniScadenza));
-                    parametri.Add(new DataParameter("@ImportoMinimo", DataType.Currency, Entity.BancheDittaEDI.ImportoMinimo));
-                    parametri.Add(new DataParameter("@PercAnticipo", DataType.Currency, Entity.BancheDittaEDI.PercentualeAnticipo));
+                    parametri.Add(new DataParameter("@NrGiorni", DataType.Int, Entity.BancheDittaEDI.GiorniScadenza));
+                    parametri.Add(new DataParameter("@ImportoMinimo", DataType.Decimal, Entity.BancheDittaEDI.ImportoMinimo));
+                    parametri.Add(new DataParameter("@PercAnticipo", DataType.Decimal, Entity.BancheDittaEDI.PercentualeAnticipo));
                     parametri.Add(new DataParameter("@RicalcolaScadenza", DataType.Boolean, Entity.BancheDittaEDI.RicalcolaScadenzaFatture));
-                    parametri.Add(new DataParameter("@DataDistinta", DataType.DateTime, Entity.DataDistinta));
+                    parametri.Add(new DataParameter("@DataDistinta", DataType.Date, Entity.DataDistinta));
 
                     // Every branch must add @GiorniRata because the grid SQL always references it.
                     // A value of 0 keeps the earliest original due date.
@@ -105,10 +105,10 @@ namespace Pellarex.Contabilita
                             // Only the first instalment row of the payment condition is read, so
                             // the condition needs at least one row.
                             ricalcScadenzeFineMese = condizioneP.Righe[0].FineMese || condizioneP.AnnoCommerciale;
-                            parametri.Add(new DataParameter("@GiorniRata", DataType.Integer, condizioneP.Righe[0].GiorniRata));
+                            parametri.Add(new DataParameter("@GiorniRata", DataType.Int, condizioneP.Righe[0].GiorniRata));
                         }
                         else
-                            parametri.Add(new DataParameter("@GiorniRata", DataType.Integer, 0));
+                            parametri.Add(new DataParameter("@GiorniRata", DataType.Int, 0));
 
                         //Creazione della tabella temporanea delle righe del documento da Anticipare
                         Entity.Righe = CreateTempTable<RigaDocumentiDaAnticipare>("Righe", GetSqlRefreshGriglia(), parametri);
@@ -124,7 +124,7 @@ namespace Pellarex.Contabilita
                     }
                     else
                     {
-                        parametri.Add(new DataParameter("@GiorniRata", DataType.Integer, 0));
+                        parametri.Add(new DataParameter("@GiorniRata", DataType.Int, 0));
 
                         //Creazione della tabella temporanea delle righe del documento da Anticipare
                         Entity.Righe = CreateTempTable<RigaDocumentiDaAnticipare>("Righe", GetSqlRefreshGriglia(), parametri);
@@ -137,7 +137,7 @@ namespace Pellarex.Contabilita
                     var cnt = db.ExecuteScalar("Select count(*) from " + Entity.Righe.TableName);
                     // An empty result still returns the table, with an information message.
                     if (cnt == DBNull.Value || Convert.ToInt32(cnt) == 0)
-                        result.MessageList.Add(new MessageItem("Non ci sono documenti che corrispondono ai filtri di selezione impostati", -1, MessageType.Information));
+                        result.MessageList.Add(new MessageItem("Non ci sono documenti che corrispondono ai filtri di selezione impostati", -1, MessageType.Info));
 
                     break;
                 case "Ok":
@@ -480,7 +480,7 @@ namespace Pellarex.Contabilita
                                  WHERE IsSelected = @IsSelected ORDER BY DataEstinzione", Entity.Righe.TableName);
 
                 documentiSelezionati = DataDBFactory.DBCreate().ExecuteRead<List<RigaDocumentiDaAnticipare>>(sConnection.ToString(),
-                                   new DataParameter("@IsSelected", DataType.Integer, (short)1)); ;
+                                   new DataParameter("@IsSelected", DataType.Int, (short)1)); ;
             }
 
             return documentiSelezionati;

@@ -191,7 +191,7 @@ namespace Pellarex.Contabilita
             {
                 DataParameters parametriBilancio = new DataParameters
                 {
-                    new DataParameter("@IdBilancio", DataType.Integer, Entity.IdBilancioRiclassificato)
+                    new DataParameter("@IdBilancio", DataType.Int, Entity.IdBilancioRiclassificato)
                 };
 
                 // An overwrite splits the preview into two sets. Rows whose code already exists
@@ -358,7 +358,7 @@ namespace Pellarex.Contabilita
                 "EsitoNegativo",
                 GetSqlEsito(),
                 sql.ToString(),
-                new PropertyRelation("IdBilancio", "IdBilancio", DataType.Integer));
+                new PropertyRelation("IdBilancio", "IdBilancio", DataType.Int));
         }
 
         private void AggiornaEsito(DataDB db, string tabellaEsito, RiclassificazioneBilancioEntity entity)
@@ -370,8 +370,8 @@ namespace Pellarex.Contabilita
 
             DataParameters dataParameters = new DataParameters
             {
-                new DataParameter("@idBilancio", DataType.Integer, entity.IdBilancio),
-                new DataParameter("@descrizione", DataType.Text, entity.Descrizione)
+                new DataParameter("@idBilancio", DataType.Int, entity.IdBilancio),
+                new DataParameter("@descrizione", DataType.String, entity.Descrizione)
             };
             db.ExecuteCommand(sql.ToString(), dataParameters);
         }
@@ -385,9 +385,9 @@ namespace Pellarex.Contabilita
 
             DataParameters dataParameters = new DataParameters
             {
-                new DataParameter("@messaggio", DataType.Text, messaggio),
-                new DataParameter("@idBilancio", DataType.Integer,idBilancio),
-                new DataParameter("@tipoErrore", DataType.Integer,Convert.ToInt16(tipoMessaggio))
+                new DataParameter("@messaggio", DataType.String, messaggio),
+                new DataParameter("@idBilancio", DataType.Int,idBilancio),
+                new DataParameter("@tipoErrore", DataType.Int,Convert.ToInt16(tipoMessaggio))
             };
             db.ExecuteCommand(sql.ToString(), dataParameters);
         }
@@ -514,7 +514,7 @@ namespace Pellarex.Contabilita
             {
                 DataParameters parametriBilancio = new DataParameters
                 {
-                    new DataParameter("@IdBilancio", DataType.Integer, Entity.IdBilancioRiclassificato)
+                    new DataParameter("@IdBilancio", DataType.Int, Entity.IdBilancioRiclassificato)
                 };
 
                 List<RigaBilancioImportatoBase> righeDaModificareRigaBilancio = db.ExecuteRead<List<RigaBilancioImportatoBase>>(GetRigheDaImportareModificare(true, Entity.RigheBilancioLette.TableName), parametriBilancio);

@@ -141,13 +141,13 @@ namespace Pellarex.Contabilita
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@IdBancaDitta", DataType.Int, riga.IdBancaDitta));
-            parameters.Add(new DataParameter("@DataOperazione", DataType.DateTime, riga.DataOperazione));
-            parameters.Add(new DataParameter("@Descrizione", DataType.Char, riga.Descrizione));
-            parameters.Add(new DataParameter("@CodScritturaExtra", DataType.Char, riga.CodScritturaExtra));
-            parameters.Add(new DataParameter("@Entrata", DataType.Currency, riga.Entrata));
-            parameters.Add(new DataParameter("@Uscita", DataType.Currency, riga.Uscita));
+            parameters.Add(new DataParameter("@DataOperazione", DataType.Date, riga.DataOperazione));
+            parameters.Add(new DataParameter("@Descrizione", DataType.String, riga.Descrizione));
+            parameters.Add(new DataParameter("@CodScritturaExtra", DataType.String, riga.CodScritturaExtra));
+            parameters.Add(new DataParameter("@Entrata", DataType.Decimal, riga.Entrata));
+            parameters.Add(new DataParameter("@Uscita", DataType.Decimal, riga.Uscita));
             parameters.Add(new DataParameter("@TempTableColumnState ", DataType.Int, TempTableColumnState.Visible));
-            parameters.Add(new DataParameter("@UltimaModifica", DataType.DateTime, DateTime.Now));
+            parameters.Add(new DataParameter("@UltimaModifica", DataType.Date, DateTime.Now));
 
             return parameters;
         }

@@ -62,7 +62,7 @@ namespace Pellarex.Contabilita
 			// An empty activity code applies no activity filter.
 			if (!String.IsNullOrEmpty(Entity.CodAttivita))
 			{
-				parameters.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.String, Operator.EqualTo, Entity.CodAttivita));
+				parameters.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.String, Operator.Equal, Entity.CodAttivita));
 			}
 			return parameters;
 		}

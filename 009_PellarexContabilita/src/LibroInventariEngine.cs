@@ -66,43 +66,43 @@ namespace Pellarex.Contabilita
             var parameters = base.GetFormulas();
 
             // Fixed options passed to the report formulas; the entity does not carry them.
-            parameters.Add(new DataParameter("SoloMovimentati", DataType.Bool, true));
-            parameters.Add(new DataParameter("SoloEconomici", DataType.Bool, false));
-            parameters.Add(new DataParameter("SoloPatrimoniali", DataType.Bool, false));
-            parameters.Add(new DataParameter("DettaglioCliFor", DataType.Bool, false));
-            parameters.Add(new DataParameter("StDataOraUtente", DataType.Bool, false));
+            parameters.Add(new DataParameter("SoloMovimentati", DataType.Boolean, true));
+            parameters.Add(new DataParameter("SoloEconomici", DataType.Boolean, false));
+            parameters.Add(new DataParameter("SoloPatrimoniali", DataType.Boolean, false));
+            parameters.Add(new DataParameter("DettaglioCliFor", DataType.Boolean, false));
+            parameters.Add(new DataParameter("StDataOraUtente", DataType.Boolean, false));
 
             // The stamped-book header is printed only with IntestaBollato; otherwise only
             // StampaIntestazione false is passed. The tax code and the VAT number each print only
             // when non-blank.
             if (Entity.IntestaBollato)
             {
-                parameters.Add(new DataParameter("Descrizione", DataType.Text, new TextItem("Libro Inventari", -1)));
-                parameters.Add(new DataParameter("NumeroPaginaIniziale", DataType.Text, Entity.NumeroPaginaIniziale.ToString()));
-                parameters.Add(new DataParameter("StampaIntestazione", DataType.Bool, true));
-                parameters.Add(new DataParameter("Anno", DataType.Text, Entity.DataDal.Year.ToString() + "/\""));
+                parameters.Add(new DataParameter("Descrizione", DataType.String, new TextItem("Libro Inventari", -1)));
+                parameters.Add(new DataParameter("NumeroPaginaIniziale", DataType.String, Entity.NumeroPaginaIniziale.ToString()));
+                parameters.Add(new DataParameter("StampaIntestazione", DataType.Boolean, true));
+                parameters.Add(new DataParameter("Anno", DataType.String, Entity.DataDal.Year.ToString() + "/\""));
                 if (!string.IsNullOrWhiteSpace(Entity.CodiceFiscaleBollato))
                 {
-                    parameters.Add(new DataParameter("StampaCodFisc", DataType.Bool, true));
-                    parameters.Add(new DataParameter("CodFisc", DataType.Text, Entity.CodiceFiscaleBollato));
+                    parameters.Add(new DataParameter("StampaCodFisc", DataType.Boolean, true));
+                    parameters.Add(new DataParameter("CodFisc", DataType.String, Entity.CodiceFiscaleBollato));
                 }
                 else
                 {
-                    parameters.Add(new DataParameter("StampaCodFisc", DataType.Bool, false));
+                    parameters.Add(new DataParameter("StampaCodFisc", DataType.Boolean, false));
                 }
                 if (!string.IsNullOrWhiteSpace(Entity.PartitaIvaBollato))
                 {
-                    parameters.Add(new DataParameter("StampaPIva", DataType.Bool, true));
-                    parameters.Add(new DataParameter("PIva", DataType.Text, Entity.PartitaIvaBollato));
+                    parameters.Add(new DataParameter("StampaPIva", DataType.Boolean, true));
+                    parameters.Add(new DataParameter("PIva", DataType.String, Entity.PartitaIvaBollato));
                 }
                 else
                 {
-                    parameters.Add(new DataParameter("StampaPIva", DataType.Bool, false));
+                    parameters.Add(new DataParameter("StampaPIva", DataType.Boolean, false));
                 }
-                parameters.Add(new DataParameter("RagSociale", DataType.Text, Entity.RagioneSocialeBollato));
+                parameters.Add(new DataParameter("RagSociale", DataType.String, Entity.RagioneSocialeBollato));
             }
             else
-                parameters.Add(new DataParameter("StampaIntestazione", DataType.Bool, false));
+                parameters.Add(new DataParameter("StampaIntestazione", DataType.Boolean, false));
 
             return parameters;
         }

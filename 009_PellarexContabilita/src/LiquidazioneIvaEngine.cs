@@ -59,7 +59,7 @@ namespace Pellarex.Contabilita
 			}
 			// The duplicate check runs only for new cards, so an existing settlement can be saved
 			// again.
-			if (Entity.EntityState == CardEntityState.Created && AlbeTorContabilita.GetLiquidazioneIva(AlbeTor, Entity.Anno, Entity.TipoLiquidazioneIva, Entity.Periodo).IsValid)
+			if (Entity.EntityState == CardEntityState.Added && AlbeTorContabilita.GetLiquidazioneIva(AlbeTor, Entity.Anno, Entity.TipoLiquidazioneIva, Entity.Periodo).IsValid)
 			{
 				messageList.Add(new MessageItem("Esiste già una liquidazione per il periodo selezionato", -1, MessageType.Error));
 			}
@@ -131,8 +131,8 @@ namespace Pellarex.Contabilita
 			{
 				StringBuilder sb = new StringBuilder();
 				DataParameters parameters = new DataParameters();
-				parameters.Add(new DataParameter("@anno", DataType.Int32, Entity.Anno));
-				parameters.Add(new DataParameter("@periodo", DataType.Int32, Entity.Periodo));
+				parameters.Add(new DataParameter("@anno", DataType.Int, Entity.Anno));
+				parameters.Add(new DataParameter("@periodo", DataType.Int, Entity.Periodo));
 				sb.Append("DELETE FROM COGIvaMargineGlobale WHERE Anno = @anno AND Periodo = @periodo");		
 				DataDBFactory.DBCreate().ExecuteCommand(sb.ToString(), parameters);
 			}

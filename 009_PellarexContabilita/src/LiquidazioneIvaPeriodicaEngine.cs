@@ -132,7 +132,7 @@ namespace Pellarex.Contabilita
             // && binds tighter than ||. The deletion branch therefore applies even when Genera or
             // RegAutomaticheAbilitate is false.
             return this.Entity.Genera && this.Entity.RegAutomaticheAbilitate &&
-                   ((this.Entity.EntityState == Pellarex.EstroAF.CardEntityState.Created || this.Entity.EntityState == Pellarex.EstroAF.CardEntityState.Modified) && 
+                   ((this.Entity.EntityState == Pellarex.EstroAF.CardEntityState.Added || this.Entity.EntityState == Pellarex.EstroAF.CardEntityState.Modified) && 
                    this.Entity.ValoriDefinitivi) || (this.Entity.CancellaRegistrazione && this.Entity.IdDocumentoCollegato != 0);
         }
 
@@ -193,8 +193,8 @@ namespace Pellarex.Contabilita
 			parameters = new Pellarex.EstroAF.DataParameters();
 			parameters.Add(new Pellarex.EstroAF.DataParameter("@Anno", Pellarex.EstroAF.DataType.Int, this.Entity.Anno + 1));
 
-			parameters.Add(new Pellarex.EstroAF.DataParameter("@CreditoPrec", Pellarex.EstroAF.DataType.Money,this.Entity.TotaleVisualizzato - this.Entity.ImportoRimborso - this.Entity.ImportoCompensato));
-			parameters.Add(new Pellarex.EstroAF.DataParameter("@CreditoMargineBeniUsati", Pellarex.EstroAF.DataType.Money, this.Entity.CreditoMargine));
+			parameters.Add(new Pellarex.EstroAF.DataParameter("@CreditoPrec", Pellarex.EstroAF.DataType.Decimal,this.Entity.TotaleVisualizzato - this.Entity.ImportoRimborso - this.Entity.ImportoCompensato));
+			parameters.Add(new Pellarex.EstroAF.DataParameter("@CreditoMargineBeniUsati", Pellarex.EstroAF.DataType.Decimal, this.Entity.CreditoMargine));
 
 			query.Append("UPDATE COGParametriIva ");
 			query.Append("SET CreditoAnnoPrec = @CreditoPrec ");
@@ -223,9 +223,9 @@ namespace Pellarex.Contabilita
 			var q = new System.Text.StringBuilder();
 			var db = Pellarex.EstroAF.DataDBFactory.DBCreate();
 			var p = new Pellarex.EstroAF.DataParameters();
-			p.Add(new Pellarex.EstroAF.DataParameter("@Data1", Pellarex.EstroAF.DataType.DateTime, new System.DateTime(this.Entity.Anno + 1, 1, 17)));
-			p.Add(new Pellarex.EstroAF.DataParameter("@Data2", Pellarex.EstroAF.DataType.DateTime, new System.DateTime(this.Entity.Anno + 1, 4, 30)));
-			p.Add(new Pellarex.EstroAF.DataParameter("@Data3", Pellarex.EstroAF.DataType.DateTime, new System.DateTime(this.Entity.Anno, 12, 31)));
+			p.Add(new Pellarex.EstroAF.DataParameter("@Data1", Pellarex.EstroAF.DataType.Date, new System.DateTime(this.Entity.Anno + 1, 1, 17)));
+			p.Add(new Pellarex.EstroAF.DataParameter("@Data2", Pellarex.EstroAF.DataType.Date, new System.DateTime(this.Entity.Anno + 1, 4, 30)));
+			p.Add(new Pellarex.EstroAF.DataParameter("@Data3", Pellarex.EstroAF.DataType.Date, new System.DateTime(this.Entity.Anno, 12, 31)));
 			q.Append("SELECT COUNT (*) as num ");
 			q.Append("FROM (SELECT IdPrimaNota from COGPrimeNoteTeste WHERE InSospensione = 0 AND DataRegistrazione BETWEEN @Data1 AND @Data2 AND DataIva <= @Data3 AND TipoRegIva = 1) AS num ");
 			var vDt = new System.Data.DataTable();

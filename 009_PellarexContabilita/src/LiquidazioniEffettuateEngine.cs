@@ -39,7 +39,7 @@ namespace Pellarex.Contabilita
             // filter, so non-final ones are included too.
             if (!Entity.StampaNonDefinitive)
             {
-                parameters.Add("ValoriDefinitivi", "ValoriDefinitivi", "COGIVALiquidazioni", DataType.ToBool, Operator.NoOperator, true);
+                parameters.Add("ValoriDefinitivi", "ValoriDefinitivi", "COGIVALiquidazioni", DataType.Boolean, Operator.NoOperator, true);
             }
 
             return parameters;

@@ -81,19 +81,19 @@ namespace Pellarex.Contabilita
 
 			if (!DBHelper.IsNullDate(Entity.DataDa) && DBHelper.IsNullDate(Entity.DataA))
 			{
-				parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "COGPrimeNoteTeste", DataType.Date, Operator.GreaterEqualTo, Entity.DataDa));
+				parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "COGPrimeNoteTeste", DataType.Date, Operator.GreatEqual, Entity.DataDa));
 			}
 
 			if (DBHelper.IsNullDate(Entity.DataDa) && !DBHelper.IsNullDate(Entity.DataA))
 			{
-				parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "COGPrimeNoteTeste", DataType.Date, Operator.LessEqualTo, Entity.DataA));
+				parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "COGPrimeNoteTeste", DataType.Date, Operator.LessEqual, Entity.DataA));
 			}
 
 			if (!string.IsNullOrEmpty(Entity.CodAttivita))
 			{
-				parameters.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIVA", DataType.String, Operator.EqualTo, Entity.CodAttivita));
+				parameters.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIVA", DataType.String, Operator.Equal, Entity.CodAttivita));
 				// With an activity code, the numbering year comes from DataDa, not from DataA.
-				parameters.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIVA", DataType.Int32, Operator.EqualTo, (short)Entity.DataDa.Year));
+				parameters.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIVA", DataType.Int, Operator.Equal, (short)Entity.DataDa.Year));
 			}			
 			return parameters;
 		}

@@ -173,14 +173,14 @@ namespace Pellarex.Contabilita
                 Entity.NumeroPrimaNotaDa, Entity.NumeroPrimaNotaA, EntityHelper.GetStringLenFromAttribute(Entity, "NumeroPrimaNotaA"), false, "COGPrimeNoteTeste", "NumeroDocumento");
             if (numeroDocumentoRange.Count > 0)
             {
-                paramList.Add(new DataParameter("NumeroDocumento", "NumeroDocumento", "COGPrimeNoteTeste", DataType.String, Operator.InRange, numeroDocumentoRange));
+                paramList.Add(new DataParameter("NumeroDocumento", "NumeroDocumento", "COGPrimeNoteTeste", DataType.String, Operator.Between, numeroDocumentoRange));
             }
 
             // An empty result adds no condition on Protocollo.
             IList<int> protocolloRange = UtilityGestionale.CodiciDaA(Entity.NumeroProtocolloDa, Entity.NumeroProtocolloA, false);
             if (protocolloRange.Count > 0)
             {
-                paramList.Add(new DataParameter("Protocollo", "Protocollo", "COGPrimeNoteTeste", DataType.Int, Operator.InRange, protocolloRange));
+                paramList.Add(new DataParameter("Protocollo", "Protocollo", "COGPrimeNoteTeste", DataType.Int, Operator.Between, protocolloRange));
             }
 
             IList<string> causaliSelezionate = RiempiListaCausaliSelezionate();

@@ -70,13 +70,13 @@ namespace Pellarex.Contabilita
             // The Tutti state adds no filter, so slips in every state are listed.
             if (Entity.StatoDistinta != StatoDistinteAnticipi.Tutti)
             {
-                selections.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinteAnticipiTeste", DataType.Int16, DataCondition.Equal, Entity.StatoDistinta));
+                selections.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinteAnticipiTeste", DataType.Int, DataCondition.Equal, Entity.StatoDistinta));
             }
 
             // Bank 0 means any bank.
             if (Entity.BancaPresentazione != 0)
             {
-                selections.Add(new DataParameter("BancaPresentazione", "IdBancaDitta", "COGDistinteAnticipiTeste", DataType.Int16, DataCondition.Equal, Entity.BancaPresentazione));
+                selections.Add(new DataParameter("BancaPresentazione", "IdBancaDitta", "COGDistinteAnticipiTeste", DataType.Int, DataCondition.Equal, Entity.BancaPresentazione));
             }
 
             // Any presentation type other than SBF or RIBA adds no filter, so both types are
@@ -84,11 +84,11 @@ namespace Pellarex.Contabilita
             switch (Entity.TipoPresentazione)
             {
                 case TipoPresentazioneAnticipi.SBF:
-                    selections.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinteAnticipiTeste", DataType.Int16, DataCondition.Equal, TipoPresentazioneAnticipi.SBF));
+                    selections.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinteAnticipiTeste", DataType.Int, DataCondition.Equal, TipoPresentazioneAnticipi.SBF));
                     break;
 
                 case TipoPresentazioneAnticipi.RIBA:
-                    selections.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinteAnticipiTeste", DataType.Int16, DataCondition.Equal, TipoPresentazioneAnticipi.RIBA));
+                    selections.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinteAnticipiTeste", DataType.Int, DataCondition.Equal, TipoPresentazioneAnticipi.RIBA));
                     break;
             }
 

@@ -88,7 +88,7 @@ namespace Pellarex.Contabilita
             if (Entity.TipoRegistroIva == Enum.TipoRegistro.ACQUISTI && !DBHelper.IsNullDate(Entity.DataInizioSplitPayment))
             {
                 parameters.Add(new DataParameter("DataDocumento", "DataDocumento", "_RPTTMPListaDocIvaPerCassaAperti",
-                    DataType.DateTime, Operator.GT, Entity.DataInizioSplitPayment));                
+                    DataType.Date, Operator.Greater, Entity.DataInizioSplitPayment));                
             }
 
             return parameters;

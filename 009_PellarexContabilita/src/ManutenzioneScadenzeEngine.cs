@@ -77,7 +77,7 @@ namespace Pellarex.Contabilita
             StringBuilder sql = new StringBuilder();
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnState", DataType.Int32, ColumnState.Updated));
+            pars.Add(new DataParameter("ColumnState", DataType.Int, ColumnState.Updated));
 
             sql.AppendFormat(@"UPDATE S 
                             SET DataScadenza = {0}.DataScadenza, TipoRata = {0}.TipoRata, LinkApertura = {0}.LinkApertura, RataApertura = {0}.RataApertura
@@ -134,7 +134,7 @@ namespace Pellarex.Contabilita
                     }
 
                     scadenziario.SplittaRata(db, parametri, item, righeGenerate, curNrRata);
-                    item.State = EntityState.Changed;
+                    item.State = EntityState.Modified;
 
                     // Only the rows collected in righeGenerate by SplittaRata are written here,
                     // one batch per closing.
@@ -209,11 +209,11 @@ namespace Pellarex.Contabilita
             foreach (var riga in righe)
             {
                 DataParameters pars = new DataParameters();
-                pars.Add(new DataParameter("@idScadenzaSel", DataType.Int32, riga.IdScadenza));
-                pars.Add(new DataParameter("@NrRataSel", DataType.Int32, riga.NumeroRata));
+                pars.Add(new DataParameter("@idScadenzaSel", DataType.Int, riga.IdScadenza));
+                pars.Add(new DataParameter("@NrRataSel", DataType.Int, riga.NumeroRata));
                 // Rows whose TipoRata is Apertura are matched against other rows with TipoRata 1,
                 // and all others against TipoRata 0.
-                pars.Add(new DataParameter("@TipoRata", DataType.Int32, riga.TipoRata == Enum.TipoRata.Apertura ? 1 : 0));
+                pars.Add(new DataParameter("@TipoRata", DataType.Int, riga.TipoRata == Enum.TipoRata.Apertura ? 1 : 0));
 
 
                 sql.Clear();
@@ -224,9 +224,9 @@ namespace Pellarex.Contabilita
                 if (verifica.Count > 0)
                 {
                     if (riga.TipoRata == Enum.TipoRata.Apertura)
-                        result.MessageList.Add(new MessageItem("Attenzione! Si sta selezionando come chiusura una partita che ha altre rate di tipo chiusura. Situazione incongruente.", (int)Enum.ExceptionSeverity.Information, MessageType.Information));
+                        result.MessageList.Add(new MessageItem("Attenzione! Si sta selezionando come chiusura una partita che ha altre rate di tipo chiusura. Situazione incongruente.", (int)Enum.ExceptionSeverity.Information, MessageType.Info));
                     else
-                        result.MessageList.Add(new MessageItem("Attenzione! Si sta selezionando come chiusura una partita che ha altre rate di tipo apertura. Situazione incongruente.", (int)Enum.ExceptionSeverity.Information, MessageType.Information));
+                        result.MessageList.Add(new MessageItem("Attenzione! Si sta selezionando come chiusura una partita che ha altre rate di tipo apertura. Situazione incongruente.", (int)Enum.ExceptionSeverity.Information, MessageType.Info));
 
                     return result;
                 }
@@ -252,7 +252,7 @@ namespace Pellarex.Contabilita
         private void SalvaRateNuove()
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnState", DataType.Int32, ColumnState.Inserted));
+            pars.Add(new DataParameter("ColumnState", DataType.Int, ColumnState.Inserted));
 
             StringBuilder sql = new StringBuilder();
 
@@ -276,7 +276,7 @@ namespace Pellarex.Contabilita
         private void SalvaRateModificate()
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnState", DataType.Int32, ColumnState.Updated));
+            pars.Add(new DataParameter("ColumnState", DataType.Int, ColumnState.Updated));
 
             StringBuilder sql = new StringBuilder();
 
@@ -310,7 +310,7 @@ namespace Pellarex.Contabilita
         private void EliminaRate()
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnState", DataType.Int32, ColumnState.Deleted));
+            pars.Add(new DataParameter("ColumnState", DataType.Int, ColumnState.Deleted));
 
             StringBuilder sql = new StringBuilder();
 
@@ -350,8 +350,8 @@ namespace Pellarex.Contabilita
         private void AlzaFlagScadenzeManuali()
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("ColumnStateAdd", DataType.Int32, ColumnState.Inserted));
-            pars.Add(new DataParameter("ColumnStateDel", DataType.Int32, ColumnState.Deleted));
+            pars.Add(new DataParameter("ColumnStateAdd", DataType.Int, ColumnState.Inserted));
+            pars.Add(new DataParameter("ColumnStateDel", DataType.Int, ColumnState.Deleted));
 
             StringBuilder sql = new StringBuilder();
 
@@ -388,11 +388,11 @@ namespace Pellarex.Contabilita
             {
                 new DataParameter("Definitive", DataType.Boolean, true),
                 new DataParameter("Provvisorie", DataType.Boolean, Entity.Provvisorie),
-                new DataParameter("DataDal", DataType.DateTime, Entity.DaDataScadenza),
-                new DataParameter("DataAl", DataType.DateTime, Entity.ADataScadenza),
-                new DataParameter("IdAnagrafica", DataType.Int32, Entity.IdAnagrafica),
-                new DataParameter("TipoAnagrafica", DataType.Int32, (short)(Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Vendite ? Enum.TipoAnagrafica.Cliente : (Enum.TipoAnagrafica)Entity.TipoControparte)),
-                new DataParameter("DataDocFinoAl", DataType.DateTime, Entity.ADataDocumento),
+                new DataParameter("DataDal", DataType.Date, Entity.DaDataScadenza),
+                new DataParameter("DataAl", DataType.Date, Entity.ADataScadenza),
+                new DataParameter("IdAnagrafica", DataType.Int, Entity.IdAnagrafica),
+                new DataParameter("TipoAnagrafica", DataType.Int, (short)(Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Vendite ? Enum.TipoAnagrafica.Cliente : (Enum.TipoAnagrafica)Entity.TipoControparte)),
+                new DataParameter("DataDocFinoAl", DataType.Date, Entity.ADataDocumento),
                 new DataParameter("Partita", DataType.String, Entity.Partita),
                 new DataParameter("CodDivisa", DataType.String, Entity.Divisa),
                 new DataParameter("CodContoAnagrafico", DataType.String, Entity.CodConto),
@@ -402,16 +402,16 @@ namespace Pellarex.Contabilita
             // With IncludiEffettiEsitati the procedure receives Esitato, otherwise NonComparso.
             if (Entity.IncludiEffettiEsitati)
             {
-                pars.Add(new DataParameter("StatoEffetto", DataType.Int32, Enum.StatoEffetto.Esitato));
+                pars.Add(new DataParameter("StatoEffetto", DataType.Int, Enum.StatoEffetto.Esitato));
             }
             else
             {
-                pars.Add(new DataParameter("StatoEffetto", DataType.Int32, Enum.StatoEffetto.NonComparso));
+                pars.Add(new DataParameter("StatoEffetto", DataType.Int, Enum.StatoEffetto.NonComparso));
             }
 
             // Set to true only for Fornitore.
             pars.Add(new DataParameter("AnalisiAttiva", DataType.Boolean, Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Fornitore));
-            pars.Add(new DataParameter("TipoRate", DataType.Int32, (int)Entity.TipoRate));
+            pars.Add(new DataParameter("TipoRate", DataType.Int, (int)Entity.TipoRate));
             pars.Add(new DataParameter("UserName", DataType.String, UserContext.Current.User));
             pars.Add(new DataParameter("ItemName", DataType.String, string.Empty));
 
@@ -547,8 +547,8 @@ namespace Pellarex.Contabilita
                 sql.Append("WHERE (S.TipoRata = 0 AND (S.TipoDocumento = 21 OR S.TipoDocumento = 23 OR S.TipoDocumento = 24)) ");
             }
 
-            pars.Add(new DataParameter("@tipoAnagrafica", DataType.Int32, Entity.TipoControparte));
-            pars.Add(new DataParameter("@idAnagrafica", DataType.Int32, Entity.IdAnagrafica));
+            pars.Add(new DataParameter("@tipoAnagrafica", DataType.Int, Entity.TipoControparte));
+            pars.Add(new DataParameter("@idAnagrafica", DataType.Int, Entity.IdAnagrafica));
             sql.Append("AND S.TipoAnagrafica = @tipoAnagrafica AND S.IdAnagrafica = @idAnagrafica ");
 
             if (!string.IsNullOrEmpty(Entity.Partita))
@@ -571,19 +571,19 @@ namespace Pellarex.Contabilita
 
             if (Entity.ADataScadenza != DBHelper.NullDateValue)
             {
-                pars.Add(new DataParameter("@aDataScadenza", DataType.DateTime, Entity.ADataScadenza));
+                pars.Add(new DataParameter("@aDataScadenza", DataType.Date, Entity.ADataScadenza));
                 sql.Append("AND S.DataScadenza <= @aDataScadenza ");
             }
 
             if (Entity.DaDataScadenza != DBHelper.NullDateValue)
             {
-                pars.Add(new DataParameter("@daDataScadenza", DataType.DateTime, Entity.DaDataScadenza));
+                pars.Add(new DataParameter("@daDataScadenza", DataType.Date, Entity.DaDataScadenza));
                 sql.Append("AND S.DataScadenza >= @daDataScadenza ");
             }
 
             if (Entity.ADataDocumento != DBHelper.NullDateValue)
             {
-                pars.Add(new DataParameter("@aDataDoc", DataType.DateTime, Entity.ADataDocumento));
+                pars.Add(new DataParameter("@aDataDoc", DataType.Date, Entity.ADataDocumento));
                 sql.Append("AND S.DataDoc <= @aDataDoc ");
             }
 

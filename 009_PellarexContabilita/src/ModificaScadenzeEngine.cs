@@ -53,11 +53,11 @@ namespace Pellarex.Contabilita
 
             List<RigaTemporaneoScadenzeManutenzione> listaRateModificate = GetScadenzeDaTemporanei(Entity.IdScadenza, true, TempTableColumnState.Modified);
             List<RigaTemporaneoScadenzeManutenzione> listaRateEliminate = GetScadenzeDaTemporanei(Entity.IdScadenza, true, TempTableColumnState.Deleted);
-            List<RigaTemporaneoScadenzeManutenzione> listaManutenzioneAggiunte = GetScadenzeDaTemporanei(Entity.IdScadenza, true, TempTableColumnState.New);
+            List<RigaTemporaneoScadenzeManutenzione> listaManutenzioneAggiunte = GetScadenzeDaTemporanei(Entity.IdScadenza, true, TempTableColumnState.Added);
 
             List<RigaTemporaneoScadenzeManutenzione> listaNuoveRateModificate = GetScadenzeDaTemporanei(Entity.IdScadenza, false, TempTableColumnState.Modified);
             List<RigaTemporaneoScadenzeManutenzione> listaNuoveRateEliminate = GetScadenzeDaTemporanei(Entity.IdScadenza, false, TempTableColumnState.Deleted);
-            List<RigaTemporaneoScadenzeManutenzione> listaNuoveRateAggiunte = GetScadenzeDaTemporanei(Entity.IdScadenza, false, TempTableColumnState.New);
+            List<RigaTemporaneoScadenzeManutenzione> listaNuoveRateAggiunte = GetScadenzeDaTemporanei(Entity.IdScadenza, false, TempTableColumnState.Added);
 
 
             RiportaModifiche(listaRateModificate, listaRateEliminate, listaNuoveRateModificate, listaNuoveRateEliminate, listaNuoveRateAggiunte, listaManutenzioneAggiunte);
@@ -184,7 +184,7 @@ namespace Pellarex.Contabilita
 
         private void Confirm()
         {
-            List<RigaTemporaneoScadenzeManutenzione> righelavorate = this.Entity.RigheScadenze.Master.Where(a => a.State == EntityState.New || a.State == EntityState.Modified || a.State == EntityState.Deleted).ToList();
+            List<RigaTemporaneoScadenzeManutenzione> righelavorate = this.Entity.RigheScadenze.Master.Where(a => a.State == EntityState.Added || a.State == EntityState.Modified || a.State == EntityState.Deleted).ToList();
 
             foreach (RigaTemporaneoScadenzeManutenzione riga in this.Entity.RigheScadenze.Master.GetDeleted())
             {
@@ -208,13 +208,13 @@ namespace Pellarex.Contabilita
                 {
                     UpdateTemporaneaScadenze(riga, false, TempTableColumnState.Modified);
                 }
-                else if (riga.State == EntityState.New)
+                else if (riga.State == EntityState.Added)
                 {
                     InsertTemporaneaScadenze(riga, true, TempTableColumnState.Modified);
                 }
                 else
                 {
-                    UpdateTemporaneaScadenze(riga, true, TempTableColumnState.New);
+                    UpdateTemporaneaScadenze(riga, true, TempTableColumnState.Added);
                 }
             }
 
@@ -254,7 +254,7 @@ namespace Pellarex.Contabilita
             pars.Add(new DataParameter("@idBancaCliente", DataType.Int, apertura.IdBancaCliente));
             if (!cancellata)
             {
-                pars.Add(new DataParameter("@state", DataType.Int, TempTableColumnState.New));
+                pars.Add(new DataParameter("@state", DataType.Int, TempTableColumnState.Added));
             }
             else
             {

@@ -60,7 +60,7 @@ namespace Pellarex.Contabilita
 		{
 			switch (this.Entity.EntityState)
 			{
-				case Pellarex.EstroAF.CardEntityState.Created:
+				case Pellarex.EstroAF.CardEntityState.Added:
 					return false;
 				case Pellarex.EstroAF.CardEntityState.Modified:
 					return true;

@@ -34,7 +34,7 @@ namespace Pellarex.Contabilita
                 par.Add(new DataParameter("@DataFine", DataType.Date, dataFine));
                 // Whether provisional entries count toward the ceiling comes from the company's
                 // accounting parameters.
-                par.Add(new DataParameter("@plafProvv", DataType.Bool, parametriAzienda.PlafondSuPNProvvisorie));
+                par.Add(new DataParameter("@plafProvv", DataType.Boolean, parametriAzienda.PlafondSuPNProvvisorie));
 
                 Entity.RigheDettaglioPlafond = CreatePagedData<RigaDettaglioPlafond>("PlafondDettaglioDocumenti", par);
             }

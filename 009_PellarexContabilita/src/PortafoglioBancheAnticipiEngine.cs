@@ -22,7 +22,7 @@ namespace Pellarex.Contabilita
 
             // Passed alongside the entity's own Read parameters to the stored procedure that fills
             // the bank rows.
-            par.Add(new DataParameter("@InternalCall", DataType.Bool, false));
+            par.Add(new DataParameter("@InternalCall", DataType.Boolean, false));
 
             // The temp table must exist before WarningBancaPrincipale, which joins on its table
             // name.

@@ -161,7 +161,7 @@ namespace Pellarex.Contabilita
                 // This message is informational and does not stop the save.
                 if (Entity.ScadenzeChiusura.Where(r => r.TipoDocumentoOriginale == TipologiaDocumento.OrdineCneCliente).Count() > 0)
                 {
-                    messageList.Add(new MessageItem("Attenzione, sono state chiuse scadenze derivanti da Ordini Clienti", -1, MessageType.Information));
+                    messageList.Add(new MessageItem("Attenzione, sono state chiuse scadenze derivanti da Ordini Clienti", -1, MessageType.Info));
                 }
 
                 CheckUpdatePrimaNota_Infragruppo(messageList);
@@ -180,7 +180,7 @@ namespace Pellarex.Contabilita
                 Boolean controlloAnno = (LinkedEngine && Entity.IdDocumentoCollegato != 0);
                 if (!DBHelper.IsNullDate(Entity.DataRegistrazione))
                 {
-                    if (Entity.DataRegistrazione.Year != UserContext.Current.DataApplicazione.Year && Entity.EntityState == CardEntityState.New && !Entity.IgnoraWarningAnno)
+                    if (Entity.DataRegistrazione.Year != UserContext.Current.DataApplicazione.Year && Entity.EntityState == CardEntityState.Added && !Entity.IgnoraWarningAnno)
                     {
                         if (controlloAnno || !LinkedEngine)
                         {

@@ -86,9 +86,9 @@ namespace Pellarex.Contabilita
             DataDB dbEngine = DataDBFactory.DBCreate();
             DataTable retVal = new DataTable();
 
-            parameters.Add(new DataParameter("IdDoc", DataType.Integer, this.Entity.IdDoc));
+            parameters.Add(new DataParameter("IdDoc", DataType.Int, this.Entity.IdDoc));
             // Every row returned carries LivelloLink -1.
-            parameters.Add(new DataParameter("Livello", DataType.Integer, -1));
+            parameters.Add(new DataParameter("Livello", DataType.Int, -1));
 
             // Path: closing entry rows, then their due dates, then the opening due date
             // (LinkApertura plus RataApertura matched to IdScadenza plus NrRata), then the opening

@@ -112,9 +112,9 @@ namespace Pellarex.Contabilita
             foreach (RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == 2 || a.TipoDocumentoLink == 4 || a.TipoDocumentoLink == 97).ToList())
             {
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@IdDoc", DataType.Integer, doc.IdDocLink));
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Integer, doc.TipoDocumentoLink));
-                parameters.Add(new DataParameter("@Livello", DataType.Integer, doc.LivelloLink));
+                parameters.Add(new DataParameter("@IdDoc", DataType.Int, doc.IdDocLink));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
+                parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
                 // INSERT ... SELECT adds no row when the ATTDocTeste header is missing. That
                 // source document then contributes no contract.
@@ -163,9 +163,9 @@ namespace Pellarex.Contabilita
             foreach (RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == 1).ToList())
             {
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@IdDoc", DataType.Integer, doc.IdDocLink));
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Integer, doc.TipoDocumentoLink));
-                parameters.Add(new DataParameter("@Livello", DataType.Integer, doc.LivelloLink));
+                parameters.Add(new DataParameter("@IdDoc", DataType.Int, doc.IdDocLink));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
+                parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
                 query = @"INSERT INTO ##offertaOpportunita(IdOpportunita, IdDoc, TipoDocumento, Livello) 
                         SELECT IdOpportunita, @IdDoc, @TipoDocumento, @Livello
@@ -205,9 +205,9 @@ namespace Pellarex.Contabilita
             foreach (RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == 4).ToList())
             {
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@IdDoc", DataType.Integer, doc.IdDocLink));
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Integer, doc.TipoDocumentoLink));
-                parameters.Add(new DataParameter("@Livello", DataType.Integer, doc.LivelloLink));
+                parameters.Add(new DataParameter("@IdDoc", DataType.Int, doc.IdDocLink));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
+                parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
                 query = @"INSERT INTO ##fatturaScontrino(IdDocScontrino, IdDoc, TipoDocumento, Livello) 
                         SELECT IdDocScontrino, @IdDoc, @TipoDocumento, @Livello
@@ -249,9 +249,9 @@ namespace Pellarex.Contabilita
             foreach (RecordNavigazioneDocumenti doc in documenti.Where(a => a.TipoDocumentoLink == 3 ||  a.TipoDocumentoLink ==  7 || a.TipoDocumentoLink == 4 || a.TipoDocumentoLink == 5 || a.TipoDocumentoLink == 6 ).ToList())
             {
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@IdDoc", DataType.Integer, doc.IdDocLink));
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Integer, doc.TipoDocumentoLink));
-                parameters.Add(new DataParameter("@Livello", DataType.Integer, doc.LivelloLink));
+                parameters.Add(new DataParameter("@IdDoc", DataType.Int, doc.IdDocLink));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
+                parameters.Add(new DataParameter("@Livello", DataType.Int, doc.LivelloLink));
 
                 newSelectCommand = "INSERT INTO ##MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 dbEngine.ExecuteCommand(newSelectCommand, parameters);

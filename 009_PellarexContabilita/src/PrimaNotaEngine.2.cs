@@ -27,7 +27,7 @@ namespace Pellarex.Contabilita
             var timerFramework = Logger.StartTime("framework", mItemName);
             base.CheckUpdate(messageList);
             Logger.StopTime(timerFramework);
-            if (Entity.EntityState == CardEntityState.Inserted ||
+            if (Entity.EntityState == CardEntityState.Added ||
                 Entity.EntityState == CardEntityState.ImportedFromWeb ||
                 Entity.EntityState == CardEntityState.Repaired)
                 CheckUpdatePrimaNota(messageList);
@@ -59,7 +59,7 @@ namespace Pellarex.Contabilita
             var timerTemplateData = Logger.StartTime(null, mItemName);
             switch (Entity.EntityState)
             {
-                case CardEntityState.Inserted:
+                case CardEntityState.Added:
                 case CardEntityState.ImportedFromWeb:
                 case CardEntityState.Repaired:
                     // Totals are computed before numbering, before the open-item fix-up and before
@@ -141,9 +141,9 @@ namespace Pellarex.Contabilita
                             Entity.IdDocumentoCollegato != 0)
                         {
                             var param = new DataParameters();
-                            param.Add(new DataParameter("IdParcella", DataType.Integer, Entity.GetDatiParcelle().IdParcella));
-                            param.Add(new DataParameter("@IdDocumento", DataType.Integer, Entity.IdDocumentoCollegato));
-                            param.Add(new DataParameter("TipoDOcumento", DataType.Integer, Entity.TipoDocumentoCollegato));
+                            param.Add(new DataParameter("IdParcella", DataType.Int, Entity.GetDatiParcelle().IdParcella));
+                            param.Add(new DataParameter("@IdDocumento", DataType.Int, Entity.IdDocumentoCollegato));
+                            param.Add(new DataParameter("TipoDOcumento", DataType.Int, Entity.TipoDocumentoCollegato));
                             db.ExecuteCommand("UPDATE PASDocTeste " +
                                               "SET IdParcella = @idParcella " +
                                               "WHERE IdDoc = @IdDocumento AND TipoDocumento = @TipoDocumento ", param);
@@ -197,9 +197,9 @@ namespace Pellarex.Contabilita
                 mMovimentoAnaliticoComCollegatoEntity != null)
             {
                 var parameters = new DataParameters();
-                parameters.Add(new DataParameter("@idDoc", DataType.Integer, Entity.IdDocumentoCollegato));
-                parameters.Add(new DataParameter("@TipoDocumentoCollegato", DataType.Integer, Entity.TipoDocumentoCollegato));
-                parameters.Add(new DataParameter("@idMovCommessa", DataType.Integer, mMovimentoAnaliticoComCollegatoEntity.IdDocumento));
+                parameters.Add(new DataParameter("@idDoc", DataType.Int, Entity.IdDocumentoCollegato));
+                parameters.Add(new DataParameter("@TipoDocumentoCollegato", DataType.Int, Entity.TipoDocumentoCollegato));
+                parameters.Add(new DataParameter("@idMovCommessa", DataType.Int, mMovimentoAnaliticoComCollegatoEntity.IdDocumento));
 
                 StringBuilder sb = new StringBuilder();
                 sb.Append("UPDATE MAGMovTeste ");
@@ -259,8 +259,8 @@ namespace Pellarex.Contabilita
                             // Each movement has its own @idMovCdc, so a fresh parameter set is
                             // built on every pass.
                             parameters = new DataParameters();
-                            parameters.Add(new DataParameter("@idDoc", DataType.Integer, Entity.IdDocumentoCollegato));
-                            parameters.Add(new DataParameter("@idMovCdc", DataType.Integer, mov.IdDocumento));
+                            parameters.Add(new DataParameter("@idDoc", DataType.Int, Entity.IdDocumentoCollegato));
+                            parameters.Add(new DataParameter("@idMovCdc", DataType.Int, mov.IdDocumento));
 
                             // The builder is shared across passes and must be emptied before each
                             // command is built.
@@ -279,7 +279,7 @@ namespace Pellarex.Contabilita
                     // With no movements to delete, no command is issued.
                     if (Entity.MovimentiAnaliticiCDCDaCancellare.Count() > 0)
                     {
-                        parameters.Add(new DataParameter("@idDoc", DataType.Integer, Entity.IdDocumentoCollegato));
+                        parameters.Add(new DataParameter("@idDoc", DataType.Int, Entity.IdDocumentoCollegato));
 
                         sb.Append(update);
                         sb.Append("SET LinkMovimentoANACdc = 0 ");
@@ -331,8 +331,8 @@ namespace Pellarex.Contabilita
                 mMovimentoAnaliticoComCollegatoEntity != null)
             {
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@idDoc", DataType.Integer, Entity.IdDocumentoCollegato));
-                parameters.Add(new DataParameter("@idMovCommessa", DataType.Integer, mMovimentoAnaliticoComCollegatoEntity.IdDocumento));
+                parameters.Add(new DataParameter("@idDoc", DataType.Int, Entity.IdDocumentoCollegato));
+                parameters.Add(new DataParameter("@idMovCommessa", DataType.Int, mMovimentoAnaliticoComCollegatoEntity.IdDocumento));
 
                 var sb = new StringBuilder();
 
@@ -371,8 +371,8 @@ namespace Pellarex.Contabilita
                 mMovimentoAnaliticoCdcDettagliCollegatoEntity != null)
             {
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@idDoc", DataType.Integer, Entity.IdDocumentoCollegato));
-                parameters.Add(new DataParameter("@idMovCdc", DataType.Integer, mMovimentoAnaliticoCdcDettagliCollegatoEntity.IdDocumento));
+                parameters.Add(new DataParameter("@idDoc", DataType.Int, Entity.IdDocumentoCollegato));
+                parameters.Add(new DataParameter("@idMovCdc", DataType.Int, mMovimentoAnaliticoCdcDettagliCollegatoEntity.IdDocumento));
 
                 var sb = new StringBuilder();
 

@@ -70,7 +70,7 @@ namespace Pellarex.Contabilita
                             // Verifica esitenza righe documento (Unfilter make sense)
                             if (Entity.GetMovimentiAnaliticiCDC()
                                         .UnfilteredSlave
-                                        .Where(r => r.State!=EntityState.Removed && r.IdRelation == testa.IdRelation)
+                                        .Where(r => r.State!=EntityState.Deleted && r.IdRelation == testa.IdRelation)
                                         .Count() > 0)
                             {
                                 MovimentiCentriDiCostoCollegatiEngine eng = CreateEngine<MovimentiCentriDiCostoCollegatiEngine>("MovCDCCollegati");
@@ -110,7 +110,7 @@ namespace Pellarex.Contabilita
                         // Only heads already saved (IdMovCDC > 0) that have no live row left are
                         // deleted. Unsaved heads with no rows are left as they are.
                         foreach (TestaMovimentoAnaliticoCdcCollegatoEntity eliminata in master.Where(t => t.IdMovCDC > 0 && !Entity.GetMovimentiAnaliticiCDC().UnfilteredSlave
-                                    .Exists(r => r.State != EntityState.Removed && r.IdRelation == t.IdRelation)))
+                                    .Exists(r => r.State != EntityState.Deleted && r.IdRelation == t.IdRelation)))
                         {
                             Entity.DeleteMovimentoAnaliticoCDC(eliminata);
                         }
@@ -142,7 +142,7 @@ namespace Pellarex.Contabilita
             DataParameters Parameters = new DataParameters();
             // Unboxing with (int) needs pkValue to be a boxed int. A boxed long would throw
             // InvalidCastException.
-            Parameters.Add(new DataParameter("@IdPrimaNota", DataType.Numeric, (int) pkValue));
+            Parameters.Add(new DataParameter("@IdPrimaNota", DataType.Decimal, (int) pkValue));
 
             db.ExecuteRead(Entity, @"SELECT * FROM COGPrimeNoteTeste WHERE IdPrimaNota = @IdPrimaNota", Parameters);
 
@@ -418,7 +418,7 @@ namespace Pellarex.Contabilita
                 Entity.CalcolaCambiRighe();
 
                 MessageList list_fixing1 = new MessageList();
-                list_fixing1.Add(new MessageItem("La prima nota è stata ricalcolata rileggendo il fixing dalla tabella dei cambi giornalieri", -1, MessageType.INFORMATION));
+                list_fixing1.Add(new MessageItem("La prima nota è stata ricalcolata rileggendo il fixing dalla tabella dei cambi giornalieri", -1, MessageType.Info));
 
                 Entity.MessaggioCambioFixing = list_fixing1;
             }

@@ -154,7 +154,7 @@ namespace Pellarex.Contabilita
         {
             if (Entity.IdPrimaNota > 0)
             {
-                if (Entity.EntityState == CardEntityState.Edited)
+                if (Entity.EntityState == CardEntityState.Modified)
                 {
                     // Original values must be captured first, because the balance reversal below
                     // uses the original fiscal year code.
@@ -195,7 +195,7 @@ namespace Pellarex.Contabilita
                     datiParcelleDAL = CreateDataLayer<DatiParcelleDataLayer>("DatiParcelleDataLayer");
                 }
                 if (Entity.TipoDocumentoCollegato != 0 && Entity.IdDocumentoCollegato != 0
-                        && Entity.EntityState == CardEntityState.Edited)
+                        && Entity.EntityState == CardEntityState.Modified)
                 {
                     if (LicenseHelper.IsEnabled(ModuliGestionali.Agenti))
                     {
@@ -239,7 +239,7 @@ namespace Pellarex.Contabilita
                     // batch. When the save comes from deleting the batch, the schedules are
                     // deleted outright. Otherwise they are deleted in modify mode and re-linked to
                     // the batch.
-                    if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile && Entity.EntityState == CardEntityState.Edited && idDistinta != 0)
+                    if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Contabile && Entity.EntityState == CardEntityState.Modified && idDistinta != 0)
                     {
                         if (Entity.DaCancellazioneDistinta)
                         {
@@ -283,7 +283,7 @@ namespace Pellarex.Contabilita
                         {
                             // Parcel data is deleted on edit. On DuplicateNumber it is deleted
                             // only when a Partitario entry becomes GiroConto, using the old type.
-                            if (Entity.EntityState == CardEntityState.Edited)
+                            if (Entity.EntityState == CardEntityState.Modified)
                             {
                                 datiParcelleDAL.EliminaDatiParcella(db, Entity.TipoDocumento, Entity.IdDocumento);
                             }
@@ -310,7 +310,7 @@ namespace Pellarex.Contabilita
                 // Deletes only for a NewEmpty entry. The first row carrying a parcel must also be
                 // a customer row that is not Percipiente.
                 var riga = Entity.GetRigheContabili().FirstOrDefault(a => !a.IdParcella.Equals(0));
-                if (Entity.EntityState == CardEntityState.NewEmpty && riga != null && (!(riga.IdParcella.Equals(0)) && (riga.TipoAnagrafica == TipoAnagraficaOperativa.Cliente) && !riga.Percipiente))
+                if (Entity.EntityState == CardEntityState.Added && riga != null && (!(riga.IdParcella.Equals(0)) && (riga.TipoAnagrafica == TipoAnagraficaOperativa.Cliente) && !riga.Percipiente))
                 {
                     var datiParcelleDAL = CreateDataLayer<DatiParcelleDataLayer>("DatiParcelleDataLayer");
                     datiParcelleDAL.EliminaDatiParcella(db, Entity.TipoDocumento, Entity.IdDocumento);
@@ -325,7 +325,7 @@ namespace Pellarex.Contabilita
                 // Only edited provisional entries are cleared. A causal with TipoMovimento 5
                 // removes accounted accruals, and any other value removes the definitions.
                 // UpdatePrimaNota writes definitions back only for the non-5 case.
-                if (Entity.EntityState == CardEntityState.Edited && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Provvisoria)
+                if (Entity.EntityState == CardEntityState.Modified && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Provvisoria)
                 {
                     var definizioneRateiDAL = CreateDataLayer<DefinizioneRateiRiscontiDataLayer>("DefinizioneRateiRiscontiDataLayer");
                     if (Entity.CausaleEDI.TipoMovimento != 5)
@@ -344,7 +344,7 @@ namespace Pellarex.Contabilita
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.DgrCommesse))
             {
-                if (Entity.EntityState == CardEntityState.Edited)
+                if (Entity.EntityState == CardEntityState.Modified)
                 {
                     MovimentiAnaliticiComDAL.DeleteMovimentoAnaliticoCollegato(db, Entity.IdPrimaNota, Entity.TipoDocumento);
                 }
@@ -355,7 +355,7 @@ namespace Pellarex.Contabilita
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.DgrCommesse))
             {
-                if (Entity.EntityState == CardEntityState.Edited)
+                if (Entity.EntityState == CardEntityState.Modified)
                 {
                     // Expense references are dropped only when the entry has no cost-center
                     // details. Linked analytic movements are always dropped.
@@ -405,7 +405,7 @@ namespace Pellarex.Contabilita
             sbSql.Append(tabella);
             sbSql.Append("SET LinkMovimentoANACdc = 0 ");
             sbSql.AppendFormat("WHERE IdDoc = @idDoc ");
-            db.ExecuteCommand(sbSql.ToString(), new DataParameter("@idDoc", EstroAF.DataType.Integer, idDocumento));
+            db.ExecuteCommand(sbSql.ToString(), new DataParameter("@idDoc", EstroAF.DataType.Int, idDocumento));
         }
 
 
@@ -415,7 +415,7 @@ namespace Pellarex.Contabilita
 
             // Writes happen only for New, NewEmpty and DuplicateNumber. Other states do nothing
             // here apart from timing.
-            if (Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.NewEmpty || Entity.EntityState == CardEntityState.DuplicateNumber)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.DuplicateNumber)
             {
                 // Rows are refreshed by the stored procedure before asset codes are read back for
                 // each row.
@@ -473,8 +473,8 @@ namespace Pellarex.Contabilita
 
                         //****** DISTINTA ENASARCO
                         DataParameters dpDistintaEnasarcoParams = new EstroAF.DataParameters();
-                        dpDistintaEnasarcoParams.Add(new EstroAF.DataParameter("@TipoDoc", EstroAF.DataType.Integer, Entity.TipoDocumento));
-                        dpDistintaEnasarcoParams.Add(new EstroAF.DataParameter("@IdPrimaNota", EstroAF.DataType.Integer, Entity.IdPrimaNota));
+                        dpDistintaEnasarcoParams.Add(new EstroAF.DataParameter("@TipoDoc", EstroAF.DataType.Int, Entity.TipoDocumento));
+                        dpDistintaEnasarcoParams.Add(new EstroAF.DataParameter("@IdPrimaNota", EstroAF.DataType.Int, Entity.IdPrimaNota));
 
                        // Every statement row generated by this entry receives the same totals from
                        // the parcel data.
@@ -502,7 +502,7 @@ namespace Pellarex.Contabilita
                         }
                         // The new parameter joins the same collection, which still holds @TipoDoc
                         // and @IdPrimaNota.
-                        dpDistintaEnasarcoParams.Add(new EstroAF.DataParameter("@IdDoc", EstroAF.DataType.Integer, idDoc));
+                        dpDistintaEnasarcoParams.Add(new EstroAF.DataParameter("@IdDoc", EstroAF.DataType.Int, idDoc));
                         List<TMPDistinteEnasarcoRigaQuota> tmpListDistintaEnasarcoRigaQuota = db.ExecuteRead<List<TMPDistinteEnasarcoRigaQuota>>("SELECT * FROM _TMPDistintaEnasarcoMasterSlave WHERE IdDoc = @IdDoc ",
                                                 dpDistintaEnasarcoParams);
                         if (tmpListDistintaEnasarcoRigaQuota.Count > 0)
@@ -562,11 +562,11 @@ namespace Pellarex.Contabilita
         private void AggiornaRigheContabili(DataDB db, string partita)
         {
             var dpParams = new DataParameters();
-            dpParams.Add(new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota));
-            dpParams.Add(new DataParameter("@Divisa", DataType.VarChar, Entity.Divisa));
-            dpParams.Add(new DataParameter("@Fixing", DataType.Money, Entity.Fixing));
-            dpParams.Add(new DataParameter("@DivisaSuRighe", DataType.Bit, Entity.Impostazioni.DivisaSuRighe));
-            dpParams.Add(new DataParameter("@CommentoTesta", DataType.VarChar, Entity.Commento));
+            dpParams.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
+            dpParams.Add(new DataParameter("@Divisa", DataType.String, Entity.Divisa));
+            dpParams.Add(new DataParameter("@Fixing", DataType.Decimal, Entity.Fixing));
+            dpParams.Add(new DataParameter("@DivisaSuRighe", DataType.Boolean, Entity.Impostazioni.DivisaSuRighe));
+            dpParams.Add(new DataParameter("@CommentoTesta", DataType.String, Entity.Commento));
 
             db.ExecuteStoredProc("COGAggiornaRigheContabili", dpParams);
         }

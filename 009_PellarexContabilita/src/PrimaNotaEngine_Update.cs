@@ -172,8 +172,8 @@ namespace Pellarex.Contabilita
             
             DataParameters parameters = new DataParameters
                 {
-                    new DataParameter("@IdPrimaNota", DataType.Integer, rigaVerificata.IdPrimaNota), 
-                    new DataParameter("@IdRiga", DataType.Integer,rigaVerificata.IdRiga)
+                    new DataParameter("@IdPrimaNota", DataType.Int, rigaVerificata.IdPrimaNota), 
+                    new DataParameter("@IdRiga", DataType.Int,rigaVerificata.IdRiga)
                 };
 
             dataDB.ExecuteRead(dataTable, queryBuilder.ToString(), parameters);
@@ -217,7 +217,7 @@ namespace Pellarex.Contabilita
                          OR (R.Verificata <> 0 AND NOT EXISTS (SELECT IdScrittura FROM COGScrittureVerificateRighe WHERE IdPrimaNota = R.IdPrimaNota ANd IdRiga = R.IdRiga))) ");
             DataParameters parameters = new DataParameters
                 {
-                    new DataParameter("@idPrimaNota", DataType.Integer, Entity.IdPrimaNota)
+                    new DataParameter("@idPrimaNota", DataType.Int, Entity.IdPrimaNota)
                 };
 
             dataDB.ExecuteRead(dataTable, queryBuilder.ToString(), parameters);
@@ -240,7 +240,7 @@ namespace Pellarex.Contabilita
                          WHERE R.IdPrimaNota = @idPrimaNota AND (R.ImportoDareVB <> S.ImportoDareVB OR R.ImportoAvereVB <> S.ImportoAvereVB OR R.CodConto <> S.CodConto) ");
             DataParameters parameters = new DataParameters
                 {
-                    new DataParameter("@idPrimaNota", DataType.Integer, Entity.IdPrimaNota)
+                    new DataParameter("@idPrimaNota", DataType.Int, Entity.IdPrimaNota)
                 };
 
             dataDB.ExecuteRead(dataTable, queryBuilder.ToString(), parameters);

@@ -106,7 +106,7 @@ public class PrimeNoteContabiliEngine : PrimaNotaEngine
 
         switch (Entity.EntityState)
         {
-            case CardEntityState.Updated:
+            case CardEntityState.Modified:
             case CardEntityState.UpdatedStatic:
             case CardEntityState.UpdatedTemplate:
                 base.Update(db);
@@ -139,7 +139,7 @@ public class PrimeNoteContabiliEngine : PrimaNotaEngine
     protected virtual void UpdateScontriniCollegati(DataDB db)
     {
         StringBuilder sqlCmd = new StringBuilder();
-        DataParameter param = new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota);
+        DataParameter param = new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota);
 
         // Linked receipts are detached by zeroing their reference, not deleted. This runs only
         // when the CRUSCOTTO module is licensed.
@@ -202,7 +202,7 @@ public class PrimeNoteContabiliEngine : PrimaNotaEngine
 
     private void EliminaRiconciliazione(DataDB db)
     {
-        DataParameters parametersRic = new DataParameters { new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota) };
+        DataParameters parametersRic = new DataParameters { new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota) };
         StringBuilder sqlCmdDelPNR = new StringBuilder();
         sqlCmdDelPNR.Append("DELETE FROM COGPrimeNoteRiconciliate WHERE IdPrimaNota = @IdPrimaNota ");
         db.ExecuteCommand(sqlCmdDelPNR.ToString(), parametersRic);
@@ -216,7 +216,7 @@ public class PrimeNoteContabiliEngine : PrimaNotaEngine
             // This opens its own DataDB instead of using one passed in by a caller.
             DataDB db = DataDBFactory.DBCreate();
             DataTable dt = new DataTable();
-            DataParameters parametersPNR = new DataParameters { new DataParameter("@IdPrimaNota", DataType.Integer, idPrimaNota) };
+            DataParameters parametersPNR = new DataParameters { new DataParameter("@IdPrimaNota", DataType.Int, idPrimaNota) };
             StringBuilder sqlCmdPNR = new StringBuilder();
             sqlCmdPNR.Append("SELECT * ");
             sqlCmdPNR.Append("FROM COGPrimeNoteRiconciliate ");
@@ -231,7 +231,7 @@ public class PrimeNoteContabiliEngine : PrimaNotaEngine
     private bool CheckEsistenzaEstionzioniAnticipi(List<int> listaDistinte, List<int> listaRighe)
     {
         DataParameters parameters = new DataParameters();
-        parameters.Add(new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota));
+        parameters.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
         StringBuilder sqlCmd = new StringBuilder();
         DataDB db = DataDBFactory.DBCreate();
         // This fills the lists only when at least one estinzione points to this entry. Otherwise
@@ -299,8 +299,8 @@ public class PrimeNoteContabiliEngine : PrimaNotaEngine
         {
             StringBuilder sqlCmd = new StringBuilder();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdDistinta", DataType.Integer, listaDistinte[i]));
-            parameters.Add(new DataParameter("@IdRiga", DataType.Integer, listaRighe[i]));
+            parameters.Add(new DataParameter("@IdDistinta", DataType.Int, listaDistinte[i]));
+            parameters.Add(new DataParameter("@IdRiga", DataType.Int, listaRighe[i]));
 
             DataDB db = DataDBFactory.DBCreate();
             sqlCmd.Append("UPDATE COGDistinteAnticipiRighe SET Estinto = 0 WHERE IdDistinta = @IdDistinta AND IdRiga = @IdRiga");
@@ -311,7 +311,7 @@ public class PrimeNoteContabiliEngine : PrimaNotaEngine
     private void DeleteEstinzioni()
     {
         DataParameters parameters = new DataParameters();
-        parameters.Add(new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota));
+        parameters.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
         StringBuilder sqlCmd = new StringBuilder();
         DataDB db = DataDBFactory.DBCreate();
         sqlCmd.Append("DELETE FROM COGEstinzioniDistinta WHERE IdPrimaNotaEstinzione = @IdPrimaNota");
@@ -339,7 +339,7 @@ public class PrimeNoteContabiliEngine : PrimaNotaEngine
         DataTable dt = new DataTable();
         DataDB db = DataDBFactory.DBCreate();
         DataParameters parameters = new DataParameters { new DataParameter("@idPrimaNotaDaCancellare",
-                                DataType.Integer, Entity.IdPrimaNota), new DataParameter("@distintaEffetti", DataType.Integer, TipologiaDocumento.DistintaEffetti) };
+                                DataType.Int, Entity.IdPrimaNota), new DataParameter("@distintaEffetti", DataType.Int, TipologiaDocumento.DistintaEffetti) };
         db.ExecuteRead(dt, sqlCmd.ToString(), parameters);
 
         return dt.Rows.Count != 0;

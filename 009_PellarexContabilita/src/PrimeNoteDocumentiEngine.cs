@@ -594,9 +594,9 @@ namespace Pellarex.Contabilita
             // before base.Update. The steps after it key their rows on the entry's id.
             switch (Entity.EntityState)
             {
-                case CardEntityState.New:
+                case CardEntityState.Added:
                 case CardEntityState.Duplicate:
-                case CardEntityState.Updated:
+                case CardEntityState.Modified:
                     this.Update_SplitPayment(db);
                     this.Update_GeneraAutofattura(db);
                     this.Update_PrimaNotaIntegrazione(db);
@@ -715,7 +715,7 @@ namespace Pellarex.Contabilita
         protected virtual void UpdateScontriniCollegati(DataDB db)
         {
             System.Text.StringBuilder sql = new System.Text.StringBuilder();
-            DataParameter par = new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota);
+            DataParameter par = new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota);
             sql.Append("UPDATE MAGScontriniTeste SET IdPrimaNotaIva = 0 ");
             sql.Append("WHERE IdPrimaNotaIva = @IdPrimaNota ");
             db.ExecuteCommand(sql.ToString(), par);
@@ -858,7 +858,7 @@ namespace Pellarex.Contabilita
             StringBuilder sqlDelRif = new StringBuilder();
             sqlDelRif.Clear();
             sqlDelRif.Append("DELETE COGPrimeNoteRiferimenti WHERE IdPrimaNota = @idPrimaNota AND IdLinkPrimaNota = @idPrimaNota AND NoCruscotto = 1");
-            db.ExecuteCommand(sqlDelRif.ToString(), new DataParameter("@idPrimaNota", DataType.Integer, idPN));
+            db.ExecuteCommand(sqlDelRif.ToString(), new DataParameter("@idPrimaNota", DataType.Int, idPN));
         }
 
         protected virtual void AggiornaDichiarazioneIntento(DataDB db)
@@ -928,24 +928,24 @@ namespace Pellarex.Contabilita
             System.Data.DataTable dbImporto2 = new System.Data.DataTable();
             decimal totaleDocumento = decimal.Zero;
 
-            pars.Add(new DataParameter("@OldIdDichiarazione", DataType.Integer, Entity.OldIdDichiarazione));
-            pars.Add(new DataParameter("@OldIdDichiarazione2", DataType.Integer, Entity.OldIdDichiarazione2));
-            pars.Add(new DataParameter("@IdDichiarazione", DataType.Integer, Entity.IdDichiarazione));
-            pars.Add(new DataParameter("@IdDichiarazione2", DataType.Integer, Entity.IdDichiarazione2));
-            pars.Add(new DataParameter("@Segno", DataType.Integer, isFattura ? Segno.Dare : Segno.Avere));
-            pars.Add(new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota));
+            pars.Add(new DataParameter("@OldIdDichiarazione", DataType.Int, Entity.OldIdDichiarazione));
+            pars.Add(new DataParameter("@OldIdDichiarazione2", DataType.Int, Entity.OldIdDichiarazione2));
+            pars.Add(new DataParameter("@IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
+            pars.Add(new DataParameter("@IdDichiarazione2", DataType.Int, Entity.IdDichiarazione2));
+            pars.Add(new DataParameter("@Segno", DataType.Int, isFattura ? Segno.Dare : Segno.Avere));
+            pars.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
 
             // When reversing an updated document, use the total captured at read time
             // (TotaleDichiarazioneIntento), which is what the previous save booked, not the edited
             // total.
-            if ((Entity.EntityState == CardEntityState.Updated) && storna)
+            if ((Entity.EntityState == CardEntityState.Modified) && storna)
             {
                 totaleDocumento = Entity.TotaleDichiarazioneIntento;
             }
 
             // New or updated documents being booked, and deleted documents being reversed, use the
             // current non-taxable total in base currency.
-            if (((Entity.EntityState == CardEntityState.New) || (Entity.EntityState == CardEntityState.Updated)) && !storna ||
+            if (((Entity.EntityState == CardEntityState.Added) || (Entity.EntityState == CardEntityState.Modified)) && !storna ||
                 (Entity.EntityState == CardEntityState.Deleted && storna))
             {
                 totaleDocumento = Entity.TotaleNonImponibileVB;
@@ -1148,25 +1148,25 @@ namespace Pellarex.Contabilita
             DataParameters pars = new DataParameters();
             decimal totaleDocumento = decimal.Zero;
 
-            pars.Add(new DataParameter("@OldIdDichiarazione", DataType.Integer, Entity.OldIdDichiarazione));
-            pars.Add(new DataParameter("@IdDichiarazione", DataType.Integer, Entity.IdDichiarazione));
-            pars.Add(new DataParameter("@TipoDichiarazione", DataType.Integer, TipoDichiarazioneIntento.Generica));
+            pars.Add(new DataParameter("@OldIdDichiarazione", DataType.Int, Entity.OldIdDichiarazione));
+            pars.Add(new DataParameter("@IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
+            pars.Add(new DataParameter("@TipoDichiarazione", DataType.Int, TipoDichiarazioneIntento.Generica));
 
             // On reversal, updated and duplicated documents use the total captured at read time.
-            if ((Entity.EntityState == CardEntityState.Updated || Entity.EntityState == CardEntityState.Duplicate) && storna)
+            if ((Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Duplicate) && storna)
             {
                 totaleDocumento = Entity.TotaleDichiarazioneIntento;
             }
 
-            if (((Entity.EntityState == CardEntityState.New) || (Entity.EntityState == CardEntityState.Updated)) && !storna ||
+            if (((Entity.EntityState == CardEntityState.Added) || (Entity.EntityState == CardEntityState.Modified)) && !storna ||
                 (Entity.EntityState == CardEntityState.Deleted && storna))
             {
                 totaleDocumento = Entity.TotaleNonImponibileVB;
             }
 
             pars.Add(new DataParameter("@Importo", DataType.Decimal, totaleDocumento));
-            pars.Add(new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota));
-            pars.Add(new DataParameter("@Segno", DataType.Integer, isFattura ? Segno.Dare : Segno.Avere));
+            pars.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
+            pars.Add(new DataParameter("@Segno", DataType.Int, isFattura ? Segno.Dare : Segno.Avere));
             sql.Clear();
             // Reversal targets the old declaration id, so changing the declaration on an edited
             // document gives the amount back to the one it was booked on.
@@ -1552,7 +1552,7 @@ namespace Pellarex.Contabilita
         {
             DataParameters dp = new DataParameters();
             dp.Add(new DataParameter("@importoPlafond", DataType.Decimal, importoPlafond));
-            dp.Add(new DataParameter("@anno", DataType.Integer, dataPlafond.Year));
+            dp.Add(new DataParameter("@anno", DataType.Int, dataPlafond.Year));
             if (Entity.GestioneAttivitaSeparate)
             {
                 dp.Add(new DataParameter("@codAttivita", DataType.String, Entity.CodAttivita));
@@ -1567,9 +1567,9 @@ namespace Pellarex.Contabilita
         private void CancellaPrimaNotaIntra(DataDB db, int idPrimaNotaIntraCollegata)
         {
             // Accounting rows and VAT rows are deleted before the header.
-            db.ExecuteCommand("DELETE COGPrimeNoteRCont WHERE IdPrimaNota = @NumeroPrimaNota ", new DataParameter("@NumeroPrimaNota", DataType.Integer, idPrimaNotaIntraCollegata));
-            db.ExecuteCommand("DELETE COGPrimeNoteRIva WHERE IdPrimaNota = @NumeroPrimaNota ", new DataParameter("@NumeroPrimaNota", DataType.Integer, idPrimaNotaIntraCollegata));
-            db.ExecuteCommand("DELETE COGPrimeNoteTeste WHERE IdPrimaNota = @NumeroPrimaNota ", new DataParameter("@NumeroPrimaNota", DataType.Integer, idPrimaNotaIntraCollegata));
+            db.ExecuteCommand("DELETE COGPrimeNoteRCont WHERE IdPrimaNota = @NumeroPrimaNota ", new DataParameter("@NumeroPrimaNota", DataType.Int, idPrimaNotaIntraCollegata));
+            db.ExecuteCommand("DELETE COGPrimeNoteRIva WHERE IdPrimaNota = @NumeroPrimaNota ", new DataParameter("@NumeroPrimaNota", DataType.Int, idPrimaNotaIntraCollegata));
+            db.ExecuteCommand("DELETE COGPrimeNoteTeste WHERE IdPrimaNota = @NumeroPrimaNota ", new DataParameter("@NumeroPrimaNota", DataType.Int, idPrimaNotaIntraCollegata));
         }
 
         /// <summary>
@@ -1581,15 +1581,15 @@ namespace Pellarex.Contabilita
             if (base.LinkedEngine)
             {
                 DataParameters param = new DataParameters();
-                param.Add(new DataParameter("@IdMovCespite", DataType.Integer, Entity.IdMovCespite));
-                param.Add(new DataParameter("@Segno", DataType.Integer, Segno.Avere));
+                param.Add(new DataParameter("@IdMovCespite", DataType.Int, Entity.IdMovCespite));
+                param.Add(new DataParameter("@Segno", DataType.Int, Segno.Avere));
                 param.Add(new DataParameter("@SoloParteAnagrafica", DataType.Boolean, false));
                 db.ExecuteStoredProc("CSPAggiornaQuote", param);
             }
 
             if (idPrimaNota != 0)
             {
-                db.ExecuteCommand("DELETE CSPCespitiMovTesta WHERE IdDoc = @NumeroPrimaNota ", new DataParameter("@NumeroPrimaNota", DataType.Integer, idPrimaNota));
+                db.ExecuteCommand("DELETE CSPCespitiMovTesta WHERE IdDoc = @NumeroPrimaNota ", new DataParameter("@NumeroPrimaNota", DataType.Int, idPrimaNota));
             }
         }
 
@@ -1678,7 +1678,7 @@ namespace Pellarex.Contabilita
 
             DataParameters dp = new DataParameters();
             dp.Add(new DataParameter("@importoPlafond", DataType.Decimal, importoPlafond));
-            dp.Add(new DataParameter("@anno", DataType.Integer, dataPlafond.Year));
+            dp.Add(new DataParameter("@anno", DataType.Int, dataPlafond.Year));
             if (Entity.GestioneAttivitaSeparate)
             {
                 AlbeTorCommon.GetParametriIvaAttivita(this.AlbeTor, dataPlafond, Entity.CodAttivita);
@@ -1917,7 +1917,7 @@ namespace Pellarex.Contabilita
                 {
                     this.AggiornaSaldi(db, Entity.DocumentoCollegato, Entity.CausaleEDI.TipoSaldo, Entity.EsercizioContabileEDI.CodiceEsercizio, Entity.Infragruppo, Segno.Avere);
 
-                    DataParameter par = new DataParameter("@IdPrimaNota", DataType.Integer, Entity.DocumentoCollegato);
+                    DataParameter par = new DataParameter("@IdPrimaNota", DataType.Int, Entity.DocumentoCollegato);
                     db.ExecuteCommand("DELETE COGPrimeNoteRCont WHERE IdPrimaNota = @IdPrimaNota", par);
                     db.ExecuteCommand("DELETE COGPrimeNoteTeste WHERE IdPrimaNota = @IdPrimaNota", par);
                     CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer").EliminaScadenze(db, Entity.TipoDocumento, Entity.DocumentoCollegato);
@@ -1936,7 +1936,7 @@ namespace Pellarex.Contabilita
             {
                 int idLink = 0;
                 DataTable tbNotaIntegrazionePadre = new DataTable();
-                DataParameter parIdPrimaNotaPadre = new DataParameter("@IdPrimaNota", DataType.Integer, Entity.DocumentoCollegato);
+                DataParameter parIdPrimaNotaPadre = new DataParameter("@IdPrimaNota", DataType.Int, Entity.DocumentoCollegato);
                 System.Text.StringBuilder sqlIdLink = new System.Text.StringBuilder();
                 sqlIdLink.Append("SELECT * FROM COGPrimeNoteTeste WHERE IdPrimaNota = @IdPrimaNota");
                 // IdLink has to be read before the parent header is deleted, otherwise the child
@@ -1952,7 +1952,7 @@ namespace Pellarex.Contabilita
                 // afterwards.
                 Entity.DocumentoCollegato = idLink;
 
-                DataParameter parIdPrimaNotaFiglia = new DataParameter("@IdPrimaNota", DataType.Integer, idLink);
+                DataParameter parIdPrimaNotaFiglia = new DataParameter("@IdPrimaNota", DataType.Int, idLink);
                 this.EliminaPrimaNotaCollegata(db, parIdPrimaNotaFiglia);
                 Entity.DocumentoCollegato = 0;
             }
@@ -1977,7 +1977,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void DeletePreviousDataPrimaNota_DichiarazioneIntento(DataDB db)
         {
-            if (Entity.EntityState == CardEntityState.Deleted || Entity.EntityState == CardEntityState.Updated ||
+            if (Entity.EntityState == CardEntityState.Deleted || Entity.EntityState == CardEntityState.Modified ||
               Entity.EntityState == CardEntityState.Duplicate)
             {
                 Boolean isClienteFornitoreOperazioniAttive = false;
@@ -2041,10 +2041,10 @@ namespace Pellarex.Contabilita
                 {
                     StringBuilder sql = new StringBuilder();
                     DataParameters parametri = new DataParameters();
-                    parametri.Add(new DataParameter("TipoDocumento", DataType.Integer, Entity.TipoDocumento));
+                    parametri.Add(new DataParameter("TipoDocumento", DataType.Int, Entity.TipoDocumento));
                     // The parameter named IdPrimaNota carries the document id, which is what the
                     // Enasarco rows store.
-                    parametri.Add(new DataParameter("IdPrimaNota", DataType.Integer, Entity.IdDocumento));
+                    parametri.Add(new DataParameter("IdPrimaNota", DataType.Int, Entity.IdDocumento));
                     sql.Append($@"update ATTEnasarcoRighe set DocumentoGenerato = 0, TipoDocumentoGenerato = 0, IdDocumentoGenerato = 0 
                                 Where DocumentoGenerato = 1 and TipoDocumentoGenerato = @TipoDocumento and IdDocumentoGenerato = @IdPrimaNota; ");
 
@@ -2619,7 +2619,7 @@ namespace Pellarex.Contabilita
             //Salvataggio allegato da file XML
             sqlString.Clear();
             sqlString.Append("SELECT NomeFile, Contenuto, NomeFileAttachment, Attachment FROM TELFattElettronicaPAS WHERE IdFile = @IdFile");
-            db.ExecuteRead(allegatoXml, sqlString.ToString(), new DataParameter("@IdFile", DataType.Integer, this.Entity.IdFileFattEl));
+            db.ExecuteRead(allegatoXml, sqlString.ToString(), new DataParameter("@IdFile", DataType.Int, this.Entity.IdFileFattEl));
             if(allegatoXml.Rows.Count > 0)
             {
                 fileAllegato = DataTableHelper.GetField<string>(allegatoXml.Rows[0], "Attachment");
@@ -2677,7 +2677,7 @@ namespace Pellarex.Contabilita
                     pars.Add(new DataParameter("@ImportoTotale", DataType.Decimal, riga.ImportoTotale));
                     pars.Add(new DataParameter("@CodIvaScorporo", DataType.String, riga.CodIvaScorporo));
                     // The row's VAT competence date is stored in the DataRegistrazione column.
-                    pars.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, riga.DataCompetenzaIva));
+                    pars.Add(new DataParameter("@DataRegistrazione", DataType.Date, riga.DataCompetenzaIva));
                     db.ExecuteCommand(sqlInsert.ToString(), pars);
                     contatoreRighe++;
                 }
@@ -2688,10 +2688,10 @@ namespace Pellarex.Contabilita
         {
             DataTable dbCheck = new DataTable();
             var pars = new DataParameters();
-            pars.Add(new DataParameter("@TipoDoc", DataType.Integer, Entity.TipoDocumentoCollegato));
-            pars.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdDocumentoCollegato));
-            pars.Add(new DataParameter("@TipoPN", DataType.Integer, TipologiaDocumento.FatturaDifferitaEmessa));
-            pars.Add(new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota));
+            pars.Add(new DataParameter("@TipoDoc", DataType.Int, Entity.TipoDocumentoCollegato));
+            pars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumentoCollegato));
+            pars.Add(new DataParameter("@TipoPN", DataType.Int, TipologiaDocumento.FatturaDifferitaEmessa));
+            pars.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
             // Rows are matched both by the linked source document and by this entry's id as a
             // deferred invoice.
             db.ExecuteRead(dbCheck, "SELECT IdRegistro FROM COGRegistrazioniMargineGlobale WHERE (IdDoc = @IdDoc AND TipoDocumento = @TipoDoc) OR (IdDoc = @IdPrimaNota AND TipoDocumento = @TipoPN)", pars);
@@ -2704,10 +2704,10 @@ namespace Pellarex.Contabilita
         private DataParameters ParametriTesta(int idRiga, int idRegistro)
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@TipoDocumento", DataType.Integer, Entity.TipoDocumento));
-            pars.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdPrimaNota));
-            pars.Add(new DataParameter("@IdRegistro", DataType.Integer, idRegistro));
-            pars.Add(new DataParameter("@IdRiga", DataType.Integer, idRiga));
+            pars.Add(new DataParameter("@TipoDocumento", DataType.Int, Entity.TipoDocumento));
+            pars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdPrimaNota));
+            pars.Add(new DataParameter("@IdRegistro", DataType.Int, idRegistro));
+            pars.Add(new DataParameter("@IdRiga", DataType.Int, idRiga));
             return pars;
         }
 
@@ -2747,7 +2747,7 @@ namespace Pellarex.Contabilita
 
         private void AggiornaSysCounters(DataDB db, int idCounter, string nomeTabella)
         {
-            DataParameters par = new DataParameters(new DataParameter("@idCounter", DataType.Integer, idCounter), new DataParameter("@tableName", DataType.String, nomeTabella));
+            DataParameters par = new DataParameters(new DataParameter("@idCounter", DataType.Int, idCounter), new DataParameter("@tableName", DataType.String, nomeTabella));
             string sqlUpdate = "UPDATE SysCounters SET IDCounter = @idCounter WHERE TableName = @tableName";
             db.ExecuteCommand(sqlUpdate, par);
         }
@@ -2796,7 +2796,7 @@ namespace Pellarex.Contabilita
                         .Select(b => new TELContropartitaEntity { Articolo = b.First().Articolo, CodConto = b.First().CodConto }).ToList())
             {
                 DataParameters pars = new DataParameters();
-                pars.Add(new DataParameter("@idAnagrafica", DataType.Integer, Entity.IdAnagrafica));
+                pars.Add(new DataParameter("@idAnagrafica", DataType.Int, Entity.IdAnagrafica));
                 pars.Add(new DataParameter("@codArticolo", DataType.String, contropartita.Articolo));
                 pars.Add(new DataParameter("@codConto", DataType.String, contropartita.CodConto));
 
@@ -2826,7 +2826,7 @@ namespace Pellarex.Contabilita
             foreach (AssegnaNaturaFattElRiga rigaNatura in Entity.RigheNatura)
             {
                 var pars = new DataParameters();
-                pars.Add(new DataParameter("@idAnagrafica", DataType.Integer, Entity.IdAnagrafica));
+                pars.Add(new DataParameter("@idAnagrafica", DataType.Int, Entity.IdAnagrafica));
                 pars.Add(new DataParameter("@codNatura", DataType.String, rigaNatura.Natura));
 
                 string sqlSelect = "SELECT IdNaturaFornitore FROM TELNatureFornitore WHERE IdAnagrafica = @idAnagrafica AND CodNatura = @codNatura";
@@ -2836,7 +2836,7 @@ namespace Pellarex.Contabilita
                 {
                     var parsUpdate = new DataParameters();
                     parsUpdate.Add(new DataParameter("@codIva", DataType.String, rigaNatura.CodIva));
-                    parsUpdate.Add(new DataParameter("@idNaturaFornitore", DataType.Integer, DataTableHelper.GetField<int>(dbCheck.Rows[0], "IdNaturaFornitore")));
+                    parsUpdate.Add(new DataParameter("@idNaturaFornitore", DataType.Int, DataTableHelper.GetField<int>(dbCheck.Rows[0], "IdNaturaFornitore")));
 
                     sqlSelect = "UPDATE TELNatureFornitore SET CodIva = @codIva WHERE IdNaturaFornitore = @idNaturaFornitore";
                     db.ExecuteCommand(sqlSelect, parsUpdate);
@@ -2848,7 +2848,7 @@ namespace Pellarex.Contabilita
                         idTELNatureFornitore = LeggiSysCounter(db, "TELNatureFornitore");
                     }
                     idTELNatureFornitore++;
-                    pars.Add(new DataParameter("@id", DataType.Integer, idTELNatureFornitore));
+                    pars.Add(new DataParameter("@id", DataType.Int, idTELNatureFornitore));
                     pars.Add(new DataParameter("@codIva", DataType.String, rigaNatura.CodIva));
 
                     sqlSelect = @"INSERT INTO TELNatureFornitore (IdNaturaFornitore, IdAnagrafica, CodNatura, CodIva) 
@@ -2870,7 +2870,7 @@ namespace Pellarex.Contabilita
         private void AggiornaPartitaRigheContabili(DataDB db, int idPrimaNotaSplitPayment)
         {
             StringBuilder sqlUpdateRigheContabili = new StringBuilder();
-            DataParameters parametri = new DataParameters(new DataParameter("@IdPrimaNota", DataType.Integer, idPrimaNotaSplitPayment));
+            DataParameters parametri = new DataParameters(new DataParameter("@IdPrimaNota", DataType.Int, idPrimaNotaSplitPayment));
             sqlUpdateRigheContabili.Append("UPDATE COGPrimeNoteRCont ");
             sqlUpdateRigheContabili.Append("SET Partita = (SELECT TOP 1 Partita FROM COGScadenze WHERE IdScadenza = COGPrimeNoteRCont.IdScadenza) ");
             sqlUpdateRigheContabili.Append("FROM COGPrimeNoteRCont ");
@@ -2886,7 +2886,7 @@ namespace Pellarex.Contabilita
         private void AggiornaPartitaScadenzeChiusuraSplitPayment(DataDB db, int idPrimaNotaSplitPayment, int idScadenzaApertura, int rataApertura, string partitaApertura, Pellarex.Enum.TipologiaDocumento tipoDocumentoSplitPayment)
         {
             StringBuilder sqlUpdateShadowEntry = new StringBuilder();
-            DataParameters parametri = new DataParameters(new DataParameter("@IdPrimaNota", DataType.Integer, idPrimaNotaSplitPayment), new DataParameter("@TipoDocumento", DataType.Integer, tipoDocumentoSplitPayment),
+            DataParameters parametri = new DataParameters(new DataParameter("@IdPrimaNota", DataType.Int, idPrimaNotaSplitPayment), new DataParameter("@TipoDocumento", DataType.Int, tipoDocumentoSplitPayment),
                                                            new DataParameter("@PartitaApertura", DataType.String, partitaApertura), new DataParameter("@IdScadenzaApertura", DataType.String, idScadenzaApertura),
                                                            new DataParameter("@RataApertura", DataType.String, rataApertura));
             sqlUpdateShadowEntry.Append("UPDATE COGScadenze ");
@@ -2905,7 +2905,7 @@ namespace Pellarex.Contabilita
             sqlUpdateMonteAcquisti.Append("UPDATE COGPrimeNoteRIva ");
             sqlUpdateMonteAcquisti.Append("SET MonteAcquisti = 0 ");
             sqlUpdateMonteAcquisti.Append("WHERE IdPrimaNota = @IdPrimaNota ");
-            db.ExecuteCommand(sqlUpdateMonteAcquisti.ToString(), new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota));
+            db.ExecuteCommand(sqlUpdateMonteAcquisti.ToString(), new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdPrimaNota));
         }
 
         /// <summary>
@@ -2946,8 +2946,8 @@ namespace Pellarex.Contabilita
                 if (Entity.RegistrazioniModificate is null || Entity.RegistrazioniModificate.Count() == 0)
                 {
                     var pars = new DataParameters();
-                    pars.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdPrimaNota));
-                    pars.Add(new DataParameter("@TipoDoc", DataType.Integer, Entity.TipoDocumento));
+                    pars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdPrimaNota));
+                    pars.Add(new DataParameter("@TipoDoc", DataType.Int, Entity.TipoDocumento));
                     Entity.RegistrazioniModificate = LeggiRegistro(pars);
                     if (Entity.RegistrazioniModificate.Count() == 0 || Entity.RegistrazioniMargineDaAggiornare) //Se non ci sono registrazioni le genero tramite riga iva
                     {

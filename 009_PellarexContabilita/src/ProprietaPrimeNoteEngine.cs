@@ -57,7 +57,7 @@ namespace Pellarex.Contabilita
 
             // The duplicate check runs only on insert. A code already defined for either kind of
             // entry is rejected, and the message names the kind that owns it.
-            if (Entity.EntityState == CardEntityState.Inserting)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 ProprietaDocumentoContabile proprieta = AlbeTorCommon.GetProprietaDocumentoContabile(AlbeTor, Entity.Proprieta);
 

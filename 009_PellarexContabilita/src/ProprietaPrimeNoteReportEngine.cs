@@ -78,7 +78,7 @@ namespace Pellarex.Contabilita
             List<string> codiciOrfani = udl.CodBetween(Entity.CodiceProprietaDa, Entity.CodiceProprietaA, Entity.GetStringLenFromAttribute(nameof(Entity.CodiceProprietaA)), false, "COGPrimeNoteProprieta", "CodProprieta");
             // An empty list adds no CodProprieta filter, so the report then covers every property.
             if (codiciOrfani.Count > 0)
-                parameters.Add(new DataParameter("CodProprieta", "CodProprieta", "COGPrimeNoteProprieta", DataType.Stringa, Operator.In, codiciOrfani));
+                parameters.Add(new DataParameter("CodProprieta", "CodProprieta", "COGPrimeNoteProprieta", DataType.String, Operator.In, codiciOrfani));
 
             return parameters;
         }

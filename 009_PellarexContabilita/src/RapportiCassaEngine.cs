@@ -182,13 +182,13 @@ namespace Pellarex.Contabilita
                         db.Close();
                     }
 
-                    result.MessageList.Add(new MessageItem("Registrazione movimento di magazzino corrispettivi avvenuta con successo", -1, MessageType.Information));
+                    result.MessageList.Add(new MessageItem("Registrazione movimento di magazzino corrispettivi avvenuta con successo", -1, MessageType.Info));
                 }
                 else
                     result.MessageList.AddRange(messages);
             }
             else
-                result.MessageList.Add(new MessageItem("Non ci sono scontrini da corrispettivo da registrare a magazzino nella data indicata", -1, MessageType.Information));
+                result.MessageList.Add(new MessageItem("Non ci sono scontrini da corrispettivo da registrare a magazzino nella data indicata", -1, MessageType.Info));
         }
 
         /// <summary>
@@ -201,7 +201,7 @@ namespace Pellarex.Contabilita
         protected virtual void AggiungiRigaDettaglioMovimentazione(MovimentiMagazzinoEntity magazzinoEntity, int nrDettaglioMovimentazione, ScontrinoMagazzino rigaScontrino, RigaDocumento rigaMovimento)
         {
             RigaDettaglioMovimentazioneBase newRow = new RigaDettaglioMovimentazioneBase();
-            newRow.State = Pellarex.EstroAF.EntityState.New;
+            newRow.State = Pellarex.EstroAF.EntityState.Added;
             newRow.IdDocumento = magazzinoEntity.IdDocumento;
             newRow.IdRiga = rigaMovimento.IdRiga;
             // NrDettaglio is always 1, matching the D.NrDettaglio = 1 filter in
@@ -318,7 +318,7 @@ namespace Pellarex.Contabilita
             magazzinoEntity.CalcolaTotaliRiga(row);
 
             RigaDettaglioMovimentazioneBase rigaDettaglioMov = new RigaDettaglioMovimentazioneBase();
-            rigaDettaglioMov.State = Pellarex.EstroAF.EntityState.New;
+            rigaDettaglioMov.State = Pellarex.EstroAF.EntityState.Added;
             rigaDettaglioMov.IdDocumento = magazzinoEntity.IdDocumento;
             rigaDettaglioMov.IdRiga = row.IdRiga;
             rigaDettaglioMov.NrDettaglio = 1;
@@ -620,14 +620,14 @@ namespace Pellarex.Contabilita
                         db.Close();
                     }
 
-                    result.MessageList.Add(new MessageItem("Registrazione movimento di magazzino clienti avvenuta con successo", -1, MessageType.Information));
+                    result.MessageList.Add(new MessageItem("Registrazione movimento di magazzino clienti avvenuta con successo", -1, MessageType.Info));
 
                 }
                 else
                     result.MessageList.AddRange(messages2);
             }
             else
-                result.MessageList.Add(new MessageItem("Non ci sono scontrini da cliente da registrare a magazzino nella data indicata", -1, MessageType.Information));
+                result.MessageList.Add(new MessageItem("Non ci sono scontrini da cliente da registrare a magazzino nella data indicata", -1, MessageType.Info));
         }
 
         /// <summary>
@@ -847,9 +847,9 @@ namespace Pellarex.Contabilita
                         }
 
                         if (reso)
-                            result.MessageList.Add(new MessageItem("Corrispettivi di reso contabilizzati con successo", -1, MessageType.Information));
+                            result.MessageList.Add(new MessageItem("Corrispettivi di reso contabilizzati con successo", -1, MessageType.Info));
                         else
-                            result.MessageList.Add(new MessageItem("Corrispettivi contabilizzati con successo", -1, MessageType.Information));
+                            result.MessageList.Add(new MessageItem("Corrispettivi contabilizzati con successo", -1, MessageType.Info));
                     }
                     else
                         result.MessageList.AddRange(messages);
@@ -859,9 +859,9 @@ namespace Pellarex.Contabilita
             else
             {
                 if (reso)
-                    result.MessageList.Add(new MessageItem("Non ci sono corrispettivi di reso da contabilizzare nella data indicata", -1, MessageType.Information));
+                    result.MessageList.Add(new MessageItem("Non ci sono corrispettivi di reso da contabilizzare nella data indicata", -1, MessageType.Info));
                 else
-                    result.MessageList.Add(new MessageItem("Non ci sono corrispettivi da contabilizzare nella data indicata", -1, MessageType.Information));
+                    result.MessageList.Add(new MessageItem("Non ci sono corrispettivi da contabilizzare nella data indicata", -1, MessageType.Info));
             }
         }
 
@@ -874,7 +874,7 @@ namespace Pellarex.Contabilita
         {
             StringBuilder sb = new StringBuilder();
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, Entity.DataRegistrazione));
+            par.Add(new DataParameter("@DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
 
             // NonModificabile is set together with the closing flag, so closed receipts cannot be
             // edited. The WHERE repeats the read filters, so only receipts that were posted get
@@ -908,7 +908,7 @@ namespace Pellarex.Contabilita
         {
             StringBuilder sb = new StringBuilder();
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, Entity.DataRegistrazione));
+            par.Add(new DataParameter("@DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
 
             // The stock closing is split by IdAnagrafica: 0 for anonymous receipts, greater than 0
             // for customers. This mirrors the filter in LeggiScontriniDaRegistrareAMagazzino.
@@ -1159,7 +1159,7 @@ namespace Pellarex.Contabilita
         {
             StringBuilder sb = new StringBuilder();
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, Entity.DataRegistrazione));
+            par.Add(new DataParameter("@DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
 
             // Qta and QtaDettaglio are the same sum. The first sets the row quantity and the
             // second sets the detail line quantity.
@@ -1231,13 +1231,13 @@ namespace Pellarex.Contabilita
         {
             StringBuilder sb = new StringBuilder();
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@IdCassaContanti", DataType.Enum, Entity.ParametriScontrini.IdCassaContantiDefault));
-            par.Add(new DataParameter("@IdCassaCartaCredito", DataType.Enum, Entity.ParametriScontrini.IdCassaCartaCreditoDefault));
-            par.Add(new DataParameter("@IdCassaAssegno", DataType.Enum, Entity.ParametriScontrini.IdCassaAssegnoDefault));
-            par.Add(new DataParameter("@IdCassaPOS", DataType.Enum, Entity.ParametriScontrini.IdCassaPOSDefault));
-            par.Add(new DataParameter("@IdCassaBuonoPasto", DataType.Enum, Entity.ParametriScontrini.IdCassaBuonoPastoDefault));
-            par.Add(new DataParameter("@IdCassaNonRiscosso", DataType.Enum, Entity.ParametriScontrini.IdCassaNonRiscossoDefault));
-            par.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, Entity.DataRegistrazione));
+            par.Add(new DataParameter("@IdCassaContanti", DataType.Int, Entity.ParametriScontrini.IdCassaContantiDefault));
+            par.Add(new DataParameter("@IdCassaCartaCredito", DataType.Int, Entity.ParametriScontrini.IdCassaCartaCreditoDefault));
+            par.Add(new DataParameter("@IdCassaAssegno", DataType.Int, Entity.ParametriScontrini.IdCassaAssegnoDefault));
+            par.Add(new DataParameter("@IdCassaPOS", DataType.Int, Entity.ParametriScontrini.IdCassaPOSDefault));
+            par.Add(new DataParameter("@IdCassaBuonoPasto", DataType.Int, Entity.ParametriScontrini.IdCassaBuonoPastoDefault));
+            par.Add(new DataParameter("@IdCassaNonRiscosso", DataType.Int, Entity.ParametriScontrini.IdCassaNonRiscossoDefault));
+            par.Add(new DataParameter("@DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
             par.Add(new DataParameter("@Reso", DataType.Boolean, reso));
             par.Add(new DataParameter("@SezionaleIva", DataType.String, sezionaleIva));
 
@@ -1436,7 +1436,7 @@ namespace Pellarex.Contabilita
         {
             StringBuilder sb = new StringBuilder();
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, Entity.DataRegistrazione));
+            par.Add(new DataParameter("@DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
             par.Add(new DataParameter("@Reso", DataType.Boolean, reso));
 
             string sqlTestaScontrini = String.Empty;

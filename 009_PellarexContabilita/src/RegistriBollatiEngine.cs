@@ -542,8 +542,8 @@ namespace Pellarex.Contabilita
                 // The header stores running totals for the year: this month's sums plus those
                 // carried on the previous-period record. For example, a dare of 500 now plus 2000
                 // before stores 2500. The same applies to avere and the row count.
-                Parameters.Add(new DataParameter("@GiorContTotaleDare", DataType.Money, totImportoDare + Entity.RegistriBollatiEDI.ImportoDareVBPeriodoPrecedente));
-                Parameters.Add(new DataParameter("@GiorContTotaleAvere", DataType.Money, totImportoAvere + Entity.RegistriBollatiEDI.ImportoAvereVBPeriodoPrecedente));
+                Parameters.Add(new DataParameter("@GiorContTotaleDare", DataType.Decimal, totImportoDare + Entity.RegistriBollatiEDI.ImportoDareVBPeriodoPrecedente));
+                Parameters.Add(new DataParameter("@GiorContTotaleAvere", DataType.Decimal, totImportoAvere + Entity.RegistriBollatiEDI.ImportoAvereVBPeriodoPrecedente));
                 Parameters.Add(new DataParameter("@GiorContNrRighe", DataType.Int, nrRighe + Entity.RegistriBollatiEDI.NumeroRighePeriodoPrecedente));
             }
 

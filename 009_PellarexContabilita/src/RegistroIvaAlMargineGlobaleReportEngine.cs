@@ -160,11 +160,11 @@ namespace Pellarex.Contabilita
             // the prime note.
             if (Entity.TipoRegistro == TipoRegistro.MargineGlobaleAcquisti)
             {
-                selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int16, DataCondition.Equal, (short)TipoRegistro.Acquisti));
+                selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, DataCondition.Equal, (short)TipoRegistro.Acquisti));
             }
             else
             {
-                selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int16, DataCondition.Equal, (short)TipoRegistro.Vendite));
+                selections.Add(new DataParameter("TipoRegistro", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, DataCondition.Equal, (short)TipoRegistro.Vendite));
             }
 
             return selections;
@@ -218,9 +218,9 @@ namespace Pellarex.Contabilita
 
             DataParameters subReportSelections = new DataParameters();
             // The summary covers Anno and the period range computed in GetRecordSelections.
-            subReportSelections.Add(new DataParameter("Anno", "Anno", "COGIvaMargineGlobale", DataType.Int16, DataCondition.Equal, Entity.Anno));
-            subReportSelections.Add(new DataParameter("PeriodoDa", "Periodo", "COGIvaMargineGlobale", DataType.Int16, DataCondition.EqualOrGreater, Entity.PeriodoDa));
-            subReportSelections.Add(new DataParameter("PeriodoA", "Periodo", "COGIvaMargineGlobale", DataType.Int16, DataCondition.EqualOrLess, Entity.PeriodoA));
+            subReportSelections.Add(new DataParameter("Anno", "Anno", "COGIvaMargineGlobale", DataType.Int, DataCondition.Equal, Entity.Anno));
+            subReportSelections.Add(new DataParameter("PeriodoDa", "Periodo", "COGIvaMargineGlobale", DataType.Int, DataCondition.EqualOrGreater, Entity.PeriodoDa));
+            subReportSelections.Add(new DataParameter("PeriodoA", "Periodo", "COGIvaMargineGlobale", DataType.Int, DataCondition.EqualOrLess, Entity.PeriodoA));
             returnSubs.Add(new SubReportInfo
                                {
                                    Name = "RiepilogoIvaMargineGlobale",
@@ -264,8 +264,8 @@ namespace Pellarex.Contabilita
             int idBollato = 0;
             db.Open();
 
-            param.Add(new DataParameter("@Anno", DataType.Int16, anno));
-            param.Add(new DataParameter("@Mese", DataType.Int16, mese));
+            param.Add(new DataParameter("@Anno", DataType.Int, anno));
+            param.Add(new DataParameter("@Mese", DataType.Int, mese));
             param.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
             param.Add(new DataParameter("@UltimaModifica", DataType.Date, DateTime.Now));
 
@@ -285,7 +285,7 @@ namespace Pellarex.Contabilita
                     idBollato = DataTableHelper.GetField<int>(boll.Rows[0], "IDBollato");
                     // @idBollato is added in both branches because the COGBollatiIVA statements
                     // below depend on it.
-                    param.Add(new DataParameter("@idBollato", DataType.Int16, idBollato));
+                    param.Add(new DataParameter("@idBollato", DataType.Int, idBollato));
                     query = "UPDATE COGBollati SET Utente = @Utente, UltimaModifica = @UltimaModifica WHERE IDBollato = @idBollato";
                 }
                 else
@@ -294,7 +294,7 @@ namespace Pellarex.Contabilita
                     idBollato = GetNextCounter("COGBollati");
                     query = "INSERT INTO COGBollati (Anno, Mese, IDBollato, Utente, UltimaModifica, UtenteInserimento, DataInserimento) " +
                         "VALUES (@Anno, @Mese, @idBollato, @Utente, @UltimaModifica, @Utente, @UltimaModifica)";
-                    param.Add(new DataParameter("@idBollato", DataType.Int16, idBollato));
+                    param.Add(new DataParameter("@idBollato", DataType.Int, idBollato));
                 }
                 db.ExecuteCommand(query, param);
 
@@ -410,8 +410,8 @@ namespace Pellarex.Contabilita
             StringBuilder bld = new StringBuilder();
             DataParameters param = new DataParameters();
 
-            param.Add(new DataParameter("@anno", DataType.Int16, anno));
-            param.Add(new DataParameter("@tipoRegistro", DataType.Int16, tipoRegistro == TipoRegistro.MargineGlobaleAcquisti ? TipoRegistro.Acquisti : TipoRegistro.Vendite));
+            param.Add(new DataParameter("@anno", DataType.Int, anno));
+            param.Add(new DataParameter("@tipoRegistro", DataType.Int, tipoRegistro == TipoRegistro.MargineGlobaleAcquisti ? TipoRegistro.Acquisti : TipoRegistro.Vendite));
 
             bld.Append("SELECT SezionaleIva FROM COGNumerazioniIva WHERE Anno = @anno AND TipoRegIva = @tipoRegistro AND RegIvaMargineGlobale = 1");
 

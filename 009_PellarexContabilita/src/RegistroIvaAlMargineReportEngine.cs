@@ -172,8 +172,8 @@ namespace Pellarex.Contabilita
                 FillReportTable = () => {
                     // These are added to the shared selection parameters. The statements below
                     // also expect @UserName and @ItemName to be present there.
-                    parameters.Add(new DataParameter("@DaData", DataType.DateTime, Entity.DataRegistrazioneDa));
-                    parameters.Add(new DataParameter("@AData", DataType.DateTime, Entity.DataRegistrazioneA));
+                    parameters.Add(new DataParameter("@DaData", DataType.Date, Entity.DataRegistrazioneDa));
+                    parameters.Add(new DataParameter("@AData", DataType.Date, Entity.DataRegistrazioneA));
 
                     var strSQL = new StringBuilder();
 
@@ -252,8 +252,8 @@ namespace Pellarex.Contabilita
             var db = DataDBFactory.DBCreate();
 
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@Mese", DataType.Int32, mese));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@Mese", DataType.Int, mese));
 
             var strSQL = "SELECT * FROM COGBollati WHERE Anno = @Anno AND Mese = @Mese";
 
@@ -263,7 +263,7 @@ namespace Pellarex.Contabilita
             {
                 var idBollato = dataTable.Rows[0].GetField<int>("IDBollato");
 
-                parameters.Add(new DataParameter("@idBollato", DataType.Int32, idBollato));
+                parameters.Add(new DataParameter("@idBollato", DataType.Int, idBollato));
 
                 strSQL = "UPDATE COGBollati SET RegIvaMargStampato = 1 WHERE IdBollato = @idBollato";
 
@@ -276,10 +276,10 @@ namespace Pellarex.Contabilita
                 strSQL =
                     "INSERT INTO COGBollati (Anno, Mese, IDBollato, RegIvaMargStampato, UtenteInserimento, DataInserimento) VALUES (@Anno, @Mese, @idBollato, @RegIvaMargStampato, @UtenteInserimento, @DataInserimento)";
 
-                parameters.Add(new DataParameter("@idBollato", DataType.Int32, idBollato));
+                parameters.Add(new DataParameter("@idBollato", DataType.Int, idBollato));
                 parameters.Add(new DataParameter("@RegIvaMargStampato", DataType.Boolean, true));
                 parameters.Add(new DataParameter("@UtenteInserimento", DataType.String, UserContext.Current.User));
-                parameters.Add(new DataParameter("@DataInserimento", DataType.DateTime, UserContext.Current.DataApplicazione));
+                parameters.Add(new DataParameter("@DataInserimento", DataType.Date, UserContext.Current.DataApplicazione));
 
                 db.ExecuteCommand(strSQL, parameters);
             }

@@ -64,9 +64,9 @@ namespace Pellarex.Contabilita
             par.Add(new DataParameter("IdBilancio", DataType.Int, this.Entity.Parametri.RigaCorrente.IdBilancio));
             par.Add(new DataParameter("IdRigaBilancio", DataType.Int, this.Entity.Parametri.RigaCorrente.IdRiga));
             par.Add(new DataParameter("SommaConti", DataType.Int, this.Entity.Parametri.RigaCorrente.SommaConti));
-            par.Add(new DataParameter("SoloContiLiberi", DataType.Bool, this.Entity.SoloContiLiberi));
-            par.Add(new DataParameter("ContiGiaAbbinati", DataType.Text, this.Entity.Parametri.ContiGiaAbbinati));
-            par.Add(new DataParameter("ContiAbbinatiRigaCorrente", DataType.Text, this.Entity.Parametri.ContiAbbinatiRigaCorrente));
+            par.Add(new DataParameter("SoloContiLiberi", DataType.Boolean, this.Entity.SoloContiLiberi));
+            par.Add(new DataParameter("ContiGiaAbbinati", DataType.String, this.Entity.Parametri.ContiGiaAbbinati));
+            par.Add(new DataParameter("ContiAbbinatiRigaCorrente", DataType.String, this.Entity.Parametri.ContiAbbinatiRigaCorrente));
             par.Add(new DataParameter("TipoConto", DataType.Int, (int)this.Entity.TipoConti));
 
             // Ordering by IsSelected DESC puts already selected accounts ahead of the rest, then

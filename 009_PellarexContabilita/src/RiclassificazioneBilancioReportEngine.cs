@@ -63,11 +63,11 @@ namespace Pellarex.Contabilita
 				case TipoStampaBilancio.BilancioOfficial:
 					// Only the official printout sets Sopprimi to true. PianoConti and Report add
 					// no Sopprimi formula.
-					parameters.Add(new DataParameter("Sopprimi", DataType.Bool, true));
+					parameters.Add(new DataParameter("Sopprimi", DataType.Boolean, true));
 					break;
 				case TipoStampaBilancio.BilancioConto:
 				case TipoStampaBilancio.BilancioPC:					
-					parameters.Add(new DataParameter("Sopprimi", DataType.Bool, false));
+					parameters.Add(new DataParameter("Sopprimi", DataType.Boolean, false));
 					break;
 			}
 			return parameters;
@@ -81,7 +81,7 @@ namespace Pellarex.Contabilita
 				case TipoStampaBilancio.BilancioOfficial:
 				case TipoStampaBilancio.BilancioConto:
 				case TipoStampaBilancio.BilancioPC:
-					parameters.Add(new DataParameter("IdBilancio", "IdBilancio", "COGBilanciTeste", DataType.Int32, Operator.EqualTo, Entity.IdBilancio));
+					parameters.Add(new DataParameter("IdBilancio", "IdBilancio", "COGBilanciTeste", DataType.Int, Operator.Equal, Entity.IdBilancio));
 					break;
 				case TipoStampaBilancio.PianoConti:
 				case TipoStampaBilancio.Report:
@@ -93,7 +93,7 @@ namespace Pellarex.Contabilita
 					// the rows to that account type.
 					if (Entity.RiclassificazioneBilancioEDI.TipoConti != TipoBilancioConto.PianoContiCompleto)
 					{
-						parameters.Add(new DataParameter("TipoConto", "TipoConto", "_RPTTMPPianoContiCompleto", DataType.Int32, Operator.EqualTo, Entity.RiclassificazioneBilancioEDI.TipoConti));
+						parameters.Add(new DataParameter("TipoConto", "TipoConto", "_RPTTMPPianoContiCompleto", DataType.Int, Operator.Equal, Entity.RiclassificazioneBilancioEDI.TipoConti));
 					}
 					break;
 			}

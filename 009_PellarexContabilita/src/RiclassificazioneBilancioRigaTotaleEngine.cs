@@ -48,8 +48,8 @@ namespace Pellarex.Contabilita
             var sqlParameters = new DataParameters();
             sqlParameters.Add(new DataParameter("@IdBilancio", DataType.Int, Entity.Parametri.IdBilancio));
             sqlParameters.Add(new DataParameter("@IdRigaBilancio", DataType.Int, Entity.Parametri.IdRigaTotale));
-            sqlParameters.Add(new DataParameter("@BilancioCompleto", DataType.Bit, Entity.BilancioCompleto));
-            sqlParameters.Add(new DataParameter("@RigheGiaAbbinate", DataType.Bool, Entity.Parametri.RigheGiaAbbinate));
+            sqlParameters.Add(new DataParameter("@BilancioCompleto", DataType.Boolean, Entity.BilancioCompleto));
+            sqlParameters.Add(new DataParameter("@RigheGiaAbbinate", DataType.Boolean, Entity.Parametri.RigheGiaAbbinate));
 
             // When BilancioCompleto is true, rows already selected sort to the top; otherwise the
             // order is plain Sort.

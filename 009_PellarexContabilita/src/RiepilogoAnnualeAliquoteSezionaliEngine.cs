@@ -107,13 +107,13 @@ namespace Pellarex.Contabilita
         protected override DataParameters GetFormulas()
         {
             DataParameters dp = base.GetFormulas();
-            dp.Add("PeriodoDa", DataType.ToDate, this.Entity.DataDa);
-            dp.Add("PeriodoA", DataType.ToDate, this.Entity.DataA);
+            dp.Add("PeriodoDa", DataType.Date, this.Entity.DataDa);
+            dp.Add("PeriodoA", DataType.Date, this.Entity.DataA);
             // IsSplitPayment is passed only in competence-date mode, so the report layout must not
             // rely on it otherwise.
             if (Entity.StampaPerCompetenza)
             {
-                dp.Add("IsSplitPayment", DataType.ToBool, this.Entity.DettaglioSplitPayment);
+                dp.Add("IsSplitPayment", DataType.Boolean, this.Entity.DettaglioSplitPayment);
             }
             return dp;
         }
@@ -126,7 +126,7 @@ namespace Pellarex.Contabilita
             DataParameters dp = base.GetRecordSelections();
             // The year filter uses DataA. Both defaults share one year, so this is the report
             // year.
-            dp.Add("Anno", "Anno", "COGNumerazioniIva", DataType.ToInteger, Operator.NoOperator, this.Entity.DataA.Year);
+            dp.Add("Anno", "Anno", "COGNumerazioniIva", DataType.Int, Operator.NoOperator, this.Entity.DataA.Year);
 
             if (this.Entity.GestioneAttivitaSeparate && !string.IsNullOrEmpty(this.Entity.CodAttivita))
             {
@@ -136,7 +136,7 @@ namespace Pellarex.Contabilita
             // TuttiIRegistri adds no filter, so every register type is included.
             if (this.Entity.TipoRegIva != RiepilogoAnnualeAliquoteSezionaliEntity.TipoRegistroIva.TuttiIRegistri)
             {
-                dp.Add("TipoRegIva", "TipoRegIva", "COGNumerazioniIva", DataType.ToInteger, Operator.NoOperator, this.Entity.TipoRegIva);
+                dp.Add("TipoRegIva", "TipoRegIva", "COGNumerazioniIva", DataType.Int, Operator.NoOperator, this.Entity.TipoRegIva);
             }
 
             if (!string.IsNullOrEmpty(this.Entity.Sezionale))
@@ -159,10 +159,10 @@ namespace Pellarex.Contabilita
             // it from the base and from callers are sent along with these four.
             if (Entity.StampaPerCompetenza)
             {
-                parameters.Add("PeriodoDa", DataType.ToDate, this.Entity.DataDa);
-                parameters.Add("PeriodoA", DataType.ToDate, this.Entity.DataA);
+                parameters.Add("PeriodoDa", DataType.Date, this.Entity.DataDa);
+                parameters.Add("PeriodoA", DataType.Date, this.Entity.DataA);
                 parameters.Add("CodAttivita", DataType.ToString, this.Entity.CodAttivita);
-                parameters.Add("DettaglioSplitPayment", DataType.ToBool, this.Entity.DettaglioSplitPayment);
+                parameters.Add("DettaglioSplitPayment", DataType.Boolean, this.Entity.DettaglioSplitPayment);
                 locations.Add(new Location()
                 {
                     ReportTable = "_RPTTMPRigheRiepilogoPeriodico",

@@ -56,7 +56,7 @@ namespace Pellarex.Contabilita
             // printing by register. The code still appears in the header in both modes.
             if (!string.IsNullOrEmpty(Entity.CodAttivita) && !this.Entity.StampaPerCompetenza)
             {
-                parameters.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.String, Operator.EqualTo, Entity.CodAttivita));
+                parameters.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.String, Operator.Equal, Entity.CodAttivita));
             }
 
             return parameters;
@@ -88,7 +88,7 @@ namespace Pellarex.Contabilita
         protected override List<SubReportInfo> GetSubReportInfos()
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("Anno", DataType.Int32, ((DichiarazioneIvaReportEntity)this.Entity).Anno));
+            parameters.Add(new DataParameter("Anno", DataType.Int, ((DichiarazioneIvaReportEntity)this.Entity).Anno));
 
             var subReportInfos = base.GetSubReportInfos();
 

@@ -102,7 +102,7 @@ namespace Pellarex.Contabilita
             DataParameters pars = base.GetFormulas();
             pars.Add(new DataParameter("PeriodoDa", DataType.Date, Entity.DataDa));
             pars.Add(new DataParameter("PeriodoA", DataType.Date, Entity.DataA));
-            pars.Add(new DataParameter("SoloSplitPayment", DataType.Bool, Entity.SoloSplitPayment));
+            pars.Add(new DataParameter("SoloSplitPayment", DataType.Boolean, Entity.SoloSplitPayment));
             return pars;
         }
 

@@ -106,21 +106,21 @@ namespace Pellarex.Contabilita
 
             if (this.Entity.TipoRegistroIva == TipoRegistro.Acquisti)
             {
-                list.Add(new DataParameter("TitoloImposta", DataType.STRING, "da Recuperare"));
-                list.Add(new DataParameter("DescrIncPag", DataType.STRING, "Pagato"));
-                list.Add(new DataParameter("TipoOperazione", DataType.STRING, "Pagamento"));
-                list.Add(new DataParameter("DescrCliFor", DataType.STRING, "Fornitore"));
-                list.Add(new DataParameter("TitoloParteIncassata", DataType.STRING, "Parte Pagata/Maturata"));
-                list.Add(new DataParameter("TitoloParteDaIncassare", DataType.STRING, "Parte da Pagare/Maturare"));
+                list.Add(new DataParameter("TitoloImposta", DataType.String, "da Recuperare"));
+                list.Add(new DataParameter("DescrIncPag", DataType.String, "Pagato"));
+                list.Add(new DataParameter("TipoOperazione", DataType.String, "Pagamento"));
+                list.Add(new DataParameter("DescrCliFor", DataType.String, "Fornitore"));
+                list.Add(new DataParameter("TitoloParteIncassata", DataType.String, "Parte Pagata/Maturata"));
+                list.Add(new DataParameter("TitoloParteDaIncassare", DataType.String, "Parte da Pagare/Maturare"));
             }
             else
             {
-                list.Add(new DataParameter("TitoloImposta", DataType.STRING, "da Pagare"));
-                list.Add(new DataParameter("DescrIncPag", DataType.STRING, "Incassato"));
-                list.Add(new DataParameter("TipoOperazione", DataType.STRING, "Incasso"));
-                list.Add(new DataParameter("DescrCliFor", DataType.STRING, "Cliente"));
-                list.Add(new DataParameter("TitoloParteIncassata", DataType.STRING, "Parte Incassata/Maturata"));
-                list.Add(new DataParameter("TitoloParteDaIncassare", DataType.STRING, "Parte da Incassare/Maturare"));
+                list.Add(new DataParameter("TitoloImposta", DataType.String, "da Pagare"));
+                list.Add(new DataParameter("DescrIncPag", DataType.String, "Incassato"));
+                list.Add(new DataParameter("TipoOperazione", DataType.String, "Incasso"));
+                list.Add(new DataParameter("DescrCliFor", DataType.String, "Cliente"));
+                list.Add(new DataParameter("TitoloParteIncassata", DataType.String, "Parte Incassata/Maturata"));
+                list.Add(new DataParameter("TitoloParteDaIncassare", DataType.String, "Parte da Incassare/Maturare"));
             }
 
             if (!this.Entity.SoloFattureDaIncassare)
@@ -128,13 +128,13 @@ namespace Pellarex.Contabilita
                 // With a payment-date filter, rows sort by payment date. Otherwise they sort by
                 // document date, and the payment cutoff is passed as DataFine only in that case.
                 if (!DBHelper.IsNullDate(this.Entity.DataIncassoDa) || !DBHelper.IsNullDate(this.Entity.DataIncassoA))
-                    list.Add(new DataParameter("OrdinaPer", DataType.STRING, "COGPrimeNoteRiferimenti.DataIva"));
+                    list.Add(new DataParameter("OrdinaPer", DataType.String, "COGPrimeNoteRiferimenti.DataIva"));
                 else
                 {
-                    list.Add(new DataParameter("OrdinaPer", DataType.STRING, "TestaDocOriginale.DataDocumento"));
+                    list.Add(new DataParameter("OrdinaPer", DataType.String, "TestaDocOriginale.DataDocumento"));
                     if (!DBHelper.IsNullDate(this.Entity.EscludiIncassiPagamenti))
                     {
-                        list.Add(new DataParameter("DataFine", DataType.DATETIME, this.Entity.EscludiIncassiPagamenti));
+                        list.Add(new DataParameter("DataFine", DataType.Date, this.Entity.EscludiIncassiPagamenti));
                     }
                 }
             }
@@ -150,7 +150,7 @@ namespace Pellarex.Contabilita
             // outstanding-only mode the filters are embedded in the temporary-table SQL instead.
             if (!this.Entity.SoloFattureDaIncassare)
             {
-                list.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", "COGCausaliContabili", DataType.LONG, Operator.Equal, this.Entity.TipoRegistroIva));
+                list.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", "COGCausaliContabili", DataType.Int, Operator.Equal, this.Entity.TipoRegistroIva));
 
                 //Data documento
                 if (!DBHelper.IsNullDate(this.Entity.DataDocumentoDa) && !DBHelper.IsNullDate(this.Entity.DataDocumentoA))
@@ -159,14 +159,14 @@ namespace Pellarex.Contabilita
                     dates.Clear();
                     dates.Add(this.Entity.DataDocumentoDa);
                     dates.Add(this.Entity.DataDocumentoA);
-                    list.Add(new DataParameter("DataDocumento", "DataDocumento", "TestaDocOriginale", DataType.DATETIME, Operator.Between, dates));
+                    list.Add(new DataParameter("DataDocumento", "DataDocumento", "TestaDocOriginale", DataType.Date, Operator.Between, dates));
                 }
                 else
                 {
                     if (!DBHelper.IsNullDate(this.Entity.DataDocumentoDa))
-                        list.Add(new DataParameter("DataDocumentoDa", "DataDocumento", "TestaDocOriginale", DataType.DATETIME, Operator.GreatherEqual, this.Entity.DataDocumentoDa));
+                        list.Add(new DataParameter("DataDocumentoDa", "DataDocumento", "TestaDocOriginale", DataType.Date, Operator.GreatEqual, this.Entity.DataDocumentoDa));
                     if (!DBHelper.IsNullDate(this.Entity.DataDocumentoA))
-                        list.Add(new DataParameter("DataDocumentoA", "DataDocumento", "TestaDocOriginale", DataType.DATETIME, Operator.LessEqual, this.Entity.DataDocumentoA));
+                        list.Add(new DataParameter("DataDocumentoA", "DataDocumento", "TestaDocOriginale", DataType.Date, Operator.LessEqual, this.Entity.DataDocumentoA));
                 }
 
                 //Incassi /Pagamenti
@@ -176,14 +176,14 @@ namespace Pellarex.Contabilita
                     dates.Clear();
                     dates.Add(this.Entity.DataIncassoDa);
                     dates.Add(this.Entity.DataIncassoA);
-                    list.Add(new DataParameter("DataIva", "DataIva", "COGPrimeNoteRiferimenti", DataType.DATETIME, Operator.Between, dates));
+                    list.Add(new DataParameter("DataIva", "DataIva", "COGPrimeNoteRiferimenti", DataType.Date, Operator.Between, dates));
                 }
                 else
                 {
                     if (!DBHelper.IsNullDate(this.Entity.DataIncassoDa))
-                        list.Add(new DataParameter("DataIvaDa", "DataIva", "COGPrimeNoteRiferimenti", DataType.DATETIME, Operator.GreatherEqual, this.Entity.DataIncassoDa));
+                        list.Add(new DataParameter("DataIvaDa", "DataIva", "COGPrimeNoteRiferimenti", DataType.Date, Operator.GreatEqual, this.Entity.DataIncassoDa));
                     if (!DBHelper.IsNullDate(this.Entity.DataIncassoA))
-                        list.Add(new DataParameter("DataIvaA", "DataIva", "COGPrimeNoteRiferimenti", DataType.DATETIME, Operator.LessEqual, this.Entity.DataIncassoA));
+                        list.Add(new DataParameter("DataIvaA", "DataIva", "COGPrimeNoteRiferimenti", DataType.Date, Operator.LessEqual, this.Entity.DataIncassoA));
                 }
 
                 //Data Registrazione
@@ -193,21 +193,21 @@ namespace Pellarex.Contabilita
                     dates.Clear();
                     dates.Add(this.Entity.DataRegistrazioneDa);
                     dates.Add(this.Entity.DataRegistrazioneA);
-                    list.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "TestaDocOriginale", DataType.DATETIME, Operator.Between, dates));
+                    list.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "TestaDocOriginale", DataType.Date, Operator.Between, dates));
                 }
                 else
                 {
                     if (!DBHelper.IsNullDate(this.Entity.DataRegistrazioneDa))
-                        list.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", "TestaDocOriginale", DataType.DATETIME, Operator.GreatherEqual, this.Entity.DataRegistrazioneDa));
+                        list.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", "TestaDocOriginale", DataType.Date, Operator.GreatEqual, this.Entity.DataRegistrazioneDa));
                     if (!DBHelper.IsNullDate(this.Entity.DataRegistrazioneA))
-                        list.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", "TestaDocOriginale", DataType.DATETIME, Operator.LessEqual, this.Entity.DataRegistrazioneA));
+                        list.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", "TestaDocOriginale", DataType.Date, Operator.LessEqual, this.Entity.DataRegistrazioneA));
                 }
 
                 if (!string.IsNullOrEmpty(this.Entity.CodAttivita))
-                    list.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.STRING, Operator.Equal, this.Entity.CodAttivita));
+                    list.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.String, Operator.Equal, this.Entity.CodAttivita));
 
                 if (!string.IsNullOrEmpty(this.Entity.SezionaleIva))
-                    list.Add(new DataParameter("SezionaleIva", "SezionaleIva", "TestaDocOriginale", DataType.STRING, Operator.Equal, this.Entity.SezionaleIva));
+                    list.Add(new DataParameter("SezionaleIva", "SezionaleIva", "TestaDocOriginale", DataType.String, Operator.Equal, this.Entity.SezionaleIva));
             }
             return list;
         }
@@ -219,20 +219,20 @@ namespace Pellarex.Contabilita
 
             // These parameters are added unconditionally. The temporary-table SQL references only
             // those whose filters are set, so null dates are passed but unused.
-            parameters.Add(new DataParameter("@dataIva", DataType.DATETIME, this.Entity.EscludiIncassiPagamenti));
-            parameters.Add(new DataParameter("@tipoRegistro", DataType.LONG, this.Entity.TipoRegistroIva));
-            parameters.Add(new DataParameter("@dataDa", DataType.DATETIME, this.Entity.DataDocumentoDa));
-            parameters.Add(new DataParameter("@dataA", DataType.DATETIME, this.Entity.DataDocumentoA));
-            parameters.Add(new DataParameter("@dataRegistrazioneDa", DataType.DATETIME, this.Entity.DataRegistrazioneDa));
-            parameters.Add(new DataParameter("@dataRegistrazioneA", DataType.DATETIME, this.Entity.DataRegistrazioneA));
-            parameters.Add(new DataParameter("@CodAttivita", DataType.STRING, this.Entity.CodAttivita));
+            parameters.Add(new DataParameter("@dataIva", DataType.Date, this.Entity.EscludiIncassiPagamenti));
+            parameters.Add(new DataParameter("@tipoRegistro", DataType.Int, this.Entity.TipoRegistroIva));
+            parameters.Add(new DataParameter("@dataDa", DataType.Date, this.Entity.DataDocumentoDa));
+            parameters.Add(new DataParameter("@dataA", DataType.Date, this.Entity.DataDocumentoA));
+            parameters.Add(new DataParameter("@dataRegistrazioneDa", DataType.Date, this.Entity.DataRegistrazioneDa));
+            parameters.Add(new DataParameter("@dataRegistrazioneA", DataType.Date, this.Entity.DataRegistrazioneA));
+            parameters.Add(new DataParameter("@CodAttivita", DataType.String, this.Entity.CodAttivita));
 
             // Only the outstanding-only mode fills the temporary report table. @SezionaleIva is
             // added only here, because only this SQL references it, and only when a section is
             // given.
             if (this.Entity.SoloFattureDaIncassare)
             {
-                parameters.Add(new DataParameter("@SezionaleIva", DataType.STRING, this.Entity.SezionaleIva));
+                parameters.Add(new DataParameter("@SezionaleIva", DataType.String, this.Entity.SezionaleIva));
 
                 list.Add(new Location()
                 {

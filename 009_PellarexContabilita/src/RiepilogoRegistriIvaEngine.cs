@@ -183,17 +183,17 @@ namespace Pellarex.Contabilita
                 mesePeriodoFiltri = Entity.Periodo;
             }
 
-            param.Add(new DataParameter("PeriodoDa", DataType.Data, DateUtility.PrimoGiornoMese(mesePeriodoFiltri, Entity.Anno)));
+            param.Add(new DataParameter("PeriodoDa", DataType.Date, DateUtility.PrimoGiornoMese(mesePeriodoFiltri, Entity.Anno)));
 
             if (Entity.DatiAccontoAnalitico)
             {
                 // The analytic advance covers only up to the 20th of month Periodo, not the month
                 // end. Periodo must be 1 to 12, or the DateTime constructor throws.
-                param.Add(new DataParameter("PeriodoA", DataType.Data, new DateTime(Entity.Anno, Entity.Periodo, 20)));
+                param.Add(new DataParameter("PeriodoA", DataType.Date, new DateTime(Entity.Anno, Entity.Periodo, 20)));
             }
             else
             {
-                param.Add(new DataParameter("PeriodoA", DataType.Data, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
+                param.Add(new DataParameter("PeriodoA", DataType.Date, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
             }
 
             if (Entity.TipoElaborazione == TipoElaborazione.Trimestrale_liquidato)
@@ -208,45 +208,45 @@ namespace Pellarex.Contabilita
                 }
 
                 txtPeriodo = stampaMenSaveOTrim + " " + Entity.Anno.ToString();
-                param.Add(new DataParameter("Definitiva", DataType.Bool, true));
+                param.Add(new DataParameter("Definitiva", DataType.Boolean, true));
             }
             else
             {
-                param.Add(new DataParameter("Definitiva", DataType.Bool, false));
+                param.Add(new DataParameter("Definitiva", DataType.Boolean, false));
             }
 
-            param.Add(new DataParameter("txtPeriodo", DataType.Text, txtPeriodo));
+            param.Add(new DataParameter("txtPeriodo", DataType.String, txtPeriodo));
 
             if (Entity.IntestaBollato)
             {
                 // The year is followed by a slash and a double-quote character.
-                param.Add(new DataParameter("Anno", DataType.Text, Entity.Anno.ToString() + "/\""));
+                param.Add(new DataParameter("Anno", DataType.String, Entity.Anno.ToString() + "/\""));
 
                 if (string.IsNullOrWhiteSpace(Entity.CodiceFiscale) == false)
                 {
-                    param.Add(new DataParameter("StampaCodFisc", DataType.Bool, true));
+                    param.Add(new DataParameter("StampaCodFisc", DataType.Boolean, true));
                 }
                 else
                 {
-                    param.Add(new DataParameter("StampaCodFisc", DataType.Bool, false));
+                    param.Add(new DataParameter("StampaCodFisc", DataType.Boolean, false));
                 }
 
                 if (string.IsNullOrWhiteSpace(Entity.PartitaIva) == false)
                 {
-                    param.Add(new DataParameter("StampaPIva", DataType.Bool, true));
+                    param.Add(new DataParameter("StampaPIva", DataType.Boolean, true));
                 }
                 else
                 {
-                    param.Add(new DataParameter("StampaPIva", DataType.Bool, false));
+                    param.Add(new DataParameter("StampaPIva", DataType.Boolean, false));
                 }
 
                 if (Entity.StampaInRegistroIva)
                 {
-                    param.Add(new DataParameter("Descrizione", DataType.Text, "Registro Vendite"));
+                    param.Add(new DataParameter("Descrizione", DataType.String, "Registro Vendite"));
                 }
                 else
                 {
-                    param.Add(new DataParameter("Descrizione", DataType.Text, "Riepilogo Registri IVA"));
+                    param.Add(new DataParameter("Descrizione", DataType.String, "Riepilogo Registri IVA"));
                 }
             }
 
@@ -254,7 +254,7 @@ namespace Pellarex.Contabilita
             // Otherwise the report is not restricted.
             if (Entity.GestioneAttivitaSeparate && string.IsNullOrEmpty(Entity.CodAttivita) == false)
             {
-                param.Add(new DataParameter("CodAttivita", DataType.Text, Entity.CodAttivita));
+                param.Add(new DataParameter("CodAttivita", DataType.String, Entity.CodAttivita));
             }
 
             // The margin-scheme flags are added only under the licence and without separate
@@ -271,7 +271,7 @@ namespace Pellarex.Contabilita
 
             if (Entity.GestioneAttivitaSeparate && string.IsNullOrEmpty(Entity.CodAttivita) == false)
             {
-                param.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.Text, Operator.Eq, Entity.CodAttivita));
+                param.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.String, Operator.Equal, Entity.CodAttivita));
             }
             
             return param;
@@ -306,32 +306,32 @@ namespace Pellarex.Contabilita
             List<DateTime> date = new List<DateTime>();
 
             // Formule per il sottoreport della liquidazione effettuata del trimestre
-            parSubTrimLiq.Add(new DataParameter("AccontoAnalitico", DataType.Bool, Entity.DatiAccontoAnalitico));
-            parSubTotaliIva.Add(new DataParameter("AccontoAnalitico", DataType.Bool, Entity.DatiAccontoAnalitico));
-            parSubPlafondAnalit.Add(new DataParameter("AccontoAnalitico", DataType.Bool, Entity.DatiAccontoAnalitico));
-            parSubTotaliIvaAnalit.Add(new DataParameter("AccontoAnalitico", DataType.Bool, Entity.DatiAccontoAnalitico));
-            parSubRiepIvaMarginGestAnalitica.Add(new DataParameter("AccontoAnalitico", DataType.Bool, Entity.DatiAccontoAnalitico));
-            parSubTrimLiq.Add(new DataParameter("PeriodoDa", DataType.Data, DateUtility.PrimoGiornoMese(periodo, Entity.Anno)));
-            parSubTotaliIva.Add(new DataParameter("PeriodoDa", DataType.Data, DateUtility.PrimoGiornoMese(periodo, Entity.Anno)));
+            parSubTrimLiq.Add(new DataParameter("AccontoAnalitico", DataType.Boolean, Entity.DatiAccontoAnalitico));
+            parSubTotaliIva.Add(new DataParameter("AccontoAnalitico", DataType.Boolean, Entity.DatiAccontoAnalitico));
+            parSubPlafondAnalit.Add(new DataParameter("AccontoAnalitico", DataType.Boolean, Entity.DatiAccontoAnalitico));
+            parSubTotaliIvaAnalit.Add(new DataParameter("AccontoAnalitico", DataType.Boolean, Entity.DatiAccontoAnalitico));
+            parSubRiepIvaMarginGestAnalitica.Add(new DataParameter("AccontoAnalitico", DataType.Boolean, Entity.DatiAccontoAnalitico));
+            parSubTrimLiq.Add(new DataParameter("PeriodoDa", DataType.Date, DateUtility.PrimoGiornoMese(periodo, Entity.Anno)));
+            parSubTotaliIva.Add(new DataParameter("PeriodoDa", DataType.Date, DateUtility.PrimoGiornoMese(periodo, Entity.Anno)));
             // TotaliIva and the margin section always end at the month's last day, even for the
             // analytic advance.
-            parSubTotaliIva.Add(new DataParameter("PeriodoA", DataType.Data, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
-            parSubPlafondAnalit.Add(new DataParameter("PeriodoDa", DataType.Data, DateUtility.PrimoGiornoMese(periodo, Entity.Anno)));
-            parSubTotaliIvaAnalit.Add(new DataParameter("PeriodoDa", DataType.Data, DateUtility.PrimoGiornoMese(periodo, Entity.Anno)));
-            parSubRiepIvaMarginGestAnalitica.Add(new DataParameter("PeriodoDa", DataType.Data, DateUtility.PrimoGiornoMese(periodo, Entity.Anno)));
-            parSubRiepIvaMarginGestAnalitica.Add(new DataParameter("PeriodoA", DataType.Data, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
+            parSubTotaliIva.Add(new DataParameter("PeriodoA", DataType.Date, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
+            parSubPlafondAnalit.Add(new DataParameter("PeriodoDa", DataType.Date, DateUtility.PrimoGiornoMese(periodo, Entity.Anno)));
+            parSubTotaliIvaAnalit.Add(new DataParameter("PeriodoDa", DataType.Date, DateUtility.PrimoGiornoMese(periodo, Entity.Anno)));
+            parSubRiepIvaMarginGestAnalitica.Add(new DataParameter("PeriodoDa", DataType.Date, DateUtility.PrimoGiornoMese(periodo, Entity.Anno)));
+            parSubRiepIvaMarginGestAnalitica.Add(new DataParameter("PeriodoA", DataType.Date, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
 
             if (Entity.DatiAccontoAnalitico)
             {
-                parSubTrimLiq.Add(new DataParameter("PeriodoA", DataType.Data, new DateTime(Entity.Anno, Entity.Periodo, 20)));
-                parSubPlafondAnalit.Add(new DataParameter("PeriodoA", DataType.Data, new DateTime(Entity.Anno, Entity.Periodo, 20)));
-                parSubTotaliIvaAnalit.Add(new DataParameter("PeriodoA", DataType.Data, new DateTime(Entity.Anno, Entity.Periodo, 20)));
+                parSubTrimLiq.Add(new DataParameter("PeriodoA", DataType.Date, new DateTime(Entity.Anno, Entity.Periodo, 20)));
+                parSubPlafondAnalit.Add(new DataParameter("PeriodoA", DataType.Date, new DateTime(Entity.Anno, Entity.Periodo, 20)));
+                parSubTotaliIvaAnalit.Add(new DataParameter("PeriodoA", DataType.Date, new DateTime(Entity.Anno, Entity.Periodo, 20)));
             }
             else
             {
-                parSubTrimLiq.Add(new DataParameter("PeriodoA", DataType.Data, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
-                parSubPlafondAnalit.Add(new DataParameter("PeriodoA", DataType.Data, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
-                parSubTotaliIvaAnalit.Add(new DataParameter("PeriodoA", DataType.Data, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
+                parSubTrimLiq.Add(new DataParameter("PeriodoA", DataType.Date, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
+                parSubPlafondAnalit.Add(new DataParameter("PeriodoA", DataType.Date, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
+                parSubTotaliIvaAnalit.Add(new DataParameter("PeriodoA", DataType.Date, DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)));
             }
 
             if (Entity.RiepilogoPlafondUtilizzato)
@@ -362,30 +362,30 @@ namespace Pellarex.Contabilita
                 // every activity.
                 if (string.IsNullOrEmpty(Entity.CodAttivita) == false)
                 {
-                    parSubAttivita.Add(new DataParameter("CodAttivita", "CodAttivita", "COGIVALiquidazioniAttivita", DataType.Text, Operator.Eq, Entity.CodAttivita));
-                    parRecordSelPlafondA.Add(new DataParameter("CodAttivita", "CodAttivita", "COGParametriIvaAttivitaTeste", DataType.Text, Operator.Eq, Entity.CodAttivita));
+                    parSubAttivita.Add(new DataParameter("CodAttivita", "CodAttivita", "COGIVALiquidazioniAttivita", DataType.String, Operator.Equal, Entity.CodAttivita));
+                    parRecordSelPlafondA.Add(new DataParameter("CodAttivita", "CodAttivita", "COGParametriIvaAttivitaTeste", DataType.String, Operator.Equal, Entity.CodAttivita));
                 }
 
                 sris.Add(new SubReportInfo {Name = "TotaliIvaAttivita.rpt", Formulas = parSubTrimLiq, RecordSelections = parSubAttivita});
-                parRecordSelPlafondA.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Int, Operator.Eq, Entity.Anno));
-                parRecordSelPlafondA.Add(new DataParameter("AnnoAttivita", "Anno", "COGParametriIvaAttivitaRighe", DataType.Int, Operator.Eq, Entity.Anno));
+                parRecordSelPlafondA.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Int, Operator.Equal, Entity.Anno));
+                parRecordSelPlafondA.Add(new DataParameter("AnnoAttivita", "Anno", "COGParametriIvaAttivitaRighe", DataType.Int, Operator.Equal, Entity.Anno));
                 sris.Add(new SubReportInfo {Name = "RiepilogoPlafondAttivita.rpt", Formulas = parSubPlafondAnalit, RecordSelections = parRecordSelPlafondA});
             }
 
             FormatInfo formatValuta = CurrentUserContext.ValutaBase(UserContext.Current);
             // The limit is passed as text already formatted in the base currency.
-            parSubTotaliIva.Add(new DataParameter("LimiteVersamentoStr", DataType.Text, TypeExtensions.ToString(Entity.LimiteVersamento, formatValuta)));
+            parSubTotaliIva.Add(new DataParameter("LimiteVersamentoStr", DataType.String, TypeExtensions.ToString(Entity.LimiteVersamento, formatValuta)));
             sris.Add(new SubReportInfo {Name = "DichIva", Formulas = parSubTotaliIva});
 
             // RECORD SELECTION
             if (Entity.GestioneAttivitaSeparate == false)
             {
                 DataParameters recordSelDatiStampa = new DataParameters();
-                recordSelDatiStampa.Add(new DataParameter("Anno", "Anno", "COGIvaMargineGlobale", DataType.Int, Operator.Eq, Entity.Anno));
+                recordSelDatiStampa.Add(new DataParameter("Anno", "Anno", "COGIvaMargineGlobale", DataType.Int, Operator.Equal, Entity.Anno));
                 // Together with the next filter (>= Periodo and <= Periodo), this selects exactly
                 // the one period.
-                recordSelDatiStampa.Add(new DataParameter("PeriodoDa", "Periodo", "COGIvaMargineGlobale", DataType.Int, Operator.MaggUguale, Entity.Periodo));
-                recordSelDatiStampa.Add(new DataParameter("PeriodoA", "Periodo", "COGIvaMargineGlobale", DataType.Int, Operator.MinUguale, Entity.Periodo));
+                recordSelDatiStampa.Add(new DataParameter("PeriodoDa", "Periodo", "COGIvaMargineGlobale", DataType.Int, Operator.GreatEqual, Entity.Periodo));
+                recordSelDatiStampa.Add(new DataParameter("PeriodoA", "Periodo", "COGIvaMargineGlobale", DataType.Int, Operator.LessEqual, Entity.Periodo));
 
                 // The global margin section exists only without separate activities.
                 sris.Add(new SubReportInfo { Name = "RiepilogoIvaMargineGlobale", RecordSelections = recordSelDatiStampa });
@@ -409,7 +409,7 @@ namespace Pellarex.Contabilita
                 plafond = contaDataLayer.CalcolaPlafond(Entity.Anno, periodo, TipoElaborazionePlafond.Liquidati, Entity.PlafondSuProvvisorie);
             }
 
-            parsPlafond.Add(new DataParameter("Plafond1", DataType.Valuta, plafond));
+            parsPlafond.Add(new DataParameter("Plafond1", DataType.Decimal, plafond));
 
             // Date data da data a
             date.Clear();
@@ -427,20 +427,20 @@ namespace Pellarex.Contabilita
 
             // Only suspended-purchase entries whose VAT code is marked as a plafond purchase,
             // dated within the range.
-            parRecordSel.Add(new DataParameter("DataPlafond", "DataPlafond", "COGPrimeNoteTeste", DataType.Data, Operator.Between, date));
-            parRecordSel.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Eq, (short) TipoRegistroIva.AcquistiSospensione));
-            parRecordSel.Add(new DataParameter("PlafondAcquisti", "PlafondAcquisti", "STDIva", DataType.Bool, Operator.Neq, false));
+            parRecordSel.Add(new DataParameter("DataPlafond", "DataPlafond", "COGPrimeNoteTeste", DataType.Date, Operator.Between, date));
+            parRecordSel.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistroIva.AcquistiSospensione));
+            parRecordSel.Add(new DataParameter("PlafondAcquisti", "PlafondAcquisti", "STDIva", DataType.Boolean, Operator.NotEqual, false));
 
-            parRecordSelPlafondA.Add(new DataParameter("DataPlafond", "DataPlafond", "COGPrimeNoteTeste", DataType.Data, Operator.Between, date));
-            parRecordSelPlafondA.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Eq, (short) TipoRegistroIva.AcquistiSospensione));
-            parRecordSelPlafondA.Add(new DataParameter("PlafondAcquisti", "PlafondAcquisti", "STDIva", DataType.Bool, Operator.Neq, false));
+            parRecordSelPlafondA.Add(new DataParameter("DataPlafond", "DataPlafond", "COGPrimeNoteTeste", DataType.Date, Operator.Between, date));
+            parRecordSelPlafondA.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGPrimeNoteTeste", DataType.Int, Operator.Equal, (short) TipoRegistroIva.AcquistiSospensione));
+            parRecordSelPlafondA.Add(new DataParameter("PlafondAcquisti", "PlafondAcquisti", "STDIva", DataType.Boolean, Operator.NotEqual, false));
 
             // Provisional entries are excluded only when the module is licensed and the plafond is
             // not computed on provisional entries. Otherwise they are included.
             if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaGeneralePiu) && Entity.PlafondSuProvvisorie == false)
             {
-                parRecordSel.Add(new DataParameter("Provvisoria", "Provvisoria", "COGPrimeNoteTeste", DataType.Bool, Operator.Eq, false));
-                parRecordSelPlafondA.Add(new DataParameter("Provvisoria", "Provvisoria", "COGPrimeNoteTeste", DataType.Bool, Operator.Eq, false));
+                parRecordSel.Add(new DataParameter("Provvisoria", "Provvisoria", "COGPrimeNoteTeste", DataType.Boolean, Operator.Equal, false));
+                parRecordSelPlafondA.Add(new DataParameter("Provvisoria", "Provvisoria", "COGPrimeNoteTeste", DataType.Boolean, Operator.Equal, false));
             }
         }
 
@@ -529,10 +529,10 @@ namespace Pellarex.Contabilita
                       "VALUES (@Anno, @Mese, @idBollato, @RiepilogoStampato, @UtenteInserimento, @DataInserimento)";
 
                 param.Add(new DataParameter("@idBollato", DataType.Int, idBollato));
-                param.Add(new DataParameter("@RiepilogoStampato", DataType.Bool, true));
-                param.Add(new DataParameter("@UtenteInserimento", DataType.Text, UserContext.Current.User));
+                param.Add(new DataParameter("@RiepilogoStampato", DataType.Boolean, true));
+                param.Add(new DataParameter("@UtenteInserimento", DataType.String, UserContext.Current.User));
                 // The insert date is the application date, the same one that sets Anno.
-                param.Add(new DataParameter("@DataInserimento", DataType.Data, UserContext.Current.DataApplicazione));
+                param.Add(new DataParameter("@DataInserimento", DataType.Date, UserContext.Current.DataApplicazione));
                 db.ExecuteCommand(sql, param);
             }
         }
@@ -562,8 +562,8 @@ namespace Pellarex.Contabilita
                         break;
                 }
 
-                param.Add(new DataParameter("StampaRiepIvaMargineAnalitico", DataType.Bool, stampaRiepIvaMargineAnalitico));
-                param.Add(new DataParameter("StampaRiepIvaMargineGlobale", DataType.Bool, stampaRiepIvaMargineGlobale));
+                param.Add(new DataParameter("StampaRiepIvaMargineAnalitico", DataType.Boolean, stampaRiepIvaMargineAnalitico));
+                param.Add(new DataParameter("StampaRiepIvaMargineGlobale", DataType.Boolean, stampaRiepIvaMargineGlobale));
             }
         }
     }

@@ -113,14 +113,14 @@ namespace Pellarex.Contabilita
                         // When all counterparts are suppressed, @Sintetica is not added at all,
                         // rather than being added as false.
                         if (!Entity.SopprimiTutteLeContropartite)
-                            parameters.Add(new DataParameter("@Sintetica", DataType.Bool, true));
+                            parameters.Add(new DataParameter("@Sintetica", DataType.Boolean, true));
 
-                        parameters.Add(new DataParameter("@PartitaDaNrDocumento", DataType.Bool, Entity.PartitaDaNumeroDocumento));
+                        parameters.Add(new DataParameter("@PartitaDaNrDocumento", DataType.Boolean, Entity.PartitaDaNumeroDocumento));
                         break;
                     case TipoSchedaContabile.Dettagliato:
-                        parameters.Add(new DataParameter("@Sintetica", DataType.Bool, false));
+                        parameters.Add(new DataParameter("@Sintetica", DataType.Boolean, false));
 
-                        parameters.Add(new DataParameter("@NoAperture", DataType.Bool, Entity.SopprimiContropartitaAperturaChiusura));
+                        parameters.Add(new DataParameter("@NoAperture", DataType.Boolean, Entity.SopprimiContropartitaAperturaChiusura));
                         break;
                 }
 
@@ -129,47 +129,47 @@ namespace Pellarex.Contabilita
                 if (Entity.Ordinamento == TipoOrdinamento.DataCompetenza &&
                     Entity.DataRegistrazioneDal.IsNullDate() &&
                     Entity.DataRegistrazioneAl.IsNullDate())
-                    parameters.Add(new DataParameter("@StampaSaldi", DataType.Bool, true));
+                    parameters.Add(new DataParameter("@StampaSaldi", DataType.Boolean, true));
                 else
-                    parameters.Add(new DataParameter("@StampaSaldi", DataType.Bool, false));
+                    parameters.Add(new DataParameter("@StampaSaldi", DataType.Boolean, false));
 
-                parameters.Add(new DataParameter("@PerDataReg", DataType.Bool, Entity.Ordinamento == TipoOrdinamento.DataRegistrazione));
+                parameters.Add(new DataParameter("@PerDataReg", DataType.Boolean, Entity.Ordinamento == TipoOrdinamento.DataRegistrazione));
 
-                parameters.Add(new DataParameter("@SaltaPagina", DataType.Bool, Entity.UnContoPerPagina));
-                parameters.Add(new DataParameter("@MsgErrore", DataType.Bool, Entity.EsercizioTemporaneo));
+                parameters.Add(new DataParameter("@SaltaPagina", DataType.Boolean, Entity.UnContoPerPagina));
+                parameters.Add(new DataParameter("@MsgErrore", DataType.Boolean, Entity.EsercizioTemporaneo));
                 if (Entity.DettaglioCliFor)
                 {
                     //se ho selezionato cliente o fornitore ma non ho indicato il codice cli/for stampo comunque il totale come per i soggetti
                     if(Entity.TipoAnagrafica != TipoAnagraficaOperativa.None && Entity.IdAnagrafica == 0)
-                        parameters.Add(new DataParameter("@StampaTotConto", DataType.Bool, false));
+                        parameters.Add(new DataParameter("@StampaTotConto", DataType.Boolean, false));
                     else
-                        parameters.Add(new DataParameter("@StampaTotConto", DataType.Bool, true));
+                        parameters.Add(new DataParameter("@StampaTotConto", DataType.Boolean, true));
                 }
             }
             if (Entity.InValuta)
             {
                 // Currency reports take decimals and symbol from the Divisa record, not from the
                 // user's base currency.
-                parameters.Add(new DataParameter("@StDivisaBase", DataType.Bool, false));
+                parameters.Add(new DataParameter("@StDivisaBase", DataType.Boolean, false));
 
                 Valuta valuta = AlbeTorCommon.GetValuta(AlbeTor, Entity.Divisa);
                 parameters.Add(new DataParameter("@DivisaDecimali", DataType.Int, valuta.FormatInfoValuta.DecimalNumber));
-                parameters.Add(new DataParameter("@DivisaSimbolo", DataType.Text, valuta.FormatInfoValuta.Symbol));
+                parameters.Add(new DataParameter("@DivisaSimbolo", DataType.String, valuta.FormatInfoValuta.Symbol));
             }
             else
-                parameters.Add(new DataParameter("@StDivisaBase", DataType.Bool, true));
+                parameters.Add(new DataParameter("@StDivisaBase", DataType.Boolean, true));
 
-            parameters.Add(new DataParameter("@StDataOraUtente", DataType.Bool, Entity.DataOraUtente));
+            parameters.Add(new DataParameter("@StDataOraUtente", DataType.Boolean, Entity.DataOraUtente));
 
             // This is the second RegistrazioneA guard. Period and note-type filters apply only to
             // the other layouts.
             if(Entity.TipoSchedaRichiesta != TipoSchedaContabile.RegistrazioneA)
             {
-                parameters.Add(new DataParameter("@Infrannuale", DataType.Bool, Entity.Infrannuale));
-                parameters.Add(new DataParameter("@PNDefinitive", DataType.Bool, Entity.PrimeNoteDefinitive));
-                parameters.Add(new DataParameter("@PNProvvisorie", DataType.Bool, Entity.PrimeNoteProvvisorie));
-                parameters.Add(new DataParameter("@DataCompetenzaDal", DataType.DateTime, Entity.DataCompetenzaDal));
-                parameters.Add(new DataParameter("@DataCompetenzaAl", DataType.DateTime, Entity.DataCompetenzaAl));
+                parameters.Add(new DataParameter("@Infrannuale", DataType.Boolean, Entity.Infrannuale));
+                parameters.Add(new DataParameter("@PNDefinitive", DataType.Boolean, Entity.PrimeNoteDefinitive));
+                parameters.Add(new DataParameter("@PNProvvisorie", DataType.Boolean, Entity.PrimeNoteProvvisorie));
+                parameters.Add(new DataParameter("@DataCompetenzaDal", DataType.Date, Entity.DataCompetenzaDal));
+                parameters.Add(new DataParameter("@DataCompetenzaAl", DataType.Date, Entity.DataCompetenzaAl));
             }
 
             return parameters;
@@ -306,7 +306,7 @@ namespace Pellarex.Contabilita
             {
                 tableName = "COGPrimeNoteRCont";
                 if (Entity.InValuta)
-                    parameters.Add(new DataParameter("CodDivisa", "CodDivisa", "COGPrimeNoteRCont", DataType.Text, Operator.Equal, Entity.Divisa));
+                    parameters.Add(new DataParameter("CodDivisa", "CodDivisa", "COGPrimeNoteRCont", DataType.String, Operator.Equal, Entity.Divisa));
                 if (!Entity.DataCompetenzaDal.IsNullDate() && !Entity.DataCompetenzaAl.IsNullDate())
                 {
                     listDateTime = new List<DateTime>();
@@ -315,7 +315,7 @@ namespace Pellarex.Contabilita
                     // end stays DataCompetenzaAl.
                     listDateTime.Add((Entity.IncludiContiNonMovimentati && Entity.Ordinamento == TipoOrdinamento.DataCompetenza) ? dataRegistrazioneDaEsPrec : Entity.DataCompetenzaDal);
                     listDateTime.Add(Entity.DataCompetenzaAl);
-                    parameters.Add(new DataParameter("DataCompetenza", "DataCompetenza", "COGPrimeNoteTeste", DataType.DateTime, Operator.Between, listDateTime));
+                    parameters.Add(new DataParameter("DataCompetenza", "DataCompetenza", "COGPrimeNoteTeste", DataType.Date, Operator.Between, listDateTime));
                 }
                 if (!Entity.DataRegistrazioneDal.IsNullDate() && !Entity.DataRegistrazioneAl.IsNullDate())
                 {
@@ -324,14 +324,14 @@ namespace Pellarex.Contabilita
                     // registration date.
                     listDateTime.Add((Entity.IncludiContiNonMovimentati && Entity.Ordinamento == TipoOrdinamento.DataRegistrazione) ? dataRegistrazioneDaEsPrec : Entity.DataRegistrazioneDal);
                     listDateTime.Add(Entity.DataRegistrazioneAl);
-                    parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "COGPrimeNoteTeste", DataType.DateTime, Operator.Between, listDateTime));
+                    parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "COGPrimeNoteTeste", DataType.Date, Operator.Between, listDateTime));
                 }
             }
             // Bounds are inclusive and compared as text, so "10.2" sorts after "10.10".
             if (!String.IsNullOrWhiteSpace(Entity.ContoDal))
-                parameters.Add(new DataParameter("ContoDal", "CodConto", tableName, DataType.Text, Operator.GreaterOrEqual, Entity.ContoDal));
+                parameters.Add(new DataParameter("ContoDal", "CodConto", tableName, DataType.String, Operator.GreatEqual, Entity.ContoDal));
             if (!String.IsNullOrWhiteSpace(Entity.ContoAl))
-                parameters.Add(new DataParameter("ContoAl", "CodConto", tableName, DataType.Text, Operator.LessOrEqual, Entity.ContoAl));
+                parameters.Add(new DataParameter("ContoAl", "CodConto", tableName, DataType.String, Operator.LessEqual, Entity.ContoAl));
 
             if (Entity.DettaglioCliFor && Entity.TipoAnagrafica != TipoAnagraficaOperativa.None)
             {
@@ -359,7 +359,7 @@ namespace Pellarex.Contabilita
                 // Verified rows are excluded only for layouts other than RegistrazioneA.
                 if (Entity.EscludiVerificate)
                 {
-                    parameters.Add(new DataParameter("Verificata", "Verificata", "COGPrimeNoteRCont", DataType.Bool, Operator.Equal, false));
+                    parameters.Add(new DataParameter("Verificata", "Verificata", "COGPrimeNoteRCont", DataType.Boolean, Operator.Equal, false));
                 }
 
             }

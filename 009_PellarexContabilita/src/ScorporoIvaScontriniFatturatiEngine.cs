@@ -113,7 +113,7 @@ namespace Pellarex.Contabilita
                 }
                 else
                 {
-                    result.MessageList.Add(new MessageItem("Non esiste Iva da scorporare", -1, MessageType.Information));
+                    result.MessageList.Add(new MessageItem("Non esiste Iva da scorporare", -1, MessageType.Info));
                 }
             }
         }
@@ -241,7 +241,7 @@ namespace Pellarex.Contabilita
                         return;
                     }
 
-                    result.MessageList.Add(new MessageItem("Storno Iva su Registri esguito con successo", -1, MessageType.Information));
+                    result.MessageList.Add(new MessageItem("Storno Iva su Registri esguito con successo", -1, MessageType.Info));
                 }
             }
         }
@@ -330,7 +330,7 @@ namespace Pellarex.Contabilita
                 {
                     db.Close();
 
-                    result.MessageList.Add(new MessageItem("Scorporo Iva esguito con successo", -1, MessageType.Information));
+                    result.MessageList.Add(new MessageItem("Scorporo Iva esguito con successo", -1, MessageType.Info));
                 }
             }
             else

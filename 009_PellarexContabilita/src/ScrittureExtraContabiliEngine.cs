@@ -71,7 +71,7 @@ namespace Pellarex.Contabilita
                             WHERE IsSelected = @Selected";
             var dataParameter = new DataParameters();
             dataParameter.Add( new DataParameter( "@Cancellata", DataType.Int,
-                Pellarex.EstroAF.TempTableColumnState.Cancellata ) );
+                Pellarex.EstroAF.TempTableColumnState.Deleted ) );
             dataParameter.Add( new DataParameter( "@Selected", DataType.Int,
                 TempTableColumnIsSelected.Selected ) );
             db.ExecuteCommand( comandoSql, dataParameter );
@@ -89,7 +89,7 @@ namespace Pellarex.Contabilita
             var db = DataDBFactory.DBCreate();
             var dataParameter = new DataParameters();
             dataParameter.Add( new DataParameter( "@tipoRiga", DataType.Int,
-                Pellarex.EstroAF.TempTableColumnState.NoOperation ) );
+                Pellarex.EstroAF.TempTableColumnState.Unchanged ) );
             var righeScritture =
                 db.ExecuteRead<List<RigheScrittureExtraContabili>>($@"SELECT * FROM {Entity.Scritture.TableName} WHERE TempTableColumnState <> @tipoRiga",
                     dataParameter );
@@ -131,7 +131,7 @@ namespace Pellarex.Contabilita
             var dataParameter = new DataParameters();
             dataParameter.Add( new DataParameter("@maxRow", DataType.Int, maxIdRiga ) );
             dataParameter.Add( new DataParameter( "@tipoRiga", DataType.Int,
-                Pellarex.EstroAF.TempTableColumnState.Inserita ) );
+                Pellarex.EstroAF.TempTableColumnState.Added ) );
             db.ExecuteCommand( comandoInserimento, dataParameter );
         }
 
@@ -165,7 +165,7 @@ namespace Pellarex.Contabilita
                             FROM CRDScrittureExtra
                             Inner Join {Entity.Scritture.TableName} T On CRDScrittureExtra.IdRiga = T.IdRiga WHERE TempTableColumnState = @tipoRiga";
             var dataParameter = new DataParameter( "@tipoRiga", DataType.Int,
-                Pellarex.EstroAF.TempTableColumnState.Modificata );
+                Pellarex.EstroAF.TempTableColumnState.Modified );
             db.ExecuteCommand( comandoAggiornaScritture, dataParameter );
         }
 
@@ -179,7 +179,7 @@ namespace Pellarex.Contabilita
                             FROM CRDScrittureExtra
                             Inner Join {Entity.Scritture.TableName} T On CRDScrittureExtra.IdRiga = T.IdRiga WHERE TempTableColumnState = @tipoRiga";
             var dataParameter = new DataParameter( "@tipoRiga", DataType.Int,
-                Pellarex.EstroAF.TempTableColumnState.Cancellata );
+                Pellarex.EstroAF.TempTableColumnState.Deleted );
             db.ExecuteCommand( comandoEliminaScritture, dataParameter );
         }
 
@@ -202,14 +202,14 @@ namespace Pellarex.Contabilita
                     keyCounter = GetNextCounter( "CRDScrittureExtra" );
                     switch( statoRiga )
                     {
-                        case Pellarex.EstroAF.TempTableColumnState.Inserita:
-                            articolo.State = EntityState.Inserted;
+                        case Pellarex.EstroAF.TempTableColumnState.Added:
+                            articolo.State = EntityState.Added;
                             articolo.IdRiga = keyCounter;
                             break;
-                        case Pellarex.EstroAF.TempTableColumnState.Modificata:
+                        case Pellarex.EstroAF.TempTableColumnState.Modified:
                             articolo.State = EntityState.Modified;
                             break;
-                        case Pellarex.EstroAF.TempTableColumnState.Cancellata:
+                        case Pellarex.EstroAF.TempTableColumnState.Deleted:
                             articolo.State = EntityState.Deleted;
                             break;
                     }
@@ -226,13 +226,13 @@ namespace Pellarex.Contabilita
         private TempTable LeggiScrittureExtraContabili()
         {
             var dataParameter = new DataParameters();
-            dataParameter.Add( new DataParameter( "@dallaData", DataType.DateTime,
+            dataParameter.Add( new DataParameter( "@dallaData", DataType.Date,
                 Entity.DataDa ) );
-            dataParameter.Add( new DataParameter("@allaData", DataType.DateTime,
+            dataParameter.Add( new DataParameter("@allaData", DataType.Date,
                 Entity.DataA));
             dataParameter.Add( new DataParameter("@bancaDitta", DataType.Int,
                 Entity.IdBancaDitta));
-            dataParameter.Add( new DataParameter("@tipoScrittura", DataType.Text,
+            dataParameter.Add( new DataParameter("@tipoScrittura", DataType.String,
                 Entity.CodScritturaExtra));
             var comandoSql = $@"SELECT T.Descrizione as DescrizioneScrittura, S.CodScritturaExtra, S.Descrizione, S.Entrata, S.Uscita, S.IdBancaDitta, B.Descrizione as DescrizioneBanca, 
                                     S.IdRiga, S.DataOperazione, S.UltimaModifica 

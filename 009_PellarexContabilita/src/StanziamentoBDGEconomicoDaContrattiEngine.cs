@@ -57,7 +57,7 @@ namespace Pellarex.Contabilita
             
             // The existing-budget lookup runs on every Next or Last, but it can only block when
             // leaving Filtri.
-            if (operation == WizardOperation.Next || operation == WizardOperation.Last)
+            if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
             {
                 DataDB dataDb = DataDBFactory.DBCreate();                
                 StringBuilder query = new StringBuilder();
@@ -299,7 +299,7 @@ namespace Pellarex.Contabilita
         {
             DataDB dataDb = DataDBFactory.DBCreate();
             StringBuilder query = new StringBuilder();
-            RigaEsitoPositivoBDGEconomico rigaEsitoPositivoBDGEconomico = new RigaEsitoPositivoBDGEconomico() {State = EntityState.Inserted };            
+            RigaEsitoPositivoBDGEconomico rigaEsitoPositivoBDGEconomico = new RigaEsitoPositivoBDGEconomico() {State = EntityState.Added };            
             rigaEsitoPositivoBDGEconomico.IdBudget = budgetEconomicoEntity.IdBudget;
             rigaEsitoPositivoBDGEconomico.Descrizione = budgetEconomicoEntity.Descrizione;
             rigaEsitoPositivoBDGEconomico.TipoBudget = budgetEconomicoEntity.TipoBudget;
@@ -320,10 +320,10 @@ namespace Pellarex.Contabilita
             List<RigaEsitoNegativoBDGEconomicoSlave> righeEsitoNegativoSlave = new List<RigaEsitoNegativoBDGEconomicoSlave>();
             foreach (RigaSelezioneGestioneStanziamento rigaSelezioneContrattoStanziamento in righeSelezioneContrattoStanziamento)
             {
-                RigaEsitoNegativoBDGEconomicoMaster rigaEsitoNegativoBDGEconomicoMaster = new RigaEsitoNegativoBDGEconomicoMaster() { State = EntityState.Inserted };
+                RigaEsitoNegativoBDGEconomicoMaster rigaEsitoNegativoBDGEconomicoMaster = new RigaEsitoNegativoBDGEconomicoMaster() { State = EntityState.Added };
                 SetRigaEsitoNegativoBDGEconomicoMaster(rigaSelezioneContrattoStanziamento, rigaEsitoNegativoBDGEconomicoMaster);
                 righeEsitoNegativoMaster.Add(rigaEsitoNegativoBDGEconomicoMaster);
-                RigaEsitoNegativoBDGEconomicoSlave rigaEsitoNegativoBDGEconomicoSlave = new RigaEsitoNegativoBDGEconomicoSlave() { State = EntityState.Inserted };
+                RigaEsitoNegativoBDGEconomicoSlave rigaEsitoNegativoBDGEconomicoSlave = new RigaEsitoNegativoBDGEconomicoSlave() { State = EntityState.Added };
                 SetRigaEsitoNegativoBDGEconomicoSlave(rigaSelezioneContrattoStanziamento, rigaEsitoNegativoBDGEconomicoSlave,messaggio);
                 righeEsitoNegativoSlave.Add(rigaEsitoNegativoBDGEconomicoSlave);
             }
@@ -342,13 +342,13 @@ namespace Pellarex.Contabilita
             List<RigaEsitoNegativoBDGEconomicoMaster> righeEsitoNegativoMaster = new List<RigaEsitoNegativoBDGEconomicoMaster>();
             List<RigaEsitoNegativoBDGEconomicoSlave> righeEsitoNegativoSlave = new List<RigaEsitoNegativoBDGEconomicoSlave>();
 
-            RigaEsitoNegativoBDGEconomicoMaster rigaEsitoNegativoBDGEconomicoMaster = new RigaEsitoNegativoBDGEconomicoMaster() { State = EntityState.Inserted };
+            RigaEsitoNegativoBDGEconomicoMaster rigaEsitoNegativoBDGEconomicoMaster = new RigaEsitoNegativoBDGEconomicoMaster() { State = EntityState.Added };
             rigaEsitoNegativoBDGEconomicoMaster.IdContrattoStanziamento = -1;
             rigaEsitoNegativoBDGEconomicoMaster.RagioneSociale = "Si sono verificati degli errori";
             righeEsitoNegativoMaster.Add(rigaEsitoNegativoBDGEconomicoMaster);
             foreach (MessageItem messageItem in messageItems)
             {
-                RigaEsitoNegativoBDGEconomicoSlave rigaEsitoNegativoBDGEconomicoSlave = new RigaEsitoNegativoBDGEconomicoSlave() { State = EntityState.Inserted };
+                RigaEsitoNegativoBDGEconomicoSlave rigaEsitoNegativoBDGEconomicoSlave = new RigaEsitoNegativoBDGEconomicoSlave() { State = EntityState.Added };
                 rigaEsitoNegativoBDGEconomicoSlave.IdContrattoStanziamento = -1;
                 rigaEsitoNegativoBDGEconomicoSlave.Messaggio = messageItem.Text;
                 rigaEsitoNegativoBDGEconomicoSlave.TipoErrore = messageItem.Type;

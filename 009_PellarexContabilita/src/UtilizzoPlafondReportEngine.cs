@@ -134,14 +134,14 @@ namespace Pellarex.Contabilita
                 retVal = cdl.CalcolaPlafond(Entity.Anno, Entity.Periodo, TipoElaborazionePlafond.TotaleUsato, Entity.Provvisorie, Entity.CodAttivita, Entity.GestioneAttivitaSeparate);
             }
             
-            parametri.Add(new DataParameter("Plafond1", DataType.Decimale, retVal));
-            parametri.Add(new DataParameter("PeriodoDa", DataType.Data, periodoDa));
-            parametri.Add(new DataParameter("PeriodoA", DataType.Data, periodoA));
+            parametri.Add(new DataParameter("Plafond1", DataType.Decimal, retVal));
+            parametri.Add(new DataParameter("PeriodoDa", DataType.Date, periodoDa));
+            parametri.Add(new DataParameter("PeriodoA", DataType.Date, periodoA));
             
             // The activity formula is added only when activities are managed separately and a code
             // is set.
             if (Entity.GestioneAttivitaSeparate && !string.IsNullOrEmpty(Entity.CodAttivita))
-                parametri.Add(new DataParameter("CodAttivita", DataType.Stringa, Entity.CodAttivita));
+                parametri.Add(new DataParameter("CodAttivita", DataType.String, Entity.CodAttivita));
             
             return parametri;
         }
@@ -153,8 +153,8 @@ namespace Pellarex.Contabilita
             // same filter goes to the subreports instead.
             if (Entity.TipoElaborazione == TipoElaborazionePlafond.TotaleUsato && Entity.GestioneAttivitaSeparate && !string.IsNullOrEmpty(Entity.CodAttivita))
             {
-                parametri.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Numero, Operator.Uguale, Entity.Anno));
-                parametri.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.Stringa, Operator.Uguale, Entity.CodAttivita));
+                parametri.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Decimal, Operator.Equal, Entity.Anno));
+                parametri.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.String, Operator.Equal, Entity.CodAttivita));
             }
             return parametri;
         }
@@ -166,11 +166,11 @@ namespace Pellarex.Contabilita
             DataParameters recordSelections = new DataParameters();
 
             // One formula set and one selection set are shared by all three subreports.
-            formule.Add(new DataParameter("Provvisorie", DataType.Booleano, Entity.Provvisorie));
+            formule.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.Provvisorie));
             if (!string.IsNullOrEmpty(Entity.CodAttivita) && Entity.TipoElaborazione == TipoElaborazionePlafond.UsoPlafond)
             {
-                recordSelections.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.Stringa, Operator.Uguale, Entity.CodAttivita));
-                recordSelections.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Numero, Operator.Uguale, Entity.Anno));
+                recordSelections.Add(new DataParameter("CodAttivita", "CodAttivita", "COGNumerazioniIva", DataType.String, Operator.Equal, Entity.CodAttivita));
+                recordSelections.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Decimal, Operator.Equal, Entity.Anno));
             }
 
             // Subreports are added only in UsoPlafond. For TotaleUsato the list is returned as the

@@ -32,7 +32,7 @@ namespace Pellarex.Qualita
 				, parameters: new DataParameters
 				{
 					new DataParameter("IdModulo", DataType.String, id)
-					,new DataParameter("NoRighe", DataType.Bool, noRighe)
+					,new DataParameter("NoRighe", DataType.Boolean, noRighe)
 				});
 		}
 

@@ -267,7 +267,7 @@ namespace Pellarex.Qualita
 		private Int32 mIdAnagraficaStorico;
 
 		[DataMember]
-		[DynamicDate(DefaultValue = DynamicDateValues.Today)]
+		[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 		public DateTime DataStorico
 		{
 			get { return mDataStorico; }
@@ -437,7 +437,7 @@ namespace Pellarex.Qualita
 			// Attachments are linked to rows by matching RigaDichiarazione.IdRiga with
 			// RigaAllegatoDocumentazione.IdRigaDichiarazione. Calling this replaces the whole list
 			// and raises change notifications.
-			RigheDichiarazione = new ObservableList1N<RigaDichiarazione, RigaAllegatoDocumentazione>(master, slave, new PropertyRelation("IdRiga", "IdRigaDichiarazione", DataType.Integer));
+			RigheDichiarazione = new ObservableList1N<RigaDichiarazione, RigaAllegatoDocumentazione>(master, slave, new PropertyRelation("IdRiga", "IdRigaDichiarazione", DataType.Int));
 		}
 
 		protected override void OnIsValid(MessageList messageList)

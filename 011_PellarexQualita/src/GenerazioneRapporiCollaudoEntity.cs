@@ -187,7 +187,7 @@ namespace Pellarex.Qualita
 
 		[DataMember]
 		[DataParameter(Group = "Filtri")]
-		[DynamicDate(DefaultValue = DynamicDateValues.InizioMese)]//StartDateOfCurrentMonth
+		[DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]//StartDateOfCurrentMonth
 		public DateTime DataRegistrazioneDa
 		{
 			get { return mDataRegistrazioneDa; }
@@ -204,7 +204,7 @@ namespace Pellarex.Qualita
 
 		[DataMember]
 		[DataParameter(Group = "Filtri")]
-		[DynamicDate(DefaultValue = DynamicDateValues.FineMese)]//EndDateOfCurrentMonth
+		[DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]//EndDateOfCurrentMonth
 		public DateTime DataRegistrazioneA
 		{
 			get { return mDataRegistrazioneA; }

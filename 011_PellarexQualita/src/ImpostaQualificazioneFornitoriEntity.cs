@@ -157,7 +157,7 @@ namespace Pellarex.Qualita
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Filtri", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDateOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public System.DateTime DataRegistrazioneDa
         {
             get { return mDataRegistrazioneDa; }

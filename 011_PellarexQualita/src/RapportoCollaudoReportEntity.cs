@@ -60,7 +60,7 @@ namespace Pellarex.Qualita
         /// </summary>
         [DataParameter(Group = "RecordSelections", Name = "NumeroRapportoDa",
             FieldName = "NumeroRapporto",
-            TableName = "QLTRapportoCollaudoTesta", Operator = Pellarex.EstroAF.Operator.GreaterOrEqual,
+            TableName = "QLTRapportoCollaudoTesta", Operator = Pellarex.EstroAF.Operator.GreatEqual,
             IgnoreIfDefault = true)]
         [DataMember()]
         public String NumeroRapportoDa
@@ -80,7 +80,7 @@ namespace Pellarex.Qualita
         private string mNumeroRapportoA;
         [DataParameter(Group = "RecordSelections", Name = "NumeroRapportoA",
             FieldName = "NumeroRapporto",
-            TableName = "QLTRapportoCollaudoTesta", Operator = Pellarex.EstroAF.Operator.LessOrEqual,
+            TableName = "QLTRapportoCollaudoTesta", Operator = Pellarex.EstroAF.Operator.LessEqual,
             IgnoreIfDefault = true)]
         [DataMember()]
         public String NumeroRapportoA
@@ -104,7 +104,7 @@ namespace Pellarex.Qualita
         /// </summary>
         [DataParameter(Group = "RecordSelections", Name = "DataRapportoDa",
             FieldName = "DataRapporto",
-            TableName = "QLTRapportoCollaudoTesta", Operator = Pellarex.EstroAF.Operator.GreaterOrEqual,
+            TableName = "QLTRapportoCollaudoTesta", Operator = Pellarex.EstroAF.Operator.GreatEqual,
             IgnoreIfDefault = true)]
         [DataMember()]
         public DateTime DataRapportoDa
@@ -124,7 +124,7 @@ namespace Pellarex.Qualita
         private DateTime mDataRapportoA;
         [DataParameter(Group = "RecordSelections", Name = "DataRapportoA",
             FieldName = "DataRapporto",
-            TableName = "QLTRapportoCollaudoTesta", Operator = Pellarex.EstroAF.Operator.LessOrEqual,
+            TableName = "QLTRapportoCollaudoTesta", Operator = Pellarex.EstroAF.Operator.LessEqual,
             IgnoreIfDefault = true)]
         [DataMember()]
         public DateTime DataRapportoA

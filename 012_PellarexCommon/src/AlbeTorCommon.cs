@@ -226,7 +226,7 @@ namespace Pellarex.Common
         /// </summary>
         public static Esercizio GetEsercizio(this EDIAbstractFactoryBase instance, DateTime dataCorr)
         {
-            return instance.GetEntityDataInfo<Esercizio>("Esercizio", new DataParameter("dataCorr", DataType.DateTime, dataCorr));
+            return instance.GetEntityDataInfo<Esercizio>("Esercizio", new DataParameter("dataCorr", DataType.Date, dataCorr));
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace Pellarex.Common
         public static Esercizio GetEsercizio(this EDIAbstractFactoryBase instance)
         {
             DateTime dataApplicazione = UserContext.Current.DataApplicazione.Date;
-            return instance.GetEntityDataInfo<Esercizio>("Esercizio", new DataParameter("dataCorr", DataType.DateTime, dataApplicazione));
+            return instance.GetEntityDataInfo<Esercizio>("Esercizio", new DataParameter("dataCorr", DataType.Date, dataApplicazione));
         }
 
         public static Anagrafica GetAnagrafica(this EDIAbstractFactoryBase instance, Int32 idAnagrafica)
@@ -318,7 +318,7 @@ namespace Pellarex.Common
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CodConto", DataType.String, conto));
-            parameters.Add(new DataParameter("DataValutazione", DataType.DateTime, dataValutazione));
+            parameters.Add(new DataParameter("DataValutazione", DataType.Date, dataValutazione));
             return instance.GetEntityDataInfo<InfoAnagrafica>("InfoAnagrafica", parameters);
         }
 
@@ -326,7 +326,7 @@ namespace Pellarex.Common
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CodConto", DataType.String, conto));
-            parameters.Add(new DataParameter("DataValutazione", DataType.DateTime, dataValutazione));
+            parameters.Add(new DataParameter("DataValutazione", DataType.Date, dataValutazione));
             parameters.Add(new DataParameter("CalcolaSaldo", DataType.Boolean, calcolaSaldo));
             return instance.GetEntityDataInfo<InfoAnagrafica>("InfoAnagrafica", parameters);
         }
@@ -336,7 +336,7 @@ namespace Pellarex.Common
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, tipoAnagrafica));
             parameters.Add(new DataParameter("idAnagrafica", DataType.Int, idAnagrafica));
-            parameters.Add(new DataParameter("DataValutazione", DataType.DateTime, dataValutazione));
+            parameters.Add(new DataParameter("DataValutazione", DataType.Date, dataValutazione));
             return instance.GetEntityDataInfo<InfoAnagrafica>("InfoAnagrafica", parameters);
         }
         
@@ -348,7 +348,7 @@ namespace Pellarex.Common
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, tipoAnagrafica));
             parameters.Add(new DataParameter("idAnagrafica", DataType.Int, idAnagrafica));
-            parameters.Add(new DataParameter("DataValutazione", DataType.DateTime, dataValutazione));
+            parameters.Add(new DataParameter("DataValutazione", DataType.Date, dataValutazione));
             parameters.Add(new DataParameter("CodConto", DataType.String, codiceConto));
             return instance.GetEntityDataInfo<InfoAnagrafica>("InfoAnagrafica", parameters);
         }
@@ -471,7 +471,7 @@ namespace Pellarex.Common
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
-            parameters.Add(new DataParameter("@DataCalcolo", DataType.DateTime, dataCalcolo));
+            parameters.Add(new DataParameter("@DataCalcolo", DataType.Date, dataCalcolo));
             return instance.GetEntityDataInfo<AnagraficaFatturazioneResult>("AnagraficaFatturazioneResult", parameters);
         }
 
@@ -484,7 +484,7 @@ namespace Pellarex.Common
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
-            parameters.Add(new DataParameter("@DataValidita", DataType.DateTime, dataValidita));
+            parameters.Add(new DataParameter("@DataValidita", DataType.Date, dataValidita));
             return instance.GetEntityDataInfo<AnagraficaAgenteMandato>("AnagraficaAgenteMandato", parameters);
         }
 
@@ -496,7 +496,7 @@ namespace Pellarex.Common
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("IdAnagrafica", DataType.Int, idAnagrafica));
             parameters.Add(new DataParameter("IdIndirizzo", DataType.Int, idIndirizzo));
-            parameters.Add(new DataParameter("Data", DataType.DateTime, data));
+            parameters.Add(new DataParameter("Data", DataType.Date, data));
             parameters.Add(new DataParameter("CodPagamento", DataType.String, codPagamento));
             return instance.GetEntityDataInfoArray<ServizioSpedizioneAnagraficaCliente>("ServiziSpedizioneAnagraficaCliente", parameters).ToList();
         }
@@ -535,7 +535,7 @@ namespace Pellarex.Common
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CodDivisaDoc", DataType.String, codDivisaDoc));
-            parameters.Add(new DataParameter("DataFixing", DataType.DateTime, dataFixing));
+            parameters.Add(new DataParameter("DataFixing", DataType.Date, dataFixing));
             return instance.GetEntityDataInfo<Cambio>("Cambio", parameters);
         }
 
@@ -547,7 +547,7 @@ namespace Pellarex.Common
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CodDivisaDoc", DataType.String, codDivisaDoc));
             parameters.Add(new DataParameter("Fixing", DataType.Decimal, fixing));
-            parameters.Add(new DataParameter("DataFixing", DataType.DateTime, dataFixing));
+            parameters.Add(new DataParameter("DataFixing", DataType.Date, dataFixing));
             return instance.GetEntityDataInfo<Cambio>("Cambio", parameters);
         }
 
@@ -565,7 +565,7 @@ namespace Pellarex.Common
         public static ParametriIva GetParametriIva(this EDIAbstractFactoryBase instance, DateTime data)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("dataIva", DataType.DateTime, data));
+            parameters.Add(new DataParameter("dataIva", DataType.Date, data));
             return instance.GetEntityDataInfo<ParametriIva>("ParametriIva", parameters);
         }
 
@@ -606,7 +606,7 @@ namespace Pellarex.Common
         public static ParametriIvaAttivita GetParametriIvaAttivita(this EDIAbstractFactoryBase instance, DateTime data, String codAttivita)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("dataIva", DataType.DateTime, data));
+            parameters.Add(new DataParameter("dataIva", DataType.Date, data));
             parameters.Add(new DataParameter("codAttivita", DataType.String, codAttivita));
             return instance.GetEntityDataInfo<ParametriIvaAttivita>("ParametriIvaAttivita", parameters);
         }
@@ -624,9 +624,9 @@ namespace Pellarex.Common
             DateTime dataFineAnnoPrec = new DateTime(anno - 1, 12, 31);
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("dataIva", DataType.DateTime, data));
-            parameters.Add(new DataParameter("dataInizioAnnoPrec", DataType.DateTime, dataInizioAnnoPrec));
-            parameters.Add(new DataParameter("dataFineAnnoPrec", DataType.DateTime, dataFineAnnoPrec));
+            parameters.Add(new DataParameter("dataIva", DataType.Date, data));
+            parameters.Add(new DataParameter("dataInizioAnnoPrec", DataType.Date, dataInizioAnnoPrec));
+            parameters.Add(new DataParameter("dataFineAnnoPrec", DataType.Date, dataFineAnnoPrec));
             parameters.Add(new DataParameter("codAttivita", DataType.String, codAttivita));
             return instance.GetEntityDataInfo<ParametriIvaAttivitaPlafond>("ParametriIvaAttivitaPlafond", parameters);
         }
@@ -642,9 +642,9 @@ namespace Pellarex.Common
             DateTime dataFineAnnoPrec = new DateTime(anno - 1, 12, 31);
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("dataIva", DataType.DateTime, dataIva));
-            parameters.Add(new DataParameter("dataInizioAnnoPrec", DataType.DateTime, dataInizioAnnoPrec));
-            parameters.Add(new DataParameter("dataFineAnnoPrec", DataType.DateTime, dataFineAnnoPrec));
+            parameters.Add(new DataParameter("dataIva", DataType.Date, dataIva));
+            parameters.Add(new DataParameter("dataInizioAnnoPrec", DataType.Date, dataInizioAnnoPrec));
+            parameters.Add(new DataParameter("dataFineAnnoPrec", DataType.Date, dataFineAnnoPrec));
             return instance.GetEntityDataInfo<ParametriIvaPlafond>("ParametriIvaPlafond", parameters);
         }
 
@@ -973,7 +973,7 @@ namespace Pellarex.Common
         public static NumerazioneDocumento GetNumerazioneSegnalazioneDifetti(this EDIAbstractFactoryBase instance, System.DateTime dataSegnalazione, string codiceClasse)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("DataSegnalazione", DataType.DateTime, dataSegnalazione));
+            parameters.Add(new DataParameter("DataSegnalazione", DataType.Date, dataSegnalazione));
             parameters.Add(new DataParameter("CodiceNumerazione", DataType.String, codiceClasse));
             return instance.GetEntityDataInfo<NumerazioneDocumento>("NumerazioneSegnalazioneDifetti", parameters);
         }
@@ -998,7 +998,7 @@ namespace Pellarex.Common
             Int64 idLog = Logger.StartTime("---- GetNumerazioneDocumento ----");
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("TipoDocumento", DataType.Int, tipoDocumento));
-            parameters.Add(new DataParameter("DataRegistrazione", DataType.DateTime, dataRegistrazione));
+            parameters.Add(new DataParameter("DataRegistrazione", DataType.Date, dataRegistrazione));
             parameters.Add(new DataParameter("TipoFamiglia", DataType.Int, tipoFamiglia));
             parameters.Add(new DataParameter("TipoRegistro", DataType.Int, tipoRegistro));
             parameters.Add(new DataParameter("CodiceNumerazione", DataType.String, codiceNumerazione));
@@ -1032,7 +1032,7 @@ namespace Pellarex.Common
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("TipoState", DataType.String, tipoState));
-            parameters.Add(new DataParameter("DataRegistrazione", DataType.DateTime, dataRegistrazione));
+            parameters.Add(new DataParameter("DataRegistrazione", DataType.Date, dataRegistrazione));
             return instance.GetEntityDataInfo<NumerazioneSaveState>("NumerazioneSaveState", parameters);
         }
 
@@ -1584,7 +1584,7 @@ namespace Pellarex.Common
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, tipoAnagrafica));
             parameters.Add(new DataParameter("idAnagrafica", DataType.Int, idAnagrafica));
-            parameters.Add(new DataParameter("data", DataType.DateTime, dataDocumento));
+            parameters.Add(new DataParameter("data", DataType.Date, dataDocumento));
             return instance.GetEntityDataInfo<DichiarazioneIntento>("DichiarazioneIntento", parameters);
         }
 
@@ -1592,7 +1592,7 @@ namespace Pellarex.Common
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("idDichiarazione", DataType.Int, idDichiarazione));
-            parameters.Add(new DataParameter("data", DataType.DateTime, dataDocumento));
+            parameters.Add(new DataParameter("data", DataType.Date, dataDocumento));
             return instance.GetEntityDataInfo<DichiarazioneIntento>("DichiarazioneIntento", parameters);
         }
 
@@ -1605,8 +1605,8 @@ namespace Pellarex.Common
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, tipoAnagrafica));
             parameters.Add(new DataParameter("idAnagrafica", DataType.Int, idAnagrafica));
-            parameters.Add(new DataParameter("data", DataType.DateTime, dataInizio));
-            parameters.Add(new DataParameter("dataFine", DataType.DateTime, dataFine));
+            parameters.Add(new DataParameter("data", DataType.Date, dataInizio));
+            parameters.Add(new DataParameter("dataFine", DataType.Date, dataFine));
             parameters.Add(new DataParameter("idDichiarazioneDaEscludere", DataType.Int, idDichiarazioneDaEscludere));
             return instance.GetEntityDataInfo<DichiarazioneIntento>("DichiarazioneIntento", parameters);
         }
@@ -1631,7 +1631,7 @@ namespace Pellarex.Common
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("codCausale", DataType.String, causale));
             parameters.Add(new DataParameter("IdAnagrafica", DataType.Int, idAnagrafica));
-            parameters.Add(new DataParameter("DataCompetenza", DataType.DateTime, dataCompetenza));
+            parameters.Add(new DataParameter("DataCompetenza", DataType.Date, dataCompetenza));
             return instance.GetEntityDataInfo<CausaliPercipienti>("CausaliPercipienti", parameters);
         }
 
@@ -2305,8 +2305,8 @@ namespace Pellarex.Common
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@Calendario", DataType.String, calendario));
-            parameters.Add(new DataParameter("@Dal", DataType.DateTime, dal));
-            parameters.Add(new DataParameter("@Al", DataType.DateTime, al));
+            parameters.Add(new DataParameter("@Dal", DataType.Date, dal));
+            parameters.Add(new DataParameter("@Al", DataType.Date, al));
             return instance.GetEntityDataInfo<CalendarioGiorni>("CalendarioGiorni", parameters);
         }
 

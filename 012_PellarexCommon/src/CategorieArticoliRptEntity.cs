@@ -6,7 +6,7 @@ namespace Pellarex.Common
     /// <summary>
     /// This is the filter for the item category report. Its contract namespace and member names
     /// form the WCF wire contract, so renaming a property or changing the namespace breaks the
-    /// other side until both ends match. Every selection below uses Operator.EqualTo, so each code
+    /// other side until both ends match. Every selection below uses Operator.Equal, so each code
     /// matches one exact value, never a range.
     /// </summary>
     [DataContract( Namespace = "http://www.pellarex.it/entity" )]
@@ -57,7 +57,7 @@ namespace Pellarex.Common
         /// </summary>
         [DataMember]
         [DataParameter( Group = "LocationParameters" )]
-        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodMerc", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodMerc", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string CategoriaMerceologica
         {
@@ -86,7 +86,7 @@ namespace Pellarex.Common
 
         [DataMember]
         [DataParameter( Group = "LocationParameters" )]
-        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodStat", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodStat", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string CategoriaStatistica
         {
@@ -105,7 +105,7 @@ namespace Pellarex.Common
 
         [DataMember]
         [DataParameter( Group = "LocationParameters" )]
-        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodFamiglia", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodFamiglia", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string Famiglia
         {
@@ -124,7 +124,7 @@ namespace Pellarex.Common
 
         [DataMember]
         [DataParameter( Group = "LocationParameters" )]
-        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodClasse", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodClasse", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string Classe
         {
@@ -143,7 +143,7 @@ namespace Pellarex.Common
 
         [DataMember]
         [DataParameter( Group = "LocationParameters" )]
-        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodNatura", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodNatura", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string Natura
         {
@@ -162,7 +162,7 @@ namespace Pellarex.Common
 
         [DataMember]
         [DataParameter( Group = "LocationParameters" )]
-        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodMarca", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodMarca", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string Marca
         {
@@ -181,7 +181,7 @@ namespace Pellarex.Common
 
         [DataMember]
         [DataParameter( Group = "LocationParameters" )]
-        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodModello", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodModello", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string Modello
         {
@@ -200,7 +200,7 @@ namespace Pellarex.Common
 
         [DataMember]
         [DataParameter( Group = "LocationParameters" )]
-        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodCatProvvArt", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodCatProvvArt", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string CategoriaProvvigioni
         {
@@ -219,7 +219,7 @@ namespace Pellarex.Common
 
         [DataMember]
         [DataParameter( Group = "LocationParameters" )]
-        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodReparto", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodReparto", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string Reparto
         {
@@ -238,7 +238,7 @@ namespace Pellarex.Common
 
         [DataMember]
         [DataParameter( Group = "LocationParameters" )]
-        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodCategoriaVal", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "CodCategoriaVal", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string CategoriaValorizzazione
         {
@@ -320,7 +320,7 @@ namespace Pellarex.Common
         /// </summary>
         [DataMember]
         [Column( Name = "CodCatClassificazioniClientiMacro" )]
-        [DataParameter( Group = "RecordSelections", TableName = "STDAnagraficaClienti", FieldName = "CodCatClassificazioniClientiMacro", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter( Group = "RecordSelections", TableName = "STDAnagraficaClienti", FieldName = "CodCatClassificazioniClientiMacro", Operator = Operator.Equal, IgnoreIfDefault = true)]
         [StringLen( 10 )]
         public string CategoriaClassificazioniClientiMacro
         {
@@ -339,7 +339,7 @@ namespace Pellarex.Common
 
         [DataMember]
         [Column( Name = "CodCatClassificazioniClienti" )]
-        [DataParameter(Group = "RecordSelections", TableName = "STDAnagraficaClienti", FieldName = "CodCatClassificazioniClienti", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "STDAnagraficaClienti", FieldName = "CodCatClassificazioniClienti", Operator = Operator.Equal, IgnoreIfDefault = true)]
         [StringLen( 10 )]
         public string CategoriaClassificazioniClienti
         {
@@ -358,7 +358,7 @@ namespace Pellarex.Common
 
         [DataMember]
         [Column( Name = "CodCatClassificazioniClientiSotto" )]
-        [DataParameter(Group = "RecordSelections", TableName = "STDAnagraficaClienti", FieldName = "CodCatClassificazioniClientiSotto", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "STDAnagraficaClienti", FieldName = "CodCatClassificazioniClientiSotto", Operator = Operator.Equal, IgnoreIfDefault = true)]
         [StringLen( 10 )]
         public string CategoriaClassificazioniClientiSotto
         {
@@ -397,7 +397,7 @@ namespace Pellarex.Common
         /// </summary>
         [DataMember]
         [Column( Name = "CodCatClassificazioniFornitoriMacro" )]
-        [DataParameter( Group = "RecordSelections", TableName = "STDAnagraficaFornitori", FieldName = "CodCatClassificazioniFornitoriMacro", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "STDAnagraficaFornitori", FieldName = "CodCatClassificazioniFornitoriMacro", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string CategoriaClassificazioniFornitoriMacro
         {
@@ -415,7 +415,7 @@ namespace Pellarex.Common
         }
 
         [DataMember]
-        [DataParameter( Group = "RecordSelections", TableName = "STDAnagraficaFornitori", FieldName = "CodCatClassificazioniFornitori", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "STDAnagraficaFornitori", FieldName = "CodCatClassificazioniFornitori", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string CategoriaClassificazioniFornitori
         {
@@ -433,7 +433,7 @@ namespace Pellarex.Common
         }
 
         [DataMember]
-        [DataParameter( Group = "RecordSelections", TableName = "STDAnagraficaFornitori", FieldName = "CodCatClassificazioniFornitoriSotto", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+        [DataParameter( Group = "RecordSelections", TableName = "STDAnagraficaFornitori", FieldName = "CodCatClassificazioniFornitoriSotto", Operator = Operator.Equal, IgnoreIfDefault = true )]
         [StringLen( 10 )]
         public string CategoriaClassificazioniFornitoriSotto
         {

@@ -183,7 +183,7 @@ namespace Pellarex.Common
         /// </summary>
         private DateTime mDataDisponibile;
         [DataMember()]
-        [DynamicDate(DefaultValue = DynamicDateValues.Oggi)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataDisponibile
         {
             get
@@ -207,7 +207,7 @@ namespace Pellarex.Common
         private DateTime mDataPresuntoDisponibile;
         [DataMember()]
         [DataParameter(Name = "", Group = "Filtri, Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Nessuno)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataPresuntoDisponibile
         {
             get
@@ -310,7 +310,7 @@ namespace Pellarex.Common
 
         private DateTime mDataDocumento;
         [DataMember()]
-        [DynamicDate(DefaultValue = DynamicDateValues.Oggi)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataDocumento
         {
             get
@@ -330,7 +330,7 @@ namespace Pellarex.Common
 
         private DateTime mDataRegistrazione;
         [DataMember()]
-        [DynamicDate(DefaultValue = DynamicDateValues.Oggi)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             get
@@ -593,7 +593,7 @@ namespace Pellarex.Common
 
         private DateTime mDataRegistrazioneDa;
         [DataMember()]
-        [DynamicDate(DefaultValue = DynamicDateValues.Nessuno)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         [DataParameter(Name = "", Group = "Filtri, Impostazioni")]
         public DateTime DataRegistrazioneDa
         {
@@ -614,7 +614,7 @@ namespace Pellarex.Common
 
         private DateTime mDataRegistrazioneA;
         [DataMember()]
-        [DynamicDate(DefaultValue = DynamicDateValues.Nessuno)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         [DataParameter(Name = "", Group = "Filtri, Impostazioni")]
         public DateTime DataRegistrazioneA
         {
@@ -635,7 +635,7 @@ namespace Pellarex.Common
 
         private DateTime mDataDocumentoDa;
         [DataMember()]
-        [DynamicDate(DefaultValue = DynamicDateValues.Nessuno)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         [DataParameter(Name = "", Group = "Filtri, Impostazioni")]
         public virtual DateTime DataDocumentoDa
         {
@@ -656,7 +656,7 @@ namespace Pellarex.Common
 
         private DateTime mDataDocumentoA;
         [DataMember()]
-        [DynamicDate(DefaultValue = DynamicDateValues.Nessuno)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         [DataParameter(Name = "", Group = "Filtri, Impostazioni")]
         public virtual DateTime DataDocumentoA
         {

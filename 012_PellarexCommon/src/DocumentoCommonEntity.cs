@@ -402,7 +402,7 @@ namespace Pellarex.Common
                     rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                     {
                         Predicate = a => { return (String.IsNullOrWhiteSpace(a.Causale1) || String.IsNullOrWhiteSpace(a.Deposito1)) && (a.GestitoDettagli || a.GestitoVarianti || (a.Deposito1_GestisceUbicazioni && !a.Deposito1_UbicazioniFacoltative) || (a.Deposito2_GestisceUbicazioni && !a.Deposito2_UbicazioniFacoltative)); },
-                        Message = row => new MessageItem("Impostare sulla riga {0} causale e deposito", -1, MessageType.Validation, row.NumeroRiga.ToString())
+                        Message = row => new MessageItem("Impostare sulla riga {0} causale e deposito", -1, MessageType.Warning, row.NumeroRiga.ToString())
                     });
                 }
                 else
@@ -410,7 +410,7 @@ namespace Pellarex.Common
                     rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                     {
                         Predicate = a => { return (String.IsNullOrWhiteSpace(a.Causale1) || String.IsNullOrWhiteSpace(a.Deposito1)) && (a.GestitoDettagli || a.GestitoVarianti) && a.DaFatturare == false; },
-                        Message = row => new MessageItem("Impostare sulla riga {0} causale e deposito", -1, MessageType.Validation, row.NumeroRiga.ToString())
+                        Message = row => new MessageItem("Impostare sulla riga {0} causale e deposito", -1, MessageType.Warning, row.NumeroRiga.ToString())
                     });
                 }
 
@@ -424,7 +424,7 @@ namespace Pellarex.Common
                     rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                     {
                         Predicate = a => { return a.GestitoDettagli && a.NrDettaglioMovimentazione == 0 && a.DaFatturare == false && a.Causale1_MovimentoAValore; },
-                        Message = row => new MessageItem("Impostare sulla riga {0} i dettagli", -1, MessageType.Validation, row.NumeroRiga.ToString())
+                        Message = row => new MessageItem("Impostare sulla riga {0} i dettagli", -1, MessageType.Warning, row.NumeroRiga.ToString())
                     });
 
                     // For transfers the "<Da Assegnare>" placeholder counts as an unset lot or
@@ -433,7 +433,7 @@ namespace Pellarex.Common
                     rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                     {
                         Predicate = a => { return a.Causale1_MovimentoDaDepositoADeposito && a.GestitoDettagli && a.DaFatturare == false && a.IdLotto == 0 && (String.IsNullOrEmpty(a.Lotto) || a.Lotto == "<Da Assegnare>") && (a.IdMatricola == 0 && String.IsNullOrEmpty(a.Matricola) || a.Matricola == "<Da Assegnare>"); },
-                        Message = row => new MessageItem("Impostare sulla riga {0} i dettagli", -1, MessageType.Validation, row.NumeroRiga.ToString())
+                        Message = row => new MessageItem("Impostare sulla riga {0} i dettagli", -1, MessageType.Warning, row.NumeroRiga.ToString())
                     });
 
                     // Lots are required unless the article loads them automatically on a Positivo
@@ -442,13 +442,13 @@ namespace Pellarex.Common
                     rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                     {
                         Predicate = a => { return a.GestitoLotti && a.NrDettaglioMovimentazione == 0 && a.DaFatturare == false && ((a.LottiCaricoAutomatico == false && a.Causale1_FlagQtaDisponibile == Segno.Positivo) || (a.LottiScaricoAutomatico == false && a.Causale1_FlagQtaDisponibile == Segno.Negativo)); },
-                        Message = row => new MessageItem("Impostare sulla riga {0} i dettagli", -1, MessageType.Validation, row.NumeroRiga.ToString())
+                        Message = row => new MessageItem("Impostare sulla riga {0} i dettagli", -1, MessageType.Warning, row.NumeroRiga.ToString())
                     });
 
                     rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                     {
                         Predicate = a => { return a.GestitoMatricole && a.NrDettaglioMovimentazione == 0 && a.DaFatturare == false && ((a.MatricoleCaricoAutomatico == false && a.Causale1_FlagQtaDisponibile == Segno.Positivo) || (a.MatricoleScaricoAutomatico == false && a.Causale1_FlagQtaDisponibile == Segno.Negativo)); },
-                        Message = row => new MessageItem("Impostare sulla riga {0} i dettagli", -1, MessageType.Validation, row.NumeroRiga.ToString())
+                        Message = row => new MessageItem("Impostare sulla riga {0} i dettagli", -1, MessageType.Warning, row.NumeroRiga.ToString())
                     });
 
                     // The detail exists but carries no lot. The message names side 2's deposit
@@ -456,13 +456,13 @@ namespace Pellarex.Common
                     rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                     {
                         Predicate = a => { return a.GestitoLotti && a.NrDettaglioMovimentazione != 0 && a.DaFatturare == false && ((a.LottiCaricoAutomatico == false && a.IdLotto == 0 && String.IsNullOrWhiteSpace(a.Lotto) && a.Causale1_FlagQtaDisponibile == Segno.Positivo) || (a.LottiScaricoAutomatico == false && a.IdLotto == 0 && String.IsNullOrWhiteSpace(a.Lotto) && a.Causale1_FlagQtaDisponibile == Segno.Negativo)); },
-                        Message = row => new MessageItem("Impostare sulla riga {0} il lotto dell'articolo {1} relativo al dettaglio {2} nel deposito {3}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
+                        Message = row => new MessageItem("Impostare sulla riga {0} il lotto dell'articolo {1} relativo al dettaglio {2} nel deposito {3}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
                     });
 
                     rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                     {
                         Predicate = a => { return a.GestitoMatricole && a.NrDettaglioMovimentazione != 0 && a.DaFatturare == false && ((a.MatricoleCaricoAutomatico == false && a.IdMatricola == 0 && String.IsNullOrWhiteSpace(a.Matricola) && a.Causale1_FlagQtaDisponibile == Segno.Positivo) || (a.MatricoleScaricoAutomatico == false && a.IdMatricola == 0 && String.IsNullOrWhiteSpace(a.Matricola) && a.Causale1_FlagQtaDisponibile == Segno.Negativo)); },
-                        Message = row => new MessageItem("Impostare sulla riga {0} la matricola dell'articolo {1} relativo al dettaglio {2} nel deposito {3}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
+                        Message = row => new MessageItem("Impostare sulla riga {0} la matricola dell'articolo {1} relativo al dettaglio {2} nel deposito {3}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
                     });
 
                     // Locations are required for lines without lot or serial details and not moved
@@ -470,7 +470,7 @@ namespace Pellarex.Common
                     rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                     {
                         Predicate = a => { return a.GestitoDettagli == false && a.NrDettaglioMovimentazione == 0 && a.Causale1_MovimentoAValore == false && a.DaFatturare == false && ((a.Deposito1_GestisceUbicazioni && !a.Deposito1_UbicazioniFacoltative) || (a.Deposito2_GestisceUbicazioni && !a.Deposito2_UbicazioniFacoltative)); },
-                        Message = row => new MessageItem("Impostare sulla riga {0} le coordinate", -1, MessageType.Validation, row.NumeroRiga.ToString())
+                        Message = row => new MessageItem("Impostare sulla riga {0} le coordinate", -1, MessageType.Warning, row.NumeroRiga.ToString())
                     });
 
                     // Deferred query, evaluated again for each row in the variant rule below. It
@@ -484,7 +484,7 @@ namespace Pellarex.Common
                     rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                     {
                         Predicate = a => { return a.GestitoVarianti && ((a.NumeroVarianti == 1 && a.IdVariante1 == 0) || (a.NumeroVarianti == 2 && (a.IdVariante1 == 0 || a.IdVariante2 == 0)) || (a.NumeroVarianti == 3 && (a.IdVariante1 == 0 || a.IdVariante2 == 0 || a.IdVariante3 == 0)) || (a.NumeroVarianti == 4 && (a.IdVariante1 == 0 || a.IdVariante2 == 0 || a.IdVariante3 == 0 || a.IdVariante4 == 0)) || (a.NumeroVarianti == 5 && (a.IdVariante1 == 0 || a.IdVariante2 == 0 || a.IdVariante3 == 0 || a.IdVariante4 == 0 || a.IdVariante5 == 0))) && nrRigaRigheDaEscludere.Contains(a.NumeroRiga) == false; },
-                        Message = row => new MessageItem("Impostare sulla riga {0} le varianti", -1, MessageType.Validation, row.NumeroRiga.ToString())
+                        Message = row => new MessageItem("Impostare sulla riga {0} le varianti", -1, MessageType.Warning, row.NumeroRiga.ToString())
                     });
                 }
             }
@@ -496,7 +496,7 @@ namespace Pellarex.Common
             rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
             {
                 Predicate = a => { return (a.GestitoMatricole && (a.QuantitaDettaglioBase < 0 || a.QuantitaDettaglioBase > 1) && a.NrDettaglioMovimentazione != 0 && (TipoDocumentoCollegato != TipologiaDocumento.DocumentoInterno || a.IdMatricola != -1) && DaConversione == false); },
-                Message = row => new MessageItem("La quantità base della matricola {0} al deposito {1} dell'articolo {2} relative al dettaglio {3} alla riga {4} non è unitaria", -1, MessageType.Validation, row.Matricola, row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NumeroRiga.ToString())
+                Message = row => new MessageItem("La quantità base della matricola {0} al deposito {1} dell'articolo {2} relative al dettaglio {3} alla riga {4} non è unitaria", -1, MessageType.Warning, row.Matricola, row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NumeroRiga.ToString())
             });
 
             // For these two types, lot or serial lines need causale 1, and causale 2 too when
@@ -506,7 +506,7 @@ namespace Pellarex.Common
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return (a.GestitoMatricole || a.GestitoLotti) && (String.IsNullOrWhiteSpace(a.Causale1) || (a.Causale1_MovimentoDaDepositoADeposito && String.IsNullOrWhiteSpace(a.Causale2))); },
-                    Message = row => new MessageItem("L'articolo {0} è gestito a dettagli: impostare causale e deposito sulla riga {1}", -1, MessageType.Validation, row.Articolo, row.NumeroRiga.ToString())
+                    Message = row => new MessageItem("L'articolo {0} è gestito a dettagli: impostare causale e deposito sulla riga {1}", -1, MessageType.Warning, row.Articolo, row.NumeroRiga.ToString())
                 });
             }
 
@@ -529,7 +529,7 @@ namespace Pellarex.Common
 
             foreach (var item in duplicateLista)
             {
-                messageList.Add(new MessageItem("La matricola {0} dell'articolo {1} è duplicata", -1, MessageType.Validation, item.Matricola, item.Articolo));
+                messageList.Add(new MessageItem("La matricola {0} dell'articolo {1} è duplicata", -1, MessageType.Warning, item.Matricola, item.Articolo));
             }
 
             // Side 2 is grouped separately, so the same serial on the source and destination of a
@@ -544,7 +544,7 @@ namespace Pellarex.Common
 
             foreach (var item in duplicateListaDestinazione)
             {
-                messageList.Add(new MessageItem("La matricola {0} dell'articolo {1} è duplicata", -1, MessageType.Validation, item.Matricola, item.Articolo));
+                messageList.Add(new MessageItem("La matricola {0} dell'articolo {1} è duplicata", -1, MessageType.Warning, item.Matricola, item.Articolo));
             }
         }
 
@@ -577,7 +577,7 @@ namespace Pellarex.Common
             var righeDettagliateIncompleti = GetRigheDettagliate().Where(righe => DettagliFacoltativiCompleti(righe) == false).Select(righe => righe.NumeroRiga);
             foreach (int item in righeDettagliateIncompleti)
             {
-                messageList.Add(new MessageItem("I dettagli sulla riga {0} non sono completi", -1, MessageType.Validation, item.ToString()));
+                messageList.Add(new MessageItem("I dettagli sulla riga {0} non sono completi", -1, MessageType.Warning, item.ToString()));
             }
         }
 
@@ -761,7 +761,7 @@ namespace Pellarex.Common
 
                         return ((caso1) && (!a.SoloDettagliFittizi && a.QuantitaRiga != a.QuantitaDettaglio));
                     },
-                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
+                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
                 });
             }
             else
@@ -771,49 +771,49 @@ namespace Pellarex.Common
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return (a.MatricoleScaricoAutomatico || a.LottiScaricoAutomatico) && (int)a.Causale1_FlagQtaDisponibile == -1 && a.QuantitaRiga != a.QuantitaDettaglio; },
-                    Message = row => new MessageItem("Non è stato possibile scaricare automaticamente {0} per mancanza di disponibilità alla riga {1} per il deposito {2}", -1, MessageType.Validation, row.GestitoLotti ? "i lotti" : "le matricole", row.NumeroRiga.ToString(), row.Deposito1)
+                    Message = row => new MessageItem("Non è stato possibile scaricare automaticamente {0} per mancanza di disponibilità alla riga {1} per il deposito {2}", -1, MessageType.Warning, row.GestitoLotti ? "i lotti" : "le matricole", row.NumeroRiga.ToString(), row.Deposito1)
                 });
 
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return (a.MatricoleScaricoAutomatico || a.LottiScaricoAutomatico) && (int)a.Causale2_FlagQtaDisponibile == -1 && a.QuantitaRiga != a.QuantitaDettaglio; },
-                    Message = row => new MessageItem("Non è stato possibile scaricare automaticamente {0} per mancanza di disponibilità alla riga {1} per il deposito {2}", -1, MessageType.Validation, row.GestitoLotti ? "i lotti" : "le matricole", row.NumeroRiga.ToString(), row.Deposito1)
+                    Message = row => new MessageItem("Non è stato possibile scaricare automaticamente {0} per mancanza di disponibilità alla riga {1} per il deposito {2}", -1, MessageType.Warning, row.GestitoLotti ? "i lotti" : "le matricole", row.NumeroRiga.ToString(), row.Deposito1)
                 });
 
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return (a.MatricoleCaricoAutomatico || a.LottiCaricoAutomatico) && a.Causale1_FlagQtaDisponibile == Segno.Positivo && a.QuantitaRiga != a.QuantitaDettaglio; },
-                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
+                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
                 });
 
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return (a.MatricoleCaricoAutomatico || a.LottiCaricoAutomatico) && a.Causale2_FlagQtaDisponibile == Segno.Positivo && a.QuantitaRiga != a.QuantitaDettaglio; },
-                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
+                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
                 });
 
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return ((a.MatricoleScaricoAutomatico == false || a.LottiScaricoAutomatico == false) && (int)a.Causale1_FlagQtaDisponibile == -1 && a.QuantitaRiga != a.QuantitaDettaglio); },
-                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
+                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
                 });
 
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return ((a.MatricoleScaricoAutomatico == false || a.LottiScaricoAutomatico == false) && (int)a.Causale2_FlagQtaDisponibile == -1 && a.QuantitaRiga != a.QuantitaDettaglio); },
-                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
+                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
                 });
 
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return ((a.MatricoleCaricoAutomatico == false || a.LottiCaricoAutomatico == false) && a.Causale1_FlagQtaDisponibile == Segno.Positivo && a.QuantitaRiga != a.QuantitaDettaglio); },
-                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
+                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
                 });
 
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return ((a.MatricoleCaricoAutomatico == false || a.LottiCaricoAutomatico == false) && a.Causale2_FlagQtaDisponibile == Segno.Positivo && a.QuantitaRiga != a.QuantitaDettaglio); },
-                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
+                    Message = row => new MessageItem("La quantità della riga {0} per il deposito {1} è diversa dalla quantità dei dettagli: la quantità di riga è {2} {4} mentre quella dei dettagli è {3} {4}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2, row.QuantitaRiga.ToString(formatNumber), row.QuantitaDettaglio.ToString(formatNumber), row.UnitaMisura)
                 });
             }
 
@@ -829,25 +829,25 @@ namespace Pellarex.Common
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return ((a.GestitoLotti && a.IdLotto == 0 && (String.IsNullOrWhiteSpace(a.Lotto) || a.Lotto == "<Da Assegnare>") && (int)a.Causale1_FlagQtaDisponibile == -1)); },
-                    Message = row => new MessageItem("Impostare sulla riga {0} il lotto dell'articolo {1} relativo al dettaglio {2} nel deposito {3}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
+                    Message = row => new MessageItem("Impostare sulla riga {0} il lotto dell'articolo {1} relativo al dettaglio {2} nel deposito {3}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
                 });
 
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return ((a.GestitoLotti && a.IdLotto == 0 && (String.IsNullOrWhiteSpace(a.Lotto) || a.Lotto == "<Da Assegnare>") && (int)a.Causale2_FlagQtaDisponibile == -1)); },
-                    Message = row => new MessageItem("Impostare sulla riga {0} il lotto dell'articolo {1} relativo al dettaglio {2} nel deposito {3}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
+                    Message = row => new MessageItem("Impostare sulla riga {0} il lotto dell'articolo {1} relativo al dettaglio {2} nel deposito {3}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
                 });
 
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return ((a.GestitoMatricole && a.IdMatricola == 0 && (String.IsNullOrWhiteSpace(a.Matricola) || a.Matricola == "<Da Assegnare>") && (int)a.Causale1_FlagQtaDisponibile == -1)); },
-                    Message = row => new MessageItem("Impostare sulla riga {0} la matricola dell'articolo {1} relativo al dettaglio {2} nel deposito {3}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
+                    Message = row => new MessageItem("Impostare sulla riga {0} la matricola dell'articolo {1} relativo al dettaglio {2} nel deposito {3}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
                 });
 
                 rows.Add(new RowValidationDettagli<RigaDocumentoDettagliata>()
                 {
                     Predicate = a => { return ((a.GestitoMatricole && a.IdMatricola == 0 && (String.IsNullOrWhiteSpace(a.Matricola) || a.Matricola == "<Da Assegnare>") && (int)a.Causale2_FlagQtaDisponibile == -1)); },
-                    Message = row => new MessageItem("Impostare sulla riga {0} la matricola dell'articolo {1} relativo al dettaglio {2} nel deposito {3}", -1, MessageType.Validation, row.NumeroRiga.ToString(), row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
+                    Message = row => new MessageItem("Impostare sulla riga {0} la matricola dell'articolo {1} relativo al dettaglio {2} nel deposito {3}", -1, MessageType.Warning, row.NumeroRiga.ToString(), row.Articolo, row.NrDettaglioMovimentazione == 0 ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
                 });
             }
 
@@ -1212,7 +1212,7 @@ namespace Pellarex.Common
             param.IsRigaDocumentoImportata = righeImportate != null && righeImportate.Count() != 0;
 
             // Imported lines are read-only, except in a BollaSostituzione.
-            param.IsReadOnly = EntityState == CardEntityState.ReadOnly || (param.IsRigaDocumentoImportata && (TipoDocumento != TipologiaDocumento.BollaSostituzione));
+            param.IsReadOnly = EntityState == CardEntityState.None || (param.IsRigaDocumentoImportata && (TipoDocumento != TipologiaDocumento.BollaSostituzione));
             param.TipoFamiglia = TipoFamiglia;
             param.TipoDocumento = TipoDocumento;
             param.FromMorphing = false;
@@ -1285,7 +1285,7 @@ namespace Pellarex.Common
             if (dettagliNuovi.Slave != null)
             {
                 List<RigaDettaglioMovimentazioneBase> dettagliNuovoTotali = dettagliNuovi.UnfilteredSlave.ToList();
-                dettagliNuovoTotali.ForEach(a => { a.State = EntityState.New; a.IdDocumento = IdDocumento; });
+                dettagliNuovoTotali.ForEach(a => { a.State = EntityState.Added; a.IdDocumento = IdDocumento; });
                 DettagliMovimentazione.AddRange(dettagliNuovoTotali);
             }
             return retVal;
@@ -1358,7 +1358,7 @@ namespace Pellarex.Common
 
             // Every kept detail is treated as new and bound to this document, whatever state it
             // had before.
-            dettagliNuoviToSave.ForEach(a => { a.State = EntityState.New; a.IdDocumento = IdDocumento; });
+            dettagliNuoviToSave.ForEach(a => { a.State = EntityState.Added; a.IdDocumento = IdDocumento; });
 
 
             if (TipoDocumento == TipologiaDocumento.PackingList && originaliCachati != null)
@@ -1623,7 +1623,7 @@ namespace Pellarex.Common
 
             RigaDettaglioEvasioneCommon dettaglioEvasione = new RigaDettaglioEvasioneCommon();
 
-            dettaglioEvasione.State = EntityState.New;
+            dettaglioEvasione.State = EntityState.Added;
             dettaglioEvasione.IdDocumento = IdDocumento;
             dettaglioEvasione.IdRiga = rigaDettaglioMovimentazione.IdRiga;
             dettaglioEvasione.NrDettaglio = rigaDettaglioMovimentazione.NrDettaglio;
@@ -1710,7 +1710,7 @@ namespace Pellarex.Common
             if (riga.Causale1_MovimentoDaDepositoADeposito)
             {
                 newRigaDettagliMovimentazione = new RigaDettaglioMovimentazioneBase();
-                newRigaDettagliMovimentazione.State = EntityState.New;
+                newRigaDettagliMovimentazione.State = EntityState.Added;
                 newRigaDettagliMovimentazione.IdDocumento = IdDocumento;
                 newRigaDettagliMovimentazione.IdRiga = riga.IdRiga;
                 newRigaDettagliMovimentazione.NrDettaglio = 2;
@@ -1803,7 +1803,7 @@ namespace Pellarex.Common
             RigaDettaglioMovimentazioneBase newRigaDettagliMovimentazione = null;
 
             newRigaDettagliMovimentazione = new RigaDettaglioMovimentazioneBase();
-            newRigaDettagliMovimentazione.State = EntityState.New;
+            newRigaDettagliMovimentazione.State = EntityState.Added;
             newRigaDettagliMovimentazione.IdDocumento = IdDocumento;
             newRigaDettagliMovimentazione.IdRiga = riga.IdRiga;
             newRigaDettagliMovimentazione.NrDettaglio = 1;

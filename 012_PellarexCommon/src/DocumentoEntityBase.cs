@@ -98,7 +98,7 @@ namespace Pellarex.Common
         {
             get
             {
-                return this.EntityState != CardEntityState.New;
+                return this.EntityState != CardEntityState.Added;
             }
         }
 

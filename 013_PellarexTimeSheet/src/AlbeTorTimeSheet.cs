@@ -25,7 +25,7 @@ namespace Pellarex.TimeSheet
             // without any check.
             DataParameters dataParameters = new DataParameters()
                                                                 {
-                                                                    new DataParameter("CodRegimeOrario", DataType.STRING,codRegimeOrario),
+                                                                    new DataParameter("CodRegimeOrario", DataType.String,codRegimeOrario),
                                                                 };
 
             return instance.GetEntityDataInfo<RegimeOrario>("RegimeOrario", dataParameters);
@@ -57,7 +57,7 @@ namespace Pellarex.TimeSheet
         {
             DataParameters dataParameters = new DataParameters()
                                                                 {
-                                                                    new DataParameter("IdTrasferta", DataType.STRING,idTrasferta),
+                                                                    new DataParameter("IdTrasferta", DataType.String,idTrasferta),
                                                                 };
 
             return instance.GetEntityDataInfo<Trasferta>("Trasferta", dataParameters);
@@ -99,7 +99,7 @@ namespace Pellarex.TimeSheet
             // selects by worker and period end date.
             DataParameters dataParameters = new DataParameters()
                                                                 {
-                                                                    new DataParameter("IdInquadramento", DataType.INT32,idInquadramento),
+                                                                    new DataParameter("IdInquadramento", DataType.Int,idInquadramento),
                                                                 };
 
             return instance.GetEntityDataInfo<Inquadramento>("Inquadramento", dataParameters);
@@ -119,8 +119,8 @@ namespace Pellarex.TimeSheet
             // termination date that closes the period.
             DataParameters dataParameters = new DataParameters()
                                                                 {
-                                                                    new DataParameter("CodOperaio", DataType.STRING,codOperaio),
-                                                                    new DataParameter("DataFinePeriodo", DataType.DATE,dataFinePeriodo),
+                                                                    new DataParameter("CodOperaio", DataType.String,codOperaio),
+                                                                    new DataParameter("DataFinePeriodo", DataType.Date,dataFinePeriodo),
 
                                                                 };
 

@@ -106,7 +106,7 @@ namespace Pellarex.TimeSheet
 
         [DataMember, Column(Name = @"DataDocumento")]
         [NoTemplate]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [Required]
         public DateTime DataDocumento
         {
@@ -125,7 +125,7 @@ namespace Pellarex.TimeSheet
 
         [DataMember, Column(Name = @"DataInizio")]
         [Required]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataInizio
         {
             get { return this.mDataInizio; }
@@ -142,7 +142,7 @@ namespace Pellarex.TimeSheet
         }
 
         [DataMember, Column(Name = @"DataFine")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [Required]
         public DateTime DataFine
         {
@@ -260,7 +260,7 @@ namespace Pellarex.TimeSheet
         /// The number is pending only while the entity is new. Once saved or loaded, it is never
         /// reported as needing assignment.
         /// </summary>
-        public bool NumerazioneDaAssegnare => this.EntityState == CardEntityState.New;
+        public bool NumerazioneDaAssegnare => this.EntityState == CardEntityState.Added;
 
         [DataMember]
         public TipoRipartoAnalitico TipoRipartoCausaleAnalitica { get; protected set; }

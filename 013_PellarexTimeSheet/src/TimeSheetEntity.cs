@@ -131,7 +131,7 @@ namespace Pellarex.TimeSheet
         [NoTemplate]
         [DataMember]
         [Column(Name = "DataDocumento")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [Required]
         public DateTime DataDocumento
         {

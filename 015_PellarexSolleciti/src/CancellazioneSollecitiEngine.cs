@@ -172,7 +172,7 @@ namespace Pellarex.Solleciti
 			}
 
 			var parameters = Entity.GetDataParameters("Filtri");
-			var relTable1N = new PropertyRelation("IdSollecito", "IdSollecito", DataType.Integer);
+			var relTable1N = new PropertyRelation("IdSollecito", "IdSollecito", DataType.Int);
 			
 			// Master rows are sorted newest send date first, with ties broken by the highest
 			// IdSollecito.
@@ -202,7 +202,7 @@ namespace Pellarex.Solleciti
 			// vengono prelevati solo gli elementi selezionati
 			var param = new DataParameters();
 			// Any value other than Unselected counts as selected.
-			param.Add(new DataParameter("@IsSelectedUnSelected", DataType.Integer, TempTableColumnIsSelected.Unselected));
+			param.Add(new DataParameter("@IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
 
 			var t = CreateTempTable<RigaSollecitiDaEliminare>("RigheSollecitiDaEliminare", GetSqlSelezionati(), param);
 			Refresh(t);
@@ -272,12 +272,12 @@ namespace Pellarex.Solleciti
 		private void AggiornaEsito(TempTable tblDaAggiornare, RigaSollecitiDaEliminare riga, DataDB db)
 		{
 			var param = new DataParameters();
-			param.Add(new DataParameter("@IdSollecito", DataType.Integer, riga.IdSollecito));
+			param.Add(new DataParameter("@IdSollecito", DataType.Int, riga.IdSollecito));
 			param.Add(new DataParameter("@RagioneSociale", DataType.String, riga.RagioneSociale));
-			param.Add(new DataParameter("@DataInvio", DataType.DateTime, riga.DataInvio));
-			param.Add(new DataParameter("@TipoSollecito", DataType.Integer, riga.TipoSollecito));
+			param.Add(new DataParameter("@DataInvio", DataType.Date, riga.DataInvio));
+			param.Add(new DataParameter("@TipoSollecito", DataType.Int, riga.TipoSollecito));
 			param.Add(new DataParameter("@DescrizioneSollecito", DataType.String, riga.DescrizioneSollecito));
-			param.Add(new DataParameter("@DataEstrattoConto", DataType.DateTime, riga.DataEstrattoConto));
+			param.Add(new DataParameter("@DataEstrattoConto", DataType.Date, riga.DataEstrattoConto));
 
 			var strb = new StringBuilder();
 			strb.AppendFormat("INSERT INTO {0}", tblDaAggiornare.TableName);
@@ -289,9 +289,9 @@ namespace Pellarex.Solleciti
 		private void AggiornaEsitoNegativo(TempTable tblEsitoNegativo, int idSollecito, string messaggio, MessageType tipoErrore, DataDB db)
 		{
 			var param = new DataParameters();
-			param.Add(new DataParameter("@IdSollecito", DataType.Integer, idSollecito));
+			param.Add(new DataParameter("@IdSollecito", DataType.Int, idSollecito));
 			param.Add(new DataParameter("@Messaggio", DataType.String, messaggio));
-			param.Add(new DataParameter("@TipoErrore", DataType.Integer, tipoErrore));
+			param.Add(new DataParameter("@TipoErrore", DataType.Int, tipoErrore));
 
 			var strb = new StringBuilder();
 			strb.AppendFormat("INSERT INTO {0}", tblEsitoNegativo.TableName);
@@ -314,7 +314,7 @@ namespace Pellarex.Solleciti
 				DropTempTable(Entity.EsitoNegativo.Slave);
 			}
 
-			var relTable1N = new PropertyRelation("IdSollecito", "IdSollecito", DataType.Integer);
+			var relTable1N = new PropertyRelation("IdSollecito", "IdSollecito", DataType.Int);
 			// The positive outcome and the negative master share the layout from GetSqlSolleciti.
 			// The negative messages link to their reminder through IdSollecito.
 			var tEsitoPositivo = CreateTempTable<RigaSollecitiDaEliminare>(
@@ -558,11 +558,11 @@ namespace Pellarex.Solleciti
 			strb.Append("AND Dett.TipoSollecito = @TipoSollecito ");
 
 			var param = new DataParameters();
-			param.Add(new DataParameter("@IdSollecito", DataType.Integer, riga.IdSollecito));
-			param.Add(new DataParameter("@DataInvio", DataType.DateTime, riga.DataInvio));
-			param.Add(new DataParameter("@IdAnagrafica", DataType.Integer, riga.IdAnagrafica));
+			param.Add(new DataParameter("@IdSollecito", DataType.Int, riga.IdSollecito));
+			param.Add(new DataParameter("@DataInvio", DataType.Date, riga.DataInvio));
+			param.Add(new DataParameter("@IdAnagrafica", DataType.Int, riga.IdAnagrafica));
 			param.Add(new DataParameter("@CodDivisa", DataType.String, riga.CodDivisa));
-			param.Add(new DataParameter("@TipoSollecito", DataType.Integer, riga.TipoSollecito));
+			param.Add(new DataParameter("@TipoSollecito", DataType.Int, riga.TipoSollecito));
 
 			db.ExecuteRead(righeSentInSucc, strb.ToString(), param);
 

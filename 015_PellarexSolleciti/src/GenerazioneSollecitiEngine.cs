@@ -309,12 +309,12 @@ namespace Pellarex.Solleciti
             // shared by the header, rows, details and the returned result.
             var idNuovoSollecito = GetNextCounter("COGSollecitiTeste");
 
-            DataParameter dpIdSollecito = new DataParameter("@IdNuovoSollecito", DataType.Integer, idNuovoSollecito);
+            DataParameter dpIdSollecito = new DataParameter("@IdNuovoSollecito", DataType.Int, idNuovoSollecito);
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@DataEstratto", DataType.DateTime, Entity.DataScadenzaRefresh));
-            dataParameters.Add(new DataParameter("@DataInvio", DataType.DateTime, Entity.DataInvioSolleciti));
-            dataParameters.Add(new DataParameter("@UltimaModifica", DataType.DateTime, UserContext.Current.DataApplicazione));
+            dataParameters.Add(new DataParameter("@DataEstratto", DataType.Date, Entity.DataScadenzaRefresh));
+            dataParameters.Add(new DataParameter("@DataInvio", DataType.Date, Entity.DataInvioSolleciti));
+            dataParameters.Add(new DataParameter("@UltimaModifica", DataType.Date, UserContext.Current.DataApplicazione));
             dataParameters.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
             dataParameters.Add(dpIdSollecito);
 
@@ -390,7 +390,7 @@ namespace Pellarex.Solleciti
             dataParameters = new DataParameters();
             // The last reminder date is the application date, not the DataInvioSolleciti written
             // on the header.
-            dataParameters.Add(new DataParameter("@DataUltimoSollecito", DataType.DateTime, UserContext.Current.DataApplicazione));
+            dataParameters.Add(new DataParameter("@DataUltimoSollecito", DataType.Date, UserContext.Current.DataApplicazione));
             query.AppendFormat("UPDATE STDAnagraficaClienti SET TipoUltimoSollecito = {0}.TipoSollecito, ", tempTable.TableName);
             query.AppendFormat("DataUltimoSollecito = convert (datetime, @DataUltimoSollecito, 102) ");
             query.AppendFormat("FROM (STDAnagraficaClienti INNER JOIN {0} ", tempTable.TableName);
@@ -602,8 +602,8 @@ namespace Pellarex.Solleciti
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder query = new StringBuilder();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("TempTableColumnState", DataType.Integer, (int)TempTableColumnState.Modified));
-            parameters.Add(new DataParameter("TempTableColumnIsSelected", DataType.Integer, (int)TempTableColumnIsSelected.Selected));
+            parameters.Add(new DataParameter("TempTableColumnState", DataType.Int, (int)TempTableColumnState.Modified));
+            parameters.Add(new DataParameter("TempTableColumnIsSelected", DataType.Int, (int)TempTableColumnIsSelected.Selected));
 
             query.Clear();
             // Update Testa
@@ -723,7 +723,7 @@ namespace Pellarex.Solleciti
                 headerQuery.ToString(), 
                 footerQuery.ToString(),  
                 RelationTabelle());
-            ReImpostaTempTableColumnStateAndIsSelected(TempTableColumnState.Unchanged, TempTableColumnIsSelected.NotSelected, tempTable1N);
+            ReImpostaTempTableColumnStateAndIsSelected(TempTableColumnState.Unchanged, TempTableColumnIsSelected.Unselected, tempTable1N);
             return tempTable1N;
         }
 
@@ -731,7 +731,7 @@ namespace Pellarex.Solleciti
         private TempTable1N LeggiRigheClienti(TempTable1N righeSolleciti, bool clientiSollecitati)
         {
             DataParameters parameters = new DataParameters();
-            DataParameter tipoSollecito = new DataParameter("@TipoSollecito", DataType.Integer, Entity.TipoSollecito);
+            DataParameter tipoSollecito = new DataParameter("@TipoSollecito", DataType.Int, Entity.TipoSollecito);
             parameters.Add(tipoSollecito);
 
             StringBuilder headerQuery = new StringBuilder();
@@ -775,7 +775,7 @@ namespace Pellarex.Solleciti
                 parameters,
                 RelationTabelle());
 
-            ReImpostaTempTableColumnStateAndIsSelected(TempTableColumnState.Unchanged, TempTableColumnIsSelected.NotSelected, tempTable1N);
+            ReImpostaTempTableColumnStateAndIsSelected(TempTableColumnState.Unchanged, TempTableColumnIsSelected.Unselected, tempTable1N);
             tempTable1N.Master.SetTotal("ImportoScaduto, ImportoScadutoVB, Escluse, TotaleSollecitato");
             return tempTable1N;
         }
@@ -784,7 +784,7 @@ namespace Pellarex.Solleciti
         private TempTable1N LeggiScadenze(TempTable1N righeSolleciti, bool sollecitate)
         {
             DataParameters parameters = new DataParameters();
-            DataParameter tipoSollecito = new DataParameter("@TipoSollecito", DataType.Integer, Entity.TipoSollecito);
+            DataParameter tipoSollecito = new DataParameter("@TipoSollecito", DataType.Int, Entity.TipoSollecito);
             parameters.Add(tipoSollecito);
 
             StringBuilder headerQuery = new StringBuilder();
@@ -837,7 +837,7 @@ namespace Pellarex.Solleciti
             // Ricreo tutto il temp tbale
             Refresh(righeVisualizxzazione);
 
-            ReImpostaTempTableColumnStateAndIsSelected(TempTableColumnState.Unchanged, TempTableColumnIsSelected.NotSelected, righeVisualizxzazione);
+            ReImpostaTempTableColumnStateAndIsSelected(TempTableColumnState.Unchanged, TempTableColumnIsSelected.Unselected, righeVisualizxzazione);
             righeVisualizxzazione.Master.SetTotal("ImportoScaduto, ImportoScadutoVB, Escluse, TotaleSollecitato");
             return righeVisualizxzazione;
         }
@@ -845,7 +845,7 @@ namespace Pellarex.Solleciti
         private TempTable1N LeggiRigheDaIdSollecito(TempTable1N righeSolleciti)
         {
             DataParameters parameters = new DataParameters();
-            DataParameter tipoSollecito = new DataParameter("@TipoSollecito", DataType.Integer, Entity.TipoSollecito);
+            DataParameter tipoSollecito = new DataParameter("@TipoSollecito", DataType.Int, Entity.TipoSollecito);
             parameters.Add(tipoSollecito);
 
             StringBuilder headerQuery = new StringBuilder();
@@ -883,7 +883,7 @@ namespace Pellarex.Solleciti
             // Ricreo tutto il temp tbale
             Refresh(righeVisualizxzazione);
 
-            ReImpostaTempTableColumnStateAndIsSelected(TempTableColumnState.Unchanged, TempTableColumnIsSelected.NotSelected, righeVisualizxzazione);
+            ReImpostaTempTableColumnStateAndIsSelected(TempTableColumnState.Unchanged, TempTableColumnIsSelected.Unselected, righeVisualizxzazione);
             righeVisualizxzazione.Master.SetTotal("ImportoScaduto, ImportoScadutoVB, Escluse, TotaleSollecitato");
             return righeVisualizxzazione;
         }
@@ -965,7 +965,7 @@ namespace Pellarex.Solleciti
                 headerQuery.ToString(),
                 footerQuery.ToString(),
                 RelationTabelle());
-            ReImpostaTempTableColumnStateAndIsSelected(TempTableColumnState.Unchanged,TempTableColumnIsSelected.NotSelected, tempTable1N);
+            ReImpostaTempTableColumnStateAndIsSelected(TempTableColumnState.Unchanged,TempTableColumnIsSelected.Unselected, tempTable1N);
             tempTable1N.Master.SetTotal("ImportoScaduto, ImportoScadutoVB, Escluse, TotaleSollecitato");
             return tempTable1N;
         }
@@ -1000,7 +1000,7 @@ namespace Pellarex.Solleciti
 
             string tableName;
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("TempTableColumnIsSelected", DataType.Integer, (int)TempTableColumnIsSelected.Selected));
+            parameters.Add(new DataParameter("TempTableColumnIsSelected", DataType.Int, (int)TempTableColumnIsSelected.Selected));
 
             // In the TestaPiedeRiga layout the instalments are in the slave table; in the
             // RateClienti layout they are in the master. The selected instalments are read from
@@ -1077,8 +1077,8 @@ namespace Pellarex.Solleciti
 
             DataDB db = DataDBFactory.DBCreate();
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("TempTableColumnState", DataType.Integer, (int)state));
-            dp.Add(new DataParameter("TempTableColumnIsSelected", DataType.Integer, (int)selected));
+            dp.Add(new DataParameter("TempTableColumnState", DataType.Int, (int)state));
+            dp.Add(new DataParameter("TempTableColumnIsSelected", DataType.Int, (int)selected));
 
             query.Clear();
             query.AppendFormat("UPDATE {0} ",tempTable.Master.TableName);

@@ -47,7 +47,7 @@ namespace Pellarex.Solleciti
             }
             // Master (customer) and slave (reminder rows) are linked on IdAnagrafica. Both queries
             // take the same filter parameters.
-            PropertyRelation propertyRelationMaster = new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.Text);
+            PropertyRelation propertyRelationMaster = new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.String);
 
             DataParameters dpMaster = Entity.GetDataParameters("Filtri");
             DataParameters dpSlave = Entity.GetDataParameters("Filtri");
@@ -205,8 +205,8 @@ namespace Pellarex.Solleciti
             DataParameters dp = base.GetParametriDocumento(riga, mailEntity);
 
             dp.Add(new DataParameter("@TipoSollecito", DataType.Int, ((InvioMailSollecitiRiga)riga).TipoSollecito));
-            dp.Add(new DataParameter("@CodDivisa", DataType.Text, ((InvioMailSollecitiRiga)riga).Divisa));
-            dp.Add(new DataParameter("@DataDocumento", DataType.DateTime, ((InvioMailSollecitiRiga)riga).DataDocumento));
+            dp.Add(new DataParameter("@CodDivisa", DataType.String, ((InvioMailSollecitiRiga)riga).Divisa));
+            dp.Add(new DataParameter("@DataDocumento", DataType.Date, ((InvioMailSollecitiRiga)riga).DataDocumento));
             return dp;
         }
 
@@ -296,7 +296,7 @@ namespace Pellarex.Solleciti
 
                     dp.Add(new DataParameter("@IdAnagrafica", DataType.Int, val.Key.IdAnagrafica));
                     dp.Add(new DataParameter("@IdDocumento", DataType.Int, val.Key.IdDocumento));
-                    dp.Add(new DataParameter("@Entita", DataType.Text, val.Value));
+                    dp.Add(new DataParameter("@Entita", DataType.String, val.Value));
                     dp.Add(new DataParameter("@TipoSollecito", DataType.Int, val.Key.TipoSollecito));
 
                     db.ExecuteCommand(sb.ToString(), dp);
@@ -312,7 +312,7 @@ namespace Pellarex.Solleciti
 
 
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("ItemName", DataType.Text, Entity.ItemNameReport()));
+            dp.Add(new DataParameter("ItemName", DataType.String, Entity.ItemNameReport()));
             // Template lookup order: first the item's default template, then any template for the
             // item, then any "Root" template. If none is found, IdTemplate keeps its value.
             string sQuery = "SELECT IdTemplate FROM SysMailTemplate WHERE ItemName = @ItemName AND IsDefault = 1";
@@ -336,7 +336,7 @@ namespace Pellarex.Solleciti
                 else
                 {
                     dp = new DataParameters();
-                    dp.Add(new DataParameter("ItemName", DataType.Text, "Root"));
+                    dp.Add(new DataParameter("ItemName", DataType.String, "Root"));
                     sQuery = "SELECT IdTemplate FROM SysMailTemplate WHERE ItemName = @ItemName";
                     db.ExecuteRead(dt, sQuery, dp);
 
@@ -355,7 +355,7 @@ namespace Pellarex.Solleciti
             DataParameters dpUpdate = new DataParameters();
             dpUpdate.Add(new DataParameter("@IdSollecito", DataType.Int, mail.IdDocumento));
             dpUpdate.Add(new DataParameter("@IdAnagrafica", DataType.Int, mail.IdAnagrafica));
-            dpUpdate.Add(new DataParameter("@CodDivisa", DataType.Text, mail.Divisa));
+            dpUpdate.Add(new DataParameter("@CodDivisa", DataType.String, mail.Divisa));
             dpUpdate.Add(new DataParameter("@TipoSollecito", DataType.Int, mail.TipoSollecito));
 
             // Inviato = 1 is what the EscludiInviati filter later uses to skip reminders already

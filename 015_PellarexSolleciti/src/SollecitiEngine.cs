@@ -73,7 +73,7 @@ namespace Pellarex.Solleciti
             DataParameters spparams = new DataParameters();
             spparams.Add(new DataParameter("@IdSollecito", DataType.Decimal, paramSolleciti.IdSollecito));
             spparams.Add(new DataParameter("@IdAnagrafica", DataType.Decimal, paramSolleciti.IdAnagrafica));
-            spparams.Add(new DataParameter("@CodDivisa", DataType.Text, paramSolleciti.CodDivisa));
+            spparams.Add(new DataParameter("@CodDivisa", DataType.String, paramSolleciti.CodDivisa));
             spparams.Add(new DataParameter("@TipoSollecito", DataType.Decimal, paramSolleciti.TipoSollecito));
             
             // The parameter names above must match those of the COGDettaglioScadenzeSolleciti
@@ -204,7 +204,7 @@ namespace Pellarex.Solleciti
             if (Entity.TipoStampa == TipoStampaSolleciti.LetteraSollecito)
             {
                 parameters.Add(new DataParameter("PercorsoLogo", 
-                                                    DataType.Text, 
+                                                    DataType.String, 
                                                     System.IO.Path.Combine(ServerSettings.LogoPath)));
             }
             return parameters;
@@ -217,21 +217,21 @@ namespace Pellarex.Solleciti
             // date adds no bound.
             if (!DBHelper.IsNullDate(Entity.DataDa))
                 parameters.Add(new DataParameter("DataInvioDa", "DataInvio", "COGSollecitiTeste", DataType.Date,
-                                                 Operator.GreaterEqual, Entity.DataDa));
+                                                 Operator.GreatEqual, Entity.DataDa));
             if (!DBHelper.IsNullDate(Entity.DataA))
                 parameters.Add(new DataParameter("DataInvioA", "DataInvio", "COGSollecitiTeste", DataType.Date,
-                                                 Operator.SmallerEqual, Entity.DataA));
+                                                 Operator.LessEqual, Entity.DataA));
             // When the helper returns no codes, no reminder-type filter is added and every type is
             // printed.
             List<int> values = UtilityGestionale.CodiciDaA(Entity.TipoSollecitoDa, Entity.TipoSollecitoA);
             if (values.Count > 0)
-                parameters.Add(new DataParameter("TipoSollecito", "TipoSollecito", "COGSollecitiRighe", DataType.Numeric,
+                parameters.Add(new DataParameter("TipoSollecito", "TipoSollecito", "COGSollecitiRighe", DataType.Decimal,
                                                  Operator.Between, values));
 
             // IdSollecito 0 means no single reminder was chosen, so a letter print covers every
             // reminder that passes the other filters.
             if (Entity.TipoStampa == TipoStampaSolleciti.LetteraSollecito && Entity.IdSollecito != 0)
-                parameters.Add(new DataParameter("IdSollecito", "IdSollecito", "COGSollecitiTeste", DataType.Numeric,
+                parameters.Add(new DataParameter("IdSollecito", "IdSollecito", "COGSollecitiTeste", DataType.Decimal,
                                                  Operator.Equal, Entity.IdSollecito));
 
             return parameters;
@@ -286,7 +286,7 @@ namespace Pellarex.Solleciti
             // at least one code.
             List<int> values = UtilityGestionale.CodiciDaA(Entity.DalSollecito, Entity.AlSollecito);
             if (values.Count > 0)
-                parameters.Add(new DataParameter("TipoSollecito", "TipoSollecito", "STDTipiSolleciti", DataType.Numeric,
+                parameters.Add(new DataParameter("TipoSollecito", "TipoSollecito", "STDTipiSolleciti", DataType.Decimal,
                                                  Operator.Between, values));
 
             return parameters;

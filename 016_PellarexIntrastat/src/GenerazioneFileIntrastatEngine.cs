@@ -190,7 +190,7 @@ namespace Pellarex.Intrastat
                     break;
                 case "Selezioni":
                     // Only moving forward or repeating needs a selected row. Going back does not.
-                    if (operation == WizardOperation.Forward || operation == WizardOperation.Again)
+                    if (operation == WizardOperation.NextState || operation == WizardOperation.Again)
                     {
                         EseguiControlloSelezioni(messageList);
                     }
@@ -398,7 +398,7 @@ namespace Pellarex.Intrastat
             // The caller's parameter set is changed in place. The period filters are removed and
             // the stored procedure receives the name of the selection table, so only rows marked
             // there are grouped into sections.
-            parameters.Add(new DataParameter("TabellaSelezioniIntrastat", DataType.Text, Entity.TabellaIntrastat.TableName));
+            parameters.Add(new DataParameter("TabellaSelezioniIntrastat", DataType.String, Entity.TabellaIntrastat.TableName));
 
             // Dropped before recreation so a repeated simulation does not leave the previous
             // section table behind.
@@ -770,12 +770,12 @@ namespace Pellarex.Intrastat
                     DataParameters parameters = new DataParameters();
                     parameters.Add(new DataParameter("@TipoElenco", DataType.Int, TipoElencoIntrastat.Cessioni));
                     parameters.Add(new DataParameter("@NumeroElenco", DataType.Int, numeroUltimoElencoCessioni));
-                    parameters.Add(new DataParameter("@Sezione", DataType.Text, "Sezione " + i.ToString()));
+                    parameters.Add(new DataParameter("@Sezione", DataType.String, "Sezione " + i.ToString()));
                     // The row count includes CallOffStock rows, but the amount sums only Cessioni
                     // rows. Section 5, whose rows are CallOffStock, therefore always records
                     // amount 0.
-                    parameters.Add(new DataParameter("@NumeroRighe", DataType.Text, sezioniIntrastat.Where(a => (a.TipoElencoIntrastat == TipoElencoIntrastat.Cessioni || a.TipoElencoIntrastat == TipoElencoIntrastat.CallOffStock) && a.Sezione == i).Count()));
-                    parameters.Add(new DataParameter("@Ammontare", DataType.Dec, sezioniIntrastat.Where(a => a.TipoElencoIntrastat == TipoElencoIntrastat.Cessioni && a.Sezione == i).Sum(a => Math.Round(a.TotaleOperazioni, MidpointRounding.AwayFromZero))));
+                    parameters.Add(new DataParameter("@NumeroRighe", DataType.String, sezioniIntrastat.Where(a => (a.TipoElencoIntrastat == TipoElencoIntrastat.Cessioni || a.TipoElencoIntrastat == TipoElencoIntrastat.CallOffStock) && a.Sezione == i).Count()));
+                    parameters.Add(new DataParameter("@Ammontare", DataType.Decimal, sezioniIntrastat.Where(a => a.TipoElencoIntrastat == TipoElencoIntrastat.Cessioni && a.Sezione == i).Sum(a => Math.Round(a.TotaleOperazioni, MidpointRounding.AwayFromZero))));
                     
                     string campi = "@TipoElenco, @NumeroElenco, @Sezione, @NumeroRighe, @Ammontare";
                     string sql = "INSERT INTO " + Entity.EsitoPositivo.TableName + " (TipoElenco, NumeroElenco, Sezione, NumeroRighe, Ammontare) VALUES (" + campi + ")";
@@ -790,9 +790,9 @@ namespace Pellarex.Intrastat
                     DataParameters parameters = new DataParameters();
                     parameters.Add(new DataParameter("@TipoElenco", DataType.Int, TipoElencoIntrastat.Acquisti));
                     parameters.Add(new DataParameter("@NumeroElenco", DataType.Int, numeroUltimoElencoAcquisti));
-                    parameters.Add(new DataParameter("@Sezione", DataType.Text, "Sezione " + i.ToString()));
-                    parameters.Add(new DataParameter("@NumeroRighe", DataType.Text, sezioniIntrastat.Where(a => a.TipoElencoIntrastat == TipoElencoIntrastat.Acquisti && a.Sezione == i).Count()));
-                    parameters.Add(new DataParameter("@Ammontare", DataType.Dec, sezioniIntrastat.Where(a => a.TipoElencoIntrastat == TipoElencoIntrastat.Acquisti && a.Sezione == i).Sum(a => Math.Round(a.TotaleOperazioni, MidpointRounding.AwayFromZero))));
+                    parameters.Add(new DataParameter("@Sezione", DataType.String, "Sezione " + i.ToString()));
+                    parameters.Add(new DataParameter("@NumeroRighe", DataType.String, sezioniIntrastat.Where(a => a.TipoElencoIntrastat == TipoElencoIntrastat.Acquisti && a.Sezione == i).Count()));
+                    parameters.Add(new DataParameter("@Ammontare", DataType.Decimal, sezioniIntrastat.Where(a => a.TipoElencoIntrastat == TipoElencoIntrastat.Acquisti && a.Sezione == i).Sum(a => Math.Round(a.TotaleOperazioni, MidpointRounding.AwayFromZero))));
 
                     string campi = "@TipoElenco, @NumeroElenco, @Sezione, @NumeroRighe, @Ammontare";
                     string sql = "INSERT INTO " + Entity.EsitoPositivo.TableName + " (TipoElenco, NumeroElenco, Sezione, NumeroRighe, Ammontare) VALUES (" + campi + ")";
@@ -811,7 +811,7 @@ namespace Pellarex.Intrastat
                 // A single master row, IdErrore 1, heads every message of this run.
                 DataParameters parameters = new DataParameters();
                 parameters.Add(new DataParameter("@IdErrore", DataType.Int, indice));
-                parameters.Add(new DataParameter("@Errore", DataType.Text, "Errore nella Generazione del File Intrastat"));
+                parameters.Add(new DataParameter("@Errore", DataType.String, "Errore nella Generazione del File Intrastat"));
                 string campi = "@IdErrore, @Errore";
                 string sql = "INSERT INTO " + Entity.EsitoNegativo.Master.TableName + " (IdErrore, Errore) VALUES (" + campi + ")";
                 db.ExecuteCommand(sql, parameters);
@@ -819,7 +819,7 @@ namespace Pellarex.Intrastat
                 foreach (MessageItem informazione in result.MessageList)
                 {
                     parameters = new DataParameters();
-                    parameters.Add(new DataParameter("@Errore", DataType.Text, informazione.Text));
+                    parameters.Add(new DataParameter("@Errore", DataType.String, informazione.Text));
                     campi = "@Errore";
                     sql = "INSERT INTO " + Entity.EsitoNegativo.Slave.TableName + " (Errore) VALUES (" + campi + ")";
                     db.ExecuteCommand(sql, parameters);

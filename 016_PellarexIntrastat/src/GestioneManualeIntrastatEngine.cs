@@ -218,7 +218,7 @@ namespace Pellarex.Intrastat
 
                 DataTable dtDeleted = new DataTable();
                 DataParameters param = new DataParameters();
-                param.Add(new DataParameter("TempTableColumnState", DataType.Integer, (int)TempTableColumnState.Deleted));
+                param.Add(new DataParameter("TempTableColumnState", DataType.Int, (int)TempTableColumnState.Deleted));
                 // Rows marked Deleted are read before any write and are deleted only after the
                 // updates and inserts.
                 db.ExecuteRead(dtDeleted, "SELECT * FROM " + Entity.TabellaIntrastat.TableName + " WHERE TempTableColumnState = @TempTableColumnState", param);
@@ -276,13 +276,13 @@ namespace Pellarex.Intrastat
             // 120 and three added rows give 121, 122 and 123.
             int maxId = db.ExecuteScalar<int>(sql.ToString(), null);
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@maxId", DataType.Integer, maxId));
-            param.Add(new DataParameter("@modified", DataType.Integer, (int)TempTableColumnState.Modified));
-            param.Add(new DataParameter("@added", DataType.Integer, (int)TempTableColumnState.Added));
-            param.Add(new DataParameter("@anno", DataType.Integer, Entity.Anno));
-            param.Add(new DataParameter("@mese", DataType.Integer, Entity.Mese));
-            param.Add(new DataParameter("@trimestre", DataType.Integer, Entity.Trimestre));
-            param.Add(new DataParameter("@tipoRegIntra", DataType.Integer, (int)TipoElencoIntrastat.CallOffStock));
+            param.Add(new DataParameter("@maxId", DataType.Int, maxId));
+            param.Add(new DataParameter("@modified", DataType.Int, (int)TempTableColumnState.Modified));
+            param.Add(new DataParameter("@added", DataType.Int, (int)TempTableColumnState.Added));
+            param.Add(new DataParameter("@anno", DataType.Int, Entity.Anno));
+            param.Add(new DataParameter("@mese", DataType.Int, Entity.Mese));
+            param.Add(new DataParameter("@trimestre", DataType.Int, Entity.Trimestre));
+            param.Add(new DataParameter("@tipoRegIntra", DataType.Int, (int)TipoElencoIntrastat.CallOffStock));
 
             sql.Clear();
             // Modified rows only rewrite the recipient and operation columns of the existing
@@ -346,7 +346,7 @@ namespace Pellarex.Intrastat
                 }
 
                 DataParameters param = new DataParameters();
-                param.Add(new DataParameter("IdCounter", DataType.Integer, curentCounter + daAggiungere));
+                param.Add(new DataParameter("IdCounter", DataType.Int, curentCounter + daAggiungere));
                 sql = "UPDATE SysCounters SET IDCounter = @IdCounter WHERE  TableName = 'COGIntrastat'";
                 db.ExecuteCommand(sql, param);
             }
@@ -372,7 +372,7 @@ namespace Pellarex.Intrastat
                 sqlselect.AppendFormat("SELECT SegnoIva FROM COGPrimeNoteTeste INNER JOIN COGCAusaliContabili ON (COGPrimeNoteTeste.CodCausale = COGCAusaliContabili.CodCausale) WHERE (IdPrimaNota = @IdPrimaNota)");
 
                 DataTable dtMovimentiSegnoContabile = new DataTable();
-                db.ExecuteRead(dtMovimentiSegnoContabile, sqlselect.ToString(), new DataParameter("@IdPrimaNota", DataType.Integer, testa.Value.IdDocumento));
+                db.ExecuteRead(dtMovimentiSegnoContabile, sqlselect.ToString(), new DataParameter("@IdPrimaNota", DataType.Int, testa.Value.IdDocumento));
                 if (dtMovimentiSegnoContabile.Rows.Count > 0)
                     intrastatDAL.Update(db, testa.Value, testa.Value.TipoDocumento, testa.Value.IdDocumento, testa.Value.NumeroDocumento, testa.Value.DataDocumento, dtMovimentiSegnoContabile.Rows[0].GetField<short>("SegnoIva"));
             }

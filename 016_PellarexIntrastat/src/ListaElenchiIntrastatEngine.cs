@@ -60,23 +60,23 @@ namespace Pellarex.Intrastat
             // Entity.Elenco holds.
             if (Entity.Lista == TipoSezioneModelloIntrastat.ListaCallOffStock)
             {
-                param.Add(new DataParameter("Elenco", "TipoRegIntra", tableName, DataType.Integer,
+                param.Add(new DataParameter("Elenco", "TipoRegIntra", tableName, DataType.Int,
                          Operator.Equal, TipoElencoIntrastat.CallOffStock));
             }
             else
             {
-                param.Add(new DataParameter("Elenco", "TipoRegIntra", tableName,DataType.Integer,
+                param.Add(new DataParameter("Elenco", "TipoRegIntra", tableName,DataType.Int,
                          Operator.Equal, Entity.Elenco));
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.CodiceIva))
             {
-                param.Add(new DataParameter("PartitaIVA", "CodiceIva", tableName, DataType.Text,
+                param.Add(new DataParameter("PartitaIVA", "CodiceIva", tableName, DataType.String,
                          Operator.Equal, Entity.CodiceIva));
             }
 
 
-            param.Add(new DataParameter("Anno", "Anno", tableName, DataType.Integer,
+            param.Add(new DataParameter("Anno", "Anno", tableName, DataType.Int,
                 Operator.Equal, Entity.Anno));
 
             // Periodo is a month from 1 to 12. Monthly lists filter on it directly, quarterly ones
@@ -84,11 +84,11 @@ namespace Pellarex.Intrastat
             switch (mPeriodicita)
             {
                 case TipoPeriodicitaIntrastat.Mensile:
-                    param.Add(new DataParameter("Mese", "Mese", tableName, DataType.Integer,
+                    param.Add(new DataParameter("Mese", "Mese", tableName, DataType.Int,
                             Operator.Equal, Entity.Periodo));
                     break;
                 case TipoPeriodicitaIntrastat.Trimestrale:
-                    param.Add(new DataParameter("Trimestre", "Trimestre", tableName, DataType.Integer,
+                    param.Add(new DataParameter("Trimestre", "Trimestre", tableName, DataType.Int,
                             Operator.Equal, Common.DateUtility.PeriodoTrimestre(Entity.Periodo)));
                     break;
                 default:
@@ -97,8 +97,8 @@ namespace Pellarex.Intrastat
             }
 
             // Asset-register documents never appear in the list.
-            param.Add(new DataParameter("TipoDocumento", "TipoDocumento", tableName, DataType.Integer,
-            Operator.Different, TipologiaDocumento.ContabRegistroCespiti));
+            param.Add(new DataParameter("TipoDocumento", "TipoDocumento", tableName, DataType.Int,
+            Operator.NotEqual, TipologiaDocumento.ContabRegistroCespiti));
             return param;
         }
 
@@ -120,7 +120,7 @@ namespace Pellarex.Intrastat
             ParametriAzienda parametri = AlbeTorCommon.GetParametriAzienda(AlbeTor);
             if (parametri.IsValid)
             {
-                formulas.Add(new DataParameter("PIvaPresentatore", DataType.Text, parametri.PartitaIva));
+                formulas.Add(new DataParameter("PIvaPresentatore", DataType.String, parametri.PartitaIva));
             }
 
 
@@ -128,21 +128,21 @@ namespace Pellarex.Intrastat
             switch (mPeriodicita)
             {
                 case TipoPeriodicitaIntrastat.Mensile:
-                    formulas.Add(new DataParameter("TipoPresentazione", DataType.Text, "Mensile"));
+                    formulas.Add(new DataParameter("TipoPresentazione", DataType.String, "Mensile"));
                     // A two-digit month, so 3 prints as "03". The period field the periodicity
                     // does not use is sent empty.
-                    formulas.Add(new DataParameter("Mese", DataType.Text, Entity.Periodo.ToString("00")));
-                    formulas.Add(new DataParameter("Trimestre", DataType.Text, string.Empty));
+                    formulas.Add(new DataParameter("Mese", DataType.String, Entity.Periodo.ToString("00")));
+                    formulas.Add(new DataParameter("Trimestre", DataType.String, string.Empty));
                     break;
                 case TipoPeriodicitaIntrastat.Trimestrale:
-                    formulas.Add(new DataParameter("TipoPresentazione", DataType.Text, "Trimestrale"));
-                    formulas.Add(new DataParameter("Trimestre", DataType.Text, Common.DateUtility.PeriodoTrimestre(Entity.Periodo).ToString("00")));
-                    formulas.Add(new DataParameter("Mese", DataType.Text, string.Empty));
+                    formulas.Add(new DataParameter("TipoPresentazione", DataType.String, "Trimestrale"));
+                    formulas.Add(new DataParameter("Trimestre", DataType.String, Common.DateUtility.PeriodoTrimestre(Entity.Periodo).ToString("00")));
+                    formulas.Add(new DataParameter("Mese", DataType.String, string.Empty));
                     break;
                 case TipoPeriodicitaIntrastat.Annuale:
-                    formulas.Add(new DataParameter("TipoPresentazione", DataType.Text, "Annuale"));
-                    formulas.Add(new DataParameter("Trimestre", DataType.Text, string.Empty));
-                    formulas.Add(new DataParameter("Mese", DataType.Text, string.Empty));
+                    formulas.Add(new DataParameter("TipoPresentazione", DataType.String, "Annuale"));
+                    formulas.Add(new DataParameter("Trimestre", DataType.String, string.Empty));
+                    formulas.Add(new DataParameter("Mese", DataType.String, string.Empty));
                     break;
             }
 

@@ -60,7 +60,7 @@ namespace Pellarex.Acquisti
             ((FincatoDocumentoOperativoEntity)entityReport).ADataDocumento = DBHelper.NullDateValue;
             // The date bounds are set to the null date value before rendering, so IdDocumento is
             // the value that identifies the document.
-            BinaryResultEntity wordGenerato = engineReport.Execute(entityReport, ReportOuputType.Word);
+            BinaryResultEntity wordGenerato = engineReport.Execute(entityReport, ReportOuputType.MsWord);
 
             // The name has the form description + " N." + number + " del dd-MM-yyyy.pdf", e.g.
             // "... N.15 del ..." with the day first.

@@ -82,9 +82,9 @@ public class DdtRicevutoDaClienteNavigazioneDocEngine : DocumentoAcquistoNavigaz
         foreach (RecordNavigazioneDocumenti documento in documenti.Where(a => a.TipoDocumentoLink == 15).ToList())
         {
             DataParameters parameters = new ();
-            parameters.Add(new DataParameter("@IdDoc", DataType.Int32, documento.IdDocLink));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, documento.TipoDocumentoLink));
-            parameters.Add(new DataParameter("@Livello", DataType.Int32, documento.LivelloLink));
+            parameters.Add(new DataParameter("@IdDoc", DataType.Int, documento.IdDocLink));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, documento.TipoDocumentoLink));
+            parameters.Add(new DataParameter("@Livello", DataType.Int, documento.LivelloLink));
             // A document can insert several rows, one per distinct link. The final SELECT DISTINCT
             // collapses the duplicate matches this causes.
             sqlStatement = @"INSERT INTO ##NoteAccreditoCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
@@ -132,9 +132,9 @@ public class DdtRicevutoDaClienteNavigazioneDocEngine : DocumentoAcquistoNavigaz
         foreach (RecordNavigazioneDocumenti documento in documenti.Where(a => a.TipoDocumentoLink == 15).ToList())
         {
             DataParameters parameters = new ();
-            parameters.Add(new DataParameter("@IdDoc", DataType.Int32, documento.IdDocLink));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, documento.TipoDocumentoLink));
-            parameters.Add(new DataParameter("@Livello", DataType.Int32, documento.LivelloLink));
+            parameters.Add(new DataParameter("@IdDoc", DataType.Int, documento.IdDocLink));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, documento.TipoDocumentoLink));
+            parameters.Add(new DataParameter("@Livello", DataType.Int, documento.LivelloLink));
             sqlStatement = @"INSERT INTO ##DDTEmessi(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
                         SELECT DISTINCT @IdDoc, t.TipoDocumento, ra.IdDocumentoLink, ra.IdRigaLink, @Livello                    
                                         FROM PASDocTeste t

@@ -149,7 +149,7 @@ namespace Pellarex.Acquisti
             {
                 // On delete, parcel data is removed under both the linked-entity type and the
                 // document's own type.
-                if (Entity.EntityState == CardEntityState.Delete)
+                if (Entity.EntityState == CardEntityState.Deleted)
                 {
                     DatiParcelleDataLayer dataLayer = CreateDataLayer<DatiParcelleDataLayer>("DatiParcelleDataLayer");
                     dataLayer.EliminaDatiParcella(db, Entity.TipoDocumentoEntitaCollegate, Entity.IdDocumentoEntitaCollegate);
@@ -160,7 +160,7 @@ namespace Pellarex.Acquisti
             {
                 // When editing a document that no longer generates fees, a parcel still attached
                 // to a non-withholding supplier is removed.
-                if (Entity.EntityState == CardEntityState.Edit)
+                if (Entity.EntityState == CardEntityState.Modified)
                 {
                     if (Entity.IdParcella != 0 && Entity.TipologiaControparte == TipoAnagraficaOperativa.Fornitore && !Entity.Impostazioni.IsPercipiente)
                     {
@@ -199,7 +199,7 @@ namespace Pellarex.Acquisti
                     // Progress entries are produced only when both production progress and
                     // subcontracting modules are licensed, the document is a received DDT, and it
                     // evades at least one subcontracting-order line.
-                    if (Entity.EntityState != CardEntityState.Delete)
+                    if (Entity.EntityState != CardEntityState.Deleted)
                     {
                         // New entries also require the company production setting for external
                         // phases.
@@ -242,7 +242,7 @@ namespace Pellarex.Acquisti
                                                 // this DDT and order line is regenerated in place. A
                                                 // new one is created only if none is found, so
                                                 // re-saving does not pile up duplicate entries.
-                                                if (Entity.EntityState == CardEntityState.Edit)
+                                                if (Entity.EntityState == CardEntityState.Modified)
                                                 {
                                                     DataTable dataTableAvanzamentoFasi = GetAvanzamentiLavorazioneCollegati(Entity.IdDocumento, rigaDocumentoOrdineLavorazioneMateriaPrima.IdDocumento, rigaDocumentoOrdineLavorazioneMateriaPrima.IdRiga);
                                                     if (dataTableAvanzamentoFasi.Rows.Count > 0)
@@ -501,7 +501,7 @@ namespace Pellarex.Acquisti
                 if (duplicatoDocumento.IsValid)
                 {
                     FormatInfo formatInfo = CurrentUserContext.Data(UserContext.Current);
-                    messageList.Add(new MessageItem("Esiste un altro Documento registrato in data {0} con il Numero Documento {1} e Data Documento {2}", -1, "NumeroDocumento", MessageType.Errore, duplicatoDocumento.DataRegistrazione.ToString(formatInfo), duplicatoDocumento.NumeroDocumento, duplicatoDocumento.DataDocumento.ToString(formatInfo)));
+                    messageList.Add(new MessageItem("Esiste un altro Documento registrato in data {0} con il Numero Documento {1} e Data Documento {2}", -1, "NumeroDocumento", MessageType.Error, duplicatoDocumento.DataRegistrazione.ToString(formatInfo), duplicatoDocumento.NumeroDocumento, duplicatoDocumento.DataDocumento.ToString(formatInfo)));
                 }
             }
             else if (Entity.TipoDocumento == TipologiaDocumento.OrdineFornitore || Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore)
@@ -513,7 +513,7 @@ namespace Pellarex.Acquisti
                     duplicatoDocumento = AlbeTorCommon.GetDuplicatoDocumento(AlbeTor, Entity.TipoDocumento, Entity.IdDocumento, Entity.DataRegistrazione, Entity.TipoFamiglia, Entity.CodiceNumerazione, Entity.NumeroDocumento);
                     if (duplicatoDocumento.IsValid)
                     {
-                        messageList.Add(new MessageItem("Attenzione. Il documento è già stato inserito", -1, "NumeroDocumento", MessageType.Errore));
+                        messageList.Add(new MessageItem("Attenzione. Il documento è già stato inserito", -1, "NumeroDocumento", MessageType.Error));
                     }
                 }
             }
@@ -536,11 +536,11 @@ namespace Pellarex.Acquisti
                 // neither is checked.
                 if (!Entity.ScadenzeManuali && string.IsNullOrWhiteSpace(Entity.CondizionePagamento))
                 {
-                    messageList.Add(new MessageItem("Impostare la condizione di pagamento", -1, "CondizionePagamento", MessageType.Avviso));
+                    messageList.Add(new MessageItem("Impostare la condizione di pagamento", -1, "CondizionePagamento", MessageType.Warning));
                 }
                 else if (!Entity.ScadenzeManuali && !string.IsNullOrWhiteSpace(Entity.CondizionePagamento) && (!condizionePagamento.IsValid))
                 {
-                    messageList.Add(new MessageItem("Impostare la condizione di pagamento", -1, "CondizionePagamento", MessageType.Avviso));
+                    messageList.Add(new MessageItem("Impostare la condizione di pagamento", -1, "CondizionePagamento", MessageType.Warning));
                 }
             }
 
@@ -561,7 +561,7 @@ namespace Pellarex.Acquisti
 
             if (Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(r => r.TipoRiga == TipoRigaDocumento.ArticoloOmaggio).Count() > 0 && !Entity.Impostazioni.AddebitaIvaSuOmaggi && Entity.IsDocumentoSplitPayment)
             {
-                messageList.Add(new MessageItem("Non è ammessa la gestione di un Documento in Split Payment contenente righe di omaggio ma senza addebito IVA su omaggi", -1, MessageType.Avviso));
+                messageList.Add(new MessageItem("Non è ammessa la gestione di un Documento in Split Payment contenente righe di omaggio ma senza addebito IVA su omaggi", -1, MessageType.Warning));
             }
 
             if (Entity.IsDocumentoSplitPayment && Entity.ReverseCharge)
@@ -572,13 +572,13 @@ namespace Pellarex.Acquisti
                     // reported because they get no transfer.
                     if (Entity.GetRigheDocumento<RigaDocumentoAcquisto>().ToList().Exists(r => r.ReverseCharge))
                     {
-                        messageList.Add(new MessageItem("Attenzione: esistono righe soggette a reverse charge. Per queste righe non verrà automaticamente generato il giroconto split payment alla registrazione del pagamento", -1, MessageType.Errore));
+                        messageList.Add(new MessageItem("Attenzione: esistono righe soggette a reverse charge. Per queste righe non verrà automaticamente generato il giroconto split payment alla registrazione del pagamento", -1, MessageType.Error));
                     }
                 }
 
                 if (Entity.Impostazioni.GirocontoFatturaSplitPaymentPassivo)
                 {
-                    messageList.Add(new MessageItem("Non è prevista la gestione di un documento Split Payment e Reverse Charge con l'impostazione di giroconto automatico alla registrazione della fattura", -1, MessageType.Avviso));
+                    messageList.Add(new MessageItem("Non è prevista la gestione di un documento Split Payment e Reverse Charge con l'impostazione di giroconto automatico alla registrazione della fattura", -1, MessageType.Warning));
                 }
             }
 
@@ -586,38 +586,38 @@ namespace Pellarex.Acquisti
             {
                 if (Entity.GetRigheDocumento<RigaDocumentoAcquisto>().ToList().Exists(r => r.TipoRiga == TipoRigaDocumento.Articolo || r.TipoRiga == TipoRigaDocumento.MaterialeCollegato || r.TipoRiga == TipoRigaDocumento.ArticoloOmaggio || r.TipoRiga == TipoRigaDocumento.QtaDocumento))
                 {
-                    messageList.Add(new MessageItem("Il documento genererà autofattura ma esistono righe di tipo beni", -1, MessageType.Errore));
+                    messageList.Add(new MessageItem("Il documento genererà autofattura ma esistono righe di tipo beni", -1, MessageType.Error));
                 }
             }
 
             if (Entity.Intrastat && Entity.IvaEsigibilitaDifferita)
             {
-                messageList.Add(new MessageItem("Il documento è stato indicato come intracomunitario e in sospensione", -1, MessageType.Errore));
+                messageList.Add(new MessageItem("Il documento è stato indicato come intracomunitario e in sospensione", -1, MessageType.Error));
             }
 
             // These warnings compare the snapshots from ImpostaDocumentoInModifica, so they fire
             // only when a flag was switched off during this edit.
-            if (!Entity.WarningOff && Entity.EntityState == CardEntityState.Edit)
+            if (!Entity.WarningOff && Entity.EntityState == CardEntityState.Modified)
             {
                 if (Entity.OpzioniDocumento.RegistraDocumento)
                 {
                     if (Entity.OldIntra && !Entity.Intrastat)
                     {
-                        messageList.Add(new MessageItem("Disattivando il flag Intracomunitario verrà cancellata la relativa Autofattura", -1, MessageType.Errore));
+                        messageList.Add(new MessageItem("Disattivando il flag Intracomunitario verrà cancellata la relativa Autofattura", -1, MessageType.Error));
                     }
 
                     if (Entity.OldReverseCharge && !Entity.ReverseCharge)
                     {
-                        messageList.Add(new MessageItem("Disattivando il flag Reverse Charge verrà cancellata la relativa Autofattura", -1, MessageType.Errore));
+                        messageList.Add(new MessageItem("Disattivando il flag Reverse Charge verrà cancellata la relativa Autofattura", -1, MessageType.Error));
                     }
 
                     if (Entity.OldGeneraAutoFattura && !Entity.GeneraAutofattura)
                     {
-                        messageList.Add(new MessageItem("Disattivando il flag Genera Autofattura verrà cancellata la relativa Autofattura", -1, MessageType.Errore));
+                        messageList.Add(new MessageItem("Disattivando il flag Genera Autofattura verrà cancellata la relativa Autofattura", -1, MessageType.Error));
                     }
                     if (Entity.Impostazioni.GirocontoFatturaSplitPaymentPassivo && (Entity.OldIsSplitPayment && !Entity.IsDocumentoSplitPayment))
                     {
-                        messageList.Add(new MessageItem("Il documento non ha più i requisiti per lo split payment. Verrà cancellata la prima nota di giroconto collegata ", -1, MessageType.Errore));
+                        messageList.Add(new MessageItem("Il documento non ha più i requisiti per lo split payment. Verrà cancellata la prima nota di giroconto collegata ", -1, MessageType.Error));
                     }
                 }
             }
@@ -649,25 +649,25 @@ namespace Pellarex.Acquisti
                 // total are not reported in that case.
                 if (Entity.IvaEsigibilitaDifferita)
                 {
-                    messageList.Add(new MessageItem("Attenzione, non è possibile registrare un documento iva al margine metodo globale ed iva ad esigibilità differita", -1, MessageType.Avviso));
+                    messageList.Add(new MessageItem("Attenzione, non è possibile registrare un documento iva al margine metodo globale ed iva ad esigibilità differita", -1, MessageType.Warning));
                     return;
                 }
 
                 if (Entity.RegistrazioniModificate.Where(a => a.Quantita == 0).Count() > 0)
                 {
-                    messageList.Add(new MessageItem("Attenzione, alcune righe nel Registro Iva al Margine - Metodo Globale non hanno indicata la quantità", -1, MessageType.Avviso));
+                    messageList.Add(new MessageItem("Attenzione, alcune righe nel Registro Iva al Margine - Metodo Globale non hanno indicata la quantità", -1, MessageType.Warning));
                 }
 
                 if (Entity.RegistrazioniModificate.Where(a => a.Descrizione == null || a.Descrizione == "").Count() > 0)
                 {
-                    messageList.Add(new MessageItem("Attenzione, alcune righe nel Registro Iva al Margine - Metodo Globale non hanno indicata la descrizione", -1, MessageType.Avviso));
+                    messageList.Add(new MessageItem("Attenzione, alcune righe nel Registro Iva al Margine - Metodo Globale non hanno indicata la descrizione", -1, MessageType.Warning));
                 }
 
                 if (!Entity.GeneraPrimaNota)
                 {
                     if (Entity.RegistrazioniModificate.Count() == 0)
                     {
-                        messageList.Add(new MessageItem("Attenzione, il sezionale è al Margine ma non sono presenti righe nel Registro Iva al Margine - Metodo Globale.", -1, MessageType.Errore));
+                        messageList.Add(new MessageItem("Attenzione, il sezionale è al Margine ma non sono presenti righe nel Registro Iva al Margine - Metodo Globale.", -1, MessageType.Error));
                     }
                     else
                     {
@@ -675,14 +675,14 @@ namespace Pellarex.Acquisti
                         // rounding difference is reported.
                         if (Entity.RegistrazioniModificate.Sum(a => a.ImportoTotale) != Entity.TotaleDocumento)
                         {
-                            messageList.Add(new MessageItem("Attenzione, il Totale delle righe del Registro Iva al Margine - Metodo Globale è diverso dal Totale Documento.", -1, MessageType.Errore));
+                            messageList.Add(new MessageItem("Attenzione, il Totale delle righe del Registro Iva al Margine - Metodo Globale è diverso dal Totale Documento.", -1, MessageType.Error));
                         }
                     }
 
                     // Each margin row's VAT date must equal the document VAT date.
                     if (Entity.RegistrazioniModificate.Where(a => a.DataCompetenzaIva != Entity.DataIva).Count() != 0)
                     {
-                        messageList.Add(new MessageItem("Attenzione, una o più righe nel Registro Iva al Margine - Metodo Globale hanno Data Compentenza Iva diversa da quella indicata nel documento.", -1, MessageType.Errore));
+                        messageList.Add(new MessageItem("Attenzione, una o più righe nel Registro Iva al Margine - Metodo Globale hanno Data Compentenza Iva diversa da quella indicata nel documento.", -1, MessageType.Error));
                     }
                 }
             }
@@ -705,9 +705,9 @@ namespace Pellarex.Acquisti
 
                 // For supplier orders with delivery-date checking, goods and service rows need a
                 // requested delivery date.
-                validationRules.Add(new RowValidation<RigaDocumentoOperativo> { Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.ArticoloOmaggio || a.TipoRiga == TipoRigaDocumento.MaterialeCollegato) && DBHelper.IsNullDate(a.DataPresConsegnaRichiesta), Message = (row, pos) => new MessageItem("Riga {0}: Attenzione, la Data Prevista Consegna Richiesta non è stata valorizzata.", -1, MessageType.Errore, pos) });
+                validationRules.Add(new RowValidation<RigaDocumentoOperativo> { Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.ArticoloOmaggio || a.TipoRiga == TipoRigaDocumento.MaterialeCollegato) && DBHelper.IsNullDate(a.DataPresConsegnaRichiesta), Message = (row, pos) => new MessageItem("Riga {0}: Attenzione, la Data Prevista Consegna Richiesta non è stata valorizzata.", -1, MessageType.Error, pos) });
                 if (!DBHelper.IsNullDate(Entity.DataPresConsConfermata) & dataPrevDefinita)
-                    validationRules.Add(new RowValidation<RigaDocumentoOperativo> { Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.ArticoloOmaggio || a.TipoRiga == TipoRigaDocumento.MaterialeCollegato) && DBHelper.IsNullDate(a.DataPresConsegnaConfermata), Message = (row, pos) => new MessageItem("Riga {0}: Attenzione, la Data Prevista Consegna non è stata valorizzata.", -1, MessageType.Errore, pos) });
+                    validationRules.Add(new RowValidation<RigaDocumentoOperativo> { Predicate = a => (a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Servizio || a.TipoRiga == TipoRigaDocumento.ArticoloOmaggio || a.TipoRiga == TipoRigaDocumento.MaterialeCollegato) && DBHelper.IsNullDate(a.DataPresConsegnaConfermata), Message = (row, pos) => new MessageItem("Riga {0}: Attenzione, la Data Prevista Consegna non è stata valorizzata.", -1, MessageType.Error, pos) });
 
                 Entity.GetRigheDocumento<RigaDocumentoOperativo>().CheckValidationRules(validationRules, messageList);
 
@@ -725,11 +725,11 @@ namespace Pellarex.Acquisti
 
                 // Fixed-asset findings are notices on invoices and errors elsewhere. The
                 // zero-cost, missing-percentage and civil-depreciation checks are always errors.
-                MessageType messageType = MessageType.Errore;
+                MessageType messageType = MessageType.Error;
 
                 if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
                 {
-                    messageType = MessageType.Avviso;
+                    messageType = MessageType.Warning;
                 }
 
                 // On e-credit notes asset movements are not generated, so the user is told to post
@@ -749,17 +749,17 @@ namespace Pellarex.Acquisti
 
                     if (riga.ValoreUnitario == 0)
                     {
-                        messageList.Add(new MessageItem("Riga: {0} - il cespite ha costo storico zero.", -1, MessageType.Errore, riga.NumeroRiga.ToString()));
+                        messageList.Add(new MessageItem("Riga: {0} - il cespite ha costo storico zero.", -1, MessageType.Error, riga.NumeroRiga.ToString()));
                     }
 
                     if (riga.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Ordinario && riga.PercentualeFiscaleCespite == 0)
                     {
-                        messageList.Add(new MessageItem("Riga: {0} - per il cespite non è stata indicata una percentuale di ammortamento.", -1, MessageType.Errore, riga.NumeroRiga.ToString()));
+                        messageList.Add(new MessageItem("Riga: {0} - per il cespite non è stata indicata una percentuale di ammortamento.", -1, MessageType.Error, riga.NumeroRiga.ToString()));
                     }
 
                     if (riga.AbilitaAmmCivilistico && riga.PercentualeCivilisticaCespite == 0 && riga.DurataVitaUtileCespite == 0)
                     {
-                        messageList.Add(new MessageItem("Riga: {0} - per il cespite non sono stati indicati i dati per l'ammortamento civilistico.", -1, MessageType.Errore, riga.NumeroRiga.ToString()));
+                        messageList.Add(new MessageItem("Riga: {0} - per il cespite non sono stati indicati i dati per l'ammortamento civilistico.", -1, MessageType.Error, riga.NumeroRiga.ToString()));
                     }
 
                     if (riga.AbilitaAmmCivilistico && !DBHelper.IsNullDate(riga.DataInizioVitaUtileCespite))
@@ -819,7 +819,7 @@ namespace Pellarex.Acquisti
             base.Update(db);
             // Pairs with the Negativo pass in DeletePreviousData. On delete the quantities stay
             // backed out.
-            if (Entity.EntityState != CardEntityState.Delete)
+            if (Entity.EntityState != CardEntityState.Deleted)
             {
                 // Aggiorna le quantità chiuse da PF
                 AggiornaRighePF(Pellarex.Enum.Segno.Positivo, db);
@@ -849,7 +849,7 @@ namespace Pellarex.Acquisti
             }
 
             // On delete the file is released, so it shows again as not imported.
-            if (Entity.EntityState == CardEntityState.Delete)
+            if (Entity.EntityState == CardEntityState.Deleted)
             {
                 AggiornaTabelleTelematicoDelete(db);
             }
@@ -864,7 +864,7 @@ namespace Pellarex.Acquisti
                     //Controllo Iva al margine metodo globale
                     if (Entity.SezionaleAlMargine)
                     {
-                        if (Entity.EntityState == CardEntityState.Delete)
+                        if (Entity.EntityState == CardEntityState.Deleted)
                         {
                             CheckEsistonoRegistrazioni(db);
                         }
@@ -925,12 +925,12 @@ namespace Pellarex.Acquisti
 
                         pars.Add(new DataParameter("@QtaDettaglio", DataType.Decimal, rigaDettaglioEvasioneDocCollegato.QtaDettaglio));
                         pars.Add(new DataParameter("@QtaDettaglioBase", DataType.Decimal, rigaDettaglioEvasioneDocCollegato.QtaDettaglioBase));
-                        pars.Add(new DataParameter("@Segno", DataType.Integer, segno));
-                        pars.Add(new DataParameter("@IdDocumentoLink", DataType.Integer, rigaDettaglioEvasioneDocCollegato.IdDocumentoCollegato));
-                        pars.Add(new DataParameter("@IdRigaLink", DataType.Integer, rigaDettaglioEvasioneDocCollegato.IdRigaDocumentoCollegato));
-                        pars.Add(new DataParameter("@NrDettaglioLink", DataType.Integer, rigaDettaglioEvasioneDocCollegato.NrDettaglioDocumentoCollegato));
-                        pars.Add(new DataParameter("@NrDettaglioEvasioneLink", DataType.Integer, rigaDettaglioEvasioneDocCollegato.NrDettaglioEvasioneDocumentoCollegato));
-                        pars.Add(new DataParameter("@NrDettaglioMovLink", DataType.Integer, rigaDettaglioEvasioneDocCollegato.NrDettaglioMovimentazioneDocumentoCollegato));
+                        pars.Add(new DataParameter("@Segno", DataType.Int, segno));
+                        pars.Add(new DataParameter("@IdDocumentoLink", DataType.Int, rigaDettaglioEvasioneDocCollegato.IdDocumentoCollegato));
+                        pars.Add(new DataParameter("@IdRigaLink", DataType.Int, rigaDettaglioEvasioneDocCollegato.IdRigaDocumentoCollegato));
+                        pars.Add(new DataParameter("@NrDettaglioLink", DataType.Int, rigaDettaglioEvasioneDocCollegato.NrDettaglioDocumentoCollegato));
+                        pars.Add(new DataParameter("@NrDettaglioEvasioneLink", DataType.Int, rigaDettaglioEvasioneDocCollegato.NrDettaglioEvasioneDocumentoCollegato));
+                        pars.Add(new DataParameter("@NrDettaglioMovLink", DataType.Int, rigaDettaglioEvasioneDocCollegato.NrDettaglioMovimentazioneDocumentoCollegato));
 
 
                         // The detail quantity is multiplied by the integer value of the sign.
@@ -955,7 +955,7 @@ namespace Pellarex.Acquisti
 
 
                         pars = new DataParameters();
-                        pars.Add(new DataParameter("@IdDocumentoLink", DataType.Integer, rigaDettaglioEvasioneDocCollegato.IdDocumentoCollegato));
+                        pars.Add(new DataParameter("@IdDocumentoLink", DataType.Int, rigaDettaglioEvasioneDocCollegato.IdDocumentoCollegato));
 
                         pars.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
 
@@ -991,14 +991,14 @@ namespace Pellarex.Acquisti
                     {
                         if (!classeQualificazioneFornitore.AmmetteOrdini)
                         {
-                            messageList.Add(new MessageItem("Il fornitore ha una classe di qualificazione che non permette l'emissione di un ordine.", -1, MessageType.Avviso));
+                            messageList.Add(new MessageItem("Il fornitore ha una classe di qualificazione che non permette l'emissione di un ordine.", -1, MessageType.Warning));
                         }
                     }
                     if (Entity.TipoDocumento == TipologiaDocumento.RichiestaOffertaFornitore)
                     {
                         if (!classeQualificazioneFornitore.AmmetteRDO)
                         {
-                            messageList.Add(new MessageItem("Il fornitore ha una classe di qualificazione che non permette l'emissione di una richiesta di offerta.", -1, MessageType.Avviso));
+                            messageList.Add(new MessageItem("Il fornitore ha una classe di qualificazione che non permette l'emissione di una richiesta di offerta.", -1, MessageType.Warning));
                         }
                     }
                 }
@@ -1023,7 +1023,7 @@ namespace Pellarex.Acquisti
                         {
                             if (!classeQualificazioneFornitore.AmmetteRDO)
                             {
-                                messageList.Add(new MessageItem(string.Format("Il fornitore sulla riga {0} ha una classe di qualificazione che non permette l'emissione di una richiesta di acquisto.", rigaDocumento.NumeroRiga), -1, MessageType.Avviso));
+                                messageList.Add(new MessageItem(string.Format("Il fornitore sulla riga {0} ha una classe di qualificazione che non permette l'emissione di una richiesta di acquisto.", rigaDocumento.NumeroRiga), -1, MessageType.Warning));
                             }
 
                         }
@@ -1063,7 +1063,7 @@ namespace Pellarex.Acquisti
                                     {
                                         if (!classeQualificazioneFornitore.AmmetteRDO)
                                         {
-                                            messageList.Add(new MessageItem(string.Format("Il prodotto sulla riga {0} ha una classe di qualificazione che non permette l'emissione di una di una richiesta di offerta.", riga.NumeroRiga), -1, MessageType.Avviso));
+                                            messageList.Add(new MessageItem(string.Format("Il prodotto sulla riga {0} ha una classe di qualificazione che non permette l'emissione di una di una richiesta di offerta.", riga.NumeroRiga), -1, MessageType.Warning));
                                         }
                                     }
 
@@ -1071,7 +1071,7 @@ namespace Pellarex.Acquisti
                                     {
                                         if (!classeQualificazioneFornitore.AmmetteOrdini)
                                         {
-                                            messageList.Add(new MessageItem(string.Format("Il prodotto sulla riga {0} ha una classe di qualificazione che non permette l'emissione di un ordine.", riga.NumeroRiga), -1, MessageType.Avviso));
+                                            messageList.Add(new MessageItem(string.Format("Il prodotto sulla riga {0} ha una classe di qualificazione che non permette l'emissione di un ordine.", riga.NumeroRiga), -1, MessageType.Warning));
                                         }
                                     }
                                 }
@@ -1134,14 +1134,14 @@ namespace Pellarex.Acquisti
                                         {
                                             if (!classeQualificazioneFornitore.Qualificato)
                                             {
-                                                messageList.Add(new MessageItem(string.Format("Il prodotto sulla riga {0} ha una classe di qualificazione per cui il fornitore non risulta qualificato", riga.NumeroRiga), -1, MessageType.Avviso));
+                                                messageList.Add(new MessageItem(string.Format("Il prodotto sulla riga {0} ha una classe di qualificazione per cui il fornitore non risulta qualificato", riga.NumeroRiga), -1, MessageType.Warning));
                                             }
                                         }
                                     }
                                 }
                                 else
                                 {
-                                    messageList.Add(new MessageItem(string.Format("Il prodotto sulla riga {0} ha una classe collaudo ma il fornitore non ha una classe di qualificazione", riga.NumeroRiga), -1, MessageType.Avviso));
+                                    messageList.Add(new MessageItem(string.Format("Il prodotto sulla riga {0} ha una classe collaudo ma il fornitore non ha una classe di qualificazione", riga.NumeroRiga), -1, MessageType.Warning));
                                 }
                             }
                         }
@@ -1197,8 +1197,8 @@ namespace Pellarex.Acquisti
 
 
                         DataParameters pars = new DataParameters();
-                        pars.Add(new DataParameter("@IdDocCollegato", DataType.Integer, idDocumentoCollegato));
-                        pars.Add(new DataParameter("@IdRigaCollegata", DataType.Integer, idRigaDocumentoCollegato));
+                        pars.Add(new DataParameter("@IdDocCollegato", DataType.Int, idDocumentoCollegato));
+                        pars.Add(new DataParameter("@IdRigaCollegata", DataType.Int, idRigaDocumentoCollegato));
 
                         StringBuilder _commonsqlMov = new StringBuilder();
                         // "Plain" movement rows have no lot, serial, coordinate, variant,
@@ -1344,7 +1344,7 @@ namespace Pellarex.Acquisti
                             int nrDettaddlioMovMaxFittizio = nrDettaglioMovMax;
                             // The linked document's evasion rows are read before the delete. Their
                             // links and evaded quantities are copied onto the new rows below.
-                            List<RigaDettaglioEvasioneCommon> listaDettEvasioneDocCollegato = db.ExecuteRead<List<RigaDettaglioEvasioneCommon>>("SELECT * FROM " + tabDettaglioEvasione + " WHERE IdDoc = @IdDoc", new DataParameter("IdDoc", DataType.Integer, idDocumentoCollegato));
+                            List<RigaDettaglioEvasioneCommon> listaDettEvasioneDocCollegato = db.ExecuteRead<List<RigaDettaglioEvasioneCommon>>("SELECT * FROM " + tabDettaglioEvasione + " WHERE IdDoc = @IdDoc", new DataParameter("IdDoc", DataType.Int, idDocumentoCollegato));
 
 
                             #region Elimino righe 2 del dettaglio movimentazione e dettaglio evasione
@@ -1393,7 +1393,7 @@ namespace Pellarex.Acquisti
 
                                         rigaMovimentazione.FattoreConversione = fattoreConversione;
 
-                                        rigaMovimentazione.State = EntityState.Insert;
+                                        rigaMovimentazione.State = EntityState.Added;
 
                                         listRigheFittizieInsert.Add(rigaMovimentazione);
                                     }
@@ -1414,7 +1414,7 @@ namespace Pellarex.Acquisti
 
                                     rigaMovimentazione.FattoreConversione = fattoreConversione;
 
-                                    rigaMovimentazione.State = EntityState.Insert;
+                                    rigaMovimentazione.State = EntityState.Added;
                                     listRigheFittizieInsert.Add(rigaMovimentazione);
                                 }
 
@@ -1654,11 +1654,11 @@ namespace Pellarex.Acquisti
                Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica && !Entity.Accompagnatoria && rigaDettEvasioneOriginale.TipoDocumentoCollegato == TipologiaDocumento.DDTRicevuto)
             {
                 DataParameters pars = new DataParameters();
-                pars.Add(new DataParameter("IdDocLink", DataType.Integer, rigaDettEvasioneOriginale.IdDocumentoCollegato));
-                pars.Add(new DataParameter("TipoDocLink", DataType.Integer, rigaDettEvasioneOriginale.TipoDocumentoCollegato));
-                pars.Add(new DataParameter("IdRigaLink", DataType.Integer, rigaDettEvasioneOriginale.IdRigaDocumentoCollegato));
-                pars.Add(new DataParameter("NrDettaglioLink", DataType.Integer, rigaDettEvasioneOriginale.NrDettaglioDocumentoCollegato));
-                pars.Add(new DataParameter("NrDettaglioMovLink", DataType.Integer, rigaDettEvasioneOriginale.NrDettaglioMovimentazioneDocumentoCollegato));
+                pars.Add(new DataParameter("IdDocLink", DataType.Int, rigaDettEvasioneOriginale.IdDocumentoCollegato));
+                pars.Add(new DataParameter("TipoDocLink", DataType.Int, rigaDettEvasioneOriginale.TipoDocumentoCollegato));
+                pars.Add(new DataParameter("IdRigaLink", DataType.Int, rigaDettEvasioneOriginale.IdRigaDocumentoCollegato));
+                pars.Add(new DataParameter("NrDettaglioLink", DataType.Int, rigaDettEvasioneOriginale.NrDettaglioDocumentoCollegato));
+                pars.Add(new DataParameter("NrDettaglioMovLink", DataType.Int, rigaDettEvasioneOriginale.NrDettaglioMovimentazioneDocumentoCollegato));
 
                 string sql = @"SELECT DE.* 
                         FROM PASDocTeste T
@@ -1678,10 +1678,10 @@ namespace Pellarex.Acquisti
 
                 DataTable oDtDocCollegato = new DataTable();
                 DataParameters parsDocCollegato = new DataParameters();
-                parsDocCollegato.Add(new DataParameter("IdDoc", DataType.Integer, rigaDettEvasioneOriginale.IdDocumentoCollegato));
-                parsDocCollegato.Add(new DataParameter("IdRiga", DataType.Integer, rigaDettEvasioneOriginale.IdRigaDocumentoCollegato));
-                parsDocCollegato.Add(new DataParameter("NrDettaglio", DataType.Integer, rigaDettEvasioneOriginale.NrDettaglioDocumentoCollegato));
-                parsDocCollegato.Add(new DataParameter("NrDettaglioMov", DataType.Integer, rigaDettEvasioneOriginale.NrDettaglioMovimentazioneDocumentoCollegato));
+                parsDocCollegato.Add(new DataParameter("IdDoc", DataType.Int, rigaDettEvasioneOriginale.IdDocumentoCollegato));
+                parsDocCollegato.Add(new DataParameter("IdRiga", DataType.Int, rigaDettEvasioneOriginale.IdRigaDocumentoCollegato));
+                parsDocCollegato.Add(new DataParameter("NrDettaglio", DataType.Int, rigaDettEvasioneOriginale.NrDettaglioDocumentoCollegato));
+                parsDocCollegato.Add(new DataParameter("NrDettaglioMov", DataType.Int, rigaDettEvasioneOriginale.NrDettaglioMovimentazioneDocumentoCollegato));
 
                 sql = @"SELECT DM.QtaDettaglio, DM.QtaDettaglioBase
                         FROM PASDocDettaglioMovimentazione DM
@@ -1695,10 +1695,10 @@ namespace Pellarex.Acquisti
                 {
                     DataTable oDtPrimaNota = new DataTable();
                     DataParameters parsPrimaNota = new DataParameters();
-                    parsPrimaNota.Add(new DataParameter("IdDoc", DataType.Integer, rigaDettMovimentazione.IdDocumento));
-                    parsPrimaNota.Add(new DataParameter("IdRiga", DataType.Integer, rigaDettMovimentazione.IdRiga));
-                    parsPrimaNota.Add(new DataParameter("NrDettaglio", DataType.Integer, rigaDettMovimentazione.NrDettaglio));
-                    parsPrimaNota.Add(new DataParameter("NrDettaglioMov", DataType.Integer, rigaDettMovimentazione.NrDettaglioMovimentazione));
+                    parsPrimaNota.Add(new DataParameter("IdDoc", DataType.Int, rigaDettMovimentazione.IdDocumento));
+                    parsPrimaNota.Add(new DataParameter("IdRiga", DataType.Int, rigaDettMovimentazione.IdRiga));
+                    parsPrimaNota.Add(new DataParameter("NrDettaglio", DataType.Int, rigaDettMovimentazione.NrDettaglio));
+                    parsPrimaNota.Add(new DataParameter("NrDettaglioMov", DataType.Int, rigaDettMovimentazione.NrDettaglioMovimentazione));
 
                     // The quantity to reverse is read from the stored movement row rather than
                     // from the entity in memory. That way what is taken back matches what had been
@@ -1781,7 +1781,7 @@ namespace Pellarex.Acquisti
                                 {
                                     rigaDettEvasione.QtaDettaglio = qtaDistribuire;
                                     rigaDettEvasione.QtaDettaglioBase = qtaDistribuireBase;
-                                    rigaDettEvasione.State = EntityState.Update;
+                                    rigaDettEvasione.State = EntityState.Modified;
                                     righeEvasVerifica.Add(rigaDettEvasione);
                                 }
 
@@ -1797,7 +1797,7 @@ namespace Pellarex.Acquisti
                                 {
                                     rigaDettEvasione.QtaDettaglio = (rigaDettEvasioneDocCollegato.QtaDettaglio - rigaDettEvasioneDocCollegato.QtaEvasa);
                                     rigaDettEvasione.QtaDettaglioBase = (rigaDettEvasioneDocCollegato.QtaDettaglioBase - rigaDettEvasioneDocCollegato.QtaEvasaBase);
-                                    rigaDettEvasione.State = EntityState.Update;
+                                    rigaDettEvasione.State = EntityState.Modified;
                                     righeEvasVerifica.Add(rigaDettEvasione);
                                 }
 
@@ -1929,7 +1929,7 @@ namespace Pellarex.Acquisti
             {
                 if (!parametriIvaAttivitaPlafond.IsValid)
                 {
-                    messageList.Add(new MessageItem("Non sono stati definiti i parametri IVA per la data plafond", -1, MessageType.Avviso));
+                    messageList.Add(new MessageItem("Non sono stati definiti i parametri IVA per la data plafond", -1, MessageType.Warning));
                     return;
                 }
             }
@@ -1962,11 +1962,11 @@ namespace Pellarex.Acquisti
             {
                 if (parametriIvaAttivitaPlafond.PlafondUtilizzato < parametriIvaAttivitaPlafond.PlafondDisponibile)
                 {
-                    messageList.Add(new MessageItem("Con questa operazione si sta superando il limite di plafond", -1, MessageType.Errore));
+                    messageList.Add(new MessageItem("Con questa operazione si sta superando il limite di plafond", -1, MessageType.Error));
                 }
                 else
                 {
-                    messageList.Add(new MessageItem("Il limite di Plafond è stato superato", -1, MessageType.Errore));
+                    messageList.Add(new MessageItem("Il limite di Plafond è stato superato", -1, MessageType.Error));
                 }
             }
             else if (plafondUtilizzato > parametriIvaAttivitaPlafond.PlafondResiduo2 && parametriIvaAttivitaPlafond.PlafondResiduo2 != 0)
@@ -1974,22 +1974,22 @@ namespace Pellarex.Acquisti
                 // Level 2 is tested before level 1, so crossing both reports only level 2.
                 if (parametriIvaAttivitaPlafond.PlafondUtilizzato < parametriIvaAttivitaPlafond.PlafondResiduo2)
                 {
-                    messageList.Add(new MessageItem("Con questa operazione si sta superando il secondo livello di plafond", -1, MessageType.Errore));
+                    messageList.Add(new MessageItem("Con questa operazione si sta superando il secondo livello di plafond", -1, MessageType.Error));
                 }
                 else
                 {
-                    messageList.Add(new MessageItem("Il secondo livello di Plafond è stato superato", -1, MessageType.Errore));
+                    messageList.Add(new MessageItem("Il secondo livello di Plafond è stato superato", -1, MessageType.Error));
                 }
             }
             else if (plafondUtilizzato > parametriIvaAttivitaPlafond.PlafondResiduo1 && parametriIvaAttivitaPlafond.PlafondResiduo1 != 0)
             {
                 if (parametriIvaAttivitaPlafond.PlafondUtilizzato < parametriIvaAttivitaPlafond.PlafondResiduo1)
                 {
-                    messageList.Add(new MessageItem("Con questa operazione si sta superando il primo livello di plafond", -1, MessageType.Errore));
+                    messageList.Add(new MessageItem("Con questa operazione si sta superando il primo livello di plafond", -1, MessageType.Error));
                 }
                 else
                 {
-                    messageList.Add(new MessageItem("Il primo livello di Plafond è stato superato", -1, MessageType.Errore));
+                    messageList.Add(new MessageItem("Il primo livello di Plafond è stato superato", -1, MessageType.Error));
                 }
             }
 
@@ -2008,7 +2008,7 @@ namespace Pellarex.Acquisti
                     // an id, the parcel is loaded before comparing totals.
                     if (Entity.GetDatiParcelle() == null && Entity.IdParcella == 0)
                     {
-                        messageList.Add(new MessageItem("Il documento si riferisce ad un percipiente, ma non sono stati compilati i dati relativi alla parcella.", -1, MessageType.Errore));
+                        messageList.Add(new MessageItem("Il documento si riferisce ad un percipiente, ma non sono stati compilati i dati relativi alla parcella.", -1, MessageType.Error));
                     }
                     else
                     {
@@ -2021,7 +2021,7 @@ namespace Pellarex.Acquisti
                         // Totals are compared only without reverse charge.
                         if (!Entity.ReverseCharge && Entity.GetDatiParcelle().TotaleDocumento != Entity.TotaleDaPagare)
                         {
-                            messageList.Add(new MessageItem("Il totale del documento è differente dal totale documento dei dati parcella.", -1, MessageType.Errore));
+                            messageList.Add(new MessageItem("Il totale del documento è differente dal totale documento dei dati parcella.", -1, MessageType.Error));
                         }
                     }
                 }
@@ -2057,7 +2057,7 @@ namespace Pellarex.Acquisti
 
             if (fornitoreTemp.IsValid && fornitoreTemp.CodISO != "SM")
             {
-                messageList.Add(new MessageItem("E' stato impostato un Tipo Documento Fatturazione Elettronica per un fornitore che non risiede a San Marino", -1, MessageType.Avviso));
+                messageList.Add(new MessageItem("E' stato impostato un Tipo Documento Fatturazione Elettronica per un fornitore che non risiede a San Marino", -1, MessageType.Warning));
 
             }
         }
@@ -2089,7 +2089,7 @@ namespace Pellarex.Acquisti
                 // With automatic due dates, there must be one due date per XML payment line.
                 if (Entity.RighePagamentoXML.Count != Entity.ScadenzeApertura.Count())
                 {
-                    messageList.Add(new MessageItem("Le scadenze non quadrano con i dettagli pagamento indicati nel file", -1, MessageType.Errore));
+                    messageList.Add(new MessageItem("Le scadenze non quadrano con i dettagli pagamento indicati nel file", -1, MessageType.Error));
                     return;
                 }
 
@@ -2111,7 +2111,7 @@ namespace Pellarex.Acquisti
 
                     if (!modalitaPagamentoTrovata)
                     {
-                        messageList.Add(new MessageItem("Le scadenze non quadrano con i dettagli pagamento indicati nel file", -1, MessageType.Errore));
+                        messageList.Add(new MessageItem("Le scadenze non quadrano con i dettagli pagamento indicati nel file", -1, MessageType.Error));
                         return;
                     }
 
@@ -2203,7 +2203,7 @@ namespace Pellarex.Acquisti
 
                     if (imponibileXML != rigaIvaXML.ImponibileImporto || impostaXML != rigaIvaXML.Imposta)
                     {
-                        messageList.Add(new MessageItem("Il castelletto iva non quadra con quanto indicato nel file", -1, MessageType.Errore));
+                        messageList.Add(new MessageItem("Il castelletto iva non quadra con quanto indicato nel file", -1, MessageType.Error));
                         return;
                     }
                 }
@@ -2220,7 +2220,7 @@ namespace Pellarex.Acquisti
             // An XML total of zero is treated as not given.
             if (Entity.TotaleDocumento != Entity.TotaleDocumentoXml && Entity.TotaleDocumentoXml != 0)
             {
-                messageList.Add(new MessageItem("Il totale della prima nota non quadra con il totale documento indicato nel file", -1, MessageType.Errore));
+                messageList.Add(new MessageItem("Il totale della prima nota non quadra con il totale documento indicato nel file", -1, MessageType.Error));
             }
         }
 
@@ -2277,12 +2277,12 @@ namespace Pellarex.Acquisti
         private void DeleteDocumentiLink(DataDB db)
         {
             // Links are removed only on delete.
-            if (Entity.EntityState == CardEntityState.Delete)
+            if (Entity.EntityState == CardEntityState.Deleted)
             {
                 StringBuilder sqlText = new StringBuilder();
                 DataParameters pars = new DataParameters();
 
-                pars.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdDocumento));
+                pars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
 
 
                 sqlText.Clear();
@@ -2298,7 +2298,7 @@ namespace Pellarex.Acquisti
             foreach (var documentiCollegati in Entity.DocumentiLink)
             {
                 documentiCollegati.IdDocumento = Entity.IdDocumento;
-                documentiCollegati.State = EntityState.Insert;
+                documentiCollegati.State = EntityState.Added;
             }
 
             StringBuilder sqlText = new StringBuilder();
@@ -2315,7 +2315,7 @@ namespace Pellarex.Acquisti
             StringBuilder sqlText = new StringBuilder();
             DataTable dataTable = new DataTable();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@IdFile", DataType.Integer, Entity.IdFileFattEl));
+            pars.Add(new DataParameter("@IdFile", DataType.Int, Entity.IdFileFattEl));
             sqlText.Clear();
             sqlText.Append("SELECT NomeFile, Contenuto, NomeFileAttachment, Attachment FROM TELFattElettronicaPAS WHERE IdFile = @IdFile");
             db.ExecuteRead(dataTable, sqlText.ToString(), pars);
@@ -2351,16 +2351,16 @@ namespace Pellarex.Acquisti
                     {
                         if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
                         {
-                            dmsEngine.SaveCardAttachment("FattureRicevute", Entity.IdDocumento.ToString(), fileName, filebytes, false, FeAttachmentType.AttachFromXml, false);
+                            dmsEngine.SaveCardAttachment("FattureRicevute", Entity.IdDocumento.ToString(), fileName, filebytes, false, FeAttachmentType.Xml, false);
                         }
                         else
                         {
-                            dmsEngine.SaveCardAttachment("NoteAccreditoRicevute", Entity.IdDocumento.ToString(), fileName, filebytes, false, FeAttachmentType.AttachFromXml, false);
+                            dmsEngine.SaveCardAttachment("NoteAccreditoRicevute", Entity.IdDocumento.ToString(), fileName, filebytes, false, FeAttachmentType.Xml, false);
                         }
                     }
                     else
                     {
-                        dmsEngine.SaveCardAttachment("PrimeNoteDocumenti", Entity.IdPrimaNota.ToString(), fileName, filebytes, false, FeAttachmentType.AttachFromXml, false);
+                        dmsEngine.SaveCardAttachment("PrimeNoteDocumenti", Entity.IdPrimaNota.ToString(), fileName, filebytes, false, FeAttachmentType.Xml, false);
                     }
                 }
             }
@@ -2456,9 +2456,9 @@ namespace Pellarex.Acquisti
             DataDB db = DataDBFactory.DBCreate();
             DataTable dataTable = new DataTable();
 
-            pars.Add(new DataParameter("@IdDocDDTRicevutoLink", DataType.Integer, IdDocDDTRicevutoLink));
-            pars.Add(new DataParameter("@IdDocOrdineLavorazioneLink", DataType.Integer, IdDocOrdineLavorazioneLink));
-            pars.Add(new DataParameter("@IdRigaOrdineLavorazioneLink", DataType.Integer, IdRigaOrdineLavorazioneLink));
+            pars.Add(new DataParameter("@IdDocDDTRicevutoLink", DataType.Int, IdDocDDTRicevutoLink));
+            pars.Add(new DataParameter("@IdDocOrdineLavorazioneLink", DataType.Int, IdDocOrdineLavorazioneLink));
+            pars.Add(new DataParameter("@IdRigaOrdineLavorazioneLink", DataType.Int, IdRigaOrdineLavorazioneLink));
 
 
             sqlText.Clear();
@@ -2486,18 +2486,18 @@ namespace Pellarex.Acquisti
             // Any type other than FatturaElettronica is keyed as NotaCreditoElettronica.
             if (Entity.TipoDocumento == TipologiaDocumento.FatturaElettronica)
             {
-                retPars.Add(new DataParameter("@TipoDocumento", DataType.Integer, TipologiaDocumento.FatturaElettronica));
-                retPars.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdDocumento));
+                retPars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.FatturaElettronica));
+                retPars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
             }
             else
             {
-                retPars.Add(new DataParameter("@TipoDocumento", DataType.Integer, TipologiaDocumento.NotaCreditoElettronica));
-                retPars.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdDocumento));
+                retPars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaCreditoElettronica));
+                retPars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
             }
 
-            retPars.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, Entity.DataRegistrazione));
-            retPars.Add(new DataParameter("@IdRegistro", DataType.Integer, idRegistro));
-            retPars.Add(new DataParameter("@IdRiga", DataType.Integer, idRiga));
+            retPars.Add(new DataParameter("@DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
+            retPars.Add(new DataParameter("@IdRegistro", DataType.Int, idRegistro));
+            retPars.Add(new DataParameter("@IdRiga", DataType.Int, idRiga));
 
             return retPars;
         }
@@ -2518,13 +2518,13 @@ namespace Pellarex.Acquisti
                     // Otherwise it is read under the document's own type and id.
                     if (Entity.GeneraPrimaNota)
                     {
-                        pars.Add(new DataParameter("@TipoDoc", DataType.Integer, TipologiaDocumento.Nessuno));
-                        pars.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdPrimaNota));
+                        pars.Add(new DataParameter("@TipoDoc", DataType.Int, TipologiaDocumento.Nessuno));
+                        pars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdPrimaNota));
                     }
                     else
                     {
-                        pars.Add(new DataParameter("@TipoDoc", DataType.Integer, Entity.TipoDocumento));
-                        pars.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdDocumento));
+                        pars.Add(new DataParameter("@TipoDoc", DataType.Int, Entity.TipoDocumento));
+                        pars.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
                     }
 
                     Entity.RegistrazioniModificate = LeggiRegistro(pars);

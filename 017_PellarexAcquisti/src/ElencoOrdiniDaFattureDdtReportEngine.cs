@@ -78,7 +78,7 @@ namespace Pellarex.Acquisti
             // get super formulas 
             DataParameters parameters = base.GetFormulas();
             
-            parameters.Add(new DataParameter("@PrecisioneQta", DataType.Integer, parametriAzienda.PrecisioneQuantita));
+            parameters.Add(new DataParameter("@PrecisioneQta", DataType.Int, parametriAzienda.PrecisioneQuantita));
             return parameters;
 
         }

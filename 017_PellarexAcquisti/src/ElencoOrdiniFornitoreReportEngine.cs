@@ -72,7 +72,7 @@ namespace Pellarex.Acquisti
 			if (Entity.SoloDocumentiAperti)
 			{
 				// Only rows whose StatoChiusura equals 2 are excluded. Every other value passes.
-				parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", Entity.TableName, DataType.Integer, Operator.NotEqual, 2));
+				parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", Entity.TableName, DataType.Int, Operator.NotEqual, 2));
 			}
 
             // numerazione o classe

@@ -49,7 +49,7 @@ namespace Pellarex.Acquisti
 			if(Entity.SoloDocumentiAperti)
 			{
 				// Excludes only StatoChiusura 2. All other closure states pass.
-				parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", Entity.TableName, DataType.Integer, Operator.NotEqual, 2));
+				parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", Entity.TableName, DataType.Int, Operator.NotEqual, 2));
 			}
 			// save parameters
 			return parameters;

@@ -36,7 +36,7 @@ namespace Pellarex.Acquisti
 			if (Entity.StatoChiusuraArray.Length != 0)
 			{
 				// add stato chiusura
-				parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Integer, Operator.In, Entity.StatoChiusuraArray));
+				parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Int, Operator.In, Entity.StatoChiusuraArray));
 			}
 
 			// save parameters

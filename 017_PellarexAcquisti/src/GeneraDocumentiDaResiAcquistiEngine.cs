@@ -60,7 +60,7 @@ namespace Pellarex.Acquisti
         {
             // Checks run only when moving forward (Next or Last); going back or to the first step
             // is never blocked.
-            if (operation == WizardOperation.Next || operation == WizardOperation.Last)
+            if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
             {
                 string stato = Entity.CurrentState;
                 switch (stato)
@@ -336,7 +336,7 @@ namespace Pellarex.Acquisti
             if (!isSimulazione)
             {
                 var parametriStato = new DataParameters();
-                parametriStato.Add(new DataParameter("@idStatoRitiro", EstroAF.DataType.Int32, dr));
+                parametriStato.Add(new DataParameter("@idStatoRitiro", EstroAF.DataType.Int, dr));
                 // Closes only the pickups that have at least one positive outcome and no negative
                 // one. A NULL IdRitiro in the negative table makes NOT IN match nothing.
                 dataDB.ExecuteCommand("UPDATE TRSRitiroMerciFornitoriTesta SET IdStatoRitiro = @idStatoRitiro WHERE IdDocReso IN (SELECT DISTINCT IdRitiro FROM " + Entity.EsitoPositivo.TableName +" WHERE IdRitiro NOT IN (SELECT DISTINCT IdRitiro FROM "+ Entity.EsitoNegativo.Master.TableName + " ))", parametriStato);
@@ -411,7 +411,7 @@ namespace Pellarex.Acquisti
                         "EsitoNegativo",
                         this.GetSqlEsito(),
                         stbEsitoNegativoSlave.ToString(),
-                        new PropertyRelation("IdProgressivo", "IdProgressivo", EstroAF.DataType.Int32));
+                        new PropertyRelation("IdProgressivo", "IdProgressivo", EstroAF.DataType.Int));
         }
 
 
@@ -443,13 +443,13 @@ namespace Pellarex.Acquisti
             stb.Append("VALUES (@idDoc, @tipodocumento,@idanagrafica, @dataRegistrazione, @ragionesociale,  @numeroDocumento,@idritiro ) ");
 
             var dataParameter = new DataParameters();
-            dataParameter.Add(new DataParameter("@iddoc", EstroAF.DataType.Int32, entity.IdDocumento));
+            dataParameter.Add(new DataParameter("@iddoc", EstroAF.DataType.Int, entity.IdDocumento));
             dataParameter.Add(new DataParameter("@tipodocumento", EstroAF.DataType.String, TipoDocumento));
-            dataParameter.Add(new DataParameter("@idanagrafica", EstroAF.DataType.Int32, entity.IdAnagrafica));
+            dataParameter.Add(new DataParameter("@idanagrafica", EstroAF.DataType.Int, entity.IdAnagrafica));
             dataParameter.Add(new DataParameter("@dataRegistrazione", EstroAF.DataType.Date, entity.DataRegistrazione));
             dataParameter.Add(new DataParameter("@ragionesociale", EstroAF.DataType.String, RagioneSociale));
             dataParameter.Add(new DataParameter("@numeroDocumento", EstroAF.DataType.String, entity.NumeroDocumento));
-            dataParameter.Add(new DataParameter("@idritiro", EstroAF.DataType.Int32, IdRitiro));
+            dataParameter.Add(new DataParameter("@idritiro", EstroAF.DataType.Int, IdRitiro));
             DataDBFactory.DBCreate().ExecuteCommand(stb.ToString(), dataParameter);
         }
 
@@ -468,13 +468,13 @@ namespace Pellarex.Acquisti
             stb.Append("VALUES (@IdProgressivo, @tipodocumento,@idanagrafica, @dataRegistrazione, @ragionesociale,  @numeroDocumento,@idritiro  ) ");
 
             var dataParameter = new DataParameters();
-            dataParameter.Add(new DataParameter("@idprogressivo", EstroAF.DataType.Int32, IdProgressivo));
+            dataParameter.Add(new DataParameter("@idprogressivo", EstroAF.DataType.Int, IdProgressivo));
             dataParameter.Add(new DataParameter("@tipodocumento", EstroAF.DataType.String, TipoDocumento));
-            dataParameter.Add(new DataParameter("@idanagrafica", EstroAF.DataType.Int32, entity.IdAnagrafica));
+            dataParameter.Add(new DataParameter("@idanagrafica", EstroAF.DataType.Int, entity.IdAnagrafica));
             dataParameter.Add(new DataParameter("@dataRegistrazione", EstroAF.DataType.Date, entity.DataRegistrazione));
             dataParameter.Add(new DataParameter("@ragionesociale", EstroAF.DataType.String, RagioneSociale));
             dataParameter.Add(new DataParameter("@numeroDocumento", EstroAF.DataType.String, entity.NumeroDocumento));
-            dataParameter.Add(new DataParameter("@idritiro", EstroAF.DataType.Int32, IdRitiro));
+            dataParameter.Add(new DataParameter("@idritiro", EstroAF.DataType.Int, IdRitiro));
             DataDBFactory.DBCreate().ExecuteCommand(stb.ToString(), dataParameter);
         }
 
@@ -491,7 +491,7 @@ namespace Pellarex.Acquisti
             stb.Append("VALUES (@IdProgressivo,@tipodocumento, @messaggio) ");
 
             var dataParameter = new DataParameters();
-            dataParameter.Add(new DataParameter("@idprogressivo", EstroAF.DataType.Int32, IdProgressivo));
+            dataParameter.Add(new DataParameter("@idprogressivo", EstroAF.DataType.Int, IdProgressivo));
             dataParameter.Add(new DataParameter("@tipodocumento", EstroAF.DataType.String, TipoDocumento));
             dataParameter.Add(new DataParameter("@messaggio", EstroAF.DataType.String, messaggio));
             DataDBFactory.DBCreate().ExecuteCommand(stb.ToString(), dataParameter);
@@ -551,7 +551,7 @@ namespace Pellarex.Acquisti
                 Precompilato = true
             };
             // Marked as new.
-            retVal.State = EntityState.New;
+            retVal.State = EntityState.Added;
             return retVal;
         }
 
@@ -594,7 +594,7 @@ namespace Pellarex.Acquisti
             retVal.NrDettaglioEvasioneDocumentoCollegato = NrDettaglioEvasione;
             retVal.QtaDettaglio = (decimal)riga.QtaReso;
             retVal.QtaDettaglioBase = (decimal)riga.QtaReso;
-            retVal.State = EntityState.New;
+            retVal.State = EntityState.Added;
             return retVal;
         }
         #endregion Protected Methods

@@ -685,7 +685,7 @@ namespace Pellarex.Acquisti
 		{
 			base.CheckEntity(messageList, operation);
 
-			if (Entity.CurrentState == "Selezione" && operation == WizardOperation.Save)
+			if (Entity.CurrentState == "Selezione" && operation == WizardOperation.SaveState)
 			{
 				MessageItem message = CheckNumeroDocumenti();
 
@@ -788,8 +788,8 @@ namespace Pellarex.Acquisti
 			// bound and index 1 the upper bound.
 			if (codBet.Count > 0)
 			{
-				mParameters.Add(new DataParameter("@ArticoloDa", DataType.Char, codBet[0]));
-				mParameters.Add(new DataParameter("@ArticoloA", DataType.Char, codBet[1]));
+				mParameters.Add(new DataParameter("@ArticoloDa", DataType.String, codBet[0]));
+				mParameters.Add(new DataParameter("@ArticoloA", DataType.String, codBet[1]));
 			}
 
 			var numDocBet = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer")
@@ -798,25 +798,25 @@ namespace Pellarex.Acquisti
 
 			if (numDocBet.Count > 0)
 			{
-				mParameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.Char, numDocBet[0]));
-				mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.Char, numDocBet[1]));
+				mParameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.String, numDocBet[0]));
+				mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.String, numDocBet[1]));
 			}
 
 			// The remaining parameters of the shared procedures get fixed values. The lowest-price
 			// calculation date is the wizard's document date.
-			mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.Char, Entity.CausaleAnalitica));
-			mParameters.Add(new DataParameter("@Commessa", DataType.Char, mRiordinoArticoliDaRDAEntity.Commessa));
-			mParameters.Add(new DataParameter("@Sottocommessa", DataType.Char, mRiordinoArticoliDaRDAEntity.Sottocommessa));
+			mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, Entity.CausaleAnalitica));
+			mParameters.Add(new DataParameter("@Commessa", DataType.String, mRiordinoArticoliDaRDAEntity.Commessa));
+			mParameters.Add(new DataParameter("@Sottocommessa", DataType.String, mRiordinoArticoliDaRDAEntity.Sottocommessa));
 			mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, mRiordinoArticoliDaRDAEntity.DataDocumento));
-			mParameters.Add(new DataParameter("@Bollettario", DataType.Char, string.Empty));
+			mParameters.Add(new DataParameter("@Bollettario", DataType.String, string.Empty));
 			mParameters.Add(new DataParameter("@StatoOrdine", DataType.Int, 0));
-			mParameters.Add(new DataParameter("@ClasseOfferta", DataType.Char, string.Empty));
-			mParameters.Add(new DataParameter("@DDTNonRegistratiMagazzino", DataType.Bool, false));
-			mParameters.Add(new DataParameter("@ConsideraArticoliDisponibili", DataType.Bool, false));
-			mParameters.Add(new DataParameter("@ConsideraOfferteValide", DataType.Bool, false));
+			mParameters.Add(new DataParameter("@ClasseOfferta", DataType.String, string.Empty));
+			mParameters.Add(new DataParameter("@DDTNonRegistratiMagazzino", DataType.Boolean, false));
+			mParameters.Add(new DataParameter("@ConsideraArticoliDisponibili", DataType.Boolean, false));
+			mParameters.Add(new DataParameter("@ConsideraOfferteValide", DataType.Boolean, false));
 			mParameters.Add(new DataParameter("@StatoOfferta", DataType.Int, 0));
-			mParameters.Add(new DataParameter("@ConsideraMateriePrimeDisponibiliTerzista", DataType.Bool, false));
-			mParameters.Add(new DataParameter("@ChiusuraAValore", DataType.Bool, false));
+			mParameters.Add(new DataParameter("@ConsideraMateriePrimeDisponibiliTerzista", DataType.Boolean, false));
+			mParameters.Add(new DataParameter("@ChiusuraAValore", DataType.Boolean, false));
 			mParameters.Remove(mParameters.FindByName("Agente"));
 			mParameters.Remove(mParameters.FindByName("TipoAnagrafica"));
 			mParameters.Remove(mParameters.FindByName("Agente2"));

@@ -165,7 +165,7 @@ namespace Pellarex.Acquisti
             {
                 case RiordinoArticoliDaSottoScortaEntity.Stati.Selezione:
                     {
-                        if (operation == WizardOperation.Next || operation == WizardOperation.To)
+                        if (operation == WizardOperation.NextState || operation == WizardOperation.To)
                         {
                             message = CheckRigheSelezionate(Entity);
                             if (message != null)
@@ -353,12 +353,12 @@ namespace Pellarex.Acquisti
 
             if (articoloList.Count > 0)
             {
-                dataParameters.Add(new DataParameter("@ArticoloDa", DataType.Varchar, articoloList[0]));
-                dataParameters.Add(new DataParameter("@ArticoloA", DataType.Varchar, articoloList[1]));
+                dataParameters.Add(new DataParameter("@ArticoloDa", DataType.String, articoloList[0]));
+                dataParameters.Add(new DataParameter("@ArticoloA", DataType.String, articoloList[1]));
             }
 
             // The lowest-price date is the document date, not DataCalcolo.
-            dataParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.DateTime, Entity.DataDocumento));
+            dataParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, Entity.DataDocumento));
             dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
             dataParameters.Add(new DataParameter("@InternalCall", DataType.Boolean, false));
             dataParameters.Add(new DataParameter("@ValoreUnitarioIvato", DataType.Boolean, Entity.ValoreUnitarioIvato));
@@ -571,7 +571,7 @@ namespace Pellarex.Acquisti
 
             var dataParameters1 = new DataParameters();
             var masterParameters = new DataParameters();
-            masterParameters.Add(new DataParameter("@ProprietaDestinazione", DataType.Varchar, Entity.ProprietaDestinazione));
+            masterParameters.Add(new DataParameter("@ProprietaDestinazione", DataType.String, Entity.ProprietaDestinazione));
 
             var tt = CreateTempTable1N<TestaSimulazioneDocumentoRiordino, RigaSimulazioneDocumentoRiordino>("Simulazione",
                         masterCommandText.ToString(),
@@ -1292,10 +1292,10 @@ namespace Pellarex.Acquisti
 
 
             dataParameters.Add(new DataParameter("IdDoc", DataType.Int, OrdineAFornitoreEntity.IdDocumento));
-            dataParameters.Add(new DataParameter("NumeroDocumento", DataType.Varchar, OrdineAFornitoreEntity.NumeroDocumento));
-            dataParameters.Add(new DataParameter("DataDocumento", DataType.DateTime, OrdineAFornitoreEntity.DataRegistrazione));
+            dataParameters.Add(new DataParameter("NumeroDocumento", DataType.String, OrdineAFornitoreEntity.NumeroDocumento));
+            dataParameters.Add(new DataParameter("DataDocumento", DataType.Date, OrdineAFornitoreEntity.DataRegistrazione));
             dataParameters.Add(new DataParameter("TotaleDocumento", DataType.Decimal, OrdineAFornitoreEntity.TotaleDocumento));
-            dataParameters.Add(new DataParameter("RagioneSociale", DataType.Varchar, ragioneSocialeFornitore));
+            dataParameters.Add(new DataParameter("RagioneSociale", DataType.String, ragioneSocialeFornitore));
 
             commandText.Clear();
             commandText.AppendFormat($"INSERT INTO {esitoPositivo.TableName} ");
@@ -1318,7 +1318,7 @@ namespace Pellarex.Acquisti
 
             var dataParameters = new DataParameters();
             dataParameters.Add(new DataParameter("@IdDoc", DataType.Int, OrdineAFornitoreEntity.IdDocumento));
-            dataParameters.Add(new DataParameter("@RagioneSociale", DataType.Varchar, ragioneSocialeFornitore));
+            dataParameters.Add(new DataParameter("@RagioneSociale", DataType.String, ragioneSocialeFornitore));
 
             db.ExecuteCommand(insert1.ToString(), dataParameters);
 
@@ -1331,7 +1331,7 @@ namespace Pellarex.Acquisti
                 dataParameters = new DataParameters();
                 dataParameters.Add(new DataParameter("@IdDoc", DataType.Int, OrdineAFornitoreEntity.IdDocumento));
                 dataParameters.Add(new DataParameter("@IdErrore", DataType.Int, ++count));
-                dataParameters.Add(new DataParameter("@Errore", DataType.Varchar, item.Text));
+                dataParameters.Add(new DataParameter("@Errore", DataType.String, item.Text));
                 dataParameters.Add(new DataParameter("@TipoErrore", DataType.Int, Convert.ToInt16(item.Type)));
 
                 db.ExecuteCommand(insert2.ToString(), dataParameters);

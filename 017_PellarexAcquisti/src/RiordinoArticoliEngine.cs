@@ -90,7 +90,7 @@ namespace Pellarex.Acquisti
             sql.Append("WHERE IdDoc = @IdDoc");
 
             DataParameters ppCopia = new DataParameters();
-            ppCopia.Add(new DataParameter("@IdDoc", DataType.Integer, (DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc"))));
+            ppCopia.Add(new DataParameter("@IdDoc", DataType.Int, (DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc"))));
 
             dbCopia.ExecuteRead(testaSorgenteEntity, sql.ToString(), ppCopia);
 
@@ -224,7 +224,7 @@ namespace Pellarex.Acquisti
                 sql.Append("WHERE IdDoc = @IdDoc");
 
                 DataParameters ppCopia = new DataParameters();
-                ppCopia.Add(new DataParameter("@IdDoc", DataType.Integer, (DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc"))));
+                ppCopia.Add(new DataParameter("@IdDoc", DataType.Int, (DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc"))));
 
                 dbCopia.ExecuteRead(codaSorgenteEntity, sql.ToString(), ppCopia);
 
@@ -265,7 +265,7 @@ namespace Pellarex.Acquisti
             stb.Append("WHERE T.IdDocRelationInfo = @IdDocRelationInfo ");
             stb.Append("ORDER BY T.NrRiga ");
 
-            List<RigaDocumentoRiordinoArticoli> righeOrdine = db.ExecuteRead<List<RigaDocumentoRiordinoArticoli>>(stb.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Integer, idDocRelationInfo));
+            List<RigaDocumentoRiordinoArticoli> righeOrdine = db.ExecuteRead<List<RigaDocumentoRiordinoArticoli>>(stb.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
             List<int> righeConsolidateDocumento = new List<int>();
 
             foreach (RigaDocumentoRiordinoArticoli rigaOrdine in righeOrdine)
@@ -538,11 +538,11 @@ namespace Pellarex.Acquisti
                 mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.String, (rangeNumero[1])));
             }
 
-            mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.DateTime, mRiordinoArticoliEntity.DataDocumento));
+            mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, mRiordinoArticoliEntity.DataDocumento));
             mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, Entity.CausaleAnalitica));
             mParameters.Add(new DataParameter("@Commessa", DataType.String, Entity.Commessa));
             mParameters.Add(new DataParameter("@Sottocommessa", DataType.String, Entity.Sottocommessa));
-            mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Integer, Entity.TipoDocumentoPrepagati));
+            mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Int, Entity.TipoDocumentoPrepagati));
             // From here the parameters carry fixed empty, zero, false or null-date values rather
             // than user input.
             mParameters.Add(new DataParameter("@Bollettario", DataType.String, string.Empty));
@@ -551,18 +551,18 @@ namespace Pellarex.Acquisti
             mParameters.Add(new DataParameter("@ConsideraArticoliDisponibili", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@UsaQuantitaRichiesta", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ClasseOfferta", DataType.String, string.Empty));
-            mParameters.Add(new DataParameter("@StatoOfferta", DataType.Integer, 0));
+            mParameters.Add(new DataParameter("@StatoOfferta", DataType.Int, 0));
             mParameters.Add(new DataParameter("@ConsideraOfferteValide", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ClasseIntervento", DataType.String, string.Empty));
             mParameters.Add(new DataParameter("@CodFornitura", DataType.String, string.Empty));
             mParameters.Add(new DataParameter("@RegistraMagazzino", DataType.Boolean, false));
-            mParameters.Add(new DataParameter("@DataCompetenzaDa", DataType.DateTime, DBHelper.NullDateValue));
-            mParameters.Add(new DataParameter("@DataCompetenzaA", DataType.DateTime, DBHelper.NullDateValue));
+            mParameters.Add(new DataParameter("@DataCompetenzaDa", DataType.Date, DBHelper.NullDateValue));
+            mParameters.Add(new DataParameter("@DataCompetenzaA", DataType.Date, DBHelper.NullDateValue));
             mParameters.Add(new DataParameter("@IsFatturazione", DataType.Boolean, Entity.IsFatturazione));
             mParameters.Add(new DataParameter("@DettagliDisponibili", DataType.Boolean, Entity.DettagliDisponibili));
             mParameters.Add(new DataParameter("@DettagliEvadibili", DataType.Boolean, Entity.DettagliEvadibili));
             mParameters.Add(new DataParameter("@TipoDocumentoPA", DataType.String, string.Empty));
-            mParameters.Add(new DataParameter("@Vettore", DataType.Integer, Entity.Vettore));
+            mParameters.Add(new DataParameter("@Vettore", DataType.Int, Entity.Vettore));
 
             string[] orderColumns = null;
 

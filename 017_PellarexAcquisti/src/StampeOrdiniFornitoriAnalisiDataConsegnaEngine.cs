@@ -30,7 +30,7 @@ namespace Pellarex.Acquisti
             // restricted.
             if (codici.Count > 0)
             {
-                selezioni.Add(new DataParameter(nameof(DbTables.PASDocTeste.NumeroDocumento), nameof(DbTables.PASDocTeste.NumeroDocumento), nameof(DbTables.PASDocTeste), DataType.Varchar, Operator.In, codici));
+                selezioni.Add(new DataParameter(nameof(DbTables.PASDocTeste.NumeroDocumento), nameof(DbTables.PASDocTeste.NumeroDocumento), nameof(DbTables.PASDocTeste), DataType.String, Operator.In, codici));
             }
 
             return selezioni;

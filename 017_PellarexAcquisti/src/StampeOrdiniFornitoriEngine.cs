@@ -38,7 +38,7 @@ namespace Pellarex.Acquisti
         {
             var selezioni = base.GetRecordSelections();
             // Rows whose TipoRiga equals Entity.TipoRiga are excluded, not selected.
-            selezioni.Add(new DataParameter(nameof(DbTables.PASDocRighe.TipoRiga), nameof(DbTables.PASDocRighe.TipoRiga), nameof(DbTables.PASDocRighe), DataType.Integer, Operator.NotEqualTo, Entity.TipoRiga));
+            selezioni.Add(new DataParameter(nameof(DbTables.PASDocRighe.TipoRiga), nameof(DbTables.PASDocRighe.TipoRiga), nameof(DbTables.PASDocRighe), DataType.Int, Operator.NotEqual, Entity.TipoRiga));
             // Only these two items read a document status. The casts assume mItemName matches the
             // entity type; any other pairing throws InvalidCastException.
             switch (mItemName)
@@ -51,10 +51,10 @@ namespace Pellarex.Acquisti
                     switch (stato)
                     {
                         case 0:
-                            selezioni.Add(new DataParameter(nameof(DbTables.PASDocTeste.StatoChiusura), nameof(DbTables.PASDocTeste.StatoChiusura), nameof(DbTables.PASDocTeste), DataType.Integer, Operator.LessThan, (int)StatoDocumento.Evaso));
+                            selezioni.Add(new DataParameter(nameof(DbTables.PASDocTeste.StatoChiusura), nameof(DbTables.PASDocTeste.StatoChiusura), nameof(DbTables.PASDocTeste), DataType.Int, Operator.Less, (int)StatoDocumento.Evaso));
                             break;
                         case 1:
-                            selezioni.Add(new DataParameter(nameof(DbTables.PASDocTeste.StatoChiusura), nameof(DbTables.PASDocTeste.StatoChiusura), nameof(DbTables.PASDocTeste), DataType.Integer, Operator.EqualTo, (int)StatoDocumento.Evaso));
+                            selezioni.Add(new DataParameter(nameof(DbTables.PASDocTeste.StatoChiusura), nameof(DbTables.PASDocTeste.StatoChiusura), nameof(DbTables.PASDocTeste), DataType.Int, Operator.Equal, (int)StatoDocumento.Evaso));
                             break;
                     }
                     break;
@@ -66,7 +66,7 @@ namespace Pellarex.Acquisti
             List<string> codici = CreateDataLayer<UtilityGestionaleDataLayer>(nameof(UtilityGestionaleDataLayer)).CodBetween(Entity.ArticoloDa, Entity.ArticoloA, Entity.GetStringLenFromAttribute(nameof(Entity.ArticoloDa)), false, nameof(DbTables.MAGAnagraficaArticoli), nameof(DbTables.MAGAnagraficaArticoli.CodArt));
             if (codici.Count > 0)
             {
-                selezioni.Add(new DataParameter(nameof(DbTables.MAGAnagraficaArticoli.CodArt), nameof(DbTables.MAGAnagraficaArticoli.CodArt), nameof(DbTables.MAGAnagraficaArticoli), DataType.Varchar, Operator.In, codici));
+                selezioni.Add(new DataParameter(nameof(DbTables.MAGAnagraficaArticoli.CodArt), nameof(DbTables.MAGAnagraficaArticoli.CodArt), nameof(DbTables.MAGAnagraficaArticoli), DataType.String, Operator.In, codici));
             }
 
             return selezioni;

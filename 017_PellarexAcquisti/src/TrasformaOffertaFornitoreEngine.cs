@@ -262,7 +262,7 @@ namespace Pellarex.Acquisti
                 mEngineDestinazione.ExecuteUpdate(db);
 
                 result.MessageList.Add(new MessageItem("Offerta numero " + mOffertaEntity.NumeroDocumento + " trasformata in Ordine Fornitore con successo",
-                                                        -1, MessageType.Information));
+                                                        -1, MessageType.Info));
 
                 // Commit comes only after the offer and the order are both updated. A failure in
                 // either lands in the catch and rolls back both.
@@ -327,7 +327,7 @@ namespace Pellarex.Acquisti
             RigaDocumentoOrdineAFornitore rigaNota = (RigaDocumentoOrdineAFornitore)mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineAFornitore>().CreateRow();
             mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineAFornitore>().Add(rigaNota);
             // PendingUpdate marks the new row to be saved with the order.
-            rigaNota.State = EntityState.PendingUpdate;
+            rigaNota.State = EntityState.Modified;
             rigaNota.TipoRiga = TipoRigaDocumento.Descrittiva;
             rigaNota.Descrizione = new TextItem("Rif. Rich. Off. Forn. " + mOffertaEntity.NumeroDocumento
                                                                 + " del " + mOffertaEntity.DataDocumento.ToString(CurrentUserContext.Data(UserContext.Current)), -1).Text;
@@ -376,7 +376,7 @@ namespace Pellarex.Acquisti
                 ConvertDettagliMovimentazione(rigaDA, row);
                 // Set last, after the copy and the detail conversion, so that the row is saved
                 // with the order.
-                rigaDA.State = EntityState.PendingUpdate;
+                rigaDA.State = EntityState.Modified;
             }
         }
 
@@ -387,7 +387,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         private MessageList ImpostaDatiOfferta()
         {
-            mOffertaEntity.EntityState = CardEntityState.ManualEdited;
+            mOffertaEntity.EntityState = CardEntityState.Modified;
             mOffertaEntity.CodaOfferta.IdStatoOfferta = mOffertaEntity.ProprietaAcquistoEDI.StatoOffertaTrasformazione;
             mOffertaEntity.CodaOfferta.DataTrasformazione = DateTime.Now;
 
@@ -418,7 +418,7 @@ namespace Pellarex.Acquisti
                         in detVen)
             {
                 dettaglioNew = new RigaDettaglioEvasioneCommon();
-                dettaglioNew.State = EntityState.PendingUpdate;
+                dettaglioNew.State = EntityState.Modified;
 
                 // The new detail keeps no document id of its own. The source document is recorded
                 // in the linked fields below.
@@ -495,7 +495,7 @@ namespace Pellarex.Acquisti
 
                 dettaglioNew.IdDocumento = 0;
                 dettaglioNew.IdRiga = rigaDest.IdRiga;
-                dettaglioNew.State = EntityState.PendingUpdate;
+                dettaglioNew.State = EntityState.Modified;
                 dettaglioNew.NrDettaglioMovimentazione = nrDettaglioMovimentazione;
                 dettagliNew.Add(dettaglioNew);
 

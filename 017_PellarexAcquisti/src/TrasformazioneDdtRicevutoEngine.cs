@@ -82,7 +82,7 @@ namespace Pellarex.Acquisti
         protected override MessageItem ComponiMessaggio()
         {
             return new MessageItem("Ddt Ricevuto n.° " + mEntitySorgente.NumeroDocumento + " trasformato in Fattura Ricevuta con successo",
-                                  -1, MessageType.Information);
+                                  -1, MessageType.Info);
         }
         /// <summary>
         /// Ritorno i campi da escludere nella copia della testa

@@ -73,7 +73,7 @@ namespace Pellarex.Acquisti
 
         protected override MessageItem ComponiMessaggio()
         {
-            return new MessageItem("Fattura Emessa n.° " + mEntitySorgente.NumeroDocumento + " trasformato in Nota di Credito Emessa con successo", -1, MessageType.Success);
+            return new MessageItem("Fattura Emessa n.° " + mEntitySorgente.NumeroDocumento + " trasformato in Nota di Credito Emessa con successo", -1, MessageType.Info);
         }
 
         protected override List<string> CampiEsclusiTesta()

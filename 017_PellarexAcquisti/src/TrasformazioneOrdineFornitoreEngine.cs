@@ -145,9 +145,9 @@ namespace Pellarex.Acquisti
         protected override MessageItem ComponiMessaggio()
         {
             if (Entity.IsFattura)
-                return new MessageItem("Ordine Fornitore n.° " + mEntitySorgente.NumeroDocumento + " trasformato in Fattura Ricevuta con successo", -1, MessageType.Success);
+                return new MessageItem("Ordine Fornitore n.° " + mEntitySorgente.NumeroDocumento + " trasformato in Fattura Ricevuta con successo", -1, MessageType.Info);
             else
-                return new MessageItem("Ordine Fornitore n.° " + mEntitySorgente.NumeroDocumento + " trasformato in Ddt Ricevuta con successo", -1, MessageType.Success);
+                return new MessageItem("Ordine Fornitore n.° " + mEntitySorgente.NumeroDocumento + " trasformato in Ddt Ricevuta con successo", -1, MessageType.Info);
         }
 
         #endregion

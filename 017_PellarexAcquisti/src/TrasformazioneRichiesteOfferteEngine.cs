@@ -119,10 +119,10 @@ namespace Pellarex.Acquisti
             mParameters.Add(new DataParameter("@ConsideraArticoliDisponibili", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ConsideraMateriePrimeDisponibiliTerzista", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ReperisciFornitoriDaProdottiFornitori", DataType.Boolean, false));
-            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione2", DataType.Integer, TipologiaDocumento.Indefinito));
-            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione3", DataType.Integer, TipologiaDocumento.Indefinito));
+            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione2", DataType.Int, TipologiaDocumento.Indefinito));
+            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione3", DataType.Int, TipologiaDocumento.Indefinito));
             mParameters.Add(new DataParameter("@RepartoRDA", DataType.String, String.Empty));
-            mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.DateTime, DBHelper.NullDateValue));
+            mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, DBHelper.NullDateValue));
             mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, Entity.CausaleAnalitica));
             mParameters.Add(new DataParameter("@Commessa", DataType.String, mTrasformazioneOfferteEntity.Commessa));
             mParameters.Add(new DataParameter("@Sottocommessa", DataType.String, mTrasformazioneOfferteEntity.Sottocommessa));
@@ -225,7 +225,7 @@ namespace Pellarex.Acquisti
             base.CheckEntity(messageList, operation);
 
             // Value-closing rules are checked only when leaving the selection step forward.
-            if (Entity.CurrentState == "Selezione" && operation == WizardOperation.Next)
+            if (Entity.CurrentState == "Selezione" && operation == WizardOperation.NextState)
             {
                 MessageItem messageItem = CheckChiusuraAValore();
                 if (messageItem != null)
@@ -270,7 +270,7 @@ namespace Pellarex.Acquisti
             DataParameters parameters = new DataParameters();
             // The source header is read again from PASDocTeste using the IdDoc of the simulation
             // row. The fields read here are later copied into the destination.
-            parameters.Add(new DataParameter("@IdDoc", DataType.Integer, rigaSimulazione.GetField<int>("IdDoc")));
+            parameters.Add(new DataParameter("@IdDoc", DataType.Int, rigaSimulazione.GetField<int>("IdDoc")));
 
             dataDB.ExecuteRead(testaSorgenteEntity, sb.ToString(), parameters);
 
@@ -430,7 +430,7 @@ namespace Pellarex.Acquisti
             sb.Append("ORDER BY T.NrRiga ");
 
             DataTable dataTable = new DataTable();
-            dataDB.ExecuteRead(dataTable, sb.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Integer, idDocRelationInfo));
+            dataDB.ExecuteRead(dataTable, sb.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
 
             List<RigaDocumentoTrasformazione> righeTrasformazioneTemp = new List<RigaDocumentoTrasformazione>();
             foreach (DataRow dataRow in dataTable.Rows)

@@ -230,7 +230,7 @@ namespace Pellarex.Common
             // Without a family, the class list stays unfiltered even with the flag on.
             if (Entity.GerarchiaFamigliaClasseNatura && !string.IsNullOrWhiteSpace(Entity.Famiglia))
             {
-                arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", DataType.String, Operator.Uguale, Entity.Famiglia));
+                arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", DataType.String, Operator.Equal, Entity.Famiglia));
             }
         }
 
@@ -242,11 +242,11 @@ namespace Pellarex.Common
             {
                 // filtro classe
                 if (!string.IsNullOrWhiteSpace(Entity.Classe))
-                    arg.Filters.Add(new DataParameter("CodClasse", "CodClasse", "MAGNaturaArticoli", DataType.String, Operator.Uguale, Entity.Classe));
+                    arg.Filters.Add(new DataParameter("CodClasse", "CodClasse", "MAGNaturaArticoli", DataType.String, Operator.Equal, Entity.Classe));
 
                 // filtro famiglia
                 else if (!string.IsNullOrWhiteSpace(Entity.Famiglia))
-                    arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGFamiglie", DataType.String, Operator.Uguale, Entity.Famiglia));
+                    arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGFamiglie", DataType.String, Operator.Equal, Entity.Famiglia));
             }
         }
 
@@ -259,7 +259,7 @@ namespace Pellarex.Common
             // Without a brand, every model is listed.
             if (Entity.GerarchiaMarcaModello && !string.IsNullOrWhiteSpace(Entity.Marca))
             {
-                arg.Filters.Add(new DataParameter("CodMarca", "CodMarca", "MAGModelli", DataType.String, Operator.Uguale, Entity.Marca));
+                arg.Filters.Add(new DataParameter("CodMarca", "CodMarca", "MAGModelli", DataType.String, Operator.Equal, Entity.Marca));
             }
         }
 
@@ -268,7 +268,7 @@ namespace Pellarex.Common
             if (Entity.GerarchiaCategorieClassificazioniClienti &&
                 !string.IsNullOrWhiteSpace(Entity.CategoriaClassificazioniClientiMacro))
             {
-                arg.Filters.Add(new DataParameter("CodMacroCategoria", "CodMacroCategoria", "STDCategorieClassificazioniClienti", DataType.String, Operator.Uguale, Entity.CategoriaClassificazioniClientiMacro));
+                arg.Filters.Add(new DataParameter("CodMacroCategoria", "CodMacroCategoria", "STDCategorieClassificazioniClienti", DataType.String, Operator.Equal, Entity.CategoriaClassificazioniClientiMacro));
             }
         }
 
@@ -280,11 +280,11 @@ namespace Pellarex.Common
             {
                 // filtro categoria
                 if (!string.IsNullOrWhiteSpace(Entity.CategoriaClassificazioniClienti))
-                    arg.Filters.Add(new DataParameter("CodCategoria", "CodCategoria", "STDCategorieClassificazioniClientiSotto", DataType.String, Operator.Uguale, Entity.CategoriaClassificazioniClienti));
+                    arg.Filters.Add(new DataParameter("CodCategoria", "CodCategoria", "STDCategorieClassificazioniClientiSotto", DataType.String, Operator.Equal, Entity.CategoriaClassificazioniClienti));
 
                 // filtro macro categoria
                 else if (!string.IsNullOrWhiteSpace(Entity.CategoriaClassificazioniClientiMacro))
-                    arg.Filters.Add(new DataParameter("CodMacroCategoria", "CodMacroCategoria", "STDCategorieClassificazioniClientiMacro", DataType.String, Operator.Uguale, Entity.CategoriaClassificazioniClientiMacro));
+                    arg.Filters.Add(new DataParameter("CodMacroCategoria", "CodMacroCategoria", "STDCategorieClassificazioniClientiMacro", DataType.String, Operator.Equal, Entity.CategoriaClassificazioniClientiMacro));
             }
         }
 
@@ -293,7 +293,7 @@ namespace Pellarex.Common
             if (Entity.GerarchiaCategorieClassificazioniFornitori &&
                 !string.IsNullOrWhiteSpace(Entity.CategoriaClassificazioniFornitoriMacro))
             {
-                arg.Filters.Add(new DataParameter("CodMacroCategoria", "CodMacroCategoria", "STDCategorieClassificazioniFornitori", DataType.String, Operator.Uguale, Entity.CategoriaClassificazioniFornitoriMacro));
+                arg.Filters.Add(new DataParameter("CodMacroCategoria", "CodMacroCategoria", "STDCategorieClassificazioniFornitori", DataType.String, Operator.Equal, Entity.CategoriaClassificazioniFornitoriMacro));
             }
         }
 
@@ -304,11 +304,11 @@ namespace Pellarex.Common
             {
                 // filtro categoria
                 if (!string.IsNullOrWhiteSpace(Entity.CategoriaClassificazioniFornitori))
-                    arg.Filters.Add(new DataParameter("CodCategoria", "CodCategoria", "STDCategorieClassificazioniFornitoriSotto", DataType.String, Operator.Uguale, Entity.CategoriaClassificazioniFornitori));
+                    arg.Filters.Add(new DataParameter("CodCategoria", "CodCategoria", "STDCategorieClassificazioniFornitoriSotto", DataType.String, Operator.Equal, Entity.CategoriaClassificazioniFornitori));
 
                 // filtro macro categoria
                 else if (!string.IsNullOrWhiteSpace(Entity.CategoriaClassificazioniFornitoriMacro))
-                    arg.Filters.Add(new DataParameter("CodMacroCategoria", "CodMacroCategoria", "STDCategorieClassificazioniFornitoriMacro", DataType.String, Operator.Uguale, Entity.CategoriaClassificazioniFornitoriMacro));
+                    arg.Filters.Add(new DataParameter("CodMacroCategoria", "CodMacroCategoria", "STDCategorieClassificazioniFornitoriMacro", DataType.String, Operator.Equal, Entity.CategoriaClassificazioniFornitoriMacro));
             }
         }
     }

@@ -148,7 +148,7 @@ namespace Pellarex.Common
             // Without the hierarchy flag or a family, every class is listed.
             if (Entity.GerarchiaFamigliaClasseNatura && !string.IsNullOrWhiteSpace(Entity.Famiglia))
             {
-                arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", DataType.Char, Operator.Equal, Entity.Famiglia));
+                arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", DataType.String, Operator.Equal, Entity.Famiglia));
             }
         }
         
@@ -160,11 +160,11 @@ namespace Pellarex.Common
                 // the flag off, every nature is listed.
                 if (!string.IsNullOrWhiteSpace(Entity.Classe))
                 {
-                    arg.Filters.Add(new DataParameter("CodClasse", "CodClasse", "MAGNaturaArticoli", DataType.Char, Operator.Equal, Entity.Classe));
+                    arg.Filters.Add(new DataParameter("CodClasse", "CodClasse", "MAGNaturaArticoli", DataType.String, Operator.Equal, Entity.Classe));
                 }
                 else if (!string.IsNullOrWhiteSpace(Entity.Famiglia))
                 {
-                    arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGFamiglie", DataType.Char, Operator.Equal, Entity.Famiglia));
+                    arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGFamiglie", DataType.String, Operator.Equal, Entity.Famiglia));
                 }
             }
         }
@@ -180,7 +180,7 @@ namespace Pellarex.Common
             // a brand set.
             if (Entity.GerarchiaMarcaModello && !string.IsNullOrWhiteSpace(Entity.Marca))
             {
-                arg.Filters.Add(new DataParameter("CodMarca", "CodMarca", "MAGModelli", DataType.Char, Operator.Equal, Entity.Marca));
+                arg.Filters.Add(new DataParameter("CodMarca", "CodMarca", "MAGModelli", DataType.String, Operator.Equal, Entity.Marca));
             }
         }
 

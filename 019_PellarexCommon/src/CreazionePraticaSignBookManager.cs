@@ -97,7 +97,7 @@ namespace Pellarex.Common
 
 						messages = new MessageList();
 
-						messages.Add(new MessageItem("Pratica di firma generata con successo", -1, MessageType.Information));
+						messages.Add(new MessageItem("Pratica di firma generata con successo", -1, MessageType.Info));
 
 						ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), messages);
 
@@ -606,7 +606,7 @@ namespace Pellarex.Common
 		{
 			// Both signer pickers share this filter, which lists only operators marked as SignBook
 			// signers.
-			arg.Filters.Add(new DataParameter("TipoUtenteSignBook", "TipoUtenteSignBook", "PRDOperai", DataType.Number, Operator.Equal, TipoUtenteSignBook.Firmatario));
+			arg.Filters.Add(new DataParameter("TipoUtenteSignBook", "TipoUtenteSignBook", "PRDOperai", DataType.Decimal, Operator.Equal, TipoUtenteSignBook.Firmatario));
 		}
 
 		private void ImpostaDatiFirmatario1()

@@ -159,7 +159,7 @@ namespace Pellarex.Common
 					"CodCommessa",
 					"CodCommessa",
 					"ANAMatriceCommesse",
-					DataType.Str,
+					DataType.String,
 					Operator.Equal,
 					Entity.Commessa));
 		}
@@ -172,7 +172,7 @@ namespace Pellarex.Common
 					"CodCdc",
 					"CodCdc",
 					"ANAMatriceCentriCosto",
-					DataType.Str,
+					DataType.String,
 					Operator.Equal,
 					Entity.CentroDiCosto));
 		}

@@ -75,7 +75,7 @@ namespace Pellarex.Common
 
 			// When the caller is in Edit and an asset code is set, the registry choice is always
 			// locked, whatever DatiAnagraficiNonModificabili says.
-			if (!string.IsNullOrEmpty(Entity.CodiceCespite) && Entity.EntityStateDocChiamante == CardEntityState.Edit)
+			if (!string.IsNullOrEmpty(Entity.CodiceCespite) && Entity.EntityStateDocChiamante == CardEntityState.Modified)
 				AnagraficaCespite.IsReadOnly = true;
 			else
 				AnagraficaCespite.IsReadOnly = Entity.DatiAnagraficiNonModificabili;
@@ -186,13 +186,13 @@ namespace Pellarex.Common
 		#region Private
 		private void SottoClasse_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", null, DataType.Str, Operator.Equal, Entity.Classe));
+			arg.Filters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", null, DataType.String, Operator.Equal, Entity.Classe));
 		}
 
 		private void AnagraficaCespite_BrowserFilter(BrowserFilterArg arg)
 		{
 			if (!string.IsNullOrWhiteSpace(Entity.Categoria))
-				arg.Filters.Add(new DataParameter("CodCategoria", "CodCategoria", null, DataType.Str, Operator.Equal, Entity.Categoria));
+				arg.Filters.Add(new DataParameter("CodCategoria", "CodCategoria", null, DataType.String, Operator.Equal, Entity.Categoria));
 		}
 
 		private void CausaleContabile_BrowserFilter(BrowserFilterArg arg)
@@ -201,13 +201,13 @@ namespace Pellarex.Common
 			// quantity 1, or with the historical cost sign Credito.
 			arg.Filters.ForceWherePattern = "QtaAcquisizione OR OpeCostoStorico";
 
-			arg.Filters.Add(new DataParameter("QtaAcquisizione", "QtaAcquisizione", null, DataType.Integer, Operator.Equal, 1));
-			arg.Filters.Add(new DataParameter("OpeCostoStorico", "OpeCostoStorico", null, DataType.Integer, Operator.Equal, Segno.Credito));
+			arg.Filters.Add(new DataParameter("QtaAcquisizione", "QtaAcquisizione", null, DataType.Int, Operator.Equal, 1));
+			arg.Filters.Add(new DataParameter("OpeCostoStorico", "OpeCostoStorico", null, DataType.Int, Operator.Equal, Segno.Credito));
 		}
 
 		private void CespitiInAmm_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("Cespite", "CodCespite", null, DataType.Str, Operator.Like, Entity.AnagraficaCespite));
+			arg.Filters.Add(new DataParameter("Cespite", "CodCespite", null, DataType.String, Operator.Like, Entity.AnagraficaCespite));
 		}
 
 		private void GestisciCampiInModifica()
@@ -215,7 +215,7 @@ namespace Pellarex.Common
 			// Outside caller Edit/New the causal stays editable. If the causal is found in
 			// CausaliCespiti, choosing an asset in depreciation is blocked and any chosen one is
 			// cleared.
-			if (Entity.EntityStateDocChiamante != CardEntityState.Edit && Entity.EntityStateDocChiamante != CardEntityState.New)
+			if (Entity.EntityStateDocChiamante != CardEntityState.Modified && Entity.EntityStateDocChiamante != CardEntityState.Added)
 			{
 				CausaleCespite.IsReadOnly = false;
 				Entity.CausaleOpeCostoStoricoAcq = Entity.CausaliCespiti.Any(x => x.CodCausale == Entity.CausaleCespite);

@@ -59,7 +59,7 @@ namespace Pellarex.Common
         private void IdAnagrafica_BrowserFilter(BrowserFilterArg filter)
         {
             // The browser shows only registry entries whose SoggettoBL flag is true.
-            filter.Filters.Add(new DataParameter("SoggettoBL", "SoggettoBL", null, EstroAF.DataType.Bool, EstroAF.Operator.Equal, true));
+            filter.Filters.Add(new DataParameter("SoggettoBL", "SoggettoBL", null, EstroAF.DataType.Boolean, EstroAF.Operator.Equal, true));
         }
 
         /// <summary>

@@ -666,7 +666,7 @@ namespace Pellarex.Common
                 // or after the application date, or have none, are listed. The names in the
                 // pattern must match the DataParameter names.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
@@ -675,7 +675,7 @@ namespace Pellarex.Common
         {
             if (Entity.Parametri.TipoRipartoCausaleAnalitica != TipoDettaglioDocumento.Nessuno)
             {
-                arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Integer, Operator.Equal, Entity.Parametri.TipoRipartoCausaleAnalitica));
+                arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, Entity.Parametri.TipoRipartoCausaleAnalitica));
             }
         }
 
@@ -734,7 +734,7 @@ namespace Pellarex.Common
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
                 // VAT codes are checked against the registration date, while analytic accounts use
                 // the application date.
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterOrEqual, Entity.Parametri.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, Entity.Parametri.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
         }
@@ -747,7 +747,7 @@ namespace Pellarex.Common
             {
                 // With a row type set, only services of that same row type are offered. With
                 // NonSpecificato the list is unfiltered.
-                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Integer, Operator.Equal, riga.TipoRiga));
+                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.Equal, riga.TipoRiga));
             }
         }
 
@@ -757,7 +757,7 @@ namespace Pellarex.Common
 
             if (!string.IsNullOrWhiteSpace(riga.CodiceCommessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Text, Operator.Equal, riga.CodiceCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, riga.CodiceCommessa));
             }
         }
 
@@ -767,7 +767,7 @@ namespace Pellarex.Common
 
             if (!string.IsNullOrWhiteSpace(riga.CodiceCDC))
             {
-                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.Text, Operator.Equal, riga.CodiceCDC));
+                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, riga.CodiceCDC));
             }
         }
 
@@ -782,7 +782,7 @@ namespace Pellarex.Common
                 whereVce = "(DataFineValidita OR FineValiditaNulla)";
 
 
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterOrEqual, Entity.Parametri.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, Entity.Parametri.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
 
@@ -797,7 +797,7 @@ namespace Pellarex.Common
                 whereVce += "TipoIva ";
                 // For CompensiNonImponibili rows, codes whose TipoIva is IvaNonImponibile are
                 // excluded.
-                arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Integer, Operator.NotEqual, TipoIva.IvaNonImponibile));
+                arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Int, Operator.NotEqual, TipoIva.IvaNonImponibile));
             }
 
             arg.Filters.ForceWherePattern = whereVce;
@@ -1025,7 +1025,7 @@ namespace Pellarex.Common
 
                 // Any answer other than Yes adds a Stop message to the returned list.
                 if (ClientCommand.ShowUserMessage($"{beginMessage} {stringhe}\n Si vuole continuare?", UserMessageButton.YesNo) != UserMessageResult.Yes)
-                    msg.Add("operazione interrotta dall'utente", MessageType.Stop);
+                    msg.Add("operazione interrotta dall'utente", MessageType.Error);
             }
         }
 

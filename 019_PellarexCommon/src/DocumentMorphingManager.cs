@@ -295,7 +295,7 @@ namespace Pellarex.Common
 						if (Entity.ListaControlloNegativo == null || Entity.ListaControlloNegativo.Master.IsEmpty)
 						{
 							MessageList messageList = new MessageList();
-							messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+							messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
 							ClientCommand.ShowUserMessage(new TextItem(ComponiDescrizione(), -1), messageList);
 							break;
 						}
@@ -898,7 +898,7 @@ namespace Pellarex.Common
 			{
 				if (dettagliInseriti.Where(a => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione && a.State == EntityState.Unchanged).Count() > 0)
 				{
-					messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Information, new string[] { riga.DettaglioSostituzione.ToString() }));
+					messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Info, new string[] { riga.DettaglioSostituzione.ToString() }));
 				}
 			}
 		}
@@ -1015,17 +1015,17 @@ namespace Pellarex.Common
 			// year of the application date.
 			if (ClasseNumerazione.ViewName != "SezionaliContabiliProvv")
 			{
-				filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int32, Operator.Equal, parameters.DataApplicazione.Year));
+				filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, parameters.DataApplicazione.Year));
 			}
 			else
 			{
-				filters.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int32, Operator.Equal, parameters.DataApplicazione.Year));
+				filters.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, parameters.DataApplicazione.Year));
 			}
 
 			// Customer and supplier orders also exclude classes with manual numbering.
 			if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Ordine || Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineFornitore)
 			{
-				filters.Filters.Add(new DataParameter("NumerazioneManuale", "NumerazioneManuale", null, DataType.Bool, Operator.Equal, false));
+				filters.Filters.Add(new DataParameter("NumerazioneManuale", "NumerazioneManuale", null, DataType.Boolean, Operator.Equal, false));
 			}
 		}
 
@@ -1035,7 +1035,7 @@ namespace Pellarex.Common
 		/// <param name="arg">The arg.</param>
 		protected virtual void CriterioTrasformazione_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("DocumentoOrigine", "TipoDocumentoOrigine", "STDCriteriTrasformazioneTeste", DataType.Int32, Operator.Equal, Entity.TipoDocumentoOrigine));
+			arg.Filters.Add(new DataParameter("DocumentoOrigine", "TipoDocumentoOrigine", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.TipoDocumentoOrigine));
 		}
 
 		/// <summary>
@@ -1076,8 +1076,8 @@ namespace Pellarex.Common
 				// The pattern ORs the two parameters: end of validity on or after the application
 				// date, or no end date.
 				arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.DateTime, Operator.GreaterThanAndEqualTo, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
 			}
 		}
 
@@ -1088,8 +1088,8 @@ namespace Pellarex.Common
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 				// Carriers are checked against DataDocumentoInput rather than the application
 				// date.
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.DateTime, Operator.GreaterThanAndEqualTo, Entity.DataDocumentoInput));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.GreatEqual, Entity.DataDocumentoInput));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.Equal, null));
 			}
 		}
 
@@ -1105,8 +1105,8 @@ namespace Pellarex.Common
 				// must match the origin on both.
 				if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineFornitore && Entity.TipoDocumentoOrigine != TipologiaDocumento.RichiedoDiAcquisto)
 				{
-					arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "ATTProprieta", DataType.Int32, Operator.Equal, mProprietaDocumento.TipoValoreUnitario));
-					arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "ATTProprieta", DataType.Bool, Operator.Equal, mProprietaDocumento.CalcoliSuImponibile));
+					arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "ATTProprieta", DataType.Int, Operator.Equal, mProprietaDocumento.TipoValoreUnitario));
+					arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "ATTProprieta", DataType.Boolean, Operator.Equal, mProprietaDocumento.CalcoliSuImponibile));
 				}
 				// Accompanying-document rule for the destination properties. BollaConsegna to
 				// Fattura, or Ordine to Fattura in billing mode, lists only non-accompanying ones.
@@ -1116,16 +1116,16 @@ namespace Pellarex.Common
 				if ((Entity.TipoDocumentoOrigine == TipologiaDocumento.BollaConsegna && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura)
 					|| (Entity.TipoDocumentoOrigine == TipologiaDocumento.Ordine && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura && Entity.IsFatturazione))
 				{
-					arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Bool, Operator.Equal, false));
+					arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, false));
 				}
 				else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.Intervento)
 				{
 					if (mProprietaDocumentoDestinazione != null)
-						arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Bool, Operator.Equal, mProprietaDocumentoDestinazione.Accompagnatoria));
+						arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, mProprietaDocumentoDestinazione.Accompagnatoria));
 				}
 				else if (Entity.TipoDocumentoOrigine == TipologiaDocumento.Ordine && Entity.TipoDocumentoDestinazione == TipologiaDocumento.Fattura && Entity.IsFatturazione == false)
 				{
-					arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Bool, Operator.Equal, true));
+					arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, true));
 				}
 			}
 		}

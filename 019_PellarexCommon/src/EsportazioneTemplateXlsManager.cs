@@ -35,7 +35,7 @@ namespace Pellarex.Common
         {
             base.OnInit();
             PercorsoNomeFile.Filter = "File Excel (*.xlsx)|*.xlsx";
-            PercorsoNomeFile.DialogType = DialogType.Save;
+            PercorsoNomeFile.DialogType = DialogType.SaveFile;
         }
 
         protected override void OnAction(string action)

@@ -119,7 +119,7 @@ namespace Pellarex.Common
 
             if (string.IsNullOrWhiteSpace(Entity.PercorsoNomeFile))
             {
-                retList.Add(new MessageItem("Indicare il percorso file", -1, MessageType.Information));
+                retList.Add(new MessageItem("Indicare il percorso file", -1, MessageType.Info));
             }
             else if (!File.Exists(Entity.PercorsoNomeFile) || Entity.Estensione.ToUpper() != ".txt".ToUpper()) 
             {

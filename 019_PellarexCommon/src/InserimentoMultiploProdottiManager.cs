@@ -142,7 +142,7 @@ namespace Pellarex.Common
                                 if (infoAcquisto.GestisciMultipli)
                                 {
                                     MessageList listAttenzione = new MessageList();
-                                    listAttenzione.Add(new MessageItem("Esiste la Gestione Multipli per questo articolo. E' stata cambiata la quantità al multiplo superiore", -1, MessageType.Information));
+                                    listAttenzione.Add(new MessageItem("Esiste la Gestione Multipli per questo articolo. E' stata cambiata la quantità al multiplo superiore", -1, MessageType.Info));
                                     ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), listAttenzione);
                                     riga.Quantita = this.CalcoloMultiplo(riga.Prodotto, this.Entity.IdAnagrafica, riga.Quantita, infoAcquisto.QuantitaMinimaOrdinabile);
                                 }
@@ -167,7 +167,7 @@ namespace Pellarex.Common
                         // Altrimenti metto anche la scelta a non selezionato
                         else
                         {
-                            riga.IsSelected = TempTableColumnIsSelected.NotSelected;
+                            riga.IsSelected = TempTableColumnIsSelected.Unselected;
                         }
                         break;
 

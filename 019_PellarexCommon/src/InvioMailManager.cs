@@ -281,7 +281,7 @@ namespace Pellarex.Common
                     sNomeModello = "Root";
                 }
             }
-            arg.Filters.Add(new DataParameter("ItemName", "ItemName", "SysMailTemplateView", DataType.String, Operator.Uguale, sNomeModello));
+            arg.Filters.Add(new DataParameter("ItemName", "ItemName", "SysMailTemplateView", DataType.String, Operator.Equal, sNomeModello));
         }
 
         private void IdAnagrafica_BrowserFilter(BrowserFilterArg arg)
@@ -291,10 +291,10 @@ namespace Pellarex.Common
             switch (Entity.TipoAnagrafica)
             {
                 case Enum.TipoAnagrafica.Clienti:
-                    arg.Filters.Add(new DataParameter("EscludiDaInvioMail", "EscludiDaInvioMail", "STDAnagraficaClienti", DataType.Boolean, Operator.Uguale, false));
+                    arg.Filters.Add(new DataParameter("EscludiDaInvioMail", "EscludiDaInvioMail", "STDAnagraficaClienti", DataType.Boolean, Operator.Equal, false));
                     break;
                 case Enum.TipoAnagrafica.Fornitori:
-                    arg.Filters.Add(new DataParameter("EscludiDaInvioMail", "EscludiDaInvioMail", "STDAnagraficaFornitori", DataType.Boolean, Operator.Uguale, false));
+                    arg.Filters.Add(new DataParameter("EscludiDaInvioMail", "EscludiDaInvioMail", "STDAnagraficaFornitori", DataType.Boolean, Operator.Equal, false));
                     break;
             }
         }

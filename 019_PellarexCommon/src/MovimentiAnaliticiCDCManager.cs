@@ -142,8 +142,8 @@ namespace Pellarex.Common
                 // The two parameters are ORed: accounts still valid on the application date, or
                 // accounts with no end of validity.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.TDateTime, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.TDateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -155,10 +155,10 @@ namespace Pellarex.Common
             if (GetCurrentTestaMovimentoAnaliticoCdcCollegato().TipoRipartizione != TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.TInt32
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int
                     , Operator.Equal, GetCurrentTestaMovimentoAnaliticoCdcCollegato().TipoRipartizione == TipoRipartoAnalitico.Costo ?
                     TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.TInt32
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int
                     , Operator.Equal, TipoRipartoCdcCom.CostiRicavi));
             }
         }
@@ -170,7 +170,7 @@ namespace Pellarex.Common
             // The sub-centre list is narrowed to the chosen centre only when one is set. Otherwise
             // every sub-centre is offered.
             if (!string.IsNullOrWhiteSpace(currentRiga.CodiceCDC))
-                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.TString, Operator.Equal, currentRiga.CodiceCDC));
+                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, currentRiga.CodiceCDC));
         }
 
         private void RigheMovimentiAnaliticiCdcCollegati_BeforeDataEdit(BeforeDataEditArg arg)
@@ -500,7 +500,7 @@ namespace Pellarex.Common
                     // Left null when no header is manual, so the caller receives null for that
                     // collection.
                     mov = new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(listMovManuali,
-                        righeConIdRelationMovModificati, new PropertyRelation("IdRelation", "IdRelation", DataType.TInt32));
+                        righeConIdRelationMovModificati, new PropertyRelation("IdRelation", "IdRelation", DataType.Int));
                 }
 
                 var listMovManualiSpese = Entity.MovimentiAnaliticiCollegatiSpese.Master.Where(t => t.MovimentoManuale).ToList();
@@ -511,7 +511,7 @@ namespace Pellarex.Common
                         listIdRelations.Contains(r.IdRelation)).ToList();
 
                     movSpese = new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(listMovManualiSpese,
-                        righeConIdRelationMovModificati, new PropertyRelation("IdRelation", "IdRelation", DataType.TInt32));
+                        righeConIdRelationMovModificati, new PropertyRelation("IdRelation", "IdRelation", DataType.Int));
                 }
             }
 

@@ -241,7 +241,7 @@ namespace Pellarex.Common
 
             // Only causals whose allocation type matches the header's can be chosen.
             obj.Filters.Add(new DataParameter(nameof(ANACausaliMovimentoEntity.TipoRipartizione), nameof(ANACausaliMovimentoEntity.TipoRipartizione), "ANACausaliMovimenti",
-                DataType.Integer, Operator.Equal, Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione));
+                DataType.Int, Operator.Equal, Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione));
 
         }
 
@@ -297,11 +297,11 @@ namespace Pellarex.Common
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
             arg.Filters.Add(new DataParameter("TipoRiparto", nameof(CentroDiCosto.TipoRiparto), "ANACentriCosto",
-                DataType.Integer, Operator.Equal,
+                DataType.Int, Operator.Equal,
                     Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.CentriDiCosto : TipoRipartoCdcCom.CentriDiRicavo));
 
             arg.Filters.Add(new DataParameter("TipoRipartoTutti", nameof(CentroDiCosto.TipoRiparto), "ANACentriCosto",
-                DataType.Integer, Operator.Equal, TipoRipartoCdcCom.Tutti));
+                DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
         }
 
         #endregion

@@ -152,7 +152,7 @@ namespace Pellarex.Common
 		private void RigaMovimentoAnaliticoComCollegato_CausaleAnalitica_BrowserFilter(BrowserFilterArg obj)
 		{
 			// Only causali with the same split type as the header can be chosen.
-			obj.Filters.Add(new DataParameter(nameof(CausaleMovimentoAnaliticoEntity.TipoRipartizione), nameof(CausaleMovimentoAnaliticoEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Integer, Operator.Equal, Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione));
+			obj.Filters.Add(new DataParameter(nameof(CausaleMovimentoAnaliticoEntity.TipoRipartizione), nameof(CausaleMovimentoAnaliticoEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Int, Operator.Equal, Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione));
 		}
 		private void RigaMovimentoAnaliticoComCollegato_CodCommessa_BrowserFilter(BrowserFilterArg arg)
 		{
@@ -162,8 +162,8 @@ namespace Pellarex.Common
 			if (Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione != Enum.TipoRipartoAnalitico.Indefinito)
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione == Enum.TipoRipartoAnalitico.Costo ? Enum.TipoRipartoCdcCom.Costi : Enum.TipoRipartoCdcCom.Ricavi));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, Enum.TipoRipartoCdcCom.CostiRicavi));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione == Enum.TipoRipartoAnalitico.Costo ? Enum.TipoRipartoCdcCom.Costi : Enum.TipoRipartoCdcCom.Ricavi));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Enum.TipoRipartoCdcCom.CostiRicavi));
 			}
 
 			// The reference date is the document date, or the registration date when the document
@@ -180,8 +180,8 @@ namespace Pellarex.Common
 				else
 					arg.Filters.ForceWherePattern += "((DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2))";
 
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreaterEqual, DBHelper.IsNullDate(Entity.Parametri.DataDocumento) ? Entity.Parametri.DataRegistrazione : Entity.Parametri.DataDocumento));
-				arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreaterEqual, DBHelper.IsNullDate(Entity.Parametri.DataDocumento) ? Entity.Parametri.DataRegistrazione : Entity.Parametri.DataDocumento));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, DBHelper.IsNullDate(Entity.Parametri.DataDocumento) ? Entity.Parametri.DataRegistrazione : Entity.Parametri.DataDocumento));
+				arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, DBHelper.IsNullDate(Entity.Parametri.DataDocumento) ? Entity.Parametri.DataRegistrazione : Entity.Parametri.DataDocumento));
 				arg.Filters.Add(new DataParameter("DataInizioValidita", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessEqual, DBHelper.IsNullDate(Entity.Parametri.DataDocumento) ? Entity.Parametri.DataRegistrazione : Entity.Parametri.DataDocumento));
 				arg.Filters.Add(new DataParameter("DataInizioValidita2", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessEqual, DBHelper.IsNullDate(Entity.Parametri.DataDocumento) ? Entity.Parametri.DataRegistrazione : Entity.Parametri.DataDocumento));
 
@@ -206,7 +206,7 @@ namespace Pellarex.Common
 			// sub-job is offered.
 			RigaMovimentoAnaliticoComCollegatoEntity currentRiga = RigheMovimentoAnaliticoCom.CurrentItem as RigaMovimentoAnaliticoComCollegatoEntity;
 			if (!string.IsNullOrWhiteSpace(currentRiga.CodCommessa))
-				arg.Filters.Add(new DataParameter(nameof(MatriceCommessa.CodCommessa), nameof(MatriceCommessa.CodCommessa), "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRiga.CodCommessa));
+				arg.Filters.Add(new DataParameter(nameof(MatriceCommessa.CodCommessa), nameof(MatriceCommessa.CodCommessa), "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRiga.CodCommessa));
 		}
 		private void RigheMovimentoAnalitico_Operaio_BrowserFilter(BrowserFilterArg arg)
 		{
@@ -220,7 +220,7 @@ namespace Pellarex.Common
 				// application date rather than the document date. An account with no end date
 				// always qualifies.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
 			}
 		}

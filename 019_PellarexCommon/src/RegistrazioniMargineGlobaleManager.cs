@@ -71,9 +71,9 @@ namespace Pellarex.Common
 				{
 					// Every regenerated row copies the entity's DataCompetenzaIva, so the first
 					// row's date stands for all of them.
-					arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.DateTime, Operator.GreaterThanEqual, Entity.RegistrazioniModificate.FirstOrDefault().DataCompetenzaIva));
+					arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, Entity.RegistrazioniModificate.FirstOrDefault().DataCompetenzaIva));
 
-					arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.DateTime, Operator.Equal, null));
+					arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
 				}
 			}
 		}

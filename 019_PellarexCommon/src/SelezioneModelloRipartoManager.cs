@@ -76,7 +76,7 @@ namespace Pellarex.Common
             // models of every type.
             if (Entity.TipoRipartoCausale != TipoCausaleEnum.Undefined)
             {
-                arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANAModRipCdcTesta", DataType.Integer, Operator.Equal, Entity.TipoRipartoCausale));
+                arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANAModRipCdcTesta", DataType.Int, Operator.Equal, Entity.TipoRipartoCausale));
             }
         }
 

@@ -219,16 +219,16 @@ namespace Pellarex.Common
         protected virtual void SchemaImportazione_BrowserFilter(BrowserFilterArg arg)
         {
             // Filtro per la famiglia
-            arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", "STDSchemiImportazioneFileTeste", DataType.Long, Operator.Equal, Entity.TipoFamiglia));
+            arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, Entity.TipoFamiglia));
 
             // Filtro per il tipo di file
             if (Entity.TipoFile == TipoEstensioneFileImportazione.Xlsx)
             {
-                arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Long, Operator.Equal, TipoEstensioneFileImportazione.Xlsx));
+                arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.Xlsx));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Long, Operator.NotEqual, TipoEstensioneFileImportazione.Xlsx));
+                arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.Xlsx));
             }
         }
 

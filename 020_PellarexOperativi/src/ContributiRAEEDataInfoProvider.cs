@@ -52,14 +52,14 @@ namespace Pellarex.Operativi
             {
                 dt = new DataTable();
 
-                db.ExecuteRead(dt, msql.ToString(), new DataParameter("@codArt", DataType.Text, riga.Articolo));
+                db.ExecuteRead(dt, msql.ToString(), new DataParameter("@codArt", DataType.String, riga.Articolo));
                 foreach (DataRow rowRAEE in dt.Rows)
                 {
                     for(int i = 1; i <= 4; i++)
                     {
                         firstCodUms = new DataTable();
 
-                        db.ExecuteRead(firstCodUms, msqlServizi.ToString(), new DataParameter("@codArt", DataType.Text, DataTableHelper.GetField<string>(rowRAEE, $"CodServizio{i}")));
+                        db.ExecuteRead(firstCodUms, msqlServizi.ToString(), new DataParameter("@codArt", DataType.String, DataTableHelper.GetField<string>(rowRAEE, $"CodServizio{i}")));
 
                         // A service code with no matching article produces no line and raises no
                         // error.

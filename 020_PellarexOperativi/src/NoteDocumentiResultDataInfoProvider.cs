@@ -54,7 +54,7 @@ namespace Pellarex.Operativi
             sql.Append($"FROM {(tipoFamiglia == TipoFamigliaDocumento.Attiva ? "ATTDocCoda" : "PASDocCoda")} ");
             sql.Append($"WHERE IdDoc = @IdDoc ");
 
-            parmaters.Add(new DataParameter("@IdDoc", DataType.Integer, idDocumento));
+            parmaters.Add(new DataParameter("@IdDoc", DataType.Int, idDocumento));
 
             DataTable dt = new DataTable();
 

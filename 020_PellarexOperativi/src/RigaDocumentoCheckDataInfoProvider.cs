@@ -30,9 +30,9 @@ namespace Pellarex.Operativi
 
             DataParameters pDoc = new DataParameters();
 
-            pDoc.Add(new DataParameter("@TipoDocumento", DataType.Integer, (int)parameters["TipoDocumento"].Value));
-            pDoc.Add(new DataParameter("@IdDocumento", DataType.Integer, (int)parameters["IdDocumento"].Value));
-            pDoc.Add(new DataParameter("@IdRiga", DataType.Integer, (int)parameters["IdRiga"].Value));
+            pDoc.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)parameters["TipoDocumento"].Value));
+            pDoc.Add(new DataParameter("@IdDocumento", DataType.Int, (int)parameters["IdDocumento"].Value));
+            pDoc.Add(new DataParameter("@IdRiga", DataType.Int, (int)parameters["IdRiga"].Value));
 
             // The family chooses which cycle's evasion tables are searched first.
             var entity = db.ExecuteRead<CancellaRigaDocumentoCheck>(tipoFamiglia == TipoFamigliaDocumento.Attiva ? LeggiRigheDocumentoCicloAttivo() : LeggiRigheDocumentoCicloPassivo(), pDoc);

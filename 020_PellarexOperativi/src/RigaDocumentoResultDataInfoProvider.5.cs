@@ -341,8 +341,8 @@ namespace Pellarex.Operativi
             DataDB db = DataDBFactory.DBCreate();
             DataTable mDataTable = new DataTable();
             DataParameters mParam = new DataParameters();
-            mParam.Add(new DataParameter("@articolo", DataType.Char, mArticolo));
-            mParam.Add(new DataParameter("@idAnagrafica", DataType.Int32, mIdAnagrafica));
+            mParam.Add(new DataParameter("@articolo", DataType.String, mArticolo));
+            mParam.Add(new DataParameter("@idAnagrafica", DataType.Int, mIdAnagrafica));
             // The table name is one of two literals chosen by the registry type, so any type other
             // than Cliente reads the supplier table. Values go in as parameters.
             mSql.AppendFormat("SELECT QtaMin FROM {0} WHERE CodArt = @articolo AND IdAnagrafica =@idAnagrafica ", mTipoAnagrafica == TipoAnagrafica.Cliente ? "MAGArticoliClienti" : "MAGArticoliFornitori");
@@ -369,8 +369,8 @@ namespace Pellarex.Operativi
             DataDB db = DataDBFactory.DBCreate();
             DataTable mDataTable = new DataTable();
             DataParameters mParam = new DataParameters();
-            mParam.Add(new DataParameter("@articolo", DataType.Char, mArticolo));
-            mParam.Add(new DataParameter("@idAnagrafica", DataType.Int32, mIdAnagrafica));
+            mParam.Add(new DataParameter("@articolo", DataType.String, mArticolo));
+            mParam.Add(new DataParameter("@idAnagrafica", DataType.Int, mIdAnagrafica));
             mSql.AppendFormat("SELECT GestisciMultipli FROM {0} WHERE CodArt = @articolo AND IdAnagrafica =@idAnagrafica ", mTipoAnagrafica == TipoAnagrafica.Cliente ? "MAGArticoliClienti" : "MAGArticoliFornitori");
             db.ExecuteRead(mDataTable, mSql.ToString(), mParam);
             if (mDataTable.Rows.Count > 0)

@@ -61,7 +61,7 @@ namespace Pellarex.Magazzino
         // AbilitaDataFineValidita is set; otherwise the view is not narrowed.
         arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
         arg.Filters.Add(new DataParameter(
-          "DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterEqualThan, UserContext.Current.DataApplicazione));
+          "DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
         arg.Filters.Add(new DataParameter(
           "FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
       }

@@ -266,7 +266,7 @@ namespace Pellarex.Magazzino
     {
       // Only reasons that are not themselves deposit-to-deposit transfers can be picked as the
       // second reason.
-      arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Bool, Operator.Equal, false));
+      arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
     }
 
     private void CodBollettario_BrowserFilter(BrowserFilterArg arg)
@@ -278,21 +278,21 @@ namespace Pellarex.Magazzino
         "Anno",
         "Anno",
         null,
-        DataType.Int16,
+        DataType.Int,
         Operator.Equal,
         currentYear));
     }
 
     private void SchemaImportazione_BrowserFilter(BrowserFilterArg filter)
     {
-      filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int16, Operator.Equal, TipoFamigliaSchemaImportazioneFile.CausaliMagazzino));
-      filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int16, Operator.Different, TipoEstensioneFileImportazione.Excel));
+      filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, TipoFamigliaSchemaImportazioneFile.CausaliMagazzino));
+      filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.Excel));
     }
 
     private void SchemaImportazioneXls_BrowserFilter(BrowserFilterArg filter)
     {
-      filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int16, Operator.Equal, TipoFamigliaSchemaImportazioneFile.CausaliMagazzino));
-      filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int16, Operator.Equal, TipoEstensioneFileImportazione.Excel));
+      filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, TipoFamigliaSchemaImportazioneFile.CausaliMagazzino));
+      filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.Excel));
     }
 
     private void AbilitaTipoFornitore()

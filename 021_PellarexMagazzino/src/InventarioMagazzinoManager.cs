@@ -258,13 +258,13 @@ namespace Pellarex.Magazzino
                                 {
                                     // Only a No stops the phase change. Any other answer goes on
                                     // and marks the rows for recalculation.
-                                    if (this.ClientCommand.ShowUserMessage(new TextItem("È in corso una precedente elaborazione che verrà perduta.\nSi desidera ricalcolare?", -1), UserMessageButton.yesNoCancel) == UserMessageResult.No)
+                                    if (this.ClientCommand.ShowUserMessage(new TextItem("È in corso una precedente elaborazione che verrà perduta.\nSi desidera ricalcolare?", -1), UserMessageButton.YesNoCancel) == UserMessageResult.No)
                                         errors.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Info));
                                     else if (!CheckFiltri())
                                     {
                                         // With no filter set the user is warned that loading may
                                         // be slow. Going on forces a recalculation.
-                                        if (this.ClientCommand.ShowUserMessage(new TextItem("Non è stato indicato alcun filtro di selezione. Il caricamento dei dati potrà richiedere alcuni minuti.\nSi desidera continuare?", -1), UserMessageButton.yesNoCancel) == UserMessageResult.No)
+                                        if (this.ClientCommand.ShowUserMessage(new TextItem("Non è stato indicato alcun filtro di selezione. Il caricamento dei dati potrà richiedere alcuni minuti.\nSi desidera continuare?", -1), UserMessageButton.YesNoCancel) == UserMessageResult.No)
                                             errors.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Info));
                                         else
                                             this.Entity.DaRicalcolare = true;
@@ -280,7 +280,7 @@ namespace Pellarex.Magazzino
                                 // missing-filter warning is shown.
                                 if (!CheckFiltri())
                                 {
-                                    if (this.ClientCommand.ShowUserMessage(new TextItem("Non è stato indicato alcun filtro di selezione. Il caricamento dei dati potrà richiedere alcuni minuti.\nSi desidera continuare?", -1), UserMessageButton.yesNoCancel) == UserMessageResult.No)
+                                    if (this.ClientCommand.ShowUserMessage(new TextItem("Non è stato indicato alcun filtro di selezione. Il caricamento dei dati potrà richiedere alcuni minuti.\nSi desidera continuare?", -1), UserMessageButton.YesNoCancel) == UserMessageResult.No)
                                         errors.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Info));
                                 }
                             }
@@ -324,7 +324,7 @@ namespace Pellarex.Magazzino
                         if (this.Entity.EsitoNegativo == null || this.Entity.EsitoNegativo.Master.IsEmpty)
                         {
                             MessageList errors = new MessageList();
-                            errors.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Positive));
+                            errors.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
                             this.ClientCommand.ShowUserMessage(new TextItem("Errori", -1), errors);
                         }
                         break;
@@ -526,7 +526,7 @@ namespace Pellarex.Magazzino
             if (this.Entity.ConsideraDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreaterOrEqual, this.Entity.DataCalcolo));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, this.Entity.DataCalcolo));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.Date, Operator.Equal, null));
             }
             RigaArticoliInventario riga = this.RigheArticoli.CurrentItem as RigaArticoliInventario;
@@ -540,7 +540,7 @@ namespace Pellarex.Magazzino
             if (this.Entity.ConsideraDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreaterOrEqual, this.Entity.DataCalcolo));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, this.Entity.DataCalcolo));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.Date, Operator.Equal, null));
             }
             RigaArticoliInventario riga = this.RigheArticoli.CurrentItem as RigaArticoliInventario;
@@ -552,7 +552,7 @@ namespace Pellarex.Magazzino
             if (this.Entity.ConsideraDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreaterOrEqual, this.Entity.DataCalcolo));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, this.Entity.DataCalcolo));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.Date, Operator.Equal, null));
             }
             RigaArticoliInventario riga = this.RigheArticoli.CurrentItem as RigaArticoliInventario;
@@ -564,7 +564,7 @@ namespace Pellarex.Magazzino
             if (this.Entity.ConsideraDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreaterOrEqual, this.Entity.DataCalcolo));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, this.Entity.DataCalcolo));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.Date, Operator.Equal, null));
             }
             RigaArticoliInventario riga = this.RigheArticoli.CurrentItem as RigaArticoliInventario;
@@ -576,7 +576,7 @@ namespace Pellarex.Magazzino
             if (this.Entity.ConsideraDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreaterOrEqual, this.Entity.DataCalcolo));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, this.Entity.DataCalcolo));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.Date, Operator.Equal, null));
             }
             RigaArticoliInventario riga = this.RigheArticoli.CurrentItem as RigaArticoliInventario;
@@ -587,29 +587,29 @@ namespace Pellarex.Magazzino
         {
             // A coordinate matches when its type is this axis or Nessuna, which fits any axis.
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Enum, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataX));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Enum, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataX));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
         }
 
         protected void RigheDettagli_CoordinataY_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Enum, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataY));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Enum, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataY));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
         }
 
         protected void RigheDettagli_CoordinataZ_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Enum, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataZ));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Enum, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataZ));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
         }
 
         protected void RigheDettagli_CoordinataW_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Enum, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataW));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Enum, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.CoordinataW));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoCoordinata.Nessuna));
         }
 
         #endregion
@@ -626,22 +626,22 @@ namespace Pellarex.Magazzino
         private void CausaleTestaMovimentoInventario_BrowserFilter(BrowserFilterArg filter)
         {
             // The header reason must have no counterpart and must not be a value-only movement.
-            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Enum, Operator.Equal, Pellarex.Enum.TipoControparte.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoControparte.Nessuna));
             filter.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
         }
 
         private void CausaleCaricoRigheMovimentoInventario_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Enum, Operator.Equal, Pellarex.Enum.TipoControparte.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoControparte.Nessuna));
             // Load reasons must raise the available quantity. The unload filter below requires a
             // negative sign.
-            filter.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Enum, Operator.Equal, Pellarex.Enum.Segno.Positivo));
+            filter.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Pellarex.Enum.Segno.Positivo));
         }
 
         private void CausaleScaricoRigheMovimentoInventario_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Enum, Operator.Equal, Pellarex.Enum.TipoControparte.Nessuna));
-            filter.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Enum, Operator.Equal, Pellarex.Enum.Segno.Negativo));
+            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoControparte.Nessuna));
+            filter.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Pellarex.Enum.Segno.Negativo));
         }
 
         private void CheckMagazzinoDaAggiornare()
@@ -649,7 +649,7 @@ namespace Pellarex.Magazzino
             if (this.Entity.MagazzinoDaAggiornare)
             {
                 MessageList errors = new MessageList();
-                errors.Add(new MessageItem("Il Magazzino non è stato ancora aggiornato. I dati potrebbero presentare delle incongruenze.", -1, MessageType.Positive));
+                errors.Add(new MessageItem("Il Magazzino non è stato ancora aggiornato. I dati potrebbero presentare delle incongruenze.", -1, MessageType.Info));
                 // When the stock still needs updating, the user is only warned. Loading goes on
                 // regardless.
                 this.ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), errors);
@@ -782,7 +782,7 @@ namespace Pellarex.Magazzino
             entity.RigheArticoli = this.Entity.RigheArticoli;
             entity.VisualizzaQuantitaFisica = visualizzaQuantitaFisica;
             entity.VisualizzaDettagli = visualizzaDettagli;
-            this.ClientCommand.ShowReport("RptListaArticoliInventario", entity, null, null, PrintAction.PrintDialog);
+            this.ClientCommand.ShowReport("RptListaArticoliInventario", entity, null, null, PrintAction.Print);
         }
 
         protected virtual void ImpostaVisibilitaColonneSlave(RigaArticoliInventario rigaArticolo)

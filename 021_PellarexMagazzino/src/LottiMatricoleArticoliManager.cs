@@ -59,11 +59,11 @@ namespace Pellarex.Magazzino
 			if (!string.IsNullOrEmpty(Entity.ArticoloDa) && !string.IsNullOrEmpty(Entity.ArticoloA) &&
 				Entity.ArticoloDa == Entity.ArticoloA)
 			{
-				arg.Filters.Add(new DataParameter("Articolo", "CodArt", null, DataType.Text, Operator.Equal, Entity.ArticoloDa));
+				arg.Filters.Add(new DataParameter("Articolo", "CodArt", null, DataType.String, Operator.Equal, Entity.ArticoloDa));
 			}
 			else
 			{
-				arg.Filters.Remove(new DataParameter("Articolo", "CodArt", null, DataType.Text, Operator.Equal, Entity.ArticoloDa));
+				arg.Filters.Remove(new DataParameter("Articolo", "CodArt", null, DataType.String, Operator.Equal, Entity.ArticoloDa));
 			}
 		}
 	}

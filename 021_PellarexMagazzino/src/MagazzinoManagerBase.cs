@@ -216,13 +216,13 @@ namespace Pellarex.Magazzino
                             Entity.SetDeposito1(riga, deposito);
                             Entity.AzzeraCoordinate(riga, deposito.CodiceDeposito);
 
-                            messageItem.Add(new MessageItem("Le precedenti ubicazioni sono state eliminate", -1, MessageType.Information));
+                            messageItem.Add(new MessageItem("Le precedenti ubicazioni sono state eliminate", -1, MessageType.Info));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), messageItem);
                         }
                         else if (riga.Deposito1_GestisceUbicazioni == true && deposito.GestisceUbicazioni == false && Enumerable.Count(Enumerable.ToList(Enumerable.Where(Entity.DettagliMovimentazione, a => a.IdRiga == riga.IdRiga))) > 0)
                         {
                             riga.Deposito1 = (string)e.OldValue;
-                            messageItem.Add(new MessageItem("Il deposito gestisce le ubicazioni non è possibile sostirlo con un deposito che non le gestisce. Cancellare i dettagli.", -1, MessageType.Information));
+                            messageItem.Add(new MessageItem("Il deposito gestisce le ubicazioni non è possibile sostirlo con un deposito che non le gestisce. Cancellare i dettagli.", -1, MessageType.Info));
                             this.ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), messageItem);
                         }
                         else
@@ -258,7 +258,7 @@ namespace Pellarex.Magazzino
                             Entity.SetDeposito2(riga, deposito2);
                             Entity.AzzeraCoordinate(riga, deposito2.CodiceDeposito);
 
-                            messageItem.Add(new MessageItem("Le precedenti ubicazioni sono state eliminate", -1, MessageType.Information));
+                            messageItem.Add(new MessageItem("Le precedenti ubicazioni sono state eliminate", -1, MessageType.Info));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), messageItem);
                         }
                         else
@@ -290,7 +290,7 @@ namespace Pellarex.Magazzino
                         {
                             // Le causali attribuiscono un carico o uno scarico diversi, cioè implicano un'operazione opposta
                             Entity.CancellaDettagliMovimentazione(riga);
-                            messageItem.Add(new MessageItem("I precedenti dettagli di movimentazione e gli eventuali collegamenti con i documenti di origine sono stati eliminati", -1, MessageType.Information));
+                            messageItem.Add(new MessageItem("I precedenti dettagli di movimentazione e gli eventuali collegamenti con i documenti di origine sono stati eliminati", -1, MessageType.Info));
                         }
                         // With the quality module licensed, an article with an inspection class
                         // cannot be unloaded from a quality depot. On unload the row takes the
@@ -302,13 +302,13 @@ namespace Pellarex.Magazzino
                                 if (causale1.Deposito1 != null && causale1.Deposito1.IsValid)
                                 {
                                     Entity.SetDeposito1(riga, causale1.Deposito1);
-                                    messageItem.Add(new MessageItem("Il deposito della riga {0} è stato sostituito in quanto non è possibile scaricare l'articolo {1} da un deposito di qualità ", -1, MessageType.Information, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
+                                    messageItem.Add(new MessageItem("Il deposito della riga {0} è stato sostituito in quanto non è possibile scaricare l'articolo {1} da un deposito di qualità ", -1, MessageType.Info, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
                                 }
                                 else
                                 {
                                     riga.Deposito1 = String.Empty;
                                     Entity.SetDeposito1(riga, new Deposito());
-                                    messageItem.Add(new MessageItem("Il deposito della riga {0} è stato eliminato in quanto non è possibile scaricare l'articolo {1} da un deposito di qualità ", -1, MessageType.Information, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
+                                    messageItem.Add(new MessageItem("Il deposito della riga {0} è stato eliminato in quanto non è possibile scaricare l'articolo {1} da un deposito di qualità ", -1, MessageType.Info, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
                                 }
                             }
                             else
@@ -323,7 +323,7 @@ namespace Pellarex.Magazzino
                                     if (classeCollaudo.DepositoAccettazioneEDI != null && classeCollaudo.DepositoAccettazioneEDI.IsValid)
                                     {
                                         Entity.SetDeposito1(riga, classeCollaudo.DepositoAccettazioneEDI);
-                                        messageItem.Add(new MessageItem("Il deposito della riga {0} è stato sostituito in quanto l'articolo {1} deve essere caricato su un deposito di qualità ", -1, MessageType.Information, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
+                                        messageItem.Add(new MessageItem("Il deposito della riga {0} è stato sostituito in quanto l'articolo {1} deve essere caricato su un deposito di qualità ", -1, MessageType.Info, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
                                     }
                                     else
                                     {
@@ -332,7 +332,7 @@ namespace Pellarex.Magazzino
                                         riga.Deposito1_NumeroCoordinate = 0;
                                         riga.Deposito1_UbicazioniFacoltative = false;
                                         riga.Deposito1_TipoDepositoQualita = TipoDepositoQualita.Transito;
-                                        messageItem.Add(new MessageItem("Il deposito della riga {0} è stato eliminato in quanto l'articolo {1} deve essere caricato su un deposito di qualità o di transito ", -1, MessageType.Information, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
+                                        messageItem.Add(new MessageItem("Il deposito della riga {0} è stato eliminato in quanto l'articolo {1} deve essere caricato su un deposito di qualità o di transito ", -1, MessageType.Info, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
                                     }
                                 }
                             }
@@ -362,7 +362,7 @@ namespace Pellarex.Magazzino
                         if (oldSegno2 !=  segno2)
                         {
                             Entity.CancellaDettagliMovimentazione(riga);
-                            messageItem.Add(new MessageItem("I precedenti dettagli di movimentazione e gli eventuali collegamenti con i documenti di origine sono stati eliminati", -1, MessageType.Information));
+                            messageItem.Add(new MessageItem("I precedenti dettagli di movimentazione e gli eventuali collegamenti con i documenti di origine sono stati eliminati", -1, MessageType.Info));
                         }
                         // Loading through the second reason while the first depot is a quality
                         // depot clears the second depot.
@@ -372,7 +372,7 @@ namespace Pellarex.Magazzino
                             {
                                 riga.Deposito2 = String.Empty;
                                 Entity.SetDeposito2(riga, new Deposito());
-                                messageItem.Add(new MessageItem("Il deposito della riga {0} è stato eliminato in quanto l'articolo {1} deve essere caricato su un deposito di qualità o di transito", -1, MessageType.Information, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
+                                messageItem.Add(new MessageItem("Il deposito della riga {0} è stato eliminato in quanto l'articolo {1} deve essere caricato su un deposito di qualità o di transito", -1, MessageType.Info, riga.NumeroRiga.ToString(), riga.Articolo.ToString()));
                             }
                         }
                         if (messageItem.Count > 0)
@@ -464,7 +464,7 @@ namespace Pellarex.Magazzino
 
                     // Equivalent articles require a saved document.
                     case "CMArticoliEquivalenti":
-                        if (this.Entity.EntityState == CardEntityState.New)
+                        if (this.Entity.EntityState == CardEntityState.Added)
                         {
                             return false;
                         }
@@ -480,7 +480,7 @@ namespace Pellarex.Magazzino
                         return AbilitaIncollaRigheDaXls();
                     case "CMInserimentoMultiploProdotti":
                         // Multiple insertion requires a saved document.
-                        return (this.Entity.EntityState != CardEntityState.New) ? true : false;
+                        return (this.Entity.EntityState != CardEntityState.Added) ? true : false;
 
                     default:
                         return true;
@@ -508,7 +508,7 @@ namespace Pellarex.Magazzino
                  {
                      if (String.IsNullOrWhiteSpace(this.Entity.Deposito))
                      {
-                         result.Add(new MessageItem("E' necessario impostare il deposito", -1, MessageType.Information));
+                         result.Add(new MessageItem("E' necessario impostare il deposito", -1, MessageType.Info));
                      }
                  }
                  Segno segno = (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale) ? this.Entity.CausaleMagazzinoEDI.SegnoCausale : this.Entity.CausaleMagazzinoEDI.FlagQtaDisponibile;
@@ -519,7 +519,7 @@ namespace Pellarex.Magazzino
                      {
                          if (String.IsNullOrWhiteSpace(this.Entity.Deposito) || String.IsNullOrWhiteSpace(this.Entity.Deposito2))
                          {
-                             result.Add(new MessageItem("E' necessario impostare il deposito di scarico", -1, MessageType.Information));
+                             result.Add(new MessageItem("E' necessario impostare il deposito di scarico", -1, MessageType.Info));
                          }
                      }
                  }
@@ -628,18 +628,18 @@ namespace Pellarex.Magazzino
             // reasons whose flag is 0 are excluded.
             if (!string.IsNullOrWhiteSpace(this.Entity.CausaleMagazzino) && this.Entity.CausaleMagazzinoEDI != null && this.Entity.CausaleMagazzinoEDI.IsValid && this.Entity.CausaleMagazzinoEDI.FlagQtaDisponibile != Segno.Neutro)
             {
-                arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, (int)this.Entity.CausaleMagazzinoEDI.FlagQtaDisponibile * -1));
+                arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, (int)this.Entity.CausaleMagazzinoEDI.FlagQtaDisponibile * -1));
             }
             else if (Entity.TipoDocumento != TipologiaDocumento.ScontrinoFiscale)
             {
-                arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Different, 0));
+                arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.NotEqual, 0));
             }
             
             // The counterparty type must match the header reason. For a depot-to-depot header,
             // value-only reasons are excluded.
             if (this.Entity.CausaleMagazzinoEDI.IsValid == true)
             {
-                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, this.Entity.CausaleMagazzinoEDI.TipoControparte));
+                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, this.Entity.CausaleMagazzinoEDI.TipoControparte));
                 if (this.Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito == true)
                 {
                     arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
@@ -663,7 +663,7 @@ namespace Pellarex.Magazzino
             // header, value-only reasons are excluded.
             if (this.Entity.CausaleMagazzinoEDI.IsValid == true)
             {
-                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, this.Entity.CausaleMagazzinoEDI.TipoControparte));
+                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, this.Entity.CausaleMagazzinoEDI.TipoControparte));
                 if (this.Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito == true)
                 {
                     arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
@@ -690,16 +690,16 @@ namespace Pellarex.Magazzino
             RigaDocumento rigaCurrent = this.RigheDocumento.CurrentItem as RigaDocumento;
             if (!string.IsNullOrWhiteSpace(rigaCurrent.Causale1) && rigaCurrent.Causale1_FlagQtaDisponibile != Segno.Neutro)
             {
-                arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, (int)rigaCurrent.Causale1_FlagQtaDisponibile * -1));
+                arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, (int)rigaCurrent.Causale1_FlagQtaDisponibile * -1));
             }
             else if (Entity.TipoDocumento != TipologiaDocumento.ScontrinoFiscale)
             {
-                arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Different, 0));
+                arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.NotEqual, 0));
             }
 
             if (this.Entity.CausaleMagazzinoEDI.IsValid == true)
             {
-                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, this.Entity.CausaleMagazzinoEDI.TipoControparte));
+                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, this.Entity.CausaleMagazzinoEDI.TipoControparte));
                 if (this.Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito == true)
                 {
                     arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
@@ -820,8 +820,8 @@ namespace Pellarex.Magazzino
                 // ForceWherePattern joins the two named parameters with OR. Suppliers are offered
                 // whose validity ends on or after the registration date, or who have no end date.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.GreaterOrEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -903,7 +903,7 @@ namespace Pellarex.Magazzino
                     {
                         //aggiorna la qtà di riga
                         MessageList message = new MessageList();
-                        message.Add(new MessageItem("La quantità di riga è stata modificata in base alle quantità dei dettagli", -1, MessageType.Information));
+                        message.Add(new MessageItem("La quantità di riga è stata modificata in base alle quantità dei dettagli", -1, MessageType.Info));
                         this.ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), message);
                         this.RicalcolaRigheDopoModificaDettagli(riga, oldQuantita);
                         ImpostaViewNameListini(riga);
@@ -925,7 +925,7 @@ namespace Pellarex.Magazzino
                         if (differenza == true)
                         {
                             MessageList message = new MessageList();
-                            message.Add(new MessageItem(String.Format("La quantità della riga {0} è diversa dalla quantità dei dettagli", riga.NumeroRiga), -1, MessageType.Information));
+                            message.Add(new MessageItem(String.Format("La quantità della riga {0} è diversa dalla quantità dei dettagli", riga.NumeroRiga), -1, MessageType.Info));
                             this.ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), message);
                         }
                     }
@@ -957,7 +957,7 @@ namespace Pellarex.Magazzino
                 {
                     var messageList = new MessageList();
 
-                    messageList.Add(new MessageItem("L'articolo è gestito a matricole, pertanto sono ammesse solo quantità intere", -1, "Quantita", MessageType.Blocked));
+                    messageList.Add(new MessageItem("L'articolo è gestito a matricole, pertanto sono ammesse solo quantità intere", -1, "Quantita", MessageType.Error));
                     this.ClientCommand.ShowUserMessage(new TextItem("Articolo gestito a matricole: "), messageList);
                     riga.Quantita = oldValue;
                 }
@@ -1000,7 +1000,7 @@ namespace Pellarex.Magazzino
                 ImpostaViewNameListini(riga);
                 return true;
             }
-            this.ClientCommand.ShowUserMessage(new MessageItem("Il valore dello sconto deve essere compreso tra -100% e 100%. Verrà ripristinato il valore precedente.", -1, MessageType.Information));
+            this.ClientCommand.ShowUserMessage(new MessageItem("Il valore dello sconto deve essere compreso tra -100% e 100%. Verrà ripristinato il valore precedente.", -1, MessageType.Info));
             return false;
         }
         protected virtual void GestisciRighePromozioni(RigaDocumentoBase riga)
@@ -1126,7 +1126,7 @@ namespace Pellarex.Magazzino
         {
             if (controparteResult.MessaggioBlocco != null)
             {
-                if (controparteResult.MessaggioBlocco.Type == MessageType.Blocked)
+                if (controparteResult.MessaggioBlocco.Type == MessageType.Error)
                 {
                     MessageList messageItem = new MessageList();
                     messageItem.Add(new MessageItem(controparteResult.MessaggioBlocco.ToString(), -1, "IdAnagrafica"));
@@ -1154,7 +1154,7 @@ namespace Pellarex.Magazzino
         {
             if (controparteResult.MessaggioBlocco != null)
             {
-                if (controparteResult.MessaggioBlocco.Type == MessageType.Blocked)
+                if (controparteResult.MessaggioBlocco.Type == MessageType.Error)
                 {
                     MessageList messageItem = new MessageList();
                     messageItem.Add(new MessageItem(controparteResult.MessaggioBlocco.ToString(), -1, "IdAnagrafica"));
@@ -1233,7 +1233,7 @@ namespace Pellarex.Magazzino
             {
                 if (this.Entity.CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.NoFlag)
                 {
-                    if (Entity.EntityState == CardEntityState.New || this.Entity.IdAnagrafica == 0)
+                    if (Entity.EntityState == CardEntityState.Added || this.Entity.IdAnagrafica == 0)
                     {
                         return false;
                     }
@@ -1241,7 +1241,7 @@ namespace Pellarex.Magazzino
                 }
                 else
                 {
-                    if (this.Entity.EntityState == CardEntityState.New)
+                    if (this.Entity.EntityState == CardEntityState.Added)
                     {
                         return false;
                     }
@@ -1260,7 +1260,7 @@ namespace Pellarex.Magazzino
 
               // Import needs a saved document with a reason and a depot. The reason must be valid,
               // and when it requires a counterparty, IdAnagrafica must be non-zero.
-              retValue = Entity.EntityState != CardEntityState.New
+              retValue = Entity.EntityState != CardEntityState.Added
                 && (!string.IsNullOrWhiteSpace(this.Entity.CausaleMagazzino))
                 && (!string.IsNullOrWhiteSpace(this.Entity.Deposito));
             if (retValue)
@@ -1445,14 +1445,14 @@ namespace Pellarex.Magazzino
         {
             var param = new GenericParamEntity();
 
-            param.Parameters.Add(new DataParameter("TipoImportazioneBarCode", DataType.Integer, tipoImportazioneBarCode));
+            param.Parameters.Add(new DataParameter("TipoImportazioneBarCode", DataType.Int, tipoImportazioneBarCode));
 
-            param.Parameters.Add(new DataParameter("IdRiga", DataType.Integer, idRiga));
+            param.Parameters.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
             param.Parameters.Add(new DataParameter("Deposito1", DataType.String, this.Entity.Deposito));
             param.Parameters.Add(new DataParameter("Causale1", DataType.String, this.Entity.CausaleMagazzino));
             param.Parameters.Add(new DataParameter("Causale1_MovimentoDaDepositoADeposito", DataType.Boolean, Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito));
             Segno segno = (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale) ? Entity.CausaleMagazzinoEDI.SegnoCausale : Entity.CausaleMagazzinoEDI.FlagQtaDisponibile;
-            param.Parameters.Add(new DataParameter("Causale1_FlagQtaDisponibile", DataType.Integer, segno));
+            param.Parameters.Add(new DataParameter("Causale1_FlagQtaDisponibile", DataType.Int, segno));
 
             // When the header has no second depot, the reason's default second depot is sent.
             if (!string.IsNullOrWhiteSpace(this.Entity.Deposito2))
@@ -1473,7 +1473,7 @@ namespace Pellarex.Magazzino
                 param.Parameters.Add(new DataParameter("Causale2_MovimentoDaDepositoADeposito", DataType.Boolean, (this.Entity.CausaleMagazzino2EDI != null) && (this.Entity.CausaleMagazzino2EDI.MovimentoDaDepositoADeposito == true)));
                 Segno segno2 = Segno.Neutro;
                 if(this.Entity.CausaleMagazzino2EDI != null) segno2 = this.Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale ? this.Entity.CausaleMagazzino2EDI.SegnoCausale : this.Entity.CausaleMagazzino2EDI.FlagQtaDisponibile;
-                param.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Integer, segno2));
+                param.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Int, segno2));
             }
             else
             {
@@ -1481,26 +1481,26 @@ namespace Pellarex.Magazzino
                 param.Parameters.Add(new DataParameter("Causale2_MovimentoDaDepositoADeposito", DataType.Boolean, (this.Entity.CausaleMagazzinoEDI != null) && (this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2 != null) && (this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2.MovimentoDaDepositoADeposito == true)));
                 Segno segno2 = Segno.Neutro;
                 if(this.Entity.CausaleMagazzinoEDI != null && this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2 != null) segno2 = this.Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale ? this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2.SegnoCausale : this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2.FlagQtaDisponibile;
-                param.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Integer, segno2));
+                param.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Int, segno2));
             }
 
-            param.Parameters.Add(new DataParameter("TipoFamiglia", DataType.Integer, this.Entity.TipoFamiglia));
-            param.Parameters.Add(new DataParameter("TipoDocumento", DataType.Integer, this.Entity.TipoDocumento));
-            param.Parameters.Add(new DataParameter("DataRegistrazione", DataType.DateTime, this.Entity.DataRegistrazione));
-            param.Parameters.Add(new DataParameter("DataDocumento", DataType.DateTime, this.Entity.DataDocumento));
-            param.Parameters.Add(new DataParameter("IdAnagrafica", DataType.Integer, this.Entity.IdAnagrafica));
-            param.Parameters.Add(new DataParameter("NumeroSconti", DataType.Integer, this.Entity.Impostazioni.NumeroSconti));
+            param.Parameters.Add(new DataParameter("TipoFamiglia", DataType.Int, this.Entity.TipoFamiglia));
+            param.Parameters.Add(new DataParameter("TipoDocumento", DataType.Int, this.Entity.TipoDocumento));
+            param.Parameters.Add(new DataParameter("DataRegistrazione", DataType.Date, this.Entity.DataRegistrazione));
+            param.Parameters.Add(new DataParameter("DataDocumento", DataType.Date, this.Entity.DataDocumento));
+            param.Parameters.Add(new DataParameter("IdAnagrafica", DataType.Int, this.Entity.IdAnagrafica));
+            param.Parameters.Add(new DataParameter("NumeroSconti", DataType.Int, this.Entity.Impostazioni.NumeroSconti));
             // Scontrino always sends a customer counterparty and the receipt's VAT-inclusive
             // setting. Other types send false and the header counterparty type.
             if (this.Entity.TipoDocumento == TipologiaDocumento.Scontrino)
             {
                 param.Parameters.Add(new DataParameter("ValoreUnitarioIvato", DataType.Boolean, ((ScontrinoEntity)Entity).ValoreUnitarioIvato));
-                param.Parameters.Add(new DataParameter("TipoControparte", DataType.Integer, TipoAnagraficaOperativa.Cliente));
+                param.Parameters.Add(new DataParameter("TipoControparte", DataType.Int, TipoAnagraficaOperativa.Cliente));
             }
             else
             {
                 param.Parameters.Add(new DataParameter("ValoreUnitarioIvato", DataType.Boolean, false));
-                param.Parameters.Add(new DataParameter("TipoControparte", DataType.Integer, this.Entity.TipologiaControparte));
+                param.Parameters.Add(new DataParameter("TipoControparte", DataType.Int, this.Entity.TipologiaControparte));
             }
 
             // The manual dialog's result is not read here. File import returns a result whose

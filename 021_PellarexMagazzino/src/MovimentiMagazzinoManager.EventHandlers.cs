@@ -272,7 +272,7 @@ namespace Pellarex.Magazzino
                 // The origin document opens only for a saved document linked to a sales or
                 // purchase document with a nonzero id.
                 case DefaultActions.DocumentoOrigine:
-                    return Entity.EntityState != CardEntityState.New &&
+                    return Entity.EntityState != CardEntityState.Added &&
                            Entity.TipoDocumentoCollegato != TipologiaDocumento.None &&
                            Entity.IdDocumentoCollegato != 0 &&
                            (Entity.TipoFamigliaDocumentoCollegato == TipoFamigliaDocumento.Vendita ||
@@ -281,7 +281,7 @@ namespace Pellarex.Magazzino
                     return OnAllowAction_MovimentoAnaliticoCom();
                 // Excel import is allowed only while inserting or editing.
                 case CustomActions.CMImportXls:
-                    return Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Modified;
+                    return Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified;
                 case CustomActions.CMInfoArticolo:
                     return !string.IsNullOrWhiteSpace(riga.Articolo);
                 case CustomActions.CMRicalcolaTotali:
@@ -883,7 +883,7 @@ namespace Pellarex.Magazzino
                                                   PropertyNames.FineValidita,
                                                   "ANAPianoConti",
                                                   DataType.Date,
-                                                  Operator.GreaterEqual,
+                                                  Operator.GreatEqual,
                                                   UserContext.Current.DataApplicazione));
 
                 arg.Filters.Add(new DataParameter("DataFineValiditaNulla",
@@ -915,14 +915,14 @@ namespace Pellarex.Magazzino
                                                                   PropertyNames.FineValidita,
                                                                   "STDAnagraficaClienti",
                                                                   DataType.Date,
-                                                                  Operator.GreaterEqual,
+                                                                  Operator.GreatEqual,
                                                                   Entity.DataDocumento));
                             else
                                 arg.Filters.Add(new DataParameter("FineValidita",
                                                                   PropertyNames.FineValidita,
                                                                   "STDAnagraficaClienti",
                                                                   DataType.Date,
-                                                                  Operator.GreaterEqual,
+                                                                  Operator.GreatEqual,
                                                                   Entity.DataRegistrazione));
 
                             arg.Filters.Add(new DataParameter("FineValiditaNulla",
@@ -944,14 +944,14 @@ namespace Pellarex.Magazzino
                                                                   PropertyNames.FineValidita,
                                                                   "STDAnagraficaFornitori",
                                                                   DataType.Date,
-                                                                  Operator.GreaterEqual,
+                                                                  Operator.GreatEqual,
                                                                   Entity.DataDocumento));
                             else
                                 arg.Filters.Add(new DataParameter("FineValidita",
                                                                   PropertyNames.FineValidita,
                                                                   "STDAnagraficaFornitori",
                                                                   DataType.Date,
-                                                                  Operator.GreaterEqual,
+                                                                  Operator.GreatEqual,
                                                                   Entity.DataRegistrazione));
 
                             arg.Filters.Add(new DataParameter("FineValiditaNulla",
@@ -972,7 +972,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void CodBollettario_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("Anno", PropertyNames.Anno, null, DataType.Int32, Operator.Equal, Entity.DataRegistrazione.Year));
+            arg.Filters.Add(new DataParameter("Anno", PropertyNames.Anno, null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
         }
 
         /// <summary>
@@ -996,12 +996,12 @@ namespace Pellarex.Magazzino
                             if (rigaDocumentoBase.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 //Entrata
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int32, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator
                             }
                             else
                             {
                                 //Uscita
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int32, Operator.NotEqual, TipoDepositoQualita.Scarti));
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Scarti));
                             }
                         }
                         else
@@ -1011,19 +1011,19 @@ namespace Pellarex.Magazzino
                                 // Entrata
                                 if (rigaDocumentoBase.Deposito2_TipoDepositoQualita != TipoDepositoQualita.Generico)
                                 {
-                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int32, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator
+                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator
                                 }
                             }
                             else
                             {
                                 //Uscita
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int32, Operator.NotEqual, TipoDepositoQualita.Scarti));
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Scarti));
                             }
                         }
                     }
                     else
                     {
-                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int32, Operator.Equal, TipoDepositoQualita.Generico));
+                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Generico));
                     }
                 }
             }
@@ -1050,12 +1050,12 @@ namespace Pellarex.Magazzino
                             if (rigaDocumentoBase.Causale2_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 //Entrata
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int32, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator                        
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator                        
                             }
                             else
                             {
                                 //Uscita
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int32, Operator.Equal, TipoDepositoQualita.Generico));
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Generico));
                             }
                         }
                         else
@@ -1065,19 +1065,19 @@ namespace Pellarex.Magazzino
                                 // Entrata
                                 if (rigaDocumentoBase.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Generico)
                                 {
-                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int32, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator                        
+                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Generico));//No operator                        
                                 }
                             }
                             else
                             {
                                 //Uscita
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int32, Operator.NotEqual, TipoDepositoQualita.Scarti));//No operator                        
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Scarti));//No operator                        
                             }
                         }
                     }
                     else
                     {
-                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int32, Operator.Equal, TipoDepositoQualita.Generico));
+                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, null, DataType.Int, Operator.Equal, TipoDepositoQualita.Generico));
                     }
                 }
             }
@@ -1217,7 +1217,7 @@ namespace Pellarex.Magazzino
             obj.Filters.Add(new DataParameter("NoCommessa", PropertyNames.GeneraMovCom, "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, false));
             obj.Filters.Add(new DataParameter("NoCentroDiCosto", PropertyNames.GeneraMovCdc, "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, false));
             obj.Filters.Add(new DataParameter("NoCentroDiCosto2", PropertyNames.GeneraMovCdc, "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, false));
-            obj.Filters.Add(new DataParameter("TipoRipartizione", PropertyNames.TipoRipartizione, "ANACausaliMovimenti", DataType.Int32, Operator.Equal, Entity.TipoRipartoCausaleAnalitica));
+            obj.Filters.Add(new DataParameter("TipoRipartizione", PropertyNames.TipoRipartizione, "ANACausaliMovimenti", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica));
         }
 
         private void RigheDocumento_Articolo_BrowserFilter(BrowserFilterArg arg)
@@ -1238,7 +1238,7 @@ namespace Pellarex.Magazzino
                                                   PropertyNames.FineValidita,
                                                   "MAGAnagraficaArticoli",
                                                   DataType.Date,
-                                                  Operator.GreaterEqual,
+                                                  Operator.GreatEqual,
                                                   Entity.DataDocumento));
 
                     arg.Filters.Add(new DataParameter("FineValiditaNulla",
@@ -1254,7 +1254,7 @@ namespace Pellarex.Magazzino
                       PropertyNames.FineValidita,
                       "MAGAnagraficaArticoli",
                       DataType.Date,
-                      Operator.GreaterEqual,
+                      Operator.GreatEqual,
                       Entity.DataRegistrazione));
 
                     arg.Filters.Add(new DataParameter("FineValiditaNulla",
@@ -1278,16 +1278,16 @@ namespace Pellarex.Magazzino
 
             if(Entity.TipologiaAnagrafica == TipoAnagrafica.Fornitore)
             {
-                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", PropertyNames.TipoListino, null, DataType.Int32, Operator.Equal, TipoListino.AnagraficoFornitore));
-                arg.Filters.Add(new DataParameter("TipoListinoAziendale", PropertyNames.TipoListino, null, DataType.Int32, Operator.Equal, TipoListino.AziendaleFornitore));
+                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", PropertyNames.TipoListino, null, DataType.Int, Operator.Equal, TipoListino.AnagraficoFornitore));
+                arg.Filters.Add(new DataParameter("TipoListinoAziendale", PropertyNames.TipoListino, null, DataType.Int, Operator.Equal, TipoListino.AziendaleFornitore));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", PropertyNames.TipoListino, null, DataType.Int32, Operator.Equal, TipoListino.AnagraficoCliente));
-                arg.Filters.Add(new DataParameter("TipoListinoAziendale", PropertyNames.TipoListino, null, DataType.Int32, Operator.Equal, TipoListino.AziendaleCliente));
+                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", PropertyNames.TipoListino, null, DataType.Int, Operator.Equal, TipoListino.AnagraficoCliente));
+                arg.Filters.Add(new DataParameter("TipoListinoAziendale", PropertyNames.TipoListino, null, DataType.Int, Operator.Equal, TipoListino.AziendaleCliente));
             }
 
-            arg.Filters.Add(new DataParameter("IdAnagrafica", PropertyNames.IdAnagrafica, null, DataType.Int32, Operator.Equal, Entity.IdAnagrafica));
+            arg.Filters.Add(new DataParameter("IdAnagrafica", PropertyNames.IdAnagrafica, null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             arg.Filters.Add(new DataParameter("Ivato", PropertyNames.Ivato, null, DataType.Boolean, Operator.Equal, false));
             // Relies on the trailing space after "Ivato" in the pattern.
             arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + "AND CodDivisa";
@@ -1347,7 +1347,7 @@ namespace Pellarex.Magazzino
 
         private void RigheDocumento_DepositoDefault_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, "MAGDepositi", DataType.Int32, Operator.Equal, 0));
+            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", PropertyNames.TipologiaDepositoQualita, "MAGDepositi", DataType.Int, Operator.Equal, 0));
         }
 
         /// <summary>
@@ -1360,8 +1360,8 @@ namespace Pellarex.Magazzino
             if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.None)
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
-                arg.Filters.Add(new DataParameter("TipoRiparto", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int32, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Commessa : TipoRipartoCdcCom.CommessaVendita));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int32, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+                arg.Filters.Add(new DataParameter("TipoRiparto", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Commessa : TipoRipartoCdcCom.CommessaVendita));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", PropertyNames.TipoRiparto, "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
             }
 
             // Only in edit modes: the job's validity window must contain the document date (or the
@@ -1375,8 +1375,8 @@ namespace Pellarex.Magazzino
                     else
                         arg.Filters.ForceWherePattern += "(DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2)";
 
-                    arg.Filters.Add(new DataParameter("DataFineValidita", PropertyNames.FineValidita, "ANACommesse", DataType.Date, Operator.GreaterEqual, (!DBHelper.IsNullDate(Entity.DataDocumento)) ? Entity.DataDocumento : Entity.DataRegistrazione));
-                    arg.Filters.Add(new DataParameter("DataFineValidita2", PropertyNames.FineValidita, "ANACommesse", DataType.Date, Operator.GreaterEqual, (!DBHelper.IsNullDate(Entity.DataDocumento)) ? Entity.DataDocumento : Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("DataFineValidita", PropertyNames.FineValidita, "ANACommesse", DataType.Date, Operator.GreatEqual, (!DBHelper.IsNullDate(Entity.DataDocumento)) ? Entity.DataDocumento : Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("DataFineValidita2", PropertyNames.FineValidita, "ANACommesse", DataType.Date, Operator.GreatEqual, (!DBHelper.IsNullDate(Entity.DataDocumento)) ? Entity.DataDocumento : Entity.DataRegistrazione));
                     arg.Filters.Add(new DataParameter("DataInizioValidita", PropertyNames.InizioValidita, "ANACommesse", DataType.Date, Operator.LessEqual, (!DBHelper.IsNullDate(Entity.DataDocumento)) ? Entity.DataDocumento : Entity.DataRegistrazione));
                     arg.Filters.Add(new DataParameter("DataInizioValidita2", PropertyNames.InizioValidita, "ANACommesse", DataType.Date, Operator.LessEqual, (!DBHelper.IsNullDate(Entity.DataDocumento)) ? Entity.DataDocumento : Entity.DataRegistrazione));
 
@@ -2000,7 +2000,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void ImpostaDatiAnalitica(RigaDocumento riga)
         {
-            if (riga.State == EntityState.New)
+            if (riga.State == EntityState.Added)
             {
                 riga.Commessa = Entity.Commessa;
                 riga.TipoRipartoCommessa = Entity.TipoRipartoCommessa;

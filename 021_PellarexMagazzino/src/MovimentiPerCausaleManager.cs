@@ -98,13 +98,13 @@ namespace Pellarex.Magazzino
 					case TipoAnagraficaOperativa.Clienti:
 					case TipoAnagraficaOperativa.Casse:
 						arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-						arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
-						arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.Equal, null));
+						arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+						arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
 						break;
 					case TipoAnagraficaOperativa.Fornitori:
 						arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-						arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
-						arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.Equal, null));
+						arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+						arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
 						break;
 				}
 			}

@@ -76,7 +76,7 @@ namespace Pellarex.Magazzino
                 // it has no end date. The pattern joins the two named parameters below with OR.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterThanOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.TwoParameters, null));
             }
         }

@@ -177,7 +177,7 @@ namespace Pellarex.Magazzino
                 case "ImportatoreOrdiniDaCliente":
                     // The customer order importer is available only while editing or inserting,
                     // and only with the EDIxe module licensed.
-                    if (Entity.EntityState == CardEntityState.Editing || Entity.EntityState == CardEntityState.Inserting)
+                    if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
                     {
                         if (LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EDIxe))
                             return true;
@@ -188,7 +188,7 @@ namespace Pellarex.Magazzino
                     // Conversion to an invoice needs a saved receipt for a customer that also
                     // moves stock (not SoloMagazzino). It also needs the license, no invoice
                     // generated yet, credit payment, SegueFattura set, and no return rows.
-                    if (Entity.EntityState == CardEntityState.Browsing && Entity.IdAnagrafica != 0 &&
+                    if (Entity.EntityState == CardEntityState.None && Entity.IdAnagrafica != 0 &&
                         !Entity.SoloMagazzino && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EDIScontrino) &&
                         !Entity.FatturaGenerata && Entity.TipologiaPagamento == TipoPagamento.Credito && Entity.SegueFattura &&
                         Entity.GetRigheDocumento<RigaDocumentoScontrino>().Where(a => a.Reso).Count() == 0)
@@ -199,7 +199,7 @@ namespace Pellarex.Magazzino
                     // Conversion to a delivery note differs from the invoice case. It requires
                     // stock not yet updated and does not look at payment type, SegueFattura or
                     // FatturaGenerata.
-                    if (Entity.EntityState == CardEntityState.Browsing && Entity.IdAnagrafica != 0 &&
+                    if (Entity.EntityState == CardEntityState.None && Entity.IdAnagrafica != 0 &&
                         !Entity.SoloMagazzino && !Entity.MagazzinoAggiornato && LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.EDIScontrino) &&
                         Entity.GetRigheDocumento<RigaDocumentoScontrino>().Where(a => a.Reso).Count() == 0)
                         return true;
@@ -208,19 +208,19 @@ namespace Pellarex.Magazzino
                 case "StampaScontrino":
                     // Printing is refused once the receipt is printed or posted to accounting, and
                     // while the card is being edited.
-                    if (Entity.EntityState == CardEntityState.Browsing && !Entity.Stampato && !Entity.ContabilitaAggiornata)
+                    if (Entity.EntityState == CardEntityState.None && !Entity.Stampato && !Entity.ContabilitaAggiornata)
                         return true;
                     return false;
 
                 case "CMAttribuzioneMatricole":
                     // Serial assignment is offered only during editing and only when an imported
                     // row manages serial numbers.
-                    if (Entity.EntityState != CardEntityState.Browsing && Entity.GetRigheDocumento<RigaDocumentoScontrino>().Where(a => a.RigaImportata && a.GestitoMatricole).Count() > 0)
+                    if (Entity.EntityState != CardEntityState.None && Entity.GetRigheDocumento<RigaDocumentoScontrino>().Where(a => a.RigaImportata && a.GestitoMatricole).Count() > 0)
                         return true;
                     return false;
 
                 case "CMImportaNote":
-                    if (Entity.EntityState != CardEntityState.Browsing)
+                    if (Entity.EntityState != CardEntityState.None)
                         return true;
                     return false;
 
@@ -850,7 +850,7 @@ namespace Pellarex.Magazzino
                 // or when they have no end date.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
         }
@@ -860,15 +860,15 @@ namespace Pellarex.Magazzino
             // Without a customer only company causali are offered; with one, only customer causali
             // that have a non-empty bollettario.
             if (Entity.IdAnagrafica == 0)
-                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, TipoControparte.Azienda));
+                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Azienda));
             else
             {
-                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, TipoControparte.Cliente));
-                arg.Filters.Add(new DataParameter("CodBollettario", "CodBollettario", null, DataType.VarChar, Operator.NotEqual, string.Empty));
+                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Cliente));
+                arg.Filters.Add(new DataParameter("CodBollettario", "CodBollettario", null, DataType.String, Operator.NotEqual, string.Empty));
             }
 
             // In both cases only causali whose FlagQtaDisponibile is Segno.Negativo are listed.
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Negativo));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Negativo));
         }
 
         private void Operatore_BrowserFilter(BrowserFilterArg arg)
@@ -899,9 +899,9 @@ namespace Pellarex.Magazzino
                 // Customer validity is checked against the document date when one is set,
                 // otherwise against the registration date.
                 if (Entity.DataDocumento != DBHelper.NullDateValue)
-                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreaterEqual, Entity.DataDocumento));
+                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataDocumento));
                 else
-                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreaterEqual, Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
 
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
             }
@@ -1014,9 +1014,9 @@ namespace Pellarex.Magazzino
             if (arg.CurrentKey == 3 || arg.CurrentKey == 4)
             {
                 if (Entity.IdAnagrafica != 0)
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
                 else
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, TipoAnagrafica.Nessuna));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Operator.Equal, TipoAnagrafica.Nessuna));
             }
             else if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
@@ -1025,7 +1025,7 @@ namespace Pellarex.Magazzino
                 else
                     arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + "BaseVariante AND (DataFineValidita OR FineValiditaNulla) ";
 
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
 
@@ -1034,8 +1034,8 @@ namespace Pellarex.Magazzino
             if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                 arg.Filters.ForceWherePattern = "(" + arg.Filters.ForceWherePattern + ") AND TipoServizioPrepagato AND TipoServizioDetratto ";
 
-            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Integer, Operator.NotEqual, TipoServizioPrepagato.NonGestito));
-            arg.Filters.Add(new DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Integer, Operator.NotEqual, TipoServizioPrepagato.Prepagato));
+            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.NonGestito));
+            arg.Filters.Add(new DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.Prepagato));
         }
 
         protected override void RigheDocumento_DescrizioneListino_BrowserFilter(BrowserFilterArg arg)
@@ -1043,13 +1043,13 @@ namespace Pellarex.Magazzino
             // Sales price lists are limited to company lists or lists of the current customer.
             // They must match the receipt's VAT-inclusive flag and base currency.
             arg.Filters.ForceWherePattern = "(TipoListinoAziendale OR (TipoListinoAnagrafico AND IdAnagrafica )) AND Ivato ";
-            arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Integer, Operator.Equal, TipoListino.ListinoAnagrafico));
-            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Integer, Operator.Equal, TipoListino.ListinoAziendale));
-            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+            arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.ListinoAnagrafico));
+            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.ListinoAziendale));
+            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             arg.Filters.Add(new DataParameter("Ivato", "Ivato", null, DataType.Boolean, Operator.Equal, Entity.ValoreUnitarioIvato));
 
             arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + "AND CodDivisa";
-            arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", null, DataType.VarChar, Operator.Equal, Entity.CambioDocumentoEDI.ValutaBase.Divisa));
+            arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", null, DataType.String, Operator.Equal, Entity.CambioDocumentoEDI.ValutaBase.Divisa));
         }
         
         protected override void RigheDocumento_DescrizioneListinoAcquisto_BrowserFilter(BrowserFilterArg arg)
@@ -1060,7 +1060,7 @@ namespace Pellarex.Magazzino
             arg.Filters.Add(new DataParameter("Ivato", "Ivato", null, DataType.Boolean, Operator.Equal, Entity.ValoreUnitarioIvato));
 
             arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + "AND CodDivisa";
-            arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", null, DataType.VarChar, Operator.Equal, Entity.CambioDocumentoEDI.ValutaBase.Divisa));
+            arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", null, DataType.String, Operator.Equal, Entity.CambioDocumentoEDI.ValutaBase.Divisa));
         }
 
         protected virtual void SezionaleIva_BrowserFilter(BrowserFilterArg arg)
@@ -1068,7 +1068,7 @@ namespace Pellarex.Magazzino
             // VAT registers are limited to the year of the registration date.
             int anno = Entity.DataRegistrazione.Year;
 
-            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, anno));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
         }
 
         protected virtual void ImportaNoteDaFile(int idRiga)

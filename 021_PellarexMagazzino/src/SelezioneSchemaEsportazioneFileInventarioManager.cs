@@ -31,7 +31,7 @@ namespace Pellarex.Magazzino
 			SchemaImportazione.BrowserFilter = SchemaImportazione_BrowserFilter;
 			// Only .xlsx is offered, and the dialog saves rather than opens.
 			PercorsoNomeFile.Filter = "File Excel (*.xlsx)|*.xlsx";
-			PercorsoNomeFile.DialogType = DialogType.Save;
+			PercorsoNomeFile.DialogType = DialogType.SaveFile;
 		}
 
 		protected override void OnDataLoaded()
@@ -49,8 +49,8 @@ namespace Pellarex.Magazzino
 		/// </summary>
 		protected void SchemaImportazione_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia") { DataType = DataType.Enum, EnumName= "STDSchemiImportazioneFileTeste", ParValue = Entity.TipoFamiglia });
-            arg.Filters.Add(new DataParameter("TipoFile", "TipoFile") { DataType = DataType.Enum, EnumName = "STDSchemiImportazioneFileTeste", ParValue = TipoEstensioneFileImportazione.Excel });
+			arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia") { DataType = DataType.Int, EnumName= "STDSchemiImportazioneFileTeste", ParValue = Entity.TipoFamiglia });
+            arg.Filters.Add(new DataParameter("TipoFile", "TipoFile") { DataType = DataType.Int, EnumName = "STDSchemiImportazioneFileTeste", ParValue = TipoEstensioneFileImportazione.Excel });
         }
 
 	}

@@ -122,7 +122,7 @@ namespace Pellarex.Magazzino
             if (Entity.ModelloCassa == ModelloCassa.NessunaCassa)
             {
                 var TextItem = new TextItem("Cassa non connessa", -1);
-                ClientCommand.ShowUserMessage(TextItem, UserMessageButton.Ok);
+                ClientCommand.ShowUserMessage(TextItem, UserMessageButton.OK);
                 return;
             }
             
@@ -159,10 +159,10 @@ namespace Pellarex.Magazzino
                         // argument describes the payment.
                         if (mScontrino.TipologiaPagamento2 != Enum.TipoPagamento.NessunPagamento && mScontrino.ImportoTipoPagamento2 > 0)
                         {
-                            paramTipoPagamento.Add(new DataParameter("@TipoPagamento", DataType.Integer, (int)mScontrino.TipologiaPagamento));
-                            paramTipoPagamento.Add(new DataParameter("@TipoPagamento2", DataType.Integer, (int)mScontrino.TipologiaPagamento2));
-                            paramTipoPagamento.Add(new DataParameter("@ImportoPagamento", DataType.Currency, mScontrino.ImportoTipoPagamento));
-                            paramTipoPagamento.Add(new DataParameter("@ImportoPagamento2", DataType.Currency, mScontrino.ImportoTipoPagamento2));
+                            paramTipoPagamento.Add(new DataParameter("@TipoPagamento", DataType.Int, (int)mScontrino.TipologiaPagamento));
+                            paramTipoPagamento.Add(new DataParameter("@TipoPagamento2", DataType.Int, (int)mScontrino.TipologiaPagamento2));
+                            paramTipoPagamento.Add(new DataParameter("@ImportoPagamento", DataType.Decimal, mScontrino.ImportoTipoPagamento));
+                            paramTipoPagamento.Add(new DataParameter("@ImportoPagamento2", DataType.Decimal, mScontrino.ImportoTipoPagamento2));
                         }
                         // A blank lottery code adds no parameter at all.
                         if (!String.IsNullOrWhiteSpace(mScontrino.CodiceLotteria))
@@ -341,7 +341,7 @@ namespace Pellarex.Magazzino
             else
             {
                 var TextItem = new TextItem(messaggioConnessione, -1);
-                ClientCommand.ShowUserMessage(TextItem, UserMessageButton.Ok);
+                ClientCommand.ShowUserMessage(TextItem, UserMessageButton.OK);
             }
         }
     }

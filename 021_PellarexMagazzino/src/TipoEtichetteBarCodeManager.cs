@@ -103,7 +103,7 @@ namespace Pellarex.Magazzino
         private void SchemaImportazioneBarCode_BrowserFilter(BrowserFilterArg arg)
         {
             // Lists only schemas whose TipoBarCode equals the entity's kind, compared as Int32.
-            arg.Filters.Add(new DataParameter(nameof(Entity.TipoBarCode),nameof(Entity.TipoBarCode),null,DataType.Int32, Operator.Equal, (int)Entity.TipoBarCode));
+            arg.Filters.Add(new DataParameter(nameof(Entity.TipoBarCode),nameof(Entity.TipoBarCode),null,DataType.Int, Operator.Equal, (int)Entity.TipoBarCode));
         }
 
     }

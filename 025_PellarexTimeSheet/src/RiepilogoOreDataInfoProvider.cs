@@ -37,8 +37,8 @@ namespace Pellarex.TimeSheet
             var dp = new DataParameters();
 
             dp.Add(new DataParameter("CodOperaio", DataType.String, param.Operaio));
-            dp.Add(new DataParameter("DataInizio", DataType.DateTime, param.DataInizio));
-            dp.Add(new DataParameter("DataFine", DataType.DateTime, param.DataFine));
+            dp.Add(new DataParameter("DataInizio", DataType.Date, param.DataInizio));
+            dp.Add(new DataParameter("DataFine", DataType.Date, param.DataFine));
 
             var ret = new RiepilogoOre();
             

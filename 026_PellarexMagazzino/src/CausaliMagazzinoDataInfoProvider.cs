@@ -36,7 +36,7 @@ namespace Pellarex.Magazzino
             String lCausale = (String)this.Parameters["codCausale"].Value;
             //Creo i parametri per la query
             DataParameters lParams = new DataParameters();
-            lParams.Add(new DataParameter("@Causale", Pellarex.EstroAF.DataType.Char, lCausale));
+            lParams.Add(new DataParameter("@Causale", Pellarex.EstroAF.DataType.String, lCausale));
 
             DataDB lDb = DataDBFactory.DBCreate();
             CausaliMagazzino lCausaleMagazzino = lDb.ExecuteRead<CausaliMagazzino>(SQL_QUERY, lParams);

@@ -72,7 +72,7 @@ namespace Pellarex.Magazzino
                 // false.
                 var p = new DataParameters();
                 p.Add(new DataParameter("Deposito", DataType.String, mParametriRigaInventario.Deposito));
-                p.Add(new DataParameter("DataCalcolo", DataType.DateTime, mParametriRigaInventario.DataCalcolo));
+                p.Add(new DataParameter("DataCalcolo", DataType.Date, mParametriRigaInventario.DataCalcolo));
                 p.Add(new DataParameter("TipoVisualizzazioneGiacenza", DataType.Int, 0));
                 p.Add(new DataParameter("TipoValorizzazione", DataType.Int, mParametriRigaInventario.TipoValorizzazione));
                 p.Add(new DataParameter("ArticoloDa", DataType.String, ""));
@@ -88,7 +88,7 @@ namespace Pellarex.Magazzino
                 p.Add(new DataParameter("CategoriaProvvigioni", DataType.String, ""));
                 p.Add(new DataParameter("Reparto", DataType.String, ""));
                 p.Add(new DataParameter("CategoriaValorizzazione", DataType.String, ""));
-                p.Add(new DataParameter("ConsideraDateValidita", DataType.Bool, false));
+                p.Add(new DataParameter("ConsideraDateValidita", DataType.Boolean, false));
                 p.Add(new DataParameter("TipoInventario", DataType.Int, 0));
 
                 InventarioMagazzinoDataLayer dl = CreateDataLayer<InventarioMagazzinoDataLayer>("InventarioMagazzinoDataLayer");

@@ -522,7 +522,7 @@ namespace Pellarex.Magazzino
         {
             StringBuilder theSelect = new StringBuilder();
             EstroAF.DataParameters parameters = new EstroAF.DataParameters();
-            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.Char, Prodotto));
+            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.String, Prodotto));
 
             theSelect.Append("SELECT TipoArticolo ");
             theSelect.Append("FROM MagAnagraficaArticoli ");

@@ -21,10 +21,10 @@ namespace Pellarex.Common
         {
             EDIAbstractFactoryBase factory = instance;
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("Articolo", DataType.Char, articolo));
-            dataParameters.Add(new DataParameter("DataCarico", DataType.DateTime, dataCarico));
+            dataParameters.Add(new DataParameter("Articolo", DataType.String, articolo));
+            dataParameters.Add(new DataParameter("DataCarico", DataType.Date, dataCarico));
             // Lotti here, Matricole in the serial method below.
-            dataParameters.Add(new DataParameter("TipoDettaglio", DataType.Enum, TipoDettaglio.Lotti));
+            dataParameters.Add(new DataParameter("TipoDettaglio", DataType.Int, TipoDettaglio.Lotti));
             return factory.GetEntityDataInfo<CodiceDettaglioResult>("CodiceDettaglioResult", dataParameters);
         }
 
@@ -32,9 +32,9 @@ namespace Pellarex.Common
         {
             EDIAbstractFactoryBase factory = instance;
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("Articolo", DataType.Char, articolo));
-            dataParameters.Add(new DataParameter("DataCarico", DataType.DateTime, dataCarico));
-            dataParameters.Add(new DataParameter("TipoDettaglio", DataType.Enum, TipoDettaglio.Matricole));
+            dataParameters.Add(new DataParameter("Articolo", DataType.String, articolo));
+            dataParameters.Add(new DataParameter("DataCarico", DataType.Date, dataCarico));
+            dataParameters.Add(new DataParameter("TipoDettaglio", DataType.Int, TipoDettaglio.Matricole));
             return factory.GetEntityDataInfo<CodiceDettaglioResult>("CodiceDettaglioResult", dataParameters);
         }
         #endregion
@@ -48,8 +48,8 @@ namespace Pellarex.Common
         {
             EDIAbstractFactoryBase factory = instance;
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("Classe", DataType.DateTime, classe));
-            dataParameters.Add(new DataParameter("TipoDettaglio", DataType.Enum, TipoDettaglio.Lotti));
+            dataParameters.Add(new DataParameter("Classe", DataType.Date, classe));
+            dataParameters.Add(new DataParameter("TipoDettaglio", DataType.Int, TipoDettaglio.Lotti));
             return factory.GetEntityDataInfo<ClasseNumerazioneLotti>("ClasseNumerazioneLotti", dataParameters);
         }
         #endregion 
@@ -60,8 +60,8 @@ namespace Pellarex.Common
         {
             EDIAbstractFactoryBase factory = instance;
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("Classe", DataType.DateTime, classe));
-            dataParameters.Add(new DataParameter("TipoDettaglio", DataType.Enum, TipoDettaglio.Matricole));
+            dataParameters.Add(new DataParameter("Classe", DataType.Date, classe));
+            dataParameters.Add(new DataParameter("TipoDettaglio", DataType.Int, TipoDettaglio.Matricole));
             return factory.GetEntityDataInfo<ClasseNumerazioneMatricole>("ClasseNumerazioneMatricole", dataParameters);
         }
         #endregion

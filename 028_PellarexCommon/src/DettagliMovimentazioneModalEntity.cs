@@ -312,7 +312,7 @@ namespace Pellarex.Common
             // Linked rows hang under a master row through NrDettaglioMovimentazioneLink, which
             // equals the master's NrDettaglioMovimentazione. Both lists are ordered by that
             // number.
-            DettagliMovimentazione = new ObservableList1N<RigaDettaglioMovimentazioneBase, RigaDettaglioMovimentazioneBase>(listaDettagli.OrderBy(a => a.NrDettaglioMovimentazione).ToList(), listaDettagliSecondari.OrderBy(a => a.NrDettaglioMovimentazione).ToList(), new PropertyRelation("NrDettaglioMovimentazione", "NrDettaglioMovimentazioneLink", DataType.TypeDecimal));
+            DettagliMovimentazione = new ObservableList1N<RigaDettaglioMovimentazioneBase, RigaDettaglioMovimentazioneBase>(listaDettagli.OrderBy(a => a.NrDettaglioMovimentazione).ToList(), listaDettagliSecondari.OrderBy(a => a.NrDettaglioMovimentazione).ToList(), new PropertyRelation("NrDettaglioMovimentazione", "NrDettaglioMovimentazioneLink", DataType.Decimal));
         }
 
         /// <summary>
@@ -355,7 +355,7 @@ namespace Pellarex.Common
             rigaDestinazione.Variante4 = rigaSorgente.Variante4;
             rigaDestinazione.Variante5 = rigaSorgente.Variante5;
             rigaDestinazione.NrDettaglio = rigaSorgente.NrDettaglio;
-            rigaDestinazione.State = EntityState.New;
+            rigaDestinazione.State = EntityState.Added;
         }
 
         /// <summary>
@@ -641,7 +641,7 @@ namespace Pellarex.Common
             if (DettagliMovimentazione.Master.Count() == 0 || ParametriDettagli.GestitoMatricole == true)
             {
                 riga = new RigaDettaglioMovimentazioneBase();
-                riga.State = EntityState.New;
+                riga.State = EntityState.Added;
                 riga.IdRiga = ParametriDettagli.IdRiga;
                 riga.NrDettaglio = 1;
                 riga.NrDettaglioMovimentazione = numeroDettaglioMovimentazione;

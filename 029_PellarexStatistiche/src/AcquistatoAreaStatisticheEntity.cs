@@ -58,16 +58,16 @@ namespace Pellarex.Statistiche
         /// same months of AnnoA. For example, months 3 to 6 run from the first day of month 3 to
         /// the last day of month 6 in each year.
         /// </summary>
-        [DataParameter(Group = "", Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatherThanEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "", Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime PeriodoDa { get { return DateUtility.PrimoGiornoMese(MeseDa, AnnoDa); } }
 
-        [DataParameter(Group = "", Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessThanEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "", Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public DateTime PeriodoA { get { return DateUtility.UltimoGiornoMese(MeseA, AnnoDa); } }
 
-        [DataParameter(Group = "", Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatherThanEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "", Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime PeriodoDaPrec { get { return DateUtility.PrimoGiornoMese(MeseDa, AnnoA); } }
 
-        [DataParameter(Group = "", Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessThanEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "", Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public DateTime PeriodoAPrec { get { return DateUtility.UltimoGiornoMese(MeseA, AnnoA); } }
         #endregion Periodi
         #region Properties
@@ -82,7 +82,7 @@ namespace Pellarex.Statistiche
 
         private string mAreaDa;
         [DataMember, StringLen(10)]
-        [DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "CodArea", Operator = Operator.GreatherThanEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "CodArea", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public string AreaDa
         {
             get { return mAreaDa; }
@@ -91,7 +91,7 @@ namespace Pellarex.Statistiche
 
         private string mAreaA;
         [DataMember, StringLen(10)]
-        [DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "CodArea", Operator = Operator.LessThanEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "CodArea", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public string AreaA
         {
             get { return mAreaA; }

@@ -104,7 +104,7 @@ public class AcquistatoAziendaStatisticheEntity : FatturatoAcquistatoAziendaEnti
 	/// <summary>
 	/// Data di inizio dell'ultimo periodo di interesse dell'estrazione
 	/// </summary>
-	[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MAJOREQUAL, IgnoreIfDefault = true)]
+	[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 	public DateTime PeriodoDa
 	{
 		get
@@ -118,7 +118,7 @@ public class AcquistatoAziendaStatisticheEntity : FatturatoAcquistatoAziendaEnti
 	/// <summary>
 	/// Data di fine dell'ultimo periodo di interesse dell'estrazione
 	/// </summary>
-	[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MINOREQUAL, IgnoreIfDefault = true)]
+	[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 	public DateTime PeriodoA
 	{
 		get
@@ -131,7 +131,7 @@ public class AcquistatoAziendaStatisticheEntity : FatturatoAcquistatoAziendaEnti
 	/// <summary>
 	/// Data di inizio del periodo precedente di interesse dell'estrazione
 	/// </summary>
-	[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MAJOREQUAL, IgnoreIfDefault = true)]
+	[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 	public DateTime PeriodoDaPrec
 	{
 		get
@@ -145,7 +145,7 @@ public class AcquistatoAziendaStatisticheEntity : FatturatoAcquistatoAziendaEnti
 	/// <summary>
 	/// Data di fine del periodo precedente di interesse dell'estrazione
 	/// </summary>
-	[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MINOREQUAL, IgnoreIfDefault = true)]
+	[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 	public DateTime PeriodoAPrec
 	{
 		get

@@ -94,7 +94,7 @@ namespace Pellarex.Statistiche
 		/// <summary>
 		/// Data di inizio dell'ultimo periodo di interesse dell'estrazione
 		/// </summary>
-		[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MAJOREQUAL, IgnoreIfDefault = true)]
+		[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 		public DateTime PeriodoDa
 		{
 			get
@@ -108,7 +108,7 @@ namespace Pellarex.Statistiche
 		/// <summary>
 		/// Data di fine dell'ultimo periodo di interesse dell'estrazione
 		/// </summary>
-		[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MINOREQUAL, IgnoreIfDefault = true)]
+		[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 		public DateTime PeriodoA
 		{
 			get
@@ -121,7 +121,7 @@ namespace Pellarex.Statistiche
 		/// <summary>
 		/// Data di inizio del periodo precedente di interesse dell'estrazione
 		/// </summary>
-		[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MAJOREQUAL, IgnoreIfDefault = true)]
+		[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 		public DateTime PeriodoDaPrec
 		{
 			get
@@ -135,7 +135,7 @@ namespace Pellarex.Statistiche
 		/// <summary>
 		/// Data di fine del periodo precedente di interesse dell'estrazione
 		/// </summary>
-		[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MINOREQUAL, IgnoreIfDefault = true)]
+		[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 		public DateTime PeriodoAPrec
 		{
 			get

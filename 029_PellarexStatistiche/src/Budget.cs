@@ -45,7 +45,7 @@ namespace Pellarex.Statistiche
         public static Budget GetBudget(this EDIAbstractFactoryBase instance, int idBudget)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdBudget", DataType.Integer, idBudget));
+            parameters.Add(new DataParameter("IdBudget", DataType.Int, idBudget));
             return instance.GetEntityDataInfo<Budget>("Budget", parameters);
         }
     }

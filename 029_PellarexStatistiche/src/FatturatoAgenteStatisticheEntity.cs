@@ -81,7 +81,7 @@ get
 /// <summary>
 /// Data di inizio dell'ultimo periodo di interesse dell'estrazione
 /// </summary>
-[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MAJOREQUAL, IgnoreIfDefault = true)]
+[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 public DateTime PeriodoDa
 {
 get
@@ -95,7 +95,7 @@ get
 /// <summary>
 /// Data di fine dell'ultimo periodo di interesse dell'estrazione
 /// </summary>
-[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MINOREQUAL, IgnoreIfDefault = true)]
+[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 public DateTime PeriodoA
 {
 get
@@ -109,7 +109,7 @@ get
 /// <summary>
 /// Data di inizio del periodo precedente di interesse dell'estrazione
 /// </summary>
-[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MAJOREQUAL, IgnoreIfDefault = true)]
+[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 public DateTime PeriodoDaPrec
 {
 get
@@ -123,7 +123,7 @@ get
 /// <summary>
 /// Data di fine del periodo precedente di interesse dell'estrazione
 /// </summary>
-[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MINOREQUAL, IgnoreIfDefault = true)]
+[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 public DateTime PeriodoAPrec
 {
 get
@@ -160,7 +160,7 @@ get
 	/// Id dell'agente dell'anagrafica
 	/// </summary>
 	[DataMember]
-	[DataParameter(Group = "RecordSelections", TableName = "ANAGRAFICA", FieldName = "IdAnagrafica", Operator = Operator.EQUAL, IgnoreIfDefault = true)]
+	[DataParameter(Group = "RecordSelections", TableName = "ANAGRAFICA", FieldName = "IdAnagrafica", Operator = Operator.Equal, IgnoreIfDefault = true)]
 	public int Agente
 	{
 		// The agent id is matched against IdAnagrafica of the anagrafica table, not a field of the

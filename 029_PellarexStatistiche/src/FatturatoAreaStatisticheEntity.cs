@@ -105,7 +105,7 @@ get
 /// <summary>
 /// Data di inizio dell'ultimo periodo di interesse dell'estrazione
 /// </summary>
-[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MAJOREQUAL, IgnoreIfDefault = true)]
+[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 public DateTime PeriodoDa
 {
 get
@@ -119,7 +119,7 @@ get
 /// <summary>
 /// Data di fine dell'ultimo periodo di interesse dell'estrazione
 /// </summary>
-[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MINOREQUAL, IgnoreIfDefault = true)]
+[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 public DateTime PeriodoA
 {
 get
@@ -133,7 +133,7 @@ get
 /// <summary>
 /// Data di inizio del periodo precedente di interesse dell'estrazione
 /// </summary>
-[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MAJOREQUAL, IgnoreIfDefault = true)]
+[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 public DateTime PeriodoDaPrec
 {
 get
@@ -147,7 +147,7 @@ get
 /// <summary>
 /// Data di fine del periodo precedente di interesse dell'estrazione
 /// </summary>
-[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MINOREQUAL, IgnoreIfDefault = true)]
+[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 public DateTime PeriodoAPrec
 {
 get
@@ -186,7 +186,7 @@ get
 	/// Codice dell'Area del documento
 	/// </summary>
 	[DataMember]
-	[DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "CodArea", Operator = Operator.MAJOREQUAL, IgnoreIfDefault = true)]
+	[DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "CodArea", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 	[StringLen(10)]
 	public string AreaDa
 	{
@@ -210,7 +210,7 @@ get
 	/// Codice dell'Area del documento
 	/// </summary>
 	[DataMember]
-	[DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "CodArea", Operator = Operator.MINOREQUAL, IgnoreIfDefault = true)]
+	[DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "CodArea", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 	[StringLen(10)]
 	public string AreaA
 	{

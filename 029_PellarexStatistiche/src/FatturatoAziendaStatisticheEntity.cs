@@ -125,7 +125,7 @@ namespace Pellarex.Statistiche
         /// </summary>
         [Pellarex.EstroAF.DataParameterAttribute(
             Group = "", Name = "DataRegistrazioneDa", TableName = "TESTA",
-            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.GreaterToEqual,
+            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.GreatEqual,
             IgnoreIfDefault = true)]
         public System.DateTime PeriodoDa
         {
@@ -140,7 +140,7 @@ namespace Pellarex.Statistiche
         /// </summary>
         [Pellarex.EstroAF.DataParameterAttribute(
             Group = "", Name = "DataRegistrazioneA", TableName = "TESTA",
-            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.LessToEqual,
+            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.LessEqual,
             IgnoreIfDefault = true)]
         public System.DateTime PeriodoA
         {
@@ -158,7 +158,7 @@ namespace Pellarex.Statistiche
         /// </summary>
         [Pellarex.EstroAF.DataParameterAttribute(
             Group = "", Name = "DataRegistrazioneDa", TableName = "TESTA",
-            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.GreaterToEqual,
+            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.GreatEqual,
             IgnoreIfDefault = true)]
         public System.DateTime PeriodoDaPrec
         {
@@ -175,7 +175,7 @@ namespace Pellarex.Statistiche
         /// </summary>
         [Pellarex.EstroAF.DataParameterAttribute(
             Group = "", Name = "DataRegistrazioneA", TableName = "TESTA",
-            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.LessToEqual,
+            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.LessEqual,
             IgnoreIfDefault = true)]
         public System.DateTime PeriodoAPrec
         {

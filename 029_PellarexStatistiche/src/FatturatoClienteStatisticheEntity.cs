@@ -115,7 +115,7 @@ namespace Pellarex.Statistiche
         /// </summary>
         [Pellarex.EstroAF.DataParameterAttribute(
             Group = "", Name = "DataRegistrazioneDa", TableName = "TESTA",
-            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.GreaterToEqual,
+            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.GreatEqual,
             IgnoreIfDefault = true)]
         public System.DateTime PeriodoDa
         {
@@ -130,7 +130,7 @@ namespace Pellarex.Statistiche
         /// </summary>
         [Pellarex.EstroAF.DataParameterAttribute(
             Group = "", Name = "DataRegistrazioneA", TableName = "TESTA",
-            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.LessToEqual,
+            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.LessEqual,
             IgnoreIfDefault = true)]
         public System.DateTime PeriodoA
         {
@@ -148,7 +148,7 @@ namespace Pellarex.Statistiche
         /// </summary>
         [Pellarex.EstroAF.DataParameterAttribute(
             Group = "", Name = "DataRegistrazioneDa", TableName = "TESTA",
-            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.GreaterToEqual,
+            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.GreatEqual,
             IgnoreIfDefault = true)]
         public System.DateTime PeriodoDaPrec
         {
@@ -165,7 +165,7 @@ namespace Pellarex.Statistiche
         /// </summary>
         [Pellarex.EstroAF.DataParameterAttribute(
             Group = "", Name = "DataRegistrazioneA", TableName = "TESTA",
-            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.LessToEqual,
+            FieldName = "DataRegistrazione", Operator = Pellarex.EstroAF.Operator.LessEqual,
             IgnoreIfDefault = true)]
         public System.DateTime PeriodoAPrec
         {

@@ -73,7 +73,7 @@ namespace Pellarex.Statistiche
 		/// <summary>
 		/// Data di inizio dell'ultimo periodo di interesse dell'estrazione
 		/// </summary>
-		[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MAJOREQUAL, IgnoreIfDefault = true)]
+		[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 		public DateTime PeriodoDa
 		{
 			get
@@ -87,7 +87,7 @@ namespace Pellarex.Statistiche
 		/// <summary>
 		/// Data di fine dell'ultimo periodo di interesse dell'estrazione
 		/// </summary>
-		[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MINOREQUAL, IgnoreIfDefault = true)]
+		[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 		public DateTime PeriodoA
 		{
 			get
@@ -100,7 +100,7 @@ namespace Pellarex.Statistiche
 		/// <summary>
 		/// Data di inizio del periodo precedente di interesse dell'estrazione
 		/// </summary>
-		[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MAJOREQUAL, IgnoreIfDefault = true)]
+		[DataParameter(Name = "DataRegistrazioneDa", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 		public DateTime PeriodoDaPrec
 		{
 			get
@@ -114,7 +114,7 @@ namespace Pellarex.Statistiche
 		/// <summary>
 		/// Data di fine del periodo precedente di interesse dell'estrazione
 		/// </summary>
-		[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.MINOREQUAL, IgnoreIfDefault = true)]
+		[DataParameter(Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 		public DateTime PeriodoAPrec
 		{
 			get

@@ -99,7 +99,7 @@ namespace Pellarex.Statistiche
 			/// Id dell'agente dell'anagrafica
 			/// </summary>
 			[DataMember]
-			[DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "IdAgente", Operator = Operator.EQUAL, IgnoreIfDefault = true)]
+			[DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "IdAgente", Operator = Operator.Equal, IgnoreIfDefault = true)]
 			   public int AnagraficaAgenti
 			   {
 				   // This filters on IdAgente of the document head. IgnoreIfDefault is set, so 0
@@ -122,7 +122,7 @@ namespace Pellarex.Statistiche
 			/// Codice della Regione del documento
 			/// </summary>
 			[DataMember]
-			[DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "CodRegione", Operator = Operator.MAJOREQUAL, IgnoreIfDefault = true)]
+			[DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "CodRegione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 			public string RegioneDa
 			{
 				// This is the lower string bound on CodRegione. Null, the default, leaves the
@@ -146,7 +146,7 @@ namespace Pellarex.Statistiche
 			/// Codice della Regione del documento
 			/// </summary>
 			[DataMember]
-			[DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "CodRegione", Operator = Operator.MINOREQUAL, IgnoreIfDefault = true)]
+			[DataParameter(Group = "RecordSelections", TableName = "TESTA", FieldName = "CodRegione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 			public string RegioneA
 			{
 				// This is the upper string bound on CodRegione. Codes compare as text, so "10"

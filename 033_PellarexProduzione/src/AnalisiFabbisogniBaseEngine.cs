@@ -196,8 +196,8 @@ namespace Pellarex.Produzione
             sql.AppendFormat("DELETE {0} ", Entity.RigheSelezioneAnalisiFabbisogniDettagli.TableName);
             sql.Append("WHERE IdDoc = @IdDoc AND IdRiga = @IdRiga ");
             var pars = new DataParameters();
-            pars.Add(new DataParameter("@IdDoc", DataType.Integer, idDoc));
-            pars.Add(new DataParameter("@IdRiga", DataType.Integer, idRiga));
+            pars.Add(new DataParameter("@IdDoc", DataType.Int, idDoc));
+            pars.Add(new DataParameter("@IdRiga", DataType.Int, idRiga));
 
             dataDB.ExecuteCommand(sql.ToString(), pars);
         }
@@ -222,8 +222,8 @@ namespace Pellarex.Produzione
             var sql = new StringBuilder();
             var table = new DataTable();
 
-            pars.Add(new DataParameter("@IdDoc", DataType.Integer, idDoc));
-            pars.Add(new DataParameter("@IdRiga", DataType.Integer, idRiga));
+            pars.Add(new DataParameter("@IdDoc", DataType.Int, idDoc));
+            pars.Add(new DataParameter("@IdRiga", DataType.Int, idRiga));
             if (RigheSelezioneAnalisiFabbisogniDettagliIsEmpty(idDoc, idRiga))
             {
                 tabellaMovimentazione = GetTabellaMovimentazione(tipoDocumento);
@@ -263,8 +263,8 @@ namespace Pellarex.Produzione
             var pars = new DataParameters();
             var sql = new StringBuilder();
             var table = new DataTable();
-            pars.Add(new DataParameter("@IdDoc", DataType.Integer, idDoc));
-            pars.Add(new DataParameter("@IdRiga", DataType.Integer, idRiga));
+            pars.Add(new DataParameter("@IdDoc", DataType.Int, idDoc));
+            pars.Add(new DataParameter("@IdRiga", DataType.Int, idRiga));
             // Rows with TempTableColumnState 3 are not counted.
             sql.AppendFormat("SELECT TOP 1 * FROM {0} WHERE TempTableColumnState <> 3 AND IdDoc = @IdDoc AND IdRiga = @IdRiga",
                 Entity.RigheSelezioneAnalisiFabbisogniDettagli.TableName);
@@ -602,8 +602,8 @@ namespace Pellarex.Produzione
             }
 
             var parametri = new DataParameters();
-            parametri.Add(new DataParameter("IdDoc", DataType.Integer, idDoc));
-            parametri.Add(new DataParameter("IdRiga", DataType.Integer, idRiga));
+            parametri.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+            parametri.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
             // Rows are appended to the list loaded in CreaRigheSelezionateAnalisiFabbisogni, not
             // replaced.
             mRigheSelezionateAnalisiFabbisogniDettagli.AddRange(dataDB.ExecuteRead<List<RigaDettaglioMovimentazioneAnalisiFabbisogni>>(sql.ToString(), parametri));
@@ -872,56 +872,56 @@ namespace Pellarex.Produzione
             // lower bound and 1 the upper.
             if (between.Count > 0)
             {
-                mParameters.Add(new DataParameter("@ArticoloDa_IC", DataType.Str, between[0]));
-                mParameters.Add(new DataParameter("@ArticoloA_IC", DataType.Str, between[1]));
+                mParameters.Add(new DataParameter("@ArticoloDa_IC", DataType.String, between[0]));
+                mParameters.Add(new DataParameter("@ArticoloA_IC", DataType.String, between[1]));
             }
 
             // NUMERODOCUMENTODA_IC - A_IC
             between = dl.CodBetween(Entity.NumeroDocumentoDa_IC, Entity.NumeroDocumentoA_IC, EntityHelper.GetStringLenFromAttribute(Entity, "NumeroDocumentoDa_IC"), true, "ATTDocTeste", "NumeroDocumento");
             if (between.Count > 0)
             {
-                mParameters.Add(new DataParameter("@NumeroDocumentoDa_IC", DataType.Str, between[0]));
-                mParameters.Add(new DataParameter("@NumeroDocumentoA_IC", DataType.Str, between[1]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoDa_IC", DataType.String, between[0]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoA_IC", DataType.String, between[1]));
             }
 
             // ARTICOLO DA MPS A MPS
             between = dl.CodBetween(Entity.ArticoloDa_MPS, Entity.ArticoloA_MPS, EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa_MPS"), true, "MAGAnagraficaArticoli", "CodArt");
             if (between.Count > 0)
             {
-                mParameters.Add(new DataParameter("@ArticoloDa_MPS", DataType.Str, between[0]));
-                mParameters.Add(new DataParameter("@ArticoloA_MPS", DataType.Str, between[1]));
+                mParameters.Add(new DataParameter("@ArticoloDa_MPS", DataType.String, between[0]));
+                mParameters.Add(new DataParameter("@ArticoloA_MPS", DataType.String, between[1]));
             }
 
             // NUMERODOCUMENTODA_MPS - A_MPS
             between = dl.CodBetween(Entity.NumeroDocumentoDa_MPS, Entity.NumeroDocumentoA_MPS, EntityHelper.GetStringLenFromAttribute(Entity, "NumeroDocumentoDa_MPS"), true, "PRDMPSTeste", "NumeroMPS");
             if (between.Count > 0)
             {
-                mParameters.Add(new DataParameter("@NumeroDocumentoDa_MPS", DataType.Str, between[0]));
-                mParameters.Add(new DataParameter("@NumeroDocumentoA_MPS", DataType.Str, between[1]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoDa_MPS", DataType.String, between[0]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoA_MPS", DataType.String, between[1]));
             }
 
             // ARTICOLO DA OP A OP
             between = dl.CodBetween(Entity.ArticoloDa_OP, Entity.ArticoloA_OP, EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa_OP"), true, "MAGAnagraficaArticoli", "CodArt");
             if (between.Count > 0)
             {
-                mParameters.Add(new DataParameter("@ArticoloDa_OP", DataType.Str, between[0]));
-                mParameters.Add(new DataParameter("@ArticoloA_OP", DataType.Str, between[1]));
+                mParameters.Add(new DataParameter("@ArticoloDa_OP", DataType.String, between[0]));
+                mParameters.Add(new DataParameter("@ArticoloA_OP", DataType.String, between[1]));
             }
 
             // NUMERODOCUMENTODA_OP - A_OP
             between = dl.CodBetween(Entity.NumeroDocumentoDa_OP, Entity.NumeroDocumentoA_OP, EntityHelper.GetStringLenFromAttribute(Entity, "NumeroDocumentoDa_OP"), true, "PRDDocTeste", "NumeroDocumento");
             if (between.Count > 0)
             {
-                mParameters.Add(new DataParameter("@NumeroDocumentoDa_OP", DataType.Str, between[0]));
-                mParameters.Add(new DataParameter("@NumeroDocumentoA_OP", DataType.Str, between[1]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoDa_OP", DataType.String, between[0]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoA_OP", DataType.String, between[1]));
             }
 
             // ARTICOLO DA AS A AS
             between = dl.CodBetween(Entity.ArticoloDa_AS, Entity.ArticoloA_AS, EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa_AS"), true, "MAGAnagraficaArticoli", "CodArt");
             if (between.Count > 0)
             {
-                mParameters.Add(new DataParameter("@ArticoloDa_AS", DataType.Str, between[0]));
-                mParameters.Add(new DataParameter("@ArticoloA_AS", DataType.Str, between[1]));
+                mParameters.Add(new DataParameter("@ArticoloDa_AS", DataType.String, between[0]));
+                mParameters.Add(new DataParameter("@ArticoloA_AS", DataType.String, between[1]));
             }
         }
 
@@ -1021,9 +1021,9 @@ namespace Pellarex.Produzione
             {
                 mParameters = entity.GetDataParameters(currentState);
                 AggiungiParametriSimulazione(mParameters);
-                mParameters.Add(new DataParameter("@SelezioneDepositiInput", DataType.Str, Entity.RigheSelezioneDepositi.TableName));
-                mParameters.Add(new DataParameter("@SelezioneProdottiFinitiInput", DataType.Str, Entity.RigheSelezioneAnalisiFabbisogni.TableName));
-                mParameters.Add(new DataParameter("@SelezioneSottoScortaInput", DataType.Str, Entity.RigheSelezioneSottoScorta.TableName));
+                mParameters.Add(new DataParameter("@SelezioneDepositiInput", DataType.String, Entity.RigheSelezioneDepositi.TableName));
+                mParameters.Add(new DataParameter("@SelezioneProdottiFinitiInput", DataType.String, Entity.RigheSelezioneAnalisiFabbisogni.TableName));
+                mParameters.Add(new DataParameter("@SelezioneSottoScortaInput", DataType.String, Entity.RigheSelezioneSottoScorta.TableName));
 
                 var tabelle = new string[] { "RigheStruttureDistinteBase", "RigheLavorazioniDistinteBase", "RigheDisponibile" };
                 // PRDFabbisogniEsito returns structure rows, work rows and availability, in this
@@ -1409,9 +1409,9 @@ namespace Pellarex.Produzione
                 sql.Append("WHERE CodFiglio = @CodFiglio AND ");
                 sql.Append("Deposito = @Deposito AND ");
                 sql.Append("TipoDocumento <> @TipoDocumento ");
-                pars.Add(new DataParameter("@CodFiglio", DataType.Str, rigaStruttureDistinteBaseCorrente.CodiceFiglio));
-                pars.Add(new DataParameter("@Deposito", DataType.Str, rigaStruttureDistinteBaseCorrente.DepositoProvenienza));
-                pars.Add(new DataParameter("@TipoDocumento", DataType.Integer, TipologiaDocumento.None));
+                pars.Add(new DataParameter("@CodFiglio", DataType.String, rigaStruttureDistinteBaseCorrente.CodiceFiglio));
+                pars.Add(new DataParameter("@Deposito", DataType.String, rigaStruttureDistinteBaseCorrente.DepositoProvenienza));
+                pars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.None));
                 // The query result replaces the contents of mRigheSelezionateAnalisiFabbisogni.
                 mRigheSelezionateAnalisiFabbisogni = db.ExecuteRead<List<RigaSelezioneAnalisiFabbisogni>>(sql.ToString(), pars);
                 nonAncoraApprovvigionato = mRigheSelezionateAnalisiFabbisogni.Count > 0;
@@ -2274,7 +2274,7 @@ namespace Pellarex.Produzione
         {
             var db = DataDBFactory.DBCreate();
             var sql = new StringBuilder();
-            var par = new DataParameter("IdFabbisogno", DataType.Integer, idFabbisogno);
+            var par = new DataParameter("IdFabbisogno", DataType.Int, idFabbisogno);
             // Links the work rows whose parent is this requirement's article. They must have the
             // same structure, article, revision and key, and sit one level below.
             sql.Append("UPDATE L ");
@@ -2297,18 +2297,18 @@ namespace Pellarex.Produzione
         /// </summary>
         protected virtual void RiempiParametri(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente, decimal fabbisognoNettoBase, decimal disponibilePrecedente, ProdottiArticoli articolo, Deposito deposito, int idFabbisogno, DataParameters pars)
         {
-            pars.Add(new DataParameter("IdFabbisogno", DataType.Integer, idFabbisogno));
-            pars.Add(new DataParameter("NrDistinta", DataType.Integer, rigaStruttureDistinteBaseCorrente.NumeroDistinta));
-            pars.Add(new DataParameter("CodPadre", DataType.Str, rigaStruttureDistinteBaseCorrente.CodicePadre));
-            pars.Add(new DataParameter("IdRevisione", DataType.Integer, rigaStruttureDistinteBaseCorrente.IdRevisione));
-            pars.Add(new DataParameter("IdConfigurazione", DataType.Integer, rigaStruttureDistinteBaseCorrente.IdConfigurazione));
-            pars.Add(new DataParameter("Livello", DataType.Integer, rigaStruttureDistinteBaseCorrente.Livello));
-            pars.Add(new DataParameter("Sequenza", DataType.Integer, rigaStruttureDistinteBaseCorrente.Sequenza));
-            pars.Add(new DataParameter("CodFiglio", DataType.Str, rigaStruttureDistinteBaseCorrente.CodiceFiglio));
+            pars.Add(new DataParameter("IdFabbisogno", DataType.Int, idFabbisogno));
+            pars.Add(new DataParameter("NrDistinta", DataType.Int, rigaStruttureDistinteBaseCorrente.NumeroDistinta));
+            pars.Add(new DataParameter("CodPadre", DataType.String, rigaStruttureDistinteBaseCorrente.CodicePadre));
+            pars.Add(new DataParameter("IdRevisione", DataType.Int, rigaStruttureDistinteBaseCorrente.IdRevisione));
+            pars.Add(new DataParameter("IdConfigurazione", DataType.Int, rigaStruttureDistinteBaseCorrente.IdConfigurazione));
+            pars.Add(new DataParameter("Livello", DataType.Int, rigaStruttureDistinteBaseCorrente.Livello));
+            pars.Add(new DataParameter("Sequenza", DataType.Int, rigaStruttureDistinteBaseCorrente.Sequenza));
+            pars.Add(new DataParameter("CodFiglio", DataType.String, rigaStruttureDistinteBaseCorrente.CodiceFiglio));
             pars.Add(new DataParameter("GestitoLotti", DataType.Boolean, articolo.GestitoLotti));
             pars.Add(new DataParameter("LottiAutomatici", DataType.Boolean, articolo.LottiAutomatici));
             pars.Add(new DataParameter("GeneraCodiceLottoPreSalvataggio", DataType.Boolean, articolo.GeneraCodiceLottoPreSalvataggio));
-            pars.Add(new DataParameter("ClasseNumerazioneLotti", DataType.Str, articolo.ClasseNumerazioneLotti));
+            pars.Add(new DataParameter("ClasseNumerazioneLotti", DataType.String, articolo.ClasseNumerazioneLotti));
             if (articolo.LottiAutomatici && !string.IsNullOrWhiteSpace(articolo.ClasseNumerazioneLotti))
             {
                 ClasseNumerazioneLotti classeNumerazione = AlbeTorDettagliMovimentazione.GetClasseNumerazioneLotti(AlbeTor, articolo.ClasseNumerazioneLotti);
@@ -2323,7 +2323,7 @@ namespace Pellarex.Produzione
             pars.Add(new DataParameter("GestitoMatricole", DataType.Boolean, articolo.GestitoMatricole));
             pars.Add(new DataParameter("MatricoleAutomatiche", DataType.Boolean, articolo.MatricoleAutomatiche));
             pars.Add(new DataParameter("GeneraCodiceMatricolaPreSalvataggio", DataType.Boolean, articolo.GeneraCodiceMatricolaPreSalvataggio));
-            pars.Add(new DataParameter("ClasseNumerazioneMatricole", DataType.Str, articolo.ClasseNumerazioneMatricole));
+            pars.Add(new DataParameter("ClasseNumerazioneMatricole", DataType.String, articolo.ClasseNumerazioneMatricole));
             if (articolo.MatricoleAutomatiche && !string.IsNullOrWhiteSpace(articolo.ClasseNumerazioneMatricole))
             {
                 ClasseNumerazioneMatricole classeNumerazione = AlbeTorDettagliMovimentazione.GetClasseNumerazioneMatricole(AlbeTor, articolo.ClasseNumerazioneMatricole);
@@ -2340,62 +2340,62 @@ namespace Pellarex.Produzione
                 pars.Add(new DataParameter("MatricolaEsternaObbligatoria", DataType.Boolean, false));
             }
             pars.Add(new DataParameter("GestitoVarianti", DataType.Boolean, articolo.GestitoVarianti));
-            pars.Add(new DataParameter("NumeroVarianti", DataType.Integer, articolo.NumeroVarianti));
-            pars.Add(new DataParameter("CausaleAnalitica", DataType.Str, rigaStruttureDistinteBaseCorrente.CausaleAnalitica));
+            pars.Add(new DataParameter("NumeroVarianti", DataType.Int, articolo.NumeroVarianti));
+            pars.Add(new DataParameter("CausaleAnalitica", DataType.String, rigaStruttureDistinteBaseCorrente.CausaleAnalitica));
             ImpostaCommessaFabbisogno(rigaStruttureDistinteBaseCorrente, pars);
             ImpostaCentroDiCostoFabbisogno(rigaStruttureDistinteBaseCorrente, pars);
-            pars.Add(new DataParameter("Descrizione", DataType.Str, rigaStruttureDistinteBaseCorrente.Descrizione));
-            pars.Add(new DataParameter("IdDistintaSL", DataType.Integer, rigaStruttureDistinteBaseCorrente.IdDistintaFiglio));
+            pars.Add(new DataParameter("Descrizione", DataType.String, rigaStruttureDistinteBaseCorrente.Descrizione));
+            pars.Add(new DataParameter("IdDistintaSL", DataType.Int, rigaStruttureDistinteBaseCorrente.IdDistintaFiglio));
             switch (rigaStruttureDistinteBaseCorrente.TipoFiglio)
             {
                 case TipoRigaLegameDistintaBase.ProdottoFinito:
-                    pars.Add(new DataParameter("TipoNettifica", DataType.Integer, Entity.TipoNettificaProdottiFiniti));
-                    pars.Add(new DataParameter("IdRevisioneSL", DataType.Integer, rigaStruttureDistinteBaseCorrente.IdRevisione));
+                    pars.Add(new DataParameter("TipoNettifica", DataType.Int, Entity.TipoNettificaProdottiFiniti));
+                    pars.Add(new DataParameter("IdRevisioneSL", DataType.Int, rigaStruttureDistinteBaseCorrente.IdRevisione));
                     // In grouped mode, finished products are stored with the semi-finished
                     // TipoFiglio.
                     if (Entity.RaggruppaArticoloDeposito)
                     {
-                        pars.Add(new DataParameter("TipoFiglio", DataType.Integer, TipoRigaLegameDistintaBase.Semilavorati));
+                        pars.Add(new DataParameter("TipoFiglio", DataType.Int, TipoRigaLegameDistintaBase.Semilavorati));
                     }
                     else
                     {
-                        pars.Add(new DataParameter("TipoFiglio", DataType.Integer, rigaStruttureDistinteBaseCorrente.TipoFiglio));
+                        pars.Add(new DataParameter("TipoFiglio", DataType.Int, rigaStruttureDistinteBaseCorrente.TipoFiglio));
                     }
                     break;
 
                 case TipoRigaLegameDistintaBase.Semilavorati:
-                    pars.Add(new DataParameter("TipoNettifica", DataType.Integer, Entity.TipoNettificaSemilavorati));
-                    pars.Add(new DataParameter("IdRevisioneSL", DataType.Integer, rigaStruttureDistinteBaseCorrente.IdRevisioneSemilavorato));
-                    pars.Add(new DataParameter("TipoFiglio", DataType.Integer, rigaStruttureDistinteBaseCorrente.TipoFiglio));
+                    pars.Add(new DataParameter("TipoNettifica", DataType.Int, Entity.TipoNettificaSemilavorati));
+                    pars.Add(new DataParameter("IdRevisioneSL", DataType.Int, rigaStruttureDistinteBaseCorrente.IdRevisioneSemilavorato));
+                    pars.Add(new DataParameter("TipoFiglio", DataType.Int, rigaStruttureDistinteBaseCorrente.TipoFiglio));
 
                     break;
 
                 case TipoRigaLegameDistintaBase.MateriePrime:
-                    pars.Add(new DataParameter("TipoNettifica", DataType.Integer, Entity.TipoNettificaMateriePrime));
-                    pars.Add(new DataParameter("IdRevisioneSL", DataType.Integer, rigaStruttureDistinteBaseCorrente.IdRevisioneSemilavorato));
-                    pars.Add(new DataParameter("TipoFiglio", DataType.Integer, rigaStruttureDistinteBaseCorrente.TipoFiglio));
+                    pars.Add(new DataParameter("TipoNettifica", DataType.Int, Entity.TipoNettificaMateriePrime));
+                    pars.Add(new DataParameter("IdRevisioneSL", DataType.Int, rigaStruttureDistinteBaseCorrente.IdRevisioneSemilavorato));
+                    pars.Add(new DataParameter("TipoFiglio", DataType.Int, rigaStruttureDistinteBaseCorrente.TipoFiglio));
                     break;
             }
-            pars.Add(new DataParameter("Deposito", DataType.Str, rigaStruttureDistinteBaseCorrente.DepositoProvenienza));
+            pars.Add(new DataParameter("Deposito", DataType.String, rigaStruttureDistinteBaseCorrente.DepositoProvenienza));
             pars.Add(new DataParameter("Deposito_GestisceUbicazioni", DataType.Boolean, deposito.GestisceUbicazioni));
-            pars.Add(new DataParameter("Deposito_NumeroCoordinate", DataType.Integer, deposito.NumeroCoordinate));
+            pars.Add(new DataParameter("Deposito_NumeroCoordinate", DataType.Int, deposito.NumeroCoordinate));
             pars.Add(new DataParameter("Deposito_UbicazioniFacoltative", DataType.Boolean, deposito.UbicazioniFacoltative));
-            pars.Add(new DataParameter("TipoProvenienza", DataType.Integer, rigaStruttureDistinteBaseCorrente.Provenienza));
-            pars.Add(new DataParameter("IdAnagraficaOrigine", DataType.Integer, rigaStruttureDistinteBaseCorrente.IdAnagraficaOrigine));
-            pars.Add(new DataParameter("RagioneSocialeOrigine", DataType.Str, rigaStruttureDistinteBaseCorrente.RagioneSocialeOrigine));
-            pars.Add(new DataParameter("NumeroDocumentoOrigine", DataType.Str, rigaStruttureDistinteBaseCorrente.NumeroDocumentoOrigine));
+            pars.Add(new DataParameter("TipoProvenienza", DataType.Int, rigaStruttureDistinteBaseCorrente.Provenienza));
+            pars.Add(new DataParameter("IdAnagraficaOrigine", DataType.Int, rigaStruttureDistinteBaseCorrente.IdAnagraficaOrigine));
+            pars.Add(new DataParameter("RagioneSocialeOrigine", DataType.String, rigaStruttureDistinteBaseCorrente.RagioneSocialeOrigine));
+            pars.Add(new DataParameter("NumeroDocumentoOrigine", DataType.String, rigaStruttureDistinteBaseCorrente.NumeroDocumentoOrigine));
             pars.Add(new DataParameter("DataDocumentoOrigine", DataType.Date, rigaStruttureDistinteBaseCorrente.DataDocumentoOrigine));
             pars.Add(new DataParameter("DataPresuntaConsegnaOrigine", DataType.Date, rigaStruttureDistinteBaseCorrente.DataPresuntaConsegnaOrigine));
-            pars.Add(new DataParameter("IdAnagraficaFornitore", DataType.Integer, rigaStruttureDistinteBaseCorrente.IdAnagraficaFornitore));
-            pars.Add(new DataParameter("RagioneSocialeFornitore", DataType.Str, rigaStruttureDistinteBaseCorrente.RagioneSocialeFornitore));
+            pars.Add(new DataParameter("IdAnagraficaFornitore", DataType.Int, rigaStruttureDistinteBaseCorrente.IdAnagraficaFornitore));
+            pars.Add(new DataParameter("RagioneSocialeFornitore", DataType.String, rigaStruttureDistinteBaseCorrente.RagioneSocialeFornitore));
             pars.Add(new DataParameter("DataInizioApprovvigionamento", DataType.Date, DateTime.MinValue));
             pars.Add(new DataParameter("DataPresuntaConsegna", DataType.Date, rigaStruttureDistinteBaseCorrente.DataPresuntaConsegna));
-            pars.Add(new DataParameter("CodUnMis", DataType.Str, rigaStruttureDistinteBaseCorrente.UnitaMisura));
+            pars.Add(new DataParameter("CodUnMis", DataType.String, rigaStruttureDistinteBaseCorrente.UnitaMisura));
 
-            pars.Add(new DataParameter("QuantitaDisponibile", DataType.Dec, disponibilePrecedente));
-            pars.Add(new DataParameter("QuantitaFabbisogno", DataType.Dec, fabbisognoNettoBase));
-            pars.Add(new DataParameter("CodUnMisBase", DataType.Str, rigaStruttureDistinteBaseCorrente.UnitaMisuraBase));
-            pars.Add(new DataParameter("FattoreConversione", DataType.Dec, 1m));
+            pars.Add(new DataParameter("QuantitaDisponibile", DataType.Decimal, disponibilePrecedente));
+            pars.Add(new DataParameter("QuantitaFabbisogno", DataType.Decimal, fabbisognoNettoBase));
+            pars.Add(new DataParameter("CodUnMisBase", DataType.String, rigaStruttureDistinteBaseCorrente.UnitaMisuraBase));
+            pars.Add(new DataParameter("FattoreConversione", DataType.Decimal, 1m));
             // For stock-only level-0 rows, the requested quantity follows the restocking
             // criterion. Both maximum-stock criteria use ScortaMassima, ApprovvigionaDifferenza
             // uses ScortaMinima, and anything else keeps QuantitaTotaleBase. The same figure goes
@@ -2417,45 +2417,45 @@ namespace Pellarex.Produzione
                         quantitaOPDaImpegnare = rigaStruttureDistinteBaseCorrente.ScortaMassima;
                         break;
                 }
-                pars.Add(new DataParameter("QuantitaRichiesta", DataType.Dec, quantitaOPDaImpegnare));
-                pars.Add(new DataParameter("QuantitaRichiestaBase", DataType.Dec, quantitaOPDaImpegnare));
+                pars.Add(new DataParameter("QuantitaRichiesta", DataType.Decimal, quantitaOPDaImpegnare));
+                pars.Add(new DataParameter("QuantitaRichiestaBase", DataType.Decimal, quantitaOPDaImpegnare));
                 
             }
             else
             {
-                pars.Add(new DataParameter("QuantitaRichiesta", DataType.Dec, rigaStruttureDistinteBaseCorrente.QuantitaTotale));
-                pars.Add(new DataParameter("QuantitaRichiestaBase", DataType.Dec, rigaStruttureDistinteBaseCorrente.QuantitaTotaleBase));
+                pars.Add(new DataParameter("QuantitaRichiesta", DataType.Decimal, rigaStruttureDistinteBaseCorrente.QuantitaTotale));
+                pars.Add(new DataParameter("QuantitaRichiestaBase", DataType.Decimal, rigaStruttureDistinteBaseCorrente.QuantitaTotaleBase));
             }
-            pars.Add(new DataParameter("TipoDocumento", DataType.Integer, rigaStruttureDistinteBaseCorrente.TipoImpegno));
-            pars.Add(new DataParameter("IdDoc", DataType.Integer, rigaStruttureDistinteBaseCorrente.IdDocImpegno));
-            pars.Add(new DataParameter("IdRiga", DataType.Integer, rigaStruttureDistinteBaseCorrente.IdRigaImpegno));
-            pars.Add(new DataParameter("LeadTime", DataType.Dec, rigaStruttureDistinteBaseCorrente.LeadTime));
-            pars.Add(new DataParameter("CorrezioneLeadTime", DataType.Dec, rigaStruttureDistinteBaseCorrente.CorrezioneLeadTime));
-            pars.Add(new DataParameter("LeadTimeAttrezzaggio", DataType.Dec, rigaStruttureDistinteBaseCorrente.LeadTimeAttrezzaggio));
+            pars.Add(new DataParameter("TipoDocumento", DataType.Int, rigaStruttureDistinteBaseCorrente.TipoImpegno));
+            pars.Add(new DataParameter("IdDoc", DataType.Int, rigaStruttureDistinteBaseCorrente.IdDocImpegno));
+            pars.Add(new DataParameter("IdRiga", DataType.Int, rigaStruttureDistinteBaseCorrente.IdRigaImpegno));
+            pars.Add(new DataParameter("LeadTime", DataType.Decimal, rigaStruttureDistinteBaseCorrente.LeadTime));
+            pars.Add(new DataParameter("CorrezioneLeadTime", DataType.Decimal, rigaStruttureDistinteBaseCorrente.CorrezioneLeadTime));
+            pars.Add(new DataParameter("LeadTimeAttrezzaggio", DataType.Decimal, rigaStruttureDistinteBaseCorrente.LeadTimeAttrezzaggio));
             pars.Add(new DataParameter("MoltiplicaLeadTimeQta", DataType.Boolean, rigaStruttureDistinteBaseCorrente.MoltiplicaLeadTimeQta));
-            pars.Add(new DataParameter("LeadTimeTotale", DataType.Dec, CalcolaLeadTimeElemento(rigaStruttureDistinteBaseCorrente, fabbisognoNettoBase)));
-            pars.Add(new DataParameter("OrdNode", DataType.Str, rigaStruttureDistinteBaseCorrente.OrdNode));
-            pars.Add(new DataParameter("CodPadreKey", DataType.Str, rigaStruttureDistinteBaseCorrente.CodPadreKey));
-            pars.Add(new DataParameter("CodFiglioKey", DataType.Str, rigaStruttureDistinteBaseCorrente.CodFiglioKey));
-            pars.Add(new DataParameter("IdDistintaFase", DataType.Integer, 0));
-            pars.Add(new DataParameter("IdRigaFase", DataType.Integer, 0));
-            pars.Add(new DataParameter("SequenzaFase", DataType.Integer, 0));
-            pars.Add(new DataParameter("CodFase", DataType.Str, string.Empty));
+            pars.Add(new DataParameter("LeadTimeTotale", DataType.Decimal, CalcolaLeadTimeElemento(rigaStruttureDistinteBaseCorrente, fabbisognoNettoBase)));
+            pars.Add(new DataParameter("OrdNode", DataType.String, rigaStruttureDistinteBaseCorrente.OrdNode));
+            pars.Add(new DataParameter("CodPadreKey", DataType.String, rigaStruttureDistinteBaseCorrente.CodPadreKey));
+            pars.Add(new DataParameter("CodFiglioKey", DataType.String, rigaStruttureDistinteBaseCorrente.CodFiglioKey));
+            pars.Add(new DataParameter("IdDistintaFase", DataType.Int, 0));
+            pars.Add(new DataParameter("IdRigaFase", DataType.Int, 0));
+            pars.Add(new DataParameter("SequenzaFase", DataType.Int, 0));
+            pars.Add(new DataParameter("CodFase", DataType.String, string.Empty));
             pars.Add(new DataParameter("ElaboratoInGenerazioneOrdiniLavorazioneDaFaseEsterna", DataType.Boolean, false));
         }
 
         protected virtual void ImpostaCommessaFabbisogno(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente, DataParameters pars)
         {
 
-            pars.Add(new DataParameter("Commessa", DataType.Str, rigaStruttureDistinteBaseCorrente.Commessa));
-            pars.Add(new DataParameter("SottoCommessa", DataType.Str, rigaStruttureDistinteBaseCorrente.SottoCommessa));
+            pars.Add(new DataParameter("Commessa", DataType.String, rigaStruttureDistinteBaseCorrente.Commessa));
+            pars.Add(new DataParameter("SottoCommessa", DataType.String, rigaStruttureDistinteBaseCorrente.SottoCommessa));
 
         }
 
         protected virtual void ImpostaCentroDiCostoFabbisogno(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente, DataParameters pars)
         {
-            pars.Add(new DataParameter("CentroDiCosto", DataType.Str, rigaStruttureDistinteBaseCorrente.CentroDiCosto));
-            pars.Add(new DataParameter("SottoCentroDiCosto", DataType.Str, rigaStruttureDistinteBaseCorrente.SottoCentroDiCosto));
+            pars.Add(new DataParameter("CentroDiCosto", DataType.String, rigaStruttureDistinteBaseCorrente.CentroDiCosto));
+            pars.Add(new DataParameter("SottoCentroDiCosto", DataType.String, rigaStruttureDistinteBaseCorrente.SottoCentroDiCosto));
         }
 
         private void CreaQueryFabbisogni(DataParameters parameters, StringBuilder sql)
@@ -2565,66 +2565,66 @@ namespace Pellarex.Produzione
             var sql = new StringBuilder();
             var dataDB = DataDBFactory.DBCreate();
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdFabbisogno", DataType.Integer, idFabbisogno));
-            parameters.Add(new DataParameter("TipoDocumento", DataType.Integer, rigaDettagliDistintaBaseCorrente.TipoDocumento));
-            parameters.Add(new DataParameter("IdDoc", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdDocumento));
-            parameters.Add(new DataParameter("IdRiga", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdRiga));
-            parameters.Add(new DataParameter("NrDettaglio", DataType.Integer, rigaDettagliDistintaBaseCorrente.NrDettaglio));
-            parameters.Add(new DataParameter("NrDettaglioMov", DataType.Integer, nrDettaglioMovimentazione));
+            parameters.Add(new DataParameter("IdFabbisogno", DataType.Int, idFabbisogno));
+            parameters.Add(new DataParameter("TipoDocumento", DataType.Int, rigaDettagliDistintaBaseCorrente.TipoDocumento));
+            parameters.Add(new DataParameter("IdDoc", DataType.Int, rigaDettagliDistintaBaseCorrente.IdDocumento));
+            parameters.Add(new DataParameter("IdRiga", DataType.Int, rigaDettagliDistintaBaseCorrente.IdRiga));
+            parameters.Add(new DataParameter("NrDettaglio", DataType.Int, rigaDettagliDistintaBaseCorrente.NrDettaglio));
+            parameters.Add(new DataParameter("NrDettaglioMov", DataType.Int, nrDettaglioMovimentazione));
             // Both quantities take the base need and the factor is 1, so no unit conversion is
             // stored on these rows.
-            parameters.Add(new DataParameter("QtaDettaglio", DataType.Dec, fabbisognoBase));
-            parameters.Add(new DataParameter("QtaDettaglioBase", DataType.Dec, fabbisognoBase));
-            parameters.Add(new DataParameter("FattoreConversione", DataType.Dec, 1m));
-            parameters.Add(new DataParameter("IdMatricola", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdMatricola));
-            parameters.Add(new DataParameter("IdLotto", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdLotto));
-            parameters.Add(new DataParameter("IdCoordinataX", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdCoordinataX));
-            parameters.Add(new DataParameter("IdCoordinataY", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdCoordinataY));
-            parameters.Add(new DataParameter("IdCoordinataZ", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdCoordinataZ));
-            parameters.Add(new DataParameter("IdCoordinataW", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdCoordinataW));
-            parameters.Add(new DataParameter("CoordinataX", DataType.Str, rigaDettagliDistintaBaseCorrente.CoordinataX));
-            parameters.Add(new DataParameter("CoordinataY", DataType.Str, rigaDettagliDistintaBaseCorrente.CoordinataY));
-            parameters.Add(new DataParameter("CoordinataZ", DataType.Str, rigaDettagliDistintaBaseCorrente.CoordinataZ));
-            parameters.Add(new DataParameter("CoordinataW", DataType.Str, rigaDettagliDistintaBaseCorrente.CoordinataW));
-            parameters.Add(new DataParameter("IdVariante1", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdVariante1));
-            parameters.Add(new DataParameter("IdVariante2", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdVariante2));
-            parameters.Add(new DataParameter("IdVariante3", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdVariante3));
-            parameters.Add(new DataParameter("IdVariante4", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdVariante4));
-            parameters.Add(new DataParameter("IdVariante5", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdVariante5));
-            parameters.Add(new DataParameter("Variante1", DataType.Str, rigaDettagliDistintaBaseCorrente.Variante1));
-            parameters.Add(new DataParameter("Variante2", DataType.Str, rigaDettagliDistintaBaseCorrente.Variante2));
-            parameters.Add(new DataParameter("Variante3", DataType.Str, rigaDettagliDistintaBaseCorrente.Variante3));
-            parameters.Add(new DataParameter("Variante4", DataType.Str, rigaDettagliDistintaBaseCorrente.Variante4));
-            parameters.Add(new DataParameter("Variante5", DataType.Str, rigaDettagliDistintaBaseCorrente.Variante5));
-            parameters.Add(new DataParameter("Attributo", DataType.Str, rigaDettagliDistintaBaseCorrente.Attributo));
-            parameters.Add(new DataParameter("Commessa", DataType.Str, rigaDettagliDistintaBaseCorrente.Commessa));
-            parameters.Add(new DataParameter("SottoCommessa", DataType.Str, rigaDettagliDistintaBaseCorrente.SottoCommessa));
-            parameters.Add(new DataParameter("NrDettaglioMovLink", DataType.Integer, rigaDettagliDistintaBaseCorrente.NrDettaglioMovimentazioneLink));
-            parameters.Add(new DataParameter("NrRigaDettaglioFiltrato", DataType.Integer, rigaDettagliDistintaBaseCorrente.NrRigaDettaglioFiltrato));
+            parameters.Add(new DataParameter("QtaDettaglio", DataType.Decimal, fabbisognoBase));
+            parameters.Add(new DataParameter("QtaDettaglioBase", DataType.Decimal, fabbisognoBase));
+            parameters.Add(new DataParameter("FattoreConversione", DataType.Decimal, 1m));
+            parameters.Add(new DataParameter("IdMatricola", DataType.Int, rigaDettagliDistintaBaseCorrente.IdMatricola));
+            parameters.Add(new DataParameter("IdLotto", DataType.Int, rigaDettagliDistintaBaseCorrente.IdLotto));
+            parameters.Add(new DataParameter("IdCoordinataX", DataType.Int, rigaDettagliDistintaBaseCorrente.IdCoordinataX));
+            parameters.Add(new DataParameter("IdCoordinataY", DataType.Int, rigaDettagliDistintaBaseCorrente.IdCoordinataY));
+            parameters.Add(new DataParameter("IdCoordinataZ", DataType.Int, rigaDettagliDistintaBaseCorrente.IdCoordinataZ));
+            parameters.Add(new DataParameter("IdCoordinataW", DataType.Int, rigaDettagliDistintaBaseCorrente.IdCoordinataW));
+            parameters.Add(new DataParameter("CoordinataX", DataType.String, rigaDettagliDistintaBaseCorrente.CoordinataX));
+            parameters.Add(new DataParameter("CoordinataY", DataType.String, rigaDettagliDistintaBaseCorrente.CoordinataY));
+            parameters.Add(new DataParameter("CoordinataZ", DataType.String, rigaDettagliDistintaBaseCorrente.CoordinataZ));
+            parameters.Add(new DataParameter("CoordinataW", DataType.String, rigaDettagliDistintaBaseCorrente.CoordinataW));
+            parameters.Add(new DataParameter("IdVariante1", DataType.Int, rigaDettagliDistintaBaseCorrente.IdVariante1));
+            parameters.Add(new DataParameter("IdVariante2", DataType.Int, rigaDettagliDistintaBaseCorrente.IdVariante2));
+            parameters.Add(new DataParameter("IdVariante3", DataType.Int, rigaDettagliDistintaBaseCorrente.IdVariante3));
+            parameters.Add(new DataParameter("IdVariante4", DataType.Int, rigaDettagliDistintaBaseCorrente.IdVariante4));
+            parameters.Add(new DataParameter("IdVariante5", DataType.Int, rigaDettagliDistintaBaseCorrente.IdVariante5));
+            parameters.Add(new DataParameter("Variante1", DataType.String, rigaDettagliDistintaBaseCorrente.Variante1));
+            parameters.Add(new DataParameter("Variante2", DataType.String, rigaDettagliDistintaBaseCorrente.Variante2));
+            parameters.Add(new DataParameter("Variante3", DataType.String, rigaDettagliDistintaBaseCorrente.Variante3));
+            parameters.Add(new DataParameter("Variante4", DataType.String, rigaDettagliDistintaBaseCorrente.Variante4));
+            parameters.Add(new DataParameter("Variante5", DataType.String, rigaDettagliDistintaBaseCorrente.Variante5));
+            parameters.Add(new DataParameter("Attributo", DataType.String, rigaDettagliDistintaBaseCorrente.Attributo));
+            parameters.Add(new DataParameter("Commessa", DataType.String, rigaDettagliDistintaBaseCorrente.Commessa));
+            parameters.Add(new DataParameter("SottoCommessa", DataType.String, rigaDettagliDistintaBaseCorrente.SottoCommessa));
+            parameters.Add(new DataParameter("NrDettaglioMovLink", DataType.Int, rigaDettagliDistintaBaseCorrente.NrDettaglioMovimentazioneLink));
+            parameters.Add(new DataParameter("NrRigaDettaglioFiltrato", DataType.Int, rigaDettagliDistintaBaseCorrente.NrRigaDettaglioFiltrato));
             parameters.Add(new DataParameter("RigaSostituita", DataType.Boolean, rigaDettagliDistintaBaseCorrente.RigaSostituita));
             parameters.Add(new DataParameter("Importato", DataType.Boolean, rigaDettagliDistintaBaseCorrente.Importato));
             parameters.Add(new DataParameter("Precompilato", DataType.Boolean, rigaDettagliDistintaBaseCorrente.Precompilato));
             parameters.Add(new DataParameter("DettaglioSostituzione", DataType.Boolean, rigaDettagliDistintaBaseCorrente.DettaglioSostituzione));
-            parameters.Add(new DataParameter("Lotto", DataType.Str, rigaDettagliDistintaBaseCorrente.Lotto));
-            parameters.Add(new DataParameter("Matricola", DataType.Str, rigaDettagliDistintaBaseCorrente.Matricola));
+            parameters.Add(new DataParameter("Lotto", DataType.String, rigaDettagliDistintaBaseCorrente.Lotto));
+            parameters.Add(new DataParameter("Matricola", DataType.String, rigaDettagliDistintaBaseCorrente.Matricola));
             parameters.Add(new DataParameter("DettaglioFittizioDaImportazione", DataType.Boolean, rigaDettagliDistintaBaseCorrente.DettaglioFittizioDaImportazione));
             // Only level-0 rows of a document, or details belonging to a production order, keep a
             // link to the originating document line. All others are written with no link.
             if (rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None && (rigaStruttureDistinteBaseCorrente.Livello == 0 || rigaDettagliDistintaBaseCorrente.TipoDocumento == TipologiaDocumento.OrdineLavorazione))
             {
-                parameters.Add(new DataParameter("TipoDocumentoCollegato", DataType.Integer, rigaDettagliDistintaBaseCorrente.TipoDocumento));
-                parameters.Add(new DataParameter("IdRigaDocumentoCollegata", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdRiga));
-                parameters.Add(new DataParameter("IdDocumentoCollegato", DataType.Integer, rigaDettagliDistintaBaseCorrente.IdDocumento));
-                parameters.Add(new DataParameter("NrDettaglioCollegato", DataType.Integer, rigaDettagliDistintaBaseCorrente.NrDettaglio));
-                parameters.Add(new DataParameter("NrDettaglioMovCollegato", DataType.Integer, rigaDettagliDistintaBaseCorrente.NrDettaglioMovimentazione));
+                parameters.Add(new DataParameter("TipoDocumentoCollegato", DataType.Int, rigaDettagliDistintaBaseCorrente.TipoDocumento));
+                parameters.Add(new DataParameter("IdRigaDocumentoCollegata", DataType.Int, rigaDettagliDistintaBaseCorrente.IdRiga));
+                parameters.Add(new DataParameter("IdDocumentoCollegato", DataType.Int, rigaDettagliDistintaBaseCorrente.IdDocumento));
+                parameters.Add(new DataParameter("NrDettaglioCollegato", DataType.Int, rigaDettagliDistintaBaseCorrente.NrDettaglio));
+                parameters.Add(new DataParameter("NrDettaglioMovCollegato", DataType.Int, rigaDettagliDistintaBaseCorrente.NrDettaglioMovimentazione));
             }
             else
             {
-                parameters.Add(new DataParameter("TipoDocumentoCollegato", DataType.Integer, (int)TipologiaDocumento.None));
-                parameters.Add(new DataParameter("IdRigaDocumentoCollegata", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdDocumentoCollegato", DataType.Integer, 0));
-                parameters.Add(new DataParameter("NrDettaglioCollegato", DataType.Integer, 0));
-                parameters.Add(new DataParameter("NrDettaglioMovCollegato", DataType.Integer, 0));
+                parameters.Add(new DataParameter("TipoDocumentoCollegato", DataType.Int, (int)TipologiaDocumento.None));
+                parameters.Add(new DataParameter("IdRigaDocumentoCollegata", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdDocumentoCollegato", DataType.Int, 0));
+                parameters.Add(new DataParameter("NrDettaglioCollegato", DataType.Int, 0));
+                parameters.Add(new DataParameter("NrDettaglioMovCollegato", DataType.Int, 0));
             }
 
             sql.AppendFormat("INSERT INTO {0} ", Entity.RigheFabbisogniDettagli.TableName);
@@ -2667,11 +2667,11 @@ namespace Pellarex.Produzione
             // of creating a second one.
             if (DettaglioFittizioFabbisognoEsistente(idFabbisogno))
             {
-                parameters.Add(new DataParameter("IdFabbisogno", DataType.Integer, idFabbisogno));
+                parameters.Add(new DataParameter("IdFabbisogno", DataType.Int, idFabbisogno));
                 // The quantity is converted back to the row's unit: base 12 with factor 4 gives 3.
                 // A factor of 0 keeps the base figure.
-                parameters.Add(new DataParameter("QtaDettaglio", DataType.Dec, fattoreConversione != 0 ? (fabbisognoBase / fattoreConversione) : fabbisognoBase));
-                parameters.Add(new DataParameter("QtaDettaglioBase", DataType.Dec, fabbisognoBase));
+                parameters.Add(new DataParameter("QtaDettaglio", DataType.Decimal, fattoreConversione != 0 ? (fabbisognoBase / fattoreConversione) : fabbisognoBase));
+                parameters.Add(new DataParameter("QtaDettaglioBase", DataType.Decimal, fabbisognoBase));
                 sql.AppendFormat("UPDATE {0} ", Entity.RigheFabbisogniDettagli.TableName);
                 sql.Append("SET QtaDettaglio = QtaDettaglio + @QtaDettaglio, QtaDettaglioBase = QtaDettaglioBase + @QtaDettaglioBase ");
                 sql.Append("WHERE IdFabbisognoProposta = @IdFabbisogno AND ");
@@ -2685,41 +2685,41 @@ namespace Pellarex.Produzione
                 // A new plain detail takes the movement number after the highest already written
                 // for this requirement.
                 var nrDettaglioMovimentazione = GetMaxNrDettaglioMovimentazioneFabbisogno(idFabbisogno) + 1;
-                parameters.Add(new DataParameter("IdFabbisogno", DataType.Integer, idFabbisogno));
-                parameters.Add(new DataParameter("TipoDocumento", DataType.Integer, TipologiaDocumento.None));
-                parameters.Add(new DataParameter("IdDoc", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdRiga", DataType.Integer, 0));
-                parameters.Add(new DataParameter("NrDettaglio", DataType.Integer, 1));
-                parameters.Add(new DataParameter("NrDettaglioMov", DataType.Integer, nrDettaglioMovimentazione));
-                parameters.Add(new DataParameter("QtaDettaglio", DataType.Dec, fattoreConversione != 0 ? (fabbisognoBase / fattoreConversione) : fabbisognoBase));
-                parameters.Add(new DataParameter("QtaDettaglioBase", DataType.Dec, fabbisognoBase));
-                parameters.Add(new DataParameter("FattoreConversione", DataType.Dec, 1));
-                parameters.Add(new DataParameter("IdMatricola", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdLotto", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdCoordinataX", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdCoordinataY", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdCoordinataZ", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdCoordinataW", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdVariante1", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdVariante2", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdVariante3", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdVariante4", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdVariante5", DataType.Integer, 0));
-                parameters.Add(new DataParameter("Attributo", DataType.Str, ""));
-                parameters.Add(new DataParameter("Commessa", DataType.Str, ""));
-                parameters.Add(new DataParameter("SottoCommessa", DataType.Str, ""));
-                parameters.Add(new DataParameter("NrDettaglioMovLink", DataType.Integer, 0));
-                parameters.Add(new DataParameter("NrRigaDettaglioFiltrato", DataType.Integer, 0));
+                parameters.Add(new DataParameter("IdFabbisogno", DataType.Int, idFabbisogno));
+                parameters.Add(new DataParameter("TipoDocumento", DataType.Int, TipologiaDocumento.None));
+                parameters.Add(new DataParameter("IdDoc", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdRiga", DataType.Int, 0));
+                parameters.Add(new DataParameter("NrDettaglio", DataType.Int, 1));
+                parameters.Add(new DataParameter("NrDettaglioMov", DataType.Int, nrDettaglioMovimentazione));
+                parameters.Add(new DataParameter("QtaDettaglio", DataType.Decimal, fattoreConversione != 0 ? (fabbisognoBase / fattoreConversione) : fabbisognoBase));
+                parameters.Add(new DataParameter("QtaDettaglioBase", DataType.Decimal, fabbisognoBase));
+                parameters.Add(new DataParameter("FattoreConversione", DataType.Decimal, 1));
+                parameters.Add(new DataParameter("IdMatricola", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdLotto", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdCoordinataX", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdCoordinataY", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdCoordinataZ", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdCoordinataW", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdVariante1", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdVariante2", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdVariante3", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdVariante4", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdVariante5", DataType.Int, 0));
+                parameters.Add(new DataParameter("Attributo", DataType.String, ""));
+                parameters.Add(new DataParameter("Commessa", DataType.String, ""));
+                parameters.Add(new DataParameter("SottoCommessa", DataType.String, ""));
+                parameters.Add(new DataParameter("NrDettaglioMovLink", DataType.Int, 0));
+                parameters.Add(new DataParameter("NrRigaDettaglioFiltrato", DataType.Int, 0));
                 parameters.Add(new DataParameter("RigaSostituita", DataType.Boolean, false));
                 parameters.Add(new DataParameter("Importato", DataType.Boolean, false));
                 parameters.Add(new DataParameter("Precompilato", DataType.Boolean, false));
                 parameters.Add(new DataParameter("DettaglioSostituzione", DataType.Boolean, false));
                 parameters.Add(new DataParameter("DettaglioFittizioDaImportazione", DataType.Boolean, false));
-                parameters.Add(new DataParameter("TipoDocumentoCollegato", DataType.Integer, (int)TipologiaDocumento.None));
-                parameters.Add(new DataParameter("IdRigaDocumentoCollegata", DataType.Integer, 0));
-                parameters.Add(new DataParameter("IdDocumentoCollegato", DataType.Integer, 0));
-                parameters.Add(new DataParameter("NrDettaglioCollegato", DataType.Integer, 0));
-                parameters.Add(new DataParameter("NrDettaglioMovCollegato", DataType.Integer, 0));
+                parameters.Add(new DataParameter("TipoDocumentoCollegato", DataType.Int, (int)TipologiaDocumento.None));
+                parameters.Add(new DataParameter("IdRigaDocumentoCollegata", DataType.Int, 0));
+                parameters.Add(new DataParameter("IdDocumentoCollegato", DataType.Int, 0));
+                parameters.Add(new DataParameter("NrDettaglioCollegato", DataType.Int, 0));
+                parameters.Add(new DataParameter("NrDettaglioMovCollegato", DataType.Int, 0));
 
                 sql.AppendFormat("INSERT INTO {0} ", Entity.RigheFabbisogniDettagli.TableName);
                 sql.Append("(IdFabbisognoProposta, TipoDocumento, IdDoc, IdRiga, NrDettaglio, NrDettaglioMov, QtaDettaglio, QtaDettaglioBase, FattoreConversione, ");
@@ -2749,7 +2749,7 @@ namespace Pellarex.Produzione
             var parameters = new DataParameters();
             var tabella = new DataTable();
 
-            parameters.Add(new DataParameter("IdFabbisogno", DataType.Integer, idFabbisogno));
+            parameters.Add(new DataParameter("IdFabbisogno", DataType.Int, idFabbisogno));
 
             sql.Append("SELECT * ");
             sql.AppendFormat("FROM {0} ", Entity.RigheFabbisogniDettagli.TableName);
@@ -2779,7 +2779,7 @@ namespace Pellarex.Produzione
             var parameters = new DataParameters();
             var tabella = new DataTable();
 
-            parameters.Add(new DataParameter("IdFabbisogno", DataType.Integer, idFabbisogno));
+            parameters.Add(new DataParameter("IdFabbisogno", DataType.Int, idFabbisogno));
 
             // An aggregate without GROUP BY always returns one row, holding NULL when the
             // requirement has no details yet.

@@ -22,8 +22,8 @@ namespace Pellarex.Produzione
 		protected override void AggiungiParametriSelezione(DataParameters parameters)
 		{
 			// Each flag is sent as false and each criterion as 0, whatever the entity holds.
-			mParameters.Add(new DataParameter("@EscludiScortaMinimaZero",	DataType.Bool,		false));
-			mParameters.Add(new DataParameter("@ConsideraCriterioAS",		DataType.Bool,		false));
+			mParameters.Add(new DataParameter("@EscludiScortaMinimaZero",	DataType.Boolean,		false));
+			mParameters.Add(new DataParameter("@ConsideraCriterioAS",		DataType.Boolean,		false));
 			mParameters.Add(new DataParameter("@CriterioApprovigionamentoAS",	DataType.Int,		0));
 		}
 
@@ -32,20 +32,20 @@ namespace Pellarex.Produzione
 		/// </summary>
 		protected override void AggiungiParametriSimulazione(DataParameters parameters)
 		{
-			mParameters.Add(new DataParameter("@ConsideraCriterioAS",			DataType.Bool,		false));
+			mParameters.Add(new DataParameter("@ConsideraCriterioAS",			DataType.Boolean,		false));
 			mParameters.Add(new DataParameter("@CriterioApprovigionamentoAS",	DataType.Int,		0));
-			mParameters.Add(new DataParameter("@EscludiScortaMinimaZero",		DataType.Bool,		false));
-			mParameters.Add(new DataParameter("@GeneraOrdiniFornitore",			DataType.Bool,		false));
-			mParameters.Add(new DataParameter("@GeneraRichiestaAcquisto",		DataType.Bool,		false));
+			mParameters.Add(new DataParameter("@EscludiScortaMinimaZero",		DataType.Boolean,		false));
+			mParameters.Add(new DataParameter("@GeneraOrdiniFornitore",			DataType.Boolean,		false));
+			mParameters.Add(new DataParameter("@GeneraRichiestaAcquisto",		DataType.Boolean,		false));
 			// Entity is read here, so the entity must be an AnalisiFabbisogniEntity with its
 			// selection rows set, or this call throws.
-			mParameters.Add(new DataParameter("@CodiceProprieta_OLT",			DataType.LongChar,	Entity.RigheSelezioneAnalisiFabbisogni.TableName));
-			mParameters.Add(new DataParameter("@CodiceProprieta_OF",			DataType.LongChar,	Entity.RigheSelezioneAnalisiFabbisogni.TableName));
-			mParameters.Add(new DataParameter("@CodiceProprieta_RDA",			DataType.LongChar,	Entity.RigheSelezioneAnalisiFabbisogni.TableName));		
+			mParameters.Add(new DataParameter("@CodiceProprieta_OLT",			DataType.String,	Entity.RigheSelezioneAnalisiFabbisogni.TableName));
+			mParameters.Add(new DataParameter("@CodiceProprieta_OF",			DataType.String,	Entity.RigheSelezioneAnalisiFabbisogni.TableName));
+			mParameters.Add(new DataParameter("@CodiceProprieta_RDA",			DataType.String,	Entity.RigheSelezioneAnalisiFabbisogni.TableName));		
 			mParameters.Add(new DataParameter("@TipoCriterioLeadTime1",			DataType.Int,		0));
 			mParameters.Add(new DataParameter("@TipoCriterioLeadTime2",			DataType.Int,		0));
 			mParameters.Add(new DataParameter("@TipoCriterioLeadTime3",			DataType.Int,		0));
-			mParameters.Add(new DataParameter("@CodCalendario",					DataType.LongChar,	string.Empty));
+			mParameters.Add(new DataParameter("@CodCalendario",					DataType.String,	string.Empty));
 		}
     }
 }

@@ -60,14 +60,14 @@ namespace Pellarex.Produzione
             var lstArticoli = udl.CodBetween(Entity.ArticoloDa, Entity.ArticoloA, EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa"), false, "MAGAnagraficaArticoli", "CodArt");
             if (lstArticoli.Count > 0)
             {
-                parameters.Add(new DataParameter("CodFiglio", "CodFiglio", "_RPTTMPAnalisiFabbisogni", DataType.STRING, Operator.IN, lstArticoli));
+                parameters.Add(new DataParameter("CodFiglio", "CodFiglio", "_RPTTMPAnalisiFabbisogni", DataType.String, Operator.In, lstArticoli));
             }
 
             if (Entity.EscludiFabbisogniAZero)
             {
                 // Only rows with a need strictly above zero remain, so negative needs are dropped
                 // as well as zero ones.
-                parameters.Add(new DataParameter("QuantitaFabbisogno", "QuantitaFabbisogno", "_RPTTMPAnalisiFabbisogni", DataType.DECIMAL, Operator.GREATER, Decimal.Zero));
+                parameters.Add(new DataParameter("QuantitaFabbisogno", "QuantitaFabbisogno", "_RPTTMPAnalisiFabbisogni", DataType.Decimal, Operator.Greater, Decimal.Zero));
             }
             return parameters;
         }

@@ -37,7 +37,7 @@ namespace Pellarex.Produzione
             List<string> nrOrdInPeriodo = dl.CodBetween(Entity.NrOrdineDa, Entity.NrOrdineA, EstroAF.EntityHelper.GetStringLenFromAttribute(Entity, "NrOrdineDa"), false, "PRDDocTeste", "NumeroDocumento");
             if (nrOrdInPeriodo.Count > 0)
             {
-                parameters.Add(new DataParameter("NrOrdine", "NumeroDocumento", "PRDDocTeste", (int)DataType.String, (int)Operator.DateBetweenEqual, nrOrdInPeriodo));
+                parameters.Add(new DataParameter("NrOrdine", "NumeroDocumento", "PRDDocTeste", (int)DataType.String, (int)Operator.Between, nrOrdInPeriodo));
             }
 
             // Article codes are resolved from MAGAnagraficaArticoli, but the filter applies to
@@ -45,7 +45,7 @@ namespace Pellarex.Produzione
             List<string> codArtInPeriodo = dl.CodBetween(Entity.ArticoloDa, Entity.ArticoloA, EstroAF.EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa"), false, "MAGAnagraficaArticoli", "CodArt");
             if (codArtInPeriodo.Count > 0)
             {
-                parameters.Add(new DataParameter("CodArt", "CodArt", "PRDDocTeste", (int)DataType.String, (int)Operator.DateBetweenEqual, codArtInPeriodo));
+                parameters.Add(new DataParameter("CodArt", "CodArt", "PRDDocTeste", (int)DataType.String, (int)Operator.Between, codArtInPeriodo));
             }
 
             return parameters;

@@ -90,11 +90,11 @@ namespace Pellarex.Produzione
             var sbSelect = new StringBuilder();
             DataDBFactory.DBCreate();
             DataParameters dataParam = new DataParameters();
-            dataParam.Add(new DataParameter("CodArt", DataType.Char, Entity.Parametri.Articolo));
+            dataParam.Add(new DataParameter("CodArt", DataType.String, Entity.Parametri.Articolo));
             dataParam.Add(new DataParameter("IdRevisione", DataType.Int, Entity.Parametri.IdRevisione));
             // When this flag is set, nothing is subtracted for production. Each row then offers
             // its full detail quantity.
-            dataParam.Add(new DataParameter("ForzaQuantitaProdottaInputAZero", DataType.Bool, Entity.ForzaQuantitaProdottaInputAZero));
+            dataParam.Add(new DataParameter("ForzaQuantitaProdottaInputAZero", DataType.Boolean, Entity.ForzaQuantitaProdottaInputAZero));
 
             // Residual quantity per row is the detail quantity minus production, with production
             // capped at the detail quantity so it never goes negative. With a detail of 10,
@@ -165,9 +165,9 @@ namespace Pellarex.Produzione
             var sbSelect = new StringBuilder();
             DataDBFactory.DBCreate();
             DataParameters dataParam = new DataParameters();
-            dataParam.Add(new DataParameter("CodArt", DataType.Char, Entity.Parametri.Articolo));
+            dataParam.Add(new DataParameter("CodArt", DataType.String, Entity.Parametri.Articolo));
             dataParam.Add(new DataParameter("IdRevisione", DataType.Int, Entity.Parametri.IdRevisione));
-            dataParam.Add(new DataParameter("ForzaQuantitaProdottaInputAZero", DataType.Bool, Entity.ForzaQuantitaProdottaInputAZero));
+            dataParam.Add(new DataParameter("ForzaQuantitaProdottaInputAZero", DataType.Boolean, Entity.ForzaQuantitaProdottaInputAZero));
 
             // This has the same residual rule as the customer-order query, but it subtracts the
             // evasion Qta and QtaBase columns. It computes no Chiusa flag, so no MPS row is
@@ -314,7 +314,7 @@ namespace Pellarex.Produzione
                     sbSelect.Clear();
                     // The parameter is added only in this branch, because the UPDATE above sets a
                     // fixed 1 and does not read it.
-                    dataParam.Add(new DataParameter("IsSelected", DataType.Bool, doc.IsSelected));
+                    dataParam.Add(new DataParameter("IsSelected", DataType.Boolean, doc.IsSelected));
                     sbSelect.AppendFormat(
                         @"INSERT INTO {0} (IdDoc, IdRiga, NumeroDocumento, DataRegistrazione, NrRiga, CodUnMis, Qta, QtaBase, IsSelected)  
                                        SELECT T.IdMPS, R.IdRiga, T.NumeroMPS, T.DataRegistrazione, R.NrRiga, R.CodUnMis, R.Qta, R.QtaBase, @IsSelected

@@ -87,7 +87,7 @@ namespace Pellarex.Produzione
 
             // QUANTO CALCOLO IL TOTALE NEGLI AVANZARMENTI FASI QUANTO LAVORATO è ZERO
             Entity.QtaOld = Entity.Qta;
-            Entity.State = EntityState.Browsing;
+            Entity.State = EntityState.Unchanged;
 
             return Entity;
         }
@@ -132,7 +132,7 @@ namespace Pellarex.Produzione
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters prm = new DataParameters();
-            prm.Add(new DataParameter("@IdFeedback", DataType.Integer, Entity.IdFeedback));
+            prm.Add(new DataParameter("@IdFeedback", DataType.Int, Entity.IdFeedback));
             // The header is reloaded by the IdFeedback already on the entity; the details are then
             // read again.
             db.ExecuteRead(Entity, "SELECT * FROM PRDDocAvanzamentoFasi WHERE IdFeedback = @IdFeedback", prm);
@@ -145,7 +145,7 @@ namespace Pellarex.Produzione
 
             // QUANTO CALCOLO IL TOTALE NEGLI AVANZARMENTI FASI QUANTO LAVORATO è ZERO
             Entity.QtaOld = Entity.Qta;
-            Entity.State = EntityState.Browsing;
+            Entity.State = EntityState.Unchanged;
 
             return Entity;
         }
@@ -299,8 +299,8 @@ namespace Pellarex.Produzione
             strb.Append("FROM PRDDocFasi ");
             strb.Append("WHERE IdDoc = @IdDoc AND IdRiga = @IdRigaFase ");
             param = new DataParameters();
-            param.Add(new DataParameter("Iddoc", DataType.Integer, Entity.IdDocLink));
-            param.Add(new DataParameter("IdRigaFase", DataType.Integer, Entity.IdRigaLink));
+            param.Add(new DataParameter("Iddoc", DataType.Int, Entity.IdDocLink));
+            param.Add(new DataParameter("IdRigaFase", DataType.Int, Entity.IdRigaLink));
 
             // The type of the linked phase row must match the causale's phase type. A mismatch is
             // only a warning.
@@ -315,7 +315,7 @@ namespace Pellarex.Produzione
         protected override void Update(DataDB db)
         {
             // Non eseguo in cancellazione perchè si esce dall'update in caso di cancellazione e non si sono eseguite le update
-            if ((Entity.EntityState == CardEntityState.New) ||
+            if ((Entity.EntityState == CardEntityState.Added) ||
                 (Entity.EntityState == CardEntityState.Modified) ||
                 (Entity.EntityState == CardEntityState.Reopen))
             {
@@ -354,7 +354,7 @@ namespace Pellarex.Produzione
 
             // aggiorno lo stato dell'ordine di produzione.
             DataParameters prm = new DataParameters();
-            prm.Add(new DataParameter("@idDoc", DataType.Integer, Entity.IdDocLink));
+            prm.Add(new DataParameter("@idDoc", DataType.Int, Entity.IdDocLink));
             // Both force flags are false, so the procedure derives the order status from the saved
             // data alone.
             prm.Add(new DataParameter("@forzaInCorso", DataType.Boolean, false));
@@ -380,8 +380,8 @@ namespace Pellarex.Produzione
             strb.Append("SELECT NumeroRapporto FROM QLTRapportoCollaudoTesta ");
             strb.Append("WHERE TipoDocumentoLink = @TipoDocumentoLink AND IdDocLink = @IdDocLink ");
             DataParameters prm = new DataParameters();
-            prm.Add(new DataParameter("TipoDocumentoLink", DataType.Integer, (int)TipologiaDocumento.AvanzamentoFasi));
-            prm.Add(new DataParameter("IdDocLink", DataType.Integer, Entity.IdFeedback));
+            prm.Add(new DataParameter("TipoDocumentoLink", DataType.Int, (int)TipologiaDocumento.AvanzamentoFasi));
+            prm.Add(new DataParameter("IdDocLink", DataType.Int, Entity.IdFeedback));
 
             // The report number is read back after the save, by record type and IdFeedback.
             Entity.NumeroRapportoCollaudo = db.ExecuteScalar<string>(strb.ToString(), prm);
@@ -395,7 +395,7 @@ namespace Pellarex.Produzione
             // On delete, Storna must run while the saved record is still readable, because it
             // takes the amounts to reverse from the stored row. The linked analytic movements and
             // quality report go with it.
-            if (Entity.EntityState == CardEntityState.Delete)
+            if (Entity.EntityState == CardEntityState.Deleted)
             {
                 // Prima dell'eliminazione effettiva e quindi prima che venga riavvalorato il QtyNetta, storno il documento
                 Storna(db);
@@ -418,7 +418,7 @@ namespace Pellarex.Produzione
             // On delete the order is not touched here, because Storna has already reversed the
             // totals in the database. rigaFase stays null, and the three methods below do nothing
             // on delete.
-            if ( Entity.EntityState != CardEntityState.Delete)
+            if ( Entity.EntityState != CardEntityState.Deleted)
             {
                 DataDB db = DataDBFactory.DBCreate();
 
@@ -655,7 +655,7 @@ namespace Pellarex.Produzione
             // Production-order details are generated only when the record is first saved and the
             // phase asks for it (GeneraDettagli), and only if the order has a fictitious detail to
             // replace.
-            if (Entity.EntityState == CardEntityState.New && Entity.GeneraDettagli)
+            if (Entity.EntityState == CardEntityState.Added && Entity.GeneraDettagli)
             {
                 mOrdineProduzioneEntity.EntityState = CardEntityState.Modified;
                 RigaDettaglioMovimentazioneBase dettaglioFittizio = mOrdineProduzioneEntity.DettagliMovimentazioneTesta.Where(a => a.IsDettaglioFittizio == true).FirstOrDefault();
@@ -801,7 +801,7 @@ namespace Pellarex.Produzione
         {
             // A report is generated on the first save, or on an edit only if none exists yet for
             // this record. This avoids a duplicate report.
-            if (Entity.EntityState == CardEntityState.New || (Entity.EntityState == CardEntityState.Modified && !IsRapportoCollaudoPresente()))
+            if (Entity.EntityState == CardEntityState.Added || (Entity.EntityState == CardEntityState.Modified && !IsRapportoCollaudoPresente()))
             {
                 if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaTotale))
                 {
@@ -993,7 +993,7 @@ namespace Pellarex.Produzione
                 string linkedEngineName = "Centri di Costo";
                 MovimentiAnaliticiCDCDataLayer dataLayerCDC = CreateDataLayer<MovimentiAnaliticiCDCDataLayer>("MovimentiAnaliticiCDCDataLayer");
 
-                if (Entity.EntityState != CardEntityState.Delete)
+                if (Entity.EntityState != CardEntityState.Deleted)
                 {
                     Tuple<MovimentiCentriDiCostoScollegatiEngine, MovimentiCentriDiCostoScollegatiEntity> engineWithEntity = null;
                     var causaleMovAnalCommessa = Pellarex.Analitica.AlbeTorAnalitica.GetCausaleMovimentoAnalitico(AlbeTor, mOrdineProduzioneEntity.CausaleAnaliticaCommessa);
@@ -1033,7 +1033,7 @@ namespace Pellarex.Produzione
                                             }
                                             else if (Entity.IdMovCdcManodopera > 0)
                                             {
-                                                engineWithEntity.Item2.EntityState = CardEntityState.Delete;
+                                                engineWithEntity.Item2.EntityState = CardEntityState.Deleted;
                                             }
                                             mMovimentoCentriDiCostoManodopera = engineWithEntity.Item2;
                                             list.Add(engineWithEntity.Item1);
@@ -1051,7 +1051,7 @@ namespace Pellarex.Produzione
                                             }
                                             else if (Entity.IdMovCdcLavInterna > 0)
                                             {
-                                                engineWithEntity.Item2.EntityState = CardEntityState.Delete;
+                                                engineWithEntity.Item2.EntityState = CardEntityState.Deleted;
                                             }
                                             mMovimentoCentriDiCostoLavInterna = engineWithEntity.Item2;
                                             list.Add(engineWithEntity.Item1);
@@ -1089,7 +1089,7 @@ namespace Pellarex.Produzione
                 string linkedEngineName = "Commesse";
                 MovimentiAnaliticiComDataLayer dataLayerComm = CreateDataLayer<MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer");
 
-                if (Entity.EntityState != CardEntityState.Delete)
+                if (Entity.EntityState != CardEntityState.Deleted)
                 {
                     Tuple<MovimentiCommesseScollegatiEngine, MovimentoCommessaScollegatoEntity> engineWithEntity = null;
                     var causaleMovAnalCommessa = Pellarex.Analitica.AlbeTorAnalitica.GetCausaleMovimentoAnalitico(AlbeTor, mOrdineProduzioneEntity.CausaleAnaliticaCommessa);
@@ -1120,7 +1120,7 @@ namespace Pellarex.Produzione
                                     }
                                     else if ( Entity.IdMovComManodopera > 0 )
                                     {
-                                        engineWithEntity.Item2.EntityState = CardEntityState.Delete;
+                                        engineWithEntity.Item2.EntityState = CardEntityState.Deleted;
                                     }
                                     mMovimentoCommessaManodopera = engineWithEntity.Item2;
                                     list.Add(engineWithEntity.Item1);
@@ -1136,7 +1136,7 @@ namespace Pellarex.Produzione
                                     }
                                     else if ( Entity.IdMovComLavInterna > 0)
                                     {
-                                        engineWithEntity.Item2.EntityState = CardEntityState.Delete;
+                                        engineWithEntity.Item2.EntityState = CardEntityState.Deleted;
                                     }
                                     mMovimentoCommessaLavInterna = engineWithEntity.Item2;
                                     list.Add(engineWithEntity.Item1);
@@ -1187,7 +1187,7 @@ namespace Pellarex.Produzione
                 DataDB db = DataDBFactory.DBCreate();
                 string sqlOP = "SELECT CodArt, CodCausaleCaricoPF, CodDepCaricoPF, DataPresConsegna FROM PRDDocTeste WHERE IdDoc = @IdDocLink";
                 DataParameters paramOP = new DataParameters();
-                paramOP.Add(new DataParameter("IdDocLink", DataType.Integer, Entity.IdDocLink));
+                paramOP.Add(new DataParameter("IdDocLink", DataType.Int, Entity.IdDocLink));
                 OrdineProduzioneEntity opEntity = db.ExecuteRead<OrdineProduzioneEntity>(sqlOP, paramOP) as OrdineProduzioneEntity;
                 if (opEntity != null)
                 {
@@ -1310,7 +1310,7 @@ namespace Pellarex.Produzione
             strb.Clear();
             strb.Append("SELECT * FROM PRDDocAvanzamentoFasi ");
             strb.Append("WHERE IdFeedBack = @IdFeedBack  ");
-            db.ExecuteRead(mDtFasedaStornare, strb.ToString(), new DataParameter("@IdFeedback", DataType.Integer, idfeedback));
+            db.ExecuteRead(mDtFasedaStornare, strb.ToString(), new DataParameter("@IdFeedback", DataType.Int, idfeedback));
         }
 
         private void Storna(DataDB db)
@@ -1338,12 +1338,12 @@ namespace Pellarex.Produzione
                 costoMan = mDtFasedaStornare.Rows[0].GetField<decimal>("CostoMan");
                 qtaLavorata = mDtFasedaStornare.Rows[0].GetField<decimal>("Qta");
 
-                prm.Add(new DataParameter("@IdDoc", DataType.Integer, idDocFase));
-                prm.Add(new DataParameter("@IdRiga", DataType.Integer, idRigaFase));
-                prm.Add(new DataParameter("@Tempo", DataType.Money, tempo));
-                prm.Add(new DataParameter("@CostoLav", DataType.Money, costoLav));
-                prm.Add(new DataParameter("@CostoMan", DataType.Money, costoMan));
-                prm.Add(new DataParameter("@Qta", DataType.Money, qtaLavorata));
+                prm.Add(new DataParameter("@IdDoc", DataType.Int, idDocFase));
+                prm.Add(new DataParameter("@IdRiga", DataType.Int, idRigaFase));
+                prm.Add(new DataParameter("@Tempo", DataType.Decimal, tempo));
+                prm.Add(new DataParameter("@CostoLav", DataType.Decimal, costoLav));
+                prm.Add(new DataParameter("@CostoMan", DataType.Decimal, costoMan));
+                prm.Add(new DataParameter("@Qta", DataType.Decimal, qtaLavorata));
 
                 // eseguo lo storno
                 if (Entity.CausaleAvanzamento != null)
@@ -1416,7 +1416,7 @@ namespace Pellarex.Produzione
             StringBuilder strb = new StringBuilder();
 
             // All movement detail rows of this record are removed in one statement.
-            prm.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdFeedback));
+            prm.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdFeedback));
 
             strb.Clear();
             strb.AppendFormat("DELETE PRDDocAvanzamentoFasiDettaglioMovimentazione ");
@@ -1429,7 +1429,7 @@ namespace Pellarex.Produzione
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCDC))
             {
-                if (Entity.EntityState == CardEntityState.Delete)
+                if (Entity.EntityState == CardEntityState.Deleted)
                 {
                     MovimentiAnaliticiCDCDataLayer dataLayerAnaliticaCDC = CreateDataLayer<MovimentiAnaliticiCDCDataLayer>("MovimentiAnaliticiCDCDataLayer");
                     dataLayerAnaliticaCDC.DeleteMovimentiAnaliticiCollegati(db, Entity.IdFeedback, Entity.TipoDocumento);
@@ -1441,7 +1441,7 @@ namespace Pellarex.Produzione
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCDC))
             {
-                if (Entity.EntityState == CardEntityState.Delete)
+                if (Entity.EntityState == CardEntityState.Deleted)
                 {
                     MovimentiAnaliticiComDataLayer analiticaDL = CreateDataLayer<MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer");
                     analiticaDL.DeleteMovimentoAnaliticoCollegato(db, Entity.IdFeedback, Entity.TipoDocumento);
@@ -1627,7 +1627,7 @@ namespace Pellarex.Produzione
             param.Add(new DataParameter("@Articolo", DataType.String, articolo));
             param.Add(new DataParameter("@Lotto", DataType.String, rigaDettaglio.Lotto));
             param.Add(new DataParameter("@Matricola", DataType.String, rigaDettaglio.Matricola));
-            param.Add(new DataParameter("@Anno", DataType.Integer, rigaDettaglio.Anno));
+            param.Add(new DataParameter("@Anno", DataType.Int, rigaDettaglio.Anno));
 
             if (GestitoLotti)
             {
@@ -1685,7 +1685,7 @@ namespace Pellarex.Produzione
 
             // Lists the extra NCP columns of the lot or serial table from the SQL Server catalog.
             // Each type code is mapped to a DataType as listed, and any other code gets
-            // DataType.Empty.
+            // DataType.None.
             strb.AppendFormat(@"SELECT c.name AS ColName, c.system_type_id As ColType
                               FROM sys.columns c
                                  JOIN sys.tables t ON c.object_id = t.object_id
@@ -1694,7 +1694,7 @@ namespace Pellarex.Produzione
 
             foreach (DataRow row in dt.Rows)
             {
-                DataType type = DataType.Empty;
+                DataType type = DataType.None;
                 switch (row.GetField<byte>("ColType"))
                 {
                     case 35:
@@ -1704,21 +1704,21 @@ namespace Pellarex.Produzione
                         type = DataType.String;
                         break;
                     case 61:
-                        type = DataType.DateTime;
+                        type = DataType.Date;
                         break;
                     case 104:
                         type = DataType.Boolean;
                         break;
                     case 52:
                     case 56:
-                        type = DataType.Integer;
+                        type = DataType.Int;
                         break;
                     case 62:
                         type = DataType.Decimal;
                         break;
                     case 60:
                     case 106:
-                        type = DataType.Money;
+                        type = DataType.Decimal;
                         break;
                     case 173:
                         type = DataType.Binary;
@@ -1738,7 +1738,7 @@ namespace Pellarex.Produzione
             string nomeChiave = lotti ? "IdLotto" : "IdMatricola";
             string queryCampi = "";
             DataParameters prmTemp = new DataParameters();
-            prmTemp.Add(new DataParameter("@Pk", DataType.Integer, idDettaglio));
+            prmTemp.Add(new DataParameter("@Pk", DataType.Int, idDettaglio));
             DataTable dt = new DataTable();
             DataParameters prmCompare = new DataParameters();
             Dictionary<string, DataType> nomiCampi = GetListaCampiNCPAnagraficaLottiMatricole(lotti);
@@ -1770,7 +1770,7 @@ namespace Pellarex.Produzione
                         if (val == null)
                         {
                             var det = nomiCampi.FirstOrDefault(a => a.Key == col.ColumnName);
-                            if (det.Key != null && det.Value == DataType.DateTime)
+                            if (det.Key != null && det.Value == DataType.Date)
                             {
                                 val = DBHelper.NullDateValue;
                             }
@@ -1798,8 +1798,8 @@ namespace Pellarex.Produzione
 
                 DataParameters prm = new DataParameters();
 
-                prm.Add(new DataParameter("IdLotto", DataType.Integer, rigaDettaglioMovimentazione.IdLotto));
-                prm.Add(new DataParameter("IdMatricola", DataType.Integer, rigaDettaglioMovimentazione.IdMatricola));
+                prm.Add(new DataParameter("IdLotto", DataType.Int, rigaDettaglioMovimentazione.IdLotto));
+                prm.Add(new DataParameter("IdMatricola", DataType.Int, rigaDettaglioMovimentazione.IdMatricola));
                 prm.Add(new DataParameter("AttributoText1", DataType.String, rigaDettaglioMovimentazione.AttributoText1));
                 prm.Add(new DataParameter("AttributoText2", DataType.String, rigaDettaglioMovimentazione.AttributoText2));
                 prm.Add(new DataParameter("AttributoText3", DataType.String, rigaDettaglioMovimentazione.AttributoText3));
@@ -1810,16 +1810,16 @@ namespace Pellarex.Produzione
                 prm.Add(new DataParameter("AttributoText8", DataType.String, rigaDettaglioMovimentazione.AttributoText8));
                 prm.Add(new DataParameter("AttributoText9", DataType.String, rigaDettaglioMovimentazione.AttributoText9));
                 prm.Add(new DataParameter("AttributoText10", DataType.String, rigaDettaglioMovimentazione.AttributoText10));
-                prm.Add(new DataParameter("AttributoNum1", DataType.Money, rigaDettaglioMovimentazione.AttributoNum1));
-                prm.Add(new DataParameter("AttributoNum2", DataType.Money, rigaDettaglioMovimentazione.AttributoNum2));
-                prm.Add(new DataParameter("AttributoNum3", DataType.Money, rigaDettaglioMovimentazione.AttributoNum3));
-                prm.Add(new DataParameter("AttributoNum4", DataType.Money, rigaDettaglioMovimentazione.AttributoNum4));
-                prm.Add(new DataParameter("AttributoNum5", DataType.Money, rigaDettaglioMovimentazione.AttributoNum5));
-                prm.Add(new DataParameter("AttributoDate1", DataType.DateTime, rigaDettaglioMovimentazione.AttributoDate1));
-                prm.Add(new DataParameter("AttributoDate2", DataType.DateTime, rigaDettaglioMovimentazione.AttributoDate2));
-                prm.Add(new DataParameter("AttributoDate3", DataType.DateTime, rigaDettaglioMovimentazione.AttributoDate3));
-                prm.Add(new DataParameter("AttributoDate4", DataType.DateTime, rigaDettaglioMovimentazione.AttributoDate4));
-                prm.Add(new DataParameter("AttributoDate5", DataType.DateTime, rigaDettaglioMovimentazione.AttributoDate5));
+                prm.Add(new DataParameter("AttributoNum1", DataType.Decimal, rigaDettaglioMovimentazione.AttributoNum1));
+                prm.Add(new DataParameter("AttributoNum2", DataType.Decimal, rigaDettaglioMovimentazione.AttributoNum2));
+                prm.Add(new DataParameter("AttributoNum3", DataType.Decimal, rigaDettaglioMovimentazione.AttributoNum3));
+                prm.Add(new DataParameter("AttributoNum4", DataType.Decimal, rigaDettaglioMovimentazione.AttributoNum4));
+                prm.Add(new DataParameter("AttributoNum5", DataType.Decimal, rigaDettaglioMovimentazione.AttributoNum5));
+                prm.Add(new DataParameter("AttributoDate1", DataType.Date, rigaDettaglioMovimentazione.AttributoDate1));
+                prm.Add(new DataParameter("AttributoDate2", DataType.Date, rigaDettaglioMovimentazione.AttributoDate2));
+                prm.Add(new DataParameter("AttributoDate3", DataType.Date, rigaDettaglioMovimentazione.AttributoDate3));
+                prm.Add(new DataParameter("AttributoDate4", DataType.Date, rigaDettaglioMovimentazione.AttributoDate4));
+                prm.Add(new DataParameter("AttributoDate5", DataType.Date, rigaDettaglioMovimentazione.AttributoDate5));
                 prm.Add(new DataParameter("AttributoBool1", DataType.Boolean, rigaDettaglioMovimentazione.AttributoBool1));
                 prm.Add(new DataParameter("AttributoBool2", DataType.Boolean, rigaDettaglioMovimentazione.AttributoBool2));
                 prm.Add(new DataParameter("AttributoBool3", DataType.Boolean, rigaDettaglioMovimentazione.AttributoBool3));
@@ -1933,7 +1933,7 @@ namespace Pellarex.Produzione
                     }
 
                     prm = new DataParameters();
-                    prm.Add(new DataParameter("IdLotto", DataType.Integer, rigaDettaglio.IdLotto));
+                    prm.Add(new DataParameter("IdLotto", DataType.Int, rigaDettaglio.IdLotto));
 
                     strb = new StringBuilder();
                     strb.Append("SELECT UtenteInserimento, DataInserimento, Riferimento FROM MAGAnagraficaLotti WHERE IdLotto = @IdLotto");
@@ -1965,23 +1965,23 @@ namespace Pellarex.Produzione
                     prm.Add(new DataParameter("Articolo", DataType.String, articolo));
                     prm.Add(new DataParameter("Lotto", DataType.String, rigaDettaglio.Lotto));
                     prm.Add(new DataParameter("Descrizione", DataType.String, descrizioneApp));
-                    prm.Add(new DataParameter("IdAnagrafica", DataType.Integer, idFornitore));
+                    prm.Add(new DataParameter("IdAnagrafica", DataType.Int, idFornitore));
                     prm.Add(new DataParameter("Riferimento", DataType.String, riferimento));
                     prm.Add(new DataParameter("UtenteInserimento", DataType.String, utenteInserimento));
-                    prm.Add(new DataParameter("DataInserimento", DataType.DateTime, dataInserimento));
-                    prm.Add(new DataParameter("DataCarico", DataType.DateTime, dataCaricoApp));
-                    prm.Add(new DataParameter("DataScadenza", DataType.DateTime, rigaDettaglio.DataScadenza));
-                    prm.Add(new DataParameter("DataProduzione", DataType.DateTime, rigaDettaglio.DataProduzione));
+                    prm.Add(new DataParameter("DataInserimento", DataType.Date, dataInserimento));
+                    prm.Add(new DataParameter("DataCarico", DataType.Date, dataCaricoApp));
+                    prm.Add(new DataParameter("DataScadenza", DataType.Date, rigaDettaglio.DataScadenza));
+                    prm.Add(new DataParameter("DataProduzione", DataType.Date, rigaDettaglio.DataProduzione));
 
                     // A year of 0 or 1 counts as unset. The year then comes from the load date, or
                     // from the insertion date when there is no load date.
                     if (rigaDettaglio.Anno == 0 || rigaDettaglio.Anno == 1)
                     {
-                        prm.Add(new DataParameter("Anno", DataType.Integer, !DBHelper.IsNullDate(dataCaricoApp) ? dataCaricoApp.Year : dataInserimento.Year));
+                        prm.Add(new DataParameter("Anno", DataType.Int, !DBHelper.IsNullDate(dataCaricoApp) ? dataCaricoApp.Year : dataInserimento.Year));
                     }
                     else
                     {
-                        prm.Add(new DataParameter("Anno", DataType.Integer, rigaDettaglio.Anno));
+                        prm.Add(new DataParameter("Anno", DataType.Int, rigaDettaglio.Anno));
                     }
 
                     DataParameters prmCompare = GetParametersCampiNCPAnagraficaLottiMatricole(true, rigaDettaglio.IdLotto);
@@ -2105,7 +2105,7 @@ namespace Pellarex.Produzione
 
                     prm = new DataParameters();
 
-                    prm.Add(new DataParameter("IdMatricola", DataType.Integer, rigaDettaglio.IdMatricola));
+                    prm.Add(new DataParameter("IdMatricola", DataType.Int, rigaDettaglio.IdMatricola));
 
                     strb = new StringBuilder();
                     strb.Append("SELECT UtenteInserimento, DataInserimento, Riferimento  FROM MAGAnagraficaMatricole WHERE IdMatricola = @IdMatricola");
@@ -2136,12 +2136,12 @@ namespace Pellarex.Produzione
                     prm.Add(new DataParameter("IdAnagrafica", DataType.String, idFornitore));
                     prm.Add(new DataParameter("Riferimento", DataType.String, riferimento));
                     prm.Add(new DataParameter("UtenteInserimento", DataType.String, utenteInserimento));
-                    prm.Add(new DataParameter("DataInserimento", DataType.DateTime, dataInserimento));
-                    prm.Add(new DataParameter("DataCarico", DataType.DateTime, dataCaricoApp));
-                    prm.Add(new DataParameter("DataScadenza", DataType.DateTime, rigaDettaglio.DataScadenza));
-                    prm.Add(new DataParameter("DataProduzione", DataType.DateTime, rigaDettaglio.DataProduzione));
+                    prm.Add(new DataParameter("DataInserimento", DataType.Date, dataInserimento));
+                    prm.Add(new DataParameter("DataCarico", DataType.Date, dataCaricoApp));
+                    prm.Add(new DataParameter("DataScadenza", DataType.Date, rigaDettaglio.DataScadenza));
+                    prm.Add(new DataParameter("DataProduzione", DataType.Date, rigaDettaglio.DataProduzione));
                     // If no load date is proposed, this is the year of the null-date value.
-                    prm.Add(new DataParameter("Anno", DataType.Integer, dataCaricoApp.Year));
+                    prm.Add(new DataParameter("Anno", DataType.Int, dataCaricoApp.Year));
 
                     DataParameters prmCompare = GetParametersCampiNCPAnagraficaLottiMatricole(false, rigaDettaglio.IdMatricola);
 
@@ -2216,7 +2216,7 @@ namespace Pellarex.Produzione
 
         private void UpdateDettaglioEvasione(DataDB db)
         {
-            if (Entity.EntityState == CardEntityState.New ||
+            if (Entity.EntityState == CardEntityState.Added ||
                 Entity.EntityState == CardEntityState.Modified)
             {
                 // Every evasion row that is not deleted is forced to Modified, so ExecuteUpdate
@@ -2240,7 +2240,7 @@ namespace Pellarex.Produzione
             StringBuilder strb = new StringBuilder();
             DataParameters param = new DataParameters();
 
-            param.Add(new DataParameter("@IdFeedback", DataType.Integer, Entity.IdFeedback));
+            param.Add(new DataParameter("@IdFeedback", DataType.Int, Entity.IdFeedback));
 
             ParametriAzienda parametriAzienda = AlbeTorCommon.GetParametriAzienda(AlbeTor);
 

@@ -54,7 +54,7 @@ namespace Pellarex.Produzione
             // runs no check.
             if (this.mEntity.CurrentState == "Selezione")
             {
-                if (operation == WizardOperation.NextState || operation == WizardOperation.EndState)
+                if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
                 {
                     this.CheckSelezione(messageList);
                 }
@@ -623,7 +623,7 @@ namespace Pellarex.Produzione
             commandTextSlave.AppendFormat("SELECT CAST(0 As Integer) AS IdDocLink, CAST(0 As Integer) AS IdErrore, REPLICATE(100, '') AS Errore, CAST(0 As Integer) AS TipoErrore ");
             commandTextSlave.AppendFormat("INTO {0} WHERE 0 = 1 ", TempTablePlaceHolder);
 
-            PropertyRelation propertyRelation = new PropertyRelation("IdDocLink", "IdDocLink", DataType.Int32);
+            PropertyRelation propertyRelation = new PropertyRelation("IdDocLink", "IdDocLink", DataType.Int);
 
             return this.CreateTempTable1N<TestaEsitoNegativoAvanzamentoFasi, RigaEsitoNegativoAvanzamentoFasi>("EsitoNegativo", commandTextMaster.ToString(), null, commandTextSlave.ToString(), null, propertyRelation, false);
         }
@@ -634,10 +634,10 @@ namespace Pellarex.Produzione
             DataParameters dataParameters = new DataParameters();
             DataDB dbScrittura = DataDBFactory.DBCreate();
 
-            dataParameters.Add(new DataParameter("IdFeedback", DataType.Int32, idFeedback));
-            dataParameters.Add(new DataParameter("IdDocLink", DataType.Int32, rigaFase.IdDocumentoLink));
+            dataParameters.Add(new DataParameter("IdFeedback", DataType.Int, idFeedback));
+            dataParameters.Add(new DataParameter("IdDocLink", DataType.Int, rigaFase.IdDocumentoLink));
             dataParameters.Add(new DataParameter("NumeroDocumento", DataType.String, rigaFase.NumeroDocumento));
-            dataParameters.Add(new DataParameter("DataRegistrazione", DataType.DateTime, rigaFase.DataRegistrazione));
+            dataParameters.Add(new DataParameter("DataRegistrazione", DataType.Date, rigaFase.DataRegistrazione));
             dataParameters.Add(new DataParameter("Prodotto", DataType.String, rigaFase.ProdottoFinito));
             dataParameters.Add(new DataParameter("Fase", DataType.String, rigaFase.Fase));
             dataParameters.Add(new DataParameter("Descrizione", DataType.String, rigaFase.Descrizione));
@@ -669,7 +669,7 @@ namespace Pellarex.Produzione
             commandTextMaster.AppendFormat("INSERT INTO {0} ({1}) VALUES ({2})", esitoNegativo.Master.TableName, sbFields, sbValues);
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@IdDocLink", DataType.Int32, rigaFase.IdDocumentoLink));
+            dataParameters.Add(new DataParameter("@IdDocLink", DataType.Int, rigaFase.IdDocumentoLink));
             dataParameters.Add(new DataParameter("@Descrizione", DataType.String, "Errore nell'avanzamento."));
 
             dbScrittura.ExecuteCommand(commandTextMaster.ToString(), dataParameters);
@@ -680,11 +680,11 @@ namespace Pellarex.Produzione
             foreach (MessageItem item in messageList)
             {
                 dataParameters = new DataParameters();
-                dataParameters.Add(new DataParameter("@IdDocLink", DataType.Int32, rigaFase.IdDocumentoLink));
-                dataParameters.Add(new DataParameter("@IdErrore", DataType.Int32, ++nIdErrore));
+                dataParameters.Add(new DataParameter("@IdDocLink", DataType.Int, rigaFase.IdDocumentoLink));
+                dataParameters.Add(new DataParameter("@IdErrore", DataType.Int, ++nIdErrore));
                 dataParameters.Add(new DataParameter("@Errore", DataType.String, item.Text));
                 // The message type is stored as its numeric enum value.
-                dataParameters.Add(new DataParameter("@TipoErrore", DataType.Int32, Convert.ToInt16(item.Type)));
+                dataParameters.Add(new DataParameter("@TipoErrore", DataType.Int, Convert.ToInt16(item.Type)));
 
                 dbScrittura.ExecuteCommand(commandTextSlave.ToString(), dataParameters);
             }

@@ -118,7 +118,7 @@ namespace Pellarex.Produzione
         {
             var lDataDB = DataDBFactory.DBCreate();
             var lParams = new DataParameters();
-            lParams.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdDoc));
+            lParams.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDoc));
 
             // IdDoc 0 with type 93 gives this production-order row no parent; it sits at level -1.
             string lCommand = @"SELECT   0 As IdDoc, 93 As TipoDocumento, 0 As Livello, t.IdDoc As IdDocLink, 
@@ -148,7 +148,7 @@ namespace Pellarex.Produzione
         {
             var lDataDB = DataDBFactory.DBCreate();
             var lParams = new DataParameters();
-            lParams.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdDoc));
+            lParams.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDoc));
 
             // Each delivery note, at level -1, points to its work order through
             // IdDocOrdineLavorazioneLink with parent type 17.
@@ -169,7 +169,7 @@ namespace Pellarex.Produzione
         {
             var lDataDB = DataDBFactory.DBCreate();
             var lParams = new DataParameters();
-            lParams.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdDoc));
+            lParams.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDoc));
 
             // Each work order, at level -2, points to the phase-progress row's IdDocLink with
             // parent type 93.
@@ -189,7 +189,7 @@ namespace Pellarex.Produzione
         protected override List<RecordNavigazioneDocumenti> AggiungiDocumentoCorrente(int idDoc)
         {
             var lParams = new DataParameters();
-            lParams.Add(new DataParameter("IdDoc", DataType.Integer, idDoc));
+            lParams.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
 
             // One row per PRDDocAvanzamentoFasi row with this IdFeedback. The number is blank, and
             // the description comes from type 94 whatever the row holds.
@@ -205,7 +205,7 @@ namespace Pellarex.Produzione
         {
             var lDataDB = DataDBFactory.DBCreate();
             var lParams = new DataParameters();
-            lParams.Add(new DataParameter("@IdFeedback", DataType.Integer, idFeedback));
+            lParams.Add(new DataParameter("@IdFeedback", DataType.Int, idFeedback));
 
             // string.Format inserts only fixed constants; the record id still goes through the
             // @IdFeedback parameter. Reports become level 1 rows under the feedback.

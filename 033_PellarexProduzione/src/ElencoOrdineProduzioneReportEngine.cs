@@ -50,7 +50,7 @@ namespace Pellarex.Produzione
                 // Da, A order. If only one end is set, no date condition is added, yet the header
                 // still prints that end.
                 DateTime[] values = new DateTime[] { Entity.DataRegistrazioneDa, Entity.DataRegistrazioneA };
-                parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "PRDDocTeste", DataType.DATETIME, Operator.IN, values));
+                parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "PRDDocTeste", DataType.Date, Operator.In, values));
             }
 
             UtilityGestionaleDataLayer udl = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
@@ -58,32 +58,32 @@ namespace Pellarex.Produzione
             // Finished products match PRDDocTeste.CodArt under the parameter name CodArt.
             List<string> lstCodice = udl.CodBetween(Entity.ProdottoFinitoDa, Entity.ProdottoFinitoA, EntityHelper.GetStringLenFromAttribute(Entity, "ProdottoFinitoDa"), false, "MAGAnagraficaArticoli", "CodArt");
             if (lstCodice.Count > 0)
-                parameters.Add(new DataParameter("CodArt", "CodArt", "PRDDocTeste", DataType.STRING, Operator.IN, lstCodice));
+                parameters.Add(new DataParameter("CodArt", "CodArt", "PRDDocTeste", DataType.String, Operator.In, lstCodice));
             
             // Order numbers are resolved against PRDDocTeste.NumeroDocumento instead of the
             // article master.
             List<string> lstCodiceDoc = udl.CodBetween(Entity.NumeroDocumentoDa, Entity.NumeroDocumentoA, EntityHelper.GetStringLenFromAttribute(Entity, "NumeroDocumentoDa"), false, "PRDDocTeste", "NumeroDocumento");
             if (lstCodiceDoc.Count > 0)
-                parameters.Add(new DataParameter("NumeroDocumento", "NumeroDocumento", "PRDDocTeste", DataType.STRING, Operator.IN, lstCodiceDoc));
+                parameters.Add(new DataParameter("NumeroDocumento", "NumeroDocumento", "PRDDocTeste", DataType.String, Operator.In, lstCodiceDoc));
 
             // The enum is cast to Int32 to match the INT32 parameter type.
             if (Entity.StatoOrdine != (StatoChiusuraDocumentoReport)(-1))
-                parameters.Add(new DataParameter("StatoOrdine", "StatoOrdine", "PRDDocTeste", DataType.INT32, Operator.EQUAL, (Int32)Entity.StatoOrdine));
+                parameters.Add(new DataParameter("StatoOrdine", "StatoOrdine", "PRDDocTeste", DataType.Int, Operator.Equal, (Int32)Entity.StatoOrdine));
 
             /*RIGHE*/
             List<string> lstArticoli = udl.CodBetween(Entity.ArticoloDa, Entity.ArticoloA, EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa"), false, "MAGAnagraficaArticoli", "CodArt");
             // Line articles match PRDDocRighe.CodArt and also use the parameter name CodArt, like
             // the header filter, but on the lines table.
             if (lstArticoli.Count > 0)
-                parameters.Add(new DataParameter("CodArt", "CodArt", "PRDDocRighe", DataType.STRING, Operator.IN, lstArticoli));
+                parameters.Add(new DataParameter("CodArt", "CodArt", "PRDDocRighe", DataType.String, Operator.In, lstArticoli));
 
             // For PrelievoMateriali, 1 keeps orders with PrelievoWIP set and 2 keeps orders
             // without it. Any other value adds no condition.
             if (Entity.PrelievoMateriali == 1)
-                parameters.Add(new DataParameter("PrelievoMateriali", "PrelievoWIP", "PRDDocTeste", DataType.BOOLEAN, Operator.EQUAL, true));
+                parameters.Add(new DataParameter("PrelievoMateriali", "PrelievoWIP", "PRDDocTeste", DataType.Boolean, Operator.Equal, true));
 
             if (Entity.PrelievoMateriali == 2)
-                parameters.Add(new DataParameter("PrelievoMateriali", "PrelievoWIP", "PRDDocTeste", DataType.BOOLEAN, Operator.EQUAL, false));
+                parameters.Add(new DataParameter("PrelievoMateriali", "PrelievoWIP", "PRDDocTeste", DataType.Boolean, Operator.Equal, false));
 
             return parameters;
         }

@@ -47,20 +47,20 @@ namespace Pellarex.Produzione
             if (!DBHelper.IsNullDate(Entity.DataRegistrazioneDa) && !DBHelper.IsNullDate(Entity.DataRegistrazioneA))
             {
                 DateTime[] pers = { Entity.DataRegistrazioneDa, Entity.DataRegistrazioneA };
-                parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "PRDDocTeste", (int)DataType.DateTime, (int)Operator.DateBetweenEqual, pers));
+                parameters.Add(new DataParameter("DataRegistrazione", "DataRegistrazione", "PRDDocTeste", (int)DataType.Date, (int)Operator.Between, pers));
             }
 
             if (!DBHelper.IsNullDate(Entity.DataPresuntaConsegnaDa) && !DBHelper.IsNullDate(Entity.DataPresuntaConsegnaA))
             {
                 DateTime[] pers = { Entity.DataPresuntaConsegnaDa, Entity.DataPresuntaConsegnaA };
-                parameters.Add(new DataParameter("DataPresuntaConsegna", "DataPresConsegna", "PRDDocTeste", (int)DataType.DateTime, (int)Operator.DateBetweenEqual, pers));
+                parameters.Add(new DataParameter("DataPresuntaConsegna", "DataPresConsegna", "PRDDocTeste", (int)DataType.Date, (int)Operator.Between, pers));
 
             }
             // An empty list adds no order filter, so every order number is kept.
             List<string> nrOrdineInPeriodo = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.NrOrdineDa, Entity.NrOrdineA, EstroAF.EntityHelper.GetStringLenFromAttribute(Entity, "NrOrdineDa"), false, "PRDDocTeste", "NumeroDocumento");
             if (nrOrdineInPeriodo.Count > 0)
             {
-                parameters.Add(new DataParameter("NrOrdine", "NumeroDocumento", "PRDDocTeste", (int)DataType.String, (int)Operator.DateBetweenEqual, nrOrdineInPeriodo));
+                parameters.Add(new DataParameter("NrOrdine", "NumeroDocumento", "PRDDocTeste", (int)DataType.String, (int)Operator.Between, nrOrdineInPeriodo));
             }
 
             // The three-state default covers the two combinations none of the branches below

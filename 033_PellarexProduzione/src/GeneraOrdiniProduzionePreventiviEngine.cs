@@ -152,8 +152,8 @@ namespace Pellarex.Produzione
             // result holds the lower bound at index 0 and the upper bound at index 1.
             if (range.Count > 0)
             {
-                mParameters.Add(new DataParameter("@ArticoloDa", DataType.Text, range[0]));
-                mParameters.Add(new DataParameter("@ArticoloA", DataType.Text, range[1]));
+                mParameters.Add(new DataParameter("@ArticoloDa", DataType.String, range[0]));
+                mParameters.Add(new DataParameter("@ArticoloA", DataType.String, range[1]));
             }
             // Numero Preventivo
             range = dal.CodBetween(Entity.NumeroPreventivoDa, Entity.NumeroPreventivoA, Entity.GetStringLenFromAttribute("NumeroPreventivoDa"), true, "ANAPreventiviCommessa", "NumeroPreventivo");
@@ -161,12 +161,12 @@ namespace Pellarex.Produzione
             // quote-number parameter is passed.
             if (range.Count > 0)
             {
-                mParameters.Add(new DataParameter("@NumeroPreventivoDa", DataType.Text, range[0]));
-                mParameters.Add(new DataParameter("@NumeroPreventivoA", DataType.Text, range[1]));
+                mParameters.Add(new DataParameter("@NumeroPreventivoDa", DataType.String, range[0]));
+                mParameters.Add(new DataParameter("@NumeroPreventivoA", DataType.String, range[1]));
             }
 
             // Creo la tabella temporanea
-            PropertyRelation pr = new PropertyRelation("IdPreventivo", "IdPreventivo", DataType.Numeric);
+            PropertyRelation pr = new PropertyRelation("IdPreventivo", "IdPreventivo", DataType.Decimal);
             // Master quote rows and their slave rows are linked on IdPreventivo. Selection and
             // generation both read these two tables.
             TempTable1N tempTable = CreateTempTable1NSP<RigaDocumentoSelezioniPreventiviMaster, RigaDocumentoSelezioniPFSlave>("Selezione", "ANAGeneraOrdiniProduzionePreventivi", mParameters, pr, "NumeroPreventivo", "NrRiga");
@@ -314,11 +314,11 @@ namespace Pellarex.Produzione
 
                     //Creo i parametri specifici di riparto e tipo movimentazione
                     DataParameters parametri = new DataParameters();
-                    parametri.Add(new DataParameter("TipoMovMat", DataType.Numeric, TipoMovimentoAnalitico.MateriaPrima));
-                    parametri.Add(new DataParameter("TipoRipartizione", DataType.Numeric, TipoRipartoAnalitico.Tutte));
-                    parametri.Add(new DataParameter("TipoMovLavInt", DataType.Numeric, TipoMovimentoAnalitico.LavorazioniInterne));
-                    parametri.Add(new DataParameter("TipoMovLavEst", DataType.Numeric, TipoMovimentoAnalitico.LavorazioniEsterne));
-                    parametri.Add(new DataParameter("TipoMovMan", DataType.Numeric, TipoMovimentoAnalitico.Manodopera));
+                    parametri.Add(new DataParameter("TipoMovMat", DataType.Decimal, TipoMovimentoAnalitico.MateriaPrima));
+                    parametri.Add(new DataParameter("TipoRipartizione", DataType.Decimal, TipoRipartoAnalitico.Tutte));
+                    parametri.Add(new DataParameter("TipoMovLavInt", DataType.Decimal, TipoMovimentoAnalitico.LavorazioniInterne));
+                    parametri.Add(new DataParameter("TipoMovLavEst", DataType.Decimal, TipoMovimentoAnalitico.LavorazioniEsterne));
+                    parametri.Add(new DataParameter("TipoMovMan", DataType.Decimal, TipoMovimentoAnalitico.Manodopera));
 
                     //Ricerco le righe di movimentazione per il preventivo selezionato
                     sql.Clear();
@@ -489,7 +489,7 @@ namespace Pellarex.Produzione
             sqlSlave.AppendFormat("SELECT CAST('' As Varchar(255)) AS RelationInfoErrori, CAST(0 As Integer) AS IdErrore, REPLICATE(100, '') AS Errore, CAST(0 As Integer) AS TipoErrore ");
             sqlSlave.AppendFormat("INTO {0} WHERE 0 = 1 ", TempTablePlaceHolder);
             //Creo la struttura
-            PropertyRelation prEsitoNegativo = new PropertyRelation("RelationInfoErrori", "RelationInfoErrori", DataType.Text);
+            PropertyRelation prEsitoNegativo = new PropertyRelation("RelationInfoErrori", "RelationInfoErrori", DataType.String);
 
             return CreateTempTable1N<TestaEsitoNegativoGenerazioneOrdiniProduzionePreventivi, RigaEsitoNegativoGenerazioneOrdiniProduzionePreventivi>("EsitoNegativo", sqlMaster.ToString(), null, sqlSlave.ToString(), null, prEsitoNegativo, false);
         }
@@ -542,7 +542,7 @@ namespace Pellarex.Produzione
 
             // Only rows of the same quote that are selected and have a positive quantity count.
             sql.AppendFormat("SELECT Qta FROM {0} Selezione WHERE Selezione.IsSelected <> 0 AND IdPreventivo = @IdPreventivo AND Qta > 0 ", Entity.Selezione.Slave.TableName);
-            db.ExecuteRead(groupBy, sql.ToString(), new DataParameter("IdPreventivo", DataType.Numeric, rigaPF.IdPreventivo));
+            db.ExecuteRead(groupBy, sql.ToString(), new DataParameter("IdPreventivo", DataType.Decimal, rigaPF.IdPreventivo));
 
             return (groupBy.Rows.Count > 0);
         }
@@ -562,11 +562,11 @@ namespace Pellarex.Produzione
             ProdottiArticoli caricoArticoli = AlbeTorCommon.GetProdottiArticoli(this.AlbeTor, ordineProduzioneEntity.ProdottoFinito);
 
             //Aggiungo il documento appena generato all'esito per visualizzarlo in griglia
-            param.Add(new DataParameter("IdDoc", DataType.Numeric, ordineProduzioneEntity.IdDocumento));
-            param.Add(new DataParameter("NumeroDocumento", DataType.Text, ordineProduzioneEntity.NumeroDocumento));
+            param.Add(new DataParameter("IdDoc", DataType.Decimal, ordineProduzioneEntity.IdDocumento));
+            param.Add(new DataParameter("NumeroDocumento", DataType.String, ordineProduzioneEntity.NumeroDocumento));
             param.Add(new DataParameter("DataPresuntaConsegna", DataType.Date, ordineProduzioneEntity.DataPresuntaConsegna));
-            param.Add(new DataParameter("CodArt", DataType.Text, ordineProduzioneEntity.ProdottoFinito));
-            param.Add(new DataParameter("Descrizione", DataType.Text, caricoArticoli.Descrizione));
+            param.Add(new DataParameter("CodArt", DataType.String, ordineProduzioneEntity.ProdottoFinito));
+            param.Add(new DataParameter("Descrizione", DataType.String, caricoArticoli.Descrizione));
             param.Add(new DataParameter("QtaDaProdurre", DataType.Decimal, ordineProduzioneEntity.QuantitaDaProdurre));
 
             sql.Clear();
@@ -600,10 +600,10 @@ namespace Pellarex.Produzione
             sqlInsert.AppendFormat("INSERT INTO {0} ({1}) VALUES ({2})", esitoNegativo.Master.TableName, sqlColonne, sqlValori);
 
             DataParameters paramHeader = new DataParameters();
-            paramHeader.Add(new DataParameter("@RelationInfoErrori", DataType.Text, relInfoErrori));
-            paramHeader.Add(new DataParameter("@CodArt", DataType.Text, rigaProdottoFinito.Articolo));
+            paramHeader.Add(new DataParameter("@RelationInfoErrori", DataType.String, relInfoErrori));
+            paramHeader.Add(new DataParameter("@CodArt", DataType.String, rigaProdottoFinito.Articolo));
             paramHeader.Add(new DataParameter("QtaDaProdurre", DataType.Decimal, rigaProdottoFinito.QuantitaDaProdurre));
-            paramHeader.Add(new DataParameter("@Descrizione", DataType.Text, "Errore nella generazione."));
+            paramHeader.Add(new DataParameter("@Descrizione", DataType.String, "Errore nella generazione."));
             db.ExecuteCommand(sqlInsert.ToString(), paramHeader);
 
             //Scrivo ogni singolo record di errore sulla tabella
@@ -614,17 +614,17 @@ namespace Pellarex.Produzione
             foreach (MessageItem message in messageList)
             {
                 paramSlave = new DataParameters();
-                paramSlave.Add(new DataParameter("@RelationInfoErrori", DataType.Text, relInfoErrori));
+                paramSlave.Add(new DataParameter("@RelationInfoErrori", DataType.String, relInfoErrori));
                 // Error ids restart from 1 for each order, in list order.
-                paramSlave.Add(new DataParameter("@IdErrore", DataType.Numeric, ++count));
+                paramSlave.Add(new DataParameter("@IdErrore", DataType.Decimal, ++count));
                 string text = message.Text;
                 // The quote number is prepended to the stock-unload message so the grid shows
                 // which quote lacks material.
                 if (text.Contains("Non è stato possibile scaricare automaticamente"))
                     text = text.Insert(0, "Il materiale del Preventivo " + rigaProdottoFinito.NumeroDocumento + " non è disponibile. ");
-                paramSlave.Add(new DataParameter("@Errore", DataType.Text, text));
+                paramSlave.Add(new DataParameter("@Errore", DataType.String, text));
                 // The message type is stored as a number in TipoErrore.
-                paramSlave.Add(new DataParameter("@TipoErrore", DataType.Numeric, Convert.ToInt16(message.Type)));
+                paramSlave.Add(new DataParameter("@TipoErrore", DataType.Decimal, Convert.ToInt16(message.Type)));
                 db.ExecuteCommand(sqlInsertSlave.ToString(), paramSlave);
             }
         }

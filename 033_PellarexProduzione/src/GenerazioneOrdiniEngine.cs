@@ -102,7 +102,7 @@ namespace Pellarex.Produzione
             if (Entity.CurrentState == "Selezione")
             {
                 // The selection is required only when moving forward, not when going back.
-                if (operation == WizardOperation.GoNext || operation == WizardOperation.GoLast)
+                if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
                 {
                     CheckRigheSelezionate(Entity, messageList);
                 }
@@ -153,7 +153,7 @@ namespace Pellarex.Produzione
                     dataParameters.Add(new DataParameter("@NewQta", DataType.Decimal, Entity.RigaMasterModificata.NewQta));
                     // A quantity of zero deselects the row and everything beneath it; any other
                     // value selects them.
-                    dataParameters.Add(new DataParameter("@IsSelected", DataType.Bool, Entity.RigaMasterModificata.NewQta != 0));
+                    dataParameters.Add(new DataParameter("@IsSelected", DataType.Boolean, Entity.RigaMasterModificata.NewQta != 0));
 
                     sql.Clear();
                     sql.Append("UPDATE SelezioneMaster ");
@@ -203,7 +203,7 @@ namespace Pellarex.Produzione
                     #region Aggiorna tutte le subordinate quando si seleziona/deseleziona una riga in Master_Slave
 
                     dataParameters.Add(new DataParameter("@NumeroDistinta", DataType.Int, Entity.RigaMasterModificata.NumeroDistinta));
-                    dataParameters.Add(new DataParameter("@IsSelected", DataType.Bool, Entity.RigaMasterModificata.IsSelected == TempTableColumnIsSelected.Selezionato));
+                    dataParameters.Add(new DataParameter("@IsSelected", DataType.Boolean, Entity.RigaMasterModificata.IsSelected == TempTableColumnIsSelected.Selected));
 
                     sql.Clear();
                     sql.Append("UPDATE SelezioneMaster ");
@@ -232,7 +232,7 @@ namespace Pellarex.Produzione
                     #region Aggiorna tutte le righe quando si seleziona/deseleziona mediante Header
 
                     // A header tick applies to every row of both tables, with no filter.
-                    dataParameters.Add(new DataParameter("@IsSelected", DataType.Bool, Entity.RigaMasterModificata.IsSelected == TempTableColumnIsSelected.Selezionato));
+                    dataParameters.Add(new DataParameter("@IsSelected", DataType.Boolean, Entity.RigaMasterModificata.IsSelected == TempTableColumnIsSelected.Selected));
 
                     sql.Clear();
                     sql.Append("UPDATE SelezioneMaster ");
@@ -290,7 +290,7 @@ namespace Pellarex.Produzione
 
                     dataParameters.Add(new DataParameter("@NumeroDistinta", DataType.Int, Entity.RigaSlaveModificata.NumeroDistinta));
                     dataParameters.Add(new DataParameter("@OrdNode", DataType.String, Entity.RigaSlaveModificata.OrdNode));
-                    dataParameters.Add(new DataParameter("@IsSelected", DataType.Bool, Entity.RigaSlaveModificata.IsSelected == TempTableColumnIsSelected.Selezionato));
+                    dataParameters.Add(new DataParameter("@IsSelected", DataType.Boolean, Entity.RigaSlaveModificata.IsSelected == TempTableColumnIsSelected.Selected));
 
                     sql.Clear();
                     sql.Append("UPDATE SelezioneMaster ");
@@ -466,7 +466,7 @@ namespace Pellarex.Produzione
                     engine = CreateEngine<OrdineProduzioneEngine>("OrdineProduzione");
                     engine.LinkedEngineName = "Ordine Produzione generato da Generazione Ordini";
                     entity = engine.ExecuteRead<OrdineProduzioneEntity>();
-                    entity.State = EntityState.Inserted;
+                    entity.State = EntityState.Added;
 
                     var documentiLink = new OrdineProduzioneDocumentiLink();
 

@@ -120,7 +120,7 @@ namespace Pellarex.Produzione
         protected virtual List<RecordNavigazioneDocumenti> LeggiDocumentiPrecedenti()
         {
             var lParams = new DataParameters();
-            lParams.Add(new DataParameter("IdDoc", DataType.Integer, Entity.IdDoc));
+            lParams.Add(new DataParameter("IdDoc", DataType.Int, Entity.IdDoc));
 
             string lCommand = @";WITH PrimoDocumento(TipoDocumentoLink, IdDocumentoLink, IdRigaLink, LivelloLink)
                                     AS(
@@ -169,7 +169,7 @@ namespace Pellarex.Produzione
         {
             var lDataDB = DataDBFactory.DBCreate();
             var lParams = new DataParameters();
-            lParams.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdDoc));
+            lParams.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDoc));
 
             // Each production order becomes a level 1 row hanging from the schedule (type 96,
             // level 0). The join on PRDMPSRighe by CodArt yields one row for each schedule row
@@ -195,7 +195,7 @@ namespace Pellarex.Produzione
         protected override List<RecordNavigazioneDocumenti> AggiungiDocumentoCorrente(int idDoc)
         {
             var lParams = new DataParameters();
-            lParams.Add(new DataParameter("IdDoc", DataType.Integer, idDoc));
+            lParams.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
 
             string lCommand = @"SELECT t.IdMPS As IdDocLink, t.TipoDocumento As TipoDocumentoLink, r.IdRiga As IdRigaLink, t.NumeroMPS As NumeroDocumento, t.DataRegistrazione As DataDocumento, td.Colore, td.Descrizione, 0 As LivelloLink,
                                     ItemName = 'MPS'

@@ -97,7 +97,7 @@ namespace Pellarex.Produzione
             ImpostaDocumentoInModifica(false);
             base.ImpostaDocumentoDaTemplate_Entity();
             // A number is taken only for new orders that have an order class.
-            if (!String.IsNullOrWhiteSpace(Entity.ClasseOrdine) && Entity.EntityState == CardEntityState.New)
+            if (!String.IsNullOrWhiteSpace(Entity.ClasseOrdine) && Entity.EntityState == CardEntityState.Added)
             {
                 Entity.NumeroDocumento = GetNumeroDocumento(false);
             }
@@ -161,7 +161,7 @@ namespace Pellarex.Produzione
                     messageList.Add(new MessageItem("La quantità degli impegni associati supera la quantità da produrre, continuare?", -1, MessageType.Warning));
                 }
                 //In modifica, se gli impegni cliente collegati non sono modificabili, metto un messaggio di avviso.
-                if (Entity.EntityState == CardEntityState.Edit && !Entity.ImpegniClienteCollegatiModificabili)
+                if (Entity.EntityState == CardEntityState.Modified && !Entity.ImpegniClienteCollegatiModificabili)
                 {
                     messageList.Add(new MessageItem("Gli impegni cliente collegati non verranno modificati, continuare?", -1, MessageType.Warning));
                 }
@@ -267,7 +267,7 @@ namespace Pellarex.Produzione
                 {
                     foreach (var dettaglio in righeEvasione)
                     {
-                        dettaglio.State = EstroAF.EntityState.New;
+                        dettaglio.State = EstroAF.EntityState.Added;
                         dettaglio.IdDocumento = Entity.IdDocumento;
                         //Se c'è solo un dettaglio distinta
                         if (righeEvasione.Count() == 1)
@@ -316,7 +316,7 @@ namespace Pellarex.Produzione
             Entity.ForzaInCorso = Entity.OpzioniDocumento.ForzaStatoInCorso;
 
             //Se devo fare l'evasione lo faccio prima dell'update dove creo i dettagli evasione
-            if (!LinkedEngine && Entity.EntityState != CardEntityState.Delete)
+            if (!LinkedEngine && Entity.EntityState != CardEntityState.Deleted)
             {
                 // Skipped for linked-engine saves and for deletions.
                 AggiungiAnagraficaDettaglio(db,Entity.DettagliMovimentazioneTesta, Entity.ProdottoFinito, Entity.GestitoLotti,
@@ -361,7 +361,7 @@ namespace Pellarex.Produzione
 
 
             //se l'operazione è una modifica o una cancellazione allora faccio un update delle qta sulle righe dettaglio evasione
-            if (Entity.EntityState == CardEntityState.Edit || Entity.EntityState == CardEntityState.Delete)
+            if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Deleted)
             {
                 // Puts back the picked and produced quantities from the snapshot taken in
                 // DeletePreviousData. mDettaglioEvasioneProduzione is assigned only there, so that
@@ -390,7 +390,7 @@ namespace Pellarex.Produzione
             }
 
             // se sto inserendo o modificando
-            if (Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Edit)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
             {
                 // DeletePreviousData removes the header detail row (row 1, side 1) on every save,
                 // and it is re-inserted here with the current causale and deposit. The movement
@@ -422,8 +422,8 @@ namespace Pellarex.Produzione
                 //invece se il parametro è a true mantiene forzato lo stato.
                 DataParameters dp = new DataParameters();
                 dp.Add(new DataParameter("@idDoc", DataType.Int, Entity.IdDocumento));
-                dp.Add(new DataParameter("@forzaInCorso", DataType.Bool, Entity.OpzioniDocumento.ForzaStatoInCorso));
-                dp.Add(new DataParameter("@forzaChiusura", DataType.Bool, Entity.OpzioniDocumento.ForzaStatoChiuso));
+                dp.Add(new DataParameter("@forzaInCorso", DataType.Boolean, Entity.OpzioniDocumento.ForzaStatoInCorso));
+                dp.Add(new DataParameter("@forzaChiusura", DataType.Boolean, Entity.OpzioniDocumento.ForzaStatoChiuso));
                 // Runs after all details and links are written, so the totals it computes include
                 // them.
                 db.ExecuteStoredProc("PRDAggiornaStatoOrdine", dp);
@@ -441,7 +441,7 @@ namespace Pellarex.Produzione
         private void UpdateNumerazione(DataDB db)
         {
             //Nel caso di nuova emissione ricalcolo il prossimo numero se non ho modificato il numero manualmente
-            if (Entity.EntityState == CardEntityState.New && Entity.OpzioniDocumento.NumeraDocumento)
+            if (Entity.EntityState == CardEntityState.Added && Entity.OpzioniDocumento.NumeraDocumento)
             {
                 // A number typed by hand is kept; only an untouched number takes the next one in
                 // the series.
@@ -511,7 +511,7 @@ namespace Pellarex.Produzione
                 // When they are not modifiable, linked documents are touched only on deletion. The
                 // produced quantities on the joined ATTDocDettaglioEvasione and
                 // PRDMPSDettaglioEvasione rows are reset to 0, not reduced.
-                if (Entity.EntityState == EstroAF.CardEntityState.Delete)
+                if (Entity.EntityState == EstroAF.CardEntityState.Deleted)
                 {
                     StringBuilder strSql = new StringBuilder();
                     DataParameters parameters = new DataParameters();
@@ -556,7 +556,7 @@ namespace Pellarex.Produzione
             db.ExecuteCommand(strSqlDettagliTesta.ToString(), parametersDettagliTesta);
 
             //cancello gli oggetti collegati ma solo se sto cancellando il documento altrimenti mi cancella anche le righe
-            if (!LinkedEngine && Entity.EntityState == CardEntityState.Delete)
+            if (!LinkedEngine && Entity.EntityState == CardEntityState.Deleted)
             {
                 // Analytic movements created from phase progress documents are deleted first,
                 // because their join needs the PRDDocAvanzamentoFasi rows that are deleted next.
@@ -584,7 +584,7 @@ namespace Pellarex.Produzione
             }
             // Deleting the order also removes its link rows and the warehouse movement headers of
             // this document type.
-            if (Entity.EntityState == CardEntityState.Delete)
+            if (Entity.EntityState == CardEntityState.Deleted)
             {
                 //cancello le righe link
                 strSqlDettagliTesta.Clear();
@@ -601,7 +601,7 @@ namespace Pellarex.Produzione
             }
             // On edit, the link rows are removed and UpdateDocumentiLink writes back the ones to
             // keep.
-            if (Entity.EntityState == CardEntityState.Edit)
+            if (Entity.EntityState == CardEntityState.Modified)
             {
                 //cancello le righe link
                 strSqlDettagliTesta.Clear();
@@ -679,7 +679,7 @@ namespace Pellarex.Produzione
             Entity.ValorizzaConsuntivoFasi = parametriProduzione.ValorizzaConsuntivoFasi;
 
             // Numbering needs an order class; without one, NumeroDocumento stays as it is.
-            if (!String.IsNullOrWhiteSpace(Entity.ClasseOrdine) && Entity.EntityState == CardEntityState.New)
+            if (!String.IsNullOrWhiteSpace(Entity.ClasseOrdine) && Entity.EntityState == CardEntityState.Added)
             {
                 Entity.NumeroDocumento = GetNumeroDocumento(false);
             }
@@ -1357,7 +1357,7 @@ namespace Pellarex.Produzione
                             // numbered after the copied ones.
                             dettaglioMovimentazioneAlternativo.NrDettaglioMovimentazione = ++nrDettaglioMovimentazione;
                             dettaglioMovimentazioneAlternativo.FattoreConversione = conversione;
-                            dettaglioMovimentazioneAlternativo.State = EstroAF.EntityState.New;
+                            dettaglioMovimentazioneAlternativo.State = EstroAF.EntityState.Added;
                             rowsDettaglioMovimentazioneDocumentoCollegato.Add(dettaglioMovimentazioneAlternativo);
                         }
                     }
@@ -1371,7 +1371,7 @@ namespace Pellarex.Produzione
                         dettaglioMovimentazioneAlternativo.QtaDettaglioBase = qtaDettaglioBase;
                         dettaglioMovimentazioneAlternativo.NrDettaglioMovimentazione = ++nrDettaglioMovimentazione;
                         dettaglioMovimentazioneAlternativo.FattoreConversione = conversione;
-                        dettaglioMovimentazioneAlternativo.State = EstroAF.EntityState.New;
+                        dettaglioMovimentazioneAlternativo.State = EstroAF.EntityState.Added;
                         rowsDettaglioMovimentazioneDocumentoCollegato.Add(dettaglioMovimentazioneAlternativo);
                     }
 
@@ -1408,7 +1408,7 @@ namespace Pellarex.Produzione
                 // Only for an order already saved: each header evasione quantity becomes the
                 // produced quantity of the linked evasione row it points to. OrdProgrammato
                 // evasione tables keep this value in Qta and QtaBase rather than QtaProdotta.
-                if (Entity.EntityState != CardEntityState.New)
+                if (Entity.EntityState != CardEntityState.Added)
                 {
                     // se sto modificando imposto la QtaProdotta sui dettagli evasione
                     StringBuilder strSqlQty = new StringBuilder();
@@ -1566,16 +1566,16 @@ namespace Pellarex.Produzione
 
 
 
-                dettaglioMovimentazioneTesta.State = EstroAF.EntityState.New;
+                dettaglioMovimentazioneTesta.State = EstroAF.EntityState.Added;
                 db.ExecuteUpdate(dettaglioMovimentazioneTesta, "SELECT * FROM " + sTabellaMov);
 
                 //***EVASIONI
                 db.ExecuteUpdate(SetDettaglioEvasioneDocCollegato(dettaglioMovimentazioneTesta), "SELECT * FROM " + sTabellaEvasione);
 
-                rowsMovimentazioniVecchie.ForEach(a => { a.State = EstroAF.EntityState.New; a.NrDettaglioMovimentazione = nrDettaglioMovOrdine + 1; });
+                rowsMovimentazioniVecchie.ForEach(a => { a.State = EstroAF.EntityState.Added; a.NrDettaglioMovimentazione = nrDettaglioMovOrdine + 1; });
                 db.ExecuteUpdate(rowsMovimentazioniVecchie, "SELECT * FROM " + sTabellaMov);
 
-                rowsDettaglioEvasioneVecchi.ForEach(a => { a.State = EstroAF.EntityState.New; a.NrDettaglioMovimentazione = nrDettaglioMovOrdine + 1; });
+                rowsDettaglioEvasioneVecchi.ForEach(a => { a.State = EstroAF.EntityState.Added; a.NrDettaglioMovimentazione = nrDettaglioMovOrdine + 1; });
                 db.ExecuteUpdate(rowsDettaglioEvasioneVecchi, "SELECT * FROM " + sTabellaEvasione);
 
                 if (dettaglioEvasione != null)
@@ -1633,7 +1633,7 @@ namespace Pellarex.Produzione
                     // the side-1 replacement.
                     dettaglioMovimentazioneTestaDinamico.NrDettaglioMovimentazioneLink = dettaglioMovimentazioneTesta.NrDettaglioMovimentazione;
 
-                    dettaglioMovimentazioneTestaDinamico.State = EstroAF.EntityState.New;
+                    dettaglioMovimentazioneTestaDinamico.State = EstroAF.EntityState.Added;
                     db.ExecuteUpdate(dettaglioMovimentazioneTestaDinamico, "SELECT * FROM " + sTabellaMov);
 
                     //Aggiorno la tabella dei dettagli di evasione
@@ -1701,7 +1701,7 @@ namespace Pellarex.Produzione
                 //saldo il resto delle qta sul dettaglio originale che viene tenuto
                 rowsMovimentazioniVecchie.Where(a => a.NrDettaglio == 1).ToList().ForEach(a =>
                 {
-                    a.State = EstroAF.EntityState.New;
+                    a.State = EstroAF.EntityState.Added;
                     a.NrDettaglioMovimentazione = nrDettaglioMovOrdine++;
                     if (!Entity.GestitoMatricole)
                     {
@@ -1722,7 +1722,7 @@ namespace Pellarex.Produzione
                     }
                     rowsMovimentazioniVecchie.Where(a => a.NrDettaglio == 2).ToList().ForEach(a =>
                     {
-                        a.State = EstroAF.EntityState.New;
+                        a.State = EstroAF.EntityState.Added;
                         a.NrDettaglioMovimentazione = nrDettaglioMovOrdine++;
                         if (!Entity.GestitoMatricole)
                         {
@@ -1745,7 +1745,7 @@ namespace Pellarex.Produzione
                     (
                         a =>
                         {
-                            a.State = EstroAF.EntityState.New;
+                            a.State = EstroAF.EntityState.Added;
                             a.NrDettaglioMovimentazione = nrDettaglioMovOrdine++;
                             if (!Entity.GestitoMatricole)
                             {
@@ -1770,7 +1770,7 @@ namespace Pellarex.Produzione
                         (
                             a =>
                             {
-                                a.State = EstroAF.EntityState.New;
+                                a.State = EstroAF.EntityState.Added;
                                 a.NrDettaglioMovimentazione = nrDettaglioMovOrdine++;
                                 if (!Entity.GestitoMatricole)
                                 {
@@ -1860,9 +1860,9 @@ namespace Pellarex.Produzione
         private void UpdateDettaglioEvasioneTesta(DataDB db)
         {
             //Imposto lo stato sui record altrimenti non persiste le modifiche
-            foreach (RigaDettaglioEvasioneCommon dettaglio in this.Entity.DettaglioEvasioneTesta.Where(a => a.State != EstroAF.EntityState.New))
+            foreach (RigaDettaglioEvasioneCommon dettaglio in this.Entity.DettaglioEvasioneTesta.Where(a => a.State != EstroAF.EntityState.Added))
             {
-                dettaglio.State = EstroAF.EntityState.New;
+                dettaglio.State = EstroAF.EntityState.Added;
             };
 
             //Salvo anche il dettaglio di evasione
@@ -1897,7 +1897,7 @@ namespace Pellarex.Produzione
                 // Only links marked New here are written back after DeletePreviousData cleared
                 // this document's link rows.
                 dettaglioLink.IdDocumento = this.Entity.IdDocumento;
-                dettaglioLink.State = EstroAF.EntityState.New;
+                dettaglioLink.State = EstroAF.EntityState.Added;
             };
 
             //Salvo i documenti link
@@ -1914,7 +1914,7 @@ namespace Pellarex.Produzione
             StringBuilder strSql = new StringBuilder();
 
             //All'update prendo solo quelli che sono stati manualmente aggiunti o tolti.
-            foreach (OrdineProduzioneDocumentiLink dettaglioLink in this.Entity.DocumentiLink.Where(a => a.LinkManuale && ((a.Modificato && (((int)segno == -1 && a.IsSelected == false) || (segno == Segno.Positivo && a.IsSelected))) || (this.Entity.EntityState == CardEntityState.Delete && a.IsSelected))))
+            foreach (OrdineProduzioneDocumentiLink dettaglioLink in this.Entity.DocumentiLink.Where(a => a.LinkManuale && ((a.Modificato && (((int)segno == -1 && a.IsSelected == false) || (segno == Segno.Positivo && a.IsSelected))) || (this.Entity.EntityState == CardEntityState.Deleted && a.IsSelected))))
             {
 
                 DataParameters parameters = new DataParameters();
@@ -1977,7 +1977,7 @@ namespace Pellarex.Produzione
                 rowsDettagliMovimentazione.ForEach(a
                       =>
                 {
-                    a.State = EstroAF.EntityState.New;
+                    a.State = EstroAF.EntityState.Added;
                     a.IdDocumento = Entity.IdDocumento;
                     // Without lots, serials, variants or locations, the quantity to produce is
                     // forced onto every detail. 10 to produce with factor 1.5 gives base 15.
@@ -1991,7 +1991,7 @@ namespace Pellarex.Produzione
                 rowsDettagliMovimentazione.ForEach(a
                       =>
                 {
-                    a.State = EstroAF.EntityState.New;
+                    a.State = EstroAF.EntityState.Added;
                     a.IdDocumento = Entity.IdDocumento;
                 }
                      );

@@ -66,7 +66,7 @@ namespace Pellarex.Produzione
 			// this one resets it to false, so a copy is always saved as not issued.
 			this.ImpostaDocumentoDaTemplate_Entity();
 
-			if (!string.IsNullOrWhiteSpace(this.Entity.ClasseMPS) && this.Entity.EntityState == CardEntityState.New)
+			if (!string.IsNullOrWhiteSpace(this.Entity.ClasseMPS) && this.Entity.EntityState == CardEntityState.Added)
 			{
 				this.Entity.NumeroDocumento = this.GetNumeroDocumento(false);
 			}
@@ -199,7 +199,7 @@ namespace Pellarex.Produzione
 		private void UpdateNumerazione(DataDB db)
 		{
 			// Se il documento e` nuovo ed e` previsto che venga assegnata una numerazione auto, assegno NumeroDocumento, NumerazioneDaNumeratore e SetProgressivo
-			if (this.Entity.EntityState == CardEntityState.New && this.Entity.OpzioniDocumento.NumeraDocumento)
+			if (this.Entity.EntityState == CardEntityState.Added && this.Entity.OpzioniDocumento.NumeraDocumento)
 			{
 				NumerazioneDocumento numerazione = this.SetProssimoNumero(db);
 				this.Entity.NumeroDocumento = numerazione.NumeroCompleto;
@@ -254,7 +254,7 @@ namespace Pellarex.Produzione
 
 			// A number preview is only fetched for new documents that have a class. The preview
 			// does not reserve a number; the final one is assigned in UpdateNumerazione.
-			if (!string.IsNullOrWhiteSpace(this.Entity.ClasseMPS) && this.Entity.EntityState == CardEntityState.New)
+			if (!string.IsNullOrWhiteSpace(this.Entity.ClasseMPS) && this.Entity.EntityState == CardEntityState.Added)
 			{
 				this.Entity.NumeroDocumento = this.GetNumeroDocumento(false);
 			}

@@ -146,7 +146,7 @@ namespace Pellarex.Produzione
 			{
 				// Rows are checked only when leaving Selezione forward. Going back is never
 				// blocked.
-				if (operation.Equals(WizardOperation.ToNextState) || operation.Equals(WizardOperation.ToLastState))
+				if (operation.Equals(WizardOperation.NextState) || operation.Equals(WizardOperation.LastState))
 				{
 					CheckRigheSelezionate(Entity, messageList);
 				}
@@ -212,7 +212,7 @@ namespace Pellarex.Produzione
 		protected ResultEntity EseguiRefresh(string currentState, AbstractWizardEntity entity)
 		{
 			this.mParameters = entity.GetDataParameters(currentState);
-			this.mParameters.Add(new DataParameter("@DataCalcolo", DataType.DateTime, UserContext.Current.DataApplicazione));
+			this.mParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, UserContext.Current.DataApplicazione));
 			UtilityGestionaleDataLayer dataLayerUG = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
 			List<string> CodArticoli = dataLayerUG.CodBetween(Entity.ArticoloDa, Entity.ArticoloA, EntityHelper.GetStringLenFromAttribute(this.Entity, "ArticoloDa"), true, "MAGAnagraficaArticoli", "CodArt");
 			// The range parameters are added only when CodBetween returns bounds. Otherwise the
@@ -474,7 +474,7 @@ namespace Pellarex.Produzione
 			// The header takes the production-depot causale and depot (CausaleWIP, DepositoWIP)
 			// under the names Causale and Deposito.
 			sql.AppendFormat("SELECT TipoAvanzamento = @TipoAvanzamento, IdDoc, Causale = CausaleWIP, Deposito = DepositoWIP, NumeroDocumento, CodCausaleAnaCom, CodCommessa, CodSottoCommessa, Prelievo = PrelievoWIP, GeneraAnaliticaComPrelVers FROM {0} WHERE IsSelected <> 0 AND NoMagazzino = 0 GROUP BY IdDoc, CausaleWIP, DepositoWIP, NumeroDocumento, CodCausaleAnaCom, CodCommessa, CodSottoCommessa, PrelievoWIP, GeneraAnaliticaComPrelVers ", Entity.OrdiniProduzione.TableName);
-			DataParameter paramTipoAvanzamento = new DataParameter("TipoAvanzamento", DataType.Integer, TipoAvanzamento.MovimentoMagazzino);
+			DataParameter paramTipoAvanzamento = new DataParameter("TipoAvanzamento", DataType.Int, TipoAvanzamento.MovimentoMagazzino);
 
 			movimentiMagSelezionati = db.ExecuteRead<List<MovimentoMagazzinoAvanzamentoOrdineProduzione>>(sql.ToString(), paramTipoAvanzamento);
 			foreach (MovimentoMagazzinoAvanzamentoOrdineProduzione movimentoMagazzinoAvanzamentoOrdineProduzione in movimentiMagSelezionati)
@@ -574,7 +574,7 @@ namespace Pellarex.Produzione
 							{
 								DataParameters par = new DataParameters();
 
-								par.Add(new DataParameter("@idDoc", DataType.Integer, movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento));
+								par.Add(new DataParameter("@idDoc", DataType.Int, movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento));
 								par.Add(new DataParameter("@forzaInCorso", DataType.Boolean, false));
 								par.Add(new DataParameter("@forzaChiusura", DataType.Boolean, false));
 
@@ -682,9 +682,9 @@ namespace Pellarex.Produzione
 				DataParameters parameters = new DataParameters();
 
 				parameters.Add(new DataParameter("IsSelected", DataType.Boolean, true));
-				parameters.Add(new DataParameter("IdDocumentoLink", DataType.Integer, riga.IdDocumento));
-				parameters.Add(new DataParameter("IdRigaLink", DataType.Integer, riga.IdRiga));
-				parameters.Add(new DataParameter("NrDettaglioLink", DataType.Integer, 1));
+				parameters.Add(new DataParameter("IdDocumentoLink", DataType.Int, riga.IdDocumento));
+				parameters.Add(new DataParameter("IdRigaLink", DataType.Int, riga.IdRiga));
+				parameters.Add(new DataParameter("NrDettaglioLink", DataType.Int, 1));
 
 				db.ExecuteCommand(sql.ToString(), parameters);
 			}
@@ -732,7 +732,7 @@ namespace Pellarex.Produzione
 				List<int> righeAggiuste = new List<int>();
 				OrdineProduzioneEngine engine = this.CreateEngine<OrdineProduzioneEngine>("OrdineProduzione");
 				OrdineProduzioneEntity entityOP = engine.ExecuteRead<OrdineProduzioneEntity>(idDocAttuale, false);
-				entityOP.EntityState = CardEntityState.Editing;
+				entityOP.EntityState = CardEntityState.Modified;
 
 				foreach (RigaDettaglioMovimentazioneBase riga in righeDettagli)
 				{
@@ -810,7 +810,7 @@ namespace Pellarex.Produzione
 					nuovoDettaglioMov.SottoCommessa = riga.SottoCommessa;
 					nuovoDettaglioMov.QtaDettaglio = riga.QtaDettaglio;
 					nuovoDettaglioMov.QtaDettaglioBase = riga.QtaDettaglioBase;
-					nuovoDettaglioMov.State = EntityState.New;
+					nuovoDettaglioMov.State = EntityState.Added;
 					entityOP.DettagliMovimentazione.Add(nuovoDettaglioMov);
 
 					RigaDettaglioEvasioneCommon nuovoDettaglioEva = new RigaDettaglioEvasioneCommon();
@@ -821,7 +821,7 @@ namespace Pellarex.Produzione
 					nuovoDettaglioEva.NrDettaglioEvasione = 1;
 					nuovoDettaglioEva.QtaDettaglio = riga.QtaDettaglio;
 					nuovoDettaglioEva.QtaDettaglioBase = riga.QtaDettaglioBase;
-					nuovoDettaglioEva.State = EntityState.New;
+					nuovoDettaglioEva.State = EntityState.Added;
 					entityOP.DettaglioEvasione.Add(nuovoDettaglioEva);
 				}
 				// The last row is split here, because the loop only splits when the row changes.
@@ -861,7 +861,7 @@ namespace Pellarex.Produzione
 				List<int> righeAggiuste = new List<int>();
 				OrdineProduzioneEngine engine = this.CreateEngine<OrdineProduzioneEngine>("OrdineProduzione");
 				OrdineProduzioneEntity entityOP = engine.ExecuteRead<OrdineProduzioneEntity>(idDocAttuale, false);
-				entityOP.EntityState = CardEntityState.Editing;
+				entityOP.EntityState = CardEntityState.Modified;
 
 				foreach (RigaDettaglioMovimentazioneBase riga in righeDettagli)
 				{
@@ -962,7 +962,7 @@ namespace Pellarex.Produzione
 						nuovoDettaglioMov.SottoCommessa = riga.SottoCommessa;
 						nuovoDettaglioMov.QtaDettaglio = riga.QtaDettaglio;
 						nuovoDettaglioMov.QtaDettaglioBase = riga.QtaDettaglioBase;
-						nuovoDettaglioMov.State = EntityState.New;
+						nuovoDettaglioMov.State = EntityState.Added;
 						entityOP.DettagliMovimentazione.Add(nuovoDettaglioMov);
 
 						RigaDettaglioEvasioneCommon nuovoDettaglioEva = new RigaDettaglioEvasioneCommon();
@@ -973,7 +973,7 @@ namespace Pellarex.Produzione
 						nuovoDettaglioEva.NrDettaglioEvasione = 1;
 						nuovoDettaglioEva.QtaDettaglio = riga.QtaDettaglio;
 						nuovoDettaglioEva.QtaDettaglioBase = riga.QtaDettaglioBase;
-						nuovoDettaglioEva.State = EntityState.New;
+						nuovoDettaglioEva.State = EntityState.Added;
 						entityOP.DettaglioEvasione.Add(nuovoDettaglioEva);
 					}
 				}
@@ -1014,7 +1014,7 @@ namespace Pellarex.Produzione
 
 			RigaLegamiDocumentoOrdineProduzione newRiga = (RigaLegamiDocumentoOrdineProduzione)entityOP.GetRigheDocumento<RigaLegamiDocumentoOrdineProduzione>().CreateRow();
 			CopiaRigaEntity(newRiga, rigaOP);
-			newRiga.State = EntityState.New;
+			newRiga.State = EntityState.Added;
 			newRiga.Quantita = righeTotali.Where(a => a.IdDocumento == idDoc && a.IdRiga == idRiga).First().QuantitaRiga;
 			newRiga.QuantitaBase = righeTotali.Where(a => a.IdDocumento == idDoc && a.IdRiga == idRiga).First().QuantitaRigaBase;
 			// The new row moves stock using the original row's second causale as its first
@@ -1100,9 +1100,9 @@ namespace Pellarex.Produzione
 				DataParameters parameters = new DataParameters();
 
 				parameters.Add(new DataParameter("IsSelected", DataType.Boolean, true));
-				parameters.Add(new DataParameter("IdDocumentoLink", DataType.Integer, riga.IdDocumento));
-				parameters.Add(new DataParameter("IdRigaLink", DataType.Integer, riga.IdRiga));
-				parameters.Add(new DataParameter("NrDettaglioLink", DataType.Integer, 1));
+				parameters.Add(new DataParameter("IdDocumentoLink", DataType.Int, riga.IdDocumento));
+				parameters.Add(new DataParameter("IdRigaLink", DataType.Int, riga.IdRiga));
+				parameters.Add(new DataParameter("NrDettaglioLink", DataType.Int, 1));
 
 				db.ExecuteCommand(sql.ToString(), parameters);
 			}
@@ -1315,7 +1315,7 @@ namespace Pellarex.Produzione
 				sql.Append("WHERE Simulazione.IsSelected <> 0 AND Simulazione.NoMagazzino = 0 AND Simulazione.QtaEvadibile > 0 AND DM.IdDoc = @IdDoc");
 			}
 
-			movimentoMagazzinoAvanzamentoOrdineProduzione.DettagliMovimentazione = db.ExecuteRead<List<RigaDettaglioMovimentazioneBase>>(sql.ToString(), new DataParameter("IdDoc", DataType.Integer, movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento));
+			movimentoMagazzinoAvanzamentoOrdineProduzione.DettagliMovimentazione = db.ExecuteRead<List<RigaDettaglioMovimentazioneBase>>(sql.ToString(), new DataParameter("IdDoc", DataType.Int, movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento));
 		}
 
 		private void CompilaDettaglioEvasione(MovimentoMagazzinoAvanzamentoOrdineProduzione movimentoMagazzinoAvanzamentoOrdineProduzione)
@@ -1330,7 +1330,7 @@ namespace Pellarex.Produzione
 			// three sets stay aligned.
 			sql.Append("WHERE Simulazione.IsSelected <> 0 AND Simulazione.NoMagazzino = 0 AND Simulazione.QtaEvadibile > 0 AND D.IdDoc = @IdDoc");
 
-			movimentoMagazzinoAvanzamentoOrdineProduzione.DettagliEvasione = db.ExecuteRead<List<RigaDettaglioEvasioneAvanzamento>>(sql.ToString(), new DataParameter("IdDoc", DataType.Integer, movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento));
+			movimentoMagazzinoAvanzamentoOrdineProduzione.DettagliEvasione = db.ExecuteRead<List<RigaDettaglioEvasioneAvanzamento>>(sql.ToString(), new DataParameter("IdDoc", DataType.Int, movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento));
 		}
 
 		private void CompilaRighe(MovimentoMagazzinoAvanzamentoOrdineProduzione movimentoMagazzinoAvanzamentoOrdineProduzione)
@@ -1353,7 +1353,7 @@ namespace Pellarex.Produzione
                                    FROM {0} Simulazione
                                    WHERE Simulazione.IsSelected <> 0 AND Simulazione.NoMagazzino = 0 AND QtaEvadibile > 0 AND IdDoc = @IdDoc", Entity.OrdiniProduzione.TableName);
 
-			movimentoMagazzinoAvanzamentoOrdineProduzione.Righe = db.ExecuteRead<List<RigaDocumentoAvanzamento>>(sql.ToString(), new DataParameter("IdDoc", DataType.Integer, movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento));
+			movimentoMagazzinoAvanzamentoOrdineProduzione.Righe = db.ExecuteRead<List<RigaDocumentoAvanzamento>>(sql.ToString(), new DataParameter("IdDoc", DataType.Int, movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento));
 		}
 
 		private bool CheckMovimentazioneNecessaria(MovimentoMagazzinoAvanzamentoOrdineProduzione movimentoMagazzinoAvanzamentoOrdineProduzione)
@@ -1366,7 +1366,7 @@ namespace Pellarex.Produzione
                                    FROM {0} Simulazione
                                    WHERE Simulazione.IsSelected <> 0 AND Simulazione.NoMagazzino = 0 AND IdDoc = @IdDoc AND QtaEvadibile <= 0 AND QtaEvadibileWIP > 0", Entity.OrdiniProduzione.TableName);
 
-			db.ExecuteRead(dtRighe, sql.ToString(), new DataParameter("IdDoc", DataType.Integer, movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento));
+			db.ExecuteRead(dtRighe, sql.ToString(), new DataParameter("IdDoc", DataType.Int, movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento));
 
 			return dtRighe.Rows.Count < movimentoMagazzinoAvanzamentoOrdineProduzione.Righe.Count;
 		}
@@ -1397,7 +1397,7 @@ namespace Pellarex.Produzione
 			sqlSlave.AppendFormat("SELECT CAST(0 As Integer) AS IdMovMag, CAST(0 As Integer) AS IdErrore, REPLICATE(100, '') AS Errore, CAST(0 As Integer) AS TipoErrore ");
 			sqlSlave.AppendFormat("INTO {0} WHERE 0 = 1 ", this.TempTablePlaceHolder);
 
-			PropertyRelation relatedProperty = new PropertyRelation("IdMovMag", "IdMovMag", DataType.Integer);
+			PropertyRelation relatedProperty = new PropertyRelation("IdMovMag", "IdMovMag", DataType.Int);
 
 			return CreateTempTable1N<TestaEsitoNegativo, RigaEsitoNegativo>("EsitoNegativo", sql.ToString(), null, sqlSlave.ToString(), null, relatedProperty, false);
 		}
@@ -1409,9 +1409,9 @@ namespace Pellarex.Produzione
 
 			DataDB dbInsert = DataDBFactory.DBCreate();
 
-			parInsert.Add(new DataParameter("IdMovMag", DataType.Integer, movimentiMagazzinoEntity.IdDocumento));
-			parInsert.Add(new DataParameter("NumeroRegistrazione", DataType.Integer, movimentiMagazzinoEntity.NumeroRegistrazione));
-			parInsert.Add(new DataParameter("DataRegistrazione", DataType.DateTime, movimentiMagazzinoEntity.DataRegistrazione));
+			parInsert.Add(new DataParameter("IdMovMag", DataType.Int, movimentiMagazzinoEntity.IdDocumento));
+			parInsert.Add(new DataParameter("NumeroRegistrazione", DataType.Int, movimentiMagazzinoEntity.NumeroRegistrazione));
+			parInsert.Add(new DataParameter("DataRegistrazione", DataType.Date, movimentiMagazzinoEntity.DataRegistrazione));
 			parInsert.Add(new DataParameter("Deposito", DataType.String, movimentiMagazzinoEntity.Deposito));
 			parInsert.Add(new DataParameter("Commento", DataType.String, movimentiMagazzinoEntity.Commento));
 
@@ -1439,9 +1439,9 @@ namespace Pellarex.Produzione
 			descrEsito = "Utilizzata Qta Deposito Produzione rif. Ordine Produzione Nr "+ testa.NumeroDocumento;
 
 			
-			parInsert.Add(new DataParameter("IdMovMag", DataType.Integer, 0));
-			parInsert.Add(new DataParameter("NumeroRegistrazione", DataType.Integer, 0));
-			parInsert.Add(new DataParameter("DataRegistrazione", DataType.DateTime, testa.DataRegistrazione));
+			parInsert.Add(new DataParameter("IdMovMag", DataType.Int, 0));
+			parInsert.Add(new DataParameter("NumeroRegistrazione", DataType.Int, 0));
+			parInsert.Add(new DataParameter("DataRegistrazione", DataType.Date, testa.DataRegistrazione));
 			parInsert.Add(new DataParameter("Deposito", DataType.String, ""));
 			parInsert.Add(new DataParameter("Commento", DataType.String, descrEsito));
 
@@ -1472,7 +1472,7 @@ namespace Pellarex.Produzione
 
 			DataParameters parInsertTESTA = new DataParameters();
 
-			parInsertTESTA.Add(new DataParameter("@IdMovMag", DataType.Integer, idDocumento));
+			parInsertTESTA.Add(new DataParameter("@IdMovMag", DataType.Int, idDocumento));
 			parInsertTESTA.Add(new DataParameter("@Descrizione", DataType.String, "Errore nella generazione."));
 
 			dbInsert.ExecuteCommand(strInsTESTA.ToString(), parInsertTESTA);
@@ -1483,10 +1483,10 @@ namespace Pellarex.Produzione
 			{
 				DataParameters parInsert = new DataParameters();
 
-				parInsert.Add(new DataParameter("@IdMovMag", DataType.Integer, idDocumento));
-				parInsert.Add(new DataParameter("@IdErrore", DataType.Integer, ++idErrori));
+				parInsert.Add(new DataParameter("@IdMovMag", DataType.Int, idDocumento));
+				parInsert.Add(new DataParameter("@IdErrore", DataType.Int, ++idErrori));
 				parInsert.Add(new DataParameter("@Errore", DataType.String, error.Text));
-				parInsert.Add(new DataParameter("@TipoErrore", DataType.Integer, Convert.ToInt16(error.Type)));
+				parInsert.Add(new DataParameter("@TipoErrore", DataType.Int, Convert.ToInt16(error.Type)));
 
 				dbInsert.ExecuteCommand(strInsRIGHE.ToString(), parInsert);
 			}

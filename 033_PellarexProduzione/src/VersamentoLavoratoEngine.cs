@@ -225,7 +225,7 @@ namespace Pellarex.Produzione
             // selected.
             if (actionName == "OnDataSlaveChanged_Master_QuantitaDaVersare")
             {
-                parameters.Add(new DataParameter("@IdInterno", DataType.Integer, Entity.RigaMasterModificata.IdInterno));
+                parameters.Add(new DataParameter("@IdInterno", DataType.Int, Entity.RigaMasterModificata.IdInterno));
                 parameters.Add(new DataParameter("@RapportoNewQtaOldQta", DataType.Decimal, Entity.RigaMasterModificata.RapportoNewQtaOldQta));
                 parameters.Add(new DataParameter("@QtaNonFatturata", DataType.Decimal, Entity.RigaMasterModificata.QtaNonFatturata));
                 parameters.Add(new DataParameter("@IsSelected", DataType.Boolean, Entity.RigaMasterModificata.RapportoNewQtaOldQta != 0));
@@ -273,7 +273,7 @@ namespace Pellarex.Produzione
 
             // Master and slave rows are linked by IdInterno. Every later query groups or filters
             // by this key.
-            var propertyRelation = new PropertyRelation("IdInterno", "IdInterno", DataType.Integer);
+            var propertyRelation = new PropertyRelation("IdInterno", "IdInterno", DataType.Int);
             Entity.OrdiniCliente =
                 CreateTempTable1NSP<RigaProdottoFinitoSelezioniVersamentoLavorato, RigaMaterialeSelezioniVersamentoLavorato>(
                     "OrdiniCliente",
@@ -637,7 +637,7 @@ namespace Pellarex.Produzione
         private void SetParametriRefresh()
         {
             // The calculation date is the registration date chosen in the wizard.
-            mParameters.Add(new DataParameter("@DataCalcolo", DataType.DateTime, Entity.DataRegistrazione));
+            mParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, Entity.DataRegistrazione));
 
             var utilityGestionaleDataLayer = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
 
@@ -693,7 +693,7 @@ namespace Pellarex.Produzione
             movimentoMagazzinoVersamentoLavorato.Righe =
                 dataDB.ExecuteRead<List<RigaDocumentoVersamentoLavorato>>(
                     stringBuilder.ToString(), 
-                    new DataParameter("IdInterno", DataType.Integer, movimentoMagazzinoVersamentoLavorato.IdInterno));
+                    new DataParameter("IdInterno", DataType.Int, movimentoMagazzinoVersamentoLavorato.IdInterno));
 
             #endregion
             #region Materiali
@@ -715,7 +715,7 @@ namespace Pellarex.Produzione
             movimentoMagazzinoVersamentoLavorato.Righe.AddRange(
                 dataDB.ExecuteRead<List<RigaDocumentoVersamentoLavorato>>(
                     stringBuilder.ToString(), 
-                    new DataParameter("IdInterno", DataType.Integer, movimentoMagazzinoVersamentoLavorato.IdInterno)));
+                    new DataParameter("IdInterno", DataType.Int, movimentoMagazzinoVersamentoLavorato.IdInterno)));
 
             #endregion
         }
@@ -734,9 +734,9 @@ namespace Pellarex.Produzione
 
             var parameters = new DataParameters
             {
-                new DataParameter("IdInterno", DataType.Integer, movimentoMagazzinoVersamentoLavorato.IdInterno),
-                new DataParameter("IdDoc", DataType.Integer, movimentoMagazzinoVersamentoLavorato.IdDocumento),
-                new DataParameter("IdRiga", DataType.Integer, movimentoMagazzinoVersamentoLavorato.IdRiga)
+                new DataParameter("IdInterno", DataType.Int, movimentoMagazzinoVersamentoLavorato.IdInterno),
+                new DataParameter("IdDoc", DataType.Int, movimentoMagazzinoVersamentoLavorato.IdDocumento),
+                new DataParameter("IdRiga", DataType.Int, movimentoMagazzinoVersamentoLavorato.IdRiga)
             };
 
             #region ProdottiFiniti
@@ -1354,9 +1354,9 @@ namespace Pellarex.Produzione
 
             var parameters = new DataParameters
             {
-                new DataParameter("IdInterno", DataType.Integer, movimentoMagazzinoVersamentoLavorato.IdInterno),
-                new DataParameter("IdDoc", DataType.Integer, movimentoMagazzinoVersamentoLavorato.IdDocumento),
-                new DataParameter("IdRiga", DataType.Integer, movimentoMagazzinoVersamentoLavorato.IdRiga)
+                new DataParameter("IdInterno", DataType.Int, movimentoMagazzinoVersamentoLavorato.IdInterno),
+                new DataParameter("IdDoc", DataType.Int, movimentoMagazzinoVersamentoLavorato.IdDocumento),
+                new DataParameter("IdRiga", DataType.Int, movimentoMagazzinoVersamentoLavorato.IdRiga)
             };
 
             #region Produzioni
@@ -1539,7 +1539,7 @@ namespace Pellarex.Produzione
 
             // Each failed movement has one master row and its messages as slave rows, linked by
             // IdMovMag.
-            var propertyRelation = new PropertyRelation("IdMovMag", "IdMovMag", DataType.Integer);
+            var propertyRelation = new PropertyRelation("IdMovMag", "IdMovMag", DataType.Int);
 
             return CreateTempTable1N<TestaEsitoNegativo, RigaEsitoNegativo>("EsitoNegativo", stringBuilder.ToString(), null, stringBuilderSlave.ToString(), null, propertyRelation, false);
         }
@@ -1553,9 +1553,9 @@ namespace Pellarex.Produzione
             var parameters = new DataParameters();
             var dataDB = DataDBFactory.DBCreate();
 
-            parameters.Add(new DataParameter("IdMovMag", DataType.Integer, movimentiMagazzinoEntity.IdDocumento));
-            parameters.Add(new DataParameter("NumeroRegistrazione", DataType.Integer, movimentiMagazzinoEntity.NumeroRegistrazione));
-            parameters.Add(new DataParameter("DataRegistrazione", DataType.DateTime, movimentiMagazzinoEntity.DataRegistrazione));
+            parameters.Add(new DataParameter("IdMovMag", DataType.Int, movimentiMagazzinoEntity.IdDocumento));
+            parameters.Add(new DataParameter("NumeroRegistrazione", DataType.Int, movimentiMagazzinoEntity.NumeroRegistrazione));
+            parameters.Add(new DataParameter("DataRegistrazione", DataType.Date, movimentiMagazzinoEntity.DataRegistrazione));
             parameters.Add(new DataParameter("Deposito", DataType.String, movimentiMagazzinoEntity.Deposito));
             parameters.Add(new DataParameter("Commento", DataType.String, movimentiMagazzinoEntity.Commento));
 
@@ -1588,7 +1588,7 @@ namespace Pellarex.Produzione
             stringBuilderMasterSelect.AppendFormat("INSERT INTO {0} ({1}) VALUES ({2})", esitoNegativo.Master.TableName, stringBuilderMaster.ToString(), stringBuilderMasterValues.ToString());
 
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdMovMag", DataType.Integer, movimentiMagazzinoEntity.IdDocumentoCollegato));
+            parameters.Add(new DataParameter("@IdMovMag", DataType.Int, movimentiMagazzinoEntity.IdDocumentoCollegato));
             parameters.Add(new DataParameter("@Descrizione", DataType.String, "Errore nella generazione."));
 
             dataDB.ExecuteCommand(stringBuilderMasterSelect.ToString(), parameters);
@@ -1599,12 +1599,12 @@ namespace Pellarex.Produzione
             foreach (var messageItem in messageList)
             {
                 parameters = new DataParameters();
-                parameters.Add(new DataParameter("@IdMovMag", DataType.Integer, movimentiMagazzinoEntity.IdDocumentoCollegato));
+                parameters.Add(new DataParameter("@IdMovMag", DataType.Int, movimentiMagazzinoEntity.IdDocumentoCollegato));
                 // Numbering starts at 1. For example, three messages give IdErrore 1, 2 and 3.
-                parameters.Add(new DataParameter("@IdErrore", DataType.Integer, ++i));
+                parameters.Add(new DataParameter("@IdErrore", DataType.Int, ++i));
                 parameters.Add(new DataParameter("@Errore", DataType.String, messageItem.Text));
                 // The message type is stored as its numeric value.
-                parameters.Add(new DataParameter("@TipoErrore", DataType.Integer, System.Convert.ToInt16(messageItem.Type)));
+                parameters.Add(new DataParameter("@TipoErrore", DataType.Int, System.Convert.ToInt16(messageItem.Type)));
 
                 dataDB.ExecuteCommand(stringBuilderSlave.ToString(), parameters);
             }

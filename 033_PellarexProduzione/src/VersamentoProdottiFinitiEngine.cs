@@ -111,7 +111,7 @@ namespace Pellarex.Produzione
         {
             if (mEntity.CurrentState == VersamentoProdottiFinitiStates.Selezione)
             {
-                if (operation == WizardOperation.Next || operation == WizardOperation.Simula)
+                if (operation == WizardOperation.NextState || operation == WizardOperation.Simula)
                 {
                     CheckVersamento(messageList);
                 }
@@ -283,7 +283,7 @@ namespace Pellarex.Produzione
 
                 prms.Add(new DataParameter("@PrecisioneQuantitaMagazzino", Pellarex.EstroAF.DataType.Decimal, pqm));
                 // Component rows stay selected only while the new/old ratio is not zero.
-                prms.Add(new DataParameter("@IsSelected", Pellarex.EstroAF.DataType.Bool, Entity.RigaMasterModificata.RapportoNewQtaOldQta != 0));
+                prms.Add(new DataParameter("@IsSelected", Pellarex.EstroAF.DataType.Boolean, Entity.RigaMasterModificata.RapportoNewQtaOldQta != 0));
 
                 sbselect.Clear();
                 sbselect.Append("UPDATE TS ");
@@ -630,7 +630,7 @@ namespace Pellarex.Produzione
                                 OrdineProduzioneEngine ordineProduzioneEngine = CreateEngine<OrdineProduzioneEngine>("OrdineProduzione");
                                 OrdineProduzioneEntity ordineProduzioneEntity = ordineProduzioneEngine.ExecuteRead<OrdineProduzioneEntity>(movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento);
 
-                                ordineProduzioneEntity.EntityState = CardEntityState.Modify;
+                                ordineProduzioneEntity.EntityState = CardEntityState.Modified;
                                 // The flag is always true here because of the enclosing check.
                                 ordineProduzioneEntity.OpzioniDocumento.ForzaStatoChiuso = movimentoMagazzinoAvanzamentoOrdineProduzione.ForzaChiusura;
                                 // Warnings are switched off so that they cannot prevent the order
@@ -718,8 +718,8 @@ namespace Pellarex.Produzione
         /// </summary>
         private void SetParametriRefresh()
         {
-            mParameters.Add(new DataParameter("@DataCalcolo", DataType.DateTime, Entity.DataRegistrazione));
-            mParameters.Add(new DataParameter("@CalcolaDisponibile", DataType.Bool, true));
+            mParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, Entity.DataRegistrazione));
+            mParameters.Add(new DataParameter("@CalcolaDisponibile", DataType.Boolean, true));
 
             // Articolo per range
             UtilityGestionaleDataLayer utilityGestionaleDataLayer = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
@@ -730,8 +730,8 @@ namespace Pellarex.Produzione
             // adds no bound parameters for that range.
             if (listCodArt.Count > 0)
             {
-                mParameters.Add(new DataParameter("@ArticoloDa", DataType.NVarChar, listCodArt[0]));
-                mParameters.Add(new DataParameter("@ArticoloA", DataType.NVarChar, listCodArt[1]));
+                mParameters.Add(new DataParameter("@ArticoloDa", DataType.String, listCodArt[0]));
+                mParameters.Add(new DataParameter("@ArticoloA", DataType.String, listCodArt[1]));
             }
 
             // NumeroDocumento per range
@@ -739,8 +739,8 @@ namespace Pellarex.Produzione
 
             if (listNrDoc.Count > 0)
             {
-                mParameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.NVarChar, listNrDoc[0]));
-                mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.NVarChar, listNrDoc[1]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.String, listNrDoc[0]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.String, listNrDoc[1]));
             }
 
             // Articolo per range
@@ -748,8 +748,8 @@ namespace Pellarex.Produzione
 
             if (listCodArtIC.Count > 0)
             {
-                mParameters.Add(new DataParameter("@ArticoloDa_IC", DataType.NVarChar, listCodArtIC[0]));
-                mParameters.Add(new DataParameter("@ArticoloA_IC", DataType.NVarChar, listCodArtIC[1]));
+                mParameters.Add(new DataParameter("@ArticoloDa_IC", DataType.String, listCodArtIC[0]));
+                mParameters.Add(new DataParameter("@ArticoloA_IC", DataType.String, listCodArtIC[1]));
             }
 
             // NumeroDocumento per range
@@ -757,8 +757,8 @@ namespace Pellarex.Produzione
 
             if (listNrDocIC.Count > 0)
             {
-                mParameters.Add(new DataParameter("@NumeroDocumentoDa_IC", DataType.NVarChar, listNrDocIC[0]));
-                mParameters.Add(new DataParameter("@NumeroDocumentoA_IC", DataType.NVarChar, listNrDocIC[1]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoDa_IC", DataType.String, listNrDocIC[0]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoA_IC", DataType.String, listNrDocIC[1]));
             }
 
             // Articolo per range
@@ -766,8 +766,8 @@ namespace Pellarex.Produzione
 
             if (listCodArtMPS.Count > 0)
             {
-                mParameters.Add(new DataParameter("@ArticoloDa_MPS", DataType.NVarChar, listCodArtMPS[0]));
-                mParameters.Add(new DataParameter("@ArticoloA_MPS", DataType.NVarChar, listCodArtMPS[1]));
+                mParameters.Add(new DataParameter("@ArticoloDa_MPS", DataType.String, listCodArtMPS[0]));
+                mParameters.Add(new DataParameter("@ArticoloA_MPS", DataType.String, listCodArtMPS[1]));
             }
 
             // NumeroDocumento per range
@@ -775,8 +775,8 @@ namespace Pellarex.Produzione
 
             if (listNrDocMPS.Count > 0)
             {
-                mParameters.Add(new DataParameter("@NumeroDocumentoDa_MPS", DataType.NVarChar, listNrDocMPS[0]));
-                mParameters.Add(new DataParameter("@NumeroDocumentoA_MPS", DataType.NVarChar, listNrDocMPS[1]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoDa_MPS", DataType.String, listNrDocMPS[0]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoA_MPS", DataType.String, listNrDocMPS[1]));
             }
         }
 
@@ -1425,9 +1425,9 @@ namespace Pellarex.Produzione
 
             prms.Add(new DataParameter("IdMovMag", DataType.Int, movimentiMagazzinoEntity.IdDocumento));
             prms.Add(new DataParameter("NumeroRegistrazione", DataType.Int, movimentiMagazzinoEntity.NumeroRegistrazione));
-            prms.Add(new DataParameter("DataRegistrazione", DataType.DateTime, movimentiMagazzinoEntity.DataRegistrazione));
-            prms.Add(new DataParameter("Deposito", DataType.NVarChar, movimentiMagazzinoEntity.Deposito));
-            prms.Add(new DataParameter("Commento", DataType.NVarChar, movimentiMagazzinoEntity.Commento));
+            prms.Add(new DataParameter("DataRegistrazione", DataType.Date, movimentiMagazzinoEntity.DataRegistrazione));
+            prms.Add(new DataParameter("Deposito", DataType.String, movimentiMagazzinoEntity.Deposito));
+            prms.Add(new DataParameter("Commento", DataType.String, movimentiMagazzinoEntity.Commento));
 
 
             sqlSelect.Clear();
@@ -1459,7 +1459,7 @@ namespace Pellarex.Produzione
 
             DataParameters prms = new DataParameters();
             prms.Add(new DataParameter("@IdMovMag", DataType.Int, movimentiMagazzinoEntity.IdDocumentoCollegato));
-            prms.Add(new DataParameter("@Descrizione", DataType.NVarChar, "Errore nella generazione."));
+            prms.Add(new DataParameter("@Descrizione", DataType.String, "Errore nella generazione."));
 
             dataDb.ExecuteCommand(sqlcommandMaster.ToString(), prms);
 
@@ -1473,7 +1473,7 @@ namespace Pellarex.Produzione
                 // Errors are numbered from 1 in message order, so three messages get the IdErrore
                 // values 1, 2 and 3.
                 prms.Add(new DataParameter("@IdErrore", DataType.Int, IdErrore = IdErrore + 1));
-                prms.Add(new DataParameter("@Errore", DataType.NVarChar, (messageItem as Pellarex.EstroAF.TextItem).Text));
+                prms.Add(new DataParameter("@Errore", DataType.String, (messageItem as Pellarex.EstroAF.TextItem).Text));
                 prms.Add(new DataParameter("@TipoErrore", DataType.Int, (int)messageItem.Type));
 
                 dataDb.ExecuteCommand(sqlcommandSlave.ToString(), prms);

@@ -127,7 +127,7 @@ namespace Pellarex.Analitica
                 // match these.
                 arg.Filters.ForceWherePattern = string.Format("({0} OR {1})", PdcaNames.DataFineValidita, PdcaNames.FineValiditaNulla);
 
-                DataParameter paramDataFine = new DataParameter(PdcaNames.DataFineValidita, PdcaNames.FineValidita, "ANAPianoConti", DataType.Date, Operator.BiggerEqual, UserContext.Current.DataApplicazione);
+                DataParameter paramDataFine = new DataParameter(PdcaNames.DataFineValidita, PdcaNames.FineValidita, "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione);
                 arg.Filters.Add(paramDataFine);
 
                 DataParameter paramDataFineNulla = new DataParameter(PdcaNames.FineValiditaNulla, PdcaNames.FineValidita, "ANAPianoConti", DataType.Date, Operator.Equal, null);

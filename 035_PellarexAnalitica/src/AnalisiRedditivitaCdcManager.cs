@@ -225,7 +225,7 @@ namespace Pellarex.Analitica
 		{
 			if (!string.IsNullOrWhiteSpace(Entity.CodCdc))
 			{
-				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.EqualTo, Entity.CodCdc));
+				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, Entity.CodCdc));
 			}
 		}
 

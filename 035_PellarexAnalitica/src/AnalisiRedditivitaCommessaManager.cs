@@ -246,7 +246,7 @@ namespace Pellarex.Analitica
 			// is unfiltered.
 			if (!string.IsNullOrWhiteSpace(Entity.Commessa))
 			{
-				DataParameter sottocommessediStep = new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", Pellarex.EstroAF.DataType.String, Pellarex.EstroAF.Operator.Uguale, Entity.Commessa);
+				DataParameter sottocommessediStep = new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", Pellarex.EstroAF.DataType.String, Pellarex.EstroAF.Operator.Equal, Entity.Commessa);
 				BrowserFilter.Filters.Add(sottocommessediStep);
 			}
 		}

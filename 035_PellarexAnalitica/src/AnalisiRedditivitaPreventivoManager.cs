@@ -276,8 +276,8 @@ namespace Pellarex.Analitica
 				// validity ends after the application date or has no end date.
 				BrowserFilter.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
 
-				DataParameter fineValiditaParam1 = new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", Pellarex.EstroAF.DataType.DateTime, Pellarex.EstroAF.Operator.Maggiore, UserContext.Current.DataApplicazione);
-				DataParameter fineValiditaParam2 = new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", Pellarex.EstroAF.DataType.DateTime, Pellarex.EstroAF.Operator.Uguale, null);
+				DataParameter fineValiditaParam1 = new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", Pellarex.EstroAF.DataType.Date, Pellarex.EstroAF.Operator.Greater, UserContext.Current.DataApplicazione);
+				DataParameter fineValiditaParam2 = new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", Pellarex.EstroAF.DataType.Date, Pellarex.EstroAF.Operator.Equal, null);
 
 				BrowserFilter.Filters.Add(fineValiditaParam1);
 				BrowserFilter.Filters.Add(fineValiditaParam2);
@@ -289,16 +289,16 @@ namespace Pellarex.Analitica
 			// Only quotes whose progress state is Commessa and that have GeneraAnalitica set are
 			// offered. When a customer is selected (IdAnagrafica not 0), the list is further
 			// limited to that customer's quotes of type Cliente.
-			DataParameter param = new DataParameter("Stato", "StatoAvanzamento", "ANAPreventiviCommessa", Pellarex.EstroAF.DataType.Integer, Pellarex.EstroAF.Operator.Uguale, StatoAvanzamentoPreventivo.Commessa);
+			DataParameter param = new DataParameter("Stato", "StatoAvanzamento", "ANAPreventiviCommessa", Pellarex.EstroAF.DataType.Int, Pellarex.EstroAF.Operator.Equal, StatoAvanzamentoPreventivo.Commessa);
 			browsfilt.Filters.Add(param);
 			if (this.Entity.IdAnagrafica != 0)
 			{
-				DataParameter param2 = new DataParameter("TipoAnagrafica", "TipoAnagrafica", "ANAPreventiviCommessa", Pellarex.EstroAF.DataType.Integer, Pellarex.EstroAF.Operator.Uguale, TipoAnagrafica.Cliente);
+				DataParameter param2 = new DataParameter("TipoAnagrafica", "TipoAnagrafica", "ANAPreventiviCommessa", Pellarex.EstroAF.DataType.Int, Pellarex.EstroAF.Operator.Equal, TipoAnagrafica.Cliente);
 				browsfilt.Filters.Add(param2);
-				DataParameter param3 = new DataParameter("IdAnagrafica", "IdAnagrafica", "ANAPreventiviCommessa", Pellarex.EstroAF.DataType.Integer, Pellarex.EstroAF.Operator.Uguale, this.Entity.IdAnagrafica);
+				DataParameter param3 = new DataParameter("IdAnagrafica", "IdAnagrafica", "ANAPreventiviCommessa", Pellarex.EstroAF.DataType.Int, Pellarex.EstroAF.Operator.Equal, this.Entity.IdAnagrafica);
 				browsfilt.Filters.Add(param3);
 			}
-			DataParameter param4 = new DataParameter("GeneraAnalitica", "GeneraAnalitica", "ANAPreventiviCommessa", Pellarex.EstroAF.DataType.Boolean, Pellarex.EstroAF.Operator.Uguale, true);
+			DataParameter param4 = new DataParameter("GeneraAnalitica", "GeneraAnalitica", "ANAPreventiviCommessa", Pellarex.EstroAF.DataType.Boolean, Pellarex.EstroAF.Operator.Equal, true);
 			browsfilt.Filters.Add(param4);
 		}
 
@@ -307,7 +307,7 @@ namespace Pellarex.Analitica
 			// Without a job the sub-job lookup is unfiltered.
 			if (!string.IsNullOrWhiteSpace(Entity.Commessa))
 			{
-				DataParameter sottocommessediStep = new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", Pellarex.EstroAF.DataType.String, Pellarex.EstroAF.Operator.Uguale, Entity.Commessa);
+				DataParameter sottocommessediStep = new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", Pellarex.EstroAF.DataType.String, Pellarex.EstroAF.Operator.Equal, Entity.Commessa);
 				BrowserFilter.Filters.Add(sottocommessediStep);
 			}
 		}

@@ -154,7 +154,7 @@ namespace Pellarex.Analitica
 			if (Entity.AbilitaGestioneDateValidita)
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", EstroAF.DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", EstroAF.DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", EstroAF.DataType.Date, Operator.Equal, null));
 
 			}

@@ -158,7 +158,7 @@ namespace Pellarex.Analitica
                 case ("CMInserimentoBudget"):
                     // Insertion needs a saved card with a code, a description, an Esercizio and a
                     // periodicity other than Nessuna.
-                    if (this.Entity.EntityState == CardEntityState.New)
+                    if (this.Entity.EntityState == CardEntityState.Added)
                         return false;
                     else
                     {
@@ -173,7 +173,7 @@ namespace Pellarex.Analitica
                         }
                     }
                 case ("CMEsportazioneBudget"):
-                    if (this.Entity.EntityState == CardEntityState.New)
+                    if (this.Entity.EntityState == CardEntityState.Added)
                     {
                         return true;
                     }
@@ -181,7 +181,7 @@ namespace Pellarex.Analitica
                         return false;
                 case ("CMImportazioneBudget"):
                     // Import has the same requirements except the description.
-                    if (this.Entity.EntityState != CardEntityState.New)
+                    if (this.Entity.EntityState != CardEntityState.Added)
                     {
                         //Controlliamo se la normale era attiva
                         if (string.IsNullOrEmpty(Entity.CodBudget) || Entity.Esercizio == 0 || Entity.Periodicita == PeriodicitaBudgetCdc.Nessuna)
@@ -355,7 +355,7 @@ namespace Pellarex.Analitica
                         //Se non esiste in tabella time lo inseriamo
                         if (rigaTree.IsChecked)
                         {
-                            rigaTreeCheck.State = EntityState.New;
+                            rigaTreeCheck.State = EntityState.Added;
                             nuoviRami.Add(rigaTreeCheck);
                         }
                     }
@@ -427,7 +427,7 @@ namespace Pellarex.Analitica
                         //Se non esiste in tabella time lo inseriamo
                         if (rigaBody.IsChecked)
                         {
-                            rigaBase.State = EntityState.New;
+                            rigaBase.State = EntityState.Added;
                             righeBudgetCdc.Add(rigaBase);
                         }
                     }
@@ -1007,7 +1007,7 @@ namespace Pellarex.Analitica
             // - 2 - 1 = 8) gives "C1.S1.10". With no dot IndexOf is -1 and Padre becomes the whole
             // code.
             itemTree.Padre = itemTree.CodTree.Substring(0, itemTree.CodTree.Length - stringaCrosco.IndexOf(".") - 1);
-            itemTree.State = EntityState.New;
+            itemTree.State = EntityState.Added;
 
             return itemTree;
         }
@@ -1031,7 +1031,7 @@ namespace Pellarex.Analitica
             rigaBase.ImportoBudget = rigaNew.ImportoBudget;
             rigaBase.DescrizioneSottoCdc = rigaNew.DescrizioneSottoCdc;
             // Each imported row is copied under the current budget code and marked New.
-            rigaBase.State = EntityState.New;
+            rigaBase.State = EntityState.Added;
             return rigaBase;
         }
 

@@ -53,9 +53,9 @@ namespace Pellarex.Analitica
             // Code and class are editable only on a new card. A new card with a class also locks
             // the code, because UpdateCodCommessa fills it from the class numbering. The second
             // CodCommessa assignment is the one that takes effect.
-            CodCommessa.IsReadOnly = Entity.EntityState != CardEntityState.New;
-            CodClasse.IsReadOnly = Entity.EntityState != CardEntityState.New;
-            CodCommessa.IsReadOnly = Entity.EntityState != CardEntityState.New || !string.IsNullOrWhiteSpace(Entity.CodClasse);
+            CodCommessa.IsReadOnly = Entity.EntityState != CardEntityState.Added;
+            CodClasse.IsReadOnly = Entity.EntityState != CardEntityState.Added;
+            CodCommessa.IsReadOnly = Entity.EntityState != CardEntityState.Added || !string.IsNullOrWhiteSpace(Entity.CodClasse);
             // FlagFluida locks once IdFluida holds any non-blank value.
             FlagFluida.IsReadOnly = !string.IsNullOrWhiteSpace(Entity.IdFluida);
         }
@@ -94,7 +94,7 @@ namespace Pellarex.Analitica
         {
             // This is recomputed here because the class can change after load. It uses the same
             // rule as in OnDataLoaded.
-            CodCommessa.IsReadOnly = Entity.EntityState != CardEntityState.New || !string.IsNullOrWhiteSpace(Entity.CodClasse);
+            CodCommessa.IsReadOnly = Entity.EntityState != CardEntityState.Added || !string.IsNullOrWhiteSpace(Entity.CodClasse);
 
             // The code must be set before Descrizione copies it. Any description typed earlier is
             // overwritten on every class change.
@@ -104,14 +104,14 @@ namespace Pellarex.Analitica
 
         private void Responabili_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Bool, Operator.Equals, false));
+            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equals, false));
         }
 
         private void UpdateCodCommessa()
         {
             // The number is drawn only for new cards with a class. It is keyed by class and by the
             // year of the application date, not the system clock.
-            if (Entity.EntityState == CardEntityState.New && !string.IsNullOrWhiteSpace(Entity.CodClasse))
+            if (Entity.EntityState == CardEntityState.Added && !string.IsNullOrWhiteSpace(Entity.CodClasse))
             {
                 var numerazioneCommessa = AlbeTorAnalitica.GetNumerazioneCommessa(mServerCommand.AlbeTor, Entity.CodClasse, (short)UserContext.Current.DataApplicazione.Year);
                 Entity.SetCodCommessa(numerazioneCommessa);
@@ -122,9 +122,9 @@ namespace Pellarex.Analitica
         {
             // On a new card, classes are limited to those with a counter for the application-date
             // year. Existing cards see every class.
-            if (Entity.EntityState == CardEntityState.New)
+            if (Entity.EntityState == CardEntityState.Added)
             {
-                arg.Filters.Add(new DataParameter("Anno", "Anno", "ANAProgressivoCommessa", DataType.Short, Operator.Equals, (short)UserContext.Current.DataApplicazione.Year));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", "ANAProgressivoCommessa", DataType.Int, Operator.Equals, (short)UserContext.Current.DataApplicazione.Year));
             }
         }
 

@@ -218,15 +218,15 @@ namespace Pellarex.Analitica
 				// Replaces any existing pattern: an account passes if its validity ends on or
 				// after the application date, or has no end date.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.DateTime, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
 			}
 		}
 
 		private void SottocentroDiCosto_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Limits sub-centres to those linked to the selected centre.
-			arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.Text, Operator.Equal, this.Entity.CentroDiCosto));
+			arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, this.Entity.CentroDiCosto));
 		}
 
 		private void ListMovimenti_UserSelect(UserSelectArg arg)

@@ -348,7 +348,7 @@ namespace Pellarex.Analitica
 			//FILTRI SULLA COMMESSA SELEZIONATA
 			if (!string.IsNullOrWhiteSpace(Entity.Commessa))
 			{
-				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Stringa, Operator.Equal, Entity.Commessa));
+				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
 			}
 		}
 

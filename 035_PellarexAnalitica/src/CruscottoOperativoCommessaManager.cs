@@ -212,14 +212,14 @@ namespace Pellarex.Analitica {
             // causale matches Volumi jobs, and any other non-Nessuno causale matches Valori jobs.
             if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno) {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.int32, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Volumi ? TipoRipartoCdcCom.Volumi : TipoRipartoCdcCom.Valori));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.int32, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Volumi ? TipoRipartoCdcCom.Volumi : TipoRipartoCdcCom.Valori));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
             }
         }
         private void Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             // Without a job, the sub-job browser is unfiltered and lists every sub-job.
             if (!String.IsNullOrWhiteSpace(this.Entity.Commessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.text, Operator.Equal, this.Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, this.Entity.Commessa));
             }
         }
         #endregion

@@ -104,8 +104,8 @@ namespace Pellarex.Analitica
 				{
 					arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + "(DataFineValidita OR FineValiditaNulla) ";
 				}
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.GreaterEqual, this.Entity.DataRegistrazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, this.Entity.DataRegistrazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
 			}
 		}
 

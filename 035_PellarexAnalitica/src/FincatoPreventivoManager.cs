@@ -96,13 +96,13 @@ namespace Pellarex.Analitica
 		private void CodCausaleCosto_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, true));
-			arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Integer, Operator.Equal, TipoRipartoAnalitico.Costo));
+			arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, TipoRipartoAnalitico.Costo));
 		}
 
 		private void CodCausaleRicavo_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, true));
-			arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Integer, Operator.Equal, TipoRipartoAnalitico.Ricavo));
+			arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, TipoRipartoAnalitico.Ricavo));
 		}
 
 		/// <summary>

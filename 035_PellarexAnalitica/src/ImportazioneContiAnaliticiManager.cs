@@ -26,7 +26,7 @@ namespace Pellarex.Analitica
             if (!Entity.PianoDeiContiAnaliticoContenuto)
             {
                 MessageList messageList = new MessageList();
-                messageList.Add(new MessageItem("Non è possibile importare alcun conto: la gestione dei conti analitici è separata da quella dei conti contabili", -1, MessageType.Information));
+                messageList.Add(new MessageItem("Non è possibile importare alcun conto: la gestione dei conti analitici è separata da quella dei conti contabili", -1, MessageType.Info));
                 ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messageList);
             }
         }

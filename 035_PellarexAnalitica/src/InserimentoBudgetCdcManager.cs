@@ -65,7 +65,7 @@ namespace Pellarex.Analitica
 			// With no centre the browser is left unfiltered.
 			if (string.IsNullOrWhiteSpace(this.Entity.CodCDC)) { return; }
 
-			arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.Text, Operator.Equal, this.Entity.CodCDC));
+			arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, this.Entity.CodCDC));
 		}
 
 		protected override void OnDataChanged(DataChangedEventArgs e)

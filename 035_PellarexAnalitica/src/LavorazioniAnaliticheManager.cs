@@ -118,7 +118,7 @@ namespace Pellarex.Analitica
             if (Entity.AbilitaDataFineValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterOrEqualsThan, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equals, null));
             }
         }

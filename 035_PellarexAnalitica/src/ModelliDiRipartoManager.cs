@@ -82,7 +82,7 @@ namespace Pellarex.Analitica
 			{
 				case "CMAbbinaConti":
 					// Linking accounts is allowed in any state other than Browse.
-					return Entity.EntityState != Enum.EntityState.Browse;
+					return Entity.EntityState != Enum.EntityState.Unchanged;
 
 				case "CMApriContoContabile":
 					var currentRow = RigheConti.CurrentItem as RigaContiModello;
@@ -155,9 +155,9 @@ namespace Pellarex.Analitica
 				// means changing the pattern too.
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Enum, Operator.Equal,
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal,
 					Entity.TipoRipartizione == Enum.TipoRipartoAnalitico.Costo ? Enum.TipoRipartoCdcCom.CostoCentro : Enum.TipoRipartoCdcCom.RicavoComm));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Enum, Operator.Equal,
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal,
 					Enum.TipoRipartoCdcCom.CostoRicavoCentroComm));
 			}
 		}
@@ -224,7 +224,7 @@ namespace Pellarex.Analitica
 				// application date, or that have no end date, are offered.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
 
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterEqual
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual
 					, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
 			}

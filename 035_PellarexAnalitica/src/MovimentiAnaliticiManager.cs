@@ -95,7 +95,7 @@ namespace Pellarex.Analitica
 
             // Classe can be chosen only on a new document, because changing it reassigns the
             // registration number in OnDataChanged_Classe.
-            this.Classe.IsReadOnly = this.Entity.EntityState == EstroAF.CardEntityState.NewEntity ? false : true;
+            this.Classe.IsReadOnly = this.Entity.EntityState == EstroAF.CardEntityState.Added ? false : true;
 
             this.GestisciEditabilitaCampi();
 
@@ -220,14 +220,14 @@ namespace Pellarex.Analitica
         private void RigheMovimentoAnalitico_CodCausaleAnalitica_BrowserFilter(BrowserFilterArg arg)
         {
             // Lists only causali whose split type matches the document's.
-            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Integer, Operator.Equal, this.Entity.TipoRipartizione));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, this.Entity.TipoRipartizione));
         }
 
         private void Classe_BrowserFilter(BrowserFilterArg arg)
         {
             // Lists only the classes of the document's fiscal year, which
             // OnDataChanged_DataRegistrazione sets from the registration date.
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, this.Entity.EsercizioEDI.CodiceEsercizio));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, this.Entity.EsercizioEDI.CodiceEsercizio));
         }
 
         #endregion
@@ -498,7 +498,7 @@ namespace Pellarex.Analitica
                     // The default product line goes only onto new rows, never when the type is
                     // Nessuna, and not when the edited field is CodLineaProdotto itself. A product
                     // line cleared by hand is therefore not refilled at once.
-                    if (currentRow.State == EstroAF.EntityState.New &&
+                    if (currentRow.State == EstroAF.EntityState.Added &&
                         this.Entity.TipologiaMovimento != Enumeratori.TipoMovimentoAnalitico.Nessuna &&
                         property != nameof(currentRow.CodLineaProdotto))
                     {

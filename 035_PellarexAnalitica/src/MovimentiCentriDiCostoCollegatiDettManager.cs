@@ -57,7 +57,7 @@ namespace Pellarex.Analitica
             if (action == "CMSplitRiga" || action == "CMSplitRigaDaModelloRiparto")
             {
                 // Both split actions are available only once the entry is no longer new.
-                return Entity.EntityState != EntityState.New;
+                return Entity.EntityState != EntityState.Added;
             }
             return base.OnAllowAction(action);
         }

@@ -65,9 +65,9 @@ namespace Pellarex.Analitica
 
 			// Model, reason code and allocation type can be edited only while the entry is in
 			// Editing state.
-			CodRiparto.IsReadOnly = !(Entity.EntityState == CardEntityState.Editing);
-			CodCausale.IsReadOnly = !(Entity.EntityState == CardEntityState.Editing);
-			TipoRipartizione.IsReadOnly = !(Entity.EntityState == CardEntityState.Editing);
+			CodRiparto.IsReadOnly = !(Entity.EntityState == CardEntityState.Modified);
+			CodCausale.IsReadOnly = !(Entity.EntityState == CardEntityState.Modified);
+			TipoRipartizione.IsReadOnly = !(Entity.EntityState == CardEntityState.Modified);
 			
 			GestisciEditabilitaRighe();
 		}
@@ -224,7 +224,7 @@ namespace Pellarex.Analitica
 				// The pattern ORs the two parameters below. Accounts stay listed if their end date
 				// is on or after the application date, or if they have no end date.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterOrEqualTo, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
 			}
 		}
@@ -250,8 +250,8 @@ namespace Pellarex.Analitica
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Byte, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Byte, Operator.Equal, TipoRipartoCdcCom.Tutti));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
 			}
 		}
 
@@ -310,8 +310,8 @@ namespace Pellarex.Analitica
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Byte, Operator.Equal, Entity.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Byte, Operator.Equal, TipoRipartoCdcCom.Tutti));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
 			}
 		}
 

@@ -56,7 +56,7 @@ namespace Pellarex.Analitica
 			// sub-centre is listed.
 			if (string.IsNullOrWhiteSpace(rigaMovimentoAnaliticoCentroDiCosto.CodiceCDC) == false)
 			{
-				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.EqualTo, rigaMovimentoAnaliticoCentroDiCosto.CodiceCDC));
+				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, rigaMovimentoAnaliticoCentroDiCosto.CodiceCDC));
 			}
 		}
 		#endregion

@@ -55,7 +55,7 @@ namespace Pellarex.Analitica
             {
                 case nameof(Pellarex.EstroAF.App.AppActionAnalitica.CMSplitRiga):
                     // Splitting is allowed only on a movement that already exists.
-                    return Entity.EntityState != CardEntityState.Insert;
+                    return Entity.EntityState != CardEntityState.Added;
                 default:
                     return base.OnAllowAction(action);
             }

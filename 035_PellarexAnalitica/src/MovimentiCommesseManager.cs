@@ -63,7 +63,7 @@ namespace Pellarex.Analitica
 
 			// The causale can be chosen only on a new document. Rows stay read-only until a
 			// causale is set.
-			this.CodCausale.IsReadOnly = this.Entity.EntityState != CardEntityState.New;
+			this.CodCausale.IsReadOnly = this.Entity.EntityState != CardEntityState.Added;
 			this.RigheMovimentoAnalitico.IsReadOnly = string.IsNullOrWhiteSpace(this.Entity.CodCausale);
 		}
 
@@ -169,7 +169,7 @@ namespace Pellarex.Analitica
 			// Defaults fill only new rows under a header with a movement type. They are skipped
 			// while the user edits comment, commessa, sottocommessa or business unit, so those
 			// entries are not overwritten.
-			if (currentRow != null && currentRow.State == EntityState.New && this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.None && property != "Commento" && property != "CodCommessa" && property != "CodSottocommessa" && property != "CodUnitaBusiness")
+			if (currentRow != null && currentRow.State == EntityState.Added && this.Entity.TipologiaMovimento != TipoMovimentoAnalitico.None && property != "Commento" && property != "CodCommessa" && property != "CodSottocommessa" && property != "CodUnitaBusiness")
 			{
 				var riga = currentRow as RigaMovimentoAnaliticoCommessa;
 				// An empty row commessa inherits the header one. The sottocommessa and split type
@@ -287,8 +287,8 @@ namespace Pellarex.Analitica
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
 				// Costo maps to Costi and every other split type to Ricavi. Commesse marked Tutti
 				// match either way.
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, (this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.Tutti));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
 				if (Entity.EntityState != CardEntityState.NotExisting)
 				{
 					if (this.Entity.AbilitaGestioneDateValidita)
@@ -309,8 +309,8 @@ namespace Pellarex.Analitica
 						}
 						// The reference date is the document date, or the registration date when
 						// the document date is null.
-						arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreaterEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
-						arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreaterEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
+						arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
+						arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
 						arg.Filters.Add(new DataParameter("DataInizioValidita", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
 						arg.Filters.Add(new DataParameter("DataInizioValidita2", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
 						arg.Filters.Add(new DataParameter("DataFineValiditaVuota", "FineValidita", "ANACommesse", DataType.Date, Operator.Equal, null));
@@ -328,7 +328,7 @@ namespace Pellarex.Analitica
 					{
 						arg.Filters.ForceWherePattern = "Chiusa AND (CodStato OR CodStatoVuoto)";
 					}
-					arg.Filters.Add(new DataParameter("Chiusa", "Chiusa", "ANACommesse", DataType.Bool, Operator.Equal, 0));
+					arg.Filters.Add(new DataParameter("Chiusa", "Chiusa", "ANACommesse", DataType.Boolean, Operator.Equal, 0));
 					arg.Filters.Add(new DataParameter("CodStato", "CodStato", "ANACommesse", DataType.String, Operator.NotEqual, "Chiusa"));
 					arg.Filters.Add(new DataParameter("CodStatoVuoto", "CodStato", "ANACommesse", DataType.String, Operator.Equal, null));
 				}
@@ -354,7 +354,7 @@ namespace Pellarex.Analitica
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 				// Accounts are checked against the application date, not the document date.
 				// Accounts with no end date always pass.
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
 			}
 		}
@@ -362,7 +362,7 @@ namespace Pellarex.Analitica
 		private void CodCausale_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Only causali flagged to generate project movements are offered.
-			arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Bool, Operator.Equal, true));
+			arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, true));
 		}
 
 		private void OnDataSlaveChanged_CodCausaleAnalitica(RigaMovimentoAnaliticoCommessa currentRiga, TipoRipartoAnalitico tipoRipartizione, string causaleAnalitica)
@@ -401,8 +401,8 @@ namespace Pellarex.Analitica
 			if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.None)
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, (this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.Tutti));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo) ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
 			}
 
 			// Validity and closed-status filters apply even when no split type is set, but not
@@ -419,8 +419,8 @@ namespace Pellarex.Analitica
 					{
 						arg.Filters.ForceWherePattern += "(DataFineValidita AND DataInizioValidita) OR (DataFineValiditaVuota AND DataInizioValidita2) OR (DataInizioValiditaVuota AND DataFineValidita2) OR (DataFineValiditaVuota2 AND DataInizioValiditaVuota2)";
 					}
-					arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreaterEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
-					arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreaterEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
+					arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
+					arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
 					arg.Filters.Add(new DataParameter("DataInizioValidita", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
 					arg.Filters.Add(new DataParameter("DataInizioValidita2", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessEqual, (!DBHelper.IsNullDate(this.Entity.DataDocumento) ? this.Entity.DataDocumento : this.Entity.DataRegistrazione)));
 					arg.Filters.Add(new DataParameter("DataFineValiditaVuota", "FineValidita", "ANACommesse", DataType.Date, Operator.Equal, null));
@@ -436,7 +436,7 @@ namespace Pellarex.Analitica
 				{
 					arg.Filters.ForceWherePattern = "Chiusa";
 				}
-				arg.Filters.Add(new DataParameter("Chiusa", "Chiusa", "ANACommesse", DataType.Bool, Operator.Equal, 0));
+				arg.Filters.Add(new DataParameter("Chiusa", "Chiusa", "ANACommesse", DataType.Boolean, Operator.Equal, 0));
 			}
 		}
 

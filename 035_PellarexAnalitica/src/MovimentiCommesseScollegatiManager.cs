@@ -228,12 +228,12 @@ namespace Pellarex.Analitica
                 // The trailing space lets later clauses be appended with "AND ...". A job passes
                 // when its allocation type matches the causale's (job or cost centre) or is Tutti;
                 // no type filter is added when the causale allows Tutti.
-                arg.Filters.Add(new DataParameter(nameof(ConnectionParameter.TipoRiparto), "TipoRiparto", "ANACommesse", DataType.Enum, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa ? TipoRipartoCdcCom.Commesse : TipoRipartoCdcCom.CentriDiCosto));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Enum, Operator.Equal, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new DataParameter(nameof(ConnectionParameter.TipoRiparto), "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commessa ? TipoRipartoCdcCom.Commesse : TipoRipartoCdcCom.CentriDiCosto));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
             }
 
             // Filtro su data documento
-            if (Entity.EntityState != CardEntityState.Insert)
+            if (Entity.EntityState != CardEntityState.Added)
             {
                 if (Entity.AbilitaGestioneDateValidita)
                 {
@@ -253,10 +253,10 @@ namespace Pellarex.Analitica
 
                     // The reference date is the document date, or the registration date when the
                     // document date is empty.
-                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreaterEqual, DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataRegistrazione : Entity.DataDocumento));
-                    arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreaterEqual, DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataRegistrazione : Entity.DataDocumento));
-                    arg.Filters.Add(new DataParameter("DataInizioValidita", "InizioValidita", "ANACommesse", DataType.Date, Operator.SmallerEqual, DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataRegistrazione : Entity.DataDocumento));
-                    arg.Filters.Add(new DataParameter("DataInizioValidita2", "InizioValidita", "ANACommesse", DataType.Date, Operator.SmallerEqual, DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataRegistrazione : Entity.DataDocumento));
+                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataRegistrazione : Entity.DataDocumento));
+                    arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataRegistrazione : Entity.DataDocumento));
+                    arg.Filters.Add(new DataParameter("DataInizioValidita", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessEqual, DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataRegistrazione : Entity.DataDocumento));
+                    arg.Filters.Add(new DataParameter("DataInizioValidita2", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessEqual, DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataRegistrazione : Entity.DataDocumento));
 
                     arg.Filters.Add(new DataParameter("DataFineValiditaVuota", "FineValidita", "ANACommesse", DataType.Date, Operator.Equal, null));
                     arg.Filters.Add(new DataParameter("DataFineValiditaVuota2", "FineValidita", "ANACommesse", DataType.Date, Operator.Equal, null));
@@ -277,7 +277,7 @@ namespace Pellarex.Analitica
                 }
 
                 // Chiusa equal to 0 leaves closed jobs out of the selection.
-                arg.Filters.Add(new DataParameter("Chiusa", "Chiusa", "ANACommesse", DataType.Bool, Operator.Equal, 0));
+                arg.Filters.Add(new DataParameter("Chiusa", "Chiusa", "ANACommesse", DataType.Boolean, Operator.Equal, 0));
             }
         }
 

@@ -252,7 +252,7 @@ namespace Pellarex.Analitica
             // Nessuno, every causale is offered.
             if (Entity.TipoRipartizione != TipoRipartoAnalitico.Nessuno)
             {
-                arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Enum, Operator.Equal, Entity.TipoRipartizione));
+                arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, Entity.TipoRipartizione));
             }
         }
 
@@ -262,7 +262,7 @@ namespace Pellarex.Analitica
             // only.
             if (Entity.SoloTransitori)
             {
-                arg.Filters.Add(new DataParameter("TipoCentroDiCosto", "TipoCentroDiCosto", "ANACentriCosto", DataType.Enum, Operator.Equal, TipoCentroDiCosto.Ribaltamento));
+                arg.Filters.Add(new DataParameter("TipoCentroDiCosto", "TipoCentroDiCosto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoCentroDiCosto.Ribaltamento));
             }
         }
 
@@ -281,7 +281,7 @@ namespace Pellarex.Analitica
                 // account that ended the day before the application date is excluded.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterThanOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
@@ -306,8 +306,8 @@ namespace Pellarex.Analitica
                 // apportionment maps to Cdc, and any other non-Nessuno value maps to Commessa.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Enum, Operator.Equal, Entity.TipoRipartizione == TipoRipartoAnalitico.Cdc ? TipoRipartoCdcCom.Cdc : TipoRipartoCdcCom.Commessa));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Enum, Operator.Equal, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartizione == TipoRipartoAnalitico.Cdc ? TipoRipartoCdcCom.Cdc : TipoRipartoCdcCom.Commessa));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
             }
         }
 
@@ -316,7 +316,7 @@ namespace Pellarex.Analitica
             var currentRow = RigheRibaltamento.CurrentItem as RigaPianoRibaltamento;
 
             // Row cost centres are always limited to Interno centres.
-            arg.Filters.Add(new DataParameter("TipoCentroDiCosto", "TipoCentroDiCosto", "ANACentriCosto", DataType.Enum, Operator.Equal, TipoCentroDiCosto.Interno));
+            arg.Filters.Add(new DataParameter("TipoCentroDiCosto", "TipoCentroDiCosto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoCentroDiCosto.Interno));
         }
 
         private void RigheRibaltamento_Sottocentro_BrowserFilter(BrowserFilterArg arg)

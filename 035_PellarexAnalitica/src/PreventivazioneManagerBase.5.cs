@@ -122,7 +122,7 @@ namespace Pellarex.Analitica
                 // and an empty line, and only when the parameter enables it. Changes to the
                 // comment or to the line itself are excluded, so a line the user cleared is not
                 // refilled by that same edit.
-                if (property != "Commento" && currentRow.State == EntityState.ADDED && currentRow.TipologiaMovimento != Pellarex.Enum.TipoMovimentoAnalitico.NONE && property != nameof(currentRow.CodLineaProdotto) && this.Entity.ParametriAnaliticaEDI.GestisciLineaProdotto && string.IsNullOrWhiteSpace(currentRow.CodLineaProdotto))
+                if (property != "Commento" && currentRow.State == EntityState.Added && currentRow.TipologiaMovimento != Pellarex.Enum.TipoMovimentoAnalitico.NONE && property != nameof(currentRow.CodLineaProdotto) && this.Entity.ParametriAnaliticaEDI.GestisciLineaProdotto && string.IsNullOrWhiteSpace(currentRow.CodLineaProdotto))
                 {
                     currentRow.CodLineaProdotto = Entity.ParametriAnaliticaEDI.CodLineaProdotto;
                 }

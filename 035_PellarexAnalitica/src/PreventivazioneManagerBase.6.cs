@@ -354,7 +354,7 @@ namespace Pellarex.Analitica
         private void RigheMovimentoAnalitico_Operaio_BrowserFilter(BrowserFilterArg arg)
         {
             // Worker lookup shows only workers whose Disattivo flag is false.
-            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Bool, Operator.Eq, false));
+            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
         }
 
         /// <summary>
@@ -362,7 +362,7 @@ namespace Pellarex.Analitica
         /// </summary>
         private void RigheMovimentoAnalitico_Operaio_Ricavo_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Bool, Operator.Eq, false));
+            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
         }
 
         /// <summary>
@@ -381,7 +381,7 @@ namespace Pellarex.Analitica
         {
             RigaMovimentoAnaliticoPreventivo rigaMovimentoAnalitico = RigheMovimentoAnaliticoManodopera.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!String.IsNullOrWhiteSpace(rigaMovimentoAnalitico.CentroLavoro))
-                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.String, Operator.Eq, rigaMovimentoAnalitico.CentroLavoro));
+                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.String, Operator.Equal, rigaMovimentoAnalitico.CentroLavoro));
         }
 
         #endregion

@@ -21,7 +21,7 @@ namespace Pellarex.Analitica {
             // dereferencing it throws. An empty or whitespace centre leaves the processing list
             // unfiltered.
             if (!string.IsNullOrWhiteSpace(currentRow.CentroLavoro)) {
-                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.Char, Operator.Equal, currentRow.CentroLavoro));
+                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.String, Operator.Equal, currentRow.CentroLavoro));
             }
         }
 
@@ -42,8 +42,8 @@ namespace Pellarex.Analitica {
                 }
                 // Only items still valid on the registration date are kept: the end date is on or
                 // after it, or there is no end date.
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.GreaterOrEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -52,42 +52,42 @@ namespace Pellarex.Analitica {
             // Same rule as the external labour grid: processings are limited to the row's work
             // centre when one is set.
             if (!string.IsNullOrWhiteSpace(currentRow.CentroLavoro)) {
-                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.Char, Operator.Equal, currentRow.CentroLavoro));
+                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.String, Operator.Equal, currentRow.CentroLavoro));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoManodoperaEsternaRicavo_AnagraficaLavorazioni_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = this.RigheMovimentoAnaliticoManodoperaEsternaRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CentroLavoro)) {
-                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.Char, Operator.Equal, currentRow.CentroLavoro));
+                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.String, Operator.Equal, currentRow.CentroLavoro));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoLavIntCosto_AnagraficaLavorazioni_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = this.RigheMovimentoAnaliticoLavIntCosto.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CentroLavoro)) {
-                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.Char, Operator.Equal, currentRow.CentroLavoro));
+                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.String, Operator.Equal, currentRow.CentroLavoro));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoLavIntRicavo_AnagraficaLavorazioni_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = this.RigheMovimentoAnaliticoLavIntRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CentroLavoro)) {
-                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.Char, Operator.Equal, currentRow.CentroLavoro));
+                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.String, Operator.Equal, currentRow.CentroLavoro));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoLavEstCosto_AnagraficaLavorazioni_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = this.RigheMovimentoAnaliticoLavEstCosto.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CentroLavoro)) {
-                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.Char, Operator.Equal, currentRow.CentroLavoro));
+                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.String, Operator.Equal, currentRow.CentroLavoro));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoLavEstRicavo_AnagraficaLavorazioni_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = this.RigheMovimentoAnaliticoLavEstRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CentroLavoro)) {
-                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.Char, Operator.Equal, currentRow.CentroLavoro));
+                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDFasi", DataType.String, Operator.Equal, currentRow.CentroLavoro));
             }
         }
 
@@ -108,8 +108,8 @@ namespace Pellarex.Analitica {
                 // This replaces any pattern already set instead of appending to it. Validity here
                 // is measured against the user's application date, not the registration date.
                 arg.Filters.ForceWherePattern = $"(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.DateTime, Operator.GreaterOrEqual, Pellarex.EstroAF.UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, Pellarex.EstroAF.UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -133,56 +133,56 @@ namespace Pellarex.Analitica {
             // Sub-jobs are limited to the row's job. With no job on the row, every sub-job is
             // listed. The same pattern repeats for each grid below.
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoGenericoRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoGenericoRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoManodopera_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoManodopera.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoManodoperaRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoManodoperaRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoManodoperaEsterna_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoManodoperaEsterna.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoManodoperaEsternaRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoManodoperaEsternaRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoMaterialiCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoMaterialiCosto.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoMaterialiRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoMaterialiRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
@@ -190,42 +190,42 @@ namespace Pellarex.Analitica {
             // Detected-materials cost rows use the same job-based narrowing as the other grids.
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoMaterialiRilevatiCosto.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoMaterialiRilevatiRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoMaterialiRilevatiRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoServiziCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoServiziCosto.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoServiziRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoServiziRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoLavIntCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoLavIntCosto.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoLavIntRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoLavIntRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
@@ -238,14 +238,14 @@ namespace Pellarex.Analitica {
         protected virtual void RigheMovimentoAnaliticoLavEstCosto_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoLavEstCosto.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
         protected virtual void RigheMovimentoAnaliticoLavEstRicavo_Sottocommessa_BrowserFilter(BrowserFilterArg arg) {
             RigaMovimentoAnaliticoPreventivo currentRow = RigheMovimentoAnaliticoLavEstRicavo.CurrentItem as RigaMovimentoAnaliticoPreventivo;
             if (!string.IsNullOrWhiteSpace(currentRow.CodCommessa)) {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Char, Operator.Equal, currentRow.CodCommessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.CodCommessa));
             }
         }
 
@@ -254,8 +254,8 @@ namespace Pellarex.Analitica {
                 // When validity dates are enabled, only suppliers whose end date is on or after
                 // the registration date, or who have no end date, are offered.
                 arg.Filters.ForceWherePattern = $"(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.GreaterOrEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
             }
         }
 

@@ -185,7 +185,7 @@ namespace Pellarex.Analitica
                 case nameof(PreventiviPerCommessaEntity.ClassePreventivo):
                     // The number is regenerated from the class only while inserting; an existing
                     // estimate keeps its number.
-                    if (Entity.EntityState == CardEntityState.Insert)
+                    if (Entity.EntityState == CardEntityState.Added)
                     {
                         Entity.NumeroPreventivo = GetNumeroDocumento();
                     }
@@ -277,7 +277,7 @@ namespace Pellarex.Analitica
 
                     // In an adjustment estimate only newly added stage rows are flagged as
                     // adjustment rows; rows already present keep their flag.
-                    if (Entity.Rettifica && rigaSAL.State == EntityState.New)
+                    if (Entity.Rettifica && rigaSAL.State == EntityState.Added)
                     {
                         rigaSAL.RigaRettifica = true;
                     }
@@ -418,7 +418,7 @@ namespace Pellarex.Analitica
 
                     // Same rule as for stages: only new detail rows in an adjustment estimate
                     // become adjustment rows.
-                    if (Entity.Rettifica && rigaPreventivo.State == EntityState.New)
+                    if (Entity.Rettifica && rigaPreventivo.State == EntityState.Added)
                     {
                         rigaPreventivo.RigaRettifica = true;
                     }

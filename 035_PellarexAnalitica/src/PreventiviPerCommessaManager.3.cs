@@ -267,15 +267,15 @@ namespace Pellarex.Analitica
         private void DichiarazioneIntenti_BrowserFilter(BrowserFilterArg arg)
         {
             if (Entity.IdAnagrafica != 0)
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDDichiarazioniIntento", DataType.Int, Operator.EqualTo, Entity.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDDichiarazioniIntento", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             DateTime dataAnnullamento = DBHelper.NullDateValue;
             dataAnnullamento = Entity.DataRegistrazione;
-            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDDichiarazioniIntento", DataType.Int, Operator.EqualTo, Entity.TipoAnagrafica));
-            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataNO", "Annullata", "STDDichiarazioniIntento", DataType.Bool, Operator.EqualTo, false));
-            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataSI", "Annullata", "STDDichiarazioniIntento", DataType.Bool, Operator.EqualTo, true));
+            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDDichiarazioniIntento", DataType.Int, Operator.Equal, Entity.TipoAnagrafica));
+            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataNO", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataSI", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Equal, true));
             // A cancelled declaration stays selectable only if its cancellation date is later than
             // the estimate's registration date.
-            arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.BiggerThan, dataAnnullamento));
+            arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.Greater, dataAnnullamento));
             // The pattern names the parameters added above, so these names and the pattern must
             // stay in step. The pattern is appended to any existing one. The customer filter below
             // assigns its pattern instead.
@@ -298,8 +298,8 @@ namespace Pellarex.Analitica
                 // This replaces any earlier where pattern. A customer is offered when its validity
                 // end is on or after the registration date, or has no end date set.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", anagrafica, DataType.Date, Operator.BiggerThanOrEqualTo, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", anagrafica, DataType.Date, Operator.EqualTo, null));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", anagrafica, DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", anagrafica, DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -396,7 +396,7 @@ namespace Pellarex.Analitica
 
                 if (rigaAnalitico != null)
                 {
-                    if (rigaAnalitico.State != EntityState.New)
+                    if (rigaAnalitico.State != EntityState.Added)
                     {
                         arg.CancelMessage = new TextItem("Impossibile cancellare, il Preventivo è in stato Definitivo/Confermato.");
                         return;
@@ -422,7 +422,7 @@ namespace Pellarex.Analitica
 
                 if (rigaAnalitico != null)
                 {
-                    if (rigaAnalitico.State != EntityState.New)
+                    if (rigaAnalitico.State != EntityState.Added)
                     {
                         arg.CancelMessage = new TextItem("Impossibile cancellare, il Preventivo è in stato Definitivo/Confermato.");
                         return;
@@ -457,7 +457,7 @@ namespace Pellarex.Analitica
 
                 if (rigaAnalitico != null)
                 {
-                    if (rigaAnalitico.State != EntityState.New)
+                    if (rigaAnalitico.State != EntityState.Added)
                     {
                         arg.CancelMessage = new TextItem("Impossibile cancellare, il Preventivo è in stato Definitivo/Confermato.");
                         return;

@@ -202,11 +202,11 @@ namespace Pellarex.Analitica
                 // FineValiditaNulla must keep these names. Their OR lets an article through when
                 // it has no end date, or when its end date is on or after the application date.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione AND BaseVariante";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterOrEquals, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equals, null));
             }
             // These two conditions are added whether or not validity dates are managed.
-            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Enum, Operator.Equals, TipoArticoloProduzione.Prodotto));
+            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equals, TipoArticoloProduzione.Prodotto));
             arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equals, false));
 
         }

@@ -239,7 +239,7 @@ namespace Pellarex.Analitica
             {
                 case "LeadsCliente":
                     // On a new card the action is refused; otherwise the base rule decides.
-                    if (Entity.EntityState == CardEntityState.New)
+                    if (Entity.EntityState == CardEntityState.Added)
                         return false;
 
                     break;
@@ -250,7 +250,7 @@ namespace Pellarex.Analitica
                     // PercentualeRicarico, and a status other than InStudio or Chiuso. An empty
                     // RigheSAL passes the markup check. Passing only falls through to the base
                     // rule, which can still refuse.
-                    if (Entity.EntityState != CardEntityState.New &&
+                    if (Entity.EntityState != CardEntityState.Added &&
                         Entity.RigheSAL.Where(a => a.PercentualeRicarico != 0).Count() <= 0 &&
                         Entity.StatoAvanzamento != StatoAvanzamentoPreventivo.InStudio &&
                         Entity.StatoAvanzamento != StatoAvanzamentoPreventivo.Chiuso)
@@ -263,7 +263,7 @@ namespace Pellarex.Analitica
                 case "GenerazioneOrdiniProduzione":
                     // Both order-generation actions return their result here, so the base rule is
                     // never consulted for them.
-                    if (Entity.EntityState == CardEntityState.New &&
+                    if (Entity.EntityState == CardEntityState.Added &&
                         Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Chiuso)
                     {
                         return true;
@@ -273,10 +273,10 @@ namespace Pellarex.Analitica
                 case "CMImportXls":
                     // Import is allowed in Modify or View only, so it is refused on a new card,
                     // and the base rule is not consulted.
-                    return Entity.EntityState == CardEntityState.Modify || Entity.EntityState == CardEntityState.View;
+                    return Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.None;
 
                 case "SbloccaPreventivo":
-                    if (Entity.EntityState == CardEntityState.View && Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Chiuso)
+                    if (Entity.EntityState == CardEntityState.None && Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Chiuso)
                         if (Entity.RighePreventivoGenericoCosto.Where(a => a.RigaRettifica).Count() == 0)
                             if (Entity.RighePreventivoGenericoRicavo.Where(a => a.RigaRettifica).Count() == 0)
                                 if (Entity.RighePreventivoManodopera.Where(a => a.RigaRettifica).Count() == 0)

@@ -217,7 +217,7 @@ namespace Pellarex.Analitica
         {
             // Numbering classes are limited to the fiscal year whose code equals the calendar year
             // of the destination registration date.
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, Entity.DataRegistrazioneDestinazione.Year));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.DataRegistrazioneDestinazione.Year));
         }
 
         private void Sottocentro_BrowserFilter(BrowserFilterArg arg)

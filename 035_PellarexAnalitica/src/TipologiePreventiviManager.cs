@@ -55,7 +55,7 @@ namespace Pellarex.Analitica
 
             // The code can be typed only while the record is New; every other state, None
             // included, locks it.
-            if (this.Entity.EntityState == CardEntityState.New)
+            if (this.Entity.EntityState == CardEntityState.Added)
                 this.CodTipologiaPreventivo.IsReadOnly = false;
             else
                 this.CodTipologiaPreventivo.IsReadOnly = true;
@@ -226,13 +226,13 @@ namespace Pellarex.Analitica
                 // apply.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione AND BaseVariante";
                 //serve al filtro Data fine validità perchè il prodotto potrebbe non essere più valido
-                arg.Filters.Add(new DataParameter("DataFineValidita", nameof(AnagraficaArticoli.FineValidita), "MAGAnagraficaArticoli", DataType.DateTime, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", nameof(AnagraficaArticoli.FineValidita), "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 //serve al filtro Data fine validità perchè il prodotto potrebbe non essere più valido
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(AnagraficaArticoli.FineValidita), "MAGAnagraficaArticoli", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(AnagraficaArticoli.FineValidita), "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
 
             //serve al filtro TipoArticoloProduzione perchè devono apparire solo i prodotti e non le confezioni
-            arg.Filters.Add(new DataParameter(nameof(TipoArticoloProduzione), nameof(AnagraficaArticoli.TipoArticoloProduzione), "MAGAnagraficaArticoli", DataType.Enum, Operator.Equal, TipoArticoloProduzione.StandardEQL));
+            arg.Filters.Add(new DataParameter(nameof(TipoArticoloProduzione), nameof(AnagraficaArticoli.TipoArticoloProduzione), "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.StandardEQL));
 
             //serve al filtro BaseVariante perchè devono apparire solo i padri delle varianti
             arg.Filters.Add(new DataParameter("BaseVariante", nameof(AnagraficaArticoli.BaseVariante), "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));

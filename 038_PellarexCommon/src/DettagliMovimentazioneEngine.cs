@@ -1154,7 +1154,7 @@ namespace Pellarex.Common
 
             foreach (RigaDettaglioMovimentazioneBase rigaPrimaria in Entity.DettagliMovimentazione.Master)
             {                
-                rigaPrimaria.State = EntityState.New;
+                rigaPrimaria.State = EntityState.Added;
                 rigaPrimaria.IdFabbisognoProposta = Entity.ParametriDettagli.IdFabbisognoProposta;
                 if (Entity.ParametriDettagli.GestisceUbicazioni && !Entity.ParametriDettagli.GestitoDettagli)
                 {
@@ -1165,7 +1165,7 @@ namespace Pellarex.Common
             riga = 1;
             foreach (RigaDettaglioMovimentazioneBase rigaSecondaria in Entity.DettagliMovimentazione.UnfilteredSlave)
             {
-                rigaSecondaria.State = EntityState.New;
+                rigaSecondaria.State = EntityState.Added;
                 rigaSecondaria.IdFabbisognoProposta = Entity.ParametriDettagli.IdFabbisognoProposta;
 
                 if (Entity.ParametriDettagli.GestisceUbicazioni && !Entity.ParametriDettagli.GestitoDettagli)

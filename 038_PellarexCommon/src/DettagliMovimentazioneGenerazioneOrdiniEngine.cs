@@ -41,8 +41,8 @@ namespace Pellarex.Common
                 strb.AppendFormat("DELETE FROM {0} ", Entity.TabellaTemporaneaDettagliMovimentazioneSlave.TableName);
                 strb.Append("WHERE RelationInfo = @RelationInfo AND Sequenza = @Sequenza ");
                 var parameters = new DataParameters();
-                parameters.Add(new DataParameter("@RelationInfo", DataType.Char, Entity.ParametriDettagliGenerazioneOrdini.RelationInfo));
-                parameters.Add(new DataParameter("@Sequenza", DataType.Integer, Entity.ParametriDettagliGenerazioneOrdini.Sequenza));
+                parameters.Add(new DataParameter("@RelationInfo", DataType.String, Entity.ParametriDettagliGenerazioneOrdini.RelationInfo));
+                parameters.Add(new DataParameter("@Sequenza", DataType.Int, Entity.ParametriDettagliGenerazioneOrdini.Sequenza));
                 db.ExecuteCommand(strb.ToString(), parameters);
 
                 // One counter is shared by master and counterpart rows. With 3 master rows

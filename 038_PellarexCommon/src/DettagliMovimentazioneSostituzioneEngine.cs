@@ -116,8 +116,8 @@ namespace Pellarex.Common
             var parametri = new DataParameters();
 
             // The same parameter set serves both DELETE statements below.
-            parametri.Add(new DataParameter("@IdDoc", DataType.BigInt, Entity.ParametriDettagli.IdDocumento));
-            parametri.Add(new DataParameter("@IdRiga", DataType.BigInt, Entity.ParametriDettagli.IdRiga));
+            parametri.Add(new DataParameter("@IdDoc", DataType.Int, Entity.ParametriDettagli.IdDocumento));
+            parametri.Add(new DataParameter("@IdRiga", DataType.Int, Entity.ParametriDettagli.IdRiga));
 
             // Only detail 2 rows of this document and row are removed before the slave rows are
             // written back.

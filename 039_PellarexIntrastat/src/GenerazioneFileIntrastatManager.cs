@@ -189,7 +189,7 @@ namespace Pellarex.Intrastat
                             if (Entity.ListaControlloNegativo == null || Entity.ListaControlloNegativo.Master.IsEmpty)
                             {
                                 MessageList messageList = new MessageList();
-                                messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+                                messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
 
                                 TextItem textItem = new TextItem("Generazione File Intrastat", -1);
 

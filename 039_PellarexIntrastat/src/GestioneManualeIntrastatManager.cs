@@ -348,7 +348,7 @@ namespace Pellarex.Intrastat
             // With no country set, the browser shows counterparties of every country.
             if (!string.IsNullOrWhiteSpace(Entity.Stato))
             {
-                filters.Filters.Add(new DataParameter("CodNazione", "CodNazione", "STDAnagrafiche", DataType.Char, Operator.Equal, Entity.Stato));
+                filters.Filters.Add(new DataParameter("CodNazione", "CodNazione", "STDAnagrafiche", DataType.String, Operator.Equal, Entity.Stato));
             }
         }
 

@@ -498,7 +498,7 @@ namespace Pellarex.Intrastat
 		void RigheBeniIntrastat_Nazione_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Nations without an ISO code are excluded from the goods rows.
-			arg.Filters.Add(new DataParameter("CodiceISO", "CodISO", null, DataType.String, Operator.Different, string.Empty));
+			arg.Filters.Add(new DataParameter("CodiceISO", "CodISO", null, DataType.String, Operator.NotEqual, string.Empty));
 		}
 
 		/// <summary>
@@ -510,7 +510,7 @@ namespace Pellarex.Intrastat
 		void RigheServiziIntrastat_Nazione_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Service rows cannot pick a national country.
-			arg.Filters.Add(new DataParameter("TipoNazione", "TipoNazione", null, DataType.Int, Operator.Different, TipoNazione.Nazionale));
+			arg.Filters.Add(new DataParameter("TipoNazione", "TipoNazione", null, DataType.Int, Operator.NotEqual, TipoNazione.Nazionale));
 		}
 
 		/// <summary>
@@ -562,7 +562,7 @@ namespace Pellarex.Intrastat
 			// header year. From 2022 on, nature code 6 is left out of the browser.
 			if ((Entity.TestaIntrastat.Rettifica && rigaCorrente.AnnoRiferimento >= 2022) || (!Entity.TestaIntrastat.Rettifica && Entity.TestaIntrastat.Anno >= 2022))
 			{
-				obj.Filters.Add(new DataParameter("CodNatura", "CodNatura", null, DataType.String, Operator.Different, 6));
+				obj.Filters.Add(new DataParameter("CodNatura", "CodNatura", null, DataType.String, Operator.NotEqual, 6));
 			}
 		}
 

@@ -38,7 +38,7 @@ namespace Pellarex.Cespiti
 
             // An empty list adds no code filter.
             if (codice.Count > 0)
-                param.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.Text, Operator.In, codice));
+                param.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.String, Operator.In, codice));
 
             return param;
         }

@@ -77,8 +77,8 @@ namespace Pellarex.Cespiti
 			// This warns only on an update that changes the useful-life mode from the value read.
 			// New cards never warn, and the message is informational, so it does not stop the
 			// save.
-			if(Entity.EntityState == CardEntityState.Update && Entity.GestioneVitaUtile != Entity.GestioneVitaUtileEntryValue)
-				messageList.Add(new MessageItem("Attenzione! Si sta modificando la modalità di calcolo degli ammortamenti civilistici. \nNel caso in cui siano state effettuate delle simulazioni di ammortamento potrebbero esserci dati incongruenti. \nSi consiglia, una volta inseriti i dati nei Cespiti in Ammortamento e nel Pregresso, \ndi effettuare un Ricalcolo Dati della Categoria per tutti gli esercizi gestiti (anche chiusi)", -1, MessageType.Information));
+			if(Entity.EntityState == CardEntityState.Modified && Entity.GestioneVitaUtile != Entity.GestioneVitaUtileEntryValue)
+				messageList.Add(new MessageItem("Attenzione! Si sta modificando la modalità di calcolo degli ammortamenti civilistici. \nNel caso in cui siano state effettuate delle simulazioni di ammortamento potrebbero esserci dati incongruenti. \nSi consiglia, una volta inseriti i dati nei Cespiti in Ammortamento e nel Pregresso, \ndi effettuare un Ricalcolo Dati della Categoria per tutti gli esercizi gestiti (anche chiusi)", -1, MessageType.Info));
 		}
 		#endregion
 		#region GenerateLinkedEntity

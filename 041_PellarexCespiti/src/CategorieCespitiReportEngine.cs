@@ -34,7 +34,7 @@ namespace Pellarex.Cespiti
 
             // An empty list adds no category filter.
             if (codice.Count > 0)
-                param.Add(new DataParameter("CodCategoria", "CodCategoria", "CSPCategorieCespiti", DataType.Text, Operator.In, codice));
+                param.Add(new DataParameter("CodCategoria", "CodCategoria", "CSPCategorieCespiti", DataType.String, Operator.In, codice));
 
             return param;
         }

@@ -36,7 +36,7 @@ namespace Pellarex.Cespiti
 
             // An empty list adds no reason filter.
             if (codice.Count > 0)
-                param.Add(new DataParameter("CodCausale", "CodCausale", "CSPCespitiCausali", DataType.Text, Operator.In, codice));
+                param.Add(new DataParameter("CodCausale", "CodCausale", "CSPCespitiCausali", DataType.String, Operator.In, codice));
 
             return param;
         }

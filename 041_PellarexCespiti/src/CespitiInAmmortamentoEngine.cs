@@ -110,7 +110,7 @@ namespace Pellarex.Cespiti
 
             // Rereads the card by the code already on the entity, then resets quotas to an empty
             // result and regenerates serials.
-            parameters.Add(new DataParameter("@CodCespite", DataType.Character, ((CespitiInAmmortamentoEntity)mBusinessEntity).CodiceCespite));
+            parameters.Add(new DataParameter("@CodCespite", DataType.String, ((CespitiInAmmortamentoEntity)mBusinessEntity).CodiceCespite));
 
             db.ExecuteRead(((CespitiInAmmortamentoEntity)mBusinessEntity), "SELECT * FROM CSPCespitiInAmmortamento WHERE CodCespite = @CodCespite", parameters);
 
@@ -189,7 +189,7 @@ namespace Pellarex.Cespiti
                 {
                     if (Entity.PercentualeCivilistica < Entity.PercentualeFiscale)
                     {
-                        messageList.Add(new MessageItem("La percentuale civilistica di default è minore della percentuale fiscale", -1, MessageType.Information));
+                        messageList.Add(new MessageItem("La percentuale civilistica di default è minore della percentuale fiscale", -1, MessageType.Info));
                     }
                 }
             }
@@ -201,7 +201,7 @@ namespace Pellarex.Cespiti
 
             switch (((CespitiInAmmortamentoEntity)mBusinessEntity).EntityState)
             {
-                case CardEntityState.Insert:
+                case CardEntityState.Added:
                     {
                         //creo il cespite solo se non è dal pregresso
                         if (!((CespitiInAmmortamentoEntity)mBusinessEntity).DaPregressoSpeseManutenzione)
@@ -245,7 +245,7 @@ namespace Pellarex.Cespiti
                         }
                         break;
                     }
-                case CardEntityState.Delete:
+                case CardEntityState.Deleted:
                     {
                         // Historical data is removed before the base update deletes the card.
                         dataLayer.CancellaDatiStoriciCespite(Entity.CodiceCespite, db);
@@ -261,8 +261,8 @@ namespace Pellarex.Cespiti
 
             // Runs after base.Update so that the purchase row and the quotas receive the final
             // code assigned on insert.
-            if (((CespitiInAmmortamentoEntity)mBusinessEntity).EntityState == CardEntityState.Insert
-                || ((CespitiInAmmortamentoEntity)mBusinessEntity).EntityState == CardEntityState.Update)
+            if (((CespitiInAmmortamentoEntity)mBusinessEntity).EntityState == CardEntityState.Added
+                || ((CespitiInAmmortamentoEntity)mBusinessEntity).EntityState == CardEntityState.Modified)
             {
                 AggiornaDocumentodiAcquisto(db);
 
@@ -342,7 +342,7 @@ namespace Pellarex.Cespiti
             StringBuilder sb = new StringBuilder();
             DataParameters par = new DataParameters();
 
-            par.Add(new DataParameter("@CodCespite", DataType.Character, ((CespitiInAmmortamentoEntity)mBusinessEntity).CodiceCespite));
+            par.Add(new DataParameter("@CodCespite", DataType.String, ((CespitiInAmmortamentoEntity)mBusinessEntity).CodiceCespite));
 
             sb.Append("SELECT CSPCespitiMovRighe.IdMovCespite, IdRiga, DataReg, CSPCespitiMovRighe.CodCausale, ");
             sb.Append("Descrizione, Qta, Valore, ValoreBil, CSPCespitiMovRighe.Commento, RagioneSociale ");
@@ -365,8 +365,8 @@ namespace Pellarex.Cespiti
             DataParameters par = new DataParameters();
             Esercizio esercizio = AlbeTor.GetEsercizio(UserContext.Current.DataApplicazione);
 
-            par.Add(new DataParameter("@CodCespite", DataType.Character, ((CespitiInAmmortamentoEntity)mBusinessEntity).CodiceCespite));
-            par.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio.CodiceEsercizio));
+            par.Add(new DataParameter("@CodCespite", DataType.String, ((CespitiInAmmortamentoEntity)mBusinessEntity).CodiceCespite));
+            par.Add(new DataParameter("@Esercizio", DataType.Int, esercizio.CodiceEsercizio));
 
             sb.Append("SELECT CSPCespitiQuote.CodCespite, CSPCespitiQuote.Esercizio, QuotaAmmortamento, QuotaAmmortamentoBil, VariazioneFondo, VariazioneFondoBil, NrGGEsercizio, ");
             sb.Append("Rivalutazioni, Svalutazioni, ManutenzioneStraordinaria, AmmodernamentoTrasformazione,  PercAmmtoBil, ");
@@ -402,12 +402,12 @@ namespace Pellarex.Cespiti
         {
             DataParameters par = new DataParameters();
 
-            par.Add(new DataParameter("@Categoria", DataType.Character, ((CespitiInAmmortamentoEntity)mBusinessEntity).Categoria));
-            par.Add(new DataParameter("@Classe", DataType.Character, ((CespitiInAmmortamentoEntity)mBusinessEntity).Classe));
-            par.Add(new DataParameter("@Sottoclasse", DataType.Character, ((CespitiInAmmortamentoEntity)mBusinessEntity).Sottoclasse));
-            par.Add(new DataParameter("@IdDocAcq", DataType.Integer, ((CespitiInAmmortamentoEntity)mBusinessEntity).IdDocAcq));
-            par.Add(new DataParameter("@IdRigaAcq", DataType.Integer, ((CespitiInAmmortamentoEntity)mBusinessEntity).IdRigaAcq));
-            par.Add(new DataParameter("@CodCespite", DataType.Character, ((CespitiInAmmortamentoEntity)mBusinessEntity).CodiceCespite));
+            par.Add(new DataParameter("@Categoria", DataType.String, ((CespitiInAmmortamentoEntity)mBusinessEntity).Categoria));
+            par.Add(new DataParameter("@Classe", DataType.String, ((CespitiInAmmortamentoEntity)mBusinessEntity).Classe));
+            par.Add(new DataParameter("@Sottoclasse", DataType.String, ((CespitiInAmmortamentoEntity)mBusinessEntity).Sottoclasse));
+            par.Add(new DataParameter("@IdDocAcq", DataType.Int, ((CespitiInAmmortamentoEntity)mBusinessEntity).IdDocAcq));
+            par.Add(new DataParameter("@IdRigaAcq", DataType.Int, ((CespitiInAmmortamentoEntity)mBusinessEntity).IdRigaAcq));
+            par.Add(new DataParameter("@CodCespite", DataType.String, ((CespitiInAmmortamentoEntity)mBusinessEntity).CodiceCespite));
 
             // Writes category, class, subclass and asset code onto the linked purchase row. If the
             // document and row ids match no row, nothing is updated.
@@ -446,17 +446,17 @@ namespace Pellarex.Cespiti
             }
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@codCespite", DataType.Character, Entity.CodiceCespite));
+            parameters.Add(new DataParameter("@codCespite", DataType.String, Entity.CodiceCespite));
 
             if (esercizio.IsValid)
             {
-                parameters.Add(new DataParameter("@codEsercizio", DataType.Integer, esercizio.CodiceEsercizio));
+                parameters.Add(new DataParameter("@codEsercizio", DataType.Int, esercizio.CodiceEsercizio));
             }
             else
             {
                 // When the purchase date falls in no exercise, its calendar year is used as the
                 // exercise code.
-                parameters.Add(new DataParameter("@codEsercizio", DataType.Integer, Entity.DataAcquisto.Year));
+                parameters.Add(new DataParameter("@codEsercizio", DataType.Int, Entity.DataAcquisto.Year));
             }
 
             DataTable table = new DataTable();

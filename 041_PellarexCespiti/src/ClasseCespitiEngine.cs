@@ -59,7 +59,7 @@ namespace Pellarex.Cespiti
             DataDB db = DataDBFactory.DBCreate();
             int numeroMovimenti = 0;
 
-            parameters.Add(new DataParameter("@codSottoclasse", DataType.Character, riga.SottoClasseCespite));
+            parameters.Add(new DataParameter("@codSottoclasse", DataType.String, riga.SottoClasseCespite));
 
             query.Append("SELECT COUNT(*) ");
             query.Append("FROM CSPCespitiInAmmortamento ");

@@ -80,7 +80,7 @@ namespace Pellarex.Cespiti
             // An empty list adds no class filter, so all classes are printed.
             if (codClasseCespiti.Count > 0)
             {
-                parameters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", "CSPClasseCespiti", DataType.String, Operator.OneOf &  Operator.Find, codClasseCespiti));
+                parameters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", "CSPClasseCespiti", DataType.String, Operator.In &  Operator.Find, codClasseCespiti));
             }
 
             return parameters;
@@ -97,7 +97,7 @@ namespace Pellarex.Cespiti
             DataParameters parameters = base.GetFormulas();
             // Sintetica is true only for TipoStampa Sintetica. Every other value selects the
             // detailed layout, as the header shows.
-            parameters.Add(new DataParameter("Sintetica", DataType.Bool, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
+            parameters.Add(new DataParameter("Sintetica", DataType.Boolean, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
 
             return parameters;
         }

@@ -130,7 +130,7 @@ namespace Pellarex.Cespiti
 			{
 				// The report gets only the negation of Dettagliata, so exactly one of detailed or
 				// summary layout applies.
-				parameters.Add(new DataParameter("Sintetica", DataType.Bool, !((DeducibilitaQuoteAmmtoReportEntity)Entity).Dettagliata));
+				parameters.Add(new DataParameter("Sintetica", DataType.Boolean, !((DeducibilitaQuoteAmmtoReportEntity)Entity).Dettagliata));
 				parameters.Add(new DataParameter("CodEsercizio", DataType.Int, ((DeducibilitaQuoteAmmtoReportEntity)Entity).EsercizioDa));
 			}
 
@@ -166,7 +166,7 @@ namespace Pellarex.Cespiti
 					if (!string.IsNullOrWhiteSpace(Entity.AlCespite))
 					{
 						parameters.Add(new DataParameter("CodCespite", "CodCespite", "CSPCespitiInAmmortamento",
-							DataType.String, Operator.LessOrEqual, Entity.AlCespite));
+							DataType.String, Operator.LessEqual, Entity.AlCespite));
 					}
 				}
 				else
@@ -181,7 +181,7 @@ namespace Pellarex.Cespiti
 					{
 						parameters.Add(new DataParameter("CodCespite", "CodCespite", 
 							"CSPCespitiInAmmortamento", DataType.String,
-							Operator.GreaterOrEqual, Entity.DalCespite));
+							Operator.GreatEqual, Entity.DalCespite));
 					}
 				}
 			}
@@ -207,7 +207,7 @@ namespace Pellarex.Cespiti
 						parameters.Add(new DataParameter("AbilitaAmmCivilistico",
 							"AbilitaAmmCivilistico",
 							"CSPCespitiInAmmortamento",
-							DataType.Bool, Operator.Equal, true));
+							DataType.Boolean, Operator.Equal, true));
 					}
 					break;
 				case TipoStampaCespiti.ConfrontoValoriCivilisticiFiscaliCespite:
@@ -216,7 +216,7 @@ namespace Pellarex.Cespiti
 						parameters.Add(new DataParameter("AbilitaAmmCivilistico",
 							"AbilitaAmmCivilistico",
 							"CSPCespitiInAmmortamento",
-							DataType.Bool, Operator.Equal, true));
+							DataType.Boolean, Operator.Equal, true));
 					}
 					break;
 			}

@@ -72,7 +72,7 @@ namespace Pellarex.Cespiti
 
 			// Shared by every selected-row query: a row counts as selected when IsSelected is
 			// anything but 0.
-			pars.Add(new DataParameter("@NonSelezionato", DataType.Integer, (short)0));
+			pars.Add(new DataParameter("@NonSelezionato", DataType.Int, (short)0));
 			switch (actionName) {
 				case "Refresh":
 					LeggiCespitiDaAmmortizzare(result, actionName);
@@ -223,7 +223,7 @@ namespace Pellarex.Cespiti
 			}
 
 			if (quoteNonImpostate) {
-				result.MessageList.Add(new MessageItem("Salvataggio avvenuto con successo anche se ci sono righe senza l'indicazione della quota di ammortamento.", -1, MessageType.Success));
+				result.MessageList.Add(new MessageItem("Salvataggio avvenuto con successo anche se ci sono righe senza l'indicazione della quota di ammortamento.", -1, MessageType.Info));
 			}
 		}
 
@@ -654,7 +654,7 @@ namespace Pellarex.Cespiti
 			CespitiDataLayer cespitiDataLayer = CreateDataLayer<CespitiDataLayer>("CespitiDataLayer");
 			// Only rows whose TempTableColumnState equals 2 are sent to the data layer. Rows not
 			// in that state are never saved.
-			List<QuoteAmmortamentoFiscali> righeQuoteFiscale = db.ExecuteRead<List<QuoteAmmortamentoFiscali>>("SELECT * FROM " + Entity.RigheQuoteFiscali.TableName + " WHERE TempTableColumnState = @RigaModificata ", new DataParameters(new DataParameter("@RigaModificata", DataType.Integer, (short)2)));
+			List<QuoteAmmortamentoFiscali> righeQuoteFiscale = db.ExecuteRead<List<QuoteAmmortamentoFiscali>>("SELECT * FROM " + Entity.RigheQuoteFiscali.TableName + " WHERE TempTableColumnState = @RigaModificata ", new DataParameters(new DataParameter("@RigaModificata", DataType.Int, (short)2)));
 			// With no such rows the data layer is not called at all.
 			if (righeQuoteFiscale.Count > 0) 
 			{
@@ -665,7 +665,7 @@ namespace Pellarex.Cespiti
 		private void UpdateQuoteFinanziarie(DataDB db)
 		{
 			CespitiDataLayer cespitiDataLayer = CreateDataLayer<CespitiDataLayer>("CespitiDataLayer");
-			List<QuoteAmmortamentoFinanziarie> righeQuoteFinanziarie = db.ExecuteRead<List<QuoteAmmortamentoFinanziarie>>("SELECT * FROM " + Entity.RigheQuoteFinanziarie.TableName + " WHERE TempTableColumnState = @RigaModificata ", new DataParameters(new DataParameter("@RigaModificata", DataType.Integer, (short)2)));
+			List<QuoteAmmortamentoFinanziarie> righeQuoteFinanziarie = db.ExecuteRead<List<QuoteAmmortamentoFinanziarie>>("SELECT * FROM " + Entity.RigheQuoteFinanziarie.TableName + " WHERE TempTableColumnState = @RigaModificata ", new DataParameters(new DataParameter("@RigaModificata", DataType.Int, (short)2)));
 			if (righeQuoteFinanziarie.Count > 0) {
 				cespitiDataLayer.UpdateQuoteAmmortamentoFinanziarie(db, righeQuoteFinanziarie, Entity.RigheQuoteFinanziarie.TableName);
 			}
@@ -674,7 +674,7 @@ namespace Pellarex.Cespiti
 		private void UpdateQuoteCivilistiche(DataDB db)
 		{
 			CespitiDataLayer cespitiDataLayer = CreateDataLayer<CespitiDataLayer>("CespitiDataLayer");
-			List<QuoteAmmortamentoCivilistiche> righeQuoteCivilistiche = db.ExecuteRead<List<QuoteAmmortamentoCivilistiche>>("SELECT * FROM " + Entity.RigheQuoteCivilistiche.TableName + " WHERE TempTableColumnState = @RigaModificata ", new DataParameters(new DataParameter("@RigaModificata", DataType.Integer, (short)2)));
+			List<QuoteAmmortamentoCivilistiche> righeQuoteCivilistiche = db.ExecuteRead<List<QuoteAmmortamentoCivilistiche>>("SELECT * FROM " + Entity.RigheQuoteCivilistiche.TableName + " WHERE TempTableColumnState = @RigaModificata ", new DataParameters(new DataParameter("@RigaModificata", DataType.Int, (short)2)));
 			if (righeQuoteCivilistiche.Count > 0) {
 				cespitiDataLayer.UpdateQuoteAmmortamentoCivilistiche(db, righeQuoteCivilistiche, Entity.RigheQuoteCivilistiche.TableName);
 			}
@@ -689,7 +689,7 @@ namespace Pellarex.Cespiti
 			DataParameters parameters = mEntity.GetDataParameters(actionName);
 			DataDB db = DataDBFactory.DBCreate();
 			TempTable esauriti = null;
-			parameters.Add(new DataParameter("@internalCall", DataType.Integer, 0));
+			parameters.Add(new DataParameter("@internalCall", DataType.Int, 0));
 			TempTable cespitiDaAmmtare;
 			decimal totaleAmmortamento;
 
@@ -749,7 +749,7 @@ namespace Pellarex.Cespiti
 			StringBuilder query = new StringBuilder();
 			Esercizio esercizioCorrente = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.Esercizio);
 			// Quotas are determined at the end date of the selected fiscal year.
-			parameters.Add(new DataParameter("@DataFineEsercizio", DataType.DateTime, esercizioCorrente.DataFine));
+			parameters.Add(new DataParameter("@DataFineEsercizio", DataType.Date, esercizioCorrente.DataFine));
 
 			// The previous temp table is dropped before a new one is created, so repeated
 			// refreshes do not leave old tables behind.
@@ -770,7 +770,7 @@ namespace Pellarex.Cespiti
 		{
 			StringBuilder query = new StringBuilder();
 			Esercizio esercizioCorrente = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.Esercizio);
-			parameters.Add(new DataParameter("@DataFineEsercizio", DataType.DateTime, esercizioCorrente.DataFine));
+			parameters.Add(new DataParameter("@DataFineEsercizio", DataType.Date, esercizioCorrente.DataFine));
 
 			if (Entity.RigheQuoteFinanziarie != null) {
 				DropTempTable(Entity.RigheQuoteFinanziarie);
@@ -787,7 +787,7 @@ namespace Pellarex.Cespiti
 		{
 			StringBuilder query = new StringBuilder();
 			Esercizio esercizioCorrente = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.Esercizio);
-			parameters.Add(new DataParameter("@DataFineEsercizio", DataType.DateTime, esercizioCorrente.DataFine));
+			parameters.Add(new DataParameter("@DataFineEsercizio", DataType.Date, esercizioCorrente.DataFine));
 			// Added only for the statutory read; the fiscal and financial reads never pass it.
 			parameters.Add(new DataParameter("@SoloAmmtoFiscaleDiverso", DataType.Boolean, true));
 

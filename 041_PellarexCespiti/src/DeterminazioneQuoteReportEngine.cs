@@ -40,17 +40,17 @@ namespace Pellarex.Cespiti
             // parameter is left out rather than passed as false.
             if (Entity.TipoCalcolo == TipoQuoteCespiti.Fiscali)
             {
-                dataParameters.Add(new DataParameter("AmmtoFiscale", DataType.Bool, true)); // Parameter per il report
+                dataParameters.Add(new DataParameter("AmmtoFiscale", DataType.Boolean, true)); // Parameter per il report
             }
             // StDescrizione is always passed, either true or false, so the report always receives
             // a value for it.
             if (Entity.StampaDescrizioni)
             {
-                dataParameters.Add(new DataParameter("StDescrizione", DataType.Bool, true)); // Parameter per il report
+                dataParameters.Add(new DataParameter("StDescrizione", DataType.Boolean, true)); // Parameter per il report
             }
             else
             {
-                dataParameters.Add(new DataParameter("StDescrizione", DataType.Bool, false)); // Parameter per il report
+                dataParameters.Add(new DataParameter("StDescrizione", DataType.Boolean, false)); // Parameter per il report
             }
             return dataParameters;
         }

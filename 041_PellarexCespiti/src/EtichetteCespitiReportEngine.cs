@@ -221,7 +221,7 @@ namespace Pellarex.Cespiti
 							{
 								index = 0;
 								nr++;
-								riga.State = EntityState.New;
+								riga.State = EntityState.Added;
 								lstOut.Add(riga);
 								riga = new RigaEtichetteMatricole();
 							}
@@ -263,7 +263,7 @@ namespace Pellarex.Cespiti
 							{
 								index = 0;
 								nr++;
-								riga.State = EntityState.New;
+								riga.State = EntityState.Added;
 								lstOut.Add(riga);
 								riga = new RigaEtichetteMatricole();
 							}
@@ -305,7 +305,7 @@ namespace Pellarex.Cespiti
 							{
 								index = 0;
 								nr++;
-								riga.State = EntityState.New;
+								riga.State = EntityState.Added;
 								lstOut.Add(riga);
 								riga = new RigaEtichetteMatricole();
 							}
@@ -343,7 +343,7 @@ namespace Pellarex.Cespiti
 							// row ever exceeds four labels.
 							index = 0;
 							nr++;
-							riga.State = EntityState.New;
+							riga.State = EntityState.Added;
 							lstOut.Add(riga);
 							riga = new RigaEtichetteMatricole();
 							break;
@@ -351,7 +351,7 @@ namespace Pellarex.Cespiti
 				}
 				// The open row is always added, even when empty. For example, 8 serials at 4 per
 				// row give two full rows plus an empty third one.
-				riga.State = EntityState.New;
+				riga.State = EntityState.Added;
 				lstOut.Add(riga);
 			}
 

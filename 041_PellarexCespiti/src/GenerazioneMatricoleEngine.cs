@@ -67,7 +67,7 @@ namespace Pellarex.Cespiti
             // message is a warning that at least one action must be chosen.
             if (mEntity.CurrentState == "Filtri")
             {
-                if (operation == WizardOperation.Delete || operation == WizardOperation.SaveChanges)
+                if (operation == WizardOperation.Delete || operation == WizardOperation.SaveState)
                 {
                     ControllaImpostazioni(messageList);
                 }
@@ -266,7 +266,7 @@ namespace Pellarex.Cespiti
                     DataParameters dp = new DataParameters();
                     // Creo la tabella
                     DataTable dtCausali = new DataTable();
-                    dp.Add(new DataParameter("@CodCespite", DataType.Text, DataTableHelper.GetField<string>(cespite, "Cespite")));
+                    dp.Add(new DataParameter("@CodCespite", DataType.String, DataTableHelper.GetField<string>(cespite, "Cespite")));
                     // Controllo se nella lista delle causali di dismissione esiste il cespite che sto analizzando
                     sb.Clear();
                     sb.Append("SELECT CodCespite, CSPCespitiMovRighe.CodCausale, IdMovCespite, IdRiga, Qta ");
@@ -419,8 +419,8 @@ namespace Pellarex.Cespiti
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters dpmatr = new DataParameters();
-            dpmatr.Add(new DataParameter("@CodCespite", DataType.Text, cespite));
-            dpmatr.Add(new DataParameter("@Descrizione", DataType.Text, descrizione));
+            dpmatr.Add(new DataParameter("@CodCespite", DataType.String, cespite));
+            dpmatr.Add(new DataParameter("@Descrizione", DataType.String, descrizione));
             StringBuilder sbesitooo = new StringBuilder();
             sbesitooo.AppendFormat("INSERT INTO {0} ", mGenerate.TableName);
             sbesitooo.Append("(CodCespite, Descrizione) ");
@@ -437,8 +437,8 @@ namespace Pellarex.Cespiti
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters dpmatr = new DataParameters();
-            dpmatr.Add(new DataParameter("@CodCespite", DataType.Text, cespite));
-            dpmatr.Add(new DataParameter("@Descrizione", DataType.Text, descrizione));
+            dpmatr.Add(new DataParameter("@CodCespite", DataType.String, cespite));
+            dpmatr.Add(new DataParameter("@Descrizione", DataType.String, descrizione));
             StringBuilder sbesitooo = new StringBuilder();
             sbesitooo.Clear();
             sbesitooo.AppendFormat("INSERT INTO {0} (CodCespite, Descrizione) ", mEsitoNegativo.Master.TableName);
@@ -457,8 +457,8 @@ namespace Pellarex.Cespiti
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters dpmatr = new DataParameters();
-            dpmatr.Add(new DataParameter("@CodCespite", DataType.Text, cespite));
-            dpmatr.Add(new DataParameter("@MessaggioSlave", DataType.Text, erroreSlave));
+            dpmatr.Add(new DataParameter("@CodCespite", DataType.String, cespite));
+            dpmatr.Add(new DataParameter("@MessaggioSlave", DataType.String, erroreSlave));
             dpmatr.Add(new DataParameter("@TipoErrore", DataType.Int, tipoErrore));
             StringBuilder sbesitooo = new StringBuilder();
             sbesitooo.Clear();
@@ -553,7 +553,7 @@ namespace Pellarex.Cespiti
 
             // The master and detail tables of the negative outcome are linked on CodCespite, so
             // each message is shown under its asset.
-            PropertyRelation rel = new PropertyRelation("CodCespite", "CodCespite", DataType.Text);
+            PropertyRelation rel = new PropertyRelation("CodCespite", "CodCespite", DataType.String);
             mGenerate = CreateTempTable<RigaMatricoleEsitoPositivo>("MatricoleGenerateEliminate", sb.ToString());
             Entity.MatricoleGenerateEliminate = mGenerate;
             // Tabell temporanea per esito negativo

@@ -39,7 +39,7 @@ namespace Pellarex.Cespiti
 			DataParameters parameters = base.GetFormulas();
 
 			// True only when the order is by asset code. Any other order sends false.
-			parameters.Add(new DataParameter("OrderCespite", DataType.Bool, Entity.Ordinamento == Ordinamento.Codice));
+			parameters.Add(new DataParameter("OrderCespite", DataType.Boolean, Entity.Ordinamento == Ordinamento.Codice));
 
 			return parameters;
 		}
@@ -96,11 +96,11 @@ namespace Pellarex.Cespiti
 			switch (Entity.TipoMatricole)
 			{
 				case TipoMatricole.Dismesse:
-					parameters.Add(new DataParameter("Dismesso", "Dismesso", "CSPMatricole", DataType.Bool,
+					parameters.Add(new DataParameter("Dismesso", "Dismesso", "CSPMatricole", DataType.Boolean,
 						Operator.Equal, true));
 					break;
 				case TipoMatricole.InUso:
-					parameters.Add(new DataParameter("Dismesso", "Dismesso", "CSPMatricole", DataType.Bool,
+					parameters.Add(new DataParameter("Dismesso", "Dismesso", "CSPMatricole", DataType.Boolean,
 						Operator.Equal, false));
 					break;
 			}
@@ -118,11 +118,11 @@ namespace Pellarex.Cespiti
 			switch (Entity.TipoMatricole)
 			{
 				case TipoMatricole.Dismesse:
-					parameters.Add(new DataParameter("Dismesso", "Dismesso", "CSPMatricole", DataType.Bool,
+					parameters.Add(new DataParameter("Dismesso", "Dismesso", "CSPMatricole", DataType.Boolean,
 						Operator.Equal, true));
 					break;
 				case TipoMatricole.InUso:
-					parameters.Add(new DataParameter("Dismesso", "Dismesso", "CSPMatricole", DataType.Bool,
+					parameters.Add(new DataParameter("Dismesso", "Dismesso", "CSPMatricole", DataType.Boolean,
 						Operator.Equal, false));
 					break;
 			}

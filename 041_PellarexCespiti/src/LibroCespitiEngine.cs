@@ -42,7 +42,7 @@ namespace Pellarex.Cespiti
             if (Entity.TipoFiscalita == Enum.TipoQuoteCespiti.Ind_Contabili ||
                 Entity.TipoFiscalita == Enum.TipoQuoteCespiti.Fiscali && Entity.TipoStampa == Enum.TipoStampaSinteticaDettagliata.Sintetica)
             {
-                retVal.Add(new EstroAF.DataParameter("Esercizio", EstroAF.DataType.Integer, Entity.Esercizio));
+                retVal.Add(new EstroAF.DataParameter("Esercizio", EstroAF.DataType.Int, Entity.Esercizio));
             }
             retVal.Add(new EstroAF.DataParameter("@StDataOraUtente", EstroAF.DataType.Boolean, Entity.DataOraUtente));
             retVal.Add(new EstroAF.DataParameter("@StTotGenerali", EstroAF.DataType.Boolean, Entity.StampaTotaliGenerali));
@@ -78,7 +78,7 @@ namespace Pellarex.Cespiti
             var recordSelection = base.GetRecordSelections();
             if (!string.IsNullOrWhiteSpace(Entity.Categoria))
             {
-                recordSelection.Add(new EstroAF.DataParameter("CodCategoria", "CodCategoria", "CSPCategorieCespiti", EstroAF.DataType.Char, EstroAF.Operator.Equal, Entity.Categoria));
+                recordSelection.Add(new EstroAF.DataParameter("CodCategoria", "CodCategoria", "CSPCategorieCespiti", EstroAF.DataType.String, EstroAF.Operator.Equal, Entity.Categoria));
             }
 
             return recordSelection;
@@ -91,7 +91,7 @@ namespace Pellarex.Cespiti
             // These go into the same collection the fill delegate captures, so the stored
             // procedure receives them when the table is filled. @RptQuadraturaCespiti is always
             // false here.
-            parameters.Add(new EstroAF.DataParameter("@Esercizio", EstroAF.DataType.Integer, Entity.Esercizio));
+            parameters.Add(new EstroAF.DataParameter("@Esercizio", EstroAF.DataType.Int, Entity.Esercizio));
             parameters.Add(new EstroAF.DataParameter("@Sintetica", EstroAF.DataType.Boolean, Entity.TipoStampa == Enum.TipoStampaSinteticaDettagliata.Sintetica));
             parameters.Add(new EstroAF.DataParameter("@Fiscale", EstroAF.DataType.Boolean, Entity.TipoFiscalita == Enum.TipoQuoteCespiti.Fiscali));
             parameters.Add(new EstroAF.DataParameter("@RptQuadraturaCespiti", EstroAF.DataType.Boolean, false));

@@ -86,7 +86,7 @@ namespace Pellarex.Cespiti
             // With an empty list no code filter is added, so the movements are not restricted by
             // asset code.
             if (val.Count > 0)
-                recordSelection.Add(new EstroAF.DataParameter("CodCespite", "CodCespite", "CSPCespitiMovRighe", EstroAF.DataType.Char, EstroAF.Operator.EqualInString, val));
+                recordSelection.Add(new EstroAF.DataParameter("CodCespite", "CodCespite", "CSPCespitiMovRighe", EstroAF.DataType.String, EstroAF.Operator.Equal, val));
             return recordSelection;
         }
     }

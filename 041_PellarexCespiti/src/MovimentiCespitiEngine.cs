@@ -77,7 +77,7 @@ namespace Pellarex.Cespiti
         {
             var db = DataDBFactory.DBCreate();
             DataParameters db_params = new DataParameters();
-            db_params.Add(new DataParameter("@IdMovCespite", DataType.Integer, (int)pkValue));
+            db_params.Add(new DataParameter("@IdMovCespite", DataType.Int, (int)pkValue));
             db.ExecuteRead(Entity,"SELECT * FROM CSPCespitiMovTesta WHERE IdMovCespite = @IdMovCespite",db_params);
             if(mMatricoleDaCreare==null)
             {
@@ -129,7 +129,7 @@ namespace Pellarex.Cespiti
         {
             // The protocol shown at Read is only a preview. On insert it is replaced by the number
             // SetProssimoNumero takes inside this db.
-            if (Entity.EntityState == CardEntityState.Inserting)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 var ultimoNumero = SetProssimoNumero(db);
                 Entity.Protocollo = ultimoNumero.UltimoNumero;
@@ -160,8 +160,8 @@ namespace Pellarex.Cespiti
             switch (Entity.EntityState)
             {
                 case CardEntityState.Cloning:
-                case CardEntityState.Inserting:
-                case CardEntityState.Updating:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     // Movements coming from quota determination skip quota, suspension and serial
                     // acquisition updates.
                     if (!Entity.DaDeterminazioneQuote)
@@ -176,7 +176,7 @@ namespace Pellarex.Cespiti
                         AggiornaAcquisizioneMatricole(db, mMatricoleDaCreare);
                     }
                     break;
-                case CardEntityState.Deleting:
+                case CardEntityState.Deleted:
                     // On delete the movement's serials are emptied, so the dismissal update at the
                     // end receives an empty list.
                     Entity.SetMatricoleMovimento(new ObservableList<RigaMatricoleCespiti>());
@@ -352,8 +352,8 @@ namespace Pellarex.Cespiti
         private void AggiornaQuoteSospese(DataDB db,string codCespite,short esercizio)
         {
             DataParameters db_params = new DataParameters();
-            db_params.Add(new DataParameter("@CodCespite",DataType.Text,codCespite));
-            db_params.Add(new DataParameter("@Esercizio",DataType.Integer,esercizio));
+            db_params.Add(new DataParameter("@CodCespite",DataType.String,codCespite));
+            db_params.Add(new DataParameter("@Esercizio",DataType.Int,esercizio));
             // Flags every quota row of the asset for that year.
             db.ExecuteCommand("UPDATE CSPCespitiQuote SET AmmortamentoSospeso = 1 WHERE CodCespite = @CodCespite AND Esercizio = @Esercizio",db_params);
         }
@@ -397,8 +397,8 @@ namespace Pellarex.Cespiti
         private void AggiornaQuote(DataDB db,Segno segno)
         {            
             DataParameters db_params = new DataParameters();
-            db_params.Add(new DataParameter("@IdMovCespite",DataType.Integer,Entity.IdMovCespite));
-            db_params.Add(new DataParameter("@Segno",DataType.Integer,segno));
+            db_params.Add(new DataParameter("@IdMovCespite",DataType.Int,Entity.IdMovCespite));
+            db_params.Add(new DataParameter("@Segno",DataType.Int,segno));
             // Always recomputes the full quotas, never only the registry part.
             db_params.Add(new DataParameter("@SoloParteAnagrafica", DataType.Boolean,false));
             db.ExecuteStoredProc("CSPAggiornaQuote",db_params);

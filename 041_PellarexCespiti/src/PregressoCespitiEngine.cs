@@ -270,7 +270,7 @@ namespace Pellarex.Cespiti
                 // A deleted grid row is reloaded by its asset code and marked for deletion. The
                 // entity check decides whether the deletion is allowed.
                 var entity = engine.ExecuteReadRegenerate<CespitiInAmmortamentoEntity>(riga.CespiteInAmmortamento);
-                entity.EntityState = CardEntityState.ToDelete;
+                entity.EntityState = CardEntityState.Deleted;
                 var checkMessages = engine.ExecuteCheckEntity();
                 if (entity.IsValidated)
                 {

@@ -137,8 +137,8 @@ namespace Pellarex.Cespiti
 			fSql.Append("WHERE TempTableColumnState <> @deleted AND TempTableColumnState <> @unchanged ");
 
 			DataParameters fParams = new DataParameters();
-			fParams.Add(new DataParameter("@deleted", DataType.Integer, TempTableColumnState.Deleted));
-			fParams.Add(new DataParameter("@unchanged", DataType.Integer, TempTableColumnState.Unchanged));
+			fParams.Add(new DataParameter("@deleted", DataType.Int, TempTableColumnState.Deleted));
+			fParams.Add(new DataParameter("@unchanged", DataType.Int, TempTableColumnState.Unchanged));
 
 			CespitiDataLayer fDal = CreateDataLayer<CespitiDataLayer>("CespitiDataLayer");
 
@@ -211,7 +211,7 @@ namespace Pellarex.Cespiti
 				}
 				else
 				{
-					fFiscale.State = EntityState.New;
+					fFiscale.State = EntityState.Added;
 				}
 
 				fFiscale.Cespite = fEntity.CodiceCespite;
@@ -230,7 +230,7 @@ namespace Pellarex.Cespiti
 				}
 				else
 				{
-					fCivilistica.State = EntityState.New;
+					fCivilistica.State = EntityState.Added;
 				}
 
 				fCivilistica.Cespite = fEntity.CodiceCespite;
@@ -257,7 +257,7 @@ namespace Pellarex.Cespiti
 			DataTable fDt = new DataTable();
 			StringBuilder fSql = new StringBuilder();
 			DataParameters fParams = new DataParameters();
-			fParams.Add(new DataParameter("@deleted", DataType.Integer, TempTableColumnState.Deleted));
+			fParams.Add(new DataParameter("@deleted", DataType.Int, TempTableColumnState.Deleted));
 
 			fSql.Append("SELECT Esercizio, Count(Esercizio) as Ripetizioni ");
 			fSql.AppendFormat("FROM {0} ", Entity.RigheSpese.TableName);
@@ -348,7 +348,7 @@ namespace Pellarex.Cespiti
 			fSql.Append("WHERE TempTableColumnState = @deleted ");
 
 			DataParameters fParams = new DataParameters();
-			fParams.Add(new DataParameter("@deleted", DataType.Integer, TempTableColumnState.Deleted));
+			fParams.Add(new DataParameter("@deleted", DataType.Int, TempTableColumnState.Deleted));
 
 			
 			foreach (RigaPregressoSpese riga in fDb.ExecuteRead<List<RigaPregressoSpese>>(fSql.ToString(), fParams))

@@ -155,7 +155,7 @@ namespace Pellarex.Cespiti
             List<string> val = CreateDataLayer<Pellarex.Common.UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.DalCodice, Entity.AlCodice, Entity.GetStringLenFromAttribute("AlCodice"), false, "CSPCespitiInAmmortamento", "CodCespite");
 
             if (val.Count > 0)
-                parameters.Add(new EstroAF.DataParameter("CodCespite", "CodCespite", "CSPCespitiInAmmortamento", EstroAF.DataType.Char, EstroAF.Operator.EqualInString, val));
+                parameters.Add(new EstroAF.DataParameter("CodCespite", "CodCespite", "CSPCespitiInAmmortamento", EstroAF.DataType.String, EstroAF.Operator.Equal, val));
 
             // Zero means no purchase-year filter. Otherwise the two dates are built from month 1
             // and month 12 of that year.
@@ -165,7 +165,7 @@ namespace Pellarex.Cespiti
                 val1.Clear();
                 val1.Add(DateUtility.PrimoGiornoMese(1, (int)Entity.AnnoAcquisizione));
                 val1.Add(DateUtility.UltimoGiornoMese(12, (int)Entity.AnnoAcquisizione));
-                parameters.Add(new EstroAF.DataParameter("DataAcquisto", "DataAcquisto", "CSPCespitiInAmmortamento", EstroAF.DataType.Date, EstroAF.Operator.EqualInString, val1));
+                parameters.Add(new EstroAF.DataParameter("DataAcquisto", "DataAcquisto", "CSPCespitiInAmmortamento", EstroAF.DataType.Date, EstroAF.Operator.Equal, val1));
             }
         }
     }

@@ -181,7 +181,7 @@ namespace Pellarex.Cespiti
             StringBuilder sqlQuery = new StringBuilder();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@AmmortamentoFinanziario", DataType.Integer, Enum.TipoAmmortamentoFiscaleFinanziario.AmmortamentoFinanziario));
+            parameters.Add(new DataParameter("@AmmortamentoFinanziario", DataType.Int, Enum.TipoAmmortamentoFiscaleFinanziario.AmmortamentoFinanziario));
 
             sqlQuery.AppendFormat("DELETE FROM {0} ", nomeTabella);
             sqlQuery.Append("WHERE TipoAcquisizione <> @AmmortamentoFinanziario ");
@@ -197,7 +197,7 @@ namespace Pellarex.Cespiti
             StringBuilder sqlQuery = new StringBuilder();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@AmmortamentoFinanziario", DataType.Integer, Enum.TipoAmmortamentoFiscaleFinanziario.AmmortamentoFinanziario));
+            parameters.Add(new DataParameter("@AmmortamentoFinanziario", DataType.Int, Enum.TipoAmmortamentoFiscaleFinanziario.AmmortamentoFinanziario));
 
             sqlQuery.AppendFormat("DELETE FROM {0} ", nomeTabella);
             sqlQuery.Append("WHERE TipoAcquisizione = @AmmortamentoFinanziario ");
@@ -361,15 +361,15 @@ namespace Pellarex.Cespiti
                             var rigaEsistente = righeFinanziarie.FirstOrDefault(f => f.Cespite == quoteFinanziarie.Cespite && f.Esercizio == quoteFinanziarie.Esercizio);
                             if (rigaEsistente != null)
                             {
-                                rigaEsistente.State = EntityState.Update;
+                                rigaEsistente.State = EntityState.Modified;
                                 rigaEsistente.QuotaAmmortamentoFinanziario = quoteFinanziarie.QuotaAmmortamentoFinanziario;
                                 rigaEsistente.AmmortamentoSospeso = quoteFinanziarie.AmmortamentoSospeso;
                             }
                             else
-                                quoteFinanziarie.State = EntityState.Insert;
+                                quoteFinanziarie.State = EntityState.Added;
                         }
                         else
-                            quoteFinanziarie.State = EntityState.Insert;
+                            quoteFinanziarie.State = EntityState.Added;
 
                         righeFinanziarie.Add(quoteFinanziarie);
 
@@ -403,12 +403,12 @@ namespace Pellarex.Cespiti
                     var rigaEsist = righeFinanziarie.FirstOrDefault(f => f.Cespite == quoteFinanziarie.Cespite && f.Esercizio == quoteFinanziarie.Esercizio);
                     if (rigaEsist != null)
                     {
-                        rigaEsist.State = EntityState.Update;
+                        rigaEsist.State = EntityState.Modified;
                         rigaEsist.QuotaAmmortamentoFinanziario = quoteFinanziarie.QuotaAmmortamentoFinanziario;
                     }
                     else
                     {
-                        quoteFinanziarie.State = EntityState.Insert;
+                        quoteFinanziarie.State = EntityState.Added;
                     }
 
                     righeFinanziarie.Add(quoteFinanziarie);
@@ -455,16 +455,16 @@ namespace Pellarex.Cespiti
                             var rigaEsistente = righeFiscali.FirstOrDefault(f => f.Cespite == quoteFiscali.Cespite && f.Esercizio == quoteFiscali.Esercizio);
                             if (rigaEsistente != null)
                             {
-                                rigaEsistente.State = EntityState.Update;
+                                rigaEsistente.State = EntityState.Modified;
                                 rigaEsistente.QuotaAmmortamentoOrdinario = quoteFiscali.QuotaAmmortamentoOrdinario;
                                 rigaEsistente.PercentualeFiscale = quoteFiscali.PercentualeFiscale;
                                 rigaEsistente.AmmortamentoSospeso = quoteFiscali.AmmortamentoSospeso;
                             }
                             else
-                                quoteFiscali.State = EntityState.Insert;
+                                quoteFiscali.State = EntityState.Added;
                         }
                         else
-                            quoteFiscali.State = EntityState.Insert;
+                            quoteFiscali.State = EntityState.Added;
 
                         righeFiscali.Add(quoteFiscali);
 
@@ -496,12 +496,12 @@ namespace Pellarex.Cespiti
                     var righeEsistente = righeFiscali.FirstOrDefault(f => f.Cespite == quoteFiscali.Cespite && f.Esercizio == quoteFiscali.Esercizio);
                     if (righeEsistente != null)
                     {
-                        righeEsistente.State = EntityState.Update;
+                        righeEsistente.State = EntityState.Modified;
                         righeEsistente.QuotaAmmortamentoOrdinario = quoteFiscali.QuotaAmmortamentoOrdinario;
                         righeEsistente.PercentualeFiscale = quoteFiscali.PercentualeFiscale;
                     }
                     else
-                        quoteFiscali.State = EntityState.Insert;
+                        quoteFiscali.State = EntityState.Added;
 
                     righeFiscali.Add(quoteFiscali);
 
@@ -565,18 +565,18 @@ namespace Pellarex.Cespiti
                             var rigaEsistente = righeCivilistiche.FirstOrDefault(f => f.Cespite == quoteCivilistiche.Cespite && f.Esercizio == quoteCivilistiche.Esercizio);
                             if (rigaEsistente != null)
                             {
-                                rigaEsistente.State = EntityState.Update;
+                                rigaEsistente.State = EntityState.Modified;
                                 rigaEsistente.QuotaAmmortamentoCivilistica = quoteCivilistiche.QuotaAmmortamentoCivilistica;
                                 rigaEsistente.PercentualeCivilistica = quoteCivilistiche.PercentualeCivilistica;
                                 rigaEsistente.NrGGEsercizio = quoteCivilistiche.NrGGEsercizio;
                                 rigaEsistente.DataFineVitaUtileCorrente = quoteCivilistiche.DataFineVitaUtileCorrente;
                             }
                             else
-                                quoteCivilistiche.State = EntityState.Insert;
+                                quoteCivilistiche.State = EntityState.Added;
 
                         }
                         else
-                            quoteCivilistiche.State = EntityState.Insert;
+                            quoteCivilistiche.State = EntityState.Added;
 
                         righeCivilistiche.Add(quoteCivilistiche);
 
@@ -639,14 +639,14 @@ namespace Pellarex.Cespiti
                     var righeEsistente = righeCivilistiche.FirstOrDefault(f => f.Cespite == quoteCivilistiche.Cespite && f.Esercizio == quoteCivilistiche.Esercizio);
                     if (righeEsistente != null)
                     {
-                        righeEsistente.State = EntityState.Update;
+                        righeEsistente.State = EntityState.Modified;
                         righeEsistente.QuotaAmmortamentoCivilistica = quoteCivilistiche.QuotaAmmortamentoCivilistica;
                         righeEsistente.PercentualeCivilistica = quoteCivilistiche.PercentualeCivilistica;
                         righeEsistente.NrGGEsercizio = quoteCivilistiche.NrGGEsercizio;
                         righeEsistente.DataFineVitaUtileCorrente = quoteCivilistiche.DataFineVitaUtileCorrente;
                     }
                     else
-                        quoteCivilistiche.State = EntityState.Insert;
+                        quoteCivilistiche.State = EntityState.Added;
 
 
                     righeCivilistiche.Add(quoteCivilistiche);
@@ -668,8 +668,8 @@ namespace Pellarex.Cespiti
             DataTable dtQtaCorrente = new DataTable();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@CodCespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@CodCespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             sqlQuery.Append("SELECT IsNull(SUM(IsNull(Qta,0)),0) as QtaCorrente ");
             sqlQuery.Append("FROM CSPCespitiQuote ");
@@ -806,7 +806,7 @@ namespace Pellarex.Cespiti
             StringBuilder sqlSubQuery = new StringBuilder();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@Limite", DataType.Currency, Entity.LimiteCostoStorico));
+            parameters.Add(new DataParameter("@Limite", DataType.Decimal, Entity.LimiteCostoStorico));
 
             sqlSubQuery.Append("(SELECT CodCespite ");
             sqlSubQuery.AppendFormat("FROM {0} ", nomeTabellaFiscali);

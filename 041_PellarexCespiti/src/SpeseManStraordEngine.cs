@@ -281,7 +281,7 @@ namespace Pellarex.Cespiti
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@CodCespite", DataType.String, cespite));
 			parameters.Add(new DataParameter("@Messaggio", DataType.String, descrizione));
-			parameters.Add(new DataParameter("@IdMovCespite", DataType.Integer, idMovCespite));
+			parameters.Add(new DataParameter("@IdMovCespite", DataType.Int, idMovCespite));
 			StringBuilder sb = new StringBuilder();
 			sb.Clear();
 			sb.AppendFormat("INSERT INTO {0} (CodCespite, Descrizione, IdMovCespite) ", GetTableName(esito));
@@ -302,7 +302,7 @@ namespace Pellarex.Cespiti
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@CodCespite", DataType.String, cespite));
 			parameters.Add(new DataParameter("@Messaggio", DataType.String, errore));
-			parameters.Add(new DataParameter("@TipoErrore", DataType.Integer, tipoMsg));
+			parameters.Add(new DataParameter("@TipoErrore", DataType.Int, tipoMsg));
 			StringBuilder sb = new StringBuilder();
 			sb.Clear();
 			sb.AppendFormat("INSERT INTO {0} (CodCespite, Descrizione, TipoErrore) ", mEsitoNegativo.Slave.TableName);
@@ -394,8 +394,8 @@ namespace Pellarex.Cespiti
 			sb.Append("AND ManutenzioneOrdinaria = 0) ");
 			DataParameters parameters = new DataParameters();
 			Esercizio esercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor, this.Entity.Esercizio);
-			parameters.Add(new DataParameter("@DataInizio", DataType.DateTime, esercizio.DataInizio));
-			parameters.Add(new DataParameter("@DataFine", DataType.DateTime, esercizio.DataFine));
+			parameters.Add(new DataParameter("@DataInizio", DataType.Date, esercizio.DataInizio));
+			parameters.Add(new DataParameter("@DataFine", DataType.Date, esercizio.DataFine));
 			DataTable dt = new DataTable();
 			DataDBFactory.DBCreate().ExecuteRead(dt, sb.ToString(), parameters);
 			// When no row is returned, the ref arguments keep the caller's values.
@@ -415,7 +415,7 @@ namespace Pellarex.Cespiti
 			// Only years before the selected one count, restricted to categories with TipoCespite
 			// = 1 and excluding ordinary maintenance.
 			sb.Append("WHERE (Esercizio < @esercizio AND TipoCespite = 1 AND ManutenzioneOrdinaria = 0) ");
-			DataParameter parameter = new DataParameter("@Esercizio", DataType.Integer, this.Entity.Esercizio);
+			DataParameter parameter = new DataParameter("@Esercizio", DataType.Int, this.Entity.Esercizio);
 			DataTable dt = new DataTable();
 			DataDBFactory.DBCreate().ExecuteRead(dt, sb.ToString(), parameter);
 			if (dt.Rows.Count != 0)
@@ -434,7 +434,7 @@ namespace Pellarex.Cespiti
 			sb.Append("SELECT SUM(IsNull(ManutenzioneStraordinaria,0)) as TotSpeseEser ");
 			sb.Append("FROM CSPCespitiQuote "); 
 			sb.Append("WHERE Esercizio = @Esercizio");
-			DataParameter parameter = new DataParameter("@Esercizio", DataType.Integer, this.Entity.Esercizio);
+			DataParameter parameter = new DataParameter("@Esercizio", DataType.Int, this.Entity.Esercizio);
 			DataTable dt = new DataTable();
 			DataDBFactory.DBCreate().ExecuteRead(dt, sb.ToString(), parameter);
 			return dt.Rows[0].GetField<decimal>("TotSpeseEser");

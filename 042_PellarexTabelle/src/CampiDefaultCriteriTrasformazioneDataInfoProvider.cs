@@ -48,7 +48,7 @@ namespace Pellarex.Tabelle
             DataParameters dataPars = new DataParameters();
             // IsDefault is always true here, so non-default rows are never returned.
             dataPars.Add(new DataParameter("@IsDefault", DataType.Boolean, true));
-            dataPars.Add(new DataParameter("@Famiglia", DataType.Integer, (object)famigliaDocumentoOrigine));
+            dataPars.Add(new DataParameter("@Famiglia", DataType.Int, (object)famigliaDocumentoOrigine));
 
             EntityDataInfoBase[] TempList = dataDB.ExecuteRead<List<CampiDefaultCriteriTrasformazione>>(sb.ToString(), dataPars).ToArray();
             return TempList;

@@ -90,7 +90,7 @@ namespace Pellarex.Common
         /// </summary>
         private void SetDettaglioMovimentazione(ParametriDettagli parametriDettagli, decimal qtaDettaglio, decimal qtaDettaglioBase, List<RigaDettaglioMovimentazioneBase> disponibilitaDettagliMaster, List<RigaDettaglioMovimentazioneBase> disponibilitaDettagliSlave, int nrDettaglioMovimentazione, RigaDettaglioMovimentazioneBase nuovaRigaDettagliMovimentazione)
         {
-            nuovaRigaDettagliMovimentazione.State = EntityState.New;
+            nuovaRigaDettagliMovimentazione.State = EntityState.Added;
             nuovaRigaDettagliMovimentazione.IdDocumento = parametriDettagli.IdDocumento;
             nuovaRigaDettagliMovimentazione.IdRiga = parametriDettagli.IdRiga;
             if (parametriDettagli.Causale1_MovimentoDaDepositoADeposito)
@@ -197,7 +197,7 @@ namespace Pellarex.Common
                 // changes State on the caller's objects. With no rows the table stays empty and
                 // the current-line branch adds nothing.
                 foreach (RigaDettaglioMovimentazioneBase riga in dettagliMovimentazioneMaster)
-                    riga.State = EntityState.New;
+                    riga.State = EntityState.Added;
                 sql = new StringBuilder();
                 sql.AppendFormat("SELECT * FROM {0} ", tempTableDettagliPrecedenti.TableName);
                 dbRead.ExecuteUpdate(dettagliMovimentazioneMaster, sql.ToString());
@@ -223,7 +223,7 @@ namespace Pellarex.Common
             if (dettagliMovimentazioneAltreRighe != null && dettagliMovimentazioneAltreRighe.Count > 0)
             {
                 foreach (RigaDettaglioMovimentazioneBase riga in dettagliMovimentazioneAltreRighe)
-                    riga.State = EntityState.New;
+                    riga.State = EntityState.Added;
                 sql = new StringBuilder();
                 sql.AppendFormat("SELECT * FROM {0} ", tempTableDettagliPrecedentiAR.TableName);
                 dbRead.ExecuteUpdate(dettagliMovimentazioneAltreRighe, sql.ToString());
@@ -291,10 +291,10 @@ namespace Pellarex.Common
             //Calcolo dei dettagli di movimentazione (lotti/matricole) disponibili per l'articolo
             dps = new DataParameters();
             dps.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)parametriDettagli.TipoDocumento));
-            dps.Add(new DataParameter("@Utente", DataType.Char, UserContext.Current.User));
+            dps.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
             dps.Add(new DataParameter("@IdDocumento", DataType.Int, parametriDettagli.IdDocumento));
             dps.Add(new DataParameter("@IdRiga", DataType.Int, parametriDettagli.IdRiga));
-            dps.Add(new DataParameter("@CodArt", DataType.Char, parametriDettagli.Articolo));
+            dps.Add(new DataParameter("@CodArt", DataType.String, parametriDettagli.Articolo));
             // Follows the same rule as the NrDettaglio of master rows built in
             // SetDettaglioMovimentazione; the TTDP join matches on it. With an explicit deposit it
             // is always 1.
@@ -680,7 +680,7 @@ namespace Pellarex.Common
             string sql = "SELECT* FROM _MAGindiciMagazzino WHERE Utente = @Utente AND TipoDoc = @TipoDocumento";
             DataDB dbRead = DataDBFactory.DBCreate();
             DataParameters dps = new DataParameters();
-            dps.Add(new DataParameter("@Utente", DataType.Char, UserContext.Current.User));
+            dps.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
             dps.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)parametriDettagli.TipoDocumento));
             foreach (RigaDettaglioMovimentazioneBase dettaglio in dbRead.ExecuteRead<List<RigaDettaglioMovimentazioneBase>>(sql, dps))
             {

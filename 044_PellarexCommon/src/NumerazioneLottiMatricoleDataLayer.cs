@@ -73,7 +73,7 @@ namespace Pellarex.Common
 		{
 			DataTable dt = new DataTable();
 			StringBuilder sb = new StringBuilder();
-			var pars = new DataParameter("Articolo", DataType.Char, articolo);
+			var pars = new DataParameter("Articolo", DataType.String, articolo);
 			if (tipoDettaglio == TipoDettaglio.Matricole)
 			{
 				sb.Append("SELECT NumerazionePerAnno FROM MAGAnagraficaArticoli A LEFT JOIN MAGParametriMatricole PM ON A.CodClasseNumerazioneMatricole = PM.CodClasse WHERE @Articolo = A.CodArt");
@@ -94,7 +94,7 @@ namespace Pellarex.Common
 		{
 			DataTable dt = new DataTable();
 			StringBuilder sb = new StringBuilder();
-			var pars = new DataParameter("Articolo", DataType.Char, articolo);
+			var pars = new DataParameter("Articolo", DataType.String, articolo);
 			if (tipoDettaglio == TipoDettaglio.Matricole)
 			{
 				sb.Append("SELECT NumerazionePerArticolo FROM MAGAnagraficaArticoli A LEFT JOIN MAGParametriMatricole PM ON A.CodClasseNumerazioneMatricole = PM.CodClasse WHERE @Articolo = A.CodArt");
@@ -198,9 +198,9 @@ namespace Pellarex.Common
 				}
 				// All three parameters are always supplied, but only those named in the filter
 				// take effect.
-				listParam.Add(new DataParameter("Classe", DataType.Char, parametri.Classe));
+				listParam.Add(new DataParameter("Classe", DataType.String, parametri.Classe));
 				listParam.Add(new DataParameter("Anno", DataType.Int, anno));
-				listParam.Add(new DataParameter("Articolo", DataType.Char, articolo));
+				listParam.Add(new DataParameter("Articolo", DataType.String, articolo));
 				dataDB.ExecuteRead(dt, query.ToString(), listParam);
 				if (dt.Rows.Count > 0)
 				{

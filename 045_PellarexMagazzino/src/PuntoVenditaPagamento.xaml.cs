@@ -258,7 +258,7 @@ namespace Pellarex.Magazzino
                 else
                 {
                     ClientCommand.ShowUserMessageAsync(new TextItem("Il codice lotteria deve essere di 8 caratteri."),
-                        Pellarex.EstroAF.UserMessageButton.Ok, (result1) =>
+                        Pellarex.EstroAF.UserMessageButton.OK, (result1) =>
                                 {
                                     return;
                                 },
@@ -272,7 +272,7 @@ namespace Pellarex.Magazzino
             else
             {
                 ClientCommand.ShowUserMessageAsync(new TextItem("Sono state impostate più di due tipologie di pagamento."),
-                    Pellarex.EstroAF.UserMessageButton.Ok, (result1) =>
+                    Pellarex.EstroAF.UserMessageButton.OK, (result1) =>
                             {
                                 return;
                             },

@@ -67,7 +67,7 @@ namespace Pellarex.Magazzino
             else
             {
                 const string message = "Non è stato selezionato nessun Prodotto.";
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(message, -1), UserMessageButton.Ok, (result1) =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(message, -1), UserMessageButton.OK, (result1) =>
                 {
                 }, (result2) =>
                 {

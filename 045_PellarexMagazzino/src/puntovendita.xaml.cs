@@ -69,7 +69,7 @@ namespace Pellarex.Magazzino
             if (Entity.Operatori.Count == 1 && Entity.Operatori[0] == "Cassa Chiusa")
             {
                 String messaggio = "Attenzione, è necessario configurare almeno un operatore cassa";
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggio), UserMessageButton.Ok, result1 =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggio), UserMessageButton.OK, result1 =>
                 {
                 }, result2 =>
                 {
@@ -128,7 +128,7 @@ namespace Pellarex.Magazzino
         {
             if (!isConnected)
             {
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggioConnessione), UserMessageButton.Ok, result1 =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggioConnessione), UserMessageButton.OK, result1 =>
                 {
                 }, result2 =>
                 {
@@ -216,7 +216,7 @@ namespace Pellarex.Magazzino
             else if (this.Entity.RigheScontrino.Where(a => a.Reso).Count() > 0)
             {
                 string message = "Non è possibile inserire uno scontrino con righe di reso e righe di vendita.";
-                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.Ok, result1 =>
+                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.OK, result1 =>
                 {                    
                 }, result2 =>
                 {
@@ -297,7 +297,7 @@ namespace Pellarex.Magazzino
                         msg += item.Text + Environment.NewLine;
                     }
 
-                    this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.Ok, result1 =>
+                    this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
                     {
                     }, result2 =>
                     {
@@ -326,7 +326,7 @@ namespace Pellarex.Magazzino
                                                 msg += item.Text + Environment.NewLine;
                                             }
 
-                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.Ok, res1 =>
+                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, res1 =>
                                             {
                                             }, res2 =>
                                             {
@@ -567,7 +567,7 @@ namespace Pellarex.Magazzino
                                                 msg += item.Text + Environment.NewLine;
                                             }
 
-                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.Ok, result1 =>
+                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
                                             {
                                             }, result2 =>
                                             {
@@ -633,7 +633,7 @@ namespace Pellarex.Magazzino
                                                     msg += item.Text + Environment.NewLine;
                                                 }
 
-                                                this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.Ok, result1 =>
+                                                this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
                                                 {
                                                 }, result2 =>
                                                 {
@@ -669,7 +669,7 @@ namespace Pellarex.Magazzino
                                                                         entity.ANumeroDocumento = (string)resultDocumento.Data["NumeroDocumentoFattura"];
                                                                         entity.DaDataDocumento = (DateTime)resultDocumento.Data["DataDocumentoFattura"];
                                                                         entity.ADataDocumento = (DateTime)resultDocumento.Data["DataDocumentoFattura"];
-                                                                        this.ClientCommand.ShowReportAsync(paramEntity.IsFattura ? "RptStampaFattureEmesse" : "RptStampaDDTEmessi", () => { }, entity, null, null, PrintAction.PrintAndClose);
+                                                                        this.ClientCommand.ShowReportAsync(paramEntity.IsFattura ? "RptStampaFattureEmesse" : "RptStampaDDTEmessi", () => { }, entity, null, null, PrintAction.Print);
                                                                     });
                                                                 }
                                                                 else
@@ -680,7 +680,7 @@ namespace Pellarex.Magazzino
                                                                         messaggi += item.Text + Environment.NewLine;
                                                                     }
 
-                                                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggi), UserMessageButton.Ok, result1 =>
+                                                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggi), UserMessageButton.OK, result1 =>
                                                                     {
                                                                     }, result2 =>
                                                                     {
@@ -707,8 +707,8 @@ namespace Pellarex.Magazzino
                                                     DataParameters dataParameters = new DataParameters();
                                                     if (Entity.TipoPagamento2 != Enum.TipoPagamento.NONRISCOSSO && Entity.ImportoTipoPagamento2 > 0)
                                                     {
-                                                        dataParameters.Add(new DataParameter("@TipoPagamento", DataType.Integer, (int)Entity.TipoPagamento));
-                                                        dataParameters.Add(new DataParameter("@TipoPagamento2", DataType.Integer, (int)Entity.TipoPagamento2));
+                                                        dataParameters.Add(new DataParameter("@TipoPagamento", DataType.Int, (int)Entity.TipoPagamento));
+                                                        dataParameters.Add(new DataParameter("@TipoPagamento2", DataType.Int, (int)Entity.TipoPagamento2));
                                                         dataParameters.Add(new DataParameter("@ImportoPagamento", DataType.Decimal, Entity.ImportoTipoPagamento));
                                                         dataParameters.Add(new DataParameter("@ImportoPagamento2", DataType.Decimal, Entity.ImportoTipoPagamento2));
                                                     }
@@ -719,7 +719,7 @@ namespace Pellarex.Magazzino
                                                     string erroreStampa = string.Empty;
                                                     if (!this.mGestioneCassa.StampaScontrino(righeDaStamapare, Entity.TipoPagamento, Entity.ContanteVersato, abbuono, numeroArticoli, Entity.ScontrinoDiCortesia, Entity.Cassa, string.Empty, string.Empty, DBHelper.NullDateValue, dataParameters, out erroreStampa))
                                                     {
-                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(erroreStampa), UserMessageButton.Ok, result1 =>
+                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(erroreStampa), UserMessageButton.OK, result1 =>
                                                     {
                                                     }, result2 =>
                                                     {
@@ -787,7 +787,7 @@ namespace Pellarex.Magazzino
                                                     msg += item.Text + Environment.NewLine;
                                                 }
 
-                                                this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.Ok, result1 =>
+                                                this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
                                                 {
                                                 }, result2 =>
                                                 {
@@ -800,7 +800,7 @@ namespace Pellarex.Magazzino
                                                     string erroreStampa = string.Empty;
                                                     if (!this.mGestioneCassa.StampaScontrino(righeDaStamapare, Entity.TipoPagamento, Entity.ContanteVersato, abbuono, numeroArticoli, Entity.ScontrinoDiCortesia, Entity.Cassa, resultEntity.Data["ProgressivoScontrino"].ToString(), resultEntity.Data["MatricolaRegistratore"] == null ? String.Empty : resultEntity.Data["MatricolaRegistratore"].ToString(), (DateTime)resultEntity.Data["DataScontrino"], null, out erroreStampa))
                                                     {
-                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(erroreStampa), UserMessageButton.Ok, result1 =>
+                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(erroreStampa), UserMessageButton.OK, result1 =>
                                                     {
                                                     }, result2 =>
                                                     {
@@ -855,7 +855,7 @@ namespace Pellarex.Magazzino
                                                 msg += item.Text + Environment.NewLine;
                                             }
 
-                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.Ok, result1 =>
+                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
                                             {
                                             }, result2 =>
                                             {
@@ -908,7 +908,7 @@ namespace Pellarex.Magazzino
                                 {
 
                                     string messMerce = "Non è possibile modificare una riga sconto merce collegata ad una promozione.";
-                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(messMerce), UserMessageButton.Ok, result1 =>
+                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(messMerce), UserMessageButton.OK, result1 =>
                                     {
                                     }, result2 =>
                                     {
@@ -919,7 +919,7 @@ namespace Pellarex.Magazzino
                                 else if (!Entity.PermettiModificaPrezzoSconto && this.RigaSelezionata().TipoRiga != Enum.TipoRigaDocumento.Nota)
                                 {
                                     string mess = "Operatore non abilitato alla modifica della riga.";
-                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.Ok, result1 =>
+                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.OK, result1 =>
                                     {
                                     }, result2 =>
                                     {
@@ -947,7 +947,7 @@ namespace Pellarex.Magazzino
                                                             msg += item.Text + Environment.NewLine;
                                                         }
 
-                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.Ok, result1 =>
+                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
                                                         {
                                                         }, result2 =>
                                                         {
@@ -1005,7 +1005,7 @@ namespace Pellarex.Magazzino
                                                             msg += item.Text + Environment.NewLine;
                                                         }
 
-                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.Ok, result1 =>
+                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
                                                         {
                                                         }, result2 =>
                                                         {
@@ -1050,7 +1050,7 @@ namespace Pellarex.Magazzino
                             else
                             {
                                 string message = "Selezionare la riga da modificare.";
-                                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.Ok, result1 =>
+                                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.OK, result1 =>
                                 {
                                 }, result2 =>
                                 {
@@ -1078,7 +1078,7 @@ namespace Pellarex.Magazzino
                                                 msg += item.Text + Environment.NewLine;
                                             }
 
-                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.Ok, result1 =>
+                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
                                             {
                                             }, result2 =>
                                             {
@@ -1143,7 +1143,7 @@ namespace Pellarex.Magazzino
                                         string erroreAnnullamento = string.Empty;
                                         if (!this.mGestioneCassa.AnnullaScontrino(out erroreAnnullamento))
                                         {
-                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(erroreAnnullamento), UserMessageButton.Ok, result1 =>
+                                            this.ClientCommand.ShowUserMessageAsync(new TextItem(erroreAnnullamento), UserMessageButton.OK, result1 =>
                                         {
                                         }, result2 =>
                                         {
@@ -1163,7 +1163,7 @@ namespace Pellarex.Magazzino
                                 string errore = string.Empty;
                                 if (!this.mGestioneCassa.ApriCassetto(out errore))
                                 {
-                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(errore), UserMessageButton.Ok, result1 =>
+                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(errore), UserMessageButton.OK, result1 =>
                                     {
                                     }, result2 =>
                                     {
@@ -1194,7 +1194,7 @@ namespace Pellarex.Magazzino
                                                     msg += item.Text + Environment.NewLine;
                                                 }
 
-                                                this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.Ok, result1 =>
+                                                this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
                                                 {
                                                 }, result2 =>
                                                 {
@@ -1246,7 +1246,7 @@ namespace Pellarex.Magazzino
                                                             msg += item.Text + Environment.NewLine;
                                                         }
 
-                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.Ok, result1 =>
+                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
                                                         {
                                                         }, result2 =>
                                                         {
@@ -1271,7 +1271,7 @@ namespace Pellarex.Magazzino
                                     else
                                     {
                                         string mess = "Non è possibile imposatare i dettagli con una quantità maggiore di 1.";
-                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.Ok, result1 =>
+                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.OK, result1 =>
                                         {
                                         }, result2 =>
                                         {
@@ -1283,7 +1283,7 @@ namespace Pellarex.Magazzino
                                 else
                                 {
                                     string mess = "Riga non gestita a dettagli manuali.";
-                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.Ok, result1 =>
+                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.OK, result1 =>
                                     {
                                     }, result2 =>
                                     {
@@ -1295,7 +1295,7 @@ namespace Pellarex.Magazzino
                             else
                             {
                                 string message = "Selezionare la riga da modificare.";
-                                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.Ok, result1 =>
+                                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.OK, result1 =>
                                 {
                                 }, result2 =>
                                 {
@@ -1330,7 +1330,7 @@ namespace Pellarex.Magazzino
                                                             msg += item.Text + Environment.NewLine;
                                                         }
 
-                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.Ok, result1 =>
+                                                        this.ClientCommand.ShowUserMessageAsync(new TextItem(msg), UserMessageButton.OK, result1 =>
                                                         {
                                                         }, result2 =>
                                                         {
@@ -1379,7 +1379,7 @@ namespace Pellarex.Magazzino
                                 else
                                 {
                                     string mess = "Non è possibile modificare l'unità di misura di una riga di nota.";
-                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.Ok, result1 =>
+                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(mess), UserMessageButton.OK, result1 =>
                                     {
                                     }, result2 =>
                                     {
@@ -1391,7 +1391,7 @@ namespace Pellarex.Magazzino
                             else
                             {
                                 string message = "Selezionare la riga da modificare.";
-                                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.Ok, result1 =>
+                                this.ClientCommand.ShowUserMessageAsync(new TextItem(message), UserMessageButton.OK, result1 =>
                                 {
                                 }, result2 =>
                                 {
@@ -1612,7 +1612,7 @@ namespace Pellarex.Magazzino
                     string messaggioChiusura = string.Empty;
                     if (!this.mGestioneCassa.Close(out messaggioChiusura))
                     {
-                        this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggioChiusura), UserMessageButton.Ok, result1 =>
+                        this.ClientCommand.ShowUserMessageAsync(new TextItem(messaggioChiusura), UserMessageButton.OK, result1 =>
                         {
                         }, result2 =>
                         {

@@ -70,7 +70,7 @@ namespace Pellarex.Magazzino
                                     {
                                         errors += item.Text + Environment.NewLine;
                                     }
-                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(errors, -1), UserMessageButton.Ok, result1 => { }, result2 => { });
+                                    this.ClientCommand.ShowUserMessageAsync(new TextItem(errors, -1), UserMessageButton.OK, result1 => { }, result2 => { });
                                     return;
                                 }
                                 // The caller gets the id and name read from the entity after the

@@ -444,8 +444,8 @@ namespace Pellarex.Common
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
 
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.DateTime, Operator.GreaterEqual, Entity.ParametriDettagli.DataRegistrazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, Entity.ParametriDettagli.DataRegistrazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.Date, Operator.Equal, null));
 			}
 			arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Equal, Entity.CodiciCategorieVarianti.CodiceCategoriaVariante1));
 		}
@@ -456,8 +456,8 @@ namespace Pellarex.Common
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
 
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.DateTime, Operator.GreaterEqual, Entity.ParametriDettagli.DataRegistrazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, Entity.ParametriDettagli.DataRegistrazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.Date, Operator.Equal, null));
 			}
 			arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Equal, Entity.CodiciCategorieVarianti.CodiceCategoriaVariante2));
 		}
@@ -468,8 +468,8 @@ namespace Pellarex.Common
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
 
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.DateTime, Operator.GreaterEqual, Entity.ParametriDettagli.DataRegistrazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, Entity.ParametriDettagli.DataRegistrazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.Date, Operator.Equal, null));
 			}
 			arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Equal, Entity.CodiciCategorieVarianti.CodiceCategoriaVariante3));
 		}
@@ -480,8 +480,8 @@ namespace Pellarex.Common
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
 
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.DateTime, Operator.GreaterEqual, Entity.ParametriDettagli.DataRegistrazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, Entity.ParametriDettagli.DataRegistrazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.Date, Operator.Equal, null));
 			}
 			arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Equal, Entity.CodiciCategorieVarianti.CodiceCategoriaVariante4));
 		}
@@ -492,8 +492,8 @@ namespace Pellarex.Common
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
 
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.DateTime, Operator.GreaterEqual, Entity.ParametriDettagli.DataRegistrazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, Entity.ParametriDettagli.DataRegistrazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.Date, Operator.Equal, null));
 			}
 			arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Equal, Entity.CodiciCategorieVarianti.CodiceCategoriaVariante5));
 		}
@@ -624,7 +624,7 @@ namespace Pellarex.Common
 				// && binds before ||. Replacement is refused for any row that is not newly
 				// inserted. It is also refused for new rows when no row has an IdDocumento and the
 				// dialog was not opened from an import.
-				if (original.State != EntityState.Inserted || Entity.DettagliMovimentazione.Master.Where(a => a.IdDocumento != 0).Count() == 0 && !Entity.ParametriDettagli.FromImportazione)
+				if (original.State != EntityState.Added || Entity.DettagliMovimentazione.Master.Where(a => a.IdDocumento != 0).Count() == 0 && !Entity.ParametriDettagli.FromImportazione)
 				{
 					arg.CancelMessage = new TextItem("La riga corrente non può essere usata in sostituzione di un'altra", -1);
 					return;
@@ -1245,7 +1245,7 @@ namespace Pellarex.Common
 				// A row typed by the user is handled on every property change, not only the first.
 				// It gets a code, a display number, and is passed to Entity.SetRigaDettaglio.
 				// AssegnaCodice leaves an existing code alone, so repeated calls do not change it.
-				if (riga.State == EntityState.Inserted && !riga.Precompilato && !riga.Importato)
+				if (riga.State == EntityState.Added && !riga.Precompilato && !riga.Importato)
 				{
 					if (Entity.AbilitaGenerazioneCodice)
 					{
@@ -1495,7 +1495,7 @@ namespace Pellarex.Common
 			{
 				// A flagged row can no longer be deleted, because
 				// RigheDettagliMasterCurrentPositionChaged reads DettaglioFittizioDaImportazione.
-				foreach (RigaDettaglioMovimentazioneBase riga in Entity.DettagliMovimentazione.Master.Where(a=>a.DettaglioSostituzione == 0 && a.State == EntityState.Inserted && a.IdDocumento == 0))
+				foreach (RigaDettaglioMovimentazioneBase riga in Entity.DettagliMovimentazione.Master.Where(a=>a.DettaglioSostituzione == 0 && a.State == EntityState.Added && a.IdDocumento == 0))
 				{
 					riga.DettaglioFittizioDaImportazione = true;
 				}

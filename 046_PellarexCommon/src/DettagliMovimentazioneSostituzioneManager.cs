@@ -119,12 +119,12 @@ namespace Pellarex.Common
         
         protected void RigheDettagliPresso_Lotto_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("Articolo", "CodArt", null, DataType.String, Operator.Eq, this.Entity.ParametriDettagli.Articolo));
+            arg.Filters.Add(new DataParameter("Articolo", "CodArt", null, DataType.String, Operator.Equal, this.Entity.ParametriDettagli.Articolo));
         }
         
         protected void RigheDettagliPresso_Matricola_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("Articolo", "CodArt", null, DataType.String, Operator.Eq, this.Entity.ParametriDettagli.Articolo));
+            arg.Filters.Add(new DataParameter("Articolo", "CodArt", null, DataType.String, Operator.Equal, this.Entity.ParametriDettagli.Articolo));
         }
         
         private void RigheDettagliPresso_Variante1_BrowserFilter(BrowserFilterArg arg)
@@ -136,11 +136,11 @@ namespace Pellarex.Common
                 // name, so the names added below must match it. Variante2 to Variante5 repeat this
                 // with their own category code.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.DateTime, Operator.GrEq, this.Entity.ParametriDettagli.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.DateTime, Operator.Eq, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, this.Entity.ParametriDettagli.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.Date, Operator.Equal, null));
             }
             // The category filter always applies; with validity dates off it is the only one.
-            arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Eq, this.Entity.CodiciCategorieVarianti.CodiceCategoriaVariante1));
+            arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Equal, this.Entity.CodiciCategorieVarianti.CodiceCategoriaVariante1));
         }
         
         private void RigheDettagliPresso_Variante2_BrowserFilter(BrowserFilterArg arg)
@@ -148,10 +148,10 @@ namespace Pellarex.Common
             if (this.Entity.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.DateTime, Operator.GrEq, this.Entity.ParametriDettagli.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.DateTime, Operator.Eq, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, this.Entity.ParametriDettagli.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.Date, Operator.Equal, null));
             }
-            arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Eq, this.Entity.CodiciCategorieVarianti.CodiceCategoriaVariante2));
+            arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Equal, this.Entity.CodiciCategorieVarianti.CodiceCategoriaVariante2));
         }
         
         private void RigheDettagliPresso_Variante3_BrowserFilter(BrowserFilterArg arg)
@@ -159,10 +159,10 @@ namespace Pellarex.Common
             if (this.Entity.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.DateTime, Operator.GrEq, this.Entity.ParametriDettagli.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.DateTime, Operator.Eq, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, this.Entity.ParametriDettagli.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.Date, Operator.Equal, null));
             }
-            arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Eq, this.Entity.CodiciCategorieVarianti.CodiceCategoriaVariante3));
+            arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Equal, this.Entity.CodiciCategorieVarianti.CodiceCategoriaVariante3));
         }
         
         private void RigheDettagliPresso_Variante4_BrowserFilter(BrowserFilterArg arg)
@@ -170,10 +170,10 @@ namespace Pellarex.Common
             if (this.Entity.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.DateTime, Operator.GrEq, this.Entity.ParametriDettagli.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.DateTime, Operator.Eq, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, this.Entity.ParametriDettagli.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.Date, Operator.Equal, null));
             }
-            arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Eq, this.Entity.CodiciCategorieVarianti.CodiceCategoriaVariante4));
+            arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Equal, this.Entity.CodiciCategorieVarianti.CodiceCategoriaVariante4));
         }
         
         private void RigheDettagliPresso_Variante5_BrowserFilter(BrowserFilterArg arg)
@@ -181,10 +181,10 @@ namespace Pellarex.Common
             if (this.Entity.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.DateTime, Operator.GrEq, this.Entity.ParametriDettagli.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.DateTime, Operator.Eq, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, this.Entity.ParametriDettagli.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe", DataType.Date, Operator.Equal, null));
             }
-            arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Eq, this.Entity.CodiciCategorieVarianti.CodiceCategoriaVariante5));
+            arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String, Operator.Equal, this.Entity.CodiciCategorieVarianti.CodiceCategoriaVariante5));
         }
         
         protected void RigheDettagliPresso_CoordinataX_BrowserFilter(BrowserFilterArg arg)
@@ -192,29 +192,29 @@ namespace Pellarex.Common
             // Offers coordinates of this axis plus those typed Tutti. The OR joins the two
             // parameters by name, and the Y, Z and W filters repeat it for their axis.
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.TinyInt, Operator.Eq, TipoCoordinata.X));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.TinyInt, Operator.Eq, TipoCoordinata.Tutti));
+            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.X));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutti));
         }
         
         protected void RigheDettagliPresso_CoordinataY_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.TinyInt, Operator.Eq, TipoCoordinata.Y));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.TinyInt, Operator.Eq, TipoCoordinata.Tutti));
+            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Y));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutti));
         }
         
         protected void RigheDettagliPresso_CoordinataZ_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.TinyInt, Operator.Eq, TipoCoordinata.Z));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.TinyInt, Operator.Eq, TipoCoordinata.Tutti));
+            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Z));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutti));
         }
         
         protected void RigheDettagliPresso_CoordinataW_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.TinyInt, Operator.Eq, TipoCoordinata.W));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.TinyInt, Operator.Eq, TipoCoordinata.Tutti));
+            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.W));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutti));
         }
         
         private void RigheDettagliPresso_Sostituzione_BeforeOpen(BeforeOpenArg arg)

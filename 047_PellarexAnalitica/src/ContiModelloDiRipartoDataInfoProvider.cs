@@ -28,7 +28,7 @@ namespace Pellarex.Analitica
             // A new parameter is built so its name matches the @modelloDiRiparto placeholder. Its
             // value comes from the ModelloDiRiparto entry and is passed as text, and reading it
             // fails if that entry is absent.
-            DataParameter modelloDiRiparto = new DataParameter("@modelloDiRiparto", DataType.Text, Parameters["ModelloDiRiparto"].Value.ToString());
+            DataParameter modelloDiRiparto = new DataParameter("@modelloDiRiparto", DataType.String, Parameters["ModelloDiRiparto"].Value.ToString());
             sb.Append("SELECT CodConto, Descrizione, CodRipartoAna ");
             sb.Append("FROM STDPianoDeiConti ");
             sb.Append("WHERE CodRipartoAna = @modelloDiRiparto ");

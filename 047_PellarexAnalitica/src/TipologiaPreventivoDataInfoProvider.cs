@@ -169,7 +169,7 @@ namespace Pellarex.Analitica
 			DataTable dataTable = new DataTable();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
 			sqlBuilder.Append("SELECT Descrizione, CodCausaleCosto, CodCausaleRicavo, CodArt, GestioneDettagliataRicavi FROM ANATipologiePreventivi ");
 			sqlBuilder.Append("WHERE IdTipologia = @idTipologia ");
 
@@ -199,9 +199,9 @@ namespace Pellarex.Analitica
 			StringBuilder sqlBuilder = new StringBuilder();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.Generico));
-			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Costo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.Generico));
+			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico FROM ANATipologiePreventiviRighe ");
 			// This is a LEFT JOIN, so a row whose account code is missing from ANAPianoConti is
 			// still returned, with a null DescrizioneContoAnalitico, instead of being dropped. The
@@ -222,9 +222,9 @@ namespace Pellarex.Analitica
 			StringBuilder sqlBuilder = new StringBuilder();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.Generico));
-			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Ricavo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.Generico));
+			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
 			sqlBuilder.Append("WHERE IdTipologia = @idTipologia AND TipoMovimento = @tipoMovimento AND TipoRipartizione = @tipoRipartizione");
@@ -242,9 +242,9 @@ namespace Pellarex.Analitica
 			StringBuilder sqlBuilder = new StringBuilder();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.CopertMagazzino));
-			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Costo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.CopertMagazzino));
+			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
 			sqlBuilder.Append("LEFT JOIN MAGAnagraficaArticoli Lav ON ANATipologiePreventiviRighe.CodAnagLavorazioni = Lav.CodArt ");
@@ -262,9 +262,9 @@ namespace Pellarex.Analitica
 			StringBuilder sqlBuilder = new StringBuilder();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.CopertMagazzino));
-			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Ricavo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.CopertMagazzino));
+			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
 			sqlBuilder.Append("LEFT JOIN MAGAnagraficaArticoli Lav ON ANATipologiePreventiviRighe.CodAnagLavorazioni = Lav.CodArt ");
@@ -283,9 +283,9 @@ namespace Pellarex.Analitica
 			StringBuilder sqlBuilder = new StringBuilder();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.ManodoperaEsterna));
-			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Costo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.ManodoperaEsterna));
+			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
 			sqlBuilder.Append("LEFT JOIN MAGAnagraficaArticoli Lav ON ANATipologiePreventiviRighe.CodAnagLavorazioni = Lav.CodArt ");
@@ -303,9 +303,9 @@ namespace Pellarex.Analitica
 			StringBuilder sqlBuilder = new StringBuilder();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.ManodoperaEsterna));
-			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Ricavo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.ManodoperaEsterna));
+			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
 			sqlBuilder.Append("LEFT JOIN MAGAnagraficaArticoli Lav ON ANATipologiePreventiviRighe.CodAnagLavorazioni = Lav.CodArt ");
@@ -324,9 +324,9 @@ namespace Pellarex.Analitica
 			StringBuilder sqlBuilder = new StringBuilder();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.MatConsorenziati));
-			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Costo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.MatConsorenziati));
+			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
 			// The select has to alias the item description as DescrizioneMatServLav. Labour,
 			// services and processing use the same column name for their own joined description.
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, RagioneSociale = STDAnagrafiche.RagioneSociale, Art.Descrizione as DescrizioneMatServLav    FROM ANATipologiePreventiviRighe ");
@@ -348,9 +348,9 @@ namespace Pellarex.Analitica
 			StringBuilder sqlBuilder = new StringBuilder();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.MatConsorenziati));
-			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Ricavo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.MatConsorenziati));
+			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Art.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
 			sqlBuilder.Append("LEFT JOIN MAGAnagraficaArticoli Art ON ANATipologiePreventiviRighe.CodArt = Art.CodArt ");
@@ -369,9 +369,9 @@ namespace Pellarex.Analitica
 			StringBuilder sqlBuilder = new StringBuilder();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.MatConsorenziatiRilevati));
-			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Costo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.MatConsorenziatiRilevati));
+			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, RagioneSociale = STDAnagrafiche.RagioneSociale, Art.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
 			sqlBuilder.Append("LEFT JOIN STDAnagrafiche ON (ANATipologiePreventiviRighe.IdFornitore = STDAnagrafiche.IdAnagrafica) ");
@@ -391,9 +391,9 @@ namespace Pellarex.Analitica
 			StringBuilder sqlBuilder = new StringBuilder();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.MatConsorenziatiRilevati));
-			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Ricavo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.MatConsorenziatiRilevati));
+			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Art.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
 			sqlBuilder.Append("LEFT JOIN MAGAnagraficaArticoli Art ON ANATipologiePreventiviRighe.CodArt = Art.CodArt ");
@@ -412,9 +412,9 @@ namespace Pellarex.Analitica
 			StringBuilder sqlBuilder = new StringBuilder();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.Servizi));
-			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Costo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.Servizi));
+			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, RagioneSociale = STDAnagrafiche.RagioneSociale, Serv.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
 			sqlBuilder.Append("LEFT JOIN STDAnagrafiche ON (ANATipologiePreventiviRighe.IdFornitore = STDAnagrafiche.IdAnagrafica) ");
@@ -433,9 +433,9 @@ namespace Pellarex.Analitica
 			StringBuilder sqlBuilder = new StringBuilder();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-			parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.Servizi));
-			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Ricavo));
+			parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+			parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.Servizi));
+			parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
 			sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Serv.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
 			sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
 			sqlBuilder.Append("LEFT JOIN MAGAnagraficaArticoli Serv ON ANATipologiePreventiviRighe.CodArt = Serv.CodArt ");
@@ -454,9 +454,9 @@ namespace Pellarex.Analitica
             StringBuilder sqlBuilder = new StringBuilder();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-            parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.LavoInterne));
-            parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Costo));
+            parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+            parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.LavoInterne));
+            parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
             sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
             sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
             sqlBuilder.Append("LEFT JOIN MAGAnagraficaArticoli Lav ON ANATipologiePreventiviRighe.CodAnagLavorazioni = Lav.CodArt ");
@@ -474,9 +474,9 @@ namespace Pellarex.Analitica
             StringBuilder sqlBuilder = new StringBuilder();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-            parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.LavoInterne));
-            parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Ricavo));
+            parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+            parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.LavoInterne));
+            parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
             sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
             sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
             sqlBuilder.Append("LEFT JOIN MAGAnagraficaArticoli Lav ON ANATipologiePreventiviRighe.CodAnagLavorazioni = Lav.CodArt ");
@@ -495,9 +495,9 @@ namespace Pellarex.Analitica
             StringBuilder sqlBuilder = new StringBuilder();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-            parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.ServizioEsterno));
-            parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Costo));
+            parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+            parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.ServizioEsterno));
+            parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Costo));
             sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, RagioneSociale = STDAnagrafiche.RagioneSociale, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
             sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
             sqlBuilder.Append("LEFT JOIN STDAnagrafiche ON (ANATipologiePreventiviRighe.IdFornitore = STDAnagrafiche.IdAnagrafica) ");
@@ -517,9 +517,9 @@ namespace Pellarex.Analitica
             StringBuilder sqlBuilder = new StringBuilder();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@idTipologia", DataType.Integer, mTipologiaPreventivo));
-            parameters.Add(new DataParameter("@tipoMovimento", DataType.Integer, TipoMovimentoAnalitico.ServizioEsterno));
-            parameters.Add(new DataParameter("@tipoRipartizione", DataType.Integer, TipoRipartoAnalitico.Ricavo));
+            parameters.Add(new DataParameter("@idTipologia", DataType.Int, mTipologiaPreventivo));
+            parameters.Add(new DataParameter("@tipoMovimento", DataType.Int, TipoMovimentoAnalitico.ServizioEsterno));
+            parameters.Add(new DataParameter("@tipoRipartizione", DataType.Int, TipoRipartoAnalitico.Ricavo));
             sqlBuilder.Append("SELECT ANATipologiePreventiviRighe.*, ANAPianoConti.Descrizione as DescrizioneContoAnalitico, RagioneSociale = STDAnagrafiche.RagioneSociale, Lav.Descrizione as DescrizioneMatServLav FROM ANATipologiePreventiviRighe ");
             sqlBuilder.Append("LEFT JOIN ANAPianoConti ON (ANATipologiePreventiviRighe.CodContoAnalitico = ANAPianoConti.CodConto) ");
             sqlBuilder.Append("LEFT JOIN STDAnagrafiche ON (ANATipologiePreventiviRighe.IdFornitore = STDAnagrafiche.IdAnagrafica) ");

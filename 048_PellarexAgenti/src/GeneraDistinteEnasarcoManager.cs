@@ -108,7 +108,7 @@ namespace Pellarex.Agenti
 
         private void CausaleContabile_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Integer, Operator.Equal, 0));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, 0));
         }
 
         protected override MessageList OnBeforeAction(string action)

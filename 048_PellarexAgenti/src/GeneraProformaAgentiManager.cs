@@ -170,7 +170,7 @@ namespace Pellarex.Agenti
 				// selected.
 				if (e.Property != nameof(RigaSelezioneProformaAgentiDatiParcella.IsSelected))
 				{
-					row.IsSelected = TempTableColumnIsSelected.Partial;
+					row.IsSelected = TempTableColumnIsSelected.PartiallySelected;
 				}
 
 				switch (e.Property)
@@ -297,7 +297,7 @@ namespace Pellarex.Agenti
 
 		private void CausaleContabile_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", DataType.Long, Pellarex.EstroAF.Operator.Equals, (int)TipoRegistroIva.Iva));
+			arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", DataType.Int, Pellarex.EstroAF.Operator.Equals, (int)TipoRegistroIva.Iva));
 		}
 
 		private void Proprieta_BrowserFilter(BrowserFilterArg arg)
@@ -315,13 +315,13 @@ namespace Pellarex.Agenti
 			{
 				var anno = !Entity.DataRegistrazione.IsNullDate() ? Entity.DataRegistrazione.Year :
 							Entity.DataRegistrazione.Year;
-				arg.Filters.Add(new DataParameter("Anno", "Anno", DataType.Long, Pellarex.EstroAF.Operator.Equals, anno));
+				arg.Filters.Add(new DataParameter("Anno", "Anno", DataType.Int, Pellarex.EstroAF.Operator.Equals, anno));
 			}
 			else
 			{
 				var anno = !Entity.DataRegistrazione.IsNullDate() ? Entity.DataRegistrazione.Year :
 							Entity.DataRegistrazione.Year;
-				arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", DataType.Long, Pellarex.EstroAF.Operator.Equals, anno));
+				arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", DataType.Int, Pellarex.EstroAF.Operator.Equals, anno));
 			}
 		}
 
@@ -379,11 +379,11 @@ namespace Pellarex.Agenti
             if (Entity.Periodicita == TipoPeriodicitaBlackList.Mensile)
                 arg.Filters.Add(new DataParameter(nameof(AnagraficaAgenti.Periodicita), "Periodicita",
                     "STDAnagraficaAgenti",
-                    DataType.Long, Pellarex.EstroAF.Operator.Equals, (int)TipoPeriodicitaBlackList.Mensile));
+                    DataType.Int, Pellarex.EstroAF.Operator.Equals, (int)TipoPeriodicitaBlackList.Mensile));
             else
                 arg.Filters.Add(new DataParameter(nameof(AnagraficaAgenti.Periodicita), "Periodicita",
     "STDAnagraficaAgenti",
-    DataType.Long, Pellarex.EstroAF.Operator.Equals, (int)TipoPeriodicitaBlackList.Trimestrale));
+    DataType.Int, Pellarex.EstroAF.Operator.Equals, (int)TipoPeriodicitaBlackList.Trimestrale));
 		}
 
 		/// <summary>

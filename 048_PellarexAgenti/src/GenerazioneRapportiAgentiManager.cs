@@ -337,11 +337,11 @@ namespace Pellarex.Agenti
             // Any periodicity other than Trimestrale lists only agents with Mensile periodicity.
             if (Entity.Periodicita == TipoPeriodicitaIntrastat.Trimestrale)
             {
-                arg.Filters.Add(new DataParameter("Periodicita", "Periodicita", "STDAnagraficaAgenti", DataType.Int, Operator.Eq, (int)TipoPeriodicitaIntrastat.Trimestrale));
+                arg.Filters.Add(new DataParameter("Periodicita", "Periodicita", "STDAnagraficaAgenti", DataType.Int, Operator.Equal, (int)TipoPeriodicitaIntrastat.Trimestrale));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("Periodicita", "Periodicita", "STDAnagraficaAgenti", DataType.Int, Operator.Eq, (int)TipoPeriodicitaIntrastat.Mensile));
+                arg.Filters.Add(new DataParameter("Periodicita", "Periodicita", "STDAnagraficaAgenti", DataType.Int, Operator.Equal, (int)TipoPeriodicitaIntrastat.Mensile));
             }
         }
     }

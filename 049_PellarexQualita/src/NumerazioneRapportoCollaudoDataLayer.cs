@@ -88,15 +88,15 @@ namespace Pellarex.Qualita
                     // code reach the procedure unchanged.
                     par.Add(new DataParameter("@TipoDocumento", DataType.Int, strutturaDocumento.TipoDocumento));
                     par.Add(new DataParameter("@TipoFamiglia", DataType.Int, strutturaDocumento.TipoFamiglia));
-                    par.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, strutturaDocumento.DataRegistrazione));
+                    par.Add(new DataParameter("@DataRegistrazione", DataType.Date, strutturaDocumento.DataRegistrazione));
                     par.Add(new DataParameter("@tipoRegistroIva", DataType.Int, Enum.TipoRegistro.Nessuno));
                     // Filled by the stored procedure with the assigned number.
-                    par.Add(new DataParameter("@RetValue", DataType.Int, 0, StoredProcedureDirection.Out));
+                    par.Add(new DataParameter("@RetValue", DataType.Int, 0, StoredProcedureDirection.Output));
                     // Adds the class code only if it is not in the set already, so it is never
                     // passed twice.
                     if (!par.Contains("codiceNumerazione"))
                     {
-                        par.Add(new DataParameter("@codiceNumerazione", DataType.VarChar, strutturaDocumento.CodiceNumerazione));
+                        par.Add(new DataParameter("@codiceNumerazione", DataType.String, strutturaDocumento.CodiceNumerazione));
                     }
 
                     db.ExecuteStoredProc("CalcolaProssimoNumero", par);
@@ -238,7 +238,7 @@ namespace Pellarex.Qualita
             // year of that date.
             Esercizio esercizio = AlbeTorCommon.GetEsercizio(base.AlbeTor, strutturaDocumento.DataRegistrazione);
             par.Add(new DataParameter("@annoEsercizio", DataType.Int, esercizio.CodiceEsercizio));
-            par.Add(new DataParameter("@codiceNumerazione", DataType.VarChar, strutturaDocumento.CodiceNumerazione));
+            par.Add(new DataParameter("@codiceNumerazione", DataType.String, strutturaDocumento.CodiceNumerazione));
 
             return par;
         }

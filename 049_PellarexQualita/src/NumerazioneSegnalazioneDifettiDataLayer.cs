@@ -122,15 +122,15 @@ namespace Pellarex.Qualita
                     // procedure are added here.
                     par.Add(new DataParameter("@TipoDocumento", DataType.Int, strutturaDocumento.TipoDocumento));
                     par.Add(new DataParameter("@TipoFamiglia", DataType.Int, strutturaDocumento.TipoFamiglia));
-                    par.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, strutturaDocumento.DataRegistrazione));
+                    par.Add(new DataParameter("@DataRegistrazione", DataType.Date, strutturaDocumento.DataRegistrazione));
                     par.Add(new DataParameter("@tipoRegistroIva", DataType.Int, Enum.TipoRegistro.Nessuno));
                     // Output parameter that receives the number assigned by the stored procedure.
-                    par.Add(new DataParameter("@RetValue", DataType.Int, 0, StoredProcedureDirection.Out));
+                    par.Add(new DataParameter("@RetValue", DataType.Int, 0, StoredProcedureDirection.Output));
                     // Keeps the class code from being added a second time when it is already in
                     // the set.
                     if (!par.Contains("codiceNumerazione"))
                     {
-                        par.Add(new DataParameter("@codiceNumerazione", DataType.VarChar, strutturaDocumento.CodiceNumerazione));
+                        par.Add(new DataParameter("@codiceNumerazione", DataType.String, strutturaDocumento.CodiceNumerazione));
                     }
 
                     db.ExecuteStoredProc("CalcolaProssimoNumero", par);
@@ -277,7 +277,7 @@ namespace Pellarex.Qualita
             // year of the date.
             Esercizio esercizio = AlbeTorCommon.GetEsercizio(base.AlbeTor, strutturaDocumento.DataRegistrazione);
             par.Add(new DataParameter("@annoEsercizio", DataType.Int, esercizio.CodiceEsercizio));
-            par.Add(new DataParameter("@codiceNumerazione", DataType.VarChar, strutturaDocumento.CodiceNumerazione));
+            par.Add(new DataParameter("@codiceNumerazione", DataType.String, strutturaDocumento.CodiceNumerazione));
 
             return par;
         }

@@ -173,7 +173,7 @@ namespace Pellarex.Qualita
             {
                 // Every item is marked New, so saving inserts it even when it already carries a
                 // declaration id, which is then kept.
-                testaDic.State = EntityState.New;
+                testaDic.State = EntityState.Added;
                 if (testaDic.IdDichiarazione == 0)
                     testaDic.IdDichiarazione = idDichiarazione;
             }
@@ -186,7 +186,7 @@ namespace Pellarex.Qualita
             {
                 foreach (RigaDichiarazione rigaDicFornitura in RigheDichiarazioneFornitura)
                 {
-                    rigaDicFornitura.State = EntityState.New;
+                    rigaDicFornitura.State = EntityState.Added;
                     if (rigaDicFornitura.IdDichiarazione == 0)
                         rigaDicFornitura.IdDichiarazione = idDichiarazione;
                 }
@@ -198,7 +198,7 @@ namespace Pellarex.Qualita
             {
                 foreach (RigaDichiarazione rigaCampione in RigheDichiarazioneCampione)
                 {
-                    rigaCampione.State = EntityState.New;
+                    rigaCampione.State = EntityState.Added;
                     if (rigaCampione.IdDichiarazione == 0)
                         rigaCampione.IdDichiarazione = idDichiarazione;
                 }
@@ -259,11 +259,11 @@ namespace Pellarex.Qualita
                     // already ran with just the fiscal year and the class code.
                     par.Add(new DataParameter("@TipoDocumento", DataType.Int, strutturaDocumento.TipoDocumento));
                     par.Add(new DataParameter("@TipoFamiglia", DataType.Int, strutturaDocumento.TipoFamiglia));
-                    par.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, strutturaDocumento.DataRegistrazione));
+                    par.Add(new DataParameter("@DataRegistrazione", DataType.Date, strutturaDocumento.DataRegistrazione));
                     par.Add(new DataParameter("@RetValue", DataType.Int, 0, StoredProcedureDirection.InputOutput));
                     if (!par.Contains("codiceNumerazione"))
                     {
-                        par.Add(new DataParameter("@codiceNumerazione", DataType.NChar, strutturaDocumento.CodiceNumerazione));
+                        par.Add(new DataParameter("@codiceNumerazione", DataType.String, strutturaDocumento.CodiceNumerazione));
                     }
                     db.ExecuteStoredProc("CalcolaProssimoNumero", par);
                     // The number comes back through the InputOutput RetValue parameter, so the
@@ -352,7 +352,7 @@ namespace Pellarex.Qualita
             // not simply its calendar year.
             Esercizio esercizio = AlbeTorCommon.GetEsercizio(AlbeTor, strutturaDocumento.DataRegistrazione);
             par.Add(new DataParameter("@annoEsercizio", DataType.Int, esercizio.CodiceEsercizio));
-            par.Add(new DataParameter("@codiceNumerazione", DataType.NChar, strutturaDocumento.CodiceNumerazione));
+            par.Add(new DataParameter("@codiceNumerazione", DataType.String, strutturaDocumento.CodiceNumerazione));
             return par;
         }
 
@@ -543,7 +543,7 @@ namespace Pellarex.Qualita
             DataParameters par = new DataParameters();
             #endregion
 
-            par.Add(new DataParameter("Livello", DataType.NVarChar, livelloIspezione));
+            par.Add(new DataParameter("Livello", DataType.String, livelloIspezione));
 
             string query = "SELECT TipoQuantitaApplicazioneRegole = ISNULL(TipoQuantitaApplicazioneRegole, CAST(0 AS SMALLINT)) FROM QLTLivelloIspezione WHERE CodLivello = @Livello ";
             // A level with no quantity type stored is read as 0 through ISNULL before the cast to

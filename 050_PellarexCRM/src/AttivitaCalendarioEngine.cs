@@ -181,7 +181,7 @@ namespace Pellarex.CRM
                 result = attivitaEngine.ExecuteRead<AttivitaEntity>(Entity.IdAttivita, false);
 
                 // An existing activity is returned marked Dirty.
-                result.EntityState = CardEntityState.Dirty;
+                result.EntityState = CardEntityState.Modified;
             }
             else
             {
@@ -242,7 +242,7 @@ namespace Pellarex.CRM
             DataDB dataDB = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@IdAttivita", DataType.Int32, idAttivita));
+            parameters.Add(new DataParameter("@IdAttivita", DataType.Int, idAttivita));
 
             sql.Append("SELECT IdAttivita, StartDate, EndDate, Subject, Location, Description, LabelID, ScheduleID, AllDayEvent, RecurrenceInfo, ReminderInfo, BusyStatus, Type ");
             sql.Append("FROM CRMAttivita ");

@@ -68,10 +68,10 @@ namespace Pellarex.CRM
 		private TempTable LeggiAttivitaCollegate()
 		{
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@IdAnagrafica", DataType.Int32, Entity.IdAnagrafica));
-			dataParameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int32, Entity.TipoAnagrafica));
-			dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int32, Entity.IdDocumento));
-            dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, Entity.TipoDocumento));
+			dataParameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
+			dataParameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica));
+			dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int, Entity.IdDocumento));
+            dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, Entity.TipoDocumento));
 
 
             StringBuilder strbCommand = new StringBuilder();
@@ -128,7 +128,7 @@ namespace Pellarex.CRM
 				{
 					engine.ExecuteUpdate();
 
-					result.MessageList.Add(new MessageItem("Cancellazione avvenuta con successo", -1, MessageType.Information));
+					result.MessageList.Add(new MessageItem("Cancellazione avvenuta con successo", -1, MessageType.Info));
 
 					result.Data.Add(LeggiAttivitaCollegate());
 				}

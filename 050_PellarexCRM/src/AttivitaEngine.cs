@@ -357,7 +357,7 @@ namespace Pellarex.CRM
 
 			switch (Entity.EntityState)
 			{
-				case CardEntityState.Inserting:
+				case CardEntityState.Added:
 					// When activity filters are on, an activity with no operator (ScheduleID 0)
 					// cannot be inserted.
 					if (Entity.ScheduleID <= 0 && Entity.GestioneFiltriAttivita)
@@ -366,7 +366,7 @@ namespace Pellarex.CRM
 					}
 					break;
 
-				case CardEntityState.Deleting:
+				case CardEntityState.Deleted:
 					if (Entity.GestioneFiltriAttivita)
 					{
 						// Both errors can be added at once. The first applies when the logged-in
@@ -406,7 +406,7 @@ namespace Pellarex.CRM
 				Entity.Location = " ";
 			}
 
-			if (Entity.EntityState == CardEntityState.Inserting && Entity.IdOpportunita > 0)
+			if (Entity.EntityState == CardEntityState.Added && Entity.IdOpportunita > 0)
 			{
 				// Runs before the registry prefix is added below, so the timeline shows the
 				// subject as typed. It is composed only for new activities linked to an
@@ -451,12 +451,12 @@ namespace Pellarex.CRM
 
 			switch (Entity.EntityState)
 			{
-				case CardEntityState.Inserting:
-				case CardEntityState.Updating:
-				case CardEntityState.Deleting:
+				case CardEntityState.Added:
+				case CardEntityState.Modified:
+				case CardEntityState.Deleted:
 					// Update and delete repeat the operator-rights check here and throw, which
 					// aborts the save. CheckUpdate performs this check only for Deleting.
-					if (Entity.EntityState != CardEntityState.Inserting)
+					if (Entity.EntityState != CardEntityState.Added)
 					{
 						if (Entity.GestioneFiltriAttivita)
 						{
@@ -481,7 +481,7 @@ namespace Pellarex.CRM
 					}
 					// Opportunity timeline and state changes happen only when the activity is
 					// inserted.
-					if (Entity.EntityState == CardEntityState.Inserting && Entity.IdOpportunita > 0)
+					if (Entity.EntityState == CardEntityState.Added && Entity.IdOpportunita > 0)
 					{
 						if (!string.IsNullOrWhiteSpace(Entity.TimeLineDescriptionOpportunita))
 						{
@@ -541,9 +541,9 @@ namespace Pellarex.CRM
 
 			DataParameters pars = new DataParameters();
 			// Deleting marks the ticket link Deleted. Any other save marks it Chiusa.
-			pars.Add(new DataParameter("@StatoAttivitaCRM", DataType.Integer, (Entity.EntityState == CardEntityState.Deleting) ? StatoAttivitaCRMCollegata.Deleted : StatoAttivitaCRMCollegata.Chiusa));
-			pars.Add(new DataParameter("@IdTicket", DataType.Integer, Entity.IdTicket));
-			pars.Add(new DataParameter("@IdAttivitaTicket", DataType.Integer, Entity.IdAttivitaTicket));
+			pars.Add(new DataParameter("@StatoAttivitaCRM", DataType.Int, (Entity.EntityState == CardEntityState.Deleted) ? StatoAttivitaCRMCollegata.Deleted : StatoAttivitaCRMCollegata.Chiusa));
+			pars.Add(new DataParameter("@IdTicket", DataType.Int, Entity.IdTicket));
+			pars.Add(new DataParameter("@IdAttivitaTicket", DataType.Int, Entity.IdAttivitaTicket));
 
 			db.ExecuteCommand(sb.ToString(), pars);
 		}
@@ -556,11 +556,11 @@ namespace Pellarex.CRM
 			StringBuilder sb = new StringBuilder();
 			DataParameters pars = new DataParameters();
 
-			pars.Add(new DataParameter("@IdOpportunita", DataType.Integer, Entity.IdOpportunita));
-			pars.Add(new DataParameter("@IdPipeline", DataType.Integer, statoAttivita.IdPipeline));
-			pars.Add(new DataParameter("@IdStatoOpportunita", DataType.Integer, statoAttivita.IdStatoOpportunita));
+			pars.Add(new DataParameter("@IdOpportunita", DataType.Int, Entity.IdOpportunita));
+			pars.Add(new DataParameter("@IdPipeline", DataType.Int, statoAttivita.IdPipeline));
+			pars.Add(new DataParameter("@IdStatoOpportunita", DataType.Int, statoAttivita.IdStatoOpportunita));
 			pars.Add(new DataParameter("@UltimaModifica", DataType.Date, UserContext.Current.DataApplicazione.Date));
-			pars.Add(new DataParameter("@Utente", DataType.Varchar, UserContext.Current.User));
+			pars.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
 
 			sb.Append("UPDATE CRMOpportunita SET IdPipeline = @IdPipeline, IdStatoOpportunita = @IdStatoOpportunita ");
 			StatoOpportunita statoOpportunita = AlbeTorCRM.GetStatoOpportunita(AlbeTor, (int)statoAttivita.IdStatoOpportunita);

@@ -77,8 +77,8 @@ namespace Pellarex.CRM {
 			DataDB db = DataDBFactory.DBCreate();
 			DataParameters parameters = new DataParameters();
 			parameters.Add(new DataParameter("@AttivitaCalendario", DataType.Boolean, true));
-			parameters.Add(new DataParameter("@DataInizio", DataType.DateTime, DateUtility.PrimoGiornoMese(Entity.StartDate)));
-			parameters.Add(new DataParameter("@DataFine", DataType.DateTime, DateUtility.UltimoGiornoMese(Entity.EndDate)));
+			parameters.Add(new DataParameter("@DataInizio", DataType.Date, DateUtility.PrimoGiornoMese(Entity.StartDate)));
+			parameters.Add(new DataParameter("@DataFine", DataType.Date, DateUtility.UltimoGiornoMese(Entity.EndDate)));
 			// When the calendar properties say all-day comes from the operator calendar,
 			// AllDayEvent is forced to 0 here.
 			sb.Append("SELECT IdAttivita, StartDate, EndDate, Subject, Location, Description, LabelID, ScheduleID, AllDayEvent = CASE WHEN CRMProprietaCalendario.GiornataInteraDaCalendarioOperatore = 1 THEN 0 ELSE AllDayEvent END, RecurrenceInfo, ReminderInfo, BusyStatus, Type ");
@@ -139,15 +139,15 @@ namespace Pellarex.CRM {
 				sb.Append("FROM CRMGruppi ");
 				sb.Append("INNER JOIN PRDOperai ON CRMGruppi.CodiceGruppo = PRDOPerai.GruppoCrm ");
 				if (Entity.ScheduleID > 0) {
-					parameters.Add(new DataParameter("@ScheduleId", DataType.Integer, Entity.ScheduleID));
+					parameters.Add(new DataParameter("@ScheduleId", DataType.Int, Entity.ScheduleID));
 				}
 
 			} else {
 				sb.Append("FROM PRDOperai ");
 				if (Entity.ScheduleID > 0) {
-					parameters.Add(new DataParameter("@ScheduleId", DataType.Integer, Entity.ScheduleID));
+					parameters.Add(new DataParameter("@ScheduleId", DataType.Int, Entity.ScheduleID));
 				} else {
-					parameters.Add(new DataParameter("@ScheduleId", DataType.Integer, Entity.AttivitaPerAltri ? 0 : Entity.ScheduleID));
+					parameters.Add(new DataParameter("@ScheduleId", DataType.Int, Entity.AttivitaPerAltri ? 0 : Entity.ScheduleID));
 				}
 			}
 			sb.Append("WHERE OperatoreCalendario = 1 AND ");

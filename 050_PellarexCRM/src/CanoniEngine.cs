@@ -43,7 +43,7 @@ namespace Pellarex.CRM
 
             // The code is matched against fee rows in CRMContrattiCanoni, not contract headers; a
             // single row is enough to set the flag.
-            dataParams.Add(new DataParameter("@CodCanone", DataType.Chars, Entity.Canone));
+            dataParams.Add(new DataParameter("@CodCanone", DataType.String, Entity.Canone));
 
             sql.Clear();
             sql.Append("SELECT TOP 1 IdDoc ");

@@ -68,7 +68,7 @@ namespace Pellarex.CRM
 
             string sql;
             DataParameters dataParams = new DataParameters();
-            dataParams.Add(new DataParameter("ItemName", DataType.Chars, "Ticket"));
+            dataParams.Add(new DataParameter("ItemName", DataType.String, "Ticket"));
 
             sql = "SELECT IdTemplate FROM SysMailTemplate WHERE ItemName = @ItemName AND IsDefault = 1";
             db.ExecuteRead(dt, sql, dataParams);
@@ -93,7 +93,7 @@ namespace Pellarex.CRM
             // The Root fallback reuses the query without IsDefault. It sets the template id but
             // leaves TemplateFound false.
             dataParams.Remove("ItemName");
-            dataParams.Add(new DataParameter("ItemName", DataType.Chars, "Root"));
+            dataParams.Add(new DataParameter("ItemName", DataType.String, "Root"));
 
             db.ExecuteRead(dt, sql, dataParams);
             if (dt.Rows.Count > 0)

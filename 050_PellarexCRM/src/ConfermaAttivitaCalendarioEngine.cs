@@ -111,7 +111,7 @@ namespace Pellarex.CRM
 					attivitaEntity.Type = Entity.Type;
 					attivitaEntity.RecurrenceInfo = Entity.RecurrenceInfo;
 
-					attivitaEntity.EntityState = CardEntityState.New;
+					attivitaEntity.EntityState = CardEntityState.Added;
 				}
 
 
@@ -121,7 +121,7 @@ namespace Pellarex.CRM
 				}
 				else
 				{
-					attivitaEntity.EntityState = CardEntityState.Updated;
+					attivitaEntity.EntityState = CardEntityState.Modified;
 
 					attivitaEntity.Subject = Entity.Subject;
                     // Date and time of day are stored apart; seconds are dropped, as in Read.
@@ -211,7 +211,7 @@ namespace Pellarex.CRM
 			DataDB dataDB = DataDBFactory.DBCreate();
 
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@IdAttivita", DataType.Int32, idAttivita));
+			dataParameters.Add(new DataParameter("@IdAttivita", DataType.Int, idAttivita));
 
 			strbCommand.Append("SELECT IdAttivita, StartDate, EndDate, Subject, Location, Description, LabelID, ScheduleID, AllDayEvent, RecurrenceInfo, ReminderInfo, BusyStatus, Type ");
 			strbCommand.Append("FROM CRMAttivita ");

@@ -194,8 +194,8 @@ namespace Pellarex.CRM
 
 			switch (Entity.EntityState)
 			{
-                case CardEntityState.New:
-                case CardEntityState.Edit:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     this.CheckUpdateMaster(messageList);
                     this.CheckUpdateSlave(messageList);
                     break;
@@ -211,8 +211,8 @@ namespace Pellarex.CRM
 
             switch (Entity.EntityState)
 			{
-                case CardEntityState.New:
-                case CardEntityState.Edit:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     // An empty decorrenza falls back to the registration date before the expiry
                     // dates are set.
                     if (DBHelper.IsNullDate(Entity.DataDecorrenza))
@@ -237,11 +237,11 @@ namespace Pellarex.CRM
         {
             switch (Entity.EntityState)
             {
-                case CardEntityState.New:
+                case CardEntityState.Added:
                     this.SetProssimoNumero(db);
                     break;
 
-                case CardEntityState.Edit:
+                case CardEntityState.Modified:
                     break;
 
                 default:
@@ -439,8 +439,8 @@ namespace Pellarex.CRM
 
             System.Data.DataTable dt = new System.Data.DataTable();
 
-            dp.Add(new DataParameter("@IdDocContratto", DataType.Integer, idDocContratto));
-            dp.Add(new DataParameter("@StatoChiusura", DataType.Integer, StatoChiusuraDocumento.Chiuso));
+            dp.Add(new DataParameter("@IdDocContratto", DataType.Int, idDocContratto));
+            dp.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
 
             sqlb.Append("SELECT IdDoc ");
             sqlb.Append("FROM ATTDocTeste ");

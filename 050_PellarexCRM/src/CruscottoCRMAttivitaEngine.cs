@@ -140,12 +140,12 @@ namespace Pellarex.CRM
 			if (actionName == "Refresh")
 			{
 				param = Entity.GetDataParameters("Refresh");
-				param.Add(new DataParameter("UtenteLogin", DataType.Stringa, UserContext.Current.User));
+				param.Add(new DataParameter("UtenteLogin", DataType.String, UserContext.Current.User));
 				// Tutti is passed to the procedure as Nessuno; every other type passes through
 				// unchanged.
-				param.Add(new DataParameter("TipoAnagrafica", DataType.Intero, Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Tutti ? TipoAnagraficaClienteFornitoreLeads.Nessuno : Entity.TipoAnagrafica));
-				param.Add(new DataParameter("IsSOL", DataType.Booleano, false));
-				param.Add(new DataParameter("IdAgente", DataType.Intero, 0));
+				param.Add(new DataParameter("TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Tutti ? TipoAnagraficaClienteFornitoreLeads.Nessuno : Entity.TipoAnagrafica));
+				param.Add(new DataParameter("IsSOL", DataType.Boolean, false));
+				param.Add(new DataParameter("IdAgente", DataType.Int, 0));
 				TempTable dataAttivita = CreateTempTableSP<RigaAttivitaCruscotto>("DettaglioAttivita", "CRMCruscottoCRMAttivita", param, "StartDate DESC, IdAttivita DESC");
 				risulta.Data.Add(dataAttivita);
 				risulta.Data.Add("NoteAttivita", string.Empty);

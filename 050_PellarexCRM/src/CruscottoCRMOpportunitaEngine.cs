@@ -94,12 +94,12 @@ namespace Pellarex.CRM
 			if (actionName == "Refresh")
 			{
 				param = Entity.GetDataParameters("Refresh");
-				param.Add(new DataParameter("UtenteLogin", DataType.Stringa, UserContext.Current.User));
+				param.Add(new DataParameter("UtenteLogin", DataType.String, UserContext.Current.User));
 				// Tutti is sent to the procedure as Nessuno.
-				param.Add(new DataParameter("TipoAnagrafica", DataType.Intero, Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Tutti ? TipoAnagraficaClienteFornitoreLeads.Nessuno : Entity.TipoAnagrafica));
-				param.Add(new DataParameter("IsSOL", DataType.Booleano, false));
-				param.Add(new DataParameter("IdAgente", DataType.Intero, 0));
-				param.Add(new DataParameter("IdOperatore", DataType.Intero, 0));
+				param.Add(new DataParameter("TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Tutti ? TipoAnagraficaClienteFornitoreLeads.Nessuno : Entity.TipoAnagrafica));
+				param.Add(new DataParameter("IsSOL", DataType.Boolean, false));
+				param.Add(new DataParameter("IdAgente", DataType.Int, 0));
+				param.Add(new DataParameter("IdOperatore", DataType.Int, 0));
 				// Opportunities are the masters and their activities the details, joined on
 				// IdOpportunita. All charts below read only this call's master table.
 				TempTable1N dataOpportunita = CreateTempTable1NSP<RigaOpportunitaCruscotto, RigaAttivitaCruscotto>("DettaglioOpportunita", "CRMCruscottoCRMOpportunita", param, new PropertyRelation("IdOpportunita", "IdOpportunita"),"IdOpportunita DESC, DataInizio DESC", "IdOpportunita DESC, StartDate DESC");
@@ -108,8 +108,8 @@ namespace Pellarex.CRM
 				param = Entity.GetDataParameters("Refresh");
 				// This list is rebuilt from scratch and carries only TipoAnagrafica and
 				// UtenteLogin, without IsSOL, IdAgente or IdOperatore.
-				param.Add(new DataParameter("TipoAnagrafica", DataType.Intero, Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Tutti ? TipoAnagraficaClienteFornitoreLeads.Nessuno : Entity.TipoAnagrafica));
-				param.Add(new DataParameter("UtenteLogin", DataType.Stringa, UserContext.Current.User));
+				param.Add(new DataParameter("TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Tutti ? TipoAnagraficaClienteFornitoreLeads.Nessuno : Entity.TipoAnagrafica));
+				param.Add(new DataParameter("UtenteLogin", DataType.String, UserContext.Current.User));
 				TempTable1N dataOpportunitaDocumento = CreateTempTable1NSP<RigaOpportunitaCruscotto, RigaDocumentoCruscotto>("DettaglioOpportunitaDocumenti", "CRMCruscottoCRMOpportunitaDocumenti", param, new PropertyRelation("IdOpportunita", "IdOpportunita"), "IdOpportunita DESC, DataInizio DESC", "IdOpportunita DESC, DataDocumento DESC");
 				risulta.Data.Add(dataOpportunitaDocumento);
 				

@@ -81,32 +81,32 @@ namespace Pellarex.CRM
             switch (name)
             {
                 case "DettaglioDDTEmessi":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.DDTEmessiAFatturare));
-                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.NInteger));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.DDTEmessiAFatturare));
+                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioFattureEmesse":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.FatturaEmessa));
-                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.NInteger));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.FatturaEmessa));
+                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioNoteCreditoEmesse":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.NCEmesso));
-                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.NInteger));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.NCEmesso));
+                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioRicevuteFiscali":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.RicevuteFiscali));
-                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.NInteger));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.RicevuteFiscali));
+                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioOfferteVendita":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.OffertaDiVendita));
-                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.NInteger));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.OffertaDiVendita));
+                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioOrdiniCliente":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.OrdineDiVendita));
-                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.NInteger));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.OrdineDiVendita));
+                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloAttivo", param, "RigheDocumentiCruscottoControparteCicloAttivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 case "DettaglioSolleciti":
-                    return CreatePagedData1N<TestaSollecitiCruscottoCliente, RigaScadenzeSollecitiCruscottoCliente>(name, "TesteSolleciti", param, "RigheScadenzeSolleciti", param, new PropertyRelation("IdSollecito", "IdSollecito", DataType.NInteger));
+                    return CreatePagedData1N<TestaSollecitiCruscottoCliente, RigaScadenzeSollecitiCruscottoCliente>(name, "TesteSolleciti", param, "RigheScadenzeSolleciti", param, new PropertyRelation("IdSollecito", "IdSollecito", DataType.Int));
                 case "DettaglioEffettiInsoluti":
-                    return CreatePagedData1N<TestaEffettiInsolutiCruscottoCliente, RigaScadenzeEffettiInsolutiPagamentiInCorsoCruscottoControparte>(name, "TesteEffettiInsoluti", param, "RigheScadenzeEffettiInsoluti", param, new PropertyRelation("IdDistinta", "IdDistinta", DataType.NInteger));
+                    return CreatePagedData1N<TestaEffettiInsolutiCruscottoCliente, RigaScadenzeEffettiInsolutiPagamentiInCorsoCruscottoControparte>(name, "TesteEffettiInsoluti", param, "RigheScadenzeEffettiInsoluti", param, new PropertyRelation("IdDistinta", "IdDistinta", DataType.Int));
                 // Received DDTs are the only section here that reads the ciclo passivo header and
                 // row sources.
                 case "DettaglioDDTRicevutiCliente":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.DdtRicevuti));
-                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloPassivo", param, "RigheDocumentiCruscottoControparteCicloPassivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.NInteger));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.DdtRicevuti));
+                    return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloPassivo", param, "RigheDocumentiCruscottoControparteCicloPassivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 default:
                     return base.OnLoadLazyPagedData1N(name);
             }
@@ -132,29 +132,29 @@ namespace Pellarex.CRM
             switch (name)
             {
                 case "DettaglioDDTEmessiRighe":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.DDTEmessiAFatturare));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.DDTEmessiAFatturare));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioOfferteVenditaRighe":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.OffertaDiVendita));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.OffertaDiVendita));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioOrdiniClienteRighe":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.OrdineDiVendita));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.OrdineDiVendita));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioFattureEmesseRighe":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.FatturaEmessa));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.FatturaEmessa));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioRicevuteFiscaliRighe":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.RicevuteFiscali));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.RicevuteFiscali));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioNoteCreditoEmesseRighe":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.NCEmesso));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.NCEmesso));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioDDTRicevutiClienteRighe":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.DdtRicevuti));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.DdtRicevuti));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 // Item prices are read with the issued-invoice document type.
                 case "DettaglioPrezziArticoli":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.NInteger, Enum.TipologiaDocumento.FatturaEmessa));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.FatturaEmessa));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioArticoliClientiFornitori":
                     // This grid takes no document type, only the base document parameters.

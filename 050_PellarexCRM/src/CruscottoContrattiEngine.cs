@@ -78,7 +78,7 @@ namespace Pellarex.CRM
             {
                 // Rows join to headers by IdDocumento = IdDocContratto. Headers are sorted by
                 // newest registration, then decorrenza; rows are sorted by NrRiga.
-                return CreateTempTable1NSP<TestaContrattoCruscottoContratti, RigaOrdineFatturazioneCruscottoContratti>(name, "CRMCruscottoContrattiFatturazione", param, new PropertyRelation("IdDocumento", "IdDocContratto", DataType.NInteger), "DataRegistrazione DESC, DataDecorrenza DESC", "NrRiga ASC");
+                return CreateTempTable1NSP<TestaContrattoCruscottoContratti, RigaOrdineFatturazioneCruscottoContratti>(name, "CRMCruscottoContrattiFatturazione", param, new PropertyRelation("IdDocumento", "IdDocContratto", DataType.Int), "DataRegistrazione DESC, DataDecorrenza DESC", "NrRiga ASC");
             }
             else
             {

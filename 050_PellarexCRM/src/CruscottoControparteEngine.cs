@@ -58,7 +58,7 @@ namespace Pellarex.CRM
             Entity.NumeroScontiVendite = paVendite.NumeroScontiVendita;
 
             Entity.VisualizzaGrafici = false;
-            Entity.TipoGraficoFatturato = ChartType.Bars;
+            Entity.TipoGraficoFatturato = ChartType.Bar;
             Entity.TipoGraficoFatturatoArticoliServizi = ChartType.Pie;
 
             // Visualizzazioni voci
@@ -143,10 +143,10 @@ namespace Pellarex.CRM
                 if (Entity.VisualizzaGrafici)
                 {
                     DataParameters parameters = new DataParameters();
-                    parameters.Add(new DataParameter("@DataInizio", DataType.DateTime, Entity.DataInizio));
-                    parameters.Add(new DataParameter("@DataFine", DataType.DateTime, Entity.DataFine));
-                    parameters.Add(new DataParameter("@Tipo", DataType.Int32, TipoGrafico.FatturatoTotaleAnno));
-                    parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int32, Entity.IdAnagrafica));
+                    parameters.Add(new DataParameter("@DataInizio", DataType.Date, Entity.DataInizio));
+                    parameters.Add(new DataParameter("@DataFine", DataType.Date, Entity.DataFine));
+                    parameters.Add(new DataParameter("@Tipo", DataType.Int, TipoGrafico.FatturatoTotaleAnno));
+                    parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
                     parameters.Add(new DataParameter("@CodDivisa", DataType.String, Entity.Divisa));
 
                     // A single data access object runs all four chart queries.
@@ -237,89 +237,89 @@ namespace Pellarex.CRM
                 case "DettaglioMovimentiMagazzino":
                     // The document type is added only for warehouse movements. The same parameter
                     // object feeds both the head and the row procedure.
-                    parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.DocumentoMagazzino));
+                    parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DocumentoMagazzino));
 
                     // Rows are linked to their head through IdMovMag. Accounting entries use
                     // IdPrimaNota instead.
                     return CreatePagedData1N<TestaDocumentoMagazzinoCruscottoControparte, RigaDocumentoMagazzinoCruscottoControparte>(name,
                         "TesteDocumentiCruscottoControparteMagazzino", parameters,
                         "RigheDocumentiCruscottoControparteMagazzino", parameters,
-                        new PropertyRelation("IdMovMag", "IdMovMag", DataType.Int32));
+                        new PropertyRelation("IdMovMag", "IdMovMag", DataType.Int));
 
                 case "DettaglioPNDocumentoFatture":
                     dataKey = "RigheDocumentiCruscottoContropartePNDocumento";
 
                     // Invoices and credit notes share the same head and row procedures and differ
                     // only by SegnoIva, which is 1 for invoices and -1 for credit notes.
-                    parameters.Add(new DataParameter("@TipoRegIva", DataType.Int32, (short)Entity.TipoRegistro));
-                    parameters.Add(new DataParameter("@SegnoIva", DataType.Int32, 1));
+                    parameters.Add(new DataParameter("@TipoRegIva", DataType.Int, (short)Entity.TipoRegistro));
+                    parameters.Add(new DataParameter("@SegnoIva", DataType.Int, 1));
                     parameters.Add(new DataParameter("@Provvisoria", DataType.Boolean, false));
 
                     return CreatePagedData1N<TestaPNDocumentoCruscottoControparte,RigaPNDocumentoCruscottoControparte>(name,
                         "TesteDocumentiCruscottoContropartePNDocumento", parameters,
                         dataKey, parameters,
-                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int32));
+                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int));
 
                 case "DettaglioPNDocumentoNoteCredito":
                     dataKey = "RigheDocumentiCruscottoContropartePNDocumento";
 
-                    parameters.Add(new DataParameter("@TipoRegIva", DataType.Int32, (short)Entity.TipoRegistro));
-                    parameters.Add(new DataParameter("@SegnoIva", DataType.Int32, -1));
+                    parameters.Add(new DataParameter("@TipoRegIva", DataType.Int, (short)Entity.TipoRegistro));
+                    parameters.Add(new DataParameter("@SegnoIva", DataType.Int, -1));
                     parameters.Add(new DataParameter("@Provvisoria", DataType.Boolean, false));
 
                     return CreatePagedData1N<TestaPNDocumentoCruscottoControparte, RigaPNDocumentoCruscottoControparte>(name,
                         "TesteDocumentiCruscottoContropartePNDocumento", parameters,
                         dataKey, parameters,
-                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int32));
+                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int));
 
                 case "DettaglioPNContabili":
                     dataKey = "RigheDocumentiCruscottoContropartePNContabili";                    
 
                     // Accounting entries pass register type 0 and no SegnoIva, unlike the document
                     // entries.
-                    parameters.Add(new DataParameter("@TipoRegIva", DataType.Int32, 0));
+                    parameters.Add(new DataParameter("@TipoRegIva", DataType.Int, 0));
                     parameters.Add(new DataParameter("@Provvisoria", DataType.Boolean, false));
 
                     return CreatePagedData1N<TestaPNDocumentoCruscottoControparte, RigaPNDocumentoCruscottoControparte>(name,
                         "TesteDocumentiCruscottoContropartePNContabili", parameters,
                         dataKey, parameters,
-                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int32));
+                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int));
 
                 case "DettaglioPNDocumentoFattureProvvisorie":
                     dataKey = "RigheDocumentiCruscottoContropartePNDocumento";                    
 
-                    parameters.Add(new DataParameter("@TipoRegIva", DataType.Int32, (short)Entity.TipoRegistro));
-                    parameters.Add(new DataParameter("@SegnoIva", DataType.Int32, 1));
+                    parameters.Add(new DataParameter("@TipoRegIva", DataType.Int, (short)Entity.TipoRegistro));
+                    parameters.Add(new DataParameter("@SegnoIva", DataType.Int, 1));
                     // This case is identical to the invoice case except that Provvisoria is true.
                     parameters.Add(new DataParameter("@Provvisoria", DataType.Boolean, true));
 
                     return CreatePagedData1N<TestaPNDocumentoCruscottoControparte, RigaPNDocumentoCruscottoControparte>(name,
                         "TesteDocumentiCruscottoContropartePNDocumento", parameters,
                         dataKey, parameters,
-                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int32));
+                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int));
 
                 case "DettaglioPNDocumentoNoteCreditoProvvisorie":
                     dataKey = "RigheDocumentiCruscottoContropartePNDocumento";
 
-                    parameters.Add(new DataParameter("@TipoRegIva", DataType.Int32, (short)Entity.TipoRegistro));
-                    parameters.Add(new DataParameter("@SegnoIva", DataType.Int32, -1));
+                    parameters.Add(new DataParameter("@TipoRegIva", DataType.Int, (short)Entity.TipoRegistro));
+                    parameters.Add(new DataParameter("@SegnoIva", DataType.Int, -1));
                     parameters.Add(new DataParameter("@Provvisoria", DataType.Boolean, true));
 
                     return CreatePagedData1N<TestaPNDocumentoCruscottoControparte, RigaPNDocumentoCruscottoControparte>(name,
                         "TesteDocumentiCruscottoContropartePNDocumento", parameters,
                         dataKey, parameters,
-                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int32));
+                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int));
 
                 case "DettaglioPNContabiliProvvisorie":
                     dataKey = "RigheDocumentiCruscottoContropartePNContabili";
 
-                    parameters.Add(new DataParameter("@TipoRegIva", DataType.Int32, 0));
+                    parameters.Add(new DataParameter("@TipoRegIva", DataType.Int, 0));
                     parameters.Add(new DataParameter("@Provvisoria", DataType.Boolean, true));
 
                     return CreatePagedData1N<TestaPNDocumentoCruscottoControparte, RigaPNDocumentoCruscottoControparte>(name,
                         "TesteDocumentiCruscottoContropartePNContabili", parameters,
                         dataKey, parameters,
-                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int32));            
+                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int));            
 
                 // Names this engine does not handle return null.
                 default: return null;
@@ -349,14 +349,14 @@ namespace Pellarex.CRM
 
             // The query is by account for this counterparty, so the document, document type,
             // due-date and instalment keys are all passed as zero.
-            parameters.Add(new DataParameter("@TipoInterrogazione", DataType.Int32, TipoInterrogazioneScadenzari.Conto));
-            parameters.Add(new DataParameter("@IdAna", DataType.Int32, Entity.IdAnagrafica));
-            parameters.Add(new DataParameter("@TipoAna", DataType.Int32, (int)Entity.TipoAnagrafica));
-            parameters.Add(new DataParameter("@IdDocumento", DataType.Int32, 0));
+            parameters.Add(new DataParameter("@TipoInterrogazione", DataType.Int, TipoInterrogazioneScadenzari.Conto));
+            parameters.Add(new DataParameter("@IdAna", DataType.Int, Entity.IdAnagrafica));
+            parameters.Add(new DataParameter("@TipoAna", DataType.Int, (int)Entity.TipoAnagrafica));
+            parameters.Add(new DataParameter("@IdDocumento", DataType.Int, 0));
             parameters.Add(new DataParameter("@DivisaDocumento", DataType.String, Entity.Divisa));
-            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int32, 0));
-            parameters.Add(new DataParameter("@IdScadenza", DataType.Int32, 0));
-            parameters.Add(new DataParameter("@NrRata", DataType.Int32, 0));
+            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, 0));
+            parameters.Add(new DataParameter("@IdScadenza", DataType.Int, 0));
+            parameters.Add(new DataParameter("@NrRata", DataType.Int, 0));
 
             //Controllo Licenza Scadenzario
             if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenzario))
@@ -366,9 +366,9 @@ namespace Pellarex.CRM
 
             //Controllo Licenza Gestione Distinte Transfert
             if ((LicenseHelper.IsEnabled(ModuliGestionali.Distinta_Transfert)) && (Entity.TipoAnagrafica == TipoAnagrafica.Fornitore))
-                parameters.Add(new DataParameter("@StatoAutorizzScad", DataType.Int32, (short)1));
+                parameters.Add(new DataParameter("@StatoAutorizzScad", DataType.Int, (short)1));
             else
-                parameters.Add(new DataParameter("@StatoAutorizzScad", DataType.Int32, (short)0));
+                parameters.Add(new DataParameter("@StatoAutorizzScad", DataType.Int, (short)0));
 
             return parameters;
         }
@@ -380,10 +380,10 @@ namespace Pellarex.CRM
         protected DataParameters CreaParametriDocumenti()
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int32, Entity.IdAnagrafica));
-            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int32, Entity.TipoAnagrafica));
-            parameters.Add(new DataParameter("@DataInizio", DataType.DateTime, Entity.DataInizio));
-            parameters.Add(new DataParameter("@DataFine", DataType.DateTime, Entity.DataFine));
+            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
+            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica));
+            parameters.Add(new DataParameter("@DataInizio", DataType.Date, Entity.DataInizio));
+            parameters.Add(new DataParameter("@DataFine", DataType.Date, Entity.DataFine));
             parameters.Add(new DataParameter("@CodDivisa", DataType.String, Entity.Divisa));
 
             return parameters;

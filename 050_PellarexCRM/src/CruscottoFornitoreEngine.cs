@@ -92,82 +92,82 @@ namespace Pellarex.CRM
             {
                 case "DettaglioDDTRicevuti":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.DdtAcquisto));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DdtAcquisto));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
                                     "DettaglioDDTRicevuti",
                                     "TesteDocumentiCruscottoControparteCicloPassivo", parameters,
                                     "RigheDocumentiCruscottoControparteCicloPassivo", parameters,
-                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int32));
+                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                     }
                 case "DettaglioFattureRicevute":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.FatturaRicevuta));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.FatturaRicevuta));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
                                     "DettaglioFattureRicevute",
                                     "TesteDocumentiCruscottoControparteCicloPassivo", parameters,
                                     "RigheDocumentiCruscottoControparteCicloPassivo", parameters,
-                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int32));
+                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                     }
                 case "DettaglioNoteCreditoRicevute":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.NotaCreditoRicevuta));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaCreditoRicevuta));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
                                     "DettaglioNoteCreditoRicevute",
                                     "TesteDocumentiCruscottoControparteCicloPassivo", parameters,
                                     "RigheDocumentiCruscottoControparteCicloPassivo", parameters,
-                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int32));
+                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                     }
                 case "DettaglioRichiesteOffertaFornitore":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.OffertaAcquisto));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OffertaAcquisto));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
                                     "DettaglioRichiesteOffertaFornitore",
                                     "TesteDocumentiCruscottoControparteCicloPassivo", parameters,
                                     "RigheDocumentiCruscottoControparteCicloPassivo", parameters,
-                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int32));
+                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                     }
                 case "DettaglioOrdiniFornitore":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.OrdineAcquisto));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineAcquisto));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
                                     "DettaglioOrdiniFornitore",
                                     "TesteDocumentiCruscottoControparteCicloPassivo", parameters,
                                     "RigheDocumentiCruscottoControparteCicloPassivo", parameters,
-                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int32));
+                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                     }
                 case "DettaglioOrdiniLavorazione":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.DocumentoCaricoLavorazione));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DocumentoCaricoLavorazione));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
                                     "DettaglioOrdiniLavorazione",
                                     "TesteDocumentiCruscottoControparteCicloPassivo", parameters,
                                     "RigheDocumentiCruscottoControparteCicloPassivo", parameters,
-                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int32));
+                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                     }
                 // DDTs issued to the supplier use the active-cycle queries, while every other
                 // supplier document uses the passive-cycle ones.
                 case "DettaglioDDTEmessiFornitore":
                     {
-                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.DDT));
+                        parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DDT));
 
                         return CreatePagedData1N
                                 <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
                                     "DettaglioDDTEmessiFornitore",
                                     "TesteDocumentiCruscottoControparteCicloAttivo", parameters,
                                     "RigheDocumentiCruscottoControparteCicloAttivo", parameters,
-                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int32));
+                                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                     }
                 // No @TipoDocumento is added here. Heads and rows are joined on IdDistinta rather
                 // than IdDoc.
@@ -178,7 +178,7 @@ namespace Pellarex.CRM
                                     "DettaglioPagamentiInCorso",
                                     "TestePagamentiInCorso", parameters,
                                     "RigheScadenzePagamentiInCorso", parameters, 
-                                    new PropertyRelation("IdDistinta", "IdDistinta", DataType.Int32));
+                                    new PropertyRelation("IdDistinta", "IdDistinta", DataType.Int));
                     }
                 // Names not handled here, such as the lists registered by base.LeggiDocumenti, are
                 // resolved by the base class.
@@ -211,7 +211,7 @@ namespace Pellarex.CRM
                 {
                     case "DettaglioRichiesteOffertaFornitoreRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.OffertaAcquisto));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OffertaAcquisto));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioRichiesteOffertaFornitoreRighe",
@@ -220,7 +220,7 @@ namespace Pellarex.CRM
                         }
                     case "DettaglioOrdiniFornitoreRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.OrdineAcquisto));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineAcquisto));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioOrdiniFornitoreRighe",
@@ -229,7 +229,7 @@ namespace Pellarex.CRM
                         }
                     case "DettaglioDDTRicevutiRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.DdtAcquisto));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DdtAcquisto));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioDDTRicevutiRighe",
@@ -238,7 +238,7 @@ namespace Pellarex.CRM
                         }
                     case "DettaglioFattureRicevuteRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.FatturaRicevuta));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.FatturaRicevuta));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioFattureRicevuteRighe",
@@ -247,7 +247,7 @@ namespace Pellarex.CRM
                         }
                     case "DettaglioNoteCreditoRicevuteRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.NotaCreditoRicevuta));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.NotaCreditoRicevuta));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioNoteCreditoRicevuteRighe",
@@ -256,7 +256,7 @@ namespace Pellarex.CRM
                         }
                     case "DettaglioDDTEmessiFornitoreRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.DDT));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DDT));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioDDTEmessiFornitoreRighe",
@@ -265,7 +265,7 @@ namespace Pellarex.CRM
                         }
                     case "DettaglioOrdiniLavorazioneRighe":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.DocumentoCaricoLavorazione));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.DocumentoCaricoLavorazione));
 
                             return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioOrdiniLavorazioneRighe",
@@ -275,7 +275,7 @@ namespace Pellarex.CRM
                     // Item prices are taken from received invoices only.
                     case "DettaglioPrezziArticoli":
                         {
-                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.FatturaRicevuta));
+                            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.FatturaRicevuta));
 
                             var pagedData = CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                                         "DettaglioPrezziArticoli",

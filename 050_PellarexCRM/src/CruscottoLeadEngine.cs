@@ -42,14 +42,14 @@ namespace Pellarex.CRM
 
             if (name == "DettaglioOfferteVendita")
             {
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.Offerta));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Offerta));
 
                 return CreatePagedData1N
                             <TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(
                                 "DettaglioOfferteVendita",
                                 "TesteDocumentiCruscottoControparteCicloAttivo", parameters,
                                 "RigheDocumentiCruscottoControparteCicloAttivo", parameters,
-                                new PropertyRelation("IdDoc", "IdDoc", DataType.Int32));
+                                new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
             }
             // Any other name returns null instead of going to the base class.
             return null;
@@ -66,7 +66,7 @@ namespace Pellarex.CRM
 
             if (name == "DettaglioOfferteVenditaRighe")
             {
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.Offerta));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Offerta));
 
                 return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(
                             "DettaglioOfferteVenditaRighe",

@@ -93,7 +93,7 @@ namespace Pellarex.CRM
         private List<RigaAttivitaTicket> LeggiRigheAttivitaTicket()
         {
             StringBuilder sqlSelect = new StringBuilder();
-            DataParameter parWhere = new DataParameter("@idTicket", DataType.Integer, Entity.IdTicket);
+            DataParameter parWhere = new DataParameter("@idTicket", DataType.Int, Entity.IdTicket);
 
             DataDB _DataDB = DataDBFactory.DBCreate();
 

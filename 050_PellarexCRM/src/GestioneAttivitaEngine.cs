@@ -268,7 +268,7 @@ namespace Pellarex.CRM
                 // ExecuteUpdate, on the final pass only.
                 if (Entity.TipoOperazione == TipoOperazione.Eliminazione)
                 {
-                        attivitaEntity.EntityState = CardEntityState.Delete;
+                        attivitaEntity.EntityState = CardEntityState.Deleted;
                 }
                 else
                 {

@@ -220,7 +220,7 @@ namespace Pellarex.CRM
             sbRighe.Append(sbWhere);
             sbRighe.Append("ORDER BY R.NrRiga");
             TempTable1N tmpTestaRighe = CreateTempTable1N<TestaImportatoreProdotti, RigaImportatoreProdotti>("TesteRighe", strBuilder.ToString(), tdpWhere,
-                                                                                        sbRighe.ToString(), tdpWhere, new PropertyRelation("IdDoc", "IdDoc", DataType.Integer));
+                                                                                        sbRighe.ToString(), tdpWhere, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
             res.Data.Add(tmpTestaRighe);
             return res;
         }
@@ -292,7 +292,7 @@ namespace Pellarex.CRM
             sbRighe.Append(" ) S ");
             sbRighe.Append("ORDER BY NrRiga");
             TempTable1N tmpTestaRighe = CreateTempTable1N<TestaImportatoreProdottiDaOpi, RigaImportatoreProdotti>("TesteRighe", strBuilder.ToString(), tdpWhere,
-                                                                                        sbRighe.ToString(), tdpWhereRighe, new PropertyRelation("IdDoc", "IdDoc", DataType.Integer));
+                                                                                        sbRighe.ToString(), tdpWhereRighe, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
 
             // Removes headers whose lines were all filtered out, for example already imported, so
             // no empty document is shown. It must run after the 1-N tables are created.
@@ -331,40 +331,40 @@ namespace Pellarex.CRM
 
             if (!string.IsNullOrWhiteSpace(Entity.NumeroDocumento))
             {
-                parWhere.Add(new DataParameter("@NumeroDocumento", DataType.Text, Entity.NumeroDocumento));
+                parWhere.Add(new DataParameter("@NumeroDocumento", DataType.String, Entity.NumeroDocumento));
                 // LIKE lets the user type wildcards. Without any, it behaves as an exact match.
                 sqlWhere.Append("AND T.NumeroDocumento LIKE @NumeroDocumento ");
             }
 
             if (!DBHelper.IsNullDate(Entity.DataDocumento))
             {
-                parWhere.Add(new DataParameter("@DataDocumento", DataType.DateTime, Entity.DataDocumento));
+                parWhere.Add(new DataParameter("@DataDocumento", DataType.Date, Entity.DataDocumento));
                 // Inclusive lower bound on the registration date.
                 sqlWhere.Append("AND T.DataRegistrazione >= @DataDocumento ");
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.Articolo))
             {
-                parWhere.Add(new DataParameter("@CodArt", DataType.Text, Entity.Articolo));
+                parWhere.Add(new DataParameter("@CodArt", DataType.String, Entity.Articolo));
                 sqlWhere.Append("AND (T.CodArt = @CodArt OR R.CodArt = @CodArt) ");
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                parWhere.Add(new DataParameter("@Commessa", DataType.Text, Entity.Commessa));
+                parWhere.Add(new DataParameter("@Commessa", DataType.String, Entity.Commessa));
                 sqlWhere.Append("AND T.CodCommessa = @Commessa ");
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.SottoCommessa))
             {
-                parWhere.Add(new DataParameter("@SottoCommessa", DataType.Text, Entity.SottoCommessa));
+                parWhere.Add(new DataParameter("@SottoCommessa", DataType.String, Entity.SottoCommessa));
                 sqlWhere.Append("AND T.CodSottoCommessa = @SottoCommessa ");
             }
 
             // Tutto skips the filter. Read sets Aperto when the param selects production orders.
             if (Entity.StatoOrdine != StatoChiusuraDocumentoReport.Tutto)
             {
-                parWhere.Add(new DataParameter("@StatoOrdine", DataType.Integer, Entity.StatoOrdine));
+                parWhere.Add(new DataParameter("@StatoOrdine", DataType.Int, Entity.StatoOrdine));
                 sqlWhere.Append("AND T.StatoOrdine = @StatoOrdine ");
             }
 
@@ -388,7 +388,7 @@ namespace Pellarex.CRM
             {
                 if (!string.IsNullOrWhiteSpace(Entity.Articolo))
                 {
-                    parWhere.Add(new DataParameter("@CodArt", DataType.Text, Entity.Articolo));
+                    parWhere.Add(new DataParameter("@CodArt", DataType.String, Entity.Articolo));
                     sqlWhere.Append("WHERE T.CodArt = @CodArt AND ");
                 }
                 else
@@ -402,7 +402,7 @@ namespace Pellarex.CRM
             {
                 if (!string.IsNullOrWhiteSpace(Entity.Articolo))
                 {
-                    parWhere.Add(new DataParameter("@CodArtSlave", DataType.Text, Entity.Articolo));
+                    parWhere.Add(new DataParameter("@CodArtSlave", DataType.String, Entity.Articolo));
                     sqlWhere.Append("AND R.CodArt = @CodArtSlave ");
                 }
                 sqlWhere.Append("AND NOT EXISTS(Select iddoc FROM CRMProdotti where TipoDocumento = 93 AND IdDoc = t.IdDoc AND IdRiga = r.idriga AND ((NrDettaglioMov = DM.NrDettaglioMov AND isnull(AA.GestitoMatricole, 0) = 1) OR(isnull(AA.GestitoMatricole, 0) = 0)))");
@@ -424,31 +424,31 @@ namespace Pellarex.CRM
 
             if (Entity.IdAnagrafica != 0)
             {
-                parWhere.Add(new DataParameter("@IdAnagrafica", DataType.Integer, Entity.IdAnagrafica));
+                parWhere.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
                 sqlWhere.Append("AND T.IdAnagrafica = @IdAnagrafica ");
             }
 
             if (!DBHelper.IsNullDate(Entity.DataDocumento))
             {
-                parWhere.Add(new DataParameter("@DataDocumento", DataType.DateTime, Entity.DataDocumento));
+                parWhere.Add(new DataParameter("@DataDocumento", DataType.Date, Entity.DataDocumento));
                 sqlWhere.Append("AND T.DataDocumento >= @DataDocumento ");
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.NumeroDocumento))
             {
-                parWhere.Add(new DataParameter("@NumeroDocumento", DataType.Text, Entity.NumeroDocumento));
+                parWhere.Add(new DataParameter("@NumeroDocumento", DataType.String, Entity.NumeroDocumento));
                 sqlWhere.Append("AND T.NumeroDocumento LIKE @NumeroDocumento ");
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.Articolo))
             {
-                parWhere.Add(new DataParameter("@CodArt", DataType.Text, Entity.Articolo));
+                parWhere.Add(new DataParameter("@CodArt", DataType.String, Entity.Articolo));
                 sqlWhere.Append("AND R.CodArt = @CodArt ");
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.Numerazione))
             {
-                parWhere.Add(new DataParameter("@CodBollettario", DataType.Text, Entity.Numerazione));
+                parWhere.Add(new DataParameter("@CodBollettario", DataType.String, Entity.Numerazione));
                 sqlWhere.Append("AND T.CodBollettario = @CodBollettario ");
             }
             // Same exclusion rule as for production orders: per movement detail when

@@ -91,7 +91,7 @@ namespace Pellarex.CRM
 				case "Selezione":
 					// The selection check runs only when moving forward, so going back is possible
 					// with nothing selected.
-					if (operation == WizardOperation.Next)
+					if (operation == WizardOperation.NextState)
 					{
 						MessageList messListVerificaSelezione = null;
 						messListVerificaSelezione = CheckRigheSelezionate();
@@ -430,24 +430,24 @@ namespace Pellarex.CRM
 
 			TempTable tempTable = CreateTempTable<RigaSimulazioneImportazioneLeads>("Simulazione", tempSql.ToString());
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@CodArea", DataType.AnsiString, Entity.Area));
-			parameters.Add(new DataParameter("@CodCatLeads", DataType.AnsiString, Entity.Categoria));
-			parameters.Add(new DataParameter("@CodIvaDefault", DataType.AnsiString, Entity.IvaDefault));
-			parameters.Add(new DataParameter("@IdAgente", DataType.Int32, Entity.IdAgente));
-			parameters.Add(new DataParameter("@IdListino", DataType.Int32, Entity.IdListino));
-			parameters.Add(new DataParameter("@CodTipologia", DataType.AnsiString, Entity.Tipologia));
-			parameters.Add(new DataParameter("@CodFamiglia", DataType.AnsiString, Entity.Famiglia));
-			parameters.Add(new DataParameter("@CodProfilazione", DataType.AnsiString, Entity.Profilazione));
-			parameters.Add(new DataParameter("@Valutazione", DataType.Int32, Entity.Valutazione));
-			parameters.Add(new DataParameter("@DescrizioneCodArea", DataType.AnsiString, Entity.DescrizioneArea));
-			parameters.Add(new DataParameter("@DescrizioneCodCatLeads", DataType.AnsiString, Entity.DescrizioneCategoria));
-			parameters.Add(new DataParameter("@DescrizioneCodIvaDefault", DataType.AnsiString, Entity.DescrizioneIvaDefault));
-			parameters.Add(new DataParameter("@DescrizioneIdAgente", DataType.AnsiString, Entity.DescrizioneIdAgente));
-			parameters.Add(new DataParameter("@DescrizioneIdListino", DataType.AnsiString, Entity.DescrizioneIdListino));
-			parameters.Add(new DataParameter("@DescrizioneCodTipologia", DataType.AnsiString, Entity.DescrizioneTipologia));
-			parameters.Add(new DataParameter("@DescrizioneCodFamiglia", DataType.AnsiString, Entity.DescrizioneFamiglia));
-			parameters.Add(new DataParameter("@DescrizioneCodProfilazione", DataType.AnsiString, Entity.DescrizioneProfilazione));
-			parameters.Add(new DataParameter("@DescrizioneValutazione", DataType.AnsiString, Entity.DescrizioneValutazione));
+			parameters.Add(new DataParameter("@CodArea", DataType.String, Entity.Area));
+			parameters.Add(new DataParameter("@CodCatLeads", DataType.String, Entity.Categoria));
+			parameters.Add(new DataParameter("@CodIvaDefault", DataType.String, Entity.IvaDefault));
+			parameters.Add(new DataParameter("@IdAgente", DataType.Int, Entity.IdAgente));
+			parameters.Add(new DataParameter("@IdListino", DataType.Int, Entity.IdListino));
+			parameters.Add(new DataParameter("@CodTipologia", DataType.String, Entity.Tipologia));
+			parameters.Add(new DataParameter("@CodFamiglia", DataType.String, Entity.Famiglia));
+			parameters.Add(new DataParameter("@CodProfilazione", DataType.String, Entity.Profilazione));
+			parameters.Add(new DataParameter("@Valutazione", DataType.Int, Entity.Valutazione));
+			parameters.Add(new DataParameter("@DescrizioneCodArea", DataType.String, Entity.DescrizioneArea));
+			parameters.Add(new DataParameter("@DescrizioneCodCatLeads", DataType.String, Entity.DescrizioneCategoria));
+			parameters.Add(new DataParameter("@DescrizioneCodIvaDefault", DataType.String, Entity.DescrizioneIvaDefault));
+			parameters.Add(new DataParameter("@DescrizioneIdAgente", DataType.String, Entity.DescrizioneIdAgente));
+			parameters.Add(new DataParameter("@DescrizioneIdListino", DataType.String, Entity.DescrizioneIdListino));
+			parameters.Add(new DataParameter("@DescrizioneCodTipologia", DataType.String, Entity.DescrizioneTipologia));
+			parameters.Add(new DataParameter("@DescrizioneCodFamiglia", DataType.String, Entity.DescrizioneFamiglia));
+			parameters.Add(new DataParameter("@DescrizioneCodProfilazione", DataType.String, Entity.DescrizioneProfilazione));
+			parameters.Add(new DataParameter("@DescrizioneValutazione", DataType.String, Entity.DescrizioneValutazione));
 
 			tempSql.Clear();
 			tempSql.AppendFormat("INSERT INTO {0} (TipoInserimento, IdAnagrafica, RagioneSociale, RagioneSociale2, Indirizzo, Citta, Cap, Provincia, PartitaIva, CodiceFiscale, Telefono, Telefono2, Portatile, Fax, E_Mail, Internet, VecchioCodice, ", tempTable.TableName);
@@ -633,23 +633,23 @@ namespace Pellarex.CRM
 			DataParameters parameters = new DataParameters();
 			StringBuilder tempSql = new StringBuilder();
 
-			parameters.Add(new DataParameter("@TipoInserimento", DataType.Int32, tipoInserimento));
-			parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int32, leadEntity.IdAnagrafica));
-			parameters.Add(new DataParameter("@RagioneSociale", DataType.AnsiString, leadEntity.RagioneSociale));
-			parameters.Add(new DataParameter("@RagioneSociale2", DataType.AnsiString, leadEntity.RagioneSociale2));
-			parameters.Add(new DataParameter("@Indirizzo", DataType.AnsiString, leadEntity.Indirizzo));
-			parameters.Add(new DataParameter("@Citta", DataType.AnsiString, leadEntity.Citta));
-			parameters.Add(new DataParameter("@Cap", DataType.AnsiString, leadEntity.Cap));
-			parameters.Add(new DataParameter("@Provincia", DataType.AnsiString, leadEntity.Provincia));
-			parameters.Add(new DataParameter("@PartitaIva", DataType.AnsiString, leadEntity.PartitaIva));
-			parameters.Add(new DataParameter("@CodiceFiscale", DataType.AnsiString, leadEntity.CodiceFiscale));
-			parameters.Add(new DataParameter("@Telefono", DataType.AnsiString, leadEntity.Telefono));
-			parameters.Add(new DataParameter("@Telefono2", DataType.AnsiString, leadEntity.Telefono2));
-			parameters.Add(new DataParameter("@Portatile", DataType.AnsiString, leadEntity.Portatile));
-			parameters.Add(new DataParameter("@Fax", DataType.AnsiString, leadEntity.Fax));
-			parameters.Add(new DataParameter("@E_Mail", DataType.AnsiString, leadEntity.E_mail));
-			parameters.Add(new DataParameter("@Internet", DataType.AnsiString, leadEntity.Internet));
-			parameters.Add(new DataParameter("@VecchioCodice", DataType.AnsiString, leadEntity.AltriDati.VecchioCodice));
+			parameters.Add(new DataParameter("@TipoInserimento", DataType.Int, tipoInserimento));
+			parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, leadEntity.IdAnagrafica));
+			parameters.Add(new DataParameter("@RagioneSociale", DataType.String, leadEntity.RagioneSociale));
+			parameters.Add(new DataParameter("@RagioneSociale2", DataType.String, leadEntity.RagioneSociale2));
+			parameters.Add(new DataParameter("@Indirizzo", DataType.String, leadEntity.Indirizzo));
+			parameters.Add(new DataParameter("@Citta", DataType.String, leadEntity.Citta));
+			parameters.Add(new DataParameter("@Cap", DataType.String, leadEntity.Cap));
+			parameters.Add(new DataParameter("@Provincia", DataType.String, leadEntity.Provincia));
+			parameters.Add(new DataParameter("@PartitaIva", DataType.String, leadEntity.PartitaIva));
+			parameters.Add(new DataParameter("@CodiceFiscale", DataType.String, leadEntity.CodiceFiscale));
+			parameters.Add(new DataParameter("@Telefono", DataType.String, leadEntity.Telefono));
+			parameters.Add(new DataParameter("@Telefono2", DataType.String, leadEntity.Telefono2));
+			parameters.Add(new DataParameter("@Portatile", DataType.String, leadEntity.Portatile));
+			parameters.Add(new DataParameter("@Fax", DataType.String, leadEntity.Fax));
+			parameters.Add(new DataParameter("@E_Mail", DataType.String, leadEntity.E_mail));
+			parameters.Add(new DataParameter("@Internet", DataType.String, leadEntity.Internet));
+			parameters.Add(new DataParameter("@VecchioCodice", DataType.String, leadEntity.AltriDati.VecchioCodice));
 
 			tempSql.AppendFormat("INSERT INTO {0} (TipoInserimento, IdAnagrafica, RagioneSociale, RagioneSociale2, Indirizzo, Citta, Cap, Provincia, PartitaIva, CodiceFiscale, Telefono, Telefono2, Portatile, Fax, E_Mail, Internet,  VecchioCodice) ", Entity.EsitoPositivo.TableName);
 			tempSql.AppendFormat("VALUES (@TipoInserimento, @IdAnagrafica, @RagioneSociale, @RagioneSociale2, @Indirizzo, @Citta, @Cap, @Provincia, @PartitaIva, @CodiceFiscale, @Telefono, @Telefono2, @Portatile, @Fax, @E_Mail, @Internet, @VecchioCodice) ");
@@ -681,24 +681,24 @@ namespace Pellarex.CRM
 				tableTempError = Entity.EsitoNegativo.Slave.TableName;
 			}
 
-			parameters.Add(new DataParameter("@IdErrore", DataType.Int32, idErrore));
-			parameters.Add(new DataParameter("@TipoInserimento", DataType.Int32, tipoInserimento));
-			parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int32, leadEntity.IdAnagrafica));
-			parameters.Add(new DataParameter("@RagioneSociale", DataType.AnsiString, leadEntity.RagioneSociale));
-			parameters.Add(new DataParameter("@RagioneSociale2", DataType.AnsiString, leadEntity.RagioneSociale2));
-			parameters.Add(new DataParameter("@Indirizzo", DataType.AnsiString, leadEntity.Indirizzo));
-			parameters.Add(new DataParameter("@Citta", DataType.AnsiString, leadEntity.Citta));
-			parameters.Add(new DataParameter("@Cap", DataType.AnsiString, leadEntity.Cap));
-			parameters.Add(new DataParameter("@Provincia", DataType.AnsiString, leadEntity.Provincia));
-			parameters.Add(new DataParameter("@PartitaIva", DataType.AnsiString, leadEntity.PartitaIva));
-			parameters.Add(new DataParameter("@CodiceFiscale", DataType.AnsiString, leadEntity.CodiceFiscale));
-			parameters.Add(new DataParameter("@Telefono", DataType.AnsiString, leadEntity.Telefono));
-			parameters.Add(new DataParameter("@Telefono2", DataType.AnsiString, leadEntity.Telefono2));
-			parameters.Add(new DataParameter("@Portatile", DataType.AnsiString, leadEntity.Portatile));
-			parameters.Add(new DataParameter("@Fax", DataType.AnsiString, leadEntity.Fax));
-			parameters.Add(new DataParameter("@E_Mail", DataType.AnsiString, leadEntity.E_mail));
-			parameters.Add(new DataParameter("@Internet", DataType.AnsiString, leadEntity.Internet));
-			parameters.Add(new DataParameter("@VecchioCodice", DataType.AnsiString, leadEntity.AltriDati.VecchioCodice));
+			parameters.Add(new DataParameter("@IdErrore", DataType.Int, idErrore));
+			parameters.Add(new DataParameter("@TipoInserimento", DataType.Int, tipoInserimento));
+			parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, leadEntity.IdAnagrafica));
+			parameters.Add(new DataParameter("@RagioneSociale", DataType.String, leadEntity.RagioneSociale));
+			parameters.Add(new DataParameter("@RagioneSociale2", DataType.String, leadEntity.RagioneSociale2));
+			parameters.Add(new DataParameter("@Indirizzo", DataType.String, leadEntity.Indirizzo));
+			parameters.Add(new DataParameter("@Citta", DataType.String, leadEntity.Citta));
+			parameters.Add(new DataParameter("@Cap", DataType.String, leadEntity.Cap));
+			parameters.Add(new DataParameter("@Provincia", DataType.String, leadEntity.Provincia));
+			parameters.Add(new DataParameter("@PartitaIva", DataType.String, leadEntity.PartitaIva));
+			parameters.Add(new DataParameter("@CodiceFiscale", DataType.String, leadEntity.CodiceFiscale));
+			parameters.Add(new DataParameter("@Telefono", DataType.String, leadEntity.Telefono));
+			parameters.Add(new DataParameter("@Telefono2", DataType.String, leadEntity.Telefono2));
+			parameters.Add(new DataParameter("@Portatile", DataType.String, leadEntity.Portatile));
+			parameters.Add(new DataParameter("@Fax", DataType.String, leadEntity.Fax));
+			parameters.Add(new DataParameter("@E_Mail", DataType.String, leadEntity.E_mail));
+			parameters.Add(new DataParameter("@Internet", DataType.String, leadEntity.Internet));
+			parameters.Add(new DataParameter("@VecchioCodice", DataType.String, leadEntity.AltriDati.VecchioCodice));
 
 			tempSql.AppendFormat("INSERT INTO {0} (IdErrore, TipoInserimento, IdAnagrafica, RagioneSociale, RagioneSociale2, Indirizzo, Citta, Cap, Provincia, PartitaIva, CodiceFiscale, Telefono, Telefono2, Portatile, Fax, E_Mail, Internet,  VecchioCodice) ", tableTemp);
 			tempSql.AppendFormat("VALUES (@IdErrore, @TipoInserimento, @IdAnagrafica, @RagioneSociale, @RagioneSociale2, @Indirizzo, @Citta, @Cap, @Provincia, @PartitaIva, @CodiceFiscale, @Telefono, @Telefono2, @Portatile, @Fax, @E_Mail, @Internet, @VecchioCodice) ");
@@ -707,10 +707,10 @@ namespace Pellarex.CRM
 			foreach (MessageItem item in messages)
 			{
 				parameters = new DataParameters();
-				parameters.Add(new DataParameter("@IdErrore", DataType.Int32, idErrore));
-				parameters.Add(new DataParameter("@errore", DataType.AnsiString, item.Text));
+				parameters.Add(new DataParameter("@IdErrore", DataType.Int, idErrore));
+				parameters.Add(new DataParameter("@errore", DataType.String, item.Text));
 				// The message type is stored as its numeric value.
-				parameters.Add(new DataParameter("@tipoErrore", DataType.Int32, Convert.ToInt16(item.Type)));
+				parameters.Add(new DataParameter("@tipoErrore", DataType.Int, Convert.ToInt16(item.Type)));
 
 				tempSql.Clear();
 				tempSql.AppendFormat("INSERT INTO {0} (IdErrore, Errore, TipoErrore) ", tableTempError);
@@ -749,12 +749,12 @@ namespace Pellarex.CRM
 				// The dry-run and real-run rejection tables are kept apart so the check list and
 				// the final outcome don't mix. Each is created only once and then reused.
 				if (Entity.ListaControlloNegativo == null)
-					Entity.ListaControlloNegativo = CreateTempTable1N<ImportazioneLeadsEsitoNegativo, ImportazioneLeadsRigaEsitoNegativo>(nameof(Entity.ListaControlloNegativo), tempSql.ToString(), tempErrsql.ToString(), new PropertyRelation(nameof(Entity.ListaControlloNegativo.Master.IdErrore), nameof(Entity.ListaControlloNegativo.Slave.IdErrore), DataType.Int32));
+					Entity.ListaControlloNegativo = CreateTempTable1N<ImportazioneLeadsEsitoNegativo, ImportazioneLeadsRigaEsitoNegativo>(nameof(Entity.ListaControlloNegativo), tempSql.ToString(), tempErrsql.ToString(), new PropertyRelation(nameof(Entity.ListaControlloNegativo.Master.IdErrore), nameof(Entity.ListaControlloNegativo.Slave.IdErrore), DataType.Int));
 			}
 			else
 			{
 				if (Entity.EsitoNegativo == null)
-					Entity.EsitoNegativo = CreateTempTable1N<ImportazioneLeadsEsitoNegativo, ImportazioneLeadsRigaEsitoNegativo>(nameof(Entity.EsitoNegativo), tempSql.ToString(), tempErrsql.ToString(), new PropertyRelation(nameof(Entity.EsitoNegativo.Master.IdErrore), nameof(Entity.EsitoNegativo.Slave.IdErrore), DataType.Int32));
+					Entity.EsitoNegativo = CreateTempTable1N<ImportazioneLeadsEsitoNegativo, ImportazioneLeadsRigaEsitoNegativo>(nameof(Entity.EsitoNegativo), tempSql.ToString(), tempErrsql.ToString(), new PropertyRelation(nameof(Entity.EsitoNegativo.Master.IdErrore), nameof(Entity.EsitoNegativo.Slave.IdErrore), DataType.Int));
 			}
 		}
 		#endregion
@@ -809,24 +809,24 @@ namespace Pellarex.CRM
 			if (identificativo1 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato && !String.IsNullOrWhiteSpace(valore1))
 			{
 				if (Entity.ModalitaRicercaAnagrafica == Pellarex.Enum.PrecisioneRicercaAnagrafica.Bassa)
-					parameters.Add(new DataParameter("@ValoreCampo1", DataType.AnsiString, "%" + valore1 + "%"));
+					parameters.Add(new DataParameter("@ValoreCampo1", DataType.String, "%" + valore1 + "%"));
 				else
-					parameters.Add(new DataParameter("@ValoreCampo1", DataType.AnsiString, valore1));
+					parameters.Add(new DataParameter("@ValoreCampo1", DataType.String, valore1));
 			}
 			if (identificativo2 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato && !String.IsNullOrWhiteSpace(valore2))
 			{
 				if (Entity.ModalitaRicercaAnagrafica == Pellarex.Enum.PrecisioneRicercaAnagrafica.Bassa)
-					parameters.Add(new DataParameter("@ValoreCampo2", DataType.AnsiString, "%" + valore2 + "%"));
+					parameters.Add(new DataParameter("@ValoreCampo2", DataType.String, "%" + valore2 + "%"));
 				else
-					parameters.Add(new DataParameter("@ValoreCampo2", DataType.AnsiString, valore2));
+					parameters.Add(new DataParameter("@ValoreCampo2", DataType.String, valore2));
 			}
 
 			if (identificativo3 != Pellarex.Enum.TipoIdentificativoAnagrafica.NonSpecificato && !String.IsNullOrWhiteSpace(valore3))
 			{
 				if (Entity.ModalitaRicercaAnagrafica == Pellarex.Enum.PrecisioneRicercaAnagrafica.Bassa)
-					parameters.Add(new DataParameter("@ValoreCampo3", DataType.AnsiString, "%" + valore3 + "%"));
+					parameters.Add(new DataParameter("@ValoreCampo3", DataType.String, "%" + valore3 + "%"));
 				else
-					parameters.Add(new DataParameter("@ValoreCampo3", DataType.AnsiString, valore3));
+					parameters.Add(new DataParameter("@ValoreCampo3", DataType.String, valore3));
 			}
 			commandText.AppendFormat("FROM {0} A ", Entity.TipoAnagraficaVerifica == Enum.TipoAnagrafica.Cliente ? "STDAnagrafiche" : "CRMAnagrafiche");
 			commandText.AppendFormat("INNER JOIN {0} AC ON A.IdAnagrafica = AC.IdAnagrafica ", Entity.TipoAnagraficaVerifica == Enum.TipoAnagrafica.Cliente ? "STDAnagraficaClienti" : "CRMAnagraficaClienti");
@@ -927,7 +927,7 @@ namespace Pellarex.CRM
 					if (Entity.TipoAnagraficaVerifica == Enum.TipoAnagrafica.Cliente)
 						commandText.Append("AND Cliente = 1 ");
 					commandText.Append("INNER JOIN ");
-					parameters.Add(new DataParameter("@ValoreCampo", DataType.AnsiString, item.Fields[nomeCampo].ToString()));
+					parameters.Add(new DataParameter("@ValoreCampo", DataType.String, item.Fields[nomeCampo].ToString()));
 					commandText.AppendFormat("FREETEXTtable({0}, {1}, @ValoreCampo) T1 ", tab, nomeCampo, item.Fields[nomeCampo].ToString());
 					commandText.Append("ON A.IdAnagrafica = T1.[Key] ");
 
@@ -935,12 +935,12 @@ namespace Pellarex.CRM
 					// second full-text search, with a rank above 50.
 					if (Entity.Parita1 != Enum.TipoParita.NonVerificare && item.Fields[nomeCampoParita] != null && !String.IsNullOrWhiteSpace(item.Fields[nomeCampoParita].ToString().Replace("'", "")))
 					{
-						parameters.Add(new DataParameter("@ValoreCampoParita", DataType.AnsiString, item.Fields[nomeCampoParita].ToString()));
+						parameters.Add(new DataParameter("@ValoreCampoParita", DataType.String, item.Fields[nomeCampoParita].ToString()));
 						commandText.Append("INNER JOIN ");
 						commandText.AppendFormat("FREETEXTtable({0}, {1}, @ValoreCampoParita) T2 ", tab, nomeCampoParita);
 						commandText.Append("ON A.IdAnagrafica = T2.[Key] ");
 					}
-					parameters.Add(new DataParameter("@TipoRicerca", DataType.Int32, Entity.PrecisioneFullText));
+					parameters.Add(new DataParameter("@TipoRicerca", DataType.Int, Entity.PrecisioneFullText));
 					commandText.Append("WHERE T1.Rank > @TipoRicerca ");
 					if (Entity.Parita1 != Enum.TipoParita.NonVerificare && item.Fields[nomeCampoParita] != null && !String.IsNullOrWhiteSpace(item.Fields[nomeCampoParita].ToString().Replace("'", "")))
 					{
@@ -977,17 +977,17 @@ namespace Pellarex.CRM
 			DataDB dataDb = DataDBFactory.DBCreate();
 			DataParameters parameters = new DataParameters();
 
-			parameters.Add(new DataParameter("@IsSelected", DataType.Int32, i == 0 ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected));
-			parameters.Add(new DataParameter("@IdRigaLeads", DataType.Int32, idRigaLeads));
-			parameters.Add(new DataParameter("@IdRiga", DataType.Int32, (i + 1)));
-			parameters.Add(new DataParameter("@Rank", DataType.Int32, DataTableHelper.GetField<int>(dr, "Rank")));
-			parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int32, DataTableHelper.GetField<int>(dr, "IdAnagrafica")));
-			parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int32, Entity.TipoAnagraficaVerifica));
-			parameters.Add(new DataParameter("@RagioneSociale", DataType.AnsiString, DataTableHelper.GetField<string>(dr, "RagioneSociale")));
-			parameters.Add(new DataParameter("@RagioneSociale2", DataType.AnsiString, DataTableHelper.GetField<string>(dr, "RagioneSociale2")));
-			parameters.Add(new DataParameter("@PartitaIva", DataType.AnsiString, DataTableHelper.GetField<string>(dr, "PartitaIva")));
-			parameters.Add(new DataParameter("@CodiceFiscale", DataType.AnsiString, DataTableHelper.GetField<string>(dr, "CodiceFiscale")));
-			parameters.Add(new DataParameter("@VecchioCodice", DataType.AnsiString, DataTableHelper.GetField<string>(dr, "VecchioCodice")));
+			parameters.Add(new DataParameter("@IsSelected", DataType.Int, i == 0 ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected));
+			parameters.Add(new DataParameter("@IdRigaLeads", DataType.Int, idRigaLeads));
+			parameters.Add(new DataParameter("@IdRiga", DataType.Int, (i + 1)));
+			parameters.Add(new DataParameter("@Rank", DataType.Int, DataTableHelper.GetField<int>(dr, "Rank")));
+			parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, DataTableHelper.GetField<int>(dr, "IdAnagrafica")));
+			parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.TipoAnagraficaVerifica));
+			parameters.Add(new DataParameter("@RagioneSociale", DataType.String, DataTableHelper.GetField<string>(dr, "RagioneSociale")));
+			parameters.Add(new DataParameter("@RagioneSociale2", DataType.String, DataTableHelper.GetField<string>(dr, "RagioneSociale2")));
+			parameters.Add(new DataParameter("@PartitaIva", DataType.String, DataTableHelper.GetField<string>(dr, "PartitaIva")));
+			parameters.Add(new DataParameter("@CodiceFiscale", DataType.String, DataTableHelper.GetField<string>(dr, "CodiceFiscale")));
+			parameters.Add(new DataParameter("@VecchioCodice", DataType.String, DataTableHelper.GetField<string>(dr, "VecchioCodice")));
 			commandText.Clear();
 			commandText.AppendFormat("INSERT INTO {0} (IdRigaLeads, IdRiga, Rank, TipoAnagrafica, IdAnagrafica, RagioneSociale, RagioneSociale2, PartitaIva, CodiceFiscale, VecchioCodice, IsSelected) ", tabellaAnagraficheTrovate.TableName);
 			commandText.Append("VALUES (@IdRigaLeads, @IdRiga, @Rank, @TipoAnagrafica, @IdAnagrafica, @RagioneSociale, @RagioneSociale2, @PartitaIva, @CodiceFiscale, @VecchioCodice, @IsSelected) ");

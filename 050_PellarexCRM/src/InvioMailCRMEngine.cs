@@ -57,7 +57,7 @@ namespace Pellarex.CRM
             // on, but no mails will be sent.
             if (!this.IsEmailServiceActive())
             {
-                Entity.MessageList.Add(new MessageItem("Il Servizio di invio mail non è correttamente configurato o attivo, le mail non verranno inviate.", -1, MessageType.Information));
+                Entity.MessageList.Add(new MessageItem("Il Servizio di invio mail non è correttamente configurato o attivo, le mail non verranno inviate.", -1, MessageType.Info));
             }
             else
             {
@@ -109,7 +109,7 @@ namespace Pellarex.CRM
             Entity.MessageList = new MessageList();
             if (!this.IsEmailServiceActive())
             {
-                Entity.MessageList.Add(new MessageItem("Il Servizio di invio mail non è correttamente configurato o attivo, le mail non verranno inviate.", -1, MessageType.Information));
+                Entity.MessageList.Add(new MessageItem("Il Servizio di invio mail non è correttamente configurato o attivo, le mail non verranno inviate.", -1, MessageType.Info));
             }
             else
             {
@@ -543,7 +543,7 @@ namespace Pellarex.CRM
         private void AddDocumentoInviato(string descrizione)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@Descrizione", DataType.Char, descrizione));
+            parameters.Add(new DataParameter("@Descrizione", DataType.String, descrizione));
 
             DataDB dataDB = DataDBFactory.DBCreate();
             string varNames = "@Descrizione";
@@ -559,7 +559,7 @@ namespace Pellarex.CRM
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@IdErrore", DataType.Int, idErrore));
-            parameters.Add(new DataParameter("@Descrizione", DataType.Char, descrizione));
+            parameters.Add(new DataParameter("@Descrizione", DataType.String, descrizione));
             string varNames = "@IdErrore, @Descrizione";
             // One head row per failed mail, then one detail row per message, all sharing the same
             // IdErrore.
@@ -571,7 +571,7 @@ namespace Pellarex.CRM
             {
                 parameters = new DataParameters();
                 parameters.Add(new DataParameter("@IdErrore", DataType.Int, idErrore));
-                parameters.Add(new DataParameter("@errore", DataType.Char, messageItem.Text));
+                parameters.Add(new DataParameter("@errore", DataType.String, messageItem.Text));
                 // The message type is stored as its numeric value.
                 parameters.Add(new DataParameter("@tipoErrore", DataType.Int, Convert.ToInt16(messageItem.Type)));
                 varNames = "@IdErrore, @errore, @tipoErrore";
@@ -599,7 +599,7 @@ namespace Pellarex.CRM
                     DataParameters parameters = new DataParameters();
                     parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, modifica.Key.IdAnagrafica));
                     parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, modifica.Key.TipoAnagrafica));
-                    parameters.Add(new DataParameter("@Entita", DataType.Char, modifica.Value));
+                    parameters.Add(new DataParameter("@Entita", DataType.String, modifica.Value));
 
                     dataDB.ExecuteCommand(sql.ToString(), parameters);
                 }
@@ -730,10 +730,10 @@ namespace Pellarex.CRM
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, riga.TipoAnagrafica));
             parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, riga.IdAnagrafica));
-            parameters.Add(new DataParameter("@Descrizione", DataType.Char, this.ComponiDescrizione(riga)));
+            parameters.Add(new DataParameter("@Descrizione", DataType.String, this.ComponiDescrizione(riga)));
             // The mail is stored serialized so it can be edited in the preview and sent later
             // without being rebuilt.
-            parameters.Add(new DataParameter("@Entita", DataType.Char, SerializeHelper.DataContractSerialize(mailEntity, false)));
+            parameters.Add(new DataParameter("@Entita", DataType.String, SerializeHelper.DataContractSerialize(mailEntity, false)));
 
             dataDB.ExecuteCommand(sql.ToString(), parameters);
         }
@@ -742,7 +742,7 @@ namespace Pellarex.CRM
         {
             ResultEntity retVal = new ResultEntity();
             DataParameters parameters = Entity.GetDataParameters(currentSate);
-            parameters.Add(new DataParameter("UtenteLogin", DataType.Char, UserContext.Current.User));
+            parameters.Add(new DataParameter("UtenteLogin", DataType.String, UserContext.Current.User));
             // The stored procedure receives None for the combined clients-and-suppliers choice,
             // and the single type otherwise.
             parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.ClientiEFornitori? TipoAnagraficaClienteFornitoreLeads.None : Entity.TipoAnagrafica));
@@ -1187,7 +1187,7 @@ namespace Pellarex.CRM
             
             if (!string.IsNullOrWhiteSpace(this.GetProdotto(index)))
             {
-                parameters.Add(new DataParameter("@Prodotto" + index.ToString(), DataType.Char, this.GetProdotto(index)));
+                parameters.Add(new DataParameter("@Prodotto" + index.ToString(), DataType.String, this.GetProdotto(index)));
                 // Articles are LEFT JOINed, but these equality tests drop rows whose article is
                 // missing from MAGAnagraficaArticoli. The product and category filters match only
                 // known articles.
@@ -1196,19 +1196,19 @@ namespace Pellarex.CRM
             
             if (!string.IsNullOrWhiteSpace(this.GetCategoriaMerceologica(index)))
             {
-                parameters.Add(new DataParameter("@CategoriaMerceologica" + index.ToString(), DataType.Char, this.GetCategoriaMerceologica(index)));
+                parameters.Add(new DataParameter("@CategoriaMerceologica" + index.ToString(), DataType.String, this.GetCategoriaMerceologica(index)));
                 sqlFiltro1.Append("AND A.CodMerc = @CategoriaMerceologica" + index.ToString() + " ");
             }
             
             if (!string.IsNullOrWhiteSpace(this.GetCategoriaStatistica(index)))
             {
-                parameters.Add(new DataParameter("@CategoriaStatistica" + index.ToString(), DataType.Char, this.GetCategoriaStatistica(index)));
+                parameters.Add(new DataParameter("@CategoriaStatistica" + index.ToString(), DataType.String, this.GetCategoriaStatistica(index)));
                 sqlFiltro1.Append("AND A.CodStat = @CategoriaStatistica" + index.ToString() + " ");
             }
 
             if (!string.IsNullOrWhiteSpace(this.GetCondizionePagamento(index)))
             {
-                parameters.Add(new DataParameter("@CondizionePagamento" + index.ToString(), DataType.Char, this.GetCondizionePagamento(index)));
+                parameters.Add(new DataParameter("@CondizionePagamento" + index.ToString(), DataType.String, this.GetCondizionePagamento(index)));
                 sqlFiltro1.Append("AND TDOC.CodPagamento = @CondizionePagamento" + index.ToString() + " ");
             }
 
@@ -1445,7 +1445,7 @@ namespace Pellarex.CRM
                             {
                                 if (!string.IsNullOrWhiteSpace(filtroRicerca.ViewName))
                                 {
-                                    pars.Add(new DataParameter(string.Format("@FiltroText{0}Par1", TextCount), DataType.Char,  (string)filtroRicerca.Valore1));
+                                    pars.Add(new DataParameter(string.Format("@FiltroText{0}Par1", TextCount), DataType.String,  (string)filtroRicerca.Valore1));
                                 }
                                 else
                                 {
@@ -1457,14 +1457,14 @@ namespace Pellarex.CRM
                                             // InizioTesto gives "Ros%" and Contiene gives "%Ros%",
                                             // and each is paired with the LIKE or NOT LIKE written
                                             // by AggiungiWhereFiltriDinamici.
-                                            pars.Add(new DataParameter(string.Format("@FiltroText{0}Par1", TextCount), DataType.Char, (string)filtroRicerca.Valore1 + '%'));
+                                            pars.Add(new DataParameter(string.Format("@FiltroText{0}Par1", TextCount), DataType.String, (string)filtroRicerca.Valore1 + '%'));
                                             break;
                                         case TipoOperatoreFiltroTesto.Contiene:
                                         case TipoOperatoreFiltroTesto.NonContiene:
-                                            pars.Add(new DataParameter(string.Format("@FiltroText{0}Par1", TextCount), DataType.Char, '%' + (string)filtroRicerca.Valore1 + '%'));
+                                            pars.Add(new DataParameter(string.Format("@FiltroText{0}Par1", TextCount), DataType.String, '%' + (string)filtroRicerca.Valore1 + '%'));
                                             break;
                                         default:
-                                            pars.Add(new DataParameter(string.Format("@FiltroText{0}Par1", TextCount), DataType.Char, (string)filtroRicerca.Valore1));
+                                            pars.Add(new DataParameter(string.Format("@FiltroText{0}Par1", TextCount), DataType.String, (string)filtroRicerca.Valore1));
                                             break;
                                     }
                                 }
@@ -1492,7 +1492,7 @@ namespace Pellarex.CRM
                                 {
                                     boolValue = true;
                                 }
-                                pars.Add(new DataParameter(string.Format("@FiltroBool{0}Par1", BoolCount), DataType.Bool, boolValue));
+                                pars.Add(new DataParameter(string.Format("@FiltroBool{0}Par1", BoolCount), DataType.Boolean, boolValue));
                             }
                             break;
                         case TipoDatoFiltroRicerca.Number:
@@ -1598,7 +1598,7 @@ namespace Pellarex.CRM
             DataDB dataDB = DataDBFactory.DBCreate();
             DataTable dataTable = new DataTable();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter(ItemName, DataType.Char, "InvioMailCRM"));
+            parameters.Add(new DataParameter(ItemName, DataType.String, "InvioMailCRM"));
             // Lookup order: the default template for this item, then any template for it, then any
             // Root template. Only the first two set TemplateFound.
             string sql = "SELECT IdTemplate FROM SysMailTemplate WHERE ItemName = @" + ItemName + " AND IsDefault = 1";
@@ -1623,7 +1623,7 @@ namespace Pellarex.CRM
                     // The Root fallback reuses the second query with only the parameter value
                     // swapped.
                     parameters.Remove(ItemName);
-                    parameters.Add(new DataParameter(ItemName, DataType.Char, "Root"));
+                    parameters.Add(new DataParameter(ItemName, DataType.String, "Root"));
                     dataDB.ExecuteRead(dataTable, sql, parameters);
                     if (dataTable.Rows.Count > 0)
                     {

@@ -63,7 +63,7 @@ namespace Pellarex.CRM
             StringBuilder strbCommand = new StringBuilder();
             DataDB dataDB = DataDBFactory.DBCreate();
             DataTable tabella = new DataTable();
-            DataParameter dataParameter = new DataParameter("@IsSelected", DataType.Int32, TempTableColumnIsSelected.Is);
+            DataParameter dataParameter = new DataParameter("@IsSelected", DataType.Int, TempTableColumnIsSelected.Is);
 
             strbCommand.Append("SELECT IsSelected ");
             strbCommand.AppendFormat("FROM {0} ", Entity.AnagraficheDuplicate.TableName);
@@ -94,7 +94,7 @@ namespace Pellarex.CRM
             dataDB.ExecuteCommand(strbCommand.ToString());
 
             DataTable tabella = new DataTable();
-            DataParameter dataParameter = new DataParameter("@IsSelected", DataType.Int32, TempTableColumnIsSelected.Is);
+            DataParameter dataParameter = new DataParameter("@IsSelected", DataType.Int, TempTableColumnIsSelected.Is);
 
             strbCommand.Clear();
             strbCommand.Append("SELECT IsSelected ");
@@ -119,7 +119,7 @@ namespace Pellarex.CRM
             StringBuilder strbCommand = new StringBuilder();
 
             // The parameter is named @IdRiga but filters on IdRigaLeads.
-            dataParameters.Add(new DataParameter("@IdRiga", DataType.Int32, idRigaLeads));
+            dataParameters.Add(new DataParameter("@IdRiga", DataType.Int, idRigaLeads));
 
             strbCommand.Append("SELECT IsSelected, IdRigaLeads, IdRiga, Rank, TipoAnagrafica, RagioneSociale, RagioneSociale2, PartitaIva, CodiceFiscale, VecchioCodice ");
             strbCommand.AppendFormat("INTO {0} ", TempTablePlaceHolder);

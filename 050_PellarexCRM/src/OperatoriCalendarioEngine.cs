@@ -111,7 +111,7 @@ namespace Pellarex.CRM
 
       // Two operators may not share a login. The check runs only on insert or change and only for
       // a non-blank UtenteLogin.
-      if (Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Changed)
+      if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
       {
         if (!string.IsNullOrWhiteSpace(Entity.UtenteLogin))
         {
@@ -125,13 +125,13 @@ namespace Pellarex.CRM
 
           // On change the operator's own code is excluded, so saving it again does not clash with
           // itself.
-          if (Entity.EntityState == CardEntityState.Changed)
+          if (Entity.EntityState == CardEntityState.Modified)
           {
             sbQuery.Append("AND CodOperaio <> @CodOperaio");
-            dataPars.Add(new DataParameter("@CodOperaio", DataType.Str, Entity.Operatore));
+            dataPars.Add(new DataParameter("@CodOperaio", DataType.String, Entity.Operatore));
           }
 
-          dataPars.Add(new DataParameter("@UtenteLogin", DataType.Str, Entity.UtenteLogin));
+          dataPars.Add(new DataParameter("@UtenteLogin", DataType.String, Entity.UtenteLogin));
 
           DataTable dt = new DataTable();
           db.ExecuteRead(dt, sbQuery.ToString(), dataPars);

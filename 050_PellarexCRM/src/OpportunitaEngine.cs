@@ -390,7 +390,7 @@ namespace Pellarex.CRM
             base.CheckUpdate(messageList);
             // ConfrontaAnagrafica always runs its query first. The activity and document check
             // runs only on an edit whose stored customer differs from the one being saved.
-            if (this.ConfrontaAnagrafica() && mBusinessEntity.EntityState == CardEntityState.EditingRecord)
+            if (this.ConfrontaAnagrafica() && mBusinessEntity.EntityState == CardEntityState.Modified)
             {
                 this.ControllaAttivitaCliente(messageList);
             }
@@ -427,7 +427,7 @@ namespace Pellarex.CRM
             {
                 // The last argument to CheckClienteBloccato is true only while inserting and false
                 // while editing.
-                if(Entity.EntityState == CardEntityState.InsertingRecord)
+                if(Entity.EntityState == CardEntityState.Added)
                 {
                     estero = true;
                 }
@@ -583,7 +583,7 @@ namespace Pellarex.CRM
             DataTable pDataTable = new DataTable();
             int retValue = 0;
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("TableName", DataType.Char, "CRMOpportunita"));
+            pars.Add(new DataParameter("TableName", DataType.String, "CRMOpportunita"));
             pars.Add(new DataParameter("RetValue", DataType.Int, retValue, StoredProcedureDirection.InputOutput));
 
             db.ExecuteStoredProc(pDataTable, "SYSGetNextCounter", pars);
@@ -619,7 +619,7 @@ namespace Pellarex.CRM
             StringBuilder sb = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
 
-            if (Entity.EntityState == CardEntityState.InsertingRecord)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 sb.Append("<b>Inserimento Opportunità</b><br/>");
                 sb.AppendFormat("<b>Id:</b>  {0} <br/>", Entity.IdOpportunita);
@@ -679,7 +679,7 @@ namespace Pellarex.CRM
                 }
                 sb.AppendFormat("<b>Stato Opportunità:</b>  {0} <br/>", string.IsNullOrWhiteSpace(descrizioneStato) ? "(nessun dato)" : WebUtility.HtmlEncode(descrizioneStato));
             }
-            else if (Entity.EntityState == CardEntityState.EditingRecord)
+            else if (Entity.EntityState == CardEntityState.Modified)
             {
                 StringBuilder msSelect = new StringBuilder();
                 DataParameters dataParameters = new DataParameters();

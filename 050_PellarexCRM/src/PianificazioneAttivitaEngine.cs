@@ -107,11 +107,11 @@ namespace Pellarex.CRM
             switch (this.Entity.CurrentState)
             {
                 case "Impostazioni":
-                    if (operation == WizardOperation.Next)
+                    if (operation == WizardOperation.NextState)
                         messageList.AddRange(this.ControlloImpostazioni());
                     break;
                 case "Selezione":
-                    if (operation == WizardOperation.Next)
+                    if (operation == WizardOperation.NextState)
                     {
                         MessageList check = null;
                         check = this.CheckRigheSelezionate();
@@ -330,7 +330,7 @@ namespace Pellarex.CRM
             // Holds one header row per operator, with that operator's activities as detail rows
             // linked by ScheduleId.
             TempTable1N temp = this.CreateTempTable1N<TestaSimulazionePianificazioneAttivita, RigaSimulazionePianificazioneAttivita>("Simulazione",
-                sbSQLMaster.ToString(), sbSQLSlave.ToString(), new PropertyRelation("ScheduleId", "ScheduleId", DataType.Integer));
+                sbSQLMaster.ToString(), sbSQLSlave.ToString(), new PropertyRelation("ScheduleId", "ScheduleId", DataType.Int));
             DataDB db = DataDBFactory.DBCreate();
 
             StringBuilder sbSQL = new StringBuilder();
@@ -452,7 +452,7 @@ namespace Pellarex.CRM
                 if (this.Entity.ListaControlloNegativo == null)
                 {
                     this.Entity.ListaControlloNegativo = this.CreateTempTable1N<PianificazioneAttivitaTestaEsitoNegativo, PianificazioneAttivitaRigaEsitoNegativo>("ListaControlloNegativo",
-                                sbSQLTesta.ToString(), sbSQLRiga.ToString(), new PropertyRelation("IdErrore", "IdErrore", DataType.Integer));
+                                sbSQLTesta.ToString(), sbSQLRiga.ToString(), new PropertyRelation("IdErrore", "IdErrore", DataType.Int));
                 }
             }
             else
@@ -460,7 +460,7 @@ namespace Pellarex.CRM
                 if (this.Entity.EsitoNegativo == null)
                 {
                     this.Entity.EsitoNegativo = this.CreateTempTable1N<PianificazioneAttivitaTestaEsitoNegativo, PianificazioneAttivitaRigaEsitoNegativo>("EsitoNegativo",
-                                sbSQLTesta.ToString(), sbSQLRiga.ToString(), new PropertyRelation("IdErrore", "IdErrore", DataType.Integer));
+                                sbSQLTesta.ToString(), sbSQLRiga.ToString(), new PropertyRelation("IdErrore", "IdErrore", DataType.Int));
                 }
             }
 
@@ -471,13 +471,13 @@ namespace Pellarex.CRM
             DataParameters parameters = new DataParameters();
             StringBuilder sbSQL = new StringBuilder();
             parameters.Add(new DataParameter("@RagioneSociale", DataType.String, ragioneSociale));
-            parameters.Add(new DataParameter("@IdAttivita", DataType.Integer, attivitaEntity.IdAttivita));
-            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Integer, attivitaEntity.TipoAnagrafica));
+            parameters.Add(new DataParameter("@IdAttivita", DataType.Int, attivitaEntity.IdAttivita));
+            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, attivitaEntity.TipoAnagrafica));
             parameters.Add(new DataParameter("@Subject", DataType.String, attivitaEntity.Subject));
-            parameters.Add(new DataParameter("@StartDate", DataType.DateTime, attivitaEntity.StartDate));
-            parameters.Add(new DataParameter("@EndDate", DataType.DateTime, attivitaEntity.EndDate));
-            parameters.Add(new DataParameter("@StartHour", DataType.Integer, attivitaEntity.StartHour));
-            parameters.Add(new DataParameter("@EndHour", DataType.Integer, attivitaEntity.EndHour));
+            parameters.Add(new DataParameter("@StartDate", DataType.Date, attivitaEntity.StartDate));
+            parameters.Add(new DataParameter("@EndDate", DataType.Date, attivitaEntity.EndDate));
+            parameters.Add(new DataParameter("@StartHour", DataType.Int, attivitaEntity.StartHour));
+            parameters.Add(new DataParameter("@EndHour", DataType.Int, attivitaEntity.EndHour));
             parameters.Add(new DataParameter("@CodEtichetta", DataType.String, attivitaEntity.Etichetta));
             parameters.Add(new DataParameter("@DescrizioneEtichetta", DataType.String, descrizioneEtichetta));
             parameters.Add(new DataParameter("@CodOperaio", DataType.String, attivitaEntity.Operatore));
@@ -513,15 +513,15 @@ namespace Pellarex.CRM
                 tableNameRiga = this.Entity.EsitoNegativo.Slave.TableName;
             }
 
-            parameters.Add(new DataParameter("@IdErrore", DataType.Integer, idErrore));
+            parameters.Add(new DataParameter("@IdErrore", DataType.Int, idErrore));
             parameters.Add(new DataParameter("@RagioneSociale", DataType.String, ragioneSociale));
-            parameters.Add(new DataParameter("@IdAttivita", DataType.Integer, 0));
-            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Integer, attivitaEntity.TipoAnagrafica));
+            parameters.Add(new DataParameter("@IdAttivita", DataType.Int, 0));
+            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, attivitaEntity.TipoAnagrafica));
             parameters.Add(new DataParameter("@Subject", DataType.String, attivitaEntity.Subject));
-            parameters.Add(new DataParameter("@StartDate", DataType.DateTime, attivitaEntity.StartDate));
-            parameters.Add(new DataParameter("@EndDate", DataType.DateTime, attivitaEntity.EndDate));
-            parameters.Add(new DataParameter("@StartHour", DataType.Integer, attivitaEntity.StartHour));
-            parameters.Add(new DataParameter("@EndHour", DataType.Integer, attivitaEntity.EndHour));
+            parameters.Add(new DataParameter("@StartDate", DataType.Date, attivitaEntity.StartDate));
+            parameters.Add(new DataParameter("@EndDate", DataType.Date, attivitaEntity.EndDate));
+            parameters.Add(new DataParameter("@StartHour", DataType.Int, attivitaEntity.StartHour));
+            parameters.Add(new DataParameter("@EndHour", DataType.Int, attivitaEntity.EndHour));
             parameters.Add(new DataParameter("@CodEtichetta", DataType.String, attivitaEntity.Etichetta));
             parameters.Add(new DataParameter("@DescrizioneEtichetta", DataType.String, descrizioneEtichetta));
             parameters.Add(new DataParameter("@CodOperaio", DataType.String, attivitaEntity.Operatore));
@@ -534,9 +534,9 @@ namespace Pellarex.CRM
             foreach (MessageItem item in messageList)
             {
                 parameters = new DataParameters();
-                parameters.Add(new DataParameter("@IdErrore", DataType.Integer, idErrore));
+                parameters.Add(new DataParameter("@IdErrore", DataType.Int, idErrore));
                 parameters.Add(new DataParameter("@errore", DataType.String, item.Text));
-                parameters.Add(new DataParameter("@tipoErrore", DataType.Integer, Convert.ToInt16(item.Type)));
+                parameters.Add(new DataParameter("@tipoErrore", DataType.Int, Convert.ToInt16(item.Type)));
 
                 sbSQL.Clear();
                 sbSQL.AppendFormat("INSERT INTO {0} (IdErrore, Errore, TipoErrore) ", tableNameRiga);
@@ -552,7 +552,7 @@ namespace Pellarex.CRM
             DataDB db = DataDBFactory.DBCreate();
 
             // The operator's IdOperatore is matched against ScheduleID in the Operatori table.
-            parameters.Add(new DataParameter("@ScheduleId", DataType.Integer, operatore.IdOperatore));
+            parameters.Add(new DataParameter("@ScheduleId", DataType.Int, operatore.IdOperatore));
 
             sbSQL.AppendFormat("INSERT INTO {0} (CodOperaio, Descrizione, ScheduleId,  Mail, Cellulare) ", tabella);
             sbSQL.AppendFormat("SELECT CodOperaio, Descrizione, ScheduleID,  Mail, Cellulare FROM {0} ", this.Entity.Operatori.TableName);
@@ -663,8 +663,8 @@ namespace Pellarex.CRM
             StringBuilder sbSQL = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
 
-            parametri.Add(new DataParameter("@ScheduleID", DataType.Integer, idOperatore));
-            parametri.Add(new DataParameter("@DataInizioAttivita", DataType.DateTime, dataInizioAttivita));
+            parametri.Add(new DataParameter("@ScheduleID", DataType.Int, idOperatore));
+            parametri.Add(new DataParameter("@DataInizioAttivita", DataType.Date, dataInizioAttivita));
             parametri.Add(new DataParameter("@AttivitaCalendario", DataType.Boolean, true));
 
             // Converts booking times to seconds from midnight, the same unit as StartHour, EndHour
@@ -709,17 +709,17 @@ namespace Pellarex.CRM
             DataParameters parameters = new DataParameters();
             StringBuilder sbSQL = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
-            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, anagrafichePianificazioneAttivita.IdAnagrafica));
-            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Integer, anagrafichePianificazioneAttivita.TipoAnagrafica));
+            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, anagrafichePianificazioneAttivita.IdAnagrafica));
+            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, anagrafichePianificazioneAttivita.TipoAnagrafica));
             parameters.Add(new DataParameter("@Subject", DataType.String, this.Entity.Subject));
-            parameters.Add(new DataParameter("@StartDate", DataType.DateTime, dataInizio));
-            parameters.Add(new DataParameter("@EndDate", DataType.DateTime, dataFine));
-            parameters.Add(new DataParameter("@StartHour", DataType.Integer, oraInizio));
-            parameters.Add(new DataParameter("@EndHour", DataType.Integer, oraFine));
-            parameters.Add(new DataParameter("@LabelId", DataType.Integer, idEtichetta));
+            parameters.Add(new DataParameter("@StartDate", DataType.Date, dataInizio));
+            parameters.Add(new DataParameter("@EndDate", DataType.Date, dataFine));
+            parameters.Add(new DataParameter("@StartHour", DataType.Int, oraInizio));
+            parameters.Add(new DataParameter("@EndHour", DataType.Int, oraFine));
+            parameters.Add(new DataParameter("@LabelId", DataType.Int, idEtichetta));
             parameters.Add(new DataParameter("@CodEtichetta", DataType.String, codEtichetta));
             parameters.Add(new DataParameter("@DescrizioneEtichetta", DataType.String, descrizioneEtichetta));
-            parameters.Add(new DataParameter("@ScheduleID", DataType.Integer, idOperatore));
+            parameters.Add(new DataParameter("@ScheduleID", DataType.Int, idOperatore));
             parameters.Add(new DataParameter("@CodOperaio", DataType.String, operatore));
             parameters.Add(new DataParameter("@DescrizioneOperatore", DataType.String, descrizioneOperatore));
             parameters.Add(new DataParameter("@Description", DataType.String, this.Entity.Description));
@@ -868,7 +868,7 @@ namespace Pellarex.CRM
             DataParameters parameters = this.Entity.GetDataParameters(currentSate);
             parameters.Add(new DataParameter("UtenteLogin", DataType.String, UserContext.Current.User));
             // The entity keeps entrambi, but the search procedure receives nd to mean both types.
-            parameters.Add(new DataParameter("TipoAnagrafica", DataType.Integer, this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.entrambi ? TipoAnagraficaClienteFornitoreLeads.nd : this.Entity.TipoAnagrafica));
+            parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.entrambi ? TipoAnagraficaClienteFornitoreLeads.nd : this.Entity.TipoAnagrafica));
 
             TempTable anagrafiche = this.CreateTempTableSP<AnagrafichePianificazioneAttivita>("Anagrafiche", "CRMRicercaAnagrafiche", parameters,
                 "TipoAnagrafica ASC, RagioneSociale ASC");
@@ -889,8 +889,8 @@ namespace Pellarex.CRM
             parametersOperatore.Add(new DataParameter("@GestioneFiltriAttivita", DataType.Boolean, this.Entity.GestioneFiltriAttivita));
             parametersOperatore.Add(new DataParameter("@CodOperatore", DataType.String, string.Empty));
             parametersOperatore.Add(new DataParameter("@UtenteLogin", DataType.String, UserContext.Current.User));
-            parametersOperatore.Add(new DataParameter("@OraInizioPianificazione", DataType.Integer, this.Entity.OraInizio));
-            parametersOperatore.Add(new DataParameter("@@OraFinePianificazione", DataType.Integer, this.Entity.OraFine));
+            parametersOperatore.Add(new DataParameter("@OraInizioPianificazione", DataType.Int, this.Entity.OraInizio));
+            parametersOperatore.Add(new DataParameter("@@OraFinePianificazione", DataType.Int, this.Entity.OraFine));
 
 
             TempTable operatori = this.CreateTempTableSP<OperatoriPianificazioneAttivita>("Operatori", "CRMRicercaOperatori", parametersOperatore, "Descrizione ASC");

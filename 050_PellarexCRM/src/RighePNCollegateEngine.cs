@@ -55,7 +55,7 @@ namespace Pellarex.CRM
     private PagedData LeggiRighePNCollegate()
     {
       DataParameters values = new DataParameters();
-      values.Add(new DataParameter("@IdDocumento", DataType.Integer, Entity.IdDocumento));
+      values.Add(new DataParameter("@IdDocumento", DataType.Int, Entity.IdDocumento));
       // The query always receives Provvisoria as false.
       values.Add(new DataParameter("@Provvisoria", DataType.Boolean, false));
 

@@ -56,7 +56,7 @@ namespace Pellarex.CRM
     private PagedData LeggiScadenzeCollegate()
     {
       DataParameters values = new DataParameters();
-      values.Add(new DataParameter("@IdDocumento", DataType.Integer, Entity.IdDocumento));
+      values.Add(new DataParameter("@IdDocumento", DataType.Int, Entity.IdDocumento));
 
       var ctlText = string.Empty;
       // Each family has its own query name. A family other than these three leaves ctlText empty,

@@ -241,7 +241,7 @@ namespace Pellarex.CRM
       if (Entity.GestisciAttivitaTicket && Entity.EntityState != CardEntityState.Deleted)
       {
         // Gestione Nuovi inserimenti
-        List<RigaAttivitaTicket> listNuoveRighe = Entity.RigheAttivitaTicket.Where(a => a.State == EntityState.New).ToList();
+        List<RigaAttivitaTicket> listNuoveRighe = Entity.RigheAttivitaTicket.Where(a => a.State == EntityState.Added).ToList();
         if (listNuoveRighe != null && listNuoveRighe.Count > 0)
         {
           ParametriCRM parametriCRM = AlbeTorCommon.GetParametriCRM(this.AlbeTor);
@@ -297,7 +297,7 @@ namespace Pellarex.CRM
         }
 
         // gestione aggiornamenti
-        List<RigaAttivitaTicket> listRigheModificate = Entity.RigheAttivitaTicket.Where(a => a.State == EntityState.Updated && a.IdAttivitaCollegata != 0).ToList();
+        List<RigaAttivitaTicket> listRigheModificate = Entity.RigheAttivitaTicket.Where(a => a.State == EntityState.Modified && a.IdAttivitaCollegata != 0).ToList();
         if (listRigheModificate != null && listRigheModificate.Count > 0)
         {
           foreach (RigaAttivitaTicket rigaAttivitaTicket in listRigheModificate)
@@ -347,7 +347,7 @@ namespace Pellarex.CRM
     /// </summary>
     protected override void Update(DataDB db)
     {
-      if (this.Entity.EntityState == CardEntityState.New)
+      if (this.Entity.EntityState == CardEntityState.Added)
       {
         foreach (RigaAttivitaTicket rigaAttivitaTicket in this.Entity.RigheAttivitaTicket)
         {
@@ -451,7 +451,7 @@ namespace Pellarex.CRM
 
       DataDB db = DataDBFactory.DBCreate();
 
-      dataPars.Add(new DataParameter("@Inviato", DataType.Bool, true));
+      dataPars.Add(new DataParameter("@Inviato", DataType.Boolean, true));
       dataPars.Add(new DataParameter("@IdTicket", DataType.Int, Entity.IdTicket));
 
       sbQuery.Append("UPDATE CRMTicket SET Inviato = @Inviato ");

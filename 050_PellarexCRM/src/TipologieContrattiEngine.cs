@@ -43,7 +43,7 @@ namespace Pellarex.CRM
 
             DataParameters dataParams = new DataParameters();
 
-            dataParams.Add(new DataParameter("@CodTipologia", DataType.Chars, Entity.TipologiaContratto));
+            dataParams.Add(new DataParameter("@CodTipologia", DataType.String, Entity.TipologiaContratto));
 
             sql.Clear();
             sql.Append("SELECT TOP 1 IdDoc ");

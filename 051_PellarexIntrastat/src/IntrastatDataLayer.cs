@@ -118,12 +118,12 @@ namespace Pellarex.Intrastat
 
 				// Every row is marked Insert, so all rows are written as new records even if they
 				// were loaded from the database.
-				rigaBeni.State = EntityState.Insert;
+				rigaBeni.State = EntityState.Added;
 			}
 
 			foreach (RigaIntrastatServizi rigaServizi in testaIntrastat.Servizi)
 			{
-				rigaServizi.State = EntityState.Insert;
+				rigaServizi.State = EntityState.Added;
 			}
 
 			// The header is written before its goods and service rows.
@@ -282,7 +282,7 @@ namespace Pellarex.Intrastat
 			// same id.
 			var idIntrastat = GetNextIdIntrastat();
 			testaIntrastat.IdIntrastat = idIntrastat;
-			testaIntrastat.State = EntityState.Insert;
+			testaIntrastat.State = EntityState.Added;
 			foreach (RigaIntrastatBeni riga in testaIntrastat.Beni)
 			{
 				riga.IdIntrastat = testaIntrastat.IdIntrastat;
@@ -304,7 +304,7 @@ namespace Pellarex.Intrastat
 			// same id.
 			var idIntrastat = GetNextIdIntrastat();
 			testaIntrastat.IdIntrastat = idIntrastat;
-			testaIntrastat.State = EntityState.Insert;
+			testaIntrastat.State = EntityState.Added;
 			foreach (RigaIntrastatBeni riga in testaIntrastat.Beni)
 			{
 				riga.IdIntrastat = testaIntrastat.IdIntrastat;
@@ -403,7 +403,7 @@ namespace Pellarex.Intrastat
 			parameters.Add(new DataParameter("@idDocumento", DataType.Int, idDocumento));
 			parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, tipoDocumento));
 			parameters.Add(new DataParameter("@idIntrastat", DataType.Int, 0));
-			parameters.Add(new DataParameter("@CallOffStock", DataType.Bool, false));
+			parameters.Add(new DataParameter("@CallOffStock", DataType.Boolean, false));
 			db.ExecuteStoredProc("COGIntrastat_Delete", parameters);
 		}
 
@@ -417,7 +417,7 @@ namespace Pellarex.Intrastat
 			parameters.Add(new DataParameter("@idDocumento", DataType.Int, 0));
 			parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, 0));
 			parameters.Add(new DataParameter("@idIntrastat", DataType.Int, idIntrastat));
-			parameters.Add(new DataParameter("@callOffStock", DataType.Bool, callOffStock));
+			parameters.Add(new DataParameter("@callOffStock", DataType.Boolean, callOffStock));
 			db.ExecuteStoredProc("COGIntrastat_Delete", parameters);
 		}
 

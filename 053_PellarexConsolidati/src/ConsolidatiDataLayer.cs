@@ -85,7 +85,7 @@ namespace Pellarex.Consolidati
         {
             // Rejected rows (master) and their errors (slave) are linked on IdRiga, which holds
             // the Excel row number.
-            PropertyRelation prRel = new PropertyRelation("IdRiga", "IdRiga", DataType.Integer);
+            PropertyRelation prRel = new PropertyRelation("IdRiga", "IdRiga", DataType.Int);
             StringBuilder sbAppoggio = new StringBuilder();
             StringBuilder sbAppoggioErrore = new StringBuilder();
 
@@ -400,9 +400,9 @@ namespace Pellarex.Consolidati
             {
                 DPList = new DataParameters();
 
-                DPList.Add(new DataParameter("@NumeroRigaProcessata", DataType.Integer, numeroRigaProcessata));
-                DPList.Add(new DataParameter("@TipoErrore", DataType.Integer, riga.Type));
-                DPList.Add(new DataParameter("@Messaggio", DataType.Char, riga.Text));
+                DPList.Add(new DataParameter("@NumeroRigaProcessata", DataType.Int, numeroRigaProcessata));
+                DPList.Add(new DataParameter("@TipoErrore", DataType.Int, riga.Type));
+                DPList.Add(new DataParameter("@Messaggio", DataType.String, riga.Text));
 
                 sbCommand.Clear();
                 sbCommand.AppendFormat("INSERT INTO {0} ", nomeTempTable);
@@ -418,7 +418,7 @@ namespace Pellarex.Consolidati
             StringBuilder sbCommand = new StringBuilder();
 
                 DataParameters DPList = new DataParameters();
-                DPList.Add(new DataParameter("@Testo", DataType.Char, testo));
+                DPList.Add(new DataParameter("@Testo", DataType.String, testo));
                 sbCommand.Clear();
                 sbCommand.AppendFormat("INSERT INTO {0} ", nomeTempTable);
                 sbCommand.AppendFormat("(IdRiga, Testo) ");
@@ -507,8 +507,8 @@ namespace Pellarex.Consolidati
             .Append("where tmp.NomeFile = @NomeFile AND tmp.NomeFoglio = @NomeFoglio");
 
             var DPList_ = new DataParameters();
-            DPList_.Add(new DataParameter("NomeFoglio", DataType.Char, mFileDaImportare.NomeFoglio));
-            DPList_.Add(new DataParameter("NomeFile", DataType.Char, mFileDaImportare.NomeFile));
+            DPList_.Add(new DataParameter("NomeFoglio", DataType.String, mFileDaImportare.NomeFoglio));
+            DPList_.Add(new DataParameter("NomeFile", DataType.String, mFileDaImportare.NomeFile));
 
             //leggo tutte le scritture caricate nella temporanea del datadb che mi occorrono poi da passare al frontend x la maschera di masterizzazione raggruppate x numero riga
             var righeDaSalvareScritture = db.ExecuteRead<List<ScrittureBilanciRiga>>(sb.ToString(), DPList_);

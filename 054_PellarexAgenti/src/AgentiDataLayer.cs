@@ -115,7 +115,7 @@ namespace Pellarex.Agenti
         public virtual int LeggiNumeroRapporto(int idAnagrafica)
         {
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("@idAnagrafica", DataType.Integer, idAnagrafica));
+            dp.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
             StringBuilder sql = new StringBuilder();
             sql.AppendFormat("SELECT MAX(NrRapporto) as MAX " +
                              "FROM ATTRapTeste " +
@@ -139,7 +139,7 @@ namespace Pellarex.Agenti
         {
             DataParameters dp = new DataParameters();
 
-            dp.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagrafica));
+            dp.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
             dp.Add(new DataParameter("@DataRapporto", DataType.Date, dataRapporto));
             dp.Add(new DataParameter("@DataRiferimento", DataType.Date, dataRiferimento));
 
@@ -177,7 +177,7 @@ namespace Pellarex.Agenti
                 !DBHelper.IsNullDate(dataRiferimentoDa) ||
                 !DBHelper.IsNullDate(dataRiferimentoA))
             {
-                dp.Add(new DataParameter("@UTENTE", DataType.Text, UserContext.Current.User));
+                dp.Add(new DataParameter("@UTENTE", DataType.String, UserContext.Current.User));
                 dp.Add(new DataParameter("@dataRapportoDa", DataType.Date, dataRapportoDa));
                 dp.Add(new DataParameter("@dataRapportoA", DataType.Date, dataRapportoA));
                 dp.Add(new DataParameter("@dataRiferimentoDa", DataType.Date, dataRiferimentoDa));
@@ -192,7 +192,7 @@ namespace Pellarex.Agenti
                 // With idAnagrafica 0 the date ranges apply to every agent the user is linked to.
                 if (idAnagrafica != 0)
                 {
-                    dp.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagrafica));
+                    dp.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
                     sql.Append("AND IdAnagrafica = @IdAnagrafica ");
                 }
             }
@@ -225,7 +225,7 @@ namespace Pellarex.Agenti
         protected virtual decimal PercentualeProvvigioneAnagrafica(int idAnagrafica)
         {
             StringBuilder sql = new StringBuilder();
-            DataParameter par = new DataParameter("@idAnagrafica", DataType.Integer, idAnagrafica);
+            DataParameter par = new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica);
             sql.Append("SELECT PercProvvStd as Perc ");
             sql.Append("FROM STDAnagraficaAgenti ");
             sql.Append("WHERE IdAnagrafica = @idAnagrafica");
@@ -256,7 +256,7 @@ namespace Pellarex.Agenti
 
             sql.Append("SELECT CodCatAgente ");
             sql.Append("FROM STDAnagraficaAgenti ");
-            par.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagrafica));
+            par.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
             sql.Append("WHERE IdAnagrafica = @IdAnagrafica");
             mDb.ExecuteRead(dt, sql.ToString(), par);
             if (dt.Rows.Count == 0)
@@ -279,7 +279,7 @@ namespace Pellarex.Agenti
 
             sql.Append("SELECT CodCatProvvArt ");
             sql.Append("FROM MAGAnagraficaArticoli ");
-            par.Add(new DataParameter("@CodArt", DataType.Text, articolo));
+            par.Add(new DataParameter("@CodArt", DataType.String, articolo));
             sql.Append("WHERE CodArt = @CodArt");
             mDb.ExecuteRead(dt, sql.ToString(), par);
             if (dt.Rows.Count == 0)
@@ -291,9 +291,9 @@ namespace Pellarex.Agenti
             string codiceCategoriaProvvigioneArticolo = DataTableHelper.GetField<string>(dt.Rows[0], "CodCatProvvArt");
 
             par = new DataParameters();
-            par.Add(new DataParameter("@CodCatAgente", DataType.Text, codCatAgente));
-            par.Add(new DataParameter("@CodCatCliente", DataType.Text, categoriaClienteContatto));
-            par.Add(new DataParameter("@CodCatProvvArt", DataType.Text, codiceCategoriaProvvigioneArticolo));
+            par.Add(new DataParameter("@CodCatAgente", DataType.String, codCatAgente));
+            par.Add(new DataParameter("@CodCatCliente", DataType.String, categoriaClienteContatto));
+            par.Add(new DataParameter("@CodCatProvvArt", DataType.String, codiceCategoriaProvvigioneArticolo));
             // Combinations run from most to least specific: 1 agent+client+article, 2
             // agent+client, 3 agent+article, 4 client+article. The first hit wins. Each attempt
             // adds exactly one list entry, so the entry for combination n sits at index n - 1.
@@ -326,7 +326,7 @@ namespace Pellarex.Agenti
             var categorie = AlbeTorAgenti.GetCategorieProvvigioniAgenti(AlbeTor, codCategoriaProvvigione);
             
             par                          = new DataParameters();
-            par.Add(new DataParameter("@CodCatProvv", DataType.Text, codCategoriaProvvigione));
+            par.Add(new DataParameter("@CodCatProvv", DataType.String, codCategoriaProvvigione));
             dt                           = new DataTable();
 
             switch (categorie.TipoScalaProvvigione)

@@ -25,7 +25,7 @@ namespace Pellarex.Agenti
             DataDB db = DataDBFactory.DBCreate();
 
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@IdDocumento", DataType.Integer, idDocumento));
+            par.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
 
             sql.Append("SELECT *, STDAnagrafiche.RagioneSociale, ATTDocRighe.NrRiga ");
             sql.Append("FROM ATTDocRigheAgenti ");
@@ -43,7 +43,7 @@ namespace Pellarex.Agenti
         {
             StringBuilder       sql = new StringBuilder();
             DataParameters        par = new DataParameters();
-            par.Add(new DataParameter("@IdDocumento", DataType.Integer, idDocumento));
+            par.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
 
             sql.Append("DELETE FROM ATTDocRigheAgenti ");
             sql.Append("WHERE IdDoc = @IdDocumento ");

@@ -131,7 +131,7 @@ namespace Pellarex.Agenti
             {
                 // Every row, including ones read earlier, is marked Inserted and stamped with the
                 // new document type and id. This changes the caller's list in place.
-                row.State = EntityState.Inserted;
+                row.State = EntityState.Added;
                 row.TipoDocumento = tipoDocumento;
                 row.IdDocumento = idDocumento;
             }

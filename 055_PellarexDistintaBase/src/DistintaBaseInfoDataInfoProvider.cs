@@ -31,7 +31,7 @@ namespace Pellarex.DistintaBase
             DistintaBaseInfoParamEntity iEDIParam = (DistintaBaseInfoParamEntity)EDIParam;
 
             DataParameters iParameters = new DataParameters();
-            iParameters.Add(new DataParameter("CodDistinta", DataType.Char, iEDIParam.Distinta));
+            iParameters.Add(new DataParameter("CodDistinta", DataType.String, iEDIParam.Distinta));
 
             int iIdRevisione = iEDIParam.IdRevisione;
 

@@ -94,9 +94,9 @@ namespace Pellarex.DistintaBase
             queryString.Append("ON DT.CodDistinta = AA.CodArt ");
             queryString.Append("WHERE DT.CodDistinta = @Figlio AND DT.DistintaGhost = @DistintaGhost ");
             queryString.Append("ORDER BY DT.IdRevisione DESC ");
-            pars.Add(new DataParameter("Figlio", DataType.Text, (object) str2));
-            pars.Add(new DataParameter("FiglioOLD", DataType.Text, (object) str1));
-            pars.Add(new DataParameter("DistintaGhost", DataType.Bool, tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.Ghost));
+            pars.Add(new DataParameter("Figlio", DataType.String, (object) str2));
+            pars.Add(new DataParameter("FiglioOLD", DataType.String, (object) str1));
+            pars.Add(new DataParameter("DistintaGhost", DataType.Boolean, tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.Ghost));
           }
           else
           {
@@ -106,8 +106,8 @@ namespace Pellarex.DistintaBase
             queryString.Append("LEFT OUTER JOIN MAGAnagraficaArticoli AA ");
             queryString.Append("ON DT.CodDistinta = AA.CodArt ");
             queryString.Append("WHERE DT.CodDistinta = @Figlio AND DT.IdRevisione = @IdRevisione ");
-            pars.Add(new DataParameter("Figlio", DataType.Text, (object) str2));
-            pars.Add(new DataParameter("FiglioOLD", DataType.Text, (object) str1));
+            pars.Add(new DataParameter("Figlio", DataType.String, (object) str2));
+            pars.Add(new DataParameter("FiglioOLD", DataType.String, (object) str1));
             pars.Add(new DataParameter("IdRevisione", DataType.Int, (object) num2));
           }
         }
@@ -161,7 +161,7 @@ namespace Pellarex.DistintaBase
           queryString.Append("ON AA.CodArt = AP.CodArt ");
           queryString.Append("WHERE AA.CodArt = @Figlio");
           dataParameters.Add(new DataParameter("TipoRiga", DataType.Int, (object) tipoRigaLegameDistintaBase1));
-          dataParameters.Add(new DataParameter("IsCodiceDBNeutra", DataType.Bool, (object) flag));
+          dataParameters.Add(new DataParameter("IsCodiceDBNeutra", DataType.Boolean, (object) flag));
           dataParameters.Add(new DataParameter("IdDistinta", DataType.Int, (object) num1));
           dataParameters.Add(new DataParameter("IdRevisione", DataType.Int, (object) num2));
           dataParameters.Add(new DataParameter("QtaRapportoDistinta", DataType.Decimal, (object) num3));
@@ -199,7 +199,7 @@ namespace Pellarex.DistintaBase
       stringBuilder.Append("Select CodArtBaseVariante ");
       stringBuilder.Append("FROM MAGArticoliDefinizioneVariante ");
       stringBuilder.Append("WHERE CodArt = @Figlio AND ISNULL(CodArtBaseVariante, '') <> '' ");
-      parameters1.Add(new DataParameter("Figlio", DataType.Text, (object) figlio));
+      parameters1.Add(new DataParameter("Figlio", DataType.String, (object) figlio));
       DataTable dataTable = new DataTable();
       db.ExecuteRead(dataTable, stringBuilder.ToString(), parameters1);
       // If several definitions exist, the first row returned is used.
@@ -219,7 +219,7 @@ namespace Pellarex.DistintaBase
           // and the final article query read the truncated code; a code resolved through its
           // variant base is only returned and leaves "Figlio" unchanged.
           parameters.Remove("Figlio");
-          parameters.Add(new DataParameter("Figlio", DataType.Text, (object) figlio));
+          parameters.Add(new DataParameter("Figlio", DataType.String, (object) figlio));
         }
       }
       return figlio;

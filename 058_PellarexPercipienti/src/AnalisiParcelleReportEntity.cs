@@ -71,8 +71,8 @@ namespace Pellarex.Percipienti
         /// upper bound, both boundary dates are kept. The default is the start of the year.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartOfYear)]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataDocumento", TableName = "COGPrimeNoteTeste", Operator = Operator.GreaterOrEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataDocumento", TableName = "COGPrimeNoteTeste", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime DataInizio
         {
             get
@@ -96,8 +96,8 @@ namespace Pellarex.Percipienti
         /// year.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfYear)]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataDocumento", TableName = "COGPrimeNoteTeste", Operator = Operator.LessOrEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataDocumento", TableName = "COGPrimeNoteTeste", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public DateTime DataFine
         {
             get

@@ -70,7 +70,7 @@ namespace Pellarex.Percipienti
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [DataParameter(Group = "Formulas")]
         public DateTime DataStampa
         {

@@ -32,7 +32,7 @@ namespace Pellarex.Percipienti
         #region [ Properties ]
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentYearFirstDay)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DallaDataRegistrazione
         {
             get { return mDallaDataRegistrazione; }
@@ -50,7 +50,7 @@ namespace Pellarex.Percipienti
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentYearLastDay)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime AllaDataRegistrazione
         {
             get { return mAllaDataRegistrazione; }
@@ -66,7 +66,7 @@ namespace Pellarex.Percipienti
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentYearFirstDay)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DallaDataDocumento
         {
             get { return mDallaDataDocumento; }
@@ -82,7 +82,7 @@ namespace Pellarex.Percipienti
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentYearLastDay)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime AllaDataDocumento
         {
             get { return mAllaDataDocumento; }

@@ -56,7 +56,7 @@ namespace Pellarex.Percipienti
         /// SoloAperte check.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentYearLastDay)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         [DataParameter(Group = "LocationParameters", Name = "DataAl")]
         public DateTime RateAperteFinoAl
         {

@@ -67,8 +67,8 @@ namespace Pellarex.Percipienti
         /// esprime l'utente nell'interfaccia quale data di inizio voleva introdurre).
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentYearFirstDay)]
-        [DataParameter(Group = "RecordSelections", FieldName = nameof(InfoScadenza.DataScadenza), TableName = "COGScadenzeCh", Operator = Operator.GreaterEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
+        [DataParameter(Group = "RecordSelections", FieldName = nameof(InfoScadenza.DataScadenza), TableName = "COGScadenzeCh", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime DataInizio
         {
             get { return mDataInizio; }
@@ -93,8 +93,8 @@ namespace Pellarex.Percipienti
         /// esprime l'utente nell'interfaccia quale data di fine voleva introdurre).
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentYearLastDay)]
-        [DataParameter(Group = "RecordSelections", FieldName = nameof(InfoScadenza.DataScadenza), TableName = "COGScadenzeCh", Operator = Operator.Lower, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
+        [DataParameter(Group = "RecordSelections", FieldName = nameof(InfoScadenza.DataScadenza), TableName = "COGScadenzeCh", Operator = Operator.Less, IgnoreIfDefault = true)]
         public DateTime DataFine
         {
             get { return mDataFine; }

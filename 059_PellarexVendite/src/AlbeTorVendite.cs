@@ -631,7 +631,7 @@ namespace Pellarex.Vendite
         {
             // Unlike the other lookups, this parameter name starts with a lowercase letter, and it
             // carries the configuration id as Int32.
-            return instance.GetEntityDataInfo<ConfigurazioneProdotto>("ConfigurazioneProdotto", new DataParameter("idConfigurazione", DataType.Int32, idConfigurazione));
+            return instance.GetEntityDataInfo<ConfigurazioneProdotto>("ConfigurazioneProdotto", new DataParameter("idConfigurazione", DataType.Int, idConfigurazione));
         }
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Naming", "CA1716:Identifiers should not match keywords", MessageId = "Istat", Justification = "Istat refer to the EDIEntities.Istat module namespace, which holds a different meaning than the parameter keyword.")]
@@ -641,7 +641,7 @@ namespace Pellarex.Vendite
             // Statistics are requested for one year only.
             var parameters = new DataParameters
             {
-                new DataParameter("@Anno", DataType.Int32, anno)
+                new DataParameter("@Anno", DataType.Int, anno)
             };
             return instance.GetEntityDataInfo<DatiIstat>("DatiIstat", parameters);
         }
@@ -657,13 +657,13 @@ namespace Pellarex.Vendite
             // TipoRigaDocumento or TipoFamigliaDocumento changes what the factory looks up.
             var parameters = new DataParameters
             {
-                new DataParameter("@TipoRiga", DataType.Int16, (short)tipoRiga),
+                new DataParameter("@TipoRiga", DataType.Int, (short)tipoRiga),
                 new DataParameter("@Articolo", DataType.String, articolo),
                 new DataParameter("@Deposito", DataType.String, deposito),
                 new DataParameter("@CodCausale", DataType.String, codCausale),
                 new DataParameter("@CodUnMis", DataType.String, codUnMis),
                 new DataParameter("@FattoreConv", DataType.Decimal, fattoreConv),
-                new DataParameter("@TipoFamiglia", DataType.Int16, (short)tipoFamiglia),
+                new DataParameter("@TipoFamiglia", DataType.Int, (short)tipoFamiglia),
                 new DataParameter("@CodProprieta", DataType.String, codProprieta),
                 new DataParameter("@DataDocumento", DataType.Date, dataDocumento)
             };

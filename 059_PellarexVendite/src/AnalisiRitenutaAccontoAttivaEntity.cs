@@ -47,7 +47,7 @@ namespace Pellarex.Vendite
 		/// its first to its last day.
 		/// </summary>
 		[DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartOfThisYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
 		public DateTime DataDocumentoDa
 		{
 			get
@@ -66,7 +66,7 @@ namespace Pellarex.Vendite
 		}
 
 		[DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfThisYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
 		public DateTime DataDocumentoA
 		{
 			get
@@ -85,7 +85,7 @@ namespace Pellarex.Vendite
 		}
 
 		[DataMember]
-		[DynamicDate(DefaultValue = DynamicDateValues.StartOfThisYear)]
+		[DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
 		public DateTime DataPagamentoDa
 		{
 			get
@@ -104,7 +104,7 @@ namespace Pellarex.Vendite
 		}
 
 		[DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfThisYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
 		public DateTime DataPagamentoA
 		{
 			get

@@ -88,8 +88,8 @@ namespace Pellarex.Vendite
             // cards.
             switch (this.EntityState)
             {
-                case CardEntityState.Inserted:
-                case CardEntityState.Unchanged: break;
+                case CardEntityState.Added:
+                case CardEntityState.None: break;
                 default: return;
             }
 

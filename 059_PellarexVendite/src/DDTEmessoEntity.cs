@@ -88,8 +88,8 @@ namespace Pellarex.Vendite
             // returns right after base validation.
             switch (this.EntityState)
             {
-                case CardEntityState.Inserted:
-                case CardEntityState.Unchanged: break;
+                case CardEntityState.Added:
+                case CardEntityState.None: break;
                 default: return;
             }
 

@@ -897,9 +897,9 @@ namespace Pellarex.Vendite
 			// The checks below run only for new or modified documents.
 			if
 			(
-				this.EntityState == CardEntityState.Nuovo
+				this.EntityState == CardEntityState.Added
 				||
-				this.EntityState == CardEntityState.Modificato
+				this.EntityState == CardEntityState.Modified
 			)
 			{
 				// Article rows must have an article code, except for prepaid orders of type
@@ -1392,7 +1392,7 @@ namespace Pellarex.Vendite
 
 			// Rows that carry a prepaid service and are not themselves deductions become deduction
 			// lines. Amounts include tax when unit values are VAT-inclusive.
-			foreach (var rigaDetratto in this.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.State != EntityState.Cancellato && !string.IsNullOrWhiteSpace(a.ServizioPrepagato) && !a.IsServizioDetratto).ToList())
+			foreach (var rigaDetratto in this.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.State != EntityState.Deleted && !string.IsNullOrWhiteSpace(a.ServizioPrepagato) && !a.IsServizioDetratto).ToList())
 			{
 				RigaPrepagato rigaPrepagato = new RigaPrepagato();
 				if (this.ValoreUnitarioIvato)
@@ -1409,7 +1409,7 @@ namespace Pellarex.Vendite
 			// the article code as the service.
 			if (this.TipoDocumentoPrepagati == Enum.TipoOrdinePrepagati.TipoOrdinePrepagatiDistinta)
 			{
-				foreach (var rigaPrepagati in this.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.State != EntityState.Cancellato && string.IsNullOrWhiteSpace(a.ServizioPrepagato) && !a.IsServizioDetratto && a.TipoRiga == Enum.TipoRigaDocumento.Articolo).ToList())
+				foreach (var rigaPrepagati in this.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.State != EntityState.Deleted && string.IsNullOrWhiteSpace(a.ServizioPrepagato) && !a.IsServizioDetratto && a.TipoRiga == Enum.TipoRigaDocumento.Articolo).ToList())
 				{				
 						RigaPrepagato rigaPrepagato = new RigaPrepagato();
 					if (this.ValoreUnitarioIvato)
@@ -1983,18 +1983,18 @@ namespace Pellarex.Vendite
 		{
 			DataParameters vettoreParameters = new DataParameters();
 
-			vettoreParameters.Add(new DataParameter("IdVettore", DataType.Integer, this.CodaDocumento.Vettore1));
+			vettoreParameters.Add(new DataParameter("IdVettore", DataType.Int, this.CodaDocumento.Vettore1));
 			// With destinations enabled, shipping costs use the shipping counterparty instead of
 			// the document's own counterparty.
-			vettoreParameters.Add(new DataParameter("IdAnagraficaSpedizione", DataType.Integer, this.Impostazioni.AbilitaGestioneDestini ? this.CodaDocumento.IdAnagraficaSpedizione : this.IdAnagrafica));
-			vettoreParameters.Add(new DataParameter("IdIndirizzo", DataType.Integer, (int)this.CodaDocumento.IndirizzoMerce));
+			vettoreParameters.Add(new DataParameter("IdAnagraficaSpedizione", DataType.Int, this.Impostazioni.AbilitaGestioneDestini ? this.CodaDocumento.IdAnagraficaSpedizione : this.IdAnagrafica));
+			vettoreParameters.Add(new DataParameter("IdIndirizzo", DataType.Int, (int)this.CodaDocumento.IndirizzoMerce));
 			vettoreParameters.Add(new DataParameter("Peso", DataType.Decimal, this.CodaDocumento.TotalePesoLordo));
 			vettoreParameters.Add(new DataParameter("Volume", DataType.Decimal, this.CodaDocumento.TotaleCubaggio));
 			vettoreParameters.Add(new DataParameter("Valore", DataType.Decimal, this.TotaleMerceVB));
 			vettoreParameters.Add(new DataParameter("Cap", DataType.String, this.CodaDocumento.CapSpedizione));
 			vettoreParameters.Add(new DataParameter("Provincia", DataType.String, this.CodaDocumento.ProvinciaSpedizione));
 			vettoreParameters.Add(new DataParameter("IsCicloAttivo", DataType.Boolean, true));
-			vettoreParameters.Add(new DataParameter("Data", DataType.DateTime, this.DataDocumento));
+			vettoreParameters.Add(new DataParameter("Data", DataType.Date, this.DataDocumento));
 			vettoreParameters.Add(new DataParameter("IsCliente", DataType.Boolean, this.TipologiaAnagrafica != Enum.TipoAnagrafica.Fornitore));
 
 			return vettoreParameters;

@@ -36,7 +36,7 @@ namespace Pellarex.Vendite
         /// Computed only, with no setter or DataMember, so the range always covers whole months.
         /// MeseDa 1 and MeseA 3 select from the first day of month 1 to the last day of month 3.
         /// </summary>
-        [DataParameter(Group = "RecordSelections", Name = "DataRegistrazioneDa", TableName = "", FieldName = "DataRegistrazione", Operator = Operator.GreaterEqual, IgnoreIfDefault=true)]
+        [DataParameter(Group = "RecordSelections", Name = "DataRegistrazioneDa", TableName = "", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault=true)]
         public DateTime PeriodoDa
         {
             get { return DateUtility.PrimoGiornoMese(this.MeseDa, this.AnnoDa); }

@@ -40,7 +40,7 @@ namespace Pellarex.Vendite
         /// The range starts on the first day of MeseDa in AnnoDa. For example, MeseDa 3 gives the
         /// 1st of March.
         /// </summary>
-        [DataParameter(TableName = "", FieldName = "DataRegistrazione", Name = "DataRegistrazioneDa", Group = "RecordSelections", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(TableName = "", FieldName = "DataRegistrazione", Name = "DataRegistrazioneDa", Group = "RecordSelections", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime PeriodoDa
         {
             get { return DateUtility.PrimoGiornoMese(MeseDa, AnnoDa); }
@@ -50,7 +50,7 @@ namespace Pellarex.Vendite
         /// The range ends on the last day of MeseA in AnnoA. With the &lt;= comparison, the whole
         /// final month is included.
         /// </summary>
-        [DataParameter(TableName = "", FieldName = "DataRegistrazione", Name = "DataRegistrazioneA", Group = "RecordSelections", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(TableName = "", FieldName = "DataRegistrazione", Name = "DataRegistrazioneA", Group = "RecordSelections", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public DateTime PeriodoA
         {
             get { return DateUtility.UltimoGiornoMese(MeseA, AnnoA); }

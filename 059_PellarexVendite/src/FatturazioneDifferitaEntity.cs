@@ -47,7 +47,7 @@ namespace Pellarex.Vendite
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Filtri", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDateOfCurrentMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public override DateTime DataDocumentoDa
         {
             get { return base.DataDocumentoDa; }
@@ -63,7 +63,7 @@ namespace Pellarex.Vendite
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Filtri", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public override DateTime DataDocumentoA
         {
             get { return base.DataDocumentoA; }

@@ -82,7 +82,7 @@ namespace Pellarex.Vendite
         private DateTime mDataPresuntaConsegnaDa;
         [DataMember]
         [DataParameter(Name = "", Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataPresuntaConsegnaDa
         {
             get
@@ -105,7 +105,7 @@ namespace Pellarex.Vendite
         private DateTime mDataPresuntaConsegnaA;
         [DataMember]
         [DataParameter(Name = "",Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataPresuntaConsegnaA
         {
             get

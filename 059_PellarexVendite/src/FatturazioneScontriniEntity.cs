@@ -173,7 +173,7 @@ namespace Pellarex.Vendite
         /// dates carry no such default and stay DateTime.MinValue until set.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataDocumento
         {
             get { return mDataDocumento; }
@@ -189,7 +189,7 @@ namespace Pellarex.Vendite
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             get { return mDataRegistrazione; }

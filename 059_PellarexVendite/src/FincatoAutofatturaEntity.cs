@@ -33,9 +33,9 @@ namespace Pellarex.Vendite
 		/// mid-month run covers the whole current month.
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "DataDocumento", IgnoreIfDefault = true, TableName = "COGPrimeNoteTeste", Operator = Operator.GreaterOrEqual)]
+		[DataParameter(Group = "RecordSelections", FieldName = "DataDocumento", IgnoreIfDefault = true, TableName = "COGPrimeNoteTeste", Operator = Operator.GreatEqual)]
 		[MapInputProperty(SourcePropertyName = "DataDocumento")]
-		[DynamicDate(DefaultValue = DynamicDateValues.StartOfThisMonth)]
+		[DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
 		public DateTime DataDocumentoDa
 		{
 			get
@@ -59,9 +59,9 @@ namespace Pellarex.Vendite
 		/// </summary>
 		[DataMember]
 		[DataParameter(Group = "LocationParameters", Name = "DataDocumento")]
-		[DataParameter(Group = "RecordSelections", FieldName = "DataDocumento", IgnoreIfDefault = true, TableName = "COGPrimeNoteTeste", Operator = Operator.LessOrEqual)]
+		[DataParameter(Group = "RecordSelections", FieldName = "DataDocumento", IgnoreIfDefault = true, TableName = "COGPrimeNoteTeste", Operator = Operator.LessEqual)]
 		[MapInputProperty(SourcePropertyName = "DataDocumento")]
-		[DynamicDate(DefaultValue = DynamicDateValues.EndOfThisMonth)]
+		[DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
 		public DateTime DataDocumentoA
 		{
 			get
@@ -85,7 +85,7 @@ namespace Pellarex.Vendite
 		/// </summary>
 		[DataMember]
 		[StringLen(20)]
-		[DataParameter(Group = "RecordSelections", FieldName = "NumeroDocumento", IgnoreIfDefault = true, TableName = "COGPrimeNoteTeste", Operator = Operator.GreaterOrEqual)]
+		[DataParameter(Group = "RecordSelections", FieldName = "NumeroDocumento", IgnoreIfDefault = true, TableName = "COGPrimeNoteTeste", Operator = Operator.GreatEqual)]
 		[MapInputProperty(SourcePropertyName = "NumeroDocumento")]
 		public string DaNumeroDocumento
 		{
@@ -106,7 +106,7 @@ namespace Pellarex.Vendite
 
 		[DataMember]
 		[StringLen(20)]
-		[DataParameter(Group = "RecordSelections", FieldName = "NumeroDocumento", IgnoreIfDefault = true, TableName = "COGPrimeNoteTeste", Operator = Operator.LessOrEqual)]
+		[DataParameter(Group = "RecordSelections", FieldName = "NumeroDocumento", IgnoreIfDefault = true, TableName = "COGPrimeNoteTeste", Operator = Operator.LessEqual)]
 		[MapInputProperty(SourcePropertyName = "NumeroDocumento")]
 		public string ANumeroDocumento
 		{

@@ -158,7 +158,7 @@ namespace Pellarex.Vendite
         /// </summary>
         [DataMember]
         [Required]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartOfFiscalYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfFiscalYear)]
         [DataParameter(Group = "Filtri", Name = "DataRitiroDa")]
         public DateTime DataRitiroDa
         {
@@ -176,7 +176,7 @@ namespace Pellarex.Vendite
 
         [DataMember]
         [Required]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfFiscalYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfFiscalYear)]
         [DataParameter(Group = "Filtri", Name = "DataRitiroA")]
         public DateTime DataRitiroA
         {
@@ -234,7 +234,7 @@ namespace Pellarex.Vendite
         /// different string from the "Impostazioni" used by WarningBloccanti.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Now)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [DataParameter(Group = "ImpostazioniParametri", Name = "DataRegistrazione")]
         public DateTime DataRegistrazione
         {
@@ -251,7 +251,7 @@ namespace Pellarex.Vendite
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Now)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [DataParameter(Group = "ImpostazioniParametri", Name = "DataDocumento")]
         public DateTime DataDocumento
         {

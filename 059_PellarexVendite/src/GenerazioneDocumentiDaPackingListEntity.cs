@@ -553,7 +553,7 @@ RaiseNotifyPropertyChanged("Ordinamento");
 }
 /// <value>Restituisce o imposta il valore della proprietà.</value>  
 [DataMember]
-[DynamicDate(DefaultValue = DynamicDateValues.Oggi)]
+[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 public System.DateTime DataDocumento
 { get { return mDataDocumento; } 
 set 
@@ -568,7 +568,7 @@ RaiseNotifyPropertyChanged("DataDocumento");
 }
 /// <value>Restituisce o imposta il valore della proprietà.</value>  
 [DataMember]
-[DynamicDate(DefaultValue = DynamicDateValues.Oggi)]
+[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 public System.DateTime DataRegistrazione
 { get { return mDataRegistrazione; } 
 set 

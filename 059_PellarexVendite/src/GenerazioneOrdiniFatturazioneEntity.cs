@@ -585,7 +585,7 @@ namespace Pellarex.Vendite
         /// Data immissione del documento
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Now)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataDocumento
         {
             get
@@ -607,7 +607,7 @@ namespace Pellarex.Vendite
         /// Data di registrazione del documento. Può coincidere con la data del documento.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Now)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             get

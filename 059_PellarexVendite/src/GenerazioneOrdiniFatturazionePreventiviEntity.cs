@@ -236,7 +236,7 @@ namespace Pellarex.Vendite
         /// Both delivery-date bounds default to Today, so by default the range covers a single day.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [DataParameter(Group = "Impostazioni")]
         public DateTime DataPrevistaConsegnaDa
         {
@@ -256,7 +256,7 @@ namespace Pellarex.Vendite
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [DataParameter(Group = "Impostazioni")]
         public DateTime DataPrevistaConsegnaA
         {

@@ -386,7 +386,7 @@ namespace Pellarex.Vendite
 		/// Data Documento
 		/// </summary>
 		[DataMember]
-		[DynamicDate(DefaultValue = DynamicDateValues.SystemDate)]
+		[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 		public DateTime DataDocumento
 		{
 			get
@@ -411,7 +411,7 @@ namespace Pellarex.Vendite
 		/// Data Registrazione
 		/// </summary>
 		[DataMember]
-		[DynamicDate(DefaultValue = DynamicDateValues.SystemDate)]
+		[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 		public DateTime DataRegistrazione
 		{
 			get
@@ -462,7 +462,7 @@ namespace Pellarex.Vendite
 		/// Data Disponibile
 		/// </summary>
 		[DataMember]
-		[DynamicDate(DefaultValue = DynamicDateValues.SystemDate)]
+		[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 		public DateTime DataDisponibile
 		{
 			get

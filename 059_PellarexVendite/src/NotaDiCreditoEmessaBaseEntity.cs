@@ -88,7 +88,7 @@ namespace Pellarex.Vendite
 
             // These checks run only for Inserted or Modified entities; any other state gets only
             // the base checks.
-            if ((this.EntityState == CardEntityState.Inserted) || (this.EntityState == CardEntityState.Modified))
+            if ((this.EntityState == CardEntityState.Added) || (this.EntityState == CardEntityState.Modified))
             {         
                 if (string.IsNullOrWhiteSpace(this.SezionaleIva))
                 {

@@ -250,8 +250,8 @@ namespace Pellarex.Vendite
             base.OnIsValid(messageList);
             switch (this.EntityState)
             {
-                case CardEntityState.Inserting:
-                case CardEntityState.Updating:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     if (string.IsNullOrWhiteSpace(this.ClasseOrdine))
                     {
                         messageList.Add(new MessageItem("Impostare la Classe Ordine"

@@ -339,7 +339,7 @@ namespace Pellarex.Vendite
             get
             {
                 // A number is assigned only to documents not yet saved.
-                return EntityState == CardEntityState.New;
+                return EntityState == CardEntityState.Added;
             }
         }
 
@@ -869,7 +869,7 @@ namespace Pellarex.Vendite
             ImpostaDettagliObbligatori();
             // The VAT-included and taxable-amount flags come from the property only on new
             // documents, so a saved document keeps its own values.
-            if (EntityState == CardEntityState.New)
+            if (EntityState == CardEntityState.Added)
             {
                 ValoreUnitarioIvato = proprietaDocumento.TipoValoreUnitario == Enum.TipoValoreUnitario.Ivato;
                 CalcoliSuImponibile = proprietaDocumento.CalcoliSuImponibile;
@@ -1616,7 +1616,7 @@ namespace Pellarex.Vendite
             // base validation.
             switch (EntityState)
             {
-                case CardEntityState.New:
+                case CardEntityState.Added:
                 case CardEntityState.Modified:
                     // A document with only expense rows or Nessuno rows counts as having no rows.
                     if (GetRigheDocumento().Count == 0 || GetRigheDocumento<RigaDocumentoPackingList>().Count(a => a.TipoRiga != TipoRigaDocumento.Spese && a.TipoRiga != TipoRigaDocumento.Nessuno) == 0)

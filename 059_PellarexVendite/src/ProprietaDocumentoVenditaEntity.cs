@@ -77,7 +77,7 @@ namespace Pellarex.Vendite
                 // "CausaleContabile", so it is reported against that field rather than against
                 // CausaleContabileEDI.
                 messageList.Add(new MessageItem("Non è possibile impostare un causale contabile con tipo corrispettivo ventilato.",
-                                                -1, "CausaleContabile", MessageType.Information));
+                                                -1, "CausaleContabile", MessageType.Info));
             }
 
 

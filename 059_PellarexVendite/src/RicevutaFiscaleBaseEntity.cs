@@ -99,8 +99,8 @@ namespace Pellarex.Vendite
             base.OnIsValid(messageList);
 
             // Saved or read-only receipts skip the sectional check.
-            if ((EntityState == CardEntityState.New) ||
-                    (EntityState == CardEntityState.Editing))
+            if ((EntityState == CardEntityState.Added) ||
+                    (EntityState == CardEntityState.Modified))
             {
 
                 if (string.IsNullOrWhiteSpace(SezionaleIva))

@@ -57,7 +57,7 @@ namespace Pellarex.Vendite
         /// </summary>
         private DateTime mDataPresuntaConsegnaRichiestaDa;
         [DataMember]
-        [DataParameter(Group = "RecordSelections", Name = "DataPresConsegnaRichiestaDA", TableName = "ATTDocRighe", FieldName = "DataPresConsegnaRichiesta", Operator = Operator.GreaterEqual, IgnoreIfDefault = true),
+        [DataParameter(Group = "RecordSelections", Name = "DataPresConsegnaRichiestaDA", TableName = "ATTDocRighe", FieldName = "DataPresConsegnaRichiesta", Operator = Operator.GreatEqual, IgnoreIfDefault = true),
         DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataPresuntaConsegnaRichiestaDa
         {

@@ -18,8 +18,8 @@ namespace Pellarex.Vendite
         /// </summary>
         private DateTime mDataDocumentoDa;
         [DataMember]
-        [DataParameter(Group = "RecordSelections", Name = "DataDocumentoDa", TableName = "ATTDocTeste", FieldName = "DataDocumento", Operator = Operator.GreaterEqual, IgnoreIfDefault = true),
-        DynamicDate(DefaultValue=DynamicDateValues.PrimoGiornoMese)]
+        [DataParameter(Group = "RecordSelections", Name = "DataDocumentoDa", TableName = "ATTDocTeste", FieldName = "DataDocumento", Operator = Operator.GreatEqual, IgnoreIfDefault = true),
+        DynamicDate(DefaultValue=DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataDocumentoDa
         {
             get { return this.mDataDocumentoDa; }
@@ -38,7 +38,7 @@ namespace Pellarex.Vendite
         private DateTime mDataDocumentoA;
         [DataMember]
         [DataParameter(Group = "RecordSelections", Name = "DataDocumentoA", TableName = "ATTDocTeste", FieldName = "DataDocumento", Operator = Operator.LessEqual, IgnoreIfDefault = true),
-        DynamicDate(DefaultValue=DynamicDateValues.UltimoGiornoMese)]
+        DynamicDate(DefaultValue=DynamicDateValues.LastDayOfMonth)]
         public DateTime DataDocumentoA
         {
             get { return this.mDataDocumentoA; }

@@ -121,7 +121,7 @@ namespace Pellarex.Vendite
         private DateTime mDataPresuntaConsegnaDa;
         [DataMember]
         [DataParameter(Name = "", Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataPresuntaConsegnaDa
         {
             get
@@ -142,7 +142,7 @@ namespace Pellarex.Vendite
         private DateTime mDataPresuntaConsegnaA;
         [DataMember]
         [DataParameter(Name = "",Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataPresuntaConsegnaA
         {
             get

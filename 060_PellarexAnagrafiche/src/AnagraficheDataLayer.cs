@@ -181,11 +181,11 @@ namespace Pellarex.Anagrafiche
             DataTable dtResult = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Action", DataType.Integer, (int)CardEntityState.ReadItem));
-            parameters.Add(new DataParameter("@MessageType", DataType.Integer, (int)MessageType.NotDefined));
-            parameters.Add(new DataParameter("@IdMessage", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@Action", DataType.Int, (int)CardEntityState.None));
+            parameters.Add(new DataParameter("@MessageType", DataType.Int, (int)MessageType.NotDefined));
+            parameters.Add(new DataParameter("@IdMessage", DataType.Int, 0));
             parameters.Add(new DataParameter("@DataApp", DataType.Date, UserContext.Current.DataApplicazione));
-            parameters.Add(new DataParameter("@Pk", DataType.Integer, pkValue));
+            parameters.Add(new DataParameter("@Pk", DataType.Int, pkValue));
 
             dataDB.ExecuteStoredProc(dtResult, spName, parameters);
 
@@ -209,11 +209,11 @@ namespace Pellarex.Anagrafiche
             DataTable dtResult = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Action", DataType.Integer, (int)CardEntityState.ReadItem));
-            parameters.Add(new DataParameter("@MessageType", DataType.Integer, (int)MessageType.NotDefined));
-            parameters.Add(new DataParameter("@IdMessage", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@Action", DataType.Int, (int)CardEntityState.None));
+            parameters.Add(new DataParameter("@MessageType", DataType.Int, (int)MessageType.NotDefined));
+            parameters.Add(new DataParameter("@IdMessage", DataType.Int, 0));
             parameters.Add(new DataParameter("@DataApp", DataType.Date, UserContext.Current.DataApplicazione));
-            parameters.Add(new DataParameter("@Pk", DataType.Integer, pkValue));
+            parameters.Add(new DataParameter("@Pk", DataType.Int, pkValue));
 
             dataDB.ExecuteStoredProc(dtResult, spName, parameters);
 
@@ -238,7 +238,7 @@ namespace Pellarex.Anagrafiche
 
             // Editing only warns. Any other state, such as a delete, turns the same finding into
             // an Error.
-            if (entityState == CardEntityState.EditingItem)
+            if (entityState == CardEntityState.Modified)
             {
                 messageType = MessageType.Warning;
             }
@@ -247,11 +247,11 @@ namespace Pellarex.Anagrafiche
                 messageType = MessageType.Error;
             }
 
-            parameters.Add(new DataParameter("@Action", DataType.Integer, (int)entityState));
-            parameters.Add(new DataParameter("@MessageType", DataType.Integer, (int)messageType));
-            parameters.Add(new DataParameter("@IdMessage", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@Action", DataType.Int, (int)entityState));
+            parameters.Add(new DataParameter("@MessageType", DataType.Int, (int)messageType));
+            parameters.Add(new DataParameter("@IdMessage", DataType.Int, 0));
             parameters.Add(new DataParameter("@DataApp", DataType.Date, UserContext.Current.DataApplicazione));
-            parameters.Add(new DataParameter("@Pk", DataType.Integer, pkValue));
+            parameters.Add(new DataParameter("@Pk", DataType.Int, pkValue));
 
             dataDB.ExecuteStoredProc(spName, parameters);
 
@@ -277,7 +277,7 @@ namespace Pellarex.Anagrafiche
             DataTable dtResult = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@idAnagrafica", DataType.Integer, idAnagrafica));
+            parameters.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
             parameters.Add(new DataParameter("@codConto", DataType.String, codConto));
 
             StringBuilder sb = new StringBuilder();
@@ -299,9 +299,9 @@ namespace Pellarex.Anagrafiche
             DataTable dtResult = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Action", DataType.Integer, (int)CardEntityState.DeleteItem));
-            parameters.Add(new DataParameter("@MessageType", DataType.Integer, (int)MessageType.Warning));
-            parameters.Add(new DataParameter("@IdMessage", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@Action", DataType.Int, (int)CardEntityState.Deleted));
+            parameters.Add(new DataParameter("@MessageType", DataType.Int, (int)MessageType.Warning));
+            parameters.Add(new DataParameter("@IdMessage", DataType.Int, 0));
             parameters.Add(new DataParameter("@DataApp", DataType.Date, UserContext.Current.DataApplicazione));
             parameters.Add(new DataParameter("@Pk", DataType.String, idAnagrafica));
 
@@ -315,9 +315,9 @@ namespace Pellarex.Anagrafiche
             DataTable dtResult = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Action", DataType.Integer, (int)CardEntityState.DeleteItem));
-            parameters.Add(new DataParameter("@MessageType", DataType.Integer, (int)MessageType.Warning));
-            parameters.Add(new DataParameter("@IdMessage", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@Action", DataType.Int, (int)CardEntityState.Deleted));
+            parameters.Add(new DataParameter("@MessageType", DataType.Int, (int)MessageType.Warning));
+            parameters.Add(new DataParameter("@IdMessage", DataType.Int, 0));
             parameters.Add(new DataParameter("@DataApp", DataType.Date, UserContext.Current.DataApplicazione));
             parameters.Add(new DataParameter("@Pk", DataType.String, codConto));
 
@@ -341,7 +341,7 @@ namespace Pellarex.Anagrafiche
             DataTable dtResult = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@idAnagrafica", DataType.Integer, idAnagrafica));
+            parameters.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
             parameters.Add(new DataParameter("@vecchioCodice", DataType.String, vecchioCodice));
 
             switch (tipoAnagrafica)
@@ -472,7 +472,7 @@ namespace Pellarex.Anagrafiche
             {
                 DataParameters parameters = new DataParameters();
 
-                parameters.Add(new DataParameter("IdCounter", DataType.Integer, idAnagrafica));
+                parameters.Add(new DataParameter("IdCounter", DataType.Int, idAnagrafica));
 
                 query = "UPDATE SysCounters SET IDCounter = @IdCounter WHERE  TableName = 'STDAnagrafiche'";
 
@@ -499,7 +499,7 @@ namespace Pellarex.Anagrafiche
             {
                 DataParameters parameters = new DataParameters();
 
-                parameters.Add(new DataParameter("IdCounter", DataType.Integer, idAnagrafica));
+                parameters.Add(new DataParameter("IdCounter", DataType.Int, idAnagrafica));
 
                 query = "UPDATE SysCounters SET IDCounter = @IdCounter WHERE  TableName = 'CRMAnagrafiche'";
 
@@ -522,7 +522,7 @@ namespace Pellarex.Anagrafiche
             DataParameters parameters = new DataParameters();
 
             parameters.Add(new DataParameter("TableName", DataType.String, "STDAnagrafiche"));
-            parameters.Add(new DataParameter("RetValue", DataType.Integer, newId, StoredProcedureDirection.Output));
+            parameters.Add(new DataParameter("RetValue", DataType.Int, newId, StoredProcedureDirection.Output));
 
             db.ExecuteStoredProc(dtResult, "SYSGetNextCounter", parameters);
 
@@ -556,7 +556,7 @@ namespace Pellarex.Anagrafiche
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("TableName", DataType.String, "CRMAnagrafiche"));
-            parameters.Add(new DataParameter("RetValue", DataType.Integer, newId, StoredProcedureDirection.Output));
+            parameters.Add(new DataParameter("RetValue", DataType.Int, newId, StoredProcedureDirection.Output));
             db.ExecuteStoredProc(dtResult, "SYSGetNextCounter", parameters);
             return (Int32)parameters["RetValue"].Value;
         }
@@ -605,8 +605,8 @@ namespace Pellarex.Anagrafiche
         {
             DataParameters dtParameters = new DataParameters();
 
-            dtParameters.Add(new DataParameter("@TipoAnagrafica", DataType.Integer, tipoAnagrafica));
-            dtParameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, pkValue));
+            dtParameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, tipoAnagrafica));
+            dtParameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, pkValue));
 
             db.ExecuteStoredProc("STDAnagrafiche_Delete", dtParameters);
         }
@@ -619,7 +619,7 @@ namespace Pellarex.Anagrafiche
             DataTable dtResult = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@idAnagrafica", DataType.Integer, idAnagrafica));
+            parameters.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
             parameters.Add(new DataParameter("@valoreCampoRicerca", DataType.String, valoreCampoRicerca));
 
             StringBuilder sb = new StringBuilder();
@@ -667,7 +667,7 @@ namespace Pellarex.Anagrafiche
             DataTable dtResult = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@idAnagrafica", DataType.Integer, idAnagrafica));
+            parameters.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
             parameters.Add(new DataParameter("@valoreCampoRicerca", DataType.String, valoreCampoRicerca));
 
             StringBuilder sb = new StringBuilder();
@@ -677,7 +677,7 @@ namespace Pellarex.Anagrafiche
             sb.Append("WHERE " + campoRicerca + " = @valoreCampoRicerca ");
             // For a new item nothing is excluded in either table, since its id is not yet the one
             // stored there.
-            if (entityState != CardEntityState.NewItem && tipoAnagrafica != TipoAnagrafica.LeadsAnagrafiche)
+            if (entityState != CardEntityState.Added && tipoAnagrafica != TipoAnagrafica.LeadsAnagrafiche)
             {
                 sb.Append("AND IdAnagrafica <> @idAnagrafica");
             }
@@ -689,7 +689,7 @@ namespace Pellarex.Anagrafiche
             sb.Append("SELECT IdAnagrafica, " + campoRicerca + " ");
             sb.Append("FROM CRMAnagrafiche ");
             sb.Append("WHERE " + campoRicerca + " = @valoreCampoRicerca ");
-            if (entityState != CardEntityState.NewItem && tipoAnagrafica == TipoAnagrafica.LeadsAnagrafiche)
+            if (entityState != CardEntityState.Added && tipoAnagrafica == TipoAnagrafica.LeadsAnagrafiche)
             {
                 sb.Append("AND IdAnagrafica <> @idAnagrafica");
             }
@@ -774,7 +774,7 @@ namespace Pellarex.Anagrafiche
             DataTable dtResult = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@idAnagrafica", DataType.Integer, idAnagrafica));
+            parameters.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
             parameters.Add(new DataParameter("@valoreCampoRicerca", DataType.String, valoreCampoRicerca));
 
             StringBuilder sb = new StringBuilder();
@@ -812,7 +812,7 @@ namespace Pellarex.Anagrafiche
 
             // Only editing excludes the supplier itself. In any other state every supplier holding
             // the depot counts, including this one if it is already saved.
-            if (entityState == CardEntityState.EditingItem)
+            if (entityState == CardEntityState.Modified)
             {
                 sb.Append("AND IdAnagrafica <> @idAnagrafica ");
 
@@ -844,7 +844,7 @@ namespace Pellarex.Anagrafiche
             parameters.Add(new DataParameter("@deposito", DataType.String, depositoContoTerzi));
 
             // Same rule as the subcontractor check, applied to the customers' CodDepContoTerzi.
-            if (entityState == CardEntityState.EditingItem)
+            if (entityState == CardEntityState.Modified)
             {
                 sb.Append("AND IdAnagrafica <> @idAnagrafica ");
 
@@ -891,7 +891,7 @@ namespace Pellarex.Anagrafiche
             MessageList ret = new MessageList();
             DataTable dtResult = new DataTable();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagrafica));
+            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
             StringBuilder idListiniSB = new StringBuilder();
             // The ids are sent as one comma-separated string: [3, 7, 12] becomes "3, 7, 12". An
             // empty list sends an empty string.
@@ -944,7 +944,7 @@ namespace Pellarex.Anagrafiche
             string query = "SELECT IdAnagrafica FROM CRMAnagrafiche WHERE IdAnagrafica = @idAnagrafica";
 
             DataTable dtResult = new DataTable();
-            db.ExecuteRead(dtResult, query, new DataParameter("@idAnagrafica", DataType.Integer, idAnagrafica));
+            db.ExecuteRead(dtResult, query, new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
             if (dtResult.Rows.Count > 0)
             {
                 return true;

@@ -437,24 +437,24 @@ namespace Pellarex.ProduzioneAvanzata
         {
             // The order list is limited to registered, not-closed orders only while a command is
             // being added. When editing an existing command the list is unfiltered.
-            if (this.Entity.EntityState == CardEntityState.Adding)
+            if (this.Entity.EntityState == CardEntityState.Added)
             {
-                arg.Filters.Add(new DataParameter("StatoOrdine", "StatoOrdine", "PRDDocTeste", DataType.Short, Operator.NotEqual, StatoChiusuraDocumento.Chiuso));
-                arg.Filters.Add(new DataParameter("Registrato", "Registrato", "PRDDocTeste", DataType.Short, Operator.Equal, true));
+                arg.Filters.Add(new DataParameter("StatoOrdine", "StatoOrdine", "PRDDocTeste", DataType.Int, Operator.NotEqual, StatoChiusuraDocumento.Chiuso));
+                arg.Filters.Add(new DataParameter("Registrato", "Registrato", "PRDDocTeste", DataType.Int, Operator.Equal, true));
             }
         }
 
         private void Fase_BrowserFilter(BrowserFilterArg arg)
         {
-            if (this.Entity.EntityState == CardEntityState.Adding)
+            if (this.Entity.EntityState == CardEntityState.Added)
             {
-                arg.Filters.Add(new DataParameter("Stato", "Stato", "PRDDocFasi", DataType.Short, Operator.NotEqual, StatoFaseProduzione.Chiusa));
+                arg.Filters.Add(new DataParameter("Stato", "Stato", "PRDDocFasi", DataType.Int, Operator.NotEqual, StatoFaseProduzione.Chiusa));
             }
 
             // Once an order is set, only its phases are listed.
             if (Entity.IdDocOrdineProduzione != 0)
             {
-                arg.Filters.Add(new DataParameter("Ordine", "Iddoc", "PRDDocFasi", DataType.Short, Operator.Equal, Entity.IdDocOrdineProduzione));
+                arg.Filters.Add(new DataParameter("Ordine", "Iddoc", "PRDDocFasi", DataType.Int, Operator.Equal, Entity.IdDocOrdineProduzione));
             }
         }
 

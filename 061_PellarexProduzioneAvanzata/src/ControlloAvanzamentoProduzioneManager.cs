@@ -656,7 +656,7 @@ namespace Pellarex.ProduzioneAvanzata
         {
             if (!String.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter(nameof(SottoCommessa.CodCommessa), nameof(SottoCommessa.CodCommessa), "ANAMatriceCommesse", DataType.Text, Operator.Equal, Entity.Commessa));
+                arg.Filters.Add(new DataParameter(nameof(SottoCommessa.CodCommessa), nameof(SottoCommessa.CodCommessa), "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -673,11 +673,11 @@ namespace Pellarex.ProduzioneAvanzata
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione ";
 
                 // Compares FineValidita with the application date taken from UserContext.
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
 
-            arg.Filters.Add(new DataParameter(nameof(AnagraficaArticoli.TipoArticoloProduzione), nameof(AnagraficaArticoli.TipoArticoloProduzione), "MAGAnagraficaArticoli", DataType.Enumeration, Operator.Equal, TipoArticoloProduzione.ProdottoFinito));
+            arg.Filters.Add(new DataParameter(nameof(AnagraficaArticoli.TipoArticoloProduzione), nameof(AnagraficaArticoli.TipoArticoloProduzione), "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.ProdottoFinito));
         }
 
         /// <summary>
@@ -688,7 +688,7 @@ namespace Pellarex.ProduzioneAvanzata
         {
             if (!String.IsNullOrWhiteSpace(Entity.ProdottoFinito))
             {
-                arg.Filters.Add(new DataParameter(nameof(DistintaTesta.CodDistinta), nameof(DistintaTesta.CodDistinta), "PRDDistintaTesta", DataType.Text, Operator.Equal, Entity.ProdottoFinito));
+                arg.Filters.Add(new DataParameter(nameof(DistintaTesta.CodDistinta), nameof(DistintaTesta.CodDistinta), "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ProdottoFinito));
             }
         }
 

@@ -148,11 +148,11 @@ namespace Pellarex.ProduzioneAvanzata
         private void AggiungiColonneCustom()
         {
             mCustomColumns = new List<TypeNewColumn>();
-            mCustomColumns.Add(new TypeNewColumn("TipoOutput", "Tipo Documento", DataType.Descrizione));
-            mCustomColumns.Add(new TypeNewColumn("TipoInput", "Tipo Input", DataType.Descrizione));
-            mCustomColumns.Add(new TypeNewColumn("DataDocumento", "Data Doc. Input", DataType.Data));
-            mCustomColumns.Add(new TypeNewColumn("NumeroDocumento", "Num. Doc. Input", DataType.Descrizione));
-            mCustomColumns.Add(new TypeNewColumn("RagioneSocialeOrigine", "Ragione Sociale", DataType.Descrizione));
+            mCustomColumns.Add(new TypeNewColumn("TipoOutput", "Tipo Documento", DataType.String));
+            mCustomColumns.Add(new TypeNewColumn("TipoInput", "Tipo Input", DataType.String));
+            mCustomColumns.Add(new TypeNewColumn("DataDocumento", "Data Doc. Input", DataType.Date));
+            mCustomColumns.Add(new TypeNewColumn("NumeroDocumento", "Num. Doc. Input", DataType.String));
+            mCustomColumns.Add(new TypeNewColumn("RagioneSocialeOrigine", "Ragione Sociale", DataType.String));
 
             ganttInterop.AddNewColumns(mCustomColumns);
         }
@@ -205,7 +205,7 @@ namespace Pellarex.ProduzioneAvanzata
             int newTaskID = ganttInterop.ExistTask(rigaFabbisognoSemilavorato.IdProposta);
             if (newTaskID == 0)
             {
-                var proposta = mRigheProposte.Where(a => a.IdProposta == rigaFabbisognoSemilavorato.IdProposta && a.IsSelected == TempTableColumnIsSelected.Selezionato).FirstOrDefault();
+                var proposta = mRigheProposte.Where(a => a.IdProposta == rigaFabbisognoSemilavorato.IdProposta && a.IsSelected == TempTableColumnIsSelected.Selected).FirstOrDefault();
                 if (proposta != null)
                 {
                     Task newTask = null;

@@ -28,7 +28,7 @@ namespace Pellarex.ProduzioneAvanzata
         public override void OnInit()
         {
             base.OnInit();
-            SelezioneFile.DialogType = DialogType.Save;
+            SelezioneFile.DialogType = DialogType.SaveFile;
             SelezioneFile.Filter = "File Project (*.mpp)|*.mpp";
         }
 

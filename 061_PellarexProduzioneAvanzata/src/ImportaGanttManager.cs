@@ -40,7 +40,7 @@ namespace Pellarex.ProduzioneAvanzata
 
             //Setto filtro e tipo di dialogo (apertura) del controllo di selezione file
             SelezioneFile.Filter = "File Project (*.mpp)|*.mpp";
-            SelezioneFile.DialogType = DialogType.Open;
+            SelezioneFile.DialogType = DialogType.OpenFile;
         }
 
         protected override void OnAction(string action)

@@ -165,7 +165,7 @@ namespace Pellarex.ProduzioneAvanzata
 
 			Esito.PositiveControlDescriptor.UserSelect = Esito_PositiveControlDescriptor_UserSelect;
 
-			SelezioneFile.DialogType = DialogType.SaveFileDialog;
+			SelezioneFile.DialogType = DialogType.SaveFile;
 			SelezioneFile.Filter = "File Project (*.mpp)|*.mpp";
 		}
 
@@ -700,8 +700,8 @@ namespace Pellarex.ProduzioneAvanzata
 					Entity.RigheProposteList.Clear();
 					foreach (RigaPropostaAnalisiFabbisogni r in importaGanttEntity.RigheProposte)
 					{
-						r.State = EntityState.Readed;
-						r.TempTableColumnState = TempTableColumnState.Changing;
+						r.State = EntityState.Unchanged;
+						r.TempTableColumnState = TempTableColumnState.Modified;
 						Entity.RigheProposteList.Add(r);
 					}
 				});
@@ -934,7 +934,7 @@ namespace Pellarex.ProduzioneAvanzata
 						}
 						else
 						{
-							r.IsSelected = TempTableColumnIsSelected.NonSelected;
+							r.IsSelected = TempTableColumnIsSelected.Unselected;
 						}
 						AggiornaIsSelectedLavorazioniEsterne(r);
 					}
@@ -1058,7 +1058,7 @@ namespace Pellarex.ProduzioneAvanzata
 						if (rigaProposta.IsPropostaGenerataDaLavorazioneEsterna)
 						{
 							RigaPropostaAnalisiFabbisogni rigaPropostaLink = Entity.RigheProposteList.Where(a => a.IdProposta == rigaProposta.IdPropostaLink).First();
-							if (rigaPropostaLink == null || (rigaPropostaLink.IsSelected != TempTableColumnIsSelected.NonSelected &&
+							if (rigaPropostaLink == null || (rigaPropostaLink.IsSelected != TempTableColumnIsSelected.Unselected &&
 								rigaPropostaLink.TipoProvenienza == TipoProvenienza.OrdiniProduzioneDaMPS &&
 								rigaPropostaLink.QuantitaProposta != 0))
 							{
@@ -1145,7 +1145,7 @@ namespace Pellarex.ProduzioneAvanzata
 					}
 					else
 					{
-						rigaProposta.IsSelected = TempTableColumnIsSelected.NonSelected;
+						rigaProposta.IsSelected = TempTableColumnIsSelected.Unselected;
 					}
 					// Linked proposals take the parent's quantity and recurse. A row linked to
 					// itself is excluded, otherwise it would match its own IdProposta and recurse
@@ -1163,7 +1163,7 @@ namespace Pellarex.ProduzioneAvanzata
 						}
 						else
 						{
-							r.IsSelected = TempTableColumnIsSelected.NonSelected;
+							r.IsSelected = TempTableColumnIsSelected.Unselected;
 						}
 						r.QuantitaProposta = rigaProposta.QuantitaProposta;
 						OnDataSlaveChanged_QuantitaProposta(r, oldQuantitaProposta);
@@ -1176,8 +1176,8 @@ namespace Pellarex.ProduzioneAvanzata
 		{
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa_OP))
 			{
-				arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, Entity.ArticoloDa_OP));
-				arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Enum, Operator.Equal, TipoDistintaBase.Distinta));
+				arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_OP));
+				arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Distinta));
 			}
 		}
 
@@ -1188,8 +1188,8 @@ namespace Pellarex.ProduzioneAvanzata
 			if (Entity.AbilitaGestioneDateValidita)
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.GratherEqual, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
 			}
 		}
 
@@ -1198,8 +1198,8 @@ namespace Pellarex.ProduzioneAvanzata
 			if (Entity.AbilitaGestioneDateValidita)
 			{
 				arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.GratherEqual, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
 			}
 		}
 
@@ -1210,7 +1210,7 @@ namespace Pellarex.ProduzioneAvanzata
 			// Sub-jobs are limited to the row's job when one is set. Otherwise all are listed.
 			if (!string.IsNullOrWhiteSpace(rigaProposta.Commessa))
 			{
-				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Text, Operator.Equal, rigaProposta.Commessa));
+				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, rigaProposta.Commessa));
 			}
 		}
 
@@ -1220,7 +1220,7 @@ namespace Pellarex.ProduzioneAvanzata
 
 			if (!string.IsNullOrWhiteSpace(rigaProposta.CentroDiCosto))
 			{
-				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.Text, Operator.Equal, rigaProposta.CentroDiCosto));
+				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, rigaProposta.CentroDiCosto));
 			}
 		}
 
@@ -1249,7 +1249,7 @@ namespace Pellarex.ProduzioneAvanzata
 			RigaSelezioneSottoScorta rigaSottoScorta = RigheSelezioneSottoScorta.CurrentItem as RigaSelezioneSottoScorta;
 
 			// filtro sulla distinta base
-			arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, rigaSottoScorta.Articolo));
+			arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, rigaSottoScorta.Articolo));
 		}
 
 		protected virtual void Esito_PositiveControlDescriptor_UserSelect(UserSelectArg arg)

@@ -97,7 +97,7 @@ namespace Pellarex.ProduzioneAvanzata
             switch (action)
             {
                 case "ImportProject":
-                    return this.Entity.EntityState != Pellarex.EstroAF.CardEntityState.Browsing;
+                    return this.Entity.EntityState != Pellarex.EstroAF.CardEntityState.None;
                 case "Insert":
                 case "Delete":
                     return false;

@@ -20,7 +20,7 @@ namespace Pellarex.Percipienti
       // TOP 1 suffices since only existence matters; the code is passed as a parameter.
       sb.Append("SELECT TOP 1 codCausale FROM PRCDatiParcelle WHERE CodCausale = @codCausale");
 
-      DataParameter param1 = new DataParameter("@codCausale", DataType.VarChar, codCausale);
+      DataParameter param1 = new DataParameter("@codCausale", DataType.String, codCausale);
       DataDB db = DataDBFactory.DBCreate();
 
       DataTable dt = new DataTable();

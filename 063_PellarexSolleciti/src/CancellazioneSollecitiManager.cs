@@ -100,11 +100,11 @@ namespace Pellarex.Solleciti
         {
             if (!DBHelper.IsNullDate(Entity.DallaDataSollecito))
             {
-                arg.Filters.Add(new DataParameter("DataInvio", CancellazioneSollecitiViewCommandColumnsStrings.DataInvio, null, DataType.DateTime, Operator.Ge, Entity.DallaDataSollecito));
+                arg.Filters.Add(new DataParameter("DataInvio", CancellazioneSollecitiViewCommandColumnsStrings.DataInvio, null, DataType.Date, Operator.GreatEqual, Entity.DallaDataSollecito));
             }
             if (!DBHelper.IsNullDate(Entity.AllaDataSollecito))
             {
-                arg.Filters.Add(new DataParameter("DataInvio2", CancellazioneSollecitiViewCommandColumnsStrings.DataInvio, null, DataType.DateTime, Operator.Le, Entity.AllaDataSollecito));
+                arg.Filters.Add(new DataParameter("DataInvio2", CancellazioneSollecitiViewCommandColumnsStrings.DataInvio, null, DataType.Date, Operator.LessEqual, Entity.AllaDataSollecito));
             }
         }
     }

@@ -385,8 +385,8 @@ namespace Pellarex.Solleciti
                                         "NonSollecitare",
                                         "NonSollecitare",
                                         "STDAnagraficaClienti",
-                                        DataType.Flag,
-                                        Operator.Ne,
+                                        DataType.Boolean,
+                                        Operator.NotEqual,
                                         true));
         }
     }

@@ -85,8 +85,8 @@ namespace Pellarex.Solleciti
             if (Entity.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.DateTime, Operator.Ge, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.DateTime, Operator.Eq, null));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -103,7 +103,7 @@ namespace Pellarex.Solleciti
             {
                 Template = StdReportNames.RptLetteraSollecito;
             }
-            arg.Filters.Add(new DataParameter(SysMailTemplateViewColumnsStrings.ItemName, "ItemName", StdViewNames.SysMailTemplateView, DataType.StringPK, Operator.Eq, Template));
+            arg.Filters.Add(new DataParameter(SysMailTemplateViewColumnsStrings.ItemName, "ItemName", StdViewNames.SysMailTemplateView, DataType.String, Operator.Equal, Template));
         }
     }
 }

@@ -401,7 +401,7 @@ namespace Pellarex.CRM
 
             DataParameters DParam = new DataParameters();
             // The code is passed as a parameter and is never concatenated into the SQL text.
-            DParam.Add(new DataParameter("@CodArt", DataType.CharVarying, Prodotto));
+            DParam.Add(new DataParameter("@CodArt", DataType.String, Prodotto));
 
             sqlQuery.Append("SELECT TipoArticolo ");
             sqlQuery.Append("FROM MagAnagraficaArticoli ");

@@ -342,7 +342,7 @@ namespace Pellarex.CRM
 		{
 			System.Text.StringBuilder lQuery = new System.Text.StringBuilder();
 			DataParameters parms = new DataParameters();
-			parms.Add(new DataParameter("@CodArt", DataType.Text, Prodotto));
+			parms.Add(new DataParameter("@CodArt", DataType.String, Prodotto));
 
 			lQuery.Append("SELECT TipoArticolo ");
 			lQuery.Append("FROM MagAnagraficaArticoli ");

@@ -50,7 +50,7 @@ namespace Pellarex.Distinte
             PrimaNotaContabileEntity primaNotaContabile = primaNotaEngine.ExecuteRead<PrimaNotaContabileEntity>(idPrimaNotaDaCancellare, false);
             // The entry is marked for deletion before the check, so validation and the later
             // update treat it as a removal.
-            primaNotaContabile.EntityState = CardEntityState.Deleting;
+            primaNotaContabile.EntityState = CardEntityState.Deleted;
             primaNotaContabile.DaCancellazioneDistinta = true;
             MessageList checks = new MessageList();
             primaNotaEngine.ExecuteCheckEntity(checks);

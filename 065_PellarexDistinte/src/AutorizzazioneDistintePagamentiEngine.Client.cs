@@ -160,7 +160,7 @@ namespace Pellarex.Distinte
                 db.ExecuteCommand(o.ToString());
             }
 
-            r.MessageList.Add(new MessageItem("Operazione eseguita con successo", -1, MessageType.INFORMATION));
+            r.MessageList.Add(new MessageItem("Operazione eseguita con successo", -1, MessageType.Info));
 
             return r;
         }
@@ -177,7 +177,7 @@ namespace Pellarex.Distinte
             // ticked, the warning blocks the action.
             if (this.GetDistinteSelezionate(db).Count == 0)
             {
-                messageList.Add(new MessageItem("Selezionare almeno una distinta da " + (action == "Autorizzazione" ? "autorizzare" : "disautorizzare"), -1, MessageType.WARNING));
+                messageList.Add(new MessageItem("Selezionare almeno una distinta da " + (action == "Autorizzazione" ? "autorizzare" : "disautorizzare"), -1, MessageType.Warning));
             }
         }
 
@@ -194,7 +194,7 @@ namespace Pellarex.Distinte
 
             // caricamento tabella temporanea per la lettura distinta
             TempTable1N t1N = base.CreateTempTable1N<RigaDistintaDaAutorizzare, RigaScadenzaDistinteRaggruppata>("DistinteDaAutorizzare", this.GetSqlReadDistinte(), dp, this.GetSqlReadLetturaRaggruppate(), dp,
-           new PropertyRelation("IdDistinta", "IdDistinta", DataType.NotDefined));
+           new PropertyRelation("IdDistinta", "IdDistinta", DataType.None));
 
             r.Data.Add(t1N);
 

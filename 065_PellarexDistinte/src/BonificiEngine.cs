@@ -83,7 +83,7 @@ namespace Pellarex.Distinte
             // and the range filters below are skipped.
             if (Entity.IdDistinta != 0)
             {
-                dataParams.Add(new DataParameter("@idDistinta", DataType.Integer, Entity.IdDistinta));
+                dataParams.Add(new DataParameter("@idDistinta", DataType.Int, Entity.IdDistinta));
                 db.ExecuteCommand("INSERT INTO " + bonifici.TableName + " (IdScadenza) VALUES (@idDistinta) ", dataParams);
             }
             else
@@ -128,7 +128,7 @@ namespace Pellarex.Distinte
                 // Grouping keeps one row per batch, so each id is inserted once.
                 sb.Append("GROUP BY COGDistinte.IdDistinta, COGDistinte.CodDivisa ");
 
-                dataParams.Add(new DataParameter("@tipoDistinta", DataType.Integer, TipologiaDocumento.DistintaBonifici));
+                dataParams.Add(new DataParameter("@tipoDistinta", DataType.Int, TipologiaDocumento.DistintaBonifici));
                 if (!DBHelper.IsNullDate(Entity.DataDistintaDa))
                 {
                     dataParams.Add(new DataParameter("@DataDistintaDa", DataType.Date, Entity.DataDistintaDa));
@@ -156,7 +156,7 @@ namespace Pellarex.Distinte
                     {
                         // The id parameter is added and removed on each pass so the collection
                         // never holds two @idDistinta entries.
-                        DataParameter parIdDist = new DataParameter("@idDistinta", DataType.Integer, DataTableHelper.GetField<int>(row, "IdDistinta"));
+                        DataParameter parIdDist = new DataParameter("@idDistinta", DataType.Int, DataTableHelper.GetField<int>(row, "IdDistinta"));
                         dataParams.Add(parIdDist);
 
                         sb.AppendFormat("INSERT INTO {0} ", bonifici.TableName);

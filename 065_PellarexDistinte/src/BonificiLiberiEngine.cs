@@ -104,7 +104,7 @@ namespace Pellarex.Distinte
             }
 
             // An id of -1 keeps the saved rows of real batches out of the new card's temp table.
-            DataParameters parameters = new DataParameters() { new DataParameter("IdBonifico", DataType.Integer, -1) };
+            DataParameters parameters = new DataParameters() { new DataParameter("IdBonifico", DataType.Int, -1) };
 
             Entity.RigheBonificiLiberi = CreateTempTable<RigaBonificiLiberi>("RigheBonificiLiberi", LeggiRigheBonificiLiberi(), parameters);
 
@@ -138,11 +138,11 @@ namespace Pellarex.Distinte
             // table.
             if (Entity.IdBonifico == 0)
             {
-                parameters.Add(new DataParameter("IdBonifico", DataType.Integer, -1));
+                parameters.Add(new DataParameter("IdBonifico", DataType.Int, -1));
             }
             else
             {
-                parameters.Add(new DataParameter("IdBonifico", DataType.Integer, Entity.IdBonifico));
+                parameters.Add(new DataParameter("IdBonifico", DataType.Int, Entity.IdBonifico));
             }
 
             Entity.RigheBonificiLiberi = CreateTempTable<RigaBonificiLiberi>("RigheBonificiLiberi", LeggiRigheBonificiLiberi(), parameters);
@@ -161,7 +161,7 @@ namespace Pellarex.Distinte
             base.PrepareUpdate();
 
             // Se è un item nuovo prendo il contatore altriemnti riprendo l'id del documento
-            if (Entity.EntityState == CardEntityState.Inserted)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 // Only new batches take a counter. Existing ones keep their id.
                 Entity.IdBonifico = GetNextCounter("COGBonificiLiberiTeste");
@@ -231,7 +231,7 @@ namespace Pellarex.Distinte
             DataParameters deleteParameters = new DataParameters
             {
                 new DataParameter("IdBonifico", DataType.String, Entity.IdBonifico),
-                new DataParameter("Stato", DataType.Integer, TempTableColumnState.Deleted)
+                new DataParameter("Stato", DataType.Int, TempTableColumnState.Deleted)
             };
 
             // The saved rows are replaced in full: all rows are deleted, then the live temp rows
@@ -243,9 +243,9 @@ namespace Pellarex.Distinte
                     db.ExecuteCommand(CancellaRigheBonifici(), deleteParameters);
                     break;
 
-                case CardEntityState.Inserted:
-                case CardEntityState.Browsable:
-                case CardEntityState.Loaded:
+                case CardEntityState.Added:
+                case CardEntityState.None:
+                case CardEntityState.None:
                     db.ExecuteCommand(CancellaRigheBonifici(), deleteParameters);
                     db.ExecuteCommand(SalvaRigheBonifici(), deleteParameters);
                     break;
@@ -293,7 +293,7 @@ namespace Pellarex.Distinte
                                WHERE R.idPRimaNota = @idPrimaNota ",
             mDistintaEntity.RigheScadenzeMS.Slave.TableName);
 
-            db.ExecuteCommand(sb.ToString(), new DataParameter("@idPrimaNota", DataType.Integer, Entity.IdPNGenerata));
+            db.ExecuteCommand(sb.ToString(), new DataParameter("@idPrimaNota", DataType.Int, Entity.IdPNGenerata));
         }
 
         /// <summary>
@@ -305,7 +305,7 @@ namespace Pellarex.Distinte
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdBonifico", DataType.Integer, Entity.IdBonifico));
+            parameters.Add(new DataParameter("IdBonifico", DataType.Int, Entity.IdBonifico));
 
 
             // Has no WHERE, so every row in the temp table is stamped. It must run before the
@@ -408,26 +408,26 @@ namespace Pellarex.Distinte
         private void AggiungiRigheSlave(RigaScadenza riga, DataDB db)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@idAnagrafica", DataType.Integer, riga.IdAnagrafica));
-            parameters.Add(new DataParameter("@tipoAnagrafica", DataType.Integer, riga.TipoAnagrafica));
-            parameters.Add(new DataParameter("@importoDare", DataType.Money, riga.ImportoDare));
-            parameters.Add(new DataParameter("@importoDareVB", DataType.Money, riga.ImportoDareVB));
-            parameters.Add(new DataParameter("@importoAvere", DataType.Money, riga.ImportoAvere));
-            parameters.Add(new DataParameter("@importoAvereVB", DataType.Money, riga.ImportoAvereVB));
+            parameters.Add(new DataParameter("@idAnagrafica", DataType.Int, riga.IdAnagrafica));
+            parameters.Add(new DataParameter("@tipoAnagrafica", DataType.Int, riga.TipoAnagrafica));
+            parameters.Add(new DataParameter("@importoDare", DataType.Decimal, riga.ImportoDare));
+            parameters.Add(new DataParameter("@importoDareVB", DataType.Decimal, riga.ImportoDareVB));
+            parameters.Add(new DataParameter("@importoAvere", DataType.Decimal, riga.ImportoAvere));
+            parameters.Add(new DataParameter("@importoAvereVB", DataType.Decimal, riga.ImportoAvereVB));
             parameters.Add(new DataParameter("@dataScadenza", DataType.Date, riga.DataScadenza));
             parameters.Add(new DataParameter("@partita", DataType.String, riga.Partita));
             parameters.Add(new DataParameter("@numeroDocumento", DataType.String, riga.NumeroDocumento));
             parameters.Add(new DataParameter("@dataDocumento", DataType.Date, riga.DataDocumento));
-            parameters.Add(new DataParameter("@idScadenza", DataType.Integer, riga.IdScadenza));
-            parameters.Add(new DataParameter("@nrRata", DataType.Integer, riga.NumeroRata));
-            parameters.Add(new DataParameter("@idTipologiaPagamento", DataType.Integer, Entity.TipologiaPagamento));
-            parameters.Add(new DataParameter("@idBancaDitta", DataType.Integer, Entity.IdBancaDitta));
-            parameters.Add(new DataParameter("@idBancaCF", DataType.Integer, riga.BancaCliente));
-            parameters.Add(new DataParameter("@tipoDocumento", DataType.Integer, riga.TipoDocumento));
+            parameters.Add(new DataParameter("@idScadenza", DataType.Int, riga.IdScadenza));
+            parameters.Add(new DataParameter("@nrRata", DataType.Int, riga.NumeroRata));
+            parameters.Add(new DataParameter("@idTipologiaPagamento", DataType.Int, Entity.TipologiaPagamento));
+            parameters.Add(new DataParameter("@idBancaDitta", DataType.Int, Entity.IdBancaDitta));
+            parameters.Add(new DataParameter("@idBancaCF", DataType.Int, riga.BancaCliente));
+            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, riga.TipoDocumento));
             parameters.Add(new DataParameter("@divisa", DataType.String, riga.Divisa));
             parameters.Add(new DataParameter("@conto", DataType.String, riga.CodiceContoRigaContabile));
-            parameters.Add(new DataParameter("@tipoDocOriginale", DataType.Integer, riga.TipoDocumentoOriginale));
-            parameters.Add(new DataParameter("@statoAutorizzazioneScadenze", DataType.Integer, riga.StatoAutorizzScad));
+            parameters.Add(new DataParameter("@tipoDocOriginale", DataType.Int, riga.TipoDocumentoOriginale));
+            parameters.Add(new DataParameter("@statoAutorizzazioneScadenze", DataType.Int, riga.StatoAutorizzScad));
 
             string sqlQuery = string.Format(
                 @"INSERT INTO {0} (IdAnagrafica, TipoAnagrafica,  ImportoDare, ImportoAvere, ImportoDareVB, ImportoAvereVB, ImportoChiusura, ImportoIncassatoPagato, SaldoNetto, DataScadenza, Partita, 
@@ -504,7 +504,7 @@ namespace Pellarex.Distinte
 
         private void CreaTestaDistinta()
         {
-            mDistintaEntity.State = EntityState.Inserted;
+            mDistintaEntity.State = EntityState.Added;
             mDistintaEntity.DataDistinta = Entity.DataOperativa;
             mDistintaEntity.BancaDitta = Entity.IdBancaDitta;
             mDistintaEntity.Divisa = Entity.Divisa;
@@ -553,7 +553,7 @@ namespace Pellarex.Distinte
                     INNER JOIN {0} T 
                     ON COGScadenze.LinkApertura = T.IdScadenza AND CogScadenze.RataApertura = T.NrRata ",
             mDistintaEntity.RigheScadenzeMS.Slave.TableName);
-            db.ExecuteCommand(query, new DataParameter("@IdDistinta", DataType.Integer, mDistintaEntity.IdDistinta));
+            db.ExecuteCommand(query, new DataParameter("@IdDistinta", DataType.Int, mDistintaEntity.IdDistinta));
         }
 
         private void AggiornaStato()

@@ -100,17 +100,17 @@ namespace Pellarex.Distinte
             parameters.Add(new DataParameter("@CodCausale", DataType.String, primaNota.CausaleContabile));
             // The parameter is named @CodSezionale but fills the SezionaleIva column.
             parameters.Add(new DataParameter("@CodSezionale", DataType.String, primaNota.SezionaleIva));
-            parameters.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, primaNota.DataRegistrazione));
-            parameters.Add(new DataParameter("@DataDocumento", DataType.DateTime, primaNota.DataDocumento));
+            parameters.Add(new DataParameter("@DataRegistrazione", DataType.Date, primaNota.DataRegistrazione));
+            parameters.Add(new DataParameter("@DataDocumento", DataType.Date, primaNota.DataDocumento));
             parameters.Add(new DataParameter("@Riferimento", DataType.String, primaNota.Riferimento));
             parameters.Add(new DataParameter("@Partita", DataType.String, primaNota.Partita));
             parameters.Add(new DataParameter("@IdPrimaNota", DataType.Int, primaNota.IdPrimaNota));
             parameters.Add(new DataParameter("@Protocollo", DataType.String, primaNota.Protocollo));
             parameters.Add(new DataParameter("@IdDistinta", DataType.Int, idDistinta));
             parameters.Add(new DataParameter("@Commento", DataType.String, primaNota.Commento));
-            parameters.Add(new DataParameter("@Infragruppo", DataType.Bool, primaNota.Infragruppo));
+            parameters.Add(new DataParameter("@Infragruppo", DataType.Boolean, primaNota.Infragruppo));
             parameters.Add(new DataParameter("@NumeroDistinta", DataType.String, numeroDistinta));
-            parameters.Add(new DataParameter("@DataPresentazione", DataType.DateTime, dataPresentazione));
+            parameters.Add(new DataParameter("@DataPresentazione", DataType.Date, dataPresentazione));
 
             StringBuilder builder = new StringBuilder();
 
@@ -440,7 +440,7 @@ namespace Pellarex.Distinte
             }
 
             RigaScadenza rigaScadenzeApertura = rigaScadenza.Clone() as RigaScadenza;
-            rigaScadenzeApertura.State = EntityState.Saved;
+            rigaScadenzeApertura.State = EntityState.Unchanged;
             rigaScadenzeApertura.TipoRata = TipoRata.Normale; // Rendo riapribile la partita
 
             ParametriAziendaContabili parametri = AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor);
@@ -1108,13 +1108,13 @@ namespace Pellarex.Distinte
             switch (this.Entity.CurrentState)
             {
                 case "Selezione":
-                    if (operation == WizardOperation.Next || operation == WizardOperation.Last)
+                    if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
                     {
                         ControllaSelezionati(messageList);
                     }
                     break;
                 case "Simulazione":
-                    if (operation == WizardOperation.Next || operation == WizardOperation.Last)
+                    if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
                     {
                         this.ControllaDati(messageList);
                     }

@@ -32,13 +32,13 @@ namespace Pellarex.Distinte
 			DataParameters parameters = new DataParameters();
 			parameters.Add("@CodCausale", DataType.String, primaNota.CausaleContabile);
 			parameters.Add("@CodSezionale", DataType.String, primaNota.SezionaleIva);
-			parameters.Add("@DataRegistrazione", DataType.DateTime, primaNota.DataRegistrazione);
-			parameters.Add("@DataDocumento", DataType.DateTime, primaNota.DataDocumento);
+			parameters.Add("@DataRegistrazione", DataType.Date, primaNota.DataRegistrazione);
+			parameters.Add("@DataDocumento", DataType.Date, primaNota.DataDocumento);
 			parameters.Add("@Riferimento", DataType.String, primaNota.Riferimento);
 			parameters.Add("@Partita", DataType.String, primaNota.Partita);
-			parameters.Add("@IdPrimaNota", DataType.Int32, primaNota.IdPrimaNota);
+			parameters.Add("@IdPrimaNota", DataType.Int, primaNota.IdPrimaNota);
 			parameters.Add("@Protocollo", DataType.String, primaNota.Protocollo);
-			parameters.Add("@IdDistinta", DataType.Int32, idDistinta);
+			parameters.Add("@IdDistinta", DataType.Int, idDistinta);
 			parameters.Add("@Commento", DataType.String, primaNota.Commento);
 			parameters.Add("@Infragruppo", DataType.Boolean, primaNota.Infragruppo);
 
@@ -102,10 +102,10 @@ namespace Pellarex.Distinte
 				this.CheckProvenienzaContabilizzazione(distinta2);
 
 				DataParameters parameters = new DataParameters();
-				parameters.Add("@idDistinta", DataType.Int32, distinta2.IdDistinta);
+				parameters.Add("@idDistinta", DataType.Int, distinta2.IdDistinta);
 				// SqlScadenze filters on StatoEffetto <> this value. Recalled instalments are
 				// therefore left out of both the entry rows and the total.
-				parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Richiamato);
+				parameters.Add("@StatoEffetto", DataType.Int, StatoEffetto.Richiamato);
 
 				DataTable dtScadenzeDistinta = new DataTable();
 				string sqlScadenze = this.SqlScadenze(false).ToString();
@@ -299,15 +299,15 @@ namespace Pellarex.Distinte
 				DataTable dtScadenze = new DataTable();
 
 				DataParameters parameters = new DataParameters();
-				parameters.Add("@idBanca", DataType.Int32, riga.GetField<int>("IdBanca"));
-				parameters.Add("@tipoPresentazione", DataType.Int32, riga.GetField<short>("TipoPresentazione"));
-				parameters.Add("@statoDistinta", DataType.Int32, riga.GetField<short>("StatoDistinta"));
-				parameters.Add("@TipoSelezione", DataType.Int32, TempTableColumnIsSelected.NotSelected);
-				parameters.Add("@idDistinta", DataType.Int32, riga.GetField<int>("IdDistinta"));
+				parameters.Add("@idBanca", DataType.Int, riga.GetField<int>("IdBanca"));
+				parameters.Add("@tipoPresentazione", DataType.Int, riga.GetField<short>("TipoPresentazione"));
+				parameters.Add("@statoDistinta", DataType.Int, riga.GetField<short>("StatoDistinta"));
+				parameters.Add("@TipoSelezione", DataType.Int, TempTableColumnIsSelected.Unselected);
+				parameters.Add("@idDistinta", DataType.Int, riga.GetField<int>("IdDistinta"));
 
 				if (this.Entity.TipoOperazione == TipoOperazione.Insoluti)
 				{
-					parameters.Add("@statoEffetto", DataType.Int32, riga.GetField<short>("StatoEffetto"));
+					parameters.Add("@statoEffetto", DataType.Int, riga.GetField<short>("StatoEffetto"));
 				}
 
 				db.ExecuteRead(dtScadenze, this.sqlScadenzeSelezionate(riga, false), parameters);
@@ -648,23 +648,23 @@ namespace Pellarex.Distinte
 			sb.Append("AND TipoRata = 0 ");
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add("@idDistinta", DataType.Int32, idDistinta);
-			parameters.Add("@tipologiaPagamento", DataType.Int32, (short)TipologiaPagamento.Effetto);
-			parameters.Add("@bancaDitta", DataType.Int32, idBancaDitta);
+			parameters.Add("@idDistinta", DataType.Int, idDistinta);
+			parameters.Add("@tipologiaPagamento", DataType.Int, (short)TipologiaPagamento.Effetto);
+			parameters.Add("@bancaDitta", DataType.Int, idBancaDitta);
 
 			if (tipoPresentazione == TipoAccreditoEffetti.EffettiSbf)
 			{
-				parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Emesso);
+				parameters.Add("@StatoEffetto", DataType.Int, StatoEffetto.Emesso);
 			}
 
 			else if (mConsentiSpese)
 			{
-				parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Pagato); ;
+				parameters.Add("@StatoEffetto", DataType.Int, StatoEffetto.Pagato); ;
 			}
 
 			else
 			{
-				parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Emesso);
+				parameters.Add("@StatoEffetto", DataType.Int, StatoEffetto.Emesso);
 
 			}
 
@@ -693,12 +693,12 @@ namespace Pellarex.Distinte
 			if (isDistinta)
 			{
 				sqlScadenze.Append("WHERE COGScadenze.IdDistinta = @idDistinta");
-				parameters.Add("@idDistinta", DataType.Int32, id);
+				parameters.Add("@idDistinta", DataType.Int, id);
 			}
 			else
 			{
 				sqlScadenze.Append("WHERE COGScadenze.IdScadenza = @idScadenza");
-				parameters.Add("@idScadenza", DataType.Int32, id);
+				parameters.Add("@idScadenza", DataType.Int, id);
 			}
 
 			db.ExecuteCommand(sqlScadenze.ToString(), parameters);
@@ -717,11 +717,11 @@ namespace Pellarex.Distinte
 			sb.Append("AND TipoRata = 0 ");
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add("@IdDistinta", DataType.Int32, idDistinta);
+			parameters.Add("@IdDistinta", DataType.Int, idDistinta);
 
 			sb.Append("AND StatoEffetto <>  4");
 
-			parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Pagato);
+			parameters.Add("@StatoEffetto", DataType.Int, StatoEffetto.Pagato);
 
 			db.ExecuteCommand(sb.ToString(), parameters);
 
@@ -743,24 +743,24 @@ namespace Pellarex.Distinte
 			strSql.Append("WHERE SS.IsSelected = @Selezionate ");
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add("@Selezionate", DataType.Int32, TempTableColumnIsSelected.Selected);
+			parameters.Add("@Selezionate", DataType.Int, TempTableColumnIsSelected.Selected);
 
 			switch (this.Entity.TipoOperazione)
 			{
 				case TipoOperazione.RichiamoEffetti:
 					{
-						parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Richiamato);
+						parameters.Add("@StatoEffetto", DataType.Int, StatoEffetto.Richiamato);
 						break;
 					}
 
 				case TipoOperazione.IncassoEffetti:
 					{
-						parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Pagato);
+						parameters.Add("@StatoEffetto", DataType.Int, StatoEffetto.Pagato);
 						break;
 					}
 				case TipoOperazione.Insoluti:
 					{
-						parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Insoluto);
+						parameters.Add("@StatoEffetto", DataType.Int, StatoEffetto.Insoluto);
 						break;
 					}
 			}
@@ -1909,7 +1909,7 @@ namespace Pellarex.Distinte
 				this.DropTempTable(Entity.EsitoNegativo.Slave);
 			}
 
-			PropertyRelation relation = new PropertyRelation("IdDistinta", "IdDistinta", DataType.Int32);
+			PropertyRelation relation = new PropertyRelation("IdDistinta", "IdDistinta", DataType.Int);
 			TempTable tbl = this.CreateTempTable<RigaEsitoPositivoContabilizzazioneEffetti>("Contabilizzate", this.GetSqlPrimeNoteContabilizzate());
 			TempTable1N tblEsitoNegativo = this.CreateTempTable1N<RigaEsitoPositivoContabilizzazioneEffetti, RigaErrori>("EsitoNegativo", this.GetSqlPrimeNoteContabilizzate(),
 																	   this.GetSqlErrori(), relation);
@@ -1986,7 +1986,7 @@ namespace Pellarex.Distinte
 			DataDB db = DataDBFactory.DBCreate();
 
 			// Only batches with no bill rows are returned, so any row found means an error.
-			string sql = string.Format("SELECT TOP 1 NumeroEffetti FROM {0} WHERE NumeroEffetti = 0 AND IsSelected <> {1}", Entity.DocumentiDaContabilizzare.TableName, (short)TempTableColumnIsSelected.NotSelected);
+			string sql = string.Format("SELECT TOP 1 NumeroEffetti FROM {0} WHERE NumeroEffetti = 0 AND IsSelected <> {1}", Entity.DocumentiDaContabilizzare.TableName, (short)TempTableColumnIsSelected.Unselected);
 
 			DataTable dataTable = new DataTable();
 
@@ -2162,7 +2162,7 @@ namespace Pellarex.Distinte
 			sb.AppendFormat("FROM {0} ", Entity.DocumentiDaContabilizzare.TableName);
 			sb.AppendFormat("LEFT JOIN STDBancheDitta ON {0}.IdBancaDitta = STDBancheDitta.IdBanca ", Entity.DocumentiDaContabilizzare.TableName);
 			sb.Append("LEFT JOIN STDPianoDeiConti ON STDBancheDitta.CodContoSpese = STDPianoDeiConti.CodConto ");
-			sb.AppendFormat("WHERE IsSelected <> {0} ", (short)TempTableColumnIsSelected.NotSelected);
+			sb.AppendFormat("WHERE IsSelected <> {0} ", (short)TempTableColumnIsSelected.Unselected);
 			// These operations sum the instalments into one head per batch, state and presentation
 			// type. A batch can yield several heads, one per instalment state.
 			if (Entity.TipoOperazione == TipoOperazione.RichiamoEffetti || Entity.TipoOperazione == TipoOperazione.IncassoEffetti || Entity.TipoOperazione == TipoOperazione.Insoluti)
@@ -2185,10 +2185,10 @@ namespace Pellarex.Distinte
 			if (this.Entity.PrimeNoteDaContabilizzare != null)
 				this.DropTempTable(this.Entity.PrimeNoteDaContabilizzare);
 
-			pars.Add("@DataRegistrazione", DataType.DateTime, this.Entity.DataRegistrazione);
-			pars.Add("@DataDocumento", DataType.DateTime, this.Entity.DataDocumento);
-			pars.Add("@DataCompetenza", DataType.DateTime, this.Entity.DataCompetenza);
-			pars.Add("@DataPresentazione", DataType.DateTime, this.Entity.DataPresentazione);
+			pars.Add("@DataRegistrazione", DataType.Date, this.Entity.DataRegistrazione);
+			pars.Add("@DataDocumento", DataType.Date, this.Entity.DataDocumento);
+			pars.Add("@DataCompetenza", DataType.Date, this.Entity.DataCompetenza);
+			pars.Add("@DataPresentazione", DataType.Date, this.Entity.DataPresentazione);
 			pars.Add("@CausaleContabile", DataType.String, this.Entity.CausaleContabile);
 			pars.Add("@SezionaleContabile", DataType.String, this.Entity.SezionaleContabile);
 
@@ -2206,7 +2206,7 @@ namespace Pellarex.Distinte
 				{
 					pars.Add("@Commento", DataType.String, new TextItem("Accettazione ", -1).ToString());
 					pars.Add("@CommentoSpese", DataType.String, new TextItem("Addebito spese presentazione effetti ", -1).ToString());
-					pars.Add("StatoEffetto", DataType.Int32, StatoEffetto.Richiamato);
+					pars.Add("StatoEffetto", DataType.Int, StatoEffetto.Richiamato);
 					break;
 				}
 				case TipoOperazione.RichiamoEffetti:
@@ -2249,7 +2249,7 @@ namespace Pellarex.Distinte
 		protected override void ControllaSelezionati(MessageList messageList)
 		{
 			DataDB db = DataDBFactory.DBCreate();
-			string sql = string.Format("SELECT COUNT(*) FROM {0} WHERE IsSelected <> {1} ", Entity.DocumentiDaContabilizzare.TableName, (short)TempTableColumnIsSelected.NotSelected);
+			string sql = string.Format("SELECT COUNT(*) FROM {0} WHERE IsSelected <> {1} ", Entity.DocumentiDaContabilizzare.TableName, (short)TempTableColumnIsSelected.Unselected);
 
 			// Stops at once when nothing is selected, so the per-operation checks never run on an
 			// empty selection.
@@ -2349,7 +2349,7 @@ namespace Pellarex.Distinte
 		private string GetSqlDistinteDaContabilizzare()
 		{
 			DataParameters parameters = new DataParameters();
-			parameters.Add("@DataDistinta", DataType.DateTime, UserContext.Current.DataApplicazione);
+			parameters.Add("@DataDistinta", DataType.Date, UserContext.Current.DataApplicazione);
 			parameters.Add("@InternalCall", DataType.Boolean, false);
 
 			TempTable tbl = this.CreateTempTableSP<RighePortafoglioEffetti>("Righe",
@@ -2623,20 +2623,20 @@ namespace Pellarex.Distinte
 			List<String> lisNumDist = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(this.Entity.DalNumeroDistinta,
 									  this.Entity.AlNumeroDistinta, (int)this.Entity.GetStringLenFromAttribute("DalNumeroDistinta"), true, "COGDistinte", "NumeroDistinta");
 
-			pars.Add("@TipoOperazione", DataType.Int32, Entity.TipoOperazione);
-			pars.Add("@DallaDataDistinta", DataType.DateTime, Entity.DallaDataDistinta);
-			pars.Add("@AllaDataDistinta", DataType.DateTime, Entity.AllaDataDistinta);
+			pars.Add("@TipoOperazione", DataType.Int, Entity.TipoOperazione);
+			pars.Add("@DallaDataDistinta", DataType.Date, Entity.DallaDataDistinta);
+			pars.Add("@AllaDataDistinta", DataType.Date, Entity.AllaDataDistinta);
 			pars.Add("@DalNumeroDistinta", DataType.String, lisNumDist[0]);
 			pars.Add("@AlNumeroDistinta", DataType.String, lisNumDist[1]);
-			pars.Add("@BancaDitta", DataType.Int32, Entity.BancaDitta);
-			pars.Add("@TipoPresentazione", DataType.Int32, Entity.TipoPresentazione);
-			pars.Add("@DallaDataPresentazione", DataType.DateTime, Entity.DallaDataPresentazione);
-			pars.Add("@AllaDataPresentazione", DataType.DateTime, Entity.AllaDataPresentazione);
-			pars.Add("@StatoEffetto", DataType.Int32, Entity.StatoEffetto);
-			pars.Add("@DallaDataScadenza", DataType.DateTime, Entity.DallaDataScadenza);
-			pars.Add("@AllaDataScadenza", DataType.DateTime, Entity.AllaDataScadenza);
-			pars.Add("@IdAnagrafica", DataType.Int32, Entity.IdAnagrafica);
-			pars.Add("@DataApplicazione", DataType.DateTime, UserContext.Current.DataApplicazione);
+			pars.Add("@BancaDitta", DataType.Int, Entity.BancaDitta);
+			pars.Add("@TipoPresentazione", DataType.Int, Entity.TipoPresentazione);
+			pars.Add("@DallaDataPresentazione", DataType.Date, Entity.DallaDataPresentazione);
+			pars.Add("@AllaDataPresentazione", DataType.Date, Entity.AllaDataPresentazione);
+			pars.Add("@StatoEffetto", DataType.Int, Entity.StatoEffetto);
+			pars.Add("@DallaDataScadenza", DataType.Date, Entity.DallaDataScadenza);
+			pars.Add("@AllaDataScadenza", DataType.Date, Entity.AllaDataScadenza);
+			pars.Add("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica);
+			pars.Add("@DataApplicazione", DataType.Date, UserContext.Current.DataApplicazione);
 
 			TempTable tbl = CreateTempTable<RigaTemporaneoDistinteEffettiDaContabilizzare>("DocumentiDaContabilizzare",
 							GetSqlDocumentiDaContabilizzare(), pars);

@@ -53,8 +53,8 @@ namespace Pellarex.Distinte
             DataTable dt = new DataTable();
             StringBuilder sqlVar = new StringBuilder();
             DataParameters parVar = new DataParameters();
-            parVar.Add(new DataParameter("@idDistinta", DataType.Integer, idDistinta));
-            parVar.Add(new DataParameter("@idAnagrafica", DataType.Integer, idAnagrafica));
+            parVar.Add(new DataParameter("@idDistinta", DataType.Int, idDistinta));
+            parVar.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
 
             // There is no GROUP BY, so the query returns a single row even when nothing matches,
             // and then both sums are NULL.

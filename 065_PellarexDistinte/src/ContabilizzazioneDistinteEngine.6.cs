@@ -168,7 +168,7 @@ namespace Pellarex.Distinte
 		{
 			// Each closure is marked new and renumbered from the shared counter, replacing the
 			// number it was read with.
-			rigaScadenza.State = EntityState.New;
+			rigaScadenza.State = EntityState.Added;
 			rigaScadenza.NumeroRata = nrRiga++;
 			rigaScadenza.TipoDocumento = tipoDocumento;
 			CreaScadenzaUnaRigaPerClienteOPartita(rigaScadenza, primaNota, cambio, rigaContabile, tipo);

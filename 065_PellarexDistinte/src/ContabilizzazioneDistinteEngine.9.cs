@@ -304,8 +304,8 @@ namespace Pellarex.Distinte
             var parameters = new DataParameters();
             parameters.Add(new DataParameter("@idDoc", DataType.Int, idDistinta));
             parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, tipo));
-            parameters.Add(new DataParameter("@infragruppo", DataType.Bool, infragruppo));
-            parameters.Add(new DataParameter("@UnSelected", DataType.Int, TempTableColumnIsSelected.UnSelected));
+            parameters.Add(new DataParameter("@infragruppo", DataType.Boolean, infragruppo));
+            parameters.Add(new DataParameter("@UnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
 
             var deleteSb = new StringBuilder();
             if (LicenseHelper.IsEnabled(ModuliGestionali.COG))

@@ -93,7 +93,7 @@ namespace Pellarex.Distinte
             DataParameters dpPrimanota = new DataParameters(
                 new DataParameter("@idDistinta", DataType.Int, distintaDaContabilizzare.IdDistinta));
 
-            dpPrimanota.Add(new DataParameter("@UnSelected", DataType.Int, TempTableColumnIsSelected.No));
+            dpPrimanota.Add(new DataParameter("@UnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
             dpPrimanota.Add(new DataParameter("@soggettoInfragruppo", DataType.Boolean, primaNotaDaContabilizzare.Infragruppo));
             dpPrimanota.Add(new DataParameter("@divisaBase", DataType.String, CurrentUserContext.DivisaBase(UserContext.Current)));
 

@@ -113,7 +113,7 @@ namespace Pellarex.Distinte
                     if (distinta.ImportoEffettiAttesaEsitoVB == 0)
                         distinta.StatoDistinta = TipologieDistinte.Confermata;
 
-                    distinta.EntityState = CardEntityState.Modify;    
+                    distinta.EntityState = CardEntityState.Modified;    
                     MessageList messageConferma = distintaEngine.ExecuteCheckEntity();
 
                     if (distinta.IsValidated)
@@ -397,7 +397,7 @@ namespace Pellarex.Distinte
                             LEFT JOIN COGDistinte D ON D.idPrimanota = S.Iddoc 
                             WHERE S.tiporata = 0  AND D.IdDistinta = {0} 
                             AND IdAnagrafica = {1} AND Partita = @Partita ", idDistinta, idAnagrafica);
-            foreach (var scad in db.ExecuteRead<List<RigaScadenza>>(query, new DataParameter("@Partita", DataType.Text, partita)))
+            foreach (var scad in db.ExecuteRead<List<RigaScadenza>>(query, new DataParameter("@Partita", DataType.String, partita)))
             {
                 var riga = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
                 CreaRigaChiusuraPortafoglioCliente(riga, primaNota, scad.ImportoDare, scad.IdAnagrafica, contoPortafoglio,
@@ -418,7 +418,7 @@ namespace Pellarex.Distinte
         {
             rigaContabile.TipoScadenzaCollegata = TipoRata.Apertura;
             RigaScadenza scadenzaApertura = new RigaScadenza();
-            scadenzaApertura.State = EntityState.New;
+            scadenzaApertura.State = EntityState.Added;
             scadenzaApertura.TipoRata = TipoRata.Apertura;
             scadenzaApertura.TipologiaPagamento = 5;
             scadenzaApertura.BancaDitta = bancaDitta;
@@ -640,11 +640,11 @@ namespace Pellarex.Distinte
                 new DataParameter("@DataDocumento", DataType.Date, Entity.DataDocumento),
                 new DataParameter("@DataCompetenza", DataType.Date, Entity.DataCompetenza),
                 new DataParameter("@DataPresentazione", DataType.Date, DBHelper.NullDateValue),
-                new DataParameter("@CausaleContabile", DataType.Text, Entity.CausaleContabile),
-                new DataParameter("@SezionaleContabile", DataType.Text, Entity.SezionaleContabile),
+                new DataParameter("@CausaleContabile", DataType.String, Entity.CausaleContabile),
+                new DataParameter("@SezionaleContabile", DataType.String, Entity.SezionaleContabile),
                 new DataParameter("@WarningBloccanti", DataType.Boolean, Entity.WarningBloccanti),
-                new DataParameter("@Commento", DataType.Text, new TextItem("Insoluto effetti ", -1).ToString()),
-                new DataParameter("@CommentoSpese", DataType.Text, new TextItem("Addebito spese insoluto effetti ", -1).ToString())
+                new DataParameter("@Commento", DataType.String, new TextItem("Insoluto effetti ", -1).ToString()),
+                new DataParameter("@CommentoSpese", DataType.String, new TextItem("Addebito spese insoluto effetti ", -1).ToString())
                 };
             TempTable scadenzeDaEmettere = CreateTempTable<RigaTemporaneoPNdaContabilizzare>("PrimeNoteDaContabilizzare", GetSqlPrimeNoteDaContabilizzare(), param);
             Refresh(scadenzeDaEmettere);
@@ -815,7 +815,7 @@ namespace Pellarex.Distinte
             if (denominazione.Length > 80)
                 denominazione = denominazione.Substring(0, 80);
             DataParameters param = new DataParameters {
-                new DataParameter("@errore", DataType.Text, denominazione),
+                new DataParameter("@errore", DataType.String, denominazione),
                 new DataParameter("@importo", DataType.Int, importo),
                 new DataParameter("@dataScadenza", DataType.Date, dataScadenza),
                 new DataParameter("@nrEffetto", DataType.Int, nrEffetto)

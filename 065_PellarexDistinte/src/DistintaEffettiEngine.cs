@@ -163,10 +163,10 @@ namespace Pellarex.Distinte
             switch (Entity.TipoPresentazione)
             {
                 case TipoAccreditoEffetti.Sbf:
-                    retDataParams.Add(new DataParameter("TipoPresentazione", nameof(Entity.TipoPresentazione), "COGDistinte", DataType.Integer, Operator.Equal, TipoAccreditoEffetti.Sbf));
+                    retDataParams.Add(new DataParameter("TipoPresentazione", nameof(Entity.TipoPresentazione), "COGDistinte", DataType.Int, Operator.Equal, TipoAccreditoEffetti.Sbf));
                     break;
                 case TipoAccreditoEffetti.Sconto:
-                    retDataParams.Add(new DataParameter("TipoPresentazione", nameof(Entity.TipoPresentazione), "COGDistinte", DataType.Integer, Operator.Equal, TipoAccreditoEffetti.Sconto));
+                    retDataParams.Add(new DataParameter("TipoPresentazione", nameof(Entity.TipoPresentazione), "COGDistinte", DataType.Int, Operator.Equal, TipoAccreditoEffetti.Sconto));
                     break;
             }
             switch (Entity.TipoAccorpamento)
@@ -181,19 +181,19 @@ namespace Pellarex.Distinte
             switch (Entity.TipoDistinte)
             {
                 case TipologieDistinte.Emessa:
-                    retDataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Integer, Operator.Equal, TipologieDistinte.Emessa));
+                    retDataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Emessa));
                     break;
                 case TipologieDistinte.DaEmettere:
-                    retDataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Integer, Operator.Equal, TipologieDistinte.DaEmettere));
+                    retDataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.DaEmettere));
                     break;
                 case TipologieDistinte.DaContabilizzare:
-                    retDataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Integer, Operator.Equal, TipologieDistinte.DaContabilizzare));
+                    retDataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.DaContabilizzare));
                     break;
                 case TipologieDistinte.Contabilizzata:
-                    retDataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Integer, Operator.Equal, TipologieDistinte.Contabilizzata));
+                    retDataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Contabilizzata));
                     break;
                 case TipologieDistinte.Chiusa:
-                    retDataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Integer, Operator.Equal, TipologieDistinte.Chiusa));
+                    retDataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Chiusa));
                     break;
             }
             // An empty list from CodBetween adds no batch number filter.

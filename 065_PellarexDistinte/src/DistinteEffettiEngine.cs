@@ -135,7 +135,7 @@ namespace Pellarex.Distinte
             base.Update(db);
 
             CardEntityState state = Entity.EntityState;
-            if (state == CardEntityState.Inserted || state == CardEntityState.Updated)
+            if (state == CardEntityState.Added || state == CardEntityState.Modified)
             {
                 // Insert and update only sync the detail rows; the deletion steps below run only
                 // for Deleted.
@@ -324,7 +324,7 @@ namespace Pellarex.Distinte
             commandBuilder.Append("SELECT CAST(COUNT(*) AS SMALLINT) ");
             commandBuilder.AppendFormat("FROM {0} ", Entity.RigheScadenzeMS.Master.TableName);
             commandBuilder.Append("WHERE SoggettoInfragruppo = @infragruppo ");
-            commandBuilder.AppendFormat("AND TempTableColumnState <> {0} AND SaldoVB <> 0", (short)TempTableColumnState.DeleteState);
+            commandBuilder.AppendFormat("AND TempTableColumnState <> {0} AND SaldoVB <> 0", (short)TempTableColumnState.Deleted);
             DataParameter dataParameter = new DataParameter("@infragruppo", DataType.Boolean, soloInfragruppo);
             return db.ExecuteScalar<short>(commandBuilder.ToString(), dataParameter);
         }

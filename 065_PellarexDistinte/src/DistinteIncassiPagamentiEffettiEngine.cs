@@ -75,10 +75,10 @@ namespace Pellarex.Distinte
         {
             CardEntityState state = Entity.EntityState;
 
-            if (state == CardEntityState.Inserted || state == CardEntityState.Updated)
+            if (state == CardEntityState.Added || state == CardEntityState.Modified)
             {
                 // Aggiorno il progressivo della numerazione
-                if (Entity.Impostazioni.NumerazioneAutomatica && (Entity.EntityState == CardEntityState.Inserted || (Entity.OldAnnoDataDistinta != 0 && Entity.DataDistinta.Year != Entity.OldAnnoDataDistinta)))
+                if (Entity.Impostazioni.NumerazioneAutomatica && (Entity.EntityState == CardEntityState.Added || (Entity.OldAnnoDataDistinta != 0 && Entity.DataDistinta.Year != Entity.OldAnnoDataDistinta)))
                 {
                     // Done before base.Update so the saved header carries the final number, inside
                     // the same db transaction.
@@ -96,7 +96,7 @@ namespace Pellarex.Distinte
 
             // Number checks run only on insert; a blank number is filled from the numbering or
             // rejected.
-            if (Entity.EntityState == CardEntityState.Inserted)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 if (string.IsNullOrWhiteSpace(Entity.NumeroDistinta))
                 {
@@ -166,7 +166,7 @@ namespace Pellarex.Distinte
         {
             DataParameters dataParameters = new DataParameters();
             // Deleted temp rows are ignored; a NULL or 0 IdBancaCliente counts as missing.
-            dataParameters.Add(new DataParameter("@Deleted", DataType.Int, TempTableColumnState.DeleteState));
+            dataParameters.Add(new DataParameter("@Deleted", DataType.Int, TempTableColumnState.Deleted));
             
             StringBuilder commandBuilder = new StringBuilder();
             // TOP 1 because only whether such a row exists matters.

@@ -67,7 +67,7 @@ namespace Pellarex.Distinte
 
 			// A new distinta has no id yet, so -1 is passed as @IdDistinta.
 			var tableRelations = new DataParameters();
-            tableRelations.Add(new DataParameter("IdDistinta", DataType.Int32, -1));
+            tableRelations.Add(new DataParameter("IdDistinta", DataType.Int, -1));
 
 			// Master and detail rows are linked on Ordinamento, built by the same expression in
 			// both queries.
@@ -109,9 +109,9 @@ namespace Pellarex.Distinte
 
 			// An id of 0 becomes -1, the same value Read() uses for a new distinta.
 			if ( Entity.IdDistinta == 0)
-				tableRelations.Add(new DataParameter("IdDistinta", DataType.Int32, -1));
+				tableRelations.Add(new DataParameter("IdDistinta", DataType.Int, -1));
 			else
-				tableRelations.Add(new DataParameter("IdDistinta", DataType.Int32, Entity.IdDistinta));
+				tableRelations.Add(new DataParameter("IdDistinta", DataType.Int, Entity.IdDistinta));
 
 			// se siamo in modalità Browsing le righe vengono lette da tabelle Master, altrimenti vengono lette da tabelle temporanee
 			// Bisogna fare la lettura da tabella temporanea in creazione il necessario per poter calcolare i totali nel campo Totale e TotaleVb
@@ -195,7 +195,7 @@ namespace Pellarex.Distinte
 
 			StringBuilder sql = new StringBuilder();
 			sql.AppendFormat("select distinct CodDivisa from {0} where IdDistinta = @idDistinta", Entity.RigheScadenzeMS.Master.TableName);
-			DataParameter param = new DataParameter("@idDistinta", DataType.Int32, Entity.IdDistinta);
+			DataParameter param = new DataParameter("@idDistinta", DataType.Int, Entity.IdDistinta);
 
 			DataDB db = DataDBFactory.DBCreate();
 			DataTable tabDivise = new DataTable();
@@ -268,7 +268,7 @@ namespace Pellarex.Distinte
 
 			switch (Entity.EntityState)
 			{
-				case CardEntityState.New:
+				case CardEntityState.Added:
 				case CardEntityState.Modified:
 
 					// Aggiorno il numero ordinamento (aggiornato nel properties set
@@ -290,7 +290,7 @@ namespace Pellarex.Distinte
 						case TipoStatoDistinteIncassiPagamenti.DaContabilizzare:
 
 							db.ExecuteCommand("DELETE FROM COGScadenze WHERE IdDistinta = @idDistinta",
-								new DataParameter("@idDistinta", DataType.Int32, Entity.IdDistinta));
+								new DataParameter("@idDistinta", DataType.Int, Entity.IdDistinta));
 							break;
 
 						// Only the journal entries are deleted here. By the comment in
@@ -310,7 +310,7 @@ namespace Pellarex.Distinte
 							CancellaPrimeNoteContabilizzazione(db);
 
 							db.ExecuteCommand("DELETE FROM COGScadenze WHERE IdDistinta = @idDistinta",
-								new DataParameter("@idDistinta", DataType.Int32, Entity.IdDistinta));
+								new DataParameter("@idDistinta", DataType.Int, Entity.IdDistinta));
 							break;
 					}
 					break;
@@ -375,12 +375,12 @@ namespace Pellarex.Distinte
                 }
                 // Every row, whatever its type, is tied to this distinta and saved as new.
                 scad.IdDistinta = Entity.IdDistinta;
-                scad.State = EntityState.New;
+                scad.State = EntityState.Added;
                 nScadenze.Chiusure.Add(scad);
             }
 
             // Cancello le righe di dettaglio confluite nella ms  e rieseguo tutte le select
-            db.ExecuteCommand("DELETE FROM COGScadenze WHERE IdDistinta = @idDistinta", new DataParameter("@idDistinta", DataType.Int32, Entity.IdDistinta));
+            db.ExecuteCommand("DELETE FROM COGScadenze WHERE IdDistinta = @idDistinta", new DataParameter("@idDistinta", DataType.Int, Entity.IdDistinta));
             // This runs after the DELETE, so the rows read above replace the old ones. An empty
             // list still runs the DELETE.
             scadenzeDL.Update(db, idNewScadenza, nScadenze.Aperture, nScadenze.Chiusure);

@@ -61,7 +61,7 @@ namespace Pellarex.Distinte {
         }
 
         protected void AggiornaStatoBonifico(DataDB db, int idDistinta) {
-            db.ExecuteCommand("UPDATE COGBonificiLiberiTeste SET IdDistintaGenerata = 0 WHERE idDistintaGenerata = @idDistinta ", new DataParameter("@idDistinta", DataType.Long, idDistinta));
+            db.ExecuteCommand("UPDATE COGBonificiLiberiTeste SET IdDistintaGenerata = 0 WHERE idDistintaGenerata = @idDistinta ", new DataParameter("@idDistinta", DataType.Int, idDistinta));
 
         }
 
@@ -74,7 +74,7 @@ namespace Pellarex.Distinte {
             DataDB db = DataDBFactory.DBCreate();
             DataTable dt = new DataTable();
             db.ExecuteRead(dt, sb.ToString(),
-                new DataParameter("@idDistinta", DataType.Long, idDistinta)
+                new DataParameter("@idDistinta", DataType.Int, idDistinta)
             );
 
             // Any number of linked transfer rows counts as a link.
@@ -84,7 +84,7 @@ namespace Pellarex.Distinte {
         protected override void PrepareUpdate() {
             base.PrepareUpdate();
             // Deleted batches are excluded, so their approval state is left as it was.
-            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Updated ) {
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified ) {
                 AggiornaStatoAutorizzazione();
             }
         }
@@ -93,7 +93,7 @@ namespace Pellarex.Distinte {
             base.CheckUpdate(messageList);
             // Runs only when an existing batch is saved with a blank class. It compares against
             // the class stored in COGDistinte, so a class that was never set raises nothing.
-            if (Entity.EntityState == CardEntityState.Updated && String.IsNullOrWhiteSpace(Entity.ClasseAutorizzazione)) {
+            if (Entity.EntityState == CardEntityState.Modified && String.IsNullOrWhiteSpace(Entity.ClasseAutorizzazione)) {
                 StringBuilder sb = new StringBuilder();
                 sb.Append("SELECT ClasseAutorizzazione FROM COGDistinte ");
                 sb.Append("WHERE IdDistinta = @idDistinta ");
@@ -101,7 +101,7 @@ namespace Pellarex.Distinte {
                 DataDB db = DataDBFactory.DBCreate();
                 DataTable dt = new DataTable();
                 db.ExecuteRead(dt, sb.ToString(),
-                    new DataParameter("@idDistinta", DataType.Long, Entity.IdDistinta)
+                    new DataParameter("@idDistinta", DataType.Int, Entity.IdDistinta)
                 );
 
                 // Added as a warning message, not as an error.

@@ -105,18 +105,18 @@ namespace Pellarex.Distinte
 			switch (this.Entity.StatoEffettiEmessi)
 			{
 				case StatoEffettiEmessi.Insoluto:
-					dataParams.Add(new DataParameter("StatoInsoluto", "StatoEffetto", "_RPTTMPEstratto", DataType.Enum, Operator.Equal, StatoEffettiEmessi.Insoluto));
+					dataParams.Add(new DataParameter("StatoInsoluto", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.Equal, StatoEffettiEmessi.Insoluto));
 					break;
 
 				case StatoEffettiEmessi.Pagato:
-					dataParams.Add(new DataParameter("StatoPagato", "StatoEffetto", "_RPTTMPEstratto", DataType.Enum, Operator.Equal, StatoEffettiEmessi.Pagato));
+					dataParams.Add(new DataParameter("StatoPagato", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.Equal, StatoEffettiEmessi.Pagato));
 					break;
 
 				// "Without outcome" is expressed as neither unpaid nor paid. Indifferente adds no
 				// condition at all.
 				case StatoEffettiEmessi.SenzaEsito:
-					dataParams.Add(new DataParameter("StatoInsoluto", "StatoEffetto", "_RPTTMPEstratto", DataType.Enum, Operator.NotEqual, StatoEffettiEmessi.Insoluto));
-					dataParams.Add(new DataParameter("StatoPagato", "StatoEffetto", "_RPTTMPEstratto", DataType.Enum, Operator.NotEqual, StatoEffettiEmessi.Pagato));
+					dataParams.Add(new DataParameter("StatoInsoluto", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.NotEqual, StatoEffettiEmessi.Insoluto));
+					dataParams.Add(new DataParameter("StatoPagato", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.NotEqual, StatoEffettiEmessi.Pagato));
 					break;
 			}
 
@@ -151,7 +151,7 @@ namespace Pellarex.Distinte
 		{
 			DataParameters dataParams = base.GetRecordSelections();
 
-			dataParams.Add(new DataParameter("StatoEffetto", "StatoEffetto", "_RPTTMPEstratto", DataType.Enum, Operator.NotEqual, 0));
+			dataParams.Add(new DataParameter("StatoEffetto", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.NotEqual, 0));
 
 			return dataParams;
 		}
@@ -172,7 +172,7 @@ namespace Pellarex.Distinte
 			// Added to the same collection the lambda captures. The procedure reads it only when
 			// the table is filled, so these values are sent with the call.
 			parameters.Add(new DataParameter("Effetti", DataType.Boolean, false));
-			parameters.Add(new DataParameter("ConsideraEffetti", DataType.Enum, 0));
+			parameters.Add(new DataParameter("ConsideraEffetti", DataType.Int, 0));
 
 			locations.Add(new Location
 			{
@@ -234,11 +234,11 @@ namespace Pellarex.Distinte
 			// be issued both appear.
 			if (this.Entity.Emesso && !this.Entity.DaEmettere)
 			{
-				dataParams.Add(new DataParameter("StatoEffetto", "StatoEffetto", "_RPTTMPEstratto", DataType.Enum, Operator.NotEqual, 0));
+				dataParams.Add(new DataParameter("StatoEffetto", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.NotEqual, 0));
 			}
 			if (!this.Entity.Emesso && this.Entity.DaEmettere)
 			{
-				dataParams.Add(new DataParameter("StatoEffetto", "StatoEffetto", "_RPTTMPEstratto", DataType.Enum, Operator.Equal, 0));
+				dataParams.Add(new DataParameter("StatoEffetto", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.Equal, 0));
 			}
 
 			return dataParams;

@@ -60,24 +60,24 @@ namespace Pellarex.Distinte
 			{
 				//Numerate
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata: // 0
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In, new Int32[] { 0 }));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 0 }));
 					break;
 
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo: // 1
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In, new Int32[] { 1 }));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 1 }));
 					break;
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisorio: // 2
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In, new Int32[] { 2 }));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 2 }));
 					break;
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParzialmente: //4
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In, new Int32[] { 4 }));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 4 }));
 					break;
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale: //5
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In, new Int32[] { 5 }));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 5 }));
 					break;
 				//Numerate e Contabilizzate
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.NumerataEContabilizzata: // 0 1 2 4 5
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In,
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In,
 						new[] { 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo,
@@ -91,7 +91,7 @@ namespace Pellarex.Distinte
 				default:
 					// The default repeats the combined list, so an unset or unrecognised state
 					// still restricts to these five states and never widens the selection.
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In,
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In,
 						new[] { 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo,
@@ -110,7 +110,7 @@ namespace Pellarex.Distinte
 			// An empty result adds no number condition, so every slip number passes.
 			if (distinte.Count > 0)
 			{
-				dataParams.Add(new DataParameter("NumeroDistinta", "NumeroDistinta", "COGDistinte", DataType.Text, Operator.InList, distinte));
+				dataParams.Add(new DataParameter("NumeroDistinta", "NumeroDistinta", "COGDistinte", DataType.String, Operator.In, distinte));
 			}
 			return dataParams;
 		}

@@ -70,8 +70,8 @@ namespace Pellarex.Distinte
     protected override TempTable TemporaneoEffetti(int idDistinta)
     {
       DataParameters parameters = new DataParameters();
-      parameters.Add(new DataParameter("@IdDistinta", DataType.Integer, idDistinta));
-      parameters.Add(new DataParameter("@TipoRata", DataType.Integer, TipoRata.Rata));
+      parameters.Add(new DataParameter("@IdDistinta", DataType.Int, idDistinta));
+      parameters.Add(new DataParameter("@TipoRata", DataType.Int, TipoRata.Rata));
 
       System.Text.StringBuilder sql = new System.Text.StringBuilder();
       sql.AppendFormat("SELECT COGScadenze.IdAnagrafica AS IdAnagrafica, RagioneSociale, IdBanca, Abi, Cab, CodicePaeseIBAN, NumeroCC, CheckDigitIBAN, CodiceCIN, Iban , PartitaIva, CodiceFiscale, AutorizzaRID ");
@@ -289,7 +289,7 @@ namespace Pellarex.Distinte
       TempTable tempTable = null;
 
       DataParameters parametri = new DataParameters();
-      parametri.Add(new DataParameter("@IdDistinta", DataType.Integer, idDistinta));
+      parametri.Add(new DataParameter("@IdDistinta", DataType.Int, idDistinta));
       parametri.Add(new DataParameter("@Accorpata", DataType.Boolean, accorpata));
 
       tempTable = CreateTempTableSP<DistinteFile>("DistinteFile", "COGGenerazioneFileBonifici", parametri);
@@ -721,14 +721,14 @@ namespace Pellarex.Distinte
       string strNrDoc = string.Empty;
 
       DataParameters p = new DataParameters();
-      p.Add(new DataParameter("@TipoRata", DataType.Integer, (int)MelreRoBase.TipoRata.Rata));
-      p.Add(new DataParameter("@IdDistinta", DataType.Integer, idDistinta));
-      p.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagrafica));
-      p.Add(new DataParameter("@TipoAnagrafica", DataType.Integer, (int)TipoAnagrafica.Cliente));
-      p.Add(new DataParameter("@DataScadenza", DataType.DateTime, dataScadenza));
-      p.Add(new DataParameter("@IDBancaCliente", DataType.Integer, idBancaCliente));
-      p.Add(new DataParameter("@CodiceCup", DataType.Char, codiceCup));
-      p.Add(new DataParameter("@CodiceCig", DataType.Char, codiceCig));
+      p.Add(new DataParameter("@TipoRata", DataType.Int, (int)MelreRoBase.TipoRata.Rata));
+      p.Add(new DataParameter("@IdDistinta", DataType.Int, idDistinta));
+      p.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
+      p.Add(new DataParameter("@TipoAnagrafica", DataType.Int, (int)TipoAnagrafica.Cliente));
+      p.Add(new DataParameter("@DataScadenza", DataType.Date, dataScadenza));
+      p.Add(new DataParameter("@IDBancaCliente", DataType.Int, idBancaCliente));
+      p.Add(new DataParameter("@CodiceCup", DataType.String, codiceCup));
+      p.Add(new DataParameter("@CodiceCig", DataType.String, codiceCig));
 
       System.Text.StringBuilder sqlRead = new System.Text.StringBuilder();
       sqlRead.AppendFormat("SELECT COGScadenze.NumeroDocumento ");
@@ -836,9 +836,9 @@ namespace Pellarex.Distinte
       DataTable dtbIndirizzi = new DataTable();
       DataDB db = DataDBFactory.DBCreate();
       DataParameters p = new DataParameters();
-      p.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagrafica));
+      p.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
       // Only addresses with this TipoIndirizzo are read.
-      p.Add(new DataParameter("@TipoIndirizzo", DataType.Integer, 2));
+      p.Add(new DataParameter("@TipoIndirizzo", DataType.Int, 2));
       System.Text.StringBuilder sqlRead = new System.Text.StringBuilder();
       sqlRead.AppendFormat("SELECT * FROM STDAnagIndirizzi ");
       sqlRead.AppendFormat("WHERE IdAnagrafica = @IdAnagrafica AND ");
@@ -1066,8 +1066,8 @@ namespace Pellarex.Distinte
       DataTable dtbCBanche = new DataTable();
 
       DataParameters p = new DataParameters();
-      p.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagrafica));
-      p.Add(new DataParameter("@IdBanca", DataType.Integer, idBanca));
+      p.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
+      p.Add(new DataParameter("@IdBanca", DataType.Int, idBanca));
       System.Text.StringBuilder sqlRead = new System.Text.StringBuilder("SELECT * FROM STDBancheClienti ");
       sqlRead.AppendFormat("WHERE IdAnagrafica = @IdAnagrafica AND IdBanca = @IdBanca ");
       DataDBFactory.DBCreate().ExecuteRead(dtbCBanche, sqlRead.ToString(), p);

@@ -368,7 +368,7 @@ namespace Pellarex.Distinte
 
 			// Master and slave are related on IdDistinta. This is why the slave structure casts
 			// IdDistinta to int.
-			TempTable1N temp = this.CreateTempTable1N<RigaEsitoNegativo, RigaErrore>("EsitoNegativo", masterSql.ToString(), slaveSql, new PropertyRelation("IdDistinta", "IdDistinta", DataType.Int32));
+			TempTable1N temp = this.CreateTempTable1N<RigaEsitoNegativo, RigaErrore>("EsitoNegativo", masterSql.ToString(), slaveSql, new PropertyRelation("IdDistinta", "IdDistinta", DataType.Int));
 			return temp;
 		}
 
@@ -397,14 +397,14 @@ namespace Pellarex.Distinte
 				case TipoFileGenerazioneAmmistrazione.Disposizione:
 					// Each pair of batch types sets only the parameters its WHERE branch uses.
 					// @AlloSconto and @TipoIncasso below are added for every type.
-					parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.Bonifici));
-					parameters.Add(new DataParameter("@StatoDistinta", DataType.Int32, TipoStatoDistinteIncassiPagamenti.StampataEAccreditata));
+					parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Bonifici));
+					parameters.Add(new DataParameter("@StatoDistinta", DataType.Int, TipoStatoDistinteIncassiPagamenti.StampataEAccreditata));
 					break;
 
 				case TipoFileGenerazioneAmmistrazione.SepaB2B:
 				case TipoFileGenerazioneAmmistrazione.ViaBanca:
-					parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.RibaAttiva));
-					parameters.Add(new DataParameter("@DistintaChiusa", DataType.Int32, TipologieDistinte.Riscontrata));
+					parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.RibaAttiva));
+					parameters.Add(new DataParameter("@DistintaChiusa", DataType.Int, TipologieDistinte.Riscontrata));
 					break;
 			}
 
@@ -413,8 +413,8 @@ namespace Pellarex.Distinte
 			List<string> numeroDistinteValue = this.CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(this.Entity.DalNumeroDistinta, this.Entity.AlNumeroDistinta, this.Entity.GetStringLenFromAttribute("AlNumeroDistinta"), true, "COGDistinte", "NumeroDistinta");
 			parameters.Add(new DataParameter("@DalNumeroDistinta", DataType.String, numeroDistinteValue[0]));
 			parameters.Add(new DataParameter("@AlNumeroDistinta", DataType.String, numeroDistinteValue[1]));
-			parameters.Add(new DataParameter("@AlloSconto", DataType.Int32, TipoAccreditoEffetti.AllaPresentazioneAllosconto));
-			parameters.Add(new DataParameter("@TipoIncasso", DataType.Int32, this.Entity.TipoIncasso));
+			parameters.Add(new DataParameter("@AlloSconto", DataType.Int, TipoAccreditoEffetti.AllaPresentazioneAllosconto));
+			parameters.Add(new DataParameter("@TipoIncasso", DataType.Int, this.Entity.TipoIncasso));
 
 			return this.CreateTempTable<RigaTemporaneoDistinte>("DaGenerareFile",this.GetSqlDistinteDaGenerare(false), parameters);
 		}
@@ -450,7 +450,7 @@ namespace Pellarex.Distinte
 		{
 			DataDB dataDB = DataDBFactory.DBCreate();
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@IdDistinta", DataType.Int32, idDistinta));
+			parameters.Add(new DataParameter("@IdDistinta", DataType.Int, idDistinta));
 			string query = "UPDATE COGDistinte SET Filegenerato = 1 WHERE IdDistinta = @IdDistinta ";
 			dataDB.ExecuteCommand(query, parameters);
 		}
@@ -459,8 +459,8 @@ namespace Pellarex.Distinte
 		{
 			DataDB dataDB = DataDBFactory.DBCreate();
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@IdDistinta", DataType.Int32, idDistinta));
-			parameters.Add(new DataParameter("@DataDistinta", DataType.DateTime, dataDistinta));
+			parameters.Add(new DataParameter("@IdDistinta", DataType.Int, idDistinta));
+			parameters.Add(new DataParameter("@DataDistinta", DataType.Date, dataDistinta));
 			parameters.Add(new DataParameter("@NumeroDistinta", DataType.String, numeroDistinta));
 			parameters.Add(new DataParameter("@PercorsoFile", DataType.String, nomeFile));
 
@@ -472,9 +472,9 @@ namespace Pellarex.Distinte
 		{
 			DataDB dataDB = DataDBFactory.DBCreate();
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@IdDistinta", DataType.Int32, idDistinta));
+			parameters.Add(new DataParameter("@IdDistinta", DataType.Int, idDistinta));
 			parameters.Add(new DataParameter("@NumeroDistinta", DataType.String, nrDistinta));
-			parameters.Add(new DataParameter("@DataDistinta", DataType.DateTime, dataDistinta));
+			parameters.Add(new DataParameter("@DataDistinta", DataType.Date, dataDistinta));
 
 			// The master row text depends on the whole message list. Without errors and with
 			// non-blocking warnings it says the file will still be generated. In every other case
@@ -499,9 +499,9 @@ namespace Pellarex.Distinte
 			foreach (MessageItem item in msg)
 			{
 				parameters = new DataParameters();
-				parameters.Add(new DataParameter("@IdDistinta", DataType.Int32, idDistinta));
+				parameters.Add(new DataParameter("@IdDistinta", DataType.Int, idDistinta));
 				parameters.Add(new DataParameter("@Errore", DataType.String, item.Text));
-				parameters.Add(new DataParameter("@TipoErrore", DataType.Int32, item.Type));
+				parameters.Add(new DataParameter("@TipoErrore", DataType.Int, item.Type));
 
 				masterQuery = new StringBuilder();
 				masterQuery.Append("INSERT INTO " + esitoNegativo.Slave.TableName + " ");
@@ -813,7 +813,7 @@ namespace Pellarex.Distinte
 		protected TempTable TemporaneoBonifici( int idDistinta)
 		{
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@IdDistinta", DataType.Int32, idDistinta));
+			parameters.Add(new DataParameter("@IdDistinta", DataType.Int, idDistinta));
 			StringBuilder querySql = new StringBuilder();
 			querySql.Append("SELECT COGDistinte.IdDistinta, COGDistinte.DataValutaAzienda AS DataValutaAzienda, COGDistinte.DataValutaBeneficiario, COGDistinte.DataDistinta, ");
 			querySql.Append("COGDistinte.NumeroDistinta, COGScadenze.IdAnagrafica, STDDivise.CodDivisa, ");
@@ -988,7 +988,7 @@ namespace Pellarex.Distinte
 			querySql.Append("ORDER BY IdAnagrafica, IdBancaCliente");
 			
 			// DataDocumento is always passed, even when the query text does not reference it.
-			return DataDBFactory.DBCreate().ExecuteRead<List<RigaTemporaneoBonifici>>(querySql.ToString(), new DataParameter("DataDocumento", DataType.DateTime, this.Entity.DataInizioSplitPayment));
+			return DataDBFactory.DBCreate().ExecuteRead<List<RigaTemporaneoBonifici>>(querySql.ToString(), new DataParameter("DataDocumento", DataType.Date, this.Entity.DataInizioSplitPayment));
 		}
 
 		private void ControllaTemporaneoBonifici(RigaTemporaneoBonifici rigaBonifico, MessageList messageList)

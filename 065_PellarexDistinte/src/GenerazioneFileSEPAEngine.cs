@@ -274,7 +274,7 @@ namespace Pellarex.Distinte
                             + rigaDettagli.RagioneSociale
                             + " risulta diverso da quello della Distinta.",
                         -1,
-                        MessageType.Information
+                        MessageType.Info
                     )
                 );
             }
@@ -544,7 +544,7 @@ namespace Pellarex.Distinte
                         new DataParameter("@IdDistinta", DataType.Int, riga.IdDistinta)
                     );
                     dataParameters.Add(
-                        new DataParameter("@Accorpata", DataType.Bool, riga.DistintaAccorpata)
+                        new DataParameter("@Accorpata", DataType.Boolean, riga.DistintaAccorpata)
                     );
                     // The procedure receives the detail table name as a string value.
                     dataParameters.Add(

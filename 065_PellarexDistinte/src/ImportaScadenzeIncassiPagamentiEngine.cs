@@ -44,7 +44,7 @@ namespace Pellarex.Distinte {
             if (Entity.RigheDistintaEsistenti == null)
             {
                 DataParameters parColonne = new DataParameters();
-                parColonne.Add(new DataParameter("IdDistinta", DataType.Integer, -1));
+                parColonne.Add(new DataParameter("IdDistinta", DataType.Int, -1));
                 // Grouped and detail rows are linked by Ordinamento compared as text. The load
                 // queries build it from IdAnagrafica, IdDistinta, CodConto, TipoDocumento,
                 // CodDivisa and StatoAutorizzScad joined by '|'. After an import, the
@@ -54,7 +54,7 @@ namespace Pellarex.Distinte {
                                                                                                                    parColonne,
                                                                                                                    GetSqlReadLetturaDettaglio(),
                                                                                                                    parColonne,
-                                                                                                                   new PropertyRelation("Ordinamento", "Ordinamento", DataType.Text));
+                                                                                                                   new PropertyRelation("Ordinamento", "Ordinamento", DataType.String));
             }
 
             return Entity;
@@ -201,15 +201,15 @@ namespace Pellarex.Distinte {
             sbInsert.Append("SaldoNetto, SaldoNettoVB, CodConto, TipoDocOriginale, CodDivisa, TipoScadenzaContabilizzata, StatoAutorizzScad, ");
             sbInsert.Append("ImportoInailAzienda, ImportoInailAziendaVB, ImportoInailPercVB, ImportoInpsAzienda, ImportoInpsAziendaVB, ImportoInpsPercVB ");
             sbInsert.AppendFormat("FROM {0} ", Entity.RigheNuove.TableName);
-            sbInsert.AppendFormat("WHERE IsSelected = {0} ", (short)TempTableColumnIsSelected.SetSelected);
+            sbInsert.AppendFormat("WHERE IsSelected = {0} ", (short)TempTableColumnIsSelected.Selected);
             db.ExecuteCommand(sbInsert.ToString());
 
         }
 
         private void AggiornaValoriVBRigheNuove(DataDB db) {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@IsSelectedUnSelected", DataType.Integer,
-                                       TempTableColumnIsSelected.SetSelected));
+            pars.Add(new DataParameter("@IsSelectedUnSelected", DataType.Int,
+                                       TempTableColumnIsSelected.Selected));
             StringBuilder sbRead = new StringBuilder();
             sbRead.AppendFormat("SELECT * FROM {0} ", Entity.RigheNuove.TableName);
             sbRead.Append("WHERE IsSelected = @IsSelectedUnSelected ");
@@ -253,7 +253,7 @@ namespace Pellarex.Distinte {
             sbInsert.AppendFormat("LEFT JOIN {0} Master ON Nuove.IdAnagrafica = Master.IdAnagrafica AND Nuove.CodConto = Master.CodConto AND Nuove.CodDivisa = master.codDivisa ", Entity.RigheDistintaEsistenti.Master.TableName);
             sbInsert.Append("AND master.TipoScadenzaContabilizzata = Nuove.TipoScadenzaContabilizzata ");
             // Any IsSelected value other than UnSelected counts as chosen here.
-            sbInsert.AppendFormat("WHERE Nuove.IsSelected <> {0}  ", (short)TempTableColumnIsSelected.UnSelected);
+            sbInsert.AppendFormat("WHERE Nuove.IsSelected <> {0}  ", (short)TempTableColumnIsSelected.Unselected);
             sbInsert.Append("AND IsNull(Master.IdAnagrafica,0)=0) ");
             sbInsert.AppendFormat("INSERT INTO {0} (TipoAnagrafica, IdAnagrafica, RagioneSociale, ", Entity.RigheDistintaEsistenti.Master.TableName);
             sbInsert.Append("ImportoDare, ImportoAvere, ImportoDareVB, ImportoAvereVB, Arrotondamento, ArrotondamentoVB, ImportoChiusura, ImportoIncassatoPagato, SaldoNetto, CodConto, SoggettoInfragruppo, CodDivisa, StatoAutorizzScad, TipoScadenzaContabilizzata) ");
@@ -278,7 +278,7 @@ namespace Pellarex.Distinte {
             // The batch rate's Fixing is added to the filter parameters, and the detail temp table
             // is passed by name as text.
             parameters.Add(new DataParameter("@Fixing", DataType.Double, Entity.Cambio.Fixing));
-            parameters.Add(new DataParameter("RigheImportate", DataType.Text, Entity.RigheDistintaEsistenti.Slave.TableName));
+            parameters.Add(new DataParameter("RigheImportate", DataType.String, Entity.RigheDistintaEsistenti.Slave.TableName));
             ParametriAutorizzazioni(parameters);
             if (Entity.RigheNuove != null)
             {
@@ -308,16 +308,16 @@ namespace Pellarex.Distinte {
             if(LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazione)) {
                 if(Entity.TipoDistinta == TipologiaDocumento.Scuna) {
                     if(Entity.AncheAltreAnagrafiche) {
-                        par.Add(new DataParameter("SoloAutorizzate", DataType.Bool, true));
+                        par.Add(new DataParameter("SoloAutorizzate", DataType.Boolean, true));
                     } else {
-                        par.Add(new DataParameter("SoloAutorizzate", DataType.Bool, false));
+                        par.Add(new DataParameter("SoloAutorizzate", DataType.Boolean, false));
                     }
                 } else {
-                    par.Add(new DataParameter("SoloAutorizzate", DataType.Bool, Entity.SoloAutorizzate));
+                    par.Add(new DataParameter("SoloAutorizzate", DataType.Boolean, Entity.SoloAutorizzate));
                 }
             }
             else {
-                par.Add(new DataParameter("SoloAutorizzate", DataType.Bool, false));
+                par.Add(new DataParameter("SoloAutorizzate", DataType.Boolean, false));
             }
         }
 
@@ -332,7 +332,7 @@ namespace Pellarex.Distinte {
             sbUpdate.AppendFormat("UPDATE {0} SET IsSelected = @StatoRiga", Entity.RigheNuove.TableName);
             // Clears every previous selection first, so the automatic pick starts from nothing
             // rather than adding to rows chosen by hand.
-            db.ExecuteScalar(sbUpdate.ToString(), new DataParameter("@StatoRiga", DataType.Integer, (short)TempTableColumnIsSelected.UnSelected));
+            db.ExecuteScalar(sbUpdate.ToString(), new DataParameter("@StatoRiga", DataType.Int, (short)TempTableColumnIsSelected.Unselected));
             sbUpdate.Clear();
             sbUpdate.AppendFormat("SELECT * FROM {0} ", Entity.RigheNuove.TableName);
             // Only rows with a positive closing amount are candidates, oldest due date first
@@ -354,7 +354,7 @@ namespace Pellarex.Distinte {
                     // to RicalcolaValoriPercipienti together with the possibly reduced amount.
                     impChiusAllScad = riga.ImportoChiusura;
                     impAllScad = riga.ImportoChiusura;
-                    riga.IsSelected = TempTableColumnIsSelected.SetSelected;
+                    riga.IsSelected = TempTableColumnIsSelected.Selected;
                     righeSelezionate++;
                     Entity.NrScadenzeSelezioneDistinta++;
                     // Example with target 250 and rows of 100, 100 and 80: the first two are taken
@@ -370,7 +370,7 @@ namespace Pellarex.Distinte {
                         riga.ImportoIncassatoPagato = differenza;
                         differenza = differenza - impAllScad;
                     } else {
-                        riga.IsSelected = TempTableColumnIsSelected.UnSelected;
+                        riga.IsSelected = TempTableColumnIsSelected.Unselected;
                     }
 
                     // The sign follows the read SQL: for Scuna, ImportoIncassatoPagato is
@@ -446,7 +446,7 @@ namespace Pellarex.Distinte {
             StringBuilder sbSelect = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
             // Any IsSelected value other than UnSelected counts as a chosen row.
-            sbSelect.AppendFormat("SELECT IsSelected FROM {0} WHERE IsSelected <> {1}", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.UnSelected);
+            sbSelect.AppendFormat("SELECT IsSelected FROM {0} WHERE IsSelected <> {1}", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.Unselected);
             DataTable dt = new DataTable();
             db.ExecuteRead(dt, sbSelect.ToString());
             return dt.Rows.Count <= 0;
@@ -468,7 +468,7 @@ namespace Pellarex.Distinte {
             sbUpdate.Append("SUM(ISNULL(ImportoChiusuraVB,0)) as ImportoChiusuraVB, SUM(ISNULL(ImportoChiusura,0)) as ImportoChiusura, IdAnagrafica, CodConto, ");
             sbUpdate.Append("CodDivisa, TipoScadenzaContabilizzata ");
             sbUpdate.AppendFormat("FROM {0} ", Entity.RigheNuove.TableName);
-            sbUpdate.AppendFormat("WHERE IsSelected <> {0} AND (ISNULL(ImportoAvere,0) > ISNULL(ImportoDare,0)) ", (short)TempTableColumnIsSelected.UnSelected, (short)TempTableColumnIsSelected.SetSelected);
+            sbUpdate.AppendFormat("WHERE IsSelected <> {0} AND (ISNULL(ImportoAvere,0) > ISNULL(ImportoDare,0)) ", (short)TempTableColumnIsSelected.Unselected, (short)TempTableColumnIsSelected.Selected);
             sbUpdate.Append("GROUP BY IdAnagrafica, TipoScadenzaContabilizzata, CodConto, CodDivisa) Nuova ");
             // The UPDATE targets the alias Esistente, so groups with no existing grouped row have
             // nothing to update; those are left for AggiungiRigheNuoveMaster.
@@ -485,7 +485,7 @@ namespace Pellarex.Distinte {
             sbUpdate.Append("SUM(ISNULL(ImportoChiusuraVB,0)) as ImportoChiusuraVB, SUM(ISNULL(ImportoChiusura,0)) as ImportoChiusura, IdAnagrafica, CodConto, ");
             sbUpdate.Append("CodDivisa, TipoScadenzaContabilizzata ");
             sbUpdate.AppendFormat("FROM {0} ", Entity.RigheNuove.TableName);
-            sbUpdate.AppendFormat("WHERE IsSelected <> {0} AND ISNULL(ImportoDare,0) > (ISNULL(ImportoAvere,0)) ", (short)TempTableColumnIsSelected.UnSelected, (short)TempTableColumnIsSelected.SetSelected);
+            sbUpdate.AppendFormat("WHERE IsSelected <> {0} AND ISNULL(ImportoDare,0) > (ISNULL(ImportoAvere,0)) ", (short)TempTableColumnIsSelected.Unselected, (short)TempTableColumnIsSelected.Selected);
             sbUpdate.Append("GROUP BY IdAnagrafica, CodConto, CodDivisa, TipoScadenzaContabilizzata) Nuova ");
             sbUpdate.AppendFormat("LEFT OUTER JOIN {0} Esistente ON  Esistente.IdAnagrafica = Nuova.IdAnagrafica AND Esistente.CodConto = Nuova.CodConto AND Esistente.CodDivisa = Nuova.CodDivisa AND Esistente.TipoScadenzaContabilizzata = Nuova.TipoScadenzaContabilizzata ", Entity.RigheDistintaEsistenti.Master.TableName);
             db.ExecuteCommand(sbUpdate.ToString());
@@ -508,7 +508,7 @@ namespace Pellarex.Distinte {
             sb.AppendFormat("AND {0}.CodConto = {1}.CodConto ", Entity.RigheDistintaEsistenti.Master.TableName, Entity.RigheNuove.TableName);
             sb.AppendFormat("AND {0}.CodDivisa = {1}.CodDivisa ", Entity.RigheDistintaEsistenti.Master.TableName, Entity.RigheNuove.TableName);
             sb.AppendFormat("AND {0}.TipoScadenzaContabilizzata = {1}.TipoScadenzaContabilizzata ", Entity.RigheDistintaEsistenti.Master.TableName, Entity.RigheNuove.TableName);
-            sb.AppendFormat("AND {0}.IsSelected <> {1}),0) ", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.UnSelected);
+            sb.AppendFormat("AND {0}.IsSelected <> {1}),0) ", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.Unselected);
 
             db.ExecuteCommand(sb.ToString());
         }
@@ -524,8 +524,8 @@ namespace Pellarex.Distinte {
                     // In this branch the VB totals are summed from the selected rows of the
                     // new-rows table, while Totale, Rate and the exchange difference come from the
                     // detail table.
-                    sbSelect.AppendFormat("(select Sum(ImportoIncassatoPagatoVB) from {0} WHERE IsSelected = {1}) as TotaleVB,", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.SetSelected);
-                    sbSelect.AppendFormat("(select Sum(ImportoChiusuraVB) from {0} WHERE IsSelected = {1}) as RateVB,", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.SetSelected);
+                    sbSelect.AppendFormat("(select Sum(ImportoIncassatoPagatoVB) from {0} WHERE IsSelected = {1}) as TotaleVB,", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.Selected);
+                    sbSelect.AppendFormat("(select Sum(ImportoChiusuraVB) from {0} WHERE IsSelected = {1}) as RateVB,", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.Selected);
                     sbSelect.Append("Sum(DifferenzaCambioRiga) as DifferenzaCambioVB, ");
                     sbSelect.Append("(Sum(ArrotondamentoVB)*-1) as ArrotondamentoVB ");
                     sbSelect.AppendFormat("From {0} ", Entity.RigheDistintaEsistenti.Slave.TableName);
@@ -534,8 +534,8 @@ namespace Pellarex.Distinte {
                 }
                 else {
                     sbSelect.Append("SELECT SUM(SaldoNetto) as Totale, SUM(ImportoChiusura) as Rate, ");
-                    sbSelect.AppendFormat("SUM(SaldoNettoVB) as TotaleVB,", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.SetSelected);
-                    sbSelect.AppendFormat("(select Sum(ImportoChiusuraVB) from {0} WHERE IsSelected = {1}) as RateVB,", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.SetSelected);
+                    sbSelect.AppendFormat("SUM(SaldoNettoVB) as TotaleVB,", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.Selected);
+                    sbSelect.AppendFormat("(select Sum(ImportoChiusuraVB) from {0} WHERE IsSelected = {1}) as RateVB,", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.Selected);
                     sbSelect.Append("Sum(DifferenzaCambioRiga) as DifferenzaCambioVB, ");
                     sbSelect.Append("(Sum(ArrotondamentoVB)*-1) as ArrotondamentoVB ");
                     sbSelect.AppendFormat("From {0} ", Entity.RigheDistintaEsistenti.Slave.TableName);
@@ -550,9 +550,9 @@ namespace Pellarex.Distinte {
                     // Without per-row currencies, the VB total is one conversion of the summed
                     // document amount at the batch rate, so rounding applies once to the total
                     // rather than to each row.
-                    sbSelect.AppendFormat("dbo.STDCalcolaControvaloreVB((select Sum(ImportoIncassatoPagato) from {0} WHERE IsSelected = {1}), @fixing, @inverso, @tipoArrotondamento,@numeroDecimali) as TotaleVB, ", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.SetSelected);
+                    sbSelect.AppendFormat("dbo.STDCalcolaControvaloreVB((select Sum(ImportoIncassatoPagato) from {0} WHERE IsSelected = {1}), @fixing, @inverso, @tipoArrotondamento,@numeroDecimali) as TotaleVB, ", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.Selected);
                     sbSelect.Append("SUM(ImportoChiusura) as Rate, ");
-                    sbSelect.AppendFormat("dbo.STDCalcolaControvaloreVB((select Sum(ImportoChiusura) from {0} WHERE IsSelected = {1}), @fixing, @inverso, @tipoArrotondamento,@numeroDecimali) as RateVB, ", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.SetSelected);
+                    sbSelect.AppendFormat("dbo.STDCalcolaControvaloreVB((select Sum(ImportoChiusura) from {0} WHERE IsSelected = {1}), @fixing, @inverso, @tipoArrotondamento,@numeroDecimali) as RateVB, ", Entity.RigheNuove.TableName, (short)TempTableColumnIsSelected.Selected);
                     sbSelect.Append("Sum(DifferenzaCambioRiga) as DifferenzaCambioVB, ");
                     sbSelect.Append("(Sum(ArrotondamentoVB)*-1) as ArrotondamentoVB ");
                     sbSelect.AppendFormat("From {0} ", Entity.RigheDistintaEsistenti.Slave.TableName);
@@ -599,16 +599,16 @@ namespace Pellarex.Distinte {
             pars.Add(new DataParameter("@fixing", DataType.Double, Entity.Cambio.Fixing));
 
             pars.Add(new DataParameter("@inverso",
-                DataType.Bool,
+                DataType.Boolean,
                 Entity.Cambio.CambioInverso));
             pars.Add(new DataParameter("@tipoArrotondamento",
-                DataType.Integer,
+                DataType.Int,
                 TipoArrotondamento.Euro));
             pars.Add(new DataParameter("@numeroDecimali",
-                DataType.Integer,
+                DataType.Int,
                 Entity.Cambio.ValutaDocumento.FormatInfoValuta.DecimalNumber));
 
-            pars.Add(new DataParameter("@cancellato", DataType.Integer, TempTableColumnState.DeleteFromClient));
+            pars.Add(new DataParameter("@cancellato", DataType.Int, TempTableColumnState.Deleted));
             return DataDBFactory.DBCreate().ExecuteRead<AggiornaDistintaResult>(sbSelect.ToString(), pars);
         }
 
@@ -627,8 +627,8 @@ namespace Pellarex.Distinte {
                 DataDB db = DataDBFactory.DBCreate();
                 StringBuilder sbSelect = new StringBuilder();
                 DataParameters pars = new DataParameters();
-                pars.Add(new DataParameter("@Selezionato", DataType.Integer, TempTableColumnIsSelected.SetSelected));
-                pars.Add(new DataParameter("@Cancellato", DataType.Integer, TempTableColumnState.DeleteFromClient));
+                pars.Add(new DataParameter("@Selezionato", DataType.Int, TempTableColumnIsSelected.Selected));
+                pars.Add(new DataParameter("@Cancellato", DataType.Int, TempTableColumnState.Deleted));
                 sbSelect.Clear();
                 sbSelect.Append(";WITH ControlliFor (RagioneSociale, IdAnagrafica, ImportoVB,  CodDivisa, CodConto )  AS ( ");
                 // For each party, closing amounts less ArrotondamentoVB are summed over the

@@ -137,10 +137,10 @@ namespace Pellarex.Distinte
             Pellarex.Common.Cambio cambio = AlbeTorCommon.GetCambio(AlbeTor, Entity.Divisa, UserContext.Current.DataApplicazione);
 
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@fixing", DataType.Money, Entity.Fixing));
+            param.Add(new DataParameter("@fixing", DataType.Decimal, Entity.Fixing));
             param.Add(new DataParameter("@inverso", DataType.Boolean, cambio.CambioInverso));
-            param.Add(new DataParameter("@tipoArrotondamento", DataType.Integer, TipoArrotondamento.Cambio));
-            param.Add(new DataParameter("@numeroDecimali", DataType.Integer, cambio.ValutaDocumento.FormatInfoValuta.DecimalNumber));
+            param.Add(new DataParameter("@tipoArrotondamento", DataType.Int, TipoArrotondamento.Cambio));
+            param.Add(new DataParameter("@numeroDecimali", DataType.Int, cambio.ValutaDocumento.FormatInfoValuta.DecimalNumber));
 
             DataDB db = DataDBFactory.DBCreate();
             DataTable result = new DataTable();
@@ -166,10 +166,10 @@ namespace Pellarex.Distinte
 
 
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@fixing", DataType.Money, Entity.Fixing));
+            param.Add(new DataParameter("@fixing", DataType.Decimal, Entity.Fixing));
             param.Add(new DataParameter("@inverso", DataType.Boolean, cambio.CambioInverso));
-            param.Add(new DataParameter("@tipoArrotondamento", DataType.Integer, TipoArrotondamento.Cambio));
-            param.Add(new DataParameter("@numeroDecimali", DataType.Integer, cambio.ValutaDocumento.FormatInfoValuta.DecimalNumber));
+            param.Add(new DataParameter("@tipoArrotondamento", DataType.Int, TipoArrotondamento.Cambio));
+            param.Add(new DataParameter("@numeroDecimali", DataType.Int, cambio.ValutaDocumento.FormatInfoValuta.DecimalNumber));
 
             sb.AppendFormat("UPDATE {0}", Entity.RigheScadenze.Master.TableName);
             sb.Append(" SET ImportoDareVB = dbo.STDCalcolaControvaloreVB(ImportoDare, @fixing, @inverso, @tipoArrotondamento, @numeroDecimali), ");

@@ -30,7 +30,7 @@ namespace Pellarex.Distinte
 			// the "Cliente" heading.
 			if (!Entity.TipoDocumento.Equals(TipologiaDocumento.RiBa))
 			{
-				dataParams.Add(new DataParameter("Intestazione", DataType.Text, "Cliente"));
+				dataParams.Add(new DataParameter("Intestazione", DataType.String, "Cliente"));
 			}
 			return dataParams;
 		}
@@ -98,26 +98,26 @@ namespace Pellarex.Distinte
 			{
 				//Numerate
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata: // 0
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In, new Int32[] { 0 }));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 0 }));
 					break;
 
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo: // 1
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In, new Int32[] { 1 }));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 1 }));
 					break;
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisorio: // 2
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In, new Int32[] { 2 }));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 2 }));
 					break;
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParzialmente: //4
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In, new Int32[] { 4 }));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 4 }));
 					break;
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale: //5
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In, new Int32[] { 5 }));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 5 }));
 					break;
 
 				//Numerate e Contabilizzate
 
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.NumerataEContabilizzata: // 0 1 2 4 5
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In,
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In,
 						new[] { 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo,
@@ -131,7 +131,7 @@ namespace Pellarex.Distinte
 				default:
 					// Same five states as the combined case, so an unrecognised value lists every
 					// numbered or posted slip.
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.In,
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In,
 						new[] {  
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo,

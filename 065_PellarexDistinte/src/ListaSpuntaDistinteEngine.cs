@@ -106,11 +106,11 @@ namespace Pellarex.Distinte
 			switch (this.Entity.TipoPresentazione)
 			{
 				case TipoAccreditoEffetti.SBF:
-					dataParams.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinte", DataType.Enum, Operator.Equal, TipoAccreditoEffetti.SBF));
+					dataParams.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinte", DataType.Int, Operator.Equal, TipoAccreditoEffetti.SBF));
 					break;
 
 				case TipoAccreditoEffetti.Sconto:
-					dataParams.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinte", DataType.Enum, Operator.Equal, TipoAccreditoEffetti.Sconto));
+					dataParams.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinte", DataType.Int, Operator.Equal, TipoAccreditoEffetti.Sconto));
 					break;
 			}
 
@@ -131,23 +131,23 @@ namespace Pellarex.Distinte
 				case TipologieDistinte.Numerate:
 					// StatoDistinta is compared with a TipologieDistinte value, so that enum's
 					// values must match the stored slip states.
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.Equal, TipologieDistinte.Numerate));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Numerate));
 					break;
 
 				case TipologieDistinte.Emesse:
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.Equal, TipologieDistinte.Emesse));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Emesse));
 					break;
 
 				case TipologieDistinte.Presentate:
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.Equal, TipologieDistinte.Presentate));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Presentate));
 					break;
 
 				case TipologieDistinte.SospesaSolvibilita:
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.Equal, TipologieDistinte.SospesaSolvibilita));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.SospesaSolvibilita));
 					break;
 
 				case TipologieDistinte.SospesaInsoluti:
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Enum, Operator.Equal, TipologieDistinte.SospesaInsoluti));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.SospesaInsoluti));
 					break;
 			}
 
@@ -157,7 +157,7 @@ namespace Pellarex.Distinte
 			// An empty code list adds no number condition.
 			if (distinte.Count > 0)
 			{
-				dataParams.Add(new DataParameter("NumeroDistinta", "NumeroDistinta", "COGDistinte", DataType.Text, Operator.InList, distinte));
+				dataParams.Add(new DataParameter("NumeroDistinta", "NumeroDistinta", "COGDistinte", DataType.String, Operator.In, distinte));
 			}
 			return dataParams;
 		}

@@ -147,7 +147,7 @@ namespace Pellarex.Contabilita
             // usage query below.
             if (!string.IsNullOrEmpty(codAttivita))
             {
-                parameters.Add(new Pellarex.EstroAF.DataParameter("@CodAttivita", Pellarex.EstroAF.DataType.Char, codAttivita));
+                parameters.Add(new Pellarex.EstroAF.DataParameter("@CodAttivita", Pellarex.EstroAF.DataType.String, codAttivita));
                 sqlComm.Append(" AND CodAttivita = @CodAttivita");
             }
             dataDb.ExecuteRead(dt, sqlComm.ToString(), parameters);
@@ -161,10 +161,10 @@ namespace Pellarex.Contabilita
             }
             // Parameters are appended to the same collection, so @Anno and @CodAttivita from the
             // first read are still present for the second query.
-            parameters.Add(new Pellarex.EstroAF.DataParameter("@dataDa", Pellarex.EstroAF.DataType.DateTime, Pellarex.Common.DateUtility.PrimoGiornoMese(1, anno)));
+            parameters.Add(new Pellarex.EstroAF.DataParameter("@dataDa", Pellarex.EstroAF.DataType.Date, Pellarex.Common.DateUtility.PrimoGiornoMese(1, anno)));
             // The window ends with the month before the period. For example, periodo 4 gives 1
             // January to 31 March of the year, and periodo 2 gives January only.
-            parameters.Add(new Pellarex.EstroAF.DataParameter("@dataA", Pellarex.EstroAF.DataType.DateTime, Pellarex.Common.DateUtility.UltimoGiornoMese(periodo - 1, anno)));
+            parameters.Add(new Pellarex.EstroAF.DataParameter("@dataA", Pellarex.EstroAF.DataType.Date, Pellarex.Common.DateUtility.UltimoGiornoMese(periodo - 1, anno)));
             parameters.Add(new Pellarex.EstroAF.DataParameter("@TipoRegistro", Pellarex.EstroAF.DataType.Int, Pellarex.Enum.TipoRegistro.Acquisti));
             sqlComm.Clear();
             // The amounts are signed with SegnoIva, so rows with a negative sign reduce the used

@@ -85,8 +85,8 @@ namespace Pellarex.Contabilita
 
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@idAnagrafica", DataType.Text, idAnagrafica));
-            parameters.Add(new DataParameter("@codArticolo", DataType.Text, codArt));
+            parameters.Add(new DataParameter("@idAnagrafica", DataType.String, idAnagrafica));
+            parameters.Add(new DataParameter("@codArticolo", DataType.String, codArt));
 
             DataTable dt = new DataTable();
 
@@ -178,7 +178,7 @@ namespace Pellarex.Contabilita
             DataDB db = DataDBFactory.DBCreate();
             DataTable dt = new DataTable();
             DataParameters parametri = new DataParameters();
-            parametri.Add(new DataParameter("@natura", DataType.Text, natura));
+            parametri.Add(new DataParameter("@natura", DataType.String, natura));
             db.ExecuteRead(dt, "SELECT Descrizione FROM STDNAturaIva WHERE Codice = @natura", parametri);
 
             // An unknown code gives an empty description. Here natura may already hold the rate
@@ -391,7 +391,7 @@ namespace Pellarex.Contabilita
 
             DataTable dt = new DataTable();
             DataParameters parametri = new DataParameters();
-            parametri.Add(new DataParameter("@natura", DataType.Text, natura));
+            parametri.Add(new DataParameter("@natura", DataType.String, natura));
             db.ExecuteRead(dt, string.Format(
                  @"SELECT NF.CodNatura,NF.CodIva,N.Descrizione
                                 FROM TELNatureFornitore NF
@@ -438,8 +438,8 @@ namespace Pellarex.Contabilita
             }
 
             DataParameters parametri = new DataParameters();
-            parametri.Add(new DataParameter("@natura", DataType.Text, natura));
-            parametri.Add(new DataParameter("@dataReg", DataType.DataTime, dataRegistrazione));
+            parametri.Add(new DataParameter("@natura", DataType.String, natura));
+            parametri.Add(new DataParameter("@dataReg", DataType.Date, dataRegistrazione));
 
             db.ExecuteRead(dt, sql, parametri);
 
@@ -455,7 +455,7 @@ namespace Pellarex.Contabilita
             DataTable dt = new DataTable();
 
             DataParameters parametri = new DataParameters();
-            parametri.Add(new DataParameter("@natura", DataType.Text, natura));
+            parametri.Add(new DataParameter("@natura", DataType.String, natura));
 
             db.ExecuteRead(dt,
                 @"SELECT CodNatura,CodIva,Descrizione

@@ -113,10 +113,10 @@ namespace Pellarex.Contabilita
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@dataInizio", DataType.Date, Common.DateUtility.PrimoGiornoMese(1, anno)));
             pars.Add(new DataParameter("@dataFine", DataType.Date, DateUtility.UltimoGiornoMese(12, anno)));
-            pars.Add(new DataParameter("@IVAVendite", DataType.Int32, TipoRegistro.IVAVendite));
-            pars.Add(new DataParameter("@IVACorrispettivi", DataType.Int32, TipoRegistro.IVACorrispettivi));
-            pars.Add(new DataParameter("@Imponibile", DataType.Int32, TipoIva.Imponibile));
-            pars.Add(new DataParameter("@NonImponibile", DataType.Int32, TipoIva.NonImponibile));
+            pars.Add(new DataParameter("@IVAVendite", DataType.Int, TipoRegistro.IVAVendite));
+            pars.Add(new DataParameter("@IVACorrispettivi", DataType.Int, TipoRegistro.IVACorrispettivi));
+            pars.Add(new DataParameter("@Imponibile", DataType.Int, TipoIva.Imponibile));
+            pars.Add(new DataParameter("@NonImponibile", DataType.Int, TipoIva.NonImponibile));
             pars.Add(new DataParameter("@codAttivita", DataType.String, codAttivita));
 
             StringBuilder select = new StringBuilder();
@@ -157,10 +157,10 @@ namespace Pellarex.Contabilita
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@dataInizio", DataType.Date, Common.DateUtility.PrimoGiornoMese(1, anno)));
             pars.Add(new DataParameter("@dataFine", DataType.Date, DateUtility.UltimoGiornoMese(12, anno)));
-            pars.Add(new DataParameter("@IVAVendite", DataType.Int32, TipoRegistro.IVAVendite));
-            pars.Add(new DataParameter("@IVACorrispettivi", DataType.Int32, TipoRegistro.IVACorrispettivi));
-            pars.Add(new DataParameter("@Esente", DataType.Int32, TipoIva.Esente));
-            pars.Add(new DataParameter("@tipologiaProrata", DataType.Int32, tipologiaProrata));
+            pars.Add(new DataParameter("@IVAVendite", DataType.Int, TipoRegistro.IVAVendite));
+            pars.Add(new DataParameter("@IVACorrispettivi", DataType.Int, TipoRegistro.IVACorrispettivi));
+            pars.Add(new DataParameter("@Esente", DataType.Int, TipoIva.Esente));
+            pars.Add(new DataParameter("@tipologiaProrata", DataType.Int, tipologiaProrata));
             pars.Add(new DataParameter("@codAttivita", DataType.String, codAttivita));
 
             StringBuilder select = new StringBuilder();
@@ -248,14 +248,14 @@ namespace Pellarex.Contabilita
 
 
             DataParameters parsQueryVentilazione = new DataParameters();
-            parsQueryVentilazione.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parsQueryVentilazione.Add(new DataParameter("@Mese", DataType.Int32, periodoDaLiq));
+            parsQueryVentilazione.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parsQueryVentilazione.Add(new DataParameter("@Mese", DataType.Int, periodoDaLiq));
             parsQueryVentilazione.Add(new DataParameter("@Datainizio", DataType.Date, dataInizioAnalisi));
             parsQueryVentilazione.Add(new DataParameter("@DataFine", DataType.Date, dataFineAnalisi));
             parsQueryVentilazione.Add(new DataParameter("@PrimoGiornoMese", DataType.Date, Common.DateUtility.PrimoGiornoMese(1, anno)));
             parsQueryVentilazione.Add(new DataParameter("@UltimoGiornoMese", DataType.Date, Common.DateUtility.UltimoGiornoMese(mese, anno)));
-            parsQueryVentilazione.Add(new DataParameter("@TipoArrotondamento", DataType.Int32, TipoArrotondamento.Riga));
-            parsQueryVentilazione.Add(new DataParameter("@TipoPrecisione", DataType.Int32, cambio.ValutaBase.FormatInfoValuta.DecimalNumber));
+            parsQueryVentilazione.Add(new DataParameter("@TipoArrotondamento", DataType.Int, TipoArrotondamento.Riga));
+            parsQueryVentilazione.Add(new DataParameter("@TipoPrecisione", DataType.Int, cambio.ValutaBase.FormatInfoValuta.DecimalNumber));
             parsQueryVentilazione.Add(new DataParameter("@CodAttivita", DataType.String, codAttivita));
 
             
@@ -302,7 +302,7 @@ namespace Pellarex.Contabilita
             }
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@tipoRegistro", DataType.Int32, tipoRegistro));
+            pars.Add(new DataParameter("@tipoRegistro", DataType.Int, tipoRegistro));
             pars.Add(new DataParameter("@dataInizio", DataType.Date, dataInizioAnalisi));
             pars.Add(new DataParameter("@dataFine", DataType.Date, dataFineAnalisi));
             pars.Add(new DataParameter("@isSplitPayment", DataType.Boolean, isSplitPayment));
@@ -324,7 +324,7 @@ namespace Pellarex.Contabilita
 
             DataParameters pars = new DataParameters();
 
-            pars.Add(new DataParameter("@tipoRegistro", DataType.Int32, tipoRegistro));
+            pars.Add(new DataParameter("@tipoRegistro", DataType.Int, tipoRegistro));
             pars.Add(new DataParameter("@dataInizio", DataType.Date, dataInizioAnalisi));
             pars.Add(new DataParameter("@dataFine", DataType.Date, dataFineAnalisi));
             pars.Add(new DataParameter("@isSplitPayment", DataType.Boolean, isSplitPayment));
@@ -570,9 +570,9 @@ namespace Pellarex.Contabilita
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@dataInizio", DataType.Date, dataInizioAnalisi));
             pars.Add(new DataParameter("@dataFine", DataType.Date, dataFineAnalisi));
-            pars.Add(new DataParameter("@anno", DataType.Int32, anno));
-            pars.Add(new DataParameter("@annoPrec", DataType.Int32, annoPrecedente));
-            pars.Add(new DataParameter("@periodoPrec", DataType.Int32, periodoPrecedente));
+            pars.Add(new DataParameter("@anno", DataType.Int, anno));
+            pars.Add(new DataParameter("@annoPrec", DataType.Int, annoPrecedente));
+            pars.Add(new DataParameter("@periodoPrec", DataType.Int, periodoPrecedente));
             
             decimal creditoPrecendete = 0;
             decimal totAcquisti = 0;              
@@ -729,8 +729,8 @@ namespace Pellarex.Contabilita
         {
             StringBuilder query = new StringBuilder();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@anno", DataType.Int32, anno));
-            pars.Add(new DataParameter("@periodo", DataType.Int32, periodo));
+            pars.Add(new DataParameter("@anno", DataType.Int, anno));
+            pars.Add(new DataParameter("@periodo", DataType.Int, periodo));
 
             query.Append("DELETE FROM COGIvaMargineGlobale WHERE Anno = @anno AND Periodo = @periodo");
             DataDBFactory.DBCreate().ExecuteCommand(query.ToString(), pars);
@@ -741,13 +741,13 @@ namespace Pellarex.Contabilita
         {
             StringBuilder query = new StringBuilder();
             DataParameters dataPars = new DataParameters();
-            dataPars.Add(new DataParameter("@anno", DataType.Int32, anno));
-            dataPars.Add(new DataParameter("@periodo", DataType.Int32, periodo));
+            dataPars.Add(new DataParameter("@anno", DataType.Int, anno));
+            dataPars.Add(new DataParameter("@periodo", DataType.Int, periodo));
             dataPars.Add(new DataParameter("@codIva", DataType.String, dettaglio.CodIva));
-            dataPars.Add(new DataParameter("@totAcquisti", DataType.Currency, totaleAcquisti));
-            dataPars.Add(new DataParameter("@CoeffRiparto", DataType.Currency, dettaglio.PercentualeSulTotale));
-            dataPars.Add(new DataParameter("@totVendite", DataType.Currency, dettaglio.BaseImponibile));
-            dataPars.Add(new DataParameter("@ivaVendite", DataType.Currency, dettaglio.IvaDebito));
+            dataPars.Add(new DataParameter("@totAcquisti", DataType.Decimal, totaleAcquisti));
+            dataPars.Add(new DataParameter("@CoeffRiparto", DataType.Decimal, dettaglio.PercentualeSulTotale));
+            dataPars.Add(new DataParameter("@totVendite", DataType.Decimal, dettaglio.BaseImponibile));
+            dataPars.Add(new DataParameter("@ivaVendite", DataType.Decimal, dettaglio.IvaDebito));
            
 
             query.Clear();
@@ -768,7 +768,7 @@ namespace Pellarex.Contabilita
             decimal ivaIndetraibile = 0;
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@tipoRegistro", DataType.Int32, tipoRegistro));
+            pars.Add(new DataParameter("@tipoRegistro", DataType.Int, tipoRegistro));
             pars.Add(new DataParameter("@dataInizio", DataType.Date, dataInizioAnalisi));
             pars.Add(new DataParameter("@dataFine", DataType.Date, dataFineAnalisi));
             pars.Add(new DataParameter("@codAttivita", DataType.String, codAttivita));
@@ -901,7 +901,7 @@ namespace Pellarex.Contabilita
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@dataInizio", DataType.Date, dataInizioAnalisi));
             pars.Add(new DataParameter("@dataFine", DataType.Date, dataFineAnalisi));
-            pars.Add(new DataParameter("@tipoRegistro", DataType.Int32, TipoRegistro.IVAAcquisti));
+            pars.Add(new DataParameter("@tipoRegistro", DataType.Int, TipoRegistro.IVAAcquisti));
             pars.Add(new DataParameter("@CodAttivita", DataType.String, codAttivita));
 
 
@@ -945,7 +945,7 @@ namespace Pellarex.Contabilita
         {
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@tipoRegistro", DataType.Int32, TipoRegistro.IVAAcquisti));
+            pars.Add(new DataParameter("@tipoRegistro", DataType.Int, TipoRegistro.IVAAcquisti));
             pars.Add(new DataParameter("@dataInizio", DataType.Date, dataInizioAnalisi));
             pars.Add(new DataParameter("@dataFine", DataType.Date, dataFineAnalisi));
             pars.Add(new DataParameter("@CodAttivita", DataType.String, codAttivita));
@@ -1100,7 +1100,7 @@ namespace Pellarex.Contabilita
             }
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@Anno", DataType.Int32, annoPrecedente));
+            pars.Add(new DataParameter("@Anno", DataType.Int, annoPrecedente));
             pars.Add(new DataParameter("@CodAttivita", DataType.String, codAttivita));
 
             // The ?? handles the period 14 query, which has no aggregate and so returns no row

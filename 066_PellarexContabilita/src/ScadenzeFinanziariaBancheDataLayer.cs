@@ -105,8 +105,8 @@ namespace Pellarex.Contabilita
             if (LicenseHelper.IsEnabled(ModuliGestionali.PowerBI) && aDataElaborazione == DBHelper.NullDateValue)//dati fissati a mano ad 1 anno avanti per chi ha il modulo PowerBI
                 aDataElaborazione = daDataElaborazione.AddYears(1);
             // parametri per la query di elaborazione
-            DataParameters parameters = new DataParameters(new DataParameter("@DaData", DataType.DateTime, daDataElaborazione),
-                                                           new DataParameter("@AData", DataType.DateTime, aDataElaborazione));
+            DataParameters parameters = new DataParameters(new DataParameter("@DaData", DataType.Date, daDataElaborazione),
+                                                           new DataParameter("@AData", DataType.Date, aDataElaborazione));
             //Si recuperano tutte le scadenze certe (aperture senza chiusure) entro la data di elaborazione
             var scadenzeCerte = RecuperaScadenzeCerte(parameters, includiDefinitive, includiProvvisorie, includiNonRegistrati);
             //si recuperano le scadenze previsionali , se richiesto
@@ -150,8 +150,8 @@ namespace Pellarex.Contabilita
         private TempTable GetScadenzePowerBI(DataDB db, DateTime daDataElaborazione)
         {
             // parametri per la query di elaborazione
-            DataParameters parameters = new DataParameters(new DataParameter("@DaData", DataType.DateTime, daDataElaborazione.AddYears(-1)),
-                                                           new DataParameter("@AData", DataType.DateTime, daDataElaborazione));
+            DataParameters parameters = new DataParameters(new DataParameter("@DaData", DataType.Date, daDataElaborazione.AddYears(-1)),
+                                                           new DataParameter("@AData", DataType.Date, daDataElaborazione));
             //Si recuperano tutte le scadenze certe (aperture senza chiusure) fino alla data di elaborazione
             var scadenzeCerte = RecuperaScadenzeCerte(parameters, true, false, false);
             RecuperaEffettiPresentati(scadenzeCerte, false, db);
@@ -173,7 +173,7 @@ namespace Pellarex.Contabilita
             var scadenzeP = CreateDataLayer<ScadenzePrevisionaliDataLayer>("ScadenzePrevisionaliDataLayer");
             DataDB db = DataDBFactory.DBCreate();
             scadenzeP.CreaTabellaPrevisionaleVuota();
-            DataParameters parameters = new DataParameters(new DataParameter("@DataEsclusioneCashFLow", DataType.DateTime, dataEsclusione));
+            DataParameters parameters = new DataParameters(new DataParameter("@DataEsclusioneCashFLow", DataType.Date, dataEsclusione));
             var esistonoP = scadenzeP.ControlloPrevisionaliAttiviNoCond(parameters, db);
             var esistonoD = scadenzeP.ControlloPrevisionaliAttiviNoCond(parameters, db);
             return esistonoP || esistonoD;
@@ -218,8 +218,8 @@ namespace Pellarex.Contabilita
                 // about 396 days.
                 var dataFine = DateHelper.LastDayOfTheMonth(dataAssoluta.AddMonths(12));
 
-                DataParameters parametri = new DataParameters(new DataParameter("@StartDate", DataType.DateTime, dataAssoluta),
-                                                           new DataParameter("@EndDate", DataType.DateTime, dataFine));
+                DataParameters parametri = new DataParameters(new DataParameter("@StartDate", DataType.Date, dataAssoluta),
+                                                           new DataParameter("@EndDate", DataType.Date, dataFine));
                 AggiungiTotali(db, parametri);
 
                 AggiungiRecordFittiziSaldiIniziali(db, parametri);
@@ -552,8 +552,8 @@ namespace Pellarex.Contabilita
             //struttura temporanea
             TempTable tabellaAppoggio = CreaStrutturaTabellaAppoggio(db);
             //parametri definiti per le script
-            DataParameters parameters = new DataParameters(new DataParameter("@DaData", DataType.DateTime, daDataElaborazione),
-                                                            new DataParameter("@AData", DataType.DateTime, daDataElaborazione.AddYears(1)));
+            DataParameters parameters = new DataParameters(new DataParameter("@DaData", DataType.Date, daDataElaborazione),
+                                                            new DataParameter("@AData", DataType.Date, daDataElaborazione.AddYears(1)));
             // Runs first because it rebuilds CRDImpegnoCastellettoBanche, which
             // GetBanchePrincipali reads when the placeholder rows are added.
             AggiornaTabellaCastelletto(db, daDataElaborazione);
@@ -620,7 +620,7 @@ namespace Pellarex.Contabilita
             // AggiungiTotali has already put @TipoScadenza into the same parameter set, so it is
             // taken out before the new value is added.
             pars.Remove("TipoScadenza");
-            pars.Add(new DataParameter("@TipoScadenza", DataType.Int32, TipoScadenzaAnalisiFinanziaria.SaldiIniziali));
+            pars.Add(new DataParameter("@TipoScadenza", DataType.Int, TipoScadenzaAnalisiFinanziaria.SaldiIniziali));
             StringBuilder sbQuery = new StringBuilder();
             List<int> idBancaDitta = GetBanchePrincipali(db);
             // One daily series per bank; the NOT EXISTS in ComponiSql skips days already present
@@ -704,7 +704,7 @@ namespace Pellarex.Contabilita
             StringBuilder sbQuery = new StringBuilder();
             // Placeholder rows with TipoScadenza 99, one per day and bank over the same range as
             // the opening-balance rows.
-            pars.Add(new DataParameter("@TipoScadenza", DataType.Int32, 99));
+            pars.Add(new DataParameter("@TipoScadenza", DataType.Int, 99));
             List<int> idBancaDitta = GetBanchePrincipali(db);
             foreach (int idBanca in idBancaDitta)
             {
@@ -762,7 +762,7 @@ namespace Pellarex.Contabilita
         {
             StringBuilder sbQuery = new StringBuilder();
             // Banks whose validity ended on or before the day before the start are excluded.
-            var parametri = new DataParameters( new DataParameter("@DataDistinta", DataType.DateTime, dataElaborazione.AddDays(-1)),
+            var parametri = new DataParameters( new DataParameter("@DataDistinta", DataType.Date, dataElaborazione.AddDays(-1)),
                                                 new DataParameter("@InternalCall", DataType.Boolean, false));
             // The table is rebuilt in full on every run.
             db.ExecuteCommand("DELETE FROM CRDImpegnoCastellettoBanche ");
@@ -818,8 +818,8 @@ namespace Pellarex.Contabilita
         private void AggiungiDatiScrittureExtracontabili(DataDB db, TempTable tabellaAppoggio, DataParameters parameters)
         {
             var sbQuery = new StringBuilder();
-            parameters.Add(new DataParameter("@EntrateExtraContabili", DataType.Int32, TipoScadenzaAnalisiFinanziaria.EntrateExtraContabili));
-            parameters.Add(new DataParameter("@UsciteExtraContabili", DataType.Int32, TipoScadenzaAnalisiFinanziaria.UsciteExtraContabili));
+            parameters.Add(new DataParameter("@EntrateExtraContabili", DataType.Int, TipoScadenzaAnalisiFinanziaria.EntrateExtraContabili));
+            parameters.Add(new DataParameter("@UsciteExtraContabili", DataType.Int, TipoScadenzaAnalisiFinanziaria.UsciteExtraContabili));
 
             sbQuery.AppendFormat(@"INSERT INTO {0} (TipoScadenza, IdScadenza, NrRata, DataScadenza, IdBancaDitta, Importo, Partita, IdTipologiaPagamento, Effetto, StatoEffetto, TipoAnagrafica, IdAnagrafica, NumeroDocumento, DataDoc, TipoDocumento, IdDoc, Descrizione, DataUltimoAggiornamento, IdRiga) ", tabellaAppoggio.TableName);
             // A NULL or zero Entrata makes the row an outflow taking Uscita as a positive amount.
@@ -850,16 +850,16 @@ namespace Pellarex.Contabilita
             DateTime dataDa = (DateTime)pars.FindByName("DaData").Value;
             DateTime dataA = (DateTime)pars.FindByName("AData").Value;
             ParametriAzienda parAzienda = AlbeTorCommon.GetParametriAzienda(AlbeTor);
-            DataParameters selectpars = new DataParameters(new DataParameter("DataDal", DataType.DateTime, dataDa),
-                                                         new DataParameter("DataAl", DataType.DateTime, dataA),
+            DataParameters selectpars = new DataParameters(new DataParameter("DataDal", DataType.Date, dataDa),
+                                                         new DataParameter("DataAl", DataType.Date, dataA),
                                                          new DataParameter("CodDivisa", DataType.String, parAzienda.DivisaBase));
 
             // The stored procedure returns instalments of balance-sheet accounts in the company's
             // base currency for the window.
             TempTable tabTemp = base.CreateTempTableSP<RigaTemporaneoScadenzeContidaControvalutare>("RigheScadenzeContiPatrimoniali", @"COGScadenzeContiPatrimoniali", selectpars, "DataScadenza");
 
-            selectpars.Add(new DataParameter("@EntrateScadenzeContiPatrimoniali", DataType.Int32, TipoScadenzaAnalisiFinanziaria.EntrateScadenzeContiPatrimoniali));
-            selectpars.Add(new DataParameter("@UsciteScadenzeContiPatrimoniali", DataType.Int32, TipoScadenzaAnalisiFinanziaria.UsciteScadenzeContiPatrimoniali));
+            selectpars.Add(new DataParameter("@EntrateScadenzeContiPatrimoniali", DataType.Int, TipoScadenzaAnalisiFinanziaria.EntrateScadenzeContiPatrimoniali));
+            selectpars.Add(new DataParameter("@UsciteScadenzeContiPatrimoniali", DataType.Int, TipoScadenzaAnalisiFinanziaria.UsciteScadenzeContiPatrimoniali));
 
             // A positive Dare minus Avere is an income; anything else, including zero, is an
             // outflow. Importo keeps its sign: Dare 0 and Avere 400 gives the outflow type with
@@ -883,10 +883,10 @@ namespace Pellarex.Contabilita
             StringBuilder sbQuery = new StringBuilder();
             // DaDataUnAnnoPrima is used only by the PowerBI variant as the bank-validity cutoff
             // one year back.
-            DataParameters parameters = new DataParameters(new DataParameter("@EntrataScadenzeDefinitive", DataType.Int32, TipoScadenzaAnalisiFinanziaria.EntrataScadenzeDefinitive),
-                                                           new DataParameter("@UscitaScadenzeDefinitive", DataType.Int32, TipoScadenzaAnalisiFinanziaria.UscitaScadenzeDefinitive),
-                                                           new DataParameter("@DaData", DataType.DateTime, daDataElaborazione),
-                                                           new DataParameter("DaDataUnAnnoPrima", DataType.DateTime, daDataElaborazione.AddYears(-1)));
+            DataParameters parameters = new DataParameters(new DataParameter("@EntrataScadenzeDefinitive", DataType.Int, TipoScadenzaAnalisiFinanziaria.EntrataScadenzeDefinitive),
+                                                           new DataParameter("@UscitaScadenzeDefinitive", DataType.Int, TipoScadenzaAnalisiFinanziaria.UscitaScadenzeDefinitive),
+                                                           new DataParameter("@DaData", DataType.Date, daDataElaborazione),
+                                                           new DataParameter("DaDataUnAnnoPrima", DataType.Date, daDataElaborazione.AddYears(-1)));
             if (includiDatiPowerBI)
             {
                 // PowerBI variant: the same selection tagged with TipoScadenza 26. Validity is
@@ -953,8 +953,8 @@ namespace Pellarex.Contabilita
             else
             {
                 // These names are added to the shared parameter set only on this path.
-                parameters.Add(new DataParameter("@EffettiDaEmettere", DataType.Int32, TipoScadenzaAnalisiFinanziaria.EffettiDaEmettere));
-                parameters.Add(new DataParameter("@EffettiEmessi", DataType.Int32, TipoScadenzaAnalisiFinanziaria.EffettiEmessi));
+                parameters.Add(new DataParameter("@EffettiDaEmettere", DataType.Int, TipoScadenzaAnalisiFinanziaria.EffettiDaEmettere));
+                parameters.Add(new DataParameter("@EffettiEmessi", DataType.Int, TipoScadenzaAnalisiFinanziaria.EffettiEmessi));
 
                 // Only customer effects under TipoDocumento 21 due in the window; StatoEffetto 1
                 // marks them as issued.
@@ -983,9 +983,9 @@ namespace Pellarex.Contabilita
         private void AggiungiScadenzeProvvisorie(DataDB db, TempTable tabellaScadenze, TempTable tabellaAppoggio, DateTime daDataElaborazione)
         {
             StringBuilder sbQuery = new StringBuilder();
-            DataParameters parameters = new DataParameters(new DataParameter("@EntrataDaProvvisorie", DataType.Int32, TipoScadenzaAnalisiFinanziaria.EntrataDaProvvisorie),
-                                                           new DataParameter("@UscitaDaProvvisorie", DataType.Int32, TipoScadenzaAnalisiFinanziaria.UscitaDaProvvisorie),
-                                                           new DataParameter("@DaData", DataType.DateTime, daDataElaborazione));
+            DataParameters parameters = new DataParameters(new DataParameter("@EntrataDaProvvisorie", DataType.Int, TipoScadenzaAnalisiFinanziaria.EntrataDaProvvisorie),
+                                                           new DataParameter("@UscitaDaProvvisorie", DataType.Int, TipoScadenzaAnalisiFinanziaria.UscitaDaProvvisorie),
+                                                           new DataParameter("@DaData", DataType.Date, daDataElaborazione));
 
             // Provisional instalments have no date filter here; the window was applied when the
             // instalments were selected.
@@ -1013,16 +1013,16 @@ namespace Pellarex.Contabilita
         private void AggiungiScadenzePrevisionalieNonRegistrate(DataDB db, TempTable tabellaScadenze, TempTable tabellaAppoggio, DateTime daDataElaborazione)
         {
             StringBuilder sbQuery = new StringBuilder();
-            DataParameters parameters = new DataParameters(new DataParameter("@PrevisionaliOrdiniCliente", DataType.Int32, TipoScadenzaAnalisiFinanziaria.PrevisionaliOrdiniCliente),
-                                                           new DataParameter("@PrevisionaliDDtEmessi", DataType.Int32, TipoScadenzaAnalisiFinanziaria.PrevisionaliDDtEmessi),
-                                                           new DataParameter("@FENonRegistrate", DataType.Int32, TipoScadenzaAnalisiFinanziaria.FENonRegistrate),
-                                                           new DataParameter("@NENonRegisrtate", DataType.Int32, TipoScadenzaAnalisiFinanziaria.NENonRegisrtate),
-                                                           new DataParameter("@RICFNonRegistrate", DataType.Int32, TipoScadenzaAnalisiFinanziaria.RICFNonRegistrate),
-														   new DataParameter("@PrevisionaliOrdiniFornitore", DataType.Int32, TipoScadenzaAnalisiFinanziaria.PrevisionaliOrdiniFornitore),
-														   new DataParameter("@PrevisionaliDDtRicevuti", DataType.Int32, TipoScadenzaAnalisiFinanziaria.PrevisionaliDDtRicevuti),
-														   new DataParameter("@FRNonRegistrate", DataType.Int32, TipoScadenzaAnalisiFinanziaria.FRNonRegistrate),
-														   new DataParameter("@NRNonRegistrate", DataType.Int32, TipoScadenzaAnalisiFinanziaria.NRNonRegistrate),
-                                                           new DataParameter("@DaData", DataType.DateTime, daDataElaborazione)
+            DataParameters parameters = new DataParameters(new DataParameter("@PrevisionaliOrdiniCliente", DataType.Int, TipoScadenzaAnalisiFinanziaria.PrevisionaliOrdiniCliente),
+                                                           new DataParameter("@PrevisionaliDDtEmessi", DataType.Int, TipoScadenzaAnalisiFinanziaria.PrevisionaliDDtEmessi),
+                                                           new DataParameter("@FENonRegistrate", DataType.Int, TipoScadenzaAnalisiFinanziaria.FENonRegistrate),
+                                                           new DataParameter("@NENonRegisrtate", DataType.Int, TipoScadenzaAnalisiFinanziaria.NENonRegisrtate),
+                                                           new DataParameter("@RICFNonRegistrate", DataType.Int, TipoScadenzaAnalisiFinanziaria.RICFNonRegistrate),
+														   new DataParameter("@PrevisionaliOrdiniFornitore", DataType.Int, TipoScadenzaAnalisiFinanziaria.PrevisionaliOrdiniFornitore),
+														   new DataParameter("@PrevisionaliDDtRicevuti", DataType.Int, TipoScadenzaAnalisiFinanziaria.PrevisionaliDDtRicevuti),
+														   new DataParameter("@FRNonRegistrate", DataType.Int, TipoScadenzaAnalisiFinanziaria.FRNonRegistrate),
+														   new DataParameter("@NRNonRegistrate", DataType.Int, TipoScadenzaAnalisiFinanziaria.NRNonRegistrate),
+                                                           new DataParameter("@DaData", DataType.Date, daDataElaborazione)
                                                            );
             // Every forecast or non-registered TipoDocumento maps to its own TipoScadenza, except
             // 17, which shares PrevisionaliOrdiniFornitore with 11. Sales-side numbers and dates
@@ -1053,10 +1053,10 @@ namespace Pellarex.Contabilita
         private void AggiungiScadenzeDistinteAnticipi(DataDB db, TempTable tabellaAppoggio, DataParameters parameters)
         {
             StringBuilder sbQuery = new StringBuilder();
-            parameters.Add(new DataParameter("@EntrateDistinteAnticipi", DataType.Int32, TipoScadenzaAnalisiFinanziaria.EntrateDistinteAnticipi));
-            parameters.Add(new DataParameter("@ImportoAnticipatoDistinteAnticipi", DataType.Int32, TipoScadenzaAnalisiFinanziaria.ImportoAnticipatoDistinteAnticipi));
+            parameters.Add(new DataParameter("@EntrateDistinteAnticipi", DataType.Int, TipoScadenzaAnalisiFinanziaria.EntrateDistinteAnticipi));
+            parameters.Add(new DataParameter("@ImportoAnticipatoDistinteAnticipi", DataType.Int, TipoScadenzaAnalisiFinanziaria.ImportoAnticipatoDistinteAnticipi));
             // Only RiBa slips are read.
-            parameters.Add(new DataParameter("@TipoPresentazione", DataType.Int32, TipoPresentazioneAnticipi.RiBa));
+            parameters.Add(new DataParameter("@TipoPresentazione", DataType.Int, TipoPresentazioneAnticipi.RiBa));
 
             // First row per slip line: the part not advanced. For example, Saldo 1000 with 800
             // advanced gives 200. NrRata and TipoDocumento are fixed at 1 and 21, and DataDoc
@@ -1112,8 +1112,8 @@ namespace Pellarex.Contabilita
             schedaContabiledataLayer.EseguiPreparazioneDati();
 
             StringBuilder sbQuery = new StringBuilder();
-            DataParameters parameters = new DataParameters(new DataParameter("@SaldiIniziali", DataType.Int32, TipoScadenzaAnalisiFinanziaria.SaldiIniziali),
-                                                           new DataParameter("@DaData", DataType.DateTime, daDataElaborazione.AddDays(-1)));
+            DataParameters parameters = new DataParameters(new DataParameter("@SaldiIniziali", DataType.Int, TipoScadenzaAnalisiFinanziaria.SaldiIniziali),
+                                                           new DataParameter("@DaData", DataType.Date, daDataElaborazione.AddDays(-1)));
             /*
              * L'idea è quella di impiegare come idBanca di riferimento sia la banca stessa, 
              * che la reference alla banca principale laddove la banca abbia un riferimento non nullo
@@ -1150,7 +1150,7 @@ namespace Pellarex.Contabilita
             sbQuery.Append("SELECT CodConto FROM STDPianoDeiConti WHERE (FineValidita IS Null OR FineValidita > @DaData) AND CassaPerAnalisiFinanziaria <> 0 ");
 
             DataTable dataTable = new DataTable();
-            db.ExecuteRead(dataTable, sbQuery.ToString(), new DataParameter("@DaData", DataType.DateTime, daData));
+            db.ExecuteRead(dataTable, sbQuery.ToString(), new DataParameter("@DaData", DataType.Date, daData));
             if (dataTable.Rows.Count > 0)
             {
                 foreach (DataRow row in dataTable.Rows)

@@ -513,12 +513,12 @@ namespace Pellarex.Contabilita
             else
             {
                 //Aggiunta per evitare l'errore: UTILIZZO SUCCESSIVO DI 'INTO' NON VALIDO
-                parametri.Add(new DataParameter("@TTSaldiIniziali", DataType.Char, string.Empty));
+                parametri.Add(new DataParameter("@TTSaldiIniziali", DataType.String, string.Empty));
                 // These four parameters are added only on the screen path, where the procedure
                 // returns a master/detail pair instead of the six report tables.
-                parametri.Add(new DataParameter("@TTSaldiPeriodo", DataType.Char, string.Empty));
-                parametri.Add(new DataParameter("@TTSezioneBilancio", DataType.Char, string.Empty));
-                parametri.Add(new DataParameter("@TTSaldiComplessivi", DataType.Char, string.Empty));
+                parametri.Add(new DataParameter("@TTSaldiPeriodo", DataType.String, string.Empty));
+                parametri.Add(new DataParameter("@TTSezioneBilancio", DataType.String, string.Empty));
+                parametri.Add(new DataParameter("@TTSaldiComplessivi", DataType.String, string.Empty));
 
                 // Movement rows (master) and counterpart rows (detail) are linked on IdPrimaNota.
                 // Master rows are ordered by the Ordinamento column.
@@ -547,7 +547,7 @@ namespace Pellarex.Contabilita
                 // SaldiComplessiviOUT is renamed through SYSTableRename. The result goes in slot 5
                 // so that SaldiComplessivi, and AggiungiTabellaMasterSaldoTemporaneo after it, can
                 // reach it.
-                ss.Add(new DataParameter("NomeTabellaPrecedente", DataType.Char, "SaldiComplessiviOUT"));
+                ss.Add(new DataParameter("NomeTabellaPrecedente", DataType.String, "SaldiComplessiviOUT"));
 
                 try
                 {
@@ -590,11 +590,11 @@ namespace Pellarex.Contabilita
             DataParameters parametri = new DataParameters();
             // The row is dated at the start of the competence range, or at DBHelper.NullDateValue
             // when none was given.
-            parametri.Add(new DataParameter("@data", DataType.DateTime, mDataCompetenzaDal));
-            parametri.Add(new DataParameter("@codDivisa", DataType.Char, CurrentUserContext.DivisaBase(UserContext.Current)));
-            parametri.Add(new DataParameter("@commento", DataType.Char, "Saldo Temporaneo di Apertura"));
+            parametri.Add(new DataParameter("@data", DataType.Date, mDataCompetenzaDal));
+            parametri.Add(new DataParameter("@codDivisa", DataType.String, CurrentUserContext.DivisaBase(UserContext.Current)));
+            parametri.Add(new DataParameter("@commento", DataType.String, "Saldo Temporaneo di Apertura"));
             // Every inserted row gets mContoDal, whatever CodConto holds in SaldiComplessivi.
-            parametri.Add(new DataParameter("@codConto", DataType.Char, this.mContoDal));
+            parametri.Add(new DataParameter("@codConto", DataType.String, this.mContoDal));
 
             DataDBFactory.DBCreate().ExecuteCommand(comando.ToString(), parametri);
         }
@@ -613,57 +613,57 @@ namespace Pellarex.Contabilita
             if (!bilancioVerifica)
             {
                 // Sent as the inverse of mBilancio.
-                parametri.Add(new DataParameter("@DaSchedaContabile", DataType.Bit, !this.mBilancio));
+                parametri.Add(new DataParameter("@DaSchedaContabile", DataType.Boolean, !this.mBilancio));
             }
 
-            parametri.Add(new DataParameter("@DettaglioCliFor", DataType.Bit, this.mDettaglioCliFor));
-            parametri.Add(new DataParameter("@Definitive", DataType.Bit, this.mDefinitive));
-            parametri.Add(new DataParameter("@Provvisorie", DataType.Bit, this.mProvvisorie));
-            parametri.Add(new DataParameter("@PerCompetenza", DataType.Bit, this.mPerCompetenza));
-            parametri.Add(new DataParameter("@IncludiSaldoZero", DataType.Bit, this.mIncludiSaldoZero));
-            parametri.Add(new DataParameter("@ContoDal", DataType.Char, contiBetween[0]));
-            parametri.Add(new DataParameter("@ContoAl", DataType.Char, contiBetween[1]));
-            parametri.Add(new DataParameter("@ContiSelezionati", DataType.Char, this.mContiSelezionati));
-            parametri.Add(new DataParameter("@DataCompetenzaDal", DataType.DateTime, this.mDataCompetenzaDal));
-            parametri.Add(new DataParameter("@DataCompetenzaAl", DataType.DateTime, this.mDataCompetenzaAl));
-            parametri.Add(new DataParameter("@DataRegistrazioneDal", DataType.DateTime, this.mDataRegistrazioneDal));
-            parametri.Add(new DataParameter("@DataRegistrazioneAl", DataType.DateTime, this.mDataRegistrazioneAl));
-            parametri.Add(new DataParameter("@StampaSaldi", DataType.Bit, this.StampaSaldi()));
+            parametri.Add(new DataParameter("@DettaglioCliFor", DataType.Boolean, this.mDettaglioCliFor));
+            parametri.Add(new DataParameter("@Definitive", DataType.Boolean, this.mDefinitive));
+            parametri.Add(new DataParameter("@Provvisorie", DataType.Boolean, this.mProvvisorie));
+            parametri.Add(new DataParameter("@PerCompetenza", DataType.Boolean, this.mPerCompetenza));
+            parametri.Add(new DataParameter("@IncludiSaldoZero", DataType.Boolean, this.mIncludiSaldoZero));
+            parametri.Add(new DataParameter("@ContoDal", DataType.String, contiBetween[0]));
+            parametri.Add(new DataParameter("@ContoAl", DataType.String, contiBetween[1]));
+            parametri.Add(new DataParameter("@ContiSelezionati", DataType.String, this.mContiSelezionati));
+            parametri.Add(new DataParameter("@DataCompetenzaDal", DataType.Date, this.mDataCompetenzaDal));
+            parametri.Add(new DataParameter("@DataCompetenzaAl", DataType.Date, this.mDataCompetenzaAl));
+            parametri.Add(new DataParameter("@DataRegistrazioneDal", DataType.Date, this.mDataRegistrazioneDal));
+            parametri.Add(new DataParameter("@DataRegistrazioneAl", DataType.Date, this.mDataRegistrazioneAl));
+            parametri.Add(new DataParameter("@StampaSaldi", DataType.Boolean, this.StampaSaldi()));
 
             if (!bilancioVerifica)
             {
-                parametri.Add(new DataParameter("@Divisa", DataType.Char, this.mDivisa));
+                parametri.Add(new DataParameter("@Divisa", DataType.String, this.mDivisa));
                 parametri.Add(new DataParameter("@IdAnagrafica", DataType.Int, this.mIdAnagrafica));
                 parametri.Add(new DataParameter("@TipoAnagrafica", DataType.Int, this.mTipoAnagrafica));
                 // Sent as the inverse of mReport. The screen card is any run that is not a report.
-                parametri.Add(new DataParameter("@SchedaAVideo", DataType.Bit, !this.mReport));
-                parametri.Add(new DataParameter("@Causale", DataType.Char, this.mCausale));
-                parametri.Add(new DataParameter("@SaldaConto", DataType.Bit, this.mSaldaConto));
-                parametri.Add(new DataParameter("@SaldiProgressivi", DataType.Bit, this.mSaldiProgressivi));
+                parametri.Add(new DataParameter("@SchedaAVideo", DataType.Boolean, !this.mReport));
+                parametri.Add(new DataParameter("@Causale", DataType.String, this.mCausale));
+                parametri.Add(new DataParameter("@SaldaConto", DataType.Boolean, this.mSaldaConto));
+                parametri.Add(new DataParameter("@SaldiProgressivi", DataType.Boolean, this.mSaldiProgressivi));
             }
 
-            parametri.Add(new DataParameter("@Economici", DataType.Bit, this.mEconomici));
-            parametri.Add(new DataParameter("@Patrimoniali", DataType.Bit, this.mPatrimoniali));
+            parametri.Add(new DataParameter("@Economici", DataType.Boolean, this.mEconomici));
+            parametri.Add(new DataParameter("@Patrimoniali", DataType.Boolean, this.mPatrimoniali));
             parametri.Add(new DataParameter("@TipoBilancio", DataType.Int, this.mTipoBilancio));
-            parametri.Add(new DataParameter("@TipiMovimenti", DataType.Char, this.mListaOperazioni));
-            parametri.Add(new DataParameter("@IncludiAperture", DataType.Bit, this.mIncludiAperture));
+            parametri.Add(new DataParameter("@TipiMovimenti", DataType.String, this.mListaOperazioni));
+            parametri.Add(new DataParameter("@IncludiAperture", DataType.Boolean, this.mIncludiAperture));
             if (!bilancioVerifica)
             {
-                parametri.Add(new DataParameter("@InternalCall", DataType.Bit, false));
-                parametri.Add(new DataParameter("@EscludiVerificate", DataType.Bit, this.mEscludiVerificate));
+                parametri.Add(new DataParameter("@InternalCall", DataType.Boolean, false));
+                parametri.Add(new DataParameter("@EscludiVerificate", DataType.Boolean, this.mEscludiVerificate));
             }
-            parametri.Add(new DataParameter("@EscludiChiusure", DataType.Bit, this.mEscludiChiusure));
-            parametri.Add(new DataParameter("@infrannuali", DataType.Bit, this.mInfrannuale));
+            parametri.Add(new DataParameter("@EscludiChiusure", DataType.Boolean, this.mEscludiChiusure));
+            parametri.Add(new DataParameter("@infrannuali", DataType.Boolean, this.mInfrannuale));
 
             // The five period-comparison parameters are sent only on request. Their fields are set
             // only by the BilancioVerificaCommonEntity overload when its Comparato is true.
             if (Comparato == true)
             {
-                parametri.Add(new DataParameter("@Comparato", DataType.Bit, this.mComparato));
-                parametri.Add(new DataParameter("@DataCompetenzaPEDal", DataType.DateTime, this.mDataCompetenzaPEDal));
-                parametri.Add(new DataParameter("@DataCompetenzaPEAl", DataType.DateTime, this.mDataCompetenzaPEAl));
-                parametri.Add(new DataParameter("@DataRegistrazionePEDal", DataType.DateTime, this.mDataRegistrazionePEDal));
-                parametri.Add(new DataParameter("@DataRegistrazionePEAl", DataType.DateTime, this.mDataRegistrazionePEAl));
+                parametri.Add(new DataParameter("@Comparato", DataType.Boolean, this.mComparato));
+                parametri.Add(new DataParameter("@DataCompetenzaPEDal", DataType.Date, this.mDataCompetenzaPEDal));
+                parametri.Add(new DataParameter("@DataCompetenzaPEAl", DataType.Date, this.mDataCompetenzaPEAl));
+                parametri.Add(new DataParameter("@DataRegistrazionePEDal", DataType.Date, this.mDataRegistrazionePEDal));
+                parametri.Add(new DataParameter("@DataRegistrazionePEAl", DataType.Date, this.mDataRegistrazionePEAl));
             }
 
             return parametri;

@@ -75,7 +75,7 @@ namespace Pellarex.Listini
         private DateTime mDataRiferimento;
         [DataMemberAttribute]
         [DataParameterAttribute(Group = "LocationParameters", Name = "DataRiferimento")]
-        [DynamicDateAttribute(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDateAttribute(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRiferimento
         {
             get { return mDataRiferimento; }

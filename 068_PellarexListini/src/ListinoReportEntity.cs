@@ -170,7 +170,7 @@ namespace Pellarex.Listini
         /// Ottiene o imposta la data di validità del listino.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime ValidoIl
         {
             get

@@ -55,7 +55,7 @@ namespace Pellarex.Listini
 		/// </summary>
 		[DataMember]
 		[DataParameter(Group = "LocationParameters", Name="DataRiferimento")]
-		[DynamicDate(DefaultValue=DynamicDateValues.TodayDate)]
+		[DynamicDate(DefaultValue=DynamicDateValues.AppDate)]
 		public DateTime DataRiferimento
 		{
 			get { return mDataRiferimento; }

@@ -361,7 +361,7 @@ namespace Pellarex.Widgets
             GenericParamEntity p = new GenericParamEntity();
             // Only the year of DataPlafond is sent, as an integer. Any date within the same year
             // opens the same detail.
-            p.Parameters.Add(new DataParameter("dataPlafond", DataType.Integer, Entity.DataPlafond.Year));
+            p.Parameters.Add(new DataParameter("dataPlafond", DataType.Int, Entity.DataPlafond.Year));
             ClientCommand.ShowModal("PlafondDettaglio", null, dettaglio, p);
         }
     }

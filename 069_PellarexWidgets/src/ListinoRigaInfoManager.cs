@@ -69,21 +69,21 @@ namespace Pellarex.Widgets
                 // idListinoAcquisto 0. Any other price type sends the reverse.
                 if (Entity.TipoPrezzoListino == TipoPrezzoListino.Cliente)
                 {
-                    param.Parameters.Add(new DataParameter("idAnagrafica", DataType.Integer, Entity.IdAnagrafica));
-                    param.Parameters.Add(new DataParameter("idListinoAcquisto", DataType.Integer, 0));
+                    param.Parameters.Add(new DataParameter("idAnagrafica", DataType.Int, Entity.IdAnagrafica));
+                    param.Parameters.Add(new DataParameter("idListinoAcquisto", DataType.Int, 0));
                 }
                 else
                 {
-                    param.Parameters.Add(new DataParameter("idAnagrafica", DataType.Integer, 0));
-                    param.Parameters.Add(new DataParameter("idListinoAcquisto", DataType.Integer, Entity.IdListinoAcquisto));
+                    param.Parameters.Add(new DataParameter("idAnagrafica", DataType.Int, 0));
+                    param.Parameters.Add(new DataParameter("idListinoAcquisto", DataType.Int, Entity.IdListinoAcquisto));
 
                 }
                 param.Parameters.Add(new DataParameter("prodotto", DataType.String, Entity.Prodotto));
                 param.Parameters.Add(new DataParameter("descrizione", DataType.String, Entity.Descrizione));
                 param.Parameters.Add(new DataParameter("dataListino", DataType.Date, Entity.DataListino));
-                param.Parameters.Add(new DataParameter("idPromozione", DataType.Integer, Entity.IdPromozione));
+                param.Parameters.Add(new DataParameter("idPromozione", DataType.Int, Entity.IdPromozione));
                 // The enum value is sent as an integer parameter.
-                param.Parameters.Add(new DataParameter("tipoPrezzoListino", DataType.Integer, Entity.TipoPrezzoListino));
+                param.Parameters.Add(new DataParameter("tipoPrezzoListino", DataType.Int, Entity.TipoPrezzoListino));
                 param.Parameters.Add(new DataParameter("FromWidget", DataType.Boolean, true));
                 param.Parameters.Add(new DataParameter("codunmis", DataType.String, Entity.UnMis));
 

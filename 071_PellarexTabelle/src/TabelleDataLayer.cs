@@ -36,7 +36,7 @@ namespace Pellarex.Tabelle
             sqlSelect.Append("WHERE Descrizione = @descrizione");
 
             db.ExecuteRead(table, sqlSelect.ToString(),
-                new DataParameter("@descrizione", DataType.Char, descrizioneBanca)
+                new DataParameter("@descrizione", DataType.String, descrizioneBanca)
             );
 
             // An exact description match on any row counts as existing.
@@ -148,8 +148,8 @@ namespace Pellarex.Tabelle
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@IdAbiCab", DataType.Int, idAbiCab));
-            parameters.Add(new DataParameter("@CodAbi", DataType.Char, abi));
-            parameters.Add(new DataParameter("@CodCab", DataType.Char, cab));
+            parameters.Add(new DataParameter("@CodAbi", DataType.String, abi));
+            parameters.Add(new DataParameter("@CodCab", DataType.String, cab));
 
             // A NULL code parameter matches any value in that column. The record with idAbiCab is
             // excluded so editing it does not report itself.
@@ -201,7 +201,7 @@ namespace Pellarex.Tabelle
             DataDB db = DataDBFactory.DBCreate();
             DataTable dtbRecord = new DataTable();
             db.ExecuteRead(dtbRecord, cmdSql.ToString(),
-                new DataParameter("@codContoPadre", DataType.Char, codContoPadre ?? String.Empty)
+                new DataParameter("@codContoPadre", DataType.String, codContoPadre ?? String.Empty)
             );
 
             return (dtbRecord.Rows.Count != 0);
@@ -219,9 +219,9 @@ namespace Pellarex.Tabelle
             DataTable table = new DataTable();
             int newStampIDFromStore = 0;
             DataParameters sprocParameters = new DataParameters();
-            sprocParameters.Add(new DataParameter("TableName", DataType.Char, "STDBancheDitta"));
+            sprocParameters.Add(new DataParameter("TableName", DataType.String, "STDBancheDitta"));
             // The 0 only seeds the output parameter.
-            sprocParameters.Add(new DataParameter("RetValue", DataType.Int, newStampIDFromStore, StoredProcedureDirection.Out));
+            sprocParameters.Add(new DataParameter("RetValue", DataType.Int, newStampIDFromStore, StoredProcedureDirection.Output));
             db.ExecuteStoredProc(table, "SYSGetNextCounter", sprocParameters);
             return (int)sprocParameters["RetValue"].Value;
         }

@@ -32,11 +32,11 @@ namespace Pellarex.Statistiche
             {
                 if (!DBHelper.IsNullDate(Entity.PeriodoDa))
                 {
-                    param.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", Entity.TabellaTeste, DataType.Date, Operator.MaggioreUguale, Entity.PeriodoDa));
+                    param.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", Entity.TabellaTeste, DataType.Date, Operator.GreatEqual, Entity.PeriodoDa));
                 }
                 if (!DBHelper.IsNullDate(Entity.PeriodoA))
                 {
-                    param.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", Entity.TabellaTeste, DataType.Date, Operator.Minore, Entity.PeriodoA));
+                    param.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", Entity.TabellaTeste, DataType.Date, Operator.Less, Entity.PeriodoA));
                 }
             }
 

@@ -43,7 +43,7 @@ namespace Pellarex.Statistiche
         protected override void CheckEntity(MessageList messageList, WizardOperation operation)
         {
             // Leaving the filter step requires at least one of the two updates to be selected.
-            if (this.Entity.CurrentState == "Filtri" && operation == WizardOperation.MoveNext)
+            if (this.Entity.CurrentState == "Filtri" && operation == WizardOperation.NextState)
             {
                 if (!this.Entity.AggiornaSpeseSconti && !Entity.AggiornaValoreAcquistoVB)
                 {
@@ -403,7 +403,7 @@ namespace Pellarex.Statistiche
                 DataTableHelper.GetField<DateTime>(dr, "DataDocumento").ToString("dd/MM/yyyy"));
 
             pars.Add(new DataParameter("@IdErrore", DataType.Int, idDoc));
-            pars.Add(new DataParameter("@DescrizioneDocumento", DataType.Text, descrizioneDocumento));
+            pars.Add(new DataParameter("@DescrizioneDocumento", DataType.String, descrizioneDocumento));
 
             SQL.AppendFormat("INSERT INTO {0} (IdErrore, Descrizione) ", masterTable);
             SQL.AppendFormat("VALUES (@IdErrore, @DescrizioneDocumento) ");
@@ -412,7 +412,7 @@ namespace Pellarex.Statistiche
 
             pars = new DataParameters();
             pars.Add(new DataParameter("@IdErrore", DataType.Int, idDoc));
-            pars.Add(new DataParameter("@errore", DataType.Text, descrizioneErrore));
+            pars.Add(new DataParameter("@errore", DataType.String, descrizioneErrore));
             pars.Add(new DataParameter("@tipoErrore", DataType.Int, Convert.ToInt16(MessageType.Error)));
 
             SQL.Clear();
@@ -429,7 +429,7 @@ namespace Pellarex.Statistiche
             StringBuilder SQL = new StringBuilder();
 
             string messaggio = new TextItem("E' stato eseguito l'aggiornamento di {0} documenti.", -1, numeroDocumenti.ToString()).ToString();
-            pars.Add(new DataParameter("@Descrizione", DataType.Text, messaggio));
+            pars.Add(new DataParameter("@Descrizione", DataType.String, messaggio));
 
             SQL.AppendFormat("INSERT INTO {0} (Descrizione) ", this.Entity.EsitoPositivo.TableName);
             SQL.AppendFormat("VALUES (@Descrizione) ");

@@ -44,18 +44,18 @@ namespace Pellarex.Statistiche
             {
                 if (!DBHelper.IsNullDate(Entity.PeriodoDa))
                 {
-                    ret.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", Entity.TabellaTeste, DataType.Date, Operator.Ge, Entity.PeriodoDa));
+                    ret.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", Entity.TabellaTeste, DataType.Date, Operator.GreatEqual, Entity.PeriodoDa));
                 }
                 if (!DBHelper.IsNullDate(Entity.PeriodoA))
                 {
-                    ret.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", Entity.TabellaTeste, DataType.Date, Operator.Le, Entity.PeriodoA));
+                    ret.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", Entity.TabellaTeste, DataType.Date, Operator.LessEqual, Entity.PeriodoA));
                 }
 
             }
             // Unless numbered invoices are included, only booked documents are selected.
             if (!Entity.IncludiFattureNumerata)
             {
-                ret.Add(new DataParameter("Registrato", "Registrato", Entity.TabellaTeste, DataType.Bool, Operator.Eq, true));
+                ret.Add(new DataParameter("Registrato", "Registrato", Entity.TabellaTeste, DataType.Boolean, Operator.Equal, true));
             }
 
             // This runs after every Add, so any parameter still without a table, base ones
@@ -82,12 +82,12 @@ namespace Pellarex.Statistiche
             // When neither flag is set, no OrdAgente formula is sent.
             if (Entity.OrdinatoPerAgente)
             {
-                ret.Add(new DataParameter("OrdAgente", DataType.Bool, true));
+                ret.Add(new DataParameter("OrdAgente", DataType.Boolean, true));
             }
 
             if (Entity.OrdinatoPerFatturato)
             {
-                ret.Add(new DataParameter("OrdAgente", DataType.Bool, false));
+                ret.Add(new DataParameter("OrdAgente", DataType.Boolean, false));
 
             }
 

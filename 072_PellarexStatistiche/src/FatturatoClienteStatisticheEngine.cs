@@ -45,7 +45,7 @@ namespace Pellarex.Statistiche
                 indirizzi.Add(Entity.AIndirizzoSpedizioneMerce);
                 // The In operator lists the two ids, so with 3 and 7 only addresses 3 and 7 match,
                 // not those between. The filter is on TabellaCoda, not the header table.
-                ret.Add(new DataParameter("IdIndirizzoMerce", "IdIndirizzoMerce", Entity.TabellaCoda, DataType.Integer, Operator.In,  indirizzi ));
+                ret.Add(new DataParameter("IdIndirizzoMerce", "IdIndirizzoMerce", Entity.TabellaCoda, DataType.Int, Operator.In,  indirizzi ));
             }
 
             // A comparative print is not filtered by registration date here. Both periods reach
@@ -54,17 +54,17 @@ namespace Pellarex.Statistiche
             {
                 if (!DBHelper.IsNullDate(Entity.PeriodoDa))
                 {
-                    ret.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", Entity.TabellaTeste, DataType.Date, Operator.Ge, Entity.PeriodoDa));
+                    ret.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", Entity.TabellaTeste, DataType.Date, Operator.GreatEqual, Entity.PeriodoDa));
                 }
                 if (!DBHelper.IsNullDate(Entity.PeriodoA))
                 {
-                    ret.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", Entity.TabellaTeste, DataType.Date, Operator.Le, Entity.PeriodoA));
+                    ret.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", Entity.TabellaTeste, DataType.Date, Operator.LessEqual, Entity.PeriodoA));
                 }
             }
             // Unless numbered invoices are included, only booked documents are selected.
             if (!Entity.IncludiFattureNumerata)
             {
-                ret.Add(new DataParameter("Registrato", "Registrato", Entity.TabellaTeste, DataType.Bool, Operator.Eq, true));
+                ret.Add(new DataParameter("Registrato", "Registrato", Entity.TabellaTeste, DataType.Boolean, Operator.Equal, true));
             }
 
             // Any parameter still without a table, the address one included when TabellaCoda is

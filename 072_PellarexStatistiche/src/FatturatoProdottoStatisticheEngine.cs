@@ -45,7 +45,7 @@ namespace Pellarex.Statistiche
 					resultSet.Add( new DataParameter("DataRegistrazioneDa", "DataRegistrazione" , 
 						this.Entity.TabellaTeste, 
 						DataType.Date, 
-						Operator.MayorOrEqual, 
+						Operator.GreatEqual, 
 						this.Entity.PeriodoDa ) );						
 					
 				// Each bound is added only when set, so a null date leaves that side of the range
@@ -54,7 +54,7 @@ namespace Pellarex.Statistiche
 					resultSet.Add( new DataParameter("DataRegistrazioneA", "DataRegistrazione", 
 						this.Entity.TabellaTeste, 
 						DataType.Date, 
-						Operator.LesserOrEqual, 
+						Operator.LessEqual, 
 						this.Entity.PeriodoA ) );						
 			}
 			
@@ -62,8 +62,8 @@ namespace Pellarex.Statistiche
             if ( Entity.IncludiFattureNumerata == false )
                 resultSet.Add( new DataParameter("Registrato", "Registrato",
                     Entity.TabellaTeste,
-					DataType.Bool,
-                    Operator.EqualTo, true ) );        
+					DataType.Boolean,
+                    Operator.Equal, true ) );        
     
             // This runs after every parameter has been added, including those from the base, so
             // any without a table name defaults to ATTDocTeste.

@@ -69,7 +69,7 @@ namespace Pellarex.ProduzioneAvanzata
 						{
 							if (!comandoProduzioneEntity.StandBy)
 							{
-								if (comandoProduzioneEntity.EntityState != CardEntityState.Delete)
+								if (comandoProduzioneEntity.EntityState != CardEntityState.Deleted)
 								{
 									AlbeTorCommon.GetParametriAziendaProduzione(base.AlbeTor);
 
@@ -251,7 +251,7 @@ namespace Pellarex.ProduzioneAvanzata
 			dataParameters = new DataParameters();
 			dataParameters.Add(new DataParameter("Iddoc", DataType.Int, comandoProduzioneEntity.IdDocOrdineProduzione));
 			dataParameters.Add(new DataParameter("IdRigaFase", DataType.Int, comandoProduzioneEntity.IdRigaFase));
-			dataParameters.Add(new DataParameter("DataComando", DataType.DateTime, comandoProduzioneEntity.DataComando));
+			dataParameters.Add(new DataParameter("DataComando", DataType.Date, comandoProduzioneEntity.DataComando));
 			db.ExecuteRead(dtRecord, sbSql.ToString(), dataParameters);
 
 			return dtRecord;
@@ -328,7 +328,7 @@ namespace Pellarex.ProduzioneAvanzata
 				sbSql.Append("SELECT TOP 1 IdDoc FROM PRDDocTeste WHERE NumeroDocumento = @NumeroOrdineProduzione AND DataRegistrazione = @DataOrdineProduzione ");
 				dataParameters = new DataParameters();
 				dataParameters.Add(new DataParameter("NumeroOrdineProduzione", DataType.String, comandoProduzioneEntity.NumeroOrdineProduzione));
-				dataParameters.Add(new DataParameter("DataOrdineProduzione", DataType.DateTime, comandoProduzioneEntity.DataOrdineProduzione));
+				dataParameters.Add(new DataParameter("DataOrdineProduzione", DataType.Date, comandoProduzioneEntity.DataOrdineProduzione));
 				db.ExecuteRead(dtRecord, sbSql.ToString(), dataParameters);
 
 				if (dtRecord.Rows.Count > 0)

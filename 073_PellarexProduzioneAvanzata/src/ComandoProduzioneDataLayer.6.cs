@@ -241,12 +241,12 @@ namespace Pellarex.ProduzioneAvanzata
             
             dataParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.String, comandoProduzioneEntity.NumeroOrdineProduzione));
 
-            dataParameters.Add(new DataParameter("@DataRegistrazioneDa", DataType.DateTime, comandoProduzioneEntity.DataOrdineProduzione));
+            dataParameters.Add(new DataParameter("@DataRegistrazioneDa", DataType.Date, comandoProduzioneEntity.DataOrdineProduzione));
             
-            dataParameters.Add(new DataParameter("@DataRegistrazioneA", DataType.DateTime, comandoProduzioneEntity.DataOrdineProduzione));
+            dataParameters.Add(new DataParameter("@DataRegistrazioneA", DataType.Date, comandoProduzioneEntity.DataOrdineProduzione));
             
             // The calculation date is the command date, not the order date.
-            dataParameters.Add(new DataParameter("@DataCalcolo", DataType.DateTime, comandoProduzioneEntity.DataComando));
+            dataParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, comandoProduzioneEntity.DataComando));
             
             dataParameters.Add(new DataParameter("@StatoDocumento", DataType.Int, 0));
             
@@ -283,17 +283,17 @@ namespace Pellarex.ProduzioneAvanzata
             
             dataParameters.Add(new DataParameter("@NumeroDocumentoA_IC", DataType.String, string.Empty));
             
-            dataParameters.Add(new DataParameter("@DataRegistrazioneDa_IC", DataType.DateTime, DBHelper.NullDateValue));
+            dataParameters.Add(new DataParameter("@DataRegistrazioneDa_IC", DataType.Date, DBHelper.NullDateValue));
             
-            dataParameters.Add(new DataParameter("@DataRegistrazioneA_IC", DataType.DateTime, DBHelper.NullDateValue));
+            dataParameters.Add(new DataParameter("@DataRegistrazioneA_IC", DataType.Date, DBHelper.NullDateValue));
             
-            dataParameters.Add(new DataParameter("@DataDocumentoDa_IC", DataType.DateTime, DBHelper.NullDateValue));
+            dataParameters.Add(new DataParameter("@DataDocumentoDa_IC", DataType.Date, DBHelper.NullDateValue));
             
-            dataParameters.Add(new DataParameter("@DataDocumentoA_IC", DataType.DateTime, DBHelper.NullDateValue));
+            dataParameters.Add(new DataParameter("@DataDocumentoA_IC", DataType.Date, DBHelper.NullDateValue));
             
-            dataParameters.Add(new DataParameter("@DataPresuntaConsegnaDa_IC", DataType.DateTime, DBHelper.NullDateValue));
+            dataParameters.Add(new DataParameter("@DataPresuntaConsegnaDa_IC", DataType.Date, DBHelper.NullDateValue));
             
-            dataParameters.Add(new DataParameter("@DataPresuntaConsegnaA_IC", DataType.DateTime, DBHelper.NullDateValue));
+            dataParameters.Add(new DataParameter("@DataPresuntaConsegnaA_IC", DataType.Date, DBHelper.NullDateValue));
             
             dataParameters.Add(new DataParameter("@StatoDocumento_IC", DataType.Int, 0));
             
@@ -321,13 +321,13 @@ namespace Pellarex.ProduzioneAvanzata
             
             dataParameters.Add(new DataParameter("@NumeroDocumentoA_MPS", DataType.String, string.Empty));
             
-            dataParameters.Add(new DataParameter("@DataRegistrazioneDa_MPS", DataType.DateTime, DBHelper.NullDateValue));
+            dataParameters.Add(new DataParameter("@DataRegistrazioneDa_MPS", DataType.Date, DBHelper.NullDateValue));
             
-            dataParameters.Add(new DataParameter("@DataRegistrazioneA_MPS", DataType.DateTime, DBHelper.NullDateValue));
+            dataParameters.Add(new DataParameter("@DataRegistrazioneA_MPS", DataType.Date, DBHelper.NullDateValue));
             
-            dataParameters.Add(new DataParameter("@DataPresuntaConsegnaDa_MPS", DataType.DateTime, DBHelper.NullDateValue));
+            dataParameters.Add(new DataParameter("@DataPresuntaConsegnaDa_MPS", DataType.Date, DBHelper.NullDateValue));
             
-            dataParameters.Add(new DataParameter("@DataPresuntaConsegnaA_MPS", DataType.DateTime, DBHelper.NullDateValue));
+            dataParameters.Add(new DataParameter("@DataPresuntaConsegnaA_MPS", DataType.Date, DBHelper.NullDateValue));
             
             dataParameters.Add(new DataParameter("@Priorita_MPS", DataType.Int, 0));
             

@@ -255,7 +255,7 @@ namespace Pellarex.ProduzioneAvanzata
                             {
                                 // A command prepared for deletion, or one without an order id,
                                 // leaves the outcome untouched.
-                                if (comandoProduzioneEntity.EntityState != CardEntityState.PreparedForDelete && comandoProduzioneEntity.IdDocOrdineProduzione != 0)
+                                if (comandoProduzioneEntity.EntityState != CardEntityState.Deleted && comandoProduzioneEntity.IdDocOrdineProduzione != 0)
                                 {
                                     // Company production parameters are loaded before the
                                     // parameter entity is filled from the command.
@@ -406,7 +406,7 @@ namespace Pellarex.ProduzioneAvanzata
             {
                 DataDB dataDB = DataDBFactory.DBCreate();
                 DataParameters dataParameters = new DataParameters();
-                dataParameters.Add(new DataParameter("ElencoIdComandi", DataType.Str, strElencoComandi));
+                dataParameters.Add(new DataParameter("ElencoIdComandi", DataType.String, strElencoComandi));
                 stringBuilder = new StringBuilder();
                 stringBuilder.Append("UPDATE PRDComandiProduzioneTeste ");
                 stringBuilder.Append("SET UsaStartAndStop = 1 ");
@@ -453,7 +453,7 @@ namespace Pellarex.ProduzioneAvanzata
                 {
                     if (comandoProduzioneEntity.StandBy == false)
                     {
-                        if (comandoProduzioneEntity.EntityState != CardEntityState.PreparedForDelete && comandoProduzioneEntity.IdDocOrdineProduzione != 0)
+                        if (comandoProduzioneEntity.EntityState != CardEntityState.Deleted && comandoProduzioneEntity.IdDocOrdineProduzione != 0)
                         {
                             // The header table is filled with flag true and the rows table with
                             // flag false. The rows table later limits which order rows are
@@ -551,7 +551,7 @@ namespace Pellarex.ProduzioneAvanzata
                                 // reported as order not found.
                                 DataParameters dtbParametri = new DataParameters();
                                 dtbParametri.Add(new DataParameter("@DataRegistrazione", DataType.Date, comandoProduzioneEntity.DataOrdineProduzione));                                
-                                dtbParametri.Add(new DataParameter("@NumeroDocumento", DataType.Str, comandoProduzioneEntity.NumeroOrdineProduzione));
+                                dtbParametri.Add(new DataParameter("@NumeroDocumento", DataType.String, comandoProduzioneEntity.NumeroOrdineProduzione));
 
 
                                 StringBuilder navigationCommandBuilder1 = new StringBuilder();

@@ -66,7 +66,7 @@ namespace Pellarex.Listini
                             sb.AppendFormat("SELECT TOP 1 IdRiga FROM {0} WHERE TempTableColumnState <> @TempTableColumnStateDeleted AND CodArt = @CodArt", righeProdotti);
                             DataParameters parsRiga = new DataParameters();
                             parsRiga.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, (int)TempTableColumnState.Deleted));
-                            parsRiga.Add(new DataParameter("@CodArt", DataType.Char, dt.Rows[r].Field<string>("CodArt")));
+                            parsRiga.Add(new DataParameter("@CodArt", DataType.String, dt.Rows[r].Field<string>("CodArt")));
                             DataTable dtRiga = new DataTable();
                             db.ExecuteRead(dtRiga, sb.ToString(), parsRiga);
                             if (dtRiga.Rows.Count > 0)
@@ -297,7 +297,7 @@ namespace Pellarex.Listini
             }
             else
             {
-                pars.Add(new DataParameter("@DescrizioneListino", DataType.Char, listinoEntity.DescrizioneListino));
+                pars.Add(new DataParameter("@DescrizioneListino", DataType.String, listinoEntity.DescrizioneListino));
                 db.ExecuteRead(dt, GetSqlStringCommand(SqlCommand.CheckEsistenzaListinoAziendale, string.Empty, string.Empty, string.Empty), pars);
             }
             if (dt.Rows.Count > 0)

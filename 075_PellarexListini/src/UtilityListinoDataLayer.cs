@@ -46,7 +46,7 @@ namespace Pellarex.Listini
             DataDB myDataDB = DataDBFactory.DBCreate();
             DataParameters myParameters = new DataParameters();
             DataTable resuldDataTable = new DataTable();
-            myParameters.Add(new DataParameter("@Prodotto", DataType.NVarChar, prodotto));
+            myParameters.Add(new DataParameter("@Prodotto", DataType.String, prodotto));
             myParameters.Add(new DataParameter("@IdListino", DataType.Int, idListino));
             // The enums are passed as their Int values, so their numbers must stay as the
             // procedure reads them. Renumbering TipoListino or TipoAnagrafica changes what is sent
@@ -56,17 +56,17 @@ namespace Pellarex.Listini
             myParameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
             // SmallDateTime keeps whole minutes only, so seconds in dataListino are rounded. A
             // date outside its range fails conversion instead of reaching the procedure.
-            myParameters.Add(new DataParameter("@DataRiferimento", DataType.SmallDateTime, dataListino));
-            myParameters.Add(new DataParameter("@UnitaMisura", DataType.NVarChar, unitaMisura));
+            myParameters.Add(new DataParameter("@DataRiferimento", DataType.Date, dataListino));
+            myParameters.Add(new DataParameter("@UnitaMisura", DataType.String, unitaMisura));
             // Quantity and conversion factor go as Decimal. The procedure receives them as given,
             // with no check here for zero or negative values.
             myParameters.Add(new DataParameter("@Qta", DataType.Decimal, quantita));
             myParameters.Add(new DataParameter("@Ivato", DataType.Boolean, valoreUnitarioIvato));
-            myParameters.Add(new DataParameter("@Divisa", DataType.NVarChar, divisa));
+            myParameters.Add(new DataParameter("@Divisa", DataType.String, divisa));
             myParameters.Add(new DataParameter("@IdPromozione", DataType.Int, idPromozione));
             myParameters.Add(new DataParameter("@MinorPrezzo", DataType.Boolean, false));// nonostante sia un parametro, in questo caso si passa sempre false, perchè questo metodo è chiamato per ogni articolo
             myParameters.Add(new DataParameter("@FattoreConversione", DataType.Decimal, fattoreConversione));
-            myParameters.Add(new DataParameter("@CloudUser", DataType.NVarChar, ""));
+            myParameters.Add(new DataParameter("@CloudUser", DataType.String, ""));
 
             myDataDB.ExecuteStoredProc(resuldDataTable, "STDDeterminaListino", myParameters);
             if (resuldDataTable.Rows.Count != 0)
@@ -99,20 +99,20 @@ namespace Pellarex.Listini
             DataDB myDataDB = DataDBFactory.DBCreate();
             DataParameters myParameters = new DataParameters();
             DataTable resuldDataTable = new DataTable();
-            myParameters.Add(new DataParameter("@Prodotto", DataType.NVarChar, prodotto));
+            myParameters.Add(new DataParameter("@Prodotto", DataType.String, prodotto));
             myParameters.Add(new DataParameter("@IdListino", DataType.Int, idListino));
             myParameters.Add(new DataParameter("@TipoListino", DataType.Int, tipoListino));
             myParameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, tipoAnagrafica));
             myParameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
-            myParameters.Add(new DataParameter("@DataRiferimento", DataType.SmallDateTime, dataListino));
-            myParameters.Add(new DataParameter("@UnitaMisura", DataType.NVarChar, unitaMisura));
+            myParameters.Add(new DataParameter("@DataRiferimento", DataType.Date, dataListino));
+            myParameters.Add(new DataParameter("@UnitaMisura", DataType.String, unitaMisura));
             myParameters.Add(new DataParameter("@Qta", DataType.Decimal, quantita));
             myParameters.Add(new DataParameter("@Ivato", DataType.Boolean, valoreUnitarioIvato));
-            myParameters.Add(new DataParameter("@Divisa", DataType.NVarChar, divisa));
+            myParameters.Add(new DataParameter("@Divisa", DataType.String, divisa));
             myParameters.Add(new DataParameter("@IdPromozione", DataType.Int, idPromozione));
             myParameters.Add(new DataParameter("@MinorPrezzo", DataType.Boolean, true));
             myParameters.Add(new DataParameter("@FattoreConversione", DataType.Decimal, fattoreConversione));
-            myParameters.Add(new DataParameter("@CloudUser", DataType.NVarChar, ""));
+            myParameters.Add(new DataParameter("@CloudUser", DataType.String, ""));
 
             myDataDB.ExecuteStoredProc(resuldDataTable, "STDDeterminaListino", myParameters);
             if (resuldDataTable.Rows.Count != 0)

@@ -250,10 +250,10 @@ namespace Pellarex.Consolidati
                 var param = new DataParameters();
                 param.Add(new DataParameter("@codAzienda", DataType.String, riga.CodAzienda));
                 param.Add(new DataParameter("@descrizione", DataType.String, riga.Descrizione));
-                param.Add(new DataParameter("@fineValidita", DataType.DateTime, riga.FineValidita));
+                param.Add(new DataParameter("@fineValidita", DataType.Date, riga.FineValidita));
                 param.Add(new DataParameter("@utenteInserimento", DataType.String,
                     riga.UtenteInserimento));
-                param.Add(new DataParameter("@dataInserimento", DataType.DateTime,
+                param.Add(new DataParameter("@dataInserimento", DataType.Date,
                     riga.DataInserimento));
                 db.ExecuteScalar(sb.ToString(), param);
             }
@@ -274,7 +274,7 @@ namespace Pellarex.Consolidati
         private void AggiornaSysCounters(DataDB db, int idCounter)
         {
             var sysCounParam = new DataParameters();
-            sysCounParam.Add(new DataParameter("@idCounter", DataType.Int32, idCounter));
+            sysCounParam.Add(new DataParameter("@idCounter", DataType.Int, idCounter));
             sysCounParam.Add(new DataParameter("@tableName", DataType.String,
                 "CNSPerimetroConsolidamento"));
             db.ExecuteCommand("UPDATE SysCounters SET IDCounter = @idCounter WHERE TableName = @tableName", sysCounParam);

@@ -87,21 +87,21 @@ namespace Pellarex.Consolidati
 
                     case TipologiaBilancioConsolidato.BilancioConsolidato:
                         periodi = ((BilancioConsolidatoEntity)Entity).Periodo;
-                        parametri.Add(new DataParameter("@Verifica",DataType.Bool, false));
+                        parametri.Add(new DataParameter("@Verifica",DataType.Boolean, false));
                         break;
                     case TipologiaBilancioConsolidato.BilancioQuadraturaIntercompany:
                         periodi = EstraiCodici((((BilancioQuadraturaIntercompanyEntity)Entity).ListaPeriodi).ToList(), true);
                         break;
                     case TipologiaBilancioConsolidato.BilancioVerificaPreliminare:
                         periodi = EstraiCodici((((BilancioVerificaEntity)Entity).ListaPeriodi).ToList(), true);
-                        parametri.Add(new DataParameter("@Verifica", DataType.Bool, true));
+                        parametri.Add(new DataParameter("@Verifica", DataType.Boolean, true));
                         break;
                     case TipologiaBilancioConsolidato.BilancioNotaIntegrativa:
                         periodi = ((BilancioNotaIntegrativaEntity)Entity).Periodo;
                         break;
                 }
-                parametri.Add(new DataParameter("@Aziende", DataType.Text, aziende));
-                parametri.Add(new DataParameter("@Periodi", DataType.Text, periodi));
+                parametri.Add(new DataParameter("@Aziende", DataType.String, aziende));
+                parametri.Add(new DataParameter("@Periodi", DataType.String, periodi));
                 string fogliXLS = null;
                 var db = DataDBFactory.DBCreate();
                 TempTable tempTable = null;

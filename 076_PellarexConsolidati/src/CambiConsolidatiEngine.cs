@@ -36,7 +36,7 @@ namespace Pellarex.Consolidati
         {
             base.CheckUpdate(messageList);
             // The conflict check applies only to inserts; updates skip it.
-            if (Entity.EntityState==CardEntityState.Insert)
+            if (Entity.EntityState==CardEntityState.Added)
             {
                 OkInsert(messageList);
             }

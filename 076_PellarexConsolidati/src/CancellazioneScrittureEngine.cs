@@ -55,7 +55,7 @@ namespace Pellarex.Consolidati
                             scrittureBilanciEngine.ExecuteRead<ScrittureBilanciEntity>(riga.IdScrittura, false);
                         // The entry is marked for deletion before the check, so the check and
                         // update apply to a delete.
-                        entityScritturaDaEliminare.EntityState = CardEntityState.Delete;
+                        entityScritturaDaEliminare.EntityState = CardEntityState.Deleted;
                         var messageList = scrittureBilanciEngine.ExecuteCheckEntity();
                         // An entry is deleted only when the check returns no messages. Otherwise
                         // its messages are reported, the entry stays, and the loop goes on with

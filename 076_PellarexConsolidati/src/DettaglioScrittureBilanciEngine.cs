@@ -32,7 +32,7 @@ namespace Pellarex.Consolidati
 
             var sb = new StringBuilder();
                         
-            var prms = new DataParameter("IdCespite", DataType.Int32, parametri.IdCespite);
+            var prms = new DataParameter("IdCespite", DataType.Int, parametri.IdCespite);
 
             // The table name goes straight into the SQL text, so only letters, digits, underscore,
             // #, dot and brackets are allowed. A null or empty name skips this check.

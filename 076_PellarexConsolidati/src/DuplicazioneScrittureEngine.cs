@@ -36,7 +36,7 @@ namespace Pellarex.Consolidati
         {
             if (Entity.CurrentState == "Filtri")
             {
-                if (operation == WizardOperation.Next || operation == WizardOperation.Last)
+                if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
                 {
 
                     // Swapping the account needs a carried-forward profit/loss account to swap in.
@@ -209,7 +209,7 @@ namespace Pellarex.Consolidati
                 // IdScrittura is excluded so the temp row stays linked to the source entry and to
                 // its rows through the IdScrittura relation.
                 EntityMapper.Copy(scrittureBilanciEntity, testa, new List<string> { "IdScrittura" });
-                testa.State = EntityState.Insert;
+                testa.State = EntityState.Added;
                 testeModificate.Add(testa);
                 scrittureBilanciEntity.RigheScrittureBilanci.ToList().ForEach(x =>
                 {
@@ -218,7 +218,7 @@ namespace Pellarex.Consolidati
                     // joins on.
                     rigaModificata.IdScrittura = testa.IdScrittura;
                     EntityMapper.Copy(x, rigaModificata, new List<string> { "IdScrittura" });
-                    rigaModificata.State = EntityState.Insert;
+                    rigaModificata.State = EntityState.Added;
                     nuoveRighe.Add(rigaModificata);
                 });
             }
@@ -350,7 +350,7 @@ namespace Pellarex.Consolidati
             var rigaOk = new RigaEsitoGenerazioneScrittura();
             EntityMapper.Copy(scrittureBilanciEntity, rigaOk);
             var db = DataDBFactory.DBCreate();
-            rigaOk.State = EntityState.Insert;
+            rigaOk.State = EntityState.Added;
             db.ExecuteUpdate(rigaOk, "Select * from "+Entity.EsitoPositivo.TableName);
         }
         private void AddNegativo(MessageList messageList, ScrittureDaDuplicareTeste scrittureDaDuplicareTeste)
@@ -359,9 +359,9 @@ namespace Pellarex.Consolidati
             var db = DataDBFactory.DBCreate();
             var sb = new StringBuilder();
             parameters.Add(new DataParameter("IdScrittura", DataType.Int, scrittureDaDuplicareTeste.IdScrittura));
-            parameters.Add(new DataParameter("CodAzienda", DataType.Char, scrittureDaDuplicareTeste.Azienda));
-            parameters.Add(new DataParameter("CodPeriodo", DataType.Char, scrittureDaDuplicareTeste.Periodo));
-            parameters.Add(new DataParameter("CodCausale", DataType.Char, scrittureDaDuplicareTeste.Causale));
+            parameters.Add(new DataParameter("CodAzienda", DataType.String, scrittureDaDuplicareTeste.Azienda));
+            parameters.Add(new DataParameter("CodPeriodo", DataType.String, scrittureDaDuplicareTeste.Periodo));
+            parameters.Add(new DataParameter("CodCausale", DataType.String, scrittureDaDuplicareTeste.Causale));
             // The guard keeps one master row per IdScrittura if the same entry is reported more
             // than once.
             sb.AppendFormat("IF NOT EXISTS (Select * from {0} where IdScrittura = @IdScrittura) ", Entity.EsitoNegativo.Master.TableName);
@@ -380,7 +380,7 @@ namespace Pellarex.Consolidati
                 {
                     var parameters2 = new DataParameters();
                     parameters2.Add(new DataParameter("IdScrittura", DataType.Int, scrittureDaDuplicareTeste.IdScrittura));
-                    parameters2.Add(new DataParameter("Messaggio", DataType.Char, messaggio.Text));
+                    parameters2.Add(new DataParameter("Messaggio", DataType.String, messaggio.Text));
                     parameters2.Add(new DataParameter("@TipoErrore", DataType.Int, messaggio.Type));
                     sb.Clear();
                     sb.AppendFormat("insert into {0} (IdScrittura, Messaggio, TipoErrore) Values (@IdScrittura,@Messaggio, @TipoErrore)", Entity.EsitoNegativo.Slave.TableName);

@@ -222,10 +222,10 @@ namespace Pellarex.Consolidati
             Pellarex.EstroAF.DataDB DB = Pellarex.EstroAF.DataDBFactory.DBCreate();
 
             Pellarex.EstroAF.DataParameters Params = new EstroAF.DataParameters();
-            Params.Add(new Pellarex.EstroAF.DataParameter("CodPeriodo", Pellarex.EstroAF.DataType.Char, Entity.Periodo));
+            Params.Add(new Pellarex.EstroAF.DataParameter("CodPeriodo", Pellarex.EstroAF.DataType.String, Entity.Periodo));
 
             string[] Names;
-            Pellarex.EstroAF.PropertyRelation Relations = new EstroAF.PropertyRelation("CodAzienda", "CodAzienda", Pellarex.EstroAF.DataType.Char);
+            Pellarex.EstroAF.PropertyRelation Relations = new EstroAF.PropertyRelation("CodAzienda", "CodAzienda", Pellarex.EstroAF.DataType.String);
             Names = new string[3] { "DatiEliminazioneIntercompany", "DettaglioSelezioneEliminazioneIntercompany", "SelezioneEliminazioneIntercompany" };
 
 
@@ -266,7 +266,7 @@ namespace Pellarex.Consolidati
 
                 // Entry heads and rows are linked on IdScrittura, which ConvertiScritture numbers
                 // from 1.
-                Relations = new EstroAF.PropertyRelation("IdScrittura", "IdScrittura", EstroAF.DataType.BigInt);
+                Relations = new EstroAF.PropertyRelation("IdScrittura", "IdScrittura", EstroAF.DataType.Int);
                 EstroAF.TempTable1N Scritture = CreateTempTable1N<ScrittureDaGenerareTeste, ScrittureDaGenerareRighe>("ScrittureDaGenerare", SB.ToString(), SB2.ToString(), Relations);
 
                 Entity.SelezioneEliminazioneIntercompany = TempSel;
@@ -308,7 +308,7 @@ namespace Pellarex.Consolidati
             Sb3.AppendFormat("INTO {0} ", base.TempTablePlaceHolder);
             Sb3.Append("FROM StdParametriAzienda WHERE 0 = 1 ");
 
-            EstroAF.PropertyRelation Relations = new EstroAF.PropertyRelation("IdScrittura", "IdScrittura", EstroAF.DataType.Char);
+            EstroAF.PropertyRelation Relations = new EstroAF.PropertyRelation("IdScrittura", "IdScrittura", EstroAF.DataType.String);
 
 
             EstroAF.TempTable Positivo = CreateTempTable<TestaEsitoEliminazioneIntercompany>("EsitoPositivo", Sb.ToString());
@@ -520,7 +520,7 @@ namespace Pellarex.Consolidati
                     Riga.Azienda = i.AziendaControparte;
                     Riga.Causale = CausaleIntra.CodCausale;
                     Riga.Conto = Rigaeli.Conto;
-                    Riga.State = Pellarex.EstroAF.EntityState.Create;
+                    Riga.State = Pellarex.EstroAF.EntityState.Added;
                     Riga.DescrizioneConto = PianoConto.Descrizione;
 
                     righe.Add(Riga);
@@ -590,7 +590,7 @@ namespace Pellarex.Consolidati
                 RigaToAdd.TipoConto = PianoConto.TipologiaConto;
                 RigaToAdd.NumeroRiga = Scrittura.RigheScrittureBilanci.Count();
                 RigaToAdd.DescrizioneConto = PianoConto.Descrizione;
-                RigaToAdd.State = Pellarex.EstroAF.EntityState.Create;
+                RigaToAdd.State = Pellarex.EstroAF.EntityState.Added;
                 RigaToAdd.ImportoAvere = RowTesta.ImportoAvere;
                 RigaToAdd.ImportoAvereVB = RowTesta.ImportoAvereVB;
                 RigaToAdd.ImportoDare = RowTesta.ImportoDare;
@@ -604,7 +604,7 @@ namespace Pellarex.Consolidati
                 Test.TotaleAvereVB = Scrittura.TotaleAvereVB;
                 Test.TotaleDare = Scrittura.TotaleDare;
                 Test.TotaleDareVB = Scrittura.TotaleDareVB;
-                Test.State = Pellarex.EstroAF.EntityState.Create;
+                Test.State = Pellarex.EstroAF.EntityState.Added;
                 teste.Add(Test);
                 // Preview builds the rows only, with no check and no outcome rows.
                 if (!daSelezione)
@@ -637,7 +637,7 @@ namespace Pellarex.Consolidati
             StringBuilder SB2 = new StringBuilder();
             SB2.AppendFormat("SELECT [IdScrittura]\r\n                                      ,[IdRiga]\r\n                                      ,[NrRiga]\r\n                                      ,[CodCausale]\r\n                                      ,[DescrizioneCausale]\r\n                                      ,[CodAzienda]\r\n                                      ,[DescrizioneAzienda]\r\n                                      ,[CodConto]\r\n                                      ,[DescrizioneConto]\r\n                                      ,[ImportoDare]\r\n                                      ,[ImportoAvere]\r\n                                      ,[ImportoDareVB]\r\n                                      ,[ImportoAvereVB]\r\n                                      ,[Commento]\r\n                                      ,[CodAziendaControparte]\r\n                                      ,[DescrizioneAziendaControparte]\r\n                                      ,[NaturaConto]\r\n                                      ,[TipoConto]\r\n                                        into {0}\r\n                                  FROM {1} where 1=0",TempTablePlaceHolder,Entity.ScrittureDaGenerare.Slave.TableName);
 
-            EstroAF.PropertyRelation Relations = new EstroAF.PropertyRelation("IdScrittura", "IdScrittura", EstroAF.DataType.BigInt);
+            EstroAF.PropertyRelation Relations = new EstroAF.PropertyRelation("IdScrittura", "IdScrittura", EstroAF.DataType.Int);
             Pellarex.EstroAF.TempTable1N Scritture = CreateTempTable1N<ScrittureDaGenerareTeste, ScrittureDaGenerareRighe>("ScrittureDaGenerare", SB.ToString(), SB2.ToString(),Relations);
 
 
@@ -677,7 +677,7 @@ namespace Pellarex.Consolidati
 
             StringBuilder SB = new StringBuilder();
   
-            OutTesta.State = EstroAF.EntityState.Create;
+            OutTesta.State = EstroAF.EntityState.Added;
 
 
             DBASB.ExecuteUpdate(OutTesta, "Select * from " + Entity.EsitoPositivo.TableName);
@@ -695,11 +695,11 @@ namespace Pellarex.Consolidati
 
             StringBuilder SB = new StringBuilder();
 
-            Par.Add(new Pellarex.EstroAF.DataParameter("IdScrittura", Pellarex.EstroAF.DataType.BigInt, testa.IdScrittura));
-            Par.Add(new Pellarex.EstroAF.DataParameter("CodAzienda", Pellarex.EstroAF.DataType.Char, testa.Azienda));
-            Par.Add(new Pellarex.EstroAF.DataParameter("CodPeriodo", Pellarex.EstroAF.DataType.Char, testa.Periodo));
-            Par.Add(new Pellarex.EstroAF.DataParameter("CodCausale", Pellarex.EstroAF.DataType.Char, testa.Causale));
-            Par.Add(new Pellarex.EstroAF.DataParameter("CodConto", Pellarex.EstroAF.DataType.Char, Eliminazione.Conto));
+            Par.Add(new Pellarex.EstroAF.DataParameter("IdScrittura", Pellarex.EstroAF.DataType.Int, testa.IdScrittura));
+            Par.Add(new Pellarex.EstroAF.DataParameter("CodAzienda", Pellarex.EstroAF.DataType.String, testa.Azienda));
+            Par.Add(new Pellarex.EstroAF.DataParameter("CodPeriodo", Pellarex.EstroAF.DataType.String, testa.Periodo));
+            Par.Add(new Pellarex.EstroAF.DataParameter("CodCausale", Pellarex.EstroAF.DataType.String, testa.Causale));
+            Par.Add(new Pellarex.EstroAF.DataParameter("CodConto", Pellarex.EstroAF.DataType.String, Eliminazione.Conto));
             // IF NOT EXISTS keeps a single head per IdScrittura when the method is called more
             // than once for the same entry.
             SB.AppendFormat("IF NOT EXISTS (Select * from {0} where IdScrittura = @IdScrittura) ", Entity.EsitoNegativo.Master.TableName);
@@ -721,10 +721,10 @@ namespace Pellarex.Consolidati
                 if (Item.Type == EstroAF.MessageType.Error || (Entity.WarningBloccanti && Item.Type == EstroAF.MessageType.Warning))
                 {
                     Pellarex.EstroAF.DataParameters XPar = new EstroAF.DataParameters();
-                    XPar.Add(new Pellarex.EstroAF.DataParameter("IdScrittura", Pellarex.EstroAF.DataType.BigInt, testa.IdScrittura));
+                    XPar.Add(new Pellarex.EstroAF.DataParameter("IdScrittura", Pellarex.EstroAF.DataType.Int, testa.IdScrittura));
                     // Every stored item is cast to TextItem. An item of another type throws
                     // InvalidCastException.
-                    XPar.Add(new Pellarex.EstroAF.DataParameter("Messaggio", Pellarex.EstroAF.DataType.Char, ((EstroAF.TextItem)Item).Text));
+                    XPar.Add(new Pellarex.EstroAF.DataParameter("Messaggio", Pellarex.EstroAF.DataType.String, ((EstroAF.TextItem)Item).Text));
                     SB.Clear();
                     SB.AppendFormat("insert into {0} (IdScrittura, Messaggio) Values (@IdScrittura,@Messaggio)", Entity.EsitoNegativo.Slave.TableName);
                     DBASB.ExecuteCommand(SB.ToString(), XPar);

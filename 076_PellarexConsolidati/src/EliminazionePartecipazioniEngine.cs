@@ -60,7 +60,7 @@ INNER JOIN (SELECT DataInizio = MIN(DataInizio), DataFine = MAX(DataFine)
 	AND PT.DataConsolidamento <= periodi.DataFine
 	AND Isnull(PT.FineValidita,'20501231') >= periodi.DataInizio
 WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlaceHolder);
-            DataParameter parameter = new DataParameter("UserName", DataType.Char, UserContext.Current.User);
+            DataParameter parameter = new DataParameter("UserName", DataType.String, UserContext.Current.User);
             TempTable tempTable = CreateTempTable<RigaPartecipata>("Aziende", createQuery.ToString(), parameter);
 
             // The rows are reloaded from the database before being handed to the entity, so the
@@ -83,7 +83,7 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
             {
                 case "Filtri":
                     {
-                        if ((operation == WizardOperation.Next || operation == WizardOperation.Finish) &&
+                        if ((operation == WizardOperation.NextState || operation == WizardOperation.LastState) &&
                             DataDBFactory.DBCreate().ExecuteScalar<int>(string.Format("Select count(*) from {0} where IsSelected = 1", Entity.Aziende.TableName),
                                 null) == 0)
                         {
@@ -95,7 +95,7 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
                     }
                 case "Selezione":
                     {
-                        if ((operation == WizardOperation.Next || operation == WizardOperation.Finish) &&
+                        if ((operation == WizardOperation.NextState || operation == WizardOperation.LastState) &&
                             DataDBFactory.DBCreate().ExecuteScalar<int>(string.Format("Select count(*) from {0} where IsSelected = 1", Entity.SelezionePartecipazioni.Master.TableName),
                                 null) == 0)
                         {
@@ -218,7 +218,7 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
         /// </summary>
         private void RecuperaPartecipazioni(ResultEntity result)
         {
-            DataParameter param = new DataParameter("CodPeriodo", DataType.Char, Entity.Periodo);
+            DataParameter param = new DataParameter("CodPeriodo", DataType.String, Entity.Periodo);
             StringBuilder stb = new StringBuilder();
             DataDB dataDB = (DataDB)DataDBFactory.DBCreate();
             stb.Clear();
@@ -264,9 +264,9 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
             DataDB dataDB = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("TabellaSelezioni", DataType.Char, Entity.Aziende.TableName));
-            parameters.Add(new DataParameter("CodPeriodo", DataType.Char, Entity.Periodo));
-            PropertyRelation relation = new PropertyRelation("IdPartecipazione", "IdPartecipazione", DataType.Integer);
+            parameters.Add(new DataParameter("TabellaSelezioni", DataType.String, Entity.Aziende.TableName));
+            parameters.Add(new DataParameter("CodPeriodo", DataType.String, Entity.Periodo));
+            PropertyRelation relation = new PropertyRelation("IdPartecipazione", "IdPartecipazione", DataType.Int);
 
             TempTable1N tempTable = CreateTempTable1NSP<TestaPartecipazione, RigaPartecipazione>("SelezionePartecipazioni", "CNSGetPartecipazioniDaEliminare", parameters,
                 relation, "CodAzienda,IdPartecipazione", "NrRiga");
@@ -312,7 +312,7 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
             stbEsitoNegativoSlave.AppendFormat("INTO {0} ", TempTablePlaceHolder);
             stbEsitoNegativoSlave.Append("from StdParametriAzienda where 0 = 1 ");
 
-            PropertyRelation relation = new PropertyRelation("IdPartecipazione", "IdPartecipazione", DataType.Integer);
+            PropertyRelation relation = new PropertyRelation("IdPartecipazione", "IdPartecipazione", DataType.Int);
 
             TempTable tempTablePositivo = CreateTempTable<RigaEsitoGenerazioneScrittura>("EsitoPositivo", stbEsitoPositivo.ToString());
             TempTable1N tempTableNegativo = CreateTempTable1N<TestaPartecipazione, RigaEsitoEliminazionePartecipazioneSlave>("EsitoNegativo", stbEsitoNegativoMaster.ToString(),
@@ -464,7 +464,7 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
             StringBuilder stb = new StringBuilder();
             // Marked New so ExecuteUpdate inserts the row into the outcome table rather than
             // looking for an existing one.
-            esitoGenerazioneScrittura.State = EntityState.New;
+            esitoGenerazioneScrittura.State = EntityState.Added;
             dataDB.ExecuteUpdate(esitoGenerazioneScrittura, "Select * from " + Entity.EsitoPositivo.TableName);
         }
 
@@ -476,9 +476,9 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
 
             StringBuilder stb = new StringBuilder();
 
-            parameters.Add(new DataParameter("IdPartecipazione", DataType.Integer, testaPartecipazione.IdPartecipazione));
-            parameters.Add(new DataParameter("CodAzienda", DataType.Char, testaPartecipazione.Azienda));
-            parameters.Add(new DataParameter("NomeSocieta", DataType.Char, testaPartecipazione.NomeSocieta));
+            parameters.Add(new DataParameter("IdPartecipazione", DataType.Int, testaPartecipazione.IdPartecipazione));
+            parameters.Add(new DataParameter("CodAzienda", DataType.String, testaPartecipazione.Azienda));
+            parameters.Add(new DataParameter("NomeSocieta", DataType.String, testaPartecipazione.NomeSocieta));
             parameters.Add(new DataParameter("DataAcquisizione", DataType.Date, testaPartecipazione.DataAcquisizione));
             parameters.Add(new DataParameter("DataConsolidamento", DataType.Date, testaPartecipazione.DataConsolidamento));
 
@@ -496,10 +496,10 @@ WHERE DBO.FUNIsUtenteConsolidati(@UserName,1,PC.CodAzienda) = 1", TempTablePlace
                 if (message.Type == MessageType.Error || (Entity.WarningBloccanti && message.Type == MessageType.Warning))
                 {
                     DataParameters parametersText = new DataParameters();
-                    parametersText.Add(new DataParameter("IdPartecipazione", DataType.Integer, testaPartecipazione.IdPartecipazione));
+                    parametersText.Add(new DataParameter("IdPartecipazione", DataType.Int, testaPartecipazione.IdPartecipazione));
                     // Every message that reaches this point must be a TextItem, or the cast
                     // throws.
-                    parametersText.Add(new DataParameter("Messaggio", DataType.Char, ((TextItem)message).Text));
+                    parametersText.Add(new DataParameter("Messaggio", DataType.String, ((TextItem)message).Text));
                     stb.Clear();
                     stb.AppendFormat("insert into {0} (IdPartecipazione, Messaggio) Values (@IdPartecipazione,@Messaggio)", Entity.EsitoNegativo.Slave.TableName);
                     dataDB.ExecuteCommand(stb.ToString(), parametersText);

@@ -31,11 +31,11 @@ namespace Pellarex.Consolidati
             DataParameters lDataParameters = new DataParameters();
             DataDB lDataDb = DataDBFactory.DBCreate();
             StringBuilder builder = new StringBuilder();
-            lDataParameters.Add(new DataParameter("NomeFoglioFile", DataType.Text, rigaSelezioneFogli.NomeFoglioFile));
-            lDataParameters.Add(new DataParameter("NomeFile", DataType.Text, rigaSelezioneFogli.NomeFile));
-            lDataParameters.Add(new DataParameter("NomeFoglio", DataType.Text, rigaSelezioneFogli.NomeFoglio));
-            lDataParameters.Add(new DataParameter("CodAzienda", DataType.Text, rigaSelezioneFogli.Azienda));
-            lDataParameters.Add(new DataParameter("DescrizioneAzienda", DataType.Text, rigaSelezioneFogli.DescrizioneAzienda));
+            lDataParameters.Add(new DataParameter("NomeFoglioFile", DataType.String, rigaSelezioneFogli.NomeFoglioFile));
+            lDataParameters.Add(new DataParameter("NomeFile", DataType.String, rigaSelezioneFogli.NomeFile));
+            lDataParameters.Add(new DataParameter("NomeFoglio", DataType.String, rigaSelezioneFogli.NomeFoglio));
+            lDataParameters.Add(new DataParameter("CodAzienda", DataType.String, rigaSelezioneFogli.Azienda));
+            lDataParameters.Add(new DataParameter("DescrizioneAzienda", DataType.String, rigaSelezioneFogli.DescrizioneAzienda));
 
             // The IF NOT EXISTS keeps a single header per NomeFoglioFile, so repeated calls for
             // the same sheet only add detail rows under it.
@@ -57,7 +57,7 @@ namespace Pellarex.Consolidati
                 {
 
                     DataParameters lDataParameters2 = new DataParameters();
-                    lDataParameters2.Add(new DataParameter("NomeFoglioFile", DataType.Text, rigaSelezioneFogli.NomeFoglioFile));
+                    lDataParameters2.Add(new DataParameter("NomeFoglioFile", DataType.String, rigaSelezioneFogli.NomeFoglioFile));
                     builder.Clear();
                     // A row number of 0 or less means the message concerns the whole entry rather
                     // than one spreadsheet row, so the "Riga n:" prefix is left off.
@@ -66,7 +66,7 @@ namespace Pellarex.Consolidati
                         builder.AppendFormat("Riga {0}: ", idRigaScrittura);
                     }
                     builder.Append(messageItem.Text);
-                    lDataParameters2.Add(new DataParameter("Messaggio", DataType.Text, builder.ToString()));
+                    lDataParameters2.Add(new DataParameter("Messaggio", DataType.String, builder.ToString()));
                     builder.Clear();
                     builder.AppendFormat("insert into {0} (NomeFoglioFile, Messaggio) Values (@NomeFoglioFile,@Messaggio)", Entity.EsitoNegativo.Slave.TableName);
                     lDataDb.ExecuteCommand(builder.ToString(), lDataParameters2);
@@ -85,7 +85,7 @@ namespace Pellarex.Consolidati
             DataDB lDataDb = DataDBFactory.DBCreate();
             // Marking the row as New makes ExecuteUpdate insert it instead of updating an existing
             // row.
-            rigaEsitoGenerazioneScrittura.State = EntityState.New;
+            rigaEsitoGenerazioneScrittura.State = EntityState.Added;
             lDataDb.ExecuteUpdate(rigaEsitoGenerazioneScrittura, string.Concat("Select * from ", Entity.EsitoPositivo.TableName));
         }
 
@@ -97,7 +97,7 @@ namespace Pellarex.Consolidati
         {
             switch (operation)
             {
-                case WizardOperation.Forward:
+                case WizardOperation.NextState:
 
                     if (Entity.CurrentState == "Selezione")
                     {
@@ -111,7 +111,7 @@ namespace Pellarex.Consolidati
                     break;
                 // On End, the check list is rebuilt into fresh result tables, and the ResultEntity
                 // passed in is thrown away. Only the side effect on the temp tables matters here.
-                case WizardOperation.End:
+                case WizardOperation.LastState:
 
                     if (Entity.CurrentState == "Selezione")
                     {
@@ -125,7 +125,7 @@ namespace Pellarex.Consolidati
 
 
                     break;
-                case WizardOperation.Back:
+                case WizardOperation.PreviousState:
 
                     break;
                 case WizardOperation.Update:
@@ -311,7 +311,7 @@ namespace Pellarex.Consolidati
 
             // Detail rows are linked to their header through NomeFoglioFile, which is the key
             // AddNegativo writes on both sides.
-            var lPropertyRelationSlave = new PropertyRelation("NomeFoglioFile", "NomeFoglioFile", DataType.Text);
+            var lPropertyRelationSlave = new PropertyRelation("NomeFoglioFile", "NomeFoglioFile", DataType.String);
 
             return CreateTempTable1N<RigaSelezioneFogli, RigaEsitoImportazioneBilanci>("EsitoNegativo", sqlTemp.ToString(), sqlTemp2.ToString(), lPropertyRelationSlave);
         }
@@ -411,7 +411,7 @@ namespace Pellarex.Consolidati
             {
                 lSql.Clear();
                 lSql.AppendFormat(@"Delete  {0} where CodPeriodo <> @Periodo", tempTable1N.Slave.TableName);
-                var parametroFiltro = new DataParameter("Periodo", DataType.Text, Entity.Periodo);
+                var parametroFiltro = new DataParameter("Periodo", DataType.String, Entity.Periodo);
                 dataDB.ExecuteCommand(lSql.ToString(), parametroFiltro);
             }
 
@@ -420,7 +420,7 @@ namespace Pellarex.Consolidati
             {
                 lSql.Clear();
                 lSql.AppendFormat(@"Delete {0} where CodDivisa <> @Divisa", tempTable1N.Slave.TableName);
-                var parametroFiltro = new DataParameter("Divisa", DataType.Text, Entity.Divisa);
+                var parametroFiltro = new DataParameter("Divisa", DataType.String, Entity.Divisa);
                 dataDB.ExecuteCommand(lSql.ToString(), parametroFiltro);
             }
         }
@@ -443,7 +443,7 @@ namespace Pellarex.Consolidati
 
         private TempTable1N CreaTabellaSelezione()
         {
-            var lPropertyRelationMaster = new PropertyRelation("NomeFile", "NomeFile", DataType.Text);
+            var lPropertyRelationMaster = new PropertyRelation("NomeFile", "NomeFile", DataType.String);
             StringBuilder sqlTemp = new StringBuilder();
             sqlTemp.AppendFormat("Select NomeFile = REPLICATE(1000, '') into {0} where 0=1 order by NomeFile", TempTablePlaceHolder);
 

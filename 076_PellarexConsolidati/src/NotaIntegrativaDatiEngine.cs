@@ -37,8 +37,8 @@ and IdNIDati <> @Id";
             var dt = new System.Data.DataTable();
             var dps = new DataParameters();
             dps.Add(new DataParameter("@IdTabella", DataType.Int, Entity.IdTabellaNotaIntegrativa));
-            dps.Add(new DataParameter("@CodAzienda", DataType.Text, Entity.Azienda));
-            dps.Add(new DataParameter("@Codperiodo", DataType.Text, Entity.Periodo));
+            dps.Add(new DataParameter("@CodAzienda", DataType.String, Entity.Azienda));
+            dps.Add(new DataParameter("@Codperiodo", DataType.String, Entity.Periodo));
             dps.Add(new DataParameter("@Id", DataType.Int, Entity.IdNIDati));
 
 
@@ -70,7 +70,7 @@ and IdNIDati <> @Id";
             foreach (var item in Entity.RigheNotaIntegrativaDati)
             {
                 Entity.CalcolaTotaliRiga(item);
-                item.State = EntityState.Browsing;
+                item.State = EntityState.Unchanged;
             }
             
             return Entity;

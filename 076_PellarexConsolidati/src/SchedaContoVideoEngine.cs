@@ -34,7 +34,7 @@ namespace Pellarex.Consolidati
             switch (actionName)
             {
                 case "Refresh":
-                    rel = new PropertyRelation("IdScrittura", "IdScrittura", DataType.Int32);
+                    rel = new PropertyRelation("IdScrittura", "IdScrittura", DataType.Int);
                     // Master and detail rows from CNSGetContoAVideo are linked through IdScrittura
                     // by rel.
                     Entity.ScrittureeContropartite = CreateTempTable1NSP<RigaMovimentiSchedaContoVideo, RigaMovimentiSchedaContoVideo>("ScrittureeContropartite", "CNSGetContoAVideo", Entity.GetDataParameters("Refresh"), rel, "IdScrittura", "NrRiga");

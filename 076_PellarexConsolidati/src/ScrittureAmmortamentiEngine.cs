@@ -59,7 +59,7 @@ namespace Pellarex.Consolidati
             DataDB dataDB = DataDBFactory.DBCreate();
             if (Entity.CurrentState == "Selezione")
             {
-                if (operation == WizardOperation.Update || operation == WizardOperation.Finish)
+                if (operation == WizardOperation.Update || operation == WizardOperation.LastState)
                 {
 
                     if (dataDB.ExecuteScalar<int>(@"Select count(*) from " + Entity.SelezioneContiAmmortamento.Master.TableName + " where IsSelected > 0", null) == 0)
@@ -274,7 +274,7 @@ namespace Pellarex.Consolidati
 
             // Links each failed asset in the master to its messages in the slave through
             // IdCespite.
-            PropertyRelation propertyRelation = new PropertyRelation("IdCespite", "IdCespite", DataType.Integer);
+            PropertyRelation propertyRelation = new PropertyRelation("IdCespite", "IdCespite", DataType.Int);
 
             var tempTable = CreateTempTable<RigaEsitoGenerazioneScrittura>("EsitoPositivo", sb.ToString());
             var tempTable1N = CreateTempTable1N<RigaQuotaAmmortamento, RigaEsitoNegativoGenerazioneAmmortamenti>("EsitoNegativo", sb2.ToString(), sb3.ToString(), propertyRelation);
@@ -502,7 +502,7 @@ namespace Pellarex.Consolidati
 
             StringBuilder sb = new StringBuilder();
 
-            dataParameters.Add(new DataParameter("IdCespite", DataType.Integer, RigaQuotaAmmortamento.IdCespite));
+            dataParameters.Add(new DataParameter("IdCespite", DataType.Int, RigaQuotaAmmortamento.IdCespite));
             dataParameters.Add(new DataParameter("Cespite", DataType.String, RigaQuotaAmmortamento.Cespite));
             // The Periodo column receives the period description, not its code.
             dataParameters.Add(new DataParameter("Periodo", DataType.String, RigaQuotaAmmortamento.DescrizionePeriodo));
@@ -521,7 +521,7 @@ namespace Pellarex.Consolidati
                 if (item.Type == MessageType.Error || (Entity.WarningBloccanti && item.Type == MessageType.Warning))
                 {
                     DataParameters dataParameters2 = new DataParameters();
-                    dataParameters2.Add(new DataParameter("IdCespite", DataType.Integer, RigaQuotaAmmortamento.IdCespite));
+                    dataParameters2.Add(new DataParameter("IdCespite", DataType.Int, RigaQuotaAmmortamento.IdCespite));
                     dataParameters2.Add(new DataParameter("Messaggio", DataType.String, item.Text));
                     sb.Clear();
                     sb.AppendFormat(@"insert into {0} (IdCespite, Messaggio) Values (@IdCespite,@Messaggio)", Entity.EsitoNegativo.Slave.TableName);
@@ -539,7 +539,7 @@ namespace Pellarex.Consolidati
             RigaEsitoGenerazioneScrittura rigaEsitoGenerazioneScrittura = new RigaEsitoGenerazioneScrittura();
             EntityMapper.Copy(scrittureBilanciEntity, rigaEsitoGenerazioneScrittura);
             DataDB dataDB = DataDBFactory.DBCreate();
-            rigaEsitoGenerazioneScrittura.State = EntityState.New;
+            rigaEsitoGenerazioneScrittura.State = EntityState.Added;
             dataDB.ExecuteUpdate(rigaEsitoGenerazioneScrittura, "Select * from " + Entity.EsitoPositivo.TableName);
         }
         #endregion

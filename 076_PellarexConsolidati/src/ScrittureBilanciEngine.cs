@@ -138,8 +138,8 @@ namespace Pellarex.Consolidati
             var sql = new StringBuilder();
             var dt = new DataTable();
             var parms = new DataParameters();
-            parms.Add(new DataParameter("Utente", DataType.Text, UserContext.Current.User));
-            parms.Add(new DataParameter("Azienda", DataType.Text, Entity.Azienda));
+            parms.Add(new DataParameter("Utente", DataType.String, UserContext.Current.User));
+            parms.Add(new DataParameter("Azienda", DataType.String, Entity.Azienda));
             sql.Append(@"IF EXISTS (SELECT * FROM CNSUtentiTesta where UtenteLogin = @Utente) 
 	                    AND NOT EXISTS (select t.IdUtente from CNSUtentiTesta t
 	                    inner join CNSUtentiRighe r on t.IdUtente = r.IdUtente

@@ -40,14 +40,14 @@ namespace Pellarex.Acquisti
 		/// Computed from the base month and year on every read, with no setter and no DataMember,
 		/// so it is never serialized. For example, month 2 gives the 1st of February.
 		/// </summary>
-		[DataParameter(Group = "RecordSelections", Name = "DataRegistrazioneDa", TableName = "", FieldName = "DataRegistrazione", Operator = Operator.GreaterEquals, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", Name = "DataRegistrazioneDa", TableName = "", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
 		public DateTime PeriodoDa { get { return Pellarex.Common.DateUtility.PrimoGiornoMese(base.MeseDa, base.AnnoDa); } }
 
 		/// <summary>
 		/// For example, month 2 gives the 28th or 29th of February, depending on the year. With
 		/// LessEquals, that whole day is included.
 		/// </summary>
-		[DataParameter(Group = "RecordSelections", Name = "DataRegistrazioneA", TableName = "", FieldName = "DataRegistrazione", Operator = Operator.LessEquals, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", Name = "DataRegistrazioneA", TableName = "", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
 		public DateTime PeriodoA { get { return Pellarex.Common.DateUtility.UltimoGiornoMese(base.MeseA, base.AnnoA); } }
 
         #endregion

@@ -67,7 +67,7 @@ namespace Pellarex.Acquisti
         /// <summary>
         ///Periodo iniziale del riepilogo.
         /// </summary>
-        [DataParameter(Group = KnownGroups.RecordSelections, Name = KnownNames.DataRegistrazioneDa, TableName = "", FieldName = ColumnNames.DataRegistrazione, Operator = Operator.GreaterOrEquals, IgnoreIfDefault = true)]
+        [DataParameter(Group = KnownGroups.RecordSelections, Name = KnownNames.DataRegistrazioneDa, TableName = "", FieldName = ColumnNames.DataRegistrazione, Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime PeriodoDa
         {
             get

@@ -64,7 +64,7 @@ namespace Pellarex.Acquisti
         /// <summary>
         /// Data Registrazione &gt;= primo giorno di Mese/Anno Da
         /// </summary>
-        [DataParameter(Group = "RecordSelections", Name = "DataRegistrazioneDa", TableName = "", FieldName = "DataRegistrazione", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", Name = "DataRegistrazioneDa", TableName = "", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime PeriodoDa
         {
             // Computed on every read from MeseDa/AnnoDa, with no backing field. Both bounds cover
@@ -75,7 +75,7 @@ namespace Pellarex.Acquisti
         /// <summary>
         /// Data Registrazione &lt;= ultimo giorno di Mese/Anno A
         /// </summary>
-        [DataParameter(Group = "RecordSelections", Name = "DataRegistrazioneA", TableName = "", FieldName = "DataRegistrazione", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", Name = "DataRegistrazioneA", TableName = "", FieldName = "DataRegistrazione", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public DateTime PeriodoA
         {
             // The upper bound is the last day of MeseA/AnnoA, so the to-month is included in full.

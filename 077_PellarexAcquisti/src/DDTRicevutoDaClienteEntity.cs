@@ -198,8 +198,8 @@ namespace Pellarex.Acquisti
 
             switch (EntityState)
             {
-                case CardEntityState.Create:
-                case CardEntityState.Modify:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     // A null, empty or whitespace-only Bollettario is rejected, but only on Create
                     // and Modify.
                     if (String.IsNullOrWhiteSpace(Bollettario))

@@ -244,8 +244,8 @@ namespace Pellarex.Acquisti
 
             switch (EntityState)
             {
-                case CardEntityState.Create:
-                case CardEntityState.Modify:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     // A null, empty or whitespace-only Bollettario is rejected on Create and
                     // Modify only.
                     if (String.IsNullOrWhiteSpace(Bollettario))

@@ -468,10 +468,10 @@ namespace Pellarex.Acquisti
             parameters.Add(new DataParameter("Peso", DataType.Double, CodaDocumento.TotalePesoLordo));
             parameters.Add(new DataParameter("Volume", DataType.Double, CodaDocumento.TotaleCubaggio));
             parameters.Add(new DataParameter("Valore", DataType.Double, TotaleMerceVB));
-            parameters.Add(new DataParameter("Cap", DataType.Text, CodaDocumento.CapSpedizione));
-            parameters.Add(new DataParameter("Provincia", DataType.Text, CodaDocumento.ProvinciaSpedizione));
-            parameters.Add(new DataParameter("IsCicloAttivo", DataType.Bool, false));
-            parameters.Add(new DataParameter("Data", DataType.DateTime, this.DataDocumento));
+            parameters.Add(new DataParameter("Cap", DataType.String, CodaDocumento.CapSpedizione));
+            parameters.Add(new DataParameter("Provincia", DataType.String, CodaDocumento.ProvinciaSpedizione));
+            parameters.Add(new DataParameter("IsCicloAttivo", DataType.Boolean, false));
+            parameters.Add(new DataParameter("Data", DataType.Date, this.DataDocumento));
             returnValue = parameters;
 
             return returnValue;

@@ -24,14 +24,14 @@ namespace Pellarex.Acquisti
         /// </summary>
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = "DaDataDoc")]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DaDataDocumento { get { return mDaDataDocumento; }
             set { if (mDaDataDocumento != value) { RaiseNotifyPropertyChanging("DaDataDocumento"); mDaDataDocumento = value; RaiseNotifyPropertyChanged("DaDataDocumento"); } } }
 
         private DateTime mADataDocumento;
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = "ADataDoc")]
-        [DynamicDate(DefaultValue = DynamicDateValues.LastOfCurrentMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime ADataDocumento { get { return mADataDocumento; }
             set { if (mADataDocumento != value) { RaiseNotifyPropertyChanging("ADataDocumento"); mADataDocumento = value; RaiseNotifyPropertyChanged("ADataDocumento"); } } }
 

@@ -194,8 +194,8 @@ namespace Pellarex.Acquisti
             // Only Create and Modify check the sectional; every other state skips it.
             switch (EntityState)
             {
-                case CardEntityState.Create:
-                case CardEntityState.Modify:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     if (String.IsNullOrWhiteSpace(SezionaleIva))
                         messageList.Add(new MessageItem("Impostare il sezionale IVA", -1, "SezionaleIva", MessageType.Error));
                     break;

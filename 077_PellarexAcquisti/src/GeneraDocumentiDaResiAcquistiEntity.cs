@@ -156,7 +156,7 @@ namespace Pellarex.Acquisti
         /// Data Ritiro Da
         /// </summary>
         [DataParameter(Group = "Filtri", Name = "DataRitiroDa")]
-        [DynamicDate(DefaultValue = DynamicDateValues.BeginOfCurrentMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         [Required()]
         [DataMember()]
         public DateTime DataRitiroDa
@@ -179,7 +179,7 @@ namespace Pellarex.Acquisti
         /// Data Ritiro A
         /// </summary>
         [DataParameter(Group = "Filtri", Name = "DataRitiroA")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfCurrentMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         [Required()]
         [DataMember()]
         public DateTime DataRitiroA
@@ -244,7 +244,7 @@ namespace Pellarex.Acquisti
         /// Data Registrazione
         /// </summary>
         [DataParameter(Group = "ImpostazioniParametri", Name = "DataRegistrazione")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Current)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [DataMember()]
         public DateTime DataRegistrazione
         {
@@ -264,7 +264,7 @@ namespace Pellarex.Acquisti
         /// Data Documento
         /// </summary>
         [DataParameter(Group = "ImpostazioniParametri", Name = "DataDocumento")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Current)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [DataMember()]
         public DateTime DataDocumento
         {

@@ -163,8 +163,8 @@ namespace Pellarex.Acquisti
             // The blank-sectional error is raised only on Create and Modify.
             switch (EntityState)
             {
-                case CardEntityState.Create:
-                case CardEntityState.Modify:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     if (String.IsNullOrWhiteSpace(SezionaleIva))
                         messageList.Add(new MessageItem("Impostare il sezionale IVA", -1, "SezionaleIva", MessageType.Error));
                     break;

@@ -54,7 +54,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         public override bool CanCheckBudgetEconomici()
         {
-            return !(DisabilitaControlloBDGEconomico) && OpzioniDocumento.RegistraDocumento && SegueFattura && !(EntityState == CardEntityState.Destroyed);
+            return !(DisabilitaControlloBDGEconomico) && OpzioniDocumento.RegistraDocumento && SegueFattura && !(EntityState == CardEntityState.Deleted);
         }
 
         /// <summary>
@@ -165,8 +165,8 @@ namespace Pellarex.Acquisti
             // only.
             switch (EntityState)
             {
-                case CardEntityState.New:
-                case CardEntityState.Loaded:
+                case CardEntityState.Added:
+                case CardEntityState.None:
                     if (string.IsNullOrWhiteSpace(ClasseOrdine))
                         messageList.Add(new MessageItem("Impostare la Classe Ordine", -1, "ClasseOrdine",
                             MessageType.Warning));

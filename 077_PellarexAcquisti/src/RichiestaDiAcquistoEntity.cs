@@ -171,8 +171,8 @@ namespace Pellarex.Acquisti
             // The class is checked only while adding or updating. Other states skip the check.
             switch (EntityState)
             {
-                case CardEntityState.Adding:
-                case CardEntityState.Updating:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     if (string.IsNullOrWhiteSpace(this.ClasseRDA)) messageList.Add(new MessageItem("Impostare la Classe Documento", -1, "ClasseRDA", MessageType.Error));
                     break;
             }

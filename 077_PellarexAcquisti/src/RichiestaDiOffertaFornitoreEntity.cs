@@ -149,8 +149,8 @@ namespace Pellarex.Acquisti
 
             switch (EntityState)
             {
-                case CardEntityState.Adding:
-                case CardEntityState.Updating:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     if (string.IsNullOrWhiteSpace(this.ClasseOfferta)) messageList.Add(new MessageItem("Impostare la Classe Offerta", -1, "ClasseOfferta", MessageType.Error));
                     break;
             }

@@ -76,7 +76,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Impostazioni", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public override DateTime DataDocumentoDa
         {
             get
@@ -639,7 +639,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Impostazioni", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Empty)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataPresuntaConsegnaDa
         {
             get
@@ -659,7 +659,7 @@ namespace Pellarex.Acquisti
         }
         [DataMember]
         [DataParameter(Group = "Impostazioni", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Empty)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataPresuntaConsegnaA
         {
             get

@@ -153,7 +153,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataPresuntoDisponibile
         {
             get { return this.mDataPresuntoDisponibile; }
@@ -206,7 +206,7 @@ namespace Pellarex.Acquisti
         private DateTime mDataCalcolo;
         [DataMember]
         [DataParameter(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataCalcolo
         {
             get { return this.mDataCalcolo; }
@@ -307,7 +307,7 @@ namespace Pellarex.Acquisti
         /// parameter. GeneraParametriDettagli passes it into the details parameters.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataDocumento
         {
             get { return this.mDataDocumento; }
@@ -328,7 +328,7 @@ namespace Pellarex.Acquisti
         /// as a parameter.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             get { return this.mDataRegistrazione; }
@@ -459,7 +459,7 @@ namespace Pellarex.Acquisti
         /// value.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Null)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         [DataParameter(Group = "Impostazioni")]
         public System.DateTime DataPresuntaConsegnaRichiesta
         {

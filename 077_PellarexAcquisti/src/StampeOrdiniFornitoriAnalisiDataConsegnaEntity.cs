@@ -34,8 +34,8 @@ namespace Pellarex.Acquisti
 
         private DateTime mDataPresuntaConsegnaRichiestaDa;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Empty)]
-        [DataParameter(Group = "RecordSelections", Name = "DataPresConsegnaRichiestaDA", TableName = "PASDocRighe", FieldName = "DataPresConsegnaRichiesta", Operator = Operator.GreaterEquals, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
+        [DataParameter(Group = "RecordSelections", Name = "DataPresConsegnaRichiestaDA", TableName = "PASDocRighe", FieldName = "DataPresConsegnaRichiesta", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime DataPresuntaConsegnaRichiestaDa
         {
             get { return mDataPresuntaConsegnaRichiestaDa; }
@@ -44,8 +44,8 @@ namespace Pellarex.Acquisti
 
         private DateTime mDataPresuntaConsegnaRichiestaA;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Empty)]
-        [DataParameter(Group = "RecordSelections", Name = "DataPresConsegnaRichiestaA", TableName = "PASDocRighe", FieldName = "DataPresConsegnaRichiesta", Operator = Operator.LessEquals, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
+        [DataParameter(Group = "RecordSelections", Name = "DataPresConsegnaRichiestaA", TableName = "PASDocRighe", FieldName = "DataPresConsegnaRichiesta", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public DateTime DataPresuntaConsegnaRichiestaA
         {
             get { return mDataPresuntaConsegnaRichiestaA; }

@@ -40,8 +40,8 @@ namespace Pellarex.Acquisti
         /// Se Vuota equivale alla Data di Applicazione
         /// </summary>
         [DataMember]
-        [DataParameter(Group = KnownGroups.RecordSelections, Name = "DataDocumentoDa", TableName = TABLENAME_DATADOCUMENTO, FieldName = COLUMNNAME_DATADOCUMENTO, Operator = Operator.GreaterOrEquals, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.PrimoGiornoDelMese)]
+        [DataParameter(Group = KnownGroups.RecordSelections, Name = "DataDocumentoDa", TableName = TABLENAME_DATADOCUMENTO, FieldName = COLUMNNAME_DATADOCUMENTO, Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataDocumentoDa
         {
             get
@@ -67,7 +67,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         [DataMember]
         [DataParameter(Group = KnownGroups.RecordSelections, Name = "DataDocumentoA", TableName = TABLENAME_DATADOCUMENTO, FieldName = COLUMNNAME_DATADOCUMENTO, Operator = Operator.Less, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.Oggi)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataDocumentoA
         {
             get
@@ -91,7 +91,7 @@ namespace Pellarex.Acquisti
         [DataMember]
         [DataParameter(Group = KnownGroups.Formulas, Name = "DataPresuntaConsDa", IgnoreIfDefault = true)]
         [DataParameter(Group = KnownGroups.Formulas, Name = "DataPresuntaConsegnaRichDa", IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.Nessuno)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public virtual DateTime DataPresuntaConsegnaDa
         {
             // The same value is published under two formula parameter names, and both read this
@@ -117,7 +117,7 @@ namespace Pellarex.Acquisti
         [DataMember]
         [DataParameter(Group = KnownGroups.Formulas, Name = "DataPresuntaConsA", IgnoreIfDefault = true)]
         [DataParameter(Group = KnownGroups.Formulas, Name = "DataPresuntaConsegnaRichA", IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.Nessuno)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public virtual DateTime DataPresuntaConsegnaA
         {
             get

@@ -66,7 +66,7 @@ namespace Pellarex.Anagrafiche
             }
 
             CartellaSalvataggio.ShowFullPath = true;
-            CartellaSalvataggio.DialogType = DialogType.SaveFileDialog;
+            CartellaSalvataggio.DialogType = DialogType.SaveFile;
 
             // Only credit report takes a destination e-mail address.
             if (Entity.TipoOperazione == TipoOperazioneAnticipay.CreditReport)

@@ -204,9 +204,9 @@ namespace Pellarex.Anagrafiche
         {
             // Lists only calendar operators that have no login user and do not handle activities
             // for others.
-            arg.Filters.Add(new DataParameter("OperatoreCalendario", "OperatoreCalendario", "PRDOperai", DataType.Bool, Pellarex.EstroAF.Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("OperatoreCalendario", "OperatoreCalendario", "PRDOperai", DataType.Boolean, Pellarex.EstroAF.Operator.Equal, true));
             arg.Filters.Add(new DataParameter("UtenteLogin", "UtenteLogin", "PRDOperai", DataType.String, Pellarex.EstroAF.Operator.Equal, null));
-            arg.Filters.Add(new DataParameter("AttivitaPerAltri", "AttivitaPerAltri", "PRDOperai", DataType.Bool, Pellarex.EstroAF.Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("AttivitaPerAltri", "AttivitaPerAltri", "PRDOperai", DataType.Boolean, Pellarex.EstroAF.Operator.Equal, false));
         }
 
             private void IdCapoArea_BrowserFilter(BrowserFilterArg arg)
@@ -217,7 +217,7 @@ namespace Pellarex.Anagrafiche
                 // FineValidita, but under different names. Together they keep area managers whose
                 // end date is on or after the application date, or who have no end date.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Pellarex.EstroAF.Operator.GreaterEqualThan, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Pellarex.EstroAF.Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Pellarex.EstroAF.Operator.Equal, null));
             }
         }
@@ -307,8 +307,8 @@ namespace Pellarex.Anagrafiche
             switch (action)
             {
                 case "RicercaPartitaIVA":
-                    if (Entity.EntityState == CardEntityState.Insert ||
-                        Entity.EntityState == CardEntityState.Edit)
+                    if (Entity.EntityState == CardEntityState.Added ||
+                        Entity.EntityState == CardEntityState.Modified)
                         return true;
                     else
                         return false;
@@ -400,11 +400,11 @@ namespace Pellarex.Anagrafiche
             // Shows only items with FlagAzure set, from the table that matches the current
             // classification. For Nessuno no filter is added.
             if (Entity.AltriDati.TipoClassificazioneArticoli == Pellarex.Enum.TipoClassificazioneArticoli.Famiglia)
-                arg.Filters.Add(new DataParameter("FlagAzure1", "FlagAzure", "MAGFamiglie", DataType.Bool, Pellarex.EstroAF.Operator.Equal, true));
+                arg.Filters.Add(new DataParameter("FlagAzure1", "FlagAzure", "MAGFamiglie", DataType.Boolean, Pellarex.EstroAF.Operator.Equal, true));
             if (Entity.AltriDati.TipoClassificazioneArticoli == Pellarex.Enum.TipoClassificazioneArticoli.Marca)
-                arg.Filters.Add(new DataParameter("FlagAzure1", "FlagAzure", "MAGMarche", DataType.Bool, Pellarex.EstroAF.Operator.Equal, true));
+                arg.Filters.Add(new DataParameter("FlagAzure1", "FlagAzure", "MAGMarche", DataType.Boolean, Pellarex.EstroAF.Operator.Equal, true));
             if (Entity.AltriDati.TipoClassificazioneArticoli == Pellarex.Enum.TipoClassificazioneArticoli.CategoriaMerceologica)
-                arg.Filters.Add(new DataParameter("FlagAzure1", "FlagAzure", "MAGCategorieMerceologiche", DataType.Bool, Pellarex.EstroAF.Operator.Equal, true));
+                arg.Filters.Add(new DataParameter("FlagAzure1", "FlagAzure", "MAGCategorieMerceologiche", DataType.Boolean, Pellarex.EstroAF.Operator.Equal, true));
         }
     }
 }

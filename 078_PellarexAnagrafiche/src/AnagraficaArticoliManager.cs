@@ -390,8 +390,8 @@ namespace Pellarex.Anagrafiche
 				arg.Filters.ForceWherePattern += "AND CodFamiglia ";
 				arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", DataType.String, Operator.Equal, Entity.Famiglia));
 			}
-			arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", DataType.DateTime, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
-			arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", DataType.DateTime, Operator.Equal, null));
+			arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+			arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.Equal, null));
 		}
 
 		private void Natura_BrowserFilter(BrowserFilterArg arg)
@@ -505,8 +505,8 @@ namespace Pellarex.Anagrafiche
 				arg.Filters.ForceWherePattern = "(CodDistinta OR CodDistintaNeutra) AND (TipoDistintaBase OR TipoDistintaBaseNeutra)";
 				arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.Articolo));
 				arg.Filters.Add(new DataParameter("CodDistintaNeutra", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.Articolo));
-				arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDDistintaTesta", DataType.Enum, Operator.Equal, TipoDistintaBase.Effettiva));
-				arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDDistintaTesta", DataType.Enum, Operator.Equal, TipoDistintaBase.Neutra));
+				arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Effettiva));
+				arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Neutra));
 			}
 		}
 
@@ -523,29 +523,29 @@ namespace Pellarex.Anagrafiche
 		{
 			// An axis lookup offers coordinates defined for that axis plus those marked Tutte.
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Enum, Operator.Equal, TipoCoordinata.X));
-			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Enum, Operator.Equal, TipoCoordinata.Tutte));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.X));
+			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		protected void RigheDatiPerDeposito_CoordinataY_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Enum, Operator.Equal, TipoCoordinata.Y));
-			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Enum, Operator.Equal, TipoCoordinata.Tutte));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Y));
+			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		protected void RigheDatiPerDeposito_CoordinataZ_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Enum, Operator.Equal, TipoCoordinata.Z));
-			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Enum, Operator.Equal, TipoCoordinata.Tutte));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Z));
+			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		protected void RigheDatiPerDeposito_CoordinataW_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Enum, Operator.Equal, TipoCoordinata.W));
-			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Enum, Operator.Equal, TipoCoordinata.Tutte));
+			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.W));
+			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		#endregion
@@ -1892,7 +1892,7 @@ namespace Pellarex.Anagrafiche
 				case "CaricamentoImmaginiArticolo":
 				case "CancellazioneImmaginiArticolo":
 					// The image actions are allowed only while the entity state is New.
-					if (Entity.EntityState == CardEntityState.New)
+					if (Entity.EntityState == CardEntityState.Added)
 					{
 						return true;
 					}
@@ -1909,7 +1909,7 @@ namespace Pellarex.Anagrafiche
 					}
 				case "CMAggiornaCombinazioniArticoliDaGenerare":
 					// Regeneration is allowed only while inserting or editing.
-					if (Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Edit)
+					if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 					{
 						return true;
 					}

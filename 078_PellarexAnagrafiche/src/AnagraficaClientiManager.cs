@@ -110,9 +110,9 @@ namespace Pellarex.Anagrafiche
 			{
 				// When editing, the VAT lookup needs a VAT number already on the card. When
 				// inserting, it is always allowed.
-				case            "RicercaPartitaIVA": return (Entity.EntityState == CardEntityState.Inserting) || (Entity.EntityState == CardEntityState.Editing && !string.IsNullOrEmpty(Entity.PartitaIva));
-				case          "RicercaBancheID"  : return (Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Editing) && !Entity.ClienteDestinoSincronizzato;
-				case          "RicercaBancheCitta"  : return (Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Editing) && !Entity.ClienteDestinoSincronizzato;
+				case            "RicercaPartitaIVA": return (Entity.EntityState == CardEntityState.Added) || (Entity.EntityState == CardEntityState.Modified && !string.IsNullOrEmpty(Entity.PartitaIva));
+				case          "RicercaBancheID"  : return (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && !Entity.ClienteDestinoSincronizzato;
+				case          "RicercaBancheCitta"  : return (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && !Entity.ClienteDestinoSincronizzato;
 				// Shipping services need both the base permission and the licence. If the base
 				// permission is refused, control falls through to return false.
 				case           "CMServiziSpedizione": if (base.OnAllowAction(action)) { return LicenseHelper.IsEnabled(ModuliGestionali.RicercaAnticipata); }  break;
@@ -325,7 +325,7 @@ namespace Pellarex.Anagrafiche
 						    }
 						    break;
 						case nameof(Entity.SoggettoSplitPayment):
-							if (Entity.EntityState == CardEntityState.Editing)
+							if (Entity.EntityState == CardEntityState.Modified)
 								ClientCommand.ShowUserMessage(new TextItem("Attenzione! Se esistono già documenti sull'anagrafica, modificando il parametro potrebbero rilevarsi delle incongruenze"));
 							break;
 						case nameof(Entity.AnagraficaDestino):
@@ -420,15 +420,15 @@ namespace Pellarex.Anagrafiche
 				// result keeps agents whose validity ends after the application date or has no end
 				// date.
 				arg.Filters.ForceWherePattern = $"({nameof(AnagraficaAgenti.FineValidita)} OR {nameof(AnagraficaAgenti.FineValiditaNulla)})";
-				arg.Filters.Add(new DataParameter(nameof(AnagraficaAgenti.FineValidita), nameof(AnagraficaAgenti.FineValidita), "STDAnagraficaAgenti", DataType.DateTime, Operator.Greater, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter(nameof(AnagraficaAgenti.FineValiditaNulla), nameof(AnagraficaAgenti.FineValidita), "STDAnagraficaAgenti", DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter(nameof(AnagraficaAgenti.FineValidita), nameof(AnagraficaAgenti.FineValidita), "STDAnagraficaAgenti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter(nameof(AnagraficaAgenti.FineValiditaNulla), nameof(AnagraficaAgenti.FineValidita), "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
 			}
 		}
 
 		void CodDepContoTerzi_BrowserFilter(BrowserFilterArg filter)
 		{
 			// Only third-party deposits can be chosen.
-			filter.Filters.Add(new DataParameter("Tipologia", nameof(Depositi.Tipologia), null, DataType.Numeric, Operator.Equal, (int)DepositiTipologia.ContoTerzi));
+			filter.Filters.Add(new DataParameter("Tipologia", nameof(Depositi.Tipologia), null, DataType.Decimal, Operator.Equal, (int)DepositiTipologia.ContoTerzi));
 		}
 
 		void CategoriaClassificazioniClientiMacro_BrowserFilter(BrowserFilterArg arg)
@@ -468,16 +468,16 @@ namespace Pellarex.Anagrafiche
 			// text.
 			arg.Filters.ForceWherePattern =  $"{nameof(AnagraficheBase.IdAnagrafica)} AND {nameof(AnagraficheBase.AnagraficaDestino)} ";
 			// This excludes the customer itself and keeps only customers marked as destinations.
-			arg.Filters.Add(new DataParameter(nameof(AnagraficheBase.IdAnagrafica), nameof(AnagraficheBase.IdAnagrafica), "STDAnagrafiche", DataType.Numeric, Operator.Different, Entity.IdAnagrafica));
-			arg.Filters.Add(new DataParameter(nameof(AnagraficheBase.AnagraficaDestino), nameof(AnagraficheBase.AnagraficaDestino), "STDAnagraficaClienti", DataType.Numeric, Operator.Equal, true));
+			arg.Filters.Add(new DataParameter(nameof(AnagraficheBase.IdAnagrafica), nameof(AnagraficheBase.IdAnagrafica), "STDAnagrafiche", DataType.Decimal, Operator.NotEqual, Entity.IdAnagrafica));
+			arg.Filters.Add(new DataParameter(nameof(AnagraficheBase.AnagraficaDestino), nameof(AnagraficheBase.AnagraficaDestino), "STDAnagraficaClienti", DataType.Decimal, Operator.Equal, true));
 
 			if (Entity.Impostazioni.AbilitaGestioneDateValidita)
 			{
 				// Destination customers get the same rule: validity ends after the application
 				// date, or no end date.
 				arg.Filters.ForceWherePattern += $"AND ({nameof(AnagraficheBase.FineValidita)} OR {nameof(AnagraficheBase.FineValiditaNulla)})";
-				arg.Filters.Add(new DataParameter(nameof(AnagraficheBase.FineValidita), nameof(AnagraficheBase.FineValidita), "STDAnagraficaClienti", DataType.DateTime, Operator.Greater, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter(nameof(AnagraficheBase.FineValiditaNulla), nameof(AnagraficheBase.FineValidita), "STDAnagraficaClienti", DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter(nameof(AnagraficheBase.FineValidita), nameof(AnagraficheBase.FineValidita), "STDAnagraficaClienti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter(nameof(AnagraficheBase.FineValiditaNulla), nameof(AnagraficheBase.FineValidita), "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
 			}
 		}
 		
@@ -580,7 +580,7 @@ namespace Pellarex.Anagrafiche
 			if (OnAction_RicercaPartitaIVAStoricizzazione(TipoAnagrafica.Cliente) == true)
 				// Gestione Storicizzazione Dati
 				if (LicenseHelper.IsEnabled(ModuliGestionali.SituazioneContabile) == true
-					&& Entity.EntityState == CardEntityState.Editing) // forzo la storicizazzione dei dati
+					&& Entity.EntityState == CardEntityState.Modified) // forzo la storicizazzione dei dati
 					Entity.StoricizzazioneDati = true;
 		}
 
@@ -754,8 +754,8 @@ namespace Pellarex.Anagrafiche
 			RigaIndirizzi riga = (RigaIndirizzi)this.Indirizzi.CurrentItem;
 
 			DataParameters loadParams = new DataParameters();
-			loadParams.Add(new DataParameter("IdAnagrafica", DataType.Numeric, Entity.IdAnagrafica));
-			loadParams.Add(new DataParameter("IdIndirizzo", DataType.Numeric, riga.IdIndirizzo));
+			loadParams.Add(new DataParameter("IdAnagrafica", DataType.Decimal, Entity.IdAnagrafica));
+			loadParams.Add(new DataParameter("IdIndirizzo", DataType.Decimal, riga.IdIndirizzo));
 
 			Anagrafiche.ServiziSpedizioneIndirizzoClienteEntity entity = mServerCommand.GetEntity<Anagrafiche.ServiziSpedizioneIndirizzoClienteEntity>("ServiziSpedizioneIndirizzoCliente", loadParams);
 			// The carrier shown in the dialog is always the customer's first carrier.

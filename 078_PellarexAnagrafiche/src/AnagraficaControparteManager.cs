@@ -165,7 +165,7 @@ namespace Pellarex.Anagrafiche
 
 			// Rows still New have never been stored, so they cannot be referenced and need no
 			// usage check.
-			if (riga.State != EntityState.New)
+			if (riga.State != EntityState.Added)
 			{
 				CancellaIndirizzoCheck check = AlbeTorAnagrafica.GetCancellaIndirizzoCheck(mServerCommand.AlbeTor, Entity.IdAnagrafica, riga.TipoIndirizzo, (int)riga.IdIndirizzo);
 				if (check.IsValid && check.Utilizzato)
@@ -481,7 +481,7 @@ namespace Pellarex.Anagrafiche
                 case "RicercaBancheCitta":
                     // Bank search adds rows, so it is allowed only while the card is in Edit or
                     // New.
-                    return (Entity.EntityState == CardEntityState.Edit ||  Entity.EntityState == CardEntityState.New);
+                    return (Entity.EntityState == CardEntityState.Modified ||  Entity.EntityState == CardEntityState.Added);
                 case "ApriAnagraficaCliente":
                     return Entity.IsCliente;
                 case "ApriAnagraficaFornitore":
@@ -516,7 +516,7 @@ namespace Pellarex.Anagrafiche
                 case "CodiceFiscale":
                     // History is flagged only for existing records in Edit. New records and
                     // records without the module never set StoricizzazioneDati.
-                    if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche) && Entity.EntityState == CardEntityState.Edit)
+                    if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche) && Entity.EntityState == CardEntityState.Modified)
                     {
                         Entity.StoricizzazioneDati = true;
                     }
@@ -538,7 +538,7 @@ namespace Pellarex.Anagrafiche
 
             // A change of nation flags the history under the same rule as the other tracked
             // fields.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche) && Entity.EntityState == CardEntityState.Edit)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche) && Entity.EntityState == CardEntityState.Modified)
             {
                 Entity.StoricizzazioneDati = true;
             }
@@ -555,16 +555,16 @@ namespace Pellarex.Anagrafiche
             arg.Filters.ForceWherePattern = "TipoListinoAziendale OR (TipoListinoAnagrafico AND IdAnagrafica )";
             if (Entity.TipoAnagrafica == TipoAnagrafica.Fornitore)
             {
-                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Enum, Operator.Equal, TipoListino.AnagraficoAcq));
-                arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Enum, Operator.Equal, TipoListino.AziendaleAcq));
+                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AnagraficoAcq));
+                arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AziendaleAcq));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Enum, Operator.Equal, TipoListino.AnagraficoVen));
-                arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Enum, Operator.Equal, TipoListino.AziendaleVen));
+                arg.Filters.Add(new DataParameter("TipoListinoAnagrafico", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AnagraficoVen));
+                arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.Equal, TipoListino.AziendaleVen));
             }
 
-            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Enum, Operator.Equal, Entity.IdAnagrafica));
+            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
         }
 
         private void CodPagamento_BrowserFilter(BrowserFilterArg arg)
@@ -584,7 +584,7 @@ namespace Pellarex.Anagrafiche
                 // Only carriers whose end of validity is on or after the application date, or is
                 // empty, are offered. The pattern names must match the parameter names.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.Equal, null));
             }
         }
@@ -594,7 +594,7 @@ namespace Pellarex.Anagrafiche
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
         }
@@ -606,7 +606,7 @@ namespace Pellarex.Anagrafiche
                 // The null branch here is named DataFineValiditaNulla, unlike the other filters,
                 // and the pattern uses that same name.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.Equal, null));
             }
         }
@@ -615,11 +615,11 @@ namespace Pellarex.Anagrafiche
         {
             // The account type filter always applies. When validity is on, the forced pattern
             // lists TipoCliFor too, so it still combines with the validity condition.
-            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Enum, Operator.Equal, Entity.TipoAnagrafica));
+            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, Entity.TipoAnagrafica));
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 filter.Filters.ForceWherePattern = "((DataFineValidita OR FineValiditaNulla) AND TipoCliFor)";
-                filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
             }
         }
@@ -672,7 +672,7 @@ namespace Pellarex.Anagrafiche
         protected virtual void SezionaleIva_BrowserFilter(BrowserFilterArg filter)
         {
             // Only VAT registers of the application date's year are offered.
-            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Enum, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
         #endregion
 
@@ -822,7 +822,7 @@ namespace Pellarex.Anagrafiche
             //Se ho scelto come creazione conto: Genera in automatico, il campo rimarra' editabile.
             //Se ho scelto come creazione conto: Digitazione di un conto da gruppo, al momento del salvataggio
             //verro' creato il sottoconto, il conto che inserirò dovrà essere un conto di gruppo.
-            if (Entity.Impostazioni.CreaContoAnagrafiche && Entity.EntityState == CardEntityState.New)
+            if (Entity.Impostazioni.CreaContoAnagrafiche && Entity.EntityState == CardEntityState.Added)
                 CodConto.ViewName = "PianoDeiContiSoloGruppi";
             else
                 CodConto.ViewName = "PianoDeiContiSoloSottoconti";
@@ -874,7 +874,7 @@ namespace Pellarex.Anagrafiche
             // the change flag set and at least one tracked field really different from
             // DatiDaStoricizzare.
             if (action == CardAction.Save && LicenseHelper.IsEnabled(ModuliGestionali.ModuloStoricizzazioneAnagrafiche) &&
-                Entity.StoricizzazioneDati && Entity.EntityState == CardEntityState.Edit && ControlloDatiModificatiStoricizzazione())
+                Entity.StoricizzazioneDati && Entity.EntityState == CardEntityState.Modified && ControlloDatiModificatiStoricizzazione())
             {
                 DateTime dataAnagrafica = (DateTime)ClientCommand.ShowModal<object>("StoricoAnagrafiche", null, null, null);
                 // A null date means no date was chosen, so the pending history rows are dropped in
@@ -885,7 +885,7 @@ namespace Pellarex.Anagrafiche
                     // two new history rows behind.
                     foreach (RigaStoricizzazioneAnagrafica riga in Entity.RigheStoricizzazioneAnagrafica.Where(r => r.LastInserted).ToList())
                     {
-                        if (riga.State == EntityState.New)
+                        if (riga.State == EntityState.Added)
                         {
                             Entity.RigheStoricizzazioneAnagrafica.Remove(riga);
                         }

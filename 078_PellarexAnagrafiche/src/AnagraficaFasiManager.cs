@@ -411,7 +411,7 @@ namespace Pellarex.Anagrafiche
             // the card is in Delete state. In every other case the base result decides.
             if (action == "ProdottiClienti" || action == "ProdottiFornitori" || action =="ArticoloListini")
             {
-                if (Entity.EntityState == CardEntityState.Delete)
+                if (Entity.EntityState == CardEntityState.Deleted)
                 {
                     return false;
                 }
@@ -461,7 +461,7 @@ namespace Pellarex.Anagrafiche
             {
                 // per scegliere i record attivi alla data
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatOrEqualThen, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
@@ -481,7 +481,7 @@ namespace Pellarex.Anagrafiche
             {
                 // per scegliere i record attivi alla data
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatOrEqualThen, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
         }
@@ -595,7 +595,7 @@ namespace Pellarex.Anagrafiche
             RigaLingueFase rigaCorrente = DescrizioniLingua.CurrentItem as RigaLingueFase;
             var descLingua = mServerCommand.GetEntity<DescrizioneLinguaEntity>("DescrizioneLingua");
             descLingua.DescrizioneEstesa = rigaCorrente.DescrizioneEstesa;
-            DescrizioneLinguaEntity descLinguaRis = ClientCommand.ShowModal<DescrizioneLinguaEntity>("DescrizioneLingua", descLingua, null, null, Entity.EntityState == CardEntityState.View);
+            DescrizioneLinguaEntity descLinguaRis = ClientCommand.ShowModal<DescrizioneLinguaEntity>("DescrizioneLingua", descLingua, null, null, Entity.EntityState == CardEntityState.None);
 
             if (descLinguaRis != null)
             {
@@ -695,7 +695,7 @@ namespace Pellarex.Anagrafiche
         {
             // Inactive staff are always excluded. The forced pattern below lists NotDisattivo
             // again so that condition still holds when the work-centre terms are added.
-            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Bool, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
 
             if (!string.IsNullOrWhiteSpace(Entity.AnagraficaFasiInterne.CentroLavoro))
             {
@@ -725,7 +725,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void AnagraficaFasiAttrezzaggio_Personale_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Bool, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
 
             if (!string.IsNullOrWhiteSpace(Entity.AnagraficaFasiAttrezzaggio.CentroLavoro))
             {

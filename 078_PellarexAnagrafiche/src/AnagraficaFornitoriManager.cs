@@ -140,7 +140,7 @@ namespace Pellarex.Anagrafiche
                 case "RicercaPartitaIVA":
                     // The VAT lookup is allowed only while inserting or editing, because its
                     // result writes into the record.
-                    if (this.Entity.EntityState == CardEntityState.Insert || this.Entity.EntityState == CardEntityState.Editing)
+                    if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified)
                         return true;
                     return false;
 
@@ -303,7 +303,7 @@ namespace Pellarex.Anagrafiche
                 case "NoSoggettoSplitPayment":
                     // The warning is shown only when editing an existing record, since a record
                     // being inserted cannot have documents yet.
-                    if (this.Entity.EntityState == CardEntityState.Editing)
+                    if (this.Entity.EntityState == CardEntityState.Modified)
                         this.ClientCommand.ShowUserMessage(new TextItem("Attenzione! Se esistono già documenti sull'anagrafica, modificando il parametro potrebbero rilevarsi delle incongruenze"));
                     break;
 
@@ -407,25 +407,25 @@ namespace Pellarex.Anagrafiche
 
         private void CodDepTerzista_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("Tipologia", "Tipologia", null, DataType.Integer, Operator.Equal, 3));
+            filter.Filters.Add(new DataParameter("Tipologia", "Tipologia", null, DataType.Int, Operator.Equal, 3));
         }
 
         private void CodDepAzienda_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("Tipologia", "Tipologia", null, DataType.Integer, Operator.Equal, 1));
+            filter.Filters.Add(new DataParameter("Tipologia", "Tipologia", null, DataType.Int, Operator.Equal, 1));
         }
 
         private void TerzistaCaricoProdottoFinito_BrowserFilter(BrowserFilterArg filter)
         {
             // A supplier cannot pick itself as the finished-product subcontractor.
-            filter.Filters.Add(new DataParameter("IdAnagrafica", "STDAnagrafiche.IdAnagrafica", null, DataType.Integer, Operator.NotEqual, this.Entity.IdAnagrafica));
+            filter.Filters.Add(new DataParameter("IdAnagrafica", "STDAnagrafiche.IdAnagrafica", null, DataType.Int, Operator.NotEqual, this.Entity.IdAnagrafica));
         }
 
         private void IndirizzoCaricoProdottoFinito_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Pellarex.EstroAF.Operator.Equal, this.Entity.AltriDati.TerzistaCaricoProdottoFinito));
+            filter.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, this.Entity.AltriDati.TerzistaCaricoProdottoFinito));
             // Only the Sede addresses of the chosen subcontractor are offered.
-            filter.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Integer, Pellarex.EstroAF.Operator.Equal, Enum.TipoIndirizzo.Sede));
+            filter.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, Enum.TipoIndirizzo.Sede));
         }
 
         private void IdIndirizzoCaricoPF_BrowserFilter(BrowserFilterArg filter)
@@ -467,7 +467,7 @@ namespace Pellarex.Anagrafiche
 
         private void RigheQuestionari_Modulo_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoModulo", "TipoModulo", null, DataType.Integer, Operator.Equal, 2));
+            filter.Filters.Add(new DataParameter("TipoModulo", "TipoModulo", null, DataType.Int, Operator.Equal, 2));
 
             PreferenzeGestione Impostazioni = this.Entity.Impostazioni;
             if (Impostazioni.AbilitaGestioneDateValidita)
@@ -484,7 +484,7 @@ namespace Pellarex.Anagrafiche
         private void CodFirmatarioSignBook_BrowserFilter(BrowserFilterArg arg)
         {
             // Only operators of signer type are offered.
-            arg.Filters.Add(new DataParameter("TipoUtenteSignBook", "TipoUtenteSignBook", "PRDOperai", DataType.Integer, Operator.Equal, TipoUtenteSignBook.Firmatario));
+            arg.Filters.Add(new DataParameter("TipoUtenteSignBook", "TipoUtenteSignBook", "PRDOperai", DataType.Int, Operator.Equal, TipoUtenteSignBook.Firmatario));
         }
         private void SetEntityFromClientParam()
         {
@@ -492,7 +492,7 @@ namespace Pellarex.Anagrafiche
             {
                // Prefill applies only to a new record. The parameter is then discarded, so a later
                // reload in another state never overwrites stored data.
-               if(this.Entity.EntityState != CardEntityState.Insert)
+               if(this.Entity.EntityState != CardEntityState.Added)
                     this.ClientParam = null;
             }
             if (this.ClientParam != null)
@@ -613,7 +613,7 @@ namespace Pellarex.Anagrafiche
             // succeeds, and storicization is flagged only while editing an existing record.
             if (this.OnAction_RicercaPartitaIVAStoricizzazione(Enum.TipoAnagrafica.Fornitore) && LicenseHelper.IsEnabled(ModuliGestionali.StoricizzazioneDati))
             {
-                if (this.Entity.EntityState == CardEntityState.Editing)
+                if (this.Entity.EntityState == CardEntityState.Modified)
                     this.Entity.StoricizzazioneDati = true;
             }
         }

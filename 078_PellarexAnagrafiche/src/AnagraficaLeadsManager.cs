@@ -136,7 +136,7 @@ namespace Pellarex.Anagrafiche
             {
                 // VAT number lookup is only useful while fields can be written, so it is refused
                 // in every other state.
-                if (Entity.EntityState == CardEntityState.EntityAdding || Entity.EntityState == CardEntityState.EntityModifying)
+                if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
                 {
                     return true;
                 }
@@ -246,7 +246,7 @@ namespace Pellarex.Anagrafiche
                 // must match. The records shown are those whose end date is after the application
                 // date or have no end date.
                 filter.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterThan, UserContext.Current.DataApplicazione));
+                filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
                 filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.IsNull, null));
             }
         }
@@ -255,26 +255,26 @@ namespace Pellarex.Anagrafiche
         {
             // A lookup always filters on TipoCliFor. The validity-date condition is added only
             // when date validity management is on.
-            filter.Filters.Add(new DataParameter("TipoCliForNullo", "TipoCliFor", "STDPianoDeiConti", DataType.Enum, Operator.IsNull, TipoAnagraficaOperativa.NonGestita));
+            filter.Filters.Add(new DataParameter("TipoCliForNullo", "TipoCliFor", "STDPianoDeiConti", DataType.Int, Operator.IsNull, TipoAnagraficaOperativa.NonGestita));
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 // This appends to the existing pattern rather than replacing it, and it joins the
                 // date condition with TipoCliForNullo.
                 filter.Filters.ForceWherePattern += "(FineValidita OR FineValiditaNulla) AND TipoCliForNullo";
-                filter.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreaterThan, UserContext.Current.DataApplicazione));
+                filter.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
                 filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.IsNull, null));
             }
         }
 
         private void CodConto_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Enum, Operator.IsNull, TipoAnagrafica.Cliente));
+            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.IsNull, TipoAnagrafica.Cliente));
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 // The client/supplier condition must be repeated here because a forced pattern
                 // replaces the default combination of filters.
                 filter.Filters.ForceWherePattern = "((DataFineValidita OR FineValiditaNulla) AND TipoCliFor)";
-                filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreaterThan, UserContext.Current.DataApplicazione));
+                filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
                 filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.IsNull, null));
             }
         }
@@ -344,7 +344,7 @@ namespace Pellarex.Anagrafiche
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreaterThan, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.IsNull, null));
             }
         }
@@ -353,7 +353,7 @@ namespace Pellarex.Anagrafiche
         {
             // Only company price lists can be picked for a row.
             arg.Filters.ForceWherePattern = "TipoListinoAziendale";
-            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Enum, Operator.IsNull, TipoListino.ListinoAziendale));
+            arg.Filters.Add(new DataParameter("TipoListinoAziendale", "TipoListino", null, DataType.Int, Operator.IsNull, TipoListino.ListinoAziendale));
         }
 
         #endregion

@@ -22,7 +22,7 @@ public class AnagraficaLottiManager : AnagraficaLottiMatricoleManagerBase
     {
         base.OnDataLoaded();
         Codice.IsReadOnly = false;
-        if (Entity.EntityState == CardEntityState.Modify)
+        if (Entity.EntityState == CardEntityState.Modified)
         {
             Articolo.IsReadOnly = true;
             return;

@@ -108,12 +108,12 @@ namespace Pellarex.Anagrafiche
 			{
 				case "VerificaAnagrafica":
 					// Verification is available only while editing.
-					return Entity.EntityState == CardEntityState.Edit;
+					return Entity.EntityState == CardEntityState.Modified;
                 case "InserisciAttivita":
                     {
                         // Inserting an activity is allowed only on a saved card in View state or
                         // on a new card. It also needs operator activity management.
-                        if (Entity.EntityState != CardEntityState.View && Entity.EntityState != CardEntityState.New)
+                        if (Entity.EntityState != CardEntityState.None && Entity.EntityState != CardEntityState.Added)
                         {
                             return false;
                         }
@@ -123,7 +123,7 @@ namespace Pellarex.Anagrafiche
 					{
                         // Searching the rating service is allowed only on a new or edited card,
                         // and the authorization check must also pass.
-                        if (Entity.EntityState != CardEntityState.New && Entity.EntityState != CardEntityState.Edit)
+                        if (Entity.EntityState != CardEntityState.Added && Entity.EntityState != CardEntityState.Modified)
                         {
                             return false;
                         }
@@ -133,7 +133,7 @@ namespace Pellarex.Anagrafiche
 					{
                         // Credit check and report need a card in View state, so the codes sent are
                         // the saved ones.
-                        if (Entity.EntityState != CardEntityState.View)
+                        if (Entity.EntityState != CardEntityState.None)
                         {
                             return false;
                         }
@@ -141,7 +141,7 @@ namespace Pellarex.Anagrafiche
 					}
 				case "RichiediCreditReport":
 					{
-                        if (Entity.EntityState != CardEntityState.View)
+                        if (Entity.EntityState != CardEntityState.None)
                         {
                             return false;
                         }
@@ -230,7 +230,7 @@ namespace Pellarex.Anagrafiche
 			}
 			// The dialog opens read-only when the card is in View state. A null result means it
 			// was cancelled, and the card's current rows are kept unchanged.
-			var result = ClientCommand.ShowModal<List<RigaAnagraficheInvioMail>>("AnagraficheInvioMail", entity, null, null, Entity.EntityState == CardEntityState.View);
+			var result = ClientCommand.ShowModal<List<RigaAnagraficheInvioMail>>("AnagraficheInvioMail", entity, null, null, Entity.EntityState == CardEntityState.None);
 			if (result != null)
 				Entity.RigheInvioMail = new List<RigaAnagraficheInvioMail>(result);
 		}
@@ -699,7 +699,7 @@ namespace Pellarex.Anagrafiche
         {
             // A new card opens the linked activities without operator activity management,
             // whatever the setting is.
-            var param = new AttivitaCollegateParamEntity(Entity.TipoAnagrafica, Entity.IdAnagrafica, TipologiaDocumento.Nessuno, 0, Entity.EntityState == CardEntityState.New ? false : Entity.GestioneAttivitaOperatore);
+            var param = new AttivitaCollegateParamEntity(Entity.TipoAnagrafica, Entity.IdAnagrafica, TipologiaDocumento.Nessuno, 0, Entity.EntityState == CardEntityState.Added ? false : Entity.GestioneAttivitaOperatore);
             this.ClientCommand.ShowModal("AttivitaCollegate", null, null, param);
         }
 
@@ -835,7 +835,7 @@ namespace Pellarex.Anagrafiche
         {
             RigaProfilazione riga = RigheProfilazione.CurrentItem as RigaProfilazione;
             //Task 262349 - Filtro per mostrare solamente le profilazioni per le anagrafiche, è possibile inserire le profilazioni tipo lavoro da altre maschere
-            arg.Filters.Add(new DataParameter("TipoProfilazione", "TipoProfilazione", "CRMProfilazione", DataType.Enum, Operator.Equal, TipoProfilazione.Anagrafiche));
+            arg.Filters.Add(new DataParameter("TipoProfilazione", "TipoProfilazione", "CRMProfilazione", DataType.Int, Operator.Equal, TipoProfilazione.Anagrafiche));
 
             //Task 262349 - bisogna visualizzare le profilazioni senza Tipologia e Famiglia
             if(!String.IsNullOrWhiteSpace(riga.Tipologia))
@@ -859,9 +859,9 @@ namespace Pellarex.Anagrafiche
         {
             RigaProfilazione riga = RigheProfilazione.CurrentItem as RigaProfilazione;
             if (!String.IsNullOrWhiteSpace(riga.Profilazione))
-                arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione", "CRMValProfilazioneRighe", DataType.Enum, Operator.Like, riga.ValoreProfilazione));
+                arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione", "CRMValProfilazioneRighe", DataType.Int, Operator.Like, riga.ValoreProfilazione));
             else
-                arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione", "CRMValProfilazioneRighe", DataType.Enum, Operator.Like, -1));
+                arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione", "CRMValProfilazioneRighe", DataType.Int, Operator.Like, -1));
         }
 
 		protected void Riferimenti_BeforeDataEdit(BeforeDataEditArg arg)

@@ -110,7 +110,7 @@ namespace Pellarex.Anagrafiche
       if (Entity.IdCategoriaVettore != 0)
       {
         arg.Filters.Add(new DataParameter("IdCategoriaVettori", "IdCategoriaVettori", "TRATariffarioVettoriAssociati",
-          DataType.Integer, Operator.Equal, this.Entity.IdCategoriaVettore));
+          DataType.Int, Operator.Equal, this.Entity.IdCategoriaVettore));
       }
     }
 
@@ -118,7 +118,7 @@ namespace Pellarex.Anagrafiche
     {
       if (Entity.IdCategoriaVettore != 0)
       {
-        arg.Filters.Add(new DataParameter("IdCategoriaVettori", "IdCategoriaVettori", "TRANetworkVettoriAssociati", DataType.Integer, Operator.Equal, this.Entity.IdCategoriaVettore));
+        arg.Filters.Add(new DataParameter("IdCategoriaVettori", "IdCategoriaVettori", "TRANetworkVettoriAssociati", DataType.Int, Operator.Equal, this.Entity.IdCategoriaVettore));
       }
     }
 
@@ -126,7 +126,7 @@ namespace Pellarex.Anagrafiche
     {
       // Only accounts whose TipoCliFor equals TipoAnagraficaOperativa.Nessuno are listed.
       filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti",
-        DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Nessuno));
+        DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Nessuno));
 
       // Gestione date validità
       if (this.Entity.Impostazioni.AbilitaGestioneDateValidita)
@@ -137,7 +137,7 @@ namespace Pellarex.Anagrafiche
         // hidden.
         filter.Filters.ForceWherePattern = "((DataFineValidita OR FineValiditaNulla) AND TipoCliFor)";
         filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti",
-          DataType.Date, Operator.GreaterThanOrEqual, UserContext.Current.DataApplicazione));
+          DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
         filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti",
           DataType.Date, Operator.Equal, null));
       }
@@ -150,7 +150,7 @@ namespace Pellarex.Anagrafiche
         // Same validity rule as the counterpart account, without the TipoCliFor condition.
         arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
         arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti",
-          DataType.Date, Operator.GreaterThanOrEqual, UserContext.Current.DataApplicazione));
+          DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti",
           DataType.Date, Operator.Equal, null));
       }

@@ -324,7 +324,7 @@ namespace Pellarex.Anagrafiche
 				// below. Here an aliquota is offered when its end date is on or after the
 				// application date or it has none, it is fully deductible and it is margin-scheme.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND PercIndetraibile AND IvaAlMargine";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equals, null));
 			}
 			arg.Filters.Add(new DataParameter("PercIndetraibile", "PercIndetraibile", "STDIva", DataType.Decimal, Operator.Equals, decimal.Zero));
@@ -338,7 +338,7 @@ namespace Pellarex.Anagrafiche
 				// The purchase side uses the same validity rule as the sales side but does not
 				// require PercIndetraibile to be zero.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND IvaAlMargine";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equals, null));
 			}
 			arg.Filters.Add(new DataParameter("IvaAlMargine", "IvaAlMargine", "STDIva", DataType.Boolean, Operator.Equals, true));
@@ -351,7 +351,7 @@ namespace Pellarex.Anagrafiche
 				// An account is valid when its end date is on or after the application date or it
 				// has no end date.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equals, null));
 			}
 		}
@@ -361,7 +361,7 @@ namespace Pellarex.Anagrafiche
 			if (this.Entity.AbilitaDataFineValidita)
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equals, null));
 			}
 		}
@@ -381,15 +381,15 @@ namespace Pellarex.Anagrafiche
 			// Offers centres of the product-cost type plus those marked for all types. The OR
 			// pattern is needed because both parameters test the same TipoRiparto column.
 			arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Enumerator, Operator.Equals, TipoRipartoCdcCom.CentroDiCostoProdotto));
-			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Enumerator, Operator.Equals, TipoRipartoCdcCom.Tutti));
+			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.CentroDiCostoProdotto));
+			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.Tutti));
 		}
         
 		private void CentroDiCostoRicavi_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Enumerator, Operator.Equals, TipoRipartoCdcCom.CentroDiRicavoProdotto));
-			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Enumerator, Operator.Equals, TipoRipartoCdcCom.Tutti));
+			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.CentroDiRicavoProdotto));
+			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equals, TipoRipartoCdcCom.Tutti));
 		}
         
 		private void CodContoANACdcVen_BrowserFilter(BrowserFilterArg arg)
@@ -409,13 +409,13 @@ namespace Pellarex.Anagrafiche
 				// With the validity check on, the Natura filter must also appear in the pattern,
 				// or it would not be applied. Without it, only the Natura filter is set.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND Natura";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equals, null));
-				arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Enumerator, Operator.Equals, NaturaConto.OperativoAnalitico));
+				arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equals, NaturaConto.OperativoAnalitico));
 			}
 			else
 			{
-				arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Enumerator, Operator.Equals, NaturaConto.OperativoAnalitico));
+				arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equals, NaturaConto.OperativoAnalitico));
 			}
 		}
         
@@ -426,7 +426,7 @@ namespace Pellarex.Anagrafiche
 			// currency. For other types the lookup is not filtered.
 			if (this.Entity.TipoServizioPrepagato == TipoServizioPrepagato.UtilizzoDaParteDelCliente)
 			{
-				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Enumerator, Operator.Equals, (int)TipoServizioPrepagato.Emissione));
+				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equals, (int)TipoServizioPrepagato.Emissione));
 				if (!string.IsNullOrWhiteSpace(this.Entity.CodDivisa))
 				{
 					arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", null, DataType.String, Operator.Equals, this.Entity.CodDivisa));
@@ -440,7 +440,7 @@ namespace Pellarex.Anagrafiche
 			// type. For other types the lookup is not filtered.
 			if (this.Entity.TipoServizioPrepagato == TipoServizioPrepagato.RinnovoAutomatico)
 			{
-				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Enumerator, Operator.Equals, (int)TipoServizioPrepagato.UtilizzoDaParteDelCliente));
+				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equals, (int)TipoServizioPrepagato.UtilizzoDaParteDelCliente));
 			}
 		}
 		public override void OnInit()
@@ -516,7 +516,7 @@ namespace Pellarex.Anagrafiche
 			if (this.Entity.AbilitaDataFineValidita)
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equals, null));
 			}
 		}
@@ -609,7 +609,7 @@ namespace Pellarex.Anagrafiche
 			// still new.
 			if (action == "ProdottiClienti" || action == "ProdottiFornitori" || action == "Cruscotto" || action == "ArticoloListini")
 			{
-				if (this.Entity.EntityState == CardEntityState.New)
+				if (this.Entity.EntityState == CardEntityState.Added)
 				{
 					return false;
 				}
@@ -946,7 +946,7 @@ namespace Pellarex.Anagrafiche
 			entity.DescrizioneEstesa = rigaLingueProdotto.DescrizioneEstesa;
 			// The dialog opens read-only when the card is only being viewed. A null result,
 			// meaning cancel, leaves the text as it was.
-			DescrizioneLinguaEntity descrizioneLinguaEntity = base.ClientCommand.ShowModal<DescrizioneLinguaEntity>("DescrizioneLingua", entity, this.Entity.EntityState == CardEntityState.View, null, false);
+			DescrizioneLinguaEntity descrizioneLinguaEntity = base.ClientCommand.ShowModal<DescrizioneLinguaEntity>("DescrizioneLingua", entity, this.Entity.EntityState == CardEntityState.None, null, false);
 			if (descrizioneLinguaEntity != null)
 			{
 				rigaLingueProdotto.DescrizioneEstesa = descrizioneLinguaEntity.DescrizioneEstesa;

@@ -54,11 +54,11 @@ namespace Pellarex.Anagrafiche
             {
                 case "VerificaAnagrafica":
                     {
-                        return Entity.EntityState == CardEntityState.Browsing;
+                        return Entity.EntityState == CardEntityState.None;
                     }
                 case "RicercaPartitaIVA":
                     {
-                        if (Entity.EntityState == CardEntityState.Browsing || Entity.EntityState == CardEntityState.New)
+                        if (Entity.EntityState == CardEntityState.None || Entity.EntityState == CardEntityState.Added)
                         {
                             return true;
                         }

@@ -81,7 +81,7 @@ namespace Pellarex.Anagrafiche
             };
 
             arg.Filters.Add(new DataParameter("FiltroTipoDocumento", "TipoDocumento", "STDTipologieDocumento",
-                DataType.Integer, Operator.In, vals));
+                DataType.Int, Operator.In, vals));
         }
         /// <summary>
         /// With validity dates on, ForceWherePattern ORs the two filters by parameter name. Shown

@@ -83,7 +83,7 @@ namespace Pellarex.Anagrafiche
                 (int)TipologiaDocumento.BollaLavLoro};
 
             arg.Filters.Add(new DataParameter("FiltroTipoDocumento", "TipoDocumento", "STDTipologieDocumento",
-               DataType.Integer, Operator.In, vals));
+               DataType.Int, Operator.In, vals));
         }
 
         /// <summary>

@@ -362,10 +362,10 @@ namespace Pellarex.Anagrafiche
         {
             // Non devo ottenere tutti gli item name quindi metto il filtro sulla istanza di tipo report perché non so il tipo scelto
             // a monte prima
-            if (this.Entity.EntityState == CardEntityState.Inserting)
+            if (this.Entity.EntityState == CardEntityState.Added)
             {
                 // Only items whose IsRoot is false in ViewMenuOptionMailTemplate are offered.
-                arg.Filters.Add(new DataParameter("IsRoot", "IsRoot", "ViewMenuOptionMailTemplate", DataType.Bool, Operator.Equal, false));
+                arg.Filters.Add(new DataParameter("IsRoot", "IsRoot", "ViewMenuOptionMailTemplate", DataType.Boolean, Operator.Equal, false));
             }
         }
 

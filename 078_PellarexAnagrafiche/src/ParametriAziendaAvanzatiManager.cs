@@ -1033,7 +1033,7 @@ namespace Pellarex.Anagrafiche
             // DataApplicazione 15 March, an account ending 15 March is excluded and one ending 16
             // March is listed.
             arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterThan, (object)UserContext.Current.DataApplicazione));
+            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Greater, (object)UserContext.Current.DataApplicazione));
             arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, (object)null));
         }
 
@@ -1047,7 +1047,7 @@ namespace Pellarex.Anagrafiche
         {
             // The year comes from DataApplicazione, not the system clock, so the working date
             // picks which year's numbering classes are offered.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", (string)null, DataType.Integer, Operator.Equal, (object)UserContext.Current.DataApplicazione.Year));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", (string)null, DataType.Int, Operator.Equal, (object)UserContext.Current.DataApplicazione.Year));
         }
 
         /// <summary>
@@ -1057,13 +1057,13 @@ namespace Pellarex.Anagrafiche
         private void CodCausaleCosto_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, (object)true));
-            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Integer, Operator.Equal, (object)TipoRipartoAnalitico.Costo));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, (object)TipoRipartoAnalitico.Costo));
         }
 
         private void CodCausaleRicavo_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, (object)true));
-            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Integer, Operator.Equal, (object)TipoRipartoAnalitico.Ricavo));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, (object)TipoRipartoAnalitico.Ricavo));
         }
 
         private void CentroDiCostoDefault_BrowserFilter(BrowserFilterArg arg)
@@ -1077,8 +1077,8 @@ namespace Pellarex.Anagrafiche
             // with Undefined tipo riparto always match as well. ForceWherePattern joins the two
             // parameters with OR; without it they would combine with AND and the Undefined rows
             // would drop out.
-            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.CE : (object)TipoRipartoCdcCom.CI));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Equal, (object)TipoRipartoCdcCom.Undefined));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.CE : (object)TipoRipartoCdcCom.CI));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, (object)TipoRipartoCdcCom.Undefined));
         }
 
         private void Commessa_BrowserFilter(BrowserFilterArg arg)
@@ -1088,8 +1088,8 @@ namespace Pellarex.Anagrafiche
             if (this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Undefined)
                 return;
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.CE : (object)TipoRipartoCdcCom.CI));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, (object)TipoRipartoCdcCom.Undefined));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.ParametriAnalitica.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? (object)TipoRipartoCdcCom.CE : (object)TipoRipartoCdcCom.CI));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (object)TipoRipartoCdcCom.Undefined));
         }
 
         /// <summary>
@@ -1098,7 +1098,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CodSottoCDC_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("CodCDC", "CodCDC", (string)null, DataType.Text, Operator.Equal, (object)this.Entity.ParametriAnalitica.CDCDefault));
+            arg.Filters.Add(new DataParameter("CodCDC", "CodCDC", (string)null, DataType.String, Operator.Equal, (object)this.Entity.ParametriAnalitica.CDCDefault));
         }
 
         /// <summary>
@@ -1148,19 +1148,19 @@ namespace Pellarex.Anagrafiche
         private void CausaleCaricoSemilavorati_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)true));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
         }
 
         private void CausaleScaricoSemilavorati_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
         }
 
         private void CausaleScaricoMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
         }
 
         /// <summary>
@@ -1169,8 +1169,8 @@ namespace Pellarex.Anagrafiche
         private void CausaleScaricoChiusuraSaldo_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
         /// <summary>
@@ -1186,7 +1186,7 @@ namespace Pellarex.Anagrafiche
         {
             // Production order numbering classes are offered only for the year of
             // DataApplicazione.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", (string)null, DataType.Integer, Operator.Equal, (object)UserContext.Current.DataApplicazione.Year));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", (string)null, DataType.Int, Operator.Equal, (object)UserContext.Current.DataApplicazione.Year));
         }
 
         /// <summary>
@@ -1195,38 +1195,38 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleUscitaMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
         private void CausaleEntrataMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Increment));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
         private void CausaleCaricoProdottoFinito_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Increment));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
         private void CausaleScaricoMateriePrimeTerzisti_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
         private void CausaleCaricoMateriePrimeDaReso_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Increment));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
         private void CausaleScaricoMateriePrimeDaReso_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
         /// <summary>
@@ -1234,14 +1234,14 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleCaricoProdottiFinitiContoLavoro_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Increment));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Fornitore));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Fornitore));
         }
 
         private void CausaleScaricoMaterialiContoLavoro_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Fornitore));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Fornitore));
         }
 
         /// <summary>
@@ -1252,7 +1252,7 @@ namespace Pellarex.Anagrafiche
         {
             if (string.IsNullOrWhiteSpace(this.Entity.ParametriProduzione.CentroDiLavoroDefault))
                 return;
-            arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDMacchinari", DataType.Text, Operator.Equal, (object)this.Entity.ParametriProduzione.CentroDiLavoroDefault));
+            arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDMacchinari", DataType.String, Operator.Equal, (object)this.Entity.ParametriProduzione.CentroDiLavoroDefault));
         }
 
         /// <summary>
@@ -1262,7 +1262,7 @@ namespace Pellarex.Anagrafiche
         {
             if (string.IsNullOrWhiteSpace(this.Entity.ParametriProduzione.OperaioDefault))
                 return;
-            arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDOperai", DataType.Text, Operator.Equal, (object)this.Entity.ParametriProduzione.OperaioDefault));
+            arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDOperai", DataType.String, Operator.Equal, (object)this.Entity.ParametriProduzione.OperaioDefault));
         }
 
         /// <summary>
@@ -1274,7 +1274,7 @@ namespace Pellarex.Anagrafiche
             arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, (object)false));
             if (string.IsNullOrWhiteSpace(this.Entity.ParametriProduzione.CentroDiLavoroDefault))
                 return;
-            arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDOperai", DataType.Text, Operator.Equal, (object)this.Entity.ParametriProduzione.CentroDiLavoroDefault));
+            arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDOperai", DataType.String, Operator.Equal, (object)this.Entity.ParametriProduzione.CentroDiLavoroDefault));
         }
 
         /// <summary>
@@ -1283,24 +1283,24 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleDefaultFasiEsterne_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Integer, Operator.Equal, (object)TipoFaseProduzione.Esterna));
+            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, (object)TipoFaseProduzione.Esterna));
         }
 
         private void CausaleDefaultFasiInterne_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Integer, Operator.Equal, (object)TipoFaseProduzione.Interna));
+            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, (object)TipoFaseProduzione.Interna));
         }
 
         private void CausaleDefaultFasiAttrezzaggio_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Integer, Operator.Equal, (object)TipoFaseProduzione.Attrezzaggio));
+            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, (object)TipoFaseProduzione.Attrezzaggio));
         }
 
         private void ClasseDefaultNumerazioneCom_BrowserFilter(BrowserFilterArg arg)
         {
             // Same year rule, but the year is boxed as short here, while the other year filters
             // pass an int.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", "ANAProgressivoCommessa", DataType.Integer, Operator.Equal, (object)(short)UserContext.Current.DataApplicazione.Year));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", "ANAProgressivoCommessa", DataType.Int, Operator.Equal, (object)(short)UserContext.Current.DataApplicazione.Year));
         }
 
         private void CodContoPrepagato_BrowserFilter(BrowserFilterArg arg)
@@ -1310,12 +1310,12 @@ namespace Pellarex.Anagrafiche
                 // The date check is grouped and AND-ed with Natura, so the ContoEconomico
                 // restriction applies in both branches.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND Natura";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreaterThan, (object)UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Greater, (object)UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, (object)null));
-                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Integer, Operator.Equal, (object)NaturaConto.ContoEconomico));
+                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equal, (object)NaturaConto.ContoEconomico));
             }
             else
-                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Integer, Operator.Equal, (object)NaturaConto.ContoEconomico));
+                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Int, Operator.Equal, (object)NaturaConto.ContoEconomico));
         }
 
         /// <summary>
@@ -1324,7 +1324,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaliContabiliSplitPayment_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", (string)null, DataType.Integer, Operator.Equal, (object)0));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", (string)null, DataType.Int, Operator.Equal, (object)0));
         }
 
         /// <summary>
@@ -1332,13 +1332,13 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void ParametriPrepagati_ServizioPrepagato_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", (string)null, DataType.Integer, Operator.Equal, (object)1));
+            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", (string)null, DataType.Int, Operator.Equal, (object)1));
         }
 
         private void CausaleUtilizzoMaterialiPrelievo_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Fornitore));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Fornitore));
         }
 
         /// <summary>
@@ -1348,37 +1348,37 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         protected void CausaleCaricoVersamentoPF_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Fornitore));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Fornitore));
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)1));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)1));
         }
 
         protected void CausaleCaricoPrelievoMP_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)true));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)1));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)0));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)1));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)0));
         }
 
         protected void CausaleScaricoMP_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)(-1)));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)0));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)(-1)));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)0));
         }
 
         protected void CausaleScaricoPrelievoMP_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)(-1)));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)0));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)(-1)));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)0));
         }
 
         protected void CausaleSfrido_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)1));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)0));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)1));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)0));
         }
 
         /// <summary>
@@ -1391,7 +1391,7 @@ namespace Pellarex.Anagrafiche
 
         protected void CausaleAvanzamentoLavorazioneEsterna_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", (string)null, DataType.Integer, Operator.Equal, (object)TipoFaseProduzione.Esterna));
+            arg.Filters.Add(new DataParameter("TipoFase", "TipoFase", (string)null, DataType.Int, Operator.Equal, (object)TipoFaseProduzione.Esterna));
         }
 
         private void DefaultContiAnalitici_BrowserFilter(BrowserFilterArg arg)
@@ -1402,7 +1402,7 @@ namespace Pellarex.Anagrafiche
             // or no end date. The parameter for a missing date is named FineValiditaNulla here and
             // must match the name in the pattern.
             arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterThan, (object)UserContext.Current.DataApplicazione));
+            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Greater, (object)UserContext.Current.DataApplicazione));
             arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, (object)null));
         }
 
@@ -1412,13 +1412,13 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleTimesheet_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Integer, Operator.Equal, (object)TipoRipartoAnalitico.Costo));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, (object)TipoRipartoAnalitico.Costo));
         }
 
         private void CausaleNoteSpese_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("GeneraMovimentoCommessa", "GeneraMovCom", "ANACausaliMovimenti", DataType.Boolean, Operator.Equal, (object)true));
-            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Integer, Operator.Equal, (object)TipoRipartoAnalitico.Costo));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, (object)TipoRipartoAnalitico.Costo));
         }
 
         /// <summary>
@@ -1430,14 +1430,14 @@ namespace Pellarex.Anagrafiche
                 return;
             // The order property without VAT offers only properties whose unit value excludes VAT;
             // the VAT-inclusive one below offers only VAT-included ones.
-            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Integer, Operator.Equal, (object)TipoValoreUnitario.IvaEscluso));
+            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Int, Operator.Equal, (object)TipoValoreUnitario.IvaEscluso));
         }
 
         private void ProprietaOrdineIvato_BrowserFilter(BrowserFilterArg filters)
         {
             if (this.Entity == null)
                 return;
-            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Integer, Operator.Equal, (object)TipoValoreUnitario.IvaInclusa));
+            filters.Filters.Add(new DataParameter("TipoValUnitario", "TipoValoreUnitario", (string)null, DataType.Int, Operator.Equal, (object)TipoValoreUnitario.IvaInclusa));
         }
 
         /// <summary>
@@ -1445,7 +1445,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void Calendario_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoCalendario", "TipoCalendario", (string)null, DataType.Integer, Operator.NotEqual, (object)TipoCalendarioProduzione.CalendarioRisorsa));
+            arg.Filters.Add(new DataParameter("TipoCalendario", "TipoCalendario", (string)null, DataType.Int, Operator.NotEqual, (object)TipoCalendarioProduzione.CalendarioRisorsa));
         }
 
         /// <summary>
@@ -1457,7 +1457,7 @@ namespace Pellarex.Anagrafiche
             string str = "AutorizzazioneDocumenti";
             if (!this.Entity.TemplateFound)
                 str = "Root";
-            arg.Filters.Add(new DataParameter("ItemName", "ItemName", "SysMailTemplateView", DataType.Text, Operator.Equal, (object)str));
+            arg.Filters.Add(new DataParameter("ItemName", "ItemName", "SysMailTemplateView", DataType.String, Operator.Equal, (object)str));
         }
 
         private void OnDataSlaveChanged_GestioneSplitPayment()

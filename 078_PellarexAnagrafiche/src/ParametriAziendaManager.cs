@@ -884,7 +884,7 @@ namespace Pellarex.Anagrafiche
         {
             MessageList messages = base.OnBeforeAction(action);
 
-            if (action == "Save" && Entity.EntityState == CardEntityState.Modify)
+            if (action == "Save" && Entity.EntityState == CardEntityState.Modified)
             {
                 // The confirmation dialog appears only when the numbering mode really changed and
                 // serial numbers already exist. The && short-circuits, so no prompt is shown
@@ -942,7 +942,7 @@ namespace Pellarex.Anagrafiche
             RigaIndirizziAlternativi riga = arg.CurrentItem as RigaIndirizziAlternativi;
 
             // Rows not yet saved skip the server usage check and can always be deleted.
-            if (riga.State != EntityState.New)
+            if (riga.State != EntityState.Added)
             {
                 
                 CancellaIndirizzoCheck ret = mServerCommand.AlbeTor.GetCancellaIndirizzoCheck(RegAnaType.CliFor, riga.TipoIndirizzo, riga.IdIndirizzo);
@@ -1453,7 +1453,7 @@ namespace Pellarex.Anagrafiche
                     nameof(STDIva.FineValidita),
                     "STDIva",
                     DataType.Date,
-                    Operator.GreaterThanEqual,
+                    Operator.GreatEqual,
                     UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla",
                     nameof(STDIva.FineValidita),
@@ -1467,7 +1467,7 @@ namespace Pellarex.Anagrafiche
             // get a second one with the same name.
             if (!arg.Filters.Contains("TipoIvaNonImp"))
             {
-                arg.Filters.Add(new DataParameter("TipoIvaNonImp", nameof(STDIva.TipoIva), null, DataType.Long, Operator.NotEqual, TipoIva.NonImponibile));
+                arg.Filters.Add(new DataParameter("TipoIvaNonImp", nameof(STDIva.TipoIva), null, DataType.Int, Operator.NotEqual, TipoIva.NonImponibile));
             }
 
             if (!arg.Filters.Contains("ApplicaBolliAttiva"))
@@ -1485,7 +1485,7 @@ namespace Pellarex.Anagrafiche
                     nameof(STDIva.FineValidita),
                     "STDIva",
                     DataType.Date,
-                    Operator.GreaterThanEqual,
+                    Operator.GreatEqual,
                     UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla",
                     nameof(STDIva.FineValidita),

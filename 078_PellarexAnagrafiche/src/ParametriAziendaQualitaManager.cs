@@ -93,7 +93,7 @@ namespace Pellarex.Anagrafiche
 		protected virtual void CodDepQualita_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
 		{
 			// Lists only deposits whose quality typology equals Operativo.
-			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int16, Operator.Equal, Pellarex.Enum.TipoDepositoQualita.Operativo));
+			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoDepositoQualita.Operativo));
 		}
 
 		protected virtual void CodDepOperativo_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
@@ -102,7 +102,7 @@ namespace Pellarex.Anagrafiche
 			if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaPlus))
 			{
 				// Excludes deposits whose typology is Operativo.
-				arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int16, Operator.NotEqual, Pellarex.Enum.TipoDepositoQualita.Operativo));
+				arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, Pellarex.Enum.TipoDepositoQualita.Operativo));
 			}
 		}
 
@@ -112,7 +112,7 @@ namespace Pellarex.Anagrafiche
 			{
 				// Excludes defect-typed deposits, so the reconditioning slot cannot take one of
 				// them when QualitaPlus is enabled.
-				arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int16, Operator.NotEqual, Pellarex.Enum.TipoDepositoQualita.Difettosita));
+				arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, Pellarex.Enum.TipoDepositoQualita.Difettosita));
 			}
 		}
 
@@ -122,7 +122,7 @@ namespace Pellarex.Anagrafiche
 			{
 				// Offers only defect-typed deposits, and again applies no filter without
 				// QualitaPlus.
-				arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int16, Operator.Equal, Pellarex.Enum.TipoDepositoQualita.Difettosita));
+				arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoDepositoQualita.Difettosita));
 			}
 		}
 		protected void CodCausaleScaricoDepQualita_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
@@ -130,7 +130,7 @@ namespace Pellarex.Anagrafiche
 			// The unloading reason for the quality deposit must be a deposit-to-deposit movement
 			// with a negative effect on available quantity.
 			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, true));
-			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int16, Operator.Equal, Pellarex.Enum.Segno.Negativo));
+			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Pellarex.Enum.Segno.Negativo));
 		}
 
 		protected void CodCausaleCaricoDepOperativo_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
@@ -138,19 +138,19 @@ namespace Pellarex.Anagrafiche
 			// The three loading reasons share one rule: no deposit-to-deposit movement and a
 			// positive effect on available quantity.
 			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int16, Operator.Equal, Pellarex.Enum.Segno.Positivo));
+			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Pellarex.Enum.Segno.Positivo));
 		}
 
 		protected void CodCausaleCaricoDepDifettosita_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
 		{
 			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int16, Operator.Equal, Pellarex.Enum.Segno.Positivo));
+			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Pellarex.Enum.Segno.Positivo));
 		}
 
 		protected void CodCausaleCaricoDepRicondizionamento_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
 		{
 			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int16, Operator.Equal, Pellarex.Enum.Segno.Positivo));
+			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Pellarex.Enum.Segno.Positivo));
 		}
 	}
 }

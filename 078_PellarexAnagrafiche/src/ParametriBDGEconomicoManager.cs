@@ -52,7 +52,7 @@ namespace Pellarex.Anagrafiche
 		{
 			// Only rows whose Anno equals the year of the application date are listed, so the
 			// choice follows the working year.
-			arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int16, Operator.Equal, Pellarex.EstroAF.UserContext.Current.DataApplicazione.Year));
+			arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Pellarex.EstroAF.UserContext.Current.DataApplicazione.Year));
 		}
 
 		private void SetReadonly()

@@ -210,8 +210,8 @@ namespace Pellarex.Anagrafiche
             {
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
             }
-            arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", DataType.DateTime, Operator.GreaterThan, UserContext.Current.DataApplicazione));
-            arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", DataType.DateTime, Operator.Equal, null));
+            arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+            arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.Equal, null));
         }
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace Pellarex.Anagrafiche
             {
                 case "CMModificaMassivaPeriodicita":
                     return (Entity.EntityState == CardEntityState.Modified ||
-                    Entity.EntityState == CardEntityState.New);
+                    Entity.EntityState == CardEntityState.Added);
                 default:
                     return base.OnAllowAction(action);
             }

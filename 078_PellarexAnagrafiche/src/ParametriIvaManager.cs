@@ -50,7 +50,7 @@ namespace Pellarex.Anagrafiche
 			// NoAttivitaSeparate stays locked.
 			if (this.Entity.GestioneAttivitaSeparate)
 			{
-				this.Anno.IsReadOnly = !(this.Entity.EntityState == EstroAF.CardEntityState.New);
+				this.Anno.IsReadOnly = !(this.Entity.EntityState == EstroAF.CardEntityState.Added);
 				this.NoAttivitaSeparate.IsReadOnly = true;
 			}
 
@@ -80,7 +80,7 @@ namespace Pellarex.Anagrafiche
 				case nameof(ParametriIvaEntity.IVATrimestrale):
 					// Asks only on an existing record that has settlements for the year. If the
 					// user declines, the deletion flag is cleared and the old setting is restored.
-					if ((this.Entity.EntityState != EstroAF.CardEntityState.New) && (this.Entity.LiquidazioneIvaEDI.IsValid))
+					if ((this.Entity.EntityState != EstroAF.CardEntityState.Added) && (this.Entity.LiquidazioneIvaEDI.IsValid))
 					{
 
 						//se cambia l'impostazione chiedo conferma per la cancellazione delle liquidazioni
@@ -170,11 +170,11 @@ namespace Pellarex.Anagrafiche
 			{
 				case "CalcolaPlafond":
 				case "CalcolaPercProrata":
-					return !this.Entity.GestioneAttivitaSeparate && (this.Entity.EntityState == EstroAF.CardEntityState.New || this.Entity.EntityState == EstroAF.CardEntityState.Normal);
+					return !this.Entity.GestioneAttivitaSeparate && (this.Entity.EntityState == EstroAF.CardEntityState.Added || this.Entity.EntityState == EstroAF.CardEntityState.None);
 				case "CalcolaCreditoIva":
-					return this.Entity.EntityState == EstroAF.CardEntityState.New || this.Entity.EntityState == EstroAF.CardEntityState.Normal;
+					return this.Entity.EntityState == EstroAF.CardEntityState.Added || this.Entity.EntityState == EstroAF.CardEntityState.None;
 				case "CalcolaCreditoIvaMargine":
-					return (this.Entity.EntityState == EstroAF.CardEntityState.New || this.Entity.EntityState == EstroAF.CardEntityState.Normal) &&
+					return (this.Entity.EntityState == EstroAF.CardEntityState.Added || this.Entity.EntityState == EstroAF.CardEntityState.None) &&
 						this.Entity.RegimeIvaMargine == Pellarex.Enum.RegimeIvaMargine.RegimeDelMargine;
 				case "Print":
 					return false;

@@ -414,7 +414,7 @@ namespace Pellarex.Anagrafiche
                 "CodBollettario",
                 null,
                 DataType.String,
-                Operator.Different,
+                Operator.NotEqual,
                 string.Empty));
 
             arg.Filters.Add(new DataParameter(

@@ -359,8 +359,8 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CodiceBaseVariante_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Bool, Operator.Equal, true));
-            arg.Filters.Add(new DataParameter("GestitoVarianti", "GestitoVarianti", "MAGAnagraficaArticoli", DataType.Bool, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("GestitoVarianti", "GestitoVarianti", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, true));
         }
 
         /// <summary>
@@ -405,7 +405,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         protected virtual void TemplateName_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TemplateType", "TemplateType", null, DataType.Integer, Operator.Equal, 1));
+            arg.Filters.Add(new DataParameter("TemplateType", "TemplateType", null, DataType.Int, Operator.Equal, 1));
             if (Entity.TipoProdotto == TipoRigaDocumento.Articolo || Entity.TipoProdotto == TipoRigaDocumento.Kit ||
                 Entity.TipoProdotto == TipoRigaDocumento.Materiale || Entity.TipoProdotto == TipoRigaDocumento.Produzione)
             {

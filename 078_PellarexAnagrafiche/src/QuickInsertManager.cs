@@ -28,7 +28,7 @@ namespace Pellarex.Anagrafiche
 				case "AnagraficaSemilavorati":
 
 					param = new GenericParamEntity();
-					param.Parameters.Add(new DataParameter("tipoProdotto", DataType.Integer, (int)TipoProdotto.Articolo));
+					param.Parameters.Add(new DataParameter("tipoProdotto", DataType.Int, (int)TipoProdotto.Articolo));
 					var entityProdotto = clientCommand.ShowModal<QuickInsertAnagraficaProdottiEntity>("QuickInsertAnagraficaProdotti", null, null, param, false);
 					// The key is cast to string, so PkValue must be a string or null here or the
 					// cast throws.
@@ -43,7 +43,7 @@ namespace Pellarex.Anagrafiche
 				case "AnagraficaServizi":
 
 					param = new GenericParamEntity();
-					param.Parameters.Add(new DataParameter("tipoProdotto", DataType.Integer, (int)TipoProdotto.Servizio));
+					param.Parameters.Add(new DataParameter("tipoProdotto", DataType.Int, (int)TipoProdotto.Servizio));
 					 entityProdotto = clientCommand.ShowModal<QuickInsertAnagraficaProdottiEntity>("QuickInsertAnagraficaProdotti", null, null, param, false);
 					return new QuickInsertResult()
 					{
@@ -55,7 +55,7 @@ namespace Pellarex.Anagrafiche
 				case "AnagraficaFasi":
 
 					param = new GenericParamEntity();
-					param.Parameters.Add(new DataParameter("tipoLavorazione", DataType.Integer, (int)TipoLavorazione.Fase));
+					param.Parameters.Add(new DataParameter("tipoLavorazione", DataType.Int, (int)TipoLavorazione.Fase));
 					var entityLavorazione = clientCommand.ShowModal<QuickInsertAnagraficaLavorazioniEntity>("QuickInsertAnagraficaLavorazioni", null, null, param, false);
 					return new QuickInsertResult()
 					{
@@ -92,25 +92,25 @@ namespace Pellarex.Anagrafiche
 					{
 						case "AnagraficaClienti":
 						case "AnagraficaClienti2":
-							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Integer, (int)ControparteType.Cliente));
+							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.Cliente));
 							break;
 						case "AnagraficaLeads":
-							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Integer, (int)ControparteType.Leads));
+							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.Leads));
 							break;
 						case "AnagraficaFornitori":
 						case "AnagraficaFornitori2":
-							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Integer, (int)ControparteType.Fornitore));
+							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.Fornitore));
 							param.Parameters.Add(new DataParameter("Terzista", DataType.Boolean, false));							
 							break;
 						case "AnagraficaTerzisti":                           
-							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Integer, (int)ControparteType.Fornitore));
+							param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.Fornitore));
 							param.Parameters.Add(new DataParameter("Terzista", DataType.Boolean, true));
 							break;
                         case "AnagraficaAgenti":
-                            param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Integer, (int)ControparteType.GestioneAgente));
+                            param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.GestioneAgente));
                             break;
                         case "AnagraficaVettori":
-                            param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Integer, (int)ControparteType.VettoreTrasportatore));
+                            param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.VettoreTrasportatore));
                             break;
                     }
 
@@ -128,7 +128,7 @@ namespace Pellarex.Anagrafiche
 				case "AnagraficaTerzisti":					
 
 					param = new GenericParamEntity();
-					param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Integer, (int)ControparteType.Fornitore));
+					param.Parameters.Add(new DataParameter("tipoAnagrafica", DataType.Int, (int)ControparteType.Fornitore));
 					param.Parameters.Add(new DataParameter("Terzista", DataType.Boolean, true));
 					var entityter = clientCommand.ShowModal<QuickInsertAnagraficaControparteEntity>("QuickInsertAnagraficaTerzista", null, null, param, false);
 					return new QuickInsertResult()

@@ -80,7 +80,7 @@ namespace Pellarex.Anagrafiche
 
 			// Casi in cui non è permesso il comando di importazione delle categorie
 			if (action == "CMImportaCategorieVariantiOpzioni" &&
-				(((Entity.EntityState == CardEntityState.EditMode || Entity.EntityState == CardEntityState.InsertMode) &&
+				(((Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added) &&
 				 (string.IsNullOrWhiteSpace(Entity.Articolo) || Entity.RigheSelezioneVariante.Count() > 0)) ||
 				(Entity.EntityState == CardEntityState.SelectMode)))
 				return false;
@@ -102,7 +102,7 @@ namespace Pellarex.Anagrafiche
 			{
 				// A new card starts with an empty master/slave set keyed on RelationInfo.
 				// RigheVincoliMaster_BeforeDelete uses the same key.
-				Entity.RigheVincoli = new ObservableList1N<RigaVincolo, RigaValore>(new List<RigaVincolo>(), new List<RigaValore>(), new PropertyRelation("RelationInfo", "RelationInfo", DataType.STRING));
+				Entity.RigheVincoli = new ObservableList1N<RigaVincolo, RigaValore>(new List<RigaVincolo>(), new List<RigaValore>(), new PropertyRelation("RelationInfo", "RelationInfo", DataType.String));
 			}
 		}
 		
@@ -280,9 +280,9 @@ namespace Pellarex.Anagrafiche
 			// NOTIN is built only with a non-empty list. Otherwise an equality filter is added
 			// instead.
 			if (categorieDaEscludere.Count() > 0)
-				arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.STRING, Operator.NOTIN, categorieDaEscludere));
+				arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.NOTIN, categorieDaEscludere));
 			else
-				arg.Filters.Add(new DataParameter("DummyExpr", "CodCategoriaVariante", "MAGVariantiTeste", DataType.STRING, Operator.EQUAL, string.Empty));
+				arg.Filters.Add(new DataParameter("DummyExpr", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.Equal, string.Empty));
 		}
 
 		private void RigheVincoliMaster_CategoriaVarianteOpzione1_BrowserFilter(BrowserFilterArg arg)
@@ -291,7 +291,7 @@ namespace Pellarex.Anagrafiche
 			// The first category of a constraint is limited to the category row currently
 			// selected.
 			if (riga != null)
-				arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.STRING, Operator.EQUAL, riga.Codice));
+				arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.Equal, riga.Codice));
 		}
 
 		private void RigheVincoliMaster_CategoriaVarianteOpzione2_BrowserFilter(BrowserFilterArg arg)
@@ -316,7 +316,7 @@ namespace Pellarex.Anagrafiche
 					}
 				}
 				if (riga != null)
-					arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.STRING, Operator.NOTIN, listaCodici));
+					arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiTeste", DataType.String, Operator.NOTIN, listaCodici));
 			}
 
 		}
@@ -327,7 +327,7 @@ namespace Pellarex.Anagrafiche
 
 			// The value browsers offer only values of the master row's matching category.
 			if (riga != null)
-				arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiRighe", DataType.STRING, Operator.EQUAL, riga.CodiceCategoriaVariante1));
+				arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiRighe", DataType.String, Operator.Equal, riga.CodiceCategoriaVariante1));
 		}
 
 		private void RigheVincoliSlave_VarianteOpzione2_BrowserFilter(BrowserFilterArg arg)
@@ -335,7 +335,7 @@ namespace Pellarex.Anagrafiche
 			var riga = RigheVincoliMaster.CurrentItem as RigaVincolo;
 
 			if (riga != null)
-				arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiRighe", DataType.STRING, Operator.EQUAL, riga.CodiceCategoriaVariante2));
+				arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiRighe", DataType.String, Operator.Equal, riga.CodiceCategoriaVariante2));
 		}
 
 		private void CaricaCategorieVariantiOpzioniArticolo()

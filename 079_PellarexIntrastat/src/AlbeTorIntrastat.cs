@@ -18,8 +18,8 @@ namespace Pellarex.Intrastat
 			// Looks up the return linked to a document; the TipologiaDocumento value is sent as an
 			// integer parameter.
 			DataParameters testaParms = new DataParameters();
-			testaParms.Add(new DataParameter("TipoDocumento", DataType.Integer, tipoDocumento));
-			testaParms.Add(new DataParameter("IdDocumento", DataType.Integer, idDocumento));
+			testaParms.Add(new DataParameter("TipoDocumento", DataType.Int, tipoDocumento));
+			testaParms.Add(new DataParameter("IdDocumento", DataType.Int, idDocumento));
 			return instance.GetEntityDataInfo<DatiIntrastat>("Intrastat", testaParms);			
 		}
 
@@ -32,7 +32,7 @@ namespace Pellarex.Intrastat
 		{
 			// Looks up the return by its own key instead of by document.
 			DataParameters parms = new DataParameters();
-			parms.Add(new DataParameter("IdIntrastat", DataType.Integer, idIntrastat));
+			parms.Add(new DataParameter("IdIntrastat", DataType.Int, idIntrastat));
 			return instance.GetEntityDataInfo<DatiIntrastat>("Intrastat", parms);
 		}		
 
@@ -50,7 +50,7 @@ namespace Pellarex.Intrastat
 		{
 			DataParameters parms = new DataParameters();
 			// The year goes in as an int, although ParametriIntrastat stores it as a short.
-			parms.Add(new DataParameter("Anno", DataType.Integer, anno));
+			parms.Add(new DataParameter("Anno", DataType.Int, anno));
 			return instance.GetEntityDataInfo<ParametriIntrastat>("ParametriIntrastat", parms);
 		}
 
@@ -65,9 +65,9 @@ namespace Pellarex.Intrastat
 			DataParameters parms = new DataParameters();
 			// The enum value is sent as an integer, so renumbering TipoElencoIntrastat changes
 			// which list is fetched.
-			parms.Add(new DataParameter("TipoElenco", DataType.Integer, tipoElenco));
-			parms.Add(new DataParameter("Anno", DataType.Integer, anno));
-			parms.Add(new DataParameter("Periodo", DataType.Integer, periodo));
+			parms.Add(new DataParameter("TipoElenco", DataType.Int, tipoElenco));
+			parms.Add(new DataParameter("Anno", DataType.Int, anno));
+			parms.Add(new DataParameter("Periodo", DataType.Int, periodo));
 			return instance.GetEntityDataInfo<ElenchiIntrastat>("ElenchiIntrastat", parms);
 		}
 

@@ -418,7 +418,7 @@ namespace Pellarex.Terzisti
         /// </summary>
         DateTime mDataDocumento;
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [DynamicDate(DefaultValue = DynamicDateValues.Oggi)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataDocumento
         {
             get { return mDataDocumento; }
@@ -435,7 +435,7 @@ namespace Pellarex.Terzisti
 
         DateTime mDataRegistrazione;
         [global::System.Runtime.Serialization.DataMemberAttribute()]
-        [DynamicDate(DefaultValue = DynamicDateValues.Oggi)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             get { return mDataRegistrazione; }
@@ -1310,11 +1310,11 @@ namespace Pellarex.Terzisti
 
             // Only GeneraDocumento counts as a selected operation. Setting NumeraDocumento,
             // RegistraDocumento, RegistraMagazzino or StampaDocumento alone still produces the
-            // message, which is added with code -1 as MessageType.ParameterValidation.
+            // message, which is added with code -1 as MessageType.Warning.
             if (CurrentState == "Filtri"
                 && !this.GeneraDocumento)
             {
-                messageList.Add(new MessageItem("Non è stata selezionata nessuna operazione", -1, MessageType.ParameterValidation));
+                messageList.Add(new MessageItem("Non è stata selezionata nessuna operazione", -1, MessageType.Warning));
             }
         }
 

@@ -595,7 +595,7 @@ namespace Pellarex.Terzisti
 
             // These rules are checked only on insert and modify; entities in any other state get
             // only the base checks.
-            if (EntityState == CardEntityState.Insert || EntityState == CardEntityState.Modify)
+            if (EntityState == CardEntityState.Added || EntityState == CardEntityState.Modified)
             {
                 if (string.IsNullOrWhiteSpace(this.ClasseOrdine))
                 {

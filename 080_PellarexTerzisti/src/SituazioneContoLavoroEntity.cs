@@ -162,7 +162,7 @@ namespace Pellarex.Terzisti
         /// </summary>
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = "DataDisponibile")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             get { return this.mDataRegistrazione; }

@@ -107,7 +107,7 @@ namespace Pellarex.Terzisti
         /// </summary>
         [System.Runtime.Serialization.DataMember]
         [StringLen(1024)]
-        [DataParameter(Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "Descrizione", Operator = Operator.Contains, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "Descrizione", Operator = Operator.Like, IgnoreIfDefault = true)]
         public string Descrizione
         {
             get { return mDescrizione; }
@@ -121,8 +121,8 @@ namespace Pellarex.Terzisti
         /// current month, matches the bound OnIsValid fills in.
         /// </summary>
         [System.Runtime.Serialization.DataMember]
-        [DataParameter(Group = "RecordSelections", Name = "DataDocumentoDa", TableName = "PASDocTeste", FieldName = "DataDocumento", Operator = Operator.GreaterThanEqual, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDateOfCurrentMonth)]
+        [DataParameter(Group = "RecordSelections", Name = "DataDocumentoDa", TableName = "PASDocTeste", FieldName = "DataDocumento", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataDocumentoDa
         {
             get { return mDataDocumentoDa; }
@@ -136,8 +136,8 @@ namespace Pellarex.Terzisti
         /// current month.
         /// </summary>
         [System.Runtime.Serialization.DataMember]
-        [DataParameter(Group = "RecordSelections", Name = "DataDocumentoA", TableName = "PASDocTeste", FieldName = "DataDocumento", Operator = Operator.LessThanEqual, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.LastDateOfCurrentMonth)]
+        [DataParameter(Group = "RecordSelections", Name = "DataDocumentoA", TableName = "PASDocTeste", FieldName = "DataDocumento", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime DataDocumentoA
         {
             get { return mDataDocumentoA; }
@@ -153,7 +153,7 @@ namespace Pellarex.Terzisti
         [System.Runtime.Serialization.DataMember]
         [DataParameter(Group = "Formulas", Name = "DataPresuntaConsDa", IgnoreIfDefault = true)]
         [DataParameter(Group = "Formulas", Name = "DataPresuntaConsegnaRichDa", IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.Undefined)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public virtual DateTime DataPresuntaConsegnaDa
         {
             get { return mDataPresuntaConsegnaDa; }
@@ -168,7 +168,7 @@ namespace Pellarex.Terzisti
         [System.Runtime.Serialization.DataMember]
         [DataParameter(Group = "Formulas", Name = "DataPresuntaConsA", IgnoreIfDefault = true)]
         [DataParameter(Group = "Formulas", Name = "DataPresuntaConsegnaRichA", IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.Undefined)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public virtual DateTime DataPresuntaConsegnaA
         {
             get { return mDataPresuntaConsegnaA; }

@@ -67,7 +67,7 @@ namespace Pellarex.Tabelle
             {
                 param.Add(new DataParameter("IdAnagrafica", DataType.Int, idAnagrafica));
                 param.Add(new DataParameter("Prodotto", DataType.String, prodotto));
-                param.Add(new DataParameter("DataListino", DataType.DateTime, dataListino));
+                param.Add(new DataParameter("DataListino", DataType.Date, dataListino));
                 param.Add(new DataParameter("TipoAnagrafica", DataType.Int, tipoAnagrafica));
                 return instance.GetEntityDataInfo<MatriceSconto>("MatriceScontoCliente", param);
             }
@@ -142,7 +142,7 @@ namespace Pellarex.Tabelle
 		{
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CodMacchina", DataType.String, macchinario));
-            parameters.Add(new DataParameter("CostiOrari", DataType.Bool, false));
+            parameters.Add(new DataParameter("CostiOrari", DataType.Boolean, false));
             return instance.GetEntityDataInfo<Macchinario>("Macchinario", parameters);
         }
 
@@ -150,7 +150,7 @@ namespace Pellarex.Tabelle
 		{
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CodMacchina", DataType.String, macchinario));
-            parameters.Add(new DataParameter("CostiOrari", DataType.Bool, costiOrari));
+            parameters.Add(new DataParameter("CostiOrari", DataType.Boolean, costiOrari));
             return instance.GetEntityDataInfo<Macchinario>("Macchinario", parameters);
         }
 
@@ -166,7 +166,7 @@ namespace Pellarex.Tabelle
 		{
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CodCentro", DataType.String, centroLavoro));
-            parameters.Add(new DataParameter("CostiOrari", DataType.Bool, false));
+            parameters.Add(new DataParameter("CostiOrari", DataType.Boolean, false));
             return instance.GetEntityDataInfo<CentroLavoroResult>("CentroLavoroResult", parameters);
         }
 
@@ -174,7 +174,7 @@ namespace Pellarex.Tabelle
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CodCentro", DataType.String, centroLavoro));
-            parameters.Add(new DataParameter("CostiOrari", DataType.Bool, costiOrari));
+            parameters.Add(new DataParameter("CostiOrari", DataType.Boolean, costiOrari));
             return instance.GetEntityDataInfo<CentroLavoroResult>("CentroLavoroResult", parameters);
         }
 

@@ -36,7 +36,7 @@ namespace Pellarex.Tabelle
 		/// </summary>
 		[DataMember]
 		[MapInputProperty(SourcePropertyName = "CodAttivita")]
-		[DataParameter(Group = "RecordSelections", FieldName = "CodAttivita", TableName = "COGParametriIvaAttivitaTeste", Operator = EstroAF.Operator.GreaterOrEqual, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "CodAttivita", TableName = "COGParametriIvaAttivitaTeste", Operator = EstroAF.Operator.GreatEqual, IgnoreIfDefault = true)]
 		public string CodAttivitaDa
 		{
 			get { return mCodAttivitaDa; }
@@ -58,7 +58,7 @@ namespace Pellarex.Tabelle
 		/// </summary>
 		[DataMember]
 		[MapInputProperty(SourcePropertyName = "CodAttivita")]
-		[DataParameter(Group = "RecordSelections", FieldName = "CodAttivita", TableName = "COGParametriIvaAttivitaTeste", Operator = EstroAF.Operator.LessOrEqual, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "CodAttivita", TableName = "COGParametriIvaAttivitaTeste", Operator = EstroAF.Operator.LessEqual, IgnoreIfDefault = true)]
 		public string CodAttivitaA
 		{
 			get { return mCodAttivitaA; }

@@ -29,7 +29,7 @@ namespace Pellarex.Tabelle
 		/// stays at its default, null.
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "CodAbi", TableName = "STDABICAB", Operator = EstroAF.Operator.Contained, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "CodAbi", TableName = "STDABICAB", Operator = EstroAF.Operator.In, IgnoreIfDefault = true)]
 		[MapInputProperty(SourcePropertyName = "Abi")]
 		public string Abi
 		{
@@ -48,7 +48,7 @@ namespace Pellarex.Tabelle
 		private string mCab;
 
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "CodCab", TableName = "STDABICAB", Operator = EstroAF.Operator.Contained, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "CodCab", TableName = "STDABICAB", Operator = EstroAF.Operator.In, IgnoreIfDefault = true)]
 		[MapInputProperty(SourcePropertyName = "Cab")]
 		public string Cab
 		{
@@ -70,7 +70,7 @@ namespace Pellarex.Tabelle
 		/// Maps from Citta, the same name as the city on RicercaAbicabParamEntity.
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "Citta", TableName = "STDABICAB", Operator = EstroAF.Operator.Contained, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "Citta", TableName = "STDABICAB", Operator = EstroAF.Operator.In, IgnoreIfDefault = true)]
 		[MapInputProperty(SourcePropertyName = "Citta")]
 		public string Citta
 		{
@@ -89,7 +89,7 @@ namespace Pellarex.Tabelle
 		private string mIndirizzo;
 
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "Indirizzo", TableName = "STDABICAB", Operator = EstroAF.Operator.Contained, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "Indirizzo", TableName = "STDABICAB", Operator = EstroAF.Operator.In, IgnoreIfDefault = true)]
 		[MapInputProperty(SourcePropertyName = "Indirizzo")]
 		public string Indirizzo
 		{
@@ -112,7 +112,7 @@ namespace Pellarex.Tabelle
 		/// stays at its default.
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", FieldName = "Descrizione", TableName = "STDABICAB", Operator = EstroAF.Operator.Contained, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", FieldName = "Descrizione", TableName = "STDABICAB", Operator = EstroAF.Operator.In, IgnoreIfDefault = true)]
 		[MapInputProperty(SourcePropertyName = "Descrizione")]
 		public string Descrizione
 		{

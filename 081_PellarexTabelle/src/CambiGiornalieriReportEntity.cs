@@ -25,7 +25,7 @@ namespace Pellarex.Tabelle
         /// DynamicDate default is DayStart.
         /// </summary>
         [DataMember]
-		[DataParameter(Group="RecordSelections",FieldName="DataFixing",TableName="STDFixing",Operator=Operator.GreaterThanEqualTo,IgnoreIfDefault = true)]
+		[DataParameter(Group="RecordSelections",FieldName="DataFixing",TableName="STDFixing",Operator=Operator.GreatEqual,IgnoreIfDefault = true)]
 		[MapInputProperty(SourcePropertyName = "DataFixing")]
 		[DynamicDate(DefaultValue=DynamicDateValues.DayStart)]
 		public DateTime DataDa 
@@ -47,7 +47,7 @@ namespace Pellarex.Tabelle
 		/// DayStart. Equal bounds still match rows at that value.
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group="RecordSelections",FieldName="DataFixing",TableName="STDFixing",Operator=Operator.LessThanEqualTo,IgnoreIfDefault = true)]
+		[DataParameter(Group="RecordSelections",FieldName="DataFixing",TableName="STDFixing",Operator=Operator.LessEqual,IgnoreIfDefault = true)]
 		[MapInputProperty(SourcePropertyName = "DataFixing")]
 		[DynamicDate(DefaultValue=DynamicDateValues.DayEnd)]
 		public DateTime DataA 

@@ -42,7 +42,7 @@ namespace Pellarex.Qualita
                 DataTable dataTable = new DataTable();
 
                 DataParameters dataParams = new DataParameters();
-                dataParams.Add(new DataParameter("IdDocumentazione", DataType.VarChar, (int)param.Parameters.FindByName("IdDocumentazione").Value));
+                dataParams.Add(new DataParameter("IdDocumentazione", DataType.String, (int)param.Parameters.FindByName("IdDocumentazione").Value));
 
                 // Only existence matters, so TOP 1 reads at most one row.
                 string commandText = @"SELECT TOP 1 IdDocumentazione

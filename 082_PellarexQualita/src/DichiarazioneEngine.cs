@@ -134,7 +134,7 @@ namespace Pellarex.Qualita {
                     DataDB database = DataDBFactory.DBCreate();
                     StringBuilder strBuilder = new StringBuilder();
                     DataParameters parameters = new DataParameters();
-                    parameters.Add(new DataParameter("IdDichiarazione", DataType.Integer, Entity.IdDichiarazioneStoricoSelected));
+                    parameters.Add(new DataParameter("IdDichiarazione", DataType.Int, Entity.IdDichiarazioneStoricoSelected));
                     strBuilder.Clear();
                     strBuilder.Append("UPDATE SelezioneMaster ");
                     strBuilder.Append("SET IsSelected = 0 ");
@@ -253,7 +253,7 @@ namespace Pellarex.Qualita {
             DataDB database = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
             DataTable dt = new DataTable();
-            parameters.Add(new DataParameter("IdDocumentazione", DataType.Integer, idDocumentazione));
+            parameters.Add(new DataParameter("IdDocumentazione", DataType.Int, idDocumentazione));
             string sql = "SELECT Codice FROM QLTDocumentazione WHERE IdDocumentazione = @IdDocumentazione";
             database.ExecuteRead(dt, sql, parameters);
             if (dt.Rows.Count > 0) {
@@ -270,8 +270,8 @@ namespace Pellarex.Qualita {
             DataDB database = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
             DataTable dt = new DataTable();
-            parameters.Add(new DataParameter("CodRisposta", DataType.VarChar, codRisposta));
-            parameters.Add(new DataParameter("IdRigaRisposta", DataType.Integer, idRigaRisposta));
+            parameters.Add(new DataParameter("CodRisposta", DataType.String, codRisposta));
+            parameters.Add(new DataParameter("IdRigaRisposta", DataType.Int, idRigaRisposta));
             string sql = "SELECT Descrizione FROM QLTRispostaRighe WHERE CodRisposta = @CodRisposta AND IdRiga = @IdRigaRisposta";
             database.ExecuteRead(dt, sql, parameters);
             if (dt.Rows.Count > 0) {
@@ -289,10 +289,10 @@ namespace Pellarex.Qualita {
             DataDB database = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters
             {
-               new DataParameter("TipoChiamante",DataType.Integer,Entity.TipoChiamante),
-               new DataParameter("IdChiamante",DataType.Integer,Entity.IdChiamante),
-               new DataParameter("IdRigaChiamante",DataType.Integer,Entity.IdRigaChiamante),
-               new DataParameter("IdModulo",DataType.Integer,Entity.IdModulo),
+               new DataParameter("TipoChiamante",DataType.Int,Entity.TipoChiamante),
+               new DataParameter("IdChiamante",DataType.Int,Entity.IdChiamante),
+               new DataParameter("IdRigaChiamante",DataType.Int,Entity.IdRigaChiamante),
+               new DataParameter("IdModulo",DataType.Int,Entity.IdModulo),
             };
             string sql = "SELECT COUNT(*) FROM QLTDichiarazioneTesta WHERE TipoChiamante = @TipoChiamante AND IdChiamante = @IdChiamante AND IdRigaChiamante = @IdRigaChiamante AND IdModulo = @IdModulo";
             return database.ExecuteScalar<int>(sql, parameters) > 0;
@@ -307,19 +307,19 @@ namespace Pellarex.Qualita {
             string sql = "";
             DataParameters parameters = new DataParameters
             {
-               new DataParameter("TipoChiamante",DataType.Integer,Entity.TipoChiamante),
-               new DataParameter("IdChiamante",DataType.Integer,Entity.IdChiamante),
-               new DataParameter("IdRigaChiamante",DataType.Integer,Entity.IdRigaChiamante),
-               new DataParameter("IdModulo",DataType.Integer,Entity.IdModulo),
+               new DataParameter("TipoChiamante",DataType.Int,Entity.TipoChiamante),
+               new DataParameter("IdChiamante",DataType.Int,Entity.IdChiamante),
+               new DataParameter("IdRigaChiamante",DataType.Int,Entity.IdRigaChiamante),
+               new DataParameter("IdModulo",DataType.Int,Entity.IdModulo),
             };
 
             sql = "SELECT IdDichiarazione FROM QLTDichiarazioneTesta WHERE TipoChiamante = @TipoChiamante AND IdChiamante = @IdChiamante AND IdRigaChiamante = @IdRigaChiamante AND IdModulo = @IdModulo";
             Entity.IdDichiarazione = database.ExecuteScalar<int>(sql, parameters);
             if (Entity.IdDichiarazione > 0) {
                 parameters = new DataParameters();
-                parameters.Add(new DataParameter("IdDichiarazione", DataType.Integer, Entity.IdDichiarazione));
-                parameters.Add(new DataParameter("IdModulo", DataType.Integer, Entity.IdModulo));
-                parameters.Add(new DataParameter("IdRigaChiamante", DataType.Integer, Entity.IdRigaChiamante));
+                parameters.Add(new DataParameter("IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
+                parameters.Add(new DataParameter("IdModulo", DataType.Int, Entity.IdModulo));
+                parameters.Add(new DataParameter("IdRigaChiamante", DataType.Int, Entity.IdRigaChiamante));
                 // For inspection cycle modules, the documentation code and optional flag come from
                 // the module rows. The unit of measure falls back to the module's unit when the
                 // saved one is null or empty. Questionnaires add only the optional flag. Other
@@ -379,10 +379,10 @@ namespace Pellarex.Qualita {
             string sql = "";
             DataParameters parameters = new DataParameters
             {
-               new DataParameter("TipoChiamante",DataType.Integer,Entity.TipoChiamante),
-               new DataParameter("IdChiamante",DataType.Integer,Entity.IdChiamante),
-               new DataParameter("IdRigaChiamante",DataType.Integer,Entity.IdRigaChiamante),
-               new DataParameter("IdModulo",DataType.Integer,Entity.IdModuloPerCalcoloPercentuale),
+               new DataParameter("TipoChiamante",DataType.Int,Entity.TipoChiamante),
+               new DataParameter("IdChiamante",DataType.Int,Entity.IdChiamante),
+               new DataParameter("IdRigaChiamante",DataType.Int,Entity.IdRigaChiamante),
+               new DataParameter("IdModulo",DataType.Int,Entity.IdModuloPerCalcoloPercentuale),
             };
             Entity.RigheDichiarazionePerCalcoloPercentuale = new List<RigaDichiarazione>();
             sql = "SELECT IdDichiarazione FROM QLTDichiarazioneTesta WHERE TipoChiamante = @TipoChiamante AND IdChiamante = @IdChiamante AND IdRigaChiamante = @IdRigaChiamante AND IdModulo = @IdModulo";
@@ -395,9 +395,9 @@ namespace Pellarex.Qualita {
             }
             if (IdDichiarazione > 0) {
                 parameters = new DataParameters();
-                parameters.Add(new DataParameter("IdDichiarazione", DataType.Integer, IdDichiarazione));
-                parameters.Add(new DataParameter("IdModulo", DataType.Integer, Entity.IdModuloPerCalcoloPercentuale));
-                parameters.Add(new DataParameter("IdRigaChiamante", DataType.Integer, Entity.IdRigaChiamante));
+                parameters.Add(new DataParameter("IdDichiarazione", DataType.Int, IdDichiarazione));
+                parameters.Add(new DataParameter("IdModulo", DataType.Int, Entity.IdModuloPerCalcoloPercentuale));
+                parameters.Add(new DataParameter("IdRigaChiamante", DataType.Int, Entity.IdRigaChiamante));
                 if (Entity.TipoModulo == TipoModulo.CicloCollaudo) {
                     sql = "SELECT QLTDichiarazioneRighe.*, QLTDocumentazione.IdDocumentazione, CodiceDocumentazione = QLTDocumentazione.Codice, QLTModuloRigheCicloCollaudo.Facoltativa, \r\n                                    CodUnMis = CASE WHEN ISNULL(QLTDichiarazioneRighe.CodUnMis, '') <> '' THEN QLTDichiarazioneRighe.CodUnMis ELSE QLTModuloRigheCicloCollaudo.CodUnMis END \r\n                            FROM QLTDichiarazioneRighe \r\n                            INNER JOIN  QLTModuloRigheCicloCollaudo ON QLTDichiarazioneRighe.IdModulo = QLTModuloRigheCicloCollaudo.IdModulo AND QLTDichiarazioneRighe.IdRigaModulo = QLTModuloRigheCicloCollaudo.IdRiga\r\n                            LEFT JOIN QLTDocumentazione ON QLTDocumentazione.IdDocumentazione = QLTModuloRigheCicloCollaudo.IdDocumentazione\r\n                            WHERE IdDichiarazione = @IdDichiarazione AND IdRigaChiamante = @IdRigaChiamante AND QLTDichiarazioneRighe.IdModulo = @IdModulo";
                 } else if (Entity.TipoModulo == TipoModulo.Questionario) {
@@ -445,8 +445,8 @@ namespace Pellarex.Qualita {
             }
             DataDB database = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdDichiarazione", DataType.Integer, Entity.IdDichiarazione));
-            parameters.Add(new DataParameter("@IdModulo", DataType.Integer, Entity.IdModulo));
+            parameters.Add(new DataParameter("@IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
+            parameters.Add(new DataParameter("@IdModulo", DataType.Int, Entity.IdModulo));
 
             // RelationInfo links master to slave rows as
             // "IdDichiarazione_IdModulo_IdRigaChiamante_NrCampione", for example 12_3_5_2. Both
@@ -471,7 +471,7 @@ namespace Pellarex.Qualita {
             // filter. The date bound is inclusive. Each parameter is added once to the shared set,
             // which both queries use.
             if (!string.IsNullOrWhiteSpace(Entity.ArticoloStorico)) {
-                parameters.Add(new DataParameter("@Articolo", DataType.VarChar, Entity.ArticoloStorico));
+                parameters.Add(new DataParameter("@Articolo", DataType.String, Entity.ArticoloStorico));
                 sqlPrimaryTable += " AND RT.CodArt = @Articolo";
             }
             if (!DBHelper.IsNullDate(Entity.DataStorico)) {
@@ -479,7 +479,7 @@ namespace Pellarex.Qualita {
                 sqlPrimaryTable += " AND RT.DataRapporto >= @Data";
             }
             if (!string.IsNullOrWhiteSpace(Entity.LivelloIspezioneStorico)) {
-                parameters.Add(new DataParameter("@LivelloIspezione", DataType.VarChar, Entity.LivelloIspezioneStorico));
+                parameters.Add(new DataParameter("@LivelloIspezione", DataType.String, Entity.LivelloIspezioneStorico));
                 sqlPrimaryTable += " AND RT.CodLivelloIspezione = @LivelloIspezione";
             }
             // The type code picks which stored column becomes Info. Style 103 renders dates as
@@ -516,7 +516,7 @@ namespace Pellarex.Qualita {
 
             }
             TempTable1N table = CreateTempTable1N<RigaStoricoRdCMaster, RigaStoricoSlave>("RigheStorico", sqlPrimaryTable, parameters,
-                sqlSlaveTable, parameters, new PropertyRelation("RelationInfo", "RelationInfo", DataType.VarChar));
+                sqlSlaveTable, parameters, new PropertyRelation("RelationInfo", "RelationInfo", DataType.String));
             Refresh(table);
             resultStorico.Data.Add(table);
         }
@@ -528,8 +528,8 @@ namespace Pellarex.Qualita {
         protected virtual void AggiornaStoricoFornitore(ResultEntity resultStorico) {
             DataDB database = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdDichiarazione", DataType.Integer, Entity.IdDichiarazione));
-            parameters.Add(new DataParameter("@IdModulo", DataType.Integer, Entity.IdModulo));
+            parameters.Add(new DataParameter("@IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
+            parameters.Add(new DataParameter("@IdModulo", DataType.Int, Entity.IdModulo));
 
             string sqlPrimaryTable = $@"SELECT DT.*, A.RagioneSociale, F.CodClasseQualificazione, QF.Descrizione AS DescrizioneClasseQualificazione, QR.DataQuestionario, 
                                   RelationInfo = CAST(DT.IdDichiarazione AS VARCHAR(50)) + '_' + CAST(DT.IdModulo AS VARCHAR(50)) + '_' + CAST(DT.IdRigaChiamante AS VARCHAR(50)) + '_' + CAST(DT.NrCampione AS VARCHAR(50)) 
@@ -549,7 +549,7 @@ namespace Pellarex.Qualita {
             // IdAnagraficaStorico defaults to the current supplier in Read, so the first search is
             // limited to that supplier. A value of 0 or less lists all suppliers.
             if (Entity.IdAnagraficaStorico > 0) {
-                parameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, Entity.IdAnagraficaStorico));
+                parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagraficaStorico));
                 sqlPrimaryTable += " AND DT.IdChiamante = @IdAnagrafica";
             }
             if (!DBHelper.IsNullDate(Entity.DataStorico)) {
@@ -559,7 +559,7 @@ namespace Pellarex.Qualita {
             // For suppliers, the level filter applies to the qualification class level, not to the
             // questionnaire.
             if (!string.IsNullOrWhiteSpace(Entity.LivelloIspezioneStorico)) {
-                parameters.Add(new DataParameter("@LivelloIspezione", DataType.VarChar, Entity.LivelloIspezioneStorico));
+                parameters.Add(new DataParameter("@LivelloIspezione", DataType.String, Entity.LivelloIspezioneStorico));
                 sqlPrimaryTable += " AND QF.LivelloIspezione = @LivelloIspezione";
             }
 
@@ -594,7 +594,7 @@ namespace Pellarex.Qualita {
 
             }
             TempTable1N table = CreateTempTable1N<RigaStoricoFornitoreMaster, RigaStoricoSlave>("RigheStorico", sqlPrimaryTable, parameters,
-                sqlSlaveTable, parameters, new PropertyRelation("RelationInfo", "RelationInfo", DataType.VarChar));
+                sqlSlaveTable, parameters, new PropertyRelation("RelationInfo", "RelationInfo", DataType.String));
             Refresh(table);
             resultStorico.Data.Add(table);
         }

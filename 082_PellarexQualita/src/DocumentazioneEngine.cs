@@ -75,8 +75,8 @@ namespace Pellarex.Qualita {
 				StringBuilder sb = new StringBuilder();
 				System.Data.DataTable dt = new System.Data.DataTable();
 				DataParameters par = new DataParameters();
-				par.Add(new DataParameter("@IdDocumentazione", DataType.Long, this.Entity.IdDocumentazione));
-				Entity.State = EntityState.New;
+				par.Add(new DataParameter("@IdDocumentazione", DataType.Int, this.Entity.IdDocumentazione));
+				Entity.State = EntityState.Added;
 				sb.Clear();
 				sb.Append("SELECT MAX(IsNull(NrRevisione, 0)) + 1 AS NewIdRevisione FROM QLTDocumentazione WHERE IdDocumentazione = @IdDocumentazione");
 				db.ExecuteRead(dt, sb.ToString(), par);
@@ -89,7 +89,7 @@ namespace Pellarex.Qualita {
 		protected override void CheckUpdate(MessageList messageList) {
 			base.CheckUpdate(messageList);
 
-			if (Entity.EntityState == CardEntityState.New) {
+			if (Entity.EntityState == CardEntityState.Added) {
 				this.CheckCodiceDuplicato(messageList);
 			}
 		}
@@ -98,7 +98,7 @@ namespace Pellarex.Qualita {
 			DataDB db = DataDBFactory.DBCreate();
 			StringBuilder sb = new StringBuilder();
 			DataParameters par = new DataParameters();
-			par.Add(new DataParameter("IdDocumentazione", DataType.Long, Entity.IdDocumentazione));
+			par.Add(new DataParameter("IdDocumentazione", DataType.Int, Entity.IdDocumentazione));
 			sb.Append("SELECT COUNT(Codice) FROM QLTDocumentazione WHERE IdDocumentazione = @IdDocumentazione");
 			if (db.ExecuteScalar<int>(sb.ToString(), par) > 0) {
 				messageList.Add(new MessageItem("Codice già utilizzato", -1));
@@ -109,7 +109,7 @@ namespace Pellarex.Qualita {
 			// Marking the entity New and drawing a fresh IdDocumentazione before base.Update makes
 			// the base insert a new row rather than overwrite the previous revision.
 			if (Entity.NuovaRevisione) {
-				Entity.State = EntityState.New;
+				Entity.State = EntityState.Added;
 				Entity.IdDocumentazione = GetNextCounter("QLTDocumentazione");
 			}
 			base.Update(db);

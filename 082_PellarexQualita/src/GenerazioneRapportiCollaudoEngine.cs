@@ -203,7 +203,7 @@ namespace Pellarex.Qualita
         private void SetParametriRefresh()
         {
             // Always passed, even when no range filter is set.
-            mParameters.Add(new DataParameter("@DataCalcolo", DataType.DateTime, Entity.DataRegistrazione));
+            mParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, Entity.DataRegistrazione));
 
             UtilityGestionaleDataLayer lUtilityGestionaleDataLayer = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
 
@@ -606,7 +606,7 @@ namespace Pellarex.Qualita
 
             dataParam.Add(new DataParameter("IdRapporto", DataType.Int, rapportoCollaudoEntity.IdRapporto));
             dataParam.Add(new DataParameter("NumeroRapporto", DataType.String, rapportoCollaudoEntity.NumeroRapporto));
-            dataParam.Add(new DataParameter("DataRapporto", DataType.DateTime, rapportoCollaudoEntity.DataRapporto));
+            dataParam.Add(new DataParameter("DataRapporto", DataType.Date, rapportoCollaudoEntity.DataRapporto));
             dataParam.Add(new DataParameter("Articolo", DataType.String, rapportoCollaudoEntity.Articolo));
 
             sqlAppend.Clear();

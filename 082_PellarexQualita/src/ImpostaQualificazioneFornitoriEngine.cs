@@ -67,12 +67,12 @@ namespace Pellarex.Qualita
             {
                 // Both moving forward and jumping to the last step from Selezione require at least
                 // one counted row in the supplier selection.
-                case WizardOperation.Forward:
+                case WizardOperation.NextState:
                     if (Entity.CurrentState == "Selezione")
                         CheckRigheSelezionate(Entity.SelezioneFornitori.Master.TableName, messageList);
                     break;
 
-                case WizardOperation.Last:
+                case WizardOperation.LastState:
                     if (Entity.CurrentState == "Selezione")
                         CheckRigheSelezionate(Entity.SelezioneFornitori.Master.TableName, messageList);
                     break;
@@ -163,7 +163,7 @@ namespace Pellarex.Qualita
             // user stays on the filter step.
             if (dt.Rows.Count == 0)
             {
-                mResultEntity.MessageList.Add(new MessageItem("Non è stato trovato nessun dato per i filtri di ricerca impostati", -1, MessageType.Critical));
+                mResultEntity.MessageList.Add(new MessageItem("Non è stato trovato nessun dato per i filtri di ricerca impostati", -1, MessageType.Error));
                 mResultEntity.Data.Add("CurrentState", "Filtri");
             }
         }
@@ -189,7 +189,7 @@ namespace Pellarex.Qualita
             var rows = db.ExecuteRead<List<RigaSelezioneQualificazioneFornitori>>(sb.ToString(), parameters);
 
             if (rows.Count == 0)
-                messageList.Add(new MessageItem("Non è stata selezionata nessuna riga", -1, MessageType.Critical));
+                messageList.Add(new MessageItem("Non è stata selezionata nessuna riga", -1, MessageType.Error));
         }
 
         /// <summary>
@@ -234,8 +234,8 @@ namespace Pellarex.Qualita
             // chosen in the previous step.
             parametri.Add(new DataParameter("TabellaSelezioneMaster", DataType.String, Entity.SelezioneFornitori.Master.TableName));
             parametri.Add(new DataParameter("TabellaSelezioneSlave", DataType.String, Entity.SelezioneFornitori.Slave.TableName));
-            parametri.Add(new DataParameter("DataRegistrazioneDa", DataType.DateTime, Entity.DataRegistrazioneDa));
-            parametri.Add(new DataParameter("DataRegistrazioneA", DataType.DateTime, Entity.DataRegistrazioneA));
+            parametri.Add(new DataParameter("DataRegistrazioneDa", DataType.Date, Entity.DataRegistrazioneDa));
+            parametri.Add(new DataParameter("DataRegistrazioneA", DataType.Date, Entity.DataRegistrazioneA));
             parametri.Add(new DataParameter("CodCriterioQualificazione", DataType.String, Entity.CriterioQualificazione));
 
             var relationFilter = new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.Int);
@@ -277,7 +277,7 @@ namespace Pellarex.Qualita
             // .Date drops the time part, so DataUltimoAggiornamentoQualita always holds midnight
             // of the application date. UltimaModifica instead takes the server's GetDate() with
             // its time.
-            DataParameter data = new DataParameter("DataUltimoAggiornamentoQualita", DataType.DateTime, UserContext.Current.DataApplicazione.Date);
+            DataParameter data = new DataParameter("DataUltimoAggiornamentoQualita", DataType.Date, UserContext.Current.DataApplicazione.Date);
 
             try
             {

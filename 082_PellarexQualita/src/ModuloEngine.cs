@@ -85,7 +85,7 @@ namespace Pellarex.Qualita {
 				System.Data.DataTable dt = new System.Data.DataTable();
 				DataParameters par = new DataParameters();
 				par.Add(new DataParameter("@Modulo", DataType.String, this.Entity.CodModulo));
-				Entity.State = EntityState.New;
+				Entity.State = EntityState.Added;
 				sb.Clear();
 				// The next revision is one past the highest IdRevisione stored for this CodModulo,
 				// with null counting as 0.
@@ -100,7 +100,7 @@ namespace Pellarex.Qualita {
 		protected override void CheckUpdate(MessageList messageList) {
 			base.CheckUpdate(messageList);
 
-			if (Entity.EntityState == CardEntityState.New) {
+			if (Entity.EntityState == CardEntityState.Added) {
 				this.CheckCodiceDuplicato(messageList);
 			}
 		}
@@ -120,19 +120,19 @@ namespace Pellarex.Qualita {
 			// A new revision gets a new IdModulo. Every row in all three lists is re-pointed to it
 			// and marked New, so base.Update inserts them under the new header.
 			if (Entity.NuovaRevisione) {
-				Entity.State = EntityState.New;
+				Entity.State = EntityState.Added;
 				Entity.IdModulo = GetNextCounter("QLTModuloTesta");
 				this.Entity.RigheModuloCicloCollaudo.ToList().ForEach(a => {
 					a.IdModulo = Entity.IdModulo;
-					a.State = EntityState.New;
+					a.State = EntityState.Added;
 				});
 				this.Entity.RigheModuloListaAzioni.ToList().ForEach(a => {
 					a.IdModulo = Entity.IdModulo;
-					a.State = EntityState.New;
+					a.State = EntityState.Added;
 				});
 				this.Entity.RigheModuloQuestionario.ToList().ForEach(a => {
 					a.IdModulo = Entity.IdModulo;
-					a.State = EntityState.New;
+					a.State = EntityState.Added;
 				});
 			}
 			base.Update(db);

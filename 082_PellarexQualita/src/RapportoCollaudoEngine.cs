@@ -259,13 +259,13 @@ namespace Pellarex.Qualita
                 // Deleting an external declaration falls into the else branch, where neither
                 // Updating condition holds, so no movement is touched. Inserts likewise create no
                 // movement here.
-                if (Entity.EntityState == CardEntityState.Deleting && Entity.TipoCollaudo != TipoRapportoCollaudo.DichiarazioneEsterna)
+                if (Entity.EntityState == CardEntityState.Deleted && Entity.TipoCollaudo != TipoRapportoCollaudo.DichiarazioneEsterna)
                 {
                     CancellaMovimentiMagazzinoCollegati(list, movimentoMagazzinoEntity);
                 }
                 else
                 {
-                    if (Entity.EntityState == CardEntityState.Updating)
+                    if (Entity.EntityState == CardEntityState.Modified)
                     {
                         // On update the existing quality-store movements are always marked for
                         // deletion first. That also clears DettaglioScaricato on every row, which
@@ -273,7 +273,7 @@ namespace Pellarex.Qualita
                         CancellaMovimentiMagazzinoCollegati(list, movimentoMagazzinoEntity);
                     }
 
-                    if (Entity.EntityState == CardEntityState.Updating && Entity.Esito != Esito.Nessuno)
+                    if (Entity.EntityState == CardEntityState.Modified && Entity.Esito != Esito.Nessuno)
                     {
                         // All over an empty row list is true, so a report without rows generates
                         // no movement. External declarations and reports with GeneraMagazzino off
@@ -328,7 +328,7 @@ namespace Pellarex.Qualita
                     // Each linked movement is re-read and flagged Deleting; the engine added to
                     // the list carries out the deletion together with the report.
                     movimentoMagazzinoEntity = engine.ExecuteReadRegenerate<MovimentiMagazzinoEntity>(idMovMagScaricoDepQualita);
-                    movimentoMagazzinoEntity.EntityState = CardEntityState.Deleting;
+                    movimentoMagazzinoEntity.EntityState = CardEntityState.Deleted;
 
                     mMovimentoMagazzinoEntityList.Add(movimentoMagazzinoEntity);
 
@@ -373,17 +373,17 @@ namespace Pellarex.Qualita
 
             // The data layer must exist before CancellaStatoDichiarazione. Updates use the
             // instance created in PrepareUpdate.
-            if(Entity.EntityState == CardEntityState.Deleting)
+            if(Entity.EntityState == CardEntityState.Deleted)
             {
                 InitQualitaDAL();
             }
 
-            if(Entity.EntityState == CardEntityState.Deleting || Entity.EntityState == CardEntityState.Updating)
+            if(Entity.EntityState == CardEntityState.Deleted || Entity.EntityState == CardEntityState.Modified)
             {
                 mQualitaDAL.CancellaStatoDichiarazione(db, Entity.EntityState);
             }
 
-            if (Entity.EntityState == CardEntityState.Deleting)
+            if (Entity.EntityState == CardEntityState.Deleted)
             {
                 // Defect reports linked to this report are removed together with it.
                 string query = "DELETE QLTSegnalazioneDifettiNonConformita WHERE IdRapportoLink = @IdRapportoLink ";
@@ -409,7 +409,7 @@ namespace Pellarex.Qualita
 
             base.Update(db);
 
-            if (Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Updating)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
             {
                 // Declaration states are saved before AggiornaStatoRapporto, which reads the
                 // declarations back from the database.
@@ -456,8 +456,8 @@ namespace Pellarex.Qualita
 
                 switch (Entity.EntityState)
                 {
-                    case CardEntityState.Inserting:
-                    case CardEntityState.Updating:
+                    case CardEntityState.Added:
+                    case CardEntityState.Modified:
                         // Inserting or updating a report puts each lot or serial back into the
                         // acceptance state.
                         tipoAzione = (short)TipoAzioneQualita.InAccettazione;
@@ -475,7 +475,7 @@ namespace Pellarex.Qualita
                         }
                         break;
 
-                    case CardEntityState.Deleting:
+                    case CardEntityState.Deleted:
                         tipoAzione = 0;
 
                         query  = "SELECT TOP 1 R.TipoAzione ";
@@ -578,7 +578,7 @@ namespace Pellarex.Qualita
         /// <param name="db"></param>
         private void UpdateNumerazione(DataDB db)
         {
-            if (Entity.EntityState == CardEntityState.Inserting)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 // The report number is assigned only on insert.
                 NumerazioneDocumento numRapp = SetProssimoNumero(db);

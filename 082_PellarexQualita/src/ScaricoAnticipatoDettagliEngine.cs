@@ -139,7 +139,7 @@ namespace Pellarex.Qualita
                         db.CommitTransaction();
                         // The caller receives the ids of the rows just unloaded.
                         result.Data.Add("IdRigaDettagliScaricati", idRigheDettagliScaricati);
-                        MessageItem m = new MessageItem("Movmento di scarico dal deposito di qualità effettuato con successo", -1, MessageType.Information);
+                        MessageItem m = new MessageItem("Movmento di scarico dal deposito di qualità effettuato con successo", -1, MessageType.Info);
                         result.MessageList.Add(m);
                     }
                     catch (System.Exception e)

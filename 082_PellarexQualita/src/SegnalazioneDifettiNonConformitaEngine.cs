@@ -52,7 +52,7 @@ namespace Pellarex.Qualita {
 
 		private void UpdateNumerazione(DataDB db) {
 			// Only new reports receive a number; edited reports keep the one they have.
-			if (Entity.EntityState == CardEntityState.New) {
+			if (Entity.EntityState == CardEntityState.Added) {
 				NumerazioneDocumento numerazioneDocumento = SetProssimoNumero(db);
 				Entity.NumeroSegnalazione = numerazioneDocumento.NumeroCompleto;
 			}
@@ -69,13 +69,13 @@ namespace Pellarex.Qualita {
 			// On delete the linked report row is set back to 0, detaching it from the removed
 			// report.
 			if (Entity.EntityState == CardEntityState.Deleted) {
-				pars.Add(new DataParameter("IdSegnalazioneDifetto", DataType.Long, 0));
+				pars.Add(new DataParameter("IdSegnalazioneDifetto", DataType.Int, 0));
 			} else {
-				pars.Add(new DataParameter("IdSegnalazioneDifetto", DataType.Long, Entity.IdSegnalazioneDifetto));
+				pars.Add(new DataParameter("IdSegnalazioneDifetto", DataType.Int, Entity.IdSegnalazioneDifetto));
 			}
 
-			pars.Add(new DataParameter("IdRapporto", DataType.Long, Entity.IdRapportoLink));
-			pars.Add(new DataParameter("IdRiga", DataType.Long, Entity.IdRigaRapportoLink));
+			pars.Add(new DataParameter("IdRapporto", DataType.Int, Entity.IdRapportoLink));
+			pars.Add(new DataParameter("IdRiga", DataType.Int, Entity.IdRigaRapportoLink));
 			sql.Append("UPDATE QLTRapportoCollaudoRighe ");
 			sql.Append("SET IdSegnalazioneDifetto = @IdSegnalazioneDifetto ");
 			sql.Append("WHERE IdRapporto = @IdRapporto AND IdRiga = @IdRiga ");

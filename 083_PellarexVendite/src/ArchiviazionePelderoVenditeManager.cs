@@ -114,13 +114,13 @@ namespace Pellarex.Vendite
             else
                 field = "Anno";
             if (!DBHelper.IsNullDate(Entity.DataDocumentoDa))
-                filter.Filters.Add(new DataParameter("AnnoDa", field, mTabellaNumerazione, DataType.Integer, Operator.GreaterThanOrEqual, Entity.DataDocumentoDa.Year));
+                filter.Filters.Add(new DataParameter("AnnoDa", field, mTabellaNumerazione, DataType.Int, Operator.GreatEqual, Entity.DataDocumentoDa.Year));
 
             if (!DBHelper.IsNullDate(Entity.DataDocumentoA))
-                filter.Filters.Add(new DataParameter("AnnoA", field, mTabellaNumerazione, DataType.Integer, Operator.LessThanOrEqual, Entity.DataDocumentoA.Year));
+                filter.Filters.Add(new DataParameter("AnnoA", field, mTabellaNumerazione, DataType.Int, Operator.LessEqual, Entity.DataDocumentoA.Year));
 
             if (DBHelper.IsNullDate(Entity.DataDocumentoDa) & DBHelper.IsNullDate(Entity.DataDocumentoA))
-                filter.Filters.Add(new DataParameter("Anno", field, mTabellaNumerazione, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+                filter.Filters.Add(new DataParameter("Anno", field, mTabellaNumerazione, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
 
         protected override void OnDataChanged(DataChangedEventArgs e)

@@ -101,15 +101,15 @@ namespace Pellarex.Vendite
             }
             if (!EstroAF.DBHelper.IsNullDate(Entity.DataDocumentoDa))
             {
-                filter.Filters.Add(new EstroAF.DataParameter("AnnoDa", nomeCampo, mTabellaNumerazione, EstroAF.DataType.Integer, EstroAF.Operator.GreaterOrEqual, Entity.DataDocumentoDa.Year));
+                filter.Filters.Add(new EstroAF.DataParameter("AnnoDa", nomeCampo, mTabellaNumerazione, EstroAF.DataType.Int, EstroAF.Operator.GreatEqual, Entity.DataDocumentoDa.Year));
             }
             if (!EstroAF.DBHelper.IsNullDate(Entity.DataDocumentoA))
             {
-                filter.Filters.Add(new EstroAF.DataParameter("AnnoA", nomeCampo, mTabellaNumerazione, EstroAF.DataType.Integer, EstroAF.Operator.LessOrEqual, Entity.DataDocumentoA.Year));
+                filter.Filters.Add(new EstroAF.DataParameter("AnnoA", nomeCampo, mTabellaNumerazione, EstroAF.DataType.Int, EstroAF.Operator.LessEqual, Entity.DataDocumentoA.Year));
             }
             if ((EstroAF.DBHelper.IsNullDate(Entity.DataDocumentoDa)) && (EstroAF.DBHelper.IsNullDate(Entity.DataDocumentoA)))
             {
-                filter.Filters.Add(new EstroAF.DataParameter("Anno", nomeCampo, mTabellaNumerazione, EstroAF.DataType.Integer, EstroAF.Operator.Equal, EstroAF.UserContext.Current.DataApplicazione.Year));
+                filter.Filters.Add(new EstroAF.DataParameter("Anno", nomeCampo, mTabellaNumerazione, EstroAF.DataType.Int, EstroAF.Operator.Equal, EstroAF.UserContext.Current.DataApplicazione.Year));
             }
         }
 

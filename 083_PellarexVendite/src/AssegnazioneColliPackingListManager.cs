@@ -372,7 +372,7 @@ namespace Pellarex.Vendite
                                         if (mRigaDaAssociare.IsDettaglioFittizio)
                                         {
                                             splittedRow.DettaglioFittizioDaImportazione = true;
-                                            splittedRow.State = EntityState.New;
+                                            splittedRow.State = EntityState.Added;
                                         }
                                         else
                                         {
@@ -1014,36 +1014,36 @@ namespace Pellarex.Vendite
         protected virtual void CoordinataX_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Integer,
+            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int,
                 Operator.Equal, TipoCoordinata.CoordinataX));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Integer,
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int,
                 Operator.Equal, TipoCoordinata.Tutte));
         }
 
         protected virtual void CoordinataY_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Integer,
+            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int,
                 Operator.Equal, TipoCoordinata.CoordinataY));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Integer,
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int,
                 Operator.Equal, TipoCoordinata.Tutte));
         }
 
         protected virtual void CoordinataZ_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Integer,
+            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int,
                 Operator.Equal, TipoCoordinata.CoordinataZ));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Integer,
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int,
                 Operator.Equal, TipoCoordinata.Tutte));
         }
 
         protected virtual void CoordinataW_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
-            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Integer,
+            arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int,
                 Operator.Equal, TipoCoordinata.CoordinataW));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Integer,
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int,
                 Operator.Equal, TipoCoordinata.Tutte));
         }
 
@@ -1058,14 +1058,14 @@ namespace Pellarex.Vendite
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date,
-                    Operator.GreaterEqual, Entity.DataRegistrazione));
+                    Operator.GreatEqual, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe",
                     DataType.Date, Operator.Equal, null));
             }
 
             if (Entity.CategorieVarianti != null)
             {
-                arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.Text,
+                arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String,
                     Operator.Equal, Entity.CategorieVarianti.CodiciCategorieVarianti.CodiceCategoriaVariante1));
             }
         }
@@ -1076,14 +1076,14 @@ namespace Pellarex.Vendite
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date,
-                    Operator.GreaterEqual, Entity.DataRegistrazione));
+                    Operator.GreatEqual, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe",
                     DataType.Date, Operator.Equal, null));
             }
 
             if (Entity.CategorieVarianti != null)
             {
-                arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.Text,
+                arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String,
                     Operator.Equal, Entity.CategorieVarianti.CodiciCategorieVarianti.CodiceCategoriaVariante2));
             }
         }
@@ -1094,14 +1094,14 @@ namespace Pellarex.Vendite
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date,
-                    Operator.GreaterEqual, Entity.DataRegistrazione));
+                    Operator.GreatEqual, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe",
                     DataType.Date, Operator.Equal, null));
             }
 
             if (Entity.CategorieVarianti != null)
             {
-                arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.Text,
+                arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String,
                     Operator.Equal, Entity.CategorieVarianti.CodiciCategorieVarianti.CodiceCategoriaVariante3));
             }
         }
@@ -1112,14 +1112,14 @@ namespace Pellarex.Vendite
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date,
-                    Operator.GreaterEqual, Entity.DataRegistrazione));
+                    Operator.GreatEqual, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe",
                     DataType.Date, Operator.Equal, null));
             }
 
             if (Entity.CategorieVarianti != null)
             {
-                arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.Text,
+                arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null, DataType.String,
                     Operator.Equal, Entity.CategorieVarianti.CodiciCategorieVarianti.CodiceCategoriaVariante4));
             }
         }
@@ -1130,7 +1130,7 @@ namespace Pellarex.Vendite
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND CodiceCategoriaVariante";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date,
-                    Operator.GreaterEqual, Entity.DataRegistrazione));
+                    Operator.GreatEqual, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGVariantiRighe",
                     DataType.Date, Operator.Equal, null));
             }
@@ -1138,7 +1138,7 @@ namespace Pellarex.Vendite
             if (Entity.CategorieVarianti != null)
             {
                 arg.Filters.Add(new DataParameter("CodiceCategoriaVariante", "CodCategoriaVariante", null,
-                    DataType.Text, Operator.Equal, Entity.CategorieVarianti.CodiciCategorieVarianti.CodiceCategoriaVariante5));
+                    DataType.String, Operator.Equal, Entity.CategorieVarianti.CodiciCategorieVarianti.CodiceCategoriaVariante5));
             }
         }
 

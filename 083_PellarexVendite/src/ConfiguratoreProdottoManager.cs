@@ -231,14 +231,14 @@ namespace Pellarex.Vendite
             // With a base-variant article chosen, the article browser lists only articles whose
             // definition refers to that base.
             if (!string.IsNullOrWhiteSpace(Entity.ArticoloBaseVariante))
-                arg.Filters.Add(new DataParameter("CodArtBaseVariante", "CodArtBaseVariante", "MAGArticoliDefinizioneVariante", DataType.Text, Operator.Equal, Entity.ArticoloBaseVariante));
+                arg.Filters.Add(new DataParameter("CodArtBaseVariante", "CodArtBaseVariante", "MAGArticoliDefinizioneVariante", DataType.String, Operator.Equal, Entity.ArticoloBaseVariante));
             else
-                arg.Filters.Add(new DataParameter("ArticoloGeneratoDaBaseVariante", "CodArtBaseVariante", "MAGArticoliDefinizioneVariante", DataType.Text, Operator.NotEqual, "%"));
+                arg.Filters.Add(new DataParameter("ArticoloGeneratoDaBaseVariante", "CodArtBaseVariante", "MAGArticoliDefinizioneVariante", DataType.String, Operator.NotEqual, "%"));
         }
         private void ArticoloBaseVariante_BrowserFilter(BrowserFilterArg arg)
         {
             // Only articles flagged as base variant can be chosen here.
-            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Bool, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, true));
         }
         private void RigheVariantiOpzioni_CurrentPositionChanged(CurrentPositionArg arg)
         {
@@ -342,7 +342,7 @@ namespace Pellarex.Vendite
             {
                 // The value browser is limited to the category of the current variant row. Without
                 // a current row it is not filtered.
-                arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiRighe", DataType.Text, Operator.Equal, rigaVariantiOpzioni.Codice));
+                arg.Filters.Add(new DataParameter("CodCategoriaVariante", "CodCategoriaVariante", "MAGVariantiRighe", DataType.String, Operator.Equal, rigaVariantiOpzioni.Codice));
 
             }
         }

@@ -97,7 +97,7 @@ namespace Pellarex.Vendite
         private void ArticoloBaseVariante_BrowserFilter(EstroAF.BrowserFilterArg arg)
         {
             // Only articles flagged BaseVariante can serve as the base variant.
-            arg.Filters.Add(new EstroAF.DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", EstroAF.DataType.Bool, EstroAF.Operator.Equal, true));
+            arg.Filters.Add(new EstroAF.DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", EstroAF.DataType.Boolean, EstroAF.Operator.Equal, true));
         }
 
         protected override bool OnAllowAction(string action)
@@ -138,13 +138,13 @@ namespace Pellarex.Vendite
             // The current rows go to the configurator only while inserting or modified, so it
             // starts from unsaved edits. In other states it receives null. ToList gives it a
             // separate list, but the row objects are the same instances.
-            newConfigurazioneProdottoParamEntity.RigheConfigurazioniProdotto = Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Modified ?
+            newConfigurazioneProdottoParamEntity.RigheConfigurazioniProdotto = Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified ?
                                                                                Entity.RigheConfigurazioniProdotto.ToList() :
                                                                                null;
 
             ConfiguratoreProdottoEntity configuratoreProdottoEntity = mServerCommand.GetEntity<ConfiguratoreProdottoEntity>("ConfiguratoreProdotto", newConfigurazioneProdottoParamEntity);
 
-            ConfiguratoreProdottoResult result = (ConfiguratoreProdottoResult)ClientCommand.ShowModal<ConfiguratoreProdottoResult>("ConfiguratoreProdotto", configuratoreProdottoEntity, newConfigurazioneProdottoParamEntity,null,Entity.EntityState == CardEntityState.Browsing);
+            ConfiguratoreProdottoResult result = (ConfiguratoreProdottoResult)ClientCommand.ShowModal<ConfiguratoreProdottoResult>("ConfiguratoreProdotto", configuratoreProdottoEntity, newConfigurazioneProdottoParamEntity,null,Entity.EntityState == CardEntityState.None);
             // A null result leaves the entity untouched.
             if (result != null)
             {

@@ -42,8 +42,8 @@ namespace Pellarex.Vendite
 			arg.Filters.Add(new DataParameter("Obsoleto", 
 				"Obsoleto", 
 				"MAGContributiConai",
-				DataType.Bool, 
-				Operator.Diff, 
+				DataType.Boolean, 
+				Operator.NotEqual, 
 				false));
 
 			// Read at each lookup, so the list follows the card's current material; mEntity must
@@ -52,7 +52,7 @@ namespace Pellarex.Vendite
                 "CodMateriale",
                 "MAGContributiConai", 
                 DataType.String, 
-                Operator.Eq, 
+                Operator.Equal, 
                 Entity.Materiale));
      
         }

@@ -106,7 +106,7 @@ namespace Pellarex.Vendite
 
         void SezionaleIva_BrowserFilter(BrowserFilterArg filters)
         {
-            filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Uguale, EstroAF.UserContext.Current.DataApplicazione.Year));            
+            filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, EstroAF.UserContext.Current.DataApplicazione.Year));            
         }
 
         private OperazioniDocumentiParamEntity ImpostaOperazioniDocumentiParamEntity()

@@ -99,7 +99,7 @@ namespace Pellarex.Vendite
                 // end of validity is on or after the registration date, or if it has none. An
                 // article that expires the day before registration is excluded.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) ";
-                arg.Filters.Add(new Pellarex.EstroAF.DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new Pellarex.EstroAF.DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                 // Carichi articoli senza data di fine validità
                 arg.Filters.Add(new Pellarex.EstroAF.DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.IsNull, null));
             }

@@ -62,11 +62,11 @@ namespace Pellarex.Vendite
         {
             if (Entity != null)
             {
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, Entity.DataRegistrazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
             }
             else
             {
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
             }
         }
 
@@ -76,7 +76,7 @@ namespace Pellarex.Vendite
         /// </summary>
         private void OnDataChanged_CodBollettario()
         {
-            if (Entity.EntityState == CardEntityState.Inserting)
+            if (Entity.EntityState == CardEntityState.Added)
                 Entity.NumeroDocumento = GetNumeroDocumento();
         }
 

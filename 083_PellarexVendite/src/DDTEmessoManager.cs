@@ -62,11 +62,11 @@ namespace Pellarex.Vendite
         {
             if (Entity != null)
             {
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, Entity.DataRegistrazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
             }
             else
             {
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
             }
         }
 
@@ -76,7 +76,7 @@ namespace Pellarex.Vendite
         /// </summary>
         private void OnDataChanged_CodBollettario()
         {
-            if (Entity.EntityState == CardEntityState.Inserting)
+            if (Entity.EntityState == CardEntityState.Added)
                 Entity.NumeroDocumento = GetNumeroDocumento();
         }
         #endregion
@@ -172,7 +172,7 @@ namespace Pellarex.Vendite
                     // Transformation needs a saved note that is not being edited, still open,
                     // already numbered and marked SegueFattura, with no row already in
                     // transformation.
-                    if (Entity.EntityState != CardEntityState.NoAction)
+                    if (Entity.EntityState != CardEntityState.None)
                         return false;
                     if (Entity.StatoChiusura != StatoChiusuraDocumento.Aperto)
                         return false;

@@ -188,7 +188,7 @@ namespace Pellarex.Vendite
                     // module is licensed, the card is inserting or modified, and a header causale
                     // is set. Failing any one returns false.
                     if (base.OnAllowAction(action) && EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
-                        if (Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Modified)
+                        if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
                             if (!string.IsNullOrWhiteSpace(Entity.CodCausaleRitiro))
                                 return true;
 
@@ -196,7 +196,7 @@ namespace Pellarex.Vendite
 
                 case "ImportatoreFattureCliente":
                     if (base.OnAllowAction(action) && EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
-                        if (Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Modified)
+                        if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
                             if (!string.IsNullOrWhiteSpace(Entity.CodCausaleRitiro))
                                 return true;
 
@@ -220,10 +220,10 @@ namespace Pellarex.Vendite
         {
             // Only goods-type addresses are listed. They are narrowed to the current customer when
             // an entity is loaded.
-            arg.Filters.Add(new EstroAF.DataParameter("TipoIndirizzo", "TipoIndirizzo", null, EstroAF.DataType.Int64, EstroAF.Operator.Equal, TipoIndirizzo.Merce));
+            arg.Filters.Add(new EstroAF.DataParameter("TipoIndirizzo", "TipoIndirizzo", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoIndirizzo.Merce));
             if (Entity != null)
             {
-                arg.Filters.Add(new EstroAF.DataParameter("IdAnagrafica", "IdAnagrafica", null, EstroAF.DataType.Int64, EstroAF.Operator.Equal, Entity.IdAnagrafica));
+                arg.Filters.Add(new EstroAF.DataParameter("IdAnagrafica", "IdAnagrafica", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, Entity.IdAnagrafica));
             }
         }
 

@@ -67,7 +67,7 @@ namespace Pellarex.Vendite
 			base.EsplosioneDistintaBase(riga);
 			// The last argument tells the dialog whether the document is only being viewed. A null
 			// result leaves the row untouched and adds no rows.
-			EsplosioneDistintaBaseResultVendite result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultVendite>("EsplosioneDistintaBaseOperativi", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.ViewEntity);
+			EsplosioneDistintaBaseResultVendite result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultVendite>("EsplosioneDistintaBaseOperativi", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.None);
 
 			if (result != null)
 			{
@@ -97,7 +97,7 @@ namespace Pellarex.Vendite
 			mParametriDistinta = new EsplosioneDistintaBaseParamEntity();
 			mParametriDistinta.TipoDocumentoPrepagati = Entity.TipoDocumentoPrepagati;
 			base.EsplosioneDistintaBaseKit(riga);
-			EsplosioneDistintaBaseResultVendite result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultVendite>("EsplosioneDistintaBaseKit", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.ViewEntity);
+			EsplosioneDistintaBaseResultVendite result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultVendite>("EsplosioneDistintaBaseKit", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.None);
 			if (result != null)
 			{
 				decimal qta = riga.Quantita;
@@ -115,7 +115,7 @@ namespace Pellarex.Vendite
 			mParametriDistinta = new EsplosioneDistintaBaseParamEntity();
 			mParametriDistinta.TipoDocumentoPrepagati = Entity.TipoDocumentoPrepagati;
 			base.EsplosioneDistintaBaseBundle(riga);
-			EsplosioneDistintaBaseResultVendite result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultVendite>("EsplosioneDistintaBaseBundle", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.ViewEntity);
+			EsplosioneDistintaBaseResultVendite result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultVendite>("EsplosioneDistintaBaseBundle", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.None);
 
 			if (result != null)
 			{
@@ -314,8 +314,8 @@ namespace Pellarex.Vendite
 					}
 					return false;
 				case "RicercaPartitaIVA":
-					if (Entity.EntityState == CardEntityState.NewEntity 
-						|| Entity.EntityState == CardEntityState.ModifyEntity)
+					if (Entity.EntityState == CardEntityState.Added 
+						|| Entity.EntityState == CardEntityState.Modified)
 					{			
 						return true;
 					}
@@ -326,7 +326,7 @@ namespace Pellarex.Vendite
 				case "AllegaPDF":
 					// A PDF can be attached only once the document is no longer being created or
 					// edited.
-					if (Entity.EntityState == CardEntityState.NewEntity || Entity.EntityState == CardEntityState.ModifyEntity)
+					if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 					{
 						return false;
 					}
@@ -395,7 +395,7 @@ namespace Pellarex.Vendite
 					{
 						Entity.IdDichiarazione = 0;
 						Entity.IdDichiarazione2 = 0;
-						ml.Add(new MessageItem("Il documento importato è incongruente con l'esenzione indicata nell'anagrafica cliente", -1, MessageType.Alert));
+						ml.Add(new MessageItem("Il documento importato è incongruente con l'esenzione indicata nell'anagrafica cliente", -1, MessageType.Warning));
 						ClientCommand.ShowUserMessage(new TextItem("Dichiarazione Intento", -1), ml);
 					}
 
@@ -413,7 +413,7 @@ namespace Pellarex.Vendite
 						|| Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaNonPrezzata)
 						{
 							MessageList message = new MessageList();
-							message.Add(new MessageItem("Non sono state riportate le righe di tipo detratto", -1, MessageType.Alert));
+							message.Add(new MessageItem("Non sono state riportate le righe di tipo detratto", -1, MessageType.Warning));
 							ClientCommand.ShowUserMessage(new TextItem("Gestione Prepagati", -1), message);
 						}
 					}
@@ -423,7 +423,7 @@ namespace Pellarex.Vendite
 					if (Entity.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.ImportoConai != 0).Count() > 0 && Entity.Impostazioni.ClienteSoggettoConai)
 					{
 						MessageList message = new MessageList();
-						message.Add(new MessageItem("Il documento duplicato è soggetto a Conai.\nNel caso i contributi siano cambiati occorrerà eseguire un ricalcolo dei default di riga.", -1, MessageType.Alert));
+						message.Add(new MessageItem("Il documento duplicato è soggetto a Conai.\nNel caso i contributi siano cambiati occorrerà eseguire un ricalcolo dei default di riga.", -1, MessageType.Warning));
 						ClientCommand.ShowUserMessage(new TextItem("Conai", -1), message);
 					}
 
@@ -459,12 +459,12 @@ namespace Pellarex.Vendite
 					// so base.OnBeforeAction is not run for this action when one of them fails.
 					if (Entity.CodaDocumento.SoggettoARitenutaAccontoAttiva)
 					{
-						return new MessageList { new MessageItem("Impossibile chiudere le scadenze in presenza di ritenuta d'acconto", -1, "Ritenuta d'Acconto Attiva", MessageType.Critical) };
+						return new MessageList { new MessageItem("Impossibile chiudere le scadenze in presenza di ritenuta d'acconto", -1, "Ritenuta d'Acconto Attiva", MessageType.Error) };
 					}
 
 					if (Entity.Impostazioni.IsClienteSplitPayment)
 					{
-						return new MessageList { new MessageItem("Il cliente è soggetto a split payment: non è possibile chiudere le scadenze", -1, MessageType.Critical) };
+						return new MessageList { new MessageItem("Il cliente è soggetto a split payment: non è possibile chiudere le scadenze", -1, MessageType.Error) };
 					}
 					break;
 			}

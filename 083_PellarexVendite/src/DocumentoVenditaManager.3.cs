@@ -231,7 +231,7 @@ namespace Pellarex.Vendite {
         private void OnDataSlaveChanged_StatoDocumentoPA(MessageList messageList) {
             // Brand-new documents are not checked, so any status can be chosen before the first
             // save.
-            if (Entity.EntityState != CardEntityState.BrandNew) {
+            if (Entity.EntityState != CardEntityState.Added) {
                 switch (Entity.CodaPA.OldStatoDocumentoPA) {
                     case StatoDocumentoPA.DaGenerare:
                     case StatoDocumentoPA.DaSpedire:

@@ -263,8 +263,8 @@ namespace Pellarex.Vendite
                         // to all of it. When the pattern is blank it is left as is.
                         arg.Filters.ForceWherePattern = '(' + arg.Filters.ForceWherePattern + ')' + " AND TipoServizioPrepagato AND CodDivisa";
                     }
-                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, TipoServizioPrepagato.PrepagatoInEntrata));
-                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("CodDivisa", "CodDivisa", "MAGAnagraficaArticoli", DataType.Text, Operator.Equal, this.Entity.Divisa));
+                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoServizioPrepagato.PrepagatoInEntrata));
+                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("CodDivisa", "CodDivisa", "MAGAnagraficaArticoli", DataType.String, Operator.Equal, this.Entity.Divisa));
                 }
                 else if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno
                     || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.ConsultivoRicorrenti)
@@ -273,11 +273,11 @@ namespace Pellarex.Vendite
                     {
                         arg.Filters.ForceWherePattern = '(' + arg.Filters.ForceWherePattern + ')' + " AND TipoServizioPrepagato AND TipoServizioDetratto " ;
                     }
-                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Integer, Operator.Different, TipoServizioPrepagato.PrepagatoInEntrata));
+                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.PrepagatoInEntrata));
                     // This filter checks the same column, TipoServizioPrepagato, as the one above,
                     // but under its own name, so the pattern can refer to each condition on its
                     // own.
-                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Integer, Operator.Different, TipoServizioPrepagato.ServizioDetrattoDaPrepagato));
+                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.ServizioDetrattoDaPrepagato));
                 }
                 else
                 {
@@ -285,7 +285,7 @@ namespace Pellarex.Vendite
                     {
                         arg.Filters.ForceWherePattern = '(' + arg.Filters.ForceWherePattern + ')' + " AND TipoServizioDetratto ";
                     }
-                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Integer, Operator.Different, TipoServizioPrepagato.ServizioDetrattoDaPrepagato));
+                    arg.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoServizioDetratto", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoServizioPrepagato.ServizioDetrattoDaPrepagato));
                 }
             }
         }

@@ -43,7 +43,7 @@ namespace Pellarex.Vendite
 				paramEntity.TipoDocumento = Entity.TipoDocumento;
 			}
 
-			if (Entity.EntityState == CardEntityState.Modify || Entity.EntityState == CardEntityState.New)
+			if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
 			{
 				paramEntity.GrigliaIsReadOnly = false;
 			}
@@ -56,7 +56,7 @@ namespace Pellarex.Vendite
 
 			// Entries are built only while creating or editing. In View, RegistrazioniGenerate is
 			// not set and the grid stays read-only.
-			if (Entity.EntityState == CardEntityState.Modify || Entity.EntityState == CardEntityState.New)
+			if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
 			{
 				paramEntity.RegistrazioniGenerate = new List<RigaRegistrazioneMargineGlobale>();
 				// Only normal, descriptive and note rows become margin entries. NumeroRiga counts
@@ -328,7 +328,7 @@ namespace Pellarex.Vendite
 			{
 				if (riga.TipoRiga == TipoRigaDocumento.RigaNormale || riga.TipoRiga == TipoRigaDocumento.RigaNota)
 				{
-					if (Entity.EntityState != CardEntityState.View)
+					if (Entity.EntityState != CardEntityState.None)
 					{
 						// The exemption percentage is editable only when the setting allows it, on
 						// a normal or note row, outside View, and with a nonzero tonne/euro
@@ -354,7 +354,7 @@ namespace Pellarex.Vendite
 			// PercentualeEsenzioneConaiModificabile setting.
 			if (riga.TipoRiga == TipoRigaDocumento.RigaNormale || riga.TipoRiga == TipoRigaDocumento.RigaNota)
 			{
-				if (Entity.EntityState != CardEntityState.View)
+				if (Entity.EntityState != CardEntityState.None)
 				{
 					if (riga.ImportoContributoConaiTONEURO == 0)
 						param.ImportoConaiModificabile = false;
@@ -368,7 +368,7 @@ namespace Pellarex.Vendite
 				param.ImportoConaiModificabile = false;
 
 			// The modal opens read-only when the document is in View.
-			res = ClientCommand.ShowModal<DettaglioConaiEntity>("DettaglioConai", param, Entity.EntityState == CardEntityState.View, null, false);
+			res = ClientCommand.ShowModal<DettaglioConaiEntity>("DettaglioConai", param, Entity.EntityState == CardEntityState.None, null, false);
 
 			if (res != null)
 			{
@@ -402,7 +402,7 @@ namespace Pellarex.Vendite
             paramEntity = mServerCommand.GetEntity<DettaglioAgentiEntity>("DettaglioAgenti");
 			Entity.GetParametriDettaglioAgenti(paramEntity, riga);
 
-			AgentiRigaDoc = ClientCommand.ShowModal<ObservableList<RigaDettaglioAgenti>>("DettaglioAgenti", paramEntity, null, null, Entity.EntityState == CardEntityState.View);
+			AgentiRigaDoc = ClientCommand.ShowModal<ObservableList<RigaDettaglioAgenti>>("DettaglioAgenti", paramEntity, null, null, Entity.EntityState == CardEntityState.None);
 			if (AgentiRigaDoc != null)
 			{
 				Entity.RigeneraDettaglioAgenti(AgentiRigaDoc, riga);

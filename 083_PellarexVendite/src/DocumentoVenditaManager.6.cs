@@ -23,8 +23,8 @@ namespace Pellarex.Vendite
             // job, agents and description settings as the document.
             GenericParamEntity tParam = new GenericParamEntity();
 
-            tParam.Parameters.Add(new DataParameter("TipoImportazioneBarCode", DataType.Integer, tipoImportazioneBarCode));
-            tParam.Parameters.Add(new DataParameter("IdRiga", DataType.Integer, idRiga));
+            tParam.Parameters.Add(new DataParameter("TipoImportazioneBarCode", DataType.Int, tipoImportazioneBarCode));
+            tParam.Parameters.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
             tParam.Parameters.Add(new DataParameter("Deposito1", DataType.Function, Entity.Deposito));
             tParam.Parameters.Add(new DataParameter("Causale1", DataType.Function, Entity.CausaleMagazzino));
 
@@ -33,7 +33,7 @@ namespace Pellarex.Vendite
                 (Entity.CausaleMagazzinoEDI != null && Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito)));
 
             //verifico l'impostazione del flag che sul movimento indica se incide sulla quantita disponibile
-            tParam.Parameters.Add(new DataParameter("Causale1_FlagQtaDisponibile", DataType.Integer,
+            tParam.Parameters.Add(new DataParameter("Causale1_FlagQtaDisponibile", DataType.Int,
                 (Entity.CausaleMagazzinoEDI == null ? default(Segno) : Entity.CausaleMagazzinoEDI.FlagQtaDisponibile)));
 
             //verifico che non siano stati aggiornati i depositi sul movimento stesso
@@ -62,7 +62,7 @@ namespace Pellarex.Vendite
                     (Entity.CausaleMagazzino2EDI != null && Entity.CausaleMagazzino2EDI.MovimentoDaDepositoADeposito)));
 
                 //verifico l'impostazione del flag che sul movimento indica se incide sulla quantita disponibile
-                tParam.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Integer,
+                tParam.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Int,
                     (Entity.CausaleMagazzino2EDI == null ? default(Segno) : Entity.CausaleMagazzino2EDI.FlagQtaDisponibile)));
             }
             else
@@ -75,34 +75,34 @@ namespace Pellarex.Vendite
                     (Entity.CausaleMagazzinoEDI != null && Entity.CausaleMagazzinoEDI.CausaleMagazzino2 != null && Entity.CausaleMagazzinoEDI.CausaleMagazzino2.MovimentoDaDepositoADeposito)));
 
                 //verifico l'impostazione del flag che sul movimento indica se incide sulla quantita disponibile
-                tParam.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Integer,
+                tParam.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Int,
                     (Entity.CausaleMagazzinoEDI == null || Entity.CausaleMagazzinoEDI.CausaleMagazzino2 == null ? default(Segno) : Entity.CausaleMagazzinoEDI.CausaleMagazzino2.FlagQtaDisponibile)));
             }
 
-            tParam.Parameters.Add(new DataParameter("TipoFamiglia", DataType.Integer, Entity.TipoFamiglia));
-            tParam.Parameters.Add(new DataParameter("TipoDocumento", DataType.Integer, Entity.TipoDocumento));
-            tParam.Parameters.Add(new DataParameter("TipoControparte", DataType.Integer, Entity.TipologiaControparte));
+            tParam.Parameters.Add(new DataParameter("TipoFamiglia", DataType.Int, Entity.TipoFamiglia));
+            tParam.Parameters.Add(new DataParameter("TipoDocumento", DataType.Int, Entity.TipoDocumento));
+            tParam.Parameters.Add(new DataParameter("TipoControparte", DataType.Int, Entity.TipologiaControparte));
             tParam.Parameters.Add(new DataParameter("DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
             tParam.Parameters.Add(new DataParameter("DataDocumento", DataType.Date, Entity.DataDocumento));
-            tParam.Parameters.Add(new DataParameter("IdAnagrafica", DataType.Integer, Entity.IdAnagrafica));
-            tParam.Parameters.Add(new DataParameter("NumeroSconti", DataType.Integer, Entity.Impostazioni.NumeroSconti));
+            tParam.Parameters.Add(new DataParameter("IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
+            tParam.Parameters.Add(new DataParameter("NumeroSconti", DataType.Int, Entity.Impostazioni.NumeroSconti));
             tParam.Parameters.Add(new DataParameter("ValoreUnitarioIvato", DataType.Boolean, Entity.ValoreUnitarioIvato));
-            tParam.Parameters.Add(new DataParameter("TipoAnagrafica", DataType.Integer, Entity.TipologiaAnagrafica));
+            tParam.Parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, Entity.TipologiaAnagrafica));
             tParam.Parameters.Add(new DataParameter("DataCompetenza", DataType.Date, Entity.DataCompetenza));
             tParam.Parameters.Add(new DataParameter("DataListinoDaDataConsegna", DataType.Date, Entity.ProprietaEDI.DataListinoDaDataConsegna));
             tParam.Parameters.Add(new DataParameter("Divisa", DataType.Function, Entity.Divisa));
             tParam.Parameters.Add(new DataParameter("Commessa", DataType.Function, Entity.Commessa));
             tParam.Parameters.Add(new DataParameter("Sottocommessa", DataType.Function, Entity.Sottocommessa));
             tParam.Parameters.Add(new DataParameter("SoggettoDichiarazioneIntento", DataType.Boolean, Entity.SoggettoDichiarazioneIntento));
-            tParam.Parameters.Add(new DataParameter("IdAgente", DataType.Integer, this.Entity.Agente));
+            tParam.Parameters.Add(new DataParameter("IdAgente", DataType.Int, this.Entity.Agente));
             tParam.Parameters.Add(new DataParameter("CategoriaCliFor", DataType.Function, ((Impostazioni)Entity.Impostazioni).Categoria));
-            tParam.Parameters.Add(new DataParameter("TipoProvvigioneAgente1", DataType.Integer,this.Entity.ProprietaVenditaEDI.TipoProvvigioneAgente1));
-            tParam.Parameters.Add(new DataParameter("TipoProvvigioneAgente2", DataType.Integer,this.Entity.ProprietaVenditaEDI.TipoProvvigioneAgente2));
+            tParam.Parameters.Add(new DataParameter("TipoProvvigioneAgente1", DataType.Int,this.Entity.ProprietaVenditaEDI.TipoProvvigioneAgente1));
+            tParam.Parameters.Add(new DataParameter("TipoProvvigioneAgente2", DataType.Int,this.Entity.ProprietaVenditaEDI.TipoProvvigioneAgente2));
             tParam.Parameters.Add(new DataParameter("Proprieta", DataType.Function, ((ProprietaDocumento)Entity.ProprietaEDI).CodiceProprieta));
             tParam.Parameters.Add(new DataParameter("GestisciDescrizioniAggiuntive", DataType.Boolean, Entity.ProprietaEDI.GestisciDescrizioniAggiuntive));
-            tParam.Parameters.Add(new DataParameter("TipoGestioneDescrizioni", DataType.Integer, Entity.ProprietaEDI.TipoGestioneDescrizioni));
+            tParam.Parameters.Add(new DataParameter("TipoGestioneDescrizioni", DataType.Int, Entity.ProprietaEDI.TipoGestioneDescrizioni));
             tParam.Parameters.Add(new DataParameter("EsplosioneAutomaticaRAEE", DataType.Boolean, Entity.ProprietaEDI.EsplosioneAutomaticaRAEE));
-            tParam.Parameters.Add(new DataParameter("IdDichiarazione", DataType.Integer, Entity.IdDichiarazione));
+            tParam.Parameters.Add(new DataParameter("IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
 
             // A normal barcode import shows the modal and expects no result.
             if (tipoImportazioneBarCode == TipoImportazioneBarCode.BarCodeNormale)

@@ -23,7 +23,7 @@ namespace Pellarex.Vendite
         /// </summary>
         private void FiltraDataValiditaAnagrafica(BrowserFilterArg arg, TipoAnagraficaSchedaTrasporto tipoAngrafica)
         {
-            if (Entity != null && Entity.EntityState != CardEntityState.Null
+            if (Entity != null && Entity.EntityState != CardEntityState.None
                 && Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 switch (tipoAngrafica)
@@ -235,7 +235,7 @@ namespace Pellarex.Vendite
 
             ConfiguratoreProdottoEntity configModal = mServerCommand.GetEntity<ConfiguratoreProdottoEntity>("ConfiguratoreProdotto", param);
 
-            var result = ClientCommand.ShowModal<ConfiguratoreProdottoResult>("ConfiguratoreProdotto", configModal, param, null, Entity.EntityState == CardEntityState.Null);
+            var result = ClientCommand.ShowModal<ConfiguratoreProdottoResult>("ConfiguratoreProdotto", configModal, param, null, Entity.EntityState == CardEntityState.None);
             if (result != null)
             {
                 if (string.IsNullOrWhiteSpace(riga.Articolo) || riga.Articolo != result.Articolo)
@@ -578,12 +578,12 @@ namespace Pellarex.Vendite
                 // With destination management, declarations are searched on the reference registry
                 // rather than on the document's own.
                 arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica",
-                        "STDDichiarazioniIntento", DataType.Number, Operator.Equal, Entity.CodaDocumento.IdAnagraficaRiferimento));
+                        "STDDichiarazioniIntento", DataType.Decimal, Operator.Equal, Entity.CodaDocumento.IdAnagraficaRiferimento));
             }
             else
             {
                 arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica",
-                    "STDDichiarazioniIntento", DataType.Number, Operator.Equal, Entity.IdAnagrafica));
+                    "STDDichiarazioniIntento", DataType.Decimal, Operator.Equal, Entity.IdAnagrafica));
             }
         }
 

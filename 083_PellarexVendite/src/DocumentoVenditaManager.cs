@@ -229,8 +229,8 @@ namespace Pellarex.Vendite
                 // not to columns. Here both parameters test FineValidita, so a VAT rate is offered
                 // if it ends on or after the registration date or has no end date.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.DateTime, Operator.GreaterOrEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -238,22 +238,22 @@ namespace Pellarex.Vendite
         {
             // Party filters apply only once the document is no longer new. On a new document the
             // lookup is unfiltered.
-            if (Entity != null && Entity.EntityState != CardEntityState.NewEntity)
+            if (Entity != null && Entity.EntityState != CardEntityState.Added)
             {
                 if (Entity.Impostazioni.AbilitaGestioneDateValidita)
                 {
                     // The pattern is appended with +=, so whatever the framework already put in
                     // ForceWherePattern comes before this clause.
                     arg.Filters.ForceWherePattern += "(FineValidita OR FineValiditaNulla)";
-                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.GreaterOrEqual, Entity.DataRegistrazione));
-                    arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.Equal, null));
+                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
                 }
             }
         }
 
         private void IdAnagraficaRiferimento_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity != null && Entity.EntityState != CardEntityState.NewEntity)
+            if (Entity != null && Entity.EntityState != CardEntityState.Added)
             {
                 if (Entity.Impostazioni.AbilitaGestioneDestini)
                 {
@@ -262,8 +262,8 @@ namespace Pellarex.Vendite
                     // party. The trailing space lets the validity clause below be appended as "...
                     // ) AND (...)".
                     arg.Filters.ForceWherePattern = "(IdAnagrafica OR IdAnagraficaFatturazione) ";
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
-                    arg.Filters.Add(new DataParameter("IdAnagraficaFatturazione", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, Entity.IdAnagraficaFatturazioneCollegata));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
+                    arg.Filters.Add(new DataParameter("IdAnagraficaFatturazione", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Operator.Equal, Entity.IdAnagraficaFatturazioneCollegata));
                 }
 
                 if (Entity.Impostazioni.AbilitaGestioneDateValidita)
@@ -279,8 +279,8 @@ namespace Pellarex.Vendite
                     {
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                     }
-                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.GreaterOrEqual, Entity.DataRegistrazione));
-                    arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.Equal, null));
+                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
                 }
             }
         }
@@ -291,13 +291,13 @@ namespace Pellarex.Vendite
             // party of the same registry type are offered.
             if (Entity.IdAnagrafica != 0)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMOpportunita", DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             }
-            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Integer, Operator.Equal, Entity.TipologiaAnagrafica));
+            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, Entity.TipologiaAnagrafica));
             // Only opportunities whose date range contains the registration date are offered. Both
             // bounds are inclusive.
-            arg.Filters.Add(new DataParameter("DataInizio", "DataInizio", "CRMOpportunita", DataType.DateTime, Operator.LessOrEqual, Entity.DataRegistrazione));
-            arg.Filters.Add(new DataParameter("DataFine", "DataFine", "CRMOpportunita", DataType.DateTime, Operator.GreaterOrEqual, Entity.DataRegistrazione));
+            arg.Filters.Add(new DataParameter("DataInizio", "DataInizio", "CRMOpportunita", DataType.Date, Operator.LessEqual, Entity.DataRegistrazione));
+            arg.Filters.Add(new DataParameter("DataFine", "DataFine", "CRMOpportunita", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
         }
 
         /// <summary>
@@ -306,19 +306,19 @@ namespace Pellarex.Vendite
         /// </summary>
         protected virtual void IdIndirizzoMerce_BrowserFilter(BrowserFilterArg arg)
 		{
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Integer, Operator.Equal, TipoIndirizzo.Merce));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Merce));
             if (Entity != null)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             }
         }
 
         protected virtual void idIndirizzoFattura_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Integer, Operator.Equal, TipoIndirizzo.Fatturazione));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Fatturazione));
             if (Entity != null)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             }
         }
 
@@ -329,9 +329,9 @@ namespace Pellarex.Vendite
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.DateTime, Operator.GreaterOrEqual,
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreatEqual,
                     Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -339,7 +339,7 @@ namespace Pellarex.Vendite
         {
             //Se la causale è soggetta a ritenuta d'acconto allora escludo le condizioni di pagamento con chiusura automatica
             if (Entity.CodaDocumento.SoggettoARitenutaAccontoAttiva)
-                arg.Filters.Add(new DataParameter("ChiusuraAutomaticaScadenze", "ChiusuraAutomaticaScadenze", null, DataType.Logic, Operator.Equal, false));
+                arg.Filters.Add(new DataParameter("ChiusuraAutomaticaScadenze", "ChiusuraAutomaticaScadenze", null, DataType.Boolean, Operator.Equal, false));
             else
                 base.CodPagamento_BrowserFilter(arg);
         }
@@ -362,9 +362,9 @@ namespace Pellarex.Vendite
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaVettori", DataType.DateTime, Operator.GreaterOrEqual,
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.GreatEqual,
                     Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -374,9 +374,9 @@ namespace Pellarex.Vendite
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.GreaterOrEqual,
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreatEqual,
                     Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -386,20 +386,20 @@ namespace Pellarex.Vendite
             // the pattern becomes "Ivato AND DivisaDocumento" or "Ivato AND CodDivisa". Only
             // purchase lists whose VAT-inclusive flag matches the document are offered.
             arg.Filters.ForceWherePattern = "Ivato ";
-            arg.Filters.Add(new DataParameter("Ivato", "Ivato", null, DataType.Logic, Operator.Equal, Entity.ValoreUnitarioIvato));
+            arg.Filters.Add(new DataParameter("Ivato", "Ivato", null, DataType.Boolean, Operator.Equal, Entity.ValoreUnitarioIvato));
             // When the document currency is not the base currency, the currency code is read from
             // the supplier list header table. Either way, only lists in the document's currency
             // are shown.
             if (Entity.Divisa != Entity.ValutaBase.Divisa)
             {
                 arg.Filters.ForceWherePattern += "AND DivisaDocumento";
-                arg.Filters.Add(new DataParameter("DivisaDocumento", "CodDivisa", "STDViewListiniTestaFornitore", DataType.Alfanumerico, Operator.Equal,
+                arg.Filters.Add(new DataParameter("DivisaDocumento", "CodDivisa", "STDViewListiniTestaFornitore", DataType.String, Operator.Equal,
                     Entity.Divisa));
             }
             else
             {
                 arg.Filters.ForceWherePattern += "AND CodDivisa";
-                arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", null, DataType.Alfanumerico, Operator.Equal, Entity.Divisa));
+                arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", null, DataType.String, Operator.Equal, Entity.Divisa));
             }
         }
 
@@ -407,7 +407,7 @@ namespace Pellarex.Vendite
 	    {
 	         // Only configurations of the current row's article are offered.
 	         RigaDocumentoOperativo riga = RigheDocumento.CurrentItem as RigaDocumentoOperativo;
-            arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGConfigurazioniProdottoTeste", DataType.Alfanumerico, Operator.Equal,
+            arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGConfigurazioniProdottoTeste", DataType.String, Operator.Equal,
                 riga.Articolo));
         }
 
@@ -416,12 +416,12 @@ namespace Pellarex.Vendite
             // Each listed code needs both a NotEqual parameter and its name in this AND pattern.
             // Adding a parameter without naming it here changes how the pattern combines.
             arg.Filters.ForceWherePattern = "TD07 AND TD08 AND TD09 AND TD10 AND TD11 AND TD28";
-            arg.Filters.Add(new DataParameter("TD07", "Codice", "STDTipologieDocumentoPA", DataType.Alfanumerico, Operator.NotEqual, "TD07"));
-            arg.Filters.Add(new DataParameter("TD08", "Codice", "STDTipologieDocumentoPA", DataType.Alfanumerico, Operator.NotEqual, "TD08"));
-            arg.Filters.Add(new DataParameter("TD09", "Codice", "STDTipologieDocumentoPA", DataType.Alfanumerico, Operator.NotEqual, "TD09"));
-            arg.Filters.Add(new DataParameter("TD10", "Codice", "STDTipologieDocumentoPA", DataType.Alfanumerico, Operator.NotEqual, "TD10"));
-            arg.Filters.Add(new DataParameter("TD11", "Codice", "STDTipologieDocumentoPA", DataType.Alfanumerico, Operator.NotEqual, "TD11"));
-            arg.Filters.Add(new DataParameter("TD28", "Codice", "STDTipologieDocumentoPA", DataType.Alfanumerico, Operator.NotEqual, "TD28"));
+            arg.Filters.Add(new DataParameter("TD07", "Codice", "STDTipologieDocumentoPA", DataType.String, Operator.NotEqual, "TD07"));
+            arg.Filters.Add(new DataParameter("TD08", "Codice", "STDTipologieDocumentoPA", DataType.String, Operator.NotEqual, "TD08"));
+            arg.Filters.Add(new DataParameter("TD09", "Codice", "STDTipologieDocumentoPA", DataType.String, Operator.NotEqual, "TD09"));
+            arg.Filters.Add(new DataParameter("TD10", "Codice", "STDTipologieDocumentoPA", DataType.String, Operator.NotEqual, "TD10"));
+            arg.Filters.Add(new DataParameter("TD11", "Codice", "STDTipologieDocumentoPA", DataType.String, Operator.NotEqual, "TD11"));
+            arg.Filters.Add(new DataParameter("TD28", "Codice", "STDTipologieDocumentoPA", DataType.String, Operator.NotEqual, "TD28"));
         }
 
 

@@ -93,7 +93,7 @@ namespace Pellarex.Vendite
             {
                 // Restricts sub-jobs to the chosen job. Without a job no filter is added, but the
                 // control is read-only then.
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Text, Operator.Uguale, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 

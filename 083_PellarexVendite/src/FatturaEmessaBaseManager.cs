@@ -126,7 +126,7 @@ public class FatturaEmessaBaseManager : DocumentoVenditaManager
 
             case "CMGeneraRigheDetratto":
                 if (Entity.TipoDocumento == Enum.TipologiaDocumento.FatturaEmessa &&
-                    (Entity.EntityState == EstroAF.CardEntityState.Edit || Entity.EntityState == EstroAF.CardEntityState.Insert))
+                    (Entity.EntityState == EstroAF.CardEntityState.Modified || Entity.EntityState == EstroAF.CardEntityState.Added))
 
                     if (Entity.TipoDocumentoPrepagati == Enum.TipoOrdinePrepagati.OrdineServiziConDetratto ||
                         Entity.TipoDocumentoPrepagati == Enum.TipoOrdinePrepagati.OrdineServiziPrepagati)
@@ -135,13 +135,13 @@ public class FatturaEmessaBaseManager : DocumentoVenditaManager
                 return false;
 
             case "SKTipoRigaOmaggio":
-                if (Entity.EntityState == EstroAF.CardEntityState.Edit || Entity.EntityState == EstroAF.CardEntityState.Insert)
+                if (Entity.EntityState == EstroAF.CardEntityState.Modified || Entity.EntityState == EstroAF.CardEntityState.Added)
                     if (Entity.TipoDocumentoPrepagati == Enum.TipoOrdinePrepagati.OrdineMaterialePrepagato)
                         return true;
                 return false;
 
             case "SKTipoRigaArticolo":
-                if (Entity.EntityState == EstroAF.CardEntityState.Edit || Entity.EntityState == EstroAF.CardEntityState.Insert)
+                if (Entity.EntityState == EstroAF.CardEntityState.Modified || Entity.EntityState == EstroAF.CardEntityState.Added)
                     if (Entity.TipoDocumentoPrepagati != Enum.TipoOrdinePrepagati.OrdineServizi)
                         return true;
                 return false;
@@ -209,7 +209,7 @@ public class FatturaEmessaBaseManager : DocumentoVenditaManager
         filters.Filters.Add(new EstroAF.DataParameter("TipoServizioPrepagato",
                                                       "TipoServizioPrepagato",
                                                       null,
-                                                      EstroAF.DataType.Integer,
+                                                      EstroAF.DataType.Int,
                                                       EstroAF.Operator.Equal,
                                                       (int)Enum.TipoServizioPrepagato.Detratto));
     }

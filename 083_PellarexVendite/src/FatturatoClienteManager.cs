@@ -73,7 +73,7 @@ namespace Pellarex.Vendite
                 "TipoIndirizzo",
                  "TipoIndirizzo",
                  null,
-                 DataType.AsEnum,
+                 DataType.Int,
                  Operator.Equals,
                  Pellarex.Enum.TipoIndirizzo.SpedizioneMerce));
             // Without an entity only the address type filter applies.
@@ -83,7 +83,7 @@ namespace Pellarex.Vendite
                         "IdAnagrafica",
                         "IdAnagrafica",
                         null,
-                        DataType.AsEnum,
+                        DataType.Int,
                         Operator.Equals,
                         Entity.Anagrafica));
             }

@@ -297,7 +297,7 @@ namespace Pellarex.Vendite
 
             // Offers only criteria whose destination document type matches the wizard's
             // destination type.
-            arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Enum, Operator.Equal, Entity.TipoDocumentoDestinazione));
+            arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.TipoDocumentoDestinazione));
 
         }
 

@@ -342,8 +342,8 @@ namespace Pellarex.Vendite
             // The names in the pattern must match the names of the DataParameter filters. This
             // restricts the criteria to those whose destination is an issued invoice or a receipt.
             arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (FatturaEmessa OR RicevutaFiscale))";
-            arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Enumerable, Operator.Equal, Enum.TipologiaDocumento.FatturaEmessa));
-            arg.Filters.Add(new DataParameter("RicevutaFiscale", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Enumerable, Operator.Equal, Enum.TipologiaDocumento.RicevutaFiscale));
+            arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Enum.TipologiaDocumento.FatturaEmessa));
+            arg.Filters.Add(new DataParameter("RicevutaFiscale", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Enum.TipologiaDocumento.RicevutaFiscale));
         }
 
         private void StampaElencoDocumentiEsito(string elencoIdDocGenerati)

@@ -305,8 +305,8 @@ namespace Pellarex.Vendite
                     // A line is selected exactly when a nonzero quantity is to be billed. Setting
                     // the quantity to 0 deselects it.
                     if (item.QuantitaEvadibile != 0)
-                        item.IsSelected = Pellarex.EstroAF.TempTableColumnIsSelected.True;
-                    else item.IsSelected = Pellarex.EstroAF.TempTableColumnIsSelected.False;
+                        item.IsSelected = Pellarex.EstroAF.TempTableColumnIsSelected.Selected;
+                    else item.IsSelected = Pellarex.EstroAF.TempTableColumnIsSelected.Unselected;
                     break;
                 case "NumeroColli":
                 case "PesoNetto":
@@ -383,7 +383,7 @@ namespace Pellarex.Vendite
             entity = base.SetFincatoSpecializzatoElenco<FincatoFatturaEmessaEntity>(elencoIdDocGenerati) as FincatoFatturaEmessaEntity;
             if (Entity.TipoDocumentoDestinazione == Pellarex.Enum.TipologiaDocumento.FatturaEmessa)
                 ((FincatoDocumentoOperativoEntity)entity).Accompagnatoria = true;
-            this.ClientCommand.ShowReport(mReportView, entity, null, null, PrintAction.Direct);
+            this.ClientCommand.ShowReport(mReportView, entity, null, null, PrintAction.Print);
         }
         private void StampaPrelievoMateriali()
         {
@@ -406,7 +406,7 @@ namespace Pellarex.Vendite
         {
             Pellarex.Operativi.FincatoDocumentoOperativoEntity entity = null;
             entity = SetFincatoSpecializzato<FincatoFatturaEmessaEntity>(idDocumento, numeroDocumento, dataDocumento);
-            this.ClientCommand.ShowReport(mReportView, entity, null, null, PrintAction.Direct);
+            this.ClientCommand.ShowReport(mReportView, entity, null, null, PrintAction.Print);
         }
 
         private void LeggiDatiTrasporto(int index)
@@ -437,17 +437,17 @@ namespace Pellarex.Vendite
             // Named parameters are combined by this pattern. It keeps criteria that match the
             // origin, produce an issued invoice and do not have the accompanying property.
             arg.Filters.ForceWherePattern = "(DocumentoOrigine AND FatturaEmessa AND Accompagnatoria)";
-            arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Enum, Operator.Equal, Pellarex.Enum.TipologiaDocumento.FatturaEmessa));
-            arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Bool, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("FatturaEmessa", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Pellarex.Enum.TipologiaDocumento.FatturaEmessa));
+            arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, false));
         }
 
         private void IndirizzoSpedizione_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Enum, Operator.Equal, Pellarex.Enum.TipoIndirizzo.IndirizzoSpedizione));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoIndirizzo.IndirizzoSpedizione));
             // Zero means no simulated customer, so any customer's shipping addresses are listed.
             if (Entity.IdAnagraficaSimulazione != 0)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Enum, Operator.Equal, Entity.IdAnagraficaSimulazione));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagraficaSimulazione));
             }
         }
 
@@ -456,8 +456,8 @@ namespace Pellarex.Vendite
             // Either an issued invoice or a customer delivery note is accepted as the billing
             // document type.
             arg.Filters.ForceWherePattern = "(TipologiaDocumentoFatturazione1 OR TipologiaDocumentoFatturazione2)";
-            arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Enum, Operator.Equal, Pellarex.Enum.TipologiaDocumento.FatturaEmessa));
-            arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Enum, Operator.Equal, Pellarex.Enum.TipologiaDocumento.BollaCliente));
+            arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, Pellarex.Enum.TipologiaDocumento.FatturaEmessa));
+            arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, Pellarex.Enum.TipologiaDocumento.BollaCliente));
         }
         #endregion
 

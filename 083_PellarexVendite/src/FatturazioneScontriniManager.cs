@@ -108,7 +108,7 @@ namespace Pellarex.Vendite
 
                             if (Entity.ListaControlloNegativo == null || Entity.ListaControlloNegativo.Master.IsEmpty)
                             {
-                                messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, Pellarex.EstroAF.MessageType.Information));
+                                messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, Pellarex.EstroAF.MessageType.Info));
                                 ClientCommand.ShowUserMessage(new TextItem("Generazione Ordini di Fatturazione", -1), messageList);
                             }
                             break;
@@ -328,7 +328,7 @@ namespace Pellarex.Vendite
                 ConstFieldNames.ValoreUnitario,
                 ConstFieldNames.TipoValoreUnitario,
                 "ATTProprieta",
-                DataType.Enum,
+                DataType.Int,
                 Operator.Equal,
                 TipoValoreUnitario.PrezzoUscita));
 
@@ -348,7 +348,7 @@ namespace Pellarex.Vendite
             // Numbering classes are limited to the year of the application date, not the system
             // clock. Near a year change the two can differ.
             filters.Filters.Add(new DataParameter(ConstFieldNames.Anno, ConstFieldNames.Anno, null,
-              DataType.Enum, Operator.Equal, user.DataApplicazione.Year));
+              DataType.Int, Operator.Equal, user.DataApplicazione.Year));
         }
 
         private void PositiveControlDescriptor_UserSelect(UserSelectArg arg)

@@ -32,13 +32,13 @@ namespace Pellarex.Vendite
             // application date's year is used. The purchase-register filter is always added.
             if (!DBHelper.IsNullDate(Entity.DataDocumentoDa))
             {
-                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Uguale, Entity.DataDocumentoDa.Year));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataDocumentoDa.Year));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Uguale, EstroAF.UserContext.Current.DataApplicazione.Year));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, EstroAF.UserContext.Current.DataApplicazione.Year));
             }
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Uguale, TipoRegistro.Acquisti));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, TipoRegistro.Acquisti));
         }
     }
 }

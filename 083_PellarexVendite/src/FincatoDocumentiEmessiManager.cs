@@ -123,7 +123,7 @@ namespace Pellarex.Vendite
                 Entity.TipoDocumento != TipologiaDocumento.NotaCreditoAccompagnatoriaContabilita &&
                 Entity.TipoDocumento != TipologiaDocumento.ScontrinoFiscaleContabilita)
             {
-                filter.Filters.Add(new DataParameter("TipoRegIva", "TiporegIva", null, DataType.Integer, Operator.NotEqual, TipoRegistro.DocumentiClienti));
+                filter.Filters.Add(new DataParameter("TipoRegIva", "TiporegIva", null, DataType.Int, Operator.NotEqual, TipoRegistro.DocumentiClienti));
             }
         }
 

@@ -73,7 +73,7 @@ namespace Pellarex.Vendite
                             EntityMapper.Copy(Entity, SchedaTrasportoEntity, LProp);
                             SchedaTrasportoEntity.ItemName = ReportNames.RptStampaSchedaTrasporto;
 
-                            ClientCommand.ShowReport(ReportNames.RptStampaSchedaTrasporto, SchedaTrasportoEntity, null, null, PrintAction.Anteprima);
+                            ClientCommand.ShowReport(ReportNames.RptStampaSchedaTrasporto, SchedaTrasportoEntity, null, null, PrintAction.Preview);
                         }
                     }
                 }

@@ -277,7 +277,7 @@ namespace Pellarex.Vendite
                 mDettagliModificati.Add(mDettagliModificatiKey, mDettagliRiga);
                 // Confirming details also selects the row, so the edited row is included without a
                 // separate tick.
-                selectedGridRow.IsSelected = TempTableColumnIsSelected.True;
+                selectedGridRow.IsSelected = TempTableColumnIsSelected.Selected;
             }
         }
         #endregion
@@ -287,10 +287,10 @@ namespace Pellarex.Vendite
             // The reason browser lists only customer reasons that advance the transport document
             // register, are not value-only movements, have a non-zero FlagQtaDisponibile and are
             // not deposit-to-deposit.
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, (short)TipoControparte.Cliente));
-            arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Integer, Operator.Equal, (short)IncBollettario.Documento_Trasporto));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, (short)TipoControparte.Cliente));
+            arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, (short)IncBollettario.Documento_Trasporto));
             arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.NotEqual, 0));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.NotEqual, 0));
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
         }
         #endregion

@@ -351,8 +351,8 @@ namespace Pellarex.Vendite
                 {
                     arg.Filters.ForceWherePattern = "(ClienteTesta OR ClienteRighe) AND (DisattivoNullo OR DisattivoZero) ";
 
-                    arg.Filters.Add(new DataParameter("ClienteTesta", "IdAnagrafica", "C", DataType.Int32, Operator.Equal, Entity.IdAnagrafica));
-                    arg.Filters.Add(new DataParameter("ClienteRighe", "IdAnagrafica", "CC", DataType.Int32, Operator.Equal, Entity.IdAnagrafica));
+                    arg.Filters.Add(new DataParameter("ClienteTesta", "IdAnagrafica", "C", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
+                    arg.Filters.Add(new DataParameter("ClienteRighe", "IdAnagrafica", "CC", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
                     arg.Filters.Add(new DataParameter("DisattivoNullo", "Disattivo", "C", DataType.Boolean, Operator.Equal, null));
                     arg.Filters.Add(new DataParameter("DisattivoZero", "Disattivo", "C", DataType.Boolean, Operator.Equal, 0));
                 }
@@ -362,14 +362,14 @@ namespace Pellarex.Vendite
                 if (Entity.TipoDocumentoSelezione == TipologiaDocumento.OrdineProduzione)
                 {
                     // Only registered production orders can be picked.
-                    arg.Filters.Add(new DataParameter("Registrato", "Registrato", "PRDDocTeste", DataType.Int32, Operator.Equal, true));
+                    arg.Filters.Add(new DataParameter("Registrato", "Registrato", "PRDDocTeste", DataType.Int, Operator.Equal, true));
                 }
                 else
                 {
                     if (Entity.TipoDocumentoSelezione == TipologiaDocumento.DistintaBase)
                     {
                         // Excludes bills of type GeneraleDiTerzista.
-                        arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int32, Operator.Different, TipoDistintaBase.GeneraleDiTerzista));
+                        arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.NotEqual, TipoDistintaBase.GeneraleDiTerzista));
                     }
                 }
             }
@@ -390,8 +390,8 @@ namespace Pellarex.Vendite
             // are listed.
             arg.Filters.ForceWherePattern = "(OrdineCliente OR OfferteCliente)";
 
-            arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int32, Operator.Equal, TipologiaDocumento.OrdineCliente));
-            arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int32, Operator.Equal, TipologiaDocumento.OffertaCliente));
+            arg.Filters.Add(new DataParameter("OrdineCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineCliente));
+            arg.Filters.Add(new DataParameter("OfferteCliente", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OffertaCliente));
         }
         
         private void CodiceProprieta_BrowserFilter(BrowserFilterArg filters)
@@ -402,7 +402,7 @@ namespace Pellarex.Vendite
         private void CodClasse_BrowserFilter(BrowserFilterArg filters)
         {
             // Only numbering classes for the year of the application date.
-            filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int32, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+            filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
     }
 }

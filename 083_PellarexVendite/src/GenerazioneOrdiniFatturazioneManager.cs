@@ -639,8 +639,8 @@ namespace Pellarex.Vendite
                 // validity, are listed. The names in the pattern must match the first argument of
                 // each DataParameter.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.DateTime, Operator.GreaterThanOrEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -649,7 +649,7 @@ namespace Pellarex.Vendite
             // Destination properties are limited to the same unit value type as the loaded source
             // property. The list is unfiltered while no property has been loaded.
             if (this.mProprietaDocumento != null)
-                arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "ATTProprieta", DataType.Integer, Operator.Equal, this.mProprietaDocumento.TipoValoreUnitario));
+                arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "ATTProprieta", DataType.Int, Operator.Equal, this.mProprietaDocumento.TipoValoreUnitario));
 
         }
 
@@ -659,7 +659,7 @@ namespace Pellarex.Vendite
 
             // Only numbering classes for the year of the user's application date are offered, not
             // for the system clock's year.
-            filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, up.DataApplicazione.Year));
+            filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, up.DataApplicazione.Year));
         }
         /// <summary>
         /// In questo metodo cambio le formattazioni sui record caricati a seconda dei valori effettivi della entity sul record corrente.

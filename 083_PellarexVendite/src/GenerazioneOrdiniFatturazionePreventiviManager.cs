@@ -161,7 +161,7 @@ namespace Pellarex.Vendite
 						{
 							EstroAF.MessageList messageList = new EstroAF.MessageList();
 
-							messageList.Add(new EstroAF.MessageItem("Lista di Controllo eseguita senza errori.", -1, EstroAF.MessageType.Information));
+							messageList.Add(new EstroAF.MessageItem("Lista di Controllo eseguita senza errori.", -1, EstroAF.MessageType.Info));
 							ClientCommand.ShowUserMessage(new EstroAF.TextItem("Generazione Ordini Fatturazione da Preventivi", -1), messageList);
 						}
 						break;
@@ -355,14 +355,14 @@ namespace Pellarex.Vendite
 						// Amount is the percentage of Ricavo, e.g. 25 % of 2000 gives 500. Editing
 						// either field marks the row as selected.
 						rigaPianoFatturazione.ImportoOrdinabile = rigaPianoFatturazione.PercentualeOrdinabile * rigaPianoFatturazione.Ricavo / 100;
-						rigaPianoFatturazione.IsSelected = EstroAF.TempTableColumnIsSelected.True;
+						rigaPianoFatturazione.IsSelected = EstroAF.TempTableColumnIsSelected.Selected;
                         break;
 
                     case "ImportoOrdinabile":
 						// Percentage is recomputed from the amount and rounded to 2 decimals, e.g.
 						// 333 of 1000 gives 33.30.
 						rigaPianoFatturazione.PercentualeOrdinabile = Math.Round(rigaPianoFatturazione.ImportoOrdinabile * 100 / rigaPianoFatturazione.Ricavo, 2);
-						rigaPianoFatturazione.IsSelected = EstroAF.TempTableColumnIsSelected.True;
+						rigaPianoFatturazione.IsSelected = EstroAF.TempTableColumnIsSelected.Selected;
 						break;
 				}
 			}
@@ -499,8 +499,8 @@ namespace Pellarex.Vendite
 			if(Entity.AbilitaGestioneDateValidita)
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione AND TipoDistinta ";
-				arg.Filters.Add(new EstroAF.DataParameter("DataFineValidita", "FineValidita", "PRDSemilavoratiDistinta", EstroAF.DataType.DateTime, EstroAF.Operator.GreaterEqual, Entity.DataRegistrazione));
-				arg.Filters.Add(new EstroAF.DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", EstroAF.DataType.DateTime, EstroAF.Operator.Equal, null));
+				arg.Filters.Add(new EstroAF.DataParameter("DataFineValidita", "FineValidita", "PRDSemilavoratiDistinta", EstroAF.DataType.Date, EstroAF.Operator.GreatEqual, Entity.DataRegistrazione));
+				arg.Filters.Add(new EstroAF.DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", EstroAF.DataType.Date, EstroAF.Operator.Equal, null));
 			}
 			// Articles are always restricted to finished products with a base bill of materials.
 			arg.Filters.Add(new EstroAF.DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "PRDSemilavoratiDistinta", EstroAF.DataType.Int, EstroAF.Operator.Equal, TipoArticoloProduzione.ProdottoFinito));
@@ -513,7 +513,7 @@ namespace Pellarex.Vendite
 			// Without a commessa, every sottocommessa is listed.
 			if (!string.IsNullOrWhiteSpace(Entity.Commessa))
 			{
-				arg.Filters.Add(new EstroAF.DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", EstroAF.DataType.Text, EstroAF.Operator.Equal, Entity.Commessa));
+				arg.Filters.Add(new EstroAF.DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", EstroAF.DataType.String, EstroAF.Operator.Equal, Entity.Commessa));
 			}
 		}
 

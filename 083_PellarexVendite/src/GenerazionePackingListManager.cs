@@ -268,7 +268,7 @@ namespace Pellarex.Vendite
                         if (Entity.ListaControlloNegativo == null || Entity.ListaControlloNegativo.Master.IsEmpty)
                         {
                             var messageList1 = new MessageList();
-                            messageList1.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+                            messageList1.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
                             ClientCommand.ShowUserMessage(new TextItem("Generazione Packing List", -1), messageList1);
                         }
                         break;
@@ -554,9 +554,9 @@ namespace Pellarex.Vendite
                         // deselects it.
                         riga.QuantitaNonEvadibile = riga.QuantitaRichiesta - riga.QuantitaEvadibile;
                         if (riga.QuantitaEvadibile != 0)
-                            riga.IsSelected = TempTableColumnIsSelected.True;
+                            riga.IsSelected = TempTableColumnIsSelected.Selected;
                         else
-                            riga.IsSelected = TempTableColumnIsSelected.False;
+                            riga.IsSelected = TempTableColumnIsSelected.Unselected;
                         break;
                     }
                 case nameof(Common.RigaDocumentoOrigine.DataRegistrazione):
@@ -614,17 +614,17 @@ namespace Pellarex.Vendite
             // Views other than SezionaliContabiliProvv filter on Anno; that view filters on
             // CodEsercizio. Both use the year of the application date.
             if (ClasseNumerazione.ViewName != "SezionaliContabiliProvv")
-                filters.Filters.Add(new DataParameter("Anno", DataType.Int32, Operator.Equal, userContext.DataApplicazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", DataType.Int, Operator.Equal, userContext.DataApplicazione.Year));
             else
-                filters.Filters.Add(new DataParameter("CodEsercizio", DataType.Int32, Operator.Equal, userContext.DataApplicazione.Year));
+                filters.Filters.Add(new DataParameter("CodEsercizio", DataType.Int, Operator.Equal, userContext.DataApplicazione.Year));
         }
 
         private void CriterioTrasformazione_BrowserFilter(BrowserFilterArg arg)
         {
             // Only criteria matching both the current origin and destination document types are
             // offered.
-            arg.Filters.Add(new DataParameter("DocumentoOrigine", "TipoDocumentoOrigine", "STDCriteriTrasformazioneTeste", DataType.Int32, Operator.Equal, Entity.TipoDocumentoOrigine));
-            arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int32, Operator.Equal, Entity.TipoDocumentoDestinazione));
+            arg.Filters.Add(new DataParameter("DocumentoOrigine", "TipoDocumentoOrigine", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.TipoDocumentoOrigine));
+            arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.TipoDocumentoDestinazione));
         }
 
         private void OnInit_Commesse()
@@ -666,13 +666,13 @@ namespace Pellarex.Vendite
             arg.Filters.ForceWherePattern = "(TipologiaDocumentoFatturazione1 OR TipologiaDocumentoFatturazione2)";
             if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.PrelDepositoCliente)
             {
-                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int32, Operator.Equal, TipologiaDocumento.PrelDepositoCliente));
-                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int32, Operator.Equal, TipologiaDocumento.NonIndicato));
+                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.PrelDepositoCliente));
+                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.NonIndicato));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int32, Operator.Equal, TipologiaDocumento.DdtVenditaAlCliente));
-                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int32, Operator.Equal, TipologiaDocumento.NonIndicato));
+                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.DdtVenditaAlCliente));
+                arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.NonIndicato));
             }
         }
 
@@ -683,7 +683,7 @@ namespace Pellarex.Vendite
                 // The where pattern ORs the two named parameters, so agents with no end date or an
                 // end date on or after the application date are listed.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
             }
         }
@@ -695,7 +695,7 @@ namespace Pellarex.Vendite
                 // Carriers are checked against the document date being edited rather than the
                 // application date.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.GreaterOrEqual, Entity.DataDocumentoInput));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.GreatEqual, Entity.DataDocumentoInput));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.Equal, null));
             }
         }
@@ -704,10 +704,10 @@ namespace Pellarex.Vendite
         {
             // Only goods-delivery addresses are listed, restricted to the simulated customer when
             // there is one.
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", DataType.Int32, Operator.Equal, TipoIndirizzo.DestinazioneMerce));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", DataType.Int, Operator.Equal, TipoIndirizzo.DestinazioneMerce));
             if (Entity.IdAnagraficaSimulazione != 0)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", DataType.Int32, Operator.Equal, Entity.IdAnagraficaSimulazione));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", DataType.Int, Operator.Equal, Entity.IdAnagraficaSimulazione));
             }
         }
         private void ProprietaDestinazione_BrowserFilter(BrowserFilterArg arg)
@@ -717,7 +717,7 @@ namespace Pellarex.Vendite
             // CalcoliSuImponibile. There is no filter until the origin property has been loaded.
             if (mProprietaDocumento != null)
             {
-                arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "ATTProprieta", DataType.Int32, Operator.Equal, mProprietaDocumento.TipoValoreUnitario));
+                arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "ATTProprieta", DataType.Int, Operator.Equal, mProprietaDocumento.TipoValoreUnitario));
                 arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "ATTProprieta", DataType.Boolean, Operator.Equal, mProprietaDocumento.CalcoliSuImponibile));
             }
         }
@@ -798,7 +798,7 @@ namespace Pellarex.Vendite
 
                 mRigaDocumentoMorphingResult.DettagliMovimentazione = dettagli;
                 mDettagliModificati.Add(mDettagliModificatiKey, mRigaDocumentoMorphingResult);
-                riga.IsSelected = TempTableColumnIsSelected.True;
+                riga.IsSelected = TempTableColumnIsSelected.Selected;
 
                 //Aggiorniamo le quantità della riga con quelle dei dettagli
                 if (Entity.ModificaQtaRigaQtaDettagli)
@@ -868,9 +868,9 @@ namespace Pellarex.Vendite
             // the replaced number matches a detail in Insert state.
             foreach (var dettaglioSostituito in dettagliInseriti.Where(a => a.DettaglioSostituzione != 0))
             {
-                if (dettagliInseriti.Where(a => a.NrDettaglioMovimentazione == dettaglioSostituito.DettaglioSostituzione && a.State == EntityState.Insert).Count() > 0)
+                if (dettagliInseriti.Where(a => a.NrDettaglioMovimentazione == dettaglioSostituito.DettaglioSostituzione && a.State == EntityState.Added).Count() > 0)
                 {
-                    messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Information, new[] { dettaglioSostituito.DettaglioSostituzione.ToString() }));
+                    messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Info, new[] { dettaglioSostituito.DettaglioSostituzione.ToString() }));
                 }
 
             }
@@ -887,7 +887,7 @@ namespace Pellarex.Vendite
             if (Entity.MagazzinoDaAggiornare)
             {
                 var messageList = new MessageList();
-                messageList.Add(new MessageItem("Il Magazzino non è stato ancora aggiornato. I dati potrebbero presentare delle incongruenze.", -1, MessageType.Information));
+                messageList.Add(new MessageItem("Il Magazzino non è stato ancora aggiornato. I dati potrebbero presentare delle incongruenze.", -1, MessageType.Info));
                 ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), messageList);
             }
         }

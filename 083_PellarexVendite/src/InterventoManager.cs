@@ -193,7 +193,7 @@ namespace Pellarex.Vendite
 		private void RigheDocumento_ServizioPrepagato_BrowserFilter(BrowserFilterArg filters)
 		{
 			// Only services with TipoServizioPrepagato equal to 1 are offered.
-			filters.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Integer, Operator.Equal, 1));
+			filters.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, 1));
 		}
 
 		private void CodClasse_BrowserFilter(BrowserFilterArg filters)
@@ -202,7 +202,7 @@ namespace Pellarex.Vendite
 			{
 				// Classes are limited to the registration year. Without an entity the list is
 				// unfiltered.
-				filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, Entity.DataRegistrazione.Year));
+				filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
 			}
 		}
 
@@ -216,8 +216,8 @@ namespace Pellarex.Vendite
 					// whose customer is on the header (alias C) or on a row (alias CC), and whose
 					// Disattivo is null or 0. Without a customer no filter is applied.
 					arg.Filters.ForceWherePattern = "(ClienteTesta OR ClienteRighe) AND (DisattivoNullo OR DisattivoZero) ";
-					arg.Filters.Add(new DataParameter("ClienteTesta", "IdAnagrafica", "C", DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
-					arg.Filters.Add(new DataParameter("ClienteRighe", "IdAnagrafica", "CC", DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+					arg.Filters.Add(new DataParameter("ClienteTesta", "IdAnagrafica", "C", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
+					arg.Filters.Add(new DataParameter("ClienteRighe", "IdAnagrafica", "CC", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
 					arg.Filters.Add(new DataParameter("DisattivoNullo", "Disattivo", "C", DataType.Boolean, Operator.Equal, null));
 					arg.Filters.Add(new DataParameter("DisattivoZero", "Disattivo", "C", DataType.Boolean, Operator.Equal, 0));
 				}
@@ -571,7 +571,7 @@ namespace Pellarex.Vendite
 			{
 				case "SKTipoRigaOmaggio":
 					// Gift rows are allowed only in edit and only without a prepaid type.
-					if (Entity.EntityState == CardEntityState.Adding || Entity.EntityState == CardEntityState.Modifying)
+					if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 					{
 						if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno)
 						{
@@ -580,7 +580,7 @@ namespace Pellarex.Vendite
 					}
 					return (false);
 				case "SKTipoRigaArticolo":
-					if (Entity.EntityState == CardEntityState.Adding || Entity.EntityState == CardEntityState.Modifying)
+					if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 					{
 						// Article rows are allowed in edit unless the type is Prepagati.
 						if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Prepagati)
@@ -606,7 +606,7 @@ namespace Pellarex.Vendite
                 case "CMStampaEtichetteBarCodeDocumenti":
 						return (false);
 				case "AssociaTicket":
-					if (Entity.EntityState == CardEntityState.Adding || Entity.EntityState == CardEntityState.Modifying)
+					if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 					{
 						// Linking tickets needs edit mode, a customer and a supply condition.
 						if (Entity.IdAnagrafica > 0 && !String.IsNullOrWhiteSpace(Entity.CodaIntervento.CondizioneGeneraleFornitura))
@@ -619,13 +619,13 @@ namespace Pellarex.Vendite
                 case "CruscottoGestioneAssistenza":
 					// Billing and the support dashboard are available only outside adding or
 					// modifying.
-					if (Entity.EntityState == CardEntityState.Adding || Entity.EntityState == CardEntityState.Modifying)
+					if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 					{
                         return (false);
 					}
 					return (true);
 				case "SelezioneProdotti":
-					if (Entity.EntityState == CardEntityState.Adding || Entity.EntityState == CardEntityState.Modifying)
+					if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 					{
 						// Product selection needs both a customer and a contract.
 						if (Entity.IdAnagrafica > 0 && Entity.IdDocContratto > 0)
@@ -1145,7 +1145,7 @@ namespace Pellarex.Vendite
 		//Imposta il numero di documento solo in inserimento e solo se fatto cambiare il tipo di documento
 		private void OnDataChanged_CodClasse()
 		{
-			if (Entity.EntityState == CardEntityState.Adding)
+			if (Entity.EntityState == CardEntityState.Added)
 			{
 				Entity.NumeroDocumento = GetNumeroDocumento();
 			}
@@ -1171,7 +1171,7 @@ namespace Pellarex.Vendite
 			{
 				DynamicContainers.HiddenContainers.Remove("Analitica");
 			}
-			else if (Entity.EntityState == CardEntityState.Adding)
+			else if (Entity.EntityState == CardEntityState.Added)
 			{
 				DynamicContainers.HiddenContainers.Add("Analitica");
 			}

@@ -249,19 +249,19 @@ namespace Pellarex.Vendite
                     case TipologiaDocumento.Preventivo:
                         
                         arg.Filters.Add(new DataParameter("Anno", "Anno",
-                                                    null, DataType.Number,
+                                                    null, DataType.Decimal,
                                                     Operator.Equal, anno));
                         break;
                     case TipologiaDocumento.OrdineCliente:                    
                         arg.Filters.Add(new DataParameter("Anno", "Anno",
-                                                    null, DataType.Number,
+                                                    null, DataType.Decimal,
                                                     Operator.Equal, anno));
                         break;
                     case TipologiaDocumento.DocumentoEmesso:                    
                     case TipologiaDocumento.DocumentoEntrata:                    
                     case TipologiaDocumento.Intervento:                    
                         arg.Filters.Add(new DataParameter("Anno", "Anno",
-                                                    null, DataType.Number,
+                                                    null, DataType.Decimal,
                                                     Operator.Equal, anno));
                         break;
                     case TipologiaDocumento.Fattura:                    
@@ -276,13 +276,13 @@ namespace Pellarex.Vendite
                             || Numerazione.ViewName == "SezionaliContabiliProvv")
                         {
                             arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio",
-                                                    null, DataType.Number,
+                                                    null, DataType.Decimal,
                                                     Operator.Equal, anno));
                         }
                         else
                         {
                             arg.Filters.Add(new DataParameter("Anno", "Anno",
-                                                    null, DataType.Number,
+                                                    null, DataType.Decimal,
                                                     Operator.Equal, anno));
                         }
                         break;
@@ -305,15 +305,15 @@ namespace Pellarex.Vendite
                 arg.Filters.Add(new DataParameter(
                                     "FineValidita", "FineValidita",
                                             "STDAnagraficaAgenti",
-                                            DataType.DateTime,
-                                            Operator.GreaterEqual,
+                                            DataType.Date,
+                                            Operator.GreatEqual,
                                             UserContext.Current.DataApplicazione));
 
                 // This is the same FineValidita column under a second name, so the pattern can
                 // reference it as the no-end-date branch.
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita",
                                         "STDAnagraficaAgenti",
-                                    DataType.DateTime,
+                                    DataType.Date,
                                     Operator.Equal, null));
                 #endregion
             }
@@ -327,7 +327,7 @@ namespace Pellarex.Vendite
         {
             // Offers only the document types of the current family.
             arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", "STDTipologieDocumento",
-                DataType.Number, Operator.Equal, Entity.TipoFamiglia));
+                DataType.Decimal, Operator.Equal, Entity.TipoFamiglia));
         }
 
         /// <summary>

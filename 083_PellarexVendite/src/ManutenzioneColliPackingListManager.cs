@@ -195,14 +195,14 @@ namespace Pellarex.Vendite
             r.QtaDettaglio = rigaDaSpostare.QtaDettaglio - result.QuantitaSpostamento;
             r.QtaDettaglioBase = ProdottiBase.ArrotondaQuantita(r.QtaDettaglio * r.FattoreConversione);
             r.Volume = rigaDaSpostare.Volume / rigaTree.QtaDettaglio * r.QtaDettaglio;
-            r.State = EntityState.New;
+            r.State = EntityState.Added;
 
             // A copy of a fittizio line is marked as coming from import instead of pointing to a
             // replaced line.
             if (rigaDaSpostare.IsDettaglioFittizio)
             {
                 r.DettaglioFittizioDaImportazione = true;
-                r.State = EntityState.New;
+                r.State = EntityState.Added;
             }
             else
                 r.DettaglioSostituzione = rigaDaSpostare.NrDettaglioMovimentazione < 0 ? rigaDaSpostare.NrDettaglioMovimentazioneSplit : rigaDaSpostare.NrDettaglioMovimentazione;

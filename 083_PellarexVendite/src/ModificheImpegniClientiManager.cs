@@ -74,7 +74,7 @@ namespace Pellarex.Vendite
         private void ClasseOrdine_BrowserFilter(BrowserFilterArg arg)
         {
             // Only order classes for the year of the application date can be chosen.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", null, EstroAF.DataType.integer, EstroAF.Operator.Eq, UserContext.Current.DataApplicazione.Year));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", null, EstroAF.DataType.Int, EstroAF.Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
 
         protected override void OnAction(string action)

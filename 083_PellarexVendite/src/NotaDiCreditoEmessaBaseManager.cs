@@ -137,13 +137,13 @@ namespace Pellarex.Vendite
                     // least one non-deleted row with a prepaid service.
                     if (Entity.TipoDocumento == TipologiaDocumento.NotadiCreditoEmessa)
                     {
-                        if (Entity.EntityState == CardEntityState.Editing || Entity.EntityState == CardEntityState.New)
+                        if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
                         {
                             if (Entity.TipoDocumento == TipologiaDocumento.NotadiCreditoEmessa)
                             {
                                 if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.RigheAccontoPrepagati || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.RigheSaldoPrepagati)
                                 {
-                                    if (this.Entity.GetRigheDocumento<RigaDocumentoVendita>().Where(riga => riga.State != EntityState.Delete && !string.IsNullOrWhiteSpace(riga.ServizioPrepagato)).ToList().Count > 0)
+                                    if (this.Entity.GetRigheDocumento<RigaDocumentoVendita>().Where(riga => riga.State != EntityState.Deleted && !string.IsNullOrWhiteSpace(riga.ServizioPrepagato)).ToList().Count > 0)
                                         return true;
                                 }
                             }
@@ -156,7 +156,7 @@ namespace Pellarex.Vendite
                 case "SKTipoRigaOmaggio":
                     // Gift rows are offered only on whole-document prepaid notes in edit or new
                     // state.
-                    if (Entity.EntityState == CardEntityState.Editing || Entity.EntityState == CardEntityState.New)
+                    if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
                     {
                         if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.DocPrepagato)
                             return true;
@@ -164,7 +164,7 @@ namespace Pellarex.Vendite
                     return false;
 
                 case "SKTipoRigaArticolo":
-                    if (Entity.EntityState == CardEntityState.Editing || Entity.EntityState == CardEntityState.New)
+                    if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
                     {
                         // Article rows are offered in edit or new state on any type except a
                         // prepaid balance document.
@@ -254,8 +254,8 @@ namespace Pellarex.Vendite
         {
             // Reasons are limited to the current counterpart type and to those that register the
             // document for tax purposes.
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, Entity.TipologiaAnagrafica));
-            arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Integer, Operator.Equal, TipoFamigliaDocumento.DocumentoDaRegistrareAlFiscale));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.TipologiaAnagrafica));
+            arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.DocumentoDaRegistrareAlFiscale));
         }
 
         protected override void RigheDocumento_BeforeDataEdit(BeforeDataEditArg args)
@@ -294,7 +294,7 @@ namespace Pellarex.Vendite
         // METODI
         private void RigheDocumento_ServizioPrepagato_BrowserFilter(BrowserFilterArg filters)
         {
-            filters.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Integer, Operator.Equal, 1));
+            filters.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, 1));
         }
 
         protected void OnDataChanged_CausaleIntrastat_NotaDiCreditoEmessa()

@@ -45,7 +45,7 @@ namespace Pellarex.Vendite
                 // A PDF can be attached only when the card is neither inserting nor editing.
                 // Otherwise the base rule decides.
                 case "AllegaPDF":
-                    if (this.Entity.EntityState == CardEntityState.Inserting || this.Entity.EntityState == CardEntityState.Editing)
+                    if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified)
                     {
                         return false;
                     }

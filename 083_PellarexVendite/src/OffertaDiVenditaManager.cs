@@ -78,7 +78,7 @@ namespace Pellarex.Vendite
         {
             if (Entity != null)
             {
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equals, Entity.DataRegistrazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equals, Entity.DataRegistrazione.Year));
             }
         }
 
@@ -91,7 +91,7 @@ namespace Pellarex.Vendite
             {
 
 
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equals, Entity.DataRegistrazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equals, Entity.DataRegistrazione.Year));
 
             }
         }
@@ -427,7 +427,7 @@ namespace Pellarex.Vendite
         {
             // The number depends on the class, so it is fetched again only while inserting. A
             // saved quote keeps its number.
-            if (this.Entity.EntityState == CardEntityState.Inserting)
+            if (this.Entity.EntityState == CardEntityState.Added)
             {
                 Entity.NumeroDocumento = GetNumeroDocumento();
             }
@@ -513,7 +513,7 @@ namespace Pellarex.Vendite
         /// </summary>
         void AggiornaStatoOfferta()
         {
-            if (this.Entity.EntityState == CardEntityState.Inserting && this.Entity.RigheDocumento.Count > 0)
+            if (this.Entity.EntityState == CardEntityState.Added && this.Entity.RigheDocumento.Count > 0)
             {
                 if (this.Entity.ProprietaEDI.StatoOffertaEmissione > 0 && this.Entity.CodaOfferta.IdStatoOfferta <= 0)
                 {

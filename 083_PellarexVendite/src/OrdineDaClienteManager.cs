@@ -63,7 +63,7 @@ namespace Pellarex.Vendite
         private void RigheDocumento_ServizioPrepagato_BrowserFilter(BrowserFilterArg filters)
         {
             // Only Ammortizzabile prepaid services can be chosen.
-            filters.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Integer, Operator.Equal, (int)UtilityGestionale.Enum.TipoServizioPrepagato.Ammortizzabile));
+            filters.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", null, DataType.Int, Operator.Equal, (int)UtilityGestionale.Enum.TipoServizioPrepagato.Ammortizzabile));
         }
         #endregion
 
@@ -73,7 +73,7 @@ namespace Pellarex.Vendite
             if (this.Entity != null)
             {
                 filters.Filters.Add(
-                    new DataParameter("Anno", "Anno", null, DataType.Integer,
+                    new DataParameter("Anno", "Anno", null, DataType.Int,
                     Operator.Equal, this.Entity.DataRegistrazione.Year));
             }
         }
@@ -363,7 +363,7 @@ namespace Pellarex.Vendite
                 case "SKTipoRigaOmaggio":
 
                     //Metto abilitazione solo in inserimento e modifica
-                    if (this.Entity.EntityState == CardEntityState.Insert || this.Entity.EntityState == CardEntityState.Edit)
+                    if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified)
                     {
                         //Consenta di inserire le righe Omaggi solo nei documenti con Applicazione = Ordinario e Prepagati
                         if (this.Entity.TipoDocumentoPrepagati == (Enum.TipoOrdinePrepagati)Enum.TipoOrdinePrepagati.NoPrepagati)
@@ -376,7 +376,7 @@ namespace Pellarex.Vendite
                 // PrepagatiOrdinarioSenzaProvvigioni, again only while inserting or editing.
                 case "SKTipoRigaArticolo":
                     //Metto abilitazione solo in inserimento e modifica
-                    if (this.Entity.EntityState == CardEntityState.Insert || this.Entity.EntityState == CardEntityState.Edit)
+                    if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified)
                     {
                         //Consenta di inserire le righe Articolo in tutte le applicazioni tranne che Prepagati
                         if (this.Entity.TipoDocumentoPrepagati != (Enum.TipoOrdinePrepagati)Enum.TipoOrdinePrepagati.PrepagatiOrdinarioSenzaProvvigioni)
@@ -391,7 +391,7 @@ namespace Pellarex.Vendite
                 // in transformation.
                 case "TrasformazioneOrdineClienteinDdtEmesso":
                 case "TrasformazioneOrdineClienteinRicevutaFiscale":
-                    if (this.Entity.EntityState == CardEntityState.Browse
+                    if (this.Entity.EntityState == CardEntityState.None
                         && this.Entity.StatoChiusura == Enum.StatoChiusuraDocumento.DaChiudere
                         && Entity.NumerazioneGiaAssegnata
                         && this.Entity.SituazionePagamentoOrdine != Enum.TipoSituazionePagamentoOrdini.Saldo
@@ -402,7 +402,7 @@ namespace Pellarex.Vendite
                         return false;
                 // The same rules as the other transformations apply, plus SegueFattura.
                 case "TrasformazioneOrdineClienteinFatturaEmessa":
-                    if (this.Entity.EntityState == CardEntityState.Browse
+                    if (this.Entity.EntityState == CardEntityState.None
                        && this.Entity.StatoChiusura == Enum.StatoChiusuraDocumento.DaChiudere
                         && Entity.NumerazioneGiaAssegnata
                         && this.Entity.SituazionePagamentoOrdine != Enum.TipoSituazionePagamentoOrdini.Saldo
@@ -464,7 +464,7 @@ namespace Pellarex.Vendite
         {
             // Only a new document gets a new number when the class changes; an existing document
             // keeps its own.
-            if (this.Entity.EntityState == CardEntityState.Insert)
+            if (this.Entity.EntityState == CardEntityState.Added)
             {
                 this.Entity.NumeroDocumento = GetNumeroDocumento();
             }
@@ -579,7 +579,7 @@ namespace Pellarex.Vendite
         {
             // Production actions are available only in Browse, never while the order is being
             // inserted or edited.
-            if (this.Entity.EntityState != CardEntityState.Browse)
+            if (this.Entity.EntityState != CardEntityState.None)
                 return false;
             if (riga != null)
             {
@@ -603,7 +603,7 @@ namespace Pellarex.Vendite
         }
         protected virtual bool AbilitaChiudiProduzione(RigaDocumentoOperativo riga)
         {
-            if (this.Entity.EntityState != CardEntityState.Browse)
+            if (this.Entity.EntityState != CardEntityState.None)
                 return false;
             if (riga != null)
             {

@@ -172,7 +172,7 @@ namespace Pellarex.Vendite
                     {
                         // Importing customer orders needs a New or Modnew card, the Distinta
                         // module and a customer counterparty.
-                        if ((Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Modnew) && LicenseHelper.IsEnabled(ModuliGestionali.Distinta) && Entity.TipologiaAnagrafica == TipoAnagrafica.Cliente)
+                        if ((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && LicenseHelper.IsEnabled(ModuliGestionali.Distinta) && Entity.TipologiaAnagrafica == TipoAnagrafica.Cliente)
                         {
                             return true;
                         }
@@ -182,7 +182,7 @@ namespace Pellarex.Vendite
                     {
                         // Importing work orders needs a New or Modnew card, the
                         // DistintaLavorazioneEsterna module and a supplier counterparty.
-                        if ((Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Modnew) && LicenseHelper.IsEnabled(ModuliGestionali.DistintaLavorazioneEsterna) && Entity.TipologiaAnagrafica == TipoAnagrafica.Fornitore)
+                        if ((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && LicenseHelper.IsEnabled(ModuliGestionali.DistintaLavorazioneEsterna) && Entity.TipologiaAnagrafica == TipoAnagrafica.Fornitore)
                         {
                             return true;
                         }
@@ -191,7 +191,7 @@ namespace Pellarex.Vendite
                 case "AssegnazioneColliPackingList":
                     {
                         // Parcel assignment needs an editable card with at least one row.
-                        if ((Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Modnew) && Entity.GetRigheDocumento<RigaDocumentoPackingList>().Count() > 0)
+                        if ((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && Entity.GetRigheDocumento<RigaDocumentoPackingList>().Count() > 0)
                         {
                             return true;
                         }
@@ -356,7 +356,7 @@ namespace Pellarex.Vendite
 
                         // The last argument opens the screen read-only while the card is in Read
                         // state.
-                        AssegnazioneColliResult resultModal = ClientCommand.ShowModal<AssegnazioneColliResult>(viewName, null, null, param, Entity.EntityState == CardEntityState.Read);
+                        AssegnazioneColliResult resultModal = ClientCommand.ShowModal<AssegnazioneColliResult>(viewName, null, null, param, Entity.EntityState == CardEntityState.None);
 
                         if (resultModal != null)
                         {
@@ -384,10 +384,10 @@ namespace Pellarex.Vendite
                         // Read-only when the card is in Read state or the state is beyond
                         // Apertura. This relies on the numeric order of the StatoPackingList
                         // values.
-                        parametro.IsReadOnly = (Entity.EntityState == CardEntityState.Read || (int)Entity.StatoDocumento > (int)StatoPackingList.Apertura);
+                        parametro.IsReadOnly = (Entity.EntityState == CardEntityState.None || (int)Entity.StatoDocumento > (int)StatoPackingList.Apertura);
                         parametro.ControlloRiempimentoColloSuNumeroConfezioni = Entity.ControlloRiempimentoColloSuNumeroConfezioni;
 
-                        ManutenzioneColliResult resultModal = ClientCommand.ShowModal<ManutenzioneColliResult>("ManutenzioneColliPackingList", null, null, parametro, (Entity.EntityState == CardEntityState.Read || (int)Entity.StatoDocumento > (int)StatoPackingList.Apertura));
+                        ManutenzioneColliResult resultModal = ClientCommand.ShowModal<ManutenzioneColliResult>("ManutenzioneColliPackingList", null, null, parametro, (Entity.EntityState == CardEntityState.None || (int)Entity.StatoDocumento > (int)StatoPackingList.Apertura));
 
                         if (resultModal != null)
                         {
@@ -598,18 +598,18 @@ namespace Pellarex.Vendite
             if (Entity != null)
             {
                 // Class codes are limited to the year of the registration date.
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, Entity.DataRegistrazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
             }
         }
 
         protected virtual void IdIndirizzoMerce_BrowserFilter(BrowserFilterArg arg)
         {
             // Only principal addresses belonging to the document's anagrafica are listed.
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Integer, Operator.Equal, TipoIndirizzo.Principale));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Principale));
 
             if (Entity != null)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             }
         }
 
@@ -620,14 +620,14 @@ namespace Pellarex.Vendite
                 // The pattern ORs the two parameters by name: carriers whose end of validity is on
                 // or after the registration date, or that have none.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.DateTime, Operator.GreaterOrEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.Equal, null));
             }
         }
 
         protected virtual void RigheDocumento_Articolo_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Logic, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
 
             // For browse keys 3 and 4 the articles are filtered by the document's anagrafica
             // instead of by validity dates. When no anagrafica is chosen (0), the value
@@ -636,11 +636,11 @@ namespace Pellarex.Vendite
             {
                 if (Entity.IdAnagrafica != 0)
                 {
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, TipoAnagrafica.Nessuno));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Operator.Equal, TipoAnagrafica.Nessuno));
                 }
             }
             else
@@ -658,8 +658,8 @@ namespace Pellarex.Vendite
                         arg.Filters.ForceWherePattern = "BaseVariante AND (DataFineValidita OR FineValiditaNulla) ";
                     }
 
-                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.GreaterOrEqual, Entity.DataRegistrazione));
-                    arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.Equal, null));
+                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
                 }
             }
         }
@@ -667,12 +667,12 @@ namespace Pellarex.Vendite
         protected virtual void RigheDocumento_CausaleMagazzino_BrowserFilter(BrowserFilterArg arg)
         {
             // Only warehouse causes that do not move value are listed.
-            arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Logic, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
         }
 
         protected virtual void RigheDocumento_CausaleMagazzino2_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Logic, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
         }
 
         private void RigheDocumento_RagioneSociale_BrowserFilter(BrowserFilterArg arg)
@@ -680,21 +680,21 @@ namespace Pellarex.Vendite
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", null, DataType.DateTime, Operator.GreaterOrEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.Date, Operator.Equal, null));
             }
         }
 
         protected virtual void RigheDocumento_IndirizzoMerce_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Integer, Operator.Equal, TipoIndirizzo.Principale));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Principale));
 
             // The row-level address is filtered by the row's own anagrafica, not the document's.
             RigaDocumentoPackingList riga = this.RigheDocumento.CurrentItem as RigaDocumentoPackingList;
 
             if (riga != null)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, riga.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, riga.IdAnagrafica));
             }
         }
 
@@ -774,11 +774,11 @@ namespace Pellarex.Vendite
                     {
                         if (rigaCorrente.Causale1_FlagQtaDisponibile == Segno.Positivo)
                         {
-                            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.NotEqual, TipoDepositoQualita.ZonaInCarico));
+                            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.ZonaInCarico));
                         }
                         else
                         {
-                            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Equal, TipoDepositoQualita.ZonaInCarico));
+                            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.ZonaInCarico));
                         }
                     }
                 }
@@ -801,16 +801,16 @@ namespace Pellarex.Vendite
                     {
                         if (rigaCorrente.Causale2_FlagQtaDisponibile == Segno.Positivo)
                         {
-                            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.NotEqual, TipoDepositoQualita.ZonaInCarico));
+                            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.ZonaInCarico));
                         }
                         else
                         {
-                            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Equal, TipoDepositoQualita.ZonaInCarico));
+                            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.ZonaInCarico));
                         }
                     }
                     else
                     {
-                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Equal, TipoDepositoQualita.ZonaInCarico));
+                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.ZonaInCarico));
                     }
                 }
             }
@@ -884,11 +884,11 @@ namespace Pellarex.Vendite
         {
             // No validity filter in Read state, so every anagrafica is listed there whatever its
             // end date.
-            if (Entity != null && Entity.EntityState != CardEntityState.Read && Entity.Impostazioni.AbilitaGestioneDateValidita)
+            if (Entity != null && Entity.EntityState != CardEntityState.None && Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", null, DataType.DateTime, Operator.GreaterOrEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -951,7 +951,7 @@ namespace Pellarex.Vendite
 
                 // Only a new document gets a new number. In other states the numbering settings
                 // are still reloaded, but the number is left unchanged.
-                if (Entity.EntityState == CardEntityState.New)
+                if (Entity.EntityState == CardEntityState.Added)
                 {
                     Entity.NumeroDocumento = GetNumeroDocumento();
                 }

@@ -585,9 +585,9 @@ namespace Pellarex.Vendite
                     // quantity is non-zero.
                     tempOrigine.QuantitaNonEvadibile = tempOrigine.QuantitaRichiesta - tempOrigine.QuantitaEvadibile;
                     if (tempOrigine.QuantitaEvadibile != 0)
-                        tempOrigine.IsSelected = TempTableColumnIsSelected.SELEZIONATO;
+                        tempOrigine.IsSelected = TempTableColumnIsSelected.Selected;
                     else
-                        tempOrigine.IsSelected = TempTableColumnIsSelected.NON_SELEZIONATO;
+                        tempOrigine.IsSelected = TempTableColumnIsSelected.Unselected;
 
                     break;
                 case CampiSimulazione.NUMERO_COLLI:
@@ -722,7 +722,7 @@ namespace Pellarex.Vendite
                 tempEntity = base.SetFincatoSpecializzatoElenco<FincatoFatturaEmessaEntity>(elencoIdDocGenerati) as FincatoFatturaEmessaEntity;
             if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.FatturaImmediata)
                 tempEntity.Accompagnatoria = true;
-            ClientCommand.ShowReport(mReportView, tempEntity, null, null, PrintAction.ToView);
+            ClientCommand.ShowReport(mReportView, tempEntity, null, null, PrintAction.Preview);
         }
 
         private void StampaPrelievoMateriali()
@@ -740,7 +740,7 @@ namespace Pellarex.Vendite
             tempRep.RigheDocumenti = Entity.DocumentMorphingDocumenti;
             tempRep.RigheDettagli = Entity.TabellaDettagliMovimentazione;
             tempRep.VisualizzaSoloSelezionati = true;
-            ClientCommand.ShowReport(STDPickingListConst.TITOLO_REPORT_PICKING_LIST, tempRep, null, null, PrintAction.FormView);
+            ClientCommand.ShowReport(STDPickingListConst.TITOLO_REPORT_PICKING_LIST, tempRep, null, null, PrintAction.Preview);
         }
 
         private void StampaDocumentoEsito(int idDocumento, string numeroDocumento, DateTime dataDocumento)
@@ -754,7 +754,7 @@ namespace Pellarex.Vendite
             else
                 tempEntity = this.SetFincatoSpecializzato<FincatoFatturaEmessaEntity>(idDocumento, numeroDocumento, dataDocumento);
 
-            ClientCommand.ShowReport(mReportView, tempEntity, null, null, PrintAction.ToView);
+            ClientCommand.ShowReport(mReportView, tempEntity, null, null, PrintAction.Preview);
         }
 
         private void LeggiDatiTrasporto(int index)
@@ -809,9 +809,9 @@ namespace Pellarex.Vendite
             // Only criteria from this origin document type are offered, and only those whose
             // destination is a DDT or an accompanying invoice.
             arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (DDTEmesso OR (FatturaEmessa AND Accompagnatoria)))";
-            arg.Filters.Add(new DataParameter(BANDDTEmesso.CONDITION, CampiSTDCriteriTrasformazioneTeste.TIPO_DOCUMENTO_DESTINAZIONE, "STDCriteriTrasformazioneTeste", DataType.Integer, Operator.Equal, TipologiaDocumento.DDT));
-            arg.Filters.Add(new DataParameter(BANFatturaEmessa.CONDITION, CampiSTDCriteriTrasformazioneTeste.TIPO_DOCUMENTO_DESTINAZIONE, "STDCriteriTrasformazioneTeste", DataType.Integer, Operator.Equal, TipologiaDocumento.FatturaImmediata));
-            arg.Filters.Add(new DataParameter(BANFatturaEmessa.CONDITION_ACCOMPAGNATORIA, CampiSTDNotaResi.ACCOMPAGNATORIA, "ATTProprieta", DataType.Logical, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter(BANDDTEmesso.CONDITION, CampiSTDCriteriTrasformazioneTeste.TIPO_DOCUMENTO_DESTINAZIONE, "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.DDT));
+            arg.Filters.Add(new DataParameter(BANFatturaEmessa.CONDITION, CampiSTDCriteriTrasformazioneTeste.TIPO_DOCUMENTO_DESTINAZIONE, "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaImmediata));
+            arg.Filters.Add(new DataParameter(BANFatturaEmessa.CONDITION_ACCOMPAGNATORIA, CampiSTDNotaResi.ACCOMPAGNATORIA, "ATTProprieta", DataType.Boolean, Operator.Equal, true));
 
         }
 
@@ -819,9 +819,9 @@ namespace Pellarex.Vendite
         {
             // Only head-office addresses are listed. They are limited to the simulated document's
             // customer when one is set.
-            arg.Filters.Add(new DataParameter(CampiIndirizzi.TIPO_INDIRIZZO, CampiIndirizzi.TIPO_INDIRIZZO, null, DataType.Integer, Operator.Equal, TipoIndirizzo.Sede));
+            arg.Filters.Add(new DataParameter(CampiIndirizzi.TIPO_INDIRIZZO, CampiIndirizzi.TIPO_INDIRIZZO, null, DataType.Int, Operator.Equal, TipoIndirizzo.Sede));
             if (Entity.IdAnagraficaSimulazione != 0)
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, Entity.IdAnagraficaSimulazione));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagraficaSimulazione));
         }
 
         private void TipologieFatturazione_BrowserFilter(BrowserFilterArg arg)
@@ -832,18 +832,18 @@ namespace Pellarex.Vendite
             switch (Entity.TipoDocumentoDestinazione)
             {
                 case TipologiaDocumento.Bolletta:
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Integer, Operator.Equal, TipologiaDocumento.Bolletta));
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Integer, Operator.Equal, TipologiaDocumento.Bolletta));
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.Bolletta));
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.Bolletta));
                     break;
 
                 case TipologiaDocumento.DDT:
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Integer, Operator.Equal, TipologiaDocumento.DDT));
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Integer, Operator.Equal, TipologiaDocumento.Bolletta));
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.DDT));
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.Bolletta));
                     break;
 
                 case TipologiaDocumento.FatturaImmediata:
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Integer, Operator.Equal, TipologiaDocumento.FatturaImmediata));
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Integer, Operator.Equal, TipologiaDocumento.Bolletta));
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.FatturaImmediata));
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", StdViewNameConst.CampiTipologieFatturazione.TIPOLOGIA_DOCUMENTO_FATTURAZIONE, "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.Bolletta));
                     break;
             }
         }

@@ -74,7 +74,7 @@ public class ProprietaDocumentiResiManager : UIManagerBase
         var riga = Righe.CurrentItem as ProprietaAnomaliaTrasportiEntityRighe_Riga;
         if (riga != null)
         {
-            arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", "STDTipologieDocumento", DataType.Integer, Operator.Equal, riga.TipoDocumento));
+            arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, riga.TipoDocumento));
             // Issued credit notes, whether sales or accounting, may only use properties that are
             // not flagged as Accompagnatoria.
             if (riga.TipoDocumento == (int)Pellarex.Enum.TipoDocumento.NotaCreditoVenditaEmessa || riga.TipoDocumento == (int)Pellarex.Enum.TipoDocumento.NotaCreditoContabileEmesso)
@@ -138,7 +138,7 @@ public class ProprietaDocumentiResiManager : UIManagerBase
         // The pattern names only the IN parameter, so the type lookup is limited to exactly the
         // four types listed above.
         arg.Filters.ForceWherePattern = "TipDocFil";
-        arg.Filters.Add(new DataParameter("@TipDocFil", "TipoDocumento", "STDTipologieDocumento", DataType.Integer, Operator.In, tipiFIltro.ToArray()));
+        arg.Filters.Add(new DataParameter("@TipDocFil", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.In, tipiFIltro.ToArray()));
     }
 
     protected override void OnDataLoaded()
@@ -184,9 +184,9 @@ public class ProprietaDocumentiResiManager : UIManagerBase
         // se non NCC EMESSA
         if ((Righe.CurrentItem as ProprietaAnomaliaTrasportiEntityRighe_Riga).TipoDocumento != (int)Pellarex.Enum.TipoDocumento.NotaCreditoContabileEmesso)
         {
-            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, anno));
-            arg.Filters.Add(new DataParameter("TipoRegIvaAcquisti", "TipoRegIva", null, DataType.Integer, Operator.Equal, Pellarex.Enum.TipoRegistro.AcquistoRegistroIVA));
-            arg.Filters.Add(new DataParameter("TipoRegIvaVendite", "TipoRegIva", null, DataType.Integer, Operator.Equal, Pellarex.Enum.TipoRegistro.VenditaRegistroIva));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
+            arg.Filters.Add(new DataParameter("TipoRegIvaAcquisti", "TipoRegIva", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoRegistro.AcquistoRegistroIVA));
+            arg.Filters.Add(new DataParameter("TipoRegIvaVendite", "TipoRegIva", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoRegistro.VenditaRegistroIva));
             // This filters to sections of that year whose register is either purchase or sales
             // VAT.
             arg.Filters.ForceWherePattern = "Anno AND (TipoRegIvaAcquisti OR TipoRegIvaVendite)";
@@ -196,7 +196,7 @@ public class ProprietaDocumentiResiManager : UIManagerBase
            
             // Accounting credit notes filter by fiscal year code, compared against the calendar
             // year of the application date.
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, anno));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, anno));
         }
     }
 }

@@ -142,7 +142,7 @@ namespace Pellarex.Vendite
             // are excluded. This is added on top of the base filters.
             if (Entity.TipoDocumento == TipologiaDocumento.Fattura && Entity.TipoPrimaNota == TipoPrimaNotaContabileDoc.Corrispettivo)
             {
-                filter.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Integer, Operator.NotEqual, TipoCorrispettivo.Vendita));
+                filter.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.NotEqual, TipoCorrispettivo.Vendita));
             }
         }
         #endregion Metodi
@@ -152,17 +152,17 @@ namespace Pellarex.Vendite
         {
             // The year comes from the application working date, not the system clock. A working
             // date in a past year lists that year's classes.
-            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
 
         private void CodClasseContratto_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
 
         private void CodClassePackingList_BrowserFilter(BrowserFilterArg filter) 
         {
-            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
         #endregion Filtri
 
@@ -339,7 +339,7 @@ namespace Pellarex.Vendite
 			    ScaricaDettagliAutomatici.IsReadOnly = false;
 			    // Questo if serve sia a distinguere il caso del caricamento del valore di Entity.ScaricaDettagliAutomatici da dataBase
 			    // (in cui il valore deve rimanere invariato), sia a non bloccare il valore in caso si stia cambiando la proprietà
-                if (Entity.EntityState == CardEntityState.New && e.Property != "ScaricaDettagliAutomatici")
+                if (Entity.EntityState == CardEntityState.Added && e.Property != "ScaricaDettagliAutomatici")
 			        Entity.ScaricaDettagliAutomatici = false;
 			}
 			// Se non c'è alcuna causale magazzino mettere il flag a false

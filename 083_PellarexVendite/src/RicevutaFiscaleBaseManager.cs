@@ -169,7 +169,7 @@ namespace Pellarex.Vendite
                 Entity.TipoDocumento != TipologiaDocumento.RicevutaFiscaleProvvisoria &&
                 Entity.TipoDocumento != TipologiaDocumento.InvoiceForSales
                 )
-                arg.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.integer, Operator.Eq, TipoCorrispettivo.Corrispettivi));
+                arg.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGNumerazioniIva", DataType.Int, Operator.Equal, TipoCorrispettivo.Corrispettivi));
         }
     }
 }

@@ -117,7 +117,7 @@ namespace Pellarex.Vendite
 
         void CodClasseOfferta_BrowserFilter(BrowserFilterArg filters)
         {
-            filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Uguale, EstroAF.UserContext.Current.DataApplicazione.Year));
+            filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, EstroAF.UserContext.Current.DataApplicazione.Year));
         }
 
         public void StatoOpportunita_BrowserFilter(BrowserFilterArg arg)
@@ -125,7 +125,7 @@ namespace Pellarex.Vendite
             // With no pipeline no filter is added, so every state is offered.
             if (Entity.IdPipeline != 0)
             {
-                arg.Filters.Add(new DataParameter("Pipeline", "IdPipeline", "CRMPipelineRighe", DataType.Int, Operator.Uguale, Entity.IdPipeline));
+                arg.Filters.Add(new DataParameter("Pipeline", "IdPipeline", "CRMPipelineRighe", DataType.Int, Operator.Equal, Entity.IdPipeline));
             }
         }
     }

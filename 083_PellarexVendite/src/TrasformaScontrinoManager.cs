@@ -105,7 +105,7 @@ namespace Pellarex.Vendite
 		private void ProprietaDocumento_BrowserFilter(BrowserFilterArg filters)
 		{
 			// Only properties whose unit value type matches the entity's ValoreUnitarioIvato.
-			filters.Filters.Add(new DataParameter("ValoreUnitario", nameof(ProprietaDocumentoVendita.TipoValoreUnitario), "ATTProprieta", DataType.Int32, Operator.Equal, Entity.ValoreUnitarioIvato));
+			filters.Filters.Add(new DataParameter("ValoreUnitario", nameof(ProprietaDocumentoVendita.TipoValoreUnitario), "ATTProprieta", DataType.Int, Operator.Equal, Entity.ValoreUnitarioIvato));
 
 			// An invoice for stock already updated is limited to properties that are not
 			// Accompagnatoria.
@@ -115,6 +115,6 @@ namespace Pellarex.Vendite
 			}
 		}
 
-		private void ClasseNumerazione_BrowserFilter(BrowserFilterArg filters) => filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int32, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+		private void ClasseNumerazione_BrowserFilter(BrowserFilterArg filters) => filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
 	}
 }

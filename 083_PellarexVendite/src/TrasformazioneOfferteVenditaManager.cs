@@ -274,11 +274,11 @@ namespace Pellarex.Vendite
 				riga.QuantitaNonEvadibile = riga.QuantitaRichiesta - riga.QuantitaEvadibile;
 				if (riga.QuantitaEvadibile != 0m)
 				{
-					riga.IsSelected = TempTableColumnIsSelected.Si;
+					riga.IsSelected = TempTableColumnIsSelected.Selected;
 				}
 				else
 				{
-					riga.IsSelected = TempTableColumnIsSelected.No;
+					riga.IsSelected = TempTableColumnIsSelected.Unselected;
 				}
 			}
 		}

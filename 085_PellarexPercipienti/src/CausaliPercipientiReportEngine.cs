@@ -58,7 +58,7 @@ namespace Pellarex.Percipienti
 
       // An empty list adds no filter, so every reason is printed.
       if (listaCodici.Count > 0)
-        parameters.Add(new DataParameter("CodCausale", "CodCausale", "PRCCausaliPerc", DataType.String, Operator.BT, listaCodici));
+        parameters.Add(new DataParameter("CodCausale", "CodCausale", "PRCCausaliPerc", DataType.String, Operator.Between, listaCodici));
 
       return parameters;
     }

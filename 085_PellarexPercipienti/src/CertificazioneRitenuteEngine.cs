@@ -197,7 +197,7 @@ namespace Pellarex.Percipienti
                 }
                 else
                 {
-                    result.MessageList.Add(new MessageItem("Non sono presenti dati da esportare", -1, MessageType.Information));
+                    result.MessageList.Add(new MessageItem("Non sono presenti dati da esportare", -1, MessageType.Info));
                 }
             }
 
@@ -419,9 +419,9 @@ namespace Pellarex.Percipienti
             DataDB db = DataDBFactory.DBCreate();
 
             // The parameter is always added; the query uses it only when a payee is selected.
-            parametri.Add(new DataParameter("@IdAnagrafica", DataType.Integer, Entity.IdAnagrafica));
-            parametri.Add(new DataParameter("@DataScadenzaDa", DataType.DateTime, new DateTime(Entity.Anno, 1, 1)));
-            parametri.Add(new DataParameter("@DataScadenzaA", DataType.DateTime, new DateTime(Entity.Anno, 12, 31)));
+            parametri.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
+            parametri.Add(new DataParameter("@DataScadenzaDa", DataType.Date, new DateTime(Entity.Anno, 1, 1)));
+            parametri.Add(new DataParameter("@DataScadenzaA", DataType.Date, new DateTime(Entity.Anno, 12, 31)));
 
             //  Quota della scadenza rispetto al totale del documento (al netto dell'imposta per reverse charge e intra)
             const string totaleDocumento = "ISNULL(PRCDatiParcelle.TotaleDocumentoVB - IsNull(PRCDatiParcelle.Imposta, 0) * CASE WHEN COGPrimeNoteTeste.ReverseCharge = 1 OR COGPrimeNoteTeste.Intra = 1 THEN 1 ELSE 0 END, 1)";

@@ -92,7 +92,7 @@ namespace Pellarex.Percipienti
         lstDate.Add(DateUtility.UltimoGiornoMese((int)Entity.Periodo, this.Entity.Anno));
       }
 
-      parameters.Add(new DataParameter("DataScadenza", "DataScadenza", "COGScadenzeCh", DataType.DateTime, Operator.BT, lstDate));
+      parameters.Add(new DataParameter("DataScadenza", "DataScadenza", "COGScadenzeCh", DataType.Date, Operator.Between, lstDate));
 
       return parameters;
     }

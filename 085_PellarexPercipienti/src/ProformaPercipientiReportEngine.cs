@@ -103,13 +103,13 @@ namespace Pellarex.Percipienti
           if (!DBHelper.IsNullDate(this.Entity.DallaDataRegistrazione))
           {
             sql.Append("AND T.DataRegistrazione >= @DallaDataRegistrazione ");
-            parameters.Add(new DataParameter("@DallaDataRegistrazione", DataType.DateTime, this.Entity.DallaDataRegistrazione));
+            parameters.Add(new DataParameter("@DallaDataRegistrazione", DataType.Date, this.Entity.DallaDataRegistrazione));
           }
 
           if (!DBHelper.IsNullDate(this.Entity.AllaDataRegistrazione))
           {
             sql.Append("AND T.DataRegistrazione <= @AllaDataRegistrazione ");
-            parameters.Add(new DataParameter("@AllaDataRegistrazione", DataType.DateTime, this.Entity.AllaDataRegistrazione));
+            parameters.Add(new DataParameter("@AllaDataRegistrazione", DataType.Date, this.Entity.AllaDataRegistrazione));
           }
 
           #endregion
@@ -119,13 +119,13 @@ namespace Pellarex.Percipienti
           if (!DBHelper.IsNullDate(this.Entity.DallaDataDocumento))
           {
             sql.Append("AND T.DataDocumento >= @DallaDataDocumento ");
-            parameters.Add(new DataParameter("@DallaDataDocumento", DataType.DateTime, this.Entity.DallaDataDocumento));
+            parameters.Add(new DataParameter("@DallaDataDocumento", DataType.Date, this.Entity.DallaDataDocumento));
           }
 
           if (!DBHelper.IsNullDate(this.Entity.AllaDataDocumento))
           {
             sql.Append("AND T.DataDocumento <= @AllaDataDocumento ");
-            parameters.Add(new DataParameter("@AllaDataDocumento", DataType.DateTime, this.Entity.AllaDataDocumento));
+            parameters.Add(new DataParameter("@AllaDataDocumento", DataType.Date, this.Entity.AllaDataDocumento));
           }
 
           #endregion

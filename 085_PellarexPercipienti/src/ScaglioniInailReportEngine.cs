@@ -58,7 +58,7 @@ namespace Pellarex.Percipienti
 
       // An empty list adds no filter, so every bracket is printed.
       if (listaCodici.Count > 0)
-        parameters.Add(new DataParameter("CodScaglione", "CodScaglione", "PRCScaglioniInail", DataType.String, Operator.BT, listaCodici));
+        parameters.Add(new DataParameter("CodScaglione", "CodScaglione", "PRCScaglioniInail", DataType.String, Operator.Between, listaCodici));
 
       return parameters;
     }

@@ -98,8 +98,8 @@ namespace Pellarex.Percipienti
     {
       DataParameters parameters = base.GetFormulas();
 
-      parameters.Add(new DataParameter("SoloAperte", DataType.Bool, Entity.TipologiaScadenze == TipoScadenze.RateAperte));
-      parameters.Add(new DataParameter("Sintetica", DataType.Bool, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
+      parameters.Add(new DataParameter("SoloAperte", DataType.Boolean, Entity.TipologiaScadenze == TipoScadenze.RateAperte));
+      parameters.Add(new DataParameter("Sintetica", DataType.Boolean, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
 
       return parameters;
     }
@@ -109,7 +109,7 @@ namespace Pellarex.Percipienti
       DataParameters result = base.GetRecordSelections();
       // Unless non-payees are requested, only suppliers flagged Percipiente are selected.
       if (!Entity.VisualizzaAncheNonPercipienti)
-        result.Add(new DataParameter("Percipiente", "Percipiente", "STDAnagraficaFornitori", DataType.Bool, Operator.Equal, true));
+        result.Add(new DataParameter("Percipiente", "Percipiente", "STDAnagraficaFornitori", DataType.Boolean, Operator.Equal, true));
 
       return result;
     }
@@ -123,27 +123,27 @@ namespace Pellarex.Percipienti
       // and account filters are left empty.
       parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.String, string.Empty));
       parameters.Add(new DataParameter("StatoEffetto", DataType.Int, 0));
-      parameters.Add(new DataParameter("InternalCall", DataType.Bool, false));
-      parameters.Add(new DataParameter("Distinta", DataType.Bool, false));
+      parameters.Add(new DataParameter("InternalCall", DataType.Boolean, false));
+      parameters.Add(new DataParameter("Distinta", DataType.Boolean, false));
       parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, TipoAnagraficaOperativa.Fornitori));
-      parameters.Add(new DataParameter("EscludiPareggiate", DataType.Bool, true));
-      parameters.Add(new DataParameter("Sintetica", DataType.Bool, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
+      parameters.Add(new DataParameter("EscludiPareggiate", DataType.Boolean, true));
+      parameters.Add(new DataParameter("Sintetica", DataType.Boolean, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
       // Definitive is true for Definitiva and for TuttiIDocumenti.
-      parameters.Add(new DataParameter("Definitive", DataType.Bool, Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.TuttiIDocumenti));
+      parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.TuttiIDocumenti));
       // Without the GestioneProvvisorie module, provisional entries are excluded whatever type was
       // chosen.
       if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneProvvisorie))
-        parameters.Add(new DataParameter("Provvisorie", DataType.Bool, Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.TuttiIDocumenti));
+        parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || Entity.TipoPrimeNote == TipoPrimaNota.TuttiIDocumenti));
       else
-        parameters.Add(new DataParameter("Provvisorie", DataType.Bool, false));
-      parameters.Add(new DataParameter("ValutaRischio", DataType.Bool, false));
-      parameters.Add(new DataParameter("DataValutazioneRischio", DataType.DateTime, DBHelper.NullDateValue));
-      parameters.Add(new DataParameter("DataValutazioneImporti", DataType.DateTime, DBHelper.NullDateValue));
+        parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, false));
+      parameters.Add(new DataParameter("ValutaRischio", DataType.Boolean, false));
+      parameters.Add(new DataParameter("DataValutazioneRischio", DataType.Date, DBHelper.NullDateValue));
+      parameters.Add(new DataParameter("DataValutazioneImporti", DataType.Date, DBHelper.NullDateValue));
       parameters.Add(new DataParameter("CodDivisa", DataType.String, string.Empty));
-      parameters.Add(new DataParameter("DataDocFinoAl", DataType.DateTime, DBHelper.NullDateValue));
+      parameters.Add(new DataParameter("DataDocFinoAl", DataType.Date, DBHelper.NullDateValue));
       parameters.Add(new DataParameter("ConsideraEffetti", DataType.Int, 0));
       parameters.Add(new DataParameter("Categoriasoggetto", DataType.String, string.Empty));
-      parameters.Add(new DataParameter("AnalisiAttiva", DataType.Bool, false));
+      parameters.Add(new DataParameter("AnalisiAttiva", DataType.Boolean, false));
       parameters.Add(new DataParameter("CodContoAnagrafico", DataType.String, string.Empty));
       parameters.Add(new DataParameter("CodDivisaFiltro", DataType.String, string.Empty));
 

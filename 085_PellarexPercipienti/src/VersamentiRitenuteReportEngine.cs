@@ -85,11 +85,11 @@ namespace Pellarex.Percipienti
       // The date range is added only when DataFine is set. DataInizio can then still be a null
       // date as the lower bound.
       if (!DBHelper.IsNullDate(Entity.DataFine))      
-        parameters.Add(new DataParameter("DataScadenza", "DataScadenza", "COGScadenzeCh", DataType.DateTime, Operator.BT, dates));
+        parameters.Add(new DataParameter("DataScadenza", "DataScadenza", "COGScadenzeCh", DataType.Date, Operator.Between, dates));
 
       // The main report and the sub-report both keep only rows with a non-zero IdScadenza; change
       // the two together.
-      parameters.Add(new DataParameter("IdScadenza", "IdScadenza", "COGPrimeNoteRCont", DataType.Int, Operator.Different, 0));
+      parameters.Add(new DataParameter("IdScadenza", "IdScadenza", "COGPrimeNoteRCont", DataType.Int, Operator.NotEqual, 0));
       subReports.Add(new SubReportInfo() { Name = "CodiceTributo", RecordSelections = parameters });
       return subReports;
     }
@@ -97,7 +97,7 @@ namespace Pellarex.Percipienti
     protected override DataParameters GetRecordSelections()
     {
       DataParameters result = base.GetRecordSelections();
-      result.Add(new DataParameter("IdScadenza", "IdScadenza", "COGPrimeNoteRCont", DataType.Int, Operator.Different, 0));
+      result.Add(new DataParameter("IdScadenza", "IdScadenza", "COGPrimeNoteRCont", DataType.Int, Operator.NotEqual, 0));
       return result;
     }
     #endregion

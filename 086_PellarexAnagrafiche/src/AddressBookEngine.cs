@@ -121,7 +121,7 @@ namespace Pellarex.Anagrafiche
                     {
                         i++;
 
-                        dataParameters.Add(new DataParameter("@Filtro" + i, DataType.VarChar, $"%{ filtro }%"));
+                        dataParameters.Add(new DataParameter("@Filtro" + i, DataType.String, $"%{ filtro }%"));
 
                         // The first word opens a parenthesis with WHERE for Liberi, which has no
                         // WHERE yet, or with AND otherwise. The closing parenthesis keeps the ORs

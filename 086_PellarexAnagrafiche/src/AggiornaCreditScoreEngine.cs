@@ -218,7 +218,7 @@ namespace Pellarex.Anagrafiche
 			{
 				DataParameters parametri = new DataParameters();
 				parametri.Add(new DataParameter("IdAnagrafica", DataType.Double, riga.IdAnagrafica));
-				parametri.Add(new DataParameter("Messaggio", DataType.Text, item.Text));
+				parametri.Add(new DataParameter("Messaggio", DataType.String, item.Text));
 				parametri.Add(new DataParameter("TipoErrore", DataType.Double, item.Type));
 				sqlEsitoNegativoSlave.Clear();
 				sqlEsitoNegativoSlave.AppendFormat("insert into {0} (IdAnagrafica, Messaggio, TipoErrore) Values (@IdAnagrafica,@Messaggio, @TipoErrore)", Entity.EsitoNegativo.Slave.TableName);
@@ -234,9 +234,9 @@ namespace Pellarex.Anagrafiche
 			// Inserimento nella tabella salvata EsitoPositivo/EsitoNegativo
 			// 
 			param.Add(new DataParameter("TipoAnagrafica", DataType.Double, riga.TipoAnagrafica));
-			param.Add(new DataParameter("RagioneSociale", DataType.Text, riga.RagioneSociale));
-			param.Add(new DataParameter("PartitaIva", DataType.Text, riga.PartitaIva));
-			param.Add(new DataParameter("CodiceFiscale", DataType.Text, riga.CodiceFiscale));
+			param.Add(new DataParameter("RagioneSociale", DataType.String, riga.RagioneSociale));
+			param.Add(new DataParameter("PartitaIva", DataType.String, riga.PartitaIva));
+			param.Add(new DataParameter("CodiceFiscale", DataType.String, riga.CodiceFiscale));
 			param.Add(new DataParameter("IdAnagrafica", DataType.Double, riga.IdAnagrafica));
 
 			string tableToInsert = esitoNegativo ? Entity.EsitoNegativo.Master.TableName : Entity.EsitoPositivo.TableName;
@@ -439,29 +439,29 @@ namespace Pellarex.Anagrafiche
 			param.Add(new DataParameter("@IdAnagrafica", DataType.Double, idAnagrafica));
 			param.Add(new DataParameter("@TipoAnagrafica", DataType.Double, tipoAnagrafica));
 			param.Add(new DataParameter("@UltimoAnnoBilancio", DataType.Double, resultAnagrafica.UltimoAnnoBilancio));
-			param.Add(new DataParameter("@AppartieneaGruppo", DataType.Bit, resultAnagrafica.AppartieneaGruppo));
-			param.Add(new DataParameter("@Scioglimenti", DataType.Bit, resultAnagrafica.Scioglimenti));
-			param.Add(new DataParameter("@ProcedureConcorsuali", DataType.Bit, resultAnagrafica.ProcedureConcorsuali));
-			param.Add(new DataParameter("@Protesti", DataType.Text, resultAnagrafica.Protesti));
-			param.Add(new DataParameter("@PunteggioInRevisione", DataType.Bit, resultAnagrafica.PunteggioInRevisione));
-			param.Add(new DataParameter("@DescrizioneRating", DataType.Text, resultAnagrafica.DescrizioneRating));
-			param.Add(new DataParameter("@ValoreRating", DataType.Text, resultAnagrafica.ValoreRating));
+			param.Add(new DataParameter("@AppartieneaGruppo", DataType.Boolean, resultAnagrafica.AppartieneaGruppo));
+			param.Add(new DataParameter("@Scioglimenti", DataType.Boolean, resultAnagrafica.Scioglimenti));
+			param.Add(new DataParameter("@ProcedureConcorsuali", DataType.Boolean, resultAnagrafica.ProcedureConcorsuali));
+			param.Add(new DataParameter("@Protesti", DataType.String, resultAnagrafica.Protesti));
+			param.Add(new DataParameter("@PunteggioInRevisione", DataType.Boolean, resultAnagrafica.PunteggioInRevisione));
+			param.Add(new DataParameter("@DescrizioneRating", DataType.String, resultAnagrafica.DescrizioneRating));
+			param.Add(new DataParameter("@ValoreRating", DataType.String, resultAnagrafica.ValoreRating));
 			param.Add(new DataParameter("@SeveritaRating", DataType.Double, resultAnagrafica.SeveritaRating));
 			param.Add(new DataParameter("@UltimoAggiornamento", DataType.Date, resultAnagrafica.UltimoAggiornamento));
-			param.Add(new DataParameter("@NaturaGiuridica", DataType.Text, resultAnagrafica.NaturaGiuridica));
+			param.Add(new DataParameter("@NaturaGiuridica", DataType.String, resultAnagrafica.NaturaGiuridica));
 			param.Add(new DataParameter("@PatrimonioNetto", DataType.Decimal, resultAnagrafica.PatrimonioNetto));
 			param.Add(new DataParameter("@ProfittoNetto", DataType.Decimal, resultAnagrafica.ProfittoNetto));
 			param.Add(new DataParameter("@Fatturato", DataType.Decimal, resultAnagrafica.Fatturato));
-			param.Add(new DataParameter("@PunteggioRischio", DataType.Text, resultAnagrafica.PunteggioRischio));
-			param.Add(new DataParameter("@DescrizionePunteggioRischio", DataType.Text, resultAnagrafica.DescrizionePunteggioRischio));
+			param.Add(new DataParameter("@PunteggioRischio", DataType.String, resultAnagrafica.PunteggioRischio));
+			param.Add(new DataParameter("@DescrizionePunteggioRischio", DataType.String, resultAnagrafica.DescrizionePunteggioRischio));
 			param.Add(new DataParameter("@SeveritaRischio", DataType.Double, resultAnagrafica.SeveritaRischio));
-			param.Add(new DataParameter("@IndirizzoAzienda", DataType.Text, resultAnagrafica.IndirizzoAzienda));
-			param.Add(new DataParameter("@NomeAzienda", DataType.Text, resultAnagrafica.NomeAzienda));
-			param.Add(new DataParameter("@StatoAzienda", DataType.Text, resultAnagrafica.StatoAzienda));
-			param.Add(new DataParameter("@EmailPec", DataType.Text, resultAnagrafica.EmailPec));
+			param.Add(new DataParameter("@IndirizzoAzienda", DataType.String, resultAnagrafica.IndirizzoAzienda));
+			param.Add(new DataParameter("@NomeAzienda", DataType.String, resultAnagrafica.NomeAzienda));
+			param.Add(new DataParameter("@StatoAzienda", DataType.String, resultAnagrafica.StatoAzienda));
+			param.Add(new DataParameter("@EmailPec", DataType.String, resultAnagrafica.EmailPec));
 			param.Add(new DataParameter("@FidoCommerciale", DataType.Decimal, resultAnagrafica.FidoCommerciale));
 			param.Add(new DataParameter("@DataInizioSP", DataType.Date, resultAnagrafica.DataInizioSP));
-			param.Add(new DataParameter("@DenominazioneSP", DataType.Text, resultAnagrafica.DenominazioneSP));
+			param.Add(new DataParameter("@DenominazioneSP", DataType.String, resultAnagrafica.DenominazioneSP));
 			return param;
 		}
 

@@ -126,7 +126,7 @@ namespace Pellarex.Anagrafiche {
                 // query parameter; i is always an integer from 1 to NumeroVarianti.
                 sb.Append($"ON AV.CodCategoriaVariante{i} = T.CodCategoriaVariante ");
                 sb.Append("WHERE AV.CodArt = @CodArt");
-                dataDB.ExecuteRead(dt, sb.ToString(), new DataParameter("@CodArt", DataType.Char, (string)pkValue));
+                dataDB.ExecuteRead(dt, sb.ToString(), new DataParameter("@CodArt", DataType.String, (string)pkValue));
                 if (dt.Rows.Count > 0) Entity.CategorieVarianti.Add(new RigaVarianti(dt.Rows[0].GetField<string>("CodCategoriaVariante"), dt.Rows[0].GetField<string>("Descrizione")));
             }
 
@@ -141,7 +141,7 @@ namespace Pellarex.Anagrafiche {
                 sb.Append("INNER JOIN MAGVariantiTeste T ");
                 sb.Append("ON AO.CodOpzione" + i.ToString() + " = T.CodCategoriaVariante ");
                 sb.Append("WHERE AO.CodArt = @CodArt");
-                dataDB.ExecuteRead(dt, sb.ToString(), new DataParameter("@CodArt", DataType.Char, (string)pkValue));
+                dataDB.ExecuteRead(dt, sb.ToString(), new DataParameter("@CodArt", DataType.String, (string)pkValue));
                 if (dt.Rows.Count > 0) Entity.OpzioniConfigurazione.Add(new RigaVarianti(dt.Rows[0].GetField<string>("CodCategoriaVariante"), dt.Rows[0].GetField<string>("Descrizione"), dt.Rows[0].GetField<bool>("Obbligatoria")));
             }
 
@@ -159,7 +159,7 @@ namespace Pellarex.Anagrafiche {
                 sb.Append("AND ISNULL(ADV.CodArt, '') <> '' ");
 
                 DataTable dt = new DataTable();
-                dataDB.ExecuteRead(dt, sb.ToString(), new DataParameter("@CodArtBaseVariante", DataType.Char, (string)pkValue));
+                dataDB.ExecuteRead(dt, sb.ToString(), new DataParameter("@CodArtBaseVariante", DataType.String, (string)pkValue));
                 // The flag is only ever set to true here.
                 if (dt.Rows.Count == 1) Entity.FigliBaseVariantePresenti = true;
             }
@@ -271,7 +271,7 @@ namespace Pellarex.Anagrafiche {
                 sb.Append("WHERE DT.CodDistinta = @Articolo AND DT.IdRevisione = @IdRevisione ");
                 parameters.Add(new DataParameter("IdRevisione", DataType.Int, idRevisione));
             }
-            parameters.Add(new DataParameter("Articolo", DataType.Char, articolo));
+            parameters.Add(new DataParameter("Articolo", DataType.String, articolo));
 
             DataTable dataTable = new DataTable();
             dataDB.ExecuteRead(dataTable, sb.ToString(), parameters);
@@ -327,7 +327,7 @@ namespace Pellarex.Anagrafiche {
             base.Update(db);
 
             switch (Entity.EntityState) {
-                case CardEntityState.Inserted:
+                case CardEntityState.Added:
                     // UpdateVarianti and UpdateOpzioni only insert. They rely on the article's
                     // existing MAGArticoliVarianti and MAGArticoliOpzioni rows having been removed
                     // by DeletePreviousData, which does so for every state other than Deleted.
@@ -337,7 +337,7 @@ namespace Pellarex.Anagrafiche {
                     // existing ones.
                     InserisciSituazioneInizialeDepositi(db);
                     break;
-                case CardEntityState.Updated:
+                case CardEntityState.Modified:
                     UpdateVarianti(db);
                     UpdateOpzioni(db);
 
@@ -354,7 +354,7 @@ namespace Pellarex.Anagrafiche {
                                        WHERE Codart = @CodArt AND
                                              (IdLotto <> 0 OR IdMatricola <> 0 OR IdVariante1 <> 0 OR IdVariante2 <> 0 OR 
                                               IdVariante3 <> 0 OR IdVariante4 <> 0 OR IdVariante5 <> 0)";
-                            db.ExecuteCommand(sql, new DataParameter("@CodArt", DataType.Char, Entity.Articolo));
+                            db.ExecuteCommand(sql, new DataParameter("@CodArt", DataType.String, Entity.Articolo));
                         }
                     }
                     break;
@@ -380,7 +380,7 @@ namespace Pellarex.Anagrafiche {
             Esercizio esercizio = AlbeTorCommon.GetEsercizio(AlbeTor);
 
             parameters.Add(new DataParameter("CodEsercizio", DataType.Int, esercizio.CodiceEsercizio));
-            parameters.Add(new DataParameter("CodArt", DataType.Char, Entity.Articolo));
+            parameters.Add(new DataParameter("CodArt", DataType.String, Entity.Articolo));
 
             // One zero-quantity row per warehouse in MAGDepositi for the current exercise; with no
             // warehouses nothing is inserted. Both inserts select from MAGDepositi, so header and
@@ -441,8 +441,8 @@ namespace Pellarex.Anagrafiche {
             Esercizio esercizio = AlbeTorCommon.GetEsercizio(AlbeTor);
 
             parameters.Add(new DataParameter("CodEsercizio", DataType.Int, esercizio.CodiceEsercizio));
-            parameters.Add(new DataParameter("CodArt", DataType.Char, Entity.Articolo));
-            parameters.Add(new DataParameter("UltimaModifica", DataType.DateTime, Entity.UltimaModifica));
+            parameters.Add(new DataParameter("CodArt", DataType.String, Entity.Articolo));
+            parameters.Add(new DataParameter("UltimaModifica", DataType.Date, Entity.UltimaModifica));
 
             string sql = "";
 
@@ -493,7 +493,7 @@ namespace Pellarex.Anagrafiche {
                 string val = "VALUES (@CodArt, ";
                 string sql;
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("CodArt", DataType.Char, Entity.Articolo));
+                parameters.Add(new DataParameter("CodArt", DataType.String, Entity.Articolo));
                 
                 foreach (var current in Entity.CategorieVarianti) {
                     int numCategorieVarianti = Entity.CategorieVarianti.Count();
@@ -507,11 +507,11 @@ namespace Pellarex.Anagrafiche {
                         query += "CodCategoriaVariante" + index.ToString() + ") ";
                         val += "@CodCategoriaVariante" + index.ToString() + ")";
                         // A null category code is saved as an empty string.
-                        parameters.Add(new DataParameter("CodCategoriaVariante" + index.ToString(), DataType.Char, current.CodiceCategoria ?? string.Empty));
+                        parameters.Add(new DataParameter("CodCategoriaVariante" + index.ToString(), DataType.String, current.CodiceCategoria ?? string.Empty));
                     } else if (index < 5) {
                         query += "CodCategoriaVariante" + index.ToString() + ",";
                         val += "@CodCategoriaVariante" + index.ToString() + " ,";
-                        parameters.Add(new DataParameter("CodCategoriaVariante" + index.ToString(), DataType.Char, current.CodiceCategoria ?? string.Empty));
+                        parameters.Add(new DataParameter("CodCategoriaVariante" + index.ToString(), DataType.String, current.CodiceCategoria ?? string.Empty));
                     }
 
                     index++;
@@ -534,7 +534,7 @@ namespace Pellarex.Anagrafiche {
                 string val = "VALUES (@CodArt, ";
                 string sql;
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("CodArt", DataType.Char, Entity.Articolo));
+                parameters.Add(new DataParameter("CodArt", DataType.String, Entity.Articolo));
                 foreach (var current in Entity.OpzioniConfigurazione) {
                     int numOpzioni = Entity.OpzioniConfigurazione.Count();
                     // Same scheme with up to 20 positions, each adding a code column and its
@@ -546,11 +546,11 @@ namespace Pellarex.Anagrafiche {
                         // The mandatory flag goes into the SQL text as the literal 1 or 0; only
                         // those two values can appear.
                         val += "@CodOpzione" + index.ToString() + ", " + (current.Obbligatoria ? "1" : "0") + ")";
-                        parameters.Add(new DataParameter("CodOpzione" + index.ToString(), DataType.Char, current.CodiceCategoria ?? string.Empty));
+                        parameters.Add(new DataParameter("CodOpzione" + index.ToString(), DataType.String, current.CodiceCategoria ?? string.Empty));
                     } else if (index < 20) {
                         query += "CodOpzione" + index.ToString() + ",Obbligatoria" + index.ToString() + ",";
                         val += "@CodOpzione" + index.ToString() + " ," + (current.Obbligatoria ? "1," : "0,");
-                        parameters.Add(new DataParameter("CodOpzione" + index.ToString(), DataType.Char, current.CodiceCategoria ?? string.Empty));
+                        parameters.Add(new DataParameter("CodOpzione" + index.ToString(), DataType.String, current.CodiceCategoria ?? string.Empty));
                     }
 
                     index++;
@@ -567,7 +567,7 @@ namespace Pellarex.Anagrafiche {
         protected override void CheckUpdate(MessageList messageList) {
             base.CheckUpdate(messageList);
 
-            if (Entity.EntityState == CardEntityState.Inserted) {
+            if (Entity.EntityState == CardEntityState.Added) {
                 ParametriAziendaMagazzino pam = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
                 // Only a new code is checked, and codes coming from article code generation are
                 // exempt; existing codes are not re-checked.
@@ -576,8 +576,8 @@ namespace Pellarex.Anagrafiche {
             }
 
             switch (Entity.EntityState) {
-                case CardEntityState.Inserted:
-                case CardEntityState.Updated:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
 
                     // Each of the four services is checked only when filled in. An error is raised
                     // only when the code resolves to a valid product or service that is not an
@@ -686,8 +686,8 @@ namespace Pellarex.Anagrafiche {
                             DataParameters pms = new DataParameters();
                             StringBuilder sb = new StringBuilder();
 
-                            pms.Add(new DataParameter("Articolo", DataType.Char, rigaBarCode.Articolo));
-                            pms.Add(new DataParameter("BarCode", DataType.Char, rigaBarCode.BarCode));
+                            pms.Add(new DataParameter("Articolo", DataType.String, rigaBarCode.Articolo));
+                            pms.Add(new DataParameter("BarCode", DataType.String, rigaBarCode.BarCode));
                             pms.Add(new DataParameter("TipoBarCode", DataType.Int, rigaBarCode.TipoBarCode));
                             sb.Clear();
                             sb.Append("SELECT CodArt, BarCodeType ");
@@ -766,8 +766,8 @@ namespace Pellarex.Anagrafiche {
                             DataParameters pms = new DataParameters();
                             StringBuilder sb = new StringBuilder();
 
-                            pms.Add(new DataParameter("Articolo", DataType.Char, rigaBarCodeVariante.Articolo));
-                            pms.Add(new DataParameter("BarCode", DataType.Char, rigaBarCodeVariante.BarCode));
+                            pms.Add(new DataParameter("Articolo", DataType.String, rigaBarCodeVariante.Articolo));
+                            pms.Add(new DataParameter("BarCode", DataType.String, rigaBarCodeVariante.BarCode));
                             // Every variant barcode is matched with the single type set on the
                             // entity, not with a per-row type.
                             pms.Add(new DataParameter("TipoBarCode", DataType.Int, Entity.TipoBarCodeVarianti));
@@ -830,7 +830,7 @@ namespace Pellarex.Anagrafiche {
             DataParameters parameters = new DataParameters();
             StringBuilder sql = new StringBuilder();
 
-            parameters.Add(new DataParameter("@CodMateriale", DataType.Char, Entity.MaterialeConai));
+            parameters.Add(new DataParameter("@CodMateriale", DataType.String, Entity.MaterialeConai));
             parameters.Add(new DataParameter("@IDTipologiaConai", DataType.Int, Entity.TipologiaConai));
             sql.Append("SELECT IDTipologiaConai ");
             sql.Append("FROM MAGTipologieCONAI ");
@@ -852,7 +852,7 @@ namespace Pellarex.Anagrafiche {
             DataParameters parameters = new DataParameters();
             StringBuilder sql = new StringBuilder();
 
-            parameters.Add(new DataParameter("@CodMateriale", DataType.Char, Entity.MaterialeConai));
+            parameters.Add(new DataParameter("@CodMateriale", DataType.String, Entity.MaterialeConai));
             sql.Append("SELECT CodMateriale, Obsoleto ");
             sql.Append("FROM MAGContributiCONAI ");
             sql.Append("WHERE CodMateriale = @CodMateriale");
@@ -877,7 +877,7 @@ namespace Pellarex.Anagrafiche {
                     // Builds the IN list with one parameter per category, "@Categoria1,
                     // @Categoria2, @Categoria3" for three categories.
                     cat += "@Categoria" + index.ToString();
-                    parameters.Add(new DataParameter("Categoria" + index.ToString(), DataType.Char, current.CodiceCategoria ?? string.Empty));
+                    parameters.Add(new DataParameter("Categoria" + index.ToString(), DataType.String, current.CodiceCategoria ?? string.Empty));
                     index++;
                 }
                 DataDB dataDB = DataDBFactory.DBCreate();
@@ -902,7 +902,7 @@ namespace Pellarex.Anagrafiche {
 
             //Cancella eventuali inserimenti della situazione iniziale
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("Articolo", DataType.Char, primaryKeyValue));
+            parameters.Add(new DataParameter("Articolo", DataType.String, primaryKeyValue));
 
             // Deleting the article removes its opening stock rows in every exercise, since no
             // exercise filter is applied. Otherwise the variant and option rows are removed so
@@ -944,7 +944,7 @@ namespace Pellarex.Anagrafiche {
             int n = 0;
             DataDB dataDB = DataDBFactory.DBCreate();
             DataParameters pms = new DataParameters();
-            pms.Add(new DataParameter("Prodotto", DataType.Char, Entity.Articolo));
+            pms.Add(new DataParameter("Prodotto", DataType.String, Entity.Articolo));
             string sql = "SELECT COUNT(CodArt) FROM MAGQtaDepositiIniz WHERE Codart = @Prodotto";
             n += dataDB.ExecuteScalar<int>(sql, pms);
             sql = "SELECT COUNT(CodArt) FROM MAGQtaDepositiInizDettagli WHERE Codart = @Prodotto";
@@ -967,7 +967,7 @@ namespace Pellarex.Anagrafiche {
             if (!readFromEntity) {
                 // The default inventory unit is applied only to a new card whose inventory unit is
                 // blank, and not when reading from an entity.
-                if (Entity.EntityState == CardEntityState.Inserted && string.IsNullOrWhiteSpace(Entity.UnitaMisuraInventario)) {
+                if (Entity.EntityState == CardEntityState.Added && string.IsNullOrWhiteSpace(Entity.UnitaMisuraInventario)) {
 
                     Entity.UnitaMisuraInventario = paMag.UnitaMisuraDefault;
                 }
@@ -995,7 +995,7 @@ namespace Pellarex.Anagrafiche {
 
         private DataTable GetCategorieVarianti() {
             DataDB dataDB = DataDBFactory.DBCreate();
-            DataParameter parameter = new DataParameter("Articolo", DataType.Char, Entity.Articolo);
+            DataParameter parameter = new DataParameter("Articolo", DataType.String, Entity.Articolo);
             DataTable dataTable = new DataTable();
             string sql = "SELECT * FROM MAGArticoliVarianti WHERE CodArt = @Articolo";
             dataDB.ExecuteRead(dataTable, sql, parameter);
@@ -1056,7 +1056,7 @@ namespace Pellarex.Anagrafiche {
 
             foreach (var opzione in Entity.OpzioniConfigurazione) {
                 DataTable dataTable = new DataTable();
-                parameters.Add(new DataParameter("Opzione", DataType.Char, opzione.CodiceCategoria));
+                parameters.Add(new DataParameter("Opzione", DataType.String, opzione.CodiceCategoria));
                 string sql = "SELECT * FROM MAGVariantiRighe WHERE CodCategoriaVariante = @Opzione AND OpzioneBase = 1";
                 dataDB.ExecuteRead(dataTable, sql, parameters);
                 if (dataTable.Rows.Count == 0) {

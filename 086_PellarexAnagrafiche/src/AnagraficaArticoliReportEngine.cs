@@ -24,7 +24,7 @@ namespace Pellarex.Anagrafiche
 													EntityHelper.GetStringLenFromAttribute(Entity, nameof(AnagraficaArticoliReportEntity.ArticoloDa)), false, "MAGAnagraficaArticoli", "CodArt");
 			if (codArtSelection.Count > 0)
 			{
-				pars.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.NString, Operator.In, codArtSelection));
+				pars.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.String, Operator.In, codArtSelection));
 			}
 
 			return pars;
@@ -56,7 +56,7 @@ namespace Pellarex.Anagrafiche
 			// PesoDecimali passes the company warehouse weight precision to the report as the
 			// number of decimals for weights.
 			ParametriAziendaMagazzino pmag = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
-			parameters.Add(new DataParameter("PesoDecimali", DataType.Int32, pmag.PrecisionePeso));
+			parameters.Add(new DataParameter("PesoDecimali", DataType.Int, pmag.PrecisionePeso));
 			return parameters;
 		}
 

@@ -51,7 +51,7 @@ namespace Pellarex.Anagrafiche {
 
 			// Only on modification, the new description and ViewName are copied to every row with
 			// this category, through the same db as the base update.
-			if(Entity.EntityState == CardEntityState.EntityModified) {
+			if(Entity.EntityState == CardEntityState.Modified) {
 
 				var sql = @"UPDATE MAGFamigliaAttributiRighe
                            SET Descrizione = @Descrizione,

@@ -65,7 +65,7 @@ namespace Pellarex.Anagrafiche {
 
 		protected override void CheckUpdate(MessageList messageList) {
 			base.CheckUpdate(messageList);
-			if(Entity.EntityState == CardEntityState.EntityAdded || Entity.EntityState == CardEntityState.EntityModified) {
+			if(Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) {
 
 				var layer = CreateDataLayer<AnagraficheDataLayer>("AnagraficheDataLayer");
 
@@ -92,7 +92,7 @@ namespace Pellarex.Anagrafiche {
 				}
 
 				if(Entity.NazioneEDI.TipoNazione == Pellarex.Enum.TipoNazione.NazioneItalia && !UtilityGestionale.IsCodiceFiscaleOk(Entity.CodiceFiscale))
-					messageList.Add(new MessageItem("Codice Fiscale non corretto", -1, "CodiceFiscale", Entity.ControlloCodiceFiscaleBloccante ? MessageType.Alert : MessageType.Error));
+					messageList.Add(new MessageItem("Codice Fiscale non corretto", -1, "CodiceFiscale", Entity.ControlloCodiceFiscaleBloccante ? MessageType.Warning : MessageType.Error));
 
 				var nomeAnagCF = layer.EsisteAnagraficaCaricatore("CodiceFiscale", Entity.IdAnagrafica, Entity.CodiceFiscale);
 				if(!String.IsNullOrWhiteSpace(nomeAnagCF))
@@ -103,7 +103,7 @@ namespace Pellarex.Anagrafiche {
 		protected override void Update(DataDB db) {
 			// The number is taken again from the save's own db, so a new record gets the value
 			// current at save time, not the one shown when the card opened.
-			if(Entity.EntityState == CardEntityState.EntityAdded && !Entity.IdAnagraficaManuale) {
+			if(Entity.EntityState == CardEntityState.Added && !Entity.IdAnagraficaManuale) {
 				Entity.IdAnagrafica = ProssimoIdAnagrafica(db);
 			}
 
@@ -153,7 +153,7 @@ namespace Pellarex.Anagrafiche {
 		protected void AnagraficaMovimentata() {
 			// New records are never checked for use in transactions, so Movimentata keeps its
 			// current value.
-			if(Entity.EntityState != CardEntityState.EntityAdded) {
+			if(Entity.EntityState != CardEntityState.Added) {
 
 				var layer = CreateDataLayer<AnagraficheDataLayer>("AnagraficheDataLayer");
 				MessageList mList = new MessageList();

@@ -283,7 +283,7 @@ namespace Pellarex.Anagrafiche
 		protected override void CheckUpdateSpecializzata(MessageList messageList)
 		{
 			base.CheckUpdateSpecializzata(messageList);
-			if (Entity.EntityState == CardEntityState.Inserted || Entity.EntityState == CardEntityState.Updated)
+			if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 			{
 				// A VAT number is expected unless the customer is a final consumer.
 				if (Entity.PartitaIva.IsNullOrWhiteSpace() && Entity.AltriDati.ConsumatoreFinale == false)
@@ -425,7 +425,7 @@ namespace Pellarex.Anagrafiche
 			var paramVendite = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
 			Entity.Impostazioni.SetImpostazioni(Entity, paramVendite);
 			// A new card has no credit limit yet, so the lookup is skipped.
-			if (Entity.EntityState != CardEntityState.Inserted)
+			if (Entity.EntityState != CardEntityState.Added)
 			{
 				Entity.AltriDati.FidoGestito = AlbeTorFido.GetFido(AlbeTor, Entity.IdAnagrafica).IsValid;
 			}
@@ -442,7 +442,7 @@ namespace Pellarex.Anagrafiche
 		/// </summary>
 		private void AssociaFidoCliente(DataDB db)
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneFidoClienti) && AlbeTorCommon.GetParametriAziendaFido(AlbeTor).AssociaFidoCliente && !AlbeTorFido.GetFido(AlbeTor, Entity.IdAnagrafica).IsValid && Entity.EntityState == CardEntityState.Inserted)
+			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneFidoClienti) && AlbeTorCommon.GetParametriAziendaFido(AlbeTor).AssociaFidoCliente && !AlbeTorFido.GetFido(AlbeTor, Entity.IdAnagrafica).IsValid && Entity.EntityState == CardEntityState.Added)
 			{
 				var parametersFido = new DataParameters();
 				parametersFido.Add(new DataParameter("Utente", DataType.String, UserContext.Current.User));

@@ -246,7 +246,7 @@ namespace Pellarex.Anagrafiche
             // Only a new, non-inherited record without a manual id takes its number from the
             // counter. Manual ids, inherited records and edits instead move the counter to the
             // current id.
-            if (Entity.EntityState == CardEntityState.New && Entity.Impostazioni.IdAnagraficaManuale == false && !Entity.AnagraficaEreditata)
+            if (Entity.EntityState == CardEntityState.Added && Entity.Impostazioni.IdAnagraficaManuale == false && !Entity.AnagraficaEreditata)
             {
                 // se è un nuovo inserimento e non è un'anagrafica ereditata recupero il nuovo id anagrafica
                 Entity.IdAnagrafica = ProssimoIdAnagrafica(db);
@@ -266,7 +266,7 @@ namespace Pellarex.Anagrafiche
         {
             // The email rows are written only for new or modified records, and only when the list
             // exists.
-            if ((Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.New) && Entity.RigheInvioMail != null)
+            if ((Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added) && Entity.RigheInvioMail != null)
                 db.ExecuteUpdate(Entity.RigheInvioMail, "select * from STDAnagraficheMailTemplateRighe");
         }
 
@@ -301,7 +301,7 @@ namespace Pellarex.Anagrafiche
                 // New rows are numbered after the highest IdRiga still in the list, including rows
                 // just marked Deleted, so a number is never reused. For example, rows 1, 2 and 5
                 // plus two new rows give the new rows 6 and 7.
-                Entity.RigheInvioMail.Where(a => a.IdRiga == 0).ToList().ForEach(a => { a.IdRiga = ++maxIdRiga; a.State = EntityState.New; });
+                Entity.RigheInvioMail.Where(a => a.IdRiga == 0).ToList().ForEach(a => { a.IdRiga = ++maxIdRiga; a.State = EntityState.Added; });
             }
         }
 
@@ -329,7 +329,7 @@ namespace Pellarex.Anagrafiche
         protected virtual void CheckUpdateSpecializzata(MessageList messageList)
         {
             // Verifica id anagrafica in caso di anagrafica manuale
-            if (Entity.Impostazioni.IdAnagraficaManuale & Entity.EntityState == CardEntityState.New)
+            if (Entity.Impostazioni.IdAnagraficaManuale & Entity.EntityState == CardEntityState.Added)
             {
                 DataDB db = DataDBFactory.DBCreate();
                 DataTable dt = new DataTable();
@@ -357,7 +357,7 @@ namespace Pellarex.Anagrafiche
 
             }
 
-            if (Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Modified)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
             {
                 AnagraficheDataLayer dl = CreateDataLayer<AnagraficheDataLayer>("AnagraficheDataLayer");
 

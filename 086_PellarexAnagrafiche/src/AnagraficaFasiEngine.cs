@@ -103,8 +103,8 @@ namespace Pellarex.Anagrafiche
                         WHERE CodFase = @CodFase";
 
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@CodFase", DataType.Char, Entity.Fase));
-                parameters.Add(new DataParameter("@Descrizione", DataType.Char, Entity.Descrizione));
+                parameters.Add(new DataParameter("@CodFase", DataType.String, Entity.Fase));
+                parameters.Add(new DataParameter("@Descrizione", DataType.String, Entity.Descrizione));
 
                 db.ExecuteCommand(sql, parameters);
             }
@@ -132,7 +132,7 @@ namespace Pellarex.Anagrafiche
             DataDB db = DataDBFactory.DBCreate();
             DataTable datatable = new DataTable();
 
-            DataParameter param = new DataParameter("@codArt", DataType.Char, codArt);
+            DataParameter param = new DataParameter("@codArt", DataType.String, codArt);
             db.ExecuteRead(datatable, "SELECT CodArt, TipoArticolo FROM MAGAnagraficaArticoli WHERE CodArt = @codArt", param);
 
             MessageItem mess = null;
@@ -216,8 +216,8 @@ namespace Pellarex.Anagrafiche
             DataDB db = DataDBFactory.DBCreate();
             DataTable datatable = new DataTable();
 
-            DataParameter codUnMisBaseParam = new DataParameter("@CodUnMisBase", DataType.Char, Entity.UnitaMisuraBase);
-            DataParameter codUnMisSecParam = new DataParameter("@CodUnMisSec", DataType.Char, codUnMisDerivata);
+            DataParameter codUnMisBaseParam = new DataParameter("@CodUnMisBase", DataType.String, Entity.UnitaMisuraBase);
+            DataParameter codUnMisSecParam = new DataParameter("@CodUnMisSec", DataType.String, codUnMisDerivata);
             DataParameters parameters = new DataParameters();
             parameters.Add(codUnMisBaseParam);
             parameters.Add(codUnMisSecParam);
@@ -234,15 +234,15 @@ namespace Pellarex.Anagrafiche
             DataDB db = DataDBFactory.DBCreate();
             string Sql = "SELECT COUNT(CodArt) FROM STDListinoRighe WHERE CodArt = @Prodotto";
             DataParameters dataParameter = new DataParameters();
-            dataParameter.Add(new DataParameter("Prodotto", DataType.Char, Entity.Fase));
+            dataParameter.Add(new DataParameter("Prodotto", DataType.String, Entity.Fase));
             int nrListini = db.ExecuteScalar<int>(Sql, dataParameter);
             Entity.ListiniPresenti = (nrListini > 0);
         }
         private void DuplicaListini(DataDB db)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("Prodotto", DataType.Char, Entity.Fase));            
-            parameters.Add(new DataParameter("ProdottoDuplicato", DataType.Char, Entity.ProdottoDuplicato));
+            parameters.Add(new DataParameter("Prodotto", DataType.String, Entity.Fase));            
+            parameters.Add(new DataParameter("ProdottoDuplicato", DataType.String, Entity.ProdottoDuplicato));
             // Copies every price-list row of ProdottoDuplicato to this phase code. The CTE takes
             // the highest IdRiga and NrRiga per price list and validity before the insert runs, so
             // each copied row gets max + 1 in its own list. For example, a list whose last row is
@@ -357,8 +357,8 @@ namespace Pellarex.Anagrafiche
                     Sel = 3;
                 }
 
-                parameters.Add(new DataParameter("@CodFase", DataType.Char, Entity.Fase));
-                parameters.Add(new DataParameter("@TipoFase", DataType.Short, (short)tipoFase));
+                parameters.Add(new DataParameter("@CodFase", DataType.String, Entity.Fase));
+                parameters.Add(new DataParameter("@TipoFase", DataType.Int, (short)tipoFase));
 
                 switch (Sel)
                 {
@@ -458,13 +458,13 @@ namespace Pellarex.Anagrafiche
         {
             switch (Entity.EntityState)
             {
-                case CardEntityState.Adding:
+                case CardEntityState.Added:
                     MessageItem messageAnagrafica = CheckAnagraficaInserita(Entity.Fase);
                     if (messageAnagrafica != null)
                         messageList.Add(messageAnagrafica);
                     CheckFattoreConversione(messageList);
                     break;
-                case CardEntityState.Modifing:
+                case CardEntityState.Modified:
                     CheckFattoreConversione(messageList);
                     break;
             }

@@ -113,7 +113,7 @@ namespace Pellarex.Anagrafiche
             // adds, they produce warnings only, so they never block the save by themselves.
             switch (Entity.EntityState)
             {
-                case CardEntityState.Insert:
+                case CardEntityState.Added:
                 case CardEntityState.Modified:
                     dal = CreateDataLayer<AnagraficheDataLayer>("AnagraficheDataLayer");
 
@@ -228,12 +228,12 @@ namespace Pellarex.Anagrafiche
 
             // The declaration state is saved after the base update, using the data layer set up in
             // InitQualitaDAL.
-            if (Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Modified)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
             {
                 mQualitaDAL.SalvaStatoDichiarazione(db);
             }
 
-            if(Entity.EntityState == CardEntityState.Delete)
+            if(Entity.EntityState == CardEntityState.Deleted)
             {
                 // On delete, the supplier's nature rows are removed together with the card.
                 Update_DeleteNatureFornitore(db);
@@ -259,12 +259,12 @@ namespace Pellarex.Anagrafiche
 
             // For a delete the quality data layer is created here. For a modify, the instance from
             // PrepareUpdate must already exist, or the next call fails on a null field.
-            if (Entity.EntityState == CardEntityState.Delete)
+            if (Entity.EntityState == CardEntityState.Deleted)
             {
                 InitQualitaDAL();
             }
 
-            if (Entity.EntityState == CardEntityState.Delete || Entity.EntityState == CardEntityState.Modified)
+            if (Entity.EntityState == CardEntityState.Deleted || Entity.EntityState == CardEntityState.Modified)
             {
                 mQualitaDAL.CancellaStatoDichiarazione(db, Entity.EntityState);
             }

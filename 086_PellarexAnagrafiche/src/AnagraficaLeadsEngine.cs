@@ -33,7 +33,7 @@ namespace Pellarex.Anagrafiche
         {
             base.CheckUpdate(messageList);
             // Only new cards are checked. Editing an existing lead does not re-check its old code.
-            if (Entity.EntityState == CardEntityState.New)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 // se l'anagrafica e' nuova verifichiamo che anche il vecchio codice sia unico
                 AnagraficheDataLayer dataLayer = CreateDataLayer<AnagraficheDataLayer>("AnagraficheDataLayer");
@@ -43,7 +43,7 @@ namespace Pellarex.Anagrafiche
                 {
                     if (dataLayer.TrovaVecchioCodice(TipoAnagrafica.Leads, Entity.IdAnagrafica, Entity.AltriDati.VecchioCodice))
                     {
-                        messageList.Add(new MessageItem("Il Vecchio Codice indicato è già presente in anagrafica", -1, "Dati.VecchioCodice", MessageType.Generic));                        
+                        messageList.Add(new MessageItem("Il Vecchio Codice indicato è già presente in anagrafica", -1, "Dati.VecchioCodice", MessageType.Info));                        
                             
                     }                        
                 }                
@@ -113,7 +113,7 @@ namespace Pellarex.Anagrafiche
                 {
                     // Mail rows tied to a deleted or changed reference are dropped. They are
                     // matched on both IdAnagrafica and IdRiferimento.
-                    if (rigaRiferimento.State == EntityState.Deleted || rigaRiferimento.State == EntityState.Updated)
+                    if (rigaRiferimento.State == EntityState.Deleted || rigaRiferimento.State == EntityState.Modified)
                         Entity.RigheInvioMail.RemoveAll(rigaMail => rigaMail.IdAnagrafica == rigaRiferimento.IdAnagrafica && rigaMail.IdRiferimento == rigaRiferimento.IdRiferimento);                    
                 }
             }
@@ -129,8 +129,8 @@ namespace Pellarex.Anagrafiche
             foreach (RigaRiferimenti rigaRiferimento in Entity.RigheRiferimenti.GetDeleted<RigaRiferimenti>())
             {
                 pars = new DataParameters();
-                pars.Add(new DataParameter("@IdAnagrafica", DataType.Char, rigaRiferimento.IdAnagrafica));
-                pars.Add(new DataParameter("@IdRiferimento", DataType.Char, rigaRiferimento.IdRiferimento));
+                pars.Add(new DataParameter("@IdAnagrafica", DataType.String, rigaRiferimento.IdAnagrafica));
+                pars.Add(new DataParameter("@IdRiferimento", DataType.String, rigaRiferimento.IdRiferimento));
                 sql.Clear();
                 sql.Append("DELETE STDAnagraficheMailTemplateRighe WHERE IdAnagrafica = @IdAnagrafica AND IdRiferimento = @IdRiferimento ");
                 db.ExecuteCommand(sql.ToString(), pars);
@@ -141,7 +141,7 @@ namespace Pellarex.Anagrafiche
         {
             // Mail rows are written only for new or changed cards, and only when the list is not
             // null.
-            if ((Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Updated) && (Entity.RigheInvioMail != null))
+            if ((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && (Entity.RigheInvioMail != null))
             {
                 db.ExecuteUpdate(Entity.RigheInvioMail, "select * from CRMAnagraficheMailTemplateRighe");
             }

@@ -92,7 +92,7 @@ namespace Pellarex.Anagrafiche
         {
             // The placeholder is replaced with a generated code before base.Update, so the
             // inserted row carries the real code. The description mirrors it.
-            if (Entity.EntityState == CardEntityState.Insert && Entity.Lotto == "<Da Assegnare>")
+            if (Entity.EntityState == CardEntityState.Added && Entity.Lotto == "<Da Assegnare>")
             {
                 NumerazioneLottiMatricoleDataLayer numLotMatDAL =
                                     CreateDataLayer<NumerazioneLottiMatricoleDataLayer>("NumerazioneLottiMatricoleDataLayer");
@@ -115,7 +115,7 @@ namespace Pellarex.Anagrafiche
 
         private void ImpostaLottiAutomatici()
         {
-            if (Entity.EntityState == CardEntityState.Insert)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 // A copied batch code is cleared when the source card had automatic loading. The
                 // flag tested is the copied one, because it is recomputed only below.
@@ -149,15 +149,15 @@ namespace Pellarex.Anagrafiche
 
             DataParameters param = new DataParameters();
 
-            param.Add(new DataParameter("Articolo", DataType.Char, Entity.Articolo));
-            param.Add(new DataParameter("Lotto", DataType.Char, Entity.Lotto));
+            param.Add(new DataParameter("Articolo", DataType.String, Entity.Articolo));
+            param.Add(new DataParameter("Lotto", DataType.String, Entity.Lotto));
 
             sb.Append("SELECT * FROM MAGAnagraficaLotti WHERE CodArt = @Articolo AND CodLotto = @Lotto");
 
             DataDB db = DataDBFactory.DBCreate();
             db.ExecuteRead(dt, sb.ToString(), param);
 
-            if (Entity.EntityState == CardEntityState.Insert)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 lottoDuplicato = dt.Rows.Count > 0;
             }else if (Entity.EntityState == CardEntityState.Modified)

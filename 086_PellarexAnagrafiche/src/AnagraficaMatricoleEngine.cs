@@ -83,7 +83,7 @@ namespace Pellarex.Anagrafiche
 		{
 			// A pending code is replaced before base.Update, so the stored row and the data bag
 			// carry the generated serial. The description is set to the same value.
-			if(Entity.EntityState == CardEntityState.Inserting && Entity.Matricola == "<Da Assegnare>")
+			if(Entity.EntityState == CardEntityState.Added && Entity.Matricola == "<Da Assegnare>")
 			{
 				NumerazioneLottiMatricoleDataLayer dataLayer = CreateDataLayer<NumerazioneLottiMatricoleDataLayer>("NumerazioneLottiMatricoleDataLayer");
 				Entity.Matricola = dataLayer.GetCodice<ParametriMatricole>(true, Entity.Articolo, Entity.DataCarico);
@@ -106,15 +106,15 @@ namespace Pellarex.Anagrafiche
 			StringBuilder sqlCommand = new StringBuilder();
 			DataTable dataTable = new DataTable();
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("Articolo", DataType.Char, Entity.Articolo));
-			dataParameters.Add(new DataParameter("Matricola", DataType.Char, Entity.Matricola));
+			dataParameters.Add(new DataParameter("Articolo", DataType.String, Entity.Articolo));
+			dataParameters.Add(new DataParameter("Matricola", DataType.String, Entity.Matricola));
 			sqlCommand.Append(@"SELECT * FROM MAGAnagraficaMatricole WHERE CodArt = @Articolo AND CodMatricola = @Matricola");
 			DataDBFactory.DBCreate().ExecuteRead(dataTable, sqlCommand.ToString(), dataParameters);
-			if(Entity.EntityState == CardEntityState.Inserting)
+			if(Entity.EntityState == CardEntityState.Added)
 			{
 				matricolaDuplicata = dataTable.Rows.Count > 0;
 			}
-			else if(Entity.EntityState == CardEntityState.Updating)
+			else if(Entity.EntityState == CardEntityState.Modified)
 			{
 				if(dataTable.Rows.Count > 0)
 				{
@@ -140,16 +140,16 @@ namespace Pellarex.Anagrafiche
 			StringBuilder sqlCommand = new StringBuilder();
 			DataTable dataTable = new DataTable();
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("Articolo", DataType.Char, Entity.Articolo));
-			dataParameters.Add(new DataParameter("MatricolaEsterna", DataType.Char, Entity.MatricolaEsterna));
+			dataParameters.Add(new DataParameter("Articolo", DataType.String, Entity.Articolo));
+			dataParameters.Add(new DataParameter("MatricolaEsterna", DataType.String, Entity.MatricolaEsterna));
 			dataParameters.Add(new DataParameter("IdFornitore", DataType.Int, Entity.IdFornitore));
 			sqlCommand.Append(@"SELECT * FROM MAGAnagraficaMatricole WHERE CodArt = @Articolo AND CodMatricolaEsterna = @MatricolaEsterna AND IdAnagrafica = @IdFornitore");
 			DataDBFactory.DBCreate().ExecuteRead(dataTable, sqlCommand.ToString(), dataParameters);
-			if(Entity.EntityState == CardEntityState.Inserting)
+			if(Entity.EntityState == CardEntityState.Added)
 			{
 				matricolaDuplicata = dataTable.Rows.Count > 0;
 			}
-			else if(Entity.EntityState == CardEntityState.Updating)
+			else if(Entity.EntityState == CardEntityState.Modified)
 			{
 				if(dataTable.Rows.Count > 0)
 				{

@@ -50,7 +50,7 @@ namespace Pellarex.Anagrafiche
                     mPianoDeiContiEngine = CreateEngine<PianoDeiContiContabileEngine>("PianoDeiConti");
                     mPianoDeiContiEngine.LinkedEngineName = "Creazione automatica conto da Anagrafica";
 
-                    if (Entity.EntityState == CardEntityState.NEW)
+                    if (Entity.EntityState == CardEntityState.Added)
                     {
                         // Conto must contain a '.' here. The part before the last '.' is the
                         // parent account, whose hierarchy is copied into the new ledger account.
@@ -69,7 +69,7 @@ namespace Pellarex.Anagrafiche
 
                     // On delete the account entity is read but left unchanged. It is still added
                     // to the linked engines below.
-                    if (Entity.EntityState != CardEntityState.DELETED)
+                    if (Entity.EntityState != CardEntityState.Deleted)
                     {
                         mPianoDeiContiEntity.Conto = Entity.AltriDati.Conto;
                         mPianoDeiContiEntity.Descrizione = Entity.RagioneSociale;
@@ -266,7 +266,7 @@ namespace Pellarex.Anagrafiche
 
             // The account code is derived only when the record is first saved. On later edits
             // Conto keeps the value already stored.
-            if (Entity.Impostazioni.CreaContoAnagrafiche && Entity.EntityState == CardEntityState.NEW)
+            if (Entity.Impostazioni.CreaContoAnagrafiche && Entity.EntityState == CardEntityState.Added)
             {
                 FormaConto();
             }
@@ -331,7 +331,7 @@ namespace Pellarex.Anagrafiche
                 // accepted with any record currency.
                 if (!String.IsNullOrWhiteSpace(detailPianoDeiConti.CodDivisa) && detailPianoDeiConti.CodDivisa != Entity.Divisa)
                 {
-                    messageList.Add(new MessageItem("Il conto di contropartita ha una divisa differente da quella dell'anagrafica.", -1, MessageType.WARNING));
+                    messageList.Add(new MessageItem("Il conto di contropartita ha una divisa differente da quella dell'anagrafica.", -1, MessageType.Warning));
                 }
             }
         }
@@ -342,8 +342,8 @@ namespace Pellarex.Anagrafiche
 
             switch (Entity.EntityState)
             {
-                case CardEntityState.NEW:
-                case CardEntityState.MODIFIED:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     //Indirizzi
                     var rulesIndirizzi = new RowValidations()
                     {
@@ -351,7 +351,7 @@ namespace Pellarex.Anagrafiche
                         {
                             // Fires when any one of the three fields is blank.
                             Predicate = (a => string.IsNullOrWhiteSpace(a.RagioneSociale) || string.IsNullOrWhiteSpace(a.Indirizzo) || string.IsNullOrWhiteSpace(a.Citta)),
-                            Message = ((row, pos) => new MessageItem("Indirizzi Riga {0}: Mancano i dati essenziali per l'identificazione dell' indirizzo, controllare che siano valorizzati: Ragione Sociale, Indirizzo, Città", -1, MessageType.WARNING, pos))
+                            Message = ((row, pos) => new MessageItem("Indirizzi Riga {0}: Mancano i dati essenziali per l'identificazione dell' indirizzo, controllare che siano valorizzati: Ragione Sociale, Indirizzo, Città", -1, MessageType.Warning, pos))
                         }
                     };
                     Entity.RigheIndirizzi.CheckValidationRules(rulesIndirizzi, messageList);
@@ -364,7 +364,7 @@ namespace Pellarex.Anagrafiche
                             // Fires only when every listed field is empty. One filled field,
                             // including Mail or DataNascita, is enough to pass.
                             Predicate = (a => string.IsNullOrWhiteSpace(a.Cognome) && string.IsNullOrWhiteSpace(a.Nome) && string.IsNullOrWhiteSpace(a.Telefono1) && string.IsNullOrWhiteSpace(a.Telefono2) && string.IsNullOrWhiteSpace(a.Fax) && string.IsNullOrWhiteSpace(a.Cellulare) && a.DataNascita.IsNullDate() && string.IsNullOrWhiteSpace(a.Mail) ),
-                            Message = ((row, pos) => new MessageItem("Riferimenti Riga {0}: Mancano dati essenziali per l'identificazione del Riferimento, controllare che siano valorizzati: Cognome, Nome, Telefono 1", -1, MessageType.WARNING, pos))
+                            Message = ((row, pos) => new MessageItem("Riferimenti Riga {0}: Mancano dati essenziali per l'identificazione del Riferimento, controllare che siano valorizzati: Cognome, Nome, Telefono 1", -1, MessageType.Warning, pos))
                         }
                     };
                     Entity.RigheRiferimenti.CheckValidationRules(rulesRiferimenti, messageList);
@@ -376,7 +376,7 @@ namespace Pellarex.Anagrafiche
                         {
                             // Fires when either the description or the branch is blank.
                             Predicate = (a => string.IsNullOrWhiteSpace(a.Descrizione) || string.IsNullOrWhiteSpace(a.Agenzia)),
-                            Message = ((row, pos) => new MessageItem("Banche Riga {0}: Mancano i dati essenziali per l'identificazione della Banca, controllare che siano valorizzati: Descrizione, Agenzia", -1, MessageType.WARNING, pos))
+                            Message = ((row, pos) => new MessageItem("Banche Riga {0}: Mancano i dati essenziali per l'identificazione della Banca, controllare che siano valorizzati: Descrizione, Agenzia", -1, MessageType.Warning, pos))
                         }
                     };
                     Entity.RigheBanche.CheckValidationRules(rulesBanche, messageList);
@@ -390,16 +390,16 @@ namespace Pellarex.Anagrafiche
 
                     if (query.Count() > 0)
                     {
-                        messageList.Add(new MessageItem("Esistono delle righe di profilazioni duplicate.", -1, MessageType.ERROR));
+                        messageList.Add(new MessageItem("Esistono delle righe di profilazioni duplicate.", -1, MessageType.Error));
                     }
 
                     //Controlli Anagrafica
-                    if (Entity.EntityState != CardEntityState.UNCHANGED && !String.IsNullOrWhiteSpace(Entity.AltriDati.VecchioCodice))
+                    if (Entity.EntityState != CardEntityState.None && !String.IsNullOrWhiteSpace(Entity.AltriDati.VecchioCodice))
                     {
                         CreateDataLayer<AnagraficheDataLayer>("AnagraficheDataLayer");
                         if (CreateDataLayer<AnagraficheDataLayer>("AnagraficheDataLayer").TrovaVecchioCodice(Entity.TipoAnagrafica, Entity.IdAnagrafica, Entity.AltriDati.VecchioCodice))
                         {
-                            messageList.Add(new MessageItem("Il Vecchio Codice indicato è già presente in anagrafica", -1,"Anagrafica.VecchioCodice", MessageType.WARNING));
+                            messageList.Add(new MessageItem("Il Vecchio Codice indicato è già presente in anagrafica", -1,"Anagrafica.VecchioCodice", MessageType.Warning));
                         }
                     }
 
@@ -430,7 +430,7 @@ namespace Pellarex.Anagrafiche
                             condizionePagamento = AlbeTorCommon.GetCondizionePagamento(this.AlbeTor, Entity.AltriDati.CondizionePagamento);
                             if (condizionePagamento.IsValid && condizionePagamento.ChiusuraAutomaticaScadenze)
                             {
-                                messageList.Add(new MessageItem("Non è possibile inserire una condizione di pagamento con chiusura automatica su una controparte soggetta a I.V.A. Differita", -1, "AltriDati.CondizionePagamento", MessageType.ERROR));
+                                messageList.Add(new MessageItem("Non è possibile inserire una condizione di pagamento con chiusura automatica su una controparte soggetta a I.V.A. Differita", -1, "AltriDati.CondizionePagamento", MessageType.Error));
                             }
                         }
 
@@ -440,7 +440,7 @@ namespace Pellarex.Anagrafiche
                             condizionePagamento = AlbeTorCommon.GetCondizionePagamento(this.AlbeTor, Entity.AltriDati.CondizionePagamentoNoteCredito);
                             if (condizionePagamento.IsValid && condizionePagamento.ChiusuraAutomaticaScadenze)
                             {
-                                messageList.Add(new MessageItem("Non è possibile inserire una condizione di pagamento per note di credito con chiusura automatica su una controparte soggetta a I.V.A. Differita", -1, "AltriDati.CondizionePagamentoNoteCredito", MessageType.ERROR));
+                                messageList.Add(new MessageItem("Non è possibile inserire una condizione di pagamento per note di credito con chiusura automatica su una controparte soggetta a I.V.A. Differita", -1, "AltriDati.CondizionePagamentoNoteCredito", MessageType.Error));
                             }
                         }
                     }
@@ -448,7 +448,7 @@ namespace Pellarex.Anagrafiche
                     //Controllo sul Conto Piano dei conti
                     if (Entity.Impostazioni.CreaContoAnagrafiche)
                     {
-                        messageList.Add(new MessageItem("Verrà generato il Conto {0}", -1, MessageType.WARNING, Entity.AltriDati.Conto));
+                        messageList.Add(new MessageItem("Verrà generato il Conto {0}", -1, MessageType.Warning, Entity.AltriDati.Conto));
                     }
                     else
                     {
@@ -460,20 +460,20 @@ namespace Pellarex.Anagrafiche
                         {
                             if (pianoDeiConti.TipoContoContabile == TipoConto.MASTRO)
                             {
-                                messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica un conto che sia di tipo Mastro.", -1, MessageType.ERROR));
+                                messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica un conto che sia di tipo Mastro.", -1, MessageType.Error));
                             }
                             if (Entity.TipoAnagrafica == TipoAnagrafica.CLIENTE && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.CLIENTE)
                             {
-                                messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica di tipo Cliente un conto che non sia dello stesso tipo.", -1, MessageType.ERROR));
+                                messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica di tipo Cliente un conto che non sia dello stesso tipo.", -1, MessageType.Error));
                             }
                             if (Entity.TipoAnagrafica == TipoAnagrafica.FORNITORE && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.FORNITORE)
                             {
-                                messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica di tipo Fornitore un conto che non sia dello stesso tipo.", -1, MessageType.ERROR));
+                                messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica di tipo Fornitore un conto che non sia dello stesso tipo.", -1, MessageType.Error));
                             }
                         }
                         else
                         {
-                            messageList.Add(new MessageItem("Selezionare un Codice Conto.", -1, MessageType.ERROR));
+                            messageList.Add(new MessageItem("Selezionare un Codice Conto.", -1, MessageType.Error));
                         }
                     }
 
@@ -481,13 +481,13 @@ namespace Pellarex.Anagrafiche
                     var detailPianoDeiContiContropartita = Common.AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, Entity.AltriDati.Contropartita);
                     if (detailPianoDeiContiContropartita.IsValid && detailPianoDeiContiContropartita.TipoAnagrafica != TipoAnagraficaOperativa.ALTRO)
                     {
-                        messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica un conto che non sia di tipo Altro.", -1, MessageType.ERROR));
+                        messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica un conto che non sia di tipo Altro.", -1, MessageType.Error));
                     }
 
                     //Controllo su se l'anagrafica è in IVA Differitae l'azienda è per cassa
                     if (Entity.Impostazioni.AziendaIVAPerCassa && !Entity.AltriDati.IsInSospensione)
                     {
-                        messageList.Add(new MessageItem("Azienda soggetta ad IVA per cassa ma anagrafica non indicata come esigibilità IVA differita", -1, MessageType.WARNING));
+                        messageList.Add(new MessageItem("Azienda soggetta ad IVA per cassa ma anagrafica non indicata come esigibilità IVA differita", -1, MessageType.Warning));
                     }
 
                     break;

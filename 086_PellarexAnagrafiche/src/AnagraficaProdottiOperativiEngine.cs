@@ -133,8 +133,8 @@ namespace Pellarex.Anagrafiche
                 // In this class DescrizioneOld is set only by Read(pkValue, onlyBrowsing). On any
                 // other path, an unset DescrizioneOld makes the description count as changed.
                 DataParameters prmTestata = new DataParameters();
-                prmTestata.Add(new DataParameter("@CodArt", DataType.Char, Entity.Articolo));
-                prmTestata.Add(new DataParameter("@Descrizione", DataType.Char, Entity.Descrizione));
+                prmTestata.Add(new DataParameter("@CodArt", DataType.String, Entity.Articolo));
+                prmTestata.Add(new DataParameter("@Descrizione", DataType.String, Entity.Descrizione));
                 var sql = @"UPDATE PRDDistintaTesta
                                SET Descrizione = @Descrizione
                                WHERE CodDistinta = @CodArt";
@@ -156,10 +156,10 @@ namespace Pellarex.Anagrafiche
         protected virtual void CheckUpdateMaster(MessageList messageList)
         {
             //solo in inserimento e modifica
-            if (Entity.EntityState==CardEntityState.Inserting || Entity.EntityState==CardEntityState.Editing)
+            if (Entity.EntityState==CardEntityState.Added || Entity.EntityState==CardEntityState.Modified)
             {
                 //se sono in inserimento, controllo se è già stato inserito un'anagrafica articolo o servizio con il codice passato
-                if (Entity.EntityState == CardEntityState.Inserting)
+                if (Entity.EntityState == CardEntityState.Added)
                 {
                     // The duplicate-code check runs only on insert, because an edited record
                     // already owns its code.
@@ -232,7 +232,7 @@ namespace Pellarex.Anagrafiche
             Entity.NumeroScontiVendite = paramAz.NumeroScontiVendita;
             Entity.NumeroScontiAcquisti = paramAz.NumeroScontiAcquisto;
 
-            if (!readFromEntity &&  Entity.EntityState == CardEntityState.Inserting)
+            if (!readFromEntity &&  Entity.EntityState == CardEntityState.Added)
             {
                 // Only a null, empty or whitespace unit is replaced, so a unit already on the card
                 // is kept.
@@ -290,7 +290,7 @@ namespace Pellarex.Anagrafiche
             var db = DataDBFactory.DBCreate();
             string sql = "SELECT COUNT(CodArt) FROM STDListinoRighe WHERE CodArt = @Prodotto";
             DataParameters prm = new DataParameters();
-            prm.Add(new DataParameter("Prodotto", DataType.Char, Entity.Articolo));
+            prm.Add(new DataParameter("Prodotto", DataType.String, Entity.Articolo));
             // COUNT always returns a number, 0 when there are no rows.
             int count = db.ExecuteScalar<int>(sql, prm);
             Entity.ListiniPresenti = count > 0;
@@ -303,8 +303,8 @@ namespace Pellarex.Anagrafiche
         public virtual void DuplicaListini(DataDB db)
         {
             DataParameters prm = new DataParameters();
-            prm.Add(new DataParameter("Prodotto", DataType.Char, Entity.Articolo));
-            prm.Add(new DataParameter("ProdottoDuplicato", DataType.Char, Entity.ProdottoDuplicato));
+            prm.Add(new DataParameter("Prodotto", DataType.String, Entity.Articolo));
+            prm.Add(new DataParameter("ProdottoDuplicato", DataType.String, Entity.ProdottoDuplicato));
 
             // Righe
             string sql = @";WITH CTE_MAX_ID AS
@@ -382,7 +382,7 @@ namespace Pellarex.Anagrafiche
 
             tabella = new DataTable();
 
-            var dbPar = new DataParameter("@codArt", DataType.Char, codArt);
+            var dbPar = new DataParameter("@codArt", DataType.String, codArt);
 
             db.ExecuteRead(tabella,
                 "SELECT CodArt, TipoArticolo FROM MAGAnagraficaArticoli WHERE CodArt = @codArt", dbPar);
@@ -476,8 +476,8 @@ namespace Pellarex.Anagrafiche
             // secondary A. Only the presence of a row counts; the factor value is not checked.
             var db = DataDBFactory.DBCreate();
             DataTable tabella = new DataTable();
-            var dbParCUMBase = new DataParameter("@CodUnMisBase", DataType.Char, Entity.UnitaMisuraBase);
-            var dbParCUMSec = new DataParameter("@CodUnMisSec", DataType.Char, codUnMisDerivata);
+            var dbParCUMBase = new DataParameter("@CodUnMisBase", DataType.String, Entity.UnitaMisuraBase);
+            var dbParCUMSec = new DataParameter("@CodUnMisSec", DataType.String, codUnMisDerivata);
             DataParameters dbPar = new DataParameters();
             dbPar.Add(dbParCUMBase);
             dbPar.Add(dbParCUMSec);

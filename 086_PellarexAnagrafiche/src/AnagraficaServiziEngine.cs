@@ -56,8 +56,8 @@ namespace Pellarex.Anagrafiche
 
             switch (Entity.EntityState)
             {
-                case CardEntityState.New:
-                case CardEntityState.Updated:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     if (String.IsNullOrWhiteSpace(Entity.UnitaMisuraBase))
                     {
                         messageList.Add(new MessageItem("Unità di misura base mancante", -1, "UnitaMisuraBase", MessageType.Warning));

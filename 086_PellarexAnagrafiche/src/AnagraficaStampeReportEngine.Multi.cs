@@ -23,7 +23,7 @@ namespace Pellarex.Anagrafiche
             // MAGAnagraficaArticoli. An empty set adds no filter, so every article is listed.
             var codici = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.CostoDa, Entity.CostoA, Entity.GetStringLenFromAttribute("CostoDa"), false, "MAGAnagraficaArticoli", "CodArt");
             if (codici.Count > 0)
-                result.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.Text, Operator.InSet, codici));
+                result.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.String, Operator.In, codici));
 
             return result;
         }

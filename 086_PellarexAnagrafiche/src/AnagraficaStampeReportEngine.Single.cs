@@ -22,7 +22,7 @@ namespace Pellarex.Anagrafiche
             // filter is added and all articles are listed.
             var codici = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.FaseDa, Entity.FaseA, Entity.GetStringLenFromAttribute("FaseDa"), false, "MAGAnagraficaArticoli", "CodArt");
             if (codici.Count > 0)
-                result.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.Text, Operator.InSet, codici));
+                result.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.String, Operator.In, codici));
 
             return result;
         }
@@ -83,7 +83,7 @@ namespace Pellarex.Anagrafiche
             // filter.
             var codici = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.CodiceDa, Entity.CodiceA, Entity.GetStringLenFromAttribute("CodiceDa"), false, "MAGAnagraficaArticoli", "CodArt");
             if (codici.Count > 0)
-                result.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.Text, Operator.InSet, codici));
+                result.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.String, Operator.In, codici));
 
             return result;
         }
@@ -118,7 +118,7 @@ namespace Pellarex.Anagrafiche
             // empty set adds no filter.
             var codici = UtilityGestionale.CodiciDaA(Entity.CassaDa, Entity.CassaA, false);
             if (codici.Count > 0)
-                result.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int32, Operator.InSet, codici));
+                result.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Operator.In, codici));
 
             return result;
         }

@@ -27,7 +27,7 @@ namespace Pellarex.Anagrafiche
             List<String> articoli = new List<String>();
             // Only rows in the New state count. Stored rows that are edited do not trigger the
             // warning below.
-            RigaVariante rigaInsOEModificata = Entity.RigheVarianti.Where(a => a.State == EntityState.New).FirstOrDefault();
+            RigaVariante rigaInsOEModificata = Entity.RigheVarianti.Where(a => a.State == EntityState.Added).FirstOrDefault();
 
             // This warns only when new values are added to a variant already used by articles that
             // generate combinations.
@@ -79,7 +79,7 @@ namespace Pellarex.Anagrafiche
         {
             // Ids come from the MAGVariantiRighe counter, one per new row. They must be set before
             // base.Update so the rows are saved with them.
-            foreach (RigaVariante item in Entity.RigheVarianti.Where(a => a.State == EntityState.New))
+            foreach (RigaVariante item in Entity.RigheVarianti.Where(a => a.State == EntityState.Added))
             {
                 item.IdVariante = GetNextCounter("MAGVariantiRighe");
             }
@@ -96,7 +96,7 @@ namespace Pellarex.Anagrafiche
         {
             DataDB DB = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("CodCategoriaVariante", DataType.Char, Entity.CategoriaVariante));
+            parameters.Add(new DataParameter("CodCategoriaVariante", DataType.String, Entity.CategoriaVariante));
 
             DataTable dtTable = new DataTable();
             string commandText = @" SELECT AA.CodArt
@@ -129,7 +129,7 @@ namespace Pellarex.Anagrafiche
         {
             DataDB DB = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("CodOpzione", DataType.Char, Entity.CategoriaVariante));
+            parameters.Add(new DataParameter("CodOpzione", DataType.String, Entity.CategoriaVariante));
 
             DataTable dtTable = new DataTable();
             string commandText = @" SELECT CodArt 

@@ -34,14 +34,14 @@ namespace Pellarex.Anagrafiche
             DataDB pdb = DataDBFactory.DBCreate();
 
             // Templates whose ItemName is "Root" are left out of the template list.
-            var templateEntityList = pdb.ExecuteRead<List<ModelliInvioMail>>("SELECT * FROM SysMailTemplate WHERE ItemName <> @ItemName ORDER BY ItemName, TemplateName", new DataParameter("ItemName", DataType.VarChar, "Root"));
+            var templateEntityList = pdb.ExecuteRead<List<ModelliInvioMail>>("SELECT * FROM SysMailTemplate WHERE ItemName <> @ItemName ORDER BY ItemName, TemplateName", new DataParameter("ItemName", DataType.String, "Root"));
             List<RigaAnagraficheInvioMail> rigaAnagraficheEntityList = null;
             // When ReadData is false, templates are still loaded but the row list stays empty.
             if (anagraficheInvioMailParam.ReadData)
             {
                 // This one parameter is passed to every query below, since all of them filter on
                 // @IdAnagrafica.
-                var dpAnagrafica = new DataParameter("IdAnagrafica", DataType.Numeric, anagraficheInvioMailParam.IdAnagrafica);
+                var dpAnagrafica = new DataParameter("IdAnagrafica", DataType.Decimal, anagraficheInvioMailParam.IdAnagrafica);
                 // Saved rows come first. This form also returns IdRiga and TipoInvioMail.
                 var sb = PreparaSqlEccezioni(anagraficheInvioMailParam, false);
                 rigaAnagraficheEntityList = pdb.ExecuteRead<List<RigaAnagraficheInvioMail>>(sb.ToString(), dpAnagrafica);

@@ -27,7 +27,7 @@ namespace Pellarex.Anagrafiche
             base.CheckUpdate(messageList);
 
             CardEntityState state = Entity.EntityState;
-            if (state==CardEntityState.Inserting || state==CardEntityState.Editing)
+            if (state==CardEntityState.Added || state==CardEntityState.Modified)
             {
                 // Missing e-mail gives only a Warning, so saving is not blocked. An e-mail made
                 // only of whitespace counts as missing.

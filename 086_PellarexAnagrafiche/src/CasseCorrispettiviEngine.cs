@@ -70,7 +70,7 @@ namespace Pellarex.Anagrafiche
         {
             // On insert with automatic numbering, the id is taken inside the save db and
             // propagated before base.Update, so the saved record carries it.
-            if (Entity.EntityState == CardEntityState.Inserting && !Entity.IdAnagraficaManuale)
+            if (Entity.EntityState == CardEntityState.Added && !Entity.IdAnagraficaManuale)
             {
                 Entity.IdAnagrafica = ProssimoIdAnagrafica(db);
                 PropagatePrimaryKey();

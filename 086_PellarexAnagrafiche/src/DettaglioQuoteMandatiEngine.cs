@@ -40,8 +40,8 @@ namespace Pellarex.Anagrafiche
                 StringBuilder sb = new StringBuilder();
                 DataParameters parameters = new DataParameters
                 {
-                    new DataParameter("IdAnagrafica", DataType.Numeric, Entity.ParametriDettagli.IdAnagrafica),
-                    new DataParameter("IdValidita", DataType.Numeric, Entity.ParametriDettagli.IdValidita)
+                    new DataParameter("IdAnagrafica", DataType.Decimal, Entity.ParametriDettagli.IdAnagrafica),
+                    new DataParameter("IdValidita", DataType.Decimal, Entity.ParametriDettagli.IdValidita)
                 };
                 // The INNER JOIN drops quota rows whose agent has no registry record.
                 sb.Append("Select STDAnagraficaAgentiMandatiQuote.*, StdAnagrafiche.RagioneSociale from STDAnagraficaAgentiMandatiQuote " +

@@ -109,8 +109,8 @@ namespace Pellarex.Anagrafiche
 
             // The bounds are added to the caller's parameter list, so the stored procedure
             // receives them together with the other selections.
-            parameters.Add(new DataParameter("NumeroDocumentoDa", DataType.Text, numeri[0]));
-            parameters.Add(new DataParameter("NumeroDocumentoA", DataType.Text, numeri[1]));
+            parameters.Add(new DataParameter("NumeroDocumentoDa", DataType.String, numeri[0]));
+            parameters.Add(new DataParameter("NumeroDocumentoA", DataType.String, numeri[1]));
 
             // The table is filled only when the report runs the lambda. The lambda captures the
             // list itself, so anything added to it before then also reaches STDStampa_Etichette.

@@ -333,7 +333,7 @@ namespace Pellarex.Anagrafiche
                 sqlWhere.Append("(AA.FineValidita IS NULL OR AA.FineValidita > @DataFineValidita) ");
                 // Filters on the application date, not the system clock. Articles with no end date
                 // always pass.
-                pars.Add(new DataParameter("DataFineValidita", DataType.DateTime, UserContext.Current.DataApplicazione));
+                pars.Add(new DataParameter("DataFineValidita", DataType.Date, UserContext.Current.DataApplicazione));
             }
 
             System.Collections.Generic.List<string> codRange = this.CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.ArticoloDa, Entity.ArticoloA, EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa"), true, "MAGAnagraficaArticoli", "CodArt");
@@ -544,7 +544,7 @@ namespace Pellarex.Anagrafiche
             DataDB dataDB = DataDBFactory.DBCreate();
 
             // 1024 matches the Varchar(1024) Descrizione of the outcome tables.
-            pars.Add(new DataParameter("LunghezzaDescrizione", DataType.Integer, 1024));
+            pars.Add(new DataParameter("LunghezzaDescrizione", DataType.Int, 1024));
             // Separators may be NULL; the SQL wraps each one in ISNULL, so they add nothing.
             pars.Add(new DataParameter("Separatore1", DataType.String, Entity.Separatore1));
             pars.Add(new DataParameter("Separatore2", DataType.String, Entity.Separatore2));
@@ -945,8 +945,8 @@ namespace Pellarex.Anagrafiche
             {
                 pars.Add(new DataParameter("ArticoloBaseVariante", DataType.String, ArticoloBaseVariante));
                 pars.Add(new DataParameter("Articolo", DataType.String, Articolo));
-                pars.Add(new DataParameter("DataApplicazione", DataType.DateTime, UserContext.Current.DataApplicazione));
-                pars.Add(new DataParameter("DataInizioValiditaListino", DataType.DateTime, Entity.DataInizioValiditaListino));
+                pars.Add(new DataParameter("DataApplicazione", DataType.Date, UserContext.Current.DataApplicazione));
+                pars.Add(new DataParameter("DataInizioValiditaListino", DataType.Date, Entity.DataInizioValiditaListino));
 
                 sqlStr.Append("INSERT INTO STDListinoRighe ");
                 sqlStr.Append("(IdListino, IdValidita, IdRiga, NrRiga, CodArt, CodUnMis, ");
@@ -980,14 +980,14 @@ namespace Pellarex.Anagrafiche
                 // copied. NessunListino skips the whole method.
                 if (Entity.TipoListino == TipoListinoGenerazioneArticoli.Cliente)
                 {
-                    pars.Add(new DataParameter("TipoListinoAziendaleCliente", DataType.Integer, Enum.TipoListino.Cliente));
-                    pars.Add(new DataParameter("TipoListinoAnagraficoCliente", DataType.Integer, Enum.TipoListino.AnagraficoCliente));
+                    pars.Add(new DataParameter("TipoListinoAziendaleCliente", DataType.Int, Enum.TipoListino.Cliente));
+                    pars.Add(new DataParameter("TipoListinoAnagraficoCliente", DataType.Int, Enum.TipoListino.AnagraficoCliente));
                     sqlStr.Append("AND (T.TipoListino = @TipoListinoAziendaleCliente OR T.TipoListino = @TipoListinoAnagraficoCliente) ");
                 }
                 if (Entity.TipoListino == TipoListinoGenerazioneArticoli.Fornitore)
                 {
-                    pars.Add(new DataParameter("TipoListinoAziendaleFornitore", DataType.Integer, Enum.TipoListino.Fornitore));
-                    pars.Add(new DataParameter("TipoListinoAnagraficoFornitore", DataType.Integer, Enum.TipoListino.AnagraficoFornitore));
+                    pars.Add(new DataParameter("TipoListinoAziendaleFornitore", DataType.Int, Enum.TipoListino.Fornitore));
+                    pars.Add(new DataParameter("TipoListinoAnagraficoFornitore", DataType.Int, Enum.TipoListino.AnagraficoFornitore));
                     sqlStr.Append("AND (T.TipoListino = @TipoListinoAziendaleFornitore OR T.TipoListino = @TipoListinoAnagraficoFornitore) ");
                 }
                 if (!DBHelper.IsNullDate(Entity.DataInizioValiditaListino))
@@ -996,7 +996,7 @@ namespace Pellarex.Anagrafiche
                 }
                 if (!DBHelper.IsNullDate(Entity.DataFineValiditaListino))
                 {
-                    pars.Add(new DataParameter("DataFineValiditaListino", DataType.DateTime, Entity.DataFineValiditaListino));
+                    pars.Add(new DataParameter("DataFineValiditaListino", DataType.Date, Entity.DataFineValiditaListino));
                     sqlStr.Append("AND V.DataFineValidita >= @DataFineValiditaListino ");
                 }
 
@@ -1009,7 +1009,7 @@ namespace Pellarex.Anagrafiche
 
                 pars.Add(new DataParameter("ArticoloBaseVariante", DataType.String, ArticoloBaseVariante));
                 pars.Add(new DataParameter("Articolo", DataType.String, Articolo));
-                pars.Add(new DataParameter("DataInizioValiditaListino", DataType.DateTime, Entity.DataInizioValiditaListino));
+                pars.Add(new DataParameter("DataInizioValiditaListino", DataType.Date, Entity.DataInizioValiditaListino));
 
                 // Copies the quantity scales of the base rows. It must run after the row insert
                 // above, because the join finds the new IdRiga through LR.CodArt = @Articolo.
@@ -1039,14 +1039,14 @@ namespace Pellarex.Anagrafiche
 
                 if (Entity.TipoListino == TipoListinoGenerazioneArticoli.Cliente)
                 {
-                    pars.Add(new DataParameter("TipoListinoAziendaleCliente", DataType.Integer, Enum.TipoListino.Cliente));
-                    pars.Add(new DataParameter("TipoListinoAnagraficoCliente", DataType.Integer, Enum.TipoListino.AnagraficoCliente));
+                    pars.Add(new DataParameter("TipoListinoAziendaleCliente", DataType.Int, Enum.TipoListino.Cliente));
+                    pars.Add(new DataParameter("TipoListinoAnagraficoCliente", DataType.Int, Enum.TipoListino.AnagraficoCliente));
                     sqlStr.Append("        AND (T.TipoListino = @TipoListinoAziendaleCliente OR T.TipoListino = @TipoListinoAnagraficoCliente) ");
                 }
                 if (Entity.TipoListino == TipoListinoGenerazioneArticoli.Fornitore)
                 {
-                    pars.Add(new DataParameter("TipoListinoAziendaleFornitore", DataType.Integer, Enum.TipoListino.Fornitore));
-                    pars.Add(new DataParameter("TipoListinoAnagraficoFornitore", DataType.Integer, Enum.TipoListino.AnagraficoFornitore));
+                    pars.Add(new DataParameter("TipoListinoAziendaleFornitore", DataType.Int, Enum.TipoListino.Fornitore));
+                    pars.Add(new DataParameter("TipoListinoAnagraficoFornitore", DataType.Int, Enum.TipoListino.AnagraficoFornitore));
                     sqlStr.Append("        AND (T.TipoListino = @TipoListinoAziendaleFornitore OR T.TipoListino = @TipoListinoAnagraficoFornitore) ");
                 }
                 if (!DBHelper.IsNullDate(Entity.DataInizioValiditaListino))
@@ -1055,7 +1055,7 @@ namespace Pellarex.Anagrafiche
                 }
                 if (!DBHelper.IsNullDate(Entity.DataFineValiditaListino))
                 {
-                    pars.Add(new DataParameter("DataFineValiditaListino", DataType.DateTime, Entity.DataFineValiditaListino));
+                    pars.Add(new DataParameter("DataFineValiditaListino", DataType.Date, Entity.DataFineValiditaListino));
                     sqlStr.Append("        AND V.DataFineValidita >= @DataFineValiditaListino ");
                 }
 
@@ -1081,7 +1081,7 @@ namespace Pellarex.Anagrafiche
             {
                 pars.Add(new DataParameter("ArticoloBaseVariante", DataType.String, ArticoloBaseVariante));
                 pars.Add(new DataParameter("Articolo", DataType.String, Articolo));
-                pars.Add(new DataParameter("DataInizioValiditaPromozione", DataType.DateTime, Entity.DataInizioValiditaPromozione));
+                pars.Add(new DataParameter("DataInizioValiditaPromozione", DataType.Date, Entity.DataInizioValiditaPromozione));
 
                 sqlStr.Append("INSERT INTO STDPromozioneRighe ");
                 sqlStr.Append("(IdPromozione, IdRiga, TipoAnagrafica, IdAnagrafica, CodCatAnagrafica, CodArea, CodNazione, TipoListino, IdListino, CodArt, ");
@@ -1112,7 +1112,7 @@ namespace Pellarex.Anagrafiche
                 }
                 if (!DBHelper.IsNullDate(Entity.DataFineValiditaPromozione))
                 {
-                    pars.Add(new DataParameter("DataFineValiditaPromozione", DataType.DateTime, Entity.DataFineValiditaPromozione));
+                    pars.Add(new DataParameter("DataFineValiditaPromozione", DataType.Date, Entity.DataFineValiditaPromozione));
                     sqlStr.Append("AND T.DataFineValidita >= @DataFineValiditaPromozione ");
                 }
 
@@ -1288,11 +1288,11 @@ namespace Pellarex.Anagrafiche
                 {
                     if (simulazione)
                     {
-                        messageList.Add(new MessageItem("L'articolo {0} generato risulterebbe duplicato, controllare la definizione delle Categorie Varianti dell'articolo base {1}", -1, MessageType.Information, item.ArticoloNuovo, item.Articolo));
+                        messageList.Add(new MessageItem("L'articolo {0} generato risulterebbe duplicato, controllare la definizione delle Categorie Varianti dell'articolo base {1}", -1, MessageType.Info, item.ArticoloNuovo, item.Articolo));
                     }
                     else
                     {
-                        messageList.Add(new MessageItem("L'articolo {0} generato è duplicato, controllare la definizione delle Categorie Varianti dell'articolo base {1}", -1, MessageType.Information, item.ArticoloNuovo, item.Articolo));
+                        messageList.Add(new MessageItem("L'articolo {0} generato è duplicato, controllare la definizione delle Categorie Varianti dell'articolo base {1}", -1, MessageType.Info, item.ArticoloNuovo, item.Articolo));
                     }
                 }
             }
@@ -1397,9 +1397,9 @@ namespace Pellarex.Anagrafiche
             {
                 pars = new DataParameters();
                 pars.Add(new DataParameter("@CodArtNuovo", DataType.String, anagraficaArticoliEntity.Articolo));
-                pars.Add(new DataParameter("@IdErrore", DataType.Integer, index = index + 1));
+                pars.Add(new DataParameter("@IdErrore", DataType.Int, index = index + 1));
                 pars.Add(new DataParameter("@Errore", DataType.String, item.Text));
-                pars.Add(new DataParameter("@TipoErrore", DataType.Integer, Convert.ToInt16(item.Type)));
+                pars.Add(new DataParameter("@TipoErrore", DataType.Int, Convert.ToInt16(item.Type)));
                 dataDB.ExecuteCommand(sqlStrDetail.ToString(), pars);
             }
         }

@@ -103,19 +103,19 @@ namespace Pellarex.Anagrafiche
             StringBuilder _sb = new StringBuilder();
             DataDB _dataDB = DataDBFactory.DBCreate();
             DataParameters _dataPar = new DataParameters();
-            _dataPar.Add(new DataParameter("@IdAnagrafica", DataType.IntLong, Entity.IdAnagrafica));
-            _dataPar.Add(new DataParameter("@Cognome", DataType.VarChar, Entity.Cognome));
-            _dataPar.Add(new DataParameter("@Nome", DataType.VarChar, Entity.Nome));
-            _dataPar.Add(new DataParameter("@Mail", DataType.VarChar, Entity.Mail));
-            _dataPar.Add(new DataParameter("@Telefono", DataType.VarChar, Entity.Telefono1));
-            _dataPar.Add(new DataParameter("@Telefono2", DataType.VarChar, Entity.Telefono2));
-            _dataPar.Add(new DataParameter("@Fax", DataType.VarChar, Entity.Fax));
-            _dataPar.Add(new DataParameter("@Cellulare", DataType.VarChar, Entity.Cellulare));
+            _dataPar.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
+            _dataPar.Add(new DataParameter("@Cognome", DataType.String, Entity.Cognome));
+            _dataPar.Add(new DataParameter("@Nome", DataType.String, Entity.Nome));
+            _dataPar.Add(new DataParameter("@Mail", DataType.String, Entity.Mail));
+            _dataPar.Add(new DataParameter("@Telefono", DataType.String, Entity.Telefono1));
+            _dataPar.Add(new DataParameter("@Telefono2", DataType.String, Entity.Telefono2));
+            _dataPar.Add(new DataParameter("@Fax", DataType.String, Entity.Fax));
+            _dataPar.Add(new DataParameter("@Cellulare", DataType.String, Entity.Cellulare));
             // This parameter is added only for "Liberi", because only that UPDATE sets
             // RagioneSociale.
             if (Entity.TipoAnagrafica == "Liberi")
             {
-                _dataPar.Add(new DataParameter("@RagioneSociale", DataType.VarChar, Entity.RagioneSociale));
+                _dataPar.Add(new DataParameter("@RagioneSociale", DataType.String, Entity.RagioneSociale));
             }
 
             // "Clienti" and "Fornitori" share one contact table. A kind not listed leaves the
@@ -147,7 +147,7 @@ namespace Pellarex.Anagrafiche
                 {
                     // A record can have several contacts, so the row is identified by the pair
                     // IdAnagrafica and IdRiferimento.
-                    _dataPar.Add(new DataParameter("@IdRiferimento", DataType.IntLong, Entity.IdRiferimento));
+                    _dataPar.Add(new DataParameter("@IdRiferimento", DataType.Int, Entity.IdRiferimento));
                     _sb.Append("WHERE IdAnagrafica = @IdAnagrafica AND IdRiferimento = @IdRiferimento ");
                 }
             }
@@ -187,7 +187,7 @@ namespace Pellarex.Anagrafiche
         private DataTable LeggiRiferimento()
         {
             DataParameters _dataPar = new DataParameters();
-            _dataPar.Add(new DataParameter("@IdAnagrafica", DataType.IntLong, Entity.IdAnagrafica));
+            _dataPar.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
 
             StringBuilder sb = new StringBuilder();
             string _tableAnag = string.Empty;
@@ -221,7 +221,7 @@ namespace Pellarex.Anagrafiche
                 sb.Append("SELECT DISTINCT A.RagioneSociale, R.Cognome, R.Nome, R.Mail, R.Cognome, R.Nome, R.Telefono1, R.Telefono2, R.Fax, R.Cellulare, R.Mail, R.TipoRiferimento ");
                 sb.AppendFormat("FROM {0} A ", _tableAnag);
                 sb.AppendFormat("INNER JOIN {0} R ON A.IdAnagrafica = R.IdAnagrafica ", _tableRiferimenti);
-                _dataPar.Add(new DataParameter("@IdRiferimento", DataType.IntLong, Entity.IdRiferimento));
+                _dataPar.Add(new DataParameter("@IdRiferimento", DataType.Int, Entity.IdRiferimento));
                 sb.Append("WHERE R.IdAnagrafica = @IdAnagrafica AND R.IdRiferimento = @IdRiferimento ");
             }
 

@@ -36,7 +36,7 @@ namespace Pellarex.Anagrafiche
 			// product code.
 			if (codArtSelection.Count > 0)
 			{
-				pars.Add(new DataParameter("CodArt", "CodArt", "MAGArticoliLingue", DataType.NString, Operator.In, codArtSelection));
+				pars.Add(new DataParameter("CodArt", "CodArt", "MAGArticoliLingue", DataType.String, Operator.In, codArtSelection));
 			}
 
 			return pars;

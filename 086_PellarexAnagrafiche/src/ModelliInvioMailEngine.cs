@@ -124,7 +124,7 @@ namespace Pellarex.Anagrafiche
                 // The size is in kilobytes as a decimal: 3072 bytes gives 3, and 1536 bytes gives
                 // 1.5.
                 al.Size = Convert.ToDecimal(Entity.BinaryAllegato1.Bytes.Length) / 1024;
-                al.State = EntityState.New;
+                al.State = EntityState.Added;
                 Entity.RigheAllegati.Add(al);
             }
 
@@ -135,7 +135,7 @@ namespace Pellarex.Anagrafiche
                 al.FileName = Path.GetFileName(Entity.Allegato2);
                 al.FileContent = Entity.BinaryAllegato2.Bytes;
                 al.Size = Convert.ToDecimal(Entity.BinaryAllegato2.Bytes.Length) / 1024;
-                al.State = EntityState.New;
+                al.State = EntityState.Added;
                 Entity.RigheAllegati.Add(al);
             }
 
@@ -146,7 +146,7 @@ namespace Pellarex.Anagrafiche
                 al.FileName = Path.GetFileName(Entity.Allegato3);
                 al.FileContent = Entity.BinaryAllegato3.Bytes;
                 al.Size = Convert.ToDecimal(Entity.BinaryAllegato3.Bytes.Length) / 1024;
-                al.State = EntityState.New;
+                al.State = EntityState.Added;
                 Entity.RigheAllegati.Add(al);
             }
 
@@ -157,7 +157,7 @@ namespace Pellarex.Anagrafiche
                 al.FileName = Path.GetFileName(Entity.Allegato4);
                 al.FileContent = Entity.BinaryAllegato4.Bytes;
                 al.Size = Convert.ToDecimal(Entity.BinaryAllegato4.Bytes.Length) / 1024;
-                al.State = EntityState.New;
+                al.State = EntityState.Added;
                 Entity.RigheAllegati.Add(al);
             }
 
@@ -170,7 +170,7 @@ namespace Pellarex.Anagrafiche
                 {
                     allegato.IdTemplate = Entity.IdTemplate;
                     allegato.IdRiga = idRiga;
-                    allegato.State = EntityState.New;
+                    allegato.State = EntityState.Added;
                     idRiga++;
                 }
             }
@@ -196,8 +196,8 @@ namespace Pellarex.Anagrafiche
                 sql.Append("SELECT IdTemplate FROM SysMailTemplate ");
                 sql.Append("WHERE ItemName = @ItemName AND TemplateName = @TemplateName ");
 
-                par.Add(new DataParameter("@ItemName", DataType.Char, Entity.ItemName));
-                par.Add(new DataParameter("@TemplateName", DataType.Char, Entity.TemplateName));
+                par.Add(new DataParameter("@ItemName", DataType.String, Entity.ItemName));
+                par.Add(new DataParameter("@TemplateName", DataType.String, Entity.TemplateName));
 
                 dt = new DataTable();
                 db.ExecuteRead(dt, sql.ToString(), par);
@@ -218,8 +218,8 @@ namespace Pellarex.Anagrafiche
                 // name check.
                 par = new DataParameters();
 
-                par.Add(new DataParameter("@ItemName", DataType.Char, Entity.ItemName));
-                par.Add(new DataParameter("@IsDefault", DataType.Bool, true));
+                par.Add(new DataParameter("@ItemName", DataType.String, Entity.ItemName));
+                par.Add(new DataParameter("@IsDefault", DataType.Boolean, true));
                 par.Add(new DataParameter("@IdTemplate", DataType.Int, Entity.IdTemplate));
 
                 dt = new DataTable();

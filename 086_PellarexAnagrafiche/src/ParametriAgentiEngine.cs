@@ -42,7 +42,7 @@ namespace Pellarex.Anagrafiche
             sqlText.Append("Select * from ATTAgentiMinimaliPrevidenziali where IdParametri = @IdParametri");
             // One parameter, holding the IdParametri loaded by base.Read, is reused for all three
             // child queries.
-            DataParameter parameter = new DataParameter("IdParametri", DataType.Integer, Entity.IdParametri);
+            DataParameter parameter = new DataParameter("IdParametri", DataType.Int, Entity.IdParametri);
 
             Entity.SetMinimaliPrevidenzialiCompleto(db.ExecuteRead<List<RigaMassimaliMinimaliEnasarco>>(sqlText.ToString(), parameter));
 
@@ -69,7 +69,7 @@ namespace Pellarex.Anagrafiche
 
             if (EntityState != CardEntityState.Deleted)
             {
-                DataParameter parameter = new DataParameter("IdParametri", DataType.Integer, Entity.IdParametri);
+                DataParameter parameter = new DataParameter("IdParametri", DataType.Int, Entity.IdParametri);
                 // Deleting first means rows removed on the card disappear, instead of surviving
                 // beside the rewritten ones.
                 db.ExecuteCommand("Delete ATTAgentiMinimaliPrevidenziali where IdParametri = @IdParametri", parameter);

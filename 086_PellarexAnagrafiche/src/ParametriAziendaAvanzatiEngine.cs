@@ -136,7 +136,7 @@ namespace Pellarex.Anagrafiche
             var db = DataDBFactory.DBCreate();
             var tabellaTemplate = new DataTable();
             var parametri = new DataParameters();
-            parametri.Add(new DataParameter("ItemName", DataType.DbString, "AutorizzazioneDocumenti"));
+            parametri.Add(new DataParameter("ItemName", DataType.String, "AutorizzazioneDocumenti"));
             // Only whether a row exists matters; IdTemplate itself is never read.
             var sqlTemplate = "SELECT IdTemplate FROM SysMailTemplate WHERE ItemName = @ItemName ";
             db.ExecuteRead(tabellaTemplate, sqlTemplate, parametri);
@@ -171,7 +171,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         protected override void Update(DataDB db)
         {
-            if (EntityState == CardEntityState.New)
+            if (EntityState == CardEntityState.Added)
             {
                 Entity.ParametriDistintaBase.Predefinito = false;
                 Entity.ParametriTerzisti.Predefinito = false;

@@ -155,7 +155,7 @@ namespace Pellarex.Anagrafiche
                 messageList.Add(new MessageItem("Le Condizioni Generali dei Peldero potrebbero essere troppo lunghe rispetto allo spazio consentito nel report", -1, MessageType.Warning));
             // Checked only while the mask can still change: on insert, or while the chart of
             // accounts is empty.
-            if (Entity.EntityState == CardEntityState.Inserting || Entity.AbilitaMaskConto)
+            if (Entity.EntityState == CardEntityState.Added || Entity.AbilitaMaskConto)
             {
                 // An alphanumeric first group is allowed, with a warning that search won't work.
                 if (Entity.MaskConto.StartsWith("A"))
@@ -165,10 +165,10 @@ namespace Pellarex.Anagrafiche
             }
 
             if (Entity.UserContextModificato)
-                messageList.Add(new MessageItem("Sono state modificate impostazioni fondamentali dell'azienda. Occorre riavviare il Gestionale per poter utilizzare le modifiche apportate.", -1, MessageType.Done));
+                messageList.Add(new MessageItem("Sono state modificate impostazioni fondamentali dell'azienda. Occorre riavviare il Gestionale per poter utilizzare le modifiche apportate.", -1, MessageType.Info));
 
             //il check viene fatto solo in modifica quando soggetto a ritenuta cambia da true a false
-            if ((Entity.EntityState == CardEntityState.Updating) && (!Entity.AltriDatiParametriAzienda.SoggettoARitenutaAccontoAttiva))
+            if ((Entity.EntityState == CardEntityState.Modified) && (!Entity.AltriDatiParametriAzienda.SoggettoARitenutaAccontoAttiva))
             {
                 // An Error here keeps the flag on while any customer, article or document still
                 // has it set.
@@ -185,7 +185,7 @@ namespace Pellarex.Anagrafiche
             if (Entity.AltriDatiParametriAzienda.TipoSplitPassivoModificato)
                 messageList.Add(new MessageItem("E' stato modificata la Gestione dello Split Payment Passivo. Potrebbero verificarsi incongruenze.", -1, MessageType.Warning));
             if (Entity.AltriDatiParametriAzienda.NuovaAttivazioneDF)
-                messageList.Add(new MessageItem("In caso si provenga da un altro gestionale si ricorda che è necessario procedere di nuovo all'esportazione completa di piano dei conti, anagrafiche e scadenze prima di importare i file di DocFinance.", -1, MessageType.Done));
+                messageList.Add(new MessageItem("In caso si provenga da un altro gestionale si ricorda che è necessario procedere di nuovo all'esportazione completa di piano dei conti, anagrafiche e scadenze prima di importare i file di DocFinance.", -1, MessageType.Info));
             // Runs last; it does several database reads.
             ControllaGenerazioneArticoliSeparatore1Utilizzato(messageList);
         }
@@ -322,7 +322,7 @@ namespace Pellarex.Anagrafiche
             sb.Append("SET MaskContoAnalitica = @MaskConto ");
             sb.Append("WHERE TipoContoAnalitica = 1 AND MaskContoAnalitica <> @MaskConto ");
 
-            db.ExecuteCommand(sb.ToString(), new DataParameter("@MaskConto", DataType.Char, Entity.MaskConto));
+            db.ExecuteCommand(sb.ToString(), new DataParameter("@MaskConto", DataType.String, Entity.MaskConto));
         }
 
         /// <summary>
@@ -336,7 +336,7 @@ namespace Pellarex.Anagrafiche
             sb.Append("UPDATE STDParametriAziendaExt ");
             sb.Append("SET TokenRicercaPartitaIVA = @TokenVuoto");
 
-            db.ExecuteCommand(sb.ToString(), new DataParameter("@TokenVuoto", DataType.Char, string.Empty));
+            db.ExecuteCommand(sb.ToString(), new DataParameter("@TokenVuoto", DataType.String, string.Empty));
 
             ClearEDICache("ParametriAzienda");
         }
@@ -429,7 +429,7 @@ namespace Pellarex.Anagrafiche
             DataTable tabella = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("Separatore1", DataType.Char, Entity.AltriDatiParametriAzienda.GenerazioneArticoliSeparatore1));
+            parameters.Add(new DataParameter("Separatore1", DataType.String, Entity.AltriDatiParametriAzienda.GenerazioneArticoliSeparatore1));
             sb.Append("SELECT TOP 1 CodArt ");
             sb.Append("FROM MAGArticoliDefinizioneVariante ");
             sb.Append("WHERE CHARINDEX(@Separatore1, CodArt) <> 0 ");

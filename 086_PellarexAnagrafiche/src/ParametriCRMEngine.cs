@@ -121,7 +121,7 @@ namespace Pellarex.Anagrafiche
 
                     // The lookup uses the raw database name as a parameter; the catalog is created
                     // under the same name, escaped inside brackets.
-                    var parameterDatabase = new DataParameter("@NomeDataBase", DataType.DbString, UserContext.Current.DatabaseInfo.DatabaseName);
+                    var parameterDatabase = new DataParameter("@NomeDataBase", DataType.String, UserContext.Current.DatabaseInfo.DatabaseName);
 
                     sqlText.Clear();
                     sqlText.Append("select * from sys.fulltext_catalogs where name = @NomeDataBase");

@@ -80,11 +80,11 @@ namespace Pellarex.Anagrafiche
             var parametersQuery = new DataParameters();
 
             //Prepariamo i parametri
-            parametersQuery.Add(new DataParameter("IdListino", DataType.Integer, idListino));
-            parametersQuery.Add(new DataParameter("DataApplicazione", DataType.DateTime, UserContext.Current.DataApplicazione));
+            parametersQuery.Add(new DataParameter("IdListino", DataType.Int, idListino));
+            parametersQuery.Add(new DataParameter("DataApplicazione", DataType.Date, UserContext.Current.DataApplicazione));
             // UltimaModifica takes the server clock, while list validity is judged on the
             // application date.
-            parametersQuery.Add(new DataParameter("LastExecution", DataType.DateTime, DateTime.Now));
+            parametersQuery.Add(new DataParameter("LastExecution", DataType.Date, DateTime.Now));
 
             //Prepariamo la query
             sqlText.Clear();

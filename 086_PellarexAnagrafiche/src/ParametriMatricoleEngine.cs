@@ -51,7 +51,7 @@ namespace Pellarex.Anagrafiche
             DataDB db = DataDBFactory.DBCreate();
             DataParameters par = new DataParameters();
             DataTable dt = new DataTable();
-            par.Add(new DataParameter("@Pk", DataType.Char, pkValue.ToString()));
+            par.Add(new DataParameter("@Pk", DataType.String, pkValue.ToString()));
             // TOP 1 because only existence matters. pkValue must be non-null for ToString.
             db.ExecuteRead(dt, "SELECT TOP 1 CodArt FROM MAGAnagraficaArticoli AA WHERE AA.CodClasseNumerazioneMatricole = @Pk", par);
             Entity.ClasseNumerazioneUtilizzata = dt.Rows.Count > 0;

@@ -90,7 +90,7 @@ namespace Pellarex.Anagrafiche
 								and PRDOperaiRegimeOrario.IdRIgaInquadramento = TSHInquadramentoRighe.IdRiga
                         where PRDOperaiInquadramento.CodOperaio = @CodOperaio");
             Entity.SetRigheRegimeOrario(db.ExecuteRead<List<RigaOperaiRegimeOrario>>(sql.ToString(),
-                new DataParameter("CodOperaio", DataType.Char, Entity.CodicePersonale)));
+                new DataParameter("CodOperaio", DataType.String, Entity.CodicePersonale)));
 
             return Entity;
         }
@@ -103,7 +103,7 @@ namespace Pellarex.Anagrafiche
 
             // Every rate row is reinserted as New. This pairs with the per-classification delete
             // in DeletePreviousData.
-            Entity.RigheRegimeOrarioTotali.ForEach(p => p.State = EntityState.New);
+            Entity.RigheRegimeOrarioTotali.ForEach(p => p.State = EntityState.Added);
         }
 
         protected override void DeletePreviousData(DataDB db, object primaryKeyValue)
@@ -115,7 +115,7 @@ namespace Pellarex.Anagrafiche
             foreach (var grp in Entity.RigheRegimeOrarioTotali.GroupBy(p => new { p.CodOperaio, p.IdInquadramento }, (key, group) => new { key.CodOperaio, key.IdInquadramento }))
             {
                 DataParameters par = new DataParameters();
-                par.Add(new DataParameter("CodOperaio", DataType.Char, grp.CodOperaio));
+                par.Add(new DataParameter("CodOperaio", DataType.String, grp.CodOperaio));
                 par.Add(new DataParameter("IdInquadramento", DataType.Int, grp.IdInquadramento));
 
                 db.ExecuteCommand("Delete PRDOperaiRegimeOrario where CodOperaio = @CodOperaio AND IdInquadramento = @IdInquadramento", par);
@@ -164,8 +164,8 @@ namespace Pellarex.Anagrafiche
                                             AND Disattivo = 0";
 
                 DataParameters par = new DataParameters();
-                par.Add(new DataParameter("@UtenteLogin", DataType.Char, Entity.UtenteLogin));
-                par.Add(new DataParameter("@CodOperaio", DataType.Char, Entity.CodicePersonale ?? string.Empty));
+                par.Add(new DataParameter("@UtenteLogin", DataType.String, Entity.UtenteLogin));
+                par.Add(new DataParameter("@CodOperaio", DataType.String, Entity.CodicePersonale ?? string.Empty));
 
                 DataTable dt = new DataTable();
                 db.ExecuteRead(dt, sql, par);
@@ -192,8 +192,8 @@ namespace Pellarex.Anagrafiche
                                             AND Disattivo = 0";
 
                 DataParameters par = new DataParameters();
-                par.Add(new DataParameter("@IdFluida", DataType.Char, Entity.IdFluida));
-                par.Add(new DataParameter("@CodOperaio", DataType.Char, Entity.CodicePersonale ?? string.Empty));
+                par.Add(new DataParameter("@IdFluida", DataType.String, Entity.IdFluida));
+                par.Add(new DataParameter("@CodOperaio", DataType.String, Entity.CodicePersonale ?? string.Empty));
 
                 DataTable dt = new DataTable();
                 db.ExecuteRead(dt, sql, par);
@@ -227,7 +227,7 @@ namespace Pellarex.Anagrafiche
             var db = DataDBFactory.DBCreate();
 
             var par = new DataParameters();
-            par.Add(new DataParameter("CodOperaio", DataType.Char, Entity.CodicePersonale));
+            par.Add(new DataParameter("CodOperaio", DataType.String, Entity.CodicePersonale));
 
             sql.Clear();
             sql.Append(@"UPDATE FLDContracts
@@ -238,7 +238,7 @@ namespace Pellarex.Anagrafiche
             if (!string.IsNullOrWhiteSpace(Entity.IdFluida))
             {
                 // Added to the same set, so the second statement still binds CodOperaio.
-                par.Add(new DataParameter("IdFluida", DataType.Char, Entity.IdFluida));
+                par.Add(new DataParameter("IdFluida", DataType.String, Entity.IdFluida));
 
                 sql.Clear();
                 sql.Append(@"UPDATE FLDContracts

@@ -65,7 +65,7 @@ namespace Pellarex.Anagrafiche
 													EntityHelper.GetStringLenFromAttribute(Entity, nameof(PersonaleReportEntity.PersonaleDa)), false, "PRDOperai", "CodOperaio");
 			if (codOperaioSelection.Count > 0)
 			{
-				pars.Add(new DataParameter("CodOperaio", "CodOperaio", "PRDOperai", DataType.NString, Operator.In, codOperaioSelection));
+				pars.Add(new DataParameter("CodOperaio", "CodOperaio", "PRDOperai", DataType.String, Operator.In, codOperaioSelection));
 			}
 			// Work-centre and role codes are resolved from their own tables, but the resulting
 			// filters apply to the CodCentro and CodRuolo columns of PRDOperai.
@@ -73,23 +73,23 @@ namespace Pellarex.Anagrafiche
 													EntityHelper.GetStringLenFromAttribute(Entity, nameof(PersonaleReportEntity.CentroLavoroDa)), false, "PRDCentriLavoro", "CodCentro");
 			if (codCentroSelection.Count > 0)
 			{
-				pars.Add(new DataParameter("CodCentro", "CodCentro", "PRDOperai", DataType.NString, Operator.In, codCentroSelection));
+				pars.Add(new DataParameter("CodCentro", "CodCentro", "PRDOperai", DataType.String, Operator.In, codCentroSelection));
 			}
 			List<string> codRuoloSelection = layer.CodBetween(Entity.RuoloDa, Entity.RuoloA,
 													EntityHelper.GetStringLenFromAttribute(Entity, nameof(PersonaleReportEntity.RuoloDa)), false, "ANARuoliAttivita", "CodRuolo");
 			if (codRuoloSelection.Count > 0)
 			{
-				pars.Add(new DataParameter("CodRuolo", "CodRuolo", "PRDOperai", DataType.NString, Operator.In, codRuoloSelection));
+				pars.Add(new DataParameter("CodRuolo", "CodRuolo", "PRDOperai", DataType.String, Operator.In, codRuoloSelection));
 			}
 			// The enum value itself is passed for the Int32 Interno column, so its numeric value
 			// must match what that column stores.
 			switch (Entity.TipoPersonale)
 			{
 			case TipoPersonale.PersonaleInterno:
-				pars.Add(new DataParameter("Interno", "Interno", "PRDOperai", DataType.Int32, Operator.Equal, TipoPersonale.PersonaleInterno));
+				pars.Add(new DataParameter("Interno", "Interno", "PRDOperai", DataType.Int, Operator.Equal, TipoPersonale.PersonaleInterno));
 				break;
 			case TipoPersonale.PersonaleEsterno:
-				pars.Add(new DataParameter("Interno", "Interno", "PRDOperai", DataType.Int32, Operator.Equal, TipoPersonale.PersonaleEsterno));
+				pars.Add(new DataParameter("Interno", "Interno", "PRDOperai", DataType.Int, Operator.Equal, TipoPersonale.PersonaleEsterno));
 				break;
 			}
 			return pars;

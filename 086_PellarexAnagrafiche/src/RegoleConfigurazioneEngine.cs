@@ -110,7 +110,7 @@ namespace Pellarex.Anagrafiche
 		{
 			base.Update(db);
 			// Child tables are written only for created or modified cards.
-			if (this.Entity.EntityState == CardEntityState.Created || this.Entity.EntityState == CardEntityState.Modified)
+			if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified)
 			{
 				SalvaCategorieVariantiOpzioni(db);
 				SalvaVincoli(db);

@@ -25,7 +25,7 @@ namespace Pellarex.Anagrafiche
 			// STDAnagrafiche.
 			if (Entity.RubricaSintetica)
 			{
-				pars.Add(new DataParameter("Cliente", "Cliente", "STDAnagrafiche", DataType.Int32, Operator.Equal, 1));
+				pars.Add(new DataParameter("Cliente", "Cliente", "STDAnagrafiche", DataType.Int, Operator.Equal, 1));
 			}
 			return pars;
 		}

@@ -23,7 +23,7 @@ namespace Pellarex.Anagrafiche
 			// layout adds no such filter here.
 			if (Entity.RubricaSintetica)
 			{
-				pars.Add(new DataParameter("Fornitore", "Fornitore", "STDAnagrafiche", DataType.Int32, Operator.Equal, 1));
+				pars.Add(new DataParameter("Fornitore", "Fornitore", "STDAnagrafiche", DataType.Int, Operator.Equal, 1));
 			}
 			return pars;
 		}

@@ -21,7 +21,7 @@ namespace Pellarex.Anagrafiche
 			DataParameters pars = base.GetRecordSelections();
 
 			// The carrier flag filter is always added, whatever options the entity holds.
-			pars.Add(new DataParameter("Vettore", "Vettore", "STDAnagrafiche", DataType.Int32, Operator.Equal, 1));
+			pars.Add(new DataParameter("Vettore", "Vettore", "STDAnagrafiche", DataType.Int, Operator.Equal, 1));
 
 			return pars;
 		}

@@ -207,7 +207,7 @@ namespace Pellarex.Anagrafiche
                     CopiaAllegatiDMS(idAnagrafica, clienteEntity.IdAnagrafica);
                 }
 
-                result.MessageList.Add(new MessageItem($"Lead {Entity.RagioneSociale} trasformato in Cliente con successo", -1, MessageType.Information));
+                result.MessageList.Add(new MessageItem($"Lead {Entity.RagioneSociale} trasformato in Cliente con successo", -1, MessageType.Info));
             }
             catch (Exception oException)
             {
@@ -262,7 +262,7 @@ namespace Pellarex.Anagrafiche
             sb.AppendFormat($"DELETE FROM CRMAnagraficheListini WHERE IdAnagrafica = @IdAnagrafica ");
 
             var parms = new DataParameters();
-            parms.Add(new DataParameter("@IdAnagrafica", DataType.Int32, idAnagraficaLeads));
+            parms.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagraficaLeads));
 
             db.ExecuteCommand(sb.ToString(), parms);
 
@@ -291,7 +291,7 @@ namespace Pellarex.Anagrafiche
             // current one.
             if (!string.IsNullOrWhiteSpace(codConto))
             {
-                pars.Add(new DataParameter("@CodConto", DataType.Text, codConto));
+                pars.Add(new DataParameter("@CodConto", DataType.String, codConto));
                 sb.Append($", CodConto = @CodConto ");
             }
 
@@ -301,8 +301,8 @@ namespace Pellarex.Anagrafiche
 
             // This parameter list, including @CodConto when it was added, is passed unchanged to
             // the three updates that follow.
-            pars.Add(new DataParameter("@IdAnagraficaLeads", DataType.Int32, idAnagraficaLeads));
-            pars.Add(new DataParameter("@IdAnagrafica", DataType.Int32, idAnagraficaCliente));
+            pars.Add(new DataParameter("@IdAnagraficaLeads", DataType.Int, idAnagraficaLeads));
+            pars.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagraficaCliente));
 
             db.ExecuteCommand(sb.ToString(), pars);
 

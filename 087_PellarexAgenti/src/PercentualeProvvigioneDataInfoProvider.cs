@@ -59,20 +59,20 @@ namespace Pellarex.Agenti
             decimal prezzoNettoRiga = (decimal)Parameters.FindByName("valoreUnitarioNetto").Value;
 
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("IdAgente", DataType.Int32, idAgente));
+            par.Add(new DataParameter("IdAgente", DataType.Int, idAgente));
             // The second agent and the area managers are passed on only when the caller supplied
             // them.
             if (Parameters.Contains("idAgente2"))
             {
-                par.Add(new DataParameter("IdAgente2", DataType.Int32, (int)Parameters.FindByName("idAgente2").Value));
+                par.Add(new DataParameter("IdAgente2", DataType.Int, (int)Parameters.FindByName("idAgente2").Value));
             }
             if (Parameters.Contains("capoArea1"))
             {
-                par.Add(new DataParameter("CapoArea1", DataType.Int32, (int)Parameters.FindByName("capoArea1").Value));
+                par.Add(new DataParameter("CapoArea1", DataType.Int, (int)Parameters.FindByName("capoArea1").Value));
             }
             if (Parameters.Contains("capoArea2"))
             {
-                par.Add(new DataParameter("CapoArea2", DataType.Int32, (int)Parameters.FindByName("capoArea2").Value));
+                par.Add(new DataParameter("CapoArea2", DataType.Int, (int)Parameters.FindByName("capoArea2").Value));
             }
 
             List<ProvvigioneAgente> List = new List<ProvvigioneAgente>();
@@ -188,7 +188,7 @@ namespace Pellarex.Agenti
             sq.Append(@"
                             WHERE AG.IdAnagrafica = @IdAgente");
             DataParameters par1 = new DataParameters();
-            par1.Add(new DataParameter("IdAgente", DataType.Int32, (int)par.FindByName("IdAgente").Value));
+            par1.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente").Value));
             List<ProvvigioneAgente> List = Db.ExecuteRead<List<ProvvigioneAgente>>(sq.ToString(), par1);
             if ((int)par.FindByName("IdAgente2").Value != 0)
             {
@@ -200,7 +200,7 @@ namespace Pellarex.Agenti
                 sq1.Append(@"
                                 WHERE AG.IdAnagrafica = @IdAgente");
                 DataParameters par2 = new DataParameters();
-                par2.Add(new DataParameter("IdAgente", DataType.Int32, (int)par.FindByName("IdAgente2").Value));
+                par2.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente2").Value));
                 List<ProvvigioneAgente> List1 = Db.ExecuteRead<List<ProvvigioneAgente>>(sq1.ToString(), par2);
                 List.AddRange(List1);
             }
@@ -218,8 +218,8 @@ namespace Pellarex.Agenti
                                 FROM STDAnagraficaAgenti AG
                                 WHERE AG.IdAnagrafica = @IdAgente");
                 DataParameters par2 = new DataParameters();
-                par2.Add(new DataParameter("IdAgente", DataType.Int32, (int)par.FindByName("IdAgente").Value));
-                par2.Add(new DataParameter("IdCapoArea", DataType.Int32, (int)par.FindByName("CapoArea1").Value));
+                par2.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente").Value));
+                par2.Add(new DataParameter("IdCapoArea", DataType.Int, (int)par.FindByName("CapoArea1").Value));
                 List<ProvvigioneAgente> List2 = Db.ExecuteRead<List<ProvvigioneAgente>>(sq2.ToString(), par2);
                 List.AddRange(List2);
             }
@@ -237,8 +237,8 @@ namespace Pellarex.Agenti
                 DataParameters par3 = new DataParameters();
                 // Area manager 2 is tied to the second agent, so PercProvvCapoArea and
                 // IdLinkAgente come from IdAgente2's record.
-                par3.Add(new DataParameter("IdAgente", DataType.Int32, (int)par.FindByName("IdAgente2").Value));
-                par3.Add(new DataParameter("IdCapoArea", DataType.Int32, (int)par.FindByName("CapoArea2").Value));
+                par3.Add(new DataParameter("IdAgente", DataType.Int, (int)par.FindByName("IdAgente2").Value));
+                par3.Add(new DataParameter("IdCapoArea", DataType.Int, (int)par.FindByName("CapoArea2").Value));
                 List<ProvvigioneAgente> List3 = Db.ExecuteRead<List<ProvvigioneAgente>>(sq3.ToString(), par3);
                 List.AddRange(List3);
 

@@ -114,7 +114,7 @@ namespace Pellarex.Contabilita
 
 					GestisciControlDescriptor();
 
-					if (Entity.EntityState != CardEntityState.Inserted && !((bool)e.OldValue) && !mDatiMetodoAnaliticoPresenti)
+					if (Entity.EntityState != CardEntityState.Added && !((bool)e.OldValue) && !mDatiMetodoAnaliticoPresenti)
 					{
 						RicalcolaLiquidazione(TipoCalcoloLiquidazione.Analitica);
 
@@ -208,7 +208,7 @@ namespace Pellarex.Contabilita
 		{
 			base.GestisciControlDescriptor();
 			// Final values lock both advance fields, except on a record being inserted.
-			if(Entity.ValoriDefinitivi && Entity.EntityState != CardEntityState.Inserted)
+			if(Entity.ValoriDefinitivi && Entity.EntityState != CardEntityState.Added)
 			{
 				AccontoMetodoStorico.IsReadOnly = true;
 				AccontoMetodoAnalitico.IsReadOnly = true;

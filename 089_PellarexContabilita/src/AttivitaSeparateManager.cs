@@ -88,7 +88,7 @@ namespace Pellarex.Contabilita
                     if (liquidazioneIvaEntity.PeriodiDefinitiviSuccessivi)
                     {
                         MessageList messageList = new MessageList();
-                        messageList.Add(new MessageItem("Esiste già una liquidazione iva definitiva per l'anno indicato o un anno successivo", -1, MessageType.Information));
+                        messageList.Add(new MessageItem("Esiste già una liquidazione iva definitiva per l'anno indicato o un anno successivo", -1, MessageType.Info));
                         ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), messageList);
                         riga.Anno = (short)e.OldValue;
                     }
@@ -191,7 +191,7 @@ namespace Pellarex.Contabilita
             {
                 MessageList messageList = new MessageList();
                 FormatInfo formatInfo = CurrentUserContext.ValutaBase();
-                messageList.Add(new MessageItem("Il plafond calcolato è di {0}", -1, MessageType.Information, new string[] { ((Decimal)riga.PlafondDisponibile).ToString(formatInfo) }));
+                messageList.Add(new MessageItem("Il plafond calcolato è di {0}", -1, MessageType.Info, new string[] { ((Decimal)riga.PlafondDisponibile).ToString(formatInfo) }));
                 ClientCommand.ShowUserMessage(new TextItem("Ricalcolo Plafond", -1), messageList);
             }
             else

@@ -195,7 +195,7 @@ namespace Pellarex.Contabilita
                         if (Entity.EsitoNegativo == null || Entity.EsitoNegativo.Master.IsEmpty)
                         {
                             var messageList = new MessageList();
-                            messageList.Add(new MessageItem($"Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+                            messageList.Add(new MessageItem($"Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
                             ClientCommand.ShowUserMessage(new TextItem("Bilancia Valutaria", -1), messageList);
                         }
                         break;
@@ -249,7 +249,7 @@ namespace Pellarex.Contabilita
         private void Divise_BrowserFilter(BrowserFilterArg arg)
         {
             // The base currency is excluded from the currency browser.
-            arg.Filters.Add(new DataParameter(nameof(Common.DiviseView.CodDivisa), DataType.STRING, Operator.NotEqual, Entity.DivisaBase));
+            arg.Filters.Add(new DataParameter(nameof(Common.DiviseView.CodDivisa), DataType.String, Operator.NotEqual, Entity.DivisaBase));
         }
 
         private void Sezionale_BrowserFilter(BrowserFilterArg arg)
@@ -271,7 +271,7 @@ namespace Pellarex.Contabilita
         private void Proprieta_BrowserFilter(BrowserFilterArg arg)
         {
             // Only document properties that carry the currency on their rows are offered.
-            arg.Filters.Add(new DataParameter(nameof(ProprietaDocumentoContabileView.DivisaSuRighe), DataType.BOOL, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter(nameof(ProprietaDocumentoContabileView.DivisaSuRighe), DataType.Boolean, Operator.Equal, true));
         }
 
         private void GridPNContabilizzate_UserSelect(UserSelectArg arg)

@@ -415,7 +415,7 @@ namespace Pellarex.Contabilita
                 // offered if their end of validity falls on or after the application date, or if
                 // they have no end date.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter(nameof(PianoDeiContiAnaliticoBrowserEntity.DataFineValidita), "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter(nameof(PianoDeiContiAnaliticoBrowserEntity.DataFineValidita), "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter(nameof(PianoDeiContiAnaliticoBrowserEntity.FineValiditaNulla), "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
@@ -425,8 +425,8 @@ namespace Pellarex.Contabilita
             // Only cost centres whose TipoRiparto is Ripartizione or NessunRiparto are offered.
             // The two parameters are joined with OR.
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Long, Operator.Equal, TipoRipartoCdcCom.Ripartizione));
-            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Long, Operator.Equal, TipoRipartoCdcCom.NessunRiparto));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Ripartizione));
+            arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.NessunRiparto));
         }
 
         void RigheBudgetEconomico_SottoCdc_BrowserFilter(BrowserFilterArg arg)
@@ -436,7 +436,7 @@ namespace Pellarex.Contabilita
             // ANAMatriceCentriCosto. With no cost centre set, no filter is added.
             if (!string.IsNullOrWhiteSpace(rigaBudget.CodCdc))
             {
-                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.Text, Operator.Equal, rigaBudget.CodCdc));
+                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, rigaBudget.CodCdc));
             }
         }
 

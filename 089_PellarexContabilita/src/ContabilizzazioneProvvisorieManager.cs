@@ -115,16 +115,16 @@ namespace Pellarex.Contabilita
 			{
 				if (currSlave1N.Esercizio != 0)
 				{
-					arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Short, Operator.Equal, currSlave1N.Esercizio));
+					arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, currSlave1N.Esercizio));
 				}
 				else if (Entity.EsercizioApplicazione != 0)
 				{
-					arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Short, Operator.Equal, Entity.EsercizioApplicazione));
+					arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.EsercizioApplicazione));
 				}
 			}
 			else
 			{
-				arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Short, Operator.Equal, currSlave1N.DataRegistrazione.Year));
+				arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, currSlave1N.DataRegistrazione.Year));
 			}
 		}
 		void GridPNProvvisorie_UserSelect(UserSelectArg arg)

@@ -128,10 +128,10 @@ namespace Pellarex.Contabilita
 			switch (Entity.TipoPrimaNota)
 			{
 				case TipoPrimaNotaContabileDoc.Contabile:
-					arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Short, Operator.Equal, TipoRegistro.NessunaOmaggi));
+					arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, TipoRegistro.NessunaOmaggi));
 					break;
 				case TipoPrimaNotaContabileDoc.Doc:
-					arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Short, Operator.NotEqual, TipoRegistro.NessunaOmaggi));
+					arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.NotEqual, TipoRegistro.NessunaOmaggi));
 					break;
 			}
 		}

@@ -170,22 +170,22 @@ namespace Pellarex.Contabilita
 		void CodEsercizioChiusura_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Only years not yet closed can be chosen for closing.
-			arg.Filters.Add(new DataParameter("EsercizioChiuso", "EsercizioChiuso", null, DataType.Bool, Operator.Equal, false));
+			arg.Filters.Add(new DataParameter("EsercizioChiuso", "EsercizioChiuso", null, DataType.Boolean, Operator.Equal, false));
 		}
 
 		void SezionaleChiusura_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Short, Operator.Equal, Entity.CodEsercizioChiusura));
+			arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.CodEsercizioChiusura));
 		}
 
 		void SezionaleApertura_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Short, Operator.Equal, Entity.CodEsercizioApertura));
+			arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.CodEsercizioApertura));
 		}
 
 		void CodCausale_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("IdTipoMovimento", "IdTipoMovimento", "COGViewCausaliContabili", DataType.Short, Operator.Equal, TIPO_MOVIMENTO_RR));
+			arg.Filters.Add(new DataParameter("IdTipoMovimento", "IdTipoMovimento", "COGViewCausaliContabili", DataType.Int, Operator.Equal, TIPO_MOVIMENTO_RR));
 		}
 
 		void GridPNContabilizzate_UserSelect(UserSelectArg arg)

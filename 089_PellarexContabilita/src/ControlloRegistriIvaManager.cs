@@ -56,7 +56,7 @@ namespace Pellarex.Contabilita
         void Sezionale_BrowserFilter(BrowserFilterArg arg)
         {
             // Filters the sezionale browser on the entity year, with no table name given.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, Entity.Anno));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.Anno));
         }
 
         private void ImpostaSezionaleIva()

@@ -318,7 +318,7 @@ namespace Pellarex.Contabilita
             // VAT sections are limited to the year of the registration date.
             arg.Filters.Add(new DataParameter("Sezionali",
                                               "Anno",
-                                              null, DataType.BigInt, Operator.Equal,
+                                              null, DataType.Int, Operator.Equal,
                                               Entity.DataRegistrazione.Year));
         }
 
@@ -358,7 +358,7 @@ namespace Pellarex.Contabilita
             // cancelled with a message.
             if (arg.Property == "SaldaDocumento" || arg.Property == "ImportoInChiusura" || arg.Property == "Arrotondamento")
             {
-                if (riga.IsSelected == TempTableColumnIsSelected.False)
+                if (riga.IsSelected == TempTableColumnIsSelected.Unselected)
                 {
                     arg.CancelMessage = new TextItem("Selezionare la riga prima di modificare i campi", -1);
                 }
@@ -519,7 +519,7 @@ namespace Pellarex.Contabilita
         {
             ControlloSaldaDocumento(riga);
 
-            if (riga.IsSelected == TempTableColumnIsSelected.True)
+            if (riga.IsSelected == TempTableColumnIsSelected.Selected)
             {
                 if (IsNotaDiCredito(riga))
                 {
@@ -560,7 +560,7 @@ namespace Pellarex.Contabilita
             {
                 // When the flag is set on a row that is not selected, the balance is added to the
                 // total here, with the same sign rule as selection.
-                if (riga.IsSelected == TempTableColumnIsSelected.False)
+                if (riga.IsSelected == TempTableColumnIsSelected.Unselected)
                 {
                     if (IsNotaDiCredito(riga))
                     {
@@ -595,7 +595,7 @@ namespace Pellarex.Contabilita
             if (riga.ImportoInChiusura == 0)
             {
                 // A zero closing amount deselects the row.
-                riga.IsSelected = TempTableColumnIsSelected.False;
+                riga.IsSelected = TempTableColumnIsSelected.Unselected;
             }
 
             // A zero old value leaves the total untouched. The unboxing cast requires OldValue to
@@ -619,7 +619,7 @@ namespace Pellarex.Contabilita
         {
             foreach (RigaCruscottoDocumenti riga in Entity.Righe)
             {
-                if (riga.IsSelected == TempTableColumnIsSelected.True)
+                if (riga.IsSelected == TempTableColumnIsSelected.Selected)
                 {
                     return messageList;
                 }

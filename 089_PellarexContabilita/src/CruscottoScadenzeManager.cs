@@ -483,23 +483,23 @@ namespace Pellarex.Contabilita
 				// The names in this pattern must match the parameter names added below. An account
 				// passes if its validity ends on or after the application date or has no end date.
 				filter.Filters.ForceWherePattern = "((DataFineValidita OR FineValiditaNulla) AND TipoCliFor AND GeneraScadenze)";
-				filter.Filters.Add(new EA.DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", EA.DataType.Date, EA.Operator.GreaterEqual, EA.UserContext.Current.DataApplicazione));
+				filter.Filters.Add(new EA.DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", EA.DataType.Date, EA.Operator.GreatEqual, EA.UserContext.Current.DataApplicazione));
 				filter.Filters.Add(new EA.DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", EA.DataType.Date, EA.Operator.Equal, null));
 			}
 
-			filter.Filters.Add(new EA.DataParameter("GeneraScadenze", "GeneraScadenze", "STDPianoDeiConti", EA.DataType.Bool, EA.Operator.Equal, true));
+			filter.Filters.Add(new EA.DataParameter("GeneraScadenze", "GeneraScadenze", "STDPianoDeiConti", EA.DataType.Boolean, EA.Operator.Equal, true));
 			switch (Entity.TipoAnagrafica)
 			{
 				case E.TipoAnagraficaCruscotto.Tutti:
 					// Tutti maps to Nessuno, so only accounts not tied to a customer or supplier
 					// are offered.
-					filter.Filters.Add(new EA.DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", EA.DataType.Number, EA.Operator.Equal, E.TipoAnagraficaOperativa.Nessuno));
+					filter.Filters.Add(new EA.DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", EA.DataType.Decimal, EA.Operator.Equal, E.TipoAnagraficaOperativa.Nessuno));
 					break;
 				case E.TipoAnagraficaCruscotto.Clienti:
-					filter.Filters.Add(new EA.DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", EA.DataType.Number, EA.Operator.Equal, E.TipoAnagraficaOperativa.Cliente));
+					filter.Filters.Add(new EA.DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", EA.DataType.Decimal, EA.Operator.Equal, E.TipoAnagraficaOperativa.Cliente));
 					break;
 				case E.TipoAnagraficaCruscotto.Fornitori:
-					filter.Filters.Add(new EA.DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", EA.DataType.Number, EA.Operator.Equal, E.TipoAnagraficaOperativa.Fornitore));
+					filter.Filters.Add(new EA.DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", EA.DataType.Decimal, EA.Operator.Equal, E.TipoAnagraficaOperativa.Fornitore));
 					break;
 			}
 		}

@@ -133,7 +133,7 @@ public class DettaglioRigaBudgetEconomicoManager : UIManagerBase
             // The pattern ORs the two named parameters: accounts whose end date is on or after the
             // application date, or who have no end date.
             arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
             arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
         }
     }
@@ -142,8 +142,8 @@ public class DettaglioRigaBudgetEconomicoManager : UIManagerBase
     {
         // Only centres whose allocation type is Ripartizione or NonRipartibile are offered.
         arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-        arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Byte, Operator.Equal, TipoRipartoCdcCom.Ripartizione));
-        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Byte, Operator.Equal, TipoRipartoCdcCom.NonRipartibile));
+        arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Ripartizione));
+        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.NonRipartibile));
     }
 
     private void SottocentroDiCosto_BrowserFilter(BrowserFilterArg arg)

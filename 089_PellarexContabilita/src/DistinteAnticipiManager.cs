@@ -95,7 +95,7 @@ namespace Pellarex.Contabilita
         private void ProprietaPrimeNoteCont_BrowserFilter(BrowserFilterArg arg)
         {
             // Only posting properties with DivisaSuRighe equal to 0 are offered.
-            arg.Filters.Add(new DataParameter("DivisaSuRighe", "DivisaSuRighe", null, DataType.Bool, Operator.Equal, (int)0));
+            arg.Filters.Add(new DataParameter("DivisaSuRighe", "DivisaSuRighe", null, DataType.Boolean, Operator.Equal, (int)0));
         }
 
         /// <summary>
@@ -294,7 +294,7 @@ namespace Pellarex.Contabilita
                 case DistinteAnticipiActionTypes.ImportaDocumenti:
                     // Import needs a loaded card, a slip still in preparation and a chosen bank. A
                     // bank code of 0 means none is set.
-                    return this.Entity.EntityState != CardEntityState.Empty && Entity.StatoDistinta == StatoDistinteAnticipi.InPreparazione && Entity.BancaDitta != 0;
+                    return this.Entity.EntityState != CardEntityState.None && Entity.StatoDistinta == StatoDistinteAnticipi.InPreparazione && Entity.BancaDitta != 0;
                 case DistinteAnticipiActionTypes.ApriPrimaNota:
                     return Entity.IdPrimaNota != 0;
                 case DistinteAnticipiActionTypes.ApriRptListaAnticipi:
@@ -307,7 +307,7 @@ namespace Pellarex.Contabilita
                 case DistinteAnticipiActionTypes.AnnullaPresentazione:
                     // Cancelling a submission is offered only when the card state is Empty and the
                     // slip is Emessa or TransitorioEmessa.
-                    return (this.Entity.EntityState == CardEntityState.Empty && (Entity.StatoDistinta == StatoDistinteAnticipi.Emessa || Entity.StatoDistinta == StatoDistinteAnticipi.TransitorioEmessa));
+                    return (this.Entity.EntityState == CardEntityState.None && (Entity.StatoDistinta == StatoDistinteAnticipi.Emessa || Entity.StatoDistinta == StatoDistinteAnticipi.TransitorioEmessa));
                 case ActionTypes.CMApriDocumento:
                     RigaDistintaAnticipi Riga = (RigheDistinta.CurrentItem as RigaDistintaAnticipi);
 
@@ -383,7 +383,7 @@ namespace Pellarex.Contabilita
                                 if (!NumDoc.IsValid)
                                 {
                                     MessageList ml = new MessageList();
-                                    ml.Add(new MessageItem("Non è presente la numerazione per l'esercizio della data distinta", -1, MessageType.Informazione));
+                                    ml.Add(new MessageItem("Non è presente la numerazione per l'esercizio della data distinta", -1, MessageType.Info));
                                     this.ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), ml);
                                 }
 
@@ -434,7 +434,7 @@ namespace Pellarex.Contabilita
         private void ClasseNumerazione_BrowserFilter(BrowserFilterArg arg)
         {
             // Numbering classes are limited to the slip's fiscal year.
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Short, Operator.Equal, this.Entity.EsercizioDistintaEDI.CodiceEsercizio));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, this.Entity.EsercizioDistintaEDI.CodiceEsercizio));
         }
         private void BancaDitta_BrowserFilter(BrowserFilterArg arg)
         {
@@ -457,11 +457,11 @@ namespace Pellarex.Contabilita
                 arg.Filters.ForceWherePattern += " AND (FineValidita OR FineValiditaNulla)";
                 if(Entity.DataDistinta != DBHelper.NullDateValue)
                 {
-                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreaterOrEqual, this.Entity.DataDistinta));
+                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreatEqual, this.Entity.DataDistinta));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 }
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.Equal, null));
             }

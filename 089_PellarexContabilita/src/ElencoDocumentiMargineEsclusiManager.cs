@@ -58,7 +58,7 @@ namespace Pellarex.Contabilita
 		private void Sezionale_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Only sales sections with the margin flag are offered.
-			arg.Filters.Add(new DataParameter("TipoRegistro", "TipoRegIva", null, DataType.TinyInt, Operator.Equal, TipoRegistro.RegistroVendite));
+			arg.Filters.Add(new DataParameter("TipoRegistro", "TipoRegIva", null, DataType.Int, Operator.Equal, TipoRegistro.RegistroVendite));
 			arg.Filters.Add(new DataParameter("SoloSezMargine", "RegIvaMargineGlobale", "COGNumerazioniIva", DataType.Boolean, Operator.Equal, true));
 		}
 
@@ -67,11 +67,11 @@ namespace Pellarex.Contabilita
 			// The offered periods follow the year's settlement frequency.
 			if (Entity.Trimestrale)
 			{
-				arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.TinyInt, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestral));
+				arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Int, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestral));
 			}
 			else
 			{
-				arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.TinyInt, Operator.Equal, TipoPeriodoLiquidazioneIva.Mensile));
+				arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Int, Operator.Equal, TipoPeriodoLiquidazioneIva.Mensile));
 			}
 		}
 

@@ -338,7 +338,7 @@ namespace Pellarex.Contabilita
         {
             arg.Filters.Add(new DataParameter("TipoRapportoAnticipi", "TipoRapporto", "STDBancheDitta", DataType.String, Operator.Equal, TipoRapporto.RapportoAnticipi));
             arg.Filters.Add(new DataParameter("TipoRapportoFactoring", "TipoRapporto", "STDBancheDitta", DataType.String, Operator.Equal, TipoRapporto.RapportoFactoring));
-            arg.Filters.Add(new DataParameter("TipoPresentazioneAnticipi", "TipoPresentazioneAnticipi", "STDBancheDitta", DataType.Int32, Operator.Equal, TipoPresentazioneAnticipi.DistintaAnticipi));
+            arg.Filters.Add(new DataParameter("TipoPresentazioneAnticipi", "TipoPresentazioneAnticipi", "STDBancheDitta", DataType.Int, Operator.Equal, TipoPresentazioneAnticipi.DistintaAnticipi));
 
             // The bank must be an advance or factoring relationship, and in both cases its
             // advances must be presented by batch.
@@ -349,7 +349,7 @@ namespace Pellarex.Contabilita
                 // When validity dates are managed, only banks still valid on the application date
                 // are offered, or banks with no end date.
                 arg.Filters.ForceWherePattern += " AND (DataFineValidita OR DataFineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.Equal));
             }
         }
@@ -361,41 +361,41 @@ namespace Pellarex.Contabilita
             // space.
             arg.Filters.ForceWherePattern = "TipoPresentazione AND (StatoDistintaPresDef OR StatoDistintaChiusPar) ";
 
-            arg.Filters.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinteAnticipiTeste", DataType.Int32, Operator.Equal, TipoPresentazioneAnticipi.DistintaAnticipi));
-            arg.Filters.Add(new DataParameter("StatoDistintaPresDef", "StatoDistinta", "COGDistinteAnticipiTeste", DataType.Int32, Operator.Equal, StatoDistinteAnticipi.Presentata));
-            arg.Filters.Add(new DataParameter("StatoDistintaChiusPar", "StatoDistinta", "COGDistinteAnticipiTeste", DataType.Int32, Operator.Equal, StatoDistinteAnticipi.ChiusaParzialmente));
+            arg.Filters.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinteAnticipiTeste", DataType.Int, Operator.Equal, TipoPresentazioneAnticipi.DistintaAnticipi));
+            arg.Filters.Add(new DataParameter("StatoDistintaPresDef", "StatoDistinta", "COGDistinteAnticipiTeste", DataType.Int, Operator.Equal, StatoDistinteAnticipi.Presentata));
+            arg.Filters.Add(new DataParameter("StatoDistintaChiusPar", "StatoDistinta", "COGDistinteAnticipiTeste", DataType.Int, Operator.Equal, StatoDistinteAnticipi.ChiusaParzialmente));
 
             // Both date bounds are inclusive, and each is applied only when it is set.
             if (!DBHelper.IsNullDate(this.Entity.DaDataDistinta))
             {
-                arg.Filters.Add(new DataParameter("DataDistintaDa", "DataDistinta", "COGDistinteAnticipiTeste", DataType.Date, Operator.GreaterEqual, this.Entity.DaDataDistinta));
+                arg.Filters.Add(new DataParameter("DataDistintaDa", "DataDistinta", "COGDistinteAnticipiTeste", DataType.Date, Operator.GreatEqual, this.Entity.DaDataDistinta));
                 arg.Filters.ForceWherePattern += " AND DataDistintaDa";
             }
 
             if (!DBHelper.IsNullDate(this.Entity.ADataDistinta))
             {
-                arg.Filters.Add(new DataParameter("DataDistintaA", "DataDistinta", "COGDistinteAnticipiTeste", DataType.Date, Operator.MinorEqual, this.Entity.ADataDistinta));
+                arg.Filters.Add(new DataParameter("DataDistintaA", "DataDistinta", "COGDistinteAnticipiTeste", DataType.Date, Operator.LessEqual, this.Entity.ADataDistinta));
                 arg.Filters.ForceWherePattern += " AND DataDistintaA";
             }
 
             if (this.Entity.BancaDitta != 0)
             {
-                arg.Filters.Add(new DataParameter("IdBancaDitta", "IdBancaDitta", "COGDistinteAnticipiTeste", DataType.Int32, Operator.Equal, this.Entity.BancaDitta));
+                arg.Filters.Add(new DataParameter("IdBancaDitta", "IdBancaDitta", "COGDistinteAnticipiTeste", DataType.Int, Operator.Equal, this.Entity.BancaDitta));
                 arg.Filters.ForceWherePattern += " AND IdBancaDitta";
             }
         }
 
         private void CausaleContabile_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int32, Operator.Equal, 0));
-            arg.Filters.Add(new DataParameter("TipoMovimento", "COGViewCausaliContabili.IdTipoMovimento", null, DataType.Int32, Operator.Equal, (int)TipoMovimento.Finanziario));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, 0));
+            arg.Filters.Add(new DataParameter("TipoMovimento", "COGViewCausaliContabili.IdTipoMovimento", null, DataType.Int, Operator.Equal, (int)TipoMovimento.Finanziario));
         }
 
         private void SezionaleContabile_BrowserFilter(BrowserFilterArg arg)
         {
             if (this.Entity.EDIEsercizio != null && this.Entity.EDIEsercizio.IsValid)
             {
-                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int32, Operator.Equal, this.Entity.EDIEsercizio.CodiceEsercizio));
+                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, this.Entity.EDIEsercizio.CodiceEsercizio));
             }
         }
 
@@ -408,7 +408,7 @@ namespace Pellarex.Contabilita
         {
             var joinRow = arg.CurrentItem as RigaEstinzioneAnticipi;
             if (arg.Property == "ImportoDaEstinguere" && 
-                joinRow.IsSelected == TempTableColumnIsSelected.No)
+                joinRow.IsSelected == TempTableColumnIsSelected.Unselected)
             {
                 arg.CancelMessage = new TextItem("Selezionare la riga prima di modificare i campi");
             }
@@ -456,7 +456,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void OnDataChanged_IsSelected(RigaEstinzioneAnticipi riga)
         {
-            if (riga.IsSelected == TempTableColumnIsSelected.Yes)
+            if (riga.IsSelected == TempTableColumnIsSelected.Selected)
             {
                 this.Entity.TotaleRighe += riga.ImportoDaEstinguere;
             }
@@ -488,7 +488,7 @@ namespace Pellarex.Contabilita
             // Any state other than No counts as selected.
             foreach (RigaEstinzioneAnticipi item in this.Entity.Righe)
             {
-                if (item.IsSelected != TempTableColumnIsSelected.No)
+                if (item.IsSelected != TempTableColumnIsSelected.Unselected)
                 {
                     this.Entity.RigheSelezionate.Add(item);
                 }

@@ -125,13 +125,13 @@ namespace Pellarex.Contabilita
         private void BancaDitta_BrowserFilter(BrowserFilterArg arg)
         {
             // Only company banks not excluded from cash flow are listed.
-            arg.Filters.Add(new DataParameter("NonConsiderareInCashFlow", "NonConsiderareInCashFlow", "STDBancheDitta", DataType.Bool, Operator.Equals, (object)false));
+            arg.Filters.Add(new DataParameter("NonConsiderareInCashFlow", "NonConsiderareInCashFlow", "STDBancheDitta", DataType.Boolean, Operator.Equals, (object)false));
         }
 
         private void CodScritturaExtra_BrowserFilter(BrowserFilterArg arg)
         {
             // Entry types with TipoPeriodicita 3 are not offered.
-            arg.Filters.Add(new DataParameter("TipoPeriodicita", "TipoPeriodicita", "CRDTipoScrittureExtra", DataType.Int, Operator.NotEquals, (object)3));
+            arg.Filters.Add(new DataParameter("TipoPeriodicita", "TipoPeriodicita", "CRDTipoScrittureExtra", DataType.Int, Operator.NotEqual, (object)3));
         }
         #region Gestion controlli
         private void OnDataChanged_ForzaFineMese()

@@ -335,7 +335,7 @@ namespace Pellarex.Contabilita
                         if (ClientCommand.ShowUserMessage(new TextItem("Sono state selezionate righe che generano uno scostamento. Verrà registrata la Prima nota di scostamento.\nSi vuole continuare?"), UserMessageButton.YesNo) == UserMessageResult.No)
                         {
                             Entity.EffettuaRegistrazione = false;
-                            list.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Stop));
+                            list.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Error));
                         }
                         else
                             Entity.EffettuaRegistrazione = true;
@@ -397,8 +397,8 @@ namespace Pellarex.Contabilita
                 // An account qualifies if its end of validity is on or after DataRegistrazione, or
                 // if it has no end date.
                 arg.Filters.ForceWherePattern += "(FineValiditaData OR FineValiditaNulla) ";
-                arg.Filters.Add(new DataParameter("FineValiditaData", "FineValidita", "STDPianoDeiConti", DataType.DateTime, Operator.GreaterEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.DateTime, Operator.Value, null));
+                arg.Filters.Add(new DataParameter("FineValiditaData", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Value, null));
             }
         }
 

@@ -144,7 +144,7 @@ namespace Pellarex.Contabilita
         case "CodClasse":
           // A new number is drawn only in the Editing state; in any other state, changing the
           // class keeps the current number.
-          if (Entity.EntityState == CardEntityState.Editing)
+          if (Entity.EntityState == CardEntityState.Modified)
           {
             Entity.NumeroDocumento = GetNumeroDocumento();
           }
@@ -217,8 +217,8 @@ namespace Pellarex.Contabilita
         // The two parameters are joined with OR: the end of validity is on or after the
         // application date, or there is none.
         arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-        arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.DateTime, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
-        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.DateTime, Operator.Equal, null));
+        arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
 
       }
 
@@ -229,8 +229,8 @@ namespace Pellarex.Contabilita
       if (Entity.AbilitaGestioneDateValidita)
       {
         arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-        arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.DateTime, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
-        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.DateTime, Operator.Equal, null));
+        arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
 
       }
 
@@ -240,8 +240,8 @@ namespace Pellarex.Contabilita
     {
       // Lists only cost centres whose TipoRiparto is Com or Tutti.
       arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-      arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.Com));
-      arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.Tutti));
+      arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Com));
+      arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
     }
 
     private void SottocentroDiCosto_BrowserFilter(BrowserFilterArg arg)
@@ -263,7 +263,7 @@ namespace Pellarex.Contabilita
     private void CodClasse_BrowserFilter(BrowserFilterArg arg)
     {
       // Only classes for the year of the application date are offered.
-      arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+      arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
     }
 
     private void SetViewNameAnagrafica()

@@ -77,7 +77,7 @@ namespace Pellarex.Contabilita
                         // and the proposed due date is the first instalment's.
                         if (currentRow.NrRate > 1)
                         {
-                            messages.Add(new MessageItem("E' stata selezionato una documento con più rate, la data scadenza proposta fa riferimento alla prima scadenza", -1, MessageType.warning));
+                            messages.Add(new MessageItem("E' stata selezionato una documento con più rate, la data scadenza proposta fa riferimento alla prima scadenza", -1, MessageType.Warning));
                         }
                         if (!messages.IsEmpty)
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messages);
@@ -93,7 +93,7 @@ namespace Pellarex.Contabilita
                 // Editing the advanced amount or the extinction date marks the row as selected.
                 case nameof(currentRow.ImportoAnticipato):
                 case nameof(currentRow.DataEstinzione):
-                    currentRow.IsSelected = TempTableColumnIsSelected.Yes;
+                    currentRow.IsSelected = TempTableColumnIsSelected.Selected;
                     break;
                 default:
                     base.OnDataSlaveChanged(e);
@@ -150,10 +150,10 @@ namespace Pellarex.Contabilita
         private void IdAnagrafica_BrowserFilter(BrowserFilterArg arg)
         {
             // Customers must have a nation whose type is 0, or an empty or null nation code.
-            arg.Filters.Add(new DataParameter("Nazione", FieldNames.CodNazione, TableNames.STDAnagrafiche, DataType.Text, Operator.NotEqual, string.Empty));
-            arg.Filters.Add(new DataParameter("NazioneIT", FieldNames.TipoNazione, TableNames.STDNazioni, DataType.Numeric, Operator.Equal, 0));
-            arg.Filters.Add(new DataParameter("NazioneVuota", FieldNames.CodNazione, TableNames.STDAnagrafiche, DataType.Text, Operator.Equal, string.Empty));
-            arg.Filters.Add(new DataParameter("NazioneAssente", FieldNames.CodNazione, TableNames.STDAnagrafiche, DataType.Text, Operator.Equal, null));
+            arg.Filters.Add(new DataParameter("Nazione", FieldNames.CodNazione, TableNames.STDAnagrafiche, DataType.String, Operator.NotEqual, string.Empty));
+            arg.Filters.Add(new DataParameter("NazioneIT", FieldNames.TipoNazione, TableNames.STDNazioni, DataType.Decimal, Operator.Equal, 0));
+            arg.Filters.Add(new DataParameter("NazioneVuota", FieldNames.CodNazione, TableNames.STDAnagrafiche, DataType.String, Operator.Equal, string.Empty));
+            arg.Filters.Add(new DataParameter("NazioneAssente", FieldNames.CodNazione, TableNames.STDAnagrafiche, DataType.String, Operator.Equal, null));
             arg.Filters.ForceWherePattern = "((Nazione AND NazioneIT) OR  NazioneAssente OR NazioneVuota)";
         }
 
@@ -162,9 +162,9 @@ namespace Pellarex.Contabilita
             // Only company bank accounts in the base currency, or with no currency set, can be
             // chosen.
             var ass = CurrentUserContext.DivisaBase(UserContext.Current);
-            arg.Filters.Add(new DataParameter("DivisaBase", FieldNames.CodDivisa, TableNames.STDBancheDitta, DataType.Text, Operator.Equal, ass));
-            arg.Filters.Add(new DataParameter("DivisaVuota", FieldNames.CodDivisa, TableNames.STDBancheDitta, DataType.Text, Operator.Equal, string.Empty));
-            arg.Filters.Add(new DataParameter("CodDivisaNulla", FieldNames.CodDivisa, TableNames.STDBancheDitta, DataType.Variant, Operator.Equal, null));
+            arg.Filters.Add(new DataParameter("DivisaBase", FieldNames.CodDivisa, TableNames.STDBancheDitta, DataType.String, Operator.Equal, ass));
+            arg.Filters.Add(new DataParameter("DivisaVuota", FieldNames.CodDivisa, TableNames.STDBancheDitta, DataType.String, Operator.Equal, string.Empty));
+            arg.Filters.Add(new DataParameter("CodDivisaNulla", FieldNames.CodDivisa, TableNames.STDBancheDitta, DataType.Complex, Operator.Equal, null));
             arg.Filters.ForceWherePattern = "(DivisaBase OR  DivisaVuota OR CodDivisaNulla)";
         }
         #endregion

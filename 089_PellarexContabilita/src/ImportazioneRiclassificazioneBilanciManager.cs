@@ -74,13 +74,13 @@ namespace Pellarex.Contabilita
         private void SchemiImportazione_BrowserFilter(BrowserFilterArg arg)
         {
             // The lookup lists only import schemas of the BilancioRiclassificato family.
-            arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Integer, Operator.Equal, Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.BilancioRiclassificato));
+            arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoFamigliaSchemaImportazioneFile.BilancioRiclassificato));
         }
 
         private void SchemaBilancio_BrowserFilter(BrowserFilterArg arg)
         {
             // Only reclassification schemas of type Entrate are offered.
-            arg.Filters.Add(new DataParameter("TipoSchemaRiclassificato", "TipoSchemaRiclassificato", null, DataType.Integer, Operator.Equal, Enum.TipoBilancioRiclassificatoSchema.Entrate));
+            arg.Filters.Add(new DataParameter("TipoSchemaRiclassificato", "TipoSchemaRiclassificato", null, DataType.Int, Operator.Equal, Enum.TipoBilancioRiclassificatoSchema.Entrate));
         }
 
         private void PositiveControlDescriptor_UserSelect(UserSelectArg arg)
@@ -158,7 +158,7 @@ namespace Pellarex.Contabilita
                             if (Entity.EsitoNegativo == null || Entity.EsitoNegativo.Master.IsEmpty)
                             {
                                 MessageList message = new MessageList();
-                                message.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+                                message.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
                                 ClientCommand.ShowUserMessage(new TextItem("Pianificazione Attività", -1), message);
                             }
                             break;

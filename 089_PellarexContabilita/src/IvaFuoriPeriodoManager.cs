@@ -61,8 +61,8 @@ namespace Pellarex.Contabilita
         {
             // Restricts sections to the entity's current year and register type, the same two
             // fields whose change clears the selection.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Int, Operator.EQ, Entity.Anno));
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGNumerazioniIva", DataType.Int, Operator.EQ, (int)Entity.TipoRegistroIva));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", "COGNumerazioniIva", DataType.Int, Operator.Equal, Entity.Anno));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGNumerazioniIva", DataType.Int, Operator.Equal, (int)Entity.TipoRegistroIva));
         }
 
         private void NascondiValoriTipoRegistro()

@@ -49,7 +49,7 @@ namespace Pellarex.Contabilita
             // Built on every change but shown only for the customer, supplier and asset options.
             var warningMessageList = new MessageList
             {
-                new MessageItem("Per avere i dati aggiornati verificare di aver lanciato l'aggiornamento del libro inventari dalla maschera Ricalcolo dati", -1, MessageType.Information)
+                new MessageItem("Per avere i dati aggiornati verificare di aver lanciato l'aggiornamento del libro inventari dalla maschera Ricalcolo dati", -1, MessageType.Info)
             };
 
             switch (e.Property)

@@ -57,11 +57,11 @@ namespace Pellarex.Contabilita
                     return Entity.IdVersamento != 0;
                 case "SbloccaDefinitivo":
                     // Unlocking applies only to a saved card whose period was marked final.
-                    return Entity.EntityState == CardEntityState.Loaded && mPeriodoDefinitivo;
+                    return Entity.EntityState == CardEntityState.None && mPeriodoDefinitivo;
                 case "RicalcolaIva":
                     {
-                        if (Entity.EntityState == CardEntityState.Loaded ||
-                            Entity.EntityState == CardEntityState.New)
+                        if (Entity.EntityState == CardEntityState.None ||
+                            Entity.EntityState == CardEntityState.Added)
                         {
                             // Recalculation needs both period and year and is blocked while the
                             // period is final.
@@ -73,7 +73,7 @@ namespace Pellarex.Contabilita
                 case "DettaglioAcquisti":
                 case "DettaglioVendite":
                     // The detail windows need a card that has already been saved.
-                    return Entity.EntityState != CardEntityState.New;
+                    return Entity.EntityState != CardEntityState.Added;
                 case "SaveTemplate":
                 case "Duplicate":
                     // Templates and duplication are never allowed for a settlement.
@@ -275,7 +275,7 @@ namespace Pellarex.Contabilita
         protected virtual void GestisciControlDescriptor()
         {
             // Once the card is loaded, its year can no longer be changed.
-            if (Entity.EntityState == CardEntityState.Loaded)
+            if (Entity.EntityState == CardEntityState.None)
             {
                 Anno.IsReadOnly = true;
             }

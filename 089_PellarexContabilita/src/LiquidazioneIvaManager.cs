@@ -98,9 +98,9 @@ namespace Pellarex.Contabilita
             // A year missing from ParametriIvaTrimestrali, or one set to false, falls back to
             // monthly periods.
             if (this.Entity.ParametriIvaTrimestrali.TryGetValue(this.Entity.Anno, out pIVATrimestrali) && pIVATrimestrali)
-                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, Pellarex.EstroAF.DataType.INTEGER, Operator.EQUAL, TipoPeriodoLiquidazioneIva.Trimestrale));
+                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, Pellarex.EstroAF.DataType.Int, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
             else
-                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, Pellarex.EstroAF.DataType.INTEGER, Operator.EQUAL, TipoPeriodoLiquidazioneIva.Mensile));
+                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, Pellarex.EstroAF.DataType.Int, Operator.Equal, TipoPeriodoLiquidazioneIva.Mensile));
         }
 
         protected override bool OnAllowAction(string action)

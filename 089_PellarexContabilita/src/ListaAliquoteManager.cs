@@ -85,9 +85,9 @@ namespace Pellarex.Contabilita
         {
             // The year comes from DataDa when it is set, otherwise from DataA.
             if (!DBHelper.IsNullDate(Entity.DataDa))
-                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.EQ, Entity.DataDa.Year));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataDa.Year));
             else
-                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.EQ, Entity.DataA.Year));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataA.Year));
         }
 
         private void ImpostaSezionaleIva()

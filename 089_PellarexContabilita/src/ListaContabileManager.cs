@@ -84,17 +84,17 @@ namespace Pellarex.Contabilita
             // When the start date's year is 0 no year filter is added, so the lookup is not
             // limited to a year.
             if (Entity.DataRegistrazioneDa.Year != 0)
-                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.EQ, Entity.DataRegistrazioneDa.Year));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazioneDa.Year));
         }
 
         private void SezionaleIvaCorrispettivi_BrowserFilter(BrowserFilterArg arg)
         {
             if (Entity.DataRegistrazioneDa.Year != 0)
             {
-                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.EQ, Entity.DataRegistrazioneDa.Year));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazioneDa.Year));
                 // This lookup uses the generic SezionaliIva view, so the register type is filtered
                 // here. It is skipped together with the year when the start year is 0.
-                arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.EQ, TipoRegistro.Corrispettivi));
+                arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, TipoRegistro.Corrispettivi));
             }
         }
 
@@ -102,7 +102,7 @@ namespace Pellarex.Contabilita
         {
             // Esercizio 0 leaves the lookup unfiltered.
             if (Entity.Esercizio != 0)
-                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.EQ, Entity.Esercizio));
+                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.Esercizio));
         }
 
         protected override void OnDataChanged(DataChangedEventArgs e)

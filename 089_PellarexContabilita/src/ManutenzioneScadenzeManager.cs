@@ -207,7 +207,7 @@ namespace Pellarex.Contabilita
             base.OnDataSlaveChanged(e);
             var riga = (RigaTemporaneoScadenzeManutenzione)e.CurrentItem;
             //Se è una riga in aggiunta la lascio a stato di aggiunta, altrimenti devo salvarla
-            riga.State = riga.State == EntityState.New ? EntityState.New : EntityState.Edited;
+            riga.State = riga.State == EntityState.Added ? EntityState.Added : EntityState.Modified;
 
             switch (e.Property)
             {
@@ -266,9 +266,9 @@ namespace Pellarex.Contabilita
             // Banks are filtered to the current row's counterparty, reading the customer or
             // supplier default table by its type.
             if(riga.TipoAnagrafica == TipoAnagrafica.Cliente)
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheClientiDefault", DataType.Integer, Operator.Equal, riga.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheClientiDefault", DataType.Int, Operator.Equal, riga.IdAnagrafica));
             else
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheFornitoriDefault", DataType.Integer, Operator.Equal, riga.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheFornitoriDefault", DataType.Int, Operator.Equal, riga.IdAnagrafica));
         }
 
         private void Scadenze_BancheCliFor_BrowserStart(BrowserStartArg obj)
@@ -298,13 +298,13 @@ namespace Pellarex.Contabilita
                 // changing the pattern too. Without date validity no pattern is forced and only
                 // the TipoCliFor filter applies.
                 filter.Filters.ForceWherePattern = "((DataFineValidita OR FineValiditaNulla) AND TipoCliFor)";
-                filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.DateTime, Operator.LessThanOrEqual, UserContext.Current.DataApplicazione));
-                filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.DateTime, Operator.Equal, null));
+                filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.LessEqual, UserContext.Current.DataApplicazione));
+                filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
             }
             if (Entity.TipoControparte == TipoControparteManutenzioneScadenze.Cliente)
-                filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Cliente));
+                filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Cliente));
             else
-                filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
+                filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
         }
 
         #endregion Metodi di Inizializzazione
@@ -523,21 +523,21 @@ namespace Pellarex.Contabilita
         private void ModificaScadenza(int idScadenza)
         {
             var entity = new GenericParamEntity();
-            entity.Parameters.Add(new DataParameter(nameof(RigaTemporaneoScadenzeManutenzione.IdScadenza), DataType.Integer, idScadenza));
+            entity.Parameters.Add(new DataParameter(nameof(RigaTemporaneoScadenzeManutenzione.IdScadenza), DataType.Int, idScadenza));
             // The dialog gets the temporary table names, not the rows, so it reads whatever the
             // surrounding refreshes have stored in those tables.
             entity.Parameters.Add(new DataParameter("TableNameManutenzioneRate", DataType.String, Entity.Scadenze.TableName));
             entity.Parameters.Add(new DataParameter("TempTableNameScadenzeNuove", DataType.String, Entity.TableNameScadenzeNuove));
 
             var scadenzaCorrente = Scadenze.CurrentItem as RigaTemporaneoScadenzeManutenzione;
-            entity.Parameters.Add(new DataParameter(nameof(RigaTemporaneoScadenzeManutenzione.TipoAnagrafica), DataType.Integer, scadenzaCorrente.TipoAnagrafica));
-            entity.Parameters.Add(new DataParameter(nameof(RigaTemporaneoScadenzeManutenzione.IdAnagrafica), DataType.Integer, scadenzaCorrente.IdAnagrafica));
-            entity.Parameters.Add(new DataParameter(nameof(RigaTemporaneoScadenzeManutenzione.RagioneSociale), DataType.Integer, scadenzaCorrente.RagioneSociale));
-            entity.Parameters.Add(new DataParameter("Divisa", DataType.Integer, scadenzaCorrente.DivisaApertura));
+            entity.Parameters.Add(new DataParameter(nameof(RigaTemporaneoScadenzeManutenzione.TipoAnagrafica), DataType.Int, scadenzaCorrente.TipoAnagrafica));
+            entity.Parameters.Add(new DataParameter(nameof(RigaTemporaneoScadenzeManutenzione.IdAnagrafica), DataType.Int, scadenzaCorrente.IdAnagrafica));
+            entity.Parameters.Add(new DataParameter(nameof(RigaTemporaneoScadenzeManutenzione.RagioneSociale), DataType.Int, scadenzaCorrente.RagioneSociale));
+            entity.Parameters.Add(new DataParameter("Divisa", DataType.Int, scadenzaCorrente.DivisaApertura));
 
             // The authorisation threshold is sent only when the Fidi module is licensed.
             if (LicenseHelper.IsEnabled(ModuliGestionali.Fidi))
-                entity.Parameters.Add(new DataParameter("SogliaAutorizzazione", DataType.Integer, scadenzaCorrente.SogliaSingolaScadenza));
+                entity.Parameters.Add(new DataParameter("SogliaAutorizzazione", DataType.Int, scadenzaCorrente.SogliaSingolaScadenza));
 
             ClientCommand.ShowModal<ResultEntity>("ModificaScadenze", null, null, entity);
         }

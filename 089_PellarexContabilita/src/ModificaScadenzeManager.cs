@@ -369,7 +369,7 @@ namespace Pellarex.Contabilita
         private void Scadenze_BancheCliFor_BrowserFilter(BrowserFilterArg arg)
         {
             // Only banks linked to this due item's registry entry are listed.
-            arg.Filters.Add(new DataParameter("IdAnagrafica", FieldNames.IdAnagrafica, null, DataType.Numeric, Operator.Equal, Entity.IdAnagrafica));
+            arg.Filters.Add(new DataParameter("IdAnagrafica", FieldNames.IdAnagrafica, null, DataType.Decimal, Operator.Equal, Entity.IdAnagrafica));
         }
 
         private void Scadenze_BancheCliFor_BrowserStart(BrowserStartArg obj)

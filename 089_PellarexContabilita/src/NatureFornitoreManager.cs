@@ -107,7 +107,7 @@ namespace Pellarex.Contabilita
 				arg.Filters.ForceWherePattern = "DataFineValidita OR FineValiditaNulla";
 
 				//AND #DataFineValidita
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 
 				//OR #FineValiditaNulla
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
@@ -134,11 +134,11 @@ namespace Pellarex.Contabilita
                     arg.Filters.ForceWherePattern = "CodIva ";
                     if (ss.Substring(0, 1).ToUpper() == "N")
                     {
-                        arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Integer, Operator.Equal, 0));
+                        arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Int, Operator.Equal, 0));
                     }
                     else
                     {
-                        arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Integer, Operator.Equal, int.Parse(ss)));
+                        arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Int, Operator.Equal, int.Parse(ss)));
                     }
                 }
             }
@@ -147,11 +147,11 @@ namespace Pellarex.Contabilita
                 arg.Filters.ForceWherePattern = "CodIva ";
                 if (ss.Substring(0, 1).ToUpper() == "N")
                 {
-                    arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Integer, Operator.Equal, 0));
+                    arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Int, Operator.Equal, 0));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Integer, Operator.Equal, int.Parse(ss)));
+                    arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Int, Operator.Equal, int.Parse(ss)));
                 }
             }
 
@@ -171,7 +171,7 @@ namespace Pellarex.Contabilita
 				}
 
                 //AND #DataFineValidita
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 
 				//OR #FineValiditaNulla
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));

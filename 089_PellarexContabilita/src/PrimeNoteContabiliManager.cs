@@ -438,7 +438,7 @@ namespace Pellarex.Contabilita
                     // While inserting, fee-note data must already exist and belong to this row,
                     // matched by IdRiga or IdParcella. In other states only the row conditions
                     // apply.
-                    if (Entity.EntityState == CardEntityState.Inserting)
+                    if (Entity.EntityState == CardEntityState.Added)
                     {
                         return currRow != null && currRow.IdAnagrafica != 0 && currRow.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore && currRow.Percipiente && currRow.TipoScadenzaCollegata != TipoRata.Differita && Entity.GetDatiParcelle() != null && (currRow.IdRiga == Entity.GetDatiParcelle().IdRigaContabile || currRow.IdParcella == Entity.GetDatiParcelle().IdParcella);
                     }
@@ -450,7 +450,7 @@ namespace Pellarex.Contabilita
                     // Never enabled while updating or deleting. Otherwise enabled when schedules
                     // from orders exist, or when a closing schedule came from a provisional
                     // purchase invoice later turned into a purchase invoice.
-                    if (Entity.EntityState != CardEntityState.Updating && Entity.EntityState != CardEntityState.Deleting)
+                    if (Entity.EntityState != CardEntityState.Modified && Entity.EntityState != CardEntityState.Deleted)
                     {
                         if (!Entity.EsistonoScadenzeDaOrdine)
                         {
@@ -468,7 +468,7 @@ namespace Pellarex.Contabilita
                 case "CMFiscalitaAgevolata":
                     // Same pattern as DatiParcella. While inserting, the existing subsidised-tax
                     // data must belong to this row.
-                    if (Entity.EntityState == CardEntityState.Inserting)
+                    if (Entity.EntityState == CardEntityState.Added)
                     {
                         return currRow != null && currRow.IdAnagrafica != 0 && currRow.FiscalitaAgevolata && Entity.DatiFiscalitaAgevolata != null && (currRow.IdRiga == Entity.DatiFiscalitaAgevolata.IdRigaContabile || currRow.IdFiscalitaAgevolata == Entity.DatiFiscalitaAgevolata.IdFiscalita);
                     }
@@ -480,7 +480,7 @@ namespace Pellarex.Contabilita
                 case "SKIncollaRigheXLS":
                     // Pasting rows from a spreadsheet is not allowed while the entry is being
                     // inserted.
-                    if (Entity.EntityState == CardEntityState.Inserting)
+                    if (Entity.EntityState == CardEntityState.Added)
                     {
                         return false;
                     }
@@ -524,7 +524,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private bool OnAllowAction_CMRicalcolaFixing(PrimaNotaRigaContabileBase rigaContabile)
         {
-            bool allowed = Entity.EntityState == CardEntityState.Deleting || Entity.EntityState == CardEntityState.Updating;
+            bool allowed = Entity.EntityState == CardEntityState.Deleted || Entity.EntityState == CardEntityState.Modified;
 
             return rigaContabile != null && (allowed && Entity.Impostazioni.DivisaSuRighe && rigaContabile.CodiceDivisa != CurrentUserContext.DivisaBase(EstroAF.UserContext.Current));
         }

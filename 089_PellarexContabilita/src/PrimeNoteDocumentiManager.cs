@@ -213,19 +213,19 @@ namespace Pellarex.Contabilita
                 case TipoRegistro.RegistroIvaAcquisti:
                     if (string.IsNullOrWhiteSpace(Entity.Impostazioni.ContoIvaCredito))
                     {
-                        message.Add(new MessageItem("Non è stato definito il conto Iva a credito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Block));
+                        message.Add(new MessageItem("Non è stato definito il conto Iva a credito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Error));
                     }
                     break;
                 case TipoRegistro.RegistroIvaVendite:
                     if (string.IsNullOrWhiteSpace(Entity.Impostazioni.ContoIvaDebito))
                     {
-                        message.Add(new MessageItem("Non è stato definito il conto Iva a debito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Block));
+                        message.Add(new MessageItem("Non è stato definito il conto Iva a debito nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Error));
                     }
                     break;
                 case TipoRegistro.RegistroIvaCorrispettivi:
                     if (string.IsNullOrWhiteSpace(Entity.Impostazioni.ContoIvaCorrispettivi))
                     {
-                        message.Add(new MessageItem("Non è stato definito il conto Iva corrispettivi nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Block));
+                        message.Add(new MessageItem("Non è stato definito il conto Iva corrispettivi nei parametri azienda. Selezionare una causale differente o inserire il conto nei parametri azienda", type: MessageType.Error));
                     }
                     break;
                 default:
@@ -539,7 +539,7 @@ namespace Pellarex.Contabilita
 
                 // An account qualifies if its validity ends on or after the registration date, or
                 // has no end.
-                arg.Filters.Add(new DataParameter("FineValiditaData",   "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.MoreEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaData",   "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
             }
         }
@@ -551,7 +551,7 @@ namespace Pellarex.Contabilita
 
         private void Proprieta_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("PNDocumento", "PNDocumento", null, DataType.Bool, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("PNDocumento", "PNDocumento", null, DataType.Boolean, Operator.Equal, true));
         }
 
         private void Sezionale_BrowserFilter(BrowserFilterArg arg)
@@ -599,18 +599,18 @@ namespace Pellarex.Contabilita
                     // in this branch.
                     arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND PercIndetraibile AND PercIvaACosto";
 
-                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.MoreEqual, Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                     arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
                 }
-                arg.Filters.Add(new DataParameter("PercIndetraibile", "PercIndetraibile", "STDIva", DataType.Currency, Operator.Equal, 0.0M));
-                arg.Filters.Add(new DataParameter("PercIvaACosto", "PercIvaACosto", "STDIva", DataType.Currency, Operator.Equal, 0.0M));
+                arg.Filters.Add(new DataParameter("PercIndetraibile", "PercIndetraibile", "STDIva", DataType.Decimal, Operator.Equal, 0.0M));
+                arg.Filters.Add(new DataParameter("PercIvaACosto", "PercIvaACosto", "STDIva", DataType.Decimal, Operator.Equal, 0.0M));
             }
             else
             {
                 if (Entity.Impostazioni.AbilitaGestioneDateValidita)
                 {
                     arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.MoreEqual, Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                     arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
                 }
             }
@@ -624,21 +624,21 @@ namespace Pellarex.Contabilita
             }
 
             arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDDichiarazioniIntento", DataType.Int, Operator.Equal, Entity.TipoControparte));
-            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataNO", "Annullata", "STDDichiarazioniIntento", DataType.Bool, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataSI", "Annullata", "STDDichiarazioniIntento", DataType.Bool, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataNO", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataSI", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Equal, true));
 
             // Se la data del documento è la data di default allora considero la data di registrazione, altrimenti la data documento
             if (Entity.DataDocumento == DBHelper.NullDateValue)
             {
                 arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.MoreDate, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.LessEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.MoreEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
             }
             else
             {
                 arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.MoreDate, Entity.DataDocumento));
                 arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.LessEqual, Entity.DataDocumento));
-                arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.MoreEqual, Entity.DataDocumento));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.GreatEqual, Entity.DataDocumento));
             }
 
             // Dates are checked against the document date, or against the registration date while
@@ -673,21 +673,21 @@ namespace Pellarex.Contabilita
                 arg.Filters.Add(new DataParameter("TipoDichiarazione", "TipoDichiarazione", "STDDichiarazioniIntento", DataType.Int, Operator.Equal, Entity.TipoDichiarazionePrincipale));
             }
             arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDDichiarazioniIntento", DataType.Int, Operator.Equal, Entity.TipoControparte));
-            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataNO", "Annullata", "STDDichiarazioniIntento", DataType.Bool, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataSI", "Annullata", "STDDichiarazioniIntento", DataType.Bool, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataNO", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataSI", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Equal, true));
 
             // Se la data del documento è la data di default allora considero la data di registrazione, altrimenti la data documento
             if (Entity.DataDocumento == DBHelper.NullDateValue)
             {
                 arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.MoreDate, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.LessEqual, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.MoreEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
             }
             else
             {
                 arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.MoreDate, Entity.DataDocumento));
                 arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.LessEqual, Entity.DataDocumento));
-                arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.MoreEqual, Entity.DataDocumento));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.GreatEqual, Entity.DataDocumento));
             }
 
             // The pattern always names CodIva, DichiarazionePrincipale and TipoDichiarazione.
@@ -866,7 +866,7 @@ namespace Pellarex.Contabilita
         {
             if (messaggioBlocco != null)
             {
-                if (messaggioBlocco.Type == MessageType.Block)
+                if (messaggioBlocco.Type == MessageType.Error)
                 {
                     MessageList messageList = new MessageList();
                     messageList.Add(new MessageItem(messaggioBlocco.ToString(), -1, "IdAnagrafica"));
@@ -1181,7 +1181,7 @@ namespace Pellarex.Contabilita
         private void FiltraDataValiditaAnagrafica(BrowserFilterArg arg)
         {
             // No validity filter is applied in browsing.
-            if (Entity != null && Entity.EntityState != CardEntityState.Browsing && Entity.Impostazioni.AbilitaGestioneDateValidita)
+            if (Entity != null && Entity.EntityState != CardEntityState.None && Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 switch (Entity.TipoControparte)
                 {
@@ -1189,12 +1189,12 @@ namespace Pellarex.Contabilita
                     case Pellarex.Enum.TipoAnagraficaOperativa.CasseCorrispettivi:
                         // Cash-register counterparts are filtered on the client table.
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.MoreEqual, Entity.DataRegistrazione));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
                         break;
                     case Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaFornitori:
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.MoreEqual, Entity.DataRegistrazione));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
                         break;
                     default:
@@ -1213,7 +1213,7 @@ namespace Pellarex.Contabilita
                 Entity.SetIntrastat(datiDoc);
             }
             ParametriGenerazioneIntrastat parametri = Entity.GeneraParametriIntrastat();
-            TestaIntrastat testa = ClientCommand.ShowModal<TestaIntrastat>("Intrastat", null, null, parametri, Entity.EntityState == CardEntityState.Browsing);
+            TestaIntrastat testa = ClientCommand.ShowModal<TestaIntrastat>("Intrastat", null, null, parametri, Entity.EntityState == CardEntityState.None);
             // Cancelling the modal leaves the current Intrastat data unchanged.
             if (testa == null)
             {
@@ -1228,7 +1228,7 @@ namespace Pellarex.Contabilita
             // Any counterpart other than a customer maps to the supplier side.
             AttivitaCollegateParamEntity parametri = new AttivitaCollegateParamEntity(Entity.TipoControparte == TipoAnagraficaOperativa.AnagraficaClienti ? TipoAnagraficaClienteFornitoreLeads.AnagraficaClienti : TipoAnagraficaClienteFornitoreLeads.AnagraficaFornitori,
                                                                                         Entity.IdAnagrafica, Entity.TipoDocumento, Entity.IdDocumento,
-                                                                                        Entity.EntityState != CardEntityState.Browsing && Entity.Impostazioni.GestioneAttivitaOperatore);
+                                                                                        Entity.EntityState != CardEntityState.None && Entity.Impostazioni.GestioneAttivitaOperatore);
 
             ClientCommand.ShowModal("AttivitaCollegate", null, null, parametri, false);
         }
@@ -1301,7 +1301,7 @@ namespace Pellarex.Contabilita
 
             // The modal is read-only in browsing or when depreciation is done for that year. A
             // null result keeps the row as it was.
-            DatiCespitiEntity entity = ClientCommand.ShowModal<DatiCespitiEntity>("DatiCespiti", null, null, parametri, Entity.EntityState == CardEntityState.Browsing || esercizio.AmmortamentoEffettuato);
+            DatiCespitiEntity entity = ClientCommand.ShowModal<DatiCespitiEntity>("DatiCespiti", null, null, parametri, Entity.EntityState == CardEntityState.None || esercizio.AmmortamentoEffettuato);
             if (entity != null)
             {
                 riga.DatiCespiti.AnagraficaCespite = entity.AnagraficaCespite;
@@ -1986,7 +1986,7 @@ namespace Pellarex.Contabilita
         private void CheckStati()
         {
             // Checks are skipped in browsing, so a status set while loading is not questioned.
-            if (Entity.EntityState != CardEntityState.Browsing)
+            if (Entity.EntityState != CardEntityState.None)
             {
                 MessageList messageList = new MessageList();
                 // The check is on the previous state. Allowed targets are: from None or Accepted
@@ -2069,7 +2069,7 @@ namespace Pellarex.Contabilita
         {
             MessageList messageList = new MessageList();
 
-            if (Entity.EntityState != CardEntityState.Browsing)
+            if (Entity.EntityState != CardEntityState.None)
             {
                 // The transition table is the same as in CheckStati, applied to the document's own
                 // status. The two switches must be kept in line.
@@ -2509,7 +2509,7 @@ namespace Pellarex.Contabilita
                 // Opening Intrastat is blocked until the document date is set.
                 if (DBHelper.IsNullDate(Entity.DataDocumento))
                 {
-                    message.Add(new MessageItem("La data documento deve essere compilata prima di aprire la maschera dei dati intrastat", type: MessageType.Block));
+                    message.Add(new MessageItem("La data documento deve essere compilata prima di aprire la maschera dei dati intrastat", type: MessageType.Error));
                 }
             }
             return message;
@@ -2554,7 +2554,7 @@ namespace Pellarex.Contabilita
                 case "InserisciAttivita":
                     if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumenti) && Entity.Impostazioni.GestioneAttivitaDocumenti)
                     {
-                        if (Entity.EntityState == Pellarex.EstroAF.CardEntityState.Modify || Entity.EntityState == Pellarex.EstroAF.CardEntityState.Browsing)
+                        if (Entity.EntityState == Pellarex.EstroAF.CardEntityState.Modified || Entity.EntityState == Pellarex.EstroAF.CardEntityState.None)
                         {
                             if (Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaFornitori || Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaClienti)
                             {
@@ -2565,7 +2565,7 @@ namespace Pellarex.Contabilita
                     }
                     return false;
                 case "RicercaPartitaIVA":
-                    if (Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Modify)
+                    if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
                     {
                         switch (Entity.TipoControparte)
                         {
@@ -2618,7 +2618,7 @@ namespace Pellarex.Contabilita
 
                 if (!AlbeTorIntrastat.GetParametriIntrastat(cz.AlbeTor, Anno).IsValid)
                 {
-                    message.Add(new MessageItem("Non sono stati definiti i parametri Intrastat per l'anno {0}", type: MessageType.Block, args: Anno.ToString()));
+                    message.Add(new MessageItem("Non sono stati definiti i parametri Intrastat per l'anno {0}", type: MessageType.Error, args: Anno.ToString()));
                     return false;
                 }
                 return true;
@@ -2654,11 +2654,11 @@ namespace Pellarex.Contabilita
         {
             RegistrazioniMargineGlobaleParamEntity parametri = new RegistrazioniMargineGlobaleParamEntity();
 
-            parametri.GrigliaIsReadOnly = Entity.EntityState == CardEntityState.Browsing;
+            parametri.GrigliaIsReadOnly = Entity.EntityState == CardEntityState.None;
             parametri.IdDoc = Entity.IdPrimaNota;
             parametri.TipoDocumento = Entity.TipoDocumento;
 
-            if (Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Modify)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
             {
                 // In New and Modify the margin rows are rebuilt from the VAT rows with quantity 1.
                 // In browsing the modal gets none.

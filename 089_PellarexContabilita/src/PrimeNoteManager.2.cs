@@ -99,7 +99,7 @@ namespace Pellarex.Contabilita
 				s.RigheScadenze = new List<RigaScadenza>();
 
 			// The last argument opens the dialog read-only while browsing.
-			AperturaScadenzeOutput oEDI = ClientCommand.ShowModal<AperturaScadenzeOutput>("ScadenzeAperture", null, null, s, Entity.EntityState == CardEntityState.Browsing);
+			AperturaScadenzeOutput oEDI = ClientCommand.ShowModal<AperturaScadenzeOutput>("ScadenzeAperture", null, null, s, Entity.EntityState == CardEntityState.None);
 			if (oEDI != null)
 			{
 				if (oEDI.ScadenzeEDI.Aperture.Count == 0)
@@ -126,14 +126,14 @@ namespace Pellarex.Contabilita
 			ParametriScadenzeChiusura s = Entity.GeneraParametriScadenzeChiusura(riga);
 			List<RigaScadenza> oChiusuracePrecedenti = new List<RigaScadenza>();
 
-			if (Entity.EntityState == CardEntityState.Browsing)
-				oEDI = ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusureSintetico", null, null, s, Entity.EntityState == CardEntityState.Browsing);
+			if (Entity.EntityState == CardEntityState.None)
+				oEDI = ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusureSintetico", null, null, s, Entity.EntityState == CardEntityState.None);
 			else
 			{
 				if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
-					oEDI = ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusure", null, null, s, Entity.EntityState == CardEntityState.Browsing);
+					oEDI = ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusure", null, null, s, Entity.EntityState == CardEntityState.None);
 				else
-					oEDI = ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusureClienti", null, null, s, Entity.EntityState == CardEntityState.Browsing);
+					oEDI = ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusureClienti", null, null, s, Entity.EntityState == CardEntityState.None);
 			}
 			if (oEDI != null)
 			{
@@ -153,7 +153,7 @@ namespace Pellarex.Contabilita
 				// The document currency is locked as soon as the dialog returns a result, even
 				// when browsing.
 				ValutaDoc.IsReadOnly = true;
-				if (Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Modifying)
+				if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 				{
 					// With a VAT register, the row is updated only for non-reverse-charge rows
 					// that have at least one closure. Without a register, it is always updated.

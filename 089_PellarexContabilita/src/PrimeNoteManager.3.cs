@@ -212,18 +212,18 @@ namespace Pellarex.Contabilita
 
             // The names in the where pattern must match the DataParameter names added below.
             arg.Filters.ForceWherePattern = "TipoCliFor AND IdAnagrafica";
-            arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Integer, Operator.Equal, (int)riga.TipoAnagrafica));
+            arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, (int)riga.TipoAnagrafica));
 
 
             // With no party type, only accounts with IdAnagrafica 0 are listed. With a party type,
             // only party accounts are listed.
             if (riga.TipoAnagrafica == Enum.TipoAnagraficaOperativa.Nessuna)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, 0));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, 0));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.NotEqual, 0));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.NotEqual, 0));
             }
 
             if (this.Entity.Impostazioni.AbilitaGestioneDateValidita)
@@ -239,7 +239,7 @@ namespace Pellarex.Contabilita
                 // date, or if it has no end date.
                 arg.Filters.ForceWherePattern += "(DataFineValidita OR FineValiditaNulla) ";
 
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GE, this.Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, this.Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.Date, Operator.Equal, null));
             }
         }
@@ -252,7 +252,7 @@ namespace Pellarex.Contabilita
             PrimaNotaRigaContabileBase riga = this.RigheContabili.CurrentItem as PrimaNotaRigaContabileBase;
 
             arg.Filters.ForceWherePattern += "TipoCliFor";
-            arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Integer, Operator.Equal, (int)riga.TipoAnagrafica));
+            arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, (int)riga.TipoAnagrafica));
 
 
             if (this.Entity.Impostazioni.AbilitaGestioneDateValidita)
@@ -264,7 +264,7 @@ namespace Pellarex.Contabilita
                 arg.Filters.ForceWherePattern += "(FineValiditaData OR FineValiditaNulla) ";
 
                 // The validity columns are qualified with the chart-of-accounts table.
-                arg.Filters.Add(new DataParameter("FineValiditaData", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GE, this.Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaData", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, this.Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
             }
         }
@@ -284,7 +284,7 @@ namespace Pellarex.Contabilita
 
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GE, this.Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, this.Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.Date, Operator.Equal, null));
             }
         }

@@ -165,7 +165,7 @@ namespace Pellarex.Contabilita
 			var param = this.Entity.GeneraParametriRateiRisconti();
 
 			// The dialog is read-only in View state. A null result leaves the entry unchanged.
-			List<RigaDefinizioneRateiRisconti> result = ClientCommand.ShowModal<List<RigaDefinizioneRateiRisconti>>("DefinizioneRateiRisconti", param: param, readOnly: this.Entity.EntityState == CardEntityState.View);
+			List<RigaDefinizioneRateiRisconti> result = ClientCommand.ShowModal<List<RigaDefinizioneRateiRisconti>>("DefinizioneRateiRisconti", param: param, readOnly: this.Entity.EntityState == CardEntityState.None);
 
 			if (result != null)
 			{
@@ -186,7 +186,7 @@ namespace Pellarex.Contabilita
 
 		private void ApriMovimentoAnaliticoCom()
 		{
-			if (this.Entity.EntityState != CardEntityState.View)
+			if (this.Entity.EntityState != CardEntityState.None)
 			{
 				// Only an editable entry is refreshed before its parameters are built. In View
 				// state the stored data is shown as it is.
@@ -194,7 +194,7 @@ namespace Pellarex.Contabilita
 			}
 
 			var param = this.Entity.GeneraParametriMovimentoAnaliticoCom();
-			MovimentoAnaliticoComCollegatoResult result = ClientCommand.ShowModal<MovimentoAnaliticoComCollegatoResult>("MovimentoAnaliticoCom", param: param, readOnly: this.Entity.EntityState == CardEntityState.View);
+			MovimentoAnaliticoComCollegatoResult result = ClientCommand.ShowModal<MovimentoAnaliticoComCollegatoResult>("MovimentoAnaliticoCom", param: param, readOnly: this.Entity.EntityState == CardEntityState.None);
 
 			if (result != null)
 			{
@@ -204,7 +204,7 @@ namespace Pellarex.Contabilita
 
 		private void ApriMovimentiAnaliticiCDC()
 		{
-			if (this.Entity.EntityState != CardEntityState.View)
+			if (this.Entity.EntityState != CardEntityState.None)
 			{
 				if (Entity.DettagliCdc)
 				{
@@ -216,7 +216,7 @@ namespace Pellarex.Contabilita
 
 			if (Entity.DettagliCdc)
 			{
-				MovimentoAnaliticoCdc result = ClientCommand.ShowModal<MovimentoAnaliticoCdc>("MovimentoAnaliticoCdcDettagli", param: param,  readOnly: this.Entity.EntityState == CardEntityState.View);
+				MovimentoAnaliticoCdc result = ClientCommand.ShowModal<MovimentoAnaliticoCdc>("MovimentoAnaliticoCdcDettagli", param: param,  readOnly: this.Entity.EntityState == CardEntityState.None);
 
 				if (result != null)
 				{
@@ -225,7 +225,7 @@ namespace Pellarex.Contabilita
 			}
 			else
 			{
-				MovimentiAnaliticiCdcCollegatiResult result = ClientCommand.ShowModal<MovimentiAnaliticiCdcCollegatiResult>("MovimentiAnaliticiCDC", param: param, readOnly: this.Entity.EntityState == CardEntityState.View);
+				MovimentiAnaliticiCdcCollegatiResult result = ClientCommand.ShowModal<MovimentiAnaliticiCdcCollegatiResult>("MovimentiAnaliticiCDC", param: param, readOnly: this.Entity.EntityState == CardEntityState.None);
 
 				if (result != null)
 				{
@@ -237,7 +237,7 @@ namespace Pellarex.Contabilita
 					{
 						if (movimenti.UnfilteredSlave.Where(r => r.State != EntityState.Deleted && r.IdRelation == testa.IdRelation).Count() == 0)
 						{
-							warn.Add(new MessageItem("I movimenti analitici per Centri di Costo collegati per i quali non sono state definite righe di ripartizione non verrano generati oppure verranno cancellati", -1, MessageType.Information));
+							warn.Add(new MessageItem("I movimenti analitici per Centri di Costo collegati per i quali non sono state definite righe di ripartizione non verrano generati oppure verranno cancellati", -1, MessageType.Info));
 							break;
 						}
 					}
@@ -245,12 +245,12 @@ namespace Pellarex.Contabilita
 					//Controllo righe di Costi con tipo ripartizione Ricavi
 					if (movimenti.Master.Count(t => (t.SezioneBilancio == SezioneBilancio.Costi || t.SezioneBilancio == SezioneBilancio.Attive) && t.TipoRipartizione == TipoRipartoAnalitico.Ricavi) > 0)
 					{
-						warn.Add(new MessageItem("Esistono conti contabili di Costo ripartiti come Ricavi", -1, MessageType.Information));
+						warn.Add(new MessageItem("Esistono conti contabili di Costo ripartiti come Ricavi", -1, MessageType.Info));
 					}
 					//Controllo righe di Ricavi con tipo ripartizione Costi
 					if (movimenti.Master.Count(t => t.SezioneBilancio == SezioneBilancio.Ricavi && t.TipoRipartizione == TipoRipartoAnalitico.Costi) > 0)
 					{
-						warn.Add(new MessageItem("Esistono conti contabili di Ricavo ripartiti come Costi", -1, MessageType.Information));
+						warn.Add(new MessageItem("Esistono conti contabili di Ricavo ripartiti come Costi", -1, MessageType.Info));
 					}
 
 					if (warn.HasWarnings)

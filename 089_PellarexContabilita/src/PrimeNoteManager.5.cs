@@ -446,7 +446,7 @@ namespace Pellarex.Contabilita
 			PrimaNotaRigaContabileBase current = RigheContabili.CurrentItem as PrimaNotaRigaContabileBase;
 			if (!String.IsNullOrWhiteSpace(current.CentroDiCosto))
 			{
-				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.Text, Operator.Equal, current.CentroDiCosto));
+				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, current.CentroDiCosto));
 			}
 		}
 
@@ -487,7 +487,7 @@ namespace Pellarex.Contabilita
 		{
 			if (!String.IsNullOrWhiteSpace(Entity.CentroDiCosto))
 			{
-				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.Text, Operator.Equal, Entity.CentroDiCosto));
+				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, Entity.CentroDiCosto));
 			}
 		}
 		/// <summary>

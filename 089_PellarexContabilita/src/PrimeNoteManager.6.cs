@@ -29,8 +29,8 @@ namespace Pellarex.Contabilita
                 // are marked for both types. The trailing space lets later parts be appended with
                 // "AND".
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, (int)(Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commesse ? TipoRipartoCdcCom.Commesse : TipoRipartoCdcCom.CentriDiCosto)));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, (int)TipoRipartoCdcCom.Entrambi));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (int)(Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commesse ? TipoRipartoCdcCom.Commesse : TipoRipartoCdcCom.CentriDiCosto)));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, (int)TipoRipartoCdcCom.Entrambi));
             }
 
             // With the entity in state None, only the allocation type filter applies. Validity
@@ -56,20 +56,20 @@ namespace Pellarex.Contabilita
                     // The reference date is the document date, or the registration date when the
                     // document date is empty. The same expression feeds all four bounded
                     // parameters, so any change must be made to all of them.
-                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.DateTime, Operator.GreaterOrEqual,
+                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual,
                         !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
-                    arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.DateTime, Operator.GreaterOrEqual,
-                        !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
-
-                    arg.Filters.Add(new DataParameter("DataInizioValidita", "InizioValidita", "ANACommesse", DataType.DateTime, Operator.LessOrEqual,
-                        !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
-                    arg.Filters.Add(new DataParameter("DataInizioValidita2", "InizioValidita", "ANACommesse", DataType.DateTime, Operator.LessOrEqual,
+                    arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual,
                         !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
 
-                    arg.Filters.Add(new DataParameter("DataFineValiditaVuota", "FineValidita", "ANACommesse", DataType.DateTime, Operator.Equal, null));
-                    arg.Filters.Add(new DataParameter("DataFineValiditaVuota2", "FineValidita", "ANACommesse", DataType.DateTime, Operator.Equal, null));
-                    arg.Filters.Add(new DataParameter("DataInizioValiditaVuota", "InizioValidita", "ANACommesse", DataType.DateTime, Operator.Equal, null));
-                    arg.Filters.Add(new DataParameter("DataInizioValiditaVuota2", "InizioValidita", "ANACommesse", DataType.DateTime, Operator.Equal, null));
+                    arg.Filters.Add(new DataParameter("DataInizioValidita", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessEqual,
+                        !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("DataInizioValidita2", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessEqual,
+                        !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
+
+                    arg.Filters.Add(new DataParameter("DataFineValiditaVuota", "FineValidita", "ANACommesse", DataType.Date, Operator.Equal, null));
+                    arg.Filters.Add(new DataParameter("DataFineValiditaVuota2", "FineValidita", "ANACommesse", DataType.Date, Operator.Equal, null));
+                    arg.Filters.Add(new DataParameter("DataInizioValiditaVuota", "InizioValidita", "ANACommesse", DataType.Date, Operator.Equal, null));
+                    arg.Filters.Add(new DataParameter("DataInizioValiditaVuota2", "InizioValidita", "ANACommesse", DataType.Date, Operator.Equal, null));
                 }
                 if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                 {
@@ -145,7 +145,7 @@ namespace Pellarex.Contabilita
                 case "ContabilizzaProvvisoria":
                     // Allowed only outside edit and insert, and only when the entry is not linked
                     // to a document.
-                    return (Entity.EntityState != CardEntityState.Edit && Entity.EntityState != CardEntityState.Insert && Entity.IdDocumentoCollegato == 0);
+                    return (Entity.EntityState != CardEntityState.Modified && Entity.EntityState != CardEntityState.Added && Entity.IdDocumentoCollegato == 0);
                 case "MovimentiAnaliticiCDC":
                     return OnAllowAction_MovimentiAnaliticiCDC();
                 case "MovimentoAnaliticoCom":
@@ -164,7 +164,7 @@ namespace Pellarex.Contabilita
         {
             // Enabled only while editing or inserting, with the currency kept on the header rather
             // than on the rows, and only when that currency differs from the base currency.
-            return (Entity.EntityState == CardEntityState.Edit || Entity.EntityState == CardEntityState.Insert) && !Entity.Impostazioni.DivisaSuRighe && (Entity.Divisa != CommonCurrentUserContext.DivisaBase(UserContext.Current));
+            return (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added) && !Entity.Impostazioni.DivisaSuRighe && (Entity.Divisa != CommonCurrentUserContext.DivisaBase(UserContext.Current));
         }
         /// <summary>
         /// Determina se sono abilitate le azioni da tasto destro dei Movimento Analitici Cdc

@@ -345,7 +345,7 @@ public partial class PrimeNoteManager : UIManagerBase
         ParametriDatiParcelle parametriDatiParcelle = GetParametriParcella(idAnagrafica, idRiga, primaNotaRigaContabileBase);
         // The dialog opens read-only when the card is read-only. A null result means nothing is
         // applied.
-        Entity.ResultDatiParcella = ClientCommand.ShowModal<DatiParcellaResult>("DefinizioneDatiParcella", null, null, parametriDatiParcelle, Entity.EntityState == CardEntityState.ReadOnly);
+        Entity.ResultDatiParcella = ClientCommand.ShowModal<DatiParcellaResult>("DefinizioneDatiParcella", null, null, parametriDatiParcelle, Entity.EntityState == CardEntityState.None);
         if (Entity.ResultDatiParcella != null)
         {
             Entity.SetDatiParcelle(Entity.ResultDatiParcella.DatiParcella);
@@ -374,7 +374,7 @@ public partial class PrimeNoteManager : UIManagerBase
     {
         ParametriGenerazioneBlackList args = Entity.GeneraParametriBlackList(riga);
         DatiFiscalitaAgevolata datiFiscalitaAgevolata = null;
-        datiFiscalitaAgevolata = ClientCommand.ShowModal<DatiFiscalitaAgevolata>("FiscalitaAgevolata", null, null, args, Entity.EntityState == CardEntityState.ReadOnly);
+        datiFiscalitaAgevolata = ClientCommand.ShowModal<DatiFiscalitaAgevolata>("FiscalitaAgevolata", null, null, args, Entity.EntityState == CardEntityState.None);
         if (datiFiscalitaAgevolata != null)
         {
             Entity.SetFiscalitaAgevolata(datiFiscalitaAgevolata);
@@ -443,7 +443,7 @@ public partial class PrimeNoteManager : UIManagerBase
             // Keeps accounts whose end of validity is on or after the working date, or that have
             // no end date.
             arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
             arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.IsNull, null));
         }
     }

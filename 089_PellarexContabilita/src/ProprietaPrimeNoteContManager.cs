@@ -111,8 +111,8 @@ namespace Pellarex.Contabilita
         {
             // Only import schemes of the accounting family that use the Excel file type are
             // offered.
-            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Short, EstroAF.Operator.Equal, TipoFamigliaSchemaImportazioneFile.Gestione_Contabile));
-            filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Short, EstroAF.Operator.Equal, TipoEstensioneFileImportazione.Excel));
+            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, EstroAF.Operator.Equal, TipoFamigliaSchemaImportazioneFile.Gestione_Contabile));
+            filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, EstroAF.Operator.Equal, TipoEstensioneFileImportazione.Excel));
         }
     }
 }

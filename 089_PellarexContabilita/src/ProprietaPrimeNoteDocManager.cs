@@ -129,7 +129,7 @@ namespace Pellarex.Contabilita
         private void Causali_BrowserFilter(BrowserFilterArg arg)
         {
             // Only causals whose operation is Emissione can be chosen.
-            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.Operazione), nameof(ProprietaPrimeNoteEntity.Operazione), null, DataType.Short, EstroAF.Operator.Equal,OperazioneContabile.Emissione));
+            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.Operazione), nameof(ProprietaPrimeNoteEntity.Operazione), null, DataType.Int, EstroAF.Operator.Equal,OperazioneContabile.Emissione));
         }
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace Pellarex.Contabilita
         {
             // The fiscal year filter follows the year of the user's application date, not the
             // system clock.
-            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.CodEsercizio), nameof(ProprietaPrimeNoteEntity.CodEsercizio), null, DataType.Short, EstroAF.Operator.Equal, (short)EstroAF.UserContext.Current.DataApplicazione.Year));
+            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.CodEsercizio), nameof(ProprietaPrimeNoteEntity.CodEsercizio), null, DataType.Int, EstroAF.Operator.Equal, (short)EstroAF.UserContext.Current.DataApplicazione.Year));
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace Pellarex.Contabilita
         {
             // nameof only yields the member name. The filter works on a column with this name in
             // the CausaliCespiti view.
-            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.OpeDurataConcessioneIniz), nameof(ProprietaPrimeNoteEntity.OpeDurataConcessioneIniz), null, DataType.Short, EstroAF.Operator.Equal, 1));
+            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.OpeDurataConcessioneIniz), nameof(ProprietaPrimeNoteEntity.OpeDurataConcessioneIniz), null, DataType.Int, EstroAF.Operator.Equal, 1));
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CausaleContributoConcedente_BrowserFilter(BrowserFilterArg  arg)
         {
-            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.OpeContributoConcedenteIniz), nameof(ProprietaPrimeNoteEntity.OpeContributoConcedenteIniz), null, DataType.Short, EstroAF.Operator.Equal, 1));
+            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.OpeContributoConcedenteIniz), nameof(ProprietaPrimeNoteEntity.OpeContributoConcedenteIniz), null, DataType.Int, EstroAF.Operator.Equal, 1));
         }
 
         /// <summary>
@@ -166,31 +166,31 @@ namespace Pellarex.Contabilita
         private void CausaliCespiti_BrowserFilter(BrowserFilterArg filter)
         {
             // Only causals with QtaAcquisizione equal to 1 are listed.
-            filter.Filters.Add(new DataParameter(nameof(CausaliCespitiEntity.QtaAcquisizione), nameof(CausaliCespitiEntity.QtaAcquisizione), null, DataType.Short, EstroAF.Operator.Equal, 1));
+            filter.Filters.Add(new DataParameter(nameof(CausaliCespitiEntity.QtaAcquisizione), nameof(CausaliCespitiEntity.QtaAcquisizione), null, DataType.Int, EstroAF.Operator.Equal, 1));
         }
         private void CausaliFatturazioneElettronica_BrowserFilter(BrowserFilterArg arg)
         {
             // Both the electronic invoice causal and the electronic debit note causal are limited
             // to the purchase register.
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Short, EstroAF.Operator.Equal, TipoRegistro.Acquisti));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, EstroAF.Operator.Equal, TipoRegistro.Acquisti));
         }
         private void CausaleNDElettronica_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Short, EstroAF.Operator.Equal, TipoRegistro.Acquisti));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, EstroAF.Operator.Equal, TipoRegistro.Acquisti));
         }
         private void CausaleAutofattura_BrowserFilter(BrowserFilterArg arg)
         {
             // Self-invoices take sales-register causals for customers whose VAT sign is not -1.
             // The credit-note filter below takes exactly sign -1, so the two lists do not overlap.
-            arg.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", null, DataType.Short, EstroAF.Operator.Equal, TipoRegistro.Fatture));
-            arg.Filters.Add(new DataParameter("SegnoIVA", "SegnoIVA", null, DataType.Short, EstroAF.Operator.Different, -1));
-            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", null, DataType.Short, EstroAF.Operator.Equal, TipoAnagraficaOperativa.Cliente));
+            arg.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", null, DataType.Int, EstroAF.Operator.Equal, TipoRegistro.Fatture));
+            arg.Filters.Add(new DataParameter("SegnoIVA", "SegnoIVA", null, DataType.Int, EstroAF.Operator.NotEqual, -1));
+            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", null, DataType.Int, EstroAF.Operator.Equal, TipoAnagraficaOperativa.Cliente));
         }
         private void CausaleAutofatturaNC_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", null, DataType.Short, EstroAF.Operator.Equal, TipoRegistro.Fatture));
-            arg.Filters.Add(new DataParameter("SegnoIVA", "SegnoIVA", null, DataType.Short, EstroAF.Operator.Equal, -1));
-            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", null, DataType.Short, EstroAF.Operator.Equal, TipoAnagraficaOperativa.Cliente));
+            arg.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", null, DataType.Int, EstroAF.Operator.Equal, TipoRegistro.Fatture));
+            arg.Filters.Add(new DataParameter("SegnoIVA", "SegnoIVA", null, DataType.Int, EstroAF.Operator.Equal, -1));
+            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", null, DataType.Int, EstroAF.Operator.Equal, TipoAnagraficaOperativa.Cliente));
         }
         #endregion
 
@@ -200,7 +200,7 @@ namespace Pellarex.Contabilita
         private void CausaleAnaliticaRicavi_BrowserFilter(BrowserFilterArg arg)
         {
             // The table name qualifies the column inside the CausaliAnaMovCommesse view.
-            arg.Filters.Add(new DataParameter(nameof(CausaliANAMovEntity.TipoRipartizione), nameof(CausaliANAMovEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Short, EstroAF.Operator.Equal, TipoRipartoAnalitico.Ricavi));
+            arg.Filters.Add(new DataParameter(nameof(CausaliANAMovEntity.TipoRipartizione), nameof(CausaliANAMovEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Int, EstroAF.Operator.Equal, TipoRipartoAnalitico.Ricavi));
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CausaleAnaliticaCosti_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter(nameof(CausaliANAMovEntity.TipoRipartizione), nameof(CausaliANAMovEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Short, EstroAF.Operator.Equal, TipoRipartoAnalitico.Costi));
+            arg.Filters.Add(new DataParameter(nameof(CausaliANAMovEntity.TipoRipartizione), nameof(CausaliANAMovEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Int, EstroAF.Operator.Equal, TipoRipartoAnalitico.Costi));
         }
         /// <summary>
         /// Gestisce il filtro per la selezione del sezionale iva definitivo in base all'anno
@@ -219,17 +219,17 @@ namespace Pellarex.Contabilita
             // The year filter is always added. The switch then adds a register type only for the
             // purchase, sales and receipts properties. Any other property is filtered by year
             // only.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Short, EstroAF.Operator.Equal, (short)EstroAF.UserContext.Current.DataApplicazione.Year));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, EstroAF.Operator.Equal, (short)EstroAF.UserContext.Current.DataApplicazione.Year));
             switch (arg.Property)
             {
                 case nameof(SezionaleIvaAcquistiDefinitivo):
-                    arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Short, EstroAF.Operator.Equal, TipoRegistro.Acquisti));
+                    arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, EstroAF.Operator.Equal, TipoRegistro.Acquisti));
                     break;
                 case nameof(SezionaleIvaVenditeDefinitivo):
-                    arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Short, EstroAF.Operator.Equal, TipoRegistro.Fatture));
+                    arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, EstroAF.Operator.Equal, TipoRegistro.Fatture));
                     break;
                 case nameof(SezionaleIvaCorrispettiviDefinitivo):
-                    arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Short, EstroAF.Operator.Equal, TipoRegistro.Corrispettivi));
+                    arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, EstroAF.Operator.Equal, TipoRegistro.Corrispettivi));
                     break;
                 default:
                     break;

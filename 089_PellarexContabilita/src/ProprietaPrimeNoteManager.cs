@@ -125,7 +125,7 @@ namespace Pellarex.Contabilita
             {
                 // Conversion is offered only for a definition not yet saved, and never for the
                 // property codes DFPN and DFPI.
-                return Entity.EntityState == CardEntityState.New && Entity.Proprieta!="DFPN" && Entity.Proprieta!="DFPI";
+                return Entity.EntityState == CardEntityState.Added && Entity.Proprieta!="DFPN" && Entity.Proprieta!="DFPI";
             }
             return base.OnAllowAction(action);
         }
@@ -133,7 +133,7 @@ namespace Pellarex.Contabilita
         protected virtual void ClasseAutorizzazione_BrowserFilter(BrowserFilterArg arg)
         {
             // Hides authorization classes flagged as reserved to payment-list handling.
-            arg.Filters.Add(new DataParameter("SoloGestioneDistintePagamenti", "SoloGestioneDistintePagamenti", null, DataType.Integer, Pellarex.EstroAF.Operator.NotEqual, true));
+            arg.Filters.Add(new DataParameter("SoloGestioneDistintePagamenti", "SoloGestioneDistintePagamenti", null, DataType.Int, Pellarex.EstroAF.Operator.NotEqual, true));
         }
 
 
@@ -141,20 +141,20 @@ namespace Pellarex.Contabilita
         {
             // The exercise is read when the lookup opens, so it follows the record's current
             // CodiceEsercizio.
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Pellarex.EstroAF.Operator.Equal, Entity.CodiceEsercizio));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, Entity.CodiceEsercizio));
 
         }
         private void CodContropartita_BrowserFilter(BrowserFilterArg filter)
         {          
             // The counter-account lookup lists only accounts of customer type.
-            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Integer, Pellarex.EstroAF.Operator.Equal, TipoAnagrafica.Cliente));
+            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, TipoAnagrafica.Cliente));
         }
 
         private void ClasseDefaultMovimentiAnalitici_BrowserFilter(BrowserFilterArg arg)
         {
             // Unlike the provisional-register filter, this uses the year of the user's application
             // date rather than the record's exercise.
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Pellarex.EstroAF.Operator.Equal, UserContext.Current.DataApplicazione.Year));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
 
         private void CodIVA22_BrowserFilter(BrowserFilterArg arg)
@@ -177,17 +177,17 @@ namespace Pellarex.Contabilita
         {
             // The lookups for non-taxable, exempt and excluded codes filter on the VAT type
             // instead of a rate.
-            arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Integer, Pellarex.EstroAF.Operator.Equal, TipoIva.NonImponibile));
+            arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, TipoIva.NonImponibile));
         }
 
         private void CodIVAES_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Integer, Pellarex.EstroAF.Operator.Equal, TipoIva.Esente));
+            arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, TipoIva.Esente));
         }
 
         private void CodIVAEscluso_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Integer, Pellarex.EstroAF.Operator.Equal, TipoIva.Escluso));
+            arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, TipoIva.Escluso));
         }
     }
 }

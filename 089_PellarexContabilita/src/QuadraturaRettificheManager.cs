@@ -32,7 +32,7 @@ namespace Pellarex.Contabilita
         {
             // Only chart-of-accounts entries with GeneraRateiRisconti set to true are offered.
             arg.Filters.Add(new DataParameter("GeneraRateiRisconti", "GeneraRateiRisconti", 
-                "STDPianoDeiConti", DataType.Bool, Operator.EQ, true));
+                "STDPianoDeiConti", DataType.Boolean, Operator.Equal, true));
         }
     }
 }

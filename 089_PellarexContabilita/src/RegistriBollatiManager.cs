@@ -345,7 +345,7 @@ namespace Pellarex.Contabilita
 		private void Sezionale_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Only sections of the year currently shown are offered.
-			arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.TinyInt, Operator.Equal, Entity.Anno));
+			arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.Anno));
 		}
 
 		private void ImpostaSezionaleIva()
@@ -419,7 +419,7 @@ namespace Pellarex.Contabilita
 				{
 					if (!Entity.LiquidazioneDefinitiva)
 					{
-						ClientCommand.ShowUserMessage(new MessageItem("Il periodo non è stato liquidato. Il riepilogo non conterrà valori significativi.", -1, MessageType.Information));
+						ClientCommand.ShowUserMessage(new MessageItem("Il periodo non è stato liquidato. Il riepilogo non conterrà valori significativi.", -1, MessageType.Info));
 					}
 				}
 				else

@@ -64,14 +64,14 @@ namespace Pellarex.Contabilita
         {
             if (Entity.TipoRegistro == TipoRegistro.CorrispettiviFattureDifferite)
             {
-                arg.Filters.Add(new DataParameter("TipoRegistro", "TipoRegIva", null, DataType.Integer, Operator.Equal, TipoRegistro.Corrispettivi));
+                arg.Filters.Add(new DataParameter("TipoRegistro", "TipoRegIva", null, DataType.Int, Operator.Equal, TipoRegistro.Corrispettivi));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipoRegistro", "TipoRegIva", null, DataType.Integer, Operator.Equal, TipoRegistro.Fatture));
+                arg.Filters.Add(new DataParameter("TipoRegistro", "TipoRegIva", null, DataType.Int, Operator.Equal, TipoRegistro.Fatture));
             }
             arg.Filters.Add(new DataParameter("SoloSezMargine", "RegIvaMargineGlobale", "COGNumerazioniIva", DataType.Boolean, Operator.Equal, true));
-            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, Entity.Anno));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.Anno));
         }
 
         /// <summary>
@@ -82,11 +82,11 @@ namespace Pellarex.Contabilita
         {
             if (Entity.Trimestrale)
             {
-                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Integer, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
+                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Int, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Integer, Operator.Equal, TipoPeriodoLiquidazioneIva.Mensile));
+                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Int, Operator.Equal, TipoPeriodoLiquidazioneIva.Mensile));
             }
         }
 

@@ -46,11 +46,11 @@ namespace Pellarex.Contabilita
         {
             if (Entity.Trimestrale)
             {
-                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Integer, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
+                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Int, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Integer, Operator.Equal, TipoPeriodoLiquidazioneIva.Mensile));
+                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Int, Operator.Equal, TipoPeriodoLiquidazioneIva.Mensile));
             }
         }
 

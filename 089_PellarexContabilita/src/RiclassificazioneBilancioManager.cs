@@ -159,7 +159,7 @@ namespace Pellarex.Contabilita
                     // With the module licensed, saving is always allowed. Without it, saving is
                     // allowed only in Edit state, so existing statements can be changed but not
                     // created.
-                    return (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaDiramaAssoft) || (!LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaDiramaAssoft) && Entity.EntityState == CardEntityState.Edit));
+                    return (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaDiramaAssoft) || (!LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaDiramaAssoft) && Entity.EntityState == CardEntityState.Modified));
                 case "EsportaExcel":
                     return (Entity.EntityState != CardEntityState.None);
             }

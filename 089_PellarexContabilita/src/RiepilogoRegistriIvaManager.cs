@@ -85,9 +85,9 @@ namespace Pellarex.Contabilita
             // falls back to the monthly filter.
             this.Entity.ParametriIvaTrimestrali.TryGetValue(this.Entity.Anno, out liquidazioneTrimestrale);
             if (liquidazioneTrimestrale)
-                arg.Filters.Add(new DataParameter(FieldCommonIva.TipoLiquidazione, FieldCommonIva.TipoLiquidazione, null, DataType.Integer, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
+                arg.Filters.Add(new DataParameter(FieldCommonIva.TipoLiquidazione, FieldCommonIva.TipoLiquidazione, null, DataType.Int, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
             else
-                arg.Filters.Add(new DataParameter(FieldCommonIva.TipoLiquidazione, FieldCommonIva.TipoLiquidazione, null, DataType.Integer, Operator.Equal, TipoPeriodoLiquidazioneIva.Mensile));
+                arg.Filters.Add(new DataParameter(FieldCommonIva.TipoLiquidazione, FieldCommonIva.TipoLiquidazione, null, DataType.Int, Operator.Equal, TipoPeriodoLiquidazioneIva.Mensile));
         }
 
         protected override void OnDataLoaded()

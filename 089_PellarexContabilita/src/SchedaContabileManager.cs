@@ -230,13 +230,13 @@ namespace Pellarex.Contabilita
                     if (Entity.InValuta &&
                         ClientCommand.ShowUserMessage(new TextItem("Stampando la scheda contabile con divisa diversa dalla divisa base non verranno inclusi i saldi temporanei.\nSi desidera continuare?"), UserMessageButton.YesNo) == UserMessageResult.No)
                     {
-                        lMessageList.Add(new MessageItem("Operazione interrotta dall'utente", MessageType.Stop));
+                        lMessageList.Add(new MessageItem("Operazione interrotta dall'utente", MessageType.Error));
                     }
 
                     if (Entity.IncludiContiNonMovimentati &&
                         ClientCommand.ShowUserMessage(new TextItem("Attenzione! Scegliendo di includere i conti non movimentati, l'elaborazione potrebbe richiedere alcuni minuti.\nSi desidera continuare?"), UserMessageButton.YesNo) == UserMessageResult.No)
                     {
-                        lMessageList.Add(new MessageItem("Operazione interrotta dall'utente", MessageType.Stop));
+                        lMessageList.Add(new MessageItem("Operazione interrotta dall'utente", MessageType.Error));
                     }
                     break;
                 case "PreviewNew":
@@ -253,7 +253,7 @@ namespace Pellarex.Contabilita
                     if (Entity.InValuta &&
                        ClientCommand.ShowUserMessage(new TextItem("Stampando la scheda contabile con divisa diversa dalla divisa base non verranno inclusi i saldi temporanei.\nSi desidera continuare?"), UserMessageButton.YesNo) == UserMessageResult.No)
                     {
-                        lMessageList.Add(new MessageItem("Operazione interrotta dall'utente", MessageType.Stop));
+                        lMessageList.Add(new MessageItem("Operazione interrotta dall'utente", MessageType.Error));
                     }
                     break;
             }

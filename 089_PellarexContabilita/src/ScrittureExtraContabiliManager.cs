@@ -67,7 +67,7 @@ namespace Pellarex.Contabilita
           break;
         case "CancellaScritture":
           // Rows are deleted only when the user answers Yes.
-          if(ClientCommand.ShowUserMessage(new TextItem("Attenzione: la cancellazione delle righe non è reversibile. Si vuole procedere?"), UserMessageButton.YesNo) == UserMessageResult.Ok)
+          if(ClientCommand.ShowUserMessage(new TextItem("Attenzione: la cancellazione delle righe non è reversibile. Si vuole procedere?"), UserMessageButton.YesNo) == UserMessageResult.OK)
           {
             CancellaScritture();
           }
@@ -126,7 +126,7 @@ namespace Pellarex.Contabilita
       RigheScrittureExtraContabili row = (RigheScrittureExtraContabili)e.CurrentItem;
       // New rows keep the New state so they are still inserted on save. Any other edited row
       // becomes Modified.
-      row.State = row.State == Common.EntityState.New ? Common.EntityState.New : Common.EntityState.Modified;
+      row.State = row.State == Common.EntityState.Added ? Common.EntityState.Added : Common.EntityState.Modified;
       row.UltimaModifica = DateTime.Now;
       switch(e.Property)
       {

@@ -61,11 +61,11 @@ namespace Pellarex.Contabilita
             // Import opens an existing file, while any other operation saves.
             if (Entity.TipoOperazione == Enum.TipoOperazioneEsportazioneAnalisiDinamiche.Importazione)
             {
-                SelezioneFile.DialogType = DialogType.Open;
+                SelezioneFile.DialogType = DialogType.OpenFile;
             }
             else
             {
-                SelezioneFile.DialogType = DialogType.Save;
+                SelezioneFile.DialogType = DialogType.SaveFile;
             }
 
         }

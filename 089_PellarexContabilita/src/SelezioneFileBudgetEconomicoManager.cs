@@ -76,13 +76,13 @@ namespace Pellarex.Contabilita
             // dialog with both locked.
             if (Entity.TipoOperazione == Enum.TipoOperazioneBudgetCdc.Importazione)
             {
-                SelezioneFile.DialogType = DialogType.Open;
+                SelezioneFile.DialogType = DialogType.OpenFile;
                 TipoOperazione.IsReadOnly = false;
                 Esercizio.IsReadOnly = false;
             }
             else
             {
-                SelezioneFile.DialogType = DialogType.Save;
+                SelezioneFile.DialogType = DialogType.SaveFile;
                 TipoOperazione.IsReadOnly = true;
                 Esercizio.IsReadOnly = true;
             }

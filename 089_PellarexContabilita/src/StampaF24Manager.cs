@@ -69,11 +69,11 @@ namespace Pellarex.Contabilita
       Entity.ParametriIvaTrimestrali.TryGetValue(Entity.Anno, out ParametriIvaTrimestrali);
       if (ParametriIvaTrimestrali)
       {
-        arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, Pellarex.Common.DataType.Int16, Common.Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
+        arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, Pellarex.Common.DataType.Int, Common.Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
       }
       else
       {
-        arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, Pellarex.Common.DataType.Int16, Common.Operator.Equal, TipoPeriodoLiquidazioneIva.Bimestrale));
+        arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, Pellarex.Common.DataType.Int, Common.Operator.Equal, TipoPeriodoLiquidazioneIva.Bimestrale));
       }
 
     }
@@ -87,7 +87,7 @@ namespace Pellarex.Contabilita
       // Without a tax code, Execute is blocked with an ActionError.
       if(action == "Execute" && string.IsNullOrEmpty(Entity.DatiAnagrafici.CodiceFiscale))
       {
-        ret.Add(new MessageItem("Non è possibile stampare l'F24 in assenza del Codice Fiscale. E' necessario valorizzarlo nei Parametri Azienda.", -1, MessageType.ActionError));
+        ret.Add(new MessageItem("Non è possibile stampare l'F24 in assenza del Codice Fiscale. E' necessario valorizzarlo nei Parametri Azienda.", -1, MessageType.Error));
       }
 
       return ret;

@@ -106,7 +106,7 @@ namespace Pellarex.Contabilita
                         if (Entity.EsitoNegativo == null || Entity.EsitoNegativo.Master.IsEmpty)
                         {
                             var messageList = new MessageList();
-                            messageList.Add(new MessageItem($"Simulazione eseguita senza errori.", -1, MessageType.Information));
+                            messageList.Add(new MessageItem($"Simulazione eseguita senza errori.", -1, MessageType.Info));
                             ClientCommand.ShowUserMessage(new TextItem("Stanziamento Budget", -1), messageList);
                             GridSimulazione.ShowPositiveResult = false;
                         }
@@ -153,8 +153,8 @@ namespace Pellarex.Contabilita
         private void Esercizio_BrowserFilter(BrowserFilterArg par)
         {
             // Only years still open for both accounting and warehouse are offered.
-            par.Filters.Add(new DataParameter(nameof(EserciziView.EsercizioChiuso), DataType.BOOL, Operator.Equal, false));
-            par.Filters.Add(new DataParameter(nameof(EserciziView.MagazzinoChiuso), DataType.BOOL, Operator.Equal, false));
+            par.Filters.Add(new DataParameter(nameof(EserciziView.EsercizioChiuso), DataType.Boolean, Operator.Equal, false));
+            par.Filters.Add(new DataParameter(nameof(EserciziView.MagazzinoChiuso), DataType.Boolean, Operator.Equal, false));
         }
 
         private void GridContratti_UserSelect(UserSelectArg arg)

@@ -58,9 +58,9 @@ namespace Pellarex.Contabilita
             // the non-quarterly filter.
             Entity.ParametriIvaTrimestrali.TryGetValue(Entity.Anno, out trimestrale);
             if (trimestrale)
-                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Enum, Operator.NotEqual, TipoPeriodoLiquidazioneIva.Mensile));
+                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Int, Operator.NotEqual, TipoPeriodoLiquidazioneIva.Mensile));
             else
-                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Enum, Operator.NotEqual, TipoPeriodoLiquidazioneIva.Trimestrale));
+                arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Int, Operator.NotEqual, TipoPeriodoLiquidazioneIva.Trimestrale));
         }
 
         private void RigheBanche_AfterDelete(AfterDeleteArg arg)
@@ -86,7 +86,7 @@ namespace Pellarex.Contabilita
             ImpostazioniLiquidazione impLiq = ClientParam as ImpostazioniLiquidazione;
             // Defaults are copied only into a new card opened with liquidation settings. Existing
             // cards keep their stored values.
-            if (impLiq != null && Entity.EntityState == CardEntityState.New)
+            if (impLiq != null && Entity.EntityState == CardEntityState.Added)
             {
                 Entity.Anno = impLiq.Anno;
                 Entity.Periodo = impLiq.Periodo;
@@ -150,7 +150,7 @@ namespace Pellarex.Contabilita
         {
             // Rows cannot be edited until a period is set.
             if (Entity.PeriodoTabellato == 0)
-                arg.CancelMessage = new TextItem("Impostare il periodo", MessageType.Excl);
+                arg.CancelMessage = new TextItem("Impostare il periodo", MessageType.Warning);
         }
 
         private void RigheVersamenti_CodiceTributo_BrowserFilter(BrowserFilterArg arg)
@@ -165,13 +165,13 @@ namespace Pellarex.Contabilita
                         // must match it. A usage value of 0 keeps codes that apply to every type.
                         arg.Filters.ForceWherePattern = "(UsoTributoPeriodica OR UsoTributoTutti) AND Attivo";
                         if (Entity.Trimestrale)
-                            arg.Filters.Add(new DataParameter("UsoTributoPeriodica", "UsoTributo", "COGIvaVersamentiTributi", DataType.Enum,
+                            arg.Filters.Add(new DataParameter("UsoTributoPeriodica", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int,
                                 Operator.Equal, TipoUsoTributo.UsoPeriodicaTrimestrale));
                         else
-                            arg.Filters.Add(new DataParameter("UsoTributoPeriodica", "UsoTributo", "COGIvaVersamentiTributi", DataType.Enum,
+                            arg.Filters.Add(new DataParameter("UsoTributoPeriodica", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int,
                                Operator.Equal, TipoUsoTributo.UsoPeriodicaMensile));
 
-                        arg.Filters.Add(new DataParameter("UsoTributoTutti", "UsoTributo", "COGIvaVersamentiTributi", DataType.Enum,
+                        arg.Filters.Add(new DataParameter("UsoTributoTutti", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int,
                               Operator.Equal, 0));
                         break;
                     }
@@ -179,9 +179,9 @@ namespace Pellarex.Contabilita
                     {
                         arg.Filters.ForceWherePattern = "(UsoTributoAnnuale OR UsoTributoTutti) AND Attivo";
 
-                        arg.Filters.Add(new DataParameter("UsoTributoAnnuale", "UsoTributo", "COGIvaVersamentiTributi", DataType.Enum, Operator.Equal,
+                        arg.Filters.Add(new DataParameter("UsoTributoAnnuale", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int, Operator.Equal,
                                        TipoUsoTributo.UsoPeriodicaAnnuale));
-                        arg.Filters.Add(new DataParameter("UsoTributoTutti", "UsoTributo", "COGIvaVersamentiTributi", DataType.Enum,
+                        arg.Filters.Add(new DataParameter("UsoTributoTutti", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int,
                                Operator.Equal, 0));
                         break;
                     }
@@ -189,9 +189,9 @@ namespace Pellarex.Contabilita
                     {
                         arg.Filters.ForceWherePattern = "(UsoTributoAcconto OR UsoTributoTutti) AND Attivo";
 
-                        arg.Filters.Add(new DataParameter("UsoTributoAcconto", "UsoTributo", "COGIvaVersamentiTributi", DataType.Enum,
+                        arg.Filters.Add(new DataParameter("UsoTributoAcconto", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int,
                             Operator.Equal, TipoUsoTributo.UsoPeriodicaAcconto));
-                        arg.Filters.Add(new DataParameter("UsoTributoTutti", "UsoTributo", "COGIvaVersamentiTributi", DataType.Enum,
+                        arg.Filters.Add(new DataParameter("UsoTributoTutti", "UsoTributo", "COGIvaVersamentiTributi", DataType.Int,
                                    Operator.Equal, 0));
 
                         break;
@@ -246,8 +246,8 @@ namespace Pellarex.Contabilita
             else
             {
                 MessageList res = new MessageList();
-                res.Add(new MessageItem("Non esistono i parametri iva per l'anno selezionato", MessageType.Excl, "Anno"));
-                ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageType.Excl), res);
+                res.Add(new MessageItem("Non esistono i parametri iva per l'anno selezionato", MessageType.Warning, "Anno"));
+                ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageType.Warning), res);
             }
         }
 
@@ -269,7 +269,7 @@ namespace Pellarex.Contabilita
             }
             else
             {
-                ClientCommand.ShowUserMessage(new TextItem("Selezionare il periodo", MessageType.Excl), UserMessageButton.Ok);
+                ClientCommand.ShowUserMessage(new TextItem("Selezionare il periodo", MessageType.Warning), UserMessageButton.OK);
             }
         }
 
@@ -288,7 +288,7 @@ namespace Pellarex.Contabilita
                 DisabilitaControlli(true);
                 if (!VersamentoAbilitato(liq, res))
                 {
-                    ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageType.Excl), res);
+                    ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageType.Warning), res);
                 }
             }
             else
@@ -296,13 +296,13 @@ namespace Pellarex.Contabilita
                 MessageList res = new MessageList();
                 if (fromPeriodo)
                 {
-                    res.Add(new MessageItem("Non esiste una liquidazione iva per il periodo selezionato", MessageType.Excl, "DecodificaMese"));
+                    res.Add(new MessageItem("Non esiste una liquidazione iva per il periodo selezionato", MessageType.Warning, "DecodificaMese"));
                 }
                 else
                 {
-                    res.Add(new MessageItem("Non esiste una liquidazione iva per il tipo di liquidazione selezionato", MessageType.Excl));
+                    res.Add(new MessageItem("Non esiste una liquidazione iva per il tipo di liquidazione selezionato", MessageType.Warning));
                 }
-                ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageType.Excl), res);
+                ClientCommand.ShowUserMessage(new TextItem("Attenzione", MessageType.Warning), res);
             }
         }
 
@@ -313,7 +313,7 @@ namespace Pellarex.Contabilita
             // are invalid, impMinimo stays 0, so only negative balances are refused.
             if (liqIva.Liquidazione < 0)
             {
-                message.Add(new MessageItem("La liquidazione per il periodo selezionato risulta a Credito", MessageType.Excl));
+                message.Add(new MessageItem("La liquidazione per il periodo selezionato risulta a Credito", MessageType.Warning));
                 return false;
             }
 
@@ -325,7 +325,7 @@ namespace Pellarex.Contabilita
             // 100 is accepted.
             if (liqIva.Liquidazione < impMinimo)
             {
-                message.Add(new MessageItem("Il saldo della liquidazione per il periodo selezionato risulta inferiore all'Importo minimo definito nei Parametri Azienda", MessageType.Excl));
+                message.Add(new MessageItem("Il saldo della liquidazione per il periodo selezionato risulta inferiore all'Importo minimo definito nei Parametri Azienda", MessageType.Warning));
                 return false;
             }
 
@@ -488,7 +488,7 @@ namespace Pellarex.Contabilita
                     {
                         // A duplicate bank and date pair is refused by clearing the date.
                         currentRow.DataVersamento = DBHelper.NullDateValue;
-                        ClientCommand.ShowUserMessage(new TextItem("Non è possibile selezionare due volte la stessa banca nella medesima data versamento", MessageType.Excl));
+                        ClientCommand.ShowUserMessage(new TextItem("Non è possibile selezionare due volte la stessa banca nella medesima data versamento", MessageType.Warning));
                     }
                     UpdateRigheVersamentiSlave(currentRow);
                     break;

@@ -259,7 +259,7 @@ namespace UserContextGestionale
 			if (tmp.Rows.Count != 0)
 			{
 				idUtenteAgente = DataTableHelper.GetField<int>(tmp.Rows[0], "IdUtenteAgente");
-				db.ExecuteCommand("DELETE FROM ATTUtentiAgentiRighe WHERE IdUtenteAgente = @IdUtenteAgente", new DataParameter("@IdUtenteAgente", DataType.Int32, idUtenteAgente));
+				db.ExecuteCommand("DELETE FROM ATTUtentiAgentiRighe WHERE IdUtenteAgente = @IdUtenteAgente", new DataParameter("@IdUtenteAgente", DataType.Int, idUtenteAgente));
 			}
 
 			tmp = new DataTable();
@@ -281,22 +281,22 @@ namespace UserContextGestionale
 						if (idUtenteAgente == 0)
 						{
 							idUtenteAgente = (int)db.ExecuteScalar("SELECT ISNULL(MAX(IdUtenteAgente),0) + 1 FROM ATTUtentiAgentiTesta ", null);
-							paramTesta.Add(new DataParameter("@IdUtenteAgente", DataType.Int32, idUtenteAgente));
+							paramTesta.Add(new DataParameter("@IdUtenteAgente", DataType.Int, idUtenteAgente));
 							paramTesta.Add(new DataParameter("@UtenteLogin", DataType.String, UserContext.Current.User));
 							paramTesta.Add(new DataParameter("@UtenteInserimento", DataType.String, UserContext.Current.User));
-							paramTesta.Add(new DataParameter("@DataInserimento", DataType.DateTime, DateTime.Now));
+							paramTesta.Add(new DataParameter("@DataInserimento", DataType.Date, DateTime.Now));
 							// A newly inserted header has no modifier yet, so Utente is null and
 							// UltimaModifica holds the library's null-date value.
 							paramTesta.Add(new DataParameter("@Utente", DataType.String, null));
-							paramTesta.Add(new DataParameter("@UltimaModifica", DataType.DateTime, DBHelper.NullDateValue));
+							paramTesta.Add(new DataParameter("@UltimaModifica", DataType.Date, DBHelper.NullDateValue));
 
 							db.ExecuteCommand(sqlInsertTesta.ToString(), paramTesta);
 						}
 						else
 						{
-							paramTesta.Add(new DataParameter("@IdUtenteAgente", DataType.Int32, idUtenteAgente));
+							paramTesta.Add(new DataParameter("@IdUtenteAgente", DataType.Int, idUtenteAgente));
 							paramTesta.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
-							paramTesta.Add(new DataParameter("@UltimaModifica", DataType.DateTime, DateTime.Now));
+							paramTesta.Add(new DataParameter("@UltimaModifica", DataType.Date, DateTime.Now));
 
 							db.ExecuteCommand(sqlUpdateTesta.ToString(), paramTesta);
 						}
@@ -319,7 +319,7 @@ namespace UserContextGestionale
 			// there was no header and no key, nothing is written.
 			if (!add && idUtenteAgente != 0)
 			{
-				db.ExecuteCommand("DELETE FROM ATTUtentiAgentiTesta WHERE IdUtenteAgente = @IdUtenteAgente", new DataParameter("@IdUtenteAgente", DataType.Int32, idUtenteAgente));
+				db.ExecuteCommand("DELETE FROM ATTUtentiAgentiTesta WHERE IdUtenteAgente = @IdUtenteAgente", new DataParameter("@IdUtenteAgente", DataType.Int, idUtenteAgente));
 				return;
 			}
 
@@ -369,7 +369,7 @@ namespace UserContextGestionale
 			if (tmp.Rows.Count != 0)
 			{
 				idUtente = DataTableHelper.GetField<int>(tmp.Rows[0], "IdUtente");
-				db.ExecuteCommand("DELETE FROM CNSUtentiRighe WHERE IdUtente = @IdUtente", new DataParameter("@IdUtente", DataType.Int32, idUtente));
+				db.ExecuteCommand("DELETE FROM CNSUtentiRighe WHERE IdUtente = @IdUtente", new DataParameter("@IdUtente", DataType.Int, idUtente));
 			}
 
 			tmp = new DataTable();
@@ -386,20 +386,20 @@ namespace UserContextGestionale
 						if (idUtente == 0)
 						{
 							idUtente = (int)db.ExecuteScalar("SELECT ISNULL(MAX(IdUtente),0) + 1 FROM CNSUtentiTesta ", null);
-							paramTesta.Add(new DataParameter("@IdUtente", DataType.Int32, idUtente));
+							paramTesta.Add(new DataParameter("@IdUtente", DataType.Int, idUtente));
 							paramTesta.Add(new DataParameter("@UtenteLogin", DataType.String, UserContext.Current.User));
 							paramTesta.Add(new DataParameter("@UtenteInserimento", DataType.String, UserContext.Current.User));
-							paramTesta.Add(new DataParameter("@DataInserimento", DataType.DateTime, DateTime.Now));
+							paramTesta.Add(new DataParameter("@DataInserimento", DataType.Date, DateTime.Now));
 							paramTesta.Add(new DataParameter("@Utente", DataType.String, null));
-							paramTesta.Add(new DataParameter("@UltimaModifica", DataType.DateTime, DBHelper.NullDateValue));
+							paramTesta.Add(new DataParameter("@UltimaModifica", DataType.Date, DBHelper.NullDateValue));
 
 							db.ExecuteCommand(sqlInsertTesta.ToString(), paramTesta);
 						}
 						else
 						{
-							paramTesta.Add(new DataParameter("@IdUtente", DataType.Int32, idUtente));
+							paramTesta.Add(new DataParameter("@IdUtente", DataType.Int, idUtente));
 							paramTesta.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
-							paramTesta.Add(new DataParameter("@UltimaModifica", DataType.DateTime, DateTime.Now));
+							paramTesta.Add(new DataParameter("@UltimaModifica", DataType.Date, DateTime.Now));
 
 							db.ExecuteCommand(sqlUpdateTesta.ToString(), paramTesta);
 						}
@@ -440,7 +440,7 @@ namespace UserContextGestionale
 			// already deleted above.
 			if (!add && idUtente != 0)
 			{
-				db.ExecuteCommand("DELETE FROM CNSUtentiTesta WHERE IdUtente = @IdUtente", new DataParameter("@IdUtente", DataType.Int32, idUtente));
+				db.ExecuteCommand("DELETE FROM CNSUtentiTesta WHERE IdUtente = @IdUtente", new DataParameter("@IdUtente", DataType.Int, idUtente));
 				return;
 			}
 
@@ -476,7 +476,7 @@ namespace UserContextGestionale
 			if (tmp.Rows.Count != 0)
 			{
 				idUtente = DataTableHelper.GetField<int>(tmp.Rows[0], "IdUtente");
-				db.ExecuteCommand("DELETE FROM TSHUtentiRighe WHERE IdUtente = @IdUtente", new DataParameter("@IdUtente", DataType.Int32, idUtente));
+				db.ExecuteCommand("DELETE FROM TSHUtentiRighe WHERE IdUtente = @IdUtente", new DataParameter("@IdUtente", DataType.Int, idUtente));
 			}
 
 			tmp = new DataTable();
@@ -491,20 +491,20 @@ namespace UserContextGestionale
 						if (idUtente == 0)
 						{
 							idUtente = (int)db.ExecuteScalar("SELECT ISNULL(MAX(IdUtente),0) + 1 FROM TSHUtentiTesta ", null);
-							paramTesta.Add(new DataParameter("@IdUtente", DataType.Int32, idUtente));
+							paramTesta.Add(new DataParameter("@IdUtente", DataType.Int, idUtente));
 							paramTesta.Add(new DataParameter("@UtenteLogin", DataType.String, UserContext.Current.User));
 							paramTesta.Add(new DataParameter("@UtenteInserimento", DataType.String, UserContext.Current.User));
-							paramTesta.Add(new DataParameter("@DataInserimento", DataType.DateTime, DateTime.Now));
+							paramTesta.Add(new DataParameter("@DataInserimento", DataType.Date, DateTime.Now));
 							paramTesta.Add(new DataParameter("@Utente", DataType.String, null));
-							paramTesta.Add(new DataParameter("@UltimaModifica", DataType.DateTime, DBHelper.NullDateValue));
+							paramTesta.Add(new DataParameter("@UltimaModifica", DataType.Date, DBHelper.NullDateValue));
 
 							db.ExecuteCommand(sqlInsertTesta.ToString(), paramTesta);
 						}
 						else
 						{
-							paramTesta.Add(new DataParameter("@IdUtente", DataType.Int32, idUtente));
+							paramTesta.Add(new DataParameter("@IdUtente", DataType.Int, idUtente));
 							paramTesta.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
-							paramTesta.Add(new DataParameter("@UltimaModifica", DataType.DateTime, DateTime.Now));
+							paramTesta.Add(new DataParameter("@UltimaModifica", DataType.Date, DateTime.Now));
 
 							db.ExecuteCommand(sqlUpdateTesta.ToString(), paramTesta);
 						}
@@ -533,7 +533,7 @@ namespace UserContextGestionale
 			// No timesheet keys left means the user's header is removed.
 			if (!add && idUtente != 0)
 			{
-				db.ExecuteCommand("DELETE FROM TSHUtentiTesta WHERE IdUtente = @IdUtente", new DataParameter("@IdUtente", DataType.Int32, idUtente));
+				db.ExecuteCommand("DELETE FROM TSHUtentiTesta WHERE IdUtente = @IdUtente", new DataParameter("@IdUtente", DataType.Int, idUtente));
 				return;
 			}
 

@@ -56,7 +56,7 @@ namespace Pellarex.Magazzino {
 			// With no items chosen, the worksheet is neither cleared nor recalculated.
 			if(Entity.RigheArticoliNuovi.Count!=0){
 				DataParameters dp = new DataParameters();
-				dp.Add(new DataParameter("ColumnState",DataType.Integer,(Int32)Pellarex.EstroAF.ColumnStateType.Added));
+				dp.Add(new DataParameter("ColumnState",DataType.Int,(Int32)Pellarex.EstroAF.ColumnStateType.Added));
 
 				sb.Clear();
 				// Rows marked Added are left over from an earlier add. They are removed from the
@@ -79,7 +79,7 @@ namespace Pellarex.Magazzino {
 				foreach (var item in Entity.RigheArticoliNuovi.Where(a => !string.IsNullOrWhiteSpace(a.Articolo))) {
 					dp = new DataParameters();
 					dp.Add(new DataParameter("Articolo", DataType.String, item.Articolo));
-					dp.Add(new DataParameter("ColumnState", DataType.Integer, (Int32)Pellarex.EstroAF.ColumnStateType.Added));
+					dp.Add(new DataParameter("ColumnState", DataType.Int, (Int32)Pellarex.EstroAF.ColumnStateType.Added));
 					
 					sb.Clear();
 					// Rows still marked Added are not counted as already present.
@@ -99,7 +99,7 @@ namespace Pellarex.Magazzino {
 
 						dp = new DataParameters();
 						dp.Add(new DataParameter("Articolo", DataType.String, item.Articolo));
-						dp.Add(new DataParameter("MAXIdRiga", DataType.Integer, DataTableHelper.GetField<Int32>(dtProgressivo.Rows[0], "MAXIdRiga")));
+						dp.Add(new DataParameter("MAXIdRiga", DataType.Int, DataTableHelper.GetField<Int32>(dtProgressivo.Rows[0], "MAXIdRiga")));
 						sb.Clear();
 						sb.AppendFormat("INSERT INTO {0} ", Entity.RigheArticoliTabella_Master_TableName);
 						sb.Append("(IsSelected, IdRiga, Articolo, Descrizione, Deposito, ValoreUnitario, UnitaMisura, Giacenza, ");
@@ -175,8 +175,8 @@ namespace Pellarex.Magazzino {
 				dp = new DataParameters();
 				dp.Add(new DataParameter("Deposito", DataType.String, Entity.Deposito));
 				dp.Add(new DataParameter("DataCalcolo", DataType.Date, Entity.DataCalcolo));
-				dp.Add(new DataParameter("TipoVisualizzazioneGiacenza", DataType.Integer, (Int32)TipoVisualizzazioneDisponibilitaEnum.Zero));
-				dp.Add(new DataParameter("TipoValorizzazione", DataType.Integer, Entity.TipoValorizzazione));
+				dp.Add(new DataParameter("TipoVisualizzazioneGiacenza", DataType.Int, (Int32)TipoVisualizzazioneDisponibilitaEnum.Zero));
+				dp.Add(new DataParameter("TipoValorizzazione", DataType.Int, Entity.TipoValorizzazione));
 				dp.Add(new DataParameter("ArticoloDa", DataType.String, ""));
 				dp.Add(new DataParameter("ArticoloA", DataType.String, ""));
 				dp.Add(new DataParameter("Descrizione", DataType.String, ""));
@@ -191,7 +191,7 @@ namespace Pellarex.Magazzino {
 				dp.Add(new DataParameter("Reparto", DataType.String, ""));
 				dp.Add(new DataParameter("CategoriaValorizzazione", DataType.String, ""));
 				dp.Add(new DataParameter("ConsideraDateValidita", DataType.Boolean, false));
-				dp.Add(new DataParameter("TipoInventario", DataType.Integer, 0));
+				dp.Add(new DataParameter("TipoInventario", DataType.Int, 0));
 
 				// This call fills stock and values for the new rows using the storage location,
 				// calculation date and valuation type set on the entity.

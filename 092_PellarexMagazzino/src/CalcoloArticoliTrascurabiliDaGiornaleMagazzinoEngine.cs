@@ -159,11 +159,11 @@ namespace Pellarex.Magazzino
                     //Aggiorno il flag a 1 per gli articoli non acquistati
                     this.UpdateArticoliTrascurabiliNonAcquistati(db, result, articoliAcquistatiEsercizioPrecedenteMagazzino);
 
-                    result.MessageList.Add(new MessageItem("Operazione terminata.", -1, MessageType.Information));
+                    result.MessageList.Add(new MessageItem("Operazione terminata.", -1, MessageType.Info));
                 }
                 else
                 {
-                    result.MessageList.Add(new MessageItem("Operazione terminata. Non è stato trovato un esercizio precedente.", -1, MessageType.Information));
+                    result.MessageList.Add(new MessageItem("Operazione terminata. Non è stato trovato un esercizio precedente.", -1, MessageType.Info));
                 }
 
             }
@@ -184,7 +184,7 @@ namespace Pellarex.Magazzino
                 }
 
                 Entity.TotaleValoreAcquistato = 0;
-                result.MessageList.Add(new MessageItem("Operazione di pulizia terminata.", -1, MessageType.Information));
+                result.MessageList.Add(new MessageItem("Operazione di pulizia terminata.", -1, MessageType.Info));
             }
 
             //Aggiorno l'interfaccia
@@ -310,7 +310,7 @@ namespace Pellarex.Magazzino
             dataParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
             // Availability is taken at the last day of the previous year.
             dataParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, Entity.DataFineEsercizioPrecedente));
-            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Bool, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, 0));
             dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int, 0));
             dataParameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));

@@ -199,7 +199,7 @@ namespace Pellarex.Magazzino
                 dataparams.Add(new DataParameter("CodCausale", DataType.String, Entity.Causale));
                 // ConvertiAzioneReverse must be the inverse of ConvertiAzione used on read.
                 // Otherwise a save followed by a reload changes the stored action.
-                dataparams.Add(new DataParameter("TipoAzione", DataType.Integer, Entity.ConvertiAzioneReverse(indice.TipoAzione)));
+                dataparams.Add(new DataParameter("TipoAzione", DataType.Int, Entity.ConvertiAzioneReverse(indice.TipoAzione)));
                 db.ExecuteCommand(sqlString, dataparams);
             }
         }
@@ -212,7 +212,7 @@ namespace Pellarex.Magazzino
 
             var dataparams = new DataParameters();
             dataparams.Add(new DataParameter("@Causale", DataType.String, Entity.Causale));
-            dataparams.Add(new DataParameter("@Famiglia", DataType.Integer, TipoFamigliaDocumento.Stampante));
+            dataparams.Add(new DataParameter("@Famiglia", DataType.Int, TipoFamigliaDocumento.Stampante));
             SQLString.Append("SELECT * FROM STDParametriEsplosioneDistinta ");
             SQLString.Append("WHERE CodProprieta = @Causale AND Famiglia = @Famiglia ");
 

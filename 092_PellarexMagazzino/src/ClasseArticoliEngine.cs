@@ -23,7 +23,7 @@ namespace Pellarex.Magazzino
             base.Update(db);
             // Applies only to existing classes. Saving one stamps every article of that class with
             // the application date, time dropped. A new class stamps nothing.
-            if (Entity.EntityState != CardEntityState.New)
+            if (Entity.EntityState != CardEntityState.Added)
             {
                 AggiornaUltimaModificaArticoli();
             }
@@ -37,7 +37,7 @@ namespace Pellarex.Magazzino
 
             dataparams = new DataParameters();
             dataparams.Add(new DataParameter("@Codice", DataType.String, Entity.ClasseArticolo));
-            dataparams.Add(new DataParameter("@DataApp", DataType.DateTime, UserContext.Current.DataApplicazione.Date));
+            dataparams.Add(new DataParameter("@DataApp", DataType.Date, UserContext.Current.DataApplicazione.Date));
             sqlString.Append("UPDATE MAGAnagraficaArticoli ");
             sqlString.Append("SET UltimaModifica = @DataApp ");
             sqlString.Append("WHERE CodClasse = @Codice ");

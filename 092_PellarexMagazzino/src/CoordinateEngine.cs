@@ -45,10 +45,10 @@ namespace Pellarex.Magazzino
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("IdCoordinata", DataType.Integer, Entity.Coordinata));
-            parameters.Add(new DataParameter("Descrizione", DataType.Character, Entity.Descrizione));
-            parameters.Add(new DataParameter("TipoCoordinata", DataType.Integer, Entity.TipoCoordinata));
-            parameters.Add(new DataParameter("TipoCoordinataTutti", DataType.Integer, Enum.TipoCoordinata.Tutti));
+            parameters.Add(new DataParameter("IdCoordinata", DataType.Int, Entity.Coordinata));
+            parameters.Add(new DataParameter("Descrizione", DataType.String, Entity.Descrizione));
+            parameters.Add(new DataParameter("TipoCoordinata", DataType.Int, Entity.TipoCoordinata));
+            parameters.Add(new DataParameter("TipoCoordinataTutti", DataType.Int, Enum.TipoCoordinata.Tutti));
 
             sqlcmd.Append("SELECT COUNT(Descrizione) ");
             sqlcmd.Append("FROM MAGCoordinate ");
@@ -77,7 +77,7 @@ namespace Pellarex.Magazzino
             DataParameters parameters = new DataParameters();
             DataTable table = new DataTable();
 
-            parameters.Add(new DataParameter("IdCoordinata", DataType.Integer, Entity.Coordinata));
+            parameters.Add(new DataParameter("IdCoordinata", DataType.Int, Entity.Coordinata));
 
             sqlcmd.Append("SELECT TipoCoordinata ");
             sqlcmd.Append("FROM MAGCoordinate ");
@@ -106,9 +106,9 @@ namespace Pellarex.Magazzino
             DataParameters parameters = new DataParameters();
             DataTable table = new DataTable();
 
-            if (Entity.EntityState == CardEntityState.Changed && GetTipoCoordinataSalvataSuDB() != (int)Entity.TipoCoordinata && Entity.TipoCoordinata != Enum.TipoCoordinata.Tutti)
+            if (Entity.EntityState == CardEntityState.Modified && GetTipoCoordinataSalvataSuDB() != (int)Entity.TipoCoordinata && Entity.TipoCoordinata != Enum.TipoCoordinata.Tutti)
             {
-                parameters.Add(new DataParameter("IdCoordinata", DataType.Integer, Entity.Coordinata));
+                parameters.Add(new DataParameter("IdCoordinata", DataType.Int, Entity.Coordinata));
 
                 sqlcmd.Append("SELECT TOP 1 IdDoc ");
                 sqlcmd.Append("FROM MAGMovDettaglioMovimentazione ");

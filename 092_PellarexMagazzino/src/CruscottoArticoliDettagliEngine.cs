@@ -184,7 +184,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@CodDep", DataType.String, mParamEntity.Deposito));
             // Index rows are scoped by user and document type, so only rows written for the
             // current user with document type 0 are read.
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, 0));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, 0));
             parameters.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
 
             // Both derived columns subtract the five committed quantities from the available one,

@@ -30,7 +30,7 @@ namespace Pellarex.Magazzino
 
             // Only edits to an existing deposit are checked, and only when the deposit already
             // appears in movement rows. New or unused deposits pass.
-            if (Entity.EntityState == CardEntityState.Changed)
+            if (Entity.EntityState == CardEntityState.Modified)
             {
                 if(CheckDepositoMovimentato())
                 {
@@ -39,7 +39,7 @@ namespace Pellarex.Magazzino
                     DataParameters parameters = new DataParameters();
                     DataTable table = new DataTable();
 
-                    parameters.Add(new DataParameter("Pk", DataType.Character, Entity.Deposito));
+                    parameters.Add(new DataParameter("Pk", DataType.String, Entity.Deposito));
 
                     // The stored settings are compared with the edited ones. If no row is found,
                     // nothing is checked.
@@ -104,7 +104,7 @@ namespace Pellarex.Magazzino
                 StringBuilder sqlcmd = new StringBuilder();
                 DataParameters parameters = new DataParameters();
 
-                parameters.Add(new DataParameter("Deposito", DataType.Character, primaryKeyValue));
+                parameters.Add(new DataParameter("Deposito", DataType.String, primaryKeyValue));
 
                 db.ExecuteCommand("DELETE FROM MAGQtaDepositiIniz WHERE CodDep = @Deposito", parameters);
                 db.ExecuteCommand("DELETE FROM MAGQtaDepositiInizDettagli WHERE CodDep = @Deposito", parameters);
@@ -122,7 +122,7 @@ namespace Pellarex.Magazzino
             DataTable table = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Deposito", DataType.Character, Entity.Deposito));
+            parameters.Add(new DataParameter("@Deposito", DataType.String, Entity.Deposito));
 
             sqlcmd.Append("SELECT TOP 1 CodDep FROM MAGMovRighe ");
             sqlcmd.Append("INNER JOIN MAGMovDettaglioRighe ON MAGMovRighe.IdMovMag = MAGMovDettaglioRighe.IdMovMag AND MAGMovRighe.IdRiga = MAGMovDettaglioRighe.IdRiga ");
@@ -166,7 +166,7 @@ namespace Pellarex.Magazzino
             DataTable table = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Deposito", DataType.Character, Entity.Deposito));
+            parameters.Add(new DataParameter("@Deposito", DataType.String, Entity.Deposito));
 
             sqlcmd.Append("SELECT TOP 1 DM.IdDoc FROM MAGMovDettaglioMovimentazione DM ");
             sqlcmd.Append("INNER JOIN MAGMovDettaglioRighe DR ");

@@ -47,8 +47,8 @@ namespace Pellarex.Magazzino
             #region Aggiornamento data Ultima Modifica nella tabella Articoli
 
             dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@Codice", DataType.Character, Entity.Famiglia));
-            dataParameters.Add(new DataParameter("@DataApp", DataType.DateTime, UserContext.Current.DataApplicazione.Date));
+            dataParameters.Add(new DataParameter("@Codice", DataType.String, Entity.Famiglia));
+            dataParameters.Add(new DataParameter("@DataApp", DataType.Date, UserContext.Current.DataApplicazione.Date));
 
             sqlcmd.Append("UPDATE MAGAnagraficaArticoli ");
             sqlcmd.Append("SET UltimaModifica = @DataApp ");

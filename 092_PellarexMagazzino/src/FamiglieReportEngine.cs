@@ -26,7 +26,7 @@ namespace Pellarex.Magazzino
             List<string> args = base.CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(this.Entity.CodiceDa, this.Entity.CodiceA, EntityHelper.GetStringLenFromAttribute(this.Entity, "CodiceDa"), false, "MAGFamiglie", "CodFamiglia");
             if (args.Count > 0)
             {
-                dataParameters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGFamiglie", DataType.Text, Operator.In, args));
+                dataParameters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGFamiglie", DataType.String, Operator.In, args));
             }
             return dataParameters;
         }

@@ -71,14 +71,14 @@ namespace Pellarex.Magazzino
         {
             DataParameters dataParameters = base.GetFormulas();
             int val = 0;
-            dataParameters.Add(new DataParameter("Definitiva", DataType.Bool, Entity.TipoElaborazione == TipoElaborazioneBollati.Definitiva));
+            dataParameters.Add(new DataParameter("Definitiva", DataType.Boolean, Entity.TipoElaborazione == TipoElaborazioneBollati.Definitiva));
             if (Entity.TipoElaborazione == TipoElaborazioneBollati.Definitiva)
             {
-                dataParameters.Add(new DataParameter("txtPeriodo", DataType.Text, "Dal " + DateUtility.PrimoGiornoMese(Entity.Periodo, Entity.Anno).ToString("dd/MM/yyyy") + " Al " + DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno).ToString("dd/MM/yyyy")));
+                dataParameters.Add(new DataParameter("txtPeriodo", DataType.String, "Dal " + DateUtility.PrimoGiornoMese(Entity.Periodo, Entity.Anno).ToString("dd/MM/yyyy") + " Al " + DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno).ToString("dd/MM/yyyy")));
             }
             else
             {
-                dataParameters.Add(new DataParameter("txtPeriodo", DataType.Text, ""));
+                dataParameters.Add(new DataParameter("txtPeriodo", DataType.String, ""));
             }
             // With progressive numbering, rows continue from the count stored for the latest
             // earlier printed month of the same year. For example, if 120 is stored, this month
@@ -105,39 +105,39 @@ namespace Pellarex.Magazzino
             {
                 value = "False";
             }
-            dataParameters.Add(new DataParameter("BoolStampa", DataType.Bool, value));
+            dataParameters.Add(new DataParameter("BoolStampa", DataType.Boolean, value));
             // StampaIntestazione, StampaCodFisc and StampaPIva are set on every path. The text
             // values are sent only when their flag is true.
             if (Entity.IntestaBollato)
             {
-                dataParameters.Add(new DataParameter("NumeroPaginaIniziale", DataType.Text, Entity.NumeroPaginaIniziale.ToString()));
-                dataParameters.Add(new DataParameter("StampaIntestazione", DataType.Bool, value: true));
+                dataParameters.Add(new DataParameter("NumeroPaginaIniziale", DataType.String, Entity.NumeroPaginaIniziale.ToString()));
+                dataParameters.Add(new DataParameter("StampaIntestazione", DataType.Boolean, value: true));
                 // The year is sent followed by a slash.
-                dataParameters.Add(new DataParameter("Anno", DataType.Text, Entity.Anno + "/"));
+                dataParameters.Add(new DataParameter("Anno", DataType.String, Entity.Anno + "/"));
                 if (!string.IsNullOrWhiteSpace(Entity.CodiceFiscaleBollato))
                 {
-                    dataParameters.Add(new DataParameter("StampaCodFisc", DataType.Bool, value: true));
-                    dataParameters.Add(new DataParameter("CodFisc", DataType.Text, Entity.CodiceFiscaleBollato));
+                    dataParameters.Add(new DataParameter("StampaCodFisc", DataType.Boolean, value: true));
+                    dataParameters.Add(new DataParameter("CodFisc", DataType.String, Entity.CodiceFiscaleBollato));
                 }
                 else
                 {
-                    dataParameters.Add(new DataParameter("StampaCodFisc", DataType.Bool, value: false));
+                    dataParameters.Add(new DataParameter("StampaCodFisc", DataType.Boolean, value: false));
                 }
                 if (!string.IsNullOrWhiteSpace(Entity.PartitaIvaBollato))
                 {
-                    dataParameters.Add(new DataParameter("StampaPIva", DataType.Bool, value: true));
-                    dataParameters.Add(new DataParameter("PIva", DataType.Text, Entity.PartitaIvaBollato));
+                    dataParameters.Add(new DataParameter("StampaPIva", DataType.Boolean, value: true));
+                    dataParameters.Add(new DataParameter("PIva", DataType.String, Entity.PartitaIvaBollato));
                 }
                 else
                 {
-                    dataParameters.Add(new DataParameter("StampaPIva", DataType.Bool, value: false));
+                    dataParameters.Add(new DataParameter("StampaPIva", DataType.Boolean, value: false));
                 }
-                dataParameters.Add(new DataParameter("Descrizione", DataType.Text, "Giornale Magazzino"));
-                dataParameters.Add(new DataParameter("RagSociale", DataType.Text, Entity.RagioneSocialeBollato));
+                dataParameters.Add(new DataParameter("Descrizione", DataType.String, "Giornale Magazzino"));
+                dataParameters.Add(new DataParameter("RagSociale", DataType.String, Entity.RagioneSocialeBollato));
             }
             else
             {
-                dataParameters.Add(new DataParameter("StampaIntestazione", DataType.Bool, value: false));
+                dataParameters.Add(new DataParameter("StampaIntestazione", DataType.Boolean, value: false));
             }
             return dataParameters;
         }
@@ -151,7 +151,7 @@ namespace Pellarex.Magazzino
                 DateUtility.PrimoGiornoMese(Entity.Periodo, Entity.Anno),
                 DateUtility.UltimoGiornoMese(Entity.Periodo, Entity.Anno)
             }));
-            dataParameters.Add(new DataParameter("CodMag", "CodMag", "MAGDepositi", DataType.Text, Operator.Equal, Entity.Magazzino));
+            dataParameters.Add(new DataParameter("CodMag", "CodMag", "MAGDepositi", DataType.String, Operator.Equal, Entity.Magazzino));
             return dataParameters;
         }
 
@@ -198,7 +198,7 @@ namespace Pellarex.Magazzino
             dataParameters = new DataParameters();
             dataParameters.Add(new DataParameter("@Anno", DataType.Int, anno));
             dataParameters.Add(new DataParameter("@Mese", DataType.Int, mese));
-            dataParameters.Add(new DataParameter("@Utente", DataType.Text, UserContext.Current.User));
+            dataParameters.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
             dataParameters.Add(new DataParameter("@UltimaModifica", DataType.Date, DateTime.Now));
             dataParameters.Add(new DataParameter("@GiorMagNrRighe", DataType.Int, num2 + num3));
             string commandText = "SELECT * FROM COGBollati WHERE Anno = @Anno AND Mese = @Mese";

@@ -339,7 +339,7 @@ namespace Pellarex.Magazzino
     /// </summary>
     protected virtual void RimuoviProprietaTesta()
     {
-      if (CardEntity.EntityState == CardEntityState.VistaModifica)
+      if (CardEntity.EntityState == CardEntityState.Modified)
       {
         mProprietaValorizzateExcel["Testa"].Remove("CausaleMagazzino");
       }
@@ -358,7 +358,7 @@ namespace Pellarex.Magazzino
         mProprietaValorizzateExcel["Testa"].Remove("IdAnagrafica");
       }
 
-      if (CardEntity.EntityState != CardEntityState.VistaModifica || CardEntity.TipologiaControparte == TipoAnagraficaOperativa.AnagraficaOccasionale)
+      if (CardEntity.EntityState != CardEntityState.Modified || CardEntity.TipologiaControparte == TipoAnagraficaOperativa.AnagraficaOccasionale)
       {
         mProprietaValorizzateExcel["Testa"].Remove("Protocollo");
       }
@@ -366,7 +366,7 @@ namespace Pellarex.Magazzino
       // By operator precedence Bollettario is dropped for an occasional counterparty, when
       // numbering is already assigned, or in edit view with a document type outside the six
       // listed.
-      if (CardEntity.TipologiaControparte == TipoAnagraficaOperativa.AnagraficaOccasionale || (CardEntity.EntityState == CardEntityState.VistaModifica && CardEntity.TipoDocumento != TipologiaDocumento.NonDefinito && CardEntity.TipoDocumento != TipologiaDocumento.ProformaPreContabilizzata && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoAccompagnatorioVendita && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoAccompagnatorioReso && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoDiExtravendita && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoIntracee || CardEntity.NumerazioneGiaAssegnata))
+      if (CardEntity.TipologiaControparte == TipoAnagraficaOperativa.AnagraficaOccasionale || (CardEntity.EntityState == CardEntityState.Modified && CardEntity.TipoDocumento != TipologiaDocumento.NonDefinito && CardEntity.TipoDocumento != TipologiaDocumento.ProformaPreContabilizzata && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoAccompagnatorioVendita && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoAccompagnatorioReso && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoDiExtravendita && CardEntity.TipoDocumento != TipologiaDocumento.DocumentoIntracee || CardEntity.NumerazioneGiaAssegnata))
       {
         mProprietaValorizzateExcel["Testa"].Remove("Bollettario");
       }

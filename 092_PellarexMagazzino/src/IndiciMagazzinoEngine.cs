@@ -73,7 +73,7 @@ namespace Pellarex.Magazzino
         {
             var locations = base.GetLocations(parameters);
             // Always sent as 0.
-            parameters.Add(new DataParameter("TipoArticoloProduzione", DataType.Integer, 0));
+            parameters.Add(new DataParameter("TipoArticoloProduzione", DataType.Int, 0));
             var dataLayer = this.CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
             // The returned pair gives the lower (index 0) and upper (index 1) item code bounds.
             // The length taken from the ArticoloDa attribute is used for both ends.
@@ -100,7 +100,7 @@ namespace Pellarex.Magazzino
             DateTime primoGiornoEsercizio = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione).DataInizio;
 
             int deltaTempo = (Entity.DataRegistrazione - primoGiornoEsercizio).Days;
-            formulas.Add(new DataParameter("DeltaTempo", DataType.Integer, deltaTempo));
+            formulas.Add(new DataParameter("DeltaTempo", DataType.Int, deltaTempo));
 
             return formulas;
         }

@@ -38,7 +38,7 @@ namespace Pellarex.Magazzino
             List<string> args = base.CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.ArticoloDa, Entity.ArticoloA, EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa"), false, "MAGAnagraficaArticoli", "CodArt");
             if (args.Count > 0)
             {
-                dataParameters.Add(new DataParameter("CodArt", "CodArt", "MAGArticoliInventari", DataType.Text, Operator.In, args));
+                dataParameters.Add(new DataParameter("CodArt", "CodArt", "MAGArticoliInventari", DataType.String, Operator.In, args));
             }
             return dataParameters;
         }

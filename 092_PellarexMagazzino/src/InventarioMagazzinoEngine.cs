@@ -731,7 +731,7 @@ namespace Pellarex.Magazzino
         {
             FormatInfo dataFormatInfo = CurrentUserContext.Data(UserContext.Current);
 
-            mMovimentiMagazzinoEntity.EntityState = CardEntityState.New;
+            mMovimentiMagazzinoEntity.EntityState = CardEntityState.Added;
             mMovimentiMagazzinoEntity.DataRegistrazione = Entity.DataRegistrazione;
 
             mMovimentiMagazzinoEntity.CausaleMagazzino = Entity.CausaleTestaMovimentoInventario;
@@ -869,7 +869,7 @@ namespace Pellarex.Magazzino
 
             pars.Add("IdDocumento", DataType.Int, movimentiMagazzinoEntity.IdDocumento);
             pars.Add("Deposito", DataType.String, movimentiMagazzinoEntity.Deposito);
-            pars.Add("DataRegistrazione", DataType.DateTime, movimentiMagazzinoEntity.DataRegistrazione);
+            pars.Add("DataRegistrazione", DataType.Date, movimentiMagazzinoEntity.DataRegistrazione);
 
             sb.Clear();
             sb.AppendFormat("INSERT INTO {0} ", esitoPositivo.TableName);

@@ -58,10 +58,10 @@ namespace Pellarex.Magazzino
 			// Nessuna means no counterpart filter. Any other value is compared by its integer
 			// value.
 			if(Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
-				parameterNodes.Add(new DataParameter("TipoCliFor", "TipoCliFor", "MAGMovTeste", DataType.Int, Operator.Eq, (int)Entity.TipoAnagrafica));
+				parameterNodes.Add(new DataParameter("TipoCliFor", "TipoCliFor", "MAGMovTeste", DataType.Int, Operator.Equal, (int)Entity.TipoAnagrafica));
 
             if (Entity.TipoArticoloProduzione != TipoArticoloProduzione.Nessuno)
-                parameterNodes.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Eq, Entity.TipoArticoloProduzione));
+                parameterNodes.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, Entity.TipoArticoloProduzione));
 
             return parameterNodes;
         }

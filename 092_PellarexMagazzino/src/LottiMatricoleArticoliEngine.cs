@@ -43,7 +43,7 @@ namespace Pellarex.Magazzino
       // If CodBetween returns no bounds, no item filter is added to the record selection.
       // Otherwise the bounds apply to CodArt of _RPTTMPLottiMatricoleArticoli, the table filled
       // below.
-      if (codArticoli.Count > 0) parameters.Add(new DataParameter("CodArt", "CodArt", "_RPTTMPLottiMatricoleArticoli", DataType.STRING, Operator.BETWEEN, codArticoli));
+      if (codArticoli.Count > 0) parameters.Add(new DataParameter("CodArt", "CodArt", "_RPTTMPLottiMatricoleArticoli", DataType.String, Operator.Between, codArticoli));
 
 
       return parameters;
@@ -58,8 +58,8 @@ namespace Pellarex.Magazzino
       var codArticoli = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.ArticoloDa, Entity.ArticoloA, Entity.GetStringLenFromAttribute("ArticoloDa"), true, /*daTabSys*/"MAGAnagraficaArticoli", "CodArt");
       // Unlike the record selection, these bounds are read by index with no count check, so
       // CodBetween called with true must return both values.
-      parameters.Add(new DataParameter("@ArticoloDa", DataType.STRING, codArticoli[0]));
-      parameters.Add(new DataParameter("@ArticoloA", DataType.STRING, codArticoli[1]));
+      parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArticoli[0]));
+      parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArticoli[1]));
 
       //------------ Inizio lato " Matricola/Lotto Inizio"-------------------------
       List<string> codDettagli = null;
@@ -78,8 +78,8 @@ namespace Pellarex.Magazzino
         codDettagli = UtilityGestionale.CodiciDaA(matricolaDa.Matricola, matricolaA.Matricola, 50, true);
       }
 
-      parameters.Add(new DataParameter("@DettaglioDa", DataType.STRING, codDettagli[0]));
-      parameters.Add(new DataParameter("@DettaglioA", DataType.STRING, codDettagli[1]));
+      parameters.Add(new DataParameter("@DettaglioDa", DataType.String, codDettagli[0]));
+      parameters.Add(new DataParameter("@DettaglioA", DataType.String, codDettagli[1]));
       //------------ Fine lato " Matricola/Lotto"-------------------------
 
       //Tabella riepilogo lotti-matricole

@@ -66,10 +66,10 @@ namespace Pellarex.Magazzino
 			//Parametri per aggiornamento tabella di sistema.
 			//Valori del between relativi all'articolo letti da GetRecordSelections.
 			var codArticoli = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.ArticoloDa, Entity.ArticoloA, Entity.GetStringLenFromAttribute("ArticoloDa"), true, /*daTabSys*/"MAGAnagraficaArticoli", "CodArt");
-			parameters.Add(new DataParameter("@ArticoloDa", DataType.STRING, codArticoli[0]));
-			parameters.Add(new DataParameter("@ArticoloA", DataType.STRING, codArticoli[1]));
+			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArticoli[0]));
+			parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArticoli[1]));
 			//Parametri per consentire il blocco dell'inserimento con lo stesso sistema utilizzato per le richieste di evasione
-			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.BOOL, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
 
 			//------------ Inizio lato " Matricola/Lotto Inizio"-------------------------
 			parameters.Remove(parameters["IdFornitore"]);
@@ -90,8 +90,8 @@ namespace Pellarex.Magazzino
 				codDettagli = UtilityGestionale.CodiciDaA(matricolaDa.Matricola, matricolaA.Matricola, 50, true);
 			}
 
-			parameters.Add(new DataParameter("@DettaglioDa", DataType.STRING, codDettagli[0]));
-			parameters.Add(new DataParameter("@DettaglioA", DataType.STRING, codDettagli[1]));
+			parameters.Add(new DataParameter("@DettaglioDa", DataType.String, codDettagli[0]));
+			parameters.Add(new DataParameter("@DettaglioA", DataType.String, codDettagli[1]));
 			//------------ Fine lato " Matricola/Lotto"-------------------------
 
 			locations.Add(new Location()

@@ -52,7 +52,7 @@ namespace Pellarex.Magazzino
 			// Nessun means no filter on production type.
 			if (Entity.TipoArticoloProduzione != TipoArticoloProduzione.Nessun)
 			{
-				dataParameters.Add(new DataParameter(ArticoliPropertyName.TipoArticoloProduzione, ArticoliPropertyName.TipoArticoloProduzione, TablesName.MAGAnagraficaArticoli, DataType.Short, Operator.Equal,
+				dataParameters.Add(new DataParameter(ArticoliPropertyName.TipoArticoloProduzione, ArticoliPropertyName.TipoArticoloProduzione, TablesName.MAGAnagraficaArticoli, DataType.Int, Operator.Equal,
 					Entity.TipoArticoloProduzione));
 			}
 
@@ -73,7 +73,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, rangeValori[0]));
 			parameters.Add(new DataParameter("@ArticoloA", DataType.String, rangeValori[1]));
 			// This report always ignores validity dates.
-			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Bool, false));
+			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, false));
 
 			// The lambda captures parameters. The procedure therefore receives the collection as
 			// it stands when FillReportTable runs, not when the Location is built.

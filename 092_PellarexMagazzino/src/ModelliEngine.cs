@@ -33,7 +33,7 @@ namespace Pellarex.Magazzino
 			base.Update(db);
 
 			// Deleting a model leaves its articles' last-modified date unchanged.
-			if (Entity.EntityState != CardEntityState.Delete)
+			if (Entity.EntityState != CardEntityState.Deleted)
 			{
 				AggiornaUltimaModificaArticoli();
 			}
@@ -49,10 +49,10 @@ namespace Pellarex.Magazzino
 			StringBuilder sb = new StringBuilder();
 
 			p = new DataParameters();
-			p.Add(new DataParameter("@Codice", DataType.AbstractChar, Entity.Modello));
+			p.Add(new DataParameter("@Codice", DataType.String, Entity.Modello));
 			// Only the date part is kept, so articles get midnight of the user's working date, not
 			// the current time.
-			p.Add(new DataParameter("@DataApp", DataType.DateTime, UserContext.Current.DataApplicazione.Date));
+			p.Add(new DataParameter("@DataApp", DataType.Date, UserContext.Current.DataApplicazione.Date));
 
 			sb.Append("UPDATE MAGAnagraficaArticoli ");
 			sb.Append("SET UltimaModifica = @DataApp ");

@@ -91,7 +91,7 @@ namespace Pellarex.Magazzino
             DataTable dtTipoAvanzamento = new DataTable();
 
             parsTipoAvanzamento = new DataParameters();
-            parsTipoAvanzamento.Add(new DataParameter("@IdMovMag", DataType.Integer, Entity.IdDocumento));
+            parsTipoAvanzamento.Add(new DataParameter("@IdMovMag", DataType.Int, Entity.IdDocumento));
 
             // The CASE result is cast straight to TipoAvanzamento below, so these integers must
             // keep matching that enum's values. 0 means neither production causale matched.
@@ -166,7 +166,7 @@ namespace Pellarex.Magazzino
             // The state is set before ImpostaDocumentoInModifica, because LeggiParametri applies
             // analytic defaults only to Inserting entities, and Update numbers only Inserting
             // documents.
-            mBusinessEntity.EntityState = CardEntityState.Inserting;
+            mBusinessEntity.EntityState = CardEntityState.Added;
 
             DateTime today = UserContext.Current.DataApplicazione;
             Entity.DataRegistrazione = today;
@@ -194,7 +194,7 @@ namespace Pellarex.Magazzino
             DataDB db = DataDBFactory.DBCreate();
             DataParameters pars = new DataParameters();
 
-            pars.Add(new DataParameter("@IdMovMag", DataType.Integer, Entity.IdDocumento));
+            pars.Add(new DataParameter("@IdMovMag", DataType.Int, Entity.IdDocumento));
             db.ExecuteRead(Entity, "SELECT * FROM MAGMovTeste WHERE IdMovMag = @IdMovMag", pars);
 
             CausaliMagazzino causale = AlbeTorCommon.GetCausaliMagazzino(AlbeTor, Entity.CausaleMagazzino);
@@ -209,11 +209,11 @@ namespace Pellarex.Magazzino
         protected override void CheckUpdate(MessageList messageList)
         {
             CardEntityState state = Entity.EntityState;
-            if (state == CardEntityState.Inserting || state == CardEntityState.Modifying || state == CardEntityState.Generate)
+            if (state == CardEntityState.Added || state == CardEntityState.Modified || state == CardEntityState.Generate)
             {
                 base.CheckUpdate(messageList);
 
-                if (Entity.EntityState == CardEntityState.Inserting)
+                if (Entity.EntityState == CardEntityState.Added)
                 {
                     CheckGiornaleMagazzinoInNuovo(messageList);
                 }
@@ -245,7 +245,7 @@ namespace Pellarex.Magazzino
             {
                 // The early return also skips the deletion of IdMovCommessaDaCancellare at the end
                 // of the method.
-                if (Entity.EntityState == CardEntityState.Generate && mMovimentoCommessaEntity != null && mMovimentoCommessaEntity.EntityState == CardEntityState.Inserting)
+                if (Entity.EntityState == CardEntityState.Generate && mMovimentoCommessaEntity != null && mMovimentoCommessaEntity.EntityState == CardEntityState.Added)
                 {
                     // With no linked document or a warehouse-movement link the "MovCommesse"
                     // engine is used; any other link uses "MovCommesseCollegati". The same rule is
@@ -348,7 +348,7 @@ namespace Pellarex.Magazzino
 
                     // Deleting this movement removes both its own analytic movement and the cost
                     // movement found on the linked document.
-                    if (Entity.EntityState == CardEntityState.Deleting)
+                    if (Entity.EntityState == CardEntityState.Deleted)
                     {
                         if (Entity.GetMovimentoAnaliticoCom().Testa.IdMovCommessa > 0)
                         {
@@ -392,7 +392,7 @@ namespace Pellarex.Magazzino
                             FROM PRDDocRighe 
                             WHERE (SELECT TipoValorizzazioneAnalitica FROM PRDDocTeste WHERE IdDoc = @IdDoc) = 2 AND IdDoc = @IdDoc AND TipoRiga IN (2,3)";
 
-            DataParameter parsRighe = new DataParameter("IdDoc", DataType.Integer, idDoc);
+            DataParameter parsRighe = new DataParameter("IdDoc", DataType.Int, idDoc);
             db.ExecuteRead(dt, sqlRighe, parsRighe);
 
             return dt.Rows.Count > 0;
@@ -408,7 +408,7 @@ namespace Pellarex.Magazzino
             base.PrepareUpdate();
 
             CardEntityState state = Entity.EntityState;
-            if (state == CardEntityState.Inserting || state == CardEntityState.Modifying || state == CardEntityState.Generate)
+            if (state == CardEntityState.Added || state == CardEntityState.Modified || state == CardEntityState.Generate)
             {
                 Entity.CalcolaTotali();
 
@@ -475,7 +475,7 @@ namespace Pellarex.Magazzino
                     // depots.
                     if (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovimentoMagazzino && 
                         !Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito &&
-                        Entity.EntityState == CardEntityState.Deleting)
+                        Entity.EntityState == CardEntityState.Deleted)
 
                     {
                         AggiornaEvasioneOPI(db, Segno.Avere);
@@ -494,7 +494,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected override void Update(DataDB db)
         {
-            if (Entity.EntityState == CardEntityState.Inserting && !LinkedEngine)
+            if (Entity.EntityState == CardEntityState.Added && !LinkedEngine)
             {
                 NumerazioneDocumento numerazioneDocumento = SetProssimoNumero(db);
                 // The registration number always comes from the movement's own numbering,
@@ -539,7 +539,7 @@ namespace Pellarex.Magazzino
                 }
             }
 
-            if (Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Modifying || Entity.EntityState == CardEntityState.Generate)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Generate)
             {
                 // LinkMovimentoAnaCommesse is set before base.Update so it is saved with the
                 // header. It only changes when GenerateLinkedEntity has stored a header entity.
@@ -567,14 +567,14 @@ namespace Pellarex.Magazzino
             {
                 // Production order evasion is booked only when a finished-product load is
                 // inserted.
-                if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento_Prodotto_Finito && Entity.EntityState == CardEntityState.Inserting)
+                if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento_Prodotto_Finito && Entity.EntityState == CardEntityState.Added)
                 {
                     AggiornaEvasioneOPI(db, Segno.Dare);
                 }
             }
 
             // Generated documents skip the customer/supplier product data and the next-year flag.
-            if (Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Modifying)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
             {
                 if (!LinkedEngine || Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.ListaPrelievo)
                 {
@@ -810,8 +810,8 @@ namespace Pellarex.Magazzino
                     string nomeTabellaEvasione = GetTabellaEvasione(tipoDocCollegato == TipologiaDocumento.Nessuno ? riga.TipoDocumentoCollegato : tipoDocCollegato, riga.IdRiga);
 
                     DataParameters pars = new DataParameters();
-                    pars.Add(new DataParameter("@IdDocCollegato", DataType.Integer, idDocCollegato));
-                    pars.Add(new DataParameter("@IdRigaCollegata", DataType.Integer, idRigaCollegata));
+                    pars.Add(new DataParameter("@IdDocCollegato", DataType.Int, idDocCollegato));
+                    pars.Add(new DataParameter("@IdRigaCollegata", DataType.Int, idRigaCollegata));
 
                     // This filter selects the generic details of the linked row's NrDettaglio 2:
                     // no lot, serial, coordinate, variant, attribute, project or sub-project.
@@ -918,7 +918,7 @@ namespace Pellarex.Magazzino
                         // block. Links they already hold can then be copied onto the rebuilt
                         // evasion rows further down.
                         var dtRigaEvasione = db.ExecuteRead<List<RigaDettaglioEvasioneCommon>>("SELECT * FROM " + nomeTabellaEvasione + " WHERE IdDoc = @IdDoc",
-                            new DataParameter("IdDoc", DataType.Integer, idDocCollegato));
+                            new DataParameter("IdDoc", DataType.Int, idDocCollegato));
 
                         //Elimina dettaglio
                         sb.AppendFormat("DELETE FROM {0} ", nomeTabellaMovimentazione);
@@ -955,7 +955,7 @@ namespace Pellarex.Magazzino
                                     rigaClone.FlagQtaDisponibile = rigaBase.Causale1_FlagQtaDisponibile;
                                     ImpostaNrDettaglioMovimentazioneLink(db, pars, 2, rigaClone);
                                     rigaClone.FattoreConversione = fattoreConversione;
-                                    rigaClone.State = EntityState.Inserting;
+                                    rigaClone.State = EntityState.Added;
                                     listaCloneRigaDettaglio.Add(rigaClone);
                                 }
                             }
@@ -972,7 +972,7 @@ namespace Pellarex.Magazzino
                                 rigaClone.FlagQtaDisponibile = rigaBase.Causale1_FlagQtaDisponibile;
                                 ImpostaNrDettaglioMovimentazioneLink(db, pars, 2, rigaClone);
                                 rigaClone.FattoreConversione = fattoreConversione;
-                                rigaClone.State = EntityState.Inserting;
+                                rigaClone.State = EntityState.Added;
                                 listaCloneRigaDettaglio.Add(rigaClone);
                             }
                             db.ExecuteUpdate(listaCloneRigaDettaglio, "SELECT * FROM " + nomeTabellaMovimentazione);
@@ -1039,7 +1039,7 @@ namespace Pellarex.Magazzino
                     // For a warehouse-movement link that is being modified, where the row's first
                     // causale moves stock between depots, the picked quantity of each new evasion
                     // row is set to its detail quantity.
-                    if (rigaDettaglioEvasione != null && tipoDocCollegato == TipologiaDocumento.MovimentoMagazzino && Entity.EntityState != CardEntityState.Inserting &&
+                    if (rigaDettaglioEvasione != null && tipoDocCollegato == TipologiaDocumento.MovimentoMagazzino && Entity.EntityState != CardEntityState.Added &&
                         Entity.GetRigheDocumento<RigaDocumentoBase>().Where(a => a.IdRiga == riga.IdRiga).FirstOrDefault().Causale1_MovimentoDaDepositoADeposito)
                     {
                         StringBuilder sbUpdate = new StringBuilder();
@@ -1048,11 +1048,11 @@ namespace Pellarex.Magazzino
                         foreach (RigaDettaglioEvasioneCommon dettaglioEvasioneDocCollegato in listaDettaglioEvasioneDocCollegato)
                         {
                             DataParameters parsEvasione = new DataParameters();
-                            parsEvasione.Add(new DataParameter("@IdDoc", DataType.Integer, dettaglioEvasioneDocCollegato.IdDocumento));
-                            parsEvasione.Add(new DataParameter("@IdRiga", DataType.Integer, dettaglioEvasioneDocCollegato.IdRiga));
-                            parsEvasione.Add(new DataParameter("@NrDettaglio", DataType.Integer, dettaglioEvasioneDocCollegato.NrDettaglio));
-                            parsEvasione.Add(new DataParameter("@NrDettaglioMov", DataType.Integer, dettaglioEvasioneDocCollegato.NrDettaglioMovimentazione));
-                            parsEvasione.Add(new DataParameter("@NrDettaglioEvasione", DataType.Integer, dettaglioEvasioneDocCollegato.NrDettaglioEvasione));
+                            parsEvasione.Add(new DataParameter("@IdDoc", DataType.Int, dettaglioEvasioneDocCollegato.IdDocumento));
+                            parsEvasione.Add(new DataParameter("@IdRiga", DataType.Int, dettaglioEvasioneDocCollegato.IdRiga));
+                            parsEvasione.Add(new DataParameter("@NrDettaglio", DataType.Int, dettaglioEvasioneDocCollegato.NrDettaglio));
+                            parsEvasione.Add(new DataParameter("@NrDettaglioMov", DataType.Int, dettaglioEvasioneDocCollegato.NrDettaglioMovimentazione));
+                            parsEvasione.Add(new DataParameter("@NrDettaglioEvasione", DataType.Int, dettaglioEvasioneDocCollegato.NrDettaglioEvasione));
                             parsEvasione.Add(new DataParameter("@QtaPrelevata", DataType.Decimal, dettaglioEvasioneDocCollegato.QtaDettaglio));
                             parsEvasione.Add(new DataParameter("@QtaPrelevataBase", DataType.Decimal, dettaglioEvasioneDocCollegato.QtaDettaglioBase));
 
@@ -1072,9 +1072,9 @@ namespace Pellarex.Magazzino
         private void AggiornaNrDettaglioMovimentazioneLink(DataDB db, int idDocumentoCollegato, int idRigaCollegata, int nrDettaglio, string nomeTabellaMovimentazione)
         {
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdDocCollegato", DataType.Integer, idDocumentoCollegato));
-            pars.Add(new DataParameter("IdRigaCollegata", DataType.Integer, idRigaCollegata));
-            pars.Add(new DataParameter("NrDettaglio", DataType.Integer, nrDettaglio));
+            pars.Add(new DataParameter("IdDocCollegato", DataType.Int, idDocumentoCollegato));
+            pars.Add(new DataParameter("IdRigaCollegata", DataType.Int, idRigaCollegata));
+            pars.Add(new DataParameter("NrDettaglio", DataType.Int, nrDettaglio));
 
             string sql = "SELECT * FROM " + nomeTabellaMovimentazione + " WHERE IdDoc = @IdDocCollegato AND IdRiga = @IdRigaCollegata AND NrDettaglio = @NrDettaglio";
             var rows = db.ExecuteRead<List<RigaDettaglioMovimentazioneBase>>(sql, pars);
@@ -1101,7 +1101,7 @@ namespace Pellarex.Magazzino
             DataParameters pars;
 
             pars = new DataParameters();
-            pars.Add(new DataParameter("IdMovMag", DataType.Integer, Entity.IdDocumento));
+            pars.Add(new DataParameter("IdMovMag", DataType.Int, Entity.IdDocumento));
 
             string query = @"SELECT R.IdMovMag, R.IdRiga, R.RigaLinkDoc 
                                         FROM MAGMovTeste T 
@@ -1122,9 +1122,9 @@ namespace Pellarex.Magazzino
                     if (rigaMov != null)
                     {
                         pars = new DataParameters();
-                        pars.Add(new DataParameter("IdMovMag", DataType.Integer, Entity.IdDocumento));
-                        pars.Add(new DataParameter("IdRigaOld", DataType.Integer, DataTableHelper.GetField<Int32>(row, "IdRiga")));
-                        pars.Add(new DataParameter("IdRigaNew", DataType.Integer, rigaMov.IdRiga));
+                        pars.Add(new DataParameter("IdMovMag", DataType.Int, Entity.IdDocumento));
+                        pars.Add(new DataParameter("IdRigaOld", DataType.Int, DataTableHelper.GetField<Int32>(row, "IdRiga")));
+                        pars.Add(new DataParameter("IdRigaNew", DataType.Int, rigaMov.IdRiga));
 
 
                         query = @"Update RCT
@@ -1255,7 +1255,7 @@ namespace Pellarex.Magazzino
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.Gestione_Analisi_per_Commessa))
             {
-                if (Entity.EntityState == CardEntityState.Deleting)
+                if (Entity.EntityState == CardEntityState.Deleted)
                 {
                     MovimentiAnaliticiComDataLayer dal = CreateDataLayer<MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer");
                     dal.DeleteMovimentoAnaliticoCollegato(db, Entity.IdDocumento, Entity.TipoDocumento);
@@ -1281,9 +1281,9 @@ namespace Pellarex.Magazzino
                 if (Entity.IdDocumentoCollegato != 0 && mMovimentoCommessaEntity != null)
                 {
                     DataParameters pars = new DataParameters();
-                    pars.Add(new DataParameter("@idDoc", DataType.Integer, Entity.IdDocumentoCollegato));
-                    pars.Add(new DataParameter("@idMovCommessa", DataType.Integer, mMovimentoCommessaEntity.IdDocumento));
-                    pars.Add(new DataParameter("@TipoDocumento", DataType.Integer, Entity.TipoDocumentoCollegato));
+                    pars.Add(new DataParameter("@idDoc", DataType.Int, Entity.IdDocumentoCollegato));
+                    pars.Add(new DataParameter("@idMovCommessa", DataType.Int, mMovimentoCommessaEntity.IdDocumento));
+                    pars.Add(new DataParameter("@TipoDocumento", DataType.Int, Entity.TipoDocumentoCollegato));
 
                     StringBuilder cmd = new StringBuilder();
                     switch (Entity.TipoDocumentoCollegato)
@@ -1446,8 +1446,8 @@ namespace Pellarex.Magazzino
                             righeDettaglio => new { IdDocumento = righeDettaglio.IdDocumento, IdRiga = righeDettaglio.IdRiga },
                             righeDocumento => new { IdDocumento = righeDocumento.IdDocumento, IdRiga = righeDocumento.IdRiga },
                             (righeDettaglio, righeDocumento) => new { righeDettaglio, righeDocumento })
-                        .Where(a => ((Entity.EntityState == CardEntityState.Inserting) || (Entity.EntityState == CardEntityState.Modifying
-                                    && (a.righeDocumento.State == EntityState.Inserting || a.righeDocumento.State == EntityState.Modifying)))
+                        .Where(a => ((Entity.EntityState == CardEntityState.Added) || (Entity.EntityState == CardEntityState.Modified
+                                    && (a.righeDocumento.State == EntityState.Added || a.righeDocumento.State == EntityState.Modified)))
                             && a.righeDettaglio.StatoQualita != StatoQualita.Accettato && a.righeDettaglio.StatoQualita != StatoQualita.Da_Verificare)
                         .Select(a => a.righeDettaglio);
 
@@ -1639,7 +1639,7 @@ namespace Pellarex.Magazzino
                 StringBuilder sqlUpdate = new StringBuilder();
 
                 pars = new DataParameters();
-                pars.Add(new DataParameter("@CodEsercizio", DataType.Integer, esercizioSuccessivo.CodiceEsercizio));
+                pars.Add(new DataParameter("@CodEsercizio", DataType.Int, esercizioSuccessivo.CodiceEsercizio));
                
                 sqlUpdate.Append("UPDATE STDEsercizi ");
                 sqlUpdate.Append("SET MagazzinoDaAggiornare = 1 ");
@@ -1701,7 +1701,7 @@ namespace Pellarex.Magazzino
                 ParametriAziendaAnalitica parAnalitica = AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
                 Entity.QuadraturaCommesseBloccante = parAnalitica.QuadraturaCommesseBloccante;
 
-                if (Entity.EntityState == CardEntityState.Inserting)
+                if (Entity.EntityState == CardEntityState.Added)
                 {
                     if (string.IsNullOrWhiteSpace(Entity.CausaleAnaliticaCommessa))
                     {
@@ -1756,7 +1756,7 @@ namespace Pellarex.Magazzino
 
                 MovimentiCommesseCollegatiEngine engineAnaliticaCommessaCollegato = CreateEngine<MovimentiCommesseCollegatiEngine>("MovCommesseCollegati");
                 MovimentoCommessaCollegatoEntity analiticaCommessaCollegataDoc = engineAnaliticaCommessaCollegato.ExecuteReadRegenerate<MovimentoCommessaCollegatoEntity>(idMovCommessa);
-                analiticaCommessaCollegataDoc.EntityState = CardEntityState.Deleting;
+                analiticaCommessaCollegataDoc.EntityState = CardEntityState.Deleted;
                 list.Add(engineAnaliticaCommessaCollegato);
             }
         }
@@ -1871,17 +1871,17 @@ namespace Pellarex.Magazzino
         private void AggiornaEvasioneOPI(DataDB db, Segno segno)
         {
             string sqlRigaI = "SELECT * FROM PRDDocDettaglioEvasione WHERE IdDoc = @IdDoc";
-            DataParameter parsDettaglioOrdine = new DataParameter("IdDoc", DataType.Integer, Entity.IdDocumentoCollegato);
+            DataParameter parsDettaglioOrdine = new DataParameter("IdDoc", DataType.Int, Entity.IdDocumentoCollegato);
             var righeEvasioneI = db.ExecuteRead<List<RigaDettaglioEvasioneCommon>>(sqlRigaI, parsDettaglioOrdine);
 
             ParametriAziendaMagazzino parMag = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("PrecisioneQuantitaMagazzino", DataType.Integer, parMag.PrecisioneQuantitaMagazzino));
+            pars.Add(new DataParameter("PrecisioneQuantitaMagazzino", DataType.Int, parMag.PrecisioneQuantitaMagazzino));
             // @segno is always Dare here. Whether quantities are added or removed is decided by
             // the branch taken below, not by the SQL.
-            pars.Add(new DataParameter("segno", DataType.Integer, Segno.Dare));
-            pars.Add(new DataParameter("IdDoc", DataType.Integer, Entity.IdDocumentoCollegato));
+            pars.Add(new DataParameter("segno", DataType.Int, Segno.Dare));
+            pars.Add(new DataParameter("IdDoc", DataType.Int, Entity.IdDocumentoCollegato));
             // Only row 1 of this movement supplies the load quantity; without a row 1, First
             // throws.
             pars.Add(new DataParameter("QtaVersamento", DataType.Decimal, Entity.RigheDocumento.First(a => a.IdRiga == 1).Quantita));
@@ -1997,7 +1997,7 @@ namespace Pellarex.Magazzino
 
             DataTable dt = new DataTable();
            
-            DataParameter parsDocLink = new DataParameter("IdDocLink", DataType.Integer, Entity.IdDocumentoCollegato);
+            DataParameter parsDocLink = new DataParameter("IdDocLink", DataType.Int, Entity.IdDocumentoCollegato);
 
             DataDB db = DataDBFactory.DBCreate();
             db.ExecuteRead(dt, sql, parsDocLink);
@@ -2019,7 +2019,7 @@ namespace Pellarex.Magazzino
                            WHERE IdDoc = @IdDocLink";
 
             DataTable dt = new DataTable();
-            DataParameter parsDocLink = new DataParameter("IdDocLink", DataType.Integer, Entity.IdDocumentoCollegato);
+            DataParameter parsDocLink = new DataParameter("IdDocLink", DataType.Int, Entity.IdDocumentoCollegato);
 
             DataDB db = DataDBFactory.DBCreate();
             db.ExecuteRead(dt, sql, parsDocLink);

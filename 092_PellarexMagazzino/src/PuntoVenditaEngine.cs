@@ -913,7 +913,7 @@ namespace Pellarex.Magazzino
             StringBuilder sb = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@CodArt", DataType.Text50, articolo));
+            parameters.Add(new DataParameter("@CodArt", DataType.String, articolo));
             sb.Append("SELECT CodArt FROM MAGAnagraficaArticoli WHERE CodArt = @CodArt ");
             parameters.Add(new DataParameter("@DataFineValidita", DataType.Date, UserContext.Current.DataApplicazione));
             sb.Append("AND (FineValidita is null OR FineValidita >= @DataFineValidita)");
@@ -1126,7 +1126,7 @@ namespace Pellarex.Magazzino
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Categoria", DataType.Text50, categoriaMerceologica));
+            parameters.Add(new DataParameter("@Categoria", DataType.String, categoriaMerceologica));
 
             if (isArticolo)
             {
@@ -1173,7 +1173,7 @@ namespace Pellarex.Magazzino
         {
             StringBuilder sb = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
-            DataParameter parameter = new DataParameter("@TextCode", DataType.Text50, textCode);
+            DataParameter parameter = new DataParameter("@TextCode", DataType.String, textCode);
 
             sb.Append("SELECT TOP 1 CodArt FROM MAGArticoliVariantiBarcode WHERE TextCode = @TextCode ");
 

@@ -70,13 +70,13 @@ namespace Pellarex.Magazzino
                 if (!string.IsNullOrWhiteSpace(Entity.CodiceRicerca))
                 {
                     // Wrapped in % for a contains match, e.g. "12" matches "A120".
-                    parameters.Add(new DataParameter("@CodiceRicerca", DataType.Text, "%" + Entity.CodiceRicerca + "%"));
+                    parameters.Add(new DataParameter("@CodiceRicerca", DataType.String, "%" + Entity.CodiceRicerca + "%"));
                     selectTestata.Append("AND CodArt like @CodiceRicerca ");
                 }
 
                 if (!string.IsNullOrWhiteSpace(Entity.DescrizioneRicerca))
                 {
-                    parameters.Add(new DataParameter("@DescrizioneRicerca", DataType.Text, "%" + Entity.DescrizioneRicerca + "%"));
+                    parameters.Add(new DataParameter("@DescrizioneRicerca", DataType.String, "%" + Entity.DescrizioneRicerca + "%"));
                     selectTestata.Append("AND Descrizione like @DescrizioneRicerca ");
                 }
             }

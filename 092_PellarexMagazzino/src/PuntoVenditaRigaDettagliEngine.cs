@@ -95,7 +95,7 @@ namespace Pellarex.Magazzino
             var db = DataDBFactory.DBCreate();
 
             // Shared by the lot or serial query and by every variant query below.
-            parameters.Add(new DataParameter("@Articolo", DataType.Text, Entity.Articolo)); 
+            parameters.Add(new DataParameter("@Articolo", DataType.String, Entity.Articolo)); 
 
 
             //Articolo gestito a lotti o a matricole
@@ -105,14 +105,14 @@ namespace Pellarex.Magazzino
                 // checked.
                 if (Entity.GestitoLotti)
                 {
-                    parameters.Add(new DataParameter("@Lotto", DataType.Text, Entity.Lotto));
+                    parameters.Add(new DataParameter("@Lotto", DataType.String, Entity.Lotto));
 
                     updateTestata.Append("SELECT IdLotto FROM MAGAnagraficaLotti ");
                     updateTestata.Append("WHERE CodLotto = @Lotto ");
                 }
                 else if (Entity.GestitoMatricole)
                 {
-                    parameters.Add(new DataParameter("@Matricola", DataType.Text, Entity.Matricola));
+                    parameters.Add(new DataParameter("@Matricola", DataType.String, Entity.Matricola));
 
                     updateTestata.Append("SELECT IdMatricola FROM MAGAnagraficaMatricole ");
                     updateTestata.Append("WHERE CodMatricola = @Matricola ");
@@ -178,7 +178,7 @@ namespace Pellarex.Magazzino
 
             if (!parameters.Contains("Variante"))
             {
-                parameters.Add(new DataParameter("@Variante", DataType.Text, valore));
+                parameters.Add(new DataParameter("@Variante", DataType.String, valore));
             }
             else
             {

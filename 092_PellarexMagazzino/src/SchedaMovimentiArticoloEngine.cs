@@ -76,7 +76,7 @@ namespace Pellarex.Magazzino
 		{
 			List<Location> locations = base.GetLocations(parameters);
 
-			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, 0));
+			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, 0));
 			List<string> codici = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(this.Entity.ArticoloDa, this.Entity.ArticoloA, EntityHelper.GetStringLenFromAttribute(this.Entity, "ArticoloDa"), true, "MAGAnagraficaArticoli", "CodArt");
 			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codici[0]));
 			parameters.Add(new DataParameter("@ArticoloA", DataType.String, codici[1]));

@@ -104,7 +104,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 		MessageList messageList)
 	{
 		CardEntityState state = Entity.EntityState;
-		if (state == CardEntityState.New ||
+		if (state == CardEntityState.Added ||
 		    state == CardEntityState.Duplicated ||
 		    state == CardEntityState.Modified)
 		{
@@ -133,7 +133,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 
 		CardEntityState state = Entity.EntityState;
 
-		if (state == CardEntityState.New ||
+		if (state == CardEntityState.Added ||
 		    state == CardEntityState.Duplicated)
 		{
 			// A refund forces the whole payment to cash, and the cash amount is the sum of the
@@ -158,7 +158,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 	{
 		CardEntityState state = Entity.EntityState;
 
-		if (state == CardEntityState.New ||
+		if (state == CardEntityState.Added ||
 			state == CardEntityState.Duplicated)
 		{
 			// The number must be assigned before base.Update so that the saved receipt carries it.
@@ -257,11 +257,11 @@ public class ScontrinoEngine : DocumentoCommonEngine
 			}
 
 			// When the receipt is being deleted, the movement is only loaded and is not refilled.
-			if (Entity.EntityState != CardEntityState.Delete)
+			if (Entity.EntityState != CardEntityState.Deleted)
 			{
 				if (Entity.GeneraMagazzino == false && Entity.IdMovimentoMagazzino > 0)
 				{
-					mMovimentoMagazzinoEntity.EntityState = CardEntityState.Delete;
+					mMovimentoMagazzinoEntity.EntityState = CardEntityState.Deleted;
 				}
 				else
 				{
@@ -697,7 +697,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 
 			// Every detail of the movement, not only this row's, is marked New. This is repeated
 			// after each row.
-			magazzinoEntity.DettagliMovimentazione.ForEach(a => a.State = EntityState.New);
+			magazzinoEntity.DettagliMovimentazione.ForEach(a => a.State = EntityState.Added);
 		}
 
 		magazzinoEntity.CalcolaTotali();
@@ -969,7 +969,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 
 		if (string.IsNullOrWhiteSpace(objTeste) == false)
 		{
-			param.Add(new DataParameter("@IdDocumento", DataType.Int32, Entity.IdDocumento));
+			param.Add(new DataParameter("@IdDocumento", DataType.Int, Entity.IdDocumento));
 
 			sb.Clear();
 			// Copies IdMatricola and IdLotto from the receipt's movement details onto the linked
@@ -1050,7 +1050,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 		DataDB db = DataDBFactory.DBCreate();
 		StringBuilder query = new StringBuilder();
 
-		DataParameter param = new DataParameter("@Anno", DataType.Int32, Entity.DataRegistrazione.Year);
+		DataParameter param = new DataParameter("@Anno", DataType.Int, Entity.DataRegistrazione.Year);
 
 		query.Append("SELECT CodClasse FROM MAGScontriniNumerazioni WHERE Anno = @Anno ");
 

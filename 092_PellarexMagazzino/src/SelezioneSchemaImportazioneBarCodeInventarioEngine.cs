@@ -94,7 +94,7 @@ namespace Pellarex.Magazzino
 
                         // Every row is marked Insert so that ExecuteUpdate adds all of them to the
                         // empty temp table.
-                        Entity.ListaArticoliInseriti.ToList().ForEach(a => a.State = Pellarex.EstroAF.EntityState.Insert);
+                        Entity.ListaArticoliInseriti.ToList().ForEach(a => a.State = Pellarex.EstroAF.EntityState.Added);
 
                         sb.Clear();
                         sb.AppendFormat("SELECT * FROM {0} ", dettagliImportatiTable.TableName);                //prima passo la query del risultato
@@ -433,7 +433,7 @@ namespace Pellarex.Magazzino
                     }
                     DataParameters par = new DataParameters();
                     par.Add(new DataParameter("Quantita", DataType.Decimal, QtaCarica));
-                    par.Add(new DataParameter("Articolo", DataType.Char, articoloEDI.CodiceProdotto));
+                    par.Add(new DataParameter("Articolo", DataType.String, articoloEDI.CodiceProdotto));
 
                     //Se l'articolo è gestito a matricole la quantità non viene aumentata
                     if (Entity.Quantita > 0 && !articoloEDI.GestitoMatricole)
@@ -503,7 +503,7 @@ namespace Pellarex.Magazzino
             StringBuilder sb = new StringBuilder();
             DataParameters par = new DataParameters();
             // Rows whose TempTableColumnState is 3 are deleted before the import is merged.
-            par.Add(new DataParameter("@ColumnState", DataType.Integer, 3));
+            par.Add(new DataParameter("@ColumnState", DataType.Int, 3));
 
             sb.Clear();
             sb.AppendFormat("DELETE {0} WHERE TempTableColumnState = @ColumnState", Entity.RigheArticoliTableName);
@@ -668,30 +668,30 @@ namespace Pellarex.Magazzino
 
                 //Recupero Valore Unitario Articoli se previsto
                 par = new DataParameters();
-                par.Add(new DataParameter("Deposito", DataType.Char, Entity.Deposito));
+                par.Add(new DataParameter("Deposito", DataType.String, Entity.Deposito));
                 par.Add(new DataParameter("DataCalcolo", DataType.Date, Entity.DataCalcolo));
-                par.Add(new DataParameter("TipoValorizzazione", DataType.Integer, Entity.TipoValorizzazione));
-                par.Add(new DataParameter("TipoVisualizzazioneGiacenza", DataType.Integer, Entity.TipoVisualizzazioneGiacenza));
+                par.Add(new DataParameter("TipoValorizzazione", DataType.Int, Entity.TipoValorizzazione));
+                par.Add(new DataParameter("TipoVisualizzazioneGiacenza", DataType.Int, Entity.TipoVisualizzazioneGiacenza));
 
                 //Inserisco per tutti gli Archi Informatici
                 List<string> codici = Common.UtilityGestionale.CodiciDaA("", "", 50, true);
-                par.Add(new DataParameter("@ArticoloDa", DataType.Char, codici[0]));
-                par.Add(new DataParameter("@ArticoloA", DataType.Char, codici[1]));
+                par.Add(new DataParameter("@ArticoloDa", DataType.String, codici[0]));
+                par.Add(new DataParameter("@ArticoloA", DataType.String, codici[1]));
 
-                par.Add(new DataParameter("Descrizione", DataType.Char, ""));
-                par.Add(new DataParameter("CategoriaMerceologica", DataType.Char, ""));
-                par.Add(new DataParameter("CategoriaStatistica", DataType.Char, ""));
-                par.Add(new DataParameter("Famiglia", DataType.Char, ""));
-                par.Add(new DataParameter("Classe", DataType.Char, ""));
-                par.Add(new DataParameter("Natura", DataType.Char, ""));
-                par.Add(new DataParameter("Marca", DataType.Char, ""));
-                par.Add(new DataParameter("Modello", DataType.Char, ""));
-                par.Add(new DataParameter("CategoriaProvvigioni", DataType.Char, ""));
-                par.Add(new DataParameter("Reparto", DataType.Char, ""));
-                par.Add(new DataParameter("CategoriaValorizzazione", DataType.Char, ""));
+                par.Add(new DataParameter("Descrizione", DataType.String, ""));
+                par.Add(new DataParameter("CategoriaMerceologica", DataType.String, ""));
+                par.Add(new DataParameter("CategoriaStatistica", DataType.String, ""));
+                par.Add(new DataParameter("Famiglia", DataType.String, ""));
+                par.Add(new DataParameter("Classe", DataType.String, ""));
+                par.Add(new DataParameter("Natura", DataType.String, ""));
+                par.Add(new DataParameter("Marca", DataType.String, ""));
+                par.Add(new DataParameter("Modello", DataType.String, ""));
+                par.Add(new DataParameter("CategoriaProvvigioni", DataType.String, ""));
+                par.Add(new DataParameter("Reparto", DataType.String, ""));
+                par.Add(new DataParameter("CategoriaValorizzazione", DataType.String, ""));
                 par.Add(new DataParameter("ConsideraDateValidita", DataType.Boolean, false));
 
-                par.Add(new DataParameter("TipoInventario", DataType.Integer, 0));                //0 Completo
+                par.Add(new DataParameter("TipoInventario", DataType.Int, 0));                //0 Completo
 
                 InventarioMagazzinoDataLayer invMgzDl = this.CreateDataLayer<InventarioMagazzinoDataLayer>("InventarioMagazzinoDataLayer");
                 invMgzDl.ValorizzaArticoliImportati(Entity.RigheArticoliTableName, Entity.RigheDettagliTableName, par);

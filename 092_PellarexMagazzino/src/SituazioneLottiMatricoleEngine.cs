@@ -124,13 +124,13 @@ namespace Pellarex.Magazzino
                                                                                                                         "CodArt");
 
             //setto gli articoli tra x e y
-            parameters.Add(new EstroAF.DataParameter("@ArticoloDa", EstroAF.DataType.Text, articoli[0]));
+            parameters.Add(new EstroAF.DataParameter("@ArticoloDa", EstroAF.DataType.String, articoli[0]));
             // Index 0 is the lower item bound and index 1 the upper. A list with fewer than two
             // entries throws ArgumentOutOfRangeException here.
-            parameters.Add(new EstroAF.DataParameter("@ArticoloA", EstroAF.DataType.Text, articoli[1]));
+            parameters.Add(new EstroAF.DataParameter("@ArticoloA", EstroAF.DataType.String, articoli[1]));
 
             //setto il consider date validita
-            parameters.Add(new EstroAF.DataParameter("@ConsideraDateValidita", EstroAF.DataType.Bool, AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new EstroAF.DataParameter("@ConsideraDateValidita", EstroAF.DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor).AbilitaGestioneDateValidita));
 
             //inizializzo il dettaglio
             List<String> dettagli = null;
@@ -155,10 +155,10 @@ namespace Pellarex.Magazzino
                 dettagli = UtilityGestionale.CodiciDaA(entityDa.Matricola, entityA.Matricola, 50, true);
             }
             //setto il dettaglio
-            parameters.Add(new EstroAF.DataParameter("@DettaglioDa", EstroAF.DataType.Text, dettagli[0]));
+            parameters.Add(new EstroAF.DataParameter("@DettaglioDa", EstroAF.DataType.String, dettagli[0]));
             // Same two-element assumption as the item range: index 0 is "from" and index 1 is
             // "to".
-            parameters.Add(new EstroAF.DataParameter("@DettaglioA", EstroAF.DataType.Text, dettagli[1]));
+            parameters.Add(new EstroAF.DataParameter("@DettaglioA", EstroAF.DataType.String, dettagli[1]));
 
             //Aggiungo i dati di report
             locations.Add(new Location

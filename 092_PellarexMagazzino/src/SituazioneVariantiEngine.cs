@@ -82,13 +82,13 @@ namespace Pellarex.Magazzino
                                                                                                                         "CodArt");
 
             //setto gli articoli tra x e y
-            parameters.Add(new EstroAF.DataParameter("@ArticoloDa", EstroAF.DataType.Text, articoli[0]));
+            parameters.Add(new EstroAF.DataParameter("@ArticoloDa", EstroAF.DataType.String, articoli[0]));
             // Index 0 is the lower item bound and index 1 the upper. A list with fewer than two
             // entries throws ArgumentOutOfRangeException here.
-            parameters.Add(new EstroAF.DataParameter("@ArticoloA", EstroAF.DataType.Text, articoli[1]));
+            parameters.Add(new EstroAF.DataParameter("@ArticoloA", EstroAF.DataType.String, articoli[1]));
 
             //setto il consider date validita
-            parameters.Add(new EstroAF.DataParameter("@ConsideraDateValidita", EstroAF.DataType.Bool, AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new EstroAF.DataParameter("@ConsideraDateValidita", EstroAF.DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor).AbilitaGestioneDateValidita));
 
             //Aggiungo i dati di report
             locations.Add(new Location

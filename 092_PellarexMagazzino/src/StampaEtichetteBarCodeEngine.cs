@@ -340,10 +340,10 @@ namespace Pellarex.Magazzino
             List<string> temp = dataLayer.CodBetween(Entity.ArticoloDa, Entity.ArticoloA, EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa"), true, "MAGAnagraficaArticoli", "CodArt");
             if (temp.Count > 0)
             {
-                dbParameters.Add(new DataParameter("@ArticoloDa", DataType.Char, temp[0]));
-                dbParameters.Add(new DataParameter("@ArticoloA", DataType.Char, temp[1]));
+                dbParameters.Add(new DataParameter("@ArticoloDa", DataType.String, temp[0]));
+                dbParameters.Add(new DataParameter("@ArticoloA", DataType.String, temp[1]));
             }
-            dbParameters.Add(new DataParameter("InternalCall", DataType.Integer, 0));
+            dbParameters.Add(new DataParameter("InternalCall", DataType.Int, 0));
 
             var tempTable = CreateTempTableSP<RigaEtichetteBarCode>("RigheEtichetteBarCode", SPEtichetteBarCode(), dbParameters, "Articolo");
             result.Data.Add(tempTable);

@@ -137,7 +137,7 @@ namespace Pellarex.Magazzino
 
                 command.Clear();
                 command.Append("UPDATE MAGNumerazioniProtocollo SET UltimoNumero = @NumeroProtocollo WHERE IDNumerazione = 1");
-                db.ExecuteCommand(command.ToString(), new DataParameter("NumeroProtocollo", DataType.Integer, Entity.NumeroProtocollo));
+                db.ExecuteCommand(command.ToString(), new DataParameter("NumeroProtocollo", DataType.Int, Entity.NumeroProtocollo));
             }
         }
 

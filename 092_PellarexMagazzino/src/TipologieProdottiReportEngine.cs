@@ -84,8 +84,8 @@ namespace Pellarex.Magazzino
                 recordParameters.Add(new DataParameter("CodTipologiaProdotto",
                                                         "CodTipologiaProdotto",
                                                         "MAGTipologieProdotti",
-                                                        DataType.Text,
-                                                        Operator.InCollection,
+                                                        DataType.String,
+                                                        Operator.In,
                                                         codiceDaA));
             }
 

@@ -93,7 +93,7 @@ namespace Pellarex.Magazzino
             {
                 case "TesteDocumentiTracciabilitaMatricoleMagazzino":
                     // Only the warehouse set is filtered by document type.
-                    parameters.Add(new DataParameter("@TipoDocumento", DataType.Integer, TipologiaDocumento.Documento));
+                    parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Documento));
                     return CreatePagedData<TestaDocumentoMagazzinoTracciabilitaMatricole>("TesteDocumentiTracciabilitaMatricoleMagazzino", parameters);
                 case "TesteDocumentiTracciabilitaMatricoleOperativi":
                     return CreatePagedData<TestaDocumentoTracciabilitaMatricole>("TesteDocumentiTracciabilitaMatricoleOperativi", parameters);
@@ -110,7 +110,7 @@ namespace Pellarex.Magazzino
         {
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@IdMatricola", DataType.Integer, Entity.IdMatricola));
+            parameters.Add(new DataParameter("@IdMatricola", DataType.Int, Entity.IdMatricola));
 
             return parameters;
         }

@@ -32,23 +32,23 @@ namespace Pellarex.Magazzino
                     // filters on them.
                     if (Entity.CodiceEsercizio == 0)
                     {
-                        messageList.Add(new MessageItem("Impostare l'esercizio", -1, nameof(Entity.CodiceEsercizio), MessageType.BlockingError));
+                        messageList.Add(new MessageItem("Impostare l'esercizio", -1, nameof(Entity.CodiceEsercizio), MessageType.Error));
                     }
                     if (String.IsNullOrWhiteSpace(Entity.CodiceMagazzino))
                     {
-                        messageList.Add(new MessageItem("Impostare il magazzino", -1, nameof(Entity.CodiceMagazzino), MessageType.BlockingError));
+                        messageList.Add(new MessageItem("Impostare il magazzino", -1, nameof(Entity.CodiceMagazzino), MessageType.Error));
                     }
                     break;
 
                 case "Save":
                     if (Entity.RigheValoriLifo.IsEmpty)
                     {
-                        messageList.Add(new MessageItem("Mancano gli scaglioni LIFO, inserire almeno una riga", -1, MessageType.BlockingError));
+                        messageList.Add(new MessageItem("Mancano gli scaglioni LIFO, inserire almeno una riga", -1, MessageType.Error));
                     }
                     new RowValidations().Add(new RowValidation<RigaValoriCategorieLifoDettaglio>
                     {
                         Predicate = a => String.IsNullOrWhiteSpace(a.CodiceCategoria),
-                        Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il codice Categoria", -1, MessageType.BlockingError, pos),
+                        Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il codice Categoria", -1, MessageType.Error, pos),
                     });
                     // A LIFO category may appear only once per year and warehouse.
                     CheckCategorieDuplicat(messageList);
@@ -132,7 +132,7 @@ namespace Pellarex.Magazzino
 
             // Rows with TempTableColumnState 3 are not inserted; the duplicate check applies the
             // same filter, so both see the same rows.
-            dbParameters.Add(new DataParameter("TempTableColumnState", DataType.Integer, 3));
+            dbParameters.Add(new DataParameter("TempTableColumnState", DataType.Int, 3));
             command.Clear();
             // Year and warehouse come from the parameters and IdMemoNote is always 0, whatever the
             // row table holds.
@@ -156,7 +156,7 @@ namespace Pellarex.Magazzino
             StringBuilder command = new StringBuilder();
             DataParameters dbParamaeter = new DataParameters();
 
-            dbParamaeter.Add(new DataParameter("TempTableColumnState", DataType.Integer, 3));
+            dbParamaeter.Add(new DataParameter("TempTableColumnState", DataType.Int, 3));
             command.Clear();
             // Each category with more than one counted row yields one blocking message; three rows
             // with the same category still give a single message.
@@ -168,7 +168,7 @@ namespace Pellarex.Magazzino
 
             foreach (DataRow riga in dt.Rows)
             {
-                messageList.Add(new MessageItem("La categoria {0} è ripetuta", -1, MessageType.BlockingError, new string[] { DataTableHelper.GetField<string>(riga, "CodCatLifo") }));
+                messageList.Add(new MessageItem("La categoria {0} è ripetuta", -1, MessageType.Error, new string[] { DataTableHelper.GetField<string>(riga, "CodCatLifo") }));
             }
         }
         #endregion Action

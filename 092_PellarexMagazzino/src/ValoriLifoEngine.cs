@@ -137,7 +137,7 @@ namespace Pellarex.Magazzino
             DataParameters dataParameters = Entity.GetDataParameters(ActionName.Refresh);
             System.Text.StringBuilder sqlcmd = new System.Text.StringBuilder();
 
-            dataParameters.Add(new DataParameter("TempTableColumnState", DataType.Integer, 3));
+            dataParameters.Add(new DataParameter("TempTableColumnState", DataType.Int, 3));
 
             sqlcmd.Clear();
             // Year and warehouse come from the parameters, not from the grid row. IdMemoNote is
@@ -164,7 +164,7 @@ namespace Pellarex.Magazzino
             System.Text.StringBuilder sqlcmd = new System.Text.StringBuilder();
             DataParameters dataParameters = new DataParameters();
 
-            dataParameters.Add(new DataParameter("TempTableColumnState", DataType.Integer, 3));
+            dataParameters.Add(new DataParameter("TempTableColumnState", DataType.Int, 3));
 
             sqlcmd.Clear();
             // HAVING COUNT > 1 returns one row per repeated article. Example: article A on three

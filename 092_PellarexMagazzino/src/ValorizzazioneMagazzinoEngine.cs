@@ -92,7 +92,7 @@ namespace Pellarex.Magazzino
 
             //Controllo di almeno un deposito selezionato per magazzino
             if (Entity.DettaglioDeposito || Entity.RaggruppaDeposito)
-                if (Entity.RigheDepositi.Where(a => a.IsSelected == TempTableColumnIsSelected.True).Count() == 0)
+                if (Entity.RigheDepositi.Where(a => a.IsSelected == TempTableColumnIsSelected.Selected).Count() == 0)
                     messageList.Add(
                         new MessageItem(
                             "Non è stato selezionato alcun deposito",
@@ -122,10 +122,10 @@ namespace Pellarex.Magazzino
             {
                 if (Entity.DettaglioDeposito || Entity.RaggruppaDeposito)
                     recordsSelections.Add(new DataParameter("CodMag", "CodMag",
-                        "_RPTTMPValorizzazioneDepositi", DataType.Text, Operator.Equal, Entity.Magazzino));
+                        "_RPTTMPValorizzazioneDepositi", DataType.String, Operator.Equal, Entity.Magazzino));
                 else
                     recordsSelections.Add(new DataParameter("CodMag", "CodMag",
-                        "_RPTTMPValorizzazione", DataType.Text, Operator.Equal, Entity.Magazzino));
+                        "_RPTTMPValorizzazione", DataType.String, Operator.Equal, Entity.Magazzino));
             }
 
             return recordsSelections;
@@ -149,13 +149,13 @@ namespace Pellarex.Magazzino
             // length declared on ArticoloDa.
             var codArtList = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer")
                 .CodBetween(Entity.ArticoloDa, Entity.ArticoloA, EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa"), true, "MAGAnagraficaArticoli", "CodArt");
-            parameters.Add(new DataParameter("@ArticoloDa", DataType.Text, codArtList[0]));
-            parameters.Add(new DataParameter("@ArticoloA", DataType.Text, codArtList[1]));
+            parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArtList[0]));
+            parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArtList[1]));
 
-            parameters.Add(new DataParameter("@DettaglioDeposito", DataType.Bool, (Entity.DettaglioDeposito || Entity.RaggruppaDeposito)));
+            parameters.Add(new DataParameter("@DettaglioDeposito", DataType.Boolean, (Entity.DettaglioDeposito || Entity.RaggruppaDeposito)));
             // The deposit temp table is always built and passed, even without deposit output. It
             // is then empty unless deposits are selected.
-            parameters.Add(new DataParameter("@TempTableDepositi", DataType.Text, LeggiDepositi().TableName));
+            parameters.Add(new DataParameter("@TempTableDepositi", DataType.String, LeggiDepositi().TableName));
 
             if (Entity.DettaglioDeposito || Entity.RaggruppaDeposito)
             {
@@ -198,7 +198,7 @@ namespace Pellarex.Magazzino
             {
                 // ValorizDefault and NoTotaliXCategoria are only sent for per-category reports.
                 dataParameters.Add(new DataParameter("ValorizDefault", DataType.Int, paramAzChiusura.TipoValorizzazione));
-                dataParameters.Add(new DataParameter("NoTotaliXCategoria", DataType.Bool, !Entity.TotaliCategoria));
+                dataParameters.Add(new DataParameter("NoTotaliXCategoria", DataType.Boolean, !Entity.TotaliCategoria));
             }
 
             // With a single criterion and no per-category LIFO, the report receives one selected
@@ -212,10 +212,10 @@ namespace Pellarex.Magazzino
             // mode is active.
             if (!Entity.PerCategoria && !Entity.UnicoCriterio)
             {
-                dataParameters.Add(new DataParameter("FlagStandard", DataType.Bool, Entity.CostoStandard));
-                dataParameters.Add(new DataParameter("FlagUltimoCosto", DataType.Bool, Entity.UltimoCosto));
-                dataParameters.Add(new DataParameter("FlagCostoMedio", DataType.Bool, Entity.CostoMedio));
-                dataParameters.Add(new DataParameter("FlagLIFO", DataType.Bool, Entity.Lifo));
+                dataParameters.Add(new DataParameter("FlagStandard", DataType.Boolean, Entity.CostoStandard));
+                dataParameters.Add(new DataParameter("FlagUltimoCosto", DataType.Boolean, Entity.UltimoCosto));
+                dataParameters.Add(new DataParameter("FlagCostoMedio", DataType.Boolean, Entity.CostoMedio));
+                dataParameters.Add(new DataParameter("FlagLIFO", DataType.Boolean, Entity.Lifo));
             }
 
             return dataParameters;
@@ -361,12 +361,12 @@ namespace Pellarex.Magazzino
 
             TempTable filterTableDepositi = CreateTempTable<RigaDepositiTempTable>("RigheDepositi", SQLSelect.ToString());
 
-            foreach (RigaDepositi row in Entity.RigheDepositi.Where(a => a.IsSelected == TempTableColumnIsSelected.True))
+            foreach (RigaDepositi row in Entity.RigheDepositi.Where(a => a.IsSelected == TempTableColumnIsSelected.Selected))
             {
                 param = new DataParameters();
-                param.Add(new DataParameter("@CodDep", DataType.Text, row.Deposito));
+                param.Add(new DataParameter("@CodDep", DataType.String, row.Deposito));
                 // IsSelected is always true here because only selected rows are iterated.
-                param.Add(new DataParameter("@IsSelected", DataType.Bool, row.IsSelected));
+                param.Add(new DataParameter("@IsSelected", DataType.Boolean, row.IsSelected));
 
                 SQLSelect.Clear();
                 SQLSelect.AppendFormat("INSERT INTO {0} ", filterTableDepositi.TableName);
@@ -390,8 +390,8 @@ namespace Pellarex.Magazzino
             DataDB db = DataDBFactory.DBCreate();
             var param = new DataParameters();
 
-            param.Add(new DataParameter("@UserName", DataType.Text, UserContext.Current.User));
-            param.Add(new DataParameter("@ItemName", DataType.Text, mItemName));
+            param.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
+            param.Add(new DataParameter("@ItemName", DataType.String, mItemName));
 
             SQLSelect.Clear();
             SQLSelect.Append("DELETE _RPTTMPValorizzazione ");

@@ -149,18 +149,18 @@ namespace Pellarex.Common
         private void AggiornaAnagrafica()
         {
             DataParameters datiDestinazione = new DataParameters();
-            datiDestinazione.Add(new DataParameter("@RagioneSociale", DataType.StringN, Entity.RagioneSociale));
-            datiDestinazione.Add(new DataParameter("@IdAnagrafica", DataType.Long, Entity.IdAnagrafica));
-            datiDestinazione.Add(new DataParameter("@PartitaIva", DataType.StringN, Entity.PartitaIva));
-            datiDestinazione.Add(new DataParameter("@CodiceFiscale", DataType.StringN, Entity.CodiceFiscale));
-            datiDestinazione.Add(new DataParameter("@Indirizzo", DataType.StringN, Entity.Indirizzo));
-            datiDestinazione.Add(new DataParameter("@Citta", DataType.StringN, Entity.Localita));
-            datiDestinazione.Add(new DataParameter("@Provincia", DataType.StringN, Entity.Provincia));
-            datiDestinazione.Add(new DataParameter("@Cap", DataType.StringN, Entity.Cap));
+            datiDestinazione.Add(new DataParameter("@RagioneSociale", DataType.String, Entity.RagioneSociale));
+            datiDestinazione.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
+            datiDestinazione.Add(new DataParameter("@PartitaIva", DataType.String, Entity.PartitaIva));
+            datiDestinazione.Add(new DataParameter("@CodiceFiscale", DataType.String, Entity.CodiceFiscale));
+            datiDestinazione.Add(new DataParameter("@Indirizzo", DataType.String, Entity.Indirizzo));
+            datiDestinazione.Add(new DataParameter("@Citta", DataType.String, Entity.Localita));
+            datiDestinazione.Add(new DataParameter("@Provincia", DataType.String, Entity.Provincia));
+            datiDestinazione.Add(new DataParameter("@Cap", DataType.String, Entity.Cap));
             string queryUpdateAnagrafica = "";
             if (Entity.TipoAnagrafica == TipoAnagrafica.Leads)
             {
-                datiDestinazione.Add(new DataParameter("@EmailPec", DataType.StringN, Entity.Pec));
+                datiDestinazione.Add(new DataParameter("@EmailPec", DataType.String, Entity.Pec));
                 queryUpdateAnagrafica = @"UPDATE CRMAnagrafiche SET RagioneSociale = @RagioneSociale,  
                             PartitaIva = @PartitaIva, CodiceFiscale = @CodiceFiscale, Indirizzo = @Indirizzo, 
                             Citta = @Citta, Provincia = @Provincia, Cap = @Cap, E_MailPec = @EmailPec  
@@ -181,8 +181,8 @@ namespace Pellarex.Common
             if (Entity.TipoAnagrafica == TipoAnagrafica.Cliente || Entity.TipoAnagrafica == TipoAnagrafica.Fornitore)
             {
                 datiDestinazione = new DataParameters();
-                datiDestinazione.Add(new DataParameter("@IdAnagrafica", DataType.Long, Entity.IdAnagrafica));
-                datiDestinazione.Add(new DataParameter("@EmailPec", DataType.StringN, Entity.Pec));
+                datiDestinazione.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
+                datiDestinazione.Add(new DataParameter("@EmailPec", DataType.String, Entity.Pec));
                 queryUpdateAnagrafica = "UPDATE STDAnagrafiche SET E_MailPec = @EmailPec WHERE IdAnagrafica = @IdAnagrafica";
                 db.ExecuteCommand(queryUpdateAnagrafica, datiDestinazione);
 
@@ -215,7 +215,7 @@ namespace Pellarex.Common
             DataDB dataDB = DataDBFactory.DBCreate();
             System.Data.DataTable datiStoricizzazione = new System.Data.DataTable();
             DataParameters datiStoricizzazioneSql = new DataParameters();
-            datiStoricizzazioneSql.Add(new DataParameter("@IdAnagrafica", DataType.Long, Entity.IdAnagrafica));
+            datiStoricizzazioneSql.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
             datiStoricizzazioneSql.Add(new DataParameter("@DataApplicazione", DataType.Date, UserContext.Current.DataApplicazione));
             string sqlCountStorico = @"SELECT IdAnagrafica FROM STDAnagraficheStorico 
                                 WHERE IdAnagrafica = @IdAnagrafica AND DataAnagrafica = @DataApplicazione";
@@ -241,16 +241,16 @@ namespace Pellarex.Common
                 // The new IdRiga is the highest existing one plus one. For example, existing rows
                 // 1, 2 and 3 give 4, and no rows give 1.
                 maxRiga++;
-                datiStoricizzazioneSql.Add(new DataParameter("@MaxIdRiga", DataType.Long, maxRiga));
+                datiStoricizzazioneSql.Add(new DataParameter("@MaxIdRiga", DataType.Int, maxRiga));
                 // The history row takes the Old values, that is the record as it was before the
                 // save. The PEC is not part of the history.
-                datiStoricizzazioneSql.Add(new DataParameter("@RagioneSociale", DataType.StringN, Entity.RagioneSocialeOld));
-                datiStoricizzazioneSql.Add(new DataParameter("@PartitaIva", DataType.StringN, Entity.PartitaIvaOld));
-                datiStoricizzazioneSql.Add(new DataParameter("@CodiceFiscale", DataType.StringN, Entity.CodiceFiscaleOld));
-                datiStoricizzazioneSql.Add(new DataParameter("@Indirizzo", DataType.StringN, Entity.IndirizzoOld));
-                datiStoricizzazioneSql.Add(new DataParameter("@Citta", DataType.StringN, Entity.LocalitaOld));
-                datiStoricizzazioneSql.Add(new DataParameter("@Provincia", DataType.StringN, Entity.ProvinciaOld));
-                datiStoricizzazioneSql.Add(new DataParameter("@Cap", DataType.StringN, Entity.CapOld));
+                datiStoricizzazioneSql.Add(new DataParameter("@RagioneSociale", DataType.String, Entity.RagioneSocialeOld));
+                datiStoricizzazioneSql.Add(new DataParameter("@PartitaIva", DataType.String, Entity.PartitaIvaOld));
+                datiStoricizzazioneSql.Add(new DataParameter("@CodiceFiscale", DataType.String, Entity.CodiceFiscaleOld));
+                datiStoricizzazioneSql.Add(new DataParameter("@Indirizzo", DataType.String, Entity.IndirizzoOld));
+                datiStoricizzazioneSql.Add(new DataParameter("@Citta", DataType.String, Entity.LocalitaOld));
+                datiStoricizzazioneSql.Add(new DataParameter("@Provincia", DataType.String, Entity.ProvinciaOld));
+                datiStoricizzazioneSql.Add(new DataParameter("@Cap", DataType.String, Entity.CapOld));
 
                 string sqlInsertStorico = @"INSERT INTO STDAnagraficheStorico(IdAnagrafica, DataAnagrafica, IdRiga, RagioneSociale, PartitaIva, CodiceFiscale, Indirizzo, Citta, Provincia, Cap)
                       VALUES (@IdAnagrafica, @DataApplicazione, @MaxIdRiga, @RagioneSociale, @PartitaIva, @CodiceFiscale, @Indirizzo, @Citta, @Provincia, @Cap)";

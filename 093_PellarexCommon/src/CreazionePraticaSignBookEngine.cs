@@ -825,7 +825,7 @@ namespace Pellarex.Common
         {
             DataDB dataDb = DataDBFactory.DBCreate();
             StringBuilder sqlQuery = new StringBuilder();
-            DataParameter dataParameter = new DataParameter("@CodArt", DataType.Char, pk);
+            DataParameter dataParameter = new DataParameter("@CodArt", DataType.String, pk);
 
             sqlQuery.Append("SELECT CodArt, Descrizione ");
             sqlQuery.Append("FROM MAGAnagraficaArticoli ");
@@ -1264,7 +1264,7 @@ namespace Pellarex.Common
         {
             DataDB dataDb = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdDoc", DataType.Char, idDoc));
+            parameters.Add(new DataParameter("IdDoc", DataType.String, idDoc));
             string query = "SELECT COUNT(IdDoc) FROM DMSDocInfo WHERE IdDoc = @IdDoc AND Estensione = 'PDF'";
             
             return dataDb.ExecuteScalar<int>(query, parameters) > 0;
@@ -1279,7 +1279,7 @@ namespace Pellarex.Common
 
             DataDB dataDb = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdDoc", DataType.Char, idFile));
+            parameters.Add(new DataParameter("IdDoc", DataType.String, idFile));
             string query = "SELECT IdDoc, Nome, Descrizione, IdLink FROM DMSDocInfo WHERE IdDoc = @IdDoc";
             
             infoFile = dataDb.ExecuteRead<List<RigaAllegatiSignBook>>(query, parameters);
@@ -1387,32 +1387,32 @@ namespace Pellarex.Common
             string filtro = "";
             // Each "FB" parameter adds one AND condition on the search table, and the value stays
             // a bound parameter. For example, FieldName "Nome", Name "FBNome" and
-            // Operator.Maggiore add "AND TMP.Nome > @FBNome". Operators not listed add no
+            // Operator.Greater add "AND TMP.Nome > @FBNome". Operators not listed add no
             // condition. The same FBFilters are handed to CreateTempTable so every @name has a
             // value.
             foreach (DataParameter filters in Entity.FBFilters)
             {
                 switch (filters.Operator)
                 {
-                    case Operator.UguaglianzaNoCase:
+                    case Operator.Equal:
                         filtro += "AND TMP." + filters.FieldName + " = @" + filters.Name + " ";
                         break;
-                    case Operator.Diversita:
+                    case Operator.NotEqual:
                         filtro += "AND TMP." + filters.FieldName + " <> @" + filters.Name + " ";
                         break;
-                    case Operator.Maggiore:
+                    case Operator.Greater:
                         filtro += "AND TMP." + filters.FieldName + " > @" + filters.Name + " ";
                         break;
-                    case Operator.MaggioreUguale:
+                    case Operator.GreatEqual:
                         filtro += "AND TMP." + filters.FieldName + " >= @" + filters.Name + " ";
                         break;
-                    case Operator.Minore:
+                    case Operator.Less:
                         filtro += "AND TMP." + filters.FieldName + " < @" + filters.Name + " ";
                         break;
-                    case Operator.MinoreUguale:
+                    case Operator.LessEqual:
                         filtro += "AND TMP." + filters.FieldName + " <= @" + filters.Name + " ";
                         break;
-                    case Operator.BeginWithNoCase:
+                    case Operator.StartsWith:
                         filtro += "AND TMP." + filters.FieldName + " LIKE @" + filters.Name + " ";
                         break;
                     case Operator.NotBeginWithNoCase:
@@ -1459,7 +1459,7 @@ namespace Pellarex.Common
             DataParameters parameters = new DataParameters();
             // The numeric key is bound as text, the same as in the string overload, so both match
             // IdLink the same way.
-            parameters.Add(new DataParameter("IdDoc", DataType.Char, idDoc.ToString()));
+            parameters.Add(new DataParameter("IdDoc", DataType.String, idDoc.ToString()));
             parameters.Add(new DataParameter("IdClasse", DataType.Int, idClasse));
             string query = "SELECT DI.IdDoc, DI.Nome, DI.Descrizione, DI.StatoFirmaSignBook, DC.Descrizione AS ClasseDocumentale \r\n" +
                            "FROM DMSDocInfo DI\r\n" +
@@ -1470,7 +1470,7 @@ namespace Pellarex.Common
             allegatiDMSDocInfo = dataDb.ExecuteRead<List<RigaAllegatiSignBook>>(query, parameters);
 
             // Marking the rows New makes ExecuteUpdate in RiempiTemporaneoAllegati insert them.
-            allegatiDMSDocInfo.ForEach(a => a.State = EntityState.New);
+            allegatiDMSDocInfo.ForEach(a => a.State = EntityState.Added);
 
             return allegatiDMSDocInfo;
         }
@@ -1481,7 +1481,7 @@ namespace Pellarex.Common
 
             DataDB dataDb = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("Pk", DataType.Char, pk));
+            parameters.Add(new DataParameter("Pk", DataType.String, pk));
             parameters.Add(new DataParameter("IdClasse", DataType.Int, idClasse));
             string query = "SELECT DI.IdDoc, DI.Nome, DI.Descrizione, DI.StatoFirmaSignBook, DC.Descrizione AS ClasseDocumentale \r\n" +
                            "FROM DMSDocInfo DI\r\n" +
@@ -1491,7 +1491,7 @@ namespace Pellarex.Common
                             
             allegatiDMSDocInfo = dataDb.ExecuteRead<List<RigaAllegatiSignBook>>(query, parameters);
 
-            allegatiDMSDocInfo.ForEach(a => a.State = EntityState.New);
+            allegatiDMSDocInfo.ForEach(a => a.State = EntityState.Added);
 
             return allegatiDMSDocInfo;
         }
@@ -1529,7 +1529,7 @@ namespace Pellarex.Common
             DataTable tempTable = new DataTable();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("ReportItem", DataType.Char, rptItemName));
+            parameters.Add(new DataParameter("ReportItem", DataType.String, rptItemName));
 
             string query = "SELECT Item FROM MenuItemReport WHERE ReportItem = @ReportItem AND IsDefault = 1";
             dataDbConfig.ExecuteRead(tempTable, query, parameters);
@@ -1540,7 +1540,7 @@ namespace Pellarex.Common
                 string item = DataTableHelper.GetField<string>(tempTable.Rows[0], "Item");
 
                 DataParameters itemParameters = new DataParameters();
-                itemParameters.Add(new DataParameter("Item", DataType.Char, item));
+                itemParameters.Add(new DataParameter("Item", DataType.String, item));
 
                 query = "SELECT IdClasse FROM DMSItemClasse WHERE ItemName = @Item";
 
@@ -1628,7 +1628,7 @@ namespace Pellarex.Common
 
             listUtenti = dataDb.ExecuteRead<List<RigaAutorizzazione>>(query, parameters);
 
-            listUtenti.ForEach(a => a.State = EntityState.New);
+            listUtenti.ForEach(a => a.State = EntityState.Added);
 
             return listUtenti;
         }

@@ -56,7 +56,7 @@ namespace Pellarex.Common
                 if (td != Enum.TipologiaDocumento.ND && id != 0)
                 {
                     Entity.FiscalitaAgevolata = dataLayer.Read(td, id);
-                    if (Entity.FiscalitaAgevolata == null || (!Entity.FiscalitaAgevolata.RigaModificata && Entity.Parametri.EntityState != CardEntityState.New))
+                    if (Entity.FiscalitaAgevolata == null || (!Entity.FiscalitaAgevolata.RigaModificata && Entity.Parametri.EntityState != CardEntityState.Added))
                     {
                         Entity.FiscalitaAgevolata = dataLayer.CalcolaDatiFiscalitaAgevolata(Entity.Parametri);
                     }

@@ -61,8 +61,8 @@ namespace Pellarex.Common
                                         "IdFileSignBook " +
                            "FROM DMSDocInfo " +
                            "WHERE IdPraticaFirmaSignBook = @IdPraticaSignBook";
-            // The id arrives as a string but is passed as DataType.Integer.
-            DataParameter parameters = new DataParameter("IdPraticaSignBook", DataType.Integer, idPraticaSignBook);
+            // The id arrives as a string but is passed as DataType.Int.
+            DataParameter parameters = new DataParameter("IdPraticaSignBook", DataType.Int, idPraticaSignBook);
             Entity.DettagliPratica = DBschedulazioniSignbook.ExecuteRead<ObservableList<RigaDocumentoSignBook>>(query,parameters);
 			
             return mEntity;

@@ -144,7 +144,7 @@ namespace Pellarex.Common
             }
             // The inserts below read Entity.IdDocumento after base.Update has run.
             base.Update(db);
-            if (Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Modified)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
             {
                 // The key column depends on the document type: IdMPS for machines to produce,
                 // IdMovMag for workshop material deposits, IdDoc otherwise.
@@ -168,8 +168,8 @@ namespace Pellarex.Common
                     query = new StringBuilder();
                     dataParameters.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
                     dataParameters.Add(new DataParameter("@IdRiga", DataType.Int, riga.IdRiga));
-                    dataParameters.Add(new DataParameter("@CodCausale", DataType.Char, riga.Causale1));
-                    dataParameters.Add(new DataParameter("@CodDep", DataType.Char, riga.Deposito1));
+                    dataParameters.Add(new DataParameter("@CodCausale", DataType.String, riga.Causale1));
+                    dataParameters.Add(new DataParameter("@CodDep", DataType.String, riga.Deposito1));
                     query.AppendFormat("INSERT INTO {0} ({1}, IdRiga, NrDettaglio, CodCausale, CodDep) ", Entity.TableNameDettagliRighe, idName);
                     query.Append("SELECT @IdDoc, @IdRiga, 1 As NrDettaglio, ");
                     query.Append("@CodCausale, @CodDep ");
@@ -186,8 +186,8 @@ namespace Pellarex.Common
                     query = new StringBuilder();
                     dataParameters.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
                     dataParameters.Add(new DataParameter("@IdRiga", DataType.Int, riga.IdRiga));
-                    dataParameters.Add(new DataParameter("@CodCausale", DataType.Char, riga.Causale2));
-                    dataParameters.Add(new DataParameter("@CodDep", DataType.Char, riga.Deposito2));
+                    dataParameters.Add(new DataParameter("@CodCausale", DataType.String, riga.Causale2));
+                    dataParameters.Add(new DataParameter("@CodDep", DataType.String, riga.Deposito2));
                     query.AppendFormat("INSERT INTO {0} ({1}, IdRiga, NrDettaglio, CodCausale, CodDep) ", Entity.TableNameDettagliRighe, idName);
                     query.Append("SELECT @IdDoc, @IdRiga, 2 as NrDettaglio, ");
                     query.Append("@CodCausale, @CodDep ");
@@ -249,7 +249,7 @@ namespace Pellarex.Common
         private void RipristinaQtaProdotta(DataDB db)
         {
             // This applies only to existing documents of type VersamentoAProduzione.
-            if (Entity.EntityState != CardEntityState.New
+            if (Entity.EntityState != CardEntityState.Added
                 && Entity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.VersamentoAProduzione
                 )
             {

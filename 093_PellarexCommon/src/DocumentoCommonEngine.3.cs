@@ -142,7 +142,7 @@ namespace Pellarex.Common
 
 
                     parameters = new DataParameters();
-                    parameters.Add(new DataParameter("IdLotto", DataType.Integer, r.IdLotto));
+                    parameters.Add(new DataParameter("IdLotto", DataType.Int, r.IdLotto));
                     sql = new StringBuilder();
                     // This reads the current record so that rewriting it keeps who created it and
                     // when, its reference and its quality state. When no row exists, the record
@@ -172,28 +172,28 @@ namespace Pellarex.Common
                         Riferimento = GeneraRiferimentoDettaglio();
                     }
 
-                    parameters.Add(new DataParameter("Articolo", DataType.VarChar, articolo));
-                    parameters.Add(new DataParameter("Lotto", DataType.VarChar, r.Lotto));
-                    parameters.Add(new DataParameter("Descrizione", DataType.VarChar, Descrizione));
-                    parameters.Add(new DataParameter("IdAnagrafica", DataType.Integer, IdAnagrafica));
-                    parameters.Add(new DataParameter("Riferimento", DataType.VarChar, Riferimento));
-                    parameters.Add(new DataParameter("UtenteInserimento", DataType.VarChar, Utente));
-                    parameters.Add(new DataParameter("DataInserimento", DataType.DateTime, DataInserimento));
-                    parameters.Add(new DataParameter("DataCarico", DataType.DateTime, DataCarico));
-                    parameters.Add(new DataParameter("DataScadenza", DataType.DateTime, r.DataScadenza));
-                    parameters.Add(new DataParameter("DataProduzione", DataType.DateTime, r.DataProduzione));
-                    parameters.Add(new DataParameter("StatoQualita", DataType.Integer, StatoQualita));
+                    parameters.Add(new DataParameter("Articolo", DataType.String, articolo));
+                    parameters.Add(new DataParameter("Lotto", DataType.String, r.Lotto));
+                    parameters.Add(new DataParameter("Descrizione", DataType.String, Descrizione));
+                    parameters.Add(new DataParameter("IdAnagrafica", DataType.Int, IdAnagrafica));
+                    parameters.Add(new DataParameter("Riferimento", DataType.String, Riferimento));
+                    parameters.Add(new DataParameter("UtenteInserimento", DataType.String, Utente));
+                    parameters.Add(new DataParameter("DataInserimento", DataType.Date, DataInserimento));
+                    parameters.Add(new DataParameter("DataCarico", DataType.Date, DataCarico));
+                    parameters.Add(new DataParameter("DataScadenza", DataType.Date, r.DataScadenza));
+                    parameters.Add(new DataParameter("DataProduzione", DataType.Date, r.DataProduzione));
+                    parameters.Add(new DataParameter("StatoQualita", DataType.Int, StatoQualita));
 
                     // A year of 0 or 1 counts as not set. It is then taken from the load date, or
                     // from the insertion date when the load date is null. For example, a null load
                     // date with an insertion date in 2024 gives Anno 2024.
                     if (r.Anno == 0 || r.Anno == 1)
                     {
-                        parameters.Add(new DataParameter("Anno", DataType.Integer, (DataCarico != DBHelper.NullDateValue ? DataCarico.Year : DataInserimento.Year)));
+                        parameters.Add(new DataParameter("Anno", DataType.Int, (DataCarico != DBHelper.NullDateValue ? DataCarico.Year : DataInserimento.Year)));
                     }
                     else
                     {
-                        parameters.Add(new DataParameter("Anno", DataType.Integer, r.Anno));
+                        parameters.Add(new DataParameter("Anno", DataType.Int, r.Anno));
                     }
 
                     // GetParametersCampiNCPAnagraficaLottiMatricole is called three times with the
@@ -357,7 +357,7 @@ namespace Pellarex.Common
                     // The parameters start from empty here, so nothing carries over from the lot
                     // block.
                     parameters = new DataParameters();
-                    parameters.Add(new DataParameter("IdMatricola", DataType.Integer, r.IdMatricola));
+                    parameters.Add(new DataParameter("IdMatricola", DataType.Int, r.IdMatricola));
                     sql = new StringBuilder();
                     sql.Append("SELECT UtenteInserimento, DataInserimento, Riferimento, DataScadenza, DataProduzione, StatoQualita FROM MAGAnagraficaMatricole WHERE IdMatricola = @IdMatricola");
 
@@ -382,20 +382,20 @@ namespace Pellarex.Common
                         Riferimento = GeneraRiferimentoDettaglio();
                     }
 
-                    parameters.Add(new DataParameter("Articolo", DataType.VarChar, articolo));
-                    parameters.Add(new DataParameter("Matricola", DataType.VarChar, r.Matricola));
-                    parameters.Add(new DataParameter("MatricolaEsterna", DataType.VarChar, r.MatricolaEsterna));
-                    parameters.Add(new DataParameter("Descrizione", DataType.VarChar, Descrizione));
-                    parameters.Add(new DataParameter("IdAnagrafica", DataType.VarChar, IdAnagrafica));
-                    parameters.Add(new DataParameter("Riferimento", DataType.VarChar, Riferimento));
-                    parameters.Add(new DataParameter("UtenteInserimento", DataType.VarChar, Utente));
-                    parameters.Add(new DataParameter("DataInserimento", DataType.DateTime, DataInserimento));
-                    parameters.Add(new DataParameter("DataCarico", DataType.DateTime, DataCarico));
-                    parameters.Add(new DataParameter("DataScadenza", DataType.DateTime, r.DataScadenza));
-                    parameters.Add(new DataParameter("DataProduzione", DataType.DateTime, r.DataProduzione));
+                    parameters.Add(new DataParameter("Articolo", DataType.String, articolo));
+                    parameters.Add(new DataParameter("Matricola", DataType.String, r.Matricola));
+                    parameters.Add(new DataParameter("MatricolaEsterna", DataType.String, r.MatricolaEsterna));
+                    parameters.Add(new DataParameter("Descrizione", DataType.String, Descrizione));
+                    parameters.Add(new DataParameter("IdAnagrafica", DataType.String, IdAnagrafica));
+                    parameters.Add(new DataParameter("Riferimento", DataType.String, Riferimento));
+                    parameters.Add(new DataParameter("UtenteInserimento", DataType.String, Utente));
+                    parameters.Add(new DataParameter("DataInserimento", DataType.Date, DataInserimento));
+                    parameters.Add(new DataParameter("DataCarico", DataType.Date, DataCarico));
+                    parameters.Add(new DataParameter("DataScadenza", DataType.Date, r.DataScadenza));
+                    parameters.Add(new DataParameter("DataProduzione", DataType.Date, r.DataProduzione));
                     // For serials, the year always comes from the load date and ignores r.Anno.
-                    parameters.Add(new DataParameter("Anno", DataType.Integer, DataCarico.Year));
-                    parameters.Add(new DataParameter("StatoQualita", DataType.Integer, StatoQualita));
+                    parameters.Add(new DataParameter("Anno", DataType.Int, DataCarico.Year));
+                    parameters.Add(new DataParameter("StatoQualita", DataType.Int, StatoQualita));
 
                     // This is always called with false here, while the lot block passes
                     // GestitoLotti.
@@ -488,28 +488,28 @@ namespace Pellarex.Common
                     DataParameters parameters = new DataParameters();
                     // Both ids are supplied, but the statement references only the one named by
                     // campoChiave.
-                    parameters.Add(new DataParameter("IdLotto", DataType.Integer, rigaDettaglioMovimentazione.IdLotto));
-                    parameters.Add(new DataParameter("IdMatricola", DataType.Integer, rigaDettaglioMovimentazione.IdMatricola));
-                    parameters.Add(new DataParameter("AttributoText1", DataType.VarChar, rigaDettaglioMovimentazione.AttributoText1));
-                    parameters.Add(new DataParameter("AttributoText2", DataType.VarChar, rigaDettaglioMovimentazione.AttributoText2));
-                    parameters.Add(new DataParameter("AttributoText3", DataType.VarChar, rigaDettaglioMovimentazione.AttributoText3));
-                    parameters.Add(new DataParameter("AttributoText4", DataType.VarChar, rigaDettaglioMovimentazione.AttributoText4));
-                    parameters.Add(new DataParameter("AttributoText5", DataType.VarChar, rigaDettaglioMovimentazione.AttributoText5));
-                    parameters.Add(new DataParameter("AttributoText6", DataType.VarChar, rigaDettaglioMovimentazione.AttributoText6));
-                    parameters.Add(new DataParameter("AttributoText7", DataType.VarChar, rigaDettaglioMovimentazione.AttributoText7));
-                    parameters.Add(new DataParameter("AttributoText8", DataType.VarChar, rigaDettaglioMovimentazione.AttributoText8));
-                    parameters.Add(new DataParameter("AttributoText9", DataType.VarChar, rigaDettaglioMovimentazione.AttributoText9));
-                    parameters.Add(new DataParameter("AttributoText10", DataType.VarChar, rigaDettaglioMovimentazione.AttributoText10));
-                    parameters.Add(new DataParameter("AttributoNum1", DataType.Numeric, rigaDettaglioMovimentazione.AttributoNum1));
-                    parameters.Add(new DataParameter("AttributoNum2", DataType.Numeric, rigaDettaglioMovimentazione.AttributoNum2));
-                    parameters.Add(new DataParameter("AttributoNum3", DataType.Numeric, rigaDettaglioMovimentazione.AttributoNum3));
-                    parameters.Add(new DataParameter("AttributoNum4", DataType.Numeric, rigaDettaglioMovimentazione.AttributoNum4));
-                    parameters.Add(new DataParameter("AttributoNum5", DataType.Numeric, rigaDettaglioMovimentazione.AttributoNum5));
-                    parameters.Add(new DataParameter("AttributoDate1", DataType.DateTime, rigaDettaglioMovimentazione.AttributoDate1));
-                    parameters.Add(new DataParameter("AttributoDate2", DataType.DateTime, rigaDettaglioMovimentazione.AttributoDate2));
-                    parameters.Add(new DataParameter("AttributoDate3", DataType.DateTime, rigaDettaglioMovimentazione.AttributoDate3));
-                    parameters.Add(new DataParameter("AttributoDate4", DataType.DateTime, rigaDettaglioMovimentazione.AttributoDate4));
-                    parameters.Add(new DataParameter("AttributoDate5", DataType.DateTime, rigaDettaglioMovimentazione.AttributoDate5));
+                    parameters.Add(new DataParameter("IdLotto", DataType.Int, rigaDettaglioMovimentazione.IdLotto));
+                    parameters.Add(new DataParameter("IdMatricola", DataType.Int, rigaDettaglioMovimentazione.IdMatricola));
+                    parameters.Add(new DataParameter("AttributoText1", DataType.String, rigaDettaglioMovimentazione.AttributoText1));
+                    parameters.Add(new DataParameter("AttributoText2", DataType.String, rigaDettaglioMovimentazione.AttributoText2));
+                    parameters.Add(new DataParameter("AttributoText3", DataType.String, rigaDettaglioMovimentazione.AttributoText3));
+                    parameters.Add(new DataParameter("AttributoText4", DataType.String, rigaDettaglioMovimentazione.AttributoText4));
+                    parameters.Add(new DataParameter("AttributoText5", DataType.String, rigaDettaglioMovimentazione.AttributoText5));
+                    parameters.Add(new DataParameter("AttributoText6", DataType.String, rigaDettaglioMovimentazione.AttributoText6));
+                    parameters.Add(new DataParameter("AttributoText7", DataType.String, rigaDettaglioMovimentazione.AttributoText7));
+                    parameters.Add(new DataParameter("AttributoText8", DataType.String, rigaDettaglioMovimentazione.AttributoText8));
+                    parameters.Add(new DataParameter("AttributoText9", DataType.String, rigaDettaglioMovimentazione.AttributoText9));
+                    parameters.Add(new DataParameter("AttributoText10", DataType.String, rigaDettaglioMovimentazione.AttributoText10));
+                    parameters.Add(new DataParameter("AttributoNum1", DataType.Decimal, rigaDettaglioMovimentazione.AttributoNum1));
+                    parameters.Add(new DataParameter("AttributoNum2", DataType.Decimal, rigaDettaglioMovimentazione.AttributoNum2));
+                    parameters.Add(new DataParameter("AttributoNum3", DataType.Decimal, rigaDettaglioMovimentazione.AttributoNum3));
+                    parameters.Add(new DataParameter("AttributoNum4", DataType.Decimal, rigaDettaglioMovimentazione.AttributoNum4));
+                    parameters.Add(new DataParameter("AttributoNum5", DataType.Decimal, rigaDettaglioMovimentazione.AttributoNum5));
+                    parameters.Add(new DataParameter("AttributoDate1", DataType.Date, rigaDettaglioMovimentazione.AttributoDate1));
+                    parameters.Add(new DataParameter("AttributoDate2", DataType.Date, rigaDettaglioMovimentazione.AttributoDate2));
+                    parameters.Add(new DataParameter("AttributoDate3", DataType.Date, rigaDettaglioMovimentazione.AttributoDate3));
+                    parameters.Add(new DataParameter("AttributoDate4", DataType.Date, rigaDettaglioMovimentazione.AttributoDate4));
+                    parameters.Add(new DataParameter("AttributoDate5", DataType.Date, rigaDettaglioMovimentazione.AttributoDate5));
                     parameters.Add(new DataParameter("AttributoBool1", DataType.Boolean, rigaDettaglioMovimentazione.AttributoBool1));
                     parameters.Add(new DataParameter("AttributoBool2", DataType.Boolean, rigaDettaglioMovimentazione.AttributoBool2));
                     parameters.Add(new DataParameter("AttributoBool3", DataType.Boolean, rigaDettaglioMovimentazione.AttributoBool3));

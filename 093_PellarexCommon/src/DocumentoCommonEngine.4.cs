@@ -132,7 +132,7 @@ namespace Pellarex.Common
                     // warning. The warning is a modal warning and is only added to the list.
                     if (numeroNext.ToString().Length > lunghezza)
                     {
-                        messageList.Add(new MessageItem("Riga: {0} - Per l'articolo {1} con dettagli a carico automatico si supererebbe il valore massimo del progressivo.", -1, MessageType.ModalWarning, new string[] { riga.NumeroRiga.ToString(), riga.Articolo }));
+                        messageList.Add(new MessageItem("Riga: {0} - Per l'articolo {1} con dettagli a carico automatico si supererebbe il valore massimo del progressivo.", -1, MessageType.Warning, new string[] { riga.NumeroRiga.ToString(), riga.Articolo }));
                     }
                 }
             }
@@ -197,7 +197,7 @@ namespace Pellarex.Common
                 sb.AppendFormat("SELECT * FROM {0} WHERE CodClasse = @Classe", nomeTabella);
             }
 
-            par.Add(new DataParameter("Classe", DataType.Char, parametri.Classe));
+            par.Add(new DataParameter("Classe", DataType.String, parametri.Classe));
             // Anno is added in both cases, and the query without a year filter does not reference
             // it.
             par.Add(new DataParameter("Anno", DataType.Int, anno));

@@ -51,14 +51,14 @@ namespace Pellarex.Common
                 {
 
                     DataParameters parametersDocOrigine = new DataParameters();
-                    parametersDocOrigine.Add(new DataParameter("IdDoc", DataType.Integer, rigaDocCollegato.IdDocumentoCollegato));
-                    parametersDocOrigine.Add(new DataParameter("IdRiga", DataType.Integer, rigaDocCollegato.IdRigaDocumentoCollegato));
+                    parametersDocOrigine.Add(new DataParameter("IdDoc", DataType.Int, rigaDocCollegato.IdDocumentoCollegato));
+                    parametersDocOrigine.Add(new DataParameter("IdRiga", DataType.Int, rigaDocCollegato.IdRigaDocumentoCollegato));
                     List<RigaDettaglioMovimentazioneBase> dettagliDocOrigine = db.ExecuteRead<List<RigaDettaglioMovimentazioneBase>>("SELECT * FROM " + GetTabellaMovimentazione(rigaDocCollegato.TipoDocumentoCollegato, rigaDocCollegato.IdRiga) + " WHERE IdDoc = @IdDoc AND IdRiga = @IdRiga", parametersDocOrigine);
                     List<RigaDettaglioEvasioneCommon> evasioneDocOrigine = db.ExecuteRead<List<RigaDettaglioEvasioneCommon>>("SELECT * FROM " + GetTabellaEvasione(rigaDocCollegato.TipoDocumentoCollegato, rigaDocCollegato.IdRiga) + " WHERE IdDoc = @IdDoc AND IdRiga = @IdRiga", parametersDocOrigine);
 
                     DataParameters parametersDocCorrente = new DataParameters();
-                    parametersDocCorrente.Add(new DataParameter("IdDoc", DataType.Integer, Entity.IdDocumento));
-                    parametersDocCorrente.Add(new DataParameter("IdRiga", DataType.Integer, rigaDocCollegato.IdRiga));
+                    parametersDocCorrente.Add(new DataParameter("IdDoc", DataType.Int, Entity.IdDocumento));
+                    parametersDocCorrente.Add(new DataParameter("IdRiga", DataType.Int, rigaDocCollegato.IdRiga));
                     // Stored quantities of the current document, compared with the in-memory
                     // details to find what was edited.
                     List<RigaDettaglioMovimentazioneBase> dettagliDocCorrente = db.ExecuteRead<List<RigaDettaglioMovimentazioneBase>>("SELECT * FROM " + GetTabellaMovimentazione(Entity.TipoDocumento, rigaDocCollegato.IdRiga) + " WHERE IdDoc = @IdDoc AND IdRiga = @IdRiga", parametersDocCorrente);
@@ -206,9 +206,9 @@ namespace Pellarex.Common
                     // its fulfilment row are marked for deletion instead of being kept at zero.
                     if (dettaglioFittizio.QtaDettaglio <= 0)
                     {
-                        dettaglioFittizio.State = EntityState.Delete;
+                        dettaglioFittizio.State = EntityState.Deleted;
                         if (evasioneFittizio != null)
-                            evasioneFittizio.State = EntityState.Delete;
+                            evasioneFittizio.State = EntityState.Deleted;
                     }
                 }
                 else
@@ -220,7 +220,7 @@ namespace Pellarex.Common
                     dettaglioFittizio.IdDocumento = dettagliDocOrigine.First().IdDocumento;
                     dettaglioFittizio.IdRiga = dettagliDocOrigine.First().IdRiga;
                     dettaglioFittizio.NrDettaglio = nrDettaglio;
-                    dettaglioFittizio.State = EntityState.Add;
+                    dettaglioFittizio.State = EntityState.Added;
                     // The new placeholder takes the next free movement number. It gets a link
                     // number only if the first detail already uses links.
                     dettaglioFittizio.NrDettaglioMovimentazione = dettagliDocOrigine.Where(a => a.NrDettaglio == nrDettaglio).Max(a => a.NrDettaglioMovimentazione) + 1;
@@ -242,7 +242,7 @@ namespace Pellarex.Common
                     evasioneFittizia.IdDocumento = evasioneDocOrigine.First().IdDocumento;
                     evasioneFittizia.IdRiga = evasioneDocOrigine.First().IdRiga;
                     evasioneFittizia.NrDettaglio = nrDettaglio;
-                    evasioneFittizia.State = EntityState.Add;
+                    evasioneFittizia.State = EntityState.Added;
                     evasioneFittizia.NrDettaglioMovimentazione = dettaglioFittizio.NrDettaglioMovimentazione;
                     evasioneFittizia.NrDettaglioEvasione = 1;
                     evasioneFittizia.QtaDettaglio = diffQta;
@@ -314,7 +314,7 @@ namespace Pellarex.Common
             // that fit plus the trimmed one. They are marked as new.
             righeDettaglioEvasioneDocCollegatoOutput.AddRange(evasioneDocCollegatoCopia.Where(a => a.IdDocumento == rigaDettaglioMovimentazioneDocCollegato.IdDocumento && a.IdRiga == rigaDettaglioMovimentazioneDocCollegato.IdRiga && a.NrDettaglio == rigaDettaglioMovimentazioneDocCollegato.NrDettaglio && a.NrDettaglioMovimentazione == rigaDettaglioMovimentazioneDocCollegato.NrDettaglioMovimentazione));
 
-            righeDettaglioEvasioneDocCollegatoOutput.Where(a => a.IdDocumento == rigaDettaglioMovimentazioneDocCollegato.IdDocumento && a.IdRiga == rigaDettaglioMovimentazioneDocCollegato.IdRiga && a.NrDettaglio == rigaDettaglioMovimentazioneDocCollegato.NrDettaglio && a.NrDettaglioMovimentazione == rigaDettaglioMovimentazioneDocCollegato.NrDettaglioMovimentazione).ToList().ForEach(a => a.State = EntityState.Add);
+            righeDettaglioEvasioneDocCollegatoOutput.Where(a => a.IdDocumento == rigaDettaglioMovimentazioneDocCollegato.IdDocumento && a.IdRiga == rigaDettaglioMovimentazioneDocCollegato.IdRiga && a.NrDettaglio == rigaDettaglioMovimentazioneDocCollegato.NrDettaglio && a.NrDettaglioMovimentazione == rigaDettaglioMovimentazioneDocCollegato.NrDettaglioMovimentazione).ToList().ForEach(a => a.State = EntityState.Added);
 
             // This detail's rows from the current movement number onward are removed from the
             // caller's list, then the copy, with the shifted numbers, is appended.

@@ -33,7 +33,7 @@ namespace Pellarex.Common
                                                                  a.IdRiga == rigaDettaglioMovimentazioneDocCollegato.IdRiga &&
                                                                  a.NrDettaglio == rigaDettaglioMovimentazioneDocCollegato.NrDettaglio &&
                                                                   a.NrDettaglioMovimentazione == rigaDettaglioMovimentazioneDocCollegato.NrDettaglioMovimentazione).
-                                                                  ToList().ForEach(a => a.State = EntityState.Inserted);
+                                                                  ToList().ForEach(a => a.State = EntityState.Added);
 
         }
 
@@ -50,9 +50,9 @@ namespace Pellarex.Common
             System.Data.DataTable dtDett = new System.Data.DataTable();
             DataParameters dataParameters;
             dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@Articolo", DataType.VarChar, articolo));
-            dataParameters.Add(new DataParameter("@Lotto", DataType.VarChar, rigaDettaglio.Lotto));
-            dataParameters.Add(new DataParameter("@Matricola", DataType.VarChar, rigaDettaglio.Matricola));
+            dataParameters.Add(new DataParameter("@Articolo", DataType.String, articolo));
+            dataParameters.Add(new DataParameter("@Lotto", DataType.String, rigaDettaglio.Lotto));
+            dataParameters.Add(new DataParameter("@Matricola", DataType.String, rigaDettaglio.Matricola));
             dataParameters.Add(new DataParameter("@Anno", DataType.Int, rigaDettaglio.Anno));
             if (GestitoLotti)
             {
@@ -93,7 +93,7 @@ namespace Pellarex.Common
             System.Data.DataTable dtDett = new System.Data.DataTable();
             DataParameters dataParameters;
             dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@CodVariante", DataType.VarChar, codiceVariante));
+            dataParameters.Add(new DataParameter("@CodVariante", DataType.String, codiceVariante));
             sbCommand.Append("SELECT IdVariante FROM MAGVariantiRighe ");
             sbCommand.Append("WHERE CodVariante = @CodVariante  ");
 
@@ -118,9 +118,9 @@ namespace Pellarex.Common
             System.Data.DataTable dtDett = new System.Data.DataTable();
             DataParameters dataParameters;
             dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@Descrizione", DataType.VarChar, coordinata));
+            dataParameters.Add(new DataParameter("@Descrizione", DataType.String, coordinata));
             // The type is sent as a TinyInt, so the enum value has to fit in one byte.
-            dataParameters.Add(new DataParameter("@TipoCoordinata", DataType.TinyInt, (short)tipoCoordinata));
+            dataParameters.Add(new DataParameter("@TipoCoordinata", DataType.Int, (short)tipoCoordinata));
          
             sbCommand.Append("SELECT IdCoordinata FROM MAGCoordinate ");
             sbCommand.Append("WHERE Descrizione = @Descrizione and (TipoCoordinata = @TipoCoordinata OR TipoCoordinata = 0) ");
@@ -259,12 +259,12 @@ namespace Pellarex.Common
             DataParameters dataParameters = new DataParameters();
             dataParameters.Add(new DataParameter("idDoc", DataType.Int, idDocumento));
             dataParameters.Add(new DataParameter("segno", DataType.Int, segno));
-            dataParameters.Add(new DataParameter("Utente", DataType.VarChar, UserContext.Current.User));
+            dataParameters.Add(new DataParameter("Utente", DataType.String, UserContext.Current.User));
 
             switch (Entity.TipoFamiglia)
             {
                 case TipoFamigliaDocumento.Acquisti:
-                    dataParameters.Add(new DataParameter("rda", DataType.Bool, rda));
+                    dataParameters.Add(new DataParameter("rda", DataType.Boolean, rda));
                     dataParameters.Add(new DataParameter("dataConsegna", DataType.Time, dataConsegna));
                     
                     db.ExecuteStoredProc("PASAggiornaRigheDocLink", dataParameters);

@@ -350,7 +350,7 @@ namespace Pellarex.Common
 					//Gestione covering WO
 					if (rigaDett != null &&
 						tipoDocCollegato == TipologiaDocumento.ORDINE_LAVORO &&
-						Entity.EntityState != CardEntityState.New &&
+						Entity.EntityState != CardEntityState.Added &&
 						Entity.GetRigheDocumento<RigaDocumentoBase>().Where(a => a.IdRiga == riga.IdRiga).FirstOrDefault().Causale1_MovimentoDaDepositoADeposito)
 					{
 						// Work-order cover on an already saved document: the picked quantity of

@@ -283,7 +283,7 @@ namespace Pellarex.Common
             if (rigaDocDettagliata != null && rigaDocDettagliata.Causale1_FlagQtaDisponibile == Segno.Positivo)
             {
                 dataTable = new DataTable();
-                parameter = new DataParameter("Tabella", DataType.VarChar, "MAGAnagraficaLotti");
+                parameter = new DataParameter("Tabella", DataType.String, "MAGAnagraficaLotti");
                 db.ExecuteRead(dataTable, strSQL, parameter);
                 if (dataTable.Rows.Count > 0)
                 {
@@ -306,7 +306,7 @@ namespace Pellarex.Common
             if (rigaDocDettagliata != null && rigaDocDettagliata.Causale1_FlagQtaDisponibile == Segno.Positivo)
             {
                 dataTable = new DataTable();
-                parameter = new DataParameter("Tabella", DataType.VarChar, "MAGAnagraficaMatricole");
+                parameter = new DataParameter("Tabella", DataType.String, "MAGAnagraficaMatricole");
                 db.ExecuteRead(dataTable, strSQL, parameter);
                 if (dataTable.Rows.Count > 0)
                 {
@@ -405,8 +405,8 @@ namespace Pellarex.Common
             DataTable matricoleAffini = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("Articolo", DataType.VarChar, articolo));
-            parameters.Add(new DataParameter("Matricola", DataType.VarChar, matricola));
+            parameters.Add(new DataParameter("Articolo", DataType.String, articolo));
+            parameters.Add(new DataParameter("Matricola", DataType.String, matricola));
             parameters.Add(new DataParameter("Anno", DataType.Int, anno));
 
             strSQL.Append("SELECT * FROM MAGAnagraficaMatricole WHERE CodArt = @Articolo AND CodMatricola = @Matricola AND Anno = @Anno");
@@ -440,8 +440,8 @@ namespace Pellarex.Common
             DataTable matricoleAffini = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("Articolo", DataType.VarChar, articolo));
-            parameters.Add(new DataParameter("MatricolaEsterna", DataType.VarChar, matricolaEsterna));
+            parameters.Add(new DataParameter("Articolo", DataType.String, articolo));
+            parameters.Add(new DataParameter("MatricolaEsterna", DataType.String, matricolaEsterna));
             parameters.Add(new DataParameter("IdFornitore", DataType.Int, idAnagrafica));
 
             strSQL.Append("SELECT * FROM MAGAnagraficaMatricole WHERE CodArt = @Articolo AND CodMatricolaEsterna = @MatricolaEsterna AND IdAnagrafica = @IdFornitore");

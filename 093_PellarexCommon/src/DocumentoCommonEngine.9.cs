@@ -384,7 +384,7 @@ namespace Pellarex.Common
             db.ExecuteRead(dt, sb.ToString());
             foreach (DataRow dr in dt.Rows)
             {
-                DataType type = DataType.OBJECT;
+                DataType type = DataType.Complex;
                 // system_type_id is a tinyint, hence the byte read. Type ids not listed stay
                 // OBJECT.
                 switch (dr.GetField<byte>("ColType"))
@@ -393,7 +393,7 @@ namespace Pellarex.Common
                         type = DataType.String;
                         break;
                     case 61: //datetime
-                        type = DataType.DateTime;
+                        type = DataType.Date;
                         break;
                     case 104: //bit
                         type = DataType.Boolean;
@@ -403,7 +403,7 @@ namespace Pellarex.Common
                         type = DataType.Int;
                         break;
                     case 62: //float
-                        type = DataType.Float;
+                        type = DataType.Double;
                         break;                   
                     case 60: case 106: //money , decimal
                         type = DataType.Decimal;
@@ -466,7 +466,7 @@ namespace Pellarex.Common
                         if (value == null)
                         {
                             var vals=tableDict.Where(a => a.Key == col.ColumnName).FirstOrDefault();
-                            if(vals.Key!=null && vals.Value== DataType.DateTime)
+                            if(vals.Key!=null && vals.Value== DataType.Date)
                                 value = DBHelper.NullDateValue;
                         }
                         // The indexer cannot miss, because the selected columns are exactly the

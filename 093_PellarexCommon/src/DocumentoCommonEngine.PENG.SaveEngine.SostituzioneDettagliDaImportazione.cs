@@ -136,7 +136,7 @@ namespace Pellarex.Common
                     rigaDettaglioDocCollegato.NrDettaglioMovimentazioneLink = 0;
                     rigaDettaglioDocCollegato.NrRigaDettaglioFiltrato = (short)0;
                 }
-                rigaDettaglioDocCollegato.State = EntityState.New;
+                rigaDettaglioDocCollegato.State = EntityState.Added;
                 db.ExecuteUpdate(rigaDettaglioDocCollegato, "SELECT * FROM " + tabellaMovimentazioneDocCollegato);
 
 
@@ -231,7 +231,7 @@ namespace Pellarex.Common
                         rigaDaSostituireDepADep.NrRigaDettaglioFiltrato = (short)0;
                     }
 
-                    rigaDaSostituireDepADep.State = EntityState.New;
+                    rigaDaSostituireDepADep.State = EntityState.Added;
                  
                     db.ExecuteUpdate(rigaDaSostituireDepADep, "SELECT * FROM " + tabellaMovimentazioneDocCollegato);
 
@@ -320,7 +320,7 @@ namespace Pellarex.Common
                 // not a share of it. With serial tracking, the quantities read before the delete
                 // are kept.
                 listaRigheMov.Where(a => a.NrDettaglio == 1).ToList().ForEach(a => { 
-                    a.State = EntityState.New; 
+                    a.State = EntityState.Added; 
                     a.NrDettaglioMovimentazione = nrDettaglioMovOrdine++;
                     if (gestitoMatricole == false)
                     {
@@ -343,7 +343,7 @@ namespace Pellarex.Common
                         nrDettaglioMovOrdine = 1;
                     }
                     listaRigheMov.Where(a => a.NrDettaglio == 2).ToList().ForEach(a => { 
-                        a.State = EntityState.New; 
+                        a.State = EntityState.Added; 
                         a.NrDettaglioMovimentazione = nrDettaglioMovOrdine++;
                         if (gestitoMatricole == false)
                         {
@@ -365,7 +365,7 @@ namespace Pellarex.Common
                     nrDettaglioMovOrdine = 1;
                 }
                 listaRigheEva.Where(a => a.NrDettaglio == 1).ToList().ForEach(a => { 
-                    a.State = EntityState.New; 
+                    a.State = EntityState.Added; 
                     a.NrDettaglioMovimentazione = nrDettaglioMovOrdine++;
                     if (gestitoMatricole == false)
                     {
@@ -385,7 +385,7 @@ namespace Pellarex.Common
                         nrDettaglioMovOrdine = 1;
                     }
                     listaRigheEva.Where(a => a.NrDettaglio == 2).ToList().ForEach(a => { 
-                        a.State = EntityState.New; 
+                        a.State = EntityState.Added; 
                         a.NrDettaglioMovimentazione = nrDettaglioMovOrdine++;
                         if (gestitoMatricole == false)
                         {
@@ -467,7 +467,7 @@ namespace Pellarex.Common
         {
             RigaDettaglioEvasioneCommon rigaDettaglioEvasioneNew = new RigaDettaglioEvasioneCommon();
 
-            rigaDettaglioEvasioneNew.State = EntityState.New;
+            rigaDettaglioEvasioneNew.State = EntityState.Added;
 
             rigaDettaglioEvasioneNew.IdDocumento = rigaDettaglioMovimentazione.IdDocumento;
             rigaDettaglioEvasioneNew.IdRiga = rigaDettaglioMovimentazione.IdRiga;

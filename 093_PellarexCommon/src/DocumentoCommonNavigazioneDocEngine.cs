@@ -128,9 +128,9 @@ namespace Pellarex.Common
             // records before the loop runs.
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Fornitore).ToList()){
                 DataParameters par = new DataParameters();
-                par.Add(new DataParameter("@IdDoc", DataType.int4, record.IdDocLink));
-                par.Add(new DataParameter("@TipoDocumento", DataType.int4, record.TipoDocumentoLink));
-                par.Add(new DataParameter("@Livello", DataType.int4, record.LivelloLink));
+                par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
+                par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
+                par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                 // Collects the evasion links of the DDT's rows, ignoring rows with TipoRiga 3 and
                 // rows with no link. The record's level is stored so that the found order can be
                 // placed relative to it.
@@ -189,9 +189,9 @@ namespace Pellarex.Common
                                                                             || a.TipoDocumentoLink == (int)TipologiaDocumento.Fattura_Emessa 
                                                                             || a.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Fornitore).ToList()){
                 DataParameters par = new DataParameters();
-                par.Add(new DataParameter("@IdDoc", DataType.int4, record.IdDocLink));
-                par.Add(new DataParameter("@TipoDocumento", DataType.int4, record.TipoDocumentoLink));
-                par.Add(new DataParameter("@Livello", DataType.int4, record.LivelloLink));
+                par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
+                par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
+                par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
 
                 // Only evasion links of type 74 are collected. Rows with TipoRiga 3 and rows
                 // without a link are excluded, and DISTINCT removes repeated row links.
@@ -248,10 +248,10 @@ namespace Pellarex.Common
             }else {
                 contatore = -2;
             }
-            par.Add(new DataParameter("TipoDocumento", DataType.int4, tipoDocumento));
-            par.Add(new DataParameter("IdDoc", DataType.int4, idDoc));
+            par.Add(new DataParameter("TipoDocumento", DataType.Int, tipoDocumento));
+            par.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
             // The recursion subtracts 1 from this starting level at each step back.
-            par.Add(new DataParameter("@LivelloLink", DataType.int4, contatore));
+            par.Add(new DataParameter("@LivelloLink", DataType.Int, contatore));
             
 
             //Per prima cosa ricerco l'elenco di tutti i record dove il record corrente compare come record collegato in evasione
@@ -351,9 +351,9 @@ namespace Pellarex.Common
             }else {
                 contatore = -2;
             }
-            par.Add(new DataParameter("TipoDocumento", DataType.int4, tipoDocumento));
-            par.Add(new DataParameter("IdDoc", DataType.int4, idDoc));
-            par.Add(new DataParameter("@LivelloLink", DataType.int4, contatore));
+            par.Add(new DataParameter("TipoDocumento", DataType.Int, tipoDocumento));
+            par.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+            par.Add(new DataParameter("@LivelloLink", DataType.Int, contatore));
             
 
             //Per prima cosa ricerco l'elenco di tutti i record dove il record corrente compare come record collegato in evasione
@@ -449,8 +449,8 @@ namespace Pellarex.Common
                 contatore = -1;
             }
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("IdDoc", DataType.int4, idDoc));
-            par.Add(new DataParameter("@LivelloLink", DataType.int4, contatore));
+            par.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+            par.Add(new DataParameter("@LivelloLink", DataType.Int, contatore));
 
             //Aggiungo il documento corrente
             string cmd = @"SELECT t.IdDoc As IdDocLink, t.TipoDocumento As TipoDocumentoLink, r.IdRiga As IdRigaLink, t.NumeroDocumento, t.DataDocumento, td.Colore, td.Descrizione, @LivelloLink As LivelloLink,
@@ -489,9 +489,9 @@ namespace Pellarex.Common
             // The link type alone is not enough.
             if(record.TipoDocumento == (int)TipologiaDocumento.DDT_Ricevuto_da_Cliente){
                 DataParameters par = new DataParameters();
-                par.Add(new DataParameter("@IdDoc", DataType.int4, record.IdDocLink));
-                par.Add(new DataParameter("@TipoDocumento", DataType.int4, record.TipoDocumentoLink));
-                par.Add(new DataParameter("@Livello", DataType.int4, record.LivelloLink));
+                par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
+                par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
+                par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                 // Only links of type 15 are stored, excluding rows with TipoRiga 3 and rows
                 // without a link.
                 cmd = @"INSERT INTO ##DDTRicevutiClienteCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
@@ -547,9 +547,9 @@ namespace Pellarex.Common
 
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.Ordine_Fornitore).ToList()){
                 DataParameters par = new DataParameters();
-                par.Add(new DataParameter("@IdDoc", DataType.int4, record.IdDocLink));
-                par.Add(new DataParameter("@TipoDocumento", DataType.int4, record.TipoDocumentoLink));
-                par.Add(new DataParameter("@Livello", DataType.int4, record.LivelloLink));
+                par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
+                par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
+                par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                 // Reads PAS evasion links of type 2 only, skipping rows with TipoRiga 3 and rows
                 // without a link.
                 cmd = @"INSERT INTO ##OrdiniCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
@@ -595,9 +595,9 @@ namespace Pellarex.Common
             DataParameters par = new DataParameters();
 
             DataDB db = DataDBFactory.DBCreate();// Crea una connessione al database
-            par.Add(new DataParameter("TipoDocumento", DataType.int4, tipologiaDocumento));
-            par.Add(new DataParameter("IdDoc", DataType.int4, idDoc));
-            par.Add(new DataParameter("Livello", DataType.int4, livello));
+            par.Add(new DataParameter("TipoDocumento", DataType.Int, tipologiaDocumento));
+            par.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+            par.Add(new DataParameter("Livello", DataType.Int, livello));
             string cmd = @"SELECT DISTINCT T.TipoDocumento As TipoDocumentoLink, DE.IdDoc As IdDocLink, DE.IdRigaLink As IdRigaLink, @Livello As LivelloLink, 
                                         td.Descrizione, T.NumeroDocumento, T.DataDocumento, td.Colore,
                                         ItemName =  CASE td.TipoDocumento 
@@ -640,9 +640,9 @@ namespace Pellarex.Common
 
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.RFQ_Fornitore).ToList()){
                 DataParameters par = new DataParameters();
-                par.Add(new DataParameter("@IdDoc", DataType.int4, record.IdDocLink));
-                par.Add(new DataParameter("@TipoDocumento", DataType.int4, record.TipoDocumentoLink));
-                par.Add(new DataParameter("@Livello", DataType.int4, record.LivelloLink));
+                par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
+                par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
+                par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                 // All non-empty links of the RFQ rows are stored, skipping rows with TipoRiga 3.
                 // The final SELECT keeps only those pointing to ATT type 1.
                 cmd = @"INSERT INTO ##OffertaCrossArea(IdDoc, TipoDocumento, IdDocLink, IdRigaLink, Livello) 
@@ -705,9 +705,9 @@ namespace Pellarex.Common
             // supplier RFQs are left out of the cost-centre movement lookup.
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a => a.TipoDocumentoLink != 1 && a.TipoDocumentoLink != 16 && a.TipoDocumentoLink != (int)TipologiaDocumento.RFQ_Fornitore).ToList()){
                 DataParameters par = new DataParameters();
-                par.Add(new DataParameter("@IdDoc", DataType.int4, record.IdDocLink));
-                par.Add(new DataParameter("@TipoDocumento", DataType.int4, record.TipoDocumentoLink));
-                par.Add(new DataParameter("@Livello", DataType.int4, record.LivelloLink));
+                par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
+                par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
+                par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                 cmd = @"INSERT INTO ##MovimentiAnaliticiCdC(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(cmd, par);
             }
@@ -737,9 +737,9 @@ namespace Pellarex.Common
             // The same exclusions as for cost-centre movements: types 1 and 16 and supplier RFQs.
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a => a.TipoDocumentoLink != 1 && a.TipoDocumentoLink != 16 && a.TipoDocumentoLink != (int)TipologiaDocumento.RFQ_Fornitore).ToList()){
                 DataParameters par = new DataParameters();
-                par.Add(new DataParameter("@IdDoc", DataType.int4, record.IdDocLink));
-                par.Add(new DataParameter("@TipoDocumento", DataType.int4, record.TipoDocumentoLink));
-                par.Add(new DataParameter("@Livello", DataType.int4, record.LivelloLink));
+                par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
+                par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
+                par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                 cmd = @"INSERT INTO ##MovimentiAnaliticiCommessa(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(cmd, par);
             }
@@ -767,9 +767,9 @@ namespace Pellarex.Common
 
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.PrimaNotaSplittingI_V).ToList()){
                 DataParameters par = new DataParameters();
-                par.Add(new DataParameter("@IdDoc", DataType.int4, record.IdDocLink));
-                par.Add(new DataParameter("@TipoDocumento", DataType.int4, record.TipoDocumentoLink));
-                par.Add(new DataParameter("@Livello", DataType.int4, record.LivelloLink));
+                par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
+                par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
+                par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                 // Stores, for each split prima nota, its IdLink. The final SELECT then reads the
                 // prima nota with IdPrimaNota equal to that IdLink.
                 cmd = @"INSERT INTO ##DocumentiContabiliAutoFatt(IdLink, IdDoc, TipoDocumento, Livello) 
@@ -818,9 +818,9 @@ namespace Pellarex.Common
                     // taken.
                     foreach (RecordNavigazioneDocumenti record in allegato.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.PrimaNotaSplittingI_V).ToList()){
                         DataParameters par = new DataParameters();
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, record.IdDocLink));
-                        par.Add(new DataParameter("@TipoDocumento", DataType.int4, record.TipoDocumentoLink));
-                        par.Add(new DataParameter("@Livello", DataType.int4, record.LivelloLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
+                        par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
+                        par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                         cmd = @"INSERT INTO ##DocumentiContabiliAutoFatt(IdLink, IdDoc, TipoDocumento, Livello) 
                         SELECT IdLink, @IdDoc, @TipoDocumento, @Livello 
                         FROM COGPrimeNoteTeste t 
@@ -872,9 +872,9 @@ namespace Pellarex.Common
             // derived engine can change the set by overriding it.
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a => FiltraTipoDocumento(a)).ToList()){
                 DataParameters par = new DataParameters();
-                par.Add(new DataParameter("@IdDoc", DataType.int4, record.IdDocLink));
-                par.Add(new DataParameter("@TipoDocumento", DataType.int4, record.TipoDocumentoLink));
-                par.Add(new DataParameter("@Livello", DataType.int4, record.LivelloLink));
+                par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
+                par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
+                par.Add(new DataParameter("@Livello", DataType.Int, record.LivelloLink));
                 cmd = @"INSERT INTO ##MovimentiMagazzino(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(cmd, par);
             }
@@ -929,7 +929,7 @@ namespace Pellarex.Common
                                         LEFT JOIN ANACausaliMovimenti c ON t.CodCausale = c.CodCausale
                                         WHERE t.IdMovCommessa = @IdDoc";
 
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
 
                         db.ExecuteRead(risultato, cmd, par);
 
@@ -973,7 +973,7 @@ namespace Pellarex.Common
                                     LEFT JOIN ANACausaliMovimenti c ON t.CodCausale = c.CodCausale
                                     WHERE t.IdMovCdc = @IdDoc";
 
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
 
                         db.ExecuteRead(risultato, cmd, par);
 
@@ -1021,7 +1021,7 @@ namespace Pellarex.Common
                                         INNER JOIN STDAnagrafiche a ON t.IdAnagrafica = a.IdAnagrafica
                                         WHERE t.IdDoc = @IdDoc";
 
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
 
                         db.ExecuteRead(risultato, cmd, par);
 
@@ -1056,8 +1056,8 @@ namespace Pellarex.Common
                         int nrRata = Convert.ToInt16(Entity.DocumentoCorrente.IdDocLink.ToString().Substring((Entity.DocumentoCorrente.IdDocLink.ToString().Length - 2)));
                         int idScadenza = Entity.DocumentoCorrente.IdDocLink/100;
                         
-                        par.Add(new DataParameter("@IdScadenza", DataType.int4, idScadenza));
-                        par.Add(new DataParameter("@NrRata", DataType.int4, nrRata));
+                        par.Add(new DataParameter("@IdScadenza", DataType.Int, idScadenza));
+                        par.Add(new DataParameter("@NrRata", DataType.Int, nrRata));
 
                         db.ExecuteRead(risultato, cmd, par);
 
@@ -1107,7 +1107,7 @@ namespace Pellarex.Common
                                         INNER JOIN STDViewAnagraficheClientiFornitoriLeads a ON t.IdAnagrafica = a.IdAnagrafica AND t.TipoAnagrafica = a.TipoAnagrafica 
                                         WHERE t.IdOpportunita = @IdDoc";
 
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
 
                         db.ExecuteRead(risultato, cmd, par);
 
@@ -1148,7 +1148,7 @@ namespace Pellarex.Common
 
                         cmd = cmd.Replace("{T}", UtilityGestionale.TipoFamiglia((TipologiaDocumento)Entity.DocumentoCorrente.TipoDocumentoLink) == TipoFamigliaDocumento.Attiva ? "ATTDocTeste" : "PASDocTeste");
 
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
 
                         db.ExecuteRead(risultato, cmd, par);
 
@@ -1170,7 +1170,7 @@ namespace Pellarex.Common
                                 FROM PRDDocAvanzamentoFasi
                                 WHERE IdFeedback = @IdDoc";
 
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
 
                         db.ExecuteRead(risultato, cmd, par);
 
@@ -1217,7 +1217,7 @@ namespace Pellarex.Common
                                         LEFT JOIN STDAnagrafiche ON QLTRapportoCollaudoTesta.IdFornitore = STDAnagrafiche.IdAnagrafica
                                         WHERE IdRapporto = @IdDoc";
 
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
                         db.ExecuteRead(risultato, cmd, par);
                         if(risultato.Rows.Count > 0){
                             dettagliDocumenti.Add(new DettaglioDocumentoNavigazione(){ Testo = new TextItem("Data Rapporto", -1).Text,
@@ -1253,7 +1253,7 @@ namespace Pellarex.Common
 
                     cmd = cmd.Replace("{T}", UtilityGestionale.TipoFamiglia((TipologiaDocumento)Entity.DocumentoCorrente.TipoDocumentoLink) == TipoFamigliaDocumento.Attiva ? "ATTDocTeste" : "PASDocTeste");
 
-                    par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                    par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
                     db.ExecuteRead(risultato, cmd, par);
 
                     if(risultato.Rows.Count > 0){
@@ -1293,7 +1293,7 @@ namespace Pellarex.Common
                                     LEFT JOIN STDAnagrafiche a ON t.IdAnagrafica = a.IdAnagrafica
                                     WHERE t.IdPrimaNota = @IdDoc";
 
-                    par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                    par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
                     db.ExecuteRead(risultato, cmd, par);
 
                     if(risultato.Rows.Count > 0){
@@ -1333,7 +1333,7 @@ namespace Pellarex.Common
                                     LEFT JOIN STDAnagrafiche a ON t.IdAnagrafica = a.IdAnagrafica
                                     WHERE t.IdDoc = @IdDoc";
 
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
                         db.ExecuteRead(risultato, cmd, par);
 
                         if(risultato.Rows.Count > 0){
@@ -1355,7 +1355,7 @@ namespace Pellarex.Common
                                     LEFT JOIN STDAnagrafiche a ON t.IdAnagrafica = a.IdAnagrafica
                                     WHERE t.IdDoc = @IdDoc";
 
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
                         db.ExecuteRead(risultato, cmd, par);
 
                         if(risultato.Rows.Count > 0){
@@ -1376,7 +1376,7 @@ namespace Pellarex.Common
                                     LEFT JOIN STDAnagrafiche a ON t.IdAnagrafica = a.IdAnagrafica
                                     WHERE t.IdMovMag = @IdDoc";
 
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
                         db.ExecuteRead(risultato, cmd, par);
 
                         if(risultato.Rows.Count > 0){
@@ -1403,7 +1403,7 @@ namespace Pellarex.Common
                                 FROM PRDDocTeste
                                 WHERE IdDoc = @IdDoc";
 
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
                         db.ExecuteRead(risultato, cmd, par);
 
                         if(risultato.Rows.Count > 0){
@@ -1429,7 +1429,7 @@ namespace Pellarex.Common
                             FROM PRDMPSTeste
                             WHERE IdMPS = @IdDoc";
 
-                        par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                        par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
                         db.ExecuteRead(risultato, cmd, par);
 
                         if(risultato.Rows.Count > 0){
@@ -1452,7 +1452,7 @@ namespace Pellarex.Common
                                     FROM ATTDocTeste t
                                     INNER JOIN STDAnagrafiche a ON t.IdAnagrafica = a.IdAnagrafica
                                     WHERE t.IdDoc = @IdDoc";
-                    par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                    par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
                     db.ExecuteRead(risultato, cmd, par);
 
                     if(risultato.Rows.Count > 0){
@@ -1500,7 +1500,7 @@ namespace Pellarex.Common
                                     WHERE t.IdTimesheet = @IdDoc";
                             break;
                     }
-                    par.Add(new DataParameter("@IdDoc", DataType.int4, Entity.DocumentoCorrente.IdDocLink));
+                    par.Add(new DataParameter("@IdDoc", DataType.Int, Entity.DocumentoCorrente.IdDocLink));
                     db.ExecuteRead(risultato, cmd, par);
 
                     if(risultato.Rows.Count > 0){
@@ -1692,7 +1692,7 @@ namespace Pellarex.Common
         {
 
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("IdDoc", DataType.int4, idDoc));
+            par.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
             string cmd = @"SELECT DISTINCT t.IdPrimaNota As IdDocLink, t.TipoDocumentoPrimaNota As TipoDocumentoLink, 0 As IdRigaLink, t.NumeroDocumento, ISNULL(t.DataDocumento, t.dataregistrazione) AS DataDocumento, td.Colore, td.Descrizione, 0 As LivelloLink,
                         ItemName =  CASE td.TipoDocumento 
                                         WHEN 21 THEN CASE WHEN t.TipoRegIva = 0 THEN 'PrimeNoteContabili' ELSE 'PrimeNoteDocumenti' END 
@@ -1713,8 +1713,8 @@ namespace Pellarex.Common
             DataParameters par = new DataParameters();
 
             DataDB db = DataDBFactory.DBCreate();// Crea una connessione al database
-            par.Add(new DataParameter("IdDoc", DataType.int4, idDoc));
-            par.Add(new DataParameter("Livello", DataType.int4, livello));
+            par.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+            par.Add(new DataParameter("Livello", DataType.Int, livello));
             string cmd = @"SELECT       
 							DISTINCT TChiusura.TipoDocumentoPrimaNota As TipoDocumentoLink, TChiusura.IdPrimaNota As IdDocLink, RApertura.IdRiga As IdRigaLink, @Livello As LivelloLink,
 								 td.Descrizione, TChiusura.NumeroDocumento, TChiusura.DataDocumento, td.Colore,
@@ -1763,9 +1763,9 @@ namespace Pellarex.Common
             // An IdRiga of 0 in the queries below means "any row" wherever the filter reads
             // (r.IdRiga = @IdRiga OR @IdRiga = 0). Where the filter is plain r.IdRiga = @IdRiga,
             // IdRiga 0 matches only a row numbered 0.
-            par.Add(new DataParameter("TipoDocumento", DataType.int4, doc.TipoDocumentoLink));
-            par.Add(new DataParameter("IdDoc", DataType.int4, doc.IdDocLink));
-            par.Add(new DataParameter("IdRiga", DataType.int4, doc.IdRigaLink));
+            par.Add(new DataParameter("TipoDocumento", DataType.Int, doc.TipoDocumentoLink));
+            par.Add(new DataParameter("IdDoc", DataType.Int, doc.IdDocLink));
+            par.Add(new DataParameter("IdRiga", DataType.Int, doc.IdRigaLink));
             string cmd = string.Empty;
 
             switch ((TipologiaDocumento)doc.TipoDocumentoLink){

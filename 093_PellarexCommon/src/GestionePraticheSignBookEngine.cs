@@ -51,7 +51,7 @@ namespace Pellarex.Common
             // Blocks only when both are missing: either the attachment module licence or an
             // enabled DMS is enough.
             if (!LicenseHelper.IsEnabled(ModuliGestionali.AttachmentDocumentManagement)
-                && UserContext.Current.DatabaseInfo.DMSType == DMSType.Disabled)
+                && UserContext.Current.DatabaseInfo.DMSType == DMSType.None)
             {
                 Entity.BloccaMascheraNoDMS = true;
                 return Entity;
@@ -89,7 +89,7 @@ namespace Pellarex.Common
                     // added only when the update produced no error message.
                     if (!resultEntity.MessageList.IsEmpty) return resultEntity;
                     AggiornaDati(resultEntity);
-                    if (resultEntity.MessageList.IsEmpty) resultEntity.MessageList.Add(new MessageItem("Aggiornamento eseguito con successo", -1, MessageType.Information));
+                    if (resultEntity.MessageList.IsEmpty) resultEntity.MessageList.Add(new MessageItem("Aggiornamento eseguito con successo", -1, MessageType.Info));
                     // Clearing afterwards empties every grid, so the operator must refresh to see
                     // the new states.
                     PulisciGriglie(resultEntity);
@@ -101,7 +101,7 @@ namespace Pellarex.Common
                     CheckSelezione(actionName, resultEntity.MessageList);
                     if (!resultEntity.MessageList.IsEmpty) return resultEntity;
                     CancellaPratiche(resultEntity);
-                    if (resultEntity.MessageList.IsEmpty) resultEntity.MessageList.Add(new MessageItem("Eliminazione pratiche eseguita con successo", -1, MessageType.Information));
+                    if (resultEntity.MessageList.IsEmpty) resultEntity.MessageList.Add(new MessageItem("Eliminazione pratiche eseguita con successo", -1, MessageType.Info));
                     PulisciGriglie(resultEntity);
                     break;
                 case "PulisciGriglie":
@@ -305,7 +305,7 @@ namespace Pellarex.Common
         {
             DataParameters dataParameters = new DataParameters();
             // The state enum is passed as a Byte to match StatoFirmaSignBook.
-            dataParameters.Add(new DataParameter("StatoFirmaSignBook", DataType.Byte, statoPratica));
+            dataParameters.Add(new DataParameter("StatoFirmaSignBook", DataType.Int, statoPratica));
 
             string query = string.Empty;
             string clausolaPuliziaGriglie = pulisciGriglie ? "AND 0 = 1" : string.Empty;

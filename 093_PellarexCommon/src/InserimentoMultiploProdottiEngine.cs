@@ -128,8 +128,8 @@ namespace Pellarex.Common
             DataParameters dataParameters = new DataParameters();
             dataParameters.Add(new DataParameter("DataDisponibile", DataType.Date, dataDisponibile));
             dataParameters.Add(new DataParameter("Deposito", DataType.String, depositoCalcolo));
-            dataParameters.Add(new DataParameter("TipoDocumento", DataType.Integer, Param.TipoDocumento));
-            dataParameters.Add(new DataParameter("IdDocumento", DataType.Integer, Param.IdDocumento));
+            dataParameters.Add(new DataParameter("TipoDocumento", DataType.Int, Param.TipoDocumento));
+            dataParameters.Add(new DataParameter("IdDocumento", DataType.Int, Param.IdDocumento));
             dataParameters.Add(new DataParameter("Utente", DataType.String, Pellarex.EstroAF.UserContext.Current.User));
             dataParameters.Add(new DataParameter("CalcolaIndici", DataType.Boolean, Entity.CalcolaIndiciMagazzino));
             dataParameters.Add(new DataParameter("CalcolaIndiciDettagliati", DataType.Boolean, Entity.CalcolaIndiciMagazzinoDettagliato));
@@ -233,7 +233,7 @@ namespace Pellarex.Common
         {
             RigaDettaglioMovimentazioneBase rigaDettaglio = new RigaDettaglioMovimentazioneBase();
             // The detail is not tied to a stored document yet, so the ids are 0.
-            rigaDettaglio.State = Enum.EntityState.Unmodified;
+            rigaDettaglio.State = Enum.EntityState.Unchanged;
             rigaDettaglio.IdDocumento = 0;
             rigaDettaglio.IdRiga = 0;
             rigaDettaglio.NrDettaglio = nrDettaglio;

@@ -66,7 +66,7 @@ namespace Pellarex.Common
             // mail service down.
             if (!IsEmailServiceActive())
             {
-                Entity.MessageList.Add(new MessageItem("Il Servizio di invio mail non è correttamente configurato o attivo, le mail non verranno inviate.", -1, MessageType.Information));
+                Entity.MessageList.Add(new MessageItem("Il Servizio di invio mail non è correttamente configurato o attivo, le mail non verranno inviate.", -1, MessageType.Info));
             }
             else
             {
@@ -86,7 +86,7 @@ namespace Pellarex.Common
 
             if (!IsEmailServiceActive())
             {
-                Entity.MessageList.Add(new MessageItem("Il Servizio di invio mail non è correttamente configurato o attivo, le mail non verranno inviate.", -1, MessageType.Information));
+                Entity.MessageList.Add(new MessageItem("Il Servizio di invio mail non è correttamente configurato o attivo, le mail non verranno inviate.", -1, MessageType.Info));
             }
             else
             {
@@ -142,13 +142,13 @@ namespace Pellarex.Common
         /// </summary>
         protected override void CheckEntity(MessageList messageList, WizardOperation operation)
         {
-            if (operation == WizardOperation.ToNextState)
+            if (operation == WizardOperation.NextState)
             {
                 switch (Entity.CurrentState)
                 {
                     case "Filtri":
                         {
-                            if (operation == WizardOperation.ToNextState || operation == WizardOperation.Finish)
+                            if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
                             {
                                 if (Entity.IdTemplate == 0)
                                     messageList.Add(new MessageItem("Impostare il Modello Invio Mail", -1));
@@ -173,7 +173,7 @@ namespace Pellarex.Common
                         }
                     case "Selezione":
                         {
-                            if (operation == WizardOperation.ToNextState || operation == WizardOperation.Finish)
+                            if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
                             {
                                 if (!DocumentiSelezionati())
                                     messageList.Add(new MessageItem("Selezionare almeno un documento per proseguire", -1));
@@ -307,13 +307,13 @@ namespace Pellarex.Common
         protected virtual DataParameters GetParametriDocumento(InvioMailRiga riga, EMailEntity mailEntity)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, riga.IdAnagrafica));
-            parameters.Add(new DataParameter("@IdDocumento", DataType.Integer, riga.IdDocumento));
-            parameters.Add(new DataParameter("@Descrizione", DataType.VarChar, ComponiDescrizione(riga)));
+            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, riga.IdAnagrafica));
+            parameters.Add(new DataParameter("@IdDocumento", DataType.Int, riga.IdDocumento));
+            parameters.Add(new DataParameter("@Descrizione", DataType.String, ComponiDescrizione(riga)));
             // Entita holds the whole mail as a data-contract string, which ControlloInvioEmail
             // deserializes back into an EMailEntity, so both sides must use the same
             // serialization.
-            parameters.Add(new DataParameter("@Entita", DataType.VarChar, mailEntity.DataContractSerialize()));
+            parameters.Add(new DataParameter("@Entita", DataType.String, mailEntity.DataContractSerialize()));
 
             return parameters;
         }
@@ -598,7 +598,7 @@ namespace Pellarex.Common
         private void AddDocumentoInviato(string descrizione)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@Descrizione", DataType.VarChar, descrizione));
+            parameters.Add(new DataParameter("@Descrizione", DataType.String, descrizione));
 
             DataDB dataDB = DataDBFactory.DBCreate();
 
@@ -613,8 +613,8 @@ namespace Pellarex.Common
             DataDB dataDB = DataDBFactory.DBCreate();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdErrore", DataType.Integer, idErrore));
-            parameters.Add(new DataParameter("@Descrizione", DataType.VarChar, descrizione));
+            parameters.Add(new DataParameter("@IdErrore", DataType.Int, idErrore));
+            parameters.Add(new DataParameter("@Descrizione", DataType.String, descrizione));
 
             string spClause = "@IdErrore, @Descrizione";
             // One master row per failed mail, then one detail row per message, all under the same
@@ -626,10 +626,10 @@ namespace Pellarex.Common
             foreach (var message in messageList)
             {
                 parameters = new DataParameters();
-                parameters.Add(new DataParameter("@IdErrore", DataType.Integer, idErrore));
-                parameters.Add(new DataParameter("@errore", DataType.VarChar, message.Text));
+                parameters.Add(new DataParameter("@IdErrore", DataType.Int, idErrore));
+                parameters.Add(new DataParameter("@errore", DataType.String, message.Text));
                 // The message type is stored as its numeric value.
-                parameters.Add(new DataParameter("@tipoErrore", DataType.Integer, Convert.ToInt16(message.Type)));
+                parameters.Add(new DataParameter("@tipoErrore", DataType.Int, Convert.ToInt16(message.Type)));
 
                 spClause = "@IdErrore, @errore, @tipoErrore";
                 textClause = string.Format("INSERT INTO {0} (IdErrore, Errore, TipoErrore) VALUES ({1})", Entity.EsitoNegativo.Slave.TableName, spClause);
@@ -653,7 +653,7 @@ namespace Pellarex.Common
 
             // Master and detail are related on IdErrore, matching the value written by
             // AddDocumentoNonInviato.
-            Entity.EsitoNegativo = CreateTempTable1N<InvioMailTestaEsitoNegativo, InvioMailRigaEsitoNegativo>("EsitoNegativo", textClause, textClauseSlave, new PropertyRelation("IdErrore", "IdErrore", DataType.Integer));
+            Entity.EsitoNegativo = CreateTempTable1N<InvioMailTestaEsitoNegativo, InvioMailRigaEsitoNegativo>("EsitoNegativo", textClause, textClauseSlave, new PropertyRelation("IdErrore", "IdErrore", DataType.Int));
         }
 
         /// <summary>
@@ -674,9 +674,9 @@ namespace Pellarex.Common
                     sb.Append("WHERE IdAnagrafica = @IdAnagrafica AND  IdDocumento = @IdDocumento ");
 
                     DataParameters parameters = new DataParameters();
-                    parameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, entry.Key.IdAnagrafica));
-                    parameters.Add(new DataParameter("@IdDocumento", DataType.Integer, entry.Key.IdDocumento));
-                    parameters.Add(new DataParameter("@Entita", DataType.VarChar, entry.Value));
+                    parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, entry.Key.IdAnagrafica));
+                    parameters.Add(new DataParameter("@IdDocumento", DataType.Int, entry.Key.IdDocumento));
+                    parameters.Add(new DataParameter("@Entita", DataType.String, entry.Value));
 
                     dataDB.ExecuteCommand(sb.ToString(), parameters);
                 }

@@ -60,12 +60,12 @@ namespace Pellarex.Common
             if (Entity.TipoAnagrafica == TipoAnagrafica.Cliente)
             {
                 Entity.ProdottiCliFor = CreateTempTable<RigaProdottiClienti>("ProdottiCliFor", GetSqlString(),
-                    new DataParameter("Articolo", DataType.STR, string.Empty));
+                    new DataParameter("Articolo", DataType.String, string.Empty));
             }
             else
             {
                 Entity.ProdottiCliFor = CreateTempTable<RigaProdottiFornitori>("ProdottiCliFor", GetSqlString(),
-                    new DataParameter("Articolo", DataType.STR, string.Empty));
+                    new DataParameter("Articolo", DataType.String, string.Empty));
             }
 
             return mBusinessEntity;
@@ -100,12 +100,12 @@ namespace Pellarex.Common
                 if (Entity.TipoAnagrafica == TipoAnagrafica.Cliente)
                 {
                     Entity.ProdottiCliFor = CreatePagedData<RigaProdottiClienti>(tableName,
-                        new DataParameters(new DataParameter("Articolo", DataType.STR, Entity.Articolo)));
+                        new DataParameters(new DataParameter("Articolo", DataType.String, Entity.Articolo)));
                 }
                 else
                 {
                     Entity.ProdottiCliFor = CreatePagedData<RigaProdottiFornitori>(tableName,
-                        new DataParameters(new DataParameter("Articolo", DataType.STR, Entity.Articolo)));
+                        new DataParameters(new DataParameter("Articolo", DataType.String, Entity.Articolo)));
                 }
             }
             else
@@ -113,12 +113,12 @@ namespace Pellarex.Common
                 if (Entity.TipoAnagrafica == TipoAnagrafica.Cliente)
                 {
                     Entity.ProdottiCliFor = CreateTempTable<RigaProdottiClienti>("ProdottiCliFor", GetSqlString(),
-                        new DataParameter("Articolo", DataType.STR, Entity.Articolo));
+                        new DataParameter("Articolo", DataType.String, Entity.Articolo));
                 }
                 else
                 {
                     Entity.ProdottiCliFor = CreateTempTable<RigaProdottiFornitori>("ProdottiCliFor", GetSqlString(),
-                        new DataParameter("Articolo", DataType.STR, Entity.Articolo));
+                        new DataParameter("Articolo", DataType.String, Entity.Articolo));
                 }
             }
             return mBusinessEntity;
@@ -164,7 +164,7 @@ namespace Pellarex.Common
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sb = new StringBuilder();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("CodArt", DataType.STR, Entity.Articolo));
+            parameters.Add(new DataParameter("CodArt", DataType.String, Entity.Articolo));
             sb.AppendFormat("UPDATE {0} SET CodArt = @CodArt", Entity.ProdottiCliFor.TableName);
             db.ExecuteCommand(sb.ToString(), parameters);
         }
@@ -188,7 +188,7 @@ namespace Pellarex.Common
                 tableName = "MAGArticoliFornitori";
             }
 
-            DataParameter parameter = new DataParameter("Articolo", "Articolo", tableName, DataType.STR, Operator.Equal, Entity.Articolo);
+            DataParameter parameter = new DataParameter("Articolo", "Articolo", tableName, DataType.String, Operator.Equal, Entity.Articolo);
             sb.AppendFormat("DELETE FROM {0} WHERE CodArt = @Articolo", tableName);
             db.ExecuteCommand(sb.ToString(), parameter);
         }
@@ -201,12 +201,12 @@ namespace Pellarex.Common
             {
                 // Runs on the same db as the insert, so the code stamp and the copy happen
                 // together.
-                db.ExecuteCommand(UpdateRigheArticoli(), new DataParameter("CodArt", DataType.STR, Entity.Articolo));
+                db.ExecuteCommand(UpdateRigheArticoli(), new DataParameter("CodArt", DataType.String, Entity.Articolo));
                 DataParameters parameters = new DataParameters();
                 // Rows in Deleted state are left out of the insert. All inserted rows share one
                 // UltimaModifica value per save.
-                parameters.Add(new DataParameter("TempTableColumnState", DataType.INT, CardEntityState.Deleted));
-                parameters.Add(new DataParameter("@UltimaModifica", DataType.DTM, DateTime.Now));
+                parameters.Add(new DataParameter("TempTableColumnState", DataType.Int, CardEntityState.Deleted));
+                parameters.Add(new DataParameter("@UltimaModifica", DataType.Date, DateTime.Now));
                 db.ExecuteCommand(GetUpdateSqlString(), parameters);
             }
         }
@@ -413,7 +413,7 @@ namespace Pellarex.Common
 
             StringBuilder sb = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
-            DataParameter parameter = new DataParameter("TempTableColumnState", DataType.INT, CardEntityState.Deleted);
+            DataParameter parameter = new DataParameter("TempTableColumnState", DataType.Int, CardEntityState.Deleted);
             DataTable dtRead = new DataTable();
 
             sb.Append("SELECT CodArt, COUNT(IdAnagrafica) ");
@@ -498,7 +498,7 @@ namespace Pellarex.Common
             // the same anagrafica. Null or empty codes are ignored. Each match adds a warning
             // only, so the save is not blocked.
             DataDB db = DataDBFactory.DBCreate();
-            DataParameter parameter = new DataParameter("CodArt", DataType.STR, Entity.Articolo);
+            DataParameter parameter = new DataParameter("CodArt", DataType.String, Entity.Articolo);
             DataTable dt = new DataTable();
             string sqlString;
 
@@ -548,7 +548,7 @@ namespace Pellarex.Common
             string sqlString = "SELECT CodClasseQualificazione FROM STDAnagraficaFornitori WHERE IdAnagrafica = @IdAnagrafica";
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdAnagrafica", DataType.INT, idAnagrafica));
+            parameters.Add(new DataParameter("IdAnagrafica", DataType.Int, idAnagrafica));
 
             db.ExecuteRead(dtRead, sqlString.ToString(), parameters);
 

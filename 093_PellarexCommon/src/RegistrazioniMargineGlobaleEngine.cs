@@ -78,8 +78,8 @@ namespace Pellarex.Common
                 {
                     // Parameter names must match those used in LeggiRegistro's query.
                     DataParameters db = new DataParameters();
-                    db.Add(new DataParameter("@IdDoc", Pellarex.EstroAF.DataType.Integer, par.IdDoc));
-                    db.Add(new DataParameter("@TipoDoc", Pellarex.EstroAF.DataType.Integer, par.TipoDocumento));
+                    db.Add(new DataParameter("@IdDoc", Pellarex.EstroAF.DataType.Int, par.IdDoc));
+                    db.Add(new DataParameter("@TipoDoc", Pellarex.EstroAF.DataType.Int, par.TipoDocumento));
                     Entity.RegistrazioniModificate = this.LeggiRegistro(db);
                 }
             }
@@ -93,8 +93,8 @@ namespace Pellarex.Common
                 else
                 {
                     DataParameters db = new DataParameters();
-                    db.Add(new DataParameter("@IdDoc", Pellarex.EstroAF.DataType.Integer, par.IdDoc));
-                    db.Add(new DataParameter("@TipoDoc", Pellarex.EstroAF.DataType.Integer, par.TipoDocumento));
+                    db.Add(new DataParameter("@IdDoc", Pellarex.EstroAF.DataType.Int, par.IdDoc));
+                    db.Add(new DataParameter("@TipoDoc", Pellarex.EstroAF.DataType.Int, par.TipoDocumento));
                     Entity.RegistrazioniModificate = this.LeggiRegistro(db);
                 }
             }

@@ -82,7 +82,7 @@ namespace Pellarex.Common
             sqlParam.Add(new DataParameter("@userName", DataType.String, Entity.UserName));
             sqlParam.Add(new DataParameter("@pivotSettings", DataType.String, Entity.LayoutXML));
             sqlParam.Add(new DataParameter("@layoutName", DataType.String, Entity.LayoutName));
-            sqlParam.Add(new DataParameter("@isDefault", DataType.Bool, Entity.Predefinito));
+            sqlParam.Add(new DataParameter("@isDefault", DataType.Boolean, Entity.Predefinito));
             sqlParam.Add(new DataParameter("@dateModified", DataType.Date, DateTime.Now));
             DataDBFactory.DBCreate().ExecuteCommand(sql, sqlParam);
         }

@@ -136,17 +136,17 @@ namespace Pellarex.Percipienti
                 // the application date or no end date, and in both cases a non-taxable VAT type.
                 // The names in the pattern must match the DataParameter names.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoIva";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
-            arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Integer, Operator.NotEqual, TipoIva.Imponibile));
+            arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Int, Operator.NotEqual, TipoIva.Imponibile));
         }
         private void IvaCompensiSpeseAnticipate_BrowserFilter(BrowserFilterArg arg)
         {
             if (Entity.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
 
@@ -258,11 +258,11 @@ namespace Pellarex.Percipienti
 
         private void ContoCompensi_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoConto", "TipoConto", null, DataType.Integer, Operator.Equal, TipoConto.Patrimoniale));
+            filter.Filters.Add(new DataParameter("TipoConto", "TipoConto", null, DataType.Int, Operator.Equal, TipoConto.Patrimoniale));
         }
         private void Conto_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoConto", "TipoConto", null, DataType.Integer, Operator.Equal, TipoConto.Patrimoniale));
+            filter.Filters.Add(new DataParameter("TipoConto", "TipoConto", null, DataType.Int, Operator.Equal, TipoConto.Patrimoniale));
         }
 
 

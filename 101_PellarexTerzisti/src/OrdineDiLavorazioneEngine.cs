@@ -135,7 +135,7 @@ namespace Pellarex.Terzisti
         protected override void DeletePreviousData(DataDB db, Object primaryKeyValue)
         {
             var query = "SELECT * FROM PASDocDettaglioEvasione WHERE IdDoc = @IdDoc ";
-            mDettaglioEvasioneProduzione = db.ExecuteRead<List<RigaDettaglioEvasioneTerzista>>(query, new DataParameter("@IdDoc", DataType.Integer, Entity.IdDocumento));
+            mDettaglioEvasioneProduzione = db.ExecuteRead<List<RigaDettaglioEvasioneTerzista>>(query, new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
 
             base.DeletePreviousData(db, primaryKeyValue);
         }
@@ -146,7 +146,7 @@ namespace Pellarex.Terzisti
 
             // The UPDATE matches the full five-part key, so a row that base.Update did not
             // recreate is simply left unchanged (zero rows affected).
-            if (Entity.EntityState == CardEntityState.Updated || Entity.EntityState == CardEntityState.New)
+            if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
             {
                 StringBuilder sb = new StringBuilder();
 
@@ -159,11 +159,11 @@ namespace Pellarex.Terzisti
                 {
                     DataParameters parameters = new DataParameters();
 
-                    parameters.Add(new DataParameter("@IdDoc", DataType.Integer, row.IdDocumento));
-                    parameters.Add(new DataParameter("@IdRiga", DataType.Integer, row.IdRiga));
-                    parameters.Add(new DataParameter("@NrDettaglio", DataType.Integer, row.NrDettaglio));
-                    parameters.Add(new DataParameter("@NrDettaglioMov", DataType.Integer, row.NrDettaglioMovimentazione));
-                    parameters.Add(new DataParameter("@NrDettaglioEvasione", DataType.Integer, row.NrDettaglioEvasione));
+                    parameters.Add(new DataParameter("@IdDoc", DataType.Int, row.IdDocumento));
+                    parameters.Add(new DataParameter("@IdRiga", DataType.Int, row.IdRiga));
+                    parameters.Add(new DataParameter("@NrDettaglio", DataType.Int, row.NrDettaglio));
+                    parameters.Add(new DataParameter("@NrDettaglioMov", DataType.Int, row.NrDettaglioMovimentazione));
+                    parameters.Add(new DataParameter("@NrDettaglioEvasione", DataType.Int, row.NrDettaglioEvasione));
                     parameters.Add(new DataParameter("@QtaTerzista", DataType.Decimal, row.QtaTerzista));
                     parameters.Add(new DataParameter("@QtaTerzistaBase", DataType.Decimal, row.QtaTerzistaBase));
                     parameters.Add(new DataParameter("@QtaLavorata", DataType.Decimal, row.QtaLavorata));

@@ -1282,38 +1282,38 @@ namespace Pellarex.Terzisti
 
             if (codici.Count > 0)
             {
-                mParameters.Add(new DataParameter("@ArticoloDa", DataType.NVarChar, codici[0]));
-                mParameters.Add(new DataParameter("@ArticoloA", DataType.NVarChar, codici[1]));
+                mParameters.Add(new DataParameter("@ArticoloDa", DataType.String, codici[0]));
+                mParameters.Add(new DataParameter("@ArticoloA", DataType.String, codici[1]));
             }
 
             codici = utilDL.CodBetween(mPrelievoMaterialiTerzista.NumeroDocumentoDa, mPrelievoMaterialiTerzista.NumeroDocumentoA, EntityHelper.GetStringLenFromAttribute(Entity, "NumeroDocumentoDa"), true, "PASDocTeste", "NumeroDocumento");
 
             if (codici.Count > 0)
             {
-                mParameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.NVarChar, codici[0]));
-                mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.NVarChar, codici[1]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.String, codici[0]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.String, codici[1]));
             }
 
             // The shared PASDocumentMorphing procedure also expects these parameters, so neutral
             // values are passed for the filters this wizard does not use.
-            mParameters.Add(new DataParameter("@ClasseOfferta", DataType.NVarChar, string.Empty));
+            mParameters.Add(new DataParameter("@ClasseOfferta", DataType.String, string.Empty));
             mParameters.Add(new DataParameter("@StatoOfferta", DataType.Int, 0));
             mParameters.Add(new DataParameter("@StatoOrdine", DataType.Int, 0));
-            mParameters.Add(new DataParameter("@Bollettario", DataType.NVarChar, string.Empty));
+            mParameters.Add(new DataParameter("@Bollettario", DataType.String, string.Empty));
             mParameters.Add(new DataParameter("@DDTNonRegistratiMagazzino", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ConsideraOfferteValide", DataType.Boolean, false));
-            mParameters.Add(new DataParameter("@DataPresuntaConsegnaDa", DataType.DateTime, DBHelper.NullDateValue));
-            mParameters.Add(new DataParameter("@DataPresuntaConsegnaA", DataType.DateTime, DBHelper.NullDateValue));
+            mParameters.Add(new DataParameter("@DataPresuntaConsegnaDa", DataType.Date, DBHelper.NullDateValue));
+            mParameters.Add(new DataParameter("@DataPresuntaConsegnaA", DataType.Date, DBHelper.NullDateValue));
             mParameters.Add(new DataParameter("@ReperisciFornitoriDaProdottiFornitori", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ConsideraFornitoreRigaOrdine", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@TipoDocumentoDestinazione2", DataType.Int, TipologiaDocumento.NonDefinito));
             mParameters.Add(new DataParameter("@TipoDocumentoDestinazione3", DataType.Int, TipologiaDocumento.NonDefinito));
-            mParameters.Add(new DataParameter("@RepartoRDA", DataType.NVarChar, string.Empty));
-            mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.DateTime, DBHelper.NullDateValue));
+            mParameters.Add(new DataParameter("@RepartoRDA", DataType.String, string.Empty));
+            mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, DBHelper.NullDateValue));
             mParameters.Add(new DataParameter("@ChiusuraAValore", DataType.Boolean, false));
-            mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.NVarChar, Entity.CausaleAnalitica));
-            mParameters.Add(new DataParameter("@Commessa", DataType.NVarChar, Entity.Commessa));
-            mParameters.Add(new DataParameter("@Sottocommessa", DataType.NVarChar, Entity.Sottocommessa));
+            mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, Entity.CausaleAnalitica));
+            mParameters.Add(new DataParameter("@Commessa", DataType.String, Entity.Commessa));
+            mParameters.Add(new DataParameter("@Sottocommessa", DataType.String, Entity.Sottocommessa));
             
 
             // These parameters are removed so they are not passed to PASDocumentMorphing.

@@ -73,8 +73,8 @@ namespace Pellarex.Terzisti
 
             // These are added to the collection the base locations also use; the stored procedure
             // only runs when the report table is filled, and then reads this same collection.
-            parameters.Add(new DataParameter("@ArticoloDa", DataType.Char, tabellaCodice[0]));
-            parameters.Add(new DataParameter("@ArticoloA", DataType.Char, tabellaCodice[1]));
+            parameters.Add(new DataParameter("@ArticoloDa", DataType.String, tabellaCodice[0]));
+            parameters.Add(new DataParameter("@ArticoloA", DataType.String, tabellaCodice[1]));
             parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, TipoArticoloProduzione.Principale));
 
 

@@ -72,19 +72,19 @@ namespace Pellarex.Terzisti
                 switch (Entity.StatoDocumento)
                 {
                     case 1:
-                        parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Integer, Operator.Equal, 0));
+                        parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Int, Operator.Equal, 0));
                         break;
                     case 2:
-                        parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Integer, Operator.Equal, 1));
+                        parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Int, Operator.Equal, 1));
                         break;
                     case 3:
-                        parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Integer, Operator.Equal, 2));
+                        parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Int, Operator.Equal, 2));
                         break;
                     case 4:
                         List<int> listaStati = new List<int>();
                         listaStati.Add(0);
                         listaStati.Add(1);
-                        parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Integer, Operator.In, listaStati));
+                        parameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", "PASDocTeste", DataType.Int, Operator.In, listaStati));
                         break;
                 }
             }
@@ -135,8 +135,8 @@ namespace Pellarex.Terzisti
             {
                 // These names have no "@" prefix, while the LIKE parameters below do. The SQL
                 // refers to @DataPresuntaConsegnaDa and @DataPresuntaConsegnaA.
-                parameters.Add(new DataParameter("DataPresuntaConsegnaDa", DataType.DateTime, Entity.DataPresuntaConsegnaDa));
-                parameters.Add(new DataParameter("DataPresuntaConsegnaA", DataType.DateTime, Entity.DataPresuntaConsegnaA));
+                parameters.Add(new DataParameter("DataPresuntaConsegnaDa", DataType.Date, Entity.DataPresuntaConsegnaDa));
+                parameters.Add(new DataParameter("DataPresuntaConsegnaA", DataType.Date, Entity.DataPresuntaConsegnaA));
                 // "%" makes the LIKE match any value. Since the SQL wraps the codes in ISNULL(...,
                 // ''), rows without a code also match when the filter is empty.
                 parameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, (String.IsNullOrEmpty(Entity.CausaleAnalitica) ? "%" : Entity.CausaleAnalitica)));

@@ -136,7 +136,7 @@ namespace Pellarex.Terzisti
         protected override MessageItem ComponiMessaggio()
         {
             // The success message quotes the number of the source order.
-            return new MessageItem("Ordine Di Lavorazione n.° " + mEntitySorgente.NumeroDocumento + " trasformato in Ddt Emesso a Fornitore con successo", -1, MessageType.Information);
+            return new MessageItem("Ordine Di Lavorazione n.° " + mEntitySorgente.NumeroDocumento + " trasformato in Ddt Emesso a Fornitore con successo", -1, MessageType.Info);
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Pellarex.Solleciti
 			}
 		}
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime DataA
 		{
 			get

@@ -34,12 +34,12 @@ namespace Pellarex.Anagrafiche
         {
             DataParameters parameters = new DataParameters();
             // TipoOperazione is always "Anagrafica" for this check.
-            parameters.Add(new DataParameter("TipoOperazione", DataType.LargeString, "Anagrafica"));
-            parameters.Add(new DataParameter("IdAnagrafica", DataType.Number, idAnagrafica));
+            parameters.Add(new DataParameter("TipoOperazione", DataType.String, "Anagrafica"));
+            parameters.Add(new DataParameter("IdAnagrafica", DataType.Decimal, idAnagrafica));
             // The enum is sent as its int value, so renumbering TipoIndirizzo members changes
             // which address type is checked.
-            parameters.Add(new DataParameter("TipoIndirizzo", DataType.Number, (int)tipoIndirizzo));
-            parameters.Add(new DataParameter("IdIndirizzo", DataType.Number, idIndirizzo));
+            parameters.Add(new DataParameter("TipoIndirizzo", DataType.Decimal, (int)tipoIndirizzo));
+            parameters.Add(new DataParameter("IdIndirizzo", DataType.Decimal, idIndirizzo));
             return instance.GetEntityDataInfo<CancellaIndirizzoCheck>("CancellaIndirizzoCheck", parameters);
         }
 
@@ -48,8 +48,8 @@ namespace Pellarex.Anagrafiche
         public static PersonalePuntoVendita GetPersonalePuntoVendita(this EDIAbstractFactoryBase instance, string UtenteLogin, string operatore)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("UtenteLogin", DataType.LargeString, UtenteLogin));
-            parameters.Add(new DataParameter("Operatore", DataType.LargeString, operatore));
+            parameters.Add(new DataParameter("UtenteLogin", DataType.String, UtenteLogin));
+            parameters.Add(new DataParameter("Operatore", DataType.String, operatore));
 
             return instance.GetEntityDataInfo<PersonalePuntoVendita>("PersonalePuntoVendita", parameters);
         }
@@ -65,7 +65,7 @@ namespace Pellarex.Anagrafiche
         {
             DataParameters parameters = new DataParameters();
             
-            parameters.Add(new DataParameter("CodOperaio", DataType.LargeString, personale));
+            parameters.Add(new DataParameter("CodOperaio", DataType.String, personale));
             
             // Hourly costs are not requested here.
             parameters.Add(new DataParameter("CostiOrari", DataType.Boolean, false));
@@ -76,7 +76,7 @@ namespace Pellarex.Anagrafiche
         {
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("CodOperaio", DataType.LargeString, personale));
+            parameters.Add(new DataParameter("CodOperaio", DataType.String, personale));
             
             parameters.Add(new DataParameter("CostiOrari", DataType.Boolean, costiOrari));
             return instance.GetEntityDataInfo<Personale>("Personale", parameters);
@@ -89,7 +89,7 @@ namespace Pellarex.Anagrafiche
         {
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("CodOperaio", DataType.LargeString, personale));
+            parameters.Add(new DataParameter("CodOperaio", DataType.String, personale));
             parameters.Add(new DataParameter("CostiOrari", DataType.Boolean, false));
             parameters.Add(new DataParameter("DataInquadramento", DataType.Time, dataInquadramento));
             return instance.GetEntityDataInfo<Personale>("Personale", parameters);
@@ -101,7 +101,7 @@ namespace Pellarex.Anagrafiche
         public static AnagraficaFasiInterne GetAnagraficaFasiInterne(this EDIAbstractFactoryBase instance, string fase)
         {
             // Single-key lookups pass one DataParameter directly instead of a DataParameters list.
-            return instance.GetEntityDataInfo<AnagraficaFasiInterne>("AnagraficaFasiInterne", new DataParameter("CodFase", DataType.LargeString, fase));
+            return instance.GetEntityDataInfo<AnagraficaFasiInterne>("AnagraficaFasiInterne", new DataParameter("CodFase", DataType.String, fase));
         }
 
         #endregion
@@ -110,7 +110,7 @@ namespace Pellarex.Anagrafiche
 
         public static AnagraficaFasi GetAnagraficaFasi(this EDIAbstractFactoryBase instance, string fase)
         {
-            return instance.GetEntityDataInfo<AnagraficaFasi>("AnagraficaFasi", new DataParameter("CodFase", DataType.LargeString, fase));
+            return instance.GetEntityDataInfo<AnagraficaFasi>("AnagraficaFasi", new DataParameter("CodFase", DataType.String, fase));
         }
 
         #endregion
@@ -119,7 +119,7 @@ namespace Pellarex.Anagrafiche
 
         public static RigaAnagraficaRuoliResult GetRigaAnagraficaRuoliResult(this EDIAbstractFactoryBase instance, int idAnagrafica)
         {
-            return instance.GetEntityDataInfo<RigaAnagraficaRuoliResult>("RigaAnagraficaRuoliResult", new DataParameter("IdAnagrafica", DataType.Number, idAnagrafica));
+            return instance.GetEntityDataInfo<RigaAnagraficaRuoliResult>("RigaAnagraficaRuoliResult", new DataParameter("IdAnagrafica", DataType.Decimal, idAnagrafica));
         }
 
         #endregion
@@ -132,9 +132,9 @@ namespace Pellarex.Anagrafiche
         public static ControlloPartitaIva GetControlloPartitaIva(this EDIAbstractFactoryBase instance, int idAnagrafica, string valoreCampoRicerca, Pellarex.Enum.TipoAnagrafica tipoAnagrafica)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdAnagrafica", DataType.Number, idAnagrafica));
-            parameters.Add(new DataParameter("ValoreCampoRicerca", DataType.LargeString, valoreCampoRicerca));
-            parameters.Add(new DataParameter("TipoAnagrafica", DataType.LargeString, tipoAnagrafica));
+            parameters.Add(new DataParameter("IdAnagrafica", DataType.Decimal, idAnagrafica));
+            parameters.Add(new DataParameter("ValoreCampoRicerca", DataType.String, valoreCampoRicerca));
+            parameters.Add(new DataParameter("TipoAnagrafica", DataType.String, tipoAnagrafica));
             return instance.GetEntityDataInfo<ControlloPartitaIva>("ControlloPartitaIva", parameters);
         }
 
@@ -148,7 +148,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         public static CategoriaClassificazioniClientiMacro GetCategoriaClassificazioniClientiMacro(this EDIAbstractFactoryBase instance, string categoriaClassificazioniClientiMacro)
         {
-            return instance.GetEntityDataInfo<CategoriaClassificazioniClientiMacro>("CategoriaClassificazioniClientiMacro", new DataParameter("CategoriaClassificazioniClientiMacro", DataType.LargeString, categoriaClassificazioniClientiMacro));
+            return instance.GetEntityDataInfo<CategoriaClassificazioniClientiMacro>("CategoriaClassificazioniClientiMacro", new DataParameter("CategoriaClassificazioniClientiMacro", DataType.String, categoriaClassificazioniClientiMacro));
         }
 
         #endregion
@@ -157,7 +157,7 @@ namespace Pellarex.Anagrafiche
 
         public static CategoriaClassificazioniClienti GetCategoriaClassificazioniClienti(this EDIAbstractFactoryBase instance, string categoriaClassificazioniClienti)
         {
-            return instance.GetEntityDataInfo<CategoriaClassificazioniClienti>("CategoriaClassificazioniClienti", new DataParameter("CategoriaClassificazioniClienti", DataType.LargeString, categoriaClassificazioniClienti));
+            return instance.GetEntityDataInfo<CategoriaClassificazioniClienti>("CategoriaClassificazioniClienti", new DataParameter("CategoriaClassificazioniClienti", DataType.String, categoriaClassificazioniClienti));
         }
 
         #endregion
@@ -166,7 +166,7 @@ namespace Pellarex.Anagrafiche
 
         public static CategoriaClassificazioniClientiSotto GetCategoriaClassificazioniClientiSotto(this EDIAbstractFactoryBase instance, string categoriaClassificazioniClientiSotto)
         {
-            return instance.GetEntityDataInfo<CategoriaClassificazioniClientiSotto>("CategoriaClassificazioniClientiSotto", new DataParameter("CategoriaClassificazioniClientiSotto", DataType.LargeString, categoriaClassificazioniClientiSotto));
+            return instance.GetEntityDataInfo<CategoriaClassificazioniClientiSotto>("CategoriaClassificazioniClientiSotto", new DataParameter("CategoriaClassificazioniClientiSotto", DataType.String, categoriaClassificazioniClientiSotto));
         }
 
         #endregion
@@ -175,7 +175,7 @@ namespace Pellarex.Anagrafiche
 
         public static CategoriaClassificazioniClientiMacro GetCategoriaClassificazioniFornitoriMacro(this EDIAbstractFactoryBase instance, string categoriaClassificazioniFornitoriMacro)
         {
-            return instance.GetEntityDataInfo<CategoriaClassificazioniClientiMacro>("CategoriaClassificazioniFornitoriMacro", new DataParameter("CategoriaClassificazioniFornitoriMacro", DataType.LargeString, categoriaClassificazioniFornitoriMacro));
+            return instance.GetEntityDataInfo<CategoriaClassificazioniClientiMacro>("CategoriaClassificazioniFornitoriMacro", new DataParameter("CategoriaClassificazioniFornitoriMacro", DataType.String, categoriaClassificazioniFornitoriMacro));
         }
 
         #endregion
@@ -184,7 +184,7 @@ namespace Pellarex.Anagrafiche
 
         public static CategoriaClassificazioniFornitori GetCategoriaClassificazioniFornitori(this EDIAbstractFactoryBase instance, string categoriaClassificazioniFornitori)
         {
-            return instance.GetEntityDataInfo<CategoriaClassificazioniFornitori>("CategoriaClassificazioniFornitori", new DataParameter("CategoriaClassificazioniFornitori", DataType.LargeString, categoriaClassificazioniFornitori));
+            return instance.GetEntityDataInfo<CategoriaClassificazioniFornitori>("CategoriaClassificazioniFornitori", new DataParameter("CategoriaClassificazioniFornitori", DataType.String, categoriaClassificazioniFornitori));
         }
 
         #endregion
@@ -193,7 +193,7 @@ namespace Pellarex.Anagrafiche
 
         public static CategoriaClassificazioniFornitoriSotto GetCategoriaClassificazioniFornitoriSotto(this EDIAbstractFactoryBase instance, string categoriaClassificazioniFornitoriSotto)
         {
-            return instance.GetEntityDataInfo<CategoriaClassificazioniFornitoriSotto>("CategoriaClassificazioniFornitoriSotto", new DataParameter("CategoriaClassificazioniFornitoriSotto", DataType.LargeString, categoriaClassificazioniFornitoriSotto));
+            return instance.GetEntityDataInfo<CategoriaClassificazioniFornitoriSotto>("CategoriaClassificazioniFornitoriSotto", new DataParameter("CategoriaClassificazioniFornitoriSotto", DataType.String, categoriaClassificazioniFornitoriSotto));
         }
 
         #endregion

@@ -704,15 +704,15 @@ namespace Pellarex.Anagrafiche
             // state regardless of what the copy's setters did.
             if (anagraficaSelezionata.TipoAnagrafica == TipoAnagrafica.Leads || this.TipoAnagrafica == TipoAnagrafica.Leads)
             {
-                this.EntityState = CardEntityState.Inserting;
-                this.State = Pellarex.EstroAF.EntityState.Dirty;
+                this.EntityState = CardEntityState.Added;
+                this.State = Pellarex.EstroAF.EntityState.Modified;
             }
             else
             {
                 // For a non-lead source into a non-lead record, the copy is flagged as loaded and
                 // clean, that is, not modified.
-                this.EntityState = CardEntityState.Loaded;
-                this.State = Pellarex.EstroAF.EntityState.Clean;
+                this.EntityState = CardEntityState.None;
+                this.State = Pellarex.EstroAF.EntityState.Unchanged;
             }
         }
 

@@ -94,7 +94,7 @@ public class AnagraficaFasiReportEntity : Pellarex.Common.InvioMailBaseReportEnt
     /// Descrizione
     /// </summary>
     [DataMember(Name = "F3")]
-    [DataParameter(Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "Descrizione", Operator = Operator.Contains, IgnoreIfDefault = true)]
+    [DataParameter(Group = "RecordSelections", TableName = "MAGAnagraficaArticoli", FieldName = "Descrizione", Operator = Operator.Like, IgnoreIfDefault = true)]
     [StringLen(1024)]
     [MapInputProperty(SourcePropertyName = "Descrizione")]
     public string Descrizione

@@ -243,7 +243,7 @@ namespace Pellarex.Anagrafiche
 
 			// The account length is checked only for new records when accounts are created
 			// automatically and one has been entered.
-			if (this.Impostazioni.CreaContoAnagrafiche && this.EntityState == CardEntityState.New && !String.IsNullOrWhiteSpace(this.AltriDati.Conto))
+			if (this.Impostazioni.CreaContoAnagrafiche && this.EntityState == CardEntityState.Added && !String.IsNullOrWhiteSpace(this.AltriDati.Conto))
 			{
 				// The account must be exactly as long as the mask up to its last dot. For example,
 				// a mask "99.99.999" gives 5, so only a 5-character account such as "01.02"
@@ -439,7 +439,7 @@ namespace Pellarex.Anagrafiche
 						EstroAF.EntityMapper.Copy(aViewSource.AltriDati, this.AltriDati, ProprietaDaIgnorare());
 						EstroAF.EntityMapper.Copy(aViewSource.DatiAnticipay, this.DatiAnticipay, ProprietaDaIgnorare());
 
-						this.AltriDati.State = EstroAF.EntityState.Update;
+						this.AltriDati.State = EstroAF.EntityState.Modified;
 
 						// Copied bank rows are marked Update, while the notes, addresses, contacts
 						// and profiling rows below are marked New.
@@ -448,7 +448,7 @@ namespace Pellarex.Anagrafiche
 							var r2 = this.RigheBanche.CreateRow();
 							this.RigheBanche.Add(r2);
 							EstroAF.EntityMapper.Copy(r, r2);
-							r2.State = EstroAF.EntityState.Update;
+							r2.State = EstroAF.EntityState.Modified;
 						}
 
 						foreach (var r in aViewSource.RigheNote)
@@ -456,7 +456,7 @@ namespace Pellarex.Anagrafiche
 							var r2 = this.RigheNote.CreateRow();
 							this.RigheNote.Add(r2);
 							EstroAF.EntityMapper.Copy(r, r2);
-							r2.State = EstroAF.EntityState.New;
+							r2.State = EstroAF.EntityState.Added;
 						}
 
 						foreach (var r in aViewSource.RigheIndirizzi)
@@ -464,7 +464,7 @@ namespace Pellarex.Anagrafiche
 							var r2 = this.RigheIndirizzi.CreateRow();
 							this.RigheIndirizzi.Add(r2);
 							EstroAF.EntityMapper.Copy(r, r2);
-							r2.State = EstroAF.EntityState.New;
+							r2.State = EstroAF.EntityState.Added;
 						}
 
 						foreach (var r in aViewSource.RigheRiferimenti)
@@ -472,7 +472,7 @@ namespace Pellarex.Anagrafiche
 							var r2 = this.RigheRiferimenti.CreateRow();
 							this.RigheRiferimenti.Add(r2);
 							EstroAF.EntityMapper.Copy(r, r2);
-							r2.State = EstroAF.EntityState.New;
+							r2.State = EstroAF.EntityState.Added;
 						}
 
 						foreach (var r in aViewSource.RigheProfilazione)
@@ -480,7 +480,7 @@ namespace Pellarex.Anagrafiche
 							var r2 = this.RigheProfilazione.CreateRow();
 							this.RigheProfilazione.Add(r2);
 							EstroAF.EntityMapper.Copy(r, r2);
-							r2.State = EstroAF.EntityState.New;
+							r2.State = EstroAF.EntityState.Added;
 						}
 
 					}
@@ -514,8 +514,8 @@ namespace Pellarex.Anagrafiche
 						// states are set to Update. The base version does nothing.
 						ImpostaConversioneInCliente();
 
-						this.AltriDati.State = EstroAF.EntityState.Update;
-						this.DatiAnticipay.State = EstroAF.EntityState.Update;
+						this.AltriDati.State = EstroAF.EntityState.Modified;
+						this.DatiAnticipay.State = EstroAF.EntityState.Modified;
 						
 						// Rows keep IdAnagrafica excluded and take StatoTrattativa from the lead.
 						// IdAnagrafica is set to this record's after each copy.
@@ -527,7 +527,7 @@ namespace Pellarex.Anagrafiche
 							this.RigheRiferimenti.Add(r2);
 							EstroAF.EntityMapper.Copy(r, r2, proprietaIgnorate);
 							r2.IdAnagrafica = this.IdAnagrafica;
-							r2.State = EstroAF.EntityState.Update;
+							r2.State = EstroAF.EntityState.Modified;
 						}
 
 						foreach (var r in aLeadSource.RigheProfilazione)
@@ -536,7 +536,7 @@ namespace Pellarex.Anagrafiche
 							this.RigheProfilazione.Add(r2);
 							EstroAF.EntityMapper.Copy(r, r2, proprietaIgnorate);
 							r2.IdAnagrafica = this.IdAnagrafica;
-							r2.State = EstroAF.EntityState.Update;
+							r2.State = EstroAF.EntityState.Modified;
 						}
 
 						foreach (var r in aLeadSource.RigheListini)
@@ -547,7 +547,7 @@ namespace Pellarex.Anagrafiche
 							r2.IdAnagrafica = this.IdAnagrafica;
 							// Price list rows copied from a lead are retagged as Cliente.
 							r2.TipoAnagrafica = TipoAnagrafica.Cliente;
-							r2.State = EstroAF.EntityState.Update;
+							r2.State = EstroAF.EntityState.Modified;
 						}
 
 						// The mailing rows are assigned as a whole rather than rebuilt row by row
@@ -563,7 +563,7 @@ namespace Pellarex.Anagrafiche
 					{
 						// Agents and carriers copy only AltriDati, with no ignored properties.
 						EstroAF.EntityMapper.Copy(aAgentiSource.AltriDati, this.AltriDati);
-						this.AltriDati.State = EstroAF.EntityState.Update;
+						this.AltriDati.State = EstroAF.EntityState.Modified;
 					}
 
 					break;
@@ -574,7 +574,7 @@ namespace Pellarex.Anagrafiche
 					if (aVettoreSource != null)
 					{
 						EstroAF.EntityMapper.Copy(aVettoreSource.AltriDati, this.AltriDati);
-						this.AltriDati.State = EstroAF.EntityState.Update;
+						this.AltriDati.State = EstroAF.EntityState.Modified;
 					}
 
 					break;

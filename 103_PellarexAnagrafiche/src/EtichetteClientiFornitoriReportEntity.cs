@@ -393,12 +393,12 @@ namespace Pellarex.Anagrafiche
             {
                 // The property name in the message must match NumeroEtichette for it to attach to
                 // that field; Blocking stops the report.
-                messageList.Add(new MessageItem("Impostare un numero di etichette da stampare", -1, "NumeroEtichette", MessageType.Blocking));
+                messageList.Add(new MessageItem("Impostare un numero di etichette da stampare", -1, "NumeroEtichette", MessageType.Error));
             }
 
             if (EtichettePerLinea == 0)
             {
-                messageList.Add(new MessageItem("Impostare un numero di etichette che verranno stampate per linea", -1, "EtichettePerLinea", MessageType.Blocking));
+                messageList.Add(new MessageItem("Impostare un numero di etichette che verranno stampate per linea", -1, "EtichettePerLinea", MessageType.Error));
             }
         }
     }

@@ -556,7 +556,7 @@ namespace Pellarex.Anagrafiche
         {
             // Only new records named "Root" are refused. An existing record with that name can
             // still be edited and saved, because its EntityState is no longer New.
-            if (EntityState == CardEntityState.New && ItemName == "Root")
+            if (EntityState == CardEntityState.Added && ItemName == "Root")
             {
                 messageList.Add(new MessageItem("Impossibile creare nuovi modelli generici", -1, "ItemName", MessageType.Error));
             }

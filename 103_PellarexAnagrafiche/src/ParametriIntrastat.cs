@@ -703,7 +703,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         protected override void OnIsValid(MessageList messageList)
         {
-            if ((EntityState == CardEntityState.New || EntityState == CardEntityState.Modified) &&
+            if ((EntityState == CardEntityState.Added || EntityState == CardEntityState.Modified) &&
                 Anno < 2010)
             {
                 // The error is bound to the Anno property so it can be shown next to the year

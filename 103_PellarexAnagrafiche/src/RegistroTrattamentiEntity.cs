@@ -216,7 +216,7 @@ namespace Pellarex.Anagrafiche
         
         [DataMember]
         [NoTemplate]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [Column(Name = "DataAggiornamento")]
         public DateTime DataAggiornamento
         {

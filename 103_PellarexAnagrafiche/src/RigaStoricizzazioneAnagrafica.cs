@@ -40,7 +40,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         public void ImpostaCampi(DatiDaStoricizzare datiStoricizzazione)
         {
-            this.State = EntityState.New;
+            this.State = EntityState.Added;
             this.IdAnagrafica = datiStoricizzazione.IdAnagrafica;
             // DatiDaStoricizzare does not serialize IdRiga, so data that arrived through a data
             // contract brings 0 here.

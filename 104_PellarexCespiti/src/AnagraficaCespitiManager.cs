@@ -57,7 +57,7 @@ namespace Pellarex.Cespiti
 
         private void SottoClasse_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", null, DataType.STRING, Operator.EQUAL, Entity.ClasseCespite));
+            arg.Filters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", null, DataType.String, Operator.Equal, Entity.ClasseCespite));
         }
 
         protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e)
@@ -139,8 +139,8 @@ namespace Pellarex.Cespiti
                 // The two parameters are combined by OR. Only VAT rates whose end date is on or
                 // after the application date, or that have no end date, are offered.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.DATETIME, Operator.GREATEREQUAL, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.DATETIME, Operator.EQUAL, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
         }
 

@@ -218,7 +218,7 @@ namespace Pellarex.Cespiti
 
                 if (!String.IsNullOrWhiteSpace(Entity.ContoImmobilizzazioni) && String.IsNullOrWhiteSpace(Entity.CategoriaContoImmobilizzazioni))
                 {
-                    if (ClientCommand.ShowUserMessage(new TextItem("Si vuole impostare la categoria {0} come default per il conto di immobilizzazioni {1}?", -1, Entity.CodiceCategoria, Entity.ContoImmobilizzazioni), UserMessageButton.YESNO) == UserMessageResult.YES)
+                    if (ClientCommand.ShowUserMessage(new TextItem("Si vuole impostare la categoria {0} come default per il conto di immobilizzazioni {1}?", -1, Entity.CodiceCategoria, Entity.ContoImmobilizzazioni), UserMessageButton.YesNo) == UserMessageResult.Yes)
                     {
                         Entity.ImpostaCategoriaDefault = true;
                     }
@@ -251,7 +251,7 @@ namespace Pellarex.Cespiti
 
         private void ContoImmobilizzazioni_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("CaratteristicheConto", "CaratteristicheConto", "STDPianoDeiConti", DataType.ENUM, Operator.EQUAL, Pellarex.Enum.CaratteristicheConto.CONTO));
+            arg.Filters.Add(new DataParameter("CaratteristicheConto", "CaratteristicheConto", "STDPianoDeiConti", DataType.Int, Operator.Equal, Pellarex.Enum.CaratteristicheConto.CONTO));
         }
 
         private void SottocentroDiCosto_BrowserFilter(BrowserFilterArg arg)
@@ -259,7 +259,7 @@ namespace Pellarex.Cespiti
             // With a blank cost centre no filter is added, so every sub-centre is listed.
             if (String.IsNullOrWhiteSpace(Entity.CentroDiCosto) == false)
             {
-                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.STRING, Operator.EQUAL, Entity.CentroDiCosto));
+                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, Entity.CentroDiCosto));
             }
         }
 
@@ -267,7 +267,7 @@ namespace Pellarex.Cespiti
         {
             if (String.IsNullOrWhiteSpace(Entity.Commessa) == false)
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.STRING, Operator.EQUAL, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -278,8 +278,8 @@ namespace Pellarex.Cespiti
                 // The two parameters are combined by OR. The account's end date must be on or
                 // after the application date, or missing.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.DATETIME, Operator.GREATEREQUAL, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.DATETIME, Operator.EQUAL, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
 

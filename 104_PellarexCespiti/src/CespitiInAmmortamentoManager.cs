@@ -269,7 +269,7 @@ namespace Pellarex.Cespiti
 				case "QuoteAmmortamento":
 					// The quota calculation is offered only in insert or edit mode, and never when
 					// the depreciation type is Nessuno.
-					if (Entity.EntityState == CardEntityState.Browsing) return false;
+					if (Entity.EntityState == CardEntityState.None) return false;
 					if (Entity.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Nessuno) return false;
 					return true;
 				case "AmmortamentoCivilistico":
@@ -401,7 +401,7 @@ namespace Pellarex.Cespiti
 			// is being replaced. The warning is shown only when editing an existing asset whose
 			// old category had serial numbers.
 			if (Entity.CategorieCespitiEDI != null
-				&& Entity.EntityState == CardEntityState.Updating
+				&& Entity.EntityState == CardEntityState.Modified
 				&& Entity.CategorieCespitiEDI.TipoCespite == TipologiaCespite.ConMatricola)
 			{
 				ClientCommand.ShowUserMessage(new TextItem("Se al cespite erano collegate delle matricole, queste hanno ancora il riferimento alla categoria precedente.\n " +
@@ -462,7 +462,7 @@ namespace Pellarex.Cespiti
 
 			// The final argument opens the modal read-only while browsing.
 			var result = ClientCommand.ShowModal<QuoteAmmortamentoResult>("CalcoloQuoteAmmortamento",
-				null, null, parametri, Entity.EntityState == CardEntityState.Browsing);
+				null, null, parametri, Entity.EntityState == CardEntityState.None);
 
 			// A null result leaves the current quotas unchanged.
 			if (result != null)
@@ -604,7 +604,7 @@ namespace Pellarex.Cespiti
 		{
 			// Only subclasses of the current class are listed, so the filter matches on an empty
 			// class when none is set.
-			arg.Filters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", null, DataType.LongString, Operator.EQ, Entity.Classe));
+			arg.Filters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", null, DataType.String, Operator.Equal, Entity.Classe));
 		}
 
 		private void SottocentroDiCosto_BrowserFilter(BrowserFilterArg arg)
@@ -612,7 +612,7 @@ namespace Pellarex.Cespiti
 			// Without a cost centre, no filter is added.
 			if (!string.IsNullOrWhiteSpace(Entity.CentroDiCosto))
 			{
-				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.LongString, Operator.EQ, Entity.CentroDiCosto));
+				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, Entity.CentroDiCosto));
 			}
 		}
 
@@ -621,7 +621,7 @@ namespace Pellarex.Cespiti
 			// Without a project, no filter is added.
 			if (!string.IsNullOrWhiteSpace(Entity.Commessa))
 			{
-				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.LongString, Operator.EQ, Entity.Commessa));
+				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
 			}
 		}
 
@@ -632,8 +632,8 @@ namespace Pellarex.Cespiti
 				// The pattern names the parameters below. An account is listed when its end date
 				// is on or after the application date, or when it has no end date.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GE, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.EQ, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
 			}
 		}
 
@@ -644,11 +644,11 @@ namespace Pellarex.Cespiti
 				// A project is listed when it is still valid by date, its state is not "Chiusa" or
 				// is null, and its closed flag is false.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaVuota) AND (CodStato OR CodStatoVuoto) AND Chiusa";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GE, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("DataFineValiditaVuota", "FineValidita", "ANACommesse", DataType.Date, Operator.EQ, null));
-				arg.Filters.Add(new DataParameter("CodStato", "CodStato", "ANACommesse", DataType.LongString, Operator.NE, "Chiusa"));
-				arg.Filters.Add(new DataParameter("CodStatoVuoto", "CodStato", "ANACommesse", DataType.LongString, Operator.EQ, null));
-				arg.Filters.Add(new DataParameter("Chiusa", "Chiusa", "ANACommesse", DataType.Bool, Operator.EQ, 0));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValiditaVuota", "FineValidita", "ANACommesse", DataType.Date, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("CodStato", "CodStato", "ANACommesse", DataType.String, Operator.NotEqual, "Chiusa"));
+				arg.Filters.Add(new DataParameter("CodStatoVuoto", "CodStato", "ANACommesse", DataType.String, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("Chiusa", "Chiusa", "ANACommesse", DataType.Boolean, Operator.Equal, 0));
 			}
 		}
 		#endregion

@@ -75,7 +75,7 @@ namespace Pellarex.Cespiti
         }
         private void Causale_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter(nameof(ViewCausaliContabili.IdTipoMovimento), "IdTipoMovimento", nameof(COGViewCausaliContabili), DataType.INTEGER, Operator.EQUAL, 4));
+            arg.Filters.Add(new DataParameter(nameof(ViewCausaliContabili.IdTipoMovimento), "IdTipoMovimento", nameof(COGViewCausaliContabili), DataType.Int, Operator.Equal, 4));
         }
 
         private void Esito_UserSelect(UserSelectArg arg)
@@ -102,47 +102,47 @@ namespace Pellarex.Cespiti
 
         private void CausaliCespiti_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("OpeQuotaAmmortamento", nameof(ViewCausaliCespiti.OpeQuotaAmmortamento), null, DataType.INTEGER, Operator.EQUAL, 1));
+            filter.Filters.Add(new DataParameter("OpeQuotaAmmortamento", nameof(ViewCausaliCespiti.OpeQuotaAmmortamento), null, DataType.Int, Operator.Equal, 1));
         }
         private void CausaliCespitiFinanziari_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("OpeQuotaAmmortamentoFinanziario", nameof(ViewCausaliCespiti.OpeQuotaAmmortamentoFinanziario), null, DataType.INTEGER, Operator.EQUAL, 1));
+            filter.Filters.Add(new DataParameter("OpeQuotaAmmortamentoFinanziario", nameof(ViewCausaliCespiti.OpeQuotaAmmortamentoFinanziario), null, DataType.Int, Operator.Equal, 1));
         }
         private void CausaleQuotaPersa_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("OpeQuotaPersaPost2003", nameof(ViewCausaliCespiti.OpeQuotaPersaPost2003), null, DataType.INTEGER, Operator.EQUAL, 1));
+            filter.Filters.Add(new DataParameter("OpeQuotaPersaPost2003", nameof(ViewCausaliCespiti.OpeQuotaPersaPost2003), null, DataType.Int, Operator.Equal, 1));
         }
 
         private void CodClasse_BrowserFilter(BrowserFilterArg arg)
         {
             // The class list is filtered by the calendar year of the registration date, not by
             // Entity.Esercizio; a registration date of 31/12/2023 filters CodEsercizio = 2023.
-            arg.Filters.Add(new DataParameter("CodEsercizio", nameof(ViewNumerazioneCespiti.CodEsercizio), null, DataType.INTEGER, Operator.EQUAL, Entity.DataRegistrazione.Year));
+            arg.Filters.Add(new DataParameter("CodEsercizio", nameof(ViewNumerazioneCespiti.CodEsercizio), null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
         }
         private void CausaleAnaliticaCosti_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRipartizione", nameof(ImportaMovimentiContabiliFields.DocTipoRipAnalitica), nameof(ANACausaliMovimenti), DataType.INTEGER, Operator.EQUAL, TipoRipartoAnalitico.SuCosti));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", nameof(ImportaMovimentiContabiliFields.DocTipoRipAnalitica), nameof(ANACausaliMovimenti), DataType.Int, Operator.Equal, TipoRipartoAnalitico.SuCosti));
         }
         private void CausaleAnaliticaRicavi_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRipartizione", nameof(ImportaMovimentiContabiliFields.DocTipoRipAnalitica), nameof(ANACausaliMovimenti), DataType.INTEGER, Operator.EQUAL, TipoRipartoAnalitico.SuRicavi));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", nameof(ImportaMovimentiContabiliFields.DocTipoRipAnalitica), nameof(ANACausaliMovimenti), DataType.Int, Operator.Equal, TipoRipartoAnalitico.SuRicavi));
         }
         private void Sezionale_BrowserFilter(BrowserFilterArg arg)
         {
             // With no year chosen (0) the register list is not filtered by year.
             if (Entity.Esercizio != 0)
-                arg.Filters.Add(new DataParameter("CodEsercizio", nameof(COGViewSezionaliContabili.CodEsercizio), null, DataType.INTEGER, Operator.EQUAL, Entity.Esercizio));
+                arg.Filters.Add(new DataParameter("CodEsercizio", nameof(COGViewSezionaliContabili.CodEsercizio), null, DataType.Int, Operator.Equal, Entity.Esercizio));
         }
         private void Esercizio_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("AmmortamentoEffettuato", nameof(ViewEsercizi.AmmortamentoEffettuato), null, DataType.INTEGER, Operator.EQUAL, (int)Pellarex.EstroAF.SINO.NO));
-            arg.Filters.Add(new DataParameter("EsercizioChiuso", nameof(ViewEsercizi.EsercizioChiuso), null, DataType.INTEGER, Operator.EQUAL, (int)Pellarex.EstroAF.SINO.NO));
+            arg.Filters.Add(new DataParameter("AmmortamentoEffettuato", nameof(ViewEsercizi.AmmortamentoEffettuato), null, DataType.Int, Operator.Equal, (int)Pellarex.EstroAF.SINO.NO));
+            arg.Filters.Add(new DataParameter("EsercizioChiuso", nameof(ViewEsercizi.EsercizioChiuso), null, DataType.Int, Operator.Equal, (int)Pellarex.EstroAF.SINO.NO));
             // Temporary years are offered only for interim postings. A full-year posting is
             // limited to non-temporary years, and both modes require a year not yet depreciated
             // and not closed.
             if (Entity.Infrannuali == false)
             {
-                arg.Filters.Add(new DataParameter("EsercizioTemporaneo", nameof(ViewEsercizi.EsercizioTemporaneo), null, DataType.INTEGER, Operator.EQUAL, (int)Pellarex.EstroAF.SINO.NO));
+                arg.Filters.Add(new DataParameter("EsercizioTemporaneo", nameof(ViewEsercizi.EsercizioTemporaneo), null, DataType.Int, Operator.Equal, (int)Pellarex.EstroAF.SINO.NO));
             }
         }
 
@@ -174,28 +174,28 @@ namespace Pellarex.Cespiti
             // "TipoRiparto" and "TipoRipartoTutti". Both test the same TipoRiparto column, once
             // for Costi and once for Tutti.
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRiparto), nameof(ViewCommesse.TipoRiparto), nameof(ANACommesse), DataType.INTEGER, Operator.EQUAL, TipoRipartoCdcCom.Costi));
-            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRipartoTutti), nameof(ViewCommesse.TipoRiparto), nameof(ANACommesse), DataType.INTEGER, Operator.EQUAL, TipoRipartoCdcCom.Tutti));
+            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRiparto), nameof(ViewCommesse.TipoRiparto), nameof(ANACommesse), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
+            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRipartoTutti), nameof(ViewCommesse.TipoRiparto), nameof(ANACommesse), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
         }
         private void CentroDiCosto_BrowserFilter(BrowserFilterArg arg)
         {
             // Same OR pattern as the job filter; the parameter names must match the tokens in the
             // pattern.
             arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRiparto), nameof(ViewCentriCosto.TipoRiparto), nameof(ANACentriCosto), DataType.INTEGER, Operator.EQUAL, TipoRipartoCdcCom.Costi));
-            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRipartoTutti), nameof(ViewCentriCosto.TipoRiparto), nameof(ANACentriCosto), DataType.INTEGER, Operator.EQUAL, TipoRipartoCdcCom.Tutti));
+            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRiparto), nameof(ViewCentriCosto.TipoRiparto), nameof(ANACentriCosto), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
+            arg.Filters.Add(new DataParameter(nameof(ViewCausaliAnaMovCommesse.TipoRipartoTutti), nameof(ViewCentriCosto.TipoRiparto), nameof(ANACentriCosto), DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
         }
         private void SottocentroDiCosto_BrowserFilter(BrowserFilterArg arg)
         {
             // Without a chosen cost center, sub-centers are not filtered by center.
             if (!string.IsNullOrWhiteSpace(Entity.CentrodiCostoCosti))
-                arg.Filters.Add(new DataParameter("CodCdc", nameof(AnagraficaMatriceCentriCosto.CodCdc), nameof(ANAMatriceCentriCosto), DataType.STRING, Operator.EQUAL, Entity.CentrodiCostoCosti));
+                arg.Filters.Add(new DataParameter("CodCdc", nameof(AnagraficaMatriceCentriCosto.CodCdc), nameof(ANAMatriceCentriCosto), DataType.String, Operator.Equal, Entity.CentrodiCostoCosti));
         }
         private void Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
             // Without a chosen job, sub-jobs are not filtered by job.
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
-                arg.Filters.Add(new DataParameter("CodCommessa", nameof(AnagraficaMatriceCommessa.CodCommessa), nameof(ANAMatriceCommesse), DataType.STRING, Operator.EQUAL, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", nameof(AnagraficaMatriceCommessa.CodCommessa), nameof(ANAMatriceCommesse), DataType.String, Operator.Equal, Entity.Commessa));
         }
         /// <summary>
         /// After loading, the interim locks are set first. The analytic section is then enabled

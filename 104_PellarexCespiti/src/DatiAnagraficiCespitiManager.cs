@@ -228,7 +228,7 @@ namespace Pellarex.Cespiti
         private void SottoClasse_BrowserFilter(Pellarex.EstroAF.BrowserFilterArg arg)
         {
             // la sottoclasse deve appartenere alla classe del cespite
-            arg.Filters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", null, DataType.String, Operator.EqualTo, this.Entity.ClasseCespite));
+            arg.Filters.Add(new DataParameter("CodClasseCespite", "CodClasseCespite", null, DataType.String, Operator.Equal, this.Entity.ClasseCespite));
         }
         #endregion
 

@@ -53,7 +53,7 @@ namespace Pellarex.Cespiti
 
             // Appended after any base filters, limiting the asset lookup to acquisitions of type
             // Bene.
-            arg.Filters.Add(new DataParameter("TipoAcquisizione", "TipoAcquisizione", null, DataType.Integer, Operator.Equal, TipoAmmortamentoFiscaleFinanziario.Bene));
+            arg.Filters.Add(new DataParameter("TipoAcquisizione", "TipoAcquisizione", null, DataType.Int, Operator.Equal, TipoAmmortamentoFiscaleFinanziario.Bene));
           }
 
 

@@ -517,7 +517,7 @@ namespace Pellarex.Cespiti
         private void Esercizio_BrowserFilter(BrowserFilterArg arg)
         {
             // Only years with AmmortamentoEffettuato equal to 0 can be chosen.
-            arg.Filters.Add(new DataParameter("AmmortamentoEffettuato", "AmmortamentoEffettuato", null, DataType.Integer, Operator.Equal, 0));
+            arg.Filters.Add(new DataParameter("AmmortamentoEffettuato", "AmmortamentoEffettuato", null, DataType.Int, Operator.Equal, 0));
         }
 
         private void SottoClasse_BrowserFilter(BrowserFilterArg arg)

@@ -354,15 +354,15 @@ namespace Pellarex.Cespiti
 
         private void Esercizio_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("AmmortamentoEffettuato", "AmmortamentoEffettuato", null, DataType.Integer, Operator.Equal, 0));
+            arg.Filters.Add(new DataParameter("AmmortamentoEffettuato", "AmmortamentoEffettuato", null, DataType.Int, Operator.Equal, 0));
             // Only years with AmmortamentoEffettuato and EsercizioChiuso both 0 are offered.
-            arg.Filters.Add(new DataParameter("EsercizioChiuso", "EsercizioChiuso", null, DataType.Integer, Operator.Equal, 0));
+            arg.Filters.Add(new DataParameter("EsercizioChiuso", "EsercizioChiuso", null, DataType.Int, Operator.Equal, 0));
         }
 
         private void Categoria_BrowserFilter(BrowserFilterArg arg)
         {
             // Every asset type except Immobilizzazioni can be disposed of.
-            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Integer, Operator.NotEqual, Pellarex.Enum.TipologiaCespite.Immobilizzazioni));
+            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Int, Operator.NotEqual, Pellarex.Enum.TipologiaCespite.Immobilizzazioni));
         }
 
         private void SottoClasse_BrowserFilter(BrowserFilterArg arg)
@@ -372,22 +372,22 @@ namespace Pellarex.Cespiti
 
         private void CodClasse_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, Entity.Esercizio));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.Esercizio));
         }
 
         private void Sezionale_BrowserFilter(BrowserFilterArg arg)
         {
             //non so se possa avere senso filtrare per classe perchè non andrebbe a filtrare per la classe di quel cespite
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, Entity.Esercizio));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.Esercizio));
         }
 
         private void CausaliCespiti_BrowserFilter(BrowserFilterArg filter)
         {
             // Only causali with OpeValoreDismesso = 1 and OpeQta = OpeCostoStorico = -1 are
             // offered.
-            filter.Filters.Add(new DataParameter("OpeValoreDismesso", "OpeValoreDismesso", null, DataType.Integer, Operator.Equal, 1));
-            filter.Filters.Add(new DataParameter("OpeQta", "OpeQta", null, DataType.Integer, Operator.Equal, -1));
-            filter.Filters.Add(new DataParameter("OpeCostoStorico", "OpeCostoStorico", null, DataType.Integer, Operator.Equal, -1));
+            filter.Filters.Add(new DataParameter("OpeValoreDismesso", "OpeValoreDismesso", null, DataType.Int, Operator.Equal, 1));
+            filter.Filters.Add(new DataParameter("OpeQta", "OpeQta", null, DataType.Int, Operator.Equal, -1));
+            filter.Filters.Add(new DataParameter("OpeCostoStorico", "OpeCostoStorico", null, DataType.Int, Operator.Equal, -1));
         }
 
         private void RigheMatricole_BeforeDataEdit(BeforeDataEditArg arg)

@@ -68,7 +68,7 @@ namespace Pellarex.Cespiti
         private void Categoria_BrowserFilter(BrowserFilterArg arg)
         {
             // The category lookup lists only categories of assets held in the inventory.
-            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Integer, Operator.Equal, TipologiaCespite.BeneNellInventario));
+            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Int, Operator.Equal, TipologiaCespite.BeneNellInventario));
         }
 
         private void Matricole_BrowserFilter(BrowserFilterArg arg)
@@ -77,12 +77,12 @@ namespace Pellarex.Cespiti
             // are offered, and with both bounds empty no range filter is added.
             if (!string.IsNullOrWhiteSpace(Entity.DalCespite))
             {
-                arg.Filters.Add(new DataParameter("CodCespiteDa", "CodCespite", null, DataType.String, Operator.MoreEqualString, Entity.DalCespite));
+                arg.Filters.Add(new DataParameter("CodCespiteDa", "CodCespite", null, DataType.String, Operator.GreatEqual, Entity.DalCespite));
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.AlCespite))
             {
-                arg.Filters.Add(new DataParameter("CodCespiteA", "CodCespite", null, DataType.String, Operator.LessEqualString, Entity.AlCespite));
+                arg.Filters.Add(new DataParameter("CodCespiteA", "CodCespite", null, DataType.String, Operator.LessEqual, Entity.AlCespite));
             }
         }
 

@@ -151,7 +151,7 @@ namespace Pellarex.Cespiti
         {
             // Only Materiale categories can be picked, matching the tangible assets that get
             // serial numbers.
-            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Integer, Operator.Equal, Pellarex.Enum.TipologiaCespite.Materiale));
+            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipologiaCespite.Materiale));
         }
     }
         #endregion

@@ -76,12 +76,12 @@ namespace Pellarex.Cespiti
             // leaving both empty lists every serial.
             if (!string.IsNullOrWhiteSpace(Entity.DalCodice))
             {
-                arg.Filters.Add(new DataParameter("CodCespiteDa", "CodCespite", null, DataType.String, Operator.MoreEqualString, Entity.DalCodice));
+                arg.Filters.Add(new DataParameter("CodCespiteDa", "CodCespite", null, DataType.String, Operator.GreatEqual, Entity.DalCodice));
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.AlCodice))
             {
-                arg.Filters.Add(new DataParameter("CodCespiteA", "CodCespite", null, DataType.String, Operator.LessEqualString, Entity.AlCodice));
+                arg.Filters.Add(new DataParameter("CodCespiteA", "CodCespite", null, DataType.String, Operator.LessEqual, Entity.AlCodice));
             }
         }
 

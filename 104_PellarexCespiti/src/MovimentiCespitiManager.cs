@@ -149,7 +149,7 @@ namespace Pellarex.Cespiti
             // con causale SPND il cespite deve essere della categoria SPND
             if (((RigaMovimento)this.RigheMovimento.CurrentItem).Causale == "SPND")
             {
-                arg.Filters.Add(new DataParameter("CodCategoria", "CodCategoria", null, DataType.String, Operator.EqualTo, "SPND"));
+                arg.Filters.Add(new DataParameter("CodCategoria", "CodCategoria", null, DataType.String, Operator.Equal, "SPND"));
             }           
         }
 
@@ -160,7 +160,7 @@ namespace Pellarex.Cespiti
         private void CodClasse_BrowserFilter(BrowserFilterArg arg)
         {
             // la numerazione deve essere dell'esercizio della data di registrazione
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Short, Operator.EqualTo, this.Entity.DataRegistrazione.Year));           
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, this.Entity.DataRegistrazione.Year));           
         }
 
         #endregion
@@ -419,7 +419,7 @@ namespace Pellarex.Cespiti
             {
                 // CategoriaEDI is checked for null before it is read in the return expression.
                 if (currRiga == null 
-                    || this.Entity.EntityState == CardEntityState.Accessed
+                    || this.Entity.EntityState == CardEntityState.None
                     || this.Entity.DismissioneAutomaticaMatricole
                     || currRiga.CategoriaEDI == null)
                 {
@@ -478,7 +478,7 @@ namespace Pellarex.Cespiti
             };
 
 
-            var result = this.ClientCommand.ShowModal<RigheMatricoleResult>("DismissioneMatricoleCespiti", null, null, param, this.Entity.EntityState == CardEntityState.Accessed);
+            var result = this.ClientCommand.ShowModal<RigheMatricoleResult>("DismissioneMatricoleCespiti", null, null, param, this.Entity.EntityState == CardEntityState.None);
 
             // A null result leaves the serials and quantity untouched.
             if (result != null)

@@ -54,7 +54,7 @@ namespace Pellarex.Cespiti
         {
             // Categories whose TipoCespite is CespiteSpesaInBilancio are never offered for these
             // rows.
-            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Integer, Operator.NotEquals, TipologiaCespite.CespiteSpesaInBilancio));
+            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Int, Operator.NotEqual, TipologiaCespite.CespiteSpesaInBilancio));
         }
 
         /// <summary>

@@ -53,14 +53,14 @@ namespace Pellarex.Cespiti
         {
             // TipoCespite is compared by its integer value, so which types pass depends on the
             // numeric order of TipologiaCespite.
-            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Integer, Operator.GreaterEqual, Pellarex.Enum.TipologiaCespite.RisparmioPluriennale));
+            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Int, Operator.GreatEqual, Pellarex.Enum.TipologiaCespite.RisparmioPluriennale));
         }
 
         private void Cespite_BrowserFilter(BrowserFilterArg arg)
         {
             // Same threshold as the category lookup, keeping the asset list consistent with the
             // categories offered.
-            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Integer, Operator.GreaterEqual, Pellarex.Enum.TipologiaCespite.RisparmioPluriennale));
+            arg.Filters.Add(new DataParameter("TipoCespite", "TipoCespite", null, DataType.Int, Operator.GreatEqual, Pellarex.Enum.TipologiaCespite.RisparmioPluriennale));
         }
     }
 

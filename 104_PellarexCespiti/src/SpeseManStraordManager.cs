@@ -167,13 +167,13 @@ namespace Pellarex.Cespiti
         private void Esercizio_BrowserFilter(BrowserFilterArg arg)
         {
             // Only years with AmmortamentoEffettuato = 0 are offered.
-            arg.Filters.Add(new DataParameter("AmmortamentoEffettuato", "AmmortamentoEffettuato", null, DataType.Integer, Operator.Equal, 0));
+            arg.Filters.Add(new DataParameter("AmmortamentoEffettuato", "AmmortamentoEffettuato", null, DataType.Int, Operator.Equal, 0));
         }
 
         private void CodClasse_BrowserFilter(BrowserFilterArg arg)
         {
             // Classes are listed for the chosen fiscal year only.
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, Entity.Esercizio));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.Esercizio));
         }
     }
 }

@@ -32,8 +32,8 @@ namespace Pellarex.Trasporti
         public static ProprietaAnomaliaMerce GetProprietaAnomaliaMerce(this EDIAbstractFactoryBase instance, string CodProprieta)
         {
             DataParameters parameters = new DataParameters();
-            // Codes are passed as DataType.Char, like the other code lookups here.
-            parameters.Add(new DataParameter("CodProprieta", DataType.Char, CodProprieta));
+            // Codes are passed as DataType.String, like the other code lookups here.
+            parameters.Add(new DataParameter("CodProprieta", DataType.String, CodProprieta));
             return instance.GetEntityDataInfo<ProprietaAnomaliaMerce>("ProprietaAnomaliaMerce", parameters);
         }
         /// <summary>
@@ -46,7 +46,7 @@ namespace Pellarex.Trasporti
         public static ProprietaAnomaliaMerceRighe GetProprietaAnomaliaMerceRighe(this EDIAbstractFactoryBase instance, string CodProprieta, int TipoDocumento)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("CodProprieta", DataType.Char, CodProprieta));
+            parameters.Add(new DataParameter("CodProprieta", DataType.String, CodProprieta));
             // A property can have rows for several document types, so code and type together pick
             // the single row returned.
             parameters.Add(new DataParameter("TipoDocumento", DataType.Int, TipoDocumento));
@@ -64,7 +64,7 @@ namespace Pellarex.Trasporti
             DataParameters parameters = new DataParameters();
             // The parameter is named CodCausaleRitiro, not CodCausale like the entity's column,
             // and this name is what the lookup receives.
-            parameters.Add(new DataParameter("CodCausaleRitiro", DataType.Char, CodCausaleRitiro));
+            parameters.Add(new DataParameter("CodCausaleRitiro", DataType.String, CodCausaleRitiro));
             return instance.GetEntityDataInfo<CausaleRitiroMerce>("CausaleRitiroMerce", parameters);
         }
 
@@ -77,7 +77,7 @@ namespace Pellarex.Trasporti
         public static ServiziSpedizione GetServiziSpedizione(this EDIAbstractFactoryBase instance, string CodServizio)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("CodServizio", DataType.Char, CodServizio));
+            parameters.Add(new DataParameter("CodServizio", DataType.String, CodServizio));
             // ServiziSpedizione matches the name in the entity's EDICachable attribute.
             return instance.GetEntityDataInfo<ServiziSpedizione>("ServiziSpedizione", parameters);
         }

@@ -49,7 +49,7 @@ namespace Pellarex.Listini
 			base.Read( pkValue, onlyBrowsing );
 
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add( new DataParameter( "Articolo", DataType.CHR, Entity.Articolo ) );
+			dataParameters.Add( new DataParameter( "Articolo", DataType.String, Entity.Articolo ) );
 
 			// Browsing uses paged data. Editing copies the rows into temp tables, and CheckUpdate,
 			// PrepareUpdate and Update all work on those temp tables.
@@ -57,12 +57,12 @@ namespace Pellarex.Listini
 			{
                 // Brackets are linked to their price row through CodListino.
                 Entity.RigheListinoMS = CreatePagedData1N<RigaListino, RigaSconti>("RigheListinoMS", "ArticoliListini", dataParameters, "ArticoloQuantita", dataParameters,
-                    new PropertyRelation("CodListino", "CodListino", DataType.CHR));
+                    new PropertyRelation("CodListino", "CodListino", DataType.String));
 			}
 			else
 			{
                 Entity.RigheListinoMS = CreateTempTable1N<RigaListino, RigaSconti>("RigheListinoMS", GetSqlStringCommand(SqlCommand.GET_RIGHE_LISTINO), dataParameters, GetSqlStringCommand(SqlCommand.GET_RIGHE_QUANTITA_LISTINO), dataParameters,
-                    new PropertyRelation("CodListino", "CodListino", DataType.CHR));
+                    new PropertyRelation("CodListino", "CodListino", DataType.String));
 			}
 
 			ReadParametriAggiuntivi();
@@ -75,13 +75,13 @@ namespace Pellarex.Listini
             base.CheckUpdate(messageList);
 
             // Only Modify is accepted. Delete and a missing state add an error message.
-            if (Entity.EntityState == CardEntityState.Delete || Entity.EntityState == CardEntityState.NullEntityState)
+            if (Entity.EntityState == CardEntityState.Deleted || Entity.EntityState == CardEntityState.None)
             {
                 messageList.Add(new MessageItem("Operazione non consentita, è possibile solamente effettuare una modifica."));
             }
 
             // The checks query the temp tables filled by a non-browsing Read.
-            if (Entity.EntityState == CardEntityState.Modify)
+            if (Entity.EntityState == CardEntityState.Modified)
             {
                 CheckListiniDuplicati(messageList);
                 CheckUnitaMisura(messageList);
@@ -104,7 +104,7 @@ namespace Pellarex.Listini
             DataDB db = DataDBFactory.DBCreate();
 
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("@TempTableColumnStateAdded", DataType.INT, TempTableColumnState.Added));
+            dp.Add(new DataParameter("@TempTableColumnStateAdded", DataType.Int, TempTableColumnState.Added));
 
             List<RigaListino> rigaAggiunte = db.ExecuteRead<List<RigaListino>>(GetSqlStringCommand(SqlCommand.GET_RIGHE_LISTINO_AGGIUNTE), dp);
             foreach (RigaListino rigaAggiunta in rigaAggiunte)
@@ -128,7 +128,7 @@ namespace Pellarex.Listini
 
             DataParameters dpArticolo = new DataParameters();
             // A null article is written as an empty code.
-            dpArticolo.Add(new DataParameter("Articolo", DataType.CHR, Entity.Articolo ?? string.Empty));
+            dpArticolo.Add(new DataParameter("Articolo", DataType.String, Entity.Articolo ?? string.Empty));
             db.ExecuteCommand(sb.ToString(), dpArticolo);
 
             // Forzo il codice articolo sulla tabella delle quantità.
@@ -141,8 +141,8 @@ namespace Pellarex.Listini
             base.Update(db);
 
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("@TempTableColumnStateAdded", DataType.INT, TempTableColumnState.Modified));
-            dp.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.INT, TempTableColumnState.Deleted));
+            dp.Add(new DataParameter("@TempTableColumnStateAdded", DataType.Int, TempTableColumnState.Modified));
+            dp.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
             // The parameter named Added carries the Modified state, so this reads modified and
             // deleted price rows with non-zero ids.
             List<RigaListino> righeListino = db.ExecuteRead<List<RigaListino>>(GetSqlStringCommand(SqlCommand.GET_RIGHE_QUANTITA_LISTINO_CANCELLATE), dp);
@@ -156,10 +156,10 @@ namespace Pellarex.Listini
                 {
                     // Setto la riga come aggiunta.
                     DataParameters dataParameters = new DataParameters();
-                    dataParameters.Add(new DataParameter("IdListino", DataType.INT, rigaListino.IdListino));
-                    dataParameters.Add(new DataParameter("IdValidita", DataType.INT, rigaListino.IdValidita));
-                    dataParameters.Add(new DataParameter("IdRiga", DataType.INT, rigaListino.IdRiga));
-                    dataParameters.Add(new DataParameter("@TempTableColumnStateAdded", DataType.INT, TempTableColumnState.Added));
+                    dataParameters.Add(new DataParameter("IdListino", DataType.Int, rigaListino.IdListino));
+                    dataParameters.Add(new DataParameter("IdValidita", DataType.Int, rigaListino.IdValidita));
+                    dataParameters.Add(new DataParameter("IdRiga", DataType.Int, rigaListino.IdRiga));
+                    dataParameters.Add(new DataParameter("@TempTableColumnStateAdded", DataType.Int, TempTableColumnState.Added));
 
                     StringBuilder stringBuilder = new StringBuilder();
                     // Sets the brackets of this price row to Added, as explained above.
@@ -174,19 +174,19 @@ namespace Pellarex.Listini
 			}
 
             DataParameters dataParameters1 = new DataParameters();
-            dataParameters1.Add(new DataParameter("@TempTableColumnStateAdded", DataType.INT, TempTableColumnState.Added));
-            dataParameters1.Add(new DataParameter("@TempTableColumnStateModified", DataType.INT, TempTableColumnState.Modified));
+            dataParameters1.Add(new DataParameter("@TempTableColumnStateAdded", DataType.Int, TempTableColumnState.Added));
+            dataParameters1.Add(new DataParameter("@TempTableColumnStateModified", DataType.Int, TempTableColumnState.Modified));
             // After this step Added covers both new and modified rows, so the single INSERT below
             // writes both. Deleted rows keep their state and are never inserted again.
             db.ExecuteCommand(GetSqlStringCommand(SqlCommand.IMPOSTA_STATO_IN_AGGIUNTA_MODIFICATE), dataParameters1);
 
             DataParameters dp1 = new DataParameters();
-            dp1.Add(new DataParameter("@TempTableColumnStateAdded", DataType.INT, TempTableColumnState.Added));
-            dp1.Add(new DataParameter("Articolo", DataType.CHR, Entity.Articolo ?? string.Empty));
+            dp1.Add(new DataParameter("@TempTableColumnStateAdded", DataType.Int, TempTableColumnState.Added));
+            dp1.Add(new DataParameter("Articolo", DataType.String, Entity.Articolo ?? string.Empty));
             db.ExecuteCommand(GetSqlStringCommand(SqlCommand.INSERT_RIGHE_LISTINO), dp1);
 
             DataParameters dp2 = new DataParameters();
-            dp2.Add(new DataParameter("@TempTableColumnStateAdded", DataType.INT, TempTableColumnState.Added));
+            dp2.Add(new DataParameter("@TempTableColumnStateAdded", DataType.Int, TempTableColumnState.Added));
             // Each inserted row gets UltimaModifica from DateTime.Now in local time, read again
             // for every row.
             List<RigaListino> rigaAggiunte = db.ExecuteRead<List<RigaListino>>(GetSqlStringCommand(SqlCommand.GET_RIGHE_LISTINO_AGGIUNTE), dp2);
@@ -195,10 +195,10 @@ namespace Pellarex.Listini
                 foreach (RigaListino rigaAggiunta in rigaAggiunte)
 				{
                     DataParameters dataParameters = new DataParameters();
-                    dataParameters.Add(new DataParameter("IdListino", DataType.INT, rigaAggiunta.IdListino));
-                    dataParameters.Add(new DataParameter("IdValidita", DataType.INT, rigaAggiunta.IdValidita));
-                    dataParameters.Add(new DataParameter("IdRiga", DataType.INT, rigaAggiunta.IdRiga));
-                    dataParameters.Add(new DataParameter("UltimaModifica", DataType.DATETIME, DateTime.Now));
+                    dataParameters.Add(new DataParameter("IdListino", DataType.Int, rigaAggiunta.IdListino));
+                    dataParameters.Add(new DataParameter("IdValidita", DataType.Int, rigaAggiunta.IdValidita));
+                    dataParameters.Add(new DataParameter("IdRiga", DataType.Int, rigaAggiunta.IdRiga));
+                    dataParameters.Add(new DataParameter("UltimaModifica", DataType.Date, DateTime.Now));
 
                     StringBuilder stringBuilder = new StringBuilder();
                     stringBuilder.Append("UPDATE STDListinoRighe SET UltimaModifica = @UltimaModifica WHERE IdListino = @IdListino AND IdValidita = @IdValidita AND IdRiga = @IdRiga ");
@@ -208,9 +208,9 @@ namespace Pellarex.Listini
 			}
 
             DataParameters dataParameters2 = new DataParameters();
-            dataParameters2.Add(new DataParameter("@TempTableColumnStateAdded", DataType.INT, TempTableColumnState.Added));
-            dataParameters2.Add(new DataParameter("@TempTableColumnStateModified", DataType.INT, TempTableColumnState.Modified));
-            dataParameters2.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.INT, TempTableColumnState.Deleted));
+            dataParameters2.Add(new DataParameter("@TempTableColumnStateAdded", DataType.Int, TempTableColumnState.Added));
+            dataParameters2.Add(new DataParameter("@TempTableColumnStateModified", DataType.Int, TempTableColumnState.Modified));
+            dataParameters2.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
             DataTable listiniGriglieNuovouModificate = new DataTable();
             DataTable dataRowNonCancellati = new DataTable();
 
@@ -222,9 +222,9 @@ namespace Pellarex.Listini
                 for (int i = 0; i < listiniGriglieNuovouModificate.Rows.Count; i++)
                 {
                     DataParameters dataParameters = new DataParameters();
-                    dataParameters.Add(new DataParameter("IdListino", DataType.INT, DataTableHelper.GetField<int>(listiniGriglieNuovouModificate.Rows[i], "IdListino")));
-                    dataParameters.Add(new DataParameter("IdValidita", DataType.INT, DataTableHelper.GetField<int>(listiniGriglieNuovouModificate.Rows[i], "IdValidita")));
-                    dataParameters.Add(new DataParameter("IdRiga", DataType.INT, DataTableHelper.GetField<int>(listiniGriglieNuovouModificate.Rows[i], "IdRiga")));
+                    dataParameters.Add(new DataParameter("IdListino", DataType.Int, DataTableHelper.GetField<int>(listiniGriglieNuovouModificate.Rows[i], "IdListino")));
+                    dataParameters.Add(new DataParameter("IdValidita", DataType.Int, DataTableHelper.GetField<int>(listiniGriglieNuovouModificate.Rows[i], "IdValidita")));
+                    dataParameters.Add(new DataParameter("IdRiga", DataType.Int, DataTableHelper.GetField<int>(listiniGriglieNuovouModificate.Rows[i], "IdRiga")));
 
                     // All stored brackets of the price row are deleted first. The live ones are
                     // written back below only if the price row is still in STDListinoRighe, so a
@@ -232,9 +232,9 @@ namespace Pellarex.Listini
                     db.ExecuteCommand(GetSqlStringCommand(SqlCommand.DELETE_RIGHE_QUANTITA_LISTINO), dataParameters);
 
                     DataParameters dataParametersRighe = new DataParameters();
-                    dataParametersRighe.Add(new DataParameter("idListino", DataType.INT, DataTableHelper.GetField<int>(listiniGriglieNuovouModificate.Rows[i], "IdListino")));
-                    dataParametersRighe.Add(new DataParameter("IdValidita", DataType.INT, DataTableHelper.GetField<int>(listiniGriglieNuovouModificate.Rows[i], "IdValidita")));
-                    dataParametersRighe.Add(new DataParameter("IdRiga", DataType.INT, DataTableHelper.GetField<int>(listiniGriglieNuovouModificate.Rows[i], "IdRiga")));
+                    dataParametersRighe.Add(new DataParameter("idListino", DataType.Int, DataTableHelper.GetField<int>(listiniGriglieNuovouModificate.Rows[i], "IdListino")));
+                    dataParametersRighe.Add(new DataParameter("IdValidita", DataType.Int, DataTableHelper.GetField<int>(listiniGriglieNuovouModificate.Rows[i], "IdValidita")));
+                    dataParametersRighe.Add(new DataParameter("IdRiga", DataType.Int, DataTableHelper.GetField<int>(listiniGriglieNuovouModificate.Rows[i], "IdRiga")));
 
                     // The bracket rows go back in only when this query finds the price row.
                     db.ExecuteRead(dataRowNonCancellati, GetSqlStringCommand(SqlCommand.GET_GRIGLIE_CON_LISTINO_DELETED), dataParametersRighe);
@@ -242,10 +242,10 @@ namespace Pellarex.Listini
                     if (dataRowNonCancellati.Rows.Count > 0)
                     {
                         DataParameters dataParameters2C = new DataParameters();
-                        dataParameters2C.Add(new DataParameter("TempTableColumnStateDeleted", DataType.INT, TempTableColumnState.Deleted));
-                        dataParameters2C.Add(new DataParameter("idListino", DataType.INT, DataTableHelper.GetField<int>(dataRowNonCancellati.Rows[i], "IdListino")));
-                        dataParameters2C.Add(new DataParameter("IdValidita", DataType.INT, DataTableHelper.GetField<int>(dataRowNonCancellati.Rows[i], "IdValidita")));
-                        dataParameters2C.Add(new DataParameter("IdRiga", DataType.INT, DataTableHelper.GetField<int>(dataRowNonCancellati.Rows[i], "IdRiga")));
+                        dataParameters2C.Add(new DataParameter("TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
+                        dataParameters2C.Add(new DataParameter("idListino", DataType.Int, DataTableHelper.GetField<int>(dataRowNonCancellati.Rows[i], "IdListino")));
+                        dataParameters2C.Add(new DataParameter("IdValidita", DataType.Int, DataTableHelper.GetField<int>(dataRowNonCancellati.Rows[i], "IdValidita")));
+                        dataParameters2C.Add(new DataParameter("IdRiga", DataType.Int, DataTableHelper.GetField<int>(dataRowNonCancellati.Rows[i], "IdRiga")));
 
                         // Despite the name, UPDATE_RIGHE_QUANTITA_LISTINO is an INSERT of the temp
                         // brackets that are not deleted.
@@ -260,7 +260,7 @@ namespace Pellarex.Listini
 			
 			DataTable elencoQuantita = new DataTable();
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.INT, TempTableColumnState.Deleted));
+            dataParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
 			DataDB db = DataDBFactory.DBCreate();
 
 
@@ -307,7 +307,7 @@ namespace Pellarex.Listini
 			DataDB db = DataDBFactory.DBCreate();
 			DataTable dataTable = new DataTable();
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.INT, TempTableColumnState.Deleted));
+			dataParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
 			// Each list and validity pair that appears more than once among the live rows gives
 			// one message.
 			db.ExecuteRead(dataTable, GetSqlStringCommand(SqlCommand.GET_LISTINI_DUPLICATI), dataParameters);
@@ -325,7 +325,7 @@ namespace Pellarex.Listini
 			DataDB db = DataDBFactory.DBCreate();
             DataTable dataTable = new DataTable();
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.INT, TempTableColumnState.Deleted));
+            dataParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
             ListinoDataLayer dataLayer = CreateDataLayer<ListinoDataLayer>("ListinoDataLayer");
             // The query text comes from ListinoDataLayer and is built on the price-row temp table.
             db.ExecuteRead(dataTable, dataLayer.GetSqlStringCommand(SqlCommand.CHECK_UNITA_MISURA_LISTINI_SENZA_UNMIS, Entity.ListiniTableName, string.Empty, string.Empty), dataParameters);
@@ -343,7 +343,7 @@ namespace Pellarex.Listini
             DataDB db = DataDBFactory.DBCreate();
             DataTable dataTable = new DataTable();
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.INT, TempTableColumnState.Deleted));
+            dataParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
             ListinoDataLayer dataLayer = CreateDataLayer<ListinoDataLayer>("ListinoDataLayer");
             // The query text comes from ListinoDataLayer and is built on the price-row temp table.
             db.ExecuteRead(dataTable, dataLayer.GetSqlStringCommand(SqlCommand.CHECK_PRODOTTI_SENZA_ALMENO_UN_PREZZO, Entity.ListiniTableName, string.Empty, string.Empty), dataParameters);
@@ -361,7 +361,7 @@ namespace Pellarex.Listini
             DataDB db = DataDBFactory.DBCreate();
             DataTable dataTable = new DataTable();
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.INT, TempTableColumnState.Deleted));
+            dataParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
             // IdValidita 0 means no validity has been chosen for the row.
             db.ExecuteRead(dataTable, GetSqlStringCommand(SqlCommand.CHECK_LISTINI_SENZA_VALIDITA), dataParameters);
             if (dataTable.Rows.Count > 0)
@@ -381,9 +381,9 @@ namespace Pellarex.Listini
 		{
             DataDB db = DataDBFactory.DBCreate();
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("IdListino", DataType.INT, rigaAggiunta.IdListino));
-            dataParameters.Add(new DataParameter("IdValidita", DataType.INT, rigaAggiunta.IdValidita));
-            dataParameters.Add(new DataParameter("TempTableColumnStateAdded", DataType.INT, TempTableColumnState.Added));
+            dataParameters.Add(new DataParameter("IdListino", DataType.Int, rigaAggiunta.IdListino));
+            dataParameters.Add(new DataParameter("IdValidita", DataType.Int, rigaAggiunta.IdValidita));
+            dataParameters.Add(new DataParameter("TempTableColumnStateAdded", DataType.Int, TempTableColumnState.Added));
             // Every added row with this list and validity gets the stored max + 1 for both IdRiga
             // and NrRiga. For example, a stored max IdRiga of 7 and a max NrRiga of 3 give 8 and
             // 4. CheckListiniDuplicati allows at most one live row for each list and validity.

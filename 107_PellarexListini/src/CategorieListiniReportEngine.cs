@@ -43,7 +43,7 @@ namespace Pellarex.Listini
             List<string> values = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.DaCategoriaListino, Entity.ACategoriaListino, EntityHelper.GetStringLenFromAttribute(Entity, "DaCategoriaListino"), false, "STDCategorieListini", "CodCatListino");
             if (values.Count > 0)
             {
-                conditions.Add(new DataParameter("CodCatListino", "CodCatListino", "STDCategorieListini", DataType.String, Operator.Contained, values));
+                conditions.Add(new DataParameter("CodCatListino", "CodCatListino", "STDCategorieListini", DataType.String, Operator.In, values));
             }
 
             return conditions;

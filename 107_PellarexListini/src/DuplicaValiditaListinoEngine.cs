@@ -79,16 +79,16 @@ namespace Pellarex.Listini
 
             // At this point the parameter list holds only IdListino, so the maximum is taken over
             // that list's periods alone.
-            queryParameters.Add(new DataParameter("IdListino", DataType.Integer, Entity.IdListino));
+            queryParameters.Add(new DataParameter("IdListino", DataType.Int, Entity.IdListino));
             // The new period number is the highest existing one plus one. For example, if the
             // list's periods go up to 3, the copy becomes period 4.
             int maxIdValidita = dataLayer.MaxIdValidita(queryParameters) + 1;
 
-            queryParameters.Add(new DataParameter("IdValidita", DataType.Integer, Entity.IdValidita));
-            queryParameters.Add(new DataParameter("DataInizio", DataType.DateTime, Entity.DataInizioValidita));
-            queryParameters.Add(new DataParameter("DataFine", DataType.DateTime, Entity.DataFineValidita));
-            queryParameters.Add(new DataParameter("MaxIdRigaProdotti", DataType.Integer, Entity.MaxIdRigaProdotti));
-            queryParameters.Add(new DataParameter("@TempTableColumnStateAdded", DataType.Integer, TempTableColumnState.Added));
+            queryParameters.Add(new DataParameter("IdValidita", DataType.Int, Entity.IdValidita));
+            queryParameters.Add(new DataParameter("DataInizio", DataType.Date, Entity.DataInizioValidita));
+            queryParameters.Add(new DataParameter("DataFine", DataType.Date, Entity.DataFineValidita));
+            queryParameters.Add(new DataParameter("MaxIdRigaProdotti", DataType.Int, Entity.MaxIdRigaProdotti));
+            queryParameters.Add(new DataParameter("@TempTableColumnStateAdded", DataType.Int, TempTableColumnState.Added));
 
             int nrRiga = 0;
             StringBuilder query = new StringBuilder();
@@ -103,7 +103,7 @@ namespace Pellarex.Listini
             // A fresh parameter list is used because the row and tier copies need only the added
             // state. The ids are written into the query text.
             queryParameters = new DataParameters();
-            queryParameters.Add(new DataParameter("@TempTableColumnStateAdded", DataType.Integer, TempTableColumnState.Added));
+            queryParameters.Add(new DataParameter("@TempTableColumnStateAdded", DataType.Int, TempTableColumnState.Added));
 
             query.Clear();
             query.AppendFormat("INSERT INTO {0} (IdListino, IdValidita, IdRiga, NrRiga, CodArt, CodUnMis, ValoreUnitario, ", Entity.TabellaListino.Slave.TableName);

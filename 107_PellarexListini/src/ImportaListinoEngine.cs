@@ -82,12 +82,12 @@ namespace Pellarex.Listini
                     {
                         if (schemaImportazione.TipoFile != Entity.TipoEstensioneFile)
                         {
-                            messageList.Add(new MessageItem("Lo schema {0} che è stato scelto prevede l'utilizzo di un file con estensione diversa da quella utilizzata", -1, MessageType.Block, Entity.SchemaImportazione));
+                            messageList.Add(new MessageItem("Lo schema {0} che è stato scelto prevede l'utilizzo di un file con estensione diversa da quella utilizzata", -1, MessageType.Error, Entity.SchemaImportazione));
                         }
                     }
                     else
                     {
-                        messageList.Add(new MessageItem("Nessuno schema di importazione trovato.", -1, MessageType.Block, "SchemaImportazione"));
+                        messageList.Add(new MessageItem("Nessuno schema di importazione trovato.", -1, MessageType.Error, "SchemaImportazione"));
                     }
                     break;
 
@@ -639,7 +639,7 @@ namespace Pellarex.Listini
                 if (string.IsNullOrWhiteSpace(Entity.TemplateNameArticolo) && string.IsNullOrWhiteSpace(Entity.TemplateNameServizio))
                 {
                     ParametriAziendaMagazzino parametriMagazzino = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
-                    DataParameter parameter = new DataParameter("UnitaMisuraDefault ", DataType.Str, parametriMagazzino.UnitaMisuraDefault);
+                    DataParameter parameter = new DataParameter("UnitaMisuraDefault ", DataType.String, parametriMagazzino.UnitaMisuraDefault);
                     StringBuilder sqlcmd = new StringBuilder();
                     sqlcmd.AppendFormat("UPDATE {0} ", tableRigheSimulazione.TableName);
                     sqlcmd.Append("SET CodUnMis = @UnitaMisuraDefault ");
@@ -655,7 +655,7 @@ namespace Pellarex.Listini
                     DataParameter parameter;
                     if (Entity.TipoListino == Pellarex.Enum.TipoListino.Cliente || Entity.TipoListino == Pellarex.Enum.TipoListino.Vendita)
                     {
-                        parameter = new DataParameter("UnitaMisuraArticolo", DataType.Str, anagraficaArticolo.UnitaMisuraVendite);
+                        parameter = new DataParameter("UnitaMisuraArticolo", DataType.String, anagraficaArticolo.UnitaMisuraVendite);
                         StringBuilder sqlcmd = new StringBuilder();
                         sqlcmd.AppendFormat("UPDATE {0} ", tableRigheSimulazione.TableName);
                         sqlcmd.Append("SET CodUnMis = @UnitaMisuraArticolo ");
@@ -665,7 +665,7 @@ namespace Pellarex.Listini
                     }
                     else
                     {
-                        parameter = new DataParameter("UnitaMisuraArticolo", DataType.Str, anagraficaArticolo.UnitaMisuraAcquisti);
+                        parameter = new DataParameter("UnitaMisuraArticolo", DataType.String, anagraficaArticolo.UnitaMisuraAcquisti);
                         StringBuilder sqlcmd = new StringBuilder();
                         sqlcmd.AppendFormat("UPDATE {0} ", tableRigheSimulazione.TableName);
                         sqlcmd.Append("SET CodUnMis = @UnitaMisuraArticolo ");
@@ -681,7 +681,7 @@ namespace Pellarex.Listini
                     DataParameter parameter;
                     if (Entity.TipoListino == Pellarex.Enum.TipoListino.Cliente || Entity.TipoListino == Pellarex.Enum.TipoListino.Vendita)
                     {
-                        parameter = new DataParameter("UnitaMisuraServizio", DataType.Str, anagraficaArticolo.UnitaMisuraVendite);
+                        parameter = new DataParameter("UnitaMisuraServizio", DataType.String, anagraficaArticolo.UnitaMisuraVendite);
                         StringBuilder sqlcmd = new StringBuilder();
                         sqlcmd.AppendFormat("UPDATE {0} ", tableRigheSimulazione.TableName);
                         sqlcmd.Append("SET CodUnMis = @UnitaMisuraServizio ");
@@ -691,7 +691,7 @@ namespace Pellarex.Listini
                     }
                     else
                     {
-                        parameter = new DataParameter("UnitaMisuraServizio", DataType.Str, anagraficaArticolo.UnitaMisuraAcquisti);
+                        parameter = new DataParameter("UnitaMisuraServizio", DataType.String, anagraficaArticolo.UnitaMisuraAcquisti);
                         StringBuilder sqlcmd = new StringBuilder();
                         sqlcmd.AppendFormat("UPDATE {0} ", tableRigheSimulazione.TableName);
                         sqlcmd.Append("SET CodUnMis = @UnitaMisuraServizio ");
@@ -846,7 +846,7 @@ namespace Pellarex.Listini
                                 AnagraficaFasiEngine engineAnagrafica = CreateEngine<AnagraficaFasiEngine>(nomeEngine);
 
                                 AnagraficaFasiEntity anagraficaFasi = engineAnagrafica.ExecuteRead<AnagraficaFasiEntity>();
-                                anagraficaFasi.EntityState = CardEntityState.Inserting;
+                                anagraficaFasi.EntityState = CardEntityState.Added;
                                 anagraficaFasi.Fase = rigaArticolo.Codice;
                                 anagraficaFasi.TipoArticolo = rigaArticolo.TipoArticolo;
                                 anagraficaFasi.Descrizione = rigaArticolo.Descrizione;
@@ -887,7 +887,7 @@ namespace Pellarex.Listini
                                 // The phase is unknown and new products are disabled, so the row
                                 // is rejected with a blocking message.
                                 MessageList messageListArticolo = new MessageList();
-                                messageListArticolo.Add(new MessageItem("Lavorazione non codificata", -1, MessageType.Block));
+                                messageListArticolo.Add(new MessageItem("Lavorazione non codificata", -1, MessageType.Error));
                                 InserisciErroriEngineAnagrafica(db, messageListArticolo, rigaArticolo.IdRiga, rigaArticolo.StringaLetturaFile, Entity.ScartiDaVisualizzazione.Slave.TableName, result);
                             }
                         }
@@ -896,8 +896,8 @@ namespace Pellarex.Listini
                             if (!Entity.ListaControllo)
                             {
                                 DataParameters parameter = new DataParameters();
-                                parameter.Add(new DataParameter("@Descrizione", DataType.Str, rigaArticolo.Descrizione));
-                                parameter.Add(new DataParameter("@Codice", DataType.Str, rigaArticolo.Codice));
+                                parameter.Add(new DataParameter("@Descrizione", DataType.String, rigaArticolo.Descrizione));
+                                parameter.Add(new DataParameter("@Codice", DataType.String, rigaArticolo.Codice));
                                 sqlDelete.Clear();
                                 sqlDelete.AppendFormat("UPDATE MAGAnagraficaArticoli SET Descrizione = @Descrizione ");
                                 sqlDelete.AppendFormat("WHERE CodArt = @Codice ");
@@ -946,7 +946,7 @@ namespace Pellarex.Listini
                                     anagraficaArticolo = engineAnagrafica.ExecuteReadFromTemplate<AnagraficaProdottiOperativiEntity>(templateName);
                                 }
 
-                                anagraficaArticolo.EntityState = CardEntityState.Inserting;
+                                anagraficaArticolo.EntityState = CardEntityState.Added;
                                 anagraficaArticolo.Articolo = rigaArticolo.Codice;
                                 anagraficaArticolo.TipoArticolo = rigaArticolo.TipoArticolo;
                                 anagraficaArticolo.Descrizione = rigaArticolo.Descrizione;
@@ -989,7 +989,7 @@ namespace Pellarex.Listini
                                 // The product is unknown and new products are disabled, so the row
                                 // is rejected with a blocking message.
                                 MessageList messageListArticolo = new MessageList();
-                                messageListArticolo.Add(new MessageItem("Prodotto non codificato", -1, MessageType.Block));
+                                messageListArticolo.Add(new MessageItem("Prodotto non codificato", -1, MessageType.Error));
                                 InserisciErroriEngineAnagrafica(db, messageListArticolo, rigaArticolo.IdRiga, rigaArticolo.StringaLetturaFile, Entity.ScartiDaVisualizzazione.Slave.TableName , result);
                             }
                         }
@@ -998,8 +998,8 @@ namespace Pellarex.Listini
                             if (!Entity.ListaControllo)
                             {
                                 DataParameters parameter = new DataParameters();
-                                parameter.Add(new DataParameter("@Descrizione", DataType.Str, rigaArticolo.Descrizione));
-                                parameter.Add(new DataParameter("@Codice", DataType.Str, rigaArticolo.Codice));
+                                parameter.Add(new DataParameter("@Descrizione", DataType.String, rigaArticolo.Descrizione));
+                                parameter.Add(new DataParameter("@Codice", DataType.String, rigaArticolo.Codice));
                                 sqlDelete.Clear();
                                 sqlDelete.AppendFormat("UPDATE MAGAnagraficaArticoli SET Descrizione = @Descrizione ");
                                 sqlDelete.AppendFormat("WHERE CodArt = @Codice ");
@@ -1036,16 +1036,16 @@ namespace Pellarex.Listini
                     //questo perchè altrimenti se dovessi salvare le varizioni prima del RAID
                     //mi salverebbe tutte le righe anche quelle dello scarto
                     DataParameters parameters = new DataParameters();
-                    parameters.Add(new DataParameter("@VariazioneListiniMaster", DataType.Str, Entity.RigheSimulazione.TableName));
-                    parameters.Add(new DataParameter("@VariazioneListiniSlave", DataType.Str, string.Empty));
-                    parameters.Add(new DataParameter("@IdListino", DataType.Str, Entity.IdListino));
-                    parameters.Add(new DataParameter("@IdValidita", DataType.Str, Entity.IdValidita));
+                    parameters.Add(new DataParameter("@VariazioneListiniMaster", DataType.String, Entity.RigheSimulazione.TableName));
+                    parameters.Add(new DataParameter("@VariazioneListiniSlave", DataType.String, string.Empty));
+                    parameters.Add(new DataParameter("@IdListino", DataType.String, Entity.IdListino));
+                    parameters.Add(new DataParameter("@IdValidita", DataType.String, Entity.IdValidita));
                     db.ExecuteStoredProc("STDListini_VariazioneSave", parameters);
                 }
             }
             catch
             {
-                result.MessageList.Add(new Pellarex.EstroAF.MessageItem("Si è verificato un errore in fase di aggiornamento", -1, Pellarex.EstroAF.MessageType.Block));
+                result.MessageList.Add(new Pellarex.EstroAF.MessageItem("Si è verificato un errore in fase di aggiornamento", -1, Pellarex.EstroAF.MessageType.Error));
                 // On any failure the user gets a blocking message, an open transaction is rolled
                 // back and the exception is rethrown. The finally block still adds the rejects and
                 // closes the connection.
@@ -1168,7 +1168,7 @@ namespace Pellarex.Listini
                     DataParameters parameter = new DataParameters();
                     parameter.Add(new DataParameter("@IdRiga", DataType.Int, idRiga));
                     parameter.Add(new DataParameter("@TipoErrore", DataType.Int, errore.Type));
-                    parameter.Add(new DataParameter("@Text", DataType.Str, errore.Text));
+                    parameter.Add(new DataParameter("@Text", DataType.String, errore.Text));
 
                     s_sql.AppendFormat("INSERT INTO {0} ", slaveTableName);
                     s_sql.AppendFormat("(IdRiga, TipoErrore, Descrizione,TempTableColumnState, IsSelected) VALUES  ");
@@ -1185,7 +1185,7 @@ namespace Pellarex.Listini
                 if (!Entity.ListaControllo)
                 {
                     DataParameters parameter = new DataParameters();
-                    parameter.Add(new DataParameter("@CodArt", DataType.Str, codice));
+                    parameter.Add(new DataParameter("@CodArt", DataType.String, codice));
 
                     s_sql.Clear();
                     // RigheSimulazione must already be in the result data. Salvataggio adds it
@@ -1198,7 +1198,7 @@ namespace Pellarex.Listini
 
                 DataParameters paramID = new DataParameters();
                 paramID.Add(new DataParameter("@IdRiga", DataType.Int, idRiga));
-                paramID.Add(new DataParameter("@Prodotto", DataType.Str, codice));
+                paramID.Add(new DataParameter("@Prodotto", DataType.String, codice));
                 s_sql.Clear();
                 s_sql.AppendFormat("INSERT INTO {0}", importaListiniResult.Data.Get<TempTable1N>("ScartiDaVisualizzazione").Master.TableName);
                 s_sql.AppendFormat("(IdRiga, Testo, TempTableColumnState, IsSelected) VALUES");

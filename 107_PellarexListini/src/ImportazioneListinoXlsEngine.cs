@@ -318,8 +318,8 @@ namespace Pellarex.Listini
                 db.ExecuteUpdate(righe, @"SELECT * FROM #RigheImportate");
 
                 DataParameters parametriQuery = new DataParameters();
-                parametriQuery.Add(new DataParameter("IdListino", DataType.Integer, Entity.IdListino));
-                parametriQuery.Add(new DataParameter("IdValidita", DataType.Integer, Entity.IdValidita));
+                parametriQuery.Add(new DataParameter("IdListino", DataType.Int, Entity.IdListino));
+                parametriQuery.Add(new DataParameter("IdValidita", DataType.Int, Entity.IdValidita));
 
                 string mess = string.Empty;
 
@@ -329,8 +329,8 @@ namespace Pellarex.Listini
                 // and NrRiga 121 to 123. Both offsets are taken from MAX(IdRiga).
                 string sqlRigheEsistenti = string.Format(@"SELECT IdRigaMax = MAX(IdRiga), NrRigaMax = MAX(IdRiga) FROM {0} WHERE IdListino = @IdListino AND IdValidita = @IdValidita", Entity.TemporaneoArticoli);
                 db.ExecuteRead(numeri, sqlRigheEsistenti, parametriQuery);
-                parametriQuery.Add(new DataParameter("IdRigaMax", DataType.Integer, DataTableHelper.GetField<int>(numeri.Rows[0], "IdRigaMax")));
-                parametriQuery.Add(new DataParameter("NrRigaMax", DataType.Integer, DataTableHelper.GetField<int>(numeri.Rows[0], "NrRigaMax")));
+                parametriQuery.Add(new DataParameter("IdRigaMax", DataType.Int, DataTableHelper.GetField<int>(numeri.Rows[0], "IdRigaMax")));
+                parametriQuery.Add(new DataParameter("NrRigaMax", DataType.Int, DataTableHelper.GetField<int>(numeri.Rows[0], "NrRigaMax")));
 
                 Valuta valuta = AlbeTorCommon.GetValuta(AlbeTor, Entity.Divisa);
                 Pellarex.Enum.TipoArrotondamento arrotondamento = valuta.ArrotondamentoTipo;

@@ -58,7 +58,7 @@ namespace Pellarex.Listini
             // Gestione dei messaggi del WorkFlow
             Entity.MessageList = new MessageList();
             if (!IsEmailServiceActive())
-                Entity.MessageList.Add(new MessageItem("Il Servizio di invio mail non è correttamente configurato o attivo, le mail non verranno inviate.", -1, MessageType.Information));
+                Entity.MessageList.Add(new MessageItem("Il Servizio di invio mail non è correttamente configurato o attivo, le mail non verranno inviate.", -1, MessageType.Info));
             else
                 Entity.MessageList = new MessageList();
 
@@ -74,7 +74,7 @@ namespace Pellarex.Listini
             // Gestione dei messaggi del WorkFlow
             Entity.MessageList = new MessageList();
             if (!IsEmailServiceActive())
-                Entity.MessageList.Add(new MessageItem("Il Servizio di invio mail non è correttamente configurato o attivo, le mail non verranno inviate.", -1, MessageType.Information));
+                Entity.MessageList.Add(new MessageItem("Il Servizio di invio mail non è correttamente configurato o attivo, le mail non verranno inviate.", -1, MessageType.Info));
             else
                 Entity.MessageList = new MessageList();
 
@@ -91,7 +91,7 @@ namespace Pellarex.Listini
             {
                 // A template is required only to move forward or finish. The hour and reply-to
                 // checks run on every operation in Filtri.
-                if ((operation == WizardOperation.Next || operation ==  WizardOperation.FinishWizard))
+                if ((operation == WizardOperation.NextState || operation ==  WizardOperation.LastState))
                 {
                     if (Entity.IdTemplate == 0)
                     {
@@ -124,7 +124,7 @@ namespace Pellarex.Listini
 
             if (state == "Selezione")
             {
-                if ((operation == WizardOperation.Next || operation ==  WizardOperation.FinishWizard))
+                if ((operation == WizardOperation.NextState || operation ==  WizardOperation.LastState))
                 {
                     // TOP 1 is enough, since only the presence of one selected row matters.
                     if (!AnagraficheSelezionate())
@@ -421,7 +421,7 @@ namespace Pellarex.Listini
         protected virtual DataParameters GetParametriAnagrafica(InvioMailListiniRiga riga, EMailEntity mailEntity)
         {
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, riga.IdAnagrafica));
+            dataParameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, riga.IdAnagrafica));
             dataParameters.Add(new DataParameter("@Descrizione", DataType.String, riga.RagioneSociale));
             // The whole mail, with its attachment bytes, is stored as text in the Entita column,
             // which is created as TEXT so it has no length limit.
@@ -602,7 +602,7 @@ namespace Pellarex.Listini
             DataDB db = DataDBFactory.DBCreate();
             DataParameters dataParameters = new DataParameters();
 
-            dataParameters.Add(new DataParameter("@IdErrore", DataType.Integer, idErrore));
+            dataParameters.Add(new DataParameter("@IdErrore", DataType.Int, idErrore));
             dataParameters.Add(new DataParameter("@Descrizione", DataType.String, descrizione));
 
             // Failures use a master/detail pair of tables: one master row per mail, and its
@@ -619,9 +619,9 @@ namespace Pellarex.Listini
             foreach (MessageItem error in messageList)
             {
                 dataParameters = new DataParameters();
-                dataParameters.Add(new DataParameter("@IdErrore", DataType.Integer, idErrore));
+                dataParameters.Add(new DataParameter("@IdErrore", DataType.Int, idErrore));
                 dataParameters.Add(new DataParameter("@errore", DataType.String, error.Text));
-                dataParameters.Add(new DataParameter("@tipoErrore", DataType.Integer, Convert.ToInt16(error.Type)));
+                dataParameters.Add(new DataParameter("@tipoErrore", DataType.Int, Convert.ToInt16(error.Type)));
 
                 nomi = "@IdErrore, @errore, @tipoErrore";
                 tableName = Entity.EsitoNegativo.Slave.TableName;
@@ -643,7 +643,7 @@ namespace Pellarex.Listini
                     sb.Append("WHERE IdAnagrafica = @IdAnagrafica AND  TipoAnagrafica = @TipoAnagrafica ");
 
                     DataParameters dataParameters = new DataParameters();
-                    dataParameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, emailEntity.Key.IdAnagrafica));
+                    dataParameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, emailEntity.Key.IdAnagrafica));
                     dataParameters.Add(new DataParameter("@Entita", DataType.String, emailEntity.Value));
                     db.ExecuteCommand(sb.ToString(), dataParameters);
                 }
@@ -669,7 +669,7 @@ namespace Pellarex.Listini
             sqlDettaglio += " WHERE 0 = 1 ";
 
             Entity.EsitoNegativo = CreateTempTable1N<InvioMailTestaEsitoNegativo, InvioMailRigaEsitoNegativo>("EsitoNegativo", sqlMaster, sqlDettaglio,
-                                    new PropertyRelation("IdErrore", "IdErrore", DataType.Integer));
+                                    new PropertyRelation("IdErrore", "IdErrore", DataType.Int));
         }
 
         private ResultEntity InviaEMail<TEngine, TEntity, TRiga>(EMailEntity mailEntity, InvioMailListiniSimulazione mail)
@@ -701,8 +701,8 @@ namespace Pellarex.Listini
             sb.Append("SELECT @TipoAnagrafica, @IdAnagrafica, @Descrizione, @Entita ");
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@TipoAnagrafica", DataType.Integer, Entity.TipoAnagrafica));
-            dataParameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, Entity.IdAnagrafica));
+            dataParameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica));
+            dataParameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
             dataParameters.Add(new DataParameter("@Entita", DataType.String, SerializeHelper.DataContractSerialize(mailEntity, false)));
 
             db.ExecuteCommand(sb.ToString(), dataParameters);

@@ -96,7 +96,7 @@ namespace Pellarex.Listini
             DataParameters parametri = new DataParameters();
 
             //parametri
-            parametri.Add(new DataParameter("IdListino", DataType.Integer, idListino));
+            parametri.Add(new DataParameter("IdListino", DataType.Int, idListino));
             // The period is chosen by the user's application date, not by today's date. Both
             // period bounds are inclusive.
             parametri.Add(new DataParameter("DataApplicazione", DataType.Date, UserContext.Current.DataApplicazione));

@@ -113,7 +113,7 @@ namespace Pellarex.Listini
 
             DataParameters parametriWhere = new DataParameters();
             // A new list has no key yet, so 0 is passed to build the temp tables for the new card.
-            parametriWhere.Add(new DataParameter("IdListino", DataType.Integer, 0));
+            parametriWhere.Add(new DataParameter("IdListino", DataType.Int, 0));
 
             //temp table collection per validità e figlio
             Entity.RigheListinoMS = CreaTempTable1NListino(
@@ -122,7 +122,7 @@ namespace Pellarex.Listini
                 parametriWhere,
                 mListinoDAL.GetSqlStringCommand(SqlCommand.SelectAllTipoListinoRigheProdottiTemp, TempTablePlaceHolder, string.Empty, string.Empty),
                 parametriWhere,
-                new PropertyRelation("IdValidita", "IdValidita", DataType.Integer));
+                new PropertyRelation("IdValidita", "IdValidita", DataType.Int));
 
             Entity.RigheQuantita = CreaTempTableListinoQuantita("RigheQuantita", mListinoDAL.GetSqlStringCommand(SqlCommand.SelectAllTipoListinoRigheScalaQuantitaTemp, TempTablePlaceHolder, string.Empty, string.Empty), parametriWhere);
 
@@ -151,8 +151,8 @@ namespace Pellarex.Listini
             base.Read(pkValue, onlyBrowsing);
 
             DataParameters whereMaster = new DataParameters();
-            whereMaster.Add(new DataParameter("IdListino", DataType.Integer, Entity.IdListino));
-            PropertyRelation rel = new PropertyRelation("IdValidita", "IdValidita", DataType.Integer);
+            whereMaster.Add(new DataParameter("IdListino", DataType.Int, Entity.IdListino));
+            PropertyRelation rel = new PropertyRelation("IdValidita", "IdValidita", DataType.Int);
 
             // in browsing non faccio una copia in Temp e quindi uso le tabelle vere
             if (onlyBrowsing)
@@ -293,13 +293,13 @@ namespace Pellarex.Listini
             if (Entity.ScalaQtaDaRimuovere != null && Entity.ScalaQtaDaRimuovere.Count > 0)
             {
                 DataParameters dp = new DataParameters();
-                dp.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Integer, TempTableColumnState.Deleted));
+                dp.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
 
                 foreach (ScalaQta itemRiga in Entity.ScalaQtaDaRimuovere)
                 {
                     if (!dp.Contains("IdValidita"))
                     {
-                        dp.Add(new DataParameter("@IdValidita", DataType.Integer, itemRiga.IdValidita));
+                        dp.Add(new DataParameter("@IdValidita", DataType.Int, itemRiga.IdValidita));
                     }
                     else
                     {
@@ -308,7 +308,7 @@ namespace Pellarex.Listini
 
                     if (!dp.Contains("IdRiga"))
                     {
-                        dp.Add(new DataParameter("@IdRiga", DataType.Integer, itemRiga.IdRiga));
+                        dp.Add(new DataParameter("@IdRiga", DataType.Int, itemRiga.IdRiga));
                     }
                     else
                     {

@@ -45,9 +45,9 @@ namespace Pellarex.Listini
             DataDB db = DataDBFactory.DBCreate();
             DataParameters queryParameters = new DataParameters();
 
-            queryParameters.Add(new DataParameter("@IdListino", DataType.Integer, entityParam.IdListino));
-            queryParameters.Add(new DataParameter("@IdValidita", DataType.Integer, entityParam.IdValidita));
-            queryParameters.Add(new DataParameter("@IdRiga", DataType.Integer, entityParam.IdRiga));
+            queryParameters.Add(new DataParameter("@IdListino", DataType.Int, entityParam.IdListino));
+            queryParameters.Add(new DataParameter("@IdValidita", DataType.Int, entityParam.IdValidita));
+            queryParameters.Add(new DataParameter("@IdRiga", DataType.Int, entityParam.IdRiga));
 
             query.AppendFormat("SELECT IdListino, IdValidita, IdRiga, IdRigaQta, NrRigaQta, QtaDa, QtaA, ValoreUnitario, ");
             // Only the tiers of the chosen list, period and row are loaded, so the later
@@ -127,9 +127,9 @@ namespace Pellarex.Listini
                 //Elimino le precedenti quantita
                 StringBuilder query = new StringBuilder();
                 DataParameters queryParameters = new DataParameters();
-                queryParameters.Add(new DataParameter("@IdListino", DataType.Integer, Entity.IdListino));
-                queryParameters.Add(new DataParameter("@IdValidita", DataType.Integer, Entity.IdValidita));
-                queryParameters.Add(new DataParameter("@IdRiga", DataType.Integer, Entity.IdRiga)); 
+                queryParameters.Add(new DataParameter("@IdListino", DataType.Int, Entity.IdListino));
+                queryParameters.Add(new DataParameter("@IdValidita", DataType.Int, Entity.IdValidita));
+                queryParameters.Add(new DataParameter("@IdRiga", DataType.Int, Entity.IdRiga)); 
 
 
                 query.AppendFormat("DELETE FROM {0} ", Entity.TabellaActiveCardQuantita);

@@ -57,26 +57,26 @@ namespace Pellarex.Listini
             // starts or ends on the chosen day still matches.
             if (!DBHelper.IsNullDate(Entity.ValidoIl))
             {
-                conditions.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDListinoValidita", DataType.DateTime, Operator.LessEqualsThan, Entity.ValidoIl));
-                conditions.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDListinoValidita", DataType.DateTime, Operator.GreaterEqualsThan, Entity.ValidoIl));
+                conditions.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDListinoValidita", DataType.Date, Operator.LessEqual, Entity.ValidoIl));
+                conditions.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDListinoValidita", DataType.Date, Operator.GreatEqual, Entity.ValidoIl));
             }
 
             // The Empty values of the list and price types mean "no filter".
             if (Entity.TipoListino != TipoListino.Empty)
             {
-                conditions.Add(new DataParameter("TipoListino", "TipoListino", "STDListinoTesta", DataType.Integer, Operator.Equal, Entity.TipoListino));
+                conditions.Add(new DataParameter("TipoListino", "TipoListino", "STDListinoTesta", DataType.Int, Operator.Equal, Entity.TipoListino));
             }
 
             if (Entity.TipoPrezzoListino != TipoPrezzoListino.Empty)
             {
-                conditions.Add(new DataParameter("TipoPrezzo", "TipoPrezzo", "STDListinoTesta", DataType.Integer, Operator.Equal, Entity.TipoPrezzoListino));
+                conditions.Add(new DataParameter("TipoPrezzo", "TipoPrezzo", "STDListinoTesta", DataType.Int, Operator.Equal, Entity.TipoPrezzoListino));
             }
 
             if (Entity.TipoProdotto != TipoProdottoListiniReport.Tutti)
             {
                 // The entity's TipoProdotto is compared with the TipoArticolo column of the item
                 // master.
-                conditions.Add(new DataParameter("TipoProdotto", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, Entity.TipoProdotto));
+                conditions.Add(new DataParameter("TipoProdotto", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, Entity.TipoProdotto));
             }
 
             // The range is resolved against the item master, but the filter applies to the
@@ -84,7 +84,7 @@ namespace Pellarex.Listini
             List<string> valori = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.DaProdotto, Entity.AProdotto, EntityHelper.GetStringLenFromAttribute(Entity, "DaProdotto"), false, "MAGAnagraficaArticoli", "CodArt");
             if (valori.Count > 0)
             {
-                conditions.Add(new DataParameter("CodArt", "CodArt", "STDListinoRighe", DataType.String, Operator.Contained, valori));
+                conditions.Add(new DataParameter("CodArt", "CodArt", "STDListinoRighe", DataType.String, Operator.In, valori));
             }
 
             return conditions;
@@ -159,7 +159,7 @@ namespace Pellarex.Listini
 
             // Passes the user's number of decimals for discount percentages so the report prints
             // them the same way.
-            formulaFields.Add(new DataParameter("PercScontoDecimali", DataType.Integer, CurrentUserContext.PercentualeSconto(UserContext.Current).DecimalNumber));
+            formulaFields.Add(new DataParameter("PercScontoDecimali", DataType.Int, CurrentUserContext.PercentualeSconto(UserContext.Current).DecimalNumber));
 
             return formulaFields;
         }

@@ -40,10 +40,10 @@ namespace Pellarex.Listini
             {
                 // The casts unbox directly, so each value must be stored as exactly the type
                 // named.
-                queryParameters.Add(new DataParameter("@IdListino", DataType.Integer, (int)param.Parameters["idListinoAcquisto"].Value));
-                queryParameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, (int)param.Parameters["idAnagrafica"].Value));
+                queryParameters.Add(new DataParameter("@IdListino", DataType.Int, (int)param.Parameters["idListinoAcquisto"].Value));
+                queryParameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, (int)param.Parameters["idAnagrafica"].Value));
                 queryParameters.Add(new DataParameter("@CodArt", DataType.String, (string)param.Parameters["prodotto"].Value));
-                queryParameters.Add(new DataParameter("@DataRiferimento", DataType.DateTime, (DateTime)param.Parameters["dataListino"].Value));
+                queryParameters.Add(new DataParameter("@DataRiferimento", DataType.Date, (DateTime)param.Parameters["dataListino"].Value));
                 queryParameters.Add(new DataParameter("@CodUnMis", DataType.String, (String)param.Parameters["codunmis"].Value));
                 // The discount query is filtered only by product. It is tied to the price rows
                 // through CodListino below.
@@ -75,7 +75,7 @@ namespace Pellarex.Listini
                 //Lettura righe promozioni.
                 PromozioneDataLayer promozioneDataLayer = CreateDataLayer<PromozioneDataLayer>("PromozioneDataLayer");
                 DataParameters queryParametersPromozione = new DataParameters();
-                queryParametersPromozione.Add(new DataParameter("@idPromozione", DataType.Integer, (int)param.Parameters["idPromozione"].Value));
+                queryParametersPromozione.Add(new DataParameter("@idPromozione", DataType.Int, (int)param.Parameters["idPromozione"].Value));
                 TempTable righePromozioniTemp = CreateTempTable<RigaPromozioneDettaglio>("RighePromozioneDettaglio", promozioneDataLayer.GetSqlStringCommandNew(SqlCommandPromozioni.READ_righePromozione, string.Empty), queryParametersPromozione);
 
                 Entity.RighePromozioneDettaglio = righePromozioniTemp;

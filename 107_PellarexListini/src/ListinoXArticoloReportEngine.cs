@@ -102,7 +102,7 @@ namespace Pellarex.Listini
 
             // Passes the user's number of decimals for discount percentages so the report prints
             // them the same way.
-            formulaFields.Add(new DataParameter("PercScontoDecimali", DataType.Integer, CurrentUserContext.PercentualeSconto(UserContext.Current).DecimalNumber));
+            formulaFields.Add(new DataParameter("PercScontoDecimali", DataType.Int, CurrentUserContext.PercentualeSconto(UserContext.Current).DecimalNumber));
 
             return formulaFields;
         }

@@ -41,7 +41,7 @@ namespace Pellarex.Listini
             DataParameters parameters = new DataParameters();
             // A new card has no id yet, since PrepareUpdate assigns it, so rows are read with id
             // 0.
-            parameters.Add(new DataParameter("IdPromozione", DataType.Integer, 0));
+            parameters.Add(new DataParameter("IdPromozione", DataType.Int, 0));
 
             this.Entity.RighePromozione = base.CreateTempTable<RigaPromozione>("RighePromozione", promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.ReadRighe, base.TempTablePlaceHolder), parameters);
 
@@ -57,7 +57,7 @@ namespace Pellarex.Listini
             DataParameters parameters = new DataParameters();
             // Browsing only pages the rows. Editing needs the full temp table, because CheckUpdate
             // and PrepareUpdate run their commands against RighePromozioniTableName.
-            parameters.Add(new DataParameter("IdPromozione", DataType.Integer, this.Entity.IdPromozione));
+            parameters.Add(new DataParameter("IdPromozione", DataType.Int, this.Entity.IdPromozione));
 
             // Carico solo se in modifica o inserimento
             if (!onlyBrowsing)            
@@ -83,10 +83,10 @@ namespace Pellarex.Listini
             DataParameters loadParameters = new DataParameters();
             // The conflict query runs on the edited rows in the temp table, with the card's own id
             // and dates and the state used for deleted rows.
-            loadParameters.Add(new DataParameter("@IdPromozione", DataType.Integer, this.Entity.IdPromozione));
+            loadParameters.Add(new DataParameter("@IdPromozione", DataType.Int, this.Entity.IdPromozione));
             loadParameters.Add(new DataParameter("@DataInizioValidita", DataType.Date, this.Entity.DataInizioValidita));
             loadParameters.Add(new DataParameter("@DataFineValidita", DataType.Date, this.Entity.DataFineValidita));
-            loadParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Integer, TempTableColumnState.Deleted));
+            loadParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
                                     
             mDb.ExecuteRead(conflitti, this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.ReadPromozioneConflittiDate, Entity.RighePromozioniTableName), loadParameters);
 
@@ -107,7 +107,7 @@ namespace Pellarex.Listini
             // A deleted card needs no preparation, because Update deletes its rows.
             if (this.Entity.EntityState != CardEntityState.Deleted)
             {
-                if (this.Entity.EntityState == CardEntityState.Inserting)
+                if (this.Entity.EntityState == CardEntityState.Added)
                 {
                     // The id is set here, before the temp-table commands below and before Update,
                     // which both use IdPromozione.
@@ -115,7 +115,7 @@ namespace Pellarex.Listini
                 }
 
                 DataParameters updateParameters = new DataParameters();
-                updateParameters.Add(new DataParameter("IdPromozione", DataType.Integer, this.Entity.IdPromozione));
+                updateParameters.Add(new DataParameter("IdPromozione", DataType.Int, this.Entity.IdPromozione));
                 // Rimuovo riferimento prodotto/categoria se il dato è diverso dal tipo
                 mDb.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.PulisciRiferimentoProdottoEsclusione, Entity.RighePromozioniTableName));
                 // These commands run through mDb on the temp rows, before Update copies them.
@@ -128,7 +128,7 @@ namespace Pellarex.Listini
             base.Update(db);
 
             DataParameters updateParameters = new DataParameters();
-            updateParameters.Add(new DataParameter("IdPromozione", DataType.VarChar, this.Entity.IdPromozione));
+            updateParameters.Add(new DataParameter("IdPromozione", DataType.String, this.Entity.IdPromozione));
 
             // Any other state writes nothing beyond the base Update.
             switch (this.Entity.EntityState)
@@ -140,8 +140,8 @@ namespace Pellarex.Listini
                     db.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.DeletePromozione, string.Empty), updateParameters);
                     break;
 
-                case CardEntityState.Inserting:
-                case CardEntityState.Updating:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                 case CardEntityState.ReadingFromTemplate:
 
                     // The save replaces the rows. The stored ones are deleted first, then the temp
@@ -149,7 +149,7 @@ namespace Pellarex.Listini
                     // rows apart.
                     db.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.DeletePromozione, string.Empty), updateParameters);
 
-                    updateParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Integer, TempTableColumnState.Deleted));
+                    updateParameters.Add(new DataParameter("@TempTableColumnStateDeleted", DataType.Int, TempTableColumnState.Deleted));
 
                     db.ExecuteCommand(this.promozioniDAL.GetSqlStringCommandNew(SqlCommandPromozioni.CopyRighe, Entity.RighePromozioniTableName), updateParameters);
 

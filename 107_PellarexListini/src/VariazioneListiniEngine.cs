@@ -87,7 +87,7 @@ namespace Pellarex.Listini
 			switch (Entity.CurrentState)
 			{
 				case VariazioneListiniEntity.StateMethod.Filtri:
-					if (operation == WizardOperation.Salva)
+					if (operation == WizardOperation.SaveState)
 					{
 						// A selection list and validity are only required when a selection type is
 						// chosen.
@@ -134,7 +134,7 @@ namespace Pellarex.Listini
 					}
 					break;
 				case VariazioneListiniEntity.StateMethod.Impostazioni:
-					if (operation == WizardOperation.Salva)
+					if (operation == WizardOperation.SaveState)
 					{
 						if (Entity.TipoListinoSalvataggio == TipoListino.Undefined)
 						{
@@ -175,7 +175,7 @@ namespace Pellarex.Listini
 					}
 					break;
 				case VariazioneListiniEntity.StateMethod.Selezione:
-					if (operation == WizardOperation.Salva)
+					if (operation == WizardOperation.SaveState)
 					{
 						// The rows read are those not marked UnSelected. If there are none, the
 						// step cannot advance.
@@ -184,7 +184,7 @@ namespace Pellarex.Listini
 						sql.AppendFormat("FROM {0} ", Entity.Selezione.Master.TableName);
 						sql.Append("WHERE IsSelected <> @IsSelectedUnSelected ");
 						DataParameters dpSelezione = new DataParameters();
-						dpSelezione.Add(new DataParameter("IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.UnSelected));
+						dpSelezione.Add(new DataParameter("IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
 						List<RigaSelezioneProdottoListino> selezioneErrata = DataDBFactory.DBCreate().ExecuteRead<List<RigaSelezioneProdottoListino>>(sql.ToString(), dpSelezione);
 						if (selezioneErrata.Count == 0)
 						{
@@ -193,7 +193,7 @@ namespace Pellarex.Listini
 					}
 					break;
 				case VariazioneListiniEntity.StateMethod.ListaControllo:
-					if (operation == WizardOperation.Salva)
+					if (operation == WizardOperation.SaveState)
 					{
 						// These repeat the save-list checks from Impostazioni because
 						// EseguiSalvataggio runs right after this state.
@@ -306,8 +306,8 @@ namespace Pellarex.Listini
 		{
 			ResultEntity resultData = new ResultEntity();
 			DataParameters dataParameters = Entity.GetDataParameters("EseguiSimulazione");
-			dataParameters.Add(new DataParameter("SelezioneMaster", DataType.VarChar, Entity.Selezione.Master.TableName));
-			dataParameters.Add(new DataParameter("SelezioneSlave", DataType.VarChar, Entity.Selezione.Slave.TableName));
+			dataParameters.Add(new DataParameter("SelezioneMaster", DataType.String, Entity.Selezione.Master.TableName));
+			dataParameters.Add(new DataParameter("SelezioneSlave", DataType.String, Entity.Selezione.Slave.TableName));
 
 			if (Entity.Simulazione != null)
 			{
@@ -350,12 +350,12 @@ namespace Pellarex.Listini
 				Entity.Selezione = null;
 			}
 
-			dataParameters.Add(new DataParameter("ArticoloDa", DataType.VarChar, codArtLimits[0]));
-			dataParameters.Add(new DataParameter("ArticoloA", DataType.VarChar, codArtLimits[1]));
-			dataParameters.Add(new DataParameter("ServizioDa", DataType.VarChar, codSerLimits[0]));
-			dataParameters.Add(new DataParameter("ServizioA", DataType.VarChar, codSerLimits[1]));
-			dataParameters.Add(new DataParameter("LavorazioneDa", DataType.VarChar, codLavLimits[0]));
-			dataParameters.Add(new DataParameter("LavorazioneA", DataType.VarChar, codLavLimits[1]));
+			dataParameters.Add(new DataParameter("ArticoloDa", DataType.String, codArtLimits[0]));
+			dataParameters.Add(new DataParameter("ArticoloA", DataType.String, codArtLimits[1]));
+			dataParameters.Add(new DataParameter("ServizioDa", DataType.String, codSerLimits[0]));
+			dataParameters.Add(new DataParameter("ServizioA", DataType.String, codSerLimits[1]));
+			dataParameters.Add(new DataParameter("LavorazioneDa", DataType.String, codLavLimits[0]));
+			dataParameters.Add(new DataParameter("LavorazioneA", DataType.String, codLavLimits[1]));
 
 
 			PropertyRelation relationSideMasterSlave = new PropertyRelation("IdRiga", "IdRiga", DataType.Int);
@@ -475,7 +475,7 @@ namespace Pellarex.Listini
 				rigaErrore.Descrizione = messageList[i].Text;
 				// The Created state makes ExecuteUpdate insert these rows into the negative slave
 				// table.
-				rigaErrore.State = Pellarex.EstroAF.EntityState.Created;
+				rigaErrore.State = Pellarex.EstroAF.EntityState.Added;
 				righeErrori.Add(rigaErrore);
 			}
 			Refresh(Entity.Simulazione);
@@ -538,8 +538,8 @@ namespace Pellarex.Listini
 				// The positive list is the master for the save, while the discount scales still
 				// come from the simulation slave. Rows moved to the negative list are therefore
 				// not written.
-				dataParameters.Add(new DataParameter("@VariazioneListiniMaster", DataType.VarChar, Entity.ListaControlloPositivo.TableName));
-				dataParameters.Add(new DataParameter("@VariazioneListiniSlave", DataType.VarChar, Entity.Simulazione.Slave.TableName));
+				dataParameters.Add(new DataParameter("@VariazioneListiniMaster", DataType.String, Entity.ListaControlloPositivo.TableName));
+				dataParameters.Add(new DataParameter("@VariazioneListiniSlave", DataType.String, Entity.Simulazione.Slave.TableName));
 
 				// The stored procedure and the last-modified update share one transaction. A
 				// failure in either rolls back both.
@@ -590,9 +590,9 @@ namespace Pellarex.Listini
 
 			parameters.Add(new DataParameter("IdListino", DataType.Int, idListino));
 			// Only price list validities that cover the user's application date are considered.
-			parameters.Add(new DataParameter("DataApplicazione", DataType.DateTime, UserContext.Current.DataApplicazione));
+			parameters.Add(new DataParameter("DataApplicazione", DataType.Date, UserContext.Current.DataApplicazione));
 			// The timestamp is local server time (DateTime.Now).
-			parameters.Add(new DataParameter("LastExecution", DataType.DateTime, DateTime.Now));
+			parameters.Add(new DataParameter("LastExecution", DataType.Date, DateTime.Now));
 
 			sql.Clear();
 			sql.Append("UPDATE AA ");

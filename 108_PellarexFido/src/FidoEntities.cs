@@ -721,7 +721,7 @@ namespace Pellarex.Fido
 			// The entity key "FidoCliente" and the parameter name "idAnagrafica" are literal
 			// strings, so renaming the class or the column does not update them. The value is sent
 			// as Integer to match the Int32 argument.
-			return instance.GetEntityDataInfo<FidoCliente>("FidoCliente", new Pellarex.EstroAF.DataParameter("idAnagrafica", Pellarex.EstroAF.DataType.Integer, idAnagrafica));
+			return instance.GetEntityDataInfo<FidoCliente>("FidoCliente", new Pellarex.EstroAF.DataParameter("idAnagrafica", Pellarex.EstroAF.DataType.Int, idAnagrafica));
 			}
 		}
 	}

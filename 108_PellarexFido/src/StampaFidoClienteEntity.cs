@@ -80,7 +80,7 @@ namespace Pellarex.Fido
                 // The property name in the array ties the message to the
                 // PercentualeRischioAccettabile field, so it must follow the property if that is
                 // renamed.
-                messageList.Add(new MessageItem("Il valore della Percentuale di Rischio Accettabile non è corretta, inserire un valore compreso tra 0 e 100", -1, MessageType.Stop, new string[] { "PercentualeRischioAccettabile" }));
+                messageList.Add(new MessageItem("Il valore della Percentuale di Rischio Accettabile non è corretta, inserire un valore compreso tra 0 e 100", -1, MessageType.Error, new string[] { "PercentualeRischioAccettabile" }));
             }
         }
         #endregion

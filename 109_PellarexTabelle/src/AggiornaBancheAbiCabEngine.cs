@@ -150,7 +150,7 @@ namespace Pellarex.Tabelle
                 // Any failure rolls back the whole import and reports one generic error. The
                 // exception detail is discarded.
                 db.RollbackTransaction();
-                messageList.Add(new MessageItem("Importazione File di Aggiornamento fallita", -1, MessageType.ERROR));
+                messageList.Add(new MessageItem("Importazione File di Aggiornamento fallita", -1, MessageType.Error));
             }
             finally
             {
@@ -167,7 +167,7 @@ namespace Pellarex.Tabelle
         private List<RigaAbiCab> GetRigheFromFileGlobale(String content, ref Int32 idCounter)
         {
             var line = string.Empty;
-            var curRiga = new RigaAbiCab() { State = EntityState.INSERT };
+            var curRiga = new RigaAbiCab() { State = EntityState.Added };
             var righeAbiCab = new HashSet<RigaAbiCab>();
 
             using (var sr = new StringReader(content))
@@ -196,7 +196,7 @@ namespace Pellarex.Tabelle
                             }
                             // The bank code and description carry over, so several branches can
                             // follow one bank line.
-                            curRiga = new RigaAbiCab() { State = EntityState.INSERT, CodAbi = curRiga.CodAbi, Descrizione = curRiga.Descrizione };
+                            curRiga = new RigaAbiCab() { State = EntityState.Added, CodAbi = curRiga.CodAbi, Descrizione = curRiga.Descrizione };
                             break;
                         default:
                             break;
@@ -242,7 +242,7 @@ namespace Pellarex.Tabelle
                             var banca = AlbeTorTabelle.GetBanca(this.AlbeTor, curRiga.CodAbi, curRiga.CodCab);
                             if (banca.IsValid)
                             {
-                                if (curRiga.State == EntityState.UPDATE)
+                                if (curRiga.State == EntityState.Modified)
                                 {
                                     curRiga.SetIdAbiCab(banca.IdAbiCab);
                                     righeAbiCab.Add(curRiga);
@@ -250,7 +250,7 @@ namespace Pellarex.Tabelle
                             }
                             else
                             {
-                                if (curRiga.State == EntityState.INSERT && !righeAbiCab.Contains(curRiga))
+                                if (curRiga.State == EntityState.Added && !righeAbiCab.Contains(curRiga))
                                 {
                                     curRiga.SetIdAbiCab(++idCounter);
                                     righeAbiCab.Add(curRiga);
@@ -280,7 +280,7 @@ namespace Pellarex.Tabelle
             var dataStrings = new DataParameters
             {
                 new DataParameter("@idCounter", DataType.Int, idCounter),
-                new DataParameter("@tableName", DataType.Char, "STDABICAB")
+                new DataParameter("@tableName", DataType.String, "STDABICAB")
             };
             var command = "UPDATE SysCounters SET IDCounter = @idCounter WHERE TableName = @tableName";
             db.ExecuteCommand(command, dataStrings);
@@ -351,11 +351,11 @@ namespace Pellarex.Tabelle
             {
                 var righeAbiCabParameters = new DataParameters
                 {
-                    new DataParameter("@descrizione", DataType.Char, duplicato.Descrizione),
-                    new DataParameter("@citta", DataType.Char, duplicato.Citta),
-                    new DataParameter("@indirizzo", DataType.Char, duplicato.Indirizzo),
-                    new DataParameter("@codabi", DataType.Char, duplicato.CodAbi),
-                    new DataParameter("@codcab", DataType.Char, duplicato.CodCab)
+                    new DataParameter("@descrizione", DataType.String, duplicato.Descrizione),
+                    new DataParameter("@citta", DataType.String, duplicato.Citta),
+                    new DataParameter("@indirizzo", DataType.String, duplicato.Indirizzo),
+                    new DataParameter("@codabi", DataType.String, duplicato.CodAbi),
+                    new DataParameter("@codcab", DataType.String, duplicato.CodCab)
                 };
 
                 righeAbiCab = db.ExecuteRead<List<RigaAbiCab>>(getRigheAbiCabQuery.ToString(), righeAbiCabParameters);
@@ -364,7 +364,7 @@ namespace Pellarex.Tabelle
                 {
                     // All rows in a group share CodAbi and CodCab, and OrderBy is stable, so the
                     // read order decides which row survives.
-                    righeAbiCab.OrderBy(r => r.CodAbi).ThenBy(t => t.CodCab).Skip(1).ToList().ForEach(a => a.State = EntityState.REMOVE);
+                    righeAbiCab.OrderBy(r => r.CodAbi).ThenBy(t => t.CodCab).Skip(1).ToList().ForEach(a => a.State = EntityState.Deleted);
                     // WHERE 1=0 returns no rows and only supplies the table layout for writing the
                     // marked rows.
                     db.ExecuteUpdate(righeAbiCab, "SELECT * FROM STDABICAB WHERE 1=0");
@@ -493,7 +493,7 @@ namespace Pellarex.Tabelle
                 // A branch line in a change file must be at least 190 characters long.
                 var stato = line.Substring(189, 1);
                 // "A" maps to REMOVE and "I" to INSERT. Any other value maps to UPDATE.
-                this.State = stato == "A" ? EntityState.REMOVE : stato == "I" ? EntityState.INSERT : EntityState.UPDATE;
+                this.State = stato == "A" ? EntityState.Deleted : stato == "I" ? EntityState.Added : EntityState.Modified;
             }
 
             public void SetState(EntityState state)

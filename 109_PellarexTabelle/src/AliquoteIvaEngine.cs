@@ -74,7 +74,7 @@ namespace Pellarex.Tabelle
             base.CheckUpdate(messageList);
 
             //  Rendo visibili messaggi di errore quando l'utente sta INSERENDO o MODIFICANDO
-            if (Entity.EntityState == CardEntityState.Adding || Entity.EntityState == CardEntityState.Modifying)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
             {
                 // This is a warning only, and it does not block the save. Global margin VAT
                 // expects a 0% rate, so it is exempt.
@@ -84,7 +84,7 @@ namespace Pellarex.Tabelle
                 {
                     messageList.Add(
                         new MessageItem("Si sta inserendo un codice iva imponibile con aliquota a 0", -1,
-                                        "CodiceIva", MessageType.WARNING));
+                                        "CodiceIva", MessageType.Warning));
                 }
 
 
@@ -97,7 +97,7 @@ namespace Pellarex.Tabelle
                         messageList.Add(
                             new MessageItem("Si sta inserendo un codice iva Autofattura con una percentuale Iva differente " +
                                             "da quella dell'aliquota che si sta salvando", -1,
-                                            "CodiceIvaAutofattura", MessageType.WARNING));
+                                            "CodiceIvaAutofattura", MessageType.Warning));
                     }
                 }
             }
@@ -110,14 +110,14 @@ namespace Pellarex.Tabelle
                 if (Entity.PercentualeIva != 0)
                     messageList.Add(
                         new MessageItem("Per il corretto funzionamento dell'Iva Al Margine - Metodo Globale bisogna inserire un'aliquota con valore percentuale 0%", -1,
-                                        MessageType.WARNING));
+                                        MessageType.Warning));
 
                 if (String.IsNullOrWhiteSpace(Entity.AliquotaScorporoBeniUsati))
                 {
                     messageList.Add(
                         new MessageItem(
                             "Per il corretto funzionamento dell'Iva Al Margine - Metodo Globale bisogna inserire un'Aliquota di default per scorporo vendite beni usati",
-                            -1, MessageType.WARNING));
+                            -1, MessageType.Warning));
                 }
             }
 
@@ -146,7 +146,7 @@ namespace Pellarex.Tabelle
                 var dt = new DataTable();
                 var parameters = new DataParameters
                 {
-                    new DataParameter("CodiceIva", DataType.Char, Entity.CodiceIva),
+                    new DataParameter("CodiceIva", DataType.String, Entity.CodiceIva),
                     new DataParameter("IdTilby", DataType.Int, Entity.IdTilby),
                     new DataParameter("PercentualeIva", DataType.Int, Entity.PercentualeIva)
                 };
@@ -163,7 +163,7 @@ namespace Pellarex.Tabelle
                 {
                     messageList.Add(
                         new MessageItem("E' già presente una Aliquota Iva associata ad una aliquota Tilby con stessa percentuale.", -1,
-                                        "IdTilby", MessageType.ERROR));
+                                        "IdTilby", MessageType.Error));
                 }
             }
         }

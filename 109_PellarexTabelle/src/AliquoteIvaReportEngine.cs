@@ -59,7 +59,7 @@ namespace Pellarex.Tabelle
             // exact type, even one outside 0 to 3.
             if (Entity.TipoIVA != 4)
             {
-                parameters.Add(new DataParameter("TipoIVA", "TipoIVA", "STDIva", DataType.Int32, Operator.Equal, Entity.TipoIVA));
+                parameters.Add(new DataParameter("TipoIVA", "TipoIVA", "STDIva", DataType.Int, Operator.Equal, Entity.TipoIVA));
             }
             return parameters;
         }

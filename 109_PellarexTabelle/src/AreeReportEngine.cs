@@ -43,7 +43,7 @@ namespace Pellarex.Tabelle
             // An empty result adds no filter, so every area is selected.
             if (intervallo.Count > 0)
             {
-                listaParam.Add(new DataParameter("CodArea", "CodArea", "STDAree", DataType.Char, Operator.In, intervallo));
+                listaParam.Add(new DataParameter("CodArea", "CodArea", "STDAree", DataType.String, Operator.In, intervallo));
             }
             return listaParam;
         }

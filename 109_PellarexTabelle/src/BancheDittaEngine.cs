@@ -67,7 +67,7 @@ namespace Pellarex.Tabelle
             base.CheckUpdate(messageList);
 
             var state = this.Entity.EntityState;
-            if (state == CardEntityState.Inserting || state == CardEntityState.Updating)
+            if (state == CardEntityState.Added || state == CardEntityState.Modified)
             {
                 // CheckDivisa runs before CheckIban on purpose. CheckIban calls the stored
                 // procedures only while messageList is still empty, so any currency error also
@@ -256,13 +256,13 @@ namespace Pellarex.Tabelle
                 DataDB db = DataDBFactory.DBCreate();
 
                 DataParameters bbanParams = new DataParameters();
-                bbanParams.Add(new DataParameter("@Abi", DataType.Char, Entity.Abi));
-                bbanParams.Add(new DataParameter("@Cab", DataType.Char, Entity.Cab));
-                bbanParams.Add(new DataParameter("@CC", DataType.Char, Entity.NumeroContoCorrente));
+                bbanParams.Add(new DataParameter("@Abi", DataType.String, Entity.Abi));
+                bbanParams.Add(new DataParameter("@Cab", DataType.String, Entity.Cab));
+                bbanParams.Add(new DataParameter("@CC", DataType.String, Entity.NumeroContoCorrente));
                 // @Cin is in/out. On error 5 the procedure writes the expected CIN back into it,
                 // and that value is read from index 3.
-                bbanParams.Add(new DataParameter("@Cin", DataType.Char, Entity.CIN, StoredProcedureDirection.InOut));
-                bbanParams.Add(new DataParameter("@Messaggio", DataType.Int, 0, StoredProcedureDirection.InOut));
+                bbanParams.Add(new DataParameter("@Cin", DataType.String, Entity.CIN, StoredProcedureDirection.InputOutput));
+                bbanParams.Add(new DataParameter("@Messaggio", DataType.Int, 0, StoredProcedureDirection.InputOutput));
 
                 db.ExecuteStoredProc("ControllaBBan", bbanParams);
 
@@ -295,12 +295,12 @@ namespace Pellarex.Tabelle
 
 
                 DataParameters ibanParams = new DataParameters();
-                ibanParams.Add(new DataParameter("@Paese", DataType.Char, Entity.Paese));
-                ibanParams.Add(new DataParameter("@CheckDigit", DataType.Char, Entity.CheckDigit, StoredProcedureDirection.InOut));
+                ibanParams.Add(new DataParameter("@Paese", DataType.String, Entity.Paese));
+                ibanParams.Add(new DataParameter("@CheckDigit", DataType.String, Entity.CheckDigit, StoredProcedureDirection.InputOutput));
                 // The BBAN is built as CIN + ABI + CAB + account number, with no separators. For
                 // example, "X" + "12345" + "12345" + a 12-character account gives 23 characters.
-                ibanParams.Add(new DataParameter("@BBan", DataType.Char, (Entity.CIN + Entity.Abi + Entity.Cab + Entity.NumeroContoCorrente)));
-                ibanParams.Add(new DataParameter("@Messaggio", DataType.Int, 0, StoredProcedureDirection.InOut));
+                ibanParams.Add(new DataParameter("@BBan", DataType.String, (Entity.CIN + Entity.Abi + Entity.Cab + Entity.NumeroContoCorrente)));
+                ibanParams.Add(new DataParameter("@Messaggio", DataType.Int, 0, StoredProcedureDirection.InputOutput));
 
                 db.ExecuteStoredProc("ControllaIban", ibanParams);
 
@@ -429,7 +429,7 @@ namespace Pellarex.Tabelle
 
         protected override void Update(DataDB db)
         {
-            if (this.Entity.EntityState == CardEntityState.Inserting)
+            if (this.Entity.EntityState == CardEntityState.Added)
             {
                 // The final id is taken through the same db as the save. PropagatePrimaryKey must
                 // run before base.Update, so that dependent rows are written with this id and not

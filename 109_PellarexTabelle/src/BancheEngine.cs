@@ -33,7 +33,7 @@ namespace Pellarex.Tabelle
             base.CheckUpdate(messageList);
 
             var state = this.Entity.EntityState;
-            if (state == CardEntityState.Inserting || state == CardEntityState.Updating)
+            if (state == CardEntityState.Added || state == CardEntityState.Modified)
             {
                 // CheckAbiCab returns a ready message or null. Null means the ABI/CAB pair passed.
                 // Deletions are not checked.

@@ -54,7 +54,7 @@ namespace Pellarex.Tabelle
 		{
 			base.CheckUpdate(messageList);
 
-			if (Entity.EntityState == CardEntityState.Insert)
+			if (Entity.EntityState == CardEntityState.Added)
 			{
 				OkInsert(messageList);
 			}
@@ -71,8 +71,8 @@ namespace Pellarex.Tabelle
 			DataTable dataTable = new DataTable();
 
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@Divisa1", DataType.StringFixedLength, Entity.Divisa1));
-			dataParameters.Add(new DataParameter("@Divisa2", DataType.StringFixedLength, Entity.Divisa2));
+			dataParameters.Add(new DataParameter("@Divisa1", DataType.String, Entity.Divisa1));
+			dataParameters.Add(new DataParameter("@Divisa2", DataType.String, Entity.Divisa2));
 			dataParameters.Add(new DataParameter("@DataFixing", DataType.Date, Entity.DataFixing));
 			dataParameters.Add(new DataParameter("@Fisso", DataType.Boolean, true));
 

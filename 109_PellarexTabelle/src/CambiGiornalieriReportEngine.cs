@@ -32,7 +32,7 @@ namespace Pellarex.Tabelle
         {
             DataParameters parameters = base.GetFormulas();
             // Passes the company's PrecisioneCambio to the report as the @Cambio formula.
-            parameters.Add(new DataParameter("@Cambio", DataType.Int32, AlbeTorCommon.GetParametriAzienda(this.AlbeTor).PrecisioneCambio));
+            parameters.Add(new DataParameter("@Cambio", DataType.Int, AlbeTorCommon.GetParametriAzienda(this.AlbeTor).PrecisioneCambio));
             return parameters;
         }
     }

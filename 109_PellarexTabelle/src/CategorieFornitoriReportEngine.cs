@@ -49,7 +49,7 @@ namespace Pellarex.Tabelle
             // An empty result adds no filter, so the report is not narrowed.
             if (intervallo.Count > 0)
             {
-                listaParam.Add(new DataParameter("CodCatFornitore", "CodCatFornitore", "STDCategorieFornitori", DataType.Char, Operator.In, intervallo));
+                listaParam.Add(new DataParameter("CodCatFornitore", "CodCatFornitore", "STDCategorieFornitori", DataType.String, Operator.In, intervallo));
             }
             return listaParam;
         }

@@ -61,7 +61,7 @@ namespace Pellarex.Tabelle
 			StringBuilder sql = new StringBuilder();
 			sql.Append("Select Count(*) from COGPrimeNoteTeste WHERE CodCausale = @CodCausale");
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@CodCausale", DataType.StringFixedLength, pkValue));
+			dataParameters.Add(new DataParameter("@CodCausale", DataType.String, pkValue));
 			if (DataDBFactory.DBCreate().ExecuteScalar<int>(sql.ToString(), dataParameters) > 0)
 			{
 				Entity.UtilizzataInContabilita = true;

@@ -45,14 +45,14 @@ namespace Pellarex.Tabelle
             // VariazioneSoloIva keeps only causali whose Operazione is 0.
             if (Entity.VariazioneSoloIva)
             {
-                parameters.Add(new DataParameter("Operazione", "Operazione", "COGCausaliContabili", DataType.Int32, Operator.Equal, 0));
+                parameters.Add(new DataParameter("Operazione", "Operazione", "COGCausaliContabili", DataType.Int, Operator.Equal, 0));
             }
 
             // DocumentoStorno keeps only causali whose SegnoIVA is -1. A flag left off adds no
             // condition.
             if (Entity.DocumentoStorno)
             {
-                parameters.Add(new DataParameter("SegnoIVA", "SegnoIVA", "COGCausaliContabili", DataType.Int32, Operator.Equal, -1));
+                parameters.Add(new DataParameter("SegnoIVA", "SegnoIVA", "COGCausaliContabili", DataType.Int, Operator.Equal, -1));
             }
             return parameters;
         }

@@ -34,7 +34,7 @@ namespace Pellarex.Tabelle
 			if (LicenseHelper.IsEnabled(ModuliGestionali.SignBook))
 			{
 				CardEntityState state = Entity.EntityState;
-				if (state == CardEntityState.Insert || state == CardEntityState.Update)
+				if (state == CardEntityState.Added || state == CardEntityState.Modified)
 				{
 					CheckUpdateSignBook(messageList);
 				}
@@ -115,7 +115,7 @@ namespace Pellarex.Tabelle
 			sqlCommand.Clear();
 			sqlCommand.Append("SELECT ClasseAutorizzazione FROM ATTProprieta ");
 			sqlCommand.Append("WHERE ClasseAutorizzazione = @CodClasse ");
-			dataDB.ExecuteRead(dataTableResults, sqlCommand.ToString(), new DataParameter("@CodClasse", DataType.StringFixedLength, Entity.CodClasse));
+			dataDB.ExecuteRead(dataTableResults, sqlCommand.ToString(), new DataParameter("@CodClasse", DataType.String, Entity.CodClasse));
 
 			if (dataTableResults.Rows.Count > 0)
 			{
@@ -125,7 +125,7 @@ namespace Pellarex.Tabelle
 			sqlCommand.Clear();
 			sqlCommand.Append("SELECT ClasseAutorizzazione FROM PASProprieta ");
 			sqlCommand.Append("WHERE ClasseAutorizzazione = @CodClasse ");
-			dataDB.ExecuteRead(dataTableResults, sqlCommand.ToString(), new DataParameter("@CodClasse", DataType.StringFixedLength, Entity.CodClasse));
+			dataDB.ExecuteRead(dataTableResults, sqlCommand.ToString(), new DataParameter("@CodClasse", DataType.String, Entity.CodClasse));
 
 			if (dataTableResults.Rows.Count > 0)
 			{

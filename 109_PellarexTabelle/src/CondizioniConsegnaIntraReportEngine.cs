@@ -31,7 +31,7 @@ namespace Pellarex.Tabelle
             // An empty list leaves the listing unfiltered.
             if (condizioni.Count > 0)
             {
-                parameters.Add(new DataParameter("idCondConsegna", "idCondConsegna", "STDCondConsegnaIntra", DataType.Int32, Operator.In, condizioni));
+                parameters.Add(new DataParameter("idCondConsegna", "idCondConsegna", "STDCondConsegnaIntra", DataType.Int, Operator.In, condizioni));
             }
 
             return parameters;

@@ -97,7 +97,7 @@ namespace Pellarex.Tabelle
                 dpr = new DataParameters();
                 dpr.Add(new DataParameter("@TipoDocumentoOrigine", DataType.Int, Entity.TipoDocumentoOrigine));
                 dpr.Add(new DataParameter("@TipoDocumentoDestinazione", DataType.Int, Entity.TipoDocumentoDestinazione));
-                dpr.Add(new DataParameter("@ProprietaDestinazione", DataType.Char, Entity.ProprietaDestinazione));
+                dpr.Add(new DataParameter("@ProprietaDestinazione", DataType.String, Entity.ProprietaDestinazione));
                 dpr.Add(new DataParameter("@CriterioDefault", DataType.Boolean, true));
                 dpr.Add(new DataParameter("@IdParametri", DataType.Int, Entity.IdParametri));
 

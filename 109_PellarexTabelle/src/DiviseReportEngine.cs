@@ -32,7 +32,7 @@ namespace Pellarex.Tabelle
                 false, "STDDivise", "CodDivisa");
             // An empty list leaves currencies unfiltered.
             if (codiciConvertiti.Count > 0)
-                returnValue.Add(new DataParameter("CodDivisa", "CodDivisa", "STDDivise", DataType.Char, Operator.In, codiciConvertiti));
+                returnValue.Add(new DataParameter("CodDivisa", "CodDivisa", "STDDivise", DataType.String, Operator.In, codiciConvertiti));
             return returnValue;
         }
     }

@@ -58,7 +58,7 @@ namespace Pellarex.Tabelle
 			DataDB database = DataDBFactory.DBCreate();
 			DataParameters dbParameters = new DataParameters();
 
-			dbParameters.Add(new DataParameter("Pk", DataType.StringFixedLength, Entity.FamigliaAttributo));
+			dbParameters.Add(new DataParameter("Pk", DataType.String, Entity.FamigliaAttributo));
 
 			sqlCommand.Append("SELECT COUNT(CodArt) FROM MAGAnagraficaArticoli WHERE CodFamigliaAttributo = @Pk");
 			return database.ExecuteScalar<int>(sqlCommand.ToString(), dbParameters) > 0;

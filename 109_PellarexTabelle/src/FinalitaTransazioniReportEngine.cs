@@ -20,7 +20,7 @@ namespace Pellarex.Tabelle
                 EntityHelper.GetStringLenFromAttribute(Entity, "CodiceDa"), false, "STDFinalita", "Codice");
             // An empty list adds no filter, so the report then covers every record in STDFinalita.
             if (codiciBetween.Count > 0)
-                returnValue.Add(new DataParameter("Codice", "Codice", "STDFinalita", DataType.Char,
+                returnValue.Add(new DataParameter("Codice", "Codice", "STDFinalita", DataType.String,
                     Operator.In, codiciBetween));
             return returnValue;
         }

@@ -19,7 +19,7 @@ namespace Pellarex.Tabelle
                 Entity.CodiceA, EntityHelper.GetStringLenFromAttribute(Entity, "CodiceDa"), false, "STDLingue", "CodLingua");
             // An empty list adds no filter, so every language is printed.
             if (codiciCategorie.Count > 0)
-                returnValue.Add(new DataParameter("CodLingua", "CodLingua", "STDLingue", DataType.Char, Operator.In, codiciCategorie));
+                returnValue.Add(new DataParameter("CodLingua", "CodLingua", "STDLingue", DataType.String, Operator.In, codiciCategorie));
             return returnValue;
         }
 

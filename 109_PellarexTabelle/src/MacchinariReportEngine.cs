@@ -39,14 +39,14 @@ namespace Pellarex.Tabelle
             // An empty list adds no CodMacchina filter. The centre range below is handled on its
             // own, so either range can be left blank.
             if (codiciBetween.Count > 0)
-                returnValue.Add(new DataParameter("CodMacchina", "CodMacchina", "PRDMacchinari", DataType.Char,
+                returnValue.Add(new DataParameter("CodMacchina", "CodMacchina", "PRDMacchinari", DataType.String,
                     Operator.In, codiciBetween));
             // The centre range uses the declared length of CodiceCentroDa and the CodCentro column
             // of the same table.
             codiciBetween = dati.CodBetween(Entity.CodiceCentroDa, Entity.CodiceCentroA, EntityHelper.GetStringLenFromAttribute(Entity, "CodiceCentroDa"),
                 false, "PRDMacchinari", "CodCentro");
             if (codiciBetween.Count > 0)
-                returnValue.Add(new DataParameter("CodCentro", "CodCentro", "PRDMacchinari", DataType.Char,
+                returnValue.Add(new DataParameter("CodCentro", "CodCentro", "PRDMacchinari", DataType.String,
                     Operator.In, codiciBetween));
             return returnValue;
         }

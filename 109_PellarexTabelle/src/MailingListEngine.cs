@@ -42,7 +42,7 @@ namespace Pellarex.Tabelle
 			// enough to decide.
 			string sql = "select top 1 * from SysReportSchedules where IdMailingList = @IdMailingList";
 
-			DataDBFactory.DBCreate().ExecuteRead(dtResults, sql, new DataParameter("IdMailingList", DataType.Int32, Entity.IdMailingList));
+			DataDBFactory.DBCreate().ExecuteRead(dtResults, sql, new DataParameter("IdMailingList", DataType.Int, Entity.IdMailingList));
 
 			if (dtResults.Rows.Count > 0)
 			{

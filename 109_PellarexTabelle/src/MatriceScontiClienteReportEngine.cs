@@ -29,7 +29,7 @@ namespace Pellarex.Tabelle
             List<string> codiciBetween = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.DalCodice, Entity.AlCodice,
                 EntityHelper.GetStringLenFromAttribute(Entity, "DalCodice"), false, "STDScontiClientiArticolo", "CodCatCliente");
             if (codiciBetween.Count > 0)
-                returnValue.Add(new DataParameter("CodCatCliente", "CodCatCliente", "STDScontiClientiArticolo", DataType.Char, Operator.In, codiciBetween));
+                returnValue.Add(new DataParameter("CodCatCliente", "CodCatCliente", "STDScontiClientiArticolo", DataType.String, Operator.In, codiciBetween));
             return returnValue;
         }
         protected override List<TextItem> GetHeaderSelection()

@@ -38,8 +38,8 @@ namespace Pellarex.Tabelle
             // Only new and edited matrices are checked for duplicates. Deletions skip the check.
             switch (Entity.EntityState)
             {
-                case CardEntityState.New:
-                case CardEntityState.Edited:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     CheckDuplicateKey(messageList);
                     break;
             }
@@ -62,17 +62,17 @@ namespace Pellarex.Tabelle
             // stored value. ISNULL makes stored nulls compare as '' or 0.
             if (!String.IsNullOrWhiteSpace(Entity.CategoriaCliente))
             {
-                dp.Add(new DataParameter("@CodCliFor", DataType.Char, Entity.CategoriaCliente));
+                dp.Add(new DataParameter("@CodCliFor", DataType.String, Entity.CategoriaCliente));
                 sb.Append("AND ISNULL(CodCatCliente,'') = @CodCliFor ");
             }
             if (!String.IsNullOrWhiteSpace(Entity.CategoriaScontoArticolo))
             {
-                dp.Add(new DataParameter("@CodCatScontoArt", DataType.Char, Entity.CategoriaScontoArticolo));
+                dp.Add(new DataParameter("@CodCatScontoArt", DataType.String, Entity.CategoriaScontoArticolo));
                 sb.Append("AND ISNULL(CodCatScontoArt,'') = @CodCatScontoArt ");
             }
             if (!String.IsNullOrWhiteSpace(Entity.Articolo))
             {
-                dp.Add(new DataParameter("@CodArt", DataType.Char, Entity.Articolo));
+                dp.Add(new DataParameter("@CodArt", DataType.String, Entity.Articolo));
                 sb.Append("AND ISNULL(CodArt,'') = @CodArt ");
             }
             if (Entity.IdAnagrafica != 0)
@@ -80,8 +80,8 @@ namespace Pellarex.Tabelle
                 dp.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
                 sb.Append("AND ISNULL(IdAnagrafica,0) = @IdAnagrafica ");
             }
-            dp.Add(new DataParameter("@DataInizioValidita", DataType.DateTime, Entity.DataInizioValidita));
-            dp.Add(new DataParameter("@DataFineValidita", DataType.DateTime, Entity.DataFineValidita));
+            dp.Add(new DataParameter("@DataInizioValidita", DataType.Date, Entity.DataInizioValidita));
+            dp.Add(new DataParameter("@DataFineValidita", DataType.Date, Entity.DataFineValidita));
             // Matches stored rows whose range overlaps the new one or has the same bounds. For
             // example, new 1 Mar–31 Mar against stored 15 Mar–30 Apr matches the first condition.
             sb.Append("AND (((DataInizioValidita between @DataInizioValidita AND @DataFineValidita AND DataFineValidita >= @DataFineValidita) ");

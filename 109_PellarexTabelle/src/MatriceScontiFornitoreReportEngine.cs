@@ -29,7 +29,7 @@ namespace Pellarex.Tabelle
             List<string> codiciBetween = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.DalCodice, Entity.AlCodice,
                 EntityHelper.GetStringLenFromAttribute(Entity, "DalCodice"), false, "STDScontiPerCategorieFornitore", "CodCatFornitore");
             if (codiciBetween.Count > 0)
-                returnValue.Add(new DataParameter("CodCatFornitore", "CodCatFornitore", "STDScontiPerCategorieFornitore", DataType.Char, Operator.In, codiciBetween));
+                returnValue.Add(new DataParameter("CodCatFornitore", "CodCatFornitore", "STDScontiPerCategorieFornitore", DataType.String, Operator.In, codiciBetween));
             return returnValue;
         }
 

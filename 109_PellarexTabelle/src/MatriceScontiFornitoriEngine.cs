@@ -27,8 +27,8 @@ namespace Pellarex.Tabelle
             base.CheckUpdate(messageList);
             switch (Entity.EntityState)
             {
-                case CardEntityState.New:
-                case CardEntityState.Edited:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     CheckDuplicateKey(messageList);
                     break;
             }
@@ -45,8 +45,8 @@ namespace Pellarex.Tabelle
             // ignored. Only one row per supplier category and article discount category pair
             // passes the check, apart from the record itself.
             dp.Add(new DataParameter("@IdScontiCat", DataType.Int, Entity.IdScontiCategoria));
-            dp.Add(new DataParameter("@CodCatScontoArt", DataType.Char, Entity.CategoriaScontoArticolo));
-            dp.Add(new DataParameter("@CodCliFor", DataType.Char, Entity.CategoriaFornitore));
+            dp.Add(new DataParameter("@CodCatScontoArt", DataType.String, Entity.CategoriaScontoArticolo));
+            dp.Add(new DataParameter("@CodCliFor", DataType.String, Entity.CategoriaFornitore));
             sb.Append("SELECT CodCatFornitore, CodCatScontoArt ");
             sb.Append("FROM STDScontiPerCategorieFornitore ");
             sb.Append("WHERE IdScontiCat <> @IdScontiCat AND CodCatFornitore = @CodCliFor AND CodCatScontoArt = @CodCatScontoArt");

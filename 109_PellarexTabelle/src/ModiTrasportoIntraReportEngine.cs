@@ -20,7 +20,7 @@ namespace Pellarex.Tabelle
                 EntityHelper.GetStringLenFromAttribute(Entity, "DalCodice"), false, "STDModiTrasportoIntra", "CodModoTrasporto");
             // An empty list adds no filter, so every transport mode is printed.
             if (codiciBetween.Count > 0)
-                returnValue.Add(new DataParameter("CodModoTrasporto", "CodModoTrasporto", "STDModiTrasportoIntra", DataType.Char, Operator.In, codiciBetween));
+                returnValue.Add(new DataParameter("CodModoTrasporto", "CodModoTrasporto", "STDModiTrasportoIntra", DataType.String, Operator.In, codiciBetween));
             return returnValue;
         }
 

@@ -20,7 +20,7 @@ namespace Pellarex.Tabelle
                 EntityHelper.GetStringLenFromAttribute(Entity, "DalCodice"), false, "STDNaturaTransazioniIntra", "CodNatura");
             // An empty list adds no filter, so every transaction nature is printed.
             if (codiciBetween.Count > 0)
-                returnValue.Add(new DataParameter("CodNatura", "CodNatura", "STDNaturaTransazioniIntra", DataType.Char, Operator.In, codiciBetween));
+                returnValue.Add(new DataParameter("CodNatura", "CodNatura", "STDNaturaTransazioniIntra", DataType.String, Operator.In, codiciBetween));
             return returnValue;
         }
 

@@ -79,8 +79,8 @@ namespace Pellarex.Tabelle
         {
             String sql = "SELECT CodNazione FROM STDNazioni WHERE CodNazione <> @CodNazione AND CodIso = @CodIso";
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("@CodNazione", DataType.Char, Entity.Nazione));
-            dp.Add(new DataParameter("@CodIso", DataType.Char, Entity.ISO));
+            dp.Add(new DataParameter("@CodNazione", DataType.String, Entity.Nazione));
+            dp.Add(new DataParameter("@CodIso", DataType.String, Entity.ISO));
             DataDB db = DataDBFactory.DBCreate();
             DataTable dt = new DataTable();
             db.ExecuteRead(dt, sql, dp);
@@ -94,9 +94,9 @@ namespace Pellarex.Tabelle
         private void AggiornaAnagrafiche(DataDB db)
         {
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("PaeseBL", DataType.Bool, Entity.PaeseAFiscalitaAgevolata));
-            dp.Add(new DataParameter("CodiceStatoEstero", DataType.Char, Entity.CodiceStatoEstero));
-            dp.Add(new DataParameter("CodNazione", DataType.Char, Entity.Nazione));
+            dp.Add(new DataParameter("PaeseBL", DataType.Boolean, Entity.PaeseAFiscalitaAgevolata));
+            dp.Add(new DataParameter("CodiceStatoEstero", DataType.String, Entity.CodiceStatoEstero));
+            dp.Add(new DataParameter("CodNazione", DataType.String, Entity.Nazione));
 
             db.ExecuteStoredProc("STDAggiornaAnagrafiche", dp);
         }

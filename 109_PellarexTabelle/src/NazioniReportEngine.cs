@@ -20,7 +20,7 @@ namespace Pellarex.Tabelle
                 EntityHelper.GetStringLenFromAttribute(Entity, "DalCodice"), false, "STDNazioni", "CodNazione");
             // An empty list adds no filter, so every country is printed.
             if (codiciBetween.Count > 0)
-                returnValue.Add(new DataParameter("CodNazione", "CodNazione", "STDNazioni", DataType.Char, Operator.In, codiciBetween));
+                returnValue.Add(new DataParameter("CodNazione", "CodNazione", "STDNazioni", DataType.String, Operator.In, codiciBetween));
             return returnValue;
         }
 

@@ -20,7 +20,7 @@ namespace Pellarex.Tabelle
                 EntityHelper.GetStringLenFromAttribute(Entity, "DalCodice"), false, "STDNomenclatureIntra", "CodNomenclatura");
             // An empty list adds no filter, so every nomenclature code is printed.
             if (codiciBetween.Count > 0)
-                returnValue.Add(new DataParameter("CodNomenclatura", "CodNomenclatura", "STDNomenclatureIntra", DataType.Char, Operator.In, codiciBetween));
+                returnValue.Add(new DataParameter("CodNomenclatura", "CodNomenclatura", "STDNomenclatureIntra", DataType.String, Operator.In, codiciBetween));
             return returnValue;
         }
 

@@ -36,7 +36,7 @@ namespace Pellarex.Tabelle
 		{
 			base.CheckUpdate(messageList);
 
-			if (mBusinessEntity.EntityState == CardEntityState.Insert)
+			if (mBusinessEntity.EntityState == CardEntityState.Added)
 			{
 				OkAggiorna(messageList);
 			}
@@ -93,7 +93,7 @@ namespace Pellarex.Tabelle
 			DataParameters dataParameters = new DataParameters();
 			StringBuilder sqlCommand = new StringBuilder();
 
-			dataParameters.Add(new DataParameter("@Anno", DataType.Int32, Entity.Anno));
+			dataParameters.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
 
 			sqlCommand.Append("SELECT TOP 1 IdClasse ");
 			sqlCommand.Append("FROM TRANumerazioneRimborsi ");

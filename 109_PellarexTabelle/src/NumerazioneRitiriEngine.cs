@@ -40,7 +40,7 @@ namespace Pellarex.Tabelle
 		{
 			base.CheckUpdate(messageList);
 
-			if (mBusinessEntity.EntityState == CardEntityState.Insert)
+			if (mBusinessEntity.EntityState == CardEntityState.Added)
 			{
 				OkAggiorna(messageList);
 			}
@@ -97,8 +97,8 @@ namespace Pellarex.Tabelle
 			DataParameters dataParameters = new DataParameters();
 			StringBuilder sqlCommand = new StringBuilder();
 
-			dataParameters.Add(new DataParameter("@Anno", DataType.Int32, Entity.Anno));
-			dataParameters.Add(new DataParameter("@TipoFamiglia", DataType.Int32, Entity.TipoFamiglia));
+			dataParameters.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
+			dataParameters.Add(new DataParameter("@TipoFamiglia", DataType.Int, Entity.TipoFamiglia));
 
 			sqlCommand.Append("SELECT TOP 1 IdClasse ");
 			sqlCommand.Append("FROM TRANumerazioneRitiri ");

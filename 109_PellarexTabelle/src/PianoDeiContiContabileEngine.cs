@@ -147,7 +147,7 @@ namespace Pellarex.Tabelle
 
             switch (Entity.EntityState)
             {
-                case CardEntityState.Add:
+                case CardEntityState.Added:
                     // The analytic account is created only on request. Update_Analitica then
                     // writes description, end of validity and type onto the analytic row.
                     if (Entity.ImportaContoInAnalitica)
@@ -166,7 +166,7 @@ namespace Pellarex.Tabelle
                     break;
                 // In the Delete state only the reclassification links are removed here. Balances
                 // are cleared in Delete.
-                case CardEntityState.Delete:
+                case CardEntityState.Deleted:
                     CancellaLinkRiclassificazioneBilancio(db);
                     break;
             }
@@ -278,7 +278,7 @@ namespace Pellarex.Tabelle
                         new DataParameter("@CodConto", DataType.String, Entity.Conto),
                         new DataParameter("@Descrizione", DataType.String, Entity.Descrizione),
                         new DataParameter("@FineValidita", DataType.Date, Entity.FineValidita),
-                        new DataParameter("@TipoConto", DataType.Int32, Entity.TipoConto)
+                        new DataParameter("@TipoConto", DataType.Int, Entity.TipoConto)
                         );
 
                     var update = new StringBuilder();
@@ -314,8 +314,8 @@ namespace Pellarex.Tabelle
             {
                 var npar = new DataParameters(
                     new DataParameter("@conto", DataType.String, Entity.Conto + "%"),
-                    new DataParameter("@natura", DataType.Int32, Entity.Natura),
-                    new DataParameter("@sezioneBilancio", DataType.Int32, Entity.SezioneBilancio)
+                    new DataParameter("@natura", DataType.Int, Entity.Natura),
+                    new DataParameter("@sezioneBilancio", DataType.Int, Entity.SezioneBilancio)
                     );
                 // The nature and balance section are pushed to every account whose code starts
                 // with this master's code, and the master itself is included. For code "05" the
@@ -333,9 +333,9 @@ namespace Pellarex.Tabelle
                     r.State = EntityState.Added;
 
                     var npars1 = new DataParameters(
-                        new DataParameter("@IdBilancio", DataType.Int32, r.OldIdBilancio),
-                        new DataParameter("@IdRigaBilancio", DataType.Int32, r.OldIdRigaBilancio),
-                        new DataParameter("@NrRiga", DataType.Int32, r.OldNrRiga)
+                        new DataParameter("@IdBilancio", DataType.Int, r.OldIdBilancio),
+                        new DataParameter("@IdRigaBilancio", DataType.Int, r.OldIdRigaBilancio),
+                        new DataParameter("@NrRiga", DataType.Int, r.OldNrRiga)
                         );
                     db.ExecuteCommand("DELETE FROM COGBilanciLink WHERE IdBilancio = @IdBilancio AND IdRigaBilancio = @IdRigaBilancio AND NrRiga = @NrRiga", npars1);
                 }
@@ -416,7 +416,7 @@ namespace Pellarex.Tabelle
                 // a prefix, excluding the account itself. For "05" that updates "0501" but not
                 // "05".
                 sb.Append("update STDPianoDeiConti set TipoAggregazionePNBudgetEconomico = @Valore where CodConto like @CodConto + '%' and CodConto <> @CodConto");
-                npars.Add(new DataParameter("Valore", DataType.Int32, Entity.TipoAggregazionePNBudgetEconomico));
+                npars.Add(new DataParameter("Valore", DataType.Int, Entity.TipoAggregazionePNBudgetEconomico));
                 npars.Add(new DataParameter("CodConto", DataType.String, Entity.Conto));
                 db.ExecuteCommand(sb.ToString(), npars);
             }
@@ -428,7 +428,7 @@ namespace Pellarex.Tabelle
                 // next command.
                 npars = new DataParameters();
                 sb.Append("update STDPianoDeiConti set EscludiDaBudgetEconomico = @Valore where CodConto like @CodConto + '%' and CodConto <> @CodConto");
-                npars.Add(new DataParameter("Valore", DataType.Int32, Entity.EscludiDaBudgetEconomico));
+                npars.Add(new DataParameter("Valore", DataType.Int, Entity.EscludiDaBudgetEconomico));
                 npars.Add(new DataParameter("CodConto", DataType.String, Entity.Conto));
                 db.ExecuteCommand(sb.ToString(), npars);
             }

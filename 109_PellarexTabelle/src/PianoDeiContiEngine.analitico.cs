@@ -62,7 +62,7 @@ namespace Pellarex.Tabelle
         /// </summary>
         protected override void UpdatePadri(DataDB db)
         {
-            DataParameter dpCodConto = new DataParameter("@CodConto", DataType.Char, Entity.Conto);
+            DataParameter dpCodConto = new DataParameter("@CodConto", DataType.String, Entity.Conto);
             StringBuilder sb = new StringBuilder();
             sb.Append("UPDATE UPD ");
             if (Entity.MovimentaAnaliticaCentroDiCosto && !Entity.MovimentaAnaliticaCommessa)
@@ -163,7 +163,7 @@ namespace Pellarex.Tabelle
 
             DataDB db = DataDBFactory.DBCreate();
             object o = db.ExecuteScalar(sb.ToString(),
-                new DataParameter("@CodConto", DataType.Char, Entity.Conto));
+                new DataParameter("@CodConto", DataType.String, Entity.Conto));
 
             if (o != null)
             {
@@ -180,7 +180,7 @@ namespace Pellarex.Tabelle
             if(Entity.TipoConto == TipoConto.Conto)
             {
                 DataParameters dpr = new DataParameters();
-                dpr.Add(new DataParameter("@conto", DataType.Char, Entity.Conto + "%"));
+                dpr.Add(new DataParameter("@conto", DataType.String, Entity.Conto + "%"));
                 dpr.Add(new DataParameter("@TipologiaContoAnalitico", DataType.Int, Entity.TipologiaContoAnalitico));             
                 db.ExecuteCommand("UPDATE ANAPianoConti SET TipoContoAnalitico = @TipologiaContoAnalitico WHERE CodConto Like @conto", dpr);
             }            

@@ -106,8 +106,8 @@ namespace Pellarex.Tabelle
                 sb.Append("WHERE CodConto LIKE @conto ");
 
                 DataParameters dpr = new DataParameters();
-                dpr.Add(new DataParameter("@fineValidita", DataType.DateTime, Entity.FineValidita));
-                dpr.Add(new DataParameter("@conto", DataType.Char, Entity.Conto + "%"));
+                dpr.Add(new DataParameter("@fineValidita", DataType.Date, Entity.FineValidita));
+                dpr.Add(new DataParameter("@conto", DataType.String, Entity.Conto + "%"));
                 db.ExecuteCommand(sb.ToString(), dpr);
             }
         }

@@ -35,10 +35,10 @@ namespace Pellarex.Tabelle
             List<string> codiceContiCompresi = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.DalConto, Entity.AlConto,
                 EntityHelper.GetStringLenFromAttribute(Entity, "AlConto"), false, "STDPianoDeiConti", "CodConto");
             if (codiceContiCompresi.Count > 0)
-                returnValue.Add(new DataParameter("CodConto", "CodConto", "STDPianoDeiConti", DataType.Char, Operator.In, codiceContiCompresi));
+                returnValue.Add(new DataParameter("CodConto", "CodConto", "STDPianoDeiConti", DataType.String, Operator.In, codiceContiCompresi));
             // This filter is always added, whatever the range: only accounts whose MovCont is
             // false are printed.
-            returnValue.Add(new DataParameter("MovCont", "MovCont", "STDPianoDeiConti", DataType.Bool, Operator.Equal, false));
+            returnValue.Add(new DataParameter("MovCont", "MovCont", "STDPianoDeiConti", DataType.Boolean, Operator.Equal, false));
             return returnValue;
         }
     }

@@ -20,7 +20,7 @@ namespace Pellarex.Tabelle
                 EntityHelper.GetStringLenFromAttribute(Entity, "DalCodice"), false, "STDPorti", "CodPorto");
             // An empty list adds no filter, so every port is printed.
             if (codiciBetween.Count > 0)
-                returnValue.Add(new DataParameter("CodPorto", "CodPorto", "STDPorti", DataType.Char, Operator.In, codiciBetween));
+                returnValue.Add(new DataParameter("CodPorto", "CodPorto", "STDPorti", DataType.String, Operator.In, codiciBetween));
             return returnValue;
         }
 

@@ -20,7 +20,7 @@ namespace Pellarex.Tabelle
                 EntityHelper.GetStringLenFromAttribute(Entity, "DalCodice"), false, "STDRegioni", "CodRegione");
             // An empty list adds no filter, so every region is printed.
             if (codiciBetween.Count > 0)
-                returnValue.Add(new DataParameter("CodRegione", "CodRegione", "STDRegioni", DataType.Char, Operator.In, codiciBetween));
+                returnValue.Add(new DataParameter("CodRegione", "CodRegione", "STDRegioni", DataType.String, Operator.In, codiciBetween));
             return returnValue;
         }
 

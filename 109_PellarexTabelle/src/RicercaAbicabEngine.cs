@@ -49,7 +49,7 @@ namespace Pellarex.Tabelle
             {
                 Entity.RicercaBanche = CreatePagedData<RigaRicercaAbicabEntity>(
                                             "RicercaBanche",
-                                            new DataParameter("Citta", "Citta", "STDABICAB", DataType.Char, Operator.Equal, abicabParamEntity.Citta)
+                                            new DataParameter("Citta", "Citta", "STDABICAB", DataType.String, Operator.Equal, abicabParamEntity.Citta)
                                             );
             }
             return Entity;

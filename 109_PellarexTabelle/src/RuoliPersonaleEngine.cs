@@ -62,7 +62,7 @@ namespace Pellarex.Tabelle
 								and ANARuoliAttivitaRegimeOrario.IdRIgaInquadramento = TSHInquadramentoRighe.IdRiga
                         where ANARuoliAttivitaInquadramento.CodRuolo = @CodRuolo");
             Entity.SetRigheRegimeOrario(p.ExecuteRead<List<RigaRuoloAttivitaRegimeOrario>>(q.ToString(),
-                new DataParameter("CodRuolo", DataType.Char, Entity.Ruolo)));
+                new DataParameter("CodRuolo", DataType.String, Entity.Ruolo)));
             return Entity;
         }
 
@@ -72,7 +72,7 @@ namespace Pellarex.Tabelle
             Entity.SetCodiceRuolo();
             // Every row is flagged Updated, whatever changed, so the whole set is written back in
             // Update.
-            Entity.RigheRuoliAttivitaTotali.ForEach(p => p.State = EntityState.Updated);
+            Entity.RigheRuoliAttivitaTotali.ForEach(p => p.State = EntityState.Modified);
         }
 
         protected override void DeletePreviousData(DataDB db, object primaryKeyValue)
@@ -85,7 +85,7 @@ namespace Pellarex.Tabelle
                 .GroupBy(p => new { p.CodRuolo, p.IdInquadramento }, (key, group) => new { key.CodRuolo, key.IdInquadramento }))
             {
                 DataParameters dp = new DataParameters();
-                dp.Add(new DataParameter("CodRuolo", DataType.Char, item.CodRuolo));
+                dp.Add(new DataParameter("CodRuolo", DataType.String, item.CodRuolo));
                 dp.Add(new DataParameter("IdInquadramento", DataType.Int, item.IdInquadramento));
                 db.ExecuteCommand("Delete ANARuoliAttivitaRegimeOrario where CodRuolo = @CodRuolo AND IdInquadramento = @IdInquadramento", dp);
             }

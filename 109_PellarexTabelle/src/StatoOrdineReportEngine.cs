@@ -28,13 +28,13 @@ namespace Pellarex.Tabelle
             System.Collections.Generic.List<short> idxs = Pellarex.Common.UtilityGestionale.CodiciDaA(Entity.DalCodice, Entity.AlCodice, false);
             if ((idxs.Count > 0))
             {
-                ret.Add(new Pellarex.EstroAF.DataParameter("IdStato", "IdStato", "STDStatoOrdine", Pellarex.EstroAF.DataType.Integer, Pellarex.EstroAF.Operator.In, idxs));
+                ret.Add(new Pellarex.EstroAF.DataParameter("IdStato", "IdStato", "STDStatoOrdine", Pellarex.EstroAF.DataType.Int, Pellarex.EstroAF.Operator.In, idxs));
             }
             // A TipoOrdine of 3 adds no order-type filter. Any other value, including 2, keeps
             // only rows with exactly that TipoOrdine.
             if ((Entity.TipoOrdine != 3))
             {
-                ret.Add(new Pellarex.EstroAF.DataParameter("TipoOrdine", "TipoOrdine", "STDStatoOrdine", Pellarex.EstroAF.DataType.Integer, Pellarex.EstroAF.Operator.Equal, Entity.TipoOrdine));
+                ret.Add(new Pellarex.EstroAF.DataParameter("TipoOrdine", "TipoOrdine", "STDStatoOrdine", Pellarex.EstroAF.DataType.Int, Pellarex.EstroAF.Operator.Equal, Entity.TipoOrdine));
             }
             return ret;
         }

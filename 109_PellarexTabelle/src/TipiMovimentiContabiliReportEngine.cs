@@ -26,7 +26,7 @@ namespace Pellarex.Tabelle
             // An empty list adds no IdTipoMovimento filter.
             if ((idxs.Count > 0))
             {
-                ret.Add(new Pellarex.EstroAF.DataParameter("IdTipoMovimento", "IdTipoMovimento", "COGTipiMovimentiContabili", Pellarex.EstroAF.DataType.Integer, Pellarex.EstroAF.Operator.In, idxs));
+                ret.Add(new Pellarex.EstroAF.DataParameter("IdTipoMovimento", "IdTipoMovimento", "COGTipiMovimentiContabili", Pellarex.EstroAF.DataType.Int, Pellarex.EstroAF.Operator.In, idxs));
             }
             return ret;
         }

@@ -37,7 +37,7 @@ namespace Pellarex.Tabelle
             System.Collections.Generic.List<short> idxs = Pellarex.Common.UtilityGestionale.CodiciDaA(Entity.CodiceDa, Entity.CodiceA, false);
             if ((idxs.Count > 0))
             {
-                ret.Add(new Pellarex.EstroAF.DataParameter("NumeroBlocco", "NumeroBlocco", "STDTipologieBlocco", Pellarex.EstroAF.DataType.Integer, Pellarex.EstroAF.Operator.In, idxs));
+                ret.Add(new Pellarex.EstroAF.DataParameter("NumeroBlocco", "NumeroBlocco", "STDTipologieBlocco", Pellarex.EstroAF.DataType.Int, Pellarex.EstroAF.Operator.In, idxs));
             }
             return ret;
         }

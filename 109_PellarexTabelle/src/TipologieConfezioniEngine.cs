@@ -98,7 +98,7 @@ namespace Pellarex.Tabelle
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sb = new StringBuilder();
             // The same parameter object is reused for all three queries.
-            DataParameter dpr = new DataParameter("@CodTipologia", DataType.Char, Entity.TipologiaConfezione);
+            DataParameter dpr = new DataParameter("@CodTipologia", DataType.String, Entity.TipologiaConfezione);
             sb.Append("SELECT TOP 1 CodTipologiaConfezione FROM MAGArticoliConfezioni ");
             sb.Append("WHERE CodTipologiaConfezione = @CodTipologia ");
             DataTable dt = new DataTable();

@@ -45,7 +45,7 @@ namespace Pellarex.Tabelle
             // An empty list adds no IdTipologiaPagamento filter.
             if ((idxs.Count > 0))
             {
-                ret.Add(new Pellarex.EstroAF.DataParameter("IdTipologiaPagamento", "IdTipologiaPagamento", "STDTipologiePagamento", Pellarex.EstroAF.DataType.Integer, Pellarex.EstroAF.Operator.In, idxs));
+                ret.Add(new Pellarex.EstroAF.DataParameter("IdTipologiaPagamento", "IdTipologiaPagamento", "STDTipologiePagamento", Pellarex.EstroAF.DataType.Int, Pellarex.EstroAF.Operator.In, idxs));
             }
             return ret;
         }

@@ -31,7 +31,7 @@ namespace Pellarex.TimeSheet
             if (Entity.GeneraRigheViaggio
               && string.IsNullOrEmpty(Entity.DefaultRegimeOrarioViaggio))
             {
-                messageList.Add(new MessageItem("Regime Orario di Viaggio non impostato. Le righe verranno aggiunte comunque.", -1, MessageType.Information));
+                messageList.Add(new MessageItem("Regime Orario di Viaggio non impostato. Le righe verranno aggiunte comunque.", -1, MessageType.Info));
             }
         }
 

@@ -30,7 +30,7 @@ namespace Pellarex.TimeSheet
 
          if (ids.Count > 0)
          {
-            sels.Add(new DataParameter("IdInquadramento", "IdInquadramento", "TSHInquadramentoTeste", DataType.Int32, Operator.In, ids));
+            sels.Add(new DataParameter("IdInquadramento", "IdInquadramento", "TSHInquadramentoTeste", DataType.Int, Operator.In, ids));
          }
 
          return sels;

@@ -87,8 +87,8 @@ namespace Pellarex.TimeSheet
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("DataInizio", DataType.Date, Entity.DataInizio));
             pars.Add(new DataParameter("DataFine", DataType.Date, Entity.DataFine));
-            pars.Add(new DataParameter("Operaio", DataType.Char, Entity.Operaio));
-            pars.Add(new DataParameter("IdNotaSpese", DataType.Char, Entity.IdNotaSpese));
+            pars.Add(new DataParameter("Operaio", DataType.String, Entity.Operaio));
+            pars.Add(new DataParameter("IdNotaSpese", DataType.String, Entity.IdNotaSpese));
 
             // Matches a date range overlapping any other report of the worker: the start inside
             // it, the end inside it, or the new range enclosing it. BETWEEN is inclusive, so
@@ -229,7 +229,7 @@ namespace Pellarex.TimeSheet
 
             // The document number is reserved only when a new report is saved, using the same
             // DataDB as the save.
-            if (Entity.EntityState == CardEntityState.New)
+            if (Entity.EntityState == CardEntityState.Added)
                 Update_Added(db);
         }
 
@@ -239,7 +239,7 @@ namespace Pellarex.TimeSheet
 
             // Reports read as new never load their linked movements, so the list is fetched here
             // before being put in the data bag.
-            if (Entity.EntityState == CardEntityState.New)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 GetMovimentiAnaliticiCollegati();
 
@@ -277,7 +277,7 @@ namespace Pellarex.TimeSheet
                         group by IdMovCdc,DataComp ");
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdDocumento", DataType.Long, Entity.IdNotaSpese));
+            pars.Add(new DataParameter("IdDocumento", DataType.Int, Entity.IdNotaSpese));
 
             Entity.MovimentiAnaliticiCollegati = db.ExecuteRead<List<MovimentiCollegatiTimesheet>>(sbQuery.ToString(), pars);
         }

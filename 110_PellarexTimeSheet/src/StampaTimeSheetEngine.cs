@@ -51,7 +51,7 @@ namespace Pellarex.TimeSheet
                 giornochiusura = 0;
             else
                 giornochiusura = Entity.ParametriAziendaTimesheetEDI.GiornoChiusuraMese;
-            formulas.Add(new DataParameter("GiornoChiusura", DataType.Integer, giornochiusura));
+            formulas.Add(new DataParameter("GiornoChiusura", DataType.Int, giornochiusura));
            
             // PerRegime is true only for the Regime print type.
             if (Entity.TipoStampa == Pellarex.Enum.TipoStampaTimeSheet.Regime)

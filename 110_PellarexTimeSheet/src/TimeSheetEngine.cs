@@ -211,10 +211,10 @@ namespace Pellarex.TimeSheet {
             string sqlEsisteTimesheet = "select IdTimeSheet from TSHTimesheetTeste where Anno = @Anno and mese = @Mese and CodOperaio = @CodOperaio and IdTimesheet <> @IdTimeSheet";
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("Anno",DataType.Integer, Entity.Anno));
-            parameters.Add(new DataParameter("Mese", DataType.Integer, (int)Entity.Mese));
-            parameters.Add(new DataParameter("CodOperaio", DataType.Char, Entity.Operaio));
-            parameters.Add(new DataParameter("IdTimeSheet", DataType.Integer, Entity.IdTimesheet));
+            parameters.Add(new DataParameter("Anno",DataType.Int, Entity.Anno));
+            parameters.Add(new DataParameter("Mese", DataType.Int, (int)Entity.Mese));
+            parameters.Add(new DataParameter("CodOperaio", DataType.String, Entity.Operaio));
+            parameters.Add(new DataParameter("IdTimeSheet", DataType.Int, Entity.IdTimesheet));
             dataDb.ExecuteRead(dt,sqlEsisteTimesheet,parameters);
             if (dt.Rows.Count > 0) {
                 messageList.Add(new MessageItem("Esiste già un TimeSheet per questo periodo",-1));
@@ -354,7 +354,7 @@ namespace Pellarex.TimeSheet {
 
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("IdDocumento", DataType.Integer, Entity.IdTimesheet));
+            parameters.Add(new DataParameter("IdDocumento", DataType.Int, Entity.IdTimesheet));
             Entity.MovimentiAnaliticiCollegati = db.ExecuteRead<List<MovimentiCollegatiTimesheet>>(sql.ToString(), parameters);
         }
 

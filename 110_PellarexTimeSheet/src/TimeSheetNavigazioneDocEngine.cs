@@ -64,7 +64,7 @@ namespace Pellarex.TimeSheet
          DataTable dt = new DataTable();
 
          //step 3a: cerca link sul documento corrente
-         parameters.Add(new DataParameter("IdDoc", DataType.Int32, Entity.IdDoc));
+         parameters.Add(new DataParameter("IdDoc", DataType.Int, Entity.IdDoc));
          string select = "SELECT Distinct IdTrasferta, TipoDocumento=72 FROM TSHTimeSheetRigheOre WHERE IdTimeSheet = @IdDoc and IdTrasferta <> 0";
 
          db.ExecuteRead(dt, select, parameters);
@@ -140,7 +140,7 @@ namespace Pellarex.TimeSheet
          //PRECEDENZA e SUCCESSIVITA' non possono avere la stessa query, dato che i documenti navigabili sono diversi fra di loro
          //NORD
          //[t] e [r] hanno parte della query in comune                         
-         parameters.Add(new DataParameter("IdDoc", DataType.Int32, idDoc));
+         parameters.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
          string select =
          @"SELECT t.IdTimeSheet As IdDocLink, t.TipoDocumento As TipoDocumentoLink, r.IdRiga As IdRigaLink, t.NumeroDocumento, t.DataDocumento, td.Colore, td.Descrizione, 0 As LivelloLink,
                                     ItemName =  'TimeSheet'
@@ -167,7 +167,7 @@ namespace Pellarex.TimeSheet
          //step n: la precedenza passa dal documento all'evasione
          //PRECEDENZA e SUCCESSIVITA' non possono avere la stessa query, dato che i documenti navigabili sono diversi fra di loro
          //[t] e [r] hanno parte della query in comune             
-         parameters.Add(new DataParameter("IdDoc", DataType.Int32, idDoc));
+         parameters.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
          string select =
          @"SELECT t.IdTimeSheet As IdDocLink, t.TipoDocumento As TipoDocumentoLink, r.IdRiga As IdRigaLink, t.NumeroDocumento AS NumeroDocumento, t.DataDocumento AS DataDocumento, 
                                     td.Colore, td.Descrizione, 0 As LivelloLink,

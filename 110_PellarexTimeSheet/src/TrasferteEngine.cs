@@ -125,7 +125,7 @@ namespace Pellarex.TimeSheet
 					}
 					else
 					{
-						messageList.Add(new MessageItem("Non sono state compilate le date relative al viaggio di Ritorno.", -1, MessageType.Information));
+						messageList.Add(new MessageItem("Non sono state compilate le date relative al viaggio di Ritorno.", -1, MessageType.Info));
 					}
 				}
 
@@ -137,7 +137,7 @@ namespace Pellarex.TimeSheet
 					}
 					else
 					{
-						messageList.Add(new MessageItem("Non sono state compilate le date relative al viaggio di Andata.", -1, MessageType.Information));
+						messageList.Add(new MessageItem("Non sono state compilate le date relative al viaggio di Andata.", -1, MessageType.Info));
 					}
 				}
 			}

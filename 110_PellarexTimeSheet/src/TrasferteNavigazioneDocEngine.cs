@@ -72,7 +72,7 @@ namespace Pellarex.TimeSheet
          DataTable dt = new DataTable();
 
          //step 3a: cerca link sul documento corrente
-         parameters.Add(new DataParameter("IdDoc", DataType.Int32, Entity.IdDoc));
+         parameters.Add(new DataParameter("IdDoc", DataType.Int, Entity.IdDoc));
 
          List<RecordNavigazioneDocumenti> documentiPrecedenti = new List<RecordNavigazioneDocumenti>();            
          // For a trip, the preceding side is only the trip header itself.
@@ -107,9 +107,9 @@ namespace Pellarex.TimeSheet
                            AND r.IdTrasferta = @IdDoc";
 
          DataDB db = DataDBFactory.DBCreate();
-         parameters.Add(new DataParameter("IdDoc", DataType.Int32, idDoc));
-         parameters.Add(new DataParameter("TipoDocumento", DataType.Int32, tipoDocumento));
-         parameters.Add(new DataParameter("Livello", DataType.Int32, livelloLink));
+         parameters.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+         parameters.Add(new DataParameter("TipoDocumento", DataType.Int, tipoDocumento));
+         parameters.Add(new DataParameter("Livello", DataType.Int, livelloLink));
 
          List<RecordNavigazioneDocumenti> documentiJoin = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(select, parameters);
          // An empty result leaves documentiSuccessivi untouched. Otherwise each new record is also
@@ -138,7 +138,7 @@ namespace Pellarex.TimeSheet
          //PRECEDENZA e SUCCESSIVITA' non possono avere la stessa query, dato che i documenti navigabili sono diversi fra di loro
          //NORD
          //[t] e [r] hanno parte della query in comune                         
-         parameters.Add(new DataParameter("IdDoc", DataType.Int32, idDoc));
+         parameters.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
          string select =
          @"SELECT t.IdTrasferta As IdDocLink, t.TipoDocumento As TipoDocumentoLink, 0 As IdRigaLink, t.NumeroDocumento, t.DataDocumento, td.Colore, td.Descrizione, 0 As LivelloLink,
                                     ItemName =  'TimeSheet'
@@ -165,7 +165,7 @@ namespace Pellarex.TimeSheet
          //step n: la precedenza passa dal documento all'evasione
          //PRECEDENZA e SUCCESSIVITA' non possono avere la stessa query, dato che i documenti navigabili sono diversi fra di loro
          //[t] e [r] hanno parte della query in comune             
-         parameters.Add(new DataParameter("IdDoc", DataType.Int32, idDoc));
+         parameters.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
          string select =
          @"SELECT t.IdTrasferta As IdDocLink, t.TipoDocumento As TipoDocumentoLink, 0 As IdRigaLink, t.NumeroDocumento AS NumeroDocumento, t.DataDocumento AS DataDocumento, 
                                     td.Colore, td.Descrizione, 0 As LivelloLink,
@@ -203,10 +203,10 @@ namespace Pellarex.TimeSheet
          foreach (RecordNavigazioneDocumenti a in (from a in documenti where a.TipoDocumentoLink != 20 select a).ToList())
          {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdDoc", DataType.Int32, a.IdDocLink));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, a.TipoDocumentoLink));
-            parameters.Add(new DataParameter("@Idriga", DataType.Int32, a.IdRigaLink));
-            parameters.Add(new DataParameter("@Livello", DataType.Int32, a.LivelloLink));
+            parameters.Add(new DataParameter("@IdDoc", DataType.Int, a.IdDocLink));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, a.TipoDocumentoLink));
+            parameters.Add(new DataParameter("@Idriga", DataType.Int, a.IdRigaLink));
+            parameters.Add(new DataParameter("@Livello", DataType.Int, a.LivelloLink));
             sqlTemp = "INSERT INTO ##MovimentiAnaliticiCdC(IdDoc, TipoDocumento,IDRiga, Livello)" +
                                       " VALUES (@IdDoc, @TipoDocumento, @Idriga, @Livello)";
             db.ExecuteCommand(sqlTemp, parameters); 
@@ -237,10 +237,10 @@ namespace Pellarex.TimeSheet
          foreach (RecordNavigazioneDocumenti a in (from a in documenti where a.TipoDocumentoLink != 20 select a).ToList())
          {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdDoc", DataType.Int32, a.IdDocLink));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, a.TipoDocumentoLink));
-            parameters.Add(new DataParameter("@Idriga", DataType.Int32, a.IdRigaLink));
-            parameters.Add(new DataParameter("@Livello", DataType.Int32, a.LivelloLink));
+            parameters.Add(new DataParameter("@IdDoc", DataType.Int, a.IdDocLink));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, a.TipoDocumentoLink));
+            parameters.Add(new DataParameter("@Idriga", DataType.Int, a.IdRigaLink));
+            parameters.Add(new DataParameter("@Livello", DataType.Int, a.LivelloLink));
             sqlTemp = "INSERT INTO ##MovimentiAnaliticiCommessa(IdDoc, TipoDocumento,IDRiga, Livello)" +
                                       " VALUES (@IdDoc, @TipoDocumento, @Idriga, @Livello)";
             db.ExecuteCommand(sqlTemp, parameters); 

@@ -44,7 +44,7 @@ namespace Pellarex.DistintaBase
 
 			DataDB database = DataDBFactory.DBCreate();
 			DataParameters paramsQryDettaglioBase = new DataParameters();
-			paramsQryDettaglioBase.Add(new DataParameter(@"@Articolo", DataType.Text, articolo));
+			paramsQryDettaglioBase.Add(new DataParameter(@"@Articolo", DataType.String, articolo));
 
 			sql.Clear();
 			sql.Append(@"SELECT DT.CodDistinta, DT.TipoDistinta ");
@@ -133,15 +133,15 @@ namespace Pellarex.DistintaBase
 				DataDB database = DataDBFactory.DBCreate();
 				DataTable results = new DataTable();
 				DataParameters parameters = new DataParameters();
-				parameters.Add(new DataParameter("Distinta", DataType.Text, prodotto));
+				parameters.Add(new DataParameter("Distinta", DataType.String, prodotto));
 				parameters.Add(new DataParameter("IdRevisione", DataType.Int, idRevisione));
 				// This overload has no configuration, so configuration 0 is passed.
 				parameters.Add(new DataParameter("IdConfigurazione", DataType.Int, 0));
 				// A bill quantity of 1 makes the procedure return the value of a single unit.
 				parameters.Add(new DataParameter("QtaDistinta", DataType.Decimal, 1));
 				parameters.Add(new DataParameter("DataCalcolo", DataType.Date, dataRegistrazione));
-				parameters.Add(new DataParameter("ConsideraDateValidita", DataType.Bool, consideraDateValidita));
-				parameters.Add(new DataParameter("ConsideraPercentualiDiScarto", DataType.Bool, consideraPercentualiDiScarto));
+				parameters.Add(new DataParameter("ConsideraDateValidita", DataType.Boolean, consideraDateValidita));
+				parameters.Add(new DataParameter("ConsideraPercentualiDiScarto", DataType.Boolean, consideraPercentualiDiScarto));
 				// The criterion is sent as its integer value, so renumbering the enum changes what
 				// the procedure computes.
 				parameters.Add(new DataParameter("TipoValorizzazioneProdottoFinito", DataType.Int, tipoValorizzazione));
@@ -175,13 +175,13 @@ namespace Pellarex.DistintaBase
 				DataDB database = DataDBFactory.DBCreate();
 				DataTable results = new DataTable();
 				DataParameters parameters = new DataParameters();
-				parameters.Add(new DataParameter("Distinta", DataType.Text, prodotto));
+				parameters.Add(new DataParameter("Distinta", DataType.String, prodotto));
 				parameters.Add(new DataParameter("IdRevisione", DataType.Int, idRevisione));
 				parameters.Add(new DataParameter("IdConfigurazione", DataType.Int, idConfigurazione));
 				parameters.Add(new DataParameter("QtaDistinta", DataType.Decimal, 1));
 				parameters.Add(new DataParameter("DataCalcolo", DataType.Date, dataRegistrazione));
-				parameters.Add(new DataParameter("ConsideraDateValidita", DataType.Bool, consideraDateValidita));
-				parameters.Add(new DataParameter("ConsideraPercentualiDiScarto", DataType.Bool, consideraPercentualiDiScarto));
+				parameters.Add(new DataParameter("ConsideraDateValidita", DataType.Boolean, consideraDateValidita));
+				parameters.Add(new DataParameter("ConsideraPercentualiDiScarto", DataType.Boolean, consideraPercentualiDiScarto));
 				parameters.Add(new DataParameter("TipoValorizzazioneProdottoFinito", DataType.Int, tipoValorizzazione));
 
 				database.ExecuteStoredProc(results, @"PRDDistintaBaseValorePF", parameters);
@@ -208,7 +208,7 @@ namespace Pellarex.DistintaBase
 			string magazzino = "";
 
 			DataDB database = DataDBFactory.DBCreate();
-			DataParameter paramsForDeposito = new DataParameter(@"@Deposito", DataType.Text, deposito);
+			DataParameter paramsForDeposito = new DataParameter(@"@Deposito", DataType.String, deposito);
 			DataTable datiDeposito = new DataTable();
 			database.ExecuteRead(datiDeposito, "SELECT CodMag FROM MAGDepositi WHERE CodDep = @Deposito", paramsForDeposito);
 

@@ -127,12 +127,12 @@ namespace Pellarex.DistintaBase
             ArticoloMagazzinoDataLayer articoloMagazzinoDataLayer = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
 
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("Distinta", DataType.Char, esplosioneDistintaBaseParamEntity.ProdottoFinito));
+            p.Add(new DataParameter("Distinta", DataType.String, esplosioneDistintaBaseParamEntity.ProdottoFinito));
             // Kit and bundle explosions always use revision 1 and configuration 0, whatever the
             // parameter entity holds. They also always ignore scrap percentages, costs and phases,
             // and stop at the first level.
-            p.Add(new DataParameter("IdRevisione", DataType.Integer, 1));
-            p.Add(new DataParameter("IdConfigurazione", DataType.Integer, 0));
+            p.Add(new DataParameter("IdRevisione", DataType.Int, 1));
+            p.Add(new DataParameter("IdConfigurazione", DataType.Int, 0));
             // The stored procedure receives the quantity in the bill's unit. For example, 3 units
             // with a factor of 12 from FattConvUnMis pass 36.
             p.Add(new DataParameter("QtaDistinta", DataType.Decimal, esplosioneDistintaBaseParamEntity.Quantita * articoloMagazzinoDataLayer.FattConvUnMis(esplosioneDistintaBaseParamEntity.ProdottoFinito, esplosioneDistintaBaseParamEntity.UnitaMisura)));
@@ -149,14 +149,14 @@ namespace Pellarex.DistintaBase
 
             p.Add(new DataParameter("StopEsplosione", DataType.Boolean, false));
             p.Add(new DataParameter("ConsideraLivelli", DataType.Boolean, true));
-            p.Add(new DataParameter("LivelloDiEsplosione", DataType.Integer, 1));
+            p.Add(new DataParameter("LivelloDiEsplosione", DataType.Int, 1));
 
 
             p.Add(new DataParameter("TrasformaSemilavoratoNota", DataType.Boolean, false));
             p.Add(new DataParameter("TrasformaMateriaPrimaNota", DataType.Boolean, false));
             p.Add(new DataParameter("InternalCall", DataType.Boolean, false));
 
-            p.Add(new DataParameter("TipoDocumento", DataType.Integer, (int)esplosioneDistintaBaseParamEntity.TipoDocumento));
+            p.Add(new DataParameter("TipoDocumento", DataType.Int, (int)esplosioneDistintaBaseParamEntity.TipoDocumento));
 
             // The procedure fills two temp tables in the order of the names given, links first and
             // phases second, keyed by distinta and OrdId. Only the links table is kept, since
@@ -181,9 +181,9 @@ namespace Pellarex.DistintaBase
             ArticoloMagazzinoDataLayer articoloMagazzinoDataLayer = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
 
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("Distinta", DataType.Char, esplosioneDistintaBaseParamEntity.ProdottoFinito));
-            p.Add(new DataParameter("IdRevisione", DataType.Integer, 1));
-            p.Add(new DataParameter("IdConfigurazione", DataType.Integer, 0));
+            p.Add(new DataParameter("Distinta", DataType.String, esplosioneDistintaBaseParamEntity.ProdottoFinito));
+            p.Add(new DataParameter("IdRevisione", DataType.Int, 1));
+            p.Add(new DataParameter("IdConfigurazione", DataType.Int, 0));
             p.Add(new DataParameter("QtaDistinta", DataType.Decimal, esplosioneDistintaBaseParamEntity.Quantita * articoloMagazzinoDataLayer.FattConvUnMis(esplosioneDistintaBaseParamEntity.ProdottoFinito, esplosioneDistintaBaseParamEntity.UnitaMisura)));
             p.Add(new DataParameter("ConsideraPercentualiDiScarto", DataType.Boolean, false));
             p.Add(new DataParameter("ConsideraDateValidita", DataType.Boolean, esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.ConsideraDateValidita));
@@ -198,14 +198,14 @@ namespace Pellarex.DistintaBase
 
             p.Add(new DataParameter("StopEsplosione", DataType.Boolean, false));
             p.Add(new DataParameter("ConsideraLivelli", DataType.Boolean, true));
-            p.Add(new DataParameter("LivelloDiEsplosione", DataType.Integer, 1));
+            p.Add(new DataParameter("LivelloDiEsplosione", DataType.Int, 1));
 
 
             p.Add(new DataParameter("TrasformaSemilavoratoNota", DataType.Boolean, false));
             p.Add(new DataParameter("TrasformaMateriaPrimaNota", DataType.Boolean, false));
             p.Add(new DataParameter("InternalCall", DataType.Boolean, false));
 
-            p.Add(new DataParameter("TipoDocumento", DataType.Integer, (int)esplosioneDistintaBaseParamEntity.TipoDocumento));
+            p.Add(new DataParameter("TipoDocumento", DataType.Int, (int)esplosioneDistintaBaseParamEntity.TipoDocumento));
 
             TempTable result = CreateTempTableSP<EsplosioneDistintaBaseRigheLegami, EsplosioneDistintaBaseRigheFasi>(new[] { "RigheLegami", "RigheFasi" }, "PRDDistintaBaseStruttura", p, new[] { "NrDistinta, OrdId", "NrDistinta, OrdId" })[0];
 
@@ -1232,9 +1232,9 @@ namespace Pellarex.DistintaBase
             ArticoloMagazzinoDataLayer articoloMagazzinoDataLayer = CreateDataLayer<ArticoloMagazzinoDataLayer>("ArticoloMagazzinoDataLayer");
 
             DataParameters p = new DataParameters();
-            p.Add(new DataParameter("Distinta", DataType.Char, esplosioneDistintaBaseParamEntity.ProdottoFinito));
-            p.Add(new DataParameter("IdRevisione", DataType.Integer, esplosioneDistintaBaseParamEntity.IdRevisione));
-            p.Add(new DataParameter("IdConfigurazione", DataType.Integer, esplosioneDistintaBaseParamEntity.IdConfigurazione));
+            p.Add(new DataParameter("Distinta", DataType.String, esplosioneDistintaBaseParamEntity.ProdottoFinito));
+            p.Add(new DataParameter("IdRevisione", DataType.Int, esplosioneDistintaBaseParamEntity.IdRevisione));
+            p.Add(new DataParameter("IdConfigurazione", DataType.Int, esplosioneDistintaBaseParamEntity.IdConfigurazione));
             // The same conversion as for kits. The parameter quantity times FattConvUnMis for the
             // chosen unit gives the quantity in the bill's unit.
             p.Add(new DataParameter("QtaDistinta", DataType.Decimal, esplosioneDistintaBaseParamEntity.Quantita * articoloMagazzinoDataLayer.FattConvUnMis(esplosioneDistintaBaseParamEntity.ProdottoFinito, esplosioneDistintaBaseParamEntity.UnitaMisura)));
@@ -1252,13 +1252,13 @@ namespace Pellarex.DistintaBase
             {
                 p.Add(new DataParameter("StopEsplosione", DataType.Boolean, esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.StopEsplosione));
                 p.Add(new DataParameter("ConsideraLivelli", DataType.Boolean, esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.ConsideraLivelli));
-                p.Add(new DataParameter("LivelloDiEsplosione", DataType.Integer, esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.LivelloDiEsplosione));
+                p.Add(new DataParameter("LivelloDiEsplosione", DataType.Int, esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.LivelloDiEsplosione));
             }
             else
             {
                 p.Add(new DataParameter("StopEsplosione", DataType.Boolean, false));
                 p.Add(new DataParameter("ConsideraLivelli", DataType.Boolean, esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.ConsideraLivelli));
-                p.Add(new DataParameter("LivelloDiEsplosione", DataType.Integer, esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.LivelloDiEsplosione));
+                p.Add(new DataParameter("LivelloDiEsplosione", DataType.Int, esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.LivelloDiEsplosione));
             }
 
             // Semi-finished products and raw materials can come back as note rows, as the
@@ -1267,7 +1267,7 @@ namespace Pellarex.DistintaBase
             p.Add(new DataParameter("TrasformaMateriaPrimaNota", DataType.Boolean, esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.EsplodiMateriePrimeComeNote));
             p.Add(new DataParameter("InternalCall", DataType.Boolean, false));
 
-            p.Add(new DataParameter("TipoDocumento", DataType.Integer, (int)esplosioneDistintaBaseParamEntity.TipoDocumento));
+            p.Add(new DataParameter("TipoDocumento", DataType.Int, (int)esplosioneDistintaBaseParamEntity.TipoDocumento));
 
             // Both temp tables are returned, links at index 0 and phases at index 1. RiempiResult
             // later reads them through LegamiDistintaBase and FasiDistintaBase.

@@ -63,7 +63,7 @@ namespace Pellarex.Fido
         /// </summary>
         protected override void CheckEntity(Pellarex.EstroAF.MessageList messageList, Pellarex.EstroAF.WizardOperation operation)
         {
-            if (mEntity.CurrentState == "Selezione" && operation == WizardOperation.Forward)
+            if (mEntity.CurrentState == "Selezione" && operation == WizardOperation.NextState)
             {
                 ControllaAzioneSelezione(messageList);
 
@@ -163,9 +163,9 @@ namespace Pellarex.Fido
 
             DataParameters dp = mEntity.GetDataParameters("Filtri");
 
-            dp.Add(new DataParameter("@Data", DataType.DateTime, UserContext.Current.DataApplicazione));
+            dp.Add(new DataParameter("@Data", DataType.Date, UserContext.Current.DataApplicazione));
             dp.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
-            dp.Add(new DataParameter("@Categoria", DataType.Char, Entity.Categoria));
+            dp.Add(new DataParameter("@Categoria", DataType.String, Entity.Categoria));
 
             StringBuilder sb = new StringBuilder();
             sb.Append("SELECT STDANAGRAFICHE.IdAnagrafica, RagioneSociale, STDFidoClienti.DataUltAgg, MaxFido, ");
@@ -191,7 +191,7 @@ namespace Pellarex.Fido
             // an error.
             if (tempTable.IsEmpty)
             {
-                result.MessageList.Add(new Pellarex.EstroAF.MessageItem("Non ci sono Clienti che corrispondono ai filtri di selezione impostati", -1, Pellarex.EstroAF.MessageType.Information));
+                result.MessageList.Add(new Pellarex.EstroAF.MessageItem("Non ci sono Clienti che corrispondono ai filtri di selezione impostati", -1, Pellarex.EstroAF.MessageType.Info));
                 result.Data.Add("CurrentState", "Filtri");
             }
         }
@@ -291,12 +291,12 @@ namespace Pellarex.Fido
             // already exist.
             DataParameters dp = mEntity.GetDataParameters(Entity.CurrentState);
             dp.Add(new DataParameter("@IdAnagrafica", DataType.Int, 0));
-            dp.Add(new DataParameter("@Utente", DataType.Char, Entity.Utente));
-            dp.Add(new DataParameter("@Categoria", DataType.Char, Entity.Categoria));
-            dp.Add(new DataParameter("@DataPresuntaConsegna", DataType.DateTime, dataConsegnaCaricoEffettiva));
-            dp.Add(new DataParameter("@DataRiferimento", DataType.DateTime, UserContext.Current.DataApplicazione.Date));
-            dp.Add(new DataParameter("@Simulazione", DataType.Bool, simulazione));
-            dp.Add(new DataParameter("@TabellaClientiSelezionati", DataType.Char, Entity.SelezioneClienti.TableName));
+            dp.Add(new DataParameter("@Utente", DataType.String, Entity.Utente));
+            dp.Add(new DataParameter("@Categoria", DataType.String, Entity.Categoria));
+            dp.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataConsegnaCaricoEffettiva));
+            dp.Add(new DataParameter("@DataRiferimento", DataType.Date, UserContext.Current.DataApplicazione.Date));
+            dp.Add(new DataParameter("@Simulazione", DataType.Boolean, simulazione));
+            dp.Add(new DataParameter("@TabellaClientiSelezionati", DataType.String, Entity.SelezioneClienti.TableName));
 
             // simulazione picks the procedure: ATTAggiornaFido for the preview,
             // ATTAggiornaFidoEsitoPositivo for the applied run. Both sort by RagioneSociale.

@@ -61,7 +61,7 @@ namespace Pellarex.Fido
             }
 
             dp.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
-            dp.Add(new DataParameter("@DataRiferimento", DataType.DateTime, dataConsegnaCaricoEffettiva));
+            dp.Add(new DataParameter("@DataRiferimento", DataType.Date, dataConsegnaCaricoEffettiva));
 
             // Rows are stored in a temp table sorted by type, date and number, then read back in
             // full.

@@ -75,11 +75,11 @@ namespace Pellarex.Fido
                         // end-of-validity cutoff; otherwise the null date value is passed.
                         if (Entity.AbilitaGestioneDateValidita)
                         {
-                            dp.Add(new DataParameter("@DataFineValidita", DataType.DateTime, UserContext.Current.DataApplicazione));
+                            dp.Add(new DataParameter("@DataFineValidita", DataType.Date, UserContext.Current.DataApplicazione));
                         }
                         else
                         {
-                            dp.Add(new DataParameter("@DataFineValidita", DataType.DateTime, DBHelper.NullDateValue));
+                            dp.Add(new DataParameter("@DataFineValidita", DataType.Date, DBHelper.NullDateValue));
                         }
                         TempTable tmp = CreateTempTableSP<RigaFidoEntity>(
                             "ClientiFido",
@@ -102,11 +102,11 @@ namespace Pellarex.Fido
 
                         DataParameters dp = mEntity.GetDataParameters(actionName);
                         // The procedure receives the temp table by its name.
-                        dp.Add(new DataParameter("NomeTabella", DataType.Char, Entity.ClientiFido.TableName));
-                        dp.Add(new DataParameter("Utente", DataType.Char, UserContext.Current.User));
+                        dp.Add(new DataParameter("NomeTabella", DataType.String, Entity.ClientiFido.TableName));
+                        dp.Add(new DataParameter("Utente", DataType.String, UserContext.Current.User));
 
                         mdb.ExecuteStoredProc("ATTImpostaFido_Save", dp);
-                        result.MessageList.Add(new MessageItem("Aggiornamento Eseguito Correttamente", -1, MessageType.Information));
+                        result.MessageList.Add(new MessageItem("Aggiornamento Eseguito Correttamente", -1, MessageType.Info));
                         return result;
                     }
 

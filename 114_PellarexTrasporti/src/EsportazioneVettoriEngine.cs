@@ -140,8 +140,8 @@ using Pellarex.Common;
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter(@"@IdCategoriaVettori", DataType.Int, this.Entity.IdCategoriaVettori));
-            parameters.Add(new DataParameter(@"@DallaDataDoc", DataType.DateTime, this.Entity.DallaDataDocumento));
-            parameters.Add(new DataParameter(@"@AllaDataDoc", DataType.DateTime, this.Entity.AllaDataDocumento));
+            parameters.Add(new DataParameter(@"@DallaDataDoc", DataType.Date, this.Entity.DallaDataDocumento));
+            parameters.Add(new DataParameter(@"@AllaDataDoc", DataType.Date, this.Entity.AllaDataDocumento));
             result.Data.Add(CreateTempTableSP<RigaSelezioneDocumenti>("RigheDocumenti", GetStoredRefresh(), parameters, "DataDocumento asc"));
         }
 
@@ -159,7 +159,7 @@ using Pellarex.Common;
                 this.Entity.MailEntity.AddAttachment(fileInfo.Name, File.ReadAllBytes(file));
             }
 
-            this.Entity.MailEntity.State = EntityState.Updated;
+            this.Entity.MailEntity.State = EntityState.Modified;
 
             SendEMail(this.Entity.MailEntity);
         }
@@ -179,11 +179,11 @@ using Pellarex.Common;
                 RigheEsportazioneVettori righeEsportazione = invioVettoriEntity.InviiEsportazioneVettoriRighe.CreateRow();
                 righeEsportazione.Descrizione = fileInfo.Name;
                 righeEsportazione.ContenutoFile = File.ReadAllText(file);
-                righeEsportazione.State = EntityState.Updated;
+                righeEsportazione.State = EntityState.Modified;
                 invioVettoriEntity.InviiEsportazioneVettoriRighe.Add(righeEsportazione);
             }
 
-            invioVettoriEntity.State = EntityState.Updated;
+            invioVettoriEntity.State = EntityState.Modified;
             MessageList errori = invioVettoriEngine.ExecuteCheckEntity();
             if (!errori.HasErrors)
             {

@@ -90,7 +90,7 @@ namespace Pellarex.Analitica
 			// TipoStampa is added only when account detail is on. Otherwise the formula is missing
 			// altogether, rather than sent as 0.
 			if (Entity.DettaglioConti)
-                result.Add(new EstroAF.DataParameter("TipoStampa", EstroAF.DataType.Integer, 1));
+                result.Add(new EstroAF.DataParameter("TipoStampa", EstroAF.DataType.Int, 1));
 
 			return result;			
 		}

@@ -44,7 +44,7 @@ namespace Pellarex.Analitica
 
 						// Type 1 is what sets this report apart from the product-line variant,
 						// which sends 2. All other parameters are the same.
-						par.Add(new EstroAF.DataParameter("@TipoAnalisi", EstroAF.DataType.Integer, 1));
+						par.Add(new EstroAF.DataParameter("@TipoAnalisi", EstroAF.DataType.Int, 1));
 						par.Add(new EstroAF.DataParameter("@Definitivi", EstroAF.DataType.Boolean, Entity.ConsideraDefinitivi));
 						par.Add(new EstroAF.DataParameter("@Provvisori", EstroAF.DataType.Boolean, Entity.ConsideraProvvisori));
 						par.Add(new EstroAF.DataParameter("@Incerti", EstroAF.DataType.Boolean, Entity.ConsideraIncerti));
@@ -63,7 +63,7 @@ namespace Pellarex.Analitica
 						par.Add(new EstroAF.DataParameter("@CodContoDal", EstroAF.DataType.String, Entity.DalContoAnalitico));
 						par.Add(new EstroAF.DataParameter("@CodContoAl", EstroAF.DataType.String, Entity.AlContoAnalitico));
 						// The movement id is always 0 here, whatever the entity holds.
-						par.Add(new EstroAF.DataParameter("@IdMovimento", EstroAF.DataType.Integer, 0));
+						par.Add(new EstroAF.DataParameter("@IdMovimento", EstroAF.DataType.Int, 0));
 						
 						// ItemName and UserName are taken by name from the module parameters and
 						// passed on unchanged.

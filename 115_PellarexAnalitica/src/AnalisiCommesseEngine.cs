@@ -90,9 +90,9 @@ namespace Pellarex.Analitica
 					// Type 3 is sent only when movement detail is requested, otherwise 0.
 					// Subclasses that replace this method send their own fixed type instead.
 					if (Entity.DettaglioMovimenti)
-						par.Add(new EstroAF.DataParameter("@TipoAnalisi", EstroAF.DataType.Integer, 3));
+						par.Add(new EstroAF.DataParameter("@TipoAnalisi", EstroAF.DataType.Int, 3));
 					else
-						par.Add(new EstroAF.DataParameter("@TipoAnalisi", EstroAF.DataType.Integer, 0));
+						par.Add(new EstroAF.DataParameter("@TipoAnalisi", EstroAF.DataType.Int, 0));
 
 					par.Add(new EstroAF.DataParameter("@Definitivi", EstroAF.DataType.Boolean, Entity.ConsideraDefinitivi));
 					par.Add(new EstroAF.DataParameter("@Provvisori", EstroAF.DataType.Boolean, Entity.ConsideraProvvisori));
@@ -113,7 +113,7 @@ namespace Pellarex.Analitica
 					par.Add(new EstroAF.DataParameter("@CodContoAl", EstroAF.DataType.String, Entity.AlContoAnalitico));
 					// Unlike the business-line and product-line variants, this passes the entity's
 					// own movement id.
-					par.Add(new EstroAF.DataParameter("@IdMovimento", EstroAF.DataType.Integer, Entity.IdMovimento));
+					par.Add(new EstroAF.DataParameter("@IdMovimento", EstroAF.DataType.Int, Entity.IdMovimento));
 					par.Add(parameters.FindByName("ItemName"));
 					par.Add(parameters.FindByName("UserName"));
 

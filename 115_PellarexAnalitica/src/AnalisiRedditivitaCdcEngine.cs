@@ -195,22 +195,22 @@ namespace Pellarex.Analitica
             int annoBudget = LeggiAnnoBudget();
 
             // Passaggio parametri
-            dataParam.Add(new DataParameter("@AnnoBudget", DataType.Integer, annoBudget));
+            dataParam.Add(new DataParameter("@AnnoBudget", DataType.Int, annoBudget));
             // @CodCdc is declared even when blank, because the actuals query always tests
             // ISNULL(@CodCdc, '') to decide whether to restrict the sub-centre lookup.
-            dataParam.Add(new DataParameter("@CodCdc", DataType.Text, Entity.CodCdc));
+            dataParam.Add(new DataParameter("@CodCdc", DataType.String, Entity.CodCdc));
 
             // These conditional parameters follow the same conditions as the filters in
             // LeggiDatiConsuntivo that use them. A filter whose parameter is not declared fails at
             // execution.
             if (!String.IsNullOrWhiteSpace(Entity.CodSottoCentro))
-                dataParam.Add(new DataParameter("@CodSottocentro", DataType.Text, Entity.CodSottoCentro));
+                dataParam.Add(new DataParameter("@CodSottocentro", DataType.String, Entity.CodSottoCentro));
 
             if (Entity.MeseDa != RicorrenzaAnnualeMese.Nessuna)
-                dataParam.Add(new DataParameter("@MeseDa", DataType.Integer, Entity.MeseDa));
+                dataParam.Add(new DataParameter("@MeseDa", DataType.Int, Entity.MeseDa));
 
             if (Entity.MeseA != RicorrenzaAnnualeMese.Nessuna)
-                dataParam.Add(new DataParameter("@MeseA", DataType.Integer, Entity.MeseA));
+                dataParam.Add(new DataParameter("@MeseA", DataType.Int, Entity.MeseA));
 
             //Union All per leggere i dati da budget
             strSqlQuery.Append(" UNION ALL ");
@@ -244,19 +244,19 @@ namespace Pellarex.Analitica
             {
                 // This opens the WHERE that the AND filters below extend.
                 strSqlQuery.Append("WHERE R.CodBudget = @CodBudget ");
-                dataParam.Add(new DataParameter("@CodBudget", DataType.Text, Entity.CodBudget));
+                dataParam.Add(new DataParameter("@CodBudget", DataType.String, Entity.CodBudget));
             }
 
             if (!String.IsNullOrWhiteSpace(Entity.CodCdc))
             {
                 strSqlQuery.Append("AND R.CodCdc = @CodCdcBudget ");
-                dataParam.Add(new DataParameter("@CodCdcBudget", DataType.Text, Entity.CodCdc));
+                dataParam.Add(new DataParameter("@CodCdcBudget", DataType.String, Entity.CodCdc));
             }
 
             if (!String.IsNullOrWhiteSpace(Entity.CodSottoCentro))
             {
                 strSqlQuery.Append("AND R.CodSottocentro = @CodSottocentroBudget ");
-                dataParam.Add(new DataParameter("@CodSottocentroBudget", DataType.Text, Entity.CodSottoCentro));
+                dataParam.Add(new DataParameter("@CodSottocentroBudget", DataType.String, Entity.CodSottoCentro));
             }
 
             //Filtro per popolare dati da budget se periodicità Mensile
@@ -362,7 +362,7 @@ namespace Pellarex.Analitica
             strSqlQuery.Append("SELECT CodEsercizio ");
             strSqlQuery.Append("FROM ANABudgetCdcTesta ");
             strSqlQuery.Append("WHERE CodBudget = @CodBudget ");
-            dataParam.Add(new DataParameter("@CodBudget", DataType.Text, Entity.CodBudget ?? String.Empty));
+            dataParam.Add(new DataParameter("@CodBudget", DataType.String, Entity.CodBudget ?? String.Empty));
 
             //Eeguo lettura Tabella
             DataTable dtPeriodo = new DataTable();

@@ -212,7 +212,7 @@ namespace Pellarex.Analitica
             else
             {
                 result.Data.Add("DatiPivot", dt);
-                result.MessageList.Add(new MessageItem("Non è stato trovato nessun dato per i filtri di ricerca impostati", -1, MessageType.Information));
+                result.MessageList.Add(new MessageItem("Non è stato trovato nessun dato per i filtri di ricerca impostati", -1, MessageType.Info));
             }
 
             return result;
@@ -225,13 +225,13 @@ namespace Pellarex.Analitica
         private void GetParametri(DataParameters pars)
         {
             if (!String.IsNullOrWhiteSpace(Entity.Commessa))
-                pars.Add(new DataParameter("@CodCommessa", DataType.VarChar, Entity.Commessa));
+                pars.Add(new DataParameter("@CodCommessa", DataType.String, Entity.Commessa));
             if (!String.IsNullOrWhiteSpace(Entity.CodSottocommessa))
-                pars.Add(new DataParameter("@CodSottocommessa", DataType.VarChar, Entity.CodSottocommessa));
+                pars.Add(new DataParameter("@CodSottocommessa", DataType.String, Entity.CodSottocommessa));
             if (!DBHelper.IsNullDate(Entity.DataDa))
-                pars.Add(new DataParameter("@DataDa", DataType.DateTime, Entity.DataDa));
+                pars.Add(new DataParameter("@DataDa", DataType.Date, Entity.DataDa));
             if (!DBHelper.IsNullDate(Entity.DataA))
-                pars.Add(new DataParameter("@DataA", DataType.DateTime, Entity.DataA));
+                pars.Add(new DataParameter("@DataA", DataType.Date, Entity.DataA));
         }
 
         private void GetDocumenti(StringBuilder sql, string nomeVista, string campiNCP)

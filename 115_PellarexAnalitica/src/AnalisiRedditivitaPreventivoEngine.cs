@@ -273,7 +273,7 @@ namespace Pellarex.Analitica
             }
             else
             {
-                resultEntity.MessageList.Add(new MessageItem("Non è stato trovato nessun dato per i filtri di ricerca impostati", -1, MessageType.Information));
+                resultEntity.MessageList.Add(new MessageItem("Non è stato trovato nessun dato per i filtri di ricerca impostati", -1, MessageType.Info));
             }
 
             return resultEntity;
@@ -533,38 +533,38 @@ namespace Pellarex.Analitica
 
             if (!DBHelper.IsNullDate(Entity.DataDa))
             {
-                pars.Add(new DataParameter("@DataDa", DataType.DateTime, Entity.DataDa));
+                pars.Add(new DataParameter("@DataDa", DataType.Date, Entity.DataDa));
             }
 
             if (!DBHelper.IsNullDate(Entity.DataA))
             {
-                pars.Add(new DataParameter("@DataA", DataType.DateTime, Entity.DataA));
+                pars.Add(new DataParameter("@DataA", DataType.Date, Entity.DataA));
             }
             #endregion
 
             #region PARAMETRI PREVENTIVO
 
             // Always added, because the quote half always filters on the document type.
-            pars.Add(new DataParameter("@TipoDocumentoPreventivo", DataType.Integer, TipologiaDocumento.Preventivo));
+            pars.Add(new DataParameter("@TipoDocumentoPreventivo", DataType.Int, TipologiaDocumento.Preventivo));
 
             if (Entity.IdAnagrafica != 0)
             {
-                pars.Add(new DataParameter("@IdAnagrafica", DataType.Integer, Entity.IdAnagrafica));
+                pars.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
             }
 
             if (Entity.IdPreventivo != 0)
             {
-                pars.Add(new DataParameter("@IdPreventivoPrev", DataType.Integer, Entity.IdPreventivo));
+                pars.Add(new DataParameter("@IdPreventivoPrev", DataType.Int, Entity.IdPreventivo));
             }
 
             if (!DBHelper.IsNullDate(Entity.DataDaPrev))
             {
-                pars.Add(new DataParameter("@DataDaPrev", DataType.DateTime, Entity.DataDaPrev));
+                pars.Add(new DataParameter("@DataDaPrev", DataType.Date, Entity.DataDaPrev));
             }
 
             if (!DBHelper.IsNullDate(Entity.DataAPrev))
             {
-                pars.Add(new DataParameter("@DataAPrev", DataType.DateTime, Entity.DataAPrev));
+                pars.Add(new DataParameter("@DataAPrev", DataType.Date, Entity.DataAPrev));
             }
             #endregion
         }

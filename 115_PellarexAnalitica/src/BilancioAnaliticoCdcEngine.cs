@@ -33,8 +33,8 @@ namespace Pellarex.Analitica
 				FillReportTable = () =>
 				{
 					DataParameters dataParameters1 = new DataParameters();
-					dataParameters1.Add(new DataParameter("@ContoAnaliticoDa", DataType.Char, this.Entity.DalContoAnalitico));
-					dataParameters1.Add(new DataParameter("@ContoAnaliticoA", DataType.Char, this.Entity.AlContoAnalitico));
+					dataParameters1.Add(new DataParameter("@ContoAnaliticoDa", DataType.String, this.Entity.DalContoAnalitico));
+					dataParameters1.Add(new DataParameter("@ContoAnaliticoA", DataType.String, this.Entity.AlContoAnalitico));
 					// ItemName and UserName are taken from the incoming parameters, not rebuilt,
 					// so they carry whatever the caller put there.
 					dataParameters1.Add(parameters.FindByName("ItemName"));
@@ -44,8 +44,8 @@ namespace Pellarex.Analitica
 			});
 			// A blank or whitespace bound is sent as an empty string, so the procedure gets one
 			// form for every unset bound.
-			parameters.Add(new DataParameter("@ContoContabileDa", DataType.Char, System.String.IsNullOrWhiteSpace(this.Entity.DalContoContabile) ? System.String.Empty : this.Entity.DalContoContabile));
-			parameters.Add(new DataParameter("@ContoContabileA", DataType.Char, System.String.IsNullOrWhiteSpace(this.Entity.AlContoContabile) ? System.String.Empty : this.Entity.AlContoContabile));
+			parameters.Add(new DataParameter("@ContoContabileDa", DataType.String, System.String.IsNullOrWhiteSpace(this.Entity.DalContoContabile) ? System.String.Empty : this.Entity.DalContoContabile));
+			parameters.Add(new DataParameter("@ContoContabileA", DataType.String, System.String.IsNullOrWhiteSpace(this.Entity.AlContoContabile) ? System.String.Empty : this.Entity.AlContoContabile));
 			return locations;
 		}
 

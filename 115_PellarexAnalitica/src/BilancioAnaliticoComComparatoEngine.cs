@@ -131,7 +131,7 @@ namespace Pellarex.Analitica
             }
 
             // TipoDettaglio is fixed at 2 for this engine, whatever the entity holds.
-            dp.Add(new DataParameter("TipoDettaglio", DataType.Integer6, 2));
+            dp.Add(new DataParameter("TipoDettaglio", DataType.Int, 2));
             return dp;
         }
 

@@ -66,7 +66,7 @@ namespace Pellarex.Analitica
             var dp = base.GetFormulas();
             dp.Add(new DataParameter("MaskConto", DataType.String, CurrentUserContext.MaskContoAnalitica(UserContext.Current)));
             // MaxLivello is fixed at 6, independent of the entity.
-            dp.Add(new DataParameter("MaxLivello", DataType.Integer6, 6));
+            dp.Add(new DataParameter("MaxLivello", DataType.Int, 6));
             return dp;
         }
 

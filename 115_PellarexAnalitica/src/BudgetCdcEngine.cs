@@ -66,7 +66,7 @@ namespace Pellarex.Analitica
 
             DataDB db = DataDBFactory.DBCreate();
             System.Data.DataTable dataTable = new();
-            db.ExecuteRead(dataTable, query, new DataParameter("@CodBudget", DataType.Char, Entity!.CodBudget));
+            db.ExecuteRead(dataTable, query, new DataParameter("@CodBudget", DataType.String, Entity!.CodBudget));
 
             if (dataTable.Rows.Count > 0)
             {
@@ -189,7 +189,7 @@ namespace Pellarex.Analitica
             query.Append("WHERE CodBudget = @CodBudget ");
 
             return new(db.ExecuteRead<List<RigaBudgetCdcTree>>(query.ToString(),
-                new DataParameter("@CodBudget", DataType.Char, pkvalue!.ToString())));
+                new DataParameter("@CodBudget", DataType.String, pkvalue!.ToString())));
         }
 
         private ObservableList<RigaBudgetCdc> LeggiBudgetCdc(object? pkvalue)
@@ -230,7 +230,7 @@ namespace Pellarex.Analitica
             }
 
             return new(DataDBFactory.DBCreate().ExecuteRead<List<RigaBudgetCdc>>(query,
-                new DataParameter("@CodBudget", DataType.Char, pkvalue!.ToString())));
+                new DataParameter("@CodBudget", DataType.String, pkvalue!.ToString())));
         }
     } // class
 } //namespace

@@ -113,8 +113,8 @@ namespace Pellarex.Analitica
                 // The year comes from the application date, like in SetCodCommessa, so the preview
                 // and the increment hit the same year row. If that date's year changes between
                 // reading and saving, they hit different rows.
-                parameters.Add(new DataParameter("@Anno", DataType.Integer, (short)UserContext.Current.DataApplicazione.Year));
-                parameters.Add(new DataParameter("@CodClasse", DataType.Char, Entity.CodClasse));
+                parameters.Add(new DataParameter("@Anno", DataType.Int, (short)UserContext.Current.DataApplicazione.Year));
+                parameters.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodClasse));
 
 
                 sb.Append("UPDATE ANAProgressivoCommessa ");

@@ -57,7 +57,7 @@ namespace Pellarex.Analitica
 			// apply.
 			if (this.Entity.SoloAperte == true)
 			{
-				recordSelections.Add(new DataParameter("SoloAperte", "Chiusa", "ANACommesse", DataType.Logical, Operator.Equal, this.Entity.SoloAperte));
+				recordSelections.Add(new DataParameter("SoloAperte", "Chiusa", "ANACommesse", DataType.Boolean, Operator.Equal, this.Entity.SoloAperte));
 			}
 			return recordSelections;
 		}

@@ -89,7 +89,7 @@ namespace Pellarex.Analitica
         // The generic and services tables add only @TipoRipartizione and no @TipoMovimentazione.
         // Their query is left to select the movement kind on its own.
         case "DettaglioMovimentiGenericiCosto":
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Costo));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Costo));
           PagedData genericiCosto = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaGenerici>("DettaglioMovimentiGenericiCosto", queryParameters);
           // Cost tables total CostoVB and CostoVBPrev, while revenue tables total RicavoVB and
           // RicavoVBPrev. The column names are passed as one comma-separated string and must exist
@@ -97,89 +97,89 @@ namespace Pellarex.Analitica
           genericiCosto.SetTotal("CostoVB, CostoVBPrev");
           return genericiCosto;
         case "DettaglioMovimentiGenericiRicavo":
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Ricavo));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Ricavo));
           PagedData genericiRicavo = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaGenerici>("DettaglioMovimentiGenericiRicavo", queryParameters);
           genericiRicavo.SetTotal("RicavoVB, RicavoVBPrev");
           return genericiRicavo;
         case "DettaglioMovimentiManodoperaCosto":
-          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int32, (object) TipoMovimentoAnalitico.Manodopera));
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Costo));
+          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int, (object) TipoMovimentoAnalitico.Manodopera));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Costo));
           PagedData manodoperaCosto = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaManodopera>("DettaglioMovimentiManodoperaCosto", queryParameters);
           manodoperaCosto.SetTotal("CostoVB, CostoVBPrev");
           return manodoperaCosto;
         case "DettaglioMovimentiManodoperaRicavo":
-          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int32, (object) TipoMovimentoAnalitico.Manodopera));
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Ricavo));
+          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int, (object) TipoMovimentoAnalitico.Manodopera));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Ricavo));
           PagedData manodoperaRicavo = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaManodopera>("DettaglioMovimentiManodoperaRicavo", queryParameters);
           manodoperaRicavo.SetTotal("RicavoVB, RicavoVBPrev");
           return manodoperaRicavo;
         case "DettaglioMovimentiManodoperaEsternaCosto":
-          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int32, (object) TipoMovimentoAnalitico.CostoEsterno));
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Costo));
+          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int, (object) TipoMovimentoAnalitico.CostoEsterno));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Costo));
           PagedData esternaManodoperaCosto = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaManodopera>("DettaglioMovimentiManodoperaEsternaCosto", queryParameters);
           esternaManodoperaCosto.SetTotal("CostoVB, CostoVBPrev");
           return esternaManodoperaCosto;
         case "DettaglioMovimentiManodoperaEsternaRicavo":
-          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int32, (object) TipoMovimentoAnalitico.CostoEsterno));
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Ricavo));
+          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int, (object) TipoMovimentoAnalitico.CostoEsterno));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Ricavo));
           PagedData esternaManodoperaRicavo = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaManodopera>("DettaglioMovimentiManodoperaEsternaRicavo", queryParameters);
           esternaManodoperaRicavo.SetTotal("RicavoVB, RicavoVBPrev");
           return esternaManodoperaRicavo;
         case "DettaglioMovimentiMatAcquistatiCosto":
-          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int32, (object) TipoMovimentoAnalitico.AcquistoMaterialiDaSpecificareCosto));
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Costo));
+          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int, (object) TipoMovimentoAnalitico.AcquistoMaterialiDaSpecificareCosto));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Costo));
           PagedData matAcquistatiCosto = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaMaterialiServizi>("DettaglioMovimentiMatAcquistatiCosto", queryParameters);
           matAcquistatiCosto.SetTotal("CostoVB, CostoVBPrev");
           return matAcquistatiCosto;
         case "DettaglioMovimentiMatAcquistatiRicavo":
-          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int32, (object) TipoMovimentoAnalitico.AcquistoMaterialiDaSpecificareCosto));
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Ricavo));
+          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int, (object) TipoMovimentoAnalitico.AcquistoMaterialiDaSpecificareCosto));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Ricavo));
           PagedData matAcquistatiRicavo = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaMaterialiServizi>("DettaglioMovimentiMatAcquistatiRicavo", queryParameters);
           matAcquistatiRicavo.SetTotal("RicavoVB, RicavoVBPrev");
           return matAcquistatiRicavo;
         case "DettaglioMovimentiMatRilevatiCosto":
-          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int32, (object) TipoMovimentoAnalitico.RilevazioneMaterialiService));
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Costo));
+          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int, (object) TipoMovimentoAnalitico.RilevazioneMaterialiService));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Costo));
           PagedData rilevatiCosto = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaMaterialiServizi>("DettaglioMovimentiMatRilevatiCosto", queryParameters);
           rilevatiCosto.SetTotal("CostoVB, CostoVBPrev");
           return rilevatiCosto;
         case "DettaglioMovimentiMatRilevatiRicavo":
-          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int32, (object) TipoMovimentoAnalitico.RilevazioneMaterialiService));
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Ricavo));
+          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int, (object) TipoMovimentoAnalitico.RilevazioneMaterialiService));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Ricavo));
           PagedData rilevatiRicavo = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaMaterialiServizi>("DettaglioMovimentiMatRilevatiRicavo", queryParameters);
           rilevatiRicavo.SetTotal("RicavoVB, RicavoVBPrev");
           return rilevatiRicavo;
         case "DettaglioMovimentiServiziCosto":
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Costo));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Costo));
           PagedData serviziCosto = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaMaterialiServizi>("DettaglioMovimentiServiziCosto", queryParameters);
           serviziCosto.SetTotal("CostoVB, CostoVBPrev");
           return serviziCosto;
         case "DettaglioMovimentiServiziRicavo":
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Ricavo));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Ricavo));
           PagedData serviziRicavo = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaMaterialiServizi>("DettaglioMovimentiServiziRicavo", queryParameters);
           serviziRicavo.SetTotal("RicavoVB, RicavoVBPrev");
           return serviziRicavo;
         case "DettaglioMovimentiLavEsterneCosto":
-          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int32, (object) TipoMovimentoAnalitico.LavorazioniEsterneCommessa));
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Costo));
+          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int, (object) TipoMovimentoAnalitico.LavorazioniEsterneCommessa));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Costo));
           PagedData esterneCosto = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaLavorazioni>("DettaglioMovimentiLavEsterneCosto", queryParameters);
           esterneCosto.SetTotal("CostoVB, CostoVBPrev");
           return esterneCosto;
         case "DettaglioMovimentiLavEsterneRicavo":
-          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int32, (object) TipoMovimentoAnalitico.LavorazioniEsterneCommessa));
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Ricavo));
+          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int, (object) TipoMovimentoAnalitico.LavorazioniEsterneCommessa));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Ricavo));
           PagedData esterneRicavo = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaLavorazioni>("DettaglioMovimentiLavEsterneRicavo", queryParameters);
           esterneRicavo.SetTotal("RicavoVB, RicavoVBPrev");
           return esterneRicavo;
         case "DettaglioMovimentiLavInterneCosto":
-          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int32, (object) TipoMovimentoAnalitico.LavorazioniInterneCommessa));
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Costo));
+          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int, (object) TipoMovimentoAnalitico.LavorazioniInterneCommessa));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Costo));
           PagedData interneCosto = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaLavorazioni>("DettaglioMovimentiLavInterneCosto", queryParameters);
           interneCosto.SetTotal("CostoVB, CostoVBPrev");
           return interneCosto;
         case "DettaglioMovimentiLavInterneRicavo":
-          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int32, (object) TipoMovimentoAnalitico.LavorazioniInterneCommessa));
-          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int32, (object) TipoRipartoAnalitico.Ricavo));
+          queryParameters.Add(new DataParameter("@TipoMovimentazione", DataType.Int, (object) TipoMovimentoAnalitico.LavorazioniInterneCommessa));
+          queryParameters.Add(new DataParameter("@TipoRipartizione", DataType.Int, (object) TipoRipartoAnalitico.Ricavo));
           PagedData interneRicavo = this.CreatePagedData<RigaCruscottoOperativoAvanzatoCommessaLavorazioni>("DettaglioMovimentiLavInterneRicavo", queryParameters);
           interneRicavo.SetTotal("RicavoVB, RicavoVBPrev");
           return interneRicavo;

@@ -149,7 +149,7 @@ namespace Pellarex.Analitica
                         name,
                         "TesteContabilitaCruscottoOperativoCommessa", Parameters,
                         storedProcedure, Parameters,
-                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Integer));
+                        new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int));
 
                 // These sales-side documents, including DDTs issued to a supplier, share the ATT
                 // documents procedures. Only TipoMovimentazione tells the cases apart.
@@ -172,7 +172,7 @@ namespace Pellarex.Analitica
                         name,
                         "TesteATTDocumentiCruscottoOperativoCommessa", Parameters,
                         storedProcedure, Parameters,
-                        new PropertyRelation("IdDoc", "IdDoc", DataType.Integer));
+                        new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
 
                 case "DettaglioFattureEmesseProvvisorie":
                 case "DettaglioNoteCreditoEmesseProvvisorie":
@@ -191,7 +191,7 @@ namespace Pellarex.Analitica
                        name,
                        "TesteATTFattureNCProvvCruscottoOperativoCommessa", Parameters,
                        storedProcedure, Parameters,
-                       new PropertyRelation("IdDoc", "IdDoc", DataType.Integer));
+                       new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
 
                 case "DettaglioFattureEmesse":
                 case "DettaglioNoteCreditoEmesse":
@@ -209,7 +209,7 @@ namespace Pellarex.Analitica
                         name,
                         "TesteATTFattureNCCruscottoOperativoCommessa", Parameters,
                         storedProcedure, Parameters,
-                        new PropertyRelation("IdDoc", "IdDoc", DataType.Integer));
+                        new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
 
                 case "DettaglioFattureRicevute":
                 case "DettaglioNoteCreditoRicevute":
@@ -227,7 +227,7 @@ namespace Pellarex.Analitica
                         name,
                         "TestePASFattureNCCruscottoOperativoCommessa", Parameters,
                         storedProcedure, Parameters,
-                        new PropertyRelation("IdDoc", "IdDoc", DataType.Integer));
+                        new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
 
                 // DDTs received from a customer go through the purchase-side PAS documents
                 // procedures, like supplier orders and received DDTs.
@@ -248,7 +248,7 @@ namespace Pellarex.Analitica
                         name,
                         "TestePASDocumentiCruscottoOperativoCommessa", Parameters,
                         storedProcedure, Parameters,
-                        new PropertyRelation("IdDoc", "IdDoc", DataType.Integer));
+                        new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
 
                 case "DettaglioFattureRicevuteProvvisorie":
                 case "DettaglioNoteCreditoRicevuteProvvisorie":
@@ -267,7 +267,7 @@ namespace Pellarex.Analitica
                         name,
                         "TestePASFattureNCProvvCruscottoOperativoCommessa", Parameters,
                         storedProcedure, Parameters,
-                        new PropertyRelation("IdDoc", "IdDoc", DataType.Integer));
+                        new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
 
                 case "DettaglioOrdiniLavorazione":
 
@@ -285,7 +285,7 @@ namespace Pellarex.Analitica
                         name,
                         "TesteTRZDocumentiCruscottoOperativoCommessa", Parameters,
                         storedProcedure, Parameters,
-                        new PropertyRelation("IdDoc", "IdDoc", DataType.Integer));
+                        new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
 
                 case "DettaglioMovimentiMagazzinoMagazzino":
             
@@ -302,7 +302,7 @@ namespace Pellarex.Analitica
                         name,
                         "TesteMagazzinoCruscottoOperativoCommessa", Parameters,
                         storedProcedure, Parameters,
-                        new PropertyRelation("IdMovMag", "IdMovMag", DataType.Integer));
+                        new PropertyRelation("IdMovMag", "IdMovMag", DataType.Int));
 
                 // Production orders, quotes, extra-accounting entries and timesheets have no
                 // filtered rows procedure. SoloRigheCommessa has no effect on these grids.
@@ -312,7 +312,7 @@ namespace Pellarex.Analitica
                         name,
                         "TesteProduzioneCruscottoOperativoCommessa", Parameters,
                         "RigheProduzioneCruscottoOperativoCommessa", Parameters,
-                        new PropertyRelation("IdDoc", "IdDoc", DataType.Integer));
+                        new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 
                 case "DettaglioPreventiviCommessa":
                     
@@ -320,7 +320,7 @@ namespace Pellarex.Analitica
                         name,
                         "TestePreventivoCruscottoOperativoCommessa", Parameters,
                         "RighePreventivoCruscottoOperativoCommessa", Parameters,
-                        new PropertyRelation("IdPreventivo", "IdPreventivo", DataType.Integer));
+                        new PropertyRelation("IdPreventivo", "IdPreventivo", DataType.Int));
 
                 case "DettaglioExtracontabili":
                     
@@ -328,14 +328,14 @@ namespace Pellarex.Analitica
                         name,
                         "TesteExtracontabiliCruscottoOperativoCommessa", Parameters,
                         "RigheExtracontabiliCruscottoOperativoCommessa", Parameters,
-                        new PropertyRelation("IdMovCommessa", "IdMovCommessa", DataType.Integer));
+                        new PropertyRelation("IdMovCommessa", "IdMovCommessa", DataType.Int));
                 case "DettaglioTimeSheet":
                     
                     return CreatePagedData1N<TestaTimeSheetCruscottoOperativoCommessa, RigaTimeSheetCruscottoOperativoCommessa>(
                       name,
                       "TesteTimeSheetCruscottoOperativoCommessa", Parameters,
                       "RigheTimeSheetCruscottoOperativoCommessa", Parameters,
-                      new PropertyRelation("IdTimeSheet", "IdTimeSheet", DataType.Integer));
+                      new PropertyRelation("IdTimeSheet", "IdTimeSheet", DataType.Int));
                 
                     
                 // Phase progress reuses the production-order heads procedure with phase rows
@@ -345,7 +345,7 @@ namespace Pellarex.Analitica
                         name,
                         "TesteProduzioneCruscottoOperativoCommessa", Parameters,
                         "RigheFasiProduzioneCruscottoOperativoCommessa", Parameters,
-                        new PropertyRelation("IdDoc", "IdDoc", DataType.Integer));
+                        new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                     
                 // Unknown names go to the base loader. ImpostaTipoMovimentazione has already set
                 // them to EXTRACONTABILE.

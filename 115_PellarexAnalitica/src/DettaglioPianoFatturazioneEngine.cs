@@ -67,7 +67,7 @@ namespace Pellarex.Analitica
             r.Importo = Entity.RicavoRiga;
             r.Percentuale = 100;
             r.DataPrevistaFatturazione = Entity.DataPrevistaConsegna;
-            r.State = EntityState.New;
+            r.State = EntityState.Added;
             Entity.DettaglioPianoFatturazione.Add(r);
         }
     }

@@ -128,7 +128,7 @@ namespace Pellarex.Analitica
             query.AppendFormat("FROM {0} ", Entity.ContiContabiliImportabili.TableName);
             query.Append("WHERE IsSelected <> @Unselected ");
 
-            object? last = db.ExecuteScalar(query.ToString(), new DataParameter("@Unselected", DataType.Int32, TempTableColumnIsSelected.Unselected));
+            object? last = db.ExecuteScalar(query.ToString(), new DataParameter("@Unselected", DataType.Int, TempTableColumnIsSelected.Unselected));
 
             if (last == null)
             {
@@ -144,7 +144,7 @@ namespace Pellarex.Analitica
             StringBuilder query = new();
             DataParameters parameters = Entity.GetDataParameters("Refresh");
 
-            parameters.Add(new DataParameter("@TipoContoSottoconto", DataType.Int32, TipoConto.Sottoconto));
+            parameters.Add(new DataParameter("@TipoContoSottoconto", DataType.Int, TipoConto.Sottoconto));
 
             query.Append("SELECT PDC.CodConto, PDC.Descrizione, PDC.TipoConto, PDC.Natura, PDC.SezioneBilancio, ");
             query.Append("MovAnaCdc = ISNULL(APDC.MovAnaCdc, 0), ");
@@ -193,13 +193,13 @@ namespace Pellarex.Analitica
                 DataParameters parameters = Entity.GetDataParameters("Save");
                 // The stored procedure gets the name of the temporary table so it can read the
                 // rows the user selected.
-                parameters.Add(new DataParameter("@ContiContabiliImportabiliTableName", DataType.Char, Entity.ContiContabiliImportabili.TableName));
-                parameters.Add(new DataParameter("@ContoContabile", DataType.Char, string.Empty));
+                parameters.Add(new DataParameter("@ContiContabiliImportabiliTableName", DataType.String, Entity.ContiContabiliImportabili.TableName));
+                parameters.Add(new DataParameter("@ContoContabile", DataType.String, string.Empty));
 
                 DataDB db = DataDBFactory.DBCreate();
                 db.ExecuteStoredProc("ANAImportazioneContiAnalitici", parameters);
 
-                resultEntity.MessageList.Add(new MessageItem("Operazione eseguita correttamente.", -1, MessageType.Success));
+                resultEntity.MessageList.Add(new MessageItem("Operazione eseguita correttamente.", -1, MessageType.Info));
             }
             else
             {

@@ -250,7 +250,7 @@ namespace Pellarex.Analitica
             {
                 // The temp table must be filled before the tree query runs, because its second
                 // branch reads from it.
-                var l = Entity.RigheTreeBudget.Where(a => a.State == EntityState.New).ToList();
+                var l = Entity.RigheTreeBudget.Where(a => a.State == EntityState.Added).ToList();
                 if (l != null)
                     db.ExecuteUpdate(l, $"SELECT * FROM {tempTable.TableName} ");
             }

@@ -76,7 +76,7 @@ namespace Pellarex.Analitica
 
             DataParameters parameters = new DataParameters
             {
-                new DataParameter("@CodArt", DataType.Char, Entity!.CodiceLavorazione)
+                new DataParameter("@CodArt", DataType.String, Entity!.CodiceLavorazione)
             };
 
             // The code must not already exist in MAGAnagraficaArticoli as any article type, not

@@ -115,7 +115,7 @@ namespace Pellarex.Analitica
 			if (Entity.EntityState != CardEntityState.Deleted)
 			{
 				DataParameters dataParameters = new DataParameters();
-				dataParameters.Add(new DataParameter("@codRiparto", DataType.Char, Entity.CodRiparto));
+				dataParameters.Add(new DataParameter("@codRiparto", DataType.String, Entity.CodRiparto));
 
 				// All accounts are unlinked first and the listed ones are relinked after. An
 				// account dropped from the list therefore loses the link, so keep this order.
@@ -125,7 +125,7 @@ namespace Pellarex.Analitica
 				{
 					// The parameter is added and removed on each pass, so the shared
 					// DataParameters never holds two @codConto entries.
-					dataParameters.Add(new DataParameter("@codConto", DataType.Char, rigaContoModello.CodConto));
+					dataParameters.Add(new DataParameter("@codConto", DataType.String, rigaContoModello.CodConto));
 
 					// Linking an account also turns on cost-centre entry generation for it.
 					db.ExecuteCommand("UPDATE STDPianoDeiConti SET CodRipartoAna = @codRiparto, GeneraMovCdc = 1 WHERE CodConto = @codConto", dataParameters);

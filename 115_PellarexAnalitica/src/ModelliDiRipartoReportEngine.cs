@@ -41,7 +41,7 @@ namespace Pellarex.Analitica
 			// An empty list adds no filter, so the model range does not narrow the selection.
 			if (list.Count > 0)
 			{
-				recordSelections.Add(new DataParameter("CodRiparto", "CodRiparto", "ANAModRipCdcTesta", DataType.Char, Operator.In, list));
+				recordSelections.Add(new DataParameter("CodRiparto", "CodRiparto", "ANAModRipCdcTesta", DataType.String, Operator.In, list));
 			}
 			return recordSelections;
 		}

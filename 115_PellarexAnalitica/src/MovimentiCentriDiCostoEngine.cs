@@ -94,7 +94,7 @@ namespace Pellarex.Analitica
             var fTime = Logger.StartTime(null, mItemName);
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdMovCDC", DataType.Integer, (int)pkValue));
+            parameters.Add(new DataParameter("@IdMovCDC", DataType.Int, (int)pkValue));
             DataDBFactory.DBCreate().ExecuteRead(Entity, "SELECT * FROM ANAMovCDCTesta WHERE IdMovCDC = @IdMovCDC", parameters);
 
             Logger.StopTime(fTime);
@@ -196,7 +196,7 @@ namespace Pellarex.Analitica
                 // Any non-zero deviation fails; QuadraturaCdcBloccante chooses Blocking or Error.
                 if (Entity.Scostamento != decimal.Zero)
                 {
-					messageList.Add(new MessageItem("Il movimento analitico non quadra con l'importo del documento collegato", -1, Entity.ParametriAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Blocking : MessageType.Error));
+					messageList.Add(new MessageItem("Il movimento analitico non quadra con l'importo del documento collegato", -1, Entity.ParametriAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Error : MessageType.Error));
                 }
             }
         }

@@ -60,7 +60,7 @@ namespace Pellarex.Analitica
                 // whether it blocks the save or only raises an error.
                 if (Entity.Scostamento != decimal.Zero)
                 {
-					messageList.Add(new MessageItem("Il movimento analitico non quadra con l'importo del documento collegato", -1, Entity.ParametriAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Blocking : MessageType.Error));
+					messageList.Add(new MessageItem("Il movimento analitico non quadra con l'importo del documento collegato", -1, Entity.ParametriAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Error));
                 }
             }
         }

@@ -78,7 +78,7 @@ namespace Pellarex.Analitica
         protected override AbstractCardEntity ReadRegenerate(object pkValue)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdMovCommessa", DataType.Integer, (int)pkValue));
+            parameters.Add(new DataParameter("@IdMovCommessa", DataType.Int, (int)pkValue));
             DataDBFactory.DBCreate().ExecuteRead(Entity, "SELECT * FROM ANAMovCommessaTeste WHERE IdMovCommessa = @IdMovCommessa", parameters);
 
             return Entity;

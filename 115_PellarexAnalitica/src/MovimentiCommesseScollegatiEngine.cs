@@ -83,7 +83,7 @@ namespace Pellarex.Analitica
             if (AlbeTorAnalitica.GetCommessa(AlbeTor, Entity.CodCommessa).Chiusa)
             {
                 // A closed job order on the header is Blocking, while one on a row is only Error.
-                messageList.Add(new MessageItem("Sulla testa del movimento è indicata una Commessa che è stata Chiusa. Non è possibile salvare.", -1, MessageType.Blocking));
+                messageList.Add(new MessageItem("Sulla testa del movimento è indicata una Commessa che è stata Chiusa. Non è possibile salvare.", -1, MessageType.Error));
             }
 
             // Commesse in riga al movimento

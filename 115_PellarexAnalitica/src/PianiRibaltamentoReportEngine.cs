@@ -51,8 +51,8 @@ namespace Pellarex.Analitica
 			// report gets no value for either.
 			if (parametriAziendaAnalitica.IsValid == true)
 			{
-				formulas.Add(new DataParameter("GestisciLineaProdotto", DataType.Logical, parametriAziendaAnalitica.GestisciLineaProdotto));
-				formulas.Add(new DataParameter("GestisciLineaBusiness", DataType.Logical, parametriAziendaAnalitica.GestisciUnitaBusiness));
+				formulas.Add(new DataParameter("GestisciLineaProdotto", DataType.Boolean, parametriAziendaAnalitica.GestisciLineaProdotto));
+				formulas.Add(new DataParameter("GestisciLineaBusiness", DataType.Boolean, parametriAziendaAnalitica.GestisciUnitaBusiness));
 			}
 			return formulas;
 		}
@@ -66,7 +66,7 @@ namespace Pellarex.Analitica
 			// An empty list adds no code filter, so the plan range has no effect on the selection.
 			if (list.Count > 0)
 			{
-				recordSelections.Add(new DataParameter("CodPiano", "CodPiano", "ANAPianoRibaltamentoTesta", DataType.Char, Operator.In, list));
+				recordSelections.Add(new DataParameter("CodPiano", "CodPiano", "ANAPianoRibaltamentoTesta", DataType.String, Operator.In, list));
 			}
 			return recordSelections;
 		}

@@ -62,7 +62,7 @@ namespace Pellarex.Analitica
             // narrowed by account.
             if (clientiList.Count > 0)
             {
-                parameters.Add(new DataParameter("CodConto", "CodConto", "ANAPianoConti", DataType.String, Operator.IN, clientiList));
+                parameters.Add(new DataParameter("CodConto", "CodConto", "ANAPianoConti", DataType.String, Operator.In, clientiList));
             }
 
             return parameters;

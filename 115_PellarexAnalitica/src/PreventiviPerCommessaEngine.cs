@@ -262,7 +262,7 @@ namespace Pellarex.Analitica
         {
             base.CheckUpdate(messageList);
 
-            if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Updated)
+            if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified)
             {
                 // Trasformo il Lead in cliente se il preventivo è confermato
                 if (this.Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Confermato && this.Entity.TipoAnagrafica == TipoAnagrafica.Lead)
@@ -425,7 +425,7 @@ namespace Pellarex.Analitica
             Int32 idAnagraficaCorrente = this.Entity.IdAnagrafica;
             TipoAnagrafica tipoAnagraficaCorrente = this.Entity.TipoAnagrafica;
 
-            if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Updated)
+            if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified)
             {
                 // A number is taken only for a new quote, and it is taken on the same db before
                 // base.Update, so the quote is stored with it. The return value is not used.
@@ -464,7 +464,7 @@ namespace Pellarex.Analitica
             // This check uses tipoAnagraficaCorrente, captured before the conversion. By now
             // Entity.TipoAnagrafica has already been switched to Cliente, so testing the entity
             // would never match and the lead's documents would never be moved.
-            if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Updated)
+            if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified)
             {
                 if (this.Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Confermato && tipoAnagraficaCorrente == TipoAnagrafica.Lead)
                 {
@@ -508,7 +508,7 @@ namespace Pellarex.Analitica
             List<CardEngineBase> list = new List<CardEngineBase>();
             if (this.Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Confermato && this.Entity.GeneraAnalitica)
             {
-                if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Updated)
+                if (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified)
                 {
                     MovimentiAnaliticiComDataLayer dataLayer = this.CreateDataLayer<MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer");
 

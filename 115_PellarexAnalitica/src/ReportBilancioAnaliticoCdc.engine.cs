@@ -61,10 +61,10 @@ namespace Pellarex.Analitica
             // Sintetico true gives the summary layout, and false gives analytic detail.
             if (Entity.Sintetico)
             {
-                rResult.Add(new DataParameter("TipoDettaglio", DataType.Integer0, TipoDettaglio.Sintetico)); 
+                rResult.Add(new DataParameter("TipoDettaglio", DataType.Int, TipoDettaglio.Sintetico)); 
             }else
             {
-                rResult.Add(new DataParameter("TipoDettaglio", DataType.Integer0, TipoDettaglio.Analitico));
+                rResult.Add(new DataParameter("TipoDettaglio", DataType.Int, TipoDettaglio.Analitico));
             }
             
             return rResult;
@@ -81,7 +81,7 @@ namespace Pellarex.Analitica
                 {
                     // The flag is added to the shared parameters collection when the fill runs,
                     // not when the location is built.
-                    parameters.Add(new DataParameter("@Comparato", DataType.Bool, false));
+                    parameters.Add(new DataParameter("@Comparato", DataType.Boolean, false));
                     rDb.ExecuteStoredProc("ANAVRiempiBilCentriCosto", parameters);
                 }
             });

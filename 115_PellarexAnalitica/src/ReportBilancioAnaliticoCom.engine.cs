@@ -32,8 +32,8 @@ namespace Pellarex.Analitica
                     // The procedure gets its own parameter collection, holding only the account
                     // range plus ItemName and UserName taken from the report parameters.
                     var spParameter = new DataParameters();
-                    spParameter.Add(new DataParameter("@ContoAnaliticoDa", DataType.Text, Entity.DalContoAnalitico));
-                    spParameter.Add(new DataParameter("@ContoAnaliticoA", DataType.Text, Entity.AlContoAnalitico));
+                    spParameter.Add(new DataParameter("@ContoAnaliticoDa", DataType.String, Entity.DalContoAnalitico));
+                    spParameter.Add(new DataParameter("@ContoAnaliticoA", DataType.String, Entity.AlContoAnalitico));
                     spParameter.Add(parameters.FindByName("ItemName"));
                     spParameter.Add(parameters.FindByName("UserName"));
                     DataDBFactory.DBCreate().ExecuteStoredProc("ANARiempiTemporaneoContiCom", spParameter);

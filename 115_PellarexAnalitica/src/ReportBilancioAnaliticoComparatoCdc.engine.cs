@@ -94,15 +94,15 @@ namespace Pellarex.Analitica
             // previous fiscal year produced a second title.
             if (titoli.Count > 1)
             {
-                rResult.Add(new DataParameter("Titolo1", DataType.Text, titoli[0]));
-                rResult.Add(new DataParameter("Titolo2", DataType.Text, titoli[1]));
+                rResult.Add(new DataParameter("Titolo1", DataType.String, titoli[0]));
+                rResult.Add(new DataParameter("Titolo2", DataType.String, titoli[1]));
             }
             else
             {
-                rResult.Add(new DataParameter("Titolo1", DataType.Text, titoli[0]));
+                rResult.Add(new DataParameter("Titolo1", DataType.String, titoli[0]));
             }
             // The comparative layout always prints in analytic detail.
-            rResult.Add(new DataParameter("TipoDettaglio", DataType.Integer0, TipoDettaglio.Analitico));
+            rResult.Add(new DataParameter("TipoDettaglio", DataType.Int, TipoDettaglio.Analitico));
 
             return rResult;
         }
@@ -120,7 +120,7 @@ namespace Pellarex.Analitica
                 {
                     // The flag is added to the shared parameters collection when the fill runs,
                     // not when the location is built.
-                    parameters.Add(new DataParameter("@Comparato", DataType.Bool, true));
+                    parameters.Add(new DataParameter("@Comparato", DataType.Boolean, true));
                     rDb.ExecuteStoredProc("ANAVRiempiBilCentriCosto", parameters);
                 }
             });

@@ -63,11 +63,11 @@ namespace Pellarex.Analitica
             // StampaDettagliata selects analytic detail. When it is false the layout is summary.
             if (Entity.StampaDettagliata)
             {
-                rResult.Add(new DataParameter("TipoDettaglio", DataType.Integer0, TipoDettaglio.Analitico));
+                rResult.Add(new DataParameter("TipoDettaglio", DataType.Int, TipoDettaglio.Analitico));
             }
             else
             {
-                rResult.Add(new DataParameter("TipoDettaglio", DataType.Integer0, TipoDettaglio.Sintetico));
+                rResult.Add(new DataParameter("TipoDettaglio", DataType.Int, TipoDettaglio.Sintetico));
             }
 
             return rResult;
@@ -83,7 +83,7 @@ namespace Pellarex.Analitica
                 FillReportTable = () =>
                 {
                     // The flag is added to the shared parameters collection when the fill runs.
-                    parameters.Add(new DataParameter("@Comparato", DataType.Bool, false));
+                    parameters.Add(new DataParameter("@Comparato", DataType.Boolean, false));
                     rDb.ExecuteStoredProc("ANAVRiempiBilCommessa", parameters);
                 }
             });

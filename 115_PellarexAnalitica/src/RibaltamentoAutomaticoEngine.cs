@@ -703,11 +703,11 @@ namespace Pellarex.Analitica
             DataParameters parDigitalImage = new DataParameters();
 
 
-            parDigitalImage.Add(new DataParameter("@DataReg", DataType.DateTime, dataRegistrazione));
-            parDigitalImage.Add(new DataParameter("@NrReg", DataType.Int32, nrRegistrazione));
+            parDigitalImage.Add(new DataParameter("@DataReg", DataType.Date, dataRegistrazione));
+            parDigitalImage.Add(new DataParameter("@NrReg", DataType.Int, nrRegistrazione));
             parDigitalImage.Add(new DataParameter("@Descrizione", DataType.String, testo));
-            parDigitalImage.Add(new DataParameter("@IdMovCdc", DataType.Int32, idMovCdc));
-            parDigitalImage.Add(new DataParameter("@IdMovCommessa", DataType.Int32, idMovCommessa));
+            parDigitalImage.Add(new DataParameter("@IdMovCdc", DataType.Int, idMovCdc));
+            parDigitalImage.Add(new DataParameter("@IdMovCommessa", DataType.Int, idMovCommessa));
 
             StringBuilder sqlInserisciCausale = new StringBuilder();
             sqlInserisciCausale.AppendFormat("INSERT INTO {0} ", tblMovimenti);

@@ -118,7 +118,7 @@ namespace Pellarex.Analitica
 			}
 
 			var lista = dataDB.ExecuteRead<List<RigaBudgetCdc>>(query,
-					new DataParameter("@CodBudget", DataType.Char, this.Entity.CodBudget));
+					new DataParameter("@CodBudget", DataType.String, this.Entity.CodBudget));
 
 			var filePath = TempFileHelper.GetTempFileName(".xlsx");
 			var file = new FileInfo(filePath);

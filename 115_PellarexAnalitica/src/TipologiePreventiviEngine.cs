@@ -58,7 +58,7 @@ namespace Pellarex.Analitica
             // A Critical message stops the save.
             if (TipologiaPreventivi())
             {
-                messageList.Add(new MessageItem("Il Codice Tipologia Preventivi già presente.", -1, MessageType.Critical));
+                messageList.Add(new MessageItem("Il Codice Tipologia Preventivi già presente.", -1, MessageType.Error));
             }
         }
 
@@ -97,7 +97,7 @@ namespace Pellarex.Analitica
             DataTable codTip = new DataTable();
 
             DataParameters Codparams = new DataParameters();
-            Codparams.Add(new DataParameter("TipologiaPreventivo", DataType.Char, Entity.CodTipologiaPreventivo));
+            Codparams.Add(new DataParameter("TipologiaPreventivo", DataType.String, Entity.CodTipologiaPreventivo));
 
             sqlCodTip.Append(@"SELECT * FROM ANATipologiePreventivi ");
             sqlCodTip.Append(@" WHERE CodTipologiaPreventivo = @TipologiaPreventivo ");
@@ -105,11 +105,11 @@ namespace Pellarex.Analitica
             DataDBFactory.DBCreate().ExecuteRead(codTip, sqlCodTip.ToString(), Codparams);
 
             // For a new record, any row with the same code is a clash.
-            if (Entity.EntityState == CardEntityState.Inserted)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 isPresente = codTip.Rows.Count > 0;
             }
-            else if (Entity.EntityState == CardEntityState.Updated)
+            else if (Entity.EntityState == CardEntityState.Modified)
             {
                 // For an edited record, its own row (same IdTipologia) is ignored and any other
                 // row with the code is a clash. Any other entity state returns false.

@@ -132,9 +132,9 @@ namespace Pellarex.Consolidati
             var sqlQuery = new StringBuilder();
             var dataBase = DataDBFactory.DBCreate();
             var parametri = new DataParameters();
-            parametri.Add(new DataParameter("@CodDivisa1", DataType.Char, divisa1));
-            parametri.Add(new DataParameter("@CodDivisa2", DataType.Char, divisa2));
-            parametri.Add(new DataParameter("@PeriodoRiferimento", DataType.Char, periodoRiferimento));
+            parametri.Add(new DataParameter("@CodDivisa1", DataType.String, divisa1));
+            parametri.Add(new DataParameter("@CodDivisa2", DataType.String, divisa2));
+            parametri.Add(new DataParameter("@PeriodoRiferimento", DataType.String, periodoRiferimento));
 
             sqlQuery.Append("SELECT PeriodoFixing, FixingPatrimoniale, FixingEconomico ");
             sqlQuery.Append("FROM CNSFixing ");

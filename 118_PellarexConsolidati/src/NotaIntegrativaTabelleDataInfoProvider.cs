@@ -19,7 +19,7 @@ namespace Pellarex.Consolidati
 
             // Creo i parametri di ricerca
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdTabella", DataType.BigInt, parametri.IdTabella));
+            parameters.Add(new DataParameter("@IdTabella", DataType.Int, parametri.IdTabella));
 
             var context = DataDBFactory.DBCreate();
 
@@ -56,9 +56,9 @@ namespace Pellarex.Consolidati
         {
             // Creo i parametri di ricerca
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdTabella", DataType.BigInt, parametri.IdTabella));
-            parameters.Add(new DataParameter("@CodAzienda", DataType.Char, parametri.Azienda));
-            parameters.Add(new DataParameter("@CodPeriodo", DataType.Char, parametri.Periodo));
+            parameters.Add(new DataParameter("@IdTabella", DataType.Int, parametri.IdTabella));
+            parameters.Add(new DataParameter("@CodAzienda", DataType.String, parametri.Azienda));
+            parameters.Add(new DataParameter("@CodPeriodo", DataType.String, parametri.Periodo));
 
             var dbContext = DataDBFactory.DBCreate();
 

@@ -75,7 +75,7 @@ namespace Pellarex.Consolidati
 
         private PianoDeiContiAggregato GetContoAggregato(string codConto)
         {
-            DataParameter param = new DataParameter("@CodConto", DataType.Char, codConto);
+            DataParameter param = new DataParameter("@CodConto", DataType.String, codConto);
             StringBuilder sqlQuery = new StringBuilder();
             sqlQuery.Append("SELECT CNSPianoDeiConti.*, ");
             // The count includes the account itself, hence > 1: "01" with "01.01" present counts 2

@@ -31,12 +31,12 @@ namespace Pellarex.Importatore
             }
             else
             {
-                parWhere.Add(new DataParameter("@TipoDocumento", DataType.Int32, Entity.Source));
+                parWhere.Add(new DataParameter("@TipoDocumento", DataType.Int, Entity.Source));
                 sqlWhere.Append("WHERE T.TipoDocumento = @TipoDocumento ");
 
                 if (!Entity.DataDocumento.IsNullDate())
                 {
-                    parWhere.Add(new DataParameter("@DataDocumento", DataType.DateTime, Entity.DataDocumento));
+                    parWhere.Add(new DataParameter("@DataDocumento", DataType.Date, Entity.DataDocumento));
                     // Together with DataDocumentoPadre, this keeps documents dated within both
                     // bounds inclusive. A null date leaves that end of the range open.
                     sqlWhere.Append("AND T.DataDocumento >= @DataDocumento ");
@@ -46,19 +46,19 @@ namespace Pellarex.Importatore
                 // of 0 means no filter.
                 if (Entity.Source != Enum.TipologiaDocumento.LavorazioneEsterna && Entity.Controparte != 0)
                 {
-                    parWhere.Add(new DataParameter("@IdAnagrafica", DataType.Int32, Entity.Controparte));
+                    parWhere.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.Controparte));
                     sqlWhere.Append("AND T.IdAnagrafica = @IdAnagrafica ");
                 }
 
                 if (!string.IsNullOrWhiteSpace(Entity.ProprietaSorgente))
                 {
-                    parWhere.Add(new DataParameter("@CodProprieta", DataType.Text, Entity.ProprietaSorgente));
+                    parWhere.Add(new DataParameter("@CodProprieta", DataType.String, Entity.ProprietaSorgente));
                     sqlWhere.Append("AND T.CodProprieta = @CodProprieta ");
                 }
 
                 if (!string.IsNullOrWhiteSpace(Entity.NumeroDocumento))
                 {
-                    parWhere.Add(new DataParameter("@NumeroDocumento", DataType.Text, Entity.NumeroDocumento));
+                    parWhere.Add(new DataParameter("@NumeroDocumento", DataType.String, Entity.NumeroDocumento));
                     // LIKE lets wildcards in the typed number act as a pattern; without wildcards
                     // it matches like equality.
                     sqlWhere.Append("AND T.NumeroDocumento LIKE @NumeroDocumento ");
@@ -66,19 +66,19 @@ namespace Pellarex.Importatore
 
                 if (!string.IsNullOrWhiteSpace(Entity.Divisa))
                 {
-                    parWhere.Add(new DataParameter("@CodDivisa", DataType.Text, Entity.Divisa));
+                    parWhere.Add(new DataParameter("@CodDivisa", DataType.String, Entity.Divisa));
                     sqlWhere.Append("AND T.CodDivisa = @CodDivisa ");
                 }
 
                 if (!string.IsNullOrWhiteSpace(Entity.CondizionePagamentoFiltro))
                 {
-                    parWhere.Add(new DataParameter("@CodPagamento", DataType.Text, Entity.CondizionePagamentoFiltro));
+                    parWhere.Add(new DataParameter("@CodPagamento", DataType.String, Entity.CondizionePagamentoFiltro));
                     sqlWhere.Append("AND T.CodPagamento = @CodPagamento ");
                 }
 
                 if (!string.IsNullOrWhiteSpace(Entity.Articolo))
                 {
-                    parWhere.Add(new DataParameter("@CodArt", DataType.Text, Entity.Articolo));
+                    parWhere.Add(new DataParameter("@CodArt", DataType.String, Entity.Articolo));
                     sqlWhere.Append("AND R.CodArt = @CodArt ");
                 }
 
@@ -247,7 +247,7 @@ namespace Pellarex.Importatore
                 // are not wanted.
                 if (!Entity.ConsideraNote)
                 {
-                    parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int32,
+                    parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int,
                         Enum.TipoRigaDocumento.Informazione));
                     sqlWhere.Append("AND TipoRiga <> @TipoRigaNota ");
                 }
@@ -255,41 +255,41 @@ namespace Pellarex.Importatore
 
                 if (!Entity.DataDocumentoPadre.IsNullDate())
                 {
-                    parWhere.Add(new DataParameter("@DataDocumentoPadre", DataType.DateTime, Entity.DataDocumentoPadre));
+                    parWhere.Add(new DataParameter("@DataDocumentoPadre", DataType.Date, Entity.DataDocumentoPadre));
                     sqlWhere.Append("AND T.DataDocumento <= @DataDocumentoPadre ");
                 }
 
                 if (Entity.IdIndirizzoSpedizioneMerce != 0)
                 {
-                    parWhere.Add(new DataParameter("@IdIndirizzoSpedMerce", DataType.Int32,
+                    parWhere.Add(new DataParameter("@IdIndirizzoSpedMerce", DataType.Int,
                         Entity.IdIndirizzoSpedizioneMerce));
                     sqlWhere.Append("AND C.IdIndirizzoMerce = @IdIndirizzoSpedMerce ");
                 }
 
                 if (!string.IsNullOrWhiteSpace(Entity.IndirizzoSpedizioneSpecifico))
                 {
-                    parWhere.Add(new DataParameter("@IndirizzoSpedMerceSpefico", DataType.Text,
+                    parWhere.Add(new DataParameter("@IndirizzoSpedMerceSpefico", DataType.String,
                         Entity.IndirizzoSpedizioneSpecifico));
                     sqlWhere.Append("AND C.IndirizzoSped = @IndirizzoSpedMerceSpefico ");
                 }
 
                 if (!string.IsNullOrWhiteSpace(Entity.Citta))
                 {
-                    parWhere.Add(new DataParameter("@CittaSpecifico", DataType.Text,
+                    parWhere.Add(new DataParameter("@CittaSpecifico", DataType.String,
                         Entity.Citta));
                     sqlWhere.Append("AND C.CittaSped = @CittaSpecifico ");
                 }
 
                 if (!string.IsNullOrWhiteSpace(Entity.Cap))
                 {
-                    parWhere.Add(new DataParameter("@CAPSpecifico", DataType.Text,
+                    parWhere.Add(new DataParameter("@CAPSpecifico", DataType.String,
                         Entity.Cap));
                     sqlWhere.Append("AND C.CapSped = @CAPSpecifico ");
                 }
 
                 if (!string.IsNullOrWhiteSpace(Entity.Provincia))
                 {
-                    parWhere.Add(new DataParameter("@ProvinciaSpe", DataType.Text,
+                    parWhere.Add(new DataParameter("@ProvinciaSpe", DataType.String,
                         Entity.Provincia));
                     sqlWhere.Append("AND C.ProvSped = @ProvinciaSpe ");
                 }
@@ -300,14 +300,14 @@ namespace Pellarex.Importatore
 
                 if (!string.IsNullOrWhiteSpace(Entity.Commessa))
                 {
-                    parWhere.Add(new DataParameter("@Commessa", DataType.Text,
+                    parWhere.Add(new DataParameter("@Commessa", DataType.String,
                         Entity.Commessa));
                     sqlWhere.Append("AND R.CodCommessa = @Commessa ");
                 }
 
                 if (!string.IsNullOrWhiteSpace(Entity.Sottocommessa))
                 {
-                    parWhere.Add(new DataParameter("@Sottocommessa", DataType.Text,
+                    parWhere.Add(new DataParameter("@Sottocommessa", DataType.String,
                         Entity.Sottocommessa));
                     sqlWhere.Append("AND R.CodSottoCommessa = @Sottocommessa ");
                 }
@@ -680,7 +680,7 @@ namespace Pellarex.Importatore
                 ImportatoreTempTableParameter tempParamRighe = GetTmpTableRighe(tempTableRighe, temptableRigheDocumento);
                 mTempTesteRighe = CreaTestaRigheImportatore(tempParamTesta.SqlQuery, tempParamTesta.ParametriWhere,
                     tempParamRighe.SqlQuery, tempParamRighe.ParametriWhere,
-                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int32));
+                    new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
 
                 result.TempTableTesteRighe = mTempTesteRighe;
 

@@ -77,7 +77,7 @@ namespace Pellarex.Importatore
                     // headers and lines paired by IdRelation.
                     if (mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC() == null)
                     {
-                        mDocumentoOperativoEntity.SetMovimentiAnaliticiCDC(new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(new List<TestaMovimentoAnaliticoCdcCollegatoEntity>(), new List<RigaMovimentoAnaliticoCdcCollegatoEntity>(), new PropertyRelation("IdRelation", "IdRelation", DataType.Long)));
+                        mDocumentoOperativoEntity.SetMovimentiAnaliticiCDC(new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(new List<TestaMovimentoAnaliticoCdcCollegatoEntity>(), new List<RigaMovimentoAnaliticoCdcCollegatoEntity>(), new PropertyRelation("IdRelation", "IdRelation", DataType.Int)));
                     }
                     // A movement shared by several imported rows already has its header at this
                     // point. It and its lines are copied only once.
@@ -270,7 +270,7 @@ namespace Pellarex.Importatore
                     {
                         if (mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC() == null)
                         {
-                            mDocumentoOperativoEntity.SetMovimentiAnaliticiCDC(new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(new List<TestaMovimentoAnaliticoCdcCollegatoEntity>(), new List<RigaMovimentoAnaliticoCdcCollegatoEntity>(), new PropertyRelation("IdRelation", "IdRelation", DataType.Long)));
+                            mDocumentoOperativoEntity.SetMovimentiAnaliticiCDC(new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(new List<TestaMovimentoAnaliticoCdcCollegatoEntity>(), new List<RigaMovimentoAnaliticoCdcCollegatoEntity>(), new PropertyRelation("IdRelation", "IdRelation", DataType.Int)));
                         }
                         // If the header is already present, an earlier imported row copied this
                         // movement, so nothing is added again.

@@ -79,7 +79,7 @@ namespace Pellarex.Importatore
             // A blank or whitespace-only Numerazione means no series filter.
             if (!String.IsNullOrWhiteSpace(Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@SezionaleIva", DataType.Char, Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@SezionaleIva", DataType.String, Entity.Numerazione));
 
                 where.Append("AND T.SezionaleIva = @SezionaleIva ");
             }
@@ -154,7 +154,7 @@ namespace Pellarex.Importatore
 
             if (!String.IsNullOrWhiteSpace(Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@SezionaleIva", DataType.Char, Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@SezionaleIva", DataType.String, Entity.Numerazione));
 
                 where.Append("AND T.SezionaleIva = @SezionaleIva ");
             }

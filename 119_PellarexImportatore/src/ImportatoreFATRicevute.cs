@@ -33,7 +33,7 @@ namespace Pellarex.Importatore
 			// section are listed.
 			if(!string.IsNullOrWhiteSpace(Entity.Numerazione))
 			{
-				parameters.Add(new DataParameter("@SezionaleIva", DataType.Char, Entity.Numerazione));
+				parameters.Add(new DataParameter("@SezionaleIva", DataType.String, Entity.Numerazione));
 				mainSqlStringBuilder.Append("AND T.SezionaleIva = @SezionaleIva ");
 			}
 			// ORDER BY has to be the last clause appended, because any filter added after it would
@@ -59,7 +59,7 @@ namespace Pellarex.Importatore
 			StringBuilder sqlQuery = queries[2];
 			if(!string.IsNullOrWhiteSpace(Entity.Numerazione))
 			{
-				parameters.Add(new DataParameter("@SezionaleIva", DataType.Char, Entity.Numerazione));
+				parameters.Add(new DataParameter("@SezionaleIva", DataType.String, Entity.Numerazione));
 				sqlQuery.Append("AND T.SezionaleIva = @SezionaleIva ");
 			}
 			sqlQuery.Append("AND T.Registrato = 1 ");

@@ -70,7 +70,7 @@ namespace Pellarex.Importatore
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@SezionaleIva", DataType.Str, this.Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@SezionaleIva", DataType.String, this.Entity.Numerazione));
 
                 whereClause.Append("AND T.SezionaleIva = @SezionaleIva ");
             }
@@ -161,7 +161,7 @@ namespace Pellarex.Importatore
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@SezionaleIva", DataType.Str, this.Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@SezionaleIva", DataType.String, this.Entity.Numerazione));
 
                 whereClause.Append("AND T.SezionaleIva = @SezionaleIva ");
             }

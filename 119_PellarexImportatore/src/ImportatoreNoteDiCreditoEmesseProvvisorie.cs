@@ -62,7 +62,7 @@ namespace Pellarex.Importatore
 			}
 			if(!string.IsNullOrWhiteSpace(Entity.Numerazione))
 			{
-				parameters.Add(new DataParameter("@SezionaleIva", DataType.Char, Entity.Numerazione));
+				parameters.Add(new DataParameter("@SezionaleIva", DataType.String, Entity.Numerazione));
 				sqlQuery.Append("AND T.SezionaleIva = @SezionaleIva ");
 			}
 			// ORDER BY has to stay last. Documents are listed newest first, and lines in row
@@ -122,7 +122,7 @@ namespace Pellarex.Importatore
 			mainSqlStringBuilder.Append("AND T.Emesso = 1 ");
 			if(!string.IsNullOrWhiteSpace(Entity.Numerazione))
 			{
-				parameters.Add(new DataParameter("@SezionaleIva", DataType.Char, Entity.Numerazione));
+				parameters.Add(new DataParameter("@SezionaleIva", DataType.String, Entity.Numerazione));
 				mainSqlStringBuilder.Append("AND T.SezionaleIva = @SezionaleIva ");
 			}
 			if(Entity.Destination == TipologiaDocumento.OffertaFornitore || Entity.Destination == TipologiaDocumento.OrdineFornitore || Entity.Destination == TipologiaDocumento.OrdineProvvisorioFornitore)

@@ -29,7 +29,7 @@ namespace Pellarex.Importatore
 			// A blank numbering adds no section filter.
 			if(!string.IsNullOrWhiteSpace(Entity.Numerazione))
 			{
-				parameters.Add(new DataParameter("@SezionaleIva", DataType.Char, Entity.Numerazione));
+				parameters.Add(new DataParameter("@SezionaleIva", DataType.String, Entity.Numerazione));
 				mainSqlStringBuilder.Append("AND T.SezionaleIva = @SezionaleIva ");
 			}
 			mainSqlStringBuilder.Append("ORDER BY DataDocumento DESC, NumeroDocumento DESC");
@@ -52,7 +52,7 @@ namespace Pellarex.Importatore
 			StringBuilder sqlQuery = queries[2];
 			if(!string.IsNullOrWhiteSpace(Entity.Numerazione))
 			{
-				parameters.Add(new DataParameter("@SezionaleIva", DataType.Char, Entity.Numerazione));
+				parameters.Add(new DataParameter("@SezionaleIva", DataType.String, Entity.Numerazione));
 				sqlQuery.Append("AND T.SezionaleIva = @SezionaleIva ");
 			}
 			sqlQuery.Append("AND T.Registrato = 1 ");

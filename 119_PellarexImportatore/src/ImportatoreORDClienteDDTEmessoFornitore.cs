@@ -106,7 +106,7 @@ namespace Pellarex.Importatore
             // A blank numbering means orders of every class are listed.
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.Str, this.Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.String, this.Entity.Numerazione));
                 whereClause.Append("AND T.CodClasse = @CodClasseOrdine ");
             }
 

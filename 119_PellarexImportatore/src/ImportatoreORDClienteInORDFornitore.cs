@@ -105,7 +105,7 @@ namespace Pellarex.Importatore
 
             // Numerazione / Classe Documento / etc.
             if (!string.IsNullOrWhiteSpace(Entity.Numerazione)) {
-                parametriValoriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.Char, Entity.Numerazione));
+                parametriValoriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.String, Entity.Numerazione));
                 rsqlWhere.Append("AND T.CodClasse = @CodClasseOrdine ");
             }
 
@@ -177,7 +177,7 @@ namespace Pellarex.Importatore
             if (!DBHelper.IsNullDate(Entity.DataPresuntaConsegna)) {
                 // The confirmed delivery date is used, falling back to the requested one. Lines
                 // with neither date always pass.
-                parametriValoriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                parametriValoriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
                 rsqlWhere.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
                 rsqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
             }
@@ -263,7 +263,7 @@ namespace Pellarex.Importatore
 
             // Data Evasione Documento in Testata
             if (!DBHelper.IsNullDate(Entity.DataPresuntaConsegna)) {
-                parametriValoriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                parametriValoriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
                 rsqlWhere.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
                 rsqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
             }

@@ -119,7 +119,7 @@ namespace Pellarex.Importatore
             {
                 // A blank Numerazione applies no class filter. Otherwise the value is matched
                 // against T.CodClasse.
-                parametriValoriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.Char, Entity.Numerazione));
+                parametriValoriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.String, Entity.Numerazione));
                 rsqlWhere.Append("AND T.CodClasse = @CodClasseOrdine ");
             }
 
@@ -183,7 +183,7 @@ namespace Pellarex.Importatore
                 // The line's confirmed delivery date is used, falling back to the requested one,
                 // and lines with neither date are kept. Example: confirmed date null, requested on
                 // the 10th, filter on the 15th, so the line passes.
-                parametriValoriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                parametriValoriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
                 rsqlWhere.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
                 rsqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
             }
@@ -266,7 +266,7 @@ namespace Pellarex.Importatore
             // Data Evasione Documento in Testata
             if (!DBHelper.IsNullDate(Entity.DataPresuntaConsegna))
             {
-                parametriValoriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                parametriValoriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
                 rsqlWhere.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
                 rsqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
             }

@@ -64,7 +64,7 @@ namespace Pellarex.Importatore
                 // Lines with no expected delivery date always pass. DataPresConsegna is used when
                 // set, otherwise DataPresConsegnaRichiesta. Example: with 10 March chosen, a line
                 // due 12 March is dropped and one due 10 March is kept.
-                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, this.Entity.DataPresuntaConsegna));
+                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, this.Entity.DataPresuntaConsegna));
 
                 //E' previsto che in alcuni punti il campo si chiami R.DataPresConsegna (ordini clienti),
                 //R.DataPresConsegnaRichiesta (RDA/Buono fornire).
@@ -134,14 +134,14 @@ namespace Pellarex.Importatore
             {
                 // Numerazione holds the order class code. A blank or whitespace value means any
                 // class.
-                parametriWhere.Add(new DataParameter("@CodClasseOrdine", Pellarex.EstroAF.DataType.AnsiString, this.Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOrdine", Pellarex.EstroAF.DataType.String, this.Entity.Numerazione));
                 sqlRighe.Append("AND T.CodClasse = @CodClasseOrdine ");
             }
             //Tipologie di Fatturazione.
             if (!string.IsNullOrWhiteSpace(this.Entity.TipologieFatturazione))
             {
                 // An explicit billing type replaces the default per-destination filter below.
-                parametriWhere.Add(new DataParameter("@TipologieFatturazione", Pellarex.EstroAF.DataType.AnsiString, this.Entity.TipologieFatturazione));
+                parametriWhere.Add(new DataParameter("@TipologieFatturazione", Pellarex.EstroAF.DataType.String, this.Entity.TipologieFatturazione));
                 sqlRighe.Append("AND T.CodTipologiaFat = @TipologieFatturazione ");
             }
             else if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.DDTEmissioneIndiretta)
@@ -251,7 +251,7 @@ namespace Pellarex.Importatore
             //Data evasione.
             if (!DBHelper.IsNullDate(this.Entity.DataPresuntaConsegna))
             {
-                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, this.Entity.DataPresuntaConsegna));
+                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, this.Entity.DataPresuntaConsegna));
 
                 //E' previsto che in alcuni punti il campo si chiami R.DataPresConsegna (ordini clienti),
                 //R.DataPresConsegnaRichiesta (RDA/Buono fornire).
@@ -353,13 +353,13 @@ namespace Pellarex.Importatore
             //Classe Ordine.
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOrdine", Pellarex.EstroAF.DataType.AnsiString, this.Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOrdine", Pellarex.EstroAF.DataType.String, this.Entity.Numerazione));
                 sqlRighe.Append("AND T.CodClasse = @CodClasseOrdine ");
             }
             //Tipologie di Fatturazione.
             if (!string.IsNullOrWhiteSpace(this.Entity.TipologieFatturazione))
             {
-                parametriWhere.Add(new DataParameter("@TipologieFatturazione", Pellarex.EstroAF.DataType.AnsiString, this.Entity.TipologieFatturazione));
+                parametriWhere.Add(new DataParameter("@TipologieFatturazione", Pellarex.EstroAF.DataType.String, this.Entity.TipologieFatturazione));
                 sqlRighe.Append("AND T.CodTipologiaFat = @TipologieFatturazione ");
             }
             else if (this.Entity.Destination == Pellarex.Enum.TipologiaDocumento.DDTEmissioneIndiretta)

@@ -55,7 +55,7 @@ namespace Pellarex.Importatore
             // a line confirmed for 12 May but requested for 8 May is left out.
             if (!(DBHelper.IsNullDate(Entity.DataPresuntaConsegna)))
             {
-                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
                 sqlWhere.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
                 sqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
             }
@@ -78,13 +78,13 @@ namespace Pellarex.Importatore
             // A blank or whitespace series or billing type means no filter on that column.
             if (!string.IsNullOrWhiteSpace(Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.Char, Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.String, Entity.Numerazione));
                 sqlWhere.Append("AND T.CodClasse = @CodClasseOrdine ");
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.TipologieFatturazione))
             {
-                parametriWhere.Add(new DataParameter("@TipologieFatturazione", DataType.Char, Entity.TipologieFatturazione));
+                parametriWhere.Add(new DataParameter("@TipologieFatturazione", DataType.String, Entity.TipologieFatturazione));
                 sqlWhere.Append("AND T.CodTipologiaFat = @TipologieFatturazione ");
             }
 
@@ -180,7 +180,7 @@ namespace Pellarex.Importatore
 
             if (!(DBHelper.IsNullDate(Entity.DataPresuntaConsegna)))
             {
-                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
                 sqlWhere.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
                 sqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
             }
@@ -252,13 +252,13 @@ namespace Pellarex.Importatore
 
             if (!string.IsNullOrWhiteSpace(Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.Char, Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.String, Entity.Numerazione));
                 sqlWhere.Append("AND T.CodClasse = @CodClasseOrdine ");
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.TipologieFatturazione))
             {
-                parametriWhere.Add(new DataParameter("@TipologieFatturazione", DataType.Char, Entity.TipologieFatturazione));
+                parametriWhere.Add(new DataParameter("@TipologieFatturazione", DataType.String, Entity.TipologieFatturazione));
                 sqlWhere.Append("AND T.CodTipologiaFat = @TipologieFatturazione ");
             }
 

@@ -53,7 +53,7 @@ namespace Pellarex.Importatore
             // back to the requested one, and lines with neither date always pass.
             if (!(DBHelper.IsNullDate(Entity.DataPresuntaConsegna)))
             {
-                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
                 sqlWhere.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
                 sqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
             }
@@ -76,13 +76,13 @@ namespace Pellarex.Importatore
             // A blank series or billing type means no filter on that column.
             if (!string.IsNullOrWhiteSpace(Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.Char, Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.String, Entity.Numerazione));
                 sqlWhere.Append("AND T.CodClasse = @CodClasseOrdine ");
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.TipologieFatturazione))
             {
-                parametriWhere.Add(new DataParameter("@TipologieFatturazione", DataType.Char, Entity.TipologieFatturazione));
+                parametriWhere.Add(new DataParameter("@TipologieFatturazione", DataType.String, Entity.TipologieFatturazione));
                 sqlWhere.Append("AND T.CodTipologiaFat = @TipologieFatturazione ");
             }
 
@@ -167,7 +167,7 @@ namespace Pellarex.Importatore
 
             if (!(DBHelper.IsNullDate(Entity.DataPresuntaConsegna)))
             {
-                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
                 sqlWhere.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
                 sqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
             }
@@ -230,13 +230,13 @@ namespace Pellarex.Importatore
 
             if (!string.IsNullOrWhiteSpace(Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.Char, Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOrdine", DataType.String, Entity.Numerazione));
                 sqlWhere.Append("AND T.CodClasse = @CodClasseOrdine ");
             }
 
             if (!string.IsNullOrWhiteSpace(Entity.TipologieFatturazione))
             {
-                parametriWhere.Add(new DataParameter("@TipologieFatturazione", DataType.Char, Entity.TipologieFatturazione));
+                parametriWhere.Add(new DataParameter("@TipologieFatturazione", DataType.String, Entity.TipologieFatturazione));
                 sqlWhere.Append("AND T.CodTipologiaFat = @TipologieFatturazione ");
             }
 

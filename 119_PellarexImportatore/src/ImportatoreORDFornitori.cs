@@ -87,7 +87,7 @@ namespace Pellarex.Importatore
 
             if (!DBHelper.IsNullDate(Entity.DataPresuntaConsegna))
             {
-                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
                 // The planned delivery date falls back to the requested one. Lines with neither
                 // date are kept, so undated lines are always offered.
                 sbSqlWhere.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
@@ -156,7 +156,7 @@ namespace Pellarex.Importatore
 
             if (!DBHelper.IsNullDate(Entity.DataPresuntaConsegna))
             {
-                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
                 sbSqlWhere.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
                 sbSqlWhere.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
             }

@@ -39,7 +39,7 @@ namespace Pellarex.Importatore
             // date always counts as valid.
             if ( Entity.SoloOfferteValide)
             {
-                parametriWhere.Add(new DataParameter("@DataValidita", DataType.DateTime, DateTime.Now));
+                parametriWhere.Add(new DataParameter("@DataValidita", DataType.Date, DateTime.Now));
                 where.Append("AND ISNULL(O.DataFineVal,'2100-01-01') >= @DataValidita ");
             }
 
@@ -51,7 +51,7 @@ namespace Pellarex.Importatore
             }
             if (!String.IsNullOrWhiteSpace(Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOfferta", DataType.Char, Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOfferta", DataType.String, Entity.Numerazione));
                 where.Append("AND T.CodClasseOfferta = @CodClasseOfferta ");
             }
             // This filter is always applied. Leads selects lead records, otherwise customer
@@ -120,12 +120,12 @@ namespace Pellarex.Importatore
             }
             if (!String.IsNullOrWhiteSpace(Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOfferta", DataType.Char, Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOfferta", DataType.String, Entity.Numerazione));
                 where.Append("AND T.CodClasseOfferta = @CodClasseOfferta ");
             }
             if (Entity.SoloOfferteValide)
             {
-                parametriWhere.Add(new DataParameter("@DataValidita", DataType.DateTime, DateTime.Now));
+                parametriWhere.Add(new DataParameter("@DataValidita", DataType.Date, DateTime.Now));
                 where.Append("AND ISNULL(O.DataFineVal,'2100-01-01') >= @DataValidita ");
             }
             parametriWhere.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Leads : TipoAnagrafica.Cliente));

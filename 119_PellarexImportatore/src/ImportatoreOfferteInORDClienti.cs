@@ -52,14 +52,14 @@ namespace Pellarex.Importatore
 
             if (!String.IsNullOrWhiteSpace(Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOfferta", DataType.Char, Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOfferta", DataType.String, Entity.Numerazione));
                 where.Append("AND T.CodClasseOfferta = @CodClasseOfferta ");
             }
             // A NULL DataFineVal counts as a far-future end date, so quotes without an end date
             // pass.
             if(Entity.SoloOfferteValide)
             {
-                parametriWhere.Add(new DataParameter("@DataValidita", DataType.DateTime, DateTime.Now));
+                parametriWhere.Add(new DataParameter("@DataValidita", DataType.Date, DateTime.Now));
                 where.Append("AND ISNULL(O.DataFineVal,'2100-01-01') >= @DataValidita ");
             }
 
@@ -136,12 +136,12 @@ namespace Pellarex.Importatore
 
             if (!String.IsNullOrWhiteSpace(Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOfferta", DataType.Char, Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOfferta", DataType.String, Entity.Numerazione));
                 where.Append("AND T.CodClasseOfferta = @CodClasseOfferta ");
             }
             if (Entity.SoloOfferteValide)
             {
-                parametriWhere.Add(new DataParameter("@DataValidita", DataType.DateTime, DateTime.Now));
+                parametriWhere.Add(new DataParameter("@DataValidita", DataType.Date, DateTime.Now));
                 where.Append("AND ISNULL(O.DataFineVal,'2100-01-01') >= @DataValidita ");
             }
 

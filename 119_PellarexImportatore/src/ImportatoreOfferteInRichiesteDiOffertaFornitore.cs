@@ -77,7 +77,7 @@ namespace Pellarex.Importatore
 			{
 				// Here the numbering filters by offer class, not by register section. The flat
 				// line query has no such filter.
-				parameters.Add(new DataParameter("@CodClasseOfferta", DataType.Char, Entity.Numerazione));
+				parameters.Add(new DataParameter("@CodClasseOfferta", DataType.String, Entity.Numerazione));
 				mainSqlStringBuilder.Append("AND T.CodClasseOfferta = @CodClasseOfferta ");
 			}
 
@@ -130,7 +130,7 @@ namespace Pellarex.Importatore
 			// back to DataPresConsegnaRichiesta, and lines with neither date are kept.
 			if(!DBHelper.IsNullDate(Entity.DataPresuntaConsegna))
 			{
-				parameters.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+				parameters.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
 				sqlQuery.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
 				sqlQuery.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
 			}
@@ -188,7 +188,7 @@ namespace Pellarex.Importatore
 			StringBuilder mainSqlStringBuilder = queries[2];
 			if(!DBHelper.IsNullDate(Entity.DataPresuntaConsegna))
 			{
-				parameters.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+				parameters.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
 				mainSqlStringBuilder.Append("AND (ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) Is Null ");
 				mainSqlStringBuilder.Append("OR ISNULL(R.DataPresConsegna,R.DataPresConsegnaRichiesta) <= @DataEvasione) ");
 			}

@@ -60,10 +60,10 @@ namespace Pellarex.Importatore
 
             if (!DBHelper.IsNullDate(Entity.DataPresuntaConsegna))
             {
-                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
+                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
                 // A missing DataPresConsegna is replaced by this fixed initial date, so undated
                 // lines pass the <= test whenever the chosen date is later.
-                parametriWhere.Add(new DataParameter("@DataIniziale", DataType.DateTime, new DateTime(1900, 1, 1)));
+                parametriWhere.Add(new DataParameter("@DataIniziale", DataType.Date, new DateTime(1900, 1, 1)));
                 sbSqlWhere.Append("AND (ISNULL(R.DataPresConsegna, @DataIniziale) Is Null ");
                 sbSqlWhere.Append("OR ISNULL(R.DataPresConsegna, @DataIniziale) <= @DataEvasione) ");
             }
@@ -104,8 +104,8 @@ namespace Pellarex.Importatore
 
             if (!DBHelper.IsNullDate(Entity.DataPresuntaConsegna))
             {
-                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.DateTime, Entity.DataPresuntaConsegna));
-                parametriWhere.Add(new DataParameter("@DataIniziale", DataType.DateTime, new DateTime(1900, 1, 1)));
+                parametriWhere.Add(new DataParameter("@DataEvasione", DataType.Date, Entity.DataPresuntaConsegna));
+                parametriWhere.Add(new DataParameter("@DataIniziale", DataType.Date, new DateTime(1900, 1, 1)));
                 sbSqlWhere.Append("AND (ISNULL(R.DataPresConsegna, @DataIniziale) Is Null ");
                 sbSqlWhere.Append("OR ISNULL(R.DataPresConsegna, @DataIniziale) <= @DataEvasione) ");
             }

@@ -35,7 +35,7 @@ namespace Pellarex.Importatore
             // Numerazione holds the order class code. A blank or whitespace value means any class.
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOrdiniLavTer", Pellarex.EstroAF.DataType.AnsiString, this.Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOrdiniLavTer", Pellarex.EstroAF.DataType.String, this.Entity.Numerazione));
                 sqlRighe.Append("AND T.CodClasse = @CodClasseOrdiniLavTer ");
             }
 
@@ -91,7 +91,7 @@ namespace Pellarex.Importatore
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOrdiniLavTer", Pellarex.EstroAF.DataType.AnsiString, this.Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOrdiniLavTer", Pellarex.EstroAF.DataType.String, this.Entity.Numerazione));
                 sqlRighe.Append("AND T.CodClasse = @CodClasseOrdiniLavTer ");
             }
             

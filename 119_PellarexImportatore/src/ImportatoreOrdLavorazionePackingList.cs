@@ -31,7 +31,7 @@ namespace Pellarex.Importatore
            
             // Both parameters are added in either branch, although only the else branch's SQL
             // refers to @DaFatturare.
-            parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Bool, true));
+            parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, true));
             parametriWhere.Add(new DataParameter("@StatoFatturazione", DataType.Int, StatoChiusuraDocumento.ImportatoTesta));
 
             // Registered headers that are not already marked ImportatoTesta qualify. Only the work
@@ -47,7 +47,7 @@ namespace Pellarex.Importatore
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
             {  
-                parametriWhere.Add(new DataParameter("@CodClasseOrdiniLavTer", DataType.Str, this.Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOrdiniLavTer", DataType.String, this.Entity.Numerazione));
                 whereClause.Append("AND T.CodClasse = @CodClasseOrdiniLavTer ");  
             } 
             
@@ -72,7 +72,7 @@ namespace Pellarex.Importatore
 
             StringBuilder whereClause = listaQuery[2];
 
-            parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Bool, true));
+            parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, true));
 
             // This condition is the negation of the one used for the headers, so exactly the same
             // pair skips the DaFatturare filter.
@@ -104,7 +104,7 @@ namespace Pellarex.Importatore
 
             StringBuilder whereClause = listaQuery[2];
                        
-            parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Bool, true));
+            parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, true));
             parametriWhere.Add(new DataParameter("@StatoFatturazione", DataType.Int, StatoChiusuraDocumento.ImportatoTesta));
 
             if (this.Entity.Source == TipologiaDocumento.OrdineLavorazioneTerzista && this.Entity.Destination == TipologiaDocumento.PackingList)
@@ -118,7 +118,7 @@ namespace Pellarex.Importatore
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
             {
-                parametriWhere.Add(new DataParameter("@CodClasseOrdiniLavTer", DataType.Str, this.Entity.Numerazione));
+                parametriWhere.Add(new DataParameter("@CodClasseOrdiniLavTer", DataType.String, this.Entity.Numerazione));
                 whereClause.Append("AND T.CodClasse = @CodClasseOrdiniLavTer ");
             }
   

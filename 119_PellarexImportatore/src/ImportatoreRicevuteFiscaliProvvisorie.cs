@@ -46,12 +46,12 @@ namespace Pellarex.Importatore
 				{
 					// TUTTI is expanded into the three order types it covers. A null TipoOrdine is
 					// compared as 0, so it passes only if one of these types has the value 0.
-					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdinePrepagato", EstroAF.DataType.Integer, Pellarex.Enum.TipoOrdinePrepagati.PREPAGATO));
-					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineSaldo", EstroAF.DataType.Integer, Pellarex.Enum.TipoOrdinePrepagati.SALDO));
-					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineAccorpato", EstroAF.DataType.Integer, Pellarex.Enum.TipoOrdinePrepagati.ACCORPATO));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdinePrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.PREPAGATO));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineSaldo", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.SALDO));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineAccorpato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.ACCORPATO));
 					buffWhere[2].Append("AND (ISNULL(T.TipoOrdine,0) = @TipoOrdinePrepagato OR ISNULL(T.TipoOrdine,0) = @TipoOrdineSaldo OR ISNULL(T.TipoOrdine,0) = @TipoOrdineAccorpato) ");
 
-					dataParameters.Add(new EstroAF.DataParameter("@TipoServizioPrepagato", EstroAF.DataType.Integer, Pellarex.Enum.TipoServizioPrepagato.DEFINITO));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoServizioPrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoServizioPrepagato.DEFINITO));
 					// For TUTTI and SALDO, lines whose article has a DEFINITO prepaid service type
 					// are left out. A null service type compares as 0.
 					buffWhere[2].Append("AND ISNULL(MAGAnagraficaArticoli.TipoServizioPrepagato,0) != @TipoServizioPrepagato ");
@@ -60,19 +60,19 @@ namespace Pellarex.Importatore
 				{
 					if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.SALDO)
 					{
-						dataParameters.Add(new EstroAF.DataParameter("@TipoServizioPrepagato", EstroAF.DataType.Integer, Pellarex.Enum.TipoServizioPrepagato.DEFINITO));
+						dataParameters.Add(new EstroAF.DataParameter("@TipoServizioPrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoServizioPrepagato.DEFINITO));
 						buffWhere[2].Append("AND ISNULL(MAGAnagraficaArticoli.TipoServizioPrepagato,0) != @TipoServizioPrepagato ");
 					}
 
 					// Any single type other than TUTTI is matched exactly.
-					dataParameters.Add(new EstroAF.DataParameter("@TipoDocumentoPrepagati", EstroAF.DataType.Integer, this.Entity.TipoDocumentoPrepagati));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoDocumentoPrepagati", EstroAF.DataType.Int, this.Entity.TipoDocumentoPrepagati));
 					buffWhere[2].Append("AND ISNULL(T.TipoOrdine,0) = @TipoDocumentoPrepagati ");
 				}
 			}
 
 			if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
 			{
-				dataParameters.Add(new EstroAF.DataParameter("@SezionaleIva", EstroAF.DataType.Char, this.Entity.Numerazione));
+				dataParameters.Add(new EstroAF.DataParameter("@SezionaleIva", EstroAF.DataType.String, this.Entity.Numerazione));
 				buffWhere[2].Append("AND T.SezionaleIva = @SezionaleIva ");
 			}
 
@@ -119,7 +119,7 @@ namespace Pellarex.Importatore
 
 			if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.SALDO || this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TUTTI)
 			{
-				dataParameters.Add(new EstroAF.DataParameter("@TipoServizioPrepagato", EstroAF.DataType.Integer, Pellarex.Enum.TipoServizioPrepagato.DEFINITO));
+				dataParameters.Add(new EstroAF.DataParameter("@TipoServizioPrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoServizioPrepagato.DEFINITO));
 				buffWhere[2].Append("AND ISNULL(MAGAnagraficaArticoli.TipoServizioPrepagato,0) != @TipoServizioPrepagato ");
 			}
 
@@ -157,7 +157,7 @@ namespace Pellarex.Importatore
 
 			if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
 			{
-				dataParameters.Add(new EstroAF.DataParameter("@SezionaleIva", EstroAF.DataType.Char, this.Entity.Numerazione));
+				dataParameters.Add(new EstroAF.DataParameter("@SezionaleIva", EstroAF.DataType.String, this.Entity.Numerazione));
 				buffWhere[2].Append("AND T.SezionaleIva = @SezionaleIva ");
 			}
 
@@ -166,14 +166,14 @@ namespace Pellarex.Importatore
 				//Tutti gli ordini
 				if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TUTTI)
 				{
-					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdinePrepagato", EstroAF.DataType.Integer, Pellarex.Enum.TipoOrdinePrepagati.PREPAGATO));
-					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineSaldo", EstroAF.DataType.Integer, Pellarex.Enum.TipoOrdinePrepagati.SALDO));
-					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineAccorpato", EstroAF.DataType.Integer, Pellarex.Enum.TipoOrdinePrepagati.ACCORPATO));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdinePrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.PREPAGATO));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineSaldo", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.SALDO));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineAccorpato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.ACCORPATO));
 					buffWhere[2].Append("AND (ISNULL(T.TipoOrdine,0) = @TipoOrdinePrepagato OR ISNULL(T.TipoOrdine,0) = @TipoOrdineSaldo OR ISNULL(T.TipoOrdine,0) = @TipoOrdineAccorpato) ");
 				}
 				else
 				{
-					dataParameters.Add(new EstroAF.DataParameter("@TipoDocumentoPrepagati", EstroAF.DataType.Integer, this.Entity.TipoDocumentoPrepagati));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoDocumentoPrepagati", EstroAF.DataType.Int, this.Entity.TipoDocumentoPrepagati));
 					buffWhere[2].Append("AND ISNULL(T.TipoOrdine,0) = @TipoDocumentoPrepagati ");
 				}
 			}

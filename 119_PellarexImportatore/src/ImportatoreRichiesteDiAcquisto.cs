@@ -43,12 +43,12 @@ namespace Pellarex.Importatore
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
             {
-                dataParameters.Add(new EstroAF.DataParameter("@CodClasseOrdine", EstroAF.DataType.Char, this.Entity.Numerazione));
+                dataParameters.Add(new EstroAF.DataParameter("@CodClasseOrdine", EstroAF.DataType.String, this.Entity.Numerazione));
                 buffWhere[2].Append("AND T.CodClasse = @CodClasseOrdine ");
             }
             if (!string.IsNullOrWhiteSpace(this.Entity.Reparto))
             {
-                dataParameters.Add(new EstroAF.DataParameter("@CodReparto", EstroAF.DataType.Char, this.Entity.Reparto));
+                dataParameters.Add(new EstroAF.DataParameter("@CodReparto", EstroAF.DataType.String, this.Entity.Reparto));
                 buffWhere[2].Append("AND T.CodReparto = @CodReparto ");
             }
             // When DBHelper.IsNullDate reports DataPresuntaConsegna as unset, no delivery date
@@ -68,7 +68,7 @@ namespace Pellarex.Importatore
             // stay available whichever supplier is chosen.
             if (this.Entity.Controparte != 0)
             {
-                dataParameters.Add(new EstroAF.DataParameter("@IdAnagraficaFornitore", EstroAF.DataType.Integer, this.Entity.Controparte));
+                dataParameters.Add(new EstroAF.DataParameter("@IdAnagraficaFornitore", EstroAF.DataType.Int, this.Entity.Controparte));
                 buffWhere[2].Append("AND (R.IdAnagraficaFornitore = @IdAnagraficaFornitore OR ISNULL(R.IdAnagraficaFornitore,0) = 0) ");
             }
 
@@ -76,7 +76,7 @@ namespace Pellarex.Importatore
             // check is repeated in both line queries, so headers and lines agree.
             if (this.Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitori)
             {
-                dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Integer, Enum.TipoRigaDocumento.SERVIZIO));
+                dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Int, Enum.TipoRigaDocumento.SERVIZIO));
                 buffWhere[2].Append("AND TipoRiga <> @TipoRigaServizio ");
             }
 
@@ -111,7 +111,7 @@ namespace Pellarex.Importatore
             buffWhere = this.ComponiSQLRighe(tempTableRigheDocumento, ref dataParameters);
 
             //mostro solo le righe che non sono complete
-            dataParameters.Add(new EstroAF.DataParameter("@StatoChiusura", EstroAF.DataType.Integer, Enum.StatoChiusuraDocumento.CHIUSO));
+            dataParameters.Add(new EstroAF.DataParameter("@StatoChiusura", EstroAF.DataType.Int, Enum.StatoChiusuraDocumento.CHIUSO));
             buffWhere[2].Append("AND StatoChiusura <> @StatoChiusura ");
 
             // aggiungo il filtro di emesso per bypassare la problematica unique index di Sql Server che genera 
@@ -131,25 +131,25 @@ namespace Pellarex.Importatore
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
             {
-                dataParameters.Add(new EstroAF.DataParameter("@CodClasseOrdine", EstroAF.DataType.Char, this.Entity.Numerazione));
+                dataParameters.Add(new EstroAF.DataParameter("@CodClasseOrdine", EstroAF.DataType.String, this.Entity.Numerazione));
                 buffWhere[2].Append("AND T.CodClasse = @CodClasseOrdine ");
             }
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Reparto))
             {
-                dataParameters.Add(new EstroAF.DataParameter("@CodReparto", EstroAF.DataType.Char, this.Entity.Reparto));
+                dataParameters.Add(new EstroAF.DataParameter("@CodReparto", EstroAF.DataType.String, this.Entity.Reparto));
                 buffWhere[2].Append("AND T.CodReparto = @CodReparto ");
             }
 
             if (this.Entity.Controparte != 0)
             {
-                dataParameters.Add(new EstroAF.DataParameter("@IdAnagraficaFornitore", EstroAF.DataType.Integer, this.Entity.Controparte));
+                dataParameters.Add(new EstroAF.DataParameter("@IdAnagraficaFornitore", EstroAF.DataType.Int, this.Entity.Controparte));
                 buffWhere[2].Append("AND (R.IdAnagraficaFornitore = @IdAnagraficaFornitore OR ISNULL(R.IdAnagraficaFornitore,0) = 0) ");
             }
 
             if (this.Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitori)
             {
-                dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Integer, Enum.TipoRigaDocumento.SERVIZIO));
+                dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Int, Enum.TipoRigaDocumento.SERVIZIO));
                 buffWhere[2].Append("AND TipoRiga <> @TipoRigaServizio ");
             }
 
@@ -192,13 +192,13 @@ namespace Pellarex.Importatore
 
             if (this.Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitori)
             {
-                dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Integer, Enum.TipoRigaDocumento.SERVIZIO));
+                dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Int, Enum.TipoRigaDocumento.SERVIZIO));
                 buffWhere[2].Append("AND TipoRiga <> @TipoRigaServizio ");
             }
 
             if (this.Entity.Controparte != 0)
             {
-                dataParameters.Add(new EstroAF.DataParameter("@IdAnagraficaFornitore", EstroAF.DataType.Integer, this.Entity.Controparte));
+                dataParameters.Add(new EstroAF.DataParameter("@IdAnagraficaFornitore", EstroAF.DataType.Int, this.Entity.Controparte));
                 buffWhere[2].Append("AND (R.IdAnagraficaFornitore = @IdAnagraficaFornitore OR ISNULL(R.IdAnagraficaFornitore,0) = 0) ");
             }
 

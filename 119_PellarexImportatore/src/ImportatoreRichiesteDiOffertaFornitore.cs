@@ -51,7 +51,7 @@ namespace Pellarex.Importatore
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
             {
-                dataParameters.Add(new EstroAF.DataParameter("@CodClasseOfferta", EstroAF.DataType.Char, this.Entity.Numerazione));
+                dataParameters.Add(new EstroAF.DataParameter("@CodClasseOfferta", EstroAF.DataType.String, this.Entity.Numerazione));
                 buffWhere[2].Append("AND T.CodClasseOfferta = @CodClasseOfferta ");
             }
             // Offers with no end of validity compare as 2100-01-01 and so stay valid. For example,
@@ -94,7 +94,7 @@ namespace Pellarex.Importatore
             buffWhere = this.ComponiSQLRighe(tempTableRigheDocumento, ref dataParameters);
 
             //mostro solo le righe che non sono complete
-            dataParameters.Add(new EstroAF.DataParameter("@StatoChiusura", EstroAF.DataType.Integer, Enum.StatoChiusuraDocumento.CHIUSO));
+            dataParameters.Add(new EstroAF.DataParameter("@StatoChiusura", EstroAF.DataType.Int, Enum.StatoChiusuraDocumento.CHIUSO));
             buffWhere[2].Append("AND StatoChiusura <> @StatoChiusura ");
             // TipoRiga 2 lines are kept only when TIPORIGAPARCELLA is not 4 or 5; other row types
             // always pass. A TipoRiga 2 line with a null TIPORIGAPARCELLA makes NOT IN unknown, so
@@ -125,7 +125,7 @@ namespace Pellarex.Importatore
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
             {
-                dataParameters.Add(new EstroAF.DataParameter("@CodClasseOfferta", EstroAF.DataType.Char, this.Entity.Numerazione));
+                dataParameters.Add(new EstroAF.DataParameter("@CodClasseOfferta", EstroAF.DataType.String, this.Entity.Numerazione));
                 buffWhere[2].Append("AND T.CodClasseOfferta = @CodClasseOfferta ");
             }
 

@@ -86,7 +86,7 @@ namespace Pellarex.Consolidati
 					if (result.HasMessages)
 						message = result.MessageList;
 					else
-						message.Add(new MessageItem("Importazione avvenuta con successo", -1, MessageType.Success));
+						message.Add(new MessageItem("Importazione avvenuta con successo", -1, MessageType.Info));
 
 					ClientCommand.ShowUserMessage(new TextItem("Attenzione"), message);
 					break;

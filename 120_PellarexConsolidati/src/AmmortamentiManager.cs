@@ -170,16 +170,16 @@ namespace Pellarex.Consolidati
         {
             // Only single accounts with the fixed-asset characteristic. ForceWherePattern joins
             // the two filters by parameter name with AND.
-            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.pega_IntEnum, Operator.Eq, Enum.TipologiaContoAggregato.SingoloConto));
-            arg.Filters.Add(new DataParameter("CaratteristicheConto", "CaratteristicheConto", "CNSPianoDeiConti", DataType.pega_IntEnum, Operator.Eq, Enum.CaratteristicheContoAggregato.Immobilizzazione));
+            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.TipologiaContoAggregato.SingoloConto));
+            arg.Filters.Add(new DataParameter("CaratteristicheConto", "CaratteristicheConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.CaratteristicheContoAggregato.Immobilizzazione));
             arg.Filters.ForceWherePattern = "TipoConto AND CaratteristicheConto";
         }
         private void ContoQta_BrowserFilter(BrowserFilterArg arg)
         {
             // Only single accounts of income-statement nature. The pattern names the parameter
             // NaturaConto, not the Natura field.
-            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.pega_IntEnum, Operator.Eq, Enum.TipologiaContoAggregato.SingoloConto));
-            arg.Filters.Add(new DataParameter("NaturaConto", "Natura", "CNSPianoDeiConti", DataType.pega_IntEnum, Operator.Eq, Enum.NaturaContoAggregato.Economico));
+            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.TipologiaContoAggregato.SingoloConto));
+            arg.Filters.Add(new DataParameter("NaturaConto", "Natura", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.NaturaContoAggregato.Economico));
             arg.Filters.ForceWherePattern = "TipoConto AND NaturaConto";
         }
         protected void RigheAmmortamenti_BeforeDataEdit(BeforeDataEditArg args)

@@ -118,11 +118,11 @@ namespace Pellarex.Consolidati
 
         private void Browser_Filter(BrowserFilterArg args)
         {
-            args.Filters.Add(new DataParameter("TassoDiretto", "TassoDiretto", null, DataType.Boolean, Operator.Eq, true));
+            args.Filters.Add(new DataParameter("TassoDiretto", "TassoDiretto", null, DataType.Boolean, Operator.Equal, true));
         }
         private void Browser_Filter2(BrowserFilterArg args)
         {
-            args.Filters.Add(new DataParameter("TassoInverso", "TassoInverso", null, DataType.Boolean, Operator.Eq, true));
+            args.Filters.Add(new DataParameter("TassoInverso", "TassoInverso", null, DataType.Boolean, Operator.Equal, true));
         }
     }
 }

@@ -109,7 +109,7 @@ namespace Pellarex.Consolidati
         private void Periodo_BrowserFilter(BrowserFilterArg arg)
         {
             // Only periods not marked Chiuso can be chosen.
-            arg.Filters.Add(new DataParameter("Chiuso", "Chiuso", "CNSPeriodi", DataType.Boolean, Operator.Eq, false));
+            arg.Filters.Add(new DataParameter("Chiuso", "Chiuso", "CNSPeriodi", DataType.Boolean, Operator.Equal, false));
         }
 
         #endregion

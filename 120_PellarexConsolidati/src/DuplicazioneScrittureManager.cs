@@ -258,7 +258,7 @@ namespace Pellarex.Consolidati
 							GridSimulazione.ShowNegativeResult = true;
 							if (Entity.EsitoNegativo == null || Entity.EsitoNegativo.Master.IsEmpty)
 							{
-								Messages.Add(new MessageItem("Simulazione eseguita senza errori.", -1, Pellarex.EstroAF.MessageType.Information));
+								Messages.Add(new MessageItem("Simulazione eseguita senza errori.", -1, Pellarex.EstroAF.MessageType.Info));
 								base.ClientCommand.ShowUserMessage(new TextItem("Duplicazione Scritture", -1), Messages);
 							}
 							break;
@@ -309,7 +309,7 @@ namespace Pellarex.Consolidati
 
 		private void Conto_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Integer, Operator.Equal, TipologiaContoAggregato.Extraordinario));
+			arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, TipologiaContoAggregato.Extraordinario));
 		}
 
 		#endregion

@@ -67,7 +67,7 @@ public class EliminazioneIntercompanyManager : UIManagerBase
 					if ((Entity.EsitoNegativo is null || Entity.EsitoNegativo.Master.IsEmpty))
 					{
 						// Only a simulation without errors shows this confirmation box.
-						messages.Add(new MessageItem("Simulazione eseguita senza errori.", -1, MessageType.Information));
+						messages.Add(new MessageItem("Simulazione eseguita senza errori.", -1, MessageType.Info));
 						ClientCommand.ShowUserMessage(new TextItem("Compensazione", -1), messages);
 						GridSimulazione.ShowNegativeResult = false;
 					}
@@ -123,7 +123,7 @@ public class EliminazioneIntercompanyManager : UIManagerBase
     private void Periodo_BrowserFilter(BrowserFilterArg arg)
     {
         // Only periods that are not closed can be chosen.
-        arg.Filters.Add(new DataParameter("Chiuso", "Chiuso", "CNSPeriodi", DataType.Boolean, Operator.EqualTo, false));
+        arg.Filters.Add(new DataParameter("Chiuso", "Chiuso", "CNSPeriodi", DataType.Boolean, Operator.Equal, false));
     }
 
     private void GridEsito_PositiveControlDescriptor_UserSelect(UserSelectArg arg)

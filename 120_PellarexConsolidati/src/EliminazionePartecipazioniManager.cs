@@ -164,7 +164,7 @@ namespace Pellarex.Consolidati
                             // and only then is the success message shown.
                             if (this.Entity.EsitoNegativo == null || this.Entity.EsitoNegativo.Master.IsEmpty)
                             {
-                                warningsList.Add(new MessageItem("Simulazione eseguita senza errori.", -1, MessageType.Ok));
+                                warningsList.Add(new MessageItem("Simulazione eseguita senza errori.", -1, MessageType.Info));
                                 ClientCommand.ShowUserMessage(new TextItem("Eliminazione Partecipazioni", -1), warningsList);
                                 // Hides the negative-result view when there is nothing to report.
                                 this.GridSimulazione.ShowNegativeResult = false;

@@ -113,7 +113,7 @@ namespace Pellarex.Consolidati
 			Periodo.ViewName = "PeriodiBilanci";
 			Periodo.BrowserFilter = Periodo_BrowserFilter;
 			// The user picks a folder rather than a file. Its full path is shown.
-			SelectFolder.DialogType = EstroAF.DialogType.Folder;
+			SelectFolder.DialogType = EstroAF.DialogType.SelectFolder;
 			SelectFolder.ShowFullPath = true;
 			 
 
@@ -197,7 +197,7 @@ namespace Pellarex.Consolidati
 
 							if (Entity.EsitoNegativo == null || Entity.EsitoNegativo.Master.IsEmpty)
 							{
-								Messages.Add(new MessageItem("Non sono stati rilevati errori o incongruenze nei file importati. E' possibile procedere alla prossima fase.", -1, Pellarex.EstroAF.MessageType.Information));
+								Messages.Add(new MessageItem("Non sono stati rilevati errori o incongruenze nei file importati. E' possibile procedere alla prossima fase.", -1, Pellarex.EstroAF.MessageType.Info));
 								base.ClientCommand.ShowUserMessage(new TextItem("Importazione Bilanci", -1), Messages);
 							}
 							break;
@@ -208,7 +208,7 @@ namespace Pellarex.Consolidati
 							}
 							else
 							{
-								Messages.Add(new MessageItem("Controllo eseguito senza errori.", -1, Pellarex.EstroAF.MessageType.Information));
+								Messages.Add(new MessageItem("Controllo eseguito senza errori.", -1, Pellarex.EstroAF.MessageType.Info));
 								base.ClientCommand.ShowUserMessage(new TextItem("Importazione Bilanci", -1), Messages);
 								GridSimulazione.ShowNegativeResult = false;
 							}

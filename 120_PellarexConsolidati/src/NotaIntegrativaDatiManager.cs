@@ -111,7 +111,7 @@ namespace Pellarex.Consolidati
                 case "IdTabellaNotaIntegrativa":
                     // The second argument is true only for a new record. The column visibility is
                     // then refreshed for the new table.
-                    Entity.SetTabella(AlbeTorConsolidati.GetNotaIntegrativaTabella(mServerCommand.AlbeTor, Entity.IdTabellaNotaIntegrativa), Entity.EntityState == CardEntityState.NewRecord);
+                    Entity.SetTabella(AlbeTorConsolidati.GetNotaIntegrativaTabella(mServerCommand.AlbeTor, Entity.IdTabellaNotaIntegrativa), Entity.EntityState == CardEntityState.Added);
                     ImpostaVisibilitaColonne();
                     break;
                     case "Periodo":

@@ -106,7 +106,7 @@ public class NotaIntegrativaDettaglioContiManager : UIManagerBase
     {
         // The browser lists only accounts of type Conto, the same filter the Scheda Conto screen
         // uses.
-        arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.EqualTo, TipologiaContoAggregato.Conto));
+        arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, TipologiaContoAggregato.Conto));
         arg.Filters.ForceWherePattern = "TipoConto";
     }
 }

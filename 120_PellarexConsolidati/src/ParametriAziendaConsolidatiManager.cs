@@ -52,7 +52,7 @@ namespace Pellarex.Consolidati
 		private void Conto_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Limits the account browser to aggregated-chart entries of type Conto.
-			arg.Filters.Add(new DataParameter("NaturaConto", "TipoConto", "CNSPianoDeiConti", DataType.Int32, Operator.Equal, Enum.TipologiaContoAggregato.Conto));
+			arg.Filters.Add(new DataParameter("NaturaConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.TipologiaContoAggregato.Conto));
 		}
 
 		/// <summary>
@@ -61,8 +61,8 @@ namespace Pellarex.Consolidati
 		/// </summary>
 		private void ContoQuadrature_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int32, Operator.Equal, Enum.TipologiaContoAggregato.Conto));
-			arg.Filters.Add(new DataParameter("NaturaConto", "Natura", "CNSPianoDeiConti", DataType.Int32, Operator.Equal, Enum.NaturaContoAggregato.Passivo));
+			arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.TipologiaContoAggregato.Conto));
+			arg.Filters.Add(new DataParameter("NaturaConto", "Natura", "CNSPianoDeiConti", DataType.Int, Operator.Equal, Enum.NaturaContoAggregato.Passivo));
 			arg.Filters.ForceWherePattern = "NaturaConto and TipoConto";
 		}
 
@@ -71,7 +71,7 @@ namespace Pellarex.Consolidati
 		/// </summary>
 		private void AziendaAggregata_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipoAzienda", "TipoAzienda", "CNSPerimetroConsolidamento", DataType.Int32, Operator.Equal, Enum.TipologiaAzienda.Controparte));
+			arg.Filters.Add(new DataParameter("TipoAzienda", "TipoAzienda", "CNSPerimetroConsolidamento", DataType.Int, Operator.Equal, Enum.TipologiaAzienda.Controparte));
 		}
 		#endregion
 

@@ -325,14 +325,14 @@ namespace Pellarex.Consolidati
 
         private void ContoPartecipazioni_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int32, Operator.Equal, TipologiaContoAggregato.Conto));
-            arg.Filters.Add(new DataParameter("NaturaConto", "Natura", "CNSPianoDeiConti", DataType.Int32, Operator.Equal, NaturaContoAggregato.Attivo));
+            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, TipologiaContoAggregato.Conto));
+            arg.Filters.Add(new DataParameter("NaturaConto", "Natura", "CNSPianoDeiConti", DataType.Int, Operator.Equal, NaturaContoAggregato.Attivo));
             arg.Filters.ForceWherePattern = "NaturaConto and TipoConto";
         }
 
         private void Azienda_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoAzienda", "TipoAzienda", "CNSPerimetroConsolidamento", DataType.Int32, Operator.Equal, TipologiaAzienda.Controllata));
+            arg.Filters.Add(new DataParameter("TipoAzienda", "TipoAzienda", "CNSPerimetroConsolidamento", DataType.Int, Operator.Equal, TipologiaAzienda.Controllata));
         }
 
         /// <summary>
@@ -341,9 +341,9 @@ namespace Pellarex.Consolidati
         /// </summary>
         private void RighePartecipazioni_Conto_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int32, Operator.Equal, TipologiaContoAggregato.Conto));
-            arg.Filters.Add(new DataParameter("NaturaContoPatrimoniale", "Natura", "CNSPianoDeiConti", DataType.Int32, Operator.Equal, NaturaConto.Patrimoniale));
-            arg.Filters.Add(new DataParameter("NaturaContoEconomico", "Natura", "CNSPianoDeiConti", DataType.Int32, Operator.Equal, NaturaConto.Economico));
+            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, TipologiaContoAggregato.Conto));
+            arg.Filters.Add(new DataParameter("NaturaContoPatrimoniale", "Natura", "CNSPianoDeiConti", DataType.Int, Operator.Equal, NaturaConto.Patrimoniale));
+            arg.Filters.Add(new DataParameter("NaturaContoEconomico", "Natura", "CNSPianoDeiConti", DataType.Int, Operator.Equal, NaturaConto.Economico));
             arg.Filters.ForceWherePattern = "TipoConto and (NaturaContoPatrimoniale or NaturaContoEconomico)";
         }
 

@@ -108,7 +108,7 @@ public class SchedaContoVideoManager : UIManagerBase
 
     private void Conto_BrowserFilter(BrowserFilterArg arg)
     {
-        arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.EqualTo, (object)TipologiaContoAggregato.Conto));
+        arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Int, Operator.Equal, (object)TipologiaContoAggregato.Conto));
     }
     /// <summary>
     /// Exactly one of "Risultati" and "RisultatiSintetica" ends up hidden. The Contains checks keep

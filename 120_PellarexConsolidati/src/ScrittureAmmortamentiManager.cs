@@ -188,7 +188,7 @@ namespace Pellarex.Consolidati
 							else
 							{
 
-								Messages.Add(new MessageItem("Simulazione eseguita senza errori.", -1, Pellarex.EstroAF.MessageType.Information));
+								Messages.Add(new MessageItem("Simulazione eseguita senza errori.", -1, Pellarex.EstroAF.MessageType.Info));
 								base.ClientCommand.ShowUserMessage(new TextItem("Ammortamenti", -1), Messages);
 								GridSimulazione.ShowNegativeResult = false;
 							}

@@ -94,7 +94,7 @@ namespace Pellarex.Consolidati
             this.ImpostaInfoCausale();
             // ImpostaInfoCausale locks the reason as soon as one is set. An existing entry opened
             // in Edit gets the field back, so the lock sticks only on entries in other states.
-            if (!string.IsNullOrEmpty(this.Entity.Causale) && this.Entity.EntityState == CardEntityState.Edit)
+            if (!string.IsNullOrEmpty(this.Entity.Causale) && this.Entity.EntityState == CardEntityState.Modified)
             {
                 this.CodCausale.IsReadOnly = false;
             }
@@ -352,7 +352,7 @@ namespace Pellarex.Consolidati
                     selezioneBilancio.Periodo = this.Entity.Periodo;
                     selezioneBilancio.Azienda = this.Entity.Azienda;
 
-                    FileDaImportareResultConsolidati resultEntity = this.ClientCommand.ShowModal<FileDaImportareResultConsolidati>("SelezioneBilancioConsolidati", selezioneBilancio, null, null, this.Entity.EntityState == CardEntityState.New);
+                    FileDaImportareResultConsolidati resultEntity = this.ClientCommand.ShowModal<FileDaImportareResultConsolidati>("SelezioneBilancioConsolidati", selezioneBilancio, null, null, this.Entity.EntityState == CardEntityState.Added);
 
                     // A null result means the user cancelled, and the header and rows are left
                     // unchanged.
@@ -398,7 +398,7 @@ namespace Pellarex.Consolidati
             switch (action)
             {
                 case "RicalcolaScrittura":
-                    return !(this.Entity.EntityState == CardEntityState.New);
+                    return !(this.Entity.EntityState == CardEntityState.Added);
 
                 case "CMImportaRigheDaXls":
                     // Importing needs a reason, because rows take their default reason from the
@@ -485,7 +485,7 @@ namespace Pellarex.Consolidati
             ScrittureBilanciRiga righe = this.GridRigheScrittureBilanci.CurrentItem as ScrittureBilanciRiga;
             // The counterpart list leaves out the row's own company, so a row can never pair a
             // company with itself.
-            arg.Filters.Add(new DataParameter("Azienda", "CodAzienda", "CNSPerimetroConsolidamento", DataType.Text, Operator.NotEqual, righe.Azienda));
+            arg.Filters.Add(new DataParameter("Azienda", "CodAzienda", "CNSPerimetroConsolidamento", DataType.String, Operator.NotEqual, righe.Azienda));
         }
 
         private void RigheScrittureBilanci_AfterDelete(AfterDeleteArg arg)
@@ -497,10 +497,10 @@ namespace Pellarex.Consolidati
         {
             // Only Patrimoniale accounts are offered. When a profit/loss account is configured, it
             // is also excluded, and the where pattern joins both filters with "and".
-            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Numeric, Operator.Equal, TipologiaContoAggregato.Patrimoniale));
+            arg.Filters.Add(new DataParameter("TipoConto", "TipoConto", "CNSPianoDeiConti", DataType.Decimal, Operator.Equal, TipologiaContoAggregato.Patrimoniale));
             if (!string.IsNullOrEmpty(this.Entity.ParametriAziendaConsolidatiEDI.ContoUtilePerdita))
             {
-                arg.Filters.Add(new DataParameter("UtilePerdita", "CodConto", "CNSPianoDeiConti", DataType.Text, Operator.NotEqual, this.Entity.ParametriAziendaConsolidatiEDI.ContoUtilePerdita));
+                arg.Filters.Add(new DataParameter("UtilePerdita", "CodConto", "CNSPianoDeiConti", DataType.String, Operator.NotEqual, this.Entity.ParametriAziendaConsolidatiEDI.ContoUtilePerdita));
                 arg.Filters.ForceWherePattern = "TipoConto and UtilePerdita";
             }
         }

@@ -129,8 +129,8 @@ public class SelezioneBilancioConsolidatiManager : UIManagerBase
     private void SchemaImportazione_BrowserFilter(BrowserFilterArg arg)
     {
 	    // Only schemas of the Scritture family with text file type are offered.
-	    arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.EqualTo, TipoFamigliaSchemaImportazioneFile.Scritture));
-	    arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.EqualTo, TipoEstensioneFileImportazione.Testo));
+	    arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, TipoFamigliaSchemaImportazioneFile.Scritture));
+	    arg.Filters.Add(new DataParameter("TipoFile", "TipoFile", "STDSchemiImportazioneFileTeste", DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.Testo));
     }
     protected virtual bool IsFileinUse(string path)
     {

@@ -222,7 +222,7 @@ namespace Pellarex.Servizi
                 DMSEngine engine = new DMSEngine();
                 // Only the "OperationTickets" list in the response is read. Its first ticket gives
                 // the DMS id of the new attachment.
-                List<DMSOperationTicket> tickets = engine.SaveCardAttachment(rigaCS.ItemName, rigaCS.IdDoc.ToString(), description, contenutoFile, true, FeAttachmentType.PDF, false)
+                List<DMSOperationTicket> tickets = engine.SaveCardAttachment(rigaCS.ItemName, rigaCS.IdDoc.ToString(), description, contenutoFile, true, FeAttachmentType.Pdf, false)
                                                          .Data.Get<List<DMSOperationTicket>>("OperationTickets");
 
                 // With no ticket, IdFile and ContenutoFile keep their previous values.
@@ -360,7 +360,7 @@ namespace Pellarex.Servizi
                 // The success message is added only when SaveAttachment returned no messages.
                 if (!resultEntity.HasMessages)
                 {
-                    resultEntity.MessageList.Add(new MessageItem("File aggiunto al documentale, pronto per l'invio in Conservazione Sostitutiva", -1, MessageType.Success));
+                    resultEntity.MessageList.Add(new MessageItem("File aggiunto al documentale, pronto per l'invio in Conservazione Sostitutiva", -1, MessageType.Info));
                 }
             }
             else
@@ -380,8 +380,8 @@ namespace Pellarex.Servizi
         public TempTable GetTempTableDocumenti(int anno, TipoMacroClasse tipoMacroClasse, bool rinvio)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("Anno", DataType.Integer, anno));
-            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Integer, (int)tipoMacroClasse));
+            parameters.Add(new DataParameter("Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Int, (int)tipoMacroClasse));
             parameters.Add(new DataParameter("Rinvio", DataType.Boolean, rinvio));
 
             // Filtering by year, macroclass and rinvio happens in the stored procedure. Rows come
@@ -639,7 +639,7 @@ namespace Pellarex.Servizi
                                   INTO " + TempTablePlaceHolder + @" 
                                   WHERE 0 = 1";
 
-            PropertyRelation propertyRelation = new PropertyRelation("IdEsito", "IdEsito", DataType.Integer);
+            PropertyRelation propertyRelation = new PropertyRelation("IdEsito", "IdEsito", DataType.Int);
 
             EsitoNegativoInvio = CreateTempTable1N<RigaEsitoConservazioneSostituitivaInvio, RigaEsitoNegativoConservazioneSostituitivaInvio>("EsitoNegativoInvio",
                                                                                                                                                 emptyNegativeReturnReportsqlString, null,
@@ -678,7 +678,7 @@ namespace Pellarex.Servizi
                                   INTO " + TempTablePlaceHolder + @" 
                                   WHERE 0 = 1";
 
-            PropertyRelation propertyRelation = new PropertyRelation("IdEsito", "IdEsito", DataType.Integer);
+            PropertyRelation propertyRelation = new PropertyRelation("IdEsito", "IdEsito", DataType.Int);
 
             EsitoNegativoAggiornamentoStato = CreateTempTable1N<RigaEsitoConservazioneAggiornamentoStato, RigaEsitoNegativoConservazioneAggiornamentoStato>("EsitoNegativoAggiornamentoStato",
                                                                                                                                                 emptyNegativeReturnReportsqlString, null,
@@ -806,9 +806,9 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             DataDB dataDB = DataDBFactory.DBCreate();
 
-            parameters.Add(new DataParameter("IdEsito", DataType.Integer, idEsito));
+            parameters.Add(new DataParameter("IdEsito", DataType.Int, idEsito));
             parameters.Add(new DataParameter("NomeFileZip", DataType.String, nomeFileZip));
-            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Integer, tipoMacroClasse));
+            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Int, tipoMacroClasse));
             sql = @"INSERT INTO " + EsitoPositivoInvio.TableName + @" (IdEsito, NomeFileZip, TipoMacroClasse)
                      VALUES (@IdEsito, @NomeFileZip, @TipoMacroClasse)";
 
@@ -838,9 +838,9 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             DataDB dataDB = DataDBFactory.DBCreate();
 
-            parameters.Add(new DataParameter("IdEsito", DataType.Integer, idEsito));
+            parameters.Add(new DataParameter("IdEsito", DataType.Int, idEsito));
             parameters.Add(new DataParameter("NomeFileZip", DataType.String, nomeFileZip));
-            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Integer, tipoMacroClasse));
+            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Int, tipoMacroClasse));
             sql = @"INSERT INTO " + EsitoNegativoInvio.Master.TableName + @" (IdEsito, NomeFileZip, TipoMacroClasse)
                      VALUES (@IdEsito, @NomeFileZip, @TipoMacroClasse)";
 
@@ -856,22 +856,22 @@ namespace Pellarex.Servizi
 
             DataParameters parameters1 = new DataParameters();
             parameters1 = new DataParameters();
-            parameters1.Add(new DataParameter("IdEsito", DataType.Integer, idEsito));
+            parameters1.Add(new DataParameter("IdEsito", DataType.Int, idEsito));
             parameters1.Add(new DataParameter("NomeFile", DataType.String, nomeFileZip));
             // A failure at ZIP level has no document data. The detail row carries empty strings,
             // zeros and the DBHelper null date.
-            parameters1.Add(new DataParameter("IdDoc", DataType.Integer, 0));
+            parameters1.Add(new DataParameter("IdDoc", DataType.Int, 0));
             parameters1.Add(new DataParameter("ItemName", DataType.String, ""));
-            parameters1.Add(new DataParameter("DataDocumento", DataType.DateTime, DBHelper.NullDateValue));
-            parameters1.Add(new DataParameter("DataRegistrazione", DataType.DateTime, DBHelper.NullDateValue));
+            parameters1.Add(new DataParameter("DataDocumento", DataType.Date, DBHelper.NullDateValue));
+            parameters1.Add(new DataParameter("DataRegistrazione", DataType.Date, DBHelper.NullDateValue));
             parameters1.Add(new DataParameter("NumeroDocumento", DataType.String, ""));
             parameters1.Add(new DataParameter("CodiceFiscale", DataType.String, ""));
             parameters1.Add(new DataParameter("PartitaIva", DataType.String, ""));
             parameters1.Add(new DataParameter("RagioneSociale", DataType.String, ""));
-            parameters1.Add(new DataParameter("AnnoFiscale", DataType.Integer, 0));
+            parameters1.Add(new DataParameter("AnnoFiscale", DataType.Int, 0));
             parameters1.Add(new DataParameter("ClasseLibera", DataType.Boolean, false));
             // TipoErrore is always 1 in the negative detail rows.
-            parameters1.Add(new DataParameter("@TipoErrore", DataType.Integer, 1));
+            parameters1.Add(new DataParameter("@TipoErrore", DataType.Int, 1));
             parameters1.Add(new DataParameter("@Messaggio", DataType.String, soapResult));
             dataDB.ExecuteCommand(sql, parameters1);
         }
@@ -895,9 +895,9 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             DataDB dataDB = DataDBFactory.DBCreate();
 
-            parameters.Add(new DataParameter("IdEsito", DataType.Integer, idEsito));
+            parameters.Add(new DataParameter("IdEsito", DataType.Int, idEsito));
             parameters.Add(new DataParameter("NomeFileZip", DataType.String, nomeFileZip));
-            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Integer, tipoMacroClasse));
+            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Int, tipoMacroClasse));
             sql = @"INSERT INTO " + EsitoNegativoInvio.Master.TableName + @" (IdEsito, NomeFileZip, TipoMacroClasse)
                      VALUES (@IdEsito, @NomeFileZip, @TipoMacroClasse)";
 
@@ -913,19 +913,19 @@ namespace Pellarex.Servizi
 
             DataParameters parameters1 = new DataParameters();
             parameters1 = new DataParameters();
-            parameters1.Add(new DataParameter("IdEsito", DataType.Integer, idEsito));
+            parameters1.Add(new DataParameter("IdEsito", DataType.Int, idEsito));
             parameters1.Add(new DataParameter("NomeFile", DataType.String, nomeFileZip));
-            parameters1.Add(new DataParameter("IdDoc", DataType.Integer, 0));
+            parameters1.Add(new DataParameter("IdDoc", DataType.Int, 0));
             parameters1.Add(new DataParameter("ItemName", DataType.String, ""));
-            parameters1.Add(new DataParameter("DataDocumento", DataType.DateTime, DBHelper.NullDateValue));
-            parameters1.Add(new DataParameter("DataRegistrazione", DataType.DateTime, DBHelper.NullDateValue));
+            parameters1.Add(new DataParameter("DataDocumento", DataType.Date, DBHelper.NullDateValue));
+            parameters1.Add(new DataParameter("DataRegistrazione", DataType.Date, DBHelper.NullDateValue));
             parameters1.Add(new DataParameter("NumeroDocumento", DataType.String, ""));
             parameters1.Add(new DataParameter("CodiceFiscale", DataType.String, ""));
             parameters1.Add(new DataParameter("PartitaIva", DataType.String, ""));
             parameters1.Add(new DataParameter("RagioneSociale", DataType.String, ""));
-            parameters1.Add(new DataParameter("AnnoFiscale", DataType.Integer, 0));
+            parameters1.Add(new DataParameter("AnnoFiscale", DataType.Int, 0));
             parameters1.Add(new DataParameter("ClasseLibera", DataType.Boolean, false));
-            parameters1.Add(new DataParameter("@TipoErrore", DataType.Integer, 1));
+            parameters1.Add(new DataParameter("@TipoErrore", DataType.Int, 1));
             // Only the exception message is stored, without inner exceptions or stack trace.
             parameters1.Add(new DataParameter("@Messaggio", DataType.String, ex.Message));
             dataDB.ExecuteCommand(sql, parameters1);
@@ -956,9 +956,9 @@ namespace Pellarex.Servizi
                 idEsito = GetNewIdEsitoNegativo();
 
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("IdEsito", DataType.Integer, idEsito));
+                parameters.Add(new DataParameter("IdEsito", DataType.Int, idEsito));
                 parameters.Add(new DataParameter("NomeFileZip", DataType.String, nomeFileZip));
-                parameters.Add(new DataParameter("TipoMacroClasse", DataType.Integer, tipoMacroClasse));
+                parameters.Add(new DataParameter("TipoMacroClasse", DataType.Int, tipoMacroClasse));
                 sql = @"INSERT INTO " + EsitoNegativoInvio.Master.TableName + @" (IdEsito, NomeFileZip, TipoMacroClasse)
                      VALUES (@IdEsito, @NomeFileZip, @TipoMacroClasse)";
 
@@ -975,21 +975,21 @@ namespace Pellarex.Servizi
 
             DataParameters parameters1 = new DataParameters();
             parameters1 = new DataParameters();
-            parameters1.Add(new DataParameter("IdEsito", DataType.Integer, idEsito));
+            parameters1.Add(new DataParameter("IdEsito", DataType.Int, idEsito));
             // The file name is left empty when the row has no attachment name. Otherwise ".pdf" is
             // added.
             parameters1.Add(new DataParameter("NomeFile", DataType.String, !string.IsNullOrWhiteSpace(riga.NomeAllegato) ? riga.NomeAllegato + ".pdf" : string.Empty));
-            parameters1.Add(new DataParameter("IdDoc", DataType.Integer, riga.IdDoc));
+            parameters1.Add(new DataParameter("IdDoc", DataType.Int, riga.IdDoc));
             parameters1.Add(new DataParameter("ItemName", DataType.String, riga.ItemName));
-            parameters1.Add(new DataParameter("DataDocumento", DataType.DateTime, riga.DataDocumento));
-            parameters1.Add(new DataParameter("DataRegistrazione", DataType.DateTime, riga.DataRegistrazione));
+            parameters1.Add(new DataParameter("DataDocumento", DataType.Date, riga.DataDocumento));
+            parameters1.Add(new DataParameter("DataRegistrazione", DataType.Date, riga.DataRegistrazione));
             parameters1.Add(new DataParameter("NumeroDocumento", DataType.String, riga.NumeroDocumento));
             parameters1.Add(new DataParameter("CodiceFiscale", DataType.String, riga.CodiceFiscale));
             parameters1.Add(new DataParameter("PartitaIva", DataType.String, riga.PartitaIva));
             parameters1.Add(new DataParameter("RagioneSociale", DataType.String, riga.RagioneSociale));
-            parameters1.Add(new DataParameter("AnnoFiscale", DataType.Integer, riga.AnnoFiscale));
+            parameters1.Add(new DataParameter("AnnoFiscale", DataType.Int, riga.AnnoFiscale));
             parameters1.Add(new DataParameter("ClasseLibera", DataType.Boolean, riga.ClasseLibera));
-            parameters1.Add(new DataParameter("@TipoErrore", DataType.Integer, 1));
+            parameters1.Add(new DataParameter("@TipoErrore", DataType.Int, 1));
             parameters1.Add(new DataParameter("@Messaggio", DataType.String, ex.Message));
             dataDB.ExecuteCommand(sql, parameters1);
         }
@@ -1007,13 +1007,13 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             DataDB dataDB = DataDBFactory.DBCreate();
 
-            parameters.Add(new DataParameter("IdEsito", DataType.Integer, idEsito));
+            parameters.Add(new DataParameter("IdEsito", DataType.Int, idEsito));
             // ".pdf" is added to the stored name. The same happens in the negative overload that
             // takes a message.
             parameters.Add(new DataParameter("Nome", DataType.String, nomeFile + ".pdf"));
-            parameters.Add(new DataParameter("DataCreazione", DataType.DateTime, dataCreazione));
-            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Integer, tipoMacroClasse));
-            parameters.Add(new DataParameter("StatoConservazione", DataType.Integer, statoConservazione));
+            parameters.Add(new DataParameter("DataCreazione", DataType.Date, dataCreazione));
+            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Int, tipoMacroClasse));
+            parameters.Add(new DataParameter("StatoConservazione", DataType.Int, statoConservazione));
             sql = @"INSERT INTO " + EsitoPositivoAggiornamentoStato.TableName + @" (IdEsito, Nome, DataCreazione, TipoMacroClasse, StatoConservazione)
                      VALUES (@IdEsito, @Nome, @DataCreazione, @TipoMacroClasse, @StatoConservazione)";
 
@@ -1034,11 +1034,11 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             DataDB dataDB = DataDBFactory.DBCreate();
 
-            parameters.Add(new DataParameter("IdEsito", DataType.Integer, idEsito));
+            parameters.Add(new DataParameter("IdEsito", DataType.Int, idEsito));
             parameters.Add(new DataParameter("Nome", DataType.String, nomeFile + ".pdf"));
-            parameters.Add(new DataParameter("DataCreazione", DataType.DateTime, dataCreazione));
-            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Integer, tipoMacroClasse));
-            parameters.Add(new DataParameter("StatoConservazione", DataType.Integer, statoConservazione));
+            parameters.Add(new DataParameter("DataCreazione", DataType.Date, dataCreazione));
+            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Int, tipoMacroClasse));
+            parameters.Add(new DataParameter("StatoConservazione", DataType.Int, statoConservazione));
             sql = @"INSERT INTO " + EsitoNegativoAggiornamentoStato.Master.TableName + @" (IdEsito, Nome, DataCreazione, TipoMacroClasse, StatoConservazione)
                      VALUES (@IdEsito, @Nome, @DataCreazione, @TipoMacroClasse, @StatoConservazione)";
 
@@ -1050,8 +1050,8 @@ namespace Pellarex.Servizi
 
             DataParameters parameters1 = new DataParameters();
             parameters1 = new DataParameters();
-            parameters1.Add(new DataParameter("IdEsito", DataType.Integer, idEsito));
-            parameters1.Add(new DataParameter("@TipoErrore", DataType.Integer, 1));
+            parameters1.Add(new DataParameter("IdEsito", DataType.Int, idEsito));
+            parameters1.Add(new DataParameter("@TipoErrore", DataType.Int, 1));
             parameters1.Add(new DataParameter("@Messaggio", DataType.String, message));
             dataDB.ExecuteCommand(sql, parameters1);
         }
@@ -1070,12 +1070,12 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             DataDB dataDB = DataDBFactory.DBCreate();
 
-            parameters.Add(new DataParameter("IdEsito", DataType.Integer, idEsito));
+            parameters.Add(new DataParameter("IdEsito", DataType.Int, idEsito));
             // Unlike the overload that takes a message, the name is stored as given, without
             // ".pdf", and no StatoConservazione is written.
             parameters.Add(new DataParameter("Nome", DataType.String, nomeFile));
-            parameters.Add(new DataParameter("DataCreazione", DataType.DateTime, dataCreazione));
-            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Integer, tipoMacroClasse));
+            parameters.Add(new DataParameter("DataCreazione", DataType.Date, dataCreazione));
+            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Int, tipoMacroClasse));
             sql = @"INSERT INTO " + EsitoNegativoAggiornamentoStato.Master.TableName + @" (IdEsito, Nome, DataCreazione, TipoMacroClasse)
                      VALUES (@IdEsito, @Nome, @DataCreazione, @TipoMacroClasse)";
 
@@ -1087,8 +1087,8 @@ namespace Pellarex.Servizi
 
             DataParameters parameters1 = new DataParameters();
             parameters1 = new DataParameters();
-            parameters1.Add(new DataParameter("IdEsito", DataType.Integer, idEsito));
-            parameters1.Add(new DataParameter("@TipoErrore", DataType.Integer, 1));
+            parameters1.Add(new DataParameter("IdEsito", DataType.Int, idEsito));
+            parameters1.Add(new DataParameter("@TipoErrore", DataType.Int, 1));
             parameters1.Add(new DataParameter("@Messaggio", DataType.String, ex.Message));
             dataDB.ExecuteCommand(sql, parameters1);
         }
@@ -1105,7 +1105,7 @@ namespace Pellarex.Servizi
 
             // Each call adds one master row with no check for an existing code.
             parameters.Add(new DataParameter("CodiceSpedizione", DataType.String, esitoSpedizione.EsitoSpedizioneTesta.CodiceSpedizione));
-            parameters.Add(new DataParameter("DataPresaInCarico", DataType.DateTime, esitoSpedizione.EsitoSpedizioneTesta.DataPresaInCarico));
+            parameters.Add(new DataParameter("DataPresaInCarico", DataType.Date, esitoSpedizione.EsitoSpedizioneTesta.DataPresaInCarico));
             parameters.Add(new DataParameter("StatoSpedizione", DataType.String, esitoSpedizione.EsitoSpedizioneTesta.StatoSpedizione));
             parameters.Add(new DataParameter("CodiceClasseDocumentale", DataType.String, esitoSpedizione.EsitoSpedizioneTesta.CodiceClasseDocumentale));
             sql = @"INSERT INTO " + EsitoSpedizione.Master.TableName + @" 
@@ -1124,8 +1124,8 @@ namespace Pellarex.Servizi
                 DataParameters parameters1 = new DataParameters();
                 parameters1 = new DataParameters();
                 parameters1.Add(new DataParameter("CodiceSpedizione", DataType.String, riga.CodiceSpedizione));
-                parameters1.Add(new DataParameter("DataArchiviazioneDocumentale", DataType.DateTime, riga.DataArchiviazioneDocumentale));
-                parameters1.Add(new DataParameter("DataConservazioneSostitutiva", DataType.DateTime, riga.DataConservazioneSostitutiva));
+                parameters1.Add(new DataParameter("DataArchiviazioneDocumentale", DataType.Date, riga.DataArchiviazioneDocumentale));
+                parameters1.Add(new DataParameter("DataConservazioneSostitutiva", DataType.Date, riga.DataConservazioneSostitutiva));
                 parameters1.Add(new DataParameter("NomeFileOriginale", DataType.String, riga.NomeFileOriginale));
                 parameters1.Add(new DataParameter("Stato", DataType.String, riga.Stato));
                 parameters1.Add(new DataParameter("Errore", DataType.String, riga.Errore));
@@ -1151,7 +1151,7 @@ namespace Pellarex.Servizi
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("NomeFileZip", DataType.String, nomeFileZip));
-            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Integer, tipoMacroClasse));
+            parameters.Add(new DataParameter("TipoMacroClasse", DataType.Int, tipoMacroClasse));
 
             DataTable dataTable = new DataTable();
             DataDB dataDB = DataDBFactory.DBCreate();
@@ -1335,7 +1335,7 @@ namespace Pellarex.Servizi
             DataDB dataDB = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("Nome", DataType.String, nome));
-            parameters.Add(new DataParameter("IdFile", DataType.Integer, idFile));
+            parameters.Add(new DataParameter("IdFile", DataType.Int, idFile));
             // DMSDocInfo.IdDoc is the file id. The stored name is what AggiornaStatoFile compares
             // with portal file names.
             string sql = @"UPDATE DMSDocInfo SET NomeFilePortale = @Nome WHERE IdDoc = @IdFile";
@@ -1351,8 +1351,8 @@ namespace Pellarex.Servizi
         {
             DataDB dataDB = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("StatoConservazione", DataType.Integer, statoConservazione));
-            parameters.Add(new DataParameter("IdFile", DataType.Integer, idFile));
+            parameters.Add(new DataParameter("StatoConservazione", DataType.Int, statoConservazione));
+            parameters.Add(new DataParameter("IdFile", DataType.Int, idFile));
             string sql = @"UPDATE DMSDocInfo SET StatoConservazione = @StatoConservazione WHERE IdDoc = @IdFile";
             dataDB.ExecuteCommand(sql, parameters);
         }
@@ -1370,11 +1370,11 @@ namespace Pellarex.Servizi
             foreach (RigaDocumentoConservazioneSostitutiva riga in rigaDocumentoConservazioneSostitutiva)
             {
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("IdFile", DataType.Integer, riga.IdFile));
+                parameters.Add(new DataParameter("IdFile", DataType.Int, riga.IdFile));
                 // The shipment code is the ZIP name without ".zip". The macroclass is stored
                 // alongside so status reports can show it.
                 parameters.Add(new DataParameter("CodiceSpedizione", DataType.String, nomeFileNoExt));
-                parameters.Add(new DataParameter("TipoMacroClasse", DataType.Integer, (int)tipoMacroClasse));
+                parameters.Add(new DataParameter("TipoMacroClasse", DataType.Int, (int)tipoMacroClasse));
                 string sql = @"UPDATE DMSDocInfo 
                                SET CodiceSpedizione = @CodiceSpedizione,
                                    TipoMacroClasse = @TipoMacroClasse
@@ -1748,7 +1748,7 @@ namespace Pellarex.Servizi
             DataDB dataDB = DataDBFactory.DBCreate();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IDClasse", DataType.Integer, idClasseDocumentale));
+            parameters.Add(new DataParameter("IDClasse", DataType.Int, idClasseDocumentale));
 
             DataTable dataTable = new DataTable();
             int count = 0;
@@ -1765,8 +1765,8 @@ namespace Pellarex.Servizi
                     // Unboxing with (short) needs an element that is a boxed short. A boxed int or
                     // long throws InvalidCastException here, so the caller must build metadati
                     // with the exact types and positions each case reads.
-                    parameters.Add(new DataParameter("Anno", DataType.Integer, (short)metadati[0]));
-                    parameters.Add(new DataParameter("Mese", DataType.Integer, (short)metadati[1]));
+                    parameters.Add(new DataParameter("Anno", DataType.Int, (short)metadati[0]));
+                    parameters.Add(new DataParameter("Mese", DataType.Int, (short)metadati[1]));
 
                     sql = @"SELECT COUNT(DI.IdDoc) AS Cnt
                            FROM DMSDocInfo DI
@@ -1779,9 +1779,9 @@ namespace Pellarex.Servizi
 
                 //Bilancio verificato riclassificato
                 case 51:
-                    parameters.Add(new DataParameter("IdSchema", DataType.Integer, (short)metadati[0]));
-                    parameters.Add(new DataParameter("DataInizio", DataType.DateTime, (DateTime)metadati[1]));
-                    parameters.Add(new DataParameter("DataFine", DataType.DateTime, (DateTime)metadati[2]));
+                    parameters.Add(new DataParameter("IdSchema", DataType.Int, (short)metadati[0]));
+                    parameters.Add(new DataParameter("DataInizio", DataType.Date, (DateTime)metadati[1]));
+                    parameters.Add(new DataParameter("DataFine", DataType.Date, (DateTime)metadati[2]));
 
                     sql = @"SELECT COUNT(DI.IdDoc) AS Cnt
                            FROM DMSDocInfo DI
@@ -1799,8 +1799,8 @@ namespace Pellarex.Servizi
                 case 65:
                 // Classes 65 and 52 share the same layout: start date, then end date.
                 case 52:
-                    parameters.Add(new DataParameter("DataInizio", DataType.DateTime, (DateTime)metadati[0]));
-                    parameters.Add(new DataParameter("DataFine", DataType.DateTime, (DateTime)metadati[1]));
+                    parameters.Add(new DataParameter("DataInizio", DataType.Date, (DateTime)metadati[0]));
+                    parameters.Add(new DataParameter("DataFine", DataType.Date, (DateTime)metadati[1]));
 
                     sql = @"SELECT COUNT(DI.IdDoc) AS Cnt
                            FROM DMSDocInfo DI
@@ -1814,8 +1814,8 @@ namespace Pellarex.Servizi
 
                 //Riepilogo registri iva
                 case 53:
-                    parameters.Add(new DataParameter("Anno", DataType.Integer, (short)metadati[0]));
-                    parameters.Add(new DataParameter("Mese", DataType.Integer, (short)metadati[1]));
+                    parameters.Add(new DataParameter("Anno", DataType.Int, (short)metadati[0]));
+                    parameters.Add(new DataParameter("Mese", DataType.Int, (short)metadati[1]));
 
                     sql = @"SELECT COUNT(DI.IdDoc) AS Cnt
                            FROM DMSDocInfo DI
@@ -1832,8 +1832,8 @@ namespace Pellarex.Servizi
                 case 56:
                 case 57:
                 case 58:
-                    parameters.Add(new DataParameter("Anno", DataType.Integer, (short)metadati[0]));
-                    parameters.Add(new DataParameter("Mese", DataType.Integer, (short)metadati[1]));
+                    parameters.Add(new DataParameter("Anno", DataType.Int, (short)metadati[0]));
+                    parameters.Add(new DataParameter("Mese", DataType.Int, (short)metadati[1]));
 
                     sql = @"SELECT COUNT(DI.IdDoc) AS Cnt
                            FROM DMSDocInfo DI
@@ -1846,9 +1846,9 @@ namespace Pellarex.Servizi
 
                 // Stampa Libro Cespiti
                 case 59:
-                    parameters.Add(new DataParameter("Anno", DataType.Integer, (short)metadati[0]));
+                    parameters.Add(new DataParameter("Anno", DataType.Int, (short)metadati[0]));
                     parameters.Add(new DataParameter("CodCategoria", DataType.String, (string)metadati[1]));
-                    parameters.Add(new DataParameter("TipoFiscalita", DataType.Integer, (short)metadati[2]));
+                    parameters.Add(new DataParameter("TipoFiscalita", DataType.Int, (short)metadati[2]));
 
                     sql = @"SELECT COUNT(DI.IdDoc) AS Cnt
                            FROM DMSDocInfo DI
@@ -1870,8 +1870,8 @@ namespace Pellarex.Servizi
 
                 // Schede contabili
                 case 60:
-                    parameters.Add(new DataParameter("DataInizio", DataType.DateTime, (DateTime)metadati[0]));
-                    parameters.Add(new DataParameter("DataFine", DataType.DateTime, (DateTime)metadati[1]));
+                    parameters.Add(new DataParameter("DataInizio", DataType.Date, (DateTime)metadati[0]));
+                    parameters.Add(new DataParameter("DataFine", DataType.Date, (DateTime)metadati[1]));
                     DateTime dataInizioReg = (DateTime)metadati[2];
                     DateTime dataFineReg = (DateTime)metadati[3];
 
@@ -1900,13 +1900,13 @@ namespace Pellarex.Servizi
                     // that uses it.
                     if (!DBHelper.IsNullDate(dataInizioReg))
                     {
-                        parameters.Add(new DataParameter("DataInizioReg", DataType.DateTime, dataInizioReg));
+                        parameters.Add(new DataParameter("DataInizioReg", DataType.Date, dataInizioReg));
                         sql += @" AND TRY_CAST(DM3.Valore AS DATETIME) = @DataInizioReg ";
                     }
 
                     if (!DBHelper.IsNullDate(dataFineReg))
                     {
-                        parameters.Add(new DataParameter("DataFineReg", DataType.DateTime, dataFineReg));
+                        parameters.Add(new DataParameter("DataFineReg", DataType.Date, dataFineReg));
                         sql += @" AND TRY_CAST(DM4.Valore AS DATETIME) = @DataFineReg ";
                     }
 
@@ -1914,8 +1914,8 @@ namespace Pellarex.Servizi
 
                 // Giornale di magazzino
                 case 61:
-                    parameters.Add(new DataParameter("Anno", DataType.Integer, (short)metadati[0]));
-                    parameters.Add(new DataParameter("Mese", DataType.Integer, (short)metadati[1]));
+                    parameters.Add(new DataParameter("Anno", DataType.Int, (short)metadati[0]));
+                    parameters.Add(new DataParameter("Mese", DataType.Int, (short)metadati[1]));
                     parameters.Add(new DataParameter("Magazzino", DataType.String, (string)metadati[2]));
 
                     sql = @"SELECT COUNT(DI.IdDoc) AS Cnt
@@ -1932,7 +1932,7 @@ namespace Pellarex.Servizi
 
                 // Valorizzazione di magazzino
                 case 62:
-                    parameters.Add(new DataParameter("Anno", DataType.Integer, (short)metadati[0]));
+                    parameters.Add(new DataParameter("Anno", DataType.Int, (short)metadati[0]));
                     parameters.Add(new DataParameter("Magazzino", DataType.String, (string)metadati[1]));
 
                     sql = @"SELECT COUNT(DI.IdDoc) AS Cnt
@@ -1946,7 +1946,7 @@ namespace Pellarex.Servizi
 
                 // Libro Inventari
                 case 63:
-                    parameters.Add(new DataParameter("Anno", DataType.Integer, (short)metadati[0]));
+                    parameters.Add(new DataParameter("Anno", DataType.Int, (short)metadati[0]));
 
                     sql = @"SELECT COUNT(DI.IdDoc) AS Cnt
                            FROM DMSDocInfo DI
@@ -1957,8 +1957,8 @@ namespace Pellarex.Servizi
 
                 // Certificazione ritenute
                 case 64:
-                    parameters.Add(new DataParameter("Anno", DataType.Integer, (short)metadati[0]));
-                    parameters.Add(new DataParameter("Mese", DataType.Integer, (short)metadati[1]));
+                    parameters.Add(new DataParameter("Anno", DataType.Int, (short)metadati[0]));
+                    parameters.Add(new DataParameter("Mese", DataType.Int, (short)metadati[1]));
 
                     sql = @"SELECT COUNT(DI.IdDoc) AS Cnt
                            FROM DMSDocInfo DI
@@ -2058,7 +2058,7 @@ namespace Pellarex.Servizi
         private DocumentoDMS GetDocumentoDMS(int idFile)
         {
             DataDB dataDB = DataDBFactory.DBCreate();
-            DataParameter parameter = new DataParameter("IdDoc", DataType.Integer, idFile);
+            DataParameter parameter = new DataParameter("IdDoc", DataType.Int, idFile);
             // AbilitaConservSost comes from the document's class in DMSClassi, not from the
             // document itself.
             string sql = @"SELECT DI.IdDoc, DI.Nome, DI.TipoMacroClasse, DI.DataInserimento, DI.StatoConservazione, DI.CodiceSpedizione, DC.AbilitaConservSost, DI.NomeFilePortale 

@@ -21,7 +21,7 @@ namespace Pellarex.Produzione
         public static RigaDocumentoMPSResult GetRigaDocumentoMPSResult(this EDIAbstractFactoryBase instance, string articolo)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("CodArt", DataType.Char, articolo));
+            parameters.Add(new DataParameter("CodArt", DataType.String, articolo));
             return instance.GetEntityDataInfo<RigaDocumentoMPSResult>("RigaDocumentoMPSResult", parameters);
         }
         #endregion
@@ -82,7 +82,7 @@ namespace Pellarex.Produzione
             DataParameters parameters = new DataParameters();
             // The enum is sent with DataType.Int.
             parameters.Add(new DataParameter("TipoFase", DataType.Int, tipoFase));
-            parameters.Add(new DataParameter("Fase", DataType.Char, codiceFase));
+            parameters.Add(new DataParameter("Fase", DataType.String, codiceFase));
             return instance.GetEntityDataInfo<RigaFaseDistintaBaseResult>("RigaFaseDistintaBaseResult", parameters);
         }
 
@@ -303,7 +303,7 @@ namespace Pellarex.Produzione
         {
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("Causale", DataType.Char, codCausale));
+            parameters.Add(new DataParameter("Causale", DataType.String, codCausale));
             return instance.GetEntityDataInfo<CausaleAvanzamento>("CausaleAvanzamento", parameters);
         }
 
@@ -318,7 +318,7 @@ namespace Pellarex.Produzione
             int idRiga)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("prodottoFinito", DataType.Char, prodottoFinito));
+            parameters.Add(new DataParameter("prodottoFinito", DataType.String, prodottoFinito));
             parameters.Add(new DataParameter("IdDocumento", DataType.Int, idDocumento));
             parameters.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
             return instance.GetEntityDataInfo<RigaFaseOrdineProduzioneResult>("RigaFaseOrdineProduzioneResult", parameters);

@@ -365,7 +365,7 @@ namespace Pellarex.Produzione
                     // DBHelper.IsNullDate, DataPresuntoDisponileAl through comparison with
                     // DBHelper.NullDateValue. Equal values pass, and only a strictly earlier value
                     // is rejected, time of day included.
-                    messageList.Add(new MessageItem("La data di presunta consegna non può essere minore della data calcolo", -1, MessageType.Validation));
+                    messageList.Add(new MessageItem("La data di presunta consegna non può essere minore della data calcolo", -1, MessageType.Warning));
                 }
             }
         }
@@ -1068,12 +1068,12 @@ namespace Pellarex.Produzione
 		}
 
 		/// <summary>
-		/// The registration range defaults to DynamicDateValues.Current and End. The document and
-		/// delivery ranges of this group default to DynamicDateValues.Null.
+		/// The registration range defaults to DynamicDateValues.AppDate and End. The document and
+		/// delivery ranges of this group default to DynamicDateValues.None.
 		/// </summary>
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Current)]
+		[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 		public DateTime DataRegistrazioneDa_IC
 		{
 			get { return mDataRegistrazioneDa_IC; }
@@ -1107,7 +1107,7 @@ namespace Pellarex.Produzione
 
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Null)]
+		[DynamicDate(DefaultValue = DynamicDateValues.None)]
 		public DateTime DataDocumentoDa_IC
 		{
 			get { return mDataDocumentoDa_IC; }
@@ -1124,7 +1124,7 @@ namespace Pellarex.Produzione
 
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Null)]
+		[DynamicDate(DefaultValue = DynamicDateValues.None)]
 		public DateTime DataDocumentoA_IC
 		{
 			get { return mDataDocumentoA_IC; }
@@ -1141,7 +1141,7 @@ namespace Pellarex.Produzione
 
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Null)]
+		[DynamicDate(DefaultValue = DynamicDateValues.None)]
 		public DateTime DataPresuntaConsegnaDa_IC
 		{
 			get { return mDataPresuntaConsegnaDa_IC; }
@@ -1158,7 +1158,7 @@ namespace Pellarex.Produzione
 
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Null)]
+		[DynamicDate(DefaultValue = DynamicDateValues.None)]
 		public DateTime DataPresuntaConsegnaA_IC
 		{
 			get { return mDataPresuntaConsegnaA_IC; }
@@ -1386,7 +1386,7 @@ namespace Pellarex.Produzione
 
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Current)]
+		[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 		public DateTime DataRegistrazioneDa_MPS
 		{
 			get { return mDataRegistrazioneDa_MPS; }
@@ -1420,7 +1420,7 @@ namespace Pellarex.Produzione
 
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Null)]
+		[DynamicDate(DefaultValue = DynamicDateValues.None)]
 		public DateTime DataPresuntaConsegnaDa_MPS
 		{
 			get { return mDataPresuntaConsegnaDa_MPS; }
@@ -1437,7 +1437,7 @@ namespace Pellarex.Produzione
 
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Null)]
+		[DynamicDate(DefaultValue = DynamicDateValues.None)]
 		public DateTime DataPresuntaConsegnaA_MPS
 		{
 			get { return mDataPresuntaConsegnaA_MPS; }
@@ -1649,7 +1649,7 @@ namespace Pellarex.Produzione
 
 		[DataMember]
 		[DataParameter(Group = "Impostazioni")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Current)]
+		[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 		public DateTime DataRegistrazioneDa_OP
 		{
 			get { return mDataRegistrazioneDa_OP; }

@@ -88,7 +88,7 @@ namespace Pellarex.Produzione
         /// null value, the default for a string, adds no condition.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", TableName = "_RPTTMPAnalisiFabbisogni", FieldName = "Descrizione", Operator = Operator.BeginWith, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "_RPTTMPAnalisiFabbisogni", FieldName = "Descrizione", Operator = Operator.StartsWith, IgnoreIfDefault = true)]
         [StringLen(1024)]
         public String Descrizione
         {

@@ -33,7 +33,7 @@ namespace Pellarex.Produzione
         /// C1A. The filter is ignored while the value is null.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", TableName = "PRDDocTeste", FieldName = "CodSottoCommessa", Operator = Operator.BeginWith, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "PRDDocTeste", FieldName = "CodSottoCommessa", Operator = Operator.StartsWith, IgnoreIfDefault = true)]
         public string Sottocommessa
         {
             get
@@ -55,7 +55,7 @@ namespace Pellarex.Produzione
         /// The same prefix rule applies on CodCommessa.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", TableName = "PRDDocTeste", FieldName = "CodCommessa", Operator = Operator.BeginWith, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "PRDDocTeste", FieldName = "CodCommessa", Operator = Operator.StartsWith, IgnoreIfDefault = true)]
         public string Commessa
         {
             get

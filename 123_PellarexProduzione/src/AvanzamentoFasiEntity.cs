@@ -792,7 +792,7 @@ namespace Pellarex.Produzione
                 VisualizzaPresuntoDisponibile = false,
                 VisualizzaVendibile = false,
                 TipoIndiceScaricoAutomatico = TipoControlloDisponibilita.Nessuno,
-                IsReadOnly = (EntityState == CardEntityState.EditMode || EntityState == CardEntityState.InsertNew),
+                IsReadOnly = (EntityState == CardEntityState.Modified || EntityState == CardEntityState.Added),
                 TipoFamiglia = TipoFamigliaDocumento.AvanzamentoProduzione,
                 TipoDocumento = TipoDocumento,
                 FromMorphing = false,
@@ -919,7 +919,7 @@ namespace Pellarex.Produzione
             {
                 // Every surviving row is marked for insertion and reassigned to this document,
                 // whatever state and IdDocumento it arrived with.
-                a.State = Pellarex.EstroAF.EntityState.InsertNew;
+                a.State = Pellarex.EstroAF.EntityState.Added;
                 a.IdDocumento = IdFeedback;
             });
 
@@ -976,7 +976,7 @@ namespace Pellarex.Produzione
         {
             List<Common.RigaDettaglioEvasioneCommon> listaEvasioni = new List<Common.RigaDettaglioEvasioneCommon>();
             Common.RigaDettaglioEvasioneCommon rigaDettaglioEvasione = new Common.RigaDettaglioEvasioneCommon();
-            rigaDettaglioEvasione.State = Pellarex.EstroAF.EntityState.InsertNew;
+            rigaDettaglioEvasione.State = Pellarex.EstroAF.EntityState.Added;
             rigaDettaglioEvasione.IdDocumento = IdFeedback;
             rigaDettaglioEvasione.IdRiga = rigaDettaglioMovimentazione.IdRiga;
             rigaDettaglioEvasione.NrDettaglio = rigaDettaglioMovimentazione.NrDettaglio;
@@ -1006,7 +1006,7 @@ namespace Pellarex.Produzione
         {
             Common.RigaDettaglioMovimentazioneBase rigaDettaglioMovimentazioneBase = null;
             rigaDettaglioMovimentazioneBase = new Common.RigaDettaglioMovimentazioneBase();
-            rigaDettaglioMovimentazioneBase.State = Pellarex.EstroAF.EntityState.InsertNew;
+            rigaDettaglioMovimentazioneBase.State = Pellarex.EstroAF.EntityState.Added;
             rigaDettaglioMovimentazioneBase.IdDocumento = IdFeedback;
             rigaDettaglioMovimentazioneBase.IdRiga = riga.IdRiga;
             // NrDettaglio is always 1. Rows of one document line differ only by

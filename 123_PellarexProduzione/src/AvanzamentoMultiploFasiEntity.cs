@@ -183,7 +183,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Filtri", Name = "DataRegistrazioneDa_OP")]
-        [DynamicDate(DefaultValue = DynamicDateValues.BeginCurrentYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataRegistrazioneDa
         {
             get
@@ -213,7 +213,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Filtri", Name = "DataRegistrazioneA_OP")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndCurrentYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataRegistrazioneA
         {
             get
@@ -711,7 +711,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.BeginCurrentYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataRegistrazioneDa_IC
         {
             get
@@ -735,7 +735,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndCurrentYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataRegistrazioneA_IC
         {
             get
@@ -1177,7 +1177,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.BeginCurrentYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataRegistrazioneDa_MPS
         {
             get
@@ -1201,7 +1201,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndCurrentYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataRegistrazioneA_MPS
         {
             get
@@ -1664,7 +1664,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [DataMember]
         [Required]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [DataParameter(Group = "Filtri")]
         public DateTime DataRegistrazione
         {

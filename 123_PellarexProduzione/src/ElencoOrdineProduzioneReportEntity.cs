@@ -234,7 +234,7 @@ namespace Pellarex.Produzione
 		/// </summary>
     [DataMember]
     [MapInputProperty(SourcePropertyName="DataRegistrazione")]
-    [DynamicDate(DefaultValue=DynamicDateValues.StartOfMonth)]
+    [DynamicDate(DefaultValue=DynamicDateValues.FirstDayOfMonth)]
     public DateTime DataRegistrazioneDa
     {
       // DataRegistrazioneDa and DataRegistrazioneA default to the start and end of a month. An
@@ -257,7 +257,7 @@ namespace Pellarex.Produzione
 		/// </summary>
     [DataMember]
     [MapInputProperty(SourcePropertyName="DataRegistrazione")]
-    [DynamicDate(DefaultValue=DynamicDateValues.EndOfMonth)]
+    [DynamicDate(DefaultValue=DynamicDateValues.LastDayOfMonth)]
     public DateTime DataRegistrazioneA
     {
       get { return mDataRegistrazioneA; }

@@ -183,7 +183,7 @@ namespace Pellarex.Produzione
 		/// </summary>
     [DataMember]
     [MapInputProperty(SourcePropertyName="DataRegistrazione")]
-    [DynamicDate(DefaultValue=DynamicDateValues.StartOfMonth)]
+    [DynamicDate(DefaultValue=DynamicDateValues.FirstDayOfMonth)]
     public DateTime DataRegistrazioneDa
     {
       get { return mDataRegistrazioneDa; }
@@ -203,7 +203,7 @@ namespace Pellarex.Produzione
 		/// </summary>
     [DataMember]
     [MapInputProperty(SourcePropertyName="DataRegistrazione")]
-    [DynamicDate(DefaultValue=DynamicDateValues.EndOfMonth)]
+    [DynamicDate(DefaultValue=DynamicDateValues.LastDayOfMonth)]
     public DateTime DataRegistrazioneA
     {
       get { return mDataRegistrazioneA; }
@@ -223,7 +223,7 @@ namespace Pellarex.Produzione
 		/// </summary>
     [DataMember]
     [MapInputProperty(SourcePropertyName="DataPresuntaConsegna")]
-    [DynamicDate(DefaultValue=DynamicDateValues.StartOfMonth)]
+    [DynamicDate(DefaultValue=DynamicDateValues.FirstDayOfMonth)]
     public DateTime DataPresuntaConsegnaDa
     {
       // Expected delivery dates default to the start and end of a month, like the registration
@@ -245,7 +245,7 @@ namespace Pellarex.Produzione
 		/// </summary>
     [DataMember]
     [MapInputProperty(SourcePropertyName="DataPresuntaConsegna")]
-    [DynamicDate(DefaultValue=DynamicDateValues.EndOfMonth)]
+    [DynamicDate(DefaultValue=DynamicDateValues.LastDayOfMonth)]
     public DateTime DataPresuntaConsegnaA
     {
       get { return mDataPresuntaConsegnaA; }

@@ -269,7 +269,7 @@ namespace Pellarex.Produzione
         /// <value>DateTime con la data prevista di consegna</value>
         [DataMember]
         [DataParameter(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.NilDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public System.DateTime DataPrevistaConsegnaDa
         {
             get
@@ -296,7 +296,7 @@ namespace Pellarex.Produzione
         /// <value>DateTime con la data prevista di consegna</value>
         [DataMember]
         [DataParameter(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.NilDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public System.DateTime DataPrevistaConsegnaA
         {
             get
@@ -478,7 +478,7 @@ namespace Pellarex.Produzione
         /// </summary>
         /// <value>DateTime con la data di registrazione</value>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public System.DateTime DataRegistrazione
         {
             get

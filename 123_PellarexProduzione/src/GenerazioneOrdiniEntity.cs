@@ -353,7 +353,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [System.Runtime.Serialization.DataMemberAttribute()]
         [Pellarex.EstroAF.DataParameterAttribute(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataRegistrazioneDa_IC
         {
             // Registration date bounds default to the start and end of the year through
@@ -379,7 +379,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [System.Runtime.Serialization.DataMemberAttribute()]
         [Pellarex.EstroAF.DataParameterAttribute(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataRegistrazioneA_IC
         {
             get { return mDataRegistrazioneA_IC; }
@@ -400,7 +400,7 @@ namespace Pellarex.Produzione
 
         [System.Runtime.Serialization.DataMemberAttribute()]
         [Pellarex.EstroAF.DataParameterAttribute(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.NoDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataDocumentoDa_IC
         {
             get { return mDataDocumentoDa_IC; }
@@ -422,7 +422,7 @@ namespace Pellarex.Produzione
 
         [System.Runtime.Serialization.DataMemberAttribute()]
         [Pellarex.EstroAF.DataParameterAttribute(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.NoDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataDocumentoA_IC
         {
             get { return mDataDocumentoA_IC; }
@@ -443,7 +443,7 @@ namespace Pellarex.Produzione
 
         [System.Runtime.Serialization.DataMemberAttribute()]
         [Pellarex.EstroAF.DataParameterAttribute(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.NoDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataPresuntaConsegnaDa_IC
         {
             get { return mDataPresuntaConsegnaDa_IC; }
@@ -464,7 +464,7 @@ namespace Pellarex.Produzione
 
         [System.Runtime.Serialization.DataMemberAttribute()]
         [Pellarex.EstroAF.DataParameterAttribute(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.NoDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataPresuntaConsegnaA_IC
         {
             get { return mDataPresuntaConsegnaA_IC; }
@@ -750,7 +750,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [System.Runtime.Serialization.DataMemberAttribute()]
         [Pellarex.EstroAF.DataParameterAttribute(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataRegistrazioneDa_MPS
         {
             get { return mDataRegistrazioneDa_MPS; }
@@ -774,7 +774,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [System.Runtime.Serialization.DataMemberAttribute()]
         [Pellarex.EstroAF.DataParameterAttribute(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataRegistrazioneA_MPS
         {
             get { return mDataRegistrazioneA_MPS; }
@@ -795,7 +795,7 @@ namespace Pellarex.Produzione
 
         [System.Runtime.Serialization.DataMemberAttribute()]
         [Pellarex.EstroAF.DataParameterAttribute(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.NoDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataPresuntaConsegnaDa_MPS
         {
             get { return mDataPresuntaConsegnaDa_MPS; }
@@ -816,7 +816,7 @@ namespace Pellarex.Produzione
 
         [System.Runtime.Serialization.DataMemberAttribute()]
         [Pellarex.EstroAF.DataParameterAttribute(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.NoDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataPresuntaConsegnaA_MPS
         {
             get { return mDataPresuntaConsegnaA_MPS; }
@@ -959,7 +959,7 @@ namespace Pellarex.Produzione
         ///  Elemento per l'identificazione della data registrazione dei documenti generati
         /// </summary>
         [System.Runtime.Serialization.DataMemberAttribute()]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             // Defaults to today. All three GeneraParametriDettagli overloads copy it as the

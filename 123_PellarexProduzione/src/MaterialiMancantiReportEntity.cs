@@ -140,7 +140,7 @@ namespace Pellarex.Produzione
         /// </summary>
         private DateTime mDataRegistrazioneDa;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.InizioEsercizio)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfFiscalYear)]
         [DataParameter(Group = "LocationParameters")]
         public DateTime DataRegistrazioneDa
         {
@@ -158,7 +158,7 @@ namespace Pellarex.Produzione
 
         private DateTime mDataRegistrazioneA;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.FineEsercizio)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfFiscalYear)]
         [DataParameter(Group = "LocationParameters")]
         public DateTime DataRegistrazioneA
         {
@@ -287,7 +287,7 @@ namespace Pellarex.Produzione
         private DateTime mDataCalcolo;
         [DataMember]
         [DataParameter(Group = "LocationParameters")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Oggi)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataCalcolo
         {
             get { return mDataCalcolo; }

@@ -16,7 +16,7 @@ namespace Pellarex.Produzione
     {
         private DateTime mDataRegistrazioneDa;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.InizioEsercizio)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfFiscalYear)]
         public DateTime DataRegistrazioneDa
         {
             get { return mDataRegistrazioneDa; }
@@ -33,7 +33,7 @@ namespace Pellarex.Produzione
 
         private DateTime mDataRegistrazioneA;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.FineEsercizio)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfFiscalYear)]
         public DateTime DataRegistrazioneA
         {
             get { return mDataRegistrazioneA; }

@@ -18,8 +18,8 @@ namespace Pellarex.Produzione
 
             switch (this.EntityState)
             {
-                case CardEntityState.Inserting:
-                case CardEntityState.Updating:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     {
 
                         #region Proprietà principali del documento ---
@@ -37,12 +37,12 @@ namespace Pellarex.Produzione
                              QuantitaDaProdurre != DettagliMovimentazioneTesta.Sum(a => a.QtaDettaglio))
                             messageList.Add(new MessageItem("La quantità da produrre del prodotto finito {0} è diversa dalla quantità dei dettagli", -1, MessageType.Error, ProdottoFinito));
 
-                        if (this.EntityState == CardEntityState.Updating && BloccataDaChiusuraProduzioneOrigine != OldBloccataDaChiusuraProduzioneOrigine)
+                        if (this.EntityState == CardEntityState.Modified && BloccataDaChiusuraProduzioneOrigine != OldBloccataDaChiusuraProduzioneOrigine)
                             messageList.Add(new MessageItem("La proprietà BloccataDaChiusuraProduzioneOrigine del prodotto finito {0} non può essere modificata", -1, MessageType.Error, ProdottoFinito));
 
                         // Once the source document has forced the production closure, the quantity
                         // to produce is frozen on update.
-                        if (this.EntityState == CardEntityState.Updating && BloccataDaChiusuraProduzioneOrigine && QuantitaDaProdurre != OldQuantitaDaProdurre)
+                        if (this.EntityState == CardEntityState.Modified && BloccataDaChiusuraProduzioneOrigine && QuantitaDaProdurre != OldQuantitaDaProdurre)
                             messageList.Add(new MessageItem("La quantità da produrre del prodotto finito {0} non può essere modificata perché al documento di origine è stata forzata la chiusura in produzione", -1, MessageType.Error, ProdottoFinito));
 
                         //Prelievo WIP
@@ -220,7 +220,7 @@ namespace Pellarex.Produzione
                     } break;
                 // Nothing is checked for deletion inside the switch. The head detail checks after
                 // it still run.
-                case CardEntityState.Deleting:
+                case CardEntityState.Deleted:
                     {
                     }
                     break;

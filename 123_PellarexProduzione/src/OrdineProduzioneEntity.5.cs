@@ -71,7 +71,7 @@ namespace Pellarex.Produzione
 				DettagliMovimentazioneObbligatori = this.DettagliMovimentazioneObbligatoriTestaOP,
 				CaricaDettagliAutomatici = this.CaricaDettagliAutomaticiTestaOP,
 
-				IsReadOnly = EntityState == CardEntityState.View,
+				IsReadOnly = EntityState == CardEntityState.None,
 
 				TipoFamiglia = TipoFamiglia,
 				TipoDocumento = TipoDocumento,

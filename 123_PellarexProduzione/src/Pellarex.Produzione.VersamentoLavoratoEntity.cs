@@ -276,7 +276,7 @@ using System.Security;
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfCurrentYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataRegistrazioneDa_IC
         {
             get { return mDataRegistrazioneDa_IC; }
@@ -295,7 +295,7 @@ using System.Security;
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfCurrentYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataRegistrazioneA_IC
         {
             get { return mDataRegistrazioneA_IC; }

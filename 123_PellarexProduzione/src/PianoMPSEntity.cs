@@ -245,7 +245,7 @@ namespace Pellarex.Produzione
         {
             get
             {
-                if (EntityState == CardEntityState.INSERTED)
+                if (EntityState == CardEntityState.Added)
                 {
                     return true;
                 }
@@ -581,7 +581,7 @@ namespace Pellarex.Produzione
         protected override void OnIsValid(MessageList messageList)
         {
             CardEntityState State = EntityState;
-            if (State != CardEntityState.INSERTED && State != CardEntityState.MODIFIED)
+            if (State != CardEntityState.Added && State != CardEntityState.Modified)
             {
                 return;
             }
@@ -617,7 +617,7 @@ namespace Pellarex.Produzione
             // modified document. The first rule rejects any change to the lock flag itself. The
             // others reject changes to article, quantities, conversion factor and units when the
             // flag is set.
-            if (EntityState == CardEntityState.MODIFIED)
+            if (EntityState == CardEntityState.Modified)
             {
                 /// impossibilità di modificare la colonna "BloccataDaChiusuraProduzioneOrigine" per i prodotti finiti
                 validations.Add(new RowValidation<RigaDocumentoPianoMPS>()

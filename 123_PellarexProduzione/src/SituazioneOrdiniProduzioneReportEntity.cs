@@ -76,12 +76,12 @@ namespace Pellarex.Produzione
         /// </summary>
         private DateTime mDataRegistrazioneDa;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataRegistrazioneDa { get { return mDataRegistrazioneDa; } set { if (mDataRegistrazioneDa != value) { RaiseNotifyPropertyChanging("DataRegistrazioneDa"); mDataRegistrazioneDa = value; RaiseNotifyPropertyChanged("DataRegistrazioneDa"); } } }
 
         private DateTime mDataRegistrazioneA;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazioneA { get { return mDataRegistrazioneA; } set { if (mDataRegistrazioneA != value) { RaiseNotifyPropertyChanging("DataRegistrazioneA"); mDataRegistrazioneA = value; RaiseNotifyPropertyChanged("DataRegistrazioneA"); } } }
 
         private string mNumeroDocumentoDa;

@@ -361,7 +361,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "Filtri", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.BeginMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataRegistrazioneDa
         {
             get { return mDataRegistrazioneDa; }
@@ -378,7 +378,7 @@ namespace Pellarex.Produzione
 
         [DataMember()]
         [DataParameter(Group = "Filtri", Name = "")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime DataRegistrazioneA
         {
             get { return mDataRegistrazioneA; }
@@ -399,7 +399,7 @@ namespace Pellarex.Produzione
         /// </summary>
         [DataMember()]
         [Required]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             get { return mDataRegistrazione; }

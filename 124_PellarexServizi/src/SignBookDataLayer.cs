@@ -214,7 +214,7 @@ namespace Pellarex.Servizi
                     // cancellation. A portal error leaves the archive untouched.
                     DataDB db = DataDBFactory.DBCreate();
                     DataParameters pars = new DataParameters();
-                    pars.Add(new DataParameter("IdPratica", DataType.asString, idPratica));
+                    pars.Add(new DataParameter("IdPratica", DataType.String, idPratica));
 
                     //elimino la registrazione nella tabella DMSPraticheSignBook
                     string sql = "DELETE DMSPraticheSignBook WHERE IdPratica = @IdPratica";
@@ -223,7 +223,7 @@ namespace Pellarex.Servizi
                     db.ExecuteCommand(sql, pars);
 
                     //aggiorno la tabella DMSDocInfo togliendo l'indicazione della pratica cancellata
-                    pars.Add(new DataParameter("StatoFirmaSignBook", DataType.asString, StatoPraticaSignBook.DaFirmare));
+                    pars.Add(new DataParameter("StatoFirmaSignBook", DataType.String, StatoPraticaSignBook.DaFirmare));
                     sql = @"UPDATE DMSDocInfo
                             SET StatoFirmaSignBook = @StatoFirmaSignBook,
                                 IdPraticaFirmaSignBook = NULL,
@@ -251,8 +251,8 @@ namespace Pellarex.Servizi
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdPraticaFirma", DataType.asString, idPratica));
-            pars.Add(new DataParameter("StatoFirma", DataType.asInteger, statoPratica));
+            pars.Add(new DataParameter("IdPraticaFirma", DataType.String, idPratica));
+            pars.Add(new DataParameter("StatoFirma", DataType.Int, statoPratica));
 
             //aggiorno la tabella che riferisce dello stato di firma del documento tabella DMSDocInfo
             string sql = @"UPDATE DMSDocInfo 
@@ -265,7 +265,7 @@ namespace Pellarex.Servizi
             {
                 // The parameter is added to the set already used by the first update, so
                 // @IdPraticaFirma is still bound for this statement.
-                pars.Add(new DataParameter("Errore", DataType.asString, errore));
+                pars.Add(new DataParameter("Errore", DataType.String, errore));
                 sql = @"UPDATE DMSPraticheSignBook 
                         SET Errore = @Errore
                         WHERE IdPratica = @IdPraticaFirma";
@@ -277,8 +277,8 @@ namespace Pellarex.Servizi
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdFile", DataType.asInteger, idFile));
-            pars.Add(new DataParameter("IdPraticaFirma", DataType.asString, idPratica));
+            pars.Add(new DataParameter("IdFile", DataType.Int, idFile));
+            pars.Add(new DataParameter("IdPraticaFirma", DataType.String, idPratica));
 
             string sql = @"UPDATE DMSDocInfo 
                            SET IdPraticaFirmaSignBook = @IdPraticaFirma
@@ -317,17 +317,17 @@ namespace Pellarex.Servizi
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdPratica", DataType.asString, idPratica));
-            pars.Add(new DataParameter("Descrizione", DataType.asString, descrizione));
+            pars.Add(new DataParameter("IdPratica", DataType.String, idPratica));
+            pars.Add(new DataParameter("Descrizione", DataType.String, descrizione));
             // The send time is taken from the local clock at the moment of insertion, not from the
             // portal.
-            pars.Add(new DataParameter("DataInvio", DataType.asDateTime, DateTime.Now));
-            pars.Add(new DataParameter("Url", DataType.asString, url));
-            pars.Add(new DataParameter("PrimoFirmatario", DataType.asString, primoFirmatario));
-            pars.Add(new DataParameter("DescrizioneTipoFirma", DataType.asString, descrizioneTipoFirma));
-            pars.Add(new DataParameter("NumeroDocumenti", DataType.asInteger, numeroDocumenti));
-            pars.Add(new DataParameter("Url2", DataType.asString, url2));
-            pars.Add(new DataParameter("SecondoFirmatario", DataType.asString, secondoFirmatario));
+            pars.Add(new DataParameter("DataInvio", DataType.Date, DateTime.Now));
+            pars.Add(new DataParameter("Url", DataType.String, url));
+            pars.Add(new DataParameter("PrimoFirmatario", DataType.String, primoFirmatario));
+            pars.Add(new DataParameter("DescrizioneTipoFirma", DataType.String, descrizioneTipoFirma));
+            pars.Add(new DataParameter("NumeroDocumenti", DataType.Int, numeroDocumenti));
+            pars.Add(new DataParameter("Url2", DataType.String, url2));
+            pars.Add(new DataParameter("SecondoFirmatario", DataType.String, secondoFirmatario));
 
             string sql = @"INSERT INTO DMSPraticheSignBook (IdPratica, Descrizione, DataInvio, Url, PrimoFirmatario, DescrizioneTipoFirma, NumeroDocumenti, Url2, SecondoFirmatario)
                            VALUES (@IdPratica, @Descrizione, @DataInvio, @Url, @PrimoFirmatario, @DescrizioneTipoFirma, @NumeroDocumenti, @Url2, @SecondoFirmatario)";
@@ -338,8 +338,8 @@ namespace Pellarex.Servizi
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdFile", DataType.asInteger, idFile));
-            pars.Add(new DataParameter("IdFileSignBook", DataType.asString, idFileSignBook));
+            pars.Add(new DataParameter("IdFile", DataType.Int, idFile));
+            pars.Add(new DataParameter("IdFileSignBook", DataType.String, idFileSignBook));
 
             string sql = @"UPDATE DMSDocInfo 
                            SET IdFileSignBook = @IdFileSignBook
@@ -355,11 +355,11 @@ namespace Pellarex.Servizi
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdFile", DataType.asInteger, idFile));
-            pars.Add(new DataParameter("StatoFirma", DataType.asInteger, statoPratica));
-            pars.Add(new DataParameter("IdPraticaFirma", DataType.asString, idPratica));
-            pars.Add(new DataParameter("CodicePraticaFirma", DataType.asString, codicePratica));
-            pars.Add(new DataParameter("IdFileSignBook", DataType.asString, idFileSignBook));
+            pars.Add(new DataParameter("IdFile", DataType.Int, idFile));
+            pars.Add(new DataParameter("StatoFirma", DataType.Int, statoPratica));
+            pars.Add(new DataParameter("IdPraticaFirma", DataType.String, idPratica));
+            pars.Add(new DataParameter("CodicePraticaFirma", DataType.String, codicePratica));
+            pars.Add(new DataParameter("IdFileSignBook", DataType.String, idFileSignBook));
 
             string sql = @"UPDATE DMSDocInfo 
                            SET StatoFirmaSignBook = @StatoFirma,

@@ -120,7 +120,7 @@ namespace Pellarex.Common
                     {
                         rigaBudgetEconomico = new RigaBudgetEconomicoBudget()
                         {
-                            State = EntityState.New,
+                            State = EntityState.Added,
                             IdBudget = budgetEconomicoEntity.IdBudget,
                             IdRiga = idRiga,
                             NrRiga = nrRiga,
@@ -145,7 +145,7 @@ namespace Pellarex.Common
         {
             foreach (RigaCheckCapienza riga in rettificheBDGEconomico.Where(p => p.ProblemaMese != RicorrenzaAnnualeMese.Nessuno || p.ProblemaTotale == true))
             {
-                messageList.Add(new MessageItem(GetMessaggioErroreCheck(riga, AggiungiRettifica(rettificheBDGEconomico, mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget, mParametriBDGEconomico.TipoRettificaDefault)), messageType: controlloBloccante ? MessageType.Error : MessageType.Information));
+                messageList.Add(new MessageItem(GetMessaggioErroreCheck(riga, AggiungiRettifica(rettificheBDGEconomico, mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget, mParametriBDGEconomico.TipoRettificaDefault)), messageType: controlloBloccante ? MessageType.Error : MessageType.Info));
             }
         }
         /// <summary>
@@ -177,7 +177,7 @@ namespace Pellarex.Common
                 .Where(p => p.IdDocumentoCollegato > 0)
                 .GroupBy(
                     p => new { p.IdDocumentoCollegato, p.IdRigaDocumentoCollegato, p.NrDettaglioDocumentoCollegato, p.NrDettaglioMovimentazioneDocumentoCollegato, p.NrDettaglioEvasioneDocumentoCollegato })
-                .Select(p => new RigaEsclusioni() { TipoFamiglia = documentoOperativoEntity.TipoFamiglia, IdDoc = p.Key.IdDocumentoCollegato, IdRiga = p.Key.IdRigaDocumentoCollegato, NrDettaglio = p.Key.NrDettaglioDocumentoCollegato, NrDettaglioMov = p.Key.NrDettaglioMovimentazioneDocumentoCollegato, NrDettaglioEvasione = p.Key.NrDettaglioEvasioneDocumentoCollegato, State = EntityState.New }).ToList();
+                .Select(p => new RigaEsclusioni() { TipoFamiglia = documentoOperativoEntity.TipoFamiglia, IdDoc = p.Key.IdDocumentoCollegato, IdRiga = p.Key.IdRigaDocumentoCollegato, NrDettaglio = p.Key.NrDettaglioDocumentoCollegato, NrDettaglioMov = p.Key.NrDettaglioMovimentazioneDocumentoCollegato, NrDettaglioEvasione = p.Key.NrDettaglioEvasioneDocumentoCollegato, State = EntityState.Added }).ToList();
             }
             else if (documentoEntityBase is PrimaNotaEntity primaNotaEntity)
             {
@@ -196,14 +196,14 @@ namespace Pellarex.Common
             query.Clear();
             query.AppendFormat("Select * from {0}", tempTableEscluse.TableName);
             dataDB.ExecuteUpdate(righeEscluse, query.ToString());
-            parametri.Add(new DataParameter("CodEsercizio", DataType.SmallInt, (object)esercizio.CodiceEsercizio));
-            parametri.Add(new DataParameter("DataCompetenza", DataType.DateTime, (object)dataCompetenza));
-            parametri.Add(new DataParameter("IdDocumento", DataType.SmallInt, (object)documentoEntityBase.IdDocumento));
-            parametri.Add(new DataParameter("TipoDocumento", DataType.SmallInt, (object)documentoEntityBase.TipoDocumento));
+            parametri.Add(new DataParameter("CodEsercizio", DataType.Int, (object)esercizio.CodiceEsercizio));
+            parametri.Add(new DataParameter("DataCompetenza", DataType.Date, (object)dataCompetenza));
+            parametri.Add(new DataParameter("IdDocumento", DataType.Int, (object)documentoEntityBase.IdDocumento));
+            parametri.Add(new DataParameter("TipoDocumento", DataType.Int, (object)documentoEntityBase.TipoDocumento));
             // The procedure receives the temporary tables by name. Both must therefore exist and
             // be filled before the call.
-            parametri.Add(new DataParameter("TabellaInput", DataType.VarChar, (object)tempTableConsuntivo.TableName));
-            parametri.Add(new DataParameter("TabellaRigheEscluse", DataType.VarChar, (object)tempTableEscluse.TableName));
+            parametri.Add(new DataParameter("TabellaInput", DataType.String, (object)tempTableConsuntivo.TableName));
+            parametri.Add(new DataParameter("TabellaRigheEscluse", DataType.String, (object)tempTableEscluse.TableName));
 
             List<RigaCheckCapienza> righeRettifiche = dataDB.ExecuteStoredProc<List<RigaCheckCapienza>>("BDGCheckCapienzaBDGEconomico", parametri);
 
@@ -235,7 +235,7 @@ namespace Pellarex.Common
         public void GeneraRettificheBDGEconomico(List<RigaCheckCapienza> rettificheBDGEconomico, DocumentoEntityBase documentoEntityBase, string tipoRettificaDefault, DataDB db)
         {
             // The year is the highest Esercizio among the rows. An empty list makes Max throw.
-            int idBudgetEconomico = db.ExecuteScalar<int>("Select IdBudget from BDGBudgetEconomicoTeste where CodEsercizio = @Esercizio", new DataParameter("Esercizio", DataType.SmallInt, rettificheBDGEconomico.Max(p => p.Esercizio)));
+            int idBudgetEconomico = db.ExecuteScalar<int>("Select IdBudget from BDGBudgetEconomicoTeste where CodEsercizio = @Esercizio", new DataParameter("Esercizio", DataType.Int, rettificheBDGEconomico.Max(p => p.Esercizio)));
             ActiveCardEngineBase budgetEconomicoEngine = CreateEngine<ActiveCardEngineBase>("BudgetEconomico");
             BudgetEconomicoEntity budgetEconomicoEntity = budgetEconomicoEngine.ExecuteRead<BudgetEconomicoEntity>(idBudgetEconomico);
             budgetEconomicoEntity.WarningOff = true;
@@ -250,7 +250,7 @@ namespace Pellarex.Common
             {
                 RigaBudgetEconomicoBudget rigaBudgetEconomicoBudget = new RigaBudgetEconomicoBudget()
                 {
-                    State = EntityState.New,
+                    State = EntityState.Added,
                     TipoRettifica = tipoRettificaDefault,
                     IdBudget = idBudgetEconomico,
                     IdRiga = idRiga,
@@ -266,7 +266,7 @@ namespace Pellarex.Common
             {
                 RigaBudgetEconomicoBudget rigaBudgetEconomicoBudget = new RigaBudgetEconomicoBudget()
                 {
-                    State = EntityState.New,
+                    State = EntityState.Added,
                     TipoRettifica = tipoRettificaDefault,
                     IdBudget = idBudgetEconomico,
                     IdRiga = idRiga,
@@ -305,9 +305,9 @@ namespace Pellarex.Common
                         where t.CodEsercizio = @CodEsercizio and r.IdDocumento = @IdDocumento and TipoFamiglia = @TipoFamiglia");
             DataParameters parametri = new DataParameters()
             {
-                new DataParameter("CodEsercizio", DataType.SmallInt, (object)esercizio.CodiceEsercizio),
-                new DataParameter("IdDocumento", DataType.SmallInt, (object)documentoEntity.IdDocumento),
-                new DataParameter("TipoFamiglia", DataType.SmallInt, (object)documentoEntity.TipoFamiglia)
+                new DataParameter("CodEsercizio", DataType.Int, (object)esercizio.CodiceEsercizio),
+                new DataParameter("IdDocumento", DataType.Int, (object)documentoEntity.IdDocumento),
+                new DataParameter("TipoFamiglia", DataType.Int, (object)documentoEntity.TipoFamiglia)
             };
 
             // Runs on the db passed in, not on a new one from DataDBFactory.
@@ -561,7 +561,7 @@ namespace Pellarex.Common
                     rigaDocumento => rigaDocumento.IdRiga, (rigaAnalitica, rigaDocumento) => new { rigaAnalitica, rigaDocumento })
                 .GroupBy(a => new { a.rigaDocumento.ContoContabile, a.rigaAnalitica.CodiceCDC, a.rigaAnalitica.CodSottoCdc, a.rigaAnalitica.ContoAnalitico }, (key, contigruppati) => new RigaCheckCapienza()
                 {
-                    State = EntityState.New,
+                    State = EntityState.Added,
                     Esercizio = esercizio.CodiceEsercizio,
                     IdFornitore = documentoOperativoEntity.IdAnagrafica,
                     CodConto = key.ContoContabile,
@@ -572,7 +572,7 @@ namespace Pellarex.Common
                 }).ToList();
                 righeContigruppatePerConto.AddRange(documentoOperativoEntity.GetRigheDocumento<RigaDocumentoOperativo>().Where(p => p.ImponibileVB > 0 && !p.GeneraMovimentoAnaliticoCDC).Where(p => p.ImponibileVB != 0 && (p.TipoRiga == TipoRigaDocumento.ConMagazzino || p.TipoRiga == TipoRigaDocumento.SenzaMagazzino || p.TipoRiga == TipoRigaDocumento.DirittoFisso)).GroupBy(p => new { p.ContoContabile }, (key, group) => new { key.ContoContabile, ImportoCostoVB = group.Sum(p => p.ImponibileVB) }).Select(p => new RigaCheckCapienza()
                 {
-                    State = EntityState.New,
+                    State = EntityState.Added,
                     Esercizio = esercizio.CodiceEsercizio,
                     IdFornitore = documentoOperativoEntity.IdAnagrafica,
                     CodConto = p.ContoContabile,
@@ -587,7 +587,7 @@ namespace Pellarex.Common
                     riga => riga.IdRelation, (testa, riga) => new { testa, riga })
                 .GroupBy(a => new { a.testa.CodContoContabile, a.riga.CodiceCDC, a.riga.CodSottoCdc, a.riga.ContoAnalitico }, (key, contigruppati) => new RigaCheckCapienza()
                 {
-                    State = EntityState.New,
+                    State = EntityState.Added,
                     Esercizio = esercizio.CodiceEsercizio,
                     IdFornitore = documentoOperativoEntity.IdAnagrafica,
                     CodConto = key.CodContoContabile,
@@ -598,7 +598,7 @@ namespace Pellarex.Common
                 }).ToList();
                 righeContigruppatePerConto.AddRange(documentoOperativoEntity.GetRigheDocumento<RigaDocumentoOperativo>().Where(p => p.ImponibileVB > 0 && !p.GeneraMovimentoAnaliticoCDC).Where(p => p.ImponibileVB != 0 && (p.TipoRiga == TipoRigaDocumento.ConMagazzino || p.TipoRiga == TipoRigaDocumento.SenzaMagazzino || p.TipoRiga == TipoRigaDocumento.DirittoFisso)).GroupBy(p => new { p.ContoContabile }, (key, group) => new { key.ContoContabile, ImportoCostoVB = group.Sum(p => p.ImponibileVB) }).Select(p => new RigaCheckCapienza()
                 {
-                    State = EntityState.New,
+                    State = EntityState.Added,
                     Esercizio = esercizio.CodiceEsercizio,
                     IdFornitore = documentoOperativoEntity.IdAnagrafica,
                     CodConto = p.ContoContabile,
@@ -611,7 +611,7 @@ namespace Pellarex.Common
                 // reduce the account's total.
                 righeContigruppatePerConto = documentoOperativoEntity.GetRigheDocumento<RigaDocumentoOperativo>().Where(p => p.ImponibileVB != 0 && (p.TipoRiga == TipoRigaDocumento.ConMagazzino || p.TipoRiga == TipoRigaDocumento.SenzaMagazzino || p.TipoRiga == TipoRigaDocumento.DirittoFisso)).GroupBy(p => new { p.ContoContabile }, (key, group) => new { key.ContoContabile, ImportoCostoVB = group.Sum(p => p.ImponibileVB) }).Select(p => new RigaCheckCapienza()
                 {
-                    State = EntityState.New,
+                    State = EntityState.Added,
                     Esercizio = esercizio.CodiceEsercizio,
                     IdFornitore = documentoOperativoEntity.IdAnagrafica,
                     CodConto = p.ContoContabile,
@@ -638,7 +638,7 @@ namespace Pellarex.Common
                 rigaDocumento => rigaDocumento.IdRiga, (rigaAnalitica, rigaDocumento) => new { rigaAnalitica, rigaDocumento })
                 .GroupBy(a => new { a.rigaDocumento.IdAnagrafica, a.rigaDocumento.TipoAnagrafica, a.rigaDocumento.CodiceConto, a.rigaAnalitica.CodiceCDC, a.rigaAnalitica.CodSottoCdc, a.rigaAnalitica.ContoAnalitico }, (key, contigruppati) => new RigaCheckCapienza()
                 {
-                    State = EntityState.New,
+                    State = EntityState.Added,
                     Esercizio = esercizio.CodiceEsercizio,
                     IdFornitore = key.TipoAnagrafica == TipoAnagraficaOperativa.Cliente ? key.IdAnagrafica : 0,
                     CodConto = key.CodiceConto,
@@ -649,7 +649,7 @@ namespace Pellarex.Common
                 }).ToList();
                 righeConsuntivo.AddRange(primaNotaEntity.GetRigheContabili<PrimaNotaRigaContabileBase>().Where(p => !p.GeneraMovimentoAnaliticoCDC).GroupBy(p => new { p.CodiceConto, p.IdAnagrafica, p.TipoAnagrafica }, (key, group) => new { key.IdAnagrafica, key.TipoAnagrafica, key.CodiceConto, ImponibileVB = group.Sum(p => p.ImportoDareVB - p.ImportoAvereVB) }).Select(p => new RigaCheckCapienza()
                 {
-                    State = EntityState.New,
+                    State = EntityState.Added,
                     Esercizio = esercizio.CodiceEsercizio,
                     IdFornitore = p.TipoAnagrafica == TipoAnagraficaOperativa.Cliente ? p.IdAnagrafica : 0,
                     CodConto = p.CodiceConto,
@@ -669,7 +669,7 @@ namespace Pellarex.Common
                     rigaContabile => rigaContabile.IdRiga, (a, rigaContabile) => new { a, rigaContabile })
                     .GroupBy(a => new { a.rigaContabile.IdAnagrafica, a.rigaContabile.TipoAnagrafica, a.a.testa.CodContoContabile, a.a.riga.CodiceCDC, a.a.riga.CodSottoCdc, a.a.riga.ContoAnalitico }, (key, contigruppati) => new RigaCheckCapienza()
                     {
-                        State = EntityState.New,
+                        State = EntityState.Added,
                         Esercizio = esercizio.CodiceEsercizio,
                         IdFornitore = key.TipoAnagrafica == TipoAnagraficaOperativa.Cliente ? key.IdAnagrafica : 0,
                         CodConto = key.CodContoContabile,
@@ -680,7 +680,7 @@ namespace Pellarex.Common
                     }).ToList();
                 righeConsuntivo.AddRange(primaNotaEntity.GetRigheContabili<PrimaNotaRigaContabileBase>().Where(p => !p.GeneraMovimentoAnaliticoCDC).GroupBy(p => new { p.CodiceConto, p.IdAnagrafica, p.TipoAnagrafica }, (key, group) => new { key.IdAnagrafica, key.TipoAnagrafica, key.CodiceConto, ImponibileVB = group.Sum(p => p.ImportoDareVB - p.ImportoAvereVB) }).Select(p => new RigaCheckCapienza()
                 {
-                    State = EntityState.New,
+                    State = EntityState.Added,
                     IdFornitore = p.TipoAnagrafica == TipoAnagraficaOperativa.Cliente ? p.IdAnagrafica : 0,
                     Esercizio = esercizio.CodiceEsercizio,
                     CodConto = p.CodiceConto,
@@ -692,7 +692,7 @@ namespace Pellarex.Common
                 // Without analytics every accounting line counts, whatever its type.
                 righeConsuntivo = primaNotaEntity.GetRigheContabili().GroupBy(p => new { p.CodiceConto, p.IdAnagrafica, p.TipoAnagrafica }, (key, group) => new { key.IdAnagrafica, key.TipoAnagrafica, key.CodiceConto, Saldo = group.Sum(p => p.ImportoDareVB - p.ImportoAvereVB) }).Select(p => new RigaCheckCapienza()
                 {
-                    State = EntityState.New,
+                    State = EntityState.Added,
                     Esercizio = esercizio.CodiceEsercizio,
                     IdFornitore = p.TipoAnagrafica == TipoAnagraficaOperativa.Cliente ? p.IdAnagrafica : 0,
                     CodConto = p.CodiceConto,

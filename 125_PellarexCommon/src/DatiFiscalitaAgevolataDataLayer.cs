@@ -19,8 +19,8 @@ namespace Pellarex.Common
 
             DataDB db = DataDBFactory.DBCreate();
             DataParameters getParameters = new DataParameters();
-            getParameters.Add(new DataParameter("@idDocumento", DataType.int32, idDocumento));
-            getParameters.Add(new DataParameter("@tipoDocumento", DataType.int32, tipoDocumento));
+            getParameters.Add(new DataParameter("@idDocumento", DataType.Int, idDocumento));
+            getParameters.Add(new DataParameter("@tipoDocumento", DataType.Int, tipoDocumento));
             dati = db.ExecuteRead<DatiFiscalitaAgevolata>("SELECT * FROM COGDatiFiscalitaBL WHERE TipoDocumento = @tipoDocumento AND IdDoc = @idDocumento", getParameters);
 
             return dati;
@@ -156,9 +156,9 @@ namespace Pellarex.Common
         public void ModificaFiscalitaAgevolata(DataDB db, Int32 idPrimaNota, TipologiaDocumento tipoDocumentoCollegato, Int32 idDocumentoCollegato)
         {
             DataParameters paramz = new DataParameters();
-            paramz.Add(new DataParameter("@idDocumentoCollegato", DataType.int32, idDocumentoCollegato));
-            paramz.Add(new DataParameter("@tipoDocumentoCollegato", DataType.int32, tipoDocumentoCollegato));
-            paramz.Add(new DataParameter("@idPrimaNota", DataType.int32, idPrimaNota));
+            paramz.Add(new DataParameter("@idDocumentoCollegato", DataType.Int, idDocumentoCollegato));
+            paramz.Add(new DataParameter("@tipoDocumentoCollegato", DataType.Int, tipoDocumentoCollegato));
+            paramz.Add(new DataParameter("@idPrimaNota", DataType.Int, idPrimaNota));
 
             db.ExecuteCommand("UPDATE COGDatiFiscalitaBL SET IdDoc = @idDocumentoCollegato, TipoDocumento = @tipoDocumentoCollegato WHERE IdDoc = @idPrimaNota AND TipoDocumento = 21", paramz);
         }
@@ -166,8 +166,8 @@ namespace Pellarex.Common
         public void EliminaFiscalitaAgevolata(DataDB db, TipologiaDocumento tipoDocumento, Int32 idDocumento)
         {
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@idDoc", DataType.int32, idDocumento));
-            param.Add(new DataParameter("@tipoDocumento", DataType.int32, tipoDocumento));
+            param.Add(new DataParameter("@idDoc", DataType.Int, idDocumento));
+            param.Add(new DataParameter("@tipoDocumento", DataType.Int, tipoDocumento));
             db.ExecuteCommand("DELETE FROM COGDatiFiscalitaBL WHERE IdDoc = @idDoc AND TipoDocumento = @tipoDocumento", param);
         }
 

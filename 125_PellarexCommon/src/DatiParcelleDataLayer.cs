@@ -170,11 +170,11 @@ namespace Pellarex.Common
             //Imposto flag state 
             if (datiParcella.IdParcella == -1)
             {
-                datiParcella.State = EntityState.NewEntity;
+                datiParcella.State = EntityState.Added;
 
                 // On a new fee note every line is forced to new, whatever state it had.
                 foreach (RigaParcellaEntity riga in datiParcella.Righe)
-                    riga.State = EntityState.NewEntity;
+                    riga.State = EntityState.Added;
 
                 //Ottengo numeratore generale
                 datiParcella.IdParcella = GetNextCounter("PRCDatiParcelle");
@@ -182,7 +182,7 @@ namespace Pellarex.Common
 
             // Runs after the counter is assigned, so new lines get the real id and never -1. On an
             // existing fee note, only lines already marked new are touched.
-            foreach (RigaParcellaEntity riga in datiParcella.Righe.Where(r => r.State == EntityState.NewEntity))
+            foreach (RigaParcellaEntity riga in datiParcella.Righe.Where(r => r.State == EntityState.Added))
                 riga.IdParcella = datiParcella.IdParcella;
         }
         public void Update(DataDB db, DatiParcelle datiParcella, TipologiaDocumento tipoDocumento, int idDocumento)
@@ -356,7 +356,7 @@ namespace Pellarex.Common
         {
             List<RigaParcellaSelezione> Lista = new List<RigaParcellaSelezione>();
 
-            righeParcellaEntity.ToList().ForEach(p => { RigaParcellaSelezione newEl = new RigaParcellaSelezione(); EntityMapper.Copy(p, newEl); newEl.IdRigaPadre = idRigaPadre; newEl.State = EntityState.NewEntity; Lista.Add(newEl); });
+            righeParcellaEntity.ToList().ForEach(p => { RigaParcellaSelezione newEl = new RigaParcellaSelezione(); EntityMapper.Copy(p, newEl); newEl.IdRigaPadre = idRigaPadre; newEl.State = EntityState.Added; Lista.Add(newEl); });
             return Lista;
         }
 

@@ -24,7 +24,7 @@ namespace Pellarex.Common
         /// </summary>
         public List<RigaDefinizioneRateiRisconti> Read(Int32 idPrimaNota)
         {
-            DataParameter paramId = new DataParameter("@idDoc", DataType.int32, idPrimaNota);
+            DataParameter paramId = new DataParameter("@idDoc", DataType.Int, idPrimaNota);
 
             StringBuilder commandText = new StringBuilder();
             commandText.Append(@"SELECT RR.IdRateoRisconto, RR.TipoDocumento, RR.IdDoc, RR.DataDocumento, RR.NumeroDocumento, RR.NrGiorniCompetenza, ");
@@ -49,7 +49,7 @@ namespace Pellarex.Common
             {
                 if (riga.NrGiorniCompetenza == 0 || riga.ImportoVB == 0)
                 {
-                    riga.State = EntityState.Original;
+                    riga.State = EntityState.Unchanged;
                     continue;
                 }
 
@@ -83,13 +83,13 @@ namespace Pellarex.Common
 
         public void EliminaDefinizioneRateiRisconti(DataDB db, Int32 idPrimaNota)
         {
-            DataParameter paramId = new DataParameter("@idDoc", DataType.int32, idPrimaNota);
+            DataParameter paramId = new DataParameter("@idDoc", DataType.Int, idPrimaNota);
             db.ExecuteCommand("DELETE FROM COGRateiRisconti WHERE IdDoc = @idDoc ", paramId);
         }
 
         public void EliminaRateiRiscontiContabilizzati(DataDB db, Int32 idPrimaNota)
         {
-            DataParameter paramId = new DataParameter("@idPrimaNota", DataType.int32, idPrimaNota);
+            DataParameter paramId = new DataParameter("@idPrimaNota", DataType.Int, idPrimaNota);
             db.ExecuteCommand("DELETE FROM COGRateiRiscontiContabilizzati WHERE IdPrimaNota = @idPrimaNota ", paramId);
         }
 
@@ -154,7 +154,7 @@ namespace Pellarex.Common
         /// </summary>
         private void SetIdRateiRisconti(List<RigaDefinizioneRateiRisconti> righe)
         {
-            foreach (RigaDefinizioneRateiRisconti riga in righe.Where(r => r.State != EntityState.Original && r.IdRateoRisconto == 0))
+            foreach (RigaDefinizioneRateiRisconti riga in righe.Where(r => r.State != EntityState.Unchanged && r.IdRateoRisconto == 0))
             {
                 riga.IdRateoRisconto = GetNextCounter("COGRateiRisconti");
             }

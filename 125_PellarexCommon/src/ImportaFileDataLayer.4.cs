@@ -370,7 +370,7 @@ namespace Pellarex.Common
 
                 messaggio += "è negativa";
 
-                riga.MessageList.Add(new MessageItem(messaggio, -1, MessageType.Information));
+                riga.MessageList.Add(new MessageItem(messaggio, -1, MessageType.Info));
                 quantitaNegativa = true;
             }
 
@@ -389,7 +389,7 @@ namespace Pellarex.Common
             if (articolo.IsValid && articolo.NoMagazzino)
             {
                 string messaggio = "L'articolo " + riga.Codice + " non è gestito a magazzino";
-                riga.MessageList.Add(new MessageItem(messaggio, -1, MessageType.Information));
+                riga.MessageList.Add(new MessageItem(messaggio, -1, MessageType.Info));
                 noMagazzino = true;
             }
 
@@ -404,7 +404,7 @@ namespace Pellarex.Common
         {
             StringBuilder sql = new StringBuilder();
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("@Testo", DataType.Char, testo));
+            dp.Add(new DataParameter("@Testo", DataType.String, testo));
 
             sql.Clear();
             sql.AppendFormat("INSERT INTO {0} ", nomeTempTable);
@@ -427,7 +427,7 @@ namespace Pellarex.Common
                 DataParameters dp = new DataParameters();
                 dp.Add(new DataParameter("@NumeroRigaProcessata", DataType.Int, numeroRigaProcessata));
                 dp.Add(new DataParameter("@TipoErrore", DataType.Int, messaggio.Type));
-                dp.Add(new DataParameter("@Messaggio", DataType.Char, messaggio.Text));
+                dp.Add(new DataParameter("@Messaggio", DataType.String, messaggio.Text));
 
                 sql.Clear();
                 sql.AppendFormat("INSERT INTO {0} ", nomeTempTable);

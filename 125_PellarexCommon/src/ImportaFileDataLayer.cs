@@ -1312,7 +1312,7 @@ namespace Pellarex.Common
             bool rigaLetta = saltaRigaCorrente;
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sql = new StringBuilder();
-            DataParameter dp = new DataParameter("@CodUnMis", DataType.Char, unitaMisura);
+            DataParameter dp = new DataParameter("@CodUnMis", DataType.String, unitaMisura);
             sql.Append("SELECT CodUnMis FROM MAGUnitaMisura WHERE CodUnMis = @CodUnMis");
 
             DataTable dt = new DataTable();
@@ -1688,7 +1688,7 @@ namespace Pellarex.Common
             }
 
             DataParameters dpBarCode = new DataParameters();
-            dpBarCode.Add(new DataParameter("BarCode", DataType.Char, barCode));
+            dpBarCode.Add(new DataParameter("BarCode", DataType.String, barCode));
 
             sql.Clear();
             sql.Append("SELECT CodArt, BarCodeType ");
@@ -2103,8 +2103,8 @@ namespace Pellarex.Common
                         case "Variante1":
                             dt = new DataTable();
                             dp = new DataParameters();
-                            dp.Add(new DataParameter("CodArt", DataType.Char, ((string)riga.Fields["CodArt"])));
-                            dp.Add(new DataParameter("DescrizioneVariante", DataType.Char, ((string)riga.Fields[campo.Codice])));
+                            dp.Add(new DataParameter("CodArt", DataType.String, ((string)riga.Fields["CodArt"])));
+                            dp.Add(new DataParameter("DescrizioneVariante", DataType.String, ((string)riga.Fields[campo.Codice])));
                             sql.Clear();
                             sql.Append("SELECT V.IdVariante ");
                             sql.Append("FROM MAGAnagraficaArticoli AA ");
@@ -2125,8 +2125,8 @@ namespace Pellarex.Common
                         case "Variante2":
                             dt = new DataTable();
                             dp = new DataParameters();
-                            dp.Add(new DataParameter("CodArt", DataType.Char, ((string)riga.Fields["CodArt"])));
-                            dp.Add(new DataParameter("DescrizioneVariante", DataType.Char, ((string)riga.Fields[campo.Codice])));
+                            dp.Add(new DataParameter("CodArt", DataType.String, ((string)riga.Fields["CodArt"])));
+                            dp.Add(new DataParameter("DescrizioneVariante", DataType.String, ((string)riga.Fields[campo.Codice])));
                             sql.Clear();
                             sql.Append("SELECT V.IdVariante ");
                             sql.Append("FROM MAGAnagraficaArticoli AA ");
@@ -2144,8 +2144,8 @@ namespace Pellarex.Common
                         case "Variante3":
                             dt = new DataTable();
                             dp = new DataParameters();
-                            dp.Add(new DataParameter("CodArt", DataType.Char, ((string)riga.Fields["CodArt"])));
-                            dp.Add(new DataParameter("DescrizioneVariante", DataType.Char, ((string)riga.Fields[campo.Codice])));
+                            dp.Add(new DataParameter("CodArt", DataType.String, ((string)riga.Fields["CodArt"])));
+                            dp.Add(new DataParameter("DescrizioneVariante", DataType.String, ((string)riga.Fields[campo.Codice])));
                             sql.Clear();
                             sql.Append("SELECT V.IdVariante ");
                             sql.Append("FROM MAGAnagraficaArticoli AA ");
@@ -2163,8 +2163,8 @@ namespace Pellarex.Common
                         case "Variante4":
                             dt = new DataTable();
                             dp = new DataParameters();
-                            dp.Add(new DataParameter("CodArt", DataType.Char, ((string)riga.Fields["CodArt"])));
-                            dp.Add(new DataParameter("DescrizioneVariante", DataType.Char, ((string)riga.Fields[campo.Codice])));
+                            dp.Add(new DataParameter("CodArt", DataType.String, ((string)riga.Fields["CodArt"])));
+                            dp.Add(new DataParameter("DescrizioneVariante", DataType.String, ((string)riga.Fields[campo.Codice])));
                             sql.Clear();
                             sql.Append("SELECT V.IdVariante ");
                             sql.Append("FROM MAGAnagraficaArticoli AA ");
@@ -2182,8 +2182,8 @@ namespace Pellarex.Common
                         case "Variante5":
                             dt = new DataTable();
                             dp = new DataParameters();
-                            dp.Add(new DataParameter("CodArt", DataType.Char, ((string)riga.Fields["CodArt"])));
-                            dp.Add(new DataParameter("DescrizioneVariante", DataType.Char, ((string)riga.Fields[campo.Codice])));
+                            dp.Add(new DataParameter("CodArt", DataType.String, ((string)riga.Fields["CodArt"])));
+                            dp.Add(new DataParameter("DescrizioneVariante", DataType.String, ((string)riga.Fields[campo.Codice])));
                             sql.Clear();
                             sql.Append("SELECT V.IdVariante ");
                             sql.Append("FROM MAGAnagraficaArticoli AA ");
@@ -2201,7 +2201,7 @@ namespace Pellarex.Common
                         case "CoordinataX":
                             dt = new DataTable();
                             dp = new DataParameters();                            
-                            dp.Add(new DataParameter("Coordinata", DataType.Char, ((string)riga.Fields[campo.Codice])));
+                            dp.Add(new DataParameter("Coordinata", DataType.String, ((string)riga.Fields[campo.Codice])));
                             sql.Clear();
                             // Coordinates match type 0 or the axis's own type, from 1 for X up to
                             // 4 for W, as in the bulk details query.
@@ -2216,7 +2216,7 @@ namespace Pellarex.Common
                         case "CoordinataY":
                             dt = new DataTable();
                             dp = new DataParameters();
-                            dp.Add(new DataParameter("Coordinata", DataType.Char, ((string)riga.Fields[campo.Codice])));
+                            dp.Add(new DataParameter("Coordinata", DataType.String, ((string)riga.Fields[campo.Codice])));
                             sql.Clear();
                             sql.Append("SELECT IdCoordinata FROM MAGCoordinate WHERE Descrizione = @Coordinata AND (TipoCoordinata = 0 OR TipoCoordinata = 2) ");
 
@@ -2229,7 +2229,7 @@ namespace Pellarex.Common
                         case "CoordinataZ":
                             dt = new DataTable();
                             dp = new DataParameters();
-                            dp.Add(new DataParameter("Coordinata", DataType.Char, ((string)riga.Fields[campo.Codice])));
+                            dp.Add(new DataParameter("Coordinata", DataType.String, ((string)riga.Fields[campo.Codice])));
                             sql.Clear();
                             sql.Append("SELECT IdCoordinata FROM MAGCoordinate WHERE Descrizione = @Coordinata AND (TipoCoordinata = 0 OR TipoCoordinata = 3) ");
 
@@ -2242,7 +2242,7 @@ namespace Pellarex.Common
                         case "CoordinataW":
                             dt = new DataTable();
                             dp = new DataParameters();
-                            dp.Add(new DataParameter("Coordinata", DataType.Char, ((string)riga.Fields[campo.Codice])));
+                            dp.Add(new DataParameter("Coordinata", DataType.String, ((string)riga.Fields[campo.Codice])));
                             sql.Clear();
                             sql.Append("SELECT IdCoordinata FROM MAGCoordinate WHERE Descrizione = @Coordinata AND (TipoCoordinata = 0 OR TipoCoordinata = 4) ");
 
@@ -2461,7 +2461,7 @@ namespace Pellarex.Common
 
             foreach(DataRow row in dt.Rows)
             {
-                mFileDaImportare.MessageList.Add(new MessageItem("L'articolo {0} non è presente in anagrafica e non è stato importato", -1, MessageType.Information, DataTableHelper.GetField<string>(row, "CodArt")));
+                mFileDaImportare.MessageList.Add(new MessageItem("L'articolo {0} non è presente in anagrafica e non è stato importato", -1, MessageType.Info, DataTableHelper.GetField<string>(row, "CodArt")));
             }
 
             //controllo dettaglio Lotti
@@ -2701,8 +2701,8 @@ namespace Pellarex.Common
                     break;
             }
 
-            dp.Add(new DataParameter("tabella", DataType.Char, tabella));
-            dp.Add(new DataParameter("ncp", DataType.Char, campoNCP));
+            dp.Add(new DataParameter("tabella", DataType.String, tabella));
+            dp.Add(new DataParameter("ncp", DataType.String, campoNCP));
 
             // Type ids: 167 varchar, 60 money, 106 decimal, 104 bit, 52 smallint (read as Int32),
             // 56 int, 61 datetime. Any other type yields its SQL name, which

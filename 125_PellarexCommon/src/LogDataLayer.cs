@@ -45,7 +45,7 @@ namespace Pellarex.Common
 
 		public void StartEvent()
 		{
-			Write(string.Format("Inizio sessione {0}", mNomeOperazione), MessageType.Information);
+			Write(string.Format("Inizio sessione {0}", mNomeOperazione), MessageType.Info);
 
 		}
 
@@ -92,7 +92,7 @@ namespace Pellarex.Common
 			// Question, leave it blank.
 			switch (logType)
 			{
-				case MessageType.Information:
+				case MessageType.Info:
 					line = "Info".PadRight(8);
 					break;
 				case MessageType.Warning:
@@ -122,7 +122,7 @@ namespace Pellarex.Common
 			var parameters = new DataParameters();
 
 			parameters.Add(new DataParameter("Message", Pellarex.EstroAF.DataType.String, message));
-			parameters.Add(new DataParameter("MessageType", Pellarex.EstroAF.DataType.Integer, type));
+			parameters.Add(new DataParameter("MessageType", Pellarex.EstroAF.DataType.Int, type));
 
 			var db = DataDBFactory.DBCreate();
 
@@ -160,7 +160,7 @@ namespace Pellarex.Common
 			{
 				if (successed)
 				{
-					Write(string.Format("Session {0} terminata", mItemName), MessageType.Information);
+					Write(string.Format("Session {0} terminata", mItemName), MessageType.Info);
 
 					var logFile = new FileInfo(mLogFileName);
 					// Only this item's folder is pruned, and the file just written is newer than
@@ -218,7 +218,7 @@ namespace Pellarex.Common
 
 		public void Info(string message)
 		{
-			Write(message, MessageType.Information);
+			Write(message, MessageType.Info);
 		}
 
 		public void Warning(string message)
@@ -233,7 +233,7 @@ namespace Pellarex.Common
 
 		public void Sql(string statement)
 		{
-			Write("SQL: " + statement, MessageType.Information);
+			Write("SQL: " + statement, MessageType.Info);
 		}
 
 		public void Sql(string statement, params object[] args)

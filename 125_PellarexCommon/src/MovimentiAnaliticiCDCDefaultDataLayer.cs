@@ -217,7 +217,7 @@ namespace Pellarex.Common
 
             DataParameters dataParameters = new DataParameters();
             // The key is bound as a parameter. Item codes never become part of the SQL text.
-            dataParameters.Add(new DataParameter("@key", DataType.STRING, key));
+            dataParameters.Add(new DataParameter("@key", DataType.String, key));
                 
 			// Movement types without a case build no SQL here.
 			switch (tipoMovimentoAnalitico)
@@ -371,7 +371,7 @@ namespace Pellarex.Common
 			DataParameters dataParameters = new DataParameters();
             // The key is matched against the role, worker, machine, item, phase or work-centre
             // code, depending on the consumption type.
-            dataParameters.Add(new DataParameter("@key", DataType.STRING, key));
+            dataParameters.Add(new DataParameter("@key", DataType.String, key));
 
 
 			switch (tipoCosuntivazioneProduzione)
@@ -684,11 +684,11 @@ namespace Pellarex.Common
             // The base result is kept only for movement types with no case below.
             DefaultContoAnalitico contoAnalitico = base.GetContoAnalitico(codCategoriaProd, tipoMovimentoAnalitico);
             
-			dataParameters.Add(new DataParameter("@Key", DataType.STRING, codCategoriaProd));
+			dataParameters.Add(new DataParameter("@Key", DataType.String, codCategoriaProd));
             // Both cases below filter on TipoArticolo equal to the integer value of
             // TipoMovimentoAnalitico.Materiali. The @Key value is matched against the item code
             // CodArt.
-            dataParameters.Add(new DataParameter("@TipoLavorazione", DataType.INTEGER, TipoMovimentoAnalitico.Materiali));
+            dataParameters.Add(new DataParameter("@TipoLavorazione", DataType.Int, TipoMovimentoAnalitico.Materiali));
 
             // Movement types with no case here return the base result unchanged.
             switch (tipoMovimentoAnalitico)
@@ -781,7 +781,7 @@ namespace Pellarex.Common
             }
 
 			// Bound before the switch. It stays unused when no register case matches.
-			dataParameters.Add(new DataParameter("@Key", DataType.STRING, codProdotto));
+			dataParameters.Add(new DataParameter("@Key", DataType.String, codProdotto));
 
 			switch (tipoRegistro)
             {
@@ -879,7 +879,7 @@ namespace Pellarex.Common
 
             // The parameter is added after the query text is built. Order does not matter, since
             // binding is by name.
-            dataParameters.Add(new DataParameter("@Key", DataType.STRING, codCategoriaProd));
+            dataParameters.Add(new DataParameter("@Key", DataType.String, codCategoriaProd));
 
             contoAnalitico = dataDB.ExecuteRead<DefaultContoAnalitico>(queryBuilder.ToString(), dataParameters);
 
@@ -923,7 +923,7 @@ namespace Pellarex.Common
 
 				queryBuilder.Append("WHERE IdAnagrafica = @Key");
 				// Bound as INTEGER, to match IdAnagrafica.
-				dataParameters.Add(new DataParameter("@Key", DataType.INTEGER, idAnagrafica));
+				dataParameters.Add(new DataParameter("@Key", DataType.Int, idAnagrafica));
 			}
 			else
 			{
@@ -940,7 +940,7 @@ namespace Pellarex.Common
 				}
 
 				queryBuilder.Append("WHERE IdAnagrafica = @Key");
-				dataParameters.Add(new DataParameter("@Key", DataType.INTEGER, idAnagrafica));
+				dataParameters.Add(new DataParameter("@Key", DataType.Int, idAnagrafica));
 			}
 
 			contoAnalitico = dataDB.ExecuteRead<DefaultContoAnalitico>(queryBuilder.ToString(), dataParameters);
@@ -999,7 +999,7 @@ namespace Pellarex.Common
 			}
 			
 			// The category code is bound as a string under the same @Key name for both tables.
-			dataParameters.Add(new DataParameter("@Key", DataType.STRING, codCategoriaCliFor));
+			dataParameters.Add(new DataParameter("@Key", DataType.String, codCategoriaCliFor));
 
 			contoAnalitico = dataDB.ExecuteRead<DefaultContoAnalitico>(queryBuilder.ToString(), dataParameters);
 

@@ -371,7 +371,7 @@ namespace Pellarex.Common
         /// </summary>
         private TestaMovimentoAnaliticoCdcCollegatoEntity Read_PrimaNota_Testa(int idPrimaNota)
         {
-            var parameter = new DataParameter("@idDoc", DataType.Int32, idPrimaNota);
+            var parameter = new DataParameter("@idDoc", DataType.Int, idPrimaNota);
             var sqlBuilder = new StringBuilder();
 
             sqlBuilder.Append("SELECT TMovCdc.IdMovCdc, TMovCdc.CodCausale, TMovCdc.TipoRipartizione, Segno = CM.SegnoPrecompilazione, TMovCdc.DataComp, ");
@@ -400,7 +400,7 @@ namespace Pellarex.Common
 
         private List<RigaMovimentoAnaliticoCdcCollegatoEntity> Read_PrimaNota_Righe(int idPrimaNota)
         {
-            var parameter = new DataParameter("@idDoc", DataType.Int32, idPrimaNota);
+            var parameter = new DataParameter("@idDoc", DataType.Int, idPrimaNota);
             var sqlBuilder = new StringBuilder();
 
             // Unlike the header query, rows are not filtered on ANADettaglio. The inner join on
@@ -432,7 +432,7 @@ RMovCdc.Ore, RMovCdc.CodMerc, RMovCdc.DataCompetenza, RMovCdc.CodCausaleAnalitic
         /// </summary>
         private TestaMovimentoAnaliticoCdcCollegatoEntity Read_Documento_Testa(int idMovCommessa)
         {
-            var parameter = new DataParameter("@idMovCdc", DataType.Int32, idMovCommessa);
+            var parameter = new DataParameter("@idMovCdc", DataType.Int, idMovCommessa);
             var sqlBuilder = new StringBuilder();
 
             sqlBuilder.Append("SELECT TMovCdc.IdMovCdc, TMovCdc.CodCausale, TMovCdc.TipoRipartizione, Segno = CM.SegnoPrecompilazione, TMovCdc.DataComp, ");
@@ -454,7 +454,7 @@ RMovCdc.Ore, RMovCdc.CodMerc, RMovCdc.DataCompetenza, RMovCdc.CodCausaleAnalitic
         /// </summary>
         private List<RigaMovimentoAnaliticoCdcCollegatoEntity> Read_Documento_Righe(int idMovCdc, TipoFamigliaDocumento tipoFamiglia)
         {
-            var parameter = new DataParameter("@idMovCdc", DataType.Int32, idMovCdc);
+            var parameter = new DataParameter("@idMovCdc", DataType.Int, idMovCdc);
             var sqlBuilder = new StringBuilder();
 
             //Aggiunto anche le righe di spese degli acquisti e delle vendite
@@ -877,8 +877,8 @@ RMovCdc.CodOperaio, RMovCdc.CodRuolo, RMovCdc.CodMacchina, RMovCdc.CodLavInterna
 
             DataDB dataDb = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdDoc", DataType.Int32, idDocumentoCollegato));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, tipoDocumentoCollegato));
+            parameters.Add(new DataParameter("@IdDoc", DataType.Int, idDocumentoCollegato));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, tipoDocumentoCollegato));
 
             DataTable dt = new DataTable();
             dataDb.ExecuteRead(dt, sql, parameters);

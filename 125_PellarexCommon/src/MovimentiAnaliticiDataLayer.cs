@@ -643,11 +643,11 @@ namespace Pellarex.Common
         public bool CheckCausaleMovimentata(string codiceCausale)
         {
             var db = EstroAF.DataDBFactory.DBCreate();
-            if (db.ExecuteScalar<int>("SELECT Count(CodCausale) FROM ANAMovCdcTesta WHERE CodCausale = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.Text, codiceCausale)) != 0) return true;
-            if (db.ExecuteScalar<int>("SELECT Count(CodCausale) FROM ANAMovCommessaTeste WHERE CodCausale = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.Text, codiceCausale)) != 0) return true;
-            if (db.ExecuteScalar<int>("SELECT Count(CodCausaleAnaCom) FROM ATTDocTeste WHERE CodCausaleAnaCom = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.Text, codiceCausale)) != 0) return true;
-            if (db.ExecuteScalar<int>("SELECT Count(CodCausaleAnaCom) FROM PASDocTeste WHERE CodCausaleAnaCom = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.Text, codiceCausale)) != 0) return true;
-            if (db.ExecuteScalar<int>("SELECT Count(CodCausaleAnaCom) FROM MAGMovTeste WHERE CodCausaleAnaCom = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.Text, codiceCausale)) != 0) return true;
+            if (db.ExecuteScalar<int>("SELECT Count(CodCausale) FROM ANAMovCdcTesta WHERE CodCausale = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.String, codiceCausale)) != 0) return true;
+            if (db.ExecuteScalar<int>("SELECT Count(CodCausale) FROM ANAMovCommessaTeste WHERE CodCausale = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.String, codiceCausale)) != 0) return true;
+            if (db.ExecuteScalar<int>("SELECT Count(CodCausaleAnaCom) FROM ATTDocTeste WHERE CodCausaleAnaCom = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.String, codiceCausale)) != 0) return true;
+            if (db.ExecuteScalar<int>("SELECT Count(CodCausaleAnaCom) FROM PASDocTeste WHERE CodCausaleAnaCom = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.String, codiceCausale)) != 0) return true;
+            if (db.ExecuteScalar<int>("SELECT Count(CodCausaleAnaCom) FROM MAGMovTeste WHERE CodCausaleAnaCom = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.String, codiceCausale)) != 0) return true;
 
             return false;
         }
@@ -661,8 +661,8 @@ namespace Pellarex.Common
         {
             var db = EstroAF.DataDBFactory.DBCreate();
             var parametri = new EstroAF.DataParameters();
-            parametri.Add(new EstroAF.DataParameter("@sottocommessa", EstroAF.DataType.Text, sottocommessa));
-            parametri.Add(new EstroAF.DataParameter("@commessa", EstroAF.DataType.Text, commessa));
+            parametri.Add(new EstroAF.DataParameter("@sottocommessa", EstroAF.DataType.String, sottocommessa));
+            parametri.Add(new EstroAF.DataParameter("@commessa", EstroAF.DataType.String, commessa));
 
             if (db.ExecuteScalar<int>("SELECT Count(CodSottocommessa) FROM ANAMovCommessaRighe WHERE CodSottocommessa= @sottocommessa AND CodCommessa = @commessa", parametri) > 0) return true;
             if (db.ExecuteScalar<int>("SELECT Count(CodSottocommessa) FROM TSHTimesheetRigheOre WHERE CodSottocommessa = @sottocommessa AND CodCommessa = @commessa", parametri) > 0) return true;
@@ -679,8 +679,8 @@ namespace Pellarex.Common
         {
             var db = EstroAF.DataDBFactory.DBCreate();
             var parametri = new EstroAF.DataParameters();
-            parametri.Add(new EstroAF.DataParameter("@sottocentro", EstroAF.DataType.Text, sottocentro));
-            parametri.Add(new EstroAF.DataParameter("@centroDiCosto", EstroAF.DataType.Text, centroDiCosto));
+            parametri.Add(new EstroAF.DataParameter("@sottocentro", EstroAF.DataType.String, sottocentro));
+            parametri.Add(new EstroAF.DataParameter("@centroDiCosto", EstroAF.DataType.String, centroDiCosto));
             if (db.ExecuteScalar<int>("SELECT COUNT(CodSottoCdc) FROM ANAMovCdcRighe WHERE CodSottocdc= @sottocentro AND CodCdc = @centroDiCosto", parametri) > 0) return true;
             if (db.ExecuteScalar<int>("SELECT COUNT(CodSottoCdc) FROM TSHTimesheetRigheOre WHERE CodSottocdc= @sottocentro AND CodCdc = @centroDiCosto", parametri) > 0) return true;
             if (db.ExecuteScalar<int>("SELECT COUNT(CodSottoCdc) FROM TSHNotaSpeseRighe WHERE CodSottocdc= @sottocentro AND CodCdc = @centroDiCosto", parametri) > 0) return true;

@@ -44,7 +44,7 @@ namespace Pellarex.Common
       // The fiscal year code is resolved from the date, so any date inside the year gives the same
       // code.
       par.Add(new DataParameter("CodEsercizio", DataType.Int, AlbeTorCommon.GetEsercizio(AlbeTor, dataEsercizio).CodiceEsercizio.ToString()));
-      par.Add(new DataParameter("DataInizio", DataType.DateTime, dataEsercizio));
+      par.Add(new DataParameter("DataInizio", DataType.Date, dataEsercizio));
       par.Add(new DataParameter("TipoFamigliaDocumento", DataType.Int, (int)tipoFamiglia));
       db.ExecuteStoredProc("STDEsercizi_CreazioneNumerazioni", par);
     }    
@@ -239,7 +239,7 @@ namespace Pellarex.Common
         {
           par.Add(new DataParameter("@TipoDocumento", DataType.Int, strutturaDocumento.TipoDocumento));
           par.Add(new DataParameter("@TipoFamiglia", DataType.Int, strutturaDocumento.TipoFamiglia));
-          par.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, strutturaDocumento.DataRegistrazione));
+          par.Add(new DataParameter("@DataRegistrazione", DataType.Date, strutturaDocumento.DataRegistrazione));
           par.Add(new DataParameter("@RetValue", DataType.Int, 0,
             StoredProcedureDirection.Output));
           // GetParametri may already have added these two parameters. They are added only when

@@ -48,8 +48,8 @@ namespace Pellarex.Cespiti
             DataParameters parameters = new DataParameters();
             QuoteAmmortamentoFiscali nuovoCespite = new QuoteAmmortamentoFiscali();
 
-            parameters.Add(new DataParameter("@Codcespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@Codcespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             return db.ExecuteRead<QuoteAmmortamentoFiscali>("SELECT * FROM CSPCespitiQuote WHERE CodCespite = @CodCespite AND Esercizio = @Esercizio ", parameters);
         }
@@ -66,8 +66,8 @@ namespace Pellarex.Cespiti
             DataParameters parameters = new DataParameters();
             QuoteAmmortamentoFinanziarie nuovoCespite = new QuoteAmmortamentoFinanziarie();
 
-            parameters.Add(new DataParameter("@Codcespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@Codcespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             return db.ExecuteRead<QuoteAmmortamentoFinanziarie>("SELECT * FROM CSPCespitiQuote WHERE CodCespite = @CodCespite AND Esercizio = @Esercizio ", parameters);
         }
@@ -176,8 +176,8 @@ namespace Pellarex.Cespiti
             DataParameters parameters = new DataParameters();
             QuoteAmmortamentoCivilistiche nuovoCespite = new QuoteAmmortamentoCivilistiche();
 
-            parameters.Add(new DataParameter("@Codcespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@Codcespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             return db.ExecuteRead<QuoteAmmortamentoCivilistiche>("SELECT * FROM CSPCespitiQuoteBil WHERE CodCespite = @CodCespite AND Esercizio = @Esercizio ", parameters);
         }
@@ -194,8 +194,8 @@ namespace Pellarex.Cespiti
             #region Parametri di general per il calcolo
 
             DataParameters parameter = new DataParameters();
-            parameter.Add(new DataParameter("@CodCespite", DataType.Text, parametri.CodCespite));
-            parameter.Add(new DataParameter("@Esercizio", DataType.Integer, parametri.Esercizio));
+            parameter.Add(new DataParameter("@CodCespite", DataType.String, parametri.CodCespite));
+            parameter.Add(new DataParameter("@Esercizio", DataType.Int, parametri.Esercizio));
 
             // Dati da ritornare nella classe generica T
             var returnValue = new T();
@@ -405,8 +405,8 @@ namespace Pellarex.Cespiti
             #region Parametri di general per il calcolo
 
             DataParameters parameter = new DataParameters();
-            parameter.Add(new DataParameter("@CodCespite", DataType.Text, parametri.CodCespite));
-            parameter.Add(new DataParameter("@Esercizio", DataType.Integer, parametri.Esercizio));
+            parameter.Add(new DataParameter("@CodCespite", DataType.String, parametri.CodCespite));
+            parameter.Add(new DataParameter("@Esercizio", DataType.Int, parametri.Esercizio));
             
             // Dati da ritornare nella classe generica T
             var returnValue = new T();
@@ -826,8 +826,8 @@ namespace Pellarex.Cespiti
             DataParameters parameters = new DataParameters();
             DataTable quote = new DataTable();
 
-            parameters.Add(new DataParameter("@Codcespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@Codcespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             db.ExecuteRead(quote, "SELECT CostoStorico FROM CSPCespitiQuote WHERE CodCespite = @Codcespite AND Esercizio = @Esercizio ", parameters);
 
@@ -881,8 +881,8 @@ namespace Pellarex.Cespiti
             DataParameters parameters = new DataParameters();
             DataTable table = new DataTable();
 
-            parameters.Add(new DataParameter("@Codcespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@Codcespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             db.ExecuteRead(table, "SELECT AmmortamentoSospeso FROM CSPCespitiQuote WHERE CodCespite = @Codcespite AND Esercizio = @Esercizio ", parameters);
 
@@ -1256,8 +1256,8 @@ namespace Pellarex.Cespiti
         {
             DataParameters parameters = new DataParameters();
             
-            parameters.Add(new DataParameter("@CodCespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@CodCespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             string query = @"DELETE FROM CSPCespitiQuote WHERE CodCespite = @CodCespite AND Esercizio = @Esercizio";
 
@@ -1274,8 +1274,8 @@ namespace Pellarex.Cespiti
         {
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@CodCespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@CodCespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             string query = @"DELETE FROM CSPCespitiQuoteBil WHERE CodCespite = @CodCespite AND Esercizio = @Esercizio";
 
@@ -1300,9 +1300,9 @@ namespace Pellarex.Cespiti
 
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@codCespite", DataType.Text, riga.Cespite));
-            parameters.Add(new DataParameter("@esercizio", DataType.Integer, riga.Esercizio));
-            parameters.Add(new DataParameter("@quotaPersa", DataType.Money, riga.QuotaPersa));
+            parameters.Add(new DataParameter("@codCespite", DataType.String, riga.Cespite));
+            parameters.Add(new DataParameter("@esercizio", DataType.Int, riga.Esercizio));
+            parameters.Add(new DataParameter("@quotaPersa", DataType.Decimal, riga.QuotaPersa));
 
             db.ExecuteCommand(query.ToString(), parameters);
         }
@@ -1321,8 +1321,8 @@ namespace Pellarex.Cespiti
             DataTable dt = new DataTable();
             StringBuilder query = new StringBuilder();
 
-            parameters.Add(new DataParameter("@codCespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@codCespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@esercizio", DataType.Int, esercizio));
 
             query.Append("SELECT CodCespite FROM CSPCespitiQuoteBil WHERE CodCespite = @codCespite AND Esercizio = @esercizio");
             db.ExecuteRead(dt, query.ToString(), parameters);
@@ -1346,8 +1346,8 @@ namespace Pellarex.Cespiti
             StringBuilder query = new StringBuilder();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@codCespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@codCespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@esercizio", DataType.Int, esercizio));
 
             // Suspending writes a zero quota, a zero percentage and zero days. Lifting the
             // suspension only resets the type and leaves quota and percentage as they are.
@@ -1355,10 +1355,10 @@ namespace Pellarex.Cespiti
             {
                 // Imposto la Quota ammortamento e la Percentuale a 0
                 // DataFineVitaUtileCorrente e TipoAmmortamento sono obbligatorie alla compilazione
-                parameters.Add(new DataParameter("@quotaAmmto", DataType.Money, 0));
-                parameters.Add(new DataParameter("@percentuale", DataType.Money, 0));
-                parameters.Add(new DataParameter("@nrGiorni", DataType.Integer, 0));
-                parameters.Add(new DataParameter("@tipoAmmortamento", DataType.Integer, TipoAmmortamento.AmmortamentoSospeso));
+                parameters.Add(new DataParameter("@quotaAmmto", DataType.Decimal, 0));
+                parameters.Add(new DataParameter("@percentuale", DataType.Decimal, 0));
+                parameters.Add(new DataParameter("@nrGiorni", DataType.Int, 0));
+                parameters.Add(new DataParameter("@tipoAmmortamento", DataType.Int, TipoAmmortamento.AmmortamentoSospeso));
 
                 if (cespiteInAmm.CategoriaEDI.GestitoAVitaUtile)
                 {
@@ -1394,7 +1394,7 @@ namespace Pellarex.Cespiti
             else
             {
                 // Setting del TipoAmmortamento a NoAmmortamento se questo è uguale ad Ammortamento sospeso
-                parameters.Add(new DataParameter("@tipoAmmortamento", DataType.Integer, TipoAmmortamento.NoAmmortamento));
+                parameters.Add(new DataParameter("@tipoAmmortamento", DataType.Int, TipoAmmortamento.NoAmmortamento));
 
                 if (rigaCivilisticaEsistente)
                 {
@@ -1435,8 +1435,8 @@ namespace Pellarex.Cespiti
                 {
                     dt = new DataTable();
                     parameters = new DataParameters();
-                    parameters.Add(new DataParameter("@codCespite", DataType.Text, quota.Cespite));
-                    parameters.Add(new DataParameter("@esercizio", DataType.Integer, esercizio));
+                    parameters.Add(new DataParameter("@codCespite", DataType.String, quota.Cespite));
+                    parameters.Add(new DataParameter("@esercizio", DataType.Int, esercizio));
 
                     StringBuilder query = new StringBuilder();
                     query.Append(@"SELECT Q.CodCespite 
@@ -1467,8 +1467,8 @@ namespace Pellarex.Cespiti
                 {
                     DataTable dt = new DataTable();
                     DataParameters para = new DataParameters();
-                    para.Add(new DataParameter("@codCespite", DataType.Text, quota.Cespite));
-                    para.Add(new DataParameter("@esercizio", DataType.Integer, esercizio));
+                    para.Add(new DataParameter("@codCespite", DataType.String, quota.Cespite));
+                    para.Add(new DataParameter("@esercizio", DataType.Int, esercizio));
                     DataParameters parameters = para;
                     
                     StringBuilder select = new StringBuilder();
@@ -1485,11 +1485,11 @@ namespace Pellarex.Cespiti
 
                     // These values are used only when the fiscal row has to be created. The UPDATE
                     // sets just the suspension flag.
-                    parameters.Add(new DataParameter("@quotaAmmto", DataType.Money, 0));
-                    parameters.Add(new DataParameter("@qta", DataType.Money, 0));
-                    parameters.Add(new DataParameter("@percentuale", DataType.Money, 0));
-                    parameters.Add(new DataParameter("@tipoAmmortamento", DataType.Integer, TipoAmmortamento.AmmortamentoSospeso));
-                    parameters.Add(new DataParameter("@sospeso", DataType.Bit, quota.AmmortamentoCivilisticoSospeso));
+                    parameters.Add(new DataParameter("@quotaAmmto", DataType.Decimal, 0));
+                    parameters.Add(new DataParameter("@qta", DataType.Decimal, 0));
+                    parameters.Add(new DataParameter("@percentuale", DataType.Decimal, 0));
+                    parameters.Add(new DataParameter("@tipoAmmortamento", DataType.Int, TipoAmmortamento.AmmortamentoSospeso));
+                    parameters.Add(new DataParameter("@sospeso", DataType.Boolean, quota.AmmortamentoCivilisticoSospeso));
 
                     // La riga esiste già e deve essere aggiornata 
                     if (rigaFiscExist)
@@ -1530,8 +1530,8 @@ namespace Pellarex.Cespiti
                 {
                     dt = new DataTable();
                     parameters = new DataParameters();
-                    parameters.Add(new DataParameter("@codCespite", DataType.Text, quota.Cespite));
-                    parameters.Add(new DataParameter("@esercizio", DataType.Integer, esercizio));
+                    parameters.Add(new DataParameter("@codCespite", DataType.String, quota.Cespite));
+                    parameters.Add(new DataParameter("@esercizio", DataType.Int, esercizio));
 
                     StringBuilder query = new StringBuilder();
                     query.Append(@"SELECT Q.CodCespite 
@@ -1558,17 +1558,17 @@ namespace Pellarex.Cespiti
             DataTable dt = new DataTable();
             StringBuilder query = new StringBuilder();
 
-            parameters.Add(new DataParameter("@codCespite", DataType.Text, riga.Cespite));
-            parameters.Add(new DataParameter("esercizio", DataType.Integer, riga.Esercizio));
+            parameters.Add(new DataParameter("@codCespite", DataType.String, riga.Cespite));
+            parameters.Add(new DataParameter("esercizio", DataType.Int, riga.Esercizio));
 
             db.ExecuteRead(dt, "SELECT CodCespite FROM CSPCespitiQuoteBil WHERE CodCespite = @codCespite AND Esercizio = @esercizio", parameters);
 
-            parameters.Add(new DataParameter("@quotaAmmto", DataType.Money, riga.QuotaAmmortamentoFinanziario));
+            parameters.Add(new DataParameter("@quotaAmmto", DataType.Decimal, riga.QuotaAmmortamentoFinanziario));
             // The civil percentage is derived from the financial quota over
             // CostoStoricoVisualizzato, since the financial quota carries no percentage of its
             // own.
             var percentuale = UtilityCespiti.CalcolaPercentuale(riga.QuotaAmmortamentoFinanziario, riga.CostoStoricoVisualizzato);
-            parameters.Add(new DataParameter("@percentuale", DataType.Money, percentuale));
+            parameters.Add(new DataParameter("@percentuale", DataType.Decimal, percentuale));
 
             // The civil row is inserted when missing and updated in place when present, so an
             // existing civil row keeps its other columns.
@@ -1599,14 +1599,14 @@ namespace Pellarex.Cespiti
             DataTable dt = new DataTable();
             StringBuilder query = new StringBuilder();
 
-            parameters.Add(new DataParameter("@codCespite", DataType.Text, riga.Cespite));
-            parameters.Add(new DataParameter("esercizio", DataType.Integer, riga.Esercizio));
+            parameters.Add(new DataParameter("@codCespite", DataType.String, riga.Cespite));
+            parameters.Add(new DataParameter("esercizio", DataType.Int, riga.Esercizio));
 
             db.ExecuteRead(dt, "SELECT CodCespite FROM CSPCespitiQuoteBil WHERE CodCespite = @codCespite AND Esercizio = @esercizio", parameters);
 
-            parameters.Add(new DataParameter("@quotaAmmto", DataType.Money, riga.QuotaAmmortamentoOrdinario));
+            parameters.Add(new DataParameter("@quotaAmmto", DataType.Decimal, riga.QuotaAmmortamentoOrdinario));
             // The civil row takes the fiscal percentage as is.
-            parameters.Add(new DataParameter("@percentuale", DataType.Money, riga.PercentualeFiscale));
+            parameters.Add(new DataParameter("@percentuale", DataType.Decimal, riga.PercentualeFiscale));
 
             if (dt.Rows.Count == 0)
             {
@@ -1766,7 +1766,7 @@ namespace Pellarex.Cespiti
         /// <param name="tempTableName">nome della tabella temporanea</param>
         public void EliminaQuoteAmmortamentoFiscaliFinanziarie(DataDB db, short esercizio, string tempTableName)
         {
-            DataParameter parameter1 = new DataParameter("@Esercizio", DataType.Integer, esercizio);
+            DataParameter parameter1 = new DataParameter("@Esercizio", DataType.Int, esercizio);
             // The temp table name is concatenated into the SQL text, not passed as a parameter, so
             // it must be a plain table identifier.
             string query = "DELETE C FROM CSPCespitiQuote C INNER JOIN " + tempTableName + " T on C.CodCespite = T.CodCespite AND C.Esercizio = T.Esercizio" +
@@ -1783,7 +1783,7 @@ namespace Pellarex.Cespiti
         /// <param name="tempTableName">nome della tabella temporanea</param>
         public void EliminaQuoteAmmortamentoCivilistiche(DataDB db, short esercizio, string tempTableName)
         {
-            DataParameter parameter1 = new DataParameter("@Esercizio", DataType.Integer, esercizio);
+            DataParameter parameter1 = new DataParameter("@Esercizio", DataType.Int, esercizio);
             string query = "DELETE C FROM CSPCespitiQuoteBil C INNER JOIN " + tempTableName + " T on C.CodCespite = T.CodCespite AND C.Esercizio = T.Esercizio" +
                 " WHERE C.Esercizio = @Esercizio AND TempTableColumnState = 2";
 
@@ -1846,9 +1846,9 @@ namespace Pellarex.Cespiti
             {
                 DataParameters parameters = new DataParameters();
 
-                parameters.Add(new DataParameter("@codCespite", DataType.Text, riga.Cespite));
-                parameters.Add(new DataParameter("@esercizio", DataType.Integer, riga.Esercizio));
-                parameters.Add(new DataParameter("@quotaPersa", DataType.Money, riga.QuotaPersa));
+                parameters.Add(new DataParameter("@codCespite", DataType.String, riga.Cespite));
+                parameters.Add(new DataParameter("@esercizio", DataType.Int, riga.Esercizio));
+                parameters.Add(new DataParameter("@quotaPersa", DataType.Decimal, riga.QuotaPersa));
 
                 db.ExecuteCommand(query.ToString(), parameters);
             }
@@ -1867,7 +1867,7 @@ namespace Pellarex.Cespiti
             StringBuilder query = new StringBuilder();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             // The delete runs only when at least one civil row of this exercise matches the temp
             // table.
@@ -1890,8 +1890,8 @@ namespace Pellarex.Cespiti
                     // PercAmmtoBil. The UPDATE filters by cespite only.
                     decimal percentuale = UtilityCespiti.CalcolaPercentuale(item.QuotaAmmortamentoFinanziario, item.CostoStoricoVisualizzato);
                     DataParameters updateParameters = new DataParameters();
-                    updateParameters.Add(new DataParameter("@percentuale", DataType.Money, percentuale));
-                    updateParameters.Add(new DataParameter("@codCespite", DataType.Text, item.Cespite));
+                    updateParameters.Add(new DataParameter("@percentuale", DataType.Decimal, percentuale));
+                    updateParameters.Add(new DataParameter("@codCespite", DataType.String, item.Cespite));
                     db.ExecuteCommand("UPDATE CSPCespitiQuoteBil SET PercAmmtoBil = @percentuale WHERE CodCespite = @codCespite", updateParameters);
                 }
             }
@@ -1908,7 +1908,7 @@ namespace Pellarex.Cespiti
             StringBuilder query = new StringBuilder();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             if (ControlloEsistenzaCespiti(db, tempTableName, parameters).Rows.Count != 0)
             {
@@ -2010,7 +2010,7 @@ namespace Pellarex.Cespiti
                 {
                     // Parameter names are numbered from 1, so they must not clash with other
                     // @CodCespiteN names already in parameters.
-                    parameters.Add(new DataParameter(string.Format("@CodCespite{0}", i), DataType.Text, quoteAmmortamento[i - 1].Cespite));
+                    parameters.Add(new DataParameter(string.Format("@CodCespite{0}", i), DataType.String, quoteAmmortamento[i - 1].Cespite));
                     if (i == quoteAmmortamento.Count)
                     {
                         sqlWhereCodCespiti += string.Format("T.CodCespite = @CodCespite{0})", i);
@@ -2042,7 +2042,7 @@ namespace Pellarex.Cespiti
                 sqlWhereCodCespiti = "AND (";
                 for (int i = 1; i <= quoteAmmortamento.Count; i++)
                 {
-                    parameters.Add(new DataParameter(string.Format("@CodCespite{0}", i), DataType.Text, quoteAmmortamento[i - 1].Cespite));
+                    parameters.Add(new DataParameter(string.Format("@CodCespite{0}", i), DataType.String, quoteAmmortamento[i - 1].Cespite));
                     if (i == quoteAmmortamento.Count)
                     {
                         sqlWhereCodCespiti += string.Format("T.CodCespite = @CodCespite{0})", i);
@@ -2086,7 +2086,7 @@ namespace Pellarex.Cespiti
         /// <returns>true se presente, false altrimenti</returns>
         public bool EsisteDismissione(string cespite)
         {
-            DataParameter param = new DataParameter("@codCespite", DataType.Text, cespite);
+            DataParameter param = new DataParameter("@codCespite", DataType.String, cespite);
 
             StringBuilder sb = new StringBuilder();
             sb.Append("SELECT Count(*) ");
@@ -2110,8 +2110,8 @@ namespace Pellarex.Cespiti
             DataDB db = DataDBFactory.DBCreate();
             DataParameters param = new DataParameters();
             
-            param.Add(new DataParameter("@codCespite", DataType.Text, codCespite));
-            param.Add(new DataParameter("@idMovCespiteDism", DataType.Integer, idMovCespite));
+            param.Add(new DataParameter("@codCespite", DataType.String, codCespite));
+            param.Add(new DataParameter("@idMovCespiteDism", DataType.Int, idMovCespite));
             // Serials disposed by this same movement are included so that editing that movement
             // still shows them.
             sb.Append("SELECT * FROM CSPMatricole WHERE CodCespite = @codCespite And (Dismesso = 0 OR (Dismesso = 1 And IdMovCespiteDism = @idMovCespiteDism))");
@@ -2128,7 +2128,7 @@ namespace Pellarex.Cespiti
         {
             StringBuilder sb = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
-            DataParameter param = new DataParameter("@idMovCespiteDism", DataType.Integer, idMovCespite);
+            DataParameter param = new DataParameter("@idMovCespiteDism", DataType.Int, idMovCespite);
 
             sb.Append("SELECT * FROM CSPMatricole WHERE IdMovCespiteDism = @idMovCespiteDism");
             
@@ -2143,7 +2143,7 @@ namespace Pellarex.Cespiti
         /// <param name="idMovCespite">Id del movimento della dismissione</param>
         public void UpdateDismissioneMatricole(List<RigaMatricoleCespiti> righeMatricole, DataDB db, int idMovCespite)
         {
-            DataParameter param = new DataParameter("@idMovCespiteDism", DataType.Integer, idMovCespite);
+            DataParameter param = new DataParameter("@idMovCespiteDism", DataType.Int, idMovCespite);
             // Serials linked to this movement are released first, so any serial left out of
             // righeMatricole goes back to not disposed.
             db.ExecuteCommand("UPDATE CSPMatricole SET Dismesso = 0, IdMovCespiteDism = 0, IdRigaDism = 0 WHERE IdMovCespiteDism = @idMovCespiteDism", param);
@@ -2196,8 +2196,8 @@ namespace Pellarex.Cespiti
             sb.Append(") as Acq");
 
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@codCespite", DataType.Text, codCespite));
-            param.Add(new DataParameter("@idMovCespite", DataType.Integer, idMovimento));
+            param.Add(new DataParameter("@codCespite", DataType.String, codCespite));
+            param.Add(new DataParameter("@idMovCespite", DataType.Int, idMovimento));
 
             return DataDBFactory.DBCreate().ExecuteScalar<int>(sb.ToString(), param) != 0;
         }
@@ -2218,7 +2218,7 @@ namespace Pellarex.Cespiti
                             WHERE CodCespite = @codCespite AND DataReg BETWEEN @dataInizioEsercizio AND @dataFineEsercizio AND(OpeQuotaAmmortamento = 1 OR OpeQuotaAmmortamentoFinanziario = 1)";
 
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@codCespite", DataType.Text, codCespite));
+            param.Add(new DataParameter("@codCespite", DataType.String, codCespite));
             // BETWEEN includes both the first and the last day of the exercise.
             param.Add(new DataParameter("@dataInizioEsercizio", DataType.Date, esercizioBase.DataInizio));
             param.Add(new DataParameter("@dataFineEsercizio", DataType.Date, esercizioBase.DataFine));
@@ -2412,7 +2412,7 @@ namespace Pellarex.Cespiti
             DataTable dt = new DataTable();
             StringBuilder sb = new StringBuilder();
             sb.Append("SELECT Matricola FROM CSPMatricole WHERE Matricola = @Matricola");
-            db.ExecuteRead(dt, sb.ToString(), new DataParameters(new DataParameter("@Matricola", DataType.Text, matricola)));
+            db.ExecuteRead(dt, sb.ToString(), new DataParameters(new DataParameter("@Matricola", DataType.String, matricola)));
 
             return dt.Rows.Count != 0;
         }
@@ -2430,7 +2430,7 @@ namespace Pellarex.Cespiti
 
             sb.Append("SELECT TOP 1 CodCategoria FROM CSPCespitiInAmmortamento WHERE CodCategoria = @CodCategoria ");
 
-            db.ExecuteRead(dt, sb.ToString(), new DataParameters(new DataParameter("@CodCategoria", DataType.Text, categoria)));
+            db.ExecuteRead(dt, sb.ToString(), new DataParameters(new DataParameter("@CodCategoria", DataType.String, categoria)));
 
             return dt.Rows.Count != 0;
         }
@@ -2465,7 +2465,7 @@ namespace Pellarex.Cespiti
                 {
                     cespiteAttuale = item.Cespite;
 
-                    DataParameter datiCancellaMatricole = new DataParameter("@codCespite", DataType.Text, cespiteAttuale);
+                    DataParameter datiCancellaMatricole = new DataParameter("@codCespite", DataType.String, cespiteAttuale);
                     db.ExecuteCommand("DELETE CSPMatricole WHERE CodCespite = @codCespite", datiCancellaMatricole);
 
                     CespitiInAmmortamento cespiteInAmm = AlbeTorCespiti.GetCespitiInAmmortamento(this.AlbeTor, item.Cespite);
@@ -2488,8 +2488,8 @@ namespace Pellarex.Cespiti
                 if (item.idMatricola == 0)
                 {
                     datiKey = new DataParameters();
-                    datiKey.Add(new DataParameter("@CespiteAnagrafica", DataType.Text, anagrafica));
-                    datiKey.Add(new DataParameter("@CercaValoreInAnagrafica", DataType.Bit, 1));
+                    datiKey.Add(new DataParameter("@CespiteAnagrafica", DataType.String, anagrafica));
+                    datiKey.Add(new DataParameter("@CercaValoreInAnagrafica", DataType.Boolean, 1));
                     // Both counters are requested for every new serial, so NumeroSerie and
                     // NumeroSerieGenerale are always filled together. If the procedure returns no
                     // row, the number of the previous item (initially zero) stays in use.
@@ -2706,8 +2706,8 @@ namespace Pellarex.Cespiti
             if (db != null)
             {
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@CodCespite", DataType.Text, anagraficaCespite));
-                parameters.Add(new DataParameter("@ProgressivoCespite", DataType.Integer, progressivo));
+                parameters.Add(new DataParameter("@CodCespite", DataType.String, anagraficaCespite));
+                parameters.Add(new DataParameter("@ProgressivoCespite", DataType.Int, progressivo));
 
                 db.ExecuteCommand("UPDATE MAGAnagraficaArticoli SET ProgressivoCespite = @ProgressivoCespite WHERE CodArt = @CodCespite", parameters);
             }
@@ -2725,7 +2725,7 @@ namespace Pellarex.Cespiti
             if (db != null)
             {
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("@CodCespite", DataType.Text, cespite));
+                parameters.Add(new DataParameter("@CodCespite", DataType.String, cespite));
 
                 // Every exercise of the cespite is deleted, history row (Esercizio 0) included, in
                 // both quota tables.
@@ -2896,8 +2896,8 @@ namespace Pellarex.Cespiti
             DataTable table = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@CodCespite", DataType.Text, codCespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@CodCespite", DataType.String, codCespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             db.ExecuteRead(table, "SELECT QuotaAmmortamentoBil FROM CSPCespitiQuoteBil WHERE CodCespite = @CodCespite AND Esercizio = @Esercizio", parameters);
 
@@ -2923,8 +2923,8 @@ namespace Pellarex.Cespiti
             DataTable table = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@CodCespite", DataType.Text, codCespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@CodCespite", DataType.String, codCespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             db.ExecuteRead(table, "SELECT QuotaAmmortamento FROM CSPCespitiQuote WHERE CodCespite = @CodCespite AND Esercizio = @Esercizio", parameters);
 
@@ -2950,8 +2950,8 @@ namespace Pellarex.Cespiti
             DataTable table = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@CodCespite", DataType.Text, codCespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@CodCespite", DataType.String, codCespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             db.ExecuteRead(table, "SELECT QuotaPersa FROM CSPCespitiQuote WHERE CodCespite = @CodCespite AND Esercizio = @Esercizio", parameters);
 
@@ -2992,8 +2992,8 @@ namespace Pellarex.Cespiti
             StringBuilder query = new StringBuilder();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@CodCespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@CodCespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
             
             // Only earlier exercises are summed, and ISNULL turns no rows into 0. The sum must fit
             // in a short for the cast below.
@@ -3117,7 +3117,7 @@ namespace Pellarex.Cespiti
             DataDB db = DataDBFactory.DBCreate();
             
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@Codcespite", DataType.Text, cespite));
+            parameters.Add(new DataParameter("@Codcespite", DataType.String, cespite));
 
             DataTable table = new DataTable();
             // Exercise 0 identifies the row of history entered by hand.
@@ -3137,8 +3137,8 @@ namespace Pellarex.Cespiti
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@idPrimaNota", DataType.Integer, idPrimaNota));
-            parameters.Add(new DataParameter("@idRiga", DataType.Integer, idRiga));            
+            parameters.Add(new DataParameter("@idPrimaNota", DataType.Int, idPrimaNota));
+            parameters.Add(new DataParameter("@idRiga", DataType.Int, idRiga));            
 
             DataTable dt = new DataTable();
             StringBuilder query = new StringBuilder();
@@ -3202,8 +3202,8 @@ namespace Pellarex.Cespiti
 
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@CodCespite", DataType.Text, codCespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@CodCespite", DataType.String, codCespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             return db.ExecuteRead<DatiStoriciCespite>(strbBuilder.ToString(), parameters);
         }
@@ -3281,7 +3281,7 @@ namespace Pellarex.Cespiti
         {
             StringBuilder sb = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
-            DataParameter param = new DataParameter("@codCespite", DataType.Text, codCespite);
+            DataParameter param = new DataParameter("@codCespite", DataType.String, codCespite);
 
             sb.Append("SELECT * FROM CSPMatricole WHERE CodCespite = @codCespite ");
             if (numeroMatricolaGenerale)
@@ -3368,8 +3368,8 @@ namespace Pellarex.Cespiti
             query.Append("AND CSPCespitiQuote.Esercizio < @Esercizio)");
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@CodCespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@CodCespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             return db.ExecuteScalar<int>(query.ToString(), parameters);
         }
@@ -3387,8 +3387,8 @@ namespace Pellarex.Cespiti
             DataTable quote = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Codcespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@Codcespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             db.ExecuteRead(quote, "SELECT DurataConcessione FROM CSPCespitiQuote WHERE CodCespite = @Codcespite AND Esercizio = @Esercizio ", parameters);
 
@@ -3414,8 +3414,8 @@ namespace Pellarex.Cespiti
             DataTable quote = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Codcespite", DataType.Text, cespite));
-            parameters.Add(new DataParameter("@Esercizio", DataType.Integer, esercizio));
+            parameters.Add(new DataParameter("@Codcespite", DataType.String, cespite));
+            parameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
 
             db.ExecuteRead(quote, "SELECT ContributoConcedente FROM CSPCespitiQuote WHERE CodCespite = @Codcespite AND Esercizio = @Esercizio ", parameters);
 

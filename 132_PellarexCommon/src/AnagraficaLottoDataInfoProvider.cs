@@ -51,7 +51,7 @@ namespace Pellarex.Common
         {
             DataTable result = new DataTable();
             StringBuilder Sql = new StringBuilder();
-            DataParameter Articolo = new DataParameter("Articolo", DataType.Text, articolo);
+            DataParameter Articolo = new DataParameter("Articolo", DataType.String, articolo);
             Sql.Append("SELECT NumerazionePerAnno FROM MAGAnagraficaArticoli A LEFT JOIN MAGParametriLotti PL ON A.CodClasseNumerazioneLotti = PL.CodClasse WHERE @Articolo = A.CodArt");
             DataDBFactory.DBCreate().ExecuteRead(result, Sql.ToString(), Articolo);
 

@@ -62,7 +62,7 @@ namespace Pellarex.Common
             DataTable dtClasse = new DataTable();
             StringBuilder sb = new StringBuilder();
 
-            DataParameter allegatoParameter = new DataParameter("Articolo", DataType.Char, articolo);
+            DataParameter allegatoParameter = new DataParameter("Articolo", DataType.String, articolo);
 
             sb.Append("SELECT NumerazionePerAnno FROM MAGAnagraficaArticoli A LEFT JOIN MAGParametriMatricole PM ON A.CodClasseNumerazioneMatricole = PM.CodClasse WHERE A.CodArt = @Articolo");
 

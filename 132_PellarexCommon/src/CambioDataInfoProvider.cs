@@ -188,9 +188,9 @@ namespace Pellarex.Common
             StringBuilder sql = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@CodDivisa1", DataType.Text, divisa1));
-            parameters.Add(new DataParameter("@CodDivisa2", DataType.Text, divisa2));
-            parameters.Add(new DataParameter("@DataFixing", DataType.DateTime, dataRiferimento));
+            parameters.Add(new DataParameter("@CodDivisa1", DataType.String, divisa1));
+            parameters.Add(new DataParameter("@CodDivisa2", DataType.String, divisa2));
+            parameters.Add(new DataParameter("@DataFixing", DataType.Date, dataRiferimento));
             sql.Append("SELECT DataFixing, Fixing ");
             sql.Append("FROM STDFixing ");
             sql.Append("WHERE CodDivisa1 = @CodDivisa1 AND ");
@@ -217,7 +217,7 @@ namespace Pellarex.Common
             StringBuilder sql = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@CodDivisa", DataType.Text, divisa));
+            parameters.Add(new DataParameter("@CodDivisa", DataType.String, divisa));
             sql.Append("SELECT TassoInverso ");
             sql.Append("FROM STDDivise ");
             sql.Append("WHERE CodDivisa = @CodDivisa");

@@ -44,7 +44,7 @@ namespace Pellarex.Common
             DataDB vDB = DataDBFactory.DBCreate();
             string sqlstr = "";
             DataParameters Parametri = new DataParameters();
-            Parametri.Add(new DataParameter("@Articolo", DataType.Text, Articolo));
+            Parametri.Add(new DataParameter("@Articolo", DataType.String, Articolo));
 
             // Each of the five variant slots of MAGArticoliVarianti and the twenty option slots of
             // MAGArticoliOpzioni becomes one row, and a slot holding NULL yields no row.

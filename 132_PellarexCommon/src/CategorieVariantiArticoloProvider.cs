@@ -33,7 +33,7 @@ namespace Pellarex.Common
             if (!string.IsNullOrWhiteSpace(articolo))
             {
                 // This single parameter is bound once and reused by every query below.
-                Parametri.Add(new DataParameter("articolo", DataType.Text, articolo));
+                Parametri.Add(new DataParameter("articolo", DataType.String, articolo));
 
                 Sql.Clear();
                 Sql.Append("SELECT ISNULL(AA.NrVarianti, 0) AS NrVarianti ");

@@ -26,7 +26,7 @@ namespace Pellarex.Common
 
             DataParameters parameters = new DataParameters
             (
-                new DataParameter("@codCausale", DataType.Text, Parameters.FindByName("codCausale").Value)
+                new DataParameter("@codCausale", DataType.String, Parameters.FindByName("codCausale").Value)
             );
             
             string sql = "SELECT * FROM COGCausaliContabili WHERE CodCausale = @codCausale";
@@ -46,7 +46,7 @@ namespace Pellarex.Common
 
             DataParameters parameters = new DataParameters
             (
-                new DataParameter("@tipoMovimento", DataType.Int16, (TipoMovimentoContabile)Parameters.FindByName("tipoMovimento").Value)
+                new DataParameter("@tipoMovimento", DataType.Int, (TipoMovimentoContabile)Parameters.FindByName("tipoMovimento").Value)
             );
 
             string sql = "SELECT * FROM COGCausaliContabili WHERE IdTipoMovimento = @tipoMovimento";

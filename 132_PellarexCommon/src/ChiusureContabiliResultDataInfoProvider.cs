@@ -36,7 +36,7 @@ namespace Pellarex.Common
                             WHERE CodEsercizio = @CodEsercizio";
 
             DataParameters sqlParameters = new DataParameters();
-            sqlParameters.Add(new DataParameter("@CodEsercizio", DataType.Integer, esercizioCorrente));
+            sqlParameters.Add(new DataParameter("@CodEsercizio", DataType.Int, esercizioCorrente));
 
             // Example: one account row with SaldoDare 10 and no customer rows gives a count of 1,
             // so SaldiDivisa is true.

@@ -44,7 +44,7 @@ namespace Pellarex.Common
                 int IdClasse = GetIdClasseReport((string)Parameters["ItemName"].Value);
                 if (IdClasse > 0)
                 {
-                    DataParameter param = new DataParameter("IdClasse", DataType.Integer, IdClasse);
+                    DataParameter param = new DataParameter("IdClasse", DataType.Int, IdClasse);
                     // This path reads DMSClassi alone, so ItemName is not filled on the result.
                     sqlToExecute = "SELECT * FROM DMSClassi WHERE IdClasse = @IdClasse";
                     ret = db.ExecuteRead<ClasseDocumentale>(sqlToExecute, param);

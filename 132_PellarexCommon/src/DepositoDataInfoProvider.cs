@@ -63,7 +63,7 @@ namespace Pellarex.Common
             StringBuilder query = new StringBuilder();
 
             // Leggiamo i depositi
-            parameters.Add(new DataParameter("@CodMagazzino", DataType.StringFixedLen, Parameters.FindByName("codMagazzino").Value));
+            parameters.Add(new DataParameter("@CodMagazzino", DataType.String, Parameters.FindByName("codMagazzino").Value));
             query.Clear();
             // Only deposits with a nonzero Fiscale flag are returned.
             query.Append("SELECT * FROM MAGDepositi WHERE Fiscale <> 0 AND CodMag = @CodMagazzino ");

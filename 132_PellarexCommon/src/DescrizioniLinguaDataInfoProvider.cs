@@ -28,12 +28,12 @@ namespace Pellarex.Common
             // null and reading Prodotto throws.
             DescrizioniLinguaParamEntity paramEntity = this.EDIParam as DescrizioniLinguaParamEntity;
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@Prodotto", DataType.STRING, paramEntity.Prodotto));
+            parameters.Add(new DataParameter("@Prodotto", DataType.String, paramEntity.Prodotto));
 
             // A blank or whitespace language leaves the filter off, so every translation of the
             // product is matched.
             if (!string.IsNullOrWhiteSpace(paramEntity.Lingua))
-                parameters.Add(new DataParameter("@Lingua", DataType.STRING, paramEntity.Lingua));
+                parameters.Add(new DataParameter("@Lingua", DataType.String, paramEntity.Lingua));
 
             StringBuilder query = new StringBuilder();
             query.AppendFormat("SELECT * FROM MAGArticoliLingue WHERE CodArt = @Prodotto ");

@@ -108,9 +108,9 @@ namespace Pellarex.Common
 
                         parameters.Add(new DataParameter("IdDocumento", DataType.Int, parametri .IdDocumento));
                         parameters.Add(new DataParameter("tipoDocumento", DataType.Int, parametri.TipoDocumento));
-                        parameters.Add(new DataParameter("NumeroDocumento", DataType.Text, parametri.NumeroDocumento));
-                        parameters.Add(new DataParameter("Data", DataType.DateTime, parametri.Data));
-                        parameters.Add(new DataParameter("Classe", DataType.Text, parametri.CodiceNumerazione));
+                        parameters.Add(new DataParameter("NumeroDocumento", DataType.String, parametri.NumeroDocumento));
+                        parameters.Add(new DataParameter("Data", DataType.Date, parametri.Data));
+                        parameters.Add(new DataParameter("Classe", DataType.String, parametri.CodiceNumerazione));
                     }
                     break;
                 case TipoFamigliaDocumento.DocumentoContabile:
@@ -129,13 +129,13 @@ namespace Pellarex.Common
                         sb.Append("WHERE TipoDocumento = @tipoDocumento AND NumeroDistinta = @NumeroDocumento AND DataDistinta BETWEEN @dataInizioEsercizio AND @dataFineEsercizio AND CodClasse = @Classe ");
 
                         parameters.Add(new DataParameter("tipoDocumento", DataType.Int, parametri.TipoDocumento));
-                        parameters.Add(new DataParameter("NumeroDocumento", DataType.Text, parametri.NumeroDocumento));
-                        parameters.Add(new DataParameter("Classe", DataType.Text, parametri.CodiceNumerazione));
+                        parameters.Add(new DataParameter("NumeroDocumento", DataType.String, parametri.NumeroDocumento));
+                        parameters.Add(new DataParameter("Classe", DataType.String, parametri.CodiceNumerazione));
                         // The accounting year is looked up from the document date, and its start
                         // and end dates bound the search.
                         Esercizio es = AlbeTorCommon.GetEsercizio(this.AlbeTor, parametri.Data);
-                        parameters.Add(new DataParameter("dataInizioEsercizio", DataType.DateTime, es.DataInizio));
-                        parameters.Add(new DataParameter("dataFineEsercizio", DataType.DateTime, es.DataFine));
+                        parameters.Add(new DataParameter("dataInizioEsercizio", DataType.Date, es.DataInizio));
+                        parameters.Add(new DataParameter("dataFineEsercizio", DataType.Date, es.DataFine));
                     }
 
 
@@ -170,9 +170,9 @@ namespace Pellarex.Common
                         // references only the names it needs.
                         parameters.Add(new DataParameter("anno", DataType.Int, parametri.Data.Year));
                         parameters.Add(new DataParameter("idAnagrafica", DataType.Int, parametri.IdAnagrafica));
-                        parameters.Add(new DataParameter("numeroDocumento", DataType.Text, parametri.NumeroDocumento));
+                        parameters.Add(new DataParameter("numeroDocumento", DataType.String, parametri.NumeroDocumento));
                         parameters.Add(new DataParameter("tipoRegistro", DataType.Int, parametri.TipoRegistro));
-                        parameters.Add(new DataParameter("sezionale", DataType.Text, parametri.CodiceNumerazione));
+                        parameters.Add(new DataParameter("sezionale", DataType.String, parametri.CodiceNumerazione));
                         parameters.Add(new DataParameter("idDocumento", DataType.Int, parametri.IdDocumento));
                     }
                     break;
@@ -218,9 +218,9 @@ namespace Pellarex.Common
 
                         parameters.Add(new DataParameter("IdDocumento", DataType.Int, parametri.IdDocumento));
                         parameters.Add(new DataParameter("tipoDocumento", DataType.Int, parametri.TipoDocumento));
-                        parameters.Add(new DataParameter("NumeroDocumento", DataType.Text, parametri.NumeroDocumento));
-                        parameters.Add(new DataParameter("Data", DataType.DateTime, parametri.Data));
-                        parameters.Add(new DataParameter("Classe", DataType.Text, parametri.CodiceNumerazione));
+                        parameters.Add(new DataParameter("NumeroDocumento", DataType.String, parametri.NumeroDocumento));
+                        parameters.Add(new DataParameter("Data", DataType.Date, parametri.Data));
+                        parameters.Add(new DataParameter("Classe", DataType.String, parametri.CodiceNumerazione));
                     }
                     else if (parametri.TipoDocumento == TipologiaDocumento.AutofatturaAcquisto || parametri.TipoDocumento == TipologiaDocumento.AutofatturaPerCassa)
                     {
@@ -239,9 +239,9 @@ namespace Pellarex.Common
 
                         parameters.Add(new DataParameter("IdDocumento", DataType.Int, parametri.IdDocumento));
                         parameters.Add(new DataParameter("tipoDocumento", DataType.Int, parametri.TipoDocumento));
-                        parameters.Add(new DataParameter("NumeroDocumento", DataType.Text, parametri.NumeroDocumento));
-                        parameters.Add(new DataParameter("Data", DataType.DateTime, parametri.Data));
-                        parameters.Add(new DataParameter("Classe", DataType.Text, parametri.CodiceNumerazione));
+                        parameters.Add(new DataParameter("NumeroDocumento", DataType.String, parametri.NumeroDocumento));
+                        parameters.Add(new DataParameter("Data", DataType.Date, parametri.Data));
+                        parameters.Add(new DataParameter("Classe", DataType.String, parametri.CodiceNumerazione));
                         parameters.Add(new DataParameter("IdAnagrafica", DataType.Int, parametri.IdAnagrafica));
 
 
@@ -265,8 +265,8 @@ namespace Pellarex.Common
 
                         parameters.Add(new DataParameter("IdDocumento", DataType.Int, parametri.IdDocumento));
                         parameters.Add(new DataParameter("tipoDocumento", DataType.Int, parametri.TipoDocumento));
-                        parameters.Add(new DataParameter("NumeroDocumento", DataType.Text, parametri.NumeroDocumento));
-                        parameters.Add(new DataParameter("Data", DataType.DateTime, parametri.Data));
+                        parameters.Add(new DataParameter("NumeroDocumento", DataType.String, parametri.NumeroDocumento));
+                        parameters.Add(new DataParameter("Data", DataType.Date, parametri.Data));
                         parameters.Add(new DataParameter("IdAnagrafica", DataType.Int, parametri.IdAnagrafica));
                     }
                     break;
@@ -285,9 +285,9 @@ namespace Pellarex.Common
                     
                     parameters.Add(new DataParameter("@IdDocumento", DataType.Int, parametri.IdDocumento));
                     parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, parametri .IdAnagrafica));
-                    parameters.Add(new DataParameter("@NumeroDocumento", DataType.Text, parametri.NumeroDocumento));
-                    parameters.Add(new DataParameter("@DataDocumento", DataType.DateTime, parametri.Data));
-                    parameters.Add(new DataParameter("@Bollettario", DataType.Text, parametri.CodiceNumerazione));
+                    parameters.Add(new DataParameter("@NumeroDocumento", DataType.String, parametri.NumeroDocumento));
+                    parameters.Add(new DataParameter("@DataDocumento", DataType.Date, parametri.Data));
+                    parameters.Add(new DataParameter("@Bollettario", DataType.String, parametri.CodiceNumerazione));
 
                     break;
             }

@@ -58,7 +58,7 @@ namespace Pellarex.Common
             // The type of the first parameter picks the lookup. A DateTime finds the year whose
             // inclusive DataInizio–DataFine range contains @dataCorr. Any other type is matched as
             // a year code against @codEsercizio, so the parameter must carry that name.
-            if (parameters[0].Type == DataType.DateTime)
+            if (parameters[0].Type == DataType.Date)
             {
                 result = db.ExecuteRead<Esercizio>("SELECT * FROM STDEsercizi WHERE DataInizio <= @dataCorr AND DataFine >= @dataCorr", parameters);
             }
@@ -75,7 +75,7 @@ namespace Pellarex.Common
 
             System.Data.DataTable dt = new System.Data.DataTable();
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            Pellarex.EstroAF.DataParameter par = new Pellarex.EstroAF.DataParameter("@CodEsercizio", Pellarex.EstroAF.DataType.Int16, esercizio);
+            Pellarex.EstroAF.DataParameter par = new Pellarex.EstroAF.DataParameter("@CodEsercizio", Pellarex.EstroAF.DataType.Int, esercizio);
 
             sb.Append("SELECT TOP 1  CodEsercizio, DataInizio, DataFine,EsercizioChiuso, Utente, UltimaModifica, IdMemoNote, ContabilitaChiusa, MagazzinoChiuso, ");
             sb.Append("MagazzinoDaAggiornare, EsercizioTemporaneo, TipoValorizzazioneRimanenze, AmmortamentoEffettuato ");
@@ -93,7 +93,7 @@ namespace Pellarex.Common
 
             System.Data.DataTable dt = new System.Data.DataTable();
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            Pellarex.EstroAF.DataParameter par = new Pellarex.EstroAF.DataParameter("@CodEsercizio", Pellarex.EstroAF.DataType.Int16, esercizio);
+            Pellarex.EstroAF.DataParameter par = new Pellarex.EstroAF.DataParameter("@CodEsercizio", Pellarex.EstroAF.DataType.Int, esercizio);
 
             sb.Append("SELECT TOP 1  CodEsercizio, DataInizio, DataFine,EsercizioChiuso, Utente, UltimaModifica, IdMemoNote, ContabilitaChiusa, MagazzinoChiuso, ");
             sb.Append("MagazzinoDaAggiornare, EsercizioTemporaneo, TipoValorizzazioneRimanenze, AmmortamentoEffettuato ");

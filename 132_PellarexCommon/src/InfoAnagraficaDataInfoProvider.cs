@@ -76,8 +76,8 @@ namespace Pellarex.Common
       DataParameters parametri = new DataParameters();
       // The same parameter set serves the stored procedure and the registry query below, which
       // uses only @IdCliFor.
-      parametri.Add(new DataParameter("@CodConto", DataType.Char, codConto));
-      parametri.Add(new DataParameter("@DataCompetenza", DataType.DateTime, dataValutazione));
+      parametri.Add(new DataParameter("@CodConto", DataType.String, codConto));
+      parametri.Add(new DataParameter("@DataCompetenza", DataType.Date, dataValutazione));
       parametri.Add(new DataParameter("@TipoCliFor", DataType.Int, tipoAnagrafica));
       parametri.Add(new DataParameter("@IdCliFor", DataType.Int, idAnagrafica));
       // Saldo stays 0 unless CalcolaSaldo is true and the procedure returns at least one row; only

@@ -29,7 +29,7 @@ namespace Pellarex.Common
 
             // The type of the first parameter picks the lookup. A string searches by country code
             // or ISO code; anything else searches by nation type. Parameters must not be empty.
-            if (parameters[0].Type == DataType.STRING)
+            if (parameters[0].Type == DataType.String)
             {
                 if (this.Parameters.FindByName(@"codnazione") != null)
                     return db.ExecuteRead<Nazioni>("SELECT * FROM STDNazioni WHERE CodNazione = @codnazione ", parameters);

@@ -75,7 +75,7 @@ namespace Pellarex.Common
           tabellaSql.Append(" WHERE IdAnagrafica = @idAnagrafica ");
           break;
         case TipoNote.NoteArticolo:
-          parametri.Add(new DataParameter("articolo", DataType.Char, (string)Parameters["Articolo"].Value));
+          parametri.Add(new DataParameter("articolo", DataType.String, (string)Parameters["Articolo"].Value));
           tabellaSql.Append("MAGAnagraficaNote WHERE CodArt = @articolo ");
           break;
         //nessun default: cosi' da far andare il codice in warn (come su VSbase)

@@ -73,7 +73,7 @@ namespace Pellarex.Common
         /// </summary>
         private PianoDeiContiAnalitico GetContoAnalitico(string codConto)
         {
-            DataParameter codContoPar = new DataParameter("@CodConto", DataType.Char, codConto);
+            DataParameter codContoPar = new DataParameter("@CodConto", DataType.String, codConto);
             StringBuilder query = new StringBuilder();
             query.Append("SELECT *, ");
             // COUNT includes the account itself, so a result of more than 1 means another code

@@ -55,7 +55,7 @@ namespace Pellarex.Common
         }
         private PianoDeiContiSemplificato GetContoContabile(string codConto)
         {
-            DataParameter par = new DataParameter("@CodConto", DataType.Char, codConto);
+            DataParameter par = new DataParameter("@CodConto", DataType.String, codConto);
 
             StringBuilder sbQuery = new StringBuilder();
             sbQuery.Append("SELECT *, ");

@@ -1366,7 +1366,7 @@ namespace Pellarex.Common
             }
 
             par.Add(new DataParameter("@idAnagrafica", DataType.Int, mParametri.IdAnagrafica));
-            par.Add(new DataParameter("@codCatScontoArticolo", DataType.Char, mCategoriaScontoProdotto));
+            par.Add(new DataParameter("@codCatScontoArticolo", DataType.String, mCategoriaScontoProdotto));
             sql.Append("SELECT TipoSconto1, TipoSconto2, TipoSconto3, TipoSconto4, PercSconto1, PercSconto2, PercSconto3, PercSconto4, ScontoAValore ");
             sql.Append("FROM STDScontiClientiCategorie ");
             sql.Append("INNER JOIN STDCategorieSconti ON STDScontiClientiCategorie.CodCatSconto = STDCategorieSconti.CodCatSconto ");
@@ -1605,54 +1605,54 @@ namespace Pellarex.Common
             DataParameters parameters = new DataParameters();
             DataTable rigaPromrozione = new DataTable();
 
-            parameters.Add(new DataParameter("@DataRiferimento", DataType.DateTime, mParametri.DataListino));
+            parameters.Add(new DataParameter("@DataRiferimento", DataType.Date, mParametri.DataListino));
             // Leads are looked up as prospects whatever TipoAnagrafica says.
             parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, mParametri.Leads ? TipoAnagrafica.Prospect : mParametri.TipoAnagrafica));
             parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, mParametri.IdAnagrafica));
-            parameters.Add(new DataParameter("@CodCatAnagrafica", DataType.Char, mParametri.Categoria));
-            parameters.Add(new DataParameter("@CodArea", DataType.Char, mArea));
-            parameters.Add(new DataParameter("@CodNazione", DataType.Char, mNazione));
+            parameters.Add(new DataParameter("@CodCatAnagrafica", DataType.String, mParametri.Categoria));
+            parameters.Add(new DataParameter("@CodArea", DataType.String, mArea));
+            parameters.Add(new DataParameter("@CodNazione", DataType.String, mNazione));
             parameters.Add(new DataParameter("@IdListino", DataType.Int, mParametri.IdListino));
             parameters.Add(new DataParameter("@TipoListino", DataType.Int, mParametri.TipoListino));
-            parameters.Add(new DataParameter("@CodArt", DataType.Char, mParametri.Prodotto));
-            parameters.Add(new DataParameter("@CodCatScontoArt", DataType.Char, mCategoriaScontoProdotto));
+            parameters.Add(new DataParameter("@CodArt", DataType.String, mParametri.Prodotto));
+            parameters.Add(new DataParameter("@CodCatScontoArt", DataType.String, mCategoriaScontoProdotto));
 
             // Cespiti and Costi rows carry no statistical or commission category, so empty codes
             // are sent.
             if (mParametri.TipoRiga != TipoRigaDocumento.Cespiti && mParametri.TipoRiga != TipoRigaDocumento.Costi)
             {
-                parameters.Add(new DataParameter("@CodCatStat", DataType.Char, ((ProdottiOperativi) mProdottiOperativi).CategoriaStatistica));
-                parameters.Add(new DataParameter("@CodCatProvvArt", DataType.Char, ((ProdottiOperativi) mProdottiOperativi).CategoriaProvvigioni));
+                parameters.Add(new DataParameter("@CodCatStat", DataType.String, ((ProdottiOperativi) mProdottiOperativi).CategoriaStatistica));
+                parameters.Add(new DataParameter("@CodCatProvvArt", DataType.String, ((ProdottiOperativi) mProdottiOperativi).CategoriaProvvigioni));
             }
             else
             {
-                parameters.Add(new DataParameter("@CodCatStat", DataType.Char, string.Empty));
-                parameters.Add(new DataParameter("@CodCatProvvArt", DataType.Char, string.Empty));
+                parameters.Add(new DataParameter("@CodCatStat", DataType.String, string.Empty));
+                parameters.Add(new DataParameter("@CodCatProvvArt", DataType.String, string.Empty));
             }
 
             // The goods categories exist only on articles. Other product types, and an invalid
             // product, match promotions with empty codes.
             if (mProdottiOperativi.TipoProdotto == TipoArticolo.Articoli && mProdottiOperativi.IsValid)
             {
-                parameters.Add(new DataParameter("@CodCatMerc", DataType.Char, ((ProdottiArticoli) mProdottiOperativi).CategoriaMerceologica));
-                parameters.Add(new DataParameter("@CodClasse", DataType.Char, ((ProdottiArticoli) mProdottiOperativi).Classe));
-                parameters.Add(new DataParameter("@CodNatura", DataType.Char, ((ProdottiArticoli) mProdottiOperativi).Natura));
-                parameters.Add(new DataParameter("@CodReparto", DataType.Char, ((ProdottiArticoli) mProdottiOperativi).Reparto));
-                parameters.Add(new DataParameter("@CodFamiglia", DataType.Char, ((ProdottiArticoli) mProdottiOperativi).Famiglia));
-                parameters.Add(new DataParameter("@CodMarca", DataType.Char, ((ProdottiArticoli) mProdottiOperativi).Marca));
-                parameters.Add(new DataParameter("@CodModello", DataType.Char, ((ProdottiArticoli) mProdottiOperativi).Modello));
-                parameters.Add(new DataParameter("@CodCategoriaVal", DataType.Char, ((ProdottiArticoli) mProdottiOperativi).CategoriaValorizzazione));
+                parameters.Add(new DataParameter("@CodCatMerc", DataType.String, ((ProdottiArticoli) mProdottiOperativi).CategoriaMerceologica));
+                parameters.Add(new DataParameter("@CodClasse", DataType.String, ((ProdottiArticoli) mProdottiOperativi).Classe));
+                parameters.Add(new DataParameter("@CodNatura", DataType.String, ((ProdottiArticoli) mProdottiOperativi).Natura));
+                parameters.Add(new DataParameter("@CodReparto", DataType.String, ((ProdottiArticoli) mProdottiOperativi).Reparto));
+                parameters.Add(new DataParameter("@CodFamiglia", DataType.String, ((ProdottiArticoli) mProdottiOperativi).Famiglia));
+                parameters.Add(new DataParameter("@CodMarca", DataType.String, ((ProdottiArticoli) mProdottiOperativi).Marca));
+                parameters.Add(new DataParameter("@CodModello", DataType.String, ((ProdottiArticoli) mProdottiOperativi).Modello));
+                parameters.Add(new DataParameter("@CodCategoriaVal", DataType.String, ((ProdottiArticoli) mProdottiOperativi).CategoriaValorizzazione));
             }
             else
             {
-                parameters.Add(new DataParameter("@CodCatMerc", DataType.Char, string.Empty));
-                parameters.Add(new DataParameter("@CodClasse", DataType.Char, string.Empty));
-                parameters.Add(new DataParameter("@CodNatura", DataType.Char, string.Empty));
-                parameters.Add(new DataParameter("@CodReparto", DataType.Char, string.Empty));
-                parameters.Add(new DataParameter("@CodFamiglia", DataType.Char, string.Empty));
-                parameters.Add(new DataParameter("@CodMarca", DataType.Char, string.Empty));
-                parameters.Add(new DataParameter("@CodModello", DataType.Char, string.Empty));
-                parameters.Add(new DataParameter("@CodCategoriaVal", DataType.Char, string.Empty));
+                parameters.Add(new DataParameter("@CodCatMerc", DataType.String, string.Empty));
+                parameters.Add(new DataParameter("@CodClasse", DataType.String, string.Empty));
+                parameters.Add(new DataParameter("@CodNatura", DataType.String, string.Empty));
+                parameters.Add(new DataParameter("@CodReparto", DataType.String, string.Empty));
+                parameters.Add(new DataParameter("@CodFamiglia", DataType.String, string.Empty));
+                parameters.Add(new DataParameter("@CodMarca", DataType.String, string.Empty));
+                parameters.Add(new DataParameter("@CodModello", DataType.String, string.Empty));
+                parameters.Add(new DataParameter("@CodCategoriaVal", DataType.String, string.Empty));
             }
 
             db.ExecuteStoredProc(rigaPromrozione, "STDDeterminaPromozione", parameters);

@@ -72,7 +72,7 @@ namespace Pellarex.Common
 
             // edipmodel is null when EDIParam is not a ProdottiParamEntity, and this line then
             // throws.
-            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.Text, edipmodel.Prodotto));
+            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.String, edipmodel.Prodotto));
 
             return db.ExecuteRead<ProdottiArticoli>(sqlStr.ToString(), parameters);
         }

@@ -33,12 +33,12 @@ namespace Pellarex.Common
             DataDB db = DataDBFactory.DBCreate();
             // @Variante1..5 are positional: @VarianteN is the value for the Nth parameter id of
             // the base, read into @ParametroN below.
-            parameters.Add(new DataParameter("@CodArtBaseVariante", DataType.Char, parAnag.ProdottoBaseVariante));
-            parameters.Add(new DataParameter("@Variante1", DataType.Char, parAnag.Variante1));
-            parameters.Add(new DataParameter("@Variante2", DataType.Char, parAnag.Variante2));
-            parameters.Add(new DataParameter("@Variante3", DataType.Char, parAnag.Variante3));
-            parameters.Add(new DataParameter("@Variante4", DataType.Char, parAnag.Variante4));
-            parameters.Add(new DataParameter("@Variante5", DataType.Char, parAnag.Variante5));
+            parameters.Add(new DataParameter("@CodArtBaseVariante", DataType.String, parAnag.ProdottoBaseVariante));
+            parameters.Add(new DataParameter("@Variante1", DataType.String, parAnag.Variante1));
+            parameters.Add(new DataParameter("@Variante2", DataType.String, parAnag.Variante2));
+            parameters.Add(new DataParameter("@Variante3", DataType.String, parAnag.Variante3));
+            parameters.Add(new DataParameter("@Variante4", DataType.String, parAnag.Variante4));
+            parameters.Add(new DataParameter("@Variante5", DataType.String, parAnag.Variante5));
 
             StringBuilder query = new StringBuilder();
             // The first query collects the distinct parameter layouts used by articles already
@@ -57,11 +57,11 @@ namespace Pellarex.Common
                 DataTableHelper.GetField<Int16>(dataTableParametri.Rows[0], "Parametro1");
                 // Both queries reuse one parameter set, which now holds the variant values and the
                 // base's parameter ids, read as Int16 and bound as Int32.
-                parameters.Add(new DataParameter("@Parametro1", DataType.Int32, DataTableHelper.GetField<Int16>(dataTableParametri.Rows[0], "Parametro1")));
-                parameters.Add(new DataParameter("@Parametro2", DataType.Int32, DataTableHelper.GetField<Int16>(dataTableParametri.Rows[0], "Parametro2")));
-                parameters.Add(new DataParameter("@Parametro3", DataType.Int32, DataTableHelper.GetField<Int16>(dataTableParametri.Rows[0], "Parametro3")));
-                parameters.Add(new DataParameter("@Parametro4", DataType.Int32, DataTableHelper.GetField<Int16>(dataTableParametri.Rows[0], "Parametro4")));
-                parameters.Add(new DataParameter("@Parametro5", DataType.Int32, DataTableHelper.GetField<Int16>(dataTableParametri.Rows[0], "Parametro5")));
+                parameters.Add(new DataParameter("@Parametro1", DataType.Int, DataTableHelper.GetField<Int16>(dataTableParametri.Rows[0], "Parametro1")));
+                parameters.Add(new DataParameter("@Parametro2", DataType.Int, DataTableHelper.GetField<Int16>(dataTableParametri.Rows[0], "Parametro2")));
+                parameters.Add(new DataParameter("@Parametro3", DataType.Int, DataTableHelper.GetField<Int16>(dataTableParametri.Rows[0], "Parametro3")));
+                parameters.Add(new DataParameter("@Parametro4", DataType.Int, DataTableHelper.GetField<Int16>(dataTableParametri.Rows[0], "Parametro4")));
+                parameters.Add(new DataParameter("@Parametro5", DataType.Int, DataTableHelper.GetField<Int16>(dataTableParametri.Rows[0], "Parametro5")));
 
                 // The second query starts from an empty builder so that no text from the first
                 // query is carried over.

@@ -37,7 +37,7 @@ namespace Pellarex.Common
             EstroAF.DataParameters parameters = new EstroAF.DataParameters();
             EstroAF.DataDB db = EstroAF.DataDBFactory.DBCreate();
 
-            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.Text, edipmodel.Prodotto));
+            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.String, edipmodel.Prodotto));
 
             // The validity filter applies only when the company setting is on and a date is set.
             // The default DateTime.MinValue skips it.
@@ -47,7 +47,7 @@ namespace Pellarex.Common
                 // with DataValidita on day 10, an article ending on day 10 is excluded and one
                 // ending on day 11 is kept. A NULL FineValidita has no end and always passes.
                 sqlStr.Append("AND (MAGAnagraficaArticoli.FineValidita > CONVERT(DATETIME, @DataValidita, 103) OR MAGAnagraficaArticoli.FineValidita IS NULL) ");
-                parameters.Add(new EstroAF.DataParameter("@DataValidita", EstroAF.DataType.DateTime, edipmodel.DataValidita));
+                parameters.Add(new EstroAF.DataParameter("@DataValidita", EstroAF.DataType.Date, edipmodel.DataValidita));
             }
 
             // The SQL text is read only here, so the optional clause above is part of the query.

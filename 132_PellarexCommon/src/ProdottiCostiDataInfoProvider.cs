@@ -32,7 +32,7 @@ namespace Pellarex.Common
             EstroAF.DataParameters parameters = new EstroAF.DataParameters();
             EstroAF.DataDB db = EstroAF.DataDBFactory.DBCreate();
 
-            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.Text, edipmodel.Prodotto));
+            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.String, edipmodel.Prodotto));
 
             // The filter is skipped when the company setting is off or DataValidita is still
             // DateTime.MinValue.
@@ -41,7 +41,7 @@ namespace Pellarex.Common
                 // Keeps articles whose FineValidita is after the date or NULL. An end date equal
                 // to DataValidita is excluded.
                 sqlStr.Append("AND (MAGAnagraficaArticoli.FineValidita > CONVERT(DATETIME, @DataValidita, 103) OR MAGAnagraficaArticoli.FineValidita IS NULL) ");
-                parameters.Add(new EstroAF.DataParameter("@DataValidita", EstroAF.DataType.DateTime, edipmodel.DataValidita));
+                parameters.Add(new EstroAF.DataParameter("@DataValidita", EstroAF.DataType.Date, edipmodel.DataValidita));
             }
 
             // ToString runs after the optional clause is appended, so that clause is sent.

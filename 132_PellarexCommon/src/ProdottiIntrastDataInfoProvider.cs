@@ -37,7 +37,7 @@ namespace Pellarex.Common
             EstroAF.DataParameters parameters = new EstroAF.DataParameters();
             EstroAF.DataDB db = EstroAF.DataDBFactory.DBCreate();
 
-            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.Text, edipmodel.Prodotto));
+            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.String, edipmodel.Prodotto));
 
             // The date filter needs both the company setting and a DataValidita other than
             // DateTime.MinValue.
@@ -46,7 +46,7 @@ namespace Pellarex.Common
                 // Appended after WHERE, so it narrows the CodArt match. A NULL FineValidita
                 // passes, and one equal to the date does not.
                 sqlStr.Append("AND (MAGAnagraficaArticoli.FineValidita > CONVERT(DATETIME, @DataValidita, 103) OR MAGAnagraficaArticoli.FineValidita IS NULL) ");
-                parameters.Add(new EstroAF.DataParameter("@DataValidita", EstroAF.DataType.DateTime, edipmodel.DataValidita));
+                parameters.Add(new EstroAF.DataParameter("@DataValidita", EstroAF.DataType.Date, edipmodel.DataValidita));
             }
 
             // The query string is taken here, after the optional clause.

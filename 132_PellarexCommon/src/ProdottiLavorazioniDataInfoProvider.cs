@@ -41,7 +41,7 @@ namespace Pellarex.Common
             EstroAF.DataParameters parameters = new EstroAF.DataParameters();
             EstroAF.DataDB db = EstroAF.DataDBFactory.DBCreate();
 
-            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.Text, edipmodel.Prodotto));
+            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.String, edipmodel.Prodotto));
 
             // Without the company setting, or with DataValidita left at DateTime.MinValue, every
             // matching article is returned whatever its end date.
@@ -50,7 +50,7 @@ namespace Pellarex.Common
                 // Strictly later end dates pass. With DataValidita on day 10, an article ending on
                 // day 10 is dropped and one with no end date is kept.
                 sqlStr.Append("AND (MAGAnagraficaArticoli.FineValidita > CONVERT(DATETIME, @DataValidita, 103) OR MAGAnagraficaArticoli.FineValidita IS NULL) ");
-                parameters.Add(new EstroAF.DataParameter("@DataValidita", EstroAF.DataType.DateTime, edipmodel.DataValidita));
+                parameters.Add(new EstroAF.DataParameter("@DataValidita", EstroAF.DataType.Date, edipmodel.DataValidita));
             }
 
             // The SQL is read from the builder here, so it includes the clause above when that

@@ -46,7 +46,7 @@ namespace Pellarex.Common
             EstroAF.DataParameters parameters = new EstroAF.DataParameters();
             EstroAF.DataDB db = EstroAF.DataDBFactory.DBCreate();
 
-            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.Text, edipmodel.Prodotto));
+            parameters.Add(new EstroAF.DataParameter("@CodArt", EstroAF.DataType.String, edipmodel.Prodotto));
 
             // The filter runs only if the company enables validity dates and DataValidita differs
             // from DateTime.MinValue.
@@ -55,7 +55,7 @@ namespace Pellarex.Common
                 // Extends the WHERE above. The strict comparison drops an article whose end date
                 // equals DataValidita, and a NULL end date always passes.
                 sqlStr.Append("AND (MAGAnagraficaArticoli.FineValidita > CONVERT(DATETIME, @DataValidita, 103) OR MAGAnagraficaArticoli.FineValidita IS NULL) ");
-                parameters.Add(new EstroAF.DataParameter("@DataValidita", EstroAF.DataType.DateTime, edipmodel.DataValidita));
+                parameters.Add(new EstroAF.DataParameter("@DataValidita", EstroAF.DataType.Date, edipmodel.DataValidita));
             }
 
             // The builder is read only now, so the optional date clause is included.

@@ -37,7 +37,7 @@ namespace Pellarex.Common
             ProdottiParamEntity parAnag = EDIParam as ProdottiParamEntity;
             DataParameters parameters = new DataParameters();
             DataDB db = DataDBFactory.DBCreate();
-            parameters.Add(new DataParameter("@CodArt", DataType.Char, parAnag.Prodotto));
+            parameters.Add(new DataParameter("@CodArt", DataType.String, parAnag.Prodotto));
             return db.ExecuteRead<ProdottiOperativi>(query.ToString(), parameters);
         }
         #endregion

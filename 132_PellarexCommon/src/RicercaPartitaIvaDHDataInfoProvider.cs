@@ -58,7 +58,7 @@ namespace Pellarex.Common
             StringBuilder sb = new StringBuilder();
             DataParameters param = new DataParameters();
 
-						param.Add(new DataParameter("@Token", DataType.Text, token));
+						param.Add(new DataParameter("@Token", DataType.String, token));
 
             // Saving the token lets later lookups skip the token request.
             sb.Append("UPDATE STDParametriAziendaExt SET TokenRicercaPartitaIVA = @Token");

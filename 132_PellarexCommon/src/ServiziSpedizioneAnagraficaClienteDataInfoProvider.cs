@@ -40,8 +40,8 @@ namespace Pellarex.Common
             // Parameters are added only for the branches actually appended, so each placeholder in
             // the text has its value.
             DataParameters sqlParameters = new DataParameters();
-			sqlParameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagrafica));
-            sqlParameters.Add(new DataParameter("@Data", DataType.DateTime, data));
+			sqlParameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
+            sqlParameters.Add(new DataParameter("@Data", DataType.Date, data));
 
             // Customer-level services valid on @Data. Both InizioValidita and FineValidita are
             // inclusive.
@@ -51,7 +51,7 @@ namespace Pellarex.Common
 
 			if (idIndirizzo > 0)
 			{
-                sqlParameters.Add(new DataParameter("@IdIndirizzo", DataType.Integer, idIndirizzo));
+                sqlParameters.Add(new DataParameter("@IdIndirizzo", DataType.Int, idIndirizzo));
 
                 // UNION, not UNION ALL, drops rows equal in all five columns. A service listed on
                 // both the customer and the address appears once unless Descrizione or Gratuito

@@ -31,7 +31,7 @@ namespace Pellarex.Common
 
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("numeroBlocco", DataType.Int16, num));
+            parameters.Add(new DataParameter("numeroBlocco", DataType.Int, num));
 
             TipoBlocco ret = db.ExecuteRead<TipoBlocco>(sql.ToString(), parameters);
 

@@ -28,7 +28,7 @@ namespace Pellarex.Common
 
             DataParameters parameters = new DataParameters();
             // The TipoSollecito value must be boxed as a short, or this cast throws.
-            parameters.Add(new DataParameter("tipoSollecito", DataType.Int16, (short)Parameters["TipoSollecito"].Value));
+            parameters.Add(new DataParameter("tipoSollecito", DataType.Int, (short)Parameters["TipoSollecito"].Value));
 
             TipologiaSollecito ret = db.ExecuteRead<TipologiaSollecito>(sql.ToString(), parameters);
 

@@ -35,7 +35,7 @@ namespace Pellarex.Common
             // value is cast to string.
             string utenteAutorizzato = (string)Parameters["utenteAutorizzato"].Value;
             Pellarex.EstroAF.DataParameters dataParameters = new Pellarex.EstroAF.DataParameters();
-            dataParameters.Add(new Pellarex.EstroAF.DataParameter("utenteAutorizzato", DataType.Char, (object)utenteAutorizzato));
+            dataParameters.Add(new Pellarex.EstroAF.DataParameter("utenteAutorizzato", DataType.String, (object)utenteAutorizzato));
 
             sb.Clear();
 

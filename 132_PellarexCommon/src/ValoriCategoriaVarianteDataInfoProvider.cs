@@ -36,7 +36,7 @@ namespace Pellarex.Common
             Pellarex.EstroAF.DataParameters dataParameters = new Pellarex.EstroAF.DataParameters();
             // Only the category code is bound here. The provider's own Parameters are not passed
             // to this query.
-            dataParameters.Add(new Pellarex.EstroAF.DataParameter("@CategoriaVariante", DataType.Char, (object)codCategoriaVariante));
+            dataParameters.Add(new Pellarex.EstroAF.DataParameter("@CategoriaVariante", DataType.String, (object)codCategoriaVariante));
             strSQL = ("SELECT CodCategoriaVariante, IdVariante, Descrizione " + ("" 
                         + " FROM MAGVariantiRighe WHERE CodCategoriaVariante = @CategoriaVariante ORDER BY IdVariante"));
             ValoriCategoriaVariante[] list = dataDB.ExecuteRead<System.Collections.Generic.List<ValoriCategoriaVariante>>(strSQL, dataParameters).ToArray();

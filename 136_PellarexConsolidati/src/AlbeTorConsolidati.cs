@@ -45,7 +45,7 @@ namespace Pellarex.Consolidati
         public static PeriodiBilanci GetPeriodoBilancioFromData(this EDIAbstractFactoryBase instance, DateTime dataConsolidamento)
         {
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("DataConsolidamento", DataType.DateTime, dataConsolidamento));
+            dataParameters.Add(new DataParameter("DataConsolidamento", DataType.Date, dataConsolidamento));
             return instance.GetEntityDataInfo<PeriodiBilanci>("PeriodoConsolidamento", dataParameters);
         }
 
@@ -165,7 +165,7 @@ namespace Pellarex.Consolidati
             DataParameters dataParameters = new DataParameters();
             // This name starts with a lowercase letter and is typed Integer, unlike the other
             // lookups. Keep both as they are, because the name is what binds the value.
-            dataParameters.Add(new DataParameter("idTipoTabella", DataType.Integer, idTipoTabella));
+            dataParameters.Add(new DataParameter("idTipoTabella", DataType.Int, idTipoTabella));
             return instance.GetEntityDataInfo<NotaIntegrativaTipoTabelle>("NotaIntegrativaTipoTabelle", dataParameters);
         }
 

@@ -101,7 +101,7 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@TipoDocumento", DataType.Int, tipoDocumento));
             par.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             par.Add(new DataParameter("@IdPNChiusura", DataType.Int, idPrimaNotaChiusura));
-            par.Add(new DataParameter("@DivisaDocumento", DataType.NChar, string.Empty));
+            par.Add(new DataParameter("@DivisaDocumento", DataType.String, string.Empty));
             par.Add(new DataParameter("@LinkScadenzaOriginale", DataType.Int, linkScadenzaOriginale));
 
             cmd.Append(@"SELECT Aperture.*, STDTipologiePagamento.Descrizione As DescrTipoPagamento,
@@ -269,8 +269,8 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@tipoDocumento", DataType.Int, (short)tipoDocumento));
             par.Add(new DataParameter("@idDocumento", DataType.Int, idDocumento));
             par.Add(new DataParameter("@numeroRata", DataType.Int, nrRata));
-            par.Add(new DataParameter("@codConto", DataType.NChar, codconto));
-            par.Add(new DataParameter("@codDivisa", DataType.NChar, divisa));
+            par.Add(new DataParameter("@codConto", DataType.String, codconto));
+            par.Add(new DataParameter("@codDivisa", DataType.String, divisa));
 
 
             DataDB db = DataDBFactory.DBCreate();
@@ -310,7 +310,7 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@idDocumento", DataType.Int, idDocumento));
             par.Add(new DataParameter("@tipoAnagrafica", DataType.Int, tipoAnagrafica));
             par.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
-            par.Add(new DataParameter("@codConto", DataType.NChar, codconto));
+            par.Add(new DataParameter("@codConto", DataType.String, codconto));
 
             DataDB db = DataDBFactory.DBCreate();
             DataTable result = new DataTable();
@@ -348,8 +348,8 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@idDocumento", DataType.Int, idDocumento));
             par.Add(new DataParameter("@tipoAnagrafica", DataType.Int, tipoAnagrafica));
             par.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
-            par.Add(new DataParameter("@partita", DataType.NChar, partita));
-            par.Add(new DataParameter("@codConto", DataType.NChar, codconto));
+            par.Add(new DataParameter("@partita", DataType.String, partita));
+            par.Add(new DataParameter("@codConto", DataType.String, codconto));
 
             DataDB db = DataDBFactory.DBCreate();
             DataTable result = new DataTable();
@@ -545,18 +545,18 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@IdAna", DataType.Int, idAnagrafica));
             par.Add(new DataParameter("@TipoAna", DataType.Int, (short)tipoAnagrafica));
             par.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
-            par.Add(new DataParameter("@DivisaDocumento", DataType.NChar, codDivisa));
+            par.Add(new DataParameter("@DivisaDocumento", DataType.String, codDivisa));
             par.Add(new DataParameter("@tipoDocumento", DataType.Int, 0));
             par.Add(new DataParameter("@IdScadenza", DataType.Int, 0));
             par.Add(new DataParameter("@NrRata", DataType.Int, 0));
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
             {
-                par.Add(new DataParameter("@CodiceConto", DataType.NChar, codiceConto));
+                par.Add(new DataParameter("@CodiceConto", DataType.String, codiceConto));
             }
             else
             {
-                par.Add(new DataParameter("@CodiceConto", DataType.NChar, string.Empty));
+                par.Add(new DataParameter("@CodiceConto", DataType.String, string.Empty));
             }
 
             AggiungiParametroDaAutorizzare(tipoAnagrafica, par);
@@ -1277,8 +1277,8 @@ namespace Pellarex.Scadenziario
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@idScadenza", DataType.Int, idScadenza));
             pars.Add(new DataParameter("@nrRata", DataType.Int, nrRata));
-            pars.Add(new DataParameter("@newPercentualeIncidenza", DataType.Numeric, oldPercentuale - newPercentuale));
-            pars.Add(new DataParameter("@newImportoProvvigioneVB", DataType.Numeric, oldImporto - newImporto));
+            pars.Add(new DataParameter("@newPercentualeIncidenza", DataType.Decimal, oldPercentuale - newPercentuale));
+            pars.Add(new DataParameter("@newImportoProvvigioneVB", DataType.Decimal, oldImporto - newImporto));
             pars.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
             db.ExecuteCommand(sb.ToString(), pars);
         }
@@ -1439,17 +1439,17 @@ namespace Pellarex.Scadenziario
 
             if (scadenza.ImportoDareVB > scadenza.ImportoAvereVB)
             {
-                pars.Add(new DataParameter("@nuovoImportoDare", DataType.Numeric, Decimal.Zero));
-                pars.Add(new DataParameter("@nuovoImportoDareVB", DataType.Numeric, Decimal.Zero));
-                pars.Add(new DataParameter("@nuovoImportoAvere", DataType.Numeric, scadenza.ImportoChiusura));
-                pars.Add(new DataParameter("@nuovoImportoAvereVB", DataType.Numeric, scadenza.ImportoChiusuraVB));
+                pars.Add(new DataParameter("@nuovoImportoDare", DataType.Decimal, Decimal.Zero));
+                pars.Add(new DataParameter("@nuovoImportoDareVB", DataType.Decimal, Decimal.Zero));
+                pars.Add(new DataParameter("@nuovoImportoAvere", DataType.Decimal, scadenza.ImportoChiusura));
+                pars.Add(new DataParameter("@nuovoImportoAvereVB", DataType.Decimal, scadenza.ImportoChiusuraVB));
             }
             else
             {
-                pars.Add(new DataParameter("@nuovoImportoDare", DataType.Numeric, scadenza.ImportoChiusura));
-                pars.Add(new DataParameter("@nuovoImportoDareVB", DataType.Numeric, scadenza.ImportoChiusuraVB));
-                pars.Add(new DataParameter("@nuovoImportoAvere", DataType.Numeric, Decimal.Zero));
-                pars.Add(new DataParameter("@nuovoImportoAvereVB", DataType.Numeric, Decimal.Zero));
+                pars.Add(new DataParameter("@nuovoImportoDare", DataType.Decimal, scadenza.ImportoChiusura));
+                pars.Add(new DataParameter("@nuovoImportoDareVB", DataType.Decimal, scadenza.ImportoChiusuraVB));
+                pars.Add(new DataParameter("@nuovoImportoAvere", DataType.Decimal, Decimal.Zero));
+                pars.Add(new DataParameter("@nuovoImportoAvereVB", DataType.Decimal, Decimal.Zero));
             }
 
             db.ExecuteCommand(sb.ToString(), pars);
@@ -2229,17 +2229,17 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@tipoDocumento", DataType.Int, (short)tipoDocumento));
             par.Add(new DataParameter("@IdAna", DataType.Int, idAnagrafica));
             par.Add(new DataParameter("@TipoAna", DataType.Int, tipoAnagrafica));
-            par.Add(new DataParameter("@DivisaDocumento", DataType.NChar, string.Empty));
+            par.Add(new DataParameter("@DivisaDocumento", DataType.String, string.Empty));
             par.Add(new DataParameter("@idScadenza", DataType.Int, idScadenza));
             par.Add(new DataParameter("@nrRata", DataType.Int, idRigaScadenza));
 
             if (tipoInterrogazione != TipoInterrogazioneScadenzari.Estratto || (tipoInterrogazione == TipoInterrogazioneScadenzari.Estratto && LicenseHelper.IsEnabled(ModuliGestionali.Contabilita)))
             {
-                par.Add(new DataParameter("@CodiceConto", DataType.NChar, codiceConto));
+                par.Add(new DataParameter("@CodiceConto", DataType.String, codiceConto));
             }
             else
             {
-                par.Add(new DataParameter("@CodiceConto", DataType.NChar, string.Empty));
+                par.Add(new DataParameter("@CodiceConto", DataType.String, string.Empty));
             }
 
             AggiungiParametroDaAutorizzare(tipoAnagrafica, par);
@@ -2327,18 +2327,18 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@IdAna", DataType.Int, idAnagrafica));
             par.Add(new DataParameter("@TipoAna", DataType.Int, (short)tipoAnagrafica));
             par.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
-            par.Add(new DataParameter("@DivisaDocumento", DataType.NChar, codDivisa));
+            par.Add(new DataParameter("@DivisaDocumento", DataType.String, codDivisa));
             par.Add(new DataParameter("@tipoDocumento", DataType.Int, 0));
             par.Add(new DataParameter("@IdScadenza", DataType.Int, 0));
             par.Add(new DataParameter("@NrRata", DataType.Int, 0));
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
             {
-                par.Add(new DataParameter("@CodiceConto", DataType.NChar, codiceConto));
+                par.Add(new DataParameter("@CodiceConto", DataType.String, codiceConto));
             }
             else
             {
-                par.Add(new DataParameter("@CodiceConto", DataType.NChar, string.Empty));
+                par.Add(new DataParameter("@CodiceConto", DataType.String, string.Empty));
             }
 
             AggiungiParametroDaAutorizzare(tipoAnagrafica, par);

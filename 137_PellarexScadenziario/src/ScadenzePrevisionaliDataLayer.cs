@@ -32,7 +32,7 @@ namespace Pellarex.Scadenziario
             // The parameter is added to the caller's collection before both inserts, because both
             // queries reference it. A null date disables the exclusion filter. The Controllo
             // methods also expect it to be present already.
-            parameters.Add(new DataParameter("@DataEsclusioneCashFLow", DataType.DateTime, escludiDaCashFlowDocPrimaDi));
+            parameters.Add(new DataParameter("@DataEsclusioneCashFLow", DataType.Date, escludiDaCashFlowDocPrimaDi));
             this.AggiungiDocumentiAttivi(documentiPerPrevisionale, parameters, db, daDocFinance);
             this.AggiungiDocumentiPassivi(documentiPerPrevisionale, parameters, db, daDocFinance);
 
@@ -357,30 +357,30 @@ namespace Pellarex.Scadenziario
         private void AggiungiScadenzaPrevisionale(RigaScadenza riga, TempTable tabellaScadenze, DataDB db, bool daDocFinance)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdScadenza", DataType.Int32, riga.IdScadenza));
-            parameters.Add(new DataParameter("@NrRata", DataType.Int32, riga.NumeroRata));
-            parameters.Add(new DataParameter("@TipoRata", DataType.Int32, riga.TipoRata));
-            parameters.Add(new DataParameter("@IdTipologiaPagamento", DataType.Int32, riga.TipologiaPagamento));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, riga.TipoDocumento));
-            parameters.Add(new DataParameter("@IdDoc", DataType.Int32, riga.IdDocumento));
-            parameters.Add(new DataParameter("@DataDoc", DataType.DateTime, riga.DataDocumento));
-            parameters.Add(new DataParameter("@DataScadenza", DataType.DateTime, riga.DataScadenza));
+            parameters.Add(new DataParameter("@IdScadenza", DataType.Int, riga.IdScadenza));
+            parameters.Add(new DataParameter("@NrRata", DataType.Int, riga.NumeroRata));
+            parameters.Add(new DataParameter("@TipoRata", DataType.Int, riga.TipoRata));
+            parameters.Add(new DataParameter("@IdTipologiaPagamento", DataType.Int, riga.TipologiaPagamento));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, riga.TipoDocumento));
+            parameters.Add(new DataParameter("@IdDoc", DataType.Int, riga.IdDocumento));
+            parameters.Add(new DataParameter("@DataDoc", DataType.Date, riga.DataDocumento));
+            parameters.Add(new DataParameter("@DataScadenza", DataType.Date, riga.DataScadenza));
             parameters.Add(new DataParameter("@CodDivisa", DataType.String, riga.Divisa));
             parameters.Add(new DataParameter("@ImportoDare", DataType.Decimal, riga.ImportoDare));
             parameters.Add(new DataParameter("@ImportoAvere", DataType.Decimal, riga.ImportoAvere));
             parameters.Add(new DataParameter("@ImportoDareVB", DataType.Decimal, riga.ImportoDareVB));
             parameters.Add(new DataParameter("@ImportoAvereVB", DataType.Decimal, riga.ImportoAvereVB));
-            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int32, riga.TipoAnagrafica));
-            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int32, riga.IdAnagrafica));
+            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, riga.TipoAnagrafica));
+            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, riga.IdAnagrafica));
             parameters.Add(new DataParameter("@Partita", DataType.String, riga.Partita));
             parameters.Add(new DataParameter("@Annotazioni", DataType.String, riga.Annotazioni));
-            parameters.Add(new DataParameter("@LinkApertura", DataType.Int32, riga.LinkApertura));
-            parameters.Add(new DataParameter("@RataApertura", DataType.Int32, riga.RataApertura));
-            parameters.Add(new DataParameter("@IdBancaCliente", DataType.Int32, riga.BancaCliente));
-            parameters.Add(new DataParameter("@IdBancaDitta", DataType.Int32, riga.BancaDitta));
-            parameters.Add(new DataParameter("@StatoEffetto", DataType.Int32, riga.StatoEffetto));
-            parameters.Add(new DataParameter("@LinkScadenzaOriginale", DataType.Int32, riga.LinkScadenzaOriginale));
-            parameters.Add(new DataParameter("@LinkRataOriginale", DataType.Int32, riga.LinkRataOriginale));
+            parameters.Add(new DataParameter("@LinkApertura", DataType.Int, riga.LinkApertura));
+            parameters.Add(new DataParameter("@RataApertura", DataType.Int, riga.RataApertura));
+            parameters.Add(new DataParameter("@IdBancaCliente", DataType.Int, riga.BancaCliente));
+            parameters.Add(new DataParameter("@IdBancaDitta", DataType.Int, riga.BancaDitta));
+            parameters.Add(new DataParameter("@StatoEffetto", DataType.Int, riga.StatoEffetto));
+            parameters.Add(new DataParameter("@LinkScadenzaOriginale", DataType.Int, riga.LinkScadenzaOriginale));
+            parameters.Add(new DataParameter("@LinkRataOriginale", DataType.Int, riga.LinkRataOriginale));
           
             if (daDocFinance)
             {

@@ -125,8 +125,8 @@ namespace Pellarex.Distinte
         {
             // The batch browser excludes batches in the InAttesaDistinta state and keeps only
             // those whose approval status is DaAutorizzare.
-            obj.Filters.Add(new DataParameter("DistinteAutorizzazioni", nameof(Core.Entity.CoreDistinteEntity.StatoDistinta), "COGDistinte", DataType.Integer, Operator.Different, Enum.TipoStatoDistinteIncassiPagamenti.InAttesaDistinta));
-            obj.Filters.Add(new DataParameter("DistinteAutorizzata", nameof(Core.Entity.CoreDistinteEntity.StatoAutorizzazione), "COGDistinte", DataType.Integer, Operator.Equal, Enum.StatoAutorizzazione.DaAutorizzare));
+            obj.Filters.Add(new DataParameter("DistinteAutorizzazioni", nameof(Core.Entity.CoreDistinteEntity.StatoDistinta), "COGDistinte", DataType.Int, Operator.NotEqual, Enum.TipoStatoDistinteIncassiPagamenti.InAttesaDistinta));
+            obj.Filters.Add(new DataParameter("DistinteAutorizzata", nameof(Core.Entity.CoreDistinteEntity.StatoAutorizzazione), "COGDistinte", DataType.Int, Operator.Equal, Enum.StatoAutorizzazione.DaAutorizzare));
         }
 
         private void Distinte_UserSelect(UserSelectArg arg)
@@ -148,7 +148,7 @@ namespace Pellarex.Distinte
         private void ClasseNumerazione_BrowserFilter(BrowserFilterArg arg)
         {
             // The numbering-class browser lists only classes for the entity's current fiscal year.
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, Entity.EsercizioDistintaEDI.CodiceEsercizio));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.EsercizioDistintaEDI.CodiceEsercizio));
         }
 
         private void MessaggioAutorizzaDisautorizza(ResultEntity result, string action)

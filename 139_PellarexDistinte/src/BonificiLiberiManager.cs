@@ -304,7 +304,7 @@ namespace Pellarex.Distinte
 				// they have none.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
 				arg.Filters.Add(new DataParameter("DataFineValidita", nameof(CommonFields.FineValidita),
-					Tables.ANAPianoConti, DataType.Date, Operator.GreatherOrEqual, UserContext.Current.DataApplicazione));
+					Tables.ANAPianoConti, DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("DataFineValiditaNulla", nameof(CommonFields.FineValidita),
 					Tables.ANAPianoConti, DataType.Date, Operator.Equal, null));
 			}
@@ -314,7 +314,7 @@ namespace Pellarex.Distinte
 		{
 			// Only authorization classes limited to payment lists are offered.
 			arg.Filters.Add(new DataParameter("ClasseAutorizzazione", nameof(AnagraficaAutorizzazioni.SoloGestioneDistintePagamenti),
-				null, DataType.Bool, Operator.Equal, true));
+				null, DataType.Boolean, Operator.Equal, true));
 		}
 
 		private void TipologiaPagamento_BrowserFilter(BrowserFilterArg arg)
@@ -322,7 +322,7 @@ namespace Pellarex.Distinte
 			// Payment types that are bills (Effetto) are excluded.
 			arg.Filters.Add(
 				new DataParameter("Effetti", "Effetto",
-				null, DataType.Bool, Operator.Equal, false));
+				null, DataType.Boolean, Operator.Equal, false));
 		}
 
 		private void SezionaleContabile_BrowserFilter(BrowserFilterArg arg)
@@ -353,7 +353,7 @@ namespace Pellarex.Distinte
 		private void ProprietaPrimeNoteCont_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Only document properties that do not keep the currency on the rows are offered.
-			arg.Filters.Add(new DataParameter("DivisaSuRighe", nameof(ProprietaDocumentoContabile.DivisaSuRighe), null, DataType.Bool, Operator.Equal, 0));
+			arg.Filters.Add(new DataParameter("DivisaSuRighe", nameof(ProprietaDocumentoContabile.DivisaSuRighe), null, DataType.Boolean, Operator.Equal, 0));
 		}
 
 		private void ClasseNumerazione_BrowserFilter(BrowserFilterArg arg)
@@ -391,12 +391,12 @@ namespace Pellarex.Distinte
 				if (Entity.DataOperativa != DBHelper.NullDateValue)
 				{
 					arg.Filters.Add(new DataParameter("FineValidita", nameof(CommonFields.FineValidita), Tables.STDBancheDitta,
-						DataType.Date, Operator.GreatherOrEqual, Entity.DataOperativa));
+						DataType.Date, Operator.GreatEqual, Entity.DataOperativa));
 				}
 				else
 				{
 					arg.Filters.Add(new DataParameter("FineValidita", nameof(CommonFields.FineValidita), Tables.STDBancheDitta,
-						DataType.Date, Operator.GreatherOrEqual, UserContext.Current.DataApplicazione));
+						DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				}
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(CommonFields.FineValidita), Tables.STDBancheDitta,
 					DataType.Date, Operator.Equal, null));
@@ -508,7 +508,7 @@ namespace Pellarex.Distinte
 		{
 			// Recalculating the fixing is offered only on documents that are already saved and in
 			// a foreign currency.
-			return Entity.EntityState != CardEntityState.New && !string.IsNullOrWhiteSpace(Entity.Divisa) && Entity.DocumentoInDivisa;
+			return Entity.EntityState != CardEntityState.Added && !string.IsNullOrWhiteSpace(Entity.Divisa) && Entity.DocumentoInDivisa;
 		}
 
 		/// <summary>

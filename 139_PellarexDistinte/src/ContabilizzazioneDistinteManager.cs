@@ -127,7 +127,7 @@ namespace Pellarex.Distinte
         {
             // Only causali whose TipoRegIva equals 0 are offered. This applies both to the header
             // field and to the grid column.
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Short, Operator.Equal, 0));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, 0));
         }
 
         private void Sezionale_BrowserFilter(BrowserFilterArg arg)
@@ -135,7 +135,7 @@ namespace Pellarex.Distinte
             // Esercizio is 0 when the posting date falls in no valid fiscal year. Then no year
             // filter is added and sections of every year are listed.
             if (Entity.Esercizio != 0)
-                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Short, Operator.Equal, Entity.Esercizio));
+                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.Esercizio));
         }
 
         private void ShowDistinta(int idDistinta)

@@ -67,13 +67,13 @@ namespace Pellarex.Distinte
             // With no fiscal year (zero), no year filter is added and sections of every year are
             // listed.
             if (Entity.Esercizio != 0)
-                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Short, Operator.Equal, Entity.Esercizio));
+                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, Entity.Esercizio));
         }
 
         void Causale_BrowserFilter(BrowserFilterArg arg)
         {
             // Only causes whose TipoRegIVA is GenericoNonValorizzato are listed.
-            arg.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", null, DataType.Short, Operator.Equal, TipoRegistro.GenericoNonValorizzato));
+            arg.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", null, DataType.Int, Operator.Equal, TipoRegistro.GenericoNonValorizzato));
         }
 
         protected override void OnDataLoaded()

@@ -165,13 +165,13 @@ namespace Pellarex.Distinte
                 case "ImportaScadenze":
                     // Instalments can be imported only while editing a slip that is still in
                     // Preparazione.
-                    return Entity.EntityState != CardEntityState.BrowseMode && Entity.StatoDistinta == TipologieDistinte.Preparazione;
+                    return Entity.EntityState != CardEntityState.None && Entity.StatoDistinta == TipologieDistinte.Preparazione;
                 case "ApriPrimaNota":
                     return Entity.IdPrimaNota != 0;
                 case "AnnullaPresentazione":
                     // Allowed only for a posted slip in browse mode with no recalled, paid or
                     // unpaid amounts recorded.
-                    return Entity.EntityState == CardEntityState.BrowseMode
+                    return Entity.EntityState == CardEntityState.None
                         && Entity.StatoDistinta == TipologieDistinte.Contabilizzata
                         && Entity.ImportoEffettiRichiamatiVB == decimal.Zero
                         && Entity.ImportoEffettiPagatiVB == decimal.Zero
@@ -185,7 +185,7 @@ namespace Pellarex.Distinte
                         && Entity.ImportoEffettiRichiamatiVB + Entity.ImportoEffettiInsolutiVB < Entity.TotaleOperazioneContabilizzare))
                     {
                         return !Entity.RigheScadenzeMS.Master.IsEmpty
-                            && Entity.EntityState == CardEntityState.BrowseMode;
+                            && Entity.EntityState == CardEntityState.None;
                     }
                     return false;
                 case "Modify":
@@ -309,12 +309,12 @@ namespace Pellarex.Distinte
             RigaScadenzaEffettiDettagliata riga = RigheDettaglio.CurrentItem as RigaScadenzaEffettiDettagliata;
 
             // The client bank lookup lists only banks of the current row's anagrafica.
-            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, riga.IdAnagrafica));
+            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, riga.IdAnagrafica));
         }
 
         private void ProprietaPrimeNoteCont_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("DivisaSuRighe", "DivisaSuRighe", null, DataType.Bit, Operator.Equal, 0));
+            arg.Filters.Add(new DataParameter("DivisaSuRighe", "DivisaSuRighe", null, DataType.Boolean, Operator.Equal, 0));
         }
 
         /// <summary>
@@ -322,16 +322,16 @@ namespace Pellarex.Distinte
         /// </summary>
         private void BancaDitta_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRapportoRiba", "TipoRapporto", "STDBancheDitta", DataType.Text, Operator.Equal
+            arg.Filters.Add(new DataParameter("TipoRapportoRiba", "TipoRapporto", "STDBancheDitta", DataType.String, Operator.Equal
                     , TipoRapporto.Riba));
-            arg.Filters.Add(new DataParameter("TipoRapportoNessuno", "TipoRapporto", "STDBancheDitta", DataType.Text, Operator.Equal
+            arg.Filters.Add(new DataParameter("TipoRapportoNessuno", "TipoRapporto", "STDBancheDitta", DataType.String, Operator.Equal
                     , TipoRapporto.Nessuno));
 
-            arg.Filters.Add(new DataParameter("DivisaBase", "CodDivisa", "STDBancheDitta", DataType.Text, Operator.Equal
+            arg.Filters.Add(new DataParameter("DivisaBase", "CodDivisa", "STDBancheDitta", DataType.String, Operator.Equal
                     , CurrentUserContext.DivisaBase(UserContext.Current)));
-            arg.Filters.Add(new DataParameter("DivisaVuota", "CodDivisa", "STDBancheDitta", DataType.Text, Operator.Equal
+            arg.Filters.Add(new DataParameter("DivisaVuota", "CodDivisa", "STDBancheDitta", DataType.String, Operator.Equal
                     , string.Empty));
-            arg.Filters.Add(new DataParameter("CodDivisaNulla", "CodDivisa", "STDBancheDitta", DataType.DateTime, Operator.Equal
+            arg.Filters.Add(new DataParameter("CodDivisaNulla", "CodDivisa", "STDBancheDitta", DataType.Date, Operator.Equal
                     , null));
 
             // The names in the pattern are the first argument of each DataParameter, not column
@@ -348,15 +348,15 @@ namespace Pellarex.Distinte
                 // application date when the slip has no date.
                 if (Entity.DataDistinta != DBHelper.NullDateValue)
                 {
-                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta", DataType.DateTime, Operator.GreaterOrEqual
+                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreatEqual
                         , Entity.DataDistinta));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta", DataType.DateTime, Operator.GreaterOrEqual
+                    arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreatEqual
                         , UserContext.Current.DataApplicazione));
                 }
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.DateTime, Operator.Equal
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.Equal
                         , null));
             }
         }

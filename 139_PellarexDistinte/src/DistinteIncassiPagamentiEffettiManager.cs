@@ -43,7 +43,7 @@ namespace Pellarex.Distinte
 		private void ClasseNumerazione_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Only number classes of the bordereau's fiscal year can be picked.
-			arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int16, Operator.Equal, this.Entity.EsercizioDistintaEDI.CodiceEsercizio));
+			arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, this.Entity.EsercizioDistintaEDI.CodiceEsercizio));
 		}
 		#endregion
 

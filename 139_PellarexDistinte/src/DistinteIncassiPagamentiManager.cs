@@ -459,7 +459,7 @@ namespace Pellarex.Distinte
                 // Only in edit mode, with a bank or cash account, a foreign slip currency, a slip
                 // not partly posted, and the currency not on the rows.
                 case "ImpostaInfoDivisa":
-                    if (Entity.EntityState != CardEntityState.View)
+                    if (Entity.EntityState != CardEntityState.None)
                     {
                         if (Entity.BancaDitta != 0 || Entity.UsaContoCassa)
                         {
@@ -472,7 +472,7 @@ namespace Pellarex.Distinte
                 // Import needs edit mode, a slip that is unposted or partly posted, a currency,
                 // and either a bank or a cash account.
                 case "ImportaScadenze":
-                    if (Entity.EntityState != CardEntityState.View)
+                    if (Entity.EntityState != CardEntityState.None)
                     {
                         if (Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.NonContabilizzato || Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.ContabilizzazioneParziale)
                         {
@@ -490,7 +490,7 @@ namespace Pellarex.Distinte
                     {
                         if (!Entity.RigheScadenzeMS.Master.IsEmpty)
                         {
-                            return Entity.EntityState == CardEntityState.View;
+                            return Entity.EntityState == CardEntityState.None;
                         }
                     }
                     return false;
@@ -939,7 +939,7 @@ namespace Pellarex.Distinte
         {
             RigaScadenzaDistinteDettagliata dettaglio = this.RigheDettaglio.CurrentItem as RigaScadenzaDistinteDettagliata;
             // The bank lookup is restricted to the counterparty of the current detail row.
-            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, dettaglio.IdAnagrafica));
+            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, dettaglio.IdAnagrafica));
         }
 
         private void ClasseAutorizzazione_BrowserFilter(BrowserFilterArg arg)

@@ -52,7 +52,7 @@ namespace Pellarex.Distinte
             GrdRigheSelezione.IsReadOnly = true;
             GrdRigheSelezione.UserSelect = GrdRigheSelezione_UserSelect;
 
-            PercorsoNomeFile.DialogType = DialogType.Save;
+            PercorsoNomeFile.DialogType = DialogType.SaveFile;
             BancaDitta.ViewName = "BancheDitta";
             BancaDitta.BrowserFilter = BancheDitta_BrowserFilter;
         }
@@ -65,7 +65,7 @@ namespace Pellarex.Distinte
             {
                 arg.Filters.Add(new DataParameter("DivisaBase", "CodDivisa", "STDBancheDitta", DataType.String, Operator.Equal, CurrentUserContext.DivisaBase(UserContext.Current)));
                 arg.Filters.Add(new DataParameter("DivisaVuota", "CodDivisa", "STDBancheDitta", DataType.String, Operator.Equal, string.Empty));
-                arg.Filters.Add(new DataParameter("CodDivisaNulla", "CodDivisa", "STDBancheDitta", DataType.Integer, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("CodDivisaNulla", "CodDivisa", "STDBancheDitta", DataType.Int, Operator.Equal, null));
                 arg.Filters.ForceWherePattern = "(DivisaBase OR DivisaVuota OR CodDivisaNulla)";
             }
         }
@@ -95,11 +95,11 @@ namespace Pellarex.Distinte
 					// A file path is required when leaving the control list, and always before
 					// jumping to the last step.
 					if ((Entity.CurrentState == "ListaControllo") && (string.IsNullOrWhiteSpace(Entity.PercorsoFile)))
-                        l.Add(new MessageItem("Nome file non valido", -1, MessageType.Critical));
+                        l.Add(new MessageItem("Nome file non valido", -1, MessageType.Error));
                     break;
                 case "LastPhase":
                     if (string.IsNullOrWhiteSpace(Entity.PercorsoFile))
-                        l.Add(new MessageItem("Nome file non valido", -1, MessageType.Critical));
+                        l.Add(new MessageItem("Nome file non valido", -1, MessageType.Error));
                     break;
             }
 
@@ -207,7 +207,7 @@ namespace Pellarex.Distinte
             {
                 // Each failed save gets its own critical message naming the path.
                 MessageList al = new MessageList();
-                al.Add(new MessageItem($"Salvataggio file {percorso} fallito", -1, Pellarex.EstroAF.MessageType.Critical));
+                al.Add(new MessageItem($"Salvataggio file {percorso} fallito", -1, Pellarex.EstroAF.MessageType.Error));
                 ClientCommand.ShowUserMessage(new TextItem("Errore", -1), al);
                 EsitoResult.ShowNegativeResult = true;
             }

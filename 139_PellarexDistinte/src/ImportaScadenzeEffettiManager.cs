@@ -223,7 +223,7 @@ namespace Pellarex.Distinte
         {
             RigaScadenzaEffettiDettagliata currentItem = RigheDescriptor.CurrentItem as RigaScadenzaEffettiDettagliata;
 
-            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Number,
+            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Decimal,
                 Operator.Equal, currentItem.IdAnagrafica));
         }
 

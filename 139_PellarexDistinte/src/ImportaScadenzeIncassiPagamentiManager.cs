@@ -298,7 +298,7 @@ namespace Pellarex.Distinte
                             {
                                 messageList.Add(new MessageItem("Non è possibile chiudere nelle distinte pagamenti scadenze relative a percipienti esteri", -1, MessageType.Warning));
                                 ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messageList);
-                                rigaSelezionata.IsSelected = TempTableColumnIsSelected.False;
+                                rigaSelezionata.IsSelected = TempTableColumnIsSelected.Unselected;
                                 return; // perchè l'evento loop all'infinito
                             }
                         }
@@ -328,7 +328,7 @@ namespace Pellarex.Distinte
                         rigaSelezionata.Arrotondamento = rigaSelezionata.ImportoChiusura - rigaSelezionata.ImportoIncassatoPagato;
                     RicalcolaValoriVBRiga(rigaSelezionata, (Decimal)e.OldValue);
                     // Editing an amount selects the row implicitly.
-                    rigaSelezionata.IsSelected = TempTableColumnIsSelected.True;
+                    rigaSelezionata.IsSelected = TempTableColumnIsSelected.Selected;
                     rigaSelezionata.InsolutoNoSospensione = false;
                     return;
                 case "Arrotondamento":
@@ -340,7 +340,7 @@ namespace Pellarex.Distinte
                     else
                         rigaSelezionata.ImportoIncassatoPagato = rigaSelezionata.ImportoChiusura - rigaSelezionata.Arrotondamento;
                     RicalcolaValoriVBRiga(rigaSelezionata, (Decimal)e.OldValue);
-                    rigaSelezionata.IsSelected = TempTableColumnIsSelected.True;
+                    rigaSelezionata.IsSelected = TempTableColumnIsSelected.Selected;
                     rigaSelezionata.InsolutoNoSospensione = false;
                     return;
                 default:
@@ -392,7 +392,7 @@ namespace Pellarex.Distinte
             if (rigaSelezionata.ImportoChiusura == 0)
             {
                 rigaSelezionata.ImportoChiusura = oldValue;
-                rigaSelezionata.IsSelected = TempTableColumnIsSelected.False;
+                rigaSelezionata.IsSelected = TempTableColumnIsSelected.Unselected;
             }
             else if (ControlloSovracchiusura(rigaSelezionata, oldValue))
             {
@@ -408,7 +408,7 @@ namespace Pellarex.Distinte
 
                 RicalcolaValoriVBRiga(rigaSelezionata, oldValue);
 
-                rigaSelezionata.IsSelected = TempTableColumnIsSelected.True;
+                rigaSelezionata.IsSelected = TempTableColumnIsSelected.Selected;
                 rigaSelezionata.InsolutoNoSospensione = false;
                 Entity.TotaleSelezione = Entity.TotaleSelezione - oldValue + rigaSelezionata.ImportoChiusura;
                 Entity.TotaleSelezioneDistinta = Entity.TotaleSelezioneDistinta - oldValue + rigaSelezionata.ImportoChiusura;
@@ -515,7 +515,7 @@ namespace Pellarex.Distinte
             // il filtro per utente e filiale me lo fa direttamente padre perchè come richiesta di filtro arriva il descrittore client del browser che ha i filtri
             // nella propria istanza che però non è la stessa della mia e quindi ho le stesse info (pk utente e filiale)
             RigaScadenzaDistinteDettagliata riga = ((ListControlDescriptorBase)RigheDescriptor).CurrentItem as RigaScadenzaDistinteDettagliata;
-            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Real, Operator.Equal, riga.IdAnagrafica));
+            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Double, Operator.Equal, riga.IdAnagrafica));
         }
 
         /// <summary>

@@ -87,7 +87,7 @@ namespace Pellarex.Distinte
         private void TipologiaPagamento_BrowserFilter(BrowserFilterArg arg)
         {
             // The browser lists only payment types whose Effetto flag is true.
-            arg.Filters.Add(new DataParameter("SoloEffetti", "Effetto", null, DataType.Bool, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("SoloEffetti", "Effetto", null, DataType.Boolean, Operator.Equal, true));
         }
 
         /// <summary>

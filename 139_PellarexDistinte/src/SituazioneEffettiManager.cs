@@ -45,7 +45,7 @@ namespace Pellarex.Distinte
         void TipologiaPagamento_BrowserFilter(BrowserFilterArg arg)
         {
             // The payment type lookup lists only types whose Effetto flag is true.
-            arg.Filters.Add(new DataParameter("SoloEffetti", "Effetto", null, DataType.Bool, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("SoloEffetti", "Effetto", null, DataType.Boolean, Operator.Equal, true));
         }
 
 

@@ -38,7 +38,7 @@ namespace Pellarex.Distinte
         void TipologiaPagamento_BrowserFilter(BrowserFilterArg arg)
         {
             // Only payment types flagged as Effetto are offered.
-            arg.Filters.Add(new DataParameter("SoloEffetti", "Effetto", null, DataType.Bool, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("SoloEffetti", "Effetto", null, DataType.Boolean, Operator.Equal, true));
         }
 
         protected override void OnDataChanged(DataChangedEventArgs e)

@@ -108,14 +108,14 @@ namespace Pellarex.Analitica
         #region NumerazioneCommesse
 
         /// <summary>
-        /// Numbering is keyed by class code and year. The short year is sent with DataType.Int32,
+        /// Numbering is keyed by class code and year. The short year is sent with DataType.Int,
         /// while NumerazioneCommesse.Anno is Int16.
         /// </summary>
         public static NumerazioneCommesse GetNumerazioneCommessa(this CYTENIAAbstractFactoryBase instance, string classe, short anno)
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CodClasse", DataType.String, classe));
-            parameters.Add(new DataParameter("Anno", DataType.Int32, anno));
+            parameters.Add(new DataParameter("Anno", DataType.Int, anno));
             return instance.GetEntityDataInfo<NumerazioneCommesse>("NumerazioneCommesse", parameters);
         }
         #endregion
@@ -130,7 +130,7 @@ namespace Pellarex.Analitica
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("Classe", DataType.String, classe));
-            parameters.Add(new DataParameter("Esercizio", DataType.Int32, esercizio));
+            parameters.Add(new DataParameter("Esercizio", DataType.Int, esercizio));
             return instance.GetEntityDataInfo<NumerazioneMovimentiCommesse>("NumerazioneMovimentiCommesse", parameters);
         }
 
@@ -149,7 +149,7 @@ namespace Pellarex.Analitica
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("Classe", DataType.String, classe));
-            parameters.Add(new DataParameter("Esercizio", DataType.Int32, esercizio));
+            parameters.Add(new DataParameter("Esercizio", DataType.Int, esercizio));
             return instance.GetEntityDataInfo<NumerazioneMovimentiCDC>("NumerazioneMovimentiCDC", parameters);
         }
 
@@ -162,8 +162,8 @@ namespace Pellarex.Analitica
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("CodArt", DataType.String, lavorazione));
-            // The enum value is passed as is, tagged DataType.Int32.
-            parameters.Add(new DataParameter("TipoLavorazione", DataType.Int32, tipoLavorazione ));
+            // The enum value is passed as is, tagged DataType.Int.
+            parameters.Add(new DataParameter("TipoLavorazione", DataType.Int, tipoLavorazione ));
 
             return instance.GetEntityDataInfo<LavorazioniAnalitiche>("LavorazioniAnalitiche", parameters);
         }
@@ -206,7 +206,7 @@ namespace Pellarex.Analitica
         /// </summary>
         public static TipologiaPreventivoResult GetTipologiaPreventivoResult(this CYTENIAAbstractFactoryBase instance, int tipologiaPreventivo)
         {
-            DataParameters parameters = new DataParameters() { new DataParameter("TipologiaPreventivo", DataType.Int32, tipologiaPreventivo) };
+            DataParameters parameters = new DataParameters() { new DataParameter("TipologiaPreventivo", DataType.Int, tipologiaPreventivo) };
 
             return instance.GetEntityDataInfo<TipologiaPreventivoResult>("TipologiaPreventivoResult", parameters);
         }
@@ -225,7 +225,7 @@ namespace Pellarex.Analitica
         public static Preventivo GetPreventivo(this CYTENIAAbstractFactoryBase instance, int preventivo)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdPreventivo", DataType.Int32, preventivo));
+            parameters.Add(new DataParameter("@IdPreventivo", DataType.Int, preventivo));
 
             return instance.GetEntityDataInfo<Preventivo>("Preventivo", parameters);
         }

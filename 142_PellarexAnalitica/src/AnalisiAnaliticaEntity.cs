@@ -18,11 +18,11 @@ namespace Pellarex.Analitica
         /// set. Overrides repeat these attributes, so keep the two in step.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDateOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public abstract DateTime DallaDataRegistrazione { get; set; }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.LastDateOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public abstract DateTime AllaDataRegistrazione { get; set; }
 
         [DataMember]

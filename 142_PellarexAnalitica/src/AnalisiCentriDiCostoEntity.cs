@@ -37,7 +37,7 @@ namespace Pellarex.Analitica
         /// AllaDataRegistrazione closes it on the same column. The named defaults pair start of
         /// month here with end of month on the other bound.
         /// </summary>
-        [DynamicDate(DefaultValue= DynamicDateValues.StartOfMonth)]
+        [DynamicDate(DefaultValue= DynamicDateValues.FirstDayOfMonth)]
         [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", TableName = "ANAMovCdcTesta", Operator = Operator.Range_Start, IgnoreIfDefault = true)]
         public override DateTime DallaDataRegistrazione
         {
@@ -61,7 +61,7 @@ namespace Pellarex.Analitica
             }
         }
         
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", TableName = "ANAMovCdcTesta", Operator = Operator.Range_End, IgnoreIfDefault = true)]
         public override DateTime AllaDataRegistrazione
         {

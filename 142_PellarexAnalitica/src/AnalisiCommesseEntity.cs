@@ -64,7 +64,7 @@ namespace Pellarex.Analitica
         /// too.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDateOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public override DateTime DallaDataRegistrazione
         {
             get { return mDallaDataRegistrazione; }
@@ -83,7 +83,7 @@ namespace Pellarex.Analitica
         /// Repeats the LastDateOfYear default of the abstract declaration. Keep the two in step.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.LastDateOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public override DateTime AllaDataRegistrazione
         {
             get { return mAllaDataRegistrazione; }

@@ -52,7 +52,7 @@ namespace Pellarex.Analitica
             // Only null or empty is rejected; a code made of spaces passes this check.
             if (String.IsNullOrEmpty(CodBudget))
             {
-                messageList.Add(new MessageItem("Indicare un codice Budget.", -1, PropertyName.CodBudget, MessageType.Critical));
+                messageList.Add(new MessageItem("Indicare un codice Budget.", -1, PropertyName.CodBudget, MessageType.Error));
             }
             // The month range is required only for monthly periodicity. Any other periodicity
             // skips both checks.
@@ -60,11 +60,11 @@ namespace Pellarex.Analitica
             {
                 if(MeseDa == RicorrenzaAnnualeMese.Null)
                 {
-                    messageList.Add(new MessageItem("Indicare il mese di inizio analisi.", -1, PropertyName.MeseDa, MessageType.Critical));
+                    messageList.Add(new MessageItem("Indicare il mese di inizio analisi.", -1, PropertyName.MeseDa, MessageType.Error));
                 }
                 if(MeseA == RicorrenzaAnnualeMese.Null)
                 {
-                    messageList.Add(new MessageItem("Indicare il mese di fine analisi.", -1, PropertyName.MeseA, MessageType.Critical));
+                    messageList.Add(new MessageItem("Indicare il mese di fine analisi.", -1, PropertyName.MeseA, MessageType.Error));
                 }
             }
         } 

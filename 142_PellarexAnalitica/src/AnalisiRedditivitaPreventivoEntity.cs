@@ -479,31 +479,31 @@ namespace Pellarex.Analitica
             {
                 // The message is keyed by a literal string, not a PropertyName entry, since the
                 // check spans both IdPreventivo and Commessa.
-                messageList.Add(new MessageItem("Indicare un preventivo o una commessa. ", -1, "Preventivo", MessageType.Critical));
+                messageList.Add(new MessageItem("Indicare un preventivo o una commessa. ", -1, "Preventivo", MessageType.Error));
             }
             // Budget and actual ranges are checked separately; each needs both a start and an end
             // date.
             if (DBHelper.IsNullDate(this.DataDaPrev))
             {
-                messageList.Add(new MessageItem("Indicare la data di inizio analisi preventivo. ", -1, PropertyName.DataDaPrev, MessageType.Critical));
+                messageList.Add(new MessageItem("Indicare la data di inizio analisi preventivo. ", -1, PropertyName.DataDaPrev, MessageType.Error));
             }
             if (DBHelper.IsNullDate(this.DataAPrev))
             {
-                messageList.Add(new MessageItem("Indicare la data di fine analisi preventivo. ", -1, PropertyName.DataAPrev, MessageType.Critical));
+                messageList.Add(new MessageItem("Indicare la data di fine analisi preventivo. ", -1, PropertyName.DataAPrev, MessageType.Error));
             }
             if (DBHelper.IsNullDate(this.DataDa))
             {
-                messageList.Add(new MessageItem("Indicare la data di inizio analisi consuntivo. ", -1, PropertyName.DataDa, MessageType.Critical));
+                messageList.Add(new MessageItem("Indicare la data di inizio analisi consuntivo. ", -1, PropertyName.DataDa, MessageType.Error));
             }
             if (DBHelper.IsNullDate(this.DataA))
             {
-                messageList.Add(new MessageItem("Indicare la data di fine analisi consuntivo. ", -1, PropertyName.DataA, MessageType.Critical));
+                messageList.Add(new MessageItem("Indicare la data di fine analisi consuntivo. ", -1, PropertyName.DataA, MessageType.Error));
             }
             // At least one status must be included. The message is attached to
             // ConsideraDocumentiDefinitivi, but setting any of the three flags clears it.
             if (!ConsideraDocumentiDefinitivi && !ConsideraDocumentiProvvisori && !ConsideraDocumentiIncerti)
             {
-                messageList.Add(new MessageItem("Indicare almeno un tipo di documento per l'analisi.", -1, PropertyName.ConsideraDocumentiDefinitivi, MessageType.Critical));
+                messageList.Add(new MessageItem("Indicare almeno un tipo di documento per l'analisi.", -1, PropertyName.ConsideraDocumentiDefinitivi, MessageType.Error));
             }
         }
         #endregion

@@ -25,7 +25,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		[DataMember]
         [StringLen(20)]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoCommessa", TableName = "ANASottoCommesse", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoCommessa", TableName = "ANASottoCommesse", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public string CodCausaleDa
         {
             get
@@ -45,7 +45,7 @@ namespace Pellarex.Analitica
 		
 		[DataMember]
         [StringLen(20)]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoCommessa", TableName = "ANASottoCommesse", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoCommessa", TableName = "ANASottoCommesse", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public string CodCausaleA
         {
             get

@@ -55,7 +55,7 @@ namespace Pellarex.Analitica
 		/// match. A DateTime.MinValue bound is ignored.
 		/// </summary>
 		[DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "InizioValidita", TableName = "ANACommesse", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "InizioValidita", TableName = "ANACommesse", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime InizioValidita
         {
             get
@@ -74,7 +74,7 @@ namespace Pellarex.Analitica
         }
 		
 		[DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "FineValidita", TableName = "ANACommesse", Operator= Operator.LessThanOrEqual , IgnoreIfDefault = true) ]
+        [DataParameter(Group = "RecordSelections", FieldName = "FineValidita", TableName = "ANACommesse", Operator= Operator.LessEqual , IgnoreIfDefault = true) ]
         public DateTime FineValidita
         {
             get

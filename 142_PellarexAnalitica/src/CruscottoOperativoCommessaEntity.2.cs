@@ -450,7 +450,7 @@ namespace Pellarex.Analitica
         private DateTime mDataCompetenzaDal;
         [DataMember]
         [DataParameter(Group = "Refresh")]
-        [DynamicDate(DefaultValue = DynamicDateValues.BeginningOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataCompetenzaDal
         {
             get
@@ -476,7 +476,7 @@ namespace Pellarex.Analitica
         private DateTime mDataCompetenzaAl;
         [DataMember]
         [DataParameter(Group = "Refresh")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime DataCompetenzaAl
         {
             get
@@ -502,7 +502,7 @@ namespace Pellarex.Analitica
         private DateTime mDataRegistrazioneDal;
         [DataMember]
         [DataParameter(Group = "Refresh")]
-        [DynamicDate(DefaultValue = DynamicDateValues.BeginningOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataRegistrazioneDal
         {
             get
@@ -524,7 +524,7 @@ namespace Pellarex.Analitica
         private DateTime mDataRegistrazioneAl;
         [DataMember]
         [DataParameter(Group = "Refresh")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime DataRegistrazioneAl
         {
             get

@@ -26,7 +26,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		[DataMember]
         [StringLen(10)]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodArt", TableName = "MAGAnagraficaArticoli", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodArt", TableName = "MAGAnagraficaArticoli", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public string CodLavorazioneDa
         {
             get
@@ -46,7 +46,7 @@ namespace Pellarex.Analitica
 		
 		[DataMember]
         [StringLen(10)]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodArt", TableName = "MAGAnagraficaArticoli", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodArt", TableName = "MAGAnagraficaArticoli", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public string CodLavorazioneA
         {
             get

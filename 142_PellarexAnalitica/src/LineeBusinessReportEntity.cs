@@ -26,7 +26,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		[DataMember]
         [StringLen(10)]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodUnitaBusiness", TableName = "ANAUnitaBusiness", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodUnitaBusiness", TableName = "ANAUnitaBusiness", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public string CodUnitaBusinessDa
         {
             get
@@ -46,7 +46,7 @@ namespace Pellarex.Analitica
 		
 		[DataMember]
         [StringLen(10)]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodUnitaBusiness", TableName = "ANAUnitaBusiness", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodUnitaBusiness", TableName = "ANAUnitaBusiness", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public string CodUnitaBusinessA
         {
             get

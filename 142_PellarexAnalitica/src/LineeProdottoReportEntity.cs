@@ -26,7 +26,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		[DataMember]
         [StringLen(10)]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodLineaProdotto", TableName = "ANALineeProdotto", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodLineaProdotto", TableName = "ANALineeProdotto", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public string CodLineaProdottoDa
         {
             get
@@ -46,7 +46,7 @@ namespace Pellarex.Analitica
 		
 		[DataMember]
         [StringLen(10)]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodLineaProdotto", TableName = "ANALineeProdotto", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodLineaProdotto", TableName = "ANALineeProdotto", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public string CodLineaProdottoA
         {
             get

@@ -19,8 +19,8 @@ namespace Pellarex.Analitica
         /// and last day, and a default date is set to be ignored rather than filtered on.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataReg", TableName ="ANAMovCdcTesta",Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.MonthFirstDay)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataReg", TableName ="ANAMovCdcTesta",Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DallaDataRegistrazione
         {
             get { return mDallaDataRegistrazione; }
@@ -29,8 +29,8 @@ namespace Pellarex.Analitica
 
         private DateTime mAllaDataRegistrazione;
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataReg", TableName = "ANAMovCdcTesta", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.MonthLastDay)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataReg", TableName = "ANAMovCdcTesta", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime AllaDataRegistrazione
         {
             get { return mAllaDataRegistrazione; }
@@ -43,7 +43,7 @@ namespace Pellarex.Analitica
         /// accepts them instead of, or alongside, the registration dates.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "ANAMovCdcRighe", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "ANAMovCdcRighe", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime DallaDataCompetenza
         {
             get { return mDallaDataCompetenza; }
@@ -52,7 +52,7 @@ namespace Pellarex.Analitica
 
         private DateTime mAllaDataCompetenza;
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "ANAMovCdcRighe", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "ANAMovCdcRighe", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public DateTime AllaDataCompetenza
         {
             get { return mAllaDataCompetenza; }

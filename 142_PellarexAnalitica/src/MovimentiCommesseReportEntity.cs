@@ -32,7 +32,7 @@ namespace Pellarex.Analitica
         /// other bound.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", 
             TableName = "ANAMovCommessaTeste", Operator = Operator.Range_Start, IgnoreIfDefault = true)]
         public DateTime DallaDataRegistrazione
@@ -56,7 +56,7 @@ namespace Pellarex.Analitica
         }
         
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", 
             TableName = "ANAMovCommessaTeste", Operator = Operator.Range_End, IgnoreIfDefault = true)]
         public DateTime AllaDataRegistrazione

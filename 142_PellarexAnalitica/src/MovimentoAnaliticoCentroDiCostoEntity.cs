@@ -33,7 +33,7 @@ namespace Pellarex.Analitica
 		protected override void OnIsValid(EE.MessageList messageList)
 		{
 			// With no rows, only a movement being deleted gets past this check.
-			if (RigheMovimentoAnalitico.Count == 0 && base.State != EE.EntityState.Delete)
+			if (RigheMovimentoAnalitico.Count == 0 && base.State != EE.EntityState.Deleted)
 			{
 				messageList.Add(new EE.MessageItem("Non è possibile inserire movimenti analitici senza righe"));
 				return;

@@ -309,8 +309,8 @@ namespace Pellarex.Analitica
         {
             switch (base.EntityState)
             {
-                case CardEntityState.New:
-                case CardEntityState.Edited:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     if (this.GeneraAnalitica)
                     {
                         // Both reasons are required when GeneraAnalitica is on. A blank or

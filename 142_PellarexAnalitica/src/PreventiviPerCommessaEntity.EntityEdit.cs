@@ -19,7 +19,7 @@ namespace Pellarex.Analitica
 
 			// Only new or modified entities are checked. In any other state every check below is
 			// skipped, and only the base validation adds messages.
-			if (EntityState == CardEntityState.New || EntityState == CardEntityState.Modified)
+			if (EntityState == CardEntityState.Added || EntityState == CardEntityState.Modified)
 			{
 				// Zero is taken as no counterpart chosen.
 				if (IdAnagrafica == 0)

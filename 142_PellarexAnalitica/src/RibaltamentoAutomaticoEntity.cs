@@ -98,7 +98,7 @@ namespace Pellarex.Analitica
         private DateTime mDataCompetenzaDal;
         [DataMember]
         [DataParameter(Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartCurrentYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataCompetenzaDal
         {
             get { return mDataCompetenzaDal; }
@@ -120,7 +120,7 @@ namespace Pellarex.Analitica
         private DateTime mDataCompetenzaAl;
         [DataMember]
         [DataParameter(Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndCurrentYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataCompetenzaAl
         {
             get { return mDataCompetenzaAl; }
@@ -238,7 +238,7 @@ namespace Pellarex.Analitica
         private DateTime mDataRegistrazioneDestinazione;
         [DataMember]
         [DataParameter(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.ToDay)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazioneDestinazione
         {
             get { return mDataRegistrazioneDestinazione; }
@@ -259,7 +259,7 @@ namespace Pellarex.Analitica
         private DateTime mDataCompetenzaDestinazione;
         [DataMember]
         [DataParameter(Group = "Impostazioni")]
-        [DynamicDate(DefaultValue = DynamicDateValues.ToDay)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataCompetenzaDestinazione
         {
             get { return mDataCompetenzaDestinazione; }

@@ -23,7 +23,7 @@ namespace Pellarex.Analitica
         /// ends. A null account leaves this bound out.
         /// </summary>
         [DataMember()]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodConto", TableName = "COGPrimeNoteRCont", Operator = Operator.GreaterEqualThan, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodConto", TableName = "COGPrimeNoteRCont", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public String ContoContabileDal
         {
             get { return mContoContabileDal; }
@@ -41,7 +41,7 @@ namespace Pellarex.Analitica
         private String mContoContabileAl;
 
         [DataMember()]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodConto", TableName = "COGPrimeNoteRCont", Operator = Operator.LessEqualThan, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodConto", TableName = "COGPrimeNoteRCont", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public String ContoContabileAl
         {
             get { return mContoContabileAl; }
@@ -63,7 +63,7 @@ namespace Pellarex.Analitica
         /// current month through DynamicDate.
         /// </summary>
         [DataMember()]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataRegistrazione", TableName = "COGPrimeNoteTeste", Operator = Operator.GreaterEqualThan, IgnoreIfDefault = true), DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataRegistrazione", TableName = "COGPrimeNoteTeste", Operator = Operator.GreatEqual, IgnoreIfDefault = true), DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataRegistrazioneDa
         {
             get { return mDataRegistrazioneDa; }
@@ -81,7 +81,7 @@ namespace Pellarex.Analitica
         private DateTime mDataRegistrazioneA;
 
         [DataMember()]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataRegistrazione", TableName = "COGPrimeNoteTeste", Operator = Operator.LessEqualThan, IgnoreIfDefault = true), DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataRegistrazione", TableName = "COGPrimeNoteTeste", Operator = Operator.LessEqual, IgnoreIfDefault = true), DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime DataRegistrazioneA
         {
             get { return mDataRegistrazioneA; }
@@ -103,7 +103,7 @@ namespace Pellarex.Analitica
         /// filter is dropped unless the caller sets them.
         /// </summary>
         [DataMember()]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "COGPrimeNoteTeste", Operator = Operator.GreaterEqualThan, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "COGPrimeNoteTeste", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public DateTime DataCompetenzaDa
         {
             get { return mDataCompetenzaDa; }
@@ -121,7 +121,7 @@ namespace Pellarex.Analitica
         private DateTime mDataCompetenzaA;
 
         [DataMember()]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "COGPrimeNoteTeste", Operator = Operator.LessEqualThan, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataCompetenza", TableName = "COGPrimeNoteTeste", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public DateTime DataCompetenzaA
         {
             get { return mDataCompetenzaA; }

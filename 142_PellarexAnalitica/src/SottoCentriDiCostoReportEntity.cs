@@ -26,7 +26,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		[DataMember]
         [StringLen(20)]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoCdc", TableName = "ANASottoCentriCosto", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoCdc", TableName = "ANASottoCentriCosto", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public string CodSottoCentriDiCostoDa
         {
             get
@@ -50,7 +50,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		[DataMember]
         [StringLen(20)]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoCdc", TableName = "ANASottoCentriCosto", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoCdc", TableName = "ANASottoCentriCosto", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public string CodSottoCentriDiCostoA
         {
             get

@@ -26,7 +26,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		[DataMember]
         [StringLen(20)]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoCommessa", TableName = "ANASottoCommesse", Operator = Operator.GreaterThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoCommessa", TableName = "ANASottoCommesse", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public string CodSottoCommessaDa
         {
             get
@@ -46,7 +46,7 @@ namespace Pellarex.Analitica
 		
 		[DataMember]
         [StringLen(20)]
-        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoCommessa", TableName = "ANASottoCommesse", Operator = Operator.LessThanOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "CodSottoCommessa", TableName = "ANASottoCommesse", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public string CodSottoCommessaA
         {
             get

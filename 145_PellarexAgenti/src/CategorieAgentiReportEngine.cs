@@ -35,7 +35,7 @@ namespace Pellarex.Agenti
             // The IN filter is added only when the list has codes. Otherwise the base selections
             // are returned unchanged.
             if (codiceRange.Count > 0)
-                pars.Add(new DataParameter("CodCatAgente", "CodCatAgente", "STDCategorieAgenti", DataType.Text, Operator.In, codiceRange));
+                pars.Add(new DataParameter("CodCatAgente", "CodCatAgente", "STDCategorieAgenti", DataType.String, Operator.In, codiceRange));
 
 
             return pars;

@@ -35,7 +35,7 @@ namespace Pellarex.Agenti
             codiceRange = DL.CodBetween(Entity.DalCodice, Entity.AlCodice, EntityHelper.GetStringLenFromAttribute(Entity, nameof(Entity.DalCodice)), false, "STDCategorieProvvArticolo", "CodCatProvvArt");
             // With an empty list no code filter is added to the base selections.
             if (codiceRange.Count > 0)
-                pars.Add(new DataParameter("CodCatProvvArt", "CodCatProvvArt", "STDCategorieProvvArticolo", DataType.Text, Operator.In, codiceRange));
+                pars.Add(new DataParameter("CodCatProvvArt", "CodCatProvvArt", "STDCategorieProvvArticolo", DataType.String, Operator.In, codiceRange));
             
 
             return pars;

@@ -34,7 +34,7 @@ namespace Pellarex.Agenti
             codiceRange = DL.CodBetween(Entity.DalCodice, Entity.AlCodice, EntityHelper.GetStringLenFromAttribute(Entity, nameof(Entity.DalCodice)), false, "STDCategorieProvvigioni", "CodCatProvv");
             // An empty list adds no code filter, and only the base selections apply.
             if (codiceRange.Count > 0)
-                pars.Add(new DataParameter("CodCatProvv", "CodCatProvv", "STDCategorieProvvigioni", DataType.Text, Operator.In, codiceRange));
+                pars.Add(new DataParameter("CodCatProvv", "CodCatProvv", "STDCategorieProvvigioni", DataType.String, Operator.In, codiceRange));
 
 
             return pars;

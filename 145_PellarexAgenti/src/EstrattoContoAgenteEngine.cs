@@ -80,11 +80,11 @@ namespace Pellarex.Agenti
             // Without the post-dated bills module, NoEffetti is passed whatever option was chosen.
             if (LicenseHelper.IsEnabled(ModuliGestionali.EffettiPostdatati))
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Integer, statoValuta));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, statoValuta));
             }
             else
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Integer, ConsideraEffetti.NoEffetti));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.NoEffetti));
             }
             parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.String, values));
             parameters.Add(new DataParameter("Sintetica", DataType.Boolean, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
@@ -116,7 +116,7 @@ namespace Pellarex.Agenti
             DataParameters param = base.GetRecordSelections();
             if (Entity.ConsideraEffetti == ConsideraEffetti.NoEffetti)
             {
-                param.Add(new DataParameter("Effetto", "Effetto", "STDTipologiePagamento", DataType.Boolean, Operator.Equality, false));
+                param.Add(new DataParameter("Effetto", "Effetto", "STDTipologiePagamento", DataType.Boolean, Operator.Equal, false));
             }
             return param;
         }

@@ -82,12 +82,12 @@ namespace Pellarex.Agenti
             // numbered but unregistered invoices are excluded.
             if (Entity.IncludiFattureNumerate)
             {
-                param.Add(new DataParameter("Doc_Emesso", "Emesso", "ATTDocTeste", DataType.Boolean, Operator.Equality, true));
+                param.Add(new DataParameter("Doc_Emesso", "Emesso", "ATTDocTeste", DataType.Boolean, Operator.Equal, true));
             }
             else
             {
-                param.Add(new DataParameter("Doc_Emesso", "Emesso", "ATTDocTeste", DataType.Boolean, Operator.Equality, true));
-                param.Add(new DataParameter("Doc_Registrato", "Registrato", "ATTDocTeste", DataType.Boolean, Operator.Equality, true));
+                param.Add(new DataParameter("Doc_Emesso", "Emesso", "ATTDocTeste", DataType.Boolean, Operator.Equal, true));
+                param.Add(new DataParameter("Doc_Registrato", "Registrato", "ATTDocTeste", DataType.Boolean, Operator.Equal, true));
             }
             return param;
         }
@@ -96,7 +96,7 @@ namespace Pellarex.Agenti
         {
             List<Location> engines = base.GetLocations(parameters);
             // The agent id is passed even when it is zero.
-            parameters.Add(new DataParameter("IdAnagrafica", DataType.Integer, Entity.IdAnagrafica));
+            parameters.Add(new DataParameter("IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
             engines.Add(new Location
             {
                 ReportTable = "_RPTTMPIdDocAgenti",

@@ -69,7 +69,7 @@ namespace Pellarex.Agenti
         protected override void CheckEntity(MessageList messageList, WizardOperation operation)
         {
             // Checks run only when moving forward or finishing.
-            if (operation == WizardOperation.Next || operation == WizardOperation.Last)
+            if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
             {
                 switch (Entity.CurrentState)
                 {
@@ -177,8 +177,8 @@ namespace Pellarex.Agenti
             var ParamsList = new DataParameters();
             ParamsList.Add(new DataParameter("CategoriaAgente", DataType.String, Entity.CategoriaAgente));
             ParamsList.Add(new DataParameter("IdAgente", DataType.Int, Entity.IdAgente));
-            ParamsList.Add(new DataParameter("Dal", DataType.DateTime, Entity.DataCompetenzaDal));
-            ParamsList.Add(new DataParameter("Al", DataType.DateTime, Entity.DataCompetenzaAl));
+            ParamsList.Add(new DataParameter("Dal", DataType.Date, Entity.DataCompetenzaDal));
+            ParamsList.Add(new DataParameter("Al", DataType.Date, Entity.DataCompetenzaAl));
             ParamsList.Add(new DataParameter("Periodicita", DataType.Int, (int)Entity.Periodicita));
 
             // Agents are ordered by RagioneSociale.
@@ -192,13 +192,13 @@ namespace Pellarex.Agenti
             // filter values take precedence.
             DataParameters parameters = Entity.GetDataParameters("Filtri");
             if (!parameters.Contains("DistintaTrimestrale"))
-                parameters.Add(new DataParameter("DistintaTrimestrale", DataType.Bool, true));
+                parameters.Add(new DataParameter("DistintaTrimestrale", DataType.Boolean, true));
 
             if (!parameters.Contains("TabellaSelezione"))
                 parameters.Add(new DataParameter("TabellaSelezione", DataType.String, Entity.SelezioneAgenti.TableName));
 
             if (!parameters.Contains("FromGeneraProforma"))
-                parameters.Add(new DataParameter("FromGeneraProforma", DataType.Bool, false));
+                parameters.Add(new DataParameter("FromGeneraProforma", DataType.Boolean, false));
 
             // The returned tables are used by position: 0 documents, 1 master rows, 2 quota rows,
             // 3 rapporti.
@@ -430,9 +430,9 @@ namespace Pellarex.Agenti
             DataParameters ParamsList = new DataParameters();
 
             ParamsList.Add(new DataParameter("IdDoc", DataType.Int, rigaEsitoPositivo.IdDoc));
-            ParamsList.Add(new DataParameter("DataDistinta", DataType.DateTime, rigaEsitoPositivo.DataDistinta));
-            ParamsList.Add(new DataParameter("DataCompetenzaDal", DataType.DateTime, rigaEsitoPositivo.DataCompetenzaDal));
-            ParamsList.Add(new DataParameter("DataCompetenzaAl", DataType.DateTime, rigaEsitoPositivo.DataCompetenzaAl));
+            ParamsList.Add(new DataParameter("DataDistinta", DataType.Date, rigaEsitoPositivo.DataDistinta));
+            ParamsList.Add(new DataParameter("DataCompetenzaDal", DataType.Date, rigaEsitoPositivo.DataCompetenzaDal));
+            ParamsList.Add(new DataParameter("DataCompetenzaAl", DataType.Date, rigaEsitoPositivo.DataCompetenzaAl));
 
             SbQuery.AppendFormat("insert into {0} ", Entity.EsitoPositivo.TableName);
             SbQuery.Append("(IdDoc,DataDistinta, DataCompetenzaDal,DataCompetenzaAl) ");
@@ -452,9 +452,9 @@ namespace Pellarex.Agenti
             DataParameters ParamsList = new DataParameters();
 
             ParamsList.Add(new DataParameter("IdDoc", DataType.Int, distintaEnasarcoEntity.IdDoc));
-            ParamsList.Add(new DataParameter("DataDistinta", DataType.DateTime, distintaEnasarcoEntity.DataDistinta));
-            ParamsList.Add(new DataParameter("DataCompetenzaDal", DataType.DateTime, distintaEnasarcoEntity.DataCompetenzaDal));
-            ParamsList.Add(new DataParameter("DataCompetenzaAl", DataType.DateTime, distintaEnasarcoEntity.DataCompetenzaAl));
+            ParamsList.Add(new DataParameter("DataDistinta", DataType.Date, distintaEnasarcoEntity.DataDistinta));
+            ParamsList.Add(new DataParameter("DataCompetenzaDal", DataType.Date, distintaEnasarcoEntity.DataCompetenzaDal));
+            ParamsList.Add(new DataParameter("DataCompetenzaAl", DataType.Date, distintaEnasarcoEntity.DataCompetenzaAl));
 
             // The master row is inserted only once per IdDoc, so repeated failures for the same
             // distinta only add more messages.

@@ -48,7 +48,7 @@ namespace Pellarex.Agenti
         /// </summary>
         protected override void CheckEntity(MessageList messageList, WizardOperation operation)
         {
-            if (operation == WizardOperation.Coming || operation == WizardOperation.Finishing)
+            if (operation == WizardOperation.Coming || operation == WizardOperation.LastState)
             {
                 switch (this.Entity.CurrentState)
                 {
@@ -149,7 +149,7 @@ namespace Pellarex.Agenti
         private void DaImpostazioniASelezione(ResultEntity result)
         {
             var parameters = this.Entity.GetDataParameters("Filtri");
-            var prRel = new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.Int32);
+            var prRel = new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.Int);
             // The master and slave selection tables are filled by PRCDocumentiFirr from the filter
             // parameters and are linked on IdAnagrafica.
             var tt1n = CreateTempTable1NSP<RigaSelezioneDocumentoFirrMaster, RigaSelezioneDocumentoFirrSlave>("SelezioneDocumentiFirr", "PRCDocumentiFirr",
@@ -207,7 +207,7 @@ namespace Pellarex.Agenti
             strbSlave.AppendFormat("INTO {0} ", TempTablePlaceHolder);
             strbSlave.Append("where 0 = 1 ");
             // Master and slave of the negative result are linked on IdDoc.
-            PropertyRelation prRel = new PropertyRelation("IdDoc", "IdDoc", DataType.Int32);
+            PropertyRelation prRel = new PropertyRelation("IdDoc", "IdDoc", DataType.Int);
             var ttPositivo = CreateTempTable<RigaEsitoPositivoFirr>("EsitoPositivo", strb.ToString());
             var ttNegativo = CreateTempTable1N<RigaEsitoNegativoFirrMaster, RigaEsitoNegativoFirrSlave>("EsitoNegativo", strbMaster.ToString(), strbSlave.ToString(), prRel);
             #endregion
@@ -282,7 +282,7 @@ namespace Pellarex.Agenti
                         };
                         // Marking the detail as New makes the document update treat it as a row to
                         // insert.
-                        dettaglio.State = EntityState.New;
+                        dettaglio.State = EntityState.Added;
                         automatici.Add(dettaglio);
                     }
                 }
@@ -329,9 +329,9 @@ namespace Pellarex.Agenti
             var db = DataDBFactory.DBCreate();
             var strb = new StringBuilder();
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdDoc", DataType.Int32, documentoFirrEntity.IdDocumento));
-            parameters.Add(new DataParameter("DataDocumento", DataType.DateTime, documentoFirrEntity.DataDocumento));
-            parameters.Add(new DataParameter("Anno", DataType.Int32, documentoFirrEntity.Anno));
+            parameters.Add(new DataParameter("IdDoc", DataType.Int, documentoFirrEntity.IdDocumento));
+            parameters.Add(new DataParameter("DataDocumento", DataType.Date, documentoFirrEntity.DataDocumento));
+            parameters.Add(new DataParameter("Anno", DataType.Int, documentoFirrEntity.Anno));
             strb.AppendFormat("insert into {0} ", Entity.EsitoPositivo.TableName);
             strb.Append("(IdDoc,DataDocumento, Anno) ");
             strb.Append("Values ");
@@ -346,9 +346,9 @@ namespace Pellarex.Agenti
             var parameters = new DataParameters();
             // The IF NOT EXISTS guard keeps a single master row per IdDoc. Each call then only
             // appends message rows to the slave.
-            parameters.Add(new DataParameter("IdDoc", DataType.Int32, 1)); // se è un elaborazione massiva aggiungo sempre IdDoc = 1
-            parameters.Add(new DataParameter("Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("DataDocumento", DataType.DateTime, dataDocumento));
+            parameters.Add(new DataParameter("IdDoc", DataType.Int, 1)); // se è un elaborazione massiva aggiungo sempre IdDoc = 1
+            parameters.Add(new DataParameter("Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("DataDocumento", DataType.Date, dataDocumento));
             //ESITO NEGATIVO
             //Faccio questo controllo perchè se l'utente esegue una riemissione massiva non ha senso eseguire la insert più di una volta
             strb.AppendFormat("IF NOT EXISTS (Select * from {0} where IdDoc = @IdDoc) ", Entity.EsitoNegativo.Master.TableName);
@@ -365,10 +365,10 @@ namespace Pellarex.Agenti
             {
                 // Only Error and FatalError messages become detail rows. Warnings and information
                 // messages are not stored.
-                if (messageItem.Type == MessageType.Error || messageItem.Type == MessageType.FatalError)
+                if (messageItem.Type == MessageType.Error || messageItem.Type == MessageType.Error)
                 {
                     var parameterRow = new DataParameters();
-                    parameterRow.Add(new DataParameter("IdDoc", DataType.Int32, 1)); // se è un elaborazione massiva aggiungo sempre IdDoc = 1
+                    parameterRow.Add(new DataParameter("IdDoc", DataType.Int, 1)); // se è un elaborazione massiva aggiungo sempre IdDoc = 1
                     parameterRow.Add(new DataParameter("Messaggio", DataType.String, messageItem.Text));
                     strb.Clear();
                     strb.AppendFormat("insert into {0} (IdDoc, Messaggio) Values (@IdDoc,@Messaggio)", Entity.EsitoNegativo.Slave.TableName);

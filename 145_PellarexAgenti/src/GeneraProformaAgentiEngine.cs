@@ -95,7 +95,7 @@ namespace Pellarex.Agenti
         /// </summary>
         protected override void CheckEntity(MessageList messageList, WizardOperation operation)
         {
-            if (operation == WizardOperation.Next || operation == WizardOperation.Finish)
+            if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
             {
                 switch (Entity.CurrentState)
                 {
@@ -286,8 +286,8 @@ namespace Pellarex.Agenti
             var builder = new StringBuilder();
             var table = new DataTable();
             var dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@Data1", DataType.DateTime, Entity.DataCompetenzaDal));
-            dataParameters.Add(new DataParameter("@Data2", DataType.DateTime, Entity.DataCompetenzaAl));
+            dataParameters.Add(new DataParameter("@Data1", DataType.Date, Entity.DataCompetenzaDal));
+            dataParameters.Add(new DataParameter("@Data2", DataType.Date, Entity.DataCompetenzaAl));
 
             builder.Clear();
             builder.Append("Select * from ATTAgentiAliquotePrevidenziali ");
@@ -309,8 +309,8 @@ namespace Pellarex.Agenti
             var builder = new StringBuilder();
             var table = new DataTable();
             var dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@Data1", DataType.DateTime, Entity.DataCompetenzaDal));
-            dataParameters.Add(new DataParameter("@Data2", DataType.DateTime, Entity.DataCompetenzaAl));
+            dataParameters.Add(new DataParameter("@Data1", DataType.Date, Entity.DataCompetenzaDal));
+            dataParameters.Add(new DataParameter("@Data2", DataType.Date, Entity.DataCompetenzaAl));
 
             builder.Clear();
             builder.Append("Select * from ATTAgentiAliquotePrevidenziali ");
@@ -333,8 +333,8 @@ namespace Pellarex.Agenti
             var builder = new StringBuilder();
             var table = new DataTable();
             var dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@Data1", DataType.DateTime, Entity.DataCompetenzaDal));
-            dataParameters.Add(new DataParameter("@Data2", DataType.DateTime, Entity.DataCompetenzaAl));
+            dataParameters.Add(new DataParameter("@Data1", DataType.Date, Entity.DataCompetenzaDal));
+            dataParameters.Add(new DataParameter("@Data2", DataType.Date, Entity.DataCompetenzaAl));
 
             builder.Clear();
             builder.Append("Select * from ATTAgentiAliquoteAssistenziali ");
@@ -356,8 +356,8 @@ namespace Pellarex.Agenti
             var builder = new StringBuilder();
             var table = new DataTable();
             var dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@Data1", DataType.DateTime, Entity.DataCompetenzaDal));
-            dataParameters.Add(new DataParameter("@Data2", DataType.DateTime, Entity.DataCompetenzaAl));
+            dataParameters.Add(new DataParameter("@Data1", DataType.Date, Entity.DataCompetenzaDal));
+            dataParameters.Add(new DataParameter("@Data2", DataType.Date, Entity.DataCompetenzaAl));
 
             builder.Clear();
             builder.Append("Select * from ATTAgentiAliquoteAssistenzialiScaglioni S ");
@@ -387,7 +387,7 @@ namespace Pellarex.Agenti
             {
                 // DeleteOldTables has just cleared ProformaDatiParcella, so on this path the
                 // parameter carries null.
-                parameters.Add(new DataParameter("TabellaSelezione", DataType.Char, Entity.ProformaDatiParcella?.TableName));
+                parameters.Add(new DataParameter("TabellaSelezione", DataType.String, Entity.ProformaDatiParcella?.TableName));
             }
             if (!parameters.Contains("Periodicita"))
             {
@@ -398,11 +398,11 @@ namespace Pellarex.Agenti
             {
                 if (!parameters.Contains("DataDistinta"))
                 {
-                    parameters.Add(new DataParameter("DataDistinta", DataType.DateTime, Entity.DataDistinta));
+                    parameters.Add(new DataParameter("DataDistinta", DataType.Date, Entity.DataDistinta));
                 }
                 if (!parameters.Contains("FromGeneraProforma"))
                 {
-                    parameters.Add(new DataParameter("FromGeneraProforma", DataType.Bool, true));
+                    parameters.Add(new DataParameter("FromGeneraProforma", DataType.Boolean, true));
                 }
                 var tables = this.CreateDataLayer<DistinteEnasarcoDataLayer>("DistinteEnasarcoDataLayer").GetDistinteDaGenerare(parameters);
                 PreparaTabelleDistinte(result, tables);
@@ -476,12 +476,12 @@ namespace Pellarex.Agenti
                 // The Enasarco quotes are recalculated by ATTAggiornaEnasarco after
                 // AltreCompetenze has been raised, so the contributions include the added amounts.
                 var parameters = new DataParameters();
-                parameters.Add(new DataParameter("DataInizio", DataType.DateTime, Entity.DataCompetenzaDal));
-                parameters.Add(new DataParameter("DataFine", DataType.DateTime, Entity.DataCompetenzaAl));
-                parameters.Add(new DataParameter("TempEnasarco", DataType.Char, Entity.TempEnasarco?.TableName));
-                parameters.Add(new DataParameter("TempEnasarcoQuote", DataType.Char, Entity.TempEnasarcoQuote?.TableName));
-                parameters.Add(new DataParameter("DistintaTrimestrale", DataType.Bool, false));
-                parameters.Add(new DataParameter("FromGeneraProforma", DataType.Bool, true));
+                parameters.Add(new DataParameter("DataInizio", DataType.Date, Entity.DataCompetenzaDal));
+                parameters.Add(new DataParameter("DataFine", DataType.Date, Entity.DataCompetenzaAl));
+                parameters.Add(new DataParameter("TempEnasarco", DataType.String, Entity.TempEnasarco?.TableName));
+                parameters.Add(new DataParameter("TempEnasarcoQuote", DataType.String, Entity.TempEnasarcoQuote?.TableName));
+                parameters.Add(new DataParameter("DistintaTrimestrale", DataType.Boolean, false));
+                parameters.Add(new DataParameter("FromGeneraProforma", DataType.Boolean, true));
 
                 var tempTableNames = new string[] { "SelezioneDistinteEnasarcoDocumenti", "SelezioneDistinteEnasarcoMaster", "SelezioneDistinteEnasarcoSlave" };
                 // The returned tables follow the order of the type arguments and the names.
@@ -930,10 +930,10 @@ namespace Pellarex.Agenti
                 // The calculation reruns after each row is added, so the totals include every row
                 // added so far.
                 definizioneDatiParcellaEntity.Parametri.EseguiCalcoli(definizioneDatiParcellaEntity.DatiParcella, definizioneDatiParcellaEntity.CastellettoIvaEDI, definizioneDatiParcellaEntity.Impostazioni);
-                rigaParcella.State = EntityState.Inserted;
+                rigaParcella.State = EntityState.Added;
             }
 
-            datiParcella.State = EntityState.Inserted;
+            datiParcella.State = EntityState.Added;
             return datiParcella;
         }
 
@@ -1049,14 +1049,14 @@ namespace Pellarex.Agenti
 
             DataParameters dataPrm = new DataParameters();
             dataPrm.Add(new DataParameter("IdPrimaNota", DataType.Int, rigaEsitoPositivoProformaAgenti.IdPrimaNota));
-            dataPrm.Add(new DataParameter("DataRegistrazione", DataType.DateTime, rigaEsitoPositivoProformaAgenti.DataRegistrazione));
-            dataPrm.Add(new DataParameter("RagioneSociale", DataType.Char, rigaEsitoPositivoProformaAgenti.RagioneSociale));
-            dataPrm.Add(new DataParameter("RagioneSocialeAgente", DataType.Char, rigaEsitoPositivoProformaAgenti.RagioneSocialeAgente));
-            dataPrm.Add(new DataParameter("Causale", DataType.Char, rigaEsitoPositivoProformaAgenti.Causale));
+            dataPrm.Add(new DataParameter("DataRegistrazione", DataType.Date, rigaEsitoPositivoProformaAgenti.DataRegistrazione));
+            dataPrm.Add(new DataParameter("RagioneSociale", DataType.String, rigaEsitoPositivoProformaAgenti.RagioneSociale));
+            dataPrm.Add(new DataParameter("RagioneSocialeAgente", DataType.String, rigaEsitoPositivoProformaAgenti.RagioneSocialeAgente));
+            dataPrm.Add(new DataParameter("Causale", DataType.String, rigaEsitoPositivoProformaAgenti.Causale));
             dataPrm.Add(new DataParameter("TipoDocumento", DataType.Int, rigaEsitoPositivoProformaAgenti.TipoDocumento));
             dataPrm.Add(new DataParameter("TipoRegistro", DataType.Int, rigaEsitoPositivoProformaAgenti.TipoRegistro));
-            dataPrm.Add(new DataParameter("Numero", DataType.Char, rigaEsitoPositivoProformaAgenti.Numero));
-            dataPrm.Add(new DataParameter("Totale", DataType.Valuta, rigaEsitoPositivoProformaAgenti.Totale));
+            dataPrm.Add(new DataParameter("Numero", DataType.String, rigaEsitoPositivoProformaAgenti.Numero));
+            dataPrm.Add(new DataParameter("Totale", DataType.Decimal, rigaEsitoPositivoProformaAgenti.Totale));
             builder.AppendFormat("insert into {0} ", Entity.EsitoPositivo.TableName);
             builder.Append("(IdPrimaNota,DataRegistrazione,RagioneSociale,RagioneSocialeAgente,Numero,Totale, TipoDocumento,TipoRegistro, Causale) ");
             builder.Append("Values ");
@@ -1078,9 +1078,9 @@ namespace Pellarex.Agenti
             // The IdParcella column of the outcome holds the proforma row's IdColumn, which is the
             // key that links master and detail.
             dataPrm.Add(new DataParameter("IdParcella", DataType.Int, rigaSelezioneProformaAgentiDatiParcella.IdColumn));
-            dataPrm.Add(new DataParameter("DataDocumento", DataType.DateTime, rigaSelezioneProformaAgentiDatiParcella.DataDocumento));
-            dataPrm.Add(new DataParameter("NumeroDocumento", DataType.Char, rigaSelezioneProformaAgentiDatiParcella.NumeroDocumento));
-            dataPrm.Add(new DataParameter("RagioneSociale", DataType.Char, rigaSelezioneProformaAgentiDatiParcella.RagioneSociale));
+            dataPrm.Add(new DataParameter("DataDocumento", DataType.Date, rigaSelezioneProformaAgentiDatiParcella.DataDocumento));
+            dataPrm.Add(new DataParameter("NumeroDocumento", DataType.String, rigaSelezioneProformaAgentiDatiParcella.NumeroDocumento));
+            dataPrm.Add(new DataParameter("RagioneSociale", DataType.String, rigaSelezioneProformaAgentiDatiParcella.RagioneSociale));
             builder.AppendFormat(@"IF NOT EXISTS (Select * from {0} where IdParcella = @IdParcella) ", Entity.EsitoNegativo.Master.TableName);
             builder.Append("BEGIN ");
             builder.AppendFormat("insert into {0} ", Entity.EsitoNegativo.Master.TableName);
@@ -1096,7 +1096,7 @@ namespace Pellarex.Agenti
                 {
                     var parameters = new DataParameters();
                     parameters.Add(new DataParameter("IdParcella", DataType.Int, rigaSelezioneProformaAgentiDatiParcella.IdColumn));
-                    parameters.Add(new DataParameter("Messaggio", DataType.Char, messageItem.Text));
+                    parameters.Add(new DataParameter("Messaggio", DataType.String, messageItem.Text));
                     builder.Clear();
                     builder.AppendFormat("insert into {0} (IdParcella, Messaggio) Values (@IdParcella,@Messaggio)", Entity.EsitoNegativo.Slave.TableName);
                     dataBase.ExecuteCommand(builder.ToString(), parameters);
@@ -1172,7 +1172,7 @@ namespace Pellarex.Agenti
 
             if (!dataParameters.Contains("TabellaSelezione"))
             {
-                dataParameters.Add(new DataParameter("TabellaSelezione", DataType.Char, this.Entity.ProformaDatiParcella?.TableName));
+                dataParameters.Add(new DataParameter("TabellaSelezione", DataType.String, this.Entity.ProformaDatiParcella?.TableName));
             }
 
             var tables = this.CreateTempTableSP<RigaSelezioneProformaAgentiDatiParcella, RigaSelezioneProformaAgentiContributiEnasarco, RigaParcellaSelezione>(tempTableNames, "ATTGeneraProforma", dataParameters);
@@ -1199,8 +1199,8 @@ namespace Pellarex.Agenti
                 // date.
                 builder.AppendFormat("UPDATE {0} set CodCausale = @CodCausale, DataDocumento = @DataDocumento", tables[0].TableName);
                 var parameters = new DataParameters();
-                parameters.Add(new DataParameter("CodCausale", DataType.Char, Entity.CausaleContabile));
-                parameters.Add(new DataParameter("DataDocumento", DataType.DateTime, Entity.DataRegistrazione));
+                parameters.Add(new DataParameter("CodCausale", DataType.String, Entity.CausaleContabile));
+                parameters.Add(new DataParameter("DataDocumento", DataType.Date, Entity.DataRegistrazione));
                 dataBase.ExecuteCommand(builder.ToString(), parameters);
             }
 
@@ -1294,7 +1294,7 @@ namespace Pellarex.Agenti
                     parcellaSelezioneAccredito.ValoreUnitario = 1;
                     parcellaSelezioneAccredito.ValoreUnitarioVB = 1;
                     parcellaSelezioneAccredito.IdRigaPadre = definizioneDatiParcellaEntity.DatiParcella.IdParcella;
-                    parcellaSelezioneAccredito.State = EntityState.Inserted;
+                    parcellaSelezioneAccredito.State = EntityState.Added;
 
                     parcellaSelezioneAccredito = new RigaParcellaSelezione();
                     listaRigaParcellaSelezione.Add(parcellaSelezioneAccredito);
@@ -1302,7 +1302,7 @@ namespace Pellarex.Agenti
                     parcellaSelezioneAccredito.ValoreUnitario = -1;
                     parcellaSelezioneAccredito.ValoreUnitarioVB = -1;
                     parcellaSelezioneAccredito.IdRigaPadre = definizioneDatiParcellaEntity.DatiParcella.IdParcella;
-                    parcellaSelezioneAccredito.State = EntityState.Inserted;
+                    parcellaSelezioneAccredito.State = EntityState.Added;
                 }
                 else
                 {
@@ -1316,7 +1316,7 @@ namespace Pellarex.Agenti
                         r.ValoreUnitario = definizioneDatiParcellaEntity.DatiParcella.CompensoSoggettoEnasarco;
                         r.ValoreUnitarioVB = definizioneDatiParcellaEntity.DatiParcella.CompensoSoggettoEnasarco;
                         r.IdRigaPadre = definizioneDatiParcellaEntity.DatiParcella.IdParcella;
-                        r.State = EntityState.Inserted;
+                        r.State = EntityState.Added;
                     });
                 }
 
@@ -1349,8 +1349,8 @@ namespace Pellarex.Agenti
                                  where d.DataCompetenzaDal >=@DataInizio AND d.DataCompetenzaAl <= @DataFine and m.IdAnagrafica = @IdAnagrafica and DocumentoGenerato = 1
                                  group by m.IdAnagrafica");
                     DataParameters datiParametri = new DataParameters();
-                    datiParametri.Add(new DataParameter("DataInizio", DataType.DateTime, this.Entity.DataCompetenzaDal));
-                    datiParametri.Add(new DataParameter("DataFine", DataType.DateTime, this.Entity.DataCompetenzaAl));
+                    datiParametri.Add(new DataParameter("DataInizio", DataType.Date, this.Entity.DataCompetenzaDal));
+                    datiParametri.Add(new DataParameter("DataFine", DataType.Date, this.Entity.DataCompetenzaAl));
                     datiParametri.Add(new DataParameter("IdAnagrafica", DataType.Int, rigaSelezioneProformaAgentiDatiParcella.IdAnagrafica));
 
                     DataDBFactory.DBCreate().ExecuteRead(listTotals, builder.ToString(), datiParametri);
@@ -1404,7 +1404,7 @@ namespace Pellarex.Agenti
                 // IdParcella is set to the proforma row's IdRiga. GetDatiParcelle finds this
                 // record again with IdParcella = IdRiga, so the two values must stay equal.
                 definizioneDatiParcellaEntity.DatiParcella.IdParcella = rigaSelezioneProformaAgentiDatiParcella.IdRiga;
-                definizioneDatiParcellaEntity.DatiParcella.State = EntityState.Inserted;
+                definizioneDatiParcellaEntity.DatiParcella.State = EntityState.Added;
                 Entity.ImpostazioniPercipienti.Add(definizioneDatiParcellaEntity.Impostazioni);
                 DataDBFactory.DBCreate().ExecuteUpdate(definizioneDatiParcellaEntity.DatiParcella, "Select * from " + Entity.DatiParcellaTemp.TableName);
                 DataDBFactory.DBCreate().ExecuteUpdate(listaRigaParcellaSelezione, "Select * from " + tabelle[2].TableName);
@@ -1609,7 +1609,7 @@ namespace Pellarex.Agenti
             builder.AppendFormat("UPDATE {0} ", this.Entity.ProformaDatiParcella.TableName);
             builder.Append("SET NumeroDocumento = @NumeroDocumento ");
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("NumeroDocumento", DataType.Char, numerodoc));
+            parameters.Add(new DataParameter("NumeroDocumento", DataType.String, numerodoc));
             dataBase.ExecuteCommand(builder.ToString(), parameters);
 
         }

@@ -68,7 +68,7 @@ namespace Pellarex.Agenti
         {
             // Moving back skips every check, so the user can always return to an earlier step even
             // when the current data would fail validation.
-            if (operation == WizardOperation.MoveBackward)
+            if (operation == WizardOperation.PreviousState)
             {
                 return;
             }
@@ -78,7 +78,7 @@ namespace Pellarex.Agenti
                 case "Filtri":
                     break;
                 case "DettaglioDocumenti":
-                    if (operation == WizardOperation.MoveForward)
+                    if (operation == WizardOperation.NextState)
                     {
                         // Only a forward move from DettaglioDocumenti is validated. The
                         // definitive-report check runs only if the selection check added nothing,
@@ -176,17 +176,17 @@ namespace Pellarex.Agenti
         /// </summary>
         private void LeggiRapporti(ResultEntity result)
         {
-            PropertyRelation relazione = new PropertyRelation("IdRapporto", "IdRapporto", DataType.Integer);
+            PropertyRelation relazione = new PropertyRelation("IdRapporto", "IdRapporto", DataType.Int);
 
             DataParameters parametri = new DataParameters();
-            parametri.Add( new DataParameter( "@Agente", DataType.Integer, Entity.Agente ) );
+            parametri.Add( new DataParameter( "@Agente", DataType.Int, Entity.Agente ) );
             parametri.Add( new DataParameter("@CategoriaAgente", DataType.String, Entity.CategoriaAgente));
             parametri.Add( new DataParameter( "@DataRiferimento", DataType.Date, Entity.DataRiferimento ) );
             parametri.Add( new DataParameter( "@DataRapporto", DataType.Date, Entity.DataRapporti ) );
             parametri.Add( new DataParameter( "@ConsideraRischio", DataType.Boolean, Entity.ConsideraRischio ) );
             // Periodicita is an enum and is passed as its integer value.
-            parametri.Add(new DataParameter("@Periodicita", DataType.Integer, (int)Entity.Periodicita));
-            parametri.Add(new DataParameter("@NrGiorni", DataType.Integer, Entity.GiorniScostamento));
+            parametri.Add(new DataParameter("@Periodicita", DataType.Int, (int)Entity.Periodicita));
+            parametri.Add(new DataParameter("@NrGiorni", DataType.Int, Entity.GiorniScostamento));
             parametri.Add( new DataParameter( "@Utente", DataType.String, UserContext.Current.User ) );
 
             // Masters are sorted by RagioneSociale, and details by RagioneSociale, then
@@ -221,7 +221,7 @@ namespace Pellarex.Agenti
             sql.AppendFormat("WHERE IsSelected <> @IsSelectedUnSelected "               );
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("IsSelectedUnSelected", DataType.Integer, TempTableColumnIsSelected.UnSelected));
+            dataParameters.Add(new DataParameter("IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
 
             int result = DataDBFactory.DBCreate().ExecuteRead<List<RigaRapportoAgente>>(sql.ToString(), dataParameters).Count;
 
@@ -251,7 +251,7 @@ namespace Pellarex.Agenti
             sql.Append      ("AND Rap.DataRiferimento = @DataRiferimento "                                  );
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("IsSelectedUnSelected", DataType.Integer, TempTableColumnIsSelected.UnSelected));
+            dataParameters.Add(new DataParameter("IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
             dataParameters.Add(new DataParameter("Definitivo", DataType.Boolean, true));
             dataParameters.Add(new DataParameter("DataRapporto", DataType.Date, Entity.DataRapporti));
             dataParameters.Add(new DataParameter("DataRiferimento", DataType.Date, Entity.DataRiferimento));
@@ -279,10 +279,10 @@ namespace Pellarex.Agenti
             // exactly equal to Selected.
             StringBuilder sql = new StringBuilder();
             StringBuilder sqlSlave = new StringBuilder();
-            PropertyRelation relazione = new PropertyRelation("IdRapporto", "IdRapporto", DataType.Integer);
+            PropertyRelation relazione = new PropertyRelation("IdRapporto", "IdRapporto", DataType.Int);
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@IsSelectedUnSelected", DataType.Integer, TempTableColumnIsSelected.UnSelected));
+            dataParameters.Add(new DataParameter("@IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
 
             sql.Clear();
             sql.AppendFormat("SELECT NrRapporto,"                                           );
@@ -298,7 +298,7 @@ namespace Pellarex.Agenti
             sql.AppendFormat("ORDER BY RagioneSociale "                                     );
 
             DataParameters dataParametersSlave = new DataParameters();
-            dataParametersSlave.Add(new DataParameter("@IsSelectedSelected", DataType.Integer, TempTableColumnIsSelected.Selected));
+            dataParametersSlave.Add(new DataParameter("@IsSelectedSelected", DataType.Int, TempTableColumnIsSelected.Selected));
 
             sqlSlave.Clear();
             sqlSlave.Append("SELECT RagioneSociale,"                                        );
@@ -359,7 +359,7 @@ namespace Pellarex.Agenti
         {
             StringBuilder sql = new StringBuilder();
             StringBuilder sqlSlave = new StringBuilder();
-            PropertyRelation relazione = new PropertyRelation("IdRapporto", "IdRapporto", DataType.Integer);
+            PropertyRelation relazione = new PropertyRelation("IdRapporto", "IdRapporto", DataType.Int);
             DataDB db = DataDBFactory.DBCreate();
 
             sql.Clear();
@@ -458,7 +458,7 @@ namespace Pellarex.Agenti
                         // simulation id copied by the mapper.
                         rigaManutenzioneRapporto.IdRapporto = businessEntity.IdRapporto;
                         rigaManutenzioneRapporto.Anagrafica = rigaDettaglio.IdAnagrafica;
-                        rigaManutenzioneRapporto.State = EntityState.New;
+                        rigaManutenzioneRapporto.State = EntityState.Added;
                         businessEntity.Righe.Add(rigaManutenzioneRapporto);
                     }
 
@@ -474,7 +474,7 @@ namespace Pellarex.Agenti
                         }
                         // Rows are marked New so that they are inserted into the result tables in
                         // the finally block.
-                        riga.State = EntityState.New;
+                        riga.State = EntityState.Added;
                         // Passed rows take the real report id. Failed rows keep the negative
                         // simulation id, which is also the key of their error rows.
                         riga.IdRapporto = businessEntity.IdRapporto;
@@ -482,7 +482,7 @@ namespace Pellarex.Agenti
                     }
                     else
                     {
-                        riga.State = EntityState.New;
+                        riga.State = EntityState.Added;
                         rapportiKO.Add(riga);
                         for (int i = 0; i < messageList.Count; i++)
                         {

@@ -84,13 +84,13 @@ namespace Pellarex.Agenti
                         where.Append("AND ");
                     }
                     where.Append("IdProvvCat <> @IdProvvCat");
-                    pars.Add(new DataParameter("@IdProvvCat", DataType.Integer, Entity.IdProvvigioneCategoria));
+                    pars.Add(new DataParameter("@IdProvvCat", DataType.Int, Entity.IdProvvigioneCategoria));
 
                     sql.Append(where.ToString());
                     ControlloInserimentoModifica(messageList, sql.ToString(), pars);
                     break;
-                case CardEntityState.New:
-                case CardEntityState.Browsing:
+                case CardEntityState.Added:
+                case CardEntityState.None:
                     sql.Append(where.ToString());
                     ControlloInserimentoModifica(messageList, sql.ToString(), pars);
                     break;

@@ -54,12 +54,12 @@ namespace Pellarex.Agenti
             // Sintetico formula.
             if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.SINTETICO)
             {
-                paramsReport.Add(new DataParameter("Sintetico", DataType.Logical, true));
+                paramsReport.Add(new DataParameter("Sintetico", DataType.Boolean, true));
             }
 
             if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.DETTAGLIATO)
             {
-                paramsReport.Add(new DataParameter("Sintetico", DataType.Logical, false));
+                paramsReport.Add(new DataParameter("Sintetico", DataType.Boolean, false));
             }
 
             ParametriAziendaVendite parAzVendite = AlbeTorCommon.GetParametriAziendaVendite(base.AlbeTor);
@@ -68,7 +68,7 @@ namespace Pellarex.Agenti
             // all.
             if (parAzVendite.IsValid)
             {
-                paramsReport.Add(new DataParameter("PercentualeProvvigioneDecimali", DataType.Number, parAzVendite.PrecisionePercentualeProvvigione));
+                paramsReport.Add(new DataParameter("PercentualeProvvigioneDecimali", DataType.Decimal, parAzVendite.PrecisionePercentualeProvvigione));
             }
 
             return paramsReport;

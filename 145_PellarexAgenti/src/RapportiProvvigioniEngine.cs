@@ -61,8 +61,8 @@ namespace Pellarex.Agenti
             // A separate collection from the main report parameters; it carries user and item name
             // for the stored procedure.
             DataParameters reportParameters = new DataParameters();
-            reportParameters.Add(new DataParameter("@UserName", DataType.Text, UserContext.Current.User));
-            reportParameters.Add(new DataParameter("@ItemName", DataType.Text, mItemName));
+            reportParameters.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
+            reportParameters.Add(new DataParameter("@ItemName", DataType.String, mItemName));
 
             // Without DettaglioScadenze the subreport is not registered at all, although the
             // DettaglioScadenze formula is still passed in GetFormulas.
@@ -124,7 +124,7 @@ namespace Pellarex.Agenti
             {
                 // questa selezione è legata al flag nella testata del rapporto.
                 DataParameter p = new DataParameter("StatoRapporto", "Definitivo", "ATTRapTeste",
-                                                    DataType.Number, Operator.EqualTo, true);
+                                                    DataType.Decimal, Operator.Equal, true);
 
                 sels.Add(p);
             }
@@ -147,13 +147,13 @@ namespace Pellarex.Agenti
                 ParametriAzienda par = AlbeTorCommon.GetParametriAzienda(base.AlbeTor);
                 if (!String.IsNullOrWhiteSpace(par.Citta))
                 {
-                    paramsReport.Add(new DataParameter("DataStampaRapporto", DataType.Text,
+                    paramsReport.Add(new DataParameter("DataStampaRapporto", DataType.String,
                                      par.Citta + ", " +
                                      UserContext.Current.DataApplicazione.ToString(formatInfo)));
                 }
                 else
                 {
-                    paramsReport.Add(new DataParameter("DataStampaRapporto", DataType.Text,
+                    paramsReport.Add(new DataParameter("DataStampaRapporto", DataType.String,
                                      UserContext.Current.DataApplicazione.ToString(formatInfo)));
                 }
             }
@@ -163,16 +163,16 @@ namespace Pellarex.Agenti
                 // format this formula is not sent.
                 if (Entity.StampaUnRapportoPerPagina)
                 {
-                    paramsReport.Add(new DataParameter("RotturaPaginaPerRapporto", DataType.Logical, true));
+                    paramsReport.Add(new DataParameter("RotturaPaginaPerRapporto", DataType.Boolean, true));
                 }
                 else
                 {
-                    paramsReport.Add(new DataParameter("RotturaPaginaPerRapporto", DataType.Logical, false));
+                    paramsReport.Add(new DataParameter("RotturaPaginaPerRapporto", DataType.Boolean, false));
                 }
 
             }
 
-            paramsReport.Add(new DataParameter("DettaglioScadenze", DataType.Logical, Entity.DettaglioScadenze));
+            paramsReport.Add(new DataParameter("DettaglioScadenze", DataType.Boolean, Entity.DettaglioScadenze));
 
             return paramsReport;
         }

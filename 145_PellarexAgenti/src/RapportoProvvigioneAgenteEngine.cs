@@ -59,7 +59,7 @@ namespace Pellarex.Agenti
                 case CardEntityState.Deleted:
                 case CardEntityState.Modified:
                     idDoc = idDoc.Concat(Entity.ElencoProvvigioniEliminate).Concat(Entity.ElencoProvvigioniModificate).ToList();
-                    pars.Add(new DataParameter("@IdDoc", DataType.Integer, idDoc));
+                    pars.Add(new DataParameter("@IdDoc", DataType.Int, idDoc));
                     // The command is skipped for an empty id list. New reports never touch
                     // documents here.
                     if (idDoc.Count != 0)
@@ -79,7 +79,7 @@ namespace Pellarex.Agenti
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters pars = new DataParameters();
-            pars.Add( new DataParameter( "@IdRapporto", DataType.Integer, ( int )pkValue ) );
+            pars.Add( new DataParameter( "@IdRapporto", DataType.Int, ( int )pkValue ) );
             db.ExecuteRead( Entity, "SELECT * FROM ATTRapTeste WHERE IdRapporto = @IdRapporto", pars );
 
             return Entity;

@@ -46,11 +46,11 @@ namespace Pellarex.Agenti
             switch (Entity.TipoStampa)
             {
                 case TipoStampaSinteticaDettagliata.SINTETICO:
-                    paramsReport.Add(new DataParameter("Sintetico", DataType.Logical, true));
+                    paramsReport.Add(new DataParameter("Sintetico", DataType.Boolean, true));
                     break;
 
                 case TipoStampaSinteticaDettagliata.DETTAGLIATO:
-                    paramsReport.Add(new DataParameter("Sintetico", DataType.Logical, false));
+                    paramsReport.Add(new DataParameter("Sintetico", DataType.Boolean, false));
 
                     // Direct cast: when PerTipoDocumento is CLIENTE the entity must be a
                     // RiepilogoProvvigioniClienteEntity, otherwise an InvalidCastException is
@@ -58,7 +58,7 @@ namespace Pellarex.Agenti
                     if (Entity.PerTipoDocumento == PerTipo.CLIENTE)
                     {
                         RiepilogoProvvigioniClienteEntity cli = (RiepilogoProvvigioniClienteEntity)Entity;
-                        paramsReport.Add(new DataParameter("StampareArticolo", DataType.Logical, cli.DettaglioArticoli));
+                        paramsReport.Add(new DataParameter("StampareArticolo", DataType.Boolean, cli.DettaglioArticoli));
                     }
 
                     break;

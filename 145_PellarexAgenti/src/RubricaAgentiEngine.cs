@@ -31,7 +31,7 @@ namespace Pellarex.Agenti
         {
             DataParameters paramsReport = base.GetFormulas();
             // The report parameter is inverted: StampaClienti true sends NoStampaClienti false.
-            paramsReport.Add(new DataParameter("NoStampaClienti", DataType.Logical, !Entity.StampaClienti));
+            paramsReport.Add(new DataParameter("NoStampaClienti", DataType.Boolean, !Entity.StampaClienti));
             return paramsReport;
         }
 

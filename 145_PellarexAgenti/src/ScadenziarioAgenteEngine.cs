@@ -104,11 +104,11 @@ namespace Pellarex.Agenti
             // passed.
             if (LicenseHelper.IsEnabled(ModuliGestionali.EffettiPostdatati))
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Integer, statoValuta));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, statoValuta));
             }
             else
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Integer, ConsideraEffetti.NoEffetti));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.NoEffetti));
             }
             parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.String, values));
             parameters.Add(new DataParameter("Sintetica", DataType.Boolean, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
@@ -144,7 +144,7 @@ namespace Pellarex.Agenti
             // The other options rely on StatoEffetto.
             if (Entity.ConsideraEffetti == ConsideraEffetti.NoEffetti)
             {
-                param.Add(new DataParameter("Effetto", "Effetto", "STDTipologiePagamento", DataType.Boolean, Operator.Equality, false));
+                param.Add(new DataParameter("Effetto", "Effetto", "STDTipologiePagamento", DataType.Boolean, Operator.Equal, false));
             }
             return param;
         }

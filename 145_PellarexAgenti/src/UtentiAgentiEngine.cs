@@ -52,7 +52,7 @@ namespace Pellarex.Agenti
         {
             ResultEntity result = new ResultEntity();
             var datapars = new DataParameters();
-            datapars.Add(new DataParameter("@UtenteLogin", DataType.Text, Entity.UtenteLogin));
+            datapars.Add(new DataParameter("@UtenteLogin", DataType.String, Entity.UtenteLogin));
             var sb = new StringBuilder();
 
             sb.Append("SELECT ATTUtentiAgentiTesta.UtenteLogin, ATTUtentiAgentiRighe.*, STDAnagrafiche.RagioneSociale ");

@@ -50,7 +50,7 @@ namespace Pellarex.Servizi
         {
             if (string.IsNullOrWhiteSpace(this.Bollettario))
             {
-                messageList.Add(new MessageItem("Impostare il Codice Bollettario", -1, "Bollettario", MessageType.StopError));
+                messageList.Add(new MessageItem("Impostare il Codice Bollettario", -1, "Bollettario", MessageType.Error));
             }
 
             // Prefix and suffix are counted after RemoveBraces and trimming, and a blank or
@@ -63,12 +63,12 @@ namespace Pellarex.Servizi
                 // The limit of 6 is written both in the condition and as the {0} argument here.
                 // Change both together, or the message will quote a number different from the one
                 // enforced.
-                messageList.Add(new MessageItem("Impostare la lunghezza prefisso + suffisso non superiore a {0} caratteri", -1, MessageType.StopError, new[] { 6.ToString() }));
+                messageList.Add(new MessageItem("Impostare la lunghezza prefisso + suffisso non superiore a {0} caratteri", -1, MessageType.Error, new[] { 6.ToString() }));
             }
 
             if (string.IsNullOrWhiteSpace(this.Descrizione))
             {
-                messageList.Add(new MessageItem("Impostare una Descrizione", -1, "Descrizione", MessageType.StopError));
+                messageList.Add(new MessageItem("Impostare una Descrizione", -1, "Descrizione", MessageType.Error));
             }
         }
 

@@ -62,13 +62,13 @@ namespace Pellarex.Servizi
 				// is set.
 				if ((this.EsercizioChiusura == 0)) 
 				{
-					messageList.Add(new MessageItem("L\'esercizio di chiusura non è stato definito", -1, MessageType.Nok));
+					messageList.Add(new MessageItem("L\'esercizio di chiusura non è stato definito", -1, MessageType.Error));
 				}
 				else 
 				{
 					if (this.EsercizioChiusuraChiuso) 
 					{
-						messageList.Add(new MessageItem("L\'esercizio di chiusura è chiuso", -1, MessageType.Nok));
+						messageList.Add(new MessageItem("L\'esercizio di chiusura è chiuso", -1, MessageType.Error));
 					}
 					if (this.EsercizioChiusuraTemporaneo) 
 					{
@@ -76,14 +76,14 @@ namespace Pellarex.Servizi
 					}
 					if (this.EsercizioChiusuraMagazzinoChiuso)
 					{
-						messageList.Add(new MessageItem("L\'esercizio di chiusura ha il magazzino chiuso", -1, MessageType.Nok));
+						messageList.Add(new MessageItem("L\'esercizio di chiusura ha il magazzino chiuso", -1, MessageType.Error));
 					}
 				}
 				// Zero also means there is no next year, which is what SetEsercizioChiusura stores
 				// in that case. The closed flag is checked only when a next year exists.
 				if ((this.EsercizioApertura == 0)) 
 				{
-					messageList.Add(new MessageItem("L\'esercizio successivo all\'esercizio di chiusura non è stato definito", -1, MessageType.Nok));
+					messageList.Add(new MessageItem("L\'esercizio successivo all\'esercizio di chiusura non è stato definito", -1, MessageType.Error));
 				}
 				else if (this.EsercizioAperturaChiuso)
                 {
@@ -93,7 +93,7 @@ namespace Pellarex.Servizi
 				// passes.
 				if ((this.TipoValorizzazione == TipoValorizzazioneMagazzino.Nessuna))
 				{
-					messageList.Add(new MessageItem("Impostare il Tipo Valorizzazione", -1, MessageType.Nok));
+					messageList.Add(new MessageItem("Impostare il Tipo Valorizzazione", -1, MessageType.Error));
 				}
 			}
 		}

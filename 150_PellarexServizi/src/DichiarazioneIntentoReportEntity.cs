@@ -92,8 +92,8 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta la data di inizio validità della dichiarazione
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayMonth)]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "DataFineValidita", Operator = Operator.GreaterEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
+        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "DataFineValidita", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataInizioValidita")]
         public DateTime DaDataDichiarazione
         {
@@ -119,7 +119,7 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta la data di fine validità della dichiarazione
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.LastDayMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "DataInizioValidita", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataFineValidita")]
         public DateTime ADataDichiarazione

@@ -662,40 +662,40 @@ namespace Pellarex.Servizi
             // every missing field together. Zero is the unset value of a short.
             if (this.Anno == 0)
             {
-                messageList.Add(new MessageItem("Impostare l'anno", -1, "Anno", MessageType.StopError));
+                messageList.Add(new MessageItem("Impostare l'anno", -1, "Anno", MessageType.Error));
             }
 
             if (string.IsNullOrWhiteSpace(this.Iva))
             {
-                messageList.Add(new MessageItem("Impostare l'aliquota iva", -1, "Iva", MessageType.StopError));
+                messageList.Add(new MessageItem("Impostare l'aliquota iva", -1, "Iva", MessageType.Error));
             }
 
             // Zero means no customer or supplier has been chosen. Any nonzero id passes, and this
             // method does not check that the record exists.
             if (this.IdAnagrafica == 0)
             {
-                messageList.Add(new MessageItem("Impostare l'anagrafica cliente/fornitore", -1, "IdAnagrafica", MessageType.StopError));
+                messageList.Add(new MessageItem("Impostare l'anagrafica cliente/fornitore", -1, "IdAnagrafica", MessageType.Error));
             }
 
             // A date counts as missing exactly when DBHelper.IsNullDate says so.
             if (DBHelper.IsNullDate(this.DataDichiarazione))
             {
-                messageList.Add(new MessageItem("Impostare la data dichiarazione", -1, "DataDichiarazione", MessageType.StopError));
+                messageList.Add(new MessageItem("Impostare la data dichiarazione", -1, "DataDichiarazione", MessageType.Error));
             }
 
             if (DBHelper.IsNullDate(this.DataRegistrazione))
             {
-                messageList.Add(new MessageItem("Impostare la data registrazione", -1, "DataRegistrazione", MessageType.StopError));
+                messageList.Add(new MessageItem("Impostare la data registrazione", -1, "DataRegistrazione", MessageType.Error));
             }
 
             if (TipoDichiarazione == TipoDichiarazioneIntento.Nessuno)
             {
-                messageList.Add(new MessageItem("Impostare la tipologia dichiarazione", -1, "TipoDichiarazione", MessageType.StopError));
+                messageList.Add(new MessageItem("Impostare la tipologia dichiarazione", -1, "TipoDichiarazione", MessageType.Error));
             }
 
             if (TipoDichiarazione == TipoDichiarazioneIntento.Nessuno)
             {
-                messageList.Add(new MessageItem("Impostare la tipologia operazione", -1, "TipoOperazione", MessageType.StopError));
+                messageList.Add(new MessageItem("Impostare la tipologia operazione", -1, "TipoOperazione", MessageType.Error));
             }
 
             // The year rule applies only when both validity dates are set. If either is unset, no
@@ -705,7 +705,7 @@ namespace Pellarex.Servizi
             {
                 if (DataInizioValidita.Year != DataFineValidita.Year)
                 {
-                    messageList.Add(new MessageItem("Le date inizio e fine validità devono essere nello stesso anno solare", -1, MessageType.StopError));
+                    messageList.Add(new MessageItem("Le date inizio e fine validità devono essere nello stesso anno solare", -1, MessageType.Error));
                 }
             }
 
@@ -713,19 +713,19 @@ namespace Pellarex.Servizi
             // any nonzero amount passes here. Other declaration types may be saved with Importo 0.
             if (TipoDichiarazione == TipoDichiarazioneIntento.Plafond && Importo == 0)
             {
-                messageList.Add(new MessageItem("Impostare l'importo", -1, "Importo", MessageType.StopError));
+                messageList.Add(new MessageItem("Impostare l'importo", -1, "Importo", MessageType.Error));
             }
 
             if (TipoDichiarazione == TipoDichiarazioneIntento.Progressiva && Importo == 0)
             {
-                messageList.Add(new MessageItem("Impostare l'importo", -1, "Importo", MessageType.StopError));
+                messageList.Add(new MessageItem("Impostare l'importo", -1, "Importo", MessageType.Error));
             }
 
             // Periodica is refused only while the entity is being inserted. Records already stored
             // with this type still pass validation in any other state.
-            if (this.mTipoDichiarazione == TipoDichiarazioneIntento.Periodica && this.EntityState == CardEntityState.Insert)
+            if (this.mTipoDichiarazione == TipoDichiarazioneIntento.Periodica && this.EntityState == CardEntityState.Added)
             {
-                messageList.Add(new MessageItem("Non si possono inserire dichiarazioni di tipo Periodica", -1, "TipoDichiarazione", MessageType.StopError));
+                messageList.Add(new MessageItem("Non si possono inserire dichiarazioni di tipo Periodica", -1, "TipoDichiarazione", MessageType.Error));
             }
         }
 

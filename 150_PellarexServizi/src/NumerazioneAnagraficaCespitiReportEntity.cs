@@ -30,7 +30,7 @@ namespace Pellarex.Servizi
         [DataMember]
         [MapInputProperty(SourcePropertyName = "CodiceCespite")]
         [DataParameter(Group = RecordSelectionsGroup, FieldName = nameof(AnagraficaArticoli.CodArt), TableName = "MAGAnagraficaArticoli",
-            Operator = Operator.GreaterEqual, IgnoreIfDefault = true)]
+            Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         public string DalCodice
         {
             // Codes compare as text, not as numbers: with bounds 1 and 2, a code 10 falls inside

@@ -34,7 +34,7 @@ namespace Pellarex.Servizi
         /// Esercizio Da
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = nameof(DBCSPNumerazioniMov.CodEsercizio), TableName = "CSPNumerazioniMov", Operator = Operator.GreaterEqualThan, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = nameof(DBCSPNumerazioniMov.CodEsercizio), TableName = "CSPNumerazioniMov", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Esercizio")]
         public Int16 EsercizioDa
         {
@@ -58,7 +58,7 @@ namespace Pellarex.Servizi
         /// Esercizio A
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = nameof(DBCSPNumerazioniMov.CodEsercizio), TableName = "CSPNumerazioniMov", Operator = Operator.LessEqualThan, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = nameof(DBCSPNumerazioniMov.CodEsercizio), TableName = "CSPNumerazioniMov", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Esercizio")]
         public Int16 EsercizioA
         {
@@ -80,7 +80,7 @@ namespace Pellarex.Servizi
         /// Classe Da
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = nameof(DBCSPNumerazioniMov.CodClasse), TableName = "CSPNumerazioniMov", Operator = Operator.GreaterEqualThan, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = nameof(DBCSPNumerazioniMov.CodClasse), TableName = "CSPNumerazioniMov", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Classe")]
         public string ClasseDa
         {
@@ -102,7 +102,7 @@ namespace Pellarex.Servizi
         /// Classe A
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = nameof(DBCSPNumerazioniMov.CodClasse), TableName = "CSPNumerazioniMov", Operator = Operator.LessEqualThan, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = nameof(DBCSPNumerazioniMov.CodClasse), TableName = "CSPNumerazioniMov", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Classe")]
         public string ClasseA
         {

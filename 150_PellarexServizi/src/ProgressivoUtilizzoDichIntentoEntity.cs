@@ -80,8 +80,8 @@ namespace Pellarex.Servizi
         /// DataDocumentoDa.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", TableName = "COGPrimeNoteTeste", FieldName = nameof(DBCOGPrimeNoteTeste.DataDocumento), Operator = Operator.GreaterEqualThan, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartOfCurrentYear)]
+        [DataParameter(Group = "RecordSelections", TableName = "COGPrimeNoteTeste", FieldName = nameof(DBCOGPrimeNoteTeste.DataDocumento), Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public System.DateTime DataDocumentoDa
         {
             get { return mDataDocumentoDa; }
@@ -100,8 +100,8 @@ namespace Pellarex.Servizi
         /// DataDocumentoA.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", TableName = "COGPrimeNoteTeste", FieldName = nameof(DBCOGPrimeNoteTeste.DataDocumento), Operator = Operator.LessEqualThan, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfCurrentYear)]
+        [DataParameter(Group = "RecordSelections", TableName = "COGPrimeNoteTeste", FieldName = nameof(DBCOGPrimeNoteTeste.DataDocumento), Operator = Operator.LessEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public System.DateTime DataDocumentoA
         {
             get { return mDataDocumentoA; }

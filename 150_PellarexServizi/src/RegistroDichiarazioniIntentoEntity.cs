@@ -76,7 +76,7 @@ namespace Pellarex.Servizi
         /// DataRegistrazioneDa.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", TableName = "STDDichiarazioniIntento", FieldName = nameof(DBSTDDichiarazioniIntento.DataDichiarazione), Operator = Operator.GreaterEqualThan, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "STDDichiarazioniIntento", FieldName = nameof(DBSTDDichiarazioniIntento.DataDichiarazione), Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataRegistrazioneDa
         {
@@ -96,7 +96,7 @@ namespace Pellarex.Servizi
         /// DataRegistrazioneA.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", TableName = "STDDichiarazioniIntento", FieldName = nameof(DBSTDDichiarazioniIntento.DataDichiarazione), Operator = Operator.LessEqualThan, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "STDDichiarazioniIntento", FieldName = nameof(DBSTDDichiarazioniIntento.DataDichiarazione), Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataRegistrazioneA
         {

@@ -49,7 +49,7 @@ namespace Pellarex.Servizi
         private DateTime mAllaData;
         [DataMember]
         [Required]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime AllaData
         {
             get { return mAllaData; }
@@ -100,7 +100,7 @@ namespace Pellarex.Servizi
 
         private DateTime mDataRegistrazione;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             get { return mDataRegistrazione; }
@@ -400,7 +400,7 @@ namespace Pellarex.Servizi
             RigheEffettiFiltered = new ObservableList<RigaEffetti>();
             // Headers and rows are related through IdPrimaNota on both sides.
             RigheRiconciliazionePrimeNote = new ObservableList1N<TestaPrimaNotaDaContabilizzare, RigaContabilePrimeNoteDaContabilizzare>(new List<TestaPrimaNotaDaContabilizzare>(), new List<RigaContabilePrimeNoteDaContabilizzare>(),
-                                                                                                                                            new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Interger));
+                                                                                                                                            new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int));
             
         }
 

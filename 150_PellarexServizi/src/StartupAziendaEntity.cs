@@ -360,7 +360,7 @@ namespace Pellarex.Servizi
             // Controllo mascherina del conto
             if (!string.IsNullOrWhiteSpace(MaskConto) && (new Regex(@"[^A#\.]")).IsMatch(MaskConto))
             {
-                messageList.Add(new MessageItem("Impossibile inserire caratteri diversi da A o #", -1, "MaskConto", MessageType.Nok));
+                messageList.Add(new MessageItem("Impossibile inserire caratteri diversi da A o #", -1, "MaskConto", MessageType.Error));
             }
         }
 

@@ -117,12 +117,12 @@ namespace Pellarex.Statistiche
 
         private void IndirizzoSpedizioneMerce_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Integer, Operator.Equal, TipoIndirizzo.Fornitori));
+            arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Fornitori));
 
             // The supplier filter is added only when the entity is loaded. Without it, addresses
             // of every supplier are listed.
             if (Entity != null)
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, (mEntity as FatturatoAcquistatoEntity).Anagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, (mEntity as FatturatoAcquistatoEntity).Anagrafica));
 
         }
 

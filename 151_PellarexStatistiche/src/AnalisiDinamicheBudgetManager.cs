@@ -268,16 +268,16 @@ namespace Pellarex.Statistiche
         {
             if (Entity.Anno != 0)
             {
-                arg.Filters.Add(new DataParameter("Anno", "Anno", "STDBudgetTeste", DataType.Integer, Operator.EqualTo, Entity.Anno));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", "STDBudgetTeste", DataType.Int, Operator.Equal, Entity.Anno));
             }
 
             if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
             {
-                arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.EqualTo, true));
+                arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.Equal, true));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.EqualTo, false));
+                arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.Equal, false));
             }
         }
         #endregion

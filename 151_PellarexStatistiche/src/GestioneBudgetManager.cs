@@ -67,14 +67,14 @@ namespace Pellarex.Statistiche
                     DynamicContainers.HiddenContainers.Add("ExportBudget");
                     DynamicContainers.HiddenContainers.Add("ConsultazioneBudget");
                     DynamicContainers.HiddenContainers.Add("CancellazioneBudget");
-                    SelezioneFile.DialogType = DialogType.SaveFileDialog;
+                    SelezioneFile.DialogType = DialogType.SaveFile;
                     break;
 
                 case TipoMenuBudget.ImportBudget:
                     DynamicContainers.HiddenContainers.Add("ImportBudget");
                     DynamicContainers.HiddenContainers.Add("ConsultazioneBudget");
                     DynamicContainers.HiddenContainers.Add("CancellazioneBudget");
-                    SelezioneFile.DialogType = DialogType.OpenFileDialog;
+                    SelezioneFile.DialogType = DialogType.OpenFile;
                     break;
 
                 case TipoMenuBudget.CancellazioneBudget:
@@ -159,7 +159,7 @@ namespace Pellarex.Statistiche
 
                     EseguiSalvataggio();
 
-                    messageList.Add(new MessageItem("Operazione terminata.", MessageType.OK));
+                    messageList.Add(new MessageItem("Operazione terminata.", MessageType.Info));
                     ClientCommand.ShowUserMessage(new TextItem("Operazioni Budget"), messageList);
                 }
                 else
@@ -197,7 +197,7 @@ namespace Pellarex.Statistiche
                             Process.Start(Entity.NomeFile);
                     }
 
-                    messageList.Add(new MessageItem("Operazione terminata.", MessageType.OK));
+                    messageList.Add(new MessageItem("Operazione terminata.", MessageType.Info));
                     ClientCommand.ShowUserMessage(new TextItem("Operazioni Budget"), messageList);
                 }
             }
@@ -358,16 +358,16 @@ namespace Pellarex.Statistiche
             // true for sales and false for any other family.
             if (Entity.Anno != 0)
             {
-                arg.Filters.Add(new DataParameter("Anno", "Anno", "STDBudgetTeste", DataType.Integer, Operator.EqualTo, Entity.Anno));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", "STDBudgetTeste", DataType.Int, Operator.Equal, Entity.Anno));
             }
 
             if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
             {
-                arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.EqualTo, true));
+                arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.Equal, true));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.EqualTo, false));
+                arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.Equal, false));
             }
         }
 
@@ -379,13 +379,13 @@ namespace Pellarex.Statistiche
                 // with family 0 are listed for both sales and purchases. A family that is neither
                 // adds no filter.
                 arg.Filters.ForceWherePattern = "(Famiglia OR TipoFamiglia = 0)";
-                arg.Filters.Add(new DataParameter("Famiglia", "TipoFamiglia", "STDViewCriteriBudget", DataType.Integer, Operator.EqualTo, (int)TipoFamigliaDocumento.Vendita));
+                arg.Filters.Add(new DataParameter("Famiglia", "TipoFamiglia", "STDViewCriteriBudget", DataType.Int, Operator.Equal, (int)TipoFamigliaDocumento.Vendita));
             }
 
             if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
             {
                 arg.Filters.ForceWherePattern = "(Famiglia OR TipoFamiglia = 0)";
-                arg.Filters.Add(new DataParameter("Famiglia", "TipoFamiglia", "STDViewCriteriBudget", DataType.Integer, Operator.EqualTo, (int)TipoFamigliaDocumento.Acquisto));
+                arg.Filters.Add(new DataParameter("Famiglia", "TipoFamiglia", "STDViewCriteriBudget", DataType.Int, Operator.Equal, (int)TipoFamigliaDocumento.Acquisto));
             }
         }
 

@@ -51,9 +51,9 @@ namespace Pellarex.Statistiche
 
       // Salva uses a plain save dialog. Every other operation uses NewFileSave.
       if (Entity.TipoOperazione == Pellarex.Enum.TipoOperazioneEsportazioneAnalisiDinamiche.Salva)
-        this.SelezioneFile.DialogType = Pellarex.EstroAF.DialogType.Save;
+        this.SelezioneFile.DialogType = Pellarex.EstroAF.DialogType.SaveFile;
       else
-        this.SelezioneFile.DialogType = Pellarex.EstroAF.DialogType.NewFileSave;
+        this.SelezioneFile.DialogType = Pellarex.EstroAF.DialogType.SaveFile;
     }
 
     protected override void OnAction(string action)

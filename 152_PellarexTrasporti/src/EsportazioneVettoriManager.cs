@@ -139,7 +139,7 @@ namespace Pellarex.Trasporti
                                 // The mail comes back as a data-contract serialized string. It is
                                 // marked New so it is handled as a record to create.
                                 EMailEntity mail = Pellarex.EstroAF.SerializeHelper.DataContractDeserialize(resMail.Data["mail"] as string) as EMailEntity;
-                                mail.State = EntityState.New;
+                                mail.State = EntityState.Added;
                                 // Cancelling the compose window discards the mail. MailEntity is
                                 // set before "InviaMail" so the server action receives the edited
                                 // mail.
@@ -185,7 +185,7 @@ namespace Pellarex.Trasporti
                 // date is shown.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
 
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "TRACategorieVettori", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "TRACategorieVettori", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "TRACategorieVettori", DataType.Date, Operator.IsNull, null));
 
             }

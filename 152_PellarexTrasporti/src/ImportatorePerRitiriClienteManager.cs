@@ -241,14 +241,14 @@ namespace Pellarex.Trasporti
                 if (this.Entity.Controparte > 0)
                 {
                     // Limits the browser to goods addresses of the current counterparty.
-                    DataParameter paramIDAnagrafica = new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Integer, Operator.Equal, this.Entity.Controparte);
-                    DataParameter indirizzoCommerciale = new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Integer, Operator.Equal, TipoIndirizzo.IndirizzoMerce);
+                    DataParameter paramIDAnagrafica = new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Int, Operator.Equal, this.Entity.Controparte);
+                    DataParameter indirizzoCommerciale = new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.IndirizzoMerce);
 
                     arg.Filters.Add(paramIDAnagrafica);
                     arg.Filters.Add(indirizzoCommerciale);
                 }
                 else
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Integer, Operator.Equal, -1));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Int, Operator.Equal, -1));
             }
         }
 
@@ -278,7 +278,7 @@ namespace Pellarex.Trasporti
                     // Editing the quantity selects the row automatically, so the user does not
                     // also have to tick it.
                     if (e.Property == "QtaDaEvadere")
-                        riga.IsSelected = TempTableColumnIsSelected.Yes;
+                        riga.IsSelected = TempTableColumnIsSelected.Selected;
 
                     break;
 
@@ -286,7 +286,7 @@ namespace Pellarex.Trasporti
                     TestaRigaImportatoreCliente testaRiga = e.CurrentItem as TestaRigaImportatoreCliente;
 
                     if (e.Property == "QtaDaEvadere")
-                        testaRiga.IsSelected = TempTableColumnIsSelected.Yes;
+                        testaRiga.IsSelected = TempTableColumnIsSelected.Selected;
                     break;
             }
         }
@@ -403,7 +403,7 @@ namespace Pellarex.Trasporti
             DataParameters converterParameters = new DataParameters();
 
             converterParameters.Add(new DataParameter("AggiornaSoloRighe", DataType.Boolean, this.Entity.AggiornaSoloRighe));
-            converterParameters.Add(new DataParameter("PosRiferimenti", DataType.Integer, this.Entity.PosizioneNote));//Parametro per Gestire le note per ogni riga
+            converterParameters.Add(new DataParameter("PosRiferimenti", DataType.Int, this.Entity.PosizioneNote));//Parametro per Gestire le note per ogni riga
             // Reads mImportatoreResult, so this must run after the Save call has replaced it.
             converterParameters.Add(new DataParameter("CodiceNumerazioneInRiferimento", DataType.Boolean, this.mImportatoreResult.CodiceNumerazioneInRiferimento));
             converterParameters.Add(new DataParameter("DataDocumentoInRiferimento", DataType.Boolean, this.mImportatoreResult.DataDocumentoInRiferimento));

@@ -220,7 +220,7 @@ namespace Pellarex.Trasporti
                         // does not have to tick it separately.
                         if (ri != null && e.Property == "QtaDaEvadere")
                         {
-                            ri.IsSelected = TempTableColumnIsSelected.Si;
+                            ri.IsSelected = TempTableColumnIsSelected.Selected;
                         }
                     }
                     break;
@@ -229,7 +229,7 @@ namespace Pellarex.Trasporti
                         TestaRigaImportatoreFornitore tra = e.CurrentItem as TestaRigaImportatoreFornitore;
                         if (tra != null && e.Property == "QtaDaEvadere")
                         {
-                            tra.IsSelected = TempTableColumnIsSelected.Si;
+                            tra.IsSelected = TempTableColumnIsSelected.Selected;
                         }
                         break;
                     }
@@ -247,12 +247,12 @@ namespace Pellarex.Trasporti
                 // counterparty id, so no addresses are offered.
                 if (Entity.Controparte > 0)
                 {
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Numero, Operator.Egual, Entity.Controparte));
-                    arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Numero, Operator.Egual, TipoIndirizzo.DESTINAZIONE));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Decimal, Operator.Equal, Entity.Controparte));
+                    arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Decimal, Operator.Equal, TipoIndirizzo.DESTINAZIONE));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Numero, Operator.Egual, -1));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Decimal, Operator.Equal, -1));
                 }
 
 
@@ -362,7 +362,7 @@ namespace Pellarex.Trasporti
             DataParameters converterParameter = new DataParameters
             {
                 new DataParameter("AggiornaSoloRighe", DataType.Information, Entity.AggiornaSoloRighe),
-                new DataParameter("PosRiferimenti", DataType.Numero, Entity.PosizioneNote),
+                new DataParameter("PosRiferimenti", DataType.Decimal, Entity.PosizioneNote),
                 new DataParameter("CodiceNumerazioneInRiferimento", DataType.Information, mImportatoreResult.CodiceNumerazioneInRiferimento),
                 new DataParameter("DataDocumentoInRiferimento", DataType.Information, mImportatoreResult.DataDocumentoInRiferimento),
                 new DataParameter("NoCauDepRiga", DataType.Information, Entity.NonImportareCausaleDepositoRiga),

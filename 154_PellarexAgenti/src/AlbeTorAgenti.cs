@@ -28,12 +28,12 @@ namespace Pellarex.Agenti
             decimal percentualeSconto, decimal valoreUnitarioNetto)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("idAgente", DataType.Int32, idAgente));
+            parameters.Add(new DataParameter("idAgente", DataType.Int, idAgente));
             // Enum values are sent as Int32, so the numeric value of each member is what reaches
             // the source.
-            parameters.Add(new DataParameter("tipoProvvigioneAgente1", DataType.Int32, tipoProvvigioneAgente1));
-            parameters.Add(new DataParameter("tipoProvvigioneAgente2", DataType.Int32, tipoProvvigioneAgente2));
-            parameters.Add(new DataParameter("idClienteContatto", DataType.Int32, idClienteContatto));
+            parameters.Add(new DataParameter("tipoProvvigioneAgente1", DataType.Int, tipoProvvigioneAgente1));
+            parameters.Add(new DataParameter("tipoProvvigioneAgente2", DataType.Int, tipoProvvigioneAgente2));
+            parameters.Add(new DataParameter("idClienteContatto", DataType.Int, idClienteContatto));
             // Only a yes/no flag is sent, true only when tipoAnagrafica is Contatto. Any other
             // kind is sent as false.
             parameters.Add(new DataParameter("isContatto", DataType.Boolean, tipoAnagrafica == TipoAnagrafica.Contatto));
@@ -51,10 +51,10 @@ namespace Pellarex.Agenti
             decimal percentualeSconto, decimal valoreUnitarioNetto, decimal quantita)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("idAgente", DataType.Int32, idAgente));
-            parameters.Add(new DataParameter("tipoProvvigioneAgente1", DataType.Int32, tipoProvvigioneAgente1));
-            parameters.Add(new DataParameter("tipoProvvigioneAgente2", DataType.Int32, tipoProvvigioneAgente2));
-            parameters.Add(new DataParameter("idClienteContatto", DataType.Int32, idClienteContatto));
+            parameters.Add(new DataParameter("idAgente", DataType.Int, idAgente));
+            parameters.Add(new DataParameter("tipoProvvigioneAgente1", DataType.Int, tipoProvvigioneAgente1));
+            parameters.Add(new DataParameter("tipoProvvigioneAgente2", DataType.Int, tipoProvvigioneAgente2));
+            parameters.Add(new DataParameter("idClienteContatto", DataType.Int, idClienteContatto));
             parameters.Add(new DataParameter("isContatto", DataType.Boolean, tipoAnagrafica == TipoAnagrafica.Contatto));
             parameters.Add(new DataParameter("categoriaClienteContatto", DataType.String, categoriaClienteContatto));
             parameters.Add(new DataParameter("articolo", DataType.String, articolo));
@@ -74,10 +74,10 @@ namespace Pellarex.Agenti
             decimal percentualeSconto, decimal valoreUnitarioNetto, decimal quantita, bool gestioneAgentiinTesta, int idAgente2, int capoArea1, int capoArea2)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("idAgente", DataType.Int32, idAgente));
-            parameters.Add(new DataParameter("tipoProvvigioneAgente1", DataType.Int32, tipoProvvigioneAgente1));
-            parameters.Add(new DataParameter("tipoProvvigioneAgente2", DataType.Int32, tipoProvvigioneAgente2));
-            parameters.Add(new DataParameter("idClienteContatto", DataType.Int32, idClienteContatto));
+            parameters.Add(new DataParameter("idAgente", DataType.Int, idAgente));
+            parameters.Add(new DataParameter("tipoProvvigioneAgente1", DataType.Int, tipoProvvigioneAgente1));
+            parameters.Add(new DataParameter("tipoProvvigioneAgente2", DataType.Int, tipoProvvigioneAgente2));
+            parameters.Add(new DataParameter("idClienteContatto", DataType.Int, idClienteContatto));
             parameters.Add(new DataParameter("isContatto", DataType.Boolean, tipoAnagrafica == TipoAnagrafica.Contatto));
             parameters.Add(new DataParameter("categoriaClienteContatto", DataType.String, categoriaClienteContatto));
             parameters.Add(new DataParameter("articolo", DataType.String, articolo));
@@ -85,9 +85,9 @@ namespace Pellarex.Agenti
             parameters.Add(new DataParameter("valoreUnitarioNetto", DataType.Decimal, valoreUnitarioNetto));
             parameters.Add(new DataParameter("quantita", DataType.Decimal, quantita));
             parameters.Add(new DataParameter("gestioneAgentiinTesta", DataType.Boolean, gestioneAgentiinTesta));
-            parameters.Add(new DataParameter("idAgente2", DataType.Int32, idAgente2));
-            parameters.Add(new DataParameter("capoArea1", DataType.Int32, capoArea1));
-            parameters.Add(new DataParameter("capoArea2", DataType.Int32, capoArea2));
+            parameters.Add(new DataParameter("idAgente2", DataType.Int, idAgente2));
+            parameters.Add(new DataParameter("capoArea1", DataType.Int, capoArea1));
+            parameters.Add(new DataParameter("capoArea2", DataType.Int, capoArea2));
 
             return instance.GetEntityDataInfoArray<ProvvigioneAgente>("ProvvigioneAgente", parameters).ToList();
         }
@@ -97,7 +97,7 @@ namespace Pellarex.Agenti
         /// </summary>
         public static DettaglioAgenti GetDettaglioAgenti(this EDIAbstractFactoryBase instance, int idDocumento)
         {
-            var parameters = new DataParameter("idDocumento", DataType.Int32, idDocumento);
+            var parameters = new DataParameter("idDocumento", DataType.Int, idDocumento);
             return instance.GetEntityDataInfo<DettaglioAgenti>("DettaglioAgenti", parameters);
         }
 
@@ -106,7 +106,7 @@ namespace Pellarex.Agenti
         /// </summary>
         public static CapoAreaAgente CapoArea(this EDIAbstractFactoryBase instance, int idAgente)
         {
-            var parameters = new DataParameter("IdAgente", DataType.Int32, idAgente);
+            var parameters = new DataParameter("IdAgente", DataType.Int, idAgente);
             return instance.GetEntityDataInfo<CapoAreaAgente>("CapoAreaAgente", parameters);
         }
     }

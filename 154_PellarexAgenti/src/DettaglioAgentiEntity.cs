@@ -129,7 +129,7 @@ namespace Pellarex.Agenti
         {
             if (provvigioni.Count > 0)
             {
-                if (riga.State == EntityState.New) SetProssimoNumeroRigaAgente(riga);
+                if (riga.State == EntityState.Added) SetProssimoNumeroRigaAgente(riga);
 
                 riga.IdDocumento = IdDocumento;
                 riga.IdRiga = IdRiga;

@@ -81,7 +81,7 @@ namespace Pellarex.Agenti
            this.Descrizione = descrizione;
            // Set after the three properties, so whatever their setters do, the record ends in
            // state New.
-           base.State = EntityState.New;
+           base.State = EntityState.Added;
        }
         #endregion
     }

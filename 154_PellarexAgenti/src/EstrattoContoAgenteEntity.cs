@@ -70,7 +70,7 @@ namespace Pellarex.Agenti
 		/// <!-- PropertyGroup Default -->
 		[DataParameter(Group = "LocationParameters", Name = "DataAl")]
 		[DataMember]
-		[DynamicDate(DefaultValue = DynamicDateValues.EndOfMonth)]
+		[DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
 		public DateTime RateAperteFinoAl
 		{
 			// DynamicDate gives this date a default of the end of the month. RateAperteDal has no

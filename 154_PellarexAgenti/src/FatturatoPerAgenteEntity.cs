@@ -77,7 +77,7 @@ namespace Pellarex.Agenti
 			FieldName = "DataRegistrazione",
 			Name = "DataRegistrazioneDa",
             IgnoreIfDefault = true)]
-		[DynamicDate(DefaultValue = DynamicDateValues.PrimoGiornoMeseCorrente)]
+		[DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
 		public DateTime DaDataRegistrazione
 		{
 			get 
@@ -105,7 +105,7 @@ namespace Pellarex.Agenti
 			FieldName = "DataRegistrazione",
 			Name = "DataRegistrazioneA",
             IgnoreIfDefault = true)]
-		[DynamicDate(DefaultValue = DynamicDateValues.UltimoGiornoMeseCorrente)]
+		[DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
 		public DateTime ADataRegistrazione
 		{
 			get

@@ -168,7 +168,7 @@ namespace Pellarex.Agenti
 	/// overwrites the range from Anno and Periodo.
 	/// </summary>
 	[DataMember]
-	[DynamicDate(DefaultValue=DynamicDateValues.FirstDayOfThisMonth)]
+	[DynamicDate(DefaultValue=DynamicDateValues.FirstDayOfMonth)]
 		[DataParameter(Group="Filtri", Name="DataInizio")]
 		public DateTime DataCompetenzaDal
 		{
@@ -187,7 +187,7 @@ namespace Pellarex.Agenti
 		}
 	
 	[DataMember]
-	[DynamicDate(DefaultValue=DynamicDateValues.LastDayOfThisMonth)]
+	[DynamicDate(DefaultValue=DynamicDateValues.LastDayOfMonth)]
 		[DataParameter(Group="Filtri", Name="DataFine")]
 		public DateTime DataCompetenzaAl
 		{
@@ -204,7 +204,7 @@ namespace Pellarex.Agenti
 		}
 	
 	[DataMember]
-	[DynamicDate(DefaultValue=DynamicDateValues.Today)]
+	[DynamicDate(DefaultValue=DynamicDateValues.AppDate)]
 		[DataParameter(Group="Filtri", Name="DataDistinta")]
 		public DateTime DataDistinta
 		{

@@ -235,7 +235,7 @@ namespace Pellarex.Agenti
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "Filtri", Name = "DataInizio")]
-        [DynamicDate(DefaultValue = DynamicDateValues.PrimoGiornoEsercizio)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfFiscalYear)]
         public DateTime DataCompetenzaDal
         {
             get
@@ -257,7 +257,7 @@ namespace Pellarex.Agenti
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "Filtri", Name = "DataFine")]
-        [DynamicDate(DefaultValue = DynamicDateValues.UltimoGiornoEsercizio)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfFiscalYear)]
         public DateTime DataCompetenzaAl
         {
             get
@@ -280,7 +280,7 @@ namespace Pellarex.Agenti
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "", Name = "DataDistinta")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataDistinta
         {
             get
@@ -413,7 +413,7 @@ namespace Pellarex.Agenti
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "Impostazioni", Name = "DataRegistrazione")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             get
@@ -436,7 +436,7 @@ namespace Pellarex.Agenti
         /// </summary>
         [DataMember()]
         [DataParameter(Group = "Impostazioni", Name = "DataCompetenza")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataCompetenza
         {
             get

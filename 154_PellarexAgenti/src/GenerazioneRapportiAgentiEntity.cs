@@ -71,7 +71,7 @@ namespace Pellarex.Agenti
         /// and stops with an error.
         /// </summary>
         [Required()]
-        [DynamicDate(DefaultValue=DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue=DynamicDateValues.AppDate)]
         [DataMember]
         public DateTime DataRiferimento
         {
@@ -221,7 +221,7 @@ namespace Pellarex.Agenti
         /// </summary>
         [Column(Name = "DataRapporti")]
         [Required()]
-        [DynamicDate(DefaultValue=DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue=DynamicDateValues.AppDate)]
         [DataMember]
         public DateTime DataRapporti
         {

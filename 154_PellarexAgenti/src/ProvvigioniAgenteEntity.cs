@@ -20,7 +20,7 @@ namespace Pellarex.Agenti
         /// With IgnoreIfDefault, an unset date adds no lower bound. New instances default to the
         /// first day of the current month.
         /// </summary>
-        [DataMember, DataParameter(Group = "RecordSelections", Name = "DaDataRegistrazione", IgnoreIfDefault = true, TableName = "ATTDocTeste", FieldName = "DataRegistrazione", Operator = Operator.GreaterOrEqualTo), DynamicDate(DefaultValue = DynamicDateValues.FisrtDayOfCurrentMonth)]
+        [DataMember, DataParameter(Group = "RecordSelections", Name = "DaDataRegistrazione", IgnoreIfDefault = true, TableName = "ATTDocTeste", FieldName = "DataRegistrazione", Operator = Operator.GreatEqual), DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DallaData
         {
             get { return mDallaData; }
@@ -36,7 +36,7 @@ namespace Pellarex.Agenti
         }
 
         private DateTime mAllaData = default(DateTime);
-        [DataMember, DataParameter(Group = "RecordSelections", Name = "ADataRegistrazione", IgnoreIfDefault = true, TableName = "ATTDocTeste", FieldName = "DataRegistrazione", Operator = Operator.LowerOrEqualTo), DynamicDate(DefaultValue = DynamicDateValues.LastDayOfCurrentMonth)]
+        [DataMember, DataParameter(Group = "RecordSelections", Name = "ADataRegistrazione", IgnoreIfDefault = true, TableName = "ATTDocTeste", FieldName = "DataRegistrazione", Operator = Operator.LessEqual), DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime AllaData
         {
             get { return mAllaData; }

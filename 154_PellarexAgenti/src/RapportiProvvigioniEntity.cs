@@ -43,7 +43,7 @@ namespace Pellarex.Agenti
         /// Only the RecordSelections parameter sets IgnoreIfDefault. The ScadenzeCollegate one does
         /// not. Da and A both map from the input property DataRapporto.
         /// </summary>
-        [DataMember, DataParameter(Group = "RecordSelections", Name = "DataRapportoDa", IgnoreIfDefault = true, TableName = "ATTRapTeste", FieldName = "DataRapporto", Operator = Operator.GreaterOrEqualTo), DataParameter(Group = "ScadenzeCollegate", Name = "DataRapportoDa", Operator = Operator.GreaterOrEqualTo), DynamicDate(DefaultValue = DynamicDateValues.FisrtDayOfCurrentMonth), MapInputProperty(SourcePropertyName = "DataRapporto")]
+        [DataMember, DataParameter(Group = "RecordSelections", Name = "DataRapportoDa", IgnoreIfDefault = true, TableName = "ATTRapTeste", FieldName = "DataRapporto", Operator = Operator.GreatEqual), DataParameter(Group = "ScadenzeCollegate", Name = "DataRapportoDa", Operator = Operator.GreatEqual), DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth), MapInputProperty(SourcePropertyName = "DataRapporto")]
         public DateTime DataRapportoDa
         {
             get { return mDataRapportoDa; }
@@ -59,7 +59,7 @@ namespace Pellarex.Agenti
         }
 
         private DateTime mDataRapportoA = default(DateTime);
-        [DataMember, DataParameter(Group = "RecordSelections", Name = "DataRapportoA", IgnoreIfDefault = true, TableName = "ATTRapTeste", FieldName = "DataRapporto", Operator = Operator.LowerOrEqualTo), DataParameter(Group = "ScadenzeCollegate", Name = "DataRapportoA", Operator = Operator.LowerOrEqualTo), DynamicDate(DefaultValue = DynamicDateValues.LastDayOfCurrentMonth), MapInputProperty(SourcePropertyName = "DataRapporto")]
+        [DataMember, DataParameter(Group = "RecordSelections", Name = "DataRapportoA", IgnoreIfDefault = true, TableName = "ATTRapTeste", FieldName = "DataRapporto", Operator = Operator.LessEqual), DataParameter(Group = "ScadenzeCollegate", Name = "DataRapportoA", Operator = Operator.LessEqual), DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth), MapInputProperty(SourcePropertyName = "DataRapporto")]
         public DateTime DataRapportoA
         {
             get { return mDataRapportoA; }
@@ -78,7 +78,7 @@ namespace Pellarex.Agenti
         /// <summary>
         /// Same dual-group pattern as the report date, mapped from DataRiferimento.
         /// </summary>
-        [DataMember, DataParameter(Group = "RecordSelections", Name = "DataRiferimentoDa", IgnoreIfDefault = true, TableName = "ATTRapTeste", FieldName = "DataRiferimento", Operator = Operator.GreaterOrEqualTo), DataParameter(Group = "ScadenzeCollegate", Name = "DataRiferimentoDa", Operator = Operator.GreaterOrEqualTo), DynamicDate(DefaultValue = DynamicDateValues.FisrtDayOfCurrentMonth), MapInputProperty(SourcePropertyName = "DataRiferimento")]
+        [DataMember, DataParameter(Group = "RecordSelections", Name = "DataRiferimentoDa", IgnoreIfDefault = true, TableName = "ATTRapTeste", FieldName = "DataRiferimento", Operator = Operator.GreatEqual), DataParameter(Group = "ScadenzeCollegate", Name = "DataRiferimentoDa", Operator = Operator.GreatEqual), DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth), MapInputProperty(SourcePropertyName = "DataRiferimento")]
         public DateTime DataRiferimentoDa
         {
             get { return mDataRiferimentoDa; }
@@ -94,7 +94,7 @@ namespace Pellarex.Agenti
         }
 
         private DateTime mDataRiferimentoA = default(DateTime);
-        [DataMember, DataParameter(Group = "RecordSelections", Name = "DataRiferimentoA", IgnoreIfDefault = true, TableName = "ATTRapTeste", FieldName = "DataRiferimento", Operator = Operator.LowerOrEqualTo), DataParameter(Group = "ScadenzeCollegate", Name = "DataRiferimentoA", Operator = Operator.LowerOrEqualTo), DynamicDate(DefaultValue = DynamicDateValues.LastDayOfCurrentMonth), MapInputProperty(SourcePropertyName = "DataRiferimento")]
+        [DataMember, DataParameter(Group = "RecordSelections", Name = "DataRiferimentoA", IgnoreIfDefault = true, TableName = "ATTRapTeste", FieldName = "DataRiferimento", Operator = Operator.LessEqual), DataParameter(Group = "ScadenzeCollegate", Name = "DataRiferimentoA", Operator = Operator.LessEqual), DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth), MapInputProperty(SourcePropertyName = "DataRiferimento")]
         public DateTime DataRiferimentoA
         {
             get { return mDataRiferimentoA; }
@@ -132,7 +132,7 @@ namespace Pellarex.Agenti
         /// <summary>
         /// Belongs only to the ScadenzeCollegate group and is mapped from Definitivo.
         /// </summary>
-        [DataMember, DataParameter(Group = "ScadenzeCollegate", Name = "SoloRapportiDefinitivi", Operator = Operator.GreaterOrEqualTo), MapInputProperty(SourcePropertyName = "Definitivo")]
+        [DataMember, DataParameter(Group = "ScadenzeCollegate", Name = "SoloRapportiDefinitivi", Operator = Operator.GreatEqual), MapInputProperty(SourcePropertyName = "Definitivo")]
         public bool SoloRapportiDefinitivi
         {
             get { return mSoloRapportiDefinitivi; }

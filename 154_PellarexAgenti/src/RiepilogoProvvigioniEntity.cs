@@ -50,7 +50,7 @@ namespace Pellarex.Agenti
 			Name="DataDocumentoDa",
             IgnoreIfDefault = true
             )]
-        [DynamicDate(DefaultValue = DynamicDateValues.PrimoGiornoMeseCorrente)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
 		public DateTime DallaData
 		{
 			get 
@@ -78,7 +78,7 @@ namespace Pellarex.Agenti
 			Name="DataDocumentoA",
             IgnoreIfDefault = true
             )]
-        [DynamicDate(DefaultValue = DynamicDateValues.UltimoGiornoMeseCorrente)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
 		public DateTime AllaData
 		{
 			get 

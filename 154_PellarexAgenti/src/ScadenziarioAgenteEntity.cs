@@ -76,7 +76,7 @@ namespace Pellarex.Agenti
 		[DataParameter(Group = "LocationParameters",
             Name = "DataAl"
             )]
-		[DynamicDate( DefaultValue = DynamicDateValues.UltimoGiornoMeseCorrente )]
+		[DynamicDate( DefaultValue = DynamicDateValues.LastDayOfMonth )]
 		public DateTime RateAperteFinoAl
 		{
 			get

@@ -28,7 +28,7 @@ namespace Pellarex.Servizi
         // The success message follows the server call directly and does not depend on a returned
         // result.
         this.mServerCommand.ExecuteAction("Execute", Entity);
-        ClientCommand.ShowUserMessage(new MessageItem("Sincronizzazione completata.", MessageType.Information));
+        ClientCommand.ShowUserMessage(new MessageItem("Sincronizzazione completata.", MessageType.Info));
       }
     }
   }

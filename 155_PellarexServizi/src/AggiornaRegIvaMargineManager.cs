@@ -43,9 +43,9 @@ namespace Pellarex.Servizi
     private void PeriodoTabellato_BrowserFilter(BrowserFilterArg arg)
     {
       if (Entity.Trimestrale)
-        arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Number, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
+        arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Decimal, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
       else
-        arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Number, Operator.Equal, TipoPeriodoLiquidazioneIva.Mensile));
+        arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Decimal, Operator.Equal, TipoPeriodoLiquidazioneIva.Mensile));
     }
 
 

@@ -32,7 +32,7 @@ namespace Pellarex.Servizi {
             // Zero means no year limit; otherwise only registers from that year onwards are
             // listed.
             if (Entity.AnnoDa != 0) {
-                arg.Filters.Add(new DataParameter("Anno", Entity.AnnoDa) { Operator = Operator.GreaterOrEqual });
+                arg.Filters.Add(new DataParameter("Anno", Entity.AnnoDa) { Operator = Operator.GreatEqual });
             }
             // Any other type adds no Vendite filter, so both kinds are listed.
             if (Entity.TipoBollettario == TipoBollettario.Vendite) {

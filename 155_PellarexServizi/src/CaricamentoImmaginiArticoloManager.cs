@@ -61,7 +61,7 @@ namespace Pellarex.Servizi
             {
                 var param = this.ClientParam as CaricamentoImmaginiArticoloParamEntity;
                 this.Entity.Articolo = param.Articolo;
-                this.PercorsoFile.DialogType = DialogType.Open;
+                this.PercorsoFile.DialogType = DialogType.OpenFile;
                 this.PercorsoFile.Filter = "File Immagini (*.jpg,*.jpeg,*.png) | *.jpg;*.jpeg;*.png";
                 this.PercorsoFile.ShowFullPath = true;
             }
@@ -69,7 +69,7 @@ namespace Pellarex.Servizi
             {
                 // In folder mode the user picks a root folder. Each of its subfolders holds the
                 // pictures of one article.
-                this.PercorsoFile.DialogType = DialogType.Folder;
+                this.PercorsoFile.DialogType = DialogType.SelectFolder;
                 this.PercorsoFile.ShowFullPath = true;
             }
         }
@@ -126,7 +126,7 @@ namespace Pellarex.Servizi
                                             // extension equals the article code. "A100\A100.png"
                                             // is the default, "A100\A100_2.png" is not.
                                             nuovaImmagine.Predefinita = (codiceArticolo == nuovaImmagine.NomeFile) ? true : false;
-                                            nuovaImmagine.State = EntityState.New;
+                                            nuovaImmagine.State = EntityState.Added;
                                             nuovaImmagine.UltimaModifica = DateTime.Now;
                                             // The name is checked before the size, so a file
                                             // failing both gets only the '+' warning.
@@ -218,7 +218,7 @@ namespace Pellarex.Servizi
                             nuovaImmagine.NomeFile = Path.GetFileNameWithoutExtension(Entity.PercorsoFile);
                             nuovaImmagine.Immagine = File.ReadAllBytes(Entity.PercorsoFile);
                             nuovaImmagine.Predefinita = (Entity.Articolo == nuovaImmagine.NomeFile) ? true : false;
-                            nuovaImmagine.State = EntityState.New;
+                            nuovaImmagine.State = EntityState.Added;
                             nuovaImmagine.UltimaModifica = DateTime.Now;
                             if (nuovaImmagine.NomeFile.Contains("+"))
                             {

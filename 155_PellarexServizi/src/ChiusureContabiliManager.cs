@@ -260,7 +260,7 @@ namespace Pellarex.Servizi
         {
             if (this.Entity.EsercizioApertura != 0)
             {
-                par.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Intero, Operator.Equal, this.Entity.EsercizioApertura));
+                par.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, this.Entity.EsercizioApertura));
             }
         }
 
@@ -269,8 +269,8 @@ namespace Pellarex.Servizi
         /// </summary>
         void EsercizioCh_BrowserFilter(BrowserFilterArg par)
         {
-            par.Filters.Add(new DataParameter("ContabilitaChiusa", "ContabilitaChiusa", null, DataType.Booleano, Operator.Equal, false));
-            par.Filters.Add(new DataParameter("EsercizioTemporaneo", "EsercizioTemporaneo", null, DataType.Booleano, Operator.Equal, false));
+            par.Filters.Add(new DataParameter("ContabilitaChiusa", "ContabilitaChiusa", null, DataType.Boolean, Operator.Equal, false));
+            par.Filters.Add(new DataParameter("EsercizioTemporaneo", "EsercizioTemporaneo", null, DataType.Boolean, Operator.Equal, false));
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace Pellarex.Servizi
         /// </summary>
         void EsercizioAp_BrowserFilter(BrowserFilterArg par)
         {
-            par.Filters.Add(new DataParameter("EsercizioTemporaneo", "EsercizioTemporaneo", null, DataType.Booleano, Operator.Equal, true));
+            par.Filters.Add(new DataParameter("EsercizioTemporaneo", "EsercizioTemporaneo", null, DataType.Boolean, Operator.Equal, true));
         }
 
         /// <summary>
@@ -289,7 +289,7 @@ namespace Pellarex.Servizi
         {
             if (this.Entity.EsercizioChiusura != 0)
             {
-                par.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Intero, Operator.Equal, this.Entity.EsercizioChiusura));
+                par.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, this.Entity.EsercizioChiusura));
             }
         }
 
@@ -298,12 +298,12 @@ namespace Pellarex.Servizi
         /// </summary>
         void CausaliContabiliChiusura_BrowserFilter(BrowserFilterArg par)
         {
-            par.Filters.Add(new DataParameter("IdTipoMovimento", "IdTipoMovimento", "COGViewCausaliContabili", DataType.Intero, Operator.Equal, 2));
+            par.Filters.Add(new DataParameter("IdTipoMovimento", "IdTipoMovimento", "COGViewCausaliContabili", DataType.Int, Operator.Equal, 2));
         }
 
         void CausaliContabiliApertura_BrowserFilter(BrowserFilterArg par)
         {
-            par.Filters.Add(new DataParameter("IdTipoMovimento", "IdTipoMovimento", "COGViewCausaliContabili", DataType.Intero, Operator.Equal, 3));
+            par.Filters.Add(new DataParameter("IdTipoMovimento", "IdTipoMovimento", "COGViewCausaliContabili", DataType.Int, Operator.Equal, 3));
         }
         #endregion Browser Filter
 

@@ -26,10 +26,10 @@ namespace Pellarex.Servizi
         /// </summary>
         private void EsercizioCh_BrowserFilter(BrowserFilterArg par)
         {
-            par.Filters.Add(new DataParameter("EsercizioChiuso", "EsercizioChiuso", null, DataType.Booleano, Operator.Equal, false));
-            par.Filters.Add(new DataParameter("EsercizioTemporaneo", "EsercizioTemporaneo", null, DataType.Booleano, Operator.Equal, false));
-            par.Filters.Add(new DataParameter("MagazzinoChiuso", "MagazzinoChiuso", null, DataType.Booleano, Operator.Equal, false));
-            par.Filters.Add(new DataParameter("DataInizio", "DataInizio", null, DataType.Data, Operator.MinorEqual, UserContext.Current.DataApplicazione));
+            par.Filters.Add(new DataParameter("EsercizioChiuso", "EsercizioChiuso", null, DataType.Boolean, Operator.Equal, false));
+            par.Filters.Add(new DataParameter("EsercizioTemporaneo", "EsercizioTemporaneo", null, DataType.Boolean, Operator.Equal, false));
+            par.Filters.Add(new DataParameter("MagazzinoChiuso", "MagazzinoChiuso", null, DataType.Boolean, Operator.Equal, false));
+            par.Filters.Add(new DataParameter("DataInizio", "DataInizio", null, DataType.Date, Operator.LessEqual, UserContext.Current.DataApplicazione));
         }
         #endregion Property
 

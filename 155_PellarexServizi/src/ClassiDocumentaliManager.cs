@@ -106,7 +106,7 @@ namespace Pellarex.Servizi {
                     }
                     break;
                 case "Insert":
-                    if(this.Entity.EntityState == CardEntityState.New) {
+                    if(this.Entity.EntityState == CardEntityState.Added) {
                         return true;
                     }
                     if(LicenseHelper.IsEnabled(ModuliGestionali.CDG_DocumentaleBase)) {
@@ -114,7 +114,7 @@ namespace Pellarex.Servizi {
                     }
                     return false;
                 case "Save":
-                    if (this.Entity.EntityState == CardEntityState.New) {
+                    if (this.Entity.EntityState == CardEntityState.Added) {
                         return true;
                     }
                     if (LicenseHelper.IsEnabled(ModuliGestionali.CDG_DocumentaleBase)) {
@@ -122,7 +122,7 @@ namespace Pellarex.Servizi {
                     }
                     return false;
                 case "Cancel":
-                    if (this.Entity.EntityState == CardEntityState.New) {
+                    if (this.Entity.EntityState == CardEntityState.Added) {
                         return true;
                     }
                     if (LicenseHelper.IsEnabled(ModuliGestionali.CDG_DocumentaleBase)) {

@@ -200,7 +200,7 @@ namespace Pellarex.Servizi
 
 					UserMessageResult lResultComposeMail = this.ClientCommand.ShowComposeMail(lEMailDaLeggere, solaLettura, null);
 					// Se non e' la sola lettura e l'utente ha premuto Ok, salvo la mail.
-					if (lResultComposeMail == UserMessageResult.OK_button && !solaLettura)
+					if (lResultComposeMail == UserMessageResult.OK && !solaLettura)
 					{
 						// The object passed to the compose window is the one sent back for saving.
 						this.Entity.EmailModificata = lEMailDaLeggere;

@@ -36,7 +36,7 @@ namespace Pellarex.Servizi
 			this.RigheLog.OnDetailGetEntity = RigheLog_OnDetailGetEntity;
 
 			// Set up di eventuali parametri
-			this.Riga_Stato.HiddenValues.Add((int)ReportScheduleExecutionState.Sconosciuto);
+			this.Riga_Stato.HiddenValues.Add((int)ReportScheduleExecutionState.Nessuno);
 		}
 
 		protected override void OnDataLoaded()
@@ -93,7 +93,7 @@ namespace Pellarex.Servizi
 			// correctly. For other states no cancel message or input entity is set here.
 			if (String.IsNullOrEmpty(lRigaSchedulazione.Reason))
 			{
-				if( lRigaSchedulazione.ScheduleState == ReportScheduleExecutionState.ExecutedCorrectly)
+				if( lRigaSchedulazione.ScheduleState == ReportScheduleExecutionState.Ok)
 				{
 					arg.CancelMessage = new MessageItem("Nessun errore da visualizzare", -1, MessageType.Warning);
 				}

@@ -136,7 +136,7 @@ namespace Pellarex.Servizi
         {
             base.OnDataLoaded();
 
-            if (Entity.EntityState != CardEntityState.Insert)
+            if (Entity.EntityState != CardEntityState.Added)
             {
                 Anno.IsReadOnly = true;
             }
@@ -162,8 +162,8 @@ namespace Pellarex.Servizi
 		private void Controparte_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoNazioneExpr OR TipoNazioneExprNulla)";
-			arg.Filters.Add(new DataParameter("TipoNazioneExpr", "TipoNazione", null, DataType.Integer, Operator.Matches, 0));
-			arg.Filters.Add(new DataParameter("TipoNazioneExprNulla", "TipoNazione", null, DataType.Date, Operator.Matches, null));
+			arg.Filters.Add(new DataParameter("TipoNazioneExpr", "TipoNazione", null, DataType.Int, Operator.Like, 0));
+			arg.Filters.Add(new DataParameter("TipoNazioneExprNulla", "TipoNazione", null, DataType.Date, Operator.Like, null));
 
 			if (Entity.AbilitaGestioneDateValidita)
 			{
@@ -181,8 +181,8 @@ namespace Pellarex.Servizi
 							arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
 						}
 
-						arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreaterEqualThan, Entity.DataRegistrazione));
-						arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Matches, null));
+						arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+						arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Like, null));
 						break;
 					case TipoAnagrafica.Fornitori:
 						if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
@@ -194,8 +194,8 @@ namespace Pellarex.Servizi
 							arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
 						}
 
-						arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreaterEqualThan, Entity.DataRegistrazione));
-						arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Matches, null));
+						arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+						arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Like, null));
 						break;
 				}
 			}
@@ -362,7 +362,7 @@ namespace Pellarex.Servizi
                 case "GenerazioneDichiarazioni":
                     return Entity.TipoAnagrafica == TipoAnagrafica.Fornitori;
                 case "SbloccaDefinitivo":
-                    if (Entity.EntityState == CardEntityState.Modify)
+                    if (Entity.EntityState == CardEntityState.Modified)
                         return Entity.Definitiva;
                     else
                         return false;
@@ -389,14 +389,14 @@ namespace Pellarex.Servizi
 
                 if (!arg.Filters.Contains("DataFineValidita"))
 				{
-                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterEqualThan, UserContext.Current.DataApplicazione));
-                    arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Matches, null));
+                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                    arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Like, null));
                 }
 			}
 
             if (!arg.Filters.Contains("ApplicaBolliAttiva"))
             {
-				arg.Filters.Add(new DataParameter("ApplicaBolliAttiva", "ApplicaBolli", null, DataType.Boolean, Operator.Matches, true));
+				arg.Filters.Add(new DataParameter("ApplicaBolliAttiva", "ApplicaBolli", null, DataType.Boolean, Operator.Like, true));
 			}
 		}
 

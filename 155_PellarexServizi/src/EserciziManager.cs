@@ -71,7 +71,7 @@ namespace Pellarex.Servizi
                 case "DataFine":
                     // Changing the dates of the current year while modifying flags the user
                     // context as changed.
-                    if (Entity.EntityState == CardEntityState.Modify & Entity.CodiceEsercizio == Entity.EsercizioCorrente)
+                    if (Entity.EntityState == CardEntityState.Modified & Entity.CodiceEsercizio == Entity.EsercizioCorrente)
                         Entity.UserContextModificato = true;
                     break;
                 default:
@@ -85,7 +85,7 @@ namespace Pellarex.Servizi
 
             if (action == "Save")
             {
-                if (Entity.EntityState == CardEntityState.Insert)
+                if (Entity.EntityState == CardEntityState.Added)
                 {
                     // Asked only when saving a new year. Answering No leaves
                     // EseguiCreazioneNumerazioni as it was.

@@ -97,14 +97,14 @@ namespace Pellarex.Servizi
             MessageList ml = new MessageList();
             // Every server message is shown as information, whatever its original type.
             if (res1.HasMessages is false)
-              ml.Add(new MessageItem("Operazione eseguita con successo", MessageType.Information));
+              ml.Add(new MessageItem("Operazione eseguita con successo", MessageType.Info));
             else
             {
               foreach (MessageItem mi in res1.MessageList)
-                ml.Add(new MessageItem(mi.Text, MessageType.Information));
+                ml.Add(new MessageItem(mi.Text, MessageType.Info));
             }
 
-            ClientCommand.ShowUserMessage(new TextItem("Operazione terminata", MessageType.Information), ml);
+            ClientCommand.ShowUserMessage(new TextItem("Operazione terminata", MessageType.Info), ml);
           }
         }
       }
@@ -122,7 +122,7 @@ namespace Pellarex.Servizi
 
         File.WriteAllLines(path, Entity.RigheFileLog, Encoding.UTF8);
 
-        if (ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori. Aprire il file di log?", MessageType.Information), UserMessageButton.YesNo) == UserMessageResult.Yes)
+        if (ClientCommand.ShowUserMessage(new TextItem("Si sono verificati degli errori. Aprire il file di log?", MessageType.Info), UserMessageButton.YesNo) == UserMessageResult.Yes)
           Process.Start(path);
 
         return false;

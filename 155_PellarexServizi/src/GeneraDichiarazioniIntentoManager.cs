@@ -130,7 +130,7 @@ namespace Pellarex.Servizi
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
                 arg.Filters.Add(
                     new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date,
-                                      Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
+                                      Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(
                     new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date,
                                       Operator.Equal, null));

@@ -35,7 +35,7 @@ namespace Pellarex.Servizi {
         private void CodIvaScorporo_BrowserFilter(BrowserFilterArg arg) {
             if (this.Entity.AbilitaGestioneDateValidita == true) {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", Pellarex.EstroAF.DataType.Date, Pellarex.EstroAF.Operator.GreaterOrEqualThan, this.Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", Pellarex.EstroAF.DataType.Date, Pellarex.EstroAF.Operator.GreatEqual, this.Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", Pellarex.EstroAF.DataType.Date, Pellarex.EstroAF.Operator.Equal, null));
             }
         }
@@ -43,7 +43,7 @@ namespace Pellarex.Servizi {
         /// Only articles flagged for margin VAT can be picked.
         /// </summary>
         private void CodArt_BrowserFilter(BrowserFilterArg arg) {
-            arg.Filters.Add(new DataParameter("IvaAlMargine", "IvaAlMargine", "MAGAnagraficaArticoli", Pellarex.EstroAF.DataType.Bool, Pellarex.EstroAF.Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("IvaAlMargine", "IvaAlMargine", "MAGAnagraficaArticoli", Pellarex.EstroAF.DataType.Boolean, Pellarex.EstroAF.Operator.Equal, true));
         }
         /// <summary>
         /// Modifying a register already printed needs confirmation. Answering No returns an error

@@ -142,7 +142,7 @@ namespace Pellarex.Servizi
                 if (currentItem == null)
                     return false;
 
-                if (currentItem.IsSelected == TempTableColumnIsSelected.unSelected)
+                if (currentItem.IsSelected == TempTableColumnIsSelected.Unselected)
                     return false;
 
                 return true;
@@ -343,7 +343,7 @@ namespace Pellarex.Servizi
 
         protected virtual void Righe_Contropartita_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Cliente));
+            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Cliente));
 
             if (Entity.AbilitaGestioneDateValidita)
             {
@@ -351,7 +351,7 @@ namespace Pellarex.Servizi
                 // must match the names used in the pattern. Rows pass when their end of validity
                 // is on or after the application date, or when they have no end date.
                 filter.Filters.ForceWherePattern = "((DataFineValidita OR FineValiditaNulla) AND TipoCliFor)";
-                filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.MajorOrEqual, UserContext.Current.DataApplicazione));
+                filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
             }
         }
@@ -364,7 +364,7 @@ namespace Pellarex.Servizi
                 // of validity is on or after the application date, or is null. Only the date part
                 // of the application date is compared.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.MajorOrEqual, UserContext.Current.DataApplicazione.Date));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione.Date));
                 arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
             }
         }
@@ -376,7 +376,7 @@ namespace Pellarex.Servizi
                 // The same validity rule applies to carriers, using the date part of the
                 // application date.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.MajorOrEqual, UserContext.Current.DataApplicazione.Date));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione.Date));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.Equal, null));
             }
         }
@@ -388,7 +388,7 @@ namespace Pellarex.Servizi
                 // The same validity rule applies to analytic accounts. Here the full application
                 // date value is compared, not only its date part.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.MajorOrEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }

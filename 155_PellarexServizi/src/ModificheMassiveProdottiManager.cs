@@ -212,7 +212,7 @@ namespace Pellarex.Servizi
 					return false;
 				}
 
-				if (riga.IsSelected == TempTableColumnIsSelected.NotChecked)
+				if (riga.IsSelected == TempTableColumnIsSelected.Unselected)
 				{
 					return false;
 				}
@@ -321,7 +321,7 @@ namespace Pellarex.Servizi
 			// IsSelected column.
 			if (e.Property != ColumnModificheMassive.IsSelected)
 			{
-				riga.IsSelected = TempTableColumnIsSelected.Checked;
+				riga.IsSelected = TempTableColumnIsSelected.Selected;
 			}
 
 			switch (e.Property)
@@ -573,7 +573,7 @@ namespace Pellarex.Servizi
 				// The pattern ORs the two named parameters below, so an account is offered when
 				// its end of validity is on or after the application date or is not set.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterEqualThen, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
 			}
 		}
@@ -585,7 +585,7 @@ namespace Pellarex.Servizi
 				// The pattern names every parameter, including the two added after this block,
 				// because the block runs only when validity dates are managed.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND PercIndetraibile AND IvaAlMargine";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterEqualThen, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
 			}
 
@@ -600,7 +600,7 @@ namespace Pellarex.Servizi
 			if (Entity.AbilitaGestioneDateValidita)
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND IvaAlMargine";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterEqualThen, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
 			}
 
@@ -612,15 +612,15 @@ namespace Pellarex.Servizi
 			// Cost rows accept centres allocated to costs or to all. The revenue filter below
 			// accepts revenue or all.
 			arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Enum, Operator.Equal, TipoRipartoCdcCom.Costi));
-			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Enum, Operator.Equal, TipoRipartoCdcCom.Tutti));
+			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Costi));
+			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
 		}
 
 		private void Righe_CentroDiCostoRicavi_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Enum, Operator.Equal, TipoRipartoCdcCom.Ricavi));
-			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Enum, Operator.Equal, TipoRipartoCdcCom.Tutti));
+			arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Ricavi));
+			arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
 		}
 
 		private void Righe_CodSottoCDCAcq_BrowserFilter(BrowserFilterArg arg)

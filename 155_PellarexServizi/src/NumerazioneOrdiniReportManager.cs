@@ -30,7 +30,7 @@ namespace Pellarex.Servizi {
         private void ClasseOrdine_BrowserFilter(BrowserFilterArg arg) {
             if(Entity.AnnoDa != 0) {
                 // Only classes from the starting year onwards are listed; zero lists every year.
-                arg.Filters.Add(new DataParameter("Anno", Entity.AnnoDa) { Operator = Operator.GreaterOrEqual});
+                arg.Filters.Add(new DataParameter("Anno", Entity.AnnoDa) { Operator = Operator.GreatEqual});
             }
             // NONE adds no type filter, so classes of every order type are listed.
             if (Entity.TipoOrdine != TipoControparte.NONE) {

@@ -85,7 +85,7 @@ namespace Pellarex.Servizi
         {
             // Uses the card's year when the browser opens, so only sectionals of that year are
             // listed.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, Entity.Anno));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.Anno));
         }
 
         protected override MessageList OnBeforeAction(string action)
@@ -100,7 +100,7 @@ namespace Pellarex.Servizi
                     if(ClientCommand.ShowUserMessage(new TextItem("Attenzione esistono già delle liquidazioni iva definitive per l'anno in corso, modificando il codice attività potrebbero verificarsi delle incongruenze. Si desidera continuare?", -1), UserMessageButton.YesNo) == UserMessageResult.No)
                     {
                         MessageList lActMessagge = new MessageList();
-                        lActMessagge.Add(new MessageItem("Operazione Annullata", -1, MessageType.Information));
+                        lActMessagge.Add(new MessageItem("Operazione Annullata", -1, MessageType.Info));
                         return lActMessagge;
                     }
                     else
@@ -245,8 +245,8 @@ namespace Pellarex.Servizi
         private void AbilitaCampiChiave()
         {
             // Year and VAT sectional identify the record and can be set only on a new card.
-            Anno.IsReadOnly = Entity.EntityState != CardEntityState.New;
-            SezionaleIva.IsReadOnly = Entity.EntityState != CardEntityState.New;
+            Anno.IsReadOnly = Entity.EntityState != CardEntityState.Added;
+            SezionaleIva.IsReadOnly = Entity.EntityState != CardEntityState.Added;
             // Register type is locked once the sectional has been used.
             TiporegIva.IsReadOnly = Entity.SezionaleUtilizzato;
         }

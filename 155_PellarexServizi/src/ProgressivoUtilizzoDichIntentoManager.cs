@@ -95,11 +95,11 @@ namespace Pellarex.Servizi
         {
             if (this.Entity.IdAnagrafica != 0)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDDichiarazioniIntento", DataType.Intero, Operator.Equal, this.Entity.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDDichiarazioniIntento", DataType.Int, Operator.Equal, this.Entity.IdAnagrafica));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDDichiarazioniIntento", DataType.Enumerato, Operator.Equal, this.Entity.TipoAnagrafica));
+                arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDDichiarazioniIntento", DataType.Int, Operator.Equal, this.Entity.TipoAnagrafica));
             }
         }
         #endregion Browser Filter

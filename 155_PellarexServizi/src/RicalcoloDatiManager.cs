@@ -189,7 +189,7 @@ namespace Pellarex.Servizi
 				{
 					// Confirmation is asked only when balances are recalculated on a closed year.
 					// Answering No adds an error.
-					if (this.ClientCommand.ShowUserMessage(new TextItem("L'esercizio per cui si vuole effettuare il ricalcolo risulta chiuso. Si desidera continuare?", -1), UserMessageButton.YesNo) == UserMessageResult.No_button)
+					if (this.ClientCommand.ShowUserMessage(new TextItem("L'esercizio per cui si vuole effettuare il ricalcolo risulta chiuso. Si desidera continuare?", -1), UserMessageButton.YesNo) == UserMessageResult.No)
 					{
 						lErrori.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Error));
 					}

@@ -126,14 +126,14 @@ namespace Pellarex.Servizi
             // TipoCliFor must match the row's type. The IdAnagrafica parameter separates plain
             // accounts (0, used only for TipoIgnota) from customer or supplier accounts
             // (non-zero).
-            arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.DTInt, Operator.OprEqual, (int)riga.TipoAnagrafica));
+            arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, (int)riga.TipoAnagrafica));
             if (riga.TipoAnagrafica == TipoAnagraficaOperativa.TipoIgnota)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.DTInt, Operator.OprEqual, 0));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, 0));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.DTInt, Operator.OprNotEqual, 0));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.NotEqual, 0));
             }
 
             // Validity filtering applies only with AbilitaGestioneDateValidita, and only when the
@@ -149,8 +149,8 @@ namespace Pellarex.Servizi
                         arg.Filters.ForceWherePattern += " AND ";
 
                     arg.Filters.ForceWherePattern += "(DataFineValidita OR FineValiditaNulla) ";
-                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.DTDate, Operator.OprGreaterEqual, testa.DataRegistrazione));
-                    arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.DTDate, Operator.OprEqual, null));
+                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", null, DataType.Date, Operator.GreatEqual, testa.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", null, DataType.Date, Operator.Equal, null));
                 }
             }
         }
@@ -344,8 +344,8 @@ namespace Pellarex.Servizi
             string[] righeEstrattoCollegateSplit = riga.RigheEstrattoCollegate.Split(';');
             Entity.RigheEstrattoContoBancaFiltered = new ObservableList<RigaEstrattoContoBanca>
                         (Entity.RigheEstrattoContoBanca
-                        .Where(r => ((r.IsSelected == TempTableColumnIsSelected._1 && righeEstrattoCollegateSplit.Where(s => s.Equals(r.NrRiga.ToString())).Count() != 0) && (r.Stato == StatoRigaEstratto.ParzialmenteRiconciliata || r.Stato == StatoRigaEstratto.SbilanciataRiconciliata))
-                        || (r.IsSelected == TempTableColumnIsSelected._0 &&
+                        .Where(r => ((r.IsSelected == TempTableColumnIsSelected.Selected && righeEstrattoCollegateSplit.Where(s => s.Equals(r.NrRiga.ToString())).Count() != 0) && (r.Stato == StatoRigaEstratto.ParzialmenteRiconciliata || r.Stato == StatoRigaEstratto.SbilanciataRiconciliata))
+                        || (r.IsSelected == TempTableColumnIsSelected.Unselected &&
                         ((riga.ImportoDareVB != 0 && r.ImportoDare != 0) ||
                         (riga.ImportoAvereVB != 0 && r.ImportoAvere != 0)) &&
                         (r.Stato == StatoRigaEstratto.NonRiconciliata || r.Stato == StatoRigaEstratto.Sbilanciata))));
@@ -436,7 +436,7 @@ namespace Pellarex.Servizi
                 case "CMEliminaRiconciliazione":
                     // Undo needs at least one selected line that is reconciled in some way and not
                     // already marked EliminaRiconciliazione.
-                    return this.Entity.RigheEstrattoContoBanca.Where(r => r.IsSelected == TempTableColumnIsSelected._1 && r.Stato != StatoRigaEstratto.NonRiconciliata && r.Stato != StatoRigaEstratto.EliminaRiconciliazione).Count() != 0;
+                    return this.Entity.RigheEstrattoContoBanca.Where(r => r.IsSelected == TempTableColumnIsSelected.Selected && r.Stato != StatoRigaEstratto.NonRiconciliata && r.Stato != StatoRigaEstratto.EliminaRiconciliazione).Count() != 0;
             }
 
             return base.OnAllowAction(action);
@@ -476,17 +476,17 @@ namespace Pellarex.Servizi
                     // At least one selected line must be neither RiconciliataTotalmente nor
                     // excluded.
                     if (Entity.RigheEstrattoContoBanca != null
-                        && Entity.RigheEstrattoContoBanca.Where(r => r.IsSelected == TempTableColumnIsSelected._1 && r.Stato != StatoRigaEstratto.RiconciliataTotalmente && r.Esclusa != true).Count() <= 0)
+                        && Entity.RigheEstrattoContoBanca.Where(r => r.IsSelected == TempTableColumnIsSelected.Selected && r.Stato != StatoRigaEstratto.RiconciliataTotalmente && r.Esclusa != true).Count() <= 0)
                     {
-                        messageList.Add(new MessageItem("Selezionare almeno una riga di estratto conto con stato diverso da Riconciliata Totalmente ed Esclusa", -1, MessageType.Critical));
+                        messageList.Add(new MessageItem("Selezionare almeno una riga di estratto conto con stato diverso da Riconciliata Totalmente ed Esclusa", -1, MessageType.Error));
                     }
 
                     break;
 
                 case "CMEliminaRiconciliazione":
-                    if (this.Entity.RigheEstrattoContoBanca.Where(r => r.IsSelected == TempTableColumnIsSelected._1).Count() <= 0)
+                    if (this.Entity.RigheEstrattoContoBanca.Where(r => r.IsSelected == TempTableColumnIsSelected.Selected).Count() <= 0)
                     {
-                        messageList.Add(new MessageItem("Selezionare almeno una riga.", -1, MessageType.Critical));
+                        messageList.Add(new MessageItem("Selezionare almeno una riga.", -1, MessageType.Error));
                     }
                     break;
 
@@ -1093,13 +1093,13 @@ namespace Pellarex.Servizi
         private void CausaleContabile_BrowserFilter(BrowserFilterArg arg)
         {
             // Only accounting causes whose TipoRegIva is NonRilevanteIVA are offered.
-            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.DTInt, Operator.OprEqual, (int)TipoRegistroIva.NonRilevanteIVA));
+            arg.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, (int)TipoRegistroIva.NonRilevanteIVA));
         }
 
         private void Proprieta_BrowserFilter(BrowserFilterArg arg)
         {
             // Only properties without per-row currency are offered.
-            arg.Filters.Add(new DataParameter("DivisaSuRighe", "DivisaSuRighe", null, DataType.DTBool, Operator.OprEqual, false));
+            arg.Filters.Add(new DataParameter("DivisaSuRighe", "DivisaSuRighe", null, DataType.Boolean, Operator.Equal, false));
         }
 
         private void Sezionale_BrowserFilter(BrowserFilterArg arg)
@@ -1108,7 +1108,7 @@ namespace Pellarex.Servizi
             // below does the same with the header's own year.
             if (this.Entity.EsercizioEDI != null && this.Entity.EsercizioEDI.IsValid)
             {
-                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.DTInt, Operator.OprEqual, this.Entity.EsercizioEDI.CodiceEsercizio));
+                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, this.Entity.EsercizioEDI.CodiceEsercizio));
             }
         }
 
@@ -1120,7 +1120,7 @@ namespace Pellarex.Servizi
             {
                 if (testaPrimaNotaDaContabilizzare.EsercizioEDI.IsValid)
                 {
-                    arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.DTInt, Operator.OprEqual, testaPrimaNotaDaContabilizzare.EsercizioEDI.CodiceEsercizio));
+                    arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, testaPrimaNotaDaContabilizzare.EsercizioEDI.CodiceEsercizio));
                 }
             }
         }
@@ -1130,7 +1130,7 @@ namespace Pellarex.Servizi
             //in caso manchino valori non verra' effettuato il salvataggio
             if (this.Entity.RigheRiconciliazionePrimeNote != null && this.Entity.RigheRiconciliazionePrimeNote.Master.Count(a => a.Incompleta == false && a.Scostamento == 0) == 0)
             {
-                messageList.Add(new MessageItem("Non ci sono registrazioni valide da salvare.", -1, MessageType.Critical));
+                messageList.Add(new MessageItem("Non ci sono registrazioni valide da salvare.", -1, MessageType.Error));
                 return;
             }
 
@@ -1146,7 +1146,7 @@ namespace Pellarex.Servizi
                         messageList = new MessageList();
                     }
 
-                    messageList.Add(new MessageItem("Salvataggio non effettuato", -1, MessageType.Critical));
+                    messageList.Add(new MessageItem("Salvataggio non effettuato", -1, MessageType.Error));
                 }
             }
         }
@@ -1156,7 +1156,7 @@ namespace Pellarex.Servizi
             // Saving needs at least one line marked DaSalvare or marked EliminaRiconciliazione.
             if (this.Entity.RigheEstrattoContoBanca.Where(r => r.DaSalvare || r.Stato == StatoRigaEstratto.EliminaRiconciliazione).Count() == 0)
             {
-                messageList.Add(new MessageItem("Non è stata effettuata alcuna operazione. Salvataggio non effettuato.", -1, MessageType.Critical));
+                messageList.Add(new MessageItem("Non è stata effettuata alcuna operazione. Salvataggio non effettuato.", -1, MessageType.Error));
                 return;
             }
         }
@@ -1329,7 +1329,7 @@ namespace Pellarex.Servizi
                 case "IsSelected":
                     RigaSchedaContabileBanca righeSchedaContabileBanca = this.RigheSchedaContabileBanca.CurrentItem as RigaSchedaContabileBanca;
                     if (righeSchedaContabileBanca != null
-                        && righeSchedaContabileBanca.IsSelected == TempTableColumnIsSelected._0)
+                        && righeSchedaContabileBanca.IsSelected == TempTableColumnIsSelected.Unselected)
                     {
                         List<int> nrRigheList = new System.Collections.Generic.List<int>();
                         // Deselecting a ledger line deselects every filtered statement line it
@@ -1349,7 +1349,7 @@ namespace Pellarex.Servizi
                         // Only lines in the filtered list are touched.
                         foreach (RigaEstrattoContoBanca rigaEstratto in this.Entity.RigheEstrattoContoBancaFiltered.Where(r => nrRigheList.Contains(r.NrRiga)))
                         {
-                            rigaEstratto.IsSelected = TempTableColumnIsSelected._0;
+                            rigaEstratto.IsSelected = TempTableColumnIsSelected.Unselected;
                         }
 
                         (righeSchedaContabileBanca).RigheEstrattoCollegate = string.Empty;
@@ -1387,11 +1387,11 @@ namespace Pellarex.Servizi
             {
                 case "IsSelected":
                     //Modifica sulla selezione di una riga estratto
-                    if (this.Entity.TipoOperazione == TipoOperazioneRiconciliazione.RiconciliazioneEffetti && rigaEstrattoConto != null && rigaEstrattoConto.IsSelected == TempTableColumnIsSelected._0)
+                    if (this.Entity.TipoOperazione == TipoOperazioneRiconciliazione.RiconciliazioneEffetti && rigaEstrattoConto != null && rigaEstrattoConto.IsSelected == TempTableColumnIsSelected.Unselected)
                     {
                         // In bill mode, deselecting a statement line frees every bill linked to
                         // it: their selection is cleared and their link is reset to 0.
-                        this.Entity.RigheEffettiTotale.Where(a => a.NrRigaEstrattoCollegata == rigaEstrattoConto.NrRiga).ToList().ForEach(a => { a.IsSelected = TempTableColumnIsSelected._0; a.NrRigaEstrattoCollegata = 0; });
+                        this.Entity.RigheEffettiTotale.Where(a => a.NrRigaEstrattoCollegata == rigaEstrattoConto.NrRiga).ToList().ForEach(a => { a.IsSelected = TempTableColumnIsSelected.Unselected; a.NrRigaEstrattoCollegata = 0; });
                     }
                     break;
             }
@@ -1408,18 +1408,18 @@ namespace Pellarex.Servizi
             }
             if (rigaEstrattoConto != null && rigaSchedaContabileBanca != null)
             {
-                if (rigaEstrattoConto.IsSelected == TempTableColumnIsSelected._1)
+                if (rigaEstrattoConto.IsSelected == TempTableColumnIsSelected.Selected)
                 {
                     // Linked statement numbers are kept as a string of "NrRiga;" tokens, such as
                     // "3;7;", and every token ends with a semicolon.
                     // AggiornaGrigliaRigheEstrattoFiltered and the ledger deselect handler split
                     // this string on ';'.
                     rigaSchedaContabileBanca.RigheEstrattoCollegate += rigaEstrattoConto.NrRiga + ";";
-                    rigaSchedaContabileBanca.IsSelected = TempTableColumnIsSelected._1;
+                    rigaSchedaContabileBanca.IsSelected = TempTableColumnIsSelected.Selected;
                     rigaSchedaContabileBanca.Stato = StatoRigaEstratto.SbilanciataRiconciliata;
                     rigaEstrattoConto.Stato = StatoRigaEstratto.SbilanciataRiconciliata;
 
-                    decimal importoDaRiconciliare = this.Entity.RigheEstrattoContoBancaFiltered.Where(r => r.IsSelected == TempTableColumnIsSelected._1).Sum(a => a.ImportoDaRiconciliare);
+                    decimal importoDaRiconciliare = this.Entity.RigheEstrattoContoBancaFiltered.Where(r => r.IsSelected == TempTableColumnIsSelected.Selected).Sum(a => a.ImportoDaRiconciliare);
                     // The ledger line's on-screen residual is its amount minus the sum over every
                     // selected filtered statement line, clamped at 0. Example: 1000 against
                     // selected lines of 300 and 400 shows 300, and against 1200 it shows 0.
@@ -1439,7 +1439,7 @@ namespace Pellarex.Servizi
                     // previews show their full amounts again.
                     if (string.IsNullOrEmpty(rigaSchedaContabileBanca.RigheEstrattoCollegate))
                     {
-                        rigaSchedaContabileBanca.IsSelected = TempTableColumnIsSelected._0;
+                        rigaSchedaContabileBanca.IsSelected = TempTableColumnIsSelected.Unselected;
                         rigaEstrattoConto.Stato = StatoRigaEstratto.NonRiconciliata;
                         rigaSchedaContabileBanca.Stato = StatoRigaEstratto.NonRiconciliata;
                         rigaEstrattoConto.ImportoDaRiconciliareVideo = rigaEstrattoConto.ImportoDaRiconciliare;
@@ -1449,7 +1449,7 @@ namespace Pellarex.Servizi
                     {
                         // With links left, the ledger preview is recomputed against the remaining
                         // selected lines. Here an exact match also shows 0.
-                        decimal importoDaRiconciliare = this.Entity.RigheEstrattoContoBancaFiltered.Where(r => r.IsSelected == TempTableColumnIsSelected._1).Sum(a => a.ImportoDaRiconciliare);
+                        decimal importoDaRiconciliare = this.Entity.RigheEstrattoContoBancaFiltered.Where(r => r.IsSelected == TempTableColumnIsSelected.Selected).Sum(a => a.ImportoDaRiconciliare);
                         rigaSchedaContabileBanca.ImportoDaRiconciliareVideo = rigaSchedaContabileBanca.ImportoDaRiconciliare > importoDaRiconciliare ? rigaSchedaContabileBanca.ImportoDaRiconciliare - importoDaRiconciliare : 0;
                     }
                 }
@@ -1475,10 +1475,10 @@ namespace Pellarex.Servizi
                         return;
                     }
                 }
-                if (rigaEffetto.IsSelected == TempTableColumnIsSelected._1)
+                if (rigaEffetto.IsSelected == TempTableColumnIsSelected.Selected)
                 {
                     rigaEffetto.NrRigaEstrattoCollegata = rigaEstrattoConto.NrRiga;
-                    rigaEstrattoConto.IsSelected = TempTableColumnIsSelected._1;
+                    rigaEstrattoConto.IsSelected = TempTableColumnIsSelected.Selected;
                     // Selecting a bill links it to the statement line and subtracts its amount
                     // from the line's residual. Deselecting adds it back. Example: a residual of
                     // 1000 becomes 750 with a 250 bill and returns to 1000 when it is deselected.
@@ -1540,7 +1540,7 @@ namespace Pellarex.Servizi
             if (this.ClientCommand.ShowUserMessage(new TextItem("Contrassegnare le righe selezionate come Da Riconciliare? \nLa modifica avverrà al Salvataggio.", -1), UserMessageButton.YesNo) == UserMessageResult.Yes)
             {
                 // Including does not check the line state.
-                foreach (var riga in this.Entity.RigheEstrattoContoBanca.Where(r => r.IsSelected == TempTableColumnIsSelected._1))
+                foreach (var riga in this.Entity.RigheEstrattoContoBanca.Where(r => r.IsSelected == TempTableColumnIsSelected.Selected))
                 {
                     riga.Esclusa = false;
                     riga.DaSalvare = true;
@@ -1553,7 +1553,7 @@ namespace Pellarex.Servizi
             if (this.ClientCommand.ShowUserMessage(new TextItem("Contrassegnare le righe selezionate come Escluse? \nLa modifica avverrà al Salvataggio.", -1), UserMessageButton.YesNo) == UserMessageResult.Yes)
             {
                 bool nonSalvata = false;
-                foreach (var riga in this.Entity.RigheEstrattoContoBanca.Where(r => r.IsSelected == TempTableColumnIsSelected._1))
+                foreach (var riga in this.Entity.RigheEstrattoContoBanca.Where(r => r.IsSelected == TempTableColumnIsSelected.Selected))
                 {
                     // Only NonRiconciliata lines can be excluded. The others are skipped and
                     // reported afterwards. Nothing is written until Save, as flagged by DaSalvare.
@@ -1578,7 +1578,7 @@ namespace Pellarex.Servizi
         {
             if (this.ClientCommand.ShowUserMessage(new TextItem("Eliminare l’associazione tra la riga di estratto conto e le prime note collegate? \nLe prime note non verranno eliminate. \nL'eliminazione avverrà al Salvataggio.", -1), UserMessageButton.YesNo) == UserMessageResult.Yes)
             {
-                foreach (var riga in this.Entity.RigheEstrattoContoBanca.Where(r => r.IsSelected == TempTableColumnIsSelected._1))
+                foreach (var riga in this.Entity.RigheEstrattoContoBanca.Where(r => r.IsSelected == TempTableColumnIsSelected.Selected))
                 {
                     // The line is only marked here. The link is removed on Save, and
                     // CheckEstrattoConto counts this mark as a pending change.

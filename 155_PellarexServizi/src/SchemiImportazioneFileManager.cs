@@ -468,30 +468,30 @@ namespace Pellarex.Servizi
 		/// </summary>
 		protected virtual void Righe_CodiceCampo_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Enum, Operator.Equal, this.Entity.TipoFamiglia));
+			arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia));
 			if (this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.Ordine || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.OrdineAcquisto || this.Entity.TipoFamiglia == TipoFamigliaSchemaImportazioneFile.OrdineMargine)
 			{
 				if (this.Entity.NumeroSconti == 1)
 				{
-					arg.Filters.Add(new DataParameter(@"Codice2", "Codice", null, DataType.AlphaNumeric, Operator.NotEqual, "PercentualeSconto2"));
-					arg.Filters.Add(new DataParameter(@"Codice3", "Codice", null, DataType.AlphaNumeric, Operator.NotEqual, "PercentualeSconto3"));
-					arg.Filters.Add(new DataParameter(@"Codice4", "Codice", null, DataType.AlphaNumeric, Operator.NotEqual, "PercentualeSconto4"));
+					arg.Filters.Add(new DataParameter(@"Codice2", "Codice", null, DataType.String, Operator.NotEqual, "PercentualeSconto2"));
+					arg.Filters.Add(new DataParameter(@"Codice3", "Codice", null, DataType.String, Operator.NotEqual, "PercentualeSconto3"));
+					arg.Filters.Add(new DataParameter(@"Codice4", "Codice", null, DataType.String, Operator.NotEqual, "PercentualeSconto4"));
 				}
 				else if (this.Entity.NumeroSconti == 2)
 				{
-					arg.Filters.Add(new DataParameter(@"Codice3", "Codice", null, DataType.AlphaNumeric, Operator.NotEqual, "PercentualeSconto3"));
-					arg.Filters.Add(new DataParameter(@"Codice4", "Codice", null, DataType.AlphaNumeric, Operator.NotEqual, "PercentualeSconto4"));
+					arg.Filters.Add(new DataParameter(@"Codice3", "Codice", null, DataType.String, Operator.NotEqual, "PercentualeSconto3"));
+					arg.Filters.Add(new DataParameter(@"Codice4", "Codice", null, DataType.String, Operator.NotEqual, "PercentualeSconto4"));
 				}
 				else if (this.Entity.NumeroSconti == 3)
 				{
-					arg.Filters.Add(new DataParameter(@"Codice4", "Codice", null, DataType.AlphaNumeric, Operator.NotEqual, "PercentualeSconto4"));
+					arg.Filters.Add(new DataParameter(@"Codice4", "Codice", null, DataType.String, Operator.NotEqual, "PercentualeSconto4"));
 				}
 				else if (this.Entity.NumeroSconti == 0)
 				{
-					arg.Filters.Add(new DataParameter(@"Codice1", "Codice", null, DataType.AlphaNumeric, Operator.NotEqual, "PercentualeSconto1"));
-					arg.Filters.Add(new DataParameter(@"Codice2", "Codice", null, DataType.AlphaNumeric, Operator.NotEqual, "PercentualeSconto2"));
-					arg.Filters.Add(new DataParameter(@"Codice3", "Codice", null, DataType.AlphaNumeric, Operator.NotEqual, "PercentualeSconto3"));
-					arg.Filters.Add(new DataParameter(@"Codice4", "Codice", null, DataType.AlphaNumeric, Operator.NotEqual, "PercentualeSconto4"));
+					arg.Filters.Add(new DataParameter(@"Codice1", "Codice", null, DataType.String, Operator.NotEqual, "PercentualeSconto1"));
+					arg.Filters.Add(new DataParameter(@"Codice2", "Codice", null, DataType.String, Operator.NotEqual, "PercentualeSconto2"));
+					arg.Filters.Add(new DataParameter(@"Codice3", "Codice", null, DataType.String, Operator.NotEqual, "PercentualeSconto3"));
+					arg.Filters.Add(new DataParameter(@"Codice4", "Codice", null, DataType.String, Operator.NotEqual, "PercentualeSconto4"));
 				}
 			}
 		}

@@ -53,7 +53,7 @@ namespace Pellarex.Servizi
             // rebuilt rows belong to an unsaved change.
             if (action == "ImportaStrutturaXls")
             {
-                return (this.Entity.EntityState == CardEntityState.Inserted || this.Entity.EntityState == CardEntityState.Modified);
+                return (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified);
             }
 
             return base.OnAllowAction(action);

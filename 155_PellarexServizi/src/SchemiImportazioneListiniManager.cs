@@ -102,7 +102,7 @@ namespace Pellarex.Servizi
             arg.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, Pellarex.EstroAF.DataType.Int, Operator.Equal, Entity.TipoFamiglia));
             // Besides the family filter, the field "UtilizzaScalaQta" is never offered in the
             // browser.
-            arg.Filters.Add(new DataParameter("IgnoraScalaQta", "Codice", null, Pellarex.EstroAF.DataType.Char, Operator.NotEqual, "UtilizzaScalaQta"));
+            arg.Filters.Add(new DataParameter("IgnoraScalaQta", "Codice", null, Pellarex.EstroAF.DataType.String, Operator.NotEqual, "UtilizzaScalaQta"));
         }
         #endregion
 

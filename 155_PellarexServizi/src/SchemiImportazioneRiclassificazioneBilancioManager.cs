@@ -49,7 +49,7 @@ namespace Pellarex.Servizi
             if (action == "ImportaStrutturaXls")
             {
                 // The import is offered only while the card is being inserted or edited.
-                return (this.Entity.EntityState == CardEntityState.Inserted || this.Entity.EntityState == CardEntityState.Modified);
+                return (this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified);
             }
 
             return base.OnAllowAction(action);

@@ -122,7 +122,7 @@ namespace Pellarex.Servizi
                         else
                         {
                             ListaControlloResult.ShowPositiveResult = true;
-                            ClientCommand.ShowUserMessage(new TextItem("Startup Azienda"), new MessageList() { new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information)});
+                            ClientCommand.ShowUserMessage(new TextItem("Startup Azienda"), new MessageList() { new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info)});
                         }
                         break;
                     case "Esito":
@@ -137,7 +137,7 @@ namespace Pellarex.Servizi
                             // imported data.
                             ClientCommand.ShowUserMessage(
                                 new TextItem("Attenzione:"),
-                                new MessageList() { new MessageItem("Occorre riavviare il servizio di Onda e rientrare nel gestionale per visualizzare in modo corretto i dati importati", -1, MessageType.Information) }
+                                new MessageList() { new MessageItem("Occorre riavviare il servizio di Onda e rientrare nel gestionale per visualizzare in modo corretto i dati importati", -1, MessageType.Info) }
                             );
                         }
                         break;

@@ -35,7 +35,7 @@ namespace Pellarex.DistintaBase
 			// is only added when rows exist.
 			if (this.GetRigheLegami().Count == 0)
 			{
-                messageList.Add(new MessageItem(@"Impostare righe di materiali al Bundle {0}", -1, MessageType.Detail, CodiceDistinta));
+                messageList.Add(new MessageItem(@"Impostare righe di materiali al Bundle {0}", -1, MessageType.Info, CodiceDistinta));
 			}
 			else 
 			{
@@ -44,7 +44,7 @@ namespace Pellarex.DistintaBase
 	            rowValidations.Add(new RowValidation<RigaLegameDistintaBase>()
 	            {
                     Predicate = a => !string.IsNullOrWhiteSpace(a.CodiceFiglio) && a.CodiceFiglio == CodiceDistinta,
-	                Message = (row, pos) => new MessageItem(@"Riga: {0} - Impostare un codice Articolo differente dal codice Bundle", -1, MessageType.Detail, pos)
+	                Message = (row, pos) => new MessageItem(@"Riga: {0} - Impostare un codice Articolo differente dal codice Bundle", -1, MessageType.Info, pos)
 	            });
 			}
 

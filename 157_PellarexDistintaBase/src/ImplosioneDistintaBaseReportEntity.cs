@@ -55,7 +55,7 @@ namespace Pellarex.DistintaBase
         [DataMember]
         [Required(Title = "Legame")]
         [StringLen(50)]
-        [DataParameter(TableName = "PRDDistintaLegami", FieldName = "CodFiglio", Group = "RecordSelections", Operator = Operator.Eq, IgnoreIfDefault = true)]
+        [DataParameter(TableName = "PRDDistintaLegami", FieldName = "CodFiglio", Group = "RecordSelections", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public string Legame
         {
             get { return this.mLegame; }
@@ -77,7 +77,7 @@ namespace Pellarex.DistintaBase
         /// Proprietà che determina l'idRevisione della distinta base.
         /// </summary>
         [DataMember]
-        [DataParameter(TableName = "PRDDistintaLegami", FieldName = "IdRevisioneSL", Group = "RecordSelections", Operator = Operator.Eq, IgnoreIfDefault = true)]
+        [DataParameter(TableName = "PRDDistintaLegami", FieldName = "IdRevisioneSL", Group = "RecordSelections", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public int IdRevisione
         {
             get { return this.mIdRevisione; }
@@ -100,7 +100,7 @@ namespace Pellarex.DistintaBase
         /// </summary>
         [DataMember]
         [StringLen(50)]
-        [DataParameter(TableName = "PRDDistintaLegami", FieldName = "CodUnMis", Group = "RecordSelections", Operator = Operator.Eq, IgnoreIfDefault = true)]
+        [DataParameter(TableName = "PRDDistintaLegami", FieldName = "CodUnMis", Group = "RecordSelections", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public string UnitaMisura
         {
             get { return this.mUnitaMisura; }
@@ -121,7 +121,7 @@ namespace Pellarex.DistintaBase
         /// </summary>
         [DataMember]
         [StringLen(10)]
-        [DataParameter(TableName = "PRDDistintaLegami", FieldName = "CodDepProvenienza", Group = "RecordSelections", Operator = Operator.Eq, IgnoreIfDefault = true)]
+        [DataParameter(TableName = "PRDDistintaLegami", FieldName = "CodDepProvenienza", Group = "RecordSelections", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public string Deposito
 
         {

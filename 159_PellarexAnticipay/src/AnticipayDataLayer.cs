@@ -494,8 +494,8 @@ namespace Pellarex.Anticipay
 			var idRichiesta = this.GetNextCounter("STDLogAnticipay");
 
 			DataParameters parms = new DataParameters();
-			parms.Add(new DataParameter("@IdRichiesta", DataType.Integer, idRichiesta));
-			parms.Add(new DataParameter("@TipoOperazione", DataType.Integer, (int)tipoOperazione));
+			parms.Add(new DataParameter("@IdRichiesta", DataType.Int, idRichiesta));
+			parms.Add(new DataParameter("@TipoOperazione", DataType.Int, (int)tipoOperazione));
 			parms.Add(new DataParameter("@CurrentUser", DataType.String, UserContext.Current.User));
 			parms.Add(new DataParameter("@Email", DataType.String, mailCreditReport));
 			parms.Add(new DataParameter("@EsitoRichiesta", DataType.String, esitoRichiesta));

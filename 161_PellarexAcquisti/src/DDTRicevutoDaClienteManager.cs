@@ -113,7 +113,7 @@ namespace Pellarex.Acquisti
 				case "Bollettario":
 					// Codnsidero solo il cambio di Bollettario generato in automatico
 					// per evitare na doppia richiesta al cambio dell'anno.
-					if (this.Entity.EntityState == CardEntityState.Inserting)
+					if (this.Entity.EntityState == CardEntityState.Added)
 						this.GetNumeroDocumento();
 					break;
 			}
@@ -167,9 +167,9 @@ namespace Pellarex.Acquisti
 			// The filter is by year only. A registration date of 15/03/2021 gives Anno = 2021;
 			// with no entity the application date's year is used.
 			if (this.Entity != null)
-				filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, this.Entity.DataRegistrazione.Year));
+				filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, this.Entity.DataRegistrazione.Year));
 			else
-				filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+				filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
 		}
 
 

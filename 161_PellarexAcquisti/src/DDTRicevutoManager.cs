@@ -195,7 +195,7 @@ namespace Pellarex.Acquisti
 													// The clone is marked Inserting and re-pointed to
 													// the new row, so it is saved as a new record and
 													// not as the source row's.
-													clone.State = EntityState.Inserting;
+													clone.State = EntityState.Added;
 													clone.IdRiga = nuovaRigaDdtMP.IdRiga;
 													this.Entity.DettagliMovimentazione.Add(clone);
 												}
@@ -214,7 +214,7 @@ namespace Pellarex.Acquisti
 													skypProp.Add(nameof(d.IdRiga));
 													skypProp.Add(nameof(d.State));
 													EntityMapper.Copy(d, clone,skypProp);
-													clone.State = EntityState.Inserting;
+													clone.State = EntityState.Added;
 													clone.IdRiga = nuovaRigaDdtMP.IdRiga;
 													this.Entity.DettaglioEvasione.Add(clone);
 												}
@@ -262,7 +262,7 @@ namespace Pellarex.Acquisti
 				case "TrasformazioneDdtRicevuto":
 					// Transformation needs a saved document (Editing) that is not yet fulfilled,
 					// already numbered, and with no row already in transformation.
-					if (this.Entity.EntityState == CardEntityState.Editing
+					if (this.Entity.EntityState == CardEntityState.Modified
 						&& this.Entity.StatoChiusura == StatoChiusuraDocumento.NonEvaso
 						&& this.Entity.NumerazioneGiaAssegnata
 						&& this.Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.InTrasformazione).Count() == 0)
@@ -274,7 +274,7 @@ namespace Pellarex.Acquisti
 					riga = this.RigheDocumento.CurrentItem as RigaDocumentoAcquisto;
 					// Closing requires an imported production row that is not itself linked
 					// (RigaCollegata == 0), and the document must not be in Editing.
-					if (riga != null && this.Entity.EntityState != CardEntityState.Editing && riga.TipoArticoloProduzione == TipoArticoloProduzione.Produzione && riga.RigaCollegata == 0 && riga.RigaImportata == true)
+					if (riga != null && this.Entity.EntityState != CardEntityState.Modified && riga.TipoArticoloProduzione == TipoArticoloProduzione.Produzione && riga.RigaCollegata == 0 && riga.RigaImportata == true)
 						return true;
 					else
 						return false;
@@ -321,7 +321,7 @@ namespace Pellarex.Acquisti
 				case "Bollettario":
 					// Codnsidero solo il cambio di Bollettario generato in automatico
 					// per evitare na doppia richiesta al cambio dell'anno.
-					if (this.Entity.EntityState == CardEntityState.Inserting)
+					if (this.Entity.EntityState == CardEntityState.Added)
 						this.GetNumeroDocumento();
 					break;
 			}
@@ -335,9 +335,9 @@ namespace Pellarex.Acquisti
 			// A registration date of 15/03/2021 gives Anno = 2021. With no entity, the application
 			// date's year is used.
 			if (this.Entity != null)
-				filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, this.Entity.DataRegistrazione.Year));
+				filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, this.Entity.DataRegistrazione.Year));
 			else
-				filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+				filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
 		}
 
 		/// <summary>Modifica la visibilitÓ di campi specifici del documento</summary>

@@ -89,7 +89,7 @@ namespace Pellarex.Acquisti
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GrEq, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
             }
         }
@@ -99,7 +99,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         private void RigheDocumento_DepositoDefault_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita","TipologiaDepositoQualita","MAGDepositi",DataType.Integer, Operator.Equal, (int)TipoDepositoQualita.NonQualita));
+            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita","TipologiaDepositoQualita","MAGDepositi",DataType.Int, Operator.Equal, (int)TipoDepositoQualita.NonQualita));
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace Pellarex.Acquisti
                     arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + "TipoRigaParcella ";
                 }
 
-                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Integer, Operator.Equal, (int)riga.TipoRigaParcella));
+                arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.Equal, (int)riga.TipoRigaParcella));
             }
 
             // On these types, goods rows cannot pick fixed-asset articles.
@@ -141,7 +141,7 @@ namespace Pellarex.Acquisti
                         arg.Filters.ForceWherePattern = "(" + arg.Filters.ForceWherePattern + ") AND TipoArticolo ";
                     }
 
-                    arg.Filters.Add(new DataParameter("TipoArticolo", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Integer, Operator.NotEqual, TipoArticolo.Cespite));
+                    arg.Filters.Add(new DataParameter("TipoArticolo", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoArticolo.Cespite));
                 }
             }
 
@@ -155,7 +155,7 @@ namespace Pellarex.Acquisti
                     {
                         arg.Filters.ForceWherePattern = "(" + arg.Filters.ForceWherePattern + ") AND TipoArticoloProduzione ";
                     }
-                    arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, TipoArticoloProduzione.Semilavorato));
+                    arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.Semilavorato));
                 }
             }    
         }
@@ -176,13 +176,13 @@ namespace Pellarex.Acquisti
                 {
                     arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + "AND TipoArticolo ";
                 }
-                arg.Filters.Add(new DataParameter("TipoArticolo", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Integer, Operator.NotEqual, TipoArticolo.MaterialeVendita));
+                arg.Filters.Add(new DataParameter("TipoArticolo", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, TipoArticolo.MaterialeVendita));
 
                 if (!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                 {
                     arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + "AND TipoArticoloProduzione ";
                 }
-                arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, TipoArticoloProduzione.Semilavorato));
+                arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.Semilavorato));
             }
         }
 
@@ -264,7 +264,7 @@ namespace Pellarex.Acquisti
 
             // GeneraAutofattura is locked under Intrastat, reverse charge or deferred VAT, and in
             // Modify. ImpostaDocumentoInModifica applies its own rule for each document type.
-            if (Entity.Intrastat || Entity.ReverseCharge || Entity.IvaEsigibilitaDifferita || Entity.EntityState == CardEntityState.Modify)
+            if (Entity.Intrastat || Entity.ReverseCharge || Entity.IvaEsigibilitaDifferita || Entity.EntityState == CardEntityState.Modified)
             {
                 OpzioniContabili.ReadonlyValues.Add("GeneraAutofattura");
             }
@@ -358,7 +358,7 @@ namespace Pellarex.Acquisti
         {
             var messageList = new MessageList();
 
-            if (Entity.EntityState != CardEntityState.Browse)
+            if (Entity.EntityState != CardEntityState.None)
             {
                 switch (Entity.OldStatoDocumentoPA)
                 {
@@ -554,7 +554,7 @@ namespace Pellarex.Acquisti
                         return Entity.Impostazioni.IsPercipiente;
                     return false;
                 case "RicercaPartitaIVA":
-                    if (Entity.EntityState == CardEntityState.Modify || Entity.EntityState == CardEntityState.Insert)
+                    if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
                         return true;
                     return false;
                 case "RegistroMovimentiIvaMargineGlobale":
@@ -570,7 +570,7 @@ namespace Pellarex.Acquisti
 
                     if (riga != null)
                     {
-                        if (Entity.EntityState != CardEntityState.Browse && riga.TipoRiga == TipoRigaDocumento.ParzialeTerzista && !String.IsNullOrWhiteSpace(riga.Articolo))
+                        if (Entity.EntityState != CardEntityState.None && riga.TipoRiga == TipoRigaDocumento.ParzialeTerzista && !String.IsNullOrWhiteSpace(riga.Articolo))
                         {
                             return true;
                         }
@@ -783,7 +783,7 @@ namespace Pellarex.Acquisti
 
         protected override void ImpostaFiltroDichiarazioneIntento(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDDichiarazioniIntento", DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDDichiarazioniIntento", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
         }
 
         /// <summary>
@@ -1046,7 +1046,7 @@ namespace Pellarex.Acquisti
 
             // An existing fixed-asset row in Modify cannot change its article. For these document
             // types any edit of such a row returns here, so the base checks are skipped.
-            if (riga.TipoRiga == TipoRigaDocumento.Cespite && Entity.EntityState == CardEntityState.Modify && riga.State != EntityState.Added)
+            if (riga.TipoRiga == TipoRigaDocumento.Cespite && Entity.EntityState == CardEntityState.Modified && riga.State != EntityState.Added)
             {
                 if (Entity.TipoDocumento == TipologiaDocumento.DGestionaleD || Entity.TipoDocumento == TipologiaDocumento.DGestionaleC || Entity.TipoDocumento == TipologiaDocumento.DGestionaleAutofatturaAcquisto || Entity.TipoDocumento == TipologiaDocumento.DGestionaleAutofatturaVendita || Entity.TipoDocumento == TipologiaDocumento.DGestionaleP || Entity.TipoDocumento == TipologiaDocumento.DGestionaleO)
                 {
@@ -1166,7 +1166,7 @@ namespace Pellarex.Acquisti
                 param.IdDoc = Entity.IdDocumento;
                 param.TipoDocumento = Entity.TipoDocumento;
             }
-            if (Entity.EntityState == CardEntityState.Modify || Entity.EntityState == CardEntityState.Insert)
+            if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
             {
                 param.GrigliaIsReadOnly = false;
             }
@@ -1174,7 +1174,7 @@ namespace Pellarex.Acquisti
             // parameter. For example, three article, account or expense rows get 0, 1 and 2, and
             // the first tail expense gets 3.
             int progressivoRigaPN = 0;
-            if (Entity.EntityState == CardEntityState.Modify || Entity.EntityState == CardEntityState.Insert)
+            if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
             {
                 param.RegistrazioniGenerate = new List<RigaRegistrazioneMargineGlobale>();
                 foreach (RigaDocumentoAcquisto riga in Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRiga == TipoRigaDocumento.Articolo || a.TipoRiga == TipoRigaDocumento.Conto || a.TipoRiga == TipoRigaDocumento.Spesa))
@@ -1350,7 +1350,7 @@ namespace Pellarex.Acquisti
         {
             MessageList messageList = new MessageList();
 
-            if (Entity.GetDatiParcelle() == null && Entity.GetRigheDocumento().Count > 0 && Entity.EntityState != CardEntityState.Browse)
+            if (Entity.GetDatiParcelle() == null && Entity.GetRigheDocumento().Count > 0 && Entity.EntityState != CardEntityState.None)
             {
                 ClientCommand.ShowUserMessage(new TextItem("Le righe del documento inserite verranno sovrascritte dalle righe generate alla conferma dei dati parcella"));
             }
@@ -1368,7 +1368,7 @@ namespace Pellarex.Acquisti
         {
             ParametriDatiParcelle parametri = Entity.GetParametriParcelle();
 
-            DatiParcellaResult result = ClientCommand.ShowModal<DatiParcellaResult>("DefinizioneDatiParcella", null, null, parametri, Entity.EntityState == CardEntityState.Browse);
+            DatiParcellaResult result = ClientCommand.ShowModal<DatiParcellaResult>("DefinizioneDatiParcella", null, null, parametri, Entity.EntityState == CardEntityState.None);
             if (result != null)
             {
                 Entity.SetDatiParcelleResult(result);
@@ -1415,13 +1415,13 @@ namespace Pellarex.Acquisti
         private void ImportaRigheDaBarCode(int idRiga, TipoImportazioneBarCode tipoImportazioneBarCode)
         {
             GenericParamEntity paramEntity = new GenericParamEntity();
-            paramEntity.Parameters.Add(new DataParameter("TipoImportazioneBarCode", DataType.Integer, tipoImportazioneBarCode));
-            paramEntity.Parameters.Add(new DataParameter("IdRiga", DataType.Integer, idRiga));
+            paramEntity.Parameters.Add(new DataParameter("TipoImportazioneBarCode", DataType.Int, tipoImportazioneBarCode));
+            paramEntity.Parameters.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
 
             paramEntity.Parameters.Add(new DataParameter("Deposito1", DataType.String, Entity.Deposito));
             paramEntity.Parameters.Add(new DataParameter("Causale1", DataType.String, Entity.CausaleMagazzino));
             paramEntity.Parameters.Add(new DataParameter("Causale1_MovimentoDaDepositoADeposito", DataType.Boolean, (Entity.CausaleMagazzinoEDI == null ? false : Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito)));
-            paramEntity.Parameters.Add(new DataParameter("Causale1_FlagQtaDisponibile", DataType.Integer, (Entity.CausaleMagazzinoEDI == null ? Segno.Nessuno : Entity.CausaleMagazzinoEDI.FlagQtaDisponibile)));
+            paramEntity.Parameters.Add(new DataParameter("Causale1_FlagQtaDisponibile", DataType.Int, (Entity.CausaleMagazzinoEDI == null ? Segno.Nessuno : Entity.CausaleMagazzinoEDI.FlagQtaDisponibile)));
 
             // The document's second depot wins. Otherwise the depot comes from the first causale.
             if (!String.IsNullOrWhiteSpace(Entity.Deposito2))
@@ -1439,25 +1439,25 @@ namespace Pellarex.Acquisti
             {
                 paramEntity.Parameters.Add(new DataParameter("Causale2", DataType.String, Entity.CausaleMagazzino2));
                 paramEntity.Parameters.Add(new DataParameter("Causale2_MovimentoDaDepositoADeposito", DataType.Boolean, (Entity.CausaleMagazzino2EDI != null && Entity.CausaleMagazzino2EDI.MovimentoDaDepositoADeposito)));
-                paramEntity.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Integer, (Entity.CausaleMagazzino2EDI == null ? Segno.Nessuno : Entity.CausaleMagazzino2EDI.FlagQtaDisponibile)));
+                paramEntity.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Int, (Entity.CausaleMagazzino2EDI == null ? Segno.Nessuno : Entity.CausaleMagazzino2EDI.FlagQtaDisponibile)));
             }
             else
             {
                 paramEntity.Parameters.Add(new DataParameter("Causale2", DataType.String, Entity.CausaleMagazzinoEDI == null ? null : Entity.CausaleMagazzinoEDI.Causale2));
                 paramEntity.Parameters.Add(new DataParameter("Causale2_MovimentoDaDepositoADeposito", DataType.Boolean, (Entity.CausaleMagazzinoEDI == null || Entity.CausaleMagazzinoEDI.CausaleMagazzino2 == null ? false : Entity.CausaleMagazzinoEDI.CausaleMagazzino2.MovimentoDaDepositoADeposito)));
-                paramEntity.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Integer, (Entity.CausaleMagazzinoEDI == null || Entity.CausaleMagazzinoEDI.CausaleMagazzino2 == null ? Segno.Nessuno : Entity.CausaleMagazzinoEDI.CausaleMagazzino2.FlagQtaDisponibile)));
+                paramEntity.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Int, (Entity.CausaleMagazzinoEDI == null || Entity.CausaleMagazzinoEDI.CausaleMagazzino2 == null ? Segno.Nessuno : Entity.CausaleMagazzinoEDI.CausaleMagazzino2.FlagQtaDisponibile)));
             }
 
-            paramEntity.Parameters.Add(new DataParameter("TipoFamiglia", DataType.Integer, Entity.TipoFamiglia));
-            paramEntity.Parameters.Add(new DataParameter("TipoDocumento", DataType.Integer, Entity.TipoDocumento));
-            paramEntity.Parameters.Add(new DataParameter("TipoControparte", DataType.Integer, Entity.TipologiaControparte));
+            paramEntity.Parameters.Add(new DataParameter("TipoFamiglia", DataType.Int, Entity.TipoFamiglia));
+            paramEntity.Parameters.Add(new DataParameter("TipoDocumento", DataType.Int, Entity.TipoDocumento));
+            paramEntity.Parameters.Add(new DataParameter("TipoControparte", DataType.Int, Entity.TipologiaControparte));
 
             paramEntity.Parameters.Add(new DataParameter("DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
             paramEntity.Parameters.Add(new DataParameter("DataDocumento", DataType.Date, Entity.DataDocumento));
-            paramEntity.Parameters.Add(new DataParameter("IdAnagrafica", DataType.Integer, Entity.IdAnagrafica));
-            paramEntity.Parameters.Add(new DataParameter("NumeroSconti", DataType.Integer, Entity.Impostazioni.NumeroSconti));
+            paramEntity.Parameters.Add(new DataParameter("IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
+            paramEntity.Parameters.Add(new DataParameter("NumeroSconti", DataType.Int, Entity.Impostazioni.NumeroSconti));
             paramEntity.Parameters.Add(new DataParameter("ValoreUnitarioIvato", DataType.Boolean, Entity.ValoreUnitarioIvato));
-            paramEntity.Parameters.Add(new DataParameter("TipoAnagrafica", DataType.Integer, Entity.TipologiaAnagrafica));
+            paramEntity.Parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, Entity.TipologiaAnagrafica));
             paramEntity.Parameters.Add(new DataParameter("DataCompetenza", DataType.Date, Entity.DataCompetenza));
             paramEntity.Parameters.Add(new DataParameter("DataListinoDaDataConsegna", DataType.Date, Entity.ProprietaEDI.DataListinoDaDataConsegna));
             paramEntity.Parameters.Add(new DataParameter("Divisa", DataType.String, Entity.Divisa));
@@ -1466,9 +1466,9 @@ namespace Pellarex.Acquisti
             paramEntity.Parameters.Add(new DataParameter("SoggettoDichiarazioneIntento", DataType.Boolean, Entity.SoggettoDichiarazioneIntento));
             paramEntity.Parameters.Add(new DataParameter("Proprieta", DataType.String, Entity.ProprietaEDI.CodiceProprieta));
             paramEntity.Parameters.Add(new DataParameter("GestisciDescrizioniAggiuntive", DataType.Boolean, Entity.ProprietaEDI.GestisciDescrizioniAggiuntive));
-            paramEntity.Parameters.Add(new DataParameter("TipoGestioneDescrizioni", DataType.Integer, Entity.ProprietaEDI.TipoGestioneDescrizioni));
+            paramEntity.Parameters.Add(new DataParameter("TipoGestioneDescrizioni", DataType.Int, Entity.ProprietaEDI.TipoGestioneDescrizioni));
             paramEntity.Parameters.Add(new DataParameter("EsplosioneAutomaticaRAEE", DataType.Boolean, Entity.ProprietaEDI.EsplosioneAutomaticaRAEE));
-            paramEntity.Parameters.Add(new DataParameter("IdDichiarazione", DataType.Integer, Entity.IdDichiarazione));
+            paramEntity.Parameters.Add(new DataParameter("IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
 
             // The scanner modal's result is not read. File import gathers every row's import
             // errors into one message.
@@ -1623,7 +1623,7 @@ namespace Pellarex.Acquisti
 
         protected virtual EsplosioneDistintaBaseResultAcquisto EsplosioneDistintaBaseShow()
         {
-            return ClientCommand.ShowModal<EsplosioneDistintaBaseResultAcquisto>("EsplosioneDistintaBaseOperativi", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.Browse);
+            return ClientCommand.ShowModal<EsplosioneDistintaBaseResultAcquisto>("EsplosioneDistintaBaseOperativi", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.None);
         }
 
         /// <summary>
@@ -1635,7 +1635,7 @@ namespace Pellarex.Acquisti
 
             base.EsplosioneDistintaBaseKit(riga);
 
-            EsplosioneDistintaBaseResultAcquisto result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultAcquisto>("EsplosioneDistintaBaseKit", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.Browse);
+            EsplosioneDistintaBaseResultAcquisto result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultAcquisto>("EsplosioneDistintaBaseKit", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.None);
 
             if (result != null)
             {
@@ -1655,7 +1655,7 @@ namespace Pellarex.Acquisti
 
             base.EsplosioneDistintaBaseBundle(riga);
 
-            EsplosioneDistintaBaseResultAcquisto result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultAcquisto>("EsplosioneDistintaBaseBundle", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.Browse);
+            EsplosioneDistintaBaseResultAcquisto result = ClientCommand.ShowModal<EsplosioneDistintaBaseResultAcquisto>("EsplosioneDistintaBaseBundle", mEsplosioneDistintaBase, Entity.EntityState == CardEntityState.None);
 
             if (result != null)
             {
@@ -1720,7 +1720,7 @@ namespace Pellarex.Acquisti
                 RigaAssociazioneElementi elemento = new RigaAssociazioneElementi();
 
                 elemento.IdRigaDocumento = componente.IdRiga;
-                elemento.IsSelected = TempTableColumnIsSelected.True;
+                elemento.IsSelected = TempTableColumnIsSelected.Selected;
                 elemento.TipoElemento = componente.TipoRiga;
                 elemento.CodiceElemento = componente.Articolo;
                 elemento.UnitaMisura = componente.UnitaMisura;
@@ -1735,7 +1735,7 @@ namespace Pellarex.Acquisti
                 RigaAssociazioneElementi elemento = new RigaAssociazioneElementi();
 
                 elemento.IdRigaDocumento = componente.IdRiga;
-                elemento.IsSelected = TempTableColumnIsSelected.False;
+                elemento.IsSelected = TempTableColumnIsSelected.Unselected;
                 elemento.TipoElemento = componente.TipoRiga;
                 elemento.CodiceElemento = componente.Articolo;
                 elemento.UnitaMisura = componente.UnitaMisura;
@@ -1749,7 +1749,7 @@ namespace Pellarex.Acquisti
 
             param.RigheAssociazioneElementi = elementi;
 
-            List<RigaAssociazioneElementi> result = ClientCommand.ShowModal<List<RigaAssociazioneElementi>>("AssociazioneElementiCommon", param, Entity.EntityState == CardEntityState.Browse);
+            List<RigaAssociazioneElementi> result = ClientCommand.ShowModal<List<RigaAssociazioneElementi>>("AssociazioneElementiCommon", param, Entity.EntityState == CardEntityState.None);
 
             // A null result means cancelled, and the links stay as they were. On confirm, the old
             // links are cleared first and then each returned row is linked. A row removed in the
@@ -2116,7 +2116,7 @@ namespace Pellarex.Acquisti
             }
 
 
-            DatiCespitiEntity modalResult = ClientCommand.ShowModal<DatiCespitiEntity>("DatiCespiti", null, null, param, Entity.EntityState == CardEntityState.Browse || Entity.Impostazioni.AmmortamentoEffettuato);
+            DatiCespitiEntity modalResult = ClientCommand.ShowModal<DatiCespitiEntity>("DatiCespiti", null, null, param, Entity.EntityState == CardEntityState.None || Entity.Impostazioni.AmmortamentoEffettuato);
             if (modalResult != null)
             {
                 riga.CategoriaCespite = modalResult.Categoria;

@@ -34,7 +34,7 @@ namespace Pellarex.Acquisti
 				// or Edit state.
 				return base.OnAllowAction(action) && 
 					LicenseHelper.IsEnabled(ModuliGestionali.ResiFornitore) &&
-					(Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Edit);
+					(Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified);
 			}
 			return base.OnAllowAction(action);
 		}

@@ -93,7 +93,7 @@ namespace Pellarex.Acquisti
         {
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.EqualTo, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 

@@ -58,7 +58,7 @@ namespace Pellarex.Acquisti
 		protected override void Numerazione_BrowserFilter(BrowserFilterArg filter)
 		{
 			base.Numerazione_BrowserFilter(filter);
-			filter.Filters.Add(new DataParameter("TiporegIva", "TiporegIva", mTabellaNumerazione, DataType.Enum, Operator.Eq, TipoRegistro.Acquisti));
+			filter.Filters.Add(new DataParameter("TiporegIva", "TiporegIva", mTabellaNumerazione, DataType.Int, Operator.Equal, TipoRegistro.Acquisti));
 		}
 	}
 

@@ -178,7 +178,7 @@ namespace Pellarex.Acquisti
             {
                 var item = arg.CurrentItem as RigaDocumentoAcquisto;
                 //30510 - 30512
-                if (item.TipoRiga == TipoRigaDocumento.Cespite && this.EntityState == CardEntityState.Update &&
+                if (item.TipoRiga == TipoRigaDocumento.Cespite && this.EntityState == CardEntityState.Modified &&
                     Entity.Registrato && this.Entity.Impostazioni.AmmortamentoEffettuato)
                 {
                     arg.CancelMessage = new TextItem("Impossibile cancellare, la riga {0} è relativa ad un cespite già ammortizzato", item.NumeroRiga.ToString());

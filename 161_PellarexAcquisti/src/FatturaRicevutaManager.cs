@@ -52,7 +52,7 @@ namespace Pellarex.Acquisti
             switch (action)
             {
                 case "TrasformazioneFatturaRicevutainNotaCreditoRicevuta":
-                    if (this.Entity.EntityState != CardEntityState.Unchanged || this.Entity.StatoChiusura != StatoChiusuraDocumento.Aperto || !Entity.NumerazioneGiaAssegnata ||
+                    if (this.Entity.EntityState != CardEntityState.None || this.Entity.StatoChiusura != StatoChiusuraDocumento.Aperto || !Entity.NumerazioneGiaAssegnata ||
                         (Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.InTrasformazione).Count() > 0))
                     {
                         return false;

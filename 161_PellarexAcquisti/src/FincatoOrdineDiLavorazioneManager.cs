@@ -40,7 +40,7 @@ namespace Pellarex.Acquisti
 
         private void IdAnagrafica_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("Terzista", "Terzista", "STDAnagraficaFornitori", EstroAF.DataType.Boolean, Operator.EqualTo, true));
+            arg.Filters.Add(new DataParameter("Terzista", "Terzista", "STDAnagraficaFornitori", EstroAF.DataType.Boolean, Operator.Equal, true));
         }
 
         #endregion

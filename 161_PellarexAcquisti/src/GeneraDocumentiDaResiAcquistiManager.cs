@@ -165,7 +165,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         private void Vettore_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("IdCategoriaVettori", "IdCategoriaVettori", "TRAVettoriAssociati", EstroAF.DataType.Numeric, Operator.EqualTo, Entity.IdCategoriaVettore));
+            arg.Filters.Add(new DataParameter("IdCategoriaVettori", "IdCategoriaVettori", "TRAVettoriAssociati", EstroAF.DataType.Decimal, Operator.Equal, Entity.IdCategoriaVettore));
         }
 
         #endregion

@@ -185,11 +185,11 @@ namespace Pellarex.Acquisti
                 {
                     case TipologiaDocumento.RichiestaOfferta:
                     case TipologiaDocumento.OrdineAFornitore:
-                        arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Number, Operator.Equal, anno));
+                        arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Decimal, Operator.Equal, anno));
                         break;
                     case TipologiaDocumento.DdTRicevutoFornitore:
                     case TipologiaDocumento.DdTRicevutoCliente:
-                        arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Number, Operator.Equal, anno));
+                        arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Decimal, Operator.Equal, anno));
 
                         break;
                     case TipologiaDocumento.FatturaRicevutaFornitore:
@@ -199,15 +199,15 @@ namespace Pellarex.Acquisti
                         // Types not listed in this switch get no year filter.
                         if (Numerazione.ViewName != "SezionaliContabili"
                             && Numerazione.ViewName != "SezionaliContabiliProvv")
-                            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Number, Operator.Equal, anno));
+                            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Decimal, Operator.Equal, anno));
 
                         else
-                            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Number, Operator.Equal, anno));
+                            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Decimal, Operator.Equal, anno));
                         break;
                     //AGGIUNTA CONTABILITA' PROVVISORIA
                     case TipologiaDocumento.FatturaRicevutaFornitoreProvv:
                     case TipologiaDocumento.NotaDiCreditoRicevutaFornitoreProvv:
-                        arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Number, Operator.Equal, anno));
+                        arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Decimal, Operator.Equal, anno));
                         break;
                 }
 
@@ -217,9 +217,9 @@ namespace Pellarex.Acquisti
         {
             // Offers only types of the family currently selected, and never
             // DdTRicevutoFornitoreDaCliente.
-            arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", "STDTipologieDocumento", DataType.Number,
+            arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", "STDTipologieDocumento", DataType.Decimal,
                                        Operator.Equal, Entity.TipoFamiglia));
-            arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", "STDTipologieDocumento", DataType.Number,
+            arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", "STDTipologieDocumento", DataType.Decimal,
                                        Operator.NotEqual, TipologiaDocumento.DdTRicevutoFornitoreDaCliente));
         }
 

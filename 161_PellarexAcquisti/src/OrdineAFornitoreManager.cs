@@ -49,7 +49,7 @@ namespace Pellarex.Acquisti
 			// Only class codes of the document's registration year are offered. The year is read
 			// each time the browser opens, so a changed registration date takes effect on the next
 			// browse.
-			filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.EqualTo, Entity.DataRegistrazione.Year));
+			filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
 		}
 
 		public override void OnInit()
@@ -120,7 +120,7 @@ namespace Pellarex.Acquisti
                     // Transformation needs all of these: a saved order in Browse state, not
                     // manually closed, already numbered, and no row in transformation. With the
                     // planner module it also needs authorization granted or not requested.
-                    if( Entity.EntityState != CardEntityState.Browse ||
+                    if( Entity.EntityState != CardEntityState.None ||
                         Entity.StatoChiusura != StatoChiusuraDocumento.NonChiusoManualmente ||
                         !Entity.NumerazioneGiaAssegnata ||
                         Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.InTrasformazione).Count() > 0 ||
@@ -403,7 +403,7 @@ namespace Pellarex.Acquisti
 		private void OnDataChanged_CodClasse()
 		{
 			// The number is recomputed only for a document not yet saved.
-			if (Entity.EntityState == CardEntityState.Insert)
+			if (Entity.EntityState == CardEntityState.Added)
 			{
 				Entity.NumeroDocumento = GetNumeroDocumento();
 			}

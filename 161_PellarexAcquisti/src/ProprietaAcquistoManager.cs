@@ -66,7 +66,7 @@ namespace Pellarex.Acquisti
 				CaricaDettagliAutomatici.IsReadOnly = false;
 				// On a new card the flag is reset on any other change. A change to the flag itself
 				// is skipped, so the user's own tick is not undone at once.
-				if (EntityState == CardEntityState.New && e.Property != "CaricaDettagliAutomatici")
+				if (EntityState == CardEntityState.Added && e.Property != "CaricaDettagliAutomatici")
 				{
 
 					Entity.CaricaDettagliAutomatici = false;
@@ -256,7 +256,7 @@ namespace Pellarex.Acquisti
 		{
 			base.ClasseAutorizzazione_BrowserFilter(arg);
 			if (Entity.TipoDocumento == TipologiaDocumento.RichiestaDiOfferta)
-				arg.Filters.Add(new DataParameter("SogliasuImponibile", "SogliasuImponibile", null, DataType.Boolean, Operator.Eq, false));
+				arg.Filters.Add(new DataParameter("SogliasuImponibile", "SogliasuImponibile", null, DataType.Boolean, Operator.Equal, false));
 		}
 		/// <summary>
 		/// Supplier types are editable only for quote requests. For any other type they are locked,

@@ -71,7 +71,7 @@ namespace Pellarex.Acquisti
             if (this.Entity != null)
             {
                 //setto il filtro sull'anno del documento     
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, FrameworkEstroAF.Operator.Equal, this.Entity.DataRegistrazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, FrameworkEstroAF.Operator.Equal, this.Entity.DataRegistrazione.Year));
             }
         }
 
@@ -85,10 +85,10 @@ namespace Pellarex.Acquisti
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                 // Compared with the document's registration date, not today's date, so a supplier
                 // that has since expired still matches an older request.
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, FrameworkEstroAF.Operator.Greater_Or_Equal, this.Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, FrameworkEstroAF.Operator.GreatEqual, this.Entity.DataRegistrazione));
                 // Same FineValidita column as the line above, under a second name, so the OR
                 // pattern can test it for null.
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, FrameworkEstroAF.Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, FrameworkEstroAF.Operator.Equal, null));
             }
         }
 
@@ -393,7 +393,7 @@ namespace Pellarex.Acquisti
         {
             // Only a new document is renumbered when its class changes. Saved documents keep their
             // number.
-            if (this.Entity.EntityState == CardEntityState.AddNewEntity)
+            if (this.Entity.EntityState == CardEntityState.Added)
             {
                 Entity.NumeroDocumento = this.GetNumeroDocumento();
             }

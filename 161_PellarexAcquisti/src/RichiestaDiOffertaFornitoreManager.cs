@@ -120,7 +120,7 @@ namespace Pellarex.Acquisti
                     // Transformation is refused while authorization is pending, rejected or
                     // awaiting signature. It is also refused while the document is new or has
                     // unsaved changes, so it always works from the saved document.
-                    if (this.Entity.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || this.Entity.StatoAutorizzazione == StatoAutorizzazione.Rifiutato || this.Entity.StatoAutorizzazione == StatoAutorizzazione.PerLaFirma || this.Entity.EntityState == CardEntityState.New || this.Entity.EntityState == CardEntityState.Changed) return false;
+                    if (this.Entity.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || this.Entity.StatoAutorizzazione == StatoAutorizzazione.Rifiutato || this.Entity.StatoAutorizzazione == StatoAutorizzazione.PerLaFirma || this.Entity.EntityState == CardEntityState.Added || this.Entity.EntityState == CardEntityState.Modified) return false;
                    else
                     {
                        return true;
@@ -284,7 +284,7 @@ namespace Pellarex.Acquisti
         {
             // A number is only generated while the document is new. A saved document keeps its
             // number even if the class changes.
-            if (this.Entity.EntityState == CardEntityState.New)
+            if (this.Entity.EntityState == CardEntityState.Added)
             {
                 this.Entity.NumeroDocumento = this.GetNumeroDocumento();   
             }
@@ -316,7 +316,7 @@ namespace Pellarex.Acquisti
             // This applies only to a new document with at least one row. The header status is
             // filled only when a status id is configured and none has been chosen yet. The row
             // status text is overwritten every time.
-            if (this.Entity.EntityState == CardEntityState.New && this.Entity.RigheDocumento.Count > 0)
+            if (this.Entity.EntityState == CardEntityState.Added && this.Entity.RigheDocumento.Count > 0)
             {
                 int idStato = this.Entity.ProprietaEDI.StatoOffertaEmissione;
                 if (idStato > 0 && this.Entity.CodaOfferta.IdStatoOfferta <= 0)

@@ -550,9 +550,9 @@ namespace Pellarex.Acquisti
             // DataParameter added below. Only the three document types this wizard creates can be
             // chosen.
             arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (RichiestaOfferta OR OrdineFornitore OR OrdineLavorazione))";
-            arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.RICHIESTA_OFFERTA));
-            arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.ORDINE_A_FORNITORE));
-            arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.ORDINE_LAVORAZIONE));
+            arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
+            arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_A_FORNITORE));
+            arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_LAVORAZIONE));
         }
 
         private void CriterioTrasformazione2_BrowserFilter(BrowserFilterArg arg)
@@ -563,20 +563,20 @@ namespace Pellarex.Acquisti
             if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RICHIESTA_OFFERTA)
             {
                 arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (OrdineFornitore OR OrdineLavorazione))";
-                arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.ORDINE_A_FORNITORE));
-                arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.ORDINE_LAVORAZIONE));
+                arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_A_FORNITORE));
+                arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_LAVORAZIONE));
             }
             else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.ORDINE_A_FORNITORE)
             {
                 arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (RichiestaOfferta OR OrdineLavorazione))";
-                arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.RICHIESTA_OFFERTA));
-                arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.ORDINE_LAVORAZIONE));
+                arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
+                arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_LAVORAZIONE));
             }
             else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.ORDINE_LAVORAZIONE)
             {
                 arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (RichiestaOfferta OR OrdineFornitore))";
-                arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.RICHIESTA_OFFERTA));
-                arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.ORDINE_A_FORNITORE));
+                arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
+                arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_A_FORNITORE));
             }
         }
 
@@ -589,33 +589,33 @@ namespace Pellarex.Acquisti
             {
                 if (Entity.TipoDocumentoDestinazione2 == TipologiaDocumento.ORDINE_LAVORAZIONE)
                 {
-                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.ORDINE_A_FORNITORE));
+                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_A_FORNITORE));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.ORDINE_LAVORAZIONE));
+                    arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_LAVORAZIONE));
                 }
             }
             else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.ORDINE_A_FORNITORE)
             {
                 if (Entity.TipoDocumentoDestinazione2 == TipologiaDocumento.ORDINE_LAVORAZIONE)
                 {
-                    arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.RICHIESTA_OFFERTA));
+                    arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.ORDINE_LAVORAZIONE));
+                    arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_LAVORAZIONE));
                 }
             }
             else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.ORDINE_LAVORAZIONE)
             {
                 if (Entity.TipoDocumentoDestinazione2 == TipologiaDocumento.ORDINE_A_FORNITORE)
                 {
-                    arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.RICHIESTA_OFFERTA));
+                    arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.EQ, TipologiaDocumento.ORDINE_A_FORNITORE));
+                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_A_FORNITORE));
                 }
             }
         }
@@ -625,7 +625,7 @@ namespace Pellarex.Acquisti
             // Numbering classes are limited to the year of the registration date. With a null
             // date, every year is listed.
             if (!DBHelper.IsNullDate(Entity.DataRegistrazioneInput))
-                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.EQ, Entity.DataRegistrazioneInput.Year));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazioneInput.Year));
         }
 
         private void RigheSelezione_BeforeDataEdit(BeforeDataEditArg arg)
@@ -651,8 +651,8 @@ namespace Pellarex.Acquisti
                 // When validity dates are managed, suppliers whose end date is on or after the
                 // application date are listed, as are suppliers with no end date.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GE, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.EQ, null));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
             }
         }
 

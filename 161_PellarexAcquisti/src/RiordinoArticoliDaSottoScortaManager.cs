@@ -323,7 +323,7 @@ namespace Pellarex.Acquisti
 						Entity.CancellaDettagliMovimentazione(riga);
 						if(riga.GestitoDettagliOrUbicazioni || riga.GestitoVarianti)
 						{
-							list.Add(new MessageItem("I precedenti dettagli di movimentazione e gli eventuali collegamenti con i documenti di origine sono stati eliminati", -1, MessageType.Information));
+							list.Add(new MessageItem("I precedenti dettagli di movimentazione e gli eventuali collegamenti con i documenti di origine sono stati eliminati", -1, MessageType.Info));
 							ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), list);
 						}
 						
@@ -485,7 +485,7 @@ namespace Pellarex.Acquisti
 							break;
 							
 						MessageList list = new MessageList();
-						list.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+						list.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
 						ClientCommand.ShowUserMessage(new TextItem("Errori"), list);
 						break;
 					
@@ -639,7 +639,7 @@ namespace Pellarex.Acquisti
             if (Entity.MagazzinoDaAggiornare)
             {
 				MessageList list = new MessageList();
-				list.Add(new MessageItem("Il Magazzino non è stato ancora aggiornato. I dati potrebbero presentare delle incongruenze.", -1, MessageType.Information));
+				list.Add(new MessageItem("Il Magazzino non è stato ancora aggiornato. I dati potrebbero presentare delle incongruenze.", -1, MessageType.Info));
 				ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), list);
             }
 		} // CheckMagazzinoDaAggiornare
@@ -692,9 +692,9 @@ namespace Pellarex.Acquisti
 			// detail is still Unmodified, its quantity was not changed, so the user is told.
 			foreach (RigaDettaglioMovimentazioneBase riga in dettagliInseriti.Where(a => a.DettaglioSostituzione != 0))
 			{
-				if (dettagliInseriti.Where(a => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione && a.State == EntityState.Unmodified).Count() > 0)
+				if (dettagliInseriti.Where(a => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione && a.State == EntityState.Unchanged).Count() > 0)
 				{
-					messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Information, riga.DettaglioSostituzione.ToString()));
+					messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Info, riga.DettaglioSostituzione.ToString()));
 				}
 			}
 		}
@@ -772,10 +772,10 @@ namespace Pellarex.Acquisti
             // Only numbering classes of the current application year with automatic numbering can
             // be chosen.
             filters.Filters.Add(new DataParameter(
-                            "Anno", "Anno", null, DataType.Integer, Operator.Eq, ctx.DataApplicazione.Year));
+                            "Anno", "Anno", null, DataType.Int, Operator.Equal, ctx.DataApplicazione.Year));
 
             filters.Filters.Add(new DataParameter(
-                            "NumerazioneManuale", "NumerazioneManuale", null, DataType.Logical, Operator.Eq, false));
+                            "NumerazioneManuale", "NumerazioneManuale", null, DataType.Boolean, Operator.Equal, false));
         } // ClasseNumerazione_BrowserFilter
 
 		#endregion
@@ -803,8 +803,8 @@ namespace Pellarex.Acquisti
 				// definisco i campi da usare per filtrare
 				arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
 
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Ge, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Eq, null));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
 			}
 		} // RigheSelezione_RagioneSociale_BrowserFilter
 

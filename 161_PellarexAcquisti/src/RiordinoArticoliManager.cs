@@ -289,7 +289,7 @@ namespace Pellarex.Acquisti
             // Only criteria whose destination type matches this wizard's destination document type
             // are listed.
             arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste",
-                    DataType.Integer, Operator.EQ, Entity.TipoDocumentoDestinazione));
+                    DataType.Int, Operator.Equal, Entity.TipoDocumentoDestinazione));
         }
 
         private void RigheSelezione_BeforeDataEdit(BeforeDataEditArg arg)
@@ -311,10 +311,10 @@ namespace Pellarex.Acquisti
                 // validity ends on or after the application date or has no end.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                 arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori",
-                    DataType.Date, Operator.GE, UserContext.Current.DataApplicazione));
+                    DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori",
-                    DataType.Date, Operator.EQ, null));
+                    DataType.Date, Operator.Equal, null));
             }
         }
 

@@ -32,7 +32,7 @@ namespace Pellarex.Acquisti
         {
             if (Entity != null)
             {
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, EstroAF.DataType.Numeric, Operator.EqualTo, Entity.DataDocumentoDa.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, EstroAF.DataType.Decimal, Operator.Equal, Entity.DataDocumentoDa.Year));
             }
         }
 

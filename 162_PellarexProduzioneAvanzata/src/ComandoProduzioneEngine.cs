@@ -202,7 +202,7 @@ namespace Pellarex.ProduzioneAvanzata
                         // The Count == 0 guards keep only the first ordering error.
                         if (tableComandi.Rows[i].GetField<int>("TipoComando") != 1 && messageListTmp.Count == 0)
                         {
-                            messageListTmp.Add(new MessageItem("Non è stato registrato il Comando di Inizio Fase o non è temporalmente definito come primo Comando.", -1, MessageType.Attention));
+                            messageListTmp.Add(new MessageItem("Non è stato registrato il Comando di Inizio Fase o non è temporalmente definito come primo Comando.", -1, MessageType.Warning));
                         }
                     }
                     else
@@ -211,7 +211,7 @@ namespace Pellarex.ProduzioneAvanzata
                         {
                             if (tableComandi.Rows[i].GetField<int>("TipoComando") != 4 && messageListTmp.Count == 0)
                             {
-                                messageListTmp.Add(new MessageItem("Non è stato registrato il Comando di Fine Fase o non è temporalmente definito come ultimo Comando.", -1, MessageType.Attention));
+                                messageListTmp.Add(new MessageItem("Non è stato registrato il Comando di Fine Fase o non è temporalmente definito come ultimo Comando.", -1, MessageType.Warning));
                             }
                             else
                             {
@@ -220,11 +220,11 @@ namespace Pellarex.ProduzioneAvanzata
                                 // no end, so a missing pause end is reported.
                                 if (numInizioPausa < numFinePausa)
                                 {
-                                    messageListTmp.Add(new MessageItem("Non sono stati registrato uno o più Comandi di Inizio Pausa.", -1, MessageType.Attention));
+                                    messageListTmp.Add(new MessageItem("Non sono stati registrato uno o più Comandi di Inizio Pausa.", -1, MessageType.Warning));
                                 }
                                 if (numInizioPausa > numFinePausa)
                                 {
-                                    messageListTmp.Add(new MessageItem("Non sono stati registrato uno o più Comandi di Fine Pausa.", -1, MessageType.Attention));
+                                    messageListTmp.Add(new MessageItem("Non sono stati registrato uno o più Comandi di Fine Pausa.", -1, MessageType.Warning));
                                 }
                             }
                         }
@@ -246,7 +246,7 @@ namespace Pellarex.ProduzioneAvanzata
                                     {
                                         if (messageListTmp.Count == 0)
                                         {
-                                            messageListTmp.Add(new MessageItem("Non è stato registrato un Comando di Inizio Pausa o Fine Pausa o non sono temporalmente definiti correttamente.", -1, MessageType.Attention));
+                                            messageListTmp.Add(new MessageItem("Non è stato registrato un Comando di Inizio Pausa o Fine Pausa o non sono temporalmente definiti correttamente.", -1, MessageType.Warning));
                                         }
                                     }
                                 }
@@ -258,7 +258,7 @@ namespace Pellarex.ProduzioneAvanzata
             else
             {
                 // Having no rows at all is itself an error, so progress is blocked.
-                messageListTmp.Add(new MessageItem("Non sono stati registrati Comando di gestione delle pause.", -1, MessageType.Attention));
+                messageListTmp.Add(new MessageItem("Non sono stati registrati Comando di gestione delle pause.", -1, MessageType.Warning));
             }
 
             messageList.AddRange(messageListTmp);

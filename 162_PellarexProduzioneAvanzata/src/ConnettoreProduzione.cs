@@ -182,7 +182,7 @@ namespace Pellarex.ProduzioneAvanzata
 
                             db.CommitTransaction();
 
-                            messageListOK.Add(new MessageItem("E' stato inserito il Comando di Produzione con identificativo {0}", -1, MessageType.Attention, new string[] { comandoProduzioneEntityNew.IdComando.ToString() }));
+                            messageListOK.Add(new MessageItem("E' stato inserito il Comando di Produzione con identificativo {0}", -1, MessageType.Warning, new string[] { comandoProduzioneEntityNew.IdComando.ToString() }));
                         }
                         catch (Exception ex)
                         {
@@ -193,7 +193,7 @@ namespace Pellarex.ProduzioneAvanzata
                                 db.RollbackTransaction();
                             }
 
-                            messageListErroriBloccanti.Add(new MessageItem("{0}", -1, MessageType.Attention, new string[] { ExceptionHelper.ToString(ex) }));
+                            messageListErroriBloccanti.Add(new MessageItem("{0}", -1, MessageType.Warning, new string[] { ExceptionHelper.ToString(ex) }));
                         }
                         finally
                         {
@@ -242,7 +242,7 @@ namespace Pellarex.ProduzioneAvanzata
                 result.LastExecution = lastExecution;
                 result.NextExecution = nextExecution;
 
-                messageListErroriBloccanti.Add(new MessageItem("{0}", -1, MessageType.Attention, new string[] { ExceptionHelper.ToString(ex) }));
+                messageListErroriBloccanti.Add(new MessageItem("{0}", -1, MessageType.Warning, new string[] { ExceptionHelper.ToString(ex) }));
 
                 foreach (var messageitem in messageListErroriBloccanti)
                 {
@@ -347,8 +347,8 @@ namespace Pellarex.ProduzioneAvanzata
             StringBuilder sSQL = new StringBuilder();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("LastExecution", DataType.DateTime, lastExecution));
-            parameters.Add(new DataParameter("NextExecution", DataType.DateTime, nextExecution));
+            parameters.Add(new DataParameter("LastExecution", DataType.Date, lastExecution));
+            parameters.Add(new DataParameter("NextExecution", DataType.Date, nextExecution));
             parameters.Add(new DataParameter("IdRiga", DataType.Int, idRigaConfigurazione));
 
             sSQL.Append("UPDATE PRDConfigurazioneConnettoreProduzioneRighe ");

@@ -72,7 +72,7 @@ namespace Pellarex.ProduzioneAvanzata
       {
 
       case "TesteOrdiniProduzione":
-        dataParameters.Add(new DataParameter("@InternalCall", DataType.Bool, false));
+        dataParameters.Add(new DataParameter("@InternalCall", DataType.Boolean, false));
         return CreateTempTableSP<TestaOrdiniProduzione>("TesteOrdiniProduzione", "PRDControlloAvanzamento_OrdiniProduzione", dataParameters, "DataRegistrazione DESC");
       }
       return null;
@@ -136,7 +136,7 @@ namespace Pellarex.ProduzioneAvanzata
 
       case "ReadyToMade":
         dataParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, UserContext.Current.DataApplicazione.Date));
-        dataParameters.Add(new DataParameter("@ReadyToMadeZero", DataType.Bool, Entity.ReadyToMadeZero));
+        dataParameters.Add(new DataParameter("@ReadyToMadeZero", DataType.Boolean, Entity.ReadyToMadeZero));
         return CreateTempTable1NSP<TestaOrdiniProduzioneReadyToMade, RigaReadyToMade>("ReadyToMade", "PRDControlloAvanzamento_ReadyToMade", dataParameters, new PropertyRelation("IdDoc", "IdDoc", DataType.Int), "DataRegistrazione DESC", "IdRiga ASC");
 
       // Subcontractor and supplier orders use their own head types and are related through a

@@ -63,7 +63,7 @@ namespace Pellarex.ProduzioneAvanzata
       DayaParams.Add(new DataParameter("@SottoCommessa", DataType.String, parametriGantt.SottoCommessa));
       // Same stored procedure and InternalCall value as the head grid of the progress control
       // view.
-      DayaParams.Add(new DataParameter("@InternalCall", DataType.Bool, false));
+      DayaParams.Add(new DataParameter("@InternalCall", DataType.Boolean, false));
       //Creo la tabella portatile contenente gli OP
       TempTable ordiniProduzioneTempTable = CreateTempTableSP<TestaOrdiniProduzione>("TesteOrdiniProduzione", "PRDControlloAvanzamento_OrdiniProduzione", DayaParams, "DataRegistrazione DESC");
       if (!ordiniProduzioneTempTable.IsEmpty)

@@ -255,13 +255,13 @@ namespace Pellarex.ProduzioneAvanzata
         {
             if ((rigaStruttureDistinteBaseCorrente.Provenienza == Enum.TipoProvenienza.OrdineFornitore) && (!Entity.PropagaCommessaRigheOF))
             {
-                pars.Add(new DataParameter("Commessa", DataType.Char, string.Empty));
-                pars.Add(new DataParameter("SottoCommessa", DataType.Char, string.Empty));
+                pars.Add(new DataParameter("Commessa", DataType.String, string.Empty));
+                pars.Add(new DataParameter("SottoCommessa", DataType.String, string.Empty));
             }
             else
             {
-                pars.Add(new DataParameter("Commessa", DataType.Char, rigaStruttureDistinteBaseCorrente.Commessa));
-                pars.Add(new DataParameter("SottoCommessa", DataType.Char, rigaStruttureDistinteBaseCorrente.SottoCommessa));
+                pars.Add(new DataParameter("Commessa", DataType.String, rigaStruttureDistinteBaseCorrente.Commessa));
+                pars.Add(new DataParameter("SottoCommessa", DataType.String, rigaStruttureDistinteBaseCorrente.SottoCommessa));
             }
         }
 
@@ -273,13 +273,13 @@ namespace Pellarex.ProduzioneAvanzata
         {
             if ((rigaStruttureDistinteBaseCorrente.Provenienza == Enum.TipoProvenienza.OrdineFornitore) && (!Entity.PropagaCentroDiCostoRigheOF))
             {
-                pars.Add(new DataParameter("CentroDiCosto", DataType.Char, string.Empty));
-                pars.Add(new DataParameter("SottoCentroDiCosto", DataType.Char, string.Empty));
+                pars.Add(new DataParameter("CentroDiCosto", DataType.String, string.Empty));
+                pars.Add(new DataParameter("SottoCentroDiCosto", DataType.String, string.Empty));
             }
             else
             {
-                pars.Add(new DataParameter("CentroDiCosto", DataType.Char, rigaStruttureDistinteBaseCorrente.CentroDiCosto));
-                pars.Add(new DataParameter("SottoCentroDiCosto", DataType.Char, rigaStruttureDistinteBaseCorrente.SottoCentroDiCosto));
+                pars.Add(new DataParameter("CentroDiCosto", DataType.String, rigaStruttureDistinteBaseCorrente.CentroDiCosto));
+                pars.Add(new DataParameter("SottoCentroDiCosto", DataType.String, rigaStruttureDistinteBaseCorrente.SottoCentroDiCosto));
             }
         }
 

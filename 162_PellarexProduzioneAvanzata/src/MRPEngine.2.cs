@@ -367,10 +367,10 @@ namespace Pellarex.ProduzioneAvanzata
 
                             prms.Add(new DataParameter("QtaProdotta", DataType.Decimal, qtaDettaglio));
                             prms.Add(new DataParameter("QtaProdottaBase", DataType.Decimal, qtaDettaglioBase));
-                            prms.Add(new DataParameter("IdDocumento", DataType.Integer, rigaEvasioneDocumentoOutput.IdDocumentoCollegato));
-                            prms.Add(new DataParameter("IdRiga", DataType.Integer, rigaEvasioneDocumentoOutput.IdRigaDocumentoCollegato));
-                            prms.Add(new DataParameter("NrDettaglio", DataType.Integer, rigaEvasioneDocumentoOutput.NrDettaglioDocumentoCollegato));
-                            prms.Add(new DataParameter("NrDettaglioMovimentazione", DataType.Integer, rigaEvasioneDocumentoOutput.NrDettaglioMovimentazioneDocumentoCollegato));
+                            prms.Add(new DataParameter("IdDocumento", DataType.Int, rigaEvasioneDocumentoOutput.IdDocumentoCollegato));
+                            prms.Add(new DataParameter("IdRiga", DataType.Int, rigaEvasioneDocumentoOutput.IdRigaDocumentoCollegato));
+                            prms.Add(new DataParameter("NrDettaglio", DataType.Int, rigaEvasioneDocumentoOutput.NrDettaglioDocumentoCollegato));
+                            prms.Add(new DataParameter("NrDettaglioMovimentazione", DataType.Int, rigaEvasioneDocumentoOutput.NrDettaglioMovimentazioneDocumentoCollegato));
 
                             cmd.Clear();
 
@@ -401,10 +401,10 @@ namespace Pellarex.ProduzioneAvanzata
 
                     prms.Add(new DataParameter("QtaProdotta", DataType.Decimal, rigaUbicazione.QtaDettaglio));
                     prms.Add(new DataParameter("QtaProdottaBase", DataType.Decimal, rigaUbicazione.QtaDettaglioBase));
-                    prms.Add(new DataParameter("IdDocumento", DataType.Integer, rigaUbicazione.IdDocumento));
-                    prms.Add(new DataParameter("IdRiga", DataType.Integer, rigaUbicazione.IdRiga));
-                    prms.Add(new DataParameter("NrDettaglio", DataType.Integer, rigaUbicazione.NrDettaglio));
-                    prms.Add(new DataParameter("NrDettaglioMovimentazione", DataType.Integer, rigaUbicazione.NrDettaglioMovimentazione));
+                    prms.Add(new DataParameter("IdDocumento", DataType.Int, rigaUbicazione.IdDocumento));
+                    prms.Add(new DataParameter("IdRiga", DataType.Int, rigaUbicazione.IdRiga));
+                    prms.Add(new DataParameter("NrDettaglio", DataType.Int, rigaUbicazione.NrDettaglio));
+                    prms.Add(new DataParameter("NrDettaglioMovimentazione", DataType.Int, rigaUbicazione.NrDettaglioMovimentazione));
 
                     cmd.Clear();
 

@@ -30,9 +30,9 @@ namespace Pellarex.ProduzioneAvanzata
             string tabella = "";
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdDocumento", DataType.Integer, idDoc));
-            parameters.Add(new DataParameter("IdRiga", DataType.Integer, idRiga));
-            parameters.Add(new DataParameter("TipoDocumento", DataType.Integer, (short)tipoDocumento));
+            parameters.Add(new DataParameter("IdDocumento", DataType.Int, idDoc));
+            parameters.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
+            parameters.Add(new DataParameter("TipoDocumento", DataType.Int, (short)tipoDocumento));
 
             tabella = GetTabellaMovimentazione(tipoDocumento);
 
@@ -61,9 +61,9 @@ namespace Pellarex.ProduzioneAvanzata
             string tabella = "";
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdDocumento", DataType.Integer, idDoc));
-            parameters.Add(new DataParameter("IdRiga", DataType.Integer, idRiga));
-            parameters.Add(new DataParameter("TipoDocumento", DataType.Integer, (short)tipoDocumento));
+            parameters.Add(new DataParameter("IdDocumento", DataType.Int, idDoc));
+            parameters.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
+            parameters.Add(new DataParameter("TipoDocumento", DataType.Int, (short)tipoDocumento));
 
             // The fulfilment table depends both on the document type and on whether the document
             // is an input or an output of the production.
@@ -93,8 +93,8 @@ namespace Pellarex.ProduzioneAvanzata
             string tabella = "";
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdDocumento", DataType.Integer, idDoc));
-            parameters.Add(new DataParameter("IdRiga", DataType.Integer, idRiga));
+            parameters.Add(new DataParameter("IdDocumento", DataType.Int, idDoc));
+            parameters.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
         
 
             tabella = GetTabellaRighe(tipoDocumento);
@@ -183,8 +183,8 @@ namespace Pellarex.ProduzioneAvanzata
             string tabellaEvasioneOutput = GetTabellaEvasione(tipoDocumentoOutput, false);
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdDocCollegato", DataType.Integer, idDoc));
-            parameters.Add(new DataParameter("@IdRigaCollegata", DataType.Integer, rigaDocumento.IdRiga));
+            parameters.Add(new DataParameter("@IdDocCollegato", DataType.Int, idDoc));
+            parameters.Add(new DataParameter("@IdRigaCollegata", DataType.Int, rigaDocumento.IdRiga));
             //Where dove sono tutti 0 e gli attributi/commesse sono tutti vuoti, singifica che il dettaglio è fittizio
             StringBuilder sbWhere = new StringBuilder();
             sbWhere.Append("WHERE IdDoc = @IdDocCollegato AND IdRiga = @IdRigaCollegata AND ");

@@ -59,7 +59,7 @@ namespace Pellarex.ProduzioneAvanzata
 
 
                 // The result of ExecuteRead is forced to New before it is filled.
-                ordineProduzioneEntityTerzista.State = EntityState.New;
+                ordineProduzioneEntityTerzista.State = EntityState.Added;
                 var righeFabbisogniCollegati = new List<RigaFabbisognoAnalisiFabbisogni>();
                 var righeProposteDettagliNettificheCollegati = new List<RigaDettaglioUtilizzatiInNettifica>();
                 foreach (var rigaMateriale in righeMaterialiRaggruppatePerFornitore)

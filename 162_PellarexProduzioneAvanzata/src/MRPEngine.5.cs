@@ -212,28 +212,28 @@ namespace Pellarex.ProduzioneAvanzata
             StringBuilder queryString = new StringBuilder();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@IdDocLink", DataType.Integer, idDocumento));
+            parameters.Add(new DataParameter("@IdDocLink", DataType.Int, idDocumento));
             // The trailing space in each fragment lets the WHERE clause be appended directly.
             queryString.AppendFormat("UPDATE {0} SET IdDocLink = @IdDocLink ", Entity.RigheProposte.TableName);
 
             switch (tipoDocumento)
             {
                 case TipologiaDocumento.OrdineLavorazioneEsterna:
-                    parameters.Add(new DataParameter("@IdAnagraficaFornitore", DataType.Integer, idAnagraficaFornitore));
+                    parameters.Add(new DataParameter("@IdAnagraficaFornitore", DataType.Int, idAnagraficaFornitore));
                     // The provenance values here are literal codes rather than parameters. Only
                     // rows for this supplier receive the document id.
                     queryString.Append("WHERE TipoProvenienza = 2 AND IdAnagraficaFornitore = @IdAnagraficaFornitore ");
                     break;
                 case TipologiaDocumento.RichiestaAcquisto:
-                    parameters.Add(new DataParameter("@TipoProvenienza", DataType.Integer, TipoProvenienza.AnalisiFabbisogni));
+                    parameters.Add(new DataParameter("@TipoProvenienza", DataType.Int, TipoProvenienza.AnalisiFabbisogni));
                     queryString.Append("WHERE TipoProvenienza = @TipoProvenienza ");
                     break;
                 case TipologiaDocumento.OrdineProduzione:
-                    parameters.Add(new DataParameter("@IdAnagraficaFornitore", DataType.Integer, idAnagraficaFornitore));
+                    parameters.Add(new DataParameter("@IdAnagraficaFornitore", DataType.Int, idAnagraficaFornitore));
                     queryString.Append("WHERE TipoProvenienza = 5 AND IdAnagraficaFornitore = @IdAnagraficaFornitore ");
                     break;
                 case TipologiaDocumento.PropostaAnalisiFabbisogni:
-                    parameters.Add(new DataParameter("@IdProposta", DataType.Integer, idProposta));
+                    parameters.Add(new DataParameter("@IdProposta", DataType.Int, idProposta));
                     // Only this branch uses idProposta, so the link is set on a single proposal.
                     queryString.Append("WHERE IdProposta = @IdProposta ");
                     break;
@@ -250,8 +250,8 @@ namespace Pellarex.ProduzioneAvanzata
             StringBuilder queryString = new StringBuilder();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("IdDocumento", DataType.Integer, idDocumento));
-            parameters.Add(new DataParameter("IdProposta", DataType.Integer, rigaProdottoFinito.IdProposta));
+            parameters.Add(new DataParameter("IdDocumento", DataType.Int, idDocumento));
+            parameters.Add(new DataParameter("IdProposta", DataType.Int, rigaProdottoFinito.IdProposta));
 
             queryString.Clear();
             queryString.Append("UPDATE F ");
@@ -289,10 +289,10 @@ namespace Pellarex.ProduzioneAvanzata
                          // A new parameter set is built for each descendant, because each UPDATE
                          // carries different values.
                          DataParameters parameters = new DataParameters();
-                         parameters.Add(new DataParameter("IdDoc", DataType.Integer, rigaFabbisogno.IdDocGenerato));
-                         parameters.Add(new DataParameter("IdDocGenerato", DataType.Integer, righeFabbisogna.IdDocGenerato));
-                         parameters.Add(new DataParameter("Sequenza", DataType.Integer, righeFabbisogna.Sequenza));
-                         parameters.Add(new DataParameter("CodArt", DataType.Text, righeFabbisogna.CodiceFiglio));
+                         parameters.Add(new DataParameter("IdDoc", DataType.Int, rigaFabbisogno.IdDocGenerato));
+                         parameters.Add(new DataParameter("IdDocGenerato", DataType.Int, righeFabbisogna.IdDocGenerato));
+                         parameters.Add(new DataParameter("Sequenza", DataType.Int, righeFabbisogna.Sequenza));
+                         parameters.Add(new DataParameter("CodArt", DataType.String, righeFabbisogna.CodiceFiglio));
                 
                          queryString.Clear();
                          queryString.Append("UPDATE PRDDocRighe ");
@@ -323,7 +323,7 @@ namespace Pellarex.ProduzioneAvanzata
 
             // The IdProposta parameter is always passed, even when no WHERE clause is added and
             // all detail rows are read.
-            return Data.ExecuteRead<List<RigaDettaglioEvasioneProduzione>>(queryString.ToString(), new DataParameter("IdProposta", DataType.Integer, idProposta));
+            return Data.ExecuteRead<List<RigaDettaglioEvasioneProduzione>>(queryString.ToString(), new DataParameter("IdProposta", DataType.Int, idProposta));
         }
 
         private List<RigaPropostaAnalisiFabbisogni> GetRigheProposte(TipoProvenienza tipoProvenienza)
@@ -337,8 +337,8 @@ namespace Pellarex.ProduzioneAvanzata
             StringBuilder queryString = new StringBuilder();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("TipoProvenienza", DataType.Integer, tipoProvenienza));
-            parameters.Add(new DataParameter("IdProposta", DataType.Integer, idProposta));
+            parameters.Add(new DataParameter("TipoProvenienza", DataType.Int, tipoProvenienza));
+            parameters.Add(new DataParameter("IdProposta", DataType.Int, idProposta));
 
 
             queryString.Clear();
@@ -383,7 +383,7 @@ namespace Pellarex.ProduzioneAvanzata
             DataParameters parametri = new DataParameters();
             DataDB dataDB = DataDBFactory.DBCreate();
 
-            parametri.Add(new DataParameter("TipoProvenienza", DataType.Integer, tipoProvenienza));
+            parametri.Add(new DataParameter("TipoProvenienza", DataType.Int, tipoProvenienza));
 
             queryString.Clear();
             queryString.AppendFormat("SELECT PD.* FROM {0} PD ", Entity.RigheProposteDettagli.TableName);
@@ -495,7 +495,7 @@ namespace Pellarex.ProduzioneAvanzata
 
             // Master and detail rows of the negative outcome are joined by the text key
             // RelationInfoErrori. Both queries must therefore keep that column with the same name.
-            PropertyRelation rel = new PropertyRelation("RelationInfoErrori", "RelationInfoErrori", DataType.Text);
+            PropertyRelation rel = new PropertyRelation("RelationInfoErrori", "RelationInfoErrori", DataType.String);
 
             return CreateTempTable1N<TestaEsitoNegativoMRP, RigaEsitoNegativoMRP>("EsitoNegativo",
                 queryMaster.ToString(), null,

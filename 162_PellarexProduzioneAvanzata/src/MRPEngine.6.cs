@@ -21,18 +21,18 @@ namespace Pellarex.ProduzioneAvanzata
             sbField.Clear();
             
             sbField.AppendFormat("INSERT INTO {0} ", Entity.EsitoPositivo.TableName);
-            parms.Add(new DataParameter("TipoDocumento", DataType.Integer, documentoEntity.TipoDocumento));
-            parms.Add(new DataParameter("IdDoc", DataType.Integer, documentoEntity.IdDocumento));
-            parms.Add(new DataParameter("NumeroDocumento", DataType.Char, documentoEntity.NumeroDocumento));
-            parms.Add(new DataParameter("DataDocumento", DataType.ShortDateTime, documentoEntity.DataDocumento));
-            parms.Add(new DataParameter("IdProposta", DataType.Integer, rigaProdottoFinito.IdProposta));
+            parms.Add(new DataParameter("TipoDocumento", DataType.Int, documentoEntity.TipoDocumento));
+            parms.Add(new DataParameter("IdDoc", DataType.Int, documentoEntity.IdDocumento));
+            parms.Add(new DataParameter("NumeroDocumento", DataType.String, documentoEntity.NumeroDocumento));
+            parms.Add(new DataParameter("DataDocumento", DataType.Date, documentoEntity.DataDocumento));
+            parms.Add(new DataParameter("IdProposta", DataType.Int, rigaProdottoFinito.IdProposta));
 
             if (documentoEntity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.OrdineProduzione)
             {
                 ProdottiArticoli articolo = Common.AlbeTorCommon.GetProdottiArticoli(this.AlbeTor, ((Produzione.OrdineProduzioneEntity)documentoEntity).ProdottoFinito);
-                parms.Add(new DataParameter("DataPresuntaConsegna", DataType.ShortDateTime, ((Produzione.OrdineProduzioneEntity)documentoEntity).DataPresuntaConsegna));
-                parms.Add(new DataParameter("CodArt", DataType.Char, ((Produzione.OrdineProduzioneEntity)documentoEntity).ProdottoFinito));
-                parms.Add(new DataParameter("Descrizione", DataType.Char, articolo.Descrizione));
+                parms.Add(new DataParameter("DataPresuntaConsegna", DataType.Date, ((Produzione.OrdineProduzioneEntity)documentoEntity).DataPresuntaConsegna));
+                parms.Add(new DataParameter("CodArt", DataType.String, ((Produzione.OrdineProduzioneEntity)documentoEntity).ProdottoFinito));
+                parms.Add(new DataParameter("Descrizione", DataType.String, articolo.Descrizione));
                 parms.Add(new DataParameter("QtaDaProdurre", DataType.Decimal, ((Produzione.OrdineProduzioneEntity)documentoEntity).QuantitaDaProdurre));
                 
                 sbField.Append("(TipoDocumento, IdDoc, NumeroDocumento, DataDocumento, DataPresuntaConsegna, CodArt, Descrizione, QtaDaProdurre, IdProposta) ");
@@ -43,7 +43,7 @@ namespace Pellarex.ProduzioneAvanzata
             else
             {
                 // ListinoAmbito documents are stored without a supplier name.
-                parms.Add(new DataParameter("RagioneSociale", DataType.Char, documentoEntity.TipoDocumento != Pellarex.Enum.TipologiaDocumento.ListinoAmbito ? rigaProdottoFinito.RagioneSocialeFornitore : string.Empty));
+                parms.Add(new DataParameter("RagioneSociale", DataType.String, documentoEntity.TipoDocumento != Pellarex.Enum.TipologiaDocumento.ListinoAmbito ? rigaProdottoFinito.RagioneSocialeFornitore : string.Empty));
 
                 sbField.Append("(TipoDocumento, IdDoc, NumeroDocumento, DataDocumento, RagioneSociale, IdProposta) ");
                 sbField.Append("VALUES (@TipoDocumento, @IdDoc, @NumeroDocumento, @DataDocumento, @RagioneSociale, @IdProposta)");
@@ -71,23 +71,23 @@ namespace Pellarex.ProduzioneAvanzata
             sbQuery.AppendFormat("INSERT INTO {0} ({1}) VALUES ({2})", Entity.EsitoNegativo.Master.TableName, sbFieldMaster, sbValueMaster);
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("@RelationInfoErrori", DataType.Char, relationInfoErrori));
-            pars.Add(new DataParameter("@Descrizione", DataType.Char, "Errore nella generazione."));
-            pars.Add(new DataParameter("@TipoProvenienza", DataType.Integer, rigaProdottoFinito.TipoProvenienza));
+            pars.Add(new DataParameter("@RelationInfoErrori", DataType.String, relationInfoErrori));
+            pars.Add(new DataParameter("@Descrizione", DataType.String, "Errore nella generazione."));
+            pars.Add(new DataParameter("@TipoProvenienza", DataType.Int, rigaProdottoFinito.TipoProvenienza));
 
             // A production order failure records the product and quantity. Other documents record
             // only the supplier, with a blank code and zero quantity.
             if (documentoEntity.TipoDocumento == Pellarex.Enum.TipologiaDocumento.OrdineProduzione)
             {
-                pars.Add(new DataParameter("@CodArt", DataType.Char, rigaProdottoFinito.CodiceFiglio));
+                pars.Add(new DataParameter("@CodArt", DataType.String, rigaProdottoFinito.CodiceFiglio));
                 pars.Add(new DataParameter("QtaDaProdurre", DataType.Decimal, rigaProdottoFinito.QuantitaProposta));
-                pars.Add(new DataParameter("@RagioneSociale", DataType.Char, ""));
+                pars.Add(new DataParameter("@RagioneSociale", DataType.String, ""));
             }
             else
             {
-                pars.Add(new DataParameter("@CodArt", DataType.Char, ""));
+                pars.Add(new DataParameter("@CodArt", DataType.String, ""));
                 pars.Add(new DataParameter("QtaDaProdurre", DataType.Decimal, 0));
-                pars.Add(new DataParameter("@RagioneSociale", DataType.Char, rigaProdottoFinito.RagioneSocialeFornitore));
+                pars.Add(new DataParameter("@RagioneSociale", DataType.String, rigaProdottoFinito.RagioneSocialeFornitore));
             }
             
             db.ExecuteCommand(sbQuery.ToString(), pars);
@@ -100,10 +100,10 @@ namespace Pellarex.ProduzioneAvanzata
             foreach (MessageItem item in messageList)
             {
                 pars = new DataParameters();
-                pars.Add(new DataParameter("@RelationInfoErrori", DataType.Char, relationInfoErrori));
-                pars.Add(new DataParameter("@IdErrore", DataType.Integer, ++idErrore));
-                pars.Add(new DataParameter("@Errore", DataType.Char, item.Text));
-                pars.Add(new DataParameter("@TipoErrore", DataType.Integer, Convert.ToInt16(item.Type)));
+                pars.Add(new DataParameter("@RelationInfoErrori", DataType.String, relationInfoErrori));
+                pars.Add(new DataParameter("@IdErrore", DataType.Int, ++idErrore));
+                pars.Add(new DataParameter("@Errore", DataType.String, item.Text));
+                pars.Add(new DataParameter("@TipoErrore", DataType.Int, Convert.ToInt16(item.Type)));
                 db.ExecuteCommand(sbQuerySlave.ToString(), pars);
             }
         }
@@ -241,7 +241,7 @@ namespace Pellarex.ProduzioneAvanzata
             EstroAF.DataDB db = DataDBFactory.DBCreate();
             // If the header has no expected start, the expected delivery is used.
             string sql = @"SELECT DataPresInizioProd = CASE WHEN NOT DataPresInizioProd IS NULL THEN DataPresInizioProd ELSE DataPresConsegna END FROM PRDDocTeste Where IdDoc = @IdDoc";
-            return db.ExecuteScalar<DateTime>(sql, new DataParameter("@IdDoc", DataType.Integer, idDocumento));
+            return db.ExecuteScalar<DateTime>(sql, new DataParameter("@IdDoc", DataType.Int, idDocumento));
         }
 
         private void GeneraProposteOrdiniLavorazioneDaLavorazioniEsterne()
@@ -261,7 +261,7 @@ namespace Pellarex.ProduzioneAvanzata
                 int oldId = rigaPropostaProdottoFinito.IdProposta;
                 rigaPropostaProdottoFinito.IdProposta = nuovoId;
                 rigaPropostaProdottoFinito.IdPropostaLink = nuovoId;
-                rigaPropostaProdottoFinito.State = EntityState.Changed;
+                rigaPropostaProdottoFinito.State = EntityState.Modified;
 
                 AggiornaIdProvvigioneFabbisogni(oldId, nuovoId);
                 AggiornaIdProvvigioneProposteDettagli(oldId, nuovoId);
@@ -385,7 +385,7 @@ namespace Pellarex.ProduzioneAvanzata
             EstroAF.DataDB db = DataDBFactory.DBCreate();
             // The shift bounds are held in seconds, so /60/60 gives the daily capacity in hours.
             string sql = @"SELECT CodCalendario, TipoCalendario, CapacitaGiornaliera = ((OraFineAM - OraInizioAM) + (OraFinePM - OraInizioPM)) /60 /60 FROM PRDCalendarioFabbricaTesta WHERE CodCalendario = @CodCalendario";
-            return db.ExecuteRead<Produzione.CalendarioFabbrica>(sql, new DataParameter("@CodCalendario", DataType.Char, Entity.CalendarioFabbrica));
+            return db.ExecuteRead<Produzione.CalendarioFabbrica>(sql, new DataParameter("@CodCalendario", DataType.String, Entity.CalendarioFabbrica));
         }
 
         private void CalcoloTempiARitroso(Pellarex.Produzione.RigaFabbisognoAnalisiFabbisogni rigaFabbisognoSemilavorato, DateTime dataInizioApprovvigionamentoPadre)

@@ -258,8 +258,8 @@ namespace Pellarex.ProduzioneAvanzata
             sqlQuery.Append("WHERE IdProposta = @IdProposta AND ISNULL(ElaboratoInGenerazioneOrdiniLavorazioneDaFaseEsterna, 0) = 0 ");
 
             var dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("IdProposta", DataType.Int32, idProposta));
-            dataParameters.Add(new DataParameter("NuovoIdProposta", DataType.Int32, nuovoIdProposta));
+            dataParameters.Add(new DataParameter("IdProposta", DataType.Int, idProposta));
+            dataParameters.Add(new DataParameter("NuovoIdProposta", DataType.Int, nuovoIdProposta));
 
             dataDB.ExecuteCommand(sqlQuery.ToString(), dataParameters);
         }
@@ -275,8 +275,8 @@ namespace Pellarex.ProduzioneAvanzata
             sqlQuery.Append("WHERE IdFabbisognoProposta = @IdProposta AND ISNULL(ElaboratoInGenerazioneOrdiniLavorazioneDaFaseEsterna, 0) = 0 ");
 
             var dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("IdProposta", DataType.Int32, idProposta));
-            dataParameters.Add(new DataParameter("NuovoIdProposta", DataType.Int32, nuovoIdProposta));
+            dataParameters.Add(new DataParameter("IdProposta", DataType.Int, idProposta));
+            dataParameters.Add(new DataParameter("NuovoIdProposta", DataType.Int, nuovoIdProposta));
 
             dataDB.ExecuteCommand(sqlQuery.ToString(), dataParameters);
         }
@@ -295,7 +295,7 @@ namespace Pellarex.ProduzioneAvanzata
             sqlQuery.Append("WHERE F.IdProposta = @IdProposta AND ElaboratoInGenerazioneOrdiniLavorazioneDaFaseEsterna = 1 ");
             sqlQuery.Append("ORDER BY L.Sequenza ");
 
-            var dataParameter = new DataParameter("IdProposta", DataType.Int32, idProposta);
+            var dataParameter = new DataParameter("IdProposta", DataType.Int, idProposta);
 
             return dataDB.ExecuteRead<List<RigaLavorazioniDistinteBaseAnalisiFabbisogni>>(sqlQuery.ToString(), dataParameter);
         }
@@ -338,7 +338,7 @@ namespace Pellarex.ProduzioneAvanzata
             }
 
             // Marked as new so it is treated as an insert when the list is written back.
-            rigaNuovaProposta.State = EntityState.New;
+            rigaNuovaProposta.State = EntityState.Added;
 
             // Keeps external processing proposals right after their finished product proposal.
             // With the counter starting at 1, each new one lands after the one added before it.

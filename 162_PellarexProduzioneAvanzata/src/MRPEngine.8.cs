@@ -32,7 +32,7 @@ namespace Pellarex.ProduzioneAvanzata
                 parameters.Add(new DataParameter("NrDettaglio", DataType.Int, rigaDettagliDistintaBaseCorrente.NrDettaglio));
                 parameters.Add(new DataParameter("NrDettaglioMov", DataType.Int, rigaDettagliDistintaBaseCorrente.NrDettaglioMovimentazione));
                 parameters.Add(new DataParameter("NrDettaglioMovLink", DataType.Int, rigaDettagliDistintaBaseCorrente.NrDettaglioMovimentazioneLink));
-                parameters.Add(new DataParameter("CollegatoFittizio", DataType.Bool, rigaDettagliDistintaBaseCorrente.IsDettaglioFittizio));
+                parameters.Add(new DataParameter("CollegatoFittizio", DataType.Boolean, rigaDettagliDistintaBaseCorrente.IsDettaglioFittizio));
 
                 parameters.Add(new DataParameter("NrDistinta", DataType.Int, rigaStruttureDistinteBaseCorrente.NumeroDistinta));
                 parameters.Add(new DataParameter("CodicePadre", DataType.String, rigaStruttureDistinteBaseCorrente.CodicePadre));
@@ -81,11 +81,11 @@ namespace Pellarex.ProduzioneAvanzata
                 // The detail quantity is the base quantity divided by the conversion factor, for
                 // example 12 base units with factor 4 gives 3. A zero factor falls back to the
                 // base quantity, so the division never fails.
-                parameters.Add(new DataParameter("QtaDettaglio", DataType.Quant, (rigaDettagliDistintaBaseCorrente.FattoreConversione != 0 ? quantita / rigaDettagliDistintaBaseCorrente.FattoreConversione : quantita)));
+                parameters.Add(new DataParameter("QtaDettaglio", DataType.Decimal, (rigaDettagliDistintaBaseCorrente.FattoreConversione != 0 ? quantita / rigaDettagliDistintaBaseCorrente.FattoreConversione : quantita)));
                 // The base quantity is stored as received, next to the converted one and the
                 // factor used.
-                parameters.Add(new DataParameter("QtaDettaglioBase", DataType.Quant, quantita));
-                parameters.Add(new DataParameter("FattoreConversione", DataType.Quant, rigaDettagliDistintaBaseCorrente.FattoreConversione));
+                parameters.Add(new DataParameter("QtaDettaglioBase", DataType.Decimal, quantita));
+                parameters.Add(new DataParameter("FattoreConversione", DataType.Decimal, rigaDettagliDistintaBaseCorrente.FattoreConversione));
                 sb.AppendFormat("INSERT INTO {0} ", Entity.RigheDettagliUtilizzatiInNettifica.TableName);
                 sb.Append("(TipoDocumento, IdDoc, IdRiga, NrDettaglio, NrDettaglioMov, NrDettaglioMovLink, ");
                 sb.Append("NrDistinta, CodicePadre, Livello, Sequenza, OrdNode, CodArt, CodDep, IdLotto, IdMatricola, ");

@@ -281,7 +281,7 @@ namespace Pellarex.ProduzioneAvanzata
             PianoProduzioneEntity pianoProduzioneEntity = engine.ExecuteRead<PianoProduzioneEntity>();
             pianoProduzioneEntity.Descrizione = Entity.DescrizionePianoProduzione;
             pianoProduzioneEntity.DataPiano = Entity.DataPianificazioneAl;
-            pianoProduzioneEntity.State = EntityState.New;
+            pianoProduzioneEntity.State = EntityState.Added;
 
 
             DataDB db = DataDBFactory.DBCreate();
@@ -319,7 +319,7 @@ namespace Pellarex.ProduzioneAvanzata
                 rigaInputPianoProduzione.IdRiga = riga;
                 rigaInputPianoProduzione.NumeroRiga = (short)riga;
                 rigaInputPianoProduzione.IdPianoProduzione = pianoProduzioneEntity.IdPianoProduzione;
-                rigaInputPianoProduzione.State = EntityState.New;
+                rigaInputPianoProduzione.State = EntityState.Added;
                 riga++;
             }
 
@@ -355,7 +355,7 @@ namespace Pellarex.ProduzioneAvanzata
                         break;
                 }
 
-                rigaOutputPianoProduzione.State = EntityState.New;
+                rigaOutputPianoProduzione.State = EntityState.Added;
                 riga++;
             }
 
@@ -472,8 +472,8 @@ namespace Pellarex.ProduzioneAvanzata
                 DataParameters parameters = new DataParameters();
                 parameters.Add("CodArt", DataType.String, CodArt);
                 parameters.Add("DataPresConsegna", DataType.Date, DataPresuntaConsegna);
-                parameters.Add("IdDocumento", DataType.Int32, rigaProdottiFinitiDettagli.IdDocumentoCollegato);
-                parameters.Add("IdRiga", DataType.Int32, rigaProdottiFinitiDettagli.IdRigaDocumentoCollegata);
+                parameters.Add("IdDocumento", DataType.Int, rigaProdottiFinitiDettagli.IdDocumentoCollegato);
+                parameters.Add("IdRiga", DataType.Int, rigaProdottiFinitiDettagli.IdRigaDocumentoCollegata);
 
                 sql.Append("UPDATE ATTDocRighe  ");
                 sql.Append("SET DataPresConsegna =  @DataPresConsegna ");
@@ -535,7 +535,7 @@ namespace Pellarex.ProduzioneAvanzata
                 OrdineProduzioneEntity ordineProduzioneEntity = ordineProduzioneEngine.ExecuteRead<OrdineProduzioneEntity>();
                 ////Commento ordine di produzione
                 ordineProduzioneEntity.Commento = "Elaborazione MRP del " + Entity.DataPianificazioneAl.ToString(UserContext.Current.Data());
-                ordineProduzioneEntity.State = EntityState.New;
+                ordineProduzioneEntity.State = EntityState.Added;
                 bool isValidationSuccessful = false;
 
                 //Creo documenti link

@@ -54,7 +54,7 @@ namespace Pellarex.ProduzioneAvanzata
                     case Enum.TipologiaDocumento.ORDINE_CLIENTE:
                     case Enum.TipologiaDocumento.OFFERTA_CLIENTE:
                         pars.Add(new DataParameter("@IdRiga", DataType.Int, rigaOutput.IdRigaLink));
-                        pars.Add(new DataParameter("@DataPresConsegna", DataType.DateTime, rigaOutput.DataPresuntaConsegna));
+                        pars.Add(new DataParameter("@DataPresConsegna", DataType.Date, rigaOutput.DataPresuntaConsegna));
                         sbUpdate.Clear();
                         sbUpdate.Append("UPDATE PASDocRighe SET DataPresConsegnaRichiesta = @DataPresConsegna ");
                         sbUpdate.Append("WHERE IdDoc = @IdDoc AND IdRiga = @IdRiga");
@@ -64,8 +64,8 @@ namespace Pellarex.ProduzioneAvanzata
                     // date.
                     case Enum.TipologiaDocumento.ORDINE_FORNITORE:
                         pars.Add(new DataParameter("@IdRiga", DataType.Int, rigaOutput.IdRigaLink));
-                        pars.Add(new DataParameter("@DataInvioMatPrime", DataType.DateTime, rigaOutput.DataPresuntoInizio));
-                        pars.Add(new DataParameter("@DataPresConsegna", DataType.DateTime, rigaOutput.DataPresuntaConsegna));
+                        pars.Add(new DataParameter("@DataInvioMatPrime", DataType.Date, rigaOutput.DataPresuntoInizio));
+                        pars.Add(new DataParameter("@DataPresConsegna", DataType.Date, rigaOutput.DataPresuntaConsegna));
                         sbUpdate.Clear();
                         sbUpdate.Append("UPDATE PASDocRighe SET DataInvioMatPrime = @DataInvioMatPrime, DataPresConsegnaRichiesta = @DataPresConsegna ");
                         sbUpdate.Append("WHERE IdDoc = @IdDoc AND IdRiga = @IdRiga");
@@ -74,8 +74,8 @@ namespace Pellarex.ProduzioneAvanzata
                     // Production orders are updated on the head, keyed by IdDoc alone. The linked
                     // row id is not used here.
                     case Enum.TipologiaDocumento.ORDINE_PRODUZIONE:
-                        pars.Add(new DataParameter("@DataPresInizioProd", DataType.DateTime, rigaOutput.DataPresuntoInizio));
-                        pars.Add(new DataParameter("@DataPresConsegna", DataType.DateTime, rigaOutput.DataPresuntaConsegna));
+                        pars.Add(new DataParameter("@DataPresInizioProd", DataType.Date, rigaOutput.DataPresuntoInizio));
+                        pars.Add(new DataParameter("@DataPresConsegna", DataType.Date, rigaOutput.DataPresuntaConsegna));
                         sbUpdate.Clear();
                         sbUpdate.Append("UPDATE PRDDocTeste SET DataPresInizioProd = @DataPresInizioProd, DataPresConsegna = @DataPresConsegna ");
                         sbUpdate.Append("WHERE IdDoc = @IdDoc");

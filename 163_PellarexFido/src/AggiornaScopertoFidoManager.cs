@@ -100,8 +100,8 @@ namespace Pellarex.Fido
 			// who have none. The pattern joins the two named parameters with OR, so both kinds
 			// pass.
 			arg.Filters.ForceWherePattern			= $"({STDAnagraficaClientiItem.FineValidita} OR {STDAnagraficaClientiItem.FineValiditaNulla})";
-			arg.Filters.Add(new DataParameter(STDAnagraficaClientiItem.FineValidita, STDAnagraficaClientiItem.FineValidita, ViewsItemName.STDAnagraficaClienti, DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
-			arg.Filters.Add(new DataParameter(STDAnagraficaClientiItem.FineValiditaNulla, STDAnagraficaClientiItem.FineValidita, ViewsItemName.STDAnagraficaClienti, DataType.Date, Operator.EqualNullable, null));
+			arg.Filters.Add(new DataParameter(STDAnagraficaClientiItem.FineValidita, STDAnagraficaClientiItem.FineValidita, ViewsItemName.STDAnagraficaClienti, DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+			arg.Filters.Add(new DataParameter(STDAnagraficaClientiItem.FineValiditaNulla, STDAnagraficaClientiItem.FineValidita, ViewsItemName.STDAnagraficaClienti, DataType.Date, Operator.Equal, null));
 		}
 	}
 }

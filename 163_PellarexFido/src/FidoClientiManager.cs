@@ -74,9 +74,9 @@ namespace Pellarex.Fido
 				case "ValoriDefault":
 					// Defaults can be applied only while the card is in insert or modify mode. The
 					// refresh wizard can be opened only when it is in neither.
-					return Entity.EntityState==CardEntityState.InsertMode || Entity.EntityState==CardEntityState.ModifyMode;
+					return Entity.EntityState==CardEntityState.Added || Entity.EntityState==CardEntityState.Modified;
 				case "AggiornaScopertoFido":
-					return !(Entity.EntityState==CardEntityState.InsertMode || Entity.EntityState==CardEntityState.ModifyMode);
+					return !(Entity.EntityState==CardEntityState.Added || Entity.EntityState==CardEntityState.Modified);
 				case "FidoDettaglioDocumenti":
 					// The document detail needs a customer, so it stays disabled while
 					// IdAnagrafica is 0.
@@ -304,11 +304,11 @@ namespace Pellarex.Fido
 		{
 			// The validity filter applies only when a new card is inserted. In other modes no
 			// validity filter is added here.
-			if (Entity.EntityState == CardEntityState.InsertMode)
+			if (Entity.EntityState == CardEntityState.Added)
 			{
 				arg.Filters.ForceWherePattern			= $"({STDAnagraficaClientiItem.FineValidita} OR {STDAnagraficaClientiItem.FineValiditaNulla})";
-				arg.Filters.Add(new DataParameter(STDAnagraficaClientiItem.FineValidita, STDAnagraficaClientiItem.FineValidita, ViewsItemName.STDAnagraficaClienti, DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter(STDAnagraficaClientiItem.FineValiditaNulla, STDAnagraficaClientiItem.FineValidita, ViewsItemName.STDAnagraficaClienti, DataType.Date, Operator.EqualNullable, null));
+				arg.Filters.Add(new DataParameter(STDAnagraficaClientiItem.FineValidita, STDAnagraficaClientiItem.FineValidita, ViewsItemName.STDAnagraficaClienti, DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter(STDAnagraficaClientiItem.FineValiditaNulla, STDAnagraficaClientiItem.FineValidita, ViewsItemName.STDAnagraficaClienti, DataType.Date, Operator.Equal, null));
 			}
 		}
 	}

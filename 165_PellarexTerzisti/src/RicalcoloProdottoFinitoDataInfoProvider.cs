@@ -197,7 +197,7 @@ namespace Pellarex.Terzisti
             StringBuilder sb = new StringBuilder();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Distinta", DataType.VarChar, prodottoFinito));
+            parameters.Add(new DataParameter("@Distinta", DataType.String, prodottoFinito));
             parameters.Add(new DataParameter("@IdRevisione", DataType.Int, idRevisione));
 
             // A bill-of-materials link applies to a revision when it started at or before that
@@ -227,7 +227,7 @@ namespace Pellarex.Terzisti
             StringBuilder sb = new StringBuilder();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Distinta", DataType.VarChar, prodottoFinito));
+            parameters.Add(new DataParameter("@Distinta", DataType.String, prodottoFinito));
             parameters.Add(new DataParameter("@IdRevisione", DataType.Int, idRevisione));
 
             // For a phase with hourly costs, each rate is multiplied by its time and the result
@@ -264,7 +264,7 @@ namespace Pellarex.Terzisti
             StringBuilder sb = new StringBuilder();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Distinta", DataType.VarChar, prodottoFinito));
+            parameters.Add(new DataParameter("@Distinta", DataType.String, prodottoFinito));
             parameters.Add(new DataParameter("@IdRevisione", DataType.Int, idRevisione));
 
             sb.Append("SELECT ValoreTotale = SUM(CASE WHEN ISNULL(F.CostiOrari,0) <> 0 ");

@@ -121,11 +121,11 @@ namespace Pellarex.Servizi
             // Both queries share one parameter set, and each of them uses all five parameters.
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdDoc", DataType.Int32, entityBase.IdDocumento));
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, entityBase.DataRegistrazione.Year));
-            parameters.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, entityBase.DataRegistrazione));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, entityBase.TipoDocumento));
-            parameters.Add(new DataParameter("@CodiceNumerazione", DataType.AString, entityBase.CodiceNumerazione));
+            parameters.Add(new DataParameter("@IdDoc", DataType.Int, entityBase.IdDocumento));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, entityBase.DataRegistrazione.Year));
+            parameters.Add(new DataParameter("@DataRegistrazione", DataType.Date, entityBase.DataRegistrazione));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, entityBase.TipoDocumento));
+            parameters.Add(new DataParameter("@CodiceNumerazione", DataType.String, entityBase.CodiceNumerazione));
             DataTable dtControlli = new DataTable();
             DataTable dtControlli2 = new DataTable();
             db.ExecuteRead(dtControlli, stbQuery.ToString(), parameters);
@@ -220,11 +220,11 @@ namespace Pellarex.Servizi
 
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdDoc", DataType.Int32, entityBase.IdDocumento));
-            parameters.Add(new DataParameter("@anno", DataType.Int32, entityBase.DataRegistrazione.Year));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, entityBase.TipoDocumento));
-            parameters.Add(new DataParameter("@CodiceNumerazione", DataType.AString, entityBase.CodiceNumerazione));
-            parameters.Add(new DataParameter("@NumeroDoc", DataType.AString, numeroIntero));
+            parameters.Add(new DataParameter("@IdDoc", DataType.Int, entityBase.IdDocumento));
+            parameters.Add(new DataParameter("@anno", DataType.Int, entityBase.DataRegistrazione.Year));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, entityBase.TipoDocumento));
+            parameters.Add(new DataParameter("@CodiceNumerazione", DataType.String, entityBase.CodiceNumerazione));
+            parameters.Add(new DataParameter("@NumeroDoc", DataType.String, numeroIntero));
             DataTable dtControlli = new DataTable();
             db.ExecuteRead(dtControlli, stbQuery.ToString(), parameters);
             // No other document has this number, so there is nothing to report.
@@ -272,12 +272,12 @@ namespace Pellarex.Servizi
                     stbQuery.Append("(Protocollo > @protocollo AND DataRegistrazione < @dataReg)) ");
                     // Sorting by protocol makes the reported row the lowest conflicting protocol.
                     stbQuery.Append("ORDER BY Protocollo");
-                    parameters.Add(new DataParameter("@idPN", DataType.Int32, entityBase.IdDocumento));
-                    parameters.Add(new DataParameter("@anno", DataType.Int32, entityBase.DataRegistrazione.Year));
-                    parameters.Add(new DataParameter("@dataReg", DataType.DateTime, entityBase.DataRegistrazione));
-                    parameters.Add(new DataParameter("@tipoReg", DataType.Int32, entityBase.TipoRegistro));
-                    parameters.Add(new DataParameter("@sezionale", DataType.AString, entityBase.CodiceNumerazione));
-                    parameters.Add(new DataParameter("@protocollo", DataType.Int32, entityBase.Protocollo));
+                    parameters.Add(new DataParameter("@idPN", DataType.Int, entityBase.IdDocumento));
+                    parameters.Add(new DataParameter("@anno", DataType.Int, entityBase.DataRegistrazione.Year));
+                    parameters.Add(new DataParameter("@dataReg", DataType.Date, entityBase.DataRegistrazione));
+                    parameters.Add(new DataParameter("@tipoReg", DataType.Int, entityBase.TipoRegistro));
+                    parameters.Add(new DataParameter("@sezionale", DataType.String, entityBase.CodiceNumerazione));
+                    parameters.Add(new DataParameter("@protocollo", DataType.Int, entityBase.Protocollo));
                     db.ExecuteRead(dt, stbQuery.ToString(), parameters);
                     if (dt.Rows.Count > 0)
                     {
@@ -319,9 +319,9 @@ namespace Pellarex.Servizi
                     stbQuery.Append("ORDER BY DataReg DESC, Protocollo DESC ");
                     // This parameter is added in every case, but the query refers to it only when
                     // the id is positive.
-                    parameters.Add(new DataParameter("@IdMovMag", DataType.Int32, entityBase.IdDocumento));
-                    parameters.Add(new DataParameter("@AnnoDataRegistrazione", DataType.Int32, entityBase.DataRegistrazione.Year));
-                    parameters.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, entityBase.DataRegistrazione));
+                    parameters.Add(new DataParameter("@IdMovMag", DataType.Int, entityBase.IdDocumento));
+                    parameters.Add(new DataParameter("@AnnoDataRegistrazione", DataType.Int, entityBase.DataRegistrazione.Year));
+                    parameters.Add(new DataParameter("@DataRegistrazione", DataType.Date, entityBase.DataRegistrazione));
 
                     TipoIncrementoBollettario tipoDdt;
                     // Register types other than customer and supplier select causals with the
@@ -338,13 +338,13 @@ namespace Pellarex.Servizi
                             tipoDdt = TipoIncrementoBollettario.Nessuno;
                             break;
                     }
-                    parameters.Add(new DataParameter("@TipoDdt", DataType.Int32, (int)tipoDdt));
-                    parameters.Add(new DataParameter("@CodBollettario", DataType.AString, entityBase.CodiceNumerazione));
-                    parameters.Add(new DataParameter("@Protocollo", DataType.Int32, entityBase.Protocollo));
-                    parameters.Add(new DataParameter("@tpdDDTEmesso", DataType.Int32, (int)TipologiaDocumento.MovimentoMagazzinoEmesso));
-                    parameters.Add(new DataParameter("@tpdDDTEmessoAFornitore", DataType.Int32, (int)TipologiaDocumento.MovimentoMagazzinoEmessoAFornitore));
-                    parameters.Add(new DataParameter("@tpdDDTRicevuto", DataType.Int32, (int)TipologiaDocumento.MovimentoMagazzinoRicevuto));
-                    parameters.Add(new DataParameter("@tpdDDTRicevutoDaCliente", DataType.Int32, (int)TipologiaDocumento.MovimentoMagazzinoDaCliente));
+                    parameters.Add(new DataParameter("@TipoDdt", DataType.Int, (int)tipoDdt));
+                    parameters.Add(new DataParameter("@CodBollettario", DataType.String, entityBase.CodiceNumerazione));
+                    parameters.Add(new DataParameter("@Protocollo", DataType.Int, entityBase.Protocollo));
+                    parameters.Add(new DataParameter("@tpdDDTEmesso", DataType.Int, (int)TipologiaDocumento.MovimentoMagazzinoEmesso));
+                    parameters.Add(new DataParameter("@tpdDDTEmessoAFornitore", DataType.Int, (int)TipologiaDocumento.MovimentoMagazzinoEmessoAFornitore));
+                    parameters.Add(new DataParameter("@tpdDDTRicevuto", DataType.Int, (int)TipologiaDocumento.MovimentoMagazzinoRicevuto));
+                    parameters.Add(new DataParameter("@tpdDDTRicevutoDaCliente", DataType.Int, (int)TipologiaDocumento.MovimentoMagazzinoDaCliente));
                     db.ExecuteRead(dt, stbQuery.ToString(), parameters);
                     if (dt.Rows.Count > 0)
                     {                         
@@ -377,8 +377,8 @@ namespace Pellarex.Servizi
             }
             stbQuery.Append("WHERE YEAR(DataRegistrazione) = @Anno ");
             stbQuery.Append("AND CodBollettario = @CodBollettario");
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@CodBollettario", DataType.AString, codBollettario));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@CodBollettario", DataType.String, codBollettario));
             DataDB db = DataDBFactory.DBCreate();
             db.ExecuteRead(dt, stbQuery.ToString(), parameters);
 
@@ -437,14 +437,14 @@ namespace Pellarex.Servizi
 
             if (tipoClienteFornitore == TipoControparte.Cliente)
             {
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.OrdineEmesso));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineEmesso));
             }
             if (tipoClienteFornitore == TipoControparte.Fornitore)
             {
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.OrdineMerceRicevuto));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineMerceRicevuto));
             }
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.AString, codClasseOrdine));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasseOrdine));
             DataDB db = DataDBFactory.DBCreate();
             db.ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
@@ -479,14 +479,14 @@ namespace Pellarex.Servizi
 
             if (tipoClienteFornitore == TipoControparte.Cliente)
             {
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.OrdineEmesso));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineEmesso));
             }
             if (tipoClienteFornitore == TipoControparte.Fornitore)
             {
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.OrdineMerceRicevuto));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.OrdineMerceRicevuto));
             }
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.AString, codClasseOfferta));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasseOfferta));
             DataDB db = DataDBFactory.DBCreate();
             db.ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
@@ -511,10 +511,10 @@ namespace Pellarex.Servizi
             stbQuery.Append("AND I.CodClasse = @CodClasse ");
             stbQuery.Append("AND TipoDocumento = @TipoDocumento");
            
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, TipologiaDocumento.Intervento));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Intervento));
             
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.AString, codClasseIntervento));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasseIntervento));
             DataDBFactory.DBCreate().ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
                 return true;
@@ -534,8 +534,8 @@ namespace Pellarex.Servizi
             stbQuery.Append("FROM ANAPreventiviCommessa ");
             stbQuery.Append("WHERE YEAR(DataRegistrazione) = @Anno ");
             stbQuery.Append("AND CodClasse = @CodClasse ");
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.AString, codClassePreventivo));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, codClassePreventivo));
             DataDBFactory.DBCreate().ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
                 return true;
@@ -555,8 +555,8 @@ namespace Pellarex.Servizi
             stbQuery.Append("FROM MAGScontriniTeste ");
             stbQuery.Append("WHERE YEAR(DataRegistrazione) = @Anno ");
             stbQuery.Append("AND CodClasse = @CodClasse ");
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.AString, codClasseScontrino));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasseScontrino));
             DataDBFactory.DBCreate().ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
                 return true;
@@ -577,8 +577,8 @@ namespace Pellarex.Servizi
             stbQuery.Append("FROM ATTPackingTeste ");
             stbQuery.Append("WHERE YEAR(DataRegistrazione) = @Anno ");
             stbQuery.Append("AND CodClasse = @CodClasse ");
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.AString, codClassePackingList));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, codClassePackingList));
             DataDBFactory.DBCreate().ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
                 return true;
@@ -600,8 +600,8 @@ namespace Pellarex.Servizi
             stbQuery.Append("FROM TSHNotaspeseTeste ");
             stbQuery.Append("WHERE YEAR(DataDocumento) = @Anno ");
             stbQuery.Append("AND CodClasse = @CodClasse ");
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.AString, codClasse));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasse));
             DataDBFactory.DBCreate().ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
                 return true;
@@ -623,8 +623,8 @@ namespace Pellarex.Servizi
             stbQuery.Append("FROM TSHTrasferteTeste ");
             stbQuery.Append("WHERE YEAR(DataDocumento) = @Anno ");
             stbQuery.Append("AND CodClasse = @CodClasse ");
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.AString, codClasse));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasse));
             DataDBFactory.DBCreate().ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
                 return true;
@@ -644,8 +644,8 @@ namespace Pellarex.Servizi
             stbQuery.Append("FROM TSHTimeSheetTeste ");
             stbQuery.Append("WHERE YEAR(DataDocumento) = @Anno ");
             stbQuery.Append("AND CodClasse = @CodClasse ");
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.AString, codClasse));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasse));
             DataDBFactory.DBCreate().ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
                 return true;
@@ -666,8 +666,8 @@ namespace Pellarex.Servizi
             stbQuery.Append("FROM CRMContratti  ");
             stbQuery.Append("WHERE YEAR(DataRegistrazione) = @Anno ");
             stbQuery.Append("AND CodClasse = @CodClasse ");
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.AString, codClasseContratto));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasseContratto));
             DataDBFactory.DBCreate().ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
                 return true;
@@ -702,10 +702,10 @@ namespace Pellarex.Servizi
                 stbQuery.Append("AND TipoDocumento = @TipoDocumento AND CodClasse = @CodClasse");
             }
             // The exercise code is compared directly with the calendar year of the list date.
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, codEsercizio));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, codEsercizio));
             // This parameter is added in both cases, but only the general list query refers to it.
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, tipoDocumento));
-            parameters.Add(new DataParameter("@CodClasse", DataType.AString, codClasse));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, tipoDocumento));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasse));
             DataDBFactory.DBCreate().ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
                 return true;
@@ -728,12 +728,12 @@ namespace Pellarex.Servizi
             stbQuery.Append("WHERE SezionaleIva = @sezionaleIva ");
             stbQuery.Append("AND TipoRegIva = @tipoRegistro ");
             stbQuery.Append("AND DataRegistrazione BETWEEN @DataInizio AND @DataFine ");
-            parameters.Add(new DataParameter("@sezionaleIva", DataType.AString, sezionale));
-            parameters.Add(new DataParameter("@tipoRegistro", DataType.Int32, tipoRegistroIva));
+            parameters.Add(new DataParameter("@sezionaleIva", DataType.String, sezionale));
+            parameters.Add(new DataParameter("@tipoRegistro", DataType.Int, tipoRegistroIva));
             // The range runs from the first day of month 1 to the last day of month 12 of the
             // given year, so it covers exactly that calendar year.
-            parameters.Add(new DataParameter("@DataInizio", DataType.DateTime, DateUtility.PrimoGiornoMese(1, anno)));
-            parameters.Add(new DataParameter("@DataFine", DataType.DateTime, DateUtility.UltimoGiornoMese(12, anno)));
+            parameters.Add(new DataParameter("@DataInizio", DataType.Date, DateUtility.PrimoGiornoMese(1, anno)));
+            parameters.Add(new DataParameter("@DataFine", DataType.Date, DateUtility.UltimoGiornoMese(12, anno)));
             DataDBFactory.DBCreate().ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
                 return true;
@@ -757,8 +757,8 @@ namespace Pellarex.Servizi
             stbQuery.Append("inner join STDEsercizi Esercizio on Righe.Anno = Esercizio.CodEsercizio ");
             stbQuery.Append("where @Anno between Esercizio.DataInizio and Esercizio.DataFine ");
             stbQuery.Append("and Testa.CodClasse = @CodClasse");
-            parameters.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.AString, codClasseContratto));
+            parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, codClasseContratto));
             DataDBFactory.DBCreate().ExecuteRead(dt, stbQuery.ToString(), parameters);
             if (dt.Rows.Count > 0)
                 return true;

@@ -56,7 +56,7 @@ namespace Pellarex.Servizi
             dataParameters.Add(new DataParameter("@DataInizio", DataType.Date, dataInizioPrimoGiornoMese));
             dataParameters.Add(new DataParameter("@DataFine", DataType.Date, dataFinePrimoGiornoMese));
             dataParameters.Add(new DataParameter("@plafProvv", DataType.Boolean, parametroAzienda.PlafondSuPNProvvisorie));
-            dataParameters.Add(new DataParameter("@Anno", DataType.Int32, annoRicalcoloPlafond));
+            dataParameters.Add(new DataParameter("@Anno", DataType.Int, annoRicalcoloPlafond));
 
             db.ExecuteCommand(stringBuilder.ToString(), dataParameters);
 
@@ -106,7 +106,7 @@ namespace Pellarex.Servizi
             dataParameters.Add(new DataParameter("@DataInizio", DataType.Date, dataInizioPrimoGiornoMese));
             dataParameters.Add(new DataParameter("@DataFine", DataType.Date, dataFinePrimoGiornoMese));
             dataParameters.Add(new DataParameter("@plafProvv", DataType.Boolean, parametroAzienda.PlafondSuPNProvvisorie));
-            dataParameters.Add(new DataParameter("@Anno", DataType.Int32, annoRicalcoloPlafond));
+            dataParameters.Add(new DataParameter("@Anno", DataType.Int, annoRicalcoloPlafond));
 
             db.ExecuteCommand(stringBuilder.ToString(), dataParameters);
 
@@ -402,7 +402,7 @@ namespace Pellarex.Servizi
 
                 dt = new DataTable();
                 parms = new DataParameters();
-                parms.Add(new DataParameter("@esercizioAnalisi", DataType.Int32, esercizioRicalcolo));
+                parms.Add(new DataParameter("@esercizioAnalisi", DataType.Int, esercizioRicalcolo));
                 parms.Add(new DataParameter("@codCategoria", DataType.String, categoria));
                 db.ExecuteRead(dt, query.ToString(), parms);
 
@@ -533,8 +533,8 @@ namespace Pellarex.Servizi
         private void AggiornaQuote(DataDB db, Segno segno, Int32 idMovCespite, bool soloAnagrafica)
         {
             DataParameters parms = new DataParameters();
-            parms.Add(new DataParameter("@IdMovCespite", DataType.Int32, idMovCespite));
-            parms.Add(new DataParameter("@Segno", DataType.Int32, segno));
+            parms.Add(new DataParameter("@IdMovCespite", DataType.Int, idMovCespite));
+            parms.Add(new DataParameter("@Segno", DataType.Int, segno));
             parms.Add(new DataParameter("@SoloParteAnagrafica", DataType.Boolean, soloAnagrafica));
 
             db.ExecuteStoredProc("CSPAggiornaQuote", parms);
@@ -556,7 +556,7 @@ namespace Pellarex.Servizi
             query.Append("FROM CSPCespitiQuote WHERE (Esercizio = @esercizio)");
 
             DataDB db = DataDBFactory.DBCreate();
-            db.ExecuteCommand(query.ToString(), new DataParameter("@esercizio", DataType.Int32, esercizioRicalcolo));
+            db.ExecuteCommand(query.ToString(), new DataParameter("@esercizio", DataType.Int, esercizioRicalcolo));
 
             query.Clear();
             query.Append("UPDATE CSPCespitiQuoteBil ");
@@ -564,7 +564,7 @@ namespace Pellarex.Servizi
             query.Append("PercAmmtoBil = 0, DurataAmmtoBil = 0 ");
             query.Append("FROM CSPCespitiQuoteBil WHERE (Esercizio = @esercizio)");
 
-            db.ExecuteCommand(query.ToString(), new DataParameter("@esercizio", DataType.Int32, esercizioRicalcolo));
+            db.ExecuteCommand(query.ToString(), new DataParameter("@esercizio", DataType.Int, esercizioRicalcolo));
         }
 
         /// <summary>
@@ -628,12 +628,12 @@ namespace Pellarex.Servizi
                 sb.Append(", IsNull(COGPrimeNoteRCont.CodDivisa,'')");
             }
 
-            dataParameters.Add(new DataParameter("@Esercizio", DataType.Int32, esercizioRicalcoloSaldi));
-            dataParameters.Add(new DataParameter("@TipoSaldo", DataType.Int32, tipoSaldoContabile));
+            dataParameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizioRicalcoloSaldi));
+            dataParameters.Add(new DataParameter("@TipoSaldo", DataType.Int, tipoSaldoContabile));
             dataParameters.Add(new DataParameter("@DataInizio", DataType.Date, esercizio.DataInizio));
             dataParameters.Add(new DataParameter("@DataFine", DataType.Date, esercizio.DataFine));
-            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int32, TipoMovimentoContabile.Apertura));
-            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int32, TipoMovimentoContabile.Chiusura));
+            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int, TipoMovimentoContabile.Apertura));
+            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int, TipoMovimentoContabile.Chiusura));
             dataParameters.Add(new DataParameter("@DivisaBase", DataType.String, CurrentUserContext.DivisaBase(UserContext.Current)));
             db.ExecuteCommand(sb.ToString(), dataParameters);
         }
@@ -689,12 +689,12 @@ namespace Pellarex.Servizi
                 sb.Append(", IsNull(COGPrimeNoteRCont.CodDivisa,'')");
             }
 
-            dataParameters.Add(new DataParameter("@Esercizio", DataType.Int32, esercizioRicalcoloSaldi));
-            dataParameters.Add(new DataParameter("@TipoSaldo", DataType.Int32, tipoSaldoContabile));
+            dataParameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizioRicalcoloSaldi));
+            dataParameters.Add(new DataParameter("@TipoSaldo", DataType.Int, tipoSaldoContabile));
             dataParameters.Add(new DataParameter("@DataInizio", DataType.Date, esercizio.DataInizio));
             dataParameters.Add(new DataParameter("@DataFine", DataType.Date, esercizio.DataFine));
-            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int32, TipoMovimentoContabile.Apertura));
-            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int32, TipoMovimentoContabile.Chiusura));
+            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int, TipoMovimentoContabile.Apertura));
+            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int, TipoMovimentoContabile.Chiusura));
             dataParameters.Add(new DataParameter("@DivisaBase", DataType.String, CurrentUserContext.DivisaBase(UserContext.Current)));
 
             db.ExecuteCommand(sb.ToString(), dataParameters);
@@ -759,12 +759,12 @@ namespace Pellarex.Servizi
                 sb.Append(", IsNull(COGPrimeNoteRCont.CodAzienda, ' ')");
             }
 
-            dataParameters.Add(new DataParameter("@Esercizio", DataType.Int32, esercizioRicalcoloSaldi));
-            dataParameters.Add(new DataParameter("@TipoSaldo", DataType.Int32, tipoSaldoContabile));
+            dataParameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizioRicalcoloSaldi));
+            dataParameters.Add(new DataParameter("@TipoSaldo", DataType.Int, tipoSaldoContabile));
             dataParameters.Add(new DataParameter("@DataInizio", DataType.Date, esercizio.DataInizio));
             dataParameters.Add(new DataParameter("@DataFine", DataType.Date, esercizio.DataFine));
-            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int32, TipoMovimentoContabile.Apertura));
-            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int32, TipoMovimentoContabile.Chiusura));
+            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int, TipoMovimentoContabile.Apertura));
+            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int, TipoMovimentoContabile.Chiusura));
             dataParameters.Add(new DataParameter("@DivisaBase", DataType.String, CurrentUserContext.DivisaBase(UserContext.Current)));
 
             db.ExecuteCommand(sb.ToString(), dataParameters);
@@ -820,12 +820,12 @@ namespace Pellarex.Servizi
                 sb.Append(", IsNull(COGPrimeNoteRCont.CodDivisa,'') ");
             }
 
-            dataParameters.Add(new DataParameter("@Esercizio", DataType.Int32, esercizioRicalcoloSaldi));
-            dataParameters.Add(new DataParameter("@TipoSaldo", DataType.Int32, tipoSaldoContabile));
+            dataParameters.Add(new DataParameter("@Esercizio", DataType.Int, esercizioRicalcoloSaldi));
+            dataParameters.Add(new DataParameter("@TipoSaldo", DataType.Int, tipoSaldoContabile));
             dataParameters.Add(new DataParameter("@DataInizio", DataType.Date, esercizio.DataInizio));
             dataParameters.Add(new DataParameter("@DataFine", DataType.Date, esercizio.DataFine));
-            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int32, TipoMovimentoContabile.Apertura));
-            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int32, TipoMovimentoContabile.Chiusura));
+            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int, TipoMovimentoContabile.Apertura));
+            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int, TipoMovimentoContabile.Chiusura));
             dataParameters.Add(new DataParameter("@DivisaBase", DataType.String, CurrentUserContext.DivisaBase(UserContext.Current)));
 
             db.ExecuteCommand(sb.ToString(), dataParameters);
@@ -847,8 +847,8 @@ namespace Pellarex.Servizi
             {
                 command.Append(" AND TipoSaldo <> @TipoSaldo");
             }
-            parms.Add(new DataParameter("@Esercizio", DataType.Int32, esercizio));
-            parms.Add(new DataParameter("@TipoSaldo", DataType.Int32, TipoSaldoContabile.Apertura));
+            parms.Add(new DataParameter("@Esercizio", DataType.Int, esercizio));
+            parms.Add(new DataParameter("@TipoSaldo", DataType.Int, TipoSaldoContabile.Apertura));
             db.ExecuteCommand(command.ToString(), parms);
         }
 
@@ -895,9 +895,9 @@ namespace Pellarex.Servizi
             parametriStored.Add(new DataParameter("@ContiFornitori", DataType.String, String.Join(",", contiFornitori)));
             parametriStored.Add(new DataParameter("@DataCompetenzaDal", DataType.Date, esercizio.DataInizio));
             parametriStored.Add(new DataParameter("@DataCompetenzaAl", DataType.Date, esercizio.DataFine));
-            parametriStored.Add(new DataParameter("@TipoBilancio", DataType.Int32, TipoBilancio.Personalizzato));
+            parametriStored.Add(new DataParameter("@TipoBilancio", DataType.Int, TipoBilancio.Personalizzato));
             parametriStored.Add(new DataParameter("@IncludiAperture", DataType.Boolean, this.IncludiAperture(esercizio)));
-            parametriStored.Add(new DataParameter("Esercizio", DataType.Int32, esercizio.CodiceEsercizio));
+            parametriStored.Add(new DataParameter("Esercizio", DataType.Int, esercizio.CodiceEsercizio));
             parametriStored.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
             parametriStored.Add(new DataParameter("@ItemName", DataType.String, "RptLibroInventari"));
 
@@ -907,7 +907,7 @@ namespace Pellarex.Servizi
         private void AggiornaDatiCespiti(DataDB db, Esercizio esercizio)
         {
             DataParameters parametriStored = new DataParameters();
-            parametriStored.Add(new DataParameter("Esercizio", DataType.Int32, esercizio.CodiceEsercizio));
+            parametriStored.Add(new DataParameter("Esercizio", DataType.Int, esercizio.CodiceEsercizio));
             parametriStored.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
             parametriStored.Add(new DataParameter("@ItemName", DataType.String, "RptLibroInventari"));
 

@@ -115,7 +115,7 @@ namespace Pellarex.Servizi
         private void ControllaDuplicazioneFile()
         {
             DataParameters dataParams = new DataParameters {
-                                        new DataParameter("@IdentificativoFile", DataType.Char, mIdentificativoFile),
+                                        new DataParameter("@IdentificativoFile", DataType.String, mIdentificativoFile),
                                         new DataParameter("@DataCreazione", DataType.Date, mDataCreazione) };
             DataDB dataDB = DataDBFactory.DBCreate();
             DataTable dt = new DataTable();
@@ -405,10 +405,10 @@ namespace Pellarex.Servizi
         {
             DataDB dataDB = DataDBFactory.DBCreate();
             DataParameters dataParams = new DataParameters {
-                                        new DataParameter("@IdEstratto", DataType.Int32, idEstratto),
-                                        new DataParameter("@IdBancaDitta", DataType.Int32, riga.BancaDitta),
+                                        new DataParameter("@IdEstratto", DataType.Int, idEstratto),
+                                        new DataParameter("@IdBancaDitta", DataType.Int, riga.BancaDitta),
                                         new DataParameter("@DataCreazione", DataType.Date, riga.DataCreazione),
-                                        new DataParameter("@IdentificativoFile", DataType.Char, riga.IdentificativoFile) };
+                                        new DataParameter("@IdentificativoFile", DataType.String, riga.IdentificativoFile) };
 
 
             // This IdentificativoFile and DataCreazione pair is what ControllaDuplicazioneFile
@@ -425,17 +425,17 @@ namespace Pellarex.Servizi
         public virtual void SalvaRiga(RigaFileBanca riga, int idEstratto, short idRiga)
         {
             DataParameters dataParams = new DataParameters {
-                new DataParameter("@IdEstratto", DataType.Int32, idEstratto),
-                new DataParameter("@idRiga", DataType.Int32, idRiga),                                        
+                new DataParameter("@IdEstratto", DataType.Int, idEstratto),
+                new DataParameter("@idRiga", DataType.Int, idRiga),                                        
                 new DataParameter("@DataValuta", DataType.Date, riga.DataValuta),
                 new DataParameter("@DataRegistrazione", DataType.Date, riga.DataRegistrazione),
                 new DataParameter("@ImportoDare", DataType.Decimal, riga.ImportoDare),
                 new DataParameter("@ImportoAvere", DataType.Decimal, riga.ImportoAvere),
-                new DataParameter("@CodCausaleCBI", DataType.Char, riga.CodCausaleCBI),
+                new DataParameter("@CodCausaleCBI", DataType.String, riga.CodCausaleCBI),
                 new DataParameter("@Esclusa", DataType.Boolean, riga.Esclusa),
-                new DataParameter("@CodificaFiscaleOrdinante", DataType.Char, riga.CodificaFiscaleOrdinante),
-                new DataParameter("@IbanOrdinante", DataType.Char, riga.IBANOrdinante),
-                new DataParameter("@DescrizioneEstesa", DataType.Char, riga.DescrizioneEstesa)
+                new DataParameter("@CodificaFiscaleOrdinante", DataType.String, riga.CodificaFiscaleOrdinante),
+                new DataParameter("@IbanOrdinante", DataType.String, riga.IBANOrdinante),
+                new DataParameter("@DescrizioneEstesa", DataType.String, riga.DescrizioneEstesa)
                 };
 
 

@@ -34,7 +34,7 @@ namespace Pellarex.CRM
             parameters.Add(new DataParameter("@CodEtichetta", DataType.String, etichetta));
             // Both keys are always sent. When looking up by code, @LabelID is passed as 0, so this
             // overload and the labelId one give the query the same two parameters.
-            parameters.Add(new DataParameter("@LabelID", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@LabelID", DataType.Int, 0));
 
             return instance.GetEntityDataInfo<EtichettaAttivita>("EtichettaAttivita", parameters);
         }
@@ -49,7 +49,7 @@ namespace Pellarex.CRM
             // The code is sent empty and labelId is the key that is set. This is the reverse of
             // the code overload.
             parameters.Add(new DataParameter("@CodEtichetta", DataType.String, String.Empty));
-            parameters.Add(new DataParameter("@LabelID", DataType.Integer, labelId));
+            parameters.Add(new DataParameter("@LabelID", DataType.Int, labelId));
 
             return instance.GetEntityDataInfo<EtichettaAttivita>("EtichettaAttivita", parameters);
         }
@@ -73,7 +73,7 @@ namespace Pellarex.CRM
                 parameters.Add(new DataParameter("@CodOperaio", DataType.String, operatore));
                 parameters.Add(new DataParameter("@UtenteLogin", DataType.String, String.Empty));
             }
-            parameters.Add(new DataParameter("@ScheduleID", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@ScheduleID", DataType.Int, 0));
             // soloOperatoriCalendario is passed to the query unchanged in both overloads.
             parameters.Add(new DataParameter("@OperatoreCalendario", DataType.Boolean, soloOperatoriCalendario));
 
@@ -88,7 +88,7 @@ namespace Pellarex.CRM
         {
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@CodOperaio", DataType.String, String.Empty));
-            parameters.Add(new DataParameter("@ScheduleID", DataType.Integer, scheduleId));
+            parameters.Add(new DataParameter("@ScheduleID", DataType.Int, scheduleId));
             parameters.Add(new DataParameter("@UtenteLogin", DataType.String, String.Empty));
             parameters.Add(new DataParameter("@OperatoreCalendario", DataType.Boolean, soloOperatoriCalendario));
 
@@ -98,7 +98,7 @@ namespace Pellarex.CRM
         public static Opportunita GetOpportunita(this EDIAbstractFactoryBase instance, Int32 idOpportunita)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdOpportunita", DataType.Integer, idOpportunita));
+            parameters.Add(new DataParameter("@IdOpportunita", DataType.Int, idOpportunita));
 
             return instance.GetEntityDataInfo<Opportunita>("Opportunita", parameters);
         }
@@ -109,7 +109,7 @@ namespace Pellarex.CRM
         public static Calendario GetCalendario(this EDIAbstractFactoryBase instance, Int32 idCalendario)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdCalendario", DataType.Integer, idCalendario));
+            parameters.Add(new DataParameter("@IdCalendario", DataType.Int, idCalendario));
 
             // The query name is "Calendari", not the type name, so it has to be kept in step
             // separately if either is renamed.
@@ -139,7 +139,7 @@ namespace Pellarex.CRM
         public static Attivita GetAttivita(this EDIAbstractFactoryBase instance, int idAttivita)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@idAttivita", DataType.Integer, idAttivita));
+            parameters.Add(new DataParameter("@idAttivita", DataType.Int, idAttivita));
 
             return instance.GetEntityDataInfo<Attivita>("Attivita", parameters);
         }
@@ -257,8 +257,8 @@ namespace Pellarex.CRM
         public static Contratto GetContratto(this EDIAbstractFactoryBase instance, int idAnagrafica, DateTime dataDoc)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagrafica));
-            parameters.Add(new DataParameter("@DataDoc", DataType.DateTime, dataDoc));
+            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
+            parameters.Add(new DataParameter("@DataDoc", DataType.Date, dataDoc));
 
             return instance.GetEntityDataInfo<Contratto>("Contratto", parameters);
         }
@@ -266,7 +266,7 @@ namespace Pellarex.CRM
         public static Contratto GetContratto(this EDIAbstractFactoryBase instance, int idContratto)
         {   
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdContratto", DataType.Integer, idContratto));
+            parameters.Add(new DataParameter("@IdContratto", DataType.Int, idContratto));
 
             return instance.GetEntityDataInfo<Contratto>("Contratto", parameters);
         }
@@ -274,9 +274,9 @@ namespace Pellarex.CRM
         public static Contratto GetContratto(this EDIAbstractFactoryBase instance, int idAnagrafica, DateTime dataDoc, Int32 idProdotto)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagrafica));
-            parameters.Add(new DataParameter("@DataDoc", DataType.DateTime, dataDoc));
-            parameters.Add(new DataParameter("@IdProdotto", DataType.Integer, idProdotto));
+            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
+            parameters.Add(new DataParameter("@DataDoc", DataType.Date, dataDoc));
+            parameters.Add(new DataParameter("@IdProdotto", DataType.Int, idProdotto));
 
             return instance.GetEntityDataInfo<Contratto>("Contratto", parameters);
         }
@@ -287,7 +287,7 @@ namespace Pellarex.CRM
         public static ProdottiInAssistenza GetProdottiInAssistenza(this EDIAbstractFactoryBase instance, Int32 idProdotto)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdProdotto", DataType.Integer, idProdotto));
+            parameters.Add(new DataParameter("@IdProdotto", DataType.Int, idProdotto));
 
             return instance.GetEntityDataInfo<ProdottiInAssistenza>("ProdottiInAssistenza", parameters);
         }
@@ -300,7 +300,7 @@ namespace Pellarex.CRM
         public static CampoFiltroConfigurazione GetCampoFiltroConfigurazione(this EDIAbstractFactoryBase instance, Int32 idFiltro)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdFiltro", DataType.Integer, idFiltro));
+            parameters.Add(new DataParameter("@IdFiltro", DataType.Int, idFiltro));
                 
             return instance.GetEntityDataInfo<CampoFiltroConfigurazione>("CampoFiltroConfigurazione", parameters);
         }

@@ -379,7 +379,7 @@ namespace Pellarex.CRM
 		protected override void OnIsValid(MessageList messageList)
 		{
 			// Validation runs only for Insert and Update. Other states add no messages.
-			if (EntityState is CardEntityState.Insert or CardEntityState.Update)
+			if (EntityState is CardEntityState.Added or CardEntityState.Modified)
 			{
 				if (IdAnagrafica == 0)
 				{
@@ -543,7 +543,7 @@ namespace Pellarex.CRM
 		{
 			// Defaults are applied only to new contracts and never overwrite a reason code already
 			// set.
-			if (EntityState == CardEntityState.Insert)
+			if (EntityState == CardEntityState.Added)
 			{
 				if (String.IsNullOrWhiteSpace(CodCausaleCommessa))
 				{
@@ -727,7 +727,7 @@ namespace Pellarex.CRM
 
 			// The analytic reason code is taken from the property only on insert, only with
 			// defaults requested, and only if none is set yet.
-			if (EntityState == CardEntityState.Insert && !String.IsNullOrWhiteSpace(proprietaDocumento.CodCausaleCommessa) && applicaDefault && String.IsNullOrWhiteSpace(CodCausaleCommessa))
+			if (EntityState == CardEntityState.Added && !String.IsNullOrWhiteSpace(proprietaDocumento.CodCausaleCommessa) && applicaDefault && String.IsNullOrWhiteSpace(CodCausaleCommessa))
 			{
 				CodCausaleCommessa = proprietaDocumento.CodCausaleCommessa;
 			}

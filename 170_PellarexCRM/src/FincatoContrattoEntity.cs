@@ -121,7 +121,7 @@ namespace Pellarex.CRM
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = nameof(DaDataContratto))]
         [MapInputProperty(SourcePropertyName = "DataRegistrazione")]
-        [DynamicDate(DefaultValue = Pellarex.EstroAF.DynamicDateValues.CurrentMonthFirstDay)]
+        [DynamicDate(DefaultValue = Pellarex.EstroAF.DynamicDateValues.FirstDayOfMonth)]
         public DateTime DaDataContratto
         {
             get
@@ -146,7 +146,7 @@ namespace Pellarex.CRM
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = nameof(ADataContratto))]
         [MapInputProperty(SourcePropertyName = "DataRegistrazione")]
-        [DynamicDate(DefaultValue = Pellarex.EstroAF.DynamicDateValues.CurrentMonthLastDay)]
+        [DynamicDate(DefaultValue = Pellarex.EstroAF.DynamicDateValues.LastDayOfMonth)]
         public DateTime ADataContratto
         {
             get

@@ -91,9 +91,9 @@ namespace Pellarex.CRM
         /// allora viene inserita il primo giorno del mese, viceversa avviene per il range A
         /// </summary>
         [DataMember]
-        [DataParameter(Group="RecordSelections", Name=nameof(DaDataTicket), TableName="CRMTicket", FieldName="DataInizio", Operator=Operator.GreaterEqual, IgnoreIfDefault=true)]
+        [DataParameter(Group="RecordSelections", Name=nameof(DaDataTicket), TableName="CRMTicket", FieldName="DataInizio", Operator=Operator.GreatEqual, IgnoreIfDefault=true)]
         [MapInputProperty(SourcePropertyName="StartDate")]
-        [DynamicDate(DefaultValue = Pellarex.EstroAF.DynamicDateValues.CurrentMonthFirstDay)]
+        [DynamicDate(DefaultValue = Pellarex.EstroAF.DynamicDateValues.FirstDayOfMonth)]
         public DateTime DaDataTicket
         {
             get
@@ -118,7 +118,7 @@ namespace Pellarex.CRM
         [DataMember]
         [DataParameter(Group="RecordSelections", Name=nameof(ADataTicket), TableName="CRMTicket", FieldName="DataInizio", Operator=Operator.LessEqual, IgnoreIfDefault=true)]
         [MapInputProperty(SourcePropertyName="StartDate")]
-        [DynamicDate(DefaultValue = Pellarex.EstroAF.DynamicDateValues.CurrentMonthLastDay)]
+        [DynamicDate(DefaultValue = Pellarex.EstroAF.DynamicDateValues.LastDayOfMonth)]
         public DateTime ADataTicket
         {
             get
@@ -141,7 +141,7 @@ namespace Pellarex.CRM
         /// se non è inserito assume il valore di A
         /// </summary>
         [DataMember]
-        [DataParameter(Group="RecordSelections", Name=nameof(DaNumeroTicket), TableName="CRMTicket", FieldName="IdTicket", Operator=Operator.GreaterEqual, IgnoreIfDefault=true)]
+        [DataParameter(Group="RecordSelections", Name=nameof(DaNumeroTicket), TableName="CRMTicket", FieldName="IdTicket", Operator=Operator.GreatEqual, IgnoreIfDefault=true)]
         [MapInputProperty(SourcePropertyName=nameof(IdTicket))]
         public int DaNumeroTicket
         {

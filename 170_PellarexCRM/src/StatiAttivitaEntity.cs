@@ -85,7 +85,7 @@ namespace Pellarex.CRM
             // IdStatoOpportunita only when the value is exactly 0, so any other value passes,
             // negatives included. IdPipeline is not checked.
             if (this.GestioneOpportunita && this.IdStatoOpportunita == 0)
-                messageList.Add(new MessageItem("Impostare lo Stato Opportunità.", -1, "IdStatoOpportunita", MessageType.Stop));
+                messageList.Add(new MessageItem("Impostare lo Stato Opportunità.", -1, "IdStatoOpportunita", MessageType.Error));
 
         }
 	}

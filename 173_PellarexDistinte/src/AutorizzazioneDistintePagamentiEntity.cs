@@ -65,7 +65,7 @@ namespace Pellarex.Distinte
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Refresh", Name = "DaDataDistinta")]
-        [DynamicDate(DefaultValue=DynamicDateValues.StartOfYear)]
+        [DynamicDate(DefaultValue=DynamicDateValues.FirstDayOfYear)]
         public DateTime DaDataDistinta
         {
             get { return mDaDataDistinta; }
@@ -83,7 +83,7 @@ namespace Pellarex.Distinte
         }
 
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         [DataParameter(Group = "Refresh", Name = "ADataDistinta")]
         public DateTime ADataDistinta
         {

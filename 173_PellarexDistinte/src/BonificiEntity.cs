@@ -43,8 +43,8 @@ namespace Pellarex.Distinte
         /// RecordSelections group. Its dynamic default is the start of the month.
         /// </summary>
         [DataMember]
-        [DataParameter(FieldName = "DataDistinta", TableName = "COGDistinte", Group = "RecordSelections", IgnoreIfDefault = true, Operator = Operator.GreaterEqualThan)]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartOfMonth)]
+        [DataParameter(FieldName = "DataDistinta", TableName = "COGDistinte", Group = "RecordSelections", IgnoreIfDefault = true, Operator = Operator.GreatEqual)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataDistintaDa
         {
             get { return this.mDataDistintaDa; }
@@ -67,8 +67,8 @@ namespace Pellarex.Distinte
         /// Its dynamic default is the end of the month.
         /// </summary>
         [DataMember]
-        [DataParameter(FieldName = "DataDistinta", TableName = "COGDistinte", Group = "RecordSelections", IgnoreIfDefault = true, Operator = Operator.LessEqualThan)]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfMonth)]
+        [DataParameter(FieldName = "DataDistinta", TableName = "COGDistinte", Group = "RecordSelections", IgnoreIfDefault = true, Operator = Operator.LessEqual)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime DataDistintaA
         {
             get { return this.mDataDistintaA; }
@@ -313,7 +313,7 @@ namespace Pellarex.Distinte
             base.OnIsValid(messageList);
 
             // The date messages carry the property name, which ties them to that field. The
-            // company-data messages below use MessageType.END instead, since those values come
+            // company-data messages below use MessageType.EndOperation instead, since those values come
             // from the company parameters.
             if(DBHelper.IsNullDate(DataDistintaDa))
                 messageList.Add(new MessageItem("Impostare la data distinta di inizio selezione", -1, nameof(DataDistintaDa)));
@@ -322,12 +322,12 @@ namespace Pellarex.Distinte
                 messageList.Add(new MessageItem("Impostare la data distinta di fine selezione", -1, nameof(DataDistintaA)));
 
             if (String.IsNullOrWhiteSpace(RagioneSociale))
-                messageList.Add(new MessageItem("Manca la Ragione Sociale della Ditta nei parametri azienda", -1, MessageType.END));
+                messageList.Add(new MessageItem("Manca la Ragione Sociale della Ditta nei parametri azienda", -1, MessageType.EndOperation));
 
             // Either identifier is enough. A message is added only when both the tax code and the
             // VAT number are null, empty or whitespace.
             if (String.IsNullOrWhiteSpace(CodiceFiscale) && String.IsNullOrWhiteSpace(PartitaIva))
-                messageList.Add(new MessageItem("Manca la Partita Iva o il Codice Fiscale della Ditta nei parametri azienda", -1, MessageType.END));
+                messageList.Add(new MessageItem("Manca la Partita Iva o il Codice Fiscale della Ditta nei parametri azienda", -1, MessageType.EndOperation));
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace Pellarex.Distinte
         /// The DynamicDate attribute names today as the default for this date.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public System.DateTime DataRegistrazione
         {
             get
@@ -72,7 +72,7 @@ namespace Pellarex.Distinte
 
         private System.DateTime mDataDocumento;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public System.DateTime DataDocumento
         {
             get
@@ -93,7 +93,7 @@ namespace Pellarex.Distinte
 
         private System.DateTime mDataCompetenza;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public System.DateTime DataCompetenza
         {
             get

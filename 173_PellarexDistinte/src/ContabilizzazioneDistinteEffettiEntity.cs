@@ -149,7 +149,7 @@ namespace Pellarex.Distinte
         /// Alla data distinta
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [Required(Title = "Alla Data Distinta")]
         public DateTime AllaDataDistinta
         {

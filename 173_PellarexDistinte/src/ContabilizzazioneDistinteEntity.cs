@@ -82,7 +82,7 @@ namespace Pellarex.Distinte
 	/// month, a new wizard covers the whole current month; both dates are marked required.
 	/// </summary>
 	[DataMember]
-	[DynamicDate(DefaultValue=DynamicDateValues.FirstDayCurrentMonth)]
+	[DynamicDate(DefaultValue=DynamicDateValues.FirstDayOfMonth)]
 	[Required(Title="Dalla Data Distinta")]
 	public DateTime DallaDataDistinta
 	{
@@ -102,7 +102,7 @@ namespace Pellarex.Distinte
 	}
 
 	[DataMember]
-	[DynamicDate(DefaultValue=DynamicDateValues.LastDayCurrentMonth)]
+	[DynamicDate(DefaultValue=DynamicDateValues.LastDayOfMonth)]
 	[Required(Title="Alla Data Distinta")]
 	public DateTime AllaDataDistinta
 	{
@@ -293,7 +293,7 @@ namespace Pellarex.Distinte
 	/// DataRegistrazione and DataCompetenza are checked for a null date in OnIsValid.
 	/// </summary>
 	[DataMember]
-	[DynamicDate(DefaultValue=DynamicDateValues.Today)]
+	[DynamicDate(DefaultValue=DynamicDateValues.AppDate)]
 	public DateTime DataRegistrazione
 	{
 	    get
@@ -312,7 +312,7 @@ namespace Pellarex.Distinte
 	}
 
 	[DataMember]
-	[DynamicDate(DefaultValue=DynamicDateValues.Today)]
+	[DynamicDate(DefaultValue=DynamicDateValues.AppDate)]
 	public DateTime DataDocumento
 	{
 	    get
@@ -349,7 +349,7 @@ namespace Pellarex.Distinte
 	}
 
 	[DataMember]
-	[DynamicDate(DefaultValue=DynamicDateValues.Today)]
+	[DynamicDate(DefaultValue=DynamicDateValues.AppDate)]
 	public DateTime DataCompetenza
 	{
 	    get
@@ -368,7 +368,7 @@ namespace Pellarex.Distinte
 	}
 
 	[DataMember]
-	[DynamicDate(DefaultValue=DynamicDateValues.Today)]
+	[DynamicDate(DefaultValue=DynamicDateValues.AppDate)]
 	public DateTime DataFixing
 	{
 	    get
@@ -425,7 +425,7 @@ namespace Pellarex.Distinte
 	}
 
 	[DataMember]
-	[DynamicDate(DefaultValue=DynamicDateValues.Today)]
+	[DynamicDate(DefaultValue=DynamicDateValues.AppDate)]
 	public DateTime DataPresentazione
 	{
 	    get

@@ -52,10 +52,10 @@ namespace Pellarex.Distinte
         /// year and pairs with DataDistintaA; both map from the same DataDistinta input.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataDistinta", TableName = "COGDistinte", Operator = Operator.GreaterOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataDistinta", TableName = "COGDistinte", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         [DataParameter(Group = "LocationParameters", Name = "DataDistintaDal")]
         [MapInputProperty(SourcePropertyName = "DataDistinta")]
-        [DynamicDate(DefaultValue = DynamicDateValues.YearStart)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataDistintaDa
         {
             get { return mDataDistintaDa; }
@@ -78,10 +78,10 @@ namespace Pellarex.Distinte
         /// whole current year.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataDistinta", TableName = "COGDistinte", Operator = Operator.LessOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataDistinta", TableName = "COGDistinte", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [DataParameter(Group = "LocationParameters", Name = "DataDistintaAl")]
         [MapInputProperty(SourcePropertyName = "DataDistinta")]
-        [DynamicDate(DefaultValue = DynamicDateValues.YearEnd)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataDistintaA
         {
             get { return mDataDistintaA; }
@@ -140,10 +140,10 @@ namespace Pellarex.Distinte
         /// a new filter selects only batches presented today.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.GreaterOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         [DataParameter(Group = "LocationParameters", Name = "DataPresentazioneDal")]
         [MapInputProperty(SourcePropertyName = "DataPresentazione")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataPresentazioneDa
         {
             get { return mDataPresentazioneDa; }
@@ -159,10 +159,10 @@ namespace Pellarex.Distinte
         }
 
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.LessOrEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [DataParameter(Group = "LocationParameters", Name = "DataPresentazioneAl")]
         [MapInputProperty(SourcePropertyName = "DataPresentazione")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataPresentazioneA
         {
             get { return mDataPresentazioneA; }
@@ -375,7 +375,7 @@ namespace Pellarex.Distinte
         {
             base.OnIsValid(messageList);
             if (!CheckDate(messageList))
-                messageList.Add(new MessageItem("Impostare una data di inizio selezione precedente alla data di fine selezione", -1, MessageType.Information));
+                messageList.Add(new MessageItem("Impostare una data di inizio selezione precedente alla data di fine selezione", -1, MessageType.Info));
 
         }
 
@@ -401,10 +401,10 @@ namespace Pellarex.Distinte
         private Boolean CheckDate(MessageList messageList)
         {
             if (!DBHelper.IsNullDate(DataDistintaDa) && !DBHelper.IsNullDate(DataDistintaA) && DataDistintaDa > DataDistintaA)
-                messageList.Add(new MessageItem("Data Distinta: ", -1, MessageType.Information));
+                messageList.Add(new MessageItem("Data Distinta: ", -1, MessageType.Info));
 
             if (!DBHelper.IsNullDate(DataPresentazioneDa) && !DBHelper.IsNullDate(DataPresentazioneA) && DataPresentazioneDa > DataPresentazioneA)
-                messageList.Add(new MessageItem("Data Presentazione: ", -1, MessageType.Information));
+                messageList.Add(new MessageItem("Data Presentazione: ", -1, MessageType.Info));
 
             // True only when the list holds no messages at all, including any added by the base
             // validation before this call.

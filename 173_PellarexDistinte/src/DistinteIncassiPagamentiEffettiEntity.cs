@@ -354,8 +354,8 @@ namespace Pellarex.Distinte
         {
             switch (EntityState)
             {
-                case EstroAF.CardEntityState.Deletion:
-                case EstroAF.CardEntityState.Insert:
+                case EstroAF.CardEntityState.Deleted:
+                case EstroAF.CardEntityState.Added:
                     if (Impostazioni.NumerazioneAutomatica && string.IsNullOrWhiteSpace(Classe))
                     {
                         messageList.Add(new EstroAF.MessageItem("Indicare la classe da utilizzarsi per la numerazione automatica",descrizioneCampo: "Classe"));

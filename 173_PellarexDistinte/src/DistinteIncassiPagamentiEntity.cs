@@ -371,7 +371,7 @@ namespace Pellarex.Distinte
 
 			// Checks run only for new or modified batches. Every failing rule adds its own
 			// message, so the user sees all problems at once.
-			if (EntityState == CardEntityState.New || EntityState == CardEntityState.Modify)
+			if (EntityState == CardEntityState.Added || EntityState == CardEntityState.Modified)
 			{
 				if (DBHelper.IsNullDate(DataDistinta))
 				{

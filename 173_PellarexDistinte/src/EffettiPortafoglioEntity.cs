@@ -25,7 +25,7 @@ namespace Pellarex.Distinte
         /// </summary>
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = "DataInizio")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataScadenzaDa
         {
             // Passed only as the DataInizio location parameter. It does not filter COGDistinte
@@ -68,7 +68,7 @@ namespace Pellarex.Distinte
         /// Data Emissione Dal
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.GreaterThanEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         [DynamicDate(DefaultValue = DynamicDateValues.Corrente)]
         public DateTime DataEmissioneDa
         {
@@ -91,7 +91,7 @@ namespace Pellarex.Distinte
         /// Data Emissione A
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.LessThanEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [DynamicDate(DefaultValue = DynamicDateValues.Corrente)]
         public DateTime DataEmissioneA
         {

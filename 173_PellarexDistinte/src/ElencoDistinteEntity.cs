@@ -58,9 +58,9 @@ namespace Pellarex.Distinte
         /// Data della distinta dal
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataDistinta", TableName = "COGDistinte", Operator = Operator.GreaterThanEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataDistinta", TableName = "COGDistinte", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataDistinta")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataDistintaDa
         {
             // Inclusive lower bound on COGDistinte.DataDistinta, ignored when left at its default.
@@ -81,7 +81,7 @@ namespace Pellarex.Distinte
         /// Data della distinta a
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataDistinta", TableName = "COGDistinte", Operator = Operator.LessThanEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataDistinta", TableName = "COGDistinte", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataDistinta")]
         [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataDistintaA

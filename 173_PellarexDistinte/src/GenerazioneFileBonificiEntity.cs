@@ -119,7 +119,7 @@ namespace Pellarex.Distinte
         private DateTime mDallaDataDistinta;
         [DataMember]
         [DataParameter(Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDateOfCurrentMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DallaDataDistinta
         {
             get { return mDallaDataDistinta; }
@@ -137,7 +137,7 @@ namespace Pellarex.Distinte
         private DateTime mAllaDataDistinta;
         [DataMember]
         [DataParameter(Group = "Filtri")]
-        [DynamicDate(DefaultValue = DynamicDateValues.LastDateOfCurrentMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime AllaDataDistinta
         {
             get { return mAllaDataDistinta; }

@@ -53,8 +53,8 @@ namespace Pellarex.Distinte
         /// Recupera o imposta Data Distinta da.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataDistinta", TableName = "COGDistinte", Operator = Operator.MoreEqual, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.BeginOfYear)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataDistinta", TableName = "COGDistinte", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataDistintaDa
         {
             get { return mDataDistintaDa; }
@@ -77,7 +77,7 @@ namespace Pellarex.Distinte
         /// </summary>
         [DataMember]
         [DataParameter(Group = "RecordSelections", FieldName = "DataDistinta", TableName = "COGDistinte", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataDistintaA
         {
             get { return mDataDistintaA; }
@@ -96,8 +96,8 @@ namespace Pellarex.Distinte
         /// Recupera o imposta Data Presentazione da.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.MoreEqual, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataPresentazioneDa
         {
             get { return mDataPresentazioneDa; }
@@ -117,7 +117,7 @@ namespace Pellarex.Distinte
         /// </summary>
         [DataMember]
         [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataPresentazioneA
         {
             get { return mDataPresentazioneA; }

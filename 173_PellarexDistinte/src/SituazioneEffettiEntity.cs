@@ -36,7 +36,7 @@ namespace Pellarex.Distinte
 
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = "DataInizio")]
-        [DynamicDate(DefaultValue = DynamicDateValues.BeginOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataInizio
         {
             get { return mDataInizio; }
@@ -53,7 +53,7 @@ namespace Pellarex.Distinte
 
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = "DataFine")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataFine
         {
             get { return mDataFine; }
@@ -226,7 +226,7 @@ namespace Pellarex.Distinte
         /// </summary>
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = "DataValutazioneRischio")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataValutazione
         {
             get

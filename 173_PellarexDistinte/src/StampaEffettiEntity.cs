@@ -66,7 +66,7 @@ namespace Pellarex.Distinte
         /// </summary>
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name ="DataInizio")]
-        [DynamicDate(DefaultValue = DynamicDateValues.BeginOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DataInizio
         {
             get { return mDataInizio; }
@@ -86,7 +86,7 @@ namespace Pellarex.Distinte
         /// </summary>
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = "DataFine")]
-        [DynamicDate(DefaultValue = DynamicDateValues.EndOfYear)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime DataFine
         {
             get { return mDataFine; }

@@ -601,7 +601,7 @@ namespace Pellarex.Produzione
                             {
                                 if (HasDataChanged)
                                 {
-                                    if (ClientCommand.ShowUserMessage(new TextItem("È in corso una precedente elaborazione che verrà perduta.\nSi desidera ricalcolare?"), UserMessageButton.OkCancel) == UserMessageResult.Cancel)
+                                    if (ClientCommand.ShowUserMessage(new TextItem("È in corso una precedente elaborazione che verrà perduta.\nSi desidera ricalcolare?"), UserMessageButton.OKCancel) == UserMessageResult.Cancel)
                                     {
                                         messages.Add(new MessageItem("Operazione interrotta dall'utente"));
                                     }
@@ -620,7 +620,7 @@ namespace Pellarex.Produzione
                                             // user is asked to confirm first.
                                             if (!CheckFiltri())
                                             {
-                                                if (ClientCommand.ShowUserMessage(new TextItem("Non è stato indicato alcun filtro di selezione. Il caricamento dei dati potrà richiedere alcuni minuti.\nSi desidera continuare?"), UserMessageButton.OkCancel) == UserMessageResult.Cancel)
+                                                if (ClientCommand.ShowUserMessage(new TextItem("Non è stato indicato alcun filtro di selezione. Il caricamento dei dati potrà richiedere alcuni minuti.\nSi desidera continuare?"), UserMessageButton.OKCancel) == UserMessageResult.Cancel)
                                                 {
                                                     messages.Add(new MessageItem("Operazione interrotta dall'utente"));
                                                 }
@@ -643,7 +643,7 @@ namespace Pellarex.Produzione
                                 {
                                     if (!CheckFiltri())
                                     {
-                                        if (ClientCommand.ShowUserMessage(new TextItem("Non è stato indicato alcun filtro di selezione. Il caricamento dei dati potrà richiedere alcuni minuti.\nSi desidera continuare?"), UserMessageButton.OkCancel) == UserMessageResult.Cancel)
+                                        if (ClientCommand.ShowUserMessage(new TextItem("Non è stato indicato alcun filtro di selezione. Il caricamento dei dati potrà richiedere alcuni minuti.\nSi desidera continuare?"), UserMessageButton.OKCancel) == UserMessageResult.Cancel)
                                         {
                                             messages.Add(new MessageItem("Operazione interrotta dall'utente"));
                                         }
@@ -1055,9 +1055,9 @@ namespace Pellarex.Produzione
         {
             // Ripulitura e (selezione / deselezione), lasciare il controllo prima degli altri code
             if (rigaSelezione.QuantitaDaProdurre != 0)
-                rigaSelezione.IsSelected = TempTableColumnIsSelected.Yes;
+                rigaSelezione.IsSelected = TempTableColumnIsSelected.Selected;
             else
-                rigaSelezione.IsSelected = TempTableColumnIsSelected.No;
+                rigaSelezione.IsSelected = TempTableColumnIsSelected.Unselected;
             // Ripulitura e (selezione / deselezione)
 
             // Applicazione fattore di conversione (quantità selezione)
@@ -1136,10 +1136,10 @@ namespace Pellarex.Produzione
             if (Entity.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterThanOrEqualTo, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
-            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, TipoArticoloProduzione.ProdottoFinito));
+            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.ProdottoFinito));
         }
 
         /// <summary>
@@ -1150,8 +1150,8 @@ namespace Pellarex.Produzione
         {
             if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa_IC))
             {
-                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, Entity.ArticoloDa_IC));
-                arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Integer, Operator.Equal, TipoDistintaBase.Distinta));
+                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_IC));
+                arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Distinta));
             }
         }
 
@@ -1159,8 +1159,8 @@ namespace Pellarex.Produzione
         {
             if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa_MPS))
             {
-                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, Entity.ArticoloDa_MPS));
-                arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Integer, Operator.Equal, TipoDistintaBase.Distinta));
+                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_MPS));
+                arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Distinta));
             }
         }
         /// <summary>
@@ -1170,14 +1170,14 @@ namespace Pellarex.Produzione
         {
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Text, Operator.Equal, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
         private void SottoCentroDiCosto_BrowserFilter(BrowserFilterArg arg)
         {
             if (!string.IsNullOrWhiteSpace(Entity.CentroDiCosto))
             {
-                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.Text, Operator.Equal, Entity.CentroDiCosto));
+                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, Entity.CentroDiCosto));
             }
         }
         /// <summary>
@@ -1276,7 +1276,7 @@ namespace Pellarex.Produzione
                 mRigaDocumentoAnalisiFabbisognoResult.DettagliMovimentazione = dettagliInseriti;
 
                 mDettagliModificatiSelezioneAnalisiFabbisogni.Add(mDettagliModificatiSelezioneKey, mRigaDocumentoAnalisiFabbisognoResult); ;
-                rigaSelezione.IsSelected = TempTableColumnIsSelected.Yes;
+                rigaSelezione.IsSelected = TempTableColumnIsSelected.Selected;
 
                 // The row quantity follows the sum of the detail quantities only when
                 // ModificaQtaRigaQtaDettagli is set. For example, details of 4 and 6 on a row of 8
@@ -1361,7 +1361,7 @@ namespace Pellarex.Produzione
             if (Entity.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreaterThanOrEqualTo, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
             }
         }
@@ -1372,7 +1372,7 @@ namespace Pellarex.Produzione
         {
             RigaSelezioneAnalisiFabbisogni rigaSelezione = RigheSelezioneAnalisiFabbisogni.CurrentItem as RigaSelezioneAnalisiFabbisogni;
 
-            arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, rigaSelezione.Articolo));
+            arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, rigaSelezione.Articolo));
         }
 
         /// <summary>
@@ -1384,7 +1384,7 @@ namespace Pellarex.Produzione
 
             if (!string.IsNullOrWhiteSpace(rigaSelezione.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Text, Operator.Equal, rigaSelezione.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, rigaSelezione.Commessa));
             }
         }
 
@@ -1394,7 +1394,7 @@ namespace Pellarex.Produzione
 
             if (!string.IsNullOrWhiteSpace(rigaSelezione.CentroDiCosto))
             {
-                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.Text, Operator.Equal, rigaSelezione.CentroDiCosto));
+                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, rigaSelezione.CentroDiCosto));
             }
         }
         #endregion

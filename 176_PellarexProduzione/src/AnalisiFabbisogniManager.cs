@@ -252,7 +252,7 @@ namespace Pellarex.Produzione
                 arg.Filters.Add(new DataParameter("DataFineValidita",
                     "FineValidita",
                     "MAGAnagraficaArticoli",
-                    DataType.Date, Operator.GreaterOrEqual,
+                    DataType.Date, Operator.GreatEqual,
                     UserContext.Current.DataApplicazione));
 
                 //aggiunge il filtro sulla condizione in or di data null
@@ -265,7 +265,7 @@ namespace Pellarex.Produzione
             //controllo degli articoli che siano di tipo articoli di produzione
             arg.Filters.Add(new DataParameter("TipoArticoloProduzione",
                 "TipoArticoloProduzione", "MAGAnagraficaArticoli",
-                DataType.Int64, Operator.Equal, TipoArticoloProduzione.Articolo));
+                DataType.Int, Operator.Equal, TipoArticoloProduzione.Articolo));
         }
 
 

@@ -432,9 +432,9 @@ namespace Pellarex.Produzione
 
                 // The last argument is true only while the card is in Browse state.
                 if (Entity.GeneraDettagli)
-                    dettagliInseriti = base.ClientCommand.ShowModal<List<RigaDettaglioMovimentazioneBase>>("DettagliMovimentazione", entityTesta, entityTesta.CodiciCategorieVarianti, null, (this.Entity.EntityState == CardEntityState.Browse));
+                    dettagliInseriti = base.ClientCommand.ShowModal<List<RigaDettaglioMovimentazioneBase>>("DettagliMovimentazione", entityTesta, entityTesta.CodiciCategorieVarianti, null, (this.Entity.EntityState == CardEntityState.None));
                 else
-                    dettagliInseriti = base.ClientCommand.ShowModal<List<RigaDettaglioMovimentazioneBase>>("DettagliMovimentazioneAvanzamentoFasi", entityTesta, entityTesta.CodiciCategorieVarianti, null, (this.Entity.EntityState == CardEntityState.Browse));
+                    dettagliInseriti = base.ClientCommand.ShowModal<List<RigaDettaglioMovimentazioneBase>>("DettagliMovimentazioneAvanzamentoFasi", entityTesta, entityTesta.CodiciCategorieVarianti, null, (this.Entity.EntityState == CardEntityState.None));
 
                 // A null result leaves the details and the quantity untouched.
                 if (dettagliInseriti != null)
@@ -474,41 +474,41 @@ namespace Pellarex.Produzione
             // With no work centre chosen, machines of every centre are listed.
             if (!string.IsNullOrWhiteSpace(this.Entity.CodCentro))
             {
-                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDMacchinari", DataType.String, Operator.Uguale, Entity.CodCentro));
+                arg.Filters.Add(new DataParameter("CodCentro", "CodCentro", "PRDMacchinari", DataType.String, Operator.Equal, Entity.CodCentro));
             }
         }
 
         void Operatore_BrowserFilter(BrowserFilterArg arg)
         {
             // Deactivated workers are hidden from the operator lookup.
-            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Bool, Operator.Uguale, false));
+            arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
         }
 
         void Fase_BrowserFilter(BrowserFilterArg arg)
         {
             // Closed phases are hidden only when creating. Editing an existing record still lists
             // them.
-            if (Entity.EntityState == CardEntityState.New)
+            if (Entity.EntityState == CardEntityState.Added)
             {
-                arg.Filters.Add(new DataParameter("Stato", "Stato", "PRDDocFasi", DataType.Enum, Operator.Diversa, StatoFaseProduzione.Chiusa));
+                arg.Filters.Add(new DataParameter("Stato", "Stato", "PRDDocFasi", DataType.Int, Operator.NotEqual, StatoFaseProduzione.Chiusa));
             }
 
             if (Entity.IdDocLink != 0)
             {
-                arg.Filters.Add(new DataParameter("Ordine", "Iddoc", "PRDDocFasi", DataType.Enum, Operator.Uguale, Entity.IdDocLink));
+                arg.Filters.Add(new DataParameter("Ordine", "Iddoc", "PRDDocFasi", DataType.Int, Operator.Equal, Entity.IdDocLink));
             }
 
             if (Entity.CausaleAvanzamento != null)
             {
                 // Only phases of the type set on the progress reason are listed.
-                arg.Filters.Add(new DataParameter("TipoRiga", "TipoRiga", "PRDDocFasi", DataType.Enum, Operator.Uguale, Entity.CausaleAvanzamento.TipoFase));
+                arg.Filters.Add(new DataParameter("TipoRiga", "TipoRiga", "PRDDocFasi", DataType.Int, Operator.Equal, Entity.CausaleAvanzamento.TipoFase));
             }
         }
 
         void FaseRilavorazione_BrowserFilter(BrowserFilterArg arg)
         {
             // Only phases flagged for quality rework can be chosen as rework phase.
-            arg.Filters.Add(new DataParameter("RilavorazioneQualita", "RilavorazioneQualita", "PRDFasi", DataType.Bool, Operator.Uguale, true));
+            arg.Filters.Add(new DataParameter("RilavorazioneQualita", "RilavorazioneQualita", "PRDFasi", DataType.Boolean, Operator.Equal, true));
         }
 
         void Ordine_BrowserStart(BrowserStartArg arg)
@@ -520,10 +520,10 @@ namespace Pellarex.Produzione
         {
             // Only while creating, the order lookup lists only registered orders that are not
             // closed.
-            if (Entity.EntityState == CardEntityState.New)
+            if (Entity.EntityState == CardEntityState.Added)
             {
-                arg.Filters.Add(new DataParameter("StatoOrdine", "StatoOrdine", "PRDDocTeste", DataType.Enum, Operator.Diversa, StatoChiusuraDocumento.Chiuso));
-                arg.Filters.Add(new DataParameter("Registrato", "Registrato", "PRDDocTeste", DataType.Enum, Operator.Uguale, true));
+                arg.Filters.Add(new DataParameter("StatoOrdine", "StatoOrdine", "PRDDocTeste", DataType.Int, Operator.NotEqual, StatoChiusuraDocumento.Chiuso));
+                arg.Filters.Add(new DataParameter("Registrato", "Registrato", "PRDDocTeste", DataType.Int, Operator.Equal, true));
             }
         }
 

@@ -488,7 +488,7 @@ namespace Pellarex.Produzione
 					CausaleAvanzamento ca = AlbeTorProduzione.GetCausaleAvanzamento(mServerCommand.AlbeTor, ri.CodCausaleAvanzamento);
 					Entity.SetCausaleAvanzamento(ri, ca);
 					AbilitaColonne(ri);
-					ri.IsSelected = Pellarex.EstroAF.TempTableColumnIsSelected.True;
+					ri.IsSelected = Pellarex.EstroAF.TempTableColumnIsSelected.Selected;
 					break;
 
 				// Editing any of these fields also marks the row selected.
@@ -499,7 +499,7 @@ namespace Pellarex.Produzione
 				case "Operaio":
 
 					var rs = e.CurrentItem as RigaSelezioneFasi;
-					rs.IsSelected = Pellarex.EstroAF.TempTableColumnIsSelected.True;
+					rs.IsSelected = Pellarex.EstroAF.TempTableColumnIsSelected.Selected;
 
 					// Changing the work centre empties machine and operator, because their
 					// browsers are filtered by the row's centre and the old values may belong to
@@ -570,7 +570,7 @@ namespace Pellarex.Produzione
 						if (Entity.EsitoNegativo == null || Entity.EsitoNegativo.Master.IsEmpty)
 						{
 							MessageList msgResult = new MessageList();
-							msgResult.Add("Lista di Controllo eseguita senza errori.", MessageType.Information);
+							msgResult.Add("Lista di Controllo eseguita senza errori.", MessageType.Info);
 							ClientCommand.ShowUserMessage("Errori", msgResult);
 						}
 						break;
@@ -620,11 +620,11 @@ namespace Pellarex.Produzione
 				// validity ends after the application date or has no end date, and it must in any
 				// case be a finished product.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione";
-				arg.Filters.Add("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterThan, UserContext.Current.DataApplicazione);
+				arg.Filters.Add("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione);
 				arg.Filters.Add("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null);
 			}
 
-			arg.Filters.Add("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, TipoArticoloProduzione.ProdottoFinito);
+			arg.Filters.Add("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.ProdottoFinito);
 		}
 
 		private void Commessa_BrowserFilter(BrowserFilterArg arg)
@@ -635,9 +635,9 @@ namespace Pellarex.Produzione
 			if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Indefinito)
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-				arg.Filters.Add("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal,
+				arg.Filters.Add("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal,
 					Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi);
-				arg.Filters.Add("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.Tutti);
+				arg.Filters.Add("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti);
 			}
 		}
 
@@ -645,13 +645,13 @@ namespace Pellarex.Produzione
 		{
 			// With no commessa the list shows every sottocommessa.
 			if (!string.IsNullOrWhiteSpace(Entity.Commessa))
-				arg.Filters.Add("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Text, Operator.Equal, Entity.Commessa);
+				arg.Filters.Add("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa);
 		}
 
 		private void Macchinario_BrowserFilter(BrowserFilterArg arg)
 		{
 			if (!string.IsNullOrWhiteSpace(Entity.CentroDiLavoro))
-				arg.Filters.Add("CodCentro", "CodCentro", "PRDMacchinari", DataType.Text, Operator.Equal, Entity.CentroDiLavoro);
+				arg.Filters.Add("CodCentro", "CodCentro", "PRDMacchinari", DataType.String, Operator.Equal, Entity.CentroDiLavoro);
 		}
 
 		private void RigheSelezione_Macchina_BrowserFilter(BrowserFilterArg arg)
@@ -659,7 +659,7 @@ namespace Pellarex.Produzione
 			RigaSelezioneFasi row = RigheSelezione.CurrentItem as RigaSelezioneFasi;
 
 			if (row != null && !string.IsNullOrWhiteSpace(row.CentroDiLavoro))
-				arg.Filters.Add("CodCentro", "CodCentro", "PRDMacchinari", DataType.Text, Operator.Equal, row.CentroDiLavoro);
+				arg.Filters.Add("CodCentro", "CodCentro", "PRDMacchinari", DataType.String, Operator.Equal, row.CentroDiLavoro);
 		}
 
 		private void RigheSelezione_Operaio_BrowserFilter(BrowserFilterArg arg)
@@ -670,44 +670,44 @@ namespace Pellarex.Produzione
 			arg.Filters.Add("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false);
 
 			if (row != null && !string.IsNullOrWhiteSpace(row.CentroDiLavoro))
-				arg.Filters.Add("CodCentro", "CodCentro", "PRDOperai", DataType.Text, Operator.Equal, row.CentroDiLavoro);
+				arg.Filters.Add("CodCentro", "CodCentro", "PRDOperai", DataType.String, Operator.Equal, row.CentroDiLavoro);
 		}
 
 		private void MacchinaDefault_BrowserFilter(BrowserFilterArg arg)
 		{
 			if (!string.IsNullOrWhiteSpace(Entity.CentroDiLavoroDefault))
-				arg.Filters.Add("CodCentro", "CodCentro", "PRDMacchinari", DataType.Text, Operator.Equal, Entity.CentroDiLavoroDefault);
+				arg.Filters.Add("CodCentro", "CodCentro", "PRDMacchinari", DataType.String, Operator.Equal, Entity.CentroDiLavoroDefault);
 		}
 
 		private void Personale_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.Add("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false);
 			if (!string.IsNullOrWhiteSpace(Entity.CentroDiLavoro))
-				arg.Filters.Add("CodCentro", "CodCentro", "PRDOperai", DataType.Text, Operator.Equal, Entity.CentroDiLavoro);
+				arg.Filters.Add("CodCentro", "CodCentro", "PRDOperai", DataType.String, Operator.Equal, Entity.CentroDiLavoro);
 		}
 
 		private void OperaioDefault_BrowserFilter(BrowserFilterArg arg)
 		{
 			arg.Filters.Add("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false);
 			if (!string.IsNullOrWhiteSpace(Entity.CentroDiLavoroDefault))
-				arg.Filters.Add("CodCentro", "CodCentro", "PRDOperai", DataType.Text, Operator.Equal, Entity.CentroDiLavoroDefault);
+				arg.Filters.Add("CodCentro", "CodCentro", "PRDOperai", DataType.String, Operator.Equal, Entity.CentroDiLavoroDefault);
 		}
 
 		private void CausaleDefaultFasiEsterne_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Each default causale is limited to causali of the matching phase class: external,
 			// internal or setup.
-			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Integer, Operator.Equal, TipoFaseProduzione.ClasseEsterna);
+			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.ClasseEsterna);
 		}
 
 		private void CausaleDefaultFasiInterne_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Integer, Operator.Equal, TipoFaseProduzione.ClasseInterna);
+			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.ClasseInterna);
 		}
 
 		private void CausaleDefaultFasiAttrezzaggio_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Integer, Operator.Equal, TipoFaseProduzione.ClasseAttrezzaggio);
+			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, TipoFaseProduzione.ClasseAttrezzaggio);
 		}
 
 		/// <summary>
@@ -718,8 +718,8 @@ namespace Pellarex.Produzione
 		{
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa))
 			{
-				arg.Filters.Add("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, Entity.ArticoloDa);
-				arg.Filters.Add("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Integer, Operator.Equal, TipoDistintaBase.ProdottoFinito);
+				arg.Filters.Add("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa);
+				arg.Filters.Add("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoFinito);
 			}
 		}
 
@@ -727,8 +727,8 @@ namespace Pellarex.Produzione
 		{
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa_IC))
 			{
-				arg.Filters.Add("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, Entity.ArticoloDa_IC);
-				arg.Filters.Add("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Integer, Operator.Equal, TipoDistintaBase.ProdottoFinito);
+				arg.Filters.Add("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_IC);
+				arg.Filters.Add("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoFinito);
 			}
 		}
 
@@ -736,8 +736,8 @@ namespace Pellarex.Produzione
 		{
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa_MPS))
 			{
-				arg.Filters.Add("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, Entity.ArticoloDa_MPS);
-				arg.Filters.Add("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Integer, Operator.Equal, TipoDistintaBase.ProdottoFinito);
+				arg.Filters.Add("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_MPS);
+				arg.Filters.Add("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoFinito);
 			}
 		}
 
@@ -756,7 +756,7 @@ namespace Pellarex.Produzione
 
 			// This assumes a current row. The row's phase class, as an integer, must equal the
 			// causale's TipoFase.
-			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Integer, Operator.Equal, (int)riga.TipoRiga);
+			arg.Filters.Add("TipoFase", "TipoFase", "PRDCausaliFeedBack", DataType.Int, Operator.Equal, (int)riga.TipoRiga);
 		}
 
 		private void Esito_PositiveControlDescriptor_UserSelect(UserSelectArg arg)

@@ -143,14 +143,14 @@ namespace Pellarex.Produzione
                 ("DataFineValidita",
                  nameof(SemilavoratiDistintaEntity.FineValidita),
                  "PRDSemilavoratiDistinta",
-                 DataType.Datetime,
-                 Operator.GreaterEqual,
+                 DataType.Date,
+                 Operator.GreatEqual,
                  UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter
                 ("FineValiditaNulla",
                  nameof(SemilavoratiDistintaEntity.FineValidita),
                  "PRDSemilavoratiDistinta",
-                 DataType.Datetime,
+                 DataType.Date,
                  Operator.Equal,
                  null));
             }
@@ -159,7 +159,7 @@ namespace Pellarex.Produzione
             ("TipoArticoloProduzione",
              nameof(SemilavoratiDistintaEntity.TipoArticoloProduzione),
              "PRDSemilavoratiDistinta",
-             DataType.Enum,
+             DataType.Int,
              Operator.Equal,
              TipoArticoloProduzione.ProdottoFinito));
 
@@ -167,7 +167,7 @@ namespace Pellarex.Produzione
             ("TipoDistinta",
              "TipoDistinta",
              "PRDSemilavoratiDistinta",
-             DataType.Enum,
+             DataType.Int,
              Operator.Equal,
              TipoDistintaBase.Produzione));
         }
@@ -186,14 +186,14 @@ namespace Pellarex.Produzione
                 ("DataFineValidita",
                  nameof(SemilavoratiDistintaEntity.FineValidita),
                  "PRDSemilavoratiDistinta",
-                 DataType.Datetime,
-                 Operator.GreaterEqual,
+                 DataType.Date,
+                 Operator.GreatEqual,
                  UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter
                 ("FineValiditaNulla",
                  nameof(SemilavoratiDistintaEntity.FineValidita),
                  "PRDSemilavoratiDistinta",
-                 DataType.Datetime,
+                 DataType.Date,
                  Operator.Equal,
                  null));
             }
@@ -202,7 +202,7 @@ namespace Pellarex.Produzione
             ("TipoArticoloProduzione",
              nameof(SemilavoratiDistintaEntity.TipoArticoloProduzione),
              "PRDSemilavoratiDistinta",
-             DataType.Enum,
+             DataType.Int,
              Operator.Equal,
              TipoArticoloProduzione.ProdottoFinito));
 
@@ -210,7 +210,7 @@ namespace Pellarex.Produzione
             ("TipoDistinta",
              "TipoDistinta",
              "PRDSemilavoratiDistinta",
-             DataType.Enum,
+             DataType.Int,
              Operator.Equal,
              TipoDistintaBase.Produzione));
         }
@@ -227,14 +227,14 @@ namespace Pellarex.Produzione
                 ("CodDistinta",
                  nameof(DistintaBaseTestaEntity.CodDistinta),
                  "PRDDistintaTesta",
-                 DataType.Text,
+                 DataType.String,
                  Operator.Equal,
                  Entity.ProdottoFinitoDa));
                 arg.Filters.Add(new DataParameter
                 ("TipoDistinta",
                  "TipoDistinta",
                  "PRDDistintaTesta",
-                 DataType.Enum,
+                 DataType.Int,
                  Operator.Equal,
                  TipoDistintaBase.Produzione));
             }
@@ -248,7 +248,7 @@ namespace Pellarex.Produzione
                 ("CodCommessa",
                  nameof(SottocommesseEntity.CodCommessa),
                  "ANAMatriceCommesse",
-                 DataType.Text,
+                 DataType.String,
                  Operator.Equal,
                  Entity.Commessa));
             }

@@ -64,7 +64,7 @@ namespace Pellarex.Produzione
                 ("CodCommessa",
                  nameof(SottocommesseEntity.CodCommessa),
                  "ANAMatriceCommesse",
-                 DataType.Text,
+                 DataType.String,
                  Operator.Equal,
                  Entity.Commessa));
             }

@@ -122,7 +122,7 @@ namespace Pellarex.Produzione
                             if(Entity.EsitoNegativo == null || Entity.EsitoNegativo.Master.IsEmpty)
                             {
                                 MessageList elencoMessaggi = new MessageList();
-                                elencoMessaggi.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Message));
+                                elencoMessaggi.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
                                 this.ClientCommand.ShowUserMessage(new TextItem("Generazione Ordini di Fatturazione", -1), elencoMessaggi);
                                 break;
                             }
@@ -437,8 +437,8 @@ namespace Pellarex.Produzione
             
             // Production type and base bill of materials are always required, whether or not
             // validity dates are managed.
-            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "PRDSemilavoratiDistinta", DataType.Enum, Operator.Equal, TipoArticoloProduzione.Produzione));               
-            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Enum, Operator.Equal, TipoDistintaBase.Base));
+            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoArticoloProduzione.Produzione));               
+            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.Base));
         }
 
         private void Sottocommessa_BrowserFilter(BrowserFilterArg arg)
@@ -446,7 +446,7 @@ namespace Pellarex.Produzione
             // With no job set, no filter is added and every sub-job is listed.
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Text, Operator.Equal, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 

@@ -542,11 +542,11 @@ namespace Pellarex.Produzione
                 // after the application date or is empty. Only finished products are listed in
                 // either case.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione";
-                arg.Filters.Add (new DataParameter ("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterThanOrEqual, 
+                arg.Filters.Add (new DataParameter ("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, 
                     UserContext.Current.DataApplicazione));
                 arg.Filters.Add (new DataParameter ("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
-            arg.Filters.Add (new DataParameter ("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Enum, Operator.Equal, TipoArticoloProduzione.ProdottoFinito));
+            arg.Filters.Add (new DataParameter ("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.ProdottoFinito));
         }
 
         private void IdRevisioneProdottoFinito_IC_BrowserFilter (BrowserFilterArg arg)
@@ -556,7 +556,7 @@ namespace Pellarex.Produzione
             if (!string.IsNullOrWhiteSpace (Entity.ArticoloDa_IC))
             {
                 arg.Filters.Add (new DataParameter ("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_IC));
-                arg.Filters.Add (new DataParameter ("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Enum, Operator.Equal, TipoDistintaBase.Standard));
+                arg.Filters.Add (new DataParameter ("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Standard));
             }
         }
 
@@ -565,7 +565,7 @@ namespace Pellarex.Produzione
             if (!string.IsNullOrWhiteSpace (Entity.ArticoloDa_MPS))
             {
                 arg.Filters.Add (new DataParameter ("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_MPS));
-                arg.Filters.Add (new DataParameter ("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Enum, Operator.Equal, TipoDistintaBase.Standard));
+                arg.Filters.Add (new DataParameter ("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Standard));
             }
         }
 
@@ -728,7 +728,7 @@ namespace Pellarex.Produzione
             // details replace the same number, the warning repeats.
             foreach (var riga in dettagliInseriti.Where (a => a.DettaglioSostituzione != 0))
             {
-               if(dettagliInseriti.Where (a => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione && a.State == EntityState.None).Count () > 0)
+               if(dettagliInseriti.Where (a => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione && a.State == EntityState.Unchanged).Count () > 0)
                     {
                     messageList.Add (new MessageItem ("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Warning, riga.DettaglioSostituzione.ToString ()));
                     }
@@ -867,7 +867,7 @@ namespace Pellarex.Produzione
 
         private void OnDataSlaveChanged_Master_AllSelected(bool isSelected)
         {
-            Entity.RigaMasterModificata.IsSelected = isSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.NotSelected;
+            Entity.RigaMasterModificata.IsSelected = isSelected ? TempTableColumnIsSelected.Selected : TempTableColumnIsSelected.Unselected;
             mServerCommand.ExecuteAction("OnDataSlaveChanged_Master_AllSelected", Entity);
         }
 

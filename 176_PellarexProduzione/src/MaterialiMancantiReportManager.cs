@@ -117,14 +117,14 @@ namespace Pellarex.Produzione
                 ("DataFineValidita",
                  nameof(SemilavoratiDistintaEntity.FineValidita),
                  "PRDSemilavoratiDistinta",
-                 DataType.Datetime,
-                 Operator.GreaterEqual,
+                 DataType.Date,
+                 Operator.GreatEqual,
                  Entity.DataCalcolo != DBHelper.NullDateValue ? Entity.DataRegistrazioneDa : Entity.DataRegistrazioneA));
                 arg.Filters.Add(new DataParameter
                 ("FineValiditaNulla",
                  nameof(SemilavoratiDistintaEntity.FineValidita),
                  "PRDSemilavoratiDistinta",
-                 DataType.Datetime,
+                 DataType.Date,
                  Operator.Equal,
                  null));
             }
@@ -133,7 +133,7 @@ namespace Pellarex.Produzione
             ("TipoArticoloProduzione",
              nameof(SemilavoratiDistintaEntity.TipoArticoloProduzione),
              "PRDSemilavoratiDistinta",
-             DataType.Enum,
+             DataType.Int,
              Operator.Equal,
              TipoArticoloProduzione.ProdottoFinito));
 
@@ -141,7 +141,7 @@ namespace Pellarex.Produzione
             ("TipoDistinta",
              "TipoDistinta",
              "PRDSemilavoratiDistinta",
-             DataType.Enum,
+             DataType.Int,
              Operator.Equal,
              TipoDistintaBase.Produzione));
         }
@@ -158,7 +158,7 @@ namespace Pellarex.Produzione
                 ("CodDistinta",
                  nameof(DistintaBaseTestaEntity.CodDistinta),
                  "PRDDistintaTesta",
-                 DataType.Text,
+                 DataType.String,
                  Operator.Equal,
                  Entity.ProdottoFinito));
 
@@ -166,7 +166,7 @@ namespace Pellarex.Produzione
                 ("TipoDistinta",
                  "TipoDistinta",
                  "PRDDistintaTesta",
-                 DataType.Enum,
+                 DataType.Int,
                  Operator.Equal,
                  TipoDistintaBase.Produzione));
             }
@@ -180,7 +180,7 @@ namespace Pellarex.Produzione
                 ("CodCommessa",
                  nameof(SottocommesseEntity.CodCommessa),
                  "ANAMatriceCommesse",
-                 DataType.Text,
+                 DataType.String,
                  Operator.Equal,
                  Entity.Commessa));
             }

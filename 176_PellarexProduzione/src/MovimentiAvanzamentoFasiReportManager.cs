@@ -71,7 +71,7 @@ namespace Pellarex.Produzione
                 ("CodCentro",
                  nameof(MacchinariEntity.CodCentro),
                  "PRDMacchinari",
-                 DataType.Text,
+                 DataType.String,
                  Operator.Equal,
                  Entity.CentroLavoro));
             }
@@ -95,7 +95,7 @@ namespace Pellarex.Produzione
                 ("CodCentro",
                  nameof(OperaiEntity.CodCentro),
                  "PRDOperai",
-                 DataType.Text,
+                 DataType.String,
                  Operator.Equal,
                  Entity.CentroLavoro));
             }
@@ -109,7 +109,7 @@ namespace Pellarex.Produzione
                 ("CodCommessa",
                  nameof(SottocommesseEntity.CodCommessa),
                  "ANAMatriceCommesse",
-                 DataType.Text,
+                 DataType.String,
                  Operator.Equal,
                  Entity.Commessa));
             }

@@ -297,9 +297,9 @@ namespace Pellarex.Produzione
             base.OnAfterAction(action);
             // After any action, the product, actual-valuation and WIP switches are locked while
             // the order is being edited after a save.
-            this.ProdottoFinito.IsReadOnly = Entity.EntityState == CardEntityState.EditingNotSaved;
-            this.ValorizzaConsuntivoMP.IsReadOnly = Entity.EntityState == CardEntityState.EditingNotSaved;
-            this.PrelievoWIP.IsReadOnly = Entity.EntityState == CardEntityState.EditingNotSaved;
+            this.ProdottoFinito.IsReadOnly = Entity.EntityState == CardEntityState.Modified;
+            this.ValorizzaConsuntivoMP.IsReadOnly = Entity.EntityState == CardEntityState.Modified;
+            this.PrelievoWIP.IsReadOnly = Entity.EntityState == CardEntityState.Modified;
 
             if (action == "Save")
             {
@@ -313,7 +313,7 @@ namespace Pellarex.Produzione
 
         private void StampaDocumento()
         {
-            base.ClientCommand.ShowReport("RptFoglioLavorazione", null, null, null, PrintAction.DisplayAndWait);
+            base.ClientCommand.ShowReport("RptFoglioLavorazione", null, null, null, PrintAction.Preview);
         }
         #endregion
         #region Eventi dei controlli
@@ -384,7 +384,7 @@ namespace Pellarex.Produzione
                     // An order whose origin document was forced closed in production keeps its
                     // quantity. The value is put back to OldQuantitaDaProdurre, and the break
                     // skips row rescaling, so components and phases are left untouched.
-                    if (this.Entity.EntityState == CardEntityState.EditingNotSaved &&
+                    if (this.Entity.EntityState == CardEntityState.Modified &&
                         this.Entity.BloccataDaChiusuraProduzioneOrigine &&
                         this.Entity.QuantitaDaProdurre != this.Entity.OldQuantitaDaProdurre)
                     {
@@ -763,31 +763,31 @@ namespace Pellarex.Produzione
                 //Prelievo
                 case "PrelievoMateriale":
                     // Picking is offered only on saved, open orders that pick through WIP.
-                    return this.Entity.EntityState == CardEntityState.Saved && this.Entity.StatoOrdine != StatoChiusuraDocumento.Chiuso && this.Entity.PrelievoWIP;
+                    return this.Entity.EntityState == CardEntityState.None && this.Entity.StatoOrdine != StatoChiusuraDocumento.Chiuso && this.Entity.PrelievoWIP;
 
                 //Versamento
                 case "VersamentoProdottoFinito":
-                    return this.Entity.EntityState == CardEntityState.Saved && this.Entity.StatoOrdine != StatoChiusuraDocumento.Chiuso;
+                    return this.Entity.EntityState == CardEntityState.None && this.Entity.StatoOrdine != StatoChiusuraDocumento.Chiuso;
 
                 //Avanzamento
                 case "AvanzamentoMultiploFasi":
                     // Multiple phase progress needs a saved, open order with at least one phase.
-                    return this.Entity.EntityState == CardEntityState.Saved && this.Entity.StatoOrdine != StatoChiusuraDocumento.Chiuso && this.Entity.RigheFasi.Count > 0;
+                    return this.Entity.EntityState == CardEntityState.None && this.Entity.StatoOrdine != StatoChiusuraDocumento.Chiuso && this.Entity.RigheFasi.Count > 0;
 
                 //Controllo Avanzamento Produzione
                 case "ControlloAvanzamentoProduzione":
-                    return this.Entity.EntityState == CardEntityState.Saved;
+                    return this.Entity.EntityState == CardEntityState.None;
 
                 case "SKEsplosioneDistintaBase": //Esplosione kit (SI)
                     // Kit explosion is offered only before saving and with a product set.
-                    return this.Entity.EntityState != CardEntityState.Saved && !string.IsNullOrWhiteSpace(this.Entity.ProdottoFinito);
+                    return this.Entity.EntityState != CardEntityState.None && !string.IsNullOrWhiteSpace(this.Entity.ProdottoFinito);
 
                 #region "RIGHE LEGAL DI PRODUZIONE"
                 case "CMOrdineSemilavorato": //Apri ordine collegato
                     return rigaLegame != null && rigaLegame.IdDocFiglio != 0;
 
                 case "AssociaOrdineProduzioneImpegni":
-                    return this.Entity.EntityState != CardEntityState.Saved && !string.IsNullOrWhiteSpace(this.Entity.ProdottoFinito);
+                    return this.Entity.EntityState != CardEntityState.None && !string.IsNullOrWhiteSpace(this.Entity.ProdottoFinito);
 
                 case "CMInfoArticolo":
                     // Article info is available only for semi-finished, raw-material and customer
@@ -1241,7 +1241,7 @@ namespace Pellarex.Produzione
         {
             // A number is drawn from the class only for a new document. Existing documents keep
             // theirs.
-            if (!string.IsNullOrWhiteSpace(this.Entity.ClasseOrdine) && this.Entity.EntityState == CardEntityState.EditingNew)
+            if (!string.IsNullOrWhiteSpace(this.Entity.ClasseOrdine) && this.Entity.EntityState == CardEntityState.Added)
                 this.Entity.NumeroDocumento = this.GetNumeroDocumento();
         }
 
@@ -1469,7 +1469,7 @@ namespace Pellarex.Produzione
         {
             // The bill of materials can be exploded only before the order is saved, and only when
             // the product has one.
-            if (this.Entity.EntityState == CardEntityState.Saved)
+            if (this.Entity.EntityState == CardEntityState.None)
             {
                 return false;
             }
@@ -1533,7 +1533,7 @@ namespace Pellarex.Produzione
             this.mEsplosioneDistintaBase.RigaDocumentoEsplosioneDistinta = this.Entity.GeneraParametriEsplosioneDistintaRigaDocumento();
 
             // The last argument tells the window whether the order is already saved.
-            EsplosioneDistintaBaseResultProduzione returnentity = this.ClientCommand.ShowModal<EsplosioneDistintaBaseResultProduzione>("EsplosioneDistintaBaseProduzione", this.mEsplosioneDistintaBase, this.Entity.EntityState == CardEntityState.Saved);
+            EsplosioneDistintaBaseResultProduzione returnentity = this.ClientCommand.ShowModal<EsplosioneDistintaBaseResultProduzione>("EsplosioneDistintaBaseProduzione", this.mEsplosioneDistintaBase, this.Entity.EntityState == CardEntityState.None);
            
             if (returnentity != null)
             {
@@ -1757,7 +1757,7 @@ namespace Pellarex.Produzione
                 // The quantity before the dialog is kept, so the effect of the returned details on
                 // the quantity to produce can be compared and, if needed, undone.
                 decimal qtaPrecedente = this.Entity.QuantitaDaProdurre;
-                dettagliInseriti = this.ClientCommand.ShowModal<List<RigaDettaglioMovimentazioneBase>>("DettagliMovimentazione", paramEntity, paramEntity.CodiciCategorieVarianti, null, this.Entity.EntityState == CardEntityState.Saved);
+                dettagliInseriti = this.ClientCommand.ShowModal<List<RigaDettaglioMovimentazioneBase>>("DettagliMovimentazione", paramEntity, paramEntity.CodiciCategorieVarianti, null, this.Entity.EntityState == CardEntityState.None);
 
                 this.AggiornaDettagliTesta(dettagliInseriti, rigaTesta, qtaPrecedente);
             }
@@ -1993,7 +1993,7 @@ namespace Pellarex.Produzione
 
                 // Validity is checked against the document date when one is set, and otherwise
                 // against the registration date. Articles with no end of validity are always kept.
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterOrEqual, this.Entity.DataDocumento != DBHelper.NullDateValue ? this.Entity.DataDocumento : this.Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, this.Entity.DataDocumento != DBHelper.NullDateValue ? this.Entity.DataDocumento : this.Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
             else
@@ -2010,7 +2010,7 @@ namespace Pellarex.Produzione
                 }
             }
 
-            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, TipoArticoloProduzione.ProdottoFinito));
+            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.ProdottoFinito));
             arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
             arg.Filters.Add(new DataParameter("NoMagazzino", "NoMagazzino", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
 
@@ -2021,7 +2021,7 @@ namespace Pellarex.Produzione
             {
                 if (!string.IsNullOrWhiteSpace(rigaLegame.Articolo))
                 {
-                    arg.Filters.Add(new DataParameter(filterFieldArticolo + indexProdottoLegame.ToString(), "CodArt", "MAGAnagraficaArticoli", DataType.Text, Operator.Different, rigaLegame.Articolo));
+                    arg.Filters.Add(new DataParameter(filterFieldArticolo + indexProdottoLegame.ToString(), "CodArt", "MAGAnagraficaArticoli", DataType.String, Operator.NotEqual, rigaLegame.Articolo));
                 }
                 indexProdottoLegame++;
             }
@@ -2034,10 +2034,10 @@ namespace Pellarex.Produzione
                 // Revisions of both the product's own bill of materials and its neutral bill of
                 // materials are offered.
                 arg.Filters.ForceWherePattern = "(CodDistinta OR CodDistintaNeutra) AND (TipoDistintaBase OR TipoDistintaBaseNeutra)";
-                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, this.Entity.ProdottoFinito));
-                arg.Filters.Add(new DataParameter("CodDistintaNeutra", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, this.Entity.ProdottoFinitoNeutra));
-                arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDDistintaTesta", DataType.Integer, Operator.Equal, TipoDistintaBase.Prodotto));
-                arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDDistintaTesta", DataType.Integer, Operator.Equal, TipoDistintaBase.ProdottoNeutra));
+                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, this.Entity.ProdottoFinito));
+                arg.Filters.Add(new DataParameter("CodDistintaNeutra", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, this.Entity.ProdottoFinitoNeutra));
+                arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Prodotto));
+                arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoNeutra));
             }
         }
 
@@ -2047,9 +2047,9 @@ namespace Pellarex.Produzione
         /// </summary>
         protected void CausaleCaricoVersamentoPF_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.TipoControparte), nameof(CausaliMagazzino.TipoControparte), null, DataType.Integer, Operator.Equal, TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.TipoControparte), nameof(CausaliMagazzino.TipoControparte), null, DataType.Int, Operator.Equal, TipoControparte.Nessuna));
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Integer, Operator.Equal, (int)ModificaDisponibile.Incremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Incremento));
         }
 
         /// <summary>
@@ -2058,7 +2058,7 @@ namespace Pellarex.Produzione
         protected void CausaleCaricoPrelievoMP_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, true));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Integer, Operator.Equal, (int)ModificaDisponibile.Incremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Incremento));
         }
 
         /// <summary>
@@ -2067,13 +2067,13 @@ namespace Pellarex.Produzione
         protected void CausaleScaricoMP_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Integer, Operator.Equal, (int)ModificaDisponibile.Decremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Decremento));
         }
 
         protected void CausaleScaricoPrelievoMP_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Integer, Operator.Equal, (int)ModificaDisponibile.Decremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Decremento));
         }
 
         /// <summary>
@@ -2083,7 +2083,7 @@ namespace Pellarex.Produzione
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
             
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Integer, Operator.Equal, (int)ModificaDisponibile.Incremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Incremento));
         }
 
         /// <summary>
@@ -2092,24 +2092,24 @@ namespace Pellarex.Produzione
         protected void DepositoSfrido_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter(nameof(Deposito.GestisceUbicazioni), nameof(Deposito.GestisceUbicazioni), null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Integer, Operator.Equal, TipoDepositoQualita.None));
+            arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.None));
         }
 
         protected void DepositoWIP_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Integer, Operator.Equal, TipoDepositoQualita.None));
+            arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.None));
         }
 
         protected void CodClasse_BrowserFilter(BrowserFilterArg arg)
         {
             // Only classes of the registration year are offered.
-            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, Entity.DataRegistrazione.Year));
+            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
         }
 
         protected void CausaleScaricoMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Integer, Operator.Equal, (int)ModificaDisponibile.Decremento));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Decremento));
         }
 
         protected void RigheLegami_OnDetailGetEntity(OpenDetailArg arg)
@@ -2315,19 +2315,19 @@ namespace Pellarex.Produzione
                             arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + " AND CodArt ";
                             // The finished product itself is excluded from its own semi-finished
                             // components.
-                            arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.Text, Operator.Different, Entity.ProdottoFinito));
+                            arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEqual, Entity.ProdottoFinito));
                         }
                         if (this.Entity.Impostazioni.AbilitaGestioneDateValidita)
                             {
                             arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + " AND (DataFineValidita OR FineValiditaNulla) ";
-                            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.GreaterOrEqual, this.Entity.DataDocumento != DBHelper.NullDateValue ? this.Entity.DataDocumento : this.Entity.DataRegistrazione));
+                            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.GreatEqual, this.Entity.DataDocumento != DBHelper.NullDateValue ? this.Entity.DataDocumento : this.Entity.DataRegistrazione));
                             arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.Equal, null));
                             }
 
                         // Semi-finished components may come from a product or a neutral bill of
                         // materials.
-                        arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Integer, Operator.Equal, (int)TipoDistintaBase.Prodotto));
-                        arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Integer, Operator.Equal, TipoDistintaBase.ProdottoNeutra));
+                        arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Prodotto));
+                        arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoNeutra));
 
                         break;
                     }
@@ -2340,11 +2340,11 @@ namespace Pellarex.Produzione
                         if (this.Entity.Impostazioni.AbilitaGestioneDateValidita)
                     {
                             arg.Filters.ForceWherePattern = arg.Filters.ForceWherePattern + " AND (DataFineValidita OR FineValiditaNulla) ";
-                            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterOrEqual, this.Entity.DataDocumento != DBHelper.NullDateValue ? this.Entity.DataDocumento : this.Entity.DataRegistrazione));
+                            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, this.Entity.DataDocumento != DBHelper.NullDateValue ? this.Entity.DataDocumento : this.Entity.DataRegistrazione));
                             arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
                         }
 
-                        arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, (int)TipoArticoloProduzione.MateriaPrima));
+                        arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoArticoloProduzione.MateriaPrima));
                         arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
                         break;
                     }
@@ -2368,7 +2368,7 @@ namespace Pellarex.Produzione
             if (rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato)
             {
                 // Revisions offered are those of the component's own bill of materials.
-                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, rigaLegame.Articolo));
+                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, rigaLegame.Articolo));
             }
         }
 
@@ -2510,7 +2510,7 @@ namespace Pellarex.Produzione
             // With the quality module licensed, quality depots are excluded from component depots.
             if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaProduzione))
             {
-                arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Integer, Operator.Equal, TipoDepositoQualita.None));
+                arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.None));
             }
         }
 
@@ -2518,7 +2518,7 @@ namespace Pellarex.Produzione
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.QualitaProduzione))
             {
-                arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Integer, Operator.Equal, TipoDepositoQualita.None));
+                arg.Filters.Add(new DataParameter(nameof(Deposito.TipologiaDepositoQualita), nameof(Deposito.TipologiaDepositoQualita), null, DataType.Int, Operator.Equal, TipoDepositoQualita.None));
             }
         }
 
@@ -2527,9 +2527,9 @@ namespace Pellarex.Produzione
             if (this.Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticolo";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterOrEqual, this.Entity.DataDocumento != DBHelper.NullDateValue ? this.Entity.DataDocumento : this.Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, this.Entity.DataDocumento != DBHelper.NullDateValue ? this.Entity.DataDocumento : this.Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
-                arg.Filters.Add(new DataParameter("TipoArticolo", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, (int)TipoArticoloMagazzino.Lavorazione));
+                arg.Filters.Add(new DataParameter("TipoArticolo", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoArticoloMagazzino.Lavorazione));
             }
         }
 
@@ -2539,7 +2539,7 @@ namespace Pellarex.Produzione
             // Machines are limited to the phase's work centre once one is set.
             if (!string.IsNullOrWhiteSpace(rigaFase.CentroLavoro))
             {
-                arg.Filters.Add(new DataParameter("CentroLavoro", "CodCentro", "PRDMacchinari", DataType.Text, Operator.Equal, rigaFase.CentroLavoro));
+                arg.Filters.Add(new DataParameter("CentroLavoro", "CodCentro", "PRDMacchinari", DataType.String, Operator.Equal, rigaFase.CentroLavoro));
             }
         }
 
@@ -2551,8 +2551,8 @@ namespace Pellarex.Produzione
                 // The job browser shows jobs whose allocation fits the cause: SoloRiparto for
                 // UnitaProduzione causes, Commesse otherwise. Jobs allocated as Tutti are always
                 // shown.
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.UnitaProduzione ? TipoRipartoCdcCom.SoloRiparto : TipoRipartoCdcCom.Commesse));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.UnitaProduzione ? TipoRipartoCdcCom.SoloRiparto : TipoRipartoCdcCom.Commesse));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
             }
         }
 
@@ -2560,7 +2560,7 @@ namespace Pellarex.Produzione
         {
             if (!string.IsNullOrWhiteSpace(this.Entity.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Text, Operator.Equal, this.Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, this.Entity.Commessa));
             }
         }
 
@@ -2571,7 +2571,7 @@ namespace Pellarex.Produzione
             arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
             if (!string.IsNullOrWhiteSpace(rigaFase.CentroLavoro))
             {
-                arg.Filters.Add(new DataParameter("CentroLavoro", "CodCentro", "PRDOperai", DataType.Text, Operator.Equal, rigaFase.CentroLavoro));
+                arg.Filters.Add(new DataParameter("CentroLavoro", "CodCentro", "PRDOperai", DataType.String, Operator.Equal, rigaFase.CentroLavoro));
             }
         }
 

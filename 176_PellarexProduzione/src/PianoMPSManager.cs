@@ -274,7 +274,7 @@ namespace Pellarex.Produzione
 
                             if (riga.GestitoDettagliOrUbicazioni || riga.GestitoVarianti)
                             {
-                                messageList.Add(new MessageItem("I precedenti dettagli di movimentazione e gli eventuali collegamenti con i documenti di origine sono stati eliminati", -1, MessageType.Information));
+                                messageList.Add(new MessageItem("I precedenti dettagli di movimentazione e gli eventuali collegamenti con i documenti di origine sono stati eliminati", -1, MessageType.Info));
                                 this.ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), messageList);
                             }
 
@@ -309,7 +309,7 @@ namespace Pellarex.Produzione
                 case "ImportatoreOrdiniDaClienteMPS":
                     {
                         // Import is allowed only while the document is new or being edited.
-                        if (Entity.EntityState == CardEntityState.NewEntity || Entity.EntityState == CardEntityState.EditEntity)
+                        if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
                             return true;
                         return false;
                     }
@@ -341,7 +341,7 @@ namespace Pellarex.Produzione
                 case "CMAttribuzioneMatricole":
                     // Serial assignment needs edit or new mode and at least one imported row
                     // managed by serials.
-                    if (Entity.EntityState == CardEntityState.ViewEntity || Entity.GetRigheDocumento<RigaDocumentoPianoMPS>()
+                    if (Entity.EntityState == CardEntityState.None || Entity.GetRigheDocumento<RigaDocumentoPianoMPS>()
                                             .Where(a => a.RigaImportata && a.GestitoMatricole).Count() == 0)
                         return false;
                     return true;
@@ -533,7 +533,7 @@ namespace Pellarex.Produzione
 
             ConfiguratoreProdottoEntity entity = mServerCommand.GetEntity<ConfiguratoreProdottoEntity>("ConfiguratoreProdotto", param);
             // The configurator opens read-only when the document is in view mode.
-            ConfiguratoreProdottoResult result = ClientCommand.ShowModal<ConfiguratoreProdottoResult>("ConfiguratoreProdotto", entity, param, null, Entity.EntityState == CardEntityState.ViewEntity);
+            ConfiguratoreProdottoResult result = ClientCommand.ShowModal<ConfiguratoreProdottoResult>("ConfiguratoreProdotto", entity, param, null, Entity.EntityState == CardEntityState.None);
 
             if (result != null)
             {
@@ -731,7 +731,7 @@ namespace Pellarex.Produzione
             {
                 if (dettagliInseriti.Where(a => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione && a.State == EntityState.Unchanged).Count() > 0)
                 {
-                    messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Information, new string[] { riga.DettaglioSostituzione.ToString() }));
+                    messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Info, new string[] { riga.DettaglioSostituzione.ToString() }));
                 }
             }
         }
@@ -790,7 +790,7 @@ namespace Pellarex.Produzione
         /// </summary>
         private void OnDataChanged_CodClasse()
         {
-            if (!string.IsNullOrWhiteSpace(Entity.ClasseMPS) && Entity.EntityState == CardEntityState.NewEntity)
+            if (!string.IsNullOrWhiteSpace(Entity.ClasseMPS) && Entity.EntityState == CardEntityState.Added)
                 Entity.NumeroDocumento = GetNumeroDocumento();
         }
 
@@ -838,7 +838,7 @@ namespace Pellarex.Produzione
         /// </summary>
         private bool AbilitaChiudiProduzione(RigaDocumentoPianoMPS riga)
         {
-            if (Entity.EntityState != CardEntityState.ViewEntity)
+            if (Entity.EntityState != CardEntityState.None)
                 return false;
 
             if (riga != null)
@@ -1028,7 +1028,7 @@ namespace Pellarex.Produzione
                     if (Entity.ModificaQtaRigaQtaDettagli)
                     {
                         msgList.Add(new MessageItem("La quantità di riga è stata modificata in base alle quantità dei dettagli",
-                            -1, MessageType.Information));
+                            -1, MessageType.Info));
                     }
                     else
                     {
@@ -1045,7 +1045,7 @@ namespace Pellarex.Produzione
 
                         if (isDifferenza)
                             msgList.Add(new MessageItem(string.Format("La quantità della riga {0} è diversa dalla quantità dei dettagli", riga.NumeroRiga),
-                                -1, MessageType.Information));
+                                -1, MessageType.Info));
                     }
                 }
 
@@ -1073,7 +1073,7 @@ namespace Pellarex.Produzione
                 // has no end date.
                 arg.Filters.Add(
                     new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli",
-                        DataType.Date, Operator.GreaterOrEqual, Entity.DataRegistrazione));
+                        DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
 
                 arg.Filters.Add(
                     new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli",
@@ -1088,7 +1088,7 @@ namespace Pellarex.Produzione
             // This limits products to BOM revision 1 and excludes base-variant products.
             arg.Filters.Add(
                 new DataParameter("IdRevisione", "IdRevisione", "PRDDistintaTesta",
-                    DataType.Integer, Operator.Equal, 1));
+                    DataType.Int, Operator.Equal, 1));
 
             // Filtro sull'articolo base variante
             arg.Filters.Add(
@@ -1104,7 +1104,7 @@ namespace Pellarex.Produzione
             if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.DistintaBaseArticoloFinito)
                 arg.Filters.Add(
                     new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta",
-                        DataType.Text, Operator.Equal, riga.Articolo));
+                        DataType.String, Operator.Equal, riga.Articolo));
         }
 
         private void RigheDocumento_IdConfigurazioneSemilavorato_BrowserFilter(BrowserFilterArg arg)
@@ -1112,14 +1112,14 @@ namespace Pellarex.Produzione
             RigaDocumentoPianoMPS riga = RigheDocumento.CurrentItem as RigaDocumentoPianoMPS;
             arg.Filters.Add(
                         new DataParameter("CodArt", "CodArt", "MAGConfigurazioniProdottoTeste",
-                            DataType.Text, Operator.Equal, riga.Articolo));
+                            DataType.String, Operator.Equal, riga.Articolo));
         }
 
         private void RigheDocumento_DepositoDefault_BrowserFilter(BrowserFilterArg arg)
         {
             // Only depots whose quality type is 0 are offered as the default depot.
             arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", "MAGDepositi",
-                DataType.Integer, Operator.Equal, 
+                DataType.Int, Operator.Equal, 
                 0));
         }
 
@@ -1131,21 +1131,21 @@ namespace Pellarex.Produzione
             if (!string.IsNullOrWhiteSpace(riga.Commessa))
                 arg.Filters.Add(
                     new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse",
-                        DataType.Text, Operator.Equal, riga.Commessa));
+                        DataType.String, Operator.Equal, riga.Commessa));
         }
 
         protected void CodClasse_BrowserFilter(BrowserFilterArg arg)
         {
             // Classes are limited to the registration date's year.
             arg.Filters.Add(
-                new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, Entity.DataRegistrazione.Year));
+                new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
         }
 
         private void Sottocommessa_BrowserFilter(BrowserFilterArg arg)
         {
             // When no job is set, the header sub-job list is not filtered.
             if (!string.IsNullOrWhiteSpace(Entity.Commessa))
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Text, Operator.Equal, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
         }
 
         #endregion

@@ -424,7 +424,7 @@ namespace Pellarex.Produzione
                     // A positive quantity selects the row. Zero or negative values never unselect
                     // it.
                     if (riga.QuantitaEvadibile > 0 || riga.QuantitaEvadibileWIP > 0)
-                        riga.IsSelected = TempTableColumnIsSelected.Yes;
+                        riga.IsSelected = TempTableColumnIsSelected.Selected;
                     break;
             }
         }
@@ -451,8 +451,8 @@ namespace Pellarex.Produzione
                 // anything else to Provento) plus commesse with no riparto type. When the causale
                 // has type Nessuno, no filter is applied.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Enumerator, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi?TipoRipartoCdcCom.Riparto: TipoRipartoCdcCom.Provento));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Enumerator, Operator.Equal, TipoRipartoCdcCom.Nessuno));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi?TipoRipartoCdcCom.Riparto: TipoRipartoCdcCom.Provento));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
             }
         }
 
@@ -474,7 +474,7 @@ namespace Pellarex.Produzione
             // IsSelected while it is Yes, that is, unselecting the row.
             if (riga.NoMagazzino)
             {
-                if (!(riga.IsSelected == TempTableColumnIsSelected.Yes && arg.Property == "IsSelected"))
+                if (!(riga.IsSelected == TempTableColumnIsSelected.Selected && arg.Property == "IsSelected"))
                 {
                     arg.CancelMessage = new TextItem("Campo non editabile: articolo non gestito a magazzino");
                 }
@@ -581,7 +581,7 @@ namespace Pellarex.Produzione
                     // The row is selected whenever edited details are stored, even if the limit
                     // check below rejects the WIP quantity.
                     mDettagliModificati.Add(mDettagliModificatiKey, mRigaDocumentoMorphingResult);
-                    riga.IsSelected = TempTableColumnIsSelected.Yes;
+                    riga.IsSelected = TempTableColumnIsSelected.Selected;
 
                     MessageList messageList = new MessageList();
 

@@ -195,8 +195,8 @@ namespace Pellarex.Produzione
                 // DataFineValidita, FineValiditaNulla, TipoArticoloProduzione and TipoDistinta
                 // must match it. With application date D, a bill ending on D or with no end is
                 // kept, and one ending the day before D is dropped.
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.DateTime, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.Equal, null));
             }
             
             //Filtro su tipo articolo produzione
@@ -219,8 +219,8 @@ namespace Pellarex.Produzione
             {
                 //Configuro browser effettivamente attivi
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione AND TipoDistinta ";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.DateTime, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.Equal, null));
             }
 
             //Filtro su tipo articolo produzione

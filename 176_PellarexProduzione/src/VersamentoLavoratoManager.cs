@@ -180,7 +180,7 @@ namespace Pellarex.Produzione
                         if (Entity.EsitoNegativo == null || Entity.EsitoNegativo.Master.IsEmpty)
                         {
                             MessageList message = new MessageList();
-                            message.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+                            message.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
                             ClientCommand.ShowUserMessage(new TextItem("Errori", -1), message);
                         }
                         break;
@@ -567,7 +567,7 @@ namespace Pellarex.Produzione
                 mDettagliModificatiProdottiFiniti.Add(mDettagliModificatiKey, mDettagliRigaProdottiFinitiResult);
 
                 // Saving details always selects the row, whether or not the quantities changed.
-                rigaProdottiFiniti.IsSelected = TempTableColumnIsSelected.True;
+                rigaProdottiFiniti.IsSelected = TempTableColumnIsSelected.Selected;
                 // Quantities change only when the detail totals differ and
                 // ModificaQtaRigaQtaDettagli is on. Otherwise the row keeps its own quantities
                 // even though the details sum to something else.
@@ -585,7 +585,7 @@ namespace Pellarex.Produzione
                         });
 
                         MessageList message = new MessageList();
-                        message.Add(new MessageItem("La Quantità da Versare è stata modificata in base alle quantità dei dettagli", -1, MessageType.Information));
+                        message.Add(new MessageItem("La Quantità da Versare è stata modificata in base alle quantità dei dettagli", -1, MessageType.Info));
                         ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), message);
                         OnDataSlaveChanged_Master_QuantitaDaVersare(rigaProdottiFiniti, beforeQuantitaDaVersare);
                     }
@@ -607,7 +607,7 @@ namespace Pellarex.Produzione
             {
                 if (dettagliInseriti.Where(a => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione && a.State == EntityState.Added).Count() > 0)
                 {
-                    messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Information, riga.DettaglioSostituzione.ToString()));
+                    messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Info, riga.DettaglioSostituzione.ToString()));
                 }
             }
         }
@@ -699,7 +699,7 @@ namespace Pellarex.Produzione
                         rigaMateriale.QuantitaDaScaricareBase = sumDettagliModificatiTestaBase;
 
                         MessageList message = new MessageList();
-                        message.Add(new MessageItem("La Quantità Prelievo è stata modificata in base alle quantità dei dettagli", -1, MessageType.Information));
+                        message.Add(new MessageItem("La Quantità Prelievo è stata modificata in base alle quantità dei dettagli", -1, MessageType.Info));
                         ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), message);
                     }
                 }
@@ -708,7 +708,7 @@ namespace Pellarex.Produzione
 
                 mDettagliModificatiMateriali.Add(mDettagliModificatiKeyMateriali, mDettagliRigaMaterialiResult);
 
-                rigaMateriale.IsSelected = TempTableColumnIsSelected.True;
+                rigaMateriale.IsSelected = TempTableColumnIsSelected.Selected;
 
                 MessageList messageList = new MessageList();
                 CheckSostituzione(dettagliInseriti, messageList);
@@ -724,10 +724,10 @@ namespace Pellarex.Produzione
                 // validity is on or after the application date, or is null, pass. The
                 // production-type filter below is added in every case.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
-            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, TipoArticoloProduzione.Semilavorato));
+            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.Semilavorato));
         }
         private void RigheMateriali_CodiceElemento_BrowserFilter(BrowserFilterArg arg)
         {
@@ -783,8 +783,8 @@ namespace Pellarex.Produzione
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 // The browser offers only jobs compatible with the cause: Costi maps to Cdc, any
                 // other managed cause maps to TuttiCdc, and IndifferenteCdc is always allowed.
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi ? TipoRipartoCdcCom.Cdc : TipoRipartoCdcCom.TuttiCdc));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.IndifferenteCdc));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi ? TipoRipartoCdcCom.Cdc : TipoRipartoCdcCom.TuttiCdc));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.IndifferenteCdc));
             }
         }
 
@@ -889,11 +889,11 @@ namespace Pellarex.Produzione
             // A non-zero quantity selects the row and zero deselects it.
             if (rigaProdottoFinito.QuantitaDaVersare != 0)
             {
-                rigaProdottoFinito.IsSelected = TempTableColumnIsSelected.True;
+                rigaProdottoFinito.IsSelected = TempTableColumnIsSelected.Selected;
             }
             else
             {
-                rigaProdottoFinito.IsSelected = TempTableColumnIsSelected.False;
+                rigaProdottoFinito.IsSelected = TempTableColumnIsSelected.Unselected;
             }
 
             Entity.RigaMasterModificata.IdInterno = rigaProdottoFinito.IdInterno;
@@ -946,7 +946,7 @@ namespace Pellarex.Produzione
                 Entity.CancellaDettagliMovimentazione(rigaMateriale);
                 if (rigaMateriale.GestitoDettagliOrUbicazioni || rigaMateriale.GestitoVarianti)
                 {
-                    message.Add(new MessageItem("I precedenti dettagli di movimentazione sono stati eliminati", -1, MessageType.Information));
+                    message.Add(new MessageItem("I precedenti dettagli di movimentazione sono stati eliminati", -1, MessageType.Info));
                     ClientCommand.ShowUserMessage(new TextItem("Attenzione:", -1), message);
                 }
 
@@ -977,7 +977,7 @@ namespace Pellarex.Produzione
                 // Revisions are offered only for finished-product bills of the "from" article.
                 // Without that article the browser is unfiltered.
                 arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_IC));
-                arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Integer, Operator.Equal, TipoDistintaBase.ProdottoFinito));
+                arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoFinito));
             }
         }
 

@@ -299,7 +299,7 @@ namespace Pellarex.Produzione
                                             UserMessageResult.No)
                                         {
                                             messages.Add(new MessageItem("Operazione interrotta dall'utente", -1,
-                                                MessageType.Stop));
+                                                MessageType.Error));
                                             // Leaves the whole switch, so the empty-table block
                                             // below is skipped as well.
                                             break;
@@ -317,7 +317,7 @@ namespace Pellarex.Produzione
                                                 UserMessageResult.No)
                                             {
                                                 messages.Add(new MessageItem("Operazione interrotta dall'utente", -1,
-                                                    MessageType.Stop));
+                                                    MessageType.Error));
                                             }
 
                                             // This break runs whether the user answered Yes or No
@@ -360,7 +360,7 @@ namespace Pellarex.Produzione
                                         UserMessageResult.No)
                                     {
                                         messages.Add(new MessageItem("Operazione interrotta dall'utente", -1,
-                                            MessageType.Stop));
+                                            MessageType.Error));
                                     }
                             }
                         }
@@ -1158,7 +1158,7 @@ namespace Pellarex.Produzione
                 mDettagliModificatiTeste.Add(mDettagliModificatiKey, mDettagliRigaAvanzamentoOrdineProduzioneResult);
 
                 // Entering details selects the row even if the user had not ticked it.
-                rigaProdottiFiniti.IsSelected = TempTableColumnIsSelected.Yes;
+                rigaProdottiFiniti.IsSelected = TempTableColumnIsSelected.Selected;
 
                 //Messaggio di modifica della qta con riporto di qta non fatturata
                 if (nuovaQtaDaVersare != sumDettagliModificatiTesta ||
@@ -1211,7 +1211,7 @@ namespace Pellarex.Produzione
                 a.DettaglioSostituzione != 0))
             {
                 if (dettagliInseriti.Where(a => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione &&
-                                                a.State == EntityState.New).Count() > 0)
+                                                a.State == EntityState.Added).Count() > 0)
                 {
                     messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1,
                         MessageType.Warning, new string[] { riga.DettaglioSostituzione.ToString() }));
@@ -1335,7 +1335,7 @@ namespace Pellarex.Produzione
                 mDettagliModificatiRighe.Add(mDettagliModificatiKeyMateriali,
                     mDettagliRigaAvanzamentoOrdineProduzioneResultMateriali);
                 // As for finished products, entering details selects the row.
-                rigaLegame.IsSelected = TempTableColumnIsSelected.Yes;
+                rigaLegame.IsSelected = TempTableColumnIsSelected.Selected;
 
                 MessageList messagesSostituzione = new MessageList();
                 CheckSostituzione(dettagliInseriti, messagesSostituzione);
@@ -1355,7 +1355,7 @@ namespace Pellarex.Produzione
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date,
-                    Operator.BiggerEqual, UserContext.Current.DataApplicazione));
+                    Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date,
                     Operator.Equal, null));
             }
@@ -1363,7 +1363,7 @@ namespace Pellarex.Produzione
             // Always limited to the TipoArticoloProduzione value passed below, whether or not
             // validity dates are enabled.
             arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli",
-                DataType.Integer, Operator.Equal, TipoArticoloProduzione.ProdottoFinitoENoConfigurazioneNoMateriale));
+                DataType.Int, Operator.Equal, TipoArticoloProduzione.ProdottoFinitoENoConfigurazioneNoMateriale));
         }
 
         private void RigheMateriali_CodiceElemento_BrowserFilter(BrowserFilterArg arg)
@@ -1383,7 +1383,7 @@ namespace Pellarex.Produzione
                     arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String,
                         Operator.NotEqual, rigaProdottiFiniti.Articolo));
                     arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta",
-                        DataType.Integer, Operator.Equal, (int)TipoDistintaBase.Produzione));
+                        DataType.Int, Operator.Equal, (int)TipoDistintaBase.Produzione));
 
                     break;
 
@@ -1392,7 +1392,7 @@ namespace Pellarex.Produzione
                 case TipoRigaLegameDistintaBase.AnagraficaMateriale:
 
                     arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli",
-                        DataType.Integer, Operator.Equal, (int)TipoArticoloProduzione.MateriaPrima));
+                        DataType.Int, Operator.Equal, (int)TipoArticoloProduzione.MateriaPrima));
                     break;
             }
         }
@@ -1453,12 +1453,12 @@ namespace Pellarex.Produzione
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal,
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal,
                     Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Testata
                         ? TipoRipartoCdcCom.Testata
                         : TipoRipartoCdcCom.Riga));
 
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal,
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal,
                     TipoRipartoCdcCom.Nessuno));
             }
         }
@@ -1626,7 +1626,7 @@ namespace Pellarex.Produzione
                     MessageList messages = new MessageList();
                     messages.Add(new MessageItem(
                         "L'articolo è gestito a matricole, pertanto sono ammesse solo quantità intere",
-                        -1, "Quantita", MessageType.Stop));
+                        -1, "Quantita", MessageType.Error));
                     ClientCommand.ShowUserMessage(new TextItem("Articolo gestito a matricole: ", -1),
                         messages);
 
@@ -1755,7 +1755,7 @@ namespace Pellarex.Produzione
                 arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta",
                     DataType.String, Operator.Equal, Entity.ArticoloDa));
                 arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta",
-                    DataType.Integer, Operator.Equal, TipoDistintaBase.Produzione));
+                    DataType.Int, Operator.Equal, TipoDistintaBase.Produzione));
             }
         }
 
@@ -1766,7 +1766,7 @@ namespace Pellarex.Produzione
                 arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta",
                     DataType.String, Operator.Equal, Entity.ArticoloDa_IC));
                 arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta",
-                    DataType.Integer, Operator.Equal, TipoDistintaBase.Produzione));
+                    DataType.Int, Operator.Equal, TipoDistintaBase.Produzione));
             }
         }
 
@@ -1777,7 +1777,7 @@ namespace Pellarex.Produzione
                 arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta",
                     DataType.String, Operator.Equal, Entity.ArticoloDa_MPS));
                 arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta",
-                    DataType.Integer, Operator.Equal, TipoDistintaBase.Produzione));
+                    DataType.Int, Operator.Equal, TipoDistintaBase.Produzione));
             }
         }
 

@@ -297,7 +297,7 @@ namespace Pellarex.CRM
                         // The operator's default label is applied to new activities. On existing
                         // ones it is applied only when ImpostaEtichettaDefaultSoloNuovo is off. In
                         // both cases it also needs ImpostaEtichetteDaOperatore.
-                        if (((Entity.AttivitaCardEntity.EntityState == CardEntityState.Append) || (!Entity.AttivitaCardEntity.ImpostaEtichettaDefaultSoloNuovo)) && (Entity.AttivitaCardEntity.ImpostaEtichetteDaOperatore))
+                        if (((Entity.AttivitaCardEntity.EntityState == CardEntityState.Added) || (!Entity.AttivitaCardEntity.ImpostaEtichettaDefaultSoloNuovo)) && (Entity.AttivitaCardEntity.ImpostaEtichetteDaOperatore))
                         {
                             Entity.AttivitaCardEntity.Etichetta = valOperatore.Etichetta;
                             EtichettaAttivita valEtichetta = AlbeTorCRM.GetEtichettaAttivita(mServerCommand.AlbeTor, Entity.AttivitaCardEntity.Etichetta);
@@ -391,8 +391,8 @@ namespace Pellarex.CRM
             // Opportunities are limited to the chosen party. With no party, all are listed.
             if (Entity.AttivitaCardEntity.IdAnagrafica != 0)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMOpportunita", DataType.Integer, Operator.Equal, Entity.AttivitaCardEntity.IdAnagrafica));
-                arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Integer, Operator.Equal, Entity.AttivitaCardEntity.TipoAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, Entity.AttivitaCardEntity.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, Entity.AttivitaCardEntity.TipoAnagrafica));
 
             }
         }
@@ -409,8 +409,8 @@ namespace Pellarex.CRM
                 // ends on or after the application date, or has no end date. The names in the
                 // pattern must match the first argument of each DataParameter.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.DateTime, Operator.GreaterThanOrEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
             }
         }
         private void IdAnagrafica_BrowserFilter(BrowserFilterArg arg)
@@ -430,13 +430,13 @@ namespace Pellarex.CRM
 
                 // Party validity is checked against the activity's start date, not the application
                 // date used for agents.
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDViewClientiLeadFornitori", DataType.DateTime, Operator.GreaterThanOrEqual, Entity.AttivitaCardEntity.StartDate));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDViewClientiLeadFornitori", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDViewClientiLeadFornitori", DataType.Date, Operator.GreatEqual, Entity.AttivitaCardEntity.StartDate));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDViewClientiLeadFornitori", DataType.Date, Operator.Equal, null));
             }
 
             if (Entity.AttivitaCardEntity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.None)
             {
-                arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Integer, Operator.Equal, Entity.AttivitaCardEntity.TipoAnagrafica));
+                arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Int, Operator.Equal, Entity.AttivitaCardEntity.TipoAnagrafica));
             }
 
         }

@@ -334,7 +334,7 @@ namespace Pellarex.CRM
               this.Entity.IdCalendarioOperatore = operatore.IdCalendario;
             // Reads as (not new AND default label only for new) OR operator labels off OR no
             // operator label; any of these keeps the current label.
-            if (this.Entity.EntityState != CardEntityState.Created && this.Entity.ImpostaEtichettaDefaultSoloNuovo || !this.Entity.ImpostaEtichetteDaOperatore || string.IsNullOrWhiteSpace(operatore.Etichetta))
+            if (this.Entity.EntityState != CardEntityState.Added && this.Entity.ImpostaEtichettaDefaultSoloNuovo || !this.Entity.ImpostaEtichetteDaOperatore || string.IsNullOrWhiteSpace(operatore.Etichetta))
               break;
             this.Entity.Etichetta = operatore.Etichetta;
             EtichettaAttivita etichettaAttivita = AlbeTorCRM.GetEtichettaAttivita(this.mServerCommand.AlbeTor, this.Entity.Etichetta);
@@ -407,8 +407,8 @@ namespace Pellarex.CRM
     {
       if (this.Entity.IdAnagrafica == 0)
         return;
-      arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMOpportunita", DataType.Integer, Operator.Equal, (object) this.Entity.IdAnagrafica));
-      arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Integer, Operator.Equal, (object) this.Entity.TipoAnagrafica));
+      arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, (object) this.Entity.IdAnagrafica));
+      arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, (object) this.Entity.TipoAnagrafica));
     }
 
     private void Operatore_BrowserFilter(BrowserFilterArg arg) => arg.Filters.Add(new DataParameter("OperatoreCalendario", "OperatoreCalendario", "PRDOperai", DataType.Boolean, Operator.Equal, (object) true));
@@ -422,8 +422,8 @@ namespace Pellarex.CRM
       if (!this.Entity.AbilitaGestioneDateValidita)
         return;
       arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-      arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.DateTime, Operator.GreaterEqual, (object) UserContext.Current.DataApplicazione));
-      arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.DateTime, Operator.Equal, (object) null));
+      arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreatEqual, (object) UserContext.Current.DataApplicazione));
+      arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, (object) null));
     }
 
     /// <summary>
@@ -438,12 +438,12 @@ namespace Pellarex.CRM
           arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla) AND TipoAnagrafica";
         else
           arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDViewClientiLeadFornitori", DataType.DateTime, Operator.GreaterEqual, (object) this.Entity.StartDate));
-        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDViewClientiLeadFornitori", DataType.DateTime, Operator.Equal, (object) null));
+        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDViewClientiLeadFornitori", DataType.Date, Operator.GreatEqual, (object) this.Entity.StartDate));
+        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDViewClientiLeadFornitori", DataType.Date, Operator.Equal, (object) null));
       }
       if (this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.NonImpostato)
         return;
-      arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Integer, Operator.Equal, (object) this.Entity.TipoAnagrafica));
+      arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Int, Operator.Equal, (object) this.Entity.TipoAnagrafica));
     }
 
     /// <summary>

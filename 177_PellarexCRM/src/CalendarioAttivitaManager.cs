@@ -146,10 +146,10 @@ namespace Pellarex.CRM
 			CalendarioAttivitaEntity entity = this.Entity;
 			// Only operators flagged as calendar operators are listed, and once a group is set
 			// only that group's members are listed.
-			arg.Filters.Add(new DataParameter("OperatoreCalendario", "OperatoreCalendario", "PRDOperai", DataType.Boolean, Operator.EQUAL, (object)true));
+			arg.Filters.Add(new DataParameter("OperatoreCalendario", "OperatoreCalendario", "PRDOperai", DataType.Boolean, Operator.Equal, (object)true));
 			if (!string.IsNullOrWhiteSpace(entity.GruppoCRM))
 			{
-				arg.Filters.Add(new DataParameter("GruppoCrm", "GruppoCrm", "PRDOperai", DataType.String, Operator.EQUAL, entity.GruppoCRM));
+				arg.Filters.Add(new DataParameter("GruppoCrm", "GruppoCrm", "PRDOperai", DataType.String, Operator.Equal, entity.GruppoCRM));
 			}
 		}
 

@@ -119,7 +119,7 @@ namespace Pellarex.CRM
             }
 
             arg.Filters.Add(new DataParameter("ItemName", "ItemName", "SysMailTemplateView"
-                , DataType.Text, Operator.Equal, ItemName));
+                , DataType.String, Operator.Equal, ItemName));
 
         }
         #endregion

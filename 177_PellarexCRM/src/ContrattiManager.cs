@@ -316,21 +316,21 @@ namespace Pellarex.CRM
 				case "ImportatoreProdottiDaOpi":
 					// The importers work only while the card is being edited and only on contracts
 					// with no prepaid type. Prepaid contracts use a different grid.
-					if (Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Modify)
+					if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 						if (Entity.TipoContratto == TipoOrdinePrepagati.Nessuno)
 							return true;
 					return false;
 				case "GenerazioneOrdiniFatturazione":
 					// Billing orders are generated only from a saved contract, not while it is
 					// being edited, and only when it has no prepaid type.
-					if (Entity.EntityState != CardEntityState.Insert && Entity.EntityState != CardEntityState.Modify)
+					if (Entity.EntityState != CardEntityState.Added && Entity.EntityState != CardEntityState.Modified)
 						if (Entity.TipoContratto == TipoOrdinePrepagati.Nessuno)
 							return true;
 					return false;
 				case "CreaFatturaPrepagatoDaContratto":
 					// The prepaid invoice is the counterpart of the billing orders: it also needs
 					// a saved contract, and the contract type must be ProgressiviValore.
-					if (Entity.EntityState != CardEntityState.Insert && Entity.EntityState != CardEntityState.Modify)
+					if (Entity.EntityState != CardEntityState.Added && Entity.EntityState != CardEntityState.Modified)
 						if (Entity.TipoContratto == TipoOrdinePrepagati.ProgressiviValore)
 							return true;
 					return false;
@@ -341,14 +341,14 @@ namespace Pellarex.CRM
 						{
 							// Needs a selected fee row with an end date, while the card is being
 							// edited.
-							if (Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Modify)
+							if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 								if (!DBHelper.IsNullDate(r.DataFineValidita))
 									return true;
 						}
 					}
 					return false;
 				case "CMImportaClientiDestino":
-					if (Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Modify)
+					if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 						if (Entity.AbilitaGestioneDestini && !Entity.IsAnagraficaDestino && Entity.IdAnagrafica != 0)
 							return true;
 					return false;
@@ -421,7 +421,7 @@ namespace Pellarex.CRM
 						Entity.DataRegistrazione = UserContext.Current.DataApplicazione;
 					// Only new contracts are renumbered: when there is no number yet, or when the
 					// registration year changes. Numbering depends on the year and class.
-					if (Entity.EntityState == CardEntityState.Insert)
+					if (Entity.EntityState == CardEntityState.Added)
 						if (string.IsNullOrWhiteSpace(Entity.NumeroDocumento) || ((DateTime)e.OldValue).Year != Entity.DataRegistrazione.Year)
 							GetNumeroDocumento();
 					break;
@@ -430,7 +430,7 @@ namespace Pellarex.CRM
 					Entity.ImpostaDateScadenza(true);
 					break;
 				case nameof(ContrattiEntity.ClasseContratto):
-					if (Entity.EntityState == CardEntityState.Insert)
+					if (Entity.EntityState == CardEntityState.Added)
 						Entity.NumeroDocumento = GetNumeroDocumento();
 					break;
 				case nameof(ContrattiEntity.CodCausaleCommessa):
@@ -758,7 +758,7 @@ namespace Pellarex.CRM
 				// With validity dates enabled, only rates still valid at the registration date, or
 				// without an end date, are offered.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterThanEqual, Entity.DataRegistrazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
 			}
 		}
@@ -837,10 +837,10 @@ namespace Pellarex.CRM
 			{
 				if (Entity.IdAnagrafica != 0)
 					arg.Filters.Add(new DataParameter(nameof(Entity.IdAnagrafica), nameof(Entity.IdAnagrafica),
-						"STDAnagrafiche", DataType.Long, Operator.Equal, Entity.IdAnagrafica));
+						"STDAnagrafiche", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
 				else
 					arg.Filters.Add(new DataParameter(nameof(Entity.IdAnagrafica), nameof(Entity.IdAnagrafica),
-						"STDAnagrafiche", DataType.Long, Operator.Equal, TipoAnagrafica.Azienda));
+						"STDAnagrafiche", DataType.Int, Operator.Equal, TipoAnagrafica.Azienda));
 			}
 			else
 			{
@@ -857,7 +857,7 @@ namespace Pellarex.CRM
 						arg.Filters.ForceWherePattern += "(DataFineValidita OR FineValiditaNulla) ";
 					}
 
-					arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterThanEqual,
+					arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual,
 						DBHelper.IsNullDate(Entity.DataDecorrenza) ? Entity.DataRegistrazione : Entity.DataDecorrenza));
 					arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli",
 						DataType.Date, Operator.Equal, null));
@@ -872,10 +872,10 @@ namespace Pellarex.CRM
 			{
 				if (Entity.IdAnagrafica != 0)
 					arg.Filters.Add(new DataParameter(nameof(Entity.IdAnagrafica), nameof(Entity.IdAnagrafica),
-						"STDAnagrafiche", DataType.Long, Operator.Equal, Entity.IdAnagrafica));
+						"STDAnagrafiche", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
 				else
 					arg.Filters.Add(new DataParameter(nameof(Entity.IdAnagrafica), nameof(Entity.IdAnagrafica),
-						"STDAnagrafiche", DataType.Long, Operator.Equal, TipoAnagrafica.Azienda));
+						"STDAnagrafiche", DataType.Int, Operator.Equal, TipoAnagrafica.Azienda));
 			}
 			else if (Entity.AbilitaGestioneDateValidita)
 			{
@@ -888,7 +888,7 @@ namespace Pellarex.CRM
 					arg.Filters.ForceWherePattern += "(DataFineValidita OR FineValiditaNulla) ";
 				}
 
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterThanEqual,
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual,
 					DBHelper.IsNullDate(Entity.DataDecorrenza) ? Entity.DataRegistrazione : Entity.DataDecorrenza));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
 			}
@@ -899,8 +899,8 @@ namespace Pellarex.CRM
 			{
 				if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
 					arg.Filters.ForceWherePattern = "(" + arg.Filters.ForceWherePattern + ") AND TipoServizioPrepagato AND CodDivisa";
-				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Long, Operator.Equal, TipoServizioPrepagato.ProgressiviValore));
-				arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", "MAGAnagraficaArticoli", DataType.Text, Operator.Equal, Entity.Divisa));
+				arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoServizioPrepagato.ProgressiviValore));
+				arg.Filters.Add(new DataParameter("CodDivisa", "CodDivisa", "MAGAnagraficaArticoli", DataType.String, Operator.Equal, Entity.Divisa));
 			}
 		}
 
@@ -909,7 +909,7 @@ namespace Pellarex.CRM
 			if (Entity.AbilitaGestioneDateValidita)
 			{
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreaterThanEqual, DBHelper.IsNullDate(Entity.DataDecorrenza) ? Entity.DataRegistrazione : Entity.DataDecorrenza));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.GreatEqual, DBHelper.IsNullDate(Entity.DataDecorrenza) ? Entity.DataRegistrazione : Entity.DataDecorrenza));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaAgenti", DataType.Date, Operator.Equal, null));
 			}
 		}
@@ -1067,27 +1067,27 @@ namespace Pellarex.CRM
 		{
 			// The validity filter applies only while editing. In view mode every customer stays
 			// searchable, so existing links still resolve.
-			if (this.Entity != null && this.Entity.EntityState != CardEntityState.ViewOnly && Entity.AbilitaGestioneDateValidita)
+			if (this.Entity != null && this.Entity.EntityState != CardEntityState.None && Entity.AbilitaGestioneDateValidita)
 			{
 				arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreaterThanEqual, Entity.DataRegistrazione));
+				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
 			}
 		}
 
 		private void RigheClienti_Anagrafica_BrowserFilter(BrowserFilterArg arg)
 		{
-			if (this.Entity != null && this.Entity.EntityState != CardEntityState.ViewOnly && Entity.AbilitaGestioneDateValidita)
+			if (this.Entity != null && this.Entity.EntityState != CardEntityState.None && Entity.AbilitaGestioneDateValidita)
 			{
 				arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreaterThanEqual, Entity.DataRegistrazione));
+				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
 			}
 		}
 
 		private void RigheProdotti_Prodotto_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMProdotti", DataType.Text, Operator.Equal, Entity.IdAnagrafica));
+			arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMProdotti", DataType.String, Operator.Equal, Entity.IdAnagrafica));
 		}
 
 		private void RigheProdotti_FamigliaProdotto_BrowserFilter(BrowserFilterArg arg)
@@ -1095,7 +1095,7 @@ namespace Pellarex.CRM
 			var rigaProdotti = RigheProdotti.CurrentItem as RigaContrattiProdotti;
 			if (rigaProdotti != null && !string.IsNullOrWhiteSpace(rigaProdotti.TipologiaProdotto))
 			{
-				arg.Filters.Add(new DataParameter("CodTipologiaProdotto", "CodTipologiaProdotto", "MAGFamiglie", DataType.Text, Operator.Equal, rigaProdotti.TipologiaProdotto));
+				arg.Filters.Add(new DataParameter("CodTipologiaProdotto", "CodTipologiaProdotto", "MAGFamiglie", DataType.String, Operator.Equal, rigaProdotti.TipologiaProdotto));
 			}
 		}
 
@@ -1109,7 +1109,7 @@ namespace Pellarex.CRM
 					// Classes are limited to the chosen family, when there is one, and to those
 					// still valid at the application date or with no end date.
 					arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla) AND CodFamiglia";
-					arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", DataType.Text, Operator.Equal, rigaProdotti.Famiglia));
+					arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", DataType.String, Operator.Equal, rigaProdotti.Famiglia));
 					arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.Equal, null));
 				}
 				else
@@ -1117,7 +1117,7 @@ namespace Pellarex.CRM
 					arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
 					arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.Equal, null));
 				}
-				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.GreaterThanEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 			}
 		}
 
@@ -1126,7 +1126,7 @@ namespace Pellarex.CRM
 		{
 			// Only customer accounts are offered. The pattern mentions TipoCliFor only when the
 			// validity filter is active.
-			arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Long, Operator.Equal, TipoControparte.Cliente));
+			arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, TipoControparte.Cliente));
 			if (Entity.AbilitaGestioneDateValidita)
 			{
 				if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
@@ -1138,7 +1138,7 @@ namespace Pellarex.CRM
 					arg.Filters.ForceWherePattern += "TipoCliFor AND (FineValiditaData OR FineValiditaNulla) ";
 				}
 
-				arg.Filters.Add(new DataParameter("FineValiditaData", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreaterThanEqual, Entity.DataRegistrazione));
+				arg.Filters.Add(new DataParameter("FineValiditaData", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
 			}
 		}
@@ -1147,21 +1147,21 @@ namespace Pellarex.CRM
 		{
 			if (!string.IsNullOrWhiteSpace(Entity.Commessa))
 			{
-				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Text, Operator.Equal, Entity.Commessa));
+				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
 			}
 		}
 		private void SottocentroDiCosto_BrowserFilter(BrowserFilterArg arg)
 		{
 			if (!string.IsNullOrWhiteSpace(Entity.CentroDiCosto))
 			{
-				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.Text, Operator.Equal, Entity.CentroDiCosto));
+				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, Entity.CentroDiCosto));
 			}
 		}
 
 		private void CodClasse_BrowserFilter(BrowserFilterArg arg)
 		{
 			//Filtro delle classi in base all'anno di registrazione dei documenti
-			arg.Filters.Add(new DataParameter("CodClasse", "Anno", "CRMClassiContratti", DataType.Long, Operator.Equal, Entity.DataRegistrazione.Year));
+			arg.Filters.Add(new DataParameter("CodClasse", "Anno", "CRMClassiContratti", DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
 		}
 
 		#endregion

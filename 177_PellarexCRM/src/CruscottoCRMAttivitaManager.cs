@@ -242,13 +242,13 @@ namespace Pellarex.CRM
 		{
 			if (Entity.IdAnagrafica != 0)
 			{
-				arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMOpportunita", DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+				arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
 			}
 			// The type filter is applied only for clients and leads. Suppliers never reach this
 			// lookup, because it is locked for them.
 			if ((Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Clienti) || (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Leads))
 			{
-				arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Integer, Operator.Equal, Entity.TipoAnagrafica));
+				arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, Entity.TipoAnagrafica));
 			}
 		}
 
@@ -257,7 +257,7 @@ namespace Pellarex.CRM
 			// For Generici the contact lookup shows every type.
 			if (Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Generici)
 			{
-				arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Integer, Operator.Equal, Entity.TipoAnagrafica));
+				arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Int, Operator.Equal, Entity.TipoAnagrafica));
 			}
 		}
 

@@ -123,12 +123,12 @@ namespace Pellarex.CRM
             // Lead, so Tutti lists opportunities of every type.
             if (Entity.IdAnagrafica != 0)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMOpportunita", DataType.Int32, Operator.Equal, Entity.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             }
 
             if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
             {
-                arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Int32, Operator.Equal, Entity.TipoAnagrafica));
+                arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Int, Operator.Equal, Entity.TipoAnagrafica));
             }
         }
 
@@ -162,7 +162,7 @@ namespace Pellarex.CRM
             // is offered.
             if (Entity.IdPipeline != 0)
             {
-                arg.Filters.Add(new DataParameter("Pipeline", "IdPipeline", "CRMPipelineRighe", DataType.Int32, Operator.Equal, Entity.IdPipeline));
+                arg.Filters.Add(new DataParameter("Pipeline", "IdPipeline", "CRMPipelineRighe", DataType.Int, Operator.Equal, Entity.IdPipeline));
             }
 
             // Aperta shows only states that do not close the opportunity and Chiusura only those
@@ -170,11 +170,11 @@ namespace Pellarex.CRM
             switch (Entity.TipoStatoOpportunita)
             {
                 case TipoStatoOpportunita.Aperta:
-                    arg.Filters.Add(new DataParameter("ChiudiOpportunita", "ChiudiOpportunita", "CRMStatoOpportunita", DataType.Bool, Operator.Equal, false));
+                    arg.Filters.Add(new DataParameter("ChiudiOpportunita", "ChiudiOpportunita", "CRMStatoOpportunita", DataType.Boolean, Operator.Equal, false));
                     break;
 
                 case TipoStatoOpportunita.Chiusura:
-                    arg.Filters.Add(new DataParameter("ChiudiOpportunita", "ChiudiOpportunita", "CRMStatoOpportunita", DataType.Bool, Operator.Equal, true));
+                    arg.Filters.Add(new DataParameter("ChiudiOpportunita", "ChiudiOpportunita", "CRMStatoOpportunita", DataType.Boolean, Operator.Equal, true));
                     break;
             }
         }
@@ -184,11 +184,11 @@ namespace Pellarex.CRM
             // Tutti still excludes suppliers. Any other value restricts to that exact type.
             if (Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Tutti)
             {
-                arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Int32, Operator.Equal, Entity.TipoAnagrafica));
+                arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Int, Operator.Equal, Entity.TipoAnagrafica));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Int32, Operator.NotEqual, TipoAnagraficaClienteFornitoreLeads.Fornitore));
+                arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Int, Operator.NotEqual, TipoAnagraficaClienteFornitoreLeads.Fornitore));
             }
         }
 

@@ -164,7 +164,7 @@ namespace Pellarex.CRM
 		private void Contratto_BrowserFilter(BrowserFilterArg filters)
 		{
 			if (Entity != null && Entity.IdAnagrafica != 0)
-				filters.Filters.Add(new DataParameter("IdAnagrafica", "CRMContratti.IdAnagrafica", null, DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+				filters.Filters.Add(new DataParameter("IdAnagrafica", "CRMContratti.IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
 		}
 
 		/// <summary>

@@ -220,7 +220,7 @@ namespace Pellarex.CRM {
         protected virtual void IdAnagrafica_BrowserFilter(BrowserFilterArg arg) {
             if (Entity.TipoAnagrafica != Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.TUTTE)
                 arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica",
-                                                        "STDViewClientiLeadFornitori", DataType.Integer, Operator.EqualTo, Entity.TipoAnagrafica));
+                                                        "STDViewClientiLeadFornitori", DataType.Int, Operator.Equal, Entity.TipoAnagrafica));
         }
         /// <summary>
         /// Profilings of type ALTERNATIVA are always excluded. The list narrows further by
@@ -228,20 +228,20 @@ namespace Pellarex.CRM {
         /// </summary>
         protected void Profilazione_BrowserFilter(BrowserFilterArg arg) {
             arg.Filters.Add(new DataParameter("TipoProfilazione", "TipoProfilazione",
-                                                    "CRMProfilazione", DataType.Integer, Operator.NotEqualTo, Pellarex.Enum.TipoProfilazione.ALTERNATIVA));
+                                                    "CRMProfilazione", DataType.Int, Operator.NotEqual, Pellarex.Enum.TipoProfilazione.ALTERNATIVA));
 
             if (!string.IsNullOrWhiteSpace(Entity.Tipologia))
                 arg.Filters.Add(new DataParameter("CodTipologia", "CodTipologia",
-                                                        "CRMProfilazione", DataType.String, Operator.EqualTo, Entity.Tipologia));
+                                                        "CRMProfilazione", DataType.String, Operator.Equal, Entity.Tipologia));
 
             if (!string.IsNullOrWhiteSpace(Entity.Famiglia))
                 arg.Filters.Add(new DataParameter("CodFamiglia", "CodFamiglia",
-                                                        "CRMProfilazione", DataType.String, Operator.EqualTo, Entity.Famiglia));
+                                                        "CRMProfilazione", DataType.String, Operator.Equal, Entity.Famiglia));
         }
         protected void Famiglia_BrowserFilter(BrowserFilterArg arg) {
             if (!string.IsNullOrWhiteSpace(Entity.Tipologia))
                 arg.Filters.Add(new DataParameter("CodTipologia", "CodTipologia",
-                                                        "CRMFamiglia", DataType.String, Operator.EqualTo, Entity.Tipologia));
+                                                        "CRMFamiglia", DataType.String, Operator.Equal, Entity.Tipologia));
         }
         /// <summary>
         /// With no profiling set, the filter uses -1 rather than leaving the rating list
@@ -250,10 +250,10 @@ namespace Pellarex.CRM {
         protected void Valutazione_BrowserFilter(BrowserFilterArg arg) {
             if (!string.IsNullOrWhiteSpace(Entity.Profilazione))
                 arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione",
-                                                        "CRMValProfilazioneRighe", DataType.Integer, Operator.EqualTo, Entity.ValoreProfilazione));
+                                                        "CRMValProfilazioneRighe", DataType.Int, Operator.Equal, Entity.ValoreProfilazione));
             else
                 arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione",
-                                                        "CRMValProfilazioneRighe", DataType.Integer, Operator.EqualTo, -1));
+                                                        "CRMValProfilazioneRighe", DataType.Int, Operator.Equal, -1));
         }
 
         /// <summary>

@@ -107,20 +107,20 @@ namespace Pellarex.CRM
 					// ForceWherePattern joins the two parameters with OR, so fields of both the
 					// general and the type-specific table are offered.
 					arg.Filters.ForceWherePattern = "Anag OR AnagCli";
-					arg.Filters.Add(new DataParameter("Anag", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.EQUAL, "STDAnagrafiche"));
-					arg.Filters.Add(new DataParameter("AnagCli", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.EQUAL, "STDAnagraficaClienti"));
+					arg.Filters.Add(new DataParameter("Anag", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.Equal, "STDAnagrafiche"));
+					arg.Filters.Add(new DataParameter("AnagCli", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.Equal, "STDAnagraficaClienti"));
 					break;
 				case Pellarex.Enum.TipoAnagrafica.FORNITORE:
 					arg.Filters.ForceWherePattern = "Anag OR AnagForn";
-					arg.Filters.Add(new DataParameter("Anag", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.EQUAL, "STDAnagrafiche"));
-					arg.Filters.Add(new DataParameter("AnagForn", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.EQUAL, "STDAnagraficaFornitori"));
+					arg.Filters.Add(new DataParameter("Anag", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.Equal, "STDAnagrafiche"));
+					arg.Filters.Add(new DataParameter("AnagForn", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.Equal, "STDAnagraficaFornitori"));
 					break;
 				case Pellarex.Enum.TipoAnagrafica.POTENZIALE:
 					// Prospects read the CRM tables but reuse the AnagCli parameter name so it
 					// matches the pattern.
 					arg.Filters.ForceWherePattern = "Anag OR AnagCli";
-					arg.Filters.Add(new DataParameter("Anag", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.EQUAL, "CRMAnagrafiche"));
-					arg.Filters.Add(new DataParameter("AnagCli", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.EQUAL, "CRMAnagraficaClienti"));
+					arg.Filters.Add(new DataParameter("Anag", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.Equal, "CRMAnagrafiche"));
+					arg.Filters.Add(new DataParameter("AnagCli", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.Equal, "CRMAnagraficaClienti"));
 					break;
 			}
       	}

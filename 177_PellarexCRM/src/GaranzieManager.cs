@@ -70,7 +70,7 @@ namespace Pellarex.CRM
     {
       // Classes stay selectable while their validity ends after the application date, or when they
       // have no end date.
-      arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.GreaterThan, UserContext.Current.DataApplicazione));
+      arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
       arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.Equal, null));
       if (Entity.Famiglia != null)
       {

@@ -66,7 +66,7 @@ namespace Pellarex.CRM
     {
       // Classes whose validity ends after the application date, or that have no end date, stay
       // selectable.
-      arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.GreaterThan, UserContext.Current.DataApplicazione));
+      arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
       arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.Equal, null));
       if (Entity.Famiglia != null)
       {

@@ -75,7 +75,7 @@ namespace Pellarex.CRM {
                             // Records that the question was asked in Filtri, so Impostazioni does
                             // not ask it again in the same pass.
                             mMessaggioVisualizzato = true;
-                            if (ClientCommand.ShowUserMessage(new TextItem("È in corso una precedente elaborazione che verrà perduta.\nSi desidera ricalcolare?"), UserMessageButton.YESNO) == UserMessageResult.NO)
+                            if (ClientCommand.ShowUserMessage(new TextItem("È in corso una precedente elaborazione che verrà perduta.\nSi desidera ricalcolare?"), UserMessageButton.YesNo) == UserMessageResult.No)
                                 messageList.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Error));
                             else
                                 Entity.DaRicalcolare = true;
@@ -87,7 +87,7 @@ namespace Pellarex.CRM {
                         break;
                     case "Impostazioni":
                         if (!mMessaggioVisualizzato && this.HasDataChanged && !string.IsNullOrWhiteSpace(Entity.NomeTabellaAttivita)) {
-                            if (ClientCommand.ShowUserMessage(new TextItem("È in corso una precedente elaborazione che verrà perduta.\nSi desidera ricalcolare?"), UserMessageButton.YESNO) == UserMessageResult.NO)
+                            if (ClientCommand.ShowUserMessage(new TextItem("È in corso una precedente elaborazione che verrà perduta.\nSi desidera ricalcolare?"), UserMessageButton.YesNo) == UserMessageResult.No)
                                 messageList.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Error));
                             else
                                 Entity.DaRicalcolare = true;
@@ -122,7 +122,7 @@ namespace Pellarex.CRM {
                         if (Entity.ListaControlloNegativo != null && !Entity.ListaControlloNegativo.Master.IsEmpty)
                             break;
                         MessageList messageList = new MessageList();
-                        messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+                        messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
                         ClientCommand.ShowUserMessage(new TextItem("Pianificazione Attività"), messageList);
                         break;
                     case "Esito":
@@ -271,7 +271,7 @@ namespace Pellarex.CRM {
         #endregion //Lifecycle
         
         private void Operatore_BrowserFilter(BrowserFilterArg arg) {
-            arg.Filters.Add(new DataParameter("OperatoreCalendario", "OperatoreCalendario", "PRDOperai", DataType.Boolean, Operator.EqualTo, true));
+            arg.Filters.Add(new DataParameter("OperatoreCalendario", "OperatoreCalendario", "PRDOperai", DataType.Boolean, Operator.Equal, true));
         }
 
         /// <summary>

@@ -86,7 +86,7 @@ private void Numerazione_BrowserFilter(BrowserFilterArg arg)
     {
         // Limits numbering series to the year of the application date, which can differ from the
         // system clock year.
-        arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int32, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+        arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
     }
 }
 

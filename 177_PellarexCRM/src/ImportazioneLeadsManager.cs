@@ -150,7 +150,7 @@ namespace Pellarex.CRM
             //Creo un comando server 
             mServerCommand = CreateCommand<WizardCommand>();
             //Descrittore per il controllo di select del file
-            FileScarti.DialogType = DialogType.Save;
+            FileScarti.DialogType = DialogType.SaveFile;
             // The rejected-rows file is always saved as .xlsx through a save dialog.
             FileScarti.Filter = "File excel (*.xlsx)|*.xlsx";
             FileScarti.ShowFullPath = true;
@@ -293,7 +293,7 @@ namespace Pellarex.CRM
                             {
                                 MessageList messageList = new MessageList();
                                 //Salvo l'esito della lista di controllo
-                                messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Comunication));
+                                messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
                                 ClientCommand.ShowUserMessage(new TextItem("Pianificazione Attività"), messageList);
                                 // The success message replaces the negative-results panel, whose
                                 // positive part is already hidden.

@@ -472,7 +472,7 @@ namespace Pellarex.CRM
                             if (Entity.EsitoNegativo == null || Entity.EsitoNegativo.Master.IsEmpty)
                             {
                                 MessageList ml = new MessageList();
-                                ml.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+                                ml.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
                                 ClientCommand.ShowUserMessage(new TextItem("Pianificazione Attività", -1), ml);
                             }
                             break;
@@ -1027,7 +1027,7 @@ namespace Pellarex.CRM
             {
                 nomeTemplate = "Root";
             }
-            arg.Filters.Add(new DataParameter("ItemName", "ItemName", "SysMailTemplateView", DataType.Text, Operator.Equal, nomeTemplate));
+            arg.Filters.Add(new DataParameter("ItemName", "ItemName", "SysMailTemplateView", DataType.String, Operator.Equal, nomeTemplate));
         }
 
         /// <summary>
@@ -1045,7 +1045,7 @@ namespace Pellarex.CRM
         protected virtual void ConfigurazioneRicerca_BrowserFilter(BrowserFilterArg arg)
         {
             // Only configurations created for the current TipoAnagrafica are offered.
-            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMFiltriConfigurazioneTeste", DataType.Integer, Operator.Equal, Entity.TipoAnagrafica));
+            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMFiltriConfigurazioneTeste", DataType.Int, Operator.Equal, Entity.TipoAnagrafica));
         }
 
         protected virtual void TipoDocumento_BrowserFilter(BrowserFilterArg arg)
@@ -1053,19 +1053,19 @@ namespace Pellarex.CRM
             // Cliente and Lead browse sales documents; every other type browses purchase
             // documents. A type filter then narrows the list per registry type. For the remaining
             // types, two In parameters both target the TipoDocumento field under different names.
-            arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", null, DataType.Integer, Operator.Equal, (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead) ? TipoFamigliaDocumento.Vendite : TipoFamigliaDocumento.Acquisti));
+            arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", null, DataType.Int, Operator.Equal, (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead) ? TipoFamigliaDocumento.Vendite : TipoFamigliaDocumento.Acquisti));
             if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente)
             {
-                arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", null, DataType.Integer, Operator.In, TipologiaDocumento.FatturaImmediataVendite));
+                arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", null, DataType.Int, Operator.In, TipologiaDocumento.FatturaImmediataVendite));
             }
             else if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
             {
-                arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", null, DataType.Integer, Operator.Equal, TipologiaDocumento.OrdineVendita));
+                arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", null, DataType.Int, Operator.Equal, TipologiaDocumento.OrdineVendita));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", null, DataType.Integer, Operator.In, TipologiaDocumento.RicevutaInfissoACC));
-                arg.Filters.Add(new DataParameter("TipoDocumento1", "TipoDocumento", null, DataType.Integer, Operator.In, TipologiaDocumento.FatturaInfissoACC));
+                arg.Filters.Add(new DataParameter("TipoDocumento", "TipoDocumento", null, DataType.Int, Operator.In, TipologiaDocumento.RicevutaInfissoACC));
+                arg.Filters.Add(new DataParameter("TipoDocumento1", "TipoDocumento", null, DataType.Int, Operator.In, TipologiaDocumento.FatturaInfissoACC));
             }
         }
 

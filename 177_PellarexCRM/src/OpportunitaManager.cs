@@ -439,7 +439,7 @@ namespace Pellarex.CRM
             {
                 // A blocking hold counts as blocking only for a new opportunity. Existing ones get
                 // a warning-type message.
-                cliente = this.Entity.EntityState == CardEntityState.New;
+                cliente = this.Entity.EntityState == CardEntityState.Added;
 
                 messaggio = this.CheckClienteBloccato(anagrafica.IdAnagrafica, anagrafica.RagioneSociale, ((AnagraficaCliente)anagrafica).NumeroBlocco, ((AnagraficaCliente)anagrafica).TipoUltimoSollecito, cliente);
 
@@ -448,7 +448,7 @@ namespace Pellarex.CRM
                 {
                     // Only the text of the returned message is reused. It is always shown as
                     // information and keyed to IdAnagrafica.
-                    messageList.Add(new MessageItem(messaggio.ToString(), -1, "IdAnagrafica", MessageType.Information));
+                    messageList.Add(new MessageItem(messaggio.ToString(), -1, "IdAnagrafica", MessageType.Info));
 
                     this.ClientCommand.ShowUserMessage(new TextItem("Info", -1), messageList);
                 }
@@ -558,7 +558,7 @@ namespace Pellarex.CRM
                 case "TrasformaOpportunita":
                     // Conversion needs a saved card in consult mode, at least one row and a sales
                     // property.
-                    if (Entity.EntityState != CardEntityState.Consult || Entity.RigheOpportunita.Count == 0 || string.IsNullOrWhiteSpace(Entity.CodiceProprieta)) return false;
+                    if (Entity.EntityState != CardEntityState.None || Entity.RigheOpportunita.Count == 0 || string.IsNullOrWhiteSpace(Entity.CodiceProprieta)) return false;
                     return true;
                 case "VisualizzaAttivita":
                     return LicenseHelper.IsEnabled(ModuliGestionali.CRM) && Entity.GestioneAttivitaOpportunita;
@@ -568,11 +568,11 @@ namespace Pellarex.CRM
                         // Adding activities needs the CRM licence and activity management. It is
                         // allowed in editing or consult mode only when operator activities are
                         // also enabled.
-                        if (Entity.EntityState == CardEntityState.Editing || Entity.EntityState == CardEntityState.Consult) return Entity.GestioneAttivitaOperatore;
+                        if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.None) return Entity.GestioneAttivitaOperatore;
                     }
                     return false;
                 case "CMArticoliEquivalenti":
-                    if (Entity.EntityState == CardEntityState.Consult) return false;
+                    if (Entity.EntityState == CardEntityState.None) return false;
                     // Equivalent articles are offered only while editing, on article, free-gift or
                     // processing-article rows with an article entered.
                     return currentRiga != null && (((currentRiga.TipoRiga == TipoRigaDocumento.ArticoloLibero ||
@@ -778,7 +778,7 @@ namespace Pellarex.CRM
             // The last argument lets linked activities be changed only outside consult mode and
             // only when operator activities are enabled.
             AttivitaCollegateParamEntity input = new AttivitaCollegateParamEntity(this.Entity.TipoAnagrafica, this.Entity.IdAnagrafica,
-                                                                                  TipologiaDocumento.Nessuno, this.Entity.IdOpportunita, this.Entity.EntityState != CardEntityState.Consult && this.Entity.GestioneAttivitaOperatore);
+                                                                                  TipologiaDocumento.Nessuno, this.Entity.IdOpportunita, this.Entity.EntityState != CardEntityState.None && this.Entity.GestioneAttivitaOperatore);
             this.ClientCommand.ShowModal("AttivitaCollegate", null, null, input);
         }
 
@@ -828,7 +828,7 @@ namespace Pellarex.CRM
         {
             if (sconto < 0 || sconto > 100)
             {
-                this.ClientCommand.ShowUserMessage(new MessageItem(@"Il valore dello sconto deve essere compreso tra 0% e 100%. Verrà ripristinato il valore precedente.", -1, MessageType.Information));
+                this.ClientCommand.ShowUserMessage(new MessageItem(@"Il valore dello sconto deve essere compreso tra 0% e 100%. Verrà ripristinato il valore precedente.", -1, MessageType.Info));
                 return false;
             }
 
@@ -1401,7 +1401,7 @@ namespace Pellarex.CRM
         private void CodProprieta_BrowserFilter(BrowserFilterArg arg)
         {
             // Only properties whose movement details are not mandatory can be chosen.
-            arg.Filters.Add(new DataParameter("DettagliObbligatori", "DettagliMovimentazioneObbligatori", "ATTProprieta", DataType.Bool, Pellarex.EstroAF.Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("DettagliObbligatori", "DettagliMovimentazioneObbligatori", "ATTProprieta", DataType.Boolean, Pellarex.EstroAF.Operator.Equal, false));
         }
 
         public void StatoOpportunita_BrowserFilter(BrowserFilterArg arg)
@@ -1462,13 +1462,13 @@ namespace Pellarex.CRM
 
         private void Operatore_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("OperatoreCalendario", "OperatoreCalendario", "PRDOperai", DataType.Bool, Pellarex.EstroAF.Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("OperatoreCalendario", "OperatoreCalendario", "PRDOperai", DataType.Boolean, Pellarex.EstroAF.Operator.Equal, true));
         }
 
         private void IdAnagrafica_BrowserFilter(BrowserFilterArg arg)
         {
             // Filters apply only outside consult mode.
-            if (this.Entity.EntityState != CardEntityState.Consult)
+            if (this.Entity.EntityState != CardEntityState.None)
             {
                 if (this.Entity.AbilitaGestioneDateValidita)
                 {

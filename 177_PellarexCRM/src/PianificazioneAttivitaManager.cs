@@ -104,7 +104,7 @@ namespace Pellarex.CRM
                         {
 
                             MessageList lMessageList = new MessageList();
-                            lMessageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Success));
+                            lMessageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
                             ClientCommand.ShowUserMessage(new TextItem("Pianificazione Attività", -1), lMessageList);
                         }
                         break;

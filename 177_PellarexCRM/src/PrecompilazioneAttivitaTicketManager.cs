@@ -149,7 +149,7 @@ namespace Pellarex.CRM
             if (!string.IsNullOrWhiteSpace(Entity.GruppoAssegnazione))
             {
                 arg.Filters.Add(new DataParameter("GruppoCrm", "GruppoCrm", "PRDOperai"
-                    , DataType.Text, Operator.Equal, Entity.GruppoAssegnazione));
+                    , DataType.String, Operator.Equal, Entity.GruppoAssegnazione));
             }
         }
         #endregion

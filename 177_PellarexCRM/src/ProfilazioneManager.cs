@@ -37,7 +37,7 @@ namespace Pellarex.CRM
       {
         if (string.IsNullOrWhiteSpace(this.Entity.Tipologia) == false)
         {
-          arg.Filters.Add(new DataParameter("CodTipologia", "CodTipologia", "CRMFamiglia", DataType.Char, Operator.Equal, this.Entity.Tipologia));
+          arg.Filters.Add(new DataParameter("CodTipologia", "CodTipologia", "CRMFamiglia", DataType.String, Operator.Equal, this.Entity.Tipologia));
         }
       };
     }

@@ -103,7 +103,7 @@ namespace Pellarex.CRM
       // The browser is filtered by pipeline only when one is set. With 0 it is unfiltered.
       if (this.Entity.IdPipeline != 0)
       {
-        arg.Filters.Add(new DataParameter("Pipeline", "IdPipeline", "CRMPipelineRighe", DataType.Numeric, Operator.Equal, this.Entity.IdPipeline));
+        arg.Filters.Add(new DataParameter("Pipeline", "IdPipeline", "CRMPipelineRighe", DataType.Decimal, Operator.Equal, this.Entity.IdPipeline));
       }
     }
   }

@@ -146,7 +146,7 @@ namespace Pellarex.CRM
 			// A product cannot be picked by hand while a contract is linked.
 			Prodotto.IsReadOnly = Entity.IdDocContratto != 0;
 			// The insertion date can be edited only while the ticket is being inserted.
-			DataInserimento.IsReadOnly = Entity.EntityState != CardEntityState.Insert;
+			DataInserimento.IsReadOnly = Entity.EntityState != CardEntityState.Added;
         }
 
         protected override void OnAfterAction(string action)
@@ -322,7 +322,7 @@ namespace Pellarex.CRM
                 // Adding an activity needs a card being edited, activity management on and an
                 // enabled user.
                 case "CMInserisciAttivita":
-                    if((Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Modified))
+                    if((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified))
                     {
                         if(Entity.GestisciAttivitaTicket)
                         {
@@ -341,7 +341,7 @@ namespace Pellarex.CRM
                 case "CMModificaAttivita":
                 case "CMCancellaAttivita":
                     RigaAttivitaTicket riga = RigheTicketAttivita.CurrentItem as RigaAttivitaTicket;
-                    if((Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Modified))
+                    if((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified))
                     {
                         if(Entity.GestisciAttivitaTicket)
                         {
@@ -364,7 +364,7 @@ namespace Pellarex.CRM
                 
                 // The description dialog is unavailable until the ticket has been saved.
                 case "CMDescrizioneTicket":
-                    if(Entity.EntityState == CardEntityState.Insert)
+                    if(Entity.EntityState == CardEntityState.Added)
                     {
                         return false;
                     }
@@ -373,7 +373,7 @@ namespace Pellarex.CRM
                 // Product selection needs a card being edited and a client. It also needs either a
                 // contract, or no contract but a product.
                 case "CMSelezioneProdotti":
-                    if((Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Modified))
+                    if((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified))
                     {
 						if(Entity.IdAnagrafica > 0 && (Entity.IdDocContratto > 0 || (Entity.IdDocContratto == 0 && Entity.IdProdotto > 0)))
 						{
@@ -385,7 +385,7 @@ namespace Pellarex.CRM
 				// Documents are generated only from a saved, unmodified ticket that has a client
 				// and is not closed.
 				case "CMGenerazioneDocumento":
-                    if((Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Modified) || Entity.IdAnagrafica == 0 || Entity.StatoChiusura == StatoChiusuraAttivitaOpportunita.Chiusa)
+                    if((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) || Entity.IdAnagrafica == 0 || Entity.StatoChiusura == StatoChiusuraAttivitaOpportunita.Chiusa)
                     {
                         return false;
 					}
@@ -749,7 +749,7 @@ namespace Pellarex.CRM
 
         private void Anagrafica_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.EntityState != CardEntityState.New && Entity.AbilitaGestioneDateValidita)
+            if (Entity.EntityState != CardEntityState.Added && Entity.AbilitaGestioneDateValidita)
             {
                 if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                 {
@@ -763,7 +763,7 @@ namespace Pellarex.CRM
                     arg.Filters.ForceWherePattern += "(DataFineValidita OR DataFineValiditaVuota)";
                 }
                 
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreaterEqual, Entity.DataInserimentoTicket));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataInserimentoTicket));
                 arg.Filters.Add(new DataParameter("DataFineValiditaVuota", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
             }
         }
@@ -803,7 +803,7 @@ namespace Pellarex.CRM
             {
             arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
             }
-            arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+            arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
             arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", DataType.Date, Operator.Equal, null));
         }
 
@@ -835,7 +835,7 @@ namespace Pellarex.CRM
         {
             var riga = RigheTicketProfilazione.CurrentItem as RigaProfilazioneTicket;
             // Profilings of the technical kind are never offered here.
-            arg.Filters.Add(new DataParameter("TipoProfilazione", "TipoProfilazione", "CRMProfilazione", DataType.Integer, Operator.NotEqual, TipoProfilazione.Tecnica));
+            arg.Filters.Add(new DataParameter("TipoProfilazione", "TipoProfilazione", "CRMProfilazione", DataType.Int, Operator.NotEqual, TipoProfilazione.Tecnica));
         }
 
         protected void RigheTicketProfilazione_Famiglia_BrowserFilter(BrowserFilterArg arg)
@@ -854,13 +854,13 @@ namespace Pellarex.CRM
             RigaProfilazioneTicket riga = RigheTicketProfilazione.CurrentItem as RigaProfilazioneTicket;
             if(!string.IsNullOrWhiteSpace(riga.Profilazione))
             {
-                arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione", "CRMValProfilazioneRighe", DataType.Integer, Operator.Equal, riga.ValoreProfilazione)); 
+                arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione", "CRMValProfilazioneRighe", DataType.Int, Operator.Equal, riga.ValoreProfilazione)); 
             }
             else
             {
                 // Without a profiling, the filter still applies, using -1 in place of the row's
                 // ValoreProfilazione. The browser is therefore never left unfiltered.
-                arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione", "CRMValProfilazioneRighe", DataType.Integer, Operator.Equal, -1));                
+                arg.Filters.Add(new DataParameter("CodValProfilazione", "CodValProfilazione", "CRMValProfilazioneRighe", DataType.Int, Operator.Equal, -1));                
             }
         }
 
@@ -876,7 +876,7 @@ namespace Pellarex.CRM
         {
             if(Entity.IdAnagrafica > 0)
             {
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDViewAnagRiferimenti", DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDViewAnagRiferimenti", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             }
         }
 
@@ -887,8 +887,8 @@ namespace Pellarex.CRM
                 // The client may appear on the contract header (alias C) or on its rows (alias
                 // CC). Contracts whose Disattivo is null or 0 are both accepted.
                 arg.Filters.ForceWherePattern = "(ClienteTesta OR ClienteRighe) AND (DisattivoNullo OR DisattivoZero) ";
-                arg.Filters.Add(new DataParameter("ClienteTesta", "IdAnagrafica", "C", DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
-                arg.Filters.Add(new DataParameter("ClienteRighe", "IdAnagrafica", "CC", DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("ClienteTesta", "IdAnagrafica", "C", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("ClienteRighe", "IdAnagrafica", "CC", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
                 arg.Filters.Add(new DataParameter("DisattivoNullo", "Disattivo", "C", DataType.Boolean, Operator.Equal, null));
 				arg.Filters.Add(new DataParameter("DisattivoZero", "Disattivo", "C", DataType.Boolean, Operator.Equal, 0));
             }
@@ -902,7 +902,7 @@ namespace Pellarex.CRM
 
             if (Entity.IdAnagrafica != 0)
             {
-                filters.Filters.Add(new DataParameter("IdAnagrafica", "CRMProdotti.IdAnagrafica", null, DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+                filters.Filters.Add(new DataParameter("IdAnagrafica", "CRMProdotti.IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             }
 
             if(!string.IsNullOrWhiteSpace(Entity.TipologiaProdotto))
@@ -1083,7 +1083,7 @@ namespace Pellarex.CRM
 			{
 				// On a new ticket, the insertion date is reset to the application date before the
 				// lookup, so the contract found is the one valid on that date.
-				if(Entity.EntityState == CardEntityState.Insert)
+				if(Entity.EntityState == CardEntityState.Added)
 				{
 					Entity.DataInserimento = UserContext.Current.DataApplicazione;
 				}

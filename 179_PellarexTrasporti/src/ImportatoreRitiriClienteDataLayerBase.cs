@@ -334,8 +334,8 @@ namespace Pellarex.Trasporti
             
             // These two values feed only the MAGCostoMedioVal call: the application date and the
             // company's default warehouse.
-            param.Add(new DataParameter("DataCalcolo", DataType.DateTime, UserContext.Current.DataApplicazione));
-            param.Add(new DataParameter("Magazzino", DataType.Char, parametriMagazzino.MagazzinoDefault));
+            param.Add(new DataParameter("DataCalcolo", DataType.Date, UserContext.Current.DataApplicazione));
+            param.Add(new DataParameter("Magazzino", DataType.String, parametriMagazzino.MagazzinoDefault));
 
             string TempTableName = Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti ? "ATTDocTeste" : "PASDocTeste" ;
             string TempTableNameSlave = Entity.TipoFamigliaSource == TipoFamigliaDocumento.Acquisti ?"ATTDocRighe" : "PASDocRighe" ;
@@ -651,7 +651,7 @@ namespace Pellarex.Trasporti
                 //DATA
                 if (DBHelper.IsNullDate(Entity.DataDocumento) == false)
                 {
-                    parWhere.Add(new DataParameter("@DataDocumento", DataType.DateTime, Entity.DataDocumento));
+                    parWhere.Add(new DataParameter("@DataDocumento", DataType.Date, Entity.DataDocumento));
                     sqlWhere.Append("AND T.DataDocumento >= @DataDocumento ");
                 }
 
@@ -665,7 +665,7 @@ namespace Pellarex.Trasporti
                 //NUMERO DOCUMENTO
                 if (string.IsNullOrWhiteSpace(Entity.NumeroDocumento) == false)
                 {
-                    parWhere.Add(new DataParameter("@NumeroDocumento", DataType.Char, Entity.NumeroDocumento));
+                    parWhere.Add(new DataParameter("@NumeroDocumento", DataType.String, Entity.NumeroDocumento));
                     // LIKE makes wildcards in the entered number act as patterns; without them the
                     // whole value must match.
                     sqlWhere.Append("AND T.NumeroDocumento LIKE @NumeroDocumento ");
@@ -674,14 +674,14 @@ namespace Pellarex.Trasporti
                 //DIVISA
                 if (string.IsNullOrWhiteSpace(Entity.Divisa) == false)
                 {
-                    parWhere.Add(new DataParameter("@Divisa", DataType.Char, Entity.Divisa));
+                    parWhere.Add(new DataParameter("@Divisa", DataType.String, Entity.Divisa));
                     sqlWhere.Append("AND T.CodDivisa = @Divisa ");
                 }
 
                 //ARTICOLO 
                 if (string.IsNullOrWhiteSpace(Entity.Articolo) == false)
                 {
-                    parWhere.Add(new DataParameter("@CodArt", DataType.Char, Entity.Articolo));
+                    parWhere.Add(new DataParameter("@CodArt", DataType.String, Entity.Articolo));
                     // A header qualifies if any of its lines carries the article. ComponiSQLRighe
                     // does not repeat this filter on the lines.
                     sqlWhere.Append("AND R.CodArt = @CodArt ");
@@ -972,7 +972,7 @@ namespace Pellarex.Trasporti
             DataParameter parNrDettaglioMovLink = new DataParameter("@NrDettaglioMovLink", DataType.Int, 0);
             DataParameter parNrDettaglioEvasioneLink = new DataParameter("@NrDettaglioEvasioneLink", DataType.Int, 0);
             DataParameter parQtaDettaglio = new DataParameter("@QtaDettaglio", DataType.Decimal, 0);
-            DataParameter parUnitaMisura = new DataParameter("@UnitaMisura", DataType.Char, "");
+            DataParameter parUnitaMisura = new DataParameter("@UnitaMisura", DataType.String, "");
             DataParameter parValoreEvaso = new DataParameter("@ValoreEvaso", DataType.Decimal, 0);
 
             DataParameters param = new DataParameters();

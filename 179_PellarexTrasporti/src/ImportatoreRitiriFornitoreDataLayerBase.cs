@@ -235,7 +235,7 @@ namespace Pellarex.Trasporti
             returnValue.Add(sbResult);
 
             StringBuilder sbWhere = new StringBuilder();
-            parWhere.Add(new DataParameter("@TipoDocumento", DataType.Integer, Entity.Source));
+            parWhere.Add(new DataParameter("@TipoDocumento", DataType.Int, Entity.Source));
             sbWhere.Append("WHERE CTE.TipoDocumento = @TipoDocumento ");
             // This must repeat the residual expression from the select list exactly, so that the
             // shown value and the filter agree. Rows need a positive residual and must not be
@@ -247,7 +247,7 @@ namespace Pellarex.Trasporti
 
             if (Entity.ConsideraNote == false)
             {
-                parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Integer, TipoRigaDocumento.Nota));
+                parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, TipoRigaDocumento.Nota));
                 sbWhere.Append("AND TipoRiga <> @TipoRigaNota ");
             }
 
@@ -547,16 +547,16 @@ namespace Pellarex.Trasporti
                 sbWhere.Append("WHERE 0 = 1 ");
             else
             {
-                parWhere.Add(new DataParameter("@TipoDocumento", DataType.Integer, Entity.Source));
+                parWhere.Add(new DataParameter("@TipoDocumento", DataType.Int, Entity.Source));
                 sbWhere.Append("WHERE T.TipoDocumento = @TipoDocumento ");
                 if (!DBHelper.IsNullDate(Entity.DataDocumento))
                 {
-                    parWhere.Add(new DataParameter("@DataDocumento", DataType.DateTime, Entity.DataDocumento));
+                    parWhere.Add(new DataParameter("@DataDocumento", DataType.Date, Entity.DataDocumento));
                     sbWhere.Append("AND T.DataDocumento >= @DataDocumento ");
                 }
                 if (Entity.Controparte != 0)
                 {
-                    parWhere.Add(new DataParameter("@IdAnagrafica", DataType.Integer, Entity.Controparte));
+                    parWhere.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.Controparte));
                     sbWhere.Append("AND T.IdAnagrafica = @IdAnagrafica ");
 
                 }
@@ -574,17 +574,17 @@ namespace Pellarex.Trasporti
                 }
                 if (Entity.ConsideraNote == false)
                 {
-                    parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Integer, TipoRigaDocumento.Nota));
+                    parWhere.Add(new DataParameter("@TipoRigaNota", DataType.Int, TipoRigaDocumento.Nota));
                     sbWhere.Append("AND TipoRiga <> @TipoRigaNota ");
                 }
                 if (Entity.IdVettore != 0)
                 {
-                    parWhere.Add(new DataParameter("@IdVettore", DataType.Integer, Entity.IdVettore));
+                    parWhere.Add(new DataParameter("@IdVettore", DataType.Int, Entity.IdVettore));
                     sbWhere.Append("AND C.IdVettore1 = @IdVettore ");
                 }
                 if (Entity.IdIndirizzoSpedizioneMerce != 0)
                 {
-                    parWhere.Add(new DataParameter("@IdIndirizzoSpedMerce", DataType.Integer, Entity.IdIndirizzoSpedizioneMerce));
+                    parWhere.Add(new DataParameter("@IdIndirizzoSpedMerce", DataType.Int, Entity.IdIndirizzoSpedizioneMerce));
                     sbWhere.Append("AND C.IdIndirizzoMerce = @IdIndirizzoSpedMerce ");
                 }
             }
@@ -745,7 +745,7 @@ namespace Pellarex.Trasporti
             // heads table instead.
             ImportatoreTempTableParameter parmTableRighe = GetTmpTableRighe(tempRighe, tempRigheDocumento);
 
-            this.mTempTesteRighe = CreaTestaRigheImportatore(paramTableTeste.SqlQuery, paramTableTeste.ParametriWhere, parmTableRighe.SqlQuery, parmTableRighe.ParametriWhere, new PropertyRelation("IdDoc", "IdDoc", DataType.Integer));
+            this.mTempTesteRighe = CreaTestaRigheImportatore(paramTableTeste.SqlQuery, paramTableTeste.ParametriWhere, parmTableRighe.SqlQuery, parmTableRighe.ParametriWhere, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
             importatoreResult.TempTableTesteRighe = mTempTesteRighe;
 
             this.mSoloStruttura = false;
@@ -820,12 +820,12 @@ namespace Pellarex.Trasporti
             StringBuilder sqlText = new StringBuilder();
             // The parameters are created once and added to one collection. Their values are
             // reassigned for every item, and the same command is executed again.
-            DataParameter paramIdDocumentoLink = new DataParameter("@IdDocumentoLink", DataType.Integer, 0);
-            DataParameter paramIdRigaLink = new DataParameter("@IdRigaLink", DataType.Integer, 0);
-            DataParameter paramTipoDocumentoLink = new DataParameter("@TipoDocumentoLink", DataType.Integer, 0);
-            DataParameter paramNrDettaglioLink = new DataParameter("@NrDettaglioLink", DataType.Integer, 0);
-            DataParameter paramNrDettaglioMovLink = new DataParameter("@NrDettaglioMovLink", DataType.Integer, 0);
-            DataParameter paramNrDettaglioEvasioneLink = new DataParameter("@NrDettaglioEvasioneLink", DataType.Integer, 0);
+            DataParameter paramIdDocumentoLink = new DataParameter("@IdDocumentoLink", DataType.Int, 0);
+            DataParameter paramIdRigaLink = new DataParameter("@IdRigaLink", DataType.Int, 0);
+            DataParameter paramTipoDocumentoLink = new DataParameter("@TipoDocumentoLink", DataType.Int, 0);
+            DataParameter paramNrDettaglioLink = new DataParameter("@NrDettaglioLink", DataType.Int, 0);
+            DataParameter paramNrDettaglioMovLink = new DataParameter("@NrDettaglioMovLink", DataType.Int, 0);
+            DataParameter paramNrDettaglioEvasioneLink = new DataParameter("@NrDettaglioEvasioneLink", DataType.Int, 0);
             DataParameter paramQtaDettaglio = new DataParameter("@QtaDettaglio", DataType.Decimal, 0);
             DataParameter paramUnitaMisura = new DataParameter("@UnitaMisura", DataType.String, "");
             DataParameter paramValoreEvaso = new DataParameter("@ValoreEvaso", DataType.Decimal, 0);

@@ -67,7 +67,7 @@ namespace Pellarex.Trasporti
             xxx.Add(new DataParameter("Peso", DataType.Decimal,totalePesoLordo));
             xxx.Add(new DataParameter("Valore", DataType.Decimal,totaleMerceVB));
             xxx.Add(new DataParameter("Volume", DataType.Decimal,totaleCubaggio));
-            xxx.Add(new DataParameter("DataDocumento", DataType.DateTime,dataDocumento));
+            xxx.Add(new DataParameter("DataDocumento", DataType.Date,dataDocumento));
 
             return db.ExecuteStoredProc<List<RigaServizioTrasportoEdi>>("TRAGetCostiServiziTrasporti", xxx);
         }

@@ -63,17 +63,17 @@ namespace Pellarex.TimeSheet
             // Without a worker no filter is added, so every trip line is listed.
             if (!string.IsNullOrEmpty(Entity.Operaio))
             {
-                arg.Filters.Add(new DataParameter(nameof(Entity.Operaio), nameof(Trasferta.CodOperaio), "TSHTrasferteRighe", DataType.LinkedStringField, Operator.Equal, Entity.Operaio));
+                arg.Filters.Add(new DataParameter(nameof(Entity.Operaio), nameof(Trasferta.CodOperaio), "TSHTrasferteRighe", DataType.String, Operator.Equal, Entity.Operaio));
 
-                arg.Filters.Add(new DataParameter($"{nameof(Entity.DataInizio)}Andata1", nameof(Trasferta.DataInizioAndata), "TSHTrasferteTeste", DataType.LinkedDateField, Operator.GreaterThanEqual, Entity.DataInizio));
-                arg.Filters.Add(new DataParameter($"{nameof(Entity.DataFine)}Ritorno1", nameof(Trasferta.DataFineRitorno), "TSHTrasferteTeste", DataType.LinkedDateField, Operator.LessThanEqual, Entity.DataInizio));
+                arg.Filters.Add(new DataParameter($"{nameof(Entity.DataInizio)}Andata1", nameof(Trasferta.DataInizioAndata), "TSHTrasferteTeste", DataType.Date, Operator.GreatEqual, Entity.DataInizio));
+                arg.Filters.Add(new DataParameter($"{nameof(Entity.DataFine)}Ritorno1", nameof(Trasferta.DataFineRitorno), "TSHTrasferteTeste", DataType.Date, Operator.LessEqual, Entity.DataInizio));
 
-                arg.Filters.Add(new DataParameter($"{nameof(Entity.DataInizio)}Andata2", nameof(Trasferta.DataInizioAndata), "TSHTrasferteTeste", DataType.LinkedDateField, Operator.GreaterThanEqual, Entity.DataFine));
-                arg.Filters.Add(new DataParameter($"{nameof(Entity.DataFine)}Ritorno2", nameof(Trasferta.DataFineRitorno), "TSHTrasferteTeste", DataType.LinkedDateField, Operator.LessThanEqual, Entity.DataFine));
+                arg.Filters.Add(new DataParameter($"{nameof(Entity.DataInizio)}Andata2", nameof(Trasferta.DataInizioAndata), "TSHTrasferteTeste", DataType.Date, Operator.GreatEqual, Entity.DataFine));
+                arg.Filters.Add(new DataParameter($"{nameof(Entity.DataFine)}Ritorno2", nameof(Trasferta.DataFineRitorno), "TSHTrasferteTeste", DataType.Date, Operator.LessEqual, Entity.DataFine));
 
                 // The third pair keeps trips that start before DataInizio and end after DataFine.
-                arg.Filters.Add(new DataParameter($"{nameof(Entity.DataInizio)}Andata3", nameof(Trasferta.DataInizioAndata), "TSHTrasferteTeste", DataType.LinkedDateField, Operator.LessThan, Entity.DataInizio));
-                arg.Filters.Add(new DataParameter($"{nameof(Entity.DataFine)}Ritorno3", nameof(Trasferta.DataFineRitorno), "TSHTrasferteTeste", DataType.LinkedDateField, Operator.GreaterThan, Entity.DataFine));
+                arg.Filters.Add(new DataParameter($"{nameof(Entity.DataInizio)}Andata3", nameof(Trasferta.DataInizioAndata), "TSHTrasferteTeste", DataType.Date, Operator.Less, Entity.DataInizio));
+                arg.Filters.Add(new DataParameter($"{nameof(Entity.DataFine)}Ritorno3", nameof(Trasferta.DataFineRitorno), "TSHTrasferteTeste", DataType.Date, Operator.Greater, Entity.DataFine));
 
                 // The pattern names the parameters built with nameof above, so renaming Operaio,
                 // DataInizio or DataFine on the entity breaks this where clause.

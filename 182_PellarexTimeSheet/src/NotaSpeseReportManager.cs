@@ -46,7 +46,7 @@ namespace Pellarex.TimeSheet
                         nameof(MatriceCommesse.CodCommessa),
                         nameof(MatriceCommesse.CodCommessa),
                         "ANAMatriceCommesse",
-                        DataType.LinkedStringField,
+                        DataType.String,
                         Operator.Equal,
                         Entity.Commessa));
             }
@@ -59,7 +59,7 @@ namespace Pellarex.TimeSheet
                 "NotDisattivo",
                 nameof(Operaio.Disattivo),
                 "PRDOperai",
-                DataType.BoolField,
+                DataType.Boolean,
                 Operator.Equal,
                 false
                 ));

@@ -71,7 +71,7 @@ namespace Pellarex.TimeSheet
                 "NotDisattivo",
                 nameof(Operaio.Disattivo),
                 "PRDOperai",
-                DataType.BoolField,
+                DataType.Boolean,
                 Operator.Equal,
                 false));
         }

@@ -168,8 +168,8 @@ namespace Pellarex.TimeSheet
 				// The two parameters are joined by OR, so accounts whose validity ends after the
 				// application date or never ends are offered.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.DateTime, Operator.Maggiore, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.DateTime, Operator.Uguale, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
 			}
 
 		}
@@ -181,8 +181,8 @@ namespace Pellarex.TimeSheet
 				// Phases are offered only while still valid on the application date, or when they
 				// have no end date.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.Maggiore, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.Uguale, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
 			}
 		}
 
@@ -660,7 +660,7 @@ namespace Pellarex.TimeSheet
 		private void CodCausaleAnalitica_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Only analytic causals of cost type are offered.
-			arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Integer, Operator.Uguale, TipoRipartoAnalitico.Costo));
+			arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, TipoRipartoAnalitico.Costo));
 		}
 
 		/// <summary>
@@ -674,8 +674,8 @@ namespace Pellarex.TimeSheet
 				// The list shows jobs whose split type matches the causal (cost or revenue) plus
 				// jobs with no split type. With no causal split type, it is unfiltered.
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Uguale, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Uguale, TipoRipartoCdcCom.Nessuno));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
 			}
 		}
 
@@ -688,7 +688,7 @@ namespace Pellarex.TimeSheet
 			var currentRow = this.RiepilogoOre.CurrentItem as RigaRiepilogoOre;
 			if (!string.IsNullOrWhiteSpace(currentRow.Commessa))
 			{
-				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Uguale, currentRow.Commessa));
+				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.Commessa));
 			}
 		}
 
@@ -701,7 +701,7 @@ namespace Pellarex.TimeSheet
 			var currentRow = this.RigheTotaliTimeSheet.CurrentItem as RigaTimeSheet;
 			if (!string.IsNullOrWhiteSpace(currentRow.Commessa))
 			{
-				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Uguale, currentRow.Commessa));
+				arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, currentRow.Commessa));
 			}
 		}
 
@@ -711,8 +711,8 @@ namespace Pellarex.TimeSheet
 			{
 				// Same rule as for jobs: centres of the causal's split type, or centres with none.
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Uguale, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Uguale, TipoRipartoCdcCom.Nessuno));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
 			}
 		}
 
@@ -723,7 +723,7 @@ namespace Pellarex.TimeSheet
 		private void RiepilogoOre_SottoCentroDiCosto_BrowserFilter(BrowserFilterArg arg)
 		{
 			var currentRow = this.RiepilogoOre.CurrentItem as RigaRiepilogoOre;
-			arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Uguale, currentRow.CentroDiCosto));
+			arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, currentRow.CentroDiCosto));
 		}
 
 		/// <summary>
@@ -733,7 +733,7 @@ namespace Pellarex.TimeSheet
 		private void TotaliTimeSheet_SottoCentroDiCosto_BrowserFilter(BrowserFilterArg arg)
 		{
 			var currentLine = this.RigheTotaliTimeSheet.CurrentItem as RigaTimeSheet;
-			arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Uguale, currentLine.CentroDiCosto));
+			arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, currentLine.CentroDiCosto));
 		}
 
 		private void SetReadOnly()
@@ -742,7 +742,7 @@ namespace Pellarex.TimeSheet
 			this.Date.IsReadOnly = true;
 			this.CodOperaio.IsReadOnly = !string.IsNullOrEmpty(Entity.Operaio);
 			// Month and year can be set only while inserting and after an employee is chosen.
-			this.MeseAnno.IsReadOnly = string.IsNullOrEmpty(Entity.Operaio) || !(Entity.EntityState == CardEntityState.Inserting);
+			this.MeseAnno.IsReadOnly = string.IsNullOrEmpty(Entity.Operaio) || !(Entity.EntityState == CardEntityState.Added);
 			// Both grids stay read-only until employee, year and month are all set.
 			this.RigheTotaliTimeSheet.IsReadOnly = string.IsNullOrEmpty(Entity.Operaio) || Entity.Anno == 0 || Entity.Mese == RicorrenzaAnnualeMese.Nessuna;
 			this.RiepilogoOre.IsReadOnly = string.IsNullOrEmpty(Entity.Operaio) || Entity.Anno == 0 || Entity.Mese == RicorrenzaAnnualeMese.Nessuna;
@@ -766,7 +766,7 @@ namespace Pellarex.TimeSheet
 		private void CodClasse_BrowserFilter(BrowserFilterArg arg)
 		{
 			if (Entity != null)
-				arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Uguale, ((TimeSheetEntity)this.mEntity).DataDocumento.Year));
+				arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, ((TimeSheetEntity)this.mEntity).DataDocumento.Year));
 		}
 
 		/// <summary>
@@ -788,7 +788,7 @@ namespace Pellarex.TimeSheet
 			// used later to find the detail rows behind this summary row.
 			mCurrentRigaRiepilogoOre = currentRow.Clone() as RigaRiepilogoOre;
 			// New rows are always editable, whatever CanEdit they were created with.
-			if (currentRow.State == EntityState.Create) // Se sono in inserimento, forzo l'edit
+			if (currentRow.State == EntityState.Added) // Se sono in inserimento, forzo l'edit
 			{
 				currentRow.CanEdit = true;
 			}
@@ -838,7 +838,7 @@ namespace Pellarex.TimeSheet
 			}
 			else
 			{
-				if (currentRow.State == EntityState.Create) // Se sono in inserimento, forzo l'edit
+				if (currentRow.State == EntityState.Added) // Se sono in inserimento, forzo l'edit
 				{
 					currentRow.CanEdit = true;
 				}
@@ -974,7 +974,7 @@ namespace Pellarex.TimeSheet
 		protected virtual void OnDataChanged_Classe()
 		{
 			NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, Entity.TipoDocumento, Entity.DataDocumento, Entity.TipoFamiglia, TipoRegistro.Vendite, Entity.Classe);
-			Entity.SetNumerazioneDocumento(numerazione, Entity.EntityState == CardEntityState.Inserting);
+			Entity.SetNumerazioneDocumento(numerazione, Entity.EntityState == CardEntityState.Added);
 			// The number is filled in only from a valid numbering. An invalid one leaves the
 			// previous number.
 			if (numerazione.IsValid)
@@ -1041,8 +1041,8 @@ namespace Pellarex.TimeSheet
 				// Client validity is checked against the document date rather than the application
 				// date.
 				arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.Maggiore, Entity.DataDocumento));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.Uguale, null));
+				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Greater, Entity.DataDocumento));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
 			}
 		}
 
@@ -1105,16 +1105,16 @@ namespace Pellarex.TimeSheet
 			var rigaTimeSheet = this.RigheTotaliTimeSheet.CurrentItem as RigaTimeSheet;
 			if (!string.IsNullOrEmpty(this.Entity.Operaio))
 			{
-				arg.Filters.Add(new DataParameter("Operaio", "CodOperaio", "TSHTrasferteRighe", DataType.String, Operator.Uguale, this.Entity.Operaio));
+				arg.Filters.Add(new DataParameter("Operaio", "CodOperaio", "TSHTrasferteRighe", DataType.String, Operator.Equal, this.Entity.Operaio));
 				if (!DBHelper.IsNullDate(rigaTimeSheet.Data))
 				{
-					arg.Filters.Add(new DataParameter("DataInizioAndata2", "DataInizioAndata", "TSHTrasferteTeste", DataType.DateTime, Operator.MinoreUguale, rigaTimeSheet.Data));
-					arg.Filters.Add(new DataParameter("DataFineRitorno2", "DataFineRitorno", "TSHTrasferteTeste", DataType.DateTime, Operator.Maggiore, rigaTimeSheet.Data));
+					arg.Filters.Add(new DataParameter("DataInizioAndata2", "DataInizioAndata", "TSHTrasferteTeste", DataType.Date, Operator.LessEqual, rigaTimeSheet.Data));
+					arg.Filters.Add(new DataParameter("DataFineRitorno2", "DataFineRitorno", "TSHTrasferteTeste", DataType.Date, Operator.Greater, rigaTimeSheet.Data));
 				}
 				else
 				{
-					arg.Filters.Add(new DataParameter("DataInizioAndata", "DataInizioAndata", "TSHTrasferteTeste", DataType.DateTime, Operator.MinoreUguale, Entity.DataInizio));
-					arg.Filters.Add(new DataParameter("DataFineRitorno", "DataFineRitorno", "TSHTrasferteTeste", DataType.DateTime, Operator.Maggiore, this.Entity.DataFine));
+					arg.Filters.Add(new DataParameter("DataInizioAndata", "DataInizioAndata", "TSHTrasferteTeste", DataType.Date, Operator.LessEqual, Entity.DataInizio));
+					arg.Filters.Add(new DataParameter("DataFineRitorno", "DataFineRitorno", "TSHTrasferteTeste", DataType.Date, Operator.Greater, this.Entity.DataFine));
 				}
 			}
 		}
@@ -1122,7 +1122,7 @@ namespace Pellarex.TimeSheet
 		private void CodOperaio_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Only employees with an existing job classification can be picked.
-			arg.Filters.Add(new DataParameter("InquadramentoEsistente", "InquadramentoEsistente", null, DataType.Boolean, Operator.Uguale, true));
+			arg.Filters.Add(new DataParameter("InquadramentoEsistente", "InquadramentoEsistente", null, DataType.Boolean, Operator.Equal, true));
 		}
 
 		/// <summary>
@@ -1703,7 +1703,7 @@ namespace Pellarex.TimeSheet
 				// PeriodoPresente means a timesheet already covers this employee and period. The
 				// changed field is then put back, which is what stops a second timesheet for the
 				// same period. When no timesheet exists, the default rows are loaded.
-				var riepilogoOre = AlbeTorTimeSheet.GetRiepilogoOre(mServerCommand.AlbeTor, this.Entity.Operaio, this.Entity.DataInizio, this.Entity.DataFine, this.Entity.EntityState == CardEntityState.Inserting);
+				var riepilogoOre = AlbeTorTimeSheet.GetRiepilogoOre(mServerCommand.AlbeTor, this.Entity.Operaio, this.Entity.DataInizio, this.Entity.DataFine, this.Entity.EntityState == CardEntityState.Added);
 				if (riepilogoOre.PeriodoPresente)
 				{
 					messageList.Add(new MessageItem("Esiste già un TimeSheet per questo periodo!"));

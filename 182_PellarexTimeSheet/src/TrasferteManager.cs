@@ -257,7 +257,7 @@ namespace Pellarex.TimeSheet
         case "LeadsCliente":
           // Switching between leads and customers is refused on a new, unsaved entity. In any
           // other state the decision passes to the base.
-          if (this.Entity.EntityState == CardEntityState.NewEntity)
+          if (this.Entity.EntityState == CardEntityState.Added)
           {
             return false;
           }
@@ -506,8 +506,8 @@ namespace Pellarex.TimeSheet
         // on or after the document date, or who have none. A customer whose validity ended the day
         // before the document date is hidden.
         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.GreaterOrEqual, this.Entity.DataDocumento));
-        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.Equal, null));
+        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, this.Entity.DataDocumento));
+        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
       }
     }
 
@@ -523,10 +523,10 @@ namespace Pellarex.TimeSheet
       if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.SelezioneNonAbilitata)
       {
         arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-        arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavi
+        arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavi
                                                                                           ? TipoRipartoCdcCom.Ricavi
                                                                                           : TipoRipartoCdcCom.Costi));
-        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));
+        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));
       }
     }
 
@@ -553,10 +553,10 @@ namespace Pellarex.TimeSheet
       if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.SelezioneNonAbilitata)
       {
         arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-        arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavi
+        arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavi
                                                                                           ? TipoRipartoCdcCom.Ricavi
                                                                                           : TipoRipartoCdcCom.Costi));
-        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));
+        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));
       }
     }
 
@@ -582,7 +582,7 @@ namespace Pellarex.TimeSheet
       if (this.Entity != null)
       {
         // Only numbering classes for the year of DataDocumento are offered.
-        arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, this.Entity.DataDocumento.Year));
+        arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, this.Entity.DataDocumento.Year));
       }
     }
 
@@ -596,7 +596,7 @@ namespace Pellarex.TimeSheet
       {
         // The filter is added even when IdAnagrafica is 0, for example right after the
         // LeadsCliente switch.
-        arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Integer, Operator.Equal, this.Entity.IdAnagrafica));
+        arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, this.Entity.IdAnagrafica));
       }
     }
 
@@ -611,7 +611,7 @@ namespace Pellarex.TimeSheet
 
       // SetNumerazioneDocumento is told whether the trip was loaded from storage or is being
       // created.
-      bool isLoad = this.Entity.EntityState == CardEntityState.LoadedEntity;
+      bool isLoad = this.Entity.EntityState == CardEntityState.None;
       this.Entity.SetNumerazioneDocumento(numerazione, isLoad);
 
       // The document number is overwritten only when a valid numbering is found. Otherwise the

@@ -98,7 +98,7 @@ namespace Pellarex.Produzione
 			// Every detail of the proposal is returned; unlike the production row loader,
 			// Precompilato is not set on them.
 			sqlCommand.Append("WHERE DM.IdFabbisognoProposta = @IdProposta ");
-			parametri.Add(new DataParameter("@IdProposta", DataType.Integer, idProposta));
+			parametri.Add(new DataParameter("@IdProposta", DataType.Int, idProposta));
 
 			dettagliMovimentazione = db.ExecuteRead<List<RigaDettaglioMovimentazioneBase>>(sqlCommand.ToString(), parametri);
 

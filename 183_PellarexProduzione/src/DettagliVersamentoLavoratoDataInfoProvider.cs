@@ -171,8 +171,8 @@ namespace Pellarex.Produzione
 			{
 				sqlCommand.Append("HAVING (DM.QtaDettaglio - SUM(DE.QtaCrossArea)) > 0 AND (DM.QtaDettaglioBase - SUM(DE.QtaCrossAreaBase)) > 0 ");
 			}
-			parametri.Add(new DataParameter("@IdDocumento", DataType.Integer, idDocumento));
-			parametri.Add(new DataParameter("@IdRiga", DataType.Integer, idRiga));
+			parametri.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+			parametri.Add(new DataParameter("@IdRiga", DataType.Int, idRiga));
 
 			dettagliMovimentazione = db.ExecuteRead<List<RigaDettaglioMovimentazioneBase>>(sqlCommand.ToString(), parametri);
 

@@ -451,10 +451,10 @@ namespace Pellarex.Produzione
                 query.Append("ON DT.CodDistinta = AA.CodArt ");
                 query.Append("WHERE DT.CodDistinta = @Figlio AND DT.IdRevisione = @IdRevisione ");
                 // Values are passed as parameters, never concatenated into the SQL text.
-                dp.Add(new DataParameter("IdRevisione", DataType.Numeric, prodottoArticolo.IdRevisione));
+                dp.Add(new DataParameter("IdRevisione", DataType.Decimal, prodottoArticolo.IdRevisione));
             }
 
-            dp.Add(new DataParameter("Figlio", DataType.Text, prodottoArticolo.CodiceProdotto));
+            dp.Add(new DataParameter("Figlio", DataType.String, prodottoArticolo.CodiceProdotto));
 
             var dtResult = new DataTable();
 

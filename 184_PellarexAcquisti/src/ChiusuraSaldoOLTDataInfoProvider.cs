@@ -117,8 +117,8 @@ namespace Pellarex.Acquisti
             System.Text.StringBuilder sqlCommand = new System.Text.StringBuilder();
             DataParameters dataPars = new DataParameters();
 
-            dataPars.Add(new DataParameter("@IdDoc", DataType.Integer, idDocOlt));
-            dataPars.Add(new DataParameter("@IdRiga", DataType.Integer, idRigaOlt));
+            dataPars.Add(new DataParameter("@IdDoc", DataType.Int, idDocOlt));
+            dataPars.Add(new DataParameter("@IdRiga", DataType.Int, idRigaOlt));
 
             sqlCommand.Append("SELECT QtaDaEvadere = SUM(QtaDettaglio) - SUM(QtaLavorata) ");
             sqlCommand.Append("FROM PASDocDettaglioEvasione ");

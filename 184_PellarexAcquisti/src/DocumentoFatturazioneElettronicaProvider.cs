@@ -158,8 +158,8 @@ namespace Pellarex.Acquisti
                     }
 
                     DataParameters parametri = new DataParameters();
-                    parametri.Add(new DataParameter("@tipoPagamento", DataType.VarChar, mEntityInstance.XmlFatturazioneElettronica.TipoPagamento));
-                    parametri.Add(new DataParameter("@NrRate", DataType.Integer, mEntityInstance.NrRate));
+                    parametri.Add(new DataParameter("@tipoPagamento", DataType.String, mEntityInstance.XmlFatturazioneElettronica.TipoPagamento));
+                    parametri.Add(new DataParameter("@NrRate", DataType.Int, mEntityInstance.NrRate));
 
                     StringBuilder elencoGiorni = new StringBuilder();
                     StringBuilder elencoModalita = new StringBuilder();
@@ -175,8 +175,8 @@ namespace Pellarex.Acquisti
                         }
                         elencoGiorni.Append("@ggRata" + indice);
                         elencoModalita.Append("@modalita" + indice);
-                        parametri.Add(new DataParameter("@ggRata" + indice, DataType.Integer, rigaPagamento.GiorniTerminiPagamento));
-                        parametri.Add(new DataParameter("@modalita" + indice, DataType.VarChar, rigaPagamento.ModalitaPagamento));
+                        parametri.Add(new DataParameter("@ggRata" + indice, DataType.Int, rigaPagamento.GiorniTerminiPagamento));
+                        parametri.Add(new DataParameter("@modalita" + indice, DataType.String, rigaPagamento.ModalitaPagamento));
                         indice++;
                     }
 

@@ -216,8 +216,8 @@ namespace Pellarex.Fido
                 if (riga.ChiudiRigaCollegata)
                 {
                     dataParameters = new DataParameters();
-                    dataParameters.Add(new DataParameter("IdDocumento", DataType.Integer, riga.IdDocumento));
-                    dataParameters.Add(new DataParameter("IdRiga", DataType.Integer, riga.IdRiga));
+                    dataParameters.Add(new DataParameter("IdDocumento", DataType.Int, riga.IdDocumento));
+                    dataParameters.Add(new DataParameter("IdRiga", DataType.Int, riga.IdRiga));
                     db.ExecuteRead(dataTable, sqlSelect, dataParameters);
                     // The linked row must exist. If the query returns no rows, Rows[0] throws.
                     totale += dataTable.Rows[0].GetField<decimal>("Totale");
@@ -252,7 +252,7 @@ namespace Pellarex.Fido
             }
 
             DataDB dB = DataDBFactory.DBCreate();
-            dataParameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagrafica));
+            dataParameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
             dataParameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
             dataParameters.Add(new DataParameter("@DataRiferimento", DataType.Date, UserContext.Current.DataApplicazione.Date));
             dataParameters.Add(new DataParameter("@Categoria", DataType.String, categoria));

@@ -119,21 +119,21 @@ namespace Pellarex.DistintaBase
 
             // The lower code always comes from the range lookup, even when a single revision is
             // requested.
-            parameters.Add(new DataParameter("@DistintaDa", DataType.Stringa, tmpDistinta[0]));
+            parameters.Add(new DataParameter("@DistintaDa", DataType.String, tmpDistinta[0]));
 
             // This branch depends only on IdRevisione, not on ConsideraRevisioni. With a non-zero
             // revision, DistintaA is sent empty.
             if (Entity.IdRevisione == 0)
             {
-                parameters.Add(new DataParameter("@DistintaA", DataType.Stringa, tmpDistinta[1]));
+                parameters.Add(new DataParameter("@DistintaA", DataType.String, tmpDistinta[1]));
             }
             else
             {
-                parameters.Add(new DataParameter("@DistintaA", DataType.Stringa, ""));
+                parameters.Add(new DataParameter("@DistintaA", DataType.String, ""));
             }
             
             // Always sent as true; nothing on the entity changes it.
-            parameters.Add(new DataParameter("@ProdottoFinito", DataType.Logico, true));
+            parameters.Add(new DataParameter("@ProdottoFinito", DataType.Boolean, true));
 
             locations.Add(new Location()
             {
@@ -169,7 +169,7 @@ namespace Pellarex.DistintaBase
                 var parametriAzienda = AlbeTorCommon.GetParametriAzienda(AlbeTor);
                 // The precision is capped at 6 here and in GetFormulas, so the main report and the
                 // subreport show the same number of decimals.
-                formulasFasi.Add(new DataParameter("PrecisioneQuantita", DataType.Numero, parametriAzienda.PrecisioneQuantita > 6 ? 6 : parametriAzienda.PrecisioneQuantita));
+                formulasFasi.Add(new DataParameter("PrecisioneQuantita", DataType.Decimal, parametriAzienda.PrecisioneQuantita > 6 ? 6 : parametriAzienda.PrecisioneQuantita));
 
                 subreports.Add(new SubReportInfo() { Name = "fasi", Locations = locations, Formulas = formulasFasi });
 
@@ -186,18 +186,18 @@ namespace Pellarex.DistintaBase
 
             var parametriDistintaBase = AlbeTorCommon.GetParametriAziendaDistintaBase(AlbeTor);
             var parametriAzienda = AlbeTorCommon.GetParametriAzienda(AlbeTor);
-            formulas.Add(new DataParameter("PrecisioneQuantita", DataType.Numero, parametriAzienda.PrecisioneQuantita > 6 ? 6 : parametriAzienda.PrecisioneQuantita));
-            formulas.Add(new DataParameter("GestioneRevisioni", DataType.Numero, parametriDistintaBase.GestioneRevisioni));
+            formulas.Add(new DataParameter("PrecisioneQuantita", DataType.Decimal, parametriAzienda.PrecisioneQuantita > 6 ? 6 : parametriAzienda.PrecisioneQuantita));
+            formulas.Add(new DataParameter("GestioneRevisioni", DataType.Decimal, parametriDistintaBase.GestioneRevisioni));
 
             // Sintetica is always sent, true for the summary layout and false for every other
             // TipoStampa.
             if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica)
             {
-                formulas.Add(new DataParameter("Sintetica", DataType.Logico, true));
+                formulas.Add(new DataParameter("Sintetica", DataType.Boolean, true));
             }
             else
             {
-                formulas.Add(new DataParameter("Sintetica", DataType.Logico, false));
+                formulas.Add(new DataParameter("Sintetica", DataType.Boolean, false));
             }
 
             return formulas;

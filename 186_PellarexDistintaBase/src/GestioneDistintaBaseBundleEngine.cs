@@ -50,7 +50,7 @@ namespace Pellarex.DistintaBase
         {
             base.CheckUpdateRigheLegami(messageList);
             // Only new or changed lines are validated. Unchanged lines are not checked again.
-            var righe = Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.State == EntityState.Changed || a.State == EntityState.New).ToList();
+            var righe = Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.State == EntityState.Modified || a.State == EntityState.Added).ToList();
             // && binds tighter than ||. Raw materials and semi-finished goods are flagged only
             // with a numeric quantity type and a zero quantity. Finished products are flagged at
             // zero quantity whatever their quantity type.

@@ -69,7 +69,7 @@ namespace Pellarex.DistintaBase
             DataDB dataDB = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@IdDistinta", DataType.Int, this.Entity.IdDistinta));
-            parameters.Add(new DataParameter("@Distinta", DataType.Char, this.Entity.CodiceDistinta));
+            parameters.Add(new DataParameter("@Distinta", DataType.String, this.Entity.CodiceDistinta));
             parameters.Add(new DataParameter("@IdRevisione", DataType.Int, this.Entity.IdRevisione));
 
             StringBuilder query = new StringBuilder();
@@ -211,7 +211,7 @@ namespace Pellarex.DistintaBase
             foreach (RigaLegameDistintaBase riga in this.Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.TipoFiglio == TipoRigaLegameDistintaBase.Ghost))
             {
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("Semilavorato", DataType.Char, riga.CodiceFiglio));
+                parameters.Add(new DataParameter("Semilavorato", DataType.String, riga.CodiceFiglio));
                 parameters.Add(new DataParameter("IdRevisioneSL", DataType.Int, riga.IdRevisioneSemilavorato));
 
                 if (dataDB.ExecuteScalar<int>(query.ToString(), parameters) > 0)

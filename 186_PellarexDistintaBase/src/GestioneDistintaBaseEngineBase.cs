@@ -82,9 +82,9 @@ namespace Pellarex.DistintaBase
 
       DataParameters parameters = new DataParameters();
 
-      parameters.Add(new DataParameter("@IdDistinta", DataType.Integer, Entity.IdDistinta));
-      parameters.Add(new DataParameter("@Distinta", DataType.Text, Entity.CodiceDistinta));
-      parameters.Add(new DataParameter("@IdRevisione", DataType.Integer, Entity.IdRevisione));
+      parameters.Add(new DataParameter("@IdDistinta", DataType.Int, Entity.IdDistinta));
+      parameters.Add(new DataParameter("@Distinta", DataType.String, Entity.CodiceDistinta));
+      parameters.Add(new DataParameter("@IdRevisione", DataType.Int, Entity.IdRevisione));
 
       strb.Clear();
 
@@ -199,15 +199,15 @@ namespace Pellarex.DistintaBase
       ParametriAziendaDistintaBase parametriAziendaDistintaBase = AlbeTorCommon.GetParametriAziendaDistintaBase(AlbeTor);
 
       DataParameters parameters = new DataParameters();
-      parameters.Add(new DataParameter("TempTableColumnState", DataType.Integer, 3));
+      parameters.Add(new DataParameter("TempTableColumnState", DataType.Int, 3));
 
       List<RigaLegameDistintaBase> righeLegame = Entity.GetRigheLegami<RigaLegameDistintaBase>()
-                                                      .Where(a => a.State == EntityState.Modified || a.State == EntityState.New).ToList();
+                                                      .Where(a => a.State == EntityState.Modified || a.State == EntityState.Added).ToList();
 
-      if (Entity.EntityState == CardEntityState.Inserting)
+      if (Entity.EntityState == CardEntityState.Added)
       {
-        parameters.Add(new DataParameter("@CodDistinta", DataType.Text, Entity.CodiceDistinta));
-        parameters.Add(new DataParameter("@IDRevisione", DataType.Text, Entity.IdRevisione));
+        parameters.Add(new DataParameter("@CodDistinta", DataType.String, Entity.CodiceDistinta));
+        parameters.Add(new DataParameter("@IDRevisione", DataType.String, Entity.IdRevisione));
 
         // When inserting, the same code and revision must not exist yet. The message shows the
         // revision only when revisions are managed.
@@ -329,7 +329,7 @@ namespace Pellarex.DistintaBase
     {
       // Line and phase preparation runs only for insert, update and copy from template. The ratio
       // update below runs in every state but checks its own condition.
-      if (Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Updating || Entity.EntityState == CardEntityState.CopyingFromTemplate)
+      if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.CopyingFromTemplate)
       {
         if (Entity.ParametriDistintaBase.GestioneRevisioni == true)
         {
@@ -353,7 +353,7 @@ namespace Pellarex.DistintaBase
     /// </summary>
     protected virtual void AggiornaLegami()
     {
-      foreach (RigaLegameDistintaBase rigaLegame in Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.State == EntityState.Modified || a.State == EntityState.New))
+      foreach (RigaLegameDistintaBase rigaLegame in Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.State == EntityState.Modified || a.State == EntityState.Added))
       {
         rigaLegame.IdRevisione = Entity.IdRevisione;
         if (rigaLegame.IdRigaFase > 0)
@@ -411,13 +411,13 @@ namespace Pellarex.DistintaBase
     /// </summary>
     private void AggiornaQtaRapportoDistinta(DataDB db)
     {
-      if (Entity.EntityState == CardEntityState.Updating && Entity.NuovaRevisione == false)
+      if (Entity.EntityState == CardEntityState.Modified && Entity.NuovaRevisione == false)
       {
         StringBuilder strb = new StringBuilder();
 
         DataParameters prm = new DataParameters();
         prm = new DataParameters();
-        prm.Add(new DataParameter("@IdDistinta", DataType.Integer, Entity.IdDistinta));
+        prm.Add(new DataParameter("@IdDistinta", DataType.Int, Entity.IdDistinta));
         prm.Add(new DataParameter("@QtaRapportoDistinta", DataType.Double, Entity.QuantitaRapportoDistinta));
 
         strb.Clear();

@@ -54,7 +54,7 @@ namespace Pellarex.DistintaBase
       base.CheckUpdateRigheLegami(messageList);
 
       List<RigaLegameDistintaBase> righeLegame = Entity.GetRigheLegami<RigaLegameDistintaBase>()
-                                                      .Where(a => a.State == EntityState.Modified || a.State == EntityState.New).ToList();
+                                                      .Where(a => a.State == EntityState.Modified || a.State == EntityState.Added).ToList();
 
       List<RigaLegameDistintaBase> righeLegameError = righeLegame.Where(a => ((a.TipoFiglio == TipoRigaLegameDistintaBase.Materiale
                                                                  || a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato)

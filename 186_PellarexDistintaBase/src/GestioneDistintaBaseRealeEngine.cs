@@ -76,7 +76,7 @@ namespace Pellarex.DistintaBase
             {
                 // State New makes the base save insert a fresh header for the new revision instead
                 // of overwriting the existing one.
-                Entity.State = EntityState.New;
+                Entity.State = EntityState.Added;
                 Entity.IdDistinta = GetNextCounter("PRDDistintaTesta");
             }
 
@@ -122,7 +122,7 @@ namespace Pellarex.DistintaBase
         {
             base.DeletePreviousData(db, primaryKeyValue);
 
-            if (Entity.ParametriDistintaBase.GestioneRevisioni && Entity.EntityState == CardEntityState.Delete)
+            if (Entity.ParametriDistintaBase.GestioneRevisioni && Entity.EntityState == CardEntityState.Deleted)
             {
                 AggiornaRevisioneFineValiditaLegami(db, Entity.CodiceDistinta, Entity.IdRevisione);
             }
@@ -147,7 +147,7 @@ namespace Pellarex.DistintaBase
                 prms.Add(new DataParameter("@Distinta", DataType.String, Entity.CodiceDistinta));
 
                 // imposto l'entity per la nuova revisione
-                Entity.State = EntityState.New;
+                Entity.State = EntityState.Added;
 
                 //Query calcolo ultima revisione disponibile
                 sbQuery.Clear();
@@ -169,7 +169,7 @@ namespace Pellarex.DistintaBase
 
             // Only new or modified component rows are checked. Rows left unchanged are never
             // reported again.
-            var righeLegamiSenzaTipoQuantita = (from rigaLegami in Entity.GetRigheLegami<RigaLegameDistintaBase>() where rigaLegami.State == EntityState.New || rigaLegami.State == EntityState.Update select rigaLegami).ToList();
+            var righeLegamiSenzaTipoQuantita = (from rigaLegami in Entity.GetRigheLegami<RigaLegameDistintaBase>() where rigaLegami.State == EntityState.Added || rigaLegami.State == EntityState.Modified select rigaLegami).ToList();
 
             // Semi-finished and Legame rows must have either a direct or a percentage quantity
             // type.
@@ -218,7 +218,7 @@ namespace Pellarex.DistintaBase
 
             // Only new or modified phases are checked. A phase is rejected when its quantity is
             // zero.
-            List<RigaFaseDistintaBase> righeFasiSenzaQta = (from rigaFasi in Entity.GetRigheFasi<RigaFaseDistintaBase>() where rigaFasi.State == EntityState.New || rigaFasi.State == EntityState.Update select rigaFasi).ToList().Where(a => a.Quantita == decimal.Zero).ToList();
+            List<RigaFaseDistintaBase> righeFasiSenzaQta = (from rigaFasi in Entity.GetRigheFasi<RigaFaseDistintaBase>() where rigaFasi.State == EntityState.Added || rigaFasi.State == EntityState.Modified select rigaFasi).ToList().Where(a => a.Quantita == decimal.Zero).ToList();
 
             if (righeFasiSenzaQta.Count() > 0)
             {
@@ -247,7 +247,7 @@ namespace Pellarex.DistintaBase
             if (Entity.FromManutenzioneDistintaBase)
             {
                 //Controllo solo per i Legami nuovi o modificati
-                righeLegami = (from rigaLegami in Entity.GetRigheLegami<RigaLegameDistintaBase>() where rigaLegami.State == EntityState.New || rigaLegami.State == EntityState.Update  select rigaLegami).ToList();
+                righeLegami = (from rigaLegami in Entity.GetRigheLegami<RigaLegameDistintaBase>() where rigaLegami.State == EntityState.Added || rigaLegami.State == EntityState.Modified  select rigaLegami).ToList();
             }
             else {
                 //Controllo su tutti i legami
@@ -277,7 +277,7 @@ namespace Pellarex.DistintaBase
             DataParameters prms = new DataParameters();
 
             prms = new DataParameters();
-            prms.Add(new DataParameter("@IdRevisione", DataType.Integer, idRevisione));
+            prms.Add(new DataParameter("@IdRevisione", DataType.Int, idRevisione));
             prms.Add(new DataParameter("@Distinta", DataType.String, codiceDistinta));
 
             // le righe di distinta base che sono attive rimangono con numero di revisione 0
@@ -324,10 +324,10 @@ namespace Pellarex.DistintaBase
                     prms = new DataParameters();
                     // A deleted phase keeps its own IdRevisione and gets the current revision as
                     // its end of validity. Earlier revisions can still show it.
-                    prms.Add(new DataParameter("@IdRevisioneNew", DataType.Integer, Entity.IdRevisione));
+                    prms.Add(new DataParameter("@IdRevisioneNew", DataType.Int, Entity.IdRevisione));
                     prms.Add(new DataParameter("@CodPadre", DataType.String, rigaFasi.CodicePadre));
-                    prms.Add(new DataParameter("@IdRevisione", DataType.Integer, rigaFasi.IdRevisione));
-                    prms.Add(new DataParameter("@IdRiga", DataType.Integer, rigaFasi.IdRiga));
+                    prms.Add(new DataParameter("@IdRevisione", DataType.Int, rigaFasi.IdRevisione));
+                    prms.Add(new DataParameter("@IdRiga", DataType.Int, rigaFasi.IdRiga));
 
                     sbQuery.Clear();
                     sbQuery.Append("UPDATE DF SET IdRevisioneFineValidita = @IdRevisioneNew FROM PRDDistintaFasi DF ");
@@ -336,7 +336,7 @@ namespace Pellarex.DistintaBase
                 }
 
                 //RIGHE DI FASI CANCELLATE E MODIFICATE
-                foreach (RigaFaseDistintaBase rigaFasi in Entity.GetRigheFasi<RigaFaseDistintaBase>().Where(a => a.State == EntityState.Delete || a.State == EntityState.Update))
+                foreach (RigaFaseDistintaBase rigaFasi in Entity.GetRigheFasi<RigaFaseDistintaBase>().Where(a => a.State == EntityState.Deleted || a.State == EntityState.Modified))
                 {
                     //Riga è::
                     //  - NEW
@@ -347,10 +347,10 @@ namespace Pellarex.DistintaBase
                     //
                     // Aggiornamento dello IdRevisioneFineValidita su tutte le righe delle fasi
                     prms = new DataParameters();
-                    prms.Add(new DataParameter("@IdRevisioneNew", DataType.Integer, Entity.IdRevisione));
+                    prms.Add(new DataParameter("@IdRevisioneNew", DataType.Int, Entity.IdRevisione));
                     prms.Add(new DataParameter("@CodPadre", DataType.String, rigaFasi.CodicePadre));
-                    prms.Add(new DataParameter("@IdRevisione", DataType.Integer, rigaFasi.IdRevisione));
-                    prms.Add(new DataParameter("@IdRiga", DataType.Integer, rigaFasi.IdRiga));
+                    prms.Add(new DataParameter("@IdRevisione", DataType.Int, rigaFasi.IdRevisione));
+                    prms.Add(new DataParameter("@IdRiga", DataType.Int, rigaFasi.IdRiga));
 
                     sbQuery.Clear();
                     sbQuery.Append("UPDATE DF SET IdRevisioneFineValidita = @IdRevisioneNew FROM PRDDistintaFasi DF ");
@@ -380,10 +380,10 @@ namespace Pellarex.DistintaBase
                 }
 
                 //AGGIORNAMENTO ID FASI SU MODIFICATE E NUOVE
-                foreach (RigaFaseDistintaBase rigaFasi in Entity.GetRigheFasi<RigaFaseDistintaBase>().Where(a => a.State == EntityState.New || a.State == EntityState.Update).OrderBy(a => a.Sequenza))
+                foreach (RigaFaseDistintaBase rigaFasi in Entity.GetRigheFasi<RigaFaseDistintaBase>().Where(a => a.State == EntityState.Added || a.State == EntityState.Modified).OrderBy(a => a.Sequenza))
                 {
                     //Porto tutte le righe in necessario salvataggio
-                    rigaFasi.State = EntityState.New;
+                    rigaFasi.State = EntityState.Added;
                     rigaFasi. IdDistinta = Entity.IdDistinta;
                     rigaFasi.IdRevisione =Entity.IdRevisione;
 
@@ -393,7 +393,7 @@ namespace Pellarex.DistintaBase
                     // DOVE ANCORA PER IL LEGAME QUESTO VALORE E' RIMASTO IMMUTATO
                     // (POICHE' VENGONO ALLOCATI LEGAMI ANCORA DA NON ASSOCIARE NON CANCELLATI
                     // E NON CONFERMATI E TUTTI CON IL MEDESIMO CODICE FASE CODICE .0 ORIGINALE)
-                    if (Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Update)
+                    if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
                     {
                         // Links are matched on the phase's original bill id and its IdRiga before
                         // that IdRiga is overwritten below. Moving this after the reassignment
@@ -401,7 +401,7 @@ namespace Pellarex.DistintaBase
                         foreach (RigaLegameDistintaBase rigaLegami in Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.IdDistintaFase == rigaFasi.IdDistintaOriginale && a.IdRigaFase == rigaFasi.IdRiga))
                         {
                             //Porto tutte le righe in necessario salvataggio
-                            rigaLegami.State = EntityState.Update;
+                            rigaLegami.State = EntityState.Modified;
 
                             //Correggo il riferimento del Legame sul nuovo Id Fase
                             rigaLegami.IdDistintaFase = Entity.IdDistinta;
@@ -419,7 +419,7 @@ namespace Pellarex.DistintaBase
                 }
 
                 prms = new DataParameters();
-                prms.Add(new DataParameter("@IdDistinta", DataType.Integer, Entity.IdDistinta));
+                prms.Add(new DataParameter("@IdDistinta", DataType.Int, Entity.IdDistinta));
 
                 sbQuery.Clear();
                 sbQuery.Append("SELECT MAXIdRiga = MAX(IdRiga) FROM PRDDistintaFasi DF ");
@@ -430,10 +430,10 @@ namespace Pellarex.DistintaBase
                 newIdRigaFasi = db.ExecuteScalar<int>(sbQuery.ToString(), prms) + 1;
 
                 //AGGIORNAMENTO ID FASI SU MODIFICATE E NUOVE
-                foreach (RigaFaseDistintaBase rigaFasi in Entity.GetRigheFasi<RigaFaseDistintaBase>().Where(a => a.State == EntityState.New || a.State == EntityState.Update).OrderBy(a => a.Sequenza))
+                foreach (RigaFaseDistintaBase rigaFasi in Entity.GetRigheFasi<RigaFaseDistintaBase>().Where(a => a.State == EntityState.Added || a.State == EntityState.Modified).OrderBy(a => a.Sequenza))
                 {
                     //Porto tutte le righe in necessario salvataggio
-                    rigaFasi.State = EntityState.New;
+                    rigaFasi.State = EntityState.Added;
                     rigaFasi.IdDistinta = Entity.IdDistinta;
                     rigaFasi.IdRevisione = Entity.IdRevisione;
 
@@ -443,7 +443,7 @@ namespace Pellarex.DistintaBase
                     // DOVE ANCORA PER IL LEGAME QUESTO VALORE E' RIMASTO IMMUTATO
                     // (POICHE' VENGONO ALLOCATI LEGAMI ANCORA DA NON ASSOCIARE NON CANCELLATI
                     // E NON CONFERMATI E TUTTI CON IL MEDESIMO CODICE FASE CODICE .0 ORIGINALE)
-                    if (Entity.EntityState == CardEntityState.Insert || Entity.EntityState == CardEntityState.Update)
+                    if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
                     {
                         // This pass matches links on the numbers given in the first pass, since
                         // both IdDistintaFase and IdRiga were set there. The two passes must
@@ -451,7 +451,7 @@ namespace Pellarex.DistintaBase
                         foreach (RigaLegameDistintaBase rigaLegami in Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.IdDistintaFase == rigaFasi.IdDistinta && a.IdRigaFase == rigaFasi.IdRiga))
                         {
                             //Porto tutte le righe in necessario salvataggio
-                            rigaLegami.State = EntityState.Update;
+                            rigaLegami.State = EntityState.Modified;
 
                             //Correggo il riferimento del Legame sul nuovo Id Fase
                             rigaLegami.IdDistintaFase = Entity.IdDistinta;
@@ -469,7 +469,7 @@ namespace Pellarex.DistintaBase
                 //AGGIORNAMENTO STATO SU FASI CANCELLATE
                 foreach (var rigaFase in GetDeletedFasi())
                 {
-                    ((RigaFaseDistintaBase)rigaFase).State = EntityState.None;
+                    ((RigaFaseDistintaBase)rigaFase).State = EntityState.Unchanged;
                 }
             }
 
@@ -485,10 +485,10 @@ namespace Pellarex.DistintaBase
                 //
                 // Aggiornamento dello IdRevisioneFineValidita su tutte le righe dei legami
                 prms = new DataParameters();
-                prms.Add(new DataParameter("@IdRevisioneNew", DataType.Integer, Entity.IdRevisione));
+                prms.Add(new DataParameter("@IdRevisioneNew", DataType.Int, Entity.IdRevisione));
                 prms.Add(new DataParameter("@CodPadre", DataType.String, rigaLegami.CodicePadre));
-                prms.Add(new DataParameter("@IdRevisione", DataType.Integer, rigaLegami.IdRevisione));
-                prms.Add(new DataParameter("@IdRiga", DataType.Integer, rigaLegami.IdRiga));
+                prms.Add(new DataParameter("@IdRevisione", DataType.Int, rigaLegami.IdRevisione));
+                prms.Add(new DataParameter("@IdRiga", DataType.Int, rigaLegami.IdRiga));
 
                 sbQuery.Clear();
                 sbQuery.Append("UPDATE DL SET IdRevisioneFineValidita = @IdRevisioneNew FROM PRDDistintaLegami DL ");
@@ -497,14 +497,14 @@ namespace Pellarex.DistintaBase
             }
 
             //RIGHE DEI LEGAMI MODIFICATE
-            foreach (RigaLegameDistintaBase rigaLegami in Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.State == EntityState.Update))
+            foreach (RigaLegameDistintaBase rigaLegami in Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.State == EntityState.Modified))
             {
                 // Aggiornamento dello IdRevisioneFineValidita su tutte le righe dei legami
                 prms = new DataParameters();
-                prms.Add(new DataParameter("@IdRevisioneNew", DataType.Integer, Entity.IdRevisione));
+                prms.Add(new DataParameter("@IdRevisioneNew", DataType.Int, Entity.IdRevisione));
                 prms.Add(new DataParameter("@CodPadre", DataType.String, rigaLegami.CodicePadre));
-                prms.Add(new DataParameter("@IdRevisione", DataType.Integer, rigaLegami.IdRevisione));
-                prms.Add(new DataParameter("@IdRiga", DataType.Integer, rigaLegami.IdRiga));
+                prms.Add(new DataParameter("@IdRevisione", DataType.Int, rigaLegami.IdRevisione));
+                prms.Add(new DataParameter("@IdRiga", DataType.Int, rigaLegami.IdRiga));
 
                 sbQuery.Clear();
                 sbQuery.Append("UPDATE DL SET IdRevisioneFineValidita = @IdRevisioneNew FROM PRDDistintaLegami DL ");
@@ -529,16 +529,16 @@ namespace Pellarex.DistintaBase
             // IdDistinta is set to Entity.IdDistinta just below, so after the first row every row
             // compares equal to distintaBase. The database is queried once and the remaining rows
             // count up from there. For example, a stored maximum of 12 gives 13, 14, 15.
-            foreach (RigaLegameDistintaBase rigaLegami in Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.State == EntityState.New || a.State == EntityState.Update).OrderBy(a => a.IdDistinta))
+            foreach (RigaLegameDistintaBase rigaLegami in Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.State == EntityState.Added || a.State == EntityState.Modified).OrderBy(a => a.IdDistinta))
             {
                 //Porto tutte le righe in necessario salvataggio
-                rigaLegami.State = EntityState.New;
+                rigaLegami.State = EntityState.Added;
                 rigaLegami.IdDistinta = Entity.IdDistinta;
                 rigaLegami.IdRevisione = Entity.IdRevisione;
 
                 // On insert, the links keep their IdRiga. Only an update renumbers them after the
                 // stored rows.
-                if (Entity.EntityState == CardEntityState.Update)
+                if (Entity.EntityState == CardEntityState.Modified)
                 {
                     if (distintaBase != rigaLegami.IdDistinta )
                     {
@@ -546,7 +546,7 @@ namespace Pellarex.DistintaBase
                         distintaBase = rigaLegami.IdDistinta;
 
                         prms = new DataParameters();
-                        prms.Add(new DataParameter("@IdDistinta", DataType.Integer, rigaLegami.IdDistinta));
+                        prms.Add(new DataParameter("@IdDistinta", DataType.Int, rigaLegami.IdDistinta));
 
                         sbQuery.Clear();
                         sbQuery.Append("SELECT MAXIdRiga = MAX(IdRiga) FROM PRDDistintaLegami DL ");
@@ -565,7 +565,7 @@ namespace Pellarex.DistintaBase
             //RIGHE DEI LEGAMI CANCELLATE
             foreach (var rigaLegami in GetDeletedLegami())
             {
-                ((RigaLegameDistintaBase)rigaLegami).State = EntityState.None;
+                ((RigaLegameDistintaBase)rigaLegami).State = EntityState.Unchanged;
             }
         }
 

@@ -33,7 +33,7 @@ namespace Pellarex.DistintaBase
             // The Testa section must exist.
             mProprietaValorizzateExcel["Testa"].Remove("IdDistinta");
             mProprietaValorizzateExcel["Testa"].Remove("IdRevisione");
-            if (CardEntity.EntityState == CardEntityState.New)
+            if (CardEntity.EntityState == CardEntityState.Added)
             {
                 mProprietaValorizzateExcel["Testa"].Remove("CodiceDistinta");
             }

@@ -145,7 +145,7 @@ namespace Pellarex.DistintaBase
 
             // Selection checks run only from Selezioni, and only when the user finishes or jumps,
             // not on a plain Next.
-            if (operation == WizardOperation.FinishButton || operation == WizardOperation.GoToButton)
+            if (operation == WizardOperation.LastState || operation == WizardOperation.GoToButton)
             {
                 EseguiControlloSelezioni(messageList);               
             }
@@ -269,7 +269,7 @@ namespace Pellarex.DistintaBase
 
                     if (gestioneDistintaBaseEntity != null) //Distinta base letta
                     {                        
-                        gestioneDistintaBaseEntity.EntityState = CardEntityState.Changing;
+                        gestioneDistintaBaseEntity.EntityState = CardEntityState.Modified;
                         gestioneDistintaBaseEntity.FromManutenzioneDistintaBase = true; //overwrite messaggio negativo relativo a vecchia distinta andata a buon fine in update flag allarme aggiornamento distintaBase              
 
                         if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.Sostituisci)
@@ -511,7 +511,7 @@ namespace Pellarex.DistintaBase
 
             // Only the date part is passed, so a run at 14:30 still filters as of midnight of the
             // application date.
-            dataParameters.Add(new DataParameter("@DataCalcolo", DataType.DateTime, UserContext.Current.DataApplicazione.Date));
+            dataParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, UserContext.Current.DataApplicazione.Date));
 
             // Fills the Distinte temp table from the PRDRevisioneDistintaBase procedure, keyed by
             // CodDistinta; the selection checks and the change loop read this table.
@@ -561,7 +561,7 @@ namespace Pellarex.DistintaBase
             sql.Append("AND CodDistinta = @CodDistinta ");
 
             DataParameters dbParams = new DataParameters();
-            dbParams.Add(new DataParameter("@IsSelected", DataType.Int64, TempTableColumnIsSelected.Unselected));
+            dbParams.Add(new DataParameter("@IsSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
             dbParams.Add(new DataParameter("@CodDistinta", DataType.String, Entity.CodiceFiglioSostituzione));
 
             db.ExecuteRead(dtDati, sql.ToString(), dbParams);
@@ -586,10 +586,10 @@ namespace Pellarex.DistintaBase
         private void AddDocumentoModificato(GestioneDistintaBaseEntityBase distintaBase)
         {
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@IdDistinta", DataType.Int64, distintaBase.IdDistinta));
+            dataParameters.Add(new DataParameter("@IdDistinta", DataType.Int, distintaBase.IdDistinta));
             dataParameters.Add(new DataParameter("@CodDistinta", DataType.String, distintaBase.CodiceDistinta));
             dataParameters.Add(new DataParameter("@Descrizione", DataType.String, distintaBase.Descrizione));
-            dataParameters.Add(new DataParameter("@Revisione", DataType.Int64, distintaBase.IdRevisione));
+            dataParameters.Add(new DataParameter("@Revisione", DataType.Int, distintaBase.IdRevisione));
 
             DataDB dataDB = DataDBFactory.DBCreate();
 
@@ -609,10 +609,10 @@ namespace Pellarex.DistintaBase
             DataDB dataDB = DataDBFactory.DBCreate();
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@IdDistinta", DataType.Int64, distintaBase.IdDistinta));
+            dataParameters.Add(new DataParameter("@IdDistinta", DataType.Int, distintaBase.IdDistinta));
             dataParameters.Add(new DataParameter("@CodDistinta", DataType.String, distintaBase.CodiceDistinta));
             dataParameters.Add(new DataParameter("@Descrizione", DataType.String, distintaBase.Descrizione));
-            dataParameters.Add(new DataParameter("@Revisione", DataType.Int64, distintaBase.IdRevisione));
+            dataParameters.Add(new DataParameter("@Revisione", DataType.Int, distintaBase.IdRevisione));
 
             string sql;
             string fields;
@@ -643,10 +643,10 @@ namespace Pellarex.DistintaBase
             foreach (MessageItem messageItem in messageList)
             {
                 dataParameters = new DataParameters();
-                dataParameters.Add(new DataParameter("@IdDistinta", DataType.Int64, distintaBase.IdDistinta));
+                dataParameters.Add(new DataParameter("@IdDistinta", DataType.Int, distintaBase.IdDistinta));
                 dataParameters.Add(new DataParameter("@errore", DataType.String, messageItem.Text));
                 // The message type is stored as its numeric enum value.
-                dataParameters.Add(new DataParameter("@tipoErrore", DataType.Int64, Convert.ToInt16(messageItem.Type)));
+                dataParameters.Add(new DataParameter("@tipoErrore", DataType.Int, Convert.ToInt16(messageItem.Type)));
 
                 fields = "@IdDistinta, @errore, @tipoErrore";
 
@@ -683,7 +683,7 @@ namespace Pellarex.DistintaBase
                     // Created once per wizard session and reused by later runs; head and detail
                     // are joined on IdDistinta.
                     Entity.ListaControlloNegativo = CreateTempTable1N<TestaEsitoNegativoRevisioneDistintaBase, RigaEsitoNegativoRevisioneDistintaBase>("ListaControlloNegativo", testA1NSQL, test1NSQL, new PropertyRelation(
-                    "IdDistinta", "IdDistinta", DataType.Int64));
+                    "IdDistinta", "IdDistinta", DataType.Int));
                 }
             }
             else
@@ -691,7 +691,7 @@ namespace Pellarex.DistintaBase
                 if (Entity.EsitoNegativo == null)
                 {
                     Entity.EsitoNegativo = CreateTempTable1N<TestaEsitoNegativoRevisioneDistintaBase, RigaEsitoNegativoRevisioneDistintaBase>("EsitoNegativo", testA1NSQL, test1NSQL, new PropertyRelation(
-                    "IdDistinta", "IdDistinta", DataType.Int64));
+                    "IdDistinta", "IdDistinta", DataType.Int));
                 }
             }
         }

@@ -131,11 +131,11 @@ namespace Pellarex.DistintaBase
             string pDistintaA = Entity.DistintaA;
             var dataLayer = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
             dataLayer.CodBetween(pDistintaDa, pDistintaA, 50, true, "MAGAnagraficaArticoli", "CodArt");
-            parameters.Add(new DataParameter("DistintaDa", DataType.Char, pDistintaDa));
-            parameters.Add(new DataParameter("DistintaA", DataType.Char, pDistintaA));
+            parameters.Add(new DataParameter("DistintaDa", DataType.String, pDistintaDa));
+            parameters.Add(new DataParameter("DistintaA", DataType.String, pDistintaA));
             if (Entity.ConsideraDateValidita)
             {
-                parameters.Add(new DataParameter("DataElaborazione", DataType.DateTime, Entity.DataCalcolo));                
+                parameters.Add(new DataParameter("DataElaborazione", DataType.Date, Entity.DataCalcolo));                
             }
            
             TempTable tt = CreateTempTable<RigaSelezioneDistinta>("RigheSelezione", sql, parameters);
@@ -175,7 +175,7 @@ namespace Pellarex.DistintaBase
                          FROM CTE";
                 var tempTable = CreateTempTable<RigaSelezioneDistinta>("RigheSelezione", sql);
                 // The procedure receives the page's temp table by name, not the rows themselves.
-                parameters.Add(new DataParameter("@SelezioneProdottiFinitiInput", DataType.Char, tempTable.TableName));
+                parameters.Add(new DataParameter("@SelezioneProdottiFinitiInput", DataType.String, tempTable.TableName));
                 db.ExecuteStoredProc("PRDDistintaBaseValorizzaCostoStandard", parameters);
                 page++;
                 parameters.Remove("SelezioneProdottiFinitiInput");
@@ -183,7 +183,7 @@ namespace Pellarex.DistintaBase
                 DropTempTable(tempTable);
             }
             // Added even when no page was processed.
-            result.MessageList.Add(new MessageItem("Valorizzazione del costo standard avvenuta con successo", -1, MessageType.Information));
+            result.MessageList.Add(new MessageItem("Valorizzazione del costo standard avvenuta con successo", -1, MessageType.Info));
         }
     }
 }

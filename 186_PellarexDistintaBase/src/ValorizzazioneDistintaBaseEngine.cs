@@ -56,7 +56,7 @@ namespace Pellarex.DistintaBase
             if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Dettagliata)
             {
                 List<Location> locations = new List<Location>();
-                formulas.Add(new DataParameter("ConsideraDate", DataType.Bool, Entity.ConsideraDateValidita));
+                formulas.Add(new DataParameter("ConsideraDate", DataType.Boolean, Entity.ConsideraDateValidita));
                 locations.Add(new Location()
                 {
                     ReportTable = "_RPTTMPDistintaBaseFasi",

@@ -79,9 +79,9 @@ namespace Pellarex.DistintaBase
             // empty and the range lookup is skipped.
             if (Entity.ConsideraRevisioni)
             {
-                parameters.Add(new DataParameter("@DistintaDa", DataType.Stringa, Entity.DistintaDa));
-                parameters.Add(new DataParameter("@DistintaA", DataType.Stringa, string.Empty));
-                parameters.Add(new DataParameter("@IdRevisione", DataType.Numero, Entity.IdRevisione));
+                parameters.Add(new DataParameter("@DistintaDa", DataType.String, Entity.DistintaDa));
+                parameters.Add(new DataParameter("@DistintaA", DataType.String, string.Empty));
+                parameters.Add(new DataParameter("@IdRevisione", DataType.Decimal, Entity.IdRevisione));
             }
             else
             {
@@ -89,12 +89,12 @@ namespace Pellarex.DistintaBase
                 // of the range. IdRevisione is sent as 0 on this branch.
                 var tmpDistinta = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(
                     Entity.DistintaDa, Entity.DistintaA, Entity.GetStringLenFromAttribute("DistintaDa"), true, "MAGAnagraficaArticoli", "CodArt");
-                parameters.Add(new DataParameter("@DistintaDa", DataType.Stringa, tmpDistinta[0]));
-                parameters.Add(new DataParameter("@DistintaA", DataType.Stringa, tmpDistinta[1]));
-                parameters.Add(new DataParameter("@IdRevisione", DataType.Numero, 0));
+                parameters.Add(new DataParameter("@DistintaDa", DataType.String, tmpDistinta[0]));
+                parameters.Add(new DataParameter("@DistintaA", DataType.String, tmpDistinta[1]));
+                parameters.Add(new DataParameter("@IdRevisione", DataType.Decimal, 0));
             }
             
-            parameters.Add(new DataParameter("@Dettagliata", DataType.Logico, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Dettagliata));
+            parameters.Add(new DataParameter("@Dettagliata", DataType.Boolean, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Dettagliata));
 
             locations.Add(new Location()
             {
@@ -119,15 +119,15 @@ namespace Pellarex.DistintaBase
             var parametriAzienda = AlbeTorCommon.GetParametriAzienda(AlbeTor);
             // The quantity precision sent to the report is at most 6. A company setting of 8
             // prints 6, and a setting of 3 stays 3.
-            formulas.Add(new DataParameter("PrecisioneQuantita", DataType.Numero, parametriAzienda.PrecisioneQuantita > 6 ? 6 : parametriAzienda.PrecisioneQuantita));
-            formulas.Add(new DataParameter("DecimaliValProd", DataType.Numero, parametriDistintaBase.PrecisioneValoriProduzione));
-            formulas.Add(new DataParameter("GestioneRevisioni", DataType.Numero, parametriDistintaBase.GestioneRevisioni));
+            formulas.Add(new DataParameter("PrecisioneQuantita", DataType.Decimal, parametriAzienda.PrecisioneQuantita > 6 ? 6 : parametriAzienda.PrecisioneQuantita));
+            formulas.Add(new DataParameter("DecimaliValProd", DataType.Decimal, parametriDistintaBase.PrecisioneValoriProduzione));
+            formulas.Add(new DataParameter("GestioneRevisioni", DataType.Decimal, parametriDistintaBase.GestioneRevisioni));
 
             if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Dettagliata)
             {
                 // Only the detailed layout receives this formula. The summary layout never gets
                 // it.
-                formulas.Add(new DataParameter("VisualizzaFasi", DataType.Logico, Entity.VisualizzaFasi));
+                formulas.Add(new DataParameter("VisualizzaFasi", DataType.Boolean, Entity.VisualizzaFasi));
             }
 
             return formulas;
@@ -153,7 +153,7 @@ namespace Pellarex.DistintaBase
                 {
                     var formulasFasi = new DataParameters();
                     var parametriAzienda = AlbeTorCommon.GetParametriAzienda(AlbeTor);
-                    formulasFasi.Add(new DataParameter("PrecisioneQuantita", DataType.Numero, parametriAzienda.PrecisioneQuantita > 6 ? 6 : parametriAzienda.PrecisioneQuantita));
+                    formulasFasi.Add(new DataParameter("PrecisioneQuantita", DataType.Decimal, parametriAzienda.PrecisioneQuantita > 6 ? 6 : parametriAzienda.PrecisioneQuantita));
                     // This subreport gets only formulas and no locations. Its precision uses the
                     // same 6-digit cap as the main report.
                     subreports.Add(new SubReportInfo() { Name = "FasiLavorazione", Formulas = formulasFasi });

@@ -32,7 +32,7 @@ namespace Pellarex.Magazzino
             dataParameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
             dataParameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
             dataParameters.Add(new DataParameter("@Descrizione", DataType.String, string.Empty));
-            dataParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.NoProduzione));
+            dataParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, (int)TipoArticoloProduzione.NoProduzione));
             dataParameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
             dataParameters.Add(new DataParameter("@Magazzino", DataType.String, string.Empty));
             dataParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, string.Empty));
@@ -50,9 +50,9 @@ namespace Pellarex.Magazzino
             // call, so a change to that setting applies to the next read without reloading this
             // object.
             dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, tipoDocumento));
-            dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int32, idDocumento));
-            dataParameters.Add(new DataParameter("@InternalCall", DataType.Int32, 0));
+            dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, tipoDocumento));
+            dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            dataParameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
 
             // The rows are left in the temp table and are not read here. The caller receives the
             // TempTable and reads it itself.
@@ -98,7 +98,7 @@ namespace Pellarex.Magazzino
 
             dataParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            dataParameters.Add(new DataParameter("@TipoDisponibile", DataType.Int32, TipoControlloDisponibilita.ConfermatoONonConfermato));
+            dataParameters.Add(new DataParameter("@TipoDisponibile", DataType.Int, TipoControlloDisponibilita.ConfermatoONonConfermato));
             // The procedure gets the temp table's name, not its rows. So the table must still
             // exist, under this exact name, when the procedure is called.
             dataParameters.Add(new DataParameter("@ArticoliInput", DataType.String, tempArticoli.TableName));
@@ -133,7 +133,7 @@ namespace Pellarex.Magazzino
             dataParameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
             dataParameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
             dataParameters.Add(new DataParameter("@Descrizione", DataType.String, string.Empty));
-            dataParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.NoProduzione));
+            dataParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, (int)TipoArticoloProduzione.NoProduzione));
             dataParameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
             dataParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, string.Empty));
             dataParameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, string.Empty));
@@ -148,9 +148,9 @@ namespace Pellarex.Magazzino
             dataParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             dataParameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntoDisponibile));
             dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, (int)tipoDocumento));
-            dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int32, idDocumento));
-            dataParameters.Add(new DataParameter("@InternalCall", DataType.Int32, 0));
+            dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
+            dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            dataParameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
 
             // This uses the same procedure and temp table name as GetPresuntoDisponibileDettagli.
             // This method sums the rows, while that one returns them one by one.
@@ -191,7 +191,7 @@ namespace Pellarex.Magazzino
             dataParameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
             dataParameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
             dataParameters.Add(new DataParameter("@Descrizione", DataType.String, string.Empty));
-            dataParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.NoProduzione));
+            dataParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, (int)TipoArticoloProduzione.NoProduzione));
             dataParameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
             dataParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, string.Empty));
             dataParameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, string.Empty));
@@ -206,9 +206,9 @@ namespace Pellarex.Magazzino
             dataParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             dataParameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntoDisponibile));
             dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, (int)tipoDocumento));
-            dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int32, idDocumento));
-            dataParameters.Add(new DataParameter("@InternalCall", DataType.Int32, 0));
+            dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
+            dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            dataParameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
 
             TempTable tempDisponibile = CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("PresuntoDisponibile", "MAGQtaPresuntoDisponibile", dataParameters);
 
@@ -257,7 +257,7 @@ namespace Pellarex.Magazzino
             dataParameters.Add(new DataParameter("@ArticoloDa", DataType.String, articolo));
             dataParameters.Add(new DataParameter("@ArticoloA", DataType.String, articolo));
             dataParameters.Add(new DataParameter("@Descrizione", DataType.String, string.Empty));
-            dataParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.NoProduzione));
+            dataParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, (int)TipoArticoloProduzione.NoProduzione));
             dataParameters.Add(new DataParameter("@Deposito", DataType.String, deposito));
             dataParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, string.Empty));
             dataParameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, string.Empty));
@@ -272,8 +272,8 @@ namespace Pellarex.Magazzino
             dataParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             dataParameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
             dataParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, tipoDocumento));
-            dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int32, idDocumento));
+            dataParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, tipoDocumento));
+            dataParameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             // The current user and the document type together scope this call's rows inside the
             // shared _MAGIndiciMagazzino table. The same parameter set is reused for both deletes
             // and the read, so all of them target the same rows.

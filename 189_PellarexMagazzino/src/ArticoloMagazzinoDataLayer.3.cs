@@ -42,11 +42,11 @@ namespace Pellarex.Magazzino
 			// An empty list leaves the table empty.
 			db.ExecuteUpdate(articoli, String.Format("SELECT * FROM {0}", righeTemp.TableName));
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
+			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
 			// The company warehouse setting is read again on every call, so a change to it applies
 			// to the next calculation.
 			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-			parameters.Add(new DataParameter("@TipoDisponibile", DataType.Int32, TipoControlloDisponibilita.PresuntoDisponibile));
+			parameters.Add(new DataParameter("@TipoDisponibile", DataType.Int, TipoControlloDisponibilita.PresuntoDisponibile));
 			// The procedure receives the table name as a string and reads its input from that
 			// table, so the name must still refer to the table filled above.
 			parameters.Add(new DataParameter("@ArticoliInput", DataType.String, righeTemp.TableName));
@@ -66,7 +66,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
 			parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
 			parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.Normale));
+			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, (int)TipoArticoloProduzione.Normale));
 			parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
 			parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
@@ -78,12 +78,12 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
 			parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
-			parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
-			parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.DateTime, dataPresuntoDisponibile));
+			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+			parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntoDisponibile));
 			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, (int)tipoDocumento));
-			parameters.Add(new DataParameter("@IdDocumento", DataType.Int32, idDocumento));
-            parameters.Add(new DataParameter("@InternalCall", DataType.Int32, 0));
+			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
+			parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
 
 			// The procedure output lands in a temp table shaped as
 			// RigaDisponibileTemporaneoDettaglio. It is read back below through its TableName.
@@ -111,7 +111,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
 			parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
 			parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.Normale));
+			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, (int)TipoArticoloProduzione.Normale));
 			parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
 			parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
@@ -123,12 +123,12 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
 			parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
-			parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
-			parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.DateTime, dataPresuntoDisponibile));
+			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+			parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntoDisponibile));
 			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, (int)tipoDocumento));
-			parameters.Add(new DataParameter("@IdDocumento", DataType.Int32, idDocumento));
-            parameters.Add(new DataParameter("@InternalCall", DataType.Int32, 0));
+			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
+			parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
 
 			TempTable righeVendibile = CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("Vendibile", "MAGQtaVendibile", parameters);
 			return DataDBFactory.DBCreate().ExecuteRead<List<RigaDisponibileDettaglio>>(String.Format("SELECT * FROM {0}", righeVendibile.TableName));
@@ -151,9 +151,9 @@ namespace Pellarex.Magazzino
 			TempTable righeTemp = CreateTempTable<RigaArticoloDeposito>("tempArticoli", sb.ToString());
 			db.ExecuteUpdate(articoli, String.Format("SELECT * FROM {0}", righeTemp.TableName));
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
+			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
 			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            parameters.Add(new DataParameter("@TipoDisponibile", DataType.Int32, TipoControlloDisponibilita.Vendibile));
+            parameters.Add(new DataParameter("@TipoDisponibile", DataType.Int, TipoControlloDisponibilita.Vendibile));
 			parameters.Add(new DataParameter("@ArticoliInput", DataType.String, righeTemp.TableName));
 			TempTable righeDisponibilita = CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("PresuntoDisponibileListaArticoli", "MAGQtaPresuntoDisponibileListaArticoli", parameters);
 			return db.ExecuteRead<List<RigaDisponibileDettaglio>>(String.Format("SELECT * FROM {0}", righeDisponibilita.TableName));
@@ -221,7 +221,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
 			parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
 			parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.Normale));
+			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, (int)TipoArticoloProduzione.Normale));
 			parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
 			parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
@@ -233,12 +233,12 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
 			parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
-			parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
-			parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataPresuntaConsegna));
+			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
 			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, (int)tipoDocumento));
-			parameters.Add(new DataParameter("@IdDocumento", DataType.Int32, idDocumento));
-            parameters.Add(new DataParameter("@InternalCall", DataType.Int32, 0));
+			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
+			parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
 
 			TempTable righeImpegnato = CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("ImpegnatoCliente", "MAGQtaImpegnatoCliente", parameters);
 			// Sums the procedure rows into one total per article and depot. Rows of 2 and 4 give a
@@ -280,7 +280,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
 			parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
 			parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.Normale));
+			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, (int)TipoArticoloProduzione.Normale));
 			parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
 			parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
@@ -292,12 +292,12 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
 			parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
-			parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
-			parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataPresuntaConsegna));
+			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+			parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
 			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int32, (int)tipoDocumento));
-			parameters.Add(new DataParameter("@IdDocumento", DataType.Int32, idDocumento));
-            parameters.Add(new DataParameter("@InternalCall", DataType.Int32, 0));
+			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
+			parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
 
 			TempTable righeImpegnato = CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("ImpegnatoTerzista", "MAGQtaImpegnatoTerzista", parameters);
 			// Summed per article and depot the same way as the customer total, then only the first

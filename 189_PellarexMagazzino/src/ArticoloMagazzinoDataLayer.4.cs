@@ -47,7 +47,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
             parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
             parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, 0));
             // Only the single depot given by the caller is considered, so the figure belongs to
             // one item and depot pair.
             parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
@@ -61,16 +61,16 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
             parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataPresuntaConsegna));
+            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // The validity-date switch is read from the company warehouse parameters on every
             // call. This class does not keep its value between calls.
             parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
             // The document type is sent as the integer value of the enum. Renumbering
             // TipologiaDocumento members changes what the procedure receives.
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Integer, (int)tipoDocumento));
-            parameters.Add(new DataParameter("@IdDocumento", DataType.Integer, idDocumento));
-            parameters.Add(new DataParameter("@InternalCall", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
+            parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
             // The same parameters instance is used to create the temp table here and to call the
             // procedure below, so both steps receive identical filters.
             tmpTable = this.CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("ImpegnatoProduzione", "MAGQtaImpegnatoProduzione", parameters, null);
@@ -135,7 +135,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
             parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
             parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, 0));
             parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
             parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
@@ -147,13 +147,13 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
             parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataPresuntaConsegna));
+            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // The company setting is fetched per call, as in the other quantity methods.
             parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Integer, (int)tipoDocumento));
-            parameters.Add(new DataParameter("@IdDocumento", DataType.Integer, idDocumento));
-            parameters.Add(new DataParameter("@InternalCall", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
+            parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
             // The temp table is built from the same procedure and the same parameter set that are
             // run again below.
             tmpTable = this.CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("ImpegnatoPressoTerzista", "MAGQtaImpegnatoPressoTerzista", parameters, null);
@@ -215,7 +215,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
             parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
             parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, 0));
             parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
             parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
@@ -227,13 +227,13 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
             parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataPresuntaConsegna));
+            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // The validity-date switch comes from the company warehouse parameters at call time.
             parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Integer, (int)tipoDocumento));
-            parameters.Add(new DataParameter("@IdDocumento", DataType.Integer, idDocumento));
-            parameters.Add(new DataParameter("@InternalCall", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
+            parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
             // The temp table and the procedure call below share one parameter set.
             tmpTable = this.CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("ImpegnatoPressoProduzione", "MAGQtaImpegnatoPressoProduzione", parameters, null);
 
@@ -294,7 +294,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
             parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
             parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, 0));
             parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
             parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
@@ -306,13 +306,13 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
             parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataPresuntaConsegna));
+            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // This value is read from the company warehouse parameters on every call.
             parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Integer, (int)tipoDocumento));
-            parameters.Add(new DataParameter("@IdDocumento", DataType.Integer, idDocumento));
-            parameters.Add(new DataParameter("@InternalCall", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
+            parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
             // The temp table is created with the parameter set that the procedure call below also
             // uses.
             tmpTable = this.CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("OrdinatoFornitore", "MAGQtaOrdinatoFornitore", parameters, null);
@@ -371,7 +371,7 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
             parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
             parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, 0));
             parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
             parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
@@ -383,13 +383,13 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
             parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
             parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
-            parameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataPresuntaConsegna));
+            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+            parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // The company setting is read fresh on each call.
             parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Integer, (int)tipoDocumento));
-            parameters.Add(new DataParameter("@IdDocumento", DataType.Integer, idDocumento));
-            parameters.Add(new DataParameter("@InternalCall", DataType.Integer, 0));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
+            parameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Int, 0));
             tmpTable = this.CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("OrdinatoProduzione", "MAGQtaOrdinatoProduzione", parameters, null);
 
             sb.AppendFormat("SELECT CodArt, CodDep, OrdinatoProduzione = SUM(OrdinatoProduzione) FROM {0} GROUP BY CodArt, CodDep", tmpTable.TableName);

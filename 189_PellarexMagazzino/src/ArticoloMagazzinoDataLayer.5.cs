@@ -28,30 +28,30 @@ namespace Pellarex.Magazzino
 
             // ArticoloDa and ArticoloA are both set to codArt to limit the range to one article.
             // The empty filters and production type 0 leave the other criteria unset.
-            parameters.Add(new DataParameter("@ArticoloDa", DataType.Text, codArt));
-            parameters.Add(new DataParameter("@ArticoloA", DataType.Text, codArt));
-            parameters.Add(new DataParameter("@Descrizione", DataType.Text, ""));
-            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Numeric, 0));
-            parameters.Add(new DataParameter("@Deposito", DataType.Text, codDep));
-            parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.Text, ""));
-            parameters.Add(new DataParameter("@CategoriaStatistica", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Famiglia", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Classe", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Natura", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Marca", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Modello", DataType.Text, ""));
-            parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Reparto", DataType.Text, ""));
-            parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.Text, ""));
+            parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
+            parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
+            parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
+            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Decimal, 0));
+            parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
+            parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
+            parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
+            parameters.Add(new DataParameter("@Famiglia", DataType.String, ""));
+            parameters.Add(new DataParameter("@Classe", DataType.String, ""));
+            parameters.Add(new DataParameter("@Natura", DataType.String, ""));
+            parameters.Add(new DataParameter("@Marca", DataType.String, ""));
+            parameters.Add(new DataParameter("@Modello", DataType.String, ""));
+            parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
+            parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
+            parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataPresuntaConsegna));
             // Whether validity dates count is read from the warehouse company parameters on every
             // call.
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Logical, Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Numeric, (int)tipoDocumento));
-            parameters.Add(new DataParameter("@IdDocumento", DataType.Numeric, idDocumento));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Decimal, (int)tipoDocumento));
+            parameters.Add(new DataParameter("@IdDocumento", DataType.Decimal, idDocumento));
 
-            parameters.Add(new DataParameter("@InternalCall", DataType.Numeric, 0));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Decimal, 0));
 
             TempTable tempTable = CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("OrdinatoTerzista", "MAGQtaOrdinatoTerzista", parameters);
 
@@ -76,26 +76,26 @@ namespace Pellarex.Magazzino
             DataTable dTb = new DataTable();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@ArticoloDa", DataType.Text, codArt));
-            parameters.Add(new DataParameter("@ArticoloA", DataType.Text, codArt));
-            parameters.Add(new DataParameter("@Descrizione", DataType.Text, ""));
-            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Numeric, 0));
-            parameters.Add(new DataParameter("@Deposito", DataType.Text, codDep));
-            parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.Text, ""));
-            parameters.Add(new DataParameter("@CategoriaStatistica", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Famiglia", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Classe", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Natura", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Marca", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Modello", DataType.Text, ""));
-            parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Reparto", DataType.Text, ""));
-            parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.Text, ""));
+            parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
+            parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
+            parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
+            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Decimal, 0));
+            parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
+            parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
+            parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
+            parameters.Add(new DataParameter("@Famiglia", DataType.String, ""));
+            parameters.Add(new DataParameter("@Classe", DataType.String, ""));
+            parameters.Add(new DataParameter("@Natura", DataType.String, ""));
+            parameters.Add(new DataParameter("@Marca", DataType.String, ""));
+            parameters.Add(new DataParameter("@Modello", DataType.String, ""));
+            parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
+            parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
+            parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Logical, Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Numeric, (int)tipoDocumento));
-            parameters.Add(new DataParameter("@IdDocumento", DataType.Numeric, idDocumento));
-            parameters.Add(new DataParameter("@InternalCall", DataType.Numeric, 0));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Decimal, (int)tipoDocumento));
+            parameters.Add(new DataParameter("@IdDocumento", DataType.Decimal, idDocumento));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Decimal, 0));
 
             dataDB.ExecuteStoredProc(dTb, "MAGQtaAcquistata", parameters);
 
@@ -114,26 +114,26 @@ namespace Pellarex.Magazzino
             DataDB dataDB = DataDBFactory.DBCreate();
             DataTable dTb = new DataTable();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@ArticoloDa", DataType.Text, codArt));
-            parameters.Add(new DataParameter("@ArticoloA", DataType.Text, codArt));
-            parameters.Add(new DataParameter("@Descrizione", DataType.Text, ""));
-            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Numeric, 0));
-            parameters.Add(new DataParameter("@Deposito", DataType.Text, codDep));
-            parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.Text, ""));
-            parameters.Add(new DataParameter("@CategoriaStatistica", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Famiglia", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Classe", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Natura", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Marca", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Modello", DataType.Text, ""));
-            parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Reparto", DataType.Text, ""));
-            parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.Text, ""));
+            parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
+            parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
+            parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
+            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Decimal, 0));
+            parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
+            parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
+            parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
+            parameters.Add(new DataParameter("@Famiglia", DataType.String, ""));
+            parameters.Add(new DataParameter("@Classe", DataType.String, ""));
+            parameters.Add(new DataParameter("@Natura", DataType.String, ""));
+            parameters.Add(new DataParameter("@Marca", DataType.String, ""));
+            parameters.Add(new DataParameter("@Modello", DataType.String, ""));
+            parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
+            parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
+            parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Logical, Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Numeric, (int)tipoDocumento));
-            parameters.Add(new DataParameter("@IdDocumento", DataType.Numeric, idDocumento));
-            parameters.Add(new DataParameter("@InternalCall", DataType.Numeric, 0));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Decimal, (int)tipoDocumento));
+            parameters.Add(new DataParameter("@IdDocumento", DataType.Decimal, idDocumento));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Decimal, 0));
 
             dataDB.ExecuteStoredProc(dTb, "MAGQtaVenduta", parameters);
 
@@ -158,30 +158,30 @@ namespace Pellarex.Magazzino
 
             StringBuilder sb = new StringBuilder();
 
-            parameters.Add(new DataParameter("@ArticoloDa", DataType.Text, articolo));
-            parameters.Add(new DataParameter("@ArticoloA", DataType.Text, articolo));
-            parameters.Add(new DataParameter("@Descrizione", DataType.Text, ""));
-            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Numeric, 0));
-            parameters.Add(new DataParameter("@Deposito", DataType.Text, deposito));
-            parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.Text, ""));
-            parameters.Add(new DataParameter("@CategoriaStatistica", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Famiglia", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Classe", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Natura", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Marca", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Modello", DataType.Text, ""));
-            parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.Text, ""));
-            parameters.Add(new DataParameter("@Reparto", DataType.Text, ""));
-            parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.Text, ""));
+            parameters.Add(new DataParameter("@ArticoloDa", DataType.String, articolo));
+            parameters.Add(new DataParameter("@ArticoloA", DataType.String, articolo));
+            parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
+            parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Decimal, 0));
+            parameters.Add(new DataParameter("@Deposito", DataType.String, deposito));
+            parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
+            parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
+            parameters.Add(new DataParameter("@Famiglia", DataType.String, ""));
+            parameters.Add(new DataParameter("@Classe", DataType.String, ""));
+            parameters.Add(new DataParameter("@Natura", DataType.String, ""));
+            parameters.Add(new DataParameter("@Marca", DataType.String, ""));
+            parameters.Add(new DataParameter("@Modello", DataType.String, ""));
+            parameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
+            parameters.Add(new DataParameter("@Reparto", DataType.String, ""));
+            parameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
             parameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
             parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
-            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Logical, Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Numeric, tipoDocumento));
-            parameters.Add(new DataParameter("@IdDocumento", DataType.Numeric, idDocumento));
+            parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Decimal, tipoDocumento));
+            parameters.Add(new DataParameter("@IdDocumento", DataType.Decimal, idDocumento));
             // The current user together with @TipoDocumento keys the rows that the procedure and
             // the DELETE/SELECT statements share.
-            parameters.Add(new DataParameter("@Utente", DataType.Text, UserContext.Current.User));
-            parameters.Add(new DataParameter("@InternalCall", DataType.Logical, false));
+            parameters.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
+            parameters.Add(new DataParameter("@InternalCall", DataType.Boolean, false));
 
             // _MAGIndiciMagazzino is a shared table keyed by Utente and TipoDoc. Rows left for
             // this user and document type are cleared before the procedure fills it, or they would
@@ -294,15 +294,15 @@ namespace Pellarex.Magazzino
 
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Articolo", DataType.Text, codArt));
-            parameters.Add(new DataParameter("@UnitaMisura", DataType.Text, codUnMis));
+            parameters.Add(new DataParameter("@Articolo", DataType.String, codArt));
+            parameters.Add(new DataParameter("@UnitaMisura", DataType.String, codUnMis));
             // fattConvReale is forwarded as @DefaultAZero, and the stored procedure decides its
             // effect.
-            parameters.Add(new DataParameter("@DefaultAZero", DataType.Logical, fattConvReale));
+            parameters.Add(new DataParameter("@DefaultAZero", DataType.Boolean, fattConvReale));
             // Output parameters start at 0 and false. The procedure sets the values read back
             // below.
             parameters.Add(new DataParameter("@FattoreConversione", DataType.Decimal, fatt, StoredProcedureDirection.Output));
-            parameters.Add(new DataParameter("@Found", DataType.Logical, found, StoredProcedureDirection.Output));
+            parameters.Add(new DataParameter("@Found", DataType.Boolean, found, StoredProcedureDirection.Output));
 
             dataDB.ExecuteStoredProc("MAGFattConvUnMis", parameters);
 
@@ -329,12 +329,12 @@ namespace Pellarex.Magazzino
 
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Articolo", DataType.Text, codArt));
-            parameters.Add(new DataParameter("@UnitaMisuraPrincipale", DataType.Text, codUnMis));
-            parameters.Add(new DataParameter("@UnitaMisuraSecondaria", DataType.Text, codUnMisSec));
-            parameters.Add(new DataParameter("@DefaultAZero", DataType.Logical, fattConvReale));
+            parameters.Add(new DataParameter("@Articolo", DataType.String, codArt));
+            parameters.Add(new DataParameter("@UnitaMisuraPrincipale", DataType.String, codUnMis));
+            parameters.Add(new DataParameter("@UnitaMisuraSecondaria", DataType.String, codUnMisSec));
+            parameters.Add(new DataParameter("@DefaultAZero", DataType.Boolean, fattConvReale));
             parameters.Add(new DataParameter("@FattoreConversione", DataType.Decimal, fatt, StoredProcedureDirection.Output));
-            parameters.Add(new DataParameter("@Found", DataType.Logical, found, StoredProcedureDirection.Output));
+            parameters.Add(new DataParameter("@Found", DataType.Boolean, found, StoredProcedureDirection.Output));
 
             dataDB.ExecuteStoredProc("MAGFattConvTraDueUnMis", parameters);
 
@@ -350,8 +350,8 @@ namespace Pellarex.Magazzino
             StringBuilder sb = new StringBuilder();
             DataDB dataDB = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@CodArt", DataType.Text, codArt));
-            parameters.Add(new DataParameter("@CodUnMis", DataType.Text, codUnMis));
+            parameters.Add(new DataParameter("@CodArt", DataType.String, codArt));
+            parameters.Add(new DataParameter("@CodUnMis", DataType.String, codUnMis));
 
             sb.Append("SELECT CodArt ");
             sb.Append("FROM MAGUnitaMisuraArticolo ");
@@ -376,8 +376,8 @@ namespace Pellarex.Magazzino
                 sb.Append("CodUnMisSec = @CodUnMisSec ");
                 // art is dereferenced only when the article has no unit row of its own for
                 // codUnMis.
-                parameters.Add(new DataParameter("@CodUnMisBase", DataType.Text, art.UnitaMisuraBase));
-                parameters.Add(new DataParameter("@CodUnMisSec", DataType.Text, codUnMis));
+                parameters.Add(new DataParameter("@CodUnMisBase", DataType.String, art.UnitaMisuraBase));
+                parameters.Add(new DataParameter("@CodUnMisSec", DataType.String, codUnMis));
                 dataDB.ExecuteRead(dt, sb.ToString(), parameters);
                 }
 
@@ -389,8 +389,8 @@ namespace Pellarex.Magazzino
                 sb.Append("FROM MAGUnitaMisuradefaultrighe ");
                 sb.Append("WHERE CodUnMisBase = @CodUnMisBase AND ");
                 sb.Append("CodUnMisSec = @CodUnMisSec ");
-                parameters.Add(new DataParameter("@CodUnMisBase", DataType.Text, codUnMis));
-                parameters.Add(new DataParameter("@CodUnMisSec", DataType.Text, art.UnitaMisuraBase));
+                parameters.Add(new DataParameter("@CodUnMisBase", DataType.String, codUnMis));
+                parameters.Add(new DataParameter("@CodUnMisSec", DataType.String, art.UnitaMisuraBase));
                 dataDB.ExecuteRead(dt, sb.ToString(), parameters);
                 }
 
@@ -405,9 +405,9 @@ namespace Pellarex.Magazzino
 
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@Articolo", DataType.Text, codArt));
-            parameters.Add(new DataParameter("@Result", DataType.Logical, result, StoredProcedureDirection.Output));
-            parameters.Add(new DataParameter("@CheckOnlyPRD", DataType.Logical, checkOnlyPRD));
+            parameters.Add(new DataParameter("@Articolo", DataType.String, codArt));
+            parameters.Add(new DataParameter("@Result", DataType.Boolean, result, StoredProcedureDirection.Output));
+            parameters.Add(new DataParameter("@CheckOnlyPRD", DataType.Boolean, checkOnlyPRD));
 
 
             dataDB.ExecuteStoredProc("MAGArticoloMovimentato", parameters);
@@ -434,10 +434,10 @@ namespace Pellarex.Magazzino
             {
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@Articolo", DataType.Text, articolo));
-            dataParameters.Add(new DataParameter("@Deposito", DataType.Text, deposito));
+            dataParameters.Add(new DataParameter("@Articolo", DataType.String, articolo));
+            dataParameters.Add(new DataParameter("@Deposito", DataType.String, deposito));
             dataParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, dataCalcoloDisponibile));
-            dataParameters.Add(new DataParameter("@EscludiArticoliNonDisponibili", DataType.Logical, escludiArticoliNonDisponibili));
+            dataParameters.Add(new DataParameter("@EscludiArticoliNonDisponibili", DataType.Boolean, escludiArticoliNonDisponibili));
 
             // The procedure fills the temporary table, and filtering by date and availability is
             // done there.
@@ -463,7 +463,7 @@ namespace Pellarex.Magazzino
             sb.Append("ON MAGArticoliEquivalenti.CodArtEquiv = MAGAnagraficaArticoli.CodArt ");
             sb.Append("WHERE MAGArticoliEquivalenti.CodArt = @Articolo ");
 
-            parameters.Add(new DataParameter("@Articolo", DataType.Text, articolo));
+            parameters.Add(new DataParameter("@Articolo", DataType.String, articolo));
             DataTable dTb = new DataTable();
 
 

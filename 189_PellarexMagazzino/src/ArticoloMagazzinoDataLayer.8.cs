@@ -185,7 +185,7 @@ namespace Pellarex.Magazzino
 
         /// <summary>
         /// A serial number's quantity must stay between -1 and 1. Segno.Meno reports the lower
-        /// bound; any other sign reports the upper bound. These messages use MessageType.Attention
+        /// bound; any other sign reports the upper bound. These messages use MessageType.Warning
         /// instead of Warning. The row number is added only when it is greater than 0.
         /// </summary>
         private MessageItem GeneraMessaggioDettaglioMatricola(TipoControlloDisponibilita tipoControlloDisponibilita, int numeroDettaglioMovimentazione, int numeroRiga, string articolo, Segno TipoQuantita)
@@ -196,46 +196,46 @@ namespace Pellarex.Magazzino
                     if (numeroRiga > 0)
                     {
                         if (TipoQuantita == Segno.Meno)
-                            return new MessageItem("Attenzione, la disponibilità del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare minore di -1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
+                            return new MessageItem("Attenzione, la disponibilità del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare minore di -1", -1, MessageType.Warning, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
                         else
-                            return new MessageItem("Attenzione, la disponibilità del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare maggiore di 1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
+                            return new MessageItem("Attenzione, la disponibilità del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare maggiore di 1", -1, MessageType.Warning, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
                     }
                     else
                     {
                         if (TipoQuantita == Segno.Meno)
-                            return new MessageItem("Attenzione, la disponibilità del dettaglio {0} dell'articolo {1} non può diventare minore di -1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo);
+                            return new MessageItem("Attenzione, la disponibilità del dettaglio {0} dell'articolo {1} non può diventare minore di -1", -1, MessageType.Warning, numeroDettaglioMovimentazione.ToString(), articolo);
                         else
-                            return new MessageItem("Attenzione, la disponibilità del dettaglio {0} dell'articolo {1} non può diventare maggiore di 1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo);
+                            return new MessageItem("Attenzione, la disponibilità del dettaglio {0} dell'articolo {1} non può diventare maggiore di 1", -1, MessageType.Warning, numeroDettaglioMovimentazione.ToString(), articolo);
                     }
                 case TipoControlloDisponibilita.Presunta:
                     if (numeroRiga > 0)
                     {
                         if (TipoQuantita == Segno.Meno)
-                            return new MessageItem("Attenzione, la presunta disponibilità del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare minore di -1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
+                            return new MessageItem("Attenzione, la presunta disponibilità del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare minore di -1", -1, MessageType.Warning, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
                         else
-                            return new MessageItem("Attenzione, la presunta disponibilità del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare maggiore di 1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
+                            return new MessageItem("Attenzione, la presunta disponibilità del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare maggiore di 1", -1, MessageType.Warning, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
                     }
                     else
                     {
                         if (TipoQuantita == Segno.Meno)
-                            return new MessageItem("Attenzione, la presunta disponibilità del dettaglio {0} dell'articolo {1} non può diventare minore di -1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo);
+                            return new MessageItem("Attenzione, la presunta disponibilità del dettaglio {0} dell'articolo {1} non può diventare minore di -1", -1, MessageType.Warning, numeroDettaglioMovimentazione.ToString(), articolo);
                         else
-                            return new MessageItem("Attenzione, la presunta disponibilità del dettaglio {0} dell'articolo {1} non può diventare maggiore di 1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo);
+                            return new MessageItem("Attenzione, la presunta disponibilità del dettaglio {0} dell'articolo {1} non può diventare maggiore di 1", -1, MessageType.Warning, numeroDettaglioMovimentazione.ToString(), articolo);
                     }
                 case TipoControlloDisponibilita.Vendibile:
                     if (numeroRiga > 0)
                     {
                         if (TipoQuantita == Segno.Meno)
-                            return new MessageItem("Attenzione, il vendibile del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare minore di -1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
+                            return new MessageItem("Attenzione, il vendibile del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare minore di -1", -1, MessageType.Warning, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
                         else
-                            return new MessageItem("Attenzione, il vendibile del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare maggiore di 1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
+                            return new MessageItem("Attenzione, il vendibile del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare maggiore di 1", -1, MessageType.Warning, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
                     }
                     else
                     {
                         if (TipoQuantita == Segno.Meno)
-                            return new MessageItem("Attenzione, il vendibile del dettaglio {0} dell'articolo {1} non può diventare minore di -1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo);
+                            return new MessageItem("Attenzione, il vendibile del dettaglio {0} dell'articolo {1} non può diventare minore di -1", -1, MessageType.Warning, numeroDettaglioMovimentazione.ToString(), articolo);
                         else
-                            return new MessageItem("Attenzione, il vendibile del dettaglio {0} dell'articolo {1} non può diventare maggiore di 1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo);
+                            return new MessageItem("Attenzione, il vendibile del dettaglio {0} dell'articolo {1} non può diventare maggiore di 1", -1, MessageType.Warning, numeroDettaglioMovimentazione.ToString(), articolo);
                     }
                 default:
                     return null;
@@ -280,19 +280,19 @@ namespace Pellarex.Magazzino
                     // Segno.Meno means the row would unload a serial that is already out. Any
                     // other sign means it would load one that is already in.
                     if (TipoQuantita == Segno.Meno)
-                        return new MessageItem("Attenzione, la disponibilità della matricola {0} dell'articolo {1} non può diventare minore di -1." + Environment.NewLine + "Matricola già scaricata dal deposito {2}.", -1, MessageType.Attention, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
+                        return new MessageItem("Attenzione, la disponibilità della matricola {0} dell'articolo {1} non può diventare minore di -1." + Environment.NewLine + "Matricola già scaricata dal deposito {2}.", -1, MessageType.Warning, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
                     else
-                        return new MessageItem("Attenzione, la disponibilità della matricola {0} dell'articolo {1} non può diventare maggiore di 1." + Environment.NewLine + "Matricola già caricata sul deposito {2}.", -1, MessageType.Attention, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
+                        return new MessageItem("Attenzione, la disponibilità della matricola {0} dell'articolo {1} non può diventare maggiore di 1." + Environment.NewLine + "Matricola già caricata sul deposito {2}.", -1, MessageType.Warning, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
                 case TipoControlloDisponibilita.Presunta:
                     if (TipoQuantita == Segno.Meno)
-                        return new MessageItem("Attenzione, la presunta disponibilità della matricola {0} dell'articolo {1} non può diventare minore di -1." + Environment.NewLine + "Matricola già scaricata dal deposito {2}.", -1, MessageType.Attention, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
+                        return new MessageItem("Attenzione, la presunta disponibilità della matricola {0} dell'articolo {1} non può diventare minore di -1." + Environment.NewLine + "Matricola già scaricata dal deposito {2}.", -1, MessageType.Warning, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
                     else
-                        return new MessageItem("Attenzione, la presunta disponibilità della matricola {0} dell'articolo {1} non può diventare maggiore di 1." + Environment.NewLine + "Matricola già caricata sul deposito {2}.", -1, MessageType.Attention, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
+                        return new MessageItem("Attenzione, la presunta disponibilità della matricola {0} dell'articolo {1} non può diventare maggiore di 1." + Environment.NewLine + "Matricola già caricata sul deposito {2}.", -1, MessageType.Warning, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
                 case TipoControlloDisponibilita.Vendibile:
                     if (TipoQuantita == Segno.Meno)
-                        return new MessageItem("Attenzione, il vendibile della matricola {0} dell'articolo {1} non può diventare minore di -1." + Environment.NewLine + "Matricola già scaricata dal deposito {2}.", -1, MessageType.Attention, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
+                        return new MessageItem("Attenzione, il vendibile della matricola {0} dell'articolo {1} non può diventare minore di -1." + Environment.NewLine + "Matricola già scaricata dal deposito {2}.", -1, MessageType.Warning, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
                     else
-                        return new MessageItem("Attenzione, il vendibile della matricola {0} dell'articolo {1} non può diventare maggiore di 1." + Environment.NewLine + "Matricola già caricata sul deposito {2}", -1, MessageType.Attention, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
+                        return new MessageItem("Attenzione, il vendibile della matricola {0} dell'articolo {1} non può diventare maggiore di 1." + Environment.NewLine + "Matricola già caricata sul deposito {2}", -1, MessageType.Warning, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
                 default:
                     return null;
             }

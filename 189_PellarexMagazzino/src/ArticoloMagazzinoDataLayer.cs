@@ -33,7 +33,7 @@ namespace Pellarex.Magazzino
 			DataTable dt = new DataTable();
 
 			DataParameters objDBParameters = new DataParameters();
-			objDBParameters.Add(new DataParameter("@Articolo", DataType.Char, codArt));
+			objDBParameters.Add(new DataParameter("@Articolo", DataType.String, codArt));
 			objDB.ExecuteStoredProc(dt, "MAGCostoAcquisto", objDBParameters);
             
 			if (dt.Rows.Count > 0)
@@ -51,7 +51,7 @@ namespace Pellarex.Magazzino
 			DataTable dt = new DataTable();
 
 			DataParameters objDBParameters = new DataParameters();
-			objDBParameters.Add(new DataParameter("@Articolo", DataType.Char, codArt));
+			objDBParameters.Add(new DataParameter("@Articolo", DataType.String, codArt));
 			objDB.ExecuteStoredProc(dt, "MAGCostoStandard", objDBParameters);
             
 			if (dt.Rows.Count > 0)
@@ -69,9 +69,9 @@ namespace Pellarex.Magazzino
 			DataTable dt = new DataTable();
 
 			DataParameters objDBParameters = new DataParameters();
-			objDBParameters.Add(new DataParameter("@Articolo", DataType.Char, codArt));
-			objDBParameters.Add(new DataParameter("@Magazzino", DataType.Char, magazzino));			
-			objDBParameters.Add(new DataParameter("@DataCalcolo", DataType.DateTime, dataCalcolo));
+			objDBParameters.Add(new DataParameter("@Articolo", DataType.String, codArt));
+			objDBParameters.Add(new DataParameter("@Magazzino", DataType.String, magazzino));			
+			objDBParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, dataCalcolo));
 			objDB.ExecuteStoredProc(dt, "MAGUltimoCosto", objDBParameters);
             
 			if (dt.Rows.Count > 0)
@@ -89,9 +89,9 @@ namespace Pellarex.Magazzino
 			DataTable dt = new DataTable();
 
 			DataParameters objDBParameters = new DataParameters();
-			objDBParameters.Add(new DataParameter("@Articolo", DataType.Char, codArt));
-			objDBParameters.Add(new DataParameter("@Magazzino", DataType.Char, magazzino));			
-			objDBParameters.Add(new DataParameter("@DataCalcolo", DataType.DateTime, dataCalcolo));
+			objDBParameters.Add(new DataParameter("@Articolo", DataType.String, codArt));
+			objDBParameters.Add(new DataParameter("@Magazzino", DataType.String, magazzino));			
+			objDBParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, dataCalcolo));
 			objDB.ExecuteStoredProc(dt, "MAGCostoMedio", objDBParameters);
             
 			if (dt.Rows.Count > 0)
@@ -142,32 +142,32 @@ namespace Pellarex.Magazzino
 			DataParameters objDBParameters = new DataParameters();
 			// Using the same code for both ends of the range limits the procedure to a single
 			// item. The filters below are sent empty.
-			objDBParameters.Add(new DataParameter("@ArticoloDa", DataType.Char,codArt));
-			objDBParameters.Add(new DataParameter("@ArticoloA", DataType.Char,codArt));
-			objDBParameters.Add(new DataParameter("@Descrizione", DataType.Char,""));
+			objDBParameters.Add(new DataParameter("@ArticoloDa", DataType.String,codArt));
+			objDBParameters.Add(new DataParameter("@ArticoloA", DataType.String,codArt));
+			objDBParameters.Add(new DataParameter("@Descrizione", DataType.String,""));
 			objDBParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int,0));
-			objDBParameters.Add(new DataParameter("@Deposito", DataType.Char, codDep));
-			objDBParameters.Add(new DataParameter("@Magazzino", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@CategoriaStatistica", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Famiglia", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Classe", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Natura", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Marca", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Modello", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.Char, ""));				
-			objDBParameters.Add(new DataParameter("@Reparto", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
+			objDBParameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
+			objDBParameters.Add(new DataParameter("@Magazzino", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Famiglia", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Classe", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Natura", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Marca", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Modello", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));				
+			objDBParameters.Add(new DataParameter("@Reparto", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
 			objDBParameters.Add(new DataParameter("@TipoDocumento", DataType.Int, (int)tipoDocumento));
 			objDBParameters.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
 			// The validity-date setting is read from the company warehouse parameters on every
 			// call, not cached here.
-			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Bool, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
+			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
 			objDBParameters.Add(new DataParameter("@InternalCall", DataType.Int,0));
 			// @TTDisponibile is sent empty. The stock value is then read from the result set
 			// returned into dt.
-			objDBParameters.Add(new DataParameter("@TTDisponibile", DataType.Char, string.Empty));
+			objDBParameters.Add(new DataParameter("@TTDisponibile", DataType.String, string.Empty));
             objDB.ExecuteStoredProc(dt, "MAGQtaDisponibile", objDBParameters);
             
 			// Only the first row's QtaGiacenza is used. If no row is returned, the result is 0.
@@ -189,7 +189,7 @@ namespace Pellarex.Magazzino
 
 			DataDB objDB = DataDBFactory.DBCreate();
 
-            DataParameter param = new DataParameter("@Deposito", DataType.Char, deposito);
+            DataParameter param = new DataParameter("@Deposito", DataType.String, deposito);
 
 			DataTable dt = new DataTable();
             objDB.ExecuteRead(dt, "SELECT CodMag FROM MAGDepositi WHERE CodDep = @Deposito", param);
@@ -227,34 +227,34 @@ namespace Pellarex.Magazzino
 			DataTable dt = new DataTable();
 
 			DataParameters objDBParameters = new DataParameters();
-			objDBParameters.Add(new DataParameter("@ArticoloDa", DataType.Char, articoloDa));
-			objDBParameters.Add(new DataParameter("@ArticoloA", DataType.Char, articoloA));
-			objDBParameters.Add(new DataParameter("@Deposito", DataType.Char, deposito));
-			objDBParameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime,dataCalcolo));
-			objDBParameters.Add(new DataParameter("@CalcolaPresunto", DataType.Bool, calcolaPresunto));
-			objDBParameters.Add(new DataParameter("@CalcolaVendibile", DataType.Bool, calcolaVendibile));
-			objDBParameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.DateTime, Pellarex.EstroAF.DBHelper.NullDateValue));
-			objDBParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.Char, categoriaMerceologica));
-			objDBParameters.Add(new DataParameter("@CategoriaStatistica", DataType.Char, categoriaStatistica));
-			objDBParameters.Add(new DataParameter("@Famiglia", DataType.Char, famiglia));
-			objDBParameters.Add(new DataParameter("@Classe", DataType.Char, classe));
-			objDBParameters.Add(new DataParameter("@Natura", DataType.Char, natura));
-			objDBParameters.Add(new DataParameter("@Marca", DataType.Char, marca));
-			objDBParameters.Add(new DataParameter("@Modello", DataType.Char, modello));
-			objDBParameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.Char, categoriaProvvigioni));
-			objDBParameters.Add(new DataParameter("@Reparto", DataType.Char, reparto));
-			objDBParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.Char, categoriaValorizzazione));
+			objDBParameters.Add(new DataParameter("@ArticoloDa", DataType.String, articoloDa));
+			objDBParameters.Add(new DataParameter("@ArticoloA", DataType.String, articoloA));
+			objDBParameters.Add(new DataParameter("@Deposito", DataType.String, deposito));
+			objDBParameters.Add(new DataParameter("@DataDisponibile", DataType.Date,dataCalcolo));
+			objDBParameters.Add(new DataParameter("@CalcolaPresunto", DataType.Boolean, calcolaPresunto));
+			objDBParameters.Add(new DataParameter("@CalcolaVendibile", DataType.Boolean, calcolaVendibile));
+			objDBParameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, Pellarex.EstroAF.DBHelper.NullDateValue));
+			objDBParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, categoriaMerceologica));
+			objDBParameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, categoriaStatistica));
+			objDBParameters.Add(new DataParameter("@Famiglia", DataType.String, famiglia));
+			objDBParameters.Add(new DataParameter("@Classe", DataType.String, classe));
+			objDBParameters.Add(new DataParameter("@Natura", DataType.String, natura));
+			objDBParameters.Add(new DataParameter("@Marca", DataType.String, marca));
+			objDBParameters.Add(new DataParameter("@Modello", DataType.String, modello));
+			objDBParameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, categoriaProvvigioni));
+			objDBParameters.Add(new DataParameter("@Reparto", DataType.String, reparto));
+			objDBParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, categoriaValorizzazione));
 
-			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Bool, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
-			objDBParameters.Add(new DataParameter("@Descrizione", DataType.Char, descrizione));
+			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
+			objDBParameters.Add(new DataParameter("@Descrizione", DataType.String, descrizione));
 			objDBParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, 0));
 			objDBParameters.Add(new DataParameter("@TipoDocumento",	DataType.Int, 0)); // Per compatibilità con il disponibile del documento, se lo zero lo considera come Nessuno.
 			objDBParameters.Add(new DataParameter("@IdDocumento", DataType.Int, -1));
-			objDBParameters.Add(new DataParameter("@VisualizzaArticoliAZero", DataType.Bool,visualizzaArticoliAZero));
+			objDBParameters.Add(new DataParameter("@VisualizzaArticoliAZero", DataType.Boolean,visualizzaArticoliAZero));
 			// The delete and the read both filter on this value, so each user only clears and
 			// reads their own rows in the shared table.
-			objDBParameters.Add(new DataParameter("@Utente", DataType.Char, UserContext.Current.User));
-			objDBParameters.Add(new DataParameter("@InternalCall", DataType.Bool,false));
+			objDBParameters.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
+			objDBParameters.Add(new DataParameter("@InternalCall", DataType.Boolean,false));
 
 			// Azzero prima la tabellina
 			StringBuilder strQRY = new StringBuilder();
@@ -369,24 +369,24 @@ namespace Pellarex.Magazzino
 
 			StringBuilder CmdSql = new StringBuilder();
 			DataParameters objDBParameters = new DataParameters();
-			objDBParameters.Add(new DataParameter("@ArticoloDa", DataType.Char, codArt));
-			objDBParameters.Add(new DataParameter("@ArticoloA", DataType.Char, codArt));
-			objDBParameters.Add(new DataParameter("@Descrizione", DataType.Char, ""));
+			objDBParameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
+			objDBParameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
+			objDBParameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
 			objDBParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, 0));
-			objDBParameters.Add(new DataParameter("@Deposito", DataType.Char, codDep));
-			objDBParameters.Add(new DataParameter("@Magazzino", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@CategoriaStatistica", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Famiglia", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Classe", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Natura", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Marca", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Modello", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Reparto", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
-			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Bool, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
+			objDBParameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
+			objDBParameters.Add(new DataParameter("@Magazzino", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Famiglia", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Classe", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Natura", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Marca", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Modello", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Reparto", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
 			objDBParameters.Add(new DataParameter("@TipoDocumento",	DataType.Int, (int)tipoDocumento));
 			objDBParameters.Add(new DataParameter("@IdDocumento",	DataType.Int, idDocumento));
 			objDBParameters.Add(new DataParameter("@InternalCall",	DataType.Int, 0));
@@ -417,30 +417,30 @@ namespace Pellarex.Magazzino
 		public List<RigaDisponibileDettaglio> GetDisponibileDettagli(string codArt, string codDep, DateTime dataCalcolo, TipologiaDocumento tipoDocumento, int idDocumento, bool includiDisponibileQtaNonFatturata = false)
 		{
 			DataParameters objDBParameters = new DataParameters();
-			objDBParameters.Add(new DataParameter("@ArticoloDa", DataType.Char, codArt));
-			objDBParameters.Add(new DataParameter("@ArticoloA", DataType.Char, codArt));
-			objDBParameters.Add(new DataParameter("@Descrizione", DataType.Char, ""));
+			objDBParameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
+			objDBParameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
+			objDBParameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
 			objDBParameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int, 0));
-			objDBParameters.Add(new DataParameter("@Deposito", DataType.Char, codDep));
-			objDBParameters.Add(new DataParameter("@Magazzino", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@CategoriaStatistica", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Famiglia", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Classe", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Natura", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Marca", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Modello", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@Reparto", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.Char, ""));
-			objDBParameters.Add(new DataParameter("@DataDisponibile", DataType.DateTime, dataCalcolo));
-			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Bool, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
+			objDBParameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
+			objDBParameters.Add(new DataParameter("@Magazzino", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Famiglia", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Classe", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Natura", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Marca", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Modello", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@CategoriaProvvigioni", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@Reparto", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@CategoriaValorizzazione", DataType.String, ""));
+			objDBParameters.Add(new DataParameter("@DataDisponibile", DataType.Date, dataCalcolo));
+			objDBParameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(this.AlbeTor).AbilitaGestioneDateValidita));
 			objDBParameters.Add(new DataParameter("@TipoDocumento",	DataType.Int, tipoDocumento));
 			objDBParameters.Add(new DataParameter("@IdDocumento",	DataType.Int, idDocumento));
 			objDBParameters.Add(new DataParameter("@InternalCall",	DataType.Int, 0));
 			// This parameter is sent only by this method. The other calls to MAGQtaDisponibile do
 			// not pass it.
-			objDBParameters.Add(new DataParameter("@IncludiDisponibileQtaNonFatturata", DataType.Bool, includiDisponibileQtaNonFatturata));
+			objDBParameters.Add(new DataParameter("@IncludiDisponibileQtaNonFatturata", DataType.Boolean, includiDisponibileQtaNonFatturata));
 			// Uso il metodo TempTalbe inserito in AbstractDataLayerBase
 			TempTable tmpDispo = this.CreateTempTableSP<RigaDisponibileTemporaneoDettaglio>("Disponibile", "MAGQtaDisponibile", objDBParameters);
 

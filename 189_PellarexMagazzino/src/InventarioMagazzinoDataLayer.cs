@@ -60,7 +60,7 @@ namespace Pellarex.Magazzino
 
             //Inserisco la testata nella tabella MAGInventarioTeste
             par.Add(new DataParameter("@IdDocumento", DataType.Int, Entity.IdDocumento));
-            par.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, Entity.DataRegistrazione));
+            par.Add(new DataParameter("@DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
 
             par.Add(new DataParameter("@Deposito", DataType.String, Entity.Deposito));
             par.Add(new DataParameter("@ArticoloDa", DataType.String, Entity.ArticoloDa));
@@ -96,7 +96,7 @@ namespace Pellarex.Magazzino
             // The user and the timestamp come from the current user context and the local clock,
             // not from the entity.
             par.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
-            par.Add(new DataParameter("@UltimaModifica", DataType.DateTime, DateTime.Now));
+            par.Add(new DataParameter("@UltimaModifica", DataType.Date, DateTime.Now));
 
             par.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, Entity.ConsideraDateValidita));
 
@@ -209,7 +209,7 @@ namespace Pellarex.Magazzino
             // Deposit and registration date come from the header and are written on every archived
             // item row.
             par.Add(new DataParameter("@Deposito", DataType.String, Entity.Deposito));
-            par.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, Entity.DataRegistrazione));
+            par.Add(new DataParameter("@DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
             par.Add(new DataParameter("@NEWIdInventario", DataType.Int, DataTableHelper.GetField<int>(OutputTable.Rows[0], "NEWIdInventario")));
 
             sb.Clear();

@@ -116,7 +116,7 @@ namespace Pellarex.Vendite
             {
                 DataParameters param = new DataParameters();
                 // The same parameter set is reused for both queries below.
-                param.Add(new DataParameter("@IdConfigurazione", DataType.Long, mEntityInstance.IdConfigurazione));
+                param.Add(new DataParameter("@IdConfigurazione", DataType.Int, mEntityInstance.IdConfigurazione));
 
                 StringBuilder sqlText = new StringBuilder();
                 sqlText.Append("SELECT * ");
@@ -264,7 +264,7 @@ namespace Pellarex.Vendite
 				DataParameters param = new DataParameters();
 
 				// The same parameter set serves both queries.
-				param.Add(new DataParameter("IdConfigurazione", DataType.Long, this.mEntityInstance.IdConfigurazione));
+				param.Add(new DataParameter("IdConfigurazione", DataType.Int, this.mEntityInstance.IdConfigurazione));
 
 				string concatenaCategorieVarianti = this.ConcatenaCategorieVarianti(TipoVarianteOpzione.Variante);
 				// The query is skipped when the item has no category of this type, because an
@@ -319,7 +319,7 @@ namespace Pellarex.Vendite
 				// Otherwise the saved selection is restored from configuration rows.
 				if (
 					this.mEntityInstance.IdConfigurazione == 0 ||
-					this.mEntityInstance.DocumentoEntityState == CardEntityState.New)
+					this.mEntityInstance.DocumentoEntityState == CardEntityState.Added)
 				{
 					this.SelezionaVariarntiDaArticoloReale();
 				}

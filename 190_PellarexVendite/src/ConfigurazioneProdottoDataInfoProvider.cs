@@ -27,7 +27,7 @@ namespace Pellarex.Vendite
             DataParameters par = new DataParameters();
             // The parameter value is unboxed straight to int, so "idConfigurazione" must hold a
             // boxed int; any other type throws InvalidCastException.
-            par.Add(new DataParameter("IdConfigurazione", DataType.Integer, (int)Parameters.FindByName("idConfigurazione").Value));
+            par.Add(new DataParameter("IdConfigurazione", DataType.Int, (int)Parameters.FindByName("idConfigurazione").Value));
 
             StringBuilder queryBuilder = new StringBuilder();
             queryBuilder.Append("SELECT CPT.* ");

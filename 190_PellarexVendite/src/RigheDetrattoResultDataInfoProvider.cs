@@ -99,7 +99,7 @@ namespace Pellarex.Vendite
 
             anticipiSelect.Append("FROM ATTDocAnticipi ");
 
-            DataParameter dataParameter = new DataParameter("@IdDocumento", Pellarex.EstroAF.DataType.DTInt32, generaRigheDetrattoParamEntity.IdDocumento);
+            DataParameter dataParameter = new DataParameter("@IdDocumento", Pellarex.EstroAF.DataType.Int, generaRigheDetrattoParamEntity.IdDocumento);
             // When IdDocumento is zero no filter is added and the advances of every document are
             // counted; the parameter is passed anyway and left unused.
             if (generaRigheDetrattoParamEntity.IdDocumento != 0)

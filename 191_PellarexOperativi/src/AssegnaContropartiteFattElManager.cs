@@ -102,15 +102,15 @@ public class AssegnaContropartiteFattElManager : UIManagerBase
     
     private void SelezionaAnagrafica_BrowserFilter(BrowserFilterArg obj) {
         // Only suppliers whose VAT number equals Entity.PartitaIva are offered.
-        obj.Filters.Add(new DataParameter("PartitaIva", "PartitaIva", "STDAnagrafiche", DataType.String, Operator.BEqual, Entity.PartitaIva));
-        obj.Filters.Add(new DataParameter("Fornitore", "Fornitore", "STDAnagrafiche", DataType.Bool, Operator.BEqual, true));
+        obj.Filters.Add(new DataParameter("PartitaIva", "PartitaIva", "STDAnagrafiche", DataType.String, Operator.Equal, Entity.PartitaIva));
+        obj.Filters.Add(new DataParameter("Fornitore", "Fornitore", "STDAnagrafiche", DataType.Boolean, Operator.Equal, true));
     }
     
     private void SelezionaCausale_BrowserFilter(BrowserFilterArg obj)
     {
         // Causali are limited to the sales register type and to the entity's SegnoCausale.
-        obj.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", "COGViewCausaliContabili", DataType.String, Operator.BEqual, TipoRegistro.RegistroVendite));
-        obj.Filters.Add(new DataParameter("SegnoIva", "SegnoIva", "COGViewCausaliContabili", DataType.String, Operator.BEqual, Entity.SegnoCausale));
+        obj.Filters.Add(new DataParameter("TipoRegIVA", "TipoRegIVA", "COGViewCausaliContabili", DataType.String, Operator.Equal, TipoRegistro.RegistroVendite));
+        obj.Filters.Add(new DataParameter("SegnoIva", "SegnoIva", "COGViewCausaliContabili", DataType.String, Operator.Equal, Entity.SegnoCausale));
     }
     
     private void ControlDescriptor_CodContoNuovo()
@@ -148,15 +148,15 @@ public class AssegnaContropartiteFattElManager : UIManagerBase
     private void CodConto_BrowserFilter(BrowserFilterArg arg)
     {
         // Accounts are always filtered on TipoCliFor equal to Cliente.
-        arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Integer, Operator.BEqual, TipoAnagrafica.Cliente));
+        arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, TipoAnagrafica.Cliente));
         if (Entity.AbilitaGestioneDateValidita)
         {
             // With validity dates enabled, an account qualifies if its end date is on or after
             // DataRegistrazione or it has no end date. The pattern names the parameters added
             // below.
             arg.Filters.ForceWherePattern = "TipoCliFor AND (DataFineValidita OR DataFineValiditaVuota)";
-            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.DateTime, Operator.BGreaterOrEqual, Entity.DataRegistrazione));
-            arg.Filters.Add(new DataParameter("DataFineValiditaVuota", "FineValidita", "STDPianoDeiConti", DataType.DateTime, Operator.BEqual, null));
+            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+            arg.Filters.Add(new DataParameter("DataFineValiditaVuota", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
         }
     }
     
@@ -176,13 +176,13 @@ public class AssegnaContropartiteFattElManager : UIManagerBase
                 arg.Filters.ForceWherePattern = "CodIva ";
                 if(natura.Substring(0,1).ToUpper()== "N")
                 {
-                    arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Integer, Operator.BEqual, 0));
+                    arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Int, Operator.Equal, 0));
                 }
                 else
                 {
                     // A natura that neither starts with N nor is a plain integer, such as "22.00",
                     // makes int.Parse throw.
-                    arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Integer, Operator.BEqual, int.Parse(natura)));
+                    arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Int, Operator.Equal, int.Parse(natura)));
                 }
             }
         }
@@ -193,11 +193,11 @@ public class AssegnaContropartiteFattElManager : UIManagerBase
             arg.Filters.ForceWherePattern = "CodIva ";
             if(natura.Substring(0,1).ToUpper()== "N")
             {
-                arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Integer, Operator.BEqual, 0));
+                arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Int, Operator.Equal, 0));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Integer, Operator.BEqual, int.Parse(natura)));
+                arg.Filters.Add(new DataParameter("CodIva", "PercIva", null, DataType.Int, Operator.Equal, int.Parse(natura)));
             }
         }
         if (Entity.AbilitaGestioneDateValidita)
@@ -211,8 +211,8 @@ public class AssegnaContropartiteFattElManager : UIManagerBase
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
             }
-            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.DateTime, Operator.BGreaterOrEqual, Entity.DataRegistrazione));
-            arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.DateTime, Operator.BEqual, null));
+            arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+            arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
         }
     }
 

@@ -148,7 +148,7 @@ namespace Pellarex.Operativi
                         // The dialog receives only the rows whose IsSelected is True. RigaCorrente
                         // is passed as well; it holds the last row the user checked or
                         // double-clicked.
-                        nota.DocumentiSelezionatiDaAutorizzare = new ObservableList<RigaDocumentoDaAutorizzare>(Entity.Documenti.Cast<RigaDocumentoDaAutorizzare>().Where(x => x.IsSelected == TempTableColumnIsSelected.True));
+                        nota.DocumentiSelezionatiDaAutorizzare = new ObservableList<RigaDocumentoDaAutorizzare>(Entity.Documenti.Cast<RigaDocumentoDaAutorizzare>().Where(x => x.IsSelected == TempTableColumnIsSelected.Selected));
                         nota.TipoFamiglia = Entity.TipoFamiglia;
                         nota.RigaDocdaAutorizzare = Entity.RigaCorrente;
                         NotaAutorizzazioneResult result = ClientCommand.ShowModal<NotaAutorizzazioneResult>("NotaAutorizzazione", null, null, nota);
@@ -187,7 +187,7 @@ namespace Pellarex.Operativi
                         nota.TipoFamiglia = Entity.TipoFamiglia;                        
                         nota.InserimentoNota = Entity.InserimentoNota;                        
                         nota.RigaDocdaAutorizzare = Entity.RigaCorrente;
-                        nota.DocumentiSelezionatiDaAutorizzare = new ObservableList<RigaDocumentoDaAutorizzare>(Entity.Documenti.Cast<RigaDocumentoDaAutorizzare>().Where(x => x.IsSelected == TempTableColumnIsSelected.True));
+                        nota.DocumentiSelezionatiDaAutorizzare = new ObservableList<RigaDocumentoDaAutorizzare>(Entity.Documenti.Cast<RigaDocumentoDaAutorizzare>().Where(x => x.IsSelected == TempTableColumnIsSelected.Selected));
                         NotaAutorizzazioneResult result1 = ClientCommand.ShowModal<NotaAutorizzazioneResult>("NotaAutorizzazione", null, null, nota);
 
                         if (result1 != null)
@@ -266,7 +266,7 @@ namespace Pellarex.Operativi
                 // Only a change of IsSelected to True is tracked. Unchecking leaves the entry in
                 // the list, and checking the same row again adds it a second time.
                 RigaDocumentoDaAutorizzare RigaCorrente = e.CurrentItem as RigaDocumentoDaAutorizzare;
-                if (e.Property == "IsSelected" && RigaCorrente.IsSelected == TempTableColumnIsSelected.True)
+                if (e.Property == "IsSelected" && RigaCorrente.IsSelected == TempTableColumnIsSelected.Selected)
                 {
                     Entity.RigaCorrente = RigaCorrente;
                     // The tracked entry is a new row that carries only IdDoc. No other field of
@@ -396,7 +396,7 @@ namespace Pellarex.Operativi
                 famiglieDocumenti.Add((int)Pellarex.Enum.FamigliaDocumento.Acquisti);
                 // The type lookup lists only the sales and purchase families, which match the
                 // families mapped in OnDataChanged.
-                arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", "STDTipologieDocumento", DataType.Int, Operator.IsOneOf, famiglieDocumenti.ToArray()));
+                arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", "STDTipologieDocumento", DataType.Int, Operator.In, famiglieDocumenti.ToArray()));
             }
         
             private void Documenti_UserSelect(UserSelectArg arg)
@@ -656,7 +656,7 @@ namespace Pellarex.Operativi
                 int Contatore = 0;
                 foreach (RigaDocumentoDaAutorizzare Riga in Entity.Documenti)
                 {
-                    if (Riga.IsSelected == TempTableColumnIsSelected.True)
+                    if (Riga.IsSelected == TempTableColumnIsSelected.Selected)
                     {
                         Contatore++;
                         // Contatore counts only the selected rows seen so far. A row with

@@ -178,11 +178,11 @@ namespace Pellarex.Operativi
                 tipoFunzioni.Add((int)TipoFamigliaDocumento.Vendite);
                 tipoFunzioni.Add((int)TipoFamigliaDocumento.Acquisti);
 
-                arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", "STDTipologieDocumento", DataType.Integer, Operator.In, tipoFunzioni.ToArray()));
+                arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", "STDTipologieDocumento", DataType.Int, Operator.In, tipoFunzioni.ToArray()));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", "STDTipologieDocumento", DataType.Integer, Operator.Equal, Entity.TipoFamiglia));
+                arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", "STDTipologieDocumento", DataType.Int, Operator.Equal, Entity.TipoFamiglia));
             }
         }
 
@@ -220,7 +220,7 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.DDTEntrata:
                     case TipologiaDocumento.FDTPassiva:
                         {
-                            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, anno));
+                            arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
                             break;
                         }
                     case TipologiaDocumento.FattImm:
@@ -234,11 +234,11 @@ namespace Pellarex.Operativi
                             // on Anno.
                             if (Numerazione.ViewName == "SezionaliContabili" || Numerazione.ViewName == "SezionaliContabiliProvv")
                             {
-                                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, anno));
+                                arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, anno));
                             }
                             else
                             {
-                                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, anno));
+                                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, anno));
                             }
                             break;
                         }
@@ -248,7 +248,7 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.FattureRicConPrv:
                     case TipologiaDocumento.NotaCrConPrv:
                         {
-                            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, anno));
+                            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, anno));
                             break;
                         }
                 }

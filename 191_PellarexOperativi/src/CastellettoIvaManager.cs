@@ -60,7 +60,7 @@ namespace Pellarex.Operativi
 
             // The manual flag can be toggled only while the document is not in view-only state.
             // The totals never accept edits.
-            CastellettoIvaManuale.IsReadOnly = Entity.StatoCardDocumento == EstroAF.CardEntityState.Viewing;
+            CastellettoIvaManuale.IsReadOnly = Entity.StatoCardDocumento == EstroAF.CardEntityState.None;
             TotaliCastellettoIva.IsReadOnly = true;
         }
         protected override void OnAction(string action)

@@ -212,7 +212,7 @@ namespace Pellarex.Operativi
             {
                 foreach (RigaDocumentiRicevuti item in (this.Entity.RigheDocumentiRicevuti))
                 {
-                    if (item.IsSelected == TempTableColumnIsSelected.IsSelected)
+                    if (item.IsSelected == TempTableColumnIsSelected.Selected)
                     {
                         return true;
                     }

@@ -61,7 +61,7 @@ namespace Pellarex.Operativi
                 if (Entity.Divisa != CurrentUserContext.DivisaBase(UserContext.Current) && !Entity.Impostazioni.DataCambioDaDataDocumento)
                     AggiornaFixing();
 
-                if (Entity.EntityState == CardEntityState.New)
+                if (Entity.EntityState == CardEntityState.Added)
                 {
                     // A new document gets a number when it has none, or when the registration date
                     // moves into a different year, so the number follows the new year's sequence.
@@ -87,7 +87,7 @@ namespace Pellarex.Operativi
         {
             // Every state other than Edit, and an Edit without assigned numbering, accepts any new
             // date. Only the year is compared, so moving within the same year is always accepted.
-            if (Entity.EntityState == CardEntityState.Edit)
+            if (Entity.EntityState == CardEntityState.Modified)
             {
                 if (Entity.NumerazioneGiaAssegnata)
                 {
@@ -278,7 +278,7 @@ namespace Pellarex.Operativi
                 case "ImportatoreNoteCreditoEmesse":
                     // Importers from other documents work only while the document is being created
                     // or edited.
-                    if (Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Edit)
+                    if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
                     {
                         return true;
                     }
@@ -291,7 +291,7 @@ namespace Pellarex.Operativi
                 case "ImportatoreNoteCreditoEmesseProvvisorie":
                     // Importers of provisional documents are available only on a new document,
                     // never in Edit.
-                    if (Entity.EntityState == CardEntityState.New)
+                    if (Entity.EntityState == CardEntityState.Added)
                     {
                         return true;
                     }
@@ -299,7 +299,7 @@ namespace Pellarex.Operativi
                 case "NoteControparte":
                     // Counterpart notes need a counterpart that is not of the Varie type, and a
                     // document that is not in Browse.
-                    if (Entity.EntityState == CardEntityState.Browse || Entity.IdAnagrafica == 0 || Entity.TipologiaAnagrafica == TipoAnagrafica.Varie)
+                    if (Entity.EntityState == CardEntityState.None || Entity.IdAnagrafica == 0 || Entity.TipologiaAnagrafica == TipoAnagrafica.Varie)
                         return false;
                     return true;
                 case "FiscalitaAgevolata":
@@ -310,13 +310,13 @@ namespace Pellarex.Operativi
                     return Entity.IdAnagrafica != 0;
                 case "MovimentoMagazzino":
                     // Only a saved document with a linked warehouse movement can open it.
-                    return Entity.EntityState != CardEntityState.New && Entity.GeneraMagazzino && Entity.IdMovimentoMagazzino != 0;
+                    return Entity.EntityState != CardEntityState.Added && Entity.GeneraMagazzino && Entity.IdMovimentoMagazzino != 0;
                 case "PrimaNota":
-                    return Entity.EntityState != CardEntityState.New && Entity.GeneraPrimaNota && Entity.IdPrimaNota != 0;
+                    return Entity.EntityState != CardEntityState.Added && Entity.GeneraPrimaNota && Entity.IdPrimaNota != 0;
                 case "TrasformaOfferta":
                     // An offer can be transformed only in Browse, while still open and numbered.
                     // Any row already being transformed blocks the action for the whole document.
-                    if (Entity.EntityState == CardEntityState.Browse && Entity.StatoChiusura == StatoChiusuraDocumento.Aperto && Entity.NumerazioneGiaAssegnata)
+                    if (Entity.EntityState == CardEntityState.None && Entity.StatoChiusura == StatoChiusuraDocumento.Aperto && Entity.NumerazioneGiaAssegnata)
                     {
                         if (Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.InTrasformazione).Count() > 0)
                             return false;
@@ -331,7 +331,7 @@ namespace Pellarex.Operativi
                     {
                         // Activities can be inserted in Edit or Browse, never on a new document.
                         // The final decision rests with the operator setting.
-                        if (Entity.EntityState == CardEntityState.Edit || Entity.EntityState == CardEntityState.Browse)
+                        if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.None)
                         {
                             return Entity.Impostazioni.GestioneAttivitaOperatore;    
                         }
@@ -349,7 +349,7 @@ namespace Pellarex.Operativi
                 case "RicalcolaFixing":
                     return OnAllowAction_RicalcolaFixing();
                 case "CalcolaSpeseTrasporto":
-                    if (Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Edit)
+                    if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
                     {
                         // Transport costs need a first carrier, cost categories, the sales module,
                         // and shipping costs that are not set manually.
@@ -361,13 +361,13 @@ namespace Pellarex.Operativi
                 case "CMAssociaNote":
                     // Article-type rows need an article code. Descriptive rows qualify with either
                     // an article code or a description.
-                    return Entity.EntityState != CardEntityState.Browse &&
+                    return Entity.EntityState != CardEntityState.None &&
                         (((riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.DettaglioMovimentazione || riga.TipoRiga == TipoRigaDocumento.DDT ||
                         riga.TipoRiga == TipoRigaDocumento.ImpegnoOrdine) && !string.IsNullOrWhiteSpace(riga.Articolo)) ||
                         (riga.TipoRiga == TipoRigaDocumento.Descrittiva &&
                         (!string.IsNullOrWhiteSpace(riga.Articolo) || !string.IsNullOrWhiteSpace(riga.Descrizione))));
                 case "CMArticoliEquivalenti":
-                    if (Entity.EntityState == CardEntityState.Browse)
+                    if (Entity.EntityState == CardEntityState.None)
                         return false;
                     if (riga != null)
                     {
@@ -384,10 +384,10 @@ namespace Pellarex.Operativi
                     return false;
                 case "CMRiapplicaDefault":
                 case "CMRicalcolaTotali":
-                    return !(Entity.EntityState == CardEntityState.Browse);
+                    return !(Entity.EntityState == CardEntityState.None);
 
                 case "CMRicalcoloProvvigioni":
-                    if (Entity.EntityState == CardEntityState.Browse || (Entity as DocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>().Count() == 0)
+                    if (Entity.EntityState == CardEntityState.None || (Entity as DocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>().Count() == 0)
                         return false;
                     return true;
                 case "CMCruscottoArticoli":
@@ -413,15 +413,15 @@ namespace Pellarex.Operativi
                 case "CMImportaBarCode":
                 case "CMImportaProdotti":
                 case "CMIncollaRigheDaXls":
-                    if (Entity.EntityState == CardEntityState.Browse || Entity.IdAnagrafica == 0)
+                    if (Entity.EntityState == CardEntityState.None || Entity.IdAnagrafica == 0)
                         return false;
                     return true;
                 case "CMImportaNote":
-                    if (Entity.EntityState == CardEntityState.Browse)
+                    if (Entity.EntityState == CardEntityState.None)
                         return false;
                     return true;
                 case "CMAttribuzioneMatricole":
-                    if (Entity.EntityState == CardEntityState.Browse || Entity.IdAnagrafica == 0 || (Entity as DocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaImportata && a.GestitoMatricole).Count() == 0)
+                    if (Entity.EntityState == CardEntityState.None || Entity.IdAnagrafica == 0 || (Entity as DocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.RigaImportata && a.GestitoMatricole).Count() == 0)
                         return false;
                     return true;
                 case "CMNoteLibere":
@@ -436,7 +436,7 @@ namespace Pellarex.Operativi
                             riga.TipoRiga == TipoRigaDocumento.Descrittiva ||riga.TipoRiga == TipoRigaDocumento.DettaglioMovimentazione ||
                             riga.TipoRiga == TipoRigaDocumento.DocumentoImportato)
                         {
-                            if (Entity.EntityState != CardEntityState.Browse)
+                            if (Entity.EntityState != CardEntityState.None)
                             {
                                 // Row notes are offered only for editable rows of purchase-side
                                 // documents.
@@ -458,7 +458,7 @@ namespace Pellarex.Operativi
                             riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.DettaglioMovimentazione ||
                             riga.TipoRiga == TipoRigaDocumento.DocumentoImportato)
                         {
-                            if (Entity.EntityState != CardEntityState.Browse)
+                            if (Entity.EntityState != CardEntityState.None)
                             {
                                 // Product notes apply to purchase invoices, supplier orders, and
                                 // DDTs of the received or RientroValutaioInConto type.
@@ -475,7 +475,7 @@ namespace Pellarex.Operativi
                 case "CMEsplodiContributoRAEE":
                     // The expansion needs at least one row subject to RAEE and a document that is
                     // not in Browse.
-                    if ((Entity as DocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.SoggettoRAEE).Count() == 0 || Entity.EntityState == CardEntityState.Browse)
+                    if ((Entity as DocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.SoggettoRAEE).Count() == 0 || Entity.EntityState == CardEntityState.None)
                         return false;
                     return true;
                 case "CMEsplosioneDistintaBase":
@@ -495,7 +495,7 @@ namespace Pellarex.Operativi
                 case "CMStoricoPrezzi":
                     if (riga == null)
                         return false;
-                    if (Entity.EntityState == CardEntityState.Browse || Entity.IdAnagrafica == 0)
+                    if (Entity.EntityState == CardEntityState.None || Entity.IdAnagrafica == 0)
                         return false;
                     // Price history accepts note rows but not DDT or imported-document rows.
                     if (riga != null && (riga.TipoRiga == TipoRigaDocumento.Articolo ||
@@ -508,9 +508,9 @@ namespace Pellarex.Operativi
 
                 case "CMModificaMassivaRighe":
                 case "CMInserimentoMultiploProdotti":
-                    return Entity.EntityState != CardEntityState.Browse;
+                    return Entity.EntityState != CardEntityState.None;
                 case "CMListiniProdotto":
-                    if (Entity.EntityState == CardEntityState.Browse || (Entity as DocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>().Count() == 0)
+                    if (Entity.EntityState == CardEntityState.None || (Entity as DocumentoOperativoEntity).GetRigheDocumento<RigaDocumentoOperativo>().Count() == 0)
                         return false;
                     if (riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.ImpegnoOrdine ||
                         riga.TipoRiga == TipoRigaDocumento.Descrittiva || riga.TipoRiga == TipoRigaDocumento.DDT ||
@@ -522,13 +522,13 @@ namespace Pellarex.Operativi
                     return false;
 
                 case "CMRigaEsplodiRAEE":
-                    if (riga.TipoRiga == TipoRigaDocumento.Articolo && Entity.EntityState != CardEntityState.Browse)
+                    if (riga.TipoRiga == TipoRigaDocumento.Articolo && Entity.EntityState != CardEntityState.None)
                     {
                         return true;
                     }
                     return false;
                 case "SKIncollaRigheXLS":
-                    if (Entity.EntityState == CardEntityState.Browse || Entity.IdAnagrafica == 0)
+                    if (Entity.EntityState == CardEntityState.None || Entity.IdAnagrafica == 0)
                         return false;
                     return true;
                     
@@ -537,7 +537,7 @@ namespace Pellarex.Operativi
                 case "SKTipoRigaArticolo":
                 case "SKTipoRigaOmaggio":
                 case "SKTipoRigaCespite":
-                    if (this.Entity.EntityState != CardEntityState.Browse)
+                    if (this.Entity.EntityState != CardEntityState.None)
                         return true;
                     return false;
                 case "SKDettagli":

@@ -34,7 +34,7 @@ namespace Pellarex.Operativi
 
             // In Browse the movements must already have been generated as well. In edit modes it
             // is enough that the document would generate them.
-            if (this.Entity.EntityState == CardEntityState.Browse)
+            if (this.Entity.EntityState == CardEntityState.None)
                 result = result && Entity.MovimentiComGenerati;
 
             return result;
@@ -80,7 +80,7 @@ namespace Pellarex.Operativi
 
             // In Browse the action also requires cost-centre movements that have already been
             // generated.
-            if (this.Entity.EntityState == CardEntityState.Browse)
+            if (this.Entity.EntityState == CardEntityState.None)
                 result = result && Entity.MovimentiCDCGenerati;
 
             return result;
@@ -422,17 +422,17 @@ namespace Pellarex.Operativi
                     break;
                 case "CMListiniProdotto":
                     var paramList = new GenericParamEntity();
-                    paramList.Parameters.Add(new DataParameter("idAnagrafica", DataType.Integer, Entity.IdAnagrafica));
-                    paramList.Parameters.Add(new DataParameter("idListinoAcquisto", DataType.Integer, 0));
+                    paramList.Parameters.Add(new DataParameter("idAnagrafica", DataType.Int, Entity.IdAnagrafica));
+                    paramList.Parameters.Add(new DataParameter("idListinoAcquisto", DataType.Int, 0));
                     paramList.Parameters.Add(new DataParameter("prodotto", DataType.String, r.Articolo));
                     paramList.Parameters.Add(new DataParameter("descrizione", DataType.String, r.Descrizione));
                     paramList.Parameters.Add(new DataParameter("dataListino", DataType.Date, Entity.DataDocumento));
-                    paramList.Parameters.Add(new DataParameter("idPromozione", DataType.Integer, r.IdPromozione));
+                    paramList.Parameters.Add(new DataParameter("idPromozione", DataType.Int, r.IdPromozione));
                     paramList.Parameters.Add(new DataParameter("FromWidget", DataType.Boolean, false));
                     paramList.Parameters.Add(new DataParameter("Ivato", DataType.Boolean, Entity.ProprietaEDI.TipoValoreUnitario == TipoValoreUnitario.Ivato));
                     paramList.Parameters.Add(new DataParameter("Divisa", DataType.String, Entity.Divisa));
-                    paramList.Parameters.Add(new DataParameter("TipoAnagrafica", DataType.Integer, Entity.TipologiaAnagrafica));
-                    var resultsList = ClientCommand.ShowModal<ListinoDettaglioSelezioneResult>("ListinoRigaInfoDettaglioSelezione", null, null, paramList, Entity.EntityState == CardEntityState.Browse);
+                    paramList.Parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, Entity.TipologiaAnagrafica));
+                    var resultsList = ClientCommand.ShowModal<ListinoDettaglioSelezioneResult>("ListinoRigaInfoDettaglioSelezione", null, null, paramList, Entity.EntityState == CardEntityState.None);
 
                     if (resultsList == null)
                         break;

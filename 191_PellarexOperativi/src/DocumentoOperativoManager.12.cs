@@ -174,7 +174,7 @@ namespace Pellarex.Operativi
             ent.TotaleImponibileDocumento = impNeg;
             // A new document takes the rounding setting from the summary, while a saved one takes
             // it from the document.
-            if (this.ClientEntity.EntityState == CardEntityState.New)
+            if (this.ClientEntity.EntityState == CardEntityState.Added)
             {
                 ent.QuadraImpostaInValuta = Entity.CastellettoIvaEDI.QuadraImpostaInValuta;
             }
@@ -186,7 +186,7 @@ namespace Pellarex.Operativi
             // 16/03/2022: imposto gli sta tati delle aliquote in modo da poter mostrare gli stati del corrispettivo
             ent.AliquoteIva = Entity.CastellettoIvaEDI.GetAliquoteIva;
             // The form opens read-only-flagged when the document is already persisted.
-            CastellettoIvaEntity castelletto = ClientCommand.ShowModal<CastellettoIvaEntity>("CastellettoIva", ent, Entity, null, this.ClientEntity.EntityState == CardEntityState.Persisted);
+            CastellettoIvaEntity castelletto = ClientCommand.ShowModal<CastellettoIvaEntity>("CastellettoIva", ent, Entity, null, this.ClientEntity.EntityState == CardEntityState.None);
 
             // A null result means the form was cancelled, and the document is left unchanged.
             // Otherwise the summary is rebuilt from the form's rows and totals follow.
@@ -208,12 +208,12 @@ namespace Pellarex.Operativi
             // Controlli su parametri impostati su testa documento
             if (Entity.GeneraIntrastat && string.IsNullOrWhiteSpace(Entity.CausaleIntrastat))
             {
-                return new MessageList() { new MessageItem("Impostare la Causale Intrastat", -1, "CausaleIntrastat", MessageType.Critical) };
+                return new MessageList() { new MessageItem("Impostare la Causale Intrastat", -1, "CausaleIntrastat", MessageType.Error) };
             }
 
             if (DBHelper.IsNullDate(Entity.DataDocumento))
             {
-                return new MessageList() { new MessageItem("La data documento deve essere compilata prima di aprire la maschera dei dati intrastat", -1, MessageType.Critical) };
+                return new MessageList() { new MessageItem("La data documento deve essere compilata prima di aprire la maschera dei dati intrastat", -1, MessageType.Error) };
             }
 
             return null;
@@ -546,7 +546,7 @@ namespace Pellarex.Operativi
 
             if (mControparteResult.MessaggioBlocco != null)
             {
-                if (mControparteResult.MessaggioBlocco.Type == MessageType.Critical && Entity.TipoDocumento != TipologiaDocumento.Statistica)
+                if (mControparteResult.MessaggioBlocco.Type == MessageType.Error && Entity.TipoDocumento != TipologiaDocumento.Statistica)
                 {
                     MessageList messageList = new MessageList();
                     messageList.Add(new MessageItem($"{mControparteResult.MessaggioBlocco}", -1, "IdAnagrafica", MessageType.Warning));

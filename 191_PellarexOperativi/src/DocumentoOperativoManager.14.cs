@@ -85,7 +85,7 @@ namespace Pellarex.Operativi
 
         protected virtual bool AbilitaEsplosioneDistintaBaseKit(RigaDocumentoOperativo riga)
         {
-            if (Entity.EntityState == CardEntityState.Browsing)
+            if (Entity.EntityState == CardEntityState.None)
             {
                 return false;
             }
@@ -109,7 +109,7 @@ namespace Pellarex.Operativi
         }
         protected virtual bool AbilitaEsplosioneDistintaBaseBundle(RigaDocumentoOperativo riga)
         {
-            if (Entity.EntityState == CardEntityState.Browsing)
+            if (Entity.EntityState == CardEntityState.None)
             {
                 return false;
             }
@@ -136,7 +136,7 @@ namespace Pellarex.Operativi
         /// </summary>
         protected virtual bool AbilitaEsplosioneDistintaBaseCtrlE(RigaDocumentoOperativo riga)
         {
-            if (Entity.EntityState != CardEntityState.Browsing)
+            if (Entity.EntityState != CardEntityState.None)
             {
                 if (riga != null && !string.IsNullOrWhiteSpace(riga.Articolo))
                 {
@@ -241,7 +241,7 @@ namespace Pellarex.Operativi
         {
             // Recalculation is offered only while the card is being edited and only for a currency
             // other than the company base currency.
-            return (Entity.EntityState == CardEntityState.Editing || Entity.EntityState == CardEntityState.Inserting)
+            return (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
                     && Entity.Divisa != Pellarex.Common.CurrentUserContext.DivisaBase(UserContext.Current);
         }
 
@@ -286,8 +286,8 @@ namespace Pellarex.Operativi
                 // so accounts whose end date is on or after the application date, or is empty,
                 // stay selectable.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDBancheDitta", DataType.DataOra, Operator.GreaterOrEqualNull, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.DataOra, Operator.IsNull, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDBancheDitta", DataType.Date, Operator.GreaterOrEqualNull, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDBancheDitta", DataType.Date, Operator.IsNull, null));
             }
         }
 
@@ -312,7 +312,7 @@ namespace Pellarex.Operativi
                 {
                     IdRigaDocumento = item.IdRiga,
                     TipoRiga = item.TipoRiga,
-                    IsSelected = TempTableColumnIsSelected.True,
+                    IsSelected = TempTableColumnIsSelected.Selected,
                     Descrizione = item.Descrizione
                 });
             }
@@ -322,7 +322,7 @@ namespace Pellarex.Operativi
                 {
                     IdRigaDocumento = item.IdRiga,
                     TipoRiga = item.TipoRiga,
-                    IsSelected = TempTableColumnIsSelected.False,
+                    IsSelected = TempTableColumnIsSelected.Unselected,
                     Descrizione = item.Descrizione
                 });
             }
@@ -336,7 +336,7 @@ namespace Pellarex.Operativi
             {
                 modalName = "AssociazioneNoteServiziNonCensiti";
             }
-            List<RigaAssociazioneNote> righeAssociazione = ClientCommand.ShowModal<List<RigaAssociazioneNote>>(modalName, paramEntity, Entity.EntityState == CardEntityState.Browsing);
+            List<RigaAssociazioneNote> righeAssociazione = ClientCommand.ShowModal<List<RigaAssociazioneNote>>(modalName, paramEntity, Entity.EntityState == CardEntityState.None);
 
 
             if (righeAssociazione != null)
@@ -391,7 +391,7 @@ namespace Pellarex.Operativi
             // linked movement list and the linked expense movements are edited together.
             if (Entity.DettagliCdc)
             {
-                var result = ClientCommand.ShowModal<MovimentoAnaliticoCdc>("MovimentoAnaliticoCdcDettagli", null, null, paramEntity, Entity.EntityState == CardEntityState.Browsing);
+                var result = ClientCommand.ShowModal<MovimentoAnaliticoCdc>("MovimentoAnaliticoCdcDettagli", null, null, paramEntity, Entity.EntityState == CardEntityState.None);
 
                 if (result != null)
                 {
@@ -400,7 +400,7 @@ namespace Pellarex.Operativi
             }
             else
             {
-                var result = ClientCommand.ShowModal<MovimentiAnaliticiCdcCollegatiResult>("MovimentiAnaliticiCDC", null, null, paramEntity, Entity.EntityState == CardEntityState.Browsing);
+                var result = ClientCommand.ShowModal<MovimentiAnaliticiCdcCollegatiResult>("MovimentiAnaliticiCDC", null, null, paramEntity, Entity.EntityState == CardEntityState.None);
 
                 if (result != null)
                 {
@@ -415,7 +415,7 @@ namespace Pellarex.Operativi
             CausaleMovimentoAnalitico causale = AlbeTorAnalitica.GetCausaleMovimentoAnalitico(mServerCommand.AlbeTor, Entity.CodCausaleCommessa);
             ParametriMovimentiAnaliticiComEntity paramEntity = Entity.GeneraParametriMovimentoAnaliticoCom(causale);
 
-            MovimentoAnaliticoComCollegatoResult result = ClientCommand.ShowModal<MovimentoAnaliticoComCollegatoResult>("MovimentoAnaliticoCom", null, null, paramEntity, Entity.EntityState == CardEntityState.Browsing);
+            MovimentoAnaliticoComCollegatoResult result = ClientCommand.ShowModal<MovimentoAnaliticoComCollegatoResult>("MovimentoAnaliticoCom", null, null, paramEntity, Entity.EntityState == CardEntityState.None);
             if (result != null)
             {
                 Entity.SetMovimentoAnaliticoCom(result.MovimentoAnaliticoCom);

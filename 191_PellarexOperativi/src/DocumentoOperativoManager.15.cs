@@ -107,7 +107,7 @@ namespace Pellarex.Operativi
             // Without a cost centre the sub-centre lookup is not filtered.
             if (String.IsNullOrWhiteSpace(Entity.CentroDiCosto) == false)
             {
-                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.Text, Operator.Equal, Entity.CentroDiCosto));
+                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, Entity.CentroDiCosto));
             }
         }
 
@@ -135,7 +135,7 @@ namespace Pellarex.Operativi
             // Without a job the sub-job lookup is not filtered.
             if (String.IsNullOrWhiteSpace(Entity.Commessa) == false)
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.Text, Operator.Equal, Entity.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, Entity.Commessa));
             }
         }
 
@@ -198,7 +198,7 @@ namespace Pellarex.Operativi
         {
             // Sales quotes always list activities against a lead. The last argument is true only
             // for a document that is already saved and has operator activity management enabled.
-            AttivitaCollegateParamEntity vEntityToPass = new AttivitaCollegateParamEntity((Entity.TipoDocumento == TipologiaDocumento.PreventivoVendita ? TipoAnagraficaClienteFornitoreLeads.Lead : (TipoAnagraficaClienteFornitoreLeads)Entity.TipologiaAnagrafica), Entity.IdAnagrafica, Entity.TipoDocumento, Entity.IdDocumento, (Entity.EntityState != CardEntityState.AddingNew && Entity.Impostazioni.GestioneAttivitaOperatore));
+            AttivitaCollegateParamEntity vEntityToPass = new AttivitaCollegateParamEntity((Entity.TipoDocumento == TipologiaDocumento.PreventivoVendita ? TipoAnagraficaClienteFornitoreLeads.Lead : (TipoAnagraficaClienteFornitoreLeads)Entity.TipologiaAnagrafica), Entity.IdAnagrafica, Entity.TipoDocumento, Entity.IdDocumento, (Entity.EntityState != CardEntityState.Added && Entity.Impostazioni.GestioneAttivitaOperatore));
             ClientCommand.ShowModal("AttivitaCollegate", null, null, vEntityToPass);
         }
         
@@ -443,7 +443,7 @@ namespace Pellarex.Operativi
         {
             // Not applied while the document is being created, nor when validity dates are
             // disabled in the settings.
-            if (this.Entity != null && Entity.EntityState != CardEntityState.AddingNew && Entity.Impostazioni.AbilitaGestioneDateValidita == true)
+            if (this.Entity != null && Entity.EntityState != CardEntityState.Added && Entity.Impostazioni.AbilitaGestioneDateValidita == true)
             {
                 switch (Entity.TipologiaAnagrafica)
                 {
@@ -453,18 +453,18 @@ namespace Pellarex.Operativi
                         // comparison with the registration date, plus those with no FineValidita
                         // at all.
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.Date, Entity.DataRegistrazione));
-                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.Equal, null));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Date, Entity.DataRegistrazione));
+                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
                         break;
                     case TipoAnagrafica.Leads:
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "CRMAnagraficaClienti", DataType.DateTime, Operator.Date, Entity.DataRegistrazione));
-                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "CRMAnagraficaClienti", DataType.DateTime, Operator.Equal, null));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "CRMAnagraficaClienti", DataType.Date, Operator.Date, Entity.DataRegistrazione));
+                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "CRMAnagraficaClienti", DataType.Date, Operator.Equal, null));
                         break;
                     case TipoAnagrafica.Fornitore:
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.Date, Entity.DataRegistrazione));
-                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.Equal, null));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Date, Entity.DataRegistrazione));
+                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
                         break;
                 }
             }
@@ -479,8 +479,8 @@ namespace Pellarex.Operativi
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 // Intero maps to PercentoIntero; any other type except Nessuno maps to
                 // MovimentoNettoIvaIntero.
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Number, Operator.Equal, (Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Intero ? TipoRipartoCdcCom.PercentoIntero : TipoRipartoCdcCom.MovimentoNettoIvaIntero)));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Number, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, (Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Intero ? TipoRipartoCdcCom.PercentoIntero : TipoRipartoCdcCom.MovimentoNettoIvaIntero)));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Decimal, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));
             }
         }
     }

@@ -25,13 +25,13 @@ namespace Pellarex.Operativi
             if (Entity.TipoRipartoCausaleAnalitica != EnumCore.TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti) ";
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == EnumCore.TipoRipartoAnalitico.Commessa ? EnumCore.TipoRipartoCdcCom.Commessa : EnumCore.TipoRipartoCdcCom.Sotto_Commessa));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, EnumCore.TipoRipartoCdcCom.CDC_e_commessa));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == EnumCore.TipoRipartoAnalitico.Commessa ? EnumCore.TipoRipartoCdcCom.Commessa : EnumCore.TipoRipartoCdcCom.Sotto_Commessa));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, EnumCore.TipoRipartoCdcCom.CDC_e_commessa));
             }
 
             // These filters apply only to existing documents. While inserting, closed and
             // out-of-validity projects can still be chosen.
-            if (Entity.EntityState != CardEntityState.Inserting)
+            if (Entity.EntityState != CardEntityState.Added)
             {
                 if (Entity.Impostazioni.AbilitaGestioneDateValidita)
                 {
@@ -46,10 +46,10 @@ namespace Pellarex.Operativi
                     // The reference date is DataDocumento, or DataRegistrazione when that is null.
                     // A project passes if both bounds enclose that date, if only one bound is set
                     // and holds, or if neither bound is set.
-                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreaterAndEqualTo, !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
-                    arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreaterAndEqualTo, !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
-                    arg.Filters.Add(new DataParameter("DataInizioValidita", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessAndEqualTo, !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
-                    arg.Filters.Add(new DataParameter("DataInizioValidita2", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessAndEqualTo, !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("DataFineValidita2", "FineValidita", "ANACommesse", DataType.Date, Operator.GreatEqual, !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("DataInizioValidita", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessEqual, !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
+                    arg.Filters.Add(new DataParameter("DataInizioValidita2", "InizioValidita", "ANACommesse", DataType.Date, Operator.LessEqual, !DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataDocumento : Entity.DataRegistrazione));
                     arg.Filters.Add(new DataParameter("DataFineValiditaVuota", "FineValidita", "ANACommesse", DataType.Date, Operator.Equal, null));
                     arg.Filters.Add(new DataParameter("DataFineValiditaVuota2", "FineValidita", "ANACommesse", DataType.Date, Operator.Equal, null));
                     arg.Filters.Add(new DataParameter("DataInizioValiditaVuota", "InizioValidita", "ANACommesse", DataType.Date, Operator.Equal, null));
@@ -282,7 +282,7 @@ namespace Pellarex.Operativi
             if (!pEntityInput.ParametriGenerazioneScadenze.RigeneraRataZero && !pEntityInput.ParametriGenerazioneScadenze.RigeneraRighe)
                 pEntityInput.RigheScadenze = new ObservableList<RigaScadenza>(Entity.ScadenzeApertura.OrderBy(a => a.NumeroRata).ToList());
 
-            var outputParameters = this.ClientCommand.ShowModal<AperturaScadenzeOutput>("ScadenzeAperture", pEntityInput, null, null, (Entity.EntityState == CardEntityState.Inserting));
+            var outputParameters = this.ClientCommand.ShowModal<AperturaScadenzeOutput>("ScadenzeAperture", pEntityInput, null, null, (Entity.EntityState == CardEntityState.Added));
             // A null result means the dialog was cancelled, and the document is left unchanged.
             if (outputParameters == null)
             {
@@ -319,17 +319,17 @@ namespace Pellarex.Operativi
             ChiusuraScadenzeOutput outputParameters = null;
             // New documents use the summary dialog. In the other two branches the state is never
             // Inserting, so their last argument is always false.
-            if (Entity.EntityState == CardEntityState.Inserting)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 outputParameters = this.ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusureSintetico", null, null, parameters, false);
             }
             else if (Entity.TipologiaControparte == EnumCore.TipoAnagraficaOperativa.Fornitore)
             {
-                outputParameters = this.ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusure", null, null, parameters, (Entity.EntityState == CardEntityState.Inserting));
+                outputParameters = this.ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusure", null, null, parameters, (Entity.EntityState == CardEntityState.Added));
             }
             else
             {
-                outputParameters = this.ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusureClienti", null, null, parameters, (Entity.EntityState == CardEntityState.Inserting));
+                outputParameters = this.ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusureClienti", null, null, parameters, (Entity.EntityState == CardEntityState.Added));
             }
             if (outputParameters != null)
             {

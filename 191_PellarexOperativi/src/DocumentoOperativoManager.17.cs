@@ -135,7 +135,7 @@ namespace Pellarex.Operativi
             }
             else
             {
-                ParametriDefinizioneRateiRiscontiDoc parametri = Entity.GeneraParametriRateiRisconti(Entity.DataCompetenza, Entity.EntityState == CardEntityState.NuovoRecord, riga);
+                ParametriDefinizioneRateiRiscontiDoc parametri = Entity.GeneraParametriRateiRisconti(Entity.DataCompetenza, Entity.EntityState == CardEntityState.Added, riga);
                 List<RigaDefinizioneRateiRisconti> lstDefinizioneRateiRisconti = ClientCommand.ShowModal<List<RigaDefinizioneRateiRisconti>>("DefinizioneRateiRisconti",
                     null,
                     null,
@@ -335,7 +335,7 @@ namespace Pellarex.Operativi
                 }
 
                 // Only documents already saved and being edited have their expense lines retagged.
-                if (Entity.State == EntityState.PersistentDirty)
+                if (Entity.State == EntityState.Modified)
                 {
                     if (Entity.GetMovimentoAnaliticoCom() != null)
                     {
@@ -385,7 +385,7 @@ namespace Pellarex.Operativi
                 {
                     // On a saved document whose new causal stops generating job movements, the
                     // existing movement id is kept for deletion and the movement is detached.
-                    if (Entity.State == EntityState.PersistentDirty && cau.GeneraMovimentoCommessa == false && Entity.GetMovimentoAnaliticoCom() != null)
+                    if (Entity.State == EntityState.Modified && cau.GeneraMovimentoCommessa == false && Entity.GetMovimentoAnaliticoCom() != null)
                     {
                         Entity.IdMovCommessaDaCancellare = Entity.GetMovimentoAnaliticoCom().Testa.IdMovCommessa;
                         Entity.SetMovimentoAnaliticoCom(null);
@@ -422,7 +422,7 @@ namespace Pellarex.Operativi
                 {
                     // Same rule as for jobs. The cost-centre movement id is kept for deletion on
                     // saved documents.
-                    if (Entity.State == EntityState.PersistentDirty && cau.GeneraMovimentoCentroDiCosto == false && Entity.GetMovimentoAnaliticoCdc() != null)
+                    if (Entity.State == EntityState.Modified && cau.GeneraMovimentoCentroDiCosto == false && Entity.GetMovimentoAnaliticoCdc() != null)
                     {
                         Entity.IdMovCdcDettagliDaCancellare = Entity.GetMovimentoAnaliticoCdc().Testa.IdMovCDC;
                         Entity.SetMovimentoAnaliticoCdcDettagli(null);

@@ -31,19 +31,19 @@ namespace Pellarex.Operativi
                 dataValiditaComparata = Entity.DataDocumento;
             }
 
-            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDDichiarazioniIntento", DataType.Integer, Operator.Uguale, Entity.TipologiaAnagrafica));
-            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataNO", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Uguale, false));
-            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataSI", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Uguale, true));
+            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDDichiarazioniIntento", DataType.Int, Operator.Equal, Entity.TipologiaAnagrafica));
+            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataNO", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataSI", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Equal, true));
             // Strictly greater: a declaration cancelled after the compared date still counts, but
             // one cancelled on that same date is excluded.
-            arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.Maggiore, dataValiditaComparata));
+            arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.Greater, dataValiditaComparata));
 
             if (Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || Entity.TipoDocumento == TipologiaDocumento.OrdineCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcconto || Entity.TipoDocumento == TipologiaDocumento.Corrispettivi)
             {
                 // Both bounds are inclusive. A declaration valid from 1 January to 31 December
                 // matches a document dated 31 December.
-                arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.MinoreUguale, dataValiditaComparata));
-                arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.MaggioreUguale, dataValiditaComparata));
+                arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.LessEqual, dataValiditaComparata));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.GreatEqual, dataValiditaComparata));
                 // Each name in the pattern refers to the first argument of a DataParameter added
                 // above. This assignment replaces any earlier pattern, and the trailing "AND "
                 // lets the party clause below be appended directly.
@@ -71,11 +71,11 @@ namespace Pellarex.Operativi
 
             if (Entity.IdDichiarazione != 0)
             {
-                arg.Filters.Add(new DataParameter("CodIva", "CodIva", "STDDichiarazioniIntento", DataType.String, Operator.Uguale, Entity.IvaDichiarazionePrincipale));
+                arg.Filters.Add(new DataParameter("CodIva", "CodIva", "STDDichiarazioniIntento", DataType.String, Operator.Equal, Entity.IvaDichiarazionePrincipale));
                 // Excludes the main declaration itself and keeps only those sharing its VAT code
                 // and declaration type.
-                arg.Filters.Add(new DataParameter("DichiarazionePrincipale", "IdDichiarazione", "STDDichiarazioniIntento", DataType.Integer, Operator.Diverso, Entity.IdDichiarazione));
-                arg.Filters.Add(new DataParameter("TipoDichiarazione", "TipoDichiarazione", "STDDichiarazioniIntento", DataType.Integer, Operator.Uguale, Entity.TipoDichiarazionePrincipale));
+                arg.Filters.Add(new DataParameter("DichiarazionePrincipale", "IdDichiarazione", "STDDichiarazioniIntento", DataType.Int, Operator.NotEqual, Entity.IdDichiarazione));
+                arg.Filters.Add(new DataParameter("TipoDichiarazione", "TipoDichiarazione", "STDDichiarazioniIntento", DataType.Int, Operator.Equal, Entity.TipoDichiarazionePrincipale));
             }
 
             DateTime dataValiditaComparata;
@@ -89,15 +89,15 @@ namespace Pellarex.Operativi
                 dataValiditaComparata = Entity.DataDocumento;
             }
 
-            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDDichiarazioniIntento", DataType.Integer, Operator.Uguale, Entity.TipologiaAnagrafica));
-            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataNO", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Uguale, false));
-            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataSI", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Uguale, true));
-            arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.Maggiore, dataValiditaComparata));
+            arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDDichiarazioniIntento", DataType.Int, Operator.Equal, Entity.TipologiaAnagrafica));
+            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataNO", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("DichiarazioneAnnullataSI", "Annullata", "STDDichiarazioniIntento", DataType.Boolean, Operator.Equal, true));
+            arg.Filters.Add(new DataParameter("DataAnnullamento", "DataAnnullamento", "STDDichiarazioniIntento", DataType.Date, Operator.Greater, dataValiditaComparata));
 
             if (Entity.TipoDocumento == TipologiaDocumento.FatturaAccompagnatoria || Entity.TipoDocumento == TipologiaDocumento.OrdineCliente || Entity.TipoDocumento == TipologiaDocumento.FatturaDiAcconto || Entity.TipoDocumento == TipologiaDocumento.Corrispettivi)
             {
-                arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.MinoreUguale, dataValiditaComparata));
-                arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.MaggioreUguale, dataValiditaComparata));
+                arg.Filters.Add(new DataParameter("DataInizioValidita", "DataInizioValidita", "STDDichiarazioniIntento", DataType.Date, Operator.LessEqual, dataValiditaComparata));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "DataFineValidita", "STDDichiarazioniIntento", DataType.Date, Operator.GreatEqual, dataValiditaComparata));
                 arg.Filters.ForceWherePattern = "DataInizioValidita AND DataFineValidita AND ";
             }
 
@@ -118,18 +118,18 @@ namespace Pellarex.Operativi
         #region Righe
         protected virtual void RigheDocumento_CausaleMagazzino_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Uguale, Entity.TipologiaControparte));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.TipologiaControparte));
 
             if (Entity.TipoDocumento != TipologiaDocumento.TrasferimentoMaterialeDoppio)
             {
                 // Internal transfers pick causali from the transfer-note book rather than their
                 // own family. Double material transfers skip this check entirely.
-                arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Integer, Operator.Uguale, Entity.TipoFamiglia == TipoFamigliaDocumento.TrasferimentoInterno ? TipoFamigliaDocumento.BolleTrasferimento : Entity.TipoFamiglia));
+                arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, Entity.TipoFamiglia == TipoFamigliaDocumento.TrasferimentoInterno ? TipoFamigliaDocumento.BolleTrasferimento : Entity.TipoFamiglia));
             }
 
-            arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Uguale, false));
+            arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
             // Only causali that move available quantity in either direction are offered.
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Diverso, 0));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.NotEqual, 0));
         }
 
         protected virtual void RigheDocumento_Deposito1_BrowserFilter(BrowserFilterArg arg)
@@ -151,11 +151,11 @@ namespace Pellarex.Operativi
                         {
                             if (currentRiga.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             {
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Diverso, TipoDepositoQualita.SbloccaInQuarantena));
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.SbloccaInQuarantena));
                             }
                             else
                             {
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Diverso, TipoDepositoQualita.ConsegnaPerCollaudo));
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.ConsegnaPerCollaudo));
                             }
                         }
                         else
@@ -166,12 +166,12 @@ namespace Pellarex.Operativi
                             {
                                 if (currentRiga.Deposito2_TipoDepositoQualita != TipoDepositoQualita.SbloccaInQuarantena)
                                 {
-                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Diverso, TipoDepositoQualita.SbloccaInQuarantena));
+                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.SbloccaInQuarantena));
                                 }
                             }
                             else
                             {
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Diverso, TipoDepositoQualita.ConsegnaPerCollaudo));
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.ConsegnaPerCollaudo));
                             }
                         }
                     }
@@ -179,7 +179,7 @@ namespace Pellarex.Operativi
                     {
                         // A row without an inspection class may only pick SbloccaInQuarantena
                         // deposits.
-                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Uguale, TipoDepositoQualita.SbloccaInQuarantena));
+                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.SbloccaInQuarantena));
                     }
                 }
             }
@@ -199,11 +199,11 @@ namespace Pellarex.Operativi
                         {
                             if (currentRiga.Causale2_FlagQtaDisponibile == Segno.Positivo)
                             {
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Diverso, TipoDepositoQualita.SbloccaInQuarantena));
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.SbloccaInQuarantena));
                             }
                             else
                             {
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Uguale, TipoDepositoQualita.SbloccaInQuarantena));
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.SbloccaInQuarantena));
                             }
                         }
                         else
@@ -214,18 +214,18 @@ namespace Pellarex.Operativi
                             {
                                 if (currentRiga.Deposito1_TipoDepositoQualita != TipoDepositoQualita.SbloccaInQuarantena)
                                 {
-                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Diverso, TipoDepositoQualita.SbloccaInQuarantena));
+                                    arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.SbloccaInQuarantena));
                                 }
                             }
                             else
                             {
-                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Diverso, TipoDepositoQualita.ConsegnaPerCollaudo));
+                                arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.ConsegnaPerCollaudo));
                             }
                         }
                     }
                     else
                     {
-                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Integer, Operator.Uguale, TipoDepositoQualita.SbloccaInQuarantena));
+                        arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.SbloccaInQuarantena));
                     }
                 }
             }
@@ -240,26 +240,26 @@ namespace Pellarex.Operativi
                 // The second causale must move available quantity with the opposite sign to the
                 // first, so a first-causale value of 1 becomes a filter value of -1. A missing or
                 // neutral first causale falls back to any non-neutral sign.
-                arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Uguale, ((int)currentRiga.Causale1_FlagQtaDisponibile) * ((-1))));
+                arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, ((int)currentRiga.Causale1_FlagQtaDisponibile) * ((-1))));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Diverso, 0));
+                arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.NotEqual, 0));
             }
 
             if (Entity.CausaleMagazzinoEDI.IsValid)
             {
-                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Uguale, Entity.CausaleMagazzinoEDI.TipoControparte));
+                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.CausaleMagazzinoEDI.TipoControparte));
 
                 // When the EDI causale is deposit-to-deposit, value-only movements are excluded.
                 if (Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito)
                 {
-                    arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Uguale, false));
+                    arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
                 }
             }
 
             // The second causale itself is never a deposit-to-deposit movement.
-            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Uguale, false));
+            arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
         }
 
         protected virtual void RigheDocumento_Cdc_BrowserFilter(BrowserFilterArg arg)
@@ -279,7 +279,7 @@ namespace Pellarex.Operativi
             // With no cost centre on the row, sub-centres are not narrowed.
             if (!String.IsNullOrWhiteSpace(riga.CentroDiCosto))
             {
-                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Uguale, riga.CentroDiCosto));
+                arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, riga.CentroDiCosto));
             }
         }
 
@@ -290,7 +290,7 @@ namespace Pellarex.Operativi
             // With no job on the row, sub-jobs are not narrowed.
             if (!String.IsNullOrWhiteSpace(riga.Commessa))
             {
-                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Uguale, riga.Commessa));
+                arg.Filters.Add(new DataParameter("CodCommessa", "CodCommessa", "ANAMatriceCommesse", DataType.String, Operator.Equal, riga.Commessa));
             }
         }
 
@@ -302,7 +302,7 @@ namespace Pellarex.Operativi
             // row's article.
             if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.Semilavorato)
             {
-                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Uguale, riga.Articolo));
+                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, riga.Articolo));
             }
         }
         #endregion
@@ -311,8 +311,8 @@ namespace Pellarex.Operativi
         {
             // Both bounds are inclusive, so a service ending on the document date is still
             // offered.
-            arg.Filters.Add(new DataParameter("InizioValidita", "InizioValidita", "TRAServiziSpedizione", DataType.Date, Operator.MinoreUguale, Entity.DataDocumento));
-            arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "TRAServiziSpedizione", DataType.Date, Operator.MaggioreUguale, Entity.DataDocumento));
+            arg.Filters.Add(new DataParameter("InizioValidita", "InizioValidita", "TRAServiziSpedizione", DataType.Date, Operator.LessEqual, Entity.DataDocumento));
+            arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "TRAServiziSpedizione", DataType.Date, Operator.GreatEqual, Entity.DataDocumento));
         }
 
         private void IdBanca_BrowserFilter(BrowserFilterArg filters)
@@ -320,11 +320,11 @@ namespace Pellarex.Operativi
             // Every counterpart other than a customer is looked up among supplier banks.
             if (Entity.TipologiaControparte == TipoAnagraficaOperativa.Cliente)
             {
-                filters.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheClientiDefault", DataType.Integer, Operator.Uguale, Entity.IdAnagrafica));
+                filters.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheClientiDefault", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             }
             else
             {
-                filters.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheFornitoriDefault", DataType.Integer, Operator.Uguale, Entity.IdAnagrafica));
+                filters.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheFornitoriDefault", DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             }
         }
 
@@ -335,7 +335,7 @@ namespace Pellarex.Operativi
 
         private void ContoClienteFornitore_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Integer, Operator.Uguale, Entity.TipologiaControparte));
+            arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, Entity.TipologiaControparte));
 
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
@@ -353,8 +353,8 @@ namespace Pellarex.Operativi
 
                 // An account ending on the registration date is still offered. Accounts with no
                 // end date match through FineValiditaNulla.
-                arg.Filters.Add(new DataParameter("FineValiditaData", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.MaggioreUguale, Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Uguale, null));
+                arg.Filters.Add(new DataParameter("FineValiditaData", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
             }
         }         
     }

@@ -26,10 +26,10 @@ namespace Pellarex.Operativi
                 // filtro fornitore selezionato
                 if (Entity.IdAnagrafica != 0)
                     arg.Filters.Add(new DataParameter(nameof(AnagraficaBase.IdAnagrafica), nameof(AnagraficaBase.IdAnagrafica),
-                        TablesName.STDAnagrafiche, DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+                        TablesName.STDAnagrafiche, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
                 else
                     arg.Filters.Add(new DataParameter(nameof(AnagraficaBase.IdAnagrafica), nameof(AnagraficaBase.IdAnagrafica),
-                        TablesName.STDAnagrafiche, DataType.Integer, Operator.Equal, default(TipoAnagrafica)));
+                        TablesName.STDAnagrafiche, DataType.Int, Operator.Equal, default(TipoAnagrafica)));
 
                 // Each token in ForceWherePattern must match the name of a parameter in the filter
                 // list. IdAnagrafica comes from one of the two branches above, and BaseVariante
@@ -43,9 +43,9 @@ namespace Pellarex.Operativi
                     else
                         arg.Filters.ForceWherePattern = "IdAnagrafica AND BaseVariante AND (DataFineValidita OR FineValiditaNulla) ";
                     arg.Filters.Add(new DataParameter("DataFineValidita", nameof(ArticoliEntity.FineValidita),
-                        TablesName.MAGAnagraficaArticoli, DataType.DateTime, Operator.GreaterEqual, Entity.DataRegistrazione));
+                        TablesName.MAGAnagraficaArticoli, DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                     arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(ArticoliEntity.FineValidita),
-                        TablesName.MAGAnagraficaArticoli, DataType.DateTime, Operator.Equal, null));
+                        TablesName.MAGAnagraficaArticoli, DataType.Date, Operator.Equal, null));
                 }
             }
             else
@@ -58,9 +58,9 @@ namespace Pellarex.Operativi
                     else
                         arg.Filters.ForceWherePattern = "BaseVariante AND (DataFineValidita OR FineValiditaNulla) ";
                     arg.Filters.Add(new DataParameter("DataFineValidita", nameof(ArticoliEntity.FineValidita),
-                        TablesName.MAGAnagraficaArticoli, DataType.DateTime, Operator.GreaterEqual, Entity.DataRegistrazione));
+                        TablesName.MAGAnagraficaArticoli, DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                     arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(ArticoliEntity.FineValidita),
-                        TablesName.MAGAnagraficaArticoli, DataType.DateTime, Operator.Equal, null));
+                        TablesName.MAGAnagraficaArticoli, DataType.Date, Operator.Equal, null));
                 }
             }
         }
@@ -72,7 +72,7 @@ namespace Pellarex.Operativi
         {
             // Only accounts with no counterparty type are offered.
             arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null,
-                                       DataType.Integer, Operator.Equal, TipoControparte.NessunaControparte));
+                                       DataType.Int, Operator.Equal, TipoControparte.NessunaControparte));
 
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
@@ -83,9 +83,9 @@ namespace Pellarex.Operativi
 
                 // The parameter name must equal the FineValiditaData token used in the pattern.
                 arg.Filters.Add(new DataParameter(nameof(PianoContiEntity.FineValiditaData), nameof(PianoContiEntity.FineValidita),
-                    TablesName.STDPianoDeiConti, DataType.DateTime, Operator.GreaterEqual, Entity.DataRegistrazione));
+                    TablesName.STDPianoDeiConti, DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", nameof(PianoContiEntity.FineValidita),
-                    TablesName.STDPianoDeiConti, DataType.DateTime, Operator.Equal, null));
+                    TablesName.STDPianoDeiConti, DataType.Date, Operator.Equal, null));
             }
         }
         /// <summary>
@@ -106,20 +106,20 @@ namespace Pellarex.Operativi
             if (Entity.TipologiaAnagrafica == TipoAnagrafica.Fornitore)
             {
                 arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.TipoListinoAnagrafico), "TipoListino",
-                    null, DataType.Integer, Operator.Equal, TipoListino.Fornitore));
+                    null, DataType.Int, Operator.Equal, TipoListino.Fornitore));
                 arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.TipoListinoAziendale), "TipoListino",
-                    null, DataType.Integer, Operator.Equal, TipoListino.Acquisto));
+                    null, DataType.Int, Operator.Equal, TipoListino.Acquisto));
             }
             else
             {
                 arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.TipoListinoAnagrafico), "TipoListino",
-                    null, DataType.Integer, Operator.Equal, TipoListino.Anagrafico));
+                    null, DataType.Int, Operator.Equal, TipoListino.Anagrafico));
                 arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.TipoListinoAziendale), "TipoListino",
-                    null, DataType.Integer, Operator.Equal, TipoListino.Ufficiale));
+                    null, DataType.Int, Operator.Equal, TipoListino.Ufficiale));
             }
 
             arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.IdAnagrafica), nameof(ListinoTestaEntity.IdAnagrafica),
-                null, DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
+                null, DataType.Int, Operator.Equal, Entity.IdAnagrafica));
             arg.Filters.Add(new DataParameter(nameof(ListinoTestaEntity.Ivato), nameof(ListinoTestaEntity.Ivato),
                 null, DataType.Boolean, Operator.Equal, Entity.ValoreUnitarioIvato));
 

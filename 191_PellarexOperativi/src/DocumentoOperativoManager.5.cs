@@ -96,11 +96,11 @@ namespace Pellarex.Operativi
 			// rest filter by Anno. Both use the registration year.
 			if (Entity.Provvisoria || (Entity.TipoRegistro == TipoRegistro.Vendite && Entity.DocumentoContabile))
 			{
-				arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, annoDoc));
+				arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, annoDoc));
 			}
 			else
 			{
-				arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, annoDoc));
+				arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, annoDoc));
 			}
 		}
 
@@ -161,18 +161,18 @@ namespace Pellarex.Operativi
 
 		protected virtual void CodCausale_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, Entity.TipologiaControparte));
+			arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.TipologiaControparte));
 			// Proforma documents use the reasons of the Documento family for the IncDDT filter.
-			arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Integer, Operator.Equal, Entity.TipoFamiglia == TipoFamigliaDocumento.Proforma ? TipoFamigliaDocumento.Documento : Entity.TipoFamiglia));
-			arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Bool, Operator.Equal, false));
-			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Greater, 0));
+			arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, Entity.TipoFamiglia == TipoFamigliaDocumento.Proforma ? TipoFamigliaDocumento.Documento : Entity.TipoFamiglia));
+			arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
+			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Greater, 0));
 			if (Entity.CausaleMagazzinoEDI != null && Entity.Impostazioni.BloccoCausaleDaDepADep && Entity.DettaglioEvasione != null)
 			{
 				if (Entity.DettaglioEvasione.Any(a => a.IdDocumentoCollegato > 0))
 				{
 					// Only when some evasion detail is linked to another document is the reason
 					// restricted by the deposit-to-deposit setting.
-					arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Bool, Operator.Equal, Entity.Impostazioni.CausaleTestaDaDepADep));
+					arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, Entity.Impostazioni.CausaleTestaDaDepADep));
 				}
 			}
 		}
@@ -185,25 +185,25 @@ namespace Pellarex.Operativi
 				// The second reason must move availability the opposite way to the first one, so
 				// the filter asks for the first reason's sign times -1. A Zero sign or a missing
 				// first reason falls back to any positive sign.
-				arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, (int)Entity.CausaleMagazzinoEDI.FlagQtaDisponibile * -1));
+				arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, (int)Entity.CausaleMagazzinoEDI.FlagQtaDisponibile * -1));
 			}
 			else
 			{
-				arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Greater, 0));
+				arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Greater, 0));
 			}
 			//Ora sto filtrando anche i tipi di causali
 			if (Entity.CausaleMagazzinoEDI.IsValid)
 			{
-				arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, Entity.CausaleMagazzinoEDI.TipoControparte));
+				arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.CausaleMagazzinoEDI.TipoControparte));
 				if (Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito)
 				{
 					// When the first reason moves stock between deposits, the second one cannot be
 					// a value-only movement.
-					arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Bool, Operator.Equal, false));
+					arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
 				}
 			}
 			// The second reason is never itself a deposit-to-deposit movement.
-			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Bool, Operator.Equal, false));
+			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
 		}
 
 		protected virtual void CodPagamento_BrowserFilter(BrowserFilterArg arg)
@@ -211,7 +211,7 @@ namespace Pellarex.Operativi
 			// With deferred VAT, payment terms that close installments automatically are excluded.
 			if (Entity.IvaEsigibilitaDifferita)
 			{
-				arg.Filters.Add(new DataParameter("ChiusuraAutomaticaScadenze", "ChiusuraAutomaticaScadenze", null, DataType.Bool, Operator.Equal, false));
+				arg.Filters.Add(new DataParameter("ChiusuraAutomaticaScadenze", "ChiusuraAutomaticaScadenze", null, DataType.Boolean, Operator.Equal, false));
 			}
 		}
 
@@ -286,7 +286,7 @@ namespace Pellarex.Operativi
 
 				mOldProprieta = Entity.CodiceProprieta;
 
-				if (Entity.EntityState == CardEntityState.New)
+				if (Entity.EntityState == CardEntityState.Added)
 				{
 					// Only new documents of the Documento family or customer orders store the
 					// computed number. The other branches still call GetNumeroDocumento but keep

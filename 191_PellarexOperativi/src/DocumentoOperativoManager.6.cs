@@ -113,7 +113,7 @@ namespace Pellarex.Operativi
 			{
 				// Warn when a replacing detail exists but the detail it replaces is still
 				// unmodified.
-				if (dettagliInseriti.Where(a => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione && a.State == EntityState.Unmodified).Count() > 0)
+				if (dettagliInseriti.Where(a => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione && a.State == EntityState.Unchanged).Count() > 0)
 				{
 					messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Warning, riga.DettaglioSostituzione.ToString()));
 				}
@@ -128,8 +128,8 @@ namespace Pellarex.Operativi
 				// Only carriers still valid on the registration date: end date on or after it, or
 				// no end date.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.DateTime, Operator.GE, Entity.DataRegistrazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.DateTime, Operator.EmptyDate, null));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.EmptyDate, null));
 			}
 		}
 	}

@@ -302,7 +302,7 @@ namespace Pellarex.Operativi
                     {
                         // Only rows ticked in the dialog are changed. A ticked row that no longer
                         // exists in the document is skipped silently.
-                        foreach (var rigaModifica in resultModificaMassiva.RigheDocumento.Where(a => a.IsSelected == TempTableColumnIsSelected.Si))
+                        foreach (var rigaModifica in resultModificaMassiva.RigheDocumento.Where(a => a.IsSelected == TempTableColumnIsSelected.Selected))
                         {
                             var riga = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Where(a => a.IdRiga == rigaModifica.IdRiga).FirstOrDefault();
                             if (riga is object)

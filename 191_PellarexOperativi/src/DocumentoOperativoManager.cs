@@ -279,8 +279,8 @@ namespace Pellarex.Operativi
                 // combination. An account is listed when its end of validity is on or after the
                 // application date, or when it has no end of validity at all.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Datetime, Operator.GreaterOrEqualThan, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Datetime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
 
@@ -291,7 +291,7 @@ namespace Pellarex.Operativi
         private void TipologiaTariffario_BrowserFilter( BrowserFilterArg arg )
         {
             if (Entity.IdCategoriaVettore != 0)
-                arg.Filters.Add(new DataParameter("IdCategoriaVettori", "IdCategoriaVettori", "TRATariffarioVettoriAssociati", DataType.Numeric, Operator.Equal, Entity.IdCategoriaVettore));
+                arg.Filters.Add(new DataParameter("IdCategoriaVettori", "IdCategoriaVettori", "TRATariffarioVettoriAssociati", DataType.Decimal, Operator.Equal, Entity.IdCategoriaVettore));
         }
 
         /// <summary>
@@ -301,7 +301,7 @@ namespace Pellarex.Operativi
         private void Network_BrowserFilter( BrowserFilterArg arg )
         {
             if (Entity.IdCategoriaVettore != 0)
-                arg.Filters.Add(new DataParameter("IdCategoriaVettori", "IdCategoriaVettori", "TRANetworkVettoriAssociati", DataType.Numeric, Operator.Equal, Entity.IdCategoriaVettore));
+                arg.Filters.Add(new DataParameter("IdCategoriaVettori", "IdCategoriaVettori", "TRANetworkVettoriAssociati", DataType.Decimal, Operator.Equal, Entity.IdCategoriaVettore));
         }
 
         /// <summary>
@@ -310,7 +310,7 @@ namespace Pellarex.Operativi
         /// </summary>
         private void RigheDocumento_CausaleAnalitica_BrowserFilter( BrowserFilterArg arg )
         {
-            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Numeric, Operator.Equal, Entity.TipoRipartoCausaleAnalitica));
+            arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Decimal, Operator.Equal, Entity.TipoRipartoCausaleAnalitica));
         }
 
         /// <summary>

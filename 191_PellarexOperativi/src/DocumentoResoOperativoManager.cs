@@ -243,7 +243,7 @@ namespace Pellarex.Operativi
                         // Both importers need a document that is new or in draft, with a currency
                         // and a party set. ApriImportatore passes that currency on to the
                         // importer.
-                        if ((Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Draft) &&
+                        if ((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Draft) &&
                             !string.IsNullOrWhiteSpace(Entity.Divisa) &&
                             Entity.IdAnagrafica > 0)
                             return true;
@@ -253,7 +253,7 @@ namespace Pellarex.Operativi
                 case "ImportatoreFattureCliente":
                     if (base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.AbilitazioneImportaRighe))
                     {
-                        if ((Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Draft) &&
+                        if ((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Draft) &&
                             !string.IsNullOrWhiteSpace(Entity.Divisa) &&
                             Entity.IdAnagrafica > 0)
                             return true;
@@ -353,8 +353,8 @@ namespace Pellarex.Operativi
                 // end date is on or after the registration date, or if it has no end date.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.DateTime, Operator.GreaterThanEqual, this.Entity.DataRegistrazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.DateTime, Operator.Is, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.GreatEqual, this.Entity.DataRegistrazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaVettori", DataType.Date, Operator.Equal, null));
             }
         }
 

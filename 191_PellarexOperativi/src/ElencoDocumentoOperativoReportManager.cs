@@ -45,15 +45,15 @@ namespace Pellarex.Operativi
         {
             if (!DBHelper.IsNullDate(Entity.DataRegistrazioneDa))
             {
-                filter.Filters.Add(new DataParameter("AnnoDa", "Anno", mTabellaNumerazione, DataType.Integer, Operator.GreaterThanOrEqual, Entity.DataRegistrazioneDa.Year));
+                filter.Filters.Add(new DataParameter("AnnoDa", "Anno", mTabellaNumerazione, DataType.Int, Operator.GreatEqual, Entity.DataRegistrazioneDa.Year));
             }
             if (!DBHelper.IsNullDate(Entity.DataRegistrazioneA))
             {
-                filter.Filters.Add(new DataParameter("AnnoA", "Anno", mTabellaNumerazione, DataType.Integer, Operator.LessThanOrEqual, Entity.DataRegistrazioneA.Year));
+                filter.Filters.Add(new DataParameter("AnnoA", "Anno", mTabellaNumerazione, DataType.Int, Operator.LessEqual, Entity.DataRegistrazioneA.Year));
             }
             if (DBHelper.IsNullDate(Entity.DataRegistrazioneDa) && DBHelper.IsNullDate(Entity.DataRegistrazioneA))
             {
-                filter.Filters.Add(new DataParameter("Anno", "Anno", mTabellaNumerazione, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+                filter.Filters.Add(new DataParameter("Anno", "Anno", mTabellaNumerazione, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
             }
         }
 

@@ -102,9 +102,9 @@ namespace Pellarex.Operativi
                 lFieldAnno = "Anno";
 
             if (!DBHelper.IsNullDate(this.Entity.DaDataDocumento))
-                filter.Filters.Add(new DataParameter("AnnoDa", lFieldAnno, mTabellaNumerazione, DataType.Int, Operator.GreaterOrEqual, this.Entity.DaDataDocumento.Year));
+                filter.Filters.Add(new DataParameter("AnnoDa", lFieldAnno, mTabellaNumerazione, DataType.Int, Operator.GreatEqual, this.Entity.DaDataDocumento.Year));
             if (!DBHelper.IsNullDate(this.Entity.ADataDocumento))
-                filter.Filters.Add(new DataParameter("AnnoA", lFieldAnno, mTabellaNumerazione, DataType.Int, Operator.LesserOrEqual, this.Entity.ADataDocumento.Year));
+                filter.Filters.Add(new DataParameter("AnnoA", lFieldAnno, mTabellaNumerazione, DataType.Int, Operator.LessEqual, this.Entity.ADataDocumento.Year));
             // With neither bound set, only numberings of the application date's year are offered.
             if (DBHelper.IsNullDate(this.Entity.DaDataDocumento) & DBHelper.IsNullDate(this.Entity.ADataDocumento))
                 filter.Filters.Add(new DataParameter("Anno", lFieldAnno, mTabellaNumerazione, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));

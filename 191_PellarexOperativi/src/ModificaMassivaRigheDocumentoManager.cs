@@ -501,7 +501,7 @@ namespace Pellarex.Operativi
 
       if (tipo != TipoRipartoAnalitico.TuttiRiparti)
       {
-        arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Integer, Operator.Equal, Entity.TipoRipartoCausaleAnalitica));
+        arg.Filters.Add(new DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica));
       }
     }
     /// <summary>
@@ -523,9 +523,9 @@ namespace Pellarex.Operativi
         // forza il filtro (TipoCDC==2 OR TipoCDC==0)
         arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
         // aggiunge il filtro
-        arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, tipoRiparto));
+        arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, tipoRiparto));
         // aggiunge il filtro di default
-        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.TuttiRiparti));
+        arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.TuttiRiparti));
       }
     }
     /// <summary>
@@ -544,9 +544,9 @@ namespace Pellarex.Operativi
 				// forza il filtro (TipoCDC==2 OR TipoCDC==0)
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
         // aggiunge il filtro
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Equal, tipoRiparto));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, tipoRiparto));
 				// aggiunge il filtro di default
-				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.TuttiRiparti));
+				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.TuttiRiparti));
       }
     }
     /// <summary>
@@ -593,7 +593,7 @@ namespace Pellarex.Operativi
         arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
 
         // aggiunge i filtri per visualizzare sia che siano impostati a null la FinValidita che la maggiore della data di registrazione
-        arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+        arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
         arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
       }
     }
@@ -667,7 +667,7 @@ namespace Pellarex.Operativi
     protected virtual void ContoContabile_BrowserFilter(BrowserFilterArg arg)
     {
       // Always keeps only accounts whose TipoCliFor is NonAssegnato.
-      arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Integer, Operator.Equal, TipoControparte.NonAssegnato));
+      arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, TipoControparte.NonAssegnato));
 
       if (Entity.AbilitaGestioneDateValidita)
       {
@@ -690,7 +690,7 @@ namespace Pellarex.Operativi
                                             "FineValidita",
                                             "STDPianoDeiConti",
                                             DataType.Date,
-                                            Operator.GreaterEqual,
+                                            Operator.GreatEqual,
                                             Entity.DataRegistrazione));
 
         arg.Filters.Add(new DataParameter("FineValiditaNulla",
@@ -714,7 +714,7 @@ namespace Pellarex.Operativi
         // forza il filtra sulla FineValidita
         arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
 
-        arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreaterEqual, Entity.DataRegistrazione));
+        arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDIva", DataType.Date, Operator.GreatEqual, Entity.DataRegistrazione));
         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDIva", DataType.Date, Operator.Equal, null));
       }
     }
@@ -726,25 +726,25 @@ namespace Pellarex.Operativi
       if (Entity.TipologiaDocumento == TipologiaDocumento.RimanenzaIniziale ||
           Entity.TipologiaDocumento == TipologiaDocumento.RimanenzaInizialeFornitore)
       {
-        arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, Entity.TipologiaControparte));
-        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Integer, Operator.Equal, TipoFamigliaDocumento.DDTVendita));
+        arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.TipologiaControparte));
+        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.DDTVendita));
       }
       else if (Entity.TipologiaDocumento == TipologiaDocumento.ScaricoMagazzino ||
                 Entity.TipologiaDocumento == TipologiaDocumento.CaricoMagazzino)
       {
-        arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, Entity.TipologiaControparte));
-        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Integer, Operator.Equal, TipoFamigliaDocumento.DDTAcquisto));
+        arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.TipologiaControparte));
+        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.DDTAcquisto));
       }
       else if (Entity.TipologiaDocumento == TipologiaDocumento.Inventario)
       {
         // Inventory shows only reasons with FlagQtaDisponibile NonAssegnato and a neutral
         // counterpart.
-        arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.NonAssegnato));
-        arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, TipoControparte.Neutro));
+        arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.NonAssegnato));
+        arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoControparte.Neutro));
       }
 
-      arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, Entity.TipologiaControparte));
-      arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Integer, Operator.Equal, UtilityGestionale.TipoFamiglia(Entity.TipologiaDocumento)));
+      arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Entity.TipologiaControparte));
+      arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, UtilityGestionale.TipoFamiglia(Entity.TipologiaDocumento)));
 
       // non visualizzare i movimenti a valore
       arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));

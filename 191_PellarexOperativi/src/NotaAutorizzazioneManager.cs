@@ -93,6 +93,6 @@ public class NotaAutorizzazioneManager: UIManagerBase
     private void Utente_BrowserFilter(BrowserFilterArg arg)
     {
         // Only operators not marked Disattivo are listed.
-        arg.Filters.Add(new Pellarex.EstroAF.DataParameter("NotDisattivo", "Disattivo", "PRDOperai", Pellarex.EstroAF.DataType.Bool, Operator.BEqual, false));
+        arg.Filters.Add(new Pellarex.EstroAF.DataParameter("NotDisattivo", "Disattivo", "PRDOperai", Pellarex.EstroAF.DataType.Boolean, Operator.Equal, false));
     }
 }

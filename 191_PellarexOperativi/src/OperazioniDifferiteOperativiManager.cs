@@ -637,7 +637,7 @@ namespace Pellarex.Operativi
                         datafield: "Famiglia",
                         fieldName: "Famiglia",
                         tableName: "STDTipologieDocumento",
-                        type: DataType.Int32,
+                        type: DataType.Int,
                         op: Operator.In,
                         value: listFamiglia.ToArray()
                         )
@@ -650,7 +650,7 @@ namespace Pellarex.Operativi
                     datafield: "Famiglia",
                     fieldName: "Famiglia",
                     tableName: "STDTipologieDocumento",
-                    type: DataType.Int32,
+                    type: DataType.Int,
                     op: Operator.Equal,
                     value: Entity.TipoFamiglia)
                 );
@@ -663,7 +663,7 @@ namespace Pellarex.Operativi
                         datafield: "TipoDocumento",
                         fieldName: "TipoDocumento",
                         tableName: "STDTipologieDocumento",
-                        type: DataType.Int32,
+                        type: DataType.Int,
                         op: Operator.NotEqual,
                         value: TipologiaDocumento.RichiestaAcquisto)
                     );
@@ -738,7 +738,7 @@ namespace Pellarex.Operativi
                                 new DataParameter(
                                     datafield: "Anno",
                                     fieldName: "Anno",
-                                    type: DataType.Int32,
+                                    type: DataType.Int,
                                     op: Operator.Equal,
                                     value: anno)
                                 );
@@ -753,7 +753,7 @@ namespace Pellarex.Operativi
                                 new DataParameter(
                                     datafield: "Anno",
                                     fieldName: "Anno",
-                                    type: DataType.Int32,
+                                    type: DataType.Int,
                                     op: Operator.Equal,
                                     value: anno)
                                 );
@@ -769,7 +769,7 @@ namespace Pellarex.Operativi
                                 new DataParameter(
                                             datafield: "Anno",
                                             fieldName: "Anno",
-                                            type: DataType.Int32,
+                                            type: DataType.Int,
                                             op: Operator.Equal,
                                             value: anno)
                                 );
@@ -791,7 +791,7 @@ namespace Pellarex.Operativi
                                     new DataParameter(
                                                 datafield: "Anno",
                                                 fieldName: "Anno",
-                                                type: DataType.Int32,
+                                                type: DataType.Int,
                                                 op: Operator.Equal,
                                                 value: anno)
                                     );
@@ -803,7 +803,7 @@ namespace Pellarex.Operativi
                                     new DataParameter(
                                                 datafield: "TipoRegistro",
                                                 fieldName: "TipoRegIva",
-                                                type: DataType.Int32,
+                                                type: DataType.Int,
                                                 op: Operator.Equal,
                                                 value: 2)
                                     );
@@ -814,7 +814,7 @@ namespace Pellarex.Operativi
                                 new DataParameter(
                                             datafield: "CodEsercizio",
                                             fieldName: "CodEsercizio",
-                                            type: DataType.Int32,
+                                            type: DataType.Int,
                                             op: Operator.Equal,
                                             value: anno)
                                 );
@@ -833,7 +833,7 @@ namespace Pellarex.Operativi
                                     new DataParameter(
                                                 datafield: "Anno",
                                                 fieldName: "Anno",
-                                                type: DataType.Int32,
+                                                type: DataType.Int,
                                                 op: Operator.Equal,
                                                 value: anno)
                                     );
@@ -842,7 +842,7 @@ namespace Pellarex.Operativi
                                     new DataParameter(
                                                 datafield: "TipoRegistro",
                                                 fieldName: "TipoRegIva",
-                                                type: DataType.Int32,
+                                                type: DataType.Int,
                                                 op: Operator.Equal,
                                                 value: 3)
                                     );
@@ -853,7 +853,7 @@ namespace Pellarex.Operativi
                                 new DataParameter(
                                             datafield: "CodEsercizio",
                                             fieldName: "CodEsercizio",
-                                            type: DataType.Int32,
+                                            type: DataType.Int,
                                             op: Operator.Equal,
                                             value: anno)
                                 );
@@ -874,7 +874,7 @@ namespace Pellarex.Operativi
                                     new DataParameter(
                                                 datafield: "Anno",
                                                 fieldName: "Anno",
-                                                type: DataType.Int32,
+                                                type: DataType.Int,
                                                 op: Operator.Equal,
                                                 value: anno)
                                     );
@@ -883,7 +883,7 @@ namespace Pellarex.Operativi
                                    new DataParameter(
                                                datafield: "TipoRegistro",
                                                fieldName: "TipoRegIva",
-                                               type: DataType.Int32,
+                                               type: DataType.Int,
                                                op: Operator.Equal,
                                                value: 1)
                                    );                                
@@ -894,7 +894,7 @@ namespace Pellarex.Operativi
                             new DataParameter(
                                         datafield: "CodEsercizio",
                                         fieldName: "CodEsercizio",
-                                        type: DataType.Int32,
+                                        type: DataType.Int,
                                         op: Operator.Equal,
                                         value: (int)anno)
                             );

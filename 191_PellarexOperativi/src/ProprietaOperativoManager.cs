@@ -635,7 +635,7 @@ namespace Pellarex.Operativi
             }
             // Locked only for a saved (Coherent) supplier-order property that is already in use.
             // Every other case leaves it editable.
-            this.ChiusuraAValore.IsReadOnly = this.Entity.State == EntityState.Coherent && this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore && this.Entity.ProprietaUtilizzata;
+            this.ChiusuraAValore.IsReadOnly = this.Entity.State == EntityState.Unchanged && this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore && this.Entity.ProprietaUtilizzata;
         }
 
         /// <summary>
@@ -686,21 +686,21 @@ namespace Pellarex.Operativi
         protected virtual void ClasseAutorizzazione_BrowserFilter(BrowserFilterArg arg)
         {
             // Excludes classes meant only for due dates or only for payment lists.
-            arg.Filters.Add(new DataParameter("SoloGestioneScadenze", "SoloGestioneScadenze", null, DataType.Integer, Operator.NotEqual, true));
-            arg.Filters.Add(new DataParameter("SoloGestioneDistintePagamenti", "SoloGestioneDistintePagamenti", null, DataType.Integer, Operator.NotEqual, true));
+            arg.Filters.Add(new DataParameter("SoloGestioneScadenze", "SoloGestioneScadenze", null, DataType.Int, Operator.NotEqual, true));
+            arg.Filters.Add(new DataParameter("SoloGestioneDistintePagamenti", "SoloGestioneDistintePagamenti", null, DataType.Int, Operator.NotEqual, true));
         }
 
         private void ClasseDefaultMovimentiAnalitica_BrowserFilter(BrowserFilterArg arg)
         {
             // Analytics numbering classes of the exercise that matches the year of the working
             // date.
-            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+            arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
 
         private void CodContropartita_BrowserFilter(BrowserFilterArg filter)
         {
             // Only accounts whose TipoCliFor is ClienteFornitore.
-            filter.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Integer, Operator.Equal, TipoAnagrafica.ClienteFornitore));
+            filter.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, TipoAnagrafica.ClienteFornitore));
         }
 
         /// <summary>
@@ -716,7 +716,7 @@ namespace Pellarex.Operativi
             {
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Resa)
                 {
-                    arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Cliente));
+                    arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Cliente));
                 }
                 else if (this.Entity.TipoDocumento == TipologiaDocumento.Ricevuta_fiscale)
                 {
@@ -724,34 +724,34 @@ namespace Pellarex.Operativi
                     // when one is loaded and names a type. Otherwise it falls back to Fornitore.
                     if (this.Entity.CausaleContabileEDI != null && this.Entity.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.Nessuno)
                     {
-                        arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, this.Entity.CausaleContabileEDI.TipoAnagrafica));
+                        arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, this.Entity.CausaleContabileEDI.TipoAnagrafica));
                     }
                     else
                     {
-                        arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
+                        arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
                     }
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
+                    arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
                     if (this.Entity.Accompagnatoria && (this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito || this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_costo))
                     {
-                        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Integer, Operator.Equal, TipoFamigliaDocumento.Acquisto));
+                        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.Acquisto));
                     }
                 }
             }
             else if (this.Entity.TipoDocumento == TipologiaDocumento.Carico_da_cliente)
             {
-                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
+                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Cliente));
+                arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Cliente));
                 if (this.Entity.Accompagnatoria)
                 {
                     if (this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_ricevuta || this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita)
                     {
-                        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Integer, Operator.Equal, TipoFamigliaDocumento.Vendita));
+                        arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.Vendita));
                     }
                 }
             }
@@ -765,30 +765,30 @@ namespace Pellarex.Operativi
                 // family.
                 if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Documenti_su_WMS || this.Entity.TipoDocumento == TipologiaDocumento.Movimento_extracontabile)
                 {
-                    arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Integer, Operator.Equal, TipoFamigliaDocumento.Vendita));
+                    arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.Vendita));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Integer, Operator.Equal, this.Entity.TipoFamiglia));
+                    arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia));
                 }
             }
             // Applied to every document type: value-only causali are excluded, and
             // FlagQtaDisponibile must be non-zero.
             arg.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.NotEqual, 0));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.NotEqual, 0));
         }
 
         private void SchemaImportazione_BrowserFilter(BrowserFilterArg filter)
         {
             // The sales family uses sales schemes; every other family, WMS included, uses purchase
             // schemes. This lookup excludes Excel files, which have their own lookup below.
-            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Integer, Operator.Equal, this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti));
-            filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Integer, Operator.NotEqual, TipoEstensioneFileImportazione.EXCEL));
+            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti));
+            filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.EXCEL));
         }
         private void SchemaImportazioneXls_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Integer, Operator.Equal, this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti));
-            filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Integer, Operator.Equal, TipoEstensioneFileImportazione.EXCEL));
+            filter.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? TipoFamigliaSchemaImportazioneFile.Vendite : TipoFamigliaSchemaImportazioneFile.Acquisti));
+            filter.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.Equal, TipoEstensioneFileImportazione.EXCEL));
         }
 
         /// <summary>
@@ -799,16 +799,16 @@ namespace Pellarex.Operativi
         private void CodClasse_BrowserFilter(BrowserFilterArg filter)
         {
 
-            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
             if (this.Entity.TipoFamiglia != TipoFamigliaDocumento.Acquisto)
             {
-                filter.Filters.Add(new DataParameter("TipoOrdine", "TipoOrdine", null, DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
+                filter.Filters.Add(new DataParameter("TipoOrdine", "TipoOrdine", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
             }
             else
             {
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Ordine_fornitore || this.Entity.TipoDocumento == TipologiaDocumento.Richiesta_offerta_fornitore)
                 {
-                    filter.Filters.Add(new DataParameter("TipoOrdine", "TipoOrdine", null, DataType.Integer, Operator.Equal, TipoControparte.Cliente));
+                    filter.Filters.Add(new DataParameter("TipoOrdine", "TipoOrdine", null, DataType.Int, Operator.Equal, TipoControparte.Cliente));
                 }
             }
         }
@@ -816,8 +816,8 @@ namespace Pellarex.Operativi
         private void CodClasseOfferta_BrowserFilter(BrowserFilterArg filter)
         {
             // Offer classes of the working year whose TipoOfferta equals the document family.
-            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
-            filter.Filters.Add(new DataParameter("TipoOfferta", "TipoOfferta", null, DataType.Integer, Operator.Equal, this.Entity.TipoFamiglia));
+            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+            filter.Filters.Add(new DataParameter("TipoOfferta", "TipoOfferta", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia));
         }
 
         /// <summary>
@@ -828,8 +828,8 @@ namespace Pellarex.Operativi
         /// </summary>
         private void TipoDocumento_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("Famiglia", "Famiglia", null, DataType.Integer, Operator.Equal, this.Entity.TipoFamiglia));
-            if (this.Entity.EntityState == CardEntityState.New && this.Entity.TipoFamiglia != TipoFamigliaDocumento.Documenti_su_WMS)
+            filter.Filters.Add(new DataParameter("Famiglia", "Famiglia", null, DataType.Int, Operator.Equal, this.Entity.TipoFamiglia));
+            if (this.Entity.EntityState == CardEntityState.Added && this.Entity.TipoFamiglia != TipoFamigliaDocumento.Documenti_su_WMS)
             {
                 if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
                 {
@@ -837,29 +837,29 @@ namespace Pellarex.Operativi
                     {
                         // Each exclusion uses its own parameter name on the same TipoDocumento
                         // column.
-                        filter.Filters.Add(new DataParameter("TipoDocumentoOff", "TipoDocumento", null, DataType.Integer, Operator.NotEqual, TipologiaDocumento.Offerta));
+                        filter.Filters.Add(new DataParameter("TipoDocumentoOff", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Offerta));
                     }
                 }
                 else if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto)
                 {
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.DocumentiDiAcquisto))
                     {
-                        filter.Filters.Add(new DataParameter("TipoDocumentoRda", "TipoDocumento", null, DataType.Integer, Operator.NotEqual, TipologiaDocumento.Proposte_di_acquisto));
+                        filter.Filters.Add(new DataParameter("TipoDocumentoRda", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Proposte_di_acquisto));
                     }
 
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.ReportisticaOperativa))
                     {
-                        filter.Filters.Add(new DataParameter("TipoDocumentoRoaf", "TipoDocumento", null, DataType.Integer, Operator.NotEqual, TipologiaDocumento.Richiesta_offerta_fornitore));
+                        filter.Filters.Add(new DataParameter("TipoDocumentoRoaf", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Richiesta_offerta_fornitore));
                     }
 
                     if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneClientiFornitoriTerzisti))
                     {
-                        filter.Filters.Add(new DataParameter("TipoDocumentoTerz", "TipoDocumento", null, DataType.Integer, Operator.NotEqual, TipologiaDocumento.Produzione));
+                        filter.Filters.Add(new DataParameter("TipoDocumentoTerz", "TipoDocumento", null, DataType.Int, Operator.NotEqual, TipologiaDocumento.Produzione));
                     }
                 }
                 else
                 {
-                    filter.Filters.Add(new DataParameter("TipoDocumentoOff", "TipoDocumento", null, DataType.Integer, Operator.Equal, TipologiaDocumento.Movimento_extracontabile));
+                    filter.Filters.Add(new DataParameter("TipoDocumentoOff", "TipoDocumento", null, DataType.Int, Operator.Equal, TipologiaDocumento.Movimento_extracontabile));
                 }
             }
         }
@@ -871,22 +871,22 @@ namespace Pellarex.Operativi
             // Keep this in step with the view names set by ImpostaViewNameSezionale.
             if (this.SezionaleIva.ViewName == "SezionaliContabili" || this.SezionaleIva.ViewName == "SezionaliContabiliProvv")
             {
-                filter.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+                filter.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
             }
             else
             {
-                filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+                filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
             }
         }
 
         private void SezionaleProvv_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+            filter.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
 
         protected void CodBollettario_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+            filter.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
         }
 
         /// <summary>
@@ -957,21 +957,21 @@ namespace Pellarex.Operativi
                         TMC = OperazioneContabile.Negazione;
                         break;
                 }
-                filter.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGViewCausaliContabili", DataType.Integer, Operator.Equal, tipoReg));
-                filter.Filters.Add(new DataParameter("SegnoIva", "SegnoIva", "COGViewCausaliContabili", DataType.Integer, Operator.Equal, sm));
-                filter.Filters.Add(new DataParameter("Operazione", "Operazione", "COGViewCausaliContabili", DataType.Integer, Operator.Equal, TMC));
+                filter.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGViewCausaliContabili", DataType.Int, Operator.Equal, tipoReg));
+                filter.Filters.Add(new DataParameter("SegnoIva", "SegnoIva", "COGViewCausaliContabili", DataType.Int, Operator.Equal, sm));
+                filter.Filters.Add(new DataParameter("Operazione", "Operazione", "COGViewCausaliContabili", DataType.Int, Operator.Equal, TMC));
                 // Only the plain Ricevuta_fiscale excludes ventilated causali; the cost variant
                 // does not.
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Ricevuta_fiscale)
                 {
-                    filter.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGViewCausaliContabili", DataType.Integer, Operator.NotEqual, TipoCorrispettivo.Ventilabile));
+                    filter.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGViewCausaliContabili", DataType.Int, Operator.NotEqual, TipoCorrispettivo.Ventilabile));
                 }
             }
             else
             {
                 // Any other prima nota type restricts the lookup to causali with TipoRegIva equal
                 // to 0.
-                filter.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Integer, Operator.Equal, 0));
+                filter.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", null, DataType.Int, Operator.Equal, 0));
             }
         }
 
@@ -1309,7 +1309,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Proposte_di_acquisto:
                 case TipologiaDocumento.Produzione:
                 case TipologiaDocumento.Richiesta_offerta_fornitore:
-                    if (this.Entity.EntityState == CardEntityState.New)
+                    if (this.Entity.EntityState == CardEntityState.Added)
                     {
                         this.Entity.DettagliMovimentazioneObbligatori = false;
                         // For new order-type records, the movement-detail options follow the

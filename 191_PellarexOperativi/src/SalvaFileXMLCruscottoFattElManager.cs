@@ -24,7 +24,7 @@ public class SalvaFileXMLCruscottoFattElManager: UIManagerBase
         base.OnDataLoaded();
         // The user picks a folder, not a file. The full path is shown so the destination of the
         // selected XML files is visible.
-        SelezioneFile.DialogType = DialogType.Directory;
+        SelezioneFile.DialogType = DialogType.SelectDirectory;
         SelezioneFile.ShowFullPath = true;
     }
 

@@ -112,7 +112,7 @@ namespace Pellarex.Operativi
         {
             if (Entity.TipologiaProdotto != null)
             {
-                arg.Filters.Add(new EstroAF.DataParameter("CodTipologiaProdotto", "CodTipologiaProdotto", "MAGFamiglie", EstroAF.DataType.Code, EstroAF.Operator.Eq, Entity.TipologiaProdotto));
+                arg.Filters.Add(new EstroAF.DataParameter("CodTipologiaProdotto", "CodTipologiaProdotto", "MAGFamiglie", EstroAF.DataType.String, EstroAF.Operator.Equal, Entity.TipologiaProdotto));
             }
         }
 
@@ -125,10 +125,10 @@ namespace Pellarex.Operativi
             arg.Filters.Add(new EstroAF.DataParameter("FineValidita", "FineValidita", "MAGClasseArticoli", EstroAF.DataType.Date, EstroAF.Operator.GreaterThanOrDateMinimum, EstroAF.UserContext.Current.DataApplicazione));
             // This has a different parameter name from the filter above on the same column, so the
             // where pattern can join the two with OR.
-            arg.Filters.Add(new EstroAF.DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", EstroAF.DataType.Date, EstroAF.Operator.Eq, null));
+            arg.Filters.Add(new EstroAF.DataParameter("FineValiditaNulla", "FineValidita", "MAGClasseArticoli", EstroAF.DataType.Date, EstroAF.Operator.Equal, null));
             if (Entity.Famiglia != null)
             {
-                arg.Filters.Add(new EstroAF.DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", EstroAF.DataType.Code, EstroAF.Operator.Eq, Entity.Famiglia));
+                arg.Filters.Add(new EstroAF.DataParameter("CodFamiglia", "CodFamiglia", "MAGClasseArticoli", EstroAF.DataType.String, EstroAF.Operator.Equal, Entity.Famiglia));
                 // The pattern uses parameter names, not columns. The parentheses make the validity
                 // OR apply before the family AND.
                 arg.Filters.ForceWherePattern = "(FineValidita OR " + "FineValiditaNulla" + ") AND CodFamiglia";

@@ -148,8 +148,8 @@ namespace Pellarex.Operativi
 
         private void CriterioTrasformazione_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("DocumentoOrigine", "TipoDocumentoOrigine", "STDCriteriTrasformazioneTeste", DataType.Integer, Operator.Equal, Entity.TipoDocumentoPartenza));
-            arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Integer, Operator.Equal, Entity.TipoDocumentoDestinazione));
+            arg.Filters.Add(new DataParameter("DocumentoOrigine", "TipoDocumentoOrigine", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.TipoDocumentoPartenza));
+            arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.TipoDocumentoDestinazione));
             // The origin property filter takes the offer's property, ProprietaOfferta.
             arg.Filters.Add(new DataParameter("ProprietaOrigine", "ProprietaOrigine", "STDCriteriTrasformazioneTeste", DataType.String, Operator.Equal, Entity.ProprietaOfferta));
         }

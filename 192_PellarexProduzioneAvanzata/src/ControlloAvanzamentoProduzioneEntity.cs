@@ -290,7 +290,7 @@ namespace Pellarex.ProduzioneAvanzata
 
         [DataMember]
         [DataParameter(Group = "Refresh")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Undefined)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataPresuntaConsegnaDa
         {
             get { return this.mDataPresuntaConsegnaDa; }
@@ -307,7 +307,7 @@ namespace Pellarex.ProduzioneAvanzata
 
         [DataMember]
         [DataParameter(Group = "Refresh")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Undefined)]
+        [DynamicDate(DefaultValue = DynamicDateValues.None)]
         public DateTime DataPresuntaConsegnaA
         {
             get { return this.mDataPresuntaConsegnaA; }

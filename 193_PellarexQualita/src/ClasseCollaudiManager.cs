@@ -75,14 +75,14 @@ namespace Pellarex.Qualita
 			// application date OR end date null). Renaming a parameter breaks the pattern. The
 			// comparison is strictly greater, so a form ending on the application date itself is
 			// hidden, while forms with no end date always stay visible.
-			arg.Filters.Add(new DataParameter("TipoModulo", "TipoModulo", null, DataType.Int32, Operator.Equal, TipoModulo.CollaudoFornitura));
+			arg.Filters.Add(new DataParameter("TipoModulo", "TipoModulo", null, DataType.Int, Operator.Equal, TipoModulo.CollaudoFornitura));
 			
 			//Gestione Date Validita, visualizza i i record per la quale la data di fine validita e maggiorte della data applicazione o la data di fine validita e nulla
 			if (Entity.AbilitaGestioneDateValidita)
 			{
 				arg.Filters.ForceWherePattern = "TipoModulo AND (FineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "QLTModuloTesta", DataType.DateTime, Operator.Greater, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "QLTModuloTesta", DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "QLTModuloTesta", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "QLTModuloTesta", DataType.Date, Operator.Equal, null));
 			}
 		}
 
@@ -90,14 +90,14 @@ namespace Pellarex.Qualita
 		private void RigheCicliCollaudo_Campionatura_BrowserFilter(BrowserFilterArg arg) {
 			// Repeats the supply form filter, including the CollaudoFornitura type and the same
 			// validity date pattern.
-			arg.Filters.Add(new DataParameter("TipoModulo", "TipoModulo", null, DataType.Int32, Operator.Equal, TipoModulo.CollaudoFornitura));
+			arg.Filters.Add(new DataParameter("TipoModulo", "TipoModulo", null, DataType.Int, Operator.Equal, TipoModulo.CollaudoFornitura));
 			
 			//Gestione Date Validita, visualizza i i record per la quale la data di fine validita e maggiorte della data applicazione o la data di fine validita e nulla
 			if (Entity.AbilitaGestioneDateValidita)
 			{
 				arg.Filters.ForceWherePattern = "TipoModulo AND (FineValidita OR FineValiditaNulla)";
-				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "QLTModuloTesta", DataType.DateTime, Operator.Greater, UserContext.Current.DataApplicazione));
-				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "QLTModuloTesta", DataType.DateTime, Operator.Equal, null));
+				arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "QLTModuloTesta", DataType.Date, Operator.Greater, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "QLTModuloTesta", DataType.Date, Operator.Equal, null));
 			}
 		}
 		#endregion Manager Override
@@ -128,7 +128,7 @@ namespace Pellarex.Qualita
 			// listed.
 			if (Entity != null) {
 				//Filtro Depositi per tipologia richiesta (altrimenti: si visualizzano depositi non collegati alla classe del controllo in esame)
-				filters.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int32, Operator.NotEqual, TipoDepositoQualita.Nessuno));						
+				filters.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Nessuno));						
 			}
 		}
 

@@ -153,7 +153,7 @@ namespace Pellarex.Qualita
 				var riga = RigheDichiarazione.CurrentItem as RigaDichiarazione;
 				if (riga != null)
 				{
-					arg.Filters.Add(new DataParameter("CodRisposta", "CodRisposta", "QLTRispostaRighe", DataType.StringType, Operator.Equal, riga.CodRisposta));
+					arg.Filters.Add(new DataParameter("CodRisposta", "CodRisposta", "QLTRispostaRighe", DataType.String, Operator.Equal, riga.CodRisposta));
 				}
 			};
 

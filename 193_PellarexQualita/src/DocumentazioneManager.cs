@@ -83,7 +83,7 @@ namespace Pellarex.Qualita
 			if (action == "Save" && Entity.IdDocumentazione != 0 && Entity.UltimaRevisione)
 			{
 				GenericParamEntity param = new GenericParamEntity();
-				param.Parameters.Add(new DataParameter("IdDocumentazione", DataType.Int32, Entity.IdDocumentazione));
+				param.Parameters.Add(new DataParameter("IdDocumentazione", DataType.Int, Entity.IdDocumentazione));
 				var genericParamEntity = ClientCommand.ShowModal<ConfermaDocumentazioneQualitaEntity>("ConfermaDocumentazioneQualita", null, null, param, false);
 				if (genericParamEntity == null)
 				{

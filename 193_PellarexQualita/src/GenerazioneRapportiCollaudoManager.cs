@@ -233,7 +233,7 @@ namespace Pellarex.Qualita
 						if (Entity.EsitoNegativo == null || Entity.EsitoNegativo.Master.IsEmpty)
 						{
 							MessageList messageList = new MessageList();
-							messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Success));
+							messageList.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
 							base.ClientCommand.ShowUserMessage(new TextItem("Errori", -1), messageList);
 						}
 						break;
@@ -267,13 +267,13 @@ namespace Pellarex.Qualita
 								if (base.ClientCommand.ShowUserMessage(new TextItem("È in corso una precedente elaborazione che verrà perduta.\nSi desidera ricalcolare?", -1), UserMessageButton.YesNo) == UserMessageResult.No)
 								{
 									// A refusal is returned as a Failure message in the list.
-									messageList.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Failure));
+									messageList.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Error));
 								}
 								else if (!CheckFiltri())
 								{
 									if (base.ClientCommand.ShowUserMessage(new TextItem("Non è stato indicato alcun filtro di selezione. Il caricamento dei dati potrà richiedere alcuni minuti.\nSi desidera continuare?", -1), UserMessageButton.YesNo) == UserMessageResult.No)
 									{
-										messageList.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Failure));
+										messageList.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Error));
 									}
 								}
 								else
@@ -291,7 +291,7 @@ namespace Pellarex.Qualita
 							mDettagliModificati = new Dictionary<DettagliModificati, DettagliRigaGenerazioneRapportiCollaudoResult>();
 							if (!CheckFiltri() && base.ClientCommand.ShowUserMessage(new TextItem("Non è stato indicato alcun filtro di selezione. Il caricamento dei dati potrà richiedere alcuni minuti.\nSi desidera continuare?", -1), UserMessageButton.YesNo) == UserMessageResult.No)
 							{
-								messageList.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Failure));
+								messageList.Add(new MessageItem("Operazione interrotta dall'utente", -1, MessageType.Error));
 							}
 						}
 					}
@@ -529,9 +529,9 @@ namespace Pellarex.Qualita
 				while (enumerator.MoveNext())
 				{
 					RigaDettaglioMovimentazioneBase riga = enumerator.Current;
-					if (dettagliInseriti.Where((RigaDettaglioMovimentazioneBase a) => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione && a.State == EntityState.Unmodified).Count() > 0)
+					if (dettagliInseriti.Where((RigaDettaglioMovimentazioneBase a) => a.NrDettaglioMovimentazione == riga.DettaglioSostituzione && a.State == EntityState.Unchanged).Count() > 0)
 					{
-						messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Success, riga.DettaglioSostituzione.ToString()));
+						messageList.Add(new MessageItem("Il dettaglio Nr {0} è stato sostituito ma non è stata modificata la quantità", -1, MessageType.Info, riga.DettaglioSostituzione.ToString()));
 					}
 				}
 			}
@@ -549,18 +549,18 @@ namespace Pellarex.Qualita
 				// DataParameters added below. Only articles still valid on the application date or
 				// with no end date are listed.
 				arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticoloProduzione";
-				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GraterEqual, UserContext.Current.DataApplicazione));
+				arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
 				arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
 			}
 			// Only articles with a test class (IdClasseCollaudo not 0) are offered.
-			arg.Filters.Add(new DataParameter("IdClasseCollaudo", "IdClasseCollaudo", "MAGAnagraficaArticoli", DataType.Int32, Operator.Different, 0));
+			arg.Filters.Add(new DataParameter("IdClasseCollaudo", "IdClasseCollaudo", "MAGAnagraficaArticoli", DataType.Int, Operator.NotEqual, 0));
 		}
 
 		protected void CodClasse_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Classes are filtered by the year of the registration date. When that date is null,
 			// the year of the application date is used.
-			arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int32, Operator.Equal, (!DBHelper.IsNullDate(Entity.DataRegistrazione)) ? Entity.DataRegistrazione.Year : UserContext.Current.DataApplicazione.Year));
+			arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, (!DBHelper.IsNullDate(Entity.DataRegistrazione)) ? Entity.DataRegistrazione.Year : UserContext.Current.DataApplicazione.Year));
 		}
 
 		protected virtual void CodDepQualita_BrowserFilter(BrowserFilterArg arg)
@@ -568,53 +568,53 @@ namespace Pellarex.Qualita
 			// Without the quality module licence, no depot type filter is applied.
 			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita))
 			{
-				arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int32, Operator.Equal, TipoDepositoQualita.Quarantena));
+				arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.Quarantena));
 			}
 		}
 
 		protected void DepositoOperativo_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int32, Operator.Equal, TipoDepositoQualita.DepositoOperativo));
+			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.DepositoOperativo));
 		}
 
 		protected void CodCausaleScaricoDepQualita_BrowserFilter(BrowserFilterArg arg)
 		{
 			// The quality unload reason must be a depot-to-depot movement that decreases available
 			// quantity.
-			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Bool, Operator.Equal, true));
-			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int32, Operator.Equal, Segno.Negativo));
+			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, true));
+			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Negativo));
 		}
 
 		protected void CodCausaleCaricoDepOperativo_BrowserFilter(BrowserFilterArg arg)
 		{
 			// The load reasons below must not be depot-to-depot and must increase available
 			// quantity.
-			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Bool, Operator.Equal, false));
-			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int32, Operator.Equal, Segno.Positivo));
+			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
+			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Positivo));
 		}
 
 		protected void CausaleCaricoDepositoRicondizionamento_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Bool, Operator.Equal, false));
-			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int32, Operator.Equal, Segno.Positivo));
+			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
+			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Positivo));
 		}
 
 		protected void DepositoRicondizionamento_BrowserFilter(BrowserFilterArg arg)
 		{
 			// The reconditioning depot may be of any type except operational.
-			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int32, Operator.Different, TipoDepositoQualita.DepositoOperativo));
+			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.DepositoOperativo));
 		}
 
 		protected void CausaleCaricoDepositoDifettosita_BrowserFilter(BrowserFilterArg arg)
 		{
-			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Bool, Operator.Equal, false));
-			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int32, Operator.Equal, Segno.Positivo));
+			arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
+			arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Positivo));
 		}
 
 		protected void DepositoDifettosita_BrowserFilter(BrowserFilterArg arg)
 		{
 			// The defect depot must be an operational depot.
-			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int32, Operator.Equal, TipoDepositoQualita.DepositoOperativo));
+			arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.DepositoOperativo));
 		}
 		#endregion
 
@@ -634,7 +634,7 @@ namespace Pellarex.Qualita
 		private void Operatore_BrowserFilter(BrowserFilterArg arg)
 		{
 			// Deactivated workers are excluded.
-			arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Bool, Operator.Equal, false));
+			arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
 		}
 
 		private MessageItem GetMessaggioAbilitazioneDettagli(RigaSelezioneGenerazioneRapportiCollaudo riga)

@@ -257,7 +257,7 @@ namespace Pellarex.Qualita
                         return false;
                     // Outside insert mode a report with IdRapporto 0 cannot raise a defect report.
                     // In both modes only rows with a negative result can.
-                    if (Entity.EntityState == CardEntityState.Insert)
+                    if (Entity.EntityState == CardEntityState.Added)
                         return riga.Esito == Esito.Negativo;
                     else
                     {
@@ -270,7 +270,7 @@ namespace Pellarex.Qualita
                 case "GeneraScarico":
                     // Early stock release is offered only while inserting, only for lot- or
                     // serial-managed articles, and only if some row is releasable.
-                    if (Entity.EntityState == CardEntityState.Insert)
+                    if (Entity.EntityState == CardEntityState.Added)
                         if (Entity.GestitoLotti || Entity.GestitoMatricole)
                             return Entity.RigheRapporto.Any(a => a.DettaglioScaricabile == true);
                     return false;
@@ -305,19 +305,19 @@ namespace Pellarex.Qualita
 
         protected void CodDepOperativo_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Enum, Operator.Equal, TipoDepositoQualita.Operativo));
+            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
         }
 
         protected void CodDepRicondizionamento_BrowserFilter(BrowserFilterArg arg)
         {
             // Any deposit whose quality type is not Operativo can be chosen for reconditioning.
-            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Enum, Operator.NotEqual, TipoDepositoQualita.Operativo));
+            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.NotEqual, TipoDepositoQualita.Operativo));
         }
 
 
         protected void CodDepDifettosita_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Enum, Operator.Equal, TipoDepositoQualita.Operativo));
+            arg.Filters.Add(new DataParameter("TipologiaDepositoQualita", "TipologiaDepositoQualita", null, DataType.Int, Operator.Equal, TipoDepositoQualita.Operativo));
         }
 
 
@@ -326,19 +326,19 @@ namespace Pellarex.Qualita
             // Only causes that do not move stock between deposits and whose available-quantity
             // sign is positive are offered.
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Enum, Operator.Equal, Segno.Positivo));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Positivo));
         }
 
         protected void CodCausaleCaricoDepDifettosita_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Enum, Operator.Equal, Segno.Positivo));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Positivo));
         }
 
         protected void CodCausaleCaricoDepRicondizionamento_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Enum, Operator.Equal, Segno.Positivo));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Segno.Positivo));
         }
 
         /// <summary>

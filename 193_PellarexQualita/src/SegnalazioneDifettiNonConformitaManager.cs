@@ -201,7 +201,7 @@ namespace Pellarex.Qualita
     void Operatore_BrowserFilter(BrowserFilterArg arg)
     {
       // Only workers whose Disattivo flag is false can be picked.
-      arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Disattivo, Operator.Equal, false));
+      arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.None, Operator.Equal, false));
     }
     #endregion
 
@@ -214,7 +214,7 @@ namespace Pellarex.Qualita
     {
       // Entity.Articolo is read each time the browser opens, so the list follows the current
       // article.
-      arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaMatricole", DataType.CodArt, Operator.Equal, Entity.Articolo));
+      arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaMatricole", DataType.String, Operator.Equal, Entity.Articolo));
     }
     #endregion
 
@@ -225,7 +225,7 @@ namespace Pellarex.Qualita
     /// <param name="arg"></param>
     void Lotto_BrowserFilter(BrowserFilterArg arg)
     {
-      arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaLotti", DataType.CodArt, Operator.Equal, Entity.Articolo));
+      arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaLotti", DataType.String, Operator.Equal, Entity.Articolo));
     }
     #endregion
 
@@ -239,7 +239,7 @@ namespace Pellarex.Qualita
     {
       // Only new reports with a non-blank class get a number, so editing a saved report never
       // renumbers it. Each class change on a new report fetches a fresh number.
-      if (!string.IsNullOrWhiteSpace(Entity.CodClasse) && Entity.EntityState == CardEntityState.New)
+      if (!string.IsNullOrWhiteSpace(Entity.CodClasse) && Entity.EntityState == CardEntityState.Added)
       {
         Entity.NumeroSegnalazione = GetNumeroDocumento();
       }

@@ -38,7 +38,7 @@ namespace Pellarex.Vendite
 
 			// The document id and the null date range limit the report to this single document
 			// before rendering it as PDF.
-			BinaryResultEntity binaryResult = engineReport.Execute(entityReport, ReportOuputType.Pdf) as BinaryResultEntity;
+			BinaryResultEntity binaryResult = engineReport.Execute(entityReport, ReportOuputType.PdfFormat) as BinaryResultEntity;
 			// The date uses dashes because slashes are not allowed in file names.
 			string nomeFile = $"{UtilityGestionale.DescrizioneTipologiaDocumento(Entity.TipoDocumento, true)} N.{Entity.NumeroDocumento} del {Entity.DataDocumento.ToString("dd-MM-yyyy")}.pdf";
             // The attachment is stored under this item, keyed by the document id.

@@ -102,7 +102,7 @@ namespace Pellarex.Vendite
             {
                 if (!DBHelper.IsNullDate(Entity.DataDocumentoDa))
                 {
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumentoDa), nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumento), "ATTDocTeste", DataType.Date, Operator.GreaterEqual, Entity.DataDocumentoDa));
+                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumentoDa), nameof(AnalisiRitenutaAccontoAttivaEntity.DataDocumento), "ATTDocTeste", DataType.Date, Operator.GreatEqual, Entity.DataDocumentoDa));
                 }
                 if (!DBHelper.IsNullDate(Entity.DataDocumentoA))
                 {
@@ -133,13 +133,13 @@ namespace Pellarex.Vendite
             switch (Entity.TipoStampaRate)
             {
                 case TipoStampaRate.Tutte:
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.StatoRate), DataType.Text, "T"));
+                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.StatoRate), DataType.String, "T"));
                     break;
                 case TipoStampaRate.Aperte:
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.StatoRate), DataType.Text, "A"));
+                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.StatoRate), DataType.String, "A"));
                     break;
                 case TipoStampaRate.Chiuse:
-                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.StatoRate), DataType.Text, "C"));
+                    ret.Add(new DataParameter(nameof(AnalisiRitenutaAccontoAttivaEntity.StatoRate), DataType.String, "C"));
                     break;
             }
             return ret;

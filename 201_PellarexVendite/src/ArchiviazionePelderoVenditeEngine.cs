@@ -203,12 +203,12 @@ namespace Pellarex.Vendite
             if (Entity.StatoEmissione != 2)
             {
                 commandText.Append(" AND T.Emesso = @StatoEmissione ");
-                parametri.Add(new DataParameter("@StatoEmissione", DataType.Logic, Entity.StatoEmissione));
+                parametri.Add(new DataParameter("@StatoEmissione", DataType.Boolean, Entity.StatoEmissione));
             }
             if (Entity.StatoInvio != 2)
             {
                 commandText.Append(" AND T.Inviato = @StatoInvio ");
-                parametri.Add(new DataParameter("@StatoInvio", DataType.Logic, Entity.StatoInvio));
+                parametri.Add(new DataParameter("@StatoInvio", DataType.Boolean, Entity.StatoInvio));
             }
             // Any StatoDocumento other than 0 or 1 leaves the closing state unfiltered.
             switch (Entity.StatoDocumento)
@@ -242,22 +242,22 @@ namespace Pellarex.Vendite
             if (Entity.StatoEmissione != 2)
             {
                 commandText.Append(" AND T.Emesso = @StatoEmissione ");
-                parametri.Add(new DataParameter("@StatoEmissione", DataType.Logic, Entity.StatoEmissione));
+                parametri.Add(new DataParameter("@StatoEmissione", DataType.Boolean, Entity.StatoEmissione));
             }
             if (Entity.StatoRegistrazione != 2)
             {
                 commandText.Append(" AND T.Registrato = @StatoRegistrazione ");
-                parametri.Add(new DataParameter("@StatoRegistrazione", DataType.Logic, Entity.StatoRegistrazione));
+                parametri.Add(new DataParameter("@StatoRegistrazione", DataType.Boolean, Entity.StatoRegistrazione));
             }
             if (Entity.StatoStampa != 2)
             {
                 commandText.Append(" AND T.Stampato = @StatoStampa ");
-                parametri.Add(new DataParameter("@StatoStampa", DataType.Logic, Entity.StatoStampa));
+                parametri.Add(new DataParameter("@StatoStampa", DataType.Boolean, Entity.StatoStampa));
             }
             if(Entity.StatoInvio != 2)
             {
                 commandText.Append(" AND T.Inviato = @StatoInvio ");
-                parametri.Add(new DataParameter("@StatoInvio", DataType.Logic, Entity.StatoInvio));
+                parametri.Add(new DataParameter("@StatoInvio", DataType.Boolean, Entity.StatoInvio));
             }
             switch (Entity.StatoDocumento)
             {
@@ -284,22 +284,22 @@ namespace Pellarex.Vendite
             if (Entity.StatoEmissione != 2)
             {
                 commandText.Append(" AND T.Emesso = @StatoEmissione ");
-                parametri.Add(new DataParameter("@StatoEmissione", DataType.Logic, Entity.StatoEmissione));
+                parametri.Add(new DataParameter("@StatoEmissione", DataType.Boolean, Entity.StatoEmissione));
             }
             if (Entity.StatoStampa != 2)
             {
                 commandText.Append(" AND T.Stampato = @StatoStampa ");
-                parametri.Add(new DataParameter("@StatoStampa", DataType.Logic, Entity.StatoStampa));
+                parametri.Add(new DataParameter("@StatoStampa", DataType.Boolean, Entity.StatoStampa));
             }
             if (Entity.StatoMagazzino != 2)
             {
                 commandText.Append(" AND T.Magazzino = @StatoMagazzino ");
-                parametri.Add(new DataParameter("@StatoMagazzino", DataType.Logic, Entity.StatoMagazzino));
+                parametri.Add(new DataParameter("@StatoMagazzino", DataType.Boolean, Entity.StatoMagazzino));
             }
             if (Entity.StatoInvio != 2)
             {
                 commandText.Append(" AND T.Inviato = @StatoInvio ");
-                parametri.Add(new DataParameter("@StatoInvio", DataType.Logic, Entity.StatoInvio));
+                parametri.Add(new DataParameter("@StatoInvio", DataType.Boolean, Entity.StatoInvio));
             }
             switch (Entity.StatoDocumento)
             {
@@ -365,27 +365,27 @@ namespace Pellarex.Vendite
             if (Entity.StatoEmissione != 2)
             {
                 commandText.Append(" AND T.Emesso = @StatoEmissione ");
-                parametri.Add(new DataParameter("@StatoEmissione", DataType.Logic, Entity.StatoEmissione));
+                parametri.Add(new DataParameter("@StatoEmissione", DataType.Boolean, Entity.StatoEmissione));
             }
             if (Entity.StatoRegistrazione != 2)
             {
                 commandText.Append(" AND T.Registrato = @StatoRegistrazione ");
-                parametri.Add(new DataParameter("@StatoRegistrazione", DataType.Logic, Entity.StatoRegistrazione));
+                parametri.Add(new DataParameter("@StatoRegistrazione", DataType.Boolean, Entity.StatoRegistrazione));
             }
             if (Entity.StatoStampa != 2)
             {
                 commandText.Append(" AND T.Stampato = @StatoStampa ");
-                parametri.Add(new DataParameter("@StatoStampa", DataType.Logic, Entity.StatoStampa));
+                parametri.Add(new DataParameter("@StatoStampa", DataType.Boolean, Entity.StatoStampa));
             }
             if (Entity.StatoMagazzino != 2)
             {
                 commandText.Append(" AND T.Magazzino = @StatoMagazzino ");
-                parametri.Add(new DataParameter("@StatoMagazzino", DataType.Logic, Entity.StatoMagazzino));
+                parametri.Add(new DataParameter("@StatoMagazzino", DataType.Boolean, Entity.StatoMagazzino));
             }
             if (Entity.StatoInvio != 2)
             {
                 commandText.Append(" AND T.Inviato = @StatoInvio ");
-                parametri.Add(new DataParameter("@StatoInvio", DataType.Logic, Entity.StatoInvio));
+                parametri.Add(new DataParameter("@StatoInvio", DataType.Boolean, Entity.StatoInvio));
             }
             return commandText;
         }
@@ -415,7 +415,7 @@ namespace Pellarex.Vendite
 
         private static BinaryResultEntity GetFilePDF(FincatoDocumentoVenditaEngine engineReport, FincatoDocumentiVenditaEntity reportEntity)
         {
-            return engineReport.Execute(reportEntity, ReportOuputType.PDF);
+            return engineReport.Execute(reportEntity, ReportOuputType.PdfFormat);
         }
 
         private string GetFileName(System.Data.DataRow dr)

@@ -29,7 +29,7 @@ namespace Pellarex.Vendite
         /// </summary>
         protected override void CheckEntity(MessageList messageList, WizardOperation operation)
         {
-            if (operation == WizardOperation.FinishSave || operation == WizardOperation.Automatic)
+            if (operation == WizardOperation.SaveState || operation == WizardOperation.Automatic)
             {
                 if (Entity.TipoDocumento == TipologiaDocumento.None)
                 {
@@ -137,7 +137,7 @@ namespace Pellarex.Vendite
                     RiempiTabellaEsitoPositivo(esitoPositivo, dr);
                 }
                 // {0} is filled with the number of processed rows.
-                result.MessageList.Add(new MessageItem("Sono stati elaborati {0} documenti", -1, MessageType.Information, new string[] { t.Rows.Count.ToString() }));
+                result.MessageList.Add(new MessageItem("Sono stati elaborati {0} documenti", -1, MessageType.Info, new string[] { t.Rows.Count.ToString() }));
                 this.Refresh(esitoPositivo);
                 result.Data.Add(esitoPositivo);
                 return;
@@ -152,7 +152,7 @@ namespace Pellarex.Vendite
         {
             StringBuilder sql = new StringBuilder();
 
-            parametri.Add(new DataParameter("@TipoDocumento", Pellarex.EstroAF.DataType.Integer, (int)Entity.TipoDocumento));
+            parametri.Add(new DataParameter("@TipoDocumento", Pellarex.EstroAF.DataType.Int, (int)Entity.TipoDocumento));
 
             sql.Clear();
 
@@ -166,19 +166,19 @@ namespace Pellarex.Vendite
             if (Entity.IdAnagrafica != 0)
             {
                 sql.Append(" AND  T.IdAnagrafica  = @IdAnagrafica ");
-                parametri.Add(new DataParameter("IdAnagrafica", Pellarex.EstroAF.DataType.Integer, Entity.IdAnagrafica));
+                parametri.Add(new DataParameter("IdAnagrafica", Pellarex.EstroAF.DataType.Int, Entity.IdAnagrafica));
             }
             if (!DBHelper.IsNullDate(Entity.DataDocumentoDa))
             {
                 // Both date bounds are inclusive. A null date from DBHelper leaves that side of
                 // the range open.
                 sql.Append(" AND T.DataDocumento >= @DataDocumentoDa ");
-                parametri.Add(new DataParameter("@DataDocumentoDa", Pellarex.EstroAF.DataType.DateTime, Entity.DataDocumentoDa));
+                parametri.Add(new DataParameter("@DataDocumentoDa", Pellarex.EstroAF.DataType.Date, Entity.DataDocumentoDa));
             }
             if (!DBHelper.IsNullDate(Entity.DataDocumentoA))
             {
                 sql.Append(" AND T.DataDocumento <= @DataDocumentoA ");
-                parametri.Add(new DataParameter("@DataDocumentoA", Pellarex.EstroAF.DataType.DateTime, Entity.DataDocumentoA));
+                parametri.Add(new DataParameter("@DataDocumentoA", Pellarex.EstroAF.DataType.Date, Entity.DataDocumentoA));
             }
             if (!string.IsNullOrWhiteSpace(Entity.NumeroDocumentoDa))
             {
@@ -425,7 +425,7 @@ namespace Pellarex.Vendite
 
         private static BinaryResultEntity GetFilePDF(FincatoDocumentoVenditaEngine engineReport, FincatoDocumentiVenditaEntity reportEntity)
         {
-            return engineReport.Execute(reportEntity, ReportOuputType.PDF);
+            return engineReport.Execute(reportEntity, ReportOuputType.PdfFormat);
         }
         private string GetFileName(DataRow dr)
         {
@@ -494,9 +494,9 @@ namespace Pellarex.Vendite
             string numeroDocumento = dr[9].ToString();
             DateTime dataDocumento = DateTime.Parse(dr[5].ToString());
 
-            parameters.Add(new DataParameter("IdDoc", Pellarex.EstroAF.DataType.Integer, idDoc));
+            parameters.Add(new DataParameter("IdDoc", Pellarex.EstroAF.DataType.Int, idDoc));
             parameters.Add(new DataParameter("NumeroDocumento", Pellarex.EstroAF.DataType.String, numeroDocumento));
-            parameters.Add(new DataParameter("DataDocumento", Pellarex.EstroAF.DataType.DateTime, dataDocumento));
+            parameters.Add(new DataParameter("DataDocumento", Pellarex.EstroAF.DataType.Date, dataDocumento));
 
             // The column list order is independent of the parameter order because the values are
             // bound by name.

@@ -166,7 +166,7 @@ namespace Pellarex.Vendite
             DataParameters dataParameters = new DataParameters();
             DataDB dataDB = DataDBFactory.DBCreate();
             DataTable dataTable = new DataTable();
-            dataParameters.Add(new DataParameter("@CodArt", DataType.AnsiString, Entity.Articolo));
+            dataParameters.Add(new DataParameter("@CodArt", DataType.String, Entity.Articolo));
             dataDB.ExecuteRead(dataTable, statement.ToString(), dataParameters);
 
             // Only the first definition row is used. An article with no definition row is its own

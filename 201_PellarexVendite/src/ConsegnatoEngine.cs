@@ -52,22 +52,22 @@ namespace Pellarex.Vendite
             {
                 if (!String.IsNullOrWhiteSpace(Entity.Indirizzo))
                 {
-                    parameters.Add(new DataParameter("IndirizzoInserito", DataType.Char, Entity.Indirizzo.ToUpper()));
+                    parameters.Add(new DataParameter("IndirizzoInserito", DataType.String, Entity.Indirizzo.ToUpper()));
                     mSelezione.Add(new TextItem("Indirizzo: {0} ", -1, Entity.Indirizzo));
                 }
                 if (!String.IsNullOrWhiteSpace(Entity.Citta))
                 {
-                    parameters.Add(new DataParameter("CittaInserita", DataType.Char, Entity.Citta.ToUpper()));
+                    parameters.Add(new DataParameter("CittaInserita", DataType.String, Entity.Citta.ToUpper()));
                     mSelezione.Add(new TextItem("Città: {0} ", -1, Entity.Citta));
                 }
                 if (!String.IsNullOrWhiteSpace(Entity.Nazione))
                 {
-                    parameters.Add(new DataParameter("NazioneInserita", DataType.Char, Entity.Nazione.ToUpper()));
+                    parameters.Add(new DataParameter("NazioneInserita", DataType.String, Entity.Nazione.ToUpper()));
                     mSelezione.Add(new TextItem("Nazione: {0} ", -1, Entity.Nazione.ToUpper()));
                 }
                 if (!String.IsNullOrWhiteSpace(Entity.Provincia))
                 {
-                    parameters.Add(new DataParameter("ProvinciaInserita", DataType.Char, Entity.Provincia.ToUpper()));
+                    parameters.Add(new DataParameter("ProvinciaInserita", DataType.String, Entity.Provincia.ToUpper()));
                     mSelezione.Add(new TextItem("Provincia: {0} ", -1, Entity.Provincia.ToUpper()));
                 }
             }

@@ -35,7 +35,7 @@ namespace Pellarex.Vendite
       if (lCodMateriali.Count > 0)
       {
         param.Add(new DataParameter("CodMateriale", "CodMateriale", "MAGContributiCONAI", DataType.String,
-          Operator.InTable, lCodMateriali));
+          Operator.In, lCodMateriali));
       }
 
       return param;

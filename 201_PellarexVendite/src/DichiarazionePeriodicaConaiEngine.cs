@@ -33,7 +33,7 @@ namespace Pellarex.Vendite
             // from the base formulas.
             if (Entity.TipoStampaDichiarazione != TipoStampaConai.Dichiarazione_Mensile && Entity.TipoStampaDichiarazione != TipoStampaConai.Sola_Esenzione)
             {
-                parameters.Add(new DataParameter("Anno", DataType.Char, Entity.Anno.ToString()));
+                parameters.Add(new DataParameter("Anno", DataType.String, Entity.Anno.ToString()));
 
                 if (Entity.Periodicita == TipoPeriodicitaIntrastat.Trimestrale)
                 {
@@ -42,16 +42,16 @@ namespace Pellarex.Vendite
                     switch (Entity.Periodo)
                     {
                         case 1:
-                            parameters.Add(new DataParameter("Trimestre", DataType.Char, "I"));
+                            parameters.Add(new DataParameter("Trimestre", DataType.String, "I"));
                             break;
                         case 2:
-                            parameters.Add(new DataParameter("Trimestre", DataType.Char, "II"));
+                            parameters.Add(new DataParameter("Trimestre", DataType.String, "II"));
                             break;
                         case 3:
-                            parameters.Add(new DataParameter("Trimestre", DataType.Char, "III"));
+                            parameters.Add(new DataParameter("Trimestre", DataType.String, "III"));
                             break;
                         case 4:
-                            parameters.Add(new DataParameter("Trimestre", DataType.Char, "IV"));
+                            parameters.Add(new DataParameter("Trimestre", DataType.String, "IV"));
                             break;
                     }
                 }
@@ -61,13 +61,13 @@ namespace Pellarex.Vendite
                 // supplies print.
                 if (Entity.TipoStampaDichiarazione != TipoStampaConai.Imballaggiatori_Forniture)
                 {
-                    parameters.Add(new DataParameter("RagioneSociale", DataType.Char, parametri.RagioneSociale));
-                    parameters.Add(new DataParameter("Indirizzo", DataType.Char, parametri.Indirizzo));
-                    parameters.Add(new DataParameter("PartitaIva", DataType.Char, parametri.PartitaIva));
-                    parameters.Add(new DataParameter("CodiceFiscale", DataType.Char, parametri.CodiceFiscale));
+                    parameters.Add(new DataParameter("RagioneSociale", DataType.String, parametri.RagioneSociale));
+                    parameters.Add(new DataParameter("Indirizzo", DataType.String, parametri.Indirizzo));
+                    parameters.Add(new DataParameter("PartitaIva", DataType.String, parametri.PartitaIva));
+                    parameters.Add(new DataParameter("CodiceFiscale", DataType.String, parametri.CodiceFiscale));
                 }
 
-                parameters.Add(new DataParameter("Mese", DataType.Char, DateUtility.NomeMeseLong(Entity.Mese)));
+                parameters.Add(new DataParameter("Mese", DataType.String, DateUtility.NomeMeseLong(Entity.Mese)));
 
                 if (Entity.TipoStampaDichiarazione == TipoStampaConai.Dichiarazione_Mensile || Entity.TipoStampaDichiarazione == TipoStampaConai.Imballaggiatori_Forniture)
                 {
@@ -81,7 +81,7 @@ namespace Pellarex.Vendite
                     {
                         if (Entity.CodiceMateriale == "PLASTICAA" || Entity.CodiceMateriale == "PLASTICAB1" || Entity.CodiceMateriale == "PLASTICAB2" || Entity.CodiceMateriale == "PLASTICAC" || Entity.CodiceMateriale == "PLASTICAA1" || Entity.CodiceMateriale == "PLASTICAA2")
                         {
-                            parameters.Add(new DataParameter("Materiale", DataType.Char, "PLASTICA")); // Tutte le dichiarazioni plastica vengon ricondotte al parametro di PLASTICA
+                            parameters.Add(new DataParameter("Materiale", DataType.String, "PLASTICA")); // Tutte le dichiarazioni plastica vengon ricondotte al parametro di PLASTICA
                         }
                         else
                         {
@@ -90,20 +90,20 @@ namespace Pellarex.Vendite
                                 if (Entity.CodiceMateriale == "CARTA" || Entity.CodiceMateriale == "CARTAA" || Entity.CodiceMateriale == "CARTAB" 
                                     || Entity.CodiceMateriale == "CARTAC" || Entity.CodiceMateriale == "CARTACPL" || Entity.CodiceMateriale == "CARTAD" || Entity.CodiceMateriale == "CARTANE")
                                 {
-                                    parameters.Add(new DataParameter("Materiale", DataType.Char, "CARTA"));  // Tutte le dichiarazioni carta vengon ricondotte al parametro di CARTA
+                                    parameters.Add(new DataParameter("Materiale", DataType.String, "CARTA"));  // Tutte le dichiarazioni carta vengon ricondotte al parametro di CARTA
                                 }
                                 else
                                 {
-                                    parameters.Add(new DataParameter("Materiale", DataType.Char, Entity.CodiceMateriale));
+                                    parameters.Add(new DataParameter("Materiale", DataType.String, Entity.CodiceMateriale));
                                 }
                             }
                             else
-                                parameters.Add(new DataParameter("Materiale", DataType.Char, Entity.CodiceMateriale));
+                                parameters.Add(new DataParameter("Materiale", DataType.String, Entity.CodiceMateriale));
                         }
                     }
                     else
                     {
-                            parameters.Add(new DataParameter("Materiale", DataType.Char, Entity.CodiceMateriale));
+                            parameters.Add(new DataParameter("Materiale", DataType.String, Entity.CodiceMateriale));
                     }
                 }
             }
@@ -152,7 +152,7 @@ namespace Pellarex.Vendite
                     case TipoStampaConai.Dichiarazione_Mensile:
                         // Only the monthly and the packagers prints filter by material. The
                         // exemption-only print runs over all materials.
-                        parameters.Add(new DataParameter("CodiceMateriale", DataType.Char, Entity.CodiceMateriale));
+                        parameters.Add(new DataParameter("CodiceMateriale", DataType.String, Entity.CodiceMateriale));
                         locations.Add(new Location
                         {
                             ReportTable = "_RptTMPDichConaiMensile",
@@ -165,7 +165,7 @@ namespace Pellarex.Vendite
                         });
                         break;
                     case TipoStampaConai.Imballaggiatori_Forniture:
-                        parameters.Add(new DataParameter("CodiceMateriale", DataType.Char, Entity.CodiceMateriale));
+                        parameters.Add(new DataParameter("CodiceMateriale", DataType.String, Entity.CodiceMateriale));
                         locations.Add(new Location
                         {
                             ReportTable = "_RptTMPDichFattureConai",

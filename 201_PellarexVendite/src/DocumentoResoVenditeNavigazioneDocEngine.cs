@@ -44,8 +44,8 @@ namespace Pellarex.Vendite
         protected override List<RecordNavigazioneDocumenti> LeggiDocumentiPrecedenti()
         {
             var param = new DataParameters();
-            param.Add(new DataParameter("TipoDocumento", DataType.Integer, Entity.TipoDocumento));
-            param.Add(new DataParameter("IdDoc", DataType.Integer, Entity.IdDoc));
+            param.Add(new DataParameter("TipoDocumento", DataType.Int, Entity.TipoDocumento));
+            param.Add(new DataParameter("IdDoc", DataType.Int, Entity.IdDoc));
 
             // Recursive walk back from the return's lines. The anchor takes the documents each
             // return line links to at level -1, and each step follows the linked document's
@@ -154,7 +154,7 @@ namespace Pellarex.Vendite
         protected override List<RecordNavigazioneDocumenti> AggiungiDocumentoCorrente(int idDoc)
         {
             var param = new DataParameters();
-            param.Add(new DataParameter("IdDoc", DataType.Integer, idDoc));
+            param.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
 
             // Yields one row per line of the return whose TipoRiga is not 3, all at level 0 with
             // the fixed type 102; a return with no such lines adds nothing. The LEFT JOIN keeps
@@ -206,9 +206,9 @@ namespace Pellarex.Vendite
                 DataDB dataDB = DataDBFactory.DBCreate();
 
                 DataParameters collection = new DataParameters();
-                collection.Add(new DataParameter("IdDoc", DataType.Integer, idDoc));
-                collection.Add(new DataParameter("TipoDocumento", DataType.Integer, tipoDocumento));
-                collection.Add(new DataParameter("Livello", DataType.Integer, livelloLink));
+                collection.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+                collection.Add(new DataParameter("TipoDocumento", DataType.Int, tipoDocumento));
+                collection.Add(new DataParameter("Livello", DataType.Int, livelloLink));
 
                 // Keeps one row per level, type and document. The '\0' separators keep keys
                 // distinct: level 1 with type 12 and level 11 with type 2 would both read "112" if

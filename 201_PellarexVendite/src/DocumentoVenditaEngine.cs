@@ -252,8 +252,8 @@ namespace Pellarex.Vendite
 
             switch (this.Entity.EntityState)
             {
-                case CardEntityState.New:
-                case CardEntityState.Edit:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
 
                     if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.DistintaBase))
                     {
@@ -302,7 +302,7 @@ namespace Pellarex.Vendite
                                 // document. Each row is marked New so that it is inserted again
                                 // rather than updated against a row that no longer exists.
                                 foreach (Vendite.RigaDettaglioLinkScontrino linkRigheScontrini in this.Entity.DettaglioLinkRigheScontrini)
-                                    linkRigheScontrini.State = EntityState.New;
+                                    linkRigheScontrini.State = EntityState.Added;
 
                                 db.ExecuteUpdate(this.Entity.DettaglioLinkRigheScontrini, "SELECT * FROM ATTDocLinkRigheScontrini ");
                             }
@@ -311,7 +311,7 @@ namespace Pellarex.Vendite
 
                     break;
 
-                case CardEntityState.Delete:
+                case CardEntityState.Deleted:
                     break;
             }
 
@@ -326,7 +326,7 @@ namespace Pellarex.Vendite
                 {
                     if (this.Entity.SezionaleAlMargine)
                     {
-                        if (this.Entity.EntityState == CardEntityState.Delete)
+                        if (this.Entity.EntityState == CardEntityState.Deleted)
                         {
                             this.CheckEsistonoRegistrazioni(db);
                         }
@@ -426,7 +426,7 @@ namespace Pellarex.Vendite
 
                         break;
 
-                    case CardEntityState.Delete:
+                    case CardEntityState.Deleted:
 
                         // On delete, a movement is removed only if one exists. Otherwise nothing
                         // is added to the list.
@@ -434,7 +434,7 @@ namespace Pellarex.Vendite
                         {
                             MovimentiCommesseScollegatiEngine engine1 = CreateEngine<MovimentiCommesseScollegatiEngine>("MovCommesse");
                             MovimentoCommessaScollegatoEntity entity = engine1.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(idMovimentoCommessa);
-                            entity.EntityState = CardEntityState.Delete;
+                            entity.EntityState = CardEntityState.Deleted;
                             list.Add(engine1);
                         }
                         break;
@@ -757,7 +757,7 @@ namespace Pellarex.Vendite
             {
                 if (this.Entity.Impostazioni.ChiusuraAutomaticaScadenze)
                 {
-                    messageList.Add(new MessageItem("Non è possibile eseguire una chiusura automatica su un documento relativo ad un cliente Split Payment", -1, "CondizionePagamento", MessageType.Refused));
+                    messageList.Add(new MessageItem("Non è possibile eseguire una chiusura automatica su un documento relativo ad un cliente Split Payment", -1, "CondizionePagamento", MessageType.Error));
                 }
             }
 
@@ -818,7 +818,7 @@ namespace Pellarex.Vendite
                 {
                     if (!this.Entity.Impostazioni.AddebitaIvaSuOmaggi && this.IsPrimaNotaSplitPayment(sezionale))
                     {
-                        messageList.Add(new MessageItem("Non è ammessa la gestione di un Documento in Split Payment contenente righe di omaggio ma senza addebito IVA su omaggi", -1, MessageType.Refused));
+                        messageList.Add(new MessageItem("Non è ammessa la gestione di un Documento in Split Payment contenente righe di omaggio ma senza addebito IVA su omaggi", -1, MessageType.Error));
                     }
                 }
 
@@ -842,12 +842,12 @@ namespace Pellarex.Vendite
                     {
                         if (this.IsPrimaNotaSplitPayment(sezionale))
                         {
-                            messageList.Add(new MessageItem("Non è ammessa la gestione di un Documento in Split Payment che preveda il pagamento anticipato", -1, MessageType.Refused));
+                            messageList.Add(new MessageItem("Non è ammessa la gestione di un Documento in Split Payment che preveda il pagamento anticipato", -1, MessageType.Error));
                         }
 
                         if (this.Entity.IvaEsigibilitaDifferita)
                         {
-                            messageList.Add(new MessageItem("Non è ammessa la gestione di un Documento in sospensione che preveda il pagamento anticipato", -1, MessageType.Refused));
+                            messageList.Add(new MessageItem("Non è ammessa la gestione di un Documento in sospensione che preveda il pagamento anticipato", -1, MessageType.Error));
                         }
                     }
                 }
@@ -862,11 +862,11 @@ namespace Pellarex.Vendite
                 // schedules.
                 if (!this.Entity.ScadenzeManuali && string.IsNullOrWhiteSpace(this.Entity.CondizionePagamento))
                 {
-                    messageList.Add(new MessageItem("Impostare la condizione di pagamento", -1, "CondizionePagamento", MessageType.Refused));
+                    messageList.Add(new MessageItem("Impostare la condizione di pagamento", -1, "CondizionePagamento", MessageType.Error));
                 }
                 else if (!this.Entity.ScadenzeManuali && !string.IsNullOrWhiteSpace(this.Entity.CondizionePagamento) && !condizionePagamento.IsValid)
                 {
-                    messageList.Add(new MessageItem("Impostare la condizione di pagamento", -1, "CondizionePagamento", MessageType.Refused));
+                    messageList.Add(new MessageItem("Impostare la condizione di pagamento", -1, "CondizionePagamento", MessageType.Error));
                 }
 
             }
@@ -887,7 +887,7 @@ namespace Pellarex.Vendite
             {
                 // A new invoice skips the prepaid balance check. A credit note is always checked,
                 // because it can drive the credit below zero.
-                if ((this.Entity.TipoDocumento == TipologiaDocumento.Fattura && this.Entity.EntityState == CardEntityState.Edit) ||
+                if ((this.Entity.TipoDocumento == TipologiaDocumento.Fattura && this.Entity.EntityState == CardEntityState.Modified) ||
                     this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito)
                 {
                     this.ControlloRighePrepagati(messageList);
@@ -900,7 +900,7 @@ namespace Pellarex.Vendite
 
                 if (entity.IdDocContrattoCollegato != 0)
                 {
-                    if (!entity.FromGenerazioneOrdiniFatturazione && this.Entity.EntityState != CardEntityState.New)
+                    if (!entity.FromGenerazioneOrdiniFatturazione && this.Entity.EntityState != CardEntityState.Added)
                     {
                         Contratto contratto = AlbeTorCRM.GetContratto(AlbeTor, entity.IdDocContrattoCollegato);
 
@@ -917,7 +917,7 @@ namespace Pellarex.Vendite
                 {
                     // The contract warning is shown for an existing prepaid invoice that was not
                     // produced by prepaid invoice creation.
-                    if (!entity.FromCreazioneFatturaPrepagato && this.Entity.EntityState != CardEntityState.New && this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagati)
+                    if (!entity.FromCreazioneFatturaPrepagato && this.Entity.EntityState != CardEntityState.Added && this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagati)
                     {
                         Contratto contratto = AlbeTorCRM.GetContratto(AlbeTor, entity.IdDocContrattoCollegato);
 
@@ -945,7 +945,7 @@ namespace Pellarex.Vendite
                 if (this.Entity.TipoDocumento != TipologiaDocumento.ScontrinoAccompagnatorio && this.Entity.TipologiaAnagrafica != TipoAnagrafica.Leads)
                 {
                     if (Entity.CodaDocumento.IdAnagraficaRiferimento == 0)
-                        messageList.Add(new MessageItem("Non è possibile inserire il documento senza indicare il cliente di fatturazione.", -1, "Entity.CodaDocumento.IdAnagraficaRiferimento", MessageType.Refused));
+                        messageList.Add(new MessageItem("Non è possibile inserire il documento senza indicare il cliente di fatturazione.", -1, "Entity.CodaDocumento.IdAnagraficaRiferimento", MessageType.Error));
                 }
                 // When destinations are managed, an invoice must be made out to its billing
                 // customer itself.
@@ -953,7 +953,7 @@ namespace Pellarex.Vendite
                 {
                     if (this.Entity.IdAnagrafica != Entity.CodaDocumento.IdAnagraficaRiferimento)
                     {
-                        messageList.Add(new MessageItem("Non è possibile inserire la fattura. Il cliente ed il cliente di fatturazone non coincidono.", -1, MessageType.Refused));
+                        messageList.Add(new MessageItem("Non è possibile inserire la fattura. Il cliente ed il cliente di fatturazone non coincidono.", -1, MessageType.Error));
                     }
                 }
                 if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.Scontrino ||
@@ -996,7 +996,7 @@ namespace Pellarex.Vendite
 
                 if (numero > 0)
                 {
-                    messageList.Add(new MessageItem("Attenzione, alcune righe nel Registro Iva al Margine - Metodo Globale non hanno indicato il codice iva per lo scorporo.", -1, MessageType.Refused));
+                    messageList.Add(new MessageItem("Attenzione, alcune righe nel Registro Iva al Margine - Metodo Globale non hanno indicato il codice iva per lo scorporo.", -1, MessageType.Error));
                 }
             }
         }
@@ -1028,7 +1028,7 @@ namespace Pellarex.Vendite
                     // not run.
                     if (anticipi[0].Importo + prepagato.Importo < 0)
                     {
-                        messageList.Add(new MessageItem("Non è possibile modificare l'importo del servizio prepagato {0} in quanto il credito residuo diventerebbe negativo .", -1, MessageType.Refused, new string[] { prepagato.ServizioPrepagato }));
+                        messageList.Add(new MessageItem("Non è possibile modificare l'importo del servizio prepagato {0} in quanto il credito residuo diventerebbe negativo .", -1, MessageType.Error, new string[] { prepagato.ServizioPrepagato }));
                     }
                 }
             }
@@ -1046,9 +1046,9 @@ namespace Pellarex.Vendite
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@IdDocumento", DataType.Int, this.Entity.IdDocumento));
-            parameters.Add(new DataParameter("@ServizioPrepagato", DataType.Char, servizioPrepagato));
+            parameters.Add(new DataParameter("@ServizioPrepagato", DataType.String, servizioPrepagato));
             parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, this.Entity.IdAnagrafica));
-            parameters.Add(new DataParameter("@CodDivisa", DataType.Char, this.Entity.Divisa));
+            parameters.Add(new DataParameter("@CodDivisa", DataType.String, this.Entity.Divisa));
 
             query.Append("WHERE ServizioPrepagato = @ServizioPrepagato AND ");
             query.Append("IdAnagrafica = @IdAnagrafica AND ");
@@ -1079,7 +1079,7 @@ namespace Pellarex.Vendite
             {
                 if (this.Entity.TipoDocumento == TipologiaDocumento.CorrispettiviRiepilogativi && sezionale.IsValid && sezionale.TipoVentilazione == TipoCorrispettivo.Ventilato)
                 {
-                    messageList.Add(new MessageItem("Non è possibile impostare un sezionale con tipo corrispettivo ventilato.", -1, "SezionaleIva", MessageType.Refused));
+                    messageList.Add(new MessageItem("Non è possibile impostare un sezionale con tipo corrispettivo ventilato.", -1, "SezionaleIva", MessageType.Error));
                 }
             }
 
@@ -1111,7 +1111,7 @@ namespace Pellarex.Vendite
                 {
                     // On a new document the stamp duty charge is refused. On an existing one it is
                     // only a warning, so documents already saved can still be saved again.
-                    messageList.Add(new MessageItem("L'addebito del bollo non è consentito ad un soggetto PA", -1, "AddebitaBolli", this.Entity.EntityState == CardEntityState.New ? MessageType.Refused : MessageType.Warning));
+                    messageList.Add(new MessageItem("L'addebito del bollo non è consentito ad un soggetto PA", -1, "AddebitaBolli", this.Entity.EntityState == CardEntityState.Added ? MessageType.Error : MessageType.Warning));
                 }
 
             }
@@ -1138,7 +1138,7 @@ namespace Pellarex.Vendite
                 {
                     if (sezionale.SplitPayment)
                     {
-                        messageList.Add(new MessageItem("Incongruenza tra il tipo cliente e il sezionale indicato", -1, "SezionaleIva", MessageType.Refused));
+                        messageList.Add(new MessageItem("Incongruenza tra il tipo cliente e il sezionale indicato", -1, "SezionaleIva", MessageType.Error));
                     }
                 }
                 // A public-body customer that is not flagged as split payment, with a non-split
@@ -1208,7 +1208,7 @@ namespace Pellarex.Vendite
             // A missing or unknown CONAI account blocks the save when the document is being
             // registered. Otherwise it is only a warning. The check runs only when there is a
             // positive CONAI total.
-            MessageType warningType = this.Entity.OpzioniDocumento.RegistraDocumento ? MessageType.Refused : MessageType.Warning;
+            MessageType warningType = this.Entity.OpzioniDocumento.RegistraDocumento ? MessageType.Error : MessageType.Warning;
             string pianoConti = new TextItem("le Vendite").ToString();
 
             base.CheckConti(messageList);
@@ -1254,7 +1254,7 @@ namespace Pellarex.Vendite
 
             parameters.Add(new DataParameter("@IdRegistro", DataType.Int, idRegistro));
             parameters.Add(new DataParameter("@IdRiga", DataType.Int, idRiga));
-            parameters.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, dataIvaRiga));
+            parameters.Add(new DataParameter("@DataRegistrazione", DataType.Date, dataIvaRiga));
 
             return parameters;
         }
@@ -1267,7 +1267,7 @@ namespace Pellarex.Vendite
             {
                 if (this.Entity.IvaEsigibilitaDifferita)
                 {
-                    messageList.Add(new MessageItem("Attenzione, non è possibile registrare un documento iva al margine metodo globale ed iva ad esigibilità differita", -1, MessageType.Refused));
+                    messageList.Add(new MessageItem("Attenzione, non è possibile registrare un documento iva al margine metodo globale ed iva ad esigibilità differita", -1, MessageType.Error));
                 }
                 else
                 {
@@ -1277,14 +1277,14 @@ namespace Pellarex.Vendite
                          where registrazione.Quantita == 0
                          select registrazione).Count() > 0)
                     {
-                        messageList.Add(new MessageItem("Attenzione, alcune righe nel Registro Iva al Margine - Metodo Globale non hanno indicata la quantità", -1, MessageType.Refused));
+                        messageList.Add(new MessageItem("Attenzione, alcune righe nel Registro Iva al Margine - Metodo Globale non hanno indicata la quantità", -1, MessageType.Error));
                     }
 
                     if ((from RegistrazioniMargineGlobale registrazione in this.Entity.RegistrazioniModificate
                          where registrazione.Descrizione == null || registrazione.Descrizione == ""
                          select registrazione).Count() > 0)
                     {
-                        messageList.Add(new MessageItem("Attenzione, alcune righe nel Registro Iva al Margine - Metodo Globale non hanno indicata la descrizione", -1, MessageType.Refused));
+                        messageList.Add(new MessageItem("Attenzione, alcune righe nel Registro Iva al Margine - Metodo Globale non hanno indicata la descrizione", -1, MessageType.Error));
                     }
 
                     // The count, total and date checks are skipped when a prima nota is generated.
@@ -1543,7 +1543,7 @@ namespace Pellarex.Vendite
             // Only movement details with a serial number and not being deleted are touched. Each
             // matching evasion detail is set to a produced quantity of 1, both in the database and
             // in memory, so the two stay the same.
-            foreach (Common.RigaDettaglioMovimentazioneBase riga in this.Entity.DettagliMovimentazione.Where(a => a.State != EntityState.Delete && a.IdMatricola > 0))
+            foreach (Common.RigaDettaglioMovimentazioneBase riga in this.Entity.DettagliMovimentazione.Where(a => a.State != EntityState.Deleted && a.IdMatricola > 0))
             {
                 // Evasion details with IdDocumento 0 are matched too, as well as those of this
                 // document.
@@ -1628,17 +1628,17 @@ namespace Pellarex.Vendite
             if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura)
             {
                 query.Append("UPDATE MAGScontriniTeste SET FatturaGenerata = @FatturaGenerata ");
-                parameters.Add(new DataParameter("@FatturaGenerata", DataType.Bool, segno == 1));
+                parameters.Add(new DataParameter("@FatturaGenerata", DataType.Boolean, segno == 1));
 
                 if (this.Entity.Accompagnatoria)
                 {
-                    parameters.Add(new DataParameter("@MagazzinoAggiornato", DataType.Bool, segno == 1));
+                    parameters.Add(new DataParameter("@MagazzinoAggiornato", DataType.Boolean, segno == 1));
                     query.Append(", MagazzinoAggiornato = @MagazzinoAggiornato ");
                 }
             }
             else
             {
-                parameters.Add(new DataParameter("@MagazzinoAggiornato", DataType.Bool, segno == 1));
+                parameters.Add(new DataParameter("@MagazzinoAggiornato", DataType.Boolean, segno == 1));
                 query.Append("UPDATE MAGScontriniTeste SET MagazzinoAggiornato = @MagazzinoAggiornato ");
             }
 
@@ -1667,7 +1667,7 @@ namespace Pellarex.Vendite
         private void CreaRigheSaldo()
         {
             // Balance rows are the service rows that are not deleted and are flagged as detracted.
-            List<RigaDocumentoVendita> righeDocumento = this.Entity.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.State != EntityState.Delete &&
+            List<RigaDocumentoVendita> righeDocumento = this.Entity.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.State != EntityState.Deleted &&
                                               a.TipoRiga == TipoRigaDocumento.Servizio && a.IsServizioDetratto).ToList();
 
             this.CompilaDettaglioPrepagati(righeDocumento, true);
@@ -1677,7 +1677,7 @@ namespace Pellarex.Vendite
         {
             // Prepaid rows are the service rows that are not deleted, not detracted and have no
             // prepaid service.
-            List<RigaDocumentoVendita> righeDocumento = this.Entity.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.State != EntityState.Delete &&
+            List<RigaDocumentoVendita> righeDocumento = this.Entity.GetRigheDocumento<RigaDocumentoVendita>().Where(a => a.State != EntityState.Deleted &&
                                  a.TipoRiga == TipoRigaDocumento.Servizio &&
                                  string.IsNullOrWhiteSpace(a.ServizioPrepagato) && !a.IsServizioDetratto).ToList();
 
@@ -1694,7 +1694,7 @@ namespace Pellarex.Vendite
             {
                 RigaPrepagati rigaPrepAnticipi = new RigaPrepagati();
 
-                rigaPrepAnticipi.State = EntityState.New;
+                rigaPrepAnticipi.State = EntityState.Added;
                 rigaPrepAnticipi.IdDocumento = this.Entity.IdDocumento;
                 rigaPrepAnticipi.IdRiga = riga.IdRiga;
                 rigaPrepAnticipi.DataRegistrazione = this.Entity.DataRegistrazione;

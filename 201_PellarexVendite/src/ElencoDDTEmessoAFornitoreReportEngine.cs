@@ -42,13 +42,13 @@ namespace Pellarex.Vendite
 
       if (Entity.StatoMagazzino == 0)
       {
-        param.Add(new DataParameter("Magazzino", "Magazzino", Entity.TableName, DataType.Bool, Operator.Equal,
+        param.Add(new DataParameter("Magazzino", "Magazzino", Entity.TableName, DataType.Boolean, Operator.Equal,
                                     false));
       }
 
       if (Entity.StatoMagazzino == 1)
       {
-        param.Add(new DataParameter("Magazzino", "Magazzino", Entity.TableName, DataType.Bool, Operator.Equal,
+        param.Add(new DataParameter("Magazzino", "Magazzino", Entity.TableName, DataType.Boolean, Operator.Equal,
                                     true));
       }
 

@@ -42,13 +42,13 @@ namespace Pellarex.Vendite
 
       if (Entity.StatoMagazzino == 0)
       {
-        param.Add(new DataParameter("Magazzino", "Magazzino", Entity.TableName, DataType.Bool, Operator.Equal,
+        param.Add(new DataParameter("Magazzino", "Magazzino", Entity.TableName, DataType.Boolean, Operator.Equal,
                                     false));
       }
 
       if (Entity.StatoMagazzino == 1)
       {
-        param.Add(new DataParameter("Magazzino", "Magazzino", Entity.TableName, DataType.Bool, Operator.Equal,
+        param.Add(new DataParameter("Magazzino", "Magazzino", Entity.TableName, DataType.Boolean, Operator.Equal,
                                     true));
       }
 
@@ -57,9 +57,9 @@ namespace Pellarex.Vendite
       if (Entity.SoloDocumentiAperti)
       {
         param.Add(new DataParameter("StatoChiusura", "StatoChiusura", Entity.TableName,
-          DataType.Int32, Operator.NotEqual, (int)WorkPhaseCloseDocType.Closed));
+          DataType.Int, Operator.NotEqual, (int)WorkPhaseCloseDocType.Closed));
 
-        param.Add(new DataParameter("SegueFattura", "SegueFattura", Entity.TableName, DataType.Bool, Operator.Equal,
+        param.Add(new DataParameter("SegueFattura", "SegueFattura", Entity.TableName, DataType.Boolean, Operator.Equal,
           true));
       }
 
@@ -80,7 +80,7 @@ namespace Pellarex.Vendite
       // this formula.
       if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Dettagliata)
       {
-        param.Add(new DataParameter("SoloRigheAperte", DataType.Bool, Entity.SoloRigheAperte));
+        param.Add(new DataParameter("SoloRigheAperte", DataType.Boolean, Entity.SoloRigheAperte));
       }
 
       return param;

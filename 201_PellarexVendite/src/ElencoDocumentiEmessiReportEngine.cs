@@ -141,37 +141,37 @@ namespace Pellarex.Vendite
       // 0 keeps unissued documents and 1 keeps issued ones. Any other value adds no Emesso filter.
       if (Entity.StatoEmissione == 0)
       {
-        param.Add(new DataParameter("Emesso", "Emesso", Entity.TableName, DataType.Bool, Operator.Equal,
+        param.Add(new DataParameter("Emesso", "Emesso", Entity.TableName, DataType.Boolean, Operator.Equal,
                                     false));
       }
 
       if (Entity.StatoEmissione == 1)
       {
-        param.Add(new DataParameter("Emesso", "Emesso", Entity.TableName, DataType.Bool, Operator.Equal,
+        param.Add(new DataParameter("Emesso", "Emesso", Entity.TableName, DataType.Boolean, Operator.Equal,
                                     true));
       }
 
       if (Entity.IdAgente != 0)
       {
-        param.Add(new DataParameter("IdAgente", "IdAgente", Entity.TableName, DataType.Int32, Operator.Equal,
+        param.Add(new DataParameter("IdAgente", "IdAgente", Entity.TableName, DataType.Int, Operator.Equal,
                                     Entity.IdAgente));
       }
 
       if (Entity.IdAgente2 != 0)
       {
-        param.Add(new DataParameter("IdAgente2", "IdAgente2", Entity.TableName, DataType.Int32, Operator.Equal,
+        param.Add(new DataParameter("IdAgente2", "IdAgente2", Entity.TableName, DataType.Int, Operator.Equal,
                                     Entity.IdAgente2));
       }
 
       if (Entity.IdCapoArea1 != 0)
       {
-        param.Add(new DataParameter("IdCapoArea1", "IdCapoArea1", Entity.TableName, DataType.Int32,
+        param.Add(new DataParameter("IdCapoArea1", "IdCapoArea1", Entity.TableName, DataType.Int,
                                     Operator.Equal, Entity.IdCapoArea1));
       }
 
       if (Entity.IdCapoArea2 != 0)
       {
-        param.Add(new DataParameter("IdCapoArea2", "IdCapoArea2", Entity.TableName, DataType.Int32,
+        param.Add(new DataParameter("IdCapoArea2", "IdCapoArea2", Entity.TableName, DataType.Int,
                                     Operator.Equal, Entity.IdCapoArea2));
       }
 

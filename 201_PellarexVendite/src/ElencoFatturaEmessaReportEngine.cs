@@ -41,22 +41,22 @@ namespace Pellarex.Vendite
       // Registrato filter.
       if (Entity.StatoRegistrazione == 0)
       {
-        param.Add(new DataParameter("Registrato", "Registrato", Entity.TableName, DataType.Bool, Operator.Equal, false));
+        param.Add(new DataParameter("Registrato", "Registrato", Entity.TableName, DataType.Boolean, Operator.Equal, false));
       }
 
       if (Entity.StatoRegistrazione == 1)
       {
-        param.Add(new DataParameter("Registrato", "Registrato", Entity.TableName, DataType.Bool, Operator.Equal, true));
+        param.Add(new DataParameter("Registrato", "Registrato", Entity.TableName, DataType.Boolean, Operator.Equal, true));
       }
 
       if (Entity.StatoMagazzino == 0)
       {
-        param.Add(new DataParameter("Magazzino", "Magazzino", Entity.TableName, DataType.Bool, Operator.Equal, false));
+        param.Add(new DataParameter("Magazzino", "Magazzino", Entity.TableName, DataType.Boolean, Operator.Equal, false));
       }
 
       if (Entity.StatoMagazzino == 1)
       {
-        param.Add(new DataParameter("Magazzino", "Magazzino", Entity.TableName, DataType.Bool, Operator.Equal, true));
+        param.Add(new DataParameter("Magazzino", "Magazzino", Entity.TableName, DataType.Boolean, Operator.Equal, true));
       }
 
       // Here Numerazione is the VAT section code (SezionaleIva).

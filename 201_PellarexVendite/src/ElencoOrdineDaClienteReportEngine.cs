@@ -68,7 +68,7 @@ namespace Pellarex.Vendite
 			// This excludes orders whose StatoChiusura equals 2. Every other value passes.
 			if (Entity.SoloDocumentiAperti)
 			{
-				dataParameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", Entity.TableName, DataType.Int, Operator.Different, 2));
+				dataParameters.Add(new DataParameter("StatoChiusura", "StatoChiusura", Entity.TableName, DataType.Int, Operator.NotEqual, 2));
 			}
 			// Here Numerazione filters on the order class CodClasse, not on SezionaleIva as in the
 			// other lists. The header labels it the same way.

@@ -42,7 +42,7 @@ namespace Pellarex.Vendite
 			fatturazioneDifferitaEntity = entity as FatturazioneDifferitaEntity;
 			StringBuilder stringBuilder = new StringBuilder();
 
-			var p = new DataParameter("@IdTrasformazioneDocumenti", DataType.Integer, idTrasformazione);
+			var p = new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, idTrasformazione);
 
 			// The first two inserts list no target columns and rely on column order. IsSelected is
 			// stored as Selezione.
@@ -104,7 +104,7 @@ namespace Pellarex.Vendite
 
 			StringBuilder stringBuilder = new StringBuilder();
 
-			DataParameters dataParameters = new DataParameters(new DataParameter("@IdTrasformazioneDocumenti", DataType.Integer, idTrasformazione));
+			DataParameters dataParameters = new DataParameters(new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, idTrasformazione));
 
 			// The placeholder is replaced by the name of the temp table being created.
 			stringBuilder.AppendFormat("SELECT * INTO {0} FROM SSTTrasformazioneDocumentiDettaglioMovimentazione ", TempTablePlaceHolder);
@@ -133,8 +133,8 @@ namespace Pellarex.Vendite
 
 			// The query passes the whole parameter set, so filters this wizard doesn't use get
 			// empty, zero, false or null-date values.
-			mParameters.Add(new DataParameter("@DataPresuntaConsegnaDa", DataType.DateTime, DBHelper.NullDateValue));
-			mParameters.Add(new DataParameter("@DataPresuntaConsegnaA", DataType.DateTime, DBHelper.NullDateValue));
+			mParameters.Add(new DataParameter("@DataPresuntaConsegnaDa", DataType.Date, DBHelper.NullDateValue));
+			mParameters.Add(new DataParameter("@DataPresuntaConsegnaA", DataType.Date, DBHelper.NullDateValue));
 			mParameters.Add(new DataParameter("@Descrizione", DataType.String, string.Empty));
 
 			List<string> articoli = base.CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(string.Empty, string.Empty, 50, true, "MAGAnagraficaArticoli", "CodArt");
@@ -145,16 +145,16 @@ namespace Pellarex.Vendite
 				mParameters.Add(new DataParameter("@ArticoloA", DataType.String, articoli[1]));
 			}
 
-			mParameters.Add(new DataParameter("@Priorita", DataType.Integer, 0));
-			mParameters.Add(new DataParameter("@StatoOrdine", DataType.Integer, 0));
+			mParameters.Add(new DataParameter("@Priorita", DataType.Int, 0));
+			mParameters.Add(new DataParameter("@StatoOrdine", DataType.Int, 0));
 			mParameters.Add(new DataParameter("@ClasseOrdine", DataType.String, string.Empty));
 			mParameters.Add(new DataParameter("@ConsideraArticoliDisponibili", DataType.Boolean, false));
 			mParameters.Add(new DataParameter("@UsaQuantitaRichiesta", DataType.Boolean, false));
 			mParameters.Add(new DataParameter("@ConsideraFornitoreRigaOrdine", DataType.Boolean, false));
 			mParameters.Add(new DataParameter("@ClasseOfferta", DataType.String, string.Empty));
-			mParameters.Add(new DataParameter("@StatoOfferta", DataType.Integer, 0));
+			mParameters.Add(new DataParameter("@StatoOfferta", DataType.Int, 0));
 			mParameters.Add(new DataParameter("@ConsideraOfferteValide", DataType.Boolean, false));
-			mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.DateTime, DBHelper.NullDateValue));
+			mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, DBHelper.NullDateValue));
 
 			mParameters.Add(new DataParameter("@ClasseIntervento", DataType.String, string.Empty));
 			mParameters.Add(new DataParameter("@CodFornitura", DataType.String, string.Empty));
@@ -170,15 +170,15 @@ namespace Pellarex.Vendite
 			mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, Entity.CausaleAnalitica));
 			mParameters.Add(new DataParameter("@Commessa", DataType.String, Entity.Commessa));
 			mParameters.Add(new DataParameter("@Sottocommessa", DataType.String, Entity.Sottocommessa));
-			mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Integer, Entity.TipoDocumentoPrepagati));
+			mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Int, Entity.TipoDocumentoPrepagati));
 			mParameters.Add(new DataParameter("@IsFatturazione", DataType.Boolean, Entity.IsFatturazione));
 			mParameters.Add(new DataParameter("@DettagliDisponibili", DataType.Boolean, Entity.DettagliDisponibili));
 			mParameters.Add(new DataParameter("@DettagliEvadibili", DataType.Boolean, Entity.DettagliEvadibili));
-			mParameters.Add(new DataParameter("@Vettore", DataType.Integer, Entity.Vettore));
+			mParameters.Add(new DataParameter("@Vettore", DataType.Int, Entity.Vettore));
 			mParameters.Add(new DataParameter("@TipoDocumentoPA", DataType.String, fatturazioneDifferitaEntity.TipoDocumentoPA));
 			mParameters.Add(new DataParameter("@TTDocumentMorphingDettagliEvadibili", DataType.String, string.Empty));
 
-			PropertyRelation propertyRelation = new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.Integer);
+			PropertyRelation propertyRelation = new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.Int);
             TempTable taableSql = base.CreateTempTableSP<RigaDocumentoOrigine>("DocumentMorphingDocumenti", "ATTDocumentMorphing", mParameters, "");
             // One row per customer, matched on both id and customer type.
             string sql = $"SELECT DISTINCT T.IdAnagrafica, T.RagioneSociale, Indirizzo, Citta, Telefono, E_mail INTO {TempTablePlaceHolder}\r\n                                  FROM {taableSql.TableName} T\r\n                                  INNER JOIN STDViewAnagraficheClientiFornitoriLeads ON \r\n                                         T.IdAnagrafica = STDViewAnagraficheClientiFornitoriLeads.IdAnagrafica AND \r\n                                         T.TipoAnagrafica = STDViewAnagraficheClientiFornitoriLeads.TipoAnagrafica\r\n                                   ORDER BY T.IdAnagrafica";
@@ -249,7 +249,7 @@ namespace Pellarex.Vendite
 			// With no documents found, the wizard is sent back to the filter step.
 			if (documentMorphing.Master.IsEmpty)
 			{
-				mResult.MessageList.Add(new MessageItem("Non è stato trovato nessun documento per i filtri di ricerca impostati", -1, MessageType.Segnalazione));
+				mResult.MessageList.Add(new MessageItem("Non è stato trovato nessun documento per i filtri di ricerca impostati", -1, MessageType.Info));
 				mResult.Data.Add("CurrentState", RitornaFase());
 			}
 
@@ -407,7 +407,7 @@ namespace Pellarex.Vendite
 			stringBuilder.Append("WHERE IdDoc = @IdDoc");
 
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@IdDoc", DataType.Integer, DataTableHelper.GetField<Int32>(rigaSimulazione, "IdDoc")));
+			dataParameters.Add(new DataParameter("@IdDoc", DataType.Int, DataTableHelper.GetField<Int32>(rigaSimulazione, "IdDoc")));
 
 			// The source head is reloaded from the database for the delivery note named by the
 			// simulation row. GeneraAutofattura is forced to false in the query.
@@ -646,7 +646,7 @@ namespace Pellarex.Vendite
 						if (movimentiAnaliticiCDC == null)
 						{
 							movimentiAnaliticiCDC = new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(new List<TestaMovimentoAnaliticoCdcCollegatoEntity>(),
-									new List<RigaMovimentoAnaliticoCdcCollegatoEntity>(), new PropertyRelation("IdRelation", "IdRelation", DataType.Integer));
+									new List<RigaMovimentoAnaliticoCdcCollegatoEntity>(), new PropertyRelation("IdRelation", "IdRelation", DataType.Int));
 							entityDestinazione.SetMovimentiAnaliticiCDC(movimentiAnaliticiCDC);
 						}
 
@@ -772,7 +772,7 @@ namespace Pellarex.Vendite
 
 			DataTable dataTable = new DataTable();
 
-			dataDB.ExecuteRead(dataTable, stringBuilder.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Integer, idDocRelationInfo));
+			dataDB.ExecuteRead(dataTable, stringBuilder.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
 
 			List<RigaDocumentoFatturazioneDifferita> righeFatturazione = new List<RigaDocumentoFatturazioneDifferita>();
 
@@ -1093,7 +1093,7 @@ namespace Pellarex.Vendite
 			stringBuilder.Append("WHERE IdDoc = @IdDoc");
 
 			DataParameters dataParameters = new DataParameters();
-			dataParameters.Add(new DataParameter("@IdDoc", DataType.Integer, DataTableHelper.GetField<Int32>(rigaSimulazione, "IdDoc")));
+			dataParameters.Add(new DataParameter("@IdDoc", DataType.Int, DataTableHelper.GetField<Int32>(rigaSimulazione, "IdDoc")));
 
 			// The PA data of the delivery note is read into codaPAEntity and then copied field by
 			// field onto the invoice.
@@ -1196,7 +1196,7 @@ namespace Pellarex.Vendite
 
 			// Replaces the cache for each invoice head. It only ever holds the agents of the
 			// invoice being built.
-			mDettaglioAgenti = dataDB.ExecuteRead<List<RigaDettaglioAgenti>>(stringBuilder.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Integer, DataTableHelper.GetField<Int32>(rigaSimulazione, "IdDocRelationInfo")));
+			mDettaglioAgenti = dataDB.ExecuteRead<List<RigaDettaglioAgenti>>(stringBuilder.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, DataTableHelper.GetField<Int32>(rigaSimulazione, "IdDocRelationInfo")));
 		}
 
 		private void PropagaSelezioneDocumenti(FatturazioneDifferitaEntity entity)

@@ -173,9 +173,9 @@ namespace Pellarex.Vendite
 			ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(base.AlbeTor, TipoFamigliaDocumento.DocumentiVendita, codiceProprieta);
 
 			mResult.Data.Add("ClasseNumerazioneDefault", proprieta.SezionaleIva);
-			mParameters.Add(new DataParameter("@RegistraMagazzino", DataType.Bool, Entity.RegistraMagazzino));
-			mParameters.Add(new DataParameter("@DataPresuntaConsegnaDa", DataType.DateTime, DBHelper.NullDateValue));
-			mParameters.Add(new DataParameter("@DataPresuntaConsegnaA", DataType.DateTime, DBHelper.NullDateValue));
+			mParameters.Add(new DataParameter("@RegistraMagazzino", DataType.Boolean, Entity.RegistraMagazzino));
+			mParameters.Add(new DataParameter("@DataPresuntaConsegnaDa", DataType.Date, DBHelper.NullDateValue));
+			mParameters.Add(new DataParameter("@DataPresuntaConsegnaA", DataType.Date, DBHelper.NullDateValue));
 			mParameters.Add(new DataParameter("@Descrizione", DataType.String, string.Empty));
 
 			UtilityGestionaleDataLayer dl = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
@@ -190,17 +190,17 @@ namespace Pellarex.Vendite
 			mParameters.Add(new DataParameter("@Priorita", DataType.Int, 0));
 			mParameters.Add(new DataParameter("@StatoOrdine", DataType.Int, 0));
 			mParameters.Add(new DataParameter("@ClasseOrdine", DataType.String, string.Empty));
-			mParameters.Add(new DataParameter("@ConsideraArticoliDisponibili", DataType.Bool, false));
-			mParameters.Add(new DataParameter("@UsaQuantitaRichiesta", DataType.Bool, false));
-			mParameters.Add(new DataParameter("@ConsideraFornitoreRigaOrdine", DataType.Bool, false));
+			mParameters.Add(new DataParameter("@ConsideraArticoliDisponibili", DataType.Boolean, false));
+			mParameters.Add(new DataParameter("@UsaQuantitaRichiesta", DataType.Boolean, false));
+			mParameters.Add(new DataParameter("@ConsideraFornitoreRigaOrdine", DataType.Boolean, false));
 			mParameters.Add(new DataParameter("@ClasseOfferta", DataType.String, string.Empty));
 			mParameters.Add(new DataParameter("@StatoOfferta", DataType.Int, 0));
-			mParameters.Add(new DataParameter("@ConsideraOfferteValide", DataType.Bool, false));
-			mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.DateTime, DBHelper.NullDateValue));
+			mParameters.Add(new DataParameter("@ConsideraOfferteValide", DataType.Boolean, false));
+			mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, DBHelper.NullDateValue));
 			mParameters.Add(new DataParameter("@Bollettario", DataType.String, string.Empty));
 			mParameters.Add(new DataParameter("@TipologiaFatturazione", DataType.String, string.Empty));
-			mParameters.Add(new DataParameter("@DataCompetenzaDa", DataType.DateTime, DBHelper.NullDateValue));
-			mParameters.Add(new DataParameter("@DataCompetenzaA", DataType.DateTime, DBHelper.NullDateValue));
+			mParameters.Add(new DataParameter("@DataCompetenzaDa", DataType.Date, DBHelper.NullDateValue));
+			mParameters.Add(new DataParameter("@DataCompetenzaA", DataType.Date, DBHelper.NullDateValue));
 
 			// The document number range is normalized the same way. An empty result adds no range
 			// parameters.
@@ -214,9 +214,9 @@ namespace Pellarex.Vendite
 			mParameters.Add(new DataParameter("@Commessa", DataType.String, Entity.Commessa));
 			mParameters.Add(new DataParameter("@Sottocommessa", DataType.String, Entity.Sottocommessa));
 			mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Int, Entity.TipoDocumentoPrepagati));
-			mParameters.Add(new DataParameter("@IsFatturazione", DataType.Bool, Entity.IsFatturazione));
-			mParameters.Add(new DataParameter("@DettagliDisponibili", DataType.Bool, Entity.DettagliDisponibili));
-			mParameters.Add(new DataParameter("@DettagliEvadibili", DataType.Bool, Entity.DettagliEvadibili));
+			mParameters.Add(new DataParameter("@IsFatturazione", DataType.Boolean, Entity.IsFatturazione));
+			mParameters.Add(new DataParameter("@DettagliDisponibili", DataType.Boolean, Entity.DettagliDisponibili));
+			mParameters.Add(new DataParameter("@DettagliEvadibili", DataType.Boolean, Entity.DettagliEvadibili));
 			mParameters.Add(new DataParameter("@TipoDocumentoPA", DataType.String, string.Empty));
 			mParameters.Add(new DataParameter("@Vettore", DataType.Int, Entity.Vettore));
 			mParameters.Add(new DataParameter("@TTDocumentMorphingDettagliEvadibili", DataType.String, string.Empty));

@@ -221,21 +221,21 @@ namespace Pellarex.Vendite
             mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Int, Entity.TipoDocumentoPrepagati));
             // Fixed values for procedure parameters this wizard does not expose.
             mParameters.Add(new DataParameter("@Bollettario", DataType.String, string.Empty));
-            mParameters.Add(new DataParameter("@DDTNonRegistratiMagazzino", DataType.Bit, false));
-            mParameters.Add(new DataParameter("@ConsideraFornitoreRigaOrdine", DataType.Bit, false));
-            mParameters.Add(new DataParameter("@ConsideraArticoliDisponibili", DataType.Bit, false));
+            mParameters.Add(new DataParameter("@DDTNonRegistratiMagazzino", DataType.Boolean, false));
+            mParameters.Add(new DataParameter("@ConsideraFornitoreRigaOrdine", DataType.Boolean, false));
+            mParameters.Add(new DataParameter("@ConsideraArticoliDisponibili", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ClasseOfferta", DataType.String, string.Empty));
             mParameters.Add(new DataParameter("@StatoOfferta", DataType.Int, 0));
-            mParameters.Add(new DataParameter("@ConsideraOfferteValide", DataType.Bit, false));
+            mParameters.Add(new DataParameter("@ConsideraOfferteValide", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, DBHelper.NullDateValue));
             mParameters.Add(new DataParameter("@ClasseIntervento", DataType.String, string.Empty));
             mParameters.Add(new DataParameter("@CodFornitura", DataType.String, string.Empty));
-            mParameters.Add(new DataParameter("@RegistraMagazzino", DataType.Bit, false));
+            mParameters.Add(new DataParameter("@RegistraMagazzino", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@DataCompetenzaDa", DataType.Date, DBHelper.NullDateValue));
             mParameters.Add(new DataParameter("@DataCompetenzaA", DataType.Date, DBHelper.NullDateValue));
-            mParameters.Add(new DataParameter("@IsFatturazione", DataType.Bit, Entity.IsFatturazione));
-            mParameters.Add(new DataParameter("@DettagliDisponibili", DataType.Bit, Entity.DettagliDisponibili));
-            mParameters.Add(new DataParameter("@DettagliEvadibili", DataType.Bit, Entity.DettagliEvadibili));
+            mParameters.Add(new DataParameter("@IsFatturazione", DataType.Boolean, Entity.IsFatturazione));
+            mParameters.Add(new DataParameter("@DettagliDisponibili", DataType.Boolean, Entity.DettagliDisponibili));
+            mParameters.Add(new DataParameter("@DettagliEvadibili", DataType.Boolean, Entity.DettagliEvadibili));
             mParameters.Add(new DataParameter("@Vettore", DataType.Int, Entity.Vettore));
             mParameters.Add(new DataParameter("@TipoDocumentoPA", DataType.String, string.Empty));
 

@@ -54,7 +54,7 @@ namespace Pellarex.Vendite
 			{
 				case "Filtri":
                     // Checks run only when moving forward.
-                    if (operation == WizardOperation.ToNextState || operation == WizardOperation.ToLastState)
+                    if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
 					{
 						MessageItem currentMessageItem = null;
 						// The destination property must have VAT-inclusive unit prices. A property
@@ -69,7 +69,7 @@ namespace Pellarex.Vendite
 					}
 					break;
 				case "Selezione":
-					if (operation == WizardOperation.ToNextState || operation == WizardOperation.ToLastState)
+					if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
 					{
 						MessageItem currentMessageItem = null;
 						currentMessageItem = this.CheckRigheSelezionate(Entity);
@@ -286,10 +286,10 @@ namespace Pellarex.Vendite
 			DataParameters dataParameters = new DataParameters();
 			dataParameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
 			dataParameters.Add(new DataParameter("@idDocumento", DataType.Int, entityFattura.IdDocumento));
-			dataParameters.Add(new DataParameter("@ragioneSociale", DataType.Char, ragioneSociale));
-			dataParameters.Add(new DataParameter("@numeroDocumento", DataType.Char, entityFattura.NumeroDocumento));
-			dataParameters.Add(new DataParameter("@dataDocumento", DataType.DateTime, entityFattura.DataDocumento));
-			dataParameters.Add(new DataParameter("@totaleDocumento", DataType.Money, entityFattura.TotaleDocumento));
+			dataParameters.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
+			dataParameters.Add(new DataParameter("@numeroDocumento", DataType.String, entityFattura.NumeroDocumento));
+			dataParameters.Add(new DataParameter("@dataDocumento", DataType.Date, entityFattura.DataDocumento));
+			dataParameters.Add(new DataParameter("@totaleDocumento", DataType.Decimal, entityFattura.TotaleDocumento));
             dataParameters.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.FatturaEmessa));
 
             DataDB db = DataDBFactory.DBCreate();
@@ -306,7 +306,7 @@ namespace Pellarex.Vendite
 			DataDB db = DataDBFactory.DBCreate();
 			DataParameters dataParameters = new DataParameters();
 			dataParameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
-			dataParameters.Add(new DataParameter("@ragioneSociale", DataType.Char, ragioneSociale));
+			dataParameters.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
             dataParameters.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.FatturaEmessa));
 
             string tableName;
@@ -339,7 +339,7 @@ namespace Pellarex.Vendite
 			{
 				dataParameters = new DataParameters();
 				dataParameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
-				dataParameters.Add(new DataParameter("@errore", DataType.Char, mpii.Text));
+				dataParameters.Add(new DataParameter("@errore", DataType.String, mpii.Text));
 				// The message type is stored as a number.
 				dataParameters.Add(new DataParameter("@tipoErrore", DataType.Int, System.Convert.ToInt16(mpii.Type)));
 
@@ -601,7 +601,7 @@ namespace Pellarex.Vendite
 					// This runs after every receipt row over the whole list, so details added for
 					// earlier rows are set again. In the end every copied detail is in the New
 					// state.
-					currentFatturaEmessaEntity.DettagliMovimentazione.ForEach(a => { a.State = EntityState.New; });
+					currentFatturaEmessaEntity.DettagliMovimentazione.ForEach(a => { a.State = EntityState.Added; });
 				}
 				this.ElaboraDocumento(currentDocumentoVenditaEngine, currentFatturaEmessaEntity, currentDataAnagraficheSelezionate[0].RagioneSociale, currentDataTesteSelezionate, resultEntity);
 				this.GeneraEsito(resultEntity);
@@ -875,7 +875,7 @@ namespace Pellarex.Vendite
 		{
 			RigaDocumentoVendita nuovaRiga = (RigaDocumentoVendita)entityFattura.GetRigheDocumento<RigaDocumentoVendita>().CreateRow();
 			entityFattura.GetRigheDocumento<RigaDocumentoVendita>().Add(nuovaRiga);
-			nuovaRiga.State = EntityState.New;
+			nuovaRiga.State = EntityState.Added;
 
 			nuovaRiga.TipoRiga = TipoRigaDocumento.Commento;
 			// The note row is a comment with link -1. Dates are printed as dd/MM/yyyy.

@@ -41,7 +41,7 @@ namespace Pellarex.Vendite
 				                                     "StatoChiusura", 
 				                                     "ATTDocTeste", 
 				                                     DataType.Int,  
-				                                     Operator.InList, 
+				                                     Operator.In, 
 				                                     Entity.StatoChiusuraArray));
 			}
 			return dataParameters;

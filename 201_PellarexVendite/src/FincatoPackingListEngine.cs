@@ -40,7 +40,7 @@ namespace Pellarex.Vendite
 				                                     "StatoChiusura", 
 				                                     "ATTDocTeste", 
 				                                     DataType.Int,  
-				                                     Operator.InList, 
+				                                     Operator.In, 
 				                                     Entity.StatoChiusuraArray));
 			}
 			return dataParameters;

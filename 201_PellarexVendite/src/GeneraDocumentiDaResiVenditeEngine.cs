@@ -163,7 +163,7 @@ namespace Pellarex.Vendite
         {
             var newRow = (R)entity.GetRigheDocumento<R>().CreateRow();
             entity.GetRigheDocumento< R>().Add(newRow);
-            newRow.State = EntityState.New;
+            newRow.State = EntityState.Added;
             newRow.TipoRiga = TipoRigaDocumento.Commento;
             newRow.RigaCollegata = -1;
             // The note text is the return number followed by its date in dd/MM/yyyy format.
@@ -180,7 +180,7 @@ namespace Pellarex.Vendite
                 DropTempTable(Entity.SelezioneResi);
             }
             DataParameters parameters = Entity.GetDataParameters("Filtri");
-            PropertyRelation relation = new PropertyRelation("IdDocReso", "IdDocReso", DataType.Numeric);
+            PropertyRelation relation = new PropertyRelation("IdDocReso", "IdDocReso", DataType.Decimal);
             // The master rows are sorted by number, date and company name, and the slave rows by
             // return and row number. The two levels are linked on IdDocReso.
             Entity.SelezioneResi = CreateTempTable1NSP<RigaSelezioneResiMaster, RigaSelezioneResiSlave>("SelezioneResi", "TRAGetResiVenditeDaElaborare", parameters, relation, "NumeroRitiro, DataRitiro, RagioneSociale", "IdDocReso, NrRiga", false);
@@ -1031,8 +1031,8 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
             DataTable dt = new DataTable();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdDoc", DataType.Numeric, testaLinkDoc));
-            parameters.Add(new DataParameter("IdRiga", DataType.Numeric, rigaLinkDoc));
+            parameters.Add(new DataParameter("IdDoc", DataType.Decimal, testaLinkDoc));
+            parameters.Add(new DataParameter("IdRiga", DataType.Decimal, rigaLinkDoc));
 
             db.ExecuteRead(dt, "SELECT MaggiorazioniScontiRipartitiVB FROM ATTDocRighe WHERE IdDoc = @IdDoc AND IdRiga = @IdRiga", parameters);
             if (dt.Rows.Count > 0)
@@ -1072,8 +1072,8 @@ namespace Pellarex.Vendite
             foreach (var riga in righeDocumentoResoPerGenerazione)
             {
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("IdDocReso", DataType.Numeric, riga.IdDocReso));
-                parameters.Add(new DataParameter("IdRiga", DataType.Numeric, riga.IdRiga));
+                parameters.Add(new DataParameter("IdDocReso", DataType.Decimal, riga.IdDocReso));
+                parameters.Add(new DataParameter("IdRiga", DataType.Decimal, riga.IdRiga));
                 db.ExecuteCommand(sqlUpdate, parameters);
             }
         }
@@ -1092,7 +1092,7 @@ namespace Pellarex.Vendite
             {
                 StatoChiusuraDocumento stato = StatoChiusuraDocumento.NonEvaso;
                 DataParameters parameters = new DataParameters();
-                parameters.Add(new DataParameter("IdDocReso", DataType.Numeric, doc.IdDocReso));
+                parameters.Add(new DataParameter("IdDocReso", DataType.Decimal, doc.IdDocReso));
                 var righe = db.ExecuteRead<List<global::RigaDocumentoReso>>("SELECT * FROM TRADocumentiResoRighe WHERE IdDocReso = @IdDocReso AND TipoRiga IN (1, 4)", parameters);
 
                 // A return becomes Evaso only when every counted row (TipoRiga 1 or 4) has each
@@ -1113,7 +1113,7 @@ namespace Pellarex.Vendite
                 {
                     stato = StatoChiusuraDocumento.ParzialmenteEvaso;
                 }
-                parameters.Add(new DataParameter("StatoChiusura", DataType.Numeric, (short)stato));
+                parameters.Add(new DataParameter("StatoChiusura", DataType.Decimal, (short)stato));
                 db.ExecuteCommand("UPDATE TRADocumentiResoTesta SET StatoChiusura = @StatoChiusura WHERE IdDocReso = @IdDocReso", parameters);
             }
         }
@@ -1157,7 +1157,7 @@ namespace Pellarex.Vendite
 
             // Failure messages hang off the master by the text key IdProgressivo built in
             // AggiornaEsitoNegativo.
-            return CreateTempTable1N<RigaEsitoGenerazioneDocumentiCliente, RigaEsitoNegativoGenerazioneDocumentiClienteSlave>("EsitoNegativo", GetSqlEsito(), sb.ToString(), new PropertyRelation("IdProgressivo", "IdProgressivo", DataType.Text));
+            return CreateTempTable1N<RigaEsitoGenerazioneDocumentiCliente, RigaEsitoNegativoGenerazioneDocumentiClienteSlave>("EsitoNegativo", GetSqlEsito(), sb.ToString(), new PropertyRelation("IdProgressivo", "IdProgressivo", DataType.String));
         }
 
         string GetSqlEsito()
@@ -1183,14 +1183,14 @@ namespace Pellarex.Vendite
             sbParameters.Append("(IdDoc, TipoDocumento, TipoDocumentoEnum, IdAnagrafica,DataRegistrazione,  RagioneSociale,  NumeroDocumento,IdRitiro) ");
             sbParameters.Append("VALUES (@idDoc, @tipodocumento, @tipodocumentoenum, @idanagrafica, @dataRegistrazione, @ragionesociale,  @numeroDocumento,@idritiro ) ");
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@iddoc", DataType.Numeric, IdDocumento));
-            parameters.Add(new DataParameter("@tipodocumento", DataType.Text, TipoDocumento));
-            parameters.Add(new DataParameter("@tipodocumentoenum", DataType.Numeric, (short)TipoDocumentoEnum));
-            parameters.Add(new DataParameter("@idanagrafica", DataType.Numeric, IdAnagrafica));
-            parameters.Add(new DataParameter("@dataRegistrazione", DataType.DateTime, DataRegistrazione));
-            parameters.Add(new DataParameter("@ragionesociale", DataType.Text, RagioneSociale));
-            parameters.Add(new DataParameter("@numeroDocumento", DataType.Text, NumeroDocumento));
-            parameters.Add(new DataParameter("@idritiro", DataType.Numeric, IdRitiro));
+            parameters.Add(new DataParameter("@iddoc", DataType.Decimal, IdDocumento));
+            parameters.Add(new DataParameter("@tipodocumento", DataType.String, TipoDocumento));
+            parameters.Add(new DataParameter("@tipodocumentoenum", DataType.Decimal, (short)TipoDocumentoEnum));
+            parameters.Add(new DataParameter("@idanagrafica", DataType.Decimal, IdAnagrafica));
+            parameters.Add(new DataParameter("@dataRegistrazione", DataType.Date, DataRegistrazione));
+            parameters.Add(new DataParameter("@ragionesociale", DataType.String, RagioneSociale));
+            parameters.Add(new DataParameter("@numeroDocumento", DataType.String, NumeroDocumento));
+            parameters.Add(new DataParameter("@idritiro", DataType.Decimal, IdRitiro));
 
             var db = DataDBFactory.DBCreate();
             db.ExecuteCommand(sbParameters.ToString(), parameters);
@@ -1210,14 +1210,14 @@ namespace Pellarex.Vendite
             // The key joins the failure master row to its message rows. It is the return id, an
             // underscore and the numeric document type, so return 42 with type code 7 gives
             // "42_7". Each return and document type pair therefore has exactly one key.
-            parameters.Add(new DataParameter("@idprogressivo", DataType.Text, IdRitiro.ToString() + "_" + ((short)TipoDocumentoEnum).ToString()));
-            parameters.Add(new DataParameter("@tipodocumento", DataType.Text, TipoDocumento));
-            parameters.Add(new DataParameter("@tipodocumentoenum", DataType.Numeric, (short)TipoDocumentoEnum));
-            parameters.Add(new DataParameter("@idanagrafica", DataType.Numeric, IdAnagrafica));
-            parameters.Add(new DataParameter("@dataRegistrazione", DataType.DateTime, DataRegistrazione));
-            parameters.Add(new DataParameter("@ragionesociale", DataType.Text, RagioneSociale));
-            parameters.Add(new DataParameter("@numeroDocumento", DataType.Text, NumeroDocumento));
-            parameters.Add(new DataParameter("@idritiro", DataType.Numeric, IdRitiro));
+            parameters.Add(new DataParameter("@idprogressivo", DataType.String, IdRitiro.ToString() + "_" + ((short)TipoDocumentoEnum).ToString()));
+            parameters.Add(new DataParameter("@tipodocumento", DataType.String, TipoDocumento));
+            parameters.Add(new DataParameter("@tipodocumentoenum", DataType.Decimal, (short)TipoDocumentoEnum));
+            parameters.Add(new DataParameter("@idanagrafica", DataType.Decimal, IdAnagrafica));
+            parameters.Add(new DataParameter("@dataRegistrazione", DataType.Date, DataRegistrazione));
+            parameters.Add(new DataParameter("@ragionesociale", DataType.String, RagioneSociale));
+            parameters.Add(new DataParameter("@numeroDocumento", DataType.String, NumeroDocumento));
+            parameters.Add(new DataParameter("@idritiro", DataType.Decimal, IdRitiro));
 
             var db = DataDBFactory.DBCreate();
             db.ExecuteCommand(sbParameters.ToString(), parameters);
@@ -1238,9 +1238,9 @@ namespace Pellarex.Vendite
             DataParameters parameters = new DataParameters();
             // This must build the key exactly as AggiornaEsitoNegativo does, or the messages will
             // not attach to their master row.
-            parameters.Add(new DataParameter("@idprogressivo", DataType.Text, IdRitiro.ToString() + "_" + ((short)TipoDocumentoEnum).ToString()));
-            parameters.Add(new DataParameter("@tipodocumento", DataType.Text, TipoDocumento));
-            parameters.Add(new DataParameter("@messaggio", DataType.Text, messaggio));
+            parameters.Add(new DataParameter("@idprogressivo", DataType.String, IdRitiro.ToString() + "_" + ((short)TipoDocumentoEnum).ToString()));
+            parameters.Add(new DataParameter("@tipodocumento", DataType.String, TipoDocumento));
+            parameters.Add(new DataParameter("@messaggio", DataType.String, messaggio));
             var db = DataDBFactory.DBCreate();
             db.ExecuteCommand(sbParameters.ToString(), parameters);
         }
@@ -1288,7 +1288,7 @@ namespace Pellarex.Vendite
                 QtaDettaglioBase = QtaDettaglio,
                 FattoreConversione = 1,
                 Precompilato = true,
-                State = EntityState.New
+                State = EntityState.Added
             };
             return dettaglioMovimentazione;
         }
@@ -1309,7 +1309,7 @@ namespace Pellarex.Vendite
                 NrDettaglioEvasioneDocumentoCollegato = 0,
                 QtaDettaglio = QtaDettaglio,
                 QtaDettaglioBase = QtaDettaglio,
-                State = EntityState.New
+                State = EntityState.Added
             };
 
             return dettaglioEvasione;
@@ -1401,9 +1401,9 @@ ISNULL(TipoDocumentoCollegato, 0) AS TipoDocumentoCollegato, ISNULL(IdDocumentoC
             // excluded.
             sqlDettagli.Append(@"WHERE Simulazione.IsSelected <> 0 AND Simulazione.TempTableColumnState <> 3 AND Simulazione.IdDocReso = @IdDoc AND Simulazione.IdRiga = @IdRigaReso AND ISNULL(DM.NrDettaglio, 1) = 1 ");
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdDoc", DataType.Numeric, idDocReso));
-            parameters.Add(new DataParameter("IdRigaReso", DataType.Numeric, idRigaReso));
-            parameters.Add(new DataParameter("IdRigaDocumento", DataType.Numeric, idRigaDocumento));
+            parameters.Add(new DataParameter("IdDoc", DataType.Decimal, idDocReso));
+            parameters.Add(new DataParameter("IdRigaReso", DataType.Decimal, idRigaReso));
+            parameters.Add(new DataParameter("IdRigaDocumento", DataType.Decimal, idRigaDocumento));
             var dettagli = db.ExecuteRead<List<RigaDettaglioMovimentazioneBase>>(sqlDettagli.ToString(), parameters);
             // Condizione sul primo che è >1
             if (rigaDdtRicevutoDaCliente.GestitoMatricole)
@@ -1436,7 +1436,7 @@ ISNULL(TipoDocumentoCollegato, 0) AS TipoDocumentoCollegato, ISNULL(IdDocumentoC
                 {
                     RigaDettaglioMovimentazioneBase rigaDett = null;
                     rigaDett = new RigaDettaglioMovimentazioneBase();
-                    rigaDett.State = EntityState.New;
+                    rigaDett.State = EntityState.Added;
                     rigaDett.IdDocumento = documentoVendita.IdDocumento;
                     rigaDett.IdRiga = rigaDocumentoVendita.IdRiga;
                     rigaDett.NrDettaglio = 1;
@@ -1457,7 +1457,7 @@ ISNULL(TipoDocumentoCollegato, 0) AS TipoDocumentoCollegato, ISNULL(IdDocumentoC
             {
                 RigaDettaglioMovimentazioneBase rigaDett = null;
                 rigaDett = new RigaDettaglioMovimentazioneBase();
-                rigaDett.State = EntityState.New;
+                rigaDett.State = EntityState.Added;
                 rigaDett.IdDocumento = documentoVendita.IdDocumento;
                 rigaDett.IdRiga = rigaDocumentoVendita.IdRiga;
                 rigaDett.NrDettaglio = 1;
@@ -1484,7 +1484,7 @@ ISNULL(TipoDocumentoCollegato, 0) AS TipoDocumentoCollegato, ISNULL(IdDocumentoC
             {
                 var rigaDettaglio = new RigaDettaglioEvasioneCommon();
                 documento.DettaglioEvasione.Add(rigaDettaglio);
-                rigaDettaglio.State = EntityState.New;
+                rigaDettaglio.State = EntityState.Added;
                 rigaDettaglio.IdRiga = idRigaDocumento;
                 rigaDettaglio.NrDettaglio = dettaglioMovimentazioneDaUsare.NrDettaglio;
                 rigaDettaglio.NrDettaglioMovimentazione = dettaglioMovimentazioneDaUsare.NrDettaglioMovimentazione;

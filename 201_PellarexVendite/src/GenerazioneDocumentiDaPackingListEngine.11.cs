@@ -57,35 +57,35 @@ namespace Pellarex.Vendite
 			sb.Append( " , 0, 0, 0, 0 " );
 			sb.Append( ", @QtaNonFatturata, @IdDocPacking, @IdRigaPacking, @AddebitaArticolo, @ArticoloCollo) " );
 			
-			par.Add( new DataParameter( "@TipoRiga", DataType.INTEGER, riga.TipoRiga ) );
-			par.Add( new DataParameter( "@CodArt", DataType.CHAR, riga.Articolo ) );
-			par.Add( new DataParameter( "@Descrizione", DataType.CHAR, riga.Descrizione ) );
-			par.Add( new DataParameter( "@Deposito", DataType.CHAR, riga.Deposito1 ) );
-			par.Add( new DataParameter( "@CodCausale1", DataType.CHAR, riga.Causale1 ) );
-			par.Add( new DataParameter( "@CodUnMis", DataType.CHAR, riga.UnitaMisura ) );
-			par.Add( new DataParameter( "@QtaEvadibile", DataType.MONEY, riga.Quantita ) );
-			par.Add( new DataParameter( "@ValoreUnitario", DataType.MONEY, riga.ValoreUnitario ) );
-			par.Add( new DataParameter( "@PercSconto1", DataType.MONEY, riga.Sconto1 ) );
-			par.Add( new DataParameter( "@PercSconto2", DataType.MONEY, riga.Sconto2 ) );
-			par.Add( new DataParameter( "@PercSconto3", DataType.MONEY, riga.Sconto3 ) );
-			par.Add( new DataParameter( "@PercSconto4", DataType.MONEY, riga.Sconto4 ) );
-			par.Add( new DataParameter( "@ScontoAValore", DataType.MONEY, riga.ScontoAValore ) );
-			par.Add( new DataParameter( "@Imponibile", DataType.MONEY, riga.Imponibile ) );
-			par.Add( new DataParameter( "@Imposta", DataType.MONEY, riga.Imposta ) );
-			par.Add( new DataParameter( "@Totale", DataType.MONEY, riga.Totale ) );
-			par.Add( new DataParameter( "@QtaNonFatturata", DataType.MONEY, 0 ) );
-			par.Add( new DataParameter( "@NrColli", DataType.INTEGER, riga.NumeroColli ) );
-			par.Add( new DataParameter( "@PesoNetto", DataType.MONEY, riga.PesoNetto ) );
-			par.Add( new DataParameter( "@PesoLordo", DataType.MONEY, riga.PesoLordo ) );
-			par.Add( new DataParameter( "@Cubaggio", DataType.MONEY, riga.Cubaggio ) );
-			par.Add( new DataParameter( "@DataPresuntaConsegna", DataType.DATETIME, DBHelper.NullDateValue ) );
-			par.Add( new DataParameter( "@RigaAccorpata", DataType.BIT, false ) );
-			par.Add( new DataParameter( "@ImportoScontoTotale", DataType.MONEY, riga.ImportoSconto ) );
-			par.Add( new DataParameter( "@IdDocPacking", DataType.INTEGER, rigaCollo.IdDoc ) );
-			par.Add( new DataParameter( "@IdRigaPacking", DataType.INTEGER, rigaCollo.IdRiga ) );
-			par.Add( new DataParameter( "@AddebitaArticolo", DataType.BIT, rigaCollo.AddebitaArticolo ) );
+			par.Add( new DataParameter( "@TipoRiga", DataType.Int, riga.TipoRiga ) );
+			par.Add( new DataParameter( "@CodArt", DataType.String, riga.Articolo ) );
+			par.Add( new DataParameter( "@Descrizione", DataType.String, riga.Descrizione ) );
+			par.Add( new DataParameter( "@Deposito", DataType.String, riga.Deposito1 ) );
+			par.Add( new DataParameter( "@CodCausale1", DataType.String, riga.Causale1 ) );
+			par.Add( new DataParameter( "@CodUnMis", DataType.String, riga.UnitaMisura ) );
+			par.Add( new DataParameter( "@QtaEvadibile", DataType.Decimal, riga.Quantita ) );
+			par.Add( new DataParameter( "@ValoreUnitario", DataType.Decimal, riga.ValoreUnitario ) );
+			par.Add( new DataParameter( "@PercSconto1", DataType.Decimal, riga.Sconto1 ) );
+			par.Add( new DataParameter( "@PercSconto2", DataType.Decimal, riga.Sconto2 ) );
+			par.Add( new DataParameter( "@PercSconto3", DataType.Decimal, riga.Sconto3 ) );
+			par.Add( new DataParameter( "@PercSconto4", DataType.Decimal, riga.Sconto4 ) );
+			par.Add( new DataParameter( "@ScontoAValore", DataType.Decimal, riga.ScontoAValore ) );
+			par.Add( new DataParameter( "@Imponibile", DataType.Decimal, riga.Imponibile ) );
+			par.Add( new DataParameter( "@Imposta", DataType.Decimal, riga.Imposta ) );
+			par.Add( new DataParameter( "@Totale", DataType.Decimal, riga.Totale ) );
+			par.Add( new DataParameter( "@QtaNonFatturata", DataType.Decimal, 0 ) );
+			par.Add( new DataParameter( "@NrColli", DataType.Int, riga.NumeroColli ) );
+			par.Add( new DataParameter( "@PesoNetto", DataType.Decimal, riga.PesoNetto ) );
+			par.Add( new DataParameter( "@PesoLordo", DataType.Decimal, riga.PesoLordo ) );
+			par.Add( new DataParameter( "@Cubaggio", DataType.Decimal, riga.Cubaggio ) );
+			par.Add( new DataParameter( "@DataPresuntaConsegna", DataType.Date, DBHelper.NullDateValue ) );
+			par.Add( new DataParameter( "@RigaAccorpata", DataType.Boolean, false ) );
+			par.Add( new DataParameter( "@ImportoScontoTotale", DataType.Decimal, riga.ImportoSconto ) );
+			par.Add( new DataParameter( "@IdDocPacking", DataType.Int, rigaCollo.IdDoc ) );
+			par.Add( new DataParameter( "@IdRigaPacking", DataType.Int, rigaCollo.IdRiga ) );
+			par.Add( new DataParameter( "@AddebitaArticolo", DataType.Boolean, rigaCollo.AddebitaArticolo ) );
 			// ArticoloCollo true marks package rows. Item rows write 0 here.
-			par.Add( new DataParameter( "@ArticoloCollo", DataType.BIT, true ) );
+			par.Add( new DataParameter( "@ArticoloCollo", DataType.Boolean, true ) );
 
 
 			db.ExecuteCommand( sb.ToString(), par );
@@ -179,7 +179,7 @@ namespace Pellarex.Vendite
 			sb.Append( "WHERE IdDoc = @IdDoc" );
 
 			DataParameters parametri = new DataParameters();
-			parametri.Add( new DataParameter( "@IdDoc", DataType.INTEGER, DataTableHelper.GetField<Int32>( rigaSimulazione, "IdDoc" ) ) );
+			parametri.Add( new DataParameter( "@IdDoc", DataType.Int, DataTableHelper.GetField<Int32>( rigaSimulazione, "IdDoc" ) ) );
 			// Loads the ATTDocPA row of the source document into codaPAEntity. The four reference
 			// sets, the recipient code and the PA document type are then copied one by one.
 			db.ExecuteRead( codaPAEntity, sb.ToString(), parametri );
@@ -349,22 +349,22 @@ namespace Pellarex.Vendite
 			sb.AppendFormat( "WHERE IdDoc = @IdDoc AND IdRIga = @IdRiga AND IdDocPacking = @IdDocPacking " );
 			sb.AppendFormat( "AND IdRigaPacking = @IdRigaPacking "  );
 
-			par.Add( new DataParameter( "@IdDoc", DataType.INTEGER, DataTableHelper.GetField<Int32>( dr, "IdDoc" ) ) );
-			par.Add( new DataParameter( "@IdRiga", DataType.INTEGER, DataTableHelper.GetField<Int32>( dr, "IdRiga" ) ) );
-			par.Add( new DataParameter( "@QtaEvadibile", DataType.MONEY, qtaEvadibile ) );
-			par.Add( new DataParameter( "@QtaNonFatturata", DataType.MONEY, qtaNonFatturata ) );
-			par.Add( new DataParameter( "@NrColli", DataType.INTEGER, numeroColli ) );
-			par.Add( new DataParameter( "@PesoNetto", DataType.MONEY, pesoNetto ) );
-			par.Add( new DataParameter( "@PesoLordo", DataType.MONEY, pesoLordo ) );
-			par.Add( new DataParameter( "@Cubaggio", DataType.MONEY, cubaggio ) );
+			par.Add( new DataParameter( "@IdDoc", DataType.Int, DataTableHelper.GetField<Int32>( dr, "IdDoc" ) ) );
+			par.Add( new DataParameter( "@IdRiga", DataType.Int, DataTableHelper.GetField<Int32>( dr, "IdRiga" ) ) );
+			par.Add( new DataParameter( "@QtaEvadibile", DataType.Decimal, qtaEvadibile ) );
+			par.Add( new DataParameter( "@QtaNonFatturata", DataType.Decimal, qtaNonFatturata ) );
+			par.Add( new DataParameter( "@NrColli", DataType.Int, numeroColli ) );
+			par.Add( new DataParameter( "@PesoNetto", DataType.Decimal, pesoNetto ) );
+			par.Add( new DataParameter( "@PesoLordo", DataType.Decimal, pesoLordo ) );
+			par.Add( new DataParameter( "@Cubaggio", DataType.Decimal, cubaggio ) );
 			// RotturaArticolo above 1 flags the row as merging several source rows.
-			par.Add( new DataParameter( "@RigaAccorpata", DataType.BIT, DataTableHelper.GetField<Int32>( dr, "RotturaArticolo" ) > 1 ) );
-			par.Add( new DataParameter( "@ImportoScontoTotale", DataType.MONEY, importoScontoTotale ) );
-			par.Add( new DataParameter( "@Imponibile", DataType.MONEY, riga.Imponibile ) );
-			par.Add( new DataParameter( "@Imposta", DataType.MONEY, riga.Imposta ) );
-			par.Add( new DataParameter( "@Totale", DataType.MONEY, riga.Totale ) );
-			par.Add( new DataParameter( "@IdDocPacking", DataType.INTEGER, DataTableHelper.GetField<Int32>( dr, "IdDocPacking" ) ) );
-			par.Add( new DataParameter( "@IdRigaPacking", DataType.INTEGER, DataTableHelper.GetField<Int32>( dr, "IdRigaPacking" ) ) );
+			par.Add( new DataParameter( "@RigaAccorpata", DataType.Boolean, DataTableHelper.GetField<Int32>( dr, "RotturaArticolo" ) > 1 ) );
+			par.Add( new DataParameter( "@ImportoScontoTotale", DataType.Decimal, importoScontoTotale ) );
+			par.Add( new DataParameter( "@Imponibile", DataType.Decimal, riga.Imponibile ) );
+			par.Add( new DataParameter( "@Imposta", DataType.Decimal, riga.Imposta ) );
+			par.Add( new DataParameter( "@Totale", DataType.Decimal, riga.Totale ) );
+			par.Add( new DataParameter( "@IdDocPacking", DataType.Int, DataTableHelper.GetField<Int32>( dr, "IdDocPacking" ) ) );
+			par.Add( new DataParameter( "@IdRigaPacking", DataType.Int, DataTableHelper.GetField<Int32>( dr, "IdRigaPacking" ) ) );
 
 			db.ExecuteCommand( sb.ToString(), par );
 			// Claims pending links for this item row. It runs even when the SELECT matched nothing
@@ -383,7 +383,7 @@ namespace Pellarex.Vendite
 			StringBuilder sb = new StringBuilder();
 			sb.AppendFormat( "UPDATE {0} SET idRigaElaborazione = @idRigaElaborazione ", tmpLinkEvasione.TableName );
 			sb.Append( "WHERE idRigaElaborazione = 0 " );
-			par.Add( new DataParameter("@idRigaElaborazione", DataType.INTEGER, idRigaElaborazione ));
+			par.Add( new DataParameter("@idRigaElaborazione", DataType.Int, idRigaElaborazione ));
 
 			db.ExecuteCommand( sb.ToString(), par );
 		}
@@ -399,12 +399,12 @@ namespace Pellarex.Vendite
 			sb.Append( "VALUES (@idDocRelationInfo, @idDoc, @idRiga, @IdRigaElaborazione, @idDocPacking, @idRigaPacking) " );
 
 			DataParameters par = new DataParameters();
-			par.Add( new DataParameter( "@idDocRelationInfo", DataType.INTEGER, idDocRelationInfo ) );
-			par.Add( new DataParameter( "@idDoc", DataType.INTEGER, idDocumento ) );
-			par.Add( new DataParameter( "@idRiga", DataType.INTEGER, idRiga ) );
-			par.Add( new DataParameter( "@idRigaElaborazione", DataType.INTEGER, idRigaElaborazione ) );
-			par.Add( new DataParameter( "@idDocPacking", DataType.INTEGER, idDocPacking ) );
-			par.Add( new DataParameter( "@idRigaPacking", DataType.INTEGER, idRigaPacking ) );
+			par.Add( new DataParameter( "@idDocRelationInfo", DataType.Int, idDocRelationInfo ) );
+			par.Add( new DataParameter( "@idDoc", DataType.Int, idDocumento ) );
+			par.Add( new DataParameter( "@idRiga", DataType.Int, idRiga ) );
+			par.Add( new DataParameter( "@idRigaElaborazione", DataType.Int, idRigaElaborazione ) );
+			par.Add( new DataParameter( "@idDocPacking", DataType.Int, idDocPacking ) );
+			par.Add( new DataParameter( "@idRigaPacking", DataType.Int, idRigaPacking ) );
 
 			db.ExecuteCommand( sb.ToString(), par );
 

@@ -84,7 +84,7 @@ namespace Pellarex.Vendite
                 var parameterDoc = new DataParameters();
                 // IdDocRelationInfo from the simulation row decides which link rows, and so which
                 // source documents, are merged into this destination.
-                parameterDoc.Add(new DataParameter("@IdDocRelationInfo", DataType.Integer, rigaSimulazione.GetField<int>("IdDocRelationInfo")));
+                parameterDoc.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, rigaSimulazione.GetField<int>("IdDocRelationInfo")));
                 db.ExecuteRead(dt, builder.ToString(), parameterDoc);
                 if (dt.Rows.Count > 0)
                 {
@@ -112,7 +112,7 @@ namespace Pellarex.Vendite
                         builder.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Vendita || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Arrivo ? "ATTDocCoda" : "PASDocCoda");
                         builder.Append("WHERE L.IdDocRelationInfo = @IdDocRelationInfo ");
                         var parameterDocDettaglio = new DataParameters();
-                        parameterDocDettaglio.Add(new DataParameter("@IdDocRelationInfo", DataType.Integer, rigaSimulazione.GetField<int>("IdDocRelationInfo")));
+                        parameterDocDettaglio.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, rigaSimulazione.GetField<int>("IdDocRelationInfo")));
                         db.ExecuteRead(dtPerc, builder.ToString(), parameterDocDettaglio);
                         if (dt.Rows.Count > 0)
                         {
@@ -265,14 +265,14 @@ namespace Pellarex.Vendite
         {
             DataParameters parameter = new DataParameters();
 
-            parameter.Add(new DataParameter("@idDocRelationInfo", DataType.Integer, idDocRelationInfo));
-            parameter.Add(new DataParameter("@idDocumento", DataType.Integer, entityDestinazione.IdDocumento));
-            parameter.Add(new DataParameter("@ragioneSociale", DataType.Char, ragioneSociale));
-            parameter.Add(new DataParameter("@numeroDocumento", DataType.Char, entityDestinazione.NumeroDocumento));
-            parameter.Add(new DataParameter("@dataDocumento", DataType.DateTime, entityDestinazione.DataDocumento));
+            parameter.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
+            parameter.Add(new DataParameter("@idDocumento", DataType.Int, entityDestinazione.IdDocumento));
+            parameter.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
+            parameter.Add(new DataParameter("@numeroDocumento", DataType.String, entityDestinazione.NumeroDocumento));
+            parameter.Add(new DataParameter("@dataDocumento", DataType.Date, entityDestinazione.DataDocumento));
             parameter.Add(new DataParameter("@totaleDocumento", DataType.Decimal, entityDestinazione.TotaleDocumento));
             // The enum is passed as its integer value.
-            parameter.Add(new DataParameter("@tipoDocumento", DataType.Integer, tipoDocumento));
+            parameter.Add(new DataParameter("@tipoDocumento", DataType.Int, tipoDocumento));
 
             var db = DataDBFactory.DBCreate();
 

@@ -40,7 +40,7 @@ namespace Pellarex.Vendite
 
             // Replaces any agent details loaded before, for this relation only.
             mDettaglioAgenti = dataBase.ExecuteRead<List<RigaDettaglioAgenti>>(query.ToString()
-                                                                    , new DataParameter("@IdDocRelationInfo", DataType.Integer, DataTableHelper.GetField<int>(rigaSimulazione, "IdDocRelationInfo"))
+                                                                    , new DataParameter("@IdDocRelationInfo", DataType.Int, DataTableHelper.GetField<int>(rigaSimulazione, "IdDocRelationInfo"))
                                                                     );
         }
 

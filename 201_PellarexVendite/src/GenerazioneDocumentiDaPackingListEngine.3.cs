@@ -117,7 +117,7 @@ namespace Pellarex.Vendite
             sb.Append("ORDER BY T.NrRiga ");
 
             DataTable table = new DataTable();
-            db.ExecuteRead(table, sb.ToString(), new Pellarex.EstroAF.DataParameter("@IdDocRelationInfo", DataType.Number, idDocRelationInfo));
+            db.ExecuteRead(table, sb.ToString(), new Pellarex.EstroAF.DataParameter("@IdDocRelationInfo", DataType.Decimal, idDocRelationInfo));
 
             List<RigaDocumentoPicking> righePicking = new List<RigaDocumentoPicking>();
 
@@ -191,7 +191,7 @@ namespace Pellarex.Vendite
             sb.Append("WHERE T.IdDocRelationInfo = @IdDocRelationInfo AND T.ArticoloCollo = 1 ");
             sb.Append("ORDER BY T.NrRiga ");
 
-            List<RigaSimulazioneDocumentoDaPackingList> righeCollo = db.ExecuteRead<List<RigaSimulazioneDocumentoDaPackingList>>(sb.ToString(), new Pellarex.EstroAF.DataParameter("@IdDocRelationInfo", DataType.Number, idDocRelationInfo));
+            List<RigaSimulazioneDocumentoDaPackingList> righeCollo = db.ExecuteRead<List<RigaSimulazioneDocumentoDaPackingList>>(sb.ToString(), new Pellarex.EstroAF.DataParameter("@IdDocRelationInfo", DataType.Decimal, idDocRelationInfo));
 
             if(righeCollo.Count > 0)
             {

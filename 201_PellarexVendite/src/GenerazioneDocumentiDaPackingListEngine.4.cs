@@ -214,7 +214,7 @@ namespace Pellarex.Vendite
                         if (mMovimentiAnaliticiCDC == null)
                         {
                             mMovimentiAnaliticiCDC = new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(
-                            new List<TestaMovimentoAnaliticoCdcCollegatoEntity>(), new List<RigaMovimentoAnaliticoCdcCollegatoEntity>(), new PropertyRelation("IdRelation", "IdRelation", DataType.TInt));
+                            new List<TestaMovimentoAnaliticoCdcCollegatoEntity>(), new List<RigaMovimentoAnaliticoCdcCollegatoEntity>(), new PropertyRelation("IdRelation", "IdRelation", DataType.Int));
                             entityDestinazione.SetMovimentiAnaliticiCDC(mMovimentiAnaliticiCDC);
                         }
                         if (mIdDocToMovCdc[riga.IdDocumento] != null)

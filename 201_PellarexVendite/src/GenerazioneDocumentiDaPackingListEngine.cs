@@ -203,7 +203,7 @@ namespace Pellarex.Vendite
 			{
 				case "Filtri":
 				case "Impostazioni":
-					if ((operation == WizardOperation.Next) || (operation == WizardOperation.Go))
+					if ((operation == WizardOperation.NextState) || (operation == WizardOperation.Go))
 					{
 						MessageItem message = null;
 
@@ -218,7 +218,7 @@ namespace Pellarex.Vendite
 					}
 					break;
 				case "Selezione":
-					if ((operation == WizardOperation.Next) || (operation == WizardOperation.Go))
+					if ((operation == WizardOperation.NextState) || (operation == WizardOperation.Go))
 					{
 						MessageItem message = null;
 						message = CheckRigheSelezionate(Entity);
@@ -231,7 +231,7 @@ namespace Pellarex.Vendite
 					}
 					break;
 				case "Simulazione":
-					if ((operation == WizardOperation.Next) || (operation == WizardOperation.Go))
+					if ((operation == WizardOperation.NextState) || (operation == WizardOperation.Go))
 					{
 						// Both checks run, so the row count message and the notes-only message can
 						// be reported together.
@@ -590,7 +590,7 @@ namespace Pellarex.Vendite
 			sb.Append("WHERE T.IdDocRelationInfo = @IdDocRelationInfo AND RT.Accorpabile = 1 AND T.IdDoc <> T.IdDocPacking ");
 			sb.Append("GROUP BY RT.CodServizio, RT.CostoAtteso, RT.IdServizio, RT.Gratuito, RT.Accorpabile, TRAServiziSpedizione.Descrizione ");
 			DataTable dt = new DataTable();
-			db.ExecuteRead(dt, sb.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int32, idDocRelationInfo));
+			db.ExecuteRead(dt, sb.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
 			foreach (DataRow dr in dt.Rows)
 			{
 				var testaServTrasporto = testaSorgenteEntity.RigheServiziTrasporto.CreateRow();

@@ -202,26 +202,26 @@ namespace Pellarex.Vendite
                         // Structure explosion at level 1 for quantity 1 and neutral configuration
                         // 0. It keeps only semi-finished items and raw materials and ignores scrap
                         // percentages and validity dates.
-                        parameters.Add(new DataParameter("Distinta", DataType.Char, Entity.CodiceRicercaDistintaBase));
+                        parameters.Add(new DataParameter("Distinta", DataType.String, Entity.CodiceRicercaDistintaBase));
                         parameters.Add(new DataParameter("IdRevisione", DataType.Int, Entity.IdRevisione));
                         parameters.Add(new DataParameter("IdConfigurazione", DataType.Int, 0)); // considero neutra
                         parameters.Add(new DataParameter("QtaDistinta", DataType.Decimal, 1));
-                        parameters.Add(new DataParameter("ConsideraPercentualiDiScarto", DataType.Bool, false));
-                        parameters.Add(new DataParameter("ConsideraDateValidita", DataType.Bool, false));
-                        parameters.Add(new DataParameter("DataElaborazione", DataType.DateTime, UserContext.Current.DataApplicazione));
-                        parameters.Add(new DataParameter("ProdottoFinito", DataType.Bool, false));
-                        parameters.Add(new DataParameter("Semilavorati", DataType.Bool, true));
-                        parameters.Add(new DataParameter("MateriePrime", DataType.Bool, true));
-                        parameters.Add(new DataParameter("Servizi", DataType.Bool, false));
-                        parameters.Add(new DataParameter("Note", DataType.Bool, false));
-                        parameters.Add(new DataParameter("Costi", DataType.Bool, false));
-                        parameters.Add(new DataParameter("Fasi", DataType.Bool, false));
-                        parameters.Add(new DataParameter("StopEsplosione", DataType.Bool, true));
-                        parameters.Add(new DataParameter("ConsideraLivelli", DataType.Bool, true));
+                        parameters.Add(new DataParameter("ConsideraPercentualiDiScarto", DataType.Boolean, false));
+                        parameters.Add(new DataParameter("ConsideraDateValidita", DataType.Boolean, false));
+                        parameters.Add(new DataParameter("DataElaborazione", DataType.Date, UserContext.Current.DataApplicazione));
+                        parameters.Add(new DataParameter("ProdottoFinito", DataType.Boolean, false));
+                        parameters.Add(new DataParameter("Semilavorati", DataType.Boolean, true));
+                        parameters.Add(new DataParameter("MateriePrime", DataType.Boolean, true));
+                        parameters.Add(new DataParameter("Servizi", DataType.Boolean, false));
+                        parameters.Add(new DataParameter("Note", DataType.Boolean, false));
+                        parameters.Add(new DataParameter("Costi", DataType.Boolean, false));
+                        parameters.Add(new DataParameter("Fasi", DataType.Boolean, false));
+                        parameters.Add(new DataParameter("StopEsplosione", DataType.Boolean, true));
+                        parameters.Add(new DataParameter("ConsideraLivelli", DataType.Boolean, true));
                         parameters.Add(new DataParameter("LivelloDiEsplosione", DataType.Int, 1));
-                        parameters.Add(new DataParameter("TrasformaSemilavoratoNota", DataType.Bool, false));
-                        parameters.Add(new DataParameter("TrasformaMateriaPrimaNota", DataType.Bool, false));
-                        parameters.Add(new DataParameter("InternalCall", DataType.Bool, false));
+                        parameters.Add(new DataParameter("TrasformaSemilavoratoNota", DataType.Boolean, false));
+                        parameters.Add(new DataParameter("TrasformaMateriaPrimaNota", DataType.Boolean, false));
+                        parameters.Add(new DataParameter("InternalCall", DataType.Boolean, false));
                         // Index 0 is the RigheLegami table; the RigheFasi table is not used here.
                         var tableComponenti = CreateTempTableSP<EsplosioneDistintaBaseRigheLegami, EsplosioneDistintaBaseRigheFasi>(new string[] { "RigheLegami", "RigheFasi" },
                                                                                 "PRDDistintaBaseStruttura", parameters, new string[] { "NrDistinta, OrdId", "NrDistinta, OrdId" })[0];
@@ -343,7 +343,7 @@ namespace Pellarex.Vendite
             if (mEntity.IsValidated)
             {
                 engine.ExecuteUpdate();
-                result.MessageList.Add(new MessageItem("Generazione documento avvenuta con successo", -1, MessageType.Information));
+                result.MessageList.Add(new MessageItem("Generazione documento avvenuta con successo", -1, MessageType.Info));
                 result.Data.Add("TipoDocumento", (int)mEntity.TipoDocumento);
                 result.Data.Add("IdDocumento", mEntity.IdDocumento);
             }
@@ -357,7 +357,7 @@ namespace Pellarex.Vendite
         {
             var row = documentoEntity.GetRigheDocumento<RigaDocumentoVendita>().CreateRow();
             documentoEntity.GetRigheDocumento<RigaDocumentoVendita>().Add(row);
-            row.State = EntityState.New;
+            row.State = EntityState.Added;
 
             RigaDocumentoVendita rdv = row as RigaDocumentoVendita;
             rdv.TipoRiga = TipoRigaDocumento.Nota;

@@ -79,7 +79,7 @@ namespace Pellarex.Vendite
             switch (Entity.CurrentState)
             {
                 case "Impostazioni":
-                    if (operation == WizardOperation.Save || operation == WizardOperation.NextState)
+                    if (operation == WizardOperation.SaveState || operation == WizardOperation.NextState)
                     {
                         MessageItem message = null;
                         message = this.CheckCongruenzaProprietà(this.Entity.ProprietaOrigine, this.Entity.ProprietaDestinazione);
@@ -91,7 +91,7 @@ namespace Pellarex.Vendite
                     }
                     break;
                 case "Selezione":
-                    if (operation == WizardOperation.Save || operation == WizardOperation.NextState)
+                    if (operation == WizardOperation.SaveState || operation == WizardOperation.NextState)
                     {
                         MessageItem message = null;
                         message = this.CheckRigheSelezionate(Entity);
@@ -250,14 +250,14 @@ namespace Pellarex.Vendite
             {
                 if (Entity.ListaControlloNegativo == null)
                 {
-                    Entity.ListaControlloNegativo = base.CreateTempTable1N<TestaEsitoNegativoGenerazioneOrdiniFatturazione, RigaEsitoNegativoGenerazioneOrdiniFatturazione>("ListaControlloNegativo", sql, sqlRighe, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int32));
+                    Entity.ListaControlloNegativo = base.CreateTempTable1N<TestaEsitoNegativoGenerazioneOrdiniFatturazione, RigaEsitoNegativoGenerazioneOrdiniFatturazione>("ListaControlloNegativo", sql, sqlRighe, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int));
                 }
             }
             else
             {
                 if (Entity.EsitoNegativo == null)
                 {
-                    Entity.EsitoNegativo = base.CreateTempTable1N<TestaEsitoNegativoGenerazioneOrdiniFatturazione, RigaEsitoNegativoGenerazioneOrdiniFatturazione>("EsitoNegativo", sql, sqlRighe, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int32));
+                    Entity.EsitoNegativo = base.CreateTempTable1N<TestaEsitoNegativoGenerazioneOrdiniFatturazione, RigaEsitoNegativoGenerazioneOrdiniFatturazione>("EsitoNegativo", sql, sqlRighe, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int));
                 }
             }
         }
@@ -266,13 +266,13 @@ namespace Pellarex.Vendite
             DataParameters parameters = new DataParameters();
 
 
-            parameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int32, idDocRelationInfo));
-            parameters.Add(new DataParameter("@idDocumento", DataType.Int32, entityOrdineFatturazione.IdDocumento));
+            parameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
+            parameters.Add(new DataParameter("@idDocumento", DataType.Int, entityOrdineFatturazione.IdDocumento));
             parameters.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
             parameters.Add(new DataParameter("@numeroDocumento", DataType.String, entityOrdineFatturazione.NumeroDocumento));
             parameters.Add(new DataParameter("@dataDocumento", DataType.Date, entityOrdineFatturazione.DataDocumento));
             parameters.Add(new DataParameter("@totaleDocumento", DataType.Decimal, entityOrdineFatturazione.TotaleDocumento));
-            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int32, TipologiaDocumento.OrdineCliente));
+            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.OrdineCliente));
 
 
             DataDB db = DataDBFactory.DBCreate();
@@ -292,9 +292,9 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
 
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@idDocRelationInfo", DataType.Int32, idDocRelationInfo));
+            par.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
             par.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
-            par.Add(new DataParameter("@tipoDocumento", DataType.Int32, TipologiaDocumento.OrdineCliente));
+            par.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.OrdineCliente));
             string sqlCampi = "@idDocRelationInfo, @ragioneSociale, @tipoDocumento";
             string sql = string.Empty;
             string sqlRighe = string.Empty;
@@ -316,9 +316,9 @@ namespace Pellarex.Vendite
             foreach (MessageItem message in messageList)
             {
                 par = new DataParameters();
-                par.Add(new DataParameter("@idDocRelationInfo", DataType.Int32, idDocRelationInfo));
+                par.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
                 par.Add(new DataParameter("@errore", DataType.String, message.Text));
-                par.Add(new DataParameter("@tipoErrore", DataType.Int32, Convert.ToInt16(message.Type)));
+                par.Add(new DataParameter("@tipoErrore", DataType.Int, Convert.ToInt16(message.Type)));
                 sqlCampi = "@idDocRelationInfo, @errore, @tipoErrore";
                 sqlRighe = "INSERT INTO " + slaveTable + " (IdDocRelationInfo, Errore, TipoErrore) VALUES (" + sqlCampi + ")";
                 db.ExecuteCommand(sqlRighe, par);
@@ -367,7 +367,7 @@ namespace Pellarex.Vendite
                 {
                     //Ordine esistente
                     entityOrdineFatturazione = documentoVenditaEngine.ExecuteRead<OrdineDaClienteEntity>(ordine.IdDocOrdine, false);
-                    entityOrdineFatturazione.EntityState = CardEntityState.Edited;
+                    entityOrdineFatturazione.EntityState = CardEntityState.Modified;
                     entityOrdineFatturazione.FromGenerazioneOrdiniFatturazione = true;
                     this.ImpostaCampiTestaModificati(ordine, entityOrdineFatturazione);
                     // On an open order every row is removed and rebuilt from the simulation. On a
@@ -671,7 +671,7 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
 
             StringBuilder sql = new StringBuilder();
-            DataParameter par = new DataParameter("@IdDocRelationInfo", DataType.Int32, idDocRelationInfo);
+            DataParameter par = new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo);
 
             sql.AppendFormat("SELECT * FROM {0} S ", Entity.Simulazione.Slave.TableName);
             sql.Append("WHERE IdDocRelationInfo = @IdDocRelationInfo ");
@@ -742,7 +742,7 @@ namespace Pellarex.Vendite
 
             DataParameters par = new DataParameters();
 
-            return base.CreateTempTable1N<TestaSimulazioneOrdineFatturazione, RigaSimulazioneOrdineFatturazione>("Simulazione", sqlSimulazione.ToString(), par, sqlSimulazioneRighe.ToString(), par, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int32), true);
+            return base.CreateTempTable1N<TestaSimulazioneOrdineFatturazione, RigaSimulazioneOrdineFatturazione>("Simulazione", sqlSimulazione.ToString(), par, sqlSimulazioneRighe.ToString(), par, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int), true);
 
 
         }
@@ -759,17 +759,17 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
 
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int32, idDocRelationInfo));
-            par.Add(new DataParameter("@IdDoc", DataType.Int32, rigaCanone.IdDoc));
-            par.Add(new DataParameter("@IdRiga", DataType.Int32, rigaCanone.IdRiga));
-            par.Add(new DataParameter("@IdRigaEleaborazione", DataType.Int32, idRiga));
+            par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
+            par.Add(new DataParameter("@IdDoc", DataType.Int, rigaCanone.IdDoc));
+            par.Add(new DataParameter("@IdRiga", DataType.Int, rigaCanone.IdRiga));
+            par.Add(new DataParameter("@IdRigaEleaborazione", DataType.Int, idRiga));
             par.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
             par.Add(new DataParameter("@DataInizioRateiRisconti", DataType.Date, dataInizioRateiRisconti));
             par.Add(new DataParameter("@DataFineRateiRisconti", DataType.Date, dataFineRateiRisconti));
-            par.Add(new DataParameter("@NrGiorniRateiRisconti", DataType.Int32, nrGiorniRateiRisconti));
+            par.Add(new DataParameter("@NrGiorniRateiRisconti", DataType.Int, nrGiorniRateiRisconti));
             // The link back to the fee row is what later identifies closed order rows for a
             // part-billed contract.
-            par.Add(new DataParameter("@LinkIdRigaCanoneContratto", DataType.Int32, linkIdRigaCanoneContratto));
+            par.Add(new DataParameter("@LinkIdRigaCanoneContratto", DataType.Int, linkIdRigaCanoneContratto));
 
             sqlSimulazioneRighe.AppendFormat("INSERT INTO {0} (IdDocRelationInfo, IdRigaElaborazione, IdDoc, IdRiga, NrRiga, TipoRiga, CodArt, Descrizione, CodUnMis, Qta, QtaBase, FattoreConversione, ValoreUnitario, ", tableName);
             sqlSimulazioneRighe.Append("PercSconto1, PercSconto2, PercSconto3, PercSconto4, ScontoAValore, ImportoSconto, IdListino, IdListinoAcquisto, IdAnagraficaFornitore, IdPromozione, ");
@@ -795,12 +795,12 @@ namespace Pellarex.Vendite
             StringBuilder sqlTestaFatture = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int32, idDocRelationInfo));
-            par.Add(new DataParameter("@IdDoc", DataType.Int32, contratto.IdDocumento));
+            par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
+            par.Add(new DataParameter("@IdDoc", DataType.Int, contratto.IdDocumento));
             par.Add(new DataParameter("@ClasseNumerazione", DataType.String, this.Entity.ClasseNumerazioneDestinazione));
             par.Add(new DataParameter("@DataDocumentoInput", DataType.Date, this.Entity.DataDocumento));
             par.Add(new DataParameter("@Proprieta", DataType.String, this.Entity.ProprietaDestinazione));
-            par.Add(new DataParameter("@IdDocOrdine", DataType.Int32, idDocOrdine));
+            par.Add(new DataParameter("@IdDocOrdine", DataType.Int, idDocOrdine));
             sqlTestaFatture.AppendFormat("INSERT INTO {0} (IdDocRelationInfo, RagioneSociale, IdAnagrafica, CodDivisa, ClasseNumerazione, DataDocumentoInput, Proprieta, IdDocOrdine, IdDoc, IdAgente, EsisteOrdineAperto, CodCausaleAnaCom, CodCommessa, CodSottoCommessa, CodPagamento, CodCdc, CodSottoCdc, DettagliCdc )", tableName);
             sqlTestaFatture.Append("SELECT TOP 1 @IdDocRelationInfo, RagioneSociale, TS.IdAnagrafica, TS.CodDivisa, @ClasseNumerazione, @DataDocumentoInput, @Proprieta, @IdDocOrdine, @IdDoc, TS.IdAgente, EsisteOrdineAperto, TS.CodCausaleAnaCom, TS.CodCommessa, TS.CodSottoCommessa, TS.CodPagamento, TS.CodCDC, TS.CodSottoCDC, TS.DettagliCdc ");
             sqlTestaFatture.AppendFormat("FROM {0} TS ", Entity.TabellaSelezioni);
@@ -1000,11 +1000,11 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
 
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int32, idDocRelationInfo));
-            par.Add(new DataParameter("@IdDoc", DataType.Int32, rigaOrdineChiusa.IdDocumento));
-            par.Add(new DataParameter("@IdRiga", DataType.Int32, rigaOrdineChiusa.IdRiga));
-            par.Add(new DataParameter("@IdRigaEleaborazione", DataType.Int32, idRiga));
-            par.Add(new DataParameter("@TipoRiga", DataType.Int32, rigaOrdineChiusa.TipoRiga));
+            par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
+            par.Add(new DataParameter("@IdDoc", DataType.Int, rigaOrdineChiusa.IdDocumento));
+            par.Add(new DataParameter("@IdRiga", DataType.Int, rigaOrdineChiusa.IdRiga));
+            par.Add(new DataParameter("@IdRigaEleaborazione", DataType.Int, idRiga));
+            par.Add(new DataParameter("@TipoRiga", DataType.Int, rigaOrdineChiusa.TipoRiga));
             par.Add(new DataParameter("@CodArt", DataType.String, rigaOrdineChiusa.Articolo));
             par.Add(new DataParameter("@Descrizione", DataType.String, rigaOrdineChiusa.Descrizione));
             par.Add(new DataParameter("@CodUnMis", DataType.String, rigaOrdineChiusa.UnitaMisura));
@@ -1018,17 +1018,17 @@ namespace Pellarex.Vendite
             par.Add(new DataParameter("@PercSconto4", DataType.Decimal, rigaOrdineChiusa.Sconto4));
             par.Add(new DataParameter("@ScontoAValore", DataType.Decimal, rigaOrdineChiusa.ScontoAValore));
             par.Add(new DataParameter("@ImportoSconto", DataType.Decimal, rigaOrdineChiusa.ImportoSconto));
-            par.Add(new DataParameter("@IdListino", DataType.Int32, rigaOrdineChiusa.IdListino));
-            par.Add(new DataParameter("@IdListinoAcquisto", DataType.Int32, rigaOrdineChiusa.IdListinoAcquisto));
-            par.Add(new DataParameter("@IdPromozione", DataType.Int32, rigaOrdineChiusa.IdPromozione));
-            par.Add(new DataParameter("@IdAnagraficaFornitore", DataType.Int32, rigaOrdineChiusa.IdAnagraficaFornitore));
+            par.Add(new DataParameter("@IdListino", DataType.Int, rigaOrdineChiusa.IdListino));
+            par.Add(new DataParameter("@IdListinoAcquisto", DataType.Int, rigaOrdineChiusa.IdListinoAcquisto));
+            par.Add(new DataParameter("@IdPromozione", DataType.Int, rigaOrdineChiusa.IdPromozione));
+            par.Add(new DataParameter("@IdAnagraficaFornitore", DataType.Int, rigaOrdineChiusa.IdAnagraficaFornitore));
             par.Add(new DataParameter("@CodConto", DataType.String, rigaOrdineChiusa.ContoContabile));
             par.Add(new DataParameter("@CodIva", DataType.String, rigaOrdineChiusa.Iva));
             par.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, rigaOrdineChiusa.DataPresuntaConsegna));
             par.Add(new DataParameter("@DataInizioRateiRisconti", DataType.Date, rigaOrdineChiusa.DataInizioRateiRisconti));
             par.Add(new DataParameter("@DataFineRateiRisconti", DataType.Date, rigaOrdineChiusa.DataFineRateiRisconti));
-            par.Add(new DataParameter("@NrGiorniRateiRisconti", DataType.Int32, rigaOrdineChiusa.NrGiorniRateiRisconti));
-            par.Add(new DataParameter("@LinkIdRigaCanoneContratto", DataType.Int32, rigaOrdineChiusa.RigaCanoneContrattoCollegato));
+            par.Add(new DataParameter("@NrGiorniRateiRisconti", DataType.Int, rigaOrdineChiusa.NrGiorniRateiRisconti));
+            par.Add(new DataParameter("@LinkIdRigaCanoneContratto", DataType.Int, rigaOrdineChiusa.RigaCanoneContrattoCollegato));
 
             sqlSimulazioneRighe.AppendFormat("INSERT INTO {0} (IdDocRelationInfo, IdRigaElaborazione, IdDoc, IdRiga, NrRiga, TipoRiga, CodArt, Descrizione, CodUnMis, Qta, QtaBase, FattoreConversione, ValoreUnitario, ", tableName);
             sqlSimulazioneRighe.Append("PercSconto1, PercSconto2, PercSconto3, PercSconto4, ScontoAValore, ImportoSconto, IdListino, IdListinoAcquisto, IdAnagraficaFornitore, IdPromozione, ");
@@ -1129,7 +1129,7 @@ namespace Pellarex.Vendite
             DataDB db = DataDBFactory.DBCreate();
 
             //Si legge la testata dell'ordine di riferimento dei contratti selezionati
-            DataParameter par = new DataParameter("@IdDoc", DataType.Int32, idDocOrdine);
+            DataParameter par = new DataParameter("@IdDoc", DataType.Int, idDocOrdine);
             sql.Append("SELECT IdDoc, CodProprieta, DataDocumento, CodClasse, IdDocContratto ");
             sql.Append("FROM ATTDocTeste ");
             sql.Append("WHERE IdDoc = @IdDoc ");
@@ -1147,7 +1147,7 @@ namespace Pellarex.Vendite
             StringBuilder sql = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
 
-            DataParameter par = new DataParameter("@IdDoc", DataType.Int32, idDocOrdine);
+            DataParameter par = new DataParameter("@IdDoc", DataType.Int, idDocOrdine);
             sql.Append(@";WITH CanoniChiusi (LinkIdRigaCanoneContratto)
                             AS
                             (
@@ -1235,11 +1235,11 @@ namespace Pellarex.Vendite
             }
 
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@idDoc", DataType.Int32, idDocumento));
-            par.Add(new DataParameter("@idRiga", DataType.Int32, numeroRiga));
-            par.Add(new DataParameter("@nrRiga", DataType.Int32, numeroRiga));
-            par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int32, idDocRelationInfo));
-            par.Add(new DataParameter("@tipoRiga", DataType.Int32, TipoRigaDocumento.Descrittiva));
+            par.Add(new DataParameter("@idDoc", DataType.Int, idDocumento));
+            par.Add(new DataParameter("@idRiga", DataType.Int, numeroRiga));
+            par.Add(new DataParameter("@nrRiga", DataType.Int, numeroRiga));
+            par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
+            par.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Descrittiva));
             par.Add(new DataParameter("@descrizione", DataType.String, riferimentoDocumento));
 
             DataDB db = DataDBFactory.DBCreate();
@@ -1265,11 +1265,11 @@ namespace Pellarex.Vendite
             }
 
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@idDoc", DataType.Int32, idDocumento));
-            par.Add(new DataParameter("@idRiga", DataType.Int32, numeroRiga));
-            par.Add(new DataParameter("@nrRiga", DataType.Int32, numeroRiga));
-            par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int32, idDocRelationInfo));
-            par.Add(new DataParameter("@tipoRiga", DataType.Int32, TipoRigaDocumento.Descrittiva));
+            par.Add(new DataParameter("@idDoc", DataType.Int, idDocumento));
+            par.Add(new DataParameter("@idRiga", DataType.Int, numeroRiga));
+            par.Add(new DataParameter("@nrRiga", DataType.Int, numeroRiga));
+            par.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
+            par.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Descrittiva));
             par.Add(new DataParameter("@descrizione", DataType.String, descrizione));
             par.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, dataPresuntaConsegna));
 
@@ -1293,8 +1293,8 @@ namespace Pellarex.Vendite
             sql.Append("WHERE CodClasse = @ClasseNumerazione ");
             sql.Append("AND Anno = @Anno ");
             par.Add(new DataParameter("@ClasseNumerazione", DataType.String, classeNumerazione));
-            par.Add(new DataParameter("@Anno", DataType.Int32, anno));
-            par.Add(new DataParameter("@TipoFamiglia", DataType.Int32, TipoFamigliaDocumento.Vendite));
+            par.Add(new DataParameter("@Anno", DataType.Int, anno));
+            par.Add(new DataParameter("@TipoFamiglia", DataType.Int, TipoFamigliaDocumento.Vendite));
             DataTable dt = new DataTable();
             db.ExecuteRead(dt, sql.ToString(), par);
             string descrizione = string.Empty;
@@ -1506,7 +1506,7 @@ namespace Pellarex.Vendite
             string sqldr = "SELECT DISTINCT IdAnagrafica, IdDoc, NumeroContratto, DataRegistrazione, DataDecorrenza, Descrizione = DescrizioneContratto, CodTipologiaContratto, DescrizioneTipologiaContratto, EsisteOrdineAperto, EsisteOrdineParziale INTO " + base.TempTablePlaceHolder + @"
                                  FROM " + tTT.TableName + @"
                                  ORDER BY DataRegistrazione, NumeroContratto";
-            PropertyRelation relation = new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.Int32);
+            PropertyRelation relation = new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.Int);
             TempTable1N tTTTN = base.CreateTempTable1N<ClientiGenerazioneOrdineFatturazione, TesteDocumentoGenerazioneOrdineFatturazione>("TabellaContratti", sqlh, sqldr, relation);
             result.Data.Add(tTTTN);
             result.Data.Add("TabellaSelezioni", tTT.TableName);

@@ -61,7 +61,7 @@ namespace Pellarex.Vendite
             switch (Entity.CurrentState)
             {
                 case "Selezione":
-                    if (operation == WizardOperation.Continue || operation == WizardOperation.Finish)
+                    if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
                     {
                         MessageItem mess = null;
 
@@ -291,9 +291,9 @@ namespace Pellarex.Vendite
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
             parameters.Add(new DataParameter("@idDocumento", DataType.Int, entityOrdineFatturazione.IdDocumento));
-            parameters.Add(new DataParameter("@ragioneSociale", DataType.Char, ragioneSociale));
-            parameters.Add(new DataParameter("@numeroDocumento", DataType.Char, entityOrdineFatturazione.NumeroDocumento));
-            parameters.Add(new DataParameter("@dataDocumento", DataType.DateTime, entityOrdineFatturazione.DataDocumento));
+            parameters.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
+            parameters.Add(new DataParameter("@numeroDocumento", DataType.String, entityOrdineFatturazione.NumeroDocumento));
+            parameters.Add(new DataParameter("@dataDocumento", DataType.Date, entityOrdineFatturazione.DataDocumento));
             parameters.Add(new DataParameter("@totaleDocumento", DataType.Decimal, entityOrdineFatturazione.TotaleDocumento));
             parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.OrdineCliente));
 
@@ -316,7 +316,7 @@ namespace Pellarex.Vendite
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
-            parameters.Add(new DataParameter("@ragioneSociale", DataType.Char, ragioneSociale));
+            parameters.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
             parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, TipologiaDocumento.OrdineCliente));
 
             string table = string.Empty;
@@ -343,7 +343,7 @@ namespace Pellarex.Vendite
             {
                 parameters = new DataParameters();
                 parameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
-                parameters.Add(new DataParameter("@errore", DataType.Char, mess.Text));
+                parameters.Add(new DataParameter("@errore", DataType.String, mess.Text));
                 // MessageType is stored as its numeric value.
                 parameters.Add(new DataParameter("@tipoErrore", DataType.Int, Convert.ToInt16(mess.Type)));
 
@@ -784,17 +784,17 @@ namespace Pellarex.Vendite
             parameters.Add(new DataParameter("@IdRiga", DataType.Int, DataTableHelper.GetField<int>(dr, "IdRiga")));
             parameters.Add(new DataParameter("@IdRigaPianoFatt", DataType.Int, DataTableHelper.GetField<int>(dr, "IdRigaPianoFatt")));
             parameters.Add(new DataParameter("@IdRigaEleaborazione", DataType.Int, idRiga));
-            parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.DateTime, DataTableHelper.GetField<DateTime>(dr, "DataPrevistaFatturazione")));
+            parameters.Add(new DataParameter("@DataPresuntaConsegna", DataType.Date, DataTableHelper.GetField<DateTime>(dr, "DataPrevistaFatturazione")));
             parameters.Add(new DataParameter("@TipoRiga", DataType.Int, DataTableHelper.GetField<int>(dr, "TipoRiga")));
-            parameters.Add(new DataParameter("@CodArt", DataType.Char, DataTableHelper.GetField<string>(dr, "CodServizio")));
-            parameters.Add(new DataParameter("@Descrizione", DataType.Char, DataTableHelper.GetField<string>(dr, "Descrizione")));
+            parameters.Add(new DataParameter("@CodArt", DataType.String, DataTableHelper.GetField<string>(dr, "CodServizio")));
+            parameters.Add(new DataParameter("@Descrizione", DataType.String, DataTableHelper.GetField<string>(dr, "Descrizione")));
             parameters.Add(new DataParameter("@Qta", DataType.Decimal, DataTableHelper.GetField<decimal>(dr, "QtaEvadibile")));
             parameters.Add(new DataParameter("@ValoreUnitario", DataType.Decimal, DataTableHelper.GetField<decimal>(dr, "ValoreUnitario")));
-            parameters.Add(new DataParameter("@CodUnMis", DataType.Char, string.Empty));
-            parameters.Add(new DataParameter("@CodIva", DataType.Char, DataTableHelper.GetField<string>(dr, "CodIva")));
+            parameters.Add(new DataParameter("@CodUnMis", DataType.String, string.Empty));
+            parameters.Add(new DataParameter("@CodIva", DataType.String, DataTableHelper.GetField<string>(dr, "CodIva")));
             parameters.Add(new DataParameter("@Imponibile", DataType.Decimal, DataTableHelper.GetField<decimal>(dr, "ValoreUnitario")));
-            parameters.Add(new DataParameter("@CodCommessa", DataType.Char, DataTableHelper.GetField<string>(dr, "CodCommessa")));
-            parameters.Add(new DataParameter("@CodSottoCommessa", DataType.Char, DataTableHelper.GetField<string>(dr, "CodSottoCommessa")));
+            parameters.Add(new DataParameter("@CodCommessa", DataType.String, DataTableHelper.GetField<string>(dr, "CodCommessa")));
+            parameters.Add(new DataParameter("@CodSottoCommessa", DataType.String, DataTableHelper.GetField<string>(dr, "CodSottoCommessa")));
 
             sbSql.AppendFormat("INSERT INTO {0} (IdDocRelationInfo, IdRigaElaborazione, IdDoc, IdRiga, IdRigaPianoFatt, NrRiga, TipoRiga, CodArt, CodIva, Descrizione, CodUnMis, Qta, ValoreUnitario, Imponibile, DataPresuntaConsegna, CodCommessa, CodSottoCommessa) ", tableName);
             sbSql.Append("VALUES (@IdDocRelationInfo, @IdRigaEleaborazione, @IdDoc, @IdRiga, @IdRigaPianoFatt, @IdRigaEleaborazione, @TipoRiga, @CodArt, @CodIva, @Descrizione, @CodUnMis, @Qta, @ValoreUnitario, @Imponibile, @DataPresuntaConsegna, @CodCommessa, @CodSottoCommessa) ");
@@ -812,9 +812,9 @@ namespace Pellarex.Vendite
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@ClasseNumerazione", DataType.Char, Entity.ClasseNumerazioneNonIvato));
-            parameters.Add(new DataParameter("@DataDocumentoInput", DataType.DateTime, Entity.DataDocumento));
-            parameters.Add(new DataParameter("@CodDivisa", DataType.Char, CurrentUserContext.DivisaBase(UserContext.Current)));
+            parameters.Add(new DataParameter("@ClasseNumerazione", DataType.String, Entity.ClasseNumerazioneNonIvato));
+            parameters.Add(new DataParameter("@DataDocumentoInput", DataType.Date, Entity.DataDocumento));
+            parameters.Add(new DataParameter("@CodDivisa", DataType.String, CurrentUserContext.DivisaBase(UserContext.Current)));
 
             string sbSql = string.Format(@"INSERT INTO {0} (IdDocRelationInfo, RagioneSociale, IdAnagrafica, CodDivisa, DataDocumentoInput, Proprieta, 
                                                           CodCausaleAnaCom, CodCommessa, CodPagamento, PreventivoIvato, ClasseNumerazione, Note)
@@ -829,10 +829,10 @@ namespace Pellarex.Vendite
                                         ORDER BY TM.RagioneSociale", tableName, Entity.TabellaPreventivi.Master.TableName, Entity.TabellaPreventivi.Slave.TableName);
             db.ExecuteCommand(sbSql, parameters);
 
-            parameters.Add(new DataParameter("@ProprietaNonIvato", DataType.Char, Entity.ProprietaOrdineFatturazioneNonIvato ?? string.Empty));
-            parameters.Add(new DataParameter("@ProprietaIvato", DataType.Char, Entity.ProprietaOrdineFatturazioneIvato ?? string.Empty));
-            parameters.Add(new DataParameter("@ClasseNumerazioneNonIvato", DataType.Char, Entity.ClasseNumerazioneNonIvato ?? string.Empty));
-            parameters.Add(new DataParameter("@ClasseNumerazioneIvato", DataType.Char, Entity.ClasseNumerazioneIvato ?? string.Empty));
+            parameters.Add(new DataParameter("@ProprietaNonIvato", DataType.String, Entity.ProprietaOrdineFatturazioneNonIvato ?? string.Empty));
+            parameters.Add(new DataParameter("@ProprietaIvato", DataType.String, Entity.ProprietaOrdineFatturazioneIvato ?? string.Empty));
+            parameters.Add(new DataParameter("@ClasseNumerazioneNonIvato", DataType.String, Entity.ClasseNumerazioneNonIvato ?? string.Empty));
+            parameters.Add(new DataParameter("@ClasseNumerazioneIvato", DataType.String, Entity.ClasseNumerazioneIvato ?? string.Empty));
 
             // These updates run after the insert and fill only blank values. A quote with
             // PreventivoIvato 0 takes the NonIvato property and class; one with 1 takes the Ivato
@@ -1008,7 +1008,7 @@ namespace Pellarex.Vendite
             parameters.Add(new DataParameter("@nrRiga", DataType.Int, idRiga));
             parameters.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
             parameters.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.NotaDescrittiva));
-            parameters.Add(new DataParameter("@descrizione", DataType.Char, DataTableHelper.GetField<string>(dr, "DescrizioneSAL")));
+            parameters.Add(new DataParameter("@descrizione", DataType.String, DataTableHelper.GetField<string>(dr, "DescrizioneSAL")));
 
             DataDB db = DataDBFactory.DBCreate();
             db.ExecuteCommand(sbSql.ToString(), parameters);
@@ -1094,7 +1094,7 @@ namespace Pellarex.Vendite
             parameters.Add(new DataParameter("@nrRiga", DataType.Int, numeroRiga));
             parameters.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
             parameters.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.NotaDescrittiva));
-            parameters.Add(new DataParameter("@descrizione", DataType.Char, riferimento));
+            parameters.Add(new DataParameter("@descrizione", DataType.String, riferimento));
 
             DataDB db = DataDBFactory.DBCreate();
             db.ExecuteCommand(sql.ToString(), parameters);
@@ -1117,7 +1117,7 @@ namespace Pellarex.Vendite
             sbSql.Append("WHERE CodClasse = @ClasseNumerazione ");
             sbSql.Append("AND Anno = @Anno ");
 
-            parameters.Add(new DataParameter("@ClasseNumerazione", DataType.Char, classeNumerazione));
+            parameters.Add(new DataParameter("@ClasseNumerazione", DataType.String, classeNumerazione));
             parameters.Add(new DataParameter("@Anno", DataType.Int, anno));
 
             DataTable tableDescrizioneAnno = new DataTable();
@@ -1207,16 +1207,16 @@ namespace Pellarex.Vendite
 
             if (listaArticoli.Count > 0)
             {
-                parameters.Add(new DataParameter("@ArticoloDa", DataType.Char, listaArticoli[0]));
-                parameters.Add(new DataParameter("@ArticoloA", DataType.Char, listaArticoli[1]));
+                parameters.Add(new DataParameter("@ArticoloDa", DataType.String, listaArticoli[0]));
+                parameters.Add(new DataParameter("@ArticoloA", DataType.String, listaArticoli[1]));
             }
 
             var listaPreventivi = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.NumeroPreventivoDa, Entity.NumeroPreventivoA, Entity.GetStringLenFromAttribute("NumeroPreventivoDa"), true, "ANAPreventiviCommessa", "NumeroPreventivo");
 
             if (listaPreventivi.Count > 0)
             {
-                parameters.Add(new DataParameter("@NumeroPreventivoDa", DataType.Char, listaPreventivi[0]));
-                parameters.Add(new DataParameter("@NumeroPreventivoA", DataType.Char, listaPreventivi[1]));
+                parameters.Add(new DataParameter("@NumeroPreventivoDa", DataType.String, listaPreventivi[0]));
+                parameters.Add(new DataParameter("@NumeroPreventivoA", DataType.String, listaPreventivi[1]));
             }
 
             PropertyRelation relation = new PropertyRelation("IdPreventivo", "IdPreventivo", DataType.Int);

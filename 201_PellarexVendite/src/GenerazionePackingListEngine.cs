@@ -177,7 +177,7 @@ namespace Pellarex.Vendite
 			{
 				case "Filtri":
 				case "Impostazioni":
-					if (operation == WizardOperation.Next || operation == WizardOperation.Finish)
+					if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
 					{
 						check = null;
 						check = CheckCongruenzaProprietà(Entity.ProprietaOrigine, Entity.ProprietaDestinazione);
@@ -190,7 +190,7 @@ namespace Pellarex.Vendite
 					}
 					break;
 				case "Selezione":
-					if (operation == WizardOperation.Next || operation == WizardOperation.Finish)
+					if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
 					{
 						MessageItem check1 = null;
 						check1 = CheckRigheSelezionate(Entity);
@@ -203,7 +203,7 @@ namespace Pellarex.Vendite
 					}
 					break;
 				case "Simulazione":
-					if (operation == WizardOperation.Next || operation == WizardOperation.Finish)
+					if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
 					{
 						MessageItem check1 = CheckNumeroRigheDocumento();
 						if (check1 != null)
@@ -618,7 +618,7 @@ namespace Pellarex.Vendite
 			string strDelete;
 			// The simulation rows are deleted after the connection is closed, outside the save
 			// transaction.
-			DataParameter aDataParameter = new DataParameter("IdDocRelationInfo", DataType.Int32, idRottura);
+			DataParameter aDataParameter = new DataParameter("IdDocRelationInfo", DataType.Int, idRottura);
 
 			strDelete = string.Format("DELETE {0} WHERE IdDocRelationInfo = @IdDocRelationInfo", Entity.Simulazione.Master.TableName);
 			aDatabase.ExecuteCommand(strDelete, aDataParameter);
@@ -657,7 +657,7 @@ namespace Pellarex.Vendite
 			{
 				if (Entity.ListaControlloNegativo == null)
 				{
-					Entity.ListaControlloNegativo = CreateTempTable1N<TestaEsitoNegativo, RigaEsitoNegativo>("ListaControlloNegativo", aMasterSQL, aSlaveSQL, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int32));
+					Entity.ListaControlloNegativo = CreateTempTable1N<TestaEsitoNegativo, RigaEsitoNegativo>("ListaControlloNegativo", aMasterSQL, aSlaveSQL, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int));
 
 				}
 			}
@@ -665,7 +665,7 @@ namespace Pellarex.Vendite
 			{
 				if (Entity.EsitoNegativo == null)
 				{
-					Entity.EsitoNegativo = CreateTempTable1N<TestaEsitoNegativo, RigaEsitoNegativo>("EsitoNegativo", aMasterSQL, aSlaveSQL, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int32));
+					Entity.EsitoNegativo = CreateTempTable1N<TestaEsitoNegativo, RigaEsitoNegativo>("EsitoNegativo", aMasterSQL, aSlaveSQL, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int));
 				}
 			}
 		}
@@ -679,9 +679,9 @@ namespace Pellarex.Vendite
 		{
 			DataDB aDataBase = DataDBFactory.DBCreate();
 			DataParameters aParameters = new DataParameters();
-			aParameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int32, idDocRelationInfo));
+			aParameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
 			aParameters.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
-			aParameters.Add(new DataParameter("@tipoDocumento", DataType.Int32, tipoDocumento));
+			aParameters.Add(new DataParameter("@tipoDocumento", DataType.Int, tipoDocumento));
 
 			string aMasterTable;
 			string aSlaveTable;
@@ -705,9 +705,9 @@ namespace Pellarex.Vendite
 			foreach (MessageItem aMessage in messageList)
 			{
 				aParameters = new DataParameters();
-				aParameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int32, idDocRelationInfo));
+				aParameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
 				aParameters.Add(new DataParameter("@errore", DataType.String, aMessage.Text));
-				aParameters.Add(new DataParameter("@tipoErrore", DataType.Int32, Convert.ToInt16(aMessage.Type)));
+				aParameters.Add(new DataParameter("@tipoErrore", DataType.Int, Convert.ToInt16(aMessage.Type)));
 
 				string aSlaveValue = "@idDocRelationInfo, @errore, @tipoErrore";
 				string aSlaveSQL = "INSERT INTO " + aSlaveTable + " (IdDocRelationInfo, Errore, TipoErrore) VALUES (" + aSlaveValue + ")";
@@ -807,7 +807,7 @@ namespace Pellarex.Vendite
 
 			DataTable aRigheSimulazione = new DataTable();
 
-			aDatabase.ExecuteRead(aRigheSimulazione, aSQL.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int32, idDocRelationInfo));
+			aDatabase.ExecuteRead(aRigheSimulazione, aSQL.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
 			List<RigaDocumentoGenerazionePackingList> aRigheDestinazioneAdd = new List<RigaDocumentoGenerazionePackingList>();
 
 			foreach (DataRow aRow in aRigheSimulazione.Rows)
@@ -1182,7 +1182,7 @@ namespace Pellarex.Vendite
 				aNewDettaglioMovimentazione.QtaDettaglio = aDettaglioMovimentazione.QtaDettaglio + aQtaDettaglio;
 				aNewDettaglioMovimentazione.QtaDettaglioBase = aDettaglioMovimentazione.QtaDettaglioBase + aQtaDettaglioBase;
 
-				aNewDettaglioMovimentazione.State = EntityState.Inserted;
+				aNewDettaglioMovimentazione.State = EntityState.Added;
 				// Fictitious details are not marked as prefilled, and they are flagged as
 				// fictitious from import.
 				aNewDettaglioMovimentazione.Precompilato = !aDettaglioMovimentazione.IsDettaglioFittizio;
@@ -1275,7 +1275,7 @@ namespace Pellarex.Vendite
 			foreach (var aItem in aRighe.ToList())
 			{
 				aDettaglioEvasioneNew = new RigaDettaglioEvasioneCommon();
-				aDettaglioEvasioneNew.State = EntityState.Inserted;
+				aDettaglioEvasioneNew.State = EntityState.Added;
 
 				aDettaglioEvasioneNew.IdDocumento = 0;
 				aDettaglioEvasioneNew.IdRiga = rigaDest.IdRiga;
@@ -1338,7 +1338,7 @@ namespace Pellarex.Vendite
 			aSQL.Append("WHERE IdDoc = @IdDoc");
 
 			DataParameters aDataParameters = new DataParameters();
-			aDataParameters.Add(new DataParameter("@IdDoc", DataType.Int32, rigaSimulazione.GetField<int>("IdDoc")));
+			aDataParameters.Add(new DataParameter("@IdDoc", DataType.Int, rigaSimulazione.GetField<int>("IdDoc")));
 			aDatabase.ExecuteRead(testaSorgenteEntity, aSQL.ToString(), aDataParameters);
 
 			// IdDocRelationInfo is 1-based, and DatiModificabili is expected to hold the documents
@@ -1392,7 +1392,7 @@ namespace Pellarex.Vendite
 			aSQL.Replace("{C}", (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Vendita || UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Logistica ? "ATTDocCoda" : "PASDocCoda"));
 
 			aDataParameters = new DataParameters();
-			aDataParameters.Add(new DataParameter("@IdDoc", DataType.Int32, rigaSimulazione.GetField<int>("IdDoc")));
+			aDataParameters.Add(new DataParameter("@IdDoc", DataType.Int, rigaSimulazione.GetField<int>("IdDoc")));
 			aDatabase.ExecuteRead(((DocumentoVenditaEntity)testaSorgenteEntity).CodaDocumento, aSQL.ToString(), aDataParameters);
 
 			// Riferimenti Trasporto
@@ -1424,7 +1424,7 @@ namespace Pellarex.Vendite
 			aSQL.AppendFormat("INNER JOIN {0} AS Simulazione ON D.IdDoc = Simulazione.IdDoc AND D.IdRiga = Simulazione.IdRiga ", Entity.TabelleLinkEvasioneDocumenti.TableName);
 			aSQL.Append("WHERE IdDocRelationInfo = @IdDocRelationInfo");
 
-			mDettaglioEvasione = aDatabase.ExecuteRead<List<RigaDettaglioEvasioneCommon>>(aSQL.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int32, rigaSimulazione.GetField<int>("IdDocRelationInfo")));
+			mDettaglioEvasione = aDatabase.ExecuteRead<List<RigaDettaglioEvasioneCommon>>(aSQL.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, rigaSimulazione.GetField<int>("IdDocRelationInfo")));
 		}
 
 		/// <summary>
@@ -1668,7 +1668,7 @@ namespace Pellarex.Vendite
 				aSQL.Append("WHERE IdDocRelationInfo = @IdDocRelationInfo ");
 			}
 
-			mDettaglioMovimentazione = aDatabase.ExecuteRead<List<RigaDettaglioMovimentazioneBase>>(aSQL.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int32, rigaSimulazione.GetField<int>("IdDocRelationInfo")));
+			mDettaglioMovimentazione = aDatabase.ExecuteRead<List<RigaDettaglioMovimentazioneBase>>(aSQL.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, rigaSimulazione.GetField<int>("IdDocRelationInfo")));
 
 			if (Entity.DettagliDisponibili || Entity.DettagliEvadibili)
 			{
@@ -1715,7 +1715,7 @@ namespace Pellarex.Vendite
 			aSQL.AppendFormat("FROM {0} ", Entity.TabelleLinkEvasioneDocumenti.TableName);
 			aSQL.Append("WHERE IdDocRelationInfo = @IdDocRelationInfo");
 
-			mEvasioneDocumenti = aDatabase.ExecuteRead<List<RigaEvasioneDocumenti>>(aSQL.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int32, rigaSimulazione.GetField<int>("IdDocRelationInfo")));
+			mEvasioneDocumenti = aDatabase.ExecuteRead<List<RigaEvasioneDocumenti>>(aSQL.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, rigaSimulazione.GetField<int>("IdDocRelationInfo")));
 		}
 
 		/// <summary>
@@ -1889,7 +1889,7 @@ namespace Pellarex.Vendite
 
 			DataParameters aParameters = new DataParameters();
 
-			TempTable1N aSimulazione = CreateTempTable1N<TestaSimulazioneDocumentoPackingList, RigaSimulazioneDocumentoPackingList>("Simulazione", aSQL.ToString(), aParameters, aSQLSlave.ToString(), aParameters, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int32), true);
+			TempTable1N aSimulazione = CreateTempTable1N<TestaSimulazioneDocumentoPackingList, RigaSimulazioneDocumentoPackingList>("Simulazione", aSQL.ToString(), aParameters, aSQLSlave.ToString(), aParameters, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int), true);
 
 			return aSimulazione;
 		}
@@ -2009,7 +2009,7 @@ namespace Pellarex.Vendite
 		{
 			// Aggiunge i parametri di costruzione
 			mParameters = Entity.GetDataParameters(currentSate);
-			mParameters.Add(new DataParameter("@DataCalcolo", DataType.DateTime, Entity.DataDisponibile));
+			mParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, Entity.DataDisponibile));
 
 			string statoDest = Entity.ProprietaDestinazione;
 			if (string.IsNullOrWhiteSpace(statoDest))
@@ -2046,30 +2046,30 @@ namespace Pellarex.Vendite
 			mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, Entity.CausaleAnalitica));
 			mParameters.Add(new DataParameter("@Commessa", DataType.String, Entity.Commessa));
 			mParameters.Add(new DataParameter("@Sottocommessa", DataType.String, Entity.Sottocommessa));
-			mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Int32, TipoPrepagato.TuttiITipi));
+			mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Int, TipoPrepagato.TuttiITipi));
 			mParameters.Add(new DataParameter("@Bollettario", DataType.String, string.Empty));
 			mParameters.Add(new DataParameter("@DDTNonRegistratiMagazzino", DataType.Boolean, false));
 			mParameters.Add(new DataParameter("@ConsideraFornitoreRigaOrdine", DataType.Boolean, false));
 			mParameters.Add(new DataParameter("@ClasseOfferta", DataType.String, string.Empty));
-			mParameters.Add(new DataParameter("@StatoOfferta", DataType.Int32, StatoOfferta.TuttiGliStati));
+			mParameters.Add(new DataParameter("@StatoOfferta", DataType.Int, StatoOfferta.TuttiGliStati));
 			mParameters.Add(new DataParameter("@ConsideraOfferteValide", DataType.Boolean, false));
-			mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.DateTime, DBHelper.NullDateValue));
+			mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, DBHelper.NullDateValue));
 			mParameters.Add(new DataParameter("@ClasseIntervento", DataType.String, string.Empty));
 			mParameters.Add(new DataParameter("@CodFornitura", DataType.String, string.Empty));
 			mParameters.Add(new DataParameter("@RegistraMagazzino", DataType.Boolean, false));
-			mParameters.Add(new DataParameter("@DataCompetenzaDa", DataType.DateTime, DBHelper.NullDateValue));
-			mParameters.Add(new DataParameter("@DataCompetenzaA", DataType.DateTime, DBHelper.NullDateValue));
+			mParameters.Add(new DataParameter("@DataCompetenzaDa", DataType.Date, DBHelper.NullDateValue));
+			mParameters.Add(new DataParameter("@DataCompetenzaA", DataType.Date, DBHelper.NullDateValue));
 			mParameters.Add(new DataParameter("@IsFatturazione", DataType.Boolean, false));
 			mParameters.Add(new DataParameter("@DettagliDisponibili", DataType.Boolean, Entity.DettagliDisponibili));
 			mParameters.Add(new DataParameter("@DettagliEvadibili", DataType.Boolean, Entity.DettagliEvadibili));
-			mParameters.Add(new DataParameter("@Vettore", DataType.Int32, Entity.Vettore));
+			mParameters.Add(new DataParameter("@Vettore", DataType.Int, Entity.Vettore));
 			mParameters.Add(new DataParameter("@TipoDocumentoPA", DataType.String, string.Empty));
 			mParameters.Add(new DataParameter("@ConsideraPresuntoDisponibile", DataType.Boolean, false));
-			mParameters.Add(new DataParameter("@DataPresuntoDisponibile", DataType.DateTime, DBHelper.NullDateValue));
-			mParameters.Add(new DataParameter("@TipoFornitore1", DataType.Int32, TipoFornitoreAcquisto.TuttiIFonitori));
-			mParameters.Add(new DataParameter("@TipoFornitore2", DataType.Int32, TipoFornitoreAcquisto.TuttiIFonitori));
-			mParameters.Add(new DataParameter("@TipoFornitore3", DataType.Int32, TipoFornitoreAcquisto.TuttiIFonitori));
-			mParameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int32, TipoAnagrafica.Persona));
+			mParameters.Add(new DataParameter("@DataPresuntoDisponibile", DataType.Date, DBHelper.NullDateValue));
+			mParameters.Add(new DataParameter("@TipoFornitore1", DataType.Int, TipoFornitoreAcquisto.TuttiIFonitori));
+			mParameters.Add(new DataParameter("@TipoFornitore2", DataType.Int, TipoFornitoreAcquisto.TuttiIFonitori));
+			mParameters.Add(new DataParameter("@TipoFornitore3", DataType.Int, TipoFornitoreAcquisto.TuttiIFonitori));
+			mParameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, TipoAnagrafica.Persona));
 
 			// Two sort specifications go with the procedure call. Ordering by article puts
 			// priority and delivery date first, and adds QtaRichiesta only when available details
@@ -2666,11 +2666,11 @@ namespace Pellarex.Vendite
 			aSQL.Append("FROM " + Entity.TabellaSelezioni + " ");
 			aSQL.AppendFormat("WHERE IdDoc = @IdDoc AND IdRIga = @IdRiga ");
 
-			aParameters.Add(new DataParameter("@IdDoc", DataType.Int32, dr.GetField<int>("IdDoc")));
-			aParameters.Add(new DataParameter("@IdRiga", DataType.Int32, dr.GetField<int>("IdRiga")));
+			aParameters.Add(new DataParameter("@IdDoc", DataType.Int, dr.GetField<int>("IdDoc")));
+			aParameters.Add(new DataParameter("@IdRiga", DataType.Int, dr.GetField<int>("IdRiga")));
 
 			aParameters.Add(new DataParameter("@NumeroDocumento", DataType.String, dr.GetField<string>("NumeroDocumento")));
-			aParameters.Add(new DataParameter("@DataDocumento", DataType.DateTime, dr.GetField<DateTime>("DataDocumento")));			
+			aParameters.Add(new DataParameter("@DataDocumento", DataType.Date, dr.GetField<DateTime>("DataDocumento")));			
 			
 			aParameters.Add(new DataParameter("@QtaEvadibile", DataType.Decimal, qtaEvadibile));
 			aParameters.Add(new DataParameter("@PesoNetto", DataType.Decimal, pesoNetto));
@@ -2694,7 +2694,7 @@ namespace Pellarex.Vendite
 			StringBuilder aUPdSQL = new StringBuilder();
 			aUPdSQL.AppendFormat("UPDATE {0} SET idRigaElaborazione = @idRigaElaborazione ", tmpLinkEvasione.TableName);
 			aUPdSQL.Append("WHERE idRigaElaborazione = 0 ");
-			aUpdParameters.Add(new DataParameter("@idRigaElaborazione", DataType.Int32, idRigaElaborazione));
+			aUpdParameters.Add(new DataParameter("@idRigaElaborazione", DataType.Int, idRigaElaborazione));
 
 			db.ExecuteCommand(aUPdSQL.ToString(), aUpdParameters);
 		}
@@ -2707,10 +2707,10 @@ namespace Pellarex.Vendite
 
 			DataParameters aLinkParameters = new DataParameters();
 
-			aLinkParameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int32, idDocRelationInfo));
-			aLinkParameters.Add(new DataParameter("@idDoc", DataType.Int32, idDocumento));
-			aLinkParameters.Add(new DataParameter("@idRiga", DataType.Int32, idRiga));
-			aLinkParameters.Add(new DataParameter("@idRigaElaborazione", DataType.Int32, idRigaElaborazione));
+			aLinkParameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
+			aLinkParameters.Add(new DataParameter("@idDoc", DataType.Int, idDocumento));
+			aLinkParameters.Add(new DataParameter("@idRiga", DataType.Int, idRiga));
+			aLinkParameters.Add(new DataParameter("@idRigaElaborazione", DataType.Int, idRigaElaborazione));
 
 			db.ExecuteCommand(aLinkSQL.ToString(), aLinkParameters);
 		}
@@ -2758,12 +2758,12 @@ namespace Pellarex.Vendite
 			DataParameters aDataParameters;
 
 			aDataParameters = new DataParameters();
-			aDataParameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int32, idDocRelationInfo));
-			aDataParameters.Add(new DataParameter("@idDocumento", DataType.Int32, entityDestinazione.IdDocumento));
+			aDataParameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
+			aDataParameters.Add(new DataParameter("@idDocumento", DataType.Int, entityDestinazione.IdDocumento));
 			aDataParameters.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
 			aDataParameters.Add(new DataParameter("@numeroDocumento", DataType.String, entityDestinazione.NumeroDocumento));
-			aDataParameters.Add(new DataParameter("@dataDocumento", DataType.DateTime, entityDestinazione.DataDocumento));
-			aDataParameters.Add(new DataParameter("@tipoDocumento", DataType.Int32, tipoDocumento));
+			aDataParameters.Add(new DataParameter("@dataDocumento", DataType.Date, entityDestinazione.DataDocumento));
+			aDataParameters.Add(new DataParameter("@tipoDocumento", DataType.Int, tipoDocumento));
 
 			DataDB aDataBase = DataDBFactory.DBCreate();
 

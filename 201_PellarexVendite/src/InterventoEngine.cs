@@ -56,7 +56,7 @@ namespace Pellarex.Vendite
 
             if (Entity.RigheInterventoTicket.Count() > 0)
             {
-                UpdateTicket(db, Entity.EntityState != CardEntityState.Delete, Entity.RigheInterventoTicket.ToList<RigaInterventiTicket>());
+                UpdateTicket(db, Entity.EntityState != CardEntityState.Deleted, Entity.RigheInterventoTicket.ToList<RigaInterventiTicket>());
             }
         }
 
@@ -185,7 +185,7 @@ namespace Pellarex.Vendite
         private void UpdateTicket(DataDB db, bool isSave, List<RigaInterventiTicket> righeInterventi)
         {
             StringBuilder query = new StringBuilder();
-            DataParameter dataParameterRigaImportata = new DataParameter("@ImportatoInIntervento", DataType.Bool, isSave ? true : false);
+            DataParameter dataParameterRigaImportata = new DataParameter("@ImportatoInIntervento", DataType.Boolean, isSave ? true : false);
             query.Append("UPDATE CRMTicket SET ImportatoInIntervento = @ImportatoInIntervento ");
             query.AppendFormat("WHERE CRMTicket.IdTicket IN({0}) ", ComponiListaIdTicket(righeInterventi));
             db.ExecuteCommand(query.ToString(), dataParameterRigaImportata);

@@ -100,7 +100,7 @@ namespace Pellarex.Vendite
 
             DataParameters spParameters = new DataParameters();
             spParameters.Add(new DataParameter("@NuovoStatoOfferta", DataType.Int, Entity.NuovoStatoOfferta));
-            spParameters.Add(new DataParameter("IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.UnSelected));
+            spParameters.Add(new DataParameter("IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
 
             try
             {
@@ -142,7 +142,7 @@ namespace Pellarex.Vendite
             query.AppendFormat("WHERE IsSelected <> @IsSelectedUnSelected ");
 
             DataParameters spParameters = new DataParameters();
-            spParameters.Add(new DataParameter("IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.UnSelected));
+            spParameters.Add(new DataParameter("IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
 
             DataTable table = new DataTable();
 

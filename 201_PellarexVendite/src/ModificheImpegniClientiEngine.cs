@@ -40,8 +40,8 @@ namespace Pellarex.Vendite
                     List<String> Codici = base.CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.ArticoloDa, Entity.ArticoloA, Entity.GetStringLenFromAttribute("ArticoloDa"), true, "MAGAnagraficaArticoli", "CodArt");
                     if (Codici.Count > 0)
                     {
-                        Parameters.Add(new DataParameter("@ArticoloDa", DataType.VarChar, Codici[0]));
-                        Parameters.Add(new DataParameter("@ArticoloA", DataType.VarChar, Codici[1]));
+                        Parameters.Add(new DataParameter("@ArticoloDa", DataType.String, Codici[0]));
+                        Parameters.Add(new DataParameter("@ArticoloA", DataType.String, Codici[1]));
                     }
                     // Rows come sorted by priority, then confirmed delivery date, then requested
                     // delivery date.
@@ -72,7 +72,7 @@ namespace Pellarex.Vendite
                     Items.Append("INNER JOIN ATTDocTeste T ");
                     Items.Append("ON Tmp.IdDoc = T.IdDoc ");
                     Items.Append("WHERE TempTableColumnState = 2 ");
-                    connection.ExecuteCommand(Items.ToString(),new DataParameter("@Utente",DataType.VarChar,UserContext.Current.User));
+                    connection.ExecuteCommand(Items.ToString(),new DataParameter("@Utente",DataType.String,UserContext.Current.User));
                     break;
                 default:
                     return null;

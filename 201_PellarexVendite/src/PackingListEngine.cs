@@ -85,8 +85,8 @@ namespace Pellarex.Vendite
             // Deleted or unchanged documents skip the master and slave checks.
             switch (Entity.EntityState)
             {
-                case CardEntityState.New:
-                case CardEntityState.Changed:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     CheckUpdateMaster(messageList);
                     CheckUpdateSlaves(messageList);
                     break;
@@ -99,8 +99,8 @@ namespace Pellarex.Vendite
 
             switch (Entity.EntityState)
             {
-                case CardEntityState.New:
-                case CardEntityState.Changed:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     Entity.CalcolaTotali();
                     // An empty document date falls back to the registration date.
                     if (DBHelper.IsNullDate(Entity.DataDocumento))
@@ -128,8 +128,8 @@ namespace Pellarex.Vendite
             // For states other than New or Changed, document links are not updated here.
             switch (Entity.EntityState)
             {
-                case CardEntityState.New:
-                case CardEntityState.Changed:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     //05/07/2014 Necessario per avere il numero documento corretto in fase di import del manutentivo
                     UpdateRiferimenti(db);
                     base.Update(db);
@@ -223,7 +223,7 @@ namespace Pellarex.Vendite
         /// </summary>
         protected override IEnumerable<int> GetRigheDaInserire(RigheFittizie riga)
         {
-            if (riga.State == EntityState.Inserted)
+            if (riga.State == EntityState.Added)
             {
                 return Entity.DettagliMovimentazione
                     .GroupJoin(Entity.DettaglioEvasione,
@@ -345,7 +345,7 @@ namespace Pellarex.Vendite
                     .Where(righeDocumento => (righeDocumento.TipoRiga == TipoRigaDocumento.Righe)
                         && (righeDocumento.TipoDistinta != TipoDistintaBase.TipoC)
                         && (righeDocumento.TipoDistinta != TipoDistintaBase.TipoT)
-                        && ((righeDocumento.State != EntityState.Original) || (righeDocumento.State == EntityState.Original && !Entity.NumerazioneGiaAssegnata)));
+                        && ((righeDocumento.State != EntityState.Unchanged) || (righeDocumento.State == EntityState.Unchanged && !Entity.NumerazioneGiaAssegnata)));
 
                 dataLayerArticolo.CheckDisponibile(Entity, righeDocumentoRighe, TipoControlloDisponibilita.Operativi, paramM.ControlloSottoscortaSalvataggio, messageList);
                 controlliMagazzinoEseguiti = true;
@@ -359,7 +359,7 @@ namespace Pellarex.Vendite
                     .Where(righeDocumento => (righeDocumento.GestitoMatricole)
                         && (righeDocumento.TipoDistinta != TipoDistintaBase.TipoC)
                         && (righeDocumento.TipoDistinta != TipoDistintaBase.TipoT)
-                        && ((righeDocumento.State != EntityState.Original) || (righeDocumento.State == EntityState.Original && !Entity.NumerazioneGiaAssegnata)));
+                        && ((righeDocumento.State != EntityState.Unchanged) || (righeDocumento.State == EntityState.Unchanged && !Entity.NumerazioneGiaAssegnata)));
 
                 dataLayerArticolo.CheckDisponibile(Entity, righeDocumentoMatricole, TipoControlloDisponibilita.Operativi, paramM.ControlloSottoscortaSalvataggio, messageList);
             }

@@ -20,7 +20,7 @@ namespace Pellarex.Vendite
         protected virtual void CompilaTempDocumentMorphingFromState(TempTable tmpMAGArticoli, TempTable tmpAnagrafiche, TempTable tmpRigheArticoli, TempTable tmpDocumentMorphing)
         {
             // Read by the first batch to decide whether row type 3 is accepted.
-            DataParameter ConsideraNote = new DataParameter("@ConsideraNoteDocumento", DataType.Bit, Entity.ConsideraNoteDocumento);
+            DataParameter ConsideraNote = new DataParameter("@ConsideraNoteDocumento", DataType.Boolean, Entity.ConsideraNoteDocumento);
             // Each ExecuteCommand below is a separate batch, so T-SQL variables do not carry over.
             // That is why every script declares its own variables.
             DataDB DB = DataDBFactory.DBCreate();

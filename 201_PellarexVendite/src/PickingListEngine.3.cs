@@ -214,8 +214,8 @@ namespace Pellarex.Vendite
             // passed as empty strings.
             if (!creaTmpMorphing)
             {
-                spParameters.Add(new DataParameter("@TTDocumentMorphingDocumenti", DataType.AnsiString, string.Empty));
-                spParameters.Add(new DataParameter("@TTDocumentMorphingDettagliEvadibili", DataType.AnsiString, string.Empty));
+                spParameters.Add(new DataParameter("@TTDocumentMorphingDocumenti", DataType.String, string.Empty));
+                spParameters.Add(new DataParameter("@TTDocumentMorphingDettagliEvadibili", DataType.String, string.Empty));
             }
 
             TempTable[] arrayTmpTables;

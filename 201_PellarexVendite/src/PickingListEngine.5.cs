@@ -40,7 +40,7 @@ namespace Pellarex.Vendite
             {
                 // Every row is marked Inserted, so ExecuteUpdate adds it to the temp table instead
                 // of matching existing rows.
-                item.State = EntityState.Inserted;
+                item.State = EntityState.Added;
             }
 
             // The SELECT on the temp table supplies the schema ExecuteUpdate writes against.
@@ -91,8 +91,8 @@ namespace Pellarex.Vendite
             // used as the lower and upper bound.
             if (listCodArt.Count > 0)
             {
-                mParameters.Add(new DataParameter("@ArticoloDa", DataType.Char, listCodArt[0]));
-                mParameters.Add(new DataParameter("@ArticoloA", DataType.Char, listCodArt[1]));
+                mParameters.Add(new DataParameter("@ArticoloDa", DataType.String, listCodArt[0]));
+                mParameters.Add(new DataParameter("@ArticoloA", DataType.String, listCodArt[1]));
             }
 
 
@@ -100,34 +100,34 @@ namespace Pellarex.Vendite
 
             if (listCodNumeroDocumento.Count > 0)
             {
-                mParameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.Char, listCodNumeroDocumento[0]));
-                mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.Char, listCodNumeroDocumento[1]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.String, listCodNumeroDocumento[0]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.String, listCodNumeroDocumento[1]));
             }
 
 
-            mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.Char, Entity.CausaleAnalitica));
-            mParameters.Add(new DataParameter("@Commessa", DataType.Char, Entity.Commessa));
-            mParameters.Add(new DataParameter("@Sottocommessa", DataType.Char, Entity.Sottocommessa));
-            mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Integer, Entity.TipoDocumentoPrepagati));
+            mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, Entity.CausaleAnalitica));
+            mParameters.Add(new DataParameter("@Commessa", DataType.String, Entity.Commessa));
+            mParameters.Add(new DataParameter("@Sottocommessa", DataType.String, Entity.Sottocommessa));
+            mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Int, Entity.TipoDocumentoPrepagati));
             // From here down the parameters carry fixed values, not values taken from the entity,
             // apart from the IsFatturazione, DettagliDisponibili and Vettore lines.
-            mParameters.Add(new DataParameter("@Bollettario", DataType.Char, string.Empty));
+            mParameters.Add(new DataParameter("@Bollettario", DataType.String, string.Empty));
             mParameters.Add(new DataParameter("@DDTNonRegistratiMagazzino", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ConsideraFornitoreRigaOrdine", DataType.Boolean, false));
-            mParameters.Add(new DataParameter("@ClasseOfferta", DataType.Char, string.Empty));
-            mParameters.Add(new DataParameter("@StatoOfferta", DataType.Integer, 0));
+            mParameters.Add(new DataParameter("@ClasseOfferta", DataType.String, string.Empty));
+            mParameters.Add(new DataParameter("@StatoOfferta", DataType.Int, 0));
             mParameters.Add(new DataParameter("@ConsideraOfferteValide", DataType.Boolean, false));
-            mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.DateTime, DBHelper.NullDateValue));
-            mParameters.Add(new DataParameter("@ClasseIntervento", DataType.Char, string.Empty));
-            mParameters.Add(new DataParameter("@CodFornitura", DataType.Char, string.Empty));
+            mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, DBHelper.NullDateValue));
+            mParameters.Add(new DataParameter("@ClasseIntervento", DataType.String, string.Empty));
+            mParameters.Add(new DataParameter("@CodFornitura", DataType.String, string.Empty));
             mParameters.Add(new DataParameter("@RegistraMagazzino", DataType.Boolean, false));
-            mParameters.Add(new DataParameter("@DataCompetenzaDa", DataType.DateTime, DBHelper.NullDateValue));
-            mParameters.Add(new DataParameter("@DataCompetenzaA", DataType.DateTime, DBHelper.NullDateValue));
+            mParameters.Add(new DataParameter("@DataCompetenzaDa", DataType.Date, DBHelper.NullDateValue));
+            mParameters.Add(new DataParameter("@DataCompetenzaA", DataType.Date, DBHelper.NullDateValue));
             mParameters.Add(new DataParameter("@IsFatturazione", DataType.Boolean, Entity.IsFatturazione));
             mParameters.Add(new DataParameter("@DettagliDisponibili", DataType.Boolean, Entity.DettagliDisponibili));
             mParameters.Add(new DataParameter("@DettagliEvadibili", DataType.Boolean, Entity.DettagliEvadibili));
-            mParameters.Add(new DataParameter("@Vettore", DataType.Integer, Entity.Vettore));
-            mParameters.Add(new DataParameter("@TipoDocumentoPA", DataType.Char, string.Empty));
+            mParameters.Add(new DataParameter("@Vettore", DataType.Int, Entity.Vettore));
+            mParameters.Add(new DataParameter("@TipoDocumentoPA", DataType.String, string.Empty));
 
             // Two ordering strings are passed alongside the two table names given to
             // CreateTempTableSP.
@@ -262,7 +262,7 @@ namespace Pellarex.Vendite
             sql.Append("WHERE IdDoc = @IdDoc");
 
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@IdDoc", DataType.Integer, rigaSimulazione.GetField<int>("IdDoc")));
+            param.Add(new DataParameter("@IdDoc", DataType.Int, rigaSimulazione.GetField<int>("IdDoc")));
             db.ExecuteRead(testaSorgenteEntity, sql.ToString(), param);
 
             // IdDocRelationInfo is 1-based, while DatiModificabili is indexed from 0. For example,

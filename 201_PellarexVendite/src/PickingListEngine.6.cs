@@ -131,7 +131,7 @@ namespace Pellarex.Vendite
 
             DataTable dataTable = new DataTable();
             db.ExecuteRead(dataTable, sqlCommand.ToString(),
-                new DataParameter("@IdDocRelationInfo", DataType.Int32, idDocRelationInfo));
+                new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
             List<RigaDocumentoPicking> righeDocumenti = new List<RigaDocumentoPicking>();
             foreach (DataRow row in dataTable.Rows)
             {

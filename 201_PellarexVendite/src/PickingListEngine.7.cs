@@ -149,7 +149,7 @@ namespace Pellarex.Vendite
                         var movCdc = entityDestinazione.GetMovimentiAnaliticiCDC();
                         if (movCdc == null)
                         {
-                            movCdc = new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(new List<TestaMovimentoAnaliticoCdcCollegatoEntity>(), new List<RigaMovimentoAnaliticoCdcCollegatoEntity>(), new PropertyRelation("IdRelation", "IdRelation", DataType.Integer));
+                            movCdc = new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(new List<TestaMovimentoAnaliticoCdcCollegatoEntity>(), new List<RigaMovimentoAnaliticoCdcCollegatoEntity>(), new PropertyRelation("IdRelation", "IdRelation", DataType.Int));
                             entityDestinazione.SetMovimentiAnaliticiCDC(movCdc);
                         }
 

@@ -469,7 +469,7 @@ namespace Pellarex.Vendite
             // where it is.
             if (documentiDaRicalcolare && selezioni[(int)TempTableIndex.TempSelezioni].IsEmpty)
             {
-                mResult.MessageList.Add(new MessageItem("Non è stato trovato nessun documento per i filtri di ricerca impostati", -1, MessageType.ERRORE));
+                mResult.MessageList.Add(new MessageItem("Non è stato trovato nessun documento per i filtri di ricerca impostati", -1, MessageType.Error));
 
                 mResult.Data.Add("CurrentState", RitornaFase());
             }

@@ -61,7 +61,7 @@ namespace Pellarex.Vendite
 				                                     "CodProprieta",
 				                                     "ATTProprieta",
 				                                     DataType.String,
-				                                     Operator.InListString,
+				                                     Operator.In,
 				                                     valoriDaEstrarre));
 			}
 			return dataParameters;

@@ -43,7 +43,7 @@ namespace Pellarex.Vendite
             {
                 // The range is applied as an In list of the returned codes on
                 // ATTDocTeste.NumeroDocumento.
-                Selection.Add(new DataParameter("NumeroDocumento", "NumeroDocumento", "ATTDocTeste", DataType.VarChar, Operator.In, Codici));
+                Selection.Add(new DataParameter("NumeroDocumento", "NumeroDocumento", "ATTDocTeste", DataType.String, Operator.In, Codici));
             }
 
             return Selection;

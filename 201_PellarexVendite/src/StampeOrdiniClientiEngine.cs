@@ -48,7 +48,7 @@ namespace Pellarex.Vendite
             DataParameters li_Result;
             li_Result = base.GetRecordSelections();
             //Rimuovo alcuni tipi di riga che di solito non interessano
-            li_Result.Add(new DataParameter("TipoRiga", "TipoRiga", "ATTDocRighe", DataType.Integer, Operator.NonCompreso, Entity.TipoRiga));
+            li_Result.Add(new DataParameter("TipoRiga", "TipoRiga", "ATTDocRighe", DataType.Int, Operator.NonCompreso, Entity.TipoRiga));
 
             // Only these two reports filter on document state. Each must be read with its own
             // entity type, or the cast below throws InvalidCastException.
@@ -70,10 +70,10 @@ namespace Pellarex.Vendite
                     case 2: //tutti
                         break;
                     case 1: // Aperti
-                        li_Result.Add(new DataParameter("StatoChiusura", "StatoChiusura", "ATTDocTeste", DataType.Integer, Operator.Uguale, StatoChiusuraDocumento.Aperto));
+                        li_Result.Add(new DataParameter("StatoChiusura", "StatoChiusura", "ATTDocTeste", DataType.Int, Operator.Equal, StatoChiusuraDocumento.Aperto));
                         break;
                     case 0: //Chiusi
-                        li_Result.Add(new DataParameter("StatoChiusura", "StatoChiusura", "ATTDocTeste", DataType.Integer, Operator.Diverso, StatoChiusuraDocumento.Aperto));
+                        li_Result.Add(new DataParameter("StatoChiusura", "StatoChiusura", "ATTDocTeste", DataType.Int, Operator.NotEqual, StatoChiusuraDocumento.Aperto));
                         break;
                 }
             }
@@ -84,7 +84,7 @@ namespace Pellarex.Vendite
             IList<string> lstr_Codici = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.ArticoloDa, Entity.ArticoloA, EntityHelper.GetStringLenFromAttribute((AbstractBindableEntity)this.Entity, "ArticoloDa"), false, "MAGAnagraficaArticoli", "CodArt");
             if (lstr_Codici.Count > 0)
             {
-                li_Result.Add(new DataParameter("CodArt", "CodArt", "ATTDocRighe", DataType.String, Operator.Compreso, lstr_Codici));
+                li_Result.Add(new DataParameter("CodArt", "CodArt", "ATTDocRighe", DataType.String, Operator.Between, lstr_Codici));
             }
 
             return li_Result;

@@ -34,7 +34,7 @@ namespace Pellarex.Vendite
             // An empty list adds no filter, so every billing type is printed.
             if (valList.Count > 0)
             {
-                ret.Add(new DataParameter("CodTipologia", "CodTipologia", "STDTipologieFatturazione", DataType.Text, Operator.Between, valList));
+                ret.Add(new DataParameter("CodTipologia", "CodTipologia", "STDTipologieFatturazione", DataType.String, Operator.Between, valList));
             }
             return ret;
         }

@@ -105,7 +105,7 @@ namespace Pellarex.Vendite
 
                 // Marks the copied header as new, so saving creates an order instead of treating
                 // it as an existing record.
-                mEntityDestinazione.State = EntityState.New;
+                mEntityDestinazione.State = EntityState.Added;
                 ControparteResult cont = AlbeTorVendite.GetControparteResult(AlbeTor, (DocumentoVenditaEntity)mEntityDestinazione, true);
                 mEntityDestinazione.SetControparte(cont, false);
                 // With deferred VAT the VAT date is cleared rather than carried over from the
@@ -202,7 +202,7 @@ namespace Pellarex.Vendite
                 if (LicenseHelper.IsEnabled(ModuliGestionali.Trasporti))
                     this.CompilaRigheServiziTrasporto();
 
-                mEntityDestinazione.CodaDocumento.State = EntityState.New;
+                mEntityDestinazione.CodaDocumento.State = EntityState.Added;
 
                 // Warnings are suppressed on both documents unless the transformation criteria
                 // make them blocking.
@@ -300,7 +300,7 @@ namespace Pellarex.Vendite
                     builder.AppendFormat("UPDATE ATTDocTeste SET IdAnagrafica = @IdAnagrafica, TipoAnagrafica = {0} ", (int)TipoAnagrafica.Cliente);
                     if (!String.IsNullOrWhiteSpace(CodContoOld))
                     {
-                        pars.Add(new DataParameter("@CodConto", DataType.Char, CodContoOld));
+                        pars.Add(new DataParameter("@CodConto", DataType.String, CodContoOld));
                         builder.Append(", CodConto = @CodConto ");
                     }
                     builder.AppendFormat("WHERE TipoDocumento = @TipoDocumento AND TipoAnagrafica = @TipoAnagrafica AND IdAnagrafica = @IdAnagraficaLeads ");
@@ -403,7 +403,7 @@ namespace Pellarex.Vendite
             rNote = mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineDaCliente>().CreateRow() as RigaDocumentoOrdineDaCliente;
             mEntityDestinazione.GetRigheDocumento<RigaDocumentoOrdineDaCliente>().Add(rNote);
 
-            rNote.State = EntityState.New;
+            rNote.State = EntityState.Added;
             rNote.TipoRiga = TipoRigaDocumento.Informazioni;
             rNote.RigaCollegata = -1;
             rNote.Descrizione = new TextItem("Rif. Offerta " + mOffertaEntity.NumeroDocumento + " del " + mOffertaEntity.DataDocumento.ToString(CurrentUserContext.Data(UserContext.Current)), -1).Text;
@@ -517,7 +517,7 @@ namespace Pellarex.Vendite
         private MessageList ImpostaDatiOfferta()
         {
 
-            mOffertaEntity.EntityState = CardEntityState.Edit;
+            mOffertaEntity.EntityState = CardEntityState.Modified;
 
             mOffertaEntity.CodaOfferta.IdStatoOfferta = mOffertaEntity.ProprietaVenditaEDI.StatoOffertaTrasformazione;
             mOffertaEntity.CodaOfferta.DataTrasformazione = DateTime.Now;
@@ -542,7 +542,7 @@ namespace Pellarex.Vendite
             foreach (var item in lstDettagli)
             {
                 det = new RigaDettaglioEvasioneCommon();
-                det.State = EntityState.New;
+                det.State = EntityState.Added;
                 det.IdDocumento = 0;
                 det.IdRiga = rigaDest.IdRiga;
                 det.NrDettaglio = newNrDettaglio;
@@ -604,7 +604,7 @@ namespace Pellarex.Vendite
                 EntityMapper.Copy(item, det, lst);
                 det.IdDocumento = 0;
                 det.IdRiga = rigaDest.IdRiga;
-                det.State = EntityState.New;
+                det.State = EntityState.Added;
                 det.NrDettaglioMovimentazione = cont;
                 lstDetNew.Add(det);
                 // The fulfilment details are converted with both the old and new numbers, so they

@@ -144,7 +144,7 @@ namespace Pellarex.Vendite
             if (offertaEntity.IsValidated)
             {
                 documentoVenditaEngine.ExecuteUpdate();
-                result.MessageList.Add(new MessageItem("Opportunita trasformata in Offerta di Vendita con successo", -1, MessageType.InfoMessage));
+                result.MessageList.Add(new MessageItem("Opportunita trasformata in Offerta di Vendita con successo", -1, MessageType.Info));
                 
                 AggiornaOpportunita(result);
             }
@@ -205,7 +205,7 @@ namespace Pellarex.Vendite
             Entity.RigheErrore.Clear();
 
             // One summary error is added whatever the number of messages, including none.
-            warningMessagesList.Add(new MessageItem("Sono presenti degli errori", -1, MessageType.ErrorMessage));
+            warningMessagesList.Add(new MessageItem("Sono presenti degli errori", -1, MessageType.Error));
             foreach (MessageItem messageItem in messages)
             {
                 RigaErrore rigaErrore = Entity.RigheErrore.CreateRow();
@@ -232,7 +232,7 @@ namespace Pellarex.Vendite
         {
             var rigaNota = (RigaDocumentoOfferteDiVendita)offertaEntity.GetRigheDocumento<RigaDocumentoOfferteDiVendita>().CreateRow();
             offertaEntity.GetRigheDocumento<RigaDocumentoOfferteDiVendita>().Add(rigaNota);
-            rigaNota.State = EntityState.New;
+            rigaNota.State = EntityState.Added;
 
             rigaNota.TipoRiga = TipoRigaDocumento.Nota;
             // -1 marks the reference note line as not a plain line.

@@ -86,7 +86,7 @@ namespace Pellarex.Vendite
 
         protected override MessageItem ComponiMessaggio()
         {
-            return new MessageItem("Fattura Emessa n.° " + mEntitySorgente.NumeroDocumento + " trasformato in Nota di Credito Emessa con successo", -1, MessageType.Information);
+            return new MessageItem("Fattura Emessa n.° " + mEntitySorgente.NumeroDocumento + " trasformato in Nota di Credito Emessa con successo", -1, MessageType.Info);
         }
 
         /// <summary>

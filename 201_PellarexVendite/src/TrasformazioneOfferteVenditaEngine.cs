@@ -111,8 +111,8 @@ namespace Pellarex.Vendite
             List<string> articoli = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(mTrasformazioneOfferteEntity.ArticoloDa, mTrasformazioneOfferteEntity.ArticoloA, EntityHelper.GetStringLenFromAttribute(Entity, "ArticoloDa"), true, "MAGAnagraficaArticoli", "CodArt");
             if (articoli.Count > 0)
             {
-                mParameters.Add(new DataParameter("@ArticoloDa", DataType.Text, articoli[0]));
-                mParameters.Add(new DataParameter("@ArticoloA", DataType.Text, articoli[1]));
+                mParameters.Add(new DataParameter("@ArticoloDa", DataType.String, articoli[0]));
+                mParameters.Add(new DataParameter("@ArticoloA", DataType.String, articoli[1]));
             }
 
             // The same rule applies to the document number range, sized by the length declared on
@@ -120,33 +120,33 @@ namespace Pellarex.Vendite
             List<string> numeriDocumento = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(mTrasformazioneOfferteEntity.NumeroDocumentoDa, mTrasformazioneOfferteEntity.NumeroDocumentoA, EntityHelper.GetStringLenFromAttribute(Entity, "NumeroDocumentoDa"), true, "ATTDocTeste", "NumeroDocumento");
             if (numeriDocumento.Count > 0)
             {
-                mParameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.Text, numeriDocumento[0]));
-                mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.Text, numeriDocumento[1]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoDa", DataType.String, numeriDocumento[0]));
+                mParameters.Add(new DataParameter("@NumeroDocumentoA", DataType.String, numeriDocumento[1]));
             }
 
             // ATTDocumentMorphing receives its full parameter list. Filters this wizard does not
             // offer are sent as empty text, false or DBHelper.NullDateValue.
-            mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.Text, Entity.CausaleAnalitica));
-            mParameters.Add(new DataParameter("@Commessa", DataType.Text, mTrasformazioneOfferteEntity.Commessa));
-            mParameters.Add(new DataParameter("@Sottocommessa", DataType.Text, mTrasformazioneOfferteEntity.Sottocommessa));
-            mParameters.Add(new DataParameter("@Bollettario", DataType.Text, string.Empty));
-            mParameters.Add(new DataParameter("@TipologiaFatturazione", DataType.Text, string.Empty));
+            mParameters.Add(new DataParameter("@CausaleAnalitica", DataType.String, Entity.CausaleAnalitica));
+            mParameters.Add(new DataParameter("@Commessa", DataType.String, mTrasformazioneOfferteEntity.Commessa));
+            mParameters.Add(new DataParameter("@Sottocommessa", DataType.String, mTrasformazioneOfferteEntity.Sottocommessa));
+            mParameters.Add(new DataParameter("@Bollettario", DataType.String, string.Empty));
+            mParameters.Add(new DataParameter("@TipologiaFatturazione", DataType.String, string.Empty));
             mParameters.Add(new DataParameter("@DDTNonRegistratiMagazzino", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ConsideraArticoliDisponibili", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@UsaQuantitaRichiesta", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ConsideraFornitoreRigaOrdine", DataType.Boolean, false));
-            mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.DateTime, DBHelper.NullDateValue));
-            mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Integer, Entity.TipoDocumentoPrepagati));
-            mParameters.Add(new DataParameter("@ClasseIntervento", DataType.Text, string.Empty));
-            mParameters.Add(new DataParameter("@CodFornitura", DataType.Text, string.Empty));
+            mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, DBHelper.NullDateValue));
+            mParameters.Add(new DataParameter("@TipoPrepagati", DataType.Int, Entity.TipoDocumentoPrepagati));
+            mParameters.Add(new DataParameter("@ClasseIntervento", DataType.String, string.Empty));
+            mParameters.Add(new DataParameter("@CodFornitura", DataType.String, string.Empty));
             mParameters.Add(new DataParameter("@RegistraMagazzino", DataType.Boolean, false));
-            mParameters.Add(new DataParameter("@DataCompetenzaDa", DataType.DateTime, DBHelper.NullDateValue));
-            mParameters.Add(new DataParameter("@DataCompetenzaA", DataType.DateTime, DBHelper.NullDateValue));
+            mParameters.Add(new DataParameter("@DataCompetenzaDa", DataType.Date, DBHelper.NullDateValue));
+            mParameters.Add(new DataParameter("@DataCompetenzaA", DataType.Date, DBHelper.NullDateValue));
             mParameters.Add(new DataParameter("@IsFatturazione", DataType.Boolean, Entity.IsFatturazione));
             mParameters.Add(new DataParameter("@DettagliDisponibili", DataType.Boolean, Entity.DettagliDisponibili));
             mParameters.Add(new DataParameter("@DettagliEvadibili", DataType.Boolean, Entity.DettagliEvadibili));
-            mParameters.Add(new DataParameter("@Vettore", DataType.Integer, Entity.Vettore));
-            mParameters.Add(new DataParameter("@TipoDocumentoPA", DataType.Text, string.Empty));
+            mParameters.Add(new DataParameter("@Vettore", DataType.Int, Entity.Vettore));
+            mParameters.Add(new DataParameter("@TipoDocumentoPA", DataType.String, string.Empty));
 
             // Ordinamento 0 sorts by article first, then deposit, higher priority, earlier
             // expected delivery, and document. Any other value puts document date and number
@@ -259,7 +259,7 @@ namespace Pellarex.Vendite
             sb.Append("WHERE IdDoc = @IdDoc");
 
             DataParameters parametri = new DataParameters();
-            parametri.Add(new DataParameter("@IdDoc", DataType.Integer, DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc")));
+            parametri.Add(new DataParameter("@IdDoc", DataType.Int, DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc")));
             db.ExecuteRead(testaSorgenteEntity, sb.ToString(), parametri);
 
             // IdDocRelationInfo counts from 1 while DatiModificabili is a zero-based list, so
@@ -472,7 +472,7 @@ namespace Pellarex.Vendite
             sb.Append("ORDER BY T.NrRiga ");
 
             DataTable tableRigheSimulazione = new DataTable();
-            db.ExecuteRead(tableRigheSimulazione, sb.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Integer, idDocRelationInfo));
+            db.ExecuteRead(tableRigheSimulazione, sb.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
             List<RigaDocumentoTrasformazione> righeSimulazioneTrasformazione = new List<RigaDocumentoTrasformazione>();
 
             // Each result row yields two objects filled from the same data: a quote line appended
@@ -915,7 +915,7 @@ namespace Pellarex.Vendite
             sb.Append("WHERE IdDoc = @IdDoc");
 
             DataParameters parametri = new DataParameters();
-            parametri.Add(new DataParameter("@IdDoc", DataType.Integer, DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc")));
+            parametri.Add(new DataParameter("@IdDoc", DataType.Int, DataTableHelper.GetField<int>(rigaSimulazione, "IdDoc")));
             // Reads the quote's ATTDocPA row by the IdDoc of the simulation row.
             db.ExecuteRead(codaPAEntity, sb.ToString(), parametri);
 
@@ -952,7 +952,7 @@ namespace Pellarex.Vendite
             DataTable tabellaCodConto = new DataTable();
 
             sb.Append("SELECT CodConto FROM STDAnagraficaClienti WHERE IdAnagrafica = @IdAnagrafica");
-            parametri.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagraficaCliente));
+            parametri.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagraficaCliente));
             db.ExecuteRead(tabellaCodConto, sb.ToString(), parametri);
 
             // When there is no customer row or CodConto is blank, the headers keep their current
@@ -967,13 +967,13 @@ namespace Pellarex.Vendite
 
             if (!string.IsNullOrWhiteSpace(codConto))
             {
-                parametri.Add(new DataParameter("@CodConto", DataType.Text, codConto));
+                parametri.Add(new DataParameter("@CodConto", DataType.String, codConto));
                 sb.Append(", CodConto = @CodConto ");
             }
             sb.AppendFormat("WHERE IdAnagrafica = @IdAnagraficaLeads and TipoAnagrafica = 3");
             // Parameters accumulate. The later UPDATEs reuse @IdAnagrafica and @IdAnagraficaLeads
             // and may also carry @CodConto, which they do not reference.
-            parametri.Add(new DataParameter("@IdAnagraficaLeads", DataType.Integer, idAnagraficaLeads));
+            parametri.Add(new DataParameter("@IdAnagraficaLeads", DataType.Int, idAnagraficaLeads));
 
             db.ExecuteCommand(sb.ToString(), parametri);
 
@@ -1047,7 +1047,7 @@ namespace Pellarex.Vendite
             sb.AppendFormat("INNER JOIN STDAnagrafiche ON ATTDocRigheAgenti.IdAnagrafica = STDAnagrafiche.IdAnagrafica ");
             sb.Append("WHERE IdDocRelationInfo = @IdDocRelationInfo");
 
-            mDettaglioAgenti = db.ExecuteRead<List<RigaDettaglioAgenti>>(sb.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Integer, DataTableHelper.GetField<int>(rigaSimulazione, "IdDocRelationInfo")));
+            mDettaglioAgenti = db.ExecuteRead<List<RigaDettaglioAgenti>>(sb.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, DataTableHelper.GetField<int>(rigaSimulazione, "IdDocRelationInfo")));
         }
 
         private void AssegnaDettagliAgenti(DocumentoVenditaEntity entityDestinazione, int idDoc, int idRiga)

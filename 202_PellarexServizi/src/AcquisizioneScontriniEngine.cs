@@ -48,12 +48,12 @@ namespace Pellarex.Servizi
 
                 DataParameters dp = new DataParameters()
                 {
-                    new DataParameter("IdRiga", DataType.Integer, 8),
-                    new DataParameter("TipoSincronizzazione", DataType.Integer, Enums.TipoSincronizzazioneConnettoreTilby.OrdiniAggiornatiClessidra),
-                    new DataParameter("LastExecution", DataType.DateTime, lastExecution),
-                    new DataParameter("Frequency", DataType.Integer, frequency),
-                    new DataParameter("OrdinamentoEsecuzione",DataType.Integer,8),
-                    new DataParameter("URI",DataType.VarChar,uri)
+                    new DataParameter("IdRiga", DataType.Int, 8),
+                    new DataParameter("TipoSincronizzazione", DataType.Int, Enums.TipoSincronizzazioneConnettoreTilby.OrdiniAggiornatiClessidra),
+                    new DataParameter("LastExecution", DataType.Date, lastExecution),
+                    new DataParameter("Frequency", DataType.Int, frequency),
+                    new DataParameter("OrdinamentoEsecuzione",DataType.Int,8),
+                    new DataParameter("URI",DataType.String,uri)
                 };
                 CreateDataLayer<ConnettoreTilbyDataLayer>("ConnettoreTilbyDataLayer").ExecuteAction(dp);
                 

@@ -160,7 +160,7 @@ namespace Pellarex.Servizi
                 DataParameters dbParameters = new DataParameters();
 
                 dbParameters.Add(new DataParameter("@IdDoc", DataType.Int, fullText.IdDoc));
-                dbParameters.Add(new DataParameter("@FullTextSearch", DataType.Text, fullText.Valore));
+                dbParameters.Add(new DataParameter("@FullTextSearch", DataType.String, fullText.Valore));
 
                 // Both parameters are added before the count so the same set can serve the INSERT
                 // or UPDATE that follows. This works as an upsert of one row per IDDoc.
@@ -314,7 +314,7 @@ namespace Pellarex.Servizi
             var db = DataDBFactory.DBCreate();
 
             dbParameters.Add(new DataParameter("IdMessaggio", DataType.Int, 1));
-            dbParameters.Add(new DataParameter("@Messaggio", DataType.Text, "Aggiornamento Metadati Riuscito"));
+            dbParameters.Add(new DataParameter("@Messaggio", DataType.String, "Aggiornamento Metadati Riuscito"));
 
             strSQL.Clear();
             strSQL.AppendFormat("INSERT INTO {0} ", Entity.Esito.TableName);
@@ -340,7 +340,7 @@ namespace Pellarex.Servizi
             DataParameters resultMasterDBParameters = new DataParameters();
 
             resultMasterDBParameters.Add(new DataParameter("@IdMessaggio", DataType.Int, 1));
-            resultMasterDBParameters.Add(new DataParameter("@Messaggio", DataType.Text, "Errore nell'aggiornamento dei metadati"));
+            resultMasterDBParameters.Add(new DataParameter("@Messaggio", DataType.String, "Errore nell'aggiornamento dei metadati"));
 
             db.ExecuteCommand(strSQLMaster.ToString(), resultMasterDBParameters);
 
@@ -355,7 +355,7 @@ namespace Pellarex.Servizi
 
                 resultMasterDBParameters.Add(new DataParameter("@IdMessaggio", DataType.Int, 1));
                 resultMasterDBParameters.Add(new DataParameter("@IdErrore", DataType.Int, i++));
-                resultMasterDBParameters.Add(new DataParameter("@Messaggio", DataType.Text, item.Text));
+                resultMasterDBParameters.Add(new DataParameter("@Messaggio", DataType.String, item.Text));
                 // The message type is stored as a smallint to match the TipoErrore column of the
                 // child table.
                 resultMasterDBParameters.Add(new DataParameter("@TipoErrore", DataType.Int, Convert.ToInt16(item.Type)));

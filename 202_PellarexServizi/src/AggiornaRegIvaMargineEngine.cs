@@ -93,7 +93,7 @@ namespace Pellarex.Servizi
                     // the closing month. Returning early leaves the register untouched.
                     if (CheckBollati(db, dataA.Month))
                     {
-                        ret.MessageList.Add(new MessageItem("Il registro IVA al margine del periodo o successivo è già stato stampato in definitivo", -1, MessageType.Critical));
+                        ret.MessageList.Add(new MessageItem("Il registro IVA al margine del periodo o successivo è già stato stampato in definitivo", -1, MessageType.Error));
                         return ret;
                     }
                     // The order matters. Automatic rows are deleted and rebuilt first,
@@ -111,8 +111,8 @@ namespace Pellarex.Servizi
         private TempTable LeggiDocumentiAlMargine(DateTime dataDa, DateTime dataA, DataDB db)
 		{
 			DataParameters estremiData = new DataParameters();
-			estremiData.Add(new DataParameter("@dallaData", DataType.DateTime, dataDa));
-			estremiData.Add(new DataParameter("@allaData", DataType.DateTime, dataA));
+			estremiData.Add(new DataParameter("@dallaData", DataType.Date, dataDa));
+			estremiData.Add(new DataParameter("@allaData", DataType.Date, dataA));
 			// Rows come from a stored procedure, ordered by article, document type, registration
 			// date and number.
 			return CreateTempTableSP<RegistroDocumentiAlMargine>("RigheDocumentiIvaMargine", "COGLeggiDocumentiAlMargine", estremiData, "CodArt, TipoDocumento, DataRegistrazione, NumeroDocumento");
@@ -121,8 +121,8 @@ namespace Pellarex.Servizi
         private void CancellaRegistroIvaMargine(DateTime dataDa, DateTime dataA, DataDB db)
         {
             DataParameters estremiData = new DataParameters();
-            estremiData.Add(new DataParameter("@dallaData", DataType.DateTime, dataDa));
-            estremiData.Add(new DataParameter("@allaData", DataType.DateTime, dataA));
+            estremiData.Add(new DataParameter("@dallaData", DataType.Date, dataDa));
+            estremiData.Add(new DataParameter("@allaData", DataType.Date, dataA));
 			StringBuilder strSQL = new StringBuilder();
 			strSQL.Clear();
 			strSQL.Append("DELETE FROM COGRegistroIvaAlMargine WHERE(DataRegistrazione BETWEEN @dallaData ");
@@ -148,8 +148,8 @@ namespace Pellarex.Servizi
         private void RiempiRegistroIvaAlMargine(DateTime dataDa, DateTime dataA, DataDB db)
         {
             DataParameters estremiData = new DataParameters();
-            estremiData.Add(new DataParameter("@dallaData", DataType.DateTime, dataDa));
-            estremiData.Add(new DataParameter("@allaData", DataType.DateTime, dataA));
+            estremiData.Add(new DataParameter("@dallaData", DataType.Date, dataDa));
+            estremiData.Add(new DataParameter("@allaData", DataType.Date, dataA));
             StringBuilder strSql = new StringBuilder();
             //inserisco gli acquisti fattura esteri
 			strSql.Clear();
@@ -276,13 +276,13 @@ namespace Pellarex.Servizi
 				DataParameters parameters = new DataParameters();
 				parameters = new DataParameters();
 				parameters.Add(new DataParameter("@IdRegistro", DataType.Int, rigaRegistro.IdRegistro));
-				parameters.Add(new DataParameter("@DataRegistrazione", DataType.DateTime, rigaRegistro.DataRegistrazione));
-				parameters.Add(new DataParameter("@CodArt", DataType.Char, rigaRegistro.CodArt));
+				parameters.Add(new DataParameter("@DataRegistrazione", DataType.Date, rigaRegistro.DataRegistrazione));
+				parameters.Add(new DataParameter("@CodArt", DataType.String, rigaRegistro.CodArt));
 				parameters.Add(new DataParameter("@TipoOperazione", DataType.Int, (int)tipoOperazione));
-				parameters.Add(new DataParameter("@DataDocumento", DataType.DateTime, rigaRegistro.DataDocumento));
-				parameters.Add(new DataParameter("@NumeroDocumento", DataType.Char, rigaRegistro.NumeroDocumento));
-				parameters.Add(new DataParameter("@ImportoVB", DataType.Currency2, rigaRegistro.ImponibileVB));
-				parameters.Add(new DataParameter("@CodIvaScorporo", DataType.Char, rigaRegistro.CodIvaScorporo));
+				parameters.Add(new DataParameter("@DataDocumento", DataType.Date, rigaRegistro.DataDocumento));
+				parameters.Add(new DataParameter("@NumeroDocumento", DataType.String, rigaRegistro.NumeroDocumento));
+				parameters.Add(new DataParameter("@ImportoVB", DataType.Decimal, rigaRegistro.ImponibileVB));
+				parameters.Add(new DataParameter("@CodIvaScorporo", DataType.String, rigaRegistro.CodIvaScorporo));
 				if (tipoOperazione == TipoOperazioneMargine.AcquistoArticolo)
 				{
 					commento = "Acquisto Articolo " + rigaRegistro.CodArt;
@@ -313,7 +313,7 @@ namespace Pellarex.Servizi
 				{
 					commento = commento.Substring(0, 50);
 				}
-				parameters.Add(new DataParameter("@Commento", DataType.Char, commento));
+				parameters.Add(new DataParameter("@Commento", DataType.String, commento));
 				parameters.Add(new DataParameter("@IdDoc", DataType.Int, rigaRegistro.IdDoc));
 				parameters.Add(new DataParameter("@IdRiga", DataType.Int, rigaRegistro.IdRiga));
                 strSql.Clear();
@@ -327,8 +327,8 @@ namespace Pellarex.Servizi
         {
             Decimal margine = 0;
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@dallaData", DataType.DateTime, dataDa));
-            parameters.Add(new DataParameter("@allaData", DataType.DateTime, dataA));
+            parameters.Add(new DataParameter("@dallaData", DataType.Date, dataDa));
+            parameters.Add(new DataParameter("@allaData", DataType.Date, dataA));
             parameters.Add(new DataParameter("@tipoOperazioneVendita", DataType.Int, TipoOperazioneMargine.VenditaArticolo));
 			parameters.Add(new DataParameter("@tipoOperazioneNotaEmessa", DataType.Int, TipoOperazioneMargine.NotaCreditoEmessa));
             StringBuilder strSql = new StringBuilder();
@@ -353,7 +353,7 @@ namespace Pellarex.Servizi
 											   .Select(b => b.Importo)
 											   .FirstOrDefault();
 				parameters = new DataParameters();
-				parameters.Add(new DataParameter("@margineVB", DataType.Currency2, margine));
+				parameters.Add(new DataParameter("@margineVB", DataType.Decimal, margine));
 				parameters.Add(new DataParameter("@idRegistro", DataType.Int, rigaRegistro.IdRegistro));
                 strSql.Clear();
                 strSql.Append("UPDATE COGRegistroIvaAlMargine SET MargineVB = @margineVB WHERE IdRegistro = @idRegistro ");
@@ -398,8 +398,8 @@ namespace Pellarex.Servizi
         private void ScorporaImposta(DateTime dataDa, DateTime dataA, DataDB db)
         {
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@dallaData", DataType.DateTime, dataDa));
-			parameters.Add(new DataParameter("@allaData", DataType.DateTime, dataA));
+			parameters.Add(new DataParameter("@dallaData", DataType.Date, dataDa));
+			parameters.Add(new DataParameter("@allaData", DataType.Date, dataA));
             StringBuilder strSql = new StringBuilder();
             strSql.Clear();
             strSql.Append("SELECT *, PercIva FROM COGRegistroIvaAlMargine ");
@@ -430,8 +430,8 @@ namespace Pellarex.Servizi
 				}
 				parameters = new DataParameters();
 				parameters.Add(new DataParameter("@IdRegistro", DataType.Int, rigaRegistro.IdRegistro));
-				parameters.Add(new DataParameter("@ImponibileVB", DataType.Currency2, rigaRegistro.ImponibileVB));
-				parameters.Add(new DataParameter("@ImpostaVB", DataType.Currency2, rigaRegistro.ImpostaVB));
+				parameters.Add(new DataParameter("@ImponibileVB", DataType.Decimal, rigaRegistro.ImponibileVB));
+				parameters.Add(new DataParameter("@ImpostaVB", DataType.Decimal, rigaRegistro.ImpostaVB));
 				strSql.Clear();
 				strSql.Append("UPDATE COGRegistroIvaAlMargine SET ImponibileVB = @ImponibileVB, ImpostaVB = @ImpostaVB ");
 				strSql.AppendFormat("WHERE IdRegistro = @IdRegistro");

@@ -52,8 +52,8 @@ namespace Pellarex.Servizi
         {
             DataParameters cmdParms = new DataParameters()
             {
-                new DataParameter("@IdEstratto", DataType.Integer, this.Entity.IdEstratto),
-                new DataParameter("@IdRiga", DataType.Integer, this.Entity.IdRiga)
+                new DataParameter("@IdEstratto", DataType.Int, this.Entity.IdEstratto),
+                new DataParameter("@IdRiga", DataType.Int, this.Entity.IdRiga)
             };
 
             string sql = @"

@@ -48,8 +48,8 @@ namespace Pellarex.Servizi
             pars.Add(new DataParameter("@ScrittureContabiliBloccate", DataType.Boolean, true));
             pars.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
             pars.Add(new DataParameter("@Mese", DataType.Int, Entity.Mese));
-            pars.Add(new DataParameter("@Utente", DataType.Nchar, UserContext.Current.User));
-            pars.Add(new DataParameter("@UltimaModifica", DataType.Datetime, DateTime.Now));
+            pars.Add(new DataParameter("@Utente", DataType.String, UserContext.Current.User));
+            pars.Add(new DataParameter("@UltimaModifica", DataType.Date, DateTime.Now));
 
             var strSql = @"SELECT * FROM COGBollati WHERE Anno = @Anno AND Mese = @Mese";
             tableBollato.Clear();

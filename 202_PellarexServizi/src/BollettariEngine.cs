@@ -32,7 +32,7 @@ namespace Pellarex.Servizi
         {
             base.CheckUpdate(messageList);
             //controllo duplicazione
-            if (this.Entity.EntityState == CardEntityState.Insert)
+            if (this.Entity.EntityState == CardEntityState.Added)
 	        {
                 CheckDuplicazione(messageList);
 	        }
@@ -96,8 +96,8 @@ namespace Pellarex.Servizi
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@tipoBollettario", DataType.Int32, (int)this.Entity.TipoBollettario));
-            param.Add(new DataParameter("@anno", DataType.Int32, this.Entity.Anno));
+            param.Add(new DataParameter("@tipoBollettario", DataType.Int, (int)this.Entity.TipoBollettario));
+            param.Add(new DataParameter("@anno", DataType.Int, this.Entity.Anno));
             param.Add(new DataParameter("@codBollettario", DataType.String, this.Entity.Bollettario));
 
             string sql = "select count(IdBollettario) from STDBollettari";

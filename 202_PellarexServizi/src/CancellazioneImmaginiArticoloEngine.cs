@@ -117,14 +117,14 @@ namespace Pellarex.Servizi
                 var p = new DataParameters();
                 // The article code is also filtered, so the delete only touches this article's
                 // images.
-                p.Add(new DataParameter("@CodArt", DataType.Char, Entity.Articolo));
+                p.Add(new DataParameter("@CodArt", DataType.String, Entity.Articolo));
 
                 stb.Clear();
                 stb.Append("DELETE FROM MAGImmaginiArticoli ");
                 stb.AppendFormat("WHERE CodArt = @CodArt AND IdImmagine IN ({0}) ", idImmaginiList);
                 db.ExecuteCommand(stb.ToString(), p);
 
-                result.MessageList.Add(new MessageItem("Immagini eliminate con successo.", -1, MessageType.Information));
+                result.MessageList.Add(new MessageItem("Immagini eliminate con successo.", -1, MessageType.Info));
 
             }
             else
@@ -143,7 +143,7 @@ namespace Pellarex.Servizi
         private TempTable LeggiImmaginiArticolo()
         {
             StringBuilder sb = new StringBuilder();
-            DataParameter param = new DataParameter("@CodArt", DataType.Char, Entity.Articolo);
+            DataParameter param = new DataParameter("@CodArt", DataType.String, Entity.Articolo);
             DataDB db = DataDBFactory.DBCreate();
             sb.Append("SELECT IdImmagine, CodArt, NomeFile, Predefinita ");
             // The query selects into the placeholder table, and CreateTempTable builds the

@@ -30,7 +30,7 @@ namespace Pellarex.Servizi
 
 		protected override void Update(DataDB db)
 		{
-			if (Entity.EntityState == CardEntityState.New)
+			if (Entity.EntityState == CardEntityState.Added)
 			{
 				// The key is reassigned before PropagatePrimaryKey so child rows receive the id
 				// actually saved.

@@ -116,7 +116,7 @@ namespace Pellarex.Servizi
             // forward, while the parameter checks run for every operation.
             if (this.mEntity.CurrentState == "Filtri")
             {
-                if (operation == WizardOperation.ToNext || operation == WizardOperation.ToLast)
+                if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
                 {
                     Esercizio esercizioCorrente = AlbeTorCommon.GetEsercizio(this.AlbeTor, this.Entity.EsercizioChiusura);
                     Esercizio esercizioApertura = AlbeTorCommon.GetEsercizio(this.AlbeTor, this.Entity.EsercizioApertura);
@@ -400,11 +400,11 @@ namespace Pellarex.Servizi
             sb.Append("VALUES (@codCausale, @dataRegistrazione, @dataCompetenza, @commento, @protocollo, @idPrimaNota)");
 
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@codCausale", DataType.Text, entityControllo.CausaleContabile));
-            par.Add(new DataParameter("@commento", DataType.Text, entityControllo.Commento));
-            par.Add(new DataParameter("@protocollo", DataType.Text, entityControllo.Protocollo));
-            par.Add(new DataParameter("@dataRegistrazione", DataType.DateTime, entityControllo.DataRegistrazione));
-            par.Add(new DataParameter("@dataCompetenza", DataType.DateTime, entityControllo.DataCompetenzaContabile));
+            par.Add(new DataParameter("@codCausale", DataType.String, entityControllo.CausaleContabile));
+            par.Add(new DataParameter("@commento", DataType.String, entityControllo.Commento));
+            par.Add(new DataParameter("@protocollo", DataType.String, entityControllo.Protocollo));
+            par.Add(new DataParameter("@dataRegistrazione", DataType.Date, entityControllo.DataRegistrazione));
+            par.Add(new DataParameter("@dataCompetenza", DataType.Date, entityControllo.DataCompetenzaContabile));
             par.Add(new DataParameter("@idPrimaNota", DataType.Int, entityControllo.IdPrimaNota));
             DataDBFactory.DBCreate().ExecuteCommand(sb.ToString(), par);
         }
@@ -417,8 +417,8 @@ namespace Pellarex.Servizi
             sb.Append("VALUES (@protocollo, @messaggio) ");
 
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("@messaggio", DataType.Text, messaggio));
-            par.Add(new DataParameter("@protocollo", DataType.Text, protocollo));
+            par.Add(new DataParameter("@messaggio", DataType.String, messaggio));
+            par.Add(new DataParameter("@protocollo", DataType.String, protocollo));
 
             DataDBFactory.DBCreate().ExecuteCommand(sb.ToString(), par);
         }

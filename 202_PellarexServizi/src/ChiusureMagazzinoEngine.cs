@@ -114,8 +114,8 @@ namespace Pellarex.Servizi
 
             var parametriM = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             var parListPS = new Pellarex.EstroAF.DataParameters();
-            parListPS.Add(new Pellarex.EstroAF.DataParameter("Esercizio", Pellarex.EstroAF.DataType.Integer, Entity.EsercizioChiusura));
-            parListPS.Add(new Pellarex.EstroAF.DataParameter("TipoValorizzazione", Pellarex.EstroAF.DataType.Integer, Entity.TipoValorizzazione));
+            parListPS.Add(new Pellarex.EstroAF.DataParameter("Esercizio", Pellarex.EstroAF.DataType.Int, Entity.EsercizioChiusura));
+            parListPS.Add(new Pellarex.EstroAF.DataParameter("TipoValorizzazione", Pellarex.EstroAF.DataType.Int, Entity.TipoValorizzazione));
             // This engine always asks the procedure for a stock closing.
             parListPS.Add(new Pellarex.EstroAF.DataParameter("ChiusuraMagazzino", Pellarex.EstroAF.DataType.Boolean, true));
             // Whether the previous year's costs are kept comes from the warehouse company
@@ -232,7 +232,7 @@ namespace Pellarex.Servizi
                 sb.Append("INNER JOIN MAGAnagraficaArticoli ON MAGValoriLifo.CodArt = MAGAnagraficaArticoli.CodArt ");
                 sb.Append("INNER JOIN MAGCategorieValorizzazione ON MAGAnagraficaArticoli.CodCategoriaVal = MAGCategorieValorizzazione.CodCategoria ");
                 sb.Append("WHERE MAGCategorieValorizzazione.TipoValorizzazione <> @Lifo");
-                parList.Add(new Pellarex.EstroAF.DataParameter("@Lifo", Pellarex.EstroAF.DataType.Integer, Pellarex.Enum.TipoValorizzazioneMagazzino.Lifo));
+                parList.Add(new Pellarex.EstroAF.DataParameter("@Lifo", Pellarex.EstroAF.DataType.Int, Pellarex.Enum.TipoValorizzazioneMagazzino.Lifo));
                 dbSdk.ExecuteRead(dataTable, sb.ToString(), parList);
                 result = dataTable.Rows.Count != 0;
             }
@@ -262,7 +262,7 @@ namespace Pellarex.Servizi
             sbSlaveTempTable.AppendFormat("INTO {0} WHERE 0 = 1 ", TempTablePlaceHolder);
             // Master and slave rows are linked by Esercizio. Each row therefore uses
             // EsercizioChiusura as written at insert time.
-            var propRelationships = new Pellarex.EstroAF.PropertyRelation("Esercizio", "Esercizio", Pellarex.EstroAF.DataType.Integer);
+            var propRelationships = new Pellarex.EstroAF.PropertyRelation("Esercizio", "Esercizio", Pellarex.EstroAF.DataType.Int);
             // The negative-result table is a master/detail pair. It holds one summary row plus one
             // detail row per message.
             return CreateTempTable1N<RigaEsitoAggiornamentoChiusureMagazzino, RigaErroreEsitoNegativoAggiornamentoChiusureMagazzino>("EsitoNegativo", sbMasterTempTable.ToString(), null, sbSlaveTempTable.ToString(), null, propRelationships, false);
@@ -304,7 +304,7 @@ namespace Pellarex.Servizi
             var sbInsertCommand = new System.Text.StringBuilder();
             var parList = new Pellarex.EstroAF.DataParameters();
             var dbSdk = Pellarex.EstroAF.DataDBFactory.DBCreate();
-            parList.Add(new Pellarex.EstroAF.DataParameter("Esercizio", Pellarex.EstroAF.DataType.Integer, Entity.EsercizioChiusura));
+            parList.Add(new Pellarex.EstroAF.DataParameter("Esercizio", Pellarex.EstroAF.DataType.Int, Entity.EsercizioChiusura));
             parList.Add(new Pellarex.EstroAF.DataParameter("Descrizione", Pellarex.EstroAF.DataType.String, "Chiusura Esercizio Riuscita"));
             sbInsertCommand.Clear();
             sbInsertCommand.AppendFormat($"INSERT INTO {Entity.Esito.TableName} ");
@@ -328,7 +328,7 @@ namespace Pellarex.Servizi
             sbInsertCommandMasterValue.Append("@Esercizio, @Descrizione ");
             sbInsertCommand.AppendFormat($"INSERT INTO {Entity.EsitoNegativo.Master.TableName} ({sbInsertCommandMaster}) VALUES ({sbInsertCommandMasterValue})");
             var parList = new Pellarex.EstroAF.DataParameters();
-            parList.Add(new Pellarex.EstroAF.DataParameter("@Esercizio", Pellarex.EstroAF.DataType.Integer, Entity.EsercizioChiusura));
+            parList.Add(new Pellarex.EstroAF.DataParameter("@Esercizio", Pellarex.EstroAF.DataType.Int, Entity.EsercizioChiusura));
             parList.Add(new Pellarex.EstroAF.DataParameter("@Descrizione", Pellarex.EstroAF.DataType.String, "Errore nell'aggiornamento"));
             dbSdk.ExecuteCommand(sbInsertCommand.ToString(), parList);
             sbInsertCommandSlave.AppendFormat($"INSERT INTO {Entity.EsitoNegativo.Slave.TableName} (Esercizio, IdErrore, Messaggio, TipoErrore) VALUES (@Esercizio, @IdErrore, @Messaggio, @TipoErrore)");
@@ -336,11 +336,11 @@ namespace Pellarex.Servizi
             foreach (Pellarex.EstroAF.MessageItem message in messageList)
             {
                 parList = new Pellarex.EstroAF.DataParameters();
-                parList.Add(new Pellarex.EstroAF.DataParameter("@Esercizio", Pellarex.EstroAF.DataType.Integer, Entity.EsercizioChiusura));
-                parList.Add(new Pellarex.EstroAF.DataParameter("@IdErrore", Pellarex.EstroAF.DataType.Integer, msgIndex++));
+                parList.Add(new Pellarex.EstroAF.DataParameter("@Esercizio", Pellarex.EstroAF.DataType.Int, Entity.EsercizioChiusura));
+                parList.Add(new Pellarex.EstroAF.DataParameter("@IdErrore", Pellarex.EstroAF.DataType.Int, msgIndex++));
                 parList.Add(new Pellarex.EstroAF.DataParameter("@Messaggio", Pellarex.EstroAF.DataType.String, message.Text));
                 // Stored as a 16-bit value to match the smallint TipoErrore column.
-                parList.Add(new Pellarex.EstroAF.DataParameter("@TipoErrore", Pellarex.EstroAF.DataType.Integer, Convert.ToInt16(message.Type)));
+                parList.Add(new Pellarex.EstroAF.DataParameter("@TipoErrore", Pellarex.EstroAF.DataType.Int, Convert.ToInt16(message.Type)));
                 dbSdk.ExecuteCommand(sbInsertCommandSlave.ToString(), parList);
             }
         }
@@ -360,15 +360,15 @@ namespace Pellarex.Servizi
             sbInsertCommandMasterValue.Append("@Esercizio, @Descrizione ");
             sbInsertCommand.AppendFormat($"INSERT INTO {Entity.EsitoNegativo.Master.TableName} ({sbInsertCommandMaster}) VALUES ({sbInsertCommandMasterValue})");
             var parList = new Pellarex.EstroAF.DataParameters();
-            parList.Add(new Pellarex.EstroAF.DataParameter("@Esercizio", Pellarex.EstroAF.DataType.Integer, Entity.EsercizioChiusura));
+            parList.Add(new Pellarex.EstroAF.DataParameter("@Esercizio", Pellarex.EstroAF.DataType.Int, Entity.EsercizioChiusura));
             parList.Add(new Pellarex.EstroAF.DataParameter("@Descrizione", Pellarex.EstroAF.DataType.String, "Errore nell'aggiornamento"));
             dbSdk.ExecuteCommand(sbInsertCommand.ToString(), parList);
             sbInsertCommandSlave.AppendFormat($"INSERT INTO {Entity.EsitoNegativo.Slave.TableName} (Esercizio, IdErrore, Messaggio, TipoErrore) VALUES (@Esercizio, @IdErrore, @Messaggio, @TipoErrore)");
             parList = new Pellarex.EstroAF.DataParameters();
-            parList.Add(new Pellarex.EstroAF.DataParameter("@Esercizio", Pellarex.EstroAF.DataType.Integer, Entity.EsercizioChiusura));
-            parList.Add(new Pellarex.EstroAF.DataParameter("@IdErrore", Pellarex.EstroAF.DataType.Integer, 1));
+            parList.Add(new Pellarex.EstroAF.DataParameter("@Esercizio", Pellarex.EstroAF.DataType.Int, Entity.EsercizioChiusura));
+            parList.Add(new Pellarex.EstroAF.DataParameter("@IdErrore", Pellarex.EstroAF.DataType.Int, 1));
             parList.Add(new Pellarex.EstroAF.DataParameter("@Messaggio", Pellarex.EstroAF.DataType.String, ex.Message));
-            parList.Add(new Pellarex.EstroAF.DataParameter("@TipoErrore", Pellarex.EstroAF.DataType.Integer, Pellarex.EstroAF.MessageType.Error));
+            parList.Add(new Pellarex.EstroAF.DataParameter("@TipoErrore", Pellarex.EstroAF.DataType.Int, Pellarex.EstroAF.MessageType.Error));
             dbSdk.ExecuteCommand(sbInsertCommandSlave.ToString(), parList);
         }
     }

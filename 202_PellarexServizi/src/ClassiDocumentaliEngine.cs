@@ -74,7 +74,7 @@ namespace Pellarex.Servizi
 			base.CheckUpdate(messageList);
 			// Without the document management module only creating a class is blocked; existing
 			// classes can still be edited.
-			if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale) && Entity.State == EntityState.New)
+			if (!LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumentale) && Entity.State == EntityState.Added)
 			{
 				messageList.Add(new MessageItem("Impossibile creare una nuova Classe Documentale senza il modulo Gestione Documentale", -1, MessageType.Error));
 
@@ -125,7 +125,7 @@ namespace Pellarex.Servizi
 
 			DataDB db = DataDBFactory.DBCreate();
 
-			pars.Add("IdTag", DataType.Integer, rigaMetadati.IdTag);
+			pars.Add("IdTag", DataType.Int, rigaMetadati.IdTag);
 			pars.Add("Descrizione", DataType.String, rigaMetadati.Descrizione);
 			pars.Add("SqlLookup", DataType.String, rigaMetadati.SqlLookup);
 			pars.Add("CampoLookup", DataType.String, rigaMetadati.CampoLookup);
@@ -169,7 +169,7 @@ namespace Pellarex.Servizi
 
 			DataDB db = DataDBFactory.DBCreate();
 
-			pars.Add("IdTag", DataType.Integer, rigaMetadati.IdTag);
+			pars.Add("IdTag", DataType.Int, rigaMetadati.IdTag);
 			pars.Add("SqlLookup", DataType.String, rigaMetadati.SqlLookup);
 			pars.Add("CampoLookup", DataType.String, rigaMetadati.CampoLookup);
 
@@ -217,7 +217,7 @@ namespace Pellarex.Servizi
 								sql = sql.Replace(match.Captures[i].Value, "'20200101'");
 								break;
 							case DataType.Boolean:
-							case DataType.Integer:
+							case DataType.Int:
 							default:
 								sql = sql.Replace(match.Captures[i].Value, "0");
 								break;
@@ -258,7 +258,7 @@ namespace Pellarex.Servizi
 			{
 				DataParameters pars = new DataParameters();
 				pars.Add("@UltimaModifica", DataType.Date, Entity.UltimaModificaDMSDocInfo);
-				pars.Add("@IDClasse", DataType.Integer, Entity.IdClasse);
+				pars.Add("@IDClasse", DataType.Int, Entity.IdClasse);
 				string sql = @"UPDATE DMSDocInfo SET UltimaModifica = @UltimaModifica WHERE IDClasse = @IDClasse";
 
 				db.ExecuteCommand(sql, pars);
@@ -301,7 +301,7 @@ namespace Pellarex.Servizi
 			System.Data.DataTable tbl = new System.Data.DataTable();
 			DataDB db = DataDBFactory.DBCreate();
 			DataParameters pars = new DataParameters();
-			pars.Add("IdClasse", DataType.Integer, Entity.IdClasse);
+			pars.Add("IdClasse", DataType.Int, Entity.IdClasse);
 			string sql = @"SELECT DIC.ItemName
 	                        FROM DMSItemClasse DIC
 	                        INNER JOIN DMSClassi DC
@@ -350,7 +350,7 @@ namespace Pellarex.Servizi
 			System.Data.DataTable tbl = new System.Data.DataTable();
 			DataDB db = DataDBFactory.DBCreate();
 			DataParameters pars = new DataParameters();
-			pars.Add("IdClasse", DataType.Integer, Entity.IdClasse);
+			pars.Add("IdClasse", DataType.Int, Entity.IdClasse);
 			string sql = @"SELECT DIC.ItemName
 	                        FROM DMSItemClasse DIC
 	                        INNER JOIN DMSClassi DC

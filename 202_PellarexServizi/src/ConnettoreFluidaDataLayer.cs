@@ -515,8 +515,8 @@ namespace Pellarex.Servizi
 
             DataParameters parametri = new DataParameters();
 
-            parametri.Add(new DataParameter("IdFluida", DataType.AnsiString, id_fluida));
-            parametri.Add(new DataParameter("IdAnagrafica", DataType.Integer, idAnagrafica));
+            parametri.Add(new DataParameter("IdFluida", DataType.String, id_fluida));
+            parametri.Add(new DataParameter("IdAnagrafica", DataType.Int, idAnagrafica));
 
             db.ExecuteCommand(sb.ToString(), parametri);
         }
@@ -783,8 +783,8 @@ namespace Pellarex.Servizi
 
             DataParameters parametri = new DataParameters();
 
-            parametri.Add(new DataParameter("IdFluida", DataType.AnsiString, id_fluida));
-            parametri.Add(new DataParameter("CodCommessa", DataType.AnsiString, commessa));
+            parametri.Add(new DataParameter("IdFluida", DataType.String, id_fluida));
+            parametri.Add(new DataParameter("CodCommessa", DataType.String, commessa));
 
             db.ExecuteCommand(sb.ToString(), parametri);
         }
@@ -1049,8 +1049,8 @@ namespace Pellarex.Servizi
 
             DataParameters parametri = new DataParameters();
 
-            parametri.Add(new DataParameter("IdFluida", DataType.AnsiString, id_fluida));
-            parametri.Add(new DataParameter("CodArt", DataType.AnsiString, lavorazioniInterna));
+            parametri.Add(new DataParameter("IdFluida", DataType.String, id_fluida));
+            parametri.Add(new DataParameter("CodArt", DataType.String, lavorazioniInterna));
 
             db.ExecuteCommand(sb.ToString(), parametri);
         }
@@ -1180,12 +1180,12 @@ namespace Pellarex.Servizi
 
                 DataParameters parametri = new DataParameters();
 
-                parametri.Add(new DataParameter("IdFluida", DataType.Integer, id));
-                parametri.Add(new DataParameter("Name", DataType.AnsiString, name ?? string.Empty));
-                parametri.Add(new DataParameter("Display", DataType.Integer, Convert.ToInt32(display)));
-                parametri.Add(new DataParameter("SalesType", DataType.AnsiString, sales_type ?? string.Empty));
-                parametri.Add(new DataParameter("IdVat", DataType.Integer, vat_id));
-                parametri.Add(new DataParameter("ActivityCode", DataType.AnsiString, activity_code ?? string.Empty));
+                parametri.Add(new DataParameter("IdFluida", DataType.Int, id));
+                parametri.Add(new DataParameter("Name", DataType.String, name ?? string.Empty));
+                parametri.Add(new DataParameter("Display", DataType.Int, Convert.ToInt32(display)));
+                parametri.Add(new DataParameter("SalesType", DataType.String, sales_type ?? string.Empty));
+                parametri.Add(new DataParameter("IdVat", DataType.Int, vat_id));
+                parametri.Add(new DataParameter("ActivityCode", DataType.String, activity_code ?? string.Empty));
 
                 sb.Clear();
                 sb.Append("INSERT INTO MAGRepartiFluida ");
@@ -1369,15 +1369,15 @@ namespace Pellarex.Servizi
             StringBuilder sb = new StringBuilder();
             DataParameters parametri = new DataParameters();
 
-            parametri.Add(new DataParameter("Id", DataType.AnsiString, TestoParametro(contractFluida.id)));
-            parametri.Add(new DataParameter("Firstname", DataType.AnsiString, TestoParametro(contractFluida.firstname)));
-            parametri.Add(new DataParameter("Lastname", DataType.AnsiString, TestoParametro(contractFluida.lastname)));
-            parametri.Add(new DataParameter("MainTeamId", DataType.AnsiString, TestoParametro(contractFluida.main_team_id)));
-            parametri.Add(new DataParameter("Role", DataType.AnsiString, TestoParametro(contractFluida.role)));
-            parametri.Add(new DataParameter("JobTitle", DataType.AnsiString, TestoParametro(contractFluida.job_title)));
-            parametri.Add(new DataParameter("CompanyId", DataType.AnsiString, TestoParametro(contractFluida.company_id)));
+            parametri.Add(new DataParameter("Id", DataType.String, TestoParametro(contractFluida.id)));
+            parametri.Add(new DataParameter("Firstname", DataType.String, TestoParametro(contractFluida.firstname)));
+            parametri.Add(new DataParameter("Lastname", DataType.String, TestoParametro(contractFluida.lastname)));
+            parametri.Add(new DataParameter("MainTeamId", DataType.String, TestoParametro(contractFluida.main_team_id)));
+            parametri.Add(new DataParameter("Role", DataType.String, TestoParametro(contractFluida.role)));
+            parametri.Add(new DataParameter("JobTitle", DataType.String, TestoParametro(contractFluida.job_title)));
+            parametri.Add(new DataParameter("CompanyId", DataType.String, TestoParametro(contractFluida.company_id)));
             // The bool is stored as 1 or 0.
-            parametri.Add(new DataParameter("Active", DataType.Integer, Convert.ToInt32(contractFluida.active)));
+            parametri.Add(new DataParameter("Active", DataType.Int, Convert.ToInt32(contractFluida.active)));
 
             sb.Clear();
             sb.Append("UPDATE FLDContracts ");
@@ -1449,8 +1449,8 @@ namespace Pellarex.Servizi
                     string cod_operaio_primo = ristretto[0];
 
                     DataParameters parametriAggiornamento = new DataParameters();
-                    parametriAggiornamento.Add(new DataParameter("CodOperaio", DataType.AnsiString, cod_operaio_primo));
-                    parametriAggiornamento.Add(new DataParameter("Id", DataType.AnsiString, id));
+                    parametriAggiornamento.Add(new DataParameter("CodOperaio", DataType.String, cod_operaio_primo));
+                    parametriAggiornamento.Add(new DataParameter("Id", DataType.String, id));
 
                     StringBuilder sb = new StringBuilder();
                     sb.Append("UPDATE FLDContracts SET CodOperaio = @CodOperaio WHERE id = @Id");
@@ -1963,7 +1963,7 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             string contractid = string.Empty;
 
-            parameters.Add(new DataParameter("IdFluida", DataType.AnsiString, idFluida ?? string.Empty));
+            parameters.Add(new DataParameter("IdFluida", DataType.String, idFluida ?? string.Empty));
 
             sb.Clear();
             sb.Append("SELECT id = ISNULL(id,'') FROM FLDContracts WHERE id = @IdFluida ");
@@ -1986,7 +1986,7 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             string codOperaio = string.Empty;
 
-            parameters.Add(new DataParameter("IdFluida", DataType.AnsiString, idFluida ?? string.Empty));
+            parameters.Add(new DataParameter("IdFluida", DataType.String, idFluida ?? string.Empty));
 
             sb.Clear();
             sb.Append("SELECT CodOperaio = ISNULL(O.CodOperaio,'') FROM PRDOperai O ");
@@ -2011,7 +2011,7 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             string codCommessa = string.Empty;
 
-            parameters.Add(new DataParameter("IdFluida", DataType.AnsiString, idFluida ?? string.Empty));
+            parameters.Add(new DataParameter("IdFluida", DataType.String, idFluida ?? string.Empty));
 
             sb.Clear();
             sb.Append("SELECT CodCommessa = ISNULL(CodCommessa,'') FROM ANACommesse WHERE IdFluida = @IdFluida ");
@@ -2038,7 +2038,7 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             string codLavorazioneInterna = string.Empty;
 
-            parameters.Add(new DataParameter("IdFluida", DataType.AnsiString, idFluida ?? string.Empty));
+            parameters.Add(new DataParameter("IdFluida", DataType.String, idFluida ?? string.Empty));
 
             sb.Clear();
             sb.Append("SELECT CodArt = ISNULL(CodArt,'') FROM MAGAnagraficaArticoli ");
@@ -2070,7 +2070,7 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             string codOperaio = string.Empty;
 
-            parameters.Add(new DataParameter("IdFluida", DataType.AnsiString, idFluida ?? string.Empty));
+            parameters.Add(new DataParameter("IdFluida", DataType.String, idFluida ?? string.Empty));
 
             sb.Clear();
             sb.Append("SELECT CodOperaio = ISNULL(CodOperaio,'') FROM PRDOperai WHERE IdFluida = @IdFluida ");
@@ -2093,7 +2093,7 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             string codOperaio = string.Empty;
 
-            parameters.Add(new DataParameter("IdFluida", DataType.AnsiString, idFluida ?? string.Empty));
+            parameters.Add(new DataParameter("IdFluida", DataType.String, idFluida ?? string.Empty));
 
             sb.Clear();
             sb.Append("SELECT CodOperaio = ISNULL(id,'') FROM FLDContracts WHERE id = @IdFluida ");
@@ -2119,7 +2119,7 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             int idTimesheet = 0;
 
-            parameters.Add(new DataParameter("IdFluida", DataType.AnsiString, idFluida ?? string.Empty));
+            parameters.Add(new DataParameter("IdFluida", DataType.String, idFluida ?? string.Empty));
 
             sb.Clear();
             sb.Append("SELECT IdTimesheet = ISNULL(IdTimesheet, 0) FROM TSHTimesheetRigheOre WHERE IdFluida = @IdFluida ");
@@ -2145,7 +2145,7 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             int idTimesheet = 0;
 
-            parameters.Add(new DataParameter("CodOperaio", DataType.AnsiString, codOperaio ?? string.Empty));
+            parameters.Add(new DataParameter("CodOperaio", DataType.String, codOperaio ?? string.Empty));
 
             sb.Clear();
             sb.Append(string.Format("SELECT IdTimesheet = ISNULL(IdTimesheet, 0) FROM TSHTimesheetTeste WHERE CodOperaio = @CodOperaio AND Anno = {0} AND Mese = {1} ", dataActivity.Year, dataActivity.Month));
@@ -2211,8 +2211,8 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
 
             parameters.Add(new DataParameter("DataApplicazione", DataType.Date, UserContext.Current.DataApplicazione));
-            parameters.Add(new DataParameter("PartitaIva", DataType.AnsiString, partitaIva ?? string.Empty));
-            parameters.Add(new DataParameter("CodiceFiscale", DataType.AnsiString, codiceFiscale ?? string.Empty));
+            parameters.Add(new DataParameter("PartitaIva", DataType.String, partitaIva ?? string.Empty));
+            parameters.Add(new DataParameter("CodiceFiscale", DataType.String, codiceFiscale ?? string.Empty));
             int idAnagrafica = 0;
 
             sb.Clear();

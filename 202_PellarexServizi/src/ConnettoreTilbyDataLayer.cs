@@ -262,8 +262,8 @@ namespace Pellarex.Servizi
             StringBuilder sqlCmdInsert = new StringBuilder();
             DataTable dt = new DataTable();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("LastExecution", DataType.DateTime, lastExecution));
-            pars.Add(new DataParameter("DataApplicazione", DataType.DateTime, UserContext.Current.DataApplicazione));
+            pars.Add(new DataParameter("LastExecution", DataType.Date, lastExecution));
+            pars.Add(new DataParameter("DataApplicazione", DataType.Date, UserContext.Current.DataApplicazione));
 
             sqlRowsLimitata.Clear();
             // The leading semicolon keeps WITH from being read as part of a previous statement.
@@ -623,7 +623,7 @@ namespace Pellarex.Servizi
                     // Bisogna caricare id arriva da Tilby
                     AnagraficheArticoli_AggiornaIdTilby(db, articolo, result.Body);
                     MessageItem msgItemOK = new MessageItem("E' stato inserito l'articolo {0}.",
-                                        -1, MessageType.Ok, articolo);
+                                        -1, MessageType.Info, articolo);
                     mMessageListOk.Add(msgItemOK);
                 }
                 else
@@ -643,7 +643,7 @@ namespace Pellarex.Servizi
                 {
                     //200 OK
                     MessageItem msgItemOK = new MessageItem("E' stato modificato l'articolo {0}.",
-                                        -1, MessageType.Ok, articolo);
+                                        -1, MessageType.Info, articolo);
                     mMessageListOk.Add(msgItemOK);
                 }
                 else
@@ -671,7 +671,7 @@ namespace Pellarex.Servizi
             sqlCmd.Append("WHERE CodArt = @CodArt ");
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdTilby", DataType.Integer, idTilby));
+            pars.Add(new DataParameter("IdTilby", DataType.Int, idTilby));
             pars.Add(new DataParameter("CodArt", DataType.String, articolo));
 
             db.ExecuteCommand(sqlCmd.ToString(), pars);
@@ -773,7 +773,7 @@ namespace Pellarex.Servizi
                     {
                         // Non presenti nuove aliquote Iva
                         MessageItem msgItem = new MessageItem("Nessuna Aliquota Iva da importare.",
-                                            -1, MessageType.Ok);
+                                            -1, MessageType.Info);
                         // A 404 is treated as an empty list and logged as a success message.
                         // jArray stays null, so nothing is imported.
                         mMessageListOk.Add(msgItem);
@@ -1066,7 +1066,7 @@ namespace Pellarex.Servizi
                             db.CommitTransaction();
 
                             MessageItem msgItemOK = new MessageItem("E' stato inserito il Cliente {0}",
-                                                -1, MessageType.Ok, entity.RagioneSociale);
+                                                -1, MessageType.Info, entity.RagioneSociale);
                             mMessageListOk.Add(msgItemOK);
                         }
                         catch (Exception exception)
@@ -1151,7 +1151,7 @@ namespace Pellarex.Servizi
                     {
                         // Non presenti nuove clientii
                         MessageItem msgItem = new MessageItem("Nessuno Cliente da importare.",
-                                            -1, MessageType.Ok);
+                                            -1, MessageType.Info);
                         mMessageListOk.Add(msgItem);
                     }
                     else
@@ -1189,7 +1189,7 @@ namespace Pellarex.Servizi
             StringBuilder sqlCmdInsert = new StringBuilder();
             DataTable dt = new DataTable();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("LastExecution", DataType.DateTime, lastExecution));
+            pars.Add(new DataParameter("LastExecution", DataType.Date, lastExecution));
 
             sqlRowsLimitata.Clear();
             // Only categories flagged for Tilby are ever sent.
@@ -1377,7 +1377,7 @@ namespace Pellarex.Servizi
                     // Bisogna caricare id arrivato da Tilby
                     CategorieMerceologiche_AggiornaIdTilby(db, codMerce, result.Body);
                     MessageItem msgItemOK = new MessageItem("E' stata inserita la Categoria Merceologia {0}.",
-                                        -1, MessageType.Ok, codMerce);
+                                        -1, MessageType.Info, codMerce);
                     mMessageListOk.Add(msgItemOK);
                 }
                 else
@@ -1394,7 +1394,7 @@ namespace Pellarex.Servizi
                 {
                     //200 OK
                     MessageItem msgItemOK = new MessageItem("E' stata modificata la Categoria Merceologia {0}.",
-                                        -1, MessageType.Ok, codMerce);
+                                        -1, MessageType.Info, codMerce);
                     mMessageListOk.Add(msgItemOK);
                 }
                 else
@@ -1421,7 +1421,7 @@ namespace Pellarex.Servizi
             sqlCmd.Append("WHERE FlagTilby = 1 AND CodCatMerc = @CodMerc ");
 
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdTilby", DataType.Integer, idTilby));
+            pars.Add(new DataParameter("IdTilby", DataType.Int, idTilby));
             pars.Add(new DataParameter("CodMerc", DataType.String, categoriaMerceologica));
 
             db.ExecuteCommand(sqlCmd.ToString(), pars);
@@ -1512,7 +1512,7 @@ namespace Pellarex.Servizi
                     {
                         // Non presenti nuovi reparti
                         MessageItem msgItem = new MessageItem("Nessun Reparto importare.",
-                                            -1, MessageType.Ok);
+                                            -1, MessageType.Info);
                         mMessageListOk.Add(msgItem);
                     }
                     else
@@ -1676,7 +1676,7 @@ namespace Pellarex.Servizi
                     {
                         // Non presenti nuovi scontrini
                         MessageItem msgItem = new MessageItem("Nessuno scontrino da importare.",
-                                            -1, MessageType.Ok);
+                                            -1, MessageType.Info);
                         mMessageListOk.Add(msgItem);
                     }
                     else
@@ -1741,7 +1741,7 @@ namespace Pellarex.Servizi
                                     db.CommitTransaction();
 
                                     MessageItem msgItemOK = new MessageItem("E' stato inserito lo scontrino {0} '{1}' del {2}",
-                                                        -1, MessageType.Ok, entity.NumeroDocumento, scontrinoTilby.name, entity.DataDocumento.Date.ToString());
+                                                        -1, MessageType.Info, entity.NumeroDocumento, scontrinoTilby.name, entity.DataDocumento.Date.ToString());
                                     mMessageListOk.Add(msgItemOK);
                                 }
                                 catch (Exception exception)
@@ -1888,9 +1888,9 @@ namespace Pellarex.Servizi
         {
             StringBuilder sqlCmd = new StringBuilder();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("LastExecution", DataType.DateTime, lastExecution));
-            pars.Add(new DataParameter("NextExecution", DataType.DateTime, nextExecution));
-            pars.Add(new DataParameter("IdRiga", DataType.Integer, idRigaConfigurazione));
+            pars.Add(new DataParameter("LastExecution", DataType.Date, lastExecution));
+            pars.Add(new DataParameter("NextExecution", DataType.Date, nextExecution));
+            pars.Add(new DataParameter("IdRiga", DataType.Int, idRigaConfigurazione));
 
             sqlCmd.Append("UPDATE STDConfigurazioneConnettoretilbyRighe ");
             sqlCmd.Append("SET LastExecution = @LastExecution, ");
@@ -2144,7 +2144,7 @@ namespace Pellarex.Servizi
             DataParameters pars = new DataParameters();
             DataTable dtClientePresente = new DataTable();
 
-            pars.Add(new DataParameter("DataApplicazione", DataType.DateTime, UserContext.Current.DataApplicazione));
+            pars.Add(new DataParameter("DataApplicazione", DataType.Date, UserContext.Current.DataApplicazione));
             pars.Add(new DataParameter("PartitaIva", DataType.String, partitaIva ?? string.Empty));
             pars.Add(new DataParameter("CodiceFiscale", DataType.String, codiceFiscale ?? string.Empty));
             int idAnagrafica = 0;

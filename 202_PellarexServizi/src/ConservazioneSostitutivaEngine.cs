@@ -39,7 +39,7 @@ namespace Pellarex.Servizi
         {
             // Validation runs only when moving forward or finishing. Going back or to the first
             // state skips every check below.
-            if (operation == WizardOperation.MoveNext || operation == WizardOperation.Finish)
+            if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
             {
                 if (Entity.CurrentState == "Filtri")
                 {
@@ -57,7 +57,7 @@ namespace Pellarex.Servizi
                 }
             }
 
-            if (operation == WizardOperation.MoveNext || operation == WizardOperation.Finish)
+            if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
             {
                 // The selection is read from the temporary table, so rows must already be stored
                 // there with IsSelected = 1 when this runs.
@@ -69,7 +69,7 @@ namespace Pellarex.Servizi
             }
 
             // The DMS requirement applies to every step, not only to Filtri.
-            if (operation == WizardOperation.MoveNext || operation == WizardOperation.Finish)
+            if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
             {
                 //verifico se il DMS è presente
                 if (UserContext.Current.DatabaseInfo.DMSType == DMSType.None)
@@ -85,7 +85,7 @@ namespace Pellarex.Servizi
             // reported on the Filtri step below. A non-blank string is the error text to show.
             string controlloConfigurazione = dataLayer.CheckConnessionePortale();
 
-            if (operation == WizardOperation.MoveNext || operation == WizardOperation.Finish)
+            if (operation == WizardOperation.NextState || operation == WizardOperation.LastState)
             {
                 if (Entity.CurrentState == "Filtri")
                 {
@@ -349,7 +349,7 @@ namespace Pellarex.Servizi
 
             // Error rows link to their outcome row by IdEsito, and one outcome may have many
             // errors.
-            PropertyRelation relazioneNM = new PropertyRelation("IdEsito", "IdEsito", DataType.Int32);
+            PropertyRelation relazioneNM = new PropertyRelation("IdEsito", "IdEsito", DataType.Int);
 
             Entity.EsitoNegativo = CreateTempTable1N<RigaEsitoConservazioneSostituitiva, RigaEsitoNegativoConservazioneSostituitiva>("EsitoNegativo", sqlTemp, null, sqlTempErrori, null, relazioneNM, false);
         }

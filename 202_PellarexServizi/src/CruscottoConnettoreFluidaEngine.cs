@@ -84,29 +84,29 @@ namespace Pellarex.Servizi
 
          if (actionName == "CMCancellaMessaggio")
          {
-            parameters.Add(new DataParameter("@IdSincronizzazioneCorrente", DataType.Int32, this.Entity.IdSincronizzazioneCorrente));
-            parameters.Add(new DataParameter("@IdRigaCorrente", DataType.Int32, this.Entity.IdRigaCorrente));
+            parameters.Add(new DataParameter("@IdSincronizzazioneCorrente", DataType.Int, this.Entity.IdSincronizzazioneCorrente));
+            parameters.Add(new DataParameter("@IdRigaCorrente", DataType.Int, this.Entity.IdRigaCorrente));
             selectString.Append("WHERE IdSincronizzazione= @IdSincronizzazioneCorrente AND IdRiga = @IdRigaCorrente  ");
          }
 
          if (actionName == "CMCancellaMessaggiDaFiltri")
          {
-            parameters.Add(new DataParameter("@DataEsecuzioneDa", DataType.DateTime, UserContext.Current.DataApplicazione));
-            parameters.Add(new DataParameter("@DataEsecuzioneA", DataType.DateTime, UserContext.Current.DataApplicazione.AddDays(1).AddMilliseconds(-1)));
+            parameters.Add(new DataParameter("@DataEsecuzioneDa", DataType.Date, UserContext.Current.DataApplicazione));
+            parameters.Add(new DataParameter("@DataEsecuzioneA", DataType.Date, UserContext.Current.DataApplicazione.AddDays(1).AddMilliseconds(-1)));
 
             selectString.Append("WHERE DataEsecuzione >= @DataEsecuzioneDa AND DataEsecuzione <= @DataEsecuzioneA  ");
 
             if (Entity.TipoSincronizzazione != Enum.TipoSincronizzazioneConnettoreFluidaReport.TUTTI)
             {
-               parameters.Add(new DataParameter("@TipoSincronizzazione", DataType.Int32, this.Entity.TipoSincronizzazione));
+               parameters.Add(new DataParameter("@TipoSincronizzazione", DataType.Int, this.Entity.TipoSincronizzazione));
                selectString.Append("AND TipoSincronizzazione = @TipoSincronizzazione ");
             }
          }
 
          if (actionName == "CMCancellaMessaggiGiornalieri")
          {
-            parameters.Add(new DataParameter("@DataEsecuzioneDa", DataType.DateTime, UserContext.Current.DataApplicazione));
-            parameters.Add(new DataParameter("@DataEsecuzioneA", DataType.DateTime, UserContext.Current.DataApplicazione.AddDays(1).AddMilliseconds(-1)));
+            parameters.Add(new DataParameter("@DataEsecuzioneDa", DataType.Date, UserContext.Current.DataApplicazione));
+            parameters.Add(new DataParameter("@DataEsecuzioneA", DataType.Date, UserContext.Current.DataApplicazione.AddDays(1).AddMilliseconds(-1)));
 
             selectString.Append("WHERE DataEsecuzione >= @DataEsecuzioneDa AND DataEsecuzione <= @DataEsecuzioneA  ");
          }
@@ -131,19 +131,19 @@ namespace Pellarex.Servizi
          if (this.Entity.TipoSincronizzazione != Pellarex.Enum.TipoSincronizzazioneConnettoreFluidaReport.TUTTI)
          {
             selectString.Append("AND E.TipoSincronizzazione = @TipoSincronizzazione ");
-            parameters.Add(new DataParameter("@TipoSincronizzazione", DataType.Int32, (int)this.Entity.TipoSincronizzazione));
+            parameters.Add(new DataParameter("@TipoSincronizzazione", DataType.Int, (int)this.Entity.TipoSincronizzazione));
          }
 
          if (!Pellarex.EstroAF.DBHelper.IsNullDate(this.Entity.DataEsecuzioneDa))
          {
             selectString.Append("AND E.DataEsecuzione >= @DataEsecuzioneDa ");
-            parameters.Add(new DataParameter("@DataEsecuzioneDa", DataType.DateTime, this.Entity.DataEsecuzioneDa));
+            parameters.Add(new DataParameter("@DataEsecuzioneDa", DataType.Date, this.Entity.DataEsecuzioneDa));
          }
 
          if (!Pellarex.EstroAF.DBHelper.IsNullDate(this.Entity.DataEsecuzioneA))
          {
             selectString.Append("AND E.DataEsecuzione <= @DataEsecuzioneA ");
-            parameters.Add(new DataParameter("@DataEsecuzioneA", DataType.DateTime, this.Entity.DataEsecuzioneA));
+            parameters.Add(new DataParameter("@DataEsecuzioneA", DataType.Date, this.Entity.DataEsecuzioneA));
          }
 
          selectString.Append("Order By E.DataEsecuzione DESC, E.OraEsecuzione DESC, E.IdSincronizzazione, E.NrRiga ");
@@ -167,7 +167,7 @@ namespace Pellarex.Servizi
          selectString.AppendFormat("DELETE STDConnettoreFluidaErrori ");
          selectString.Append("WHERE DataEsecuzione < @DataCancellazione ");
 
-         parameters.Add(new DataParameter("@DataCancellazione", DataType.DateTime, UserContext.Current.DataApplicazione.AddDays(-15)));
+         parameters.Add(new DataParameter("@DataCancellazione", DataType.Date, UserContext.Current.DataApplicazione.AddDays(-15)));
 
          dataDB.ExecuteCommand(selectString.ToString(), parameters);
       }      

@@ -138,8 +138,8 @@ namespace Pellarex.Servizi
          switch (emailModificata.EmailState)
          {
             case EMailState.Sent:
-               emailModificata.State = EntityState.Inserted;
-               emailModificata.EmailState = EMailState.Pending;
+               emailModificata.State = EntityState.Added;
+               emailModificata.EmailState = EMailState.Waiting;
                emailModificata.EMailKey = Guid.NewGuid().ToString();
                emailModificata.DelayDate = EstroAF.DBHelper.NullDateValue;
                emailModificata.InsertDate = DateTime.Now;
@@ -147,14 +147,14 @@ namespace Pellarex.Servizi
                emailModificata.AttachmentFiles.ForEach(a =>
                {
                   var allegato = a as EMailFile;
-                  allegato.State = EntityState.Inserted;
+                  allegato.State = EntityState.Added;
                   allegato.EMailKey = emailModificata.EMailKey;
                   allegato.AttachmentKey = Guid.NewGuid().ToString();
                });
                break;
-            case EMailState.Failed:
-               emailModificata.EmailState = EMailState.Pending;
-               emailModificata.State = EntityState.Updated;
+            case EMailState.Error:
+               emailModificata.EmailState = EMailState.Waiting;
+               emailModificata.State = EntityState.Modified;
                break;
          }
 
@@ -166,7 +166,7 @@ namespace Pellarex.Servizi
 
             dataDB = DataDBFactory.DBCreate(Pellarex.EstroAF.ConfigurationManager.ConnectionStrings["AppConfig"].ConnectionString);
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("IdTenant", DataType.Int32, (int)UserContext.Current.GetData("IdTenant")));
+            parameters.Add(new DataParameter("IdTenant", DataType.Int, (int)UserContext.Current.GetData("IdTenant")));
             parameters.Add(new DataParameter("DBSource", DataType.String, UserContext.Current.DatabaseInfo.DBSource));
             
             if (dataDB.ExecuteScalar<int>("SELECT Count(*) FROM [Email] WHERE [IdTenant] = @IdTenant AND [DBSource] = @DBSource", parameters) == 0)
@@ -210,13 +210,13 @@ namespace Pellarex.Servizi
 
          if (!Pellarex.EstroAF.DBHelper.IsNullDate(this.Entity.DataInvioDa))
          {
-            parameters.Add(new DataParameter("DataInvioDa", DataType.DateTime, this.Entity.DataInvioDa));
+            parameters.Add(new DataParameter("DataInvioDa", DataType.Date, this.Entity.DataInvioDa));
             where.Add("CONVERT(Date,SentDate) >= @DataInvioDa");
          }
 
          if (!Pellarex.EstroAF.DBHelper.IsNullDate(this.Entity.DataInvioA))
          {
-            parameters.Add(new DataParameter("DataInvioA", DataType.DateTime, this.Entity.DataInvioA));
+            parameters.Add(new DataParameter("DataInvioA", DataType.Date, this.Entity.DataInvioA));
             where.Add("CONVERT(Date,SentDate) <= @DataInvioA");
          }
 
@@ -237,16 +237,16 @@ namespace Pellarex.Servizi
             switch (this.Entity.StatoEmail)
             {
                case StatoEmail.InAttesa:
-                  parameters.Add(new DataParameter("StatoMail", DataType.Int32, EMailState.Pending));
+                  parameters.Add(new DataParameter("StatoMail", DataType.Int, EMailState.Waiting));
                   break;
                case StatoEmail.Inviate:
-                  parameters.Add(new DataParameter("StatoMail", DataType.Int32, EMailState.Sent));
+                  parameters.Add(new DataParameter("StatoMail", DataType.Int, EMailState.Sent));
                   break;
                case StatoEmail.Scartate:
-                  parameters.Add(new DataParameter("StatoMail", DataType.Int32, EMailState.Failed));
+                  parameters.Add(new DataParameter("StatoMail", DataType.Int, EMailState.Error));
                   break;
                case StatoEmail.Cancellate:
-                  parameters.Add(new DataParameter("StatoMail", DataType.Int32, EMailState.Deleted));
+                  parameters.Add(new DataParameter("StatoMail", DataType.Int, EMailState.Deleted));
                   break;
             }
 
@@ -266,7 +266,7 @@ namespace Pellarex.Servizi
       {
          DataDB dataDB = DataDBFactory.DBCreate();
          DataParameters parameters = new DataParameters();
-         parameters.Add(new DataParameter("State", DataType.Int32, EMailState.Deleted));
+         parameters.Add(new DataParameter("State", DataType.Int, EMailState.Deleted));
          parameters.Add(new DataParameter("EmailKey", DataType.String, emailKey));
          dataDB.ExecuteCommand("UPDATE [SYSEmail] SET [State] = @State WHERE [EMAilKey] = @EmailKey ", parameters);
          this.Refresh(this.Entity.RigheEMail);

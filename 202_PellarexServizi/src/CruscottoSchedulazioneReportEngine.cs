@@ -92,19 +92,19 @@ namespace Pellarex.Servizi
          var where = new List<string>();
          if (!Pellarex.EstroAF.DBHelper.IsNullDate(Entity.DataInvioDa))
          {
-            parameters.Add(new DataParameter("DataInvioDa", DataType.DateTime, Entity.DataInvioDa));
+            parameters.Add(new DataParameter("DataInvioDa", DataType.Date, Entity.DataInvioDa));
             where.Add("LastExecution >= @DataInvioDa");
          }
 
          if (!Pellarex.EstroAF.DBHelper.IsNullDate(Entity.DataInvioA))
          {
-            parameters.Add(new DataParameter("DataInvioA", DataType.DateTime, Entity.DataInvioA));
+            parameters.Add(new DataParameter("DataInvioA", DataType.Date, Entity.DataInvioA));
             where.Add("LastExecution <= @DataInvioA");
          }
 
-         if (Entity.StatoSchedulazione != ReportScheduleExecutionState.Undefined)
+         if (Entity.StatoSchedulazione != ReportScheduleExecutionState.Nessuno)
          {
-            parameters.Add(new DataParameter("StatoSchedulazione", DataType.Int32, Entity.StatoSchedulazione));
+            parameters.Add(new DataParameter("StatoSchedulazione", DataType.Int, Entity.StatoSchedulazione));
             where.Add("ScheduleState = @StatoSchedulazione");
          }
          

@@ -142,12 +142,12 @@ namespace Pellarex.Servizi
         /// </summary>
         private void AssegnaProtocolloDichiarazione(DataDB db)
         {
-            if (Entity.EntityState == CardEntityState.Insert)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 System.Text.StringBuilder sql = new System.Text.StringBuilder();
                 DataParameters param = new DataParameters();
-                param.Add(new DataParameter("@Anno", DataType.Int32, Entity.Anno));
-                param.Add(new DataParameter("@TipoAnagrafica", DataType.Int32, Entity.TipoAnagrafica));
+                param.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
+                param.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica));
                 sql.Append("SELECT Protocollo = Isnull(Max(Protocollo),0) FROM STDDichiarazioniIntento WHERE Anno = @Anno AND TipoAnagrafica = @TipoAnagrafica");
                 Entity.Protocollo = db.ExecuteScalar<int>(sql.ToString(), param) + 1;
             }

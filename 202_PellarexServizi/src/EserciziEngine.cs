@@ -146,7 +146,7 @@ namespace Pellarex.Servizi
             if (Entity.UserContextModificato)
             {
                 messageList.Add(new MessageItem("Sono state modificate impostazioni fondamentali. Occorre riavviare il Gestionale per poter utilizzare le modifiche apportate.",
-                                                -1, MessageType.Information));
+                                                -1, MessageType.Info));
             }
 
         }
@@ -164,7 +164,7 @@ namespace Pellarex.Servizi
             base.Update(db);
 
             //inserimento esercizio (le modifiche non vengono gestite)
-            if (Entity.EntityState == CardEntityState.Insert && Entity.EseguiCreazioneNumerazioni)
+            if (Entity.EntityState == CardEntityState.Added && Entity.EseguiCreazioneNumerazioni)
             {
                 CreaNumerazioni(db);
             }

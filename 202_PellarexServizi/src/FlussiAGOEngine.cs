@@ -163,7 +163,7 @@ namespace Pellarex.Servizi
                     // The AC and AF halves use distinct parameter names because both can end up in
                     // one command, each with its own last-export date.
                     sb.Append("WHERE A.UltimaModifica > @DataInizioExpAC ");
-                    pars.Add(new DataParameter("@DataInizioExpAC", DataType.DateTime, Entity.DataUltimaEsportazioneAC));
+                    pars.Add(new DataParameter("@DataInizioExpAC", DataType.Date, Entity.DataUltimaEsportazioneAC));
                     aggiunto = true;
                 }
                 if (Entity.EsportaValide)
@@ -173,7 +173,7 @@ namespace Pellarex.Servizi
                     else
                         sb.Append("WHERE ");
                     sb.Append("(AC.FineValidita IS NULL OR AC.FineValidita <= @DataFineExpAC)");
-                    pars.Add(new DataParameter("@DataFineExpAC", DataType.DateTime, Entity.DataEsportazione));
+                    pars.Add(new DataParameter("@DataFineExpAC", DataType.Date, Entity.DataEsportazione));
                 }
             }
             if (Entity.AnagraficaFornitori)
@@ -196,7 +196,7 @@ namespace Pellarex.Servizi
                 if (Entity.EsportaUltimeModifiche)
                 {
                     sb.Append("WHERE A.UltimaModifica > @DataInizioExpAF ");
-                    pars.Add(new DataParameter("@DataInizioExpAF", DataType.DateTime, Entity.DataUltimaEsportazioneAF));
+                    pars.Add(new DataParameter("@DataInizioExpAF", DataType.Date, Entity.DataUltimaEsportazioneAF));
                     aggiunto = true;
                 }
                 if (Entity.EsportaValide)
@@ -206,7 +206,7 @@ namespace Pellarex.Servizi
                     else
                         sb.Append("WHERE ");
                     sb.Append("(AF.FineValidita IS NULL OR AF.FineValidita <= @DataFineExpAF)");
-                    pars.Add(new DataParameter("@DataFineExpAF", DataType.DateTime, Entity.DataEsportazione));
+                    pars.Add(new DataParameter("@DataFineExpAF", DataType.Date, Entity.DataEsportazione));
 
                 }
             }
@@ -249,8 +249,8 @@ namespace Pellarex.Servizi
             T.CodCausale, T.TipoRegIva, DP.TotaleDocumentoVB, DP.RitenutaVB, DP.ImportoDaPagareVB
             ORDER BY DataRegistrazione");
 
-            pars.Add(new DataParameter("@DataInizioExpFatt", DataType.DateTime, Entity.DataInizioEsportazioneFatt));
-            pars.Add(new DataParameter("@DataFineExpFatt", DataType.DateTime, Entity.DataEsportazione));
+            pars.Add(new DataParameter("@DataInizioExpFatt", DataType.Date, Entity.DataInizioEsportazioneFatt));
+            pars.Add(new DataParameter("@DataFineExpFatt", DataType.Date, Entity.DataEsportazione));
             return sb.ToString();
         }
 
@@ -280,8 +280,8 @@ namespace Pellarex.Servizi
             AND CC.NonEsportareAGO = 0
             ORDER BY DataRegistrazione");
 
-            pars.Add(new DataParameter("@DataInizioExpCorr", DataType.DateTime, Entity.DataInizioEsportazioneCorr));
-            pars.Add(new DataParameter("@DataFineExpCorr", DataType.DateTime, Entity.DataEsportazione));
+            pars.Add(new DataParameter("@DataInizioExpCorr", DataType.Date, Entity.DataInizioEsportazioneCorr));
+            pars.Add(new DataParameter("@DataFineExpCorr", DataType.Date, Entity.DataEsportazione));
 
             return sb.ToString();
         }
@@ -307,8 +307,8 @@ namespace Pellarex.Servizi
             AND T.DataRegistrazione BETWEEN @DataInizioExpPNC AND @DataFineExpPNC
             ORDER BY IdPrimaNota");
 
-            pars.Add(new DataParameter("@DataInizioExpPNC", DataType.DateTime, Entity.DataInizioEsportazionePNC));
-            pars.Add(new DataParameter("@DataFineExpPNC", DataType.DateTime, Entity.DataEsportazione));
+            pars.Add(new DataParameter("@DataInizioExpPNC", DataType.Date, Entity.DataInizioEsportazionePNC));
+            pars.Add(new DataParameter("@DataFineExpPNC", DataType.Date, Entity.DataEsportazione));
 
             return sb.ToString();
         }
@@ -963,7 +963,7 @@ namespace Pellarex.Servizi
             List<string> query = new List<string>();
             DataParameters pars = new DataParameters();
 
-            pars.Add(new DataParameter("@dataExp", DataType.DateTime, Entity.DataEsportazione));
+            pars.Add(new DataParameter("@dataExp", DataType.Date, Entity.DataEsportazione));
 
             sb.Clear();
             sb.Append("UPDATE STDParametriAziendaExt SET ");
@@ -1026,27 +1026,27 @@ namespace Pellarex.Servizi
             if (Entity.AnagraficaClienti)
             {
                 query.Add("DataUltimaExpClientiAGO = @dataExpClienti");
-                pars.Add(new DataParameter("@dataExpClienti", DataType.DateTime, Entity.OldDataUltimaEsportazioneAC));
+                pars.Add(new DataParameter("@dataExpClienti", DataType.Date, Entity.OldDataUltimaEsportazioneAC));
             }
             if (Entity.AnagraficaFornitori)
             {
                 query.Add("DataUltimaExpFornitoriAGO = @dataExpFornitori");
-                pars.Add(new DataParameter("@dataExpFornitori", DataType.DateTime, Entity.OldDataUltimaEsportazioneAF));
+                pars.Add(new DataParameter("@dataExpFornitori", DataType.Date, Entity.OldDataUltimaEsportazioneAF));
             }
             if (Entity.Fatture)
             {
                 query.Add("DataUltimaExpFattureAGO = @dataExpFatt");
-                pars.Add(new DataParameter("@dataExpFatt", DataType.DateTime, Entity.OldDataUltimaEsportazioneFatt));
+                pars.Add(new DataParameter("@dataExpFatt", DataType.Date, Entity.OldDataUltimaEsportazioneFatt));
             }
             if (Entity.Corrispettivi)
             {
                 query.Add("DataUltimaExpCorrispettiviAGO = @dataExpCorr");
-                pars.Add(new DataParameter("@dataExpCorr", DataType.DateTime, Entity.OldDataUltimaEsportazioneCorr));
+                pars.Add(new DataParameter("@dataExpCorr", DataType.Date, Entity.OldDataUltimaEsportazioneCorr));
             }
             if (Entity.PrimeNoteContabili)
             {
                 query.Add("DataUltimaExpPrimeNoteAGO = @dataExpPrimeNote");
-                pars.Add(new DataParameter("@dataExpPrimeNote", DataType.DateTime, Entity.OldDataUltimaEsportazionePNC));
+                pars.Add(new DataParameter("@dataExpPrimeNote", DataType.Date, Entity.OldDataUltimaEsportazionePNC));
             }
             //Appendo la query
             if (query.Count == 1)

@@ -75,8 +75,8 @@ namespace Pellarex.Servizi
         {
             //Carico le righe del file di esportazione
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("DataInizio", DataType.DateTime, Entity.DataInizio));
-            param.Add(new DataParameter("DataFine", DataType.DateTime, Entity.DataFine));
+            param.Add(new DataParameter("DataInizio", DataType.Date, Entity.DataInizio));
+            param.Add(new DataParameter("DataFine", DataType.Date, Entity.DataFine));
 
             DataDB db = DataDBFactory.DBCreate();
             //Creo la tabella temporanea con i dati 
@@ -347,11 +347,11 @@ namespace Pellarex.Servizi
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sb = new StringBuilder();
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@dataExp", DataType.DateTime, Entity.DataFine));
+            param.Add(new DataParameter("@dataExp", DataType.Date, Entity.DataFine));
             // The number is the one loaded in Read plus one, so 41 read there is stored as 42.
             // DataFine becomes the last export date, so the next Read starts the range the day
             // after it.
-            param.Add(new DataParameter("@ultimoNumero", DataType.Int32, Entity.UltimoNrFile+1));
+            param.Add(new DataParameter("@ultimoNumero", DataType.Int, Entity.UltimoNrFile+1));
 
             sb.Clear();
             sb.Append("UPDATE STDParametriDH SET ");

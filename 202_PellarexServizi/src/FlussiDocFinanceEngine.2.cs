@@ -456,7 +456,7 @@ namespace Pellarex.Servizi
             RigaScadenza rigaScadenza = new RigaScadenza();
 
             rigaScadenza.TipoRata = TipoRata.Apertura;
-            rigaScadenza.State = Pellarex.EstroAF.EntityState.New;
+            rigaScadenza.State = Pellarex.EstroAF.EntityState.Added;
             rigaScadenza.IdScadenza = -rigaPN.IdRiga;
             rigaScadenza.IdRiga = rigaPN.IdRiga;
             rigaScadenza.Divisa = rigaPN.CodiceDivisa;

@@ -25,18 +25,18 @@ namespace Pellarex.Servizi
         {
             //Inserisco tutte le righe degli effetti in uscita nelle righeScadenzeSlave della distinta
             DataParameters prm = new DataParameters();
-            prm.Add(new DataParameter("@dataScadenza", DataType.DateTime, GetDataScadenza()));
-            prm.Add(new DataParameter("@idAnagrafica", DataType.Integer, GetIdAnagrafica()));
+            prm.Add(new DataParameter("@dataScadenza", DataType.Date, GetDataScadenza()));
+            prm.Add(new DataParameter("@idAnagrafica", DataType.Int, GetIdAnagrafica()));
             // Partita is always empty and the payment type is always Bonifico for these rows.
-            prm.Add(new DataParameter("@partita", DataType.Char, string.Empty));
-            prm.Add(new DataParameter("@idScadenza", DataType.Integer, GetIdScadenzaChiaveCoge()));
-            prm.Add(new DataParameter("@nrRata", DataType.Integer, GetNrRataChiaveCoge()));
-            prm.Add(new DataParameter("@saldoVB", DataType.Money, GetControvaloreVB()));
-            prm.Add(new DataParameter("@dataDocumento", DataType.DateTime, GetDataDocumentoOrigine()));
-            prm.Add(new DataParameter("@idTipologiaPagamento", DataType.Integer, TipoPagamento.Bonifico));
-            prm.Add(new DataParameter("@idBancaDitta", DataType.Integer, idBancaDitta));
-            prm.Add(new DataParameter("@idBancaCF", DataType.Integer, idBancaCF));
-            prm.Add(new DataParameter("@codConto", DataType.Char, GetCodContoChiaveCoge()));
+            prm.Add(new DataParameter("@partita", DataType.String, string.Empty));
+            prm.Add(new DataParameter("@idScadenza", DataType.Int, GetIdScadenzaChiaveCoge()));
+            prm.Add(new DataParameter("@nrRata", DataType.Int, GetNrRataChiaveCoge()));
+            prm.Add(new DataParameter("@saldoVB", DataType.Decimal, GetControvaloreVB()));
+            prm.Add(new DataParameter("@dataDocumento", DataType.Date, GetDataDocumentoOrigine()));
+            prm.Add(new DataParameter("@idTipologiaPagamento", DataType.Int, TipoPagamento.Bonifico));
+            prm.Add(new DataParameter("@idBancaDitta", DataType.Int, idBancaDitta));
+            prm.Add(new DataParameter("@idBancaCF", DataType.Int, idBancaCF));
+            prm.Add(new DataParameter("@codConto", DataType.String, GetCodContoChiaveCoge()));
 
             string cmdText = String.Format(@"INSERT INTO {0} (DataScadenza, IdAnagrafica, Partita, IdScadenza, NrRata, SaldoVB, DataDoc, IdTipologiaPagamento, 
                                             BancaDitta, IdBancaCliente, CodConto)
@@ -99,7 +99,7 @@ namespace Pellarex.Servizi
             DataParameters prm = new DataParameters();
             // The presentation date is the list's date. The list and bank ids are put into the SQL
             // text, but the date goes as a parameter.
-            prm.Add(new DataParameter("@data", DataType.DateTime, mDistintaEffettiEntity.DataDistinta));
+            prm.Add(new DataParameter("@data", DataType.Date, mDistintaEffettiEntity.DataDistinta));
 
             execSql = String.Format(@"UPDATE COGEffettiPresentati 
                         SET IdDistinta = {0}, DataPresentazione = @data, Presentato = 1 
@@ -270,8 +270,8 @@ namespace Pellarex.Servizi
             // MinValue to MaxValue puts no limit on the date.
             DataParameters prm = new DataParameters
             {
-                { "@DaData", DataType.DateTime, DateTime.MinValue },
-                { "@AData", DataType.DateTime, DateTime.MaxValue }
+                { "@DaData", DataType.Date, DateTime.MinValue },
+                { "@AData", DataType.Date, DateTime.MaxValue }
             };
             CreateDataLayer<ScadenzePrevisionaliDataLayer>("ScadenzePrevisionaliDataLayer").RecuperaScadenzePrevisionali(tabella, prm, db, DateTime.MinValue, DateTime.MaxValue, Entity.EscludiDaCashFlowDocPrimaDi, Entity.PagamentoCashFlow, param.AziendaSplitPayment, param.DataInizioSplitPayment, true);
 
@@ -315,7 +315,7 @@ namespace Pellarex.Servizi
             {
                 DataParameters prm = new DataParameters
                 {
-                    new DataParameter("DataDocFinoAl", DataType.DateTime, UserContext.Current.DataApplicazione),
+                    new DataParameter("DataDocFinoAl", DataType.Date, UserContext.Current.DataApplicazione),
                     { "IncludiPrevisionali", DataType.Boolean, Entity.ScadenzePrevisionali },
                     { "IncludiProvvisorie", DataType.Boolean, Entity.ScadenzeProvvisorie }
                 };

@@ -247,7 +247,7 @@ namespace Pellarex.Servizi
       string comando = string.Empty;
       var db = DataDBFactory.DBCreate();
       DataParameters param = new DataParameters();
-      param.Add(new DataParameter("@dataApp", DataType.DateTime, UserContext.Current.DataApplicazione));
+      param.Add(new DataParameter("@dataApp", DataType.Date, UserContext.Current.DataApplicazione));
 
       if (Entity.PianoDeiConti)
       {

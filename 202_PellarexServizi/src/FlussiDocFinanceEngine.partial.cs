@@ -130,7 +130,7 @@ namespace Pellarex.Servizi
             // The instalment number must fit in a short.
             rigaScadenza.RataApertura = (short)GetNrRataChiaveCoge();
             rigaScadenza.TipoRata = TipoRata.Ordinaria;
-            rigaScadenza.State = EntityState.New;
+            rigaScadenza.State = EntityState.Added;
             // The negated journal row id ties the closure to its journal row, and the numbering
             // below groups on this pair.
             rigaScadenza.IdScadenza = -rigaPN.IdRiga;

@@ -295,10 +295,10 @@ namespace Pellarex.Servizi
 
 			// All four parameters are always passed, even when the SQL built below does not
 			// reference them.
-			dataPars.Add(new DataParameter("@IdAnagrafica", DataType.Integer, Entity.IdAnagrafica));
+			dataPars.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
 			dataPars.Add(new DataParameter("@Iva", DataType.String, Entity.Iva));
-			dataPars.Add(new DataParameter("@DataInizioValidita", DataType.DateTime, Entity.DataDichiarazioneDa));
-			dataPars.Add(new DataParameter("@DataFineValidita", DataType.DateTime, Entity.DataDichiarazioneA));
+			dataPars.Add(new DataParameter("@DataInizioValidita", DataType.Date, Entity.DataDichiarazioneDa));
+			dataPars.Add(new DataParameter("@DataFineValidita", DataType.Date, Entity.DataDichiarazioneA));
 
 			// Company data comes from the parameters row with IdParametri 1 and is repeated on
 			// every row. Only declarations with TipoAnagrafica 2 are read. TipoDichiarazione 2

@@ -87,11 +87,11 @@ namespace Pellarex.Servizi
                 {
                     IMAPServer = "outlook.office365.com",
                     IMAPPort = 993,
-                    IMAPEncryptionType = IMAPEncryptionType.SSLTLS,
+                    IMAPEncryptionType = IMAPEncryptionType.SSL,
                     IMAPAuthenticationType = IMAPAuthenticationType.OAuth2,
                     IMAPUser = username,
                     IMAPTimeout = 120,
-                    OAuth2Provider = OAuth2Provider.Microsoft,
+                    OAuth2Provider = OAuth2Provider.MicrosoftEntraID,
                     OAuth2Authority = "https://login.microsoftonline.com/" + tenantId + "/v2.0",
                     OAuth2ClientId = clientId,
                     OAuth2ClientSecret = Base64Helper.Encrypt(clientSecret)
@@ -129,10 +129,10 @@ namespace Pellarex.Servizi
                 foreach (IMAPEMailEntity msg in msgs)
                 {
                     msg.LastModified = dataUltimaSincronizzazione;
-                    msg.State = EntityState.New;
+                    msg.State = EntityState.Added;
                     foreach (IEMailFile attachment in msg.AttachmentFiles)
                     {
-                        ((EMailFile)attachment).State = EntityState.New;
+                        ((EMailFile)attachment).State = EntityState.Added;
                     }
                 }
 
@@ -151,7 +151,7 @@ namespace Pellarex.Servizi
                     }
                 }
 
-                DataParameter pDataUltimaSincronizzazione = new DataParameter("@DataUltimaSincronizzazione", DataType.DateTime, dataUltimaSincronizzazione);
+                DataParameter pDataUltimaSincronizzazione = new DataParameter("@DataUltimaSincronizzazione", DataType.Date, dataUltimaSincronizzazione);
 
                 // Copies sent mails (State 1) whose subject starts with "#Opp", then a number,
                 // then "#". The SUBSTRING takes the number from position 5 up to the next '#',

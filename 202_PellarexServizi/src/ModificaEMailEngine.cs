@@ -82,16 +82,16 @@ namespace Pellarex.Servizi
             DataDB db = DataDBFactory.DBCreate();
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("EMailKey", DataType.Text, Entity.EMailKey));
-            dataParameters.Add(new DataParameter("StatoEMail", DataType.Int32, (int)Entity.StatoEMail));
+            dataParameters.Add(new DataParameter("EMailKey", DataType.String, Entity.EMailKey));
+            dataParameters.Add(new DataParameter("StatoEMail", DataType.Int, (int)Entity.StatoEMail));
             dataParameters.Add(new DataParameter("InsertDate", DataType.Date, Entity.InsertDate));
             dataParameters.Add(new DataParameter("SentDate", DataType.Date, Entity.SentDate));
-            dataParameters.Add(new DataParameter("To", DataType.Text, Entity.To));
-            dataParameters.Add(new DataParameter("ReplyTo", DataType.Text, Entity.ReplyTo));
-            dataParameters.Add(new DataParameter("Cc", DataType.Text, Entity.Cc));
-            dataParameters.Add(new DataParameter("Bcc", DataType.Text, Entity.Bcc));
-            dataParameters.Add(new DataParameter("Subject", DataType.Text, Entity.Subject));
-            dataParameters.Add(new DataParameter("Html", DataType.Text, Entity.Html));
+            dataParameters.Add(new DataParameter("To", DataType.String, Entity.To));
+            dataParameters.Add(new DataParameter("ReplyTo", DataType.String, Entity.ReplyTo));
+            dataParameters.Add(new DataParameter("Cc", DataType.String, Entity.Cc));
+            dataParameters.Add(new DataParameter("Bcc", DataType.String, Entity.Bcc));
+            dataParameters.Add(new DataParameter("Subject", DataType.String, Entity.Subject));
+            dataParameters.Add(new DataParameter("Html", DataType.String, Entity.Html));
 
             sql.Clear();
             // Every column is overwritten with the dialog values, dates and state included. A key

@@ -74,8 +74,8 @@ namespace Pellarex.Servizi
                         // property, not the type of the link column.
                         parameters.Add(new EstroAF.DataParameter("@ValoreCampoLikedDataValue", GetColumnType(), Entity.ValoreLinkDataValueDaModificare));
                         parameters.Add(new EstroAF.DataParameter("@ValoreCampo", GetColumnType(), Entity.ValoreProprietaDaModificare));
-                        parameters.Add(new EstroAF.DataParameter("@IsSelectedUnSelected", DataType.Integer, TempTableColumnIsSelected.Unselected));
-                        parameters.Add(new EstroAF.DataParameter("@TempTableColumnState", DataType.Integer, TempTableColumnState.Update));
+                        parameters.Add(new EstroAF.DataParameter("@IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
+                        parameters.Add(new EstroAF.DataParameter("@TempTableColumnState", DataType.Int, TempTableColumnState.Modified));
 
                         sql = new StringBuilder();
                         // Column names go into the SQL text, not parameters, so
@@ -89,8 +89,8 @@ namespace Pellarex.Servizi
                     {
                         parameters = new DataParameters();
                         parameters.Add(new EstroAF.DataParameter("@ValoreCampo", GetColumnType(), Entity.ValoreProprietaDaModificare));
-                        parameters.Add(new EstroAF.DataParameter("@IsSelectedUnSelected", DataType.Integer, TempTableColumnIsSelected.Unselected));
-                        parameters.Add(new EstroAF.DataParameter("@TempTableColumnState", DataType.Integer, TempTableColumnState.Update));
+                        parameters.Add(new EstroAF.DataParameter("@IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
+                        parameters.Add(new EstroAF.DataParameter("@TempTableColumnState", DataType.Int, TempTableColumnState.Modified));
 
                         sql = new StringBuilder();
                         sql.AppendFormat("UPDATE {0} SET {1} = @ValoreCampo, TempTableColumnState = @TempTableColumnState ", Entity.AnagrafichedaModificare.TableName, Entity.NomeProprietaDaModificare);
@@ -131,7 +131,7 @@ namespace Pellarex.Servizi
                     StringBuilder sqlLeads = new StringBuilder();
 
                     DataParameters saveParameters = new DataParameters();
-                    saveParameters.Add(new EstroAF.DataParameter("IsSelectedUnSelected", DataType.Integer, TempTableColumnIsSelected.Unselected));
+                    saveParameters.Add(new EstroAF.DataParameter("IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
                     saveParameters.Add(new EstroAF.DataParameter("@Utente", DataType.String, UserContext.Current.User));
 
                     // Hour, minute, second and millisecond are not padded, so 09:05:07.045 becomes
@@ -181,7 +181,7 @@ namespace Pellarex.Servizi
                         }
 
                         db.CommitTransaction();
-                        result.MessageList.Add(new MessageItem("Operazione avvenuta con successo", -1, MessageType.Information));
+                        result.MessageList.Add(new MessageItem("Operazione avvenuta con successo", -1, MessageType.Info));
                     }
                     catch (Exception ex)
                     {

@@ -79,9 +79,9 @@ namespace Pellarex.Servizi
                             parameters1.Add(new DataParameter("@ValoreCampo", GetColumnType(), Entity.ValoreProprietaDaModificare));
                             // Rows whose IsSelected equals UnSelected are skipped, and any other
                             // value counts as selected. The same rule drives every Save statement.
-                            parameters1.Add(new DataParameter("@IsSelectedUnSelected", DataType.String, TempTableColumnIsSelected.UnSelected));
+                            parameters1.Add(new DataParameter("@IsSelectedUnSelected", DataType.String, TempTableColumnIsSelected.Unselected));
                             // Updated rows are marked Dirty in the work table.
-                            parameters1.Add(new DataParameter("@TempTableColumnState", DataType.String, TempTableColumnState.Dirty));
+                            parameters1.Add(new DataParameter("@TempTableColumnState", DataType.String, TempTableColumnState.Modified));
                             // The property names are spliced into the SQL as column names, so they
                             // must match columns of the work table. Only the values travel as
                             // parameters.
@@ -92,8 +92,8 @@ namespace Pellarex.Servizi
                         else
                         {
                             parameters1.Add(new DataParameter("@ValoreCampo", GetColumnType(), Entity.ValoreProprietaDaModificare));
-                            parameters1.Add(new DataParameter("@IsSelectedUnSelected", DataType.String, TempTableColumnIsSelected.UnSelected));
-                            parameters1.Add(new DataParameter("@TempTableColumnState", DataType.String, TempTableColumnState.Dirty));
+                            parameters1.Add(new DataParameter("@IsSelectedUnSelected", DataType.String, TempTableColumnIsSelected.Unselected));
+                            parameters1.Add(new DataParameter("@TempTableColumnState", DataType.String, TempTableColumnState.Modified));
                             parametroQuery1.AppendFormat("UPDATE {0} SET {1} = @ValoreCampo, TempTableColumnState = @TempTableColumnState ", Entity.ProdottidaModificare.TableName, Entity.NomeProprietaDaModificare);
                             parametroQuery1.Append("WHERE IsSelected <> @IsSelectedUnSelected ");
 
@@ -205,8 +205,8 @@ namespace Pellarex.Servizi
                                 StringBuilder parametroQuery4 = new StringBuilder();
                                 DataParameters parameters4 = new DataParameters();
                                 parameters4.Add(new DataParameter("@ValoreCampo", DataType.Date, 0));
-                                parameters4.Add(new DataParameter("@IsSelectedUnSelected", DataType.String, TempTableColumnIsSelected.UnSelected));
-                                parameters4.Add(new DataParameter("@TempTableColumnState", DataType.String, TempTableColumnState.Dirty));
+                                parameters4.Add(new DataParameter("@IsSelectedUnSelected", DataType.String, TempTableColumnIsSelected.Unselected));
+                                parameters4.Add(new DataParameter("@TempTableColumnState", DataType.String, TempTableColumnState.Modified));
                                 ifDateNull = "";
 
                                 switch (Entity.NomeProprietaDaModificare)
@@ -252,7 +252,7 @@ namespace Pellarex.Servizi
 
                         // Every Save statement shares these parameters: the selection marker and
                         // the user that is written to Utente.
-                        parameters.Add(new DataParameter("IsSelectedUnSelected", DataType.String, TempTableColumnIsSelected.UnSelected));
+                        parameters.Add(new DataParameter("IsSelectedUnSelected", DataType.String, TempTableColumnIsSelected.Unselected));
                         parameters.Add(new DataParameter("Utente", DataType.String, UserContext.Current.User));
 
                         // The time parts are not zero padded. For example, 14 h 5 min 9 s 42 ms

@@ -90,7 +90,7 @@ namespace Pellarex.Servizi
         protected override void CheckUpdate(MessageList messageList)
         {
             base.CheckUpdate(messageList);
-            if (this.Entity.EntityState == CardEntityState.Insert)
+            if (this.Entity.EntityState == CardEntityState.Added)
             {
                 this.OkInsert(messageList);
             }
@@ -121,8 +121,8 @@ namespace Pellarex.Servizi
             DataTable dt = new DataTable();
             DataParameters param = new DataParameters();
 
-            param.Add(new DataParameter("@CodEsercizio", DataType.Int32, Entity.CodiceEsercizio));
-            param.Add(new DataParameter("@TipoDocumento", DataType.Int32, Entity.TipoDocumento));
+            param.Add(new DataParameter("@CodEsercizio", DataType.Int, Entity.CodiceEsercizio));
+            param.Add(new DataParameter("@TipoDocumento", DataType.Int, Entity.TipoDocumento));
             param.Add(new DataParameter("@ClasseNumerazione", DataType.String, Entity.ClasseNumerazione));
             db.ExecuteStoredProc(dt, "COGNumerazioniDistinte_AllowInsert", param);
 

@@ -78,7 +78,7 @@ namespace Pellarex.Servizi
             // empty list adds no filter.
             List<string> classi = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.ClasseDa, Entity.ClasseA, Entity.GetStringLenFromAttribute("ClasseA"), false, "COGNumerazioniDistinte", "ClasseNumerazione");
             if (classi.Count > 0)
-                records.Add(new DataParameter("ClasseNumerazione", "ClasseNumerazione", "COGNumerazioniDistinte", DataType.Char, MixedOperator.Between, classi));
+                records.Add(new DataParameter("ClasseNumerazione", "ClasseNumerazione", "COGNumerazioniDistinte", DataType.String, MixedOperator.Between, classi));
 
             return records;
         }

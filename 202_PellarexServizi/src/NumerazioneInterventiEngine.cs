@@ -50,7 +50,7 @@ namespace Pellarex.Servizi
         protected override void CheckUpdate(MessageList messageList)
         {
             base.CheckUpdate (messageList);
-            if (mBusinessEntity.EntityState == CardEntityState.Inserting)
+            if (mBusinessEntity.EntityState == CardEntityState.Added)
             {
                 OkAggiorna(messageList);
             }
@@ -102,7 +102,7 @@ namespace Pellarex.Servizi
             DataParameters dpControllo = new DataParameters();
             StringBuilder sb = new StringBuilder();
             dpControllo.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
-            dpControllo.Add(new DataParameter("@CodClasse", DataType.Char, Entity.Classe));
+            dpControllo.Add(new DataParameter("@CodClasse", DataType.String, Entity.Classe));
             sb.Append("SELECT TOP 1 IdClasse ");
             sb.Append("FROM CRMClassiInterventi ");
             sb.Append("WHERE Anno = @Anno ");

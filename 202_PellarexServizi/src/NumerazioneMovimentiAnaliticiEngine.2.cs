@@ -24,7 +24,7 @@ namespace Pellarex.Servizi
             StringBuilder sql = new StringBuilder();
             DataParameters param = new DataParameters()
                                    {
-                                       new DataParameter("@Esercizio", DataType.Int32, this.Entity.Esercizio),
+                                       new DataParameter("@Esercizio", DataType.Int, this.Entity.Esercizio),
                                        new DataParameter("@Classe", DataType.String, this.Entity.Classe)
                                    };
             sql.Append("SELECT TOP 1 IdNumerazione ");
@@ -79,7 +79,7 @@ namespace Pellarex.Servizi
         {
             base.CheckUpdate(messageList);
             // The duplicate check runs only on insert; edits keep their year and class.
-            if (this.Entity.EntityState == CardEntityState.Insert)
+            if (this.Entity.EntityState == CardEntityState.Added)
             {
                 this.OkInsert(messageList);
             }
@@ -96,7 +96,7 @@ namespace Pellarex.Servizi
             DataParameters param = new DataParameters();
             StringBuilder sql = new StringBuilder();
 
-            param.Add(new DataParameter("@Esercizio", DataType.Int32, this.Entity.Esercizio));
+            param.Add(new DataParameter("@Esercizio", DataType.Int, this.Entity.Esercizio));
             param.Add(new DataParameter("@Classe", DataType.String, this.Entity.Classe));
             sql.Append("SELECT TOP 1 IdNumerazione ");
             sql.Append("FROM CSPNumerazioniMov ");

@@ -26,7 +26,7 @@ namespace Pellarex.Servizi
         protected override void CheckUpdate(MessageList messageList)
         {
             base.CheckUpdate(messageList);
-            if (Entity.EntityState == CardEntityState.New && EsisteNumerazione())
+            if (Entity.EntityState == CardEntityState.Added && EsisteNumerazione())
                 messageList.Add(new MessageItem("Numerazione già inserita", -1));
         }
 

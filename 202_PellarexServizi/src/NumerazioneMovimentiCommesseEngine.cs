@@ -34,7 +34,7 @@ namespace Pellarex.Servizi
 			DataParameters parameters = new DataParameters()
 			{
 				new DataParameter("@Esercizio", DataType.Int, Entity.Esercizio),
-				new DataParameter("@Classe", DataType.Char, Entity.Classe)
+				new DataParameter("@Classe", DataType.String, Entity.Classe)
 			};
 
 			commandText.Append("SELECT TOP 1 IdNumerazione ");

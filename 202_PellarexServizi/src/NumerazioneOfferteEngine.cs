@@ -77,7 +77,7 @@ namespace Pellarex.Servizi
             base.CheckUpdate(messageList);
             // The duplicate check runs only on insert, because an existing row would always match
             // itself on update.
-            if (mBusinessEntity.EntityState == CardEntityState.Insert)
+            if (mBusinessEntity.EntityState == CardEntityState.Added)
             {
                 OkAggiorna(messageList);
             }

@@ -54,7 +54,7 @@ namespace Pellarex.Servizi
         {
             base.CheckUpdate(messageList);
             // The duplicate check runs only on insert; on update the row would match itself.
-            if (mBusinessEntity.EntityState == CardEntityState.Insert)
+            if (mBusinessEntity.EntityState == CardEntityState.Added)
             {
                 OkAggiorna(messageList);
             }

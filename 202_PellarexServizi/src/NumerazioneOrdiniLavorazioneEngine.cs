@@ -55,7 +55,7 @@ namespace Pellarex.Servizi
         {
             base.CheckUpdate(messageList);
             // Checked only on insert; an update would find its own row.
-            if (mBusinessEntity.EntityState == CardEntityState.Insert)
+            if (mBusinessEntity.EntityState == CardEntityState.Added)
             {
                 OkAggiorna(messageList);
             }

@@ -68,7 +68,7 @@ namespace Pellarex.Servizi
 		{
 			base.CheckUpdate (messageList);
 			// Only inserts are checked for an existing series.
-			if (mBusinessEntity.EntityState == CardEntityState.Inserting)
+			if (mBusinessEntity.EntityState == CardEntityState.Added)
 			{
 				OkAggiorna(messageList);
 			}
@@ -112,7 +112,7 @@ namespace Pellarex.Servizi
 			DataParameters dpControllo = new DataParameters();
 			StringBuilder sb = new StringBuilder();
 			dpControllo.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
-			dpControllo.Add(new DataParameter("@CodClasse", DataType.Char, Entity.CodiceClasse));
+			dpControllo.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
 			dpControllo.Add(new DataParameter("@IdClasse", DataType.Int, Entity.IdClasse));
 			sb.Append("SELECT TOP 1 IdClasse ");
 			sb.Append("FROM STDClassiOrdiniProduzione ");
@@ -138,7 +138,7 @@ namespace Pellarex.Servizi
 			bool exist = false;
 
 			dpControllo.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
-			dpControllo.Add(new DataParameter("@CodClasse", DataType.Char, Entity.CodiceClasse));
+			dpControllo.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
 			// Only documents of type ChiusuraOrdineProduzioneADepositoVendita count as use. Other
 			// PRDDocTeste types with the same class and year leave the flag false.
 			dpControllo.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.ChiusuraOrdineProduzioneADepositoVendita));

@@ -71,7 +71,7 @@ namespace Pellarex.Servizi
 		{
 			base.CheckUpdate (messageList);
 			// Only inserts are checked for an existing series with the same year and class.
-			if (mBusinessEntity.EntityState == CardEntityState.Inserting)
+			if (mBusinessEntity.EntityState == CardEntityState.Added)
 			{
 				OkAggiorna(messageList);
 			}
@@ -121,7 +121,7 @@ namespace Pellarex.Servizi
             DataParameters dpControllo = new DataParameters();
             StringBuilder sb = new StringBuilder();
             dpControllo.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
-            dpControllo.Add(new DataParameter("@CodClasse", DataType.Char, Entity.CodiceClasse));
+            dpControllo.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
             dpControllo.Add(new DataParameter("@IdClasse", DataType.Int, Entity.IdClasse));
             sb.Append("SELECT TOP 1 IdClasse ");
             sb.Append("FROM STDClassiPianiMPS ");
@@ -147,7 +147,7 @@ namespace Pellarex.Servizi
             bool exist = false;
 
             dpControllo.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
-            dpControllo.Add(new DataParameter("@CodClasse", DataType.Char, Entity.CodiceClasse));
+            dpControllo.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
             sb.Append("SELECT TOP 1 IdMPS ");
             sb.Append("FROM PRDMPSTeste ");
             // The calendar year of DataRegistrazione is compared with Anno. Any single plan with

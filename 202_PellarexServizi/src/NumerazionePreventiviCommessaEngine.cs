@@ -43,7 +43,7 @@ namespace Pellarex.Servizi
         protected override void CheckUpdate(MessageList messageList)
         {
             base.CheckUpdate(messageList);
-            if (mBusinessEntity.EntityState == CardEntityState.New)
+            if (mBusinessEntity.EntityState == CardEntityState.Added)
             {
                 OkAggiorna(messageList);
             }
@@ -93,8 +93,8 @@ namespace Pellarex.Servizi
             System.Data.DataTable dsSql = new System.Data.DataTable();
             DataParameters parameters = new DataParameters();
             System.Text.StringBuilder sql = new System.Text.StringBuilder();
-            parameters.Add(new DataParameter("@Anno", DataType.FixedPoint, Entity.Anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.Char, Entity.Classe));
+            parameters.Add(new DataParameter("@Anno", DataType.Decimal, Entity.Anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, Entity.Classe));
             sql.Append("SELECT TOP 1 IdClasse ");
             sql.Append("FROM ANAClassiPreventiviPerCommessa ");
             sql.Append("WHERE Anno = @Anno ");

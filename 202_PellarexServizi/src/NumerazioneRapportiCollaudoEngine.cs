@@ -50,7 +50,7 @@ namespace Pellarex.Servizi
         {
             base.CheckUpdate(messageList);
 
-            if (mBusinessEntity.EntityState == CardEntityState.New)
+            if (mBusinessEntity.EntityState == CardEntityState.Added)
             {
                 OkAggiorna(messageList);
             }
@@ -87,9 +87,9 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             System.Text.StringBuilder sql = new System.Text.StringBuilder();
 
-            parameters.Add(new DataParameter("@Anno", DataType.FixedPoint, Entity.Anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.Char, Entity.CodiceClasse));
-            parameters.Add(new DataParameter("@IdClasse", DataType.FixedPoint, Entity.IdClasse));
+            parameters.Add(new DataParameter("@Anno", DataType.Decimal, Entity.Anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
+            parameters.Add(new DataParameter("@IdClasse", DataType.Decimal, Entity.IdClasse));
             sql.Append("SELECT TOP 1 IdClasse ");
             sql.Append("FROM STDClassiOrdiniProduzione ");
             sql.Append("WHERE Anno = @Anno ");
@@ -115,9 +115,9 @@ namespace Pellarex.Servizi
             StringBuilder sql = new StringBuilder();
             bool retVal = false;
 
-            parameters.Add(new DataParameter("@Anno", DataType.FixedPoint, Entity.Anno));
-            parameters.Add(new DataParameter("@CodClasse", DataType.Char, Entity.CodiceClasse));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.FixedPoint, TipologiaDocumento.ProduzioneDaSegnalazioneDifettiRichiestaConformita));
+            parameters.Add(new DataParameter("@Anno", DataType.Decimal, Entity.Anno));
+            parameters.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Decimal, TipologiaDocumento.ProduzioneDaSegnalazioneDifettiRichiestaConformita));
             sql.Append("SELECT TOP 1 IdDoc ");
             sql.Append("FROM PRDDocTeste ");
             // The year comes from DataRegistrazione, so a document registered in 2023 counts only

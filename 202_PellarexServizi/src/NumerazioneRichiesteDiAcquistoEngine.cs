@@ -71,7 +71,7 @@ namespace Pellarex.Servizi
 		{
 			base.CheckUpdate (messageList);
 			// Only new series are checked for duplicates. Updates skip the query.
-			if (mBusinessEntity.EntityState == CardEntityState.Inserting)
+			if (mBusinessEntity.EntityState == CardEntityState.Added)
 			{
                 OkAggiorna(messageList);
 			}
@@ -118,7 +118,7 @@ namespace Pellarex.Servizi
             DataParameters dpControllo = new DataParameters();
             StringBuilder sb = new StringBuilder();
             dpControllo.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
-            dpControllo.Add(new DataParameter("@CodClasse", DataType.Char, Entity.CodiceClasse));
+            dpControllo.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
             sb.Append("SELECT TOP 1 IdClasse ");
             sb.Append("FROM STDClassiRichiesteAcquisto ");
             sb.Append("WHERE Anno = @Anno ");
@@ -142,7 +142,7 @@ namespace Pellarex.Servizi
             bool exist = false;
 
             dpControllo.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
-            dpControllo.Add(new DataParameter("@CodClasse", DataType.Char, Entity.CodiceClasse));
+            dpControllo.Add(new DataParameter("@CodClasse", DataType.String, Entity.CodiceClasse));
             sb.Append("SELECT TOP 1 IdDoc ");
             sb.Append("FROM PASDocTeste ");
             // Documents are matched on the calendar year of DataRegistrazione. A request

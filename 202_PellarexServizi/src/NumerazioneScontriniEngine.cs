@@ -40,7 +40,7 @@ namespace Pellarex.Servizi
         protected override void CheckUpdate(MessageList messageList)
         {
             base.CheckUpdate(messageList);
-            if (mBusinessEntity.EntityState == CardEntityState.New)
+            if (mBusinessEntity.EntityState == CardEntityState.Added)
             {
                 OkAggiorna(messageList);
             }
@@ -87,7 +87,7 @@ namespace Pellarex.Servizi
             System.Data.DataTable dsSql = new System.Data.DataTable();
             DataParameters parameters = new DataParameters();
             System.Text.StringBuilder sql = new System.Text.StringBuilder();
-            parameters.Add(new DataParameter("@Anno", DataType.FixedPoint, Entity.Anno));
+            parameters.Add(new DataParameter("@Anno", DataType.Decimal, Entity.Anno));
             sql.Append("SELECT TOP 1 IdClasse ");
             sql.Append("FROM MAGScontriniNumerazioni ");
             sql.Append("WHERE Anno = @Anno ");

@@ -80,7 +80,7 @@ namespace Pellarex.Servizi
 		{
 			base.CheckUpdate (messageList);
 			// The duplicate check against TSHClassiTimeSheet runs only when inserting.
-			if (mBusinessEntity.EntityState == CardEntityState.Inserting)
+			if (mBusinessEntity.EntityState == CardEntityState.Added)
 			{
 				OkAggiorna(messageList);
 			}
@@ -116,7 +116,7 @@ namespace Pellarex.Servizi
 			DataParameters dpControllo = new DataParameters();
 			StringBuilder sb = new StringBuilder();
 			dpControllo.Add(new DataParameter("@Anno", DataType.Int, Entity.Anno));
-			dpControllo.Add(new DataParameter("@CodClasse", DataType.Char, Entity.Classe));
+			dpControllo.Add(new DataParameter("@CodClasse", DataType.String, Entity.Classe));
 			sb.Append("SELECT TOP 1 IdClasse ");
 			sb.Append("FROM TSHClassiTimeSheet ");
 			sb.Append("WHERE Anno = @Anno ");

@@ -50,7 +50,7 @@ namespace Pellarex.Servizi
             base.CheckUpdate(messageList);
 
             // The query runs only when inserting, because the && short-circuits on other states.
-            if (Entity.EntityState == CardEntityState.Inserting &&
+            if (Entity.EntityState == CardEntityState.Added &&
                 EsisteNumerazione())
             {
                 messageList.Add(new MessageItem("Numerazione già inserita", -1));
@@ -67,7 +67,7 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters()
             {
                 new DataParameter("@Anno", DataType.Int, Entity.Anno),
-                new DataParameter("@CodClasse", DataType.Char, Entity.CodClasse)
+                new DataParameter("@CodClasse", DataType.String, Entity.CodClasse)
             };
 
             commandText.Append("SELECT TOP 1 IdClasse ");

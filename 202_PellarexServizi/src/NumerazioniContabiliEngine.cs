@@ -46,7 +46,7 @@ namespace Pellarex.Servizi
         protected override void CheckUpdate(MessageList messageList)
         {
             base.CheckUpdate(messageList);
-            if (Entity.EntityState == CardEntityState.Insert)
+            if (Entity.EntityState == CardEntityState.Added)
             {
                 OkInsert(messageList);
             }

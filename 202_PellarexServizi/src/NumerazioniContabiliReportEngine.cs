@@ -87,7 +87,7 @@ namespace Pellarex.Servizi
             // empty list adds no filter.
             List<string> sezionaliIva = UtilityGestionale.CodiciDaA(Entity.SezionaleDa, Entity.SezionaleA, Entity.GetStringLenFromAttribute("SezionaleA"), false);
             if (sezionaliIva.Count > 0)
-                records.Add(new DataParameter("Sezionale", "Sezionale", anagFrom, DataType.Char, MixedOperator.Between, sezionaliIva));
+                records.Add(new DataParameter("Sezionale", "Sezionale", anagFrom, DataType.String, MixedOperator.Between, sezionaliIva));
             
             return records;
         }

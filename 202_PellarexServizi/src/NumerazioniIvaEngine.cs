@@ -79,13 +79,13 @@ namespace Pellarex.Servizi
             // Only insert and update are validated; other states skip these checks.
             switch (Entity.EntityState)
             {
-                case CardEntityState.Insert:
+                case CardEntityState.Added:
                     // A duplicate year, register type and section is reported as a warning here.
                     this.OkInsert(messageList);
                     this.CheckCongruenzaDati(messageList);
                     this.CheckRegimeIvaMetodoGlobale(messageList);
                     break;
-                case CardEntityState.Update:
+                case CardEntityState.Modified:
                     this.CheckCongruenzaDati(messageList);
                     this.CheckRegimeIvaMetodoGlobale(messageList);
                     break;

@@ -44,7 +44,7 @@ namespace Pellarex.Servizi
             // using the length of the SezionaleA field. An empty list adds no filter.
             List<string> sezionali = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.SezionaleDa, Entity.SezionaleA, Entity.GetStringLenFromAttribute("SezionaleA"), false, "COGNumerazioniIva", "SezionaleIva");
             if (sezionali.Count > 0)
-                records.Add(new DataParameter("SezionaleIva", "SezionaleIva", "COGNumerazioniIva", DataType.Char, MixedOperator.Between, sezionali));
+                records.Add(new DataParameter("SezionaleIva", "SezionaleIva", "COGNumerazioniIva", DataType.String, MixedOperator.Between, sezionali));
             return records;
         }
 

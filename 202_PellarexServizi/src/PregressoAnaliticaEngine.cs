@@ -95,7 +95,7 @@ namespace Pellarex.Servizi
             slaveSql.AppendFormat("INTO {0} WHERE 0 = 1 ", base.TempTablePlaceHolder);
             // Master and detail rows are linked on Esercizio, so every error line of a run carries
             // that run's fiscal year.
-            PropertyRelation relations = new PropertyRelation("Esercizio", "Esercizio", DataType.SmallInt);
+            PropertyRelation relations = new PropertyRelation("Esercizio", "Esercizio", DataType.Int);
             return CreateTempTable1N<RigaEsitoPregressoAnalitica, RigaErroreEsitoNegativoPregressoAnalitica>("EsitoNegativo", masterSql.ToString(), null, slaveSql.ToString(), null, relations, false);
         }
         /// <summary>
@@ -134,8 +134,8 @@ namespace Pellarex.Servizi
             StringBuilder sql = new StringBuilder();
             DataParameters sqlParameters = new DataParameters();
             DataDB dataDb = DataDBFactory.DBCreate();
-            sqlParameters.Add(new DataParameter("Esercizio", DataType.SmallInt, Entity.Esercizio));
-            sqlParameters.Add(new DataParameter("Descrizione", DataType.Varchar, "Aggiornamento Pregersso Analitica"));
+            sqlParameters.Add(new DataParameter("Esercizio", DataType.Int, Entity.Esercizio));
+            sqlParameters.Add(new DataParameter("Descrizione", DataType.String, "Aggiornamento Pregersso Analitica"));
             sql.Clear();
             sql.AppendFormat("INSERT INTO {0} ", Entity.Esito.TableName);
             sql.Append("(Esercizio, Descrizione) ");
@@ -155,19 +155,19 @@ namespace Pellarex.Servizi
             sqlInsert.AppendFormat("INSERT INTO {0} ({1}) VALUES ({2})", Entity.EsitoNegativo.Master.TableName, sqlColumnsList, sqlValueList);
 
             DataParameters sqlParameters = new DataParameters();
-            sqlParameters.Add(new DataParameter("@Esercizio", DataType.SmallInt, Entity.Esercizio));
-            sqlParameters.Add(new DataParameter("@Descrizione", DataType.Varchar, "Errore nell'aggiornamento"));
+            sqlParameters.Add(new DataParameter("@Esercizio", DataType.Int, Entity.Esercizio));
+            sqlParameters.Add(new DataParameter("@Descrizione", DataType.String, "Errore nell'aggiornamento"));
             dataDb.ExecuteCommand(sqlInsert.ToString(), sqlParameters);
 
             sqlInsertSlave.AppendFormat("INSERT INTO {0} (Esercizio, IdErrore, Messaggio, TipoErrore) VALUES (@Esercizio, @IdErrore, @Messaggio, @TipoErrore)", Entity.EsitoNegativo.Slave.TableName);
 
             sqlParameters = new DataParameters();
-            sqlParameters.Add(new DataParameter("@Esercizio", DataType.SmallInt, Entity.Esercizio));
-            sqlParameters.Add(new DataParameter("@IdErrore", DataType.SmallInt, 1));
-            sqlParameters.Add(new DataParameter("@Messaggio", DataType.Varchar, ex.Message));
+            sqlParameters.Add(new DataParameter("@Esercizio", DataType.Int, Entity.Esercizio));
+            sqlParameters.Add(new DataParameter("@IdErrore", DataType.Int, 1));
+            sqlParameters.Add(new DataParameter("@Messaggio", DataType.String, ex.Message));
             // TipoErrore stores the MessageType.Error enum value converted to short, to match the
             // Smallint column.
-            sqlParameters.Add(new DataParameter("@TipoErrore", DataType.SmallInt, Convert.ToInt16(MessageType.Error)));
+            sqlParameters.Add(new DataParameter("@TipoErrore", DataType.Int, Convert.ToInt16(MessageType.Error)));
             dataDb.ExecuteCommand(sqlInsertSlave.ToString(), sqlParameters);
         }
         /// <summary>
@@ -179,7 +179,7 @@ namespace Pellarex.Servizi
             Esercizio esercizioDaAggiornare = AlbeTorCommon.GetEsercizio(base.AlbeTor, Entity.Esercizio);
 
             DataParameters sqlParameters = new DataParameters();
-            sqlParameters.Add(new DataParameter("Esercizio", DataType.SmallInt, Entity.Esercizio));
+            sqlParameters.Add(new DataParameter("Esercizio", DataType.Int, Entity.Esercizio));
             sqlParameters.Add(new DataParameter("DataInizioEsercizio", DataType.Date, esercizioDaAggiornare.DataInizio));
             sqlParameters.Add(new DataParameter("DataFineEsercizio", DataType.Date, esercizioDaAggiornare.DataFine));
            

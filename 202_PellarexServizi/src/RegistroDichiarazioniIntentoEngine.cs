@@ -101,22 +101,22 @@ namespace Pellarex.Servizi
                     // The SQL text below holds the comparison, so each parameter name must match
                     // its placeholder.
                     parameters.Add(new DataParameter("@DataDichiarazioneDa", "DataDichiarazione", "STDDichiarazioniIntento",
-                       DataType.Date, Operator.GreaterOrEqualThan, Entity.DataRegistrazioneDa));
+                       DataType.Date, Operator.GreatEqual, Entity.DataRegistrazioneDa));
                     parameters.Add(new DataParameter("@DataDichiarazioneA", "DataDichiarazione", "STDDichiarazioniIntento",
-                       DataType.Date, Operator.LessOrEqualThan, Entity.DataRegistrazioneA));
+                       DataType.Date, Operator.LessEqual, Entity.DataRegistrazioneA));
                     // BETWEEN includes both ends, like the >= and <= single-bound cases.
                     sql.AppendFormat("AND DataDichiarazione BETWEEN @DataDichiarazioneDa AND @DataDichiarazioneA ");
                 }
                 else if (!DBHelper.IsNullDate(Entity.DataRegistrazioneDa))
                 {
                     parameters.Add(new DataParameter("@DataDichiarazioneDa", "DataDichiarazione", "STDDichiarazioniIntento",
-                       DataType.Date, Operator.GreaterOrEqualThan, Entity.DataRegistrazioneDa));
+                       DataType.Date, Operator.GreatEqual, Entity.DataRegistrazioneDa));
                     sql.AppendFormat("AND DataDichiarazione >= @DataDichiarazioneDa ");
                 }
                 else if (!DBHelper.IsNullDate(Entity.DataRegistrazioneA))
                 {
                     parameters.Add(new DataParameter("@DataDichiarazioneA", "DataDichiarazione", "STDDichiarazioniIntento",
-                       DataType.Date, Operator.LessOrEqualThan, Entity.DataRegistrazioneA));
+                       DataType.Date, Operator.LessEqual, Entity.DataRegistrazioneA));
                     sql.AppendFormat("AND DataDichiarazione <= @DataDichiarazioneA ");
                 }
                 // Close sits in finally so the connection is released even when the update throws;

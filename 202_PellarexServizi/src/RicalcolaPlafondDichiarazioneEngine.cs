@@ -65,7 +65,7 @@ namespace Pellarex.Servizi
             DataTable movimenti = new DataTable();
             decimal totale = 0;
 
-            dataParameters.Add(new DataParameter("@IdDichiarazione", DataType.Int32, Entity.IdDichiarazione));
+            dataParameters.Add(new DataParameter("@IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
 
             sql.Append("SELECT * FROM STDDichiarazioniIntentoPN ");
             sql.Append("WHERE STDDichiarazioniIntentoPN.IdDichiarazione = @IdDichiarazione ");
@@ -100,7 +100,7 @@ namespace Pellarex.Servizi
 
             result.Data.Add("totRicalcolato", totale);
             // {0} is replaced with the declaration number.
-            result.MessageList.Add(new MessageItem("Ricalcolo Plafond Dichiarazione Numero {0} eseguito", -1, MessageType.Information, new string[] { Entity.NumeroDichiarazione.ToString() }));
+            result.MessageList.Add(new MessageItem("Ricalcolo Plafond Dichiarazione Numero {0} eseguito", -1, MessageType.Info, new string[] { Entity.NumeroDichiarazione.ToString() }));
 
             return result;
         }

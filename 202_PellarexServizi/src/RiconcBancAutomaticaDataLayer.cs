@@ -50,7 +50,7 @@ namespace Pellarex.Servizi
             {
                 // Lines with nothing left to reconcile are skipped in both paths.
                 righeProcessate = mEntity.RigheEstrattoContoBanca
-                                    .Where(r => r.IsSelected == TempTableColumnIsSelected.TRUE && r.ImportoDaRiconciliare != 0);
+                                    .Where(r => r.IsSelected == TempTableColumnIsSelected.Selected && r.ImportoDaRiconciliare != 0);
             }            
 
             List<TestaPrimaNotaDaContabilizzare> teste = new List<TestaPrimaNotaDaContabilizzare>();
@@ -108,7 +108,7 @@ namespace Pellarex.Servizi
         {
             RigaContabilePrimeNoteDaContabilizzare rigaSimulazioneCBI = new RigaContabilePrimeNoteDaContabilizzare();
             righe.Add(rigaSimulazioneCBI);
-            rigaSimulazioneCBI.State = EntityState.Create;
+            rigaSimulazioneCBI.State = EntityState.Added;
             rigaSimulazioneCBI.IdPrimaNota = idPNTemp;
 
             if (rigaBanca)
@@ -265,8 +265,8 @@ namespace Pellarex.Servizi
                 TipoAnagraficaOperativa tipoAnagrafica;
                 DataParameters parametriAttribuenti = new DataParameters
                 {
-                    new DataParameter("@RagioneSociale", DataType.Char, rigaEstratto.ClienteOrdinante),
-                    new DataParameter("@DataRegistrazione", DataType.DateTime, dataRegistrazione)
+                    new DataParameter("@RagioneSociale", DataType.String, rigaEstratto.ClienteOrdinante),
+                    new DataParameter("@DataRegistrazione", DataType.Date, dataRegistrazione)
                 };
 
                 // The second query only runs when the first one leaves the table empty.
@@ -339,8 +339,8 @@ namespace Pellarex.Servizi
                 TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.NessunaAnagrafica;
                 DataParameters parametriAttribuenti = new DataParameters
                 {
-                    new DataParameter("@CodificaFiscale", DataType.Char, rigaEstratto.CodificaFiscaleOrdinante),
-                    new DataParameter("@DataRegistrazione", DataType.DateTime, dataRegistrazione)
+                    new DataParameter("@CodificaFiscale", DataType.String, rigaEstratto.CodificaFiscaleOrdinante),
+                    new DataParameter("@DataRegistrazione", DataType.Date, dataRegistrazione)
                 };
 
                 // The second query only runs when the first one leaves the table empty.
@@ -412,8 +412,8 @@ namespace Pellarex.Servizi
                 TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.NessunaAnagrafica;
                 DataParameters parametriAttribuenti = new DataParameters
                 {
-                    new DataParameter("@IBAN", DataType.Char, rigaEstratto.IbanOrdinante),
-                    new DataParameter("@DataRegistrazione", DataType.DateTime, dataRegistrazione)
+                    new DataParameter("@IBAN", DataType.String, rigaEstratto.IbanOrdinante),
+                    new DataParameter("@DataRegistrazione", DataType.Date, dataRegistrazione)
                 };
 
                 // Learned reconciliations are tried first, then customer banks, then supplier
@@ -564,7 +564,7 @@ namespace Pellarex.Servizi
 
             RigaScadenza scadenza = new RigaScadenza();
             rigaSimulazioneCBI.TipoScadenzaCollegata = TipoRata.Apertura;
-            scadenza.State = EntityState.Create;
+            scadenza.State = EntityState.Added;
             scadenza.TipoRata = TipoRata.Apertura;
             scadenza.TipologiaPagamento = causaleCBI.IdTipologiaPagamento;
             scadenza.BancaDitta = mEntity.IdBancaDitta;
@@ -935,28 +935,28 @@ namespace Pellarex.Servizi
             {
                 if (mEntity.ForzaDataCompDaValutaRigaEstratto)
                 {
-                    return r => r.IsSelected == TempTableColumnIsSelected.TRUE && r.ImportoDaRiconciliare != 0
+                    return r => r.IsSelected == TempTableColumnIsSelected.Selected && r.ImportoDaRiconciliare != 0
                                 && r.DataRegistrazione == testa.DataRegistrazione && r.DataValuta == testa.DataValuta
                                 && r.CodCausaleCBI == testa.CodCausaleCBI;
                 }
 
-                return r => r.IsSelected == TempTableColumnIsSelected.TRUE && r.ImportoDaRiconciliare != 0
+                return r => r.IsSelected == TempTableColumnIsSelected.Selected && r.ImportoDaRiconciliare != 0
                             && r.DataRegistrazione == testa.DataRegistrazione && r.CodCausaleCBI == testa.CodCausaleCBI;
             }
 
             if (mEntity.ForzaDataCompDaValutaRigaEstratto)
             {
-                return r => r.IsSelected == TempTableColumnIsSelected.TRUE && r.ImportoDaRiconciliare != 0
+                return r => r.IsSelected == TempTableColumnIsSelected.Selected && r.ImportoDaRiconciliare != 0
                             && r.DataValuta == testa.DataValuta && r.CodCausaleCBI == testa.CodCausaleCBI;
             }
 
-            return r => r.IsSelected == TempTableColumnIsSelected.TRUE && r.ImportoDaRiconciliare != 0 && r.CodCausaleCBI == testa.CodCausaleCBI;
+            return r => r.IsSelected == TempTableColumnIsSelected.Selected && r.ImportoDaRiconciliare != 0 && r.CodCausaleCBI == testa.CodCausaleCBI;
         }
 
         private void CreaTestaSimulazionePrimaNotaRiconcAutomatica(int idPNTemp, List<TestaPrimaNotaDaContabilizzare> teste, RigaEstrattoContoBanca rigaEstratto)
         {
             TestaPrimaNotaDaContabilizzare rigaSimulazioneCBITesta = new TestaPrimaNotaDaContabilizzare();
-            rigaSimulazioneCBITesta.State = EntityState.Create;
+            rigaSimulazioneCBITesta.State = EntityState.Added;
             rigaSimulazioneCBITesta.Incompleta = false;
             rigaSimulazioneCBITesta.IdPrimaNota = idPNTemp;
 
@@ -1031,7 +1031,7 @@ namespace Pellarex.Servizi
         private List<RigaEstrattoContoBanca> GetListaRaggruppata()
         {
             return mEntity.RigheEstrattoContoBanca
-                                .Where(r => r.IsSelected == TempTableColumnIsSelected.TRUE && r.ImportoDaRiconciliare != 0)
+                                .Where(r => r.IsSelected == TempTableColumnIsSelected.Selected && r.ImportoDaRiconciliare != 0)
                                 .GroupBy((b) => GetCondizioneRaggruppamento(b))
                                 .Select(group => new RigaEstrattoContoBanca
                                     {
@@ -1141,9 +1141,9 @@ namespace Pellarex.Servizi
             {
                 new DataParameter("@IdAnagrafica", DataType.Int, riga.IdAnagrafica),
                 new DataParameter("@TipoAnagrafica", DataType.Int, riga.TipoAnagrafica),
-                new DataParameter("@IBAN", DataType.Char, riga.IBANOrdinante),
-                new DataParameter("@CodificaFiscale", DataType.Char, riga.CodificaFiscaleOrdinante),
-                new DataParameter("@RagioneSociale", DataType.Char, riga.ClienteOrdinante)
+                new DataParameter("@IBAN", DataType.String, riga.IBANOrdinante),
+                new DataParameter("@CodificaFiscale", DataType.String, riga.CodificaFiscaleOrdinante),
+                new DataParameter("@RagioneSociale", DataType.String, riga.ClienteOrdinante)
             };
 
             string query = GetSqlCheckAnagRiconciliata(riga);
@@ -1217,8 +1217,8 @@ namespace Pellarex.Servizi
                 new DataParameter("@IdRigaEstratto", DataType.Int, idRigaEstratto),
                 new DataParameter("@IdPrimaNota", DataType.Int, idPrimaNota),
                 new DataParameter("@IdRigaPrimaNota", DataType.Int, idRigaPrimaNota),
-                new DataParameter("@DataRiconciliazione", DataType.DateTime, UserContext.Current.DataApplicazione),
-                new DataParameter("@UtenteRiconciliazione", DataType.Char, UserContext.Current.User)
+                new DataParameter("@DataRiconciliazione", DataType.Date, UserContext.Current.DataApplicazione),
+                new DataParameter("@UtenteRiconciliazione", DataType.String, UserContext.Current.User)
             };
 
             string query = @"INSERT INTO COGPrimeNoteRiconciliate (IdRiconciliazione, IdEstratto, IdRigaEstratto, IdPrimaNota, IdRigaPrimaNota, 

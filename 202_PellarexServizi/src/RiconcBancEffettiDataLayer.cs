@@ -50,10 +50,10 @@ namespace Pellarex.Servizi
         {
             DataParameters dataParameters = new DataParameters()
             {
-                new DataParameter("@IdBancaDitta", DataType.Integer, idBancaDitta),
-                new DataParameter("@DallaData", DataType.DateTime, dallaData.AddDays(-giorniTolleranza)),
-                new DataParameter("@AllaData", DataType.DateTime,  allaData.AddDays(giorniTolleranza)),
-                new DataParameter("@Stato", DataType.Integer,  stato),
+                new DataParameter("@IdBancaDitta", DataType.Int, idBancaDitta),
+                new DataParameter("@DallaData", DataType.Date, dallaData.AddDays(-giorniTolleranza)),
+                new DataParameter("@AllaData", DataType.Date,  allaData.AddDays(giorniTolleranza)),
+                new DataParameter("@Stato", DataType.Int,  stato),
                 new DataParameter("@SoloEffetti", DataType.Boolean, true),
                 new DataParameter("@SoloEsclusi", DataType.Boolean, soloEsclusi)
             };
@@ -66,9 +66,9 @@ namespace Pellarex.Servizi
         {
             DataParameters dataParameters = new DataParameters()
             {
-                new DataParameter("@BancaDitta", DataType.Integer, idBancaDitta),
-                new DataParameter("@DallaData", DataType.DateTime, dallaData.AddDays(-giorniTolleranza)),
-                new DataParameter("@AllaData", DataType.DateTime,  allaData.AddDays(giorniTolleranza))
+                new DataParameter("@BancaDitta", DataType.Int, idBancaDitta),
+                new DataParameter("@DallaData", DataType.Date, dallaData.AddDays(-giorniTolleranza)),
+                new DataParameter("@AllaData", DataType.Date,  allaData.AddDays(giorniTolleranza))
             };
 
             // Only batches of document type 25 for this company bank are read. The allowed bill
@@ -119,7 +119,7 @@ namespace Pellarex.Servizi
         {
             ResultEntity result = new ResultEntity();
             
-            foreach (RigaEstrattoContoBanca rigaEstrattoBanca in righeEstrattoContoBanca.Where(a => a.IsSelected == TempTableColumnIsSelected.Checked))
+            foreach (RigaEstrattoContoBanca rigaEstrattoBanca in righeEstrattoContoBanca.Where(a => a.IsSelected == TempTableColumnIsSelected.Selected))
             {
                 // Selected bills linked to this statement line are grouped by batch and bill
                 // state, and each group becomes one journal entry. Example: batch 10 has three
@@ -127,7 +127,7 @@ namespace Pellarex.Servizi
                 // ImportoVB 300 and 50. Only the fields copied here survive grouping, so code
                 // below that needs per-bill data must go back to righeEffettiTotale.
                 List<RigaEffetti> righeEffettiDistinte = righeEffettiTotale.Where(b => b.NrRigaEstrattoCollegata == rigaEstrattoBanca.NrRiga
-                                                    && b.IsSelected == TempTableColumnIsSelected.Checked)
+                                                    && b.IsSelected == TempTableColumnIsSelected.Selected)
                                                 .GroupBy(a => new { a.IdDistinta, a.StatoEffetto })
                                                 .Select(group => new RigaEffetti 
                                                 { 
@@ -169,7 +169,7 @@ namespace Pellarex.Servizi
                 // state. Bill status updates and customer reopenings are done per bill from this
                 // list.
                 List<RigaEffetti> righeEffettiDettagliate = righeEffettiTotale.Where(b => b.NrRigaEstrattoCollegata == rigaEstrattoBanca.NrRiga 
-                        && b.IsSelected == TempTableColumnIsSelected.Checked
+                        && b.IsSelected == TempTableColumnIsSelected.Selected
                         && b.IdDistinta == rigaEffetto.IdDistinta
                         && b.StatoEffetto == rigaEffetto.StatoEffetto).ToList();
 
@@ -290,12 +290,12 @@ namespace Pellarex.Servizi
                 int idRiconciliazione = GetNextCounter("COGPrimeNoteRiconciliate");
                 DataParameters dataParameters = new DataParameters()
                 {
-                    new DataParameter("@IdRiconciliazione", DataType.Integer, idRiconciliazione),
-                    new DataParameter("@IdEstratto", DataType.Integer, idEstratto),
-                    new DataParameter("@IdRigaEstratto", DataType.Integer, idRigaEstratto),
-                    new DataParameter("@IdPrimaNota", DataType.Integer, idPrimaNota),
-                    new DataParameter("@IdRigaPrimaNota", DataType.Integer, idRigaBanca),
-                    new DataParameter("@DataRiconciliazione", DataType.DateTime, UserContext.Current.DataApplicazione),
+                    new DataParameter("@IdRiconciliazione", DataType.Int, idRiconciliazione),
+                    new DataParameter("@IdEstratto", DataType.Int, idEstratto),
+                    new DataParameter("@IdRigaEstratto", DataType.Int, idRigaEstratto),
+                    new DataParameter("@IdPrimaNota", DataType.Int, idPrimaNota),
+                    new DataParameter("@IdRigaPrimaNota", DataType.Int, idRigaBanca),
+                    new DataParameter("@DataRiconciliazione", DataType.Date, UserContext.Current.DataApplicazione),
                     new DataParameter("@UtenteRiconciliazione", DataType.String, UserContext.Current.User),
                 };
 
@@ -364,7 +364,7 @@ namespace Pellarex.Servizi
             query.Append("ORDER BY TestaChiusura.IdPrimaNota");
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@selected", DataType.Integer, TempTableColumnIsSelected.Checked));
+            dataParameters.Add(new DataParameter("@selected", DataType.Int, TempTableColumnIsSelected.Selected));
 
             DataTable dataTable = new DataTable();
             db.ExecuteRead(dataTable, query.ToString(), dataParameters);
@@ -565,10 +565,10 @@ namespace Pellarex.Servizi
             switch (tipoOperazione)
             {
                 case TipoCausaleCBIEffetto.Incasso:
-                    dataParameters.Add(new DataParameter("@StatoEffetto", DataType.Integer, StatoEffetto.Incassato));
+                    dataParameters.Add(new DataParameter("@StatoEffetto", DataType.Int, StatoEffetto.Incassato));
                     break;
                 case TipoCausaleCBIEffetto.Insoluto:
-                    dataParameters.Add(new DataParameter("@StatoEffetto", DataType.Integer, StatoEffetto.Insoluto));
+                    dataParameters.Add(new DataParameter("@StatoEffetto", DataType.Int, StatoEffetto.Insoluto));
                     break;
             }
 
@@ -723,7 +723,7 @@ namespace Pellarex.Servizi
             if (rigaEffetto.StatoEffetto == StatoEffetto.Da_Emettere)
             {
                 nrEffettiInsolutiDaEmessi = righeEffettiTotale.Where(b => b.NrRigaEstrattoCollegata == nrRigaEstrattoBanca
-                            && b.IsSelected == TempTableColumnIsSelected.Checked
+                            && b.IsSelected == TempTableColumnIsSelected.Selected
                             && b.IdDistinta == rigaEffetto.IdDistinta
                             && b.StatoEffetto == StatoEffetto.Da_Emettere)
                     .GroupBy(a => new { a.IdAnagrafica, a.BancaCliente, a.DataScadenza, a.CodiceConto }).Count();
@@ -731,7 +731,7 @@ namespace Pellarex.Servizi
             else
             {
                 nrEffettiInsolutiDaIncassati = righeEffettiTotale.Where(b => b.NrRigaEstrattoCollegata == nrRigaEstrattoBanca
-                        && b.IsSelected == TempTableColumnIsSelected.Checked
+                        && b.IsSelected == TempTableColumnIsSelected.Selected
                         && b.IdDistinta == rigaEffetto.IdDistinta
                         && b.StatoEffetto == StatoEffetto.Incassato)
                     .GroupBy(a => new { a.IdAnagrafica, a.BancaCliente, a.DataScadenza, a.CodiceConto }).Count();
@@ -1055,14 +1055,14 @@ namespace Pellarex.Servizi
             if (rigaEffetto.DistintaAccorpata)
             {
                 nrEffettiSelezionatiDistinta = righeEffettiTotale.Where(b => b.NrRigaEstrattoCollegata == nrRigaEstrattoBanca
-                        && b.IsSelected == TempTableColumnIsSelected.Checked
+                        && b.IsSelected == TempTableColumnIsSelected.Selected
                         && b.IdDistinta == rigaEffetto.IdDistinta)
                     .GroupBy(a => new { a.IdAnagrafica, a.BancaCliente, a.DataScadenza, a.CodiceConto }).Count();
             }
             else
             {
                 nrEffettiSelezionatiDistinta = righeEffettiTotale.Count(b => b.NrRigaEstrattoCollegata == nrRigaEstrattoBanca
-                    && b.IsSelected == TempTableColumnIsSelected.Checked
+                    && b.IsSelected == TempTableColumnIsSelected.Selected
                     && b.IdDistinta == rigaEffetto.IdDistinta);
             }
         }
@@ -1070,7 +1070,7 @@ namespace Pellarex.Servizi
         private void CreaRigheChiusuraPortafoglioClienti(int nrRigaEstratto, BancaDitta banca, ObservableList<RigaEffetti> righeEffettiTotale, PrimaNotaContabileEntity primaNota)
         {
             foreach (RigaEffetti rigaDettagliata in righeEffettiTotale.Where(b => b.NrRigaEstrattoCollegata == nrRigaEstratto
-                    && b.IsSelected == TempTableColumnIsSelected.Checked).ToList())
+                    && b.IsSelected == TempTableColumnIsSelected.Selected).ToList())
             {
                 CreaRigaChiusuraPortafoglioClienti(banca, primaNota, rigaDettagliata, false);
             }
@@ -1090,8 +1090,8 @@ namespace Pellarex.Servizi
             DataDB db = DataDBFactory.DBCreate();
             DataParameters dataParameters = new DataParameters()
             {
-                new DataParameter("@IdDistinta", DataType.Integer, rigaEffetto.IdDistinta),
-                new DataParameter("@IdAnagrafica", DataType.Integer, rigaEffetto.IdAnagrafica),
+                new DataParameter("@IdDistinta", DataType.Int, rigaEffetto.IdDistinta),
+                new DataParameter("@IdAnagrafica", DataType.Int, rigaEffetto.IdAnagrafica),
                 new DataParameter("@Partita", DataType.String, rigaEffetto.Partita ?? string.Empty)
             };
             string query = @"SELECT TOP 1 S.*
@@ -1417,7 +1417,7 @@ namespace Pellarex.Servizi
         {
             foreach (RigaEffetti rigaSelezionata in righeEffettiTotale.Where(a => a.DistintaAccorpata && a.NrRigaEstrattoCollegata != 0).ToList())
             {
-                RigaEffetti rigaMancante = righeEffettiTotale.FirstOrDefault(a => a.IsSelected == TempTableColumnIsSelected.Unchecked
+                RigaEffetti rigaMancante = righeEffettiTotale.FirstOrDefault(a => a.IsSelected == TempTableColumnIsSelected.Unselected
                                     && a.IdDistinta == rigaSelezionata.IdDistinta && a.DataScadenza == rigaSelezionata.DataScadenza
                                     && a.IdAnagrafica == rigaSelezionata.IdAnagrafica && a.BancaCliente == rigaSelezionata.BancaCliente
                                     && a.NrRigaEstrattoCollegata != rigaSelezionata.NrRigaEstrattoCollegata);

@@ -25,10 +25,10 @@ namespace Pellarex.Servizi
             // Definisco i parametri
             DataParameters args = new DataParameters
             {
-                new DataParameter("@IdBancaDitta", DataType.Long, idBancaDitta),
-                new DataParameter("@DallaData", DataType.DateTime, dallaData.AddDays(-giorniTolleranza)),
-                new DataParameter("@AllaData", DataType.DateTime, allaData.AddDays(giorniTolleranza)),
-                new DataParameter("@Stato", DataType.Long, stato),
+                new DataParameter("@IdBancaDitta", DataType.Int, idBancaDitta),
+                new DataParameter("@DallaData", DataType.Date, dallaData.AddDays(-giorniTolleranza)),
+                new DataParameter("@AllaData", DataType.Date, allaData.AddDays(giorniTolleranza)),
+                new DataParameter("@Stato", DataType.Int, stato),
                 new DataParameter("@SoloEffetti", DataType.Boolean, false),
                 new DataParameter("@SoloEsclusi", DataType.Boolean, soloEsclusi)
             };
@@ -60,8 +60,8 @@ namespace Pellarex.Servizi
                 // Definisco i parametri
                 DataParameters updArgs = new DataParameters
                 {
-                     new DataParameter("@IdEstratto", DataType.Long, riga.IdEstratto),
-                     new DataParameter("@IdRigaEstratto", DataType.Long, riga.IdRiga),
+                     new DataParameter("@IdEstratto", DataType.Int, riga.IdEstratto),
+                     new DataParameter("@IdRigaEstratto", DataType.Int, riga.IdRiga),
                      new DataParameter("@Esclusa", DataType.Boolean, riga.Esclusa)
 
                 };
@@ -85,8 +85,8 @@ namespace Pellarex.Servizi
                 // Definisco i parametri
                 DataParameters updArgs = new DataParameters
                 {
-                     new DataParameter("@IdEstratto", DataType.Long, riga.IdEstratto),
-                     new DataParameter("@IdRigaEstratto", DataType.Long, riga.IdRiga)
+                     new DataParameter("@IdEstratto", DataType.Int, riga.IdEstratto),
+                     new DataParameter("@IdRigaEstratto", DataType.Int, riga.IdRiga)
                 };
                 db.ExecuteCommand(q, updArgs);
             }
@@ -146,7 +146,7 @@ namespace Pellarex.Servizi
             // Definisco i parametri
             DataParameters args = new DataParameters
             {
-                new DataParameter("@Stato", DataType.Long, stato),
+                new DataParameter("@Stato", DataType.Int, stato),
             };
 
             // Stato is 0 when nothing of the line is reconciled yet (ImportoDaRiconciliare equals
@@ -226,10 +226,10 @@ namespace Pellarex.Servizi
             // Definisco i parametri
             DataParameters args = new DataParameters
             {
-                new DataParameter("@IdBancaDitta", DataType.Long, idBancaDitta),
-                new DataParameter("@DallaData", DataType.DateTime, dallaData.AddDays(-giorniTolleranza)),
-                new DataParameter("@AllaData", DataType.DateTime, allaData.AddDays(giorniTolleranza)),
-                new DataParameter("@Stato", DataType.Long, stato),
+                new DataParameter("@IdBancaDitta", DataType.Int, idBancaDitta),
+                new DataParameter("@DallaData", DataType.Date, dallaData.AddDays(-giorniTolleranza)),
+                new DataParameter("@AllaData", DataType.Date, allaData.AddDays(giorniTolleranza)),
+                new DataParameter("@Stato", DataType.Int, stato),
                 new DataParameter("@SoloEffetti", DataType.Boolean, false),
                 new DataParameter("@SoloEsclusi", DataType.Boolean, soloEsclusi)
             };
@@ -336,13 +336,13 @@ namespace Pellarex.Servizi
             // Definisco i parametri
             DataParameters args = new DataParameters
             {
-                new DataParameter("@IdRiconciliazione", DataType.Long, idRiconciliazione),
-                new DataParameter("@IdEstratto", DataType.Long, idEstratto),
-                new DataParameter("@IdRigaEstratto", DataType.Long, idRigaEstratto),
-                new DataParameter("@IdPrimaNota", DataType.Long, idPrimaNota),
-                new DataParameter("@IdRigaPrimaNota", DataType.Long, idRigaPrimaNota),
-                new DataParameter("@DataRiconciliazione", DataType.DateTime, UserContext.Current.DataApplicazione),
-                new DataParameter("@UtenteRiconciliazione", DataType.Character, UserContext.Current.User),
+                new DataParameter("@IdRiconciliazione", DataType.Int, idRiconciliazione),
+                new DataParameter("@IdEstratto", DataType.Int, idEstratto),
+                new DataParameter("@IdRigaEstratto", DataType.Int, idRigaEstratto),
+                new DataParameter("@IdPrimaNota", DataType.Int, idPrimaNota),
+                new DataParameter("@IdRigaPrimaNota", DataType.Int, idRigaPrimaNota),
+                new DataParameter("@DataRiconciliazione", DataType.Date, UserContext.Current.DataApplicazione),
+                new DataParameter("@UtenteRiconciliazione", DataType.String, UserContext.Current.User),
             };
 
             string q = @"INSERT INTO COGPrimeNoteRiconciliate (IdRiconciliazione, IdEstratto, IdRigaEstratto, IdPrimaNota, IdRigaPrimaNota, 

@@ -216,7 +216,7 @@ namespace Pellarex.Servizi
 
 			// Heads and rows are linked one-to-many on the integer IdPrimaNota, which has the same
 			// name on both sides.
-			PropertyRelation property = new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Integer);
+			PropertyRelation property = new PropertyRelation("IdPrimaNota", "IdPrimaNota", DataType.Int);
 			Entity.RigheRiconciliazionePrimeNote = new ObservableList1N<TestaPrimaNotaDaContabilizzare, RigaContabilePrimeNoteDaContabilizzare>(testePrimeNoteDaInserire, primeNoteDaContabilizzare, property);
 
 			result.Data.Add(nameof(Entity.RigheRiconciliazionePrimeNote), Entity.RigheRiconciliazionePrimeNote);

@@ -70,7 +70,7 @@ namespace Pellarex.Servizi
             if (resultCode.Count > 0)
             {
                 parameters.Add(new DataParameter("CodSchema", "CodSchema",
-                  "STDSchemiImportazioneFileTeste", DataType.Text, Operator.In, resultCode));
+                  "STDSchemiImportazioneFileTeste", DataType.String, Operator.In, resultCode));
             }
 
             // Tutti adds no filter for family, decoding type or extension.

@@ -61,14 +61,14 @@ namespace Pellarex.Servizi
         {
             base.Update(db);
             //In inserimento o aggiornamento, se lo schema non è a lunghezza fissa, azzero la lunghezza delle righe
-            if (Entity.EntityState == CardEntityState.Inserting || Entity.EntityState == CardEntityState.Updating)
+            if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
             {
                 if (Entity.LunghezzaFissa == false)
                 {
                     // Every row of the schema, matched by CodSchema, gets Lunghezza 0. This
                     // applies to rows not shown on the card too.
                     DataParameters dpControllo = new DataParameters();
-                    dpControllo.Add(new DataParameter("@CodSchema", DataType.Char, Entity.CodiceSchema));
+                    dpControllo.Add(new DataParameter("@CodSchema", DataType.String, Entity.CodiceSchema));
                     System.Text.StringBuilder sb = new System.Text.StringBuilder();
                     sb.Append("UPDATE STDSchemiImportazioneFileRighe ");
                     sb.Append("SET Lunghezza = 0 ");

@@ -27,7 +27,7 @@ namespace Pellarex.Servizi {
 			// Warns once if any row has a null or whitespace field code; the message says those
 			// rows' values are not imported.
 			if(Entity.Righe.Count(a => String.IsNullOrWhiteSpace(a.CodiceCampo)) > 0)
-				messageList.Add(new MessageItem("Sono presenti righe nelle quali non è stato specificato il nome campo. \nI valori presenti in queste righe non verranno importati.", -1, MessageType.ATTENTION));
+				messageList.Add(new MessageItem("Sono presenti righe nelle quali non è stato specificato il nome campo. \nI valori presenti in queste righe non verranno importati.", -1, MessageType.Warning));
 		}
 		/// <summary>
 		/// Pure pass-through to the base.

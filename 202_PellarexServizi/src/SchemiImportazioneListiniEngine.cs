@@ -24,7 +24,7 @@ namespace Pellarex.Servizi {
 			// Adds a single ATTENTION message when any row lacks a field code; an empty row list
 			// adds nothing.
 			if(Entity.Righe.Count(a => String.IsNullOrWhiteSpace(a.CodiceCampo)) > 0)
-				messageList.Add(new MessageItem("Sono presenti righe nelle quali non è stato specificato il nome campo. \nI valori presenti in queste righe non verranno importati.", -1, MessageType.ATTENTION));
+				messageList.Add(new MessageItem("Sono presenti righe nelle quali non è stato specificato il nome campo. \nI valori presenti in queste righe non verranno importati.", -1, MessageType.Warning));
 		}
 	}
 }

@@ -199,7 +199,7 @@ namespace Pellarex.Servizi
 
             string tableName = parameters.FindByName("TableName").Value.ToString();
             List<RigaUtentiServiziOnline> utenti = JsonHelper.Deserialize<List<RigaUtentiServiziOnline>>(parameters.FindByName("Utenti").Value.ToString());
-            utenti.ForEach(u => u.State = EntityState.New);
+            utenti.ForEach(u => u.State = EntityState.Added);
 
             var nuoveUtenzeAbilitate = utenti.Where(u => u.CambioPassword);
             foreach (RigaUtentiServiziOnline utente in nuoveUtenzeAbilitate)
@@ -248,7 +248,7 @@ namespace Pellarex.Servizi
             do
             {
                 pwd = Membership.GeneratePassword(8, 0);
-            } while (StrongPasswordHelper.Validate(utente.Mail, pwd) != PasswordStatus.Success);
+            } while (StrongPasswordHelper.Validate(utente.Mail, pwd) != PasswordStatus.Valid);
 
             utente.Password = Base64Helper.Encrypt(pwd);
 
@@ -276,8 +276,8 @@ namespace Pellarex.Servizi
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parSql = new DataParameters();
 
-            parSql.Add(new DataParameter("Pwd", DataType.Text, (string)parameters.FindByName("Pwd").Value));
-            parSql.Add(new DataParameter("User", DataType.Text, (string)parameters.FindByName("User").Value));
+            parSql.Add(new DataParameter("Pwd", DataType.String, (string)parameters.FindByName("Pwd").Value));
+            parSql.Add(new DataParameter("User", DataType.String, (string)parameters.FindByName("User").Value));
 
             db.ExecuteCommand((string)parameters.FindByName("SqlUpdate").Value, parSql);
 
@@ -322,7 +322,7 @@ namespace Pellarex.Servizi
             do
             {
                 newPassword = Membership.GeneratePassword(8, 0);
-            } while (StrongPasswordHelper.Validate(user, newPassword) != PasswordStatus.Success);
+            } while (StrongPasswordHelper.Validate(user, newPassword) != PasswordStatus.Valid);
 
             res = this.CompilaInviaMail_NuovoAccesso(newPassword, user);
 
@@ -331,8 +331,8 @@ namespace Pellarex.Servizi
             switch (tipoUtente)
             {
                 case "AGENTE":
-                    parSql.Add(new DataParameter("Pwd", DataType.Text, newPassword));
-                    parSql.Add(new DataParameter("User", DataType.Text, user));
+                    parSql.Add(new DataParameter("Pwd", DataType.String, newPassword));
+                    parSql.Add(new DataParameter("User", DataType.String, user));
                     updateSql = @"
                         UPDATE ag
                         SET ag.[PasswordSOL] = @Pwd 
@@ -344,8 +344,8 @@ namespace Pellarex.Servizi
                     break;
 
                 case "B2B":
-                    parSql.Add(new DataParameter("Pwd", DataType.Text, newPassword));
-                    parSql.Add(new DataParameter("User", DataType.Text, user));
+                    parSql.Add(new DataParameter("Pwd", DataType.String, newPassword));
+                    parSql.Add(new DataParameter("User", DataType.String, user));
                     updateSql = @"
                         UPDATE ar
                         SET ar.[PasswordSOL] = @Pwd 
@@ -454,7 +454,7 @@ namespace Pellarex.Servizi
             List<DMSDocInfo> docInfos = engineDMS.ReadAttachmentList(Pellarex.Common.UtilityGestionale.GetItemNameFromTipoDocumento(tipoDocumento), idDoc.ToString());
             if (docInfos == null || docInfos.Count == 0)
             {
-                return engineDMS.SaveCardAttachment(Pellarex.Common.UtilityGestionale.GetItemNameFromTipoDocumento(tipoDocumento), idDoc.ToString(), fileName + ".pdf", binaryPdf, true, FeAttachmentType.Undefined, false);
+                return engineDMS.SaveCardAttachment(Pellarex.Common.UtilityGestionale.GetItemNameFromTipoDocumento(tipoDocumento), idDoc.ToString(), fileName + ".pdf", binaryPdf, true, FeAttachmentType.NotSet, false);
             }
             else
             {
@@ -465,7 +465,7 @@ namespace Pellarex.Servizi
                 }
                 else
                 {
-                    return engineDMS.SaveCardAttachment(Pellarex.Common.UtilityGestionale.GetItemNameFromTipoDocumento(tipoDocumento), idDoc.ToString(), fileName + ".pdf", binaryPdf, false, FeAttachmentType.Undefined, false);
+                    return engineDMS.SaveCardAttachment(Pellarex.Common.UtilityGestionale.GetItemNameFromTipoDocumento(tipoDocumento), idDoc.ToString(), fileName + ".pdf", binaryPdf, false, FeAttachmentType.NotSet, false);
                 }
             }
 

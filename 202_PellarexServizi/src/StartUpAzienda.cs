@@ -297,7 +297,7 @@ namespace Pellarex.Servizi
             var movimentiMagazzinoEntity = movimentiMagazzinoEngine.ExecuteRead<MovimentiMagazzinoEntity>();
 
             movimentiMagazzinoEntity.WarningOff = true;
-            movimentiMagazzinoEntity.EntityState = CardEntityState.INSERTING;
+            movimentiMagazzinoEntity.EntityState = CardEntityState.Added;
 
             // A missing date falls back to the application date of the current user context.
             movimentiMagazzinoEntity.DataRegistrazione = DBHelper.IsNullDate(GetDateTime("DataRegistrazione", jObject)) ? UserContext.Current.DataApplicazione : GetDateTime("DataRegistrazione", jObject);
@@ -481,7 +481,7 @@ namespace Pellarex.Servizi
             }
 
             // Per ogni riga dettaglio movimentazione, deve settare lo stato su inserito altrimenti non lo inserisce nel salvataggio
-            movimentiMagazzinoEntity.DettagliMovimentazione.ForEach(a => a.State = EntityState.ADDED);
+            movimentiMagazzinoEntity.DettagliMovimentazione.ForEach(a => a.State = EntityState.Added);
             movimentiMagazzinoEntity.CalcolaTotali();
 
             var messages = movimentiMagazzinoEngine.ExecuteCheckEntity();
@@ -509,7 +509,7 @@ namespace Pellarex.Servizi
             var db = DataDBFactory.DBCreate();
             var table = new DataTable();
             var parms = new DataParameters();
-            parms.Add(new DataParameter("@CodArt", DataType.STR, articolo));
+            parms.Add(new DataParameter("@CodArt", DataType.String, articolo));
 
             string sqlCommand = @"SELECT CodArt FROM MAGAnagraficaArticoli WHERE CodArt = @CodArt";
             db.ExecuteRead(table, sqlCommand, parms);
@@ -666,19 +666,19 @@ namespace Pellarex.Servizi
             foreach (var provvigione in listaProvvigioni)
             {
                 var parameters = new DataParameters();
-                parameters.Add(new DataParameter("@IdScadenza", DataType.INT, provvigione.IdScadenza));
-                parameters.Add(new DataParameter("@NrRata", DataType.INT, provvigione.NrRata));
-                parameters.Add(new DataParameter("@IdRiga", DataType.INT, provvigione.IdRiga));
+                parameters.Add(new DataParameter("@IdScadenza", DataType.Int, provvigione.IdScadenza));
+                parameters.Add(new DataParameter("@NrRata", DataType.Int, provvigione.NrRata));
+                parameters.Add(new DataParameter("@IdRiga", DataType.Int, provvigione.IdRiga));
                 // IdAgente is stored in the IdAnagrafica column.
-                parameters.Add(new DataParameter("@IdAnagrafica", DataType.INT, provvigione.IdAgente));
-                parameters.Add(new DataParameter("@PercentualeIncidenza", DataType.DEC, provvigione.PercentualeIncidenza));
-                parameters.Add(new DataParameter("@ImportoProvvigioneVB", DataType.DEC, provvigione.ImportoProvvigioneVB));
+                parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, provvigione.IdAgente));
+                parameters.Add(new DataParameter("@PercentualeIncidenza", DataType.Decimal, provvigione.PercentualeIncidenza));
+                parameters.Add(new DataParameter("@ImportoProvvigioneVB", DataType.Decimal, provvigione.ImportoProvvigioneVB));
 
-                parameters.Add(new DataParameter("@TipoDocumento", DataType.INT, provvigione.TipoDocumento));
-                parameters.Add(new DataParameter("@IDDoc", DataType.INT, provvigione.IdDoc));
-                parameters.Add(new DataParameter("@UserName", DataType.STR, UserContext.Current.User));
+                parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, provvigione.TipoDocumento));
+                parameters.Add(new DataParameter("@IDDoc", DataType.Int, provvigione.IdDoc));
+                parameters.Add(new DataParameter("@UserName", DataType.String, UserContext.Current.User));
                 // UltimaModifica stores the application date, not the clock time.
-                parameters.Add(new DataParameter("@UltimaModifica", DataType.DTA, UserContext.Current.DataApplicazione));
+                parameters.Add(new DataParameter("@UltimaModifica", DataType.Date, UserContext.Current.DataApplicazione));
 
                 var db = DataDBFactory.DBCreate();
                 var sqlText = new StringBuilder();

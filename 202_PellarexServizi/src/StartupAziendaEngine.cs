@@ -335,15 +335,15 @@ namespace Pellarex.Servizi
         private void UpdateParametriAzienda(DataDB db)
         {
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("RagioneSociale", DataType.Varchar, Entity.RagioneSociale));
-            parameters.Add(new DataParameter("RagioneSociale2", DataType.Varchar, Entity.RagioneSociale2));
-            parameters.Add(new DataParameter("PartitaIva", DataType.Varchar, Entity.PartitaIva));
-            parameters.Add(new DataParameter("CodiceFiscale", DataType.Varchar, Entity.CodiceFiscale));
-            parameters.Add(new DataParameter("Indirizzo", DataType.Varchar, Entity.Indirizzo));
-            parameters.Add(new DataParameter("Citta", DataType.Varchar, Entity.Citta));
-            parameters.Add(new DataParameter("Provincia", DataType.Varchar, Entity.Provincia));
-            parameters.Add(new DataParameter("MaskConto", DataType.Varchar, mPdc ? Entity.MaskConto : mMaskConto));
-            parameters.Add(new DataParameter("CodDivisaBase", DataType.Varchar, mDivisaBase));
+            parameters.Add(new DataParameter("RagioneSociale", DataType.String, Entity.RagioneSociale));
+            parameters.Add(new DataParameter("RagioneSociale2", DataType.String, Entity.RagioneSociale2));
+            parameters.Add(new DataParameter("PartitaIva", DataType.String, Entity.PartitaIva));
+            parameters.Add(new DataParameter("CodiceFiscale", DataType.String, Entity.CodiceFiscale));
+            parameters.Add(new DataParameter("Indirizzo", DataType.String, Entity.Indirizzo));
+            parameters.Add(new DataParameter("Citta", DataType.String, Entity.Citta));
+            parameters.Add(new DataParameter("Provincia", DataType.String, Entity.Provincia));
+            parameters.Add(new DataParameter("MaskConto", DataType.String, mPdc ? Entity.MaskConto : mMaskConto));
+            parameters.Add(new DataParameter("CodDivisaBase", DataType.String, mDivisaBase));
 
             string sql = @"UPDATE STDParametriAzienda
                                     SET RagioneSociale = @RagioneSociale,
@@ -457,8 +457,8 @@ namespace Pellarex.Servizi
             foreach (DatabaseInfo di in dbSources)
             {
                 pars = new DataParameters();
-                pars.Add(new DataParameter("DBSource", DataType.Varchar, di.DBSource));
-                pars.Add(new DataParameter("Descrizione", DataType.Varchar, di.Description));
+                pars.Add(new DataParameter("DBSource", DataType.String, di.DBSource));
+                pars.Add(new DataParameter("Descrizione", DataType.String, di.Description));
 
                 db.ExecuteCommand(sql, pars);
             }
@@ -496,8 +496,8 @@ namespace Pellarex.Servizi
             DataParameters pars = new DataParameters();
             DataDB db = DataDBFactory.DBCreate();
 
-            pars.Add(new DataParameter("IdFunzionalita", DataType.Integer, funzionalita.IdFunzionalita));
-            pars.Add(new DataParameter("Descrizione", DataType.Varchar, funzionalita.Descrizione));
+            pars.Add(new DataParameter("IdFunzionalita", DataType.Int, funzionalita.IdFunzionalita));
+            pars.Add(new DataParameter("Descrizione", DataType.String, funzionalita.Descrizione));
             sql.Clear();
             sql.AppendFormat("INSERT INTO {0} ", Entity.EsitoNegativo.Master.TableName);
             sql.Append("(IdFunzionalita, Descrizione) ");
@@ -508,8 +508,8 @@ namespace Pellarex.Servizi
             sql.AppendFormat("INSERT INTO {0} ", Entity.EsitoNegativo.Slave.TableName);
             sql.Append("(IdFunzionalita, TipoErrore, Messaggio) ");
             sql.Append("VALUES (@IdFunzionalita, @TipoErrore, @Messaggio)");
-            pars.Add(new DataParameter("TipoErrore", DataType.Varchar, tipoErrore));
-            pars.Add(new DataParameter("Messaggio", DataType.Varchar, ex.Message));
+            pars.Add(new DataParameter("TipoErrore", DataType.String, tipoErrore));
+            pars.Add(new DataParameter("Messaggio", DataType.String, ex.Message));
             db.ExecuteCommand(sql.ToString(), pars);
         }
 
@@ -524,8 +524,8 @@ namespace Pellarex.Servizi
             DataParameters pars = new DataParameters();
             DataDB db = DataDBFactory.DBCreate();
 
-            pars.Add(new DataParameter("IdFunzionalita", DataType.Integer, funzionalita.IdFunzionalita));
-            pars.Add(new DataParameter("Descrizione", DataType.Varchar, funzionalita.Descrizione));
+            pars.Add(new DataParameter("IdFunzionalita", DataType.Int, funzionalita.IdFunzionalita));
+            pars.Add(new DataParameter("Descrizione", DataType.String, funzionalita.Descrizione));
             sql.Clear();
             sql.AppendFormat("INSERT INTO {0} ", Entity.EsitoNegativo.Master.TableName);
             sql.Append("(IdFunzionalita, Descrizione) ");
@@ -540,9 +540,9 @@ namespace Pellarex.Servizi
             {
                 messaggio = "La colonna " + colonnaMancante + " non è presente su " + UserContext.Current.DatabaseInfo.DBSource;
                 pars = new DataParameters();
-                pars.Add(new DataParameter("IdFunzionalita", DataType.Integer, funzionalita.IdFunzionalita));
-                pars.Add(new DataParameter("TipoErrore", DataType.Varchar, tipoErrore));
-                pars.Add(new DataParameter("Messaggio", DataType.Varchar, messaggio));
+                pars.Add(new DataParameter("IdFunzionalita", DataType.Int, funzionalita.IdFunzionalita));
+                pars.Add(new DataParameter("TipoErrore", DataType.String, tipoErrore));
+                pars.Add(new DataParameter("Messaggio", DataType.String, messaggio));
                 db.ExecuteCommand(sql.ToString(), pars);
             }
         }
@@ -558,8 +558,8 @@ namespace Pellarex.Servizi
             DataParameters pars = new DataParameters();
             DataDB db = DataDBFactory.DBCreate();
 
-            pars.Add(new DataParameter("IdFunzionalita", DataType.Integer, funzionalita.IdFunzionalita));
-            pars.Add(new DataParameter("Descrizione", DataType.Varchar, funzionalita.Descrizione));
+            pars.Add(new DataParameter("IdFunzionalita", DataType.Int, funzionalita.IdFunzionalita));
+            pars.Add(new DataParameter("Descrizione", DataType.String, funzionalita.Descrizione));
             sql.Clear();
             sql.AppendFormat("INSERT INTO {0} ", Entity.EsitoNegativo.Master.TableName);
             sql.Append("(IdFunzionalita, Descrizione) ");
@@ -573,9 +573,9 @@ namespace Pellarex.Servizi
             foreach (MessageItem msgItem in messageList)
             {
                 pars = new DataParameters();
-                pars.Add(new DataParameter("IdFunzionalita", DataType.Integer, funzionalita.IdFunzionalita));
-                pars.Add(new DataParameter("TipoErrore", DataType.Varchar, tipoErrore));
-                pars.Add(new DataParameter("Messaggio", DataType.Varchar, msgItem.Text));
+                pars.Add(new DataParameter("IdFunzionalita", DataType.Int, funzionalita.IdFunzionalita));
+                pars.Add(new DataParameter("TipoErrore", DataType.String, tipoErrore));
+                pars.Add(new DataParameter("Messaggio", DataType.String, msgItem.Text));
                 db.ExecuteCommand(sql.ToString(), pars);
             }
         }
@@ -586,9 +586,9 @@ namespace Pellarex.Servizi
             DataParameters pars = new DataParameters();
             DataDB db = DataDBFactory.DBCreate();
 
-            pars.Add(new DataParameter("IdFunzionalita", DataType.Integer, funzionalita.IdFunzionalita));
-            pars.Add(new DataParameter("Descrizione", DataType.Varchar, funzionalita.Descrizione));
-            pars.Add(new DataParameter("NrElementi", DataType.Integer, count));
+            pars.Add(new DataParameter("IdFunzionalita", DataType.Int, funzionalita.IdFunzionalita));
+            pars.Add(new DataParameter("Descrizione", DataType.String, funzionalita.Descrizione));
+            pars.Add(new DataParameter("NrElementi", DataType.Int, count));
             sql.Clear();
             sql.AppendFormat("INSERT INTO {0} ", Entity.EsitoPositivo.TableName);
             sql.Append("(IdFunzionalita, Descrizione, NrElementi) ");
@@ -646,7 +646,7 @@ namespace Pellarex.Servizi
             StringBuilder sql1n = new StringBuilder();
             sql1n.AppendFormat("SELECT CAST(0 As Integer) AS IdFunzionalita, CAST('' As Varchar(50)) AS TipoErrore, CAST('' As Varchar(255)) AS Messaggio ", new object[0]);
             sql1n.AppendFormat("INTO {0} WHERE 0 = 1 ", TempTablePlaceHolder);
-            PropertyRelation pr = new PropertyRelation("IdFunzionalita", "IdFunzionalita", DataType.Integer);
+            PropertyRelation pr = new PropertyRelation("IdFunzionalita", "IdFunzionalita", DataType.Int);
             return CreateTempTable1N<RigaEsitoStartupAzienda, RigaErroreEsitoNegativoStartupAzienda>("EsitoNegativo", sql.ToString(), null, sql1n.ToString(), null, pr, false);
         }
 

@@ -48,8 +48,8 @@ namespace Pellarex.Servizi
             StringBuilder sb = new StringBuilder();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdDocumento));
-            parameters.Add(new DataParameter("@TipoDocumento", DataType.Integer, Entity.TipoDocumento));
+            parameters.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
+            parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, Entity.TipoDocumento));
 
             sb.Clear();
             sb.Append("SELECT CodCausaleCont FROM ATTDocTeste ");

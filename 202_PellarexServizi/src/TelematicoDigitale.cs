@@ -458,9 +458,9 @@ namespace Pellarex.Servizi
             StringBuilder sql = new StringBuilder();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("Anno", DataType.Int32, anno));
+            parameters.Add(new DataParameter("Anno", DataType.Int, anno));
             parameters.Add(new DataParameter("Progressivo", DataType.String, progressivo));
-            parameters.Add(new DataParameter("TipoNumerazione", DataType.Int32, tipoNumerazione));
+            parameters.Add(new DataParameter("TipoNumerazione", DataType.Int, tipoNumerazione));
 
             sql.Append(@"SELECT COUNT(UltimoProgressivo) As Count FROM TELNumerazioni WHERE TipoNumerazione = @TipoNumerazione ");
             if (tipoNumerazione != 3)
@@ -546,26 +546,26 @@ namespace Pellarex.Servizi
             int idAnagraficaAziendale)
         {
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("UsaSPPersonalizzate", DataType.Bool, usaSPPersonalizzate));
+            dp.Add(new DataParameter("UsaSPPersonalizzate", DataType.Boolean, usaSPPersonalizzate));
             dp.Add(new DataParameter("UtenteAruba", DataType.String, utenteAruba));
             dp.Add(new DataParameter("PasswordAruba", DataType.String, passwordAruba));
-            dp.Add(new DataParameter("IncludiAutofatture", DataType.Bool, includiAutofatture));
-            dp.Add(new DataParameter("DuplicaDatiAnagrafici", DataType.Bool, duplicaDatiAnagrafici));
-            dp.Add(new DataParameter("DimensioneMaxAllegato", DataType.Int32, dimensioneMaxAllegato));
-            dp.Add(new DataParameter("AllegaInAutomatico", DataType.Bool, allegaInAutomatico));
-            dp.Add(new DataParameter("TipoHub", DataType.Int32, (TipoHub)tipoHub));
-            dp.Add(new DataParameter("NonConsiderareDocEsclusiEsterometro", DataType.Bool, nonConsiderareDocEsclusiEsterometro));
-            dp.Add(new DataParameter("IncludiAutofattureEsterometro", DataType.Bool, includiAutofattureEsterometro));
-            dp.Add(new DataParameter("CompilaDataImpegnoFirma", DataType.Bool, compilaDataImpegnoFirma));
-            dp.Add(new DataParameter("CompilaVP3DataIva", DataType.Bool, compilaVP3DataIva));
-            dp.Add(new DataParameter("AbilitaFornitore", DataType.Bool, abilitaFornitore));
-            dp.Add(new DataParameter("ConsideraFlagScadenzeInFattura", DataType.Bool, consideraFlagScadenzeInFattura));
+            dp.Add(new DataParameter("IncludiAutofatture", DataType.Boolean, includiAutofatture));
+            dp.Add(new DataParameter("DuplicaDatiAnagrafici", DataType.Boolean, duplicaDatiAnagrafici));
+            dp.Add(new DataParameter("DimensioneMaxAllegato", DataType.Int, dimensioneMaxAllegato));
+            dp.Add(new DataParameter("AllegaInAutomatico", DataType.Boolean, allegaInAutomatico));
+            dp.Add(new DataParameter("TipoHub", DataType.Int, (TipoHub)tipoHub));
+            dp.Add(new DataParameter("NonConsiderareDocEsclusiEsterometro", DataType.Boolean, nonConsiderareDocEsclusiEsterometro));
+            dp.Add(new DataParameter("IncludiAutofattureEsterometro", DataType.Boolean, includiAutofattureEsterometro));
+            dp.Add(new DataParameter("CompilaDataImpegnoFirma", DataType.Boolean, compilaDataImpegnoFirma));
+            dp.Add(new DataParameter("CompilaVP3DataIva", DataType.Boolean, compilaVP3DataIva));
+            dp.Add(new DataParameter("AbilitaFornitore", DataType.Boolean, abilitaFornitore));
+            dp.Add(new DataParameter("ConsideraFlagScadenzeInFattura", DataType.Boolean, consideraFlagScadenzeInFattura));
             dp.Add(new DataParameter("TipoDocFattureDDT", DataType.String, tipoDocFattureDDT));
             dp.Add(new DataParameter("TipoDato", DataType.String, tipoDato));
             dp.Add(new DataParameter("RiferimentoTesto", DataType.String, riferimentoTesto));
             dp.Add(new DataParameter("DescrizioneRigaNota", DataType.String, descrizioneRigaNota));
             dp.Add(new DataParameter("PosizioneRiferimento", DataType.String, posizioneRiferimento));
-            dp.Add(new DataParameter("IdAnagraficaAziendale", DataType.Int32, idAnagraficaAziendale));
+            dp.Add(new DataParameter("IdAnagraficaAziendale", DataType.Int, idAnagraficaAziendale));
             
             StringBuilder sql = new StringBuilder();
             sql.Append(@"UPDATE TELParametri 
@@ -658,8 +658,8 @@ namespace Pellarex.Servizi
         private WSResult AggiornaInfoDocumentoInviato(string azienda, int anno, string pathFolderInviati, string iDDoc, string xmlFileName, string xmlContent, bool autofattura)
         {
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("stato", DataType.Int32, (int)StatoDocumentoPA.Inviato));
-            dp.Add(new DataParameter("anno", DataType.Int32, anno));
+            dp.Add(new DataParameter("stato", DataType.Int, (int)StatoDocumentoPA.Inviato));
+            dp.Add(new DataParameter("anno", DataType.Int, anno));
             dp.Add(new DataParameter("idDocList", DataType.String, iDDoc));
             dp.Add(new DataParameter("pathFolderInviati", DataType.String, pathFolderInviati));
             dp.Add(new DataParameter("fileNameList", DataType.String, string.Empty));
@@ -694,11 +694,11 @@ namespace Pellarex.Servizi
                 string nomeFile = UtilityGestionale.DescrizioneTipologiaDocumento(datiDoc.TipoDocumento, true) + " N." + datiDoc.NumeroDocumento + " del " + datiDoc.DataDocumento.ToShortDateString().Replace("/", "-") + ".xml";
                 if (autofattura)
                 {
-                    dmse.SaveCardAttachment("PrimeNoteDocumenti", datiDoc.IdDoc.ToString(), nomeFile, xmlByte, false, FeAttachmentType.FatturaElettronica, false);
+                    dmse.SaveCardAttachment("PrimeNoteDocumenti", datiDoc.IdDoc.ToString(), nomeFile, xmlByte, false, FeAttachmentType.Xml, false);
                 }
                 else
                 {
-                    dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaImmediata) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFile, xmlByte, false, FeAttachmentType.FatturaElettronica, false);
+                    dmse.SaveCardAttachment((datiDoc.TipoDocumento == TipologiaDocumento.FatturaImmediata) ? "FattureEmesse" : "NoteAccreditoEmesse", datiDoc.IdDoc.ToString(), nomeFile, xmlByte, false, FeAttachmentType.Xml, false);
 
                 }
                 
@@ -709,8 +709,8 @@ namespace Pellarex.Servizi
         public WSResult AggiornaInfoDocumentoGenerato(int anno, string ultimoNumero, string iDDocList, string xmlFileNameList, string tipoDocumentoPAList, bool autofatture, string idDocNegativiList)
         {
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("stato", DataType.Int32, 1));
-            dp.Add(new DataParameter("anno", DataType.Int32, anno));
+            dp.Add(new DataParameter("stato", DataType.Int, 1));
+            dp.Add(new DataParameter("anno", DataType.Int, anno));
             dp.Add(new DataParameter("idDocList", DataType.String, iDDocList));
             dp.Add(new DataParameter("pathFolderInviati", DataType.String, string.Empty));
             dp.Add(new DataParameter("fileNameList", DataType.String, xmlFileNameList));
@@ -718,7 +718,7 @@ namespace Pellarex.Servizi
             dp.Add(new DataParameter("ditta", DataType.String, string.Empty));
             dp.Add(new DataParameter("descrizione", DataType.String, string.Empty));
             dp.Add(new DataParameter("tipoDocumentoPAList", DataType.String, tipoDocumentoPAList));
-            dp.Add(new DataParameter("autofattura", DataType.Bool, autofatture));
+            dp.Add(new DataParameter("autofattura", DataType.Boolean, autofatture));
             dp.Add(new DataParameter("idDocNegativiList", DataType.String, idDocNegativiList));
 
             DataDBFactory.DBCreate().ExecuteStoredProc("TELAggiornaInfoDocumento", dp);
@@ -731,15 +731,15 @@ namespace Pellarex.Servizi
         public WSResult AggiornaInfoDocumentoImportato(int statoDocumento, string listIdFileValidati, bool elimina, string idTrasmissioneList, string xmlRicevuta, string xmlRicevutaPA, int idTrasmissione)
         {
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("stato", DataType.Int32, statoDocumento));
+            dp.Add(new DataParameter("stato", DataType.Int, statoDocumento));
             dp.Add(new DataParameter("idFileList", DataType.String, listIdFileValidati));
-            dp.Add(new DataParameter("elimina", DataType.Bool, elimina));
+            dp.Add(new DataParameter("elimina", DataType.Boolean, elimina));
             dp.Add(new DataParameter("idTrasmissioneList", DataType.String, idTrasmissioneList));
             dp.Add(new DataParameter("xmlRicevuta", DataType.String, string.Empty));
             dp.Add(new DataParameter("xmlRicevutaPA", DataType.String, string.Empty));
             dp.Add(new DataParameter("esitoRicevuta", DataType.String, string.Empty));
             dp.Add(new DataParameter("esitoRicevutaPA", DataType.String, string.Empty));
-            dp.Add(new DataParameter("idTrasmissione", DataType.Int32, idTrasmissione));
+            dp.Add(new DataParameter("idTrasmissione", DataType.Int, idTrasmissione));
 
             DataDBFactory.DBCreate().ExecuteStoredProc("TELAggiornaInfoDocumentoImportato", dp);
             return new WSResult("");
@@ -795,7 +795,7 @@ namespace Pellarex.Servizi
             parameters.Add(new DataParameter("IdDocList", DataType.String, idDoclist));
 
 
-            this.GetExtensionConfigCore((int)tip).Where(a => a.Tipo != DataType.Invalid)
+            this.GetExtensionConfigCore((int)tip).Where(a => a.Tipo != DataType.None)
                 .ToList().ForEach(a =>
                 {
                     definitions.Add(new FieldColumnInfo(a.Campo, DBHelper.GetTypeFromDBDataType(a.Tipo.ToString()), a.MaxLen));
@@ -819,7 +819,7 @@ namespace Pellarex.Servizi
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("IdDocList", DataType.String, idDoclist));
 
-            this.GetExtensionConfigCore((int)tip).Where(a => a.Tipo != DataType.Invalid)
+            this.GetExtensionConfigCore((int)tip).Where(a => a.Tipo != DataType.None)
                 .ToList().ForEach(a =>
                 {
                     definitions.Add(new FieldColumnInfo(a.Campo, DBHelper.GetTypeFromDBDataType(a.Tipo.ToString()), a.MaxLen));
@@ -840,7 +840,7 @@ namespace Pellarex.Servizi
             string sqlAttiva = "";
             DataTable t = new DataTable();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("TipoPersonalizzazione", DataType.Int32, tipoPersonalizzazione));
+            parameters.Add(new DataParameter("TipoPersonalizzazione", DataType.Int, tipoPersonalizzazione));
 
             sqlAttiva = @"SELECT * FROM TELFattElettronicaPersTeste WHERE TipoPersonalizzazione = @TipoPersonalizzazione";
             db.ExecuteRead(t, sqlAttiva, parameters);
@@ -860,9 +860,9 @@ namespace Pellarex.Servizi
             ExtensionSQL sql = JsonHelper.Deserialize<ExtensionSQL>(sqlString);
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@TipoPersonalizzazione", DataType.Int32, (int)sql.TipoPersonalizzazione));
+            parameters.Add(new DataParameter("@TipoPersonalizzazione", DataType.Int, (int)sql.TipoPersonalizzazione));
             db.ExecuteCommand("DELETE FROM TELFattElettronicaPersTeste WHERE TipoPersonalizzazione = @TipoPersonalizzazione", parameters);
-            sql.State = EntityState.Inserted;
+            sql.State = EntityState.Added;
             db.ExecuteUpdate(sql, "SELECT * FROM TELFattElettronicaPersTeste");
             return new WSResult("");
         }
@@ -871,7 +871,7 @@ namespace Pellarex.Servizi
         {
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("TipoPersonalizzazione", DataType.Int32, tipoPersonalizzazione));
+            parameters.Add(new DataParameter("TipoPersonalizzazione", DataType.Int, tipoPersonalizzazione));
 
             return db.ExecuteRead<List<ExtensionConfig>>("SELECT * FROM TELFattElettronicaPersRighe WHERE TipoPersonalizzazione = @TipoPersonalizzazione", parameters);
         }
@@ -883,7 +883,7 @@ namespace Pellarex.Servizi
         {
             DataDB db = DataDBFactory.DBCreate();
             List<ExtensionConfig> list = JsonHelper.Deserialize<List<ExtensionConfig>>(listString);
-            list.ForEach(a => a.State = EntityState.Inserted);
+            list.ForEach(a => a.State = EntityState.Added);
             list.ForEach(a => a.TipoPersonalizzazione = (TipoPersonalizzazioneFattElettronica)tipoPersonalizzazione);
             db.ExecuteUpdate(list, "SELECT * FROM TELFattElettronicaPersRighe");
             return new WSResult("");
@@ -962,8 +962,8 @@ namespace Pellarex.Servizi
         {
             byte[] xmlDecode = JsonHelper.Deserialize<byte[]>(allegatoXML);
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("AllegatoXML", DataType.Object, xmlDecode));
-            parameters.Add(new DataParameter("IdDoc", DataType.Int32, idDocumento));
+            parameters.Add(new DataParameter("AllegatoXML", DataType.Complex, xmlDecode));
+            parameters.Add(new DataParameter("IdDoc", DataType.Int, idDocumento));
 
             DataDB db = DataDBFactory.DBCreate();
 
@@ -1008,7 +1008,7 @@ namespace Pellarex.Servizi
             }
 
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("idDoc", DataType.Int32, idDoc));
+            dp.Add(new DataParameter("idDoc", DataType.Int, idDoc));
 
             DataDB db = DataDBFactory.DBCreate();
             return db.ExecuteRead<DatiAllegatiDocumento>(sql.ToString(), dp);
@@ -1018,7 +1018,7 @@ namespace Pellarex.Servizi
         {
             List<DocumentoEstrattoPassivo> list = JsonHelper.Deserialize<List<DocumentoEstrattoPassivo>>(documentoEstrattoPassivoList);
             int maxId = GetMaxIdFile("TELFattElettronicaPAS");
-            list.ForEach(a => { a.State = EntityState.Inserted; a.IdFile = ++maxId; });
+            list.ForEach(a => { a.State = EntityState.Added; a.IdFile = ++maxId; });
             string idFileList = String.Join(",", list.Select(a => a.IdFile).ToArray()); ;
             DataDBFactory.DBCreate().ExecuteUpdate(list, "SELECT * FROM TELFattElettronicaPAS");
             return idFileList;
@@ -1039,14 +1039,14 @@ namespace Pellarex.Servizi
         public WSResult UpdateResultTable(string listResult)
         {
             List<CommandLineResult> list = JsonHelper.Deserialize<List<CommandLineResult>>(listResult);
-            list.ForEach(a => a.State = EntityState.Inserted);
+            list.ForEach(a => a.State = EntityState.Added);
             DataDBFactory.DBCreate().ExecuteUpdate(list, "SELECT * FROM TELResults");
             return new WSResult("");
         }
         public WSResult UpdateResultSendFilesTable(string listResult)
         {
             List<CommandLineResult> list = JsonHelper.Deserialize<List<CommandLineResult>>(listResult);
-            list.ForEach(a => a.State = EntityState.Inserted);
+            list.ForEach(a => a.State = EntityState.Added);
             DataDBFactory.DBCreate().ExecuteUpdate(list, "SELECT * FROM TELResultsSendFiles");
             return new WSResult("");
         }
@@ -1054,7 +1054,7 @@ namespace Pellarex.Servizi
         public WSResult UpdateResultNotificationTable(string listResult)
         {
             List<CommandLineNotificationResult> list = JsonHelper.Deserialize<List<CommandLineNotificationResult>>(listResult);
-            list.ForEach(a => a.State = EntityState.Inserted);
+            list.ForEach(a => a.State = EntityState.Added);
             DataDBFactory.DBCreate().ExecuteUpdate(list, "SELECT * FROM TELResultsReadNotifications");
             return new WSResult("");
         }
@@ -1062,7 +1062,7 @@ namespace Pellarex.Servizi
         public WSResult UpdateResultFattureRicevuteTable(string listResult)
         {
             List<CommandLineFattureRicevuteResult> list = JsonHelper.Deserialize<List<CommandLineFattureRicevuteResult>>(listResult);
-            list.ForEach(a => a.State = EntityState.Inserted);
+            list.ForEach(a => a.State = EntityState.Added);
             DataDBFactory.DBCreate().ExecuteUpdate(list, "SELECT * FROM TELResultsFattureRicevute");
             return new WSResult("");
         }
@@ -1073,7 +1073,7 @@ namespace Pellarex.Servizi
         {
             List<DocumentoEstrattoImportato> list = JsonHelper.Deserialize<List<DocumentoEstrattoImportato>>(documentoImportatoList);
             int maxId = GetMaxIdFile("TELFattElettronicaIMP");
-            list.ForEach(a => { a.State = EntityState.Inserted; a.IdFile = ++maxId; });
+            list.ForEach(a => { a.State = EntityState.Added; a.IdFile = ++maxId; });
             DataDBFactory.DBCreate().ExecuteUpdate(list, "SELECT * FROM TELFattElettronicaIMP");
             SetNumerazione(anno, 1, ultimoNumero);
             return new WSResult("");
@@ -1100,7 +1100,7 @@ namespace Pellarex.Servizi
                 {
                     cur.IdDoc = DataTableHelper.GetField<int>(tab.Rows[0], "IdDoc");
                 }
-                cur.State = EntityState.Inserted;
+                cur.State = EntityState.Added;
                 cur.IdFile = ++maxId;
                 db.ExecuteUpdate(cur, "SELECT * FROM TELFattElettronicaIMP");
             }
@@ -1119,7 +1119,7 @@ namespace Pellarex.Servizi
             sql.Append(@"AND ((@tipoInvio = 2 AND STDAnagraficaClienti.EntePubblico = 1) OR ((@tipoInvio = 3 AND STDAnagraficaClienti.EntePubblico = 0)))");
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("tipoInvio", DataType.Int32, tipoInvio));
+            parameters.Add(new DataParameter("tipoInvio", DataType.Int, tipoInvio));
 
             DataDB db = DataDBFactory.DBCreate();
             return db.ExecuteRead<List<DocumentiInviati>>(sql.ToString(), parameters);
@@ -1150,8 +1150,8 @@ namespace Pellarex.Servizi
                 int stato = this.GetStatoDocumento(esitoRicevuta, esitoRicevutaPA, tipoInvio);
                 DataParameters dp = new DataParameters();
 
-                dp.Add(new DataParameter("stato", DataType.Int32, stato));
-                dp.Add(new DataParameter("anno", DataType.Int32, anno));
+                dp.Add(new DataParameter("stato", DataType.Int, stato));
+                dp.Add(new DataParameter("anno", DataType.Int, anno));
                 dp.Add(new DataParameter("idDocList", DataType.String, idDoc));
                 dp.Add(new DataParameter("pathFolderInviati", DataType.String, string.Empty));
                 dp.Add(new DataParameter("fileNameList", DataType.String, string.Empty));
@@ -1159,7 +1159,7 @@ namespace Pellarex.Servizi
                 dp.Add(new DataParameter("ditta", DataType.String, azienda));
                 dp.Add(new DataParameter("descrizione", DataType.String, "Ricevuta trasmissione"));
                 dp.Add(new DataParameter("tipoDocumentoPAList", DataType.String, string.Empty));
-                dp.Add(new DataParameter("autofattura", DataType.Bool, autofattura));
+                dp.Add(new DataParameter("autofattura", DataType.Boolean, autofattura));
                 dp.Add(new DataParameter("idDocNegativiList", DataType.String, string.Empty));
 
                 DataDBFactory.DBCreate().ExecuteStoredProc("TELAggiornaInfoDocumento", dp);
@@ -1272,9 +1272,9 @@ namespace Pellarex.Servizi
         {
             //Aggiorna lo stato del documento e del documento collegato
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("stato", DataType.Int32, stato));
+            dp.Add(new DataParameter("stato", DataType.Int, stato));
             dp.Add(new DataParameter("idFileList", DataType.String, string.Empty));
-            dp.Add(new DataParameter("elimina", DataType.Bool, false));
+            dp.Add(new DataParameter("elimina", DataType.Boolean, false));
             dp.Add(new DataParameter("idTrasmissioneList", DataType.String, string.Empty));
             dp.Add(new DataParameter("xmlRicevuta", DataType.String, xmlRicevuta));
             dp.Add(new DataParameter("xmlRicevutaPA", DataType.String, xmlRicevutaPA));
@@ -1314,7 +1314,7 @@ namespace Pellarex.Servizi
                 {
                     return infoAllegato;
                 }
-                DMSDocInfo duQuersto = list.FirstOrDefault(a => a.FeAttachmentType == FeAttachmentType.FatturaElettronica);
+                DMSDocInfo duQuersto = list.FirstOrDefault(a => a.FeAttachmentType == FeAttachmentType.Xml);
                 if (duQuersto == null)
                 {
                     return infoAllegato;
@@ -1413,9 +1413,9 @@ namespace Pellarex.Servizi
             dp.Add(new DataParameter("PartitaIva", DataType.String, partitaIva));
             dp.Add(new DataParameter("DataDal", DataType.Date, dataDa));
             dp.Add(new DataParameter("DataAl", DataType.Date, dataA));
-            dp.Add(new DataParameter("Stato", DataType.Int32, statoDocumento));
-            dp.Add(new DataParameter("EscludiInviati", DataType.Bool, escludiInviati));
-            dp.Add(new DataParameter("SoloContoTerzi", DataType.Bool, soloContoTerzi));
+            dp.Add(new DataParameter("Stato", DataType.Int, statoDocumento));
+            dp.Add(new DataParameter("EscludiInviati", DataType.Boolean, escludiInviati));
+            dp.Add(new DataParameter("SoloContoTerzi", DataType.Boolean, soloContoTerzi));
             return DataDBFactory.DBCreate().ExecuteStoredProc<BindingList<DocumentoEstrattoImportato>>("TELGetDocumentiImportati", dp);
         }
 
@@ -1426,9 +1426,9 @@ namespace Pellarex.Servizi
             dp.Add(new DataParameter("DataAl", DataType.Date, dataDocumentoA));
             dp.Add(new DataParameter("RagioneSociale", DataType.String, ragioneSociale));
             dp.Add(new DataParameter("PartitaIva", DataType.String, partitaIva));
-            dp.Add(new DataParameter("Stato", DataType.Int32, statoDocumento));
-            dp.Add(new DataParameter("Semplificato", DataType.Bool, false));
-            dp.Add(new DataParameter("idFile", DataType.Int32, 0));
+            dp.Add(new DataParameter("Stato", DataType.Int, statoDocumento));
+            dp.Add(new DataParameter("Semplificato", DataType.Boolean, false));
+            dp.Add(new DataParameter("idFile", DataType.Int, 0));
             return DataDBFactory.DBCreate().ExecuteStoredProc<BindingList<DocumentoEstrattoPassivo>>("TELGetDocumentiPassivi", dp);
         }
 
@@ -1440,9 +1440,9 @@ namespace Pellarex.Servizi
             dp.Add(new DataParameter("DataAl", DataType.Date, DateTime.Today));
             dp.Add(new DataParameter("RagioneSociale", DataType.String, string.Empty));
             dp.Add(new DataParameter("PartitaIva", DataType.String, string.Empty));
-            dp.Add(new DataParameter("Stato", DataType.Int32, StatoDocumento.Tutti));
-            dp.Add(new DataParameter("Semplificato", DataType.Bool, true));
-            dp.Add(new DataParameter("idFile", DataType.Int32, idFile));
+            dp.Add(new DataParameter("Stato", DataType.Int, StatoDocumento.Tutti));
+            dp.Add(new DataParameter("Semplificato", DataType.Boolean, true));
+            dp.Add(new DataParameter("idFile", DataType.Int, idFile));
             return DataDBFactory.DBCreate().ExecuteStoredProc<BindingList<DocumentoEstrattoPassivo>>("TELGetDocumentiPassivi", dp);
         }
 

@@ -130,9 +130,9 @@ namespace Pellarex.DistintaBase
 						// false. The tokens in the pattern must match the parameter names added
 						// below.
 						arg.Filters.ForceWherePattern = "(TipoDistintaBase OR (TipoDistintaBaseNeutra AND BaseVariante))";
-						arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Integer, Operator.Equal, (int)Entity.TipoDistinta));
-						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Integer, Operator.Equal, (int)TipoDistintaBase.PF_SL_MP_PK_Neutra));
-						arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "PRDSemilavoratiDistintaENeutre", DataType.Bit, Operator.Equal, false));
+						arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)Entity.TipoDistinta));
+						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)TipoDistintaBase.PF_SL_MP_PK_Neutra));
+						arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "PRDSemilavoratiDistintaENeutre", DataType.Boolean, Operator.Equal, false));
 						break;
 					}
 			}
@@ -145,9 +145,9 @@ namespace Pellarex.DistintaBase
 				case TipoDistintaBase.PF_SL_MP_PK:
 					{
 						arg.Filters.ForceWherePattern = "(TipoDistintaBase OR (TipoDistintaBaseNeutra AND BaseVariante))";
-						arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Integer, Operator.Equal, (int)Entity.TipoDistinta));
-						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Integer, Operator.Equal, (int)TipoDistintaBase.PF_SL_MP_PK_Neutra));
-						arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "PRDSemilavoratiDistintaENeutre", DataType.Bit, Operator.Equal, false));
+						arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)Entity.TipoDistinta));
+						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)TipoDistintaBase.PF_SL_MP_PK_Neutra));
+						arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "PRDSemilavoratiDistintaENeutre", DataType.Boolean, Operator.Equal, false));
 						break;
 					}
 			}
@@ -161,7 +161,7 @@ namespace Pellarex.DistintaBase
 					{
 						// Revisions are limited to the current start code. For KT and BD no filter
 						// is added.
-						arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.VarChar, Operator.Equal, Entity.DistintaBaseDa));
+						arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.DistintaBaseDa));
 						break;
 					}
 			}

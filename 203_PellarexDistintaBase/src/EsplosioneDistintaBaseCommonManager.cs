@@ -146,21 +146,21 @@ namespace Pellarex.DistintaBase
             // The pattern is replaced, not appended. Lists products whose bill is of the entity's
             // type or neutral.
             arg.Filters.ForceWherePattern = "(TipoDistintaBase OR TipoDistintaBaseNeutra)";
-            arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Enumerator, Operator.Equal, (int)Entity.TipoDistintaBase));
-            arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Enumerator, Operator.Equal, TipoDistintaBase.DistintaBaseNeutra));
+            arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)Entity.TipoDistintaBase));
+            arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBaseNeutra));
         }
 
         private void Revisione_BrowserFilter(BrowserFilterArg arg)
         {
             // Matches revisions of either the product's bill or its neutral bill.
             arg.Filters.ForceWherePattern = "(CodDistinta OR CodDistintaNeutra)";
-            arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, Entity.ProdottoFinito));
-            arg.Filters.Add(new DataParameter("CodDistintaNeutra", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, Entity.ProdottoFinitoNeutra));
+            arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ProdottoFinito));
+            arg.Filters.Add(new DataParameter("CodDistintaNeutra", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ProdottoFinitoNeutra));
         }
 
         private void IdConfigurazione_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGConfigurazioniProdottoTeste", DataType.Text, Operator.Equal, Entity.ProdottoFinito));
+            arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGConfigurazioniProdottoTeste", DataType.String, Operator.Equal, Entity.ProdottoFinito));
         }
         #endregion
     }

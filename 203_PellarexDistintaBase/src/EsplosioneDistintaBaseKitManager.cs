@@ -41,7 +41,7 @@ namespace Pellarex.DistintaBase
             if (Entity.TipoDocumento == TipologiaDocumento.DOCUMENTOTRASPORTO)
             {
                 MessageList msgs = new MessageList();
-                msgs.Add(new MessageItem("L'Esplosione del Kit su questo documento non è conforme alla gestione del Kit, il Kit deve essere esploso sui DDT", -1, MessageType.WARNING));
+                msgs.Add(new MessageItem("L'Esplosione del Kit su questo documento non è conforme alla gestione del Kit, il Kit deve essere esploso sui DDT", -1, MessageType.Warning));
                 base.ClientCommand.ShowUserMessage(new TextItem("Attenzione!", -1), msgs);
             }
         }

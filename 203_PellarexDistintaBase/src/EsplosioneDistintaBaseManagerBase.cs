@@ -90,7 +90,7 @@ namespace Pellarex.DistintaBase
                 {
                     var messages = new MessageList();
 
-                    messages.Add(new MessageItem("Non ci sono righe di legami da esplodere", -1, "RigheLegami", MessageType.Information));
+                    messages.Add(new MessageItem("Non ci sono righe di legami da esplodere", -1, "RigheLegami", MessageType.Info));
 
                     return messages;
                 }
@@ -99,7 +99,7 @@ namespace Pellarex.DistintaBase
                 {
                     var messages = new MessageList();
 
-                    messages.Add(new MessageItem("Sono stati modificati dei valori, occorre eseguire prima l'aggiorna", -1, "DatiModificati", MessageType.Information));
+                    messages.Add(new MessageItem("Sono stati modificati dei valori, occorre eseguire prima l'aggiorna", -1, "DatiModificati", MessageType.Info));
 
                     return messages;
                 }

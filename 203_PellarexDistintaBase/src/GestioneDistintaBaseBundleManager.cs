@@ -61,10 +61,10 @@ namespace Pellarex.DistintaBase
             {
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoServizioPrepagato AND BaseVariante ";
 
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.EqualOrMajor, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
-            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, 0));
+            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, 0));
             arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
         }
 
@@ -80,7 +80,7 @@ namespace Pellarex.DistintaBase
                     if (Entity.AbilitaGestioneDateValidita)
                     {
                         arg.Filters.ForceWherePattern += "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.EqualOrMajor, UserContext.Current.DataApplicazione));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.Equal, null));
                     }
                     // The AND clause is appended only when a pattern already exists. With date
@@ -90,9 +90,9 @@ namespace Pellarex.DistintaBase
                     {
                         arg.Filters.ForceWherePattern += " AND CodArt AND TipoDistinta AND TipoServizioPrepagato";
                     }
-                    arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.EqualCaseSensitive, this.Entity.CodiceDistinta));
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Integer, Operator.Equal, (int)TipoDistinta.DistintaBase));
-                    arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "PRDSemilavoratiDistinta", DataType.Integer, Operator.Equal, TipoServizioPrepagato.Prepagato));
+                    arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.Equal, this.Entity.CodiceDistinta));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistinta.DistintaBase));
+                    arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoServizioPrepagato.Prepagato));
                     break;
                 // The remaining child types come from the item registry. They must match the
                 // bundle code exactly and be non-prepaid.
@@ -102,15 +102,15 @@ namespace Pellarex.DistintaBase
                     if (Entity.AbilitaGestioneDateValidita)
                     {
                         arg.Filters.ForceWherePattern += "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.EqualOrMajor, UserContext.Current.DataApplicazione));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
                     }
                     if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                     {
                         arg.Filters.ForceWherePattern += " AND CodArt AND TipoServizioPrepagato";
                     }
-                    arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.String, Operator.EqualCaseSensitive, this.Entity.CodiceDistinta));
-                    arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, 0));
+                    arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.String, Operator.Equal, this.Entity.CodiceDistinta));
+                    arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, 0));
                     break;
             }
         }

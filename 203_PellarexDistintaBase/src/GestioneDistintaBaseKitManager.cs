@@ -82,14 +82,14 @@ namespace Pellarex.DistintaBase
                 // renamed parameter must be renamed here too. The two date conditions are OR'd so
                 // that articles with no end date also pass.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoServizioPrepagato AND BaseVariante ";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.IsGreaterThanOrEqual, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.IsEqual, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
 
             }
             // These two filters apply whether or not validity dates are enabled, so the lookup
             // only ever offers kit articles that are not variant bases.
-            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.IntegerNumber, Operator.IsEqual, (int)TipoServizioPrepagato.ArticoloDelKit));
-            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.IsEqual, false));
+            arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoServizioPrepagato.ArticoloDelKit));
+            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
 
         }
 
@@ -114,8 +114,8 @@ namespace Pellarex.DistintaBase
                         // This appends to any pattern the argument already carries rather than
                         // replacing it.
                         arg.Filters.ForceWherePattern += "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.IsGreaterThanOrEqual, UserContext.Current.DataApplicazione));
-                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.DateTime, Operator.IsEqual, null));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
 
                     }
                     // The AND clause is added only when a pattern already exists, that is when
@@ -126,8 +126,8 @@ namespace Pellarex.DistintaBase
 
                     // This excludes the kit's own code so that a kit cannot list itself as a
                     // component.
-                    arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.StringCode, Operator.IsDifferentThan, this.Entity.CodiceDistinta));
-                    arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.IntegerNumber, Operator.IsEqual, (int)TipoServizioPrepagato.ArticoloDelKit));
+                    arg.Filters.Add(new DataParameter("CodArt", "CodArt", "MAGAnagraficaArticoli", DataType.String, Operator.NotEqual, this.Entity.CodiceDistinta));
+                    arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoServizioPrepagato.ArticoloDelKit));
 
 
                     break;
@@ -138,18 +138,18 @@ namespace Pellarex.DistintaBase
                     {
                         forceWherePattern.Append("(FineValidita OR FineValiditaNulla)");
                         arg.Filters.ForceWherePattern += forceWherePattern.ToString();
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.DateTime, Operator.IsGreaterThanOrEqual, UserContext.Current.DataApplicazione));
-                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.DateTime, Operator.IsEqual, null));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                        arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.Equal, null));
 
                     }
                     if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                         arg.Filters.ForceWherePattern += " AND CodArt AND TipoDistinta AND TipoServizioPrepagato";
 
-                    arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.StringCode, Operator.IsDifferentThan, this.Entity.CodiceDistinta));
+                    arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEqual, this.Entity.CodiceDistinta));
                     // Only semi-finished bills of the BaseKit type, excluding the kit itself, can
                     // be chosen.
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.IntegerNumber, Operator.IsEqual, TipoDistintaBase_e.BaseKit));
-                    arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "PRDSemilavoratiDistinta", DataType.IntegerNumber, Operator.IsEqual, TipoServizioPrepagato.ArticoloDelKit));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase_e.BaseKit));
+                    arg.Filters.Add(new DataParameter("TipoServizioPrepagato", "TipoServizioPrepagato", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoServizioPrepagato.ArticoloDelKit));
 
                     break;
             }

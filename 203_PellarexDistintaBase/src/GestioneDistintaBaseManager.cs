@@ -268,8 +268,8 @@ namespace Pellarex.DistintaBase
                 case "CMEreditaElementiDistintaBase":
                     {
 
-                        return this.Entity.EntityState == CardEntityState.Inserting
-                            || this.Entity.EntityState == CardEntityState.Editing;
+                        return this.Entity.EntityState == CardEntityState.Added
+                            || this.Entity.EntityState == CardEntityState.Modified;
                     }
 
             }
@@ -350,7 +350,7 @@ namespace Pellarex.DistintaBase
 
             // The third argument is true only while the card is being browsed. The action itself
             // is allowed only while inserting or editing.
-            var result = this.ClientCommand.ShowModal<EsplosioneDistintaBaseResultDistintaBase>("EreditaElementiDistintaBase", mEsplosioneDistintaBase, this.Entity.EntityState == CardEntityState.Browsing);
+            var result = this.ClientCommand.ShowModal<EsplosioneDistintaBaseResultDistintaBase>("EreditaElementiDistintaBase", mEsplosioneDistintaBase, this.Entity.EntityState == CardEntityState.None);
 
             // When the dialog returns no result, no rows are added.
             if (result != null)
@@ -529,7 +529,7 @@ namespace Pellarex.DistintaBase
                 // end of validity is on or after the application date, or when it is empty. This
                 // filter applies only when validity-date management is on.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
             }
         }
@@ -542,7 +542,7 @@ namespace Pellarex.DistintaBase
             RigaFaseDistintaBase rigaFase = this.RigheFasi.CurrentItem as RigaFaseDistintaBase;
             if (!string.IsNullOrWhiteSpace(rigaFase.CentroLavoro))
             {
-                arg.Filters.Add(new DataParameter("CentroLavoro", "CodCentro", "PRDMacchinari", DataType.Char, Operator.Equal, rigaFase.CentroLavoro));
+                arg.Filters.Add(new DataParameter("CentroLavoro", "CodCentro", "PRDMacchinari", DataType.String, Operator.Equal, rigaFase.CentroLavoro));
             }
         }
         void RigheFasi_Personale_BrowserFilter(BrowserFilterArg arg)
@@ -553,7 +553,7 @@ namespace Pellarex.DistintaBase
             arg.Filters.Add(new DataParameter("NotDisattivo", "Disattivo", "PRDOperai", DataType.Boolean, Operator.Equal, false));
             if (!string.IsNullOrWhiteSpace(rigaFase.CentroLavoro))
             {
-                arg.Filters.Add(new DataParameter("CentroLavoro", "CodCentro", "PRDOperai", DataType.Char, Operator.Equal, rigaFase.CentroLavoro));
+                arg.Filters.Add(new DataParameter("CentroLavoro", "CodCentro", "PRDOperai", DataType.String, Operator.Equal, rigaFase.CentroLavoro));
             }
         }
         /// <summary>

@@ -66,7 +66,7 @@ namespace Pellarex.DistintaBase
             base.OnDataLoaded();
 
             // Insert uses a different parent lookup view than browse and edit.
-            if (Entity.EntityState == CardEntityState.Insert)
+            if (Entity.EntityState == CardEntityState.Added)
                 CodiceDistinta.ViewName = "AnagraficaSemilavorati2";
             else
                 CodiceDistinta.ViewName = "AnagraficaSemilavorati";
@@ -82,7 +82,7 @@ namespace Pellarex.DistintaBase
             }
 
             // The parent code can only be typed while inserting; once saved it is locked.
-            CodiceDistinta.IsReadOnly = Entity.EntityState != CardEntityState.Insert;
+            CodiceDistinta.IsReadOnly = Entity.EntityState != CardEntityState.Added;
         }
 
         protected override void OnDataChanged(DataChangedEventArgs e)
@@ -267,7 +267,7 @@ namespace Pellarex.DistintaBase
                 if (!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                     arg.Filters.ForceWherePattern += " AND " ;
                 arg.Filters.ForceWherePattern += "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterThanEquals, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 // A second parameter on the same column compares to null so the pattern can OR it
                 // with the date test.
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equals, null));
@@ -387,17 +387,17 @@ namespace Pellarex.DistintaBase
                     // other than the parent, or neutral BOMs whose base variant is not the parent,
                     // and never ghost BOMs.
                     arg.Filters.ForceWherePattern = "((CodArt AND TipoDistintaBase) OR (CodArtBaseVariante AND TipoDistintaBaseNeutra)) AND DistintaGhost ";
-                    arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEquals, Entity.CodiceDistinta));
-                    arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Integer, Operator.Equals, (int)TipoDistintaBase.Tecnica));
-                    arg.Filters.Add(new DataParameter("CodArtBaseVariante", "CodArtBaseVariante", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEquals, Entity.CodiceDistinta));
-                    arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Integer, Operator.Equals, (int)TipoDistintaBase.Neutra));
+                    arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEqual, Entity.CodiceDistinta));
+                    arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equals, (int)TipoDistintaBase.Tecnica));
+                    arg.Filters.Add(new DataParameter("CodArtBaseVariante", "CodArtBaseVariante", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEqual, Entity.CodiceDistinta));
+                    arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equals, (int)TipoDistintaBase.Neutra));
 
                     arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equals, false));
                     // Appended to the pattern set above, so validity narrows both branches.
                     if (Entity.AbilitaGestioneDateValidita)
                     {
                         arg.Filters.ForceWherePattern += " AND (FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.GreaterThanEquals, UserContext.Current.DataApplicazione));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.Equals, null));
                     }
                     break;
@@ -406,7 +406,7 @@ namespace Pellarex.DistintaBase
                     if (Entity.AbilitaGestioneDateValidita)
                     {
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.GreaterThanEquals, UserContext.Current.DataApplicazione));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "PRDSemilavoratiDistinta", DataType.Date, Operator.Equals, null));
                     }
 
@@ -414,8 +414,8 @@ namespace Pellarex.DistintaBase
                     // pattern set the parameters are added without one.
                     if(!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                         arg.Filters.ForceWherePattern += " AND CodArt AND TipoDistinta AND DistintaGhost";
-                    arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEquals, Entity.CodiceDistinta));
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Integer, Operator.Equals, (int)TipoDistintaBase.Tecnica));
+                    arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEqual, Entity.CodiceDistinta));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equals, (int)TipoDistintaBase.Tecnica));
                     
                     arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equals, true));
                     break;
@@ -425,13 +425,13 @@ namespace Pellarex.DistintaBase
                     if (Entity.AbilitaGestioneDateValidita)
                     {
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterThanEquals, UserContext.Current.DataApplicazione));
+                        arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equals, null));
                     }
                     // Restricts to production items that are not variant bases.
                     if(!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                         arg.Filters.ForceWherePattern += " AND TipoArticoloProduzione AND BaseVariante ";
-                    arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equals, (int)TipoArticolo.Prodotto));
+                    arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equals, (int)TipoArticolo.Prodotto));
                     arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equals, false));
                     break;
                 default:
@@ -474,7 +474,7 @@ namespace Pellarex.DistintaBase
                 case TipoRigaLegameDistintaBase.Sottodistinta:
                     RigheLegami_CodiceElemento.IsReadOnly = false;
                     RigheLegami_CodiceElemento.ViewName = "AnagraficaSemilavorati3";
-                    RigheLegami_TipoValorizzazione.IsReadOnly = Entity.EntityState == CardEntityState.Browse;
+                    RigheLegami_TipoValorizzazione.IsReadOnly = Entity.EntityState == CardEntityState.None;
                     RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.Xls);
                     RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.OrdineDistinta);
                     RigheLegami_TipoValorizzazione.HiddenValues.Remove((int)TipologiaValorizzazione.Materiale);
@@ -486,14 +486,14 @@ namespace Pellarex.DistintaBase
 
                     
 
-                    RigheLegami_TipoProvenienza.IsReadOnly = Entity.EntityState == CardEntityState.Browse;
+                    RigheLegami_TipoProvenienza.IsReadOnly = Entity.EntityState == CardEntityState.None;
                     RigheLegami_TipoProvenienza.HiddenValues.Clear();
                     break;
                 case TipoRigaLegameDistintaBase.Articolo:
                 case TipoRigaLegameDistintaBase.Empty:
                     RigheLegami_CodiceElemento.IsReadOnly = false;
                     RigheLegami_CodiceElemento.ViewName = "AnagraficaArticoli";
-                    RigheLegami_TipoValorizzazione.IsReadOnly = Entity.EntityState == CardEntityState.Browse;
+                    RigheLegami_TipoValorizzazione.IsReadOnly = Entity.EntityState == CardEntityState.None;
                     RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Xls);
                     RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.OrdineDistinta);
                     RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.Materiale);
@@ -503,7 +503,7 @@ namespace Pellarex.DistintaBase
                     RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.PartelListIngMac);
                     RigheLegami_TipoValorizzazione.HiddenValues.Add((int)TipologiaValorizzazione.NotaCredito);
 
-                    RigheLegami_TipoProvenienza.IsReadOnly = Entity.EntityState == CardEntityState.Browse;
+                    RigheLegami_TipoProvenienza.IsReadOnly = Entity.EntityState == CardEntityState.None;
                     RigheLegami_TipoProvenienza.HiddenValues.Add((int)TipologiaValorizzazione.Xls);
                     break;
                 // Cost rows leave the valuation and provenance read-only flags untouched, and all

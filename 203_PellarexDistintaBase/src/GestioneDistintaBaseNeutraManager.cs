@@ -339,7 +339,7 @@ namespace Pellarex.DistintaBase
 				arg.Filters.ForceWherePattern += " NumeroFigliVarianteBaseIsDistinta = 0 ";
 			}
 			base.Codice_BrowserFilter(arg);
-			arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int32, Operator.Equal, TipoArticoloProduzione.Variante));
+			arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.Variante));
 			arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, true));
 		}
 

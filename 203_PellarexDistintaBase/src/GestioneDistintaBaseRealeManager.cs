@@ -65,7 +65,7 @@ namespace Pellarex.DistintaBase
         {
             if(action == "CMImportXls")
             {
-                return Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.EditMode;
+                return Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified;
             }
 
             return base.OnAllowAction(action);
@@ -122,12 +122,12 @@ namespace Pellarex.DistintaBase
                     arg.Filters.ForceWherePattern += " AND ";
                 }
                 arg.Filters.ForceWherePattern += "(CodArtBaseVarianteVuoto OR CodArtBaseVarianteNulla) ";
-                arg.Filters.Add(new DataParameter("CodArtBaseVarianteVuoto", "CodArtBaseVariante", "MAGArticoliDefinizioneVariante", DataType.Text, Operator.Equal, string.Empty));
-                arg.Filters.Add(new DataParameter("CodArtBaseVarianteNulla", "CodArtBaseVariante", "MAGArticoliDefinizioneVariante", DataType.Text, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("CodArtBaseVarianteVuoto", "CodArtBaseVariante", "MAGArticoliDefinizioneVariante", DataType.String, Operator.Equal, string.Empty));
+                arg.Filters.Add(new DataParameter("CodArtBaseVarianteNulla", "CodArtBaseVariante", "MAGArticoliDefinizioneVariante", DataType.String, Operator.Equal, null));
             }
             base.Codice_BrowserFilter(arg);
 
-            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Enumerator, Operator.Equal, TipoArticoloProduzione.DistintaBaseReale));
+            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, TipoArticoloProduzione.DistintaBaseReale));
             arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
         }
 

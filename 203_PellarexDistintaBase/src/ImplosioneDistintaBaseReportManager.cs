@@ -134,14 +134,14 @@ namespace Pellarex.DistintaBase
         /// </summary>
         private void Legame_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Numeric, Operator.NotEqual, 0));
-            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Numeric, Operator.Equal, false));
+            arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Decimal, Operator.NotEqual, 0));
+            arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Decimal, Operator.Equal, false));
         }
 
         private void IdRevisione_BrowserFilter(BrowserFilterArg arg)
         {
             // Revisions are limited to the structure whose code equals the chosen item.
-            arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Text, Operator.Equal, Entity.Legame));
+            arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.Legame));
         }
     }
 }

@@ -554,7 +554,7 @@ namespace Pellarex.DistintaBase
                         if ((Entity.ListaControlloNegativo == null) || (Entity.ListaControlloNegativo.Master.IsEmpty))
                         {
                             MessageList ml = new MessageList();
-                            ml.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+                            ml.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
                             ClientCommand.ShowUserMessage(new TextItem("Revisione Distinta Base", -1), ml);
                         }
                         break;
@@ -713,20 +713,20 @@ namespace Pellarex.DistintaBase
             switch (Entity.TipoFiglio)
             {
                 case TipoRigaLegameDistintaBase.Semilavorato:
-                   arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.EqualTo, (int)TipoDistintaBase.Semilavorato));
-                   arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Bool, Operator.EqualTo, true));
+                   arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Semilavorato));
+                   arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, true));
                     break;
 
                 case TipoRigaLegameDistintaBase.PRODOTTO_FINITO:
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.EqualTo, (int)TipoDistintaBase.Semilavorato));
-                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Bool, Operator.EqualTo, false));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Semilavorato));
+                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, false));
                     break;
 
                 case TipoRigaLegameDistintaBase.MATERIALE:
                 case TipoRigaLegameDistintaBase.COMPONENTI:
                     if (Entity.TipoDistinta == TipoDistintaBase.Semilavorato)
                     {
-                        arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.EqualTo, (int)TipoArticoloProduzione.da_produrre));
+                        arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoArticoloProduzione.da_produrre));
                     }
                     break;
             }
@@ -740,20 +740,20 @@ namespace Pellarex.DistintaBase
             switch (Entity.TipoFiglioSostituzione)
             {
                 case TipoRigaLegameDistintaBase.Semilavorato:
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.EqualTo, (int)TipoDistintaBase.Semilavorato));
-                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Bool, Operator.EqualTo, true));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Semilavorato));
+                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, true));
                     break;
 
                 case TipoRigaLegameDistintaBase.PRODOTTO_FINITO:
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.EqualTo, (int)TipoDistintaBase.Semilavorato));
-                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Bool, Operator.EqualTo, false));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Semilavorato));
+                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, false));
                     break;
 
                 case TipoRigaLegameDistintaBase.MATERIALE:
                 case TipoRigaLegameDistintaBase.COMPONENTI:
                     if (Entity.TipoDistinta == TipoDistintaBase.Semilavorato)
                     {
-                        arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.EqualTo, (int)TipoArticoloProduzione.da_produrre));
+                        arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoArticoloProduzione.da_produrre));
                     }
                     break;
             }
@@ -765,12 +765,12 @@ namespace Pellarex.DistintaBase
         /// </summary>
         private void DistintaBaseDa_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.EqualTo, (int)Entity.TipoDistinta));
+            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)Entity.TipoDistinta));
         }
 
         private void DistintaBaseA_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.EqualTo, (int)Entity.TipoDistinta));
+            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)Entity.TipoDistinta));
         }
 
         /// <summary>
@@ -778,7 +778,7 @@ namespace Pellarex.DistintaBase
         /// </summary>
         private void IdRevisioneSostituzione_BrowserFilter(BrowserFilterArg arg)
         {
-                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Char, Operator.EqualTo, Entity.CodiceFiglioSostituzione));
+                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.CodiceFiglioSostituzione));
         }
 
         /// <summary>
@@ -786,7 +786,7 @@ namespace Pellarex.DistintaBase
         /// </summary>
         private void IdRevisioneCodiceFiglio_BrowserFilter(BrowserFilterArg arg)
         {
-                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Char, Operator.EqualTo, Entity.CodiceFiglio));
+                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.CodiceFiglio));
         }
 
         /// <summary>

@@ -259,9 +259,9 @@ namespace Pellarex.DistintaBase
 						// lists bills of the current type, or neutral bills that are not variant
 						// bases. Each parameter name must match its token in the pattern.
 						arg.Filters.ForceWherePattern = "(TipoDistintaBase OR (TipoDistintaBaseNeutra AND BaseVariante))";
-						arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Integer, Operator.Equal, (int)Entity.TipoDistinta));
-						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Integer, Operator.Equal, (int)TipoDistintaBase.PF_SL_MP_PK_Neutra));
-						arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "PRDSemilavoratiDistintaENeutre", DataType.Bit, Operator.Equal, false));
+						arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)Entity.TipoDistinta));
+						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)TipoDistintaBase.PF_SL_MP_PK_Neutra));
+						arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "PRDSemilavoratiDistintaENeutre", DataType.Boolean, Operator.Equal, false));
 						break;
 					}
 			}
@@ -274,9 +274,9 @@ namespace Pellarex.DistintaBase
 				case TipoDistintaBase.PF_SL_MP_PK:
 					{
 						arg.Filters.ForceWherePattern = "(TipoDistintaBase OR (TipoDistintaBaseNeutra AND BaseVariante))";
-						arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Integer, Operator.Equal, (int)Entity.TipoDistinta));
-						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Integer, Operator.Equal, (int)TipoDistintaBase.PF_SL_MP_PK_Neutra));
-						arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "PRDSemilavoratiDistintaENeutre", DataType.Bit, Operator.Equal, false));
+						arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)Entity.TipoDistinta));
+						arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistintaENeutre", DataType.Int, Operator.Equal, (int)TipoDistintaBase.PF_SL_MP_PK_Neutra));
+						arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "PRDSemilavoratiDistintaENeutre", DataType.Boolean, Operator.Equal, false));
 						break;
 					}
 			}
@@ -291,7 +291,7 @@ namespace Pellarex.DistintaBase
 			{
 				case TipoDistintaBase.PF_SL_MP_PK:
 					{
-						arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.VarChar, Operator.Equal, Entity.DistintaDa));
+						arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.DistintaDa));
 						break;
 					}
 			}

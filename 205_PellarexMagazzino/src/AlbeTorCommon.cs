@@ -299,8 +299,8 @@ namespace Pellarex.Magazzino
                                                                                int idAnagrafica)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("tipoControparte", DataType.Numero, tipoControparte));
-            parameters.Add(new DataParameter("idAnagrafica", DataType.Numero, idAnagrafica));
+            parameters.Add(new DataParameter("tipoControparte", DataType.Decimal, tipoControparte));
+            parameters.Add(new DataParameter("idAnagrafica", DataType.Decimal, idAnagrafica));
 
             if (tipoControparte != TipoAnagraficaOperativa.Fornitore)
                 return instance.GetEntityDataInfo<ControparteMagazzinoResult>("ControparteMagazzinoResult", parameters);
@@ -318,9 +318,9 @@ namespace Pellarex.Magazzino
                                                                        bool defaultTestaMovimento)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("causaleMagazzino", DataType.Stringa, causale));
-            parameters.Add(new DataParameter("dataRegistrazione", DataType.DataOra, dataRegistrazione));
-            parameters.Add(new DataParameter("defaultTestaMovimento", DataType.Booleano, defaultTestaMovimento));
+            parameters.Add(new DataParameter("causaleMagazzino", DataType.String, causale));
+            parameters.Add(new DataParameter("dataRegistrazione", DataType.Date, dataRegistrazione));
+            parameters.Add(new DataParameter("defaultTestaMovimento", DataType.Boolean, defaultTestaMovimento));
 
             return instance.GetEntityDataInfo<CausaleMagazzinoResult>("CausaleMagazzinoResult", parameters);
         }
@@ -332,10 +332,10 @@ namespace Pellarex.Magazzino
                                                                        bool defaultTestaMovimento)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("causaleMagazzino", DataType.Stringa, causale));
-            parameters.Add(new DataParameter("prodotto", DataType.Stringa, prodotto));
-            parameters.Add(new DataParameter("dataRegistrazione", DataType.DataOra, dataRegistrazione));
-            parameters.Add(new DataParameter("defaultTestaMovimento", DataType.Booleano, defaultTestaMovimento));
+            parameters.Add(new DataParameter("causaleMagazzino", DataType.String, causale));
+            parameters.Add(new DataParameter("prodotto", DataType.String, prodotto));
+            parameters.Add(new DataParameter("dataRegistrazione", DataType.Date, dataRegistrazione));
+            parameters.Add(new DataParameter("defaultTestaMovimento", DataType.Boolean, defaultTestaMovimento));
 
             return instance.GetEntityDataInfo<CausaleMagazzinoResult>("CausaleMagazzinoResult", parameters);
         }
@@ -384,9 +384,9 @@ namespace Pellarex.Magazzino
         public static String GetCodiceMatricola(this EDIAbstractFactoryBase instance, bool aggiorna, string articolo, int annoMatricola)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("aggiorna", DataType.Booleano, aggiorna));
-            parameters.Add(new DataParameter("articolo", DataType.Stringa, articolo));
-            parameters.Add(new DataParameter("annoMatricola", DataType.Numero, annoMatricola));
+            parameters.Add(new DataParameter("aggiorna", DataType.Boolean, aggiorna));
+            parameters.Add(new DataParameter("articolo", DataType.String, articolo));
+            parameters.Add(new DataParameter("annoMatricola", DataType.Decimal, annoMatricola));
             var matricola = instance.GetEntityDataInfo<AnagraficaMatricola>("CodiceMatricola", parameters);
             return matricola.Matricola;
         }
@@ -394,8 +394,8 @@ namespace Pellarex.Magazzino
         public static String GetCodiceMatricola(this EDIAbstractFactoryBase instance, bool aggiorna, string articolo)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("aggiorna", DataType.Booleano, aggiorna));
-            parameters.Add(new DataParameter("articolo", DataType.Stringa, articolo));
+            parameters.Add(new DataParameter("aggiorna", DataType.Boolean, aggiorna));
+            parameters.Add(new DataParameter("articolo", DataType.String, articolo));
             var matricola = instance.GetEntityDataInfo<AnagraficaMatricola>("CodiceMatricola", parameters);
             return matricola.Matricola;
         }
@@ -403,8 +403,8 @@ namespace Pellarex.Magazzino
         public static String GetCodiceMatricola(this EDIAbstractFactoryBase instance, bool aggiorna, int annoMatricola)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("aggiorna", DataType.Booleano, aggiorna));
-            parameters.Add(new DataParameter("annoMatricola", DataType.Numero, annoMatricola));
+            parameters.Add(new DataParameter("aggiorna", DataType.Boolean, aggiorna));
+            parameters.Add(new DataParameter("annoMatricola", DataType.Decimal, annoMatricola));
             var matricola = instance.GetEntityDataInfo<AnagraficaMatricola>("CodiceMatricola", parameters);
             return matricola.Matricola;
         }
@@ -412,7 +412,7 @@ namespace Pellarex.Magazzino
         public static String GetCodiceMatricola(this EDIAbstractFactoryBase instance, bool aggiorna)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("aggiorna", DataType.Booleano, aggiorna));
+            parameters.Add(new DataParameter("aggiorna", DataType.Boolean, aggiorna));
             var matricola = instance.GetEntityDataInfo<AnagraficaMatricola>("CodiceMatricola", parameters);
             return matricola.Matricola;
         }
@@ -424,9 +424,9 @@ namespace Pellarex.Magazzino
         public static String GetCodiceLotto(this EDIAbstractFactoryBase instance, bool aggiorna, string articolo, DateTime dataCarico)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("aggiorna", DataType.Booleano, aggiorna));
-            parameters.Add(new DataParameter("articolo", DataType.Stringa, articolo));
-            parameters.Add(new DataParameter("dataCarico", DataType.DataOra, dataCarico));
+            parameters.Add(new DataParameter("aggiorna", DataType.Boolean, aggiorna));
+            parameters.Add(new DataParameter("articolo", DataType.String, articolo));
+            parameters.Add(new DataParameter("dataCarico", DataType.Date, dataCarico));
             var lotto = instance.GetEntityDataInfo<AnagraficaLotto>("CodiceLotto", parameters);
             return lotto.Lotto;
         }
@@ -435,8 +435,8 @@ namespace Pellarex.Magazzino
                                                                        int idDocumento, string numeroDocumento)
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("idDocumento", DataType.Numero, idDocumento));
-            parameters.Add(new DataParameter("numeroDocumento", DataType.Stringa, numeroDocumento));
+            parameters.Add(new DataParameter("idDocumento", DataType.Decimal, idDocumento));
+            parameters.Add(new DataParameter("numeroDocumento", DataType.String, numeroDocumento));
 
             return instance.GetEntityDataInfo<SaveStateInvEntity>("SaveStateInventarioMagazzino", parameters);
         }
@@ -600,12 +600,12 @@ namespace Pellarex.Magazzino
         /// </summary>
         public static UnitaMisura GetUnitaMisura(this EDIAbstractFactoryBase instance, String codiceUnitaMisura)
         {
-            return instance.GetEntityDataInfo<UnitaMisura>("UnitaMisura", new DataParameter("CodUnMis", DataType.Stringa, codiceUnitaMisura));
+            return instance.GetEntityDataInfo<UnitaMisura>("UnitaMisura", new DataParameter("CodUnMis", DataType.String, codiceUnitaMisura));
         }
 
         public static CategoriaMerceologica GetCategoriaMerceologica(this EDIAbstractFactoryBase instance, String categoriaMerceologica)
         {
-            return instance.GetEntityDataInfo<CategoriaMerceologica>("CategoriaMerceologica", new DataParameter("CodCatMerc", DataType.Stringa, categoriaMerceologica));
+            return instance.GetEntityDataInfo<CategoriaMerceologica>("CategoriaMerceologica", new DataParameter("CodCatMerc", DataType.String, categoriaMerceologica));
         }
 
         /// <summary>
@@ -644,42 +644,42 @@ namespace Pellarex.Magazzino
 
         public static TipoEtichettaBarCode GetTipoEtichetteBarCode(this EDIAbstractFactoryBase instance, String codiceTipoEtichetta)
         {
-            return instance.GetEntityDataInfo<TipoEtichettaBarCode>("TipoEtichettaBarCode", new DataParameter("CodTipoEtichetta", DataType.Stringa, codiceTipoEtichetta));
+            return instance.GetEntityDataInfo<TipoEtichettaBarCode>("TipoEtichettaBarCode", new DataParameter("CodTipoEtichetta", DataType.String, codiceTipoEtichetta));
         }
 
         public static TipologiaProdotto GetTipologieProdotto(this EDIAbstractFactoryBase instance, String tipologia)
         {
-            return instance.GetEntityDataInfo<TipologiaProdotto>("TipologiaProdotto", new DataParameter("CodTipologiaProdotto", DataType.Stringa, tipologia));
+            return instance.GetEntityDataInfo<TipologiaProdotto>("TipologiaProdotto", new DataParameter("CodTipologiaProdotto", DataType.String, tipologia));
         }
 
         public static Famiglia GetFamiglieProdotto(this EDIAbstractFactoryBase instance, String famiglia)
         {
-            return instance.GetEntityDataInfo<Famiglia>("Famiglia", new DataParameter("CodFamiglia", DataType.Stringa, famiglia));
+            return instance.GetEntityDataInfo<Famiglia>("Famiglia", new DataParameter("CodFamiglia", DataType.String, famiglia));
         }
 
         public static ClasseArticolo GetClasseArticolo(this EDIAbstractFactoryBase instance, String classe)
         {
-            return instance.GetEntityDataInfo<ClasseArticolo>("ClasseArticolo", new DataParameter("CodClasse", DataType.Stringa, classe));
+            return instance.GetEntityDataInfo<ClasseArticolo>("ClasseArticolo", new DataParameter("CodClasse", DataType.String, classe));
         }
 
         public static NaturaArticolo GetNaturaArticolo(this EDIAbstractFactoryBase instance, String natura)
         {
-            return instance.GetEntityDataInfo<NaturaArticolo>("NaturaArticolo", new DataParameter("CodNatura", DataType.Stringa, natura));
+            return instance.GetEntityDataInfo<NaturaArticolo>("NaturaArticolo", new DataParameter("CodNatura", DataType.String, natura));
         }
 
         public static MarcaArticolo GetMArcaArticolo(this EDIAbstractFactoryBase instance, String marca)
         {
-            return instance.GetEntityDataInfo<MarcaArticolo>("MarcaArticolo", new DataParameter("CodMarca", DataType.Stringa, marca));
+            return instance.GetEntityDataInfo<MarcaArticolo>("MarcaArticolo", new DataParameter("CodMarca", DataType.String, marca));
         }
 
         public static ModelloArticolo GetModelloArticolo(this EDIAbstractFactoryBase instance, String modello)
         {
-            return instance.GetEntityDataInfo<ModelloArticolo>("ModelloArticolo", new DataParameter("CodModello", DataType.Stringa, modello));
+            return instance.GetEntityDataInfo<ModelloArticolo>("ModelloArticolo", new DataParameter("CodModello", DataType.String, modello));
         }
 
         public static RepartoArticolo GetRepartoArticolo(this EDIAbstractFactoryBase instance, String reparto)
         {
-            return instance.GetEntityDataInfo<RepartoArticolo>("RepartoArticolo", new DataParameter("CodReparto", DataType.Stringa, reparto));
+            return instance.GetEntityDataInfo<RepartoArticolo>("RepartoArticolo", new DataParameter("CodReparto", DataType.String, reparto));
         }
 
         /// <summary>
@@ -687,12 +687,12 @@ namespace Pellarex.Magazzino
         /// </summary>
         public static TipologiaConfezioneArticolo GetTipologiaConfezioneArticolo(this EDIAbstractFactoryBase instance, String articolo)
         {
-            return instance.GetEntityDataInfo<TipologiaConfezioneArticolo>("TipologiaConfezioneArticolo", new DataParameter("Articolo", DataType.Stringa, articolo));
+            return instance.GetEntityDataInfo<TipologiaConfezioneArticolo>("TipologiaConfezioneArticolo", new DataParameter("Articolo", DataType.String, articolo));
         }
 
         public static BarCodeArticoloResult GetBarCodeArticoloResult(this EDIAbstractFactoryBase instance, String barCode)
         {
-            return instance.GetEntityDataInfo<BarCodeArticoloResult>("BarCodeArticoloResult", new DataParameter("BarCode", DataType.Stringa, barCode));
+            return instance.GetEntityDataInfo<BarCodeArticoloResult>("BarCodeArticoloResult", new DataParameter("BarCode", DataType.String, barCode));
         }
     };
 }

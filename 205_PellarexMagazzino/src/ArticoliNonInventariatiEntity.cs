@@ -111,7 +111,7 @@ namespace Pellarex.Magazzino
 		/// </summary>
 		[DataMember]
 		[DataParameter(Group = "LocationParameters")]
-		[DynamicDate(DefaultValue = DynamicDateValues.BeginOfYear)]
+		[DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
 		public DateTime DataInizioPeriodo {
 			get {
 				return mDataInizioPeriodo;
@@ -128,7 +128,7 @@ namespace Pellarex.Magazzino
 		private DateTime mDataFinePeriodo;
 		[DataMember]
 		[DataParameter(Group = "LocationParameters")]
-		[DynamicDate(DefaultValue = DynamicDateValues.EndOfYear)]
+		[DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
 		public DateTime DataFinePeriodo {
 			get {
 				return mDataFinePeriodo;
@@ -164,7 +164,7 @@ namespace Pellarex.Magazzino
 		private DateTime mDataCalcolo;
 		[DataMember]
 		[DataParameter(Group = "LocationParameters")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Today)]
+		[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 		public DateTime DataCalcolo {
 			get {
 				return mDataCalcolo;

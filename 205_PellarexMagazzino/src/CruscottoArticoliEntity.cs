@@ -114,7 +114,7 @@ namespace Pellarex.Magazzino
 
         [DataMember]
         [DataParameter(Group = "Refresh1,Refresh2")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentDay)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataCalcolo
         {
             get
@@ -571,7 +571,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         [DataMember]
         [Column(Name = "DataDisponibile")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentDay)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataDisponibile
         {
             get

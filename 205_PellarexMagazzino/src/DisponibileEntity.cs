@@ -122,7 +122,7 @@ namespace Pellarex.Magazzino
 		[DataMember]
 		[DataParameter( Group = "LocationParameters", Name = "DataDisponibile" )]
 		[DataParameter( Group = "Formulas", Name = "DataValidita" )]
-		[DynamicDate( DefaultValue = DynamicDateValues.DateTimeNow )]
+		[DynamicDate( DefaultValue = DynamicDateValues.AppDate )]
 		public DateTime DataRegistrazione
 		{
 			get { return mDataRegistrazione; }

@@ -81,7 +81,7 @@ namespace Pellarex.Magazzino
 
 		[DataMember]
 		[DataParameter( Group = "LocationParameters", Name = "DataCalcolo" )]
-		[DynamicDate( DefaultValue = DynamicDateValues.DateTimeNow )]
+		[DynamicDate( DefaultValue = DynamicDateValues.AppDate )]
 		public DateTime DataRegistrazione
 		{
 			get { return mDataRegistrazione; }

@@ -28,7 +28,7 @@ namespace Pellarex.Magazzino
         /// Jan.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = "RecordSelections", TableName = "MAGArticoliInventari", FieldName = "DataInventario", Operator = Operator.GreaterThan, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "MAGArticoliInventari", FieldName = "DataInventario", Operator = Operator.Greater, IgnoreIfDefault = true)]
         public DateTime DatainventarioDa
         {
             // An unset DateTime holds DateTime.MinValue, which is the default that IgnoreIfDefault
@@ -45,7 +45,7 @@ namespace Pellarex.Magazzino
             }
         }
         [DataMember]
-        [DataParameter(Group = "RecordSelections", TableName = "MAGArticoliInventari", FieldName = "DataInventario", Operator = Operator.LessThanOrEquals, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "MAGArticoliInventari", FieldName = "DataInventario", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public DateTime DatainventarioA
         {
             get { return mDatainventarioA; }

@@ -150,7 +150,7 @@ namespace Pellarex.Magazzino
         /// date is bound to that column.
         /// </summary>
         [DataMember, Column(Name = "DataReg")]
-        [DataParameter(Name = "", Group = "Refresh"), DynamicDate(DefaultValue = DynamicDateValues.EsercizioInCorsoFine), Required]
+        [DataParameter(Name = "", Group = "Refresh"), DynamicDate(DefaultValue = DynamicDateValues.LastDayOfFiscalYear), Required]
         public DateTime DataCalcolo
         {
             get { return mDataCalcolo; }

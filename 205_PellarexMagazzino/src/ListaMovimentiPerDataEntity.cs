@@ -84,7 +84,7 @@ namespace Pellarex.Magazzino
     /// </summary>
     [DataMember]
 		[StringLen(1024)]
-    [DataParameter(Group = "RecordSelections", TableName = "MAGMovRighe", FieldName = "Descrizione", Operator = Operator.Contains, IgnoreIfDefault = true)]
+    [DataParameter(Group = "RecordSelections", TableName = "MAGMovRighe", FieldName = "Descrizione", Operator = Operator.Like, IgnoreIfDefault = true)]
     public string Descrizione
 		{
 			get
@@ -125,7 +125,7 @@ namespace Pellarex.Magazzino
 		/// date fills both ends.
 		/// </summary>
 		[DataMember]
-		[DynamicDate(DefaultValue = DynamicDateValues.StartOfCurrentMonth)]
+		[DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         [MapInputProperty(SourcePropertyName = "DataRegistrazione")]
         public DateTime DataRegistrazioneDa
 		{
@@ -145,7 +145,7 @@ namespace Pellarex.Magazzino
 		}
 
 		[DataMember]
-		[DynamicDate(DefaultValue = DynamicDateValues.EndOfCurrentMonth)]
+		[DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         [MapInputProperty(SourcePropertyName = "DataRegistrazione")]
         public DateTime DataRegistrazioneA
 		{
@@ -329,7 +329,7 @@ namespace Pellarex.Magazzino
 		/// selects just that registration.
 		/// </summary>
 		[DataMember]
-    [DataParameter(Group = "RecordSelections", TableName = "MAGMovTeste", FieldName = "NrReg", Operator = Operator.GreaterOrEqual, IgnoreIfDefault = true)]
+    [DataParameter(Group = "RecordSelections", TableName = "MAGMovTeste", FieldName = "NrReg", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
     [MapInputProperty("NumeroRegistrazione")]
     public int NrRegistrazioneDa
 		{
@@ -349,7 +349,7 @@ namespace Pellarex.Magazzino
 		}
 
 		[DataMember]
-    [DataParameter(Group = "RecordSelections", TableName = "MAGMovTeste", FieldName = "NrReg", Operator = Operator.LessOrEqual, IgnoreIfDefault = true)]
+    [DataParameter(Group = "RecordSelections", TableName = "MAGMovTeste", FieldName = "NrReg", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
     [MapInputProperty("NumeroRegistrazione")]
     public int NrRegistrazioneA
 		{

@@ -66,7 +66,7 @@ namespace Pellarex.Magazzino
         [DataMember]
         [DataParameter(Group = "LocationParameters")]
         [DataParameter(Group = "Formulas", Name = "DataConfrScadenza")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             get { return mDataRegistrazione; }

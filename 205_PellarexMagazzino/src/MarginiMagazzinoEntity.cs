@@ -103,7 +103,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         [DataMember]
         [Required]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         [DataParameter(Group = CommonFormula.LocationParameters)]
         public DateTime DataRegistrazioneDa
         {
@@ -123,7 +123,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         [DataMember]
         [Required]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         [DataParameter(Group = CommonFormula.LocationParameters)]
         public DateTime DataRegistrazioneA
         {

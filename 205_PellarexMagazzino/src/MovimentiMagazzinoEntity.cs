@@ -874,7 +874,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public override bool NumerazioneDaAssegnare
         {
-            get { return this.EntityState == CardEntityState.NewEntity; }
+            get { return this.EntityState == CardEntityState.Added; }
         }
 
         #endregion
@@ -1376,7 +1376,7 @@ namespace Pellarex.Magazzino
                 IdAnagrafica = this.IdAnagrafica,
                 TipoAnagrafica = this.TipologiaControparte,
                 CategoriaCliFor = this.Categoria,
-                OnlyBrowsing = this.EntityState == CardEntityState.Browsing,
+                OnlyBrowsing = this.EntityState == CardEntityState.None,
                 DefaultRighe = this.CreateDefaultRighePerCom(this.GetRigheDocumento<RigaDocumento>())
             };
         }

@@ -98,7 +98,7 @@ namespace Pellarex.Magazzino
         /// is reported by CheckLimit instead.
         /// </summary>
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DataRegistrazioneDa
         {
             get { return mDataRegistrazioneDa; }
@@ -113,7 +113,7 @@ namespace Pellarex.Magazzino
             }
         }
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.CurrentDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazioneA
         {
             get { return mDataRegistrazioneA; }
@@ -133,7 +133,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         [DataMember]
         [StringLen(10)]
-        [DataParameter(Group = CommonFormula.RecordSelections, TableName = "MAGMovDettaglioRighe", FieldName = "CodDep", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter(Group = CommonFormula.RecordSelections, TableName = "MAGMovDettaglioRighe", FieldName = "CodDep", Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Deposito")]
         public string Deposito
         {
@@ -150,7 +150,7 @@ namespace Pellarex.Magazzino
         }
         [DataMember]
         [StringLen(10)]
-        [DataParameter(Group = CommonFormula.RecordSelections, TableName = "MAGMovDettaglioRighe", FieldName = "CodCausale", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter(Group = CommonFormula.RecordSelections, TableName = "MAGMovDettaglioRighe", FieldName = "CodCausale", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public string Causale
         {
             get { return mCausale; }
@@ -168,7 +168,7 @@ namespace Pellarex.Magazzino
         /// Filters on MAGMovTeste.IdAnagrafica, the movement header, not the detail rows.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = CommonFormula.RecordSelections, TableName = "MAGMovTeste", FieldName = "IdAnagrafica", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter(Group = CommonFormula.RecordSelections, TableName = "MAGMovTeste", FieldName = "IdAnagrafica", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public override int IdAnagrafica
         {
             get { return mIdAnagrafica; }

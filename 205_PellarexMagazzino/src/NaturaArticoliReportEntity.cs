@@ -59,7 +59,7 @@ namespace Pellarex.Magazzino
         /// Equality condition on MAGClasseArticoli.CodClasse, with IgnoreIfDefault set.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = CommonFormula.RecordSelections, FieldName = "CodClasse", TableName = "MAGClasseArticoli", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter(Group = CommonFormula.RecordSelections, FieldName = "CodClasse", TableName = "MAGClasseArticoli", Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Classe")]
         public string Classe
         {

@@ -103,7 +103,7 @@ namespace Pellarex.Magazzino
 
 		[DataMember]
     [DataParameter(Group = "LocationParameters")]
-    [DynamicDate(DefaultValue = DynamicDateValues.StartOfCurrentMonth)]
+    [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
     public DateTime DataRegistrazioneDa
 		{
 			get
@@ -123,7 +123,7 @@ namespace Pellarex.Magazzino
 
 		[DataMember]
     [DataParameter(Group = "LocationParameters")]
-    [DynamicDate(DefaultValue = DynamicDateValues.EndOfCurrentMonth)]
+    [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
     public DateTime DataRegistrazioneA
 		{
 			get

@@ -807,7 +807,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         public override bool NumerazioneDaAssegnare
         {
-            get { return EntityState == CardEntityState.New; }
+            get { return EntityState == CardEntityState.Added; }
         }
 
         /// <summary>
@@ -820,8 +820,8 @@ namespace Pellarex.Magazzino
             {
                 if (Impostazioni.MagazzinoInTempoReale)
                 {
-                    if ((EntityState == CardEntityState.New) ||
-                        (EntityState == CardEntityState.Edited && MagazzinoAggiornato))
+                    if ((EntityState == CardEntityState.Added) ||
+                        (EntityState == CardEntityState.Modified && MagazzinoAggiornato))
                     {
                         if (GetRigheDocumento<RigaDocumentoScontrino>().Cast<RigaDocumentoScontrino>().Where(
                                 righeDocumento =>
@@ -2064,8 +2064,8 @@ namespace Pellarex.Magazzino
         {
             switch (EntityState)
             {
-                case CardEntityState.New:
-                case CardEntityState.Edited:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     if (string.IsNullOrWhiteSpace(Operatore))
                     {
                         messageList.Add(new MessageItem("Impostare un operatore.", -1, "Operatore"));

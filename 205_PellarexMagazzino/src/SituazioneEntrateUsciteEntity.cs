@@ -136,7 +136,7 @@ namespace Pellarex.Magazzino
 		[DataMember]
 		[StringLen( 10 )]
 		[DataParameter( Group = "LocationParameters" )]
-		[DataParameter( Group = "RecordSelections", TableName = "MAGMovDettaglioRighe", FieldName = "CodDep", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+		[DataParameter( Group = "RecordSelections", TableName = "MAGMovDettaglioRighe", FieldName = "CodDep", Operator = Operator.Equal, IgnoreIfDefault = true )]
 		public string Deposito
 		{
 			get { return mDeposito; }
@@ -153,7 +153,7 @@ namespace Pellarex.Magazzino
 
 		[DataMember]
 		[StringLen( 10 )]
-		[DataParameter( Group = "RecordSelections", TableName = "MAGMovDettaglioRighe", FieldName = "CodCausale", Operator = Operator.EqualTo, IgnoreIfDefault = true )]
+		[DataParameter( Group = "RecordSelections", TableName = "MAGMovDettaglioRighe", FieldName = "CodCausale", Operator = Operator.Equal, IgnoreIfDefault = true )]
 		public string Causale
 		{
 			get { return mCausale; }

@@ -265,7 +265,7 @@ namespace Pellarex.Magazzino
         [field: NonSerialized]
         DateTime mDataA;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.LastDayToMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfMonth)]
         public DateTime DataA
         {
             get { return mDataA; }

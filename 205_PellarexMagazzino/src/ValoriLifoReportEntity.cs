@@ -89,7 +89,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         [System.Runtime.Serialization.DataMemberAttribute()]
         [StringLen(10)]
-        [DataParameter(Group = "RecordSelections", TableName = "MAGMagazzini", FieldName="CodMag", Operator =Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter(Group = "RecordSelections", TableName = "MAGMagazzini", FieldName="CodMag", Operator =Operator.Equal, IgnoreIfDefault = true)]
         public string Magazzino
         {
             get => mMagazzino;

@@ -505,7 +505,7 @@ namespace Pellarex.Operativi
             DataParameters pams = Entity.GetDataParameters("Refresh");
             // The stored procedure filters by this operator code and operation type together with
             // the entity's own parameters.
-            pams.Add(new DataParameter("@UserName", DataType.Char, Entity.Operatore));
+            pams.Add(new DataParameter("@UserName", DataType.String, Entity.Operatore));
             pams.Add(new DataParameter("@TipoOperazione", DataType.Int, (int)Entity.TipoOperazioneAutorizzazione));
 
             TempTable tempTable = null;

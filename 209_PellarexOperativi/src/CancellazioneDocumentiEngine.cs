@@ -69,7 +69,7 @@ namespace Pellarex.Operativi
                             DocumentoOperativoEntity DocEntity = engine.ExecuteRead<DocumentoOperativoEntity>(riga.IdDoc, false);
                             // The state is set to Delete before the check, so ExecuteCheckEntity
                             // validates the deletion rather than an edit.
-                            DocEntity.EntityState = CardEntityState.Delete;
+                            DocEntity.EntityState = CardEntityState.Deleted;
                             MessageList bloccante = engine.ExecuteCheckEntity();
                             // Blocking messages skip only this document. The loop carries on with
                             // the next selected row.

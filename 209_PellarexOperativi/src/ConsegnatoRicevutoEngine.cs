@@ -72,7 +72,7 @@ namespace Pellarex.Operativi
                         "Registrato",
                         "Registrato",
                         "TESTA",
-                        DataType.Bool,
+                        DataType.Boolean,
                         Operator.Equal,
                         false));
                     this.mSelezione.Add(new TextItem("Non Registrati."));
@@ -82,7 +82,7 @@ namespace Pellarex.Operativi
                         "Registrato",
                         "Registrato",
                         "TESTA",
-                        DataType.Bool,
+                        DataType.Boolean,
                         Operator.Equal,
                         true));
                     this.mSelezione.Add(new TextItem("Registrati."));
@@ -110,7 +110,7 @@ namespace Pellarex.Operativi
                             "CodArt",
                             "RIGHE",
                             DataType.String,
-                            Operator.MultivalueIn,
+                            Operator.In,
                             codArtBetween));
             }
 
@@ -122,7 +122,7 @@ namespace Pellarex.Operativi
                                     "SegueFattura",
                                     "SegueFattura",
                                     "TESTA",
-                                    DataType.Bool,
+                                    DataType.Boolean,
                                     Operator.Equal,
                                     true));
                 var chiusuraLook = new List<int>();
@@ -133,7 +133,7 @@ namespace Pellarex.Operativi
                                     "StatoChiusura",
                                     "TESTA",
                                     DataType.Int,
-                                    Operator.MultivalueEqual,
+                                    Operator.Equal,
                                     chiusuraLook));
                 this.mSelezione.Add(new TextItem("Da Fatturare."));
             }

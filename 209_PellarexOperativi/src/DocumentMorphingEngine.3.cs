@@ -84,7 +84,7 @@ namespace Pellarex.Operativi
             DataParameters dPar = new DataParameters();
 
             // Both queries use the same empty parameter set. The final argument is passed as true.
-            return CreateTempTable1N<TM, TS>("Simulazione", sqlMaster.ToString(), dPar, sqlSlave.ToString(), dPar, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Integer), true);
+            return CreateTempTable1N<TM, TS>("Simulazione", sqlMaster.ToString(), dPar, sqlSlave.ToString(), dPar, new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int), true);
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace Pellarex.Operativi
             }
 
             // Pulizia righe in eccesso della simulazione
-            DataParameter dPar = new DataParameter("IdDocRelationInfo", DataType.Integer, idRottura);
+            DataParameter dPar = new DataParameter("IdDocRelationInfo", DataType.Int, idRottura);
             // idRottura is the IdDocRelationInfo of the simulated document. Its master and slave
             // rows are both removed so the saved document is not offered again.
             string sql = string.Format(@"DELETE {0} WHERE IdDocRelationInfo = @IdDocRelationInfo", documentMorphingEntity.Simulazione.Master.TableName);
@@ -405,7 +405,7 @@ namespace Pellarex.Operativi
                 sql.Append("GROUP BY L.IdDoc) TMP");
 
                 DataParameters dPar = new DataParameters();
-                dPar.Add(new DataParameter("@IdDocRelationInfo", DataType.Integer, DataTableHelper.GetField<int>(rigaSimulazione, "IdDocRelationInfo")));
+                dPar.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, DataTableHelper.GetField<int>(rigaSimulazione, "IdDocRelationInfo")));
 
                 db.ExecuteRead(dt, sql.ToString(), dPar);
 

@@ -47,7 +47,7 @@ namespace Pellarex.Operativi
             stringBuilder.Replace("{C}", Common.UtilityGestionale.TipoFamiglia(documentMorphingEntity.TipoDocumentoOrigine) == TipoFamigliaDocumento.Attivo ? "ATTDocRigheServiziTrasporto" : "PASDocRigheServiziTrasporto");
 
             DataTable righeServizieTrasporto = new DataTable();
-            db.ExecuteRead(righeServizieTrasporto, stringBuilder.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int32, idDocRelationInfo));
+            db.ExecuteRead(righeServizieTrasporto, stringBuilder.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
 
             foreach (DataRow rigaServizioDocumento in righeServizieTrasporto.Rows)
             {
@@ -91,7 +91,7 @@ namespace Pellarex.Operativi
                     ? "ATTDocCoda"
                     : "PASDocCoda");
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdDoc", DataType.Int32, Pellarex.EstroAF.DataTableHelper.GetField<Int32>(rigaSimulazione, "IdDoc")));
+            parameters.Add(new DataParameter("@IdDoc", DataType.Int, Pellarex.EstroAF.DataTableHelper.GetField<Int32>(rigaSimulazione, "IdDoc")));
             // Loads the tail of the single source document named by IdDoc in rigaSimulazione.
             // Attivo and PuntoCassa origins read ATTDocCoda, all others PASDocCoda. The settings
             // and shipping address copied below come from this document only.
@@ -146,7 +146,7 @@ namespace Pellarex.Operativi
                 stringBuilder.Append("GROUP BY L.IdDoc) TMP");
 
                 DataParameters dataParameters = new DataParameters();
-                dataParameters.Add(new DataParameter("@IdDocRelationInfo", DataType.Int32, Pellarex.EstroAF.DataTableHelper.GetField<Int32>(rigaSimulazione, "IdDocRelationInfo")));
+                dataParameters.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, Pellarex.EstroAF.DataTableHelper.GetField<Int32>(rigaSimulazione, "IdDocRelationInfo")));
                 db.ExecuteRead(totaliSpeseSaccatura, stringBuilder.ToString(), dataParameters);
 
                 if (totaliSpeseSaccatura.Rows.Count > 0)
@@ -178,7 +178,7 @@ namespace Pellarex.Operativi
 
 
                         DataParameters parameter = new DataParameters();
-                        parameter.Add(new DataParameter("@IdDocRelationInfo", DataType.Int32, Pellarex.EstroAF.DataTableHelper.GetField<Int32>(rigaSimulazione, "IdDocRelationInfo")));
+                        parameter.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, Pellarex.EstroAF.DataTableHelper.GetField<Int32>(rigaSimulazione, "IdDocRelationInfo")));
                         db.ExecuteRead(percSocntoMaggTable, stringBuilder.ToString(), parameter);
 
                         if (totaliSpeseSaccatura.Rows.Count > 0)
@@ -315,7 +315,7 @@ namespace Pellarex.Operativi
                 if (documentMorphingEntity.ListaControlloNegativo == null || (documentMorphingEntity.IdTrasformazioneDocumenti > 0 && mTabelleEsitoDaCreare))
                 {
                     documentMorphingEntity.ListaControlloNegativo = CreateTempTable1N<TestaEsitoNegativo, RigaEsitoNegativo>("ListaControlloNegativo", sqlMaster, sqlDetail,
-                            new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int32));
+                            new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int));
 
                     // Impostalo a false, in caso di esecuzione di entrambe le anteprime (lista controllo e messaggi), cosi non creo la tabella due volte ma utilizzo quella gia creata nella prima.
                     mTabelleEsitoDaCreare = false;
@@ -326,7 +326,7 @@ namespace Pellarex.Operativi
                 if (documentMorphingEntity.EsitoNegativo == null || (documentMorphingEntity.IdTrasformazioneDocumenti > 0 && mTabelleEsitoDaCreare))
                 {
                     documentMorphingEntity.EsitoNegativo = CreateTempTable1N<TestaEsitoNegativo, RigaEsitoNegativo>("EsitoNegativo", sqlMaster, sqlDetail,
-                           new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int32));
+                           new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int));
 
                     // Impostalo a false, in caso di esecuzione di entrambe le anteprime (lista controllo e messaggi), cosi non creo la tabella due volte ma utilizzo quella gia creata nella prima.
                     mTabelleEsitoDaCreare = false;
@@ -360,9 +360,9 @@ namespace Pellarex.Operativi
             var tempDB = DataDBFactory.DBCreate();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int32, idDocRelationInfo));
+            parameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
             parameters.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
-            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int32, tipoDocumento));
+            parameters.Add(new DataParameter("@tipoDocumento", DataType.Int, tipoDocumento));
 
             string nomeTabellaTeste = string.Empty;
             string nomeTabellaRighe = string.Empty;
@@ -386,10 +386,10 @@ namespace Pellarex.Operativi
             foreach (var messageItem in messageList)
             {
                 parameters = new DataParameters();
-                parameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int32, idDocRelationInfo));
+                parameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
                 parameters.Add(new DataParameter("@errore", DataType.String, messageItem.Text));
                 // The message type is stored as its numeric value.
-                parameters.Add(new DataParameter("@tipoErrore", DataType.Int32, Convert.ToInt16(messageItem.Type)));
+                parameters.Add(new DataParameter("@tipoErrore", DataType.Int, Convert.ToInt16(messageItem.Type)));
 
                 sqlFields = "@idDocRelationInfo, @errore, @tipoErrore";
                 sql = "INSERT INTO " + nomeTabellaRighe + " (IdDocRelationInfo, Errore, TipoErrore) VALUES (" + sqlFields + ")";

@@ -118,13 +118,13 @@ namespace Pellarex.Operativi
 
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("@idDocRelationInfo", DataType.Integer, idDocRelationInfo));
+            parameters.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
 
-            parameters.Add(new DataParameter("@idDoc", DataType.Integer, idDocumento));
+            parameters.Add(new DataParameter("@idDoc", DataType.Int, idDocumento));
 
-            parameters.Add(new DataParameter("@idRiga", DataType.Integer, idRiga));
+            parameters.Add(new DataParameter("@idRiga", DataType.Int, idRiga));
 
-            parameters.Add(new DataParameter("@idRigaElaborazione", DataType.Integer, idRigaElaborazione));
+            parameters.Add(new DataParameter("@idRigaElaborazione", DataType.Int, idRigaElaborazione));
 
 
 
@@ -158,11 +158,11 @@ namespace Pellarex.Operativi
 
             commandSQL.Append(@"VALUES (@IdDocRelationInfo, @RagioneSocialeFornitore, @IdAnagrafica )");
 
-            dataParameters.Add(new DataParameter("@IdDocRelationInfo", DataType.Integer, idDocRelationInfo));
+            dataParameters.Add(new DataParameter("@IdDocRelationInfo", DataType.Int, idDocRelationInfo));
 
             dataParameters.Add(new DataParameter("@RagioneSocialeFornitore", DataType.String, ragioneSocialeFornitore));
 
-            dataParameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idAnagrafica));
+            dataParameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, idAnagrafica));
 
 
 
@@ -348,7 +348,7 @@ namespace Pellarex.Operativi
 
             {
 
-                dataParameters.Add(new DataParameter("@IdAnagraficaFornitore", DataType.Integer, DataTableHelper.GetField<int>(dr, "IdAnagraficaFornitore")));
+                dataParameters.Add(new DataParameter("@IdAnagraficaFornitore", DataType.Int, DataTableHelper.GetField<int>(dr, "IdAnagraficaFornitore")));
 
                 mesColsValueTable.AppendFormat("WHERE IdDoc = @IdDoc AND IdRIga = @IdRiga AND {0}.IsSelected <> 0 AND {0}.IdAnagraficaFornitore = @IdAnagraficaFornitore ",
 
@@ -364,11 +364,11 @@ namespace Pellarex.Operativi
 
             }
 
-            dataParameters.Add(new DataParameter("@IdDoc", DataType.Integer, DataTableHelper.GetField<int>(dr, "IdDoc")));
+            dataParameters.Add(new DataParameter("@IdDoc", DataType.Int, DataTableHelper.GetField<int>(dr, "IdDoc")));
 
-            dataParameters.Add(new DataParameter("@IdRiga", DataType.Integer, DataTableHelper.GetField<int>(dr, "IdRiga")));
+            dataParameters.Add(new DataParameter("@IdRiga", DataType.Int, DataTableHelper.GetField<int>(dr, "IdRiga")));
 
-            dataParameters.Add(new DataParameter("@QtaNonFatturata", DataType.Money, qtaNonFatturata));
+            dataParameters.Add(new DataParameter("@QtaNonFatturata", DataType.Decimal, qtaNonFatturata));
 
 
 
@@ -380,19 +380,19 @@ namespace Pellarex.Operativi
 
                 dataParameters.Add(new DataParameter("@CodUnMis", DataType.String, Riga.UnitaMisura));
 
-                dataParameters.Add(new DataParameter("@QtaEvadibile", DataType.Money, Riga.Quantita));
+                dataParameters.Add(new DataParameter("@QtaEvadibile", DataType.Decimal, Riga.Quantita));
 
-                dataParameters.Add(new DataParameter("@ValoreUnitario", DataType.Money, Riga.ValoreUnitario));
+                dataParameters.Add(new DataParameter("@ValoreUnitario", DataType.Decimal, Riga.ValoreUnitario));
 
-                dataParameters.Add(new DataParameter("@PercSconto1", DataType.Money, Riga.Sconto1));
+                dataParameters.Add(new DataParameter("@PercSconto1", DataType.Decimal, Riga.Sconto1));
 
-                dataParameters.Add(new DataParameter("@PercSconto2", DataType.Money, Riga.Sconto2));
+                dataParameters.Add(new DataParameter("@PercSconto2", DataType.Decimal, Riga.Sconto2));
 
-                dataParameters.Add(new DataParameter("@PercSconto3", DataType.Money, Riga.Sconto3));
+                dataParameters.Add(new DataParameter("@PercSconto3", DataType.Decimal, Riga.Sconto3));
 
-                dataParameters.Add(new DataParameter("@PercSconto4", DataType.Money, Riga.Sconto4));
+                dataParameters.Add(new DataParameter("@PercSconto4", DataType.Decimal, Riga.Sconto4));
 
-                dataParameters.Add(new DataParameter("@ScontoAValore", DataType.Money, Riga.ScontoAValore));
+                dataParameters.Add(new DataParameter("@ScontoAValore", DataType.Decimal, Riga.ScontoAValore));
 
             }
 
@@ -400,19 +400,19 @@ namespace Pellarex.Operativi
 
             {
 
-                dataParameters.Add(new DataParameter("@QtaEvadibile", DataType.Money, qtaEvadibile));
+                dataParameters.Add(new DataParameter("@QtaEvadibile", DataType.Decimal, qtaEvadibile));
 
             }
 
 
 
-            dataParameters.Add(new DataParameter("@NrColli", DataType.Integer, numeroColli));
+            dataParameters.Add(new DataParameter("@NrColli", DataType.Int, numeroColli));
 
-            dataParameters.Add(new DataParameter("@PesoNetto", DataType.Money, pesoNetto));
+            dataParameters.Add(new DataParameter("@PesoNetto", DataType.Decimal, pesoNetto));
 
-            dataParameters.Add(new DataParameter("@PesoLordo", DataType.Money, pesoLordo));
+            dataParameters.Add(new DataParameter("@PesoLordo", DataType.Decimal, pesoLordo));
 
-            dataParameters.Add(new DataParameter("@Cubaggio", DataType.Money, cubaggio));
+            dataParameters.Add(new DataParameter("@Cubaggio", DataType.Decimal, cubaggio));
 
             // The flag is true only when RotturaArticolo is 2 or more; 0 or 1 leaves it false.
             dataParameters.Add(new DataParameter("@RigaAccorpata", DataType.Boolean, DataTableHelper.GetField<int>(dr, "RotturaArticolo") > 1));
@@ -423,7 +423,7 @@ namespace Pellarex.Operativi
 
             {
 
-                dataParameters.Add(new DataParameter("@ImportoScontoTotale", DataType.Money, Riga.ImportoSconto));
+                dataParameters.Add(new DataParameter("@ImportoScontoTotale", DataType.Decimal, Riga.ImportoSconto));
 
             }
 
@@ -431,15 +431,15 @@ namespace Pellarex.Operativi
 
             {
 
-                dataParameters.Add(new DataParameter("@ImportoScontoTotale", DataType.Money, importoScontoTotale));
+                dataParameters.Add(new DataParameter("@ImportoScontoTotale", DataType.Decimal, importoScontoTotale));
 
             }
 
-            dataParameters.Add(new DataParameter("@Imponibile", DataType.Money, Riga.Imponibile));
+            dataParameters.Add(new DataParameter("@Imponibile", DataType.Decimal, Riga.Imponibile));
 
-            dataParameters.Add(new DataParameter("@Imposta", DataType.Money, Riga.Imposta));
+            dataParameters.Add(new DataParameter("@Imposta", DataType.Decimal, Riga.Imposta));
 
-            dataParameters.Add(new DataParameter("@Totale", DataType.Money, Riga.Totale));
+            dataParameters.Add(new DataParameter("@Totale", DataType.Decimal, Riga.Totale));
 
 
 
@@ -474,7 +474,7 @@ namespace Pellarex.Operativi
 
             mesColsValueTable.Append("WHERE idRigaElaborazione = 0 ");
 
-            dataParameters.Add(new DataParameter("@idRigaElaborazione", DataType.Integer, idRigaElaborazione));
+            dataParameters.Add(new DataParameter("@idRigaElaborazione", DataType.Int, idRigaElaborazione));
 
             db.ExecuteCommand(mesColsValueTable.ToString(), dataParameters);
 
@@ -498,7 +498,7 @@ namespace Pellarex.Operativi
 
 
 
-            dataParameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Integer, idTrasformazione));
+            dataParameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, idTrasformazione));
 
 
 
@@ -526,7 +526,7 @@ namespace Pellarex.Operativi
 
             // Master and detail rows are paired on IdDocRelationInfo. Both queries share the same
             // parameter collection.
-            PropertyRelation pR = new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Integer);
+            PropertyRelation pR = new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int);
 
 
 
@@ -562,7 +562,7 @@ namespace Pellarex.Operativi
 
             var dataParameters = new DataParameters();
 
-            dataParameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Integer, idTrasformazione));
+            dataParameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, idTrasformazione));
 
 
 
@@ -580,7 +580,7 @@ namespace Pellarex.Operativi
 
 
 
-            PropertyRelation pR = new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Integer);
+            PropertyRelation pR = new PropertyRelation("IdDocRelationInfo", "IdDocRelationInfo", DataType.Int);
 
 
 
@@ -630,7 +630,7 @@ namespace Pellarex.Operativi
 
             var sb = new StringBuilder();
 
-            var parameter = new DataParameter("@IdTrasformazioneDocumenti", DataType.Integer, idTrasformazione);
+            var parameter = new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, idTrasformazione);
 
 
 
@@ -902,7 +902,7 @@ namespace Pellarex.Operativi
 
 
 
-            dataParameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Integer, idTrasformazione));
+            dataParameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, idTrasformazione));
 
             dataParameters.Add(new DataParameter("@InTrasformazione", DataType.Boolean, stato));
 
@@ -924,7 +924,7 @@ namespace Pellarex.Operativi
 
             new StringBuilder();
 
-            DataParameter dbParameter = new DataParameter("@IdTrasformazioneDocumenti", DataType.Integer, idTrasformazione);
+            DataParameter dbParameter = new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, idTrasformazione);
 
 
 
@@ -948,7 +948,7 @@ namespace Pellarex.Operativi
 
 
 
-            dataParameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Integer, idTrasformazione));
+            dataParameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, idTrasformazione));
 
             dataParameters.Add(new DataParameter("@Descrizione", DataType.String, Entity.DescrizioneStato));
 
@@ -990,7 +990,7 @@ namespace Pellarex.Operativi
 
 
 
-            dataParameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Integer, idTrasformazione));
+            dataParameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, idTrasformazione));
 
 
 

@@ -49,7 +49,7 @@ namespace Pellarex.Operativi
             // The year condition continues the WHERE clause opened by the selected case.
             sbQuery.Append("AND Anno = @Anno ");
 
-            dp.Add(new DataParameter("@ClasseNumerazione", DataType.Char, classeNumerazione));
+            dp.Add(new DataParameter("@ClasseNumerazione", DataType.String, classeNumerazione));
             dp.Add(new DataParameter("@Anno", DataType.Int, anno));
             // The family is always Vendite, so only sales order classes and sales delivery note
             // books are found.
@@ -69,9 +69,9 @@ namespace Pellarex.Operativi
             DataParameters dp = new DataParameters();
             dp.Add(new DataParameter("@idDocRelationInfo", DataType.Int, idDocRelationInfo));
             dp.Add(new DataParameter("@idDocumento", DataType.Int, entityDestinazione.IdDocumento));
-            dp.Add(new DataParameter("@ragioneSociale", DataType.Char, ragioneSociale));
-            dp.Add(new DataParameter("@numeroDocumento", DataType.Char, entityDestinazione.NumeroDocumento));
-            dp.Add(new DataParameter("@dataDocumento", DataType.DateTime, entityDestinazione.DataDocumento));
+            dp.Add(new DataParameter("@ragioneSociale", DataType.String, ragioneSociale));
+            dp.Add(new DataParameter("@numeroDocumento", DataType.String, entityDestinazione.NumeroDocumento));
+            dp.Add(new DataParameter("@dataDocumento", DataType.Date, entityDestinazione.DataDocumento));
             dp.Add(new DataParameter("@totaleDocumento", DataType.Decimal, entityDestinazione.TotaleDocumento));
             dp.Add(new DataParameter("@tipoDocumento", DataType.Int, tipoDocumento));
 
@@ -206,7 +206,7 @@ namespace Pellarex.Operativi
             dpNote.Add(new DataParameter("@nrRiga", DataType.Int, numeroRiga));
             dpNote.Add(new DataParameter("@idRottura", DataType.Int, idRottura));
             dpNote.Add(new DataParameter("@tipoRiga", DataType.Int, TipoRigaDocumento.Note));
-            dpNote.Add(new DataParameter("@descrizione", DataType.Char, noteRiga));
+            dpNote.Add(new DataParameter("@descrizione", DataType.String, noteRiga));
 
             DataDB db = DataDBFactory.DBCreate();
             // The statement must declare exactly the parameters set here: @idDoc, @idRiga,

@@ -109,7 +109,7 @@ namespace Pellarex.Operativi
         {
             // Legge le righe della temptable contenente i documenti collegati
             StringBuilder sql = new StringBuilder();
-            DataParameters parameters = new DataParameters(new DataParameter("@IdTrasformazioneDocumenti", DataType.Integer, (object)idTrasformazione));
+            DataParameters parameters = new DataParameters(new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, (object)idTrasformazione));
 
             sql.AppendFormat("SELECT * INTO {0} FROM SSTTrasformazioneDocumentiRighe ", this.TempTablePlaceHolder);
             sql.Append(" WHERE IdTrasformazioneDocumenti = @IdTrasformazioneDocumenti ");
@@ -130,7 +130,7 @@ namespace Pellarex.Operativi
             StringBuilder sqlMaster = new StringBuilder();
             StringBuilder sqlSlave = new StringBuilder();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Integer, (object)idTrasformazione));
+            parameters.Add(new DataParameter("@IdTrasformazioneDocumenti", DataType.Int, (object)idTrasformazione));
 
             sqlMaster.AppendFormat("SELECT * INTO {0} FROM SSTTrasformazioneDocumentiAnagrafiche ", this.TempTablePlaceHolder);
             sqlMaster.Append(" WHERE IdTrasformazioneDocumenti = @IdTrasformazioneDocumenti ");
@@ -140,7 +140,7 @@ namespace Pellarex.Operativi
 
             // Master rows are the parties and slave rows the document heads, linked on
             // IdAnagrafica. Both queries share the same parameter set.
-            PropertyRelation relazione = new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.Integer);
+            PropertyRelation relazione = new PropertyRelation("IdAnagrafica", "IdAnagrafica", DataType.Int);
             TempTable1N documenti = this.CreateTempTable1N<TM, TS>("DDTDaFatturare",
                 sqlMaster.ToString(), parameters, sqlSlave.ToString(), parameters, relazione, true);
             // Selections are spread to both the master and the slave table before the refresh.
@@ -172,7 +172,7 @@ namespace Pellarex.Operativi
             gv_sql.Append("WHERE IdDocRelationInfo = @IdDocRelationInfo");
 
             gv_sql.Replace("{D}", UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == Enum.TipoFamigliaDocumento.Vendite || UtilityGestionale.TipoFamiglia(this.Entity.TipoDocumentoOrigine) == Enum.TipoFamigliaDocumento.Service ? "ATTDocDettaglioEvasione" : "PASDocDettaglioEvasione");
-            this.mDettaglioEvasione = df.ExecuteRead<List<RigaDettaglioEvasioneCommon>>(gv_sql.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Integer, (object)rigaSimulazione.GetField<int>("IdDocRelationInfo")));
+            this.mDettaglioEvasione = df.ExecuteRead<List<RigaDettaglioEvasioneCommon>>(gv_sql.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, (object)rigaSimulazione.GetField<int>("IdDocRelationInfo")));
         }
 
         /// <summary>
@@ -269,7 +269,7 @@ namespace Pellarex.Operativi
             sql.Append("SELECT * ");
             sql.AppendFormat("FROM {0} ", documentMorphingEntity.TabelleLinkEvasioneDocumenti.TableName);
             sql.Append("WHERE IdDocRelationInfo = @IdDocRelationInfo");
-            this.mEvasioneDocumenti = df.ExecuteRead<List<RigaEvasioneDocumenti>>(sql.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Integer, (object)rigaSimulazione.GetField<int>("IdDocRelationInfo")));
+            this.mEvasioneDocumenti = df.ExecuteRead<List<RigaEvasioneDocumenti>>(sql.ToString(), new DataParameter("@IdDocRelationInfo", DataType.Int, (object)rigaSimulazione.GetField<int>("IdDocRelationInfo")));
         }
     }
 }

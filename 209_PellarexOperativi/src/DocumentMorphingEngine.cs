@@ -162,7 +162,7 @@ namespace Pellarex.Operativi
 			// blocked here.
 			if (currentState == "Filtri" || currentState == "Impostazioni")
 			{
-				if ((operation == WizardOperation.ToNext || operation == WizardOperation.ToLast)
+				if ((operation == WizardOperation.NextState || operation == WizardOperation.LastState)
 					&& Entity.TipoDocumentoOrigine != TipologiaDocumento.ListinoAlternativo)
 				{
 					MessageItem messageItem = null;
@@ -178,7 +178,7 @@ namespace Pellarex.Operativi
 			}
 			else if (currentState == "Selezione")
 			{
-				if ((operation == WizardOperation.ToNext || operation == WizardOperation.ToLast))
+				if ((operation == WizardOperation.NextState || operation == WizardOperation.LastState))
 				{
 					MessageItem messageItem = null;
 					messageItem = CheckRigheSelezionate(Entity);
@@ -192,7 +192,7 @@ namespace Pellarex.Operativi
 			}
 			else if (currentState == "Simulazione")
 			{
-				if ((operation == WizardOperation.ToNext || operation == WizardOperation.ToLast))
+				if ((operation == WizardOperation.NextState || operation == WizardOperation.LastState))
 				{
 					MessageItem messageItem = CheckNumeroRigheDocumento(Entity);
 					if (messageItem != null)
@@ -441,7 +441,7 @@ namespace Pellarex.Operativi
 #pragma warning restore CS0618
 			// @DataCalcolo is added after the parameters of the current step. Its value is taken
 			// from DataDisponibile.
-			mParameters.Add(new DataParameter("@DataCalcolo", DataType.DateTime, Entity.DataDisponibile));
+			mParameters.Add(new DataParameter("@DataCalcolo", DataType.Date, Entity.DataDisponibile));
 			return mResult;
 		}
 

@@ -24,7 +24,7 @@ namespace Pellarex.Operativi
             {
                 // Only edited or deleted documents are processed here; new documents skip this
                 // step.
-                if ((this.Entity.EntityState == CardEntityState.Modify) || (this.Entity.EntityState == CardEntityState.Delete))
+                if ((this.Entity.EntityState == CardEntityState.Modified) || (this.Entity.EntityState == CardEntityState.Deleted))
                 {
                     bool flag = false;
                     if (this.Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Vendita)

@@ -29,7 +29,7 @@ namespace Pellarex.Operativi
                 if ((Entity.GeneraMovimentoCommessa && Entity.Impostazioni.TipoRipartoCommessa != Enum.TipoRipartoCdcCom.NESSUNO
                      && Entity.Impostazioni.TipoRipartoCommessa == Enum.TipoRipartoCdcCom.SOLO_TESTA && Entity.TipoRipartoCausaleAnalitica != Enum.TipoRipartoAnalitico.AUTOMATICO)
                     || (Entity.Impostazioni.TipoRipartoCommessa == Enum.TipoRipartoCdcCom.SOLO_RIGHE && Entity.TipoRipartoCausaleAnalitica != Enum.TipoRipartoAnalitico.MANUALE))
-                    messageList.Add(new MessageItem("E' presente un incongruenza tra il tipo di ripartizione della causale analitica e la Commessa indicata", -1, MessageType.WARNING));
+                    messageList.Add(new MessageItem("E' presente un incongruenza tra il tipo di ripartizione della causale analitica e la Commessa indicata", -1, MessageType.Warning));
 
                 // All consistency checks below need a linked job movement. Without one, only the
                 // split-type warning can be raised.
@@ -41,7 +41,7 @@ namespace Pellarex.Operativi
                         // row with a missing causal.
                         if (Entity.GetMovimentoAnaliticoCom().Righe.Where(a => a.LinkIdRiga == rigaDoc.IdRiga && string.IsNullOrEmpty(a.CausaleAnalitica)).Count() > 0)
                         {
-                            messageList.Add(new MessageItem("Il Movimento analitico per commessa collegato presenta righe senza causale analitica", -1, MessageType.ERROR));
+                            messageList.Add(new MessageItem("Il Movimento analitico per commessa collegato presenta righe senza causale analitica", -1, MessageType.Error));
                             break;
                         }
                     }
@@ -49,7 +49,7 @@ namespace Pellarex.Operativi
                     // Rows with both cost and revenue at zero only warn, they never block.
                     if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.CostoVB == 0 && r.RicavoVB == 0).Count() > 0)
                     {
-                        messageList.Add(new MessageItem("Il Movimento analitico per commessa collegato presenta righe a zero", -1, MessageType.WARNING));
+                        messageList.Add(new MessageItem("Il Movimento analitico per commessa collegato presenta righe a zero", -1, MessageType.Warning));
                     }
 
                     List<Enum.TipoRipartoAnalitico> lTipiRipartoCausali = new List<Enum.TipoRipartoAnalitico>();
@@ -73,20 +73,20 @@ namespace Pellarex.Operativi
                     // These incoherences are reported only when a job causal code is set on the
                     // document.
                     if (!String.IsNullOrEmpty(Entity.CodCausaleCommessa) && (isCoerenteTipoRipartoRighe || isCoerenteTipoRipartoTestaRighe))
-                        messageList.Add(new MessageItem("Le righe del Movimento Analitico Collegato contengono Tipi Ripartizione non coerenti tra loro o non coerenti con il dato di testa", -1, MessageType.ERROR));
+                        messageList.Add(new MessageItem("Le righe del Movimento Analitico Collegato contengono Tipi Ripartizione non coerenti tra loro o non coerenti con il dato di testa", -1, MessageType.Error));
 
                     // Residual non-deductible VAT not carried by linked rows, treated as
                     // header-level. Example: header total 30 with linked rows carrying 10 and 5
                     // leaves 15.
                     decimal totIndetrTestaCommessa = Entity.CastellettoIvaEDI.TotaleIndetraibileVB - Entity.GetRigheDocumento<RigaDocumentoOperativo>()
                                                                                                            .Where(rd => Entity.GetMovimentoAnaliticoCom().Righe.ToList()
-                                                                                                                         .Exists(r => r.State != EntityState.DELETE && r.LinkIdRiga == rd.IdRiga))
+                                                                                                                         .Exists(r => r.State != EntityState.Deleted && r.LinkIdRiga == rd.IdRiga))
                                                                                                            .Sum(rd => rd.IndetraibileVB);
                     // Only document rows with at least one non-deleted linked analytic row are
                     // balanced.
                     foreach (RigaDocumentoOperativo rigaDocumento in Entity.GetRigheDocumento<RigaDocumentoOperativo>()
                                                                       .Where(rd => Entity.GetMovimentoAnaliticoCom().Righe.ToList()
-                                                                                   .Exists(r => r.State != EntityState.DELETE && r.LinkIdRiga == rd.IdRiga)))
+                                                                                   .Exists(r => r.State != EntityState.Deleted && r.LinkIdRiga == rd.IdRiga)))
                     {
                         // Header-level non-deductible VAT is absorbed by one row only: the last
                         // linked row with non-zero non-deductible VAT. That row may match its
@@ -96,10 +96,10 @@ namespace Pellarex.Operativi
                             && Entity.GetRigheDocumento<RigaDocumentoOperativo>()
                                                                 .Where(rd => rd.IndetraibileVB != 0
                                                                              && Entity.GetMovimentoAnaliticoCom().Righe.ToList()
-                                                                                         .Exists(r => r.State != EntityState.DELETE && r.LinkIdRiga == rd.IdRiga)).Count() != 0
+                                                                                         .Exists(r => r.State != EntityState.Deleted && r.LinkIdRiga == rd.IdRiga)).Count() != 0
                                                                 && rigaDocumento == (Entity.GetRigheDocumento<RigaDocumentoOperativo>()
                                                                                      .Where(rd => rd.IndetraibileVB != 0 && Entity.GetMovimentoAnaliticoCom().Righe.ToList()
-                                                                                                                                 .Exists(r => r.State != EntityState.DELETE && r.LinkIdRiga == rd.IdRiga)).Last()))
+                                                                                                                                 .Exists(r => r.State != EntityState.Deleted && r.LinkIdRiga == rd.IdRiga)).Last()))
                         {
                             // Row amount is |net + non-deductible VAT + non-deductible cost −
                             // CONAI|, compared with the sum of |cost + revenue| over its
@@ -108,23 +108,23 @@ namespace Pellarex.Operativi
                             // or 120 (inner test).
                             if (Math.Abs(rigaDocumento.ImportoNettoRigaVB + rigaDocumento.IndetraibileVB + rigaDocumento.IndetraibileCostoVB - rigaDocumento.ImportoConaiVB) + totIndetrTestaCommessa
                                 != Math.Abs(Entity.GetMovimentoAnaliticoCom().Righe
-                                .Where(r => r.State != EntityState.DELETE && r.LinkIdRiga == rigaDocumento.IdRiga).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB))))
+                                .Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == rigaDocumento.IdRiga).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB))))
                             {
                                 if (Math.Abs(rigaDocumento.ImportoNettoRigaVB + rigaDocumento.IndetraibileVB + rigaDocumento.IndetraibileCostoVB - rigaDocumento.ImportoConaiVB)
                                     != Math.Abs(Entity.GetMovimentoAnaliticoCom().Righe
-                                    .Where(r => r.State != EntityState.DELETE && r.LinkIdRiga == rigaDocumento.IdRiga).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB))))
+                                    .Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == rigaDocumento.IdRiga).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB))))
                                 {
                                     // The company parameter decides whether a mismatch blocks
                                     // (ERROR) or only warns. {0} receives the row number.
-                                    messageList.Add(new MessageItem("La riga documento {0} non quadra con il totale delle righe del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.ERROR : MessageType.WARNING, rigaDocumento.NumeroRiga.ToString()));
+                                    messageList.Add(new MessageItem("La riga documento {0} non quadra con il totale delle righe del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning, rigaDocumento.NumeroRiga.ToString()));
                                 }
                             }
                         }
                         else if (Math.Abs(rigaDocumento.ImportoNettoRigaVB + rigaDocumento.IndetraibileVB + rigaDocumento.IndetraibileCostoVB - rigaDocumento.ImportoConaiVB)
                             != Math.Abs(Entity.GetMovimentoAnaliticoCom().Righe
-                            .Where(r => r.State != EntityState.DELETE && r.LinkIdRiga == rigaDocumento.IdRiga).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB))))
+                            .Where(r => r.State != EntityState.Deleted && r.LinkIdRiga == rigaDocumento.IdRiga).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB))))
                         {
-                            messageList.Add(new MessageItem("La riga documento {0} non quadra con il totale delle righe del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.ERROR : MessageType.WARNING, rigaDocumento.NumeroRiga.ToString()));
+                            messageList.Add(new MessageItem("La riga documento {0} non quadra con il totale delle righe del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning, rigaDocumento.NumeroRiga.ToString()));
                         }
                     }
                     if (Entity.Impostazioni.SpeseAccessorieGeneraMovAnaCom)
@@ -134,42 +134,42 @@ namespace Pellarex.Operativi
                         // checked only when its setting enables it.
                         if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == -5).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB)
                         {
-                            messageList.Add(new MessageItem("Le spese accessorie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.ERROR : MessageType.WARNING));
+                            messageList.Add(new MessageItem("Le spese accessorie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
                     if (Entity.Impostazioni.SpeseBolliGeneraMovAnaCom)
                     {
                         if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == -1).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseBolliVB)
                         {
-                            messageList.Add(new MessageItem("Le spese bolli non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.ERROR : MessageType.WARNING));
+                            messageList.Add(new MessageItem("Le spese bolli non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
                     if (Entity.Impostazioni.SpeseImballoGeneraMovAnaCom)
                     {
                         if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == -4).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseImballoVB)
                         {
-                            messageList.Add(new MessageItem("Le spese di imballo non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.ERROR : MessageType.WARNING));
+                            messageList.Add(new MessageItem("Le spese di imballo non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
                     if (Entity.Impostazioni.SpeseIncassoGeneraMovAnaCom)
                     {
                         if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == -2).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseIncassoVB)
                         {
-                            messageList.Add(new MessageItem("Le spese di incasso non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.ERROR : MessageType.WARNING));
+                            messageList.Add(new MessageItem("Le spese di incasso non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
                     if (Entity.Impostazioni.SpeseSpedizioneGeneraMovAnaCom)
                     {
                         if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == -3).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB)
                         {
-                            messageList.Add(new MessageItem("Le spese di spedizione non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.ERROR : MessageType.WARNING));
+                            messageList.Add(new MessageItem("Le spese di spedizione non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
                     if (Entity.Impostazioni.SpeseVarieGeneraMovAnaCom)
                     {
                         if (Entity.GetMovimentoAnaliticoCom().Righe.Where(r => r.LinkIdRiga == -6).Sum(r => Math.Abs(r.CostoVB + r.RicavoVB)) != Entity.CastellettoIvaEDI.ImponibileSpeseVarieVB)
                         {
-                            messageList.Add(new MessageItem("Le spese varie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.ERROR : MessageType.WARNING));
+                            messageList.Add(new MessageItem("Le spese varie non quadrano con il totale delle righe di spesa corrispondenti del movimento analitico per Commessa collegate", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCommesseBloccante ? MessageType.Error : MessageType.Warning));
                         }
                     }
                 }

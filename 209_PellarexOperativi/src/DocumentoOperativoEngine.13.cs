@@ -250,7 +250,7 @@ namespace Pellarex.Operativi
                 // The check flag is false for a new receipt (Scontrino). It is true for any other
                 // new document. For an existing document it stays true only until numbering has
                 // been assigned.
-                if (Entity.EntityState == CardEntityState.Insert)
+                if (Entity.EntityState == CardEntityState.Added)
                 {
                     if (Entity.TipoDocumento == TipologiaDocumento.Scontrino)
                     {
@@ -330,7 +330,7 @@ namespace Pellarex.Operativi
 
                 //Copiato dalle vendite effettuo questo controllo per verificare se occorre effettuare
                 //una nuova numerazione di documento
-                if (Entity.TipoDocumento == TipologiaDocumento.FatturaPosticipata && Entity.OpzioniDocumento.NumeraDocumento && Entity.EntityState == CardEntityState.Update)
+                if (Entity.TipoDocumento == TipologiaDocumento.FatturaPosticipata && Entity.OpzioniDocumento.NumeraDocumento && Entity.EntityState == CardEntityState.Modified)
                 {
                     // For a deferred invoice updated with numbering enabled, reads the stored
                     // number back from PASDocTeste. An empty value there draws a new number.

@@ -530,7 +530,7 @@ namespace Pellarex.Operativi
             }
 
             // imposto la riga come modificata quindi inserita perche non esisteva prima. Non utilizzto AcceptChanges per altre proprietà che sono gestite
-            rigaAutorizzazione.State = EntityState.Inserted;
+            rigaAutorizzazione.State = EntityState.Added;
 
             Entity.RigheAutorizzazione.Add(rigaAutorizzazione);
         }
@@ -558,7 +558,7 @@ namespace Pellarex.Operativi
             }
 
             // imposto la riga come modificata quindi inserita perche non esisteva prima. Non utilizzto AcceptChanges per altre proprietà che sono gestite
-            rigaAutorizzazione.State = EntityState.Inserted;
+            rigaAutorizzazione.State = EntityState.Added;
 
             Entity.RigheAutorizzazione.Add(rigaAutorizzazione);
         }
@@ -592,7 +592,7 @@ namespace Pellarex.Operativi
                         // A null user code is looked up as an empty string.
                         DataParameters dpar = new DataParameters
                         {
-                            new DataParameter("@CodOperaio", DataType.VarChar, riga.UtenteAutorizzazione ?? string.Empty)
+                            new DataParameter("@CodOperaio", DataType.String, riga.UtenteAutorizzazione ?? string.Empty)
                         };
                         // Metodo di recupero dei dati
                         dbdb.ExecuteRead(dt, quer.ToString(), dpar);

@@ -24,7 +24,7 @@ namespace Pellarex.Operativi
             long tok = Pellarex.Common.UtilityGestionale.Logger.StartTime(null, mItemName);
             switch (Entity.EntityState)
             {
-                case CardEntityState.Append: case CardEntityState.Edit:
+                case CardEntityState.Added: case CardEntityState.Modified:
                     UpdateRiferimenti(db);
                     // Gestisco eventuali flags opzioni documento
                     if (Entity.OpzioniDocumento.NumeraDocumento) { Entity.Emesso = Entity.OpzioniDocumento.NumeraDocumento; }
@@ -45,8 +45,8 @@ namespace Pellarex.Operativi
                     AggiornaLinkMovANACom();
                     if (Entity.GeneraMagazzino)
                     {
-                        if ((Entity.EntityState == CardEntityState.Append) ||
-                            (Entity.EntityState == CardEntityState.Edit && mMovimentoMagazzinoEntity.NumerazioneDaAssegnare))
+                        if ((Entity.EntityState == CardEntityState.Added) ||
+                            (Entity.EntityState == CardEntityState.Modified && mMovimentoMagazzinoEntity.NumerazioneDaAssegnare))
                         {
                             // The number is assigned before base.Update so it is saved with the
                             // movement. On edit it is renumbered only when NumerazioneDaAssegnare
@@ -85,7 +85,7 @@ namespace Pellarex.Operativi
                         Entity.IdMovimentoMagazzino = mMovimentoMagazzinoEntity.IdDocumento;
                         // Lot and serial details are linked only when at least one row that is not
                         // being deleted tracks lots or serials.
-                        if (Entity.GetRigheDocumento<RigaDocumentoBase>().FirstOrDefault(a => (a.GestitoLotti || a.GestitoMatricole) && a.State != EntityState.Delete) != null)
+                        if (Entity.GetRigheDocumento<RigaDocumentoBase>().FirstOrDefault(a => (a.GestitoLotti || a.GestitoMatricole) && a.State != EntityState.Deleted) != null)
                         {
                             UpdateDettagliMovimentoLinked(db);
                         }
@@ -315,7 +315,7 @@ namespace Pellarex.Operativi
                 foreach (var rigaAut in Entity.RigheAutorizzazione)
                 {
                     rigaAut.IdDoc = idDocumento;
-                    rigaAut.State = EntityState.Insert;
+                    rigaAut.State = EntityState.Added;
                 }
 
                 if (Entity.TipoFamiglia == TipoFamigliaDocumento.Cliente)
@@ -409,12 +409,12 @@ namespace Pellarex.Operativi
             // Which total is compared depends on state and direction. An edit being reversed uses
             // the previously stored TotaleDichiarazioneIntento. A new consumption, or a reversal
             // on delete, uses TotaleNonImponibileVB. Any other combination leaves 0.
-            if (Entity.EntityState == CardEntityState.Edit && storna)
+            if (Entity.EntityState == CardEntityState.Modified && storna)
             {
                 totaleConfronto = Entity.TotaleDichiarazioneIntento;
             }
-            if (((Entity.EntityState == CardEntityState.Append || Entity.EntityState == CardEntityState.Edit) && !storna)
-               || (Entity.EntityState == CardEntityState.Delete && storna))
+            if (((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && !storna)
+               || (Entity.EntityState == CardEntityState.Deleted && storna))
             {
                 totaleConfronto = Entity.TotaleNonImponibileVB;
             }
@@ -439,7 +439,7 @@ namespace Pellarex.Operativi
                         if (dtDichiarazione.Rows[0].GetField<decimal>("Importo") - dtDichiarazione.Rows[0].GetField<decimal>("ImportoPlafond") >= totaleConfronto)
                         {
                             strCmd.Clear();
-                            dataParam.Add(new DataParameter("@Importo", DataType.Money, totaleConfronto));
+                            dataParam.Add(new DataParameter("@Importo", DataType.Decimal, totaleConfronto));
                             strCmd.Append("UPDATE STDDichiarazioniIntento SET ImportoPlafond = ImportoPlafond + @Importo ");
                             strCmd.Append("WHERE IdDichiarazione = @IdDichiarazione ");
                             db.ExecuteCommand(strCmd.ToString(), dataParam);
@@ -460,7 +460,7 @@ namespace Pellarex.Operativi
                             //caso 1 : plafond 1 incapiente, plafond2 capiente
                             //caso 2 : plafond1 solo incapiente
                             strCmd.Clear();
-                            dataParam.Add(new DataParameter("@Importo", DataType.Money, mancante));
+                            dataParam.Add(new DataParameter("@Importo", DataType.Decimal, mancante));
                             strCmd.Append("UPDATE STDDichiarazioniIntento SET ImportoPlafond = ImportoPlafond + @Importo ");
                             strCmd.Append("WHERE IdDichiarazione = @IdDichiarazione ");
                             db.ExecuteCommand(strCmd.ToString(), dataParam);
@@ -472,7 +472,7 @@ namespace Pellarex.Operativi
 
                             decimal differenza = totaleConfronto - mancante;
                             strCmd.Clear();
-                            dataParam.Add(new DataParameter("@Importo2", DataType.Money, differenza));
+                            dataParam.Add(new DataParameter("@Importo2", DataType.Decimal, differenza));
                             strCmd.Append("UPDATE STDDichiarazioniIntento SET ImportoPlafond = ImportoPlafond + @Importo2 ");
                             strCmd.Append("WHERE IdDichiarazione = @IdDichiarazione2 ");
                             db.ExecuteCommand(strCmd.ToString(), dataParam);
@@ -499,7 +499,7 @@ namespace Pellarex.Operativi
                             if (totaleConfronto <= dtDichiarazione2.Rows[0].GetField<decimal>("ImportoPlafond"))
                             {
                                 strCmd.Clear();
-                                dataParam.Add(new DataParameter("@Importo", DataType.Money, totaleConfronto));
+                                dataParam.Add(new DataParameter("@Importo", DataType.Decimal, totaleConfronto));
                                 strCmd.Append("UPDATE STDDichiarazioniIntento SET ImportoPlafond = ImportoPlafond - @Importo ");
                                 strCmd.Append("WHERE IdDichiarazione = @IdDichiarazione2 ");
                                 db.ExecuteCommand(strCmd.ToString(), dataParam);
@@ -519,7 +519,7 @@ namespace Pellarex.Operativi
                                 //caso 1 : plafond 2 incapiente, plafond1 capiente
                                 //caso 2 : plafond2 solo incapiente
                                 strCmd.Clear();
-                                dataParam.Add(new DataParameter("@Importo", DataType.Money, mancante));
+                                dataParam.Add(new DataParameter("@Importo", DataType.Decimal, mancante));
                                 strCmd.Append("UPDATE STDDichiarazioniIntento SET ImportoPlafond = ImportoPlafond - @Importo ");
                                 strCmd.Append("WHERE IdDichiarazione = @IdDichiarazione2 ");
                                 db.ExecuteCommand(strCmd.ToString(), dataParam);
@@ -532,7 +532,7 @@ namespace Pellarex.Operativi
 
                                 decimal differenza = totaleConfronto - mancante;
                                 strCmd.Clear();
-                                dataParam.Add(new DataParameter("@Importo2", DataType.Money, differenza));
+                                dataParam.Add(new DataParameter("@Importo2", DataType.Decimal, differenza));
                                 strCmd.Append("UPDATE STDDichiarazioniIntento SET ImportoPlafond = ImportoPlafond - @Importo2 ");
                                 strCmd.Append("WHERE IdDichiarazione = @IdDichiarazione ");
                                 db.ExecuteCommand(strCmd.ToString(), dataParam);
@@ -559,7 +559,7 @@ namespace Pellarex.Operativi
                     if (dtDichiarazione.Rows.Count > 0)
                     {
                         strCmd.Clear();
-                        dataParam.Add(new DataParameter("@Importo", DataType.Money, dtDichiarazione.Rows[0].GetField<decimal>("Importo")));
+                        dataParam.Add(new DataParameter("@Importo", DataType.Decimal, dtDichiarazione.Rows[0].GetField<decimal>("Importo")));
                         if (isFattura)
                         {
                             strCmd.Append("UPDATE STDDichiarazioniIntento SET ImportoPlafond = ImportoPlafond - @Importo ");
@@ -584,7 +584,7 @@ namespace Pellarex.Operativi
                     if (dtDichiarazione.Rows.Count > 0)
                     {
                         strCmd.Clear();
-                        dataParam.Add(new DataParameter("@Importo2", DataType.Money, dtDichiarazione.Rows[0].GetField<decimal>("Importo")));
+                        dataParam.Add(new DataParameter("@Importo2", DataType.Decimal, dtDichiarazione.Rows[0].GetField<decimal>("Importo")));
                         if (isFattura)
                         {
                             strCmd.Append("UPDATE STDDichiarazioniIntento SET ImportoPlafond = ImportoPlafond - @Importo2 ");

@@ -22,7 +22,7 @@ namespace Pellarex.Operativi {
             // flag pair leaves the amount at 0, and the statements still run.
             if ((Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Duplicated) && storna)
                 lImportoDichiarazione = Entity.TotaleDichiarazioneIntento;
-            if (((Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Modified) && !storna) || (Entity.EntityState == CardEntityState.Deleted && storna))
+            if (((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && !storna) || (Entity.EntityState == CardEntityState.Deleted && storna))
                 lImportoDichiarazione = Entity.TotaleNonImponibileVB;
             lDataParameters.Add(new DataParameter("@Importo", DataType.Decimal, lImportoDichiarazione));
             lDataParameters.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdDocumento));

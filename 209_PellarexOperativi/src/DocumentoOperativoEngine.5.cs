@@ -109,10 +109,10 @@ namespace Pellarex.Operativi
 						// This if has no braces and governs the whole if/else below. For a deleted
 						// document the movement is read but neither marked deleted nor refilled,
 						// yet it is still added to the list.
-						if(Entity.EntityState != CardEntityState.DeletedEntity)
+						if(Entity.EntityState != CardEntityState.Deleted)
 							if(!Entity.GeneraMagazzino && Entity.IdMovimentoMagazzino > 0)
 							{
-								mMovimentoMagazzinoEntity.EntityState = CardEntityState.DeletedEntity;
+								mMovimentoMagazzinoEntity.EntityState = CardEntityState.Deleted;
 							}
 							else
 							{
@@ -164,7 +164,7 @@ namespace Pellarex.Operativi
 					TipologiaDocumento.UscitaImmobilizzazioni &&
 					Entity.TipoDocumento !=
 					TipologiaDocumento.AssistenzaTecnica
-					|| Entity.EntityState != CardEntityState.DeletedEntity || !base.LinkedEngine)
+					|| Entity.EntityState != CardEntityState.Deleted || !base.LinkedEngine)
 			{
 
 				long currentAmministrazione =
@@ -253,7 +253,7 @@ namespace Pellarex.Operativi
 
 						// On delete the entry is not refilled; only the non-taxable total is
 						// copied, and only when the entry is a document entry.
-						if(Entity.EntityState != CardEntityState.DeletedEntity)
+						if(Entity.EntityState != CardEntityState.Deleted)
 						{
 							CreateDataLayer<PrimaNotaDocumentiPrepare>("PrimaNotaDocumentiPrepare").FillPrimaNotaEntity(Entity, mPrimaNotaEntity);
 						}
@@ -282,7 +282,7 @@ namespace Pellarex.Operativi
 					{
 						PrimaNotaEngine engineprimanotacontabileprovv = CreateEngine<PrimaNotaEngine>("PrimeNoteContabiliProvv");
 						engineprimanotacontabileprovv.ExecuteReadRegenerate<PrimaNotaEntity>
-							(((DocumentoVenditaEntity)Entity).IdPNContabileProvvDaCancellare).EntityState = CardEntityState.DeletedEntity;
+							(((DocumentoVenditaEntity)Entity).IdPNContabileProvvDaCancellare).EntityState = CardEntityState.Deleted;
 						list.Add(engineprimanotacontabileprovv);
 					}
 					else if(Entity.TipoDocumentoProvvisoria == TipologiaDocumento.Resoconto ||
@@ -295,7 +295,7 @@ namespace Pellarex.Operativi
 						{
 							PrimaNotaEngine engineprimanotacontabileprovv = CreateEngine<PrimaNotaEngine>("PrimeNoteContabiliProvv");
 							engineprimanotacontabileprovv.ExecuteReadRegenerate<PrimaNotaEntity>
-								(Entity.IdPrimaNota).EntityState = CardEntityState.DeletedEntity;
+								(Entity.IdPrimaNota).EntityState = CardEntityState.Deleted;
 							list.Add(engineprimanotacontabileprovv);
 						}
 					}
@@ -319,7 +319,7 @@ namespace Pellarex.Operativi
 						this.mDocumentoOperativoProvvisioriaEngine.ExecuteReadRegenerate<DocumentoOperativoEntity>(Entity.IdDocumentoProvvisoria);
 
 					mDocumentoOperativoProvvisioriaEntity.EntityState =
-						CardEntityState.DeletedEntity;
+						CardEntityState.Deleted;
 
 					list.Add(this.mDocumentoOperativoProvvisioriaEngine);
 
@@ -374,7 +374,7 @@ namespace Pellarex.Operativi
 					CreateEngine<MovimentiCommesseCollegatiEngine>("MovCommesseCollegati");
 				engineMovCommesseCollegate.
 					ExecuteReadRegenerate<MovimentoCommessaCollegatoEntity>
-					(idMovCommessa).EntityState = CardEntityState.DeletedEntity;
+					(idMovCommessa).EntityState = CardEntityState.Deleted;
 				list.Add(engineMovCommesseCollegate);
 			}
 		}
@@ -388,7 +388,7 @@ namespace Pellarex.Operativi
 					CreateEngine<MovimentiCentriDiCostoCollegatiEngine>("MovCdcCollegatiDettagli");
 				engineMovCommesseCollegate.
 					ExecuteReadRegenerate<MovimentiCentriDiCostoCollegatiEntity>
-					(idMovCdc).EntityState = CardEntityState.DeletedEntity;
+					(idMovCdc).EntityState = CardEntityState.Deleted;
 				list.Add(engineMovCommesseCollegate);
 			}
 		}
@@ -399,7 +399,7 @@ namespace Pellarex.Operativi
 		private bool PrimaNotaMancante()
 		{
 			// True only for a deleted document whose IdPrimaNota is 0.
-			if(Entity.EntityState == CardEntityState.DeletedEntity &&
+			if(Entity.EntityState == CardEntityState.Deleted &&
 				Entity.IdPrimaNota == 0)
 			{
 				return true;

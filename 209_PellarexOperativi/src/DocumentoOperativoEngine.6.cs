@@ -246,7 +246,7 @@ namespace Pellarex.Operativi
 			}
 
 			builder.Append("WHERE IdDoc = @IdDoc ");
-			dataParameters.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdDocumento));
+			dataParameters.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDocumento));
 
 			Entity.RigheAutorizzazione = datadb.ExecuteRead<ObservableList<RigaAutorizzazione>>(builder.ToString(), dataParameters);
 		}
@@ -261,7 +261,7 @@ namespace Pellarex.Operativi
 			builder.Append("SELECT IdLink  ");
 			builder.Append("FROM COGPrimeNoteTeste ");
 			builder.Append("WHERE IdPrimanota = @idPrimaNota AND Intra = 0 AND ReverseCharge = 0 AND GeneraAutofattura = 0 ");
-			datadb.ExecuteRead(data, builder.ToString(), new DataParameter("idPrimaNota", DataType.Integer, Entity.IdPrimaNota));
+			datadb.ExecuteRead(data, builder.ToString(), new DataParameter("idPrimaNota", DataType.Int, Entity.IdPrimaNota));
 
 			// True only when the first matching header has a non-zero IdLink. No row, or an entry
 			// that is intra-EU, reverse charge or self-invoiced, gives false.

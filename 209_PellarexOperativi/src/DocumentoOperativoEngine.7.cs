@@ -34,7 +34,7 @@ namespace Pellarex.Operativi
             // A document in suspension with nothing to pay but non-zero tax would never have its
             // tax settled. That is why this is an Alert and not a Warning.
             if (Entity.DocumentoContabile && Entity.IvaEsigibilitaDifferita && Entity.TotaleDaPagareVB == 0 && Entity.TotaleImpostaVB != 0)
-                messageList.Add(new MessageItem("Attenzione, non è possibile registrare un documento in sospensione con totale da pagare uguale a zero ma imposta valorizzata. In questo modo l'imposta non verrà mai liquidata.\n Si consiglia di togliere il flag In Sospensione/Iva per Cassa per far liquidare immediatamente l'imposta." , -1, MessageType.Alert));
+                messageList.Add(new MessageItem("Attenzione, non è possibile registrare un documento in sospensione con totale da pagare uguale a zero ma imposta valorizzata. In questo modo l'imposta non verrà mai liquidata.\n Si consiglia di togliere il flag In Sospensione/Iva per Cassa per far liquidare immediatamente l'imposta." , -1, MessageType.Warning));
             if (!Common.AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione).IsValid)
                 messageList.Add(new MessageItem("La data di registrazione del documento, è riferita ad un esercizio inesistente.", -1, "DataRegistrazione", MessageType.Warning));
             if (!GetNumerazioneDocumento().IsValid)
@@ -58,7 +58,7 @@ namespace Pellarex.Operativi
                         case TipoIva.FuoriCampoIva:
                             break;
                         default:
-                            messageList.Add(new MessageItem("L'aliquota iva {0} inserita sulla registrazione non è fuori campo iva.", -1, MessageType.Alert, new[] { riga.Iva }));
+                            messageList.Add(new MessageItem("L'aliquota iva {0} inserita sulla registrazione non è fuori campo iva.", -1, MessageType.Warning, new[] { riga.Iva }));
                             break;
                     }
                 }
@@ -130,7 +130,7 @@ namespace Pellarex.Operativi
                 // Asks whether to continue when stock posting is requested but no row produces a
                 // stock movement.
                 if (!RigheMovimentoMagazzino())
-                    messageList.Add(new MessageItem("Non ci sono righe che generano una registrazione di magazzino.\nContinuare senza effettuare la registrazione di magazzino?", -1, MessageType.Alert));
+                    messageList.Add(new MessageItem("Non ci sono righe che generano una registrazione di magazzino.\nContinuare senza effettuare la registrazione di magazzino?", -1, MessageType.Warning));
             }
 
             if (Entity.DocumentoContabile && LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
@@ -197,7 +197,7 @@ namespace Pellarex.Operativi
             // This only applies when no journal entry is generated. A company on cash-basis VAT
             // expects every such document to be flagged as deferred.
             if (!Entity.GeneraPrimaNota && Common.AlbeTorCommon.GetParametriAziendaContabili(AlbeTor).AziendaIVAPerCassa && !Entity.IvaEsigibilitaDifferita)
-                messageList.Add(new MessageItem("Azienda soggetta ad IVA per cassa ma documento non indicato come esigibilità IVA differita", -1, MessageType.Alert));
+                messageList.Add(new MessageItem("Azienda soggetta ad IVA per cassa ma documento non indicato come esigibilità IVA differita", -1, MessageType.Warning));
 
             Logger.StopTime(log_token_6);
 
@@ -265,10 +265,10 @@ namespace Pellarex.Operativi
                     if (((DocumentoAcquistoEntity)(object)Entity).ChiusuraAValore)
                         messageList.Add(new MessageItem("Il totale del documento è 0", -1, MessageType.Warning));
                     else
-                        messageList.Add(new MessageItem("Il totale del documento è 0", -1, MessageType.Alert));
+                        messageList.Add(new MessageItem("Il totale del documento è 0", -1, MessageType.Warning));
                 }else
                     if (Entity.TotaleDocumento == 0 && Entity.TipoDocumento != TipologiaDocumento.Preventivo && Entity.TipoDocumento != TipologiaDocumento.DOCUMENTO_CONSEGNA)
-                        messageList.Add(new MessageItem("Il totale del documento è 0", -1, MessageType.Alert));
+                        messageList.Add(new MessageItem("Il totale del documento è 0", -1, MessageType.Warning));
             }
             else
             {
@@ -287,7 +287,7 @@ namespace Pellarex.Operativi
             // With deferred VAT the deposit collection is not recorded automatically and has to be
             // entered by hand.
             if (Entity.IvaEsigibilitaDifferita && Entity.Acconto > 0)
-                messageList.Add(new MessageItem("E' stato impostato il flag di 'Iva ad Esigibilità Differita\\IVA per Cassa' ed è stato specificato un importo di acconto, in questa situazione la registrazione dell'incasso dell'Acconto non verrà effettuata. Sarà necessario registrarla manualmente.", -1, MessageType.Alert));
+                messageList.Add(new MessageItem("E' stato impostato il flag di 'Iva ad Esigibilità Differita\\IVA per Cassa' ed è stato specificato un importo di acconto, in questa situazione la registrazione dell'incasso dell'Acconto non verrà effettuata. Sarà necessario registrarla manualmente.", -1, MessageType.Warning));
             CheckUpdate_IvaAlMargineMetodoGlobale(messageList);
             if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaMovimentazione))
             {
@@ -342,7 +342,7 @@ namespace Pellarex.Operativi
                 {
                     if (Common.AlbeTorCommon.GetPianoDeiConti(AlbeTor, riga.ContoContabile).GeneraMovimentoAnaliticoCDC)
                         if (!riga.GeneraMovimentoAnaliticoCDC)
-                            messageList.Add(new MessageItem("La riga documento {0} non genera Movimentazione Analitica per Centro di Costo sebbene il conto contabile {1} lo preveda", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Warning : MessageType.Alert, new[] { riga.NumeroRiga.ToString(), riga.ContoContabile }));
+                            messageList.Add(new MessageItem("La riga documento {0} non genera Movimentazione Analitica per Centro di Costo sebbene il conto contabile {1} lo preveda", -1, Entity.Impostazioni.ParametriAziendaAnaliticaEDI.QuadraturaCdcBloccante ? MessageType.Warning : MessageType.Warning, new[] { riga.NumeroRiga.ToString(), riga.ContoContabile }));
                 }
             }
         }

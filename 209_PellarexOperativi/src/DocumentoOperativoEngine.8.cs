@@ -20,7 +20,7 @@ namespace Pellarex.Operativi
         protected virtual void CheckConti(MessageList messageList)
         {
             #region Conti parametri azienda
-            const MessageType fatal = MessageType.Fatal;
+            const MessageType fatal = MessageType.Error;
             const MessageType warning = MessageType.Warning;
             PianoDeiConti pdc;
             string tipoDocString;

@@ -153,12 +153,12 @@ namespace Pellarex.Operativi
                 // returns an empty set.
                 var parameters = this.ParametriTesta(idRiga, registrazioneSuccessiva, registrazione.DataCompetenzaIva);
 
-                parameters.Add(new DataParameter("@Descrizione", DataType.Text, registrazione.Descrizione));
+                parameters.Add(new DataParameter("@Descrizione", DataType.String, registrazione.Descrizione));
                 parameters.Add(new DataParameter("@Quantita", DataType.Decimal, registrazione.Quantita));
                 parameters.Add(new DataParameter("@ImportoTotale", DataType.Decimal, registrazione.ImportoTotale));
                 // @CodIva is always added, even when the non-IVA statement has no placeholder for
                 // it.
-                parameters.Add(new DataParameter("@CodIva", DataType.Text, registrazione.CodIvaScorporo));
+                parameters.Add(new DataParameter("@CodIva", DataType.String, registrazione.CodIvaScorporo));
 
                 db.ExecuteCommand(sql.ToString(), parameters);
 

@@ -245,7 +245,7 @@ namespace Pellarex.Operativi {
 			// Checks run only for new or modified documents; unchanged or deleted ones skip master
 			// and row validation.
 			switch (this.Entity.EntityState) {
-				case CardEntityState.New:
+				case CardEntityState.Added:
 				case CardEntityState.Modified:
 					this.CheckUpdateMaster(messageList);
 					this.CheckUpdateSlaves(messageList);
@@ -261,7 +261,7 @@ namespace Pellarex.Operativi {
 			base.PrepareUpdate();
 
 			switch (this.Entity.EntityState) {
-				case CardEntityState.New:
+				case CardEntityState.Added:
 				case CardEntityState.Modified:
 					ParametriAzienda pagAzienda = AlbeTorCommon.GetParametriAzienda(this.AlbeTor);
 

@@ -47,7 +47,7 @@ namespace Pellarex.Operativi
                             .Where(righeDocumento => righeDocumento.IsRigaDiMagazzino
                                 && righeDocumento.TipoDistinta != TipoDistintaBase.ComponenteKit
                                 && righeDocumento.TipoDistinta != TipoDistintaBase.ComponenteBundle
-                                && (righeDocumento.State != EntityState.Original || (righeDocumento.State == EntityState.Original && !(this.Entity.NumerazioneGiaAssegnata)))
+                                && (righeDocumento.State != EntityState.Unchanged || (righeDocumento.State == EntityState.Unchanged && !(this.Entity.NumerazioneGiaAssegnata)))
                                 );
 
                         // Count() runs the deferred query, and CheckDisponibile enumerates it
@@ -65,7 +65,7 @@ namespace Pellarex.Operativi
                             .Where(righeDocumento => righeDocumento.GestitoMatricole
                                 && righeDocumento.TipoDistinta != TipoDistintaBase.ComponenteKit
                                 && righeDocumento.TipoDistinta != TipoDistintaBase.ComponenteBundle
-                                && (righeDocumento.State != EntityState.Original || (righeDocumento.State == EntityState.Original && !(this.Entity.NumerazioneGiaAssegnata)))
+                                && (righeDocumento.State != EntityState.Unchanged || (righeDocumento.State == EntityState.Unchanged && !(this.Entity.NumerazioneGiaAssegnata)))
                                 );
 
                         if (righeCodici.Count() > 0)
@@ -91,7 +91,7 @@ namespace Pellarex.Operativi
                     if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti && riga.TipoRiga == TipoRigaDocumento.Fornitura && string.IsNullOrWhiteSpace(riga.UnitaMisura)
                         && !((DocumentoAcquistoEntity)Entity).Impostazioni.IsPercipiente)
                     {
-                        messageList.Add(new MessageItem("Riga: {0} - Impostare l'unità di misura", -1, MessageType.Completion, riga.NumeroRiga.ToString()));
+                        messageList.Add(new MessageItem("Riga: {0} - Impostare l'unità di misura", -1, MessageType.Info, riga.NumeroRiga.ToString()));
                     }
 
                     if (Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisti)
@@ -101,7 +101,7 @@ namespace Pellarex.Operativi
                         // not reported.
                         if (Entity.TotaleDocumento != 0 && Entity.DocumentoContabile && ((riga.TipoRiga == TipoRigaDocumento.Articolo || riga.TipoRiga == TipoRigaDocumento.Fornitura || riga.TipoRiga == TipoRigaDocumento.FornituraServizi) && riga.Imponibile == 0 && riga.TipoDistinta != TipoDistintaBase.ComponenteBundle 
                         && (Entity.Impostazioni.PromozioniScontoMerce && riga.Sconto1 != 100 || !Entity.Impostazioni.PromozioniScontoMerce)))
-                            messageList.Add(new MessageItem("Riga: {0} - ha valore imponibile nullo.", -1, MessageType.Completion, riga.NumeroRiga.ToString()));
+                            messageList.Add(new MessageItem("Riga: {0} - ha valore imponibile nullo.", -1, MessageType.Info, riga.NumeroRiga.ToString()));
                     }
                     else
                     {
@@ -115,7 +115,7 @@ namespace Pellarex.Operativi
                                 if(riga.Imponibile == 0 && riga.TipoDistinta != TipoDistintaBase.ComponenteBundle && !((RigaDocumentoVendita)riga).Gratuita)
                                 if((Entity.Impostazioni.PromozioniScontoMerce && riga.Sconto1 != 100)|| !Entity.Impostazioni.PromozioniScontoMerce)
                                 {
-                                    messageList.Add(new MessageItem("Riga: {0} - ha valore imponibile nullo.", -1, MessageType.Completion, riga.NumeroRiga.ToString()));
+                                    messageList.Add(new MessageItem("Riga: {0} - ha valore imponibile nullo.", -1, MessageType.Info, riga.NumeroRiga.ToString()));
                                 }
                             }
                            
@@ -136,11 +136,11 @@ namespace Pellarex.Operativi
                     {
                         if (this.KitNonEsploso(riga))
                         {
-                            messageList.Add(new MessageItem("L' articolo {0} alla riga {1} è un Kit non esploso, non verrà generata movimentazione di magazzino per tale Kit", -1, MessageType.Completion, riga.Articolo, riga.NumeroRiga.ToString()));
+                            messageList.Add(new MessageItem("L' articolo {0} alla riga {1} è un Kit non esploso, non verrà generata movimentazione di magazzino per tale Kit", -1, MessageType.Info, riga.Articolo, riga.NumeroRiga.ToString()));
                         }
                         if (this.BundleNonEsploso(riga))
                         {
-                            messageList.Add(new MessageItem("L' articolo {0} alla riga {1} è un Bundle non esploso, non verrà generata movimentazione di magazzino per tale Bundle", -1, MessageType.Completion, riga.Articolo, riga.NumeroRiga.ToString()));
+                            messageList.Add(new MessageItem("L' articolo {0} alla riga {1} è un Bundle non esploso, non verrà generata movimentazione di magazzino per tale Bundle", -1, MessageType.Info, riga.Articolo, riga.NumeroRiga.ToString()));
                         }
                     }
 
@@ -162,7 +162,7 @@ namespace Pellarex.Operativi
                         // A fixed-asset account is accepted only on a Caricazzp row.
                         if(pianoDeiConti.IsValid && pianoDeiConti.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni && riga.TipoRiga != TipoRigaDocumento.Caricazzp)
                         {
-                            messageList.Add(new MessageItem("Riga: {0} - è stato utilizzato un conto definito come di tipo Immobilizzazione ma la riga non è di tipo cespite", -1, MessageType.Completion, riga.NumeroRiga.ToString()));
+                            messageList.Add(new MessageItem("Riga: {0} - è stato utilizzato un conto definito come di tipo Immobilizzazione ma la riga non è di tipo cespite", -1, MessageType.Info, riga.NumeroRiga.ToString()));
                         }
                     }
                 }
@@ -186,7 +186,7 @@ namespace Pellarex.Operativi
                         var righeDocumentoRAEE = Entity.GetRigheDocumento<RigaDocumentoOperativo>().Cast<RigaDocumentoOperativo>().Where(righeDocumento => righeDocumento.RigaCollegata == riga.IdRiga && righeDocumento.IsContributoRAEE);
                         if (righeDocumentoRAEE.Count() == 0)
                         {
-                            messageList.Add(new MessageItem("L' articolo {0} alla riga {1} che è soggetto al RAEE non ha i relativi contributi esplosi", -1, MessageType.Completion, riga.Articolo, riga.NumeroRiga.ToString()));
+                            messageList.Add(new MessageItem("L' articolo {0} alla riga {1} che è soggetto al RAEE non ha i relativi contributi esplosi", -1, MessageType.Info, riga.Articolo, riga.NumeroRiga.ToString()));
                         }
                         else
                         {
@@ -194,7 +194,7 @@ namespace Pellarex.Operativi
                             {
                                 if (riga.Quantita != rd.Quantita)
                                 {
-                                    messageList.Add(new MessageItem("L' articolo {0} alla riga {1} ha il contributo RAEE esploso alla riga {2} con la quantità diversa dalla quantità articolo", -1, MessageType.Completion, riga.Articolo, riga.NumeroRiga.ToString(), rd.NumeroRiga.ToString()));
+                                    messageList.Add(new MessageItem("L' articolo {0} alla riga {1} ha il contributo RAEE esploso alla riga {2} con la quantità diversa dalla quantità articolo", -1, MessageType.Info, riga.Articolo, riga.NumeroRiga.ToString(), rd.NumeroRiga.ToString()));
                                 }
                             }
                         }
@@ -246,7 +246,7 @@ namespace Pellarex.Operativi
                 // Detail rows are paired with document rows on document id and row id. A new
                 // document checks all details; an edited one checks only details of added or
                 // modified rows. Only the Disponibile and Scorta quality states pass.
-                foreach (var r in Entity.DettagliMovimentazione.Cast<RigaDettaglioMovimentazioneBase>().Join(Entity.GetRigheDocumento<RigaDocumentoOperativo>(), righeDettaglio => righeDettaglio.IdDocumento + '\0' + righeDettaglio.IdRiga, righeDocumento => righeDocumento.IdDocumento + '\0' + righeDocumento.IdRiga, (righeDettaglio, righeDocumento) => new { righeDettaglio, righeDocumento }).Where(a => (Entity.EntityState == CardEntityState.New || (Entity.EntityState == CardEntityState.Editing && (a.righeDocumento.State == EntityState.Added || a.righeDocumento.State == EntityState.Modified))) && a.righeDettaglio.StatoQualita != StatoQualita.Disponibile && a.righeDettaglio.StatoQualita != StatoQualita.Scorta).Select(a => a.righeDettaglio))
+                foreach (var r in Entity.DettagliMovimentazione.Cast<RigaDettaglioMovimentazioneBase>().Join(Entity.GetRigheDocumento<RigaDocumentoOperativo>(), righeDettaglio => righeDettaglio.IdDocumento + '\0' + righeDettaglio.IdRiga, righeDocumento => righeDocumento.IdDocumento + '\0' + righeDocumento.IdRiga, (righeDettaglio, righeDocumento) => new { righeDettaglio, righeDocumento }).Where(a => (Entity.EntityState == CardEntityState.Added || (Entity.EntityState == CardEntityState.Modified && (a.righeDocumento.State == EntityState.Added || a.righeDocumento.State == EntityState.Modified))) && a.righeDettaglio.StatoQualita != StatoQualita.Disponibile && a.righeDettaglio.StatoQualita != StatoQualita.Scorta).Select(a => a.righeDettaglio))
                 {
                     // The lot takes precedence over the serial number. A detail with neither
                     // produces no message.

@@ -159,8 +159,8 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
             // Earlier documents are found by walking the fulfilment links backwards, row by row,
             // so the path is followed however each document was generated.
             DataParameters parms = new DataParameters();
-            parms.Add(new DataParameter("TipoDocumento", DataType.Integer, Entity.TipoDocumento));
-            parms.Add(new DataParameter("IdDoc", DataType.Integer, Entity.IdDoc));
+            parms.Add(new DataParameter("TipoDocumento", DataType.Int, Entity.TipoDocumento));
+            parms.Add(new DataParameter("IdDoc", DataType.Int, Entity.IdDoc));
 
             // The anchor takes the documents linked from the current document's rows at level -1.
             // Each recursive step follows only the exact linked row (IdRigaLink) and lowers the
@@ -289,9 +289,9 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
             var db = DataDBFactory.DBCreate();
             DataParameters parms = new DataParameters();
-            parms.Add(new DataParameter("IdDoc", DataType.Integer, idDoc));
-            parms.Add(new DataParameter("TipoDocumento", DataType.Integer, tipoDocumento));
-            parms.Add(new DataParameter("Livello", DataType.Integer, livelloLink));
+            parms.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+            parms.Add(new DataParameter("TipoDocumento", DataType.Int, tipoDocumento));
+            parms.Add(new DataParameter("Livello", DataType.Int, livelloLink));
 
             // The same table substitution as for earlier documents, so the walk forward stays
             // inside the entity's own tables.
@@ -333,7 +333,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
             var db = DataDBFactory.DBCreate();
             DataParameters parms = new DataParameters();
 
-            parms.Add(new DataParameter("@IdMovMag", DataType.Integer, idMovMag));
+            parms.Add(new DataParameter("@IdMovMag", DataType.Int, idMovMag));
 
             // string.Format inserts only the enum constant and a fixed item name. The movement id
             // stays a parameter.
@@ -371,9 +371,9 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
             foreach (var item in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdiniCliente).ToList())
             {
                 DataParameters parms = new DataParameters();
-                parms.Add(new DataParameter("@IdDoc", DataType.Integer, item.IdDocLink));
-                parms.Add(new DataParameter("@TipoDocumento", DataType.Integer, item.TipoDocumentoLink));
-                parms.Add(new DataParameter("@Livello", DataType.Integer, item.LivelloLink));
+                parms.Add(new DataParameter("@IdDoc", DataType.Int, item.IdDocLink));
+                parms.Add(new DataParameter("@TipoDocumento", DataType.Int, item.TipoDocumentoLink));
+                parms.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
 
                 // IdDocLink and IdRigaLink are not filled and stay at their default of 0. The join
                 // below uses only IdDoc and TipoDocumento.
@@ -434,9 +434,9 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
             foreach (var item in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdineLavorazione).ToList())
             {
                 DataParameters parms = new DataParameters();
-                parms.Add(new DataParameter("@IdDoc", DataType.Integer, item.IdDocLink));
-                parms.Add(new DataParameter("@TipoDocumento", DataType.Integer, item.TipoDocumentoLink));
-                parms.Add(new DataParameter("@Livello", DataType.Integer, item.LivelloLink));
+                parms.Add(new DataParameter("@IdDoc", DataType.Int, item.IdDocLink));
+                parms.Add(new DataParameter("@TipoDocumento", DataType.Int, item.TipoDocumentoLink));
+                parms.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
 
                 query = "INSERT INTO ##PackingListOrdini(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(query, parms);
@@ -518,10 +518,10 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
             var db = DataDBFactory.DBCreate();
             DataParameters parms = new DataParameters();
-            parms.Add(new DataParameter("IdDoc", DataType.Integer, idDoc));
-            parms.Add(new DataParameter("TipoDocumento", DataType.Integer, tipoDocumento));
-            parms.Add(new DataParameter("Livello", DataType.Integer, livelloLink));
-            parms.Add(new DataParameter("IdRiga", DataType.Integer, idRiga));
+            parms.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+            parms.Add(new DataParameter("TipoDocumento", DataType.Int, tipoDocumento));
+            parms.Add(new DataParameter("Livello", DataType.Int, livelloLink));
+            parms.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
 
             // Documents generated from packing lists are always looked up in the ATTDoc tables,
             // whatever tables the current entity uses.
@@ -554,7 +554,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
         protected override List<RecordNavigazioneDocumenti> AggiungiDocumentoCorrente(int idDoc)
         {
             DataParameters parms = new DataParameters();
-            parms.Add(new DataParameter("IdDoc", DataType.Integer, idDoc));
+            parms.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
 
             // The current document always gets level 0. The lookup is by IdDoc only, in the
             // entity's header table.
@@ -613,9 +613,9 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
             foreach (var item in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdiniCliente).ToList())
             {
                 DataParameters parms = new DataParameters();
-                parms.Add(new DataParameter("@IdDoc", DataType.Integer, item.IdDocLink));
-                parms.Add(new DataParameter("@TipoDocumento", DataType.Integer, item.TipoDocumentoLink));
-                parms.Add(new DataParameter("@Livello", DataType.Integer, item.LivelloLink));
+                parms.Add(new DataParameter("@IdDoc", DataType.Int, item.IdDocLink));
+                parms.Add(new DataParameter("@TipoDocumento", DataType.Int, item.TipoDocumentoLink));
+                parms.Add(new DataParameter("@Livello", DataType.Int, item.LivelloLink));
 
                 query = "INSERT INTO ##Scontrini(IdDoc, TipoDocumento, Livello) VALUES (@IdDoc, @TipoDocumento, @Livello)";
                 db.ExecuteCommand(query, parms);
@@ -648,7 +648,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
             var db = DataDBFactory.DBCreate();
             DataParameters parms = new DataParameters();
 
-            parms.Add(new DataParameter("@IdDoc", DataType.Integer, Entity.IdDoc));
+            parms.Add(new DataParameter("@IdDoc", DataType.Int, Entity.IdDoc));
 
             // The customer order side is fixed as type 2 at level 0, and production orders always
             // sit at level 1. Only links with TipoLink 2 count. A production order is also

@@ -124,32 +124,32 @@ namespace Pellarex.Operativi
 
 			if (Entity.TipoDocumento != Enum.TipologiaDocumento.Nullo)
 			{
-				sp.Add(new DataParameter("TipoDocumento", "TipoDocumento", Entity.TableName, DataType.Integer,
+				sp.Add(new DataParameter("TipoDocumento", "TipoDocumento", Entity.TableName, DataType.Int,
 												 Operator.Equal, Entity.TipoDocumento));
 			}
 
 			if (!DBHelper.IsNullDate(Entity.DataRegistrazioneDa))
 			{
-				sp.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", Entity.TableName, DataType.DateTime,
-												 Operator.GreaterOrEqual, Entity.DataRegistrazioneDa));
+				sp.Add(new DataParameter("DataRegistrazioneDa", "DataRegistrazione", Entity.TableName, DataType.Date,
+												 Operator.GreatEqual, Entity.DataRegistrazioneDa));
 			}
 
 			if (!DBHelper.IsNullDate(Entity.DataRegistrazioneA))
 			{
-				sp.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", Entity.TableName, DataType.DateTime,
-												 Operator.LessOrEqual, Entity.DataRegistrazioneA));
+				sp.Add(new DataParameter("DataRegistrazioneA", "DataRegistrazione", Entity.TableName, DataType.Date,
+												 Operator.LessEqual, Entity.DataRegistrazioneA));
 			}
 
 			// This filter applies to the party table, not to the document table.
 			if (Entity.IdAnagrafica != 0)
 			{
-				sp.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", Entity.AnagraficaTableName, DataType.Integer,
+				sp.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", Entity.AnagraficaTableName, DataType.Int,
 												 Operator.Equal, Entity.IdAnagrafica));
 			}
 
             if (!string.IsNullOrWhiteSpace(Entity.Proprieta))
 			{
-				sp.Add(new DataParameter("CodProprieta", "CodProprieta", Entity.TableName, DataType.Text,
+				sp.Add(new DataParameter("CodProprieta", "CodProprieta", Entity.TableName, DataType.String,
 												 Operator.Equal, Entity.Proprieta));
 			}
 
@@ -169,7 +169,7 @@ namespace Pellarex.Operativi
 
 			if (numDocCond.Count > 0)
 			{
-				sp.Add(new DataParameter("NumeroDocumento", "NumeroDocumento", Entity.TableName, DataType.Text, Operator.Between, numDocCond));
+				sp.Add(new DataParameter("NumeroDocumento", "NumeroDocumento", Entity.TableName, DataType.String, Operator.Between, numDocCond));
 			}
 
 			return sp;
@@ -179,7 +179,7 @@ namespace Pellarex.Operativi
 		{
 			DataParameters parameters = base.GetFormulas();
 
-			parameters.Add(new DataParameter("PercScontoDecimali", DataType.Integer, CurrentUserContext.PercentualeSconto(UserContext.Current).DecimalNumber));
+			parameters.Add(new DataParameter("PercScontoDecimali", DataType.Int, CurrentUserContext.PercentualeSconto(UserContext.Current).DecimalNumber));
 
 			return parameters;
 		}
@@ -192,7 +192,7 @@ namespace Pellarex.Operativi
 			DataDB db = DataDBFactory.DBCreate();
 			string cmdText = "SELECT COUNT(*) FROM ATTUtentiAgentiTesta WHERE UtenteLogin = @Utente";
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("Utente", DataType.Text, Pellarex.EstroAF.UserContext.Current.User));
+			parameters.Add(new DataParameter("Utente", DataType.String, Pellarex.EstroAF.UserContext.Current.User));
 
 			return db.ExecuteScalar<int>(cmdText, parameters) == 0;
 		}

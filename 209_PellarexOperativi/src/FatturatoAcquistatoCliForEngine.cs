@@ -54,12 +54,12 @@ namespace Pellarex.Operativi
             // flags set add two parameters, neither adds none.
             if (this.Entity.OrdinatoPerAnagrafica)
             {
-                formuleRel.Add(new DataParameter("OrdAnagrafica", DataType.Bool, true));
+                formuleRel.Add(new DataParameter("OrdAnagrafica", DataType.Boolean, true));
             }
 
             if (this.Entity.OrdinatoPerFatturato)
             {
-                formuleRel.Add(new DataParameter("OrdAnagrafica", DataType.Bool, false));
+                formuleRel.Add(new DataParameter("OrdAnagrafica", DataType.Boolean, false));
             }
 
             return formuleRel;

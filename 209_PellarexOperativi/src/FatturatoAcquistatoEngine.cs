@@ -104,7 +104,7 @@ namespace Pellarex.Operativi
                     "Emesso",
                     "Emesso",
                     this.Entity.TabellaTeste,
-                    DataType.Bool,
+                    DataType.Boolean,
                     Operator.Equal,
                     true));
             }
@@ -117,7 +117,7 @@ namespace Pellarex.Operativi
                     "Registrato",
                     "Registrato",
                     this.Entity.TabellaTeste,
-                    DataType.Bool,
+                    DataType.Boolean,
                     Operator.Equal,
                     true));
             }
@@ -193,7 +193,7 @@ namespace Pellarex.Operativi
             DataParameters formuleRel = base.GetFormulas();
             // Passes the flag to the report formulas as well as printing it in the header, so the
             // report can compute the net amount.
-            formuleRel.Add(new DataParameter("DecurtaCONAI", DataType.Bool, this.Entity.DecurtaCONAI));
+            formuleRel.Add(new DataParameter("DecurtaCONAI", DataType.Boolean, this.Entity.DecurtaCONAI));
             return formuleRel;
         }
     }

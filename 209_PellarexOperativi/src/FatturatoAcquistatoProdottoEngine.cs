@@ -67,12 +67,12 @@ namespace Pellarex.Operativi
             // If neither is set, none is added.
             if (this.Entity.OrdinatoPerProdotto)
             {
-                formuleRel.Add(new DataParameter("OrdArticolo", DataType.Bool, true));
+                formuleRel.Add(new DataParameter("OrdArticolo", DataType.Boolean, true));
             }
 
             if (this.Entity.OrdinatoPerFatturato)
             {
-                formuleRel.Add(new DataParameter("OrdArticolo", DataType.Bool, false));
+                formuleRel.Add(new DataParameter("OrdArticolo", DataType.Boolean, false));
             }
 
             return formuleRel;
@@ -134,7 +134,7 @@ namespace Pellarex.Operativi
                 "TipoRiga",
                 this.Entity.TabellaRighe,
                 DataType.Int,
-                Operator.MultivalueEqual,
+                Operator.Equal,
                 tipoRigaOr));
 
             UtilityGestionaleDataLayer topic = this.CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer");
@@ -155,7 +155,7 @@ namespace Pellarex.Operativi
                             "CodArt",
                             this.Entity.TabellaRighe,
                             DataType.String,
-                            Operator.MultivalueIn,
+                            Operator.In,
                             codArtBetween));
             }
 

@@ -45,8 +45,8 @@ namespace Pellarex.Operativi
 			DataParameters parameters = base.GetFormulas();
 
 			ParametriAzienda parametri = AlbeTorCommon.GetParametriAzienda(AlbeTor);
-			parameters.Add(new DataParameter("CondizioniGenerali", DataType.Text, parametri.CondizioniGenerali));
-			parameters.Add(new DataParameter("PercScontoDecimali", DataType.Integer, CurrentUserContext.PercentualeSconto(UserContext.Current).DecimalNumber));
+			parameters.Add(new DataParameter("CondizioniGenerali", DataType.String, parametri.CondizioniGenerali));
+			parameters.Add(new DataParameter("PercScontoDecimali", DataType.Int, CurrentUserContext.PercentualeSconto(UserContext.Current).DecimalNumber));
 
 			return parameters;
 		}
@@ -61,15 +61,15 @@ namespace Pellarex.Operativi
 			{
 				if (Entity.TipoFamiglia == TipoFamigliaDocumento.DocPS)
 				{
-					sp.Add(new DataParameter("IdDoc", "IdDoc", "PASDocTeste", DataType.Integer, Operator.Equal, Entity.IdDocumento));
+					sp.Add(new DataParameter("IdDoc", "IdDoc", "PASDocTeste", DataType.Int, Operator.Equal, Entity.IdDocumento));
 				}
 				else if(Entity.TipoDocumento == TipologiaDocumento.PackingList)
 				{
-					sp.Add(new DataParameter("IdDoc", "IdDoc", "ATTPackingTeste", DataType.Integer, Operator.Equal, Entity.IdDocumento));
+					sp.Add(new DataParameter("IdDoc", "IdDoc", "ATTPackingTeste", DataType.Int, Operator.Equal, Entity.IdDocumento));
 				}
 				else
 				{
-					sp.Add(new DataParameter("IdDoc", "IdDoc", "ATTDocTeste", DataType.Integer, Operator.Equal, Entity.IdDocumento));
+					sp.Add(new DataParameter("IdDoc", "IdDoc", "ATTDocTeste", DataType.Int, Operator.Equal, Entity.IdDocumento));
 				}
 			}
 
@@ -106,8 +106,8 @@ namespace Pellarex.Operativi
 			DataDB db = DataDBFactory.DBCreate();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@UserName", DataType.Text, Pellarex.EstroAF.UserContext.Current.User));
-			parameters.Add(new DataParameter("@ItemName", DataType.Text, mItemName));
+			parameters.Add(new DataParameter("@UserName", DataType.String, Pellarex.EstroAF.UserContext.Current.User));
+			parameters.Add(new DataParameter("@ItemName", DataType.String, mItemName));
 
 			if (Entity.TipoDocumento != TipologiaDocumento.PackingList)
 			{
@@ -209,9 +209,9 @@ namespace Pellarex.Operativi
 			DataTable dt = new DataTable();
 
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, Entity.IdAnagrafica));
-			parameters.Add(new DataParameter("@NroDocumento", DataType.Text, Entity.DaNumeroDocumento));
-			parameters.Add(new DataParameter("@TipoDocumento", DataType.Integer, tipoDocumento));
+			parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
+			parameters.Add(new DataParameter("@NroDocumento", DataType.String, Entity.DaNumeroDocumento));
+			parameters.Add(new DataParameter("@TipoDocumento", DataType.Int, tipoDocumento));
 
 			StringBuilder sb = new StringBuilder();
 			sb.Append("SELECT IdDoc FROM attdocteste");
@@ -253,8 +253,8 @@ namespace Pellarex.Operativi
 			// range.
 			if (numerazioni.Count > 0)
 			{
-				parameters.Add(new DataParameter("@DaNumeroDocumento", DataType.Text, numerazioni[0]));
-				parameters.Add(new DataParameter("@ANumeroDocumento", DataType.Text, numerazioni[1]));
+				parameters.Add(new DataParameter("@DaNumeroDocumento", DataType.String, numerazioni[0]));
+				parameters.Add(new DataParameter("@ANumeroDocumento", DataType.String, numerazioni[1]));
 			}
 
 			if (Entity.TipoFamiglia == TipoFamigliaDocumento.DocPS)
@@ -264,16 +264,16 @@ namespace Pellarex.Operativi
 				if (Entity.TipoDocumento != TipologiaDocumento.AccontoFornitore && Entity.TipoDocumento != TipologiaDocumento.MovimentoContoMetallo && 
 					Entity.TipoDocumento != TipologiaDocumento.NotaDiAccreditoAnticipoFornitore && Entity.TipoDocumento != TipologiaDocumento.NotaDiAccreditoMetallo)
 				{
-					parameters.Add(new DataParameter("StatoEmissione", DataType.Integer, (int)Enum.StatoEmissioneDocumento.FatturaNonEmessa));
+					parameters.Add(new DataParameter("StatoEmissione", DataType.Int, (int)Enum.StatoEmissioneDocumento.FatturaNonEmessa));
 				}
 				if (Entity.TipoDocumento == TipologiaDocumento.AccontoSaldoContabilizzato || Entity.TipoDocumento == TipologiaDocumento.SaldoOrdineContabilizzato ||
 					Entity.TipoDocumento == TipologiaDocumento.MovimentoContoMetallo || Entity.TipoDocumento == TipologiaDocumento.NotaDiAccreditoAnticipoFornitore)
 				{
-					parameters.Add(new DataParameter("StatoRegistrazione", DataType.Integer, (int)StatoRegistrazioneDocumento.NonRegistrato));
+					parameters.Add(new DataParameter("StatoRegistrazione", DataType.Int, (int)StatoRegistrazioneDocumento.NonRegistrato));
 				}
 				if (Entity.TipoDocumento == TipologiaDocumento.MovimentoContoMetallo || Entity.TipoDocumento == TipologiaDocumento.NotaDiAccreditoAnticipoFornitore)
 				{
-					parameters.Add(new DataParameter("StatoMagazzino", DataType.Integer, (int)StatoMagazzinoDocumento.DaNonScaricare));
+					parameters.Add(new DataParameter("StatoMagazzino", DataType.Int, (int)StatoMagazzinoDocumento.DaNonScaricare));
 				}
 
 				tabellaStampe = "PASStampaDocumenti";
@@ -282,7 +282,7 @@ namespace Pellarex.Operativi
 			{
 				if (Entity.TipoDocumento == TipologiaDocumento.Vendite)
 				{
-					parameters.Add(new DataParameter("StatoMagazzino", DataType.Integer, (int)StatoMagazzinoDocumento.DaNonScaricare));
+					parameters.Add(new DataParameter("StatoMagazzino", DataType.Int, (int)StatoMagazzinoDocumento.DaNonScaricare));
 				}
 				if (Entity.TipoDocumento == TipologiaDocumento.DocTrasporto)
 				{
@@ -297,10 +297,10 @@ namespace Pellarex.Operativi
 					switch (Entity.StatoDocumento)
 					{
 						case StatoDocumentoDDT.NonFatturato:
-							parameters.Add(new DataParameter("StatoRegistrazione", DataType.Integer, (int)StatoRegistrazioneDocumento.NonRegistrato));
+							parameters.Add(new DataParameter("StatoRegistrazione", DataType.Int, (int)StatoRegistrazioneDocumento.NonRegistrato));
 							break;
 						case StatoDocumentoDDT.FatturazioneIncompleta:
-							parameters.Add(new DataParameter("StatoRegistrazione", DataType.Integer, (int)StatoRegistrazioneDocumento.Manuale));
+							parameters.Add(new DataParameter("StatoRegistrazione", DataType.Int, (int)StatoRegistrazioneDocumento.Manuale));
 							break;
 					}
 				}
@@ -309,7 +309,7 @@ namespace Pellarex.Operativi
 				if (Entity.TipoDocumento == TipologiaDocumento.PackingList)
 				{
 					tabellaStampe = "ATTStampaPackingList";
-					parameters.Add(new DataParameter("TipoAnagrafica", DataType.Integer, (int)Entity.TipologiaAnagrafica));
+					parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, (int)Entity.TipologiaAnagrafica));
 				}
 				else
 				{

@@ -216,7 +216,7 @@ namespace Pellarex.Operativi
         protected override void AggiornaDocumento(Common.InvioMailSimulazione mail, DataDB db)
         {
             var sb = new StringBuilder();
-            var param = new DataParameter("@IdDoc", DataType.Int32, mail.IdDocumento);
+            var param = new DataParameter("@IdDoc", DataType.Int, mail.IdDocumento);
 
             sb.Append(string.Format("UPDATE {0} SET Inviato = 1 ", (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo || Entity.TipoFamiglia == TipoFamigliaDocumento.Offerta) ? "ATTDocTeste" : "PASDocTeste"));
             sb.Append("WHERE IdDoc = @IdDoc ");
@@ -256,7 +256,7 @@ namespace Pellarex.Operativi
         {
             DataDB db = DataDBFactory.DBCreate();
             var SqlText = new StringBuilder();
-            var param = new DataParameter("@IdDoc", DataType.Int32, ((FincatoDocumentoOperativoEntity)reportEntity).IdDocumento);
+            var param = new DataParameter("@IdDoc", DataType.Int, ((FincatoDocumentoOperativoEntity)reportEntity).IdDocumento);
 
             SqlText.Append("SELECT NumeroDocumento, DataDocumento, Accompagnatoria ");
             SqlText.AppendFormat("FROM {0} ", (Entity.TipoFamiglia == TipoFamigliaDocumento.Attivo || Entity.TipoFamiglia == TipoFamigliaDocumento.Offerta) ? "ATTDocTeste" : "PASDocTeste");

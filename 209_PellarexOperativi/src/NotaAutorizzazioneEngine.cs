@@ -257,7 +257,7 @@ namespace Pellarex.Operativi
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("IdPratica", DataType.Text, idPratica));
+            parameters.Add(new DataParameter("IdPratica", DataType.String, idPratica));
 
             string sql = string.Empty;
             if (primoFirmatario == TipoFirmatarioSignBook.PrimoFirmatario || primoFirmatario == TipoFirmatarioSignBook.NessunFirmatarioSignBook)
@@ -295,7 +295,7 @@ namespace Pellarex.Operativi
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("Idlink", DataType.Text, idDoc.ToString()));
+            parameters.Add(new DataParameter("Idlink", DataType.String, idDoc.ToString()));
 
             string sql = "SELECT IdPraticaFirmaSignBook FROM DMSDocInfo WHERE IdLink = @IdLink AND Stato <> 1 AND isnull(CodicePraticaFirmaSignBook,'') <> ''";
 
@@ -319,7 +319,7 @@ namespace Pellarex.Operativi
             DataDB db = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("Idlink", DataType.Text, idDoc.ToString()));
+            parameters.Add(new DataParameter("Idlink", DataType.String, idDoc.ToString()));
 
             string sql = "SELECT iddoc FROM DMSDocInfo WHERE IdLink = @IdLink ";
 
@@ -375,7 +375,7 @@ namespace Pellarex.Operativi
             string sql = @"SELECT IDDoc, IdFileSignBook
                            FROM DMSDocInfo
                            WHERE IdPraticaFirmaSignBook = @IdPraticaSignBook";
-            DataParameter par1 = new DataParameter("IdPraticaSignBook", DataType.Text, idPratica);
+            DataParameter par1 = new DataParameter("IdPraticaSignBook", DataType.String, idPratica);
             return db.ExecuteRead<List<RigaDocumentoSignBook>>(sql, par1);
         }
 

@@ -133,7 +133,7 @@ namespace Pellarex.Operativi
 
             // Only the forward move out of the "Selezione" step requires at least one selected
             // document.
-            if (operation == WizardOperation.MoveForward && Entity.CurrentState == "Selezione")
+            if (operation == WizardOperation.NextState && Entity.CurrentState == "Selezione")
             {
                 if (!DocumentiSelezionati())
                 {
@@ -394,7 +394,7 @@ namespace Pellarex.Operativi
             StringBuilder sqlNegativoMaster = new StringBuilder();
             StringBuilder sqlNegativoErrori = new StringBuilder();
             // Errors are tied to their document row by IdDoc.
-            relationMasterSlave = new PropertyRelation("IdDoc", "IdDoc", DataType.Integer);
+            relationMasterSlave = new PropertyRelation("IdDoc", "IdDoc", DataType.Int);
             // Default Sql per gli esiti negativi
             sqlNegativoMaster.Append("SELECT * ");
             sqlNegativoMaster.AppendFormat("INTO {0} ", TempTablePlaceHolder);
@@ -510,8 +510,8 @@ namespace Pellarex.Operativi
                     {
                         DataParameters param = new DataParameters();
 
-                        param.Add(new DataParameter("@TipoFamiglia", DataType.Integer, Entity.TipoFamiglia));
-                        param.Add(new DataParameter("@IdDoc", DataType.Integer, documento.IdDocumento));
+                        param.Add(new DataParameter("@TipoFamiglia", DataType.Int, Entity.TipoFamiglia));
+                        param.Add(new DataParameter("@IdDoc", DataType.Int, documento.IdDocumento));
 
                         StringBuilder exclude = new StringBuilder();
                         exclude.Append("UPDATE SSTOperazioniDifferiteDocumenti SET EscludiControllo = 1 ");
@@ -594,8 +594,8 @@ namespace Pellarex.Operativi
                     {
                         DataParameters param = new DataParameters();
 
-                        param.Add(new DataParameter("@TipoFamiglia", DataType.Integer, Entity.TipoFamiglia));
-                        param.Add(new DataParameter("@IdDoc", DataType.Integer, documento.IdDocumento));
+                        param.Add(new DataParameter("@TipoFamiglia", DataType.Int, Entity.TipoFamiglia));
+                        param.Add(new DataParameter("@IdDoc", DataType.Int, documento.IdDocumento));
                         
                         StringBuilder exclude = new StringBuilder();
                         exclude.Append("UPDATE SSTOperazioniDifferiteDocumenti SET EscludiControllo = 0 ");
@@ -912,7 +912,7 @@ namespace Pellarex.Operativi
         protected void SalvaEsitoPositivo(DataDB db, int IdStatoSalvato)
         {
 
-            DataParameters param = new DataParameters(new DataParameter("IdOperazioniDifferite", DataType.Integer, IdStatoSalvato));
+            DataParameters param = new DataParameters(new DataParameter("IdOperazioniDifferite", DataType.Int, IdStatoSalvato));
             param.Add(new DataParameter("@TipoFamiglia", DataType.String, Entity.TipoFamiglia));
 
             StringBuilder sql = new StringBuilder();
@@ -929,7 +929,7 @@ namespace Pellarex.Operativi
 
         protected void SalvaSimulazione(DataDB db, int IdStatoSalvato)
         {
-            DataParameters param = new DataParameters(new DataParameter("IdOperazioniDifferite", DataType.Integer, IdStatoSalvato));
+            DataParameters param = new DataParameters(new DataParameter("IdOperazioniDifferite", DataType.Int, IdStatoSalvato));
             param.Add(new DataParameter("@TipoFamiglia", DataType.String, Entity.TipoFamiglia));
 
             StringBuilder sql = new StringBuilder();
@@ -952,7 +952,7 @@ namespace Pellarex.Operativi
 
         protected void SalvaSelezioni(DataDB db, int IdStatoSalvato)
         {
-            DataParameters param = new DataParameters(new DataParameter("IdOperazioniDifferite", DataType.Integer, IdStatoSalvato));
+            DataParameters param = new DataParameters(new DataParameter("IdOperazioniDifferite", DataType.Int, IdStatoSalvato));
             param.Add(new DataParameter("@TipoFamiglia", DataType.String, Entity.TipoFamiglia));
 
             StringBuilder sql = new StringBuilder();
@@ -983,8 +983,8 @@ namespace Pellarex.Operativi
         {
             StringBuilder sql = new StringBuilder();
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@IdOperazioniDifferite", DataType.Integer, idTrasformazione));
-            param.Add(new DataParameter("@TipoFamiglia", DataType.Integer, Entity.TipoFamiglia));
+            param.Add(new DataParameter("@IdOperazioniDifferite", DataType.Int, idTrasformazione));
+            param.Add(new DataParameter("@TipoFamiglia", DataType.Int, Entity.TipoFamiglia));
 
             sql.Append("INSERT INTO SSTOperazioniDifferiteListaControlloNegativoTeste (IdOperazioniDifferite, IdDoc, IdAnagrafica, DataRegistrazione, ");
             sql.Append("DataDocumento, NumeroDocumento, SezionaleIva, ");
@@ -1008,7 +1008,7 @@ namespace Pellarex.Operativi
         protected void CancellaStato(DataDB db, int idStato)
         {
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@IdOperazioniDifferite", DataType.Integer, idStato));
+            param.Add(new DataParameter("@IdOperazioniDifferite", DataType.Int, idStato));
 
             // The family is taken from the item name, not from the entity. For other item names
             // @TipoFamiglia is not passed to the stored procedure.
@@ -1030,13 +1030,13 @@ namespace Pellarex.Operativi
             StringBuilder sql = new StringBuilder();
 
             DataParameters param = new DataParameters();
-            param.Add(new DataParameter("@IdOperazioniDifferite", DataType.Integer, IdStatoSalvato));
+            param.Add(new DataParameter("@IdOperazioniDifferite", DataType.Int, IdStatoSalvato));
             param.Add(new DataParameter("@Descrizione", DataType.String, Entity.DescrizioneStato));
             // Only the entity's own serialized members go in here. The temp-table contents are
             // copied into the SST tables by the Salva methods that follow.
             param.Add(new DataParameter("@Entita", DataType.String, SerializeHelper.DataContractSerialize(Entity, false)));
             param.Add(new DataParameter("@TipoFamiglia", DataType.String, Entity.TipoFamiglia));
-            param.Add(new DataParameter("@Data", DataType.DateTime, UserContext.Current.DataApplicazione));
+            param.Add(new DataParameter("@Data", DataType.Date, UserContext.Current.DataApplicazione));
 
             sql.Append("INSERT INTO SSTOperazioniDifferite ");
             sql.Append("(IdOperazioniDifferite, Descrizione, Entita, TipoFamiglia, Data) ");
@@ -1084,7 +1084,7 @@ namespace Pellarex.Operativi
             StringBuilder sql = new StringBuilder();
             DataParameters param = new DataParameters();
 
-            param.Add(new DataParameter("@IdOperazioniDifferite", DataType.Integer, IdOperazioniDifferite));
+            param.Add(new DataParameter("@IdOperazioniDifferite", DataType.Int, IdOperazioniDifferite));
             // The family comes from the item name, because Entity is not loaded yet at this point.
             // An item name other than the two checked here adds no @TipoFamiglia parameter to the
             // query.
@@ -1122,7 +1122,7 @@ namespace Pellarex.Operativi
 
             StringBuilder sqlMaster = new StringBuilder();
             StringBuilder sqlSlave = new StringBuilder();
-            DataParameters param = new DataParameters(new DataParameter("@IdOperazioniDifferite", DataType.Integer, idOperazione));
+            DataParameters param = new DataParameters(new DataParameter("@IdOperazioniDifferite", DataType.Int, idOperazione));
             param.Add(new DataParameter("@TipoFamiglia", DataType.String, Entity.TipoFamiglia));
 
             // Sql Negativo
@@ -1174,7 +1174,7 @@ namespace Pellarex.Operativi
             StringBuilder sqlMaster = new StringBuilder();
             StringBuilder sqlSlave = new StringBuilder();
 
-            DataParameters param = new DataParameters(new DataParameter("@IdOperazioniDifferite", DataType.Integer, idOperazione));
+            DataParameters param = new DataParameters(new DataParameter("@IdOperazioniDifferite", DataType.Int, idOperazione));
             param.Add(new DataParameter("@TipoFamiglia", DataType.String, Entity.TipoFamiglia));
 
             sqlMaster.AppendFormat("SELECT SSTOperazioniDifferiteAnagraficheSimulazione.* INTO {0} ", TempTablePlaceHolder);
@@ -1216,7 +1216,7 @@ namespace Pellarex.Operativi
             StringBuilder sqlMaster = new StringBuilder();
             StringBuilder sqlSlave = new StringBuilder();
 
-            DataParameters param = new DataParameters(new DataParameter("@IdOperazioniDifferite", DataType.Integer, idOperazione));
+            DataParameters param = new DataParameters(new DataParameter("@IdOperazioniDifferite", DataType.Int, idOperazione));
             param.Add(new DataParameter("@TipoFamiglia", DataType.String, Entity.TipoFamiglia));
 
             sqlMaster.AppendFormat("SELECT SSTOperazioniDifferiteAnagrafiche.* INTO {0} ", TempTablePlaceHolder);

@@ -48,8 +48,8 @@ namespace Pellarex.Operativi
             {
                 // The product code must be a string entry under "prodotto", and the detail flag is
                 // always true here.
-                parameters.Add(new DataParameter("@Prodotto", DataType.Char, (string)param.Parameters["prodotto"].Value));
-                parameters.Add(new DataParameter("@Dettaglio", DataType.Logical, true));
+                parameters.Add(new DataParameter("@Prodotto", DataType.String, (string)param.Parameters["prodotto"].Value));
+                parameters.Add(new DataParameter("@Dettaglio", DataType.Boolean, true));
             }
 
             var datatable = this.CreateTempTableSP<RigaDettaglioDateConsegna>("RigheDettaglio", "PASProdottoDateConsegna", parameters, "DataConsegna");

@@ -123,7 +123,7 @@ namespace Pellarex.Operativi
 		{
 			base.CheckUpdate(messageList);
 
-			if (Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Duplicated)
+			if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Duplicated)
 			{
 				if (!String.IsNullOrWhiteSpace(Entity.CausaleContabile))
 				{
@@ -185,8 +185,8 @@ namespace Pellarex.Operativi
 			StringBuilder sb = new StringBuilder();
 			DataParameters parameters = new DataParameters();
 
-			parameters.Add(new DataParameter("@CodProprieta", DataType.Text, codProprieta));
-			parameters.Add(new DataParameter("@Famiglia", DataType.Text, famiglia));
+			parameters.Add(new DataParameter("@CodProprieta", DataType.String, codProprieta));
+			parameters.Add(new DataParameter("@Famiglia", DataType.String, famiglia));
 
 			sb.Append("DELETE FROM STDParametriEsplosioneDistinta ");
 			sb.Append("WHERE CodProprieta = @CodProprieta AND Famiglia = @Famiglia ");
@@ -223,7 +223,7 @@ namespace Pellarex.Operativi
             // TOP 1 is enough because only the existence of a matching header matters.
             sb.Append("SELECT TOP 1 CodProprieta FROM " + table + " WHERE ISNULL(CodProprieta, '') = @CodProprieta ");
 
-			DataParameter param = new DataParameter("@CodProprieta", DataType.Text, Entity.Proprieta);
+			DataParameter param = new DataParameter("@CodProprieta", DataType.String, Entity.Proprieta);
 
 			DataTable data = new DataTable();
 			DataDBFactory.DBCreate().ExecuteRead(data, sb.ToString(), param);

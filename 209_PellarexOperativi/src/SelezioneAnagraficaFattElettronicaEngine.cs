@@ -54,8 +54,8 @@ namespace Pellarex.Operativi
 
 
             // The VAT and tax codes are passed as query parameters, not concatenated into the SQL.
-            parameters.Add(new DataParameter("PartitaIva", DataType.Text, par.PartitaIva));
-            parameters.Add(new DataParameter("CodiceFiscale", DataType.Text, par.CodiceFiscale));
+            parameters.Add(new DataParameter("PartitaIva", DataType.String, par.PartitaIva));
+            parameters.Add(new DataParameter("CodiceFiscale", DataType.String, par.CodiceFiscale));
 
             sql.Append("SELECT IdAnagrafica, RagioneSociale, CodiceFiscale, Citta, Provincia, CodNazione, CodDivisa ");
             sql.Append("FROM STDAnagrafiche ");

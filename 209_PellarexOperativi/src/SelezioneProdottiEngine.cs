@@ -301,27 +301,27 @@ namespace Pellarex.Operativi
             }
             if (Entity.IdDocContratto != 0)
             {
-                parWhere.Add(new DataParameter("@IdDocContratto", DataType.Char, Entity.IdDocContratto));
+                parWhere.Add(new DataParameter("@IdDocContratto", DataType.String, Entity.IdDocContratto));
                 sqlWhere.Append("AND CP.IdDoc =  @IdDocContratto ");
             }
             if (!string.IsNullOrWhiteSpace(Entity.Articolo))
             {
-                parWhere.Add(new DataParameter("@CodArt", DataType.Char, this.Entity.Articolo));
+                parWhere.Add(new DataParameter("@CodArt", DataType.String, this.Entity.Articolo));
                 sqlWhere.Append("AND P.CodArt = @CodArt ");
             }
             if (!string.IsNullOrWhiteSpace(Entity.TipologiaProdotto))
             {
-                parWhere.Add(new DataParameter("@CodTipologiaProdotto", DataType.Char, this.Entity.TipologiaProdotto));
+                parWhere.Add(new DataParameter("@CodTipologiaProdotto", DataType.String, this.Entity.TipologiaProdotto));
                 sqlWhere.Append("AND P.CodTipologiaProdotto = @CodTipologiaProdotto ");
             }
             if (!string.IsNullOrWhiteSpace(Entity.Famiglia))
             {
-                parWhere.Add(new DataParameter("@CodFamiglia", DataType.Char, this.Entity.Famiglia));
+                parWhere.Add(new DataParameter("@CodFamiglia", DataType.String, this.Entity.Famiglia));
                 sqlWhere.Append("AND P.CodFamiglia = @CodFamiglia ");
             }
             if (!string.IsNullOrWhiteSpace(Entity.Classe))
             {
-                parWhere.Add(new DataParameter("@CodClasse", DataType.Char, this.Entity.Classe));
+                parWhere.Add(new DataParameter("@CodClasse", DataType.String, this.Entity.Classe));
                 sqlWhere.Append("AND P.CodClasse = @CodClasse ");
             }
             return sqlWhere.ToString();

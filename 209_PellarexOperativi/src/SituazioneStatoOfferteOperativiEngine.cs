@@ -82,7 +82,7 @@ namespace Pellarex.Operativi
                 "TipoRiga",
                 "RIGHE",
                 DataType.Int,
-                Operator.MultivalueEqual,
+                Operator.Equal,
                 tipoRigaOr));
             // 0 keeps documents not closed, 1 only closed ones, 2 adds no filter. Other values add
             // nothing.
@@ -102,7 +102,7 @@ namespace Pellarex.Operativi
                         "Chiusa",
                         "Chiusa",
                         "RIGHE",
-                        DataType.Bool,
+                        DataType.Boolean,
                         Operator.Equal,
                         false));
                     break;
@@ -136,7 +136,7 @@ namespace Pellarex.Operativi
                             "CodArt",
                             "MAGAnagraficaArticoli",
                             DataType.String,
-                            Operator.MultivalueIn,
+                            Operator.In,
                             codArtBetween));
             }
             

@@ -110,12 +110,12 @@ namespace Pellarex.Operativi
         private TempTable LeggiDocumenti()
         {
             var parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Numeric, this.Entity.IdAnagrafica));
-            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Numeric, this.Entity.TipoAnagrafica));
-            parameters.Add(new DataParameter("@Articolo", DataType.Char, this.Entity.Prodotto));
-            parameters.Add(new DataParameter("@DataDocumentoDa", DataType.DateTime, this.Entity.DataDocumentoDa));
-            parameters.Add(new DataParameter("@DataDocumentoA", DataType.DateTime, this.Entity.DataDocumentoA));
-            parameters.Add(new DataParameter("@UnitaMisura", DataType.Char, this.Entity.UnitaMisura));
+            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Decimal, this.Entity.IdAnagrafica));
+            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Decimal, this.Entity.TipoAnagrafica));
+            parameters.Add(new DataParameter("@Articolo", DataType.String, this.Entity.Prodotto));
+            parameters.Add(new DataParameter("@DataDocumentoDa", DataType.Date, this.Entity.DataDocumentoDa));
+            parameters.Add(new DataParameter("@DataDocumentoA", DataType.Date, this.Entity.DataDocumentoA));
+            parameters.Add(new DataParameter("@UnitaMisura", DataType.String, this.Entity.UnitaMisura));
 
             var sb = new StringBuilder();
             // A WITH clause must start its own statement, so the leading semicolon ends any

@@ -75,7 +75,7 @@ namespace Pellarex.Operativi
             var errori = new MessageList();
             // The subclass's error text always comes first, with each message after it keeping its
             // own type.
-            errori.Add(new MessageItem(this.GetTestoErrore(), -1, MessageType.KO));
+            errori.Add(new MessageItem(this.GetTestoErrore(), -1, MessageType.Error));
             foreach (var m in messages)
             {
                 errori.Add(new MessageItem(m.Text, -1, m.Type));
@@ -90,7 +90,7 @@ namespace Pellarex.Operativi
             // Cleared so that errors from an earlier confirmation don't pile up in the grid.
             this.Entity.RigheErrore.Clear();
             // The message list gets only this one KO summary; the details go into the grid rows.
-            errori.Add(new MessageItem("Sono presenti degli errori", -1, MessageType.KO));
+            errori.Add(new MessageItem("Sono presenti degli errori", -1, MessageType.Error));
             foreach (var m in messages)
             {
                 var riga = this.Entity.RigheErrore.CreateRow();

@@ -140,17 +140,17 @@ namespace Pellarex.Operativi
             switch (tipoTabella)
             {
                 case TipoTabellaCriterio.Testa:
-                    parameters.Add(new DataParameter("@NomeTabellaATT", DataType.Char, "ATTDocTeste"));
-                    parameters.Add(new DataParameter("@NomeTabellaPAS", DataType.Char, "PASDocTeste"));
-                    parameters.Add(new DataParameter("@NomeTabellaPRC", DataType.Char, "PRCDatiParcelle"));
+                    parameters.Add(new DataParameter("@NomeTabellaATT", DataType.String, "ATTDocTeste"));
+                    parameters.Add(new DataParameter("@NomeTabellaPAS", DataType.String, "PASDocTeste"));
+                    parameters.Add(new DataParameter("@NomeTabellaPRC", DataType.String, "PRCDatiParcelle"));
                     break;
                 case TipoTabellaCriterio.Coda:
-                    parameters.Add(new DataParameter("@NomeTabellaATT", DataType.Char, "ATTDocCoda"));
-                    parameters.Add(new DataParameter("@NomeTabellaPAS", DataType.Char, "PASDocCoda"));
+                    parameters.Add(new DataParameter("@NomeTabellaATT", DataType.String, "ATTDocCoda"));
+                    parameters.Add(new DataParameter("@NomeTabellaPAS", DataType.String, "PASDocCoda"));
                     break;
                 case TipoTabellaCriterio.CodaPA:
-                    parameters.Add(new DataParameter("@NomeTabellaATT", DataType.Char, "ATTDocPA"));
-                    parameters.Add(new DataParameter("@NomeTabellaPAS", DataType.Char, "ATTDocPA"));
+                    parameters.Add(new DataParameter("@NomeTabellaATT", DataType.String, "ATTDocPA"));
+                    parameters.Add(new DataParameter("@NomeTabellaPAS", DataType.String, "ATTDocPA"));
                     break;
             }
 

@@ -115,7 +115,7 @@ namespace Pellarex
 			{
 				base.OnIsValid(messageList);
 				switch (EntityState) {
-                    case EstroAF.CardEntityState.New:
+                    case EstroAF.CardEntityState.Added:
                     case EstroAF.CardEntityState.Modified:
 						// Only new or modified entities are checked, and a section made only of
 						// whitespace counts as missing.

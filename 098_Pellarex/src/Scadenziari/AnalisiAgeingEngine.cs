@@ -187,40 +187,40 @@ namespace Pellarex.Scadenziari
                 parametri.Add(new DataParameter("Provvisorie", DataType.Boolean, false));
             }
             parametri.Add(new DataParameter("Sintetica", DataType.Boolean, true));
-            parametri.Add(new DataParameter("DataDal", DataType.DateTime, DBHelper.NullDateValue));
+            parametri.Add(new DataParameter("DataDal", DataType.Date, DBHelper.NullDateValue));
             // The period ends on the last day of the selected month, for example day 30 when Mese
             // is 4.
-            parametri.Add(new DataParameter("DataAl", DataType.DateTime, DateUtility.UltimoGiornoMese(Entity.Mese, Entity.Anno)));
-            parametri.Add(new DataParameter("IdAnagrafica", DataType.UIntShort, Entity.IdAnagrafica));
-            parametri.Add(new DataParameter("TipoAnagrafica", DataType.UIntShort, Entity.TipoAnagrafica));
+            parametri.Add(new DataParameter("DataAl", DataType.Date, DateUtility.UltimoGiornoMese(Entity.Mese, Entity.Anno)));
+            parametri.Add(new DataParameter("IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
+            parametri.Add(new DataParameter("TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica));
             parametri.Add(new DataParameter("EscludiPareggiate", DataType.Boolean, true));
-            parametri.Add(new DataParameter("ConsideraEffetti", DataType.UIntShort, Entity.ConsideraEffetti));
-            parametri.Add(new DataParameter("DataChiusuraAl", DataType.DateTime, DBHelper.NullDateValue));
-            parametri.Add(new DataParameter("DataDocFinoAl", DataType.DateTime, Entity.DocumentiFinoAl));
+            parametri.Add(new DataParameter("ConsideraEffetti", DataType.Int, Entity.ConsideraEffetti));
+            parametri.Add(new DataParameter("DataChiusuraAl", DataType.Date, DBHelper.NullDateValue));
+            parametri.Add(new DataParameter("DataDocFinoAl", DataType.Date, Entity.DocumentiFinoAl));
             parametri.Add(new DataParameter("ListaTipologiePagamento", DataType.String, 
                 UtilityContabilita.GeneraStringListaTipologiePagamento(Entity.TipologiePagamentoElenco)));
             parametri.Add(new DataParameter("Partita", DataType.String, string.Empty));
             parametri.Add(new DataParameter("CodDivisa", DataType.String, string.Empty));
-            parametri.Add(new DataParameter("DataValutazioneImporti", DataType.DateTime, DBHelper.NullDateValue));
+            parametri.Add(new DataParameter("DataValutazioneImporti", DataType.Date, DBHelper.NullDateValue));
             int statoEffetto = GetStatoEffetto();
             
             if (LicenseHelper.IsEnabled(ModuliGestionali.Effetti))
             {
-                parametri.Add(new DataParameter("StatoEffetto", DataType.UIntShort, statoEffetto));
+                parametri.Add(new DataParameter("StatoEffetto", DataType.Int, statoEffetto));
             }
             else
             {
-                parametri.Add(new DataParameter("StatoEffetto", DataType.UIntShort, ConsideraEffetti.NonConsiderarli));
+                parametri.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.NonConsiderarli));
             }
             parametri.Add(new DataParameter("ValutaRischio", DataType.Boolean, Entity.ValutaRischio));
-            parametri.Add(new DataParameter("DataValutazioneRischio", DataType.DateTime, Entity.DataRischio));
+            parametri.Add(new DataParameter("DataValutazioneRischio", DataType.Date, Entity.DataRischio));
             parametri.Add(new DataParameter("InternalCall", DataType.Boolean, false));
             parametri.Add(new DataParameter("Distinta", DataType.Boolean, false));
             parametri.Add(new DataParameter("Categoriasoggetto", DataType.String, Entity.CategoriaSoggetto));
             // True only for TuttiCrediti. Every other analysis type sends false.
             parametri.Add(new DataParameter("AnalisiAttiva", DataType.Boolean, Entity.TipoAnalisi == TipologiaAnalisi.TuttiCrediti));
             parametri.Add(new DataParameter("CodContoAnagrafico", DataType.String, string.Empty));
-            parametri.Add(new DataParameter("IdBancaDitta", DataType.UIntShort, Entity.BancaDitta));
+            parametri.Add(new DataParameter("IdBancaDitta", DataType.Int, Entity.BancaDitta));
             parametri.Add(new DataParameter("UserName", DataType.String, UserContext.Current.User));
             parametri.Add(new DataParameter("ItemName", DataType.String,"AnalisiAgeing"));
             parametri.Add(new DataParameter("CodDivisaFiltro", DataType.String, string.Empty));

@@ -106,11 +106,11 @@ namespace Pellarex.Scadenziari
             // option is passed.
             if (LicenseHelper.IsEnabled(AFLicenseEnum.ModuliGestionali.GestioneEffettiCommerciali))
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Integer, stato));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, stato));
             }
             else
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Integer, ConsideraEffetti.TutteQuelleSelezionate));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.TutteQuelleSelezionate));
             }
             parameters.Add(new DataParameter("Sintetica", DataType.Boolean, true));
             // Risk evaluation applies only to receivables; payables always get false and a null

@@ -74,7 +74,7 @@ namespace Pellarex.Scadenziari
                 decimal importoSpostato = db.ExecuteScalar<decimal>(strSQLClause.ToString(), null);
                 
                 pars.Add(new DataParameter("importoSpostato", DataType.Decimal, importoSpostato));
-                pars.Add(new DataParameter("idBancaDitta", DataType.Integer, Entity.IdBancaDittaAssegnato));
+                pars.Add(new DataParameter("idBancaDitta", DataType.Int, Entity.IdBancaDittaAssegnato));
                 strSQLClause.Clear();
                 strSQLClause.AppendFormat(
                     @"Select COUNT(IdBancaDitta) from {0}                             
@@ -88,7 +88,7 @@ namespace Pellarex.Scadenziari
                     Entity.BancaAssente = true;
                     BancaDitta banca = AlbeTorCommon.GetBancheDitta(this.AlbeTor, Entity.IdBancaDittaAssegnato);
                     pars.Add(new DataParameter("descrizioneBancaDitta", DataType.String, banca.Descrizione));
-                    pars.Add(new DataParameter("tipoRapporto", DataType.Integer, banca.TipoRapporto));
+                    pars.Add(new DataParameter("tipoRapporto", DataType.Int, banca.TipoRapporto));
                     pars.Add(new DataParameter("maxCastelletto", DataType.Decimal, banca.Castelletto));
                     strSQLClause.Clear();
 
@@ -138,7 +138,7 @@ namespace Pellarex.Scadenziari
         }
         private void AggiornaTipologiaPagamento(DataDB db, DataParameters pars)
         {
-            pars.Add(new DataParameter("IdTipologiaPagamentoAssegnata", DataType.Integer, Entity.IdTipologiaPagamentoAssegnata));
+            pars.Add(new DataParameter("IdTipologiaPagamentoAssegnata", DataType.Int, Entity.IdTipologiaPagamentoAssegnata));
 
             StringBuilder strSQL = new StringBuilder();
             strSQL.AppendFormat(

@@ -90,7 +90,7 @@ namespace Pellarex.Scadenziari
                                     INNER JOIN {0} TMP ON S.IdScadenza = TMP.IdScadenza AND S.NrRata = TMP.NrRata AND TMP.TempTableColumnState = 2"
                                     ,Entity.RigheBanca.Slave.TableName);
             db.ExecuteCommand(strSQL.ToString());
-            result.MessageList.Add(new MessageItem("Operazione avvenuta con successo", -1, MessageType.Information));
+            result.MessageList.Add(new MessageItem("Operazione avvenuta con successo", -1, MessageType.Info));
         }
 
         private void Refresh(ResultEntity result, DataDB db)
@@ -104,8 +104,8 @@ namespace Pellarex.Scadenziari
             }
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("TipoRapporto", DataType.Integer, Entity.TipoRapporto));
-            dataParameters.Add(new DataParameter("IdBanca", DataType.Integer, Entity.IdBanca));
+            dataParameters.Add(new DataParameter("TipoRapporto", DataType.Int, Entity.TipoRapporto));
+            dataParameters.Add(new DataParameter("IdBanca", DataType.Int, Entity.IdBanca));
             dataParameters.Add(new DataParameter("DataApplicazione", DataType.Date, UserContext.Current.DataApplicazione));
             dataParameters.Add(new DataParameter("DataFinoA", DataType.Date, Entity.DataA));
             dataParameters.Add(new DataParameter("DataDa", DataType.Date, Entity.DataDa));
@@ -115,7 +115,7 @@ namespace Pellarex.Scadenziari
 
             // Master bank rows and detail instalment rows are linked on IdBancaDitta, and both
             // sides are keyed by that column.
-            PropertyRelation relation = new PropertyRelation("IdBancaDitta", "IdBancaDitta", DataType.Integer);
+            PropertyRelation relation = new PropertyRelation("IdBancaDitta", "IdBancaDitta", DataType.Int);
 
             var t = CreateTempTable1NSP<RigaBancheCF, RigaTemporaneoScadenzeAperte>(
                                             "RigheBanca",

@@ -124,7 +124,7 @@ namespace Pellarex.Scadenziari
 			List<Location> list = base.GetLocations(parameters);
 
 			String listaId = UtilityContabilita.GeneraStringListaTipologiePagamento(Entity.TipologiePagamentoElenco);
-			parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.Text, listaId));
+			parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.String, listaId));
 			// Tutti sets both Definitive and Provvisorie, so the procedure receives each posting
 			// status as a separate flag.
 			parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitivi) || (Entity.TipoPrimeNote == TipoPrimaNota.Tutti)));

@@ -101,13 +101,13 @@ namespace Pellarex.Scadenziari
             {
                 // TipoClienteFornitore 1 filters on the customer table and 2 on the supplier
                 // table; any other value adds no category filter even when a category is set.
-                recordSelections.Add(new DataParameter("Categoria", "CodCatCliente", tables.STDAnagraficaClienti, DataType.String, Operator.Uguale, Entity.Categoriasoggetto));
+                recordSelections.Add(new DataParameter("Categoria", "CodCatCliente", tables.STDAnagraficaClienti, DataType.String, Operator.Equal, Entity.Categoriasoggetto));
             }
 
             //filtro per categoria fornitore
             if (Entity.TipoClienteFornitore == 2 && !string.IsNullOrWhiteSpace(Entity.Categoriasoggetto))
             {
-                recordSelections.Add(new DataParameter("Categoria", "CodCatFornitore", tables.STDAnagraficaFornitori, DataType.String, Operator.Uguale, Entity.Categoriasoggetto));
+                recordSelections.Add(new DataParameter("Categoria", "CodCatFornitore", tables.STDAnagraficaFornitori, DataType.String, Operator.Equal, Entity.Categoriasoggetto));
             }
 
             return recordSelections;
@@ -149,11 +149,11 @@ namespace Pellarex.Scadenziari
             // ConsideraEffetti.Tutti is passed instead.
             if (LicenseHelper.IsEnabled(enableSuperiori))
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Integer, statoEffetto));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, statoEffetto));
             }
             else
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Integer, ConsideraEffetti.Tutti));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.Tutti));
             }
 
             parameters.Add(new DataParameter("InternalCall", DataType.Boolean, false));

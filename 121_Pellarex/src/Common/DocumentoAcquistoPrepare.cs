@@ -590,8 +590,8 @@ namespace Pellarex.Common
             DataParameters dataParameters = new DataParameters();
             DataTable dataTable = new DataTable();
 
-            dataParameters.Add(new DataParameter("IdDoc", DataType.Int32, idDocLink));
-            dataParameters.Add(new DataParameter("IdRiga", DataType.Int32, idRigaLink));
+            dataParameters.Add(new DataParameter("IdDoc", DataType.Int, idDocLink));
+            dataParameters.Add(new DataParameter("IdRiga", DataType.Int, idRigaLink));
 
 
             // The query filters on TipoRiga = 3 and matches LinkCodArtPadre against the linked row
@@ -665,8 +665,8 @@ namespace Pellarex.Common
             // Only the customer-document query filters on @TipoDocumento. The MPS and
             // production-order queries ignore it.
             dataParameters.Add(new DataParameter("TipoDocumento", DataType.String, tipoDocumento));
-            dataParameters.Add(new DataParameter("IdDoc", DataType.Int32, idDoc));
-            dataParameters.Add(new DataParameter("IdRiga", DataType.Int32, idRiga));
+            dataParameters.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+            dataParameters.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
 
             sbSelect.Clear();
 
@@ -756,7 +756,7 @@ namespace Pellarex.Common
         {
             // Movement details are created already marked as inserted.
             RigaDettaglioMovimentazioneBase rigaDettaglioMovimentazioneBase = new RigaDettaglioMovimentazioneBase();
-            rigaDettaglioMovimentazioneBase.State = EntityState.Inserted;
+            rigaDettaglioMovimentazioneBase.State = EntityState.Added;
             rigaDettaglioMovimentazioneBase.IdDocumento = rigaDocumento.IdDocumento;
             rigaDettaglioMovimentazioneBase.IdRiga = rigaDocumento.IdRiga;
             rigaDettaglioMovimentazioneBase.NrDettaglio = nrDettaglio;
@@ -844,7 +844,7 @@ namespace Pellarex.Common
             rigaDettaglioEvasionCommon.NrDettaglioEvasione = 1;
             rigaDettaglioEvasionCommon.QtaDettaglio = rigaDettagliMateriali.QtaDettaglio;
             rigaDettaglioEvasionCommon.QtaDettaglioBase = rigaDettagliMateriali.QtaDettaglioBase;
-            rigaDettaglioEvasionCommon.State = EntityState.Inserted;
+            rigaDettaglioEvasionCommon.State = EntityState.Added;
 
             //assegna legami tra prodotto finito e attrezzaggio a RDM generato da una lavorazione
             if (rigaMaterialiDocumento.TipoFiglio == TipoRigaLegameDistintaBase.Legame
@@ -879,8 +879,8 @@ namespace Pellarex.Common
             string sqlStm = $"UPDATE {tempTableProposte} SET IdRigaLink = @IdRigaLink WHERE IdProposta = @IdProposta AND ISNULL(IdRigaLink,0) = 0 ";
 
             DataParameters dataParameters = new DataParameters();
-            dataParameters.Add(new DataParameter("@IdRigaLink", DataType.Int32, idRIga));
-            dataParameters.Add(new DataParameter("@IdProposta", DataType.Int32, idProposta));
+            dataParameters.Add(new DataParameter("@IdRigaLink", DataType.Int, idRIga));
+            dataParameters.Add(new DataParameter("@IdProposta", DataType.Int, idProposta));
 
             dataDB.ExecuteCommand(sqlStm, dataParameters);
         }

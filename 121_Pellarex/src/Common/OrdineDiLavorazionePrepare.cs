@@ -219,8 +219,8 @@ namespace  Pellarex.Common
             Pellarex.EstroAF.DataDB datadb = Pellarex.EstroAF.DataDBFactory.DBCreate();
             Pellarex.EstroAF.DataParameters parameters = new Pellarex.EstroAF.DataParameters();
             int idRiga = 0;
-            parameters.Add(new Pellarex.EstroAF.DataParameter("@IdDoc", Pellarex.EstroAF.DataType.INTEGER, idDocOP));
-            parameters.Add(new Pellarex.EstroAF.DataParameter("@Sequenza", Pellarex.EstroAF.DataType.INTEGER, sequenza));
+            parameters.Add(new Pellarex.EstroAF.DataParameter("@IdDoc", Pellarex.EstroAF.DataType.Int, idDocOP));
+            parameters.Add(new Pellarex.EstroAF.DataParameter("@Sequenza", Pellarex.EstroAF.DataType.Int, sequenza));
             if (idDocOP != 0)
             {
                 strSelect.Clear();

@@ -348,7 +348,7 @@ namespace Pellarex.Common
             primaNotaRiga.TipoScadenzaCollegata = TipoRata.RataPrimaNota;
 
             RigaScadenza scadenza = new RigaScadenza();
-            scadenza.State = EntityState.New;
+            scadenza.State = EntityState.Added;
             scadenza.TipoRata = TipoRata.RataPrimaNota;
 
             // Cerco la tipologia pagamento anticipi in base alla banca,

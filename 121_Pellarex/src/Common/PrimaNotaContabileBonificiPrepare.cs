@@ -87,7 +87,7 @@ namespace Pellarex.Common
         private void GeneraScadenzaAperturaConto(int tipologiaPagamento, int idBancaDitta, DateTime dataOperativa, string divisa, PrimaNotaContabileEntity primaNotaContabileEntity, int idRiga, int idAnagrafica, TipoAnagraficaOperativa tipoAnagrafica, decimal importoDare, decimal importoDareVB, decimal importoAvere, decimal importoAvereVB)
         {
             var rigaScadenza = new RigaScadenza();
-            rigaScadenza.State = EntityState.New;
+            rigaScadenza.State = EntityState.Added;
             rigaScadenza.TipoRata = TipoRata.Standard;
             rigaScadenza.TipologiaPagamento = (short)tipologiaPagamento;
             rigaScadenza.DataModificata = false;
@@ -157,7 +157,7 @@ namespace Pellarex.Common
         {
             var rigaScadenza = new RigaScadenza();
             var userContext = CurrentUserContext.Data(UserContext.Current);
-            rigaScadenza.State = EntityState.New;
+            rigaScadenza.State = EntityState.Added;
             rigaScadenza.TipoRata = TipoRata.Standard;
             rigaScadenza.TipologiaPagamento = (short)documentoSorgenteEntity.TipologiaPagamento;
             rigaScadenza.DataModificata = false;
@@ -239,7 +239,7 @@ namespace Pellarex.Common
 
             // Only an entry not yet loaded takes the last number as protocol, so an existing entry
             // keeps its own. Riferimento is overwritten in both cases.
-            if (primaNotaContabileEntity.EntityState != CardEntityState.Loaded)
+            if (primaNotaContabileEntity.EntityState != CardEntityState.None)
             {
                 primaNotaContabileEntity.Protocollo = numerazioneDocumento.UltimoNumero;
             }

@@ -48,7 +48,7 @@ namespace Pellarex.Common
             var numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(base.AlbeTor, TipologiaDocumento.ExtraCee, primaNotaContabileEntity.DataRegistrazione, TipoFamigliaDocumento.Contabilita, TipoRegistro.NonDefinito, primaNotaContabileEntity.CodiceNumerazione);
             // An edited entry keeps the protocol it already has. Only new entries take the last
             // number from the numbering. Riferimento is refreshed in every case.
-            if (primaNotaContabileEntity.EntityState != CardEntityState.Updated)
+            if (primaNotaContabileEntity.EntityState != CardEntityState.Modified)
             {
                 primaNotaContabileEntity.Protocollo = numerazioneDocumento.UltimoNumero;
             }

@@ -115,7 +115,7 @@ namespace Pellarex.Common
             mPrimaNotaDocumentoVenditeEntity.SezionaleIva = mPrimaNotaDocumentoVenditeEntity.NumerazioneDocumentoEDI.CodiceNumerazione;
             // Number, protocol, reference and partita are copied from the numbering only for
             // entities that are not New.
-            if (mPrimaNotaDocumentoVenditeEntity.EntityState != CardEntityState.New)
+            if (mPrimaNotaDocumentoVenditeEntity.EntityState != CardEntityState.Added)
             {
                 mPrimaNotaDocumentoVenditeEntity.NumeroDocumento = mPrimaNotaDocumentoVenditeEntity.NumerazioneDocumentoEDI.NumeroCompleto;
                 mPrimaNotaDocumentoVenditeEntity.Protocollo = mPrimaNotaDocumentoVenditeEntity.NumerazioneDocumentoEDI.UltimoNumero;
@@ -297,7 +297,7 @@ namespace Pellarex.Common
                 oRigaIva.IdPrimaNota = mPrimaNotaDocumentoVenditeEntity.IdDocumento;
                 oRigaIva.IdRiga = idRigaIva;
                 oRigaIva.NumeroRiga = (short)idRigaIva;
-                oRigaIva.State = EntityState.New;
+                oRigaIva.State = EntityState.Added;
                 // The reverse-charge flag comes from the target document, not from the source
                 // line.
                 oRigaIva.ReverseCharge = mPrimaNotaDocumentoVenditeEntity.ReverseCharge;
@@ -479,7 +479,7 @@ namespace Pellarex.Common
         private void CreaScadenzaCliente(decimal importoDare, decimal importoDareVB, decimal importoAvere, decimal importoAvereVB)
         {
             RigaScadenza scadenza = new RigaScadenza();
-            scadenza.State = EntityState.New;
+            scadenza.State = EntityState.Added;
             scadenza.TipoRata = Enum.TipoRata.Normale;
             scadenza.IdDocumento = mPrimaNotaDocumentoVenditeEntity.IdPrimaNota;
             scadenza.TipoDocumento = Enum.TipologiaDocumento.PrimaNota;

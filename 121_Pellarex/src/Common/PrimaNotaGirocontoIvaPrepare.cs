@@ -64,7 +64,7 @@ namespace Pellarex.Common
 
 			// The protocol number is taken from the numbering only when the entity state is not
 			// RowInserted.
-			if (primaNotaContabileEntity.EntityState != EstroAF.CardEntityState.RowInserted)
+			if (primaNotaContabileEntity.EntityState != EstroAF.CardEntityState.Added)
 			{
 				primaNotaContabileEntity.Protocollo = numerazione.UltimoNumero;
 			}
@@ -302,7 +302,7 @@ namespace Pellarex.Common
 			NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.RegistroIvaRegistrazione, primaNotaContabile.DataRegistrazione, TipoFamigliaDocumento.Contabile, TipoRegistro.RegistroIVAVendite, primaNotaContabile.CodiceNumerazione);
 			// The protocol number is taken from the numbering only when the entity state is not
 			// RowInserted.
-			if (primaNotaContabile.EntityState != EstroAF.CardEntityState.RowInserted)
+			if (primaNotaContabile.EntityState != EstroAF.CardEntityState.Added)
 			{
 				primaNotaContabile.Protocollo = numerazione.UltimoNumero;
 			}

@@ -425,7 +425,7 @@ namespace Pellarex.Contabilita
                         inner join COGScadenze S ON T.IdScadenza = S.IdScadenza
                         inner Join COGScadenze SPN On S.IdDoc = SPN.IdDoc
                         where T.IdDoc = @idDocumentoCollegato AND SPN.TipoAnagrafica = 0 AND SPN.IdAnagrafica = 0 AND SPN.TipoRata = 0");
-            var parameter = new DataParameter("@idDocumentoCollegato", DataType.Integer, idOrdineCollegato);
+            var parameter = new DataParameter("@idDocumentoCollegato", DataType.Int, idOrdineCollegato);
 
             return dataDBOrdineCliente.ExecuteRead<RigaScadenza>(query.ToString(), parameter);
         }
@@ -440,12 +440,12 @@ namespace Pellarex.Contabilita
             string query = string.Empty;
             DataTable dt = new DataTable();
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdDocEffettivo", DataType.Integer, idDocumentoCollegato));
+            parameters.Add(new DataParameter("@IdDocEffettivo", DataType.Int, idDocumentoCollegato));
             // IdRiga 0 makes the recursive query follow every row of the linked document, not just
             // one.
-            parameters.Add(new DataParameter("@IdRiga", DataType.Integer, 0));
-            parameters.Add(new DataParameter("@TipoDocumentoEffettivo", DataType.Integer, tipoDocumentoCollegato));
-            parameters.Add(new DataParameter("@PagatoAnticipato", DataType.Integer, TipoSituazionePagamentoOrdini.PagatoAnticipato));
+            parameters.Add(new DataParameter("@IdRiga", DataType.Int, 0));
+            parameters.Add(new DataParameter("@TipoDocumentoEffettivo", DataType.Int, tipoDocumentoCollegato));
+            parameters.Add(new DataParameter("@PagatoAnticipato", DataType.Int, TipoSituazionePagamentoOrdini.PagatoAnticipato));
 
             if (tipoDocumentoCollegato == TipologiaDocumento.Ordine_Cliente)
             {
@@ -513,11 +513,11 @@ namespace Pellarex.Contabilita
                 AddMovimentiAnalitici(teste, righe, mDocumentoOperativoEntity.GetMovimentiAnaliticiCDC(), ref idRelation);
                 AddMovimentiAnalitici(teste, righe, mDocumentoOperativoEntity.GetMovimentiAnaliticiCDCSpese(), ref idRelation);
 
-                mac = new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(teste, righe, new PropertyRelation("IdRelation", "IdRelation", DataType.Integer));
+                mac = new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(teste, righe, new PropertyRelation("IdRelation", "IdRelation", DataType.Int));
 
 
                 // mac is always non-null here, so this is in effect Edit || mDocDefPNProv.
-                if (mDocumentoOperativoEntity.EntityState == CardEntityState.Edit && mac != null || mDocDefPNProv)
+                if (mDocumentoOperativoEntity.EntityState == CardEntityState.Modified && mac != null || mDocDefPNProv)
                 {
                     if (mPrimaNotaEntity.IdPrimaNota != 0)
                     {
@@ -602,7 +602,7 @@ namespace Pellarex.Contabilita
                 MovimentoAnaliticoCdc mac = mDocumentoOperativoEntity.GetMovimentoAnaliticoCdc();
                 // A document in edit with no movement in memory reloads its saved one, unless that
                 // movement is the one already flagged for deletion.
-                if (mDocumentoOperativoEntity.EntityState == CardEntityState.Edit && mac == null && mDocumentoOperativoEntity.LinkMovimentoANACdcDettagli != 0 && mDocumentoOperativoEntity.IdMovCdcDettagliDaCancellare != mDocumentoOperativoEntity.LinkMovimentoANACdcDettagli)
+                if (mDocumentoOperativoEntity.EntityState == CardEntityState.Modified && mac == null && mDocumentoOperativoEntity.LinkMovimentoANACdcDettagli != 0 && mDocumentoOperativoEntity.IdMovCdcDettagliDaCancellare != mDocumentoOperativoEntity.LinkMovimentoANACdcDettagli)
                 {
                     //recupero il movimento del documento in modifica per agganciarlo alla moficica del documento di true
                     mac = CreateDataLayer<MovimentiAnaliticiCDCDettagliDataLayer>("MovimentiAnaliticiCDCDettagliDataLayer").Read_Documento(mDocumentoOperativoEntity.LinkMovimentoANACdcDettagli, mDocumentoOperativoEntity.TipoFamiglia);
@@ -625,7 +625,7 @@ namespace Pellarex.Contabilita
                 MovimentoAnaliticoCom mac = mDocumentoOperativoEntity.GetMovimentoAnaliticoCom();
                 // A document in edit with no movement in memory reloads its saved one, unless that
                 // movement is the one already flagged for deletion.
-                if (mDocumentoOperativoEntity.EntityState == CardEntityState.Edit && mac == null && mDocumentoOperativoEntity.LinkMovimentoANACommesse != 0 && mDocumentoOperativoEntity.IdMovCommessaDaCancellare != mDocumentoOperativoEntity.LinkMovimentoANACommesse)
+                if (mDocumentoOperativoEntity.EntityState == CardEntityState.Modified && mac == null && mDocumentoOperativoEntity.LinkMovimentoANACommesse != 0 && mDocumentoOperativoEntity.IdMovCommessaDaCancellare != mDocumentoOperativoEntity.LinkMovimentoANACommesse)
                 {
                     //recupero il movimento del documento in modifica per agganciarlo alla moficica del documento di true
                     mac = CreateDataLayer<MovimentiAnaliticiComDataLayer>("MovimentiAnaliticiComDataLayer").Read_Documento(mDocumentoOperativoEntity.LinkMovimentoANACommesse, mDocumentoOperativoEntity.TipoFamiglia);
@@ -812,7 +812,7 @@ namespace Pellarex.Contabilita
         {
             string query = @"SELECT CodConto FROM STDAnagraficaClienti WHERE IdAnagrafica = @IdAnagrafica";
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Integer, idCassaCorrispettivo));
+            parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, idCassaCorrispettivo));
             DataTable dt = new DataTable();
             DataDB dataDB = DataDBFactory.DBCreate();
             dataDB.ExecuteRead(dt, query, parameters);
@@ -1968,7 +1968,7 @@ namespace Pellarex.Contabilita
         private void InserisciScadenza(RigaScadenza rigaScadenza, PrimaNotaRigaContabileBase rigaContabile, short nrRiga, decimal saldoRiga, decimal saldoRigaVB)
         {
             TipologiaDocumento tipoDocumento = mPrimaNotaEntity.TipoDocumento;
-            rigaScadenza.State = EntityState.Edited;
+            rigaScadenza.State = EntityState.Modified;
             // LinkApertura and RataApertura must be copied before IdScadenza and NumeroRata are
             // overwritten, because they are the only link back to the open item being closed.
             rigaScadenza.LinkApertura = rigaScadenza.IdScadenza;

@@ -131,8 +131,8 @@ namespace Pellarex.Magazzino
             DataParameters prs = new DataParameters();
             MovimentiMagazzinoEntity viewEntity = null;
 
-            prs.Add(new DataParameter("@IdDoc", DataType.Int32, idDocDDT));
-            prs.Add(new DataParameter("@TipoDoc", DataType.Int32, Pellarex.Enum.TipologiaDocumento.DDTCommessaRicevuto));
+            prs.Add(new DataParameter("@IdDoc", DataType.Int, idDocDDT));
+            prs.Add(new DataParameter("@TipoDoc", DataType.Int, Pellarex.Enum.TipologiaDocumento.DDTCommessaRicevuto));
 
             sb.Append("SELECT IdMovMag ");
             sb.Append("FROM MAGMovTeste ");

@@ -229,7 +229,7 @@ namespace Pellarex.Magazzino
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sbSql = new StringBuilder();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdTilby", DataType.Integer, idDepartment));
+            pars.Add(new DataParameter("IdTilby", DataType.Int, idDepartment));
             sbSql.Clear();
             sbSql.Append("SELECT TOP 1 CodReparto FROM MAGReparti WHERE IdTilby = @IdTilby ");
             return db.ExecuteScalar<String>(sbSql.ToString(), pars);
@@ -240,7 +240,7 @@ namespace Pellarex.Magazzino
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sbSql = new StringBuilder();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdTilby", DataType.Integer, idDepartment));
+            pars.Add(new DataParameter("IdTilby", DataType.Int, idDepartment));
             sbSql.Clear();
             sbSql.Append("SELECT TOP 1 CodIva FROM MAGReparti WHERE IdTilby = @IdTilby ");
             return db.ExecuteScalar<String>(sbSql.ToString(), pars);
@@ -318,7 +318,7 @@ namespace Pellarex.Magazzino
         {
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sbSql = new StringBuilder();
-            DataParameter pAnno = new DataParameter("@Anno", DataType.Integer, mScontrinoEntity.DataRegistrazione.Year);
+            DataParameter pAnno = new DataParameter("@Anno", DataType.Int, mScontrinoEntity.DataRegistrazione.Year);
             sbSql.Append("SELECT CodClasse FROM MAGScontriniNumerazioni WHERE Anno = @Anno ");
             DataTable dt = new DataTable();
             db.ExecuteRead(dt, sbSql.ToString(), pAnno);
@@ -343,8 +343,8 @@ namespace Pellarex.Magazzino
             StringBuilder sbSql = new StringBuilder();
             DataTable dt = new DataTable();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdTilby", DataType.Integer, idTilby));
-            pars.Add(new DataParameter("UtenteTilby", DataType.Char, utenteTilby));
+            pars.Add(new DataParameter("IdTilby", DataType.Int, idTilby));
+            pars.Add(new DataParameter("UtenteTilby", DataType.String, utenteTilby));
             String codOperaio = String.Empty;
             sbSql.Clear();
             sbSql.Append("SELECT TOP 1 CodOperaio FROM PRDOperai ");
@@ -366,7 +366,7 @@ namespace Pellarex.Magazzino
             StringBuilder sbSql = new StringBuilder();
             DataTable dt = new DataTable();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdTilby", DataType.Integer, idTilby));
+            pars.Add(new DataParameter("IdTilby", DataType.Int, idTilby));
             Int32 idAnagrafica = 0;
             sbSql.Clear();
             sbSql.Append("SELECT TOP 1 IdAnagrafica FROM STDAnagraficaClienti ");
@@ -389,7 +389,7 @@ namespace Pellarex.Magazzino
             StringBuilder sbSql = new StringBuilder();
             DataTable dt = new DataTable();
             DataParameters pars = new DataParameters();
-            pars.Add(new DataParameter("IdTilby", DataType.Integer, sale_parent_id));
+            pars.Add(new DataParameter("IdTilby", DataType.Int, sale_parent_id));
             sbSql.Clear();
             sbSql.Append("SELECT TOP 1 * FROM MAGScontriniTeste ");
             sbSql.Append("WHERE IdTilby = @IdTilby ");

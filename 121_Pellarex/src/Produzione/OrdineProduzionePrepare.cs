@@ -617,8 +617,8 @@ namespace Pellarex.Produzione
                     mOrdineProduzioneEntity.DettaglioEvasione.Add(dettaglioEvaso);
                 }
                 // Assegno lo state a tutti i dettagli aggiunti alla testata dell'ordine
-                mOrdineProduzioneEntity.DettagliMovimentazione.ForEach(a => a.State = EntityState.Changed);
-                mOrdineProduzioneEntity.DettaglioEvasione.ForEach(a => a.State = EntityState.Changed);
+                mOrdineProduzioneEntity.DettagliMovimentazione.ForEach(a => a.State = EntityState.Modified);
+                mOrdineProduzioneEntity.DettaglioEvasione.ForEach(a => a.State = EntityState.Modified);
 
                 // Calcolo il valore unitario e il totale della riga legame
                 mOrdineProduzioneEntity.CalcolaTotaleRigaLegame(rigaLeg);
@@ -757,16 +757,16 @@ namespace Pellarex.Produzione
             if (!string.IsNullOrWhiteSpace(paramsMagazzino.GenerazioneArticoliSeparatore1) && mOrdineProduzioneEntity.ProdottoFinito.Contains(paramsMagazzino.GenerazioneArticoliSeparatore1))
             {
                 DataParameters parStru = new DataParameters();
-                parStru.Add(new DataParameter("Distinta", DataType.Char, mOrdineProduzioneEntity.ProdottoFinito));
-                parStru.Add(new DataParameter("IdRevisione", DataType.Integer, mOrdineProduzioneEntity.IdRevisioneProdottoFinito));
+                parStru.Add(new DataParameter("Distinta", DataType.String, mOrdineProduzioneEntity.ProdottoFinito));
+                parStru.Add(new DataParameter("IdRevisione", DataType.Int, mOrdineProduzioneEntity.IdRevisioneProdottoFinito));
                 // Configuration 0 asks for the structure without a specific configuration.
-                parStru.Add(new DataParameter("IdConfigurazione", DataType.Integer, 0));
+                parStru.Add(new DataParameter("IdConfigurazione", DataType.Int, 0));
                 // Phase quantities returned by the procedure are already computed for the order
                 // quantity.
                 parStru.Add(new DataParameter("QtaDistinta", DataType.Decimal, mOrdineProduzioneEntity.QuantitaDaProdurre));
                 parStru.Add(new DataParameter("ConsideraPercentualiDiScarto", DataType.Boolean, false));
                 parStru.Add(new DataParameter("ConsideraDateValidita", DataType.Boolean, false));
-                parStru.Add(new DataParameter("DataElaborazione", DataType.DateTime, UserContext.Current.DataApplicazione));
+                parStru.Add(new DataParameter("DataElaborazione", DataType.Date, UserContext.Current.DataApplicazione));
                 parStru.Add(new DataParameter("ProdottoFinito", DataType.Boolean, false));
                 parStru.Add(new DataParameter("Semilavorati", DataType.Boolean, false));
                 parStru.Add(new DataParameter("MateriePrime", DataType.Boolean, false));
@@ -778,7 +778,7 @@ namespace Pellarex.Produzione
                 parStru.Add(new DataParameter("Fasi", DataType.Boolean, true));
                 parStru.Add(new DataParameter("StopEsplosione", DataType.Boolean, false));
                 parStru.Add(new DataParameter("ConsideraLivelli", DataType.Boolean, true));
-                parStru.Add(new DataParameter("LivelloDiEsplosione", DataType.Integer, 1));
+                parStru.Add(new DataParameter("LivelloDiEsplosione", DataType.Int, 1));
                 parStru.Add(new DataParameter("TrasformaSemilavoratoNota", DataType.Boolean, false));
                 parStru.Add(new DataParameter("TrasformaMateriaPrimaNota", DataType.Boolean, false));
                 parStru.Add(new DataParameter("InternalCall", DataType.Boolean, false));
@@ -799,8 +799,8 @@ namespace Pellarex.Produzione
             else
             {
                 DataParameters parSelectAttr = new DataParameters();
-                parSelectAttr.Add(new DataParameter("CodPadre", DataType.Char, mOrdineProduzioneEntity.ProdottoFinito));
-                parSelectAttr.Add(new DataParameter("IdRevisione", DataType.Integer, mOrdineProduzioneEntity.IdRevisioneProdottoFinito));
+                parSelectAttr.Add(new DataParameter("CodPadre", DataType.String, mOrdineProduzioneEntity.ProdottoFinito));
+                parSelectAttr.Add(new DataParameter("IdRevisione", DataType.Int, mOrdineProduzioneEntity.IdRevisioneProdottoFinito));
 
                 sqlFasi.Clear();
                 // A phase row applies to the order's revision when it starts at or before that
@@ -848,7 +848,7 @@ namespace Pellarex.Produzione
             DataDB db = DataDBFactory.DBCreate();
 
             DataParameters parSelectFase = new DataParameters();
-            parSelectFase.Add(new DataParameter("CodFase", DataType.Char, codiceFase));
+            parSelectFase.Add(new DataParameter("CodFase", DataType.String, codiceFase));
             if (tipoFase == TipoFaseProduzione.LavorazioneInterna)
             {
                 sql.Clear();
@@ -987,8 +987,8 @@ namespace Pellarex.Produzione
             List<string> listaNote = new List<string>();
             DataTable tableNoteCollegate = new DataTable();
 
-            sqlParams.Add(new DataParameter("IdDoc", DataType.Integer, idDocLink));
-            sqlParams.Add(new DataParameter("IdRiga", DataType.Integer, idRigaLink));
+            sqlParams.Add(new DataParameter("IdDoc", DataType.Int, idDocLink));
+            sqlParams.Add(new DataParameter("IdRiga", DataType.Int, idRigaLink));
 
             sql.Append("SELECT Descrizione FROM ATTDocRighe \r\n");
             sql.Append("                           WHERE TipoRiga = 3 AND LinkCodArtPadre = @IdRiga AND IdDoc = @IdDoc");
@@ -1091,9 +1091,9 @@ namespace Pellarex.Produzione
 
             DataParameters parGetInfoDoc = new DataParameters();
             // Only the customer-order query uses @TipoDocumento. The other two ignore it.
-            parGetInfoDoc.Add(new DataParameter("TipoDocumento", DataType.Char, tipoDocumento));
-            parGetInfoDoc.Add(new DataParameter("IdDoc", DataType.Integer, idDoc));
-            parGetInfoDoc.Add(new DataParameter("IdRiga", DataType.Integer, idRiga));
+            parGetInfoDoc.Add(new DataParameter("TipoDocumento", DataType.String, tipoDocumento));
+            parGetInfoDoc.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
+            parGetInfoDoc.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
 
             sql.Clear();
             switch (tipoDocumento)
@@ -1373,7 +1373,7 @@ namespace Pellarex.Produzione
                 rigaDettMov.IdDocumentoCollegato = dettaglioMov.IdDocumento;
                 rigaDettMov.IdRigaDocumentoCollegata = dettaglioMov.IdRiga;
                 rigaDettMov.TipoDocumentoCollegato = dettaglioMov.TipoDocumento;
-                rigaDettMov.State = EntityState.Changed;
+                rigaDettMov.State = EntityState.Modified;
 
                 // Aggiungo il detaglio sulla testata dell'ordine
                 mOrdineProduzioneEntity.DettagliMovimentazioneTesta.Add(rigaDettMov);
@@ -1394,7 +1394,7 @@ namespace Pellarex.Produzione
                 dettaglioEvaso.NrDettaglioEvasioneDocumentoCollegato = 1;
                 dettaglioEvaso.QtaDettaglio = dettaglioMov.QtaDettaglio;
                 dettaglioEvaso.QtaDettaglioBase = dettaglioMov.QtaDettaglioBase;
-                dettaglioEvaso.State = EntityState.Changed;
+                dettaglioEvaso.State = EntityState.Modified;
 
                 mOrdineProduzioneEntity.DettaglioEvasioneTesta.Add(dettaglioEvaso);
             }
@@ -1611,7 +1611,7 @@ namespace Pellarex.Produzione
                         rigaDettMov.IdDocumentoCollegato = dettaglioMov.IdDocumentoCollegato;
                         rigaDettMov.IdRigaDocumentoCollegata = dettaglioMov.IdRigaDocumentoCollegata;
                         rigaDettMov.TipoDocumentoCollegato = dettaglioMov.TipoDocumentoCollegato;
-                        rigaDettMov.State = EntityState.Changed;
+                        rigaDettMov.State = EntityState.Modified;
 
                         // Aggiungo il detaglio sulla testata dell'ordine
                         mOrdineProduzioneEntity.DettagliMovimentazioneTesta.Add(rigaDettMov);
@@ -1630,7 +1630,7 @@ namespace Pellarex.Produzione
                         dettaglioEvaso.NrDettaglioEvasioneDocumentoCollegato = 1;
                         dettaglioEvaso.QtaDettaglio = dettaglioMov.QtaDettaglio;
                         dettaglioEvaso.QtaDettaglioBase = dettaglioMov.QtaDettaglioBase;
-                        dettaglioEvaso.State = EntityState.Changed;
+                        dettaglioEvaso.State = EntityState.Modified;
 
                         mOrdineProduzioneEntity.DettaglioEvasioneTesta.Add(dettaglioEvaso);
                         ++nrDettaglioMov;
@@ -1705,7 +1705,7 @@ namespace Pellarex.Produzione
                     rigaDettMov.IdDocumentoCollegato = dettaglioGruppato.IdDocumentoCollegato;
                     rigaDettMov.IdRigaDocumentoCollegata = dettaglioGruppato.IdRigaDocumentoCollegata;
                     rigaDettMov.TipoDocumentoCollegato = dettaglioGruppato.TipoDocumentoCollegato;
-                    rigaDettMov.State = EntityState.Changed;
+                    rigaDettMov.State = EntityState.Modified;
 
                     // Aggiungo il detaglio sulla testata dell'ordine
                     mOrdineProduzioneEntity.DettagliMovimentazioneTesta.Add(rigaDettMov);
@@ -1752,7 +1752,7 @@ namespace Pellarex.Produzione
                                 dettaglioEvaso.NrDettaglioEvasioneDocumentoCollegato = 1;
                                 dettaglioEvaso.QtaDettaglio = dettaglio.QtaDettaglio;
                                 dettaglioEvaso.QtaDettaglioBase = dettaglio.QtaDettaglioBase;
-                                dettaglioEvaso.State = EntityState.Changed;
+                                dettaglioEvaso.State = EntityState.Modified;
 
                                 mOrdineProduzioneEntity.DettaglioEvasioneTesta.Add(dettaglioEvaso);
                                 // The evasion number advances only when a new row is added, not
@@ -1775,7 +1775,7 @@ namespace Pellarex.Produzione
                             dettaglioEvaso.NrDettaglioEvasioneDocumentoCollegato = 1;
                             dettaglioEvaso.QtaDettaglio = dettaglio.QtaDettaglio;
                             dettaglioEvaso.QtaDettaglioBase = dettaglio.QtaDettaglioBase;
-                            dettaglioEvaso.State = EntityState.Changed;
+                            dettaglioEvaso.State = EntityState.Modified;
 
                             mOrdineProduzioneEntity.DettaglioEvasioneTesta.Add(dettaglioEvaso);
                             ++i;
@@ -1865,7 +1865,7 @@ namespace Pellarex.Produzione
                 rigaDettMov.IdDocumentoCollegato = dettaglioGruppato.IdDocumentoCollegato;
                 rigaDettMov.IdRigaDocumentoCollegata = dettaglioGruppato.IdRigaDocumentoCollegata;
                 rigaDettMov.TipoDocumentoCollegato = dettaglioGruppato.TipoDocumentoCollegato;
-                rigaDettMov.State = EntityState.Changed;
+                rigaDettMov.State = EntityState.Modified;
 
                 // Aggiungo il detaglio sulla testata dell'ordine
                 mOrdineProduzioneEntity.DettagliMovimentazioneTesta.Add(rigaDettMov);
@@ -1887,7 +1887,7 @@ namespace Pellarex.Produzione
                     dettaglioEvaso.NrDettaglioEvasioneDocumentoCollegato = 1;
                     dettaglioEvaso.QtaDettaglio = dettaglio.QtaDettaglio;
                     dettaglioEvaso.QtaDettaglioBase = dettaglio.QtaDettaglioBase;
-                    dettaglioEvaso.State = EntityState.Changed;
+                    dettaglioEvaso.State = EntityState.Modified;
 
                     // Inserisco le informazioni del collegamento
                     mOrdineProduzioneEntity.DettaglioEvasioneTesta.Add(dettaglioEvaso);
@@ -2092,7 +2092,7 @@ namespace Pellarex.Produzione
                     rigaDettMov.FlagQtaDisponibile = mOrdineProduzioneEntity.CausaleMagazzino_FlagQtaDisponibile;
                     rigaDettMov.DettaglioFittizioDaImportazione = (mOrdineProduzioneEntity.LottiCaricoAutomatico || mOrdineProduzioneEntity.MatricoleCaricoAutomatico) && mOrdineProduzioneEntity.CaricaDettagliAutomaticiTestaOP && dettaglioMov.IsDettaglioFittizio;
                     rigaDettMov.Precompilato = !dettaglioMov.IsDettaglioFittizio;
-                    rigaDettMov.State = EntityState.Changed;
+                    rigaDettMov.State = EntityState.Modified;
 
                     // Aggiungo il detaglio sulla testata dell'ordine
                     mOrdineProduzioneEntity.DettagliMovimentazioneTesta.Add(rigaDettMov);
@@ -2111,7 +2111,7 @@ namespace Pellarex.Produzione
                     dettaglioEvaso.NrDettaglioEvasioneDocumentoCollegato = 1;
                     dettaglioEvaso.QtaDettaglio = dettaglioMov.QtaDettaglio;
                     dettaglioEvaso.QtaDettaglioBase = dettaglioMov.QtaDettaglioBase;
-                    dettaglioEvaso.State = EntityState.Changed;
+                    dettaglioEvaso.State = EntityState.Modified;
 
                     mOrdineProduzioneEntity.DettaglioEvasioneTesta.Add(dettaglioEvaso);
                     ++nrDettaglioMov;
@@ -2193,7 +2193,7 @@ namespace Pellarex.Produzione
                 // as well.
                 rigaDettMov.NrDettaglioCollegato = dettaglioGruppato.NrDettaglioCollegato;
                 rigaDettMov.NrDettaglioMovCollegato = dettaglioGruppato.NrDettaglioMovCollegato;
-                rigaDettMov.State = EntityState.Changed;
+                rigaDettMov.State = EntityState.Modified;
 
                 // Aggiungo il detaglio sulla testata dell'ordine
                 mOrdineProduzioneEntity.DettagliMovimentazioneTesta.Add(rigaDettMov);
@@ -2218,7 +2218,7 @@ namespace Pellarex.Produzione
                     dettaglioEvaso.NrDettaglioEvasioneDocumentoCollegato = 1;
                     dettaglioEvaso.QtaDettaglio = dettaglio.QtaDettaglio;
                     dettaglioEvaso.QtaDettaglioBase = dettaglio.QtaDettaglioBase;
-                    dettaglioEvaso.State = EntityState.Changed;
+                    dettaglioEvaso.State = EntityState.Modified;
 
                     // Inserisco le informazioni del collegamento
                     mOrdineProduzioneEntity.DettaglioEvasioneTesta.Add(dettaglioEvaso);
@@ -2404,8 +2404,8 @@ namespace Pellarex.Produzione
             sqlGetDBaseTesta.Append("LEFT OUTER JOIN MAGAnagraficaArticoli AA ");
             sqlGetDBaseTesta.Append("ON DT.CodDistinta = AA.CodArt ");
             sqlGetDBaseTesta.Append("WHERE DT.CodDistinta = @Figlio AND DT.IdRevisione = @IdRevisione ");
-            parametriGetDBaseTesta.Add(new DataParameter("Figlio", DataType.Char, prodottoArticolo.CodiceProdotto));
-            parametriGetDBaseTesta.Add(new DataParameter("IdRevisione", DataType.Integer, idRevisione));
+            parametriGetDBaseTesta.Add(new DataParameter("Figlio", DataType.String, prodottoArticolo.CodiceProdotto));
+            parametriGetDBaseTesta.Add(new DataParameter("IdRevisione", DataType.Int, idRevisione));
 
             DataTable distintaBase = new DataTable();
             dbGetDBaseTesta.ExecuteRead(distintaBase, sqlGetDBaseTesta.ToString(), parametriGetDBaseTesta);
@@ -2429,7 +2429,7 @@ namespace Pellarex.Produzione
             sqlGetDBaseTesta.Append("LEFT OUTER JOIN MAGAnagraficaArticoli AA ");
             sqlGetDBaseTesta.Append("ON DT.CodDistinta = AA.CodArt ");
             sqlGetDBaseTesta.Append("WHERE DT.IdDistinta = @IdDistintaBase ");
-            parametriGetDBaseTesta.Add(new DataParameter("IdDistintaBase", DataType.Integer, idDistintaBase));
+            parametriGetDBaseTesta.Add(new DataParameter("IdDistintaBase", DataType.Int, idDistintaBase));
 
             DataTable distintaBase = new DataTable();
             dbGetDBaseTesta.ExecuteRead(distintaBase, sqlGetDBaseTesta.ToString(), parametriGetDBaseTesta);

@@ -188,10 +188,10 @@ namespace Pellarex.Operativi
         {
 
             var parteramentri = new DataParameters();
-            parteramentri.Add(new DataParameter("TipoFamiglia", DataType.INTEGER, tipoFamiglia));
-            parteramentri.Add(new DataParameter("TipoDocumento", DataType.INTEGER, tipoDocumento));
-            parteramentri.Add(new DataParameter("IdDocumento", DataType.INTEGER, idDocumento));
-            parteramentri.Add(new DataParameter("IdRiga", DataType.INTEGER, idRiga));
+            parteramentri.Add(new DataParameter("TipoFamiglia", DataType.Int, tipoFamiglia));
+            parteramentri.Add(new DataParameter("TipoDocumento", DataType.Int, tipoDocumento));
+            parteramentri.Add(new DataParameter("IdDocumento", DataType.Int, idDocumento));
+            parteramentri.Add(new DataParameter("IdRiga", DataType.Int, idRiga));
 
 
             return instance.GetEntityDataInfo<CancellaRigaDocumentoCheck>("CancellaRigaDocumentoCheck", parteramentri);
@@ -229,7 +229,7 @@ namespace Pellarex.Operativi
 
             var codiceArticoloParameter = new DataParameters();
             codiceArticoloParameter.Add(new DataParameter("Articolo", 
-                                                        DataType.STRING, 
+                                                        DataType.String, 
                                                         riga.Articolo));
             // The empty strings fill positional arguments of AddParametroRiga. Each call adds one
             // row entry alongside the article parameter.
@@ -287,7 +287,7 @@ namespace Pellarex.Operativi
                 // "Articolo0" with no gaps. For example, a qualifying goods row, then a
                 // description row, then a qualifying free-gift row give "Articolo0" and
                 // "Articolo1".
-                codiceArticoloParameter.Add(new DataParameter("Articolo"+i.ToString(), DataType.STRING, r.Articolo));
+                codiceArticoloParameter.Add(new DataParameter("Articolo"+i.ToString(), DataType.String, r.Articolo));
                 parametri.AddParametroRiga(r.Articolo, "", "", "", "", "", r.Quantita, r.TipoRiga, r.IdRiga, r.IdListino,
                                             r.GeneraMovimentoAnaliticoCom,
                                             r.GeneraMovimentoAnaliticoCDC);

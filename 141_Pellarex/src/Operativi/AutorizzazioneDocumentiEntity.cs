@@ -73,7 +73,7 @@ namespace Pellarex.Operativi
         /// </summary>
         [DataMember]
         [DataParameter(Group = "Refresh", Name = "DaDataDocumento")]
-        [DynamicDate(DefaultValue = DynamicDateValues.StartDateOfThisMonth)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfMonth)]
         public DateTime DaDataDocumento
         {
             get { return mDaDataDocumento; }

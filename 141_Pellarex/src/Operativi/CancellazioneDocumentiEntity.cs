@@ -85,7 +85,7 @@ namespace Pellarex.Operativi
         /// </summary>
         [DataMember(Name = "F03")]
         [DataParameter(Group = "Refresh", Name = "DaDataDocumento")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CURRENTSTARTYEAR)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DaDataDocumento
         {
             get { return mDaDataDocumento; }
@@ -102,7 +102,7 @@ namespace Pellarex.Operativi
         
         [DataMember(Name = "F04")]
         [DataParameter(Group = "Refresh", Name = "ADataDocumento")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CURRENTENDYEAR)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime ADataDocumento
         {
             get { return mADataDocumento; }
@@ -227,7 +227,7 @@ namespace Pellarex.Operativi
 
         [DataMember(Name = "F11")]
         [DataParameter(Group = "Refresh", Name = "DaDataRegistrazione")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CURRENTSTARTYEAR)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         public DateTime DaDataRegistrazione
         {
             get { return mDaDataRegistrazione; }
@@ -244,7 +244,7 @@ namespace Pellarex.Operativi
 
         [DataMember(Name = "F12")]
         [DataParameter(Group = "Refresh", Name = "ADataRegistrazione")]
-        [DynamicDate(DefaultValue = DynamicDateValues.CURRENTENDYEAR)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         public DateTime ADataRegistrazione
         {
             get { return mADataRegistrazione; }

@@ -131,7 +131,7 @@ namespace Pellarex.Operativi
     [DataMember]
     [DataParameter(Group = nameof(DataSelection.RecordSelections)
       , Name = "DataRegistrazioneDA", TableName = "TESTA", FieldName = "DataRegistrazione",
-       Operator = Operator.Major, IgnoreIfDefault = true)]
+       Operator = Operator.Greater, IgnoreIfDefault = true)]
     [DynamicDate(DefaultValue = DynamicDateValues.Min)]
     public DateTime DaDataRegistrazione
     {
@@ -149,7 +149,7 @@ namespace Pellarex.Operativi
     [DataMember]
     [DataParameter(Group = nameof(DataSelection.RecordSelections)
       , Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione"
-      , Operator = Operator.Minore, IgnoreIfDefault = true)]
+      , Operator = Operator.Less, IgnoreIfDefault = true)]
     [DynamicDate(DefaultValue = DynamicDateValues.Max)]
     public DateTime ADataRegistrazione
     {
@@ -168,7 +168,7 @@ namespace Pellarex.Operativi
     /// Overrides the base member to attach the selection on TESTA.IdAnagrafica.
     /// </summary>
     [DataMember]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections), TableName = "TESTA", FieldName = "IdAnagrafica", Operator = Operator.Igual, IgnoreIfDefault = true)]
+    [DataParameter(Group = nameof(DataSelection.RecordSelections), TableName = "TESTA", FieldName = "IdAnagrafica", Operator = Operator.Equal, IgnoreIfDefault = true)]
     public override int IdAnagrafica
     {
       get => mIdAnagrafica;
@@ -199,7 +199,7 @@ namespace Pellarex.Operativi
     [DataMember]
     [StringLen(10)]
     [DataParameter(Group = nameof(DataSelection.RecordSelections), TableName = "ANAGRAFICA", FieldName = "CodCatCliente",
-       Operator = Operator.Igual, IgnoreIfDefault = true)]
+       Operator = Operator.Equal, IgnoreIfDefault = true)]
     public String CategoriaAnagrafica
     {
       get => mCategoriaAnagrafica;
@@ -216,7 +216,7 @@ namespace Pellarex.Operativi
     [DataMember]
     [StringLen(10)]
     [DataParameter(Group = nameof(DataSelection.RecordSelections), TableName = "TESTA", FieldName = "CodArea",
-       Operator = Operator.Igual, IgnoreIfDefault = true)]
+       Operator = Operator.Equal, IgnoreIfDefault = true)]
     public String Area
     {
       get => mArea;
@@ -282,7 +282,7 @@ namespace Pellarex.Operativi
     /// </summary>
     [DataMember]
     [DataParameter(Group = nameof(DataSelection.RecordSelections), Name = "IdIndirizzoMerce", TableName = "CODA",
-       FieldName = "IdIndirizzoMerce", Operator = Operator.Igual, IgnoreIfDefault = true)]
+       FieldName = "IdIndirizzoMerce", Operator = Operator.Equal, IgnoreIfDefault = true)]
     public int IndirizzoSpedizioneMerce
     {
       get => mIndirizzoSpedizioneMerce;

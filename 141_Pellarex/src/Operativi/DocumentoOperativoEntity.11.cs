@@ -26,7 +26,7 @@ namespace Pellarex.Operativi
         {
             // When editing a document that already has a job-order movement, only lines already
             // linked to a row of that movement get defaults. New lines added since are left out.
-            if (EntityState == CardEntityState.Edit && mMovimentoAnaliticoCom != null)
+            if (EntityState == CardEntityState.Modified && mMovimentoAnaliticoCom != null)
             {
                 righeDocumentoOperativo = righeDocumentoOperativo.Where(r => mMovimentoAnaliticoCom.Righe.Any(t => t.LinkIdRiga == r.IdRiga));
             }
@@ -314,7 +314,7 @@ namespace Pellarex.Operativi
         {
             // Defaults are applied only to new documents, so an edited document keeps its stored
             // analytic fields.
-            if (EntityState == CardEntityState.New)
+            if (EntityState == CardEntityState.Added)
             {
                 if (Impostazioni.AttivaDettagliAnaliticaCdC)
                 {
@@ -329,7 +329,7 @@ namespace Pellarex.Operativi
                 {
                     CodCausaleCommessa = Impostazioni.ParametriAziendaAnaliticaEDI.CodCausaleComDefault;
                 }
-                if (EntityState == CardEntityState.New && TipologiaControparte == TipoAnagraficaOperativa.Fornitore)
+                if (EntityState == CardEntityState.Added && TipologiaControparte == TipoAnagraficaOperativa.Fornitore)
                 {
                     // Supplier documents only.
                     LineaBusinessDaCommessa = Impostazioni.ParametriAziendaAnaliticaEDI.LineaBusinessDaCommessa;

@@ -13,7 +13,7 @@ namespace Pellarex.Operativi
             // Only documents being inserted or edited are validated. Any other state returns at
             // once and adds no messages, so even the number-clearing step further down does not
             // run.
-            if (EntityState != CardEntityState.Inserting && EntityState != CardEntityState.Editing)
+            if (EntityState != CardEntityState.Added && EntityState != CardEntityState.Modified)
             {
                 return;
             }

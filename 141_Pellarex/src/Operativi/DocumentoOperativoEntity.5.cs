@@ -33,7 +33,7 @@ namespace Pellarex.Operativi
             analiticaCDC.TipoAnagrafica = this.TipologiaControparte;
             analiticaCDC.CategoriaCliFor = this.Impostazioni.Categoria;
             // Parameters are read-only only when the document is in Browsable state.
-            analiticaCDC.OnlyBrowsing = this.EntityState == CardEntityState.Browsable;
+            analiticaCDC.OnlyBrowsing = this.EntityState == CardEntityState.None;
             analiticaCDC.DataRegistrazione = this.DataRegistrazione;
             analiticaCDC.DataCompetenza = this.DataCompetenza;
             analiticaCDC.CentroDiCosto = this.CentroDiCosto;
@@ -146,7 +146,7 @@ namespace Pellarex.Operativi
             }
             // Rows in Erased state count as gone; once no live row remains, the whole job-order
             // movement is dropped.
-            if (this.mMovimentoAnaliticoCom.Righe.Where(r => r.State != Pellarex.EstroAF.EntityState.Erased).Count() == 0)
+            if (this.mMovimentoAnaliticoCom.Righe.Where(r => r.State != Pellarex.EstroAF.EntityState.Deleted).Count() == 0)
             {
                 // Only movements already saved (id above zero) need a deletion queued, and an id
                 // already queued is never overwritten here.
@@ -160,7 +160,7 @@ namespace Pellarex.Operativi
             {
                 // The message is added only when a list is passed; a null list means the removal
                 // happens silently.
-                messageList.Add(new MessageItem("Le righe del movimento analitico per Commessa collegate sono state eliminate", -1, MessageType.Information));
+                messageList.Add(new MessageItem("Le righe del movimento analitico per Commessa collegate sono state eliminate", -1, MessageType.Info));
             }
         }
 

@@ -415,7 +415,7 @@ namespace Pellarex.Operativi
 
             // Price-with-VAT mode, calculations on taxable amount, recalculation of imported rows
             // and the job-order reason are fixed only on new documents. Existing ones keep theirs.
-            if (EntityState == CardEntityState.New)
+            if (EntityState == CardEntityState.Added)
             {
                 ValoreUnitarioIvato = proprietaDocumento.TipoValoreUnitario == TipoValoreUnitario.Ivato;
                 CalcoliSuImponibile = proprietaDocumento.CalcoliSuImponibile;
@@ -645,7 +645,7 @@ namespace Pellarex.Operativi
                     rigaTrasporto.CostoAtteso = servizio.CostoAtteso;
                     // Retrieved rows become Modified so the new cost is saved. New or already
                     // modified rows keep their state.
-                    rigaTrasporto.State = rigaTrasporto.State == Pellarex.EstroAF.EntityState.Retrieved
+                    rigaTrasporto.State = rigaTrasporto.State == Pellarex.EstroAF.EntityState.Unchanged
                                               ? Pellarex.EstroAF.EntityState.Modified
                                               : rigaTrasporto.State;
                 }

@@ -46,7 +46,7 @@ namespace Pellarex.Operativi
         /// </summary>
         [DataMember]
         [MapInputProperty(SourcePropertyName = "DataRegistrazione")]
-        [DynamicDate(DynamicDateValues.Today)]
+        [DynamicDate(DynamicDateValues.AppDate)]
         public DateTime DataRegistrazioneDa
         {
             get { return mDataRegistrazioneDa; }

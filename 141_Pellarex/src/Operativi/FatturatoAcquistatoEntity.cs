@@ -196,7 +196,7 @@ namespace Pellarex.Operativi
     }
     [DataMember]
     [DataParameter(Group = nameof(DataSelection.RecordSelections)
-      , TableName = "TESTA", FieldName = "IdAnagrafica", Operator = Operator.Igual
+      , TableName = "TESTA", FieldName = "IdAnagrafica", Operator = Operator.Equal
       , IgnoreIfDefault = true)]
     public int Anagrafica
     {
@@ -230,7 +230,7 @@ namespace Pellarex.Operativi
     [StringLen(10)]
     [DataParameter(Group = nameof(DataSelection.RecordSelections)
       , TableName = "ANAGRAFICACLIENTI", FieldName = "CodCatCliente"
-      , Operator = Operator.Igual, IgnoreIfDefault = true)]
+      , Operator = Operator.Equal, IgnoreIfDefault = true)]
     public string CategoriaAnagrafica
     {
       get => mCategoriaAnagrafica;
@@ -248,7 +248,7 @@ namespace Pellarex.Operativi
     [StringLen(10)]
     [DataParameter(Group = nameof(DataSelection.RecordSelections)
       , TableName = "TESTA", FieldName = "CodArea"
-      , Operator = Operator.Igual, IgnoreIfDefault = true)]
+      , Operator = Operator.Equal, IgnoreIfDefault = true)]
     public string Area
     {
       get => mArea;

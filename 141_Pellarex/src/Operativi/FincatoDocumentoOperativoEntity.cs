@@ -99,7 +99,7 @@ namespace Pellarex.Operativi
         [DataMember]
         [DataParameter(Group = "LocationParameters", Name = "DaDataDocumento")]
         [MapInputProperty(SourcePropertyName = "DataDocumento")]
-        [DynamicDate(DynamicDateValues.Today)]
+        [DynamicDate(DynamicDateValues.AppDate)]
         public DateTime DaDataDocumento
         {
             get { return mDaDataDocumento; }

@@ -544,7 +544,7 @@ namespace Pellarex.Operativi
             // Enumerable.Where throws ArgumentNullException when RigheDocumento is null. An empty
             // list, or one with no row whose IsSelected is Si, adds the error. Count() walks the
             // whole list.
-            if (RigheDocumento.Where(a => a.IsSelected == TempTableColumnIsSelected.Si).Count() == 0)//alm una riga
+            if (RigheDocumento.Where(a => a.IsSelected == TempTableColumnIsSelected.Selected).Count() == 0)//alm una riga
             {
                 messageList.Add(new MessageItem("Selezionare almeno una riga.", -1, MessageType.Error));
             }

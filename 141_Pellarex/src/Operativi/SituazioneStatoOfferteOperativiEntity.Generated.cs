@@ -86,7 +86,7 @@ namespace Pellarex.Operativi
 		/// IdAnagrafica.
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", Name = "IdAnagrafica", TableName = "TESTA", FieldName = "IdAnagrafica", Operator = Pellarex.EstroAF.Operator.IsEqualJ, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", Name = "IdAnagrafica", TableName = "TESTA", FieldName = "IdAnagrafica", Operator = Pellarex.EstroAF.Operator.Equal, IgnoreIfDefault = true)]
 		public override int IdAnagrafica
 		{
 			get
@@ -110,7 +110,7 @@ namespace Pellarex.Operativi
 		/// field: &gt;= here and &lt;= there.
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", Name = "DaDataDocumento", TableName = "TESTA", FieldName = "DataDocumento", Operator = Pellarex.EstroAF.Operator.GreaterThanEqualJ, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", Name = "DaDataDocumento", TableName = "TESTA", FieldName = "DataDocumento", Operator = Pellarex.EstroAF.Operator.GreatEqual, IgnoreIfDefault = true)]
 		[DynamicDate(DefaultValue = DynamicDateValues.DataApplicazionePrecedente)]
 		public DateTime DaDataDocumento
 		{
@@ -133,7 +133,7 @@ namespace Pellarex.Operativi
 		/// date after the current one.
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = "RecordSelections", Name = "ADataDocumento", TableName = "TESTA", FieldName = "DataDocumento", Operator = Pellarex.EstroAF.Operator.LessThanEqualJ, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", Name = "ADataDocumento", TableName = "TESTA", FieldName = "DataDocumento", Operator = Pellarex.EstroAF.Operator.LessEqual, IgnoreIfDefault = true)]
 		[DynamicDate(DefaultValue = DynamicDateValues.DataApplicazioneSuccessiva)]
 		public DateTime ADataDocumento
 		{
@@ -295,7 +295,7 @@ namespace Pellarex.Operativi
 		/// </summary>
 		[DataMember]
 		[StringLen(10)]
-		[DataParameter(Group = "RecordSelections", Name = "CodClasseOfferta", TableName = "TESTA", FieldName = "CodClasseOfferta", Operator = Pellarex.EstroAF.Operator.IsEqualJ, IgnoreIfDefault = true)]
+		[DataParameter(Group = "RecordSelections", Name = "CodClasseOfferta", TableName = "TESTA", FieldName = "CodClasseOfferta", Operator = Pellarex.EstroAF.Operator.Equal, IgnoreIfDefault = true)]
 		public string ClasseOfferta
 		{
 			get

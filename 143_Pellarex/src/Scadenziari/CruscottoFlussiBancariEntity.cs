@@ -92,7 +92,7 @@ namespace Pellarex.Scadenziari
         private DateTime mDataA;
         [DataMember]
         [Required]
-        [DynamicDate(DefaultValue = DynamicDateValues.FineAnno)]
+        [DynamicDate(DefaultValue = DynamicDateValues.LastDayOfYear)]
         [DataParameter(Group = "Refresh")]
         public DateTime DataA
         {
@@ -113,7 +113,7 @@ namespace Pellarex.Scadenziari
         private DateTime mDataDa;
         [DataMember]
         [Required]
-        [DynamicDate(DefaultValue = DynamicDateValues.InizioAnno)]
+        [DynamicDate(DefaultValue = DynamicDateValues.FirstDayOfYear)]
         [DataParameter(Group = "Refresh")]
         public DateTime DataDa
         {

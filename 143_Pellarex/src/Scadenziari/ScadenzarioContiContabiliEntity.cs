@@ -91,7 +91,7 @@ namespace Pellarex.Scadenziari
 
         [DataMember]
         [DataParameter(Name = "DataAl", Group = "LocationParameters")]
-        [DynamicDate(DefaultValue = DynamicDateValues.Today)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime RateAperteFinoAl
         {
             get { return mRateAperteFinoAl; }

@@ -29,7 +29,7 @@ namespace Pellarex.Scadenziari
 		/// </summary>
 		[DataMember]
 		[DataParameter(Group = "LocationParameters", Name = "DataDal")]
-		[DynamicDate(DefaultValue = DynamicDateValues.Today)]
+		[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 		public DateTime RateAperteDal
 		{
 			get { return mRateAperteDal; }

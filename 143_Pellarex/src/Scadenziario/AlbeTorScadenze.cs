@@ -21,7 +21,7 @@ namespace Pellarex.Scadenziario
             // query receives.
             string xParametri = EstroAF.SerializeHelper.DataContractSerialize(par);
             DataParameters objDataParams = new DataParameters();
-            objDataParams.Add(new EstroAF.DataParameter("Parametri", EstroAF.DataType.VarChar, xParametri));
+            objDataParams.Add(new EstroAF.DataParameter("Parametri", EstroAF.DataType.String, xParametri));
             return instance.GetEntityDataInfo<Scadenze>("Scadenze", objDataParams);
         }
 
@@ -73,10 +73,10 @@ namespace Pellarex.Scadenziario
             objDataParams.Add(new EstroAF.DataParameter("IdAnagrafica", EstroAF.DataType.Int, idAnagrafica));
             objDataParams.Add(new EstroAF.DataParameter("TipoAnagrafica", EstroAF.DataType.Int, tipoAnagrafica));
             objDataParams.Add(new EstroAF.DataParameter("IdDocumento", EstroAF.DataType.Int, idDocumento));
-            objDataParams.Add(new EstroAF.DataParameter("DivisaDocumento", EstroAF.DataType.VarChar, divisaDocumento));
-            objDataParams.Add(new EstroAF.DataParameter("ScadenzeApertura", EstroAF.DataType.VarChar, xScadenzeApertura));
-            objDataParams.Add(new EstroAF.DataParameter("ScadenzeChiusura", EstroAF.DataType.VarChar, xScadenzeChiusura));
-            objDataParams.Add(new EstroAF.DataParameter("CodiceConto", EstroAF.DataType.VarChar, codiceConto));
+            objDataParams.Add(new EstroAF.DataParameter("DivisaDocumento", EstroAF.DataType.String, divisaDocumento));
+            objDataParams.Add(new EstroAF.DataParameter("ScadenzeApertura", EstroAF.DataType.String, xScadenzeApertura));
+            objDataParams.Add(new EstroAF.DataParameter("ScadenzeChiusura", EstroAF.DataType.String, xScadenzeChiusura));
+            objDataParams.Add(new EstroAF.DataParameter("CodiceConto", EstroAF.DataType.String, codiceConto));
             return instance.GetEntityDataInfo<Scadenze>("Estratto", objDataParams);
         }
         /// <summary>
@@ -89,10 +89,10 @@ namespace Pellarex.Scadenziario
             objDataParams.Add(new EstroAF.DataParameter("IdAnagrafica", EstroAF.DataType.Int, idAnagrafica));
             objDataParams.Add(new EstroAF.DataParameter("TipoAnagrafica", EstroAF.DataType.Int, tipoAnagrafica));
             objDataParams.Add(new EstroAF.DataParameter("IdDocumento", EstroAF.DataType.Int, idDocumento));
-            objDataParams.Add(new EstroAF.DataParameter("DivisaDocumento", EstroAF.DataType.VarChar, divisaDocumento));
-            objDataParams.Add(new EstroAF.DataParameter("ScadenzeApertura", EstroAF.DataType.VarChar, null));
-            objDataParams.Add(new EstroAF.DataParameter("ScadenzeChiusura", EstroAF.DataType.VarChar, null));
-            objDataParams.Add(new EstroAF.DataParameter("CodiceConto", EstroAF.DataType.VarChar, codiceConto));
+            objDataParams.Add(new EstroAF.DataParameter("DivisaDocumento", EstroAF.DataType.String, divisaDocumento));
+            objDataParams.Add(new EstroAF.DataParameter("ScadenzeApertura", EstroAF.DataType.String, null));
+            objDataParams.Add(new EstroAF.DataParameter("ScadenzeChiusura", EstroAF.DataType.String, null));
+            objDataParams.Add(new EstroAF.DataParameter("CodiceConto", EstroAF.DataType.String, codiceConto));
             objDataParams.Add(new EstroAF.DataParameter("Completo", EstroAF.DataType.Boolean, true));
             return instance.GetEntityDataInfo<Scadenze>("Estratto", objDataParams);
         }
@@ -107,7 +107,7 @@ namespace Pellarex.Scadenziario
         {
             DataParameters objDataParams = new DataParameters();
             string xscadenzeChiusura = EstroAF.SerializeHelper.DataContractSerialize(scadenzeChiusura);
-            objDataParams.Add(new EstroAF.DataParameter("ScadenzeChiusura", EstroAF.DataType.VarChar, xscadenzeChiusura));
+            objDataParams.Add(new EstroAF.DataParameter("ScadenzeChiusura", EstroAF.DataType.String, xscadenzeChiusura));
 
             return instance.GetEntityDataInfo<SplitPayment>("SplitPayment", objDataParams);
         }
@@ -119,7 +119,7 @@ namespace Pellarex.Scadenziario
         {
             DataParameters objDataParams = new DataParameters();
             string xscadenzeChiusura = EstroAF.SerializeHelper.DataContractSerialize(scadenzeChiusura);
-            objDataParams.Add(new EstroAF.DataParameter("ScadenzeChiusura", EstroAF.DataType.VarChar, xscadenzeChiusura));
+            objDataParams.Add(new EstroAF.DataParameter("ScadenzeChiusura", EstroAF.DataType.String, xscadenzeChiusura));
             objDataParams.Add(new EstroAF.DataParameter("Passivo", EstroAF.DataType.Boolean, passivo));
 
             return instance.GetEntityDataInfo<SplitPayment>("SplitPayment", objDataParams);
@@ -133,10 +133,10 @@ namespace Pellarex.Scadenziario
             DataParameters objDataParams = new DataParameters();
             objDataParams.Add(new EstroAF.DataParameter("LinkApertura", EstroAF.DataType.Int, linkApertura));
             objDataParams.Add(new EstroAF.DataParameter("RataApertura", EstroAF.DataType.Int, rataApertura));
-            objDataParams.Add(new EstroAF.DataParameter("ImportoDare", EstroAF.DataType.Money, importoDare));
-            objDataParams.Add(new EstroAF.DataParameter("ImportoDareVB", EstroAF.DataType.Money, importoDareVB));
-            objDataParams.Add(new EstroAF.DataParameter("ImportoAvere", EstroAF.DataType.Money, importoAvere));
-            objDataParams.Add(new EstroAF.DataParameter("ImportoAvereVB", EstroAF.DataType.Money, importoAvereVB));
+            objDataParams.Add(new EstroAF.DataParameter("ImportoDare", EstroAF.DataType.Decimal, importoDare));
+            objDataParams.Add(new EstroAF.DataParameter("ImportoDareVB", EstroAF.DataType.Decimal, importoDareVB));
+            objDataParams.Add(new EstroAF.DataParameter("ImportoAvere", EstroAF.DataType.Decimal, importoAvere));
+            objDataParams.Add(new EstroAF.DataParameter("ImportoAvereVB", EstroAF.DataType.Decimal, importoAvereVB));
 
             return instance.GetEntityDataInfo<SplitPayment>("SplitPayment", objDataParams);
         }
@@ -149,10 +149,10 @@ namespace Pellarex.Scadenziario
             DataParameters objDataParams = new DataParameters();
             objDataParams.Add(new EstroAF.DataParameter("LinkApertura", EstroAF.DataType.Int, linkApertura));
             objDataParams.Add(new EstroAF.DataParameter("RataApertura", EstroAF.DataType.Int, rataApertura));
-            objDataParams.Add(new EstroAF.DataParameter("ImportoDare", EstroAF.DataType.Money, importoDare));
-            objDataParams.Add(new EstroAF.DataParameter("ImportoDareVB", EstroAF.DataType.Money, importoDareVB));
-            objDataParams.Add(new EstroAF.DataParameter("ImportoAvere", EstroAF.DataType.Money, importoAvere));
-            objDataParams.Add(new EstroAF.DataParameter("ImportoAvereVB", EstroAF.DataType.Money, importoAvereVB));
+            objDataParams.Add(new EstroAF.DataParameter("ImportoDare", EstroAF.DataType.Decimal, importoDare));
+            objDataParams.Add(new EstroAF.DataParameter("ImportoDareVB", EstroAF.DataType.Decimal, importoDareVB));
+            objDataParams.Add(new EstroAF.DataParameter("ImportoAvere", EstroAF.DataType.Decimal, importoAvere));
+            objDataParams.Add(new EstroAF.DataParameter("ImportoAvereVB", EstroAF.DataType.Decimal, importoAvereVB));
             objDataParams.Add(new EstroAF.DataParameter("Passivo", EstroAF.DataType.Boolean, passivo));
 
             return instance.GetEntityDataInfo<SplitPayment>("SplitPayment", objDataParams);

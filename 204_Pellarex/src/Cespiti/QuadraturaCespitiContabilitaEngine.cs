@@ -113,10 +113,10 @@ namespace Pellarex.Cespiti
                     // These four parameters are appended to the same list the balance insert used,
                     // so they exist only from here on. That insert relies only on @UserName and
                     // @ItemName, which the list already holds.
-                    parameters.Add(new DataParameter("@Esercizio", DataType.SmallInt, Entity.Esercizio));
-                    parameters.Add(new DataParameter("@Sintetica", DataType.Bool, true));
-                    parameters.Add(new DataParameter("@Fiscale", DataType.Bool, false));
-                    parameters.Add(new DataParameter("@RptQuadraturaCespiti", DataType.Bool, true));
+                    parameters.Add(new DataParameter("@Esercizio", DataType.Int, Entity.Esercizio));
+                    parameters.Add(new DataParameter("@Sintetica", DataType.Boolean, true));
+                    parameters.Add(new DataParameter("@Fiscale", DataType.Boolean, false));
+                    parameters.Add(new DataParameter("@RptQuadraturaCespiti", DataType.Boolean, true));
                     //Eseguo la SP che riempi la tabella _RPTTMPLibroCespiti, eseguo calcoli
                     DataDBFactory.DBCreate().ExecuteStoredProc("CSPRecuperaQuote", parameters);
                 }

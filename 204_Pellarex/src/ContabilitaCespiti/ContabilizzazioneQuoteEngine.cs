@@ -104,7 +104,7 @@ namespace Pellarex.ContabilitaCespiti
         {
             // The existing-adjustment notice is raised only when moving forward from Filtri in
             // interim mode.
-            if (mEntity.CurrentState == "Filtri" && operation == WizardOperation.Next && Entity.Infrannuali)
+            if (mEntity.CurrentState == "Filtri" && operation == WizardOperation.NextState && Entity.Infrannuali)
             {
                 CheckPrimaNotaRettifica(messageList);
             }
@@ -186,7 +186,7 @@ namespace Pellarex.ContabilitaCespiti
             sql.Append("AND Automatica = 1 AND Rettifica = 1 AND CodCausale = @CausaleAmmto ");
             DataDBFactory.DBCreate().ExecuteRead(dataTable, sql.ToString(), dataParameters);
             if (dataTable.Rows.Count > 0)
-                messageList.Add(new MessageItem("Esite già una prima nota per questo periodo di elaborazione. Continuando verrà eliminata e ricreata.", -1, MessageType.Information));
+                messageList.Add(new MessageItem("Esite già una prima nota per questo periodo di elaborazione. Continuando verrà eliminata e ricreata.", -1, MessageType.Info));
         }
         private void EseguiContabilizzazione(ResultEntity result, bool listaControllo)
         {
@@ -817,7 +817,7 @@ namespace Pellarex.ContabilitaCespiti
 
             dParams.Add(new DataParameter("@DataInizioEsSuccessivo", DataType.Date, dataInizioEsSucc));
             dParams.Add(new DataParameter("@DataFineEsSuccessivo", DataType.Date, dataFineEsSucc));
-            dParams.Add(new DataParameter("@EsSuccessivo", DataType.Integer, esercizioSucc));
+            dParams.Add(new DataParameter("@EsSuccessivo", DataType.Int, esercizioSucc));
             DataDBFactory.DBCreate().ExecuteCommand(sqlString.ToString(), dParams);
             AddFeedback(string.Format("Pulizia quote esercizio {0} ", esercizioSucc));
         }
@@ -1128,7 +1128,7 @@ namespace Pellarex.ContabilitaCespiti
             // The whole collection is rebuilt from the copied headers and lines plus the new
             // header, then set back on the entry.
             primaNotaEntity.SetMovimentiAnaliticiCDC(new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(
-                masterList, slaveList, new PropertyRelation("IdRelation", "IdRelation", DataType.Integer)));
+                masterList, slaveList, new PropertyRelation("IdRelation", "IdRelation", DataType.Int)));
         }
 
         private RigaMovimentoAnaliticoCdcCollegatoEntity GetRigaMovimento(TestaMovimentoAnaliticoCdcCollegatoEntity testa, string centroDiCosto, string sottocentro, string contoAnaliticoCdc, decimal percentuale, bool forzaContoContabile, TipoContoAnalitico tipoPianoConti)
@@ -1416,7 +1416,7 @@ namespace Pellarex.ContabilitaCespiti
             DataParameters dataParameters = new DataParameters();
             dataParameters.Add(new DataParameter("@CodCespite", DataType.String, cespite));
             dataParameters.Add(new DataParameter("@MessaggioSlave", DataType.String, erroreSlave));
-            dataParameters.Add(new DataParameter("@TipoErrore", DataType.Integer, tipoErrore));
+            dataParameters.Add(new DataParameter("@TipoErrore", DataType.Int, tipoErrore));
 
             StringBuilder sqlQuery = new StringBuilder();
             sqlQuery.Clear();
@@ -1449,8 +1449,8 @@ namespace Pellarex.ContabilitaCespiti
             DataParameters dataParameters = new DataParameters();
             dataParameters.Add(new DataParameter("@DataReg", DataType.Date, dataRegistrazione));
             dataParameters.Add(new DataParameter("@Descrizione", DataType.String, testo));
-            dataParameters.Add(new DataParameter("@IdMovCespite", DataType.Integer, idMovCespite));
-            dataParameters.Add(new DataParameter("@IdDoc", DataType.Integer, idPrimaNota));
+            dataParameters.Add(new DataParameter("@IdMovCespite", DataType.Int, idMovCespite));
+            dataParameters.Add(new DataParameter("@IdDoc", DataType.Int, idPrimaNota));
 
             StringBuilder sqlQuery = new StringBuilder();
             sqlQuery.AppendFormat("INSERT INTO {0} ", mContabilizzate.TableName);
@@ -1474,8 +1474,8 @@ namespace Pellarex.ContabilitaCespiti
         private void RecuperaQuotePerSimulazione(ResultEntity result)
         {
             DataParameters dParams = new DataParameters();
-            dParams.Add(new DataParameter("Esercizio", DataType.Integer, Entity.Esercizio));
-            dParams.Add(new DataParameter("Infrannuali", DataType.Integer, Entity.Infrannuali));
+            dParams.Add(new DataParameter("Esercizio", DataType.Int, Entity.Esercizio));
+            dParams.Add(new DataParameter("Infrannuali", DataType.Int, Entity.Infrannuali));
             // Without a period, a null date is passed to the procedure.
             dParams.Add(new DataParameter("DataElaborazioneInfra", DataType.Date, Entity.Periodo != 0 ? Entity.DataCompetenza : DBHelper.NullDateValue));
             TempTable tempTable = CreateTempTableSP<RigaQuoteContabilizzazione>("RigheQuote", "CSPQuoteFiscaliCivilistiche", dParams);

@@ -56,15 +56,15 @@ namespace Pellarex.ContabilitaCespiti
         protected override void CheckEntity(MessageList messageList, WizardOperation operation)
         {
             // On Save each step checks only its own data. Simulazione is also checked on Post.
-            if (mEntity.CurrentState == "Impostazioni" && operation == WizardOperation.Save)
+            if (mEntity.CurrentState == "Impostazioni" && operation == WizardOperation.SaveState)
             {
                 ControllaImpostazioni(messageList);
             }
-            else if (mEntity.CurrentState == "Selezione" && operation == WizardOperation.Save)
+            else if (mEntity.CurrentState == "Selezione" && operation == WizardOperation.SaveState)
             {
                 ControllaSelezionati(messageList);
             }
-            else if ((mEntity.CurrentState == "Simulazione") && (operation == WizardOperation.Save || operation == WizardOperation.Post))
+            else if ((mEntity.CurrentState == "Simulazione") && (operation == WizardOperation.SaveState || operation == WizardOperation.Post))
             {
                 ControllaDati(messageList);
             }
@@ -1396,7 +1396,7 @@ namespace Pellarex.ContabilitaCespiti
             DataDB db = DataDBFactory.DBCreate();
 
             DataParameters parameters = new();
-            parameters.Add(new DataParameter("@DataReg", DataType.DateTime, dataRegistrazione));
+            parameters.Add(new DataParameter("@DataReg", DataType.Date, dataRegistrazione));
             parameters.Add(new DataParameter("@Descrizione", DataType.String, testo));
             parameters.Add(new DataParameter("@IdMovCespite", DataType.Int, idMovCespite));
             parameters.Add(new DataParameter("@IdDoc", DataType.Int, idPrimaNota));

@@ -49,7 +49,7 @@ namespace Pellarex.Scadenziari
             // The result is written straight to this path as an Excel file, so the save dialog
             // offers only .xlsx.
             PercorsoNomeFile.Filter = "File Excel (*.xlsx)|*.xlsx";
-            PercorsoNomeFile.DialogType = DialogType.Save;
+            PercorsoNomeFile.DialogType = DialogType.SaveFile;
         }
 
         protected override void OnDataLoaded()

@@ -104,7 +104,7 @@ namespace Pellarex.Scadenziari
                         // empty.
                         if (ClientCommand.ShowUserMessage(new TextItem(@"Si vuole procedere con l'aggiornamento massivo?"), UserMessageButton.YesNo) == UserMessageResult.No)
                         {
-                            _messages.Add(new MessageItem("Operazione Annullata", -1, MessageType.Information)); 
+                            _messages.Add(new MessageItem("Operazione Annullata", -1, MessageType.Info)); 
                         }
                         break;
                     }
@@ -142,7 +142,7 @@ namespace Pellarex.Scadenziari
         /// </summary>
         private void OnDataSlaveChangedSlave_IsSelected(RigaTemporaneoScadenzeAperte riga)
         {
-            if (riga.IsSelected == TempTableColumnIsSelected.True)
+            if (riga.IsSelected == TempTableColumnIsSelected.Selected)
             {
                 Entity.CountSelezione = Entity.CountSelezione + 1;
             }
@@ -154,7 +154,7 @@ namespace Pellarex.Scadenziari
 
         private void OnDataSlaveChangedMaster_IsSelected(RigaBancheCF riga)
         {
-            if (riga.IsSelected == TempTableColumnIsSelected.True)
+            if (riga.IsSelected == TempTableColumnIsSelected.Selected)
             {
                 Entity.CountSelezione = Entity.CountSelezione + 1;
             }
@@ -254,7 +254,7 @@ namespace Pellarex.Scadenziari
                 // The pattern names the TipoRapporto parameter added on the next line, so the two
                 // names must match.
                 arg.Filters.ForceWherePattern = @"(TipoRapporto) ";
-                arg.Filters.Add(new DataParameter(@"TipoRapporto", @"TipoRapporto", @"STDBancheDitta", DataType.Integer, Operator.Equal, TipoRapporto.Principale));
+                arg.Filters.Add(new DataParameter(@"TipoRapporto", @"TipoRapporto", @"STDBancheDitta", DataType.Int, Operator.Equal, TipoRapporto.Principale));
             }
         }
     }

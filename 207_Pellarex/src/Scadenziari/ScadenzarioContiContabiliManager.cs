@@ -49,7 +49,7 @@ namespace Pellarex.Scadenziari
         {
 			// Only accounts with GeneraScadenze true and TipoCliFor 0 are listed.
 			arg.Filters.Add(new DataParameter("GeneraScadenze", "GeneraScadenze", null, DataType.Boolean, Operator.Equal, true));
-			arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Integer, Operator.Equal, 0));
+			arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, 0));
         }
     }
 }

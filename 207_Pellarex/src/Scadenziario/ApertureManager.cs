@@ -194,9 +194,9 @@ namespace Pellarex.Scadenziario
         {
             // Any TipoAnagrafica other than Cliente filters on the supplier default bank source.
             if (Entity.ParametriGenerazioneScadenze.TipoAnagrafica == TipoAnagraficaOperativa.Cliente)
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheClientiDefault", DataType.Integer, Operator.Equal, Entity.ParametriGenerazioneScadenze.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheClientiDefault", DataType.Int, Operator.Equal, Entity.ParametriGenerazioneScadenze.IdAnagrafica));
             else
-                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheFornitoriDefault", DataType.Integer, Operator.Equal, Entity.ParametriGenerazioneScadenze.IdAnagrafica));
+                arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDBancheFornitoriDefault", DataType.Int, Operator.Equal, Entity.ParametriGenerazioneScadenze.IdAnagrafica));
         }
 
         private void RigheDescriptor_DescrizioneBancaCliente_BrowserStart(BrowserStartArg arg)

@@ -118,7 +118,7 @@ namespace Pellarex.Scadenziario
         /// </summary>
         private void ChiusureDescriptor_DescrizioneBancaCliente_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Eq, Entity.Parametri.IdAnagrafica));
+            arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.Int, Operator.Equal, Entity.Parametri.IdAnagrafica));
         }
 
         #endregion Events & Callbacks

@@ -289,7 +289,7 @@ namespace Acme.TimeSheet
 
         private void CodCausaleAnalitica_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new EstroAF.DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", EstroAF.DataType.Enum, EstroAF.Operator.Equals, TipoRipartoAnalitico.Costi));
+            arg.Filters.Add(new EstroAF.DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoAnalitico.Costi));
         }
 
         private void RigheNoteSpese_Commessa_BrowserFilter(BrowserFilterArg arg)
@@ -300,8 +300,8 @@ namespace Acme.TimeSheet
                 // type matches the causal's type or is Tutti. Costi maps to Costi, and any other
                 // type except Tutti maps to Ricavi. With Tutti, no filter is added.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", EstroAF.DataType.Enum, EstroAF.Operator.Equals, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", EstroAF.DataType.Enum, EstroAF.Operator.Equals, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equals, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoCdcCom.Tutti));
             }
         }
 
@@ -322,7 +322,7 @@ namespace Acme.TimeSheet
                 // Accounts are listed when they are still valid on the application date or have no
                 // end date. The filter applies only when validity dates are enabled.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreaterOrEquals, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equals, null));
             }
         }
@@ -333,8 +333,8 @@ namespace Acme.TimeSheet
             {
                 // Same rule as the project filter, applied to cost centres.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Enum, EstroAF.Operator.Equals, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Enum, EstroAF.Operator.Equals, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equals, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoCdcCom.Tutti));
             }
         }
 
@@ -351,7 +351,7 @@ namespace Acme.TimeSheet
             {
                 // Customers are listed when still valid on the document date or with no end date.
                 arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreaterOrEquals, Entity.DataDocumento));
+                arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreatEqual, Entity.DataDocumento));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equals, null));
             }
         }
@@ -359,12 +359,12 @@ namespace Acme.TimeSheet
         private void RigheNoteSpese_Servizio_BrowserFilter(BrowserFilterArg arg)
         {
             // Only articles flagged as travel services can be picked as the service.
-            arg.Filters.Add(new DataParameter("ServizioTrasferta", "ServizioTrasferta", "MAGAnagraficaArticoli", DataType.Bool, Operator.Equals, true));
+            arg.Filters.Add(new DataParameter("ServizioTrasferta", "ServizioTrasferta", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equals, true));
 
             if (Entity.AbilitaGestioneDateValidita)
             {
                 arg.Filters.ForceWherePattern += "ServizioTrasferta AND (DataFineValidita OR FineValiditaNulla) ";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterOrEquals, Entity.DataDocumento));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreatEqual, Entity.DataDocumento));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equals, null));
             }
         }
@@ -372,7 +372,7 @@ namespace Acme.TimeSheet
         private void CodOperaio_BrowserFilter(BrowserFilterArg arg)
         {
             // Deactivated workers are never offered.
-            arg.Filters.Add(new EstroAF.DataParameter("NotDisattivo", "Disattivo", "PRDOperai", EstroAF.DataType.Bool, EstroAF.Operator.Equals, false));
+            arg.Filters.Add(new EstroAF.DataParameter("NotDisattivo", "Disattivo", "PRDOperai", EstroAF.DataType.Boolean, EstroAF.Operator.Equals, false));
         }
 
         private void CodClasse_BrowserFilter(BrowserFilterArg arg)
@@ -380,7 +380,7 @@ namespace Acme.TimeSheet
             if (Entity != null)
             {
                 // Series are limited to the year of the document date.
-                arg.Filters.Add(new EstroAF.DataParameter("Anno", "Anno", null, EstroAF.DataType.Enum, EstroAF.Operator.Equals, Entity.DataDocumento.Year));
+                arg.Filters.Add(new EstroAF.DataParameter("Anno", "Anno", null, EstroAF.DataType.Int, EstroAF.Operator.Equals, Entity.DataDocumento.Year));
             }
         }
         #endregion FIlter
@@ -456,13 +456,13 @@ namespace Acme.TimeSheet
                 // after its end.
                 if (!DBHelper.IsNullDate(drRigaDocumento.DataSpesa))
                 {
-                    arg.Filters.Add(new DataParameter("DataInizioAndata2", "DataInizioAndata", "TSHTrasferteTeste", DataType.Date, Operator.LessOrEquals, drRigaDocumento.DataSpesa));
-                    arg.Filters.Add(new DataParameter("DataFineRitorno2", "DataFineRitorno", "TSHTrasferteTeste", DataType.Date, Operator.GreaterOrEquals, drRigaDocumento.DataSpesa));
+                    arg.Filters.Add(new DataParameter("DataInizioAndata2", "DataInizioAndata", "TSHTrasferteTeste", DataType.Date, Operator.LessEqual, drRigaDocumento.DataSpesa));
+                    arg.Filters.Add(new DataParameter("DataFineRitorno2", "DataFineRitorno", "TSHTrasferteTeste", DataType.Date, Operator.GreatEqual, drRigaDocumento.DataSpesa));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("DataInizioAndata", "DataInizioAndata", "TSHTrasferteTeste", DataType.Date, Operator.LessOrEquals, Entity.DataInizio));
-                    arg.Filters.Add(new DataParameter("DataFineRitorno", "DataFineRitorno", "TSHTrasferteTeste", DataType.Date, Operator.GreaterOrEquals, Entity.DataFine));
+                    arg.Filters.Add(new DataParameter("DataInizioAndata", "DataInizioAndata", "TSHTrasferteTeste", DataType.Date, Operator.LessEqual, Entity.DataInizio));
+                    arg.Filters.Add(new DataParameter("DataFineRitorno", "DataFineRitorno", "TSHTrasferteTeste", DataType.Date, Operator.GreatEqual, Entity.DataFine));
                 }
             }
         }

@@ -478,8 +478,8 @@ namespace Pellarex.Importatore
         /// </summary>
         private void CriterioTrasformazione_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("DocumentoOrigine", "TipoDocumentoOrigine", "STDCriteriTrasformazioneTeste", DataType.Integer, Operator.Equal, Entity.Source));
-            arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Integer, Operator.Equal, Entity.Destination));
+            arg.Filters.Add(new DataParameter("DocumentoOrigine", "TipoDocumentoOrigine", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.Source));
+            arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.Destination));
             if (Entity.Destination != TipologiaDocumento.MPS)
             {
                 arg.Filters.Add(new DataParameter("ProprietaDestinazione", "ProprietaDestinazione", "STDCriteriTrasformazioneTeste", DataType.String, Operator.Equal, Entity.ProprietaDestinazione));
@@ -491,7 +491,7 @@ namespace Pellarex.Importatore
             // Work orders list only subcontracting suppliers.
             if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione)
             {
-                arg.Filters.Add(new DataParameter("Terzista", "Terzista", "STDAnagraficaFornitori", DataType.Logical, Operator.Equal, true));
+                arg.Filters.Add(new DataParameter("Terzista", "Terzista", "STDAnagraficaFornitori", DataType.Boolean, Operator.Equal, true));
             }
         }
 
@@ -529,8 +529,8 @@ namespace Pellarex.Importatore
                 if (Entity.Destination == TipologiaDocumento.DDTEmesso || Entity.Destination == TipologiaDocumento.FatturaEmessa)
                 {
                     arg.Filters.ForceWherePattern = "(TipologiaDocumentoFatturazione1 OR TipologiaDocumentoFatturazione2)";
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Integer, Operator.Equal, Entity.Destination));
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Integer, Operator.Equal, TipologiaDocumento.None));
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, Entity.Destination));
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.None));
                 }
             }
 
@@ -549,11 +549,11 @@ namespace Pellarex.Importatore
             {
                 if (Numerazione.ViewName != "SezionaliContabiliProvv")
                 {
-                    arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+                    arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+                    arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
                 }
             }
         }
@@ -572,14 +572,14 @@ namespace Pellarex.Importatore
             {
                 if (Entity.Controparte > 0)
                 {
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Integer, Operator.Equal, Entity.Controparte));
-                    arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Integer, Operator.Equal, TipoIndirizzo.Spedizione));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Int, Operator.Equal, Entity.Controparte));
+                    arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Spedizione));
                 }
                 else
                 {
                     // With no counterpart the filter uses -1 rather than being dropped, which
                     // would list every counterpart's addresses.
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Integer, Operator.Equal, -1));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Int, Operator.Equal, -1));
                 }
             }
         }
@@ -1219,26 +1219,26 @@ namespace Pellarex.Importatore
         private DataParameters SetConverterParameters()
         {
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("AggiornaSoloRighe", DataType.Logical, Entity.AggiornaSoloRighe));
+            par.Add(new DataParameter("AggiornaSoloRighe", DataType.Boolean, Entity.AggiornaSoloRighe));
             // The converter parameter is named PosRiferimenti but carries the notes position.
-            par.Add(new DataParameter("PosRiferimenti", DataType.Integer, Entity.PosizioneNote));
-            par.Add(new DataParameter("CodiceNumerazioneInRiferimento", DataType.Logical, mImportatoreResult.CodiceNumerazioneInRiferimento));
-            par.Add(new DataParameter("DataDocumentoInRiferimento", DataType.Logical, mImportatoreResult.DataDocumentoInRiferimento));
-            par.Add(new DataParameter("NoCauDepRiga", DataType.Logical, Entity.NonImportareCausaleDepositoRiga));
+            par.Add(new DataParameter("PosRiferimenti", DataType.Int, Entity.PosizioneNote));
+            par.Add(new DataParameter("CodiceNumerazioneInRiferimento", DataType.Boolean, mImportatoreResult.CodiceNumerazioneInRiferimento));
+            par.Add(new DataParameter("DataDocumentoInRiferimento", DataType.Boolean, mImportatoreResult.DataDocumentoInRiferimento));
+            par.Add(new DataParameter("NoCauDepRiga", DataType.Boolean, Entity.NonImportareCausaleDepositoRiga));
             // Purchase requests always go to the converter as lines-only, whatever the screen
             // mode.
-            par.Add(new DataParameter("SoloRighe", DataType.Logical, Entity.SoloRighe || Entity.Source == TipologiaDocumento.RichiestaDiAcquisto));
-            par.Add(new DataParameter("RiassegnaLinkNote", DataType.Logical, Entity.RiassegnaLinkNote));
-            par.Add(new DataParameter("DDTProvenienteTerzista", DataType.Logical, Entity.DDTProvenienteTerzista));
-            par.Add(new DataParameter("AbilitaGestioneDestini", DataType.Logical, Entity.AbilitaGestioneDestini));
+            par.Add(new DataParameter("SoloRighe", DataType.Boolean, Entity.SoloRighe || Entity.Source == TipologiaDocumento.RichiestaDiAcquisto));
+            par.Add(new DataParameter("RiassegnaLinkNote", DataType.Boolean, Entity.RiassegnaLinkNote));
+            par.Add(new DataParameter("DDTProvenienteTerzista", DataType.Boolean, Entity.DDTProvenienteTerzista));
+            par.Add(new DataParameter("AbilitaGestioneDestini", DataType.Boolean, Entity.AbilitaGestioneDestini));
             // Without an EDI criterion, NCP cross-area fields are not imported.
             if (Entity.CriterioTrasformazioneEDI != null)
             {
-                par.Add(new DataParameter("ImportaCampiNCPCrossArea", DataType.Logical, Entity.CriterioTrasformazioneEDI.ImportaCampiNCPCrossArea));
+                par.Add(new DataParameter("ImportaCampiNCPCrossArea", DataType.Boolean, Entity.CriterioTrasformazioneEDI.ImportaCampiNCPCrossArea));
             }
             else
             {
-                par.Add(new DataParameter("ImportaCampiNCPCrossArea", DataType.Logical, false));
+                par.Add(new DataParameter("ImportaCampiNCPCrossArea", DataType.Boolean, false));
             }
             
             return par;
