@@ -83,7 +83,7 @@ namespace Pellarex.Widgets
                         TextItem tipoList = null;
                         switch (dataRow.GetField<TipoListino>("TipoListino"))
                         {
-                            case TipoListino.NESSUNO:
+                            case TipoListino.Nessuno:
                                 tipoList = new TextItem("Nessuno");
                                 break;
                             case TipoListino.CLIENTE_AZ:
@@ -109,7 +109,7 @@ namespace Pellarex.Widgets
                             case TipoPrezzoListino.NONVALORIZZAPREZZO:
                                 prezzoList = new TextItem("Nessuno");
                                 break;
-                            case TipoPrezzoListino.PREZZO_DEFINITO:
+                            case TipoPrezzoListino.PrezzoDefinito:
                                 prezzoList = new TextItem("Prezzo Definito");
                                 break;
                             case TipoPrezzoListino.RICARICA:

@@ -224,8 +224,8 @@ namespace Pellarex.Contabilita
                     registroBollato.PagineRiepRegIVAPeriodoPrec = PagineRiepRegistroIVAPeriodoPrecedente();
                 }
             }
-            registroBollato.IntrastatAcquistiStampato = IntrastatStampato(TipoElencoIntrastat.Acquisto);
-            registroBollato.IntrastatCessioniStampato = IntrastatStampato(TipoElencoIntrastat.Cessione);
+            registroBollato.IntrastatAcquistiStampato = IntrastatStampato(TipoElencoIntrastat.Acquisti);
+            registroBollato.IntrastatCessioniStampato = IntrastatStampato(TipoElencoIntrastat.Cessioni);
 
             registroBollato.AbilitaStampaDefinitiva = AbilitazioneStampaDefinitiva();
 
@@ -1342,7 +1342,7 @@ namespace Pellarex.Contabilita
         private bool IntrastatStampato(TipoElencoIntrastat tipoElenco)
         {
             StringBuilder query = new StringBuilder();
-            if (tipoElenco == TipoElencoIntrastat.Acquisto)
+            if (tipoElenco == TipoElencoIntrastat.Acquisti)
             {
                 query.Append("SELECT INTRAAcquistiStampato as Stampato ");
             }

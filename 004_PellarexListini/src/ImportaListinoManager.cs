@@ -177,7 +177,7 @@ namespace Pellarex.Listini
                         this.Entity.TipoEstensioneFile = schemaImportazione.TipoFile;
                         // Text files are the default filter; only an XML schema switches it.
                         string filter = "File di Testo (*.txt)|*.txt";
-                        if (this.Entity.TipoEstensioneFile == TipoEstensioneFileImportazione.XML)
+                        if (this.Entity.TipoEstensioneFile == TipoEstensioneFileImportazione.Xml)
                             filter = "File XML (*.xml)|*.xml";
                         this.PercorsoNomeFile.Filter = filter;
                         this.Entity.DecodificaArticoli = schemaImportazione.TipoDecodificaArticoli;
@@ -378,7 +378,7 @@ namespace Pellarex.Listini
         {
             // Only file-import schemas are offered, and those for XLS files are excluded.
             obj.Filters.Add(new DataParameter("TipoFamiglia", "TipoFamiglia", null, DataType.Int, Operator.Equal, TipoFamigliaSchemaImportazioneFile.ImportazioneFiles));
-            obj.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.XLS));
+            obj.Filters.Add(new DataParameter("TipoFile", "TipoFile", null, DataType.Int, Operator.NotEqual, TipoEstensioneFileImportazione.Xls));
         }
     }
 }

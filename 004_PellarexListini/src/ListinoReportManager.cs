@@ -94,7 +94,7 @@ namespace Pellarex.Listini
                     // Any other value keeps the current view.
                     switch (this.Entity.TipoProdotto)
                     {
-                        case TipoProdottoListiniReport.Articoli:
+                        case TipoProdottoListiniReport.Articolo:
                             this.Prodotto.ViewName = "AnagraficaArticoli";
                             break;
                         case TipoProdottoListiniReport.Servizi:

@@ -51,7 +51,7 @@ namespace Pellarex.Contabilita
                 Predicate = a => { return a.Anno == 0; },
                 Message = (row, pos) => new MessageItem("Riga {0}: Impostare l'Anno", -1, MessageType.Error, pos)
             });
-            if(TipoRipartizione != TipoRipartizioneGestioneStanziamento.ANNUALE)
+            if(TipoRipartizione != TipoRipartizioneGestioneStanziamento.Annuale)
             { 
                 // The month-sum check applies only when the split is not ANNUALE. Annual-only rows
                 // may leave the months at any value. A gap of up to 0.02 is tolerated: a total of

@@ -513,9 +513,9 @@ namespace Pellarex.Contabilita
                     // causale clears Commessa.
                     if (this.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Nessuno ||
                         (this.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Ricavi &&
-                        this.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavi) ||
+                        this.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo) ||
                         (this.Impostazioni.TipoRipartoCommessa == TipoRipartoCdcCom.Costi &&
-                        this.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi))
+                        this.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo))
                     {
                         Commessa = this.Impostazioni.Commessa;
                         Sottocommessa = this.Impostazioni.Sottocommessa;
@@ -538,9 +538,9 @@ namespace Pellarex.Contabilita
                 {
                     if (this.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Nessuno ||
                         (this.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Ricavi &&
-                        this.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavi) ||
+                        this.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo) ||
                         (this.Impostazioni.TipoRipartoCDC == TipoRipartoCdcCom.Costi &&
-                        this.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi))
+                        this.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo))
                     {
                         CentroDiCosto = this.Impostazioni.CentroDiCosto;
                         SottocentroDiCosto = this.Impostazioni.SottocentroDiCosto;

@@ -32,7 +32,7 @@ namespace Pellarex.Contabilita
             // A name equal to the repository folder plus a trailing backslash means only the
             // folder was chosen. The match is exact and case-sensitive, and other export kinds
             // skip this check.
-            if (TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.XLS)
+            if (TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.Xls)
                 if (NomeFile == EstroHelper.GetRepositoryExcelPath() + @"\")
                     messageList.Add(new MessageItem("Impostare un nome file", -1, "NomeFile"));
             if (TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.REP)

@@ -59,13 +59,13 @@ namespace Pellarex.Cespiti
 				// A value outside these three cases leaves the current selection unchanged.
 				switch (TipologiaAmmortamento)
 				{
-					case TipoQuoteCespiti.Fiscale:
+					case TipoQuoteCespiti.Fiscali:
 						ReportSources.SelectedItem = ReportSources["SkAmmCespitiFisc"];
 						break;
 					case TipoQuoteCespiti.Civilistico:
 						ReportSources.SelectedItem = ReportSources["SkAmmCespitiBil"];
 						break;
-					case TipoQuoteCespiti.Finanziario:
+					case TipoQuoteCespiti.Finanziarie:
 						ReportSources.SelectedItem = ReportSources["SKAmmCespitiFin"];
 						break;
 				}

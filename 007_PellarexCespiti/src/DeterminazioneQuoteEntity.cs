@@ -536,8 +536,8 @@ namespace Pellarex.Cespiti
             parametriCalcoli.DaDeterminazioneQuote = true;
             // Each flag is true only for its own calculation type. With TOTALE both this and
             // AbilitaFinanziario are false, and the civil flag is the only one that can be true.
-            parametriCalcoli.AbilitaFiscale = this.TipoCalcolo == Enum.TipoQuoteCespiti.FISCALE;
-            parametriCalcoli.AbilitaFinanziario = this.TipoCalcolo == Enum.TipoQuoteCespiti.FINANZIARIO;
+            parametriCalcoli.AbilitaFiscale = this.TipoCalcolo == Enum.TipoQuoteCespiti.Fiscali;
+            parametriCalcoli.AbilitaFinanziario = this.TipoCalcolo == Enum.TipoQuoteCespiti.Finanziarie;
 
             parametriCalcoli.TipoAmmortamento = cespiti.TipoAmmortamento;
             return parametriCalcoli;

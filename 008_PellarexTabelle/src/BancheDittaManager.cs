@@ -294,7 +294,7 @@ namespace Pellarex.Tabelle
                     this.Entity.TipoPresentazione = TipoPresentazioneAnticipi.ScontoEFinanziamento;
                     break;
                 default:
-                    this.Entity.TipoPresentazione = TipoPresentazioneAnticipi.Nessuna;
+                    this.Entity.TipoPresentazione = TipoPresentazioneAnticipi.Nessuno;
                     break;
             }
 
@@ -326,7 +326,7 @@ namespace Pellarex.Tabelle
 
             // The relationship type is taken from the credit line only while it is still Nessuna,
             // and never from a promiscuous line.
-            if (this.Entity.TipoRapporto == Pellarex.Enum.TipoRapporto.Nessuna && this.Entity.LineaCreditoEDI.TipoRapporto != Pellarex.Enum.TipoRapporto.Promiscuo)
+            if (this.Entity.TipoRapporto == Pellarex.Enum.TipoRapporto.Nessuno && this.Entity.LineaCreditoEDI.TipoRapporto != Pellarex.Enum.TipoRapporto.Promiscuo)
             {
                 this.Entity.TipoRapporto = this.Entity.LineaCreditoEDI.TipoRapporto;
             }
@@ -383,7 +383,7 @@ namespace Pellarex.Tabelle
         {
             switch (this.Entity.TipoEstinzione)
             {
-                case TipoEstinzioneAnticipi.Nessuna:
+                case TipoEstinzioneAnticipi.Nessuno:
                     // With no extinction type, recalculation is forced off and its payment
                     // condition is cleared.
                     this.RicalcolaScadenzaFatture.IsReadOnly = true;
@@ -404,7 +404,7 @@ namespace Pellarex.Tabelle
         {   
             switch (this.Entity.TipoPresentazione)
             {
-                case TipoPresentazioneAnticipi.Nessuna:
+                case TipoPresentazioneAnticipi.Nessuno:
                     this.PercAnticipo.IsReadOnly = true;
                     this.PercCommissione.IsReadOnly = true;
                     this.ContoCommissioniAnticipi.IsReadOnly = true;
@@ -439,8 +439,8 @@ namespace Pellarex.Tabelle
         {
             switch (this.Entity.TipoPresentazione)
             {
-                case TipoPresentazioneAnticipi.Nessuna:
-                    this.Entity.TipoEstinzione = TipoEstinzioneAnticipi.Nessuna;
+                case TipoPresentazioneAnticipi.Nessuno:
+                    this.Entity.TipoEstinzione = TipoEstinzioneAnticipi.Nessuno;
                     this.Entity.PercentualeAnticipo = 0;
                     this.Entity.PercentualeCommissione = 0;
                     this.Entity.ContoCommissioni = string.Empty;
@@ -498,7 +498,7 @@ namespace Pellarex.Tabelle
 
         private void LineaCredito_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRapporto != Pellarex.Enum.TipoRapporto.Nessuna)
+            if (Entity.TipoRapporto != Pellarex.Enum.TipoRapporto.Nessuno)
             {
                 arg.Filters.Add(new DataParameter("TipoRapportoPromiscuo", "TipoRapporto", "STDLineeCredito", DataType.Int, Operator.Equal, Pellarex.Enum.TipoRapporto.Promiscuo));
                 arg.Filters.Add(new DataParameter("TipoRapporto", "TipoRapporto", "STDLineeCredito", DataType.Int, Operator.Equal, Entity.TipoRapporto));

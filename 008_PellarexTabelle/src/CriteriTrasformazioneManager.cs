@@ -156,7 +156,7 @@ namespace Pellarex.Tabelle
                             || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineLavorazione
                             || Entity.TipoDocumentoOrigine == TipologiaDocumento.Intervento
                             || Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicDaCliente
-                            || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrino
+                            || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrini
                             || Entity.TipoDocumentoDestinazione == TipologiaDocumento.PackingList
                             || Entity.TipoDocumentoOrigine == TipologiaDocumento.PackingList
                             || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Intervento
@@ -167,7 +167,7 @@ namespace Pellarex.Tabelle
                             // OrdineLavorazione to PackingList gets the PackingList set.
                             // PackingList origin with a destination other than DDTEmessoAFornitore
                             // falls through to the default-fields branch.
-                            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrino)
+                            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrini)
                             {
                                 AggiungiRigaNumerazione("IdAnagrafica");
                                 AggiungiRigaNumerazione("CodPagamento");
@@ -581,8 +581,8 @@ namespace Pellarex.Tabelle
                 ProprietaOrigine.IsReadOnly = false;
                 // MPS and Scontrino destinations never take a destination property.
                 if (!string.IsNullOrWhiteSpace(Entity.ProprietaOrigine)
-                    && Entity.TipoDocumentoDestinazione != TipologiaDocumento.MPS
-                    && Entity.TipoDocumentoDestinazione != TipologiaDocumento.Scontrino
+                    && Entity.TipoDocumentoDestinazione != TipologiaDocumento.Mps
+                    && Entity.TipoDocumentoDestinazione != TipologiaDocumento.Scontrini
                     )
                 {
                     ProprietaDestinazione.IsReadOnly = false;
@@ -803,8 +803,8 @@ namespace Pellarex.Tabelle
                     arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineFornitore));
                     arg.Filters.Add(new DataParameter("RicevutaFiscale", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscale));
                     arg.Filters.Add(new DataParameter("RicevutaFiscaleProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscaleProvvisoria));
-                    arg.Filters.Add(new DataParameter("MPS", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.MPS));
-                    arg.Filters.Add(new DataParameter("Scontrino", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Scontrino));
+                    arg.Filters.Add(new DataParameter("MPS", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Mps));
+                    arg.Filters.Add(new DataParameter("Scontrino", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Scontrini));
                     arg.Filters.Add(new DataParameter("PackingList", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.PackingList));
                     arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Intervento));
                     arg.Filters.Add(new DataParameter("DDTEmessoForn", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmessoAFornitore));

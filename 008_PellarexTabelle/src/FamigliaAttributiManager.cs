@@ -87,7 +87,7 @@ namespace Pellarex.Tabelle
 				else
 				{
 					riga.Descrizione = "";
-					riga.TipoDato = TipoDatoAttributo.Stringa;
+					riga.TipoDato = TipoDatoAttributo.String;
 					riga.Tabellato = false;
 					riga.Obbligatorio = false;
 					riga.ViewName = "";

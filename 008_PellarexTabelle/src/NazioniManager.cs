@@ -75,7 +75,7 @@ namespace Pellarex.Tabelle
                         case TipoNazione.Italia:
                             this.Entity.UME = true;
                             break;
-                        case TipoNazione.ExtraCEE:
+                        case TipoNazione.ExtraCee:
                             this.Entity.UME = false;
                             break;
                     }
@@ -99,7 +99,7 @@ namespace Pellarex.Tabelle
         {
             // The UME flag is locked for non-EU countries, and the black-list flag is locked for
             // Italy.
-            this.FlagUME.IsReadOnly = this.Entity.TipoNazione == TipoNazione.ExtraCEE;
+            this.FlagUME.IsReadOnly = this.Entity.TipoNazione == TipoNazione.ExtraCee;
             this.BlackList.IsReadOnly = this.Entity.TipoNazione == TipoNazione.Italia;
         }
 

@@ -25,7 +25,7 @@ namespace Pellarex.Contabilita
         {
             this.mEntity = base.Read(param);
 
-            this.Entity.TipoPrimeNote = TipoPrimaNota.Definitive;
+            this.Entity.TipoPrimeNote = TipoPrimaNota.Definitiva;
             this.Entity.TipoConti = TipoBilancioConto.Generale;
             this.Entity.DataOraUtente = true;
             this.Entity.Ordinamento = TipoOrdinamento.Competenza;
@@ -195,12 +195,12 @@ namespace Pellarex.Contabilita
                 }
             }
 
-            if (this.Entity.TipoPrimeNote == TipoPrimaNota.Definitive)
+            if (this.Entity.TipoPrimeNote == TipoPrimaNota.Definitiva)
             {
                 lTexts.Add(new TextItem("Prime Note Definitive", -1));
             }
 
-            if (this.Entity.TipoPrimeNote == TipoPrimaNota.Provvisorie)
+            if (this.Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria)
             {
                 lTexts.Add(new TextItem("Prime Note Provvisorie", -1));
             }

@@ -387,7 +387,7 @@ namespace Pellarex.Contabilita
 
 						// Row amounts follow the head's percentage: 150 at 40% gives 60.
 						// Percentages are rebuilt from the amounts when the heads are linked.
-						if (testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+						if (testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 							newRigaChiusura.CostoVB = newTestaChiusura.MovimentoVB * newRigaChiusura.Percentuale / 100;
 						else
 							newRigaChiusura.RicavoVB = newTestaChiusura.MovimentoVB * newRigaChiusura.Percentuale / 100;
@@ -408,7 +408,7 @@ namespace Pellarex.Contabilita
 
 							newRigaApertura.DataCompetenza = this.mEntityApertura.DataCompetenzaContabile;
 
-							if (testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+							if (testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 								newRigaApertura.CostoVB = newTestaApertura.MovimentoVB * newRigaApertura.Percentuale / 100;
 							else
 								newRigaApertura.RicavoVB = newTestaApertura.MovimentoVB * newRigaApertura.Percentuale / 100;
@@ -441,7 +441,7 @@ namespace Pellarex.Contabilita
 
 								if (rigaMovimentoAnaliticoPerTestaProvvisoria != null)
 								{
-									if (testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+									if (testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 										rigaMovimentoAnaliticoPerTestaProvvisoria.CostoVB += newRigaApertura.CostoVB;
 									else
 										rigaMovimentoAnaliticoPerTestaProvvisoria.RicavoVB += newRigaApertura.RicavoVB;
@@ -478,7 +478,7 @@ namespace Pellarex.Contabilita
 
 							if (rigaMovimentoAnaliticoPerTestaAperturaChiusura != null)
 							{
-								if (testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+								if (testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 									rigaMovimentoAnaliticoPerTestaAperturaChiusura.CostoVB += newRigaChiusura.CostoVB;
 								else
 									rigaMovimentoAnaliticoPerTestaAperturaChiusura.RicavoVB += newRigaChiusura.RicavoVB;
@@ -589,11 +589,11 @@ namespace Pellarex.Contabilita
 				// than ||, so each case is one whole conjunction.
 				if (!this.Entity.AnaSegueCOGE)
 				{
-					if ((((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavi) ||
-						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Costi)) &&
+					if ((((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavo) ||
+						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Costo)) &&
 						segnoRegistrazioneContabile != Segno.Avere ||
-						(((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Ricavi) ||
-						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)) &&
+						(((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Ricavo) ||
+						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)) &&
 						segnoRegistrazioneContabile == Segno.Avere)
 					{
 						importoRigaContabile = importoRigaContabile * -1;
@@ -643,8 +643,8 @@ namespace Pellarex.Contabilita
 							movimentoRigaFinale = (movimentoRiga);
 						}
 
-						if (((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavi) ||
-						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Costi))
+						if (((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavo) ||
+						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Costo))
 						{
 							movimentoRigaFinale = movimentoRigaFinale * -1;
 						}
@@ -671,7 +671,7 @@ namespace Pellarex.Contabilita
 					// head's allocation, multiplied by the head's Segno.
 					if (!this.Entity.AnaSegueCOGE)
 					{
-						if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+						if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 							newRigaChiusura.CostoVB = movimentoRigaFinale * (decimal)movimentoAnaliticoCdc.Testa.Segno;
 						else
 							newRigaChiusura.RicavoVB = movimentoRigaFinale * (decimal)movimentoAnaliticoCdc.Testa.Segno;
@@ -711,7 +711,7 @@ namespace Pellarex.Contabilita
 					{
 						if (!this.Entity.AnaSegueCOGE)
 						{
-							if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+							if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 								rigaMovimentoAnaliticoPerApertura.CostoVB += newRigaChiusura.CostoVB;
 							else
 								rigaMovimentoAnaliticoPerApertura.RicavoVB += newRigaChiusura.RicavoVB;
@@ -741,7 +741,7 @@ namespace Pellarex.Contabilita
 
 						if (!this.Entity.AnaSegueCOGE)
 						{
-							if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+							if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 								newRigaApertura.CostoVB = movimentoRigaFinaleAccorpata * (decimal)movimentoAnaliticoCdc.Testa.Segno;
 							else
 								newRigaApertura.RicavoVB = movimentoRigaFinaleAccorpata * (decimal)movimentoAnaliticoCdc.Testa.Segno;
@@ -773,7 +773,7 @@ namespace Pellarex.Contabilita
 						{
 							if (!this.Entity.AnaSegueCOGE)
 							{
-								if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+								if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 									rigaMovimentoAnaliticoPerChiusura.CostoVB += newRigaApertura.CostoVB;
 								else
 									rigaMovimentoAnaliticoPerChiusura.RicavoVB += newRigaApertura.RicavoVB;
@@ -853,7 +853,7 @@ namespace Pellarex.Contabilita
 			{
 				if (ultimaRigaChiusura != null)
 				{
-					if (tipoRipartizione == TipoRipartoAnalitico.Costi)
+					if (tipoRipartizione == TipoRipartoAnalitico.Costo)
 					{
 						//quando l'importo è in dare occorre addizionare la differenza, quando è in avere occorre sottrarla
 						if (ultimaRigaChiusura.CostoVB < 0)
@@ -899,7 +899,7 @@ namespace Pellarex.Contabilita
 
 				if (ultimaRigaChiusura != null)
 				{
-					if (tipoRipartizione == TipoRipartoAnalitico.Costi)
+					if (tipoRipartizione == TipoRipartoAnalitico.Costo)
 					{
 						//quando l'importo è in dare occorre addizionare la differenza, quando è in avere occorre sottrarla
 						if (ultimaRigaChiusura.CostoVB < 0)
@@ -1016,11 +1016,11 @@ namespace Pellarex.Contabilita
 
 				// Unlike the CDC detail case, this sign reversal applies whatever AnaSegueCOGE
 				// says.
-				if ((((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavi) ||
-					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Costi)) &&
+				if ((((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavo) ||
+					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Costo)) &&
 					segnoRegistrazioneContabile != Segno.Avere ||
-					(((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Ricavi) ||
-					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)) &&
+					(((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Ricavo) ||
+					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)) &&
 					segnoRegistrazioneContabile == Segno.Avere)
 				{
 					importoRigaContabile = importoRigaContabile * -1;
@@ -1071,15 +1071,15 @@ namespace Pellarex.Contabilita
 						movimentoRigaFinale = (movimentoRiga);
 					}
 
-					if (((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavi) ||
-					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Costi))
+					if (((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavo) ||
+					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Costo))
 					{
 						movimentoRigaFinale = movimentoRigaFinale * -1;
 					}
 
 					decimal movimentoRigaFinaleAccorpata = (-1) * (movimentoRigaFinale);
 
-					if (movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+					if (movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 					{
 						newRigaChiusura.CostoVB = movimentoRigaFinale * (decimal)movimentoAnaliticiCom.Testa.Segno;
 
@@ -1112,7 +1112,7 @@ namespace Pellarex.Contabilita
 
 					if (rigaMovimentoAnaliticoPerChiusura != null)
 					{
-						if (movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+						if (movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 						{
 							rigaMovimentoAnaliticoPerChiusura.CostoVB += movimentoRigaFinale * (decimal)movimentoAnaliticiCom.Testa.Segno;
 						}
@@ -1142,7 +1142,7 @@ namespace Pellarex.Contabilita
 
 						if (rigaMovimentoAnaliticoPerApertura != null)
 						{
-							if (movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+							if (movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 							{
 								rigaMovimentoAnaliticoPerApertura.CostoVB += movimentoRigaFinaleAccorpata * (decimal)movimentoAnaliticiCom.Testa.Segno;
 							}

@@ -28,10 +28,10 @@ namespace Pellarex.Contabilita
                 case TipoPrimaNota.Entrambi:
                     lTexts.Add(new TextItem("Tutte le Prime Note", -1));
                     break;
-                case TipoPrimaNota.Definitive:
+                case TipoPrimaNota.Definitiva:
                     lTexts.Add(new TextItem("Prime Note Definitive", -1));
                     break;
-                case TipoPrimaNota.Provvisorie:
+                case TipoPrimaNota.Provvisoria:
                     lTexts.Add(new TextItem("Prime Note Provvisorie", -1));
                     break;
                 default:
@@ -78,12 +78,12 @@ namespace Pellarex.Contabilita
             parameters.Add(new DataParameter("ContoDal", DataType.String, conti[0]));
             parameters.Add(new DataParameter("ContoAl", DataType.String, conti[1]));
             // Entrambi sets both Definitive and Provvisorie.
-            parameters.Add(new DataParameter("Definitive", DataType.Boolean, this.Entity.TipoPrimeNote == TipoPrimaNota.Definitive || this.Entity.TipoPrimeNote == TipoPrimaNota.Entrambi));
+            parameters.Add(new DataParameter("Definitive", DataType.Boolean, this.Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || this.Entity.TipoPrimeNote == TipoPrimaNota.Entrambi));
             // Without the Primanota module licensed, provisional entries are always excluded,
             // whatever TipoPrimeNote says.
             if (LicenseHelper.IsEnabled(ModuliGestionali.Primanota))
             {
-                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, this.Entity.TipoPrimeNote == TipoPrimaNota.Provvisorie || this.Entity.TipoPrimeNote == TipoPrimaNota.Entrambi));
+                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, this.Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria || this.Entity.TipoPrimeNote == TipoPrimaNota.Entrambi));
             }
             else
             {

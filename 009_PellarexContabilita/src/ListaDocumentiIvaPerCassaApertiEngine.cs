@@ -68,7 +68,7 @@ namespace Pellarex.Contabilita
 
         private void SetDefaultTipoRegistroIva()
         {
-            Entity.TipoRegistroIva = Enum.TipoRegistro.ACQUISTI;
+            Entity.TipoRegistroIva = Enum.TipoRegistro.Acquisti;
         }
 
         private void SetDefaultAllaData()
@@ -85,7 +85,7 @@ namespace Pellarex.Contabilita
 
             // For purchases, only documents dated strictly after the split payment start are kept.
             // No filter is added when that date is null or for other registers.
-            if (Entity.TipoRegistroIva == Enum.TipoRegistro.ACQUISTI && !DBHelper.IsNullDate(Entity.DataInizioSplitPayment))
+            if (Entity.TipoRegistroIva == Enum.TipoRegistro.Acquisti && !DBHelper.IsNullDate(Entity.DataInizioSplitPayment))
             {
                 parameters.Add(new DataParameter("DataDocumento", "DataDocumento", "_RPTTMPListaDocIvaPerCassaAperti",
                     DataType.Date, Operator.Greater, Entity.DataInizioSplitPayment));                
@@ -123,11 +123,11 @@ namespace Pellarex.Contabilita
 
             // Only purchases and sales add a register line; TUTTI and other types add none.
             switch (Entity.TipoRegistroIva) {
-                case Enum.TipoRegistro.ACQUISTI:
+                case Enum.TipoRegistro.Acquisti:
                     list.Add(new TextItem("Registro Acquisti"));
                     break;
 
-                case Enum.TipoRegistro.VENDITE:
+                case Enum.TipoRegistro.Vendite:
                     list.Add(new TextItem("Registro Vendite"));
                     break;
             }

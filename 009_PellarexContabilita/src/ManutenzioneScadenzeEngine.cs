@@ -410,7 +410,7 @@ namespace Pellarex.Contabilita
             }
 
             // Set to true only for Fornitore.
-            pars.Add(new DataParameter("AnalisiAttiva", DataType.Boolean, Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Fornitore));
+            pars.Add(new DataParameter("AnalisiAttiva", DataType.Boolean, Entity.TipoControparte == Enum.TipoControparteManutenzioneScadenze.Fornitori));
             pars.Add(new DataParameter("TipoRate", DataType.Int, (int)Entity.TipoRate));
             pars.Add(new DataParameter("UserName", DataType.String, UserContext.Current.User));
             pars.Add(new DataParameter("ItemName", DataType.String, string.Empty));

@@ -49,7 +49,7 @@ namespace Pellarex.Contabilita
             long tStart = Logger.StartTime(null, mItemName);
 
             // Without the cost-centre module no linked engine is added.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CENTRI_DI_COSTO))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
             {
                 // For a deleted entry nothing is generated, not even the pending deletions.
                 if (Entity.EntityState != CardEntityState.Deleted)
@@ -177,7 +177,7 @@ namespace Pellarex.Contabilita
                 case "PrimeNoteContabili":
                 case "PrimeNoteDocumenti":
                     {
-                        Entity.TipoPrimaNotaProvvDefinitiva = TipoPrimaNota.DEFINITIVA;
+                        Entity.TipoPrimaNotaProvvDefinitiva = TipoPrimaNota.Definitiva;
                     }
                     break;
 
@@ -185,7 +185,7 @@ namespace Pellarex.Contabilita
                 case "PrimeNoteDocumentiProvv":
                 case "PrimeNoteContabiliRett":
                     {
-                        Entity.TipoPrimaNotaProvvDefinitiva = TipoPrimaNota.PROVVISORIA;
+                        Entity.TipoPrimaNotaProvvDefinitiva = TipoPrimaNota.Provvisoria;
                     }
                     break;
             }
@@ -202,7 +202,7 @@ namespace Pellarex.Contabilita
             if (Entity.TipoRegistroIva == TipoRegistro.COMPLETO)
             {
                 if (Entity.TipoDocumento == TipologiaDocumento.FATTURA_DI_ACQUISTO_IMMEDIATA ||
-                    Entity.TipoDocumento == TipologiaDocumento.SCONTRINO ||
+                    Entity.TipoDocumento == TipologiaDocumento.Scontrini ||
                     Entity.TipoDocumento == TipologiaDocumento.CORRISPETTIVO ||
                     Entity.TipoDocumento == TipologiaDocumento.VENDITA_AL_PUBBLICO)
                 {
@@ -249,7 +249,7 @@ namespace Pellarex.Contabilita
 
             NuovoModelloDuplica(proprietaEDI);
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.BUDGET_ECONOMICO))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.BudgetEconomico))
             {
                 var parametri = AlbeTorCommon.GetParametriBDGEconomico(AlbeTor);
 
@@ -442,7 +442,7 @@ namespace Pellarex.Contabilita
             // Accruals and deferrals are handled only with this module and on definitive entries.
             // Provisional copies keep them unchanged.
             if (LicenseHelper.IsEnabled(ModuliGestionali.CONTABILITA_ANALITICA_IMPRESA) &&
-                Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.DEFINITIVA)
+                Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.Definitiva)
             {
                 // When copied, the rows keep their data but lose the id of the source accrual.
                 if (proprietaEDI.DuplicaRateiRisconti)
@@ -464,7 +464,7 @@ namespace Pellarex.Contabilita
 
         protected virtual void NuovoModelloDuplica_AnaliticaCom(ProprietaDocumentoContabile proprietaEDI)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.CENTRI_DI_COSTO))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.CentriDiCosto))
             {
                 if (proprietaEDI.DuplicaMovimentiAnaliticiCom)
                 {

@@ -479,7 +479,7 @@ namespace Pellarex.Contabilita
                 if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
                 {
                     Entity.SetMovimentoAnaliticoCom(MovimentiAnaliticiComDAL.Read_PrimaNota(Entity.IdPrimaNota));
-                    Entity.MovimentiComGenerati = mMovimentoAnaliticiComDAL.CheckMovimentiGenerati(Entity.IdPrimaNota, Entity.TipoDocumento, TipoMovimentazioneAnalitica.Commesse);
+                    Entity.MovimentiComGenerati = mMovimentoAnaliticiComDAL.CheckMovimentiGenerati(Entity.IdPrimaNota, Entity.TipoDocumento, TipoMovimentazioneAnalitica.Commessa);
                 }
 
                 Logger.StopTime(commesse);

@@ -299,7 +299,7 @@ namespace Pellarex.Contabilita
         {
             // Needs both the job-cost license module and GeneraMovimentoCommessa. Otherwise no
             // job-cost check runs, including the numbering check at the end.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica_Commesse) && Entity.GeneraMovimentoCommessa)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse) && Entity.GeneraMovimentoCommessa)
             {
                 //Se non sono in contabilizzazione da causali, verifico eventuali modifiche fatte all'analitica E o alla prima nota
                 if (Entity.GetMovimentoAnaliticoCom() != null && !LinkedEngine)

@@ -44,7 +44,7 @@ namespace Pellarex.Contabilita
             }
 
             // The prima nota type is noted only when the selection is narrowed from TUTTE.
-            if (Entity.TipoPrimaNota != Enum.TipoPrimaNotaContabileDoc.TUTTE) list.Add(new TextItem("Solo Prime Note {0}", -1, Entity.TipoPrimaNota == Enum.TipoPrimaNotaContabileDoc.CONTABILI ? "Contabili" : "Documenti"));
+            if (Entity.TipoPrimaNota != Enum.TipoPrimaNotaContabileDoc.Tutte) list.Add(new TextItem("Solo Prime Note {0}", -1, Entity.TipoPrimaNota == Enum.TipoPrimaNotaContabileDoc.Contabile ? "Contabili" : "Documenti"));
             if (Entity.SoloRegistrazioniSquadrate) list.Add(new TextItem("Solo Registrazioni Squadrate"));
 
 

@@ -70,7 +70,7 @@ namespace Pellarex.Contabilita
         private void SetValoriIniziali()
         {
             Entity.TipoDocumento = TipoDocRiferimentiXML.Entrambe;
-            Entity.TipoAnalisi = TipoAnalisiRiferimentiXML.Attivo;
+            Entity.TipoAnalisi = TipoAnalisiRiferimentiXML.Attiva;
             // The default document range runs from the first day of the previous month to the
             // application date. An application date in mid-month gives about six weeks.
             Entity.DaDataDocumento = DateHelper.FirstDayOfMonth(UserContext.Current.DataApplicazione.AddMonths(-1));
@@ -90,7 +90,7 @@ namespace Pellarex.Contabilita
             dataParams.Add(new DataParameter("@DaDataDocumento", DataType.Date, Entity.DaDataDocumento));
             dataParams.Add(new DataParameter("@ADataDocumento", DataType.Date, Entity.ADataDocumento));
             // Any value other than Attivo selects the received-invoice queries.
-            if (Entity.TipoAnalisi == TipoAnalisiRiferimentiXML.Attivo)
+            if (Entity.TipoAnalisi == TipoAnalisiRiferimentiXML.Attiva)
             {
                 tsql = this.LeggiAttivo();
             }
@@ -270,7 +270,7 @@ namespace Pellarex.Contabilita
             {
                 tsql.Append(" UNION ");
             }
-            if (Entity.TipoDocumento == TipoDocRiferimentiXML.AutoFattura || Entity.TipoDocumento == TipoDocRiferimentiXML.Entrambe)
+            if (Entity.TipoDocumento == TipoDocRiferimentiXML.Autofattura || Entity.TipoDocumento == TipoDocRiferimentiXML.Entrambe)
             {
                 // T is the self-invoice entry and FR is the entry whose IdLink points to it. Only
                 // causals with TipoInvio 2 qualify here; the deferred branch below uses TipoInvio

@@ -109,7 +109,7 @@ namespace Pellarex.Contabilita
 
                 switch (Entity.TipoSchedaRichiesta)
                 {
-                    case TipoSchedaContabile.Sintetico:
+                    case TipoSchedaContabile.Sintetica:
                         // When all counterparts are suppressed, @Sintetica is not added at all,
                         // rather than being added as false.
                         if (!Entity.SopprimiTutteLeContropartite)
@@ -194,7 +194,7 @@ namespace Pellarex.Contabilita
             else
                 listProperty.Add(new TextItem("Prime Note Provvisorie"));
 
-            if (Entity.TipoSchedaRichiesta == TipoSchedaContabile.Sintetico)
+            if (Entity.TipoSchedaRichiesta == TipoSchedaContabile.Sintetica)
                 listProperty.Add(new TextItem("Sintetico"));
             else if (Entity.TipoSchedaRichiesta == TipoSchedaContabile.Dettagliato)
                 listProperty.Add(new TextItem("Dettagliato"));
@@ -369,8 +369,8 @@ namespace Pellarex.Contabilita
             // included.
             if (Entity.EscludiVerificate)
             {
-                parameters.Add(new DataParameter("TipoMovimentoChiusura", "IdTipoMovimento", "COGCausaliContabili", DataType.Int, Operator.NotEqual, TipoMovimentoContabile.Chiusura));
-                parameters.Add(new DataParameter("TipoMovimentoApertura", "IdTipoMovimento", "COGCausaliContabili", DataType.Int, Operator.NotEqual, TipoMovimentoContabile.Apertura));
+                parameters.Add(new DataParameter("TipoMovimentoChiusura", "IdTipoMovimento", "COGCausaliContabili", DataType.Int, Operator.NotEqual, TipoMovimentoContabile.Chiusure));
+                parameters.Add(new DataParameter("TipoMovimentoApertura", "IdTipoMovimento", "COGCausaliContabili", DataType.Int, Operator.NotEqual, TipoMovimentoContabile.Aperture));
             }
 
             return parameters;

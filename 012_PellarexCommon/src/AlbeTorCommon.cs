@@ -1137,10 +1137,10 @@ namespace Pellarex.Common
             string entityInfo = string.Empty;
             switch (tipoDettaglio)
             {
-                case TipoDettaglio.Lotto:
+                case TipoDettaglio.Lotti:
                     entityInfo = "ParametriLotti";
                     break;
-                case TipoDettaglio.Matricola:
+                case TipoDettaglio.Matricole:
                     entityInfo = "ParametriMatricole";
                     break;
             }

@@ -200,12 +200,12 @@ namespace Pellarex.Common
         [Column(Name = "UsaScaglioniCostoTrasporto")]
         public UsaScaglioniCostoTrasporto UsaScaglioniCostoTrasporto { get; set; }
 
-        // True only for TipoNazione.CEE. Every other value gives false.
+        // True only for TipoNazione.Cee. Every other value gives false.
         public bool IsCliForCEE
         {
             get
             {
-                return TipoNazione == TipoNazione.CEE;
+                return TipoNazione == TipoNazione.Cee;
             }
         }
 

@@ -531,7 +531,7 @@ namespace Pellarex.Common
             // When the first signer's type is Nessuno, only the type error is reported and the
             // personal fields are not looked at. Choosing a type can therefore bring up to five
             // more errors on the next run.
-            if (this.TipoPraticaFirmatario1 == TipoPraticaFirmatario1SignBook.Nessuno)
+            if (this.TipoPraticaFirmatario1 == TipoPraticaFirmatario1SignBook.Nessuna)
                 messageList.Add(new MessageItem("Impostare il Tipo Firma per il firmatario 1", -1, nameof(this.TipoPraticaFirmatario1), MessageType.Error));
             else
             {
@@ -552,7 +552,7 @@ namespace Pellarex.Common
 
             // This block and the next one test opposite conditions on TipoPraticaFirmatario2, so
             // exactly one of them runs.
-            if (this.TipoPraticaFirmatario2 != TipoPraticaFirmatario2SignBook.Nessuno)
+            if (this.TipoPraticaFirmatario2 != TipoPraticaFirmatario2SignBook.Nessuna)
             {
                 if (string.IsNullOrWhiteSpace(this.CodiceFiscaleFirmatario2))
                     messageList.Add(new MessageItem("Impostare il Codice Fiscale per il secondo firmatario", -1, nameof(this.CodiceFiscaleFirmatario2), MessageType.Error));
@@ -569,7 +569,7 @@ namespace Pellarex.Common
             // ignored. Setting the type back to Nessuno therefore needs a call to
             // ClearFirmatario2. Whitespace-only values pass this check. Ragione sociale, partita
             // IVA and CodFirmatario2 are not checked here.
-            if (this.TipoPraticaFirmatario2 == TipoPraticaFirmatario2SignBook.Nessuno)
+            if (this.TipoPraticaFirmatario2 == TipoPraticaFirmatario2SignBook.Nessuna)
             {
                 if (!string.IsNullOrWhiteSpace(this.CodiceFiscaleFirmatario2))
                     messageList.Add(new MessageItem("Impostare il Tipo Firma per il firmatario 2 o eliminare il Codice Fiscale", -1, nameof(this.CodiceFiscaleFirmatario2), MessageType.Error));

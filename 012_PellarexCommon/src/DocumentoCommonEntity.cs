@@ -213,7 +213,7 @@ namespace Pellarex.Common
                     case TipoFamigliaDocumento.Acquisto:
                         return "PASDocRighe";
                     case TipoFamigliaDocumento.Magazzino:
-                        if (TipoDocumento == TipologiaDocumento.Scontrino)
+                        if (TipoDocumento == TipologiaDocumento.Scontrini)
                         {
                             return "MAGScontriniRighe";
                         }
@@ -226,7 +226,7 @@ namespace Pellarex.Common
                             return "MAGMovRighe";
                         }
                     case TipoFamigliaDocumento.Produzione:
-                        if (TipoDocumento == TipologiaDocumento.MPS)
+                        if (TipoDocumento == TipologiaDocumento.Mps)
                         {
                             return "PRDMPSRighe";
                         }
@@ -253,7 +253,7 @@ namespace Pellarex.Common
                     case TipoFamigliaDocumento.Acquisto:
                         return "PASDocDettaglioRighe";
                     case TipoFamigliaDocumento.Magazzino:
-                        if (TipoDocumento == TipologiaDocumento.Scontrino)
+                        if (TipoDocumento == TipologiaDocumento.Scontrini)
                         {
                             return "MAGScontriniDettaglioRighe";
                         }
@@ -266,7 +266,7 @@ namespace Pellarex.Common
                             return "MAGMovDettaglioRighe";
                         }
                     case TipoFamigliaDocumento.Produzione:
-                        if (TipoDocumento == TipologiaDocumento.MPS)
+                        if (TipoDocumento == TipologiaDocumento.Mps)
                         {
                             return "PRDMPSDettaglioRighe";
                         }
@@ -293,7 +293,7 @@ namespace Pellarex.Common
                     case TipoFamigliaDocumento.Acquisto:
                         return "PASDocDettaglioMovimentazione";
                     case TipoFamigliaDocumento.Magazzino:
-                        if (TipoDocumento == TipologiaDocumento.Scontrino)
+                        if (TipoDocumento == TipologiaDocumento.Scontrini)
                         {
                             return "MAGScontriniDettaglioMovimentazione";
                         }
@@ -306,7 +306,7 @@ namespace Pellarex.Common
                             return "MAGMovDettaglioMovimentazione";
                         }
                     case TipoFamigliaDocumento.Produzione:
-                        if (TipoDocumento == TipologiaDocumento.MPS)
+                        if (TipoDocumento == TipologiaDocumento.Mps)
                         {
                             return "PRDMPSDettaglioMovimentazione";
                         }
@@ -335,7 +335,7 @@ namespace Pellarex.Common
                 switch (TipoFamiglia)
                 {
                     case TipoFamigliaDocumento.Magazzino:
-                        if (TipoDocumento == TipologiaDocumento.Scontrino || TipoDocumento == TipologiaDocumento.PackingList)
+                        if (TipoDocumento == TipologiaDocumento.Scontrini || TipoDocumento == TipologiaDocumento.PackingList)
                         {
                             return "IdDoc";
                         }
@@ -344,7 +344,7 @@ namespace Pellarex.Common
                             return "IdMovMag";
                         }
                     case TipoFamigliaDocumento.Produzione:
-                        if (TipoDocumento == TipologiaDocumento.MPS)
+                        if (TipoDocumento == TipologiaDocumento.Mps)
                         {
                             return "IdMPS";
                         }

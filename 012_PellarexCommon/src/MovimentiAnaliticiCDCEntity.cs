@@ -152,7 +152,7 @@ namespace Pellarex.Common
 
             foreach (RigaMovimentoAnaliticoCdcCollegatoEntity riga in righe)
             {
-                if (testa.TipoRipartizione == TipoRipartoAnalitico.Cost)
+                if (testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
                 {
                     riga.CostoVB = testa.MovimentoVB * riga.Percentuale / 100;
                 }
@@ -366,7 +366,7 @@ namespace Pellarex.Common
 
                 switch (testa.TipoRipartizione)
                 {
-                    case TipoRipartoAnalitico.Cost:
+                    case TipoRipartoAnalitico.Costo:
                         riga.CostoVB = testa.MovimentoVB * rigaModelloDiRiparto.PercRiparto / 100;
                         break;
                     case TipoRipartoAnalitico.Revenue:

@@ -195,7 +195,7 @@ namespace Pellarex.Common
                 case TipoFamigliaDocumento.MovimentoMagazzino:
                     // Scontrino and PackingList have their own tables. Every other warehouse
                     // movement type falls back to MAGMovDettaglioMovimentazione.
-                    if (this.TipoDocumento == TipologiaDocumento.Scontrino)
+                    if (this.TipoDocumento == TipologiaDocumento.Scontrini)
                         return "MAGScontriniDettaglioMovimentazione";
                     else if (this.TipoDocumento == TipologiaDocumento.PackingList)
                         return "ATTPackingDettaglioMovimentazione";
@@ -236,7 +236,7 @@ namespace Pellarex.Common
                     case TipoFamigliaDocumento.MovimentoMagazzino:
                         // Only Scontrino uses IdDoc within warehouse movements. PackingList and
                         // the rest use IdMovMag.
-                        return this.TipoDocumento == TipologiaDocumento.Scontrino ? "IdDoc" : "IdMovMag";
+                        return this.TipoDocumento == TipologiaDocumento.Scontrini ? "IdDoc" : "IdMovMag";
                     default:
                         return "";
                 }

@@ -231,8 +231,8 @@ namespace Pellarex.Common
                                 // revenue, or any other section is not split as cost. A header
                                 // with ripartizione Nessuno is therefore always flipped. Example:
                                 // section Costi, ripartizione Ricavi, Importo 100 gives -100.
-                                if ((defaultRighe.SezioneBilancio == SezioneBilancio.Ricavi && testa.TipoRipartizione != TipoRipartoAnalitico.Ricavi) 
-                                    || (defaultRighe.SezioneBilancio != SezioneBilancio.Ricavi && testa.TipoRipartizione != TipoRipartoAnalitico.Costi))
+                                if ((defaultRighe.SezioneBilancio == SezioneBilancio.Ricavi && testa.TipoRipartizione != TipoRipartoAnalitico.Ricavo) 
+                                    || (defaultRighe.SezioneBilancio != SezioneBilancio.Ricavi && testa.TipoRipartizione != TipoRipartoAnalitico.Costo))
                                     testa.TotaleImportoVB *= -1;
                             }
                             // Recomputed even when no default matches, so the difference reflects
@@ -368,8 +368,8 @@ namespace Pellarex.Common
                         // always, Costi only for cost splits, Proventi only for revenue splits.
                         // Otherwise it is cleared, so CompletaInfoAnalitiche may take the
                         // account's cost center instead. TipoRipartoCdc must contain the code.
-                        if ((TipoRipartoCdc[rigaDefault.CentroDiCosto] == TipoRipartoCdcCom.CostiEProventi) || (TipoRipartoCdc[rigaDefault.CentroDiCosto] == TipoRipartoCdcCom.Costi && TipoRipartizione == TipoRipartoAnalitico.Costi)
-                            || (TipoRipartoCdc[rigaDefault.CentroDiCosto] == TipoRipartoCdcCom.Proventi && TipoRipartizione == TipoRipartoAnalitico.Ricavi))
+                        if ((TipoRipartoCdc[rigaDefault.CentroDiCosto] == TipoRipartoCdcCom.CostiEProventi) || (TipoRipartoCdc[rigaDefault.CentroDiCosto] == TipoRipartoCdcCom.Costi && TipoRipartizione == TipoRipartoAnalitico.Costo)
+                            || (TipoRipartoCdc[rigaDefault.CentroDiCosto] == TipoRipartoCdcCom.Proventi && TipoRipartizione == TipoRipartoAnalitico.Ricavo))
                         {
                             riga.CodiceCDC = rigaDefault.CentroDiCosto;
                             riga.CodSottoCdc = rigaDefault.SottoCentroDiCosto;
@@ -414,14 +414,14 @@ namespace Pellarex.Common
 
                     switch (TipoRipartizione)
                     {
-                        case TipoRipartoAnalitico.Costi:
+                        case TipoRipartoAnalitico.Costo:
                             // The adjusted amount is multiplied by the integer value of the header
                             // sign, then negated again when the line's causale sign differs from
                             // the header's.
                             riga.CostoVB = i * (int)movimentoAnaliticoCdcDettagli.Testa.Segno;
                             riga.CostoVB = movimentoAnaliticoCdcDettagli.Testa.Segno == rigaDefault.SegnoCausaleAnaliticaRiga ? riga.CostoVB : riga.CostoVB * -1;
                             break;
-                        case TipoRipartoAnalitico.Ricavi:
+                        case TipoRipartoAnalitico.Ricavo:
                             riga.RicavoVB = i * (int)movimentoAnaliticoCdcDettagli.Testa.Segno;
                             riga.RicavoVB = movimentoAnaliticoCdcDettagli.Testa.Segno == rigaDefault.SegnoCausaleAnaliticaRiga ? riga.RicavoVB : riga.RicavoVB * -1;
                             break;
@@ -530,10 +530,10 @@ namespace Pellarex.Common
 
                             switch (TipoRipartizione)
                             {
-                                case TipoRipartoAnalitico.Costi:
+                                case TipoRipartoAnalitico.Costo:
                                     rigaAnalitica.CostoVB += movimentoAnaliticoCdcDettagli.Testa.ScostamentoVB;
                                     break;
-                                case TipoRipartoAnalitico.Ricavi:
+                                case TipoRipartoAnalitico.Ricavo:
                                     rigaAnalitica.RicavoVB += movimentoAnaliticoCdcDettagli.Testa.ScostamentoVB;
                                     break;
                             }
@@ -568,8 +568,8 @@ namespace Pellarex.Common
         {            
             if (string.IsNullOrEmpty(riga.CodiceCDC) && !string.IsNullOrWhiteSpace(pianoDeiContiEDI.CodCdc))
             {
-                if((TipoRipartoCdc[pianoDeiContiEDI.CodCdc] == TipoRipartoCdcCom.CostiEProventi) || (TipoRipartoCdc[pianoDeiContiEDI.CodCdc] == TipoRipartoCdcCom.Costi && TipoRipartizione == TipoRipartoAnalitico.Costi) 
-                    || (TipoRipartoCdc[pianoDeiContiEDI.CodCdc] == TipoRipartoCdcCom.Proventi && TipoRipartizione == TipoRipartoAnalitico.Ricavi))
+                if((TipoRipartoCdc[pianoDeiContiEDI.CodCdc] == TipoRipartoCdcCom.CostiEProventi) || (TipoRipartoCdc[pianoDeiContiEDI.CodCdc] == TipoRipartoCdcCom.Costi && TipoRipartizione == TipoRipartoAnalitico.Costo) 
+                    || (TipoRipartoCdc[pianoDeiContiEDI.CodCdc] == TipoRipartoCdcCom.Proventi && TipoRipartizione == TipoRipartoAnalitico.Ricavo))
                 {
                     riga.CodiceCDC = pianoDeiContiEDI.CodCdc;
                     riga.CodSottoCdc = pianoDeiContiEDI.CodSottoCdc;
@@ -637,12 +637,12 @@ namespace Pellarex.Common
 
                     switch (TipoRipartizione)
                     {
-                        case TipoRipartoAnalitico.Costi:
+                        case TipoRipartoAnalitico.Costo:
                             // Expense rows are not negated by the causale sign, matching the
                             // expense total above.
                             riga.CostoVB = i * (int)movimentoAnaliticoCdcDettagli.Testa.Segno;
                             break;
-                        case TipoRipartoAnalitico.Ricavi:
+                        case TipoRipartoAnalitico.Ricavo:
                             riga.RicavoVB = i * (int)movimentoAnaliticoCdcDettagli.Testa.Segno;
                             break;
                     }
@@ -824,10 +824,10 @@ namespace Pellarex.Common
             riga.Rettifica = Rettifica;
             switch (testa.TipoRipartizione)
             {
-                case TipoRipartoAnalitico.Costi:
+                case TipoRipartoAnalitico.Costo:
                     riga.CostoVB = testa.MovimentoVB;
                     break;
-                case TipoRipartoAnalitico.Ricavi:
+                case TipoRipartoAnalitico.Ricavo:
                     riga.RicavoVB = testa.MovimentoVB;
                     break;
             }
@@ -913,12 +913,12 @@ namespace Pellarex.Common
                 riga.CausaleAnalitica = CausaleAnalitica;
                 switch (testa.TipoRipartizione)
                 {
-                    case TipoRipartoAnalitico.Costi:
+                    case TipoRipartoAnalitico.Costo:
                         // Each row gets its percentage of the allocated amount. Example:
                         // MovimentoVB 1000 and PercRiparto 30 give 300.
                         riga.CostoVB = testa.MovimentoVB * rigaModello.PercRiparto / 100;
                         break;
-                    case TipoRipartoAnalitico.Ricavi:
+                    case TipoRipartoAnalitico.Ricavo:
                         riga.RicavoVB = testa.MovimentoVB * rigaModello.PercRiparto / 100;
                         break;
                 }

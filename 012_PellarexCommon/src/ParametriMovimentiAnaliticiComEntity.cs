@@ -220,14 +220,14 @@ namespace Pellarex.Common
                     importo = riga.Importo;
                 }
                 switch (TipoRipartizione) {
-                    case TipoRipartoAnalitico.Costi:
+                    case TipoRipartoAnalitico.Costo:
                         // The amount is multiplied by the numeric value of the head sign, then
                         // negated again if the row sign differs from the head. Any distribution
                         // type other than Costi or Ricavi leaves both amounts unset.
                         rigaMovimentoAnalitico.CostoVB = importo * (decimal)movimentoAnaliticoCom.Testa.Segno;
                         rigaMovimentoAnalitico.CostoVB = movimentoAnaliticoCom.Testa.Segno == riga.SegnoCausaleAnaliticaRiga ? rigaMovimentoAnalitico.CostoVB : rigaMovimentoAnalitico.CostoVB * decimal.MinusOne;
                         break;
-                    case TipoRipartoAnalitico.Ricavi:
+                    case TipoRipartoAnalitico.Ricavo:
                         rigaMovimentoAnalitico.RicavoVB = importo*(decimal)movimentoAnaliticoCom.Testa.Segno;
                         rigaMovimentoAnalitico.RicavoVB = movimentoAnaliticoCom.Testa.Segno == riga.SegnoCausaleAnaliticaRiga ? rigaMovimentoAnalitico.RicavoVB : rigaMovimentoAnalitico.RicavoVB * decimal.MinusOne;
                         break;                    
@@ -286,8 +286,8 @@ namespace Pellarex.Common
                     RigaMovimentoAnaliticoComCollegatoEntity rigaScostamento = movimentoAnaliticoCom.Righe.Last();
                     if(rigaScostamento != null) {
                         switch (TipoRipartizione) {
-                            case TipoRipartoAnalitico.Costi: rigaScostamento.CostoVB = (rigaScostamento.CostoVB + movimentoAnaliticoCom.Testa.ScostamentoVB); break;
-                            case TipoRipartoAnalitico.Ricavi: rigaScostamento.RicavoVB = (rigaScostamento.RicavoVB + movimentoAnaliticoCom.Testa.ScostamentoVB); break;
+                            case TipoRipartoAnalitico.Costo: rigaScostamento.CostoVB = (rigaScostamento.CostoVB + movimentoAnaliticoCom.Testa.ScostamentoVB); break;
+                            case TipoRipartoAnalitico.Ricavo: rigaScostamento.RicavoVB = (rigaScostamento.RicavoVB + movimentoAnaliticoCom.Testa.ScostamentoVB); break;
                         }
                     }                    
                 }
@@ -302,7 +302,7 @@ namespace Pellarex.Common
         /// </summary>
         private TipoMovimentoAnalitico GetTipologiaMovimento(TipoRegistro tipoRegistro) {
             if (tipoRegistro == TipoRegistro.Acquisti || tipoRegistro == TipoRegistro.NONDEFINITO) {
-                if (TipoRipartizione == TipoRipartoAnalitico.Costi) {
+                if (TipoRipartizione == TipoRipartoAnalitico.Costo) {
                     return TipoMovimentoAnalitico.ContabileDifferito;
                 }
             }
@@ -400,10 +400,10 @@ namespace Pellarex.Common
                 }
                 importo = UtilityGestionale.AggiustaSegnoImporto(riga.SezioneBilancio, riga.Importo, riga.Saldo, CausaleContabile != null ? CausaleContabile.TipoRegistro : 0, CausaleContabile != null ? CausaleContabile.SegnoIVA : 0, TipoRipartizione);                
                 switch (TipoRipartizione) {
-                    case TipoRipartoAnalitico.Costi:
+                    case TipoRipartoAnalitico.Costo:
                         rigaMovimentoAnalitico.CostoVB = importo * (int)movimentoAnaliticoCom.Testa.Segno;
                         break;
-                    case TipoRipartoAnalitico.Ricavi:
+                    case TipoRipartoAnalitico.Ricavo:
                         rigaMovimentoAnalitico.RicavoVB = importo * (int)movimentoAnaliticoCom.Testa.Segno;
                         break;
                 }

@@ -253,7 +253,7 @@ namespace Pellarex.TimeSheet
             }
         }
 
-        public TipoFamigliaDocumento TipoFamiglia { get { return TipoFamigliaDocumento.Timesheet; } }
+        public TipoFamigliaDocumento TipoFamiglia { get { return TipoFamigliaDocumento.TimeSheet; } }
 
 
         /// <summary>

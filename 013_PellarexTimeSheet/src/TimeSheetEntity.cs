@@ -213,7 +213,7 @@ namespace Pellarex.TimeSheet
         }
 
         [Column(Name = "TipoDocumento")]
-        public TipologiaDocumento TipoDocumento { get { return TipologiaDocumento.Timesheet; } }
+        public TipologiaDocumento TipoDocumento { get { return TipologiaDocumento.TimeSheet; } }
         
         [NoTemplate]
         [DataMember]
@@ -335,7 +335,7 @@ namespace Pellarex.TimeSheet
         public bool AbilitaGestioneDateValidita { get; set; }
 
 
-        public TipoFamigliaDocumento TipoFamiglia { get { return TipoFamigliaDocumento.Timesheet; } }
+        public TipoFamigliaDocumento TipoFamiglia { get { return TipoFamigliaDocumento.TimeSheet; } }
 
         [DataMember] 
         public ObservableSlave1N<RigaTimeSheet> RigheTimeSheet { get; set; }

@@ -157,7 +157,7 @@ namespace Pellarex.Common
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int
                     , Operator.Equal, GetCurrentTestaMovimentoAnaliticoCdcCollegato().TipoRipartizione == TipoRipartoAnalitico.Costo ?
-                    TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
+                    TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int
                     , Operator.Equal, TipoRipartoCdcCom.CostiRicavi));
             }

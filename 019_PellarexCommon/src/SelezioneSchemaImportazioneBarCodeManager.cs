@@ -585,7 +585,7 @@ namespace Pellarex.Common
 				DocumentoOperativoEntity documentoOperativo = null;
 				if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Magazzino)
 				{
-					if (Entity.TipoDocumento == Enum.TipologiaDocumento.Scontrino)
+					if (Entity.TipoDocumento == Enum.TipologiaDocumento.Scontrini)
 					{
 						scontrino = (ScontrinoEntity)mDocumentoCommonEntity;
 					}
@@ -611,7 +611,7 @@ namespace Pellarex.Common
 						// Se il documento su cui sto lavorando è identificato come di Magazzino
 						if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Magazzino)
 						{
-							if (Entity.TipoDocumento == Enum.TipologiaDocumento.Scontrino)
+							if (Entity.TipoDocumento == Enum.TipologiaDocumento.Scontrini)
 							{
 								// Riga documento di Magazzino
 								RigaDocumentoScontrino currentRow = (RigaDocumentoScontrino)scontrino.GetRigheDocumento<RigaDocumentoScontrino>().CreateRow();
@@ -694,7 +694,7 @@ namespace Pellarex.Common
 
 				if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Magazzino)
 				{
-					if (Entity.TipoDocumento == Enum.TipologiaDocumento.Scontrino)
+					if (Entity.TipoDocumento == Enum.TipologiaDocumento.Scontrini)
 					{
 						// Document totals are recalculated once, after all the rows are in.
 						scontrino.CalcolaTotali();
@@ -745,7 +745,7 @@ namespace Pellarex.Common
 				DocumentoOperativoEntity documentoOperativo = null;
 				if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Magazzino)
 				{
-					if (Entity.TipoDocumento == Enum.TipologiaDocumento.Scontrino)
+					if (Entity.TipoDocumento == Enum.TipologiaDocumento.Scontrini)
 					{
 						scontrino = (ScontrinoEntity)mDocumentoCommonEntity;
 					}
@@ -773,7 +773,7 @@ namespace Pellarex.Common
 						// Se il documento su cui sto lavorando è identificato come di Magazzino
 						if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Magazzino)
 						{
-							if (Entity.TipoDocumento == Enum.TipologiaDocumento.Scontrino)
+							if (Entity.TipoDocumento == Enum.TipologiaDocumento.Scontrini)
 							{
 								RigaDocumentoScontrino currentRow = (RigaDocumentoScontrino)scontrino.GetRigheDocumento<RigaDocumentoScontrino>().CreateRow();
 
@@ -840,7 +840,7 @@ namespace Pellarex.Common
 
 				if (Entity.TipoFamiglia == Enum.TipoFamigliaDocumento.Magazzino)
 				{
-					if (Entity.TipoDocumento == Enum.TipologiaDocumento.Scontrino)
+					if (Entity.TipoDocumento == Enum.TipologiaDocumento.Scontrini)
 					{
 						scontrino.CalcolaTotali();
 					}

@@ -47,7 +47,7 @@ namespace Pellarex.Operativi
             FileDaImportareResult fileDaImportareResult = null;
             // Only the XLS type uses the spreadsheet reader; every other file type goes through
             // FillFile.
-            if (schemaImportazioneFile.TipoFile == TipoEstensioneFileImportazione.XLS)
+            if (schemaImportazioneFile.TipoFile == TipoEstensioneFileImportazione.Xls)
             {
                 fileDaImportareResult = importaFileDataLayer.FillFileXLS<RigaArticoloImportatoDocumenti>(mRigaDocumentoOperativoParamEntity.TipoDocumento);
             }

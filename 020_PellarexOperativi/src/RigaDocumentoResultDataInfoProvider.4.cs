@@ -57,7 +57,7 @@ namespace Pellarex.Operativi
                         mEntityInstance.IsRigaDiMagazzino = !((ProdottiArticoli)mProdottiOperativi).NoMagazzino;
                         break;
 
-                    case TipoRigaDocumento.Costi:
+                    case TipoRigaDocumento.Costo:
                         edizCosto = AlbeTorCommon.GetProdottiCosti(AlbeTor, mRigaDocumentoOperativoParamEntity.Articolo);
                         if (!edizCosto.IsValid || edizCosto.TipoProdotto != TipoArticolo.Costi)
                         {

@@ -94,10 +94,10 @@ namespace Pellarex.Operativi
                         mProdottiOperativi = AlbeTorCommon.GetProdottiServizi(AlbeTor, mRigaDocumentoOperativoParamEntity.Articolo, mRigaDocumentoOperativoParamEntity.DataDocumento);
                     }
                     break;
-                case TipoRigaDocumento.Lavorazioni:
+                case TipoRigaDocumento.Lavorazione:
                     mProdottiOperativi = AlbeTorCommon.GetProdottiLavorazioni(AlbeTor, mRigaDocumentoOperativoParamEntity.Articolo, mRigaDocumentoOperativoParamEntity.DataDocumento);
                     break;
-                case TipoRigaDocumento.Cespiti:
+                case TipoRigaDocumento.Cespite:
                     mProdottiOperativi = AlbeTorCommon.GetProdottiCespiti(AlbeTor, mRigaDocumentoOperativoParamEntity.Articolo, mRigaDocumentoOperativoParamEntity.DataDocumento);
                     break;
                 // Any other line type gets empty product data, so the line is filled through the

@@ -834,7 +834,7 @@ namespace Pellarex.Magazzino
             // empty code.
             switch (tipoPagamento)
             {
-                case TipoPagamento.Contanti:
+                case TipoPagamento.Contante:
                     return Convert.ToInt16(cassa.TipoPagamentoContanti).ToString();
 
                 case TipoPagamento.Carta:

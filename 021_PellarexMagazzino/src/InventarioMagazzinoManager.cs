@@ -626,13 +626,13 @@ namespace Pellarex.Magazzino
         private void CausaleTestaMovimentoInventario_BrowserFilter(BrowserFilterArg filter)
         {
             // The header reason must have no counterpart and must not be a value-only movement.
-            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoControparte.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoControparte.Nessuno));
             filter.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
         }
 
         private void CausaleCaricoRigheMovimentoInventario_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoControparte.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoControparte.Nessuno));
             // Load reasons must raise the available quantity. The unload filter below requires a
             // negative sign.
             filter.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Pellarex.Enum.Segno.Positivo));
@@ -640,7 +640,7 @@ namespace Pellarex.Magazzino
 
         private void CausaleScaricoRigheMovimentoInventario_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoControparte.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, Pellarex.Enum.TipoControparte.Nessuno));
             filter.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Int, Operator.Equal, Pellarex.Enum.Segno.Negativo));
         }
 
@@ -865,7 +865,7 @@ namespace Pellarex.Magazzino
                                                         // DataCalcolo once the wizard has entered Selezione
                                                         // or saved state.
                                                         param.DataCalcolo = this.Entity.DataRegistrazione;
-                                                        param.TipoDocumento = Pellarex.Enum.TipologiaDocumento.Nessuna;
+                                                        param.TipoDocumento = Pellarex.Enum.TipologiaDocumento.Nessuno;
                                                         param.IdDocumento = 0;
                                                         param.IdLotto = rigaDettaglio.IdLotto;
                                                         param.IdMatricola = rigaDettaglio.IdMatricola;

@@ -1326,7 +1326,7 @@ namespace Pellarex.Magazzino
 
             // Only Scontrino uses receipt schemas. Every other type, ScontrinoFiscale included,
             // uses document schemas.
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Scontrino)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.Scontrini)
             {
                 this.mSelezioneSchemaImportazioneFileEntity.TipoFamiglia = TipoFamigliaSchemaImportazioneFile.Scontrino;
             }
@@ -1492,7 +1492,7 @@ namespace Pellarex.Magazzino
             param.Parameters.Add(new DataParameter("NumeroSconti", DataType.Int, this.Entity.Impostazioni.NumeroSconti));
             // Scontrino always sends a customer counterparty and the receipt's VAT-inclusive
             // setting. Other types send false and the header counterparty type.
-            if (this.Entity.TipoDocumento == TipologiaDocumento.Scontrino)
+            if (this.Entity.TipoDocumento == TipologiaDocumento.Scontrini)
             {
                 param.Parameters.Add(new DataParameter("ValoreUnitarioIvato", DataType.Boolean, ((ScontrinoEntity)Entity).ValoreUnitarioIvato));
                 param.Parameters.Add(new DataParameter("TipoControparte", DataType.Int, TipoAnagraficaOperativa.Cliente));

@@ -158,7 +158,7 @@ namespace Pellarex.Magazzino
                             else
                                 Entity.SottoCommessa = String.Empty;
 
-                            if (Entity.TipoRegistro == TipoRegistro.Vendita)
+                            if (Entity.TipoRegistro == TipoRegistro.Vendite)
                                 Entity.UnitaBusiness = commessa.UnitaBusinessDaCliente;
                         }
                         else
@@ -736,7 +736,7 @@ namespace Pellarex.Magazzino
                                 riga.SottoCommessa = commessa.SottoCommessaDefault;
                                 riga.TipoRipartoCommessa = commessa.TipoRiparto;
 
-                                if (Entity.TipoRegistro == TipoRegistro.Vendita)
+                                if (Entity.TipoRegistro == TipoRegistro.Vendite)
                                     riga.UnitaBusiness = commessa.UnitaBusinessDaCliente;
                                 else
                                     riga.UnitaBusiness = string.Empty;
@@ -1752,12 +1752,12 @@ namespace Pellarex.Magazzino
                         Entity.Bollettario = string.Empty;
                         break;
                     }
-                case TipoIncrementoBollettario.Acquisto:
+                case TipoIncrementoBollettario.Acquisti:
                     {
                         CodBollettario.ViewName = DefaultViews.CodBollettariAcquisto;
                         break;
                     }
-                case TipoIncrementoBollettario.Vendita:
+                case TipoIncrementoBollettario.Vendite:
                     {
                         CodBollettario.ViewName = DefaultViews.CodBollettariVendita;
                         break;
@@ -1778,11 +1778,11 @@ namespace Pellarex.Magazzino
                 TipoIncrementoBollettario tipoIncrementoBollettario = Entity.CausaleMagazzinoEDI.IncrementaBollettario;
                 switch (tipoIncrementoBollettario)
                 {
-                    case TipoIncrementoBollettario.Vendita:
+                    case TipoIncrementoBollettario.Vendite:
                         numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.BollaConsegna, Entity.DataRegistrazione, TipoFamigliaDocumento.Vendita, TipoRegistro.Acquisti, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                         break;
-                    case TipoIncrementoBollettario.Acquisto:
-                        numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.DocTrasportoFornitore, Entity.DataRegistrazione, TipoFamigliaDocumento.Acquisto, TipoRegistro.Vendita, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
+                    case TipoIncrementoBollettario.Acquisti:
+                        numerazione = AlbeTorCommon.GetNumerazioneDocumento(mServerCommand.AlbeTor, TipologiaDocumento.DocTrasportoFornitore, Entity.DataRegistrazione, TipoFamigliaDocumento.Acquisto, TipoRegistro.Vendite, Entity.Bollettario, Entity.NumeroDocumento, Entity.Protocollo, !Entity.NumerazioneDaAssegnare);
                         break;
                 }
 
@@ -2006,7 +2006,7 @@ namespace Pellarex.Magazzino
                 riga.TipoRipartoCommessa = Entity.TipoRipartoCommessa;
                 riga.SottoCommessa = Entity.SottoCommessa;
 
-                if (Entity.TipoRegistro == TipoRegistro.Vendita)
+                if (Entity.TipoRegistro == TipoRegistro.Vendite)
                     riga.UnitaBusiness = Entity.UnitaBusiness;
             }
         }
@@ -2031,7 +2031,7 @@ namespace Pellarex.Magazzino
                         rigaMovimento.CodCommessa = rigaDocumento.Commessa;
                         rigaMovimento.CodSottoCommessa = rigaDocumento.SottoCommessa;
                         rigaMovimento.CodLineaProdotto = rigaDocumento.LineaProdotto;
-                        if (Entity.TipoRegistro == TipoRegistro.Vendita)
+                        if (Entity.TipoRegistro == TipoRegistro.Vendite)
                             rigaMovimento.CodUnitaBusiness = rigaDocumento.UnitaBusiness;
                         rigaMovimento.CausaleAnalitica = rigaDocumento.CausaleAnalitica;
 

@@ -918,7 +918,7 @@ namespace Pellarex.Magazzino
             switch (arg.Property)
             {
                 case "Reso":
-                    if (riga == null || riga.TipoRiga == TipoRigaDocumento.Nessuna || riga.Quantita == 0)
+                    if (riga == null || riga.TipoRiga == TipoRigaDocumento.Nessuno || riga.Quantita == 0)
                         arg.CancelMessage = new TextItem("Campo non editabile: indicare prima un prodotto", -1);
 
                     // This check runs after the product check and overwrites its message, so a
@@ -929,7 +929,7 @@ namespace Pellarex.Magazzino
                     break;
 
                 case "Storno":
-                    if (riga == null || riga.TipoRiga == TipoRigaDocumento.Nessuna || riga.Quantita == 0)
+                    if (riga == null || riga.TipoRiga == TipoRigaDocumento.Nessuno || riga.Quantita == 0)
                         arg.CancelMessage = new TextItem("Campo non editabile: indicare prima un prodotto", -1);
 
                     if (riga.Reso)
@@ -1552,9 +1552,9 @@ namespace Pellarex.Magazzino
             // The lottery code is allowed only when the first payment is cash or POS and the
             // second is none, cash or POS. Any other mix, for example cash plus credit, locks and
             // clears it.
-            if (Entity.TipologiaPagamento == TipoPagamento.Contanti || Entity.TipologiaPagamento == TipoPagamento.BancomatPOS)
+            if (Entity.TipologiaPagamento == TipoPagamento.Contante || Entity.TipologiaPagamento == TipoPagamento.BancomatPOS)
             {
-                if (Entity.TipologiaPagamento2 == TipoPagamento.NoPagamento || Entity.TipologiaPagamento2 == TipoPagamento.Contanti ||
+                if (Entity.TipologiaPagamento2 == TipoPagamento.NoPagamento || Entity.TipologiaPagamento2 == TipoPagamento.Contante ||
                     Entity.TipologiaPagamento2 == TipoPagamento.BancomatPOS)
                 {
                     CodiceLotteria.IsReadOnly = false;

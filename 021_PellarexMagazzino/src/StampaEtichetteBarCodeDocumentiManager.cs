@@ -70,7 +70,7 @@ namespace Pellarex.Magazzino
 			{
 				// Refresh needs a document type; the error is attached to the TipologiaDocumento
 				// field.
-				if (this.Entity.TipologiaDocumento == TipologiaDocumento.Nessuna)
+				if (this.Entity.TipologiaDocumento == TipologiaDocumento.Nessuno)
 				{
 					messageList.Add(new MessageItem("Impostare il Tipo Documento", -1, "TipologiaDocumento", MessageType.Error));
 				}
@@ -87,7 +87,7 @@ namespace Pellarex.Magazzino
 			{
 				// With no current row the command stays enabled and VisualizzaDocumento does
 				// nothing; a row needs both a type and a non-zero document id.
-				return rigaEtichetteBarCode == null || ((rigaEtichetteBarCode.TipoDocumento != TipologiaDocumento.Nessuna) && (rigaEtichetteBarCode.IdDocumento != 0));
+				return rigaEtichetteBarCode == null || ((rigaEtichetteBarCode.TipoDocumento != TipologiaDocumento.Nessuno) && (rigaEtichetteBarCode.IdDocumento != 0));
 			}
 			else
 			{
@@ -227,7 +227,7 @@ namespace Pellarex.Magazzino
 					break;
 
 				case TipologiaDocumento.OrdineDaCliente:
-				case TipologiaDocumento.DDTEmessi:
+				case TipologiaDocumento.DDTEmesso:
 				case TipologiaDocumento.FattureEmesse:
 				case TipologiaDocumento.NoteDiCreditoEmesse:
 				case TipologiaDocumento.RicevuteFiscali:
@@ -362,7 +362,7 @@ namespace Pellarex.Magazzino
 				case TipologiaDocumento.FattureRicevute:
 				case TipologiaDocumento.NoteDiCreditoRicevute:
 				case TipologiaDocumento.OrdiniAFornitore:
-				case TipologiaDocumento.DDTRicevuti:
+				case TipologiaDocumento.DDTRicevuto:
 					this.TipoAnagrafica.IsReadOnly = true;
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuna);
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Cliente);
@@ -393,7 +393,7 @@ namespace Pellarex.Magazzino
 				default:
 					this.TipoAnagrafica.IsReadOnly = true;
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Nessuna;
-					this.Entity.TipoFamiglia = TipoFamigliaDocumento.Nessuna;
+					this.Entity.TipoFamiglia = TipoFamigliaDocumento.Nessuno;
 
 					this.CopiePerColli.IsReadOnly = true;
 
@@ -513,7 +513,7 @@ namespace Pellarex.Magazzino
 					this.StatoOrdine.IsReadOnly = false;
 					break;
 
-				case TipologiaDocumento.DDTEmessi:
+				case TipologiaDocumento.DDTEmesso:
 					this.ProprietaDocumento.ViewName = "ProprietaDdtEmessi";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
@@ -576,7 +576,7 @@ namespace Pellarex.Magazzino
 					this.StatoOrdine.IsReadOnly = false;
 					break;
 
-				case TipologiaDocumento.DDTRicevuti:
+				case TipologiaDocumento.DDTRicevuto:
 					this.ProprietaDocumento.ViewName = "ProprietaDdtRicevuti";
 					this.ClasseOrdine.IsReadOnly = true;
 					this.StatoOrdine.IsReadOnly = true;
@@ -631,7 +631,7 @@ namespace Pellarex.Magazzino
 						this.ClientCommand.ShowCard("OrdiniCliente", rigaEtichetteBarCode.IdDocumento);
 						break;
 
-					case TipologiaDocumento.DDTEmessi:
+					case TipologiaDocumento.DDTEmesso:
 						this.ClientCommand.ShowCard("DdtEmessi", rigaEtichetteBarCode.IdDocumento);
 						break;
 						
@@ -667,7 +667,7 @@ namespace Pellarex.Magazzino
 						this.ClientCommand.ShowCard("OrdiniFornitore", rigaEtichetteBarCode.IdDocumento);
 						break;
 
-					case TipologiaDocumento.DDTRicevuti:
+					case TipologiaDocumento.DDTRicevuto:
 						this.ClientCommand.ShowCard("DdtRicevuti", rigaEtichetteBarCode.IdDocumento);
 						break;
 

@@ -430,11 +430,11 @@ namespace Pellarex.Magazzino
             // TipoDettaglio value leaves the view names as they were.
             switch (Entity.TipoDettaglio)
             {
-                case TipoDettaglio.Lotto:
+                case TipoDettaglio.Lotti:
                     Articolo.ViewName = "AnagraficaArticoliLotti";
                     Dettaglio.ViewName = "AnagraficaLotti";
                     break;
-                case TipoDettaglio.Matricola:
+                case TipoDettaglio.Matricole:
                     Articolo.ViewName = "AnagraficaArticoliMatricole";
                     Dettaglio.ViewName = "AnagraficaMatricole";
                     break;
@@ -1418,7 +1418,7 @@ namespace Pellarex.Magazzino
                 {
                     switch (attributo.TipoDato)
                     {
-                        case TipoDatoAttributo.Stringa:
+                        case TipoDatoAttributo.String:
                             // A text attribute that is tabellato or has a ViewName is passed -1 as
                             // its operator index, so its operator is always Nullo. It still uses
                             // up a text slot. Example: [plain, tabellato, plain] reads operators
@@ -1436,7 +1436,7 @@ namespace Pellarex.Magazzino
                             // attribute.
                             indexStringa++;
                             break;
-                        case TipoDatoAttributo.Booleano:
+                        case TipoDatoAttributo.Boolean:
                             // Yes/no filters carry only Valore1 and no operator, since a
                             // three-state value needs no comparison.
                             Entity.FiltriAttributi.Add(new FiltroAttributiDettaglio()
@@ -1461,7 +1461,7 @@ namespace Pellarex.Magazzino
                         case TipoDatoAttributo.Numero:
                         // Decimale shares the Num slots and counter with Numero. Passing Numero to
                         // GetTipoOperatore reaches the same branch that Decimale would.
-                        case TipoDatoAttributo.Decimale:
+                        case TipoDatoAttributo.Decimal:
                             Entity.FiltriAttributi.Add(new FiltroAttributiDettaglio()
                             {
                                 TipoDato = attributo.TipoDato,
@@ -1484,7 +1484,7 @@ namespace Pellarex.Magazzino
         {
             switch (tipoDato)
             {
-                case TipoDatoAttributo.Stringa:
+                case TipoDatoAttributo.String:
                     switch (index)
                     {
                         case 1:
@@ -1509,7 +1509,7 @@ namespace Pellarex.Magazzino
                             return Entity.AttributoText10;
                     }
                     break;
-                case TipoDatoAttributo.Booleano:
+                case TipoDatoAttributo.Boolean:
                     switch (index)
                     {
                         case 1:
@@ -1550,7 +1550,7 @@ namespace Pellarex.Magazzino
                             return nrPar == 1 ? Entity.AttributoDate5Par1 : Entity.AttributoDate5Par2;
                     }
                     break;
-                case TipoDatoAttributo.Decimale:
+                case TipoDatoAttributo.Decimal:
                 case TipoDatoAttributo.Numero:
                     switch (index)
                     {
@@ -1593,7 +1593,7 @@ namespace Pellarex.Magazzino
                     }
                     break;
                 case TipoDatoAttributo.Numero:
-                case TipoDatoAttributo.Decimale:
+                case TipoDatoAttributo.Decimal:
                     switch (index)
                     {
                         case 1:

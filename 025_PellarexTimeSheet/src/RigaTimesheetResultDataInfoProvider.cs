@@ -149,7 +149,7 @@ namespace Pellarex.TimeSheet
                                                                                       1,
                                                                                       servizio.UnitaMisuraAcquisto,
                                                                                       fattoreConversione.FattoreConversione,
-                                                                                      Enum.TipologiaDocumento.Timesheet,
+                                                                                      Enum.TipologiaDocumento.TimeSheet,
                                                                                       Enum.TipoArticolo.ArticoloMagazzino,
                                                                                       Enum.TipoPrezzoProdotto.PrezzoAcquistiListinoAttivo,
                                                                                       Enum.TipoPrezzoLavorazione.Nessuno,

@@ -879,7 +879,7 @@ namespace Pellarex.Magazzino
 
                 DistintaBase.DistintaBaseDataLayer mDistintaBaseDAL = CreateDataLayer<DistintaBase.DistintaBaseDataLayer>("DistintaBaseDataLayer");
                 bool isDistintaBase = false;
-                Enum.TipoDistintaBase tipoDistinta = TipoDistintaBase.Nessuna;
+                Enum.TipoDistintaBase tipoDistinta = TipoDistintaBase.Nessuno;
                 mDistintaBaseDAL.IsDistintaBase(mParametriRigaMovimento.Articolo, ref isDistintaBase, ref tipoDistinta);
                 mEntityInstance.IsDistinaBase = isDistintaBase;
                 mEntityInstance.TipoDistinta = tipoDistinta;

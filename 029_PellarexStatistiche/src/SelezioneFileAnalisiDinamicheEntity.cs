@@ -38,7 +38,7 @@ namespace Pellarex.Statistiche
                     messageList.Add(new MessageItem("Impostare un nome file", -1, "NomeFile", MessageType.Error));
                 }
 
-                if (TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.PDF && NomeFile == EstroHelper.GetRepositoryReportPath() + "\\")
+                if (TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.Pdf && NomeFile == EstroHelper.GetRepositoryReportPath() + "\\")
                 {
                     messageList.Add(new MessageItem("Impostare un nome file", -1, "NomeFile", MessageType.Error));
                 }

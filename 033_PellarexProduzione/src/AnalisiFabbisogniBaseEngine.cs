@@ -1449,7 +1449,7 @@ namespace Pellarex.Produzione
                 // Only semi-finished children with a positive need are exploded further, and each
                 // uses its own DataInizioApprovvigionamento. Other child types stop here, so the
                 // recursion goes no deeper than the structure.
-                if (fabbisognoPadreBase > 0 && rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorati)
+                if (fabbisognoPadreBase > 0 && rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato)
                 {
                     EsplodiElemento(rigaStruttureDistinteBaseCorrente.OrdNode, fabbisognoPadreBase, ref idFabbisogno, rigaStruttureDistinteBaseCorrente.DataInizioApprovvigionamento, righeStruttureDistinteBase, righeDisponibileAnalisiFabbisogni);
                 }
@@ -1918,22 +1918,22 @@ namespace Pellarex.Produzione
 
         private bool TipoNettificaNessuna(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorati && Entity.TipoNettificaSemilavorati == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.TipoNettificaMateriePrime == TipoNettifica.Nessuna)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.TipoNettificaMateriePrime == TipoNettifica.Nessuna)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
         }
 
         private bool TipoNettificaDisponibile(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorati && Entity.TipoNettificaSemilavorati == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.TipoNettificaMateriePrime == TipoNettifica.Disponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.TipoNettificaMateriePrime == TipoNettifica.Disponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
         }
 
         private bool TipoNettificaPresuntoDisponibile(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.PresuntoDisponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorati && Entity.TipoNettificaSemilavorati == TipoNettifica.PresuntoDisponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.TipoNettificaMateriePrime == TipoNettifica.PresuntoDisponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.PresuntoDisponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.PresuntoDisponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.TipoNettificaMateriePrime == TipoNettifica.PresuntoDisponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
         }
 
         private bool TipoNettificaVendibile(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Vendibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorati && Entity.TipoNettificaSemilavorati == TipoNettifica.Vendibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.TipoNettificaMateriePrime == TipoNettifica.Vendibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Vendibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Vendibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.TipoNettificaMateriePrime == TipoNettifica.Vendibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
         }
 
         /// <summary>
@@ -2144,7 +2144,7 @@ namespace Pellarex.Produzione
             // the stock left after meeting the need falls below ScortaMinima. Example: need 10,
             // available 5, minimum 4, maximum 20, lot 6; 5 - 10 = -5 is below 4.
             if (((rigaPadre.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.ConsideraSottoscortaNelFabbisognoPF) ||
-                    (rigaPadre.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorati && Entity.ConsideraSottoscortaNelFabbisognoSL) ||
+                    (rigaPadre.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.ConsideraSottoscortaNelFabbisognoSL) ||
                     (rigaPadre.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.ConsideraSottoscortaNelFabbisognoMP)) &&
                 (disponibile - fabbisognoBase) < rigaPadre.ScortaMinima)
             {
@@ -2355,7 +2355,7 @@ namespace Pellarex.Produzione
                     // TipoFiglio.
                     if (Entity.RaggruppaArticoloDeposito)
                     {
-                        pars.Add(new DataParameter("TipoFiglio", DataType.Int, TipoRigaLegameDistintaBase.Semilavorati));
+                        pars.Add(new DataParameter("TipoFiglio", DataType.Int, TipoRigaLegameDistintaBase.Semilavorato));
                     }
                     else
                     {
@@ -2363,7 +2363,7 @@ namespace Pellarex.Produzione
                     }
                     break;
 
-                case TipoRigaLegameDistintaBase.Semilavorati:
+                case TipoRigaLegameDistintaBase.Semilavorato:
                     pars.Add(new DataParameter("TipoNettifica", DataType.Int, Entity.TipoNettificaSemilavorati));
                     pars.Add(new DataParameter("IdRevisioneSL", DataType.Int, rigaStruttureDistinteBaseCorrente.IdRevisioneSemilavorato));
                     pars.Add(new DataParameter("TipoFiglio", DataType.Int, rigaStruttureDistinteBaseCorrente.TipoFiglio));

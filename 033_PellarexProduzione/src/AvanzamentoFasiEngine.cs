@@ -1880,7 +1880,7 @@ namespace Pellarex.Produzione
                     // no date.
                     if (LottiCaricoAutomatico && DBHelper.IsNullDate(rigaDettaglio.DataCarico))
                     {
-                        switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriLotti>(AlbeTor, TipoDettaglio.Lotto, ClasseNumerazioneLotti).DataCaricoProposta)
+                        switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriLotti>(AlbeTor, TipoDettaglio.Lotti, ClasseNumerazioneLotti).DataCaricoProposta)
                         {
                             case DataCaricoProposta.Data_Applicazione:
                                 dataCaricoApp = UserContext.Current.DataApplicazione;
@@ -1907,7 +1907,7 @@ namespace Pellarex.Produzione
                     // numbering is yearly. If nothing matches, it takes the next counter value.
                     if (rigaDettaglio.IdLotto == 0)
                     {
-                        bool numerazionePerAnno = CreateDataLayer<NumerazioneLottiMatricoleDataLayer>("NumerazioneLottiMatricoleDataLayer").NumerazionePerAnno(articolo, TipoDettaglio.Lotto);
+                        bool numerazionePerAnno = CreateDataLayer<NumerazioneLottiMatricoleDataLayer>("NumerazioneLottiMatricoleDataLayer").NumerazionePerAnno(articolo, TipoDettaglio.Lotti);
 
                         if (IsDettaglioPresente(articolo, rigaDettaglio, GestitoLotti, GestitoMatricole, numerazionePerAnno, ref idEsistente))
                         {
@@ -2053,7 +2053,7 @@ namespace Pellarex.Produzione
                     #region Data Carico
                     if (MatricoleCaricoAutomatico && DBHelper.IsNullDate(rigaDettaglio.DataCarico))
                     {
-                        switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriMatricole>(AlbeTor, TipoDettaglio.Matricola, ClasseNumerazioneMatricole).DataCaricoProposta)
+                        switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriMatricole>(AlbeTor, TipoDettaglio.Matricole, ClasseNumerazioneMatricole).DataCaricoProposta)
                         {
                             case DataCaricoProposta.Data_Applicazione:
                                 dataCaricoApp = UserContext.Current.DataApplicazione;
@@ -2078,7 +2078,7 @@ namespace Pellarex.Produzione
                     int idEsistente = 0;
                     if (rigaDettaglio.IdMatricola == 0)
                     {
-                        bool numerazionePerAnno = CreateDataLayer<NumerazioneLottiMatricoleDataLayer>("NumerazioneLottiMatricoleDataLayer").NumerazionePerAnno(articolo, TipoDettaglio.Matricola);
+                        bool numerazionePerAnno = CreateDataLayer<NumerazioneLottiMatricoleDataLayer>("NumerazioneLottiMatricoleDataLayer").NumerazionePerAnno(articolo, TipoDettaglio.Matricole);
 
                         if (IsDettaglioPresente(articolo, rigaDettaglio, GestitoLotti, GestitoMatricole, numerazionePerAnno, ref idEsistente))
                         {

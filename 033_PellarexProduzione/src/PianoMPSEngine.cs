@@ -161,7 +161,7 @@ namespace Pellarex.Produzione
 
 			// Each line whose Provenienza is Nessuna adds its own error, showing the line number.
 			// With no such line, no message is added.
-			List<RigaDocumentoPianoMPS> righe = this.Entity.GetRigheDocumento<RigaDocumentoPianoMPS>().ToList().Where(a => a.Provenienza == TipoProvenienza.Nessuna).ToList();
+			List<RigaDocumentoPianoMPS> righe = this.Entity.GetRigheDocumento<RigaDocumentoPianoMPS>().ToList().Where(a => a.Provenienza == TipoProvenienza.Nessuno).ToList();
 			if (righe.Count() > 0)
 				righe.ForEach(a => messageList.Add(new MessageItem("Riga: {0} - Non è stata impostata la Provenienza", -1, MessageType.Error, new string[] { a.NumeroRiga.ToString() })));
 		}

@@ -74,7 +74,7 @@ namespace Pellarex.Produzione
                 // .cls, and XML accepts .xml. Both sides are upper-cased, so the check ignores
                 // case. An Excel schema is accepted with any extension.
                 if ((schema.TipoFile == Enum.TipoEstensioneFileImportazione.Testo && Entity.Estensione.ToUpper() != ".txt".ToUpper() && Entity.Estensione.ToUpper() != ".cls".ToUpper()) ||
-                   ((schema.TipoFile == Enum.TipoEstensioneFileImportazione.XML && Entity.Estensione.ToUpper() != ".xml".ToUpper())))    {
+                   ((schema.TipoFile == Enum.TipoEstensioneFileImportazione.Xml && Entity.Estensione.ToUpper() != ".xml".ToUpper())))    {
                     messageList.Add(new MessageItem("Lo schema selezionato non è adatto al tipo di file indicato", -1, MessageType.Warning));
                     return;
                 }

@@ -95,7 +95,7 @@ namespace Pellarex.Produzione
             List<TextItem> lst = new List<TextItem>();
 
             // Any TipoStampa other than Sintetico is labelled "Dettagliato".
-            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetico)
+            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica)
                 lst.Add(new TextItem("Sintetico", -1));
             else
                 lst.Add(new TextItem("Dettagliato", -1));

@@ -204,7 +204,7 @@ namespace Pellarex.Analitica
 					ControlloFile(result);
 					break;
 				case "ExportPDF":
-					param = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.PDF, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
+					param = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
 					result = base.ClientCommand.ShowModal<string>("SelezioneFileAnalisiRedditivita", null, null, param);
 					ControlloFile(result);
 					break;

@@ -179,7 +179,7 @@ namespace Pellarex.Analitica
 				case "ExportXLS":
 
 					//istanzia l'entity per l'esportazione
-					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.XLS, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
+					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Xls, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
 
 					//apre il modale
 					result = this.ClientCommand.ShowModal<string>("SelezioneFileAnalisiRedditivita", null, null, paramEntity, false);
@@ -191,7 +191,7 @@ namespace Pellarex.Analitica
 				case "ExportPDF":
 
 					//istanzia l'entity per l'esportazione
-					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.PDF, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
+					paramEntity = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
 
 					//apre il modale
 					result = this.ClientCommand.ShowModal<string>("SelezioneFileAnalisiRedditivita", null, null, paramEntity, false);

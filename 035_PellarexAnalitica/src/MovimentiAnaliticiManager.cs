@@ -345,11 +345,11 @@ namespace Pellarex.Analitica
                 currentRow.DescrizioneAnagraficaLavorazioni = prodottiLavorazioni.Descrizione;
             }
 
-            if (this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.LavorazioneESterna)
+            if (this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.LavorazioneEsterna)
             {
                 if (prodottiLavorazioni.IsValid)
                 {
-                    if (this.Entity.TipoRipartizione == Enumeratori.TipoRipartoAnalitico.Costi)
+                    if (this.Entity.TipoRipartizione == Enumeratori.TipoRipartoAnalitico.Costo)
                     {
                         currentRow.CodUnitaMisura = prodottiLavorazioni.UnitaMisuraAcquisto;
                         // The preferred supplier is used when set (nonzero), otherwise the last
@@ -463,7 +463,7 @@ namespace Pellarex.Analitica
 
                 // Picks the cost rate or the revenue rate by split type. A zero rate leaves the
                 // current unit cost in place.
-                if (this.Entity.TipoRipartizione == Enumeratori.TipoRipartoAnalitico.Costi)
+                if (this.Entity.TipoRipartizione == Enumeratori.TipoRipartoAnalitico.Costo)
                 {
                     if (personale.CostoManodopera != Decimal.Zero)
                     {
@@ -523,7 +523,7 @@ namespace Pellarex.Analitica
                         default:
                             if (this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.NotaDiAccredito ||
                                 this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.NotaDiAddebito ||
-                                this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.LavorazioneESterna ||
+                                this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.LavorazioneEsterna ||
                                 this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.MovimentoDiMagazzino ||
                                 this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.Servizio ||
                                 this.Entity.TipologiaMovimento == Enumeratori.TipoMovimentoAnalitico.LavorazioneInterna)
@@ -568,13 +568,13 @@ namespace Pellarex.Analitica
                     // the unit of measure falls back to the base one.
                     switch (this.Entity.TipoRipartizione)
                     {
-                        case Enumeratori.TipoRipartoAnalitico.Costi:
+                        case Enumeratori.TipoRipartoAnalitico.Costo:
                             currentRow.CodUnitaMisura = prodottiServiziEDI.UnitaMisuraAcquisto;
                             int idFornitore = prodottiServiziEDI.FornitorePreferenziale != 0 ? prodottiServiziEDI.FornitorePreferenziale : prodottiServiziEDI.FornitoreUltimo;
                             FattoreConversioneResult fattConv = AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, currentRow.Articolo, prodottiServiziEDI.UnitaMisuraAcquisto);
                             currentRow.CostoUnitario = GetDefaultValoreUnitario(prodottiServiziEDI.CategoriaServizi, this.Entity.DataRegistrazione, prodottiServiziEDI.CodiceProdotto, currentRow.Quantita, prodottiServiziEDI.UnitaMisuraAcquisto, fattConv.FattoreConversione, idFornitore, prodottiServiziEDI.TipoProdotto, this.Entity.TipoRipartizione, this.Entity.TipologiaMovimento, this.Entity.CambioEDI);
                             break;
-                        case Enumeratori.TipoRipartoAnalitico.Ricavi:
+                        case Enumeratori.TipoRipartoAnalitico.Ricavo:
                             int idAnagrafica = GetIdAnagraficaCliente(currentRow);
                             currentRow.CodUnitaMisura = prodottiServiziEDI.UnitaMisuraVendita;
                             fattConv = AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, currentRow.Articolo, prodottiServiziEDI.UnitaMisuraVendita);
@@ -611,13 +611,13 @@ namespace Pellarex.Analitica
 
                     switch (this.Entity.TipoRipartizione)
                     {
-                        case Enumeratori.TipoRipartoAnalitico.Costi:
+                        case Enumeratori.TipoRipartoAnalitico.Costo:
                             currentRow.CodUnitaMisura = prodottiArticoliEDI.UnitaMisuraAcquisto;
                             int idFornitore = prodottiArticoliEDI.FornitorePreferenziale != 0 ? prodottiArticoliEDI.FornitorePreferenziale : prodottiArticoliEDI.FornitoreUltimo;
                             FattoreConversioneResult fattConv = AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, currentRow.Articolo, prodottiArticoliEDI.UnitaMisuraAcquisto);
                             currentRow.CostoUnitario = GetDefaultValoreUnitario(prodottiArticoliEDI.CategoriaMerceologica, this.Entity.DataRegistrazione, prodottiArticoliEDI.CodiceProdotto, currentRow.Quantita, prodottiArticoliEDI.UnitaMisuraAcquisto, fattConv.FattoreConversione, idFornitore, prodottiArticoliEDI.TipoProdotto, this.Entity.TipoRipartizione, this.Entity.TipologiaMovimento, this.Entity.CambioEDI);
                             break;
-                        case Enumeratori.TipoRipartoAnalitico.Ricavi:
+                        case Enumeratori.TipoRipartoAnalitico.Ricavo:
                             int idAnagrafica = GetIdAnagraficaCliente(currentRow);
                             currentRow.CodUnitaMisura = prodottiArticoliEDI.UnitaMisuraVendita;
                             fattConv = AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, currentRow.Articolo, prodottiArticoliEDI.UnitaMisuraVendita);
@@ -791,7 +791,7 @@ namespace Pellarex.Analitica
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("Ruolo");
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("Operaio");
                     break;
-                case Enumeratori.TipoMovimentoAnalitico.LavorazioneESterna:
+                case Enumeratori.TipoMovimentoAnalitico.LavorazioneEsterna:
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("Articolo");
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("DescrizioneMatServLav");
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("CategoriaMerceologica");
@@ -818,10 +818,10 @@ namespace Pellarex.Analitica
 
             switch (this.Entity.TipoRipartizione)
             {
-                case Enumeratori.TipoRipartoAnalitico.Costi:
+                case Enumeratori.TipoRipartoAnalitico.Costo:
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("RicavoVB");
                     break;
-                case Enumeratori.TipoRipartoAnalitico.Ricavi:
+                case Enumeratori.TipoRipartoAnalitico.Ricavo:
                     this.RigheMovimentoAnalitico.HiddenColumns.Add("CostoVB");
                     break;
                 default:
@@ -875,7 +875,7 @@ namespace Pellarex.Analitica
                         current.Ruolo = String.Empty;
                         current.Operaio = String.Empty;
                         break;
-                    case Enumeratori.TipoMovimentoAnalitico.LavorazioneESterna:
+                    case Enumeratori.TipoMovimentoAnalitico.LavorazioneEsterna:
                         current.Articolo = String.Empty;
                         current.CategoriaMerceologica = String.Empty;
                         current.LavorazioneInterna = String.Empty;
@@ -937,7 +937,7 @@ namespace Pellarex.Analitica
         {
             // Every split type other than Costi, Nessuno included, writes into RicavoVB.
             // GestisciVisibilitaColonneRighe hides the other column to match.
-            if (this.Entity.TipoRipartizione == Enumeratori.TipoRipartoAnalitico.Costi)
+            if (this.Entity.TipoRipartizione == Enumeratori.TipoRipartoAnalitico.Costo)
             {
                 currentRow.CostoVB = importo;
             }

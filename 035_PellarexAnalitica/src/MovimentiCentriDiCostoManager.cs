@@ -250,7 +250,7 @@ namespace Pellarex.Analitica
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
 				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
 			}
 		}
@@ -310,7 +310,7 @@ namespace Pellarex.Analitica
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
 				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
 			}
 		}

@@ -236,7 +236,7 @@ namespace Pellarex.Analitica
 				case TipoMovimentoAnalitico.CollegatoVenditaConArticolo:
 				case TipoMovimentoAnalitico.CollegatoAcquistoConArticolo:
 					defaultConto = AlbeTorCommon.GetDefaultContoAnaliticoCDC(this.mServerCommand.AlbeTor
-						, string.Empty, TipoAnagraficaOperativa.Nessuna, this.Entity.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRegistro.Acquisto : TipoRegistro.Vendita
+						, string.Empty, TipoAnagraficaOperativa.Nessuna, this.Entity.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRegistro.Acquisti : TipoRegistro.Vendite
 							, string.Empty, 0, currentRow.CategoriaMerceologica, tipoArticolo.GetValueOrDefault(), currentRow.Articolo);
 					break;
 				default:

@@ -191,7 +191,7 @@ namespace Pellarex.Analitica
                 if (lavorazioni.IsValid)
                 {
                     currentRow.DescrizioneMatServLav = lavorazioni.Descrizione;
-                    if (currentRow.TipoRipartizione == Pellarex.Enum.TipoRipartoAnalitico.COSTO)
+                    if (currentRow.TipoRipartizione == Pellarex.Enum.TipoRipartoAnalitico.Costo)
                     {
                         currentRow.CodUnitaMisura = lavorazioni.UnitaMisuraAcquisto;
                         // The preferred supplier wins. A value of 0 means none, and then the last
@@ -413,7 +413,7 @@ namespace Pellarex.Analitica
             {
                 currentRow.Ruolo = personale.Ruolo;
                 currentRow.RegimeOrario = personale.RegimeOrarioDefault;
-                if (currentRow.TipoRipartizione == Pellarex.Enum.TipoRipartoAnalitico.COSTO)
+                if (currentRow.TipoRipartizione == Pellarex.Enum.TipoRipartoAnalitico.Costo)
                 {
                     // A zero hourly cost or revenue falls back to the worker's labour cost or
                     // revenue. The cost-allocation type decides which of the two becomes the unit

@@ -124,7 +124,7 @@ namespace Pellarex.Analitica {
         private void RigheMovimentoAnaliticoRicavo_CentroDiCostoCommessa_BrowserFilter(BrowserFilterArg arg) {
             // Revenue rows see jobs set to Ricavo or Tutto.
             arg.Filters.ForceWherePattern = $"(TipoRiparto OR TipoRipartoTutti)";
-            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Ricavo));
+            arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Ricavi));
             arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.TipoRiparto, Operator.Equal, TipoRipartoCdcCom.Tutto));
         }
 
@@ -286,7 +286,7 @@ namespace Pellarex.Analitica {
             }
             DefaultContoAnalitico def = null;
             switch (currentRow.TipologiaMovimento) {
-                case TipoMovimentoAnalitico.Materiali:
+                case TipoMovimentoAnalitico.Materiale:
                 case TipoMovimentoAnalitico.Servizi:
                 case TipoMovimentoAnalitico.MaterialiRilevati:
                     // Item-based lookup. The register is AcquistiContoTerzi for cost rows and

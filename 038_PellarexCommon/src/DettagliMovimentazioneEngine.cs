@@ -668,7 +668,7 @@ namespace Pellarex.Common
                     break;
 
                 case TipoFamigliaDocumento.Produzione:
-                    if(tipoDocumento == TipologiaDocumento.MPS)
+                    if(tipoDocumento == TipologiaDocumento.Mps)
                     {
                         return "PRDMPSDettaglioEvasione";
                     }
@@ -768,7 +768,7 @@ namespace Pellarex.Common
                         SottrazioneDettagliProdottiIC();
                     }
                     break;
-                case TipologiaDocumento.MPS:
+                case TipologiaDocumento.Mps:
                     SottrazioneDettagliProdottiMPS();
                     break;
                 default:
@@ -1290,7 +1290,7 @@ namespace Pellarex.Common
                             tabellaDettagli = "PRDDocDettaglioMovimentazione";
                         }
                     }
-                    else if (tipoDocumentoCollegato == TipologiaDocumento.MPS)
+                    else if (tipoDocumentoCollegato == TipologiaDocumento.Mps)
                     {
                         tabellaDettagli = "PRDMPSDettaglioMovimentazione";
                     }

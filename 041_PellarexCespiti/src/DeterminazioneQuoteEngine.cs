@@ -44,7 +44,7 @@ namespace Pellarex.Cespiti
 			{
 				Entity.Esercizio = 0;
 			}
-			Entity.TipoCalcolo = TipoQuoteCespiti.Fiscale;
+			Entity.TipoCalcolo = TipoQuoteCespiti.Fiscali;
 			Entity.TipologiaAmmortamento = TipoAmmortamento.TuttiICespiti;
 			return Entity;
 		}
@@ -100,7 +100,7 @@ namespace Pellarex.Cespiti
 				case "Save":
 					ControlloQuoteAmmortamento(result);
 					switch (Entity.TipoCalcolo) {
-						case TipoQuoteCespiti.Fiscale:
+						case TipoQuoteCespiti.Fiscali:
 							if (Entity.RigheQuoteFiscali != null) 
 							{
 								UpdateQuoteFiscali(db);
@@ -112,7 +112,7 @@ namespace Pellarex.Cespiti
 								UpdateQuoteCivilistiche(db);
 							}
 							break;
-						case TipoQuoteCespiti.Finanziaria:
+						case TipoQuoteCespiti.Finanziarie:
 							if (Entity.RigheQuoteFinanziarie != null)
 							{
 								UpdateQuoteFinanziarie(db);
@@ -188,7 +188,7 @@ namespace Pellarex.Cespiti
 		{
 			Boolean quoteNonImpostate = false;
 			switch (Entity.TipoCalcolo) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					if (Entity.RigheQuoteFiscali != null) {
 						foreach (RigaQuoteFiscali riga in Entity.RigheQuoteFiscali) {
 							if (riga.QuotaAmmortamentoOrdinario == 0 && !riga.AmmortamentoSospeso) {
@@ -208,7 +208,7 @@ namespace Pellarex.Cespiti
 						}
 					}
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					if (Entity.RigheQuoteFinanziarie != null) {
 						foreach (RigaQuoteFinanziarie riga in Entity.RigheQuoteFinanziarie) {
 							if (riga.QuotaAmmortamentoFinanziario == 0 && !riga.AmmortamentoSospeso) {
@@ -234,7 +234,7 @@ namespace Pellarex.Cespiti
 		private void AzzeraQuote(ResultEntity result, DataDB db, DataParameters pars)
 		{
 			switch (Entity.TipoCalcolo) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					List<RigaQuoteFiscali> righeFiscali = db.ExecuteRead<List<RigaQuoteFiscali>>("SELECT * FROM " + Entity.RigheQuoteFiscali.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFiscali.Count > 0) {
 						// Suspended rows are skipped, so a reset never lifts a suspension; that is
@@ -275,7 +275,7 @@ namespace Pellarex.Cespiti
 					result.Data.Add(Entity.RigheQuoteCivilistiche);
 					result.Data.Add("TotaleCivilistiche", CalcolaTotaliQuoteCivilistiche(db));
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					List<RigaQuoteFinanziarie> righeFinanziarie = db.ExecuteRead<List<RigaQuoteFinanziarie>>("SELECT * FROM " + Entity.RigheQuoteFinanziarie.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFinanziarie.Count > 0) {
 						foreach (RigaQuoteFinanziarie rigaFin in from a in righeFinanziarie where a.TipologiaAmmortamento != TipoAmmortamento.AmmortamentoSospeso select a) {
@@ -307,7 +307,7 @@ namespace Pellarex.Cespiti
 			ParametriQuoteAmmortamento parametri;
 
 			switch (Entity.TipoCalcolo ) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					List<RigaQuoteFiscali> righeFiscali = db.ExecuteRead<List<RigaQuoteFiscali>>("SELECT * FROM " + Entity.RigheQuoteFiscali.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFiscali.Count > 0) {
 						foreach (RigaQuoteFiscali rigaFiscale in righeFiscali) {
@@ -371,7 +371,7 @@ namespace Pellarex.Cespiti
 					result.Data.Add(Entity.RigheQuoteCivilistiche);
 					result.Data.Add("TotaleCivilistiche", CalcolaTotaliQuoteCivilistiche(db));
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					List<RigaQuoteFinanziarie> righeFinanziarie = db.ExecuteRead<List<RigaQuoteFinanziarie>>("SELECT * FROM " + Entity.RigheQuoteFinanziarie.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFinanziarie.Count > 0) {
 						foreach (RigaQuoteFinanziarie rigafinanziaria in righeFinanziarie) {
@@ -408,7 +408,7 @@ namespace Pellarex.Cespiti
 			CespitiDataLayer cespitiDataLayer = CreateDataLayer<CespitiDataLayer>("CespitiDataLayer");
 
 			switch (Entity.TipoCalcolo ) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					List<RigaQuoteFiscali> righeFiscali = db.ExecuteRead<List<RigaQuoteFiscali>>("SELECT * FROM " + Entity.RigheQuoteFiscali.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFiscali.Count > 0) {
 
@@ -434,7 +434,7 @@ namespace Pellarex.Cespiti
 					result.Data.Add(Entity.RigheQuoteFiscali);
 					result.Data.Add("TotaleFiscale", CalcolaTotaliQuoteFiscali(db));
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					List<RigaQuoteFinanziarie> righeFinanziarie = db.ExecuteRead<List<RigaQuoteFinanziarie>>("SELECT * FROM " + Entity.RigheQuoteFinanziarie.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFinanziarie.Count > 0) {
 
@@ -487,7 +487,7 @@ namespace Pellarex.Cespiti
 			ParametriAziendaCespiti parAziendaCespiti = AlbeTorCommon.GetParametriAziendaCespiti(AlbeTor);
 
 			switch (Entity.TipoCalcolo ) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					List<RigaQuoteFiscali> righeFiscali = db.ExecuteRead<List<RigaQuoteFiscali>>("SELECT * FROM " + Entity.RigheQuoteFiscali.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFiscali.Count > 0) {
 
@@ -588,7 +588,7 @@ namespace Pellarex.Cespiti
 					result.Data.Add(Entity.RigheQuoteCivilistiche);
 					result.Data.Add("TotaleCivilistiche", CalcolaTotaliQuoteCivilistiche(db));
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					List<RigaQuoteFinanziarie> righeFinanziarie = db.ExecuteRead<List<RigaQuoteFinanziarie>>("SELECT * FROM " + Entity.RigheQuoteFinanziarie.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFinanziarie.Count > 0) {
 
@@ -694,7 +694,7 @@ namespace Pellarex.Cespiti
 			decimal totaleAmmortamento;
 
 			switch (Entity.TipoCalcolo) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					cespitiDaAmmtare = LeggiCespitiFiscaliDaAmmortizzare(parameters, ref esauriti);
 					result.Data.Add(cespitiDaAmmtare);
 					result.Data.Add(esauriti);
@@ -724,7 +724,7 @@ namespace Pellarex.Cespiti
 						result.Data.Add("TotaleCivilistiche", totaleAmmortamento);
 					}
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					cespitiDaAmmtare = LeggiCespitiFinanziariDaAmmortizzare(parameters, ref esauriti);
 					result.Data.Add(cespitiDaAmmtare);
 					result.Data.Add(esauriti);
@@ -812,7 +812,7 @@ namespace Pellarex.Cespiti
 			DataTable dtRighe = new DataTable();
 			String tableName = string.Empty;
 			switch (Entity.TipoCalcolo) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					if (Entity.RigheQuoteFiscali != null) {
 						tableName = Entity.RigheQuoteFiscali.TableName;
 					}
@@ -822,7 +822,7 @@ namespace Pellarex.Cespiti
 						tableName = Entity.RigheQuoteCivilistiche.TableName;
 					}
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					if (Entity.RigheQuoteFinanziarie != null) {
 						tableName = Entity.RigheQuoteFinanziarie.TableName;
 					}

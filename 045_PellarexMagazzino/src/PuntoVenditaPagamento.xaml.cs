@@ -190,7 +190,7 @@ namespace Pellarex.Magazzino
                                         // With no type assigned, the whole amount still shown in
                                         // tbxVersato is paid in cash. For example, a total of
                                         // 42.50 with nothing entered is returned as cash 42.50.
-                                        tipoPagamento1 = TipoPagamento.Contanti;
+                                        tipoPagamento1 = TipoPagamento.Contante;
                                         importoTipoPagamento1 = Convert.ToDecimal(tbxVersato.Text);
                                     }
                                     else
@@ -671,14 +671,14 @@ namespace Pellarex.Magazzino
                         {
                             if (tipoPagamento1 == TipoPagamento.Nessuno)
                             {
-                                tipoPagamento1 = TipoPagamento.Contanti;
+                                tipoPagamento1 = TipoPagamento.Contante;
                                 importoTipoPagamento1 = Convert.ToDecimal(tbxVersatoContanti.Text);
                             }
                             else
                             {
                                 if (tipoPagamento2 == TipoPagamento.Nessuno)
                                 {
-                                    tipoPagamento2 = TipoPagamento.Contanti;
+                                    tipoPagamento2 = TipoPagamento.Contante;
                                     importoTipoPagamento2 = Convert.ToDecimal(tbxVersatoContanti.Text);
                                 }
                             }
@@ -794,14 +794,14 @@ namespace Pellarex.Magazzino
                     // EseguiPagamento moves it at confirm time.
                     case "Contanti":
                         {
-                            if (tipoPagamento1 == TipoPagamento.Contanti)
+                            if (tipoPagamento1 == TipoPagamento.Contante)
                             {
                                 tipoPagamento1 = TipoPagamento.Nessuno;
                                 importoTipoPagamento1 = 0;
                             }
                             else
                             {
-                                if (tipoPagamento2 == TipoPagamento.Contanti)
+                                if (tipoPagamento2 == TipoPagamento.Contante)
                                 {
                                     tipoPagamento2 = TipoPagamento.Nessuno;
                                     importoTipoPagamento2 = 0;
@@ -932,7 +932,7 @@ namespace Pellarex.Magazzino
         private void tbxVersatoContanti_LostFocus(object sender, RoutedEventArgs e)
         {
             bool buonoPasto = (Convert.ToDecimal(tbxVersatoBuonoPasto.Text) > 0) ? true : false;
-            if (!((tipoPagamento1 == TipoPagamento.Contanti || tipoPagamento2 == TipoPagamento.Contanti) && buonoPasto))
+            if (!((tipoPagamento1 == TipoPagamento.Contante || tipoPagamento2 == TipoPagamento.Contante) && buonoPasto))
             {
                 ImpostaTipoPagamento("Contanti", ((Convert.ToDecimal(tbxVersatoContanti.Text) > 0) ? true : false));
             }

@@ -618,7 +618,7 @@ namespace Pellarex.Magazzino
                                         List<RigaScontrinoPV> righeDaStamapare = Entity.RigheScontrino;
                                         var numeroArticoli = Entity.NumeroArticoli;
                                         var abbuono = Entity.Abbuono;
-                                        if (Entity.TipoPagamento == Enum.TipoPagamento.Contanti || Entity.TipoPagamento2 == Enum.TipoPagamento.Contanti)
+                                        if (Entity.TipoPagamento == Enum.TipoPagamento.Contante || Entity.TipoPagamento2 == Enum.TipoPagamento.Contante)
                                         {
                                             Entity.ContanteVersato = 0;
                                         }
@@ -705,7 +705,7 @@ namespace Pellarex.Magazzino
                                                 else if (this.mCassaConnessa && totaleScontrno >= 0)
                                                 {
                                                     DataParameters dataParameters = new DataParameters();
-                                                    if (Entity.TipoPagamento2 != Enum.TipoPagamento.NONRISCOSSO && Entity.ImportoTipoPagamento2 > 0)
+                                                    if (Entity.TipoPagamento2 != Enum.TipoPagamento.NonRiscosso && Entity.ImportoTipoPagamento2 > 0)
                                                     {
                                                         dataParameters.Add(new DataParameter("@TipoPagamento", DataType.Int, (int)Entity.TipoPagamento));
                                                         dataParameters.Add(new DataParameter("@TipoPagamento2", DataType.Int, (int)Entity.TipoPagamento2));

@@ -28,7 +28,7 @@ namespace Pellarex.Common
                         case TipologiaDocumento.OrdineCliente:
                             this.ClientCommand.ShowCard("OrdiniCliente", riga.IdDocumento);
                             break;
-                        case TipologiaDocumento.MPS:
+                        case TipologiaDocumento.Mps:
                             this.ClientCommand.ShowCard("MPS", riga.IdDocumento);
                             break;
                         case TipologiaDocumento.OrdineProduzione:

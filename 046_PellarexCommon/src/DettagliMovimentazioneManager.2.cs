@@ -842,12 +842,12 @@ namespace Pellarex.Common
 				if (Entity.ParametriDettagli.GestitoLotti)
 				{
 					parametri.IdDettaglio = riga.IdLotto;
-					parametri.TipoDettaglio = TipoDettaglio.Lotto;
+					parametri.TipoDettaglio = TipoDettaglio.Lotti;
 				}
 				else
 				{
 					parametri.IdDettaglio = riga.IdMatricola;
-					parametri.TipoDettaglio = TipoDettaglio.Matricola;
+					parametri.TipoDettaglio = TipoDettaglio.Matricole;
 				}
 
 				parametri.RigaDettaglio = riga;
@@ -1427,11 +1427,11 @@ namespace Pellarex.Common
 				AttributiDettaglioResult attributiDettaglioResult = null;
 				if (rigaDettaglioMovimentazione.IdLotto > 0)
 				{
-					attributiDettaglioResult = AlbeTorCommon.GetAttributiDettaglioResult(mServerCommand.AlbeTor, rigaDettaglioMovimentazione.IdLotto, TipoDettaglio.Lotto);
+					attributiDettaglioResult = AlbeTorCommon.GetAttributiDettaglioResult(mServerCommand.AlbeTor, rigaDettaglioMovimentazione.IdLotto, TipoDettaglio.Lotti);
 				}
 				if (rigaDettaglioMovimentazione.IdMatricola > 0)
 				{
-					attributiDettaglioResult = AlbeTorCommon.GetAttributiDettaglioResult(mServerCommand.AlbeTor, rigaDettaglioMovimentazione.IdMatricola, TipoDettaglio.Matricola);
+					attributiDettaglioResult = AlbeTorCommon.GetAttributiDettaglioResult(mServerCommand.AlbeTor, rigaDettaglioMovimentazione.IdMatricola, TipoDettaglio.Matricole);
 				}
 
 				if (attributiDettaglioResult != null)

@@ -193,28 +193,28 @@ namespace Pellarex.Common
             // parameters by name, and the Y, Z and W filters repeat it for their axis.
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.X));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutti));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
         }
         
         protected void RigheDettagliPresso_CoordinataY_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Y));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutti));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
         }
         
         protected void RigheDettagliPresso_CoordinataZ_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Z));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutti));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
         }
         
         protected void RigheDettagliPresso_CoordinataW_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
             arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.W));
-            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutti));
+            arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.Int, Operator.Equal, TipoCoordinata.Tutte));
         }
         
         private void RigheDettagliPresso_Sostituzione_BeforeOpen(BeforeOpenArg arg)

@@ -481,7 +481,7 @@ namespace Pellarex.Common
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
 
 			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.X));
-			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Tutti));
+			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		private void RigheDettagliMaster_CoordinataYCarico_BrowserFilter(BrowserFilterArg arg)
@@ -489,7 +489,7 @@ namespace Pellarex.Common
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
 
 			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Y));
-			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Tutti));
+			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		private void RigheDettagliMaster_CoordinataZCarico_BrowserFilter(BrowserFilterArg arg)
@@ -497,7 +497,7 @@ namespace Pellarex.Common
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
 
 			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Z));
-			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Tutti));
+			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		private void RigheDettagliMaster_CoordinataWCarico_BrowserFilter(BrowserFilterArg arg)
@@ -505,7 +505,7 @@ namespace Pellarex.Common
 			arg.Filters.ForceWherePattern = "(TipoCoordinata OR TipoCoordinataTutte)";
 
 			arg.Filters.Add(new DataParameter("TipoCoordinata", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.W));
-			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Tutti));
+			arg.Filters.Add(new DataParameter("TipoCoordinataTutte", "TipoCoordinata", null, DataType.String, Operator.Equal, TipoCoordinata.Tutte));
 		}
 
 		#endregion

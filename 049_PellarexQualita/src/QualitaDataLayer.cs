@@ -423,7 +423,7 @@ namespace Pellarex.Qualita
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.GENERAZIONEDATIEINTRASTATVENDITA &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.ORDINEPOS &&
                 strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.CORRISPETTIVOGIORNALIERO &&
-                strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.RICEVUTAFISCALE)
+                strutturaDocumento.TipoDocumento != Pellarex.Enum.TipologiaDocumento.RicevutaFiscale)
             {
                 return CheckTagAnno(dt.Rows[0].GetField<string>("Suffisso"), strutturaDocumento.DataRegistrazione);
             }

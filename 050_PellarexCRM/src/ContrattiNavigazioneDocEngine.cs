@@ -183,7 +183,7 @@ namespace Pellarex.CRM
             db.ExecuteCommand(query);
 
             //filtro i documenti di magazzino
-            List<RecordNavigazioneDocumenti> docMagazzino = documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmessi ||
+            List<RecordNavigazioneDocumenti> docMagazzino = documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmesso ||
                                                                                   a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmessiAFornitore ||
                                                                                   a.TipoDocumentoLink == (int)TipologiaDocumento.FattureEmesse ||
                                                                                   a.TipoDocumentoLink == (int)TipologiaDocumento.NoteAccreditoEmesse ||

@@ -105,7 +105,7 @@ namespace Pellarex.CRM
                 // Received DDTs are the only section here that reads the ciclo passivo header and
                 // row sources.
                 case "DettaglioDDTRicevutiCliente":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.DdtRicevuti));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.DDTRicevuto));
                     return CreatePagedData1N<TestaDocumentoCruscottoControparte, RigaDocumentoCruscottoControparte>(name, "TesteDocumentiCruscottoControparteCicloPassivo", param, "RigheDocumentiCruscottoControparteCicloPassivo", param, new PropertyRelation("IdDoc", "IdDoc", DataType.Int));
                 default:
                     return base.OnLoadLazyPagedData1N(name);
@@ -150,7 +150,7 @@ namespace Pellarex.CRM
                     param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.NCEmesso));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 case "DettaglioDDTRicevutiClienteRighe":
-                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.DdtRicevuti));
+                    param.Add(new DataParameter("@TipoDocumento", DataType.Int, Enum.TipologiaDocumento.DDTRicevuto));
                     return CreateTempTable<TestaRigaDocumentoCruscottoControparte>(name, sql, param);
                 // Item prices are read with the issued-invoice document type.
                 case "DettaglioPrezziArticoli":

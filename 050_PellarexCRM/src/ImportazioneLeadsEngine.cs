@@ -565,7 +565,7 @@ namespace Pellarex.CRM
 							// elencoTrovati.
 							item.AnagraficaTrovata = CercaAnagrafica(Entity.Identificativo1, Entity.Identificativo2, Entity.Identificativo3, item, elencoTrovati);
 							if (item.AnagraficaTrovata)
-								item.TipoImportazioneLeads = Entity.ForzaDatiAnagrafici ? Enum.TipoImportazioneLeads.Modifica : Enum.TipoImportazioneLeads.Scarto;
+								item.TipoImportazioneLeads = Entity.ForzaDatiAnagrafici ? Enum.TipoImportazioneLeads.Modifica : Enum.TipoImportazioneLeads.Scarta;
 						}
 					}
 				}
@@ -611,7 +611,7 @@ namespace Pellarex.CRM
 			{
 				if (Entity.VerificaPresenzaAnagrafica)
 				{
-					if (righeLeadSelezionate.Where(a => a.TipoImportazioneLeads != Enum.TipoImportazioneLeads.Scarto).Count() <= 0)
+					if (righeLeadSelezionate.Where(a => a.TipoImportazioneLeads != Enum.TipoImportazioneLeads.Scarta).Count() <= 0)
 					{
 						messList.Add(new MessageItem("Per proseguire occorre selezionare almeno un'anagrafica non scartata.", -1, MessageType.Error));
 					}

@@ -873,7 +873,7 @@ namespace Pellarex.CRM
                         {
                             if (filtriDinamici)
                             {
-                                if (this.GetTipoOperatoreRicercaCRM(i) == TipoOperatoreRicercaCRM.AND)
+                                if (this.GetTipoOperatoreRicercaCRM(i) == TipoOperatoreRicercaCRM.And)
                                 {
                                     sqlfiltroConnettore.Append("AND (");
                                 }
@@ -887,7 +887,7 @@ namespace Pellarex.CRM
                         {
                             if (filtriDinamici)
                             {
-                                if (this.GetTipoOperatoreRicercaCRM(i) == TipoOperatoreRicercaCRM.AND)
+                                if (this.GetTipoOperatoreRicercaCRM(i) == TipoOperatoreRicercaCRM.And)
                                 {
                                     sqlfiltroConnettore.Append("AND (");
                                 }
@@ -899,7 +899,7 @@ namespace Pellarex.CRM
                         }
                         else 
                         {
-                            if (this.GetTipoOperatoreRicercaCRM(i) == TipoOperatoreRicercaCRM.AND)
+                            if (this.GetTipoOperatoreRicercaCRM(i) == TipoOperatoreRicercaCRM.And)
                             {
                                 sqlfiltroConnettore.Append("AND ");
                             }

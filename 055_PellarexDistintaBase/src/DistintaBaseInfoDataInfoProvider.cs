@@ -140,7 +140,7 @@ namespace Pellarex.DistintaBase
                 iDistintaBaseInfo.IsDistintaBase = false;
                 iDistintaBaseInfo.IdRevisione = 1;
                 iDistintaBaseInfo.UnitaMisura = iProdottiArticoli.UnitaMisuraBase;
-                iDistintaBaseInfo.TipoValorizzazioneProdottoFinito = TipoValorizzazioneProdottoFinitoSemilavorati.Nessuna;
+                iDistintaBaseInfo.TipoValorizzazioneProdottoFinito = TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno;
                 iDistintaBaseInfo.DistintaNeutra = iProdottiArticoli.ArticoloBaseVariante;
                 iDistintaBaseInfo.IdDistinta = 0;
                 iDistintaBaseInfo.Provenienza = TipoProvenienza.Standard;

@@ -805,7 +805,7 @@ namespace Pellarex.Vendite
 
 		public virtual List<RigaVariantiOpzioni> GetRigheVariantiObbligatorie()
 		{
-			return RigheVariantiOpzioniList.Where(p => p.TipoVarianteOpzione == TipoVarianteOpzione.Varianti && p.Obbligatoria).ToList();
+			return RigheVariantiOpzioniList.Where(p => p.TipoVarianteOpzione == TipoVarianteOpzione.Variante && p.Obbligatoria).ToList();
 
 		}
 
@@ -816,7 +816,7 @@ namespace Pellarex.Vendite
 		/// </summary>
 		public virtual List<RigaValoriVarianteOpzione> GetRigheValoreVariantiSelezionate()
 		{
-			return RigheVariantiOpzioniList.Where(p => p.Obbligatoria && p.TipoVarianteOpzione == TipoVarianteOpzione.Varianti)
+			return RigheVariantiOpzioniList.Where(p => p.Obbligatoria && p.TipoVarianteOpzione == TipoVarianteOpzione.Variante)
 				.Join(RigheValoriTotaliVariantiOpzioniList.Where(r => r.IsSelected), a => a.Codice, b => b.CategoriaVariante, (c, d) =>
 					new RigaValoriVarianteOpzione
 					{
@@ -831,7 +831,7 @@ namespace Pellarex.Vendite
 
 		public virtual List<RigaVariantiOpzioni> GetRigheOpzioniObbligatorie()
 		{
-			return RigheVariantiOpzioniList.Where(p => p.TipoVarianteOpzione == TipoVarianteOpzione.Opzioni && p.Obbligatoria).ToList();
+			return RigheVariantiOpzioniList.Where(p => p.TipoVarianteOpzione == TipoVarianteOpzione.Opzione && p.Obbligatoria).ToList();
 		}
 
 		/// <summary>
@@ -839,7 +839,7 @@ namespace Pellarex.Vendite
 		/// </summary>
 		public virtual List<RigaValoriVarianteOpzione> GetRigheValoreOpzioniSelezionate()
 		{
-			return RigheVariantiOpzioniList.Where(p => p.Obbligatoria && p.TipoVarianteOpzione == TipoVarianteOpzione.Opzioni)
+			return RigheVariantiOpzioniList.Where(p => p.Obbligatoria && p.TipoVarianteOpzione == TipoVarianteOpzione.Opzione)
 				.Join(RigheValoriTotaliVariantiOpzioniList.Where(r => r.IsSelected), a => a.Codice, b => b.CategoriaVariante, (c, d) =>
 					new RigaValoriVarianteOpzione
 					{

@@ -15,7 +15,7 @@ namespace Pellarex.Vendite
         {
             get
             {
-                return Pellarex.Enum.TipologiaDocumento.DdtEmesso;
+                return Pellarex.Enum.TipologiaDocumento.DDTEmesso;
             }
         }
     }

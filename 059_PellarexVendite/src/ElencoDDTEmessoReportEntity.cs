@@ -17,7 +17,7 @@ namespace Pellarex.Vendite
 
 		public ElencoDDTEmessoReportEntity()
 		{
-			base.TipoDocumento = TipologiaDocumento.DDTEmessi;
+			base.TipoDocumento = TipologiaDocumento.DDTEmesso;
 		}
 
 		[DataMember]

@@ -128,7 +128,7 @@ namespace Pellarex.Vendite
             // Corrispettivo and Scontrino documents take ContoIvaCorrispettivi; every other
             // document type takes ContoIvaDebito.
             if (tipoDocumento == Pellarex.Enum.TipologiaDocumento.Corrispettivo ||
-                tipoDocumento == Pellarex.Enum.TipologiaDocumento.Scontrino)
+                tipoDocumento == Pellarex.Enum.TipologiaDocumento.Scontrini)
                 ContoIva = aziendaVendite.ContoIvaCorrispettivi;
             else
                 ContoIva = aziendaVendite.ContoIvaDebito;

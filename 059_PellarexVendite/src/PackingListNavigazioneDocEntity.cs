@@ -43,7 +43,7 @@ namespace Pellarex.Vendite
         {
             get
             {
-                return TipologiaDocumento.Packinglist;
+                return TipologiaDocumento.PackingList;
             }
         }
     }

@@ -78,11 +78,11 @@ namespace Pellarex.Distinte
 					list.Add(new TextItem("Stato Effetti: Tutti", -1));
 					break;
 
-				case StatoEffettiEmessi.Insoluto:
+				case StatoEffettiEmessi.Insoluti:
 					list.Add(new TextItem("Stato Effetti: Insoluti", -1));
 					break;
 
-				case StatoEffettiEmessi.Pagato:
+				case StatoEffettiEmessi.Pagati:
 					list.Add(new TextItem("Stato Effetti: Pagati", -1));
 					break;
 
@@ -104,19 +104,19 @@ namespace Pellarex.Distinte
 
 			switch (this.Entity.StatoEffettiEmessi)
 			{
-				case StatoEffettiEmessi.Insoluto:
-					dataParams.Add(new DataParameter("StatoInsoluto", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.Equal, StatoEffettiEmessi.Insoluto));
+				case StatoEffettiEmessi.Insoluti:
+					dataParams.Add(new DataParameter("StatoInsoluto", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.Equal, StatoEffettiEmessi.Insoluti));
 					break;
 
-				case StatoEffettiEmessi.Pagato:
-					dataParams.Add(new DataParameter("StatoPagato", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.Equal, StatoEffettiEmessi.Pagato));
+				case StatoEffettiEmessi.Pagati:
+					dataParams.Add(new DataParameter("StatoPagato", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.Equal, StatoEffettiEmessi.Pagati));
 					break;
 
 				// "Without outcome" is expressed as neither unpaid nor paid. Indifferente adds no
 				// condition at all.
 				case StatoEffettiEmessi.SenzaEsito:
-					dataParams.Add(new DataParameter("StatoInsoluto", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.NotEqual, StatoEffettiEmessi.Insoluto));
-					dataParams.Add(new DataParameter("StatoPagato", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.NotEqual, StatoEffettiEmessi.Pagato));
+					dataParams.Add(new DataParameter("StatoInsoluto", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.NotEqual, StatoEffettiEmessi.Insoluti));
+					dataParams.Add(new DataParameter("StatoPagato", "StatoEffetto", "_RPTTMPEstratto", DataType.Int, Operator.NotEqual, StatoEffettiEmessi.Pagati));
 					break;
 			}
 

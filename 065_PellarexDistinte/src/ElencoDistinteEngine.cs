@@ -63,10 +63,10 @@ namespace Pellarex.Distinte
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 0 }));
 					break;
 
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo: // 1
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva: // 1
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 1 }));
 					break;
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisorio: // 2
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria: // 2
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 2 }));
 					break;
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParzialmente: //4
@@ -80,8 +80,8 @@ namespace Pellarex.Distinte
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In,
 						new[] { 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo,
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisorio,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParzialmente,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale,
 						}));
@@ -94,8 +94,8 @@ namespace Pellarex.Distinte
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In,
 						new[] { 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo,
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisorio,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParzialmente,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale,
 						}));

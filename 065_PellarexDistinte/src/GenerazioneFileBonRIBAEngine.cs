@@ -41,14 +41,14 @@ namespace Pellarex.Distinte
       base.Read();
       // The Ri.Ba. type is forced after the base read, so GeneraFile always takes the Ri.Ba.
       // branch, whatever was stored.
-      this.Entity.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.Riba;
+      this.Entity.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.RIBA;
       return this.Entity;
     }
     protected override AbstractWizardEntity ReadFromTemplate(string templateName)
     {
       // Same rule as Read: a template cannot change the file type.
       base.ReadFromTemplate(templateName);
-      this.Entity.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.Riba;
+      this.Entity.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.RIBA;
       return this.Entity;
     }
     #endregion
@@ -145,7 +145,7 @@ namespace Pellarex.Distinte
           generazioneFileBonificiDistinta = new GenerazioneFileBonRIBA();
           msgGeneraDistinta = new MessageList();
 
-          if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.Riba)
+          if (this.Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.RIBA)
           {
             // mNomeSupporto must be set before GeneraFileDistinta runs. The header and trailer of
             // that slip both read it into their 20-character support-name field. It always comes

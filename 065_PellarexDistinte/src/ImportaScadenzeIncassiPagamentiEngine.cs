@@ -305,7 +305,7 @@ namespace Pellarex.Distinte {
             // SoloAutorizzate is always added exactly once. Without the authorisation module it is
             // false; for Scuna it follows AncheAltreAnagrafiche; for other batch types it follows
             // Entity.SoloAutorizzate.
-            if(LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazione)) {
+            if(LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni)) {
                 if(Entity.TipoDistinta == TipologiaDocumento.Scuna) {
                     if(Entity.AncheAltreAnagrafiche) {
                         par.Add(new DataParameter("SoloAutorizzate", DataType.Boolean, true));

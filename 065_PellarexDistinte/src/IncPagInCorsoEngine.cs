@@ -54,11 +54,11 @@ namespace Pellarex.Distinte
 					list.Add(new TextItem("Distinte Numerate", -1));
 					break;
 
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo: // 1
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva: // 1
 					list.Add(new TextItem("Distinte Contabilizzate in Definitivo", -1));
 					break;
 
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisorio: // 2
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria: // 2
 					list.Add(new TextItem("Distinte Contabilizzate in Provvisorio", -1));
 					break;
 
@@ -101,10 +101,10 @@ namespace Pellarex.Distinte
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 0 }));
 					break;
 
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo: // 1
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva: // 1
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 1 }));
 					break;
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisorio: // 2
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria: // 2
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 2 }));
 					break;
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParzialmente: //4
@@ -120,8 +120,8 @@ namespace Pellarex.Distinte
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In,
 						new[] { 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo,
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisorio,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParzialmente,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale,
 						}));
@@ -134,8 +134,8 @@ namespace Pellarex.Distinte
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In,
 						new[] {  
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitivo,
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisorio,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParzialmente,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale,
 						}));

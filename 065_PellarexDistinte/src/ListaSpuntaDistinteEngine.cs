@@ -128,18 +128,18 @@ namespace Pellarex.Distinte
 
 			switch (this.Entity.TipoDistinte)
 			{
-				case TipologieDistinte.Numerate:
+				case TipologieDistinte.Numerata:
 					// StatoDistinta is compared with a TipologieDistinte value, so that enum's
 					// values must match the stored slip states.
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Numerate));
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Numerata));
 					break;
 
 				case TipologieDistinte.Emesse:
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Emesse));
 					break;
 
-				case TipologieDistinte.Presentate:
-					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Presentate));
+				case TipologieDistinte.Presentata:
+					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.Equal, TipologieDistinte.Presentata));
 					break;
 
 				case TipologieDistinte.SospesaSolvibilita:

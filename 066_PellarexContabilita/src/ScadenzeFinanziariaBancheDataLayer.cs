@@ -1019,7 +1019,7 @@ namespace Pellarex.Contabilita
                                                            new DataParameter("@NENonRegisrtate", DataType.Int, TipoScadenzaAnalisiFinanziaria.NENonRegisrtate),
                                                            new DataParameter("@RICFNonRegistrate", DataType.Int, TipoScadenzaAnalisiFinanziaria.RICFNonRegistrate),
 														   new DataParameter("@PrevisionaliOrdiniFornitore", DataType.Int, TipoScadenzaAnalisiFinanziaria.PrevisionaliOrdiniFornitore),
-														   new DataParameter("@PrevisionaliDDtRicevuti", DataType.Int, TipoScadenzaAnalisiFinanziaria.PrevisionaliDDtRicevuti),
+														   new DataParameter("@PrevisionaliDDtRicevuti", DataType.Int, TipoScadenzaAnalisiFinanziaria.PrevisionaliDDTRicevuti),
 														   new DataParameter("@FRNonRegistrate", DataType.Int, TipoScadenzaAnalisiFinanziaria.FRNonRegistrate),
 														   new DataParameter("@NRNonRegistrate", DataType.Int, TipoScadenzaAnalisiFinanziaria.NRNonRegistrate),
                                                            new DataParameter("@DaData", DataType.Date, daDataElaborazione)

@@ -15,7 +15,7 @@ namespace Pellarex.Acquisti
         {
             get
             {
-                return Pellarex.Enum.TipologiaDocumento.DdtRicevutoDaCliente;
+                return Pellarex.Enum.TipologiaDocumento.DDTRicevutoDaCliente;
             }
         }
     }

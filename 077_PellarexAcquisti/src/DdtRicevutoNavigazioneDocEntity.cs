@@ -16,7 +16,7 @@ namespace Pellarex.Acquisti
         {
             get
             {
-                return Pellarex.Enum.TipologiaDocumento.DdtRicevuto;
+                return Pellarex.Enum.TipologiaDocumento.DDTRicevuto;
             }
         }
     }

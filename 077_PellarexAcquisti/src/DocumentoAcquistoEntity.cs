@@ -313,7 +313,7 @@ namespace Pellarex.Acquisti
             }
             else
             {
-                param.DataListino = TipoDocumento == TipologiaDocumento.ORDINE_A_FORNITORE ? DataRegistrazione : DataDocumento;
+                param.DataListino = TipoDocumento == TipologiaDocumento.OrdineAFornitore ? DataRegistrazione : DataDocumento;
             }
 
 
@@ -777,7 +777,7 @@ namespace Pellarex.Acquisti
             {
                 case TipologiaDocumento.PREVENTIVO_DI_ACQUISTO:
                     return "PRAC";
-                case TipologiaDocumento.ORDINE_A_FORNITORE:
+                case TipologiaDocumento.OrdineAFornitore:
                     return "POFF";
                 case TipologiaDocumento.ORDINE_DI_ACQUISTO:
                     return "PORD";
@@ -915,10 +915,10 @@ namespace Pellarex.Acquisti
             }
             else
             {
-                parametriDatiParcelle.TipoContropartitaPercipiente = TipoDefaultContropartitaPercipiente.NESSUNO;
-                parametriDatiParcelle.TipoContropartitaPercipiente2 = TipoDefaultContropartitaPercipiente.NESSUNO;
-                parametriDatiParcelle.TipoContropartitaPercipiente3 = TipoDefaultContropartitaPercipiente.NESSUNO;
-                parametriDatiParcelle.TipoContropartitaPercipiente4 = TipoDefaultContropartitaPercipiente.NESSUNO;
+                parametriDatiParcelle.TipoContropartitaPercipiente = TipoDefaultContropartitaPercipiente.Nessuno;
+                parametriDatiParcelle.TipoContropartitaPercipiente2 = TipoDefaultContropartitaPercipiente.Nessuno;
+                parametriDatiParcelle.TipoContropartitaPercipiente3 = TipoDefaultContropartitaPercipiente.Nessuno;
+                parametriDatiParcelle.TipoContropartitaPercipiente4 = TipoDefaultContropartitaPercipiente.Nessuno;
                 parametriDatiParcelle.ContropartitaPercipienteProprieta = string.Empty;
             }
             parametriDatiParcelle.Parcella = this.GetDatiParcelle();
@@ -1005,12 +1005,12 @@ namespace Pellarex.Acquisti
             if (ImpostazioniPercipienti == null || !ImpostazioniPercipienti.CausalePercipientiEDI.IsValid)
                 return;
 
-            var listaRighe = GetRigheDocumento<RigaDocumentoAcquisto>().Cast<RigaDocumentoAcquisto>().Where(rigaDocumento => rigaDocumento.TipoRigaParcella == TipoRigaParcella.COMPENSO || rigaDocumento.TipoRigaParcella == TipoRigaParcella.SPESE_ANTICIPATE || rigaDocumento.TipoRigaParcella == TipoRigaParcella.NON_IMPONIBILE || rigaDocumento.TipoRigaParcella == TipoRigaParcella.RIVALSA || rigaDocumento.TipoRigaParcella == TipoRigaParcella.CASSA_ALBO).Select(rigaDocumento => new { TipoRigaParcella = rigaDocumento.TipoRigaParcella, Iva = rigaDocumento.Iva, Conto = rigaDocumento.ContoContabile }).GroupBy(c => new { c.TipoRigaParcella, c.Iva, c.Conto }).Select(c => new { TipoRigaParcella = c.Key.TipoRigaParcella, Iva = c.Key.Iva, Conto = c.Key.Conto });
+            var listaRighe = GetRigheDocumento<RigaDocumentoAcquisto>().Cast<RigaDocumentoAcquisto>().Where(rigaDocumento => rigaDocumento.TipoRigaParcella == TipoRigaParcella.Compenso || rigaDocumento.TipoRigaParcella == TipoRigaParcella.SpeseAnticipate || rigaDocumento.TipoRigaParcella == TipoRigaParcella.NonImponibile || rigaDocumento.TipoRigaParcella == TipoRigaParcella.Rivalsa || rigaDocumento.TipoRigaParcella == TipoRigaParcella.CassaAlbo).Select(rigaDocumento => new { TipoRigaParcella = rigaDocumento.TipoRigaParcella, Iva = rigaDocumento.Iva, Conto = rigaDocumento.ContoContabile }).GroupBy(c => new { c.TipoRigaParcella, c.Iva, c.Conto }).Select(c => new { TipoRigaParcella = c.Key.TipoRigaParcella, Iva = c.Key.Iva, Conto = c.Key.Conto });
             foreach (var riga in listaRighe)
             {
                 switch (riga.TipoRigaParcella)
                 {
-                    case TipoRigaParcella.COMPENSO:
+                    case TipoRigaParcella.Compenso:
                         if (!string.IsNullOrWhiteSpace(ImpostazioniPercipienti.CausalePercipientiEDI.CodIvaParcella))
                         {
                             if (riga.Iva != ImpostazioniPercipienti.CausalePercipientiEDI.CodIvaParcella)
@@ -1019,7 +1019,7 @@ namespace Pellarex.Acquisti
                         else
                             messageList.Add(new MessageItem("Non è possibile inserire una riga di tipo Compenso perché nella Causale Percipiente {0} non è stata indicata l'Aliquota Iva", -1, MessageType.Error, new string[] { ImpostazioniPercipienti.CausalePercipientiEDI.CodiceCausale }));
                         break;
-                    case TipoRigaParcella.SPESE_ANTICIPATE:
+                    case TipoRigaParcella.SpeseAnticipate:
                         if (!string.IsNullOrWhiteSpace(ImpostazioniPercipienti.CausalePercipientiEDI.CodIvaSpeseAnticipate))
                         {
                             if (riga.Iva != ImpostazioniPercipienti.CausalePercipientiEDI.CodIvaSpeseAnticipate)
@@ -1036,7 +1036,7 @@ namespace Pellarex.Acquisti
                         else
                             messageList.Add(new MessageItem("Non è possibile inserire una riga di tipo Spese Anticipate perché nella Causale Percipiente {0} non è stata indicata la Contropartita", -1, MessageType.Error, new string[] { ImpostazioniPercipienti.CausalePercipientiEDI.CodiceCausale }));
                         break;
-                    case TipoRigaParcella.NON_IMPONIBILE:
+                    case TipoRigaParcella.NonImponibile:
                         if (!string.IsNullOrWhiteSpace(ImpostazioniPercipienti.CausalePercipientiEDI.CodIvaParcellaNonImponibile))
                         {
                             if (riga.Iva != ImpostazioniPercipienti.CausalePercipientiEDI.CodIvaParcellaNonImponibile)
@@ -1045,7 +1045,7 @@ namespace Pellarex.Acquisti
                         else
                             messageList.Add(new MessageItem("Non è possibile inserire una riga Non Imponibile perché nella Causale Percipiente {0} non è stata indicata l'Aliquota Iva", -1, MessageType.Error, new string[] { ImpostazioniPercipienti.CausalePercipientiEDI.CodiceCausale }));
                         break;
-                    case TipoRigaParcella.RIVALSA:
+                    case TipoRigaParcella.Rivalsa:
                         // Rivalsa rows are checked against the same code as compenso rows,
                         // CodIvaParcella.
                         if (!string.IsNullOrWhiteSpace(ImpostazioniPercipienti.CausalePercipientiEDI.CodIvaParcella))
@@ -1056,7 +1056,7 @@ namespace Pellarex.Acquisti
                         else
                             messageList.Add(new MessageItem("Non è possibile inserire una riga di Rivalsa perché nella Causale Percipiente {0} non è stata indicata l'Aliquota Iva", -1, MessageType.Error, new string[] { ImpostazioniPercipienti.CausalePercipientiEDI.CodiceCausale }));
                         break;
-                    case TipoRigaParcella.CASSA_ALBO:
+                    case TipoRigaParcella.CassaAlbo:
                         // CassaSoggettaIva decides which code cassa albo rows must match: the
                         // taxable one or the non-taxable one.
                         if (ImpostazioniPercipienti.CausalePercipientiEDI.CassaSoggettaIva)
@@ -1104,13 +1104,13 @@ namespace Pellarex.Acquisti
                 {
                     switch (rigaDocumentoAcquistoResult.TipoRigaParcella)
                     {
-                        case TipoRigaParcella.COMPENSO:
-                        case TipoRigaParcella.SPESE_ANTICIPATE:
-                        case TipoRigaParcella.NON_IMPONIBILE:
+                        case TipoRigaParcella.Compenso:
+                        case TipoRigaParcella.SpeseAnticipate:
+                        case TipoRigaParcella.NonImponibile:
                             AggiornaRigheCompensoSpese(rigaDocumentoAcquistoResult);
                             break;
-                        case TipoRigaParcella.CASSA_ALBO:
-                        case TipoRigaParcella.RIVALSA:
+                        case TipoRigaParcella.CassaAlbo:
+                        case TipoRigaParcella.Rivalsa:
                             AggiornaRigheCassaAlboRivalsa(rigaDocumentoAcquistoResult, rigaDocumentoAcquistoResult.TipoRigaParcella);
                             break;
                     }
@@ -1124,8 +1124,8 @@ namespace Pellarex.Acquisti
             }
 
             CancellaRigaDatiParcellaCompensoSpese();
-            CancellaRigaDatiParcellaCassaAlboRivalsa(righeAcquistoResult, TipoRigaParcella.CASSA_ALBO);
-            CancellaRigaDatiParcellaCassaAlboRivalsa(righeAcquistoResult, TipoRigaParcella.RIVALSA);
+            CancellaRigaDatiParcellaCassaAlboRivalsa(righeAcquistoResult, TipoRigaParcella.CassaAlbo);
+            CancellaRigaDatiParcellaCassaAlboRivalsa(righeAcquistoResult, TipoRigaParcella.Rivalsa);
 
             foreach (var rigaDocAcquistoEntity in GetRigheDocumento<RigaDocumentoOperativo>())
                 CalcolaTotaliRiga(rigaDocAcquistoEntity, this.CambioDocumentoEDI,
@@ -1143,8 +1143,8 @@ namespace Pellarex.Acquisti
         /// </summary>
         private void CancellaRigaDatiParcellaCompensoSpese()
         {
-            var righeDocumentiCompensiSpese = GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRigaParcella == TipoRigaParcella.COMPENSO || a.TipoRigaParcella == TipoRigaParcella.NON_IMPONIBILE || a.TipoRigaParcella == TipoRigaParcella.SPESE_ANTICIPATE ||
-                                                                                  (a.TipoRigaParcella == TipoRigaParcella.NESSUNO && a.TipoRiga != TipoRigaDocumento.Separatore)).ToList();
+            var righeDocumentiCompensiSpese = GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.TipoRigaParcella == TipoRigaParcella.Compenso || a.TipoRigaParcella == TipoRigaParcella.NonImponibile || a.TipoRigaParcella == TipoRigaParcella.SpeseAnticipate ||
+                                                                                  (a.TipoRigaParcella == TipoRigaParcella.Nessuno && a.TipoRiga != TipoRigaDocumento.Separatore)).ToList();
             // The loop walks a copy because rows are removed from the live collection while
             // iterating.
             foreach (var rigaDocumento in righeDocumentiCompensiSpese.ToList())

@@ -25,7 +25,7 @@ namespace Pellarex.Acquisti
         public ElencoDDTRicevutiDaClienteReportEntity()
         {
             // Every new instance starts on delivery notes received from customers.
-            TipoDocumento = Pellarex.Enum.TipologiaDocumento.DdtRicevutoDaCliente;
+            TipoDocumento = Pellarex.Enum.TipologiaDocumento.DDTRicevutoDaCliente;
         }
 
         #region DataMember

@@ -18,7 +18,7 @@ namespace Pellarex.Acquisti
         public ElencoDDTRicevutoReportEntity()
         {
             // Fixes the document type to received delivery notes for every new instance.
-            TipoDocumento = Pellarex.Enum.TipologiaDocumento.DdtRicevuto;
+            TipoDocumento = Pellarex.Enum.TipologiaDocumento.DDTRicevuto;
         }
 
         #region DataMember

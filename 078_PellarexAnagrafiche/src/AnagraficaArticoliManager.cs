@@ -720,7 +720,7 @@ namespace Pellarex.Anagrafiche
 					//In funzione del TipoArticoloProduzione abilita/disabilita i campi collegati
 					AbilitaProvenienzaETipoValorizzazione();
 					Entity.DatiProduzione.Provenienza = TipoProvenienza.NonDefinito;
-					Entity.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavorati.Nessuna;
+					Entity.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno;
 
 					if (Entity.TipoArticoloProduzione == Pellarex.Enum.TipoArticoloProduzione.ProdottoFinito || Entity.TipoArticoloProduzione == Pellarex.Enum.TipoArticoloProduzione.MateriaPrima)
 					{

@@ -647,7 +647,7 @@ namespace Pellarex.Anagrafiche
 		void ChangeCodiceFiscale()
 		{
 			// Tax code format is checked only for Italian nations.
-			if (Entity.NazioneEDI.TipoNazione == TipoNazione.ITALIA)
+			if (Entity.NazioneEDI.TipoNazione == TipoNazione.Italia)
 			{
 				var errorList = new MessageList();
 				CheckCodiceFiscale(errorList);
@@ -673,7 +673,7 @@ namespace Pellarex.Anagrafiche
 		{
 			// VAT format is checked only for Italian nations. For other nations PIErrata is not
 			// updated here.
-			if (Entity.NazioneEDI.TipoNazione == TipoNazione.ITALIA)
+			if (Entity.NazioneEDI.TipoNazione == TipoNazione.Italia)
 			{
 				var errorList = new MessageList();
 				CheckPartitaIva(errorList);
@@ -771,7 +771,7 @@ namespace Pellarex.Anagrafiche
         {
             var nazione = AlbeTorCommon.GetNazione(mServerCommand.AlbeTor, Entity.Nazione);
             Entity.SetNazione(nazione);
-            if (Entity.NazioneEDI.TipoNazione == TipoNazione.ITALIA)
+            if (Entity.NazioneEDI.TipoNazione == TipoNazione.Italia)
             {
                 var errorList = new MessageList();
                 CheckCodiceFiscale(errorList);

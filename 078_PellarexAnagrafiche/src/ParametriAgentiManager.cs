@@ -464,26 +464,26 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void EnableControlConti()
         {
-            CodConto1.IsReadOnly = Entity.TipoRiga1 == TipoRigaParcella.Nessuna;
-            CodConto2.IsReadOnly = Entity.TipoRiga2 == TipoRigaParcella.Nessuna;
-            CodConto3.IsReadOnly = Entity.TipoRiga3 == TipoRigaParcella.Nessuna;
-            CodConto4.IsReadOnly = Entity.TipoRiga4 == TipoRigaParcella.Nessuna;
-            CodConto5.IsReadOnly = Entity.TipoRiga5 == TipoRigaParcella.Nessuna;
-            CodConto6.IsReadOnly = Entity.TipoRiga6 == TipoRigaParcella.Nessuna;
+            CodConto1.IsReadOnly = Entity.TipoRiga1 == TipoRigaParcella.Nessuno;
+            CodConto2.IsReadOnly = Entity.TipoRiga2 == TipoRigaParcella.Nessuno;
+            CodConto3.IsReadOnly = Entity.TipoRiga3 == TipoRigaParcella.Nessuno;
+            CodConto4.IsReadOnly = Entity.TipoRiga4 == TipoRigaParcella.Nessuno;
+            CodConto5.IsReadOnly = Entity.TipoRiga5 == TipoRigaParcella.Nessuno;
+            CodConto6.IsReadOnly = Entity.TipoRiga6 == TipoRigaParcella.Nessuno;
 
-            ServizioParcella1.IsReadOnly = Entity.TipoRiga1 == TipoRigaParcella.Nessuna;
-            ServizioParcella2.IsReadOnly = Entity.TipoRiga2 == TipoRigaParcella.Nessuna;
-            ServizioParcella3.IsReadOnly = Entity.TipoRiga3 == TipoRigaParcella.Nessuna;
-            ServizioParcella4.IsReadOnly = Entity.TipoRiga4 == TipoRigaParcella.Nessuna;
-            ServizioParcella5.IsReadOnly = Entity.TipoRiga5 == TipoRigaParcella.Nessuna;
-            ServizioParcella6.IsReadOnly = Entity.TipoRiga6 == TipoRigaParcella.Nessuna;
+            ServizioParcella1.IsReadOnly = Entity.TipoRiga1 == TipoRigaParcella.Nessuno;
+            ServizioParcella2.IsReadOnly = Entity.TipoRiga2 == TipoRigaParcella.Nessuno;
+            ServizioParcella3.IsReadOnly = Entity.TipoRiga3 == TipoRigaParcella.Nessuno;
+            ServizioParcella4.IsReadOnly = Entity.TipoRiga4 == TipoRigaParcella.Nessuno;
+            ServizioParcella5.IsReadOnly = Entity.TipoRiga5 == TipoRigaParcella.Nessuno;
+            ServizioParcella6.IsReadOnly = Entity.TipoRiga6 == TipoRigaParcella.Nessuno;
 
-            Caption1.IsReadOnly = Entity.TipoRiga1 == TipoRigaParcella.Nessuna;
-            Caption2.IsReadOnly = Entity.TipoRiga2 == TipoRigaParcella.Nessuna;
-            Caption3.IsReadOnly = Entity.TipoRiga3 == TipoRigaParcella.Nessuna;
-            Caption4.IsReadOnly = Entity.TipoRiga4 == TipoRigaParcella.Nessuna;
-            Caption5.IsReadOnly = Entity.TipoRiga5 == TipoRigaParcella.Nessuna;
-            Caption6.IsReadOnly = Entity.TipoRiga6 == TipoRigaParcella.Nessuna;
+            Caption1.IsReadOnly = Entity.TipoRiga1 == TipoRigaParcella.Nessuno;
+            Caption2.IsReadOnly = Entity.TipoRiga2 == TipoRigaParcella.Nessuno;
+            Caption3.IsReadOnly = Entity.TipoRiga3 == TipoRigaParcella.Nessuno;
+            Caption4.IsReadOnly = Entity.TipoRiga4 == TipoRigaParcella.Nessuno;
+            Caption5.IsReadOnly = Entity.TipoRiga5 == TipoRigaParcella.Nessuno;
+            Caption6.IsReadOnly = Entity.TipoRiga6 == TipoRigaParcella.Nessuno;
 
             ResetControlConti();
         }
@@ -494,92 +494,92 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void ResetControlConti()
         {
-            if (Entity.TipoRiga1 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga1 == TipoRigaParcella.Nessuno)
             {
                 Entity.CodConto1 = string.Empty;
             }
 
-            if (Entity.TipoRiga2 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga2 == TipoRigaParcella.Nessuno)
             {
                 Entity.CodConto2 = string.Empty;
             }
 
-            if (Entity.TipoRiga3 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga3 == TipoRigaParcella.Nessuno)
             {
                 Entity.CodConto3 = string.Empty;
             }
 
-            if (Entity.TipoRiga4 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga4 == TipoRigaParcella.Nessuno)
             {
                 Entity.CodConto4 = string.Empty;
             }
 
-            if (Entity.TipoRiga5 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga5 == TipoRigaParcella.Nessuno)
             {
                 Entity.CodConto5 = string.Empty;
             }
 
-            if (Entity.TipoRiga6 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga6 == TipoRigaParcella.Nessuno)
             {
                 Entity.CodConto6 = string.Empty;
             }
 
-            if (Entity.TipoRiga1 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga1 == TipoRigaParcella.Nessuno)
             {
                 Entity.ServizioParcella1 = string.Empty;
             }
 
-            if (Entity.TipoRiga2 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga2 == TipoRigaParcella.Nessuno)
             {
                 Entity.ServizioParcella2 = string.Empty;
             }
 
-            if (Entity.TipoRiga3 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga3 == TipoRigaParcella.Nessuno)
             {
                 Entity.ServizioParcella3 = string.Empty;
             }
 
-            if (Entity.TipoRiga4 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga4 == TipoRigaParcella.Nessuno)
             {
                 Entity.ServizioParcella4 = string.Empty;
             }
 
-            if (Entity.TipoRiga5 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga5 == TipoRigaParcella.Nessuno)
             {
                 Entity.ServizioParcella5 = string.Empty;
             }
 
-            if (Entity.TipoRiga6 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga6 == TipoRigaParcella.Nessuno)
             {
                 Entity.ServizioParcella6 = string.Empty;
             }
 
-            if (Entity.TipoRiga1 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga1 == TipoRigaParcella.Nessuno)
             {
                 Entity.Caption1 = string.Empty;
             }
 
-            if (Entity.TipoRiga2 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga2 == TipoRigaParcella.Nessuno)
             {
                 Entity.Caption2 = string.Empty;
             }
 
-            if (Entity.TipoRiga3 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga3 == TipoRigaParcella.Nessuno)
             {
                 Entity.Caption3 = string.Empty;
             }
 
-            if (Entity.TipoRiga4 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga4 == TipoRigaParcella.Nessuno)
             {
                 Entity.Caption4 = string.Empty;
             }
 
-            if (Entity.TipoRiga5 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga5 == TipoRigaParcella.Nessuno)
             {
                 Entity.Caption5 = string.Empty;
             }
 
-            if (Entity.TipoRiga6 == TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga6 == TipoRigaParcella.Nessuno)
             {
                 Entity.Caption6 = string.Empty;
             }
@@ -591,7 +591,7 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void ServizioParcella1_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRiga1 != TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga1 != TipoRigaParcella.Nessuno)
             {
                 arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.None, Entity.TipoRiga1));
             }
@@ -599,7 +599,7 @@ namespace Pellarex.Anagrafiche
 
         private void ServizioParcella2_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRiga2 != TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga2 != TipoRigaParcella.Nessuno)
             {
                 arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.None, Entity.TipoRiga2));
             }
@@ -607,7 +607,7 @@ namespace Pellarex.Anagrafiche
 
         private void ServizioParcella3_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRiga3 != TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga3 != TipoRigaParcella.Nessuno)
             {
                 arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.None, Entity.TipoRiga3));
             }
@@ -615,7 +615,7 @@ namespace Pellarex.Anagrafiche
 
         private void ServizioParcella4_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRiga4 != TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga4 != TipoRigaParcella.Nessuno)
             {
                 arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.None, Entity.TipoRiga4));
             }
@@ -623,7 +623,7 @@ namespace Pellarex.Anagrafiche
 
         private void ServizioParcella5_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRiga5 != TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga5 != TipoRigaParcella.Nessuno)
             {
                 arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.None, Entity.TipoRiga5));
             }
@@ -631,7 +631,7 @@ namespace Pellarex.Anagrafiche
 
         private void ServizioParcella6_BrowserFilter(BrowserFilterArg arg)
         {
-            if (Entity.TipoRiga6 != TipoRigaParcella.Nessuna)
+            if (Entity.TipoRiga6 != TipoRigaParcella.Nessuno)
             {
                 arg.Filters.Add(new DataParameter("TipoRigaParcella", "TipoRigaParcella", null, DataType.Int, Operator.None, Entity.TipoRiga6));
             }

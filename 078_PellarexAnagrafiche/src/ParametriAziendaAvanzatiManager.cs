@@ -1170,7 +1170,7 @@ namespace Pellarex.Anagrafiche
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
             arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
         /// <summary>
@@ -1196,37 +1196,37 @@ namespace Pellarex.Anagrafiche
         private void CausaleUscitaMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
         private void CausaleEntrataMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
         private void CausaleCaricoProdottoFinito_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
         private void CausaleScaricoMateriePrimeTerzisti_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
         private void CausaleCaricoMateriePrimeDaReso_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Increment));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
         private void CausaleScaricoMateriePrimeDaReso_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Int, Operator.Equal, (object)Segno.Decrement));
-            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Int, Operator.Equal, (object)TipoControparte.Nessuno));
         }
 
         /// <summary>

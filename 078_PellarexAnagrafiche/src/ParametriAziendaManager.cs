@@ -1047,13 +1047,13 @@ namespace Pellarex.Anagrafiche
         private void CausaleTestaMovimentoInventario_BrowserFilter(BrowserFilterArg filter)
         {
             // Inventory head reasons have no counterparty and are not value-only movements.
-            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Double, Operator.Equal, TipoControparte.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Double, Operator.Equal, TipoControparte.Nessuno));
             filter.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
         }
 
         private void CausaleCaricoRigheMovimentoInventario_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Double, Operator.Equal, TipoControparte.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Double, Operator.Equal, TipoControparte.Nessuno));
             // Load rows need a positive available-quantity sign; unload rows below need a negative
             // one.
             filter.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Double, Operator.Equal, Segno.Positivo));
@@ -1061,7 +1061,7 @@ namespace Pellarex.Anagrafiche
 
         private void CausaleScaricoRigheMovimentoInventario_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Double, Operator.Equal, TipoControparte.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Double, Operator.Equal, TipoControparte.Nessuno));
             filter.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Double, Operator.Equal, Segno.Negativo));
         }
 

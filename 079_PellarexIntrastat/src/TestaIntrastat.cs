@@ -626,7 +626,7 @@ namespace Pellarex.Intrastat
                                 break;
                             // speseRipartite stays 0 in this mode, so linked lines are just reset
                             // to their document amounts.
-                            case TipoRipartizioneSpeseIntrastat.Nessuno:
+                            case TipoRipartizioneSpeseIntrastat.Nessuna:
                                 break;
                         }
                         //Se è una riga collegata a una riga documento aggiorna la riga intra.

@@ -657,7 +657,7 @@ namespace Pellarex.Terzisti
                 {
                     // When subcontractor job-cost generation is on, a generation mode other than
                     // Nessuno is required.
-                    if (TipoGenerazioneMovimentoAna == TipoGenerazioneMovimentoAna.Nessuno)
+                    if (TipoGenerazioneMovimentoAna == TipoGenerazioneMovimentoAna.Nessuna)
                     {
                         messageList.Add(new MessageItem("Indicare il tipo di generazione del movimento analitico per commessa", -1, "TipoGenerazioneMovimentoAna", MessageType.Error));
                     }

@@ -99,7 +99,7 @@ namespace Pellarex.Tabelle
                         }
                         // SignBook rules apply only when that module is licensed. Without it,
                         // FirmaSignBook is ignored and nothing is counted.
-                        if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.SIGNBOOK))
+                        if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.SignBook))
                         {
                             if (r.FirmaSignBook)
                             {

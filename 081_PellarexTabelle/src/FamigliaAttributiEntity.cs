@@ -36,7 +36,7 @@ namespace Pellarex.Tabelle
             int iNumerico = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.NUMERICO).Count();
             int iPercentuale = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.PERCENTUALE).Count();
             int iData = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.DATA).Count();
-            int iBooleano = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.BOOLEANO).Count();
+            int iBooleano = RigheFamigliaAttributi.Where(a => a.TipoDato == Enum.TipoDatoAttributo.Boolean).Count();
 
             if (iTesto > 10)
                 messageList.Add(new MessageItem("Superato il numero massimo (10) di attributi di tipo Testo", -1));

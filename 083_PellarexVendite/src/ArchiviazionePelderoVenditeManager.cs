@@ -360,7 +360,7 @@ namespace Pellarex.Vendite
             this.TipoDocumento.HiddenValues.Clear();
             this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.DocumentoGenericoReso);
             this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.MovimentoMagazzino);
-            this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.MovimentoCespiti);
+            this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.MovimentoCespite);
             this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.DocumentoRiepilogoVendita);
             this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.ControOrdine);
             this.TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.MOVIMENTODAELANAVTEVA);

@@ -189,7 +189,7 @@ namespace Pellarex.Vendite
                     // Subcontractor orders can be imported only with the Terzista module licensed,
                     // and only while no supplier is chosen or the chosen supplier is a
                     // subcontractor.
-                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.Terzista) && (Entity.IdAnagrafica == 0 || Entity.Terzista);
+                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) && (Entity.IdAnagrafica == 0 || Entity.Terzista);
                 case "ImportatoreOrdClienteDDTEmessoAFornitore":
                     return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente);
                 case "MovimentoAnaliticoCom":

@@ -184,7 +184,7 @@ namespace Pellarex.Vendite
                     TesteDocumentoFatturazioneScontrini testaDocumentoFatturazione = TesteScontrini.CurrentItem as TesteDocumentoFatturazioneScontrini;
                     if (testaDocumentoFatturazione != null)
                     {
-                        VisualizzaDocumento(testaDocumentoFatturazione.IdDocumento, TipologiaDocumento.Scontrino);
+                        VisualizzaDocumento(testaDocumentoFatturazione.IdDocumento, TipologiaDocumento.Scontrini);
                     }
                     break;
 

@@ -196,7 +196,7 @@ namespace Pellarex.Vendite
                 case Enum.TipologiaDocumento.Ordine_Cliente:
                     ClientCommand.ShowCard("OrdiniCliente", selectedItem.IdDoc);
                     break;
-                case Enum.TipologiaDocumento.DDT_Ricevuto_da_Cliente:
+                case Enum.TipologiaDocumento.DDTRicevutoDaCliente:
                     ClientCommand.ShowCard("DdtRicevutiDaCliente", selectedItem.IdDoc);
                     break;
             }

@@ -90,7 +90,7 @@ namespace Pellarex.Vendite
 			CodClasse.IsReadOnly = Entity.NumerazioneGiaAssegnata;
 
 			// ServizioPrepagato is shown only for types other than Prepagati and Nessuno.
-			if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagati || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno)
+			if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagato || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno)
 			{
 				RigheDocumento.HiddenColumns.Add("ServizioPrepagato");
 			}
@@ -243,7 +243,7 @@ namespace Pellarex.Vendite
 
 						// Same column rule as on load; row types and product lookups are then
 						// reset for the new type.
-						if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagati || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno)
+						if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagato || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno)
 						{
 							RigheDocumento.HiddenColumns.Add("ServizioPrepagato");
 						}
@@ -583,7 +583,7 @@ namespace Pellarex.Vendite
 					if (Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified)
 					{
 						// Article rows are allowed in edit unless the type is Prepagati.
-						if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Prepagati)
+						if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Prepagato)
 						{
 							return (true);
 						}
@@ -650,7 +650,7 @@ namespace Pellarex.Vendite
 
 			// Same column rule after a property change, then row types and product lookups are
 			// reset.
-			if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagati || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno)
+			if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagato || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Nessuno)
 			{
 				RigheDocumento.HiddenColumns.Add("ServizioPrepagato");
 			}
@@ -935,7 +935,7 @@ namespace Pellarex.Vendite
 					var lQuantita = 0m;
 					switch (Entity.CodaIntervento.TipoSpeseViaggio)
 					{
-						case TipoSpeseViaggio.KM:
+						case TipoSpeseViaggio.Km:
 							lQuantita = (decimal)(Entity.CodaIntervento.KMAndataDaFatturare + Entity.CodaIntervento.KMRitornoDaFatturare);
 							break;
 						case TipoSpeseViaggio.Ore:
@@ -1080,7 +1080,7 @@ namespace Pellarex.Vendite
 					OreViaggio.IsReadOnly = true;
 					KMViaggio.IsReadOnly = true;
 					break;
-				case TipoSpeseViaggio.KM:
+				case TipoSpeseViaggio.Km:
 					OreViaggio.IsReadOnly = true;
 					KMViaggio.IsReadOnly = false;
 					break;

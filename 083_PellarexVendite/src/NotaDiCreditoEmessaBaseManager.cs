@@ -135,11 +135,11 @@ namespace Pellarex.Vendite
                     // Deducted rows can be generated only on an issued credit note being edited or
                     // created. It must be of a prepaid advance or balance row type and have at
                     // least one non-deleted row with a prepaid service.
-                    if (Entity.TipoDocumento == TipologiaDocumento.NotadiCreditoEmessa)
+                    if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
                     {
                         if (Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Added)
                         {
-                            if (Entity.TipoDocumento == TipologiaDocumento.NotadiCreditoEmessa)
+                            if (Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoEmessa)
                             {
                                 if (Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.RigheAccontoPrepagati || Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.RigheSaldoPrepagati)
                                 {
@@ -209,7 +209,7 @@ namespace Pellarex.Vendite
                     else
                         mSezionaleVuoto = false;
 
-                    this.ApriImportatore("ImportatoreNoteCreditoEmesseProvvisorie", TipologiaDocumento.NotadiCreditoEmessaProvvisoria, false);
+                    this.ApriImportatore("ImportatoreNoteCreditoEmesseProvvisorie", TipologiaDocumento.NotaDiCreditoEmessaProvvisoria, false);
                     break;
 
                 case "ImportatoreDDTRicevutiDaCliente":
@@ -218,7 +218,7 @@ namespace Pellarex.Vendite
                     else
                         mSezionaleVuoto = false;
 
-                    this.ApriImportatore("ImportatoreDDTRicevutiDaCliente", TipologiaDocumento.DDTRicevutodaCliente, false);
+                    this.ApriImportatore("ImportatoreDDTRicevutiDaCliente", TipologiaDocumento.DDTRicevutoDaCliente, false);
                     break;
 
                 case "Intrastat":

@@ -181,7 +181,7 @@ namespace Pellarex.Anagrafiche
                     case TipoDatoAttributo.Intero:
                     // Integer and decimal attributes share the five numeric slots. A value of zero
                     // counts as missing.
-                    case TipoDatoAttributo.Decimale:
+                    case TipoDatoAttributo.Decimal:
                         switch (countNum)
                         {
                             case 1:

@@ -104,12 +104,12 @@ namespace Pellarex.Anagrafiche
             if (LicenseHelper.IsEnabled(ModuliGestionali.GESTIONE_TRASPORTI_LITE))
             {
                 Entity.AltriDati.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.NESSUNO;
-                Entity.AltriDati.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.NO;
+                Entity.AltriDati.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.No;
             }
             else
             {
                 Entity.AltriDati.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.PROPORZIONALE;
-                Entity.AltriDati.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.SI;
+                Entity.AltriDati.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.Si;
             }
 
             return Entity;
@@ -202,7 +202,7 @@ namespace Pellarex.Anagrafiche
                 Entity.RigheIndirizzi.Cast<RigaIndirizzi>()
                       .Where(
                           riga =>
-                          ((riga.TipoIndirizzo == TipoIndirizzo.SPEDIZIONE_MERCE &&
+                          ((riga.TipoIndirizzo == TipoIndirizzo.SpedizioneMerce &&
                             riga.IdIndirizzo == Entity.AltriDati.IndirizzoSpedizioneMerceDefault) ||
                            (riga.TipoIndirizzo == TipoIndirizzo.FATTURAZIONE &&
                             riga.IdIndirizzo == Entity.AltriDati.IndirizzoSpedizioneFatturaDefault)));
@@ -251,7 +251,7 @@ namespace Pellarex.Anagrafiche
             Entity.AltriDati.IndirizzoSpedizioneFatturaDefault = 0;
             foreach (RigaIndirizzi riga in Entity.RigheIndirizzi.Where(a => a.IndirizzoDefault))
             {
-                if(riga.TipoIndirizzo == TipoIndirizzo.SPEDIZIONE_MERCE)
+                if(riga.TipoIndirizzo == TipoIndirizzo.SpedizioneMerce)
                     Entity.AltriDati.IndirizzoSpedizioneMerceDefault = (short)riga.IdIndirizzo;
 
                 if (riga.TipoIndirizzo == TipoIndirizzo.FATTURAZIONE)

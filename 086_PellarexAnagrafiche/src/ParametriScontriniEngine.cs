@@ -75,7 +75,7 @@ namespace Pellarex.Anagrafiche
                 // Serial and LAN settings exclude each other: a COM port or speed other than
                 // Nessuna, together with an IP address or a port, is an error. Every till row is
                 // checked and the messages accumulate.
-                if ((parametriRigaCassa.PortaCOMCassa != PortaCOMCassa.Nessuna || parametriRigaCassa.VelocitaCOMCassa != VelocitaCOMCassa.Nessuna) &&
+                if ((parametriRigaCassa.PortaCOMCassa != PortaCOMCassa.Nessuna || parametriRigaCassa.VelocitaCOMCassa != VelocitaCOMCassa.Nessuno) &&
                     (!string.IsNullOrWhiteSpace(parametriRigaCassa.IndirizzoIP) ||
                     !string.IsNullOrWhiteSpace(parametriRigaCassa.Porta)))
                 {

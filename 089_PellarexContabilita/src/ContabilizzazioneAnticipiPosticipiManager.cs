@@ -69,7 +69,7 @@ namespace Pellarex.Contabilita
         {
             // Anticipo shows the remaining quota and days, and Posticipo shows the exercise quota
             // and days. Any other type leaves the hidden set as it was.
-            if(Entity.TipoContabilizzazione == TipoContabilizzazioneRR.Anticipo)
+            if(Entity.TipoContabilizzazione == TipoContabilizzazioneRR.Anticipi)
             {
                 Simulazione.HiddenColumns.Add("QuotaEsercizio");
                 Simulazione.HiddenColumns.Add("NrGiorniEsercizio");
@@ -77,7 +77,7 @@ namespace Pellarex.Contabilita
                 Simulazione.HiddenColumns.Remove("QuotaRestante");
                 Simulazione.HiddenColumns.Remove("NrGiorniRestanti");
             }
-            else if(Entity.TipoContabilizzazione == TipoContabilizzazioneRR.Posticipo)
+            else if(Entity.TipoContabilizzazione == TipoContabilizzazioneRR.Posticipi)
             {
                 Simulazione.HiddenColumns.Remove("QuotaEsercizio");
                 Simulazione.HiddenColumns.Remove("NrGiorniEsercizio");

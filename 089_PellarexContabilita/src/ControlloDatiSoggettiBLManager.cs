@@ -107,9 +107,9 @@ namespace Pellarex.Contabilita
 
         private void AbilitaControlli()
         {
-            IdAnagrafica.IsReadOnly = Entity.TipoConto == TipoControparte.Nessuna;
+            IdAnagrafica.IsReadOnly = Entity.TipoConto == TipoControparte.Nessuno;
 
-            if (Entity.TipoConto == TipoControparte.Nessuna)
+            if (Entity.TipoConto == TipoControparte.Nessuno)
             {
                 // With no counterparty type, the selected counterparty is cleared so it cannot
                 // filter the data.

@@ -45,7 +45,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         void BancheDitta_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoRapportoAnticipi", "TipoRapporto", "STDBancheDitta", DataType.Decimal, Operator.Equal, Enum.TipoRapporto.Anticipi));
+            arg.Filters.Add(new DataParameter("TipoRapportoAnticipi", "TipoRapporto", "STDBancheDitta", DataType.Decimal, Operator.Equal, Enum.TipoRapporto.Anticipo));
             arg.Filters.Add(new DataParameter("TipoRapportoFactoring", "TipoRapporto", "STDBancheDitta", DataType.Decimal, Operator.Equal, Enum.TipoRapporto.Factoring));
 
             // The pattern names the DataParameter names, so they must match the names used in the

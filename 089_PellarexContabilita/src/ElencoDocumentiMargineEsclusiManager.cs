@@ -67,7 +67,7 @@ namespace Pellarex.Contabilita
 			// The offered periods follow the year's settlement frequency.
 			if (Entity.Trimestrale)
 			{
-				arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Int, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestral));
+				arg.Filters.Add(new DataParameter("TipoLiquidazione", "TipoLiquidazione", null, DataType.Int, Operator.Equal, TipoPeriodoLiquidazioneIva.Trimestrale));
 			}
 			else
 			{

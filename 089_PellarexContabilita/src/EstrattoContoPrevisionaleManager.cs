@@ -145,10 +145,10 @@ namespace Pellarex.Contabilita
         {
             // With no counterparty type, both filters are locked and cleared so stale values
             // cannot narrow the data.
-            IdAnagrafica.IsReadOnly = Entity.TipoAnagrafica == TipoControparte.Nessuna;
-            CategoriaAnagrafica.IsReadOnly = Entity.TipoAnagrafica == TipoControparte.Nessuna;
+            IdAnagrafica.IsReadOnly = Entity.TipoAnagrafica == TipoControparte.Nessuno;
+            CategoriaAnagrafica.IsReadOnly = Entity.TipoAnagrafica == TipoControparte.Nessuno;
 
-            if (Entity.TipoAnagrafica == TipoControparte.Nessuna)
+            if (Entity.TipoAnagrafica == TipoControparte.Nessuno)
             {
                 Entity.Controparte = 0;
                 Entity.CategoriaAnagrafica = string.Empty;

@@ -369,7 +369,7 @@ namespace Pellarex.Contabilita
         // TotaleAnno. Libero allows everything except TotaleAnno, which follows from the months.
         switch (Entity.TipoRipartizione)
         {
-          case TipoRipartizioneGestioneStanziamento.Nessuna:
+          case TipoRipartizioneGestioneStanziamento.Nessuno:
             arg.CancelMessage = new TextItem("Impostare il Tipo Ripartizione", -1);
             break;
           case TipoRipartizioneGestioneStanziamento.Mensile:

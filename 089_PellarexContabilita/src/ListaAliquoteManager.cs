@@ -97,10 +97,10 @@ namespace Pellarex.Contabilita
             Entity.SezionaleIva = string.Empty;
             switch (Entity.TipoRegistroIva)
             {
-                case TipoRegistro.Acquisto:
+                case TipoRegistro.Acquisti:
                     Sezionale.ViewName = "SezionaliIvaPassivi";
                     break;
-                case TipoRegistro.Vendita:
+                case TipoRegistro.Vendite:
                     Sezionale.ViewName = "SezionaliIvaAttivi";
                     break;
                 case TipoRegistro.Corrispettivi:

@@ -76,12 +76,12 @@ namespace Pellarex.Contabilita
                     anagraficaReadOnly = false;
                     // Customers pair with the sales register and suppliers with purchases.
                     // OnDataChangedTipoRegistroIva applies the reverse mapping.
-                    Entity.TipoRegistroIva = Pellarex.Enum.TipoRegistro.Vendita;
+                    Entity.TipoRegistroIva = Pellarex.Enum.TipoRegistro.Vendite;
                     break;
                 case TipoAnagraficaOperativa.Fornitore:
                     anagrafica = "AnagraficaFornitori";
                     anagraficaReadOnly = false;
-                    Entity.TipoRegistroIva = Pellarex.Enum.TipoRegistro.Acquisto;
+                    Entity.TipoRegistroIva = Pellarex.Enum.TipoRegistro.Acquisti;
                     break;
             }
             GestisciIdAnagrafica(anagrafica, anagraficaReadOnly);
@@ -91,10 +91,10 @@ namespace Pellarex.Contabilita
         {
             switch (Entity.TipoRegistroIva)
             {
-                case Pellarex.Enum.TipoRegistro.Acquisto:
+                case Pellarex.Enum.TipoRegistro.Acquisti:
                     Entity.TipoConto = TipoAnagraficaOperativa.Fornitore;
                     break;
-                case Pellarex.Enum.TipoRegistro.Vendita:
+                case Pellarex.Enum.TipoRegistro.Vendite:
                     Entity.TipoConto = TipoAnagraficaOperativa.Cliente;
                     break;
             }

@@ -301,7 +301,7 @@ namespace Pellarex.Contabilita
                 filter.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.LessEqual, UserContext.Current.DataApplicazione));
                 filter.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, null));
             }
-            if (Entity.TipoControparte == TipoControparteManutenzioneScadenze.Cliente)
+            if (Entity.TipoControparte == TipoControparteManutenzioneScadenze.Clienti)
                 filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Cliente));
             else
                 filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti", DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Fornitore));
@@ -407,9 +407,9 @@ namespace Pellarex.Contabilita
             SettaColonneManutenzioneScadenze();
             // Maintenance mode allows "all counterparties" and hides "none". Offset mode does the
             // reverse, because it requires a single counterparty (see CheckFiltri).
-            TipoControparte.HiddenValues.Remove((int)TipoControparteManutenzioneScadenze.Tutte);
+            TipoControparte.HiddenValues.Remove((int)TipoControparteManutenzioneScadenze.Tutti);
             TipoControparte.HiddenValues.Add((int)TipoControparteManutenzioneScadenze.Nessuno);
-            Entity.TipoControparte = TipoControparteManutenzioneScadenze.Tutte;
+            Entity.TipoControparte = TipoControparteManutenzioneScadenze.Tutti;
             Entity.IdAnagrafica = 0;
             Entity.CodConto = String.Empty;
         }
@@ -421,7 +421,7 @@ namespace Pellarex.Contabilita
             // included.
             Entity.IncludiEffettiEsitati = false;
             Entity.TipoRate = TipoRateManutenzioneScadenze.Tutte;
-            TipoControparte.HiddenValues.Add((int)TipoControparteManutenzioneScadenze.Tutte);
+            TipoControparte.HiddenValues.Add((int)TipoControparteManutenzioneScadenze.Tutti);
             TipoControparte.HiddenValues.Remove((int)TipoControparteManutenzioneScadenze.Nessuno);
             Entity.TipoControparte = TipoControparteManutenzioneScadenze.Nessuno;
             Entity.IdAnagrafica = 0;
@@ -497,11 +497,11 @@ namespace Pellarex.Contabilita
             // read-only state stay as they were.
             switch (Entity.TipoControparte)
             {
-                case TipoControparteManutenzioneScadenze.Cliente:
+                case TipoControparteManutenzioneScadenze.Clienti:
                     IdAnagrafica.ViewName = "AnagraficaClienti";
                     IdAnagrafica.IsReadOnly = false;
                     break;
-                case TipoControparteManutenzioneScadenze.Fornitore:
+                case TipoControparteManutenzioneScadenze.Fornitori:
                     IdAnagrafica.ViewName = "AnagraficaFornitori";
                     IdAnagrafica.IsReadOnly = false;
                     break;
@@ -635,7 +635,7 @@ namespace Pellarex.Contabilita
             }
             else
             {
-                if (Entity.TipoControparte == TipoControparteManutenzioneScadenze.Cliente)
+                if (Entity.TipoControparte == TipoControparteManutenzioneScadenze.Clienti)
                     Entity.CodConto = AlbeTorCommon.GetAnagraficaCliente(mServerCommand.AlbeTor, Entity.IdAnagrafica).Conto;
                 else
                     Entity.CodConto = AlbeTorCommon.GetAnagraficaFornitore(mServerCommand.AlbeTor, Entity.IdAnagrafica).Conto;

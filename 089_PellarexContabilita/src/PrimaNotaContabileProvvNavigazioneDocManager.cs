@@ -27,14 +27,14 @@ namespace Pellarex.Contabilita
             {
                 Text = "Scadenze",
                 IsChecked = false,
-                IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.SCADENZE)
+                IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.Scadenze)
             });
             // Enabled when either the documents module or the warehouse module is licensed.
             Entity.Filtri.Add(new DocumentNavigatonFilterEntity
             {
                 Text = "Ciclo Attivo/Passivo",
                 IsChecked = false,
-                IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.DOCUMENTI) || LicenseHelper.IsEnabled(ModuliGestionali.MAGAZZINO)
+                IsEnabled = LicenseHelper.IsEnabled(ModuliGestionali.DOCUMENTI) || LicenseHelper.IsEnabled(ModuliGestionali.Magazzino)
             });
         }
     }

@@ -803,7 +803,7 @@ namespace Pellarex.Contabilita
                     // The clipboard is read before the dialog opens, so the pasted text is the one
                     // present when the action started.
                     String clip = ClientCommand.GetClipboardText();
-                    e.TipoFile = TipoEstensioneFileImportazione.XLS;
+                    e.TipoFile = TipoEstensioneFileImportazione.Xls;
                     e.TestoFile = clip;
                     e.SchemaImportazione = Entity.Impostazioni.SchemaImportazioneFileXls;
 

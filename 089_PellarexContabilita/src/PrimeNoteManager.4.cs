@@ -243,12 +243,12 @@ namespace Pellarex.Contabilita
 					}
 
 					//Controllo righe di Costi con tipo ripartizione Ricavi
-					if (movimenti.Master.Count(t => (t.SezioneBilancio == SezioneBilancio.Costi || t.SezioneBilancio == SezioneBilancio.Attive) && t.TipoRipartizione == TipoRipartoAnalitico.Ricavi) > 0)
+					if (movimenti.Master.Count(t => (t.SezioneBilancio == SezioneBilancio.Costi || t.SezioneBilancio == SezioneBilancio.Attive) && t.TipoRipartizione == TipoRipartoAnalitico.Ricavo) > 0)
 					{
 						warn.Add(new MessageItem("Esistono conti contabili di Costo ripartiti come Ricavi", -1, MessageType.Info));
 					}
 					//Controllo righe di Ricavi con tipo ripartizione Costi
-					if (movimenti.Master.Count(t => t.SezioneBilancio == SezioneBilancio.Ricavi && t.TipoRipartizione == TipoRipartoAnalitico.Costi) > 0)
+					if (movimenti.Master.Count(t => t.SezioneBilancio == SezioneBilancio.Ricavi && t.TipoRipartizione == TipoRipartoAnalitico.Costo) > 0)
 					{
 						warn.Add(new MessageItem("Esistono conti contabili di Ricavo ripartiti come Costi", -1, MessageType.Info));
 					}

@@ -115,7 +115,7 @@ public partial class PrimeNoteManager : UIManagerBase
             // Segno is applied after the section sign, so Segno -1 turns -100 into 100 before it
             // is stored as cost or revenue.
             num *= (decimal)(int)movimentoAnaliticoCom.Testa.Segno;
-            if (movimentoAnaliticoCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+            if (movimentoAnaliticoCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
             {
                 rigaMovimentoAnaliticoComCollegatoEntity.CostoVB = num;
             }
@@ -147,7 +147,7 @@ public partial class PrimeNoteManager : UIManagerBase
             if (!Entity.Impostazioni.ANASegueCOGE)
             {
                 num *= (decimal)(int)movimentoAnaliticoCdc.Testa.Segno;
-                if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+                if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
                 {
                     rigaMovimentoAnaliticoCdcCollegatoEntity.CostoVB = num;
                 }
@@ -218,7 +218,7 @@ public partial class PrimeNoteManager : UIManagerBase
                         {
                             // The allocation type of the head decides whether the share goes to
                             // cost or revenue.
-                            if (testaMovimentoAnaliticoCdcCollegatoEntity.TipoRipartizione == TipoRipartoAnalitico.Costi)
+                            if (testaMovimentoAnaliticoCdcCollegatoEntity.TipoRipartizione == TipoRipartoAnalitico.Costo)
                             {
                                 // Example: MovimentoVB 200 with Percentuale 25 gives 200 * 25 /
                                 // 100 = 50.

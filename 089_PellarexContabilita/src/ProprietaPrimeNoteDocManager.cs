@@ -200,7 +200,7 @@ namespace Pellarex.Contabilita
         private void CausaleAnaliticaRicavi_BrowserFilter(BrowserFilterArg arg)
         {
             // The table name qualifies the column inside the CausaliAnaMovCommesse view.
-            arg.Filters.Add(new DataParameter(nameof(CausaliANAMovEntity.TipoRipartizione), nameof(CausaliANAMovEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Int, EstroAF.Operator.Equal, TipoRipartoAnalitico.Ricavi));
+            arg.Filters.Add(new DataParameter(nameof(CausaliANAMovEntity.TipoRipartizione), nameof(CausaliANAMovEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Int, EstroAF.Operator.Equal, TipoRipartoAnalitico.Ricavo));
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CausaleAnaliticaCosti_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter(nameof(CausaliANAMovEntity.TipoRipartizione), nameof(CausaliANAMovEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Int, EstroAF.Operator.Equal, TipoRipartoAnalitico.Costi));
+            arg.Filters.Add(new DataParameter(nameof(CausaliANAMovEntity.TipoRipartizione), nameof(CausaliANAMovEntity.TipoRipartizione), "ANACausaliMovimenti", DataType.Int, EstroAF.Operator.Equal, TipoRipartoAnalitico.Costo));
         }
         /// <summary>
         /// Gestisce il filtro per la selezione del sezionale iva definitivo in base all'anno

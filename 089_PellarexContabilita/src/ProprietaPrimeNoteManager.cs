@@ -187,7 +187,7 @@ namespace Pellarex.Contabilita
 
         private void CodIVAEscluso_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, TipoIva.Escluso));
+            arg.Filters.Add(new DataParameter("TipoIva", "TipoIva", null, DataType.Int, Pellarex.EstroAF.Operator.Equal, TipoIva.Esclusa));
         }
     }
 }

@@ -163,7 +163,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void NascondiValoriTipoRegistro()
         {
-            TipoRegIva.HiddenValues.Add(Enum.TipoRegistro.Corrispettivo);
+            TipoRegIva.HiddenValues.Add(Enum.TipoRegistro.Corrispettivi);
             TipoRegIva.HiddenValues.Add(Enum.TipoRegistro.Riepilogativo);
             TipoRegIva.HiddenValues.Add(Enum.TipoRegistro.MerceFornitaInAutobus);
         }

@@ -48,11 +48,11 @@ namespace Pellarex.Magazzino
             parameters.Add(new DataParameter("IdCoordinata", DataType.Int, Entity.Coordinata));
             parameters.Add(new DataParameter("Descrizione", DataType.String, Entity.Descrizione));
             parameters.Add(new DataParameter("TipoCoordinata", DataType.Int, Entity.TipoCoordinata));
-            parameters.Add(new DataParameter("TipoCoordinataTutti", DataType.Int, Enum.TipoCoordinata.Tutti));
+            parameters.Add(new DataParameter("TipoCoordinataTutti", DataType.Int, Enum.TipoCoordinata.Tutte));
 
             sqlcmd.Append("SELECT COUNT(Descrizione) ");
             sqlcmd.Append("FROM MAGCoordinate ");
-            if (Entity.TipoCoordinata == Enum.TipoCoordinata.Tutti)
+            if (Entity.TipoCoordinata == Enum.TipoCoordinata.Tutte)
             {
                 sqlcmd.Append("WHERE Descrizione = @Descrizione AND IdCoordinata <> @IdCoordinata");
             }
@@ -106,7 +106,7 @@ namespace Pellarex.Magazzino
             DataParameters parameters = new DataParameters();
             DataTable table = new DataTable();
 
-            if (Entity.EntityState == CardEntityState.Modified && GetTipoCoordinataSalvataSuDB() != (int)Entity.TipoCoordinata && Entity.TipoCoordinata != Enum.TipoCoordinata.Tutti)
+            if (Entity.EntityState == CardEntityState.Modified && GetTipoCoordinataSalvataSuDB() != (int)Entity.TipoCoordinata && Entity.TipoCoordinata != Enum.TipoCoordinata.Tutte)
             {
                 parameters.Add(new DataParameter("IdCoordinata", DataType.Int, Entity.Coordinata));
 

@@ -27,8 +27,8 @@ namespace Pellarex.Magazzino
 
       // Only these two names set the detail type. Any other name leaves the value from base.Read,
       // which the later branches treat as serial numbers unless it is Lotto.
-      if (mItemName == "RptLottiArticoli") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Lotto;
-      if (mItemName == "RptMatricoleArticoli") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Matricola;
+      if (mItemName == "RptLottiArticoli") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Lotti;
+      if (mItemName == "RptMatricoleArticoli") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Matricole;
 
       return Entity;
     }
@@ -65,7 +65,7 @@ namespace Pellarex.Magazzino
       List<string> codDettagli = null;
       // Nothing is removed from the parameter set here, unlike the expiry report, so any
       // IdFornitore entry is passed to the stored procedure as well.
-      if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotto)
+      if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
       {
         var lottoDa = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
         var lottoA = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
@@ -107,7 +107,7 @@ namespace Pellarex.Magazzino
 
       // The codes are read from the same ids as in GetLocations. An empty code leaves out its
       // header line.
-      if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotto)
+      if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
       {
         var daLL = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
         var aLL = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
@@ -131,7 +131,7 @@ namespace Pellarex.Magazzino
 
       if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa)) selections.Add(new TextItem("Dall'Articolo:{0}", -1, Entity.ArticoloDa));
       if (!string.IsNullOrWhiteSpace(Entity.ArticoloA)) selections.Add(new TextItem("All'Articolo:{0}", -1, Entity.ArticoloA));
-      if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotto)
+      if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
       {
         if (!string.IsNullOrWhiteSpace(daLottoMatricola)) selections.Add(new TextItem("Dal Lotto:{0}", -1, daLottoMatricola));
         if (!string.IsNullOrWhiteSpace(aLottoMatricola)) selections.Add(new TextItem("Al Lotto:{0}", -1, aLottoMatricola));

@@ -24,8 +24,8 @@ namespace Pellarex.Magazzino
 			// Only these two item names set the detail type. For any other name the value left by
 			// base.Read stays, and the later branches treat anything that is not Lotto as serial
 			// numbers.
-			if (mItemName == "RptLottiInScadenza") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Lotto;
-			if (mItemName == "RptMatricoleInScadenza") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Matricola;
+			if (mItemName == "RptLottiInScadenza") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Lotti;
+			if (mItemName == "RptMatricoleInScadenza") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Matricole;
 
 			//Impostazione campi di inizializzazione da parametri di azienda magazzino (da quanto è stata fatta la stampa)
 			var parametriAziendaMagazzino = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
@@ -77,7 +77,7 @@ namespace Pellarex.Magazzino
 			// Only Lotto reads lot records; any other detail type reads serial-number records.
 			// Both codes go through CodiciDaA with length 50, and its first two values become
 			// @DettaglioDa and @DettaglioA.
-			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotto)
+			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
 			{
 				var lottoDa = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
 				var lottoA = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
@@ -116,7 +116,7 @@ namespace Pellarex.Magazzino
 			string aLottoMatricola = string.Empty;
 			// The records are read again from the same ids so the header shows their own codes. An
 			// empty code leaves out its line.
-			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotto)
+			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
 			{
 				var daLL = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
 				var aLL = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
@@ -133,7 +133,7 @@ namespace Pellarex.Magazzino
 
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa)) selections.Add(new TextItem("Dall'Articolo:{0}", -1, Entity.ArticoloDa));
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloA)) selections.Add(new TextItem("All'Articolo:{0}", -1, Entity.ArticoloA));
-			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotto)
+			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
 			{
 				if (!string.IsNullOrWhiteSpace(daLottoMatricola)) selections.Add(new TextItem("Dal Lotto:{0}", -1, daLottoMatricola));
 				if (!string.IsNullOrWhiteSpace(aLottoMatricola)) selections.Add(new TextItem("Al Lotto:{0}", -1, aLottoMatricola));

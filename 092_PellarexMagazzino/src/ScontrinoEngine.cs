@@ -142,7 +142,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 			// New or Duplicated receipts, and totals are recalculated afterwards.
 			if (Entity.RigheDocumento.Where(a => a.Reso).Count() > 0)
 			{
-				Entity.TipologiaPagamento = TipoPagamento.Contanti;
+				Entity.TipologiaPagamento = TipoPagamento.Contante;
 				Entity.ImportoTipoPagamento = Entity.RigheDocumento.Where(a => a.Reso).Sum(a => a.TotaleNetto);
 			}
 
@@ -828,7 +828,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 
 		Entity.DataRegistrazione = UserContext.Current.DataApplicazione;
 
-		Entity.TipologiaPagamento = TipoPagamento.Contanti;
+		Entity.TipologiaPagamento = TipoPagamento.Contante;
 		Entity.TipologiaPagamento2 = TipoPagamento.Nessuno;
 
 		LeggiParametri(applicaDefault);

@@ -133,7 +133,7 @@ namespace Pellarex.Magazzino
 
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
-            parameters.Add(new DataParameter("TipoDocumento", DataType.Int, TipologiaDocumento.Scontrino));
+            parameters.Add(new DataParameter("TipoDocumento", DataType.Int, TipologiaDocumento.Scontrini));
             parameters.Add(new DataParameter("Livello", DataType.Int, livelloLink));
 
 

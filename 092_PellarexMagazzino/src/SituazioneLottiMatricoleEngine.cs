@@ -60,14 +60,14 @@ namespace Pellarex.Magazzino
             {
                 // The detail type depends only on the item name. If the name matches neither
                 // value, TipoDettaglio keeps its previous value.
-                Entity.TipoDettaglio = TipoDettaglio.Lotto;
+                Entity.TipoDettaglio = TipoDettaglio.Lotti;
             }
 
             // These are two separate ifs, not else-if. They cannot both match, because the names
             // differ.
             if (mItemName == "RptSituazioneMatricole")
             {
-                Entity.TipoDettaglio = TipoDettaglio.Matricola;
+                Entity.TipoDettaglio = TipoDettaglio.Matricole;
             }
 
             //inialiizzo il magazzino
@@ -136,7 +136,7 @@ namespace Pellarex.Magazzino
             List<String> dettagli = null;
             // Any TipoDettaglio other than Lotto takes the serial-number branch, including an
             // unset one.
-            if (Entity.TipoDettaglio == TipoDettaglio.Lotto)
+            if (Entity.TipoDettaglio == TipoDettaglio.Lotti)
             {
                 AnagraficaLotto entityDa = AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioDa);
                 AnagraficaLotto entityA = AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioA);
@@ -189,7 +189,7 @@ namespace Pellarex.Magazzino
             string valoreDettaglioA = "";
 
             //inizializzo il dettaglio
-            if (Entity.TipoDettaglio == TipoDettaglio.Lotto)
+            if (Entity.TipoDettaglio == TipoDettaglio.Lotti)
             {
                 // The header shows the lot codes resolved from the ids, matching the values sent
                 // as @DettaglioDa/@DettaglioA.
@@ -218,7 +218,7 @@ namespace Pellarex.Magazzino
 
             // The label follows the same Lotto/other split as the code lookup above, so a non-lot
             // type is labelled as serial numbers.
-            if (Entity.TipoDettaglio == TipoDettaglio.Lotto)
+            if (Entity.TipoDettaglio == TipoDettaglio.Lotti)
             {
                 //Lotti
                 if (!string.IsNullOrWhiteSpace(valoreDettaglioDa))

@@ -333,7 +333,7 @@ namespace Pellarex.Magazzino
                 case TipoValorizzazioneMagazzino.CostoMedio:
                     Entity.CostoMedio = true;
                     break;
-                case TipoValorizzazioneMagazzino.LIFO:
+                case TipoValorizzazioneMagazzino.Lifo:
                     Entity.Lifo = true;
                     break;
             }

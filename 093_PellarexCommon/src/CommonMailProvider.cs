@@ -189,10 +189,10 @@ namespace Pellarex.Common
                     case TipoInvioMail.To:
                         mail.To = ConcatenaIndirizzi(mail.To, rigaEccezione.EMail);
                         break;
-                    case TipoInvioMail.CC:
+                    case TipoInvioMail.Cc:
                         mail.Cc = ConcatenaIndirizzi(mail.Cc, rigaEccezione.EMail);
                         break;
-                    case TipoInvioMail.BCC:
+                    case TipoInvioMail.Bcc:
                         mail.Bcc = ConcatenaIndirizzi(mail.Bcc, rigaEccezione.EMail);
                         break;
                 }
@@ -214,10 +214,10 @@ namespace Pellarex.Common
                         case TipoInvioMail.To:
                             mail.To = ConcatenaIndirizzi(mail.To, rigaTipo);
                             break;
-                        case TipoInvioMail.CC:
+                        case TipoInvioMail.Cc:
                             mail.Cc = ConcatenaIndirizzi(mail.Cc, rigaTipo);
                             break;
-                        case TipoInvioMail.BCC:
+                        case TipoInvioMail.Bcc:
                             mail.Bcc = ConcatenaIndirizzi(mail.Bcc, rigaTipo);
                             break;
                     }

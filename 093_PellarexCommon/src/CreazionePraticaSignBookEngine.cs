@@ -1160,7 +1160,7 @@ namespace Pellarex.Common
             parameters.Firmatario2Params.PartitaIva = Entity.PartitaIvaFirmatario2;
             // This evaluates to "S" exactly when InviaMailFirmaSignBook is set, whatever
             // TipoPraticaFirmatario2 holds.
-            parameters.Firmatario2Params.InviaMail = ((Entity.TipoPraticaFirmatario2 != TipoPraticaFirmatario2SignBook.Nessuno) && Entity.InviaMailFirmaSignBook) ? "S" : (Entity.InviaMailFirmaSignBook) ? "S" : "N";
+            parameters.Firmatario2Params.InviaMail = ((Entity.TipoPraticaFirmatario2 != TipoPraticaFirmatario2SignBook.Nessuna) && Entity.InviaMailFirmaSignBook) ? "S" : (Entity.InviaMailFirmaSignBook) ? "S" : "N";
             parameters.Firmatario2Params.InviaSms = "N";
 
             //opzioni

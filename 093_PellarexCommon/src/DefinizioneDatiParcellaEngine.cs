@@ -462,7 +462,7 @@ namespace Pellarex.Common
         private void AggiornaDatiContiAnalitici(RigaParcellaEntity riga)
         {
             TipoArticolo tipoArticolo = TipoArticolo.Prodotto;
-            TipoRegistro tipoRegistro = TipoRegistro.Vendita;
+            TipoRegistro tipoRegistro = TipoRegistro.Vendite;
             if (Entity.Parametri.TipoDocumento != TipologiaDocumento.Autofattura
                 && Entity.Parametri.TipoDocumento != TipologiaDocumento.NotaDiAccredito)
             {

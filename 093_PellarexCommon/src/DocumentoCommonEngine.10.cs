@@ -116,7 +116,7 @@ namespace Pellarex.Common
 
                         // Boolean attributes are left out, so a mandatory boolean never produces a
                         // message.
-                        foreach (Attributo att in famAtt.Attributi.Where(a => a.TipoDato != TipoDatoAttributo.Booleano))
+                        foreach (Attributo att in famAtt.Attributi.Where(a => a.TipoDato != TipoDatoAttributo.Boolean))
                         {
                             switch (att.TipoDato)
                             {
@@ -220,7 +220,7 @@ namespace Pellarex.Common
                                 // Integer and decimal attributes share the five numeric slots and
                                 // a single counter.
                                 case TipoDatoAttributo.Intero:
-                                case TipoDatoAttributo.Decimale:
+                                case TipoDatoAttributo.Decimal:
                                     switch (cntNumeric)
                                     {
                                         case 1:

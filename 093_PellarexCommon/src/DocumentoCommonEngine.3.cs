@@ -68,7 +68,7 @@ namespace Pellarex.Common
                     if (LottiCaricoAutomatico && DBHelper.IsNullDate(r.DataCarico))
                     {
                         // The parameters are cast to the base type to read DataCaricoProposta.
-                        switch (((ParametriLottiMatricoleBase)AlbeTorCommon.GetParametriLottiMatricole<ParametriLotti>(this.AlbeTor, TipoDettaglio.Lotto, ClasseNumerazioneLotti)).DataCaricoProposta)
+                        switch (((ParametriLottiMatricoleBase)AlbeTorCommon.GetParametriLottiMatricole<ParametriLotti>(this.AlbeTor, TipoDettaglio.Lotti, ClasseNumerazioneLotti)).DataCaricoProposta)
                         {
                             case DataCaricoProposta.DataApplicazione:
                                 DataCarico = UserContext.Current.DataApplicazione;
@@ -104,7 +104,7 @@ namespace Pellarex.Common
                         NumerazioneLottiMatricoleDataLayer dtl = this.CreateDataLayer<NumerazioneLottiMatricoleDataLayer>("NumerazioneLottiMatricoleDataLayer");
                         var NumerazioneXAnno = dtl.NumerazionePerAnno(
                             articolo,
-                            TipoDettaglio.Lotto);
+                            TipoDettaglio.Lotti);
 
 
                         if (IsDettaglioPresente(
@@ -289,7 +289,7 @@ namespace Pellarex.Common
                     // class.
                     if (MatricoleCaricoAutomatico && DBHelper.IsNullDate(r.DataCarico))
                     {
-                        switch (((ParametriLottiMatricoleBase)AlbeTorCommon.GetParametriLottiMatricole<ParametriMatricole>(this.AlbeTor, TipoDettaglio.Matricola, ClasseNumerazioneMatricole)).DataCaricoProposta)
+                        switch (((ParametriLottiMatricoleBase)AlbeTorCommon.GetParametriLottiMatricole<ParametriMatricole>(this.AlbeTor, TipoDettaglio.Matricole, ClasseNumerazioneMatricole)).DataCaricoProposta)
                         {
                             case DataCaricoProposta.DataApplicazione:
                                 DataCarico = UserContext.Current.DataApplicazione;
@@ -319,7 +319,7 @@ namespace Pellarex.Common
                         NumerazioneLottiMatricoleDataLayer dtl = this.CreateDataLayer<NumerazioneLottiMatricoleDataLayer>("NumerazioneLottiMatricoleDataLayer");
                         var NumerazioneXAnno = dtl.NumerazionePerAnno(
                             articolo,
-                            TipoDettaglio.Matricola);
+                            TipoDettaglio.Matricole);
 
 
                         if (IsDettaglioPresente(

@@ -331,7 +331,7 @@ namespace Pellarex.Common
             // row.
             if (righeDettagliate != null && righeDettagliate.Count > 0)
             {
-                numerazionePerAnno = dataLayer.NumerazionePerAnno(righeDettagliate[0].Articolo, TipoDettaglio.Matricola);
+                numerazionePerAnno = dataLayer.NumerazionePerAnno(righeDettagliate[0].Articolo, TipoDettaglio.Matricole);
             }
 
             // Rows with the placeholder "<Da Assegnare>" are skipped. A duplicate pair produces
@@ -367,7 +367,7 @@ namespace Pellarex.Common
             bool numerazionePerAnno = false;
             if (righeDettagliate != null && righeDettagliate.Count > 0)
             {
-                numerazionePerAnno = dataLayer.NumerazionePerAnno(righeDettagliate[0].Articolo, TipoDettaglio.Matricola);
+                numerazionePerAnno = dataLayer.NumerazionePerAnno(righeDettagliate[0].Articolo, TipoDettaglio.Matricole);
             }
 
             foreach (RigaDocumentoDettagliata rigaDettaglio in righeDettagliate.Where(a => a.NrDettaglio == 1 && !String.IsNullOrWhiteSpace(a.MatricolaEsterna)))

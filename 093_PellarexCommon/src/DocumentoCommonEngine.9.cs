@@ -32,9 +32,9 @@ namespace Pellarex.Common
                     return "ATTDocTeste";
                 case TipoFamigliaDocumento.ACQUISTI:
                     return "PASDocTeste";
-                case TipoFamigliaDocumento.MAGAZZINO:
+                case TipoFamigliaDocumento.Magazzino:
                     return "MAGMovTeste"; ;
-                case TipoFamigliaDocumento.PRODUZIONE:
+                case TipoFamigliaDocumento.Produzione:
                     // Only PDPMPS uses the MPS table; every other production type shares
                     // PRDDocTeste.
                     if (tipoDocumento == TipologiaDocumento.PDPMPS)
@@ -59,9 +59,9 @@ namespace Pellarex.Common
                 case TipoFamigliaDocumento.VENDITE:
                 case TipoFamigliaDocumento.ACQUISTI:
                     return "NumeroDocumento";
-                case TipoFamigliaDocumento.MAGAZZINO:
+                case TipoFamigliaDocumento.Magazzino:
                     return "NumDoc"; ;
-                case TipoFamigliaDocumento.PRODUZIONE:
+                case TipoFamigliaDocumento.Produzione:
                     // The MPS table keeps its number in NumeroMPS; other production documents use
                     // NumeroDocumento.
                     if (tipoDocumento == TipologiaDocumento.PDPMPS)
@@ -87,9 +87,9 @@ namespace Pellarex.Common
                 case TipoFamigliaDocumento.VENDITE:
                 case TipoFamigliaDocumento.ACQUISTI:
                     return "DataDocumento";
-                case TipoFamigliaDocumento.MAGAZZINO:
+                case TipoFamigliaDocumento.Magazzino:
                     return "DataReg"; ;
-                case TipoFamigliaDocumento.PRODUZIONE:
+                case TipoFamigliaDocumento.Produzione:
                     return "DataRegistrazione";
                 default:
                     return "";
@@ -338,7 +338,7 @@ namespace Pellarex.Common
                 case TipoFamigliaDocumento.ACQUISTI:
                     sb.Append("SELECT * FROM PASDocDettaglioEvasione WHERE IdDoc = @IdDocumento ");
                     break;
-                case TipoFamigliaDocumento.MAGAZZINO:
+                case TipoFamigliaDocumento.Magazzino:
                     // Within the warehouse family, receipts and packing read their own tables;
                     // every other warehouse type reads MAGMovDettaglioEvasione.
                     if (Entity.TipoDocumento == TipologiaDocumento.MovimentoScontrino)
@@ -349,7 +349,7 @@ namespace Pellarex.Common
                     else
                         sb.Append("SELECT * FROM MAGMovDettaglioEvasione WHERE IdDoc = @IdDocumento ");
                     break;
-                case TipoFamigliaDocumento.PRODUZIONE:
+                case TipoFamigliaDocumento.Produzione:
                     if (Entity.TipoDocumento == TipologiaDocumento.PDPMPS)
                         sb.Append("SELECT * FROM PRDMPSDettaglioEvasione WHERE IdDoc = @IdDocumento ");
                     else

@@ -432,11 +432,11 @@ namespace Pellarex.Common
             NumerazioneLottiMatricoleDataLayer dLayer = CreateDataLayer<NumerazioneLottiMatricoleDataLayer>("NumerazioneLottiMatricoleDataLayer");
 
             if (riga.GestitoLotti)
-                esisteNumeratore = dLayer.NumerazionePerAnno(riga.Articolo, TipoDettaglio.LOTTO);
+                esisteNumeratore = dLayer.NumerazionePerAnno(riga.Articolo, TipoDettaglio.Lotti);
 
             // When both lots and serials are managed, the serial result overwrites the lot one.
             if (riga.GestitoMatricole)
-                esisteNumeratore = dLayer.NumerazionePerAnno(riga.Articolo, TipoDettaglio.MATRICOLA);
+                esisteNumeratore = dLayer.NumerazionePerAnno(riga.Articolo, TipoDettaglio.Matricole);
 
             // The filter admits rows with any unresolved value. Inside the loop each field is
             // still gated by the line's lot, serial, variant or location flag.

@@ -126,7 +126,7 @@ namespace Pellarex.Common
 
             // Only DDTs issued to suppliers are followed. ToList takes a snapshot of the matching
             // records before the loop runs.
-            foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Fornitore).ToList()){
+            foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmessoAFornitore).ToList()){
                 DataParameters par = new DataParameters();
                 par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
@@ -186,8 +186,8 @@ namespace Pellarex.Common
             db.ExecuteCommand(cmd);
             
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Cliente 
-                                                                            || a.TipoDocumentoLink == (int)TipologiaDocumento.Fattura_Emessa 
-                                                                            || a.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Fornitore).ToList()){
+                                                                            || a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa 
+                                                                            || a.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmessoAFornitore).ToList()){
                 DataParameters par = new DataParameters();
                 par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
@@ -219,7 +219,7 @@ namespace Pellarex.Common
             
             // When any issued invoice is in the list, every packing-list chain is shifted one
             // level lower. The same shift applies when fromMagazzino is true.
-            if(documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.Fattura_Emessa).Count() > 0){
+            if(documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa).Count() > 0){
                 check = true;
             }
             // Both the ATT and the PAS chains are read for every packing list. Each call also
@@ -483,11 +483,11 @@ namespace Pellarex.Common
             db.ExecuteCommand(cmd);
 
             foreach (RecordNavigazioneDocumenti record in documenti.Where(a=>a.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Cliente 
-            || a.TipoDocumentoLink == (int)TipologiaDocumento.Nota_di_Credito_Emessa || a.TipoDocumentoLink == (int)TipologiaDocumento.Nota_di_Credito_Emessa_Provvisoria 
+            || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessa || a.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessaProvvisoria 
             || a.TipoDocumentoLink == (int)TipologiaDocumento.Ordine_Cliente).ToList()){
             // A record is followed only when its parent TipoDocumento is DDT_Ricevuto_da_Cliente.
             // The link type alone is not enough.
-            if(record.TipoDocumento == (int)TipologiaDocumento.DDT_Ricevuto_da_Cliente){
+            if(record.TipoDocumento == (int)TipologiaDocumento.DDTRicevutoDaCliente){
                 DataParameters par = new DataParameters();
                 par.Add(new DataParameter("@IdDoc", DataType.Int, record.IdDocLink));
                 par.Add(new DataParameter("@TipoDocumento", DataType.Int, record.TipoDocumentoLink));
@@ -894,11 +894,11 @@ namespace Pellarex.Common
         /// </summary>
         protected virtual bool FiltraTipoDocumento(RecordNavigazioneDocumenti record)
         {
-            return record.TipoDocumentoLink == (int)TipologiaDocumento.Ordine_Cliente || record.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Cliente || record.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Fornitore
-                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.Fattura_Emessa || record.TipoDocumentoLink == (int)TipologiaDocumento.Nota_di_Credito_Emessa 
-                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.Ricevuta_Fiscale || record.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Ricevuto 
-                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Ricevuto_da_Cliente || record.TipoDocumentoLink == (int)TipologiaDocumento.Fattura_Ricevuta 
-                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Ricevuto || record.TipoDocumentoLink == (int)TipologiaDocumento.Nota_di_Credito_Ricevuta 
+            return record.TipoDocumentoLink == (int)TipologiaDocumento.Ordine_Cliente || record.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Cliente || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTEmessoAFornitore
+                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa || record.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoEmessa 
+                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.RicevutaFiscale || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTRicevuto 
+                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTRicevutoDaCliente || record.TipoDocumentoLink == (int)TipologiaDocumento.FatturaRicevuta 
+                                                            || record.TipoDocumentoLink == (int)TipologiaDocumento.DDTRicevuto || record.TipoDocumentoLink == (int)TipologiaDocumento.NotaDiCreditoRicevuta 
                                                             || record.TipoDocumentoLink == (int)TipologiaDocumento.DatiMovimentoProduzione || record.TipoDocumentoLink == (int)TipologiaDocumento.ScontrinoFiscale 
                                                             || record.TipoDocumentoLink == (int)TipologiaDocumento.Interventi;
         }
@@ -922,7 +922,7 @@ namespace Pellarex.Common
             TipoFamigliaDocumento tipoFamDoc = UtilityGestionale.TipoFamiglia((TipologiaDocumento)Entity.DocumentoCorrente.TipoDocumentoLink);
 
             switch (tipoFamDoc){
-                case TipoFamigliaDocumento.Nessuna:
+                case TipoFamigliaDocumento.Nessuno:
                     if(Entity.DocumentoCorrente.TipoDocumentoLink == (int)TipologiaDocumento.Movimenti_Costi_Acquisti){
                         cmd = @"SELECT DataRegistrazione = ISNULL(t.DataComp, t.DataReg), Commento, t.CodCausale, c.Descrizione, t.TipoRipartizione
                                         FROM ANAMovCommessaTeste t
@@ -1480,7 +1480,7 @@ namespace Pellarex.Common
                         }
                     }
                     break;
-                case TipoFamigliaDocumento.Timesheet:
+                case TipoFamigliaDocumento.TimeSheet:
                     // Only NotaSpese, Trasferta and Timesheet set a query. Each reads the head
                     // table of its own type by its own id column.
                     switch ((TipologiaDocumento)Entity.DocumentoCorrente.TipoDocumentoLink){
@@ -1494,7 +1494,7 @@ namespace Pellarex.Common
                                     FROM TSHTrasferteTeste t
                                     WHERE t.IdTrasferta = @IdDoc";
                             break;
-                        case TipologiaDocumento.Timesheet:
+                        case TipologiaDocumento.TimeSheet:
                                 cmd = @"SELECT DataDocumento, t.NumeroDocumento, T.Descrizione
                                     FROM TSHTimeSheetTeste t
                                     WHERE t.IdTimesheet = @IdDoc";
@@ -1831,7 +1831,7 @@ namespace Pellarex.Common
                                                 AND r.IdRiga = @IdRiga";
                     break;
                     
-                case TipologiaDocumento.MPS:
+                case TipologiaDocumento.Mps:
                     cmd = @"SELECT DISTINCT TipoDocumentoLink, IdDocumentoLink As IdDocLink
                                     FROM {T} t
                                     INNER JOIN {R} r ON T.IdMPS = R.IdMPS
@@ -1865,7 +1865,7 @@ namespace Pellarex.Common
                                    FROM TSHTrasferteTeste t
                                    WHERE t.IdTrasferta = @IdDoc ";
                     break;
-                case TipologiaDocumento.Timesheet:
+                case TipologiaDocumento.TimeSheet:
                     // Timesheet hour rows link to a travel record the same way as expense notes,
                     // with fixed type 72.
                     cmd = @"SELECT 72 As TipoDocumentoLink, R.IdTrasferta As IdDocLink
@@ -1911,7 +1911,7 @@ namespace Pellarex.Common
                             // (type 32, from MAGScontriniTeste). Because only the first row is
                             // kept, these compete with the row-level links.
                             if (doc.TipoDocumentoLink == (int)TipologiaDocumento.Ordine_Cliente 
-                                || doc.TipoDocumentoLink == (int)TipologiaDocumento.Fattura_Emessa 
+                                || doc.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa 
                                 || doc.TipoDocumentoLink == (int)TipologiaDocumento.Interventi
                                 || doc.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Cliente)
                             {
@@ -1921,7 +1921,7 @@ namespace Pellarex.Common
                                                                         INNER JOIN ATTDocTeste t ON C.IdDoc = T.IdDocContratto AND T.IdDocContratto > 0
                                                                         WHERE t.IdDoc = @IdDoc";
 
-                                if(doc.TipoDocumentoLink == (int)TipologiaDocumento.Fattura_Emessa || doc.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Cliente){
+                                if(doc.TipoDocumentoLink == (int)TipologiaDocumento.FatturaEmessa || doc.TipoDocumentoLink == (int)TipologiaDocumento.DDT_Emesso_a_Cliente){
                                     cmd += Environment.NewLine + @" UNION ALL
                                                                         SELECT 32, S.IdDoc
                                                                         FROM MAGScontriniTeste S

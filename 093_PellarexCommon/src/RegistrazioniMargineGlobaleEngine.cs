@@ -67,7 +67,7 @@ namespace Pellarex.Common
                         reg.Descrizione = riga.Descrizione;
                         // Only purchase and corrispettivo registers get a scorporo VAT code from
                         // the row's VAT rate. Other registers leave it unset.
-                        if (Entity.TipoRegistroIva == Enum.TipoRegistro.Acquisti || Entity.TipoRegistroIva == Enum.TipoRegistro.Corrispettivo)
+                        if (Entity.TipoRegistroIva == Enum.TipoRegistro.Acquisti || Entity.TipoRegistroIva == Enum.TipoRegistro.Corrispettivi)
                         {
                             reg.CodIvaScorporo = AlbeTorCommon.GetAliquotaIva(this.AlbeTor, riga.CodiceIva).CodIvaScorporoBeniUsati;
                         }

@@ -144,7 +144,7 @@ namespace Pellarex.Common
                         result = new Pellarex.Acquisti.BarCodeRigaDocumentoAcquistiResult();
                         break;
                     case TipoFamigliaDocumento.Magazzino:
-                        if (Entity.TipoDocumento == TipologiaDocumento.Scontrino)
+                        if (Entity.TipoDocumento == TipologiaDocumento.Scontrini)
                         {
                             parametriResultRighe = new RigaScontrinoParamEntity();
                             FillParametriResultRighe((RigaDocumentoCommonParamEntity)parametriResultRighe);
@@ -195,7 +195,7 @@ namespace Pellarex.Common
                     // class parameters. Every other case uses the document date.
                     if (flagQtaDisponibile == Segno.Positivo && classeNumerazioneLotti.CaricoAutomatico)
                     {
-                        switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriLotti>((EDIAbstractFactoryBase)base.AlbeTor, TipoDettaglio.Lotto, prodottiArticoli.ClasseNumerazioneLotti).DataCaricoProposta)
+                        switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriLotti>((EDIAbstractFactoryBase)base.AlbeTor, TipoDettaglio.Lotti, prodottiArticoli.ClasseNumerazioneLotti).DataCaricoProposta)
                         {
                             case DataCaricoProposta.Esercizio:
                                 year = UserContext.Current.DataApplicazione.Year;
@@ -263,7 +263,7 @@ namespace Pellarex.Common
                     // date.
                     if (flagQtaDisponibile == Segno.Positivo && numerazioneMatricole.CaricoAutomatico)
                     {
-                        switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriMatricole>((EDIAbstractFactoryBase)base.AlbeTor, TipoDettaglio.Matricola, prodottiArticoli.ClasseNumerazioneMatricole).DataCaricoProposta)
+                        switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriMatricole>((EDIAbstractFactoryBase)base.AlbeTor, TipoDettaglio.Matricole, prodottiArticoli.ClasseNumerazioneMatricole).DataCaricoProposta)
                         {
                             case DataCaricoProposta.Esercizio:
                                 year = UserContext.Current.DataApplicazione.Year;
@@ -356,7 +356,7 @@ namespace Pellarex.Common
                     ((Pellarex.Operativi.RigaDocumentoOperativoParamEntity)parametriResultRighe).IdDichiarazione2 = Entity.IdDichiarazione2;
                     break;
                 case TipoFamigliaDocumento.Magazzino:
-                    if (Entity.TipoDocumento == TipologiaDocumento.Scontrino)
+                    if (Entity.TipoDocumento == TipologiaDocumento.Scontrini)
                     {
                         // Id 0 means no customer, so the default price list and VAT code come from
                         // the receipt settings. A customer that is not found leaves the category

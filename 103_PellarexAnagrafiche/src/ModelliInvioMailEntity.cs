@@ -606,7 +606,7 @@ namespace Pellarex.Anagrafiche
             // these two messages.
             rowValidations.Add(new RowValidation<RigaInvioMail>()
             {
-                Predicate = a => a.TipoIndirizzo == TipoIndirizzoMail.Indirizzo && String.IsNullOrWhiteSpace(a.TipoRiferimento),
+                Predicate = a => a.TipoIndirizzo == TipoIndirizzoMail.Indirizzi && String.IsNullOrWhiteSpace(a.TipoRiferimento),
                 Message = (row, pos) => { return new MessageItem("Riga: {0} - Impostare il Tipo Riferimento", -1, MessageType.Error, pos); }
             });
 

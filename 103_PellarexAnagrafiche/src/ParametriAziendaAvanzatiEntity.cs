@@ -51,7 +51,7 @@ namespace Pellarex.Anagrafiche
 
 			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneTerzisti))
 			{
-				if (this.ParametriTerzisti.GeneraAnaliticaComTerz && this.ParametriTerzisti.TipoGenerazioneMovimentoAna == TipoGenerazioneMovimentoAna.Nessuno)
+				if (this.ParametriTerzisti.GeneraAnaliticaComTerz && this.ParametriTerzisti.TipoGenerazioneMovimentoAna == TipoGenerazioneMovimentoAna.Nessuna)
 					messageList.Add(new MessageItem("Indicare il tipo di generazione del movimento analitico per commessa", -1, "TipoGenerazioneMovimentoAna", MessageType.Error));
 			}
 

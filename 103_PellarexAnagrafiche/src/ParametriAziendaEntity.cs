@@ -4204,7 +4204,7 @@ namespace Pellarex.Anagrafiche
 
             // A split-payment company needs both a passive transfer type other than Nessuno and
             // the passive VAT account. Each one is checked on its own.
-            if (AltriDatiParametriAzienda.AziendaSplitPayment && AltriDatiParametriAzienda.GestioneSplitPaymentPassivo == TipoGestioneSplitPayment.Nessuno)
+            if (AltriDatiParametriAzienda.AziendaSplitPayment && AltriDatiParametriAzienda.GestioneSplitPaymentPassivo == TipoGestioneSplitPayment.Nessuna)
             {
                 messageList.Add(new MessageItem("Impostare il tipo giroconto split payment del ciclo passivo", -1, nameof(AltriDatiParametriAzienda.GestioneSplitPaymentPassivo), MessageType.Warning));
             }

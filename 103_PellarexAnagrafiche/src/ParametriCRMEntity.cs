@@ -1098,9 +1098,9 @@ namespace Pellarex.Anagrafiche
             // The identifier and precision checks apply only when a search mode is chosen.
             if (this.ModalitaRicercaAnagrafica != Pellarex.Enum.PrecisioneRicercaAnagrafica._NessunaRicerca_)
             {
-                if (Identificativo1 == Pellarex.Enum.TipoIdentificativoAnagrafica._Nessuno_ &&
-                Identificativo2 == Pellarex.Enum.TipoIdentificativoAnagrafica._Nessuno_ &&
-                Identificativo3 == Pellarex.Enum.TipoIdentificativoAnagrafica._Nessuno_)
+                if (Identificativo1 == Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno &&
+                Identificativo2 == Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno &&
+                Identificativo3 == Pellarex.Enum.TipoIdentificativoAnagrafica.Nessuno)
                 {
                     messageList.Add(new MessageItem("Inserire almeno un identificativo di ricerca.", -1, "Identificativo1", MessageType.Error));
                 }

@@ -391,9 +391,9 @@ namespace Pellarex.Cespiti
             // type.
             TipologiaCespite.HiddenValues.Clear();
 
-            if (Entity.TipoCespite != Pellarex.Enum.TipologiaCespite.MANUTENZIONE_STRAORDINARIA)
+            if (Entity.TipoCespite != Pellarex.Enum.TipologiaCespite.ManutenzioneStraordinaria)
             {
-                TipologiaCespite.HiddenValues.Add((int)Pellarex.Enum.TipologiaCespite.MANUTENZIONE_STRAORDINARIA);
+                TipologiaCespite.HiddenValues.Add((int)Pellarex.Enum.TipologiaCespite.ManutenzioneStraordinaria);
             }
         }
     }

@@ -1121,7 +1121,7 @@ namespace Pellarex.Listini
                         }
                         break;
 
-                    case TipoEstensioneFileImportazione.XML:
+                    case TipoEstensioneFileImportazione.Xml:
                         stringaFile.Append("<ImportazioneListiniScarti>");
 
                         foreach (Scarto scarto in scarti)

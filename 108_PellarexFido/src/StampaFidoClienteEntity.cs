@@ -56,7 +56,7 @@ namespace Pellarex.Fido
                 // Only Sintetico selects the summary report; every other value of TipoStampa falls
                 // through to the detailed one. Both keys must match the names held in
                 // ReportSources.
-                if (this.TipoStampa == TipoStampaSinteticaDettagliata.Sintetico)
+                if (this.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica)
                     ReportSources.SelectedItem = ReportSources["StampaFidoClientiSemplice"];
                 else
                     ReportSources.SelectedItem = ReportSources["StampaFidoClientiDettagliato"];

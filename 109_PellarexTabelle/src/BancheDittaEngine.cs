@@ -183,7 +183,7 @@ namespace Pellarex.Tabelle
             // The check runs only when the presentation type changed from a value other than
             // Nessuna. Setting it for the first time is always allowed. OldTipoPresentazione is
             // captured when the record is read.
-            if (Entity.TipoPresentazione != Entity.OldTipoPresentazione && Entity.OldTipoPresentazione != TipoPresentazioneAnticipi.Nessuna)
+            if (Entity.TipoPresentazione != Entity.OldTipoPresentazione && Entity.OldTipoPresentazione != TipoPresentazioneAnticipi.Nessuno)
             {
                 DataDB db = DataDBFactory.DBCreate();
 

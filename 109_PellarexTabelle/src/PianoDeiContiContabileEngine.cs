@@ -268,7 +268,7 @@ namespace Pellarex.Tabelle
 
         private void Update_Analitica(DataDB db)
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Commessa) || LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse) || LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
                 // Analytic data is left untouched when the analytic chart is the accounting chart
                 // itself.
@@ -295,7 +295,7 @@ namespace Pellarex.Tabelle
         {
             // Insertion needs the Commessa module, while Update_Analitica also runs with
             // ControlloDiGestione alone.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Commessa))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse))
             {
                 var npars = new DataParameters(
                     new DataParameter("@ContiContabiliImportabiliTableName", DataType.String, string.Empty),
@@ -370,7 +370,7 @@ namespace Pellarex.Tabelle
         /// </summary>
         private bool IsSoloContabile()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Commessa) || LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Commesse) || LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
                 if (Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.Contabile)
                 {

@@ -260,10 +260,10 @@ namespace Pellarex.TimeSheet {
                             // Reuses the movement already linked for this date and type if there
                             // is one, so each day keeps at most one commessa movement and one cost
                             // centre movement across saves.
-                            if (Entity.MovimentiAnaliticiCollegati.Count(a => a.TipoDocumento == TipologiaDocumento.Timesheet && a.Data.Equals(dataCorrente)) == 0) {
+                            if (Entity.MovimentiAnaliticiCollegati.Count(a => a.TipoDocumento == TipologiaDocumento.TimeSheet && a.Data.Equals(dataCorrente)) == 0) {
                                 movimentiCommesseEntity = movimentiCommesseEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             } else {
-                                movimentiCommesseEntity = movimentiCommesseEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(Entity.MovimentiAnaliticiCollegati.Find(a => a.TipoDocumento == TipologiaDocumento.Timesheet && a.Data.Equals(dataCorrente)).IdMovimento);
+                                movimentiCommesseEntity = movimentiCommesseEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(Entity.MovimentiAnaliticiCollegati.Find(a => a.TipoDocumento == TipologiaDocumento.TimeSheet && a.Data.Equals(dataCorrente)).IdMovimento);
                             }
                             // The rows were already filtered by this date, so this only tests
                             // whether the day has any hours. A day without hours gets its movement
@@ -338,7 +338,7 @@ namespace Pellarex.TimeSheet {
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sql = new StringBuilder();
 
-            // The constant tagging each branch must equal TipologiaDocumento.Timesheet for the
+            // The constant tagging each branch must equal TipologiaDocumento.TimeSheet for the
             // commessa rows and TipologiaDocumento.Timesheet_Cdc for the cost centre rows, because
             // GenerateLinkedEntity looks movements up by those members. Grouping reduces detail
             // rows to one entry per movement and date.

@@ -1189,7 +1189,7 @@ namespace Pellarex.DistintaBase
         {
             if (esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.EsplodiFasiInterne)
             {
-                if (riga.TipoFase == TipoFaseProduzione.Nessuna)
+                if (riga.TipoFase == TipoFaseProduzione.Nessuno)
                 {
                     return (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.ProgressivoOrdineDiLavoro && riga.TipoFase == TipoFaseProduzione.FaseInterna) && contoLavoro;
                 }

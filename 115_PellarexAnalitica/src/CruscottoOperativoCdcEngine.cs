@@ -54,7 +54,7 @@ namespace Pellarex.Analitica
             // Defaults are set before the company parameters: sort by registration date, with
             // every document and apportionment type.
             Entity.Ordinamento = TipoOrdinamentoCruscottoAnalitico.DATAREG;
-            Entity.TipoDocAnalitico = TipologiaDocumentoAnalitico.TUTTI;
+            Entity.TipoDocAnalitico = TipologiaDocumentoAnalitico.Tutti;
             Entity.TipoRipartizione = TipoRipartoAnalitico.TUTTI;
 
             ParametriAziendaAnalitica ParAz = AlbeTorCommon.GetParametriAziendaAnalitica(this.AlbeTor);
@@ -88,7 +88,7 @@ namespace Pellarex.Analitica
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "DataReg");
 
-                case TipoOrdinamentoCruscottoAnalitico.CONTOANALITICO:
+                case TipoOrdinamentoCruscottoAnalitico.ContoAnalitico:
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "CodContoAnalitico");
 
@@ -96,7 +96,7 @@ namespace Pellarex.Analitica
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "CODConto");
 
-                case TipoOrdinamentoCruscottoAnalitico.IDMOVCDC:
+                case TipoOrdinamentoCruscottoAnalitico.IdMovCDC:
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "IdMovCdc");
 
@@ -104,7 +104,7 @@ namespace Pellarex.Analitica
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "TipoDocumentoReale");
 
-                case TipoOrdinamentoCruscottoAnalitico.IDDOC:
+                case TipoOrdinamentoCruscottoAnalitico.Iddoc:
 
                     return CreateTempTableSP<RigaMovimentiAnaliticiCruscottoCdc>(name, "ANACruscottoOperativoCdc", Parameters, "IdDoc");
 

@@ -428,7 +428,7 @@ namespace Pellarex.Analitica
             // No licence check, so extra-accounting entries are always announced.
             mResult.Data.Add(new LazyPagedData1N("DettaglioExtracontabili"));
 
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Timesheet))
+            if (LicenseHelper.IsEnabled(ModuliGestionali.TimeSheet))
             {
                 mResult.Data.Add(new LazyPagedData1N("DettaglioTimeSheet"));
             }
@@ -529,7 +529,7 @@ namespace Pellarex.Analitica
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.ACQUISTI_DOCUMENTI_FISCALE_CLIENTE;
                     break;
                 case "DettaglioFattureRicevute":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.FATTURA_RICEVUTA;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.FatturaRicevuta;
                     break;
                 case "DettaglioFattureRicevuteProvvisorie":
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.FATTURA_PROVVISORIA_RICEVUTA;
@@ -544,25 +544,25 @@ namespace Pellarex.Analitica
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.ORDINI_FORNITORE;
                     break;
                 case "DettaglioOrdiniLavorazione":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.ORDINE_LAVORAZIONE;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.OrdineLavorazione;
                     break;
                 case "DettaglioMovimentiMagazzinoMagazzino":
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.MOVIMENTO_MAGAZZINO;
                     break;
                 case "DettaglioOrdiniProduzione":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.ORDINE_PRODUZIONE;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.OrdineProduzione;
                     break;
                 case "TesteAvanzamentoFasiCruscottoOperativoCommessa":
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.STATO_AVANZAMENTO_FASE;
                     break;
                 case "DettaglioPreventiviCommessa":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.PREVENTIVO;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.Preventivo;
                     break;
                 case "DettaglioExtracontabili":
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.EXTRACONTABILE;
                     break;
                 case "DettaglioTimeSheet":
-                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.TIME_SHEET;
+                    Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.TimeSheet;
                     break;
                 default:
                     Entity.TipoMovimentazione = TipoMovimentazioneCruscottoCommessa.EXTRACONTABILE; // default assoluto

@@ -654,7 +654,7 @@ namespace Pellarex.Analitica
             // not valid, NumeroRegistrazione keeps whatever it had.
             if (!String.IsNullOrWhiteSpace(movimentoComEntity.Classe))
             {
-                NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.MovimentoAnalitico, movimentoComEntity.DataRegistrazione, TipoFamigliaDocumento.Fiscale, TipoRegistro.Vendita, movimentoComEntity.Classe);
+                NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.MovimentoAnalitico, movimentoComEntity.DataRegistrazione, TipoFamigliaDocumento.Fiscale, TipoRegistro.Vendite, movimentoComEntity.Classe);
                 if (numerazioneDocumento.IsValid)
                 {
                     movimentoComEntity.NumeroRegistrazione = numerazioneDocumento.UltimoNumero;
@@ -769,7 +769,7 @@ namespace Pellarex.Analitica
             // numbering is valid.
             if (!String.IsNullOrWhiteSpace(movimentoCdcEntity.Classe))
             {
-                NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.MovimentoAnalitico, movimentoCdcEntity.DataRegistrazione, TipoFamigliaDocumento.Fiscale, TipoRegistro.Vendita, movimentoCdcEntity.Classe);
+                NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.MovimentoAnalitico, movimentoCdcEntity.DataRegistrazione, TipoFamigliaDocumento.Fiscale, TipoRegistro.Vendite, movimentoCdcEntity.Classe);
                 if (numerazioneDocumento.IsValid)
                 {
                     movimentoCdcEntity.NumeroRegistrazione = numerazioneDocumento.UltimoNumero;

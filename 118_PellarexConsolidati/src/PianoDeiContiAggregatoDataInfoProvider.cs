@@ -112,7 +112,7 @@ namespace Pellarex.Consolidati
                 return TipologiaContoAggregato.Conto;
             }
 
-            return TipologiaContoAggregato.Sottoconto;
+            return TipologiaContoAggregato.SottoConto;
         }
 
 

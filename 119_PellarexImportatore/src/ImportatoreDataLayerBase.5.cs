@@ -349,7 +349,7 @@ namespace Pellarex.Importatore
 				select.Append("INNER JOIN " + tempTableRighe + " AS TempTableRighe ON R.IdDoc = TempTableRighe.IdDoc AND R.IdRiga = TempTableRighe.IdRiga ");
 				select.Append("AND TempTableRighe.IsSelected < > " + (int) 0 + " ");
 			}
-			if (Entity.Destination == TipologiaDocumento.ORDINE_PRODUZIONE)
+			if (Entity.Destination == TipologiaDocumento.OrdineProduzione)
 			{
 				// Used only as a filter: no column is read from it, and rows whose article has no
 				// production record are dropped for production-order targets.
@@ -422,7 +422,7 @@ namespace Pellarex.Importatore
 				switch (Entity.Source)
 				{
 					case TipologiaDocumento.FATTURA_DI_ACQUISTO:
-					case TipologiaDocumento.PREVENTIVO:
+					case TipologiaDocumento.Preventivo:
 					case TipologiaDocumento.OFFERTA:
 					case TipologiaDocumento.FT_ACCOMPAGNATORIA:
 					case TipologiaDocumento.OFFERTA_FORNITORE:

@@ -40,11 +40,11 @@ namespace Pellarex.Importatore
 					newRow = (RigaDocumentoOrdineDaCliente)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDaCliente>());
 					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineDaCliente>(), newRow);
 					break;
-				case TipologiaDocumento.DdtEmesso:
+				case TipologiaDocumento.DDTEmesso:
 					newRow = (RigaDocumentoDDTEmesso)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTEmesso>());
 					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTEmesso>(), newRow);
 					break;
-				case TipologiaDocumento.DdtRicevutoDaCliente:
+				case TipologiaDocumento.DDTRicevutoDaCliente:
 					newRow = (RigaDocumentoDDTRicevutoDaCliente)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevutoDaCliente>());
 					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevutoDaCliente>(), newRow);
 					break;
@@ -72,7 +72,7 @@ namespace Pellarex.Importatore
 					newRow = (RigaDocumentoOrdineAFornitore)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineAFornitore>());
 					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoOrdineAFornitore>(), newRow);
 					break;
-				case TipologiaDocumento.DdtRicevuto:
+				case TipologiaDocumento.DDTRicevuto:
 					newRow = (RigaDocumentoDDTRicevuto)RigheDocumentoExt.CreateRow((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevuto>());
 					RigheDocumentoExt.Add((IEnumerable<RigaDocumentoBase>)mDocumentoOperativoEntity.GetRigheDocumento<RigaDocumentoDDTRicevuto>(), newRow);
 					break;
@@ -142,7 +142,7 @@ namespace Pellarex.Importatore
 							var itemPianiMps = CreateDataLayer<ImportatoreORDClienteInPianiMPS>("ImportatoreORDClienteInPianiMPS");
 							itemPianiMps.Init(entity);
 							return itemPianiMps;
-						case TipologiaDocumento.Scontrino:
+						case TipologiaDocumento.Scontrini:
 							var itemScontrini = CreateDataLayer<ImportatoreORDClientiInScontrini>("ImportatoreORDClientiInScontrini");
 							itemScontrini.Init(entity);
 							return itemScontrini;
@@ -183,7 +183,7 @@ namespace Pellarex.Importatore
 						return itemOfferte;
 					}
 
-				case TipologiaDocumento.DdtEmesso:
+				case TipologiaDocumento.DDTEmesso:
 
 					mDocumentoOperativoEntity = mDocumentoOperativoEngine.ExecuteRead<DDTEmessoEntity>();
 
@@ -191,7 +191,7 @@ namespace Pellarex.Importatore
 					itemDDTEmessi.Init(entity);
 					return itemDDTEmessi;
 
-				case TipologiaDocumento.DdtRicevutoDaCliente:
+				case TipologiaDocumento.DDTRicevutoDaCliente:
 
 					mDocumentoOperativoEntity = mDocumentoOperativoEngine.ExecuteRead<DDTRicevutoDaClienteEntity>();
 
@@ -247,7 +247,7 @@ namespace Pellarex.Importatore
 					itemORDFornitori.Init(entity);
 					return itemORDFornitori;
 
-				case TipologiaDocumento.DdtRicevuto:
+				case TipologiaDocumento.DDTRicevuto:
 
 					mDocumentoOperativoEntity = mDocumentoOperativoEngine.ExecuteRead<DDTRicevutoEntity>();
 
@@ -293,7 +293,7 @@ namespace Pellarex.Importatore
 
 					switch (mDestination)
 					{
-						case TipologiaDocumento.DdtRicevuto:
+						case TipologiaDocumento.DDTRicevuto:
 							// For the same work order and received delivery note,
 							// EntrataProdottiTerzista picks the importer. When it is set,
 							// ImportatoreOrdLavorazioneDDTRicevuto is used; otherwise
@@ -316,7 +316,7 @@ namespace Pellarex.Importatore
 
 						// A delivery note issued to a supplier is a distinct destination type from
 						// DdtEmesso and has its own importer.
-						case TipologiaDocumento.DdtEmessoAFornitore:
+						case TipologiaDocumento.DDTEmessoAFornitore:
 
 							var itemOrdLavorazioneDDTEmesso = CreateDataLayer<ImportatoreOrdLavorazioneDDTEmessoAFornitore>("ImportatoreOrdLavorazioneDDTEmessoAFornitore");
 							itemOrdLavorazioneDDTEmesso.Init(entity);
@@ -360,18 +360,18 @@ namespace Pellarex.Importatore
 			// destinations. A new destination must go inside that line's parentheses; otherwise
 			// the pair is tested without its source.
 			if (
-				Entity.Source == TipologiaDocumento.OrdineDaCliente && (Entity.Destination == TipologiaDocumento.DdtEmesso || Entity.Destination == TipologiaDocumento.FatturaEmessa || Entity.Destination == TipologiaDocumento.FatturaEmessaProvvisoria || Entity.Destination == TipologiaDocumento.RicevutaFiscale || Entity.Destination == TipologiaDocumento.RicevutaFiscaleProvvisoria) ||
-				Entity.Source == TipologiaDocumento.DdtEmesso && (Entity.Destination == TipologiaDocumento.FatturaEmessa || Entity.Destination == TipologiaDocumento.FatturaEmessaProvvisoria) ||
+				Entity.Source == TipologiaDocumento.OrdineDaCliente && (Entity.Destination == TipologiaDocumento.DDTEmesso || Entity.Destination == TipologiaDocumento.FatturaEmessa || Entity.Destination == TipologiaDocumento.FatturaEmessaProvvisoria || Entity.Destination == TipologiaDocumento.RicevutaFiscale || Entity.Destination == TipologiaDocumento.RicevutaFiscaleProvvisoria) ||
+				Entity.Source == TipologiaDocumento.DDTEmesso && (Entity.Destination == TipologiaDocumento.FatturaEmessa || Entity.Destination == TipologiaDocumento.FatturaEmessaProvvisoria) ||
 				Entity.Source == TipologiaDocumento.FatturaEmessaProvvisoria && (Entity.Destination == TipologiaDocumento.FatturaEmessa || Entity.Destination == TipologiaDocumento.FatturaEmessaProvvisoria) ||
 				Entity.Source == TipologiaDocumento.FatturaEmessa && Entity.Destination == TipologiaDocumento.NotaDiCreditoEmessa ||
 				Entity.Source == TipologiaDocumento.NotaDiCreditoEmessaProvvisoria && (Entity.Destination == TipologiaDocumento.NotaDiCreditoEmessa || Entity.Destination == TipologiaDocumento.NotaDiCreditoEmessaProvvisoria) ||
 				Entity.Source == TipologiaDocumento.RicevutaFiscaleProvvisoria && (Entity.Destination == TipologiaDocumento.RicevutaFiscale || Entity.Destination == TipologiaDocumento.RicevutaFiscaleProvvisoria) ||
-				Entity.Source == TipologiaDocumento.OrdineAFornitore && (Entity.Destination == TipologiaDocumento.DdtRicevuto || Entity.Destination == TipologiaDocumento.FatturaRicevuta || Entity.Destination == TipologiaDocumento.FatturaRicevutaProvvisoria) ||
-				Entity.Source == TipologiaDocumento.DdtRicevuto && (Entity.Destination == TipologiaDocumento.FatturaRicevuta || Entity.Destination == TipologiaDocumento.FatturaRicevutaProvvisoria) ||
+				Entity.Source == TipologiaDocumento.OrdineAFornitore && (Entity.Destination == TipologiaDocumento.DDTRicevuto || Entity.Destination == TipologiaDocumento.FatturaRicevuta || Entity.Destination == TipologiaDocumento.FatturaRicevutaProvvisoria) ||
+				Entity.Source == TipologiaDocumento.DDTRicevuto && (Entity.Destination == TipologiaDocumento.FatturaRicevuta || Entity.Destination == TipologiaDocumento.FatturaRicevutaProvvisoria) ||
 				Entity.Source == TipologiaDocumento.FatturaRicevutaProvvisoria && (Entity.Destination == TipologiaDocumento.FatturaRicevuta || Entity.Destination == TipologiaDocumento.FatturaRicevutaProvvisoria) ||
 				Entity.Source == TipologiaDocumento.FatturaRicevuta && Entity.Destination == TipologiaDocumento.NotaDiCreditoRicevuta ||
 				Entity.Source == TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria && (Entity.Destination == TipologiaDocumento.NotaDiCreditoRicevuta || Entity.Destination == TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria) ||
-				Entity.Source == TipologiaDocumento.OrdineDiLavorazione && (Entity.Destination == TipologiaDocumento.DdtRicevuto || Entity.Destination == TipologiaDocumento.FatturaRicevuta))
+				Entity.Source == TipologiaDocumento.OrdineDiLavorazione && (Entity.Destination == TipologiaDocumento.DDTRicevuto || Entity.Destination == TipologiaDocumento.FatturaRicevuta))
 			{
 				return true;
 			}

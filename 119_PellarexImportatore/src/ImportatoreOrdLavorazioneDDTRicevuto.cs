@@ -23,7 +23,7 @@ namespace Pellarex.Importatore
 
             parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Completo));
             parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, false));
-            parametriWhere.Add(new DataParameter("@TipoRiga", DataType.Int, Enum.TipoRigaDocumento.Lavorazioni));
+            parametriWhere.Add(new DataParameter("@TipoRiga", DataType.Int, Enum.TipoRigaDocumento.Lavorazione));
 
             sbSqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
             // Testing R.TipoRiga in the head query keeps only documents with at least one
@@ -61,7 +61,7 @@ namespace Pellarex.Importatore
             // Only DaFatturare and the line type are tested on lines. Closure state, registration
             // and numbering are not tested again here.
             parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, false));
-            parametriWhere.Add(new DataParameter("@TipoRiga", DataType.Int, Enum.TipoRigaDocumento.Lavorazioni));
+            parametriWhere.Add(new DataParameter("@TipoRiga", DataType.Int, Enum.TipoRigaDocumento.Lavorazione));
             sbSqlWhere.Append("AND DaFatturare = @DaFatturare AND R.TipoRiga = @TipoRiga ");
 
 
@@ -90,7 +90,7 @@ namespace Pellarex.Importatore
 
             parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Completo));
             parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, false));
-            parametriWhere.Add(new DataParameter("@TipoRiga", DataType.Int, Enum.TipoRigaDocumento.Lavorazioni));
+            parametriWhere.Add(new DataParameter("@TipoRiga", DataType.Int, Enum.TipoRigaDocumento.Lavorazione));
 
             sbSqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
             sbSqlWhere.Append("AND Registrato = 1 AND DaFatturare = @DaFatturare AND R.TipoRiga = @TipoRiga ");

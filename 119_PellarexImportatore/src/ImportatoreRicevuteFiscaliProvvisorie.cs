@@ -46,9 +46,9 @@ namespace Pellarex.Importatore
 				{
 					// TUTTI is expanded into the three order types it covers. A null TipoOrdine is
 					// compared as 0, so it passes only if one of these types has the value 0.
-					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdinePrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.PREPAGATO));
-					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineSaldo", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.SALDO));
-					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineAccorpato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.ACCORPATO));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdinePrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.Prepagato));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineSaldo", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.Saldo));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineAccorpato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.Accorpato));
 					buffWhere[2].Append("AND (ISNULL(T.TipoOrdine,0) = @TipoOrdinePrepagato OR ISNULL(T.TipoOrdine,0) = @TipoOrdineSaldo OR ISNULL(T.TipoOrdine,0) = @TipoOrdineAccorpato) ");
 
 					dataParameters.Add(new EstroAF.DataParameter("@TipoServizioPrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoServizioPrepagato.DEFINITO));
@@ -58,7 +58,7 @@ namespace Pellarex.Importatore
 				}
 				else
 				{
-					if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.SALDO)
+					if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.Saldo)
 					{
 						dataParameters.Add(new EstroAF.DataParameter("@TipoServizioPrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoServizioPrepagato.DEFINITO));
 						buffWhere[2].Append("AND ISNULL(MAGAnagraficaArticoli.TipoServizioPrepagato,0) != @TipoServizioPrepagato ");
@@ -117,7 +117,7 @@ namespace Pellarex.Importatore
 
 			buffWhere = this.ComponiSQLRighe(tempTableTeste, tempTableRigheDocumento, ref dataParameters);
 
-			if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.SALDO || this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TUTTI)
+			if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.Saldo || this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TUTTI)
 			{
 				dataParameters.Add(new EstroAF.DataParameter("@TipoServizioPrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoServizioPrepagato.DEFINITO));
 				buffWhere[2].Append("AND ISNULL(MAGAnagraficaArticoli.TipoServizioPrepagato,0) != @TipoServizioPrepagato ");
@@ -166,9 +166,9 @@ namespace Pellarex.Importatore
 				//Tutti gli ordini
 				if (this.Entity.TipoDocumentoPrepagati == Pellarex.Enum.TipoOrdinePrepagati.TUTTI)
 				{
-					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdinePrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.PREPAGATO));
-					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineSaldo", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.SALDO));
-					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineAccorpato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.ACCORPATO));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdinePrepagato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.Prepagato));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineSaldo", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.Saldo));
+					dataParameters.Add(new EstroAF.DataParameter("@TipoOrdineAccorpato", EstroAF.DataType.Int, Pellarex.Enum.TipoOrdinePrepagati.Accorpato));
 					buffWhere[2].Append("AND (ISNULL(T.TipoOrdine,0) = @TipoOrdinePrepagato OR ISNULL(T.TipoOrdine,0) = @TipoOrdineSaldo OR ISNULL(T.TipoOrdine,0) = @TipoOrdineAccorpato) ");
 				}
 				else

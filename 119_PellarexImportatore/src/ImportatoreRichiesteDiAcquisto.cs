@@ -76,7 +76,7 @@ namespace Pellarex.Importatore
             // check is repeated in both line queries, so headers and lines agree.
             if (this.Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitori)
             {
-                dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Int, Enum.TipoRigaDocumento.SERVIZIO));
+                dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Int, Enum.TipoRigaDocumento.Servizio));
                 buffWhere[2].Append("AND TipoRiga <> @TipoRigaServizio ");
             }
 
@@ -149,7 +149,7 @@ namespace Pellarex.Importatore
 
             if (this.Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitori)
             {
-                dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Int, Enum.TipoRigaDocumento.SERVIZIO));
+                dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Int, Enum.TipoRigaDocumento.Servizio));
                 buffWhere[2].Append("AND TipoRiga <> @TipoRigaServizio ");
             }
 
@@ -192,7 +192,7 @@ namespace Pellarex.Importatore
 
             if (this.Entity.Destination == TipologiaDocumento.ConfermaOrdineFornitori)
             {
-                dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Int, Enum.TipoRigaDocumento.SERVIZIO));
+                dataParameters.Add(new EstroAF.DataParameter("@TipoRigaServizio", EstroAF.DataType.Int, Enum.TipoRigaDocumento.Servizio));
                 buffWhere[2].Append("AND TipoRiga <> @TipoRigaServizio ");
             }
 

@@ -125,12 +125,12 @@ namespace Pellarex.Consolidati
          TipologiaConto.ReadonlyValues.Clear();
          // Sottoconto stays read-only for every account type, because the branches below only ever
          // add or remove Conto and Gruppo.
-         TipologiaConto.ReadonlyValues.Add((int)TipologiaContoAggregato.Sottoconto);
+         TipologiaConto.ReadonlyValues.Add((int)TipologiaContoAggregato.SottoConto);
 
          switch (Entity.TipoConto)
          {
             case TipologiaContoAggregato.Gruppo:
-            case TipologiaContoAggregato.Sottoconto:
+            case TipologiaContoAggregato.SottoConto:
                TipologiaConto.ReadonlyValues.Add((int)TipologiaContoAggregato.Conto);
                TipologiaConto.ReadonlyValues.Add((int)TipologiaContoAggregato.Gruppo);
                break;
@@ -176,7 +176,7 @@ namespace Pellarex.Consolidati
                Natura.IsReadOnly = true;
                break;
 
-            case TipologiaContoAggregato.Sottoconto:
+            case TipologiaContoAggregato.SottoConto:
                // A sub-account's nature is locked when the loaded account has sub-accounts of its
                // own.
                Natura.IsReadOnly = Entity.PianoDeiContiAggregatoEDI.HasSottoconti;
@@ -188,7 +188,7 @@ namespace Pellarex.Consolidati
          // poi sovrascritta in fase di calcolo)
          SezioneBilancio.ReadonlyValues.Clear();
          // Only sub-accounts can choose a section. Every other type has all three values locked.
-         if( Entity.TipoConto != TipologiaContoAggregato.Sottoconto )
+         if( Entity.TipoConto != TipologiaContoAggregato.SottoConto )
          { 
             SezioneBilancio.ReadonlyValues.Add((int)SezioneBilancioEnum.Si);
             SezioneBilancio.ReadonlyValues.Add((int)SezioneBilancioEnum.Indeterminato);

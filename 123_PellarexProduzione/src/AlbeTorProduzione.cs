@@ -409,7 +409,7 @@ namespace Pellarex.Produzione
         }
 
         /// <summary>
-        /// Same as the finished-product variant, but with TipoElementoProduzione.Materiali.
+        /// Same as the finished-product variant, but with TipoElementoProduzione.Materiale.
         /// </summary>
         public static DettagliVersamentoLavoratoResult GetRigheDettagliRigaMaterialiVersamentoLavoratoResult(
             this EDIAbstractFactoryBase instance,
@@ -424,7 +424,7 @@ namespace Pellarex.Produzione
                 TipoDocumento = tipoDocumento,
                 IdDocumento = idDocumento,
                 IdRiga = idRiga,
-                TipoElementoProduzione = TipoElementoProduzione.Materiali,
+                TipoElementoProduzione = TipoElementoProduzione.Materiale,
                 DettagliModificati = dettagliModificatiRighe
             };
             return instance.GetEntityDataInfo<DettagliVersamentoLavoratoResult>("DettagliVersamentoLavorato", parameters);

@@ -84,7 +84,7 @@ namespace Pellarex.Produzione
                         if (GeneraAnaliticaComPrelVers)
                         {
 
-                            if (TipoValorizzazioneAnalitica == TipoValorizzazioneAnalitica.Nessuna)
+                            if (TipoValorizzazioneAnalitica == TipoValorizzazioneAnalitica.Nessuno)
                                 messageList.Add(new MessageItem("Impostare un criterio di valorizzazione per il movimento analitico", -1, MessageType.Error));
 
                             if (TipoValorizzazioneAnalitica == TipoValorizzazioneAnalitica.ValoreDistinta)
@@ -189,7 +189,7 @@ namespace Pellarex.Produzione
 
                             rowValidationRigheFasi.Add(new RowValidation<RigaFaseOrdineProduzione>
                             {
-                                Predicate = a => a.TipoRiga == TipoFaseProduzione.Nessuna,
+                                Predicate = a => a.TipoRiga == TipoFaseProduzione.Nessuno,
                                 Message = (row, pos) => new MessageItem("Riga: {0} - Impostare il Tipo Fase", -1, MessageType.Error, pos)
                             });
 

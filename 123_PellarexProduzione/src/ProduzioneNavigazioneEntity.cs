@@ -21,7 +21,7 @@ namespace Pellarex.Produzione
 
         public override string TabellaDettaglioEvasione { get => "PRDMPSDettaglioEvasione"; }
 
-        public override TipologiaDocumento TipoDocumento { get => TipologiaDocumento.MPS; }
+        public override TipologiaDocumento TipoDocumento { get => TipologiaDocumento.Mps; }
     }
     
     [DataContract(Namespace = "http://www.pellarex.example/entity")]

@@ -801,7 +801,7 @@ namespace Pellarex.Common
                 {
                     case TipoVisualizzazioneAnalitica.Totale:
                         break;
-                    case TipoVisualizzazioneAnalitica.SoloCDC:
+                    case TipoVisualizzazioneAnalitica.SoloCdC:
                         ImpostaRettificheSoloCdC(righeCheckCapienza, controlloSforamentoBloccante, ref creaRettifiche);
                         break;
                     case TipoVisualizzazioneAnalitica.SoloContoAnalitico:
@@ -848,7 +848,7 @@ namespace Pellarex.Common
                     AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CDCContoAnalitico);
                     if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
                     {
-                        AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCDC);
+                        AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCdC);
                         if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
                         {
                             AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloContoAnalitico);
@@ -883,7 +883,7 @@ namespace Pellarex.Common
                 }
                 if (scoperto > 0)
                 {
-                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.SoloCDC);
+                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.SoloCdC);
                     CalcoloScoperto(righeDaControllare, rigaCheckCapienza.ProblemaMese, rigaCheckCapienza.IdFornitore, ref scoperto);
                 }
                 if (scoperto > 0)
@@ -919,7 +919,7 @@ namespace Pellarex.Common
             AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CDCScsotto);
             if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
             {
-                AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCDC);
+                AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCdC);
                 if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
                 {
                     AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.Totale);
@@ -936,7 +936,7 @@ namespace Pellarex.Common
                 }
                 if (scoperto > 0)
                 {
-                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.SoloCDC);
+                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.SoloCdC);
                     CalcoloScoperto(righeDaControllare, rigaCheckCapienza.ProblemaMese, rigaCheckCapienza.IdFornitore, ref scoperto);
                 }
                 if (scoperto > 0)
@@ -969,7 +969,7 @@ namespace Pellarex.Common
             AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.CDCContoAnalitico);
             if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
             {
-                AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCDC);
+                AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCdC);
                 if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
                 {
                     AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloContoAnalitico);
@@ -992,7 +992,7 @@ namespace Pellarex.Common
                 }
                 if (scoperto > 0)
                 {
-                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.SoloCDC);
+                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.SoloCdC);
                     CalcoloScoperto(righeDaControllare, rigaCheckCapienza.ProblemaMese, rigaCheckCapienza.IdFornitore, ref scoperto);
                 }
                 // In this view the analytic-account-only rows are used as donors only when
@@ -1070,7 +1070,7 @@ namespace Pellarex.Common
         {
             decimal scoperto = 0;
             List<RigaCheckCapienza> righeProblematiche = new List<RigaCheckCapienza>();
-            AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCDC);
+            AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.SoloCdC);
             if (!mParametriBDGEconomico.AnaliticaBloccanteInCompilazioneBudget && righeProblematiche.Count == 0)
             {
                 AggiungiBudgetProblematici(righeProblematiche, righeCheckCapienza, TipoVisualizzazioneAnalitica.Totale);
@@ -1081,7 +1081,7 @@ namespace Pellarex.Common
                 rigaCheckCapienza.ChiusuraRettifica = scoperto;
                 if (scoperto > 0 && rigaCheckCapienza.IdFornitore > 0) //se scoperto > 0 e anagrafica associata controllo gli scoperti dello stesso fornitore anche sul totale
                 {
-                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.SoloCDC);
+                    List<RigaCheckCapienza> righeDaControllare = GetRigheCapienzaPerTipologia(righeCheckCapienza, rigaCheckCapienza, TipoVisualizzazioneAnalitica.SoloCdC);
                     CalcoloScoperto(righeDaControllare, rigaCheckCapienza.ProblemaMese, rigaCheckCapienza.IdFornitore, ref scoperto);
                 }
                 if (scoperto > 0)
@@ -1119,7 +1119,7 @@ namespace Pellarex.Common
             {
                 switch (tipoVisualizzazioneAnaliticaRiga)
                 {
-                    case TipoVisualizzazioneAnalitica.SoloCDC:
+                    case TipoVisualizzazioneAnalitica.SoloCdC:
                     case TipoVisualizzazioneAnalitica.SoloContoAnalitico:
 
                         // A CdC-only or analytic-account-only row falls back to total rows, those
@@ -1175,7 +1175,7 @@ namespace Pellarex.Common
             {
                 case TipoVisualizzazioneAnalitica.Totale:
                     return righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
-                case TipoVisualizzazioneAnalitica.SoloCDC:
+                case TipoVisualizzazioneAnalitica.SoloCdC:
                     return righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (!string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
                 case TipoVisualizzazioneAnalitica.SoloContoAnalitico:
                     return righeCheckCapienza.Where(p => p != rigaCheckCapienza && p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == false && (string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && !string.IsNullOrEmpty(p.CodContoAnalitico))).ToList();
@@ -1419,7 +1419,7 @@ namespace Pellarex.Common
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese != RicorrenzaAnnualeMese.Nessuno && (string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico))));
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == true && p.TipoRipartizione == TipoRipartizioneGestioneStanziamento.OrdineAConsuntivo && (string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico))));
                     break;
-                case TipoVisualizzazioneAnalitica.SoloCDC:
+                case TipoVisualizzazioneAnalitica.SoloCdC:
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese != RicorrenzaAnnualeMese.Nessuno && !string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico)));
                     budgetProblematici.AddRange(righeCheckCapienza.Where(p => p.ProblemaMese == RicorrenzaAnnualeMese.Nessuno && p.ProblemaTotale == true && p.TipoRipartizione == TipoRipartizioneGestioneStanziamento.OrdineAConsuntivo && !string.IsNullOrEmpty(p.CodCdc) && string.IsNullOrEmpty(p.CodSottoCdc) && string.IsNullOrEmpty(p.CodContoAnalitico)));
                     break;
@@ -1456,7 +1456,7 @@ namespace Pellarex.Common
             }
             if (!string.IsNullOrEmpty(rigaCheckCapienza.CodCdc) && string.IsNullOrEmpty(rigaCheckCapienza.CodContoAnalitico) && string.IsNullOrEmpty(rigaCheckCapienza.CodSottoCdc))
             {
-                return TipoVisualizzazioneAnalitica.SoloCDC;
+                return TipoVisualizzazioneAnalitica.SoloCdC;
             }
             if (string.IsNullOrEmpty(rigaCheckCapienza.CodCdc) && !string.IsNullOrEmpty(rigaCheckCapienza.CodContoAnalitico) && string.IsNullOrEmpty(rigaCheckCapienza.CodSottoCdc))
             {

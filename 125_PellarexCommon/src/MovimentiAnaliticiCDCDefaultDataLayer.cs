@@ -257,7 +257,7 @@ namespace Pellarex.Common
 					queryBuilder.Append("WHERE CodArt = @key");
 
 					break;
-                case TipoMovimentoAnalitico.Materiali:
+                case TipoMovimentoAnalitico.Materiale:
                 // ProduzioneMateriali shares the purchase-material columns with Materiali.
                 // SemilavoratoFinito below reads the same columns too.
                 case TipoMovimentoAnalitico.ProduzioneMateriali:
@@ -478,7 +478,7 @@ namespace Pellarex.Common
 					// bought-in processing come from the phase record.
 					switch (tipoMovimentoAnalitico)
 					{
-						case TipoMovimentoAnalitico.Materiali:
+						case TipoMovimentoAnalitico.Materiale:
 							queryBuilder.Append("SELECT ANAPDC2.CodConto, ANAPDC2.Descrizione ");
 							queryBuilder.Append("FROM MAGAnagraficaArticoli ");
 
@@ -586,7 +586,7 @@ namespace Pellarex.Common
 				case TipoConsuntivazioneProduzione.Centri:
 					// Work centres hold no materials accounts, so Materiali builds no query and
 					// keeps the base result.
-					if (tipoMovimentoAnalitico != TipoMovimentoAnalitico.Materiali)
+					if (tipoMovimentoAnalitico != TipoMovimentoAnalitico.Materiale)
 					{
 						queryBuilder.Append("SELECT APC.CodConto, APC.Descrizione ");
 						queryBuilder.Append("FROM PRDCentrilavoro ");
@@ -686,9 +686,9 @@ namespace Pellarex.Common
             
 			dataParameters.Add(new DataParameter("@Key", DataType.String, codCategoriaProd));
             // Both cases below filter on TipoArticolo equal to the integer value of
-            // TipoMovimentoAnalitico.Materiali. The @Key value is matched against the item code
+            // TipoMovimentoAnalitico.Materiale. The @Key value is matched against the item code
             // CodArt.
-            dataParameters.Add(new DataParameter("@TipoLavorazione", DataType.Int, TipoMovimentoAnalitico.Materiali));
+            dataParameters.Add(new DataParameter("@TipoLavorazione", DataType.Int, TipoMovimentoAnalitico.Materiale));
 
             // Movement types with no case here return the base result unchanged.
             switch (tipoMovimentoAnalitico)
@@ -716,7 +716,7 @@ namespace Pellarex.Common
                         contoAnalitico.IsValid = false;
 
                     break;
-                case TipoMovimentoAnalitico.Materiali:
+                case TipoMovimentoAnalitico.Materiale:
                     queryBuilder.Append("SELECT ANAPDC2.CodConto, ANAPDC2.Descrizione ");
                     queryBuilder.Append("FROM MAGAnagraficaArticoli a ");
 
@@ -772,10 +772,10 @@ namespace Pellarex.Common
                 switch (causaleMagazzino.TipoRipartizioneAnalitica)
                 {
                     case TipoRipartoCdcCom.ProgressiviAcquisti:
-                        tipoRegistro = TipoRegistro.Acquisto;
+                        tipoRegistro = TipoRegistro.Acquisti;
                         break;
                     case TipoRipartoCdcCom.ProgressiviVendite:
-                        tipoRegistro = TipoRegistro.Vendita;
+                        tipoRegistro = TipoRegistro.Vendite;
                         break;
                 }
             }
@@ -785,7 +785,7 @@ namespace Pellarex.Common
 
 			switch (tipoRegistro)
             {
-                case TipoRegistro.Acquisto:
+                case TipoRegistro.Acquisti:
                     queryBuilder.Append("SELECT ANAPDC2.CodConto, ANAPDC2.Descrizione ");
                     queryBuilder.Append("FROM MAGAnagraficaArticoli a ");
 
@@ -803,7 +803,7 @@ namespace Pellarex.Common
 
                     break;
 
-                case TipoRegistro.Vendita:
+                case TipoRegistro.Vendite:
                 // Customer documents take the same sales columns as the sales register.
                 case TipoRegistro.DocumentiClienti:
                     queryBuilder.Append("SELECT ANAPDC4.CodConto, ANAPDC4.Descrizione ");
@@ -852,7 +852,7 @@ namespace Pellarex.Common
 			{
 				return contoAnalitico;
 			}
-			else if (tipoRegistro == TipoRegistro.Acquisto)
+			else if (tipoRegistro == TipoRegistro.Acquisti)
 			{
 				if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
 				{
@@ -863,7 +863,7 @@ namespace Pellarex.Common
 					queryBuilder.Append("LEFT JOIN ANAPianoConti ANAPDC ON ANAPDC.CodConto = a.CodContoANAAcqComDefault ");
 				}
 			}
-			else if (tipoRegistro == TipoRegistro.Vendita || tipoRegistro == TipoRegistro.DocumentiClienti)
+			else if (tipoRegistro == TipoRegistro.Vendite || tipoRegistro == TipoRegistro.DocumentiClienti)
 			{
 				if (TipoMovimentazioneAnalitica == TipoMovimentazioneAnalitica.CentriDiCosto)
 				{

@@ -2010,7 +2010,7 @@ namespace Pellarex.Common
         /// property is given; otherwise they get an empty string, which callers turn into the
         /// company default class.
         /// </summary>
-        private string GetClasseDefaultMovimentoCom(Enum.TipoFamigliaDocumento tipoFamiglia, string classeDefaultMovimentiCom, string proprieta, Enum.TipoFamigliaDocumento tipoFamigliaDocumentoCollegato = Enum.TipoFamigliaDocumento.Nessuna)
+        private string GetClasseDefaultMovimentoCom(Enum.TipoFamigliaDocumento tipoFamiglia, string classeDefaultMovimentiCom, string proprieta, Enum.TipoFamigliaDocumento tipoFamigliaDocumentoCollegato = Enum.TipoFamigliaDocumento.Nessuno)
         {
             if (string.IsNullOrWhiteSpace(classeDefaultMovimentiCom))
             {

@@ -182,7 +182,7 @@ namespace Pellarex.Common
                         // movement type. Movement types not listed here leave the result empty.
                         switch (tipoMovimentoAnalitico)
                         {
-                            case Enum.TipoMovimentoAnalitico.Materiali:
+                            case Enum.TipoMovimentoAnalitico.Materiale:
                                 contoAnalitico = GetContoAnaliticoLavorazione(codCateogiraLav, tipoMovimentoAnalitico, tipoRiparto);
                                 break;
                             case Enum.TipoMovimentoAnalitico.RicaviManodopera:
@@ -273,7 +273,7 @@ namespace Pellarex.Common
                             case Enum.TipoArticolo.Articolo:
                                 return GetContoAnalitico(codCategoriaProd, tipoRegistro);
                             case Enum.TipoArticolo.Lavorazione:
-                                return GetContoAnalitico(codCategoriaProd, Enum.TipoMovimentoAnalitico.Materiali);
+                                return GetContoAnalitico(codCategoriaProd, Enum.TipoMovimentoAnalitico.Materiale);
                         }
                     }
                     break;
@@ -489,7 +489,7 @@ namespace Pellarex.Common
 
             switch (tipoCentroDiCosto)
             {
-                case Enum.TipoDefaultCDC.PianodeiConti:
+                case Enum.TipoDefaultCDC.PianoDeiConti:
                     if (!string.IsNullOrWhiteSpace(pianodeiContiEDI.CodCdc))
                     {
                         centroDiCostoDefault.IsValid = true;
@@ -522,7 +522,7 @@ namespace Pellarex.Common
 
                             // Asset rows read the centre stored on the asset product. All other
                             // row types read the operational product's purchase or sales centre.
-                            if (parametriDefaultAnaliticaEntity.TipoRiga != Enum.TipoRigaDocumento.Cespiti)
+                            if (parametriDefaultAnaliticaEntity.TipoRiga != Enum.TipoRigaDocumento.Cespite)
                             {
                                 // Purchase causali read the product's purchase centre and sales
                                 // causali read its sales centre. Any other split type leaves the
@@ -625,7 +625,7 @@ namespace Pellarex.Common
                 case Enum.TipoRigaDocumento.Lavorazione:
                     prodotto = AlbeTorCommon.GetProdottiLavorazioni(AlbeTor, articolo, dataDocumento);
                     break;
-                case Enum.TipoRigaDocumento.Cespiti:
+                case Enum.TipoRigaDocumento.Cespite:
                     prodotto = AlbeTorCommon.GetProdottiCespiti(AlbeTor, articolo, dataDocumento);
                     break;
                 default:

@@ -35,8 +35,8 @@ namespace Pellarex.Common
     }
     public virtual void CreaNumerazione(DataDB db, DateTime dataEsercizio)
     {
-      // TipoFamigliaDocumento.Nessuna is passed when no family applies.
-      CreaNumerazione(db, dataEsercizio, TipoFamigliaDocumento.Nessuna);
+      // TipoFamigliaDocumento.Nessuno is passed when no family applies.
+      CreaNumerazione(db, dataEsercizio, TipoFamigliaDocumento.Nessuno);
     }
     public virtual void CreaNumerazione(DataDB db, DateTime dataEsercizio, TipoFamigliaDocumento tipoFamiglia)
     {
@@ -323,7 +323,7 @@ namespace Pellarex.Common
       // These document types never get a prefix, whatever the table holds.
       if (dt.Rows.Count > 0)
         if ((strutturaDocumento.TipoDocumento != TipologiaDocumento.StampaMovimentiMagazzino) &
-          (strutturaDocumento.TipoDocumento != TipologiaDocumento.Scontrino) &
+          (strutturaDocumento.TipoDocumento != TipologiaDocumento.Scontrini) &
           (strutturaDocumento.TipoDocumento != TipologiaDocumento.StampaMovimentiCosteggiati) &
           (strutturaDocumento.TipoDocumento != TipologiaDocumento.MovimentiPeriodoDiManodopera) &
           (strutturaDocumento.TipoDocumento != TipologiaDocumento.MovimentiGiornalieriManodopera))
@@ -337,7 +337,7 @@ namespace Pellarex.Common
       // Suffixes are dropped for the same types as prefixes, plus the four kinds of distinta.
       if (dt.Rows.Count > 0)
         if ((strutturaDocumento.TipoDocumento != TipologiaDocumento.StampaMovimentiMagazzino) &
-          (strutturaDocumento.TipoDocumento != TipologiaDocumento.Scontrino) &
+          (strutturaDocumento.TipoDocumento != TipologiaDocumento.Scontrini) &
           (strutturaDocumento.TipoDocumento != TipologiaDocumento.Incassi) &
           (strutturaDocumento.TipoDocumento != TipologiaDocumento.Pagamenti) &
           (strutturaDocumento.TipoDocumento != TipologiaDocumento.Effetti) &
@@ -383,7 +383,7 @@ namespace Pellarex.Common
       bool retval;
       switch (tipoRegistro)
       {
-        case TipoRegistro.NESSUNO:
+        case TipoRegistro.Nessuno:
           // For distinte the company parameters decide. Manual is the inverse of the "automatic"
           // flag of that distinta kind.
           if ((tipoDocumento == TipologiaDocumento.Incassi) ||
@@ -554,7 +554,7 @@ namespace Pellarex.Common
       // & binds tighter than |, so this reads as (PrimaNota on NESSUNO) OR any listed type. Those
       // use the fiscal year code; all others use the calendar year of the registration date.
       if ((strutturaDocumento.TipoDocumento == TipologiaDocumento.PrimaNota) &
-        (strutturaDocumento.TipoRegistro == TipoRegistro.NESSUNO) |
+        (strutturaDocumento.TipoRegistro == TipoRegistro.Nessuno) |
         ((strutturaDocumento.TipoDocumento == TipologiaDocumento.Proforma) |
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.ReverseProforma) |
         (strutturaDocumento.TipoDocumento == TipologiaDocumento.StampaMovimentiMagazzino) |
@@ -588,7 +588,7 @@ namespace Pellarex.Common
         case TipologiaDocumento.BilancioDiVerifica:
           // The VAT register parameter exists only when a register is set, matching the
           // COGNumerazioniIva query.
-          if (strutturaDocumento.TipoRegistro != TipoRegistro.NESSUNO)
+          if (strutturaDocumento.TipoRegistro != TipoRegistro.Nessuno)
             par.Add(new DataParameter("@tipoRegistroIva", DataType.Int, strutturaDocumento.TipoRegistro));
           break;
       }
@@ -608,7 +608,7 @@ namespace Pellarex.Common
           // Accounting documents with no register are numbered by sectional in
           // COGNumerazioniContabili. With a register they use COGNumerazioniIva, keyed by year,
           // register and sectional.
-          if (strutturaDocumento.TipoRegistro == TipoRegistro.NESSUNO)
+          if (strutturaDocumento.TipoRegistro == TipoRegistro.Nessuno)
             q.Append("SELECT * FROM COGNumerazioniContabili " +
               "WHERE CodEsercizio = @annoEsercizio AND Sezionale = @codiceNumerazione");
           else
@@ -687,7 +687,7 @@ namespace Pellarex.Common
           q.Append("SELECT * FROM MAGNumerazioniMov " +
             "WHERE CodEsercizio = @annoEsercizio ");
           break;
-        case TipologiaDocumento.Scontrino:
+        case TipologiaDocumento.Scontrini:
           q.Append("SELECT * FROM MAGScontriniNumerazioni " +
             "WHERE Anno = @annoEsercizio AND CodClasse = @codiceNumerazione ");
           break;
@@ -736,7 +736,7 @@ namespace Pellarex.Common
           q.Append("SELECT * FROM TSHClassiTimeSheet " +
             "WHERE Anno = @annoEsercizio AND CodClasse = @codiceNumerazione ");
           break;
-        case TipologiaDocumento.NotaSpesa:
+        case TipologiaDocumento.NotaSpese:
           q.Append("SELECT * FROM TSHClassiNoteSpese " +
             "WHERE Anno = @annoEsercizio AND CodClasse = @codiceNumerazione ");
           break;
@@ -796,7 +796,7 @@ namespace Pellarex.Common
       {
         switch (strutturaDocumento.TipoRegistro)
         {
-          case TipoRegistro.NESSUNO:
+          case TipoRegistro.Nessuno:
             sb.Append("P");
             break;
           case TipoRegistro.ACQUISTISIMPLEAVVISO:

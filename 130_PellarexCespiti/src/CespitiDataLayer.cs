@@ -3084,7 +3084,7 @@ namespace Pellarex.Cespiti
             string strTest = string.Empty;
             switch (par.TipoGestioneMatricolaCespiti)
             {
-                case TipoGenerazioneMatricola.CESPITE:
+                case TipoGenerazioneMatricola.Cespite:
                     strTest = codiceAnagrafica;
                     break;
                 case TipoGenerazioneMatricola.CATEGORIA:
@@ -3261,7 +3261,7 @@ namespace Pellarex.Cespiti
             if (!string.IsNullOrWhiteSpace(movimentoCespite.Classe))
             {
                 // A protocol number is set only when a class is given and the numbering is found.
-                NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.MovimentiCespiti, movimentoCespite.DataRegistrazione, TipoFamigliaDocumento.Nessuna, TipoRegistro.Nessuno, movimentoCespite.Classe);
+                NumerazioneDocumento numerazione = AlbeTorCommon.GetNumerazioneDocumento(this.AlbeTor, TipologiaDocumento.MovimentiCespiti, movimentoCespite.DataRegistrazione, TipoFamigliaDocumento.Nessuno, TipoRegistro.Nessuno, movimentoCespite.Classe);
                 if (numerazione.IsValid)
                 {
                     movimentoCespite.Protocollo = numerazione.UltimoNumero;

@@ -442,7 +442,7 @@ namespace Pellarex.Common
                     break;
                                                  
                 //Produzione-MPS
-                case TipologiaDocumento.MPS:
+                case TipologiaDocumento.Mps:
                     // The type is a constant here. The WHERE clause makes the query return nothing
                     // unless the requested type equals that same constant.
                     sb.Append("SELECT TipoDocumento = 96, IdDocumento = T.IdMPS, NumeroDocumento = T.NumeroMPS, T.DataRegistrazione, DataDocumento = T.DataRegistrazione, T.Descrizione ");

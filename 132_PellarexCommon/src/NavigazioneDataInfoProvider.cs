@@ -102,7 +102,7 @@ namespace Pellarex.Common
                         righeRitorno.Add(new RigaListaBase(new TextItem("Fase").Text, (string.IsNullOrWhiteSpace(documento.Descrizione) ? string.Empty : documento.Descrizione.ToString())));
                         break;
                     case TipologiaDocumento.ORDINE:
-                    case TipologiaDocumento.PREVENTIVO:
+                    case TipologiaDocumento.Preventivo:
                         righeRitorno.Add(new RigaListaBase(new TextItem("Data Registrazione").Text, (DBHelper.IsNullDate(documento.DataRegistrazione) ? string.Empty : documento.DataRegistrazione.ToString(infoFormato))));
                         righeRitorno.Add(new RigaListaBase(new TextItem("Numero Documento").Text, (string.IsNullOrWhiteSpace(documento.NumeroDocumento) ? string.Empty : documento.NumeroDocumento.ToString())));
                         righeRitorno.Add(new RigaListaBase(new TextItem("Tipo Ripartizione").Text, documento.TipoRipartizione.ToString()));
@@ -111,16 +111,16 @@ namespace Pellarex.Common
                         String tipomovimento = "Generico";
                         switch (documento.TipoMovimento)
                         {
-                            case TipoMovimentoAnalitico.MATERIALE:
+                            case TipoMovimentoAnalitico.Materiale:
                                 tipomovimento = "Materiale";
                                 break;
-                            case TipoMovimentoAnalitico.MANODOPERA:
+                            case TipoMovimentoAnalitico.Manodopera:
                                 tipomovimento = "Manodopera";
                                 break;
-                            case TipoMovimentoAnalitico.LAVORAZIONEESTERNA:
+                            case TipoMovimentoAnalitico.LavorazioneEsterna:
                                 tipomovimento = "Lavorazione Esterna";
                                 break;
-                            case TipoMovimentoAnalitico.LAVORAZIONEINTERNA:
+                            case TipoMovimentoAnalitico.LavorazioneInterna:
                                 tipomovimento = "Lavorazione Interna";
                                 break;
                         }

@@ -130,15 +130,15 @@ namespace Pellarex.Common
                     case TipoRigaDocumento.Servizi:
                         mProdottiOperativi = AlbeTorCommon.GetProdottiServizi(AlbeTor, mParametri.Prodotto);
                         break;
-                    case TipoRigaDocumento.Cespiti:
+                    case TipoRigaDocumento.Cespite:
                         mProdottiOperativi = AlbeTorCommon.GetProdottiCespiti(AlbeTor, mParametri.Prodotto);
 
                         break;
-                    case TipoRigaDocumento.Costi:
+                    case TipoRigaDocumento.Costo:
                         mProdottiOperativi = AlbeTorCommon.GetProdottiCosti(AlbeTor, mParametri.Prodotto);
 
                         break;
-                    case TipoRigaDocumento.Lavorazioni:
+                    case TipoRigaDocumento.Lavorazione:
                         mProdottiOperativi = AlbeTorCommon.GetProdottiLavorazioni(AlbeTor, mParametri.Prodotto);
                         break;
                 }
@@ -164,7 +164,7 @@ namespace Pellarex.Common
                         mCategoriaScontoProdotto = ((ProdottiOperativi) mProdottiOperativi).CategoriaScontoArticoloCliente;
                         break;
                     case TipoAnagrafica.Fornitori:
-                        if (mParametri.TipoRiga != TipoRigaDocumento.Cespiti && mParametri.TipoRiga != TipoRigaDocumento.Costi)
+                        if (mParametri.TipoRiga != TipoRigaDocumento.Cespite && mParametri.TipoRiga != TipoRigaDocumento.Costo)
                         {
                             mCategoriaScontoProdotto = ((ProdottiOperativi) mProdottiOperativi).CategoriaScontoArticoloFornitore;
                         }
@@ -181,7 +181,7 @@ namespace Pellarex.Common
                 // and from document properties for everything else.
                 if (mParametri.TipoFamiglia == TipoFamigliaDocumento.Magazzino)
                 {
-                    if (mParametri.TipoDocumento == TipologiaDocumento.Scontrino)
+                    if (mParametri.TipoDocumento == TipologiaDocumento.Scontrini)
                         InitDaScontrino();
                     else
                         InitDaCausaleMagazzino();
@@ -295,16 +295,16 @@ namespace Pellarex.Common
             {
                 if ((mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione
                      && (mParametri.TipoRiga != TipoRigaDocumento.NoteGenerali
-                         || mParametri.TipoRiga != TipoRigaDocumento.Lavorazioni))
+                         || mParametri.TipoRiga != TipoRigaDocumento.Lavorazione))
                     || (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.NessunaImpostazione
-                        && mParametri.TipoRiga == TipoRigaDocumento.Lavorazioni))
+                        && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
                 {
                     decimal fattoreConversione = 1M;
 
                     // Processing rows take the purchase cost and purchase unit for suppliers, and
                     // the selling price and sales unit otherwise. Both detail amounts use the same
                     // factor.
-                    if (mParametri.TipoRiga == TipoRigaDocumento.Lavorazioni)
+                    if (mParametri.TipoRiga == TipoRigaDocumento.Lavorazione)
                     {
                         if (mParametri.TipoAnagrafica == TipoAnagrafica.Fornitori)
                         {
@@ -336,7 +336,7 @@ namespace Pellarex.Common
                         mEntityInstance.Dettaglio.ProdottoVenditaImporto = mParametri.CambioDocumento.ValutaBase.ArrotondaValoreUnitario(fattoreConversione * ((ProdottiOperativi) mProdottiOperativi).PrezzoVendita);
                         mEntityInstance.Dettaglio.ProdottoAcquistoImporto = mParametri.CambioDocumento.ValutaBase.ArrotondaValoreUnitario(fattoreConversione * ((ProdottiOperativi) mProdottiOperativi).ImportoCosto);
                     }
-                    else if (mParametri.TipoRiga != TipoRigaDocumento.Cespiti)
+                    else if (mParametri.TipoRiga != TipoRigaDocumento.Cespite)
                     {
                         if (mParametri.TipoAnagrafica == TipoAnagrafica.Fornitori)
                         {
@@ -381,13 +381,13 @@ namespace Pellarex.Common
         {
             if (mProdottiOperativi.IsValid)
             {
-                if (mParametri.TipoRiga != TipoRigaDocumento.Cespiti)
+                if (mParametri.TipoRiga != TipoRigaDocumento.Cespite)
                 {
                     if ((mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione
                          && (mParametri.TipoRiga != TipoRigaDocumento.NoteGenerali
-                             || mParametri.TipoRiga != TipoRigaDocumento.Lavorazioni))
+                             || mParametri.TipoRiga != TipoRigaDocumento.Lavorazione))
                         || (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.NessunaImpostazione
-                            && mParametri.TipoRiga == TipoRigaDocumento.Lavorazioni))
+                            && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
                     {
                         if (mParametri.TipoAnagrafica == TipoAnagrafica.Fornitori)
                         {
@@ -400,7 +400,7 @@ namespace Pellarex.Common
                                 mEntityInstance.Sconto3 = ((ProdottiOperativi) mProdottiOperativi).ScontoAcquisto3;
                                 mEntityInstance.Sconto4 = ((ProdottiOperativi) mProdottiOperativi).ScontoAcquisto4;
                                 mEntityInstance.ScontoAValore = ((ProdottiOperativi) mProdottiOperativi).ScontoAValoreAcquisti;
-                                if (mParametri.TipoRiga == TipoRigaDocumento.Lavorazioni)
+                                if (mParametri.TipoRiga == TipoRigaDocumento.Lavorazione)
                                 {
                                     mEntityInstance.TipoScontoLavorazioneSelezionato = TipoScontoLavorazione.ProdottoAcquisto;
                                 }
@@ -419,7 +419,7 @@ namespace Pellarex.Common
                                 mEntityInstance.Sconto3 = ((ProdottiOperativi) mProdottiOperativi).ScontoVendita3;
                                 mEntityInstance.Sconto4 = ((ProdottiOperativi) mProdottiOperativi).ScontoVendita4;
                                 mEntityInstance.ScontoAValore = ((ProdottiOperativi) mProdottiOperativi).ScontoAValoreVendite;
-                                if (mParametri.TipoRiga == TipoRigaDocumento.Lavorazioni)
+                                if (mParametri.TipoRiga == TipoRigaDocumento.Lavorazione)
                                 {
                                     mEntityInstance.TipoScontoLavorazioneSelezionato = TipoScontoLavorazione.ProdottoAcquisto;
                                 }
@@ -490,13 +490,13 @@ namespace Pellarex.Common
             // when a general price type is already set.
             if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione
                 || (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.NessunaImpostazione
-                    && mParametri.TipoRiga == TipoRigaDocumento.Lavorazioni))
+                    && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
             {
                 if (mEntityInstance.Dettaglio.ProdottoUltimoCosto != 0)
                 {
                     mEntityInstance.ValoreUnitario = mEntityInstance.Dettaglio.ProdottoUltimoCosto;
 
-                    if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazioni)
+                    if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazione)
                     {
                         mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.ProdottoUltimoCosto;
                     }
@@ -696,7 +696,7 @@ namespace Pellarex.Common
                 // Non-detail mode walks the default order read in InitDefault. Processing rows use
                 // the lavorazione types, so TipoValoreUnitarioSelezionato and
                 // TipoScontoSelezionato may stay unset for them.
-                if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazioni)
+                if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazione)
                 {
                     ImpostaValoreUnitario();
                 }
@@ -705,7 +705,7 @@ namespace Pellarex.Common
                     ImpostaValoreUnitarioLavorazione();
                 }
 
-                if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazioni)
+                if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazione)
                 {
                     ImpostaSconto();
                 }
@@ -916,7 +916,7 @@ namespace Pellarex.Common
         private void InitDaProprieta()
         {
             ProprietaDocumentoOperativo proprietaDocumento = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, mParametri.TipoFamiglia, mParametri.Proprieta);
-            if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazioni)
+            if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazione)
             {
                 if (proprietaDocumento.IsValid)
                 {
@@ -1061,7 +1061,7 @@ namespace Pellarex.Common
             {
                 if (mEntityInstance.TipoValoreUnitarioSelezionato == TipoPrezzoProdotto.NessunaImpostazione
                     || (mEntityInstance.TipoValoreUnitarioLavorazioneSelezionato == TipoPrezzoLavorazione.NessunaImpostazione
-                        && mParametri.TipoRiga == TipoRigaDocumento.Lavorazioni))
+                        && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
                 {
                     // A zero list price is not chosen. The list identity is copied to the line
                     // only together with a non-zero price.
@@ -1069,7 +1069,7 @@ namespace Pellarex.Common
                     {
                         mEntityInstance.ValoreUnitario = mEntityInstance.Dettaglio.ListinoImporto;
 
-                        if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazioni)
+                        if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazione)
                         {
                             mEntityInstance.TipoValoreUnitarioSelezionato = TipoPrezzoProdotto.Listino;
                         }
@@ -1096,7 +1096,7 @@ namespace Pellarex.Common
             {
                 if (mEntityInstance.TipoScontoSelezionato == TipoScontoProdotto.NessunaImpostazione
                     || (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.NessunaImpostazione
-                        && mParametri.TipoRiga == TipoRigaDocumento.Lavorazioni))
+                        && mParametri.TipoRiga == TipoRigaDocumento.Lavorazione))
                 {
                     // A row with all-zero discounts still counts as a list discount when zero is
                     // significant, but only if a list was actually found (IdListino non-zero).
@@ -1104,7 +1104,7 @@ namespace Pellarex.Common
                         || mEntityInstance.Dettaglio.ListinoSconto3 != 0 || mEntityInstance.Dettaglio.ListinoSconto4 != 0 
                         || mEntityInstance.Dettaglio.ListinoImportoSconto != 0 || mScontoZeroSignificativo && mEntityInstance.Dettaglio.IdListino != 0)
                     {
-                        if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazioni)
+                        if (mParametri.TipoRiga != TipoRigaDocumento.Lavorazione)
                         {
                             mEntityInstance.TipoScontoSelezionato = TipoScontoProdotto.Listino;
                         }
@@ -1355,7 +1355,7 @@ namespace Pellarex.Common
             // Cespiti and Costi have none.
             if (string.IsNullOrWhiteSpace(mCategoriaScontoProdotto))
             {
-                if (mParametri.TipoRiga != TipoRigaDocumento.Cespiti && mParametri.TipoRiga != TipoRigaDocumento.Costi)
+                if (mParametri.TipoRiga != TipoRigaDocumento.Cespite && mParametri.TipoRiga != TipoRigaDocumento.Costo)
                 {
                     mCategoriaScontoProdotto = mParametri.TipoAnagrafica == TipoAnagrafica.Fornitori ? ((ProdottiOperativi) mProdottiOperativi).CategoriaScontoArticoloFornitore : ((ProdottiOperativi) mProdottiOperativi).CategoriaScontoArticoloCliente;
                 }
@@ -1619,7 +1619,7 @@ namespace Pellarex.Common
 
             // Cespiti and Costi rows carry no statistical or commission category, so empty codes
             // are sent.
-            if (mParametri.TipoRiga != TipoRigaDocumento.Cespiti && mParametri.TipoRiga != TipoRigaDocumento.Costi)
+            if (mParametri.TipoRiga != TipoRigaDocumento.Cespite && mParametri.TipoRiga != TipoRigaDocumento.Costo)
             {
                 parameters.Add(new DataParameter("@CodCatStat", DataType.String, ((ProdottiOperativi) mProdottiOperativi).CategoriaStatistica));
                 parameters.Add(new DataParameter("@CodCatProvvArt", DataType.String, ((ProdottiOperativi) mProdottiOperativi).CategoriaProvvigioni));
@@ -1677,7 +1677,7 @@ namespace Pellarex.Common
                     mEntityInstance.Dettaglio.PromozioneSconto4 = 0;
                     mEntityInstance.Dettaglio.PromozioneScontoAValore = 0;
 
-                    if (mParametri.TipoDocumento == TipologiaDocumento.Scontrino)
+                    if (mParametri.TipoDocumento == TipologiaDocumento.Scontrini)
                     {
                         mEntityInstance.Message = new MessageItem("E' stata rilevata una promozione 3x2 valida non a sconto merce che non è possibile gestire in automatico negli scontrini", -1, MessageType.Warning);
                     }
@@ -1763,7 +1763,7 @@ namespace Pellarex.Common
         {
             // Cespiti and Costi rows have no preferred supplier. A supplier id of 0 means none is
             // set.
-            if (mParametri.TipoRiga != TipoRigaDocumento.Cespiti && mParametri.TipoRiga != TipoRigaDocumento.Costi &&
+            if (mParametri.TipoRiga != TipoRigaDocumento.Cespite && mParametri.TipoRiga != TipoRigaDocumento.Costo &&
                 mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.NessunaImpostazione)
             {
                 if (((ProdottiOperativi)mProdottiOperativi).FornitorePreferenziale != 0)
@@ -1778,7 +1778,7 @@ namespace Pellarex.Common
         {
             // Same rule as the preferred supplier, using the last supplier recorded on the
             // product.
-            if (mParametri.TipoRiga != TipoRigaDocumento.Cespiti && mParametri.TipoRiga != TipoRigaDocumento.Costi &&
+            if (mParametri.TipoRiga != TipoRigaDocumento.Cespite && mParametri.TipoRiga != TipoRigaDocumento.Costo &&
                 mEntityInstance.TipoFornitoreAcquistoSelezionato == TipoFornitoreAcquisto.NessunaImpostazione)
             {
                 if (((ProdottiOperativi)mProdottiOperativi).FornitoreUltimo != 0)

@@ -113,7 +113,7 @@ namespace Pellarex.Consolidati
                 }
                 else
                 {
-                    if (tipoContoPadre == TipologiaContoAggregato.Sottoconto)
+                    if (tipoContoPadre == TipologiaContoAggregato.SottoConto)
                     {
                         messageList.Add(new MessageItem("Il conto {0} è definito come un sottoconto. Non è possibile inserire un livello inferiore.", -1, "CodConto", codiceContoPadre));
                     }

@@ -35,8 +35,8 @@ namespace Pellarex.Scadenziario
 
         public Scadenze Read(TipologiaDocumento tipoDocumento, int idDocumento)
         {
-            List<RigaScadenza> apertureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Apertura);
-            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusura);
+            List<RigaScadenza> apertureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Aperture);
+            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusure);
             return new Scadenze { Aperture = apertureRate, Chiusure = chiusureRate };
         }
 
@@ -46,7 +46,7 @@ namespace Pellarex.Scadenziario
         /// </summary>
         public Scadenze ReadAperture(TipologiaDocumento tipoDocumento, int idDocumento, int idRiga)
         {
-            List<RigaScadenza> apertureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Apertura);
+            List<RigaScadenza> apertureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Aperture);
             if (idRiga == 0)
             {
                 return new Scadenze { Aperture = apertureRate.ToList(), Chiusure = new List<RigaScadenza>() };
@@ -60,7 +60,7 @@ namespace Pellarex.Scadenziario
 
         public Scadenze ReadAperture(int idScadenza, short idRigaScadenza)
         {
-            List<RigaScadenza> apertureRate = ReadScadenze(idScadenza, idRigaScadenza, TipoInterrogazioneScadenzari.Apertura);
+            List<RigaScadenza> apertureRate = ReadScadenze(idScadenza, idRigaScadenza, TipoInterrogazioneScadenzari.Aperture);
 
             return new Scadenze { Aperture = apertureRate.ToList(), Chiusure = new List<RigaScadenza>() };
         }
@@ -380,13 +380,13 @@ namespace Pellarex.Scadenziario
 
         public Scadenze ReadChiusure(TipologiaDocumento tipoDocumento, int idDocumento, int idScadenza)
         {
-            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusura);
+            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusure);
             return new Scadenze { Aperture = new List<RigaScadenza>(), Chiusure = chiusureRate.Where(a=> a.IdScadenza == idScadenza).ToList() };
         }
 
         public Scadenze ReadChiusure(TipologiaDocumento tipoDocumento, int idDocumento, TipoAnagraficaOperativa tipoAnagrafica, int idAnagrafica, string codiceConto)
         {
-            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusura, tipoAnagrafica, idAnagrafica, 0, 0, codiceConto);
+            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusure, tipoAnagrafica, idAnagrafica, 0, 0, codiceConto);
             return new Scadenze { Aperture = new List<RigaScadenza>(), Chiusure = chiusureRate.ToList() };
         }
 
@@ -395,7 +395,7 @@ namespace Pellarex.Scadenziario
         /// </summary>
         public Scadenze ReadChiusure(TipologiaDocumento tipoDocumento, int idDocumento, TipoAnagraficaOperativa tipoAnagrafica, int idAnagrafica, string partita, string codiceConto)
         {
-            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusura, tipoAnagrafica, idAnagrafica, 0, 0, codiceConto);
+            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusure, tipoAnagrafica, idAnagrafica, 0, 0, codiceConto);
             if (!String.IsNullOrWhiteSpace(partita))
             {
                 return new Scadenze { Aperture = new List<RigaScadenza>(), Chiusure = chiusureRate.Where(a => a.Partita == partita).ToList() };
@@ -430,7 +430,7 @@ namespace Pellarex.Scadenziario
         /// </summary>
         public Scadenze ReadChiusureDistinta(TipologiaDocumento tipoDocumento, int idDocumento, int nrRata, int idAnagrafica)
         {
-            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusura);
+            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusure);
             return new Scadenze { Aperture = new List<RigaScadenza>(), Chiusure = chiusureRate.Where(a => a.NumeroRata == nrRata && a.IdAnagrafica == idAnagrafica).ToList() };
         }
 
@@ -1173,7 +1173,7 @@ namespace Pellarex.Scadenziario
         {
             foreach (RigaScadenza ScadenzaChiusura in chiusure.Where(a => a.IdDistinta != 0).ToList())
             {
-                int numCollegati = ReadScadenze(ScadenzaChiusura.LinkApertura, ScadenzaChiusura.RataApertura, TipoInterrogazioneScadenzari.Apertura).Where(a => a.StatoEffetto != StatoEffettoScadenza.Nessuno).Count();
+                int numCollegati = ReadScadenze(ScadenzaChiusura.LinkApertura, ScadenzaChiusura.RataApertura, TipoInterrogazioneScadenzari.Aperture).Where(a => a.StatoEffetto != StatoEffettoScadenza.Nessuno).Count();
                 if (numCollegati > 0)
                 {
                     return true;
@@ -1210,7 +1210,7 @@ namespace Pellarex.Scadenziario
                     // The opening is first read from the database. If it is not found there, it is
                     // taken from the openings being saved in this call and changed in memory,
                     // because the caller writes that list afterwards.
-                    rigaApertura = ReadScadenze(scadenza.LinkApertura, scadenza.RataApertura, TipoInterrogazioneScadenzari.Apertura).FirstOrDefault();
+                    rigaApertura = ReadScadenze(scadenza.LinkApertura, scadenza.RataApertura, TipoInterrogazioneScadenzari.Aperture).FirstOrDefault();
                     if (rigaApertura == null)
                     {
                         rigaApertura = scadenzeApertura.Where(s => s.IdScadenza == scadenza.LinkApertura && s.NumeroRata == scadenza.RataApertura).FirstOrDefault();

@@ -94,7 +94,7 @@ namespace Pellarex.Distinte
             // stays locked while the provisional-entries module is not licensed.
             TipoPrimeNote.ReadonlyValues.Clear();
             if (!LicenseHelper.IsEnabled(ModuliGestionali.PrimeNoteProvvisorie))
-                TipoPrimeNote.ReadonlyValues.Add((int)TipoPrimaNota.Provvisorie);
+                TipoPrimeNote.ReadonlyValues.Add((int)TipoPrimaNota.Provvisoria);
 
             // Unlike DataFixing, a blank currency never locks the exchange-difference field. Only
             // a filled-in currency equal to the base currency does.

@@ -547,7 +547,7 @@ namespace Pellarex.Distinte
             entityModale.AllaDataDistinta = Entity.DataDistinta;
             entityModale.DalNumeroDistinta = Entity.NumeroDistinta;
             entityModale.AlNumeroDistinta = Entity.NumeroDistinta;
-            entityModale.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.Riba;
+            entityModale.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.RIBA;
             // A new file is requested only if none has been generated yet.
             entityModale.FileDaGenerare = !Entity.FileGenerato;
 

@@ -135,7 +135,7 @@ namespace Pellarex.Distinte
             // A new distinta type clears any earlier TipoIncasso choice, which can then be set
             // only for RiBa.
             Entity.TipoIncasso = Enum.TipoIncassoRID.NonValorizzato;
-            TipoIncasso.IsReadOnly = Entity.TipoDistintaContabilizzare != TipoFileGenerazioneAmmistrazione.RiBa ? true : false;
+            TipoIncasso.IsReadOnly = Entity.TipoDistintaContabilizzare != TipoFileGenerazioneAmmistrazione.RIBA ? true : false;
 
             // BonificoEstero can be set only for Bonifici. Any other type locks it and forces it
             // back to false.
@@ -152,8 +152,8 @@ namespace Pellarex.Distinte
         private void ImpostaControlDescriptor()
         {            
             // On load, BonificoEstero is locked only for RiBa.
-            TipoIncasso.IsReadOnly = Entity.TipoDistintaContabilizzare != TipoFileGenerazioneAmmistrazione.RiBa ? true : false;
-            BonificoEstero.IsReadOnly = Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.RiBa ? true : false;
+            TipoIncasso.IsReadOnly = Entity.TipoDistintaContabilizzare != TipoFileGenerazioneAmmistrazione.RIBA ? true : false;
+            BonificoEstero.IsReadOnly = Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.RIBA ? true : false;
         }
 
         private void ImpostaTipoFileDaGenerare()
@@ -202,7 +202,7 @@ namespace Pellarex.Distinte
                     }
                     break;
 
-                case TipoFileGenerazioneAmmistrazione.RiBa:
+                case TipoFileGenerazioneAmmistrazione.RIBA:
                     // RiBa shows TipoIncasso but leaves Totale and TotaleVB as they were.
                     GrdRigheSimulazioneDistinte.HiddenColumns.Remove("TipoIncasso");
                     break;
@@ -235,7 +235,7 @@ namespace Pellarex.Distinte
 
                     break;
 
-                case TipoFileGenerazioneAmmistrazione.RiBa:
+                case TipoFileGenerazioneAmmistrazione.RIBA:
                     GrdRigheSimulazioneDettagli.HiddenColumns.Add("MetodoPagamento");
                     GrdRigheSimulazioneDettagli.HiddenColumns.Add("IndicazionePriorita");
                     GrdRigheSimulazioneDettagli.HiddenColumns.Add("Finalita");

@@ -548,7 +548,7 @@ namespace Pellarex.Distinte
                         arg.CancelMessage = new TextItem("Impossibile modificare l'importo di chiusura per questa riga", -1);
 
                     // Checked last, so its message replaces the one above when both apply.
-                    if (riga.TipoDocumentoOriginale == TipologiaDocumento.Ordine_da_Cliente)
+                    if (riga.TipoDocumentoOriginale == TipologiaDocumento.OrdineDaCliente)
                         arg.CancelMessage = new TextItem("Impossibile effettuare chiusure parziali su scadenze relative a Ordini da Cliente", -1);
                     break;
             }

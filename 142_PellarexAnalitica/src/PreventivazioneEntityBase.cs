@@ -251,12 +251,12 @@ namespace Pellarex.Analitica
         }
         public virtual void SetRighePreventivoMaterialiCosto(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Materiali;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Materiale;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Costo;
         }
         public virtual void SetRighePreventivoMaterialiRicavo(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Materiali;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Materiale;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Ricavo;
         }
         public virtual void SetRighePreventivoMaterialiRilevatiCosto(RigaMovimentoAnaliticoPreventivo currentRow)

@@ -56,7 +56,7 @@ namespace Pellarex.Analitica
                 {
                     messageList.Add(new MessageItem("Impostare un nome file", -1, nameof(NomeFile), MessageType.Error));
                 }
-                if (this.TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.PDF && this.NomeFile == EstroHelper.GetRepositoryReportPath() + "\\")
+                if (this.TipoEsportazione == TipoEstensioneEsportazioneAnalisiDinamiche.Pdf && this.NomeFile == EstroHelper.GetRepositoryReportPath() + "\\")
                 {
                     messageList.Add(new MessageItem("Impostare un nome file", -1, nameof(NomeFile), MessageType.Error));
                 }

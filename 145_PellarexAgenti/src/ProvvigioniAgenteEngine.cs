@@ -40,7 +40,7 @@ namespace Pellarex.Agenti
             mEntity = base.Read(param);
             // Set after base.Read, because Entity reads the mEntity that base.Read has just
             // assigned.
-            Entity.TipoStampa = TipoStampaSinteticaDettagliata.SINTETICO;
+            Entity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
 
             return Entity;
         }
@@ -52,12 +52,12 @@ namespace Pellarex.Agenti
 
             // Sintetico is passed only for the two known print types; any other value sends no
             // Sintetico formula.
-            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.SINTETICO)
+            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica)
             {
                 paramsReport.Add(new DataParameter("Sintetico", DataType.Boolean, true));
             }
 
-            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.DETTAGLIATO)
+            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Dettagliata)
             {
                 paramsReport.Add(new DataParameter("Sintetico", DataType.Boolean, false));
             }
@@ -80,12 +80,12 @@ namespace Pellarex.Agenti
         {
             List<TextItem> selections = base.GetHeaderSelection();
 
-            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.SINTETICO)
+            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica)
             {
                 selections.Add(new TextItem("Sintetico"));
             }
 
-            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.DETTAGLIATO)
+            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Dettagliata)
             {
                 selections.Add(new TextItem("Dettagliato"));
             }

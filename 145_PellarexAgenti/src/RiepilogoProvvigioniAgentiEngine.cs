@@ -34,7 +34,7 @@ namespace Pellarex.Agenti
 
             // Set after base.Read, because Entity reads the mEntity that base.Read has just
             // assigned.
-            Entity.TipoStampa = TipoStampaSinteticaDettagliata.SINTETICO;
+            Entity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
 
             return Entity;
         }
@@ -45,11 +45,11 @@ namespace Pellarex.Agenti
 
             switch (Entity.TipoStampa)
             {
-                case TipoStampaSinteticaDettagliata.SINTETICO:
+                case TipoStampaSinteticaDettagliata.Sintetica:
                     paramsReport.Add(new DataParameter("Sintetico", DataType.Boolean, true));
                     break;
 
-                case TipoStampaSinteticaDettagliata.DETTAGLIATO:
+                case TipoStampaSinteticaDettagliata.Dettagliata:
                     paramsReport.Add(new DataParameter("Sintetico", DataType.Boolean, false));
 
                     // Direct cast: when PerTipoDocumento is CLIENTE the entity must be a
@@ -77,12 +77,12 @@ namespace Pellarex.Agenti
             List<TextItem> selections = base.GetHeaderSelection();
             FormatInfo fi = CurrentUserContext.Data(UserContext.Current);
 
-            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.SINTETICO)
+            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica)
             {
                 selections.Add(new TextItem("Sintetico"));
             }
 
-            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.DETTAGLIATO)
+            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Dettagliata)
             {
                 selections.Add(new TextItem("Dettagliato"));
             }

@@ -91,7 +91,7 @@ namespace Pellarex.Servizi
 				}
 				// A valuation type other than Nessuna must be picked before the Filtri step
 				// passes.
-				if ((this.TipoValorizzazione == TipoValorizzazioneMagazzino.Nessuna))
+				if ((this.TipoValorizzazione == TipoValorizzazioneMagazzino.Nessuno))
 				{
 					messageList.Add(new MessageItem("Impostare il Tipo Valorizzazione", -1, MessageType.Error));
 				}

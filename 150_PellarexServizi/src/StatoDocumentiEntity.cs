@@ -249,7 +249,7 @@ namespace Pellarex.Servizi {
                 // Order matters: the Cliente test runs first. Cliente covers any active-cycle type
                 // except DDT_Emesso, and Fattura_Emessa whatever its family. A Preventivo whose
                 // family is Ciclo_Attivo therefore returns Cliente even with Leads true.
-                if ((TipoFamiglia == TipoFamigliaDocumento.Ciclo_Attivo && TipoDocumento != TipologiaDocumento.DDT_Emesso ) || TipoDocumento == TipologiaDocumento.Fattura_Emessa)
+                if ((TipoFamiglia == TipoFamigliaDocumento.CicloAttivo && TipoDocumento != TipologiaDocumento.DDTEmesso ) || TipoDocumento == TipologiaDocumento.FatturaEmessa)
                 {
                     return TipoAnagrafica.Cliente;
                 }

@@ -138,7 +138,7 @@ namespace Pellarex.Statistiche
                     break;
 
                 case "ExportPDF":
-                    param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.PDF, TipoOperazioneEsportazioneAnalisiDinamiche.ExportPath);
+                    param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.ExportPath);
                     result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);
                     ControlloFile(result);
                     break;

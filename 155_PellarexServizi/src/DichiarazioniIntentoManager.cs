@@ -486,7 +486,7 @@ namespace Pellarex.Servizi
 						break;
 				}
 
-				if (Entity.TipoOperazione == TipoOperazioneDichiarazioneIntento.Acquisti)
+				if (Entity.TipoOperazione == TipoOperazioneDichiarazioneIntento.Acquisto)
 				{
 					Dogana.IsReadOnly = false;
 				}

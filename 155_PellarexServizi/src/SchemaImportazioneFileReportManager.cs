@@ -110,7 +110,7 @@ namespace Pellarex.Servizi
                 this.LunghezzaFissa.IsReadOnly = false;
                 this.TipoSeparatore.IsReadOnly = this.Entity.LunghezzaFissa;
             }
-            if (this.Entity.Estensione == TipoEstensioneFileImportazione.XML)
+            if (this.Entity.Estensione == TipoEstensioneFileImportazione.Xml)
             {
                 this.LunghezzaFissa.IsReadOnly = true;
                 this.Entity.LunghezzaFissa = false;

@@ -416,7 +416,7 @@ namespace Pellarex.DistintaBase
         // subcontracted semi-finished items all become raw materials.
         if ((TipoDistintaBase == TipoDistintaBase.ConfigurazioneCliente ||
           TipoDistintaBase == TipoDistintaBase.ConfigurazioneLavorazione) &&
-          (result.TipoFiglio == TipoRigaLegameDistintaBase.SemiLavorato ||
+          (result.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato ||
           result.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrima ||
           result.TipoFiglio == TipoRigaLegameDistintaBase.SemiLavTerzista))
           riga.TipoFiglio = TipoRigaLegameDistintaBase.MateriePrima;
@@ -434,7 +434,7 @@ namespace Pellarex.DistintaBase
         // flag.
         switch (riga.TipoFiglio)
         {
-          case TipoRigaLegameDistintaBase.SemiLavorato:
+          case TipoRigaLegameDistintaBase.Semilavorato:
           case TipoRigaLegameDistintaBase.Variante:
           case TipoRigaLegameDistintaBase.SemiLavTerzista:
           case TipoRigaLegameDistintaBase.MateriePrima:

@@ -324,7 +324,7 @@ namespace Pellarex.Anticipay
 			{
 				// Every credit-check call is logged, including empty replies. No report email is
 				// recorded for this operation.
-				this.UpdateTabellaLog(TipoOperazioneAnticipay.CREDIT_CHECK, anagraficaArricchita.EsitoRichiesta != STATUS_KO, anagraficaArricchita.Messaggio, string.Empty);
+				this.UpdateTabellaLog(TipoOperazioneAnticipay.CreditCheck, anagraficaArricchita.EsitoRichiesta != STATUS_KO, anagraficaArricchita.Messaggio, string.Empty);
 			}
 			return anagraficaArricchita;
 		}
@@ -375,7 +375,7 @@ namespace Pellarex.Anticipay
 			if (anagraficaArricchita != null)
 			{
 				// The address the report was requested for is logged alongside the outcome.
-				this.UpdateTabellaLog(TipoOperazioneAnticipay.CREDIT_REPORT, anagraficaArricchita.EsitoRichiesta != STATUS_KO, anagraficaArricchita.Messaggio, datiAnticipay.EmailInvioReport);
+				this.UpdateTabellaLog(TipoOperazioneAnticipay.CreditReport, anagraficaArricchita.EsitoRichiesta != STATUS_KO, anagraficaArricchita.Messaggio, datiAnticipay.EmailInvioReport);
 			}
 
 			return anagraficaArricchita;

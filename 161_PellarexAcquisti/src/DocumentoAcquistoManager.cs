@@ -113,7 +113,7 @@ namespace Pellarex.Acquisti
             RigaDocumentoAcquisto riga = RigheDocumento.CurrentItem as RigaDocumentoAcquisto;
 
             // A parcella row may choose only articles of the same parcella line type.
-            if (riga.TipoRigaParcella != TipoRigaParcella.Nessuna)
+            if (riga.TipoRigaParcella != TipoRigaParcella.Nessuno)
             {
                 if (!String.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
                 {
@@ -1079,7 +1079,7 @@ namespace Pellarex.Acquisti
                     {
                         if (Entity.TipoDocumento == TipologiaDocumento.DGestionaleD || Entity.TipoDocumento == TipologiaDocumento.DGestionaleC || Entity.TipoDocumento == TipologiaDocumento.DGestionaleAutofatturaAcquisto || Entity.TipoDocumento == TipologiaDocumento.DGestionaleAutofatturaVendita || Entity.TipoDocumento == TipologiaDocumento.DGestionaleP || Entity.TipoDocumento == TipologiaDocumento.DGestionaleO)
                         {
-                            if (Entity.GetDatiParcelle() != null && riga.TipoRigaParcella != TipoRigaParcella.Nessuna)
+                            if (Entity.GetDatiParcelle() != null && riga.TipoRigaParcella != TipoRigaParcella.Nessuno)
                             {
                                 arg.CancelMessage = new TextItem("Impossibile cancellare, la riga {0} è stata generata dai dati parcella", -1, new string[] { riga.NumeroRiga.ToString() });
                                 return;

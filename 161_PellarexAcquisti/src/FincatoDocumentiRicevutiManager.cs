@@ -20,7 +20,7 @@ namespace Pellarex.Acquisti
                 {
                     default:
                     case TipologiaDocumento.FatturaRicevuta: return "ProprietaFattureRicevute";
-                    case TipologiaDocumento.NotadiCreditoRicevuta: return "ProprietaNoteDiCReditoRicevute";
+                    case TipologiaDocumento.NotaDiCreditoRicevuta: return "ProprietaNoteDiCReditoRicevute";
                     case TipologiaDocumento.FatturaRicevutaProvvisoria: return "ProprietaFattureRicevuteProvv";
                     case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria: return "ProprietaNoteDiCreditoRicProvv";
                 }
@@ -40,7 +40,7 @@ namespace Pellarex.Acquisti
                 {
                     default:
                     case TipologiaDocumento.FatturaRicevuta:
-                    case TipologiaDocumento.NotadiCreditoRicevuta: return "COGNumerazioniIva";
+                    case TipologiaDocumento.NotaDiCreditoRicevuta: return "COGNumerazioniIva";
                     case TipologiaDocumento.FatturaRicevutaProvvisoria:
                     case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:return "COGNumerazioniExtra";
                 }
@@ -60,7 +60,7 @@ namespace Pellarex.Acquisti
                 {
                     default:
                     case TipologiaDocumento.FatturaRicevuta:
-                    case TipologiaDocumento.NotadiCreditoRicevuta : return "SezionaliIvaPassivi";
+                    case TipologiaDocumento.NotaDiCreditoRicevuta : return "SezionaliIvaPassivi";
 
                     case TipologiaDocumento.FatturaRicevutaProvvisoria:
                     case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria: return "SezionaliContabiliProvv";

@@ -179,8 +179,8 @@ namespace Pellarex.Acquisti
                 // the supplier, but ORDINE_A_FORNITORE to ORDINE_LAVORAZIONE clears it.
                 if (e.Property == nameof(RigaDocumentoRiordinoArticoliDaRDASimulazione.TipoDocumentoDestinazione) && riga.TipoDocumentoDestinazione != TipologiaDocumento.Nessuno && (TipologiaDocumento)e.OldValue != TipologiaDocumento.Nessuno)
                 {
-                    if ((((TipologiaDocumento)e.OldValue == TipologiaDocumento.ORDINE_LAVORAZIONE) && (riga.TipoDocumentoDestinazione != TipologiaDocumento.ORDINE_LAVORAZIONE))
-                        || ((TipologiaDocumento)e.OldValue != TipologiaDocumento.ORDINE_LAVORAZIONE && (riga.TipoDocumentoDestinazione == TipologiaDocumento.ORDINE_LAVORAZIONE)))
+                    if ((((TipologiaDocumento)e.OldValue == TipologiaDocumento.OrdineLavorazione) && (riga.TipoDocumentoDestinazione != TipologiaDocumento.OrdineLavorazione))
+                        || ((TipologiaDocumento)e.OldValue != TipologiaDocumento.OrdineLavorazione && (riga.TipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)))
                     {
                         riga.IdAnagraficaFornitore = 0;
                         riga.RagioneSocialeFornitore = string.Empty;
@@ -551,8 +551,8 @@ namespace Pellarex.Acquisti
             // chosen.
             arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (RichiestaOfferta OR OrdineFornitore OR OrdineLavorazione))";
             arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
-            arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_A_FORNITORE));
-            arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_LAVORAZIONE));
+            arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
+            arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineLavorazione));
         }
 
         private void CriterioTrasformazione2_BrowserFilter(BrowserFilterArg arg)
@@ -563,20 +563,20 @@ namespace Pellarex.Acquisti
             if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RICHIESTA_OFFERTA)
             {
                 arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (OrdineFornitore OR OrdineLavorazione))";
-                arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_A_FORNITORE));
-                arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_LAVORAZIONE));
+                arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
+                arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineLavorazione));
             }
-            else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.ORDINE_A_FORNITORE)
+            else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore)
             {
                 arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (RichiestaOfferta OR OrdineLavorazione))";
                 arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
-                arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_LAVORAZIONE));
+                arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineLavorazione));
             }
-            else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.ORDINE_LAVORAZIONE)
+            else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)
             {
                 arg.Filters.ForceWherePattern = "(DocumentoOrigine AND (RichiestaOfferta OR OrdineFornitore))";
                 arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
-                arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_A_FORNITORE));
+                arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
             }
         }
 
@@ -587,35 +587,35 @@ namespace Pellarex.Acquisti
             base.CriterioTrasformazione_BrowserFilter(arg);
             if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.RICHIESTA_OFFERTA)
             {
-                if (Entity.TipoDocumentoDestinazione2 == TipologiaDocumento.ORDINE_LAVORAZIONE)
+                if (Entity.TipoDocumentoDestinazione2 == TipologiaDocumento.OrdineLavorazione)
                 {
-                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_A_FORNITORE));
+                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_LAVORAZIONE));
+                    arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineLavorazione));
                 }
             }
-            else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.ORDINE_A_FORNITORE)
+            else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore)
             {
-                if (Entity.TipoDocumentoDestinazione2 == TipologiaDocumento.ORDINE_LAVORAZIONE)
+                if (Entity.TipoDocumentoDestinazione2 == TipologiaDocumento.OrdineLavorazione)
                 {
                     arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_LAVORAZIONE));
+                    arg.Filters.Add(new DataParameter("OrdineLavorazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineLavorazione));
                 }
             }
-            else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.ORDINE_LAVORAZIONE)
+            else if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)
             {
-                if (Entity.TipoDocumentoDestinazione2 == TipologiaDocumento.ORDINE_A_FORNITORE)
+                if (Entity.TipoDocumentoDestinazione2 == TipologiaDocumento.OrdineAFornitore)
                 {
                     arg.Filters.Add(new DataParameter("RichiestaOfferta", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.RICHIESTA_OFFERTA));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.ORDINE_A_FORNITORE));
+                    arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineAFornitore));
                 }
             }
         }
@@ -681,7 +681,7 @@ namespace Pellarex.Acquisti
         private FincatoDocumentoOperativoEntity SetFincatoSpecializzatoElenco(string elencoIdDocGenerati, TipologiaDocumento tipoDocumento)
         {
             FincatoDocumentoOperativoEntity fincatoEntity = null;
-            if (tipoDocumento == TipologiaDocumento.ORDINE_A_FORNITORE)
+            if (tipoDocumento == TipologiaDocumento.OrdineAFornitore)
             {
                 fincatoEntity = mServerCommand.GetEntity<FincatoOrdineAFornitoreEntity>(GetRptName(tipoDocumento));
             }
@@ -689,7 +689,7 @@ namespace Pellarex.Acquisti
             {
                 fincatoEntity = mServerCommand.GetEntity<FincatoRichiestaDiOffertaEntity>(GetRptName(tipoDocumento));
             }
-            else if (tipoDocumento == TipologiaDocumento.ORDINE_LAVORAZIONE)
+            else if (tipoDocumento == TipologiaDocumento.OrdineLavorazione)
             {
                 fincatoEntity = mServerCommand.GetEntity<FincatoOrdineDiLavorazioneEntity>(GetRptName(tipoDocumento));
             }
@@ -704,9 +704,9 @@ namespace Pellarex.Acquisti
             // listing all documents of that type together.
             foreach (var criterio in Entity.CriteriTrasformazioneInfoList)
             {
-                if (criterio.TipoDocumentoDestinazione == TipologiaDocumento.ORDINE_A_FORNITORE)
+                if (criterio.TipoDocumentoDestinazione == TipologiaDocumento.OrdineAFornitore)
                 {
-                    List<ElencoDocumentiDaStampare> listaDocumenti = Entity.ElencoIdDocDaStampare.Where(a => a.TipoDocumento == TipologiaDocumento.ORDINE_A_FORNITORE).ToList();
+                    List<ElencoDocumentiDaStampare> listaDocumenti = Entity.ElencoIdDocDaStampare.Where(a => a.TipoDocumento == TipologiaDocumento.OrdineAFornitore).ToList();
                     if (listaDocumenti != null && listaDocumenti.Count > 0)
                     {
                         FincatoOrdineAFornitoreEntity fincatoEntity = SetFincatoSpecializzatoElenco(Entity.GeneraElencoIdDocDaStampare(listaDocumenti), criterio.TipoDocumentoDestinazione) as FincatoOrdineAFornitoreEntity;
@@ -722,9 +722,9 @@ namespace Pellarex.Acquisti
                         ClientCommand.ShowReport(GetRptName(criterio.TipoDocumentoDestinazione), fincatoEntity, null, null, PrintAction.Preview);
                     }
                 }
-                else if (criterio.TipoDocumentoDestinazione == TipologiaDocumento.ORDINE_LAVORAZIONE)
+                else if (criterio.TipoDocumentoDestinazione == TipologiaDocumento.OrdineLavorazione)
                 {
-                    List<ElencoDocumentiDaStampare> listaDocumenti = Entity.ElencoIdDocDaStampare.Where(a => a.TipoDocumento == TipologiaDocumento.ORDINE_LAVORAZIONE).ToList();
+                    List<ElencoDocumentiDaStampare> listaDocumenti = Entity.ElencoIdDocDaStampare.Where(a => a.TipoDocumento == TipologiaDocumento.OrdineLavorazione).ToList();
                     if (listaDocumenti!=null && listaDocumenti.Count > 0)
                     {
                         FincatoOrdineDiLavorazioneEntity fincatoEntity = SetFincatoSpecializzatoElenco(Entity.GeneraElencoIdDocDaStampare(listaDocumenti), criterio.TipoDocumentoDestinazione) as FincatoOrdineDiLavorazioneEntity;
@@ -737,7 +737,7 @@ namespace Pellarex.Acquisti
         private void StampaDocumentoEsito(int idDocumento, string numeroDocumento, DateTime dataDocumento, TipologiaDocumento tipoDocumento)
         {
             FincatoDocumentoOperativoEntity fincatoEntity = null;
-            if (tipoDocumento == TipologiaDocumento.ORDINE_A_FORNITORE)
+            if (tipoDocumento == TipologiaDocumento.OrdineAFornitore)
             {
                 fincatoEntity = this.SetFincatoSpecializzato<FincatoOrdineAFornitoreEntity>(idDocumento, numeroDocumento, dataDocumento);
             }
@@ -745,7 +745,7 @@ namespace Pellarex.Acquisti
             {
                 fincatoEntity = this.SetFincatoSpecializzato<FincatoRichiestaDiOffertaEntity>(idDocumento, numeroDocumento, dataDocumento);
             }
-            else if (tipoDocumento == TipologiaDocumento.ORDINE_LAVORAZIONE)
+            else if (tipoDocumento == TipologiaDocumento.OrdineLavorazione)
             {
                 fincatoEntity = this.SetFincatoSpecializzato<FincatoOrdineDiLavorazioneEntity>(idDocumento, numeroDocumento, dataDocumento);
             }
@@ -757,7 +757,7 @@ namespace Pellarex.Acquisti
         {
             switch (tipoDocumentoDestinazione)
             {
-                case TipologiaDocumento.ORDINE_A_FORNITORE:
+                case TipologiaDocumento.OrdineAFornitore:
                     ClasseNumerazioneInput.ViewName = "CodClasseOrdiniPassivi";
                     ProprietaDestinazioneInput.ViewName = "ProprietaOrdiniAFornitore";
                     break;
@@ -765,7 +765,7 @@ namespace Pellarex.Acquisti
                     ClasseNumerazioneInput.ViewName = "CodClasseRichOfferteForn";
                     ProprietaDestinazioneInput.ViewName = "ProprietaRichOffertaAFornitore";
                     break;
-                case TipologiaDocumento.ORDINE_LAVORAZIONE:
+                case TipologiaDocumento.OrdineLavorazione:
                     ClasseNumerazioneInput.ViewName = "CodClasseOrdiniLavTerzisti";
                     ProprietaDestinazioneInput.ViewName = "ProprietaOrdiniDiLavorazione";
                     break;
@@ -792,23 +792,23 @@ namespace Pellarex.Acquisti
             {
                 switch (riga.Provenienza)
                 {
-                    case TipoProvenienza.Nessuna:
+                    case TipoProvenienza.Nessuno:
                     case TipoProvenienza.Riordino:
                         // Nessuna and Riordino rows can never become ORDINE_LAVORAZIONE.
                         // RICHIESTA_OFFERTA or ORDINE_A_FORNITORE stay visible only if one of the
                         // three steps creates that type. For example, if the steps create only
                         // ORDINE_A_FORNITORE, then RICHIESTA_OFFERTA is hidden too.
-                        RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.ORDINE_LAVORAZIONE);
+                        RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.OrdineLavorazione);
                         if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.RICHIESTA_OFFERTA && Entity.TipoDocumentoDestinazione2 != TipologiaDocumento.RICHIESTA_OFFERTA && Entity.TipoDocumentoDestinazione3 != TipologiaDocumento.RICHIESTA_OFFERTA)
                             RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.RICHIESTA_OFFERTA);
-                        if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.ORDINE_A_FORNITORE && Entity.TipoDocumentoDestinazione2 != TipologiaDocumento.ORDINE_A_FORNITORE && Entity.TipoDocumentoDestinazione3 != TipologiaDocumento.ORDINE_A_FORNITORE)
-                            RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.ORDINE_A_FORNITORE);
+                        if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione2 != TipologiaDocumento.OrdineAFornitore && Entity.TipoDocumentoDestinazione3 != TipologiaDocumento.OrdineAFornitore)
+                            RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.OrdineAFornitore);
                         break;
                     case TipoProvenienza.Lavorazione:
                     case TipoProvenienza.CatalogoTerzista:
                         // Lavorazione and CatalogoTerzista rows can only become
                         // ORDINE_LAVORAZIONE.
-                        RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.ORDINE_A_FORNITORE);
+                        RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.OrdineAFornitore);
                         RigheSelezione_TipoDocumento.HiddenValues.Add((int)TipologiaDocumento.RICHIESTA_OFFERTA);
                         break;
                 }
@@ -825,7 +825,7 @@ namespace Pellarex.Acquisti
 
             switch (riga.Provenienza)
             {
-                case TipoProvenienza.Nessuna:
+                case TipoProvenienza.Nessuno:
                 case TipoProvenienza.Riordino:
                     RigheSelezione_RagioneSociale.ViewName = "AnagraficaFornitori";
                     break;
@@ -947,7 +947,7 @@ namespace Pellarex.Acquisti
         {
             switch (Entity.TipoDocumentoDestinazione2)
             {
-                case TipologiaDocumento.ORDINE_A_FORNITORE:
+                case TipologiaDocumento.OrdineAFornitore:
                     ClasseNumerazione2.ViewName = "CodClasseOrdiniPassivi";
                     ClasseNumerazioneDefault2.ViewName = "CodClasseOrdiniPassivi";
                     ProprietaDestinazione2.ViewName = "ProprietaOrdiniAFornitore";
@@ -957,7 +957,7 @@ namespace Pellarex.Acquisti
                     ClasseNumerazioneDefault2.ViewName = "CodClasseRichOfferteForn";
                     ProprietaDestinazione2.ViewName = "ProprietaRichOffertaAFornitore";
                     break;
-                case TipologiaDocumento.ORDINE_LAVORAZIONE:
+                case TipologiaDocumento.OrdineLavorazione:
                     ClasseNumerazione2.ViewName = "CodClasseOrdiniLavTerzisti";
                     ClasseNumerazioneDefault2.ViewName = "CodClasseOrdiniLavTerzisti";
                     ProprietaDestinazione2.ViewName = "ProprietaOrdiniDiLavorazione";
@@ -973,7 +973,7 @@ namespace Pellarex.Acquisti
         {
             switch (Entity.TipoDocumentoDestinazione3)
             {
-                case TipologiaDocumento.ORDINE_A_FORNITORE:
+                case TipologiaDocumento.OrdineAFornitore:
                     ClasseNumerazione3.ViewName = "CodClasseOrdiniPassivi";
                     ClasseNumerazioneDefault3.ViewName = "CodClasseOrdiniPassivi";
                     ProprietaDestinazione3.ViewName = "ProprietaOrdiniAFornitore";
@@ -983,7 +983,7 @@ namespace Pellarex.Acquisti
                     ClasseNumerazioneDefault3.ViewName = "CodClasseRichOfferteForn";
                     ProprietaDestinazione3.ViewName = "ProprietaRichOffertaAFornitore";
                     break;
-                case TipologiaDocumento.ORDINE_LAVORAZIONE:
+                case TipologiaDocumento.OrdineLavorazione:
                     ClasseNumerazione3.ViewName = "CodClasseOrdiniLavTerzisti";
                     ClasseNumerazioneDefault3.ViewName = "CodClasseOrdiniLavTerzisti";
                     ProprietaDestinazione3.ViewName = "ProprietaOrdiniDiLavorazione";

@@ -73,7 +73,7 @@ namespace Pellarex.ProduzioneAvanzata
                         break;
                     // Production orders are updated on the head, keyed by IdDoc alone. The linked
                     // row id is not used here.
-                    case Enum.TipologiaDocumento.ORDINE_PRODUZIONE:
+                    case Enum.TipologiaDocumento.OrdineProduzione:
                         pars.Add(new DataParameter("@DataPresInizioProd", DataType.Date, rigaOutput.DataPresuntoInizio));
                         pars.Add(new DataParameter("@DataPresConsegna", DataType.Date, rigaOutput.DataPresuntaConsegna));
                         sbUpdate.Clear();

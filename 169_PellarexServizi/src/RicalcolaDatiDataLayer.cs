@@ -128,7 +128,7 @@ namespace Pellarex.Servizi
             // this one is closed, or when there is no earlier year. Otherwise the existing opening
             // rows are kept and SvuotaSaldi leaves them in place.
             Boolean cancellaSaldiApertura = GetCancellaSaldiApertura(esercizioCorrente);
-            bool gestisciInfragruppo = LicenseHelper.IsEnabled(ModuliGestionali.Infragruppi) && AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor).GestisciPrimeNoteInfragruppo;
+            bool gestisciInfragruppo = LicenseHelper.IsEnabled(ModuliGestionali.Infragruppo) && AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor).GestisciPrimeNoteInfragruppo;
 
             DataDB db = DataDBFactory.DBCreate();
             try
@@ -632,8 +632,8 @@ namespace Pellarex.Servizi
             dataParameters.Add(new DataParameter("@TipoSaldo", DataType.Int, tipoSaldoContabile));
             dataParameters.Add(new DataParameter("@DataInizio", DataType.Date, esercizio.DataInizio));
             dataParameters.Add(new DataParameter("@DataFine", DataType.Date, esercizio.DataFine));
-            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int, TipoMovimentoContabile.Apertura));
-            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int, TipoMovimentoContabile.Chiusura));
+            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int, TipoMovimentoContabile.Aperture));
+            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int, TipoMovimentoContabile.Chiusure));
             dataParameters.Add(new DataParameter("@DivisaBase", DataType.String, CurrentUserContext.DivisaBase(UserContext.Current)));
             db.ExecuteCommand(sb.ToString(), dataParameters);
         }
@@ -693,8 +693,8 @@ namespace Pellarex.Servizi
             dataParameters.Add(new DataParameter("@TipoSaldo", DataType.Int, tipoSaldoContabile));
             dataParameters.Add(new DataParameter("@DataInizio", DataType.Date, esercizio.DataInizio));
             dataParameters.Add(new DataParameter("@DataFine", DataType.Date, esercizio.DataFine));
-            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int, TipoMovimentoContabile.Apertura));
-            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int, TipoMovimentoContabile.Chiusura));
+            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int, TipoMovimentoContabile.Aperture));
+            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int, TipoMovimentoContabile.Chiusure));
             dataParameters.Add(new DataParameter("@DivisaBase", DataType.String, CurrentUserContext.DivisaBase(UserContext.Current)));
 
             db.ExecuteCommand(sb.ToString(), dataParameters);
@@ -763,8 +763,8 @@ namespace Pellarex.Servizi
             dataParameters.Add(new DataParameter("@TipoSaldo", DataType.Int, tipoSaldoContabile));
             dataParameters.Add(new DataParameter("@DataInizio", DataType.Date, esercizio.DataInizio));
             dataParameters.Add(new DataParameter("@DataFine", DataType.Date, esercizio.DataFine));
-            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int, TipoMovimentoContabile.Apertura));
-            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int, TipoMovimentoContabile.Chiusura));
+            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int, TipoMovimentoContabile.Aperture));
+            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int, TipoMovimentoContabile.Chiusure));
             dataParameters.Add(new DataParameter("@DivisaBase", DataType.String, CurrentUserContext.DivisaBase(UserContext.Current)));
 
             db.ExecuteCommand(sb.ToString(), dataParameters);
@@ -824,8 +824,8 @@ namespace Pellarex.Servizi
             dataParameters.Add(new DataParameter("@TipoSaldo", DataType.Int, tipoSaldoContabile));
             dataParameters.Add(new DataParameter("@DataInizio", DataType.Date, esercizio.DataInizio));
             dataParameters.Add(new DataParameter("@DataFine", DataType.Date, esercizio.DataFine));
-            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int, TipoMovimentoContabile.Apertura));
-            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int, TipoMovimentoContabile.Chiusura));
+            dataParameters.Add(new DataParameter("@TipoMovimentoApertura", DataType.Int, TipoMovimentoContabile.Aperture));
+            dataParameters.Add(new DataParameter("@TipoMovimentoChiusura", DataType.Int, TipoMovimentoContabile.Chiusure));
             dataParameters.Add(new DataParameter("@DivisaBase", DataType.String, CurrentUserContext.DivisaBase(UserContext.Current)));
 
             db.ExecuteCommand(sb.ToString(), dataParameters);

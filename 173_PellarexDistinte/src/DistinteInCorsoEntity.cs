@@ -28,7 +28,7 @@ namespace Pellarex.Distinte
         {
             // A new filter covers batches in every state. Both subclasses reach this constructor,
             // PagamentiInCorsoEntity through the implicit base call.
-            StatoDistinta = TipoStatoDistinteIncassiPagamenti.Tutti;
+            StatoDistinta = TipoStatoDistinteIncassiPagamenti.Tutte;
         }
         #endregion
 

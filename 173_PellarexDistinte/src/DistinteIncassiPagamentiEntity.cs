@@ -302,7 +302,7 @@ namespace Pellarex.Distinte
 		{
 			// Always reports the detailed print type. The empty setter lets deserialization assign
 			// a value without changing it.
-			get => Enum.TipoStampaSinteticaDettagliata.Dettagliato;
+			get => Enum.TipoStampaSinteticaDettagliata.Dettagliata;
 			protected set { }
 		}
 

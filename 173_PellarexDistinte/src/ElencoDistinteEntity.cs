@@ -22,7 +22,7 @@ namespace Pellarex.Distinte
         public ElencoDistinteEntity()
         {
             TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
-            StatoDistinta = TipoStatoDistinteIncassiPagamenti.Tutti;
+            StatoDistinta = TipoStatoDistinteIncassiPagamenti.Tutte;
         }
 
         #endregion

@@ -135,7 +135,7 @@ namespace Pellarex.Distinte
             // Any type other than B2B is written as CORE.
             if (mInfoSEPA.RigaTemporaneoDistinte.TipoIncasso == TipoIncassoRID.B2B)
                 return TipoIncassoRID.B2B.ToString().ToUpper();
-            return TipoIncassoRID.CORE.ToString().ToUpper();
+            return TipoIncassoRID.Core.ToString().ToUpper();
         }
 
         /// <summary>

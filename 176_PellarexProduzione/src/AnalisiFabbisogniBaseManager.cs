@@ -522,7 +522,7 @@ namespace Pellarex.Produzione
                         case TipologiaDocumento.OrdiniCliente:
                             ClientCommand.ShowCard("OrdiniCliente", rigaSelezione.IdDocumento);
                             break;
-                        case TipologiaDocumento.MPS:
+                        case TipologiaDocumento.Mps:
                             ClientCommand.ShowCard("MPS", rigaSelezione.IdDocumento);
                             break;
                         case TipologiaDocumento.OrdineProduzione:
@@ -538,7 +538,7 @@ namespace Pellarex.Produzione
                         case TipologiaDocumento.OrdiniCliente:
                             ClientCommand.ShowCard("OrdiniCliente", rigaFabbisogno.IdDocumento);
                             break;
-                        case TipologiaDocumento.MPS:
+                        case TipologiaDocumento.Mps:
                             ClientCommand.ShowCard("MPS", rigaFabbisogno.IdDocumento);
                             break;
                         case TipologiaDocumento.OrdineProduzione:

@@ -404,10 +404,10 @@ namespace Pellarex.Produzione
 						// Commessa_BrowserFilter offers.
 						if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Tutti)
 						{
-							if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Costi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costi)
+							if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Costi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo)
 							{
 
-								if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Ricavi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavi)
+								if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Ricavi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo)
 								{
 									Entity.Commessa = string.Empty;
 									Entity.SottoCommessa = string.Empty;
@@ -447,12 +447,12 @@ namespace Pellarex.Produzione
 									&&
 									(
 										Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Costi
-										|| Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costi
+										|| Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo
 									)
 									&&
 									(
 										Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Ricavi
-										|| Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavi
+										|| Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo
 									)
 								)
 								{
@@ -636,7 +636,7 @@ namespace Pellarex.Produzione
 			{
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 				arg.Filters.Add("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal,
-					Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi);
+					Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi);
 				arg.Filters.Add("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti);
 			}
 		}

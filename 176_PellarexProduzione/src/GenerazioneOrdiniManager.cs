@@ -214,7 +214,7 @@ namespace Pellarex.Produzione
                             ClientCommand.ShowCard ("OrdiniCliente", rigaCorrente.IdDocumento);
                             break;
 
-                        case TipologiaDocumento.MPS:
+                        case TipologiaDocumento.Mps:
                             ClientCommand.ShowCard ("MPS", rigaCorrente.IdDocumento);
                             break;
                     }

@@ -693,7 +693,7 @@ namespace Pellarex.Produzione
                             // type.
                             if (e.Property == nameof(RigaFaseOrdineProduzione.CodiceFase))
                             {
-                                if (rigaFase.TipoRiga == TipoFaseProduzione.Nessuna ||
+                                if (rigaFase.TipoRiga == TipoFaseProduzione.Nessuno ||
                                 rigaFase.TipoRiga == TipoFaseProduzione.LavorazioneInterna ||
                                 rigaFase.TipoRiga == TipoFaseProduzione.LavoroEsterno ||
                                 rigaFase.TipoRiga == TipoFaseProduzione.Controllo)
@@ -1001,7 +1001,7 @@ namespace Pellarex.Produzione
         {
             switch (rigaFase.TipoRiga)
             {
-                case TipoFaseProduzione.Nessuna:
+                case TipoFaseProduzione.Nessuno:
                     this.RigheFasi_UnitaMisura.IsReadOnly = true;
                     this.RigheFasi_Quantita.IsReadOnly = true;
                     this.RigheFasi_CostoUnitario.IsReadOnly = true;
@@ -1065,7 +1065,7 @@ namespace Pellarex.Produzione
         /// </summary>
         private void PulisciRigaFase(RigaFaseOrdineProduzione rigaFase)
         {
-            rigaFase.TipoRiga = TipoFaseProduzione.Nessuna;
+            rigaFase.TipoRiga = TipoFaseProduzione.Nessuno;
             rigaFase.CostoLavorazionePreventivo = decimal.Zero;
             rigaFase.CostoLavorazioneConsuntivo = decimal.Zero;
             rigaFase.CostoManodoperaPreventivo = decimal.Zero;
@@ -2047,7 +2047,7 @@ namespace Pellarex.Produzione
         /// </summary>
         protected void CausaleCaricoVersamentoPF_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.TipoControparte), nameof(CausaliMagazzino.TipoControparte), null, DataType.Int, Operator.Equal, TipoControparte.Nessuna));
+            arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.TipoControparte), nameof(CausaliMagazzino.TipoControparte), null, DataType.Int, Operator.Equal, TipoControparte.Nessuno));
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", null, DataType.Boolean, Operator.Equal, false));
             arg.Filters.Add(new DataParameter(nameof(CausaliMagazzino.FlagQtaDisponibile), nameof(CausaliMagazzino.FlagQtaDisponibile), null, DataType.Int, Operator.Equal, (int)ModificaDisponibile.Incremento));
         }

@@ -343,7 +343,7 @@ namespace Pellarex.Produzione
                         // cleared.
                         if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.IndifferenteCdc) //Se la commessa prevede riparto (indiff. non prevede comunque riparto)
                             if (! //Controllo sul risultato positivo dell'AND:
-                                (Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Cdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi 
+                                (Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Cdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo 
                                     || Entity.TipoRipartoCommessa == TipoRipartoCdcCom.TuttiCdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Tutti                        
                              ))    
                             {
@@ -371,7 +371,7 @@ namespace Pellarex.Produzione
                             if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.NonGestita //Se non c'è causale o non prevede riparto analitico non prosegue col controllo della commessa
                                 && Entity.TipoRipartoCommessa != TipoRipartoCdcCom.IndifferenteCdc //Se la commessa prevede riparto (indiff. non prevede comunque riparto)
                                 && !( //Controllo sul risultato positivo dell'AND:
-                                    Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Cdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi 
+                                    Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Cdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo 
                                     || Entity.TipoRipartoCommessa == TipoRipartoCdcCom.TuttiCdc && Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Tutti 
                              ))
                             {
@@ -783,7 +783,7 @@ namespace Pellarex.Produzione
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 // The browser offers only jobs compatible with the cause: Costi maps to Cdc, any
                 // other managed cause maps to TuttiCdc, and IndifferenteCdc is always allowed.
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi ? TipoRipartoCdcCom.Cdc : TipoRipartoCdcCom.TuttiCdc));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Cdc : TipoRipartoCdcCom.TuttiCdc));
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.IndifferenteCdc));
             }
         }

@@ -169,7 +169,7 @@ namespace Pellarex.CRM
             // that do. Any other value adds no filter.
             switch (Entity.TipoStatoOpportunita)
             {
-                case TipoStatoOpportunita.Aperta:
+                case TipoStatoOpportunita.Aperte:
                     arg.Filters.Add(new DataParameter("ChiudiOpportunita", "ChiudiOpportunita", "CRMStatoOpportunita", DataType.Boolean, Operator.Equal, false));
                     break;
 

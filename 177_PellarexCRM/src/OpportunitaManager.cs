@@ -503,7 +503,7 @@ namespace Pellarex.CRM
                         // A null old value (a new row) becomes Nessuna, so
                         // OnDataSlaveChanged_TipoRiga does not clear a row that is only getting
                         // its first type.
-                        TipoRigaDocumento oldTipoRiga = e.OldValue != null ? (TipoRigaDocumento)e.OldValue : TipoRigaDocumento.Nessuna;
+                        TipoRigaDocumento oldTipoRiga = e.OldValue != null ? (TipoRigaDocumento)e.OldValue : TipoRigaDocumento.Nessuno;
                         this.OnDataSlaveChanged_TipoRiga(riga, oldTipoRiga);                        
                         break;
                     case "Articolo":
@@ -616,7 +616,7 @@ namespace Pellarex.CRM
             RigaOpportunita currentRiga = this.RigheOpportunita.CurrentItem as RigaOpportunita;
             // The old row type is read before the shortcut changes it. This lets
             // OnDataSlaveChanged_TipoRiga decide whether to clear the row.
-            TipoRigaDocumento oldTipoRiga = currentRiga != null ? currentRiga.TipoRiga : TipoRigaDocumento.Nessuna;
+            TipoRigaDocumento oldTipoRiga = currentRiga != null ? currentRiga.TipoRiga : TipoRigaDocumento.Nessuno;
 
             switch (action)
             {
@@ -763,7 +763,7 @@ namespace Pellarex.CRM
             }
             // Only a real change from a previous type clears the row. The first type assignment
             // keeps what was already typed.
-            if (riga.TipoRiga != oldTipoRiga && oldTipoRiga != TipoRigaDocumento.Nessuna)
+            if (riga.TipoRiga != oldTipoRiga && oldTipoRiga != TipoRigaDocumento.Nessuno)
             {
                 SvuotaRigaDocumento(riga);
             }
@@ -1258,7 +1258,7 @@ namespace Pellarex.CRM
             TextItem errore = new TextItem("Campo non editabile");
 
             // A row with no type accepts only the type or the article, either of which sets it.
-            if (args.Property != "TipoRiga" && args.Property != "Articolo" && riga == TipoRigaDocumento.Nessuna)
+            if (args.Property != "TipoRiga" && args.Property != "Articolo" && riga == TipoRigaDocumento.Nessuno)
             {
                 args.CancelMessage = new TextItem("Impostare il Tipo Riga o il Prodotto");
                 return;
@@ -1386,7 +1386,7 @@ namespace Pellarex.CRM
                 RigaOpportunita currentRiga = arg.CurrentItem as RigaOpportunita;
 
                 // Deleting a row also deletes the rows linked to it, such as its free rows.
-                Entity.EliminaRigheCollegate(currentRiga.IdRiga, TipoRigaDocumento.Nessuna);
+                Entity.EliminaRigheCollegate(currentRiga.IdRiga, TipoRigaDocumento.Nessuno);
             }
 
             if(this.CodProprieta.IsReadOnly && this.Entity.RigheOpportunita.Count == 0)

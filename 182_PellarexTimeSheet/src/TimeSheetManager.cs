@@ -674,7 +674,7 @@ namespace Pellarex.TimeSheet
 				// The list shows jobs whose split type matches the causal (cost or revenue) plus
 				// jobs with no split type. With no causal split type, it is unfiltered.
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
 				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
 			}
 		}
@@ -711,7 +711,7 @@ namespace Pellarex.TimeSheet
 			{
 				// Same rule as for jobs: centres of the causal's split type, or centres with none.
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costo : TipoRipartoCdcCom.Ricavo));
+				arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
 				arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
 			}
 		}

@@ -523,7 +523,7 @@ namespace Pellarex.TimeSheet
       if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.SelezioneNonAbilitata)
       {
         arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-        arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavi
+        arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo
                                                                                           ? TipoRipartoCdcCom.Ricavi
                                                                                           : TipoRipartoCdcCom.Costi));
         arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));
@@ -553,7 +553,7 @@ namespace Pellarex.TimeSheet
       if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.SelezioneNonAbilitata)
       {
         arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-        arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavi
+        arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Ricavo
                                                                                           ? TipoRipartoCdcCom.Ricavi
                                                                                           : TipoRipartoCdcCom.Costi));
         arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", DataType.Int, Operator.Equal, TipoRipartoCdcCom.TuttiTipiRiparto));

@@ -74,7 +74,7 @@ namespace Pellarex.Produzione
             switch (EDIInput.TipoFiglio)
             {
                 case TipoRigaLegameDistintaBase.Articolo:
-                case TipoRigaLegameDistintaBase.Semilavorati:
+                case TipoRigaLegameDistintaBase.Semilavorato:
                 case TipoRigaLegameDistintaBase.MateriePrime:
                     ProdottiArticoli pa = AlbeTorCommon.GetProdottiArticoli(AlbeTor, EDIInput.Articolo);
                     // For an item that cannot be found, the method returns early, and CreateEDI
@@ -92,7 +92,7 @@ namespace Pellarex.Produzione
                         switch (pa.TipoArticoloProduzione)
                         {
                             case TipoArticoloProduzione.Semilavorato:
-                                EDI.TipoFiglio = TipoRigaLegameDistintaBase.Semilavorati;
+                                EDI.TipoFiglio = TipoRigaLegameDistintaBase.Semilavorato;
                                 break;
                             case TipoArticoloProduzione.MateriaPrima:
                                 EDI.TipoFiglio = TipoRigaLegameDistintaBase.MateriePrime;
@@ -124,7 +124,7 @@ namespace Pellarex.Produzione
                     // warehouse, origin and valuation, so they are not looked up again here.
                     if (!EDIInput.EsplosioneDistintaBase)
                     {
-                        if (EDI.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorati)
+                        if (EDI.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato)
                         {
                             //Se è un semilavorato recupero il deposito della revisione della distinta
                             DistintaBaseInfo dbInfo = AlbeTorDistintaBase.GetRevisioneDistintaBase(AlbeTor, EDIInput.Articolo, EDIInput.IdRevisioneSemilavorato);
@@ -359,7 +359,7 @@ namespace Pellarex.Produzione
                     }
 
                     break;
-                case TipoRigaLegameDistintaBase.Costi:
+                case TipoRigaLegameDistintaBase.Costo:
                     // Cost rows are never converted: QuantitaBase equals Quantita, the factor is
                     // one, and the zero quantity is kept as given.
                     ProdottiCosti pc = AlbeTorCommon.GetProdottiCosti(AlbeTor, EDIInput.Articolo);

@@ -39,7 +39,7 @@ namespace Pellarex.Produzione
             switch (this.ValoreUnitarioMaterialeParamEntity.TipoFiglio)
             {
                 case Enum.TipoRigaLegameDistintaBase.ProdottoFinito:
-                case Enum.TipoRigaLegameDistintaBase.SemiLavorato:
+                case Enum.TipoRigaLegameDistintaBase.Semilavorato:
                 case Enum.TipoRigaLegameDistintaBase.MateriaPrima:
                     // NonCalcolare gives 0 without creating the data layer.
                     if (ValoreUnitarioMaterialeParamEntity.TipoValorizzazioneMateriale != Enum.TipoValorizzazioneProdottoFinitoSemilavorati.NonCalcolare)

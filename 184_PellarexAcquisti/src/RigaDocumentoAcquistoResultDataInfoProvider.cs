@@ -80,7 +80,7 @@ namespace Pellarex.Acquisti
 						else
 							EntityInstanceAcquisti.TipoRigaParcella = ((RigaDocumentoAcquistiParamEntity)mRigaDocumentoOperativoParamEntity).TipoRigaParcella;
 						break;
-					case TipoRigaDocumento.Cespiti:
+					case TipoRigaDocumento.Cespite:
 						ImpostaCespiti();
 						break;
 				}
@@ -309,7 +309,7 @@ namespace Pellarex.Acquisti
 		{
 			// Fixed-asset lines never get a preferred or last supplier. The lowest-price lookup
 			// has no such check.
-			if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Cespiti && mProdottiOperativi.FornitorePreferenziale != 0)
+			if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Cespite && mProdottiOperativi.FornitorePreferenziale != 0)
 			{
 				EntityInstanceAcquisti.IdFornitoreAcquisto = mProdottiOperativi.FornitorePreferenziale;
 				EntityInstanceAcquisti.RagioneSocialeFornitoreAcquisto = AlbeTorCommon.GetAnagrafica(AlbeTor, EntityInstanceAcquisti.IdFornitoreAcquisto).RagioneSociale;
@@ -320,7 +320,7 @@ namespace Pellarex.Acquisti
 
 		private void LeggeFornitoreUltimo()
 		{
-			if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Cespiti && mProdottiOperativi.FornitoreUltimo != 0)
+			if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Cespite && mProdottiOperativi.FornitoreUltimo != 0)
 			{
 				EntityInstanceAcquisti.IdFornitoreAcquisto = mProdottiOperativi.FornitoreUltimo;
 				EntityInstanceAcquisti.RagioneSocialeFornitoreAcquisto = AlbeTorCommon.GetAnagrafica(AlbeTor, EntityInstanceAcquisti.IdFornitoreAcquisto).RagioneSociale;

@@ -173,14 +173,14 @@ namespace Pellarex.DistintaBase
 
             // Semi-finished and Legame rows must have either a direct or a percentage quantity
             // type.
-            var listaCheck = righeLegamiSenzaTipoQuantita.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.SemiLavorato || a.TipoFiglio == TipoRigaLegameDistintaBase.Legame) && a.TipoQuantita != TipoQuantitaDistinta.Diretta && a.TipoQuantita != TipoQuantitaDistinta.Percentuale).ToList();
+            var listaCheck = righeLegamiSenzaTipoQuantita.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato || a.TipoFiglio == TipoRigaLegameDistintaBase.Legame) && a.TipoQuantita != TipoQuantitaDistinta.Diretta && a.TipoQuantita != TipoQuantitaDistinta.Percentuale).ToList();
             if (listaCheck.Count() > 0)
             {
                 listaCheck.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare un Tipo Quantità", -1, MessageType.Error, a.Sequenza.ToString())));
             }
 
             //DTD n. 1855 - Ctrl 04
-            listaCheck = righeLegamiSenzaTipoQuantita.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.SemiLavorato || a.TipoFiglio == TipoRigaLegameDistintaBase.Legame) && (a.TipoQuantita == TipoQuantitaDistinta.Diretta && a.Quantita == decimal.Zero) || a.TipoFiglio == TipoRigaLegameDistintaBase.Costo && a.Quantita == decimal.Zero).ToList();
+            listaCheck = righeLegamiSenzaTipoQuantita.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato || a.TipoFiglio == TipoRigaLegameDistintaBase.Legame) && (a.TipoQuantita == TipoQuantitaDistinta.Diretta && a.Quantita == decimal.Zero) || a.TipoFiglio == TipoRigaLegameDistintaBase.Costo && a.Quantita == decimal.Zero).ToList();
             // Because && binds tighter than ||, a Costo row with zero quantity is flagged whatever
             // its quantity type. The other two types are flagged only when the type is direct and
             // the quantity is zero.
@@ -189,7 +189,7 @@ namespace Pellarex.DistintaBase
                 listaCheck.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare la Quantità", -1, MessageType.Error, a.Sequenza.ToString())));
             }
 
-            listaCheck = righeLegamiSenzaTipoQuantita.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.SemiLavorato || a.TipoFiglio == TipoRigaLegameDistintaBase.Legame) && (a.TipoQuantita == TipoQuantitaDistinta.Percentuale && a.QuantitaPercentuale == decimal.Zero)).ToList();
+            listaCheck = righeLegamiSenzaTipoQuantita.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato || a.TipoFiglio == TipoRigaLegameDistintaBase.Legame) && (a.TipoQuantita == TipoQuantitaDistinta.Percentuale && a.QuantitaPercentuale == decimal.Zero)).ToList();
             if (listaCheck.Count() > 0)
             {
                 listaCheck.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare la Quantità Percentuale", -1, MessageType.Error, a.Sequenza.ToString())));
@@ -197,14 +197,14 @@ namespace Pellarex.DistintaBase
 
             // A percentage row needs both a non-zero percentage and a non-zero coefficient. One
             // row can raise both this message and the previous one.
-            listaCheck = righeLegamiSenzaTipoQuantita.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.SemiLavorato || a.TipoFiglio == TipoRigaLegameDistintaBase.Legame) && (a.TipoQuantita == TipoQuantitaDistinta.Percentuale && a.Coefficiente == decimal.Zero)).ToList();
+            listaCheck = righeLegamiSenzaTipoQuantita.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato || a.TipoFiglio == TipoRigaLegameDistintaBase.Legame) && (a.TipoQuantita == TipoQuantitaDistinta.Percentuale && a.Coefficiente == decimal.Zero)).ToList();
             if (listaCheck.Count() > 0)
             {
                 listaCheck.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare un Coefficiente", -1, MessageType.Error, a.Sequenza.ToString())));
             }
             
             //DTD n. 1855 - Ctrl 117
-            listaCheck = righeLegamiSenzaTipoQuantita.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.SemiLavorato || a.TipoFiglio == TipoRigaLegameDistintaBase.Legame) && string.IsNullOrWhiteSpace(a.DepositoProvenienza)).ToList();
+            listaCheck = righeLegamiSenzaTipoQuantita.Where(a => (a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato || a.TipoFiglio == TipoRigaLegameDistintaBase.Legame) && string.IsNullOrWhiteSpace(a.DepositoProvenienza)).ToList();
             // A warehouse origin that is blank or only whitespace counts as missing.
             if (listaCheck.Count() > 0)
             {
@@ -254,7 +254,7 @@ namespace Pellarex.DistintaBase
                 righeLegami = Entity.GetRigheLegami<RigaLegameDistintaBase>().ToList();
             }
 
-            List<RigaLegameDistintaBase> righeLegamiSenzaProv = (from rigaLegami in righeLegami where (rigaLegami.TipoFiglio == TipoRigaLegameDistintaBase.Legame || rigaLegami.TipoFiglio == TipoRigaLegameDistintaBase.SemiLavorato) && rigaLegami.TipoProvenienza == TipoProvenienza.Impostare select rigaLegami).ToList();
+            List<RigaLegameDistintaBase> righeLegamiSenzaProv = (from rigaLegami in righeLegami where (rigaLegami.TipoFiglio == TipoRigaLegameDistintaBase.Legame || rigaLegami.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato) && rigaLegami.TipoProvenienza == TipoProvenienza.Impostare select rigaLegami).ToList();
             if (righeLegamiSenzaProv.Count() > 0)
             {
                 righeLegamiSenzaProv.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Non è stata impostata la Provenienza", -1, MessageType.Warning, a.Sequenza.ToString())));
@@ -605,7 +605,7 @@ namespace Pellarex.DistintaBase
                 //Sui legami + prodotto finito + materia prima
                 switch (rigaLegami.TipoFiglio)
                 {
-                    case TipoRigaLegameDistintaBase.Materia_prima:
+                    case TipoRigaLegameDistintaBase.MateriaPrima:
                     case TipoRigaLegameDistintaBase.Legame:
                         {
                             //Se non vuota allora deve essere solo un Prodotto FINITO o MATERIA PRIMA
@@ -618,7 +618,7 @@ namespace Pellarex.DistintaBase
                             break;
                         }
                     //Sui semi lavorati
-                    case TipoRigaLegameDistintaBase.SemiLavorato:
+                    case TipoRigaLegameDistintaBase.Semilavorato:
                         {
                             //Se non vuota allora deve essere solo un SEMI LAVORATO
                             ProdottiArticoli prodottiArticoli = AlbeTorCommon.GetProdottiArticoli(AlbeTor, rigaLegami.CodiceFiglio);

@@ -331,7 +331,7 @@ namespace Pellarex.DistintaBase
                                             RigaLegameDistintaBaseResult rigaLegameDistintaBaseResult = AlbeTorDistintaBase.GetRigaLegameDistintaBaseResult(AlbeTor, Entity.TipoFiglioSostituzione, Entity.CodiceFiglioSostituzione);
                                             gestioneDistintaBaseEntity.SetRigaLegamiDistintaBase(rigaLegameDistintaBase, rigaLegameDistintaBaseResult);
                                         }
-                                        else if (Entity.TipoFiglioSostituzione == TipoRigaLegameDistintaBase.Distinta || Entity.TipoFiglioSostituzione == TipoRigaLegameDistintaBase.SemiLavorato)
+                                        else if (Entity.TipoFiglioSostituzione == TipoRigaLegameDistintaBase.Distinta || Entity.TipoFiglioSostituzione == TipoRigaLegameDistintaBase.Semilavorato)
                                         {
                                             RigaLegameDistintaBaseResult rigaLegameDistintaBaseResult = AlbeTorDistintaBase.GetRigaLegameDistintaBaseResult(AlbeTor, Entity.TipoFiglioSostituzione, Entity.CodiceFiglioSostituzione, Entity.IdRevisioneSostituzione);
                                             gestioneDistintaBaseEntity.SetRigaLegamiDistintaBase(rigaLegameDistintaBase, rigaLegameDistintaBaseResult);
@@ -380,7 +380,7 @@ namespace Pellarex.DistintaBase
 
                                         // Only for semi-finished items is the linked bill id
                                         // looked up again from the new code and revision.
-                                        if (Entity.TipoFiglioSostituzione == TipoRigaLegameDistintaBase.SemiLavorato)
+                                        if (Entity.TipoFiglioSostituzione == TipoRigaLegameDistintaBase.Semilavorato)
                                         {
                                             RigaLegameDistintaBaseResult rigaLegameDistintaBaseResult = AlbeTorDistintaBase.GetRigaLegameDistintaBaseResult(AlbeTor, Entity.TipoFiglioSostituzione, Entity.CodiceFiglioSostituzione, Entity.IdRevisioneSostituzione);
                                             rigaLegameDistintaBase.IdDistintaSemilavorato = rigaLegameDistintaBaseResult.IdDistintaSemilavorato;

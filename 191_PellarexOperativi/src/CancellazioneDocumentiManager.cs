@@ -171,7 +171,7 @@ namespace Pellarex.Operativi
         {
             // In the Contabili family, the type browser offers both sales and purchase document
             // types. Otherwise it offers only types of the current family.
-            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Contabili)
+            if (Entity.TipoFamiglia == TipoFamigliaDocumento.Contabile)
             {
                 List<int> tipoFunzioni = new List<int>();
 

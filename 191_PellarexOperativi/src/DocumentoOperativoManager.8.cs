@@ -224,8 +224,8 @@ namespace Pellarex.Operativi
 
                 // Supplier orders and customer orders and quotes skip updating linked CDC
                 // movements.
-                if (Entity.TipoDocumento != TipologiaDocumento.Ordine_a_Fornitore
-                    && Entity.TipoDocumento != TipologiaDocumento.Ordine_da_Cliente
+                if (Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore
+                    && Entity.TipoDocumento != TipologiaDocumento.OrdineDaCliente
                     && Entity.TipoDocumento != TipologiaDocumento.Preventivo_da_Cliente)
                 {
                     foreach (RigaDocumentoOperativo riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>())
@@ -284,7 +284,7 @@ namespace Pellarex.Operativi
             if (LicenseHelper.IsEnabled(ModuliGestionali.RateiRisconti))
             {
                 // Accruals are not set for supplier orders or customer quotes.
-                if(this.Entity.TipoDocumento != TipologiaDocumento.Ordine_a_Fornitore && this.Entity.TipoDocumento != TipologiaDocumento.Preventivo_da_Cliente)
+                if(this.Entity.TipoDocumento != TipologiaDocumento.OrdineAFornitore && this.Entity.TipoDocumento != TipologiaDocumento.Preventivo_da_Cliente)
                     this.Entity.ImpostaRateiRisconti(riga, pianoDeiConti);
             }
             if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica))

@@ -369,7 +369,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.OrdineAFornitore:
                     ProprietaDocumento.ViewName = "ProprietaOrdiniAFornitore";
                     break;
-                case TipologiaDocumento.DdtRicevuti:
+                case TipologiaDocumento.DDTRicevuto:
                     ProprietaDocumento.ViewName = "ProprietaDdtRicevuti";
                     break;
                 case TipologiaDocumento.DDTDaCliente:
@@ -489,7 +489,7 @@ namespace Pellarex.Operativi
                     Esito.NegativeControlDescriptor.HiddenColumns.Add("Bollettario");
                     break;
                 
-                case TipologiaDocumento.DdtRicevuti:
+                case TipologiaDocumento.DDTRicevuto:
                 case TipologiaDocumento.DDTDaCliente:
                     Numerazione.ViewName = "CodBollettariAcquisto";
 
@@ -763,7 +763,7 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.DDT:
                     case TipologiaDocumento.DDTAFornitore:
                     case TipologiaDocumento.DDTDaCliente:
-                    case TipologiaDocumento.DdtRicevuti:
+                    case TipologiaDocumento.DDTRicevuto:
                         {
                             arg.Filters.Add(
                                 new DataParameter(

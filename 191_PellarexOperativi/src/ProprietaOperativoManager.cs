@@ -271,7 +271,7 @@ namespace Pellarex.Operativi
                     else
                     {
                         this.GestioneDescrizioni.IsReadOnly = true;
-                        this.Entity.TipoGestioneDescrizioni = TipoGestioneDescrizioni.Nessuna;
+                        this.Entity.TipoGestioneDescrizioni = TipoGestioneDescrizioni.Nessuno;
                     }
                     break;
                 case "Accompagnatoria":
@@ -279,9 +279,9 @@ namespace Pellarex.Operativi
                     // flag changes nothing here.
                     if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura ||
                         this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito ||
-                        this.Entity.TipoDocumento == TipologiaDocumento.Ricevuta_fiscale ||
-                        this.Entity.TipoDocumento == TipologiaDocumento.Fattura_ricevuta ||
-                        this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_ricevuta ||
+                        this.Entity.TipoDocumento == TipologiaDocumento.RicevutaFiscale ||
+                        this.Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta ||
+                        this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta ||
                         this.Entity.TipoDocumento == TipologiaDocumento.Fattura_di_costo ||
                         this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_costo ||
                         this.Entity.TipoDocumento == TipologiaDocumento.Ricevuta_fiscale_di_costo ||
@@ -302,7 +302,7 @@ namespace Pellarex.Operativi
                             // Non-accompanying Fattura and Fattura_ricevuta force the flag off and
                             // lock it. The other types keep their value and leave it editable.
                             if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura ||
-                                this.Entity.TipoDocumento == TipologiaDocumento.Fattura_ricevuta)
+                                this.Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta)
                             {
                                 this.Entity.DettagliMovimentazioneObbligatori = false;
                                 this.DettagliMovimentazioneObbligatori.IsReadOnly = true;
@@ -430,9 +430,9 @@ namespace Pellarex.Operativi
             {
                 case TipologiaDocumento.Fattura:
                 case TipologiaDocumento.Nota_di_credito:
-                case TipologiaDocumento.Ricevuta_fiscale:
-                case TipologiaDocumento.Fattura_ricevuta:
-                case TipologiaDocumento.Nota_di_credito_ricevuta:
+                case TipologiaDocumento.RicevutaFiscale:
+                case TipologiaDocumento.FatturaRicevuta:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.Fattura_di_costo:
                 case TipologiaDocumento.Nota_di_credito_costo:
                 case TipologiaDocumento.Ricevuta_fiscale_di_costo:
@@ -590,7 +590,7 @@ namespace Pellarex.Operativi
             else
             {
                 this.GestioneDescrizioni.IsReadOnly = true;
-                this.Entity.TipoGestioneDescrizioni = TipoGestioneDescrizioni.Nessuna;
+                this.Entity.TipoGestioneDescrizioni = TipoGestioneDescrizioni.Nessuno;
             }
 
             if (azzeraValori)
@@ -718,7 +718,7 @@ namespace Pellarex.Operativi
                 {
                     arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Cliente));
                 }
-                else if (this.Entity.TipoDocumento == TipologiaDocumento.Ricevuta_fiscale)
+                else if (this.Entity.TipoDocumento == TipologiaDocumento.RicevutaFiscale)
                 {
                     // Ricevuta_fiscale takes the counterparty type from its accounting causale
                     // when one is loaded and names a type. Otherwise it falls back to Fornitore.
@@ -749,14 +749,14 @@ namespace Pellarex.Operativi
                 arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, TipoAnagraficaOperativa.Cliente));
                 if (this.Entity.Accompagnatoria)
                 {
-                    if (this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_ricevuta || this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita)
+                    if (this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta || this.Entity.TipoDocumento == TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita)
                     {
                         arg.Filters.Add(new DataParameter("IncrementaBollettario", "IncDDT", null, DataType.Int, Operator.Equal, TipoFamigliaDocumento.Vendita));
                     }
                 }
             }
 
-            if (this.Entity.TipoDocumento != TipologiaDocumento.Nota_di_credito_ricevuta &&
+            if (this.Entity.TipoDocumento != TipologiaDocumento.NotaDiCreditoRicevuta &&
                 this.Entity.TipoDocumento != TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita &&
                 this.Entity.TipoDocumento != TipologiaDocumento.Nota_di_credito &&
                 this.Entity.TipoDocumento != TipologiaDocumento.Nota_di_credito_costo)
@@ -926,7 +926,7 @@ namespace Pellarex.Operativi
                         tipoReg = TipoRegistro.Vendite;
                         TMC = OperazioneContabile.Standard;
                         break;
-                    case TipologiaDocumento.Ricevuta_fiscale:
+                    case TipologiaDocumento.RicevutaFiscale:
                         sm = Segno.Dare;
                         tipoReg = TipoRegistro.Corrispettivi;
                         TMC = OperazioneContabile.Negazione;
@@ -936,7 +936,7 @@ namespace Pellarex.Operativi
                         tipoReg = TipoRegistro.Corrispettivi;
                         TMC = OperazioneContabile.Negazione;
                         break;
-                    case TipologiaDocumento.Fattura_ricevuta:
+                    case TipologiaDocumento.FatturaRicevuta:
                         sm = Segno.Dare;
                         tipoReg = TipoRegistro.Acquisti;
                         TMC = OperazioneContabile.Standard;
@@ -946,7 +946,7 @@ namespace Pellarex.Operativi
                         tipoReg = TipoRegistro.Acquisti;
                         TMC = OperazioneContabile.Standard;
                         break;
-                    case TipologiaDocumento.Nota_di_credito_ricevuta:
+                    case TipologiaDocumento.NotaDiCreditoRicevuta:
                         sm = Segno.Avere;
                         tipoReg = TipoRegistro.Acquisti;
                         TMC = OperazioneContabile.Negazione;
@@ -962,7 +962,7 @@ namespace Pellarex.Operativi
                 filter.Filters.Add(new DataParameter("Operazione", "Operazione", "COGViewCausaliContabili", DataType.Int, Operator.Equal, TMC));
                 // Only the plain Ricevuta_fiscale excludes ventilated causali; the cost variant
                 // does not.
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Ricevuta_fiscale)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.RicevutaFiscale)
                 {
                     filter.Filters.Add(new DataParameter("TipoVentilazione", "TipoVentilazione", "COGViewCausaliContabili", DataType.Int, Operator.NotEqual, TipoCorrispettivo.Ventilabile));
                 }
@@ -1132,12 +1132,12 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Carico_da_cliente:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_DdtRicevutoCliente");
                     break;
-                case TipologiaDocumento.Fattura_ricevuta:
+                case TipologiaDocumento.FatturaRicevuta:
                 case TipologiaDocumento.Fattura_ricevuta_di_vendita:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_FattRicevute");
                     this.DynamicContainers.HiddenContainers.Remove("DefaultPercipienti");
                     break;
-                case TipologiaDocumento.Nota_di_credito_ricevuta:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_NoteCredRicevute");
                     this.DynamicContainers.HiddenContainers.Remove("DefaultPercipienti");
@@ -1175,7 +1175,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Nota_di_credito_costo:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_NoteCredEmesse");
                     break;
-                case TipologiaDocumento.Ricevuta_fiscale:
+                case TipologiaDocumento.RicevutaFiscale:
                 case TipologiaDocumento.Ricevuta_fiscale_di_costo:
                     this.DynamicContainers.HiddenContainers.Remove("Doc_RicFis");
                     break;
@@ -1281,9 +1281,9 @@ namespace Pellarex.Operativi
                     break;
                 case TipologiaDocumento.Fattura:
                 case TipologiaDocumento.Nota_di_credito:
-                case TipologiaDocumento.Ricevuta_fiscale:
-                case TipologiaDocumento.Fattura_ricevuta:
-                case TipologiaDocumento.Nota_di_credito_ricevuta:
+                case TipologiaDocumento.RicevutaFiscale:
+                case TipologiaDocumento.FatturaRicevuta:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
                 case TipologiaDocumento.Fattura_di_costo:
                 case TipologiaDocumento.Nota_di_credito_costo:
                 case TipologiaDocumento.Ricevuta_fiscale_di_costo:

@@ -127,7 +127,7 @@ namespace Pellarex.Vendite
             // On a copied balance invoice, credit note or receipt, the detracted rows are dropped.
             if (this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Saldo || this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatiSaldo)
             {
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito || this.Entity.TipoDocumento == TipologiaDocumento.Scontrino || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoSuScontrino)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito || this.Entity.TipoDocumento == TipologiaDocumento.Scontrini || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoSuScontrino)
                 {
                     this.Entity.EliminaRigheDetratto();
                 }
@@ -183,7 +183,7 @@ namespace Pellarex.Vendite
 
             if (this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Saldo || this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatiSaldo)
             {
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito || this.Entity.TipoDocumento == TipologiaDocumento.Scontrino || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoSuScontrino)
+                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito || this.Entity.TipoDocumento == TipologiaDocumento.Scontrini || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoSuScontrino)
                 {
                     this.Entity.EliminaRigheDetratto();
                 }
@@ -599,7 +599,7 @@ namespace Pellarex.Vendite
             // Dati di trasporto
             if (this.Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto || this.Entity.TipoDocumento == TipologiaDocumento.ScontrinoAccompagnatorio ||
                 (this.Entity.TipoDocumento == TipologiaDocumento.Fattura && this.Entity.Accompagnatoria) ||
-                (this.Entity.TipoDocumento == TipologiaDocumento.Scontrino && this.Entity.Accompagnatoria))
+                (this.Entity.TipoDocumento == TipologiaDocumento.Scontrini && this.Entity.Accompagnatoria))
             {
                 // The transport date is prefilled with the registration date and the current time
                 // as "HH:mm". For example, 9:05 gives "09:05".
@@ -883,7 +883,7 @@ namespace Pellarex.Vendite
                 }
             }
 
-            if (this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagati)
+            if (this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagato)
             {
                 // A new invoice skips the prepaid balance check. A credit note is always checked,
                 // because it can drive the credit below zero.
@@ -917,7 +917,7 @@ namespace Pellarex.Vendite
                 {
                     // The contract warning is shown for an existing prepaid invoice that was not
                     // produced by prepaid invoice creation.
-                    if (!entity.FromCreazioneFatturaPrepagato && this.Entity.EntityState != CardEntityState.Added && this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagati)
+                    if (!entity.FromCreazioneFatturaPrepagato && this.Entity.EntityState != CardEntityState.Added && this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagato)
                     {
                         Contratto contratto = AlbeTorCRM.GetContratto(AlbeTor, entity.IdDocContrattoCollegato);
 
@@ -956,7 +956,7 @@ namespace Pellarex.Vendite
                         messageList.Add(new MessageItem("Non è possibile inserire la fattura. Il cliente ed il cliente di fatturazone non coincidono.", -1, MessageType.Error));
                     }
                 }
-                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.Scontrino ||
+                if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.Scontrini ||
                     this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCredito || this.Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoSuScontrino)
 
                 {
@@ -1087,7 +1087,7 @@ namespace Pellarex.Vendite
             // checks. The ventilated check above applies only to CorrispettiviRiepilogativi, not
             // to the Cip variant.
             if (this.Entity.TipoDocumento != TipologiaDocumento.CorrispettiviRiepilogativiCip &&
-                this.Entity.TipoDocumento != TipologiaDocumento.Scontrino &&
+                this.Entity.TipoDocumento != TipologiaDocumento.Scontrini &&
                 this.Entity.TipoDocumento != TipologiaDocumento.NotaDiCreditoSuScontrino)
             {
                 this.CheckCongruenzaSezionale_PA(messageList, sezionale);
@@ -1653,7 +1653,7 @@ namespace Pellarex.Vendite
             // PrepagatiSaldo gets both its prepaid rows and its balance rows.
             this.Entity.DettaglioPrepagatiEDI = new List<RigaPrepagati>();
 
-            if (this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagati || this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatiSaldo)
+            if (this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.Prepagato || this.Entity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatiSaldo)
             {
                 this.CreaRighePrepagati();
             }

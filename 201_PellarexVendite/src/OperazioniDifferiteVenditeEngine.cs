@@ -77,7 +77,7 @@ namespace Pellarex.Vendite
             settingEntity.NumeraDocumento = false;
             settingEntity.RegistraDocumento = false;
             settingEntity.StampaDocumento = false;
-            settingEntity.TipoDocumento = TipologiaDocumento.Nessuna;
+            settingEntity.TipoDocumento = TipologiaDocumento.Nessuno;
 
             OperazioniDocumenti operazioni = new OperazioniDocumenti();
             operazioni.SetDefaultOperazioni(settingEntity);

@@ -336,13 +336,13 @@ namespace Pellarex.Vendite
             CompilaCodaPA(entityDestinazione, ((DocumentoVenditaEntity)testaSorgenteEntity).CodaPA, rigaSimulazione);
 
             // Unless the wizard forces Prepagati, the source order's prepaid type is carried over.
-            if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Prepagati)
+            if (Entity.TipoDocumentoPrepagati != TipoOrdinePrepagati.Prepagato)
             {
                 ((DocumentoVenditaEntity)entityDestinazione).TipoDocumentoPrepagati = ((DocumentoVenditaEntity)testaSorgenteEntity).TipoDocumentoPrepagati;
             }
             else
             {
-                ((DocumentoVenditaEntity)entityDestinazione).TipoDocumentoPrepagati = TipoOrdinePrepagati.Prepagati;
+                ((DocumentoVenditaEntity)entityDestinazione).TipoDocumentoPrepagati = TipoOrdinePrepagati.Prepagato;
             }
 
             // The edited numbering class goes to Bollettario for a DDT. Any other destination is

@@ -481,7 +481,7 @@ namespace Pellarex.Servizi
         {
             ParametriAziendaChiusuraApertura parSetParAzck = AlbeTorCommon.GetParametriAziendaChiusuraApertura(this.AlbeTor);
 
-            List<CausaliContabili> lstCausali = AlbeTorCommon.GetCausaliContabili(this.AlbeTor, TipoMovimentoContabile.Apertura);
+            List<CausaliContabili> lstCausali = AlbeTorCommon.GetCausaliContabili(this.AlbeTor, TipoMovimentoContabile.Aperture);
 
             if (string.IsNullOrWhiteSpace(this.Entity.CausaleAperturaContiPatrimoniali))
             {
@@ -500,7 +500,7 @@ namespace Pellarex.Servizi
                 this.Entity.CommentoRisultatoEsercizioPrec = lstCausali[0].Descrizione;
             }
 
-            lstCausali = AlbeTorCommon.GetCausaliContabili(this.AlbeTor, TipoMovimentoContabile.Chiusura);
+            lstCausali = AlbeTorCommon.GetCausaliContabili(this.AlbeTor, TipoMovimentoContabile.Chiusure);
 
             if (string.IsNullOrWhiteSpace(this.Entity.CausaleChiusuraContiEconomici))
             {

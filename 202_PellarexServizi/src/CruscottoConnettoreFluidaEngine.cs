@@ -96,7 +96,7 @@ namespace Pellarex.Servizi
 
             selectString.Append("WHERE DataEsecuzione >= @DataEsecuzioneDa AND DataEsecuzione <= @DataEsecuzioneA  ");
 
-            if (Entity.TipoSincronizzazione != Enum.TipoSincronizzazioneConnettoreFluidaReport.TUTTI)
+            if (Entity.TipoSincronizzazione != Enum.TipoSincronizzazioneConnettoreFluidaReport.Tutti)
             {
                parameters.Add(new DataParameter("@TipoSincronizzazione", DataType.Int, this.Entity.TipoSincronizzazione));
                selectString.Append("AND TipoSincronizzazione = @TipoSincronizzazione ");
@@ -128,7 +128,7 @@ namespace Pellarex.Servizi
          selectString.Append("FROM STDConnettoreFluidaErrori E ");
          selectString.Append("WHERE E.IdSincronizzazione > 0 ");
 
-         if (this.Entity.TipoSincronizzazione != Pellarex.Enum.TipoSincronizzazioneConnettoreFluidaReport.TUTTI)
+         if (this.Entity.TipoSincronizzazione != Pellarex.Enum.TipoSincronizzazioneConnettoreFluidaReport.Tutti)
          {
             selectString.Append("AND E.TipoSincronizzazione = @TipoSincronizzazione ");
             parameters.Add(new DataParameter("@TipoSincronizzazione", DataType.Int, (int)this.Entity.TipoSincronizzazione));

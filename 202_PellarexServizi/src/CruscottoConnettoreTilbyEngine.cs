@@ -112,7 +112,7 @@ namespace Pellarex.Servizi
          selectString.Append("FROM STDConnettoreTilbyErrori E ");
          selectString.Append("WHERE E.IdSincronizzazione > 0 ");
 
-         if (this.Entity.TipoSincronizzazione != Pellarex.Enum.TipoSincronizzazioneConnettoreTilbyReport.TUTTI)
+         if (this.Entity.TipoSincronizzazione != Pellarex.Enum.TipoSincronizzazioneConnettoreTilbyReport.Tutti)
          {
             selectString.Append("AND E.TipoSincronizzazione = @TipoSincronizzazione ");
             parameters.Add(new DataParameter("@TipoSincronizzazione", DataType.Int, (int)this.Entity.TipoSincronizzazione));

@@ -239,13 +239,13 @@ namespace Pellarex.Servizi
                case StatoEmail.InAttesa:
                   parameters.Add(new DataParameter("StatoMail", DataType.Int, EMailState.Waiting));
                   break;
-               case StatoEmail.Inviate:
+               case StatoEmail.Inviata:
                   parameters.Add(new DataParameter("StatoMail", DataType.Int, EMailState.Sent));
                   break;
                case StatoEmail.Scartate:
                   parameters.Add(new DataParameter("StatoMail", DataType.Int, EMailState.Error));
                   break;
-               case StatoEmail.Cancellate:
+               case StatoEmail.Cancellato:
                   parameters.Add(new DataParameter("StatoMail", DataType.Int, EMailState.Deleted));
                   break;
             }

@@ -30,7 +30,7 @@ public partial class FlussiDocFinanceEngine : ActionViewEngineBase
         if (scadenza.Intracomunitario)
             return false;
 
-        if (scadenza.TotImpostaVB != 0 && scadenza.TipoRegistroIva == Enum.TipoRegistro.Vendita)
+        if (scadenza.TotImpostaVB != 0 && scadenza.TipoRegistroIva == Enum.TipoRegistro.Vendite)
         {
             if (scadenza.DataRegistrazione.Year >= 2015)
             {

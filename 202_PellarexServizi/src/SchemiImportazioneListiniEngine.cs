@@ -13,7 +13,7 @@ namespace Pellarex.Servizi {
 		/// </summary>
 		protected override Pellarex.EstroAF.AbstractCardEntity Read() {
 			base.Read();
-			Entity.TipoFamiglia = Enum.TipoFamigliaSchemaImportazioneFile.LISTINO;
+			Entity.TipoFamiglia = Enum.TipoFamigliaSchemaImportazioneFile.Listino;
 			Entity.Estensione = Enum.TipoEstensioneFileImportazione.XLSX;
 			// Always true for schemas read by this engine.
 			Entity.Listini = true;

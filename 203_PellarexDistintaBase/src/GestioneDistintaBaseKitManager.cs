@@ -131,7 +131,7 @@ namespace Pellarex.DistintaBase
 
 
                     break;
-                case TipoRigaLegameDistintaBase.SemiLavorato:
+                case TipoRigaLegameDistintaBase.Semilavorato:
 
                     forceWherePattern.Clear();
                     if (this.Entity.AbilitaGestioneDateValidita)

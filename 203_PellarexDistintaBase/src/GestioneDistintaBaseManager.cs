@@ -332,7 +332,7 @@ namespace Pellarex.DistintaBase
             mParametriDistinta.RigaNuova = string.IsNullOrEmpty(string.Empty);
             mParametriDistinta.Quantita = 1;
             mParametriDistinta.UnitaMisura = string.Empty;
-            mParametriDistinta.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.Nessuna;
+            mParametriDistinta.TipoValorizzazione = TipoValorizzazioneProdottoFinitoSemilavoratiReport.Nessuno;
             mParametriDistinta.MantieniParametriEsplosioneDistintaBase = true;
             mParametriDistinta.ParametriEsplosioneDistintaBase = new ParametriEsplosioneDistintaBase();
             mParametriDistinta.ParametriEsplosioneDistintaBase.Semilavorati = true;

@@ -140,7 +140,7 @@ namespace Pellarex.DistintaBase
                             // Plain Distinta bills are not revised by this wizard. The kind of
                             // change is forced to nessuna and the bill range and every filter stay
                             // locked.
-                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.nessuna;
+                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.Nessuna;
                             DistintaBaseDa.IsReadOnly = true;
                             DistintaBaseA.IsReadOnly = true;
                             TipoRigaLegame.IsReadOnly = true;
@@ -160,7 +160,7 @@ namespace Pellarex.DistintaBase
                             // a Semilavorato bill offers every kind of change. Distinta needs no
                             // clearing because it locks the whole control.
                             this.TipologiaModifica.ReadonlyValues.Clear();
-                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.nessuna;
+                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.Nessuna;
                             TipoRigaLegame.IsReadOnly = true;
                             Materiale.IsReadOnly = true;
                             TipoFase.IsReadOnly = true;
@@ -183,7 +183,7 @@ namespace Pellarex.DistintaBase
                             // Kit and Bundle bills cannot have their child code or phase changed,
                             // so that option stays visible but cannot be picked.
                             this.TipologiaModifica.ReadonlyValues.Add(((int)TipoModificaRevsioneDistinaBase.codice_figlio).ToString());
-                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.nessuna;
+                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.Nessuna;
                             TipoRigaLegame.IsReadOnly = true;
                             Materiale.IsReadOnly = true;
                             TipoFase.IsReadOnly = true;
@@ -207,7 +207,7 @@ namespace Pellarex.DistintaBase
                         case TipoDistintaBase.Bundle:
                             TipologiaModifica.IsReadOnly = false;
                             this.TipologiaModifica.ReadonlyValues.Add(((int)TipoModificaRevsioneDistinaBase.codice_figlio).ToString());
-                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.nessuna;
+                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.Nessuna;
                             TipoRigaLegame.IsReadOnly = true;
                             Materiale.IsReadOnly = true;
                             TipoFase.IsReadOnly = true;
@@ -239,8 +239,8 @@ namespace Pellarex.DistintaBase
                 // so every replacement input is locked again. They reopen only through the
                 // TipoOperazione case.
                 case nameof(RevisioneDistintaBaseEntity.TipoModifica):
-                    Entity.TipoOperazione = TipoOperazioneRevisioneDistintaBase.nessuna;
-                    Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.nessuna;                    
+                    Entity.TipoOperazione = TipoOperazioneRevisioneDistintaBase.Nessuna;
+                    Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.Nessuna;                    
                     TipoRigaLegameSostituzione.IsReadOnly = true;
                     MaterialeSostituzione.IsReadOnly = true;
                     IdRevisioneSostituzione.IsReadOnly = true;
@@ -252,7 +252,7 @@ namespace Pellarex.DistintaBase
 
                     switch (Entity.TipoModifica)
                     {
-                        case TipoModificaRevsioneDistinaBase.nessuna:
+                        case TipoModificaRevsioneDistinaBase.Nessuna:
                             TipoRigaLegame.IsReadOnly = true;
                             Materiale.IsReadOnly = true;
                             IdRevisioneCodiceFiglio.IsReadOnly = true;
@@ -262,7 +262,7 @@ namespace Pellarex.DistintaBase
 
                             break;
 
-                        case TipoModificaRevsioneDistinaBase.materiale:
+                        case TipoModificaRevsioneDistinaBase.Materiali:
                             TipoRigaLegame.IsReadOnly = false;
 
                             // A MATERIALE line type keeps the code field locked, matching
@@ -297,7 +297,7 @@ namespace Pellarex.DistintaBase
 
                             // A phase code can be picked only after a phase type is chosen. The
                             // TipoFase case below repeats this rule.
-                            if (Entity.TipoFase != TipoFaseProduzione.nessuna)
+                            if (Entity.TipoFase != TipoFaseProduzione.Nessuno)
                             {
                                 Fase.IsReadOnly = false;
                                
@@ -317,8 +317,8 @@ namespace Pellarex.DistintaBase
                 case nameof(RevisioneDistintaBaseEntity.TipoOperazione):
                     switch (Entity.TipoOperazione)
                     {
-                        case TipoOperazioneRevisioneDistintaBase.nessuna:
-                            Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.nessuna;
+                        case TipoOperazioneRevisioneDistintaBase.Nessuna:
+                            Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.Nessuna;
                             TipoRigaLegameSostituzione.IsReadOnly = true;
                             MaterialeSostituzione.IsReadOnly = true;
                             IdRevisioneSostituzione.IsReadOnly = true;
@@ -337,7 +337,7 @@ namespace Pellarex.DistintaBase
                             // MaterialeSostituzione opens when TipoFiglioSostituzione changes,
                             // through ImpostaRigaLegameSostituzione, and FaseSostituzione opens
                             // when TipoFaseSostituzione changes.
-                            if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.materiale)
+                            if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.Materiali)
                             {
                                 TipoRigaLegameSostituzione.IsReadOnly = false;
                                 MaterialeSostituzione.IsReadOnly = true;
@@ -364,7 +364,7 @@ namespace Pellarex.DistintaBase
                             // change together.
                             if (Entity.TipoSostituzione == TipoSostituzioneRevisioneDistintaBase.mantieni)
                             {
-                                if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.materiale ||
+                                if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.Materiali ||
                                    (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.codice_figlio &&
                                     Entity.TipoFase == TipoFaseProduzione.flusso &&
                                     Entity.TipoFaseSostituzione == TipoFaseProduzione.flusso))
@@ -384,7 +384,7 @@ namespace Pellarex.DistintaBase
                             break;
 
                         case TipoOperazioneRevisioneDistintaBase.cancellalinea:
-                            Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.nessuna;
+                            Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.Nessuna;
                             TipoRigaLegameSostituzione.IsReadOnly = true;
                             MaterialeSostituzione.IsReadOnly = true;
                             IdRevisioneSostituzione.IsReadOnly = true;
@@ -402,7 +402,7 @@ namespace Pellarex.DistintaBase
 
                     if (Entity.TipoSostituzione == TipoSostituzioneRevisioneDistintaBase.mantieni)
                     {
-                        if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.materiale ||
+                        if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.Materiali ||
                                    (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.codice_figlio &&
                                     Entity.TipoFase == TipoFaseProduzione.flusso &&
                                     Entity.TipoFaseSostituzione == TipoFaseProduzione.flusso))
@@ -442,7 +442,7 @@ namespace Pellarex.DistintaBase
                 case nameof(RevisioneDistintaBaseEntity.TipoFase):
                     // A code picked for the previous phase type no longer fits the new type.
                     Entity.CodiceFase = string.Empty;
-                    if (Entity.TipoFase == TipoFaseProduzione.nessuna)
+                    if (Entity.TipoFase == TipoFaseProduzione.Nessuno)
                     {
                         Fase.IsReadOnly = true;
                     }
@@ -455,7 +455,7 @@ namespace Pellarex.DistintaBase
 
                 case nameof(RevisioneDistintaBaseEntity.TipoFaseSostituzione):
                     Entity.CodiceFaseSostituzione = string.Empty;
-                    if (Entity.TipoFaseSostituzione == TipoFaseProduzione.nessuna)
+                    if (Entity.TipoFaseSostituzione == TipoFaseProduzione.Nessuno)
                     {
                         FaseSostituzione.IsReadOnly = true;
                     }
@@ -466,7 +466,7 @@ namespace Pellarex.DistintaBase
 
                     if (Entity.TipoSostituzione == TipoSostituzioneRevisioneDistintaBase.mantieni)
                     {
-                        if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.materiale ||
+                        if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.Materiali ||
                                    (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.codice_figlio &&
                                     Entity.TipoFase == TipoFaseProduzione.flusso &&
                                     Entity.TipoFaseSostituzione == TipoFaseProduzione.flusso))

@@ -584,7 +584,7 @@ namespace Pellarex.Magazzino
             param.TipoAnagrafica = entity.TipoControparte;
             param.TipoFamiglia = TipoFamigliaDocumento.scontrino;
             param.FattoreConversione = riga.FattoreConversione;
-            param.TipoDocumento = TipologiaDocumento.scontrino;
+            param.TipoDocumento = TipologiaDocumento.Scontrini;
             param.UnitaMisura = riga.UnitaMisura;
             param.ValoreUnitarioIvato = entity.ValoreUnitarioIvato;
             param.NumeroSconti = entity.NumeroSconti;

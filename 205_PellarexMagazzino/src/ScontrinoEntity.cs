@@ -252,7 +252,7 @@ namespace Pellarex.Magazzino
         [Column(Name = "TipoDocumento")]
         public override TipologiaDocumento TipoDocumento
         {
-            get { return TipologiaDocumento.Scontrino; }
+            get { return TipologiaDocumento.Scontrini; }
         }
 
         /// <summary>
@@ -1240,7 +1240,7 @@ namespace Pellarex.Magazzino
             // already be set for every case except the default one.
             switch (TipologiaPagamento)
             {
-                case TipoPagamento.Contanti:
+                case TipoPagamento.Contante:
                     this.CondizionePagamento = this.ParametriScontriniEDI.CodPagamentoContanti;
                     this.BancaPOS = 0;
                     break;
@@ -1277,7 +1277,7 @@ namespace Pellarex.Magazzino
             // decides its value.
             switch (TipologiaPagamento2)
             {
-                case TipoPagamento.Contanti:
+                case TipoPagamento.Contante:
                     this.BancaPOS = 0;
                     break;
                 case TipoPagamento.CartaCredito:
@@ -1874,8 +1874,8 @@ namespace Pellarex.Magazzino
             // returns it keeps whatever value it already had.
             if (RigheDocumento.Where(a => a.Reso).Count() == 0)
             {
-                if (TipologiaPagamento == TipoPagamento.Contanti ||
-                    TipologiaPagamento2 == TipoPagamento.Contanti)
+                if (TipologiaPagamento == TipoPagamento.Contante ||
+                    TipologiaPagamento2 == TipoPagamento.Contante)
                 {
                     // When either payment method is cash, both payment amounts are added into
                     // ContanteVersatoVB.
@@ -1911,7 +1911,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected virtual void SommaRighe()
         {
-            foreach (RigaDocumentoScontrino riga in GetRigheDocumento<RigaDocumentoScontrino>().Cast<RigaDocumentoScontrino>().Where(righeDocumento => (righeDocumento.TipoRiga != TipoRigaDocumento.Nessuna) && !(righeDocumento.TipoRiga == TipoRigaDocumento.NotaDescrittiva)).ToList())
+            foreach (RigaDocumentoScontrino riga in GetRigheDocumento<RigaDocumentoScontrino>().Cast<RigaDocumentoScontrino>().Where(righeDocumento => (righeDocumento.TipoRiga != TipoRigaDocumento.Nessuno) && !(righeDocumento.TipoRiga == TipoRigaDocumento.NotaDescrittiva)).ToList())
             {
                 AggiungiRigaCastelletto(riga);
                 AliquoteSuperate = CastellettoIvaEDI.AliquoteSuperate;
@@ -2115,7 +2115,7 @@ namespace Pellarex.Magazzino
                     }
                     if (GetRigheDocumento().Count == 0 ||
                         GetRigheDocumento<RigaDocumentoScontrino>().Where(
-                            a => a.TipoRiga != TipoRigaDocumento.NotaDescrittiva && a.TipoRiga != TipoRigaDocumento.Nessuna).Count() == 0)
+                            a => a.TipoRiga != TipoRigaDocumento.NotaDescrittiva && a.TipoRiga != TipoRigaDocumento.Nessuno).Count() == 0)
                     {
                         messageList.Add(new MessageItem("Non è possibile salvare lo scontrino in quanto non sono presenti righe",
                             -1));
@@ -2178,7 +2178,7 @@ namespace Pellarex.Magazzino
                     // lottery code is checked only on receipts without returns.
                     if (RigheDocumento.Where(a => a.Reso).Count() > 0)
                     {
-                        if (TipologiaPagamento != TipoPagamento.Contanti)
+                        if (TipologiaPagamento != TipoPagamento.Contante)
                         {
                             messageList.Add(new MessageItem("Non è possibile impostare una tipologia pagamento diversa da contante in uno scontrino con righe di reso.", -1));
                         }

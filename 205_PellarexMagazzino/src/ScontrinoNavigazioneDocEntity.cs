@@ -7,7 +7,7 @@ namespace Pellarex.Magazzino
 {
 	/// <summary>
 	/// Navigation entity for receipts. It points the shared navigation logic at the MAGScontrini
-	/// header, row and fulfilment-detail tables and tags them as TipologiaDocumento.Scontrino.
+	/// header, row and fulfilment-detail tables and tags them as TipologiaDocumento.Scontrini.
 	/// </summary>
 	[DataContract(Namespace = "http://www.pellarex.it/entity")]
 	public class ScontrinoNavigazioneDocEntity : DocumentoCommonNavigazioneDocEntity
@@ -29,7 +29,7 @@ namespace Pellarex.Magazzino
 		}
 		public override TipologiaDocumento TipoDocumento { 
 			get {
-				return TipologiaDocumento.Scontrino;
+				return TipologiaDocumento.Scontrini;
 			}
 		}
 		public ScontrinoNavigazioneDocEntity() : base()

@@ -60,7 +60,7 @@ namespace Pellarex.Magazzino
 					if(Dettagliata)
 						switch (TipoDettaglio)
 						{
-							case TipoDettaglio.Lotto:
+							case TipoDettaglio.Lotti:
 								ReportSources.SelectedItem = ReportSources["RptSituazioneLottiDett"];
 								break;
 							// Any TipoDettaglio other than Lotto selects the serial-number
@@ -72,7 +72,7 @@ namespace Pellarex.Magazzino
 					else
 						switch (TipoDettaglio)
 						{
-							case TipoDettaglio.Lotto:
+							case TipoDettaglio.Lotti:
 								ReportSources.SelectedItem = ReportSources["RptSituazioneLotti"];
 								break;
 							// As above, anything but Lotto falls to the serial-number summary.

@@ -48,7 +48,7 @@ namespace Pellarex.Magazzino
                 {
                     // Lotto is the only value tested. Every other TipoDettaglio value, including
                     // any added later, gets a serial-number layout.
-                    if (TipoDettaglio == TipoDettaglio.Lotto)
+                    if (TipoDettaglio == TipoDettaglio.Lotti)
                         ReportSources.SelectedItem = ReportSources["RptTraccLottiDett"];
                     else
                         ReportSources.SelectedItem = ReportSources["RptTraccMatricoleDett"];
@@ -58,7 +58,7 @@ namespace Pellarex.Magazzino
                     // The layout keys are plain strings looked up in ReportSources at run time.
                     // They must match the registered names exactly, and the compiler does not
                     // check them.
-                    if (TipoDettaglio == TipoDettaglio.Lotto)
+                    if (TipoDettaglio == TipoDettaglio.Lotti)
                         ReportSources.SelectedItem = ReportSources["RptTraccLotti"];
                     else
                         ReportSources.SelectedItem = ReportSources["RptTraccMatricole"];

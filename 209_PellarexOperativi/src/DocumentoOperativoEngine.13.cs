@@ -252,7 +252,7 @@ namespace Pellarex.Operativi
                 // been assigned.
                 if (Entity.EntityState == CardEntityState.Added)
                 {
-                    if (Entity.TipoDocumento == TipologiaDocumento.Scontrino)
+                    if (Entity.TipoDocumento == TipologiaDocumento.Scontrini)
                     {
                         //la data scontrino è la data attuale, butto a vuoto
                         check = false;

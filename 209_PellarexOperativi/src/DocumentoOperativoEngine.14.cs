@@ -57,7 +57,7 @@ namespace Pellarex.Operativi
                     if (dichiarazioneIntento.TipoDichiarazione == TipoDichiarazioneIntento.Secondaria)
                     {
                         if (Entity.TipoDocumento == TipologiaDocumento.Fattura || Entity.TipoDocumento == TipologiaDocumento.NotadiCredito ||
-                            Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotadiCreditoRicevute)
+                            Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
                         {
                             dpar.Add(new DataParameter("@IdDocumento", DataType.Int, Entity.IdDocumento));
                             dpar.Add(new DataParameter("@IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
@@ -93,7 +93,7 @@ namespace Pellarex.Operativi
 
                     decimal residuoTotale = 0;
 
-                    if (Entity.TipoDocumento == TipologiaDocumento.NotadiCredito || Entity.TipoDocumento == TipologiaDocumento.NotadiCreditoRicevute)
+                    if (Entity.TipoDocumento == TipologiaDocumento.NotadiCredito || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
                     {
                         // Credit notes get this check only without the Contabilita module and only
                         // for a principal declaration.

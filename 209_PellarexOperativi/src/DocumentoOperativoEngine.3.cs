@@ -153,7 +153,7 @@ namespace Pellarex.Operativi {
                     NrDettaglioMovimentazione = a.a.a.dettaglioRighe.NrDettaglioMovimentazione,
                     IdDocumentoCollegato = a.dettaglioEvasione.IdDocumentoCollegato == 0 ? a.a.a.dettaglioRighe.IdDocumentoCollegato : a.dettaglioEvasione.IdDocumentoCollegato,
                     IdRigaDocumentoCollegato = a.dettaglioEvasione.IdRigaDocumentoCollegato == 0 ? a.a.a.dettaglioRighe.IdRigaDocumentoCollegata : a.dettaglioEvasione.IdRigaDocumentoCollegato,
-                    TipoDocumentoCollegato = a.dettaglioEvasione.TipoDocumentoCollegato == TipologiaDocumento.NESSUNO ? a.a.a.dettaglioRighe.TipoDocumentoCollegato : a.dettaglioEvasione.TipoDocumentoCollegato,
+                    TipoDocumentoCollegato = a.dettaglioEvasione.TipoDocumentoCollegato == TipologiaDocumento.Nessuno ? a.a.a.dettaglioRighe.TipoDocumentoCollegato : a.dettaglioEvasione.TipoDocumentoCollegato,
                     State = a.a.a.r.righeDocumento.State
                 })
                 .GroupBy(p => new { p.IdDocumento, p.IdRiga, p.NrDettaglio, p.GestitoMatricole, p.NrDettaglioMovimentazione, p.IdDocumentoCollegato, p.IdRigaDocumentoCollegato, p.TipoDocumentoCollegato, p.State })

@@ -162,7 +162,7 @@ namespace Pellarex.Operativi
 						Entity.SetMovimentoAnaliticoCom(GetMovimentiAnaliticiComDAL().Read_Documento(Entity.LinkMovimentoANACommesse, Entity.TipoFamiglia));
 						// Reads mMovimentiAnaliticiComDAL right after
 						// GetMovimentiAnaliticiComDAL() on the line above; keep that order.
-						Entity.MovimentiComGenerati = mMovimentiAnaliticiComDAL.CheckMovimentiGenerati(GetIdDocumentoAnaliticoCollegato(Entity, true), GetTipoDocumentoAnaliticoCollegato(Entity), TipoMovimentazioneAnalitica.Commesse);
+						Entity.MovimentiComGenerati = mMovimentiAnaliticiComDAL.CheckMovimentiGenerati(GetIdDocumentoAnaliticoCollegato(Entity, true), GetTipoDocumentoAnaliticoCollegato(Entity), TipoMovimentazioneAnalitica.Commessa);
 
 						if (Entity.TipologiaControparte == TipoAnagraficaOperativa.Cliente)
 						{

@@ -29,7 +29,7 @@ namespace Pellarex.Operativi
             // check that reads it uses the same TipoRegistro condition, so it is never read while
             // null.
             List<AliquotaIva> aliquoteIva = null;
-            if (Entity.TipoRegistro == TipoRegistro.Vendita)
+            if (Entity.TipoRegistro == TipoRegistro.Vendite)
                 aliquoteIva = Entity.CastellettoIvaEDI.GetAliquoteIva.Where(a => a.TipologiaIva == TipoIva.FuoriCampoIVA).ToList();
 
             if (!Entity.WarningOff)
@@ -169,7 +169,7 @@ namespace Pellarex.Operativi
 
                 // This runs even with WarningOff. A sales row whose VAT code is not among the
                 // out-of-scope rates is reported.
-                if (Entity.TipoRegistro == TipoRegistro.Vendita)
+                if (Entity.TipoRegistro == TipoRegistro.Vendite)
                     if (aliquoteIva.Where(a => a.Iva == riga.Iva).Count() == 0)
                     {
                         messageList.Add(new MessageItem("Riga: {0} - L'aliquota iva deve essere fuori campo iva.", -1, MessageType.Warning, riga.NumeroRiga.ToString()));
@@ -233,7 +233,7 @@ namespace Pellarex.Operativi
 
             // Requires both the budget module licence and the entity's own eligibility. Whether a
             // breach blocks orders comes from the budget parameters.
-            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.Budgeteconomic) && Entity.CanCheckBudgetEconomici())
+            if (LicenseHelper.IsEnabled(Enum.ModuliGestionali.BudgetEconomico) && Entity.CanCheckBudgetEconomici())
             {
                 var bdgEconomicoParams = AlbeTorCommon.GetParametriBDGEconomico(this.AlbeTor);
 

@@ -55,7 +55,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
             // Receipts are looked for only on the sales side (issued invoices, issued delivery
             // notes, customer orders and customer offers).
-            if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.DdtEmesso || Entity.TipoDocumento == TipologiaDocumento.OrdiniCliente || Entity.TipoDocumento == TipologiaDocumento.OfferteCliente)
+            if (Entity.TipoDocumento == TipologiaDocumento.FatturaEmessa || Entity.TipoDocumento == TipologiaDocumento.DDTEmesso || Entity.TipoDocumento == TipologiaDocumento.OrdiniCliente || Entity.TipoDocumento == TipologiaDocumento.OfferteCliente)
             {
                 // Filters are matched by their display text. A filter with exactly this text must
                 // exist in Entity.Filtri, because FirstOrDefault returns null when none matches
@@ -132,7 +132,7 @@ public abstract class DocumentoOperativoNavigazioneDocEngine : DocumentoCommonNa
 
 
             // Report di Collaudo
-            if (Entity.TipoDocumento == TipologiaDocumento.DdtRicevuto || Entity.TipoDocumento == TipologiaDocumento.DdtRicevutoCliente || Entity.TipoDocumento == TipologiaDocumento.FattureRicevute)
+            if (Entity.TipoDocumento == TipologiaDocumento.DDTRicevuto || Entity.TipoDocumento == TipologiaDocumento.DdtRicevutoCliente || Entity.TipoDocumento == TipologiaDocumento.FattureRicevute)
             {
                 if (Entity.Filtri.Where(a => a.Text == "Rapporti di Collaudo").FirstOrDefault().IsChecked)
                 {

@@ -93,7 +93,7 @@ namespace Pellarex.Operativi
             {
                 tipoRigaOr.Add(TipoRigaDocumento.Articolo);
                 tipoRigaOr.Add(TipoRigaDocumento.Obsoleto);
-                tipoRigaOr.Add(TipoRigaDocumento.Lavorazioni);
+                tipoRigaOr.Add(TipoRigaDocumento.Lavorazione);
                 tipoRigaOr.Add(TipoRigaDocumento.Omaggio);
                 tipoRigaOr.Add(TipoRigaDocumento.OmaggioCarteggio);
                 tipoRigaOr.Add(TipoRigaDocumento.Servizio);
@@ -124,7 +124,7 @@ namespace Pellarex.Operativi
                 if (this.Entity.TipoArticoloLavorazione)
                 {
                     this.mSelezione.Add(new TextItem("Lavorazioni"));
-                    tipoRigaOr.Add(TipoRigaDocumento.Lavorazioni);
+                    tipoRigaOr.Add(TipoRigaDocumento.Lavorazione);
                 }
             }
 

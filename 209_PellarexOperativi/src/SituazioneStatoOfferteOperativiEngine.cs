@@ -74,7 +74,7 @@ namespace Pellarex.Operativi
 
             if (this.Entity.TipoRigaLavorazione)
             {
-                tipoRigaOr.Add(TipoRigaDocumento.Lavorazioni);
+                tipoRigaOr.Add(TipoRigaDocumento.Lavorazione);
             }
 
             param.Add(new DataParameter(

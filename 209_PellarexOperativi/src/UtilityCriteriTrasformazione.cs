@@ -111,7 +111,7 @@ namespace Pellarex.Operativi
 
             // Tutti applies no table filter. Testa also accepts the PRC table. Coda and CodaPA
             // accept two names each.
-            if (tipoTabella != TipoTabellaCriterio.Tutti)
+            if (tipoTabella != TipoTabellaCriterio.Tutte)
             {
                 if (tipoTabella == TipoTabellaCriterio.Testa)
                 {

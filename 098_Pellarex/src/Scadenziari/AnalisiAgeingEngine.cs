@@ -76,7 +76,7 @@ namespace Pellarex.Scadenziari
             }
             else
             {
-                Entity.TipoPrimeNote = TipoPrimaNota.Definitive;
+                Entity.TipoPrimeNote = TipoPrimaNota.Definitiva;
             }
                         
             PreparaListeTipologiePagamento();
@@ -173,14 +173,14 @@ namespace Pellarex.Scadenziari
         {
             DataParameters parametri = new DataParameters();
             // Definitive entries are requested for both Definitive and ToNulls.
-            parametri.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitive
+            parametri.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva
             || Entity.TipoPrimeNote == TipoPrimaNota.ToNulls)));
             // Without the provisional entries module, provisional entries are never requested,
             // whatever TipoPrimeNote says.
             if (LicenseHelper.IsEnabled(ModuliGestionali.PrimaNotaProvvisoria))
             {
                 parametri.Add(new DataParameter("Provvisorie", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.ToNulls 
-                    || Entity.TipoPrimeNote == TipoPrimaNota.Provvisorie)));
+                    || Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria)));
             }
             else
             {

@@ -46,7 +46,7 @@ namespace Pellarex.Scadenziari
 			}
 			else
 			{
-				Entity.TipoPrimeNote = TipoPrimaNota.Definitivi;
+				Entity.TipoPrimeNote = TipoPrimaNota.Definitiva;
 			}//if
 
 			PreparaListeTipologiePagamento();
@@ -108,7 +108,7 @@ namespace Pellarex.Scadenziari
 				case TipoPrimaNota.Tutti:
 					list.Add(new TextItem("Tutti i documenti", -1));
 					break;
-				case TipoPrimaNota.Definitivi:
+				case TipoPrimaNota.Definitiva:
 					list.Add(new TextItem("Doc Definitivi", -1));
 					break;
 				case TipoPrimaNota.Provvisori:
@@ -127,7 +127,7 @@ namespace Pellarex.Scadenziari
 			parameters.Add(new DataParameter("ListaTipologiePagamento", DataType.String, listaId));
 			// Tutti sets both Definitive and Provvisorie, so the procedure receives each posting
 			// status as a separate flag.
-			parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitivi) || (Entity.TipoPrimeNote == TipoPrimaNota.Tutti)));
+			parameters.Add(new DataParameter("Definitive", DataType.Boolean, (Entity.TipoPrimeNote == TipoPrimaNota.Definitiva) || (Entity.TipoPrimeNote == TipoPrimaNota.Tutti)));
 
 			//LICENZE : questo parametro c'è anche a false se non ce l'ho nelle licenze
 			if (LicenseHelper.IsEnabled(ModuliGestionali.GestionaleCOGContoCorrenti))

@@ -57,7 +57,7 @@ namespace Pellarex.Scadenziari
             // GetLocations show; any other value adds no line.
             switch (Entity.TipoPrimeNote)
             {
-                case TipoPrimaNota.Definitive:
+                case TipoPrimaNota.Definitiva:
                     res.Add(new TextItem("Tutti i documenti", -1));
                     break;
                 case TipoPrimaNota.SoloDefinitive:
@@ -161,14 +161,14 @@ namespace Pellarex.Scadenziari
             parameters.Add(new DataParameter("EscludiPareggiate", DataType.Boolean, true));
             // Definitive sets both this flag and Provvisorie, SoloDefinitive only this one,
             // SoloProvvisorie only Provvisorie.
-            parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Definitive || Entity.TipoPrimeNote == TipoPrimaNota.SoloDefinitive));
+            parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.SoloDefinitive));
             parameters.Add(new DataParameter("AnalisiAttiva", DataType.Boolean, Entity.TipoClienteFornitore == 1));
             ModuliGestionali enableProvisorie = ModuliGestionali.Provisorie;
             // Without the Provisorie module provisional entries are never requested, whatever
             // TipoPrimeNote says.
             if (LicenseHelper.IsEnabled(enableProvisorie))
             {
-                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.SoloProvvisorie || Entity.TipoPrimeNote == TipoPrimaNota.Definitive));
+                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.SoloProvvisorie || Entity.TipoPrimeNote == TipoPrimaNota.Definitiva));
             }
             else
             {
@@ -233,7 +233,7 @@ namespace Pellarex.Scadenziari
             // otherwise definitive ones only.
             if (AlbeTorCommon.GetParametriAzienda(AlbeTor).ConsideraProvvisorie)
             {
-                Entity.TipoPrimeNote = TipoPrimaNota.Definitive;
+                Entity.TipoPrimeNote = TipoPrimaNota.Definitiva;
             }
             else
             {

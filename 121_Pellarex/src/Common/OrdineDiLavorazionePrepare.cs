@@ -134,9 +134,9 @@ namespace  Pellarex.Common
             base.CompilaRiga(rigaDocumento, rigaMaterialiDocumento);
             // Only article rows become finished-product rows; every other row type keeps the base
             // result.
-            if (rigaDocumento.TipoRiga == TipoRigaDocumento.ARTICOLO)
+            if (rigaDocumento.TipoRiga == TipoRigaDocumento.Articolo)
             {
-                rigaDocumento.TipoRiga = TipoRigaDocumento.PRODOTTO_FINITO;
+                rigaDocumento.TipoRiga = TipoRigaDocumento.ProdottoFinito;
                 rigaDocumento.IdRevisioneSemilavorato = rigaMaterialiDocumento.IdRevisioneSemilavorato;
                 ((RigaDocumentoOrdineDiLavorazione)rigaDocumento).IdRevisioneDistintaBase = rigaMaterialiDocumento.IdRevisione;
             }

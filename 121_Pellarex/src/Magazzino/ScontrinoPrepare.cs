@@ -254,9 +254,9 @@ namespace Pellarex.Magazzino
             switch (idPayment)
             {
                 case 1:
-                    return Enum.TipoPagamento.Contanti;
+                    return Enum.TipoPagamento.Contante;
                 case 2:
-                    return Enum.TipoPagamento.Assegni;
+                    return Enum.TipoPagamento.Assegno;
                 case 3:
                     return Enum.TipoPagamento.CartaCredito;
                 case 4:

@@ -73,7 +73,7 @@ namespace Pellarex.Qualita
                 if (rapportoCollaudoGenerazione.Riga.TipoAnagrafica == TipoAnagrafica.Cliente)
                 {
                     rapportoCollaudoEntity.TipoCollaudo = TipoRapportoCollaudo.RipetizioneCollaudo;
-                    rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Nessuna;
+                    rapportoCollaudoEntity.Provenienza = TipoProvenienzaRapportoCollaudo.Nessuno;
 
                     // For customers, only a received credit note has its own text. Everything else
                     // reads as a delivery note received from the customer.

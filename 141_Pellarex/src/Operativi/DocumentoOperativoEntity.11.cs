@@ -200,7 +200,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FatturaDifferita:
                 case TipologiaDocumento.NotaDiCredito:
                 case TipologiaDocumento.NotaDiCreditoAccompagnatoria:
-                case TipologiaDocumento.Scontrino:
+                case TipologiaDocumento.Scontrini:
                 case TipologiaDocumento.Corrispettivo:
                 case TipologiaDocumento.Autofattura:
                 case TipologiaDocumento.FatturaIntegrativa:

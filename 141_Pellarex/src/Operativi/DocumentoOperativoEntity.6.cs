@@ -268,7 +268,7 @@ namespace Pellarex.Operativi
         private bool AliquotaSpesaPresente(Enum.TipoSpesa tipoSpesa, string ivaSpesa, string ivaEsente, string codiceIvaAnagrafica)
         {
             var aliquotaIva = ivaSpesa;
-            if (tipoSpesa != Enum.TipoSpesa.Bollo && mCastellettoIvaInternal.EsenzioneSpeseDiCoda)
+            if (tipoSpesa != Enum.TipoSpesa.Bolli && mCastellettoIvaInternal.EsenzioneSpeseDiCoda)
             {
                 aliquotaIva = ivaEsente;
                 if (String.IsNullOrWhiteSpace(aliquotaIva))
@@ -296,11 +296,11 @@ namespace Pellarex.Operativi
             {
                 speseAccessorie += CodaDocumento.SpeseImballo;
             }
-            if (CodaDocumento.SpeseVarie != 0 && !AliquotaSpesaPresente(Enum.TipoSpesa.Varia, Impostazioni.AliquotaIvaSpeseVarie, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica))
+            if (CodaDocumento.SpeseVarie != 0 && !AliquotaSpesaPresente(Enum.TipoSpesa.Varie, Impostazioni.AliquotaIvaSpeseVarie, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica))
             {
                 speseAccessorie += CodaDocumento.SpeseVarie;
             }
-            if (CodaDocumento.SpeseAccessorie != 0 && !AliquotaSpesaPresente(Enum.TipoSpesa.Accessoria, Impostazioni.AliquotaIvaSpeseAccessorie, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica))
+            if (CodaDocumento.SpeseAccessorie != 0 && !AliquotaSpesaPresente(Enum.TipoSpesa.Accessorie, Impostazioni.AliquotaIvaSpeseAccessorie, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica))
             {
                 speseAccessorie += CodaDocumento.SpeseAccessorie;
             }
@@ -319,8 +319,8 @@ namespace Pellarex.Operativi
             if (CodaDocumento.AddebitaSpeseSpedizione)
                 mCastellettoIvaInternal.AggiungiSpesa(CodaDocumento.SpeseSpedizione, Enum.TipoSpesa.Spedizione, Impostazioni.AliquotaIvaSpedizione, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica);
             mCastellettoIvaInternal.AggiungiSpesa(CodaDocumento.SpeseImballo, Enum.TipoSpesa.Imballo, Impostazioni.AliquotaIvaSpeseImballo, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica);
-            mCastellettoIvaInternal.AggiungiSpesa(CodaDocumento.SpeseVarie, Enum.TipoSpesa.Varia, Impostazioni.AliquotaIvaSpeseVarie, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica);
-            mCastellettoIvaInternal.AggiungiSpesa(CodaDocumento.SpeseAccessorie, Enum.TipoSpesa.Accessoria, Impostazioni.AliquotaIvaSpeseAccessorie, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica);
+            mCastellettoIvaInternal.AggiungiSpesa(CodaDocumento.SpeseVarie, Enum.TipoSpesa.Varie, Impostazioni.AliquotaIvaSpeseVarie, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica);
+            mCastellettoIvaInternal.AggiungiSpesa(CodaDocumento.SpeseAccessorie, Enum.TipoSpesa.Accessorie, Impostazioni.AliquotaIvaSpeseAccessorie, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica);
             if (CodaDocumento.AddebitaSpeseIncasso)
                 mCastellettoIvaInternal.AggiungiSpesa(CodaDocumento.SpeseIncasso, Enum.TipoSpesa.Incasso, Impostazioni.AliquotaIvaSpeseIncasso, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica);
 
@@ -347,7 +347,7 @@ namespace Pellarex.Operativi
                 CodaDocumento.SpeseBolli = 0;
 
             if (CodaDocumento.AddebitaBolli)
-                mCastellettoIvaInternal.AggiungiSpesa(CodaDocumento.SpeseBolli, Enum.TipoSpesa.Bollo, Impostazioni.AliquotaIvaSpeseBolli, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica);
+                mCastellettoIvaInternal.AggiungiSpesa(CodaDocumento.SpeseBolli, Enum.TipoSpesa.Bolli, Impostazioni.AliquotaIvaSpeseBolli, Impostazioni.AliquotaIvaEsente, Impostazioni.AliquotaIvaAnagrafica);
             // The stamp charge is added after the first calculation, so the summary is computed
             // again to include it.
             mCastellettoIvaInternal.Calcola();

@@ -227,7 +227,7 @@ namespace Pellarex.Operativi
             rigaArticolo.ScontoAValore = 0;
             rigaArticolo.SoggettoRAEE = false;
             rigaArticolo.TipoArticoloProduzione = TipoArticoloProduzione.Nessuno;
-            rigaArticolo.TipoDistinta = TipoDistintaBase.Nessuna;
+            rigaArticolo.TipoDistinta = TipoDistintaBase.Nessuno;
             rigaArticolo.TipoListino = TipoListino.Nessuno;
             rigaArticolo.Totale = 0;
             rigaArticolo.TotaleVB = 0;

@@ -140,7 +140,7 @@ namespace Pellarex.Scadenziario {
                     return "Offerta di Vendita";
                 case TipologiaDocumento.OrdineVendita:
                     return "Ordine da Cliente";
-                case TipologiaDocumento.DdtEmesso:
+                case TipologiaDocumento.DDTEmesso:
                     return "Ddt Emesso";
                 case TipologiaDocumento.Fattura:
                     return "Fattura Emessa";
@@ -158,7 +158,7 @@ namespace Pellarex.Scadenziario {
                     return "Ddt Emesso a Fornitore";
                 case TipologiaDocumento.OrdineAcquisto:
                     return "Ordine a Fornitore";
-                case TipologiaDocumento.DdtRicevuto:
+                case TipologiaDocumento.DDTRicevuto:
                     return "Ddt Ricevuto";
                 case TipologiaDocumento.FatturaRicevuta:
                     return "Fattura Ricevuta";
@@ -168,7 +168,7 @@ namespace Pellarex.Scadenziario {
                     return "Fattura Ricevuta Provvisoria";
                 case TipologiaDocumento.NotaDiCreditoRicevutaProvv:
                     return "Nota di Credito Ricevuta Provvisoria";
-                case TipologiaDocumento.DdtRicevutoDaCliente:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
                     return "Ddt Ricevuto da Cliente";
                 default:
                     return String.Empty;

@@ -303,7 +303,7 @@ namespace Pellarex.ContabilitaCespiti
 
             DataParameters parameters = new();
             parameters.Add(new DataParameter("@IsSelectedUnSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
-            parameters.Add(new DataParameter("@Materiali", DataType.Int, TipologiaCespite.Materiali));
+            parameters.Add(new DataParameter("@Materiali", DataType.Int, TipologiaCespite.Materiale));
 
             PropertyRelation relation = new("CodCespite", "CodCespite", DataType.String);
 

@@ -122,7 +122,7 @@ TipoAnagrafica= TipoAnagrafica.Cliente;
 //TipoFamiglia    TINYINT NO 2
 TipoFamiglia= Pellarex.Enum.TipoFamigliaDocumento.Visimastro;
 //TipoGestioneDescrizioni NUMBER(1) NO 0
-TipoGestioneDescrizioni= TipoGestioneDescrizioni.Nessuna;
+TipoGestioneDescrizioni= TipoGestioneDescrizioni.Nessuno;
 //TipoRiga    NUMBER(1)  NO 2  No           (7)
 TipoRiga= TipoRigaDocumento.Merce;
 //UnitaMisura VARCHAR(5)  No           (18)

@@ -165,8 +165,8 @@ namespace Acme.TimeSheet
                             // Defaults are looked up for this worker and role as a cost
                             // reallocation. SetDefaultSlaveFromTesta copies them into rows that
                             // have no account yet.
-                            Entity.SetDefaultContoAnaliticoCOM(AlbeTorCommon.GetDefaultContoAnaliticoCOM(mServerCommand.AlbeTor, null, null, TipoMovimentoAnalitico.RipartoVBLavoratori, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Costi));
-                            Entity.SetDefaultContoAnaliticoCdC(AlbeTorCommon.GetDefaultContoAnaliticoCDC(mServerCommand.AlbeTor, null, null, TipoMovimentoAnalitico.RipartoVBLavoratori, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Costi));
+                            Entity.SetDefaultContoAnaliticoCOM(AlbeTorCommon.GetDefaultContoAnaliticoCOM(mServerCommand.AlbeTor, null, null, TipoMovimentoAnalitico.RipartoVBLavoratori, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Costo));
+                            Entity.SetDefaultContoAnaliticoCdC(AlbeTorCommon.GetDefaultContoAnaliticoCDC(mServerCommand.AlbeTor, null, null, TipoMovimentoAnalitico.RipartoVBLavoratori, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Costo));
                         }
                     }
                     break;
@@ -289,7 +289,7 @@ namespace Acme.TimeSheet
 
         private void CodCausaleAnalitica_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new EstroAF.DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoAnalitico.Costi));
+            arg.Filters.Add(new EstroAF.DataParameter("TipoRipartizione", "TipoRipartizione", "ANACausaliMovimenti", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoAnalitico.Costo));
         }
 
         private void RigheNoteSpese_Commessa_BrowserFilter(BrowserFilterArg arg)
@@ -300,7 +300,7 @@ namespace Acme.TimeSheet
                 // type matches the causal's type or is Tutti. Costi maps to Costi, and any other
                 // type except Tutti maps to Ricavi. With Tutti, no filter is added.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equals, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equals, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
                 arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoCdcCom.Tutti));
             }
         }
@@ -333,7 +333,7 @@ namespace Acme.TimeSheet
             {
                 // Same rule as the project filter, applied to cost centres.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-                arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equals, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costi ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
+                arg.Filters.Add(new EstroAF.DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equals, Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi));
                 arg.Filters.Add(new EstroAF.DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACentriCosto", EstroAF.DataType.Int, EstroAF.Operator.Equals, TipoRipartoCdcCom.Tutti));
             }
         }
@@ -498,7 +498,7 @@ namespace Acme.TimeSheet
                 FattoreConversioneResult fattoreConversioneResult = AlbeTorCommon.GetFattoreConversioneResult(mServerCommand.AlbeTor, drArticolo.CodiceProdotto, drArticolo.UnitaMisuraAcquisto);
 
                 PrezziScontiProdottoRigaDocumento prezziScontiProdottoRigaDocumento = AlbeTorCommon.GetPrezziScontiProdotto(mServerCommand.AlbeTor, string.Empty, Entity.DataDocumento, drArticolo.CodiceProdotto,
-                                                            1, drArticolo.UnitaMisuraAcquisto, fattoreConversioneResult.FattoreConversione, Acme.Enum.TipologiaDocumento.Nota_Spesa,
+                                                            1, drArticolo.UnitaMisuraAcquisto, fattoreConversioneResult.FattoreConversione, Acme.Enum.TipologiaDocumento.NotaSpese,
                                                             Acme.Enum.TipoArticolo.Servizi, Acme.Enum.TipoPrezzoProdotto.PrezzoDocumenti, Acme.Enum.TipoPrezzoLavorazione.Nessuno, 0,
                                                             AlbeTorCommon.GetCambio(mServerCommand.AlbeTor));
 

@@ -113,12 +113,12 @@ namespace Pellarex.Importatore
             Entity.RigheDocumentoList = new List<RigaDocumentoImportatore>();
             // MPS, receipts and packing lists take this branch because they are not operational
             // documents. This branch must never touch mDocumentoOperativo.
-            if (mDocumentoCommon.TipoDocumento == TipologiaDocumento.MPS || mDocumentoCommon.TipoDocumento == TipologiaDocumento.Scontrino || mDocumentoCommon.TipoDocumento == TipologiaDocumento.PackingList)
+            if (mDocumentoCommon.TipoDocumento == TipologiaDocumento.Mps || mDocumentoCommon.TipoDocumento == TipologiaDocumento.Scontrini || mDocumentoCommon.TipoDocumento == TipologiaDocumento.PackingList)
             {
                 Entity.TipoFamigliaSource = UtilityGestionale.TipoFamiglia(this.Entity.Source);
                 Entity.Leads = false;
 
-                if (mDocumentoCommon.TipoDocumento == TipologiaDocumento.Scontrino)
+                if (mDocumentoCommon.TipoDocumento == TipologiaDocumento.Scontrini)
                 {
                     AssegnaValoriEntityDaScontrini();
                 }
@@ -189,7 +189,7 @@ namespace Pellarex.Importatore
                         {
                             if (Entity.SoloRighe || Entity.AggiornaSoloRighe)
                             {
-                                if (Entity.Destination != TipologiaDocumento.MPS && Entity.Destination != TipologiaDocumento.PackingList)
+                                if (Entity.Destination != TipologiaDocumento.Mps && Entity.Destination != TipologiaDocumento.PackingList)
                                 {
                                     return new MessageList()
                                     {
@@ -480,7 +480,7 @@ namespace Pellarex.Importatore
         {
             arg.Filters.Add(new DataParameter("DocumentoOrigine", "TipoDocumentoOrigine", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.Source));
             arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.Destination));
-            if (Entity.Destination != TipologiaDocumento.MPS)
+            if (Entity.Destination != TipologiaDocumento.Mps)
             {
                 arg.Filters.Add(new DataParameter("ProprietaDestinazione", "ProprietaDestinazione", "STDCriteriTrasformazioneTeste", DataType.String, Operator.Equal, Entity.ProprietaDestinazione));
             }
@@ -663,7 +663,7 @@ namespace Pellarex.Importatore
                 !(Entity.Source == TipologiaDocumento.OffertaDiVendita &&
                   Entity.Destination == TipologiaDocumento.RichiestaDOffertaFornitore) &&
                 !(Entity.Source == TipologiaDocumento.OrdineDaCliente &&
-                  Entity.Destination == TipologiaDocumento.MPS) &&
+                  Entity.Destination == TipologiaDocumento.Mps) &&
                 !(Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                   Entity.Destination == TipologiaDocumento.DDTEmessoAFornitore))
             {
@@ -682,8 +682,8 @@ namespace Pellarex.Importatore
 
             // Notes are on and editable for operational targets. For MPS and receipts they are off
             // and locked. A packing list starts with notes off but leaves the option editable.
-            if (Entity.Destination != TipologiaDocumento.MPS &&
-                Entity.Destination != TipologiaDocumento.Scontrino &&
+            if (Entity.Destination != TipologiaDocumento.Mps &&
+                Entity.Destination != TipologiaDocumento.Scontrini &&
                 Entity.Destination != TipologiaDocumento.PackingList)
             {
                 ConsideraNote.IsReadOnly = false;
@@ -701,7 +701,7 @@ namespace Pellarex.Importatore
                     ConsideraNote.IsReadOnly = true;
                 }
                 Entity.ConsideraNote = false;
-                if (Entity.Destination == TipologiaDocumento.Scontrino)
+                if (Entity.Destination == TipologiaDocumento.Scontrini)
                 {
                     // Receipts always use the base currency, never the currency of a source
                     // document.
@@ -727,8 +727,8 @@ namespace Pellarex.Importatore
             }
 
             Entity.AggiornaSoloRighe = false;
-            if (Entity.Destination != TipologiaDocumento.MPS &&
-                Entity.Destination != TipologiaDocumento.Scontrino &&
+            if (Entity.Destination != TipologiaDocumento.Mps &&
+                Entity.Destination != TipologiaDocumento.Scontrini &&
                 Entity.Destination != TipologiaDocumento.PackingList)
             {
                 // For a leads target the notes position is not changed here.
@@ -741,7 +741,7 @@ namespace Pellarex.Importatore
                     (Entity.Source == TipologiaDocumento.OffertaDiVendita &&
                      Entity.Destination == TipologiaDocumento.RichiestaDOffertaFornitore) ||
                     (Entity.Source == TipologiaDocumento.OrdineDaCliente &&
-                     Entity.Destination == TipologiaDocumento.MPS) ||
+                     Entity.Destination == TipologiaDocumento.Mps) ||
                     (Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                      Entity.Destination == TipologiaDocumento.DDTEmessoAFornitore)
                     )
@@ -754,7 +754,7 @@ namespace Pellarex.Importatore
                     }
                 }
             }
-            else if (Entity.Destination == TipologiaDocumento.Scontrino || Entity.Destination == TipologiaDocumento.PackingList)
+            else if (Entity.Destination == TipologiaDocumento.Scontrini || Entity.Destination == TipologiaDocumento.PackingList)
             {
                 Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
                 PosRiferimenti.IsReadOnly = true;
@@ -817,7 +817,7 @@ namespace Pellarex.Importatore
                     break;
             }
 
-            if (Entity.Destination == TipologiaDocumento.DDTEmesso || Entity.Destination == TipologiaDocumento.DDTRicevuto || Entity.Destination == TipologiaDocumento.Scontrino)
+            if (Entity.Destination == TipologiaDocumento.DDTEmesso || Entity.Destination == TipologiaDocumento.DDTRicevuto || Entity.Destination == TipologiaDocumento.Scontrini)
             {
                 NoCauDepRiga.IsReadOnly = true;
             }
@@ -1266,7 +1266,7 @@ namespace Pellarex.Importatore
                     if (riga.NomeTabella.ToUpper() == "ATTDocTeste".ToUpper() ||
                         riga.NomeTabella.ToUpper() == "PASDocTeste".ToUpper())
                     {
-                        if (Entity.Destination == TipologiaDocumento.Scontrino)
+                        if (Entity.Destination == TipologiaDocumento.Scontrini)
                         {
                             // CodPagamento is never taken from a receipt or packing list header,
                             // even when the criterion maps it.
@@ -1407,9 +1407,9 @@ namespace Pellarex.Importatore
 
             // MPS targets get no totals recalculation. Receipts and packing lists use their own
             // totals, and operational documents use CalcolaTotali(false).
-            if (resultEntity.TipoDocumento != TipologiaDocumento.MPS)
+            if (resultEntity.TipoDocumento != TipologiaDocumento.Mps)
             {
-                if (resultEntity.TipoDocumento == TipologiaDocumento.Scontrino)
+                if (resultEntity.TipoDocumento == TipologiaDocumento.Scontrini)
                 {
                     ((ScontrinoEntity)resultEntity).CalcolaTotali();
                 }
@@ -1736,11 +1736,11 @@ namespace Pellarex.Importatore
                     converter = new ConverterORDLavorazione((RichiestaDiAcquistoEntity)entity, (OrdineDiLavorazioneEntity)mDocumentoOperativo);
                     entity = ((ConverterORDLavorazione)converter).Convert(converterParameter);
                     break;
-                case TipologiaDocumento.MPS:
+                case TipologiaDocumento.Mps:
                     converter = new ConverterMPS((OrdineDaClienteEntity)entity, (PianoMPSEntity)mDocumentoCommon);
                     entity = ((ConverterMPS)converter).Convert(converterParameter);
                     break;
-                case TipologiaDocumento.Scontrino:
+                case TipologiaDocumento.Scontrini:
                     converter = new ConverterScontrino((OrdineDaClienteEntity)entity, (ScontrinoEntity)mDocumentoCommon);
                     entity = ((ConverterScontrino)converter).Convert(converterParameter);
                     break;
