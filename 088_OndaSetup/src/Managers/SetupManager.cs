@@ -386,7 +386,8 @@ namespace OndaSetup.Managers
                         return r;
                     }, CancellationToken);
                     // Read after the checks have run, so any value the engine set is used.
-                    // Answering No ends the wizard through Fail.
+                    // Answering No ends the wizard through Fail. With nothing installed there is
+                    // nothing to confirm: CheckUninstall's error ends the wizard.
                     if (Entity.Upgrade == true)
                     {
                         var r = mShowUserMessage(new MessageItem($"Il setup ha individuato la presenza della versione {Entity.PreviousSetup.Version} " +
@@ -395,7 +396,7 @@ namespace OndaSetup.Managers
                             UserMessageButton.YesNo);
                         if (r == UserMessageResult.No) Fail();
                     }
-                    else if (Entity.Uninstall)
+                    else if (Entity.Uninstall && Entity.PreviousSetup != null)
                     {
                         var r = mShowUserMessage(new MessageItem($"Il setup ha individuato la presenza della versione {Entity.PreviousSetup.Version} " +
                                                                  $"di Onda Vision. Procedere con la disinstallazione?", -1,

@@ -83,7 +83,8 @@ namespace Pellarex.EstroAF.Core
             if (string.IsNullOrEmpty(root))
             {
                 string systemDrive = Environment.GetEnvironmentVariable("SystemDrive");
-                if (string.IsNullOrEmpty(systemDrive))
+                // Mono on Linux has no system folder: the root of the file system stands for the drive.
+                if (string.IsNullOrEmpty(systemDrive) && Environment.SystemDirectory.Length > 0)
                 {
                     systemDrive = Path.GetPathRoot(Environment.SystemDirectory);
                 }
