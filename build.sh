@@ -8,6 +8,8 @@ while read -r project; do
   [ -n "$project" ] || continue
   dotnet build "projects/$project/$project.csproj" -nologo -clp:ErrorsOnly || status=1
 done < .ci/required
+# The online services' stand-in the OnlineGateway test starts (an ASP.NET Core program, not in Pellarex.sln).
+dotnet build stubs/ServiziOnline/ServiziOnline.csproj -nologo -clp:ErrorsOnly || status=1
 dotnet build tests/Pellarex.Tests/Pellarex.Tests.csproj -nologo -clp:ErrorsOnly || { echo "0 passed, 1 failed"; exit 1; }
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
