@@ -29,7 +29,7 @@ namespace ServiziOnline
             string messageFile = mConfiguration["MessageFile"];
             if (!string.IsNullOrEmpty(messageFile))
             {
-                string json = File.ReadAllText(messageFile);
+                string json = File.ReadAllText(messageFile).Trim();
                 await Clients.Caller.SendAsync("SendMessage", StringHelper.Zip(json));
                 Console.WriteLine("SendMessage from " + messageFile + ": " + json);
             }
