@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="OndaWebServer.WebApiApplication" Language="C#" %>
