@@ -40,7 +40,7 @@ namespace Configurator
                 //Imposto lo stato come originale, altrimenti la password verrebbe criptata un'altra volta
                 Entity.State = EntityState.Unchanged;
             }
-            Entity.SecurityModuleEnabled = LicenseHelper.IsEnabled(ModuleCode.SecEl);
+            Entity.SecurityModuleEnabled = LicenseHelper.IsEnabled((int)EstroModules.Sicurezza);
             Entity.ReportViewerTypes = this.ReadReportViewerTypes();
             return Entity;
         }
@@ -122,7 +122,7 @@ namespace Configurator
                             SetupHelper.FolderCreate(logFolderPath, FolderCreateEnum.SkipIfExists);
 
                         string args = string.Format(" /UPDATE /QUIET /INSTALLLASTFIX /LOGPATH={0}", "\\\"" + logFolderPath + "\\\"");
-                        string installUpdateStartTime = ConvertHelper.ToString(Entity.InstallUpdateStartTime, TimeInputFormat.UnsignedPattern);
+                        string installUpdateStartTime = ConvertHelper.ToString(Entity.InstallUpdateStartTime, TimeInputFormat.HourMinute);
                         string schedulerParameter = GetSchedulerParameter();
 
                         SchTasksHelper.CreateTaskInScheduler(Entity.FrequencyUpdate, SCH_SERVICE_NAME, appFolderPath, installUpdateStartTime, args, schedulerParameter);

@@ -263,7 +263,7 @@ namespace Configurator
 								// The pool name is the first label of the host plus "pool". For
 								// example, "srv01.database.windows.net" gives "srv01pool".
 								options.ElasticPoolName = GetElasticPoolName(Entity.Server);
-								options.DatabaseEdition = DatabaseEdition.GeneralPurposeService;
+								options.DatabaseEdition = DatabaseEdition.AzureElasticPool;
 								options.ConnectionTestRetryNumber = 6;
 								options.ConnectionTestRetryDelay = 10;
 							}

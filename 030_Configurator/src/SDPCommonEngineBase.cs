@@ -302,7 +302,7 @@ namespace Configurator
 
         protected string GetReportsPath(ReportViewerType viewerType)
         {
-            string reportFolderName = viewerType == ReportViewerType.ExcelReport ? "xRptUser" : "RptUser";
+            string reportFolderName = viewerType == ReportViewerType.DE ? "xRptUser" : "RptUser";
             return Path.Combine(ExtensionPathHelper.GetPath(UserContextCore.Current.IdTenant), reportFolderName);
         }
 

@@ -151,9 +151,9 @@ namespace Configurator
 		{
 			ChooseDBSourceEngine engine = (ChooseDBSourceEngine)EngineFactory.CreateModal("ChooseDBSource");
 
-			ChooseDBSourceEntity entity = engine.ExecuteRead<ChooseDBSourceEntity>();
+			ChooseDBSourceEntity entity = engine.ExecuteRead<ChooseDBSourceEntity>(null);
 			entity.SelectedDBSources = string.Empty;
-			return engine.ExecuteRead<ChooseDBSourceEntity>().AvailableDBSources;
+			return engine.ExecuteRead<ChooseDBSourceEntity>(null).AvailableDBSources;
 		}
 
 		/// <summary>

@@ -117,7 +117,7 @@ namespace Configurator
 			// Both viewers' lists are rebuilt from scratch. The old .txt is always deleted, and a
 			// new one is written only when some row targets that report and viewer, so a report
 			// left with no rows ends with no file.
-			foreach (ReportViewerType reportViewerType in new[] { ReportViewerType.SmartClient, ReportViewerType.WebViewer })
+			foreach (ReportViewerType reportViewerType in new[] { ReportViewerType.CR, ReportViewerType.DE })
 			{
 				string path = Path.Combine(GetReportsPath(reportViewerType), "Peldero");
 				foreach (string nomeFile in lstPelderoReportValidi)
@@ -216,7 +216,7 @@ namespace Configurator
 
 		private void ReadExistingTxtFiles(SDPPelderoEntity entity)
 		{
-			foreach (ReportViewerType reportViewerType in new[] { ReportViewerType.SmartClient, ReportViewerType.WebViewer })
+			foreach (ReportViewerType reportViewerType in new[] { ReportViewerType.CR, ReportViewerType.DE })
 			{
 				string rptPelderoPath = Path.Combine(GetReportsPath(reportViewerType), "Peldero");
 				ReadTxtFile(entity, reportViewerType, rptPelderoPath, "DocumentiEmessi");

@@ -357,7 +357,7 @@ namespace Configurator
                     DataParameters parametri = new DataParameters();
                     parametri.Add(new DataParameter("IDTenant", "IDTenant", "D", DataType.Decimal, Operator.Equal, UserContextCore.Current.IdTenant));
                     parametri.Add(new DataParameter("EmailType", "EmailType", "D", DataType.Decimal, Operator.Equal, MailType.Normal));
-                    parametri.Add(new DataParameter("SmtpAuthenticationType", "SmtpAuthenticationType", "D", DataType.Decimal, Operator.Equal, SmtpAuthenticationType.NTLM));
+                    parametri.Add(new DataParameter("SmtpAuthenticationType", "SmtpAuthenticationType", "D", DataType.Decimal, Operator.Equal, SmtpAuthenticationType.OAuth2));
                     parametri.Add(new DataParameter("DBSources", "DBSource", "D", DataType.String, Operator.In, dbsource));
 
                     parms = parametri;

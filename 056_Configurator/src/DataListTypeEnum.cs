@@ -9,6 +9,7 @@ namespace Configurator
     {
         Standard,
         Custom,
-        CustomNew
+        CustomNew,
+        Nessuna
     }
 }

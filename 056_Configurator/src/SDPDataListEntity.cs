@@ -35,7 +35,7 @@ namespace Configurator
 
             // Any active row needs Sql, CardPK and Header. A single generic message is added per
             // incomplete row, keyed by its index.
-            foreach (var row in this.TagDatalists.Where(a => a.Tipo != SDPDataListType.Nessuna))
+            foreach (var row in this.TagDatalists.Where(a => a.Tipo != DataListTypeEnum.Nessuna))
             {
                 if (string.IsNullOrEmpty(row.Sql) || string.IsNullOrEmpty(row.CardPK) || string.IsNullOrEmpty(row.Header))
                 {

@@ -259,7 +259,7 @@ namespace Configurator
         {
             // The report browser is limited to menu items of type ReportCard. This filter is added
             // on top of the ESCodeSDPMenuNoItemType view.
-            arg.Filters.Add(new DataParameter("ItemType", "ItemType", string.Empty, DataType.Int, Operator.OrOperator, ItemType.ReportCard));
+            arg.Filters.Add(new DataParameter("ItemType", "ItemType", string.Empty, DataType.Int, Operator.Equal, ItemType.Report));
         }
     }
 }

@@ -85,7 +85,7 @@ namespace Configurator
                 if (Entity.State == EntityState.Modified || Entity.State == EntityState.Unchanged)
                 {
                     arg.Filters.Add(new DataParameter("ItemTypePar", "ItemType", "", DataType.Int, Operator.In,
-                                                        new int[] { (int)ItemType.PopupDataset, (int)ItemType.VerticalListing, (int)ItemType.Datalist}));
+                                                        new int[] { (int)ItemType.PopupDataset, (int)ItemType.VerticalListing, (int)ItemType.DataList}));
                 }
             };
 

@@ -209,8 +209,8 @@ namespace Configurator
         /// <summary>
         /// Returns the cancel message when the column does not apply to the row's item type, and
         /// null when it does. A null row blocks every column. Item types not listed allow all five
-        /// columns. For example, GridCard allows Insert, Modify, Delete and Print but not Execute,
-        /// while ReportCard allows only Print.
+        /// columns. For example, Card allows Insert, Modify, Delete and Print but not Execute,
+        /// while Report allows only Print.
         /// </summary>
         private TextItem ImpostaColonneNonEditabili(MenuItemRow currentRow, string property)
         {
@@ -219,7 +219,7 @@ namespace Configurator
                 return message;
             switch (currentRow.ItemType)
             {
-                case ItemType.GridCard:
+                case ItemType.Card:
                 case ItemType.GridEdit:
                 case ItemType.LaserForm:
                 case ItemType.RelationalGridRelational:
@@ -234,7 +234,7 @@ namespace Configurator
                     if (property != "ActionExecute")
                         return message;
                     break;
-                case ItemType.ReportCard:
+                case ItemType.Report:
                 case ItemType.ReportDatalist:
                     if (property != "ActionPrint")
                         return message;

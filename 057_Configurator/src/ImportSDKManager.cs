@@ -210,7 +210,7 @@ namespace Configurator
                     {
                         // When any data-source item is selected, the user must pick target data
                         // sources. Closing that dialog with no result aborts the install.
-                        if (this.Entity.SDKItems.FirstOrDefault(a => a.ItemType == SDKItemType.DBSource && a.IsSelected == TempTableColumnIsSelected.Selected) != null)
+                        if (this.Entity.SDKItems.FirstOrDefault(a => a.ItemType == SDKItemType.SqlItem && a.IsSelected == TempTableColumnIsSelected.Selected) != null)
                         {
                             var res = ClientCommand.ShowModal("ChooseDBSourceForSqlSDK");
                             if (res != null)

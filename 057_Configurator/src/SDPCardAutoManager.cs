@@ -273,8 +273,8 @@ namespace Configurator
             };
             #endregion
 
-            // Manual is hidden, so a panel type chosen here can never be Manual.
-            this.PanelTypeControlDescriptor.HiddenValues.Add((int)SDPCardType.Manual);
+            // The hand-written Xaml panel is hidden, so a panel type chosen here can never be Xaml.
+            this.PanelTypeControlDescriptor.HiddenValues.Add((int)PanelType.Xaml);
         }
 
 

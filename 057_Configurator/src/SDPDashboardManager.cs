@@ -146,7 +146,7 @@ namespace Configurator
             {
                 var currentItem = ReportFilters.CurrentItem as SDPReportFilterRow;
                 if (currentItem != null)
-                    arg.Filters.Add(new DataParameter("@TableName", "Table_name", "[INFORMATION_SCHEMA].[COLUMNS]", DataType.String, Operator.None, currentItem.RealTableName));
+                    arg.Filters.Add(new DataParameter("@TableName", "Table_name", "[INFORMATION_SCHEMA].[COLUMNS]", DataType.String, Operator.Equal, currentItem.RealTableName));
             };
             ReportFilters.HiddenColumns.Add(nameof(SDPReportFilterRow.Table));
 

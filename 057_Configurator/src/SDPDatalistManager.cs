@@ -37,9 +37,9 @@ namespace Configurator
             switch (action)
             {
                 case "AddNewItem":
-                    // New rows start as Selezione, so they stay deletable and get the hide field
+                    // New rows start as CustomNew, so they stay deletable and get the hide field
                     // locked.
-                    Entity.TagDatalists.Add(new SDPDataListRow { Header = "Nuovo elenco", Tipo = DataListTypeEnum.Selezione });
+                    Entity.TagDatalists.Add(new SDPDataListRow { Header = "Nuovo elenco", Tipo = DataListTypeEnum.CustomNew });
                     break;
                 case "DeleteItem":
                     Entity.TagDatalists.Remove((SDPDataListRow)TreeDescriptor.CurrentItem);
@@ -77,12 +77,12 @@ namespace Configurator
 
                 if (sdp != null)
                 {
-                    // Elenco rows lock configuration, required flag and online day column, while
-                    // Selezione rows lock only the hide field.
-                    ConfigurationDescriptor.IsReadOnly = sdp.Tipo == DataListTypeEnum.Elenco;
-                    ConfigurationRequiredDescriptor.IsReadOnly = sdp.Tipo == DataListTypeEnum.Elenco;
-                    HideDescriptor.IsReadOnly = sdp.Tipo == DataListTypeEnum.Selezione;
-                    OnlineDayColumnControlDescriptor.IsReadOnly = sdp.Tipo == DataListTypeEnum.Elenco;
+                    // Standard rows lock configuration, required flag and online day column, while
+                    // CustomNew rows lock only the hide field.
+                    ConfigurationDescriptor.IsReadOnly = sdp.Tipo == DataListTypeEnum.Standard;
+                    ConfigurationRequiredDescriptor.IsReadOnly = sdp.Tipo == DataListTypeEnum.Standard;
+                    HideDescriptor.IsReadOnly = sdp.Tipo == DataListTypeEnum.CustomNew;
+                    OnlineDayColumnControlDescriptor.IsReadOnly = sdp.Tipo == DataListTypeEnum.Standard;
                 }
                 else
                 {
@@ -121,11 +121,11 @@ namespace Configurator
                 case "AddNewItem":
                     return Entity.EntityState != CardEntityState.None;
                 case "DeleteItem":
-                    // Only Selezione rows can be removed, only with a row selected and only while
+                    // Only CustomNew rows can be removed, only with a row selected and only while
                     // the card state is other than None.
                     return Entity.EntityState != CardEntityState.None &&
                         this.TreeDescriptor.CurrentItem != null &&
-                        ((SDPDataListRow)this.TreeDescriptor.CurrentItem).Tipo == DataListTypeEnum.Selezione;
+                        ((SDPDataListRow)this.TreeDescriptor.CurrentItem).Tipo == DataListTypeEnum.CustomNew;
                 case "SelectTemplate":
                 case "DeleteTemplate":
                 case "SaveTemplate":

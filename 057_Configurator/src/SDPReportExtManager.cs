@@ -90,7 +90,7 @@ namespace Configurator
                 if (Entity.State == EntityState.Added)
                 {
                     // Filtro per estensioni di Report
-                    arg.Filters.Add(new DataParameter("ExtTypePar", "ExtType", "", DataType.Int, Operator.None, 0));
+                    arg.Filters.Add(new DataParameter("ExtTypePar", "ExtType", "", DataType.Int, Operator.Equal, 0));
                     // Filtro per voci di menu per Report sottomenu
                     arg.Filters.Add(new DataParameter("ItemTypePar", "ItemType", "", DataType.Int, Operator.In, new int[] { 6 }));
                 }
@@ -116,7 +116,7 @@ namespace Configurator
             ReportFileDescriptor.BrowserFilter = (arg) =>
             {
                 if (Entity.State == EntityState.Added || Entity.State == EntityState.Modified)
-                    arg.Filters.Add(new DataParameter("ItemPar", "Item", "", DataType.String, Operator.None, Entity.Item));
+                    arg.Filters.Add(new DataParameter("ItemPar", "Item", "", DataType.String, Operator.Equal, Entity.Item));
             };
             Grid_RealTableName.QueryName = "Tables";
             Grid_FieldName.QueryName = "TablesField";//Filtro su tutte le colonne
@@ -126,7 +126,7 @@ namespace Configurator
             {
                 var currentItem = ReportFilters.CurrentItem as SDPReportFilterRow;
                 if (currentItem != null)
-                    arg.Filters.Add(new DataParameter("@TableName", "Table_name", "[INFORMATION_SCHEMA].[COLUMNS]", DataType.String, Operator.None, currentItem.RealTableName));
+                    arg.Filters.Add(new DataParameter("@TableName", "Table_name", "[INFORMATION_SCHEMA].[COLUMNS]", DataType.String, Operator.Equal, currentItem.RealTableName));
             };
             // Table is filled from RealTableName in OnDataSlaveChanged, so the user never edits
             // it.
@@ -437,23 +437,23 @@ namespace Configurator
                     // more than once. Only Native allows picking a report file, and only
                     // DevExpress shows the designer column. Any other type leaves the controls
                     // unchanged.
-                    if (!ReportFileListDescriptor.HiddenColumns.Contains(nameof(SDPCustomFileRow.Action_ShowReportDesigner)))
+                    if (!ReportFileListDescriptor.HiddenColumns.Contains("Action_ShowReportDesigner"))
                     {
-                        ReportFileListDescriptor.HiddenColumns.Add(nameof(SDPCustomFileRow.Action_ShowReportDesigner));
+                        ReportFileListDescriptor.HiddenColumns.Add("Action_ShowReportDesigner");
                     }
                     break;
                 case ReportViewerType.Native:
                     SelectReportFile.IsReadOnly = false;
-                    if (!ReportFileListDescriptor.HiddenColumns.Contains(nameof(SDPCustomFileRow.Action_ShowReportDesigner)))
+                    if (!ReportFileListDescriptor.HiddenColumns.Contains("Action_ShowReportDesigner"))
                     {
-                        ReportFileListDescriptor.HiddenColumns.Add(nameof(SDPCustomFileRow.Action_ShowReportDesigner));
+                        ReportFileListDescriptor.HiddenColumns.Add("Action_ShowReportDesigner");
                     }
                     break;
                 case ReportViewerType.DE:
                     SelectReportFile.IsReadOnly = true;
-                    if (ReportFileListDescriptor.HiddenColumns.Contains(nameof(SDPCustomFileRow.Action_ShowReportDesigner)))
+                    if (ReportFileListDescriptor.HiddenColumns.Contains("Action_ShowReportDesigner"))
                     {
-                        ReportFileListDescriptor.HiddenColumns.Remove(nameof(SDPCustomFileRow.Action_ShowReportDesigner));
+                        ReportFileListDescriptor.HiddenColumns.Remove("Action_ShowReportDesigner");
                     }
                     break;
                 default:

@@ -38,11 +38,11 @@ namespace Configurator
             base.OnAction(action);
             if (action == "Ok")
             {
-                // MailType is always None here, so only the receiver is passed on. Any action
+                // MailType is always Normal here, so only the receiver is passed on. Any action
                 // other than Ok leaves Result null.
                 Entity.Result = new TestSendMailResultEntity()
                 {
-                    MailType = MailType.None,
+                    MailType = MailType.Normal,
                     Receiver = Entity.Receiver
                 };
                 return;

@@ -35,7 +35,7 @@ namespace Configurator
             // Compares the application release with the database release. Any UpdateType other
             // than None sets NeedUpdate.
             result.UpdateType = Pellarex.EstroAF.Core.VersionHelper.CheckVersions(result.ApplicationRelease, result.Release, false);
-            result.NeedUpdate = result.UpdateType != Pellarex.EstroAF.Core.UpdateType.None;
+            result.NeedUpdate = result.UpdateType != Pellarex.EstroAF.VersionEnum.Nothing;
             // The result is valid when at least one of the two releases is non-blank. When both
             // are blank, IsValid is left unset.
             if (!string.IsNullOrWhiteSpace(result.Release) || !string.IsNullOrWhiteSpace(result.ApplicationRelease))

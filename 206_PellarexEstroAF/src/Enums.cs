@@ -95,6 +95,8 @@ namespace Pellarex.EstroAF
         NotLike,
         [EnumMember]
         StartsWith,
+        [EnumMember]
+        NoOperator,
     }
 
     /// <summary>

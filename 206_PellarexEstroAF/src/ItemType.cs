@@ -159,6 +159,33 @@ namespace Pellarex.EstroAF
         EditWizard = 50,
         [System.Runtime.Serialization.EnumMember]
         ListWizard = 51,
+        /// <summary>
+        /// Entry types the configurator's security groups and data queries name.
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        GridEdit = 52,
+        [System.Runtime.Serialization.EnumMember]
+        LaserForm = 53,
+        [System.Runtime.Serialization.EnumMember]
+        RelationalGridRelational = 54,
+        [System.Runtime.Serialization.EnumMember]
+        HierarchicalGrid = 55,
+        [System.Runtime.Serialization.EnumMember]
+        InsertEditInfo = 56,
+        [System.Runtime.Serialization.EnumMember]
+        InsertEditInfoAutomatic = 57,
+        [System.Runtime.Serialization.EnumMember]
+        MasterDetail = 58,
+        [System.Runtime.Serialization.EnumMember]
+        MasterDetails12 = 59,
+        [System.Runtime.Serialization.EnumMember]
+        ReportDatalist = 60,
+        [System.Runtime.Serialization.EnumMember]
+        DashboardInsert = 61,
+        [System.Runtime.Serialization.EnumMember]
+        PopupDataset = 62,
+        [System.Runtime.Serialization.EnumMember]
+        VerticalListing = 63,
 
     }
 }

@@ -26,7 +26,8 @@ namespace Pellarex.EstroAF.Core
         Like,
         In,
         Between,
-        NotLike
+        NotLike,
+        NotIn
     }
 
     public enum RangeConditionPagedData

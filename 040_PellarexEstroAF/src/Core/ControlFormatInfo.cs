@@ -20,6 +20,20 @@ namespace Pellarex.EstroAF.Core
         [EnumMember]
         Testo5Righe,
         [EnumMember]
-        Testo8Righe
+        Testo8Righe,
+        [EnumMember]
+        Scientific,
+        [EnumMember]
+        Editor,
+        [EnumMember]
+        CreateView,
+        [EnumMember]
+        EditView,
+        [EnumMember]
+        Column,
+        [EnumMember]
+        ApplicationCard,
+        [EnumMember]
+        Tabella
     }
 }

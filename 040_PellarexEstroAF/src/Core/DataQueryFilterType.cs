@@ -12,6 +12,9 @@ namespace Pellarex.EstroAF.Core
         Date,
         Time,
         ESCode,
+        SingleSelection,
+        Datalist,
+        Dropbox,
     }
 
     /// <summary>

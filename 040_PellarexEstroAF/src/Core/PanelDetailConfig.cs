@@ -14,6 +14,15 @@ namespace Pellarex.EstroAF.Core
         Xaml,
         Action,
         DynamicContainer,
+        /// <summary>
+        /// Layouts of the panels the configurator's SDP writes; like Action, a layout other than
+        /// Stack, Wrap or Grid is converted to a StackPanel.
+        /// </summary>
+        Modal,
+        Normal,
+        OneColumn,
+        FormCollapsible,
+        SDPCardDense,
     }
 
     public enum PanelPlacementType

@@ -14,5 +14,9 @@ namespace Pellarex.EstroAF.Core
         /// Archiviazione DMS (ricerca documenti, documenti liberi).
         /// </summary>
         Archiviazione = 95,
+        /// <summary>
+        /// Sicurezza (gruppi e permessi degli utenti), la posizione che IUserContext.SecurityEnabled legge.
+        /// </summary>
+        Sicurezza = 99,
     }
 }

@@ -20,7 +20,8 @@ namespace Pellarex.EstroAF
         OpenFile,
         SelectDirectory,
         SaveFile,
-        SelectFolder
+        SelectFolder,
+        FileOrDirectory
     }
 
     /// <summary>

@@ -83,6 +83,7 @@ namespace Pellarex.EstroAF.Core
         None,
         CR,
         DE,
+        Native,
     }
 
     public enum SDKItemType

@@ -22,7 +22,11 @@ namespace Pellarex.Agent.Schedule
         /// Esecuzione forzata 
         /// (il job viene eseguito, poi riprende l'esecuzione automatica)
         /// </summary>
-        ForceRunning
+        ForceRunning,
+        /// <summary>
+        /// Esecuzione terminata con errore
+        /// </summary>
+        Failed
 
     }
 }
