@@ -542,7 +542,7 @@ namespace Pellarex.ProduzioneAvanzata
                 //Verifico documenti originali se sono link diretti dei fabbisogni
                 //da ordine di vendita o da programma di lavoro
                 IEnumerable<RigaFabbisognoAnalisiFabbisogni> righeFabbDocumentiOriginali = Entity.RigheFabbisogniList.Where(
-                    a => a.IdFabbisognoGruppo != 0 &&
+                    a => a.IdFabbisogno != 0 &&
                         (a.TipoDocumento == TipologiaDocumento.OrdineCliente ||
                         a.TipoDocumento == TipologiaDocumento.ProgrammaLavoro));
 
