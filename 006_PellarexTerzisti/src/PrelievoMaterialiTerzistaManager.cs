@@ -5,7 +5,6 @@ using Pellarex.EstroAF.Factories;
 using Pellarex.Vendite;
 using System.Collections.Generic;
 using System.Linq;
-using static Pellarex.Common.EmissioneDocumentoUtilities;
 using static Pellarex.EstroAF.SerializeHelper;
 using Pellarex.Enum;
 

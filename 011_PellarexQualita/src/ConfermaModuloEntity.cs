@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.Serialization;
 using Pellarex.EstroAF;
-using CommonResources = Pellarex.Utility.Resources;
 
 namespace Pellarex.Qualita
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
+using Pellarex.Vendite;
 
 namespace Pellarex.Terzisti
 {

@@ -111,7 +111,7 @@ namespace Pellarex.Terzisti
 
         [DataMember]
         [StringLen(1024)]
-        [DataParameter(Group = PARAM_GROUP_FILTRI, Name = "")]
+        [DataParameter(Group = ParameterGroup.PARAM_GROUP_FILTRI, Name = "")]
         public string Descrizione
         {
             get { return mDescrizione; }
@@ -129,7 +129,7 @@ namespace Pellarex.Terzisti
         private bool mConsideraMateriePrimeDisponibiliTerzista;
 
         [DataMember]
-        [DataParameter(Group = PARAM_GROUP_FILTRI, Name = "")]
+        [DataParameter(Group = ParameterGroup.PARAM_GROUP_FILTRI, Name = "")]
         public bool ConsideraMateriePrimeDisponibiliTerzista
         {
             get
@@ -150,7 +150,7 @@ namespace Pellarex.Terzisti
         private bool mConsideraImpegnatoPressoTerzista;
 
         [DataMember]
-        [DataParameter(Group = PARAM_GROUP_FILTRI, Name = "")]
+        [DataParameter(Group = ParameterGroup.PARAM_GROUP_FILTRI, Name = "")]
         public bool ConsideraImpegnatoPressoTerzista
         {
             get
@@ -171,7 +171,7 @@ namespace Pellarex.Terzisti
         private bool mConsideraArticoliDisponibili;
 
         [DataMember]
-        [DataParameter(Group = PARAM_GROUP_FILTRI, Name = "")]
+        [DataParameter(Group = ParameterGroup.PARAM_GROUP_FILTRI, Name = "")]
         public bool ConsideraArticoliDisponibili
         {
             get
@@ -193,7 +193,7 @@ namespace Pellarex.Terzisti
 
         [DataMember]
         [StringLen(10)]
-        [DataParameter(Group = PARAM_GROUP_FILTRI, Name = "")]
+        [DataParameter(Group = ParameterGroup.PARAM_GROUP_FILTRI, Name = "")]
         public string ClasseOrdine
         {
             get { return mClasseOrdine; }

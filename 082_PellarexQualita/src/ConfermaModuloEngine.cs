@@ -3,7 +3,6 @@ using Pellarex.EstroAF.Engines;
 using Pellarex.Enum;
 using System.Data;
 
-using static Pellarex.Qualita.ConfermaRapportoCollaudoEngineBase;
 using Pellarex.Common;
 
 namespace Pellarex.Qualita

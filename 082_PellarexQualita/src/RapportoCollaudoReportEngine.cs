@@ -1,6 +1,5 @@
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
-using static Pellarex.Qualita.ConfermaRapportoCollaudoEngineBase;
 
 namespace Pellarex.Qualita
 {

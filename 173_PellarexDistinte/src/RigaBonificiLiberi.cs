@@ -26,7 +26,7 @@ namespace Pellarex.Distinte
         private String mCommento;
 
         [DataMember]
-        [Column(Name = EstroAF.Utilities.Constants.Fields.IdBonifico)]
+        [Column(Name = Constants.Fields.IdBonifico)]
         public Int32 IdBonifico
         {
             get
@@ -37,15 +37,15 @@ namespace Pellarex.Distinte
             {
                 if (this.mIdBonifico != value)
                 {
-                    this.RaiseNotifyPropertyChanging(EstroAF.Utilities.Constants.Fields.IdBonifico);
+                    this.RaiseNotifyPropertyChanging(Constants.Fields.IdBonifico);
                     this.mIdBonifico = value;
-                    this.RaiseNotifyPropertyChanged(EstroAF.Utilities.Constants.Fields.IdBonifico);
+                    this.RaiseNotifyPropertyChanged(Constants.Fields.IdBonifico);
                 }
             }
         }
 
         [DataMember]
-        [Column(Name = EstroAF.Utilities.Constants.Fields.IdRiga)]
+        [Column(Name = Constants.Fields.IdRiga)]
         public Int32 IdRiga
         {
             get
@@ -56,9 +56,9 @@ namespace Pellarex.Distinte
             {
                 if (this.mIdRiga != value)
                 {
-                    this.RaiseNotifyPropertyChanging(EstroAF.Utilities.Constants.Fields.IdRiga);
+                    this.RaiseNotifyPropertyChanging(Constants.Fields.IdRiga);
                     this.mIdRiga = value;
-                    this.RaiseNotifyPropertyChanged(EstroAF.Utilities.Constants.Fields.IdRiga);
+                    this.RaiseNotifyPropertyChanged(Constants.Fields.IdRiga);
                 }
             }
         }
@@ -79,15 +79,15 @@ namespace Pellarex.Distinte
             {
                 if (this.mIdAnagrafica != value)
                 {
-                    this.RaiseNotifyPropertyChanging(EstroAF.Utilities.Constants.Fields.IdAnagrafica);
+                    this.RaiseNotifyPropertyChanging(Constants.Fields.IdAnagrafica);
                     this.mIdAnagrafica = value;
-                    this.RaiseNotifyPropertyChanged(EstroAF.Utilities.Constants.Fields.IdAnagrafica);
+                    this.RaiseNotifyPropertyChanged(Constants.Fields.IdAnagrafica);
                 }
             }
         }
 
         [DataMember]
-        [Column(Name = EstroAF.Utilities.Constants.Fields.RagioneSociale)]
+        [Column(Name = Constants.Fields.RagioneSociale)]
         public String RagioneSociale
         {
             get
@@ -100,15 +100,15 @@ namespace Pellarex.Distinte
                 // Replacing null with "" raises both notifications.
                 if (this.mRagioneSociale != value)
                 {
-                    this.RaiseNotifyPropertyChanging(EstroAF.Utilities.Constants.Fields.RagioneSociale);
+                    this.RaiseNotifyPropertyChanging(Constants.Fields.RagioneSociale);
                     this.mRagioneSociale = value;
-                    this.RaiseNotifyPropertyChanged(EstroAF.Utilities.Constants.Fields.RagioneSociale);
+                    this.RaiseNotifyPropertyChanged(Constants.Fields.RagioneSociale);
                 }
             }
         }
 
         [DataMember]
-        [Column(Name = EstroAF.Utilities.Constants.Fields.Importo)]
+        [Column(Name = Constants.Fields.Importo)]
         public Decimal Importo
         {
             get
@@ -122,15 +122,15 @@ namespace Pellarex.Distinte
                 // place.
                 if (this.mImporto != value)
                 {
-                    this.RaiseNotifyPropertyChanging(EstroAF.Utilities.Constants.Fields.Importo);
+                    this.RaiseNotifyPropertyChanging(Constants.Fields.Importo);
                     this.mImporto = value;
-                    this.RaiseNotifyPropertyChanged(EstroAF.Utilities.Constants.Fields.Importo);
+                    this.RaiseNotifyPropertyChanged(Constants.Fields.Importo);
                 }
             }
         }
 
         [DataMember]
-        [Column(Name = EstroAF.Utilities.Constants.Fields.ImportoVB)]
+        [Column(Name = Constants.Fields.ImportoVB)]
         public Decimal ImportoVB
         {
             get
@@ -143,9 +143,9 @@ namespace Pellarex.Distinte
                 // in step.
                 if (this.mImportoVB != value)
                 {
-                    this.RaiseNotifyPropertyChanging(EstroAF.Utilities.Constants.Fields.ImportoVB);
+                    this.RaiseNotifyPropertyChanging(Constants.Fields.ImportoVB);
                     this.mImportoVB = value;
-                    this.RaiseNotifyPropertyChanged(EstroAF.Utilities.Constants.Fields.ImportoVB);
+                    this.RaiseNotifyPropertyChanged(Constants.Fields.ImportoVB);
                 }
             }
         }
@@ -167,15 +167,15 @@ namespace Pellarex.Distinte
             {
                 if (this.mIdBanca != value)
                 {
-                    this.RaiseNotifyPropertyChanging(EstroAF.Utilities.Constants.Fields.IdBanca);
+                    this.RaiseNotifyPropertyChanging(Constants.Fields.IdBanca);
                     this.mIdBanca = value;
-                    this.RaiseNotifyPropertyChanged(EstroAF.Utilities.Constants.Fields.IdBanca);
+                    this.RaiseNotifyPropertyChanged(Constants.Fields.IdBanca);
                 }
             }
         }
 
         [DataMember]
-        [Column(Name = EstroAF.Utilities.Constants.Fields.Descrizione)]
+        [Column(Name = Constants.Fields.Descrizione)]
         public String Descrizione
         {
             get
@@ -186,15 +186,15 @@ namespace Pellarex.Distinte
             {
                 if (this.mDescrizione != value)
                 {
-                    this.RaiseNotifyPropertyChanging(EstroAF.Utilities.Constants.Fields.Descrizione);
+                    this.RaiseNotifyPropertyChanging(Constants.Fields.Descrizione);
                     this.mDescrizione = value;
-                    this.RaiseNotifyPropertyChanged(EstroAF.Utilities.Constants.Fields.Descrizione);
+                    this.RaiseNotifyPropertyChanged(Constants.Fields.Descrizione);
                 }
             }
         }
 
         [DataMember]
-        [Column(Name = EstroAF.Utilities.Constants.Fields.ContoAnalitico)]
+        [Column(Name = Constants.Fields.ContoAnalitico)]
         public String ContoAnalitico
         {
             get
@@ -205,15 +205,15 @@ namespace Pellarex.Distinte
             {
                 if (this.mContoAnalitico != value)
                 {
-                    this.RaiseNotifyPropertyChanging(EstroAF.Utilities.Constants.Fields.ContoAnalitico);
+                    this.RaiseNotifyPropertyChanging(Constants.Fields.ContoAnalitico);
                     this.mContoAnalitico = value;
-                    this.RaiseNotifyPropertyChanged(EstroAF.Utilities.Constants.Fields.ContoAnalitico);
+                    this.RaiseNotifyPropertyChanged(Constants.Fields.ContoAnalitico);
                 }
             }
         }
 
         [DataMember]
-        [Column(Name = EstroAF.Utilities.Constants.Fields.CentroDiCosto)]
+        [Column(Name = Constants.Fields.CentroDiCosto)]
         public String CentroDiCosto
         {
             get
@@ -224,15 +224,15 @@ namespace Pellarex.Distinte
             {
                 if (this.mCentroDiCosto != value)
                 {
-                    this.RaiseNotifyPropertyChanging(EstroAF.Utilities.Constants.Fields.CentroDiCosto);
+                    this.RaiseNotifyPropertyChanging(Constants.Fields.CentroDiCosto);
                     this.mCentroDiCosto = value;
-                    this.RaiseNotifyPropertyChanged(EstroAF.Utilities.Constants.Fields.CentroDiCosto);
+                    this.RaiseNotifyPropertyChanged(Constants.Fields.CentroDiCosto);
                 }
             }
         }
 
         [DataMember]
-        [Column(Name = EstroAF.Utilities.Constants.Fields.SottocentroDiCosto)]
+        [Column(Name = Constants.Fields.SottocentroDiCosto)]
         public String SottocentroDiCosto
         {
             get
@@ -243,15 +243,15 @@ namespace Pellarex.Distinte
             {
                 if (this.mSottocentroDiCosto != value)
                 {
-                    this.RaiseNotifyPropertyChanging(EstroAF.Utilities.Constants.Fields.SottocentroDiCosto);
+                    this.RaiseNotifyPropertyChanging(Constants.Fields.SottocentroDiCosto);
                     this.mSottocentroDiCosto = value;
-                    this.RaiseNotifyPropertyChanged(EstroAF.Utilities.Constants.Fields.SottocentroDiCosto);
+                    this.RaiseNotifyPropertyChanged(Constants.Fields.SottocentroDiCosto);
                 }
             }
         }
 
         [DataMember]
-        [Column(Name = EstroAF.Utilities.Constants.Fields.Commento)]
+        [Column(Name = Constants.Fields.Commento)]
         public String Commento
         {
             get
@@ -262,9 +262,9 @@ namespace Pellarex.Distinte
             {
                 if (this.mCommento != value)
                 {
-                    this.RaiseNotifyPropertyChanging(EstroAF.Utilities.Constants.Fields.Commento);
+                    this.RaiseNotifyPropertyChanging(Constants.Fields.Commento);
                     this.mCommento = value;
-                    this.RaiseNotifyPropertyChanged(EstroAF.Utilities.Constants.Fields.Commento);
+                    this.RaiseNotifyPropertyChanged(Constants.Fields.Commento);
                 }
             }
         }
