@@ -209,10 +209,10 @@ namespace Pellarex.Distinte
 			FormatInfo format = UserContext.Current.Data();
 			switch (this.Entity.ConsideraEffetti)
 			{
-				case EffettidaEmettere.NonAssegnate:
+				case EffettidaEmettere.NonHaCreatoDistinta:
 					list.Add(new TextItem("NON Assegnati Distinta ", -1));
 					break;
-				case EffettidaEmettere.AssegnateDistinta:
+				case EffettidaEmettere.HaCreatoDistinta:
 					list.Add(new TextItem("Assegnati Distinta ", -1));
 					break;
 			}

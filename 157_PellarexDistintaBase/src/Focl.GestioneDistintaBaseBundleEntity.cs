@@ -7,8 +7,6 @@ namespace Pellarex.DistintaBase
     using System.Windows.Markup;
     using Pellarex.Enum;
     using Pellarex.EstroAF;
-    using ELib = Pellarex.EstroAF.Library;
-    using Store = Pellarex.EstroAF.Store;
 
     public partial class GestioneDistintaBaseBundleEntity
     {

@@ -5,8 +5,6 @@ namespace Pellarex.DistintaBase
     using System.Windows.Markup;
     using Pellarex.Enum;
     using Pellarex.EstroAF;
-    using ELib = Pellarex.EstroAF.Library;
-    using Store = Pellarex.EstroAF.Store;
 
     [DataContractAttribute(Namespace = "http://www.pellarex.it/entity")]
     public partial class GestioneDistintaBaseBundleEntity : GestioneDistintaBaseEntityBase

@@ -32,6 +32,12 @@ namespace Pellarex.DistintaBase
 
     public GestioneDistintaBaseEntityBase() { }
 
+    /// <summary>
+    /// Tipo della distinta base: each kind of bill (prodotto finito, kit, bundle, neutra, reale)
+    /// overrides it with its own kind.
+    /// </summary>
+    public virtual TipoDistintaBase TipoDistintaBase { get { return mTipoDistintaBase; } }
+
     ParametriAziendaDistintaBase parametriDistintaBase;
     /// <summary>
     /// Parametri di impostazione per la gestione della Distinta Base

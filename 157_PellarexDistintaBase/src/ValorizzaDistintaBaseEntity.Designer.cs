@@ -4,8 +4,6 @@ namespace Pellarex.DistintaBase
     using System.Runtime.Serialization;
     using System.Windows.Markup;
     using Pellarex.EstroAF;
-    using ELib = Pellarex.EstroAF.Library;
-    using Store = Pellarex.EstroAF.Store;
 
     [DataContractAttribute()]
     public partial class ValorizzaDistintaBaseEntity : AbstractActionViewEntity
