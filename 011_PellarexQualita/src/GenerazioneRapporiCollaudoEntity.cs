@@ -292,7 +292,7 @@ namespace Pellarex.Qualita
 		[NoTemplate]
 		[Required(Title = "Data Registrazione")]
 		[Column(Name = "DataRegistrazione")]
-		[DynamicDate(DefaultValue = DynamicDateValues.DataRegistrazioneDocumento)]
+		[DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
 		public DateTime DataRegistrazione
 		{
 			get { return mDataRegistrazione; }

@@ -11,7 +11,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Magazzino;
-using Item = Pellarex.Anagrafiche.Vo.Itemlist;
 
 #endregion
 

@@ -5,7 +5,7 @@ using Pellarex.Produzione;
 using System;
 using System.Linq;
 using System.Text;
-using static Pellarex.Enum;
+using Pellarex.Enum;
 
 namespace Pellarex.ProduzioneAvanzata
 {

@@ -14,7 +14,7 @@ namespace Pellarex.Terzisti
     /// row.
     /// </summary>
     [DataContract(Namespace = Namespaces.EntityNamespace)]
-    public class PrelievoMaterialiTerzistaEntity : DocumentMorphingEntity
+    public partial class PrelievoMaterialiTerzistaEntity : DocumentMorphingEntity
     {
         /// <summary>
         /// Every instance starts with IsFatturazione turned off. Nothing in this class turns it

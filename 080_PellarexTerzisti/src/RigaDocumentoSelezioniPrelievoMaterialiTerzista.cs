@@ -11,7 +11,7 @@ namespace Pellarex.Terzisti
     /// attribute names its data column.
     /// </summary>
     [DataContract(Namespace = Namespaces.EntityNamespace)]
-    public class RigaDocumentoSelezioniPrelievoMaterialiTerzista : RigaDocumentoOrigine
+    public partial class RigaDocumentoSelezioniPrelievoMaterialiTerzista : RigaDocumentoOrigine
     {
         private decimal mQuantitaDisponibileTerzista;
         /// <summary>

@@ -401,7 +401,7 @@ namespace Pellarex.Produzione
 
         private DateTime mDataRegistrazione;
         [DataMember]
-        [DynamicDate(DefaultValue = DynamicDateValues.ElaborationDate)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataRegistrazione
         {
             get => mDataRegistrazione;

@@ -6,7 +6,6 @@ using System.Text;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Factories;
-using PropertyCollection = Pellarex.EstroAF.Collections.Specialized.PropertyCollection;
 namespace Pellarex.ProduzioneAvanzata
 {
     public partial class MRPEngine : Pellarex.Produzione.AnalisiFabbisogniBaseEngine

@@ -69,7 +69,7 @@ namespace Pellarex.Distinte
         /// </summary>
         [DataMember]
         [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.GreatEqual, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.Corrente)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataEmissioneDa
         {
             // Lower bound on COGDistinte.DataPresentazione, inclusive (>=). IgnoreIfDefault drops
@@ -92,7 +92,7 @@ namespace Pellarex.Distinte
         /// </summary>
         [DataMember]
         [DataParameter(Group = "RecordSelections", FieldName = "DataPresentazione", TableName = "COGDistinte", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
-        [DynamicDate(DefaultValue = DynamicDateValues.Corrente)]
+        [DynamicDate(DefaultValue = DynamicDateValues.AppDate)]
         public DateTime DataEmissioneA
         {
             // Upper bound on the same field, inclusive (<=). It is dropped at its default
