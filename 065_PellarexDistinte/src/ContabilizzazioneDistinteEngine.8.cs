@@ -23,7 +23,7 @@ namespace Pellarex.Distinte
 			// rounding amount. Otherwise missing accounts are not reported.
 			string where = "SELECT * FROM " + Entity.DistinteDaContabilizzare.Slave.TableName + " WHERE ArrotondamentoVB <> 0 " +
 						"And IsSelected <> @UnSelected ";
-			db.ExecuteRead(dataTable, where, new DataParameter[] { new DataParameter("@UnSelected", MelreRoTypes.Int32, (short)0) });
+			db.ExecuteRead(dataTable, where, new DataParameter[] { new DataParameter("@UnSelected", DataType.Int, (short)0) });
 			if (dataTable.Rows.Count != 0)
 			{
 				if (String.IsNullOrWhiteSpace(parametriAziendaConti.ContoAbbuoniAttivo) || String.IsNullOrWhiteSpace(parametriAziendaConti.ContoAbbuoniPassivo))
@@ -35,8 +35,8 @@ namespace Pellarex.Distinte
 			}
 			dataTable = new DataTable();
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@DivisaBase", MelreRoTypes.String, CurrentUserContext.DivisaBase(UserContext.Current)));
-			parameters.Add(new DataParameter("@UnSelected", MelreRoTypes.Int32, (short)0));
+			parameters.Add(new DataParameter("@DivisaBase", DataType.String, CurrentUserContext.DivisaBase(UserContext.Current)));
+			parameters.Add(new DataParameter("@UnSelected", DataType.Int, (short)0));
 			where = "SELECT * FROM " + Entity.DistinteDaContabilizzare.Slave.TableName + " WHERE CodDivisa <> @DivisaBase And IsSelected <> @UnSelected";
 			db.ExecuteRead(dataTable, where, parameters);
 			if (dataTable.Rows.Count != 0)
@@ -110,27 +110,27 @@ namespace Pellarex.Distinte
 			}
 			DataParameters parameters = new DataParameters();
 			var numero = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.DalNumeroDistinta, Entity.AlNumeroDistinta, EntityHelper.GetStringLenFromAttribute(Entity, "AlNumeroDistinta"), true, "COGDistinte", "NumeroDistinta");
-			parameters.Add(new DataParameter("@TipoDistintaContabilizzare", MelreRoTypes.Int32, Entity.TipoDistintaContabilizzare));
-			parameters.Add(new DataParameter("@DallaDataDistinta", MelreRoTypes.Date, Entity.DallaDataDistinta));
-			parameters.Add(new DataParameter("@AllaDataDistinta", MelreRoTypes.Date, Entity.AllaDataDistinta));
-			parameters.Add(new DataParameter("@BancaDitta", MelreRoTypes.Int32, Entity.BancaDitta));
-			parameters.Add(new DataParameter("@ContoCassa", MelreRoTypes.String, Entity.ContoCassa));
-			parameters.Add(new DataParameter("@SoloDistintePerCassa", MelreRoTypes.Boolean, Entity.SoloDistintePerCassa));
+			parameters.Add(new DataParameter("@TipoDistintaContabilizzare", DataType.Int, Entity.TipoDistintaContabilizzare));
+			parameters.Add(new DataParameter("@DallaDataDistinta", DataType.Date, Entity.DallaDataDistinta));
+			parameters.Add(new DataParameter("@AllaDataDistinta", DataType.Date, Entity.AllaDataDistinta));
+			parameters.Add(new DataParameter("@BancaDitta", DataType.Int, Entity.BancaDitta));
+			parameters.Add(new DataParameter("@ContoCassa", DataType.String, Entity.ContoCassa));
+			parameters.Add(new DataParameter("@SoloDistintePerCassa", DataType.Boolean, Entity.SoloDistintePerCassa));
 			// CodBetween returns the lower bound at index 0 and the upper bound at index 1.
-			parameters.Add(new DataParameter("@DalNumeroDistinta", MelreRoTypes.String, numero[0]));
-			parameters.Add(new DataParameter("@AlNumeroDistinta", MelreRoTypes.String, numero[1]));
-			parameters.Add(new DataParameter("@Divisa", MelreRoTypes.String, Entity.Divisa));
-			parameters.Add(new DataParameter("@IdAnagrafica", MelreRoTypes.Int32, Entity.IdAnagrafica));
+			parameters.Add(new DataParameter("@DalNumeroDistinta", DataType.String, numero[0]));
+			parameters.Add(new DataParameter("@AlNumeroDistinta", DataType.String, numero[1]));
+			parameters.Add(new DataParameter("@Divisa", DataType.String, Entity.Divisa));
+			parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
 			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneScadenzeQualitativa))
 			{
-				parameters.Add(new DataParameter("SoloAutorizzate", MelreRoTypes.Boolean, true));
+				parameters.Add(new DataParameter("SoloAutorizzate", DataType.Boolean, true));
 
 			}
 			else
 			{
-				parameters.Add(new DataParameter("SoloAutorizzate", MelreRoTypes.Boolean, false));
+				parameters.Add(new DataParameter("SoloAutorizzate", DataType.Boolean, false));
 			}
-			TempTable1N entityFilter = CreateTempTable1NSP<RigaTemporaneoDistinteDaContabilizzare, RigaScadenzaDistinteRaggruppata>("DistinteDaContabilizzare", "COGContabilizzazioneDistinteIncPag", parameters, new PropertyRelation("IdDistinta", "IdDistinta", MelreRoTypes.Int32), "DataDistinta", "RagioneSociale");
+			TempTable1N entityFilter = CreateTempTable1NSP<RigaTemporaneoDistinteDaContabilizzare, RigaScadenzaDistinteRaggruppata>("DistinteDaContabilizzare", "COGContabilizzazioneDistinteIncPag", parameters, new PropertyRelation("IdDistinta", "IdDistinta", DataType.Int), "DataDistinta", "RagioneSociale");
 			if (entityFilter.Master.IsEmpty)
 			{
 				// An empty result is reported as an error, but the empty table is still stored and
@@ -154,7 +154,7 @@ namespace Pellarex.Distinte
 			StringBuilder commandText = new StringBuilder();
 			commandText.Append("SELECT IdBancaDitta, CodProprieta, NumeroDistinta FROM " + Entity.DistinteDaContabilizzare.Master.TableName + " WHERE IsSelected <> @unSelected");
 			DataTable dataTable = new DataTable();
-			db.ExecuteRead(dataTable, commandText.ToString(), new DataParameter("@unSelected", MelreRoTypes.Int32, TempTableColumnIsSelected.Unselected));
+			db.ExecuteRead(dataTable, commandText.ToString(), new DataParameter("@unSelected", DataType.Int, TempTableColumnIsSelected.Unselected));
 			if (dataTable.Rows.Count == 0)
 			{
 				messages.Add(new MessageItem("Non ci sono righe selezionate. Occorre selezionare almeno una riga.", -1, MessageType.Error));
@@ -195,25 +195,25 @@ namespace Pellarex.Distinte
 				DropTempTable(Entity.PrimeNoteDaContabilizzare);
 			}
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@CausaleContabile", MelreRoTypes.String, Entity.CausaleContabile));
-			parameters.Add(new DataParameter("@SezionaleContabile", MelreRoTypes.String, Entity.SezionaleContabile));
-			parameters.Add(new DataParameter("@DataRegistrazione", MelreRoTypes.Date, Entity.DataRegistrazione));
-			parameters.Add(new DataParameter("@DataPresentazione", MelreRoTypes.Date, Entity.DataPresentazione));
-			parameters.Add(new DataParameter("@DataCompetenza", MelreRoTypes.Date, Entity.DataCompetenza));
-			parameters.Add(new DataParameter("@DataDocumento", MelreRoTypes.Date, Entity.DataDocumento));
+			parameters.Add(new DataParameter("@CausaleContabile", DataType.String, Entity.CausaleContabile));
+			parameters.Add(new DataParameter("@SezionaleContabile", DataType.String, Entity.SezionaleContabile));
+			parameters.Add(new DataParameter("@DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
+			parameters.Add(new DataParameter("@DataPresentazione", DataType.Date, Entity.DataPresentazione));
+			parameters.Add(new DataParameter("@DataCompetenza", DataType.Date, Entity.DataCompetenza));
+			parameters.Add(new DataParameter("@DataDocumento", DataType.Date, Entity.DataDocumento));
 			// Every filter in the generated statement is "<> @StatoRiga", so only selected rows
 			// are used.
-			parameters.Add(new DataParameter("@StatoRiga", MelreRoTypes.Int32, TempTableColumnIsSelected.Unselected));
+			parameters.Add(new DataParameter("@StatoRiga", DataType.Int, TempTableColumnIsSelected.Unselected));
 			if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Incasso)
 			{
-				parameters.Add(new DataParameter("@Commento", MelreRoTypes.String, new TextItem("Incasso distinta ", -1).ToString()));
+				parameters.Add(new DataParameter("@Commento", DataType.String, new TextItem("Incasso distinta ", -1).ToString()));
 				// Collection lists get a blank expense comment. The statement converts it to
 				// VARCHAR(50).
-				parameters.Add(new DataParameter("@CommentoSpese", MelreRoTypes.String, (new TextItem(" ", -1).ToString())));
+				parameters.Add(new DataParameter("@CommentoSpese", DataType.String, (new TextItem(" ", -1).ToString())));
 			} else
             {
-				parameters.Add(new DataParameter("@Commento", MelreRoTypes.String, new TextItem("Pagamento distinta ", -1).ToString()));
-				parameters.Add(new DataParameter("@CommentoSpese", MelreRoTypes.String, (new TextItem("Spese per bonifico ", -1).ToString())));
+				parameters.Add(new DataParameter("@Commento", DataType.String, new TextItem("Pagamento distinta ", -1).ToString()));
+				parameters.Add(new DataParameter("@CommentoSpese", DataType.String, (new TextItem("Spese per bonifico ", -1).ToString())));
 			}
 			var entityFilter = CreateTempTable<RigaTemporaneoPrimeNoteDaContabilizzare>("PrimeNoteDaContabilizzare", GetSqlPrimeNoteDaContabilizzare(), parameters);
 			Refresh(entityFilter);
@@ -258,8 +258,8 @@ namespace Pellarex.Distinte
 			// This is the total number of due dates on the list. It is compared below with the
 			// rows already matched to entry lines for the same account.
 			int countRigheScadenzaDistinta = scadenzeDistinta.ReadScadenzeDistinta(distinta.IdDistinta).Count;
-			DataParameters parameters = new DataParameters(new DataParameter("@IdDistinta", MelreRoTypes.Int32, distinta.IdDistinta));
-			parameters.Add(new DataParameter("@UnSelected", MelreRoTypes.Int32, (int)TempTableColumnIsSelected.Unselected));
+			DataParameters parameters = new DataParameters(new DataParameter("@IdDistinta", DataType.Int, distinta.IdDistinta));
+			parameters.Add(new DataParameter("@UnSelected", DataType.Int, (int)TempTableColumnIsSelected.Unselected));
 			StringBuilder query = new StringBuilder();
 			query.Append("SELECT COUNT(*) ");
 			query.AppendFormat("FROM {0} R ", Entity.DistinteDaContabilizzare.Slave.TableName);
@@ -340,17 +340,17 @@ namespace Pellarex.Distinte
 			query.Append("(CodCausale, SezionaleIva, DataRegistrazione, DataDocumento, Commento, Riferimento, NumeroDocumento, Protocollo, Partita, IdPrimaNota, Infragruppo) ");
 			query.Append("VALUES (@codCausale, @codSezionale, @dataRegistrazione, @dataDocumento, @commento, @riferimento, @numeroDocumento, @protocollo, @partita, @idPrimaNota, @infragruppo) ");
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@codCausale", MelreRoTypes.String, entity.CausaleContabile));
-			parameters.Add(new DataParameter("@codSezionale", MelreRoTypes.String, entity.SezionaleIva));
-			parameters.Add(new DataParameter("@dataRegistrazione", MelreRoTypes.Date, entity.DataRegistrazione));
-			parameters.Add(new DataParameter("@dataDocumento", MelreRoTypes.Date, entity.DataDocumento));
-			parameters.Add(new DataParameter("@commento", MelreRoTypes.String, entity.Commento));
-			parameters.Add(new DataParameter("@riferimento", MelreRoTypes.String, entity.Riferimento));
-			parameters.Add(new DataParameter("@numeroDocumento", MelreRoTypes.String, entity.NumeroDocumento));
-			parameters.Add(new DataParameter("@protocollo", MelreRoTypes.Int32, entity.Protocollo));
-			parameters.Add(new DataParameter("@partita", MelreRoTypes.String, entity.Partita));
-			parameters.Add(new DataParameter("@idPrimaNota", MelreRoTypes.String, idPrimaNota));
-			parameters.Add(new DataParameter("@infragruppo", MelreRoTypes.Boolean, entity.Infragruppo));
+			parameters.Add(new DataParameter("@codCausale", DataType.String, entity.CausaleContabile));
+			parameters.Add(new DataParameter("@codSezionale", DataType.String, entity.SezionaleIva));
+			parameters.Add(new DataParameter("@dataRegistrazione", DataType.Date, entity.DataRegistrazione));
+			parameters.Add(new DataParameter("@dataDocumento", DataType.Date, entity.DataDocumento));
+			parameters.Add(new DataParameter("@commento", DataType.String, entity.Commento));
+			parameters.Add(new DataParameter("@riferimento", DataType.String, entity.Riferimento));
+			parameters.Add(new DataParameter("@numeroDocumento", DataType.String, entity.NumeroDocumento));
+			parameters.Add(new DataParameter("@protocollo", DataType.Int, entity.Protocollo));
+			parameters.Add(new DataParameter("@partita", DataType.String, entity.Partita));
+			parameters.Add(new DataParameter("@idPrimaNota", DataType.String, idPrimaNota));
+			parameters.Add(new DataParameter("@infragruppo", DataType.Boolean, entity.Infragruppo));
 			DataDBFactory.DBCreate().ExecuteCommand(query.ToString(), parameters);
 		}
 
@@ -361,12 +361,12 @@ namespace Pellarex.Distinte
 			query.Append("(DataRegistrazione, Commento, NumeroDocumento, IdPrimaNota) ");
 			query.Append("VALUES (@dataRegistrazione, @commento, @numeroDocumento, @idPrimaNota) ");
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@dataRegistrazione", MelreRoTypes.Date, entity.DataDistinta));
-			parameters.Add(new DataParameter("@commento", MelreRoTypes.String, "Distinta"));
-			parameters.Add(new DataParameter("@numeroDocumento", MelreRoTypes.String, entity.NumeroDistinta));
+			parameters.Add(new DataParameter("@dataRegistrazione", DataType.Date, entity.DataDistinta));
+			parameters.Add(new DataParameter("@commento", DataType.String, "Distinta"));
+			parameters.Add(new DataParameter("@numeroDocumento", DataType.String, entity.NumeroDistinta));
 			// The outcome table's entry id and registration date are filled from the list itself.
 			// This row identifies the list, not a journal entry.
-			parameters.Add(new DataParameter("@idPrimaNota", MelreRoTypes.String, entity.IdDistinta));
+			parameters.Add(new DataParameter("@idPrimaNota", DataType.String, entity.IdDistinta));
 			DataDBFactory.DBCreate().ExecuteCommand(query.ToString(), parameters);
 		}
 
@@ -386,10 +386,10 @@ namespace Pellarex.Distinte
 			query.AppendFormat("INSERT INTO {0} (idPrimaNota, Messaggio, TipoErrore) ", tabellaEsitoNegativoSlave);
 			query.Append("VALUES (@idPrimaNota, @messaggio, @tipoErrore) ");
 			DataParameters parameters = new DataParameters();
-			parameters.Add(new DataParameter("@messaggio", MelreRoTypes.String, messaggio));
-			parameters.Add(new DataParameter("@idPrimaNota", MelreRoTypes.Int32, idPrimaNota));
+			parameters.Add(new DataParameter("@messaggio", DataType.String, messaggio));
+			parameters.Add(new DataParameter("@idPrimaNota", DataType.Int, idPrimaNota));
 			// The message type is stored as its integer value.
-			parameters.Add(new DataParameter("@tipoErrore", MelreRoTypes.Int32, tipoMessaggio));
+			parameters.Add(new DataParameter("@tipoErrore", DataType.Int, tipoMessaggio));
 			DataDBFactory.DBCreate().ExecuteCommand(query.ToString(), parameters);
 		}
 	}
