@@ -41,7 +41,7 @@ namespace Pellarex.Widgets
 
                 // Only valid articles of normal type get indices. For any other article the result
                 // stays empty.
-                if (prodottiArticoli.IsValid && prodottiArticoli.TipoProdotto == TipoArticolo.Normale)
+                if (prodottiArticoli.IsValid && prodottiArticoli.TipoProdotto == TipoArticolo.Articolo)
                 {
                     // A phase-parent article whose bill of materials is a light or weighed sheet
                     // returns an empty result.

@@ -29,7 +29,7 @@ namespace Pellarex.Scadenziario
 
                     int idAnagrafica = 0;
                     int idDocumento = 0;
-                    TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.NonSpecificato;
+                    TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                     string divisaDocumento = string.Empty;
                     List<RigaScadenza> scadenzeApertura = null;
                     List<RigaScadenza> scadenzeChiusura = null;

@@ -89,14 +89,14 @@ namespace Pellarex.Contabilita
 
                 // Blocking warnings are checked only for Cliente and Fornitori; Cliente_Fornitore
                 // gets none. The cast assumes a Cliente registry is an AnagraficaCliente.
-                if (mTipoControparte != TipoAnagraficaOperativa.Cliente_Fornitore)
+                if (mTipoControparte != TipoAnagraficaOperativa.ClienteFornitore)
                 {
                     anagraficheDAL = CreateDataLayer<AnagraficheDataLayer>("AnagraficheDataLayer");
                     if (anagraficheDAL != null)
                     {
                         if (mTipoControparte == TipoAnagraficaOperativa.Cliente)
                             mEntityInstance.MessaggioBlocco = anagraficheDAL.CheckClienteBloccato(mIdAnagrafica, anag.RagioneSociale, anag.NumeroBlocco, ((AnagraficaCliente)anag).TipoUltimoSollecito, true);
-                        if (mTipoControparte == TipoAnagraficaOperativa.Fornitori)
+                        if (mTipoControparte == TipoAnagraficaOperativa.Fornitore)
                             mEntityInstance.MessaggioBlocco = anagraficheDAL.CheckFornitoreBloccato(mIdAnagrafica, anag.RagioneSociale, anag.NumeroBlocco, true);
                     }
                 }
@@ -135,7 +135,7 @@ namespace Pellarex.Contabilita
                 mEntityInstance.FiscalitaAgevolata = (bool)anag.SoggettoBlackList;
                 mEntityInstance.Intracomunitario = anag.IsCliForCEE;
                 mEntityInstance.EscludiDaElenco = anag.EscludiDaElenco;
-                if (mTipoControparte == TipoAnagraficaOperativa.Fornitori)
+                if (mTipoControparte == TipoAnagraficaOperativa.Fornitore)
                 {
                     mEntityInstance.ReverseCharge = ((AnagraficaFornitore)anag).ReverseCharge;
                     mEntityInstance.Percipiente = ((AnagraficaFornitore)anag).Percipiente;
@@ -211,7 +211,7 @@ namespace Pellarex.Contabilita
         private AliquotaIva GetCodiceIva(AnagraficaOperativa anag, bool daFatturazioneElettronica)
         {
             string codIva = string.Empty;
-            if (this.mTipoControparte == TipoAnagraficaOperativa.Fornitori)
+            if (this.mTipoControparte == TipoAnagraficaOperativa.Fornitore)
             {
                 codIva = AlbeTorCommon.GetParametriAziendaConti(AlbeTor).IvaEsente;
             }
@@ -227,7 +227,7 @@ namespace Pellarex.Contabilita
                     case TipoAnagraficaOperativa.Cliente:
                         dichiarazioneIntento = Pellarex.Common.AlbeTorCommon.GetDichiarazioneIntento(this.AlbeTor, TipoAnagrafica.Cliente, this.mIdAnagrafica, this.mdataAnalisi);
                         break;
-                    case TipoAnagraficaOperativa.Fornitori:
+                    case TipoAnagraficaOperativa.Fornitore:
                         dichiarazioneIntento = Pellarex.Common.AlbeTorCommon.GetDichiarazioneIntento(this.AlbeTor, TipoAnagrafica.Fornitore, this.mIdAnagrafica, this.mdataAnalisi);
                         break;
                     default:

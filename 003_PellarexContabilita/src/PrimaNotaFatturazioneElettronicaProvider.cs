@@ -110,30 +110,30 @@ namespace Pellarex.Contabilita
                 this.mEntityInstance.RigaContabileResultList.Add(
                     AlbeTorContabilita.GetRigaContabileResult(this.AlbeTor, 
                                                                 TELContropartitaExt.GetConto(this.mEntityInstance.ContropartiteList, riga), 
-                                                                                             TipoAnagraficaOperativa.Ignota, 0, 
+                                                                                             TipoAnagraficaOperativa.Nessuna, 0, 
                                                                  this.mEntityInstance.DataRegistrazione,
                                                                  this.mEntityInstance.DataRegistrazione)); 
             }
             this.mEntityInstance.RigaFornitoreResult = AlbeTorContabilita.GetRigaContabileResult(this.AlbeTor,
                                                                                                     this.mEntityInstance.ContropartePrimaNota.Conto,
-                                                                                                    TipoAnagraficaOperativa.FornitoreSpecifico, this.mEntityInstance.IdAnagrafica,
+                                                                                                    TipoAnagraficaOperativa.Fornitore, this.mEntityInstance.IdAnagrafica,
                                                                                                     this.mEntityInstance.DataRegistrazione, 
                                                                                                     this.mEntityInstance.DataRegistrazione);
             // The three VAT accounts are added in a fixed order: credit, debit, non-deductible.
             this.mEntityInstance.RigheContabiliIvaResult = new List<RigaContabileResult>();
             this.mEntityInstance.RigheContabiliIvaResult.Add(AlbeTorContabilita.GetRigaContabileResult(this.AlbeTor,
                                                                                                            AlbeTorCommon.GetParametriAziendaConti(this.AlbeTor).ContoIvaCredito,
-                                                                                                           TipoAnagraficaOperativa.Ignota, 0, 
+                                                                                                           TipoAnagraficaOperativa.Nessuna, 0, 
                                                                                                            this.mEntityInstance.DataRegistrazione,
                                                                                                            this.mEntityInstance.DataRegistrazione));
             this.mEntityInstance.RigheContabiliIvaResult.Add(AlbeTorContabilita.GetRigaContabileResult(this.AlbeTor,
                                                                                                            AlbeTorCommon.GetParametriAziendaConti(this.AlbeTor).ContoIvaDebito,
-                                                                                                           TipoAnagraficaOperativa.Ignota, 0,
+                                                                                                           TipoAnagraficaOperativa.Nessuna, 0,
                                                                                                            this.mEntityInstance.DataRegistrazione,
                                                                                                            this.mEntityInstance.DataRegistrazione));
             this.mEntityInstance.RigheContabiliIvaResult.Add(AlbeTorContabilita.GetRigaContabileResult(this.AlbeTor,
                                                                                                            AlbeTorCommon.GetParametriAziendaConti(this.AlbeTor).CodContoIndetraibile,
-                                                                                                           TipoAnagraficaOperativa.Ignota, 0,
+                                                                                                           TipoAnagraficaOperativa.Nessuna, 0,
                                                                                                            this.mEntityInstance.DataRegistrazione,
                                                                                                            this.mEntityInstance.DataRegistrazione));
             // A simplified invoice takes its VAT lines straight from the file's summary. Any other
@@ -281,7 +281,7 @@ namespace Pellarex.Contabilita
                 this.mEntityInstance.CausaleEDI = AlbeTorCommon.GetCausaliContabili(this.AlbeTor, this.mEntityInstance.CausaleContabile);
             }
             this.mEntityInstance.IdAnagrafica = param.IdAnagrafica;
-            this.mEntityInstance.ContropartePrimaNota = AlbeTorContabilita.GetContropartePrimaNotaResult(this.AlbeTor, TipoAnagraficaOperativa.FornitoreSpecifico,
+            this.mEntityInstance.ContropartePrimaNota = AlbeTorContabilita.GetContropartePrimaNotaResult(this.AlbeTor, TipoAnagraficaOperativa.Fornitore,
                                                                                                              this.mEntityInstance.IdAnagrafica, 
                                                                                                              this.mEntityInstance.CausaleContabile, this.mEntityInstance.DataRegistrazione);
             this.mEntityInstance.DataDocumento = riga.DataDocumento;
@@ -577,7 +577,7 @@ namespace Pellarex.Contabilita
                 }
                 scadenzaApertura.DataDocumento = this.mEntityInstance.XmlFatturazioneElettronica.DataDocumento;
                 scadenzaApertura.Divisa = this.mEntityInstance.ContropartePrimaNota.Divisa;
-                scadenzaApertura.TipoAnagrafica = TipoAnagraficaOperativa.FornitoreSpecifico;
+                scadenzaApertura.TipoAnagrafica = TipoAnagraficaOperativa.Fornitore;
                 scadenzaApertura.IdAnagrafica = this.mEntityInstance.IdAnagrafica;
                 scadenzaApertura.DataModificata = true;
                 scadenzaApertura.ImportoModificato = true;

@@ -158,7 +158,7 @@ namespace Pellarex.Contabilita
             //Setto data valutazione se vuoto
             if (dataValutazione.IsNullDate()) dataValutazione = dataRegistrazione;
             // Se è il conto cassa non utilizzo i partitari in quanto al massimo ho saldo contabile
-            if (tipoAnagrafica == TipoAnagraficaOperativa.ContoMastro)
+            if (tipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
             {
                 ParametriAziendaConti pacc = (ParametriAziendaConti)AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor);
                 // The whitespace check keeps an unset cash account from matching the code. Only

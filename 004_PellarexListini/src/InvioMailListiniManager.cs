@@ -69,9 +69,9 @@ namespace Pellarex.Listini
             IdAnagrafica.BrowserFilter = IdAnagrafica_BrowserFilter;
 
             // These values are hidden so they cannot be chosen in the combo.
-            TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.TUTTI);
-            TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.VARIE);
-            TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.LEADS);
+            TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.Tutti);
+            TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.Generica);
+            TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.Lead);
 
             Simulazione.CurrentPositionChanged = Simulazione_CurrentPositionChanged;
             Simulazione.UserSelect = Simulazione_UserSelect;
@@ -300,10 +300,10 @@ namespace Pellarex.Listini
         {
             switch (Entity.TipoAnagrafica)
             {
-                case TipoAnagraficaClienteFornitoreLeads.CLIENTI:
+                case TipoAnagraficaClienteFornitoreLeads.Cliente:
                     arg.Filters.Add(new DataParameter("EscludiDaInvioMail", "EscludiDaInvioMail", "STDAnagraficaClienti", DataType.Boolean, Operator.Equal, false));
                     break;
-                case TipoAnagraficaClienteFornitoreLeads.FORNITORI:
+                case TipoAnagraficaClienteFornitoreLeads.Fornitore:
                     arg.Filters.Add(new DataParameter("EscludiDaInvioMail", "EscludiDaInvioMail", "STDAnagraficaFornitori", DataType.Boolean, Operator.Equal, false));
                     break;
             }
@@ -333,11 +333,11 @@ namespace Pellarex.Listini
             Entity.IdAnagrafica = 0;
             switch (Entity.TipoAnagrafica)
             {
-                case TipoAnagraficaClienteFornitoreLeads.CLIENTI:
+                case TipoAnagraficaClienteFornitoreLeads.Cliente:
                     IdAnagrafica.ViewName = "AnagraficaClienti";
                     IdAnagrafica.IsReadOnly = false;
                     break;
-                case TipoAnagraficaClienteFornitoreLeads.FORNITORI:
+                case TipoAnagraficaClienteFornitoreLeads.Fornitore:
                     IdAnagrafica.ViewName = "AnagraficaFornitori";
                     IdAnagrafica.IsReadOnly = false;
                     break;

@@ -364,13 +364,13 @@ namespace Pellarex.Listini
             {
                 switch (riga.TipoArticolo)
                 {
-                    case TipoArticolo.Servizi:
+                    case TipoArticolo.Servizio:
                         RighePromozioni_Articolo.ViewName = "AnagraficaServizi";
                         break;
-                    case TipoArticolo.ArticoliNoVarianti:
+                    case TipoArticolo.Articolo:
                         RighePromozioni_Articolo.ViewName = "AnagraficaArticoliNoVarianti";
                         break;
-                    case TipoArticolo.Fasi:
+                    case TipoArticolo.LavorazioneInterna:
                         RighePromozioni_Articolo.ViewName = "AnagraficaFasi";
                         break;
                     default:

@@ -126,7 +126,7 @@ namespace Pellarex.Contabilita
                 var rigaAnalitica = edi.RigaContabileResultList.Where(a => a.CodiceConto == riga.CodiceConto).FirstOrDefault();
 
                 riga.IdAnagrafica = 0;
-                riga.TipoAnagrafica = TipoAnagraficaOperativa.None;
+                riga.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                 riga.TipoRiga = TipoRigaPrimaNota.ContoPrimaNota;
                 var importoRiga = edi.ContropartiteList.Where(a => a.CodConto == riga.CodiceConto).Sum(a => a.Importo);
                 // Only a lone account absorbs non-deductible VAT and VAT at cost, e.g. 100 + 10 +
@@ -211,7 +211,7 @@ namespace Pellarex.Contabilita
                     rigaIndetraibile.IdPrimaNota = IdPrimaNota;
                     rigaIndetraibile.TipoRiga = TipoRigaPrimaNota.ControgiroIva;
                     rigaIndetraibile.IdAnagrafica = 0;
-                    rigaIndetraibile.TipoAnagrafica = TipoAnagraficaOperativa.None;
+                    rigaIndetraibile.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                     rigaIndetraibile.CodiceDivisa = Divisa;
                     rigaIndetraibile.Fixing = Fixing;
                     rigaIndetraibile.Partita = "Da Assegnare";

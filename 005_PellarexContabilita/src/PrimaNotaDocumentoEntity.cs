@@ -1293,7 +1293,7 @@ namespace  Pellarex.Contabilita
                 messageList.Add(new Pellarex.EstroAF.MessageItem("La causale selezionata non prevede un sezionale Iva Corrispettivi Ventilati ma è stato indicato un sezionale ventilato", -1, MessageType.Warning));
             }
 
-            if (TipoControparte == TipoAnagraficaOperativa.Cassa && !string.IsNullOrWhiteSpace(CondizionePagamento))
+            if (TipoControparte == TipoAnagraficaOperativa.CassaCorrispettivi && !string.IsNullOrWhiteSpace(CondizionePagamento))
             {
                 messageList.Add(new Pellarex.EstroAF.MessageItem("I documenti intestati alle casse corrispettivi non devono avere indicata la condizione di pagamento", -1, MessageType.Warning));
             }
@@ -1460,7 +1460,7 @@ namespace  Pellarex.Contabilita
         public override void CalcolaCambiRigheDaCambioFixing()
         {
             CalcolaCambiRigheIva();
-            if (this.CausaleEDI.Operazione != OperazioneContabile.None)
+            if (this.CausaleEDI.Operazione != OperazioneContabile.Nessuna)
             {
                 if (this.GetRigheContabili<PrimaNotaRigaDocumento>().Count() == 0 ||
                      (this.GetRigheContabili<PrimaNotaRigaDocumento>().Count() != 0 &&
@@ -1738,7 +1738,7 @@ namespace  Pellarex.Contabilita
                 EscludiDaElenco = controparteResult.EscludiDaElenco;
 
                 // When the causale has no accounting operation, self-invoicing is always off.
-                if (CausaleEDI.Operazione == OperazioneContabile.None)
+                if (CausaleEDI.Operazione == OperazioneContabile.Nessuna)
                 {
                     GeneraAutofattura = false;
                 }
@@ -1793,7 +1793,7 @@ namespace  Pellarex.Contabilita
         {
             // A causale with no accounting operation produces no automatic rows, and rows already
             // present are left as they are.
-            if (CausaleEDI.Operazione == OperazioneContabile.None)
+            if (CausaleEDI.Operazione == OperazioneContabile.Nessuna)
             {
                 return;
             }
@@ -2140,7 +2140,7 @@ namespace  Pellarex.Contabilita
 
             // GeneraScadenze is only ever set to true here. A row that already has it keeps it
             // when the counterparty becomes a cash register.
-            if (TipoControparte != TipoAnagraficaOperativa.Cassa)
+            if (TipoControparte != TipoAnagraficaOperativa.CassaCorrispettivi)
             {
                 rigaCliFor.GeneraScadenze = true;
             }
@@ -2170,7 +2170,7 @@ namespace  Pellarex.Contabilita
             // The counterparty row goes on the side opposite the causale operation. Dare puts it
             // in Avere as a liability; anything else puts it in Dare as an asset. GestisciRigaIva
             // posts the tax on the causale's own side, so the two rows offset.
-            if (CausaleEDI.Operazione == OperazioneContabile.Dare)
+            if (CausaleEDI.Operazione == OperazioneContabile.Storno)
             {
                 rigaCliFor.ImportoDare = 0;
                 rigaCliFor.ImportoDareVB = 0;
@@ -2345,7 +2345,7 @@ namespace  Pellarex.Contabilita
             {
                 switch (CausaleEDI.Operazione)
                 {
-                    case OperazioneContabile.Dare:
+                    case OperazioneContabile.Storno:
                         rigaIva.ImportoDare = 0;
                         rigaIva.ImportoDareVB = 0;
 
@@ -2361,7 +2361,7 @@ namespace  Pellarex.Contabilita
                         }
                         break;
 
-                    case OperazioneContabile.Avere:
+                    case OperazioneContabile.Normale:
                         rigaIva.ImportoAvere = 0;
                         rigaIva.ImportoAvereVB = 0;
 
@@ -2382,14 +2382,14 @@ namespace  Pellarex.Contabilita
             {
                 switch (CausaleEDI.Operazione)
                 {
-                    case OperazioneContabile.Dare:
+                    case OperazioneContabile.Storno:
                         rigaIva.ImportoDare = impostaRigheIva;
                         rigaIva.ImportoDareVB = impostaVBRigheIva;
                         rigaIva.ImportoAvere = 0;
                         rigaIva.ImportoAvereVB = 0;
                         break;
 
-                    case OperazioneContabile.Avere:
+                    case OperazioneContabile.Normale:
                         rigaIva.ImportoDare = 0;
                         rigaIva.ImportoDareVB = 0;
                         rigaIva.ImportoAvere = impostaRigheIva;

@@ -81,7 +81,7 @@ namespace Pellarex.Contabilita
             rigaDaAccertare.IdPrimaNota = IdPrimaNota;
             rigaDaAccertare.TipoRiga = TipoRigaPrimaNota.Contabile;
             rigaDaAccertare.CodiceConto = CodRitenutaDaAccertare;
-            rigaDaAccertare.TipoAnagrafica = TipoAnagraficaOperativa.Tutte;
+            rigaDaAccertare.TipoAnagrafica = TipoAnagraficaOperativa.ClienteFornitore;
             rigaDaAccertare.IdAnagrafica = 0;
             rigaDaAccertare.CodiceDivisa = Divisa;
             rigaDaAccertare.Fixing = Fixing;
@@ -103,7 +103,7 @@ namespace Pellarex.Contabilita
             rigaAccertata.IdPrimaNota = IdPrimaNota;
             rigaAccertata.TipoRiga = TipoRigaPrimaNota.Contabile;
             rigaAccertata.CodiceConto = codRitenutaAccertata;
-            rigaAccertata.TipoAnagrafica = TipoAnagraficaOperativa.Tutte;
+            rigaAccertata.TipoAnagrafica = TipoAnagraficaOperativa.ClienteFornitore;
             rigaAccertata.IdAnagrafica = 0;
             rigaAccertata.CodiceDivisa = Divisa;
             rigaAccertata.Fixing = Fixing;
@@ -233,7 +233,7 @@ namespace Pellarex.Contabilita
             rigaContabile.IdPrimaNota = IdPrimaNota;
             rigaContabile.TipoRiga = TipoRigaPrimaNota.Contabile;
             rigaContabile.CodiceConto = conto;
-            rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Tutte;
+            rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.ClienteFornitore;
             rigaContabile.IdAnagrafica = 0;
             rigaContabile.CodiceDivisa = Divisa;
             rigaContabile.Fixing = Fixing;
@@ -360,7 +360,7 @@ namespace Pellarex.Contabilita
                 var righeFiscalitaAgevolata = GetRigheContabili().Where(r => r.FiscalitaAgevolata);
                 if (righeFiscalitaAgevolata != null)
                 {
-                    parametri.OperazionePassiva = rigaCorrente.TipoAnagrafica == TipoAnagraficaOperativa.Fornitori;
+                    parametri.OperazionePassiva = rigaCorrente.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore;
                 }
             }
 

@@ -294,16 +294,16 @@ namespace Pellarex.Contabilita
             // The party is kept only for a nonzero id and a defined account type, and it is then
             // always stored as a supplier. A reused row that falls into the else branch keeps its
             // previous GeneraScadenze.
-            if (idAnagrafica != 0 && contoEnasarcoTipoAnagrafica != TipoAnagraficaOperativa.Undefined)
+            if (idAnagrafica != 0 && contoEnasarcoTipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
             {
                 result.IdAnagrafica = idAnagrafica;
-                result.TipoAnagrafica = TipoAnagraficaOperativa.Fornitori;
+                result.TipoAnagrafica = TipoAnagraficaOperativa.Fornitore;
                 result.GeneraScadenze = true;
             }
             else
             {
                 result.IdAnagrafica = 0;
-                result.TipoAnagrafica = TipoAnagraficaOperativa.Undefined;
+                result.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             }
 
             result.CodiceConto = conto;
@@ -372,16 +372,16 @@ namespace Pellarex.Contabilita
             }
             result.IdPrimaNota = IdPrimaNota;
             result.TipoRiga = tipoRiga;
-            if (idAnagrafica != 0 && conto.TipoAnagrafica != TipoAnagraficaOperativa.Undefined)
+            if (idAnagrafica != 0 && conto.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
             {
                 result.IdAnagrafica = idAnagrafica;
-                result.TipoAnagrafica = TipoAnagraficaOperativa.Fornitori;
+                result.TipoAnagrafica = TipoAnagraficaOperativa.Fornitore;
                 result.GeneraScadenze = true;
             }
             else
             {
                 result.IdAnagrafica = 0;
-                result.TipoAnagrafica = TipoAnagraficaOperativa.Undefined;
+                result.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             }
 
             result.CodiceConto = conto.Conto;
@@ -432,7 +432,7 @@ namespace Pellarex.Contabilita
         {
 
             // The count covers every supplier row in the entry, including rigacontabile itself.
-            if (GetRigheContabili().Where(r => r.TipoAnagrafica == TipoAnagraficaOperativa.Fornitori).Count() > 1 && !chiusuraFornitoreStessaRiga)
+            if (GetRigheContabili().Where(r => r.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore).Count() > 1 && !chiusuraFornitoreStessaRiga)
             {
                 if (importoDareVB != 0m && rigacontabile.ImportoDareVB != 0m || (importoAvereVB != 0m && rigacontabile.ImportoAvereVB != 0m))
                 {
@@ -552,7 +552,7 @@ namespace Pellarex.Contabilita
                 result.IdPrimaNota = this.IdPrimaNota;
                 result.TipoRiga = tipoRiga;
                 result.IdAnagrafica = 0;
-                result.TipoAnagrafica = TipoAnagraficaOperativa.Undefined;
+                result.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                 result.CodiceConto = conto;
                 result.ImportoDare = importoDare;
                 result.ImportoDareVB = importoDareVB;

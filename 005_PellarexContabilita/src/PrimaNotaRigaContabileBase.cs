@@ -259,7 +259,7 @@ namespace Pellarex.Contabilita
 		/// </summary>
 		private void CompletaDatiMancantiRigaContabile(RigaContabileResult infoRiga)
 		{
-			if (TipoAnagrafica == TipoAnagraficaOperativa.NonDefinita)
+			if (TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
 			{
 				Descrizione = DescrizioneContoContabile;
 				IdAnagrafica = 0;

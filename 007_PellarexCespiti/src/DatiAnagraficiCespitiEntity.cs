@@ -44,7 +44,7 @@ namespace Pellarex.Cespiti
         /// </summary>
         protected override void OnIsValid(MessageList messageList)
         {
-            if (AbilitaAmmtoCivilistico && this.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.FINANZIARIO)
+            if (AbilitaAmmtoCivilistico && this.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Finanziario)
             {
                 messageList.Add(new MessageItem("I cespiti con ammortamento finanziario non possono avere gestioni separate tra ammortamento finanziario e civilistico", -1, "AbilitaAmmtoCivilistico ", MessageType.Warning));
             }

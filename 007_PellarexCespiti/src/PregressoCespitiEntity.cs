@@ -266,7 +266,7 @@ namespace Pellarex.Cespiti
                 // The category's useful-life setting is tested against the row's own amortization
                 // type. This happens before the row's GestitoAVitaUtile is overwritten below, so
                 // that copy has no effect on this test.
-                if (categoriaEDI.GestitoAVitaUtile && riga.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.VitaUtile)
+                if (categoriaEDI.GestitoAVitaUtile && riga.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Finanziario)
                 {
                     // This path leaves PercentualeCivilistica as it was. The flag is only ever set
                     // to true in this method, never back to false.

@@ -78,7 +78,7 @@ namespace Pellarex.Tabelle
 					{
 						// With no subject needed, the detail by subject accounts is cleared and
 						// locked.
-						if (Entity.TipoAnagrafica == TipoAnagraficaOperativa.NotenecessaroerelativaiContiAnagrafici)
+						if (Entity.TipoAnagrafica == TipoAnagraficaOperativa.CassaCorrispettivi)
 						{
 							Entity.DettaglioContiAnagrafici = false;
 							DettaglioContiAnagrafici.IsReadOnly = true;
@@ -148,10 +148,10 @@ namespace Pellarex.Tabelle
                 RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.RegistroCorrispettivi);
                 RadioTipoRegistro.ReadonlyValues.Add((int)TipoRegistro.NessunRegistro);
 
-                TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.NotenecessaroerelativaiContiAnagrafici);
-                TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.CFOCliente);
-                TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.CFOFornitore);
-                TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.CFOClienteFornitore);
+                TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.CassaCorrispettivi);
+                TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.Cliente);
+                TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.Fornitore);
+                TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.ClienteFornitore);
 			}
 			else
 			{
@@ -194,15 +194,15 @@ namespace Pellarex.Tabelle
 				}
 
 				// Outside the in-use case, mixed customer/supplier can never be chosen.
-				TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.CFOClienteFornitore);
+				TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.ClienteFornitore);
 
 				switch (Entity.TipoRegistroIVA)
 				{
 					case TipoRegistro.NessunRegistro:
 						{
-							TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.CFOCliente);
-							TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.CFOFornitore);
-							TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.NotenecessaroerelativaiContiAnagrafici);
+							TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.Cliente);
+							TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.Fornitore);
+							TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.CassaCorrispettivi);
 							// Without a register, every subject type and the ventilation are
 							// locked.
 							TipoVentilazione.IsReadOnly = true;
@@ -213,9 +213,9 @@ namespace Pellarex.Tabelle
 						{
 							// Purchase and sales registers require a customer or a supplier, and
 							// ventilation stays locked.
-							TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.NotenecessaroerelativaiContiAnagrafici);
-							TipoAnagrafica.ReadonlyValues.Remove((int)TipoAnagraficaOperativa.CFOCliente);
-							TipoAnagrafica.ReadonlyValues.Remove((int)TipoAnagraficaOperativa.CFOFornitore);
+							TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.CassaCorrispettivi);
+							TipoAnagrafica.ReadonlyValues.Remove((int)TipoAnagraficaOperativa.Cliente);
+							TipoAnagrafica.ReadonlyValues.Remove((int)TipoAnagraficaOperativa.Fornitore);
 							TipoVentilazione.IsReadOnly = true;
 							break;
 						}
@@ -224,11 +224,11 @@ namespace Pellarex.Tabelle
 							// The corrispettivi register allows only customer or no subject.
 							// Ventilation is editable here, and the detail is locked when no
 							// subject is needed.
-							TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.CFOFornitore);
-							TipoAnagrafica.ReadonlyValues.Remove((int)TipoAnagraficaOperativa.CFOCliente);
-							TipoAnagrafica.ReadonlyValues.Remove((int)TipoAnagraficaOperativa.NotenecessaroerelativaiContiAnagrafici);
+							TipoAnagrafica.ReadonlyValues.Add((int)TipoAnagraficaOperativa.Fornitore);
+							TipoAnagrafica.ReadonlyValues.Remove((int)TipoAnagraficaOperativa.Cliente);
+							TipoAnagrafica.ReadonlyValues.Remove((int)TipoAnagraficaOperativa.CassaCorrispettivi);
 							TipoVentilazione.IsReadOnly = false;
-							if (Entity.TipoAnagrafica == TipoAnagraficaOperativa.NotenecessaroerelativaiContiAnagrafici)
+							if (Entity.TipoAnagrafica == TipoAnagraficaOperativa.CassaCorrispettivi)
 							{
 								DettaglioContiAnagrafici.IsReadOnly = true;
 							}

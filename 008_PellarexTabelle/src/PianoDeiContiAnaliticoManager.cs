@@ -99,7 +99,7 @@ namespace Pellarex.Tabelle
 
             //Se se vengo scelto un conto derivato (SoloAnalitico = True) non c'è da richiedere nient'altro e i campi rimangono editabili
             //Se viene scelto un conto PianoDeiConti pero bisogna verificare se è abilitato anche il PianoDeiContiAnalitico
-            if (Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.PianoFisso)
+            if (Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.SpecificoPerAnalitica)
             {
                 // Under a fixed plan, the account is analytic-only exactly when no valid
                 // simplified ledger account exists for the code. A ledger account that is found
@@ -134,7 +134,7 @@ namespace Pellarex.Tabelle
         {
             //Se siamo in modifica e il conto è assoggettato al piano contabile devo bloccare comunque i campi
             if (Entity.EntityState != CardEntityState.Insert 
-                && Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.PianoFisso
+                && Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.SpecificoPerAnalitica
                 && !Entity.SoloAnalitico)
             {
                 // After Modify, a ledger-backed account under a fixed plan has its fields locked

@@ -110,7 +110,7 @@ namespace Pellarex.Tabelle
             NonConsideraInAnalisi.IsReadOnly = this.Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna || Entity.TipoConto != TipoConto.Normale || !LicenseHelper.IsEnabled(ModuliGestionali.RettificheDiCompilazione) || !LicenseHelper.IsEnabled(ModuliGestionali.TabelleAnalisi);
             // Editable only for a Normale account of nature Attivita with no TipoAnagrafica, and
             // only with the TabelleAnalisi licence.
-            CassaAnalisi.IsReadOnly = Entity.TipoConto != TipoConto.Normale || Entity.Natura != NaturaConto.Attivita || (Entity.Natura == NaturaConto.Attivita && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna) || !LicenseHelper.IsEnabled(ModuliGestionali.TabelleAnalisi);
+            CassaAnalisi.IsReadOnly = Entity.TipoConto != TipoConto.Normale || Entity.Natura != NaturaConto.Patrimoniale || (Entity.Natura == NaturaConto.Patrimoniale && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna) || !LicenseHelper.IsEnabled(ModuliGestionali.TabelleAnalisi);
 
         }
 
@@ -730,7 +730,7 @@ namespace Pellarex.Tabelle
             // limited to centres with TipoRiparto Nessuno.
             switch (Entity.Natura)
             {
-                case NaturaConto.Attivita:
+                case NaturaConto.Patrimoniale:
                     arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACentriCosto", DataType.Integer, Operator.Equal, TipoRipartoCdcCom.Nessuno));
                     break;
                 case NaturaConto.Economico:

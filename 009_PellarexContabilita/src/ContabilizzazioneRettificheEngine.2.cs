@@ -624,7 +624,7 @@ namespace Pellarex.Contabilita
 
 					// An undetermined section is resolved from the first row and then kept for the
 					// rest, because the parameter itself is overwritten.
-					if (sezioneBilancio == SezioneBilancio.Indeterminato)
+					if (sezioneBilancio == SezioneBilancio.Ambo)
 					{
 						sezioneBilancio = UtilityGestionale.GetSezioneBilancio(TipoRegistro.Vendite, Segno.Dare, ((attivi) ? movimento * -1 : movimento));
 					}
@@ -1057,7 +1057,7 @@ namespace Pellarex.Contabilita
 					// tengo cumulato la somma per confrontarla con la quotaVB in modo da apportare eventuali scostamenti
 					totalePerQuotaVBScarto += movimentoRiga;
 
-					if (sezioneBilancio == SezioneBilancio.Indeterminato)
+					if (sezioneBilancio == SezioneBilancio.Ambo)
 					{
 						sezioneBilancio = UtilityGestionale.GetSezioneBilancio(TipoRegistro.Vendite, Segno.Dare, ((attivi) ? movimento * -1 : movimento));
 					}
@@ -1693,7 +1693,7 @@ namespace Pellarex.Contabilita
 				String codContoRR = String.Empty;
 				bool generaMovimentiCdcRR = false;
 				bool generaMovimentoComRR = false; 
-				SezioneBilancio sezioneBilancioRR = SezioneBilancio.Indeterminato; 
+				SezioneBilancio sezioneBilancioRR = SezioneBilancio.Ambo; 
 				
 				DataDB db = DataDBFactory.DBCreate();
 				db.Open();
@@ -1829,13 +1829,13 @@ namespace Pellarex.Contabilita
 				String codContoContropartita = String.Empty;
 				bool generaMovimentiCdcContropartita = false;
 				bool generaMovimentoComContropartita = false;
-				SezioneBilancio sezioneBilancioContropartita = SezioneBilancio.Indeterminato;
+				SezioneBilancio sezioneBilancioContropartita = SezioneBilancio.Ambo;
 				String codAzienda = String.Empty;
 
 				String codContoRR = String.Empty;
 				bool generaMovimentiCdcRR = false;
 				bool generaMovimentoComRR = false;
-				SezioneBilancio sezioneBilancioRR = SezioneBilancio.Indeterminato;
+				SezioneBilancio sezioneBilancioRR = SezioneBilancio.Ambo;
 				decimal TotalePerRR = 0;
 				decimal quota;
 				bool infragruppo = false;

@@ -56,11 +56,11 @@ namespace Pellarex.Contabilita
             {
                 // The client or supplier line shows only the numeric id, and only when it is
                 // non-zero. A type other than client or supplier adds nothing.
-                if (this.Entity.TipoAnagrafica == TipoAnagraficaOperativa.AnaCliente && this.Entity.IdAnagrafica != 0)
+                if (this.Entity.TipoAnagrafica == TipoAnagraficaOperativa.Cliente && this.Entity.IdAnagrafica != 0)
                 {
                     lTexts.Add(new TextItem("Cliente {0}", -1, this.Entity.IdAnagrafica.ToString()));
                 }
-                if (this.Entity.TipoAnagrafica == TipoAnagraficaOperativa.AnaFornitore && this.Entity.IdAnagrafica != 0)
+                if (this.Entity.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore && this.Entity.IdAnagrafica != 0)
                 {
                     lTexts.Add(new TextItem("Fornitore {0}", -1, this.Entity.IdAnagrafica.ToString()));
                 }

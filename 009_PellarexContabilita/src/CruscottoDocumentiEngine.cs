@@ -983,7 +983,7 @@ namespace Pellarex.Contabilita
         private void GeneraAnaliticaChiusuraCliFor(PrimaNotaContabileDefEntity primaNota, PrimaNotaRigaContabile rigaContabile, TipoAnagraficaOperativa tipoAnagrafica, Int32 idAnagrafica, Int32 idPrimaNota)
         {
             Decimal totale = rigaContabile.ImportoDareVB + rigaContabile.ImportoAvereVB;
-            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Ricavo && rigaContabile.ImportoDareVB != 0) || (rigaContabile.SezioneBilancio == SezioneBilancio.Costo && rigaContabile.ImportoAvereVB != 0))
+            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Ricavi && rigaContabile.ImportoDareVB != 0) || (rigaContabile.SezioneBilancio == SezioneBilancio.Costi && rigaContabile.ImportoAvereVB != 0))
             {
                 totale = totale * (-1);
             }
@@ -1090,7 +1090,7 @@ namespace Pellarex.Contabilita
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaContabileDettaglio;
             rigaContabile.IdAnagrafica = 0;
-            rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Undefined;
+            rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             rigaContabile.CodiceConto = contoSplitPayment;
             rigaContabile.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, rigaContabile.CodiceConto, rigaContabile.TipoAnagrafica, rigaContabile.IdAnagrafica, primaNota.DataCompetenzaContabile, primaNota.DataRegistrazione));
             rigaContabile.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(AlbeTor, rigaContabile.CodiceConto), primaNota.GeneraMovimentoCommessa, primaNota.GeneraMovimentoCentroDiCosto);
@@ -1162,7 +1162,7 @@ namespace Pellarex.Contabilita
         {
             rigaContabile.TipoRiga = TipoRigaPrimaNota.RigaContabileDettaglio;
             rigaContabile.CodiceConto = conto;
-            rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Undefined;
+            rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             rigaContabile.IdAnagrafica = 0;
             rigaContabile.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, rigaContabile.CodiceConto, rigaContabile.TipoAnagrafica, rigaContabile.IdAnagrafica, primaNota.DataCompetenzaContabile, primaNota.DataRegistrazione));
             rigaContabile.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(AlbeTor, conto), primaNota.GeneraMovimentoCommessa, primaNota.GeneraMovimentoCentroDiCosto);
@@ -1183,22 +1183,22 @@ namespace Pellarex.Contabilita
             String contoInps = String.Empty;
             Boolean contoInpsGeneraCdc = false;
             Boolean contoInpsGeneraCom = false;
-            SezioneBilancio contoInpsSezioneBilancio = SezioneBilancio.Costo;
+            SezioneBilancio contoInpsSezioneBilancio = SezioneBilancio.Costi;
             String contoInpsModelloRiparto = String.Empty;
             String contoInpsAzienda = String.Empty;
             Boolean contoInpsAziendaGeneraCdc = false;
             Boolean contoInpsAziendaGeneraCom = false;
-            SezioneBilancio contoInpsAziendaSezioneBilancio = SezioneBilancio.Costo;
+            SezioneBilancio contoInpsAziendaSezioneBilancio = SezioneBilancio.Costi;
             String contoInpsAziendaModelloRiparto = String.Empty;
             String contoInail = String.Empty;
             Boolean contoInailGeneraCdc = false;
             Boolean contoInailGeneraCom = false;
-            SezioneBilancio contoInailSezioneBilancio = SezioneBilancio.Costo;
+            SezioneBilancio contoInailSezioneBilancio = SezioneBilancio.Costi;
             String contoInailModelloRiparto = String.Empty;
             String contoCostoInail = String.Empty;
             Boolean contoCostoInailGeneraCdc = false;
             Boolean contoCostoInailGeneraCom = false;
-            SezioneBilancio contoCostoInailSezioneBilancio = SezioneBilancio.Costo;
+            SezioneBilancio contoCostoInailSezioneBilancio = SezioneBilancio.Costi;
             String contoCostoInailModelloRiparto = String.Empty;
 
             RecuperaContiContributi(ref contoInps, ref contoInpsGeneraCdc, ref contoInpsGeneraCom, ref contoInpsSezioneBilancio, ref contoInpsModelloRiparto, ref contoInpsAzienda, ref contoInpsAziendaGeneraCdc, ref contoInpsAziendaGeneraCom, ref contoInpsAziendaSezioneBilancio, ref contoInpsAziendaModelloRiparto, ref contoInail,
@@ -1348,7 +1348,7 @@ namespace Pellarex.Contabilita
             }
             else
             {
-                riga.TipoAnagrafica = TipoAnagraficaOperativa.Undefined;
+                riga.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                 riga.GeneraScadenze = false;
             }
 
@@ -1438,7 +1438,7 @@ namespace Pellarex.Contabilita
             {
                 var piano = AlbeTorCommon.GetPianoDeiContiSemplificato(AlbeTor, causale.ContoEnasarcoPercipiente);
 
-                if (rigaChiusura.IdAnagrafica != 0 && piano.TipoAnagrafica != TipoAnagraficaOperativa.Undefined)
+                if (rigaChiusura.IdAnagrafica != 0 && piano.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
                 {
                     AggiornaListaTotali(Entity.DatiPercipienti.TotaliChiusuraEnasarco, importo, rigaChiusura.ImportoAvereVB, causale.ContoEnasarcoPercipiente, causale.ContoEnasarcoPercipienteGeneraCom, causale.ContoEnasarcoPercipienteGeneraCom,
                         causale.ContoEnasarcoPercipienteSezioneBilancio, causale.ContoEnasarcoPercipienteModelloRiparto, rigaCruscotto.SegnoIva, rigaChiusura.IdAnagrafica);

@@ -612,7 +612,7 @@ namespace Pellarex.Contabilita
             {
                 rigaPN.Commento = $"Estinzione Distinta nr {rigaEstinzione.NumeroDistinta}";
             }
-            rigaPN.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, rigaPN.CodiceConto, TipoAnagraficaOperativa.None, 0, primaNota.DataCompetenzaContabile, primaNota.DataRegistrazione));
+            rigaPN.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, rigaPN.CodiceConto, TipoAnagraficaOperativa.Nessuna, 0, primaNota.DataCompetenzaContabile, primaNota.DataRegistrazione));
         }
 
         /// <summary>
@@ -725,7 +725,7 @@ namespace Pellarex.Contabilita
             rigaContabile.ImportoAvere = Entity.TotaleRighe;
             rigaContabile.ImportoAvereVB = Entity.TotaleRighe;
             rigaContabile.CodiceConto = GetContoContabile(false);
-            rigaContabile.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, rigaContabile.CodiceConto, TipoAnagraficaOperativa.None, 0, primaNota.DataCompetenzaContabile, primaNota.DataRegistrazione));
+            rigaContabile.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, rigaContabile.CodiceConto, TipoAnagraficaOperativa.Nessuna, 0, primaNota.DataCompetenzaContabile, primaNota.DataRegistrazione));
             rigaContabile.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(AlbeTor, rigaContabile.CodiceConto), primaNota.GeneraMovimentoCommessa, primaNota.GeneraMovimentoCentroDiCosto);
         }
 

@@ -226,7 +226,7 @@ namespace Pellarex.Contabilita
             SchedaContabileDataLayer schedaContabileLayer = CreateDataLayer<SchedaContabileDataLayer>("SchedaContabileDataLayer");
 
             schedaContabileLayer.InizializzaFiltri(false, true, true, string.Empty, false, false, true, true, true, true, bancheDitta, string.Empty, string.Empty, null,
-                                                 string.Empty, TipoAnagraficaOperativa.Clienti, 0, Entity.DaDataElaborazione, datacorrenteDa.Date, DBHelper.NullDateValue, DBHelper.NullDateValue, true, true,
+                                                 string.Empty, TipoAnagraficaOperativa.Cliente, 0, Entity.DaDataElaborazione, datacorrenteDa.Date, DBHelper.NullDateValue, DBHelper.NullDateValue, true, true,
                                                  TipoBilancio.CIV, false);
 
             schedaContabileLayer.EseguiPreparazioneDati();

@@ -706,19 +706,19 @@ namespace Pellarex.Contabilita
 
             if (Regex.IsMatch(sezioneUpper, "ATTIVITA|COSTI|DARE") && Regex.IsMatch(sezioneUpper, "PASSIVITA|RICAVI|AVERE"))
             {
-                return SezioneBilancio.Misto;
+                return SezioneBilancio.Ambo;
             }
             else if (Regex.IsMatch(sezioneUpper, "ATTIVITA|COSTI|DARE"))
             {
-                return SezioneBilancio.Attiva;
+                return SezioneBilancio.Attivo;
             }
             else if (Regex.IsMatch(sezioneUpper, "PASSIVITA|RICAVI|AVERE"))
             {
-                return SezioneBilancio.Passiva;
+                return SezioneBilancio.Passivo;
             }
             else
             {
-                return SezioneBilancio.Misto;
+                return SezioneBilancio.Ambo;
             }
         }
 
@@ -731,7 +731,7 @@ namespace Pellarex.Contabilita
             rigaTitolo.IdRiga = 1;
             rigaTitolo.CodConto = string.Empty;
             rigaTitolo.Descrizione = Entity.TitoloBilancio;
-            rigaTitolo.Sezione = SezioneBilancio.Misto;
+            rigaTitolo.Sezione = SezioneBilancio.Ambo;
             rigaTitolo.Visualizza = TipoBilancioRiclassificatoVisualizza.SempreVisualizza;
             rigaTitolo.SommaConti = TipoBilancioRiclassificatoSommaConto.Dare;
             rigaTitolo.TipoOperazione = Segno.Positivo;

@@ -191,7 +191,7 @@ namespace Pellarex.Contabilita
             }
 
             Entity.SetContiPercipientiDaScadenza(AlbeTorCommon.GetContiPercipienti(AlbeTor,
-                                                    Entity.IdPrimaNota, TipoAnagraficaClienteFornitoreLeads.TUTTE,
+                                                    Entity.IdPrimaNota, TipoAnagraficaClienteFornitoreLeads.Tutti,
                                                     TipoRata.PREVISIONALE));
 
             Entity.DataRegistrazione = UserContext.Current.DataApplicazione;

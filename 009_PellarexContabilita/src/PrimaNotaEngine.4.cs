@@ -92,8 +92,8 @@ namespace Pellarex.Contabilita
                         if (Entity.TipoDocumentoCollegato != TipologiaDocumento.NotaCredito_Ricavo &&
                             Entity.TipoDocumentoCollegato != TipologiaDocumento.NotaCredito_Ricavo_TitoliPassivi)
                         {
-                            if (Entity.GetMovimentiAnaliticiCDC().Master.Where(t => (t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.Ricavo ||
-                                                                                t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.CostoRicavo) &&
+                            if (Entity.GetMovimentiAnaliticiCDC().Master.Where(t => (t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.Ricavi ||
+                                                                                t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.Ambo) &&
                                                                                 t.TipoRipartizione == TipoRipartoAnalitico.Costo).Count() > 0)
                             {
                                 messageList.Add(new MessageItem("Esistono conti contabili di Costo ripartiti come Ricavi"));
@@ -104,7 +104,7 @@ namespace Pellarex.Contabilita
                         if (Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaAcquisto_Costo &&
                             Entity.TipoDocumentoCollegato != TipologiaDocumento.FatturaAcquisto_Costo_TitoliPassivi)
                         {
-                            if (Entity.GetMovimentiAnaliticiCDC().Master.Where(t => t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.Costo &&
+                            if (Entity.GetMovimentiAnaliticiCDC().Master.Where(t => t.SezioneBilancio == Pellarex.Enum.SezioneBilancio.Costi &&
                                                                         t.TipoRipartizione == TipoRipartoAnalitico.Ricavo).Count() > 0)
                             {
                                 messageList.Add(new MessageItem("Esistono conti contabili di Ricavo ripartiti come Costi"));

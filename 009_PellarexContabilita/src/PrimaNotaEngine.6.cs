@@ -423,7 +423,7 @@ namespace Pellarex.Contabilita
 
                 var cespiteDataLayer = CreateDataLayer<CespitiDataLayer>("CespitiDataLayer");
 
-                var righeCespiti = Entity.GetRigheContabili().Where(a => a.CaratteristicheConto == CaratteristicheConto.Cespite);
+                var righeCespiti = Entity.GetRigheContabili().Where(a => a.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni);
                 foreach (var rigaCespite in righeCespiti)
                 {
                     rigaCespite.CodiceCespite = cespiteDataLayer.RecuperaCodiceCespite(Entity.IdPrimaNota, rigaCespite.IdRiga);

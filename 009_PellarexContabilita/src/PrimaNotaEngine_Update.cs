@@ -257,7 +257,7 @@ namespace Pellarex.Contabilita
             if (!Entity.WarningOff)
             {
                 //Controllo presenza righe contabili in caso di operazione diversa da nessuna operazione
-                if (Entity.CausaleEDI.Operazione != OperazioneContabile.NessunaOperazione && Entity.GetRigheContabili().Count() == 0)
+                if (Entity.CausaleEDI.Operazione != OperazioneContabile.Nessuna && Entity.GetRigheContabili().Count() == 0)
                 {
                     // This applies to any causale whose operation is not NessunaOperazione. An
                     // empty row set only warns.

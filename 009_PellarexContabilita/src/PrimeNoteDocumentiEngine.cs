@@ -239,7 +239,7 @@ namespace Pellarex.Contabilita
             Entity.ImportoPlafond = Entity.GetTotalePlafond();
             Entity.ImportoPlafondPrecedente = Entity.ImportoPlafond;
             Entity.DataPlafondPrecedente = Entity.DataPlafond;
-            if (Entity.TipoControparte == TipoAnagraficaOperativa.Clienti)
+            if (Entity.TipoControparte == TipoAnagraficaOperativa.Cliente)
             {
                 AnagraficaCliente anag = AlbeTorCommon.GetAnagraficaCliente(base.AlbeTor, Entity.IdAnagrafica);
                 if (anag != null && anag.IsValid)
@@ -247,7 +247,7 @@ namespace Pellarex.Contabilita
                     Entity.IsSoggettoSplitPayment = anag.SoggettoSplitPayment;
                 }
             }
-            if (Entity.TipoControparte == TipoAnagraficaOperativa.Fornitori)
+            if (Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore)
             {
                 AnagraficaFornitore anagFornitore = AlbeTorCommon.GetAnagraficaFornitore(base.AlbeTor, Entity.IdAnagrafica);
                 if (anagFornitore != null && anagFornitore.IsValid)
@@ -278,13 +278,13 @@ namespace Pellarex.Contabilita
             base.Read(pkValue, onlyBrowsing);
             ContabilitaDataLayer contabilitaDataLayer = CreateDataLayer<ContabilitaDataLayer>("ContabilitaDataLayer");
             Entity.DocumentoChiusoForzatamente = contabilitaDataLayer.DocumentoChiusoForzatamente(Entity.IdPrimaNota);
-            if (Entity.TipoControparte == TipoAnagraficaOperativa.Clienti)
+            if (Entity.TipoControparte == TipoAnagraficaOperativa.Cliente)
             {
                 AnagraficaCliente anagraficaCliente = AlbeTorCommon.GetAnagraficaCliente(AlbeTor, Entity.IdAnagrafica);
                 Entity.IsEntePubblico = anagraficaCliente.EntePubblico;
                 Entity.IsSoggettoSplitPayment = anagraficaCliente.SoggettoSplitPayment;
             }
-            if (Entity.TipoControparte == TipoAnagraficaOperativa.Fornitori)
+            if (Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore)
             {
                 AnagraficaFornitore anagraficaFornitore = AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, Entity.IdAnagrafica);
                 if (anagraficaFornitore != null && anagraficaFornitore.IsValid)
@@ -380,8 +380,8 @@ namespace Pellarex.Contabilita
         protected override AbstractCardEntity ReadFromTemplate(string templateName)
         {
             base.ReadFromTemplate(templateName);
-            Entity.OldStatoDocPACollegato = StatoDocumentoPA.N___definito;
-            Entity.OldStatoDocumentoPA = StatoDocumentoPA.N___definito;
+            Entity.OldStatoDocPACollegato = StatoDocumentoPA.DaGenerare;
+            Entity.OldStatoDocumentoPA = StatoDocumentoPA.DaGenerare;
             return Entity;
         }
 
@@ -437,7 +437,7 @@ namespace Pellarex.Contabilita
             string ultimaAnagraficaCespite = string.Empty;
             int contatoreCespite = 0;
 
-            List<PrimaNotaRigaDocumento> righeConCespiti = ((PrimaNotaEntity)Entity).GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.CaratteristicheConto == CaratteristicheConto.BeniAmmortamenti &&
+            List<PrimaNotaRigaDocumento> righeConCespiti = ((PrimaNotaEntity)Entity).GetRigheContabili<PrimaNotaRigaDocumento>().Where(a => a.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni &&
                                                                                                                                              !string.IsNullOrWhiteSpace(a.DatiCespiti.AnagraficaCespite))
                                                                                                                                 .OrderBy(a => a.DatiCespiti.AnagraficaCespite).ToList();
 
@@ -494,7 +494,7 @@ namespace Pellarex.Contabilita
         {
             // A movement is generated only if at least one asset row has either an asset code or a
             // registry code.
-            if (Entity.GetRigheContabili().Count(a => a.CaratteristicheConto == CaratteristicheConto.BeniAmmortamenti &&
+            if (Entity.GetRigheContabili().Count(a => a.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni &&
                                                       (!String.IsNullOrWhiteSpace(a.CodiceCespite) || !String.IsNullOrWhiteSpace(a.DatiCespiti.AnagraficaCespite))) != 0)
             {
                 mMovimentoCespiteIntegrazioneEngine = CreateEngine<MovimentiCespitiEngine>("MovimentiCespiti");
@@ -703,7 +703,7 @@ namespace Pellarex.Contabilita
             base.PrepareUpdate();
 
             // Ho fatto delle modifiche: se il documento risultava inviato allora imposto inviato da modifiche
-            if (Entity.StatoDocPA == StatoDocumentoPA.Inviato)
+            if (Entity.StatoDocPA == StatoDocumentoPA.Spedito)
             {
                 Entity.StatoDocPA = StatoDocumentoPA.Inviato_Modifiche;
             }
@@ -866,7 +866,7 @@ namespace Pellarex.Contabilita
             if (Entity.IdDichiarazione != 0)
             {
                 Boolean isClienteFornitoreOperazioniAttive = false;
-                if ((Entity.TipoRegistro == TipoRegistro.Vendite) || (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Clienti))
+                if ((Entity.TipoRegistro == TipoRegistro.Vendite) || (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Cliente))
                 {
                     isClienteFornitoreOperazioniAttive = true;
                 }
@@ -1249,8 +1249,8 @@ namespace Pellarex.Contabilita
                     Entity.IdDichiarazione = 0;
                 }
             }
-            Entity.OldStatoDocPACollegato = StatoDocumentoPA.N___definito;
-            Entity.OldStatoDocumentoPA = StatoDocumentoPA.N___definito;
+            Entity.OldStatoDocPACollegato = StatoDocumentoPA.DaGenerare;
+            Entity.OldStatoDocumentoPA = StatoDocumentoPA.DaGenerare;
             Entity.OldIdDichiarazione = 0;
             Entity.OldIdDichiarazione2 = 0;
             return Entity;
@@ -1481,7 +1481,7 @@ namespace Pellarex.Contabilita
                 Entity.ImportoPlafondPrecedente = Entity.ImportoPlafond;
                 Entity.DataPlafondPrecedente = Entity.DataPlafond;
 
-                ((PrimaNotaEntity)Entity).GetRigheContabili().Where(rc => rc.CaratteristicheConto == CaratteristicheConto.BeniAmmortamenti)
+                ((PrimaNotaEntity)Entity).GetRigheContabili().Where(rc => rc.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni)
                                                             .ToList().ForEach(rc =>
                                                             {
                                                                 Decimal ValoreFiscale = AlbeTorCommon.GetMovimentiCespite(this.AlbeTor, Entity.IdPrimaNota, rc.CodiceCespite).ValoreFiscale;
@@ -1746,7 +1746,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void GenerateLinkedEntity_PrimaNotaDocIntegrazioneExtraCee(List<CardEngineBase> linkedEntities)
         {
-            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitori && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
+            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
             {
                 mPrimaNotaIntegrazioneEngine = CreateEngine<Contabilita.PrimaNotaEngine>(ItemName.GetItemName(Entity.TipoDocumento, Pellarex.Enum.TipoRegistro.Vendite));
                 mPrimaNotaIntegrazioneEngine.LinkedEngineName = "Documento di Integrazione (Autofattura) del Documento Corrente ";
@@ -1782,7 +1782,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void GenerateLinkedEntity_PrimaNotaContIntegrazioneExtraCee(List<CardEngineBase> linkedEntities)
         {
-            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Clienti && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
+            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Cliente && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
             {
                 if (Entity.EntityState != CardEntityState.Deleted)
                 {
@@ -1981,7 +1981,7 @@ namespace Pellarex.Contabilita
               Entity.EntityState == CardEntityState.Duplicate)
             {
                 Boolean isClienteFornitoreOperazioniAttive = false;
-                if ((Entity.TipoRegistro == TipoRegistro.Vendite) || (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Clienti))
+                if ((Entity.TipoRegistro == TipoRegistro.Vendite) || (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Cliente))
                 {
                     isClienteFornitoreOperazioniAttive = true;
                 }
@@ -2343,7 +2343,7 @@ namespace Pellarex.Contabilita
                 Entity.CausaleEDI.SegnoIVA == Segno.Dare)
             {
                 int numeroCespitiMancanti = Entity.GetRigheContabili<PrimaNotaRigaDocumento>()
-                                            .Where(a => a.CaratteristicheConto == CaratteristicheConto.BeniAmmortamenti && String.IsNullOrWhiteSpace(a.CodiceCespite) && String.IsNullOrWhiteSpace(a.DatiCespiti.AnagraficaCespite))
+                                            .Where(a => a.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni && String.IsNullOrWhiteSpace(a.CodiceCespite) && String.IsNullOrWhiteSpace(a.DatiCespiti.AnagraficaCespite))
                                             .Count();
                 if (numeroCespitiMancanti != 0)
                 {
@@ -2354,7 +2354,7 @@ namespace Pellarex.Contabilita
                 // An asset row's Dare amount in base currency should equal the asset's historical
                 // cost.
                 int numeroCespitiDaVerificare = Entity.GetRigheContabili<PrimaNotaRigaDocumento>()
-                                                .Where(a => a.CaratteristicheConto == CaratteristicheConto.BeniAmmortamenti &&
+                                                .Where(a => a.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni &&
                                                             !String.IsNullOrWhiteSpace(a.CodiceCespite) && a.ImportoDareVB != a.DatiCespiti.CostoStoricoVB)
                                                 .Count();
                 if (numeroCespitiDaVerificare != 0)
@@ -2507,7 +2507,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CheckUpdatePrimaNota_ExtraCee(MessageList messageList)
         {
-            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitori && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
+            if (Entity.GeneraAutofattura && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore && Entity.TipoDocumento == TipologiaDocumento.FatturaDifferitaEmessa)
             {
                 Common.ParametriAziendaContabili par = AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor);
                 if (par.ClienteIntegrazione == 0)
@@ -2576,7 +2576,7 @@ namespace Pellarex.Contabilita
                     }
                     if (((Entity.TipoRegistro == TipoRegistro.Vendite && Entity.CausaleEDI.SegnoIVA == Segno.Dare) ||
                         (Entity.TipoRegistro == TipoRegistro.Acquisti && Entity.CausaleEDI.SegnoIVA == Segno.Dare) ||
-                        (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Clienti)) &&
+                        (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Cliente)) &&
                         dichiarazioneIntento1.TipoDichiarazione == TipoDichiarazioneIntento.Generica)
                     {
                         decimal importoDichiarazione2 = 0;
@@ -2927,7 +2927,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         protected override void PrepareUpdatePrimaNota_FiscalitaAgevolata()
         {
-            if (LicenseHelper.IsEnabled(ModuliGestionali.FiscalitaAgevolata) && Entity.FiscalitaAgevolata && Entity.CausaleEDI.Operazione != OperazioneContabile.OperazioneLibera)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.FiscalitaAgevolata) && Entity.FiscalitaAgevolata && Entity.CausaleEDI.Operazione != OperazioneContabile.NonAggiornaIva)
             {
                 CreaDatiFiscalitaAgevolata();
             }
@@ -3010,7 +3010,7 @@ namespace Pellarex.Contabilita
             {
                 if (Entity.GetRigheContabili().Count(a => a.TipoRiga == TipoRigaPrimaNota.Contropartita) != 0)
                 {
-                    if (Entity.CausaleEDI.Operazione == Enum.OperazioneContabile.Acquisto)
+                    if (Entity.CausaleEDI.Operazione == Enum.OperazioneContabile.Storno)
                     {
                         totImporto = Entity.GetRigheContabili().Where(a => a.TipoRiga == TipoRigaPrimaNota.Contropartita).Sum(a => a.ImportoAvere);
                         totImportoVB = Entity.GetRigheContabili().Where(a => a.TipoRiga == TipoRigaPrimaNota.Contropartita).Sum(a => a.ImportoAvereVB);
@@ -3052,7 +3052,7 @@ namespace Pellarex.Contabilita
             base.PrepareUpdatePrimaNota_FatturazioneElettronica();
             if (Entity.Intracomunitario || Entity.ReverseCharge || (Entity.GeneraAutofattura && Entity.IdDocumento != 0))
             {
-                if (Entity.StatoDocPACollegato == StatoDocumentoPA.Inviato)
+                if (Entity.StatoDocPACollegato == StatoDocumentoPA.Spedito)
                 {
                     Entity.StatoDocPACollegato = StatoDocumentoPA.Inviato_Modifiche;
                 }

@@ -696,9 +696,9 @@ namespace Pellarex.Contabilita
                                 // account gets the taxable amount. Since each VAT row has
                                 // imponibile = importo - imposta, the totals satisfy importo =
                                 // imposta + imponibile. For example, 122.00 = 22.00 + 100.00.
-                                AggiungiRigaContabile(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.PrimaRigaContabile, TipoAnagraficaOperativa.CassaCorrispettivo, idCassaCorrispettivoDefault, reso, totaleImporto, codConto);
-                                AggiungiRigaContabile(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.SecondaRigaContabile, TipoAnagraficaOperativa.Conto, 0, reso, totaleImposta, paramAziendaContabiliEDI.ContoIvaCorrispettivi);
-                                AggiungiRigaContabile(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.TerzaRigaContabile, TipoAnagraficaOperativa.Conto, 0, reso, totaleImponibile, codContropartita);
+                                AggiungiRigaContabile(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.PrimaRigaContabile, TipoAnagraficaOperativa.CassaCorrispettivi, idCassaCorrispettivoDefault, reso, totaleImporto, codConto);
+                                AggiungiRigaContabile(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.SecondaRigaContabile, TipoAnagraficaOperativa.Nessuna, 0, reso, totaleImposta, paramAziendaContabiliEDI.ContoIvaCorrispettivi);
+                                AggiungiRigaContabile(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.TerzaRigaContabile, TipoAnagraficaOperativa.Nessuna, 0, reso, totaleImponibile, codContropartita);
 
                                 // GESTIONE POS
                                 List<ScontrinoContropartitePagamenti> contropartitePagamenti = LeggiRigheContropartitaPagamentiScontrini(reso, sezionaleIva, Entity.DataRegistrazione);
@@ -719,9 +719,9 @@ namespace Pellarex.Contabilita
                                             // the default register to the one matching the payment
                                             // type. For refunds, AggiungiRigaContabileGC swaps the
                                             // sides.
-                                            AggiungiRigaContabileGC(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.QuartaRigaContabile, TipoAnagraficaOperativa.CassaCorrispettivo, contropartita.IdCassaCorrispettivo, reso, contropartita.Totale, 0, cassaCorrispettiviGCEDI.Conto);
+                                            AggiungiRigaContabileGC(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.QuartaRigaContabile, TipoAnagraficaOperativa.CassaCorrispettivi, contropartita.IdCassaCorrispettivo, reso, contropartita.Totale, 0, cassaCorrispettiviGCEDI.Conto);
 
-                                            AggiungiRigaContabileGC(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.QuartaRigaContabile, TipoAnagraficaOperativa.CassaCorrispettivo, idCassaCorrispettivoDefault, reso, 0, contropartita.Totale, codConto);
+                                            AggiungiRigaContabileGC(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.QuartaRigaContabile, TipoAnagraficaOperativa.CassaCorrispettivi, idCassaCorrispettivoDefault, reso, 0, contropartita.Totale, codConto);
                                         }
                                     }
                                 }
@@ -790,9 +790,9 @@ namespace Pellarex.Contabilita
                 if (!string.IsNullOrWhiteSpace(sezionaleIva))
                 {
                     //QUESTE HANNO LO STESSO STATO E LO STESSO ID DOCUMENTO (unico x tutto l'applicativo)
-                    AggiungiRigaContabile(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.PrimaRigaContabile, TipoAnagraficaOperativa.CassaCorrispettivo, idCassaCorrispettivoDefault, reso, totaleImporto, codConto);
-                    AggiungiRigaContabile(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.SecondaRigaContabile, TipoAnagraficaOperativa.Conto, 0, reso, totaleImposta, paramAziendaContabiliEDI.ContoIvaCorrispettivi);
-                    AggiungiRigaContabile(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.TerzaRigaContabile, TipoAnagraficaOperativa.Conto, 0, reso, totaleImponibile, codContropartita);
+                    AggiungiRigaContabile(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.PrimaRigaContabile, TipoAnagraficaOperativa.CassaCorrispettivi, idCassaCorrispettivoDefault, reso, totaleImporto, codConto);
+                    AggiungiRigaContabile(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.SecondaRigaContabile, TipoAnagraficaOperativa.Nessuna, 0, reso, totaleImposta, paramAziendaContabiliEDI.ContoIvaCorrispettivi);
+                    AggiungiRigaContabile(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.TerzaRigaContabile, TipoAnagraficaOperativa.Nessuna, 0, reso, totaleImponibile, codContropartita);
 
                     // GESTIONE POS
                     List<ScontrinoContropartitePagamenti> contropartitePagamenti = LeggiRigheContropartitaPagamentiScontrini(reso, sezionaleIva, Entity.DataRegistrazione);
@@ -804,9 +804,9 @@ namespace Pellarex.Contabilita
                             AnagraficaCorrispettivi cassaCorrispettiviGCEDI = AlbeTorCommon.GetAnagraficaCorrispettivi(AlbeTor, contropartita.IdCassaCorrispettivo);
                             if (cassaCorrispettiviGCEDI.IsValid)
                             {
-                                AggiungiRigaContabileGC(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.QuartaRigaContabile, TipoAnagraficaOperativa.CassaCorrispettivo, contropartita.IdCassaCorrispettivo, reso, contropartita.Totale, 0, cassaCorrispettiviGCEDI.Conto);
+                                AggiungiRigaContabileGC(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.QuartaRigaContabile, TipoAnagraficaOperativa.CassaCorrispettivi, contropartita.IdCassaCorrispettivo, reso, contropartita.Totale, 0, cassaCorrispettiviGCEDI.Conto);
 
-                                AggiungiRigaContabileGC(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.QuartaRigaContabile, TipoAnagraficaOperativa.CassaCorrispettivo, idCassaCorrispettivoDefault, reso, 0, contropartita.Totale, codConto);
+                                AggiungiRigaContabileGC(primaNotaDocumentoDefEntity, TipoRigaPrimaNota.QuartaRigaContabile, TipoAnagraficaOperativa.CassaCorrispettivi, idCassaCorrispettivoDefault, reso, 0, contropartita.Totale, codConto);
                             }
                         }
                     }
@@ -954,7 +954,7 @@ namespace Pellarex.Contabilita
             primaNotaDocumentoDefEntity.DataCompetenzaIva = Entity.DataRegistrazione;
             primaNotaDocumentoDefEntity.DataCompetenzaContabile = Entity.DataRegistrazione;
             primaNotaDocumentoDefEntity.IdAnagrafica = idCassaCorrispettivoDefault;
-            primaNotaDocumentoDefEntity.TipoControparte = TipoAnagraficaOperativa.CassaCorrispettivo;
+            primaNotaDocumentoDefEntity.TipoControparte = TipoAnagraficaOperativa.CassaCorrispettivi;
 
             ContropartePrimaNotaResult result = AlbeTorContabilita.GetContropartePrimaNotaResult(
                                                                                         AlbeTor,

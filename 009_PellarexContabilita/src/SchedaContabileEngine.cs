@@ -140,7 +140,7 @@ namespace Pellarex.Contabilita
                 if (Entity.DettaglioCliFor)
                 {
                     //se ho selezionato cliente o fornitore ma non ho indicato il codice cli/for stampo comunque il totale come per i soggetti
-                    if(Entity.TipoAnagrafica != TipoAnagraficaOperativa.None && Entity.IdAnagrafica == 0)
+                    if(Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna && Entity.IdAnagrafica == 0)
                         parameters.Add(new DataParameter("@StampaTotConto", DataType.Bool, false));
                     else
                         parameters.Add(new DataParameter("@StampaTotConto", DataType.Bool, true));
@@ -333,7 +333,7 @@ namespace Pellarex.Contabilita
             if (!String.IsNullOrWhiteSpace(Entity.ContoAl))
                 parameters.Add(new DataParameter("ContoAl", "CodConto", tableName, DataType.Text, Operator.LessOrEqual, Entity.ContoAl));
 
-            if (Entity.DettaglioCliFor && Entity.TipoAnagrafica != TipoAnagraficaOperativa.None)
+            if (Entity.DettaglioCliFor && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
             {
                 int[] cliForList = null;
                 switch (Entity.TipoAnagrafica)

@@ -107,7 +107,7 @@ namespace Pellarex.Contabilita
             Entity.PrimeNoteProvvisorie = false;
             Entity.Infrannuale = false;
             Entity.SaldiProgressivi = true;
-            Entity.TipoAnagrafica = Enum.TipoAnagraficaOperativa.Tutte;
+            Entity.TipoAnagrafica = Enum.TipoAnagraficaOperativa.ClienteFornitore;
             Entity.TipoSchedaRichiesta = Enum.TipoSchedaContabile.AnagraficaConto;
             Entity.DataInizioEsercizio = AlbeTorCommon.GetEsercizio(this.AlbeTor).DataInizio;
             return this.mEntity;

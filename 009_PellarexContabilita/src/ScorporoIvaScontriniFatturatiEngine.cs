@@ -456,7 +456,7 @@ namespace Pellarex.Contabilita
             PrimaNotaRigaContabile rigaC = (PrimaNotaRigaContabile)primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             rigaC.TipoRiga = TipoRigaPrimaNota.Importo;
             rigaC.CodiceConto = codiceConto;
-            rigaC.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, rigaC.CodiceConto, TipoAnagraficaOperativa.Sconosciuto, 0, primaNotaContabileEntity.DataCompetenzaContabile, primaNotaContabileEntity.DataRegistrazione));
+            rigaC.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, rigaC.CodiceConto, TipoAnagraficaOperativa.Nessuna, 0, primaNotaContabileEntity.DataCompetenzaContabile, primaNotaContabileEntity.DataRegistrazione));
             rigaC.Fixing = 1;
 
             // A non-zero avere wins over dare. A negative amount moves to the other side as its

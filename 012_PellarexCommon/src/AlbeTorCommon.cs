@@ -256,7 +256,7 @@ namespace Pellarex.Common
                     return instance.GetEntityDataInfo<AnagraficaOperativa>("AnagraficaCliente", new DataParameter("idAnagrafica", DataType.Int, idAnagrafica));
                 case TipoAnagraficaOperativa.Fornitore:
                     return instance.GetEntityDataInfo<AnagraficaOperativa>("AnagraficaFornitore", new DataParameter("idAnagrafica", DataType.Int, idAnagrafica));
-                case TipoAnagraficaOperativa.Corrispettivi:
+                case TipoAnagraficaOperativa.CassaCorrispettivi:
                     return instance.GetEntityDataInfo<AnagraficaOperativa>("AnagraficaCorrispettivi", new DataParameter("idAnagrafica", DataType.Int, idAnagrafica));
                 // Leads is read as AnagraficaLeads under the key spelled "IdAnagrafica" and
                 // wrapped in a new AnagraficaOperativa. The other three branches get

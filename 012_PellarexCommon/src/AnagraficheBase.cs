@@ -334,7 +334,7 @@ namespace Pellarex.Common
         {
             get
             {
-                return Pellarex.Enum.TipoAnagraficaOperativa.Corrispettivi;
+                return Pellarex.Enum.TipoAnagraficaOperativa.CassaCorrispettivi;
             }
         }
     }

@@ -335,7 +335,7 @@ namespace Pellarex.Common
 						// TipoAmmortamento is read here, so it must be set before this call to get
 						// the intended defaults. In this branch separate book depreciation is
 						// switched on and PercentualeCivilistica is left untouched.
-						if (categorieCespiti.GestitoAVitaUtile && this.TipoAmmortamento == Enum.TipoAmmortamentoFiscaleFinanziario.FinanziarioNonFiscale) {
+						if (categorieCespiti.GestitoAVitaUtile && this.TipoAmmortamento == Enum.TipoAmmortamentoFiscaleFinanziario.Finanziario) {
               this.AbilitaAmmortamentoCivilistico = true;
             }
             else if (this.AbilitaAmmortamentoCivilistico) {

@@ -405,14 +405,14 @@ namespace Pellarex.Common
             if (!string.IsNullOrEmpty(riga.CodiceConto))
             {
                 riga.DescrizioneConto = pdc.Descrizione;
-                riga.CodiceContoGestitoCliFor = pdc.TipoAnagrafica != TipoAnagraficaOperativa.NonGestito;
+                riga.CodiceContoGestitoCliFor = pdc.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna;
                 riga.CodiceContoTipoAnagrafica = pdc.TipoAnagrafica;
             }
             else
             {
                 riga.DescrizioneConto = string.Empty;
                 riga.CodiceContoGestitoCliFor = false;
-                riga.CodiceContoTipoAnagrafica = TipoAnagraficaOperativa.NonGestito;
+                riga.CodiceContoTipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             }
         }
         /// <summary>
@@ -423,7 +423,7 @@ namespace Pellarex.Common
             if (!string.IsNullOrEmpty(riga.CodiceConto))
             {
                 riga.DescrizioneConto = pdc.Descrizione;
-                riga.CodiceContoGestitoCliFor = pdc.TipoAnagrafica != TipoAnagraficaOperativa.NonGestito;                
+                riga.CodiceContoGestitoCliFor = pdc.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna;                
             }
             else
             {

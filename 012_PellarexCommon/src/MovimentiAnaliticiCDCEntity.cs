@@ -356,7 +356,7 @@ namespace Pellarex.Common
                 riga.Percentuale = rigaModelloDiRiparto.PercRiparto;
                 // The account lookup runs only when all the previous conditions hold.
                 if (string.IsNullOrWhiteSpace(riga.ContoAnalitico) &&
-                    parametri.TipoPianoContiAnalitica == TipoContoAnalitico.PianoAziendale &&
+                    parametri.TipoPianoContiAnalitica == TipoContoAnalitico.Sincronizza_trasparente &&
                     parametri.ForzaContoAnaliticoSeNonValorizzatoCdc &&
                     parametri.ContiInformazioni[testa.CodContoContabile].IsContoAnaliticoCDC)
                 {

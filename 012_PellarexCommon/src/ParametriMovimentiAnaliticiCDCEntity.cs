@@ -583,7 +583,7 @@ namespace Pellarex.Common
 
             // The general-ledger account itself becomes the analytic account only when the plan is
             // CDC-based, forcing is enabled and the account is flagged as a CDC analytic account.
-            if (string.IsNullOrWhiteSpace(riga.ContoAnalitico) && TipoPianoContiAnalitica == TipoContoAnalitico.CDC && ForzaContoAnaliticoSeNonValorizzatoCdc && pianoDeiContiEDI.IsContoAnaliticoCDC)
+            if (string.IsNullOrWhiteSpace(riga.ContoAnalitico) && TipoPianoContiAnalitica == TipoContoAnalitico.Sincronizza_trasparente && ForzaContoAnaliticoSeNonValorizzatoCdc && pianoDeiContiEDI.IsContoAnaliticoCDC)
             {
                 riga.ContoAnalitico = pianoDeiContiEDI.Conto;
                 riga.DescrizioneContoAnalitico = pianoDeiContiEDI.Descrizione;
@@ -612,7 +612,7 @@ namespace Pellarex.Common
                 riga.CausaleAnalitica = rigaDefault.CodCausaleAnalitica;
                 riga.LinkIdRiga = rigaDefault.IdRiga;
                 riga.DescrizioneLinkIdRiga = GetDescrizioneLinkIDRiga(riga.LinkIdRiga);
-                if (TipoContoSpesa == TipoContoSpeseAnalitica.ContoAnaliticoSpecifico)
+                if (TipoContoSpesa == TipoContoSpeseAnalitica.ContoSpecifico)
                 {
                     riga.ContoAnalitico = ContoSpeseSpecifico;
                     riga.DescrizioneContoAnalitico = DescrizioneContoSpeseSpecifico;
@@ -623,7 +623,7 @@ namespace Pellarex.Common
                     pianoDeiContiEDI = ContiInformazioni[rigaDefault.CodConto];
                     riga.ContoAnalitico = pianoDeiContiEDI.CodContoANACdc;
                     riga.DescrizioneContoAnalitico = pianoDeiContiEDI.DescrizioneContoANACdc;
-                    if (string.IsNullOrWhiteSpace(riga.ContoAnalitico) && TipoPianoContiAnalitica == TipoContoAnalitico.CDC && ForzaContoAnaliticoSeNonValorizzatoCdc && pianoDeiContiEDI.IsContoAnaliticoCDC)
+                    if (string.IsNullOrWhiteSpace(riga.ContoAnalitico) && TipoPianoContiAnalitica == TipoContoAnalitico.Sincronizza_trasparente && ForzaContoAnaliticoSeNonValorizzatoCdc && pianoDeiContiEDI.IsContoAnaliticoCDC)
                     {
                         riga.ContoAnalitico = pianoDeiContiEDI.Conto;
                         riga.DescrizioneContoAnalitico = pianoDeiContiEDI.Descrizione;
@@ -813,7 +813,7 @@ namespace Pellarex.Common
                 riga.ContoAnalitico = ContiInformazioni[testa.CodContoContabile].CodContoANACdc;
                 riga.DescrizioneContoAnalitico = ContiInformazioni[testa.CodContoContabile].DescrizioneContoANACdc;
             }
-            if (string.IsNullOrWhiteSpace(riga.ContoAnalitico) && TipoPianoContiAnalitica == TipoContoAnalitico.CDC && ForzaContoAnaliticoSeNonValorizzatoCdc && ContiInformazioni[testa.CodContoContabile].IsContoAnaliticoCDC)
+            if (string.IsNullOrWhiteSpace(riga.ContoAnalitico) && TipoPianoContiAnalitica == TipoContoAnalitico.Sincronizza_trasparente && ForzaContoAnaliticoSeNonValorizzatoCdc && ContiInformazioni[testa.CodContoContabile].IsContoAnaliticoCDC)
             {
                 riga.ContoAnalitico = testa.CodContoContabile;
                 riga.DescrizioneContoAnalitico = ContiInformazioni[testa.CodContoContabile].Descrizione;
@@ -901,7 +901,7 @@ namespace Pellarex.Common
                 riga.CodSottoCdc = rigaModello.CodSottoCdc;          
                 riga.ContoAnalitico = rigaModello.CodContoAnalitico;
                 riga.DescrizioneContoAnalitico = rigaModello.DescrizioneContoAnalitico;
-                if (string.IsNullOrWhiteSpace(riga.ContoAnalitico) && TipoPianoContiAnalitica == TipoContoAnalitico.CDC && ForzaContoAnaliticoSeNonValorizzatoCdc && ContiInformazioni[testa.CodContoContabile].IsContoAnaliticoCDC)
+                if (string.IsNullOrWhiteSpace(riga.ContoAnalitico) && TipoPianoContiAnalitica == TipoContoAnalitico.Sincronizza_trasparente && ForzaContoAnaliticoSeNonValorizzatoCdc && ContiInformazioni[testa.CodContoContabile].IsContoAnaliticoCDC)
                 {
                     riga.ContoAnalitico = testa.CodContoContabile;
                     riga.DescrizioneContoAnalitico = ContiInformazioni[testa.CodContoContabile].Descrizione;

@@ -168,7 +168,7 @@ namespace Pellarex.Common
                         rigaMovimentoAnalitico.TipoMovimento = TipoMovimentoAnalitico.Contabile;
                         // The ledger account itself is used only when all four conditions hold.
                         // Otherwise the analytic account can stay empty.
-                        if (String.IsNullOrWhiteSpace(rigaMovimentoAnalitico.ContoAnalitico) && TipoPianoContiAnalitica == TipoContoAnalitico.PianoGiornale && ForzaContoAnaliticoSeNonValorizzatoCom && conto.IsContoAnaliticoCOM) {
+                        if (String.IsNullOrWhiteSpace(rigaMovimentoAnalitico.ContoAnalitico) && TipoPianoContiAnalitica == TipoContoAnalitico.Sincronizza_trasparente && ForzaContoAnaliticoSeNonValorizzatoCom && conto.IsContoAnaliticoCOM) {
                             rigaMovimentoAnalitico.ContoAnalitico = conto.Conto;
                             rigaMovimentoAnalitico.DescrizioneContoAnalitico = conto.Descrizione;
                         }
@@ -385,7 +385,7 @@ namespace Pellarex.Common
                 // With a specific charge account, every charge row goes to it and
                 // ContiInformazioni is not read. Otherwise each charge account must be present
                 // there, or the lookup throws.
-                if (TipoContoSpesa == TipoContoSpeseAnalitica.Specifico) {
+                if (TipoContoSpesa == TipoContoSpeseAnalitica.ContoSpecifico) {
                     rigaMovimentoAnalitico.ContoAnalitico = ContoSpeseSpecifico;
                     rigaMovimentoAnalitico.DescrizioneContoAnalitico = DescrizioneContoSpeseSpecifico;
                 }
@@ -393,7 +393,7 @@ namespace Pellarex.Common
                     conto = ContiInformazioni[riga.CodConto];
                     rigaMovimentoAnalitico.ContoAnalitico = conto.CodContoANACom;
                     rigaMovimentoAnalitico.DescrizioneContoAnalitico = conto.DescrizioneContoANACom;
-                    if (String.IsNullOrWhiteSpace(rigaMovimentoAnalitico.ContoAnalitico) && TipoPianoContiAnalitica == TipoContoAnalitico.PianoGiornale && ForzaContoAnaliticoSeNonValorizzatoCom && conto.IsContoAnaliticoCOM) {
+                    if (String.IsNullOrWhiteSpace(rigaMovimentoAnalitico.ContoAnalitico) && TipoPianoContiAnalitica == TipoContoAnalitico.Sincronizza_trasparente && ForzaContoAnaliticoSeNonValorizzatoCom && conto.IsContoAnaliticoCOM) {
                         rigaMovimentoAnalitico.ContoAnalitico = conto.Conto;
                         rigaMovimentoAnalitico.DescrizioneContoAnalitico = conto.Descrizione;
                     }

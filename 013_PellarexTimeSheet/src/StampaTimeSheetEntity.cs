@@ -177,7 +177,7 @@ namespace Pellarex.TimeSheet
         {
             // This needs company parameters, a month and a positive year. Otherwise both dates are
             // reset to DBHelper.NullDateValue.
-            if (ParametriAziendaTimesheetEDI != null && Mese != RicorrenzaAnnualeMese.NonAssegnato && Anno > 0)
+            if (ParametriAziendaTimesheetEDI != null && Mese != RicorrenzaAnnualeMese.Nessuno && Anno > 0)
             {
                 // (int)Mese is used as the month number, so its values must lie from 1 to 12 or
                 // the DateTime constructor throws.

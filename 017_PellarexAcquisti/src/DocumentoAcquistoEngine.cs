@@ -86,8 +86,8 @@ namespace Pellarex.Acquisti
             base.ReadFromEntity(entity);
 
             // A copied document starts with no PA state and no recorded previous state.
-            Entity.StatoDocumentoPA = StatoDocumentoPA.Nessuno;
-            Entity.OldStatoDocumentoPA = StatoDocumentoPA.Nessuno;
+            Entity.StatoDocumentoPA = StatoDocumentoPA.DaGenerare;
+            Entity.OldStatoDocumentoPA = StatoDocumentoPA.DaGenerare;
 
             // A new supplier quote request takes its offer status from the issue default of the
             // document properties, not from the source.
@@ -126,7 +126,7 @@ namespace Pellarex.Acquisti
             }
 
             Entity.OldIsSplitPayment = false;
-            Entity.OldStatoDocumentoPA = StatoDocumentoPA.Nessuno;
+            Entity.OldStatoDocumentoPA = StatoDocumentoPA.DaGenerare;
 
             return Entity;
         }
@@ -752,7 +752,7 @@ namespace Pellarex.Acquisti
                         messageList.Add(new MessageItem("Riga: {0} - il cespite ha costo storico zero.", -1, MessageType.Errore, riga.NumeroRiga.ToString()));
                     }
 
-                    if (riga.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Ordinario && riga.PercentualeFiscaleCespite == 0)
+                    if (riga.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Fiscale && riga.PercentualeFiscaleCespite == 0)
                     {
                         messageList.Add(new MessageItem("Riga: {0} - per il cespite non è stata indicata una percentuale di ammortamento.", -1, MessageType.Errore, riga.NumeroRiga.ToString()));
                     }
@@ -810,8 +810,8 @@ namespace Pellarex.Acquisti
             PrepareUpdate_MargineGlobale();
 
             // A document marked to send is saved as sent.
-            if (Entity.StatoDocumentoPA == StatoDocumentoPA.DaInviare)
-                Entity.StatoDocumentoPA = StatoDocumentoPA.Inviato;
+            if (Entity.StatoDocumentoPA == StatoDocumentoPA.DaSpedire)
+                Entity.StatoDocumentoPA = StatoDocumentoPA.Spedito;
         }
 
         protected override void Update(DataDB db)

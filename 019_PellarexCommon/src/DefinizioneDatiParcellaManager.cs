@@ -1288,7 +1288,7 @@ namespace Pellarex.Common
         {
             // The defaults apply when the service is not found or the document is a receipt. The
             // analytic account lookup always uses the Cliente operative type.
-            TipoArticolo tipoArticolo = TipoArticolo.Servizi;
+            TipoArticolo tipoArticolo = TipoArticolo.Servizio;
             TipoRegistro tipoRegistro = TipoRegistro.Nessuno;
 
             if (Entity.Parametri.TipoDocumento != TipologiaDocumento.RicevutaENonFiscale &&

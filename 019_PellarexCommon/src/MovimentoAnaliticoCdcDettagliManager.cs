@@ -627,7 +627,7 @@ namespace Pellarex.Common
             // Costo headers look up the default through the purchases register. Any other header
             // uses sales.
             DefaultContoAnalitico defConto = AlbeTorCommon.GetDefaultContoAnaliticoCDC(mServerCommand.AlbeTor, string.Empty, 
-                TipoAnagraficaOperativa.NonDefinito,
+                TipoAnagraficaOperativa.Nessuna,
                 Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo ? TipoRegistro.Acquisti : TipoRegistro.Vendite,
                 string.Empty, 0, currentRiga.CategoriaMerceologica, tipoArticolo.GetValueOrDefault(), currentRiga.Articolo);
 

@@ -334,7 +334,7 @@ namespace Pellarex.Common
 		{
 			// The register type is derived from the header: Costo looks up purchases, any other
 			// split type looks up sales. A missing article type is passed as the enum default.
-			DefaultContoAnalitico defaultContoAnalitico = AlbeTorCommon.GetDefaultContoAnaliticoCOM(mServerCommand.AlbeTor, string.Empty, Enum.TipoAnagraficaOperativa.AnagraficaCliente, Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione == Enum.TipoRipartoAnalitico.Costo ? Enum.TipoRegistro.Acquisti : Enum.TipoRegistro.Vendite, string.Empty, 0, currentRiga.CategoriaMerceologica, tipoArticolo.GetValueOrDefault(), currentRiga.Articolo);
+			DefaultContoAnalitico defaultContoAnalitico = AlbeTorCommon.GetDefaultContoAnaliticoCOM(mServerCommand.AlbeTor, string.Empty, Enum.TipoAnagraficaOperativa.Cliente, Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione == Enum.TipoRipartoAnalitico.Costo ? Enum.TipoRegistro.Acquisti : Enum.TipoRegistro.Vendite, string.Empty, 0, currentRiga.CategoriaMerceologica, tipoArticolo.GetValueOrDefault(), currentRiga.Articolo);
 			if (defaultContoAnalitico.IsValid)
 			{
 				currentRiga.ContoAnalitico = defaultContoAnalitico.Conto;

@@ -59,7 +59,7 @@ namespace Pellarex.Operativi
 
                     case TipoRigaDocumento.Costi:
                         edizCosto = AlbeTorCommon.GetProdottiCosti(AlbeTor, mRigaDocumentoOperativoParamEntity.Articolo);
-                        if (!edizCosto.IsValid || edizCosto.TipoProdotto != TipoArticolo.Costi)
+                        if (!edizCosto.IsValid || edizCosto.TipoProdotto != TipoArticolo.Costo)
                         {
                             mEntityInstance.IsValid = false;
                         }
@@ -70,7 +70,7 @@ namespace Pellarex.Operativi
                         if (!string.IsNullOrWhiteSpace(mRigaDocumentoOperativoParamEntity.Articolo))
                         {
                             edizServizi = AlbeTorCommon.GetProdottiServizi(AlbeTor, mRigaDocumentoOperativoParamEntity.Articolo);
-                            if (!edizServizi.IsValid || edizServizi.TipoProdotto != TipoArticolo.Servizi)
+                            if (!edizServizi.IsValid || edizServizi.TipoProdotto != TipoArticolo.Servizio)
                             {
                                 mEntityInstance.IsValid = false;
                             }
@@ -79,7 +79,7 @@ namespace Pellarex.Operativi
 
                     case TipoRigaDocumento.Lavorazione:
                         edizLavorazioni = AlbeTorCommon.GetProdottiLavorazioni(AlbeTor, mRigaDocumentoOperativoParamEntity.Articolo);
-                        if (!edizLavorazioni.IsValid || edizLavorazioni.TipoProdotto != TipoArticolo.Lavorazioni)
+                        if (!edizLavorazioni.IsValid || edizLavorazioni.TipoProdotto != TipoArticolo.Lavorazione)
                         {
                             mEntityInstance.IsValid = false;
                         }
@@ -156,7 +156,7 @@ namespace Pellarex.Operativi
                 anagraficaType = TipoAnagraficaOperativa.Cliente;
                 if (mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Potenziale)
                 {
-                    anagraficaType = TipoAnagraficaOperativa.Potenziale;
+                    anagraficaType = TipoAnagraficaOperativa.Leads;
                 }
                 if (mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Fornitore)
                 {

@@ -739,7 +739,7 @@ namespace Pellarex.Magazzino
                 case "RagioneSociale":
                     // The supplier name is locked when the document has no counterparty type
                     // (NoFlag).
-                    if (this.Entity.TipologiaControparte == TipoAnagraficaOperativa.NoFlag)
+                    if (this.Entity.TipologiaControparte == TipoAnagraficaOperativa.Nessuna)
                     {
                         arg.CancelMessage = canelMsg;
                     }
@@ -1231,7 +1231,7 @@ namespace Pellarex.Magazzino
             // counterparty, IdAnagrafica must also be non-zero.
             if (!string.IsNullOrWhiteSpace(this.Entity.CausaleMagazzino))
             {
-                if (this.Entity.CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.NoFlag)
+                if (this.Entity.CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.Nessuna)
                 {
                     if (Entity.EntityState == CardEntityState.New || this.Entity.IdAnagrafica == 0)
                     {
@@ -1267,7 +1267,7 @@ namespace Pellarex.Magazzino
             {
                 if (this.Entity.CausaleMagazzinoEDI.IsValid)
                 {
-                    if (Entity.CausaleMagazzinoEDI.TipoControparte == TipoAnagraficaOperativa.NoFlag)
+                    if (Entity.CausaleMagazzinoEDI.TipoControparte == TipoAnagraficaOperativa.Nessuna)
                     {
                         retValue = true;
                     }

@@ -1733,7 +1733,7 @@ namespace Pellarex.Magazzino
                         IdAnagrafica.ViewName = DefaultViews.AnagraficaFornitori;
                         break;
                     }
-                case TipoAnagraficaOperativa.Corrispettivo:
+                case TipoAnagraficaOperativa.CassaCorrispettivi:
                     {
                         IdAnagrafica.ViewName = CustomViews.CasseCorrispettivi;
                         break;

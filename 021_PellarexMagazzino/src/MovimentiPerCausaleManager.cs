@@ -95,13 +95,13 @@ namespace Pellarex.Magazzino
 			{
 				switch (Entity.TipoAnagrafica)
 				{
-					case TipoAnagraficaOperativa.Clienti:
-					case TipoAnagraficaOperativa.Casse:
+					case TipoAnagraficaOperativa.Cliente:
+					case TipoAnagraficaOperativa.CassaCorrispettivi:
 						arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
 						arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
 						arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.Equal, null));
 						break;
-					case TipoAnagraficaOperativa.Fornitori:
+					case TipoAnagraficaOperativa.Fornitore:
 						arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
 						arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.GreaterOrEqual, UserContext.Current.DataApplicazione));
 						arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.DateTime, Operator.Equal, null));
@@ -114,17 +114,17 @@ namespace Pellarex.Magazzino
 		{
 			switch (Entity.TipoAnagrafica)
 			{
-				case TipoAnagraficaOperativa.Clienti:
+				case TipoAnagraficaOperativa.Cliente:
 					IdAnagrafica.IsReadOnly = false;
 					IdAnagrafica.ViewName = "AnagraficaClienti";
 					break;
 
-				case TipoAnagraficaOperativa.Fornitori:
+				case TipoAnagraficaOperativa.Fornitore:
 					IdAnagrafica.IsReadOnly = false;
 					IdAnagrafica.ViewName = "AnagraficaFornitori";
 					break;
 
-				case TipoAnagraficaOperativa.Casse:
+				case TipoAnagraficaOperativa.CassaCorrispettivi:
 					IdAnagrafica.IsReadOnly = false;
 					IdAnagrafica.ViewName = "CasseCorrispettivi";
 					break;

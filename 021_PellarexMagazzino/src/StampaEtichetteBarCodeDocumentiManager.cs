@@ -203,7 +203,7 @@ namespace Pellarex.Magazzino
 			{
 				case TipologiaDocumento.OffertaDiVendita:
 					this.TipoAnagrafica.IsReadOnly = false;
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuna);
+					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Cliente;
@@ -233,9 +233,9 @@ namespace Pellarex.Magazzino
 				case TipologiaDocumento.RicevuteFiscali:
 				case TipologiaDocumento.Corrispettivi:
 					this.TipoAnagrafica.IsReadOnly = true;
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuna);
+					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Leads);
+					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Cliente;
@@ -260,9 +260,9 @@ namespace Pellarex.Magazzino
 
 				case TipologiaDocumento.DDTEmessiAFornitore:
 					this.TipoAnagrafica.IsReadOnly = true;
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuna);
+					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Cliente);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Leads);
+					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore;
@@ -286,7 +286,7 @@ namespace Pellarex.Magazzino
 					break;
 
 				case TipologiaDocumento.PackingList:
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuna);
+					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
 									
 					// With the subcontractor module licensed, Fornitore stays selectable and
 					// OnDataChanged_TipoAnagrafica then points the lookup at subcontractors
@@ -301,7 +301,7 @@ namespace Pellarex.Magazzino
 						this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore);
 					}
 					
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Leads);
+					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Cliente;
@@ -326,11 +326,11 @@ namespace Pellarex.Magazzino
 					
 				case TipologiaDocumento.ChiusuraCarico:
 					this.TipoAnagrafica.IsReadOnly = false;
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Leads);
+					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
 				
 					// Unlike the other types, the current party type is kept and only Nessuna is
 					// replaced, defaulting to Terzista. Only Leads is hidden here.
-					if(this.Entity.TipoAnagrafica == Enum.TipoAnagraficaClienteFornitoreLeads.Nessuna)
+					if(this.Entity.TipoAnagrafica == Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno)
 					{
 						this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Terzista;
 					}
@@ -364,9 +364,9 @@ namespace Pellarex.Magazzino
 				case TipologiaDocumento.OrdiniAFornitore:
 				case TipologiaDocumento.DDTRicevuti:
 					this.TipoAnagrafica.IsReadOnly = true;
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuna);
+					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno);
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Cliente);
-					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Leads);
+					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
 					this.TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Terzista);
 
 					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore;
@@ -392,7 +392,7 @@ namespace Pellarex.Magazzino
 
 				default:
 					this.TipoAnagrafica.IsReadOnly = true;
-					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Nessuna;
+					this.Entity.TipoAnagrafica = Enum.TipoAnagraficaClienteFornitoreLeads.Nessuno;
 					this.Entity.TipoFamiglia = TipoFamigliaDocumento.Nessuna;
 
 					this.CopiePerColli.IsReadOnly = true;
@@ -459,7 +459,7 @@ namespace Pellarex.Magazzino
 					this.CategoriaAnagrafica.IsReadOnly = false;
 					break;
 
-				case Enum.TipoAnagraficaClienteFornitoreLeads.Leads:
+				case Enum.TipoAnagraficaClienteFornitoreLeads.Lead:
 					this.Anagrafica.ViewName = "AnagraficaLeads";
 					this.Anagrafica.IsReadOnly = false;
 

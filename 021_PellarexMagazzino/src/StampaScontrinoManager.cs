@@ -92,7 +92,7 @@ namespace Pellarex.Magazzino
                 }
                 else
                 {
-                    ScontrinoDiCortesia.IsReadOnly = mCassa.ModelloCassa == ModelloCassa.Epson_TMU230 || mCassa.ModelloCassa == ModelloCassa.NessunaCassa;
+                    ScontrinoDiCortesia.IsReadOnly = mCassa.ModelloCassa == ModelloCassa.Epson_TMU230 || mCassa.ModelloCassa == ModelloCassa.Nessuno;
                 }
             }
             else
@@ -119,7 +119,7 @@ namespace Pellarex.Magazzino
             mGestioneCassa.Connessione += new StatoConnessione(PuntoVendita_Connessione);
 
             // With no register model the user is told and no connection is attempted.
-            if (Entity.ModelloCassa == ModelloCassa.NessunaCassa)
+            if (Entity.ModelloCassa == ModelloCassa.Nessuno)
             {
                 var TextItem = new TextItem("Cassa non connessa", -1);
                 ClientCommand.ShowUserMessage(TextItem, UserMessageButton.Ok);

@@ -150,7 +150,7 @@ namespace Pellarex.TimeSheet
                                                                                       servizio.UnitaMisuraAcquisto,
                                                                                       fattoreConversione.FattoreConversione,
                                                                                       Enum.TipologiaDocumento.Timesheet,
-                                                                                      Enum.TipoArticolo.ArticoloMagazzino,
+                                                                                      Enum.TipoArticolo.Articolo,
                                                                                       Enum.TipoPrezzoProdotto.PrezzoAcquistiListinoAttivo,
                                                                                       Enum.TipoPrezzoLavorazione.Nessuno,
                                                                                       0,

@@ -223,12 +223,12 @@ namespace Pellarex.Statistiche
                 messageList.Add(new MessageItem("Indicare l'anno di inizio analisi.", -1, "Anno", MessageType.Warning));
             }
 
-            if (MeseDa == RicorrenzaAnnualeMese.None)
+            if (MeseDa == RicorrenzaAnnualeMese.Nessuno)
             {
                 messageList.Add(new MessageItem("Indicare il mese di inizio analisi.", -1, "MeseDa", MessageType.Warning));
             }
 
-            if (MeseA == RicorrenzaAnnualeMese.None)
+            if (MeseA == RicorrenzaAnnualeMese.Nessuno)
             {
                 messageList.Add(new MessageItem("Indicare il mese di fine analisi.", -1, "MeseA", MessageType.Warning));
             }

@@ -474,7 +474,7 @@ namespace Pellarex.Produzione
 			// The header takes the production-depot causale and depot (CausaleWIP, DepositoWIP)
 			// under the names Causale and Deposito.
 			sql.AppendFormat("SELECT TipoAvanzamento = @TipoAvanzamento, IdDoc, Causale = CausaleWIP, Deposito = DepositoWIP, NumeroDocumento, CodCausaleAnaCom, CodCommessa, CodSottoCommessa, Prelievo = PrelievoWIP, GeneraAnaliticaComPrelVers FROM {0} WHERE IsSelected <> 0 AND NoMagazzino = 0 GROUP BY IdDoc, CausaleWIP, DepositoWIP, NumeroDocumento, CodCausaleAnaCom, CodCommessa, CodSottoCommessa, PrelievoWIP, GeneraAnaliticaComPrelVers ", Entity.OrdiniProduzione.TableName);
-			DataParameter paramTipoAvanzamento = new DataParameter("TipoAvanzamento", DataType.Integer, TipoAvanzamento.MovimentoMagazzino);
+			DataParameter paramTipoAvanzamento = new DataParameter("TipoAvanzamento", DataType.Integer, TipoAvanzamento.Prelievo);
 
 			movimentiMagSelezionati = db.ExecuteRead<List<MovimentoMagazzinoAvanzamentoOrdineProduzione>>(sql.ToString(), paramTipoAvanzamento);
 			foreach (MovimentoMagazzinoAvanzamentoOrdineProduzione movimentoMagazzinoAvanzamentoOrdineProduzione in movimentiMagSelezionati)

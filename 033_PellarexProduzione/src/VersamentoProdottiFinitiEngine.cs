@@ -558,7 +558,7 @@ namespace Pellarex.Produzione
             sb.Append("WHERE IsSelected <> 0 GROUP BY IdDoc, CodCausaleCaricoPF, CodDepCaricoPF, NumeroDocumento, ValorizConsuntivo, ValorizConsuntivoFasi, CodCausaleAnaCom, CodCommessa, CodSottoCommessa, PrelievoWIP, GeneraAnaliticaComPrelVers, ");
             sb.Append("CodDepSfrido, CodDepSfrido_GestisceUbicazioni, CodDepSfrido_NumeroCoordinate, CodDepSfrido_UbicazioniFacoltative, CodCausaleSfrido, CodCausaleSfrido_FlagQtaDisponibile, CodCausaleSfrido_MovDaDepADep, TipoValorizzazioneAnalitica, MovimentoAnaliticoDettagliato, ForzaChiusura ");
 
-            DataParameter parTipoAvanzamento = new DataParameter("TipoAvanzamento", DataType.Int, TipoAvanzamento.AvanzamentoOrdineProduzione);
+            DataParameter parTipoAvanzamento = new DataParameter("TipoAvanzamento", DataType.Int, TipoAvanzamento.Ordine);
 
             foreach (MovimentoMagazzinoAvanzamentoOrdineProduzione movimentoMagazzinoAvanzamentoOrdineProduzione in dataDB.ExecuteRead<List<MovimentoMagazzinoAvanzamentoOrdineProduzione>>(sb.ToString(), parTipoAvanzamento))
             {

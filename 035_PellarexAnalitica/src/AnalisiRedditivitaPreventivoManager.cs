@@ -289,7 +289,7 @@ namespace Pellarex.Analitica
 			// Only quotes whose progress state is Commessa and that have GeneraAnalitica set are
 			// offered. When a customer is selected (IdAnagrafica not 0), the list is further
 			// limited to that customer's quotes of type Cliente.
-			DataParameter param = new DataParameter("Stato", "StatoAvanzamento", "ANAPreventiviCommessa", Pellarex.EstroAF.DataType.Integer, Pellarex.EstroAF.Operator.Uguale, StatoAvanzamentoPreventivo.Commessa);
+			DataParameter param = new DataParameter("Stato", "StatoAvanzamento", "ANAPreventiviCommessa", Pellarex.EstroAF.DataType.Integer, Pellarex.EstroAF.Operator.Uguale, StatoAvanzamentoPreventivo.Confermato);
 			browsfilt.Filters.Add(param);
 			if (this.Entity.IdAnagrafica != 0)
 			{

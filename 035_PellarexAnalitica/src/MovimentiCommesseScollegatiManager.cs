@@ -121,7 +121,7 @@ namespace Pellarex.Analitica
                     defaultContoAnalitico =
                         AlbeTorCommon.GetDefaultContoAnaliticoCOM(mServerCommand.AlbeTor,
                             String.Empty,
-                            TipoAnagraficaOperativa.Commesse,
+                            TipoAnagraficaOperativa.Commessa,
                             Entity.TipoRipartizione == TipoRipartoAnalitico.Commessa ? TipoRegistro.Commesse : TipoRegistro.CentriDiCosto,
                             string.Empty, 0,
                             currentRow.CategoriaMerceologica,

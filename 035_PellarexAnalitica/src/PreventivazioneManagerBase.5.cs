@@ -24,7 +24,7 @@ namespace Pellarex.Analitica
                     // Materials are priced in the purchase unit and use that unit's conversion
                     // factor. The service branch uses the base unit and a factor of 1.
                     var fattoreConversone = mServerCommand.AlbeTor.GetFattoreConversioneResult(currentRow.Articolo, prodottoOperativo.UnitaMisuraAcquisto);
-                    currentRow.CostoUnitario = GetDefaultValoreUnitarioCosto(prodottoOperativo.CategoriaMerceologica, GetDataValutazione(currentRow), prodottoOperativo.CodiceProdotto, currentRow.Quantita, prodottoOperativo.UnitaMisuraAcquisto, fattoreConversone.FattoreConversione, Entity.CambioEDI, currentRow.CriterioValorizzazione, currentRow.IdFornitore, Pellarex.Enum.TipoArticolo.MATERIALE, (decimal)currentRow.IdRiga);
+                    currentRow.CostoUnitario = GetDefaultValoreUnitarioCosto(prodottoOperativo.CategoriaMerceologica, GetDataValutazione(currentRow), prodottoOperativo.CodiceProdotto, currentRow.Quantita, prodottoOperativo.UnitaMisuraAcquisto, fattoreConversone.FattoreConversione, Entity.CambioEDI, currentRow.CriterioValorizzazione, currentRow.IdFornitore, Pellarex.Enum.TipoArticolo.Articolo, (decimal)currentRow.IdRiga);
                 }
             }
             else
@@ -34,7 +34,7 @@ namespace Pellarex.Analitica
                     var lavorazioni = this.mServerCommand.AlbeTor.GetProdottiLavorazioni(currentRow.AnagraficaLavorazioni);
                     if (lavorazioni.IsValid)
                     {
-                        currentRow.CostoUnitario = GetDefaultValoreUnitarioCosto(lavorazioni.CategoriaLavorazione, GetDataValutazione(currentRow), lavorazioni.CodiceProdotto, currentRow.Quantita, lavorazioni.UnitaMisuraBase, 1, Entity.CambioEDI, currentRow.CriterioValorizzazione, currentRow.IdFornitore, Pellarex.Enum.TipoArticolo.SERVIZIO, (decimal)currentRow.IdRiga);
+                        currentRow.CostoUnitario = GetDefaultValoreUnitarioCosto(lavorazioni.CategoriaLavorazione, GetDataValutazione(currentRow), lavorazioni.CodiceProdotto, currentRow.Quantita, lavorazioni.UnitaMisuraBase, 1, Entity.CambioEDI, currentRow.CriterioValorizzazione, currentRow.IdFornitore, Pellarex.Enum.TipoArticolo.Servizio, (decimal)currentRow.IdRiga);
                     }
                 }
             }
@@ -208,7 +208,7 @@ namespace Pellarex.Analitica
                         // already set survives a change of processing.
                         if (currentRow.CostoUnitario == decimal.Zero)
                         {
-                            currentRow.CostoUnitario = this.GetDefaultValoreUnitarioCosto(lavorazioni.CategoriaLavorazione, GetDataValutazione(currentRow), lavorazioni.CodiceProdotto, currentRow.Quantita, currentRow.CodUnitaMisura, fattoreConversone.FattoreConversione, Entity.CambioEDI, currentRow.CriterioValorizzazione, currentRow.IdFornitore, Pellarex.Enum.TipoArticolo.SERVIZIO, (decimal)currentRow.IdRiga);
+                            currentRow.CostoUnitario = this.GetDefaultValoreUnitarioCosto(lavorazioni.CategoriaLavorazione, GetDataValutazione(currentRow), lavorazioni.CodiceProdotto, currentRow.Quantita, currentRow.CodUnitaMisura, fattoreConversone.FattoreConversione, Entity.CambioEDI, currentRow.CriterioValorizzazione, currentRow.IdFornitore, Pellarex.Enum.TipoArticolo.Servizio, (decimal)currentRow.IdRiga);
                         }
                     }
                     else
@@ -219,7 +219,7 @@ namespace Pellarex.Analitica
                         if (currentRow.CostoUnitario == decimal.Zero)
                         {
                             // Revenue pricing uses the sales unit and passes 0 as supplier.
-                            currentRow.CostoUnitario = this.GetDefaultValoreUnitarioRicavo(lavorazioni.CategoriaLavorazione, GetDataValutazione(currentRow), lavorazioni.CodiceProdotto, currentRow.Quantita, currentRow.CodUnitaMisura, fattoreConversone.FattoreConversione, Entity.CambioEDI, currentRow.CriterioValorizzazione, 0, Pellarex.Enum.TipoArticolo.SERVIZIO, (decimal)currentRow.IdRiga);
+                            currentRow.CostoUnitario = this.GetDefaultValoreUnitarioRicavo(lavorazioni.CategoriaLavorazione, GetDataValutazione(currentRow), lavorazioni.CodiceProdotto, currentRow.Quantita, currentRow.CodUnitaMisura, fattoreConversone.FattoreConversione, Entity.CambioEDI, currentRow.CriterioValorizzazione, 0, Pellarex.Enum.TipoArticolo.Servizio, (decimal)currentRow.IdRiga);
                         }
                     }
                     currentRow.LavorazioneEsterna = lavorazioni.CategoriaLavorazione;
@@ -276,7 +276,7 @@ namespace Pellarex.Analitica
                 {
                     if (currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDOI || currentRow.TipologiaMovimento == Pellarex.Enum.TipoMovimentoAnalitico.MDO)
                     {
-                        currentRow.CostoUnitario = ApplicaImposta(lavorazioni.CostoManodopera, Pellarex.Enum.TipoArticolo.PERSONALE, (decimal)currentRow.IdRiga);
+                        currentRow.CostoUnitario = ApplicaImposta(lavorazioni.CostoManodopera, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
                     }
                     else
                     {
@@ -309,17 +309,17 @@ namespace Pellarex.Analitica
                         currentRow.CostoUnitario = ApplicaImposta(lavorazioni.CostoUnitario, Pellarex.Enum.TipoArticolo.MACCHINARIO, (decimal)currentRow.IdRiga);
                         break;
                     case Pellarex.Enum.TipoLavorazionePreventivo.LAV_ESTERNE:
-                        currentRow.CostoUnitario = ApplicaImposta(lavorazioni.CostoUnitario, Pellarex.Enum.TipoArticolo.SERVIZIO, (decimal)currentRow.IdRiga);
+                        currentRow.CostoUnitario = ApplicaImposta(lavorazioni.CostoUnitario, Pellarex.Enum.TipoArticolo.Servizio, (decimal)currentRow.IdRiga);
                         break;
                     case Pellarex.Enum.TipoLavorazionePreventivo.MDO:
-                        currentRow.CostoUnitario = ApplicaImposta(lavorazioni.CostoUnitario, Pellarex.Enum.TipoArticolo.PERSONALE, (decimal)currentRow.IdRiga);
+                        currentRow.CostoUnitario = ApplicaImposta(lavorazioni.CostoUnitario, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
                         break;
                 }
             }
             OnDataSlaveChanged_CostoUnitario(currentRow);
             // For services, the unit of measure and valuation criterion are set after the cost has
             // been recalculated.
-            if (lavorazioni.TipologiaArticolo == Pellarex.Enum.TipoArticolo.SERVIZIO)
+            if (lavorazioni.TipologiaArticolo == Pellarex.Enum.TipoArticolo.Servizio)
             {
                 currentRow.CodUnitaMisura = lavorazioni.UnitaMisura;
                 currentRow.CriterioValorizzazione = (Int16)Entity.ParametriAnaliticaEDI.TipoDefaultValoreUnitarioLavorazioni;
@@ -340,7 +340,7 @@ namespace Pellarex.Analitica
         {
             if (ruoloPersonale.IsValid)
             {
-                currentRow.CostoUnitario = this.ApplicaImposta(ruoloPersonale.CostoOrario, Pellarex.Enum.TipoArticolo.PERSONALE, (decimal)currentRow.IdRiga);
+                currentRow.CostoUnitario = this.ApplicaImposta(ruoloPersonale.CostoOrario, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
                 // The cost now comes from the role, so the worker is cleared.
                 currentRow.Operaio = string.Empty;
                 OnDataSlaveChanged_CostoUnitario(currentRow);
@@ -450,8 +450,8 @@ namespace Pellarex.Analitica
                 // Every path that changes the unit cost or hourly revenue ends here.
                 // ApplicaImposta is applied with PERSONALE for every row type, and this includes
                 // values that callers have already passed through ApplicaImposta.
-                currentRow.CostoUnitario = ApplicaImposta(currentRow.CostoUnitario, Pellarex.Enum.TipoArticolo.PERSONALE, (decimal)currentRow.IdRiga);
-                currentRow.RicavoOrario = ApplicaImposta(currentRow.RicavoOrario, Pellarex.Enum.TipoArticolo.PERSONALE, (decimal)currentRow.IdRiga);
+                currentRow.CostoUnitario = ApplicaImposta(currentRow.CostoUnitario, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
+                currentRow.RicavoOrario = ApplicaImposta(currentRow.RicavoOrario, Pellarex.Enum.TipoArticolo.Manodopera, (decimal)currentRow.IdRiga);
             });
             // The amount is rebuilt from the unit value after both assignments above. Totals are
             // recalculated only after that, so they see the new amount.

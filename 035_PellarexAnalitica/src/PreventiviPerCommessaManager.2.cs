@@ -66,7 +66,7 @@ namespace Pellarex.Analitica
                 case "SbloccaPreventivo":
                     // Unlocking puts the estimate back into the in-progress state and unlocks the
                     // state field before the fields are re-enabled.
-                    Entity.StatoAvanzamento = StatoAvanzamentoPreventivo.PrevenotivoInLavorazione;
+                    Entity.StatoAvanzamento = StatoAvanzamentoPreventivo.InStudio;
                     StatoAvanzamento.IsReadOnly = false;
                     AbilitaCampi();
                     break;
@@ -105,7 +105,7 @@ namespace Pellarex.Analitica
 
                     // A final estimate has its state locked. It can be reopened only through
                     // SbloccaPreventivo, which resets the state and re-enables the fields.
-                    if (Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.PreventivoDefinitivo)
+                    if (Entity.StatoAvanzamento == StatoAvanzamentoPreventivo.Definitivo)
                     {
                         StatoAvanzamento.IsReadOnly = true;
                     }
@@ -136,7 +136,7 @@ namespace Pellarex.Analitica
                     {
                         // Leads and customers are read from different registries, chosen by
                         // TipoAnagrafica.
-                        AnagraficaOperativa anagraficaOperativa = AlbeTorCommon.GetAnagraficaOperativa(mServerCommand.AlbeTor, Entity.TipoAnagrafica == TipoAnagrafica.Lead ? TipoAnagraficaOperativa.Lead : TipoAnagraficaOperativa.Cliente, Entity.IdAnagrafica);
+                        AnagraficaOperativa anagraficaOperativa = AlbeTorCommon.GetAnagraficaOperativa(mServerCommand.AlbeTor, Entity.TipoAnagrafica == TipoAnagrafica.Lead ? TipoAnagraficaOperativa.Leads : TipoAnagraficaOperativa.Cliente, Entity.IdAnagrafica);
 
                         AliquotaIva aliquotaIva = null;
                         // The VAT rate is looked up only for a valid registry entry with a rate

@@ -111,12 +111,12 @@ namespace Pellarex.Common
                         }
                         else
                         {
-                            righeSostituzione = (AlbeTorProduzione.GetRigheDettagliRigaAvanzamentoOrdineProduzioneResult(AlbeTor, parametri.IdDocumentoCollegato, parametri.IdRigaDocumentoCollegata, Enum.TipoAvanzamento.CaricoFinito)).DettagliMovimentazione;
+                            righeSostituzione = (AlbeTorProduzione.GetRigheDettagliRigaAvanzamentoOrdineProduzioneResult(AlbeTor, parametri.IdDocumentoCollegato, parametri.IdRigaDocumentoCollegata, Enum.TipoAvanzamento.Versamento)).DettagliMovimentazione;
                         }
                     }
                     else
                     {
-                        righeSostituzione = (AlbeTorProduzione.GetRigheDettagliRigaMovimentoVersamentoResult(AlbeTor, parametri.IdDocumento, parametri.IdRiga, Enum.TipoAvanzamento.CaricoFinito)).DettagliMovimentazione;
+                        righeSostituzione = (AlbeTorProduzione.GetRigheDettagliRigaMovimentoVersamentoResult(AlbeTor, parametri.IdDocumento, parametri.IdRiga, Enum.TipoAvanzamento.Versamento)).DettagliMovimentazione;
                     }
                 }
             }

@@ -34,7 +34,7 @@ namespace Pellarex.Cespiti
 			base.PrepareUpdate();
 			// Every saved asset record is set to the intangible article type, whatever value the
 			// entity held.
-			Entity.TipologiaArticolo = TipoArticolo.Intangibile;
+			Entity.TipologiaArticolo = TipoArticolo.Cespite;
 		}
 		#endregion
 		#region Read
@@ -45,7 +45,7 @@ namespace Pellarex.Cespiti
 
 			// A new record defaults to no Intrastat data and standard depreciation.
 			Entity.DatiIntrastatCespiti.NonGenerareDatiIntrastat = true;
-			Entity.TipoAmmortamento = TipoAmmortamentoFiscaleFinanziario.Standard;
+			Entity.TipoAmmortamento = TipoAmmortamentoFiscaleFinanziario.Fiscale;
 
 			return Entity;
 		}

@@ -508,7 +508,7 @@ namespace Pellarex.Cespiti
 								rigaFiscale.QuotaAmmortamentoOrdinario = rigaFiscale.ValoreResiduoFiscale;
 								rigaFiscale.PercentualeFiscale = UtilityCespiti.CalcolaPercentuale(rigaFiscale.QuotaAmmortamentoOrdinario, rigaFiscale.CostoStoricoVisualizzato);
 								rigaFiscale.Residuo = 0;
-								rigaFiscale.TipologiaAmmortamento = integrale ? TipoAmmortamento.AmmortamentoIntegrale : TipoAmmortamento.AmmortamentoAEsaurimento;
+								rigaFiscale.TipologiaAmmortamento = integrale ? TipoAmmortamento.Integrale : TipoAmmortamento.AmmortamentoAEsaurimento;
 								// A write-off always clears any suspension on the row.
 								rigaFiscale.AmmortamentoSospeso = false;
 							}else if(integrale)
@@ -538,7 +538,7 @@ namespace Pellarex.Cespiti
 							}
 							if (flagIntegrale) {
 								rigaCivilistica.QuotaAmmortamentoCivilistica = rigaCivilistica.ValoreResiduoCivilistico;
-								rigaCivilistica.TipologiaAmmortamento = integrale ? TipoAmmortamento.AmmortamentoIntegrale : TipoAmmortamento.AmmortamentoAEsaurimento;
+								rigaCivilistica.TipologiaAmmortamento = integrale ? TipoAmmortamento.Integrale : TipoAmmortamento.AmmortamentoAEsaurimento;
 								// Days and end of useful life are worked out only for categories
 								// managed by useful life. Other categories keep them as read.
 								if (CiA.CategoriaEDI.GestitoAVitaUtile) {
@@ -597,7 +597,7 @@ namespace Pellarex.Cespiti
 							if (flagIntegrale) {
 								rigaFinanziaria.QuotaAmmortamentoFinanziario = rigaFinanziaria.ValoreResiduoFinanziario;
 								rigaFinanziaria.Residuo = 0;
-								rigaFinanziaria.TipologiaAmmortamento = integrale ? TipoAmmortamento.AmmortamentoIntegrale : TipoAmmortamento.AmmortamentoAEsaurimento;
+								rigaFinanziaria.TipologiaAmmortamento = integrale ? TipoAmmortamento.Integrale : TipoAmmortamento.AmmortamentoAEsaurimento;
 								rigaFinanziaria.AmmortamentoSospeso = false;
 							} else {	
 								rigaFinanziaria.QuotaAmmortamentoFinanziario = 0;

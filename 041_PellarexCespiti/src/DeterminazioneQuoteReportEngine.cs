@@ -301,7 +301,7 @@ namespace Pellarex.Cespiti
             {
                 items.Add(new TextItem(string.Format("Data Acquisizione a: {0}", Entity.DataAcquisizioneA.ToString(formatInfo)), -1));
             }
-            if (Entity.TipoAmmtoSelezionato != TipoAmmortamento.Vuoto)
+            if (Entity.TipoAmmtoSelezionato != TipoAmmortamento.Nessuno)
             {
                 items.Add(new TextItem(string.Format("Tipologia Ammortamento: {0}", Entity.TipoAmmtoSelezionato), -1));
             }

@@ -169,7 +169,7 @@ namespace Pellarex.Cespiti
 				}
 
 				fEntity.ManutenzioneOrdinaria = false;
-				fEntity.TipoAmmortamento = TipoAmmortamentoFiscaleFinanziario.Standard;
+				fEntity.TipoAmmortamento = TipoAmmortamentoFiscaleFinanziario.Fiscale;
 				fEntity.Descrizione = riga.Descrizione;
 				fEntity.Categoria = riga.Categoria;
 				fEntity.SetCategoriaCespite(AlbeTorCommon.GetCategorieCespiti(AlbeTor, riga.Categoria));

@@ -38,7 +38,7 @@ namespace Pellarex.Cespiti
             QuoteAmmortamentoResult quoteResult = new QuoteAmmortamentoResult();
             // Quotas already carried in Parametri are reused as they are; only when absent are
             // they computed by the data layer.
-            if (Entity.Parametri.TipoAmmortamento == Pellarex.Enum.TipoAmmortamentoFiscaleFinanziario.FISCALE)
+            if (Entity.Parametri.TipoAmmortamento == Pellarex.Enum.TipoAmmortamentoFiscaleFinanziario.Fiscale)
             {
                 if (Entity.Parametri.quoteFiscali == null)
                 {

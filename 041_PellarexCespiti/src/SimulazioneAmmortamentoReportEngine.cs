@@ -181,7 +181,7 @@ namespace Pellarex.Cespiti
             StringBuilder sqlQuery = new StringBuilder();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@AmmortamentoFinanziario", DataType.Integer, Enum.TipoAmmortamentoFiscaleFinanziario.AmmortamentoFinanziario));
+            parameters.Add(new DataParameter("@AmmortamentoFinanziario", DataType.Integer, Enum.TipoAmmortamentoFiscaleFinanziario.Finanziario));
 
             sqlQuery.AppendFormat("DELETE FROM {0} ", nomeTabella);
             sqlQuery.Append("WHERE TipoAcquisizione <> @AmmortamentoFinanziario ");
@@ -197,7 +197,7 @@ namespace Pellarex.Cespiti
             StringBuilder sqlQuery = new StringBuilder();
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("@AmmortamentoFinanziario", DataType.Integer, Enum.TipoAmmortamentoFiscaleFinanziario.AmmortamentoFinanziario));
+            parameters.Add(new DataParameter("@AmmortamentoFinanziario", DataType.Integer, Enum.TipoAmmortamentoFiscaleFinanziario.Finanziario));
 
             sqlQuery.AppendFormat("DELETE FROM {0} ", nomeTabella);
             sqlQuery.Append("WHERE TipoAcquisizione = @AmmortamentoFinanziario ");

@@ -102,7 +102,7 @@ namespace Pellarex.Magazzino
                         btnNonRiscosso.IsEnabled = puntoVenditaPagamentoParam.Cassa.TipoPagamentoNonRiscosso != TipoPagamentoCassa.Nessuno;
                         // The courtesy receipt is offered for every register model except Epson
                         // and Nessuno.
-                        btnScontrinoDiCortesia.IsEnabled = puntoVenditaPagamentoParam.Cassa.ModelloCassa != ModelloCassa.Epson && puntoVenditaPagamentoParam.Cassa.ModelloCassa != ModelloCassa.Nessuno;
+                        btnScontrinoDiCortesia.IsEnabled = puntoVenditaPagamentoParam.Cassa.ModelloCassa != ModelloCassa.Epson_TMU230 && puntoVenditaPagamentoParam.Cassa.ModelloCassa != ModelloCassa.Nessuno;
                         btnBuonoPasto.IsEnabled = puntoVenditaPagamentoParam.Cassa.TipoPagamentoBuonoPasto != TipoPagamentoCassa.Nessuno;
                         // Segue fattura needs Non riscosso to be allowed on the register and a
                         // positive IdAnagrafica.

@@ -106,7 +106,7 @@ namespace Pellarex.Magazzino
             }
             this.mGestioneCassa.Connessione += this.PuntoVendita_Connessione;
             string mMessaggioConnessione = string.Empty;
-            if (Entity.Cassa == null || Entity.Cassa.ModelloCassa == Enum.ModelloCassa.NessunaCassa)
+            if (Entity.Cassa == null || Entity.Cassa.ModelloCassa == Enum.ModelloCassa.Nessuno)
             {
                 this.Entity.MessaggioCassa = "Cassa Non Connessa";
                 this.txtMessaggioCassa.Background = Brushes.Red;

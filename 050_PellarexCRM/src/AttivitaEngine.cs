@@ -140,7 +140,7 @@ namespace Pellarex.CRM
             if (Entity.IdAnagrafica != 0 && !string.IsNullOrWhiteSpace(Entity.Subject))
 			{
 				IAnagrafica ana = null;
-				if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Leads)
+				if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
 				{
 					ana = Common.AlbeTorCommon.GetAnagraficaLeads(AlbeTor, Entity.IdAnagrafica);
 				}
@@ -160,7 +160,7 @@ namespace Pellarex.CRM
 			}
 			// PrepareUpdate stores Nothing when there is no registry, and it is shown again as
 			// Tutti.
-			if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Nothing)
+			if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Nessuno)
 			{
 				Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Tutti;
 			}
@@ -304,7 +304,7 @@ namespace Pellarex.CRM
 				Entity.StatoChiusura = StatoChiusuraAttivitaOpportunita.Aperta;
 			}
 
-			if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Nothing)
+			if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Nessuno)
 			{
 				Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Tutti;
 			}
@@ -327,15 +327,15 @@ namespace Pellarex.CRM
 			{
 				switch (Entity.TipoAnagrafica)
 				{
-					case TipoAnagraficaClienteFornitoreLeads.Clienti:
+					case TipoAnagraficaClienteFornitoreLeads.Cliente:
 						Entity.CodiceUnivoco = "C" + Entity.IdAnagrafica.ToString();
 						break;
 
-					case TipoAnagraficaClienteFornitoreLeads.Fornitori:
+					case TipoAnagraficaClienteFornitoreLeads.Fornitore:
 						Entity.CodiceUnivoco = "F" + Entity.IdAnagrafica.ToString();
 						break;
 
-					case TipoAnagraficaClienteFornitoreLeads.Leads:
+					case TipoAnagraficaClienteFornitoreLeads.Lead:
 						Entity.CodiceUnivoco = "L" + Entity.IdAnagrafica.ToString();
 						break;
 				}
@@ -418,12 +418,12 @@ namespace Pellarex.CRM
 			// Nothing.
 			if (Entity.IdAnagrafica == 0 && Entity.TipoDocumento != TipologiaDocumento.NoteSpese)
 			{
-				Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Nothing;
+				Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Nessuno;
 			}
 			else
 			{
 				IAnagrafica ana = null;
-				if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Leads)
+				if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
 				{
 					ana = Common.AlbeTorCommon.GetAnagraficaLeads(AlbeTor, Entity.IdAnagrafica);
 				}

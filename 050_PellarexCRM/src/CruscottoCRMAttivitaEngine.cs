@@ -110,13 +110,13 @@ namespace Pellarex.CRM
 				{
 					switch (Entity.TipoAnagrafica)
 					{
-						case TipoAnagraficaClienteFornitoreLeads.Clienti:
+						case TipoAnagraficaClienteFornitoreLeads.Cliente:
 							Entity.CodiceUnivoco = $"C{Entity.IdAnagrafica}";
 							break;
-						case TipoAnagraficaClienteFornitoreLeads.Fornitori:
+						case TipoAnagraficaClienteFornitoreLeads.Fornitore:
 							Entity.CodiceUnivoco = $"F{Entity.IdAnagrafica}";
 							break;
-						case TipoAnagraficaClienteFornitoreLeads.Leads:
+						case TipoAnagraficaClienteFornitoreLeads.Lead:
 							Entity.CodiceUnivoco = $"L{Entity.IdAnagrafica}";
 							break;
 					}

@@ -67,10 +67,10 @@ namespace Pellarex.CRM
 				{
 					switch (Entity.TipoAnagrafica)
 					{
-						case TipoAnagraficaClienteFornitoreLeads.Clienti:
+						case TipoAnagraficaClienteFornitoreLeads.Cliente:
 							Entity.CodiceUnivoco = $"C{Entity.IdAnagrafica}";
 							break;
-						case TipoAnagraficaClienteFornitoreLeads.Leads:
+						case TipoAnagraficaClienteFornitoreLeads.Lead:
 							Entity.CodiceUnivoco = $"L{Entity.IdAnagrafica}";
 							break;
 					}

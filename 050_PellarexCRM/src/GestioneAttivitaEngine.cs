@@ -94,7 +94,7 @@ namespace Pellarex.CRM
         {
             base.ReadFromTemplate(templateName);
             // Templates saved without a type default to activities, as in Read.
-            if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.NonSpecificato)
+            if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Nessuno)
             {
                 Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Attivita;
             }
@@ -110,7 +110,7 @@ namespace Pellarex.CRM
                     case TipoAnagraficaClienteFornitoreLeads.Fornitore:
                         Entity.CodiceUnivoco = "F" + Entity.IdAnagrafica.ToString();
                         break;
-                    case TipoAnagraficaClienteFornitoreLeads.Leads:
+                    case TipoAnagraficaClienteFornitoreLeads.Lead:
                         Entity.CodiceUnivoco = "L" + Entity.IdAnagrafica.ToString();
                         break;
                     default:
@@ -550,7 +550,7 @@ namespace Pellarex.CRM
             DataParameters parameters = Entity.GetDataParameters(currentSate);
             // The procedure receives NonSpecificato in place of Attivita. Any other subject type
             // is passed as it is.
-            parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Attivita ? TipoAnagraficaClienteFornitoreLeads.NonSpecificato : Entity.TipoAnagrafica)));
+            parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Attivita ? TipoAnagraficaClienteFornitoreLeads.Nessuno : Entity.TipoAnagrafica)));
             
             parameters.Add(new DataParameter("UtenteLogin", DataType.String, UserContext.Current.User));
             

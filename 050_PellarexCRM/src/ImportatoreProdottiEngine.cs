@@ -45,7 +45,7 @@ namespace Pellarex.CRM
             if (myParam != null)
             {
                 Entity.ImportatoreDaOpi = myParam.ImportatoreDaOpi;
-                Entity.StatoOrdine = StatoChiusuraDocumentoReport.Aperto;
+                Entity.StatoOrdine = StatoChiusuraDocumentoReport.Aperta;
             }
 
             return Entity; 

@@ -40,7 +40,7 @@ namespace Pellarex.CRM
         protected override AbstractWizardEntity Read()
         {
             base.Read();
-            Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.ClientiEFornitori; // inibisce il combo nella primapagina
+            Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.ClientiFornitori; // inibisce il combo nella primapagina
             Entity.GeneraAttivitaInvioMail = true;   // l' utente può decidere se registrare l'attività nel calendario
 
             // Activities use the "MAIL" label, but only if it exists. Otherwise the label stays
@@ -80,9 +80,9 @@ namespace Pellarex.CRM
         {
             base.ReadFromTemplate(templateName);
             // Templates saved without a type fall back to the combined type, as in Read.
-            if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.None)
+            if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Nessuno)
             {
-                Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.ClientiEFornitori; // inibisce il combo nella primapagina
+                Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.ClientiFornitori; // inibisce il combo nella primapagina
             }
 
             if (Entity.IdAnagrafica != 0 &&
@@ -90,13 +90,13 @@ namespace Pellarex.CRM
             {
                 switch (Entity.TipoAnagrafica)
                 {
-                    case TipoAnagraficaClienteFornitoreLeads.Clienti:
+                    case TipoAnagraficaClienteFornitoreLeads.Cliente:
                         // The unique code is a type letter plus the id, as in Clienti 42 giving
                         // "C42". It is filled only when missing and the id is set. The combined
                         // type gets no code.
                         Entity.CodiceUnivoco = "C" + Entity.IdAnagrafica.ToString();
                         break;
-                    case TipoAnagraficaClienteFornitoreLeads.Fornitori:
+                    case TipoAnagraficaClienteFornitoreLeads.Fornitore:
                         Entity.CodiceUnivoco = "F" + Entity.IdAnagrafica.ToString();
                         break;
                     case TipoAnagraficaClienteFornitoreLeads.Lead:
@@ -745,13 +745,13 @@ namespace Pellarex.CRM
             parameters.Add(new DataParameter("UtenteLogin", DataType.Char, UserContext.Current.User));
             // The stored procedure receives None for the combined clients-and-suppliers choice,
             // and the single type otherwise.
-            parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.ClientiEFornitori? TipoAnagraficaClienteFornitoreLeads.None : Entity.TipoAnagrafica));
+            parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.ClientiFornitori? TipoAnagraficaClienteFornitoreLeads.Nessuno : Entity.TipoAnagrafica));
             TempTable anagrafiche = this.CreateTempTableSP<AnagrafichePianificazioneAttivita>("Anagrafiche", "CRMRicercaAnagrafiche", parameters, "TipoAnagrafica ASC, RagioneSociale ASC");
             // With a single registry type and dynamic filters, a second table is built from the
             // procedure's result. That result is joined to the registry tables for that type,
             // where Leads use the CRM tables, and then filtered.
-            if (Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.None &&
-                Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.ClientiEFornitori &&
+            if (Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Nessuno &&
+                Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.ClientiFornitori &&
                 Entity.FiltriRicerca != null &&
                 Entity.FiltriRicerca.Count > 0
                 )
@@ -767,11 +767,11 @@ namespace Pellarex.CRM
                 string anagraficaCliForTableOrAlias = string.Empty;
                 switch (Entity.TipoAnagrafica)
                 {
-                    case TipoAnagraficaClienteFornitoreLeads.Clienti:
+                    case TipoAnagraficaClienteFornitoreLeads.Cliente:
                         anagraficaTableOrAlias = "STDAnagrafiche";
                         anagraficaCliForTableOrAlias = "STDAnagraficaClienti";
                         break;
-                    case TipoAnagraficaClienteFornitoreLeads.Fornitori:
+                    case TipoAnagraficaClienteFornitoreLeads.Fornitore:
                         anagraficaTableOrAlias = "STDAnagrafiche";
                         anagraficaCliForTableOrAlias = "STDAnagraficaFornitori";
                         break;
@@ -939,8 +939,8 @@ namespace Pellarex.CRM
             sql.Append("SELECT TDOC.IdAnagrafica ");
             // Clients and leads are searched in the ATT document tables. Every other type,
             // suppliers included, is searched in the PAS tables.
-            sql.AppendFormat("FROM {0} TDOC ", this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Clienti || this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead ? "ATTDocTeste" : "PASDocTeste");
-            sql.AppendFormat("INNER JOIN {0} R ON TDOC.IdDoc = R.IdDoc ", this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Clienti || this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead ? "ATTDocRighe" : "PASDocRighe");
+            sql.AppendFormat("FROM {0} TDOC ", this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente || this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead ? "ATTDocTeste" : "PASDocTeste");
+            sql.AppendFormat("INNER JOIN {0} R ON TDOC.IdDoc = R.IdDoc ", this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente || this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead ? "ATTDocRighe" : "PASDocRighe");
             sql.Append("LEFT JOIN MAGAnagraficaArticoli A ON R.CodArt = A.CodArt ");
             // This is a correlated subquery on the outer alias T. Each active row calls this
             // method, so the shared parameters serve all rows.
@@ -1573,10 +1573,10 @@ namespace Pellarex.CRM
 
             switch (Entity.TipoAnagrafica)
             {
-                case TipoAnagraficaClienteFornitoreLeads.Clienti:
+                case TipoAnagraficaClienteFornitoreLeads.Cliente:
                     tipoAnagrafica = "Cliente";
                     break;
-                case TipoAnagraficaClienteFornitoreLeads.Fornitori:
+                case TipoAnagraficaClienteFornitoreLeads.Fornitore:
                     tipoAnagrafica = "Fornitore";
                     break;
                 case TipoAnagraficaClienteFornitoreLeads.Lead:

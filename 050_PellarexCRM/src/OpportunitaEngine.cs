@@ -44,7 +44,7 @@ namespace Pellarex.CRM
             Entity.Id = Guid.NewGuid().ToString();
             Entity.DataInizio = UserContext.Current.DataApplicazione;
             Entity.DataFine = UserContext.Current.DataApplicazione;
-            Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.NonDefinito;
+            Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Nessuno;
             // The number shown on a new record is the current SysCounters value plus one, read
             // without advancing the counter. If there is no CRMOpportunita row the reader returns
             // 0, so the first number is 1. For example, a counter of 41 shows 42.
@@ -345,7 +345,7 @@ namespace Pellarex.CRM
                     case TipoAnagraficaClienteFornitoreLeads.Fornitore:
                         Entity.CodiceUnivoco = "F" + Entity.IdAnagrafica.ToString();
                         break;
-                    case TipoAnagraficaClienteFornitoreLeads.Leads:
+                    case TipoAnagraficaClienteFornitoreLeads.Lead:
                         Entity.CodiceUnivoco = "L" + Entity.IdAnagrafica.ToString();
                         break;
                     default:
@@ -364,7 +364,7 @@ namespace Pellarex.CRM
             if (Entity.IdAnagrafica > 0)
             {
                 IAnagrafica anagrafica = null;
-                if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Leads)
+                if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
                 {
                     anagrafica = AlbeTorCommon.GetAnagraficaLeads(this.AlbeTor, Entity.IdAnagrafica);
                 }
@@ -374,7 +374,7 @@ namespace Pellarex.CRM
                 }
                 if (anagrafica.IsValid)
                 {
-                    if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Leads)
+                    if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
                     {
                         Entity.Categoria = ((AnagraficaLeads)anagrafica).Categoria; 
                     }
@@ -401,7 +401,7 @@ namespace Pellarex.CRM
         private void CheckUpdate_Blocco(MessageList messageList)
         {
             AnagraficaOperativa anagrafica;
-            if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Leads)
+            if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
             {
                 anagrafica = AlbeTorCommon.GetAnagraficaOperativa(this.AlbeTor, TipoAnagraficaOperativa.Leads, Entity.IdAnagrafica);
             }
@@ -416,7 +416,7 @@ namespace Pellarex.CRM
 
             // Leads skip the block check entirely. This return must stay ahead of the casts to
             // AnagraficaCliente below, which hold only for non-lead records.
-            if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Leads)
+            if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
             {
                 return;
             }
@@ -629,7 +629,7 @@ namespace Pellarex.CRM
                 if (Entity.IdAnagrafica > 0)
                 {
                     IAnagrafica anagraficaEnt = null;
-                    if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Leads)
+                    if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
                     {
                         anagraficaEnt = AlbeTorCommon.GetAnagraficaLeads(this.AlbeTor, Entity.IdAnagrafica);
                     }
@@ -733,7 +733,7 @@ namespace Pellarex.CRM
                         string anagrafica = DataTableHelper.GetField<string>(dt.Rows[0], "RagioneSociale");
 
                         IAnagrafica anagraficaEnt = null;
-                        if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Leads)
+                        if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead)
                         {
                             anagraficaEnt = AlbeTorCommon.GetAnagraficaLeads(this.AlbeTor, Entity.IdAnagrafica);
                         }

@@ -39,7 +39,7 @@ namespace Pellarex.CRM
             base.Read();
 
             // Imposta il valore di default
-            this.Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.entrambi;
+            this.Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.ClientiFornitori;
 
             // By default, planning starts on the day after the application date.
             this.Entity.DataInizioPianificazione = UserContext.Current.DataApplicazione.AddDays(1);
@@ -73,9 +73,9 @@ namespace Pellarex.CRM
         {
             base.ReadFromTemplate(templateName);
             // A template with nd is treated as both types.
-            if (this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.nd)
+            if (this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Nessuno)
             {
-                this.Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.entrambi;
+                this.Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.ClientiFornitori;
             }
 
             // When the template gives an id but no code, the code is built from the type prefix
@@ -868,7 +868,7 @@ namespace Pellarex.CRM
             DataParameters parameters = this.Entity.GetDataParameters(currentSate);
             parameters.Add(new DataParameter("UtenteLogin", DataType.String, UserContext.Current.User));
             // The entity keeps entrambi, but the search procedure receives nd to mean both types.
-            parameters.Add(new DataParameter("TipoAnagrafica", DataType.Integer, this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.entrambi ? TipoAnagraficaClienteFornitoreLeads.nd : this.Entity.TipoAnagrafica));
+            parameters.Add(new DataParameter("TipoAnagrafica", DataType.Integer, this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.ClientiFornitori ? TipoAnagraficaClienteFornitoreLeads.Nessuno : this.Entity.TipoAnagrafica));
 
             TempTable anagrafiche = this.CreateTempTableSP<AnagrafichePianificazioneAttivita>("Anagrafiche", "CRMRicercaAnagrafiche", parameters,
                 "TipoAnagrafica ASC, RagioneSociale ASC");

@@ -57,7 +57,7 @@ namespace Pellarex.DistintaBase
 
             ParametriAziendaDistintaBase iParametriAziendaDistintaBase = AlbeTorCommon.GetParametriAziendaDistintaBase(AlbeTor);
 
-            iParameters.Add(new DataParameter("TipoArticolo", DataType.Int, TipoArticolo.Fase));
+            iParameters.Add(new DataParameter("TipoArticolo", DataType.Int, TipoArticolo.LavorazioneInterna));
 
             // InDistinta defers to the phase type stored on the article. If no phase article
             // matches, the type stays InDistinta.

@@ -61,7 +61,7 @@ namespace Pellarex.Vendite
             {
                 List<StatoChiusuraDocumento> statoChiusuraList = new List<StatoChiusuraDocumento>();
 
-                if (StatoDocumento == StatoDocumentoDDT.Aperto)
+                if (StatoDocumento == StatoDocumentoDDT.NonFatturato)
                 {
                     statoChiusuraList.Add(StatoChiusuraDocumento.Aperto);
                     statoChiusuraList.Add(StatoChiusuraDocumento.Chiuso);

@@ -55,7 +55,7 @@ namespace Pellarex.Vendite
 
 				switch (this.StatoDocumento)
 				{
-					case StatoDocumentoDDT.Bozza:
+					case StatoDocumentoDDT.NonFatturato:
 						statoChiusuraArray.Add(StatoChiusuraDocumento.Aperto);
 						statoChiusuraArray.Add(StatoChiusuraDocumento.ChiusuraForzata);
 						break;

@@ -67,7 +67,7 @@ namespace Pellarex.Vendite
             get
             {
                 List<StatoChiusuraDocumento> temp = new List<StatoChiusuraDocumento>();
-                if (StatoDocumento == StatoDocumentoDDT.Emesso)
+                if (StatoDocumento == StatoDocumentoDDT.NonFatturato)
                 {
                     temp.Add(StatoChiusuraDocumento.Aperto);
                     temp.Add(StatoChiusuraDocumento.Chiuso);

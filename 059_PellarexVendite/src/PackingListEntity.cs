@@ -896,7 +896,7 @@ namespace Pellarex.Vendite
             // Details are optional while the document is Provvisorio and mandatory in every other
             // state. Call this again after StatoDocumento changes.
             bool dettaglioObbligatorio = false;
-            if (StatoDocumento == StatoPackingList.Provvisorio)
+            if (StatoDocumento == StatoPackingList.Aperto)
             {
                 dettaglioObbligatorio = false;
             }
@@ -1602,7 +1602,7 @@ namespace Pellarex.Vendite
         {
             // A Provvisorio document always passes the coordinate check. Other states use the base
             // rule.
-            return StatoDocumento == StatoPackingList.Provvisorio ? true : base.CheckPresenzaCoordinate(riga);
+            return StatoDocumento == StatoPackingList.Aperto ? true : base.CheckPresenzaCoordinate(riga);
         }
 
         #region Validazioni

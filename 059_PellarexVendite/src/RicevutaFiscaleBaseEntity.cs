@@ -73,7 +73,7 @@ namespace Pellarex.Vendite
         /// </summary>
         public override bool GeneraScadenze
         {
-            get { return ProprietaEDI.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.Entrambi; }
+            get { return ProprietaEDI.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.ClienteFornitore; }
         }
 
         public override bool GeneraFiscalitaAgevolata

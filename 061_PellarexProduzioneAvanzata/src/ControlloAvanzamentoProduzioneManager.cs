@@ -534,7 +534,7 @@ namespace Pellarex.ProduzioneAvanzata
             riga = this.PrelievoMaterialiSlave.CurrentItem as RigaMateriali;
             if (riga != null)
             {
-                LeggiDettagliRiga(arg, riga, TipoAvanzamento.PrelievoMateriali);
+                LeggiDettagliRiga(arg, riga, TipoAvanzamento.Prelievo);
             }
         }
 
@@ -545,7 +545,7 @@ namespace Pellarex.ProduzioneAvanzata
             if (riga != null)
             {
 
-                LeggiDettagliRiga(arg, riga, TipoAvanzamento.VersamentoProdottoFinito);
+                LeggiDettagliRiga(arg, riga, TipoAvanzamento.Versamento);
             }
         }
         /// <summary>

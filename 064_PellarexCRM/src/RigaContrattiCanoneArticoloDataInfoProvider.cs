@@ -417,7 +417,7 @@ namespace Pellarex.CRM
             {
                 switch (dtbRes.Rows[0].GetField<TipoArticolo>("TipoArticolo"))
                 {
-                    case TipoArticolo.Normale:
+                    case TipoArticolo.Articolo:
                         return TipoRigaDocumento.Prodotto;
                     case TipoArticolo.Servizio:
                         return TipoRigaDocumento.Servizio;

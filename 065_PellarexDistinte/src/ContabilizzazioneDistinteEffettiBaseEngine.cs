@@ -392,7 +392,7 @@ namespace Pellarex.Distinte
         /// instalment is keyed by −IdRiga, which links it to its accounting line until the entry is
         /// saved.
         /// </summary>
-        protected virtual void CreaRigaClienteApertura(PrimaNotaContabileEntity primaNota, RigaScadenza rigaScadenza, int bancaDitta, string numeroDistinta, string contoCliente, TipoOperazione tipoOperazione, TipoAccreditoEffetti tipoPresentazione = TipoAccreditoEffetti.Standard)
+        protected virtual void CreaRigaClienteApertura(PrimaNotaContabileEntity primaNota, RigaScadenza rigaScadenza, int bancaDitta, string numeroDistinta, string contoCliente, TipoOperazione tipoOperazione, TipoAccreditoEffetti tipoPresentazione = TipoAccreditoEffetti.Nessuno)
         {
             PrimaNotaRigaContabile rigaContabile = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaContabile);
@@ -513,7 +513,7 @@ namespace Pellarex.Distinte
         {
             decimal importo = rigaContabile.ImportoDareVB + rigaContabile.ImportoAvereVB;
 
-            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Dare && rigaContabile.ImportoDareVB != decimal.Zero) || (rigaContabile.SezioneBilancio == SezioneBilancio.Avere && rigaContabile.ImportoAvereVB != decimal.Zero))
+            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Attivo && rigaContabile.ImportoDareVB != decimal.Zero) || (rigaContabile.SezioneBilancio == SezioneBilancio.Passivo && rigaContabile.ImportoAvereVB != decimal.Zero))
             {
                 importo *= -1;
             }
@@ -658,7 +658,7 @@ namespace Pellarex.Distinte
         /// returns false. The check uses the day after the due date, the same date used as VAT date
         /// in GeneraIncassoInSospensione.
         /// </summary>
-        protected bool AggiornaSospensioneInsoluto(TipoOperazione tipoOperazione, int idScadenzaoriginale, short rataOriginale, DateTime dataScadenza, TipoAccreditoEffetti tipoPresentazione = TipoAccreditoEffetti.Standard)
+        protected bool AggiornaSospensioneInsoluto(TipoOperazione tipoOperazione, int idScadenzaoriginale, short rataOriginale, DateTime dataScadenza, TipoAccreditoEffetti tipoPresentazione = TipoAccreditoEffetti.Nessuno)
         {
             switch (tipoOperazione)
             {
@@ -775,7 +775,7 @@ namespace Pellarex.Distinte
                 contoPortafoglioGeneraScadenze = false;
                 contoPortafoglioGeneraCdc = false;
                 contoPortafoglioGeneraCom = false;
-                contoPortafoglioSezioneBilancio = SezioneBilancio.Dare;
+                contoPortafoglioSezioneBilancio = SezioneBilancio.Attivo;
                 contoPortafoglioModelloRiparto = String.Empty;
             }
         }

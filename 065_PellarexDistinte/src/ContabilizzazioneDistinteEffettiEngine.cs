@@ -135,7 +135,7 @@ namespace Pellarex.Distinte
 								// SBF batches wait for an outcome and the whole amount is
 								// awaiting. Other batches with fees allowed count as collected at
 								// once. Without fees, every batch is treated as awaiting.
-								if (distinta2.TipoPresentazione == TipoAccreditoEffetti.EffettiSbf)
+								if (distinta2.TipoPresentazione == TipoAccreditoEffetti.Sbf)
 								{
 									distinta2.StatoDistinta = TipologieDistinte.PresentazioneEffettiSbfContabilizzata;
 									distinta2.ImportoEffettiAttesaEsitoVB = primaNota.TotaleDocumentoVB;
@@ -157,7 +157,7 @@ namespace Pellarex.Distinte
 
 							distinta2.DataPresentazione = riga.GetField<DateTime>("DataPresentazione");
 
-							if (distinta2.TipoPresentazione == TipoAccreditoEffetti.EffettiSbf)
+							if (distinta2.TipoPresentazione == TipoAccreditoEffetti.Sbf)
 							{
 								primaNota.DaPresentazioneEffetti = true;
 							}
@@ -170,7 +170,7 @@ namespace Pellarex.Distinte
 						}
 						case TipoOperazione.AccettazioneEffetti:
 						{
-							if (distinta2.TipoPresentazione == TipoAccreditoEffetti.EffettiSbf)
+							if (distinta2.TipoPresentazione == TipoAccreditoEffetti.Sbf)
 							{
 								distinta2.StatoDistinta = TipologieDistinte.AccettazioneEffettiContabilizzata;
 							}
@@ -652,7 +652,7 @@ namespace Pellarex.Distinte
 			parameters.Add("@tipologiaPagamento", DataType.Int32, (short)TipologiaPagamento.Effetto);
 			parameters.Add("@bancaDitta", DataType.Int32, idBancaDitta);
 
-			if (tipoPresentazione == TipoAccreditoEffetti.EffettiSbf)
+			if (tipoPresentazione == TipoAccreditoEffetti.Sbf)
 			{
 				parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Emesso);
 			}
@@ -708,7 +708,7 @@ namespace Pellarex.Distinte
 		{
 			// SBF acceptance leaves instalment states unchanged. Other batches mark their opening
 			// instalments paid, except those in state 4.
-			if (tipoPresentazione == TipoAccreditoEffetti.EffettiSbf) return;
+			if (tipoPresentazione == TipoAccreditoEffetti.Sbf) return;
 
 			StringBuilder sb = new StringBuilder();
 			sb.Append("UPDATE COGScadenze ");
@@ -782,28 +782,28 @@ namespace Pellarex.Distinte
 			bool contoPortafoglioGeneraScadenze = false;
 			bool contoPortafoglioGeneraCdc = false;
 			bool contoPortafoglioGeneraCom = false;
-			Enum.SezioneBilancio contoPortafoglioSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+			Enum.SezioneBilancio contoPortafoglioSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 			string contoPortafoglioModelloRiparto = string.Empty;
 			DateTime contoPortafoglioDataBlocco = DBHelper.NullDateValue;
 
 			string contoEffetti = string.Empty;
 			bool contoEffettiGeneraCdc = false;
 			bool contoEffettiGeneraCom = false;
-			Enum.SezioneBilancio contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+			Enum.SezioneBilancio contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 			string contoEffettiModelloRiparto = string.Empty;
 			DateTime contoEffettiDataBlocco = DBHelper.NullDateValue;
 
 			string contoIncasso = string.Empty;
 			bool contoIncassoGeneraCdc = false;
 			bool contoIncassoGeneraCom = false;
-			Enum.SezioneBilancio contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+			Enum.SezioneBilancio contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 			string contoIncassoModelloRiparto = string.Empty;
 			DateTime contoIncassoDataBlocco = DBHelper.NullDateValue;
 
 			string contoSpese = string.Empty;
 			bool contoSpeseGeneraCdc = false;
 			bool contoSpeseGeneraCom = false;
-			Enum.SezioneBilancio contoSpeseSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+			Enum.SezioneBilancio contoSpeseSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 			string contoSpeseModelloRiparto = string.Empty;
 			short idTipologiaPagamentoPortafoglio = 0;
 			DateTime contoSpeseDataBlocco = DBHelper.NullDateValue;
@@ -907,28 +907,28 @@ namespace Pellarex.Distinte
 			bool contoPortafoglioGeneraScadenze = false;
 			bool contoPortafoglioGeneraCdc = false;
 			bool contoPortafoglioGeneraCom = false;
-			Enum.SezioneBilancio contoPortafoglioSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+			Enum.SezioneBilancio contoPortafoglioSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 			string contoPortafoglioModelloRiparto = string.Empty;
 			DateTime contoPortafoglioDataBlocco = DBHelper.NullDateValue;
 
 			string contoEffetti = string.Empty;
 			bool contoEffettiGeneraCdc = false;
 			bool contoEffettiGeneraCom = false;
-			Enum.SezioneBilancio contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+			Enum.SezioneBilancio contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 			string contoEffettiModelloRiparto = string.Empty;
 			DateTime contoEffettiDataBlocco = DBHelper.NullDateValue;
 
 			string contoIncasso = string.Empty;
 			bool contoIncassoGeneraCdc = false;
 			bool contoIncassoGeneraCom = false;
-			Enum.SezioneBilancio contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+			Enum.SezioneBilancio contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 			string contoIncassoModelloRiparto = string.Empty;
 			DateTime contoIncassoDataBlocco = DBHelper.NullDateValue;
 
 			string contoBancaPerSpese = string.Empty;
 			bool contoBancaPerSpeseGeneraCdc = false;
 			bool contoBancaPerSpeseGeneraCom = false;
-			Enum.SezioneBilancio contoBancaPerSpeseSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+			Enum.SezioneBilancio contoBancaPerSpeseSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 			string contoBancaPerSpeseModelloRiparto = string.Empty;
 			DateTime contoBancaPerSpeseDataBlocco = DBHelper.NullDateValue;
 			short idTipologiaPagamentoPortafoglio = 0;
@@ -1548,14 +1548,14 @@ namespace Pellarex.Distinte
 						contoEffetti = string.Empty;
 						contoEffettiGeneraCdc = false;
 						contoEffettiGeneraCom = false;
-						contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+						contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 						contoEffettiModelloRiparto = string.Empty;
 						contoEffettiDataBlocco = DBHelper.NullDateValue;
 
 						contoIncasso = string.Empty;
 						contoIncassoGeneraCdc = false;
 						contoIncassoGeneraCom = false;
-						contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+						contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 						contoIncassoModelloRiparto = string.Empty;
 						contoIncassoDataBlocco = DBHelper.NullDateValue;
 
@@ -1563,7 +1563,7 @@ namespace Pellarex.Distinte
 					}
 					case TipoOperazione.AccettazioneEffetti:
 					{
-						if (tipoAccreditoDistinta == Enum.TipoAccreditoEffetti.EffettiSbf)
+						if (tipoAccreditoDistinta == Enum.TipoAccreditoEffetti.Sbf)
 						{
 							contoPortafoglio = banca.CodiceContoPortafoglio;
 							contoPortafoglioGeneraScadenze = banca.ContoPortafoglioGeneraScadenze;
@@ -1596,7 +1596,7 @@ namespace Pellarex.Distinte
 						contoIncasso = string.Empty;
 						contoIncassoGeneraCdc = false;
 						contoIncassoGeneraCom = false;
-						contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+						contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 						contoIncassoModelloRiparto = string.Empty;
 						contoIncassoDataBlocco = DBHelper.NullDateValue;
 
@@ -1610,7 +1610,7 @@ namespace Pellarex.Distinte
 						// In recall, an acceptance bank uses the accepted-bills account when the
 						// batch is in the SBF-presentation-posted state. Otherwise SBF uses the
 						// portfolio account and other presentation types use the bank account.
-						if (tipoAccreditoDistinta == Enum.TipoAccreditoEffetti.EffettiSbf)
+						if (tipoAccreditoDistinta == Enum.TipoAccreditoEffetti.Sbf)
 						{
 							if (banca.GestisceAccettazione)
 							{
@@ -1688,14 +1688,14 @@ namespace Pellarex.Distinte
 						contoEffetti = string.Empty;
 						contoEffettiGeneraCdc = false;
 						contoEffettiGeneraCom = false;
-						contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+						contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 						contoEffettiModelloRiparto = string.Empty;
 						contoEffettiDataBlocco = DBHelper.NullDateValue;
 
 						contoIncasso = string.Empty;
 						contoIncassoGeneraCdc = false;
 						contoIncassoGeneraCom = false;
-						contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+						contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 						contoIncassoModelloRiparto = string.Empty;
 						contoIncassoDataBlocco = DBHelper.NullDateValue;
 
@@ -1721,7 +1721,7 @@ namespace Pellarex.Distinte
 						contoEffetti = string.Empty;
 						contoEffettiGeneraCdc = false;
 						contoEffettiGeneraCom = false;
-						contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+						contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 						contoEffettiModelloRiparto = string.Empty;
 						contoEffettiDataBlocco = DBHelper.NullDateValue;
 
@@ -1755,14 +1755,14 @@ namespace Pellarex.Distinte
 						contoIncasso = string.Empty;
 						contoIncassoGeneraCdc = false;
 						contoIncassoGeneraCom = false;
-						contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+						contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 						contoIncassoModelloRiparto = string.Empty;
 						contoIncassoDataBlocco = DBHelper.NullDateValue;
 
 						contoEffetti = string.Empty;
 						contoEffettiGeneraCdc = false;
 						contoEffettiGeneraCom = false;
-						contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+						contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 						contoEffettiModelloRiparto = string.Empty;
 						contoEffettiDataBlocco = DBHelper.NullDateValue;
 
@@ -1776,7 +1776,7 @@ namespace Pellarex.Distinte
 						contoPortafoglioGeneraScadenze = false;
 						contoPortafoglioGeneraCdc = false;
 						contoPortafoglioGeneraCom = false;
-						contoPortafoglioSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+						contoPortafoglioSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 						contoPortafoglioModelloRiparto = string.Empty;
 						contoPortafoglioDataBlocco = DBHelper.NullDateValue;
 						this.mConsentiSpese = false;
@@ -1784,14 +1784,14 @@ namespace Pellarex.Distinte
 						contoEffetti = string.Empty;
 						contoEffettiGeneraCdc = false;
 						contoEffettiGeneraCom = false;
-						contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+						contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 						contoEffettiModelloRiparto = string.Empty;
 						contoEffettiDataBlocco = DBHelper.NullDateValue;
 
 						contoIncasso = string.Empty;
 						contoIncassoGeneraCdc = false;
 						contoIncassoGeneraCom = false;
-						contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+						contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 						contoIncassoModelloRiparto = string.Empty;
 						contoIncassoDataBlocco = DBHelper.NullDateValue;
 
@@ -1815,7 +1815,7 @@ namespace Pellarex.Distinte
 				contoPortafoglioGeneraScadenze = false;
 				contoPortafoglioGeneraCdc = false;
 				contoPortafoglioGeneraCom = false;
-				contoPortafoglioSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+				contoPortafoglioSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 				contoPortafoglioModelloRiparto = string.Empty;
 				contoPortafoglioDataBlocco = DBHelper.NullDateValue;
 
@@ -1824,21 +1824,21 @@ namespace Pellarex.Distinte
 				contoEffetti = string.Empty;
 				contoEffettiGeneraCdc = false;
 				contoEffettiGeneraCom = false;
-				contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+				contoEffettiSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 				contoEffettiModelloRiparto = string.Empty;
 				contoEffettiDataBlocco = DBHelper.NullDateValue;
 
 				contoIncasso = string.Empty;
 				contoIncassoGeneraCdc = false;
 				contoIncassoGeneraCom = false;
-				contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+				contoIncassoSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 				contoIncassoModelloRiparto = string.Empty;
 				contoIncassoDataBlocco = DBHelper.NullDateValue;
 
 				contoSpese = string.Empty;
 				contoSpeseGeneraCdc = false;
 				contoSpeseGeneraCom = false;
-				contoSpeseSezioneBilancio = Enum.SezioneBilancio.Nessuna;
+				contoSpeseSezioneBilancio = Enum.SezioneBilancio.Nessuno;
 				contoSpeseModelloRiparto = string.Empty;
 				contoSpeseDataBlocco = DBHelper.NullDateValue;
 
@@ -1965,7 +1965,7 @@ namespace Pellarex.Distinte
 						{
 							this.CheckAccettazione(message, riga, banca);
 						}
-						else if (riga.TipoPresentazione == TipoAccreditoEffetti.EffettiSbf
+						else if (riga.TipoPresentazione == TipoAccreditoEffetti.Sbf
 							&& this.Entity.TipoOperazione != TipoOperazione.Insoluti
 							&& riga.StatoEffetto != StatoEffetto.Pagato)
 						{

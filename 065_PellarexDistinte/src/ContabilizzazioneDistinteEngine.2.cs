@@ -106,7 +106,7 @@ namespace Pellarex.Distinte
 
             rigaRitenuteDare.TipoRiga = TipoRigaPrimaNota.Conto;
             rigaRitenuteDare.CodiceConto = codDaAccertare;
-            rigaRitenuteDare.TipoAnagrafica = TipoAnagraficaOperativa.Indefinito;
+            rigaRitenuteDare.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             rigaRitenuteDare.IdAnagrafica = 0;
             // The result is looked up from the account, anagrafica type and id just set, and from
             // both entry dates, so those fields must be assigned before this call.
@@ -124,7 +124,7 @@ namespace Pellarex.Distinte
 
             rigaRitenuteAvere.TipoRiga = TipoRigaPrimaNota.Conto;
             rigaRitenuteAvere.CodiceConto = codAccertata;
-            rigaRitenuteAvere.TipoAnagrafica = TipoAnagraficaOperativa.Indefinito;
+            rigaRitenuteAvere.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             rigaRitenuteAvere.IdAnagrafica = 0;
             rigaRitenuteAvere.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, rigaRitenuteAvere.CodiceConto, rigaRitenuteAvere.TipoAnagrafica, rigaRitenuteAvere.IdAnagrafica, primaNota.DataCompetenzaContabile, primaNota.DataRegistrazione));
             rigaRitenuteAvere.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(AlbeTor, codAccertata), primaNota.GeneraMovimentoCommessa, primaNota.GeneraMovimentoCentroDiCosto);
@@ -152,22 +152,22 @@ namespace Pellarex.Distinte
             string contoInps = string.Empty;
             bool contoInpsGeneraCdc = false;
             bool contoInpsGeneraCom = false;
-            SezioneBilancio contoInpsSezioneBilancio = SezioneBilancio.NonDefinito;
+            SezioneBilancio contoInpsSezioneBilancio = SezioneBilancio.Nessuno;
             string contoInpsModelloRiparto = string.Empty;
             string contoCostoInps = string.Empty;
             bool contoCostoInpsGeneraCdc = false;
             bool contoCostoInpsGeneraCom = false;
-            SezioneBilancio contoCostoInpsSezioneBilancio = SezioneBilancio.NonDefinito;
+            SezioneBilancio contoCostoInpsSezioneBilancio = SezioneBilancio.Nessuno;
             string contoCostoInpsModelloRiparto = string.Empty;
             string contoInail = string.Empty;
             bool contoInailGeneraCdc = false;
             bool contoInailGeneraCom = false;
-            SezioneBilancio contoInailSezioneBilancio = SezioneBilancio.NonDefinito;
+            SezioneBilancio contoInailSezioneBilancio = SezioneBilancio.Nessuno;
             string contoInailModelloRiparto = string.Empty;
             string contoCostoInail = string.Empty;
             bool contoCostoInailGeneraCdc = false;
             bool contoCostoInailGeneraCom = false;
-            SezioneBilancio contoCostoInailSezioneBilancio = SezioneBilancio.NonDefinito;
+            SezioneBilancio contoCostoInailSezioneBilancio = SezioneBilancio.Nessuno;
             string contoCostoInailModelloRiparto = string.Empty;
             // When the agent parameters are not valid, the accounts stay empty and the balance
             // section stays NonDefinito.
@@ -274,7 +274,7 @@ namespace Pellarex.Distinte
             // A row gets an anagrafica only if the account has an operative type and the caller
             // passes a nonzero id. Only the Enasarco loop passes an id. Every other caller goes
             // through the overload that sends 0, so those rows always take the else branch.
-            if (pdc.TipoAnagrafica != TipoAnagraficaOperativa.Indefinito && idAnagraficaRiga != 0)
+            if (pdc.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna && idAnagraficaRiga != 0)
             {
                 rigaContributi.IdAnagrafica = idAnagraficaRiga;
                 // The type is always set to Cliente, whatever operative type the account carries.
@@ -284,7 +284,7 @@ namespace Pellarex.Distinte
             }
             else
             {
-                rigaContributi.TipoAnagrafica = TipoAnagraficaOperativa.Indefinito;
+                rigaContributi.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                 rigaContributi.GeneraScadenze = false;
             }
 

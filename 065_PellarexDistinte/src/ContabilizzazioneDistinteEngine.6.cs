@@ -192,7 +192,7 @@ namespace Pellarex.Distinte
 			// The job-order amount is negated when the line already carries base-currency money on
 			// the side that matches its balance section. For example, Avere 120 on an AvereStato
 			// line posts -120. The cost-centre call below gets the raw debit and credit instead.
-			if ((rigaContabile.SezioneBilancio == SezioneBilancio.DareStato && rigaContabile.ImportoDareVB != decimal.Zero) || (rigaContabile.SezioneBilancio == SezioneBilancio.AvereStato && rigaContabile.ImportoAvereVB != decimal.Zero))
+			if ((rigaContabile.SezioneBilancio == SezioneBilancio.Attivo && rigaContabile.ImportoDareVB != decimal.Zero) || (rigaContabile.SezioneBilancio == SezioneBilancio.Passivo && rigaContabile.ImportoAvereVB != decimal.Zero))
 			{
 				num *= -1;
 			}

@@ -156,7 +156,7 @@ namespace Pellarex.Distinte
 		/// <param name="primaNota">La prima nota da modificare in cui creare la riga per la cassa/banca</param>
 		/// <param name="contoCassaBanca">Il codice del conto corrispondente a cassa o banca</param>
 		/// <param name="commento">Il commento della riga di cassa/banca, troncato a 50 caratteri</param>
-		private void CreaRigaCassaBanca(DistinteIncassiPagamentiEntity distintaDaContabilizzare, PrimaNotaContabileEntity primaNota, string contoCassaBanca, string commento, decimal importo, decimal importoVB, bool contoCassaBancaGeneraCdc, bool contoCassaBancaGeneraCom, SezioneBilancio contoCassaBancaSezioneBilancio, string contoCassaBancaModelloRiparto, bool spezzaRegistrazione, int linkApertura = 0, short rataApertura = 0, string codDivisa = "", int idDistinta = 0, TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.NA, int idAnagrafica = 0, string partita = "", string codConto = "")
+		private void CreaRigaCassaBanca(DistinteIncassiPagamentiEntity distintaDaContabilizzare, PrimaNotaContabileEntity primaNota, string contoCassaBanca, string commento, decimal importo, decimal importoVB, bool contoCassaBancaGeneraCdc, bool contoCassaBancaGeneraCom, SezioneBilancio contoCassaBancaSezioneBilancio, string contoCassaBancaModelloRiparto, bool spezzaRegistrazione, int linkApertura = 0, short rataApertura = 0, string codDivisa = "", int idDistinta = 0, TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.Nessuna, int idAnagrafica = 0, string partita = "", string codConto = "")
 		{
 			PrimaNotaRigaContabile rigaPrimaNotaCassaBanca = (PrimaNotaRigaContabile)primaNota.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
 			primaNota.GetRigheContabili<PrimaNotaRigaContabile>().Add(rigaPrimaNotaCassaBanca);

@@ -48,7 +48,7 @@ namespace Pellarex.Distinte
             string contoCassaBanca = string.Empty;
             bool generaCDDC = false;
             bool generaCOM = false;
-            SezioneBilancio sezione = SezioneBilancio.Nessuna;
+            SezioneBilancio sezione = SezioneBilancio.Nessuno;
             string modelloRiparto = string.Empty;
             // Exchange-difference and allowance accumulators start from zero for each entry.
             this.mDifferenzaCambi = 0;

@@ -204,28 +204,28 @@ namespace Pellarex.Distinte
             bool contoPortafoglioGeneraScadenze = false;
             bool contoPortafoglioGeneraCdc = false;
             bool contoPortafoglioGeneraCom = false;
-            SezioneBilancio contoPortafoglioSezioneBilancio = SezioneBilancio.None;
+            SezioneBilancio contoPortafoglioSezioneBilancio = SezioneBilancio.Nessuno;
             string contoPortafoglioModelloRiparto = string.Empty;
             DateTime contoPortafoglioDataBlocco = DBHelper.NullDateValue;
 
             string contoEffetti = string.Empty;
             bool contoEffettiGeneraCdc = false;
             bool contoEffettiGeneraCom = false;
-            SezioneBilancio contoEffettiSezioneBilancio = SezioneBilancio.None;
+            SezioneBilancio contoEffettiSezioneBilancio = SezioneBilancio.Nessuno;
             string contoEffettiModelloRiparto = string.Empty;
             DateTime contoEffettiDataBlocco = DBHelper.NullDateValue;
 
             string contoIncasso = string.Empty;
             bool contoIncassoGeneraCdc = false;
             bool contoIncassoGeneraCom = false;
-            SezioneBilancio contoIncassoSezioneBilancio = SezioneBilancio.None;
+            SezioneBilancio contoIncassoSezioneBilancio = SezioneBilancio.Nessuno;
             string contoIncassoModelloRiparto = string.Empty;
             DateTime contoIncassoDataBlocco = DBHelper.NullDateValue;
 
             string contoBancaPerSpese = string.Empty;
             bool contoBancaPerSpeseGeneraCdc = false;
             bool contoBancaPerSpeseGeneraCom = false;
-            SezioneBilancio contoBancaPerSpeseSezioneBilancio = SezioneBilancio.None;
+            SezioneBilancio contoBancaPerSpeseSezioneBilancio = SezioneBilancio.Nessuno;
             string contoBancaPerSpeseModelloRiparto = string.Empty;          
             DateTime contoBancaPerSpeseDataBlocco = DBHelper.NullDateValue;
 
@@ -480,7 +480,7 @@ namespace Pellarex.Distinte
                 contoEffetti = string.Empty;
                 contoEffettiGeneraCdc = false;
                 contoEffettiGeneraCom = false;
-                contoEffettiSezioneBilancio = SezioneBilancio.None;
+                contoEffettiSezioneBilancio = SezioneBilancio.Nessuno;
                 contoEffettiModelloRiparto = string.Empty;
                 contoEffettiDataBlocco = DBHelper.NullDateValue;
 
@@ -489,7 +489,7 @@ namespace Pellarex.Distinte
                 contoIncasso = string.Empty;
                 contoIncassoGeneraCdc = false;
                 contoIncassoGeneraCom = false;
-                contoIncassoSezioneBilancio = SezioneBilancio.None;
+                contoIncassoSezioneBilancio = SezioneBilancio.Nessuno;
                 contoIncassoModelloRiparto = string.Empty;
                 contoIncassoDataBlocco = DBHelper.NullDateValue;
 
@@ -512,7 +512,7 @@ namespace Pellarex.Distinte
                 contoPortafoglioGeneraScadenze = false;
                 contoPortafoglioGeneraCdc = false;
                 contoPortafoglioGeneraCom = false;
-                contoPortafoglioSezioneBilancio = SezioneBilancio.None;
+                contoPortafoglioSezioneBilancio = SezioneBilancio.Nessuno;
                 contoPortafoglioModelloRiparto = string.Empty;
                 contoPortafoglioDataBlocco = DBHelper.NullDateValue;
 
@@ -520,7 +520,7 @@ namespace Pellarex.Distinte
                 contoEffetti = string.Empty;
                 contoEffettiGeneraCdc = false;
                 contoEffettiGeneraCom = false;
-                contoEffettiSezioneBilancio = SezioneBilancio.None;
+                contoEffettiSezioneBilancio = SezioneBilancio.Nessuno;
                 contoEffettiModelloRiparto = string.Empty;
                 contoEffettiDataBlocco = DBHelper.NullDateValue;
 
@@ -528,14 +528,14 @@ namespace Pellarex.Distinte
                 contoIncasso = string.Empty;
                 contoIncassoGeneraCdc = false;
                 contoIncassoGeneraCom = false;
-                contoIncassoSezioneBilancio = SezioneBilancio.None;
+                contoIncassoSezioneBilancio = SezioneBilancio.Nessuno;
                 contoIncassoModelloRiparto = string.Empty;
                 contoIncassoDataBlocco = DBHelper.NullDateValue;
 
                 contoBancaPerSpese = string.Empty;
                 contoBancaPerSpeseGeneraCdc = false;
                 contoBancaPerSpeseGeneraCom = false;
-                contoBancaPerSpeseSezioneBilancio = SezioneBilancio.None;
+                contoBancaPerSpeseSezioneBilancio = SezioneBilancio.Nessuno;
                 contoBancaPerSpeseModelloRiparto = string.Empty;
                 contoBancaPerSpeseDataBlocco = DBHelper.NullDateValue;
 

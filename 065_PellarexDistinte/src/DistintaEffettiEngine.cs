@@ -112,7 +112,7 @@ namespace Pellarex.Distinte
             // for it.
             switch (Entity.TipoPresentazione)
             {
-                case TipoAccreditoEffetti.SbfSconto:
+                case TipoAccreditoEffetti.Nessuno:
                     headerSelection.Add(new TextItem("Sbf e allo Sconto", -1));
                     break;
                 case TipoAccreditoEffetti.Sbf:

@@ -78,7 +78,7 @@ namespace Pellarex.Distinte
             Entity.RigheScadenzeMS = CreateTempTable1N<RigaScadenzaEffettiRaggruppata, RigaScadenzaEffettiDettagliata>("RigheScadenzeMS", GetSqlReadLetturaRaggruppate(),
                 dataParameters, GetSqlReadLetturaDettaglio(), dataParameters, new PropertyRelation("Ordinamento", "Ordinamento", DataType.String));
             Entity.Divisa = CurrentUserContext.DivisaBase(UserContext.Current);
-            Entity.TipoPresentazione = TipoAccreditoEffetti.NonDefinito;
+            Entity.TipoPresentazione = TipoAccreditoEffetti.Nessuno;
             Entity.AbilitaGestioneDateValidita = AlbeTorCommon.GetParametriAzienda(AlbeTor).AbilitaGestioneDateValidita;
 
             return mBusinessEntity;

@@ -413,7 +413,7 @@ namespace Pellarex.Distinte
 			List<string> numeroDistinteValue = this.CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(this.Entity.DalNumeroDistinta, this.Entity.AlNumeroDistinta, this.Entity.GetStringLenFromAttribute("AlNumeroDistinta"), true, "COGDistinte", "NumeroDistinta");
 			parameters.Add(new DataParameter("@DalNumeroDistinta", DataType.String, numeroDistinteValue[0]));
 			parameters.Add(new DataParameter("@AlNumeroDistinta", DataType.String, numeroDistinteValue[1]));
-			parameters.Add(new DataParameter("@AlloSconto", DataType.Int32, TipoAccreditoEffetti.AllaPresentazioneAllosconto));
+			parameters.Add(new DataParameter("@AlloSconto", DataType.Int32, TipoAccreditoEffetti.Sconto));
 			parameters.Add(new DataParameter("@TipoIncasso", DataType.Int32, this.Entity.TipoIncasso));
 
 			return this.CreateTempTable<RigaTemporaneoDistinte>("DaGenerareFile",this.GetSqlDistinteDaGenerare(false), parameters);

@@ -64,11 +64,11 @@ namespace Pellarex.Distinte
 			// for it, so both kinds appear.
 			switch (this.Entity.TipoPresentazione)
 			{
-				case TipoAccreditoEffetti.SBF_e_Sconto:
+				case TipoAccreditoEffetti.Nessuno:
 					list.Add(new TextItem("Sbf e allo Sconto", -1));
 					break;
 
-				case TipoAccreditoEffetti.SBF:
+				case TipoAccreditoEffetti.Sbf:
 					list.Add(new TextItem("Sbf", -1));
 					break;
 
@@ -105,8 +105,8 @@ namespace Pellarex.Distinte
 
 			switch (this.Entity.TipoPresentazione)
 			{
-				case TipoAccreditoEffetti.SBF:
-					dataParams.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinte", DataType.Enum, Operator.Equal, TipoAccreditoEffetti.SBF));
+				case TipoAccreditoEffetti.Sbf:
+					dataParams.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinte", DataType.Enum, Operator.Equal, TipoAccreditoEffetti.Sbf));
 					break;
 
 				case TipoAccreditoEffetti.Sconto:

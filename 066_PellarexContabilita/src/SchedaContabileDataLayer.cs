@@ -391,7 +391,7 @@ namespace Pellarex.Contabilita
                 mListaOperazioni = bilancioVerificaEntity.TipiMovimenti.ToString();
             }
 
-            mTipoAnagrafica = TipoAnagraficaOperativa.NonSpecificato;
+            mTipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             mIdAnagrafica = 0;
 
             // TuttiEconomiciPatrimoniali turns on both account groups. Any other value turns on at
@@ -461,7 +461,7 @@ namespace Pellarex.Contabilita
             mDivisa = string.Empty;
             mCausale = string.Empty;
             mListaOperazioni = string.Empty;
-            mTipoAnagrafica = TipoAnagraficaOperativa.NonSpecificato;
+            mTipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             mIdAnagrafica = 0;
             mEconomici = true;
             mPatrimoniali = true;

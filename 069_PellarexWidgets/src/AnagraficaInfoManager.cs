@@ -57,10 +57,10 @@ namespace Pellarex.Widgets
 			string scheda = string.Empty;
 			switch (GetTipoAnagraficaOperativa())
 			{
-				case TipoAnagraficaOperativa.Clienti:
+				case TipoAnagraficaOperativa.Cliente:
 					scheda = "AnagraficaClienti";
 					break;
-				case TipoAnagraficaOperativa.Fornitori:
+				case TipoAnagraficaOperativa.Fornitore:
 					scheda = "AnagraficaFornitori";
 					break;
 				case TipoAnagraficaOperativa.Leads:
@@ -77,14 +77,14 @@ namespace Pellarex.Widgets
 		private TipoAnagraficaOperativa GetTipoAnagraficaOperativa()
 		{
 			// Any TipoAnagrafica other than the three mapped below gives NotDefined.
-			var result = TipoAnagraficaOperativa.NotDefined;
+			var result = TipoAnagraficaOperativa.Nessuna;
 			switch (this.Entity.TipoAnagrafica)
 			{
 				case TipoAnagrafica.Clienti:
-					result = TipoAnagraficaOperativa.Clienti;
+					result = TipoAnagraficaOperativa.Cliente;
 					break;
 				case TipoAnagrafica.Fornitori:
-					result = TipoAnagraficaOperativa.Fornitori;
+					result = TipoAnagraficaOperativa.Fornitore;
 					break;
 				case TipoAnagrafica.Leads:
 					result = TipoAnagraficaOperativa.Leads;

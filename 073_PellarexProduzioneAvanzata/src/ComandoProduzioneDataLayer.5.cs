@@ -224,7 +224,7 @@ namespace Pellarex.ProduzioneAvanzata
             DataParameters pars = new DataParameters();
             // Only PF progress reads from the table. For any other progress type, a new header
             // with only DataRegistrazione set is returned.
-            if (tipoAvanzamento == Enum.TipoAvanzamento.PF)
+            if (tipoAvanzamento == Enum.TipoAvanzamento.Versamento)
             {
                 // The causal and warehouse come from the PF load columns of the selected rows. The
                 // scrap warehouse and scrap causal settings come with them.

@@ -20,7 +20,7 @@ namespace Pellarex.ProduzioneAvanzata
             var query = new StringBuilder();
             var db = DataDBFactory.DBCreate();
 
-            if (tipoAvanzamento == TipoAvanzamento.ProdottoFinito)
+            if (tipoAvanzamento == TipoAvanzamento.Versamento)
             {
                 #region PF
 
@@ -92,7 +92,7 @@ namespace Pellarex.ProduzioneAvanzata
             parameters.Add(new DataParameter("IdDoc", DataType.Int, movimentoMagazzinoAvanzamentoOrdineProduzione.IdDocumento));
             parameters.Add(new DataParameter("MaxQtaPFProducibilePerFasiLavorate", DataType.Decimal, maxQtaPFProducibilePerFasiLavorate));
 
-            if (tipoAvanzamento == TipoAvanzamento.ProdottoFinito)
+            if (tipoAvanzamento == TipoAvanzamento.Versamento)
             {
                 #region PF
 

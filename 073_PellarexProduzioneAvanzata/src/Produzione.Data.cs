@@ -30,7 +30,7 @@ namespace Pellarex.ProduzioneAvanzata
             // of all branches depend on it staying consistent within a call.
             ParametriAzienda parOrdineFatturazione = AlbeTorCommon.GetParametriAzienda(AlbeTor);
 
-            if (tipoAvanzamento == TipoAvanzamento.ScaricoMateriaPrima)
+            if (tipoAvanzamento == TipoAvanzamento.Prelievo)
             {
                 #region Query dettagli prodotto finito
 

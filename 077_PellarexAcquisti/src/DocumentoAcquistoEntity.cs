@@ -263,7 +263,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         public override TipoAnagraficaOperativa TipologiaControparte
         {
-            get { return TipoAnagraficaOperativa.FORNITORE; }
+            get { return TipoAnagraficaOperativa.Fornitore; }
             set { }
         }
 

@@ -896,7 +896,7 @@ namespace Pellarex.Anagrafiche
                     }
                     else if (RigheCompilate > 0)
                     {
-                        riga.StatoQuestionario = StatoRapporto.Aperto;
+                        riga.StatoQuestionario = StatoRapporto.DaCompilare;
                     }
                     else
                     {

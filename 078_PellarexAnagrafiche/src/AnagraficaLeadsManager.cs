@@ -255,7 +255,7 @@ namespace Pellarex.Anagrafiche
         {
             // A lookup always filters on TipoCliFor. The validity-date condition is added only
             // when date validity management is on.
-            filter.Filters.Add(new DataParameter("TipoCliForNullo", "TipoCliFor", "STDPianoDeiConti", DataType.Enum, Operator.IsNull, TipoAnagraficaOperativa.NonGestita));
+            filter.Filters.Add(new DataParameter("TipoCliForNullo", "TipoCliFor", "STDPianoDeiConti", DataType.Enum, Operator.IsNull, TipoAnagraficaOperativa.Nessuna));
             if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {
                 // This appends to the existing pattern rather than replacing it, and it joins the

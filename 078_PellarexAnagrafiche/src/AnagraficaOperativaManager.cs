@@ -124,9 +124,9 @@ namespace Pellarex.Anagrafiche
 
     protected virtual void CodContropartita_BrowserFilter(BrowserFilterArg filter)
     {
-      // Only accounts whose TipoCliFor equals TipoAnagraficaOperativa.Nessuno are listed.
+      // Only accounts whose TipoCliFor equals TipoAnagraficaOperativa.Nessuna are listed.
       filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", "STDPianoDeiConti",
-        DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Nessuno));
+        DataType.Integer, Operator.Equal, TipoAnagraficaOperativa.Nessuna));
 
       // Gestione date validità
       if (this.Entity.Impostazioni.AbilitaGestioneDateValidita)

@@ -1312,10 +1312,10 @@ namespace Pellarex.Anagrafiche
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND Natura";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.GreaterThan, (object)UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDPianoDeiConti", DataType.Date, Operator.Equal, (object)null));
-                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Integer, Operator.Equal, (object)NaturaConto.ContoEconomico));
+                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Integer, Operator.Equal, (object)NaturaConto.Economico));
             }
             else
-                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Integer, Operator.Equal, (object)NaturaConto.ContoEconomico));
+                arg.Filters.Add(new DataParameter("Natura", "Natura", "STDPianoDeiConti", DataType.Integer, Operator.Equal, (object)NaturaConto.Economico));
         }
 
         /// <summary>

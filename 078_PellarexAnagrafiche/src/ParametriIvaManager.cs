@@ -122,8 +122,8 @@ namespace Pellarex.Anagrafiche
 		/// </summary>
 		private void MessaggioCambioRegimeGlobale(Pellarex.EstroAF.DataChangedEventArgs e)
 		{
-			if (this.Entity.OldRegimeIvaMargine == Pellarex.Enum.RegimeIvaMargine.RegimeDelMargine &&
-					this.Entity.RegimeIvaMargine != Pellarex.Enum.RegimeIvaMargine.RegimeDelMargine)
+			if (this.Entity.OldRegimeIvaMargine == Pellarex.Enum.RegimeIvaMargine.Globale &&
+					this.Entity.RegimeIvaMargine != Pellarex.Enum.RegimeIvaMargine.Globale)
 			{
 				if (this.ClientCommand.ShowUserMessage(new EstroAF.TextItem($"Attenzione: togliendo il regime da Globale verrà tolto il regime globale anche dai sezionali IVA dell'anno {this.Entity.Anno}. Si vuole continuare?", -1),
 																							 EstroAF.UserMessageButton.YesNo) != EstroAF.UserMessageResult.Yes)
@@ -140,7 +140,7 @@ namespace Pellarex.Anagrafiche
 		/// </summary>
 		private void CheckAbilitazioneIvaAlMargineGlobale()
 		{
-			if (EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.F) && this.Entity.RegimeIvaMargine == Pellarex.Enum.RegimeIvaMargine.RegimeDelMargine && // Modulo F e regime iva margine "Globale"
+			if (EstroAF.LicenseHelper.IsEnabled(Pellarex.Enum.ModuliGestionali.F) && this.Entity.RegimeIvaMargine == Pellarex.Enum.RegimeIvaMargine.Globale && // Modulo F e regime iva margine "Globale"
 				this.Entity.GestioneAttivitaSeparate == false)
 			{
 				if (this.Entity.LiquidazioneIvaEDI.PeriodoDefinitivo == true)
@@ -175,7 +175,7 @@ namespace Pellarex.Anagrafiche
 					return this.Entity.EntityState == EstroAF.CardEntityState.New || this.Entity.EntityState == EstroAF.CardEntityState.Normal;
 				case "CalcolaCreditoIvaMargine":
 					return (this.Entity.EntityState == EstroAF.CardEntityState.New || this.Entity.EntityState == EstroAF.CardEntityState.Normal) &&
-						this.Entity.RegimeIvaMargine == Pellarex.Enum.RegimeIvaMargine.RegimeDelMargine;
+						this.Entity.RegimeIvaMargine == Pellarex.Enum.RegimeIvaMargine.Globale;
 				case "Print":
 					return false;
 				default:

@@ -323,7 +323,7 @@ namespace Pellarex.Anagrafiche
                     // value is never replaced. The value is the host name returned for
                     // "LocalHost", so it records the computer on which the till was set up.
                     // Dns.GetHostEntry throws if that lookup fails.
-                    if (string.IsNullOrWhiteSpace(riga.Workstation) && riga.ModelloCassa != ModelloCassa.Standard)
+                    if (string.IsNullOrWhiteSpace(riga.Workstation) && riga.ModelloCassa != ModelloCassa.Nessuno)
                     {
                         var hostname = Dns.GetHostEntry("LocalHost");
 
@@ -506,7 +506,7 @@ namespace Pellarex.Anagrafiche
                 "COGViewCausaliContabili",
                 DataType.Int,
                 Operator.Equal,
-                OperazioneContabile.GirocontoContabile));
+                OperazioneContabile.NonAggiornaIva));
         }
 
         /// <summary>

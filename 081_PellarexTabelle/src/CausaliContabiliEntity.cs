@@ -66,7 +66,7 @@ namespace Pellarex.Tabelle
                 // Corrispettivi and Vendite differ only in counterparty type. Both default to
                 // Esigibilità.
                 case TipoRegistro.Corrispettivi:
-                    TipoAnagrafica = TipoAnagraficaOperativa.SoloCliente;
+                    TipoAnagrafica = TipoAnagraficaOperativa.Cliente;
                     TipoVentilazione = TipoCorrispettivo.Esigibilità;
                     break;
                 case TipoRegistro.Vendite:

@@ -560,7 +560,7 @@ namespace Pellarex.Tabelle
             VerificaTipoPadre(messageList, PianoDeiContiEDI.CodicePadre, PianoDeiContiEDI.TipoContoContabilePadre);
 
             // Unknown is the only rejected party type. Any other value passes.
-            if (TipoAnagrafica == TipoAnagraficaOperativa.Unknown)
+            if (TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
             {
                 messageList.Add(new MessageItem("Il tipo di Anagrafica selezionato non è corretto", -1, "TipoAnagrafica"));
             }
@@ -570,7 +570,7 @@ namespace Pellarex.Tabelle
             if (LicenseHelper.IsEnabled(ModuliGestionali.G24))
             {
                 // A whitespace-only category counts as none.
-                if (CaratteristicheConto == CaratteristicheConto.Generale && !string.IsNullOrWhiteSpace(CategoriaCespite))
+                if (CaratteristicheConto == CaratteristicheConto.NonGestito && !string.IsNullOrWhiteSpace(CategoriaCespite))
                 {
                     messageList.Add(new MessageItem("Attenzione non è possibile indicare una categoria cespite in presenza di un conto di tipo Generale. Il conto deve essere di tipo Immobilizzazione.", -1));
                 }
@@ -629,7 +629,7 @@ namespace Pellarex.Tabelle
         public override void ApplicaDefaultNuovo()
         {
             base.ApplicaDefaultNuovo();
-            Natura = NaturaConto.Dare;
+            Natura = NaturaConto.Patrimoniale;
             SezioneBilancio = SezioneBilancio.Ambo;
             SoloContabile = true;
             MovimentaContabilita = true;

@@ -279,9 +279,9 @@ namespace Pellarex.Vendite
                             // cash-register cause selects the cash registers, and any other cause
                             // selects customers.
                             Common.ProprietaDocumentoOperativo prop = (Common.ProprietaDocumentoOperativo)AlbeTorCommon.GetProprietaDocumentoVendita(this.mServerCommand.AlbeTor, this.Entity.Proprieta);
-                            if (prop.CausaleContabileEDI.TipoAnagrafica == TipoAnagraficaOperativa.Cassa)
+                            if (prop.CausaleContabileEDI.TipoAnagrafica == TipoAnagraficaOperativa.CassaCorrispettivi)
                             {
-                                Entity.TipologiaControparte = TipoAnagraficaOperativa.Cassa;
+                                Entity.TipologiaControparte = TipoAnagraficaOperativa.CassaCorrispettivi;
                                 this.IdAnagrafica.ViewName = "CasseCorrispettivi";
                             }
                             else
@@ -294,7 +294,7 @@ namespace Pellarex.Vendite
                         else
                         {
                             // With no property chosen yet, receipts default to cash registers.
-                            Entity.TipologiaControparte = TipoAnagraficaOperativa.Cassa;
+                            Entity.TipologiaControparte = TipoAnagraficaOperativa.CassaCorrispettivi;
                             this.IdAnagrafica.ViewName = "CasseCorrispettivi";
                         }
                     }

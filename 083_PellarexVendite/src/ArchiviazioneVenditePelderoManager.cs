@@ -270,9 +270,9 @@ namespace Pellarex.Vendite
                             // A property whose accounting causal targets Cassa switches the
                             // counterpart to cash registers. Any other property falls back to
                             // customers, and an empty property means cash registers.
-                            if (((ProprietaDocumentoOperativo)Common.AlbeTorCommon.GetProprietaDocumentoVendita(mServerCommand.AlbeTor, Entity.Proprieta)).CausaleContabileEDI.TipoAnagrafica == Enum.TipoAnagraficaOperativa.Cassa)
+                            if (((ProprietaDocumentoOperativo)Common.AlbeTorCommon.GetProprietaDocumentoVendita(mServerCommand.AlbeTor, Entity.Proprieta)).CausaleContabileEDI.TipoAnagrafica == Enum.TipoAnagraficaOperativa.CassaCorrispettivi)
                             {
-                                Entity.TipologiaControparte = Enum.TipoAnagraficaOperativa.Cassa;
+                                Entity.TipologiaControparte = Enum.TipoAnagraficaOperativa.CassaCorrispettivi;
                                 IdAnagrafica.ViewName = "CasseCorrispettivi";
                                 // Leaves the switch here, so the customer assignment below never
                                 // overrides the Cassa choice.
@@ -283,7 +283,7 @@ namespace Pellarex.Vendite
                         }
                         else
                         {
-                            Entity.TipologiaControparte = Enum.TipoAnagraficaOperativa.Cassa;
+                            Entity.TipologiaControparte = Enum.TipoAnagraficaOperativa.CassaCorrispettivi;
                             IdAnagrafica.ViewName = "CasseCorrispettivi";
                         }
                     }
@@ -435,10 +435,10 @@ namespace Pellarex.Vendite
             if (Entity.TipoDocumento == Enum.TipologiaDocumento.OffertaDiVendita)
             {
                 Entity.IdAnagrafica = 0;
-                if (Entity.TipologiaControparte != Enum.TipoAnagraficaOperativa.PotenzialeCliente)
+                if (Entity.TipologiaControparte != Enum.TipoAnagraficaOperativa.Leads)
                 {
                     IdAnagrafica.ViewName = "AnagraficaLeads";
-                    Entity.TipologiaControparte = Enum.TipoAnagraficaOperativa.PotenzialeCliente;
+                    Entity.TipologiaControparte = Enum.TipoAnagraficaOperativa.Leads;
                 }
                 else
                 {

@@ -118,7 +118,7 @@ namespace Pellarex.Vendite
             {
                 // For cash receipts the counterparty lookup switches to the cash-register list
                 // when the counterparty type is CasseCorrispettivi.
-                if (Entity.TipologiaControparte == TipoAnagraficaOperativa.CasseCorrispettivi)
+                if (Entity.TipologiaControparte == TipoAnagraficaOperativa.CassaCorrispettivi)
                 {
                     IdAnagrafica.ViewName = ViewNames.CasseCorrispettivi;
                 }
@@ -183,7 +183,7 @@ namespace Pellarex.Vendite
                 {
 
                 TipoAnagraficaOperativa TipologiaControparte = ((ProprietaDocumentoOperativo)AlbeTorCommon.GetProprietaDocumentoVendita(this.mServerCommand.AlbeTor, Entity.Proprieta)).CausaleContabileEDI.TipoAnagrafica;
-                if (TipologiaControparte == TipoAnagraficaOperativa.CasseCorrispettivi)
+                if (TipologiaControparte == TipoAnagraficaOperativa.CassaCorrispettivi)
                 {
                         IdAnagrafica.ViewName = ViewNames.CasseCorrispettivi;
 

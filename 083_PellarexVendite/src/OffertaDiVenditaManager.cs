@@ -351,8 +351,8 @@ namespace Pellarex.Vendite
                     // A quote whose authorisation has been sent, concluded or refused cannot be
                     // converted.
                     if (this.Entity.StatoAutorizzazione == StatoAutorizzazione.Inviato ||
-                        this.Entity.StatoAutorizzazione == StatoAutorizzazione.Concluso ||
-                        this.Entity.StatoAutorizzazione == StatoAutorizzazione.Rifiutato)
+                        this.Entity.StatoAutorizzazione == StatoAutorizzazione.Chiuso ||
+                        this.Entity.StatoAutorizzazione == StatoAutorizzazione.NonAutorizzato)
                     {
                         return false;
                     }

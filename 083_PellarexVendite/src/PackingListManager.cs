@@ -384,10 +384,10 @@ namespace Pellarex.Vendite
                         // Read-only when the card is in Read state or the state is beyond
                         // Apertura. This relies on the numeric order of the StatoPackingList
                         // values.
-                        parametro.IsReadOnly = (Entity.EntityState == CardEntityState.Read || (int)Entity.StatoDocumento > (int)StatoPackingList.Apertura);
+                        parametro.IsReadOnly = (Entity.EntityState == CardEntityState.Read || (int)Entity.StatoDocumento > (int)StatoPackingList.Aperto);
                         parametro.ControlloRiempimentoColloSuNumeroConfezioni = Entity.ControlloRiempimentoColloSuNumeroConfezioni;
 
-                        ManutenzioneColliResult resultModal = ClientCommand.ShowModal<ManutenzioneColliResult>("ManutenzioneColliPackingList", null, null, parametro, (Entity.EntityState == CardEntityState.Read || (int)Entity.StatoDocumento > (int)StatoPackingList.Apertura));
+                        ManutenzioneColliResult resultModal = ClientCommand.ShowModal<ManutenzioneColliResult>("ManutenzioneColliPackingList", null, null, parametro, (Entity.EntityState == CardEntityState.Read || (int)Entity.StatoDocumento > (int)StatoPackingList.Aperto));
 
                         if (resultModal != null)
                         {

@@ -12,7 +12,7 @@ namespace Pellarex.Vendite
         { 
             get
             {
-                if (Entity.ProprietaEDI.CausaleContabileEDI.TipoAnagrafica == TipoAnagraficaOperativa.Pos)
+                if (Entity.ProprietaEDI.CausaleContabileEDI.TipoAnagrafica == TipoAnagraficaOperativa.CassaCorrispettivi)
                     return "CasseCorrispettivi";
                 else
                     return "AnagraficaClienti";
@@ -56,8 +56,8 @@ namespace Pellarex.Vendite
             switch (action)
             {
                 // Activities do not apply to till registers.
-                case "VisualizzaAttivita": return base.OnAllowAction(action) && Entity.ProprietaEDI.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.Pos;
-                case "InserisciAttivita": return base.OnAllowAction(action) && !(Entity.ProprietaEDI.CausaleContabileEDI.TipoAnagrafica == TipoAnagraficaOperativa.Pos);
+                case "VisualizzaAttivita": return base.OnAllowAction(action) && Entity.ProprietaEDI.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.CassaCorrispettivi;
+                case "InserisciAttivita": return base.OnAllowAction(action) && !(Entity.ProprietaEDI.CausaleContabileEDI.TipoAnagrafica == TipoAnagraficaOperativa.CassaCorrispettivi);
 
 
                 case "ImportatoreOrdiniDaCliente":

@@ -125,7 +125,7 @@ namespace Pellarex.Percipienti
       parameters.Add(new DataParameter("StatoEffetto", DataType.Int, 0));
       parameters.Add(new DataParameter("InternalCall", DataType.Bool, false));
       parameters.Add(new DataParameter("Distinta", DataType.Bool, false));
-      parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, TipoAnagraficaOperativa.Fornitori));
+      parameters.Add(new DataParameter("TipoAnagrafica", DataType.Int, TipoAnagraficaOperativa.Fornitore));
       parameters.Add(new DataParameter("EscludiPareggiate", DataType.Bool, true));
       parameters.Add(new DataParameter("Sintetica", DataType.Bool, Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica));
       // Definitive is true for Definitiva and for TuttiIDocumenti.

@@ -74,7 +74,7 @@ namespace Pellarex.Anagrafiche
                         mPianoDeiContiEntity.Conto = Entity.AltriDati.Conto;
                         mPianoDeiContiEntity.Descrizione = Entity.RagioneSociale;
                         mPianoDeiContiEntity.TipoConto = TipoConto.CONTO;
-                        mPianoDeiContiEntity.TipoAnagrafica = Entity.TipoAnagrafica == TipoAnagrafica.CLIENTE ? TipoAnagraficaOperativa.CLIENTE : TipoAnagraficaOperativa.FORNITORE;
+                        mPianoDeiContiEntity.TipoAnagrafica = Entity.TipoAnagrafica == TipoAnagrafica.CLIENTE ? TipoAnagraficaOperativa.Cliente : TipoAnagraficaOperativa.Fornitore;
                         mPianoDeiContiEntity.FineValidita = Entity.AltriDati.FineValidita;
                         mPianoDeiContiEntity.MovimentaContabilita = true;
                         mPianoDeiContiEntity.SetPianoDeiContiSemplificato(AlbeTorCommon.GetPianoDeiContiSemplificato(base.AlbeTor, Entity.AltriDati.Conto), false);
@@ -103,12 +103,12 @@ namespace Pellarex.Anagrafiche
             // cost brackets. Otherwise charges are proportional and brackets are used.
             if (LicenseHelper.IsEnabled(ModuliGestionali.GESTIONE_TRASPORTI_LITE))
             {
-                Entity.AltriDati.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.NESSUNO;
+                Entity.AltriDati.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.No;
                 Entity.AltriDati.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.NO;
             }
             else
             {
-                Entity.AltriDati.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.PROPORZIONALE;
+                Entity.AltriDati.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.Si;
                 Entity.AltriDati.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.SI;
             }
 
@@ -462,11 +462,11 @@ namespace Pellarex.Anagrafiche
                             {
                                 messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica un conto che sia di tipo Mastro.", -1, MessageType.ERROR));
                             }
-                            if (Entity.TipoAnagrafica == TipoAnagrafica.CLIENTE && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.CLIENTE)
+                            if (Entity.TipoAnagrafica == TipoAnagrafica.CLIENTE && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.Cliente)
                             {
                                 messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica di tipo Cliente un conto che non sia dello stesso tipo.", -1, MessageType.ERROR));
                             }
-                            if (Entity.TipoAnagrafica == TipoAnagrafica.FORNITORE && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.FORNITORE)
+                            if (Entity.TipoAnagrafica == TipoAnagrafica.FORNITORE && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.Fornitore)
                             {
                                 messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica di tipo Fornitore un conto che non sia dello stesso tipo.", -1, MessageType.ERROR));
                             }
@@ -479,7 +479,7 @@ namespace Pellarex.Anagrafiche
 
                     //Controllo sul Conto Contropartita
                     var detailPianoDeiContiContropartita = Common.AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, Entity.AltriDati.Contropartita);
-                    if (detailPianoDeiContiContropartita.IsValid && detailPianoDeiContiContropartita.TipoAnagrafica != TipoAnagraficaOperativa.ALTRO)
+                    if (detailPianoDeiContiContropartita.IsValid && detailPianoDeiContiContropartita.TipoAnagrafica != TipoAnagraficaOperativa.Altro)
                     {
                         messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica un conto che non sia di tipo Altro.", -1, MessageType.ERROR));
                     }

@@ -81,7 +81,7 @@ namespace Pellarex.Anagrafiche
         protected override void ImpostaAnagraficaDaNuovo()
         {
             base.ImpostaAnagraficaDaNuovo();
-            Entity.TipoArticolo = TipoArticolo.Servizi;
+            Entity.TipoArticolo = TipoArticolo.Servizio;
             Entity.NoMagazzino = true;
         }
 

@@ -117,7 +117,7 @@ namespace Pellarex.Anagrafiche
 
             // Resets the flag only when the regime goes from Si to something else, and only for
             // that year's numberings.
-            if (Entity.OldRegimeIvaMargine == RegimeIvaMargine.Si && Entity.RegimeIvaMargine != RegimeIvaMargine.Si)
+            if (Entity.OldRegimeIvaMargine == RegimeIvaMargine.Globale && Entity.RegimeIvaMargine != RegimeIvaMargine.Globale)
             {
                 //reimposto il flag regIvaMargineGlobale delle numeraioni iva (nel caso venga tolto il regime iva margine)
                 DataParameters parameters = new DataParameters();

@@ -68,11 +68,11 @@ namespace Pellarex.Anagrafiche
                     this.Entity.Separatore1 = parametri.GenerazioneArticoliSeparatore1;
                     // The five composition slots start as five distinct categories, so the
                     // duplicate check passes unless the user changes them.
-                    this.Entity.Parametro1 = Pellarex.Enum.CategorieVarianteArticolo.Variante1;
-                    this.Entity.Parametro2 = Pellarex.Enum.CategorieVarianteArticolo.Variante2;
-                    this.Entity.Parametro3 = Pellarex.Enum.CategorieVarianteArticolo.Variante3;
-                    this.Entity.Parametro4 = Pellarex.Enum.CategorieVarianteArticolo.Variante4;
-                    this.Entity.Parametro5 = Pellarex.Enum.CategorieVarianteArticolo.Variante5;
+                    this.Entity.Parametro1 = Pellarex.Enum.CategorieVarianteArticolo.CategoriaVariante1;
+                    this.Entity.Parametro2 = Pellarex.Enum.CategorieVarianteArticolo.CategoriaVariante2;
+                    this.Entity.Parametro3 = Pellarex.Enum.CategorieVarianteArticolo.CategoriaVariante3;
+                    this.Entity.Parametro4 = Pellarex.Enum.CategorieVarianteArticolo.CategoriaVariante4;
+                    this.Entity.Parametro5 = Pellarex.Enum.CategorieVarianteArticolo.CategoriaVariante5;
                     break;
                 case Enum.TipoRigaDocumento.Servizio:
                     this.nuovaAnagraficaEngine = this.CreateEngine<AnagraficaServiziEngine>("AnagraficaServizi");

@@ -174,13 +174,13 @@ namespace Pellarex.Contabilita
 			this.Controparte.IsReadOnly = Entity.TipoControparte == TipoAnagraficaOperativa.Nessuna;
 			switch (Entity.TipoControparte)
 			{
-				case TipoAnagraficaOperativa.Clienti:
+				case TipoAnagraficaOperativa.Cliente:
 					this.Controparte.ViewName = "AnagraficaClienti";
 					break;
-				case TipoAnagraficaOperativa.Fornitori:
+				case TipoAnagraficaOperativa.Fornitore:
 					this.Controparte.ViewName = "AnagraficaFornitori";
 					break;
-				case TipoAnagraficaOperativa.Casse:
+				case TipoAnagraficaOperativa.CassaCorrispettivi:
 					this.Controparte.ViewName = "CasseCorrispettivi";
 					break;
 			}

@@ -77,13 +77,13 @@ namespace Pellarex.Contabilita
                         switch (this.Entity.TipoAnagrafica)
                         {
                             // Types not listed here leave the view unchanged.
-                            case Enum.TipoAnagraficaOperativa.TUTTI:
+                            case Enum.TipoAnagraficaOperativa.ClienteFornitore:
                                 this.IdAnagrafica.ViewName = "Anagrafiche";
                                 break;
-                            case Enum.TipoAnagraficaOperativa.CLIENTE:
+                            case Enum.TipoAnagraficaOperativa.Cliente:
                                 this.IdAnagrafica.ViewName = "AnagraficaClienti";
                                 break;
-                            case Enum.TipoAnagraficaOperativa.FORNITORE:
+                            case Enum.TipoAnagraficaOperativa.Fornitore:
                                 this.IdAnagrafica.ViewName = "AnagraficaFornitori";
                                 break;
                         }
@@ -99,7 +99,7 @@ namespace Pellarex.Contabilita
                         // filter starts from TUTTI.
                         Entity.IdAnagrafica = 0;
                         //elimino il filtro sul tipo anagrafica e reimposto il default
-                        Entity.TipoAnagrafica = Enum.TipoAnagraficaOperativa.TUTTI;
+                        Entity.TipoAnagrafica = Enum.TipoAnagraficaOperativa.ClienteFornitore;
                         this.AbilitaDettaglioCliFor();
                         break;
                     }
@@ -136,7 +136,7 @@ namespace Pellarex.Contabilita
             if (Entity.DettaglioCliFor)
             {
                 this.TipoAnagraficaCD.IsReadOnly = false;
-                this.IdAnagrafica.IsReadOnly = Entity.TipoAnagrafica == Enum.TipoAnagraficaOperativa.TUTTI;
+                this.IdAnagrafica.IsReadOnly = Entity.TipoAnagrafica == Enum.TipoAnagraficaOperativa.ClienteFornitore;
             }
             else
             {

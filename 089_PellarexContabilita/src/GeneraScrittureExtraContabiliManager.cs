@@ -150,7 +150,7 @@ namespace Pellarex.Contabilita
         }
         private void OnDataChanged_Mese()
         {
-            if (Entity.Mese != Enum.RicorrenzaAnnualeMese.Vuoto)
+            if (Entity.Mese != Enum.RicorrenzaAnnualeMese.Nessuno)
             {
                 // The year is chosen first, then the month and day are applied. If the day does
                 // not exist in that month, DateTime throws and the last day of the month is used.
@@ -178,7 +178,7 @@ namespace Pellarex.Contabilita
         }
         private void OnDataChanged_GiornoMese()
         {
-            if (Entity.Mese != Enum.RicorrenzaAnnualeMese.Vuoto && Entity.GiornoMese != 0)
+            if (Entity.Mese != Enum.RicorrenzaAnnualeMese.Nessuno && Entity.GiornoMese != 0)
             {
                 this.GestisciAnno();
                 try
@@ -194,7 +194,7 @@ namespace Pellarex.Contabilita
         }
         private void SetUltimoGiornoDelMese()
         {
-            if (Entity.Mese != Enum.RicorrenzaAnnualeMese.Vuoto)
+            if (Entity.Mese != Enum.RicorrenzaAnnualeMese.Nessuno)
             {
                 Entity.DataInizio = DateUtility.UltimoGiornoMese((int)Entity.Mese, Entity.DataInizio.Year);
                 Entity.GiornoMese = Entity.DataInizio.Day;
@@ -208,7 +208,7 @@ namespace Pellarex.Contabilita
             // month 6 and day 15, Mese 3 gives next year, and Mese 6 with GiornoMese 10 also gives
             // next year.
             int anno = UserContext.Current.DataApplicazione.Year;
-            if (((Entity.Mese != Enum.RicorrenzaAnnualeMese.Vuoto) && (((int)Entity.Mese) < UserContext.Current.DataApplicazione.Month))
+            if (((Entity.Mese != Enum.RicorrenzaAnnualeMese.Nessuno) && (((int)Entity.Mese) < UserContext.Current.DataApplicazione.Month))
                  || (((int)Entity.Mese) == UserContext.Current.DataApplicazione.Month) && ((Entity.GiornoMese != 0) && (Entity.GiornoMese < UserContext.Current.DataApplicazione.Day)))
             {
                 anno = anno + 1;
@@ -311,7 +311,7 @@ namespace Pellarex.Contabilita
             GiornoSettimana.IsReadOnly = !enable;
             if (!enable)
             {
-                Entity.GiornoSettimana = Enum.GiornoSettimana.Vuoto;
+                Entity.GiornoSettimana = Enum.GiornoSettimana.Nessuno;
             }
         }
         private void AbilitaControlliMese(bool enable)
@@ -320,7 +320,7 @@ namespace Pellarex.Contabilita
             // Locking also resets the values, so a locked control never keeps an old month or day.
             if (!enable)
             {
-                Entity.Mese = Enum.RicorrenzaAnnualeMese.Vuoto;
+                Entity.Mese = Enum.RicorrenzaAnnualeMese.Nessuno;
                 Entity.GiornoMese = 0;
             }
         }

@@ -51,7 +51,7 @@ namespace Pellarex.Contabilita
 
       // Only Cliente and Fornitore stay selectable, matching the two views set in
       // SetViewNameAnagrafica.
-      TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.ClienteOFornitore);
+      TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.ClientiFornitori);
       TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.Lead);
       TipoAnagrafica.HiddenValues.Add(TipoAnagraficaClienteFornitoreLeads.Nessuno);
 

@@ -551,7 +551,7 @@ namespace Pellarex.Contabilita
                         ImpostaTipoAnagrafica(currRow);
                         break;
                     case "RigaCorrispettivi":
-                        currRow.TipoAnagrafica = TipoAnagraficaOperativa.Corrispettivi;
+                        currRow.TipoAnagrafica = TipoAnagraficaOperativa.CassaCorrispettivi;
                         ImpostaTipoAnagrafica(currRow);
                         break;
                     case "DatiParcella":

@@ -394,7 +394,7 @@ namespace Pellarex.Contabilita
             RitenutaRicevutaFiscale.IsReadOnly = true;
             SoggettoARitenutaAccontoAttiva.IsReadOnly = true;
             CalcoliManuali.IsReadOnly = true;
-            if (Entity.TipoDocumento != Pellarex.Enum.TipologiaDocumento.RicevutaFiscale && Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaClienti && Entity.AziendaSoggettoRitenutaAccontoAttiva)
+            if (Entity.TipoDocumento != Pellarex.Enum.TipologiaDocumento.RicevutaFiscale && Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.Cliente && Entity.AziendaSoggettoRitenutaAccontoAttiva)
             {
                 RitenutaRicevutaFiscale.IsReadOnly = false;
                 if (Entity.SoggettoARitenutaAccontoAttiva)
@@ -431,7 +431,7 @@ namespace Pellarex.Contabilita
             // Intracomunitario is locked by reverse charge, by self-invoice, by a cash-register
             // counterpart and by a public-body counterpart. Together with the two methods below,
             // each of the three flags locks the others.
-            if (Entity.ReverseCharge || Entity.GeneraAutofattura || Entity.CausaleEDI.TipoAnagrafica == Pellarex.Enum.TipoAnagraficaOperativa.CasseCorrispettivi || Entity.IsEntePubblico)
+            if (Entity.ReverseCharge || Entity.GeneraAutofattura || Entity.CausaleEDI.TipoAnagrafica == Pellarex.Enum.TipoAnagraficaOperativa.CassaCorrispettivi || Entity.IsEntePubblico)
             {
                 Intracomunitario.IsReadOnly = true;
             }
@@ -492,7 +492,7 @@ namespace Pellarex.Contabilita
                 // With none of the three flags set, the linked document status and type are reset
                 // and locked. A later return to a flagged state starts from None and an empty
                 // type.
-                Entity.StatoDocPACollegato = Pellarex.Enum.StatoDocumentoPA.None;
+                Entity.StatoDocPACollegato = Pellarex.Enum.StatoDocumentoPA.DaGenerare;
                 Entity.TipoDocPACollegato = string.Empty;
                 TipoDocCollegatoPA.IsReadOnly = true;
             }
@@ -795,7 +795,7 @@ namespace Pellarex.Contabilita
             Entity.OldIdAnagrafica = Entity.IdAnagrafica;
             // Journal rows and the linked analytic movements are updated only when the causale has
             // an accounting operation.
-            if (Entity.CausaleEDI.Operazione != OperazioneContabile.NessunaOperazione)
+            if (Entity.CausaleEDI.Operazione != OperazioneContabile.Nessuna)
             {
                 // Genero controparti in sezione contabile (DO NOT CIRCULAR HANDLING)
                 GestisciRigheSezioneContabile(true);
@@ -1125,13 +1125,13 @@ namespace Pellarex.Contabilita
         {
             switch (Entity.TipoControparte)
             {
-                case Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaClienti:
+                case Pellarex.Enum.TipoAnagraficaOperativa.Cliente:
                     IdAnagrafica.ViewName = "AnagraficaClienti";
                     break;
-                case Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaFornitori:
+                case Pellarex.Enum.TipoAnagraficaOperativa.Fornitore:
                     IdAnagrafica.ViewName = "AnagraficaFornitori";
                     break;
-                case Pellarex.Enum.TipoAnagraficaOperativa.CasseCorrispettivi:
+                case Pellarex.Enum.TipoAnagraficaOperativa.CassaCorrispettivi:
                     IdAnagrafica.ViewName = "CasseCorrispettivi";
                     break;
                 default:
@@ -1141,12 +1141,12 @@ namespace Pellarex.Contabilita
                 
         private void ImpostaVisibilitaDichiarazioneIntento()
         {
-            DichiarazioneIntenti.IsReadOnly = (Entity.TipoControparte == TipoAnagraficaOperativa.CasseCorrispettivi);
+            DichiarazioneIntenti.IsReadOnly = (Entity.TipoControparte == TipoAnagraficaOperativa.CassaCorrispettivi);
         }
         
         private void ImpostaControlli()
         {
-            bool Corrispettivi = Entity.TipoControparte == TipoAnagraficaOperativa.CasseCorrispettivi;
+            bool Corrispettivi = Entity.TipoControparte == TipoAnagraficaOperativa.CassaCorrispettivi;
             NoCassaCorrispettivi.IsReadOnly = Corrispettivi;
             NoDatiIntrastat.IsReadOnly = !Entity.Intracomunitario;
             GestisciControlliAutofattura();
@@ -1154,11 +1154,11 @@ namespace Pellarex.Contabilita
             DataPlafond.IsReadOnly = !(Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaAcquisti);
             DataCompetenza.IsReadOnly = !Entity.CausaleEDI.DataCompetenzaAbilitata;
             MonteAcquisti.IsReadOnly = !(Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaAcquisti);
-            EscludiDaElenco.IsReadOnly = (Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaCorrispettivi && Entity.TipoControparte == TipoAnagraficaOperativa.CasseCorrispettivi);
+            EscludiDaElenco.IsReadOnly = (Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaCorrispettivi && Entity.TipoControparte == TipoAnagraficaOperativa.CassaCorrispettivi);
             SetColonneIvaNascoste();
             // The journal grid is locked when the causale has no accounting operation. The VAT
             // grid is locked under ventilation.
-            RigheContabili.IsReadOnly = Entity.CausaleEDI.Operazione == OperazioneContabile.NessunaOperazione;
+            RigheContabili.IsReadOnly = Entity.CausaleEDI.Operazione == OperazioneContabile.Nessuna;
             RigheIva.IsReadOnly = Entity.CausaleEDI.TipoVentilazione == TipoCorrispettivo.Ventilazione;
         }
 
@@ -1185,14 +1185,14 @@ namespace Pellarex.Contabilita
             {
                 switch (Entity.TipoControparte)
                 {
-                    case Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaClienti:
-                    case Pellarex.Enum.TipoAnagraficaOperativa.CasseCorrispettivi:
+                    case Pellarex.Enum.TipoAnagraficaOperativa.Cliente:
+                    case Pellarex.Enum.TipoAnagraficaOperativa.CassaCorrispettivi:
                         // Cash-register counterparts are filtered on the client table.
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                         arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.MoreEqual, Entity.DataRegistrazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Equal, null));
                         break;
-                    case Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaFornitori:
+                    case Pellarex.Enum.TipoAnagraficaOperativa.Fornitore:
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                         arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.MoreEqual, Entity.DataRegistrazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaFornitori", DataType.Date, Operator.Equal, null));
@@ -1226,7 +1226,7 @@ namespace Pellarex.Contabilita
         private void VisualizzaAttivita()
         {
             // Any counterpart other than a customer maps to the supplier side.
-            AttivitaCollegateParamEntity parametri = new AttivitaCollegateParamEntity(Entity.TipoControparte == TipoAnagraficaOperativa.AnagraficaClienti ? TipoAnagraficaClienteFornitoreLeads.AnagraficaClienti : TipoAnagraficaClienteFornitoreLeads.AnagraficaFornitori,
+            AttivitaCollegateParamEntity parametri = new AttivitaCollegateParamEntity(Entity.TipoControparte == TipoAnagraficaOperativa.Cliente ? TipoAnagraficaClienteFornitoreLeads.Cliente : TipoAnagraficaClienteFornitoreLeads.Fornitore,
                                                                                         Entity.IdAnagrafica, Entity.TipoDocumento, Entity.IdDocumento,
                                                                                         Entity.EntityState != CardEntityState.Browsing && Entity.Impostazioni.GestioneAttivitaOperatore);
 
@@ -1237,7 +1237,7 @@ namespace Pellarex.Contabilita
         {
             ParametriAperturaAttivita parametri = new ParametriAperturaAttivita();
             parametri.IdAnagrafica = Entity.IdAnagrafica;
-            parametri.TipoAnagrafica = Entity.TipoControparte == TipoAnagraficaOperativa.AnagraficaClienti ? TipoAnagraficaClienteFornitoreLeads.AnagraficaClienti : TipoAnagraficaClienteFornitoreLeads.AnagraficaFornitori;
+            parametri.TipoAnagrafica = Entity.TipoControparte == TipoAnagraficaOperativa.Cliente ? TipoAnagraficaClienteFornitoreLeads.Cliente : TipoAnagraficaClienteFornitoreLeads.Fornitore;
             parametri.TipoDocumento = Entity.TipoDocumento;
             parametri.IdDocumento = Entity.IdDocumento;
             parametri.Subject = UtilityGestionale.DescrizioneTipologiaDocumento(Entity.TipoDocumento, true) + " N." + Entity.NumeroDocumento + " del " + Entity.DataDocumento.ToShortDateString();
@@ -1865,7 +1865,7 @@ namespace Pellarex.Contabilita
                     Entity.RegistrazioniMargineDaAggiornare = true;
                     // Changing the document date picks the declaration valid on that date for the
                     // party, or clears it. Cash-register counterparts and empty dates are skipped.
-                    if (!DBHelper.IsNullDate(Entity.DataDocumento) && Entity.IdAnagrafica > 0 && Entity.TipoControparte != Pellarex.Enum.TipoAnagraficaOperativa.CasseCorrispettivi)
+                    if (!DBHelper.IsNullDate(Entity.DataDocumento) && Entity.IdAnagrafica > 0 && Entity.TipoControparte != Pellarex.Enum.TipoAnagraficaOperativa.CassaCorrispettivi)
                     {
                         DichiarazioneIntento dich = AlbeTorCommon.GetDichiarazioneIntento(cz.AlbeTor, Entity.TipoControparte,
                             (int)Entity.IdAnagrafica, Entity.DataDocumento);
@@ -1979,7 +1979,7 @@ namespace Pellarex.Contabilita
             // survive a type change.
             if (Entity.GeneraAutofattura || Entity.TipoDocumentoPA != "TD28")
             {
-                Entity.StatoDocPA = Pellarex.Enum.StatoDocumentoPA.None;
+                Entity.StatoDocPA = Pellarex.Enum.StatoDocumentoPA.DaGenerare;
             }
         }
 
@@ -1996,9 +1996,9 @@ namespace Pellarex.Contabilita
                 // Deadline only Sent; from Excluded only None.
                 switch (Entity.OldStatoDocPACollegato)
                 {
-                    case Pellarex.Enum.StatoDocumentoPA.None:
-                    case Pellarex.Enum.StatoDocumentoPA.Accepted:
-                        if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Excluded)
+                    case Pellarex.Enum.StatoDocumentoPA.DaGenerare:
+                    case Pellarex.Enum.StatoDocumentoPA.DaSpedire:
+                        if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Escluso)
                         {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile è Escluso", -1, "StatoDocPACollegato"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
@@ -2006,53 +2006,53 @@ namespace Pellarex.Contabilita
                             Entity.StatoDocPACollegato = Entity.OldStatoDocPACollegato;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.SendProcessError:
-                        if (Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.None || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.Accepted)
+                    case Pellarex.Enum.StatoDocumentoPA.Spedito:
+                        if (Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.DaSpedire)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Escluso, Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocPACollegato"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPACollegato = Entity.OldStatoDocPACollegato;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Sending:
-                        if (Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.None || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.Accepted || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.SendProcessError || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.Excluded)
+                    case Pellarex.Enum.StatoDocumentoPA.Validato:
+                        if (Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.DaSpedire || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.Spedito || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.Escluso)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocPACollegato"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPACollegato = Entity.OldStatoDocPACollegato;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Sent:
+                    case Pellarex.Enum.StatoDocumentoPA.Consegnato:
                         messageList.Add(new MessageItem("Attenzione, non è possibile modificare manualmente lo stato del documento", -1, "StatoDocPACollegato"));
                         ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                         Entity.StatoDocPACollegato = Entity.OldStatoDocPACollegato;
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Delivered:
-                        if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Sent && Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Deadline)
+                    case Pellarex.Enum.StatoDocumentoPA.NonConsegnabile:
+                        if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Consegnato && Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Rifiutato)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Rifiutato", -1, "StatoDocPACollegato"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPACollegato = Entity.OldStatoDocPACollegato;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Failed:
-                        if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Sent && Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Delivered)
+                    case Pellarex.Enum.StatoDocumentoPA.NonRicevibile:
+                        if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Consegnato && Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.NonConsegnabile)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Mancata Consegna", -1, "StatoDocPACollegato"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPACollegato = Entity.OldStatoDocPACollegato;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Deadline:
-                        if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Sent)
+                    case Pellarex.Enum.StatoDocumentoPA.Rifiutato:
+                        if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Consegnato)
                         {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile manualmente è Consegnato", -1, "StatoDocPACollegato"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPACollegato = Entity.OldStatoDocPACollegato;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Excluded:
-                        if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.None)
+                    case Pellarex.Enum.StatoDocumentoPA.Escluso:
+                        if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.DaGenerare)
                         {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile manualmente è Da Generare", -1, "StatoDocPACollegato"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
@@ -2075,62 +2075,62 @@ namespace Pellarex.Contabilita
                 // status. The two switches must be kept in line.
                 switch (Entity.OldStatoDocumentoPA)
                 {
-                    case Pellarex.Enum.StatoDocumentoPA.None:
-                    case Pellarex.Enum.StatoDocumentoPA.Accepted:
-                        if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Excluded)
+                    case Pellarex.Enum.StatoDocumentoPA.DaGenerare:
+                    case Pellarex.Enum.StatoDocumentoPA.DaSpedire:
+                        if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Escluso)
                         {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile è Escluso", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPA = Entity.OldStatoDocumentoPA;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.SendProcessError:
-                        if (Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.None || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.Accepted)
+                    case Pellarex.Enum.StatoDocumentoPA.Spedito:
+                        if (Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.DaSpedire)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Escluso, Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPA = Entity.OldStatoDocumentoPA;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Sending:
-                        if (Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.None || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.Accepted || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.SendProcessError || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.Excluded)
+                    case Pellarex.Enum.StatoDocumentoPA.Validato:
+                        if (Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.DaSpedire || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.Spedito || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.Escluso)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPA = Entity.OldStatoDocumentoPA;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Sent:
+                    case Pellarex.Enum.StatoDocumentoPA.Consegnato:
                         messageList.Add(new MessageItem("Attenzione, non è possibile modificare manualmente lo stato del documento", -1, "StatoDocumentoPA"));
                         ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                         Entity.StatoDocPA = Entity.OldStatoDocumentoPA;
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Delivered:
-                        if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Sent && Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Deadline)
+                    case Pellarex.Enum.StatoDocumentoPA.NonConsegnabile:
+                        if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Consegnato && Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Rifiutato)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Rifiutato", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPA = Entity.OldStatoDocumentoPA;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Failed:
-                        if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Sent && Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Delivered)
+                    case Pellarex.Enum.StatoDocumentoPA.NonRicevibile:
+                        if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Consegnato && Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.NonConsegnabile)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Mancata Consegna", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPA = Entity.OldStatoDocumentoPA;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Deadline:
-                        if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Sent)
+                    case Pellarex.Enum.StatoDocumentoPA.Rifiutato:
+                        if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Consegnato)
                         {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile manualmente è Consegnato", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPA = Entity.OldStatoDocumentoPA;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Excluded:
-                        if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.None)
+                    case Pellarex.Enum.StatoDocumentoPA.Escluso:
+                        if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.DaGenerare)
                         {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile manualmente è Da Generare", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
@@ -2172,7 +2172,7 @@ namespace Pellarex.Contabilita
                     rigaRemove = Entity.GetRigheContabili<PrimaNotaRigaDocumento>().FirstOrDefault(a => a.TipoRiga == Pellarex.Enum.TipoRigaPrimaNota.RigaIVA);
                     if (rigaRemove != null)
                     {
-                        rigaRemove.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(cz.AlbeTor, rigaRemove.CodiceConto, Pellarex.Enum.TipoAnagraficaOperativa.ContabilitaGenerale, 0, Entity.DataCompetenzaContabile, Entity.DataRegistrazione));
+                        rigaRemove.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(cz.AlbeTor, rigaRemove.CodiceConto, Pellarex.Enum.TipoAnagraficaOperativa.Nessuna, 0, Entity.DataCompetenzaContabile, Entity.DataRegistrazione));
                     }
                 }
             }
@@ -2396,7 +2396,7 @@ namespace Pellarex.Contabilita
                 {
                     Entity.CalcolaImportiRigheIva(e.Property, riga);
 
-                    if (Entity.CausaleEDI.Operazione != OperazioneContabile.NessunaOperazione)
+                    if (Entity.CausaleEDI.Operazione != OperazioneContabile.Nessuna)
                     {
                         // Generare di nuovo le righe della contabilità
                         if (Entity.GetRigheContabili<PrimaNotaRigaDocumento>().Count() == 0)
@@ -2523,11 +2523,11 @@ namespace Pellarex.Contabilita
                 case "Intrastat":
                     return Entity.GeneraIntrastat;
                 case "FiscalitaAgevolata":
-                    return Entity.FiscalitaAgevolata && Entity.CausaleEDI.Operazione != OperazioneContabile.NessunaOperazione;
+                    return Entity.FiscalitaAgevolata && Entity.CausaleEDI.Operazione != OperazioneContabile.Nessuna;
                 case "DatiParcella":
                     // Parcel data is available for a supplier percipiente, unless the current row
                     // is a PercipienteDaStudio instalment.
-                    return Entity.IdAnagrafica != 0 && Entity.TipoControparte == TipoAnagraficaOperativa.AnagraficaFornitori && Entity.Percipiente && (riga == null || (riga != null && riga.TipoScadenzaCollegata != Pellarex.Enum.TipoRata.PercipienteDaStudio));
+                    return Entity.IdAnagrafica != 0 && Entity.TipoControparte == TipoAnagraficaOperativa.Fornitore && Entity.Percipiente && (riga == null || (riga != null && riga.TipoScadenzaCollegata != Pellarex.Enum.TipoRata.PercipienteDaStudio));
                 case "CMInserisciCespite":
                     // Assets can be entered only from a current row of a provisional purchase
                     // entry without VAT inversion, on an account linked to assets.
@@ -2541,7 +2541,7 @@ namespace Pellarex.Contabilita
                     }
                     else
                     {
-                        if (riga.CaratteristicheConto == CaratteristicheConto.BeneCollegatoACespite && Entity.TipoRegistroIva == TipoRegistro.RegistroIvaAcquisti)
+                        if (riga.CaratteristicheConto == CaratteristicheConto.Immobilizzazioni && Entity.TipoRegistroIva == TipoRegistro.RegistroIvaAcquisti)
                         {
                             return true;
                         }
@@ -2550,13 +2550,13 @@ namespace Pellarex.Contabilita
                 case "CMIncollaRigheDaXls":
                     return false;
                 case "VisualizzaAttivita":
-                    return LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumenti) && Entity.Impostazioni.GestioneAttivitaDocumenti && (Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaFornitori || Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaClienti);
+                    return LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumenti) && Entity.Impostazioni.GestioneAttivitaDocumenti && (Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.Fornitore || Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.Cliente);
                 case "InserisciAttivita":
                     if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneDocumenti) && Entity.Impostazioni.GestioneAttivitaDocumenti)
                     {
                         if (Entity.EntityState == Pellarex.EstroAF.CardEntityState.Modify || Entity.EntityState == Pellarex.EstroAF.CardEntityState.Browsing)
                         {
-                            if (Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaFornitori || Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaClienti)
+                            if (Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.Fornitore || Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.Cliente)
                             {
                                 return Entity.Impostazioni.GestioneAttivitaOperatore;
                             }
@@ -2569,9 +2569,9 @@ namespace Pellarex.Contabilita
                     {
                         switch (Entity.TipoControparte)
                         {
-                            case TipoAnagraficaOperativa.AnagraficaClienti:
-                            case TipoAnagraficaOperativa.AnagraficaFornitori:
-                            case TipoAnagraficaOperativa.AnagraficaLeads:
+                            case TipoAnagraficaOperativa.Cliente:
+                            case TipoAnagraficaOperativa.Fornitore:
+                            case TipoAnagraficaOperativa.Leads:
                                 return true;
                             default:
                                 return false;
@@ -2591,9 +2591,9 @@ namespace Pellarex.Contabilita
                     }
                     return false;
                 case "SituazioneClienti":
-                    return Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaClienti;
+                    return Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.Cliente;
                 case "SituazioneFornitori":
-                    return Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.AnagraficaFornitori;
+                    return Entity.TipoControparte == Pellarex.Enum.TipoAnagraficaOperativa.Fornitore;
                 default:
                     return base.OnAllowAction(action);
             }
@@ -2632,13 +2632,13 @@ namespace Pellarex.Contabilita
             p.IdAnagrafica = Entity.IdAnagrafica;
             switch (Entity.TipoControparte)
             {
-                case TipoAnagraficaOperativa.AnagraficaClienti:
+                case TipoAnagraficaOperativa.Cliente:
                     p.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Clienti;
                     break;
-                case TipoAnagraficaOperativa.AnagraficaFornitori:
+                case TipoAnagraficaOperativa.Fornitore:
                     p.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Fornitori;
                     break;
-                case TipoAnagraficaOperativa.AnagraficaLeads:
+                case TipoAnagraficaOperativa.Leads:
                     p.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Leads;
                     break;
             }

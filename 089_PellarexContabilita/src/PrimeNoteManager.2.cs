@@ -35,10 +35,10 @@ namespace Pellarex.Contabilita
 			// was.
 			switch (riga.TipoAnagrafica)
 			{
-				case TipoAnagraficaOperativa.Ciente: this.RigheContabili_IdAnagrafica.ViewName = "AnagraficaClienti"; break;
+				case TipoAnagraficaOperativa.Cliente: this.RigheContabili_IdAnagrafica.ViewName = "AnagraficaClienti"; break;
 				case TipoAnagraficaOperativa.Nessuna: this.RigheContabili_IdAnagrafica.ViewName = "AnagraficaClienti"; break;
 				case TipoAnagraficaOperativa.Fornitore: this.RigheContabili_IdAnagrafica.ViewName = "AnagraficaFornitori"; break;
-				case TipoAnagraficaOperativa.CassaCorrispettivo: this.RigheContabili_IdAnagrafica.ViewName = "CasseCorrispettivi"; break;
+				case TipoAnagraficaOperativa.CassaCorrispettivi: this.RigheContabili_IdAnagrafica.ViewName = "CasseCorrispettivi"; break;
 				case TipoAnagraficaOperativa.Agente: break;
 			}
 		}
@@ -201,7 +201,7 @@ namespace Pellarex.Contabilita
 					bool isSplitPaymentAzi_Pass = oParAzi.GestioneSplitPaymentPassivo == TipoGestioneSplitPayment.Manuale;
 					string contoSplitPaymentAzienda = oParAzi.ContoDebitoFornitoreSplitPayment;
 					/*SPLIT PAYMENT*/
-					if (isSplitPaymentAzienda && riga.TipoAnagrafica == TipoAnagraficaOperativa.Ciente && riga.SoggettoSplitPayment)
+					if (isSplitPaymentAzienda && riga.TipoAnagrafica == TipoAnagraficaOperativa.Cliente && riga.SoggettoSplitPayment)
 					{
 						string conto;
 						// With no dedicated split-payment VAT account, the debit VAT account is
@@ -223,7 +223,7 @@ namespace Pellarex.Contabilita
 
 					if (oEDI.TotaleIrpef != 0 || oEDI.TotaleIrpefVB != 0)
 					{
-						if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Ciente)
+						if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Cliente)
 						{
 							// Existing active withholding rows are deleted first so that reopening
 							// the dialog does not duplicate them.

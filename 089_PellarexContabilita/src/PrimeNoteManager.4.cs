@@ -243,7 +243,7 @@ namespace Pellarex.Contabilita
 					}
 
 					//Controllo righe di Costi con tipo ripartizione Ricavi
-					if (movimenti.Master.Count(t => (t.SezioneBilancio == SezioneBilancio.Costi || t.SezioneBilancio == SezioneBilancio.Attive) && t.TipoRipartizione == TipoRipartoAnalitico.Ricavi) > 0)
+					if (movimenti.Master.Count(t => (t.SezioneBilancio == SezioneBilancio.Costi || t.SezioneBilancio == SezioneBilancio.Attivo) && t.TipoRipartizione == TipoRipartoAnalitico.Ricavi) > 0)
 					{
 						warn.Add(new MessageItem("Esistono conti contabili di Costo ripartiti come Ricavi", -1, MessageType.Information));
 					}

@@ -108,7 +108,7 @@ public partial class PrimeNoteManager : UIManagerBase
             // when the amount sits on the row's own balance section. Example: section Dare with
             // ImportoDareVB 100 gives -100, while section Dare with ImportoAvereVB 100 gives +100.
             decimal num = rigaContabile.ImportoDareVB + rigaContabile.ImportoAvereVB;
-            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Dare && rigaContabile.ImportoDareVB != decimal.Zero) || (rigaContabile.SezioneBilancio != SezioneBilancio.Dare && rigaContabile.ImportoAvereVB != decimal.Zero))
+            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Attivo && rigaContabile.ImportoDareVB != decimal.Zero) || (rigaContabile.SezioneBilancio != SezioneBilancio.Attivo && rigaContabile.ImportoAvereVB != decimal.Zero))
             {
                 num *= decimal.MinusOne;
             }
@@ -138,7 +138,7 @@ public partial class PrimeNoteManager : UIManagerBase
             }
             RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimentoAnaliticoCdcCollegatoEntity = movimentoAnaliticoCdc.Righe.First((RigaMovimentoAnaliticoCdcCollegatoEntity r) => r.LinkIdRigaPrimaNota == rigaContabile.IdRiga);
             decimal num = rigaContabile.ImportoDareVB + rigaContabile.ImportoAvereVB;
-            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Dare && rigaContabile.ImportoDareVB != decimal.Zero) || (rigaContabile.SezioneBilancio != SezioneBilancio.Dare && rigaContabile.ImportoAvereVB != decimal.Zero))
+            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Attivo && rigaContabile.ImportoDareVB != decimal.Zero) || (rigaContabile.SezioneBilancio != SezioneBilancio.Attivo && rigaContabile.ImportoAvereVB != decimal.Zero))
             {
                 num *= decimal.MinusOne;
             }
@@ -156,7 +156,7 @@ public partial class PrimeNoteManager : UIManagerBase
                     rigaMovimentoAnaliticoCdcCollegatoEntity.RicavoVB = num;
                 }
             }
-            else if ((rigaContabile.SezioneBilancio == SezioneBilancio.Dare && num > decimal.Zero) || (rigaContabile.SezioneBilancio == SezioneBilancio.Avere && num < decimal.Zero))
+            else if ((rigaContabile.SezioneBilancio == SezioneBilancio.Attivo && num > decimal.Zero) || (rigaContabile.SezioneBilancio == SezioneBilancio.Passivo && num < decimal.Zero))
             {
                 rigaMovimentoAnaliticoCdcCollegatoEntity.RicavoVB = Math.Abs(num);
             }
@@ -360,7 +360,7 @@ public partial class PrimeNoteManager : UIManagerBase
             AggiornaInfoRigaContabile();
             foreach (PrimaNotaRigaContabileBase item in Entity.GetRigheContabili())
             {
-                AggiornaInfoAnaliticheRigaCont(item, TipoAnagraficaOperativa.Nessuno);
+                AggiornaInfoAnaliticheRigaCont(item, TipoAnagraficaOperativa.Nessuna);
             }
             Entity.CalcolaTotali();
         }
@@ -399,7 +399,7 @@ public partial class PrimeNoteManager : UIManagerBase
 
     protected virtual TipoAnagraficaOperativa GetTipoAnagraficaOperativa()
     {
-        return TipoAnagraficaOperativa.Nessuno;
+        return TipoAnagraficaOperativa.Nessuna;
     }
 
     protected virtual ParametriDatiParcelle GetParametriParcella(int idAnagrafica, int idRiga, PrimaNotaRigaContabileBase rigaCorrente)

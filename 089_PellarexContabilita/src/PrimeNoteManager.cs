@@ -689,7 +689,7 @@ namespace Pellarex.Contabilita
                     arg.CancelMessage = new TextItem("Colonna di decodifica: usare le colonne C/F e Info Conto per inserire le informazioni corrette", -1);
                     return;
                 case "RagioneSociale":
-                    if (riga.TipoAnagrafica == TipoAnagraficaOperativa.NonGestito)
+                    if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
                     {
                         arg.CancelMessage = new TextItem("La riga non può accettare conti di tipo Cliente/Fornitore", -1);
                         return;
@@ -719,7 +719,7 @@ namespace Pellarex.Contabilita
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare il conto della riga: esiste una scadenza collegata", -1);
                     }
-                    if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Cassa)
+                    if (riga.TipoAnagrafica == TipoAnagraficaOperativa.CassaCorrispettivi)
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare il conto della riga per le casse corrispettivi", -1);
                         return;

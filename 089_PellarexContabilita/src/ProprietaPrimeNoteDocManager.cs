@@ -129,7 +129,7 @@ namespace Pellarex.Contabilita
         private void Causali_BrowserFilter(BrowserFilterArg arg)
         {
             // Only causals whose operation is Emissione can be chosen.
-            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.Operazione), nameof(ProprietaPrimeNoteEntity.Operazione), null, DataType.Short, EstroAF.Operator.Equal,OperazioneContabile.Emissione));
+            arg.Filters.Add(new DataParameter(nameof(ProprietaPrimeNoteEntity.Operazione), nameof(ProprietaPrimeNoteEntity.Operazione), null, DataType.Short, EstroAF.Operator.Equal,OperazioneContabile.Normale));
         }
 
         /// <summary>

@@ -115,7 +115,7 @@ namespace Pellarex.Contabilita
             // The till row is matched by this machine's host name. With no matching row, or model
             // Nessuna, no connection is attempted and CassaConnessa stays false.
             var cassa = this.Entity.ParametriScontrini.RigheCassa.Where(a => a.Workstation == Dns.GetHostEntry("LocalHost").HostName).FirstOrDefault();
-            if (cassa != null && cassa.ModelloCassa != ModelloCassa.Nessuna)
+            if (cassa != null && cassa.ModelloCassa != ModelloCassa.Nessuno)
             {
 
                 DataParameters modellocassaparams = new DataParameters();

@@ -132,7 +132,7 @@ namespace Pellarex.Contabilita
                     {
                         Entity.Riga.CellaEsercizioCorrente = string.Empty;
                         Entity.Riga.CellaEsercizioPrecedente = string.Empty;
-                        Entity.Riga.SommaConti = Enum.TipoBilancioRiclassificatoSommaConto.SommaContiNormale;
+                        Entity.Riga.SommaConti = Enum.TipoBilancioRiclassificatoSommaConto.SommaConti;
                         Entity.Riga.Visualizza = Enum.TipoBilancioRiclassificatoVisualizza.VisualizzaFormulaMatematica;
                     }
                     break;

@@ -359,7 +359,7 @@ namespace Pellarex.Contabilita
 			// Only Refresh gets here; every other case returns from the switch. A customer or
 			// supplier filter on an account of another type adds a warning to the returned list.
 			MessageList messages = new MessageList();
-			if (!string.IsNullOrWhiteSpace(Entity.ContoDal) && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuno && !Entity.IsContoClienteFornitore)
+			if (!string.IsNullOrWhiteSpace(Entity.ContoDal) && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna && !Entity.IsContoClienteFornitore)
 			{
 				messages.Add(new MessageItem("Attenzione! E' stato selezionato il filtro su Cliente o Fornitore per un conto che non è di tipo Cliente o Fornitore.", -1, MessageType.Warning));
 			}
@@ -409,7 +409,7 @@ namespace Pellarex.Contabilita
 		private void ImpostaTipoAnagrafica()
 		{
 			// With no registry type there is nothing to pick, so the code field is read-only.
-			IdAnagrafica.IsReadOnly = Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuno;
+			IdAnagrafica.IsReadOnly = Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna;
 			switch (Entity.TipoAnagrafica)
 			{
 				case TipoAnagraficaOperativa.Cliente:
@@ -452,7 +452,7 @@ namespace Pellarex.Contabilita
 			// Hidden values are rebuilt on each call. Read-only values are added or removed
 			// individually.
 			Opzioni.HiddenValues.Clear();
-			if (Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuno)
+			if (Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
 			{
 				// quando provengo da cliefor blocco la stampa solo delle registrazioni verificate
 				Entity.EscludiVerificate = false;

@@ -49,8 +49,8 @@ namespace Pellarex.Contabilita
             ContoContabile.ViewName = "PianoDeiContiSoloSottoconti";
 
             // Of the register types, Leads, Potenziale and Tutti are hidden.
-            TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Leads);
-            TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Potenziale);
+            TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
+            TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Lead);
             TipoAnagrafica.HiddenValues.Add(Enum.TipoAnagraficaClienteFornitoreLeads.Tutti);
 
             GridContratti.UserSelect = GridContratti_UserSelect;
@@ -185,11 +185,11 @@ namespace Pellarex.Contabilita
             // Only Clienti and Fornitori set a view. Any other value keeps the previous one.
             switch (Entity.TipoAnagrafica)
             {
-                case Enum.TipoAnagraficaClienteFornitoreLeads.Clienti:
+                case Enum.TipoAnagraficaClienteFornitoreLeads.Cliente:
                     IdAnagrafica.ViewName = "AnagraficaClienti";
                     break;
 
-                case Enum.TipoAnagraficaClienteFornitoreLeads.Fornitori:
+                case Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore:
                     IdAnagrafica.ViewName = "AnagraficaFornitori";
                     break;
             }

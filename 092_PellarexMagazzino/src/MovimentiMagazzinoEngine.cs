@@ -567,7 +567,7 @@ namespace Pellarex.Magazzino
             {
                 // Production order evasion is booked only when a finished-product load is
                 // inserted.
-                if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento_Prodotto_Finito && Entity.EntityState == CardEntityState.Inserting)
+                if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento && Entity.EntityState == CardEntityState.Inserting)
                 {
                     AggiornaEvasioneOPI(db, Segno.Dare);
                 }
@@ -638,10 +638,10 @@ namespace Pellarex.Magazzino
             // ClientiFornitori and any other value map to Nessuna.
             switch (Entity.TipologiaControparte)
             {
-                case TipoAnagraficaOperativa.Clienti:
+                case TipoAnagraficaOperativa.Cliente:
                     Entity.TipologiaAnagrafica = TipoAnagrafica.Clienti;
                     break;
-                case TipoAnagraficaOperativa.Fornitori:
+                case TipoAnagraficaOperativa.Fornitore:
                     Entity.TipologiaAnagrafica = TipoAnagrafica.Fornitori;
                     break;
                 default:
@@ -657,11 +657,11 @@ namespace Pellarex.Magazzino
                 case TipoAnagraficaOperativa.Nessuna:
                     Entity.Impostazioni.NumeroSconti = 4;
                     break;
-                case TipoAnagraficaOperativa.Clienti:
+                case TipoAnagraficaOperativa.Cliente:
                     parametriAzienda = (ParametriAziendaConti)AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
                     Entity.Impostazioni.NumeroSconti = ((ParametriAziendaVendite)parametriAzienda).NumeroScontiVendita;
                     break;
-                case TipoAnagraficaOperativa.Fornitori:
+                case TipoAnagraficaOperativa.Fornitore:
                     parametriAzienda = (ParametriAziendaConti)AlbeTorCommon.GetParametriAziendaAcquisti(AlbeTor);
                     Entity.Impostazioni.NumeroSconti = ((ParametriAziendaAcquisti)parametriAzienda).NumeroScontiAcquisto;
                     break;
@@ -781,7 +781,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected override void GestioneDettaglioFittizioDaImportazioneVersamento(DataDB db)
         {
-            if (Entity.TipoAvanzamento == Enum.TipoAvanzamento.Versamento_Prodotto_Finito && Entity.OrdineProduzioneCollegatoUsaPrelievo)
+            if (Entity.TipoAvanzamento == Enum.TipoAvanzamento.Versamento && Entity.OrdineProduzioneCollegatoUsaPrelievo)
             {
                 RigaDettaglioEvasioneCommon rigaDettaglioEvasione;
                 string nomeTabellaMovimentazione;
@@ -1140,7 +1140,7 @@ namespace Pellarex.Magazzino
 
         protected override void ImpostaNrDettaglioMovimentazioneLink(DataDB db, DataParameters pars, int nrDettaglio, RigaDettaglioMovimentazioneBase rigaClone)
         {
-            if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento_Prodotto_Finito && Entity.OrdineProduzioneCollegatoUsaPrelievo
+            if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento && Entity.OrdineProduzioneCollegatoUsaPrelievo
                     && rigaClone.FlagQtaDisponibile == Convert.ToInt32(Segno.Avere) && this.GetFlagQtaDisponibileCausaleMaterialeOrdineProduzioneCollegato(db, pars, nrDettaglio) == Segno.Dare)
             {
                 rigaClone.NrDettaglioMovimentazioneLink = rigaClone.NrDettaglioMovimentazione;
@@ -1168,7 +1168,7 @@ namespace Pellarex.Magazzino
 
         protected override bool IsVersamentoConPrelievo()
         {
-            return  Entity.TipoAvanzamento == TipoAvanzamento.Versamento_Prodotto_Finito && Entity.OrdineProduzioneCollegatoUsaPrelievo;
+            return  Entity.TipoAvanzamento == TipoAvanzamento.Versamento && Entity.OrdineProduzioneCollegatoUsaPrelievo;
         }
 
         /// <summary>
@@ -1214,7 +1214,7 @@ namespace Pellarex.Magazzino
         protected override void AggiornaParametriDettagliVersamento(ParametriDettagli parametriDettagli)
         {
             base.AggiornaParametriDettagliVersamento(parametriDettagli);
-            parametriDettagli.FromVersamentoProduzione = Entity.TipoAvanzamento == TipoAvanzamento.Versamento_Prodotto_Finito;
+            parametriDettagli.FromVersamentoProduzione = Entity.TipoAvanzamento == TipoAvanzamento.Versamento;
         }
 
         /// <summary>
@@ -1324,14 +1324,14 @@ namespace Pellarex.Magazzino
                 TipoAnagraficaOperativa tipoAnagraficaConto = TipoAnagraficaOperativa.Nessuna;
                 switch (Entity.CausaleMagazzinoEDI.TipoControparte)
                 {
-                    case TipoAnagraficaOperativa.Clienti:
-                        tipoAnagraficaConto = TipoAnagraficaOperativa.Clienti;
+                    case TipoAnagraficaOperativa.Cliente:
+                        tipoAnagraficaConto = TipoAnagraficaOperativa.Cliente;
                         break;
-                    case TipoAnagraficaOperativa.Fornitori:
-                        tipoAnagraficaConto = TipoAnagraficaOperativa.Fornitori;
+                    case TipoAnagraficaOperativa.Fornitore:
+                        tipoAnagraficaConto = TipoAnagraficaOperativa.Fornitore;
                         break;
-                    case TipoAnagraficaOperativa.ClientiFornitori:
-                        tipoAnagraficaConto = TipoAnagraficaOperativa.ClientiFornitori;
+                    case TipoAnagraficaOperativa.ClienteFornitore:
+                        tipoAnagraficaConto = TipoAnagraficaOperativa.ClienteFornitore;
                         break;
                     default:
                         break;
@@ -1448,7 +1448,7 @@ namespace Pellarex.Magazzino
                             (righeDettaglio, righeDocumento) => new { righeDettaglio, righeDocumento })
                         .Where(a => ((Entity.EntityState == CardEntityState.Inserting) || (Entity.EntityState == CardEntityState.Modifying
                                     && (a.righeDocumento.State == EntityState.Inserting || a.righeDocumento.State == EntityState.Modifying)))
-                            && a.righeDettaglio.StatoQualita != StatoQualita.Accettato && a.righeDettaglio.StatoQualita != StatoQualita.Da_Verificare)
+                            && a.righeDettaglio.StatoQualita != StatoQualita.Idoneo && a.righeDettaglio.StatoQualita != StatoQualita.DaVerificare)
                         .Select(a => a.righeDettaglio);
 
                     foreach (RigaDettaglioMovimentazioneBase dettaglioMov in righe)
@@ -1476,11 +1476,11 @@ namespace Pellarex.Magazzino
         {
             switch (statoQualita)
             {
-                case StatoQualita.In_Rilavorazione:
+                case StatoQualita.InRilavorazione:
                     return "in rilavorazione nel ciclo della qualità";
-                case StatoQualita.Scartato_Lotto:
+                case StatoQualita.Scartato:
                     return "scartato dalla procedura di verifica della qualità";
-                case StatoQualita.In_Collaudo:
+                case StatoQualita.InCollaudo:
                     return "in fase di collaudo nel ciclo della qualità";
                 default:
                     return "";

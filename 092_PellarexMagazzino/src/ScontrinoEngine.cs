@@ -297,7 +297,7 @@ public class ScontrinoEngine : DocumentoCommonEngine
 		    Entity.CausaleMagazzinoEDI.IsValid &&
 		    Entity.IdAnagrafica != 0)
 		{
-			TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.NonSpecificato;
+			TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
 			// Only customer, supplier and carrier counterparts are mapped. Any other type is
 			// looked up as NonSpecificato.
 			switch (Entity.CausaleMagazzinoEDI.TipoControparte)

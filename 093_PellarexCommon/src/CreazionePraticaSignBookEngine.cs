@@ -1077,7 +1077,7 @@ namespace Pellarex.Common
                 // By default the error text is ERRORDESC. When the request state is Errore,
                 // DESCSTATO is used instead, and error code 88 overrides both with the
                 // mobile-format message below.
-                if (resultCreaPratica.StatoPratica == StatoPraticaSignBook.Errore)
+                if (resultCreaPratica.StatoPratica == StatoPraticaSignBook.InErrore)
                     errorDesc = resultCreaPratica.ServiceResponse.MSG.DESCSTATO;
 
                 if (resultCreaPratica.ServiceResponse.MSG.ERRORCODE == "88")

@@ -473,8 +473,8 @@ namespace Pellarex.Common
             {
                 tipoArticolo = anagraficaProdotti.TipoProdotto;
             }
-            riga.ContoAnaliticoCOM = AlbeTorCommon.GetDefaultContoAnaliticoCOM(this.AlbeTor, riga.CodiceConto, TipoAnagraficaOperativa.Acquirente, tipoRegistro, null, Entity.Parametri.IdAnagrafica, null, tipoArticolo, riga.Articolo).Conto;
-            riga.ContoAnaliticoCDC = AlbeTorCommon.GetDefaultContoAnaliticoCDC(this.AlbeTor, riga.CodiceConto, TipoAnagraficaOperativa.Acquirente, tipoRegistro, null, Entity.Parametri.IdAnagrafica, null, tipoArticolo, riga.Articolo).Conto;
+            riga.ContoAnaliticoCOM = AlbeTorCommon.GetDefaultContoAnaliticoCOM(this.AlbeTor, riga.CodiceConto, TipoAnagraficaOperativa.Cliente, tipoRegistro, null, Entity.Parametri.IdAnagrafica, null, tipoArticolo, riga.Articolo).Conto;
+            riga.ContoAnaliticoCDC = AlbeTorCommon.GetDefaultContoAnaliticoCDC(this.AlbeTor, riga.CodiceConto, TipoAnagraficaOperativa.Cliente, tipoRegistro, null, Entity.Parametri.IdAnagrafica, null, tipoArticolo, riga.Articolo).Conto;
         }
 
         /// <summary>

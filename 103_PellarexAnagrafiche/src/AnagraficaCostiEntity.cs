@@ -126,7 +126,7 @@ namespace Pellarex.Anagrafiche
 			{
 				// Read-only constant: every cost record reports ArticoloCosto for the TipoArticolo
 				// column. It has no DataMember, so it is not serialized.
-				return Pellarex.Enum.TipoArticolo.ArticoloCosto;
+				return Pellarex.Enum.TipoArticolo.Costo;
 			}
 		}
 	

@@ -77,7 +77,7 @@ namespace Pellarex.Anagrafiche
         {
             // The getter always returns FaseProduzione, whatever was assigned. DataContract
             // serialization of F1 therefore always writes FaseProduzione for this entity.
-            get { return TipoArticolo.FaseProduzione; }
+            get { return TipoArticolo.LavorazioneInterna; }
             set
             {
                 // Every setter in this class follows the same order. The value is compared first,

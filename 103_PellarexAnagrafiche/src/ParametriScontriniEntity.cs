@@ -846,7 +846,7 @@ namespace Pellarex.Anagrafiche {
 					// and its Workstation is null, empty or whitespace. Rows left at
 					// NonSpecificato may keep the workstation blank. The {0} in the text is filled
 					// with the row position passed in as pos.
-					Predicate = row => row.ModelloCassa != ModelloCassa.NonSpecificato && string.IsNullOrWhiteSpace(row.Workstation),
+					Predicate = row => row.ModelloCassa != ModelloCassa.Nessuno && string.IsNullOrWhiteSpace(row.Workstation),
 					Message = (row,pos) => new MessageItem("Riga: {0} - Impostare il nome Workstation", -1, MessageType.Error, new string[] { pos }),
 				}
 			};

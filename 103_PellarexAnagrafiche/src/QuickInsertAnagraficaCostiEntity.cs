@@ -104,7 +104,7 @@ namespace Pellarex.Anagrafiche
         /// whatever the other fields hold.
         /// </summary>
         [Column(Name = "TipoArticolo")]
-        public TipoArticolo TipoArticolo => TipoArticolo.CostoLavorazione;
+        public TipoArticolo TipoArticolo => TipoArticolo.Costo;
 
         /// <summary>
         /// These members satisfy IQuickInsertResult. They are not data members and raise no

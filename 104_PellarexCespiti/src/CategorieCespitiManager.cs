@@ -251,7 +251,7 @@ namespace Pellarex.Cespiti
 
         private void ContoImmobilizzazioni_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("CaratteristicheConto", "CaratteristicheConto", "STDPianoDeiConti", DataType.ENUM, Operator.EQUAL, Pellarex.Enum.CaratteristicheConto.CONTO));
+            arg.Filters.Add(new DataParameter("CaratteristicheConto", "CaratteristicheConto", "STDPianoDeiConti", DataType.ENUM, Operator.EQUAL, Pellarex.Enum.CaratteristicheConto.Immobilizzazioni));
         }
 
         private void SottocentroDiCosto_BrowserFilter(BrowserFilterArg arg)

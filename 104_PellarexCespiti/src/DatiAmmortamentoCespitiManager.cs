@@ -116,10 +116,10 @@ namespace Pellarex.Cespiti
             // Fiscal data is locked after definitive depreciation or when the asset uses financial
             // depreciation.
             this.AmmortamentoFiscale.IsReadOnly = this.Entity.EsisteAmmortamentoDefinitivo
-                || this.Entity.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.AmmortamentoFinanziario;
+                || this.Entity.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Finanziario;
 
             // Financial data is editable unless the type is fiscal only.
-            this.AmmortamentoFinanziario.IsReadOnly = this.Entity.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.AmmortamentoFiscale;
+            this.AmmortamentoFinanziario.IsReadOnly = this.Entity.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Fiscale;
         }
 
         #endregion

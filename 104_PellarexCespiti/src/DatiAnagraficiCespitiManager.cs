@@ -125,7 +125,7 @@ namespace Pellarex.Cespiti
             // Only material assets can edit this field.
             this.Materiali.IsReadOnly = this.Entity.TipoCespite != TipologiaCespite.Materiale;
 
-            this.AmmortamentoFinanziario.IsReadOnly = this.Entity.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.AmmortamentoFiscale;
+            this.AmmortamentoFinanziario.IsReadOnly = this.Entity.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Fiscale;
 
             this.AbilitaCivilistico();
         }

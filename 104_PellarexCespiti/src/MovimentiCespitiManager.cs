@@ -269,7 +269,7 @@ namespace Pellarex.Cespiti
             base.OnDataLoaded();
             // With no counterparty type the lookup is locked; the view name is restored from the
             // saved type.
-            this.IdAnagrafica.IsReadOnly = this.Entity.TipoControparte == TipoAnagraficaOperativa.Nessuno;
+            this.IdAnagrafica.IsReadOnly = this.Entity.TipoControparte == TipoAnagraficaOperativa.Nessuna;
 
             this.ImpostaViewNameControparte();
         }
@@ -289,7 +289,7 @@ namespace Pellarex.Cespiti
 
                     // The previous id belongs to the other registry, so it is reset to 0 whenever
                     // the counterparty type changes.
-                    this.IdAnagrafica.IsReadOnly = this.Entity.TipoControparte == TipoAnagraficaOperativa.Nessuno;
+                    this.IdAnagrafica.IsReadOnly = this.Entity.TipoControparte == TipoAnagraficaOperativa.Nessuna;
                     this.Entity.IdAnagrafica = 0;
                     this.ImpostaViewNameControparte();
                     break;
@@ -439,7 +439,7 @@ namespace Pellarex.Cespiti
         #region Methods
 
         /// <summary>
-        /// For TipoAnagraficaOperativa.Nessuno the view name is left unchanged, since the field is
+        /// For TipoAnagraficaOperativa.Nessuna the view name is left unchanged, since the field is
         /// read-only then.
         /// </summary>
         private void ImpostaViewNameControparte()

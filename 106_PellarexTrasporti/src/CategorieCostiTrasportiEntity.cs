@@ -39,7 +39,7 @@ namespace Pellarex.Trasporti
             StringBuilder message = new StringBuilder();
 
             // None counts as no selection; any other enum value passes.
-            if (TipoCalcolo == TipoCalcoloCostiTrasporto.None)
+            if (TipoCalcolo == TipoCalcoloCostiTrasporto.NonDefinito)
             {
                 message.Clear();
                 // AppendFormat with no arguments appends the text unchanged; a single brace in it

@@ -834,7 +834,7 @@ namespace Pellarex.Listini
                         nomeEngine = "AnagraficaServizi";
                     }
 
-                    if (rigaArticolo.TipoArticolo == TipoArticolo.Fase)
+                    if (rigaArticolo.TipoArticolo == TipoArticolo.LavorazioneInterna)
                     {
                         nomeEngine = "AnagraficaFasi";
                         if (rigaArticolo.ArticoloNonPresente)

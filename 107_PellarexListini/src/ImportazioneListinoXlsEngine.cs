@@ -339,9 +339,9 @@ namespace Pellarex.Listini
                 // value truncates. With precision 2, 1.239 becomes 1.24 with 0 and 1.23 with 1 or
                 // 2.
                 int tipoArrotondamento = 0; // UpAndDown
-                if (arrotondamento == Pellarex.Enum.TipoArrotondamento.SemiRanking) // 2 = semi
+                if (arrotondamento == Pellarex.Enum.TipoArrotondamento.AverageCurrency) // 2 = semi
                     tipoArrotondamento = 2;
-                if (arrotondamento == Pellarex.Enum.TipoArrotondamento.Up) // 1 = per difetto
+                if (arrotondamento == Pellarex.Enum.TipoArrotondamento.Round) // 1 = per difetto
                     tipoArrotondamento = 1;
                 //*oss ROUND round off, il passaggio di flag true causa troncamento 
                 //L'arrotondamento viene eseguitosul tipo di dato assegnato alla colonna della tabella temporanea

@@ -46,9 +46,9 @@ namespace Pellarex.Listini
 			Entity.ArticoloImportoTipoOperazione = VariazioneListiniEntity.TipoOperazione.SostituisciPositivoCondito;
 			Entity.ServizioImportoTipoOperazione = VariazioneListiniEntity.TipoOperazione.SostituisciPositivoCondito;
 			Entity.LavorazioneImportoTipoOperazione = VariazioneListiniEntity.TipoOperazione.SostituisciPositivoCondito;
-			Entity.ArticoloTipoArrotondamento = Pellarex.Enum.TipoArrotondamento.Vicino;
-			Entity.ServizioTipoArrotondamento = Pellarex.Enum.TipoArrotondamento.Vicino;
-			Entity.LavorazioneTipoArrotondamento = Pellarex.Enum.TipoArrotondamento.Vicino;
+			Entity.ArticoloTipoArrotondamento = Pellarex.Enum.TipoArrotondamento.AverageCurrency;
+			Entity.ServizioTipoArrotondamento = Pellarex.Enum.TipoArrotondamento.AverageCurrency;
+			Entity.LavorazioneTipoArrotondamento = Pellarex.Enum.TipoArrotondamento.AverageCurrency;
 			Entity.ArrotondamentoFisso = true;
 			Entity.Divisa = CurrentUserContext.DivisaBase(UserContext.Current);
 			FormatInfo formatValoreUnitario = CurrentUserContext.ValoreUnitario(UserContext.Current);
@@ -163,11 +163,11 @@ namespace Pellarex.Listini
 						}
 						else
 						{
-							if (Entity.ArticoloTipoArrotondamento == TipoArrotondamento.Undefined)
+							if (Entity.ArticoloTipoArrotondamento == TipoArrotondamento.No)
 							{
 								messageList.Add(new MessageItem("Il Tipo Arrotondamento per gli Articoli non è una selezione valida", -1, "ArticoloTipoArrotondamento", MessageType.Error));
 							}
-							if (Entity.ServizioTipoArrotondamento == TipoArrotondamento.Undefined)
+							if (Entity.ServizioTipoArrotondamento == TipoArrotondamento.No)
 							{
 								messageList.Add(new MessageItem("Il Tipo Arrotondamento per i Servizi non è una selezione valida", -1, "ServizioTipoArrotondamento", MessageType.Error));
 							}

@@ -34,7 +34,7 @@ namespace Pellarex.Tabelle
         {
             base.Read();
             this.Entity.AbilitaGestioneDateValidita = AlbeTorCommon.GetParametriAzienda(this.AlbeTor).AbilitaGestioneDateValidita;
-            Entity.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.Mai;
+            Entity.AddebitaSpeseTrasporto = AddebitaSpeseTrasporto.No;
             Entity.UsaScaglioniCostoTrasporto = UsaScaglioniCostoTrasporto.NonUtilizzati;
             return this.Entity;
         }

@@ -124,7 +124,7 @@ namespace Pellarex.Tabelle
 
             // An economic master needs an explicit cost or revenue section, so this case is a
             // warning.
-            if (Entity.TipoConto == TipoConto.Mastro && Entity.Natura == NaturaConto.Economico && Entity.SezioneBilancio == SezioneBilancio.DipendeDalSaldo)
+            if (Entity.TipoConto == TipoConto.Mastro && Entity.Natura == NaturaConto.Economico && Entity.SezioneBilancio == SezioneBilancio.Ambo)
             {
                 messageList.Add(new MessageItem("Per i conti di tipo Mastro Economico si deve indicare una Sezione di Bilancio di tipo Costo oppure di tipo Ricavo.", -1, MessageType.Warning));
             }
@@ -133,7 +133,7 @@ namespace Pellarex.Tabelle
             // points the user to the master.
             if (Entity.TipoConto == TipoConto.Gruppo||Entity.TipoConto == TipoConto.Sottoconto)
             {
-                if (Entity.Natura == NaturaConto.Economico && Entity.SezioneBilancio == SezioneBilancio.DipendeDalSaldo)
+                if (Entity.Natura == NaturaConto.Economico && Entity.SezioneBilancio == SezioneBilancio.Ambo)
                 {
                     messageList.Add(new MessageItem("Un Gruppo o Sottoconto Economico con Sezione di Bilancio ''Dipende dal Saldo'' potrebbe generare incongruenze.\nSi consiglia di modificare il Mastro.", -1, MessageType.Info));
                 }
@@ -229,7 +229,7 @@ namespace Pellarex.Tabelle
             {
                 // This is informational only. A save is not blocked by a "depends on balance"
                 // section on an accrual account.
-                if (Entity.GeneraRateiRisconti && Entity.SezioneBilancio == SezioneBilancio.DipendeDalSaldo)
+                if (Entity.GeneraRateiRisconti && Entity.SezioneBilancio == SezioneBilancio.Ambo)
                 {
                     messageList.Add(new MessageItem("Il conto è gestito a ratei e risconti e la sezione di bilancio è ''Dipende dal saldo''\nPotrebbero verificarsi errori nella contabilizzazione dei ratei e risconti e degli anticipi e posticipi", -1, MessageType.Info));
 
@@ -372,7 +372,7 @@ namespace Pellarex.Tabelle
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.Commessa) || LicenseHelper.IsEnabled(ModuliGestionali.ControlloDiGestione))
             {
-                if (Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.Contabile)
+                if (Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.Unificato)
                 {
                     return true;
                 }

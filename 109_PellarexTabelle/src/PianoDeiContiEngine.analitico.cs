@@ -108,7 +108,7 @@ namespace Pellarex.Tabelle
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) || LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
-                if (Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.NonImpostato)
+                if (Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.NonGestito)
                 {
                     return true;
                 }

@@ -206,10 +206,10 @@ namespace Pellarex.Analitica
             if (!String.IsNullOrWhiteSpace(Entity.CodSottoCentro))
                 dataParam.Add(new DataParameter("@CodSottocentro", DataType.Text, Entity.CodSottoCentro));
 
-            if (Entity.MeseDa != RicorrenzaAnnualeMese.Nessuna)
+            if (Entity.MeseDa != RicorrenzaAnnualeMese.Nessuno)
                 dataParam.Add(new DataParameter("@MeseDa", DataType.Integer, Entity.MeseDa));
 
-            if (Entity.MeseA != RicorrenzaAnnualeMese.Nessuna)
+            if (Entity.MeseA != RicorrenzaAnnualeMese.Nessuno)
                 dataParam.Add(new DataParameter("@MeseA", DataType.Integer, Entity.MeseA));
 
             //Union All per leggere i dati da budget
@@ -442,7 +442,7 @@ namespace Pellarex.Analitica
                 // sub-centre. With one, the budget period must also start in the month of
                 // DataCompetenza. A row with no sub-centre matches a budget line of any
                 // sub-centre.
-                if (Entity.MeseDa == RicorrenzaAnnualeMese.Nessuna)
+                if (Entity.MeseDa == RicorrenzaAnnualeMese.Nessuno)
                 {
                     sqlQueryDocIncerti = sqlQueryDocIncerti + @"
                     INNER JOIN ANABudgetCdcRighe BR ON BR.CodCdc = R.CodCdc AND
@@ -470,7 +470,7 @@ namespace Pellarex.Analitica
                 WHERE T.IdMovCdc <> 0 AND T.TipoDocumento <> 20 AND dt.ANADettaglio = 1 AND R.LinkIdRiga = dr.IdRiga AND" + System.Environment.NewLine +
                 "                      " + this.FiltroTipoDocumentiIncertiCicloAttivo() + @"  AND BR.CodBudget = @CodBudget AND YEAR(R.DataCompetenza) = @AnnoBudget ";
 
-                if (Entity.MeseDa == RicorrenzaAnnualeMese.Nessuna)
+                if (Entity.MeseDa == RicorrenzaAnnualeMese.Nessuno)
                 {
                     sqlQueryDocIncerti = sqlQueryDocIncerti + @"AND YEAR(R.DataCompetenza) = @AnnoBudget ";
                 }
@@ -487,12 +487,12 @@ namespace Pellarex.Analitica
                     sqlQueryDocIncerti = sqlQueryDocIncerti + @"AND R.CodSottoCdc = @CodSottocentro ";
                 }
 
-                if (Entity.MeseDa != RicorrenzaAnnualeMese.Nessuna)
+                if (Entity.MeseDa != RicorrenzaAnnualeMese.Nessuno)
                 {
                     sqlQueryDocIncerti = sqlQueryDocIncerti + @"AND MONTH(R.DataCompetenza) >= @MeseDa ";
                 }
 
-                if (Entity.MeseA != RicorrenzaAnnualeMese.Nessuna)
+                if (Entity.MeseA != RicorrenzaAnnualeMese.Nessuno)
                 {
                     sqlQueryDocIncerti = sqlQueryDocIncerti + @"AND MONTH(R.DataCompetenza) <= @MeseA ";
                 }
@@ -535,7 +535,7 @@ namespace Pellarex.Analitica
                 FROM ANAMovCdcTesta T
                 INNER JOIN ANAMovCDCRighe R ON R.IdMovCdc = T.IdMovCdc ";
 
-                if (Entity.MeseDa == RicorrenzaAnnualeMese.Nessuna)
+                if (Entity.MeseDa == RicorrenzaAnnualeMese.Nessuno)
                 {
                     sqlQueryDocIncerti = sqlQueryDocIncerti + @"
                     INNER JOIN ANABudgetCdcRighe BR ON BR.CodCdc = R.CodCdc AND 
@@ -560,7 +560,7 @@ namespace Pellarex.Analitica
                 WHERE T.IdMovCdc <> 0 AND T.TipoDocumento <> 20 AND dt.ANADettaglio = 1 AND R.LinkIdRiga = dr.IdRiga AND" + System.Environment.NewLine +
                         "                        " + this.FiltroTipoDocumentiIncertiCicloPassivo() + " AND BR.CodBudget = @CodBudget AND YEAR(R.DataCompetenza) = @AnnoBudget ";
 
-                if (Entity.MeseDa == RicorrenzaAnnualeMese.Nessuna)
+                if (Entity.MeseDa == RicorrenzaAnnualeMese.Nessuno)
                 {
                     sqlQueryDocIncerti = sqlQueryDocIncerti + @"AND YEAR(R.DataCompetenza) = @AnnoBudget ";
                 }
@@ -575,12 +575,12 @@ namespace Pellarex.Analitica
                     sqlQueryDocIncerti = sqlQueryDocIncerti + @"AND R.CodSottoCdc = @CodSottocentro ";
                 }
 
-                if (Entity.MeseDa != RicorrenzaAnnualeMese.Nessuna)
+                if (Entity.MeseDa != RicorrenzaAnnualeMese.Nessuno)
                 {
                     sqlQueryDocIncerti = sqlQueryDocIncerti + @"AND MONTH(R.DataCompetenza) >= @MeseDa ";
                 }
 
-                if (Entity.MeseA != RicorrenzaAnnualeMese.Nessuna)
+                if (Entity.MeseA != RicorrenzaAnnualeMese.Nessuno)
                 {
                     sqlQueryDocIncerti = sqlQueryDocIncerti + @"AND MONTH(R.DataCompetenza) <= @MeseA ";
                 }
@@ -657,12 +657,12 @@ namespace Pellarex.Analitica
                 sqlQuery = sqlQuery + "AND R.CodSottoCdc = @CodSottocentro ";
             }
 
-            if (Entity.MeseDa != RicorrenzaAnnualeMese.Nessuna)
+            if (Entity.MeseDa != RicorrenzaAnnualeMese.Nessuno)
             {
                 sqlQuery = sqlQuery + "AND MONTH(R.DataCompetenza) >= @MeseDa ";
             }
 
-            if (Entity.MeseA != RicorrenzaAnnualeMese.Nessuna)
+            if (Entity.MeseA != RicorrenzaAnnualeMese.Nessuno)
             {
                 sqlQuery = sqlQuery + "AND MONTH(R.DataCompetenza) <= @MeseA ";
             }

@@ -37,7 +37,7 @@ namespace Pellarex.Analitica
             // Import is possible only when the analytic chart of accounts is contained in the
             // ledger chart. Refresh and Save test the company parameters again rather than relying
             // on this flag.
-            Entity.PianoDeiContiAnaliticoContenuto = parametriAnalitica.TipoPianoContiAnalitica == TipoContoAnalitico.ContenutoPianoDeiConti;
+            Entity.PianoDeiContiAnaliticoContenuto = parametriAnalitica.TipoPianoContiAnalitica == TipoContoAnalitico.Unificato;
 
             return Entity;
         }
@@ -76,7 +76,7 @@ namespace Pellarex.Analitica
         private void Action_Refresh(ResultEntity resultEntity)
         {
             ParametriAziendaAnalitica parametriAnalitica = AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
-            if (parametriAnalitica.TipoPianoContiAnalitica == TipoContoAnalitico.ContenutoPianoDeiConti)
+            if (parametriAnalitica.TipoPianoContiAnalitica == TipoContoAnalitico.Unificato)
             {
                 // Each refresh drops the previous temporary table before building a new one, so
                 // only one table of importable accounts is kept per session.
@@ -100,7 +100,7 @@ namespace Pellarex.Analitica
             // hold.
             if (parametriAnalitica.IsValid)
             {
-                if (parametriAnalitica.TipoPianoContiAnalitica == TipoContoAnalitico.ContenutoPianoDeiConti)
+                if (parametriAnalitica.TipoPianoContiAnalitica == TipoContoAnalitico.Unificato)
                 {
                     // In contained mode the analytic account mask must equal the current user's
                     // ledger mask. Otherwise the save is refused.
@@ -188,7 +188,7 @@ namespace Pellarex.Analitica
             ParametriAziendaAnalitica parametriAnalitica = AlbeTorCommon.GetParametriAziendaAnalitica(AlbeTor);
             // The chart mode is checked again at save time, because company parameters are read
             // fresh here and may have changed since the refresh.
-            if (parametriAnalitica.TipoPianoContiAnalitica == TipoContoAnalitico.ContenutoPianoDeiConti)
+            if (parametriAnalitica.TipoPianoContiAnalitica == TipoContoAnalitico.Unificato)
             {
                 DataParameters parameters = Entity.GetDataParameters("Save");
                 // The stored procedure gets the name of the temporary table so it can read the

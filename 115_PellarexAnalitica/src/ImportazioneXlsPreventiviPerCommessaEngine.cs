@@ -792,16 +792,16 @@ namespace Pellarex.Analitica
                 // and the lookup below throws.
                 switch (tipoArticolo)
                 {
-                    case TipoArticolo.Materiali:
+                    case TipoArticolo.Articolo:
                         righe = CardEntity.RighePreventivoMaterialiCosto.ToList<RigaMovimentoAnaliticoPreventivo>();
                         break;
                     case TipoArticolo.Servizio:
                         righe = CardEntity.RighePreventivoServiziCosto.ToList<RigaMovimentoAnaliticoPreventivo>();
                         break;
-                    case TipoArticolo.LavInterne:
+                    case TipoArticolo.LavorazioneInterna:
                         righe = CardEntity.RighePreventivoLavIntCosto.ToList<RigaMovimentoAnaliticoPreventivo>();
                         break;
-                    case TipoArticolo.LavEst:
+                    case TipoArticolo.LavorazioneEsterna:
                         righe = CardEntity.RighePreventivoLavEstCosto.ToList<RigaMovimentoAnaliticoPreventivo>();
                         break;
                     case TipoArticolo.Manodopera:

@@ -124,7 +124,7 @@ namespace Pellarex.Analitica
             {
                 // The party type decides which register is read: Lead reads leads, and every other
                 // type reads customers.
-                AnagraficaOperativa anagraficaOperativa = this.AlbeTor.GetAnagraficaOperativa(this.Entity.TipoAnagrafica == TipoAnagrafica.Lead ? TipoAnagraficaOperativa.Lead : TipoAnagraficaOperativa.Cliente, this.Entity.IdAnagrafica);
+                AnagraficaOperativa anagraficaOperativa = this.AlbeTor.GetAnagraficaOperativa(this.Entity.TipoAnagrafica == TipoAnagrafica.Lead ? TipoAnagraficaOperativa.Leads : TipoAnagraficaOperativa.Cliente, this.Entity.IdAnagrafica);
                 AliquotaIva aliquotaIva = null;
                 // VAT is looked up only for a valid party with a non-blank code. Otherwise
                 // SetAnagrafica receives null for the rate.

@@ -42,7 +42,7 @@ namespace Pellarex.Importatore
             {
                 where.Append($"AND (StatoAutorizzazione = {(short)StatoAutorizzazione.Bozza} ");
                 where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.Autorizzato} ");
-                where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.AttesaAutorizzazione}) ");
+                where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.DaAutorizzare}) ");
             }
 
             // Only the forced plafond closure is left out here. Quotes in any other closure state
@@ -128,7 +128,7 @@ namespace Pellarex.Importatore
             {
                 where.Append($"AND (StatoAutorizzazione = {(short)StatoAutorizzazione.Bozza} ");
                 where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.Autorizzato} ");
-                where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.AttesaAutorizzazione}) ");
+                where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.DaAutorizzare}) ");
             }
 
             parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.ChiusuraForzataPlafond));

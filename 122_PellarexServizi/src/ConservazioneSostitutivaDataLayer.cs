@@ -151,7 +151,7 @@ namespace Pellarex.Servizi
             }
 
             // A document already in DaInviare has nothing to reset, so the portal is not called.
-            if (documentoDMS.StatoConservazione == StatoConservazione.DaInviare)
+            if (documentoDMS.StatoConservazione == DMSStatoConservazioneEnum.NonInviato)
             {
                 return string.Empty;
             }
@@ -174,7 +174,7 @@ namespace Pellarex.Servizi
 
                 // The shipment is known to the portal but this document is not in it, or only
                 // under a "_" name, so the state goes back to DaInviare.
-                AggiornaStatoConservazione(idDoc, StatoConservazione.DaInviare);
+                AggiornaStatoConservazione(idDoc, DMSStatoConservazioneEnum.NonInviato);
                 return string.Empty;
             }
             else
@@ -186,7 +186,7 @@ namespace Pellarex.Servizi
                 if (soapResult.Result == @"<risposta servizio=""ws_as_ticket.singolo"" />" ||
                     soapResult.Result == @"<risposta servizio=""ws_as_servizio.esitospedizione""><spedizione codicespedizione="""" naturaspedizione="""" statospedizione=""SPDNEX"" /></risposta>")
                 {
-                    AggiornaStatoConservazione(idDoc, StatoConservazione.DaInviare);
+                    AggiornaStatoConservazione(idDoc, DMSStatoConservazioneEnum.NonInviato);
                     return string.Empty;
                 }
 
@@ -520,15 +520,15 @@ namespace Pellarex.Servizi
                             {
                                 // DOCSIGN gives Conservato. Every other accepted state leaves the
                                 // document Inviato.
-                                StatoConservazione statoConservazione = GetStatoConservazione(esitoDoc.Stato);
+                                DMSStatoConservazioneEnum statoConservazione = GetStatoConservazione(esitoDoc.Stato);
                                 AggiornaStatoConservazione(documentoDMS.IdFile, statoConservazione);
                                 RiempiTabellaEsitoPositivoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, statoConservazione);
                             }
                             else
                             {
-                                AggiornaStatoConservazione(documentoDMS.IdFile, StatoConservazione.ConErrore);
+                                AggiornaStatoConservazione(documentoDMS.IdFile, DMSStatoConservazioneEnum.Errato);
                                 string message = "Documento rifiutato dal portale di Conservazione Sostitutiva";
-                                RiempiTabelleEsitoNegativoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, message, StatoConservazione.ConErrore);
+                                RiempiTabelleEsitoNegativoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, message, DMSStatoConservazioneEnum.Errato);
                             }
                         }
                         else
@@ -542,7 +542,7 @@ namespace Pellarex.Servizi
                                 // On a name match, only DOCSIGN counts as success.
                                 if (esitoSpedizioneDocumento.Stato == "DOCSIGN")
                                 {
-                                    StatoConservazione statoConservazione = GetStatoConservazione(esitoSpedizioneDocumento.Stato);
+                                    DMSStatoConservazioneEnum statoConservazione = GetStatoConservazione(esitoSpedizioneDocumento.Stato);
                                     AggiornaStatoConservazione(documentoDMS.IdFile, statoConservazione);
                                     RiempiTabellaEsitoPositivoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, statoConservazione);
                                 }
@@ -550,24 +550,24 @@ namespace Pellarex.Servizi
                                 {
                                     // Portal state "34" gets a dedicated message about the company
                                     // fiscal code. It is still stored as ConErrore.
-                                    AggiornaStatoConservazione(documentoDMS.IdFile, StatoConservazione.ConErrore);
+                                    AggiornaStatoConservazione(documentoDMS.IdFile, DMSStatoConservazioneEnum.Errato);
                                     string message = "Il codice fiscale dell'azienda, impostato nei Parametri Azienda, non corrisponde a quello impostato sul portale";
-                                    RiempiTabelleEsitoNegativoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, message, StatoConservazione.ConErrore);
+                                    RiempiTabelleEsitoNegativoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, message, DMSStatoConservazioneEnum.Errato);
                                 }
                                 else
                                 {
-                                    AggiornaStatoConservazione(documentoDMS.IdFile, StatoConservazione.ConErrore);
+                                    AggiornaStatoConservazione(documentoDMS.IdFile, DMSStatoConservazioneEnum.Errato);
                                     string message = "Documento rifiutato dal portale di Conservazione Sostitutiva";
-                                    RiempiTabelleEsitoNegativoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, message, StatoConservazione.ConErrore);
+                                    RiempiTabelleEsitoNegativoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, message, DMSStatoConservazioneEnum.Errato);
                                 }
                             }
                             else
                             {
                                 // The shipment exists but holds neither the id nor the name. The
                                 // document goes to ConErrore with a hint to reset it.
-                                AggiornaStatoConservazione(documentoDMS.IdFile, StatoConservazione.ConErrore);
+                                AggiornaStatoConservazione(documentoDMS.IdFile, DMSStatoConservazioneEnum.Errato);
                                 string message = "Documento non presente sul portale di Conservazione Sostitutiva. Effettuare il Reset dello stato dalla Ricerca Documentale";
-                                RiempiTabelleEsitoNegativoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, message, StatoConservazione.ConErrore);
+                                RiempiTabelleEsitoNegativoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, message, DMSStatoConservazioneEnum.Errato);
                             }
                         }
                     }
@@ -580,18 +580,18 @@ namespace Pellarex.Servizi
                     {
                         foreach (DocumentoDMS documentoDMS in listaDocumentiDMS)
                         {
-                            AggiornaStatoConservazione(documentoDMS.IdFile, StatoConservazione.ConErrore);
+                            AggiornaStatoConservazione(documentoDMS.IdFile, DMSStatoConservazioneEnum.Errato);
                             string message = "Documento non presente sul portale di Conservazione Sostitutiva. Effettuare il Reset dello stato dalla Ricerca Documentale";
-                            RiempiTabelleEsitoNegativoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, message, StatoConservazione.ConErrore);
+                            RiempiTabelleEsitoNegativoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, message, DMSStatoConservazioneEnum.Errato);
                         }
                     }
                     else if (rispostaEsitoSpedizione.Result.Contains("statospedizione=\"SPDALLKO"))
                     {
                         foreach (DocumentoDMS documentoDMS in listaDocumentiDMS)
                         {
-                            AggiornaStatoConservazione(documentoDMS.IdFile, StatoConservazione.ConErrore);
+                            AggiornaStatoConservazione(documentoDMS.IdFile, DMSStatoConservazioneEnum.Errato);
                             string message = "Documento rifiutato dal portale di Conservazione Sostitutiva";
-                            RiempiTabelleEsitoNegativoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, message, StatoConservazione.ConErrore);
+                            RiempiTabelleEsitoNegativoAggiornamentoStato(documentoDMS.Nome, documentoDMS.DataCreazione, documentoDMS.TipoMacroClasse, message, DMSStatoConservazioneEnum.Errato);
                         }
                     }
                 }
@@ -999,7 +999,7 @@ namespace Pellarex.Servizi
         /// </summary>
         /// <param name="nomeFile"></param>
         /// <param name="tipoMacroClasse"></param>
-        public void RiempiTabellaEsitoPositivoAggiornamentoStato(string nomeFile, DateTime dataCreazione, TipoMacroClasse tipoMacroClasse, StatoConservazione statoConservazione)
+        public void RiempiTabellaEsitoPositivoAggiornamentoStato(string nomeFile, DateTime dataCreazione, TipoMacroClasse tipoMacroClasse, DMSStatoConservazioneEnum statoConservazione)
         {
             int idEsito = GetNewIdEsitoPositivoAggiornamentoStato();
             string sql = "";
@@ -1026,7 +1026,7 @@ namespace Pellarex.Servizi
         /// <param name="nomeFile"></param>
         /// <param name="tipoMacroClasse"></param>
         /// <param name="message"></param>
-        public void RiempiTabelleEsitoNegativoAggiornamentoStato(string nomeFile, DateTime dataCreazione, TipoMacroClasse tipoMacroClasse, string message, StatoConservazione statoConservazione)
+        public void RiempiTabelleEsitoNegativoAggiornamentoStato(string nomeFile, DateTime dataCreazione, TipoMacroClasse tipoMacroClasse, string message, DMSStatoConservazioneEnum statoConservazione)
         {
             int idEsito = GetNewIdEsitoNegativoAggiornamentoStato();
             string sql = "";
@@ -1171,14 +1171,14 @@ namespace Pellarex.Servizi
         /// </summary>
         /// <param name="stato"></param>
         /// <returns></returns>
-        private StatoConservazione GetStatoConservazione(string stato)
+        private DMSStatoConservazioneEnum GetStatoConservazione(string stato)
         {
             // Only "DOCSIGN" maps to Conservato. Every other portal state, including null, maps to
             // Inviato.
-            StatoConservazione statoConservazione = StatoConservazione.Inviato;
+            DMSStatoConservazioneEnum statoConservazione = DMSStatoConservazioneEnum.Inviato;
             if (stato == "DOCSIGN")
             {
-                statoConservazione = StatoConservazione.Conservato;
+                statoConservazione = DMSStatoConservazioneEnum.Conservato;
             }
 
             return statoConservazione;
@@ -1203,7 +1203,7 @@ namespace Pellarex.Servizi
             {
                 // On a first send the state is taken as Inviato without asking the portal, so
                 // every row goes through. On a rinvio the portal is asked for each row.
-                StatoConservazione statoConservazione = StatoConservazione.Inviato;
+                DMSStatoConservazioneEnum statoConservazione = DMSStatoConservazioneEnum.Inviato;
                 if (rinvio)
                 {
                     statoConservazione = GetStatoDocumentoPortale(rigaCS.IdFile);
@@ -1211,7 +1211,7 @@ namespace Pellarex.Servizi
 
                 // Only DaInviare and Inviato rows are packaged. Conservato and ConErrore rows only
                 // get a negative row in the else branch below.
-                if (statoConservazione == StatoConservazione.DaInviare || statoConservazione == StatoConservazione.Inviato)
+                if (statoConservazione == DMSStatoConservazioneEnum.NonInviato || statoConservazione == DMSStatoConservazioneEnum.Inviato)
                 {
                     // Without an existing attachment, a printout is produced only for rows marked
                     // GeneraFincato.
@@ -1265,7 +1265,7 @@ namespace Pellarex.Servizi
                         // The document is marked Inviato while the ZIP is still being built,
                         // before the upload outcome is known. fileAggiunto makes the caller build
                         // and upload the ZIP.
-                        AggiornaStatoConservazione(rigaCS.IdFile, StatoConservazione.Inviato);
+                        AggiornaStatoConservazione(rigaCS.IdFile, DMSStatoConservazioneEnum.Inviato);
                         fileAggiunto = true;
                     }
                 }
@@ -1273,12 +1273,12 @@ namespace Pellarex.Servizi
                 {
                     // The rinvio check makes these the only states that reach this branch. Each
                     // gets its own guidance message.
-                    if (statoConservazione == StatoConservazione.Conservato)
+                    if (statoConservazione == DMSStatoConservazioneEnum.Conservato)
                     {
                         RiempiTabelleEsitoNegativo(nomeFileNoExt + ".zip", tipoMacroClasse, new Exception("Impossibile rinviare il documento perché già in stato Conservato. Utilizzare Aggiornamento Stato Documenti"), rigaCS);
                     }
 
-                    if (statoConservazione == StatoConservazione.ConErrore)
+                    if (statoConservazione == DMSStatoConservazioneEnum.Errato)
                     {
                         RiempiTabelleEsitoNegativo(nomeFileNoExt + ".zip", tipoMacroClasse, new Exception("Impossibile rinviare il documento. Effettuare il Reset dello stato dalla Ricerca Documentale e utilizzare Invio Documenti"), rigaCS);
                     }
@@ -1302,7 +1302,7 @@ namespace Pellarex.Servizi
         /// </summary>
         /// <param name="idFile">Id File</param>
         /// <returns>Stato conservazione</returns>
-        private StatoConservazione GetStatoDocumentoPortale(int idFile)
+        private DMSStatoConservazioneEnum GetStatoDocumentoPortale(int idFile)
         {
             DocumentoDMS documentoDMS = GetDocumentoDMS(idFile);
             ParametriAziendaIntegrazioni parametriAzienda = AlbeTorCommon.GetParametriAziendaIntegrazioni(AlbeTor);
@@ -1322,7 +1322,7 @@ namespace Pellarex.Servizi
 
             // An error response and a document missing from the shipment both come back as
             // ConErrore, which blocks the rinvio in GeneraZipMacroclasse.
-            return StatoConservazione.ConErrore;
+            return DMSStatoConservazioneEnum.Errato;
         }
 
         /// <summary>
@@ -1347,13 +1347,13 @@ namespace Pellarex.Servizi
         /// </summary>
         /// <param name="idFile">IdFile</param>
         /// <param name="statoConservazione">Stato conservazione</param>
-        private void AggiornaStatoConservazione(int idFile, StatoConservazione statoConservazione)
+        private void AggiornaStatoConservazione(int idFile, DMSStatoConservazioneEnum statoConservazione)
         {
             DataDB dataDB = DataDBFactory.DBCreate();
             DataParameters parameters = new DataParameters();
             parameters.Add(new DataParameter("StatoConservazione", DataType.Integer, statoConservazione));
             parameters.Add(new DataParameter("IdFile", DataType.Integer, idFile));
-            string sql = @"UPDATE DMSDocInfo SET StatoConservazione = @StatoConservazione WHERE IdDoc = @IdFile";
+            string sql = @"UPDATE DMSDocInfo SET StatoConservazione = @DMSStatoConservazioneEnum WHERE IdDoc = @IdFile";
             dataDB.ExecuteCommand(sql, parameters);
         }
 
@@ -2019,7 +2019,7 @@ namespace Pellarex.Servizi
             // they are checked again on every run.
             string sql = @"SELECT ISNULL(CodiceSpedizione,'') AS CodiceSpedizione, COUNT(*) 
                            FROM DMSDocInfo
-                           WHERE StatoConservazione <> " + (int)StatoConservazione.Conservato + @"
+                           WHERE StatoConservazione <> " + (int)DMSStatoConservazioneEnum.Conservato + @"
                            GROUP BY ISNULL(CodiceSpedizione, '')
                            HAVING COUNT(*) > 0 AND ISNULL(CodiceSpedizione, '') <> ''";
 
@@ -2046,7 +2046,7 @@ namespace Pellarex.Servizi
             // is not read here.
             string sql = @"SELECT IdDoc, Nome, TipoMacroClasse, DataInserimento, StatoConservazione, CodiceSpedizione, AbilitaConservSost = 1, NomeFilePortale
                            FROM DMSDocInfo
-                           WHERE StatoConservazione <> " + (int)StatoConservazione.Conservato + @" AND CodiceSpedizione = @CodiceSpedizione";
+                           WHERE StatoConservazione <> " + (int)DMSStatoConservazioneEnum.Conservato + @" AND CodiceSpedizione = @CodiceSpedizione";
             return dataDB.ExecuteRead<List<DocumentoDMS>>(sql, parameter);
         }
 

@@ -223,7 +223,7 @@ namespace Pellarex.Servizi
                     db.ExecuteCommand(sql, pars);
 
                     //aggiorno la tabella DMSDocInfo togliendo l'indicazione della pratica cancellata
-                    pars.Add(new DataParameter("StatoFirmaSignBook", DataType.asString, StatoPraticaSignBook.DaFirmare));
+                    pars.Add(new DataParameter("StatoFirmaSignBook", DataType.asString, StatoPraticaSignBook.DaProcessare));
                     sql = @"UPDATE DMSDocInfo
                             SET StatoFirmaSignBook = @StatoFirmaSignBook,
                                 IdPraticaFirmaSignBook = NULL,
@@ -261,7 +261,7 @@ namespace Pellarex.Servizi
             db.ExecuteCommand(sql, pars);
 
             //se lo stato è errore devo aggiornare anche la colonna errore
-            if (statoPratica == StatoPraticaSignBook.Errore)
+            if (statoPratica == StatoPraticaSignBook.InErrore)
             {
                 // The parameter is added to the set already used by the first update, so
                 // @IdPraticaFirma is still bound for this statement.

@@ -1329,7 +1329,7 @@ namespace Pellarex.Common
                     //Recupero il CDC dalla semilavorazione
                     if (string.IsNullOrWhiteSpace(rigaMovimentoAnaliticoCentroDiCosto.CodiceCDC) && !string.IsNullOrWhiteSpace(rigaMovimentoAnaliticoCentroDiCosto.LavorazioneEsterna))
                     {
-                        LavorazioniAnalitiche lavAnaliticheLavorazione = AlbeTorAnalitica.GetLavorazioniAnalitiche(this.AlbeTor, rigaMovimentoAnaliticoCentroDiCosto.LavorazioneEsterna, TipoArticolo.SemiLavorato);
+                        LavorazioniAnalitiche lavAnaliticheLavorazione = AlbeTorAnalitica.GetLavorazioniAnalitiche(this.AlbeTor, rigaMovimentoAnaliticoCentroDiCosto.LavorazioneEsterna, TipoArticolo.Semilavorato);
                         rigaMovimentoAnaliticoCentroDiCosto.CodiceCDC = lavAnaliticheLavorazione.CentroDiCostoLavEst;
                         rigaMovimentoAnaliticoCentroDiCosto.SottoCDC = lavAnaliticheLavorazione.SottocentroLavEst;
                     }

@@ -71,7 +71,7 @@ namespace Pellarex.Common
                 // category argument fills the customer/supplier category slot, with no product
                 // category, item type None, no product code and an empty causale, so only account,
                 // register and party data can decide.
-                defaultContoAnaCDC = base.GetContoAnalitico(codContoContabile, tipoAnagrafica, tipoRegistro, categoria, idAnagrafica, null, TipoArticolo.None, null, string.Empty);
+                defaultContoAnaCDC = base.GetContoAnalitico(codContoContabile, tipoAnagrafica, tipoRegistro, categoria, idAnagrafica, null, TipoArticolo.Nessuno, null, string.Empty);
             }
 
 
@@ -907,7 +907,7 @@ namespace Pellarex.Common
 
 			// Any party type other than Fornitori is read from the customer master. The key is the
 			// integer IdAnagrafica, not a code.
-			if (tipoAnagrafica == TipoAnagraficaOperativa.Fornitori)
+			if (tipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
 			{
 				queryBuilder.Append("SELECT ANAPDC1.CodConto, ANAPDC1.Descrizione ");
 				queryBuilder.Append("FROM STDAnagraficaFornitori a ");
@@ -970,7 +970,7 @@ namespace Pellarex.Common
 
 			// Any party type other than Clienti reads supplier categories. The WHERE column below
 			// must follow the same test, since each table has its own key column.
-			if (tipoAnagrafica == TipoAnagraficaOperativa.Clienti)
+			if (tipoAnagrafica == TipoAnagraficaOperativa.Cliente)
 			{
 				queryBuilder.Append("FROM STDCategorieClienti a ");
 			}
@@ -989,7 +989,7 @@ namespace Pellarex.Common
 			}
 
 
-			if (tipoAnagrafica == TipoAnagraficaOperativa.Clienti)
+			if (tipoAnagrafica == TipoAnagraficaOperativa.Cliente)
 			{
 				queryBuilder.Append("WHERE CodCatCliente = @Key");
 			}

@@ -138,8 +138,8 @@ namespace Pellarex.Common
                                     // With ANASegueCOGE, the total is cost minus revenue, with no
                                     // per-row sign handling. Rows in any other section are
                                     // ignored. Example: costs 100 and 50 with revenue 30 give 120.
-                                    decimal importoCosto = parametri.DefaultRighe.Where(a => a.SezioneBilancio == SezioneBilancio.Costo).Sum(c => c.Importo);
-                                    decimal importoRicavo = parametri.DefaultRighe.Where(a => a.SezioneBilancio == SezioneBilancio.Ricavo).Sum(c => c.Importo);
+                                    decimal importoCosto = parametri.DefaultRighe.Where(a => a.SezioneBilancio == SezioneBilancio.Costi).Sum(c => c.Importo);
+                                    decimal importoRicavo = parametri.DefaultRighe.Where(a => a.SezioneBilancio == SezioneBilancio.Ricavi).Sum(c => c.Importo);
                                     totaleVBDettaglio = importoCosto - importoRicavo;
 
                                     parametri.MovimentoAnaliticoDettagliatoCDC.Testa.TotaleImportoVB = totaleVBDettaglio;
@@ -282,7 +282,7 @@ namespace Pellarex.Common
             if (string.IsNullOrWhiteSpace(rigaMovimentoAnaliticoCdcEntity.ContoAnalitico))
             {
                 PianoDeiConti pdc = AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, conto);
-                if (primaNotaEntity.Impostazioni.TipoPianoContiAnalitica == TipoContoAnalitico.Analitico &&
+                if (primaNotaEntity.Impostazioni.TipoPianoContiAnalitica == TipoContoAnalitico.Sincronizza_trasparente &&
                     primaNotaEntity.Impostazioni.ForzaContoAnaliticoSeNonValorizzatoCdc &&
                     pdc.IsContoAnaliticoCDC)
                 {
@@ -646,7 +646,7 @@ RMovCdc.CodOperaio, RMovCdc.CodRuolo, RMovCdc.CodMacchina, RMovCdc.CodLavInterna
                     if (string.IsNullOrEmpty(riga.ContoAnaliticoCdc))
                     {
                         DefaultContoAnalitico contoAnaliticoPdC = GetContoAnaliticoPrimaNota(riga.CodConto, parametri.TipoAnagrafica, parametri.TipoRegistro,
-                                                                                             (riga.TipoAnagrafica == TipoAnagraficaOperativa.AnagraficaAttiva || riga.TipoAnagrafica == TipoAnagraficaOperativa.AnagraficaPassiva) ? 0 : parametri.IdAnagrafica,
+                                                                                             (riga.TipoAnagrafica == TipoAnagraficaOperativa.Cliente || riga.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore) ? 0 : parametri.IdAnagrafica,
                                                                                              parametri.CategoriaCliFor);
                         if (!string.IsNullOrEmpty(contoAnaliticoPdC.Conto))
                         {
@@ -658,7 +658,7 @@ RMovCdc.CodOperaio, RMovCdc.CodRuolo, RMovCdc.CodMacchina, RMovCdc.CodLavInterna
                             // When no default analytic account is found, the ledger account is
                             // used only under the company analytic settings. The journal-entry
                             // path uses the entry's own settings instead.
-                            if (this.ParametriAziendaAnalitica.TipoPianoContiAnalitica == TipoContoAnalitico.Analitico &&
+                            if (this.ParametriAziendaAnalitica.TipoPianoContiAnalitica == TipoContoAnalitico.Sincronizza_trasparente &&
                                 this.ParametriAziendaAnalitica.ForzaContoAnaliticoSeNonValorizzatoCdc &&
                                 parametri.ContiInformazioni[riga.CodConto].IsContoAnaliticoCDC)
                             {

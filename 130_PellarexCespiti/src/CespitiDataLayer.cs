@@ -306,7 +306,7 @@ namespace Pellarex.Cespiti
                 // any history is used. The saved amounts copied above are still returned
                 // unchanged.
                 returnValue.QuotaAmmortamentoFinanziario = decimal.Zero;
-                returnValue.TipologiaAmmortamento = TipoAmmortamento.NoAmmortamento;
+                returnValue.TipologiaAmmortamento = TipoAmmortamento.Nessuno;
                 returnValue.CostoStoricoVisualizzato = decimal.Zero;
                 returnValue.ValoreResiduoFinanziario = decimal.Zero;
                 return returnValue;
@@ -348,7 +348,7 @@ namespace Pellarex.Cespiti
                 if (residuoFinanziario <= decimal.Zero)
                 {
                     returnValue.QuotaAmmortamentoFinanziario = decimal.Zero;
-                    returnValue.TipologiaAmmortamento = TipoAmmortamento.NoAmmortamento;
+                    returnValue.TipologiaAmmortamento = TipoAmmortamento.Nessuno;
                 }
                 else
                 {
@@ -521,7 +521,7 @@ namespace Pellarex.Cespiti
             {
                 returnValue.PercentualeFiscale = decimal.Zero;
                 returnValue.QuotaAmmortamentoOrdinario = decimal.Zero;
-                returnValue.TipologiaAmmortamento = TipoAmmortamento.NoAmmortamento;
+                returnValue.TipologiaAmmortamento = TipoAmmortamento.Nessuno;
                 returnValue.CostoStoricoVisualizzato = decimal.Zero;
                 returnValue.ValoreResiduoFiscale = decimal.Zero;
 
@@ -556,7 +556,7 @@ namespace Pellarex.Cespiti
                 {
                     returnValue.PercentualeFiscale = decimal.Zero;
                     returnValue.QuotaAmmortamentoOrdinario = decimal.Zero;
-                    returnValue.TipologiaAmmortamento = TipoAmmortamento.NoAmmortamento;
+                    returnValue.TipologiaAmmortamento = TipoAmmortamento.Nessuno;
                 }
                 else
                 {
@@ -1030,7 +1030,7 @@ namespace Pellarex.Cespiti
                         // falls back to the purchase date.
                         quoteSalvate.NrGGEsercizio = 0;
                         returnValue.PercentualeCivilistica = decimal.Zero;
-                        returnValue.TipologiaAmmortamento = TipoAmmortamento.NoAmmortamento;
+                        returnValue.TipologiaAmmortamento = TipoAmmortamento.Nessuno;
                         returnValue.QuotaAmmortamentoCivilistica = decimal.Zero;
                         returnValue.DataFineVitaUtileCorrente = parametri.DataAcquisto;
                     }
@@ -1394,7 +1394,7 @@ namespace Pellarex.Cespiti
             else
             {
                 // Setting del TipoAmmortamento a NoAmmortamento se questo è uguale ad Ammortamento sospeso
-                parameters.Add(new DataParameter("@tipoAmmortamento", DataType.Integer, TipoAmmortamento.NoAmmortamento));
+                parameters.Add(new DataParameter("@tipoAmmortamento", DataType.Integer, TipoAmmortamento.Nessuno));
 
                 if (rigaCivilisticaEsistente)
                 {

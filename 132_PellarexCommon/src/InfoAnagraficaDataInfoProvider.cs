@@ -42,7 +42,7 @@ namespace Pellarex.Common
       string codConto = string.Empty;
       DateTime dataValutazione = DBHelper.NullDateValue;
       int idAnagrafica = 0;
-      TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.Conto;
+      TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
       decimal saldo = 0;
       bool calcolaSaldo = false;
 
@@ -91,7 +91,7 @@ namespace Pellarex.Common
       }
 
       //devo estrarre l'id anagrafica per creare a sua volta la anagrafica
-      if (tipoAnagrafica == TipoAnagraficaOperativa.Conto || idAnagrafica == 0 )
+      if (tipoAnagrafica == TipoAnagraficaOperativa.Nessuna || idAnagrafica == 0 )
       {
         // An account, or a missing id, is described from the chart of accounts alone. No registry
         // row is read, and Infragruppo is the only value taken from the account.
@@ -137,7 +137,7 @@ namespace Pellarex.Common
         {
           // No registry row was found, so the result resets code, type and id, and drops any saldo
           // computed above.
-          return new InfoAnagrafica("", TipoAnagraficaOperativa.Conto, 0, 0, string.Empty, 0, 0, false, false, false, false, string.Empty, string.Empty);
+          return new InfoAnagrafica("", TipoAnagraficaOperativa.Nessuna, 0, 0, string.Empty, 0, 0, false, false, false, false, string.Empty, string.Empty);
         }
       }
     }

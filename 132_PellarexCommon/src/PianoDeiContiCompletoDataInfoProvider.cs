@@ -43,7 +43,7 @@ namespace Pellarex.Common
       StringBuilder sb = new StringBuilder("");
 
       TipoBilancioConto tipoConti = TipoBilancioConto.Qualsiasi;
-      TipoAnagraficaClienteFornitoreLeads tipoCliFor = TipoAnagraficaClienteFornitoreLeads.Qualsiasi;
+      TipoAnagraficaClienteFornitoreLeads tipoCliFor = TipoAnagraficaClienteFornitoreLeads.Tutti;
 
       // Both filters are optional; when a parameter is missing, its Qualsiasi default adds no
       // condition.

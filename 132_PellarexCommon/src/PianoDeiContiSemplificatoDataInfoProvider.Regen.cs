@@ -47,7 +47,7 @@ namespace Pellarex.Common
                 {
                     // Neither a parent nor a ledger group exists, so the account defaults to
                     // revenue on the income statement.
-                    contoCorrente.ImpostaDatiMastro(NaturaConto.Ricavo, SezioneBilancio.Economico, UtilityGestionale.CalcolaLivello(conto, CurrentUserContext.MaskConto(UserContext.Current)));
+                    contoCorrente.ImpostaDatiMastro(NaturaConto.Economico, SezioneBilancio.Economico, UtilityGestionale.CalcolaLivello(conto, CurrentUserContext.MaskConto(UserContext.Current)));
                 }
             }
 

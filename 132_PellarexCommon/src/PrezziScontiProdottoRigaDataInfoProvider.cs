@@ -782,7 +782,7 @@ namespace Pellarex.Common
                 // the lavorazione slot and leave the general one empty.
                 switch (mParametri.TipoArticolo)
                 {
-                    case TipoArticolo.Articoli:
+                    case TipoArticolo.Articolo:
                         if (mParametri.TipoMovimentoAnalitico == TipoMovimentoAnalitico.MateriRilevati)
                         {
                             if (mParametri.TipoRiparto == TipoRipartoAnalitico.RipartoCosti)
@@ -806,7 +806,7 @@ namespace Pellarex.Common
                             }
                         }
                         break;
-                    case TipoArticolo.Servizi:
+                    case TipoArticolo.Servizio:
                         if (mParametri.TipoRiparto == TipoRipartoAnalitico.RipartoCosti)
                         {
                             mTipoDefValUnit1 = parametri.TipoDefaultValoreUnitarioServizi;
@@ -816,7 +816,7 @@ namespace Pellarex.Common
                             mTipoDefValUnit1 = parametri.TipoDefaultValoreUnitarioServiziRicavo;
                         }
                         break;
-                    case TipoArticolo.Lavorazioni:
+                    case TipoArticolo.Lavorazione:
                         if (mParametri.TipoRiparto == TipoRipartoAnalitico.RipartoCosti)
                         {
                             mTipoDefValUnit1 = TipoPrezzoProdotto.NessunaImpostazione;
@@ -1632,7 +1632,7 @@ namespace Pellarex.Common
 
             // The goods categories exist only on articles. Other product types, and an invalid
             // product, match promotions with empty codes.
-            if (mProdottiOperativi.TipoProdotto == TipoArticolo.Articoli && mProdottiOperativi.IsValid)
+            if (mProdottiOperativi.TipoProdotto == TipoArticolo.Articolo && mProdottiOperativi.IsValid)
             {
                 parameters.Add(new DataParameter("@CodCatMerc", DataType.Char, ((ProdottiArticoli) mProdottiOperativi).CategoriaMerceologica));
                 parameters.Add(new DataParameter("@CodClasse", DataType.Char, ((ProdottiArticoli) mProdottiOperativi).Classe));

@@ -2264,12 +2264,12 @@ namespace Pellarex.Scadenziario
 
         List<RigaScadenza> ReadScadenze(TipologiaDocumento tipoDocumento, int idDocumento, TipoInterrogazioneScadenzari tipoInterrogazione)
         {
-            return ReadScadenze(tipoDocumento, idDocumento, tipoInterrogazione, TipoAnagraficaOperativa.Nessuno, 0, 0, 0, string.Empty);
+            return ReadScadenze(tipoDocumento, idDocumento, tipoInterrogazione, TipoAnagraficaOperativa.Nessuna, 0, 0, 0, string.Empty);
         }
 
         List<RigaScadenza> ReadScadenze(int idScadenza, short idRigaScadenza, TipoInterrogazioneScadenzari tipoInterrogazione)
         {
-            return ReadScadenze(TipologiaDocumento.NessunDocumento, 0, tipoInterrogazione, TipoAnagraficaOperativa.Nessuno, 0, idScadenza, idRigaScadenza, string.Empty);
+            return ReadScadenze(TipologiaDocumento.NessunDocumento, 0, tipoInterrogazione, TipoAnagraficaOperativa.Nessuna, 0, idScadenza, idRigaScadenza, string.Empty);
         }
 
         /// <summary>

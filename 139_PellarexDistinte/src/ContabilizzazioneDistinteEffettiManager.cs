@@ -140,7 +140,7 @@ namespace Pellarex.Distinte
                         case TipoOperazione.InsolutoRichiamo:
                             // Only SBF presentations filter for bills already in the Presentato
                             // state.
-                            if (Entity.TipoPresentazione == TipoAccreditoEffetti.EmissioneSBF)
+                            if (Entity.TipoPresentazione == TipoAccreditoEffetti.Sbf)
                                 Entity.StatoEffetto = StatoEffettoContabilizzazione.Presentato;
                             else
                                 Entity.StatoEffetto = StatoEffettoContabilizzazione.Default;
@@ -155,12 +155,12 @@ namespace Pellarex.Distinte
                         // cases above, Insoluto and SaldoConto leave the presentation and due-date
                         // ranges as they were.
                         case TipoOperazione.Insoluto:
-                            Entity.TipoPresentazione = TipoAccreditoEffetti.EmissioneSBF;
+                            Entity.TipoPresentazione = TipoAccreditoEffetti.Sbf;
                             Entity.StatoEffetto = StatoEffettoContabilizzazione.Presentato;
                             Entity.DataPresentazione = DBHelper.NullDateValue;
                             break;
                         case TipoOperazione.SaldoConto:
-                            Entity.TipoPresentazione = TipoAccreditoEffetti.ScontoAnticipoFattura;
+                            Entity.TipoPresentazione = TipoAccreditoEffetti.Sconto;
                             Entity.StatoEffetto = StatoEffettoContabilizzazione.Default;
                             Entity.DataPresentazione = DBHelper.NullDateValue;
                             break;
@@ -177,8 +177,8 @@ namespace Pellarex.Distinte
                     {
                         switch (Entity.TipoPresentazione)
                         {
-                            case TipoAccreditoEffetti.ScontoAnticipoFattura:
-                            case TipoAccreditoEffetti.EmissioneSBF:
+                            case TipoAccreditoEffetti.Sconto:
+                            case TipoAccreditoEffetti.Sbf:
                                 Entity.StatoEffetto = StatoEffettoContabilizzazione.Default;
                                 break;
                             case TipoAccreditoEffetti.AprOdLoCassa:
@@ -193,11 +193,11 @@ namespace Pellarex.Distinte
                     {
                         switch (Entity.TipoPresentazione)
                         {
-                            case TipoAccreditoEffetti.ScontoAnticipoFattura:
+                            case TipoAccreditoEffetti.Sconto:
                                 Entity.StatoEffetto = StatoEffettoContabilizzazione.Default;
                                 SoloInsolutoRichiamo.IsReadOnly = true;
                                 break;
-                            case TipoAccreditoEffetti.EmissioneSBF:
+                            case TipoAccreditoEffetti.Sbf:
                                 Entity.StatoEffetto = StatoEffettoContabilizzazione.Presentato;
                                 SoloInsolutoRichiamo.IsReadOnly = true;
                                 break;

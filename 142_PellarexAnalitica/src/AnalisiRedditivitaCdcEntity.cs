@@ -21,8 +21,8 @@ namespace Pellarex.Analitica
         /// Both months start at Null, so OnIsValid can detect a month left unset when the budget is
         /// monthly.
         /// </summary>
-        private RicorrenzaAnnualeMese mMeseDa = RicorrenzaAnnualeMese.Null;
-        private RicorrenzaAnnualeMese mMeseA = RicorrenzaAnnualeMese.Null;
+        private RicorrenzaAnnualeMese mMeseDa = RicorrenzaAnnualeMese.Nessuno;
+        private RicorrenzaAnnualeMese mMeseA = RicorrenzaAnnualeMese.Nessuno;
         private string mCodBudget;
         private string mCodCdc;
         private string mCodSottoCentro;
@@ -58,11 +58,11 @@ namespace Pellarex.Analitica
             // skips both checks.
             if(PeriodicitaBudget == PeriodicitaBudgetCdc.Mensile)
             {
-                if(MeseDa == RicorrenzaAnnualeMese.Null)
+                if(MeseDa == RicorrenzaAnnualeMese.Nessuno)
                 {
                     messageList.Add(new MessageItem("Indicare il mese di inizio analisi.", -1, PropertyName.MeseDa, MessageType.Critical));
                 }
-                if(MeseA == RicorrenzaAnnualeMese.Null)
+                if(MeseA == RicorrenzaAnnualeMese.Nessuno)
                 {
                     messageList.Add(new MessageItem("Indicare il mese di fine analisi.", -1, PropertyName.MeseA, MessageType.Critical));
                 }

@@ -49,7 +49,7 @@ namespace Pellarex.Analitica
 				}
 				// The empty-estimate check runs for Provvisorio as well as Confermato. In any
 				// other state the estimate can be saved with no lines at all.
-				if (this.StatoAvanzamento == StatoAvanzamentoPreventivo.Confermato || this.StatoAvanzamento == StatoAvanzamentoPreventivo.Provvisorio)
+				if (this.StatoAvanzamento == StatoAvanzamentoPreventivo.Confermato || this.StatoAvanzamento == StatoAvanzamentoPreventivo.InStudio)
 				{
 					// The error is raised only when all sixteen row collections are empty. One row
 					// in any of them, cost or revenue, is enough to pass. A new row collection on

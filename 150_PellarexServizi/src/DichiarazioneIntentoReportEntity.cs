@@ -159,7 +159,7 @@ namespace Pellarex.Servizi
             // Base checks run first, so their messages precede the ones added here.
             base.OnIsValid(messageList);
 
-            if (TipoAnagrafica == TipoAnagraficaOperativa.Nd)
+            if (TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
                 messageList.Add(new MessageItem("Impostare il tipo angrafica", -1, "TipoAnagrafica"));
             // One date alone is enough and leaves the other end of the range open. The message is
             // attached to DaDataDichiarazione even when both dates are missing.

@@ -920,7 +920,7 @@ namespace Pellarex.Servizi
             // The line is tagged as a supplier line that generates schedules only when both an
             // anagrafica id and a registry type are supplied. Otherwise those fields are cleared,
             // including on a reused row.
-            if (idAnagrafica != 0 && contoEnasarcoTipoAnagrafica != TipoAnagraficaOperativa.NonValorizzato)
+            if (idAnagrafica != 0 && contoEnasarcoTipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
             {
                 rigaContabile.IdAnagrafica = idAnagrafica;
                 rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Fornitore;
@@ -929,7 +929,7 @@ namespace Pellarex.Servizi
             else
             {
                 rigaContabile.IdAnagrafica = 0;
-                rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.NonValorizzato;
+                rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             }
             rigaContabile.CodiceConto = conto;
 
@@ -1046,7 +1046,7 @@ namespace Pellarex.Servizi
             RigaContabilePrimeNoteDaContabilizzare rigaContabileIrpefDaAccertare = new RigaContabilePrimeNoteDaContabilizzare();
             rigaContabileIrpefDaAccertare.IdPrimaNota = idPrimaNota;
             rigaContabileIrpefDaAccertare.CodiceConto = codConto;
-            rigaContabileIrpefDaAccertare.TipoAnagrafica = TipoAnagraficaOperativa.NonValorizzato;
+            rigaContabileIrpefDaAccertare.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             rigaContabileIrpefDaAccertare.IdAnagrafica = 0;
             // With an Avere section and a total of 100, this row gets Avere 100 and the assessed
             // row gets Dare 100, so the pair balances.
@@ -1070,7 +1070,7 @@ namespace Pellarex.Servizi
             string codContoAccertata = CodRitenutaAccontoAttivaAccertata;
             rigaContabileIrpefAccertata.IdPrimaNota = idPrimaNota;
             rigaContabileIrpefAccertata.CodiceConto = codContoAccertata;
-            rigaContabileIrpefAccertata.TipoAnagrafica = TipoAnagraficaOperativa.NonValorizzato;
+            rigaContabileIrpefAccertata.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             rigaContabileIrpefAccertata.IdAnagrafica = 0;
             // Mirrors the row above: whatever side that row takes, this one takes the opposite one
             // with the same amount.

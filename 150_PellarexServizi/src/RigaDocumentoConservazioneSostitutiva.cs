@@ -31,7 +31,7 @@ namespace Pellarex.Servizi
 		private bool mGeneraFincato;
 		private int mIdFile;
 		private TipoMacroClasse mTipoMacroClasse;
-		private StatoConservazione mStatoConservazione;
+		private Pellarex.EstroAF.Core.DMSStatoConservazioneEnum mStatoConservazione;
 		[DataMember]
 		private string mNomeAllegato;
 		private string mNomeFilePortale;
@@ -305,7 +305,7 @@ namespace Pellarex.Servizi
 
 		[DataMember]
 		[Column(Name = "StatoConservazione")]
-		public StatoConservazione StatoConservazione
+		public Pellarex.EstroAF.Core.DMSStatoConservazioneEnum StatoConservazione
 		{
 			get => mStatoConservazione;
 			set

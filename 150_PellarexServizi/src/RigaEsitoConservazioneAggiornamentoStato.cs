@@ -118,12 +118,12 @@ namespace Pellarex.Servizi
 		}
 
 
-		private StatoConservazione mStatoConservazione;
+		private Pellarex.EstroAF.Core.DMSStatoConservazioneEnum mStatoConservazione;
 		/// <summary>
 		/// Stato nel processo di conservazione
 		/// </summary> 
 		[DataMember(), Column(Name = "StatoConservazione")]
-		public StatoConservazione StatoConservazione
+		public Pellarex.EstroAF.Core.DMSStatoConservazioneEnum StatoConservazione
 		{
 			get
 			{

@@ -19,7 +19,7 @@ namespace Pellarex.Servizi
 		private TipoMacroClasse mTipoMacroClasse;
 		private string mNome;
 		private DateTime mDataCreazione;
-		private StatoConservazione mStatoConservazione;
+		private Pellarex.EstroAF.Core.DMSStatoConservazioneEnum mStatoConservazione;
 
 		/// <summary>
 		/// Each setter here notifies only on a real change: changing before the store, changed
@@ -109,7 +109,7 @@ namespace Pellarex.Servizi
 
 		[DataMember]
 		[Column(Name = "StatoConservazione")]
-		public StatoConservazione StatoConservazione
+		public Pellarex.EstroAF.Core.DMSStatoConservazioneEnum StatoConservazione
 		{
 			get => mStatoConservazione;
 			set

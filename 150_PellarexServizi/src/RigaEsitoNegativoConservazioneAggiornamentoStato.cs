@@ -94,12 +94,12 @@ namespace Pellarex.Servizi
 		/// <summary>
 		/// Nothing here picks a default, so until set this holds the enum value 0.
 		/// </summary>
-		private StatoConservazione mStatoConservazione;
+		private Pellarex.EstroAF.Core.DMSStatoConservazioneEnum mStatoConservazione;
 		/// <summary>
 		/// Stato nel processo di conservazione
 		/// </summary> 
 		[DataMember(), Column(Name = "StatoConservazione")]
-		public StatoConservazione StatoConservazione
+		public Pellarex.EstroAF.Core.DMSStatoConservazioneEnum StatoConservazione
 		{
 			get
 			{

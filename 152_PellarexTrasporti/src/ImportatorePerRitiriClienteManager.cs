@@ -164,26 +164,26 @@ namespace Pellarex.Trasporti
             {
                 case "Controparte":
                     {
-                        TipoAnagraficaOperativa anagraficaOperativa = TipoAnagraficaOperativa.Nessuno;
+                        TipoAnagraficaOperativa anagraficaOperativa = TipoAnagraficaOperativa.Nessuna;
 
                         if (this.Entity.Source == TipologiaDocumento.DocumentoDiAcquisto || this.Entity.Source == TipologiaDocumento.RifiutoDaFornitore
                             || this.Entity.Source == TipologiaDocumento.TrasportoCoincenteOrdine)
                         {
-                            anagraficaOperativa = TipoAnagraficaOperativa.Fornitori;
+                            anagraficaOperativa = TipoAnagraficaOperativa.Fornitore;
                         }
                         else
                         {
                             if (this.Entity.Source == TipologiaDocumento.OrdineDiVendita || this.Entity.Source == TipologiaDocumento.RifiutoDaCliente
                                 || this.Entity.Source == TipologiaDocumento.DDTComeGERitiro)
                             {
-                                anagraficaOperativa = TipoAnagraficaOperativa.Clienti;
+                                anagraficaOperativa = TipoAnagraficaOperativa.Cliente;
                             }
                         }
 
                         // Only for counterparty-driven sources and never when the destination is a
                         // transformation. The note position chosen here is later passed to the
                         // converter as PosRiferimenti.
-                        if ((anagraficaOperativa != TipoAnagraficaOperativa.Nessuno) && (this.Entity.Destination != TipologiaDocumento.Trasformazione))
+                        if ((anagraficaOperativa != TipoAnagraficaOperativa.Nessuna) && (this.Entity.Destination != TipologiaDocumento.Trasformazione))
                         {
                             // Defaults to notes in the row when there is no counterparty or its
                             // record is not valid.

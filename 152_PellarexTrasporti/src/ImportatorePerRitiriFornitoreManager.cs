@@ -166,7 +166,7 @@ namespace Pellarex.Trasporti
                     Entity.Provincia = string.Empty;
                     break;
                 case "Controparte":
-                    TipoAnagraficaOperativa tipoControparte = TipoAnagraficaOperativa.FORNITORE;
+                    TipoAnagraficaOperativa tipoControparte = TipoAnagraficaOperativa.Fornitore;
                     switch (Entity.Source)
                     {
                         case TipologiaDocumento.ORDFOR:
@@ -177,7 +177,7 @@ namespace Pellarex.Trasporti
                             break;
                     }
 
-                    if (tipoControparte != TipoAnagraficaOperativa.FORNITORE && Entity.Destination != TipologiaDocumento.ORDFOR)
+                    if (tipoControparte != TipoAnagraficaOperativa.Fornitore && Entity.Destination != TipologiaDocumento.ORDFOR)
                     {
                         if (Entity.Controparte > 0)
                         {

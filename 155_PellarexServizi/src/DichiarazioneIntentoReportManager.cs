@@ -47,14 +47,14 @@ namespace Pellarex.Servizi {
             // added. TableName qualifies the column for the declarations view.
             if (Entity.IdAnagrafica != 0) {
                 arg.Filters.Add(new DataParameter("IdAnagrafica", Entity.IdAnagrafica) { TableName = "STDDichiarazioniIntento" });
-            } else if (Entity.TipoAnagrafica != TipoAnagraficaOperativa.NONE) {
+            } else if (Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna) {
                 arg.Filters.Add(new DataParameter("TipoAnagrafica", (int)Entity.TipoAnagrafica) { TableName = "STDDichiarazioniIntento" });
             }
         }
         private void ImpostaControparte() {
             switch (Entity.TipoAnagrafica) {
                 // With no type selected, the lookup is locked but still has a valid view.
-                case TipoAnagraficaOperativa.NONE:
+                case TipoAnagraficaOperativa.Nessuna:
                     Controparte.IsReadOnly = true;
                     Controparte.ViewName = "AnagraficaClienti";
                     break;

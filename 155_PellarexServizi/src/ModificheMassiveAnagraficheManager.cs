@@ -56,7 +56,7 @@ namespace Pellarex.Servizi
             mServerCommand=CreateCommand<ActionViewCommand>();
             // These two values are hidden, so the user can only choose a single record type.
             // ImpostaViewName and ImpostaVisibilitaColonne only handle the three single types.
-            TipoAnagrafica.HiddenValues.Add((int)TipoAnagraficaClienteFornitoreLeads.TutteLeAnagrafiche);
+            TipoAnagrafica.HiddenValues.Add((int)TipoAnagraficaClienteFornitoreLeads.Tutti);
             TipoAnagrafica.HiddenValues.Add((int)TipoAnagraficaClienteFornitoreLeads.ClientiFornitori);
             IdAgente.ViewName = "AnagraficaAgenti";
             IdAgente.BrowserStart = UIUtility.BrowserStartAnagrafiche;
@@ -305,7 +305,7 @@ namespace Pellarex.Servizi
                         // screen is on PotenzialiClienti, and the row has no IdFluida yet. Once a
                         // row has an IdFluida, the flag cannot be changed here.
                         if ((!LicenseHelper.IsEnabled(ModuliGestionali.Fluida)) || 
-                            (Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.PotenzialiClienti) ||
+                            (Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Lead) ||
                             (!string.IsNullOrWhiteSpace(currentItem.IdFluida)))
                         {
                             obj.CancelMessage = cancelMessage;
@@ -319,7 +319,7 @@ namespace Pellarex.Servizi
         {
             switch (Entity.TipoAnagrafica)
             {
-                case TipoAnagraficaClienteFornitoreLeads.PotenzialiClienti:
+                case TipoAnagraficaClienteFornitoreLeads.Lead:
                     Righe_RagioneSociale.ViewName = "AnagraficaClienti";
                     CodCategoria.ViewName = "CategorieClienti";
                     Righe_CodCategoria.ViewName = "CategorieClienti";
@@ -422,7 +422,7 @@ namespace Pellarex.Servizi
             Righe.HiddenColumns.Clear();
             switch (Entity.TipoAnagrafica)
             {
-                case TipoAnagraficaClienteFornitoreLeads.PotenzialiClienti:
+                case TipoAnagraficaClienteFornitoreLeads.Lead:
                     ImpostaVisibilitaColonneClienti();
                     break;
                 case TipoAnagraficaClienteFornitoreLeads.PotenzialiFornitori:
@@ -552,7 +552,7 @@ namespace Pellarex.Servizi
         {
             // The RID filter applies only to customers. For any other type it is made read-only
             // and reset to false.
-            if ((Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.PotenzialiClienti))
+            if ((Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead))
             {
                 SoloRID.IsReadOnly = false;
                 return;

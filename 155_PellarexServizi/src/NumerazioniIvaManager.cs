@@ -169,7 +169,7 @@ namespace Pellarex.Servizi
             // Year 0 means not set yet. The lookup is skipped and the previous margin flag is
             // kept.
             if (Entity.Anno != 0)
-                Entity.ParametriIvaMargineGlobale = AlbeTorCommon.GetParametriIva(mServerCommand.AlbeTor, Entity.Anno).RegimeIvaMargine == RegimeIvaMargine.ArticoliConIvaAlMargine;
+                Entity.ParametriIvaMargineGlobale = AlbeTorCommon.GetParametriIva(mServerCommand.AlbeTor, Entity.Anno).RegimeIvaMargine == RegimeIvaMargine.Globale;
             // Editable only with the Gestionale license, without separate activities, and when
             // that year's parameters use margin VAT articles.
             IvaAlMargineGlobale.IsReadOnly = !LicenseHelper.IsEnabled(ModuliGestionali.Gestionale) || Entity.GestioneAttivitaSeparate || !Entity.ParametriIvaMargineGlobale;

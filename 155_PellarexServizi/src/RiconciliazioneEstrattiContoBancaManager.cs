@@ -127,7 +127,7 @@ namespace Pellarex.Servizi
             // accounts (0, used only for TipoIgnota) from customer or supplier accounts
             // (non-zero).
             arg.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.DTInt, Operator.OprEqual, (int)riga.TipoAnagrafica));
-            if (riga.TipoAnagrafica == TipoAnagraficaOperativa.TipoIgnota)
+            if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
             {
                 arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", null, DataType.DTInt, Operator.OprEqual, 0));
             }
@@ -165,7 +165,7 @@ namespace Pellarex.Servizi
             {
                 return;
             }
-            if (riga.TipoAnagrafica == TipoAnagraficaOperativa.TipoIgnota)
+            if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
             {
                 this.BrowserStartInfoConto(arg);
             }
@@ -663,7 +663,7 @@ namespace Pellarex.Servizi
             ParametriScadenzeChiusura parametri = GeneraParametriScadenzeChiusura(riga, testa);
 
             // Suppliers and customers use different closure views.
-            if (riga.TipoAnagrafica == TipoAnagraficaOperativa.AnagraficaFornitore)
+            if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
             {
                 result = this.ClientCommand.ShowModal<ChiusuraScadenzeOutput>("ScadenzeChiusure", null, null, parametri);
             }
@@ -696,7 +696,7 @@ namespace Pellarex.Servizi
                 // ImpostaRighePagamento.
                 if (result.TotaleIrpef != 0 || result.TotaleIrpefVB != 0 || result.TotaleEnasarco != 0 || result.TotaleEnasarcoVB != 0 || result.TotaleInps != 0 || result.TotaleInpsVB != 0 || result.TotaleInail != 0 || result.TotaleInailVB != 0)
                 {
-                    if (riga.TipoAnagrafica == TipoAnagraficaOperativa.AnagraficaFornitore)
+                    if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
                     {
                         if (result.TotaliChiusureEnasarco.Count > 0)
                         {
@@ -713,7 +713,7 @@ namespace Pellarex.Servizi
                 // ImpostaRigheRitenutaAccontoAttiva, and these replace the entry's rows.
                 if (result.TotaleIrpef != 0 || result.TotaleIrpefVB != 0)
                 {
-                    if (riga.TipoAnagrafica == TipoAnagraficaOperativa.AnagraficaCliente)
+                    if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Cliente)
                     {
                         List<RigaContabilePrimeNoteDaContabilizzare> righeNuove = Entity.ImpostaRigheRitenutaAccontoAttiva(testa.IdPrimaNota, result.TotaleIrpefVB,
                             result.SezioneContabile, this.Entity.RigheRiconciliazionePrimeNote.Slave.ToList());
@@ -761,11 +761,11 @@ namespace Pellarex.Servizi
             // Customer split payment needs the active setting and a subject customer. The supplier
             // case also needs the company flag and the passive setting. It also needs a document
             // date on or after DataInizioSplitPayment, unless that date is null.
-            if (gestioneSplitPayment && rigaSimulazioneCBI.TipoAnagrafica == TipoAnagraficaOperativa.AnagraficaCliente && rigaSimulazioneCBI.SoggettoSplitPayment)
+            if (gestioneSplitPayment && rigaSimulazioneCBI.TipoAnagrafica == TipoAnagraficaOperativa.Cliente && rigaSimulazioneCBI.SoggettoSplitPayment)
             {
                 this.EffettuaChiusuraScadenzeGirocontoSplit(rigaSimulazioneCBI, false, testa.ScadenzeChiusura.Where(a => a.IdRiga == rigaSimulazioneCBI.IdRiga).ToList());
             }
-            if (rigaSimulazioneCBI.TipoAnagrafica == TipoAnagraficaOperativa.AnagraficaFornitore && aziendaSplitPayment && (DBHelper.IsNullDate(dataInizioSplitPayment) || (!DBHelper.IsNullDate(dataInizioSplitPayment) && testa.DataDocumento >= dataInizioSplitPayment))
+            if (rigaSimulazioneCBI.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore && aziendaSplitPayment && (DBHelper.IsNullDate(dataInizioSplitPayment) || (!DBHelper.IsNullDate(dataInizioSplitPayment) && testa.DataDocumento >= dataInizioSplitPayment))
                 && gestioneSplitPaymentPassivo == true && rigaSimulazioneCBI.SoggettoSplitPayment)
             {
                 this.EffettuaChiusuraScadenzeGirocontoSplit(rigaSimulazioneCBI, true, testa.ScadenzeChiusura.Where(a => a.IdRiga == rigaSimulazioneCBI.IdRiga).ToList());
@@ -790,7 +790,7 @@ namespace Pellarex.Servizi
                 int dareAvereFlag = rigaSimulazioneCBI.ImportoDareVB != 0 ? 1 : 0;
                 var parametri = AlbeTorCommon.GetParametriAziendaContabili(this.mServerCommand.AlbeTor);
                 string contoDaAssociare = string.Empty;
-                if (rigaSimulazioneCBI.TipoAnagrafica == TipoAnagraficaOperativa.AnagraficaCliente)
+                if (rigaSimulazioneCBI.TipoAnagrafica == TipoAnagraficaOperativa.Cliente)
                 {
                     string contoBase = parametri.ContoIvaSplitPayment;
                     string contoIvaDebito = parametri.ContoIvaDebito;
@@ -821,7 +821,7 @@ namespace Pellarex.Servizi
             RigaContabilePrimeNoteDaContabilizzare nuova = new RigaContabilePrimeNoteDaContabilizzare();
             nuova.IdPrimaNota = idPrimaNota;
             nuova.IdAnagrafica = 0;
-            nuova.TipoAnagrafica = TipoAnagraficaOperativa.TipoIgnota;
+            nuova.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             nuova.CodiceConto = conto;
             nuova.Descrizione = AlbeTorCommon.GetPianoDeiContiSemplificato(mServerCommand.AlbeTor, nuova.CodiceConto).Descrizione;
             nuova.ImportoDareVB = importoDareVB;
@@ -1165,7 +1165,7 @@ namespace Pellarex.Servizi
         {
             // Plain account rows use the user's account mask and the InfoConto view. Customer or
             // supplier rows use no mask and the InfoContoAnagrafica view.
-            if (riga.TipoAnagrafica == TipoAnagraficaOperativa.TipoIgnota)
+            if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
             {
                 this.RigheRiconcSlave_InfoConto.Mask = CurrentUserContext.MaskConto(UserContext.Current);
             }
@@ -1174,7 +1174,7 @@ namespace Pellarex.Servizi
                 this.RigheRiconcSlave_InfoConto.Mask = string.Empty;
             }
 
-            if (riga.TipoAnagrafica == TipoAnagraficaOperativa.TipoIgnota)
+            if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
             {
                 this.RigheRiconcSlave_InfoConto.ViewName = "InfoConto";
             }
@@ -1271,7 +1271,7 @@ namespace Pellarex.Servizi
                 if (this.RigheRiconcSlave_InfoConto.LastBrowserResult != null)
                 {
                     // IdAnagrafica is taken from the browser only for customer or supplier rows.
-                    if (riga.TipoAnagrafica != TipoAnagraficaOperativa.TipoIgnota && this.RigheRiconcSlave_InfoConto.LastBrowserResult["IdAnagrafica"] != null)
+                    if (riga.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna && this.RigheRiconcSlave_InfoConto.LastBrowserResult["IdAnagrafica"] != null)
                     {
                         riga.IdAnagrafica = (int)this.RigheRiconcSlave_InfoConto.LastBrowserResult["IdAnagrafica"];
                     }
@@ -1287,7 +1287,7 @@ namespace Pellarex.Servizi
                     }
                 }
 
-                if (riga.TipoAnagrafica == TipoAnagraficaOperativa.AnagraficaFornitore)
+                if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
                 {
                     AnagraficaFornitore anagraficaFornitore = AlbeTorCommon.GetAnagraficaFornitore(this.mServerCommand.AlbeTor, riga.IdAnagrafica);
                     // For suppliers, the split payment flag is the negation of

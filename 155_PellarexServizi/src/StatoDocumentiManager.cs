@@ -39,7 +39,7 @@ namespace Pellarex.Servizi {
                 IdAnagrafica.ViewName = "AnagraficaFornitori";
             }else if(Entity.TipologiaAnagrafica == TipoAnagrafica.Lead){
                 IdAnagrafica.ViewName = "AnagraficaLeads";
-            } else if (Entity.TipoAnagraficaOperativa == TipoAnagraficaOperativa.CassaCorrispettivo) {
+            } else if (Entity.TipoAnagraficaOperativa == TipoAnagraficaOperativa.CassaCorrispettivi) {
                 IdAnagrafica.ViewName = "CasseCorrispettivi";
             } else{
                 IdAnagrafica.ViewName = "AnagraficaClienti";

@@ -125,8 +125,8 @@ namespace Pellarex.Acquisti
                         !Entity.NumerazioneGiaAssegnata ||
                         Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.InTrasformazione).Count() > 0 ||
                         ( LicenseHelper.IsEnabled(ModuliGestionali.GestionePianificatore) && 
-                            Entity.StatoAutorizzazione != StatoAutorizzazione.Concessa && 
-                            Entity.StatoAutorizzazione != StatoAutorizzazione.NonRichiesta) ) return false;
+                            Entity.StatoAutorizzazione != StatoAutorizzazione.Autorizzato && 
+                            Entity.StatoAutorizzazione != StatoAutorizzazione.Vuoto) ) return false;
                     // Once these checks pass the action is allowed, and base.OnAllowAction is not
                     // consulted for these two actions.
                     break;

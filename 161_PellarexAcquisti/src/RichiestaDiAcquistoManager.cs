@@ -294,7 +294,7 @@ namespace Pellarex.Acquisti
             // (siamo nell'ultima autorizzazione e questa è stata richiesta) allora vuol dire che siamo in 
             // autorizzazione di ultimo livello e il documento va autorizzato.
             if (this.Entity.StatoAutorizzazione == Enum.StatoAutorizzazione.Stampato
-                || this.Entity.StatoAutorizzazione == Enum.StatoAutorizzazione.Approvazione)
+                || this.Entity.StatoAutorizzazione == Enum.StatoAutorizzazione.DaAutorizzare)
             {
                 operazioniDocumentiParamEntity.RDAAutorizzazione = true;
             }

@@ -367,11 +367,11 @@ namespace Pellarex.Servizi
             StringBuilder stbQuery = new StringBuilder();
             stbQuery.Append("SELECT TOP 1 IdDoc ");
             stbQuery.Append("FROM ");
-            if (tipoBollettario == TipoBollettario.Attivo)
+            if (tipoBollettario == TipoBollettario.Vendite)
             {
                 stbQuery.Append("ATTDocTeste ");
             }
-            if (tipoBollettario == TipoBollettario.Passivo)
+            if (tipoBollettario == TipoBollettario.Acquisti)
             {
                 stbQuery.Append("PASDocTeste ");
             }
@@ -395,7 +395,7 @@ namespace Pellarex.Servizi
             stbQuery.Append("AND CodBollettario = @CodBollettario ");
             // The counterpart type is written into the SQL as its numeric enum value. Every value
             // other than Attivo is treated as the supplier side.
-            if (tipoBollettario == TipoBollettario.Attivo)
+            if (tipoBollettario == TipoBollettario.Vendite)
                 stbQuery.AppendFormat("AND TipoCliFor = {0} ", Convert.ToInt16(TipoAnagrafica.Cliente));
             else
                 stbQuery.AppendFormat("AND TipoCliFor = {0} ", Convert.ToInt16(TipoAnagrafica.Fornitore));

@@ -1133,15 +1133,15 @@ namespace Pellarex.Produzione
                     // Da_Avviare. It becomes In_Corso when some but not all of the new quantity
                     // has been worked, and Non_Programmata when nothing has been worked. A phase
                     // whose worked quantity already reaches the new quantity stays Da_Avviare.
-                    riga.StatoFase = StatoFaseProduzione.Da_Avviare;
+                    riga.StatoFase = StatoFaseProduzione.Chiusa;
 
                     if (riga.QuantitaLavorata > decimal.Zero && riga.QuantitaLavorata < riga.QuantitaDaLavorare)
                     {
-                        riga.StatoFase = StatoFaseProduzione.In_Corso;
+                        riga.StatoFase = StatoFaseProduzione.Avviata;
                     }
                     if (riga.QuantitaLavorata == decimal.Zero)
                     {
-                        riga.StatoFase = StatoFaseProduzione.Non_Programmata;
+                        riga.StatoFase = StatoFaseProduzione.NonIniziata;
                     }
                 }
 

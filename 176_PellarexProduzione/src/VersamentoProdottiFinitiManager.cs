@@ -1251,7 +1251,7 @@ namespace Pellarex.Produzione
                         AlbeTorProduzione.GetRigheDettagliRigaAvanzamentoOrdineProduzioneResult(
                             mServerCommand.AlbeTor,
                             rigaLegame.IdDocumento,
-                            rigaLegame.IdRiga, TipoAvanzamento.Consumo, null);
+                            rigaLegame.IdRiga, TipoAvanzamento.Prelievo, null);
                 }
 
                 if (mDettagliRigaAvanzamentoOrdineProduzioneResultMateriali.IsValid)

@@ -417,7 +417,7 @@ namespace Pellarex.CRM
         {
             if (Entity.AbilitaGestioneDateValidita)
             {
-                if (Entity.AttivitaCardEntity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.None)
+                if (Entity.AttivitaCardEntity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Nessuno)
                 {
                     // TipoAnagrafica is added to the pattern only when the matching filter below
                     // is also added. The two conditions must stay the same.
@@ -434,7 +434,7 @@ namespace Pellarex.CRM
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDViewClientiLeadFornitori", DataType.DateTime, Operator.Equal, null));
             }
 
-            if (Entity.AttivitaCardEntity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.None)
+            if (Entity.AttivitaCardEntity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Nessuno)
             {
                 arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Integer, Operator.Equal, Entity.AttivitaCardEntity.TipoAnagrafica));
             }
@@ -544,7 +544,7 @@ namespace Pellarex.CRM
         }
         private void ImpostaAbilitazioneAgente()
         {
-            if ((Entity.AttivitaCardEntity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Fornitore) || (Entity.AttivitaCardEntity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.None))
+            if ((Entity.AttivitaCardEntity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Fornitore) || (Entity.AttivitaCardEntity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Nessuno))
                 IdAgente.IsReadOnly = true;
             else
             {

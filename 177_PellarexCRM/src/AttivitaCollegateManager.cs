@@ -48,7 +48,7 @@ protected override void OnDataLoaded()
     base.OnDataLoaded();
 
     // The opportunity column is hidden for customers and shown for other contact types.
-    if (this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.ANACLI)
+    if (this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente)
     {
         this.Attivita.HiddenColumns.Add("Opportunita");
     }

@@ -240,7 +240,7 @@ namespace Pellarex.CRM
             this.Entity.IdOpportunita = 0;
             this.Entity.Location = string.Empty;
             this.Entity.IdAgente = 0;
-            this.Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.NonImpostato;
+            this.Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Nessuno;
           }
           this.ImpostaAbilitazioneOpportunita();
           this.ImpostaAbilitazioneAgente();
@@ -434,14 +434,14 @@ namespace Pellarex.CRM
     {
       if (this.Entity.EntityState != CardEntityState.Search)
       {
-        if (this.Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.NonImpostato)
+        if (this.Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Nessuno)
           arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla) AND TipoAnagrafica";
         else
           arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
         arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDViewClientiLeadFornitori", DataType.DateTime, Operator.GreaterEqual, (object) this.Entity.StartDate));
         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDViewClientiLeadFornitori", DataType.DateTime, Operator.Equal, (object) null));
       }
-      if (this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.NonImpostato)
+      if (this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Nessuno)
         return;
       arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Integer, Operator.Equal, (object) this.Entity.TipoAnagrafica));
     }
@@ -549,7 +549,7 @@ namespace Pellarex.CRM
     private void ImpostaAbilitazioneAgente()
     {
       // The agent can be edited only for customers and leads that are not locked as above.
-      if (this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Fornitore || this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.NonImpostato || this.mDaAnagrafica || this.Entity.IdDocumento != 0 || this.Entity.IdTicket != 0)
+      if (this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Fornitore || this.Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Nessuno || this.mDaAnagrafica || this.Entity.IdDocumento != 0 || this.Entity.IdTicket != 0)
         this.IdAgente.IsReadOnly = true;
       else
         this.IdAgente.IsReadOnly = false;

@@ -177,14 +177,14 @@ namespace Pellarex.CRM
 				{
 					switch (Entity.TipoAnagrafica)
 					{
-						case TipoAnagraficaClienteFornitoreLeads.Clienti:
+						case TipoAnagraficaClienteFornitoreLeads.Cliente:
 							Entity.CodiceUnivoco = "C" + Entity.IdAnagrafica.ToString();
 							break;
 
-						case TipoAnagraficaClienteFornitoreLeads.Fornitori:
+						case TipoAnagraficaClienteFornitoreLeads.Fornitore:
 							Entity.CodiceUnivoco = "F" + Entity.IdAnagrafica.ToString();
 							break;
-						case TipoAnagraficaClienteFornitoreLeads.Leads:
+						case TipoAnagraficaClienteFornitoreLeads.Lead:
 							Entity.CodiceUnivoco = "L" + Entity.IdAnagrafica.ToString();
 							break;
 					}
@@ -246,7 +246,7 @@ namespace Pellarex.CRM
 			}
 			// The type filter is applied only for clients and leads. Suppliers never reach this
 			// lookup, because it is locked for them.
-			if ((Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Clienti) || (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Leads))
+			if ((Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente) || (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead))
 			{
 				arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "CRMOpportunita", DataType.Integer, Operator.Equal, Entity.TipoAnagrafica));
 			}
@@ -255,7 +255,7 @@ namespace Pellarex.CRM
 		private void IdAnagrafica_BrowserFilter(BrowserFilterArg arg)
 		{
 			// For Generici the contact lookup shows every type.
-			if (Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Generici)
+			if (Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Generica)
 			{
 				arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Integer, Operator.Equal, Entity.TipoAnagrafica));
 			}
@@ -318,13 +318,13 @@ namespace Pellarex.CRM
 							switch (Entity.CodiceUnivoco.Substring(0, 1))
 							{
 								case "C":
-									Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Clienti;
+									Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Cliente;
 									break;
 								case "F":
-									Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Fornitori;
+									Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Fornitore;
 									break;
 								case "L":
-									Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Leads;
+									Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Lead;
 									break;
 							}
 						}
@@ -393,7 +393,7 @@ namespace Pellarex.CRM
 		{
 			// Suppliers cannot have an opportunity, so the field is locked and cleared. Every
 			// other type unlocks it.
-			if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Fornitori)
+			if (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Fornitore)
 			{
 				Opportunita.IsReadOnly = true;
 				Entity.IdOpportunita = 0;

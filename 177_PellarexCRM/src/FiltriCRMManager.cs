@@ -142,13 +142,13 @@ namespace Pellarex.CRM {
                             Entity.IdAnagrafica=idAnagrafica;
                             switch (Entity.CodiceUnivoco.Substring(0, 1)) {
                                 case "C":
-                                    Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.CLIENTE;
+                                    Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.Cliente;
                                     break;
                                 case "F":
-                                    Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.FORNITORE;
+                                    Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore;
                                     break;
                                 case "L":
-                                    Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.LEAD;
+                                    Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.Lead;
                                     break;
                                 default:
                                     break;
@@ -159,7 +159,7 @@ namespace Pellarex.CRM {
                         // A blank code means no record is selected, so the filter goes back to all
                         // types.
                         Entity.IdAnagrafica = 0;
-                        Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.TUTTE;
+                        Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.Tutti;
                     }
                     // The type may have just changed, so re-apply the Categoria view and read-only
                     // state.
@@ -218,7 +218,7 @@ namespace Pellarex.CRM {
         /// TUTTE adds no filter, so the browser lists every type in the view.
         /// </summary>
         protected virtual void IdAnagrafica_BrowserFilter(BrowserFilterArg arg) {
-            if (Entity.TipoAnagrafica != Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.TUTTE)
+            if (Entity.TipoAnagrafica != Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.Tutti)
                 arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica",
                                                         "STDViewClientiLeadFornitori", DataType.Integer, Operator.EqualTo, Entity.TipoAnagrafica));
         }
@@ -262,21 +262,21 @@ namespace Pellarex.CRM {
         /// </summary>
         protected void ImpostaLeadsClientiFornitori() {
             switch (Entity.TipoAnagrafica) {
-                case Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.TUTTE:
+                case Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.Tutti:
                     Categoria.IsReadOnly = true;
                     break;
-                case Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.CLIENTE:
+                case Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.Cliente:
                     Categoria.ViewName = "CategorieClienti";
                     IdAnagrafica.IsReadOnly = false;
                     Categoria.IsReadOnly = false;
                     break;
 
-                case Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.FORNITORE:
+                case Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.Fornitore:
                     Categoria.ViewName = "CategorieFornitori";
                     IdAnagrafica.IsReadOnly = false;
                     Categoria.IsReadOnly = false;
                     break;
-                case Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.LEAD:
+                case Pellarex.Enum.TipoAnagraficaClienteFornitoreLeads.Lead:
                     Categoria.ViewName = "CategorieClienti";
                     IdAnagrafica.IsReadOnly = false;
                     Categoria.IsReadOnly = false;

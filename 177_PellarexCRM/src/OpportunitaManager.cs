@@ -421,7 +421,7 @@ namespace Pellarex.CRM
                 this.Entity.IdAnagrafica = 0;
                 this.Entity.IdOpportunita = 0;
                 this.Entity.IdAgente = 0;
-                this.Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.ClienteFornitore;
+                this.Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.ClientiFornitori;
             }            
         }
         /// <summary>
@@ -1479,7 +1479,7 @@ namespace Pellarex.CRM
                     arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDViewClientiLeadFornitori", DataType.Date, Pellarex.EstroAF.Operator.Equal, null));
                 }
 
-                if (this.Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.ClienteFornitore)
+                if (this.Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.ClientiFornitori)
                 {
                     arg.Filters.Add(new DataParameter("TipoAnagrafica", "TipoAnagrafica", "STDViewClientiLeadFornitori", DataType.Int, Pellarex.EstroAF.Operator.Equal, this.Entity.TipoAnagrafica));
                 }

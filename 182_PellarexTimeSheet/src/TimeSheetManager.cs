@@ -316,7 +316,7 @@ namespace Pellarex.TimeSheet
 				case "ModaleTrasferta":
 					// The trip import is allowed only on an open card with both year and month
 					// set, since the modal needs DataInizio and DataFine.
-					if (Entity.EntityState != CardEntityState.None && Entity.Anno > 0 && Entity.Mese != RicorrenzaAnnualeMese.Nessuna)
+					if (Entity.EntityState != CardEntityState.None && Entity.Anno > 0 && Entity.Mese != RicorrenzaAnnualeMese.Nessuno)
 						return true;
 					else
 						return false;
@@ -638,7 +638,7 @@ namespace Pellarex.TimeSheet
 				this.RiepilogoOre.HiddenColumns.Remove(hiddenDateList[i]);
 			}
 
-			if (Entity.Mese != RicorrenzaAnnualeMese.Nessuna && Entity.Anno > 0)
+			if (Entity.Mese != RicorrenzaAnnualeMese.Nessuno && Entity.Anno > 0)
 			{
 
 				// Number of trailing day columns the month lacks. Example: April has 30 days, so
@@ -744,8 +744,8 @@ namespace Pellarex.TimeSheet
 			// Month and year can be set only while inserting and after an employee is chosen.
 			this.MeseAnno.IsReadOnly = string.IsNullOrEmpty(Entity.Operaio) || !(Entity.EntityState == CardEntityState.Inserting);
 			// Both grids stay read-only until employee, year and month are all set.
-			this.RigheTotaliTimeSheet.IsReadOnly = string.IsNullOrEmpty(Entity.Operaio) || Entity.Anno == 0 || Entity.Mese == RicorrenzaAnnualeMese.Nessuna;
-			this.RiepilogoOre.IsReadOnly = string.IsNullOrEmpty(Entity.Operaio) || Entity.Anno == 0 || Entity.Mese == RicorrenzaAnnualeMese.Nessuna;
+			this.RigheTotaliTimeSheet.IsReadOnly = string.IsNullOrEmpty(Entity.Operaio) || Entity.Anno == 0 || Entity.Mese == RicorrenzaAnnualeMese.Nessuno;
+			this.RiepilogoOre.IsReadOnly = string.IsNullOrEmpty(Entity.Operaio) || Entity.Anno == 0 || Entity.Mese == RicorrenzaAnnualeMese.Nessuno;
 			NumeroDocumentoReadOnly();
 		}
 
@@ -753,7 +753,7 @@ namespace Pellarex.TimeSheet
 		{
 			// Once there are detail rows, the month is locked, since those rows are dated inside
 			// the current period.
-			if (Entity.RigheTotaliTimeSheet.Count > 0 && Entity.Mese != RicorrenzaAnnualeMese.Nessuna)
+			if (Entity.RigheTotaliTimeSheet.Count > 0 && Entity.Mese != RicorrenzaAnnualeMese.Nessuno)
 				this.MeseAnno.IsReadOnly = true;
 			else
 				this.MeseAnno.IsReadOnly = false;
@@ -1135,7 +1135,7 @@ namespace Pellarex.TimeSheet
 		{
 			this.RiepilogoOre.HiddenColumns.Clear();
 
-			if (Entity.Mese != RicorrenzaAnnualeMese.Nessuna)
+			if (Entity.Mese != RicorrenzaAnnualeMese.Nessuno)
 			{
 				for (int i = 0; i < Entity.DataInizio.Day; i++)
 				{
@@ -1194,7 +1194,7 @@ namespace Pellarex.TimeSheet
 		{
 			this.RiepilogoRegime.HiddenColumns.Clear();
 
-			if (Entity.Mese != RicorrenzaAnnualeMese.Nessuna)
+			if (Entity.Mese != RicorrenzaAnnualeMese.Nessuno)
 			{
 				for (int i = 0; i < Entity.DataInizio.Day; i++)
 				{
@@ -1476,7 +1476,7 @@ namespace Pellarex.TimeSheet
 		{
 			if (rigaTimeSheet != null)
 			{
-				LavorazioniAnalitiche lavorazioneAnalitica = AlbeTorAnalitica.GetLavorazioniAnalitiche(mServerCommand.AlbeTor, rigaTimeSheet.LavorazioneInterna, TipoArticolo.ServizioPerLavorazioneInterna);
+				LavorazioniAnalitiche lavorazioneAnalitica = AlbeTorAnalitica.GetLavorazioniAnalitiche(mServerCommand.AlbeTor, rigaTimeSheet.LavorazioneInterna, TipoArticolo.LavorazioneInterna);
 				rigaTimeSheet.DescrizioneLavorazione = lavorazioneAnalitica.Descrizione;
 			}
 		}
@@ -1554,7 +1554,7 @@ namespace Pellarex.TimeSheet
 				Entity.SetDefaultContoAnaliticoCOM(AlbeTorCommon.GetDefaultContoAnaliticoCOM(mServerCommand.AlbeTor, null, null, TipoMovimentoAnalitico.Diretto, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Costo));
 				Entity.SetDefaultContoAnaliticoCdC(AlbeTorCommon.GetDefaultContoAnaliticoCDC(mServerCommand.AlbeTor, null, null, TipoMovimentoAnalitico.Diretto, null, null, Entity.Operaio, Entity.PersonaleEDI.Ruolo, TipoRipartoAnalitico.Costo));
 			}
-			if (!string.IsNullOrEmpty(Entity.Operaio) && Entity.Anno > 0 && Entity.Mese != RicorrenzaAnnualeMese.Nessuna)
+			if (!string.IsNullOrEmpty(Entity.Operaio) && Entity.Anno > 0 && Entity.Mese != RicorrenzaAnnualeMese.Nessuno)
 			{
 				// Personnel data is read as of the last day of the chosen month.
 				Entity.SetPersonale(AlbeTorAnagrafica.GetPersonale(mServerCommand.AlbeTor, Entity.Operaio, DateUtility.UltimoGiornoMese((int)Entity.Mese, Entity.Anno)));

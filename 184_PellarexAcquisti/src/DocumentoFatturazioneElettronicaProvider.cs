@@ -109,7 +109,7 @@ namespace Pellarex.Acquisti
 
             // If the supplier has no condition, this option falls through to matching against the
             // file.
-            if (condizionePagamento == CondizionePagamentoFE.UsaCondizioneForitore && !string.IsNullOrEmpty(mEntityInstance.FornitoreResult.CondizionePagamento))
+            if (condizionePagamento == CondizionePagamentoFE.primaAnagrafica && !string.IsNullOrEmpty(mEntityInstance.FornitoreResult.CondizionePagamento))
             {
                 mEntityInstance.CodPagamento = mEntityInstance.FornitoreResult.CondizionePagamento;
             }

@@ -141,18 +141,18 @@ namespace Pellarex.Acquisti
 
 			// TabellaRiferimento defers to the supplier category. With a blank category or an
 			// invalid category row, AddebitaSpeseSpedizione is not assigned here.
-			if (forCliDefault.AddebitaSpeseTrasporto == AddebitaSpeseTrasporto.TabellaRiferimento)
+			if (forCliDefault.AddebitaSpeseTrasporto == AddebitaSpeseTrasporto.NonCompilare)
 			{ 
 				if (!string.IsNullOrWhiteSpace(forCliDefault.Categoria))
 				{
 					CategoriaFornitore categoryRow = AlbeTorTabelle.GetCategoriaFornitore(this.AlbeTor, forCliDefault.Categoria);
 					if(categoryRow.IsValid)
-						fornitoreResult.AddebitaSpeseSpedizione = (categoryRow.AddebitaSpeseTrasporto == AddebitaSpeseTrasporto.Addebita);
+						fornitoreResult.AddebitaSpeseSpedizione = (categoryRow.AddebitaSpeseTrasporto == AddebitaSpeseTrasporto.Si);
 				}
 			}
 			else
 			{ 
-				fornitoreResult.AddebitaSpeseSpedizione = (forCliDefault.AddebitaSpeseTrasporto == AddebitaSpeseTrasporto.Addebita);
+				fornitoreResult.AddebitaSpeseSpedizione = (forCliDefault.AddebitaSpeseTrasporto == AddebitaSpeseTrasporto.Si);
 			}
 			
 			// Same rule as the shipping charge: TabellaRiferimento defers to the category, and a

@@ -82,9 +82,9 @@ namespace Pellarex.Operativi
                 Documenti.UserSelect = this.Documenti_UserSelect;
                 // These three states are hidden from the row status combo, so they cannot be
                 // picked there.
-                Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.Incompleto);
+                Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.AutorizzatoParziale);
                 Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.Autorizzato);
-                Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.Rifiutato);
+                Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.NonAutorizzato);
 
 
             }

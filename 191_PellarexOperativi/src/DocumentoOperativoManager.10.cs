@@ -146,7 +146,7 @@ namespace Pellarex.Operativi
 
            if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni))
            {
-                if (Entity.StatoAutorizzazione == StatoAutorizzazione.InAttesa || Entity.StatoAutorizzazione == StatoAutorizzazione.AutorizzatoParziale || Entity.StatoAutorizzazione == StatoAutorizzazione.Autorizzato)
+                if (Entity.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || Entity.StatoAutorizzazione == StatoAutorizzazione.AutorizzatoParziale || Entity.StatoAutorizzazione == StatoAutorizzazione.Autorizzato)
                 {
                     foreach (RigaAutorizzazione riga in Entity.RigheAutorizzazione)
                     {
@@ -184,7 +184,7 @@ namespace Pellarex.Operativi
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneAutorizzazioni))
             {
-                if (Entity.StatoAutorizzazione == StatoAutorizzazione.InAttesa || Entity.StatoAutorizzazione == StatoAutorizzazione.AutorizzatoParziale)
+                if (Entity.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || Entity.StatoAutorizzazione == StatoAutorizzazione.AutorizzatoParziale)
                 {
                     foreach (RigaAutorizzazione riga in Entity.RigheAutorizzazione)
                     {

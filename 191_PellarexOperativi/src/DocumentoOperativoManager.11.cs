@@ -526,7 +526,7 @@ namespace Pellarex.Operativi
                     pm.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Agente;
                     break;
                 case TipoAnagrafica.AnagraficaGenerica:
-                    pm.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.AnagraficaGenerica;
+                    pm.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Generica;
                     break;
             }
             pm.IdAnagrafica = Entity.IdAnagrafica;

@@ -127,7 +127,7 @@ namespace Pellarex.Operativi
                     // stays as set in OnInit or by earlier selections.
                     if ((Entity.TipoDocumento == TipologiaDocumento.RicevutaFiscale) || (Entity.TipoDocumento == TipologiaDocumento.RicevutaFiscaleProforma))
                     {
-                        if (((ProprietaDocumentoOperativo)this.mServerCommand.AlbeTor.GetProprietaDocumentoVendita(Entity.Proprieta)).CausaleContabileEDI.TipoAnagrafica == TipoAnagraficaOperativa.CasseCorrispettivi)
+                        if (((ProprietaDocumentoOperativo)this.mServerCommand.AlbeTor.GetProprietaDocumentoVendita(Entity.Proprieta)).CausaleContabileEDI.TipoAnagrafica == TipoAnagraficaOperativa.CassaCorrispettivi)
                             this.Controparte.ViewName = "CasseCorrispettivi";
                         else
                             this.Controparte.ViewName = "AnagraficaClienti";

@@ -722,7 +722,7 @@ namespace Pellarex.Operativi
                 {
                     // Ricevuta_fiscale takes the counterparty type from its accounting causale
                     // when one is loaded and names a type. Otherwise it falls back to Fornitore.
-                    if (this.Entity.CausaleContabileEDI != null && this.Entity.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.Nessuno)
+                    if (this.Entity.CausaleContabileEDI != null && this.Entity.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
                     {
                         arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, this.Entity.CausaleContabileEDI.TipoAnagrafica));
                     }
@@ -909,52 +909,52 @@ namespace Pellarex.Operativi
                     case TipologiaDocumento.Fattura:
                         sm = Segno.Dare;
                         tipoReg = TipoRegistro.Vendite;
-                        TMC = OperazioneContabile.Negazione;
+                        TMC = OperazioneContabile.Normale;
                         break;
                     case TipologiaDocumento.Fattura_di_costo:
                         sm = Segno.Dare;
                         tipoReg = TipoRegistro.Vendite;
-                        TMC = OperazioneContabile.Negazione;
+                        TMC = OperazioneContabile.Normale;
                         break;
                     case TipologiaDocumento.Nota_di_credito:
                         sm = Segno.Avere;
                         tipoReg = TipoRegistro.Vendite;
-                        TMC = OperazioneContabile.Standard;
+                        TMC = OperazioneContabile.Storno;
                         break;
                     case TipologiaDocumento.Nota_di_credito_costo:
                         sm = Segno.Avere;
                         tipoReg = TipoRegistro.Vendite;
-                        TMC = OperazioneContabile.Standard;
+                        TMC = OperazioneContabile.Storno;
                         break;
                     case TipologiaDocumento.Ricevuta_fiscale:
                         sm = Segno.Dare;
                         tipoReg = TipoRegistro.Corrispettivi;
-                        TMC = OperazioneContabile.Negazione;
+                        TMC = OperazioneContabile.Normale;
                         break;
                     case TipologiaDocumento.Ricevuta_fiscale_di_costo:
                         sm = Segno.Dare;
                         tipoReg = TipoRegistro.Corrispettivi;
-                        TMC = OperazioneContabile.Negazione;
+                        TMC = OperazioneContabile.Normale;
                         break;
                     case TipologiaDocumento.Fattura_ricevuta:
                         sm = Segno.Dare;
                         tipoReg = TipoRegistro.Acquisti;
-                        TMC = OperazioneContabile.Standard;
+                        TMC = OperazioneContabile.Storno;
                         break;
                     case TipologiaDocumento.Fattura_ricevuta_di_vendita:
                         sm = Segno.Dare;
                         tipoReg = TipoRegistro.Acquisti;
-                        TMC = OperazioneContabile.Standard;
+                        TMC = OperazioneContabile.Storno;
                         break;
                     case TipologiaDocumento.Nota_di_credito_ricevuta:
                         sm = Segno.Avere;
                         tipoReg = TipoRegistro.Acquisti;
-                        TMC = OperazioneContabile.Negazione;
+                        TMC = OperazioneContabile.Normale;
                         break;
                     case TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita:
                         sm = Segno.Avere;
                         tipoReg = TipoRegistro.Acquisti;
-                        TMC = OperazioneContabile.Negazione;
+                        TMC = OperazioneContabile.Normale;
                         break;
                 }
                 filter.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGViewCausaliContabili", DataType.Integer, Operator.Equal, tipoReg));

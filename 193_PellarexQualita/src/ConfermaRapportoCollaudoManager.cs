@@ -106,7 +106,7 @@ namespace Pellarex.Qualita
             }
 
             //In caso di rapporto aperto e dichiarazioni non compilate (o non inviate) viene nascosta la scelta generazione movimentazione fiscale
-            if (Entity.StatoRapporto == StatoRapporto.Aperto && Entity.DichiarazioniCompilate == false)
+            if (Entity.StatoRapporto == StatoRapporto.DaCompilare && Entity.DichiarazioniCompilate == false)
             {
                 // Open report with uncompiled declarations: offer forced closing instead of any
                 // warehouse choice. This check runs after the outcome branch and overrides its

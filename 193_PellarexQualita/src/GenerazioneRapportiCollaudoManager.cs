@@ -216,7 +216,7 @@ namespace Pellarex.Qualita
 			}
 			// No single registry can be picked when the type covers all customers and suppliers,
 			// or all prospects.
-			IdAnagrafica.IsReadOnly = (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.TuttiClientiFornitori || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.TuttiIProspect);
+			IdAnagrafica.IsReadOnly = (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.TuttiClientiFornitori || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.TuttiLeads);
 		}
 
 		protected override void OnAfterAction(string action)
@@ -332,7 +332,7 @@ namespace Pellarex.Qualita
 								IdAnagrafica.ViewName = "AnagraficaFornitori";
 								break;
 						}
-						IdAnagrafica.IsReadOnly = (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.TuttiClientiFornitori || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.TuttiIProspect);
+						IdAnagrafica.IsReadOnly = (Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.TuttiClientiFornitori || Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.TuttiLeads);
 					}
 					break;
 				// Any change to a selection filter invalidates the rows already loaded.

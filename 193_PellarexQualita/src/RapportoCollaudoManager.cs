@@ -138,9 +138,9 @@ namespace Pellarex.Qualita
             base.OnAfterAction(action);
             // Modifying a closed report moves it back to completed, so the save checks no longer
             // treat it as closed.
-            if (action == "Modify" && Entity.StatoRapporto == StatoRapporto.Chiusa)
+            if (action == "Modify" && Entity.StatoRapporto == StatoRapporto.Chiuso)
             {
-                Entity.StatoRapporto = StatoRapporto.Conclusa;
+                Entity.StatoRapporto = StatoRapporto.DaStampare;
             }
             // A non-empty MsgInfo after saving marks every row as already released, whatever the
             // message says, and shows it as a warning.
@@ -172,7 +172,7 @@ namespace Pellarex.Qualita
                 case "Delete":
                     // For an in-progress report the user must confirm deletion; answering No
                     // cancels it.
-                    if (Entity.StatoRapporto == StatoRapporto.InCorso &&
+                    if (Entity.StatoRapporto == StatoRapporto.InCompilazione &&
                         ClientCommand.ShowUserMessage("Il Rapporto di Collaudo è in corso. Si vuole procedere alla cancellazione del Rapporto di Collaudo?", UserMessageButton.YesNo) ==
                         UserMessageResult.No)
                         return new MessageList() { new MessageItem("Cancellazione Annullata") };
@@ -187,7 +187,7 @@ namespace Pellarex.Qualita
                 // The confirmation modal is skipped for closed reports and for reports of type
                 // Controllo. It is also skipped when declarations exist but the overall result is
                 // still Vuoto. A report with no declarations asks whatever its result.
-                if (Entity.StatoRapporto != StatoRapporto.Chiusa && (DichiarazioneCompilate == false || Entity.Esito != Esito.Vuoto) && Entity.TipoCollaudo != TipoRapportoCollaudo.Controllo)
+                if (Entity.StatoRapporto != StatoRapporto.Chiuso && (DichiarazioneCompilate == false || Entity.Esito != Esito.Vuoto) && Entity.TipoCollaudo != TipoRapportoCollaudo.Controllo)
                 {
                     var confermaRapportoCollaudoEntity = mServerCommand.GetEntity<ConfermaRapportoCollaudoEntity>("ConfermaRapportoCollaudo");
                     confermaRapportoCollaudoEntity.EsitoRapporto = Entity.Esito;
@@ -215,12 +215,12 @@ namespace Pellarex.Qualita
             }
             else
             {
-                if (Entity.StatoRapporto == StatoRapporto.Conclusa &&
+                if (Entity.StatoRapporto == StatoRapporto.DaStampare &&
                     ClientCommand.ShowUserMessage("Il Rapporto di Collaudo è completato. Si vuole procedere alla cancellazione del Rapporto di Collaudo?", UserMessageButton.YesNo) == UserMessageResult.No)
                 {
                     return new MessageList() { new MessageItem("Cancellazione Annullata") };
                 }
-                if (Entity.StatoRapporto == StatoRapporto.Chiusa &&
+                if (Entity.StatoRapporto == StatoRapporto.Chiuso &&
                     ClientCommand.ShowUserMessage("Il Rapporto di Collaudo è chiuso. Si vuole procedere alla cancellazione del Rapporto di Collaudo?", UserMessageButton.YesNo) == UserMessageResult.No)
                 {
                     return new MessageList() { new MessageItem("Cancellazione Annullata") };

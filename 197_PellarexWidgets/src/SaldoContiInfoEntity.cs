@@ -58,7 +58,7 @@ namespace Pellarex.Widgets
             IdAnagrafica = 0;
             // The data contract serializer skips constructors, so none of these defaults apply to
             // deserialized instances, including the evaluation date from UserContext.Current.
-            this.TipoAnagrafica = TipoAnagraficaOperativa.None;
+            this.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
 
         }
         #endregion

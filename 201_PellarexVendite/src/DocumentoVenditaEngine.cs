@@ -112,7 +112,7 @@ namespace Pellarex.Vendite
 
             // A copy always starts with the e-invoicing state Invio. OldStatoDocumentoPA is set to
             // the same value further down, so the copy shows no state change.
-            this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.Invio;
+            this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.DaSpedire;
             // An offer is always an OffertaDiVenditaEntity, so the cast does not produce null.
             if (this.Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
             {
@@ -136,7 +136,7 @@ namespace Pellarex.Vendite
             // A copy is never treated as having been split payment, so the warning about the
             // linked giroconto does not apply to it.
             this.Entity.OldIsSplitPayment = false;
-            this.Entity.CodaPA.OldStatoDocumentoPA = StatoDocumentoPA.Invio;
+            this.Entity.CodaPA.OldStatoDocumentoPA = StatoDocumentoPA.DaSpedire;
 
             Pellarex.Common.ParametriAziendaMagazzino parametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             this.Entity.CodaDocumento.GenerazioneArticoliSeparatore1 = parametriAziendaMagazzino.GenerazioneArticoliSeparatore1;
@@ -190,7 +190,7 @@ namespace Pellarex.Vendite
             }
 
             this.Entity.OldIsSplitPayment = false;
-            this.Entity.CodaPA.OldStatoDocumentoPA = StatoDocumentoPA.Invio;
+            this.Entity.CodaPA.OldStatoDocumentoPA = StatoDocumentoPA.DaSpedire;
 
             Pellarex.Common.ParametriAziendaMagazzino parametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             this.Entity.CodaDocumento.GenerazioneArticoliSeparatore1 = parametriAziendaMagazzino.GenerazioneArticoliSeparatore1;
@@ -519,9 +519,9 @@ namespace Pellarex.Vendite
 
             // A document still in state Nuovo is moved to DaInviare when saved. Other e-invoicing
             // states are kept.
-            if (this.Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.Nuovo)
+            if (this.Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaGenerare)
             {
-                this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.DaInviare;
+                this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.DaSpedire;
             }
 
             if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto)
@@ -799,7 +799,7 @@ namespace Pellarex.Vendite
                    this.Entity.TipoDocumento == TipologiaDocumento.CorrispettiviRiepilogativiCip)
                 {
                     CausaliContabili causale = AlbeTorCommon.GetCausaliContabili(AlbeTor, Entity.ProprietaEDI.CausaleContabile);
-                    if (causale.IsValid && causale.TipoAnagrafica == TipoAnagraficaOperativa.Generico)
+                    if (causale.IsValid && causale.TipoAnagrafica == TipoAnagraficaOperativa.Generica)
                     {
                         checkSezionale = false;
                     }

@@ -180,8 +180,8 @@ namespace Pellarex.Servizi
             decimal totPatrimDare = 0.0M;
             decimal totPatrimAvere = 0.0M;
 
-            dtContiEco = this.RecordsetProfittiPerdite(db, SezioneBilancio.Dare, infragruppo);
-            dtContiEcoInvertiti = this.RecordsetProfittiPerdite(db, SezioneBilancio.Avere, infragruppo);
+            dtContiEco = this.RecordsetProfittiPerdite(db, SezioneBilancio.Attivo, infragruppo);
+            dtContiEcoInvertiti = this.RecordsetProfittiPerdite(db, SezioneBilancio.Passivo, infragruppo);
 
             // This reset runs on every pass, the check-only one included, on the connection opened
             // by EffettuaChiusureContabili. It is not part of the transaction that later saves the
@@ -213,12 +213,12 @@ namespace Pellarex.Servizi
 
             if (dtContiEco.Rows.Count > Decimal.Zero)
             {
-                this.GeneraPrimaNota(engineList, entityList, dtContiEco, null, TipoRegistrazione.Chiusura, TipoConto.Economico, SezioneBilancio.Dare, false, ref totPatrimDare, Decimal.Zero, infragruppo);
+                this.GeneraPrimaNota(engineList, entityList, dtContiEco, null, TipoRegistrazione.Chiusura, TipoConto.Economico, SezioneBilancio.Attivo, false, ref totPatrimDare, Decimal.Zero, infragruppo);
                 this.AddFeedback("Generazione Prime Note Chiusura Perdite/Profitti");
             }
             if (dtContiEcoInvertiti.Rows.Count > Decimal.Zero)
             {
-                this.GeneraPrimaNota(engineList, entityList, dtContiEcoInvertiti, null, TipoRegistrazione.Chiusura, TipoConto.Economico, SezioneBilancio.Avere, false, ref totPatrimAvere, Decimal.Zero, infragruppo);
+                this.GeneraPrimaNota(engineList, entityList, dtContiEcoInvertiti, null, TipoRegistrazione.Chiusura, TipoConto.Economico, SezioneBilancio.Passivo, false, ref totPatrimAvere, Decimal.Zero, infragruppo);
                 this.AddFeedback("Generazione Prime Note Chiusura Perdite/Profitti");
             }
                 
@@ -233,36 +233,36 @@ namespace Pellarex.Servizi
             AddFeedback("Rilevazione risultato esercizio (Utile/Perdita)");
             this.GeneraPrimaNota(engineList, entityList, TipoRegistrazione.Chiusura, totRisultato, infragruppo);   // Movimento Rettifiche Economiche
 
-            dtContiPrift = this.RecordsetPatrimoniali(db, SezioneBilancio.Dare, tmpTableNameCliFor, infragruppo);
-            dtContiPriftInvertiti = this.RecordsetPatrimoniali(db, SezioneBilancio.Avere, tmpTableNameCliFor, infragruppo);
+            dtContiPrift = this.RecordsetPatrimoniali(db, SezioneBilancio.Attivo, tmpTableNameCliFor, infragruppo);
+            dtContiPriftInvertiti = this.RecordsetPatrimoniali(db, SezioneBilancio.Passivo, tmpTableNameCliFor, infragruppo);
 
             if (this.Entity.SaldiInDivisa)
             {
                 // Without SaldiInDivisa these lists stay empty, and the lines get currency amounts
                 // equal to the base ones.
-                lstSaldiPatrimonialiDivisa = this.RecordsetPatrimonialiDivisa(db, SezioneBilancio.Dare, tmpTableNameCliForDivisa, infragruppo);
-                lstSaldiPatrimonialiDivisaInvertiti = this.RecordsetPatrimonialiDivisa(db, SezioneBilancio.Avere, tmpTableNameCliForDivisa, infragruppo);
+                lstSaldiPatrimonialiDivisa = this.RecordsetPatrimonialiDivisa(db, SezioneBilancio.Attivo, tmpTableNameCliForDivisa, infragruppo);
+                lstSaldiPatrimonialiDivisaInvertiti = this.RecordsetPatrimonialiDivisa(db, SezioneBilancio.Passivo, tmpTableNameCliForDivisa, infragruppo);
             }
 
             if (dtContiPrift.Rows.Count > Decimal.Zero)
             {
-                this.GeneraPrimaNota(engineList, entityList, dtContiPrift, lstSaldiPatrimonialiDivisa, TipoRegistrazione.Chiusura, TipoConto.Patrimoniale, SezioneBilancio.Dare, true, ref totPatrimDare, totRisultato, infragruppo);
+                this.GeneraPrimaNota(engineList, entityList, dtContiPrift, lstSaldiPatrimonialiDivisa, TipoRegistrazione.Chiusura, TipoConto.Patrimoniale, SezioneBilancio.Attivo, true, ref totPatrimDare, totRisultato, infragruppo);
                 this.AddFeedback("Generazione Prime Note Chiusura Patrimoniali ");
             }
             if (dtContiPriftInvertiti.Rows.Count > Decimal.Zero)
             {
-                this.GeneraPrimaNota(engineList, entityList, dtContiPriftInvertiti, lstSaldiPatrimonialiDivisaInvertiti, TipoRegistrazione.Chiusura, TipoConto.Patrimoniale, SezioneBilancio.Avere, true, ref totPatrimAvere, totRisultato, infragruppo);
+                this.GeneraPrimaNota(engineList, entityList, dtContiPriftInvertiti, lstSaldiPatrimonialiDivisaInvertiti, TipoRegistrazione.Chiusura, TipoConto.Patrimoniale, SezioneBilancio.Passivo, true, ref totPatrimAvere, totRisultato, infragruppo);
                 this.AddFeedback("Generazione Prime Note Chiusura Patrimoniali ");
             }
 
             if (dtContiPrift.Rows.Count > Decimal.Zero)
             {
-                this.GeneraPrimaNota(engineList, entityList, dtContiPrift, lstSaldiPatrimonialiDivisa, TipoRegistrazione.Apertura, TipoConto.Patrimoniale, SezioneBilancio.Dare, true, ref totPatrimDare, totRisultato, infragruppo);
+                this.GeneraPrimaNota(engineList, entityList, dtContiPrift, lstSaldiPatrimonialiDivisa, TipoRegistrazione.Apertura, TipoConto.Patrimoniale, SezioneBilancio.Attivo, true, ref totPatrimDare, totRisultato, infragruppo);
                 this.AddFeedback("Generazione Prime Note Apertura Patrimoniali ");
             }
             if (dtContiPriftInvertiti.Rows.Count > Decimal.Zero)
             {
-                this.GeneraPrimaNota(engineList, entityList, dtContiPriftInvertiti, lstSaldiPatrimonialiDivisaInvertiti, TipoRegistrazione.Apertura, TipoConto.Patrimoniale, SezioneBilancio.Avere, true, ref totPatrimAvere, totRisultato, infragruppo);
+                this.GeneraPrimaNota(engineList, entityList, dtContiPriftInvertiti, lstSaldiPatrimonialiDivisaInvertiti, TipoRegistrazione.Apertura, TipoConto.Patrimoniale, SezioneBilancio.Passivo, true, ref totPatrimAvere, totRisultato, infragruppo);
                 this.AddFeedback("Generazione Prime Note Apertura Patrimoniali ");
             }
 
@@ -553,7 +553,7 @@ namespace Pellarex.Servizi
 
             if (infragruppo)
             {
-                if (tpSezBil == SezioneBilancio.Dare)
+                if (tpSezBil == SezioneBilancio.Attivo)
                 {
                     // Saldo always comes out positive because the expression follows the requested
                     // side, while HAVING always tests Dare minus Avere against > 0 or < 0.
@@ -570,7 +570,7 @@ namespace Pellarex.Servizi
             }
             else
             { 
-                if (tpSezBil == SezioneBilancio.Dare)
+                if (tpSezBil == SezioneBilancio.Attivo)
                 {
                     // The intra-group share is subtracted, leaving it to be closed by the
                     // infragroup pass. Example: Dare 1,000 in COGContiSaldi with 300 intra-group
@@ -596,7 +596,7 @@ namespace Pellarex.Servizi
                 // CodAzienda.
                 sb.Append(", CodAzienda ");
 
-                if (tpSezBil == SezioneBilancio.Dare)
+                if (tpSezBil == SezioneBilancio.Attivo)
                 {
                     sb.Append("HAVING SUM(IsNull(S.SaldoDare,0) - IsNull(S.SaldoAvere,0)) > 0 ");
                 }
@@ -608,7 +608,7 @@ namespace Pellarex.Servizi
             }
             else
             {
-                if (tpSezBil == SezioneBilancio.Dare)
+                if (tpSezBil == SezioneBilancio.Attivo)
                 {
                     sb.Append("HAVING (SUM(IsNull(S.SaldoDare,0) - IsNull(S.SaldoAvere,0)) - SUM(IsNull(I.Dare,0) - IsNull(I.Avere,0))) > 0 ");
                 }
@@ -830,7 +830,7 @@ namespace Pellarex.Servizi
             DateTime dteDataReg = DBHelper.NullDateValue;
             DateTime dteDataComp = DBHelper.NullDateValue;
             int idAnagrafica = 0;
-            TipoAnagraficaOperativa tpAnagrafica = TipoAnagraficaOperativa.ND;
+            TipoAnagraficaOperativa tpAnagrafica = TipoAnagraficaOperativa.Nessuna;
             decimal importoDareRiga = 0.0M;
             decimal importoAvereRiga = 0.0M;
             decimal importoDareDivisaRiga = 0.0M;
@@ -874,7 +874,7 @@ namespace Pellarex.Servizi
                         // whose TipoAnagrafica reads as ND are skipped. No account-level line is
                         // then posted on those accounts.
                         if ((pdcTmp.TipoAnagrafica == TipoAnagraficaOperativa.Cliente || pdcTmp.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore) &&
-                            tpAnagrafica == TipoAnagraficaOperativa.ND)
+                            tpAnagrafica == TipoAnagraficaOperativa.Nessuna)
                         {
                             continue;
                         }
@@ -883,7 +883,7 @@ namespace Pellarex.Servizi
                 else
                 {
                     idAnagrafica = 0;
-                    tpAnagrafica = TipoAnagraficaOperativa.ND;
+                    tpAnagrafica = TipoAnagraficaOperativa.Nessuna;
                 }
 
                 CalcolaSaldo(tpRegistrazione, tpBil, ref importoDareRiga, ref importoAvereRiga, dr);
@@ -926,13 +926,13 @@ namespace Pellarex.Servizi
 
                 if (iIndRiga == iMaxRighe)
                 {
-                    this.AggiungiRigaContabile(pnDareEntity, codConto, totImpAvere, totImpDare, TipoAnagraficaOperativa.ND, 0, string.Empty);
+                    this.AggiungiRigaContabile(pnDareEntity, codConto, totImpAvere, totImpDare, TipoAnagraficaOperativa.Nessuna, 0, string.Empty);
                     this.AggiornaTestaPrimaNota(pnDareEntity, tpBil, totImpDare, totImpAvere);
                 
                     // importo receives the sum of the balances closed in this entry: credited
                     // amounts for the debit-balance table and debited amounts for the
                     // credit-balance table.
-                    if (tpBil == SezioneBilancio.Dare)
+                    if (tpBil == SezioneBilancio.Attivo)
                     {
                         importo = importo + totImpAvere;
                     }
@@ -964,8 +964,8 @@ namespace Pellarex.Servizi
             // opening it is debited back. A profit is mirrored on Utile.
             if (importoRisultato != Decimal.Zero)
             {
-                if ((tpBil == SezioneBilancio.Dare && importoRisultato > Decimal.Zero) ||
-                    (tpBil == SezioneBilancio.Avere && importoRisultato < Decimal.Zero))
+                if ((tpBil == SezioneBilancio.Attivo && importoRisultato > Decimal.Zero) ||
+                    (tpBil == SezioneBilancio.Passivo && importoRisultato < Decimal.Zero))
                 {
                     string codContoRisult = string.Empty;
                     decimal importoDareRisult, importoAvereRigRisultatoa;
@@ -1004,7 +1004,7 @@ namespace Pellarex.Servizi
                     totImpAvere = totImpAvere + importoAvereRigRisultatoa;
 
 
-                    this.AggiungiRigaContabile(pnDareEntity, codContoRisult, importoDareRisult, importoAvereRigRisultatoa, TipoAnagraficaOperativa.ND, 0, string.Empty);
+                    this.AggiungiRigaContabile(pnDareEntity, codContoRisult, importoDareRisult, importoAvereRigRisultatoa, TipoAnagraficaOperativa.Nessuna, 0, string.Empty);
 
                     // Counting the result row makes the final flush below emit the entry even when
                     // the loop left no data rows in it. That happens after a flush on the last
@@ -1020,10 +1020,10 @@ namespace Pellarex.Servizi
                 // The contra row takes the totals swapped so each entry balances. Example: rows
                 // credited 100, 200 and 50 give a contra row debited 350 and a header total of
                 // 350.
-                this.AggiungiRigaContabile(pnDareEntity, codConto, totImpAvere, totImpDare, TipoAnagraficaOperativa.ND, 0, string.Empty);
+                this.AggiungiRigaContabile(pnDareEntity, codConto, totImpAvere, totImpDare, TipoAnagraficaOperativa.Nessuna, 0, string.Empty);
                 this.AggiornaTestaPrimaNota(pnDareEntity, tpBil, totImpDare, totImpAvere);
 
-                if (tpBil == SezioneBilancio.Dare)
+                if (tpBil == SezioneBilancio.Attivo)
                 {
                     importo = importo + totImpAvere;
                 }
@@ -1102,7 +1102,7 @@ namespace Pellarex.Servizi
         {
             switch (tpBil)
             {
-                case SezioneBilancio.Dare:
+                case SezioneBilancio.Attivo:
                     if (tpRegistrazione == TipoRegistrazione.Chiusura)
                     {
                         importoDareRiga = 0;
@@ -1114,7 +1114,7 @@ namespace Pellarex.Servizi
                         importoAvereRiga = 0;
                     }
                     break;
-                case SezioneBilancio.Avere:
+                case SezioneBilancio.Passivo:
                     if (tpRegistrazione == TipoRegistrazione.Chiusura)
                     {
                         importoDareRiga = DataTableHelper.GetField<decimal>(dr, "Saldo");
@@ -1135,7 +1135,7 @@ namespace Pellarex.Servizi
         {
             switch (tpBil)
             {
-                case SezioneBilancio.Dare:
+                case SezioneBilancio.Attivo:
                     if (tpRegistrazione == TipoRegistrazione.Chiusura)
                     {
                         importoDareRiga = 0;
@@ -1147,7 +1147,7 @@ namespace Pellarex.Servizi
                         importoAvereRiga = 0;
                     }
                     break;
-                case SezioneBilancio.Avere:
+                case SezioneBilancio.Passivo:
                     if (tpRegistrazione == TipoRegistrazione.Chiusura)
                     {
                         importoDareRiga = rigaConto.Saldo;
@@ -1392,8 +1392,8 @@ namespace Pellarex.Servizi
 
             // The first row takes dareVB and avereVB as they are and the second row takes them
             // swapped, so the two rows always balance whichever accounts they name.
-            this.AggiungiRigaContabile(pnDareEntity, codContoAvere, dareVB, avereVB, TipoAnagraficaOperativa.ND, 0, string.Empty);
-            this.AggiungiRigaContabile(pnDareEntity, codContoDare, avereVB, dareVB, TipoAnagraficaOperativa.ND, 0, string.Empty);
+            this.AggiungiRigaContabile(pnDareEntity, codContoAvere, dareVB, avereVB, TipoAnagraficaOperativa.Nessuna, 0, string.Empty);
+            this.AggiungiRigaContabile(pnDareEntity, codContoDare, avereVB, dareVB, TipoAnagraficaOperativa.Nessuna, 0, string.Empty);
 
             engineList.Add(pnDareEngine);
             entityList.Add(pnDareEntity);
@@ -1408,7 +1408,7 @@ namespace Pellarex.Servizi
 
             string sezBilancio = string.Empty;
 
-            if (tpSezBil == SezioneBilancio.Dare)
+            if (tpSezBil == SezioneBilancio.Attivo)
             {
                 sezBilancio = " > 0";
             }
@@ -1432,7 +1432,7 @@ namespace Pellarex.Servizi
             sb.Append("AND " + tmpTableNameCliFor + ".CodEsercizio = @codEsChiusura");
 
             StringBuilder sbA = new StringBuilder("SELECT TipoAnagrafica, CodiceConto, IdAnagrafica, @codEsChiusura  as CodEsercizio, Dare, Avere, ");
-            if (tpSezBil == SezioneBilancio.Dare)
+            if (tpSezBil == SezioneBilancio.Attivo)
             {
                 sbA.Append("Saldo, '' as CodAzienda ");
             }
@@ -1458,7 +1458,7 @@ namespace Pellarex.Servizi
                 sbB.Append("(SUM(IsNull(SaldoDare,0)) - SUM(IsNull(SaldoAvere,0))) AS Dare, ");
                 sbB.Append("IsNull((" + sb.ToString() + "),0) AS Avere, ");
 
-                if (tpSezBil == SezioneBilancio.Dare)
+                if (tpSezBil == SezioneBilancio.Attivo)
                 {
 
                     sbB.Append("(SUM(IsNull(SaldoDare,0)) - SUM(IsNull(SaldoAvere,0))) - ");
@@ -1479,7 +1479,7 @@ namespace Pellarex.Servizi
                 sbB.Append("(SUM(IsNull(S.SaldoDare,0)) - SUM(IsNull(S.SaldoAvere,0))) AS Dare, ");
                 sbB.Append("IsNull((" + sb.ToString() + "),0) AS Avere, ");
 
-                if (tpSezBil == SezioneBilancio.Dare)
+                if (tpSezBil == SezioneBilancio.Attivo)
                 {
 
                     sbB.Append("(SUM(IsNull(S.SaldoDare,0) - IsNull(S.SaldoAvere,0)) - SUM(IsNull(I.Dare,0) - IsNull(I.Avere,0))) - ");
@@ -1567,7 +1567,7 @@ namespace Pellarex.Servizi
             StringBuilder sb;
 
             string sezBilancio = string.Empty;
-            if (tpSezBil == SezioneBilancio.Dare)
+            if (tpSezBil == SezioneBilancio.Attivo)
             {
                 sezBilancio = " > 0";
             }
@@ -1586,7 +1586,7 @@ namespace Pellarex.Servizi
             sb.Append("AND " + tmpTableNameCliForDivisa + ".CodEsercizio = @codEsChiusura");
 
             StringBuilder sbA = new StringBuilder("SELECT TipoAnagrafica, CodiceConto, CodDivisa, IdAnagrafica, @codEsChiusura  as CodEsercizio, Dare, Avere, ");
-            if (tpSezBil == SezioneBilancio.Dare)
+            if (tpSezBil == SezioneBilancio.Attivo)
             {
                 sbA.Append("Saldo");
             }
@@ -1604,7 +1604,7 @@ namespace Pellarex.Servizi
             sbB.Append("(SUM(IsNull(SaldoDare,0)) - SUM(IsNull(SaldoAvere,0))) AS Dare, ");
             sbB.Append("IsNull((" + sb.ToString() + "),0) AS Avere, ");
 
-            if (tpSezBil == SezioneBilancio.Dare)
+            if (tpSezBil == SezioneBilancio.Attivo)
             {
                 sbB.Append("(SUM(IsNull(SaldoDare,0)) - SUM(IsNull(SaldoAvere,0))) - ");
                 sbB.Append("IsNull((" + sb.ToString() + "),0) AS Saldo ");

@@ -43,7 +43,7 @@ namespace Pellarex.Servizi
             List<TextItem> lstTextBreakRecord = base.GetHeaderSelection();
 
             // Any type other than Clienti prints as Fornitori.
-            lstTextBreakRecord.Add(new TextItem("Registro {0} ", -1, Entity.TipoAnagrafica == TipoAnagraficaOperativa.Clienti ? "Clienti" : "Fornitori"));
+            lstTextBreakRecord.Add(new TextItem("Registro {0} ", -1, Entity.TipoAnagrafica == TipoAnagraficaOperativa.Cliente ? "Clienti" : "Fornitori"));
             // A null date marks an unset bound, so only the bounds that are set are printed. With
             // neither set, no period line appears.
             if (!Entity.DaDataDichiarazione.IsNullDate()
@@ -60,9 +60,9 @@ namespace Pellarex.Servizi
                 // Double quotes in the company name become two single quotes before the name goes
                 // into the header text.
                 var desFormatted = ((Anagrafica)AlbeTorCommon.GetAnagraficaOperativa(AlbeTor, Entity.TipoAnagrafica, Entity.IdAnagrafica)).RagioneSociale;
-                if (Entity.TipoAnagrafica == TipoAnagraficaOperativa.Clienti && Entity.IdAnagrafica != 0)
+                if (Entity.TipoAnagrafica == TipoAnagraficaOperativa.Cliente && Entity.IdAnagrafica != 0)
                     lstTextBreakRecord.Add(new TextItem("Cliente {0}: {1}", -1, Entity.IdAnagrafica.ToString(), desFormatted.Replace("\"", "''")));
-                if (Entity.TipoAnagrafica == TipoAnagraficaOperativa.Fornitori && Entity.IdAnagrafica != 0)
+                if (Entity.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore && Entity.IdAnagrafica != 0)
                     lstTextBreakRecord.Add(new TextItem("Fornitore {0}: {1}", -1, Entity.IdAnagrafica.ToString(), desFormatted.Replace("\"", "''")));
             }
             return lstTextBreakRecord;

@@ -196,7 +196,7 @@ namespace Pellarex.Servizi
 
                 rigaPN.TipoRiga = TipoRigaPrimaNota.RigaManuale;
                 rigaPN.CodiceConto = GetCodiceConto();
-                rigaPN.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(base.AlbeTor, rigaPN.CodiceConto, TipoAnagraficaOperativa.any, 0, this.mPrimaNotaContabileEntity.DataCompetenzaContabile, this.mPrimaNotaContabileEntity.DataRegistrazione));
+                rigaPN.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(base.AlbeTor, rigaPN.CodiceConto, TipoAnagraficaOperativa.Nessuna, 0, this.mPrimaNotaContabileEntity.DataCompetenzaContabile, this.mPrimaNotaContabileEntity.DataRegistrazione));
                 rigaPN.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, rigaPN.CodiceConto), this.mPrimaNotaContabileEntity.GeneraMovimentoCommessa, this.mPrimaNotaContabileEntity.GeneraMovimentoCentroDiCosto);
                 this.ValorizzaDatiDivisaRigaContabile(rigaPN);
                 RitenutaDF ritenutaDF = new RitenutaDF();

@@ -40,7 +40,7 @@ public partial class  FlussiDocFinanceEngine : ActionViewEngineBase
                 decimal importoPagatoInLireCoge = this.GetControvaloreVB();
                 // Suppliers are handled as percipienti with Enasarco, INPS and INAIL lines. Every
                 // other party gets only the two IRPEF withholding lines.
-                if (rigaPN.TipoAnagrafica == TipoAnagraficaOperativa.UtentiFornitori)
+                if (rigaPN.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
                 {
                     // Only exact equality with the rounded net balance is a full closure. Any
                     // other amount, including an overpayment, takes the partial path.
@@ -519,7 +519,7 @@ public partial class  FlussiDocFinanceEngine : ActionViewEngineBase
         // Only the last line with no counterpart absorbs the difference. If there is no such line,
         // the imbalance is left as it is.
         PrimaNotaRigaContabile rigaScadenza = mPrimaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>()
-                                                                       .LastOrDefault(a => a.TipoAnagrafica == TipoAnagraficaOperativa.NessunaAnagrafica);
+                                                                       .LastOrDefault(a => a.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna);
         if (rigaScadenza == null)
             return;
 

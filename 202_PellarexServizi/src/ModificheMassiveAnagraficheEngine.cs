@@ -34,7 +34,7 @@ namespace Pellarex.Servizi
             ParametriAziendaVendite parametriAziendaVendite = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
             // NumeroScontiVendita is cast to int and sets how many discount columns are in use.
             Entity.NumeroSconti = (int)parametriAziendaVendite.NumeroScontiVendita;
-            Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Clienti;
+            Entity.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Cliente;
 
             return Entity;
         }
@@ -143,15 +143,15 @@ namespace Pellarex.Servizi
                     // message still follow.
                     switch (Entity.TipoAnagrafica)
                     {
-                        case TipoAnagraficaClienteFornitoreLeads.Clienti:
+                        case TipoAnagraficaClienteFornitoreLeads.Cliente:
                             sqlAnagrafiche = GetSqlAnagrafiche(oraUltimaModifica, false);
                             sqlClienti = GetSqlAnagraficaClienti(oraUltimaModifica);
                             break;
-                        case TipoAnagraficaClienteFornitoreLeads.Fornitori:
+                        case TipoAnagraficaClienteFornitoreLeads.Fornitore:
                             sqlAnagrafiche = GetSqlAnagrafiche(oraUltimaModifica, false);
                             sqlFornitori = GetSqlAnagraficaFornitori(oraUltimaModifica);
                             break;
-                        case TipoAnagraficaClienteFornitoreLeads.Leads:
+                        case TipoAnagraficaClienteFornitoreLeads.Lead:
                             sqlAnagrafiche = GetSqlAnagrafiche(oraUltimaModifica, true);
                             sqlLeads = GetSqlAnagraficaLeads();
                             break;
@@ -166,15 +166,15 @@ namespace Pellarex.Servizi
                         // in one transaction, so a failure in either rolls back both.
                         switch (Entity.TipoAnagrafica)
                         {
-                            case TipoAnagraficaClienteFornitoreLeads.Clienti:
+                            case TipoAnagraficaClienteFornitoreLeads.Cliente:
                                 db.ExecuteCommand(sqlAnagrafiche.ToString(), saveParameters);
                                 db.ExecuteCommand(sqlClienti.ToString(), saveParameters);
                                 break;
-                            case TipoAnagraficaClienteFornitoreLeads.Fornitori:
+                            case TipoAnagraficaClienteFornitoreLeads.Fornitore:
                                 db.ExecuteCommand(sqlAnagrafiche.ToString(), saveParameters);
                                 db.ExecuteCommand(sqlFornitori.ToString(), saveParameters);
                                 break;
-                            case TipoAnagraficaClienteFornitoreLeads.Leads:
+                            case TipoAnagraficaClienteFornitoreLeads.Lead:
                                 db.ExecuteCommand(sqlAnagrafiche.ToString(), saveParameters);
                                 db.ExecuteCommand(sqlLeads.ToString(), saveParameters);
                                 break;

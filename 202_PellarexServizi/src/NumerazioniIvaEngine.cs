@@ -264,7 +264,7 @@ namespace Pellarex.Servizi
             {
                 //Verifico se il regime iva al margine è a regime globale
 
-                Entity.ParametriIvaMargineGlobale = AlbeTorCommon.GetParametriIva(AlbeTor, Entity.Anno).RegimeIvaMargine == RegimeIvaMargine.GlobaleAzienda;
+                Entity.ParametriIvaMargineGlobale = AlbeTorCommon.GetParametriIva(AlbeTor, Entity.Anno).RegimeIvaMargine == RegimeIvaMargine.Globale;
             }
 
 

@@ -135,7 +135,7 @@ namespace Pellarex.Servizi
                 {
                     rigaSimulazioneCBI.ImportoAvereVB = rigaEstratto.ImportoDaRiconciliare;
                 }
-                rigaSimulazioneCBI.TipoAnagrafica = TipoAnagraficaOperativa.NessunaAnagrafica;
+                rigaSimulazioneCBI.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                 rigaSimulazioneCBI.IdAnagrafica = 0;
                 rigaSimulazioneCBI.IdEstratto = rigaEstratto.IdEstratto;
                 rigaSimulazioneCBI.IdRigaEstratto = rigaEstratto.IdRiga;
@@ -184,7 +184,7 @@ namespace Pellarex.Servizi
                 }
                 else
                 {
-                    rigaSimulazioneCBI.TipoAnagrafica = TipoAnagraficaOperativa.NessunaAnagrafica;
+                    rigaSimulazioneCBI.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                     rigaSimulazioneCBI.IdAnagrafica = 0;
                     rigaSimulazioneCBI.IdScadenza = 0;
                 }
@@ -227,7 +227,7 @@ namespace Pellarex.Servizi
         private void AssegnaIdAnagrafica(RigaContabilePrimeNoteDaContabilizzare rigaSimulazioneCBI, RigaEstrattoContoBanca rigaEstratto, int idPNTemp, List<TestaPrimaNotaDaContabilizzare> teste)
         {
             int idAnagrafica = 0;
-            TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.NessunaAnagrafica;
+            TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             bool controlloDateValidita = AlbeTorCommon.GetParametriAzienda(this.AlbeTor).AbilitaGestioneDateValidita;
             // The header for idPNTemp must already exist, and its date drives the validity-date
             // filter.
@@ -277,7 +277,7 @@ namespace Pellarex.Servizi
                 }
                 if (table.Rows.Count == 0)
                 {
-                    return (0, TipoAnagraficaOperativa.NessunaAnagrafica);
+                    return (0, TipoAnagraficaOperativa.Nessuna);
                 }
 
                 int idAnagrafica = (int)table.Rows[0]["IdAnagrafica"];
@@ -286,7 +286,7 @@ namespace Pellarex.Servizi
                 return (idAnagrafica, tipoAnagrafica);
             }
 
-            return (0, TipoAnagraficaOperativa.NessunaAnagrafica);
+            return (0, TipoAnagraficaOperativa.Nessuna);
         }
 
         private string GetRagioneSocialeDaAnagrafiche(bool gestioneDateValidita)
@@ -336,7 +336,7 @@ namespace Pellarex.Servizi
             {
                 DataDB database = DataDBFactory.DBCreate();
                 DataTable table = new DataTable();
-                TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.NessunaAnagrafica;
+                TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                 DataParameters parametriAttribuenti = new DataParameters
                 {
                     new DataParameter("@CodificaFiscale", DataType.Char, rigaEstratto.CodificaFiscaleOrdinante),
@@ -351,7 +351,7 @@ namespace Pellarex.Servizi
                 }
                 if (table.Rows.Count == 0)
                 {
-                    return (0, TipoAnagraficaOperativa.NessunaAnagrafica);
+                    return (0, TipoAnagraficaOperativa.Nessuna);
                 }
 
                 int idAnagrafica = (int)table.Rows[0]["IdAnagrafica"];
@@ -360,7 +360,7 @@ namespace Pellarex.Servizi
                 return (idAnagrafica, tipoAnagrafica);
             }
 
-            return (0, TipoAnagraficaOperativa.NessunaAnagrafica);
+            return (0, TipoAnagraficaOperativa.Nessuna);
         }
 
         private string GetCFDaAnagrafiche(bool gestioneDateValidita)
@@ -409,7 +409,7 @@ namespace Pellarex.Servizi
             {
                 DataDB database = DataDBFactory.DBCreate();
                 DataTable table = new DataTable();
-                TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.NessunaAnagrafica;
+                TipoAnagraficaOperativa tipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                 DataParameters parametriAttribuenti = new DataParameters
                 {
                     new DataParameter("@IBAN", DataType.Char, rigaEstratto.IbanOrdinante),
@@ -429,7 +429,7 @@ namespace Pellarex.Servizi
                 }
                 if (table.Rows.Count == 0)
                 {
-                    return (0, TipoAnagraficaOperativa.NessunaAnagrafica);
+                    return (0, TipoAnagraficaOperativa.Nessuna);
                 }
 
                 int idAnagrafica = (int)table.Rows[0]["IdAnagrafica"];
@@ -438,7 +438,7 @@ namespace Pellarex.Servizi
                 return (idAnagrafica, tipoAnagrafica);
             }
 
-            return (0, TipoAnagraficaOperativa.NessunaAnagrafica);
+            return (0, TipoAnagraficaOperativa.Nessuna);
         }
 
         private string GetIbanDaAnagraficheRiconciliate(bool gestioneDateValidita)

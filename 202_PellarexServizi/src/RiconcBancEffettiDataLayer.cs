@@ -975,8 +975,8 @@ namespace Pellarex.Servizi
             // income-statement row or a credit on a balance-sheet row. The cost-centre movement
             // gets both sides unsigned instead.
             decimal importo = rigaContabile.ImportoDareVB + rigaContabile.ImportoAvereVB;
-            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Conto_economico && rigaContabile.ImportoDareVB != 0)
-                || ((rigaContabile.SezioneBilancio == SezioneBilancio.Stato_patrimoniale && rigaContabile.ImportoAvereVB != 0)))
+            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Economico && rigaContabile.ImportoDareVB != 0)
+                || ((rigaContabile.SezioneBilancio == SezioneBilancio.Patrimoniale && rigaContabile.ImportoAvereVB != 0)))
             {
                 importo = importo * -1;
             }

@@ -118,7 +118,7 @@ namespace Pellarex.Servizi
 
             // Inizializzo la scheda contabile
             schedaContabile.InizializzaFiltri(false, false, false, string.Empty, false, false, true, true, false, true, banca.CodiceContoContabile, banca.CodiceContoContabile, string.Empty, CurrentUserContext.DivisaBase(UserContext.Current), string.Empty, 
-                TipoAnagraficaOperativa.C, 0, DBHelper.NullDateValue, DBHelper.NullDateValue, dallaData.AddDays(-giorniTolleranza), allaData.AddDays(giorniTolleranza), false, true, TipoBilancio.ConsuntivoDinamico, true);
+                TipoAnagraficaOperativa.Cliente, 0, DBHelper.NullDateValue, DBHelper.NullDateValue, dallaData.AddDays(-giorniTolleranza), allaData.AddDays(giorniTolleranza), false, true, TipoBilancio.ConsuntivoDinamico, true);
 
             // Eseguo preparazione dati scheda contabile
             schedaContabile.EseguiPreparazioneDati();

@@ -256,7 +256,7 @@ namespace Pellarex.Servizi
             cespiteInAmmEntity.DurataConcessione = GetShort("DurataConcessione", jObject);
 
             // TipoAmmortamento comes from the asset master, not from the JSON.
-            if (rigaPregressoCespiti.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.FISCALEFINANZIARIO)
+            if (rigaPregressoCespiti.TipoAmmortamento == TipoAmmortamentoFiscaleFinanziario.Entrambi)
             {
                 cespitiDataLayer.PreparaSalvataggioQuoteFinanziarie(rigaPregressoCespiti, ref cespiteInAmmEntity);
             }

@@ -69,14 +69,14 @@ namespace Pellarex.Servizi
                 {
                     switch (causale.TipoAnagrafica)
                     {
-                        case TipoAnagraficaOperativa.Clienti:
-                            Entity.TipoAnagraficaOperativa = TipoAnagraficaOperativa.Clienti;
+                        case TipoAnagraficaOperativa.Cliente:
+                            Entity.TipoAnagraficaOperativa = TipoAnagraficaOperativa.Cliente;
                             break;
-                        case TipoAnagraficaOperativa.Fornitori:
-                            Entity.TipoAnagraficaOperativa = TipoAnagraficaOperativa.Fornitori;
+                        case TipoAnagraficaOperativa.Fornitore:
+                            Entity.TipoAnagraficaOperativa = TipoAnagraficaOperativa.Fornitore;
                             break;
-                        case TipoAnagraficaOperativa.EntrambeLeAnagrafiche:
-                            Entity.TipoAnagraficaOperativa = TipoAnagraficaOperativa.EntrambeLeAnagrafiche;
+                        case TipoAnagraficaOperativa.ClienteFornitore:
+                            Entity.TipoAnagraficaOperativa = TipoAnagraficaOperativa.ClienteFornitore;
                             break;
                     }
                 }

@@ -658,7 +658,7 @@ namespace Pellarex.Servizi
         private WSResult AggiornaInfoDocumentoInviato(string azienda, int anno, string pathFolderInviati, string iDDoc, string xmlFileName, string xmlContent, bool autofattura)
         {
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("stato", DataType.Int32, (int)StatoDocumentoPA.Inviato));
+            dp.Add(new DataParameter("stato", DataType.Int32, (int)StatoDocumentoPA.Spedito));
             dp.Add(new DataParameter("anno", DataType.Int32, anno));
             dp.Add(new DataParameter("idDocList", DataType.String, iDDoc));
             dp.Add(new DataParameter("pathFolderInviati", DataType.String, pathFolderInviati));
@@ -1143,7 +1143,7 @@ namespace Pellarex.Servizi
                     }
                 }
 
-                if (datiDoc == null || datiDoc.StatoDocumento != StatoDocumentoPA.Inviato)
+                if (datiDoc == null || datiDoc.StatoDocumento != StatoDocumentoPA.Spedito)
                 {
                     return new WSResult("");
                 }
@@ -1386,16 +1386,16 @@ namespace Pellarex.Servizi
                 case "RC":
                     if (tipoInvio == 3)//Se fatture passiva è processata
                     {
-                        return (int)StatoDocumentoPA.FatturaProcessata;
+                        return (int)StatoDocumentoPA.Consegnato;
                     }
                     break;
                 case "NS":
-                    return (int)StatoDocumentoPA.Scartato;
+                    return (int)StatoDocumentoPA.NonRicevibile;
                 case "AT":
                 case "MC":
-                    return (int)StatoDocumentoPA.Decorrenza;
+                    return (int)StatoDocumentoPA.NonConsegnabile;
                 default:
-                    return (int)StatoDocumentoPA.Inviato;
+                    return (int)StatoDocumentoPA.Spedito;
             }
 
             if (esitoRicevutaPA == "EC01" || esitoRicevutaPA == "DT")
@@ -1403,7 +1403,7 @@ namespace Pellarex.Servizi
                 return (int)StatoDocumentoPA.FatturaAccettata;
             }
 
-            return (int)StatoDocumentoPA.FatturaRifiutata;
+            return (int)StatoDocumentoPA.Rifiutato;
         }
 
         public BindingList<DocumentoEstrattoImportato> GetDocumentiImportati(string ragioneSociale, string partitaIva, DateTime dataDa, DateTime dataA, int statoDocumento, bool escludiInviati, bool soloContoTerzi)    

@@ -87,7 +87,7 @@ namespace Pellarex.DistintaBase
                                 break;
                             }
                         // Cost codes are treated as part-of-product rows.
-                        case TipoArticolo.CodiceCosto:
+                        case TipoArticolo.Costo:
                             {
                                 Legame.ViewName = "AnagraficaCosti";
                                 Entity.TipoLegame = TipoRigaLegameDistintaBase.ParteDiProdotto;

@@ -36,7 +36,7 @@ namespace Pellarex.Magazzino
 		{
 			// Set explicitly, so a new filter starts at Nessuno whatever the enum's first member
 			// is.
-			TipoAnagrafica = TipoAnagraficaOperativa.Nessuno;
+			TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
 		}
 
 		[DataMember]

@@ -657,7 +657,7 @@ namespace Pellarex.Magazzino
                     messageList.Add(new MessageItem("Impostare il Deposito", -1, "Deposito"));
                 }
 
-                if (CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.Nessuno && this.IdAnagrafica == 0)
+                if (CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.Nessuna && this.IdAnagrafica == 0)
                 {
                     messageList.Add(new MessageItem("Impostare la Controparte", -1, "IdAnagrafica"));
                 }
@@ -665,8 +665,8 @@ namespace Pellarex.Magazzino
                 // Numbering and counterparty must go together: a causale that increments a
                 // bollettario needs a counterparty type, and one with a counterparty type needs
                 // numbering.
-                if ((CausaleMagazzinoEDI.IncrementaBollettario == TipoIncrementoBollettario.NessunoIncremento && CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.Nessuno)
-                    || (CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.NessunoIncremento && CausaleMagazzinoEDI.TipoControparte == TipoAnagraficaOperativa.Nessuno))
+                if ((CausaleMagazzinoEDI.IncrementaBollettario == TipoIncrementoBollettario.NessunoIncremento && CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.Nessuna)
+                    || (CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.NessunoIncremento && CausaleMagazzinoEDI.TipoControparte == TipoAnagraficaOperativa.Nessuna))
                 {
                     messageList.Add(new MessageItem("Il Tipo di Bollettario non è congruente con il Tipo di Controparte", -1, "TipoControparte"));
                 }
@@ -915,7 +915,7 @@ namespace Pellarex.Magazzino
             {
                 // DataDocumento is copied from DataRegistrazione only when the causale has a
                 // counterparty and its IncrementaBollettario is not NoData.
-                if (CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.Nessuno && CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.NoData)
+                if (CausaleMagazzinoEDI.TipoControparte != TipoAnagraficaOperativa.Nessuna && CausaleMagazzinoEDI.IncrementaBollettario != TipoIncrementoBollettario.NoData)
                 {
                     this.DataDocumento = this.DataRegistrazione;
                 }
@@ -1598,7 +1598,7 @@ namespace Pellarex.Magazzino
                     return TipoAnagrafica.Cliente;
                 case TipoAnagraficaOperativa.Fornitore:
                     return TipoAnagrafica.Fornitore;
-                case TipoAnagraficaOperativa.Nessuno:
+                case TipoAnagraficaOperativa.Nessuna:
                 default:
                     return TipoAnagrafica.Nessuno;
             }

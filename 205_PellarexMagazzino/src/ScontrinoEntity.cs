@@ -1315,7 +1315,7 @@ namespace Pellarex.Magazzino
             }
             else
             {
-                rigaScontrinoParamEntity.TipoControparte = TipoAnagraficaOperativa.AnagraficaGenerica;
+                rigaScontrinoParamEntity.TipoControparte = TipoAnagraficaOperativa.Generica;
                 rigaScontrinoParamEntity.IdListino = Impostazioni.ListinoDefault;
             }
 

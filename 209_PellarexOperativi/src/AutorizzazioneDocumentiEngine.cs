@@ -193,7 +193,7 @@ namespace Pellarex.Operativi
                             }
                             if (nessunaautorizzata)
                             {
-                                docOperativo.StatoAutorizzazione = StatoAutorizzazione.DaImpostare;
+                                docOperativo.StatoAutorizzazione = StatoAutorizzazione.Vuoto;
                             }
                             // After a revoke that leaves the chain incomplete, a customer order
                             // loses Emesso. Every other type loses Registrato, Magazzino and both

@@ -572,7 +572,7 @@ namespace Pellarex.Operativi
             // approved.
             if (Entity.ClasseAutorizzazione.IsValid)
             {
-                if (Entity.RigheAutorizzazione.Count > 0 || Entity.StatoAutorizzazione == StatoAutorizzazione.Approvata)
+                if (Entity.RigheAutorizzazione.Count > 0 || Entity.StatoAutorizzazione == StatoAutorizzazione.Autorizzato)
                 {
                     var dbdb = DataDBFactory.DBCreate();
                     var dt = new DataTable();

@@ -425,7 +425,7 @@ namespace Pellarex.Operativi
 				if((Entity.StatoAutorizzazione == StatoAutorizzazione.InSospeso ||
 					Entity.StatoAutorizzazione == StatoAutorizzazione.Chiuso ||
 					Entity.StatoAutorizzazione == StatoAutorizzazione.Aperto ||
-					Entity.StatoAutorizzazione == StatoAutorizzazione.InAttesa))
+					Entity.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare))
 				{
 					return false;
 				}

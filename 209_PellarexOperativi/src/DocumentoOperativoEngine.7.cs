@@ -235,7 +235,7 @@ namespace Pellarex.Operativi
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.CrossMedia))
             {
-                if (Entity.StatoAutorizzazione == StatoAutorizzazione.Ordinario && !string.IsNullOrEmpty(Entity.ProprietaEDI.ClasseAutorizzazione))
+                if (Entity.StatoAutorizzazione == StatoAutorizzazione.Vuoto && !string.IsNullOrEmpty(Entity.ProprietaEDI.ClasseAutorizzazione))
                 {
 
                     ClasseAutorizzazione classeAutorizzazione = AlbeTorTabelle.GetClasseAutorizzazione(AlbeTor, Entity.ProprietaEDI.ClasseAutorizzazione);

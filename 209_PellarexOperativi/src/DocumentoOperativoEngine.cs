@@ -195,7 +195,7 @@ namespace Pellarex.Operativi {
 				dp.Add(new DataParameter("IdAnagrafica", DataType.Int, Entity.IdAnagrafica));
 				dp.Add(new DataParameter("DataRegistrazione", DataType.Date, Entity.DataRegistrazione));
 
-				if (Entity.TipologiaControparte == TipoAnagraficaOperativa.Cliente || Entity.TipologiaControparte == TipoAnagraficaOperativa.ClienteCassa) {
+				if (Entity.TipologiaControparte == TipoAnagraficaOperativa.Cliente || Entity.TipologiaControparte == TipoAnagraficaOperativa.CassaCorrispettivi) {
 					tableAnagrafica = "STDAnagraficaClienti";
 				}
 				else if (Entity.TipologiaControparte == TipoAnagraficaOperativa.Fornitore) {

@@ -121,7 +121,7 @@ namespace Pellarex.Operativi
                                     foreach (var item in risultatoDL.MsgList)
                                     {
                                         string errore = string.Empty;
-                                        if (risultatoDL.StatoPratica == StatoPraticaSignBook.Error)
+                                        if (risultatoDL.StatoPratica == StatoPraticaSignBook.InErrore)
                                         {
                                             errore = "Errore segnalato per la pratica " + mIdPratica;
                                         }
@@ -133,7 +133,7 @@ namespace Pellarex.Operativi
                                 {
                                     // Only a completed practice downloads the signed files. Each
                                     // file replaces the matching DMS attachment.
-                                    if (risultatoDL.StatoPratica == StatoPraticaSignBook.Complete)
+                                    if (risultatoDL.StatoPratica == StatoPraticaSignBook.Completata)
                                     {
 
                                         var listaDocumenti = GetFilesSignBook(mIdPratica);

@@ -131,7 +131,7 @@ namespace Pellarex.Operativi
 						Entity.TipoDocumento == Enum.TipologiaDocumento.NoteDiCreditoFornitore)
 					{
 						CausaliContabili causale = AlbeTorCommon.GetCausaliContabili(AlbeTor, Entity.CausaleContabile);
-						if (causale.IsValid && causale.Operazione == Enum.OperazioneContabile.RegistrazioneContabile)
+						if (causale.IsValid && causale.Operazione == Enum.OperazioneContabile.NonAggiornaIva)
 						{
 							messageList.Add(new MessageItem("Verrà generata una Prima Nota Contabile invece di una Prima Nota Documenti. In tal caso verranno perse le informazioni del castelletto iva nella contabilità generale.",
 																		 -1, MessageType.Warning));

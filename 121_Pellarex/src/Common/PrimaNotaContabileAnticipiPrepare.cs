@@ -326,7 +326,7 @@ namespace Pellarex.Common
             primaNotaRiga.TipoAnagrafica = tipoAnagrafica;
             // IdAnagrafica is 0 when the portfolio account has no registry type. The due date
             // below follows the same rule.
-            primaNotaRiga.IdAnagrafica = tipoAnagrafica == TipoAnagraficaOperativa.NessunaAnagrafica ? 0 : rigaDistinta.IdAnagrafica;
+            primaNotaRiga.IdAnagrafica = tipoAnagrafica == TipoAnagraficaOperativa.Nessuna ? 0 : rigaDistinta.IdAnagrafica;
             primaNotaRiga.Partita = rigaDistinta.Partita;
             primaNotaRiga.CodiceDivisa = CurrentUserContext.DivisaBase(UserContext.Current);
             primaNotaRiga.GeneraScadenze = true;
@@ -395,7 +395,7 @@ namespace Pellarex.Common
             scadenza.ImportoDareVB = primaNotaRiga.ImportoDareVB;
             scadenza.ImportoAvere = primaNotaRiga.ImportoAvere;
             scadenza.ImportoAvereVB = primaNotaRiga.ImportoAvereVB;
-            scadenza.IdAnagrafica = tipoAnagrafica == TipoAnagraficaOperativa.NessunaAnagrafica ? 0 : anagraficaCliente.IdAnagrafica;
+            scadenza.IdAnagrafica = tipoAnagrafica == TipoAnagraficaOperativa.Nessuna ? 0 : anagraficaCliente.IdAnagrafica;
             scadenza.TipoAnagrafica = tipoAnagrafica;
 
             primaNotaContabileEntity.ScadenzeApertura.Add(scadenza);
@@ -532,7 +532,7 @@ namespace Pellarex.Common
 
             primaNotaRiga.TipoRiga = TipoRigaPrimaNota.RigaGenerica;
             primaNotaRiga.IdAnagrafica = 0;
-            primaNotaRiga.TipoAnagrafica = TipoAnagraficaOperativa.NessunaAnagrafica;
+            primaNotaRiga.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             primaNotaRiga.CodiceConto = codiceConto;
             primaNotaRiga.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(this.AlbeTor, primaNotaRiga.CodiceConto, primaNotaRiga.TipoAnagrafica, primaNotaRiga.IdAnagrafica, primaNota.DataCompetenzaContabile, primaNota.DataRegistrazione));
             primaNotaRiga.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(this.AlbeTor, codiceConto), primaNota.GeneraMovimentoCommessa, primaNota.GeneraMovimentoCentroDiCosto);
@@ -659,7 +659,7 @@ namespace Pellarex.Common
 
             primaNotaRiga.TipoRiga = tipoRiga;
             primaNotaRiga.IdAnagrafica = 0;
-            primaNotaRiga.TipoAnagrafica = TipoAnagraficaOperativa.NessunaAnagrafica;
+            primaNotaRiga.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             primaNotaRiga.CodiceConto = conto;
             primaNotaRiga.SetInfoAnalitica(pianoDeiConti, primaNotaContabileEntity.GeneraMovimentoCommessa, primaNotaContabileEntity.GeneraMovimentoCentroDiCosto);
 
@@ -853,8 +853,8 @@ namespace Pellarex.Common
 
             // One side is zero, so the sum is the row amount. It is negated when it sits on the
             // account's balance side: SezioneBilancio Dare with dare 300.00 gives -300.00.
-            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Dare && rigaContabile.ImportoDareVB != 0) ||
-                (rigaContabile.SezioneBilancio == SezioneBilancio.Avere && rigaContabile.ImportoAvereVB != 0))
+            if ((rigaContabile.SezioneBilancio == SezioneBilancio.Attivo && rigaContabile.ImportoDareVB != 0) ||
+                (rigaContabile.SezioneBilancio == SezioneBilancio.Passivo && rigaContabile.ImportoAvereVB != 0))
             {
                 importoTotale *= -1;
             }
@@ -1067,7 +1067,7 @@ namespace Pellarex.Common
             }
             primaNotaRiga.TipoRiga = TipoRigaPrimaNota.RigaGenerica;
             primaNotaRiga.CodiceConto = codicContoCosto;
-            primaNotaRiga.TipoAnagrafica = TipoAnagraficaOperativa.NessunaAnagrafica;
+            primaNotaRiga.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             primaNotaRiga.IdAnagrafica = 0;
 
             primaNotaRiga.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(this.AlbeTor, primaNotaRiga.CodiceConto, primaNotaRiga.TipoAnagrafica, primaNotaRiga.IdAnagrafica, primaNota.DataCompetenzaContabile, primaNota.DataRegistrazione));
@@ -1104,7 +1104,7 @@ namespace Pellarex.Common
             }
             primaNotaRigaAvere.TipoRiga = TipoRigaPrimaNota.RigaGenerica;
             primaNotaRigaAvere.CodiceConto = codiceContoAvere;
-            primaNotaRigaAvere.TipoAnagrafica = TipoAnagraficaOperativa.NessunaAnagrafica;
+            primaNotaRigaAvere.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             primaNotaRigaAvere.IdAnagrafica = 0;
 
             primaNotaRigaAvere.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(this.AlbeTor, primaNotaRigaAvere.CodiceConto, primaNotaRigaAvere.TipoAnagrafica, primaNotaRigaAvere.IdAnagrafica, primaNota.DataCompetenzaContabile, primaNota.DataRegistrazione));

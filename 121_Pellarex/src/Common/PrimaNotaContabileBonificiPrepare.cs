@@ -49,7 +49,7 @@ namespace Pellarex.Common
             // the account generates no schedules, a single total line is added with no schedule.
             if (pianoDeiConti.GeneraScadenze)
             {
-                if (pianoDeiConti.TipoAnagrafica == TipoAnagraficaOperativa.None)
+                if (pianoDeiConti.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
                 {
                     // Registry id 0 here, so this schedule's registry type is None.
                     AggiungiRigaContabileContropartita(documentoSorgenteEntity.Totale, documentoSorgenteEntity.TotaleVB, TipoRigaPrimaNota.SpesaTerzi, documentoSorgenteEntity.Contropartita, primaNotaContabileEntity, documentoSorgenteEntity.TipologiaPagamento, documentoSorgenteEntity.IdBancaDitta, documentoSorgenteEntity.DataOperativa, documentoSorgenteEntity.Divisa, documentoSorgenteEntity.GestioneInfragruppo(), string.Empty, string.Empty, string.Empty, 0);
@@ -81,7 +81,7 @@ namespace Pellarex.Common
         private void AggiungiRigaContabileContropartita(decimal totale, decimal totaleVB, TipoRigaPrimaNota tipoRiga, string contropartita, PrimaNotaContabileEntity primaNotaContabileEntity, int tipologiaPagamento, int idBancaDitta, DateTime dataOperativa, string divisa,                                                        bool gestioneInfragruppo, string contoAnalitico, string codCdc, string sottoCdc, int idAnagrafica)
         {
             var idRiga = AggiungiRigaContabile(totale, totaleVB, 0, 0, tipoRiga, contropartita, string.Empty, gestioneInfragruppo, contoAnalitico, codCdc, sottoCdc, idAnagrafica, primaNotaContabileEntity);
-            GeneraScadenzaAperturaConto(tipologiaPagamento, idBancaDitta, dataOperativa, divisa, primaNotaContabileEntity, idRiga, idAnagrafica, TipoAnagraficaOperativa.None, totale, totaleVB, 0, 0);
+            GeneraScadenzaAperturaConto(tipologiaPagamento, idBancaDitta, dataOperativa, divisa, primaNotaContabileEntity, idRiga, idAnagrafica, TipoAnagraficaOperativa.Nessuna, totale, totaleVB, 0, 0);
         }
 
         private void GeneraScadenzaAperturaConto(int tipologiaPagamento, int idBancaDitta, DateTime dataOperativa, string divisa, PrimaNotaContabileEntity primaNotaContabileEntity, int idRiga, int idAnagrafica, TipoAnagraficaOperativa tipoAnagrafica, decimal importoDare, decimal importoDareVB, decimal importoAvere, decimal importoAvereVB)
@@ -111,7 +111,7 @@ namespace Pellarex.Common
             rigaScadenza.ImportoAvereVB = importoAvereVB;
             rigaScadenza.IdAnagrafica = idAnagrafica;
             // The registry type follows the id: 0 gives None, any other id gives Fornitore.
-            rigaScadenza.TipoAnagrafica = idAnagrafica == 0 ? TipoAnagraficaOperativa.None : TipoAnagraficaOperativa.Fornitore;
+            rigaScadenza.TipoAnagrafica = idAnagrafica == 0 ? TipoAnagraficaOperativa.Nessuna : TipoAnagraficaOperativa.Fornitore;
             
             primaNotaContabileEntity.ScadenzeApertura.Add(rigaScadenza);
         }
@@ -271,7 +271,7 @@ namespace Pellarex.Common
             var rigaContabile = primaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             rigaContabile.TipoRiga = tipoRiga;
             rigaContabile.IdAnagrafica = idAnagrafica;
-            rigaContabile.TipoAnagrafica = idAnagrafica == 0 ? TipoAnagraficaOperativa.None : TipoAnagraficaOperativa.Fornitore;
+            rigaContabile.TipoAnagrafica = idAnagrafica == 0 ? TipoAnagraficaOperativa.Nessuna : TipoAnagraficaOperativa.Fornitore;
             rigaContabile.CodiceConto = conto;
 
             // Account results are fetched only for a non-null account code, though the

@@ -363,22 +363,22 @@ namespace Pellarex.Common
                     // The IVA row always goes on the side opposite to the source IVA row. Its
                     // amounts are summed from the target's own IVA lines, so they reflect the
                     // self-invoice rates, not the source taxes.
-                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.Iva, Enum.TipoAnagraficaOperativa.Nessuno, codiceIvaDebito, 0, 0, imposta, impostaVB);
+                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.Iva, Enum.TipoAnagraficaOperativa.Nessuna, codiceIvaDebito, 0, 0, imposta, impostaVB);
                 }
                 else
                 {
-                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.Iva, Enum.TipoAnagraficaOperativa.Nessuno, codiceIvaDebito, imposta, impostaVB, 0, 0);
+                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.Iva, Enum.TipoAnagraficaOperativa.Nessuna, codiceIvaDebito, imposta, impostaVB, 0, 0);
                 }
             }
             else if ((ivaIndetraibileVB > 0) || (ivaCostoVB > 0))
             {
                 if (mPrimaNotaDocumentoAcquistiEntity.CausaleEDI.SegnoIVA == Enum.Segno.Dare)
                 {
-                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.Iva, Enum.TipoAnagraficaOperativa.Nessuno, codiceIvaDebito, imposta, impostaVB, 0, 0);
+                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.Iva, Enum.TipoAnagraficaOperativa.Nessuna, codiceIvaDebito, imposta, impostaVB, 0, 0);
                 }
                 else
                 {
-                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.Iva, Enum.TipoAnagraficaOperativa.Nessuno, codiceIvaDebito, 0, 0, imposta, impostaVB);
+                    AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.Iva, Enum.TipoAnagraficaOperativa.Nessuna, codiceIvaDebito, 0, 0, imposta, impostaVB);
                 }
             }
             

@@ -142,7 +142,7 @@ namespace Pellarex.Common
             rigaCosto.IdAnagrafica = controparte ? 0 : primaNotaDocumentoEntity.IdAnagrafica;
             // The counterparty row has anagrafica 0 and NonClienteNonFornitore. Otherwise a sales
             // register means customer, and any other register means supplier.
-            rigaCosto.TipoAnagrafica = (controparte) ? TipoAnagraficaOperativa.NonClienteNonFornitore : 
+            rigaCosto.TipoAnagrafica = (controparte) ? TipoAnagraficaOperativa.Nessuna : 
                                                         (primaNotaDocumentoEntity.TipoRegistroIva == TipoRegistro.Vendite ? TipoAnagraficaOperativa.Cliente : 
                                                                                                                              TipoAnagraficaOperativa.Fornitore);
             rigaCosto.CodiceConto = rigaContabileSource.CodiceConto;
@@ -251,8 +251,8 @@ namespace Pellarex.Common
                 // for a debit on an income-statement account or a credit on a balance-sheet
                 // account. Example: ImportoDareVB 22 on Conto_economico gives -22. Only the job
                 // movement uses it; the cost-centre movement receives Dare and Avere separately.
-                if ((((rigaCosto.SezioneBilancio == SezioneBilancio.Conto_economico) && (rigaCosto.ImportoDareVB != 0)) ||
-                     ((rigaCosto.SezioneBilancio == SezioneBilancio.Stato_patrimoniale) && (rigaCosto.ImportoAvereVB != 0))))
+                if ((((rigaCosto.SezioneBilancio == SezioneBilancio.Economico) && (rigaCosto.ImportoDareVB != 0)) ||
+                     ((rigaCosto.SezioneBilancio == SezioneBilancio.Patrimoniale) && (rigaCosto.ImportoAvereVB != 0))))
                 {
                     importoRiga *= -1;
                 }

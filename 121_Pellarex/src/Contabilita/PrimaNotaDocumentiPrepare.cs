@@ -176,7 +176,7 @@ namespace Pellarex.Contabilita
                     AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Cliente, cli, string.Empty,
                         TipoSezioneContabile.Dare, mDocumentoOperativoEntity.TotaleDocumento, mDocumentoOperativoEntity.TotaleDocumentoVB);
 
-                    AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile, ((Vendite.ImpostazioniVendite)mDocumentoOperativoEntity.Impostazioni).ContoPagamentoAnticipato,
+                    AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna, ((Vendite.ImpostazioniVendite)mDocumentoOperativoEntity.Impostazioni).ContoPagamentoAnticipato,
                    string.Empty, TipoSezioneContabile.Avere, mDocumentoOperativoEntity.TotaleDocumento, mDocumentoOperativoEntity.TotaleDocumentoVB);
                 }
                 else
@@ -396,7 +396,7 @@ namespace Pellarex.Contabilita
             // The advance-account row carries exactly the sum just closed, so it balances the
             // closures rather than the invoice total.
             idRigaDocumentoContabile = AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile,
-                TipoAnagraficaOperativa.Contabile, conto, mSegnoGirocontiRighe, importoSommatoria, importoSommatoriaVB);
+                TipoAnagraficaOperativa.Nessuna, conto, mSegnoGirocontiRighe, importoSommatoria, importoSommatoriaVB);
 
             bool genErata = AlbeTorCommon.GetPianoDeiConti(AlbeTor, conto).GeneraScadenze;
             if (genErata)
@@ -647,13 +647,13 @@ namespace Pellarex.Contabilita
                         mDocumentoAcquistoEntity.Impostazioni.IsPercipiente && mDocumentoAcquistoEntity.GetDatiParcelle() != null && mDocumentoAcquistoEntity.ImpostazioniPercipienti.EnasarcoFattura &&
                         mDocumentoAcquistoEntity.GetDatiParcelle().ContributoEnasarcoTotale != decimal.Zero)
             {
-                AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile,
+                AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna,
                                    mDocumentoAcquistoEntity.ImpostazioniPercipienti.ContoEnasarcoTotale, TipoSezioneContabile.Avere, mDocumentoAcquistoEntity.GetDatiParcelle().ContributoEnasarcoTotale,
                                    mDocumentoAcquistoEntity.GetDatiParcelle().ContributoEnasarcoTotaleVB, true);
-                AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile,
+                AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna,
                                     mDocumentoAcquistoEntity.ImpostazioniPercipienti.ContoEnasarcoAzienda, TipoSezioneContabile.Dare, mDocumentoAcquistoEntity.GetDatiParcelle().EnasarcoAzienda,
                                     mDocumentoAcquistoEntity.GetDatiParcelle().EnasarcoAziendaVB, true);
-                AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile,
+                AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna,
                                     mDocumentoAcquistoEntity.ImpostazioniPercipienti.ContoEnasarcoPercipiente, TipoSezioneContabile.Dare, mDocumentoAcquistoEntity.GetDatiParcelle().EnasarcoPercipienti,
                                     mDocumentoAcquistoEntity.GetDatiParcelle().EnasarcoPercipientiVB, true);
 
@@ -789,20 +789,20 @@ namespace Pellarex.Contabilita
                 // posted.
                 if (mDocumentoAcquistoEntity.GetDatiParcelle().RitenutaVB != 0)
                 {
-                    AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile,
+                    AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna,
                                         mDocumentoAcquistoEntity.ImpostazioniPercipienti.ContoErario, TipoSezioneContabile.Avere,
                                             mDocumentoAcquistoEntity.GetDatiParcelle().Ritenuta, mDocumentoAcquistoEntity.GetDatiParcelle().RitenutaVB);
                 }
 
                 if (mDocumentoAcquistoEntity.GetDatiParcelle().EnasarcoPercipientiVB != 0)
                 {
-                    AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile,
+                    AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna,
                                         mDocumentoAcquistoEntity.ImpostazioniPercipienti.ContoEnasarcoPercipiente, TipoSezioneContabile.Avere,
                                             mDocumentoAcquistoEntity.GetDatiParcelle().EnasarcoPercipienti, mDocumentoAcquistoEntity.GetDatiParcelle().EnasarcoPercipientiVB);
                 }
             }
 
-            idRigaDocumentoContabile = AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile,
+            idRigaDocumentoContabile = AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna,
                 contoCassaEffettivo, mSegnoGirocontiRighe, importoSommatoria, importoSommatoriaVB);
 
         }
@@ -1093,7 +1093,7 @@ namespace Pellarex.Contabilita
                 {
                     contoGiroconto = ((Pellarex.Operativi.Impostazioni)mDocumentoVenditaEntity.Impostazioni).ContoChiusuraAutomaticaScadenze;
                 }
-                this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile, contoGiroconto, "Giroconto Cassa", this.mSegnoGirocontiRighe, mDocumentoOperativoEntity.Acconto, mDocumentoOperativoEntity.AccontoVB);
+                this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna, contoGiroconto, "Giroconto Cassa", this.mSegnoGirocontiRighe, mDocumentoOperativoEntity.Acconto, mDocumentoOperativoEntity.AccontoVB);
             }
             #endregion
 
@@ -1104,7 +1104,7 @@ namespace Pellarex.Contabilita
                     importoTotale += mDocumentoVenditaEntity.CodaDocumento.Ritenuta;
                     string contoRitenutaDocumento = String.Empty;
                     contoRitenutaDocumento = mDocumentoVenditaEntity.Impostazioni.CodRitenutaAccontoAttivaDaAccertare;
-                    this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile, contoRitenutaDocumento, "Giroconto Ritenuta d'Acconto da Accertare", this.mSegnoGirocontiRighe,
+                    this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna, contoRitenutaDocumento, "Giroconto Ritenuta d'Acconto da Accertare", this.mSegnoGirocontiRighe,
                         mDocumentoVenditaEntity.CodaDocumento.Ritenuta, mDocumentoVenditaEntity.CodaDocumento.RitenutaVB);
                 }
 
@@ -1116,23 +1116,23 @@ namespace Pellarex.Contabilita
                     {
                         if (!string.IsNullOrEmpty(mDocumentoVenditaEntity.Impostazioni.ContoAbbuoniSuperBonus))
                         {
-                            this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile, mDocumentoVenditaEntity.Impostazioni.ContoAbbuoniSuperBonus, "Giroconto Abbuoni per Bonus in Fattura", this.mSegnoGirocontiRighe, mDocumentoVenditaEntity.Abbuono, mDocumentoVenditaEntity.AbbuonoVB);
+                            this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna, mDocumentoVenditaEntity.Impostazioni.ContoAbbuoniSuperBonus, "Giroconto Abbuoni per Bonus in Fattura", this.mSegnoGirocontiRighe, mDocumentoVenditaEntity.Abbuono, mDocumentoVenditaEntity.AbbuonoVB);
                         }
                         else
                         {
-                            this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile, mDocumentoVenditaEntity.Impostazioni.ContoAbbuoni, "Giroconto Abbuoni per Bonus in Fattura", this.mSegnoGirocontiRighe, mDocumentoVenditaEntity.Abbuono, mDocumentoVenditaEntity.AbbuonoVB);
+                            this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna, mDocumentoVenditaEntity.Impostazioni.ContoAbbuoni, "Giroconto Abbuoni per Bonus in Fattura", this.mSegnoGirocontiRighe, mDocumentoVenditaEntity.Abbuono, mDocumentoVenditaEntity.AbbuonoVB);
                         }
                     }
                     else
                     {
-                        this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile, mDocumentoVenditaEntity.Impostazioni.ContoAbbuoni, "Giroconto Abbuono", this.mSegnoGirocontiRighe, mDocumentoVenditaEntity.Abbuono, mDocumentoVenditaEntity.AbbuonoVB);
+                        this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna, mDocumentoVenditaEntity.Impostazioni.ContoAbbuoni, "Giroconto Abbuono", this.mSegnoGirocontiRighe, mDocumentoVenditaEntity.Abbuono, mDocumentoVenditaEntity.AbbuonoVB);
                     }
                 }
             }
             else
             {
                 if (mDocumentoOperativoEntity.Abbuono > decimal.Zero)
-                    this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile, mDocumentoOperativoEntity.Impostazioni.ContoAbbuoni, "Giroconto Abbuono", this.mSegnoGirocontiRighe, mDocumentoOperativoEntity.Abbuono, mDocumentoOperativoEntity.AbbuonoVB);
+                    this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna, mDocumentoOperativoEntity.Impostazioni.ContoAbbuoni, "Giroconto Abbuono", this.mSegnoGirocontiRighe, mDocumentoOperativoEntity.Abbuono, mDocumentoOperativoEntity.AbbuonoVB);
             }
             #region Giroconto Omaggio
 
@@ -1153,13 +1153,13 @@ namespace Pellarex.Contabilita
                     ivaOmaggio = decimal.Zero;
                 }
 
-                AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile, mDocumentoOperativoEntity.Impostazioni.ContoOmaggi,
+                AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna, mDocumentoOperativoEntity.Impostazioni.ContoOmaggi,
                     "Giroconto Omaggio", this.mSegnoGirocontiRighe, imponibileOmaggio,
                     mDocumentoOperativoEntity.CambioDocumentoEDI.ControvaloreVB(imponibileOmaggio));
 
                 if (ivaOmaggio != decimal.Zero)
                 {
-                    AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Contabile, mDocumentoVenditaEntity.Impostazioni.ContoIvaOmaggi,
+                    AggiungiRigaContabile(TipoRigaPrimaNota.RigaDocumentoContabile, TipoAnagraficaOperativa.Nessuna, mDocumentoVenditaEntity.Impostazioni.ContoIvaOmaggi,
                     "Giroconto Omaggio", this.mSegnoGirocontiRighe, ivaOmaggio,
                     mDocumentoOperativoEntity.CambioDocumentoEDI.ControvaloreVB(ivaOmaggio));
                 }
@@ -1495,7 +1495,7 @@ namespace Pellarex.Contabilita
                         importoVB += indetraibileCostoVB;
                     }
 
-                    TipoAnagraficaOperativa tipoAnaOpe = TipoAnagraficaOperativa.Contabile;
+                    TipoAnagraficaOperativa tipoAnaOpe = TipoAnagraficaOperativa.Nessuna;
                     // With percipients, the row takes the registry type declared on the account in
                     // the chart of accounts instead of Contabile, so subject accounts get their
                     // IdAnagrafica set.
@@ -1521,7 +1521,7 @@ namespace Pellarex.Contabilita
                         // CONAI removed from the grouped sales rows is posted here as one contra
                         // row.
                         string contoConai = mDocumentoVenditaEntity.Impostazioni.ContoConai;
-                        this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Contabile, contoConai,
+                        this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna, contoConai,
                             this.mSegnoRighe, importoConai, importoConaiVB);
                     }
                 }
@@ -1659,7 +1659,7 @@ namespace Pellarex.Contabilita
                 if (mDocumentoVenditaEntity.TipoDocumentoPrepagati != TipoOrdinePrepagati.NonPrepagati)
                 {
                     PianoDeiConti pianoconto = AlbeTorCommon.GetPianoDeiConti(AlbeTor, contoContabile);
-                    if (pianoconto.Natura == NaturaConto.Ricavo &&
+                    if (pianoconto.Natura == NaturaConto.Economico &&
                         pianoconto.TipoAnagrafica == TipoAnagraficaOperativa.Cliente)
                     {
                         rigaContabile.TipoAnagrafica = pianoconto.TipoAnagrafica;
@@ -1739,7 +1739,7 @@ namespace Pellarex.Contabilita
                          mDocumentoVenditaEntity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatoRimanente)) ||
                      mDocumentoVenditaEntity.TipoDocumentoPrepagati == TipoOrdinePrepagati.PrepagatoRimanente && importo < decimal.Zero)
             {
-                if (rigaContabile.TipoAnagrafica != TipoAnagraficaOperativa.Contabile)
+                if (rigaContabile.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
                 {
                     Scadenze scadenze = CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer").Read(mPrimaNotaEntity.TipoDocumento, mDocumentoVenditaEntity.IdPrimaNota);
                     if (scadenze != null)
@@ -1776,7 +1776,7 @@ namespace Pellarex.Contabilita
                 rigaContabile.Commento = commento;
             }
             //Se l'anagrafica non è contabile imposto l'idanagrafica
-            if (rigaContabile.TipoAnagrafica != TipoAnagraficaOperativa.Contabile)
+            if (rigaContabile.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
             {
                 // For a fully paid customer order, this is the same reference registry whose
                 // account FillPrimaNotaEntity picked for the customer row, so account and
@@ -2031,7 +2031,7 @@ namespace Pellarex.Contabilita
 
                 if (mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseBolliVB != decimal.Zero)
                 {
-                    idRigaDocumentoContabile = this.AggiungiRigaContabile(tipoRiga, TipoAnagraficaOperativa.Contabile,
+                    idRigaDocumentoContabile = this.AggiungiRigaContabile(tipoRiga, TipoAnagraficaOperativa.Nessuna,
                     mDocumentoOperativoEntity.Impostazioni.ContoSpeseBolli, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseBolli,
                     mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseBolliVB, true);
                 }
@@ -2041,7 +2041,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseIncasso > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Contabile,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
                     mDocumentoOperativoEntity.Impostazioni.ContoSpeseIncasso, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseIncasso,
                     mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseIncassoVB, true);
 
@@ -2050,7 +2050,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseSpedizione > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Contabile,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
                             mDocumentoOperativoEntity.Impostazioni.ContoSpeseSpedizione, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseSpedizione,
                             mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseSpedizioneVB, true);
                 AggiornaLinkidRigaPrimaNotaSpesaAnaCom(TipoSpesaAnalitica.SpeseDiSpedizioneIncasso, idRigaDocumentoContabile);
@@ -2058,7 +2058,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseImballo > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Contabile,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
                      mDocumentoOperativoEntity.Impostazioni.ContoSpeseImballo, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseImballo,
                      mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseImballoVB, true);
 
@@ -2067,7 +2067,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseAccessorie > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Contabile,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
                             mDocumentoOperativoEntity.Impostazioni.ContoSpeseAccessorie, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseAccessorie,
                             mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseAccessorieVB, true);
 
@@ -2076,7 +2076,7 @@ namespace Pellarex.Contabilita
             }
             if (mDocumentoOperativoEntity.CodaDocumento.SpeseVarie > decimal.Zero)
             {
-                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Contabile,
+                idRigaDocumentoContabile = this.AggiungiRigaContabile(TipoRigaPrimaNota.RigaContropartita, TipoAnagraficaOperativa.Nessuna,
                             mDocumentoOperativoEntity.Impostazioni.ContoSpeseVarie, mSegnoRighe, mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseVarie,
                             mDocumentoOperativoEntity.CastellettoIvaEDI.ImponibileSpeseVarieVB, true);
 
@@ -2189,7 +2189,7 @@ namespace Pellarex.Contabilita
             {
                 PianoDeiConti datiPianoConto = null;
 
-                if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Contabile)
+                if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
                 {
                     riga.InformazioniAnagrafica = AlbeTorCommon.GetInfoAnagrafica(AlbeTor, riga.CodiceConto, dataValutazione);
                 }
@@ -2212,7 +2212,7 @@ namespace Pellarex.Contabilita
                 riga.GeneraScadenze = datiPianoConto.GeneraScadenze;
                 // Intercompany status comes from the account for Contabile rows, otherwise from
                 // the subject's registry.
-                if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Contabile)
+                if (riga.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
                 {
                     riga.ContoInfragruppo = datiPianoConto.Infragruppo;
                 }

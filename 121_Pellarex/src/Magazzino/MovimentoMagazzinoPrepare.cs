@@ -1275,7 +1275,7 @@ namespace Pellarex.Magazzino
             mMovimentoMagazzinoEntity.TipoDocumentoCollegato = TipologiaDocumento.VersamentoLavorato;
             mMovimentoMagazzinoEntity.IdDocumentoCollegato = mMovimentoMagazzinoVersamentoLavorato.IdDocumento;
             // The document date is set only when the movement has a counterparty.
-            if (mMovimentoMagazzinoEntity.TipologiaControparte != TipoAnagraficaOperativa.SenzaRiferimento)
+            if (mMovimentoMagazzinoEntity.TipologiaControparte != TipoAnagraficaOperativa.Nessuna)
             {
                 mMovimentoMagazzinoEntity.DataDocumento = mMovimentoMagazzinoVersamentoLavorato.DataRegistrazione;
             }

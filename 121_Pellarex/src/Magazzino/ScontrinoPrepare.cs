@@ -100,7 +100,7 @@ namespace Pellarex.Magazzino
                     mScontrinoEntity.Deposito = mScontrinoEntity.Impostazioni.Cassa.Deposito;
                 else
                     mScontrinoEntity.Deposito = mScontrinoEntity.Impostazioni.CodDeposito;
-                mScontrinoEntity.TipologiaControparte = Enum.TipoAnagraficaOperativa.Undefined;
+                mScontrinoEntity.TipologiaControparte = Enum.TipoAnagraficaOperativa.Nessuna;
             }
             mScontrinoEntity.SetCambioDocumento(AlbeTorCommon.GetCambio(AlbeTor));
             // Only the first two payments are mapped, to the first and second payment fields. Any

@@ -658,7 +658,7 @@ namespace Pellarex.Produzione
                 rigaFase.CodiceFase = riga.CodiceFase;
                 // Every phase starts as to-be-worked with zero quantity done, whatever state the
                 // source row had.
-                rigaFase.StatoFase = StatoFaseProduzione.DaLavorare;
+                rigaFase.StatoFase = StatoFaseProduzione.NonIniziata;
                 rigaFase.RelazioneFasi = riga.RelazioneFasi;
                 rigaFase.DeltaFase = riga.DeltaFase;
                 rigaFase.QuantitaLavorata = 0;

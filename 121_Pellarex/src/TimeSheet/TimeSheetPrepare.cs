@@ -51,7 +51,7 @@ namespace Pellarex.TimeSheet
                     mTimeSheetEntity.SetDefaultContoAnaliticoCdC(AlbeTorCommon.GetDefaultContoAnaliticoCDC(AlbeTor, null, null, TipoMovimentoAnalitico.Commessa, null, null, mTimeSheetEntity.Operaio, mTimeSheetEntity.PersonaleEDI.Ruolo,  TipoRipartoAnalitico.Nessuno));
                 }
 
-                if (!string.IsNullOrEmpty(mTimeSheetEntity.Operaio) && mTimeSheetEntity.Anno > 0 && mTimeSheetEntity.Mese != RicorrenzaAnnualeMese.Nessuna)
+                if (!string.IsNullOrEmpty(mTimeSheetEntity.Operaio) && mTimeSheetEntity.Anno > 0 && mTimeSheetEntity.Mese != RicorrenzaAnnualeMese.Nessuno)
                 {
                     // This reads Anno and Mese as they are on the incoming entity, because they
                     // are overwritten from the activity date just below. It runs only if the
@@ -159,7 +159,7 @@ namespace Pellarex.TimeSheet
 
                     timeSheetRow.LavorazioneInterna = prodottiLavorazioni.CategoriaLavorazione;
 
-                    LavorazioniAnalitiche lavorazioniAnalitiche = AlbeTorAnalitica.GetLavorazioniAnalitiche(AlbeTor, timeSheetRow.LavorazioneInterna, TipoArticolo.Interno);
+                    LavorazioniAnalitiche lavorazioniAnalitiche = AlbeTorAnalitica.GetLavorazioniAnalitiche(AlbeTor, timeSheetRow.LavorazioneInterna, TipoArticolo.LavorazioneInterna);
 
                     timeSheetRow.DescrizioneLavorazione = lavorazioniAnalitiche.Descrizione;
                 }
@@ -167,7 +167,7 @@ namespace Pellarex.TimeSheet
                 {
                     timeSheetRow.LavorazioneInterna = activityFluida.CodLavorazioneInterna;
 
-                    LavorazioniAnalitiche lavorazioniAnalitiche = AlbeTorAnalitica.GetLavorazioniAnalitiche(AlbeTor, timeSheetRow.LavorazioneInterna, TipoArticolo.Interno);
+                    LavorazioniAnalitiche lavorazioniAnalitiche = AlbeTorAnalitica.GetLavorazioniAnalitiche(AlbeTor, timeSheetRow.LavorazioneInterna, TipoArticolo.LavorazioneInterna);
 
                     timeSheetRow.DescrizioneLavorazione = lavorazioniAnalitiche.Descrizione;
                 }

@@ -338,7 +338,7 @@ namespace Pellarex.Operativi
           }
           if (Impostazioni.ParametriAziendaAnaliticaEDI.GestisciLineaProdotto)
             lineaProdotto = r.LineaProdotto;
-          var tipoArticolo = TipoArticolo.Beni;
+          var tipoArticolo = TipoArticolo.Articolo;
           // Charge lines and descriptive lines map to their own article types. Everything else
           // counts as goods.
           if (r.TipoRiga == TipoRigaDocumento.Spese)

@@ -51,7 +51,7 @@ namespace Pellarex.Operativi
                     {
                         codLineaProdotto = r.LineaProdotto;
                     }
-                    TipoArticolo tipoArticolo = TipoArticolo.Merce;
+                    TipoArticolo tipoArticolo = TipoArticolo.Articolo;
                     // Expense lines map by document family: purchase documents give SpesaAcquisto,
                     // all others SpesaVendita.
                     if (r.TipoRiga == TipoRigaDocumento.Spesa)
@@ -71,7 +71,7 @@ namespace Pellarex.Operativi
                     }
                     else
                     {
-                        tipoArticolo = TipoArticolo.Merce;
+                        tipoArticolo = TipoArticolo.Articolo;
                     }
                     return new ParametriDefaultRigaPerCom
                                 {
@@ -195,7 +195,7 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.FatturaTelematica:
                 case TipologiaDocumento.TSF:
                 case TipologiaDocumento.ScontriniTotalizzatore:
-                    return SezioneBilancio.Vendite;
+                    return SezioneBilancio.Ricavi;
                 case TipologiaDocumento.BollaDiCarico:
                 case TipologiaDocumento.FatturaDifferita:
                 case TipologiaDocumento.NotaDiCredito:
@@ -204,9 +204,9 @@ namespace Pellarex.Operativi
                 case TipologiaDocumento.Corrispettivo:
                 case TipologiaDocumento.Autofattura:
                 case TipologiaDocumento.FatturaIntegrativa:
-                    return SezioneBilancio.Acquisti;
+                    return SezioneBilancio.Costi;
                 default:
-                    return SezioneBilancio.Generico;
+                    return SezioneBilancio.Nessuno;
             }
         }
 

@@ -328,7 +328,7 @@ namespace Pellarex.Operativi
                     // as numbered as soon as it has a non-empty number, even if it has not been
                     // issued yet.
                     case TipologiaDocumento.AcquistoOrdine:
-                        if ((StatoAutorizzazione == StatoAutorizzazione.InAttesaAutorizzazione || StatoAutorizzazione == StatoAutorizzazione.Autorizzato)
+                        if ((StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || StatoAutorizzazione == StatoAutorizzazione.Autorizzato)
                             && !string.IsNullOrEmpty(NumeroDocumento))
                         {
                             return true;
@@ -368,7 +368,7 @@ namespace Pellarex.Operativi
                     // Mirrors the authorisation rule in NumerazioneGiaAssegnata: an order in the
                     // authorisation flow that already has a number never gets a new one.
                     case TipologiaDocumento.AcquistoOrdine:
-                        if ((StatoAutorizzazione == StatoAutorizzazione.InAttesaAutorizzazione || StatoAutorizzazione == StatoAutorizzazione.Autorizzato)
+                        if ((StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || StatoAutorizzazione == StatoAutorizzazione.Autorizzato)
                             && !string.IsNullOrEmpty(NumeroDocumento))
                         {
                             return false;

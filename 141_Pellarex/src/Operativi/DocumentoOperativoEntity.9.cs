@@ -150,7 +150,7 @@ namespace Pellarex.Operativi
             {
                 // Openings are adopted only if at least one entry has both a counterparty type and
                 // an id. A list of only unassigned entries is ignored.
-                if (scadenzeEDI.Aperture.Where(a => a.TipoAnagrafica != TipoAnagraficaOperativa.Nessuno && a.IdAnagrafica != 0).Count() != 0)
+                if (scadenzeEDI.Aperture.Where(a => a.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna && a.IdAnagrafica != 0).Count() != 0)
                 {
                     this.ScadenzeApertura = scadenzeEDI.Aperture;
                     this.TipoScadenzaCollegata = TipoRata.Apertura;

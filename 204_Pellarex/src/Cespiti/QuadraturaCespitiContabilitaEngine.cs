@@ -78,7 +78,7 @@ namespace Pellarex.Cespiti
                                                         selContoDestinazione: string.Empty,
                                                         selLibero: String.Empty,
                                                         selStatiConto: String.Empty,
-                                                        tipoAnagrafica: TipoAnagraficaOperativa.Entrambe,
+                                                        tipoAnagrafica: TipoAnagraficaOperativa.ClienteFornitore,
                                                         idCosto: 0,
                                                         dataIniPeriodo: esAnalisi.DataInizio,
                                                         dataFinePeriodo: esAnalisi.DataFine,

@@ -860,7 +860,7 @@ namespace Pellarex.ContabilitaCespiti
             }
             // Entry headers are filled only after the rows are built. The entry dates read here
             // are whatever the entity holds at this moment.
-            rigaContabile.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, rigaContabile.CodiceConto, TipoAnagraficaOperativa.AnagraficaGenerica, 0, primaNotaEntity.DataCompetenzaContabile, primaNotaEntity.DataRegistrazione));
+            rigaContabile.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, rigaContabile.CodiceConto, TipoAnagraficaOperativa.Generica, 0, primaNotaEntity.DataCompetenzaContabile, primaNotaEntity.DataRegistrazione));
             // The comment stays within 50 characters. A merged row gets "Quota "/"Fondo " plus the
             // category. An asset code longer than 50 characters is cut to 50 with no prefix. A
             // code of 45 to 50 characters becomes the 6-character prefix plus its first 44
@@ -989,7 +989,7 @@ namespace Pellarex.ContabilitaCespiti
                 {
                     mContoToPianoDeiConti.Add(contoQuota, AlbeTorCommon.GetPianoDeiConti(AlbeTor, contoQuota));
                 }
-                if (primaNotaEntity.Impostazioni.TipoPianoContiAnalitica == TipoContoAnalitico.Generico
+                if (primaNotaEntity.Impostazioni.TipoPianoContiAnalitica == TipoContoAnalitico.Sincronizza_trasparente
                     && primaNotaEntity.Impostazioni.ForzaContoAnaliticoSeNonValorizzatoCdc
                     && mContoToPianoDeiConti[contoQuota].IsContoAnaliticoCDC)
                 {
@@ -1053,7 +1053,7 @@ namespace Pellarex.ContabilitaCespiti
                 {
                     mContoToPianoDeiConti.Add(contoQuota, AlbeTorCommon.GetPianoDeiConti(AlbeTor, contoQuota));
                 }
-                if (primaNotaEntity.Impostazioni.TipoPianoContiAnalitica == TipoContoAnalitico.Generico
+                if (primaNotaEntity.Impostazioni.TipoPianoContiAnalitica == TipoContoAnalitico.Sincronizza_trasparente
                     && primaNotaEntity.Impostazioni.ForzaContoAnaliticoSeNonValorizzatoCom
                     && mContoToPianoDeiConti[contoQuota].IsContoAnaliticoCOM)
                 {
@@ -1146,7 +1146,7 @@ namespace Pellarex.ContabilitaCespiti
                 {
                     mContoToPianoDeiConti.Add(testa.CodContoContabile, AlbeTorCommon.GetPianoDeiConti(AlbeTor, testa.CodContoContabile));
                 }
-                if (tipoPianoConti == TipoContoAnalitico.Generico
+                if (tipoPianoConti == TipoContoAnalitico.Sincronizza_trasparente
                     && forzaContoContabile
                     && mContoToPianoDeiConti[testa.CodContoContabile].IsContoAnaliticoCDC)
                 {

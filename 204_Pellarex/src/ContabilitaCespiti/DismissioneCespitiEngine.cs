@@ -1005,7 +1005,7 @@ namespace Pellarex.ContabilitaCespiti
 
             riga.TipoRiga = TipoRigaPrimaNota.Contabile;
             riga.CodiceConto = codiceConto;
-            riga.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, riga.CodiceConto, Enum.TipoAnagraficaOperativa.None, 0, primaNotaEntity.DataCompetenzaContabile, primaNotaEntity.DataRegistrazione));
+            riga.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(AlbeTor, riga.CodiceConto, Enum.TipoAnagraficaOperativa.Nessuna, 0, primaNotaEntity.DataCompetenzaContabile, primaNotaEntity.DataRegistrazione));
             riga.CodiceDivisa = CurrentUserContext.DivisaBase(UserContext.Current);
             riga.Fixing = decimal.One;
             riga.Commento = commento;
@@ -1083,7 +1083,7 @@ namespace Pellarex.ContabilitaCespiti
                 var sezioneBilancio = mContoToPianoDeiConti[t.CodContoContabile].SezioneBilancio;
                 // An account open to both sections takes its section from the sign of Dare minus
                 // Avere on this line.
-                if (sezioneBilancio == SezioneBilancio.Entrambe)
+                if (sezioneBilancio == SezioneBilancio.Ambo)
                 {
                     sezioneBilancio = UtilityGestionale.GetSezioneBilancio(Enum.TipoRegistro.Chiuso, Enum.Segno.Avere,
                     importoDareVB - importoAvereVB);
@@ -1092,10 +1092,10 @@ namespace Pellarex.ContabilitaCespiti
                 // they are negated when any condition holds. In a Dare section they are kept only
                 // for an Avere-only line under a Ricavo model. In an Avere section they are kept
                 // only for a Dare-only line under a Costo model.
-                if ((sezioneBilancio == SezioneBilancio.Dare && importoDareVB != decimal.Zero) ||
-                    (sezioneBilancio == SezioneBilancio.Avere && importoAvereVB != decimal.Zero) ||
-                    (sezioneBilancio == SezioneBilancio.Dare && t.TipoRipartizione != Enum.TipoRipartoAnalitico.Ricavo) ||
-                    (sezioneBilancio != SezioneBilancio.Dare && t.TipoRipartizione != Enum.TipoRipartoAnalitico.Costo))
+                if ((sezioneBilancio == SezioneBilancio.Attivo && importoDareVB != decimal.Zero) ||
+                    (sezioneBilancio == SezioneBilancio.Passivo && importoAvereVB != decimal.Zero) ||
+                    (sezioneBilancio == SezioneBilancio.Attivo && t.TipoRipartizione != Enum.TipoRipartoAnalitico.Ricavo) ||
+                    (sezioneBilancio != SezioneBilancio.Attivo && t.TipoRipartizione != Enum.TipoRipartoAnalitico.Costo))
                 {
                     t.TotaleImportoVB *= -1;
                     t.MovimentoVB *= -1;
@@ -1130,7 +1130,7 @@ namespace Pellarex.ContabilitaCespiti
             // The accounting account stands in for a missing analytic account only when the
             // analytic plan is Analitico, forcing is enabled and the account is flagged for cost
             // centres.
-            if (string.IsNullOrWhiteSpace(riga.ContoAnalitico) && tipoPianoConti == Enum.TipoContoAnalitico.Analitico && forzaContoContabile
+            if (string.IsNullOrWhiteSpace(riga.ContoAnalitico) && tipoPianoConti == Enum.TipoContoAnalitico.Sincronizza_trasparente && forzaContoContabile
                 && mContoToPianoDeiConti[testa.CodContoContabile].IsContoAnaliticoCDC) riga.ContoAnalitico = testa.CodContoContabile;
             // A zero percentage counts as 100. Example: MovimentoVB of -1000 at 30% gives -300.
             riga.Percentuale = (percentuale == decimal.Zero ? new decimal(100) : percentuale);
@@ -1185,13 +1185,13 @@ namespace Pellarex.ContabilitaCespiti
 
             // I costi vanno trattati in maniera assoluta a prescindere del segno di importoDare o di importoAvere
             decimal totale = decimal.Zero;
-            if (sezioneBilancio == SezioneBilancio.Entrambe)
+            if (sezioneBilancio == SezioneBilancio.Ambo)
             {
                 sezioneBilancio = UtilityGestionale.GetSezioneBilancio(Enum.TipoRegistro.Chiuso, Enum.Segno.Avere, importoDare - importoAvere);
             }
             // Example: a Dare section with Dare 1000 under a Costo head is negated to -1000 here
             // and back to 1000 below. So CostoVB is 1000 times the causal's Segno.
-            if ((sezioneBilancio == SezioneBilancio.Dare && importoDare != decimal.Zero) || (sezioneBilancio != SezioneBilancio.Dare && importoAvere != decimal.Zero))
+            if ((sezioneBilancio == SezioneBilancio.Attivo && importoDare != decimal.Zero) || (sezioneBilancio != SezioneBilancio.Attivo && importoAvere != decimal.Zero))
             {
                 totale = (importoDare + importoAvere) * -1;
             }
@@ -1199,8 +1199,8 @@ namespace Pellarex.ContabilitaCespiti
             {
                 totale = importoDare + importoAvere;
             }
-            if ((sezioneBilancio == SezioneBilancio.Dare && primaNotaEntity.GetMovimentoAnaliticoCdc().Testa.TipoRipartizione != Enum.TipoRipartoAnalitico.Ricavo) ||
-                    (sezioneBilancio != SezioneBilancio.Dare && primaNotaEntity.GetMovimentoAnaliticoCdc().Testa.TipoRipartizione != Enum.TipoRipartoAnalitico.Costo))
+            if ((sezioneBilancio == SezioneBilancio.Attivo && primaNotaEntity.GetMovimentoAnaliticoCdc().Testa.TipoRipartizione != Enum.TipoRipartoAnalitico.Ricavo) ||
+                    (sezioneBilancio != SezioneBilancio.Attivo && primaNotaEntity.GetMovimentoAnaliticoCdc().Testa.TipoRipartizione != Enum.TipoRipartoAnalitico.Costo))
             {
                 totale *= -1;
             }
@@ -1218,7 +1218,7 @@ namespace Pellarex.ContabilitaCespiti
             if (string.IsNullOrWhiteSpace(r.ContoAnalitico))
             {
                 if (!mContoToPianoDeiConti.ContainsKey(conto)) { mContoToPianoDeiConti.Add(conto, AlbeTorCommon.GetPianoDeiConti(AlbeTor, conto)); }
-                if (primaNotaEntity.Impostazioni.TipoPianoContiAnalitica == Enum.TipoContoAnalitico.Analitico && primaNotaEntity.Impostazioni.ForzaContoAnaliticoSeNonValorizzatoCdc
+                if (primaNotaEntity.Impostazioni.TipoPianoContiAnalitica == Enum.TipoContoAnalitico.Sincronizza_trasparente && primaNotaEntity.Impostazioni.ForzaContoAnaliticoSeNonValorizzatoCdc
                     && mContoToPianoDeiConti[conto].IsContoAnaliticoCDC) r.ContoAnalitico = conto;
             }
             r.DataCompetenza = Entity.DataCompetenza;
@@ -1262,11 +1262,11 @@ namespace Pellarex.ContabilitaCespiti
 
             // I costi vanno trattati in maniera assoluta a prescindere del segno di importoDare o di importoAvere
             decimal totale = decimal.Zero;
-            if (sezioneBilancio == SezioneBilancio.Entrambe)
+            if (sezioneBilancio == SezioneBilancio.Ambo)
             {
                 sezioneBilancio = UtilityGestionale.GetSezioneBilancio(Enum.TipoRegistro.Chiuso, Enum.Segno.Avere, importoDare - importoAvere);
             }
-            if ((sezioneBilancio == SezioneBilancio.Dare && importoDare != decimal.Zero) || (sezioneBilancio != SezioneBilancio.Dare && importoAvere != decimal.Zero))
+            if ((sezioneBilancio == SezioneBilancio.Attivo && importoDare != decimal.Zero) || (sezioneBilancio != SezioneBilancio.Attivo && importoAvere != decimal.Zero))
             {
                 totale = (importoDare + importoAvere) * -1;
             }
@@ -1275,8 +1275,8 @@ namespace Pellarex.ContabilitaCespiti
                 totale = importoDare + importoAvere;
             }
 
-            if ((sezioneBilancio == SezioneBilancio.Dare && primaNotaEntity.GetMovimentoAnaliticoCom().Testa.TipoRipartizione != Enum.TipoRipartoAnalitico.Ricavo) ||
-                    (sezioneBilancio != SezioneBilancio.Dare && primaNotaEntity.GetMovimentoAnaliticoCom().Testa.TipoRipartizione != Enum.TipoRipartoAnalitico.Costo))
+            if ((sezioneBilancio == SezioneBilancio.Attivo && primaNotaEntity.GetMovimentoAnaliticoCom().Testa.TipoRipartizione != Enum.TipoRipartoAnalitico.Ricavo) ||
+                    (sezioneBilancio != SezioneBilancio.Attivo && primaNotaEntity.GetMovimentoAnaliticoCom().Testa.TipoRipartizione != Enum.TipoRipartoAnalitico.Costo))
             {
                 totale *= -1;
             }
@@ -1292,7 +1292,7 @@ namespace Pellarex.ContabilitaCespiti
             if (string.IsNullOrWhiteSpace(r.ContoAnalitico))
             {
                 if (!mContoToPianoDeiConti.ContainsKey(conto)) { mContoToPianoDeiConti.Add(conto, AlbeTorCommon.GetPianoDeiConti(AlbeTor, conto)); }
-                if (primaNotaEntity.Impostazioni.TipoPianoContiAnalitica == Enum.TipoContoAnalitico.Analitico && primaNotaEntity.Impostazioni.ForzaContoAnaliticoSeNonValorizzatoCom
+                if (primaNotaEntity.Impostazioni.TipoPianoContiAnalitica == Enum.TipoContoAnalitico.Sincronizza_trasparente && primaNotaEntity.Impostazioni.ForzaContoAnaliticoSeNonValorizzatoCom
                     && mContoToPianoDeiConti[conto].IsContoAnaliticoCOM) r.ContoAnalitico = conto;
             }
             r.DataCompetenza = Entity.DataCompetenza;

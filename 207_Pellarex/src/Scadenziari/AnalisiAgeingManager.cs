@@ -257,7 +257,7 @@ namespace Pellarex.Scadenziari
             {
                 case TipologiaAnalisi.Attivo:
                     {
-                        this.Entity.TipoAnagrafica = TipoAnagraficaOperativa.Clienti;
+                        this.Entity.TipoAnagrafica = TipoAnagraficaOperativa.Cliente;
 
                         // For receivables, the defaults for effects and risk depend on the
                         // Scadenziari module licence. Without it, both are switched off.
@@ -284,7 +284,7 @@ namespace Pellarex.Scadenziari
                         Entity.ConsideraEffetti = ConsideraEffetti.NonConsiderare;
 
 
-                        this.Entity.TipoAnagrafica = TipoAnagraficaOperativa.Fornitori;
+                        this.Entity.TipoAnagrafica = TipoAnagraficaOperativa.Fornitore;
                         this.Entity.CategoriaSoggetto = string.Empty;
                         break;
                     }

@@ -499,7 +499,7 @@ namespace Acme.TimeSheet
 
                 PrezziScontiProdottoRigaDocumento prezziScontiProdottoRigaDocumento = AlbeTorCommon.GetPrezziScontiProdotto(mServerCommand.AlbeTor, string.Empty, Entity.DataDocumento, drArticolo.CodiceProdotto,
                                                             1, drArticolo.UnitaMisuraAcquisto, fattoreConversioneResult.FattoreConversione, Acme.Enum.TipologiaDocumento.Nota_Spesa,
-                                                            Acme.Enum.TipoArticolo.Servizi, Acme.Enum.TipoPrezzoProdotto.PrezzoDocumenti, Acme.Enum.TipoPrezzoLavorazione.Nessuno, 0,
+                                                            Acme.Enum.TipoArticolo.Servizio, Acme.Enum.TipoPrezzoProdotto.PrezzoDocumenti, Acme.Enum.TipoPrezzoLavorazione.Nessuno, 0,
                                                             AlbeTorCommon.GetCambio(mServerCommand.AlbeTor));
 
                 rigaNotaSpesa.ImportoVB = prezziScontiProdottoRigaDocumento.ValoreUnitario;

@@ -310,7 +310,7 @@ namespace Pellarex.Importatore
                     AbilitaQtaDaImportare();
                     break;
                 case "Controparte":
-                    var tipoAnagOperativa = TipoAnagraficaOperativa.None;
+                    var tipoAnagOperativa = TipoAnagraficaOperativa.Nessuna;
                     switch (Entity.Source)
                     {
                         case TipologiaDocumento.OffertaDiVendita:
@@ -342,7 +342,7 @@ namespace Pellarex.Importatore
                     // to end of document when there is no counterpart or no registry. Sources
                     // outside both lists leave the type as None, and supplier order targets keep
                     // the end position fixed in ImpostaForm.
-                    if (tipoAnagOperativa != TipoAnagraficaOperativa.None && Entity.Destination != TipologiaDocumento.OrdineAFornitore)
+                    if (tipoAnagOperativa != TipoAnagraficaOperativa.Nessuna && Entity.Destination != TipologiaDocumento.OrdineAFornitore)
                     {
                         if (Entity.Controparte > 0) {
                             // se è stata selezionata una controparte

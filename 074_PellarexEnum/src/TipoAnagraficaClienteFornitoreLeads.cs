@@ -1,0 +1,47 @@
+namespace Pellarex.Enum
+{
+    /// <summary>
+    /// Kind of subject of a CRM or mailing selection: none, customer, supplier, lead (3, as ATTDocTeste
+    /// stores leads), both, or every subject.
+    /// </summary>
+    public enum TipoAnagraficaClienteFornitoreLeads
+    {
+        Nessuno = 0,
+
+        Cliente = 1,
+
+        Fornitore = 2,
+
+        Lead = 3,
+
+        ClientiFornitori = 4,
+
+        Tutti = 5,
+
+        Banca = 6,
+
+        Agente = 7,
+
+        Generica = 8,
+
+        Attivita = 9,
+
+        Conto = 10,
+
+        ContoPuro = 11,
+
+        Terzista = 12,
+
+        PotenzialiFornitori = 13,
+
+        LeadCliente = 14,
+
+        TuttiClienti = 15,
+
+        TuttiFornitori = 16,
+
+        TuttiClientiFornitori = 17,
+
+        TuttiLeads = 18,
+    }
+}
