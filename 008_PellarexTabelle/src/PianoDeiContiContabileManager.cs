@@ -1,5 +1,6 @@
 using System;
 using Pellarex.Enum;
+using SezioneBilancioEnum = Pellarex.Enum.SezioneBilancio;
 using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;
@@ -229,7 +230,7 @@ namespace Pellarex.Tabelle
             // first so a Mastro account has none locked.
             if (Entity.TipoConto != TipoConto.Mastro)
             {
-                SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.NoBilancio);
+                SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.Nessuno);
                 SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.Patrimoniale);
                 SezioneBilancio.ReadonlyValues.Add(SezioneBilancioEnum.Economico);
 

@@ -2,7 +2,6 @@ using Pellarex.Enum;
 using Pellarex.EstroAF;
 using System;
 using System.Runtime.Serialization;
-using static Pellarex.Enum.CRMEnums;
 
 namespace Pellarex.Common
 {

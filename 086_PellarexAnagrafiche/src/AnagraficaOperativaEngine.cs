@@ -95,7 +95,7 @@ namespace Pellarex.Anagrafiche
             // A freshly read or templated record gets a new Id. A record read by key keeps its
             // stored one.
             Entity.Id = Guid.NewGuid().ToString();
-            Entity.AltriDati.PosizioneNote = PosizioneNote.DOCUMENTO;
+            Entity.AltriDati.PosizioneNote = TipoPosizioneNote.Documento;
 
             ImpostaParametriAnticipay();
 

@@ -962,10 +962,10 @@ namespace Pellarex.Anagrafiche
         /// Enum inequality compares the underlying integers. A cast integer with no named member is
         /// accepted, stored and notified like any other value.
         /// </summary>
-        private PosizioneNote mPosizioneNote;
+        private TipoPosizioneNote mPosizioneNote;
         [DataMember]
         [Column(Name = "PosizioneNote")]
-        public PosizioneNote PosizioneNote
+        public TipoPosizioneNote PosizioneNote
         {
             get { return this.mPosizioneNote; }
             set

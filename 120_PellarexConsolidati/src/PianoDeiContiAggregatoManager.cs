@@ -1,5 +1,6 @@
 using Pellarex.Common;
 using Pellarex.Enum;
+using SezioneBilancioEnum = Pellarex.Enum.SezioneBilancioAggregato;
 using Pellarex.EstroAF;
 using System;
 using System.Collections.Generic;

@@ -134,7 +134,7 @@ namespace Pellarex.Analitica
                 }
 
                 // MenoSpecificato counts as no periodicity chosen.
-                if (this.Periodicita == PeriodicitaBudgetCdc.MenoSpecificato)
+                if (this.Periodicita == PeriodicitaBudgetCdc.Nessuna)
                 {
                     messageList.Add(new MessageItem("Inserire una periodicità", -1, nameof(this.Periodicita), MessageType.Error));
                 }

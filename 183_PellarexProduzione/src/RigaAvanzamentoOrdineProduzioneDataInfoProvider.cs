@@ -6,7 +6,6 @@ using Pellarex.EstroAF.Factories;
 using Pellarex.Common;
 using Pellarex.Magazzino;
 using Pellarex.Enum;
-using Es = Pellarex.Enum.Semaforo;
 
 namespace Pellarex.Produzione
 {

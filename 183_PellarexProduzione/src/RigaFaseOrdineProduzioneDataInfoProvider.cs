@@ -5,7 +5,6 @@ using Pellarex.Common;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Magazzino;
 using Pellarex.Enum;
-using Es = Pellarex.Enum.Semaforo;
 using Pellarex.Qualita;
 
 namespace Pellarex.Produzione

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static Pellarex.Enum.BaseEnum;
 
 namespace Pellarex.Operativi
 {
