@@ -380,8 +380,8 @@ namespace Pellarex.Contabilita
         protected override AbstractCardEntity ReadFromTemplate(string templateName)
         {
             base.ReadFromTemplate(templateName);
-            Entity.OldStatoDocPACollegato = StatoDocumentoPA.DaGenerare;
-            Entity.OldStatoDocumentoPA = StatoDocumentoPA.DaGenerare;
+            Entity.OldStatoDocPACollegato = StatoDocumentoPA.Nessuno;
+            Entity.OldStatoDocumentoPA = StatoDocumentoPA.Nessuno;
             return Entity;
         }
 
@@ -703,7 +703,7 @@ namespace Pellarex.Contabilita
             base.PrepareUpdate();
 
             // Ho fatto delle modifiche: se il documento risultava inviato allora imposto inviato da modifiche
-            if (Entity.StatoDocPA == StatoDocumentoPA.Spedito)
+            if (Entity.StatoDocPA == StatoDocumentoPA.Inviato)
             {
                 Entity.StatoDocPA = StatoDocumentoPA.Inviato_Modifiche;
             }
@@ -1249,8 +1249,8 @@ namespace Pellarex.Contabilita
                     Entity.IdDichiarazione = 0;
                 }
             }
-            Entity.OldStatoDocPACollegato = StatoDocumentoPA.DaGenerare;
-            Entity.OldStatoDocumentoPA = StatoDocumentoPA.DaGenerare;
+            Entity.OldStatoDocPACollegato = StatoDocumentoPA.Nessuno;
+            Entity.OldStatoDocumentoPA = StatoDocumentoPA.Nessuno;
             Entity.OldIdDichiarazione = 0;
             Entity.OldIdDichiarazione2 = 0;
             return Entity;
@@ -3052,7 +3052,7 @@ namespace Pellarex.Contabilita
             base.PrepareUpdatePrimaNota_FatturazioneElettronica();
             if (Entity.Intracomunitario || Entity.ReverseCharge || (Entity.GeneraAutofattura && Entity.IdDocumento != 0))
             {
-                if (Entity.StatoDocPACollegato == StatoDocumentoPA.Spedito)
+                if (Entity.StatoDocPACollegato == StatoDocumentoPA.Inviato)
                 {
                     Entity.StatoDocPACollegato = StatoDocumentoPA.Inviato_Modifiche;
                 }

@@ -86,8 +86,8 @@ namespace Pellarex.Acquisti
             base.ReadFromEntity(entity);
 
             // A copied document starts with no PA state and no recorded previous state.
-            Entity.StatoDocumentoPA = StatoDocumentoPA.DaGenerare;
-            Entity.OldStatoDocumentoPA = StatoDocumentoPA.DaGenerare;
+            Entity.StatoDocumentoPA = StatoDocumentoPA.Nessuno;
+            Entity.OldStatoDocumentoPA = StatoDocumentoPA.Nessuno;
 
             // A new supplier quote request takes its offer status from the issue default of the
             // document properties, not from the source.
@@ -126,7 +126,7 @@ namespace Pellarex.Acquisti
             }
 
             Entity.OldIsSplitPayment = false;
-            Entity.OldStatoDocumentoPA = StatoDocumentoPA.DaGenerare;
+            Entity.OldStatoDocumentoPA = StatoDocumentoPA.Nessuno;
 
             return Entity;
         }
@@ -810,8 +810,8 @@ namespace Pellarex.Acquisti
             PrepareUpdate_MargineGlobale();
 
             // A document marked to send is saved as sent.
-            if (Entity.StatoDocumentoPA == StatoDocumentoPA.DaSpedire)
-                Entity.StatoDocumentoPA = StatoDocumentoPA.Spedito;
+            if (Entity.StatoDocumentoPA == StatoDocumentoPA.DaGenerare)
+                Entity.StatoDocumentoPA = StatoDocumentoPA.Inviato;
         }
 
         protected override void Update(DataDB db)

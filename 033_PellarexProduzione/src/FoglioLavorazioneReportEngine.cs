@@ -66,40 +66,40 @@ namespace Pellarex.Produzione
             // The three-state default covers the two combinations none of the branches below
             // match: all three flags set and no flag set. For example, with all flags false the
             // filter still allows all three states.
-            int[] statiRange = { (int)StatoFaseDocumento.DaIniziare, (int)StatoFaseDocumento.InCorso, (int)StatoFaseDocumento.Terminata };
+            int[] statiRange = { (int)StatoFaseProduzione.NonIniziata, (int)StatoFaseProduzione.Avviata, (int)StatoFaseProduzione.Chiusa };
 
             // Each branch matches one exact combination of the three flags, so at most one of them
             // replaces the default.
             if (Entity.DaIniziare && Entity.InCorso && !Entity.Terminata)
             {
-                statiRange = new int[2] { (int)StatoFaseDocumento.DaIniziare, (int)StatoFaseDocumento.InCorso };
+                statiRange = new int[2] { (int)StatoFaseProduzione.NonIniziata, (int)StatoFaseProduzione.Avviata };
             }
 
             if (Entity.DaIniziare && !Entity.InCorso && Entity.Terminata)
             {
                 // da iniziare and terminata
-                statiRange = new int[2] { (int)StatoFaseDocumento.DaIniziare, (int)StatoFaseDocumento.Terminata };
+                statiRange = new int[2] { (int)StatoFaseProduzione.NonIniziata, (int)StatoFaseProduzione.Chiusa };
 
             }
 
             if (!Entity.DaIniziare && Entity.InCorso && Entity.Terminata)
             {
-                statiRange = new int[2] { (int)StatoFaseDocumento.InCorso, (int)StatoFaseDocumento.Terminata };
+                statiRange = new int[2] { (int)StatoFaseProduzione.Avviata, (int)StatoFaseProduzione.Chiusa };
             }
 
             if (Entity.DaIniziare && !Entity.InCorso && !Entity.Terminata)
             {
-                statiRange = new int[1] { (int)StatoFaseDocumento.DaIniziare };
+                statiRange = new int[1] { (int)StatoFaseProduzione.NonIniziata };
             }
 
             if (!Entity.DaIniziare && Entity.InCorso && !Entity.Terminata)
             {
-                statiRange = new int[1] { (int)StatoFaseDocumento.InCorso };
+                statiRange = new int[1] { (int)StatoFaseProduzione.Avviata };
             }
 
             if (!Entity.DaIniziare && !Entity.InCorso && Entity.Terminata)
             {
-                statiRange = new int[1] { (int)StatoFaseDocumento.Terminata };
+                statiRange = new int[1] { (int)StatoFaseProduzione.Chiusa };
             }
 
             parameters.Add(new DataParameter("Stato", "Stato", "PRDDocFasi", (int)DataType.Int, (int)Operator.In, statiRange));

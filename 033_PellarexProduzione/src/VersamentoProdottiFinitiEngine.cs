@@ -74,7 +74,7 @@ namespace Pellarex.Produzione
 
             Entity.RigaMasterModificata = new ProprietaRigaMasterModificata();
             // The analytic split starts with the enum's no-value member.
-            Entity.TipoRipartoCausaleAnalitica = (TipoRipartoAnalitico)Enum.ENUM.NessunValore;
+            Entity.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Nessuno;
 
             // The production order filter starts enabled on a new read.
             Entity.OrdiniProduzioneFiltro = true;

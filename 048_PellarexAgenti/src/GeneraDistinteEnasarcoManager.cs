@@ -171,29 +171,29 @@ namespace Pellarex.Agenti
         private void SetPeriodo()
         {
             this.Periodo.HiddenValues.Clear();
-            this.Periodo.HiddenValues.Add((int)Enum.Periodo.Anno);
+            this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.NonValido);
 
             switch (this.Entity.Periodicita)
             {
                 case Enum.TipoPeriodicitaBlackList.Trimestrale:
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Primo_Mese);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Secondo_Mese);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Terzo_Mese);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Quarto_Mese);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.PrimoTrimestre);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.SecondoTrimestre);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.TerzoTrimestre);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.QuartoTrimestre);
                     break;
                 case Enum.TipoPeriodicitaBlackList.Bimestrale:
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Gennaio);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Febbraio);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Marzo);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Aprile);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Maggio);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Giugno);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Luglio);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Agosto);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Settembre);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Ottobre);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Novembre);
-                    this.Periodo.HiddenValues.Add((int)Enum.Periodo.Dicembre);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.Gennaio);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.Febbraio);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.Marzo);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.Aprile);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.Maggio);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.Giugno);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.Luglio);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.Agosto);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.Settembre);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.Ottobre);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.Novembre);
+                    this.Periodo.HiddenValues.Add((int)Enum.TipoDecodificaPeriodo.Dicembre);
                     break;
             }
         }

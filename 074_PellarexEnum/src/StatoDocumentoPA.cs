@@ -1,34 +1,37 @@
 namespace Pellarex.Enum
 {
     /// <summary>
-    /// State of a document in the electronic-invoice queue. The stored values follow the SQL of
-    /// TelematicoDigitale (1 ready to send, 2 set aside, 3 sent); the English names of the prime-note
-    /// card are the same states in the same checks.
+    /// State of a document in the electronic-invoice queue, numbered as Pellarex.Servizi.StatoDocumento
+    /// and as the SQL of TelematicoDigitale reads it (1 generated, 2 to regenerate, 3 sent). The three
+    /// copies of the state-change check (sales card, prime-note card, purchase card) name the same
+    /// states in the same places. Nessuno (-1) is a document outside the queue.
     /// </summary>
     public enum StatoDocumentoPA
     {
+        Nessuno = -1,
+
         DaGenerare = 0,
 
-        DaSpedire = 1,
+        Generato = 1,
 
-        Escluso = 2,
+        DaRigenerare = 2,
 
-        Spedito = 3,
+        Inviato = 3,
 
-        Validato = 4,
+        Consegnato = 4,
 
-        Consegnato = 5,
+        MancataConsegna = 5,
 
-        NonConsegnabile = 6,
+        Scartato = 6,
 
-        NonRicevibile = 7,
+        Rifiutato = 7,
 
-        Rifiutato = 8,
+        Escluso = 9,
 
-        FatturaAccettata = 9,
+        FatturaAccettata = 10,
 
-        Inviato_Modifiche = 10,
+        Inviato_Modifiche = 11,
 
-        InvioProgrammato = 11,
+        InvioProgrammato = 12,
     }
 }

@@ -234,22 +234,22 @@ namespace Pellarex.Vendite {
             if (Entity.EntityState != CardEntityState.BrandNew) {
                 switch (Entity.CodaPA.OldStatoDocumentoPA) {
                     case StatoDocumentoPA.DaGenerare:
-                    case StatoDocumentoPA.DaSpedire:
+                    case StatoDocumentoPA.DaRigenerare:
                         if (Entity.CodaPA.StatoDocumentoPA != StatoDocumentoPA.Escluso) {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile è Escluso", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;
                         }
                         break;
-                    case StatoDocumentoPA.Spedito:
-                        if (Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaGenerare || Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaSpedire) {
+                    case StatoDocumentoPA.Generato:
+                        if (Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaGenerare || Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaRigenerare) {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Escluso, Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;
                         }
                         break;
-                    case StatoDocumentoPA.Validato:
-                        if (Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaGenerare || Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaSpedire || Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.Spedito || Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.Escluso) {
+                    case StatoDocumentoPA.Scartato:
+                        if (Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaGenerare || Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaRigenerare || Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.Generato || Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.Escluso) {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;
@@ -260,7 +260,7 @@ namespace Pellarex.Vendite {
                         ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                         Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;
                         break;
-                    case StatoDocumentoPA.NonConsegnabile:
+                    case StatoDocumentoPA.MancataConsegna:
                         // For B2B customers NonConsegnabile can be changed to any status. Only
                         // other customers are limited to Consegnato or Rifiutato.
                         if (Entity.Impostazioni.IsClienteB2B == false) {
@@ -271,9 +271,9 @@ namespace Pellarex.Vendite {
                             }
                         }
                         break;
-                    case StatoDocumentoPA.NonRicevibile:
+                    case StatoDocumentoPA.Inviato:
                         // From NonRicevibile, only Consegnato or NonConsegnabile is accepted.
-                        if (Entity.CodaPA.StatoDocumentoPA != StatoDocumentoPA.Consegnato && Entity.CodaPA.StatoDocumentoPA != StatoDocumentoPA.NonConsegnabile) {
+                        if (Entity.CodaPA.StatoDocumentoPA != StatoDocumentoPA.Consegnato && Entity.CodaPA.StatoDocumentoPA != StatoDocumentoPA.MancataConsegna) {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Mancata Consegna", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.CodaPA.StatoDocumentoPA = Entity.CodaPA.OldStatoDocumentoPA;

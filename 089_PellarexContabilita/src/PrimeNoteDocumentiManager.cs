@@ -1405,7 +1405,7 @@ namespace Pellarex.Contabilita
             {
                 return;
             }
-            if (Entity.CausaleEDI.SegnoIVA == SegnoIVA.Inverte)    //inversione riga
+            if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)    //inversione riga
             {
                 return;
             }
@@ -1997,7 +1997,7 @@ namespace Pellarex.Contabilita
                 switch (Entity.OldStatoDocPACollegato)
                 {
                     case Pellarex.Enum.StatoDocumentoPA.DaGenerare:
-                    case Pellarex.Enum.StatoDocumentoPA.DaSpedire:
+                    case Pellarex.Enum.StatoDocumentoPA.DaRigenerare:
                         if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Escluso)
                         {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile è Escluso", -1, "StatoDocPACollegato"));
@@ -2006,16 +2006,16 @@ namespace Pellarex.Contabilita
                             Entity.StatoDocPACollegato = Entity.OldStatoDocPACollegato;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Spedito:
-                        if (Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.DaSpedire)
+                    case Pellarex.Enum.StatoDocumentoPA.Generato:
+                        if (Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.DaRigenerare)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Escluso, Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocPACollegato"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPACollegato = Entity.OldStatoDocPACollegato;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Validato:
-                        if (Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.DaSpedire || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.Spedito || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.Escluso)
+                    case Pellarex.Enum.StatoDocumentoPA.Scartato:
+                        if (Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.DaRigenerare || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.Generato || Entity.StatoDocPACollegato == Pellarex.Enum.StatoDocumentoPA.Escluso)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocPACollegato"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
@@ -2027,7 +2027,7 @@ namespace Pellarex.Contabilita
                         ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                         Entity.StatoDocPACollegato = Entity.OldStatoDocPACollegato;
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.NonConsegnabile:
+                    case Pellarex.Enum.StatoDocumentoPA.MancataConsegna:
                         if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Consegnato && Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Rifiutato)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Rifiutato", -1, "StatoDocPACollegato"));
@@ -2035,8 +2035,8 @@ namespace Pellarex.Contabilita
                             Entity.StatoDocPACollegato = Entity.OldStatoDocPACollegato;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.NonRicevibile:
-                        if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Consegnato && Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.NonConsegnabile)
+                    case Pellarex.Enum.StatoDocumentoPA.Inviato:
+                        if (Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.Consegnato && Entity.StatoDocPACollegato != Pellarex.Enum.StatoDocumentoPA.MancataConsegna)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Mancata Consegna", -1, "StatoDocPACollegato"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
@@ -2076,7 +2076,7 @@ namespace Pellarex.Contabilita
                 switch (Entity.OldStatoDocumentoPA)
                 {
                     case Pellarex.Enum.StatoDocumentoPA.DaGenerare:
-                    case Pellarex.Enum.StatoDocumentoPA.DaSpedire:
+                    case Pellarex.Enum.StatoDocumentoPA.DaRigenerare:
                         if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Escluso)
                         {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile è Escluso", -1, "StatoDocumentoPA"));
@@ -2084,16 +2084,16 @@ namespace Pellarex.Contabilita
                             Entity.StatoDocPA = Entity.OldStatoDocumentoPA;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Spedito:
-                        if (Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.DaSpedire)
+                    case Pellarex.Enum.StatoDocumentoPA.Generato:
+                        if (Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.DaRigenerare)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Escluso, Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                             Entity.StatoDocPA = Entity.OldStatoDocumentoPA;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.Validato:
-                        if (Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.DaSpedire || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.Spedito || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.Escluso)
+                    case Pellarex.Enum.StatoDocumentoPA.Scartato:
+                        if (Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.DaGenerare || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.DaRigenerare || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.Generato || Entity.StatoDocPA == Pellarex.Enum.StatoDocumentoPA.Escluso)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
@@ -2105,7 +2105,7 @@ namespace Pellarex.Contabilita
                         ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
                         Entity.StatoDocPA = Entity.OldStatoDocumentoPA;
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.NonConsegnabile:
+                    case Pellarex.Enum.StatoDocumentoPA.MancataConsegna:
                         if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Consegnato && Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Rifiutato)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Rifiutato", -1, "StatoDocumentoPA"));
@@ -2113,8 +2113,8 @@ namespace Pellarex.Contabilita
                             Entity.StatoDocPA = Entity.OldStatoDocumentoPA;
                         }
                         break;
-                    case Pellarex.Enum.StatoDocumentoPA.NonRicevibile:
-                        if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Consegnato && Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.NonConsegnabile)
+                    case Pellarex.Enum.StatoDocumentoPA.Inviato:
+                        if (Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.Consegnato && Entity.StatoDocPA != Pellarex.Enum.StatoDocumentoPA.MancataConsegna)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Mancata Consegna", -1, "StatoDocumentoPA"));
                             ClientCommand.ShowUserMessage(new TextItem("Attenzione"), messageList);
@@ -2350,7 +2350,7 @@ namespace Pellarex.Contabilita
                             // Fiscal-benefit type is set only on sales or corrispettivi, and not
                             // when the causale inverts VAT. It applies to excluded or exempt
                             // rates; every other rate gets Non_Gestito.
-                            if (Entity.FiscalitaAgevolata && Entity.CausaleEDI.SegnoIVA != SegnoIVA.Inverte)   //gestisce riga invertita
+                            if (Entity.FiscalitaAgevolata && Entity.CausaleEDI.SegnoIVA != Segno.Negativo)   //gestisce riga invertita
                             {
                                 if (Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaVendite || Entity.CausaleEDI.TipoRegistro == TipoRegistro.RegistroIvaCorrispettivi)
                                 {
@@ -2531,7 +2531,7 @@ namespace Pellarex.Contabilita
                 case "CMInserisciCespite":
                     // Assets can be entered only from a current row of a provisional purchase
                     // entry without VAT inversion, on an account linked to assets.
-                    if (riga == null || Entity.CausaleEDI.SegnoIVA == Pellarex.Enum.SegnoIVA.Inverte)
+                    if (riga == null || Entity.CausaleEDI.SegnoIVA == Pellarex.Enum.Segno.Negativo)
                     {
                         return false;
                     }

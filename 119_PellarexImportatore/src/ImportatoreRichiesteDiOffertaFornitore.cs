@@ -44,9 +44,9 @@ namespace Pellarex.Importatore
             // are confirmed, awaiting and partially confirmed.
             if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.ACQUISTI_APPROVAZIONE_ORDINI))
             {
-                buffWhere[2].Append("AND (StatoAutorizzazione = " + (short)StatoOrdineAutorizzazione.CONFERMATO + " ");
-                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoOrdineAutorizzazione.IN_ATTESA + " ");
-                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoOrdineAutorizzazione.PARZIALMENTE_CONFERMATO + ") ");
+                buffWhere[2].Append("AND (StatoAutorizzazione = " + (short)StatoAutorizzazione.Autorizzato + " ");
+                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoAutorizzazione.DaAutorizzare + " ");
+                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoAutorizzazione.AutorizzatoParziale + ") ");
             }
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
@@ -109,9 +109,9 @@ namespace Pellarex.Importatore
             // headers are filtered alike.
             if (EstroAF.LicenseHelper.IsEnabled(Enum.ModuliGestionali.ACQUISTI_APPROVAZIONE_ORDINI))
             {
-                buffWhere[2].Append("AND (StatoAutorizzazione = " + (short)StatoOrdineAutorizzazione.CONFERMATO + " ");
-                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoOrdineAutorizzazione.IN_ATTESA + " ");
-                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoOrdineAutorizzazione.PARZIALMENTE_CONFERMATO + ") ");
+                buffWhere[2].Append("AND (StatoAutorizzazione = " + (short)StatoAutorizzazione.Autorizzato + " ");
+                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoAutorizzazione.DaAutorizzare + " ");
+                buffWhere[2].Append("OR StatoAutorizzazione = " + (short)StatoAutorizzazione.AutorizzatoParziale + ") ");
             }
 
             // The effective date is the line's DataPresConsegna, or else its

@@ -1173,7 +1173,7 @@ namespace Pellarex.Scadenziario
         {
             foreach (RigaScadenza ScadenzaChiusura in chiusure.Where(a => a.IdDistinta != 0).ToList())
             {
-                int numCollegati = ReadScadenze(ScadenzaChiusura.LinkApertura, ScadenzaChiusura.RataApertura, TipoInterrogazioneScadenzari.Apertura).Where(a => a.StatoEffetto != StatoEffettoScadenza.Nessuno).Count();
+                int numCollegati = ReadScadenze(ScadenzaChiusura.LinkApertura, ScadenzaChiusura.RataApertura, TipoInterrogazioneScadenzari.Apertura).Where(a => a.StatoEffetto != StatoEffetto.Nessuno).Count();
                 if (numCollegati > 0)
                 {
                     return true;

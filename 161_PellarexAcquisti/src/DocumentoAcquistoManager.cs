@@ -364,7 +364,7 @@ namespace Pellarex.Acquisti
                 {
                     // From DaGenerare or NonGenerato the only accepted value is Escluso.
                     case StatoDocumentoPAEnum.DaGenerare:
-                    case StatoDocumentoPAEnum.DaSpedire:
+                    case StatoDocumentoPAEnum.DaRigenerare:
                         if (Entity.StatoDocumentoPA != StatoDocumentoPAEnum.Escluso)
                         {
                             messageList.Add(new MessageItem("Attenzione, l'unica voce selezionabile è Escluso", -1, "StatoDocumentoPA"));
@@ -373,8 +373,8 @@ namespace Pellarex.Acquisti
                         }
                         break;
                     // From Generato any value is accepted except DaGenerare and NonGenerato.
-                    case StatoDocumentoPAEnum.Spedito:
-                        if (Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaGenerare || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaSpedire)
+                    case StatoDocumentoPAEnum.Generato:
+                        if (Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaGenerare || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaRigenerare)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Escluso, Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocumentoPA"));
                             this.ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messageList);
@@ -383,8 +383,8 @@ namespace Pellarex.Acquisti
                         break;
                     // From Esitato the code rejects DaGenerare, NonGenerato, Generato and Escluso
                     // and accepts everything else.
-                    case StatoDocumentoPAEnum.Validato:
-                        if (Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaGenerare || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaSpedire || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.Spedito || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.Escluso)
+                    case StatoDocumentoPAEnum.Scartato:
+                        if (Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaGenerare || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.DaRigenerare || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.Generato || Entity.StatoDocumentoPA == StatoDocumentoPAEnum.Escluso)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono : Consegnato, Mancata Consegna, Scartato, Rifiutato", -1, "StatoDocumentoPA"));
                             this.ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messageList);
@@ -397,7 +397,7 @@ namespace Pellarex.Acquisti
                         this.ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messageList);
                         Entity.StatoDocumentoPA = Entity.OldStatoDocumentoPA;
                         break;
-                    case StatoDocumentoPAEnum.NonConsegnabile:
+                    case StatoDocumentoPAEnum.MancataConsegna:
                         if (Entity.StatoDocumentoPA != StatoDocumentoPAEnum.Consegnato && Entity.StatoDocumentoPA != StatoDocumentoPAEnum.Rifiutato)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Rifiutato", -1, "StatoDocumentoPA"));
@@ -405,8 +405,8 @@ namespace Pellarex.Acquisti
                             Entity.StatoDocumentoPA = Entity.OldStatoDocumentoPA;
                         }
                         break;
-                    case StatoDocumentoPAEnum.NonRicevibile:
-                        if (Entity.StatoDocumentoPA != StatoDocumentoPAEnum.Consegnato && Entity.StatoDocumentoPA != StatoDocumentoPAEnum.NonConsegnabile)
+                    case StatoDocumentoPAEnum.Inviato:
+                        if (Entity.StatoDocumentoPA != StatoDocumentoPAEnum.Consegnato && Entity.StatoDocumentoPA != StatoDocumentoPAEnum.MancataConsegna)
                         {
                             messageList.Add(new MessageItem("Attenzione, le uniche voci selezionabili manualmente sono Consegnato e Mancata Consegna", -1, "StatoDocumentoPA"));
                             this.ClientCommand.ShowUserMessage(new TextItem("Attenzione", -1), messageList);

@@ -2529,7 +2529,7 @@ namespace Pellarex.Produzione
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR FineValiditaNulla) AND TipoArticolo";
                 arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.GreaterOrEqual, this.Entity.DataDocumento != DBHelper.NullDateValue ? this.Entity.DataDocumento : this.Entity.DataRegistrazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "MAGAnagraficaArticoli", DataType.Date, Operator.Equal, null));
-                arg.Filters.Add(new DataParameter("TipoArticolo", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, (int)TipoArticoloMagazzino.Lavorazione));
+                arg.Filters.Add(new DataParameter("TipoArticolo", "TipoArticolo", "MAGAnagraficaArticoli", DataType.Integer, Operator.Equal, (int)TipoArticolo.Lavorazione));
             }
         }
 

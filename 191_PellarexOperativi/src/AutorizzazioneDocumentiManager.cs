@@ -392,8 +392,8 @@ namespace Pellarex.Operativi
             private void TipoDocumento_BrowserFilter(BrowserFilterArg arg)
             {
                 List<int> famiglieDocumenti = new List<int>();
-                famiglieDocumenti.Add((int)Pellarex.Enum.FamigliaDocumento.Vendite);
-                famiglieDocumenti.Add((int)Pellarex.Enum.FamigliaDocumento.Acquisti);
+                famiglieDocumenti.Add((int)Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo);
+                famiglieDocumenti.Add((int)Pellarex.Enum.TipoFamigliaDocumento.CicloPassivo);
                 // The type lookup lists only the sales and purchase families, which match the
                 // families mapped in OnDataChanged.
                 arg.Filters.Add(new DataParameter("Famiglia", "Famiglia", "STDTipologieDocumento", DataType.Int, Operator.IsOneOf, famiglieDocumenti.ToArray()));

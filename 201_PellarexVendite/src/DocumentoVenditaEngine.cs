@@ -112,7 +112,7 @@ namespace Pellarex.Vendite
 
             // A copy always starts with the e-invoicing state Invio. OldStatoDocumentoPA is set to
             // the same value further down, so the copy shows no state change.
-            this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.DaSpedire;
+            this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.Nessuno;
             // An offer is always an OffertaDiVenditaEntity, so the cast does not produce null.
             if (this.Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
             {
@@ -136,7 +136,7 @@ namespace Pellarex.Vendite
             // A copy is never treated as having been split payment, so the warning about the
             // linked giroconto does not apply to it.
             this.Entity.OldIsSplitPayment = false;
-            this.Entity.CodaPA.OldStatoDocumentoPA = StatoDocumentoPA.DaSpedire;
+            this.Entity.CodaPA.OldStatoDocumentoPA = StatoDocumentoPA.Nessuno;
 
             Pellarex.Common.ParametriAziendaMagazzino parametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             this.Entity.CodaDocumento.GenerazioneArticoliSeparatore1 = parametriAziendaMagazzino.GenerazioneArticoliSeparatore1;
@@ -190,7 +190,7 @@ namespace Pellarex.Vendite
             }
 
             this.Entity.OldIsSplitPayment = false;
-            this.Entity.CodaPA.OldStatoDocumentoPA = StatoDocumentoPA.DaSpedire;
+            this.Entity.CodaPA.OldStatoDocumentoPA = StatoDocumentoPA.Nessuno;
 
             Pellarex.Common.ParametriAziendaMagazzino parametriAziendaMagazzino = Pellarex.Common.AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
             this.Entity.CodaDocumento.GenerazioneArticoliSeparatore1 = parametriAziendaMagazzino.GenerazioneArticoliSeparatore1;
@@ -519,9 +519,9 @@ namespace Pellarex.Vendite
 
             // A document still in state Nuovo is moved to DaInviare when saved. Other e-invoicing
             // states are kept.
-            if (this.Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.DaGenerare)
+            if (this.Entity.CodaPA.StatoDocumentoPA == StatoDocumentoPA.Nessuno)
             {
-                this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.DaSpedire;
+                this.Entity.CodaPA.StatoDocumentoPA = StatoDocumentoPA.DaGenerare;
             }
 
             if (this.Entity.TipoDocumento == TipologiaDocumento.Fattura || this.Entity.TipoDocumento == TipologiaDocumento.DocumentoDiTrasporto)

@@ -658,7 +658,7 @@ namespace Pellarex.Servizi
         private WSResult AggiornaInfoDocumentoInviato(string azienda, int anno, string pathFolderInviati, string iDDoc, string xmlFileName, string xmlContent, bool autofattura)
         {
             DataParameters dp = new DataParameters();
-            dp.Add(new DataParameter("stato", DataType.Int32, (int)StatoDocumentoPA.Spedito));
+            dp.Add(new DataParameter("stato", DataType.Int32, (int)StatoDocumentoPA.Inviato));
             dp.Add(new DataParameter("anno", DataType.Int32, anno));
             dp.Add(new DataParameter("idDocList", DataType.String, iDDoc));
             dp.Add(new DataParameter("pathFolderInviati", DataType.String, pathFolderInviati));
@@ -1143,7 +1143,7 @@ namespace Pellarex.Servizi
                     }
                 }
 
-                if (datiDoc == null || datiDoc.StatoDocumento != StatoDocumentoPA.Spedito)
+                if (datiDoc == null || datiDoc.StatoDocumento != StatoDocumentoPA.Inviato)
                 {
                     return new WSResult("");
                 }
@@ -1390,12 +1390,12 @@ namespace Pellarex.Servizi
                     }
                     break;
                 case "NS":
-                    return (int)StatoDocumentoPA.NonRicevibile;
+                    return (int)StatoDocumentoPA.Scartato;
                 case "AT":
                 case "MC":
-                    return (int)StatoDocumentoPA.NonConsegnabile;
+                    return (int)StatoDocumentoPA.MancataConsegna;
                 default:
-                    return (int)StatoDocumentoPA.Spedito;
+                    return (int)StatoDocumentoPA.Inviato;
             }
 
             if (esitoRicevutaPA == "EC01" || esitoRicevutaPA == "DT")
