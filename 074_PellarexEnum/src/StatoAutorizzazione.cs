@@ -1,7 +1,11 @@
 namespace Pellarex.Enum
 {
     /// <summary>
-    /// Authorisation state of a document or of one of its authorisation rows; Vuoto (0) needs none.
+    /// Authorisation state of a document or of one of its authorisation rows. Vuoto (0) is not yet
+    /// worked out (a row still waiting, as the SQL of the authorisation chain reads 0); DaAutorizzare
+    /// is 1 (a payment batch in that state gets no file); NonAutorizzato is a document that needs no
+    /// authorisation (below the threshold, no class); Autorizzato is 3, as the chain reads a row that
+    /// has authorised.
     /// </summary>
     public enum StatoAutorizzazione
     {
@@ -9,22 +13,24 @@ namespace Pellarex.Enum
 
         DaAutorizzare = 1,
 
-        Autorizzato = 2,
+        NonAutorizzato = 2,
 
-        NonAutorizzato = 3,
+        Autorizzato = 3,
 
         AutorizzatoParziale = 4,
 
-        Bozza = 5,
+        Rifiutato = 5,
 
-        Chiuso = 6,
+        Bozza = 6,
 
-        Inviato = 7,
+        Chiuso = 7,
 
-        Stampato = 8,
+        Inviato = 8,
 
-        InSospeso = 9,
+        Stampato = 9,
 
-        Aperto = 10,
+        InSospeso = 10,
+
+        Aperto = 11,
     }
 }

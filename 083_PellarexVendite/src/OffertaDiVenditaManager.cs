@@ -352,7 +352,7 @@ namespace Pellarex.Vendite
                     // converted.
                     if (this.Entity.StatoAutorizzazione == StatoAutorizzazione.Inviato ||
                         this.Entity.StatoAutorizzazione == StatoAutorizzazione.Chiuso ||
-                        this.Entity.StatoAutorizzazione == StatoAutorizzazione.NonAutorizzato)
+                        this.Entity.StatoAutorizzazione == StatoAutorizzazione.Rifiutato)
                     {
                         return false;
                     }

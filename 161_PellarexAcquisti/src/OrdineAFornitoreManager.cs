@@ -126,7 +126,7 @@ namespace Pellarex.Acquisti
                         Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.InTrasformazione).Count() > 0 ||
                         ( LicenseHelper.IsEnabled(ModuliGestionali.GestionePianificatore) && 
                             Entity.StatoAutorizzazione != StatoAutorizzazione.Autorizzato && 
-                            Entity.StatoAutorizzazione != StatoAutorizzazione.Vuoto) ) return false;
+                            Entity.StatoAutorizzazione != StatoAutorizzazione.NonAutorizzato) ) return false;
                     // Once these checks pass the action is allowed, and base.OnAllowAction is not
                     // consulted for these two actions.
                     break;

@@ -120,7 +120,7 @@ namespace Pellarex.Acquisti
                     // Transformation is refused while authorization is pending, rejected or
                     // awaiting signature. It is also refused while the document is new or has
                     // unsaved changes, so it always works from the saved document.
-                    if (this.Entity.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || this.Entity.StatoAutorizzazione == StatoAutorizzazione.NonAutorizzato || this.Entity.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || this.Entity.EntityState == CardEntityState.New || this.Entity.EntityState == CardEntityState.Changed) return false;
+                    if (this.Entity.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || this.Entity.StatoAutorizzazione == StatoAutorizzazione.Rifiutato || this.Entity.StatoAutorizzazione == StatoAutorizzazione.DaAutorizzare || this.Entity.EntityState == CardEntityState.New || this.Entity.EntityState == CardEntityState.Changed) return false;
                    else
                     {
                        return true;

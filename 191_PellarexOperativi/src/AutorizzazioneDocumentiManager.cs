@@ -84,7 +84,7 @@ namespace Pellarex.Operativi
                 // picked there.
                 Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.AutorizzatoParziale);
                 Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.Autorizzato);
-                Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.NonAutorizzato);
+                Righe_StatoAutorizzazioni.HiddenValues.Add((int)StatoAutorizzazione.Rifiutato);
 
 
             }
