@@ -156,7 +156,7 @@ namespace Pellarex.Tabelle
                             || Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineLavorazione
                             || Entity.TipoDocumentoOrigine == TipologiaDocumento.Intervento
                             || Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicDaCliente
-                            || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrino
+                            || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrini
                             || Entity.TipoDocumentoDestinazione == TipologiaDocumento.PackingList
                             || Entity.TipoDocumentoOrigine == TipologiaDocumento.PackingList
                             || Entity.TipoDocumentoDestinazione == TipologiaDocumento.Intervento
@@ -167,7 +167,7 @@ namespace Pellarex.Tabelle
                             // OrdineLavorazione to PackingList gets the PackingList set.
                             // PackingList origin with a destination other than DDTEmessoAFornitore
                             // falls through to the default-fields branch.
-                            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrino)
+                            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.Scontrini)
                             {
                                 AggiungiRigaNumerazione("IdAnagrafica");
                                 AggiungiRigaNumerazione("CodPagamento");
@@ -581,8 +581,8 @@ namespace Pellarex.Tabelle
                 ProprietaOrigine.IsReadOnly = false;
                 // MPS and Scontrino destinations never take a destination property.
                 if (!string.IsNullOrWhiteSpace(Entity.ProprietaOrigine)
-                    && Entity.TipoDocumentoDestinazione != TipologiaDocumento.MPS
-                    && Entity.TipoDocumentoDestinazione != TipologiaDocumento.Scontrino
+                    && Entity.TipoDocumentoDestinazione != TipologiaDocumento.Mps
+                    && Entity.TipoDocumentoDestinazione != TipologiaDocumento.Scontrini
                     )
                 {
                     ProprietaDestinazione.IsReadOnly = false;
@@ -803,8 +803,8 @@ namespace Pellarex.Tabelle
                     arg.Filters.Add(new DataParameter("OrdineFornitore", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.OrdineFornitore));
                     arg.Filters.Add(new DataParameter("RicevutaFiscale", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscale));
                     arg.Filters.Add(new DataParameter("RicevutaFiscaleProvvisoria", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.RicevutaFiscaleProvvisoria));
-                    arg.Filters.Add(new DataParameter("MPS", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.MPS));
-                    arg.Filters.Add(new DataParameter("Scontrino", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Scontrino));
+                    arg.Filters.Add(new DataParameter("MPS", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Mps));
+                    arg.Filters.Add(new DataParameter("Scontrino", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Scontrini));
                     arg.Filters.Add(new DataParameter("PackingList", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.PackingList));
                     arg.Filters.Add(new DataParameter("Intervento", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.Intervento));
                     arg.Filters.Add(new DataParameter("DDTEmessoForn", "TipoDocumento", "STDTipologieDocumento", DataType.Int, Operator.Equal, TipologiaDocumento.DDTEmessoAFornitore));
@@ -895,11 +895,11 @@ namespace Pellarex.Tabelle
             {
                 if (Entity.TipoDocumentoOrigine == TipologiaDocumento.DDTRicDaCliente && Entity.TipoDocumentoDestinazione == TipologiaDocumento.OrdineCliente)
                 {
-                    arg.Filters.Add(new DataParameter("ContoLavoro", "ContoLavoro", "PASProprieta", DataType.Bool, Operator.Equal, true));
+                    arg.Filters.Add(new DataParameter("ContoLavoro", "ContoLavoro", "PASProprieta", DataType.Boolean, Operator.Equal, true));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("ContoLavoro", "ContoLavoro", "PASProprieta", DataType.Bool, Operator.Equal, false));
+                    arg.Filters.Add(new DataParameter("ContoLavoro", "ContoLavoro", "PASProprieta", DataType.Boolean, Operator.Equal, false));
                 }
             }
 
@@ -907,7 +907,7 @@ namespace Pellarex.Tabelle
             // OrdineCliente.
             if (Entity.TipoDocumentoOrigine == TipologiaDocumento.OrdineCliente && Entity.TipoDocumentoDestinazione != TipologiaDocumento.OrdineCliente)
             {
-                arg.Filters.Add(new DataParameter("OrdineQuadro", "OrdineQuadro", "ATTProprieta", DataType.Bool, Operator.Equal, false));
+                arg.Filters.Add(new DataParameter("OrdineQuadro", "OrdineQuadro", "ATTProprieta", DataType.Boolean, Operator.Equal, false));
             }
         }
         protected virtual void ProprietaDestinazione_BrowserFilter(BrowserFilterArg arg)
@@ -928,7 +928,7 @@ namespace Pellarex.Tabelle
                     )
                     {
                         arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "ATTProprieta", DataType.Int, Operator.Equal, Entity.ProprietaDocumentoOrigineEDI.TipoValoreUnitario));
-                        arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "ATTProprieta", DataType.Bool, Operator.Equal, Entity.ProprietaDocumentoOrigineEDI.CalcoliSuImponibile));
+                        arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "ATTProprieta", DataType.Boolean, Operator.Equal, Entity.ProprietaDocumentoOrigineEDI.CalcoliSuImponibile));
                     }
 
                     //progetto CicloAttivo, destinazione fattura
@@ -936,7 +936,7 @@ namespace Pellarex.Tabelle
                     {
                         // A PackingList turned into FatturaEmessa may only use
                         // accompanying-invoice properties.
-                        arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Bool, Operator.Equal, true));
+                        arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "ATTProprieta", DataType.Boolean, Operator.Equal, true));
                     }
                 }
                 else
@@ -949,7 +949,7 @@ namespace Pellarex.Tabelle
                         )
                         {
                             arg.Filters.Add(new DataParameter("ValoreUnitario", "TipoValoreUnitario", "PASProprieta", DataType.Int, Operator.Equal, Entity.ProprietaDocumentoOrigineEDI.TipoValoreUnitario));
-                            arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "PASProprieta", DataType.Bool, Operator.Equal, Entity.ProprietaDocumentoOrigineEDI.CalcoliSuImponibile));
+                            arg.Filters.Add(new DataParameter("CalcoliSuImponibile", "CalcoliSuImponibile", "PASProprieta", DataType.Boolean, Operator.Equal, Entity.ProprietaDocumentoOrigineEDI.CalcoliSuImponibile));
                         }
                     }
 
@@ -958,7 +958,7 @@ namespace Pellarex.Tabelle
                     {
                         // A DDTRicevuto origin may only target non-accompanying passive-cycle
                         // properties.
-                        arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "PASProprieta", DataType.Bool, Operator.Equal, false));
+                        arg.Filters.Add(new DataParameter("Accompagnatoria", "Accompagnatoria", "PASProprieta", DataType.Boolean, Operator.Equal, false));
                     }
                 }
 
@@ -994,7 +994,7 @@ namespace Pellarex.Tabelle
             // matching the delete rule in RigheTraformazione_BeforeDelete.
             if (Entity.TipoDocumentoDestinazione != TipologiaDocumento.PackingList)
             {
-                arg.Filters.Add(new DataParameter("IsDefault", "IsDefault", "STDViewCampiTrasformazione", DataType.Bool, Operator.Equal, false));
+                arg.Filters.Add(new DataParameter("IsDefault", "IsDefault", "STDViewCampiTrasformazione", DataType.Boolean, Operator.Equal, false));
             }
 
             TipoFamigliaDocumento tipoFamigliaDocumento = (UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine) == TipoFamigliaDocumento.InterventiTecnici || Entity.TipoDocumentoOrigine == TipologiaDocumento.PackingList) ? TipoFamigliaDocumento.CicloAttivo : UtilityGestionale.TipoFamiglia(Entity.TipoDocumentoOrigine);

@@ -668,7 +668,7 @@ namespace Pellarex.Common
                     break;
 
                 case TipoFamigliaDocumento.Produzione:
-                    if(tipoDocumento == TipologiaDocumento.MPS)
+                    if(tipoDocumento == TipologiaDocumento.Mps)
                     {
                         return "PRDMPSDettaglioEvasione";
                     }
@@ -768,7 +768,7 @@ namespace Pellarex.Common
                         SottrazioneDettagliProdottiIC();
                     }
                     break;
-                case TipologiaDocumento.MPS:
+                case TipologiaDocumento.Mps:
                     SottrazioneDettagliProdottiMPS();
                     break;
                 default:
@@ -1154,7 +1154,7 @@ namespace Pellarex.Common
 
             foreach (RigaDettaglioMovimentazioneBase rigaPrimaria in Entity.DettagliMovimentazione.Master)
             {                
-                rigaPrimaria.State = EntityState.New;
+                rigaPrimaria.State = EntityState.Added;
                 rigaPrimaria.IdFabbisognoProposta = Entity.ParametriDettagli.IdFabbisognoProposta;
                 if (Entity.ParametriDettagli.GestisceUbicazioni && !Entity.ParametriDettagli.GestitoDettagli)
                 {
@@ -1165,7 +1165,7 @@ namespace Pellarex.Common
             riga = 1;
             foreach (RigaDettaglioMovimentazioneBase rigaSecondaria in Entity.DettagliMovimentazione.UnfilteredSlave)
             {
-                rigaSecondaria.State = EntityState.New;
+                rigaSecondaria.State = EntityState.Added;
                 rigaSecondaria.IdFabbisognoProposta = Entity.ParametriDettagli.IdFabbisognoProposta;
 
                 if (Entity.ParametriDettagli.GestisceUbicazioni && !Entity.ParametriDettagli.GestitoDettagli)
@@ -1290,7 +1290,7 @@ namespace Pellarex.Common
                             tabellaDettagli = "PRDDocDettaglioMovimentazione";
                         }
                     }
-                    else if (tipoDocumentoCollegato == TipologiaDocumento.MPS)
+                    else if (tipoDocumentoCollegato == TipologiaDocumento.Mps)
                     {
                         tabellaDettagli = "PRDMPSDettaglioMovimentazione";
                     }

@@ -85,9 +85,9 @@ namespace Pellarex.Contabilita
         {
             // The year comes from DataDa when it is set, otherwise from DataA.
             if (!DBHelper.IsNullDate(Entity.DataDa))
-                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.EQ, Entity.DataDa.Year));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataDa.Year));
             else
-                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.EQ, Entity.DataA.Year));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataA.Year));
         }
 
         private void ImpostaSezionaleIva()
@@ -97,10 +97,10 @@ namespace Pellarex.Contabilita
             Entity.SezionaleIva = string.Empty;
             switch (Entity.TipoRegistroIva)
             {
-                case TipoRegistro.Acquisto:
+                case TipoRegistro.Acquisti:
                     Sezionale.ViewName = "SezionaliIvaPassivi";
                     break;
-                case TipoRegistro.Vendita:
+                case TipoRegistro.Vendite:
                     Sezionale.ViewName = "SezionaliIvaAttivi";
                     break;
                 case TipoRegistro.Corrispettivi:

@@ -27,8 +27,8 @@ namespace Pellarex.Magazzino
 
       // Only these two names set the detail type. Any other name leaves the value from base.Read,
       // which the later branches treat as serial numbers unless it is Lotto.
-      if (mItemName == "RptLottiArticoli") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Lotto;
-      if (mItemName == "RptMatricoleArticoli") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Matricola;
+      if (mItemName == "RptLottiArticoli") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Lotti;
+      if (mItemName == "RptMatricoleArticoli") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Matricole;
 
       return Entity;
     }
@@ -43,7 +43,7 @@ namespace Pellarex.Magazzino
       // If CodBetween returns no bounds, no item filter is added to the record selection.
       // Otherwise the bounds apply to CodArt of _RPTTMPLottiMatricoleArticoli, the table filled
       // below.
-      if (codArticoli.Count > 0) parameters.Add(new DataParameter("CodArt", "CodArt", "_RPTTMPLottiMatricoleArticoli", DataType.STRING, Operator.BETWEEN, codArticoli));
+      if (codArticoli.Count > 0) parameters.Add(new DataParameter("CodArt", "CodArt", "_RPTTMPLottiMatricoleArticoli", DataType.String, Operator.Between, codArticoli));
 
 
       return parameters;
@@ -58,14 +58,14 @@ namespace Pellarex.Magazzino
       var codArticoli = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.ArticoloDa, Entity.ArticoloA, Entity.GetStringLenFromAttribute("ArticoloDa"), true, /*daTabSys*/"MAGAnagraficaArticoli", "CodArt");
       // Unlike the record selection, these bounds are read by index with no count check, so
       // CodBetween called with true must return both values.
-      parameters.Add(new DataParameter("@ArticoloDa", DataType.STRING, codArticoli[0]));
-      parameters.Add(new DataParameter("@ArticoloA", DataType.STRING, codArticoli[1]));
+      parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArticoli[0]));
+      parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArticoli[1]));
 
       //------------ Inizio lato " Matricola/Lotto Inizio"-------------------------
       List<string> codDettagli = null;
       // Nothing is removed from the parameter set here, unlike the expiry report, so any
       // IdFornitore entry is passed to the stored procedure as well.
-      if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotto)
+      if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
       {
         var lottoDa = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
         var lottoA = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
@@ -78,8 +78,8 @@ namespace Pellarex.Magazzino
         codDettagli = UtilityGestionale.CodiciDaA(matricolaDa.Matricola, matricolaA.Matricola, 50, true);
       }
 
-      parameters.Add(new DataParameter("@DettaglioDa", DataType.STRING, codDettagli[0]));
-      parameters.Add(new DataParameter("@DettaglioA", DataType.STRING, codDettagli[1]));
+      parameters.Add(new DataParameter("@DettaglioDa", DataType.String, codDettagli[0]));
+      parameters.Add(new DataParameter("@DettaglioA", DataType.String, codDettagli[1]));
       //------------ Fine lato " Matricola/Lotto"-------------------------
 
       //Tabella riepilogo lotti-matricole
@@ -107,7 +107,7 @@ namespace Pellarex.Magazzino
 
       // The codes are read from the same ids as in GetLocations. An empty code leaves out its
       // header line.
-      if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotto)
+      if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
       {
         var daLL = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
         var aLL = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
@@ -131,7 +131,7 @@ namespace Pellarex.Magazzino
 
       if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa)) selections.Add(new TextItem("Dall'Articolo:{0}", -1, Entity.ArticoloDa));
       if (!string.IsNullOrWhiteSpace(Entity.ArticoloA)) selections.Add(new TextItem("All'Articolo:{0}", -1, Entity.ArticoloA));
-      if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotto)
+      if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
       {
         if (!string.IsNullOrWhiteSpace(daLottoMatricola)) selections.Add(new TextItem("Dal Lotto:{0}", -1, daLottoMatricola));
         if (!string.IsNullOrWhiteSpace(aLottoMatricola)) selections.Add(new TextItem("Al Lotto:{0}", -1, aLottoMatricola));

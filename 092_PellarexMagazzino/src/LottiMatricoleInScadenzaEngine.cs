@@ -24,8 +24,8 @@ namespace Pellarex.Magazzino
 			// Only these two item names set the detail type. For any other name the value left by
 			// base.Read stays, and the later branches treat anything that is not Lotto as serial
 			// numbers.
-			if (mItemName == "RptLottiInScadenza") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Lotto;
-			if (mItemName == "RptMatricoleInScadenza") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Matricola;
+			if (mItemName == "RptLottiInScadenza") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Lotti;
+			if (mItemName == "RptMatricoleInScadenza") Entity.TipoDettaglio = Pellarex.Enum.TipoDettaglio.Matricole;
 
 			//Impostazione campi di inizializzazione da parametri di azienda magazzino (da quanto è stata fatta la stampa)
 			var parametriAziendaMagazzino = AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor);
@@ -66,10 +66,10 @@ namespace Pellarex.Magazzino
 			//Parametri per aggiornamento tabella di sistema.
 			//Valori del between relativi all'articolo letti da GetRecordSelections.
 			var codArticoli = CreateDataLayer<UtilityGestionaleDataLayer>("UtilityGestionaleDataLayer").CodBetween(Entity.ArticoloDa, Entity.ArticoloA, Entity.GetStringLenFromAttribute("ArticoloDa"), true, /*daTabSys*/"MAGAnagraficaArticoli", "CodArt");
-			parameters.Add(new DataParameter("@ArticoloDa", DataType.STRING, codArticoli[0]));
-			parameters.Add(new DataParameter("@ArticoloA", DataType.STRING, codArticoli[1]));
+			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArticoli[0]));
+			parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArticoli[1]));
 			//Parametri per consentire il blocco dell'inserimento con lo stesso sistema utilizzato per le richieste di evasione
-			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.BOOL, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
+			parameters.Add(new DataParameter("@ConsideraDateValidita", DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(AlbeTor).AbilitaGestioneDateValidita));
 
 			//------------ Inizio lato " Matricola/Lotto Inizio"-------------------------
 			parameters.Remove(parameters["IdFornitore"]);
@@ -77,7 +77,7 @@ namespace Pellarex.Magazzino
 			// Only Lotto reads lot records; any other detail type reads serial-number records.
 			// Both codes go through CodiciDaA with length 50, and its first two values become
 			// @DettaglioDa and @DettaglioA.
-			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotto)
+			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
 			{
 				var lottoDa = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
 				var lottoA = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
@@ -90,8 +90,8 @@ namespace Pellarex.Magazzino
 				codDettagli = UtilityGestionale.CodiciDaA(matricolaDa.Matricola, matricolaA.Matricola, 50, true);
 			}
 
-			parameters.Add(new DataParameter("@DettaglioDa", DataType.STRING, codDettagli[0]));
-			parameters.Add(new DataParameter("@DettaglioA", DataType.STRING, codDettagli[1]));
+			parameters.Add(new DataParameter("@DettaglioDa", DataType.String, codDettagli[0]));
+			parameters.Add(new DataParameter("@DettaglioA", DataType.String, codDettagli[1]));
 			//------------ Fine lato " Matricola/Lotto"-------------------------
 
 			locations.Add(new Location()
@@ -116,7 +116,7 @@ namespace Pellarex.Magazzino
 			string aLottoMatricola = string.Empty;
 			// The records are read again from the same ids so the header shows their own codes. An
 			// empty code leaves out its line.
-			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotto)
+			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
 			{
 				var daLL = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioDa);
 				var aLL = AlbeTorCommon.GetAnagraficaLotto(AlbeTor, Entity.IdDettaglioA);
@@ -133,7 +133,7 @@ namespace Pellarex.Magazzino
 
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa)) selections.Add(new TextItem("Dall'Articolo:{0}", -1, Entity.ArticoloDa));
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloA)) selections.Add(new TextItem("All'Articolo:{0}", -1, Entity.ArticoloA));
-			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotto)
+			if (Entity.TipoDettaglio == Pellarex.Enum.TipoDettaglio.Lotti)
 			{
 				if (!string.IsNullOrWhiteSpace(daLottoMatricola)) selections.Add(new TextItem("Dal Lotto:{0}", -1, daLottoMatricola));
 				if (!string.IsNullOrWhiteSpace(aLottoMatricola)) selections.Add(new TextItem("Al Lotto:{0}", -1, aLottoMatricola));

@@ -182,7 +182,7 @@ namespace Pellarex.Common
                         // movement type. Movement types not listed here leave the result empty.
                         switch (tipoMovimentoAnalitico)
                         {
-                            case Enum.TipoMovimentoAnalitico.Materiali:
+                            case Enum.TipoMovimentoAnalitico.Materiale:
                                 contoAnalitico = GetContoAnaliticoLavorazione(codCateogiraLav, tipoMovimentoAnalitico, tipoRiparto);
                                 break;
                             case Enum.TipoMovimentoAnalitico.RicaviManodopera:
@@ -273,7 +273,7 @@ namespace Pellarex.Common
                             case Enum.TipoArticolo.Articolo:
                                 return GetContoAnalitico(codCategoriaProd, tipoRegistro);
                             case Enum.TipoArticolo.Lavorazione:
-                                return GetContoAnalitico(codCategoriaProd, Enum.TipoMovimentoAnalitico.Materiali);
+                                return GetContoAnalitico(codCategoriaProd, Enum.TipoMovimentoAnalitico.Materiale);
                         }
                     }
                     break;
@@ -489,7 +489,7 @@ namespace Pellarex.Common
 
             switch (tipoCentroDiCosto)
             {
-                case Enum.TipoDefaultCDC.PianodeiConti:
+                case Enum.TipoDefaultCDC.PianoDeiConti:
                     if (!string.IsNullOrWhiteSpace(pianodeiContiEDI.CodCdc))
                     {
                         centroDiCostoDefault.IsValid = true;
@@ -522,7 +522,7 @@ namespace Pellarex.Common
 
                             // Asset rows read the centre stored on the asset product. All other
                             // row types read the operational product's purchase or sales centre.
-                            if (parametriDefaultAnaliticaEntity.TipoRiga != Enum.TipoRigaDocumento.Cespiti)
+                            if (parametriDefaultAnaliticaEntity.TipoRiga != Enum.TipoRigaDocumento.Cespite)
                             {
                                 // Purchase causali read the product's purchase centre and sales
                                 // causali read its sales centre. Any other split type leaves the
@@ -625,7 +625,7 @@ namespace Pellarex.Common
                 case Enum.TipoRigaDocumento.Lavorazione:
                     prodotto = AlbeTorCommon.GetProdottiLavorazioni(AlbeTor, articolo, dataDocumento);
                     break;
-                case Enum.TipoRigaDocumento.Cespiti:
+                case Enum.TipoRigaDocumento.Cespite:
                     prodotto = AlbeTorCommon.GetProdottiCespiti(AlbeTor, articolo, dataDocumento);
                     break;
                 default:
@@ -643,11 +643,11 @@ namespace Pellarex.Common
         public bool CheckCausaleMovimentata(string codiceCausale)
         {
             var db = EstroAF.DataDBFactory.DBCreate();
-            if (db.ExecuteScalar<int>("SELECT Count(CodCausale) FROM ANAMovCdcTesta WHERE CodCausale = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.Text, codiceCausale)) != 0) return true;
-            if (db.ExecuteScalar<int>("SELECT Count(CodCausale) FROM ANAMovCommessaTeste WHERE CodCausale = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.Text, codiceCausale)) != 0) return true;
-            if (db.ExecuteScalar<int>("SELECT Count(CodCausaleAnaCom) FROM ATTDocTeste WHERE CodCausaleAnaCom = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.Text, codiceCausale)) != 0) return true;
-            if (db.ExecuteScalar<int>("SELECT Count(CodCausaleAnaCom) FROM PASDocTeste WHERE CodCausaleAnaCom = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.Text, codiceCausale)) != 0) return true;
-            if (db.ExecuteScalar<int>("SELECT Count(CodCausaleAnaCom) FROM MAGMovTeste WHERE CodCausaleAnaCom = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.Text, codiceCausale)) != 0) return true;
+            if (db.ExecuteScalar<int>("SELECT Count(CodCausale) FROM ANAMovCdcTesta WHERE CodCausale = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.String, codiceCausale)) != 0) return true;
+            if (db.ExecuteScalar<int>("SELECT Count(CodCausale) FROM ANAMovCommessaTeste WHERE CodCausale = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.String, codiceCausale)) != 0) return true;
+            if (db.ExecuteScalar<int>("SELECT Count(CodCausaleAnaCom) FROM ATTDocTeste WHERE CodCausaleAnaCom = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.String, codiceCausale)) != 0) return true;
+            if (db.ExecuteScalar<int>("SELECT Count(CodCausaleAnaCom) FROM PASDocTeste WHERE CodCausaleAnaCom = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.String, codiceCausale)) != 0) return true;
+            if (db.ExecuteScalar<int>("SELECT Count(CodCausaleAnaCom) FROM MAGMovTeste WHERE CodCausaleAnaCom = @codcausale", new EstroAF.DataParameter("@codcausale", EstroAF.DataType.String, codiceCausale)) != 0) return true;
 
             return false;
         }
@@ -661,8 +661,8 @@ namespace Pellarex.Common
         {
             var db = EstroAF.DataDBFactory.DBCreate();
             var parametri = new EstroAF.DataParameters();
-            parametri.Add(new EstroAF.DataParameter("@sottocommessa", EstroAF.DataType.Text, sottocommessa));
-            parametri.Add(new EstroAF.DataParameter("@commessa", EstroAF.DataType.Text, commessa));
+            parametri.Add(new EstroAF.DataParameter("@sottocommessa", EstroAF.DataType.String, sottocommessa));
+            parametri.Add(new EstroAF.DataParameter("@commessa", EstroAF.DataType.String, commessa));
 
             if (db.ExecuteScalar<int>("SELECT Count(CodSottocommessa) FROM ANAMovCommessaRighe WHERE CodSottocommessa= @sottocommessa AND CodCommessa = @commessa", parametri) > 0) return true;
             if (db.ExecuteScalar<int>("SELECT Count(CodSottocommessa) FROM TSHTimesheetRigheOre WHERE CodSottocommessa = @sottocommessa AND CodCommessa = @commessa", parametri) > 0) return true;
@@ -679,8 +679,8 @@ namespace Pellarex.Common
         {
             var db = EstroAF.DataDBFactory.DBCreate();
             var parametri = new EstroAF.DataParameters();
-            parametri.Add(new EstroAF.DataParameter("@sottocentro", EstroAF.DataType.Text, sottocentro));
-            parametri.Add(new EstroAF.DataParameter("@centroDiCosto", EstroAF.DataType.Text, centroDiCosto));
+            parametri.Add(new EstroAF.DataParameter("@sottocentro", EstroAF.DataType.String, sottocentro));
+            parametri.Add(new EstroAF.DataParameter("@centroDiCosto", EstroAF.DataType.String, centroDiCosto));
             if (db.ExecuteScalar<int>("SELECT COUNT(CodSottoCdc) FROM ANAMovCdcRighe WHERE CodSottocdc= @sottocentro AND CodCdc = @centroDiCosto", parametri) > 0) return true;
             if (db.ExecuteScalar<int>("SELECT COUNT(CodSottoCdc) FROM TSHTimesheetRigheOre WHERE CodSottocdc= @sottocentro AND CodCdc = @centroDiCosto", parametri) > 0) return true;
             if (db.ExecuteScalar<int>("SELECT COUNT(CodSottoCdc) FROM TSHNotaSpeseRighe WHERE CodSottocdc= @sottocentro AND CodCdc = @centroDiCosto", parametri) > 0) return true;

@@ -34,7 +34,7 @@ namespace Pellarex.Agenti
 
             // Set after base.Read, because Entity reads the mEntity that base.Read has just
             // assigned.
-            Entity.TipoStampa = TipoStampaSinteticaDettagliata.SINTETICO;
+            Entity.TipoStampa = TipoStampaSinteticaDettagliata.Sintetica;
 
             return Entity;
         }
@@ -45,12 +45,12 @@ namespace Pellarex.Agenti
 
             switch (Entity.TipoStampa)
             {
-                case TipoStampaSinteticaDettagliata.SINTETICO:
-                    paramsReport.Add(new DataParameter("Sintetico", DataType.Logical, true));
+                case TipoStampaSinteticaDettagliata.Sintetica:
+                    paramsReport.Add(new DataParameter("Sintetico", DataType.Boolean, true));
                     break;
 
-                case TipoStampaSinteticaDettagliata.DETTAGLIATO:
-                    paramsReport.Add(new DataParameter("Sintetico", DataType.Logical, false));
+                case TipoStampaSinteticaDettagliata.Dettagliata:
+                    paramsReport.Add(new DataParameter("Sintetico", DataType.Boolean, false));
 
                     // Direct cast: when PerTipoDocumento is CLIENTE the entity must be a
                     // RiepilogoProvvigioniClienteEntity, otherwise an InvalidCastException is
@@ -58,7 +58,7 @@ namespace Pellarex.Agenti
                     if (Entity.PerTipoDocumento == PerTipo.CLIENTE)
                     {
                         RiepilogoProvvigioniClienteEntity cli = (RiepilogoProvvigioniClienteEntity)Entity;
-                        paramsReport.Add(new DataParameter("StampareArticolo", DataType.Logical, cli.DettaglioArticoli));
+                        paramsReport.Add(new DataParameter("StampareArticolo", DataType.Boolean, cli.DettaglioArticoli));
                     }
 
                     break;
@@ -77,12 +77,12 @@ namespace Pellarex.Agenti
             List<TextItem> selections = base.GetHeaderSelection();
             FormatInfo fi = CurrentUserContext.Data(UserContext.Current);
 
-            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.SINTETICO)
+            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Sintetica)
             {
                 selections.Add(new TextItem("Sintetico"));
             }
 
-            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.DETTAGLIATO)
+            if (Entity.TipoStampa == TipoStampaSinteticaDettagliata.Dettagliata)
             {
                 selections.Add(new TextItem("Dettagliato"));
             }

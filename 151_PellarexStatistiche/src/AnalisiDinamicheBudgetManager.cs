@@ -138,7 +138,7 @@ namespace Pellarex.Statistiche
                     break;
 
                 case "ExportPDF":
-                    param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.PDF, TipoOperazioneEsportazioneAnalisiDinamiche.ExportPath);
+                    param = new SelezioneFileAnalisiDinamicheParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.ExportPath);
                     result = ClientCommand.ShowModal<string>(Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita ? "SelezioneFileAnalisiDinamicheVendite" : "SelezioneFileAnalisiDinamicheAcquisti", null, null, param);
                     ControlloFile(result);
                     break;
@@ -268,16 +268,16 @@ namespace Pellarex.Statistiche
         {
             if (Entity.Anno != 0)
             {
-                arg.Filters.Add(new DataParameter("Anno", "Anno", "STDBudgetTeste", DataType.Integer, Operator.EqualTo, Entity.Anno));
+                arg.Filters.Add(new DataParameter("Anno", "Anno", "STDBudgetTeste", DataType.Int, Operator.Equal, Entity.Anno));
             }
 
             if (Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
             {
-                arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.EqualTo, true));
+                arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.Equal, true));
             }
             else
             {
-                arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.EqualTo, false));
+                arg.Filters.Add(new DataParameter("Famiglia", "BudgetVendita", "STDBudgetTeste", DataType.Boolean, Operator.Equal, false));
             }
         }
         #endregion

@@ -324,7 +324,7 @@ namespace Pellarex.Anticipay
 			{
 				// Every credit-check call is logged, including empty replies. No report email is
 				// recorded for this operation.
-				this.UpdateTabellaLog(TipoOperazioneAnticipay.CREDIT_CHECK, anagraficaArricchita.EsitoRichiesta != STATUS_KO, anagraficaArricchita.Messaggio, string.Empty);
+				this.UpdateTabellaLog(TipoOperazioneAnticipay.CreditCheck, anagraficaArricchita.EsitoRichiesta != STATUS_KO, anagraficaArricchita.Messaggio, string.Empty);
 			}
 			return anagraficaArricchita;
 		}
@@ -375,7 +375,7 @@ namespace Pellarex.Anticipay
 			if (anagraficaArricchita != null)
 			{
 				// The address the report was requested for is logged alongside the outcome.
-				this.UpdateTabellaLog(TipoOperazioneAnticipay.CREDIT_REPORT, anagraficaArricchita.EsitoRichiesta != STATUS_KO, anagraficaArricchita.Messaggio, datiAnticipay.EmailInvioReport);
+				this.UpdateTabellaLog(TipoOperazioneAnticipay.CreditReport, anagraficaArricchita.EsitoRichiesta != STATUS_KO, anagraficaArricchita.Messaggio, datiAnticipay.EmailInvioReport);
 			}
 
 			return anagraficaArricchita;
@@ -494,8 +494,8 @@ namespace Pellarex.Anticipay
 			var idRichiesta = this.GetNextCounter("STDLogAnticipay");
 
 			DataParameters parms = new DataParameters();
-			parms.Add(new DataParameter("@IdRichiesta", DataType.Integer, idRichiesta));
-			parms.Add(new DataParameter("@TipoOperazione", DataType.Integer, (int)tipoOperazione));
+			parms.Add(new DataParameter("@IdRichiesta", DataType.Int, idRichiesta));
+			parms.Add(new DataParameter("@TipoOperazione", DataType.Int, (int)tipoOperazione));
 			parms.Add(new DataParameter("@CurrentUser", DataType.String, UserContext.Current.User));
 			parms.Add(new DataParameter("@Email", DataType.String, mailCreditReport));
 			parms.Add(new DataParameter("@EsitoRichiesta", DataType.String, esitoRichiesta));

@@ -57,7 +57,7 @@ namespace Pellarex.Operativi
                     if (dichiarazioneIntento.TipoDichiarazione == TipoDichiarazioneIntento.Secondaria)
                     {
                         if (Entity.TipoDocumento == TipologiaDocumento.Fattura || Entity.TipoDocumento == TipologiaDocumento.NotadiCredito ||
-                            Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotadiCreditoRicevute)
+                            Entity.TipoDocumento == TipologiaDocumento.FatturaRicevuta || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
                         {
                             dpar.Add(new DataParameter("@IdDocumento", DataType.Int, Entity.IdDocumento));
                             dpar.Add(new DataParameter("@IdDichiarazione", DataType.Int, Entity.IdDichiarazione));
@@ -93,7 +93,7 @@ namespace Pellarex.Operativi
 
                     decimal residuoTotale = 0;
 
-                    if (Entity.TipoDocumento == TipologiaDocumento.NotadiCredito || Entity.TipoDocumento == TipologiaDocumento.NotadiCreditoRicevute)
+                    if (Entity.TipoDocumento == TipologiaDocumento.NotadiCredito || Entity.TipoDocumento == TipologiaDocumento.NotaDiCreditoRicevuta)
                     {
                         // Credit notes get this check only without the Contabilita module and only
                         // for a principal declaration.
@@ -530,7 +530,7 @@ namespace Pellarex.Operativi
             }
 
             // imposto la riga come modificata quindi inserita perche non esisteva prima. Non utilizzto AcceptChanges per altre proprietà che sono gestite
-            rigaAutorizzazione.State = EntityState.Inserted;
+            rigaAutorizzazione.State = EntityState.Added;
 
             Entity.RigheAutorizzazione.Add(rigaAutorizzazione);
         }
@@ -558,7 +558,7 @@ namespace Pellarex.Operativi
             }
 
             // imposto la riga come modificata quindi inserita perche non esisteva prima. Non utilizzto AcceptChanges per altre proprietà che sono gestite
-            rigaAutorizzazione.State = EntityState.Inserted;
+            rigaAutorizzazione.State = EntityState.Added;
 
             Entity.RigheAutorizzazione.Add(rigaAutorizzazione);
         }
@@ -592,7 +592,7 @@ namespace Pellarex.Operativi
                         // A null user code is looked up as an empty string.
                         DataParameters dpar = new DataParameters
                         {
-                            new DataParameter("@CodOperaio", DataType.VarChar, riga.UtenteAutorizzazione ?? string.Empty)
+                            new DataParameter("@CodOperaio", DataType.String, riga.UtenteAutorizzazione ?? string.Empty)
                         };
                         // Metodo di recupero dei dati
                         dbdb.ExecuteRead(dt, quer.ToString(), dpar);

@@ -57,7 +57,7 @@ namespace Pellarex.Scadenziari
             // GetLocations show; any other value adds no line.
             switch (Entity.TipoPrimeNote)
             {
-                case TipoPrimaNota.Definitive:
+                case TipoPrimaNota.Definitiva:
                     res.Add(new TextItem("Tutti i documenti", -1));
                     break;
                 case TipoPrimaNota.SoloDefinitive:
@@ -101,13 +101,13 @@ namespace Pellarex.Scadenziari
             {
                 // TipoClienteFornitore 1 filters on the customer table and 2 on the supplier
                 // table; any other value adds no category filter even when a category is set.
-                recordSelections.Add(new DataParameter("Categoria", "CodCatCliente", tables.STDAnagraficaClienti, DataType.String, Operator.Uguale, Entity.Categoriasoggetto));
+                recordSelections.Add(new DataParameter("Categoria", "CodCatCliente", tables.STDAnagraficaClienti, DataType.String, Operator.Equal, Entity.Categoriasoggetto));
             }
 
             //filtro per categoria fornitore
             if (Entity.TipoClienteFornitore == 2 && !string.IsNullOrWhiteSpace(Entity.Categoriasoggetto))
             {
-                recordSelections.Add(new DataParameter("Categoria", "CodCatFornitore", tables.STDAnagraficaFornitori, DataType.String, Operator.Uguale, Entity.Categoriasoggetto));
+                recordSelections.Add(new DataParameter("Categoria", "CodCatFornitore", tables.STDAnagraficaFornitori, DataType.String, Operator.Equal, Entity.Categoriasoggetto));
             }
 
             return recordSelections;
@@ -149,11 +149,11 @@ namespace Pellarex.Scadenziari
             // ConsideraEffetti.Tutti is passed instead.
             if (LicenseHelper.IsEnabled(enableSuperiori))
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Integer, statoEffetto));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, statoEffetto));
             }
             else
             {
-                parameters.Add(new DataParameter("StatoEffetto", DataType.Integer, ConsideraEffetti.Tutti));
+                parameters.Add(new DataParameter("StatoEffetto", DataType.Int, ConsideraEffetti.Tutti));
             }
 
             parameters.Add(new DataParameter("InternalCall", DataType.Boolean, false));
@@ -161,14 +161,14 @@ namespace Pellarex.Scadenziari
             parameters.Add(new DataParameter("EscludiPareggiate", DataType.Boolean, true));
             // Definitive sets both this flag and Provvisorie, SoloDefinitive only this one,
             // SoloProvvisorie only Provvisorie.
-            parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Definitive || Entity.TipoPrimeNote == TipoPrimaNota.SoloDefinitive));
+            parameters.Add(new DataParameter("Definitive", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.Definitiva || Entity.TipoPrimeNote == TipoPrimaNota.SoloDefinitive));
             parameters.Add(new DataParameter("AnalisiAttiva", DataType.Boolean, Entity.TipoClienteFornitore == 1));
             ModuliGestionali enableProvisorie = ModuliGestionali.Provisorie;
             // Without the Provisorie module provisional entries are never requested, whatever
             // TipoPrimeNote says.
             if (LicenseHelper.IsEnabled(enableProvisorie))
             {
-                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.SoloProvvisorie || Entity.TipoPrimeNote == TipoPrimaNota.Definitive));
+                parameters.Add(new DataParameter("Provvisorie", DataType.Boolean, Entity.TipoPrimeNote == TipoPrimaNota.SoloProvvisorie || Entity.TipoPrimeNote == TipoPrimaNota.Definitiva));
             }
             else
             {
@@ -233,7 +233,7 @@ namespace Pellarex.Scadenziari
             // otherwise definitive ones only.
             if (AlbeTorCommon.GetParametriAzienda(AlbeTor).ConsideraProvvisorie)
             {
-                Entity.TipoPrimeNote = TipoPrimaNota.Definitive;
+                Entity.TipoPrimeNote = TipoPrimaNota.Definitiva;
             }
             else
             {
