@@ -1,8 +1,9 @@
 namespace Pellarex.Enum
 {
     /// <summary>
-    /// Order of the lots offered for a manual unload; the six ScaricoManuale names of the company
-    /// parameters and the six Ordine names of the unload modal are kept apart.
+    /// Criterion of a manual unload of lots, set in the company parameters and handed to the unload
+    /// modal (DisponibilitaDettagliEngine), whose switch names the same six values in the same places;
+    /// 0 to 5 in that order.
     /// </summary>
     public enum CriterioScaricoManuale
     {
@@ -17,17 +18,5 @@ namespace Pellarex.Enum
         OrdineDataScadenza = 4,
 
         OrdineCoordinateLottoDecrescente = 5,
-
-        ScaricoManuale = 6,
-
-        ScaricoManualeFIFO = 7,
-
-        ScaricoManualeLIFO = 8,
-
-        ScaricoManualeLIFOaLotti = 9,
-
-        ScaricoManualeFIFOaLotti = 10,
-
-        LottoDispAvanzata = 11,
     }
 }

@@ -1166,17 +1166,17 @@ namespace Pellarex.Anagrafiche
         {
             switch (Entity.AltriDatiParametriAzienda.CriterioScaricoManuale)
             {
-                case CriterioScaricoManuale.ScaricoManuale:
-                case CriterioScaricoManuale.ScaricoManualeFIFO:
-                case CriterioScaricoManuale.ScaricoManualeLIFO:
-                case CriterioScaricoManuale.ScaricoManualeLIFOaLotti:
-                case CriterioScaricoManuale.ScaricoManualeFIFOaLotti:
+                case CriterioScaricoManuale.OrdineLotto:
+                case CriterioScaricoManuale.OrdineCoordinate:
+                case CriterioScaricoManuale.OrdineCoordinateLotto:
+                case CriterioScaricoManuale.OrdineGiacenzaDecrescente:
+                case CriterioScaricoManuale.OrdineDataScadenza:
                     Ordinamento.IsReadOnly = false;
                     break;
 
                 // Advanced lot availability forces ascending order and locks the ordering option.
                 // Criteria not listed here leave Ordinamento as it was.
-                case CriterioScaricoManuale.LottoDispAvanzata:
+                case CriterioScaricoManuale.OrdineCoordinateLottoDecrescente:
                     Entity.AltriDatiParametriAzienda.CriterioScaricoManualeDiscendente = false;
                     Ordinamento.IsReadOnly = true;
                     break;
