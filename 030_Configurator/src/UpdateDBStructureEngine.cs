@@ -294,7 +294,7 @@ namespace Configurator //ATTENZIONE: NON CAMBIARE IL NAMESPACE
 
             // Fixes are applied only when the application release is higher than the database
             // release.
-            if (VersionHelper.CheckVersions(appRelease, dbRelease) != VersionEnum.Greater)
+            if (VersionHelper.CheckVersions(appRelease, dbRelease) != VersionEnum.Fix)
             {
                 log.Info("Nessuna fix da applicare (db: {0}, app: {1})", dbRelease, appRelease);
                 return;
@@ -791,7 +791,7 @@ namespace Configurator //ATTENZIONE: NON CAMBIARE IL NAMESPACE
             if (UserContext.Current.ExistData("UpdateAppConfig") && (bool)UserContext.Current.GetData("UpdateAppConfig"))
             {
                 LicenseEntry entry = LicenseReader.GetLicenseEntry();
-                if (VersionHelper.CheckVersions(productVersion, entry.Version) == VersionEnum.Less)
+                if (VersionHelper.CheckVersions(productVersion, entry.Version) == VersionEnum.Release)
                 {
                     res.InconsistentVersion = true;
                 }

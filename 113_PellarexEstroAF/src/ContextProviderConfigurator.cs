@@ -170,7 +170,7 @@ namespace Pellarex.EstroAF
                 string applicationRelease = VersionHelper.ReadApplicationRelease();
 
                 //Version checks in case of Cloud or not. In case of ConfiguratorCloud it treat it like as private not public
-                if (VersionHelper.CheckVersions(applicationRelease, licEnt.Version) != VersionEnum.Less)
+                if (VersionHelper.CheckVersions(applicationRelease, licEnt.Version) != VersionEnum.Release)
                 {
                     userContext.SetData("LicenseValid", true);
                     return;
@@ -282,7 +282,7 @@ namespace Pellarex.EstroAF
             string appReleaseNumber = VersionHelper.ReadApplicationRelease();
             string releaseDb = VersionHelper.ReadAppConfigReleaseDatabase();
 
-            bool updateAppConfig = VersionHelper.CheckVersions(appReleaseNumber, releaseDb, false) == VersionEnum.Less;
+            bool updateAppConfig = VersionHelper.CheckVersions(appReleaseNumber, releaseDb, false) == VersionEnum.Release;
             userContext.SetData("UpdateAppConfig", updateAppConfig);
 
             return updateAppConfig;

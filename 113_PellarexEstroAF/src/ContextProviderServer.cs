@@ -312,14 +312,14 @@ namespace Pellarex.EstroAF
                     {
                         switch (engine.CheckFixInfoEntityVersion(fixInfoEntity))
                         {
-                            case VersionEnum.Invalid:
+                            case VersionEnum.NotUpgradable:
                                 if (string.IsNullOrWhiteSpace(fixInfoEntity.Version) && !string.IsNullOrWhiteSpace(fixInfoEntity.LicenseError))
                                 {
                                     AppConfig.SetFixToUpdate(fixInfoEntity, string.Empty, parameter.IdTenant);
                                     AppConfig.InsertNotification(NotificationType.Warning, NotificationCategory.System, new TextItem("Errore di licenza"), new TextItem("La licenza NON è valida, contattare il dealer od PellaRex per informazioni"));
                                 }
                                 break;
-                            case VersionEnum.Greater:
+                            case VersionEnum.Fix:
                                 if (!parameter.AutomaticUpdate)
                                 {
                                     fixInfoEntity.Url = string.Empty;
@@ -683,7 +683,7 @@ namespace Pellarex.EstroAF
 
             var configDBSysRelease = VersionHelper.ReadAppConfigReleaseDatabase();
 
-            if (VersionHelper.CheckVersions(configDBSysRelease, appVersion) == VersionEnum.Less)
+            if (VersionHelper.CheckVersions(configDBSysRelease, appVersion) == VersionEnum.Release)
             {
                 var configSysReleaseException = new AppConfigReleaseException();
                 configSysReleaseException.Data.Add("SysRelease", configDBSysRelease);
@@ -695,7 +695,7 @@ namespace Pellarex.EstroAF
             string dbsysrelease = DataDBFactory.DBCreate().ExecuteScalar<string>("select top 1 ReleaseDataBase from SysRelease");
 
             var rv = VersionHelper.CheckVersions(appVersion, dbsysrelease);
-            if (rv == VersionEnum.Greater)
+            if (rv == VersionEnum.Fix)
             {
                 if (!disableDBVersion)
                 {
@@ -709,7 +709,7 @@ namespace Pellarex.EstroAF
                     throw dbFixException;
                 }
             }
-            else if (rv == VersionEnum.Less)
+            else if (rv == VersionEnum.Release)
             {
                 var allowUpdate = ConfigurationManager.AppSettings["EnableDBAutoUpdate"];
                 if (!String.IsNullOrEmpty(allowUpdate) && allowUpdate.ToLower() == "true")

@@ -307,10 +307,6 @@ namespace Pellarex.EstroAF
         Nothing,
         Release,
         Fix,
-        Con_Database_superiore,
-        Less,
-        Greater,
-        Invalid,
         NotUpgradable,
     }
 

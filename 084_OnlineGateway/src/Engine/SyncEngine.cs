@@ -124,9 +124,9 @@ namespace OnlineGateway.Engine
             VersionEnum compareResult = this.CompareVersion();
 
             //Si determina se il cloud database debba essere ricreato dall'inizio
-            if (compareResult == Pellarex.EstroAF.VersionEnum.Greater || mParams.CloudSyncInfo.Regenerate)
+            if (compareResult == Pellarex.EstroAF.VersionEnum.Release || mParams.CloudSyncInfo.Regenerate)
             {
-                // Reached when the on-premises version is HigherThan the cloud's or Regenerate is
+                // Reached when the on-premises and cloud releases differ or Regenerate is
                 // set. The cloud database is rebuilt and loaded as empty, directly into its
                 // tables.
                 Log("I database sono in release differenti! Si esegue un aggiornamento di struttura", false);
@@ -766,7 +766,7 @@ namespace OnlineGateway.Engine
             string cloudVersion = this.mParams.CloudSyncEngine.GetVersion();
             Log("Version db cloud " + cloudVersion, true);
 
-            // The on-premises version comes first; HigherThan triggers regeneration in
+            // The on-premises version comes first; a different release triggers regeneration in
             // Synchronize.
             return VersionHelper.CheckVersions(premiseVersion, cloudVersion, false);
         }

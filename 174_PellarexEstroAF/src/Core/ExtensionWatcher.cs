@@ -163,13 +163,13 @@ namespace Pellarex.EstroAF.Core
         }
 
         /// <summary>
-        /// Reload is allowed for every comparison result except VersionEnum.Con_Database_superiore.
+        /// Reload is allowed for every comparison result except VersionEnum.Fix.
         /// </summary>
         private bool CheckReleaseVersions()
         {
             string dbVersion = VersionHelper.ReadAppConfigReleaseDatabase();
             string release = VersionHelper.ReadApplicationRelease();
-            return (VersionHelper.CheckVersions(dbVersion, release) != VersionEnum.Con_Database_superiore);
+            return (VersionHelper.CheckVersions(dbVersion, release) != VersionEnum.Fix);
         }
 
         private bool CheckXmlDeploymentDate(XmlDeploymentInfo xmlDeploymentInfo)

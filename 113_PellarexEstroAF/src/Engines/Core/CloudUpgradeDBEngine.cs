@@ -408,7 +408,7 @@ namespace Pellarex.EstroAF.Engines.Core
                 var dbVersion = VersionHelper.ReadDBReleaseDatabase(DataDBFactory.DBCreate(DataDBType.SqlServer, targetDatabaseInfo.Server, targetDatabaseInfo.DatabaseName, targetDatabaseInfo.User, targetDatabaseInfo.Password));
                 var appVersion = VersionHelper.ReadApplicationRelease();
 
-                if (VersionHelper.CheckVersions(appVersion, dbVersion, false) == VersionEnum.Greater)
+                if (VersionHelper.CheckVersions(appVersion, dbVersion, false) == VersionEnum.Fix)
                 {
                     try
                     {
