@@ -10,6 +10,7 @@ namespace DatiAnalisiFinanziaria
         {
             string basePath = Path.Combine(Environment.CurrentDirectory, "ServerFiles", "Log");
             string pathLogTXT = Path.Combine(basePath, "DatiAnalisiFinanziaria.txt");
+            Directory.CreateDirectory(basePath);
 
             string server;
             string database;
@@ -106,8 +107,6 @@ namespace DatiAnalisiFinanziaria
             loginInfo.IncludiPrevisionali = incPrevB;
             loginInfo.IncludiDistinteAnticipi = incDistAntB;
             loginInfo.IncludiPowerBI = incPwrBIB;
-
-            Directory.CreateDirectory(basePath);
 
             DoLogin.DoCall(loginInfo, pathLogTXT);
         }

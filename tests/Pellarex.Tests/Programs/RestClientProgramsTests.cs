@@ -76,14 +76,13 @@ namespace Pellarex.Tests.Programs
         {
             using (var runner = new ProgramRunner())
             {
-                int code = runner.Run("CambiBancaItalia", null, "127.0.0.1:" + FakeAppServer.FreePort(), "DBY", "u", "p", "3");
-                Assert.Equal(ProgramRunner.ExitCode(300), code);
-                Assert.NotEmpty(runner.ReadFile("ServerFiles", "Log", "CambiBancaItalia.txt"));
-
-                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(runner.WorkDir, "ServerFiles", "Log"));
-                code = runner.Run("DatiAnalisiFinanziaria", null, "127.0.0.1:1", "DBX");
+                int code = runner.Run("DatiAnalisiFinanziaria", null, "127.0.0.1:1", "DBX");
                 Assert.Equal(ProgramRunner.ExitCode(300), code);
                 Assert.Contains("Errore nel passaggio dei parametri", runner.ReadFile("ServerFiles", "Log", "DatiAnalisiFinanziaria.txt"));
+
+                code = runner.Run("CambiBancaItalia", null, "127.0.0.1:" + FakeAppServer.FreePort(), "DBY", "u", "p", "3");
+                Assert.Equal(ProgramRunner.ExitCode(300), code);
+                Assert.NotEmpty(runner.ReadFile("ServerFiles", "Log", "CambiBancaItalia.txt"));
             }
         }
     }
