@@ -275,6 +275,10 @@ namespace PJCALLib
         [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [global::System.Runtime.InteropServices.DispId(7)]
         public virtual extern void SetFocusOnCal();
+
+        public virtual extern event global::PJCALLib._ICalendarEvents_OnDateChangedEventHandler OnDateChanged;
+
+        public virtual extern event global::PJCALLib._ICalendarEvents_OnTabOrEnterClickedEventHandler OnTabOrEnterClicked;
     }
 
 
