@@ -1924,7 +1924,7 @@ namespace  Pellarex.Contabilita
                 rigaContropartita.IdPrimaNota = IdPrimaNota;
                 rigaContropartita.TipoRiga = TipoRigaPrimaNota.Contropartita;
                 rigaContropartita.IdAnagrafica = 0;
-                rigaContropartita.TipoAnagrafica = TipoAnagraficaOperativa.Anagrafica;
+                rigaContropartita.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
 
                 if (_rigaIva != null)
                 {
@@ -2024,7 +2024,7 @@ namespace  Pellarex.Contabilita
                 rigaIndetraibile.IdPrimaNota = IdPrimaNota;
                 rigaIndetraibile.TipoRiga = TipoRigaPrimaNota.Iva;
                 rigaIndetraibile.IdAnagrafica = 0;
-                rigaIndetraibile.TipoAnagrafica = TipoAnagraficaOperativa.Anagrafica;
+                rigaIndetraibile.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                 rigaIndetraibile.CodiceDivisa = Divisa;
                 rigaIndetraibile.Fixing = Fixing;
                 rigaIndetraibile.Partita = "Da Assegnare";
@@ -2297,7 +2297,7 @@ namespace  Pellarex.Contabilita
                 rigaIva = (PrimaNotaRigaContabileBase)this.GetRigheContabili<PrimaNotaRigaDocumento>().CreateRow();
                 rigaIva.IdPrimaNota = IdPrimaNota;
                 rigaIva.TipoRiga = TipoRigaPrimaNota.Iva;
-                rigaIva.TipoAnagrafica = TipoAnagraficaOperativa.Anagrafica;
+                rigaIva.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                 rigaIva.CodiceConto = contoIva;
 
                 if (numeroRiga > this.GetRigheContabili<PrimaNotaRigaDocumento>().Count())
@@ -3009,7 +3009,7 @@ namespace  Pellarex.Contabilita
             PrimaNotaRigaContabileBase rigaRitenuta = (PrimaNotaRigaContabileBase)GetRigheContabili<PrimaNotaRigaDocumento>().CreateRow();
             rigaRitenuta.IdPrimaNota = IdPrimaNota;
             rigaRitenuta.TipoRiga = TipoRigaPrimaNota.Giroconto;
-            rigaRitenuta.TipoAnagrafica = TipoAnagraficaOperativa.Anagrafica;
+            rigaRitenuta.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             rigaRitenuta.CodiceConto = Impostazioni.CodRitenutaAccontoAttivaDaAccertare;
             rigaRitenuta.Commento = "Giroconto Ritenuta d'Acconto da Accertare";
             rigaRitenuta.Descrizione = "Ritenuta d'acconto da accertare";

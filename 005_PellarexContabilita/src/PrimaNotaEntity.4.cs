@@ -194,7 +194,7 @@ namespace Pellarex.Contabilita
             decimal importo = 0;
             decimal importoVB = 0;
             //pulisco le righe percipienti
-            foreach (PrimaNotaRigaContabileBase riga in (from a in this.GetRigheContabili() where (a.TipoRiga == TipoRigaPrimaNota.Percipiente || a.TipoRiga == TipoRigaPrimaNota.Previdenziale) && a.TipoAnagrafica == TipoAnagraficaOperativa.Anagrafica select a).ToList())
+            foreach (PrimaNotaRigaContabileBase riga in (from a in this.GetRigheContabili() where (a.TipoRiga == TipoRigaPrimaNota.Percipiente || a.TipoRiga == TipoRigaPrimaNota.Previdenziale) && a.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna select a).ToList())
             {
                 this.AggiungiRigheContabiliPercipienti_DeleteMovAnalitici(riga);
                 RigheContabiliExt.Remove(this.GetRigheContabili(), riga);

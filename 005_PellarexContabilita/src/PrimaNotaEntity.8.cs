@@ -60,7 +60,7 @@ namespace Pellarex.Contabilita
 				var righeZero = GetRigheContabili().Where(a => a.TipoRiga != TipoRigaPrimaNota.AziendaSepa
 					&& a.TipoRiga != TipoRigaPrimaNota.Effetto
 					&& a.TipoRiga != TipoRigaPrimaNota.Banca
-					&& a.TipoAnagrafica == TipoAnagraficaOperativa.Normale
+					&& a.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna
 					&& a.ImportoDare == 0 && a.ImportoDareVB == 0
 					&& a.ImportoAvere == 0 && a.ImportoAvereVB == 0).ToList();
 

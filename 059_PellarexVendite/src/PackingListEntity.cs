@@ -102,7 +102,7 @@ namespace Pellarex.Vendite
             NumeroDocumento = string.Empty;
 
             // A new document's counterparty defaults to Anagrafica.
-            TipologiaControparte = TipoAnagraficaOperativa.Anagrafica;
+            TipologiaControparte = TipoAnagraficaOperativa.Nessuna;
         }
 
         #endregion

@@ -2,7 +2,9 @@ namespace Pellarex.Enum
 {
     /// <summary>
     /// Kind of subject of a CRM or mailing selection: none, customer, supplier, lead (3, as ATTDocTeste
-    /// stores leads), both, or every subject.
+    /// stores leads), both, or every subject. The mass update of registries names customers and
+    /// suppliers PotenzialiClienti and PotenzialiFornitori (its views are the customers' and
+    /// suppliers').
     /// </summary>
     public enum TipoAnagraficaClienteFornitoreLeads
     {
@@ -32,16 +34,14 @@ namespace Pellarex.Enum
 
         Terzista = 12,
 
-        PotenzialiFornitori = 13,
+        LeadCliente = 13,
 
-        LeadCliente = 14,
+        TuttiClienti = 14,
 
-        TuttiClienti = 15,
+        TuttiFornitori = 15,
 
-        TuttiFornitori = 16,
+        TuttiClientiFornitori = 16,
 
-        TuttiClientiFornitori = 17,
-
-        TuttiLeads = 18,
+        TuttiLeads = 17,
     }
 }

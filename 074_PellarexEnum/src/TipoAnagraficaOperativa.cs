@@ -53,18 +53,14 @@ namespace Pellarex.Enum
 
         Magazzino = 22,
 
-        Normale = 23,
+        Operativa = 23,
 
-        Operativa = 24,
+        Ritenuta = 24,
 
-        Ritenuta = 25,
+        SoggettoValuta = 25,
 
-        SoggettoValuta = 26,
+        Anonimo = 26,
 
-        Anagrafica = 27,
-
-        Anonimo = 28,
-
-        Generica = 29,
+        Generica = 27,
     }
 }

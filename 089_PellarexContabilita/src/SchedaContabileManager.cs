@@ -145,7 +145,7 @@ namespace Pellarex.Contabilita
                         Entity.RagioneSociale = string.Empty;
                         // Toggling detail resets the type to plain registry, so the registry
                         // lookup is read-only until a customer or supplier type is picked.
-                        Entity.TipoAnagrafica = TipoAnagraficaOperativa.Anagrafica;
+                        Entity.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
                         AbilitaDettaglioCliFor();
                         ImpostaVerificate();
                         PulisciConti();
@@ -369,7 +369,7 @@ namespace Pellarex.Contabilita
         {
             switch (Entity.TipoAnagrafica)
             {
-                case TipoAnagraficaOperativa.Anagrafica:
+                case TipoAnagraficaOperativa.Nessuna:
                     IdAnagrafica.ViewName = "Anagrafiche";
                     break;
                 case TipoAnagraficaOperativa.Cliente:
@@ -389,7 +389,7 @@ namespace Pellarex.Contabilita
             if (Entity.DettaglioCliFor)
             {
                 TipoAnagraficaCD.IsReadOnly = false;
-                IdAnagrafica.IsReadOnly = Entity.TipoAnagrafica == TipoAnagraficaOperativa.Anagrafica;
+                IdAnagrafica.IsReadOnly = Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna;
             }
             else
             {
@@ -458,7 +458,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void ImpostaVerificate()
         {
-            if (Entity.TipoAnagrafica == TipoAnagraficaOperativa.Anagrafica && Entity.TipoSchedaRichiesta != TipoSchedaContabile.RegistroCassa)
+            if (Entity.TipoAnagrafica == TipoAnagraficaOperativa.Nessuna && Entity.TipoSchedaRichiesta != TipoSchedaContabile.RegistroCassa)
             {
                 if (OpzioniReport.ReadonlyValues.Contains("EscludiVerificate"))
                     OpzioniReport.ReadonlyValues.Remove("EscludiVerificate");

@@ -305,7 +305,7 @@ namespace Pellarex.Servizi
                         // screen is on PotenzialiClienti, and the row has no IdFluida yet. Once a
                         // row has an IdFluida, the flag cannot be changed here.
                         if ((!LicenseHelper.IsEnabled(ModuliGestionali.Fluida)) || 
-                            (Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Lead) ||
+                            (Entity.TipoAnagrafica != TipoAnagraficaClienteFornitoreLeads.Cliente) ||
                             (!string.IsNullOrWhiteSpace(currentItem.IdFluida)))
                         {
                             obj.CancelMessage = cancelMessage;
@@ -319,13 +319,13 @@ namespace Pellarex.Servizi
         {
             switch (Entity.TipoAnagrafica)
             {
-                case TipoAnagraficaClienteFornitoreLeads.Lead:
+                case TipoAnagraficaClienteFornitoreLeads.Cliente:
                     Righe_RagioneSociale.ViewName = "AnagraficaClienti";
                     CodCategoria.ViewName = "CategorieClienti";
                     Righe_CodCategoria.ViewName = "CategorieClienti";
                     Righe_SezIva.ViewName = "SezionaliIvaAttivi";
                     break;
-                case TipoAnagraficaClienteFornitoreLeads.PotenzialiFornitori:
+                case TipoAnagraficaClienteFornitoreLeads.Fornitore:
                     Righe_RagioneSociale.ViewName = "AnagraficaFornitori";
                     CodCategoria.ViewName = "CategorieFornitori";
                     Righe_CodCategoria.ViewName = "CategorieFornitori";
@@ -422,10 +422,10 @@ namespace Pellarex.Servizi
             Righe.HiddenColumns.Clear();
             switch (Entity.TipoAnagrafica)
             {
-                case TipoAnagraficaClienteFornitoreLeads.Lead:
+                case TipoAnagraficaClienteFornitoreLeads.Cliente:
                     ImpostaVisibilitaColonneClienti();
                     break;
-                case TipoAnagraficaClienteFornitoreLeads.PotenzialiFornitori:
+                case TipoAnagraficaClienteFornitoreLeads.Fornitore:
                     ImpostaVisibilitaColonneFornitori();
                     break;
                 case TipoAnagraficaClienteFornitoreLeads.Lead:
@@ -539,7 +539,7 @@ namespace Pellarex.Servizi
             // The percipienti filter applies only to suppliers. For any other type it is made
             // read-only and reset to false, so a filter the user can no longer change cannot stay
             // active.
-            if ((Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.PotenzialiFornitori))
+            if ((Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Fornitore))
             {
                 SoloPercipienti.IsReadOnly = false;
                 return;
@@ -552,7 +552,7 @@ namespace Pellarex.Servizi
         {
             // The RID filter applies only to customers. For any other type it is made read-only
             // and reset to false.
-            if ((Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Lead))
+            if ((Entity.TipoAnagrafica == TipoAnagraficaClienteFornitoreLeads.Cliente))
             {
                 SoloRID.IsReadOnly = false;
                 return;

@@ -86,8 +86,8 @@ namespace Pellarex.Common
             // The supplier row posts to the integration-source anagrafica, not the document's own
             // anagrafica. Its account comes from the counterpart lookup for causale GC.
             rigaContabile.IdAnagrafica = primaNotaDocumentoEntity.IdAnagraficaIntegrazioneSource;
-            rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Anagrafica;
-            ContropartePrimaNotaResult contropartePrimaNotaResult = Pellarex.Contabilita.AlbeTorContabilita.GetContropartePrimaNotaResult(base.AlbeTor, TipoAnagraficaOperativa.Anagrafica, rigaContabile.IdAnagrafica, primaNotaContabileEntity.CausaleContabile, primaNotaContabileEntity.DataRegistrazione);
+            rigaContabile.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
+            ContropartePrimaNotaResult contropartePrimaNotaResult = Pellarex.Contabilita.AlbeTorContabilita.GetContropartePrimaNotaResult(base.AlbeTor, TipoAnagraficaOperativa.Nessuna, rigaContabile.IdAnagrafica, primaNotaContabileEntity.CausaleContabile, primaNotaContabileEntity.DataRegistrazione);
             rigaContabile.CodiceConto = contropartePrimaNotaResult.Conto;
             rigaContabile.SetRigaContabileResult(Pellarex.Contabilita.AlbeTorContabilita.GetRigaContabileResult(base.AlbeTor, rigaContabile.CodiceConto, rigaContabile.TipoAnagrafica, rigaContabile.IdAnagrafica, primaNotaContabileEntity.DataCompetenzaContabile, primaNotaContabileEntity.DataRegistrazione));
             rigaContabile.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, rigaContabile.CodiceConto), primaNotaContabileEntity.GeneraMovimentoCommessa, primaNotaContabileEntity.GeneraMovimentoCentroDiCosto);
@@ -363,7 +363,7 @@ namespace Pellarex.Common
             rigaChiusura.LinkApertura = idScadenzaApertura;
             rigaChiusura.RataApertura = 1;
             rigaChiusura.IdRiga = idRiga;
-            rigaChiusura.TipoAnagrafica = TipoAnagraficaOperativa.Anagrafica;
+            rigaChiusura.TipoAnagrafica = TipoAnagraficaOperativa.Nessuna;
             rigaChiusura.IdAnagrafica = anagrafica;
             // The supplier closing shares the Partita of the client closing added earlier in the
             // same list. If no Cliente row is present, Partita stays at its default.

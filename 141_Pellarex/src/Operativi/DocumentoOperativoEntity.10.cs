@@ -331,7 +331,7 @@ namespace Pellarex.Operativi
           {
             // For a registry counterpart the business unit comes from the customer, not from the
             // line.
-            if (TipologiaControparte == TipoAnagraficaOperativa.Anagrafica)
+            if (TipologiaControparte == TipoAnagraficaOperativa.Nessuna)
               unitaBusiness = LineaBusinessDaCliente;
             else
               unitaBusiness = r.UnitaBusiness;
@@ -392,7 +392,7 @@ namespace Pellarex.Operativi
               string lp = null;
               if (Impostazioni.ParametriAziendaAnaliticaEDI.GestisciUnitaBusiness)
               {
-                if (TipologiaControparte == TipoAnagraficaOperativa.Anagrafica)
+                if (TipologiaControparte == TipoAnagraficaOperativa.Nessuna)
                   un = LineaBusinessDaCliente;
                 else
                   un = riga.UnitaBusiness;
