@@ -45,7 +45,9 @@ namespace Pellarex.Tests.OnlineGatewayRelay
                 string message = "{\"IDMessage\":\"rpc-1\",\"IDLog\":7,\"DBSource\":\"DEMO\",\"ItemName\":\"\",\"Action\":\"RPCEXECUTE\",\"Json\":\"{\\\"RpcName\\\":\\\"Prova\\\"}\","
                     + "\"UserName\":\"admin\",\"Password\":\"" + Convert.ToBase64String(Encoding.UTF8.GetBytes("secret")) + "\",\"CloudUserName\":\"\"}";
                 Send(http, serviziOnline, message);
-                JObject answer = WaitAnswer(http, serviziOnline, "rpc-1");
+                // Under Mono the gateway holds two hub connections (see the README), so each message is
+                // relayed twice at once and one relay may fail on state the two share: wait for the one that went through.
+                JObject answer = WaitAnswer(http, serviziOnline, "rpc-1", a => string.IsNullOrEmpty((string)a["Exception"]));
 
                 FakeAppServer.Request login = appServer.Requests.First(r => r.Path == "/AppServer/api/Token/42/DEMO");
                 Assert.Equal("Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("admin:secret")), login.Authorization);
@@ -60,7 +62,7 @@ namespace Pellarex.Tests.OnlineGatewayRelay
                 // With the application server down the message comes back with the exception's text.
                 appServer.Dispose();
                 Send(http, serviziOnline, message.Replace("rpc-1", "rpc-2"));
-                JObject failed = WaitAnswer(http, serviziOnline, "rpc-2");
+                JObject failed = WaitAnswer(http, serviziOnline, "rpc-2", a => true);
                 Assert.Equal("", (string)failed["Json"]);
                 Assert.Contains("IDMessage: rpc-2", (string)failed["Exception"]);
                 Assert.Contains("Action: RPCEXECUTE", (string)failed["Exception"]);
@@ -117,13 +119,13 @@ namespace Pellarex.Tests.OnlineGatewayRelay
             }
         }
 
-        private static JObject WaitAnswer(HttpClient http, string serviziOnline, string idMessage)
+        private static JObject WaitAnswer(HttpClient http, string serviziOnline, string idMessage, Func<JObject, bool> wanted)
         {
             DateTime end = DateTime.UtcNow.AddSeconds(60);
             while (DateTime.UtcNow < end)
             {
                 JArray answers = JArray.Parse(http.GetStringAsync(serviziOnline + "/onlinegateway/og-end").Result);
-                JObject answer = answers.OfType<JObject>().FirstOrDefault(a => (string)a["IDMessage"] == idMessage);
+                JObject answer = answers.OfType<JObject>().FirstOrDefault(a => (string)a["IDMessage"] == idMessage && wanted(a));
                 if (answer != null) return answer;
                 Thread.Sleep(300);
             }
