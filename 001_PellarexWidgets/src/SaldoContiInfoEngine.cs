@@ -58,7 +58,7 @@ namespace Pellarex.Widgets
                 switch (mItemName)
                 {
                     case "SaldoContiInfo":
-                        stmtparam.Add(new DataParameter("@TipoCliFor", DataType.Int, TipoAnagrafica.Nessuna));
+                        stmtparam.Add(new DataParameter("@TipoCliFor", DataType.Int, TipoAnagrafica.Nessuno));
                         stmtparam.Add(new DataParameter("@IdCliFor", DataType.Int, 0));
                         break;
                     case "SaldoAnagInfo":

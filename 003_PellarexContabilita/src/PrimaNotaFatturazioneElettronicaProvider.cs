@@ -615,11 +615,11 @@ namespace Pellarex.Contabilita
                     // of 5000 needs authorisation.
                     if (scadenzaApertura.ImportoAvereVB != 0 && scadenzaApertura.ImportoDareVB == 0)
                     {
-                        scadenzaApertura.StatoAutorizzScad = scadenzaApertura.ImportoAvereVB >= limiteAutorizzazione ? StatoAutorizzazioneScadenze.ApertaNonAutorizzata : StatoAutorizzazioneScadenze.ApertaAutorizzata;
+                        scadenzaApertura.StatoAutorizzScad = scadenzaApertura.ImportoAvereVB >= limiteAutorizzazione ? StatoAutorizzazioneScadenze.DaAutorizzare : StatoAutorizzazioneScadenze.Autorizzata;
                     }
                     else
                     {
-                        scadenzaApertura.StatoAutorizzScad = scadenzaApertura.ImportoDareVB >= limiteAutorizzazione ? StatoAutorizzazioneScadenze.ApertaNonAutorizzata : StatoAutorizzazioneScadenze.ApertaAutorizzata;
+                        scadenzaApertura.StatoAutorizzScad = scadenzaApertura.ImportoDareVB >= limiteAutorizzazione ? StatoAutorizzazioneScadenze.DaAutorizzare : StatoAutorizzazioneScadenze.Autorizzata;
                     }
                 }
 
@@ -643,16 +643,16 @@ namespace Pellarex.Contabilita
                         decimal sogliaDefault = rAutorizzazioni.SogliaSingolaScadenza;
                         if (scadenzaApertura.ImportoAvereVB != 0 && scadenzaApertura.ImportoDareVB == 0)
                         {
-                            scadenzaApertura.StatoAutorizzScad = scadenzaApertura.ImportoAvereVB >= sogliaDefault ? StatoAutorizzazioneScadenze.ApertaNonAutorizzata : StatoAutorizzazioneScadenze.ApertaAutorizzata;
+                            scadenzaApertura.StatoAutorizzScad = scadenzaApertura.ImportoAvereVB >= sogliaDefault ? StatoAutorizzazioneScadenze.DaAutorizzare : StatoAutorizzazioneScadenze.Autorizzata;
                         }
                         else
                         {
-                            scadenzaApertura.StatoAutorizzScad = scadenzaApertura.ImportoDareVB >= sogliaDefault ? StatoAutorizzazioneScadenze.ApertaNonAutorizzata : StatoAutorizzazioneScadenze.ApertaAutorizzata;
+                            scadenzaApertura.StatoAutorizzScad = scadenzaApertura.ImportoDareVB >= sogliaDefault ? StatoAutorizzazioneScadenze.DaAutorizzare : StatoAutorizzazioneScadenze.Autorizzata;
                         }
                     }
                     else
                     {
-                        scadenzaApertura.StatoAutorizzScad = StatoAutorizzazioneScadenze.ApertaAutorizzata;
+                        scadenzaApertura.StatoAutorizzScad = StatoAutorizzazioneScadenze.Autorizzata;
                     }
                 }
 

@@ -555,7 +555,7 @@ namespace Pellarex.Listini {
 					arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, this.Entity.IdAnagrafica));
 				}
 				else {
-					arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, TipoAnagrafica.None));
+					arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, TipoAnagrafica.Nessuno));
 				}
 			}
 		}

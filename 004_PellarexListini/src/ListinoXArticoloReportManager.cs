@@ -51,7 +51,7 @@ namespace Pellarex.Listini
         protected override void OnDataLoaded()
         {
             base.OnDataLoaded();
-            this.Entity.TipoAnagrafica = TipoAnagrafica.Clienti;
+            this.Entity.TipoAnagrafica = TipoAnagrafica.Cliente;
         }
 
 
@@ -67,10 +67,10 @@ namespace Pellarex.Listini
                 this.Entity.IdAnagrafica = 0;
                 switch (this.Entity.TipoAnagrafica)
                 {
-                    case TipoAnagrafica.Clienti:
+                    case TipoAnagrafica.Cliente:
                         this.IdAnagrafica.ViewName = "AnagraficaClienti";
                         break;
-                    case TipoAnagrafica.Fornitori:
+                    case TipoAnagrafica.Fornitore:
                         this.IdAnagrafica.ViewName = "AnagraficaFornitori";
                         break;
                 }

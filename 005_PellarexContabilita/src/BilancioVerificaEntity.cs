@@ -19,7 +19,7 @@ namespace Pellarex.Contabilita
         [System.Runtime.Serialization.DataMember]
         public override TipoBilancio TipoBilancio
         {
-            get { return TipoBilancio.Contabilita; }
+            get { return TipoBilancio.Verifica; }
         }
 
         #endregion

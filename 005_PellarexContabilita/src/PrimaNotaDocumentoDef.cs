@@ -138,7 +138,7 @@ namespace Pellarex.Contabilita
                 // 10.004, 20.004 and 30.002 gives 10.00, 20.00 and 30.01.
                 if (i == listContropartite.Count - 1 && listContropartite.Count() > 1)
                 {
-                    if (CausaleEDI.SegnoIVA == Pellarex.Enum.Segno.Dare)
+                    if (CausaleEDI.SegnoIVA == Pellarex.Enum.Segno.Positivo)
                     {
                         riga.ImportoDare = CambioEDI.ValutaDocumento.Arrotonda(totale - sumControParte);
                         riga.ImportoDareVB = CambioEDI.ValutaDocumento.Arrotonda(totale - sumControParte);
@@ -150,7 +150,7 @@ namespace Pellarex.Contabilita
                     }
                 }
                 else
-                        if (CausaleEDI.SegnoIVA == Pellarex.Enum.Segno.Dare)
+                        if (CausaleEDI.SegnoIVA == Pellarex.Enum.Segno.Positivo)
                 {
                     riga.ImportoDare = CambioEDI.ValutaDocumento.Arrotonda(importoRiga);
                     riga.ImportoDareVB = CambioEDI.ValutaDocumento.Arrotonda(importoRiga);
@@ -230,7 +230,7 @@ namespace Pellarex.Contabilita
                     switch (this.TipoRegistro)
                     {
                         case TipoRegistro.Acquisti:
-                            if (CausaleEDI.SegnoIVA == Segno.Avere)
+                            if (CausaleEDI.SegnoIVA == Segno.Negativo)
                             {
                                 rigaIndetraibile.ImportoDare = 0;
                                 rigaIndetraibile.ImportoDareVB = 0;
@@ -247,7 +247,7 @@ namespace Pellarex.Contabilita
                             break;
                         case TipoRegistro.Vendite:
                         case TipoRegistro.Corrispettivi:
-                            if (CausaleEDI.SegnoIVA == Segno.Avere)
+                            if (CausaleEDI.SegnoIVA == Segno.Negativo)
                             {
                                 rigaIndetraibile.ImportoDare = ivaIndetraibile;
                                 rigaIndetraibile.ImportoDareVB = ivaIndetraibile;

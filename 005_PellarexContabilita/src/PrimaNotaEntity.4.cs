@@ -266,7 +266,7 @@ namespace Pellarex.Contabilita
                     }
                     // The row goes on the side opposite to the causal's IVA sign: Dare puts it in
                     // Avere, and any other sign, including Nessuno, puts it in Dare.
-                    if (this.CausaleEDI.SegnoIVA == Segno.Dare)
+                    if (this.CausaleEDI.SegnoIVA == Segno.Positivo)
                     {
                         this.AggiungiRigaContabilePercipienti(0, 0, importo, importoVB, TipoRigaPrimaNota.Percipiente, rigaDaGenerare.ContoContabile, string.Empty, divisa, cambioEDI, "Da Assegnare", idAnagraficaRiga, rigaDaGenerare.CodiceContoTipoAnagrafica);
                     }
@@ -277,7 +277,7 @@ namespace Pellarex.Contabilita
                 }
                 else
                 {
-                    if (this.CausaleEDI.SegnoIVA == Segno.Dare)
+                    if (this.CausaleEDI.SegnoIVA == Segno.Positivo)
                     {
                         this.AggiungiRigaContabilePercipienti(0, 0, importo, importoVB, TipoRigaPrimaNota.Percipiente, rigaDaGenerare.ContoContabile, string.Empty, divisa, cambioEDI, "Da Assegnare");
                     }
@@ -313,7 +313,7 @@ namespace Pellarex.Contabilita
             // shares go in Avere. Nessuno and Avere reverse every side.
             switch (this.CausaleEDI.SegnoIVA)
             {
-                case Segno.Dare:
+                case Segno.Positivo:
                     // The total row and the percipient-share row carry idAnagrafica only when
                     // their GeneraScadenze flag is set. The company-share row never carries one.
                     if (enasarcoTotaleGeneraScadenze)
@@ -337,7 +337,7 @@ namespace Pellarex.Contabilita
                     }
                     break;
                 case Segno.Nessuno:
-                case Segno.Avere:
+                case Segno.Negativo:
                     if (enasarcoTotaleGeneraScadenze)
                     {
                         this.AggiungiRigaContabilePercipienti(0, 0, this.GetDatiParcelle().ContributoEnasarcoTotale, this.GetDatiParcelle().ContributoEnasarcoTotaleVB, TipoRigaPrimaNota.Previdenziale, impostazioni.ContoEnasarcoTotale, string.Empty, divisa, cambioEDI, "Da Assegnare", idAnagrafica);
@@ -379,7 +379,7 @@ namespace Pellarex.Contabilita
             // base-currency amount adds no row.
             if (importo != 0)
             {
-                if (this.CausaleEDI.SegnoIVA == Segno.Dare)
+                if (this.CausaleEDI.SegnoIVA == Segno.Positivo)
                 {
                     this.AggiungiRigaContabilePercipienti(0, 0, importo, importoVB, TipoRigaPrimaNota.Percipiente, impostazioni.ContoBolli, string.Empty, divisa, cambioEDI, "Da Assegnare");
                 }
@@ -412,7 +412,7 @@ namespace Pellarex.Contabilita
             var rigaCassa = this.GetRigheContabili().Where(a => a.CodiceConto == codContoCassa).FirstOrDefault();
             if (rigaCassa != null)
             {
-                if (this.CausaleEDI.SegnoIVA == Segno.Dare)
+                if (this.CausaleEDI.SegnoIVA == Segno.Positivo)
                 {
                     importo += rigaCassa.ImportoAvere;
                     importoVB += rigaCassa.ImportoAvereVB;
@@ -429,7 +429,7 @@ namespace Pellarex.Contabilita
             }
             else
             {
-                if (this.CausaleEDI.SegnoIVA == Segno.Dare)
+                if (this.CausaleEDI.SegnoIVA == Segno.Positivo)
                 {
                     this.AggiungiRigaContabilePercipienti(0, 0, importo, importoVB, TipoRigaPrimaNota.Percipiente, codContoCassa, string.Empty, divisa, cambioEDI, "Da Assegnare");
                 }

@@ -252,9 +252,9 @@ namespace Pellarex.Terzisti
                 // Finished-product rows only see causals with FlagQtaDisponibile Attivo. Every
                 // other row type sees Passivo.
                 if (riga.TipoRiga == TipoRigaDocumento.ProdottoFinito)
-                    arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Attivo));
+                    arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Positivo));
                 else
-                    arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Passivo));
+                    arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Negativo));
 
             }
         }
@@ -268,7 +268,7 @@ namespace Pellarex.Terzisti
 
             // The header causal is always restricted to FlagQtaDisponibile Attivo, whatever row is
             // current.
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Attivo));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Positivo));
         }
 
 

@@ -182,7 +182,7 @@ namespace Pellarex.Terzisti
         {
             // Only movement reasons that unload the available quantity and have the management
             // counterparty can be used for processor materials.
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Scarico));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, TipoControparte.Gestionale));
         }
 

@@ -618,11 +618,11 @@ namespace Pellarex.Cespiti
         {
             switch (azione)
             {
-                case Segno.Zero:
+                case Segno.Nessuno:
                     return 0;
-                case Segno.Minore:
+                case Segno.Negativo:
                     return 1;
-                case Segno.Maggiore:
+                case Segno.Positivo:
                     return 2;
                 // Any Segno value other than the three named ones is encoded as 0, the same code
                 // as Zero.
@@ -632,19 +632,19 @@ namespace Pellarex.Cespiti
         }
        /// <summary>
        /// This is the inverse of ConvertiAzione for codes 0, 1 and 2. For example,
-       /// ConvertiAzione(Segno.Maggiore) gives 2, and ConvertiAzioneReverse(2) gives Segno.Maggiore
+       /// ConvertiAzione(Segno.Positivo) gives 2, and ConvertiAzioneReverse(2) gives Segno.Positivo
        /// again. Changing a mapping in one method requires the same change in the other.
        /// </summary>
        public Segno ConvertiAzioneReverse(short azione) {
            switch (azione) {
                 case 0:
-                    return Segno.Zero;
+                    return Segno.Nessuno;
                 case 1:
-                    return Segno.Minore;
+                    return Segno.Negativo;
                 case 2:
-                    return Segno.Maggiore;
+                    return Segno.Positivo;
                 default:
-                    return Segno.Minore;
+                    return Segno.Negativo;
             }
         }
         #endregion

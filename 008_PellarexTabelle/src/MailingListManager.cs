@@ -84,7 +84,7 @@ namespace Pellarex.Tabelle
 				{
 					// All types locks the rows. Every other type unlocks them and picks the
 					// matching lookup view.
-					case Pellarex.Enum.TipoAnagrafica.TuttiITipi:
+					case Pellarex.Enum.TipoAnagrafica.Tutti:
 						{
 							RigheMailingList.IsReadOnly = true;
 							break;
@@ -101,19 +101,19 @@ namespace Pellarex.Tabelle
 							IdAnagrafica.ViewName = "AnagraficaFornitori";
 							break;
 						}
-					case Pellarex.Enum.TipoAnagrafica.Leads:
+					case Pellarex.Enum.TipoAnagrafica.Lead:
 						{
 							RigheMailingList.IsReadOnly = false;
 							IdAnagrafica.ViewName = "AnagraficaLeads";
 							break;
 						}
-					case Pellarex.Enum.TipoAnagrafica.Agenti:
+					case Pellarex.Enum.TipoAnagrafica.Agente:
 						{
 							RigheMailingList.IsReadOnly = false;
 							IdAnagrafica.ViewName = "AnagraficaAgenti";
 							break;
 						}
-					case Pellarex.Enum.TipoAnagrafica.Vettori:
+					case Pellarex.Enum.TipoAnagrafica.Vettore:
 						{
 							RigheMailingList.IsReadOnly = false;
 							IdAnagrafica.ViewName = "AnagraficaVettori";

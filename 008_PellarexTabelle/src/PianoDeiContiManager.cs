@@ -141,7 +141,7 @@ namespace Pellarex.Tabelle
                 case "Save":
                     // The prompt appears only for Mastro/Gruppo-level accounts whose end date
                     // differs from the value at load. The answer sets AggiornaFigli.
-                    if (this.Entity.TipoConto != Enum.TipoConto.Contabile && this.mOldFineValidita != this.Entity.FineValidita)
+                    if (this.Entity.TipoConto != Enum.TipoConto.Normale && this.mOldFineValidita != this.Entity.FineValidita)
                     {
                         if (ClientCommand.ShowUserMessage(new TextItem("E' stata impostata una data fine validità. \nSi vuole propagare la modifica a tutti i gruppi/sottoconti in esso contenuti?"), UserMessageButton.YesNo) == UserMessageResult.No)
                         {
@@ -240,8 +240,8 @@ namespace Pellarex.Tabelle
         {
             // Both fields apply only to Contabile accounts. The financial entry is also locked
             // when EscludiDF is set. These locks are computed only at load.
-            this.EscludiDF.IsReadOnly = (this.Entity.TipoConto != Enum.TipoConto.Contabile);
-            this.VoceFinanziariaDF.IsReadOnly = (this.Entity.EscludiDF || this.Entity.TipoConto != Enum.TipoConto.Contabile);
+            this.EscludiDF.IsReadOnly = (this.Entity.TipoConto != Enum.TipoConto.Normale);
+            this.VoceFinanziariaDF.IsReadOnly = (this.Entity.EscludiDF || this.Entity.TipoConto != Enum.TipoConto.Normale);
         }
 
         /// <summary>
@@ -256,10 +256,10 @@ namespace Pellarex.Tabelle
 
             switch (this.Entity.TipoConto)
             {
-                case Enum.TipoConto.Contabile:
+                case Enum.TipoConto.Normale:
                 case Enum.TipoConto.Mastro:
                     this.TipoConto.ReadonlyValues.Add(Enum.TipoConto.Gruppo);
-                    this.TipoConto.ReadonlyValues.Add(Enum.TipoConto.Contabile);
+                    this.TipoConto.ReadonlyValues.Add(Enum.TipoConto.Normale);
 
                     break;
                 // A group that already has sub-accounts keeps its type. An empty group may be
@@ -269,12 +269,12 @@ namespace Pellarex.Tabelle
                     if (this.Entity.HasSottoconti())
                     {
                         this.TipoConto.ReadonlyValues.Add(Enum.TipoConto.Gruppo);
-                        this.TipoConto.ReadonlyValues.Add(Enum.TipoConto.Contabile);
+                        this.TipoConto.ReadonlyValues.Add(Enum.TipoConto.Normale);
                     }
                     else
                     {
                         this.TipoConto.ReadonlyValues.Remove(Enum.TipoConto.Gruppo);
-                        this.TipoConto.ReadonlyValues.Remove(Enum.TipoConto.Contabile);
+                        this.TipoConto.ReadonlyValues.Remove(Enum.TipoConto.Normale);
                     }
                     break;
                 default:

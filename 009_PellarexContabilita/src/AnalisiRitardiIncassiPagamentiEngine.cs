@@ -164,7 +164,7 @@ namespace Pellarex.Contabilita
             SqlSelectComune(sql, false);
             switch (statoEffetto)
             {
-                case StatoEffetto.DaIncassare:
+                case StatoEffetto.Da_Emettere:
                     if (scadute)
                     {
                         sql.Append("6 as Stato, @DataRiferimento as DataPagInc, DateDiff(dd,Aperture.DataDoc, @DataRiferimento) as GiorniEffettivi,  ");
@@ -201,7 +201,7 @@ namespace Pellarex.Contabilita
                     sql.Append(
                         "((DateDiff(dd,Aperture.DataDoc,Aperture.DataScadenza)) * (Aperture.ImportoDareVb - Aperture.ImportoAvereVB)) AS GiorniImportiEffettivi, 2 AS Effetto ");
                     break;
-                case StatoEffetto.InDistinta:
+                case StatoEffetto.Emesso:
                     sql.Append("10 as Stato, Aperture.DataScadenza as DataPagInc, DateDiff(dd,Aperture.DataDoc,Aperture.DataScadenza) as GiorniEffettivi,  ");
                     sql.Append(" ISNULL(Aperture.ImportoDareVb - Aperture.ImportoAvereVB,0) as ImportoApertura, ISNULL((Aperture.ImportoDareVb - Aperture.ImportoAvereVB),0) as ImportoChiusura, ");
                     sql.Append(
@@ -209,7 +209,7 @@ namespace Pellarex.Contabilita
                     sql.Append(
                         "((DateDiff(dd,Aperture.DataDoc,Aperture.DataScadenza)) * (Aperture.ImportoDareVb - Aperture.ImportoAvereVB)) AS GiorniImportiEffettivi, 3 AS Effetto ");
                     break;
-                case StatoEffetto.Cancellato:
+                case StatoEffetto.Richiamato:
                     sql.Append("11 as Stato, Aperture.DataScadenza as DataPagInc, DateDiff(dd,Aperture.DataDoc,Aperture.DataScadenza) as GiorniEffettivi,  ");
                     sql.Append(" ISNULL(Aperture.ImportoDareVb - Aperture.ImportoAvereVB,0) as ImportoApertura, ISNULL((Aperture.ImportoDareVb - Aperture.ImportoAvereVB),0) as ImportoChiusura, ");
                     sql.Append(
@@ -241,7 +241,7 @@ namespace Pellarex.Contabilita
             }
             switch (statoEffetto)
             {
-                case StatoEffetto.DaIncassare:
+                case StatoEffetto.Da_Emettere:
                     sql.Append("AND Aperture.StatoEffetto = 0 ");
                     if (scadute)
                     {
@@ -258,10 +258,10 @@ namespace Pellarex.Contabilita
                 case StatoEffetto.Insoluto:
                     sql.Append("AND Aperture.StatoEffetto = 2 ");
                     break;
-                case StatoEffetto.InDistinta:
+                case StatoEffetto.Emesso:
                     sql.Append("AND Aperture.StatoEffetto = 3 ");
                     break;
-                case StatoEffetto.Cancellato:
+                case StatoEffetto.Richiamato:
                     sql.Append("AND Aperture.StatoEffetto = 4 ");
                     break;
             }
@@ -663,12 +663,12 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void AggiungiRateEffetti(TempTable tabellaScadenzeCerte, DataDB db, TempTable tabellaDati, DataParameters parameters)
         {
-            AggiungiEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters, StatoEffetto.DaIncassare, true);
-            AggiungiEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters, StatoEffetto.DaIncassare);
+            AggiungiEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters, StatoEffetto.Da_Emettere, true);
+            AggiungiEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters, StatoEffetto.Da_Emettere);
             AggiungiEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters, StatoEffetto.Incassato);
             AggiungiEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters, StatoEffetto.Insoluto);
-            AggiungiEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters, StatoEffetto.InDistinta);
-            AggiungiEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters, StatoEffetto.Cancellato);
+            AggiungiEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters, StatoEffetto.Emesso);
+            AggiungiEffetti(tabellaScadenzeCerte, db, tabellaDati, parameters, StatoEffetto.Richiamato);
 
             CorreggiInsoluti(db, tabellaDati, parameters);
         }

@@ -591,10 +591,10 @@ namespace Pellarex.Contabilita
 				{
 					if ((((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavi) ||
 						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Costi)) &&
-						segnoRegistrazioneContabile != Segno.Avere ||
+						segnoRegistrazioneContabile != Segno.Negativo ||
 						(((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Ricavi) ||
 						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)) &&
-						segnoRegistrazioneContabile == Segno.Avere)
+						segnoRegistrazioneContabile == Segno.Negativo)
 					{
 						importoRigaContabile = importoRigaContabile * -1;
 					}
@@ -626,7 +626,7 @@ namespace Pellarex.Contabilita
 					// rest, because the parameter itself is overwritten.
 					if (sezioneBilancio == SezioneBilancio.Indeterminato)
 					{
-						sezioneBilancio = UtilityGestionale.GetSezioneBilancio(TipoRegistro.Vendite, Segno.Dare, ((attivi) ? movimento * -1 : movimento));
+						sezioneBilancio = UtilityGestionale.GetSezioneBilancio(TipoRegistro.Vendite, Segno.Positivo, ((attivi) ? movimento * -1 : movimento));
 					}
 
 					if (!this.Entity.AnaSegueCOGE)
@@ -1018,10 +1018,10 @@ namespace Pellarex.Contabilita
 				// says.
 				if ((((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavi) ||
 					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Costi)) &&
-					segnoRegistrazioneContabile != Segno.Avere ||
+					segnoRegistrazioneContabile != Segno.Negativo ||
 					(((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Ricavi) ||
 					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)) &&
-					segnoRegistrazioneContabile == Segno.Avere)
+					segnoRegistrazioneContabile == Segno.Negativo)
 				{
 					importoRigaContabile = importoRigaContabile * -1;
 				}
@@ -1059,7 +1059,7 @@ namespace Pellarex.Contabilita
 
 					if (sezioneBilancio == SezioneBilancio.Indeterminato)
 					{
-						sezioneBilancio = UtilityGestionale.GetSezioneBilancio(TipoRegistro.Vendite, Segno.Dare, ((attivi) ? movimento * -1 : movimento));
+						sezioneBilancio = UtilityGestionale.GetSezioneBilancio(TipoRegistro.Vendite, Segno.Positivo, ((attivi) ? movimento * -1 : movimento));
 					}
 
 					if (((sezioneBilancio == SezioneBilancio.Attivo) && !attivi) || ((sezioneBilancio != SezioneBilancio.Attivo) && (attivi != false)))

@@ -570,7 +570,7 @@ namespace Pellarex.Contabilita
                         // the message. 1000 against 600 and 500 reaches 0 and stops. With no open
                         // instalments, any positive amount raises it.
                         decimal tempDaChiudere = 0;
-                        if (riga.Segno == Enum.Segno.Dare)
+                        if (riga.Segno == Enum.Segno.Positivo)
                         {
                             tempDaChiudere = riga.ImportoAnticipato;
                         }

@@ -303,9 +303,9 @@ namespace Pellarex.Contabilita
                     return DateUtility.NumeroMesiTraDate(Entity.DataInizio, Entity.DataFine) + 1;
                 case PeriodicitaScritturaExtra.Bimestrale:
                     return DateUtility.NumeroMesiTraDate(Entity.DataInizio, Entity.DataFine) / 2 + 1;
-                case PeriodicitaScritturaExtra.Trimestarle:
+                case PeriodicitaScritturaExtra.Trimestrale:
                     return DateUtility.NumeroMesiTraDate(Entity.DataInizio, Entity.DataFine) / 3 + 1;
-                case PeriodicitaScritturaExtra.Quadristre:
+                case PeriodicitaScritturaExtra.QuadriMestrale:
                     return DateUtility.NumeroMesiTraDate(Entity.DataInizio, Entity.DataFine) / 4 + 1;
                 case PeriodicitaScritturaExtra.Semestrale:
                     return DateUtility.NumeroMesiTraDate(Entity.DataInizio, Entity.DataFine) / 6 + 1;

@@ -587,7 +587,7 @@ namespace Pellarex.Contabilita
                 rigaSimulazione.Descrizione = rigaBilancio.Descrizione;
                 rigaSimulazione.Sezione = SetSezione(rigaBilancio.Sezione); /* PASSIVITA', ATTIVITA', COSTI, RICAVI DI ESERCIZIO */
 
-                rigaSimulazione.Visualizza = TipoBilancioRiclassificatoVisualizza.SempreVisualizza;
+                rigaSimulazione.Visualizza = TipoBilancioRiclassificatoVisualizza.Tutti;
 
                 rigaSimulazione.SommaConti = TipoBilancioRiclassificatoSommaConto.Dare;
                 rigaSimulazione.TipoOperazione = Segno.Positivo;
@@ -732,7 +732,7 @@ namespace Pellarex.Contabilita
             rigaTitolo.CodConto = string.Empty;
             rigaTitolo.Descrizione = Entity.TitoloBilancio;
             rigaTitolo.Sezione = SezioneBilancio.Misto;
-            rigaTitolo.Visualizza = TipoBilancioRiclassificatoVisualizza.SempreVisualizza;
+            rigaTitolo.Visualizza = TipoBilancioRiclassificatoVisualizza.Tutti;
             rigaTitolo.SommaConti = TipoBilancioRiclassificatoSommaConto.Dare;
             rigaTitolo.TipoOperazione = Segno.Positivo;
             rigaTitolo.IdRigaPadre = 0;

@@ -402,7 +402,7 @@ namespace Pellarex.Contabilita
             // With IncludiEffettiEsitati the procedure receives Esitato, otherwise NonComparso.
             if (Entity.IncludiEffettiEsitati)
             {
-                pars.Add(new DataParameter("StatoEffetto", DataType.Int32, Enum.StatoEffetto.Esitato));
+                pars.Add(new DataParameter("StatoEffetto", DataType.Int32, Enum.StatoEffetto.Incassato));
             }
             else
             {

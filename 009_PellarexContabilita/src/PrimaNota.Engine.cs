@@ -110,7 +110,7 @@ namespace Pellarex.Contabilita
             {
                 // The cast to PrimaNotaDocumentoEntity relies on the TipoPrimaNotaContDoc ==
                 // Documento test before it, because && stops at the first false operand.
-                if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento && ((PrimaNotaDocumentoEntity)Entity).InSospensione && Entity.CausaleEDI.SegnoIVA == Segno.Dare && Entity.ScadenzeChiusura.Count > 0)
+                if (Entity.TipoPrimaNotaContDoc == TipoPrimaNotaContabileDoc.Documento && ((PrimaNotaDocumentoEntity)Entity).InSospensione && Entity.CausaleEDI.SegnoIVA == Segno.Positivo && Entity.ScadenzeChiusura.Count > 0)
                 {
                     // Only Riba instalments with a non-zero RataApertura block the save. Other
                     // closed instalments are let through even when the entry is suspended.

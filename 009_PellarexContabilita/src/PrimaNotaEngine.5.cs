@@ -507,7 +507,7 @@ namespace Pellarex.Contabilita
                                 // one linked closing anywhere keeps every line's existing rates.
                                 if (Entity.ScadenzeApertura.Count(a => a.IdScadenza == riga.IdScadenza && (a.DataModificata || a.AnnotazioneModificata || a.ImportoModificato ||
                                                                         a.DataDocumentoModificata || a.NumeroDocumentoModificato || a.NumeroRata == 0)) != 0
-                                    || Entity.ScadenzeApertura.Count(a => a.IdScadenza == riga.IdScadenza && (a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Sospesa &&
+                                    || Entity.ScadenzeApertura.Count(a => a.IdScadenza == riga.IdScadenza && (a.StatoAutorizzScad == StatoAutorizzazioneScadenze.DaAutorizzare &&
                                                                          a.ImportoDareVB != Decimal.Zero && a.ImportoDareVB >= Entity.SogliaAutorizzazioneSingolaRata ||
                                                                          a.ImportoAvereVB != Decimal.Zero && a.ImportoAvereVB >= Entity.SogliaAutorizzazioneSingolaRata)) != 0
                                     || UtilityScadenze.ChiusureCollegate(Entity.ScadenzeApertura, Entity.ScadenzeChiusura)

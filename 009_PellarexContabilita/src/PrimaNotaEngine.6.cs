@@ -163,10 +163,10 @@ namespace Pellarex.Contabilita
 
                 if (Entity.TipoDocumento == TipologiaDocumento.PrimaNotaGiroConto && Entity.ValoriOriginari.OldTipoDocumento != TipologiaDocumento.PrimaNotaPartitario)
                 {
-                    // Reverses balances with Segno.Dare under the old year. UpdatePrimaNota later
-                    // posts them with Segno.Avere under the current year, so moving an entry
+                    // Reverses balances with Segno.Positivo under the old year. UpdatePrimaNota later
+                    // posts them with Segno.Negativo under the current year, so moving an entry
                     // between years shifts its effect.
-                    AggiornaSaldi(db, Entity.IdDocumento, Entity.CausaleEDI.TipoSaldo, Entity.ValoriOriginari.OldCodiceEsercizio, Entity.Infragruppo, Segno.Dare);
+                    AggiornaSaldi(db, Entity.IdDocumento, Entity.CausaleEDI.TipoSaldo, Entity.ValoriOriginari.OldCodiceEsercizio, Entity.Infragruppo, Segno.Positivo);
                 }
 
                 var scadenzaDataLayer = CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer");
@@ -437,9 +437,9 @@ namespace Pellarex.Contabilita
 
                 if (Entity.TipoDocumento == TipologiaDocumento.PrimaNotaGiroConto)
                 {
-                    // This is the posting half that pairs with the Segno.Dare reversal in
+                    // This is the posting half that pairs with the Segno.Positivo reversal in
                     // DeletePreviousDataPrimaNota.
-                    AggiornaSaldi(db, Entity.IdPrimaNota, Entity.CausaleEDI.TipoSaldo, Entity.EsercizioContabileEDI.CodiceEsercizio, Entity.Infragruppo, Segno.Avere);
+                    AggiornaSaldi(db, Entity.IdPrimaNota, Entity.CausaleEDI.TipoSaldo, Entity.EsercizioContabileEDI.CodiceEsercizio, Entity.Infragruppo, Segno.Negativo);
                 }
 
                 UpdateIntrastat(db);

@@ -309,7 +309,7 @@ namespace Pellarex.Contabilita
                     {
                         if(row.GetField<int>("IdDistinta") == 0)
                             newRow["DataIva"] = row.GetField<DateTime>("DataRegistrazione");
-                        else if (row.GetField<short>("StatoEffetto") == (short)StatoEffetto.Pagato)
+                        else if (row.GetField<short>("StatoEffetto") == (short)StatoEffetto.Incassato)
                             newRow["DataIva"] = row.GetField<DateTime>("DataRegistrazione");
                         else if (!VerificaInsolutiIvaChiusa(row.GetField<DateTime>("DataScadenza").AddDays(1)))
                             newRow["DataIva"] = row.GetField<DateTime>("DataScadenza").AddDays(1);
@@ -327,7 +327,7 @@ namespace Pellarex.Contabilita
                     {
                         if (row.GetField<TipoRegistro>("TipoRegIva") == TipoRegistro.RegistroIva)
                         {
-                            if (row.GetField<Segno>("SegnoIva") == Segno.Dare)
+                            if (row.GetField<Segno>("SegnoIva") == Segno.Positivo)
                             {
                                 if (row.GetField<decimal>("ImportoAvereVB") != 0)
                                 {
@@ -352,7 +352,7 @@ namespace Pellarex.Contabilita
                         }
                         else
                         {
-                            if (row.GetField<Segno>("SegnoIva") == Segno.Dare)
+                            if (row.GetField<Segno>("SegnoIva") == Segno.Positivo)
                             {
                                 if (row.GetField<decimal>("ImportoAvereVB") != 0)
                                 {

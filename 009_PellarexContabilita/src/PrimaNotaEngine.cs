@@ -275,7 +275,7 @@ namespace Pellarex.Contabilita
             {
                 // metto a true se ci sono scadenze PREGRESSE non autorizzate
                 Entity.IsScadenzePregresseAutorizzazioni = Entity.ScadenzeApertura != null
-                    && Entity.ScadenzeApertura.FirstOrDefault(x => x.StatoAutorizzScad == StatoAutorizzazioneScadenze.NonAutorizzata) != null;
+                    && Entity.ScadenzeApertura.FirstOrDefault(x => x.StatoAutorizzScad == StatoAutorizzazioneScadenze.DaAutorizzare) != null;
                 if (!string.IsNullOrEmpty(Entity.Impostazioni.ClasseAutorizzazione))
                 {
                     // Without an authorisation class a fixed threshold of 999999999 applies.

@@ -180,7 +180,7 @@ namespace Pellarex.Contabilita
                     Entity.TipoDocumentoCollegato == TipologiaDocumento.NotaNDIExtraComunitariaEmessa ||
                     Entity.TipoDocumentoCollegato == TipologiaDocumento.NotaNDIExtraComunitariaRicevuta ||
                     (Entity.TipoDocumentoCollegato == TipologiaDocumento.FatturaDifferitaEmessa ||
-                    Entity.TipoDocumentoCollegato == TipologiaDocumento.AnalogaRicevuta) && Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                    Entity.TipoDocumentoCollegato == TipologiaDocumento.AnalogaRicevuta) && Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                     segno = -1;
 
                 if (Entity.TestaIntrastat != null)
@@ -413,7 +413,7 @@ namespace Pellarex.Contabilita
             {
                 if (Entity.CausaleDatiCespiti != null)
                 {
-                    if (AlbeTorCommon.GetCausaleCespite(base.AlbeTor, Entity.CausaleDatiCespiti).AzioneCostoStoricoAcquisto != Segno.None)
+                    if (AlbeTorCommon.GetCausaleCespite(base.AlbeTor, Entity.CausaleDatiCespiti).AzioneCostoStoricoAcquisto != Segno.Nessuno)
                     {
                         this.GenerateLinkedEntity_CespiteInAmmortamento(linkedEntities);
                     }
@@ -882,12 +882,12 @@ namespace Pellarex.Contabilita
                         DichiarazioneIntento dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(base.AlbeTor, Entity.IdDichiarazione, Entity.DataDocumento);
                         if (dichiarazioneIntento.IsValid && dichiarazioneIntento.IsValid)
                         {
-                            if (Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                            if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                             {
                                 this.AggiornaPlafondDichiarazioneIntenti(db, false, false);
                             }
 
-                            if (Entity.CausaleEDI.SegnoIVA == Segno.Dare)
+                            if (Entity.CausaleEDI.SegnoIVA == Segno.Positivo)
                             {
                                 this.AggiornaPlafondDichiarazioneIntenti(db, true, false);
                             }
@@ -899,12 +899,12 @@ namespace Pellarex.Contabilita
                         DichiarazioneIntento dichiarazioneIntento2 = AlbeTorCommon.GetDichiarazioneIntento(base.AlbeTor, Entity.IdDichiarazione2, Entity.DataDocumento);
                         if (dichiarazioneIntento1.IsValid && dichiarazioneIntento2.IsValid)
                         {
-                            if (Entity.CausaleEDI.SegnoIVA == Segno.Dare)
+                            if (Entity.CausaleEDI.SegnoIVA == Segno.Positivo)
                             {
                                 this.AggiornaPlafondDichiarazioni(db, true, false);
                             }
 
-                            if (Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                            if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                             {
                                 this.AggiornaPlafondDichiarazioni(db, false, false);
                             }
@@ -932,7 +932,7 @@ namespace Pellarex.Contabilita
             pars.Add(new DataParameter("@OldIdDichiarazione2", DataType.Integer, Entity.OldIdDichiarazione2));
             pars.Add(new DataParameter("@IdDichiarazione", DataType.Integer, Entity.IdDichiarazione));
             pars.Add(new DataParameter("@IdDichiarazione2", DataType.Integer, Entity.IdDichiarazione2));
-            pars.Add(new DataParameter("@Segno", DataType.Integer, isFattura ? Segno.Dare : Segno.Avere));
+            pars.Add(new DataParameter("@Segno", DataType.Integer, isFattura ? Segno.Positivo : Segno.Negativo));
             pars.Add(new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota));
 
             // When reversing an updated document, use the total captured at read time
@@ -1166,7 +1166,7 @@ namespace Pellarex.Contabilita
 
             pars.Add(new DataParameter("@Importo", DataType.Decimal, totaleDocumento));
             pars.Add(new DataParameter("@IdPrimaNota", DataType.Integer, Entity.IdPrimaNota));
-            pars.Add(new DataParameter("@Segno", DataType.Integer, isFattura ? Segno.Dare : Segno.Avere));
+            pars.Add(new DataParameter("@Segno", DataType.Integer, isFattura ? Segno.Positivo : Segno.Negativo));
             sql.Clear();
             // Reversal targets the old declaration id, so changing the declaration on an edited
             // document gives the amount back to the one it was booked on.
@@ -1292,7 +1292,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CheckUpdatePrimaNota_NotaCreditoChiudeIvaPerCassa(MessageList messageList)
         {
-            if (Entity.ChiusuraRateInSospensione && Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+            if (Entity.ChiusuraRateInSospensione && Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
             {
                 messageList.Add(new Pellarex.EstroAF.MessageItem("Non è possibile registrare con una Prima Nota Documento l'incasso o il pagamento di un documento in sospensione", -1, MessageType.Error));
             }
@@ -1582,7 +1582,7 @@ namespace Pellarex.Contabilita
             {
                 DataParameters param = new DataParameters();
                 param.Add(new DataParameter("@IdMovCespite", DataType.Integer, Entity.IdMovCespite));
-                param.Add(new DataParameter("@Segno", DataType.Integer, Segno.Avere));
+                param.Add(new DataParameter("@Segno", DataType.Integer, Segno.Negativo));
                 param.Add(new DataParameter("@SoloParteAnagrafica", DataType.Boolean, false));
                 db.ExecuteStoredProc("CSPAggiornaQuote", param);
             }
@@ -1915,7 +1915,7 @@ namespace Pellarex.Contabilita
 
                 if (Entity.OldIsSplitPayment && Entity.DocumentoCollegato != 0 && (!Entity.IsPrimaNotaSplitPayment(sezionaleIvaCorrente) || isModuloContabilitaDisattivato))
                 {
-                    this.AggiornaSaldi(db, Entity.DocumentoCollegato, Entity.CausaleEDI.TipoSaldo, Entity.EsercizioContabileEDI.CodiceEsercizio, Entity.Infragruppo, Segno.Avere);
+                    this.AggiornaSaldi(db, Entity.DocumentoCollegato, Entity.CausaleEDI.TipoSaldo, Entity.EsercizioContabileEDI.CodiceEsercizio, Entity.Infragruppo, Segno.Negativo);
 
                     DataParameter par = new DataParameter("@IdPrimaNota", DataType.Integer, Entity.DocumentoCollegato);
                     db.ExecuteCommand("DELETE COGPrimeNoteRCont WHERE IdPrimaNota = @IdPrimaNota", par);
@@ -1963,7 +1963,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void EliminaPrimaNotaCollegata(DataDB db, DataParameter dataParameter)
         {
-            this.AggiornaSaldi(db, Entity.DocumentoCollegato, Entity.CausaleEDI.TipoSaldo, Entity.EsercizioContabileEDI.CodiceEsercizio, Entity.Infragruppo, Segno.Avere);
+            this.AggiornaSaldi(db, Entity.DocumentoCollegato, Entity.CausaleEDI.TipoSaldo, Entity.EsercizioContabileEDI.CodiceEsercizio, Entity.Infragruppo, Segno.Negativo);
 
             db.ExecuteCommand("DELETE COGPrimeNoteRIva WHERE IdPrimaNota = @IdPrimaNota", dataParameter);
             db.ExecuteCommand("DELETE COGPrimeNoteRCont WHERE IdPrimaNota = @IdPrimaNota", dataParameter);
@@ -1997,11 +1997,11 @@ namespace Pellarex.Contabilita
                         {
                             if (AlbeTorCommon.GetDichiarazioneIntento(base.AlbeTor, Entity.IdDichiarazione, Entity.DataDocumento).IsValid)
                             {
-                                if (Entity.CausaleEDI.SegnoIVA == Segno.Dare)
+                                if (Entity.CausaleEDI.SegnoIVA == Segno.Positivo)
                                 {
                                     this.AggiornaPlafondDichiarazioneIntenti(db, true, true);
                                 }
-                                if (Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                                if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                                 {
                                     this.AggiornaPlafondDichiarazioneIntenti(db, false, true);
                                 }
@@ -2013,11 +2013,11 @@ namespace Pellarex.Contabilita
                             DichiarazioneIntento dichiarazioneIntento2 = AlbeTorCommon.GetDichiarazioneIntento(base.AlbeTor, Entity.IdDichiarazione2, Entity.DataDocumento);
                             if (dichiarazioneIntento1.IsValid && dichiarazioneIntento2.IsValid)
                             {
-                                if (Entity.CausaleEDI.SegnoIVA == Segno.Dare)
+                                if (Entity.CausaleEDI.SegnoIVA == Segno.Positivo)
                                 {
                                     this.AggiornaPlafondDichiarazioni(db, true, true);
                                 }
-                                if (Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                                if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                                 {
                                     this.AggiornaPlafondDichiarazioni(db, false, true);
                                 }
@@ -2076,12 +2076,12 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void CheckQuadraturaScadenzeXml(MessageList messageList)
         {
-            if (Entity.CausaleEDI.SegnoIVA == Segno.Avere && Entity.TotaleDocumentoXml < decimal.Zero)
+            if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo && Entity.TotaleDocumentoXml < decimal.Zero)
             {
                 return;
             }
 
-            if (Entity.CausaleEDI.SegnoIVA == Segno.Avere && Entity.TotaleDocumentoXml == decimal.Zero)
+            if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo && Entity.TotaleDocumentoXml == decimal.Zero)
             {
                 if(Entity.RighePagamentoXml.FirstOrDefault(a => a.ImportoPagamento < decimal.Zero)!= null)
                 {
@@ -2136,7 +2136,7 @@ namespace Pellarex.Contabilita
 
         private void CheckQuadraturaTotaleDocumentoXml(MessageList messageList)
         {
-            if (Entity.CausaleEDI.SegnoIVA == Segno.Avere && Entity.TotaleDocumentoXml < decimal.Zero)
+            if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo && Entity.TotaleDocumentoXml < decimal.Zero)
             {
                 return;
             }
@@ -2193,7 +2193,7 @@ namespace Pellarex.Contabilita
 
                 if (Entity.WarningOff == false)
                 {
-                    if (Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                    if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                     {
                         totaleImponibileVB = Entity.DatiFiscalitaAgevolata.ImportoNoteVariazione;
                         totaleImpostaVB = Entity.DatiFiscalitaAgevolata.ImpostaNoteVariazione;
@@ -2340,7 +2340,7 @@ namespace Pellarex.Contabilita
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.Cespiti) && !base.LinkedEngine && Entity.TipoPrimaNotaProvvDefinitiva == TipoPrimaNota.PrimaNotaDefinitiva &&
                 Entity.TipoRegistroIva == TipoRegistro.Acquisti &&
-                Entity.CausaleEDI.SegnoIVA == Segno.Dare)
+                Entity.CausaleEDI.SegnoIVA == Segno.Positivo)
             {
                 int numeroCespitiMancanti = Entity.GetRigheContabili<PrimaNotaRigaDocumento>()
                                             .Where(a => a.CaratteristicheConto == CaratteristicheConto.BeniAmmortamenti && String.IsNullOrWhiteSpace(a.CodiceCespite) && String.IsNullOrWhiteSpace(a.DatiCespiti.AnagraficaCespite))
@@ -2523,7 +2523,7 @@ namespace Pellarex.Contabilita
                     messageList.Add(new MessageItem("Impostare nei Parametri Azienda il sezionale iva da utilizzarsi per l'autofattura", -1));
                 }
 
-                if (Entity.CausaleEDI.SegnoIVA == Segno.Avere)
+                if (Entity.CausaleEDI.SegnoIVA == Segno.Negativo)
                 {
                     if (String.IsNullOrEmpty(Entity.Impostazioni.CausaleNotaAutofatturaParametri) && String.IsNullOrEmpty(Entity.Impostazioni.CausaleNotaAutofatturaProprieta))
                     {
@@ -2574,8 +2574,8 @@ namespace Pellarex.Contabilita
                         messageList.Add(new MessageItem("Non è possibile salvare il documento. Si sta rimuovendo la dichiarazione d'intento2 su un documento già inserito. Si consiglia di cancellare il documento e reinserirlo.", -1, MessageType.Error));
                         return;
                     }
-                    if (((Entity.TipoRegistro == TipoRegistro.Vendite && Entity.CausaleEDI.SegnoIVA == Segno.Dare) ||
-                        (Entity.TipoRegistro == TipoRegistro.Acquisti && Entity.CausaleEDI.SegnoIVA == Segno.Dare) ||
+                    if (((Entity.TipoRegistro == TipoRegistro.Vendite && Entity.CausaleEDI.SegnoIVA == Segno.Positivo) ||
+                        (Entity.TipoRegistro == TipoRegistro.Acquisti && Entity.CausaleEDI.SegnoIVA == Segno.Positivo) ||
                         (Entity.TipoRegistro == TipoRegistro.Corrispettivi && Entity.CausaleEDI.TipoAnagrafica == TipoAnagraficaOperativa.Clienti)) &&
                         dichiarazioneIntento1.TipoDichiarazione == TipoDichiarazioneIntento.Generica)
                     {

@@ -33,7 +33,7 @@ namespace Pellarex.Qualita
 		{
 			// Fixed sampling needs both a rule quantity type and a percentage. Only exactly 0
 			// fails the percentage check, so a negative value passes.
-			if (this.TipoCampionamento == TipoCampionamento.Fisso)
+			if (this.TipoCampionamento == TipoCampionamento.PercentualeSulLotto)
 			{
 				if (this.TipoQuantitaApplicazioneRegole == TipoQuantitaApplicazioneRegole.None)
 				{
@@ -48,7 +48,7 @@ namespace Pellarex.Qualita
 
 			// Numeric sampling needs a sample count, and only exactly 0 is reported. A type other
 			// than Fisso or Numerico triggers neither sampling check.
-			if (this.TipoCampionamento == TipoCampionamento.Numerico && this.NumeroCampioni == 0)
+			if (this.TipoCampionamento == TipoCampionamento.NumeroCampioni && this.NumeroCampioni == 0)
 			{
 				messageList.Add(new MessageItem("Impostare il Numero di Campioni.", -1, "NumeroCampioni"));	
 			}

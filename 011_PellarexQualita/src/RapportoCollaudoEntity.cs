@@ -733,7 +733,7 @@ namespace Pellarex.Qualita
 
 			// This applies to every report type. An undetermined row keeps the report invalid
 			// until its outcome is set or more samples decide it.
-			if (RigheRapporto.Any(a => a.Esito == Esito.Indefinito))
+			if (RigheRapporto.Any(a => a.Esito == Esito.Nessuno))
 				messageList.Add(new MessageItem("Presenti righe con Esito Indefinito, impostare un Esito differente o aumentare il numero di campioni per determinare un nuovo Esito", -1));
 		}
 

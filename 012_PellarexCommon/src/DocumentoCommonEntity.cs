@@ -1103,7 +1103,7 @@ namespace Pellarex.Common
             else
             {
                 riga.Causale1 = string.Empty;
-                riga.Causale1_FlagQtaDisponibile = Segno.Zero;
+                riga.Causale1_FlagQtaDisponibile = Segno.Nessuno;
                 riga.Causale1_MovimentoDaDepositoADeposito = false;
                 riga.Causale1_MovimentoAValore = false;
                 riga.Deposito1 = string.Empty;
@@ -1134,7 +1134,7 @@ namespace Pellarex.Common
             else
             {
                 riga.Causale2 = string.Empty;
-                riga.Causale2_FlagQtaDisponibile = Segno.Zero;
+                riga.Causale2_FlagQtaDisponibile = Segno.Nessuno;
                 riga.Causale2_MovimentoDaDepositoADeposito = false;
                 riga.Deposito2 = string.Empty;
             }
@@ -1877,7 +1877,7 @@ namespace Pellarex.Common
             if (CausaleMagazzinoEDI == null)
             {
                 rigaParamEntity.Causale1_MovimentoDaDepositoADeposito = false;
-                rigaParamEntity.Causale1_FlagQtaDisponibile = Segno.Zero;
+                rigaParamEntity.Causale1_FlagQtaDisponibile = Segno.Nessuno;
                 rigaParamEntity.Causale1_MovimentoAValore = false;
                 rigaParamEntity.Causale2 = String.Empty;
                 rigaParamEntity.Deposito2 = String.Empty;
@@ -1910,7 +1910,7 @@ namespace Pellarex.Common
                     if (CausaleMagazzino2EDI == null)
                     {
                         rigaParamEntity.Causale2_MovimentoDaDepositoADeposito = false;
-                        rigaParamEntity.Causale2_FlagQtaDisponibile = Segno.Zero;
+                        rigaParamEntity.Causale2_FlagQtaDisponibile = Segno.Nessuno;
                     }
                     else
                     {
@@ -1924,7 +1924,7 @@ namespace Pellarex.Common
                     if (CausaleMagazzinoEDI.CausaleMagazzino2 == null)
                     {
                         rigaParamEntity.Causale2_MovimentoDaDepositoADeposito = false;
-                        rigaParamEntity.Causale2_FlagQtaDisponibile = Segno.Zero;
+                        rigaParamEntity.Causale2_FlagQtaDisponibile = Segno.Nessuno;
                     }
                     else
                     {

@@ -260,7 +260,7 @@ namespace Pellarex.Common
         {
             // Captured before the total is reloaded, so it holds the sign of the previous total
             // and can be compared with the new one further down.
-            Segno segnoOrigineDati = testa.TotaleImportoVB < 0 ? Segno.Minus : Segno.Plus;
+            Segno segnoOrigineDati = testa.TotaleImportoVB < 0 ? Segno.Negativo : Segno.Positivo;
             ParametriDefaultRigaPerCDC parametriDefaultRigaPerCDC = new ParametriDefaultRigaPerCDC();
 
             if (Parametri.ModaleDaPrimaNota)
@@ -289,13 +289,13 @@ namespace Pellarex.Common
                 }
                 testa.TotaleImportoVB = UtilityGestionale.AggiustaSegnoImporto(parametriDefaultRigaPerCDC.SezioneBilancio, testa.TotaleImportoVB, parametriDefaultRigaPerCDC.Saldo,
                                                                            Parametri.CausaleContabile?.TipoRegistro ?? TipoRegistro.Ordinary,
-                                                                           Parametri.CausaleContabile?.SegnoIVA ?? Segno.Plus,
+                                                                           Parametri.CausaleContabile?.SegnoIVA ?? Segno.Positivo,
                                                                            testa.TipoRipartizione);
             }
             // If the reloaded total changed sign, the allocated amount is flipped so the rows
             // generated below carry the new sign. Example: previous total -500 and movement -500,
             // new total +500, movement becomes +500.
-            Segno segnoTarget = testa.TotaleImportoVB < 0 ? Segno.Minus : Segno.Plus;
+            Segno segnoTarget = testa.TotaleImportoVB < 0 ? Segno.Negativo : Segno.Positivo;
             if (segnoOrigineDati != segnoTarget)
             {
                 testa.MovimentoVB *= -1;

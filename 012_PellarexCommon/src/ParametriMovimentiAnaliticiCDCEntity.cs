@@ -286,7 +286,7 @@ namespace Pellarex.Common
                         testa.CodiceModelloRiparto = modelloDiRiparto.CodRiparto;
                         testa.TipoRipartizione = modelloDiRiparto.TipoRipartizione;
                         testa.TotaleImportoVB = UtilityGestionale.AggiustaSegnoImporto(rigaDefault.SezioneBilancio, testa.TotaleImportoVB, rigaDefault.Saldo,
-                            CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Dare, testa.TipoRipartizione);
+                            CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Positivo, testa.TipoRipartizione);
                         // Once a model is applied, the allocated amount equals the total, so the
                         // difference computed below starts at zero.
                         testa.MovimentoVB = testa.TotaleImportoVB;
@@ -410,7 +410,7 @@ namespace Pellarex.Common
                 if(!ANASegueCOGE)
                 {
                     i = UtilityGestionale.AggiustaSegnoImporto(rigaDefault.SezioneBilancio, rigaDefault.Importo, rigaDefault.Saldo,
-                    CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Dare, TipoRipartizione);
+                    CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Positivo, TipoRipartizione);
 
                     switch (TipoRipartizione)
                     {
@@ -467,7 +467,7 @@ namespace Pellarex.Common
                 foreach (ParametriDefaultRigaPerCDC riga in DefaultRighe)
                 {
                     totDare = UtilityGestionale.AggiustaSegnoImporto(riga.SezioneBilancio, riga.Importo, riga.Saldo,
-                    CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Dare, TipoRipartizione);
+                    CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Positivo, TipoRipartizione);
                     totDare = movimentoAnaliticoCdcDettagli.Testa.Segno == riga.SegnoCausaleAnaliticaRiga ? totDare : totDare * -1;
                     i += totDare;
                     movimentoAnaliticoCdcDettagli.Testa.TotaleImportoVB = i * (int)movimentoAnaliticoCdcDettagli.Testa.Segno;
@@ -495,7 +495,7 @@ namespace Pellarex.Common
                     foreach (ParametriDefaultRigaPerCDC riga in DefaultRigheSpese)
                     {
                         totDare = UtilityGestionale.AggiustaSegnoImporto(riga.SezioneBilancio, riga.Importo, riga.Saldo,
-                        CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Dare, TipoRipartizione);
+                        CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Positivo, TipoRipartizione);
                         i += totDare;
                     }
 
@@ -633,7 +633,7 @@ namespace Pellarex.Common
                 if (!ANASegueCOGE)
                 {
                     i = UtilityGestionale.AggiustaSegnoImporto(rigaDefault.SezioneBilancio, rigaDefault.Importo, rigaDefault.Saldo,
-                    CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Dare, TipoRipartizione);
+                    CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Positivo, TipoRipartizione);
 
                     switch (TipoRipartizione)
                     {
@@ -731,7 +731,7 @@ namespace Pellarex.Common
                         ParametriDefaultRigaPerCDC defaultRighe = DefaultRigheSpese.First(s => s.TipoSpesa == testa.TipoSpesa);
                         testa.TotaleImportoVB = defaultRighe.Importo;
                         testa.TotaleImportoVB = UtilityGestionale.AggiustaSegnoImporto(defaultRighe.SezioneBilancio, testa.TotaleImportoVB, defaultRighe.Saldo,
-                            CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Dare, testa.TipoRipartizione);
+                            CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Positivo, testa.TipoRipartizione);
                         testa.ScostamentoVB = testa.TotaleImportoVB - testa.MovimentoVB;
                     }
                 }
@@ -764,7 +764,7 @@ namespace Pellarex.Common
                         testa.CodiceModelloRiparto = modelloDiRiparto.CodRiparto;
                         testa.TipoRipartizione = modelloDiRiparto.TipoRipartizione;
                         testa.TotaleImportoVB = UtilityGestionale.AggiustaSegnoImporto(rigaDefault.SezioneBilancio, testa.TotaleImportoVB, rigaDefault.Saldo,
-                            CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Dare, testa.TipoRipartizione);
+                            CausaleContabile != null ? CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, CausaleContabile != null ? CausaleContabile.SegnoIVA : Segno.Positivo, testa.TipoRipartizione);
                         testa.MovimentoVB = testa.TotaleImportoVB;
                         righeEsistenti.AddRange(GetRigheMovimento(testa, modelloDiRiparto, rigaDefault));
                     }

@@ -42,9 +42,9 @@ namespace Pellarex.Solleciti
         }
         private void ReadParametriAggiuntivi()
         {
-            // The block type is always resolved against customer records (TipoAnagrafica.Clienti),
+            // The block type is always resolved against customer records (TipoAnagrafica.Cliente),
             // whatever the reminder type.
-            TipoBlocco tipoBlocco = AlbeTorCommon.GetTipoBlocco(this.AlbeTor, TipoAnagrafica.Clienti, Entity.NumeroBlocco);
+            TipoBlocco tipoBlocco = AlbeTorCommon.GetTipoBlocco(this.AlbeTor, TipoAnagrafica.Cliente, Entity.NumeroBlocco);
             Entity.SetTipoBlocco(tipoBlocco);
         }
         

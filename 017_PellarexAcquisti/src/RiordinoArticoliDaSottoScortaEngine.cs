@@ -984,7 +984,7 @@ namespace Pellarex.Acquisti
             }
 
             ordineAFornitoreEntity.AccontoInCassa = true;
-            ordineAFornitoreEntity.StatoChiusura = StatoChiusuraDocumento.None;
+            ordineAFornitoreEntity.StatoChiusura = StatoChiusuraDocumento.Aperto;
             ordineAFornitoreEntity.CodaDocumento.ImballaggioAutomatico = true;
 
             ordineAFornitoreEntity.IdAnagrafica = rigaSimulazioneMaster.IdAnagraficaInput;

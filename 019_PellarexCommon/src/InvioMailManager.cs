@@ -177,7 +177,7 @@ namespace Pellarex.Common
         }
         private void VisualizzaAnagrafica(int idAnagrafica)
         {
-            ClientCommand.ShowCard((Entity.TipoAnagrafica == Enum.TipoAnagrafica.Clienti) ? "AnagraficaClienti" : "AnagraficaFornitori", idAnagrafica);
+            ClientCommand.ShowCard((Entity.TipoAnagrafica == Enum.TipoAnagrafica.Cliente) ? "AnagraficaClienti" : "AnagraficaFornitori", idAnagrafica);
         }
         private void Simulazione_CurrentPositionChanged(CurrentPositionArg arg)
         {
@@ -290,10 +290,10 @@ namespace Pellarex.Common
             // adds no filter.
             switch (Entity.TipoAnagrafica)
             {
-                case Enum.TipoAnagrafica.Clienti:
+                case Enum.TipoAnagrafica.Cliente:
                     arg.Filters.Add(new DataParameter("EscludiDaInvioMail", "EscludiDaInvioMail", "STDAnagraficaClienti", DataType.Boolean, Operator.Uguale, false));
                     break;
-                case Enum.TipoAnagrafica.Fornitori:
+                case Enum.TipoAnagrafica.Fornitore:
                     arg.Filters.Add(new DataParameter("EscludiDaInvioMail", "EscludiDaInvioMail", "STDAnagraficaFornitori", DataType.Boolean, Operator.Uguale, false));
                     break;
             }

@@ -292,7 +292,7 @@ namespace Pellarex.Operativi
                             // On a deposit-to-deposit causale, whichever leg increments stock
                             // links to its own movement number. The second leg below applies the
                             // same test to Causale2.
-                            if (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.INCREMENTA)
+                            if (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.Positivo)
                                 dettagliMovimentazioneRiga.NrDettaglioMovimentazioneLink = nrDettaglioMovimentazione;
                             // In the per-unit branch, lot and variants are copied as given. The
                             // lot class and lot registry lookups of the single-detail branch are
@@ -319,7 +319,7 @@ namespace Pellarex.Operativi
                             // generation each unit draws its own code. Otherwise the placeholder
                             // marks the serial as still to be assigned. In every other case
                             // Matricola stays unset.
-                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.INCREMENTA)
+                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 if (prodottiArticoliResult.MatricoleAutomatiche)
                                 {
@@ -344,7 +344,7 @@ namespace Pellarex.Operativi
                             // decrements stock. An incrementing first leg gets its location
                             // cleared to zero and empty rather than inheriting the one from the
                             // file.
-                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito || (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && (int)mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == (int)Segno.DECREMENTA))
+                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito || (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && (int)mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == (int)Segno.Negativo))
                             {
                                 dettagliMovimentazioneRiga.IdCoordinataX = rigaImportata.IdCoordinataX;
                                 dettagliMovimentazioneRiga.CoordinataX = rigaImportata.CoordinataX;
@@ -386,7 +386,7 @@ namespace Pellarex.Operativi
                                     // Causale2, not Causale1.
                                     dettagliMovimentazioneRiga2.NrDettaglio = 2;
                                     dettagliMovimentazioneRiga2.NrDettaglioMovimentazione = nrDettaglioMovimentazione;
-                                    if (causaliMagazzinoResult.FlagQtaDisponibile == Segno.INCREMENTA)
+                                    if (causaliMagazzinoResult.FlagQtaDisponibile == Segno.Positivo)
                                         dettagliMovimentazioneRiga2.NrDettaglioMovimentazioneLink = nrDettaglioMovimentazione;
                                     dettagliMovimentazioneRiga2.NrRigaDettaglioFiltrato = 1;
                                     dettagliMovimentazioneRiga2.IdLotto = dettagliMovimentazioneRiga.IdLotto;
@@ -411,7 +411,7 @@ namespace Pellarex.Operativi
                                     // the same rule as for the first leg. So on a transfer the
                                     // location in the file always lands on the leg that takes
                                     // stock out.
-                                    if ((int)causaliMagazzinoResult.FlagQtaDisponibile == (int)Segno.DECREMENTA)
+                                    if ((int)causaliMagazzinoResult.FlagQtaDisponibile == (int)Segno.Negativo)
                                     {
                                         dettagliMovimentazioneRiga2.IdCoordinataX = rigaImportata.IdCoordinataX;
                                         dettagliMovimentazioneRiga2.CoordinataX = rigaImportata.CoordinataX;
@@ -455,7 +455,7 @@ namespace Pellarex.Operativi
                         dettagliMovimentazioneRiga.NrDettaglio = 1;
                         dettagliMovimentazioneRiga.NrDettaglioMovimentazione = nrDettaglioMovimentazione;
                         // Same link rule as in the per-unit branch.
-                        if (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.INCREMENTA)
+                        if (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             dettagliMovimentazioneRiga.NrDettaglioMovimentazioneLink = nrDettaglioMovimentazione;
                         dettagliMovimentazioneRiga.FlagQtaDisponibile = mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile;
                         dettagliMovimentazioneRiga.DataCarico = mRigaDocumentoOperativoParamEntity.DataDocumento.IsNullDate() ? mRigaDocumentoOperativoParamEntity.DataRegistrazione : mRigaDocumentoOperativoParamEntity.DataDocumento;
@@ -481,7 +481,7 @@ namespace Pellarex.Operativi
                         }
                         else
                         {
-                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.INCREMENTA)
+                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 if (prodottiArticoliResult.LottiAutomatici)
                                 {
@@ -523,7 +523,7 @@ namespace Pellarex.Operativi
                         }
                         else
                         {
-                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.INCREMENTA)
+                            if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == Segno.Positivo)
                             {
                                 if (prodottiArticoliResult.MatricoleAutomatiche)
                                 {
@@ -561,7 +561,7 @@ namespace Pellarex.Operativi
                         }
                         // Same location rule as in the per-unit branch: file coordinates only when
                         // there is no transfer, or when this first leg decrements.
-                        if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito || (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && (int)mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == (int)Segno.DECREMENTA))
+                        if (!mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito || (mRigaDocumentoOperativoParamEntity.Causale1_MovimentoDaDepositoADeposito && (int)mRigaDocumentoOperativoParamEntity.Causale1_FlagQtaDisponibile == (int)Segno.Negativo))
                         {
                             dettagliMovimentazioneRiga.IdCoordinataX = rigaImportata.IdCoordinataX;
                             dettagliMovimentazioneRiga.CoordinataX = rigaImportata.CoordinataX;
@@ -598,7 +598,7 @@ namespace Pellarex.Operativi
                                 dettagliMovimentazioneRiga2.FattoreConversione = dettagliMovimentazioneRiga.FattoreConversione;
                                 dettagliMovimentazioneRiga2.NrDettaglio = 2;
                                 dettagliMovimentazioneRiga2.NrDettaglioMovimentazione = nrDettaglioMovimentazione;
-                                if (causaliMagazzinoResult.FlagQtaDisponibile == Segno.INCREMENTA)
+                                if (causaliMagazzinoResult.FlagQtaDisponibile == Segno.Positivo)
                                     dettagliMovimentazioneRiga2.NrDettaglioMovimentazioneLink = nrDettaglioMovimentazione;
                                 dettagliMovimentazioneRiga2.NrRigaDettaglioFiltrato = 1;
                                 dettagliMovimentazioneRiga2.FlagQtaDisponibile = causaliMagazzinoResult.FlagQtaDisponibile;
@@ -621,7 +621,7 @@ namespace Pellarex.Operativi
                                 dettagliMovimentazioneRiga2.Variante5 = dettagliMovimentazioneRiga.Variante5;
                                 // A decrementing second leg takes the file location; an
                                 // incrementing one is left without a location.
-                                if ((int)causaliMagazzinoResult.FlagQtaDisponibile == (int)Segno.DECREMENTA)
+                                if ((int)causaliMagazzinoResult.FlagQtaDisponibile == (int)Segno.Negativo)
                                 {
                                     dettagliMovimentazioneRiga2.IdCoordinataX = rigaImportata.IdCoordinataX;
                                     dettagliMovimentazioneRiga2.CoordinataX = rigaImportata.CoordinataX;

@@ -154,7 +154,7 @@ namespace Pellarex.Operativi
 
                 //Tipo Anagrafica
                 anagraficaType = TipoAnagraficaOperativa.Cliente;
-                if (mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Potenziale)
+                if (mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Lead)
                 {
                     anagraficaType = TipoAnagraficaOperativa.Potenziale;
                 }
@@ -304,7 +304,7 @@ namespace Pellarex.Operativi
                         if (mRigaDocumentoOperativoParamEntity.TipoRiga != TipoRigaDocumento.Cespite)
                         {
                             if (mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Cliente ||
-                                mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Potenziale)
+                                mRigaDocumentoOperativoParamEntity.TipoAnagrafica == TipoAnagrafica.Lead)
                             {
                                 mEntityInstance.UnitaMisura = ((ProdottiOperativi)mProdottiOperativi).UnitaMisuraVendita;
                             }
@@ -514,7 +514,7 @@ namespace Pellarex.Operativi
                                     // restored.
                                     if (mEntityInstance.IdClasseCollaudo != 0)
                                     {
-                                        if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Carico &&
+                                        if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Positivo &&
                                             !mEntityInstance.Causale1_IgnoraQualita)
                                         {
                                             mEntityInstance.DepositoDefault = mEntityInstance.Deposito1;
@@ -670,7 +670,7 @@ namespace Pellarex.Operativi
                                 if (mRigaDocumentoOperativoParamEntity.RestSource != "calcolatotali" &&
                                     LicenseHelper.IsEnabled(ModuliGestionali.GestioneQualita))
                                 {
-                                    if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Carico &&
+                                    if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Positivo &&
                                         !mEntityInstance.Causale1_IgnoraQualita &&
                                         !mEntityInstance.Causale1_IgnoraQualita)
                                     {
@@ -685,7 +685,7 @@ namespace Pellarex.Operativi
                                             Logger.StopTime(startClClasseCollaudo);
                                             if (classeCollaudo.IsValid)
                                             {
-                                                if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Carico)
+                                                if (mEntityInstance.Causale1_FlagQtaDisponibile == Segno.Positivo)
                                                 {
                                                     if (classeCollaudo.RigheCicliCollaudo.Any(a => a.ControlloIngresso))
                                                     {
@@ -788,7 +788,7 @@ namespace Pellarex.Operativi
                                 {
                                     // Se è un movimento che carica in qualità e il deposito di prelievo è normale se un qualsiasi
                                     // deposito impostato, se il deposito di prelievo non è normale solo deposito di qualità
-                                    if (mEntityInstance.Causale2_FlagQtaDisponibile == Segno.Carico)
+                                    if (mEntityInstance.Causale2_FlagQtaDisponibile == Segno.Positivo)
                                     {
                                         if (mEntityInstance.Deposito1_TipoDepositoQualita != TipoDepositoQualita.Normale)
                                         {

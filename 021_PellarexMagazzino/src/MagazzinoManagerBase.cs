@@ -297,7 +297,7 @@ namespace Pellarex.Magazzino
                         // reason's depot when it is valid; otherwise the depot is cleared.
                         if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && riga.IdClasseCollaudo != 0)
                         {
-                            if (segno == Segno.Uscita)
+                            if (segno == Segno.Negativo)
                             {
                                 if (causale1.Deposito1 != null && causale1.Deposito1.IsValid)
                                 {
@@ -366,7 +366,7 @@ namespace Pellarex.Magazzino
                         }
                         // Loading through the second reason while the first depot is a quality
                         // depot clears the second depot.
-                        if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && riga.IdClasseCollaudo != 0 && segno2 == Segno.Ingresso)
+                        if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && riga.IdClasseCollaudo != 0 && segno2 == Segno.Positivo)
                         {
                             if (riga.Deposito1_TipoDepositoQualita == TipoDepositoQualita.Qualita)
                             {
@@ -515,7 +515,7 @@ namespace Pellarex.Magazzino
                  if (this.Entity.CausaleMagazzinoEDI != null && this.Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito == true)
                  {
 
-                     if (segno == Segno.Uscita)
+                     if (segno == Segno.Negativo)
                      {
                          if (String.IsNullOrWhiteSpace(this.Entity.Deposito) || String.IsNullOrWhiteSpace(this.Entity.Deposito2))
                          {
@@ -626,7 +626,7 @@ namespace Pellarex.Magazzino
             // When the header reason has a non-neutral sign, the second reason must carry the
             // opposite one, so the integer value is negated. Otherwise, except on fiscal receipts,
             // reasons whose flag is 0 are excluded.
-            if (!string.IsNullOrWhiteSpace(this.Entity.CausaleMagazzino) && this.Entity.CausaleMagazzinoEDI != null && this.Entity.CausaleMagazzinoEDI.IsValid && this.Entity.CausaleMagazzinoEDI.FlagQtaDisponibile != Segno.Neutro)
+            if (!string.IsNullOrWhiteSpace(this.Entity.CausaleMagazzino) && this.Entity.CausaleMagazzinoEDI != null && this.Entity.CausaleMagazzinoEDI.IsValid && this.Entity.CausaleMagazzinoEDI.FlagQtaDisponibile != Segno.Nessuno)
             {
                 arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, (int)this.Entity.CausaleMagazzinoEDI.FlagQtaDisponibile * -1));
             }
@@ -688,7 +688,7 @@ namespace Pellarex.Magazzino
             // Same rule as Causale2_BrowserFilter, but the opposite sign comes from the current
             // row's first reason rather than the header.
             RigaDocumento rigaCurrent = this.RigheDocumento.CurrentItem as RigaDocumento;
-            if (!string.IsNullOrWhiteSpace(rigaCurrent.Causale1) && rigaCurrent.Causale1_FlagQtaDisponibile != Segno.Neutro)
+            if (!string.IsNullOrWhiteSpace(rigaCurrent.Causale1) && rigaCurrent.Causale1_FlagQtaDisponibile != Segno.Nessuno)
             {
                 arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, (int)rigaCurrent.Causale1_FlagQtaDisponibile * -1));
             }
@@ -1078,7 +1078,7 @@ namespace Pellarex.Magazzino
                     {
                         return new MessageItem("Impossibile visualizzare i dettagli: deposito 1 non presente.");
                     }
-                    if (!riga.Causale1_MovimentoAValore && riga.Causale1_FlagQtaDisponibile == Segno.Neutro && (riga.GestitoDettagliOrUbicazioni || riga.GestitoVarianti))
+                    if (!riga.Causale1_MovimentoAValore && riga.Causale1_FlagQtaDisponibile == Segno.Nessuno && (riga.GestitoDettagliOrUbicazioni || riga.GestitoVarianti))
                     {
                         return new MessageItem("Impossibile visualizzare i dettagli: la causale non carica e non scarica.");
                     }
@@ -1471,7 +1471,7 @@ namespace Pellarex.Magazzino
             {
                 param.Parameters.Add(new DataParameter("Causale2", DataType.String, this.Entity.CausaleMagazzino2));
                 param.Parameters.Add(new DataParameter("Causale2_MovimentoDaDepositoADeposito", DataType.Boolean, (this.Entity.CausaleMagazzino2EDI != null) && (this.Entity.CausaleMagazzino2EDI.MovimentoDaDepositoADeposito == true)));
-                Segno segno2 = Segno.Neutro;
+                Segno segno2 = Segno.Nessuno;
                 if(this.Entity.CausaleMagazzino2EDI != null) segno2 = this.Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale ? this.Entity.CausaleMagazzino2EDI.SegnoCausale : this.Entity.CausaleMagazzino2EDI.FlagQtaDisponibile;
                 param.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Integer, segno2));
             }
@@ -1479,7 +1479,7 @@ namespace Pellarex.Magazzino
             {
                 param.Parameters.Add(new DataParameter("Causale2", DataType.String, (this.Entity.CausaleMagazzinoEDI != null) ? this.Entity.CausaleMagazzinoEDI.Causale2 : null));
                 param.Parameters.Add(new DataParameter("Causale2_MovimentoDaDepositoADeposito", DataType.Boolean, (this.Entity.CausaleMagazzinoEDI != null) && (this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2 != null) && (this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2.MovimentoDaDepositoADeposito == true)));
-                Segno segno2 = Segno.Neutro;
+                Segno segno2 = Segno.Nessuno;
                 if(this.Entity.CausaleMagazzinoEDI != null && this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2 != null) segno2 = this.Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale ? this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2.SegnoCausale : this.Entity.CausaleMagazzinoEDI.CausaleMagazzino2.FlagQtaDisponibile;
                 param.Parameters.Add(new DataParameter("Causale2_FlagQtaDisponibile", DataType.Integer, segno2));
             }
@@ -1543,7 +1543,7 @@ namespace Pellarex.Magazzino
             // (NrDettaglio 1) are used for ordinary movements or unloading depot-to-depot ones.
             // The second reason and depot (NrDettaglio 2) are used when the second reason unloads.
             // Otherwise neither is set.
-            if(!Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito || (Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito && segno == Segno.Uscita))
+            if(!Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito || (Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito && segno == Segno.Negativo))
             { 
                 param.Causale = this.Entity.CausaleMagazzino;
                 param.Deposito = this.Entity.Deposito;
@@ -1552,7 +1552,7 @@ namespace Pellarex.Magazzino
             else
             {
                 var segno2 = (Entity.TipoDocumento == TipologiaDocumento.ScontrinoFiscale) ? Entity.CausaleMagazzino2EDI.SegnoCausale  : Entity.CausaleMagazzino2EDI.FlagQtaDisponibile;
-                if (Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito &&segno2 ==Segno.Uscita)
+                if (Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito &&segno2 ==Segno.Negativo)
                 {
                     param.Causale = this.Entity.CausaleMagazzino2;
                     param.Deposito = this.Entity.Deposito2;
@@ -1576,11 +1576,11 @@ namespace Pellarex.Magazzino
                 param.Causale1_MovimentoDaDepositoADeposito = false;
                 if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Vendita)
                 {
-                    param.Causale1_FlagQtaDisponibile = Segno.Uscita;
+                    param.Causale1_FlagQtaDisponibile = Segno.Negativo;
                 }
                 if (this.Entity.TipoFamiglia == TipoFamigliaDocumento.Acquisto )
                 {
-                    param.Causale1_FlagQtaDisponibile = Segno.Ingresso;
+                    param.Causale1_FlagQtaDisponibile = Segno.Positivo;
                 }
             }
 

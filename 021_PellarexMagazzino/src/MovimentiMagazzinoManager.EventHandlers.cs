@@ -511,7 +511,7 @@ namespace Pellarex.Magazzino
                                     // Positivo is not.
                                     isDeposito2Converted = Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito != CausaleRigaIsDeposito2Depositi ||
                                                           ((!CausaleRigaIsDeposito2Depositi &&
-                                                          ((CausaleRigaSegnoCausaleTesta == Segno.Negativo || CausaleRigaSegnoCausaleTesta == Segno.None) && Entity.CausaleMagazzinoEDI.SegnoCausale == Segno.Positivo || (CausaleRigaSegnoCausaleTesta == Segno.Positivo || CausaleRigaSegnoCausaleTesta == Segno.None) && Entity.CausaleMagazzinoEDI.SegnoCausale == Segno.Negativo)));
+                                                          ((CausaleRigaSegnoCausaleTesta == Segno.Negativo || CausaleRigaSegnoCausaleTesta == Segno.Nessuno) && Entity.CausaleMagazzinoEDI.SegnoCausale == Segno.Positivo || (CausaleRigaSegnoCausaleTesta == Segno.Positivo || CausaleRigaSegnoCausaleTesta == Segno.Nessuno) && Entity.CausaleMagazzinoEDI.SegnoCausale == Segno.Negativo)));
 
                                 }
                             }
@@ -846,7 +846,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         private void RicalcolaSegniCOMDaCambioCausale(Segno segnoCausaleAnaliticaRigaOriginale, Segno segnoCausaleRigaNuova, RigaMovimentoAnaliticoComCollegatoEntity rigaMovimento)
         {
-            Segno segnoDaImpostare = Segno.None;
+            Segno segnoDaImpostare = Segno.Nessuno;
             switch (Entity.TipoRipartoCausaleAnalitica)
             {
                 case TipoRipartoAnalitico.Costo:
@@ -2035,7 +2035,7 @@ namespace Pellarex.Magazzino
                             rigaMovimento.CodUnitaBusiness = rigaDocumento.UnitaBusiness;
                         rigaMovimento.CausaleAnalitica = rigaDocumento.CausaleAnalitica;
 
-                        if (segnoNuovo != Segno.None && segno != Segno.None)
+                        if (segnoNuovo != Segno.Nessuno && segno != Segno.Nessuno)
                             RicalcolaSegniCOMDaCambioCausale(segno, segnoNuovo, rigaMovimento); 
                     }
                 }

@@ -1010,13 +1010,13 @@ namespace Pellarex.Magazzino
             arg.Filters.Add(new DataParameter("BaseVariante", "BaseVariante", "MAGAnagraficaArticoli", DataType.Boolean, Operator.Equal, false));
 
             // For browser keys 3 and 4 the articles are restricted to the current counterpart, or
-            // to TipoAnagrafica.Nessuna when there is none.
+            // to TipoAnagrafica.Nessuno when there is none.
             if (arg.CurrentKey == 3 || arg.CurrentKey == 4)
             {
                 if (Entity.IdAnagrafica != 0)
                     arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, Entity.IdAnagrafica));
                 else
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, TipoAnagrafica.Nessuna));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Integer, Operator.Equal, TipoAnagrafica.Nessuno));
             }
             else if (Entity.Impostazioni.AbilitaGestioneDateValidita)
             {

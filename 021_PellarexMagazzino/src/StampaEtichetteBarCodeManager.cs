@@ -159,12 +159,12 @@ namespace Pellarex.Magazzino
                     // label is not required when it is taken from the file system.
                     if (String.IsNullOrWhiteSpace(Entity.SchemaImportazioneBarCode))
                     {
-                        if (Entity.TipoBarCode == TipoBarCode.BarCodeCustom || Entity.TipoBarCode == TipoBarCode.BarCodeEan13)
+                        if (Entity.TipoBarCode == TipoBarCode.BarCodeCustom || Entity.TipoBarCode == TipoBarCode.Ean13)
                         {
                             messageList.Add(new MessageItem("Impostare lo Schema Importazione BarCode nel Tipo Etichette BarCode", -1, "TipoEtichetteBarCode"));
                         }
                     }
-                    if (!Entity.UsaEtichettaDaFileSystem && String.IsNullOrWhiteSpace(Entity.Etichetta) && (Entity.TipoBarCode == TipoBarCode.BarCodeCustom || Entity.TipoBarCode == TipoBarCode.BarCodeEan13))
+                    if (!Entity.UsaEtichettaDaFileSystem && String.IsNullOrWhiteSpace(Entity.Etichetta) && (Entity.TipoBarCode == TipoBarCode.BarCodeCustom || Entity.TipoBarCode == TipoBarCode.Ean13))
                     {
                         messageList.Add(new MessageItem("Impostare l'Etichetta nel Tipo Etichette BarCode", -1, "TipoEtichetteBarCode"));
                     }
@@ -320,7 +320,7 @@ namespace Pellarex.Magazzino
                 RigheEtichetteBarCode.HiddenColumns.Add("DataDocumento");
                 RigheEtichetteBarCode.HiddenColumns.Add("NumeroDocumento");
             }
-            if (Entity.TipoBarCode == TipoBarCode.NessunBarCode)
+            if (Entity.TipoBarCode == TipoBarCode.Nessuno)
             {
                 RigheEtichetteBarCode.HiddenColumns.Add("BarCode");
                 RigheEtichetteBarCode.HiddenColumns.Add("Lotto");
@@ -333,7 +333,7 @@ namespace Pellarex.Magazzino
                 RigheEtichetteBarCode.HiddenColumns.Add("Quantita");
                 RigheEtichetteBarCode.HiddenColumns.Add("ValoreUnitario");
             }
-            else if (Entity.TipoBarCode == TipoBarCode.BarCode128 || Entity.TipoBarCode == TipoBarCode.BarCodeEan128 || Entity.TipoBarCode == TipoBarCode.QrCodeEan128 || Entity.TipoBarCode == TipoBarCode.QrCodeUpca)
+            else if (Entity.TipoBarCode == TipoBarCode.Code128 || Entity.TipoBarCode == TipoBarCode.BarCodeEan128 || Entity.TipoBarCode == TipoBarCode.QrCodeEan128 || Entity.TipoBarCode == TipoBarCode.QrCodeUpca)
             {
                 RigheEtichetteBarCode.HiddenColumns.Add("Lotto");
                 RigheEtichetteBarCode.HiddenColumns.Add("DataProduzioneLotto");

@@ -84,7 +84,7 @@ namespace Pellarex.Magazzino
             mParametriRigaMovimento.CalcolaDisponibile = false;
             // Only customers and suppliers are passed on as counterparts; every other counterpart
             // type becomes Nessuna.
-            TipoAnagrafica tipoAnagrafica = TipoAnagrafica.Nessuna;
+            TipoAnagrafica tipoAnagrafica = TipoAnagrafica.Nessuno;
             if (mParametriRigaMovimento.TipoControparte == TipoAnagraficaOperativa.Cliente)
                 tipoAnagrafica = TipoAnagrafica.Cliente;
             if (mParametriRigaMovimento.TipoControparte == TipoAnagraficaOperativa.Fornitore)

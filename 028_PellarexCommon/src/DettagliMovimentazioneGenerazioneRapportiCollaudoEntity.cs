@@ -20,7 +20,7 @@ namespace Pellarex.Common
 			Decimal numeroCampioniDaConsiderare;
 			switch (ParametriDettagli.LivelloIspezione_TipoCampionamento)
 			{
-				case TipoCampionamento.Percentuale:
+				case TipoCampionamento.PercentualeSulLotto:
 					{
 						numeroCampioniDaConsiderare = 0;
 						// When the first row is IsDettaglioFittizio or the item is serial managed,
@@ -90,7 +90,7 @@ namespace Pellarex.Common
 						}
 						break;
 					}
-				case TipoCampionamento.NumeroSpecificoDiCampioni:
+				case TipoCampionamento.NumeroCampioni:
 					{
 						foreach (RigaDettaglioMovimentazioneBase dettaglio in DettagliMovimentazione.Master)
 						{

@@ -288,7 +288,7 @@ namespace Pellarex.Common
 
             if (ParametriDettagli.Causale1_MovimentoDaDepositoADeposito)
             {
-                if (ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Opposto)
+                if (ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo)
                 {
                     listaDettagli = ParametriDettagli.DettagliMovimentazione.Where(a => a.IdRiga == ParametriDettagli.IdRiga && a.NrDettaglio == 1).ToList();
                     listaDettagliSecondari = ParametriDettagli.DettagliMovimentazione.Where(a => a.IdRiga == ParametriDettagli.IdRiga && a.NrDettaglio == 2).OrderBy(a=>a.NrRigaDettaglioFiltrato).ToList();
@@ -404,7 +404,7 @@ namespace Pellarex.Common
                     int nrDettaglio;
                     // An equal-sign reason puts the clone on side 1, any other reason on side 2.
                     // The clone is always marked as an equal-sign (load) row.
-                    if (ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Uguale)
+                    if (ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo)
                     {
                         nrDettaglio = 1;
                     }
@@ -423,7 +423,7 @@ namespace Pellarex.Common
                         rigaClonata.NrDettaglioMovimentazione = 1;
                     }
                     rigaClonata.NrDettaglio = nrDettaglio;
-                    rigaClonata.FlagQtaDisponibile = Segno.Uguale;
+                    rigaClonata.FlagQtaDisponibile = Segno.Positivo;
                     rigaClonata.NrDettaglioMovimentazioneLink = rigaDettaglioMovimentazione.NrDettaglioMovimentazione;
                     // Clone copies the source location, so the coordinates are replaced from the
                     // entry with the same key. They are cleared to 0 and empty text when there is
@@ -481,7 +481,7 @@ namespace Pellarex.Common
                 {
                     RigaDettaglioMovimentazioneBase rigaClonata = (RigaDettaglioMovimentazioneBase)rigaDettaglioMovimentazione.Clone();
                     int nrDettaglio;
-                    if (ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Uguale)
+                    if (ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo)
                     {
                         nrDettaglio = 1;
                     }
@@ -500,7 +500,7 @@ namespace Pellarex.Common
                         rigaClonata.NrDettaglioMovimentazione = 1;
                     }
                     rigaClonata.NrDettaglio = nrDettaglio;
-                    rigaClonata.FlagQtaDisponibile = Segno.Uguale;
+                    rigaClonata.FlagQtaDisponibile = Segno.Positivo;
                     rigaClonata.NrDettaglioMovimentazioneLink = rigaDettaglioMovimentazione.NrDettaglioMovimentazione;
                     if (coordinateDepositoCarico != null)
                     {
@@ -568,7 +568,7 @@ namespace Pellarex.Common
             int nrDettaglio;
             if (ParametriDettagli.Causale1_MovimentoDaDepositoADeposito)
             {
-                if (ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Opposto)
+                if (ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo)
                 {
                     nrDettaglio = 1;
                 }
@@ -591,12 +591,12 @@ namespace Pellarex.Common
 
             // The placeholder is set only for automatic loading of inbound lots whose code is
             // generated after saving. The duplicate serial check skips rows that still hold it.
-            if (ParametriDettagli.GestitoLotti == true && ParametriDettagli.LottiCaricoAutomatico == true && ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Uguale && string.IsNullOrWhiteSpace(riga.Lotto) && ParametriDettagli.GeneraCodiceLottoPreSalvataggio == false && ParametriDettagli.CaricaDettagliAutomatici == true)
+            if (ParametriDettagli.GestitoLotti == true && ParametriDettagli.LottiCaricoAutomatico == true && ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo && string.IsNullOrWhiteSpace(riga.Lotto) && ParametriDettagli.GeneraCodiceLottoPreSalvataggio == false && ParametriDettagli.CaricaDettagliAutomatici == true)
             {
                 riga.Lotto = "<Da Assegnare>";
             }
 
-            if (ParametriDettagli.GestitoMatricole == true && ParametriDettagli.MatricoleCaricoAutomatico == true && ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Uguale && string.IsNullOrWhiteSpace(riga.Matricola) && ParametriDettagli.GeneraCodiceMatricolaPreSalvataggio == false && ParametriDettagli.CaricaDettagliAutomatici == true)
+            if (ParametriDettagli.GestitoMatricole == true && ParametriDettagli.MatricoleCaricoAutomatico == true && ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo && string.IsNullOrWhiteSpace(riga.Matricola) && ParametriDettagli.GeneraCodiceMatricolaPreSalvataggio == false && ParametriDettagli.CaricaDettagliAutomatici == true)
             {
                 riga.Matricola = "<Da Assegnare>";
             }
@@ -613,10 +613,10 @@ namespace Pellarex.Common
 
             // Zero means unset. Transfers default to the opposite sign, and other rows take the
             // reason's sign.
-            if (riga.FlagQtaDisponibile == Segno.Zero)
+            if (riga.FlagQtaDisponibile == Segno.Nessuno)
             {
                 if (ParametriDettagli.Causale1_MovimentoDaDepositoADeposito)
-                    riga.FlagQtaDisponibile = Segno.Opposto;
+                    riga.FlagQtaDisponibile = Segno.Negativo;
                 else
                     riga.FlagQtaDisponibile = ParametriDettagli.Causale1_FlagQtaDisponibile;
             }
@@ -666,12 +666,12 @@ namespace Pellarex.Common
                 }
 
                 // Customer returns never get the placeholder lot or serial.
-                if (ParametriDettagli.LottiCaricoAutomatico == true && ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Uguale && ParametriDettagli.CaricaDettagliAutomatici == true && !ParametriDettagli.Causale1_ResoCliente)
+                if (ParametriDettagli.LottiCaricoAutomatico == true && ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo && ParametriDettagli.CaricaDettagliAutomatici == true && !ParametriDettagli.Causale1_ResoCliente)
                 {
                     riga.Lotto = "<Da Assegnare>";
                 }
 
-                if (ParametriDettagli.MatricoleCaricoAutomatico == true && ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Uguale && ParametriDettagli.CaricaDettagliAutomatici == true && !ParametriDettagli.Causale1_ResoCliente)
+                if (ParametriDettagli.MatricoleCaricoAutomatico == true && ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo && ParametriDettagli.CaricaDettagliAutomatici == true && !ParametriDettagli.Causale1_ResoCliente)
                 {
                     riga.Matricola = "<Da Assegnare>";
                 }

@@ -76,13 +76,13 @@ namespace Pellarex.Analitica
 				// Toggles TipoAnagrafica between Leads and Clienti, and any value other than Leads
 				// becomes Leads. The lookup view is refreshed so it matches the new type.
 				case "LeadsCliente":
-					if (Entity.TipoAnagrafica == TipoAnagrafica.Leads)
+					if (Entity.TipoAnagrafica == TipoAnagrafica.Lead)
 					{
-						Entity.TipoAnagrafica = TipoAnagrafica.Clienti;
+						Entity.TipoAnagrafica = TipoAnagrafica.Cliente;
 					}
 					else
 					{
-						Entity.TipoAnagrafica = TipoAnagrafica.Leads;
+						Entity.TipoAnagrafica = TipoAnagrafica.Lead;
 					}
 					ImpostaViewNameAnagraficaPreventivo();
 					break;
@@ -110,7 +110,7 @@ namespace Pellarex.Analitica
 		/// </summary>
 		private void ImpostaViewNameAnagraficaPreventivo()
 		{
-			if (Entity.TipoAnagrafica == TipoAnagrafica.Leads)
+			if (Entity.TipoAnagrafica == TipoAnagrafica.Lead)
 			{
 				IdAnagrafica.ViewName = "AnagraficaLeads";
 			}

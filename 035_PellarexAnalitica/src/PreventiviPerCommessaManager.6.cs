@@ -90,7 +90,7 @@ namespace Pellarex.Analitica
         {
             // Every counterpart type other than Leads, including unset values, falls back to the
             // customer lookup.
-            if (Entity.TipoAnagrafica == Enum.TipoAnagrafica.Leads)
+            if (Entity.TipoAnagrafica == Enum.TipoAnagrafica.Lead)
             {
                 IdAnagrafica.ViewName = "AnagraficaLeads";
             }

@@ -84,7 +84,7 @@ namespace Pellarex.Common
             Entity.ParametriDettagli.Causale1_ResoCliente = causaleMagazzino.ResoCliente;
 
             if (Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito == false
-                && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Carico)
+                && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo)
             {
                 if (Entity.ParametriDettagli.LottiCaricoAutomatico || Entity.ParametriDettagli.MatricoleCaricoAutomatico)
                 {
@@ -154,7 +154,7 @@ namespace Pellarex.Common
             {
                 if (!Entity.ParametriDettagli.IsReadOnly)
                 {
-                    if (Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito || Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Scarico)
+                    if (Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito || Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo)
                     {
                         // Outgoing stock and transfers pick from what is available, so the rows
                         // come from the availability calculation. Code generation is switched off,
@@ -528,7 +528,7 @@ namespace Pellarex.Common
                         // links to through NrDettaglioMovimentazioneLink. Slave rows with no
                         // matching master row keep their values.
                         int numeroDettaglio = 2;
-                        if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Scarico)
+                        if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo)
                         {
                             numeroDettaglio = 1;
                         }
@@ -682,7 +682,7 @@ namespace Pellarex.Common
                         //Se sto gestendo movimento deposito a deposito la testata non è corretta e la tabella del documento è uguale a quella dell'evasione
                         return "PRDDocDettaglioEvasione";
                     }
-                    if (Entity.ParametriDettagli.IdRiga == 1 && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Carico)
+                    if (Entity.ParametriDettagli.IdRiga == 1 && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo)
                     { //Produzione (carico)
                         return "PRDDocTesteDettaglioEvasione";
                     }
@@ -1281,7 +1281,7 @@ namespace Pellarex.Common
                         {
                             tabellaDettagli = "PRDDocDettaglioMovimentazione";
                         }
-                        else if (Entity.ParametriDettagli.IdRiga == 1 && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Carico)
+                        else if (Entity.ParametriDettagli.IdRiga == 1 && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo)
                         { //Produzione (carico)
                             tabellaDettagli = "PRDDocTesteDettaglioMovimentazione";
                         }

@@ -57,7 +57,7 @@ namespace Pellarex.Cespiti
 				if (col.Caption.Substring(0, 3) == PREFISSO_OPERAZIONE)
 				{
 					// Forzo la lettura ad una stringa di segno NonDefinito. Sarà l'utente a caricare con un'apposita routine il segno per ogni causale trovata. 
-					Entity.OperazioniCausali.Add(new OperazioniCausaleCespiti(col.ColumnName.Remove(0,3), Entity.ConvertiAzione(Segno.NonDefinito)));
+					Entity.OperazioniCausali.Add(new OperazioniCausaleCespiti(col.ColumnName.Remove(0,3), Entity.ConvertiAzione(Segno.Nessuno)));
 				}
 			}
 			return Entity;

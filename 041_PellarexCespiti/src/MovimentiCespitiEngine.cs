@@ -260,7 +260,7 @@ namespace Pellarex.Cespiti
                 {
                     messageList.Add(new MessageItem("Alla riga {0} è presente una causale di Acquisto e nei parametri Azienda è abilitato il flag \"Data Acquisizione Cespite da Data Documento Fattura Ricevuta\", ma la data documento non è compilata ", -1, MessageType.Warning, riga.NrRiga.ToString()));
                 }
-                if (riga.Quantita==0 && causaleCesp.AzioneDurataConcessione!=Segno.Zero)
+                if (riga.Quantita==0 && causaleCesp.AzioneDurataConcessione!=Segno.Nessuno)
                 {
                     messageList.Add(new MessageItem("Alla riga {0} non è stata indicata la durata concessione", -1, MessageType.Error, riga.NrRiga.ToString()));
                 }
@@ -285,11 +285,11 @@ namespace Pellarex.Cespiti
                     }
                 }
                 #region Check Valori
-                if(riga.ValoreCivilistico==0 && riga.ValoreFiscale==0 && causaleCesp.AzioneDurataConcessione==Segno.Zero)
+                if(riga.ValoreCivilistico==0 && riga.ValoreFiscale==0 && causaleCesp.AzioneDurataConcessione==Segno.Nessuno)
                 {
                     messageList.Add(new MessageItem("Alla riga {0} non è stato inserito alcun valore",-1,MessageType.Warning,riga.NrRiga.ToString()));
                 }
-                if(causaleCesp.AzioneCSNonAmmortizzabile!=Segno.Zero && !cespiteInAmmortamento.AbilitaAmmortamentoCivilistico)
+                if(causaleCesp.AzioneCSNonAmmortizzabile!=Segno.Nessuno && !cespiteInAmmortamento.AbilitaAmmortamentoCivilistico)
                 {
                     messageList.Add(new MessageItem("Alla riga {0} è stato inserita una variazione costo storico che ha effetto solo per i valori fiscali. Indicare in Anagrafica che il cespite gestisce l'ammortamento civilistico diverso dal fiscale",-1,MessageType.Error,riga.NrRiga.ToString()));
                 }

@@ -548,7 +548,7 @@ namespace Pellarex.Common
                         // With NessunCriterio nothing is preselected, but
                         // GetListaPreselezioneDettagli at the end still renumbers the rows in
                         // their current order.
-                        if ((parametriDettagli.LottiScaricoAutomatico || parametriDettagli.MatricoleScaricoAutomatico) && criterioScarico != CriterioScarico.NessunCriterio)
+                        if ((parametriDettagli.LottiScaricoAutomatico || parametriDettagli.MatricoleScaricoAutomatico) && criterioScarico != CriterioScarico.Nessuno)
                         {
                             // Se non ho dettagli disponibili vengono mantenuti i fittizi, se ho dettagli disponibili utilizzo quelli
                             if (loadSlaveTable)
@@ -920,7 +920,7 @@ namespace Pellarex.Common
                     }
 
                     if (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo || parametriDettagli.Causale1_MovimentoDaDepositoADeposito
-                        || (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Neutro && parametriDettagli.TipoDocumento == TipologiaDocumento.Carico))
+                        || (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Nessuno && parametriDettagli.TipoDocumento == TipologiaDocumento.Carico))
                     {
                         // A row survives if it has a quantity, a linked document, or comes from an
                         // existing detail (non-zero NrDettaglioMovOriginale).
@@ -931,7 +931,7 @@ namespace Pellarex.Common
                             RimuoviEvasione(disponibilitaDettagliMaster: disponibilitaDettagliMaster, disponibilitaEvasioneMaster: disponibilitaEvasioneMaster);
                         }
                     }
-                    else if (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo || (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Neutro && parametriDettagli.TipoDocumento == TipologiaDocumento.Meccanografico))
+                    else if (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo || (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Nessuno && parametriDettagli.TipoDocumento == TipologiaDocumento.Meccanografico))
                     {
                         int nrUltimoDettaglioCaricato = 0;
                         decimal quantita = parametriDettagli.Quantita;
@@ -1012,7 +1012,7 @@ namespace Pellarex.Common
                 if (parametriDettagli.FromImportazione || parametriDettagli.FromMorphing)
                 {
                     if (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo || parametriDettagli.Causale1_MovimentoDaDepositoADeposito
-                        || (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Neutro && parametriDettagli.TipoDocumento == TipologiaDocumento.Carico))
+                        || (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Nessuno && parametriDettagli.TipoDocumento == TipologiaDocumento.Carico))
                     {
                         disponibilitaDettagliMaster.RemoveAll(a => a.QtaDettaglio == 0 && a.IdDocumentoCollegato == 0 && a.NrDettaglioMovOriginale == 0);
 
@@ -1039,7 +1039,7 @@ namespace Pellarex.Common
                             }
                         }
                     }
-                    else if (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo || (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Neutro && parametriDettagli.TipoDocumento == TipologiaDocumento.Meccanografico))
+                    else if (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo || (parametriDettagli.Causale1_FlagQtaDisponibile == Segno.Nessuno && parametriDettagli.TipoDocumento == TipologiaDocumento.Meccanografico))
                     {
                         if (parametriDettagli.Quantita <= disponibilitaDettagliMaster.Where(a => a.QtaDettaglio != 0).Count())
                         {

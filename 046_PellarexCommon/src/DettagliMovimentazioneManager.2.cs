@@ -228,7 +228,7 @@ namespace Pellarex.Common
 			// line. Entity.SetDettagliMovimentazione is called when the code cannot come from
 			// automatic loading. That covers manual batches or serials, automatic ones without
 			// automatic load, and automatic load without pre-save code generation.
-			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita && !Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito)
+			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo && !Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito)
 			{
 				if (Entity.DettagliMovimentazione.Master.Where(a => FiltroDettaglioMovimentazione(a)).ToList().Count == 0)
 				{
@@ -242,7 +242,7 @@ namespace Pellarex.Common
 			}
 			// This check is independent of the one above and of whether rows already exist. It
 			// covers loads of articles with locations but without detail management.
-			if (!Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito && !Entity.ParametriDettagli.GestitoDettagli && Entity.ParametriDettagli.GestisceUbicazioni && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita)
+			if (!Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito && !Entity.ParametriDettagli.GestitoDettagli && Entity.ParametriDettagli.GestisceUbicazioni && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo)
 			{
 				Entity.SetDettagliMovimentazione();
 			}
@@ -660,7 +660,7 @@ namespace Pellarex.Common
 			RigaDettaglioMovimentazioneBase riga = arg.CurrentItem as RigaDettaglioMovimentazioneBase;
 			switch (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile)
 			{
-				case Segno.ScaricoDisponibilita:
+				case Segno.Negativo:
 					if ((Entity.ParametriDettagli.FromMorphing && Entity.ParametriDettagli.TipoDocumentoCollegato == TipologiaDocumento.DocumentoFissoDC) || Entity.ParametriDettagli.FromMorphingTerzistaProduzione)
 					{
 						if (riga.Precompilato || riga.Importato)
@@ -694,7 +694,7 @@ namespace Pellarex.Common
 							RigheDettagliMaster_MatricolaEsterna.IsReadOnly = false;
 							RigheDettagliMaster_LottoAuto.IsReadOnly = false;
 							RigheDettagliMaster_MatricolaAuto.IsReadOnly = false;
-							if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita && Entity.ParametriDettagli.IdAnagrafica == 0)
+							if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo && Entity.ParametriDettagli.IdAnagrafica == 0)
 								RigheDettagliMaster_MatricolaEsternaAuto.IsReadOnly = true;
 							else
 								RigheDettagliMaster_MatricolaEsternaAuto.IsReadOnly = false;
@@ -742,7 +742,7 @@ namespace Pellarex.Common
 							RigheDettagliMaster_MatricolaEsterna.IsReadOnly = false;
 							RigheDettagliMaster_LottoAuto.IsReadOnly = false;
 							RigheDettagliMaster_MatricolaAuto.IsReadOnly = false;
-							if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita && Entity.ParametriDettagli.IdAnagrafica == 0)
+							if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo && Entity.ParametriDettagli.IdAnagrafica == 0)
 								RigheDettagliMaster_MatricolaEsternaAuto.IsReadOnly = true;
 							else
 								RigheDettagliMaster_MatricolaEsternaAuto.IsReadOnly = false;
@@ -795,7 +795,7 @@ namespace Pellarex.Common
 						RigheDettagliMaster_MatricolaEsterna.IsReadOnly = false;
 						RigheDettagliMaster_LottoAuto.IsReadOnly = false;
 						RigheDettagliMaster_MatricolaAuto.IsReadOnly = false;
-						if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita && Entity.ParametriDettagli.IdAnagrafica == 0)
+						if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo && Entity.ParametriDettagli.IdAnagrafica == 0)
 							RigheDettagliMaster_MatricolaEsternaAuto.IsReadOnly = true;
 						else
 							RigheDettagliMaster_MatricolaEsternaAuto.IsReadOnly = false;
@@ -816,7 +816,7 @@ namespace Pellarex.Common
 				ParametriDettagliDatiAnagrafici parametri = new ParametriDettagliDatiAnagrafici();
 				parametri.Articolo = Entity.ParametriDettagli.Articolo;
 				parametri.IdAnagrafica = Entity.ParametriDettagli.IdAnagrafica;
-				parametri.IsCarico = Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita;
+				parametri.IsCarico = Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo;
 				parametri.MovimentoDaDepADep = Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito;
 
 				// The load date passed to the master data modal is the row's date first. For loads
@@ -826,7 +826,7 @@ namespace Pellarex.Common
 				{
 					parametri.DataCarico = riga.DataCarico;
 				}
-				else if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita)
+				else if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo)
 				{
 					if (!DBHelper.IsNullDate(Entity.ParametriDettagli.DataDocumento))
 					{
@@ -1026,7 +1026,7 @@ namespace Pellarex.Common
 						CalcolaDisponibileDettaglio(riga);
 						// For loads an empty load date defaults to the document date, or to the
 						// registration date when the document date is null.
-						if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita && DBHelper.IsNullDate(riga.DataCarico))
+						if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo && DBHelper.IsNullDate(riga.DataCarico))
 						{
 							if (!DBHelper.IsNullDate(Entity.ParametriDettagli.DataDocumento))
 							{
@@ -1059,7 +1059,7 @@ namespace Pellarex.Common
 						// Unlike batches, variants and coordinates, a serial change does not call
 						// AssegnaQtaDettaglioResidua.
 						CalcolaDisponibileDettaglio(riga);
-						if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita && DBHelper.IsNullDate(riga.DataCarico))
+						if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo && DBHelper.IsNullDate(riga.DataCarico))
 						{
 							if (!DBHelper.IsNullDate(Entity.ParametriDettagli.DataDocumento))
 							{
@@ -1284,11 +1284,11 @@ namespace Pellarex.Common
 		/// </summary>
 		private void OnDataSlaveChanged_LottoMatricolaAuto(RigaDettaglioMovimentazioneBase rigaDettaglioMovimentazione, Boolean usaIdFornitore)
 		{
-			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita)
+			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo)
 			{
 				SetDatiAnagraficiDettaglio(rigaDettaglioMovimentazione, false, usaIdFornitore);
 			}
-			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita && DBHelper.IsNullDate(rigaDettaglioMovimentazione.DataCarico))
+			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo && DBHelper.IsNullDate(rigaDettaglioMovimentazione.DataCarico))
 			{
 				if (!DBHelper.IsNullDate(Entity.ParametriDettagli.DataDocumento))
 				{
@@ -1516,7 +1516,7 @@ namespace Pellarex.Common
 
 			List<RigaDettaglioMovimentazioneBase> dettagliResult = null;
 
-			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.ScaricoDisponibilita)
+			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo)
 			{
 				//Escludo quelli vuoti e vi aggiungo quelli che hanno dettaglio sostituzione
 				dettagliResult = Entity.DettagliMovimentazione.Master.Where(a => a.QtaDettaglio != 0 || a.QtaDettaglioBase != 0 || a.RigaSostituita || a.NrDettaglioMovOriginale != 0).ToList();
@@ -1566,7 +1566,7 @@ namespace Pellarex.Common
 		{
 			// Loads and value movements never show availability. Otherwise each pair of columns
 			// follows its own parameter.
-			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita || Entity.ParametriDettagli.Causale1_MovimentoAValore)
+			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo || Entity.ParametriDettagli.Causale1_MovimentoAValore)
 			{
 				RigheDettagliMaster.HiddenColumns.Add("QtaGiacenza");
 				RigheDettagliMaster.HiddenColumns.Add("QtaGiacenzaBase");
@@ -1616,7 +1616,7 @@ namespace Pellarex.Common
 			}
 			else
 			{
-				if (!Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.ScaricoDisponibilita)
+				if (!Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo)
 				{
 					RigheDettagliMaster_Lotto.IsReadOnly = true;
 					RigheDettagliMaster_Matricola.IsReadOnly = true;
@@ -1673,7 +1673,7 @@ namespace Pellarex.Common
 			// && binds before ||. The action columns are hidden unless the causale unloads or is a
 			// transfer, and they are always hidden when the dialog is opened from below-stock
 			// reorder.
-			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile != Segno.ScaricoDisponibilita && this.Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito == false
+			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile != Segno.Negativo && this.Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito == false
 				|| this.Entity.ParametriDettagli.FromRiordinoSottoScorta)
 			{
 				RigheDettagliMaster.HiddenColumns.Add("Action_CMDisponibilitaDettaglio");
@@ -1738,7 +1738,7 @@ namespace Pellarex.Common
 				// load. Without locations it stays 0, and all four coordinate columns are hidden.
 				if (Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito)
 				{
-					if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.ScaricoDisponibilita)
+					if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo)
 						nrCoordinateDepositoCarico = Entity.ParametriDettagli.Deposito1_NumeroCoordinate;
 					else
 						nrCoordinateDepositoCarico = Entity.ParametriDettagli.Deposito2_NumeroCoordinate;
@@ -1795,7 +1795,7 @@ namespace Pellarex.Common
 					RigheDettagliMaster.HiddenColumns.Remove("QtaNonFatturataBase");
 				}
 
-				if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.ScaricoDisponibilita && !Entity.ParametriDettagli.IsReadOnly && !Entity.ParametriDettagli.Causale1_MovimentoAValore && Entity.ParametriDettagli.VisualizzaDisponibile == true)
+				if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo && !Entity.ParametriDettagli.IsReadOnly && !Entity.ParametriDettagli.Causale1_MovimentoAValore && Entity.ParametriDettagli.VisualizzaDisponibile == true)
 				{
 					RigheDettagliMaster.HiddenColumns.Remove("QtaDisponibileNonFatturata");
 					if (Entity.ParametriDettagli.UnitaMisura != Entity.ParametriDettagli.UnitaMisuraBase)
@@ -1825,7 +1825,7 @@ namespace Pellarex.Common
 					// Loads that are not customer returns show the Auto columns, where the code is
 					// typed. Unloads, customer returns and transfers show the browser columns.
 					// External serial columns appear only when MatricolaEsterna is set.
-					if ((Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita) && Entity.ParametriDettagli.Causale1_ResoCliente == false)
+					if ((Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo) && Entity.ParametriDettagli.Causale1_ResoCliente == false)
 					{
 						RigheDettagliMaster.HiddenColumns.Remove("LottoAuto");
 					}
@@ -1843,7 +1843,7 @@ namespace Pellarex.Common
 			{
 				if (Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito == false)
 				{
-					if ((Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita) && Entity.ParametriDettagli.Causale1_ResoCliente == false)
+					if ((Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo) && Entity.ParametriDettagli.Causale1_ResoCliente == false)
 					{
 						RigheDettagliMaster.HiddenColumns.Remove("MatricolaAuto");
 						if (Entity.ParametriDettagli.MatricolaEsterna)
@@ -1963,7 +1963,7 @@ namespace Pellarex.Common
 		/// </summary>
 		private void CalcolaDisponibileDettaglio(RigaDettaglioMovimentazioneBase rigaDettaglioMovimentazione)
 		{
-			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.ScaricoDisponibilita && (!Entity.ParametriDettagli.GestitoLotti || (Entity.ParametriDettagli.GestitoLotti && !string.IsNullOrWhiteSpace(rigaDettaglioMovimentazione.Lotto))) && (!Entity.ParametriDettagli.GestitoMatricole || (Entity.ParametriDettagli.GestitoMatricole && !string.IsNullOrWhiteSpace(rigaDettaglioMovimentazione.Matricola))) &&
+			if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo && (!Entity.ParametriDettagli.GestitoLotti || (Entity.ParametriDettagli.GestitoLotti && !string.IsNullOrWhiteSpace(rigaDettaglioMovimentazione.Lotto))) && (!Entity.ParametriDettagli.GestitoMatricole || (Entity.ParametriDettagli.GestitoMatricole && !string.IsNullOrWhiteSpace(rigaDettaglioMovimentazione.Matricola))) &&
 				(!Entity.ParametriDettagli.GestitoVarianti || (Entity.ParametriDettagli.GestitoVarianti && Entity.ParametriDettagli.NumeroVarianti < 1) || (Entity.ParametriDettagli.GestitoVarianti && Entity.ParametriDettagli.NumeroVarianti >= 1 && !string.IsNullOrWhiteSpace(rigaDettaglioMovimentazione.Variante1))) &&
 				(!Entity.ParametriDettagli.GestitoVarianti || (Entity.ParametriDettagli.GestitoVarianti && Entity.ParametriDettagli.NumeroVarianti < 2) || (Entity.ParametriDettagli.GestitoVarianti && Entity.ParametriDettagli.NumeroVarianti >= 2 && !string.IsNullOrWhiteSpace(rigaDettaglioMovimentazione.Variante2))) &&
 				(!Entity.ParametriDettagli.GestitoVarianti || (Entity.ParametriDettagli.GestitoVarianti && Entity.ParametriDettagli.NumeroVarianti < 3) || (Entity.ParametriDettagli.GestitoVarianti && Entity.ParametriDettagli.NumeroVarianti >= 3 && !string.IsNullOrWhiteSpace(rigaDettaglioMovimentazione.Variante3))) &&
@@ -2081,7 +2081,7 @@ namespace Pellarex.Common
 				// Deposito1's on the load side and Deposito2's on the unload side.
 				if (Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito)
 				{
-					if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.CaricoDisponibilita)
+					if (Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo)
 						p.NrCoordinateCarico = Entity.ParametriDettagli.Deposito1_NumeroCoordinate;
 					else
 						p.NrCoordinateCarico = Entity.ParametriDettagli.Deposito2_NumeroCoordinate;
@@ -2182,7 +2182,7 @@ namespace Pellarex.Common
 		private void AssegnaQtaDettaglioResidua(RigaDettaglioMovimentazioneBase riga)
 		{
 			//se lo scarico è da deposito a deposito lo calcolo in entrambi i casi
-			if (Entity.ParametriDettagli.GestitoMatricole == false && Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito == false && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.ScaricoDisponibilita
+			if (Entity.ParametriDettagli.GestitoMatricole == false && Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito == false && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo
 				|| Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito == true)
 			{
 
@@ -2224,7 +2224,7 @@ namespace Pellarex.Common
 					Decimal residuaPrecedenteBase = 0;
 					// In a deposit-to-deposit movement whose second causale unloads, the previous
 					// row is looked for among rows with NrDettaglio 2 instead of 1.
-					if (Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito && Entity.ParametriDettagli.Causale2_FlagQtaDisponibile == Segno.ScaricoDisponibilita)
+					if (Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito && Entity.ParametriDettagli.Causale2_FlagQtaDisponibile == Segno.Negativo)
 					{
 						nrDettScarico = 2;
 					}
@@ -2273,7 +2273,7 @@ namespace Pellarex.Common
 		private void ModificaQtaResidua()
 		{
 			//se lo scarico è da deposito a deposito lo calcolo in entrambi i casi
-			if (Entity.ParametriDettagli.GestitoMatricole == false && Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito == false && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.ScaricoDisponibilita
+			if (Entity.ParametriDettagli.GestitoMatricole == false && Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito == false && Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo
 				|| Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito == true)
 			{
 				Decimal residuaPrecedente = Entity.ParametriDettagli.Quantita;

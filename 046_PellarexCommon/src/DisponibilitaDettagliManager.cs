@@ -224,7 +224,7 @@ namespace Pellarex.Common
                 // depot 1 when the first reason is an outflow, depot 2 otherwise.
                 if (((ParametriDettagli)Entity.ParametriDettagli).Causale1_MovimentoDaDepositoADeposito)
                 {
-                    if (((ParametriDettagli)Entity.ParametriDettagli).Causale1_FlagQtaDisponibile == Segno.Uscita)
+                    if (((ParametriDettagli)Entity.ParametriDettagli).Causale1_FlagQtaDisponibile == Segno.Negativo)
                         numeroCoordinateVisibili = ((ParametriDettagli)Entity.ParametriDettagli).Deposito1_NumeroCoordinate;
                     else
                         numeroCoordinateVisibili = ((ParametriDettagli)Entity.ParametriDettagli).Deposito2_NumeroCoordinate;
@@ -276,7 +276,7 @@ namespace Pellarex.Common
                 // shows the code column. A transfer always shows the code column.
                 if (!((ParametriDettagli)Entity.ParametriDettagli).Causale1_MovimentoDaDepositoADeposito)
                 {
-                    if (((ParametriDettagli)Entity.ParametriDettagli).Causale1_FlagQtaDisponibile == Segno.Entrata)
+                    if (((ParametriDettagli)Entity.ParametriDettagli).Causale1_FlagQtaDisponibile == Segno.Positivo)
                         RigheDettagliMaster.HiddenColumns.Remove("LottoAuto");
                     else
                         RigheDettagliMaster.HiddenColumns.Remove("Lotto");
@@ -291,7 +291,7 @@ namespace Pellarex.Common
                 // Serial numbers follow the same inflow, outflow and transfer rule as lots.
                 if (!((ParametriDettagli)Entity.ParametriDettagli).Causale1_MovimentoDaDepositoADeposito)
                 {
-                    if (((ParametriDettagli)Entity.ParametriDettagli).Causale1_FlagQtaDisponibile == Segno.Entrata)
+                    if (((ParametriDettagli)Entity.ParametriDettagli).Causale1_FlagQtaDisponibile == Segno.Positivo)
                         RigheDettagliMaster.HiddenColumns.Remove("MatricolaAuto");
                     else
                         RigheDettagliMaster.HiddenColumns.Remove("Matricola");

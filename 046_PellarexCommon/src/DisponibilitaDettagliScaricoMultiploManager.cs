@@ -327,9 +327,9 @@ namespace Pellarex.Common
 				// Se la causale muove da deposito a deposito considero le regole delle ubicazioni del deposito di origine o di destinazione
 				if (this.Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito)
 				{
-					// For a transfer, Segno.Meno on the available quantity means the rules of
+					// For a transfer, Segno.Negativo on the available quantity means the rules of
 					// deposit 1 apply. Any other sign uses deposit 2.
-					if (this.Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Meno)
+					if (this.Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Negativo)
 					{
 						nrCoordinate = this.Entity.ParametriDettagli.Deposito1_NumeroCoordinate;
 					}
@@ -422,9 +422,9 @@ namespace Pellarex.Common
 			{
 				if (!this.Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito)	// Mentre per i movimenti da deposito a deposito devo mostrare il lotto in ogni caso
 				{
-					// On a non-transfer, Segno.Piu shows the automatic lot column. Any other sign
+					// On a non-transfer, Segno.Positivo shows the automatic lot column. Any other sign
 					// shows the plain lot column.
-					if (this.Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Piu)
+					if (this.Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo)
 					{
 						this.GridRigheDettagliMaster.HiddenColumns.Remove("LottoAuto");
 					}
@@ -443,9 +443,9 @@ namespace Pellarex.Common
 			{
 				if (!this.Entity.ParametriDettagli.Causale1_MovimentoDaDepositoADeposito)	// Mentre per i movimenti da deposito a deposito devo mostrare la matricola in ogni caso
 				{
-					// On a non-transfer, Segno.Piu shows the automatic serial column. Any other
+					// On a non-transfer, Segno.Positivo shows the automatic serial column. Any other
 					// sign shows the plain serial column.
-					if (this.Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Piu)
+					if (this.Entity.ParametriDettagli.Causale1_FlagQtaDisponibile == Segno.Positivo)
 					{
 						this.GridRigheDettagliMaster.HiddenColumns.Remove("MatricolaAuto");
 					}

@@ -561,7 +561,7 @@ namespace Pellarex.Qualita
             // quantity.
             switch (tipoCampionamento)
             {
-                case Enum.TipoCampionamento.PercentualeArrotondamentoPerEccesso:
+                case Enum.TipoCampionamento.PercentualeSulLotto:
                     if (righeDettaglioGenerazioneRapportiCollaudo.FirstOrDefault().IsDettaglioFittizio || prodotto.GestitoMatricole)
                     {
                         // Only the first detail receives the count here, as the comments below
@@ -608,7 +608,7 @@ namespace Pellarex.Qualita
                         }
                     }
                     break;
-                case Pellarex.Enum.TipoCampionamento.NumeroFissoCampioni:
+                case Pellarex.Enum.TipoCampionamento.NumeroCampioni:
                     // The fixed count is set on every detail, except for serial-managed products,
                     // where each detail is one sample.
                     foreach (var rigaDett in righeDettaglioGenerazioneRapportiCollaudo)

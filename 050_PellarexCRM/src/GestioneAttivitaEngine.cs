@@ -289,7 +289,7 @@ namespace Pellarex.CRM
                     }
                     // The four date fields are copied when either a new start date or a period
                     // shift was requested, matching the two date branches in Simulazione.
-                    if (!DBHelper.IsNullDate(Entity.SpostaDataAttivita) || Entity.ModificaPeriodoAttivita != ReminderAttivita.NessunAllarme)
+                    if (!DBHelper.IsNullDate(Entity.SpostaDataAttivita) || Entity.ModificaPeriodoAttivita != ReminderAttivita.Nessuno)
                     {
                         attivitaEntity.StartDate = riga.StartDate;
                         attivitaEntity.StartHour = riga.StartHour;
@@ -470,7 +470,7 @@ namespace Pellarex.CRM
                         // March ends on 22 March.
                         riga.EndDate = riga.StartDate.AddDays((riga.EndDate - startDate).TotalDays);
                     }
-                    else if (Entity.ModificaPeriodoAttivita != ReminderAttivita.NessunAllarme)
+                    else if (Entity.ModificaPeriodoAttivita != ReminderAttivita.Nessuno)
                     {
                         switch (Entity.ModificaPeriodoAttivita)
                         {
@@ -857,7 +857,7 @@ namespace Pellarex.CRM
 
             // A Modifica must set at least one value to change.
             if ( Entity.TipoOperazione == TipoOperazione.Modifica && Entity.IdNuovoStatoAttivita == 0 && DBHelper.IsNullDate(Entity.SpostaDataAttivita) 
-                && Entity.ModificaPeriodoAttivita == ReminderAttivita.NessunAllarme && Entity.NuovoScheduleID == 0 && Entity.NuovaLabelID == 0)
+                && Entity.ModificaPeriodoAttivita == ReminderAttivita.Nessuno && Entity.NuovoScheduleID == 0 && Entity.NuovaLabelID == 0)
             {
                 messageList.Add(new MessageItem("Impostare almeno un valore da modificare.", -1, MessageType.Error));
             }

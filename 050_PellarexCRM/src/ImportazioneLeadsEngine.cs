@@ -58,7 +58,7 @@ namespace Pellarex.CRM
 			Entity.VerificaParitaCitta = par.VerificaParitaCitta;
 
 			Entity.VerificaPresenzaAnagrafica = true;
-			Entity.TipoAnagraficaVerifica = Enum.TipoAnagrafica.AnagraficaPotenziale;
+			Entity.TipoAnagraficaVerifica = Enum.TipoAnagrafica.Lead;
 			return Entity;
 		}
 
@@ -80,7 +80,7 @@ namespace Pellarex.CRM
 				case "Impostazioni":
 					if (Entity.VerificaPresenzaAnagrafica)
 					{
-						if (Entity.TipoAnagraficaVerifica == Enum.TipoAnagrafica.Undefined)
+						if (Entity.TipoAnagraficaVerifica == Enum.TipoAnagrafica.Nessuno)
 							messageList.Add(new MessageItem("Impostare una tipologia di anagrafica sulla quale eseguire la verifica di presenza.", -1, MessageType.Error, "TipoAnagraficaVerifica"));
 						// Forcing contact data is allowed only on potential contacts, never on
 						// customers.

@@ -165,7 +165,7 @@ namespace Pellarex.Vendite
                     paramEntity.Causale2 = documentoEntity.CausaleMagazzino2;
                     if (documentoEntity.CausaleMagazzino2EDI == null)
                     {
-                        paramEntity.Causale2_FlagQtaDisponibile = Segno.Neutro;
+                        paramEntity.Causale2_FlagQtaDisponibile = Segno.Nessuno;
                         paramEntity.Causale2_MovimentoDaDepositoADeposito = false;
                     }
                     else
@@ -181,7 +181,7 @@ namespace Pellarex.Vendite
                     paramEntity.Causale2 = documentoEntity.CausaleMagazzinoEDI.Causale2;
                     if (documentoEntity.CausaleMagazzinoEDI.CausaleMagazzino2 == null)
                     {
-                        paramEntity.Causale2_FlagQtaDisponibile = Segno.Neutro;
+                        paramEntity.Causale2_FlagQtaDisponibile = Segno.Nessuno;
                         paramEntity.Causale2_MovimentoDaDepositoADeposito = false;
                     }
                     else

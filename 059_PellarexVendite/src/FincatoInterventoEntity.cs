@@ -61,7 +61,7 @@ namespace Pellarex.Vendite
 						break;
 
 					case StatoDocumentoDDT.Documento:
-						statoChiusuraArray.Add(StatoChiusuraDocumento.ChiusuraForzataTotale);
+						statoChiusuraArray.Add(StatoChiusuraDocumento.Chiuso);
 						break;
 				}
 

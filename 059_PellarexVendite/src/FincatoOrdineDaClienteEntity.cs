@@ -65,7 +65,7 @@ namespace Pellarex.Vendite
                     statoChiusuraList.Add(StatoChiusuraDocumento.Chiuso);
                         break;
                     case StatoChiusuraDocumento.Chiuso:
-                        statoChiusuraList.Add(StatoChiusuraDocumento.Evaso);
+                        statoChiusuraList.Add(StatoChiusuraDocumento.Chiuso);
                         break ;
                 }
                 return statoChiusuraList.ToArray();

@@ -58,7 +58,7 @@ namespace Pellarex.Vendite
 						break;
 
 					case StatoChiusuraDocumento.ChiusuraForzata:
-						statoChiusuraArray.Add(StatoChiusuraDocumento.ChiusuraForzataTotale);
+						statoChiusuraArray.Add(StatoChiusuraDocumento.Chiuso);
 						break;
 				}
 

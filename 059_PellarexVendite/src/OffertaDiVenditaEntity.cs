@@ -119,7 +119,7 @@ namespace Pellarex.Vendite
                 this.CodaOfferta.IdStatoOfferta = ((ProprietaDocumentoVendita)proprietaDocumento).StatoOffertaEmissione;
                 // The setting chooses the counterpart kind: Cliente when ClienteDefaultInOfferta
                 // is true, otherwise Prospect.
-                this.TipologiaAnagrafica = ((ProprietaDocumentoVendita)proprietaDocumento).ClienteDefaultInOfferta ? TipoAnagrafica.Cliente : TipoAnagrafica.Prospect;
+                this.TipologiaAnagrafica = ((ProprietaDocumentoVendita)proprietaDocumento).ClienteDefaultInOfferta ? TipoAnagrafica.Cliente : TipoAnagrafica.Lead;
             }
         }
 

@@ -162,7 +162,7 @@ namespace Pellarex.Anagrafiche
                     spName = "STDAnagraficheVettori_AllowAction";
                     break;
 
-                case TipoAnagrafica.NotDefined:
+                case TipoAnagrafica.Nessuno:
                     break;
 
                 default:
@@ -716,7 +716,7 @@ namespace Pellarex.Anagrafiche
             parameters.Add(new DataParameter("@valoreCampoRicerca", DataType.String, valoreCampoRicerca));
 
             idAnagrafica = 0;
-            tipoAnagrafica = TipoAnagrafica.NotDefined;
+            tipoAnagrafica = TipoAnagrafica.Nessuno;
 
             StringBuilder sb = new StringBuilder();
             sb.Append("SELECT STDAnagrafiche.IdAnagrafica, Cliente, Fornitore, Agente, Vettore, " + campoRicerca + " ");

@@ -153,7 +153,7 @@ namespace Pellarex.ProduzioneAvanzata
                     break;
 
                 // Start, end, suspend and resume commands show only the StartAndStop container.
-                case TipoComandoProduzione.Inizio:
+                case TipoComandoProduzione.ComandoInizioFase:
                     DynamicContainers.HiddenContainers.Add("AvanzamentoFasi");
                     DynamicContainers.HiddenContainers.Remove("StartAndStop");
                     DynamicContainers.HiddenContainers.Add("PrelievoMateriali");
@@ -162,7 +162,7 @@ namespace Pellarex.ProduzioneAvanzata
 
                     break;
 
-                case TipoComandoProduzione.Fine:
+                case TipoComandoProduzione.ComandoFineFase:
                     DynamicContainers.HiddenContainers.Add("AvanzamentoFasi");
                     DynamicContainers.HiddenContainers.Remove("StartAndStop");
                     DynamicContainers.HiddenContainers.Add("PrelievoMateriali");
@@ -170,7 +170,7 @@ namespace Pellarex.ProduzioneAvanzata
                     DynamicContainers.HiddenContainers.Add("Dettaglio");
                     break;
 
-                case TipoComandoProduzione.Sospensione:
+                case TipoComandoProduzione.ComandoInizioPausa:
                     DynamicContainers.HiddenContainers.Add("AvanzamentoFasi");
                     DynamicContainers.HiddenContainers.Remove("StartAndStop");
                     DynamicContainers.HiddenContainers.Add("PrelievoMateriali");
@@ -178,7 +178,7 @@ namespace Pellarex.ProduzioneAvanzata
                     DynamicContainers.HiddenContainers.Add("Dettaglio");
                     break;
 
-                case TipoComandoProduzione.Ripresa:
+                case TipoComandoProduzione.ComandoFinePausa:
                     DynamicContainers.HiddenContainers.Add("AvanzamentoFasi");
                     DynamicContainers.HiddenContainers.Remove("StartAndStop");
                     DynamicContainers.HiddenContainers.Add("PrelievoMateriali");
@@ -263,13 +263,13 @@ namespace Pellarex.ProduzioneAvanzata
         /// <summary>
         /// Sets IsReadOnly from the command type, its outcome and the progress reason. Order
         /// matters: the two type-specific blocks at the end run last and override the reason-driven
-        /// branch. Once the command has been executed (Esito.ComandoEseguito), every control this
+        /// branch. Once the command has been executed (Esito.Positivo), every control this
         /// method opens is opened only when isReadOnly is false. TipoComando is the exception,
         /// since it depends on the type alone.
         /// </summary>
         private void AbilitaControlli()
         {
-            bool isReadOnly = Entity.EsitoComandoProduzione == Esito.ComandoEseguito;
+            bool isReadOnly = Entity.EsitoComandoProduzione == Esito.Positivo;
             EsitoPositivo.IsReadOnly = isReadOnly;
             TipoComando.IsReadOnly = Entity.TipoComandoProduzione != TipoComandoProduzione.GenericoInterno; // solo i generici interni possono essere variati
             // Only these two types take a progress reason. For every other type, the reason and
@@ -401,8 +401,8 @@ namespace Pellarex.ProduzioneAvanzata
             }
 
             // For these types the resource fields stay locked, whatever the branch above set.
-            if (Entity.TipoComandoProduzione == TipoComandoProduzione.Inizio || Entity.TipoComandoProduzione == TipoComandoProduzione.Fine
-                    || Entity.TipoComandoProduzione == TipoComandoProduzione.Sospensione || Entity.TipoComandoProduzione == TipoComandoProduzione.Ripresa)
+            if (Entity.TipoComandoProduzione == TipoComandoProduzione.ComandoInizioFase || Entity.TipoComandoProduzione == TipoComandoProduzione.ComandoFineFase
+                    || Entity.TipoComandoProduzione == TipoComandoProduzione.ComandoInizioPausa || Entity.TipoComandoProduzione == TipoComandoProduzione.ComandoFinePausa)
             {
                 Centro.IsReadOnly = true;
                 Macchinario.IsReadOnly = true;

@@ -44,7 +44,7 @@ namespace Pellarex.ProduzioneAvanzata
 
             // Packing commands are removed from the type combo, so the list can never be filtered
             // on them.
-            TipoComandoProduzione.HiddenValues.Add((int)TipoComandoProduzioneEnum.GestionePacking);
+            TipoComandoProduzione.HiddenValues.Add((int)Pellarex.Enum.TipoComandoProduzione.GestionePacking);
 
             #endregion
         }

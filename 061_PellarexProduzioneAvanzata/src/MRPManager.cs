@@ -124,7 +124,7 @@ namespace Pellarex.ProduzioneAvanzata
 			Deposito_AS.ViewName = "Depositi";
 
 			// Fa nascondere la radio button 'Non Valorizzato'
-			TipoApprovigionamentoSottoscorta.HiddenValues.Add((int)TipoApprovvigionamentoSottoscorta.NonValorizzato);
+			TipoApprovigionamentoSottoscorta.HiddenValues.Add((int)TipoApprovvigionamentoSottoscorta.Nessuno);
 
 			// Filtra la classe degli ordini generati da produzione
 			ClasseOrdine_OP.ViewName = "CodClasseOrdiniProduzione";

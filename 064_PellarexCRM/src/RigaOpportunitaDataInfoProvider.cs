@@ -222,7 +222,7 @@ namespace Pellarex.CRM
 						tipoAnag = TipoAnagrafica.Fornitore;
 						break;
 					case TipoAnagraficaClienteFornitoreLeads.Lead:
-						tipoAnag = TipoAnagrafica.PotenzialeCliente;
+						tipoAnag = TipoAnagrafica.Lead;
 						break;
 				}
 

@@ -530,7 +530,7 @@ namespace Pellarex.Distinte
 
             mDistintaEntity.ClasseAutorizzazione = Entity.ClasseAutorizzazione;
             // An empty or null authorization class makes the list non-authorizable.
-            mDistintaEntity.StatoAutorizzazione = string.IsNullOrEmpty(Entity.ClasseAutorizzazione) ? StatoAutorizzazioneScadenze.NONAUTORIZZABILE : StatoAutorizzazioneScadenze.AUTORIZZABILE;
+            mDistintaEntity.StatoAutorizzazione = string.IsNullOrEmpty(Entity.ClasseAutorizzazione) ? StatoAutorizzazioneScadenze.Nessuno : StatoAutorizzazioneScadenze.DaAutorizzare;
         }
 
         private void PreparePrimaNotaContabile()

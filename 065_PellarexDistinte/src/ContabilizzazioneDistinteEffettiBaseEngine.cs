@@ -318,7 +318,7 @@ namespace Pellarex.Distinte
         protected void AggiornaNrEffettiRichiamoInsoluto(StatoEffetto statoEffetto)
         {
             mNrEffettiRichiamatiEsitati++;
-            if (statoEffetto == StatoEffetto.Presentato) mNrEffettiAttesaEsitoDaStornare++;
+            if (statoEffetto == StatoEffetto.Emesso) mNrEffettiAttesaEsitoDaStornare++;
             else mNrEffettiIncassatiDaStornare++;
         }
 
@@ -471,7 +471,7 @@ namespace Pellarex.Distinte
             rigaScadenzeApertura.IdDistinta = 0;
 
             rigaScadenzeApertura.Partita = rigaScadenza.Partita;
-            rigaScadenzeApertura.StatoEffetto = StatoEffetto.Nessuno;
+            rigaScadenzeApertura.StatoEffetto = StatoEffetto.Da_Emettere;
             rigaScadenzeApertura.ImportoDare = rigaContabile.ImportoDare;
             rigaScadenzeApertura.ImportoDareVB = rigaContabile.ImportoDareVB;
             rigaScadenzeApertura.ImportoAvere = rigaContabile.ImportoAvere;

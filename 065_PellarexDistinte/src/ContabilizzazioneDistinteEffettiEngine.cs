@@ -568,7 +568,7 @@ namespace Pellarex.Distinte
 						{
 							this.mImportoEffettiAttesaEsitoDaStornareVB = this.mImportoEffettiAttesaEsitoDaStornareVB + rowScadenza.GetField<decimal>("ImportoVB");
 						}
-						else if (rowScadenza.GetField<StatoEffetto>("StatoEffetto") == StatoEffetto.Pagato)
+						else if (rowScadenza.GetField<StatoEffetto>("StatoEffetto") == StatoEffetto.Incassato)
 						{
 							this.mImportoEffettiIncassatiDaStornareVB = this.mImportoEffettiIncassatiDaStornareVB + rowScadenza.GetField<decimal>("ImportoVB");
 						}
@@ -659,7 +659,7 @@ namespace Pellarex.Distinte
 
 			else if (mConsentiSpese)
 			{
-				parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Pagato); ;
+				parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Incassato); ;
 			}
 
 			else
@@ -721,7 +721,7 @@ namespace Pellarex.Distinte
 
 			sb.Append("AND StatoEffetto <>  4");
 
-			parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Pagato);
+			parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Incassato);
 
 			db.ExecuteCommand(sb.ToString(), parameters);
 
@@ -755,7 +755,7 @@ namespace Pellarex.Distinte
 
 				case TipoOperazione.IncassoEffetti:
 					{
-						parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Pagato);
+						parameters.Add("@StatoEffetto", DataType.Int32, StatoEffetto.Incassato);
 						break;
 					}
 				case TipoOperazione.Insoluti:
@@ -813,7 +813,7 @@ namespace Pellarex.Distinte
 				distintaDaContabilizzare.TotaleOperazioneContabilizzare : totaleScadenze;
 
 			this.GetDatiBanca(distintaDaContabilizzare.BancaDitta, distintaDaContabilizzare.TipoPresentazione,
-						  distintaDaContabilizzare.StatoDistinta, Enum.StatoEffetto.Nessuno, out contoPortafoglio, out contoPortafoglioGeneraScadenze,
+						  distintaDaContabilizzare.StatoDistinta, Enum.StatoEffetto.Da_Emettere, out contoPortafoglio, out contoPortafoglioGeneraScadenze,
 						  out contoPortafoglioGeneraCdc, out contoPortafoglioGeneraCom,
 						  out contoPortafoglioSezioneBilancio, out contoPortafoglioModelloRiparto, out contoPortafoglioDataBlocco,
 						  out contoEffetti, out contoEffettiGeneraCdc, out contoEffettiGeneraCom, out contoEffettiSezioneBilancio,
@@ -1083,7 +1083,7 @@ namespace Pellarex.Distinte
 						{
 							this.mImportoEffettiAttesaEsitoDaStornareVB = this.mImportoEffettiAttesaEsitoDaStornareVB + rowScadenza.GetField<decimal>("ImportoVB");
 						}
-						else if (rowScadenza.GetField<StatoEffetto>("StatoEffetto") == StatoEffetto.Pagato)
+						else if (rowScadenza.GetField<StatoEffetto>("StatoEffetto") == StatoEffetto.Incassato)
 						{
 							this.mImportoEffettiIncassatiDaStornareVB = this.mImportoEffettiIncassatiDaStornareVB + rowScadenza.GetField<decimal>("ImportoVB");
 						}
@@ -1967,7 +1967,7 @@ namespace Pellarex.Distinte
 						}
 						else if (riga.TipoPresentazione == TipoAccreditoEffetti.EffettiSbf
 							&& this.Entity.TipoOperazione != TipoOperazione.Insoluti
-							&& riga.StatoEffetto != StatoEffetto.Pagato)
+							&& riga.StatoEffetto != StatoEffetto.Incassato)
 						{
 							this.CheckContoPortafoglio(message, riga.Banca, banca);
 						}

@@ -255,7 +255,7 @@ namespace Pellarex.Distinte
 			if (LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeInValutaBase) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Pagamento)
 			{
 				return (from a in scadenzeDistinta.Chiusure
-				where a.Divisa == codDivisa && (a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Approvata || a.StatoAutorizzScad == StatoAutorizzazioneScadenze.NonApprovabile)
+				where a.Divisa == codDivisa && (a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Autorizzata || a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Nessuno)
 				select a).ToList();
 			}
 			return (from a in scadenzeDistinta.Chiusure

@@ -339,7 +339,7 @@ namespace Pellarex.Distinte
                 // Amounts of Presentato bills are taken off the distinta's awaiting-outcome total,
                 // and amounts of Insoluto bills off its paid total (see
                 // EseguiContabilizzazioneInsoluto).
-                if (DataTableHelper.GetField<StatoEffetto>(rowScadenza, "StatoEffetto") == StatoEffetto.Presentato)
+                if (DataTableHelper.GetField<StatoEffetto>(rowScadenza, "StatoEffetto") == StatoEffetto.Emesso)
                 {
                     mImportoEffettiAttesaEsitoDaStornareVB += DataTableHelper.GetField<decimal>(rowScadenza, "ImportoVB");  
                 }
@@ -452,7 +452,7 @@ namespace Pellarex.Distinte
                 // A Presentato bill is posted on the bank's portfolio account. Any other state
                 // uses the bank's ledger account with GeneraScadenze forced to false, so those
                 // bills always get a bank row rather than portfolio closings.
-                if (statoEffetto == StatoEffetto.Presentato)
+                if (statoEffetto == StatoEffetto.Emesso)
                 {
                     contoPortafoglio = banchaDitta.CodiceContoPortafoglio;
                     contoPortafoglioGeneraScadenze = banchaDitta.ContoPortafoglioGeneraScadenze;

@@ -126,13 +126,13 @@ namespace Pellarex.Distinte
             // DistintaAccorpata.
             switch (Entity.TipoAccorpamento)
             {
-                case TipoAccorpamentoDistinta.AccorpatoNonAccorpato:
+                case TipoAccorpamentoDistinta.TutteAccorpate:
                     headerSelection.Add(new TextItem("Accorpate e Non Accorpate", -1));
                     break;
-                case TipoAccorpamentoDistinta.Accorpato:
+                case TipoAccorpamentoDistinta.Accorpate:
                     headerSelection.Add(new TextItem("Accorpate", -1));
                     break;
-                case TipoAccorpamentoDistinta.NonAccorpato:
+                case TipoAccorpamentoDistinta.NonAccorpate:
                     headerSelection.Add(new TextItem("Non Accorpate", -1));
                     break;
             }
@@ -171,10 +171,10 @@ namespace Pellarex.Distinte
             }
             switch (Entity.TipoAccorpamento)
             {
-                case TipoAccorpamentoDistinta.Accorpato:
+                case TipoAccorpamentoDistinta.Accorpate:
                     retDataParams.Add(new DataParameter("DistintaAccorpata", "DistintaAccorpata", "COGDistinte", DataType.Boolean, Operator.Equal, true));
                     break;
-                case TipoAccorpamentoDistinta.NonAccorpato:
+                case TipoAccorpamentoDistinta.NonAccorpate:
                     retDataParams.Add(new DataParameter("DistintaAccorpata", "DistintaAccorpata", "COGDistinte", DataType.Boolean, Operator.Equal, false));
                     break;
             }

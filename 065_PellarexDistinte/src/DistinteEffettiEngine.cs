@@ -176,10 +176,10 @@ namespace Pellarex.Distinte
                 // whose opening item is marked paid.
                 commandBuilder.Append("DELETE Chiu FROM COGScadenze Chiu ");
                 commandBuilder.Append("INNER JOIN COGScadenze Ape ON Ape.IdScadenza = Chiu.LinkApertura AND Ape.NrRata = Chiu.RataApertura ");
-                commandBuilder.AppendFormat("WHERE Ape.StatoEffetto = {0} ", (short)StatoEffetto.Pagato);
+                commandBuilder.AppendFormat("WHERE Ape.StatoEffetto = {0} ", (short)StatoEffetto.Incassato);
                 commandBuilder.Append("AND Chiu.IdDistinta = @IdDistinta ");
                 commandBuilder.Append("AND Chiu.IdDoc = @IdDistinta ");
-                commandBuilder.AppendFormat("AND Chiu.StatoEffetto = {0}", (short)StatoEffetto.NonPagato);
+                commandBuilder.AppendFormat("AND Chiu.StatoEffetto = {0}", (short)StatoEffetto.Insoluto);
                 db.ExecuteCommand(commandBuilder.ToString(), dataParameter);
             }
 

@@ -246,7 +246,7 @@ namespace Pellarex.Contabilita
             ParametriAziendaContabili params1 = AlbeTorCommon.GetParametriAziendaContabili(this.AlbeTor);
             // Every sign other than Avere is treated as an invoice. The property causal is
             // preferred over the company integration causal.
-            if (segnoIva != Segno.Avere)
+            if (segnoIva != Segno.Negativo)
             {
                 if (!string.IsNullOrEmpty(proprietaPrimaNotaEDI.CausaleAutofattura))
                 {
@@ -266,7 +266,7 @@ namespace Pellarex.Contabilita
             string causaleContabile;
             // Only Dare selects the invoice causal. Every other sign selects the credit-note
             // causal.
-            if (segnoIva == Segno.Dare)
+            if (segnoIva == Segno.Positivo)
             {
                 causaleContabile = proprietaPrimaNotaEDI.CausaleFatturaReverseCharge;
             }
@@ -277,7 +277,7 @@ namespace Pellarex.Contabilita
             // Blank property causals fall back to fixed codes, so this method never returns blank.
             if (String.IsNullOrWhiteSpace(causaleContabile))
             {
-                if (segnoIva == Segno.Dare)
+                if (segnoIva == Segno.Positivo)
                 {
                     causaleContabile = "AUFT";
                 }

@@ -536,13 +536,13 @@ namespace Pellarex.Contabilita
 
             switch (dettaglioLiquidazione)
             {
-                case DettaglioLiquidazione.InPregresso:
+                case DettaglioLiquidazione.Prima:
                     selectIva.Append(" AND COGPrimeNoteTeste.DataRegistrazione < @dataInizio");
                     break;
-                case DettaglioLiquidazione.NelPeriodo:
+                case DettaglioLiquidazione.Durante:
                     selectIva.Append(" AND COGPrimeNoteTeste.DataRegistrazione BETWEEN @dataInizio AND @dataFine");
                     break;
-                case DettaglioLiquidazione.InSuccessivo:
+                case DettaglioLiquidazione.Dopo:
                     selectIva.Append(" AND COGPrimeNoteTeste.DataRegistrazione > @dataFine");
                     break;
                 case DettaglioLiquidazione.InSospensione:

@@ -396,10 +396,10 @@ namespace Pellarex.Contabilita
 
             // TuttiEconomiciPatrimoniali turns on both account groups. Any other value turns on at
             // most one.
-            mEconomici = (bilancioVerificaEntity.TipoConti == TipoBilancioConto.TuttiEconomiciPatrimoniali || 
-                bilancioVerificaEntity.TipoConti == TipoBilancioConto.Economici);
-            mPatrimoniali = (bilancioVerificaEntity.TipoConti == TipoBilancioConto.Patrimoniali || 
-                bilancioVerificaEntity.TipoConti == TipoBilancioConto.TuttiEconomiciPatrimoniali);
+            mEconomici = (bilancioVerificaEntity.TipoConti == TipoBilancioConto.Generale || 
+                bilancioVerificaEntity.TipoConti == TipoBilancioConto.Economico);
+            mPatrimoniali = (bilancioVerificaEntity.TipoConti == TipoBilancioConto.Patrimoniale || 
+                bilancioVerificaEntity.TipoConti == TipoBilancioConto.Generale);
 
             mTipoBilancio = bilancioVerificaEntity.TipoBilancio;
             // SoloSaldiConti overrides the requested TipoBilancio.
@@ -477,7 +477,7 @@ namespace Pellarex.Contabilita
             // Checked after SoloSaldiConti, so Contrapposto wins when both are true.
             if (libroInventariEntity.Contrapposto)
             {
-                mTipoBilancio = TipoBilancio.Contrapposto;
+                mTipoBilancio = TipoBilancio.BilancioVerificaContrapposto;
             }
 
             mIncludiAperture = includiAperture;

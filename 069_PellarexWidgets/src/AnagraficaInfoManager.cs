@@ -80,13 +80,13 @@ namespace Pellarex.Widgets
 			var result = TipoAnagraficaOperativa.NotDefined;
 			switch (this.Entity.TipoAnagrafica)
 			{
-				case TipoAnagrafica.Clienti:
+				case TipoAnagrafica.Cliente:
 					result = TipoAnagraficaOperativa.Clienti;
 					break;
-				case TipoAnagrafica.Fornitori:
+				case TipoAnagrafica.Fornitore:
 					result = TipoAnagraficaOperativa.Fornitori;
 					break;
-				case TipoAnagrafica.Leads:
+				case TipoAnagrafica.Lead:
 					result = TipoAnagraficaOperativa.Leads;
 					break;
 			}

@@ -51,10 +51,10 @@ namespace Pellarex.Widgets
 			// Only customers and suppliers are mapped to a card here. Leads are not.
 			switch (this.Entity.TipoAnagrafica)
 			{
-				case TipoAnagrafica.Clienti:
+				case TipoAnagrafica.Cliente:
 					scheda = "AnagraficaClienti";
 					break;
-				case TipoAnagrafica.Fornitori:
+				case TipoAnagrafica.Fornitore:
 					scheda = "AnagraficaFornitori";
 					break;
 			}

@@ -128,14 +128,14 @@ namespace Pellarex.ProduzioneAvanzata
 											if (avanzamentoFasiEntity.IsValidated)
 											{
 												avanzamentoFasiEngine.ExecuteUpdate();
-												comandoProduzioneEntity.EsitoComandoProduzione = Enum.Esito.Successo;
+												comandoProduzioneEntity.EsitoComandoProduzione = Enum.Esito.Positivo;
 												comandoProduzioneEntity.TipoDocumentoLink1 = avanzamentoFasiEntity.TipoDocumento;
 												comandoProduzioneEntity.IdDocumentoLink1 = avanzamentoFasiEntity.IdFeedback;
 
 												if (movimentiMagazzinoEntity.IsValidated)
 												{
 													movimentiMagazzinoEngine.ExecuteUpdate();
-													comandoProduzioneEntity.EsitoComandoProduzione = Enum.Esito.Successo;
+													comandoProduzioneEntity.EsitoComandoProduzione = Enum.Esito.Positivo;
 												}
 												else
 												{
@@ -146,11 +146,11 @@ namespace Pellarex.ProduzioneAvanzata
 													// as error rows.
 													if (messageListAvanzamentoFasi.Count != 0)
 													{
-														comandoProduzioneEntity.EsitoComandoProduzione = Enum.Esito.Errore;
+														comandoProduzioneEntity.EsitoComandoProduzione = Enum.Esito.Negativo;
 													}
 													else if (messageListLink.Count != 0)
 													{
-														comandoProduzioneEntity.EsitoComandoProduzione = Enum.Esito.Successo;
+														comandoProduzioneEntity.EsitoComandoProduzione = Enum.Esito.Positivo;
 														messageListAvanzamentoFasi.AddRange(messageListLink);
 													}
 													GestioneErrori(db, messageListAvanzamentoFasi, comandoProduzioneEntity);
@@ -162,7 +162,7 @@ namespace Pellarex.ProduzioneAvanzata
 											}
 											else
 											{
-												comandoProduzioneEntity.EsitoComandoProduzione = Enum.Esito.Errore;
+												comandoProduzioneEntity.EsitoComandoProduzione = Enum.Esito.Negativo;
 												GestioneErrori(db, messageListAvanzamentoFasi, comandoProduzioneEntity);
 											}
 
@@ -186,7 +186,7 @@ namespace Pellarex.ProduzioneAvanzata
 							}
 							else
 							{
-								comandoProduzioneEntity.EsitoComandoProduzione = Enum.Esito.Errore;
+								comandoProduzioneEntity.EsitoComandoProduzione = Enum.Esito.Negativo;
 								// A stand-by command is recorded as failed on the command itself
 								// and nothing is saved.
 								messageListAvanzamentoFasi.Add(new MessageItem("Il comando è in Stand By."));

@@ -300,7 +300,7 @@ namespace Pellarex.ProduzioneAvanzata
                                             if (avanzamentoFasiEntity.IsValidated && messageListTemp.Count == 0)
                                             {
                                                 avanzamentoFasiEngine.ExecuteUpdate();
-                                                comandoProduzioneEntity.EsitoComandoProduzione = Esito.positivo;
+                                                comandoProduzioneEntity.EsitoComandoProduzione = Esito.Positivo;
                                                 comandoProduzioneEntity.TipoDocumentoLink1 = avanzamentoFasiEntity.TipoDocumento;
                                                 comandoProduzioneEntity.IdDocumentoLink1 = avanzamentoFasiEntity.IdFeedback;
                                                 // After a Start & Stop progress, the pause-handling
@@ -315,7 +315,7 @@ namespace Pellarex.ProduzioneAvanzata
                                             }
                                             else
                                             {
-                                                comandoProduzioneEntity.EsitoComandoProduzione = Esito.negativo;
+                                                comandoProduzioneEntity.EsitoComandoProduzione = Esito.Negativo;
                                                 GestioneErrori(dataDB, messageListTemp, comandoProduzioneEntity);
                                             }
                                             dataDB.CommitTransaction();
@@ -340,7 +340,7 @@ namespace Pellarex.ProduzioneAvanzata
                             {
                                 // Reached only when StandBy is true. The command is closed as
                                 // negative, with its stand-by message stored as an error.
-                                comandoProduzioneEntity.EsitoComandoProduzione = Esito.negativo;
+                                comandoProduzioneEntity.EsitoComandoProduzione = Esito.Negativo;
                                 if (comandoProduzioneEntity.StandBy)
                                 {
                                     messageListTemp.Add(new MessageItem("Il comando è in Stand By.", -1, MessageType.Error));
@@ -524,14 +524,14 @@ namespace Pellarex.ProduzioneAvanzata
                                     if (movimentiMagazzinoEntity.IsValidated)
                                     {
                                         movimentiMagazzinoEngine.ExecuteUpdate();
-                                        comandoProduzioneEntity.EsitoComandoProduzione = Esito.positivo;
+                                        comandoProduzioneEntity.EsitoComandoProduzione = Esito.Positivo;
                                         comandoProduzioneEntity.TipoDocumentoLink1 = movimentiMagazzinoEntity.TipoDocumento;
                                         comandoProduzioneEntity.IdDocumentoLink1 = movimentiMagazzinoEntity.IdDocumento;
                                         
                                     }
                                     else
                                     {
-                                        comandoProduzioneEntity.EsitoComandoProduzione = Esito.negativo;
+                                        comandoProduzioneEntity.EsitoComandoProduzione = Esito.Negativo;
                                         GestioneErrori(dataDB, messageListTemp, comandoProduzioneEntity);
                                     }
                                     dataDB.CommitTransaction();
@@ -570,7 +570,7 @@ namespace Pellarex.ProduzioneAvanzata
                                 }
                                 // Both cases close the command as negative, storing the warning
                                 // through GestioneErrori.
-                                comandoProduzioneEntity.EsitoComandoProduzione = Esito.negativo;
+                                comandoProduzioneEntity.EsitoComandoProduzione = Esito.Negativo;
                                 GestioneErrori(dataDB, messageListTemp, comandoProduzioneEntity);
                             }                            
                         }
@@ -579,7 +579,7 @@ namespace Pellarex.ProduzioneAvanzata
                     {
                         // Reached only when StandBy is true, so the stand-by message is always
                         // added.
-                        comandoProduzioneEntity.EsitoComandoProduzione = Esito.negativo;
+                        comandoProduzioneEntity.EsitoComandoProduzione = Esito.Negativo;
                         if (comandoProduzioneEntity.StandBy)
                         {
                             messageListTemp.Add(new MessageItem("Il comando è in Stand By.", -1, MessageType.Error));

@@ -78,7 +78,7 @@ namespace Pellarex.Acquisti
                         retVal.Add(StatoChiusuraDocumento.Confermato);
                         break;
                     case 1: //confermato
-                        retVal.Add(StatoChiusuraDocumento.Evaso);
+                        retVal.Add(StatoChiusuraDocumento.Chiuso);
                         break;
                     default:
                         break;

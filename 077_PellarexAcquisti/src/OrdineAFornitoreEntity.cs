@@ -114,7 +114,7 @@ namespace Pellarex.Acquisti
         {
             get
             {
-                return Pellarex.Enum.TipoAnagrafica.F;
+                return Pellarex.Enum.TipoAnagrafica.Fornitore;
             }
         }
 

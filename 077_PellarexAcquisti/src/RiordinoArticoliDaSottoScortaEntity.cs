@@ -970,10 +970,10 @@ namespace Pellarex.Acquisti
             parametriDettagli.Causale1_MovimentoDaDepositoADeposito = rigaArticoliSottoScorta.Causale_MovimentoDaDepositoADeposito;
 
             // While the article details are shown, the availability flag of the first causale is
-            // forced to Segno.Nessun. Otherwise the row's own Causale_FlagQtaDisponibile is passed
+            // forced to Segno.Nessuno. Otherwise the row's own Causale_FlagQtaDisponibile is passed
             // through unchanged.
             if (VisualizzaDettagliArticolo)
-                parametriDettagli.Causale1_FlagQtaDisponibile = Segno.Nessun;
+                parametriDettagli.Causale1_FlagQtaDisponibile = Segno.Nessuno;
             else
                 parametriDettagli.Causale1_FlagQtaDisponibile = rigaArticoliSottoScorta.Causale_FlagQtaDisponibile;
 

@@ -140,13 +140,13 @@ namespace Pellarex.Anagrafiche
         {
             switch (tipoAnagrafica)
             {
-                case TipoAnagrafica.Clienti:
+                case TipoAnagrafica.Cliente:
                     ClientCommand.ShowCard(Card.AnagraficaClienti, idAnagrafica);
                     break;
-                case TipoAnagrafica.Fornitori:
+                case TipoAnagrafica.Fornitore:
                     ClientCommand.ShowCard(Card.AnagraficaFornitori, idAnagrafica);
                     break;
-                case TipoAnagrafica.Leads:
+                case TipoAnagrafica.Lead:
                     ClientCommand.ShowCard(Card.AnagraficaLeads, idAnagrafica);
                     break;
                 default: 
@@ -190,7 +190,7 @@ namespace Pellarex.Anagrafiche
                     Entity.CategoriaFornitori = string.Empty;
                 }
                 break;
-                case TipoAnagrafica.Clienti:
+                case TipoAnagrafica.Cliente:
                 {
                     CategoriaClienti.IsReadOnly = false;
                     CategoriaFornitori.IsReadOnly = true;
@@ -198,7 +198,7 @@ namespace Pellarex.Anagrafiche
                     Entity.CategoriaFornitori = string.Empty;
                 }
                 break;
-                case TipoAnagrafica.Fornitori:
+                case TipoAnagrafica.Fornitore:
                 {
                     CategoriaClienti.IsReadOnly = true;
                     CategoriaFornitori.IsReadOnly = false;

@@ -1532,7 +1532,7 @@ namespace Pellarex.Anagrafiche
 
 			// The production type is free while NonDefinito. Once set, it is locked as soon as the
 			// product has moved in production.
-			if (Entity.TipoArticoloProduzione == Pellarex.Enum.TipoArticoloProduzione.NonDefinito)
+			if (Entity.TipoArticoloProduzione == Pellarex.Enum.TipoArticoloProduzione.NoProduzione)
 			{
 				TipoArticoloProduzione.IsReadOnly = false;
 			}
@@ -1774,11 +1774,11 @@ namespace Pellarex.Anagrafiche
 							// to an EAN8 typed with 7 digits or an EAN13 typed with 12. Codes of
 							// any other length are left as typed, so a full 8 or 13 digit code is
 							// not changed.
-							if (rigaCode.TipoBarCode == Pellarex.Enum.TipoBarCode.EAN8 && rigaCode.BarCode.Length == 7)
+							if (rigaCode.TipoBarCode == Pellarex.Enum.TipoBarCode.Ean8 && rigaCode.BarCode.Length == 7)
 							{
 								rigaCode.BarCode += UtilityGestionale.ChecksumEan8(rigaCode.BarCode);
 							}
-							if (rigaCode.TipoBarCode == Pellarex.Enum.TipoBarCode.EAN13 && rigaCode.BarCode.Length == 12)
+							if (rigaCode.TipoBarCode == Pellarex.Enum.TipoBarCode.Ean13 && rigaCode.BarCode.Length == 12)
 							{
 								rigaCode.BarCode += UtilityGestionale.ChecksumEan13(rigaCode.BarCode);
 							}
@@ -2104,7 +2104,7 @@ namespace Pellarex.Anagrafiche
 			// type leaves both lists unchanged.
 			switch (Entity.TipoArticoloProduzione)
 			{
-				case Pellarex.Enum.TipoArticoloProduzione.NonDefinito:
+				case Pellarex.Enum.TipoArticoloProduzione.NoProduzione:
 					Provenienza.IsReadOnly = true;
 					TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.DefinitoDiDistinta);
 					TipoValorizzazione.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavorati.DefinitoDistintaElementi);

@@ -69,15 +69,15 @@ namespace Pellarex.Anagrafiche
 			// switch the lookup to their own view.
 			switch (Entity.TipoAnagrafica)
 			{
-				case TipoAnagrafica.TUTTE:
+				case TipoAnagrafica.Tutti:
 					Anagrafica.ViewName = "Anagrafiche";
 					Anagrafica.IsReadOnly = true;
 					break;
-				case TipoAnagrafica.CLIENTE:
+				case TipoAnagrafica.Cliente:
 					Anagrafica.IsReadOnly = false;
 					Anagrafica.ViewName = "AnagraficaClienti";
 					break;
-				case TipoAnagrafica.FORNITORE:
+				case TipoAnagrafica.Fornitore:
 					Anagrafica.IsReadOnly = false;
 					Anagrafica.ViewName = "AnagraficaFornitori";
 					break;

@@ -131,18 +131,18 @@ namespace Pellarex.Anagrafiche
 			// leaves the controls and values as they are.
 			switch (Entity.TipoAnagrafica)
 			{
-				case TipoAnagrafica.TUTTE:
+				case TipoAnagrafica.Tutti:
 					CategoriaClienti.IsReadOnly = true;
 					CategoriaFornitori.IsReadOnly = true;
 					Entity.CategoriaClienti = String.Empty;
 					Entity.CategoriaFornitori = String.Empty;
 					break;
-				case TipoAnagrafica.CLIENTE:
+				case TipoAnagrafica.Cliente:
 					CategoriaClienti.IsReadOnly = false;
 					CategoriaFornitori.IsReadOnly = true;
 					Entity.CategoriaFornitori = String.Empty;
 					break;
-				case TipoAnagrafica.FORNITORE:
+				case TipoAnagrafica.Fornitore:
 					CategoriaClienti.IsReadOnly = true;
 					CategoriaFornitori.IsReadOnly = false;
 					Entity.CategoriaClienti = String.Empty;
@@ -156,11 +156,11 @@ namespace Pellarex.Anagrafiche
 			// The card view is chosen by the row's own type. A type not listed opens nothing.
 			switch(rigaCorrente.TipoAnagrafica)
 			{
-				case TipoAnagrafica.CLIENTE: 
+				case TipoAnagrafica.Cliente: 
 					ClientCommand.ShowCard("AnagraficaClienti", rigaCorrente.IdAnagrafica); break;
-				case TipoAnagrafica.FORNITORE: 
+				case TipoAnagrafica.Fornitore: 
 					ClientCommand.ShowCard("AnagraficaFornitori", rigaCorrente.IdAnagrafica); break;
-				case TipoAnagrafica.LEADS: 
+				case TipoAnagrafica.Lead: 
 					ClientCommand.ShowCard("AnagraficaLeads", rigaCorrente.IdAnagrafica); break;
 			}
 		}

@@ -1148,19 +1148,19 @@ namespace Pellarex.Anagrafiche
         private void CausaleCaricoSemilavorati_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)true));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Positivo));
         }
 
         private void CausaleScaricoSemilavorati_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Negativo));
         }
 
         private void CausaleScaricoMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Negativo));
         }
 
         /// <summary>
@@ -1169,7 +1169,7 @@ namespace Pellarex.Anagrafiche
         private void CausaleScaricoChiusuraSaldo_BrowserFilter(BrowserFilterArg arg)
         {
             arg.Filters.Add(new DataParameter("MovDaDepADep", "MovDaDepADep", (string)null, DataType.Boolean, Operator.Equal, (object)false));
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
@@ -1195,37 +1195,37 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleUscitaMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
         private void CausaleEntrataMateriePrime_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Positivo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
         private void CausaleCaricoProdottoFinito_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Positivo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
         private void CausaleScaricoMateriePrimeTerzisti_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
         private void CausaleCaricoMateriePrimeDaReso_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Positivo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
         private void CausaleScaricoMateriePrimeDaReso_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Nessuna));
         }
 
@@ -1234,13 +1234,13 @@ namespace Pellarex.Anagrafiche
         /// </summary>
         private void CausaleCaricoProdottiFinitiContoLavoro_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Increment));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Positivo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Fornitore));
         }
 
         private void CausaleScaricoMaterialiContoLavoro_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Fornitore));
         }
 
@@ -1337,7 +1337,7 @@ namespace Pellarex.Anagrafiche
 
         private void CausaleUtilizzoMaterialiPrelievo_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Decrement));
+            arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", (string)null, DataType.Integer, Operator.Equal, (object)Segno.Negativo));
             arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", (string)null, DataType.Integer, Operator.Equal, (object)TipoControparte.Fornitore));
         }
 

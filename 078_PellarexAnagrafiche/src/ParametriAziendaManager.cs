@@ -973,12 +973,12 @@ namespace Pellarex.Anagrafiche
         {
             // TipoCliFor equal to Nessuna keeps customer and supplier accounts out of the general
             // account picker.
-            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Double, Operator.Equal, TipoAnagrafica.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Double, Operator.Equal, TipoAnagrafica.Nessuno));
         }
 
         private void PianoDeiContiRitenuta_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Double, Operator.Equal, TipoAnagrafica.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Double, Operator.Equal, TipoAnagrafica.Nessuno));
         }
 
         private void ContiClienti_BrowserFilter(BrowserFilterArg filter)

@@ -393,7 +393,7 @@ namespace Pellarex.Anagrafiche
                 null,
                 DataType.Int,
                 Operator.Equal,
-                Segno.Diminuisci));
+                Segno.Negativo));
         }
 
         /// <summary>
@@ -423,7 +423,7 @@ namespace Pellarex.Anagrafiche
                 null,
                 DataType.Int,
                 Operator.Equal,
-                Segno.Diminuisci));
+                Segno.Negativo));
         }
 
         /// <summary>
@@ -437,7 +437,7 @@ namespace Pellarex.Anagrafiche
                 null,
                 DataType.Int,
                 Operator.Equal,
-                Segno.Aumenta));
+                Segno.Positivo));
         }
 
         private void CodCausaleStorno_BrowserFilter(BrowserFilterArg arg)
@@ -448,7 +448,7 @@ namespace Pellarex.Anagrafiche
                 null,
                 DataType.Int,
                 Operator.Equal,
-                Segno.Aumenta));
+                Segno.Positivo));
         }
 
         /// <summary>
@@ -471,7 +471,7 @@ namespace Pellarex.Anagrafiche
                 "COGViewCausaliContabili",
                 DataType.Int,
                 Operator.Equal,
-                Segno.Aumenta));
+                Segno.Positivo));
 
             filter.Filters.Add(new DataParameter(
                 "Operazione",
@@ -498,7 +498,7 @@ namespace Pellarex.Anagrafiche
                 "COGViewCausaliContabili",
                 DataType.Int,
                 Operator.Equal,
-                Segno.Diminuisci));
+                Segno.Negativo));
 
             filter.Filters.Add(new DataParameter(
                 "Operazione",

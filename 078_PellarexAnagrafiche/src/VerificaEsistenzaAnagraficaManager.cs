@@ -82,18 +82,18 @@ namespace Pellarex.Anagrafiche
                 return;
             }
 
-            this.Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.None;
+            this.Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Nessuno;
 
             if (item.Cliente == 1)
-                this.Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Clienti;
-            if (item.Fornitore == 1 && this.Entity.TipoAnagrafica == Pellarex.Enum.TipoAnagrafica.None)
-                this.Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Fornitori;
-            if (item.Lead == 1 && this.Entity.TipoAnagrafica == Pellarex.Enum.TipoAnagrafica.None)
-                this.Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Leads;
-            if (item.Agente == 1 && this.Entity.TipoAnagrafica == Pellarex.Enum.TipoAnagrafica.None)
-                this.Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Agenti;
-            if (item.Vettore == 1 && this.Entity.TipoAnagrafica == Pellarex.Enum.TipoAnagrafica.None)
-                this.Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Vettori;
+                this.Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Cliente;
+            if (item.Fornitore == 1 && this.Entity.TipoAnagrafica == Pellarex.Enum.TipoAnagrafica.Nessuno)
+                this.Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Fornitore;
+            if (item.Lead == 1 && this.Entity.TipoAnagrafica == Pellarex.Enum.TipoAnagrafica.Nessuno)
+                this.Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Lead;
+            if (item.Agente == 1 && this.Entity.TipoAnagrafica == Pellarex.Enum.TipoAnagrafica.Nessuno)
+                this.Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Agente;
+            if (item.Vettore == 1 && this.Entity.TipoAnagrafica == Pellarex.Enum.TipoAnagrafica.Nessuno)
+                this.Entity.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Vettore;
 
             this.Entity.IdAnagrafica = item.IdAnagrafica;
 

@@ -227,7 +227,7 @@ namespace Pellarex.Terzisti
         [Column(Name = "TipoAnagrafica")]
         public override TipoAnagrafica TipologiaAnagrafica
         {
-            get { return TipoAnagrafica.Fornitori; }
+            get { return TipoAnagrafica.Fornitore; }
         }
 
         [DataMember]
@@ -362,7 +362,7 @@ namespace Pellarex.Terzisti
                 if (rigaOrdineLavoro.TipoRiga == TipoRigaDocumento.Base || rigaOrdineLavoro.DaFatturare)
                 {
                     rigaOrdineLavoro.Causale1 = string.Empty;
-                    rigaOrdineLavoro.Causale1_FlagQtaDisponibile = Segno.ZERO;
+                    rigaOrdineLavoro.Causale1_FlagQtaDisponibile = Segno.Nessuno;
                     rigaOrdineLavoro.Causale1_MovimentoDaDepositoADeposito = false;
                     rigaOrdineLavoro.Deposito1 = string.Empty;
                     rigaOrdineLavoro.Deposito1_GestisceUbicazioni = false;
@@ -711,10 +711,10 @@ namespace Pellarex.Terzisti
             {
 
                 riga.Causale1 = string.Empty;
-                riga.Causale1_FlagQtaDisponibile = Segno.ZERO;
+                riga.Causale1_FlagQtaDisponibile = Segno.Nessuno;
                 riga.Causale1_MovimentoDaDepositoADeposito = false;
                 riga.Causale2 = string.Empty;
-                riga.Causale2_FlagQtaDisponibile = Segno.ZERO;
+                riga.Causale2_FlagQtaDisponibile = Segno.Nessuno;
                 riga.Causale2_MovimentoDaDepositoADeposito = false;
                 riga.Deposito1 = string.Empty;
                 riga.Deposito2 = string.Empty;

@@ -280,7 +280,7 @@ namespace Pellarex.Tabelle
         {
             // If Effetto is true, a real effect type is required. If Effetto is false, TipoEffetto
             // is not checked, even when it holds a value.
-            if (Effetto == true && TipoEffetto == TipoCausaleCBIEffetto.NessunEffetto)
+            if (Effetto == true && TipoEffetto == TipoCausaleCBIEffetto.None)
             {
                 messageList.Add(new MessageItem("Indicare il tipo effetto", -1, "TipoEffetto"));
             }

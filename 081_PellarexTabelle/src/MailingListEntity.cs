@@ -105,7 +105,7 @@ namespace Pellarex.Tabelle
         protected override void OnIsValid(MessageList messageList)
         {
 
-            if (this.TipoAnagrafica == Enum.TipoAnagrafica.None)
+            if (this.TipoAnagrafica == Enum.TipoAnagrafica.Nessuno)
                 messageList.Add(new MessageItem("Per salvare è necessario impostare una tipologia anagrafica.", -1, MessageType.Error, "TipoAnagrafica"));
 
             // RigheMailingList must be non-null here, and an empty list is an error.

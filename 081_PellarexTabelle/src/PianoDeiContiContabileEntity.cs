@@ -685,9 +685,9 @@ namespace Pellarex.Tabelle
             // The sign follows this account's own section, not the row's. Attivo gives Meno, and
             // every other section, including Ambo, gives Piu.
             if (SezioneBilancio == SezioneBilancio.Attivo)
-                riga.Segno = Segno.Meno;
+                riga.Segno = Segno.Negativo;
             else
-                riga.Segno = Segno.Piu;
+                riga.Segno = Segno.Positivo;
             // The row is numbered one past the line's highest number, for example MaxNrRiga 7
             // gives row 8.
             riga.NumeroRiga = (short)(riclassificazioneBilancioRiga.MaxNrRiga + 1);

@@ -237,7 +237,7 @@ namespace Pellarex.Tabelle
         {
             // A new entry starts as a principal account, and VerificaTipoPadre exempts principal
             // accounts from needing a parent.
-            this.TipoConto = TipoConto.Principale;
+            this.TipoConto = TipoConto.Mastro;
         }
         public void SetParametriAziendaAnalitca(ParametriAziendaAnalitica parametriAziendaAnaliticaEDI)
         {
@@ -266,7 +266,7 @@ namespace Pellarex.Tabelle
         protected void VerificaTipoPadre(MessageList messageList, string codiceContoPadre, TipoConto tipoContoPadre)
         {
             // Se non sono il conto principale
-            if (TipoConto != TipoConto.Principale)
+            if (TipoConto != TipoConto.Mastro)
             {
                 // Se non ho un conto padre
                 if (String.IsNullOrWhiteSpace(codiceContoPadre))
@@ -277,7 +277,7 @@ namespace Pellarex.Tabelle
                 else
                 {
                     // Se il conto padre è un sottoconto messaggio di errore
-                    if (tipoContoPadre == TipoConto.Sottoconto)
+                    if (tipoContoPadre == TipoConto.Normale)
                         messageList.Add(new MessageItem("Il conto {0} è definito come un sottoconto. Non è possibile inserire un livello inferiore.", -1, "CodConto", codiceContoPadre));
                 }
             }

@@ -283,7 +283,7 @@ namespace Pellarex.Qualita
                             // A compliant outcome moves everything with one accept movement.
                             // Otherwise one movement is prepared for each action (accept, suspend,
                             // reject) found on rows not yet unloaded.
-                            if (Entity.Esito == Esito.Conforme)
+                            if (Entity.Esito == Esito.Positivo)
                             {
                                 PreparaMovimentoMagazzino(list, TipoAzioneQualita.Accetta);
                             }

@@ -28,7 +28,7 @@ namespace Pellarex.Vendite
             {
                 switch (tipoAngrafica)
                 {
-                    case TipoAnagraficaSchedaTrasporto.AnagraficaCliente:
+                    case TipoAnagraficaSchedaTrasporto.Cliente:
                         // The names in this pattern must match the first argument of the two
                         // parameters added below, or the OR cannot join them.
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
@@ -40,7 +40,7 @@ namespace Pellarex.Vendite
                            DataType.Date, Operator.Equal, null));
                         break;
 
-                    case TipoAnagraficaSchedaTrasporto.AnagraficaFornitore:
+                    case TipoAnagraficaSchedaTrasporto.Fornitore:
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                         arg.Filters.Add(new DataParameter("FineValidita", "FineValidita",
                             "STDAnagraficaFornitori",
@@ -82,21 +82,21 @@ namespace Pellarex.Vendite
         {
             switch (Entity.CodaDocumento.TipoProprietarioMerce)
             {
-                case TipoAnagraficaSchedaTrasporto.AnagraficaCliente:
+                case TipoAnagraficaSchedaTrasporto.Cliente:
                     IdProprietarioMerce.ViewName = "AnagraficaClienti";
                     break;
 
-                case TipoAnagraficaSchedaTrasporto.AnagraficaFornitore:
+                case TipoAnagraficaSchedaTrasporto.Fornitore:
                     IdProprietarioMerce.ViewName = "AnagraficaFornitori";
                     break;
             }
             switch (Entity.CodaDocumento.TipoCommittente)
             {
-                case TipoAnagraficaSchedaTrasporto.AnagraficaCliente:
+                case TipoAnagraficaSchedaTrasporto.Cliente:
                     IdCommittente.ViewName = "AnagraficaClienti";
                     break;
 
-                case TipoAnagraficaSchedaTrasporto.AnagraficaFornitore:
+                case TipoAnagraficaSchedaTrasporto.Fornitore:
                     IdCommittente.ViewName = "AnagraficaFornitori";
                     break;
             }

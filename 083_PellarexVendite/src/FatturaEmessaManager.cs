@@ -82,7 +82,7 @@ namespace Pellarex.Vendite
                     // unchanged. Only a completed transformation marks the invoice as fulfilled.
                     if (trasformaResult != null && trasformaResult.MessageList.HasInfos)
                     {
-                        this.Entity.StatoChiusura = Enum.StatoChiusuraDocumento.Evaso;
+                        this.Entity.StatoChiusura = Enum.StatoChiusuraDocumento.Chiuso;
                         this.ClientCommand.ShowUserMessage(new TextItem("Operazione Terminata"), trasformaResult.MessageList);
                     }
                     break;

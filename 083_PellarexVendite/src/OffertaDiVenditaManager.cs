@@ -58,7 +58,7 @@ namespace Pellarex.Vendite
         {
             get
             {
-                if (Entity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+                if (Entity.TipologiaAnagrafica == TipoAnagrafica.Lead)
                 {
                     return "AnagraficaLeads";
                 }
@@ -251,13 +251,13 @@ namespace Pellarex.Vendite
                 // Toggles between client and lead. Party, addresses and withholding tax settings
                 // are reset because they belong to the previous register.
                 case "LeadsCliente":
-                    if (Entity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+                    if (Entity.TipologiaAnagrafica == TipoAnagrafica.Lead)
                     {
                         Entity.TipologiaAnagrafica = TipoAnagrafica.Cliente;
                     }
                     else
                     {
-                        Entity.TipologiaAnagrafica = TipoAnagrafica.Leads;
+                        Entity.TipologiaAnagrafica = TipoAnagrafica.Lead;
                     }
                     Entity.IdAnagrafica = 0;
                     this.Entity.CodaDocumento.IndirizzoFattura = 0;
@@ -295,7 +295,7 @@ namespace Pellarex.Vendite
                         // After a successful conversion, the quote is closed as fulfilled only
                         // when the property says converting fulfils the quoted quantities.
                         if (this.Entity.ProprietaEDI.EvasioneQtaOfferta == true)
-                            this.Entity.StatoChiusura = Enum.StatoChiusuraDocumento.Evaso;
+                            this.Entity.StatoChiusura = Enum.StatoChiusuraDocumento.Chiuso;
 
                         this.ClientCommand.ShowUserMessage(new TextItem("Operazione Terminata"), trasformaResult.MessageList);
                     }
@@ -449,7 +449,7 @@ namespace Pellarex.Vendite
                 int idAnagrafica = Entity.IdAnagrafica;
                 this.Entity.IdAnagrafica = 0;
 
-                if (Entity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+                if (Entity.TipologiaAnagrafica == TipoAnagrafica.Lead)
                 {
                     this.IdAnagrafica.ViewName = "AnagraficaLeads";
                 }
@@ -460,9 +460,9 @@ namespace Pellarex.Vendite
                 this.Entity.IdAnagrafica = idAnagrafica;
             }
 
-            this.idIndirizzoFattura.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Leads;
-            this.IdIndirizzoMerce.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Leads;
-            this.IdBanca.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Leads;
+            this.idIndirizzoFattura.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Lead;
+            this.IdIndirizzoMerce.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Lead;
+            this.IdBanca.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Lead;
         }
         #endregion
 
@@ -495,11 +495,11 @@ namespace Pellarex.Vendite
 
         private void ImpostaAbilitazioneCampiOffertaDiVendita()
         {
-            this.IdBanca.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Leads;
+            this.IdBanca.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Lead;
 
-            this.idIndirizzoFattura.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Leads;
-            this.IdIndirizzoMerce.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Leads;
-            this.ContoClienteFornitore.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Leads;
+            this.idIndirizzoFattura.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Lead;
+            this.IdIndirizzoMerce.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Lead;
+            this.ContoClienteFornitore.IsReadOnly = Entity.TipologiaAnagrafica == TipoAnagrafica.Lead;
         }
 
         #endregion

@@ -111,7 +111,7 @@ namespace Pellarex.Vendite
 
                                         break;
                                     }
-                                case Pellarex.Enum.TipoAnagrafica.Leads:
+                                case Pellarex.Enum.TipoAnagrafica.Lead:
                                     {
                                         Controparte.ViewName = "AnagraficaLeads";
                                         break;

@@ -331,7 +331,7 @@ namespace Pellarex.Vendite
                     // result leaves it open.
                     if (result != null && result.MessageList.HasInfos)
                     {
-                        Entity.StatoChiusura = Enum.StatoChiusuraDocumento.StatoChiuso;
+                        Entity.StatoChiusura = Enum.StatoChiusuraDocumento.Chiuso;
                         ClientCommand.ShowUserMessage(new TextItem("Operazione Terminata"), result.MessageList);
                     }
                     break;

@@ -536,8 +536,8 @@ namespace Pellarex.Vendite
                 this.Entity.CopiaCommittente = false;
                 this.Entity.CopiaProprietarioMerce = false;
                 this.Entity.CopiaCaricatore = false;
-                this.Entity.TipoCommittente = TipoAnagraficaSchedaTrasporto.Ditta;
-                this.Entity.TipoProprietarioMerce = TipoAnagraficaSchedaTrasporto.Ditta;
+                this.Entity.TipoCommittente = TipoAnagraficaSchedaTrasporto.Azienda;
+                this.Entity.TipoProprietarioMerce = TipoAnagraficaSchedaTrasporto.Azienda;
                 this.Entity.Caricatore = 0;
                 this.Entity.TipoLuogoCarico = TipoLuogoCaricoSchedaTrasporto.Ditta;
                 this.Entity.CopiaLuogoCarico = false;

@@ -360,7 +360,7 @@ namespace Pellarex.Vendite
 				default:
 					break;
 
-				case TipoAnagrafica.Tutte:
+				case TipoAnagrafica.Tutti:
 					IdAnagrafica.IsReadOnly = true;
 					break;
 

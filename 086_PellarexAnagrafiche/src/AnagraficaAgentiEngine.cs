@@ -50,9 +50,9 @@ namespace Pellarex.Anagrafiche
                 case TipoClassificazioneArticoli.Famiglia:
                     this.Entity.RigheVisibilitaCatalogo.Where(a => a.TipoClassificazioneArticoli == this.Entity.AltriDati.TipoClassificazioneArticoli);
                     break;
-                case TipoClassificazioneArticoli.FamigliaMerceologica:
+                case TipoClassificazioneArticoli.CategoriaMerceologica:
                     break;
-                case TipoClassificazioneArticoli.NonAttiva:
+                case TipoClassificazioneArticoli.Nessuno:
                     break;
                 case TipoClassificazioneArticoli.SottoFamiglia:
                     break;

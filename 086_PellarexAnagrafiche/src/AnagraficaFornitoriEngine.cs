@@ -333,7 +333,7 @@ namespace Pellarex.Anagrafiche
         private void InitQualitaDAL()
         {
             mQualitaDAL = base.CreateDataLayer<QualitaDataLayer>("QualitaDataLayer");
-            mQualitaDAL.TipoChiamante = Pellarex.Enum.TipoChiamanteDichiarazione.ChiamanteAnagrafica;
+            mQualitaDAL.TipoChiamante = Pellarex.Enum.TipoChiamanteDichiarazione.Fornitore;
             mQualitaDAL.IdChiamante = Entity.IdAnagrafica;
             mQualitaDAL.IdRigaChiamanteList = Entity.RigheQuestionari.Select(a => a.IdRiga).ToList();
             mQualitaDAL.IdModuloFornituraList.AddRange(Entity.RigheQuestionari.Select(a => a.IdModulo).ToList());

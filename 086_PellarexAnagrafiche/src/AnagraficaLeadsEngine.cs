@@ -41,7 +41,7 @@ namespace Pellarex.Anagrafiche
                 // empty.
                 if (!string.IsNullOrWhiteSpace(Entity.AltriDati.VecchioCodice))
                 {
-                    if (dataLayer.TrovaVecchioCodice(TipoAnagrafica.Leads, Entity.IdAnagrafica, Entity.AltriDati.VecchioCodice))
+                    if (dataLayer.TrovaVecchioCodice(TipoAnagrafica.Lead, Entity.IdAnagrafica, Entity.AltriDati.VecchioCodice))
                     {
                         messageList.Add(new MessageItem("Il Vecchio Codice indicato è già presente in anagrafica", -1, "Dati.VecchioCodice", MessageType.Generic));                        
                             
@@ -105,7 +105,7 @@ namespace Pellarex.Anagrafiche
             foreach (RigaListinoAnagrafica riga in Entity.RigheListini)
             {
                 // assicuriamoci che il TipoAnagrafica sia corretto per le righe listini
-                riga.TipoAnagrafica = TipoAnagrafica.Leads;
+                riga.TipoAnagrafica = TipoAnagrafica.Lead;
             }
             if (Entity.RigheInvioMail != null)
             {

@@ -73,8 +73,8 @@ namespace Pellarex.Anagrafiche
                     {
                         mPianoDeiContiEntity.Conto = Entity.AltriDati.Conto;
                         mPianoDeiContiEntity.Descrizione = Entity.RagioneSociale;
-                        mPianoDeiContiEntity.TipoConto = TipoConto.CONTO;
-                        mPianoDeiContiEntity.TipoAnagrafica = Entity.TipoAnagrafica == TipoAnagrafica.CLIENTE ? TipoAnagraficaOperativa.CLIENTE : TipoAnagraficaOperativa.FORNITORE;
+                        mPianoDeiContiEntity.TipoConto = TipoConto.Normale;
+                        mPianoDeiContiEntity.TipoAnagrafica = Entity.TipoAnagrafica == TipoAnagrafica.Cliente ? TipoAnagraficaOperativa.CLIENTE : TipoAnagraficaOperativa.FORNITORE;
                         mPianoDeiContiEntity.FineValidita = Entity.AltriDati.FineValidita;
                         mPianoDeiContiEntity.MovimentaContabilita = true;
                         mPianoDeiContiEntity.SetPianoDeiContiSemplificato(AlbeTorCommon.GetPianoDeiContiSemplificato(base.AlbeTor, Entity.AltriDati.Conto), false);
@@ -324,7 +324,7 @@ namespace Pellarex.Anagrafiche
         protected override void CheckUpdate(MessageList messageList)
         {
             base.CheckUpdate(messageList);
-            if (Entity.TipoAnagrafica == TipoAnagrafica.CLIENTE || Entity.TipoAnagrafica == TipoAnagrafica.FORNITORE)
+            if (Entity.TipoAnagrafica == TipoAnagrafica.Cliente || Entity.TipoAnagrafica == TipoAnagrafica.Fornitore)
             {
                 Common.PianoDeiConti detailPianoDeiConti = AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, Entity.AltriDati.Contropartita);
                 // This check is limited to customers and suppliers. An account with no currency is
@@ -458,15 +458,15 @@ namespace Pellarex.Anagrafiche
                         var pianoDeiConti = Common.AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, Entity.AltriDati.Conto);
                         if (pianoDeiConti.IsValid)
                         {
-                            if (pianoDeiConti.TipoContoContabile == TipoConto.MASTRO)
+                            if (pianoDeiConti.TipoContoContabile == TipoConto.Mastro)
                             {
                                 messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica un conto che sia di tipo Mastro.", -1, MessageType.ERROR));
                             }
-                            if (Entity.TipoAnagrafica == TipoAnagrafica.CLIENTE && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.CLIENTE)
+                            if (Entity.TipoAnagrafica == TipoAnagrafica.Cliente && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.CLIENTE)
                             {
                                 messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica di tipo Cliente un conto che non sia dello stesso tipo.", -1, MessageType.ERROR));
                             }
-                            if (Entity.TipoAnagrafica == TipoAnagrafica.FORNITORE && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.FORNITORE)
+                            if (Entity.TipoAnagrafica == TipoAnagrafica.Fornitore && pianoDeiConti.TipoAnagrafica != TipoAnagraficaOperativa.FORNITORE)
                             {
                                 messageList.Add(new MessageItem("Impossibile selezionare per l'anagrafica di tipo Fornitore un conto che non sia dello stesso tipo.", -1, MessageType.ERROR));
                             }

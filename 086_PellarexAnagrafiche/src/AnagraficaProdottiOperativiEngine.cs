@@ -180,8 +180,8 @@ namespace Pellarex.Anagrafiche
                 // Gruppo account is rejected.
                 if (pianoDeiContiVendite.IsValid)
                 {
-                    if (pianoDeiContiVendite.TipoContoContabile==TipoConto.ContoMastro ||
-                        pianoDeiContiVendite.TipoContoContabile==TipoConto.ContoGruppo)
+                    if (pianoDeiContiVendite.TipoContoContabile==TipoConto.Mastro ||
+                        pianoDeiContiVendite.TipoContoContabile==TipoConto.Gruppo)
                     {
                         messageList.Add(
                             new MessageItem("Impossibile selezionare per l'anagrafica un conto di Vendita che sia di tipo Mastro o di tipo Gruppo."
@@ -193,8 +193,8 @@ namespace Pellarex.Anagrafiche
                 var pianoDeiContiAcquisti = AlbeTorCommon.GetPianoDeiConti(AlbeTor, Entity.ContoAcquisti);
                 if (pianoDeiContiAcquisti.IsValid)
                 {
-                    if (pianoDeiContiAcquisti.TipoContoContabile == TipoConto.ContoMastro ||
-                        pianoDeiContiAcquisti.TipoContoContabile == TipoConto.ContoGruppo)
+                    if (pianoDeiContiAcquisti.TipoContoContabile == TipoConto.Mastro ||
+                        pianoDeiContiAcquisti.TipoContoContabile == TipoConto.Gruppo)
                     {
                         messageList.Add(
                             new MessageItem("Impossibile selezionare per l'anagrafica un conto di Acquisto che sia di tipo Mastro o di tipo Gruppo."

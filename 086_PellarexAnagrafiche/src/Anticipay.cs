@@ -35,15 +35,15 @@ namespace Pellarex.Anagrafiche
 					sqlRefresh.Append("TipoAnagrafica = CASE WHEN Anag.Cliente = 1 THEN 1 ELSE 2 END, ");
 					break;
 
-				case TipoAnagrafica.Clienti:
+				case TipoAnagrafica.Cliente:
 					sqlRefresh.Append("TipoAnagrafica = 1, ");
 					break;
 
-				case TipoAnagrafica.Fornitori:
+				case TipoAnagrafica.Fornitore:
 					sqlRefresh.Append("TipoAnagrafica = 2, ");
 					break;
 
-				case TipoAnagrafica.Leads:
+				case TipoAnagrafica.Lead:
 					sqlRefresh.Append("TipoAnagrafica = 3, ");
 					break;
 			}
@@ -55,7 +55,7 @@ namespace Pellarex.Anagrafiche
 			sqlRefresh.Append("INTO " + tempTablePlaceHolder + " ");
 			// Leads are read from the CRM tables. The customer and supplier joins below are added
 			// only for the other types.
-			if (tipoAnagrafica == TipoAnagrafica.Leads)
+			if (tipoAnagrafica == TipoAnagrafica.Lead)
 			{
 				sqlRefresh.Append("FROM CRMAnagrafiche Anag ");
 				sqlRefresh.Append("LEFT OUTER JOIN CRMAnagraficheAnticipay ANT ON Anag.IdAnagrafica = ANT.IdAnagrafica ");
@@ -74,11 +74,11 @@ namespace Pellarex.Anagrafiche
 					sqlRefresh.Append("LEFT JOIN STDAnagraficaFornitori Forn ON Anag.IdAnagrafica = Forn.IdAnagrafica ");
 					break;
 
-				case TipoAnagrafica.Clienti:
+				case TipoAnagrafica.Cliente:
 					sqlRefresh.Append("LEFT JOIN STDAnagraficaClienti Cli ON Anag.IdAnagrafica = Cli.IdAnagrafica ");
 					break;
 
-				case TipoAnagrafica.Fornitori:
+				case TipoAnagrafica.Fornitore:
 					sqlRefresh.Append("LEFT JOIN STDAnagraficaFornitori Forn ON Anag.IdAnagrafica = Forn.IdAnagrafica ");
 					break;
 			}
@@ -92,11 +92,11 @@ namespace Pellarex.Anagrafiche
 					sqlRefresh.Append("AND (Anag.Cliente = 1 OR Anag.Fornitore = 1) ");
 					break;
 
-				case TipoAnagrafica.Clienti:
+				case TipoAnagrafica.Cliente:
 					sqlRefresh.Append("AND Anag.Cliente = 1 ");
 					break;
 
-				case TipoAnagrafica.Fornitori:
+				case TipoAnagrafica.Fornitore:
 					sqlRefresh.Append("AND Anag.Fornitore = 1 ");
 					break;
 			}

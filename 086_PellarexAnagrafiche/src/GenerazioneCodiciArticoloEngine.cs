@@ -898,7 +898,7 @@ namespace Pellarex.Anagrafiche
             nuovaAnagraficaArticoliEntity.NumeroVarianti = 0;
             nuovaAnagraficaArticoliEntity.GestioneCombinazioniArticoliDaGenerare = false;
             nuovaAnagraficaArticoliEntity.GestioneBarCodeVarianti = false;
-            nuovaAnagraficaArticoliEntity.TipoBarCodeVarianti = TipoBarCode.NessunoSuggerimentoPSRagSociale;
+            nuovaAnagraficaArticoliEntity.TipoBarCodeVarianti = TipoBarCode.Nessuno;
             // Inverted flag: WarningBloccanti true leaves WarningOff false.
             nuovaAnagraficaArticoliEntity.WarningOff = !Entity.WarningBloccanti;
             nuovaAnagraficaArticoliEntity.CategorieVarianti = new ObservableList<RigaVarianti>();

@@ -41,7 +41,7 @@ namespace Pellarex.Anagrafiche
             Entity.UtilizzaFormattazioneCampiTelefonici = _parametriAzienda.UtilizzaFormattazioneCampiTelefonici;
             Entity.TipoAnagrafica = entity.TipoAnagrafica;
 
-            if (tipoAnagrafica == TipoAnagrafica.Fornitori)
+            if (tipoAnagrafica == TipoAnagrafica.Fornitore)
             {
                 // "Terzista" is read only for suppliers, so callers for the other kinds need not
                 // supply it.
@@ -78,19 +78,19 @@ namespace Pellarex.Anagrafiche
             string cardName = string.Empty;
             switch (Entity.TipoAnagrafica)
             {
-                case TipoAnagrafica.Clienti:
+                case TipoAnagrafica.Cliente:
                     cardName = "AnagraficaClienti";
                     break;
-                case TipoAnagrafica.Fornitori:
+                case TipoAnagrafica.Fornitore:
                     cardName = "AnagraficaFornitori";
                     break;
-                case TipoAnagrafica.Leads:
+                case TipoAnagrafica.Lead:
                     cardName = "AnagraficaLeads";
                     break;
-                case TipoAnagrafica.Agenti:
+                case TipoAnagrafica.Agente:
                     cardName = "AnagraficaAgenti";
                     break;
-                case TipoAnagrafica.Vettori:
+                case TipoAnagrafica.Vettore:
                     cardName = "AnagraficaVettori";
                     break;
             }
@@ -107,7 +107,7 @@ namespace Pellarex.Anagrafiche
             // For a kind not listed, engine and entity keep whatever they held before.
             switch (tipoAnagrafica)
             {
-                case TipoAnagrafica.Clienti:
+                case TipoAnagrafica.Cliente:
                     engine = CreateEngine<AnagraficaClientiEngine>("AnagraficaClienti");
                         if (string.IsNullOrWhiteSpace(Entity.TemplateName))
                         {
@@ -118,7 +118,7 @@ namespace Pellarex.Anagrafiche
                             entity = engine.ExecuteReadFromTemplate<AnagraficaClientiEntity>(Entity.TemplateName);
                         }
                     break;
-                case TipoAnagrafica.Fornitori:
+                case TipoAnagrafica.Fornitore:
                     engine = CreateEngine<AnagraficaFornitoriEngine>("AnagraficaFornitori");
                     if (string.IsNullOrWhiteSpace(Entity.TemplateName))
                     {
@@ -129,7 +129,7 @@ namespace Pellarex.Anagrafiche
                         entity = engine.ExecuteReadFromTemplate<AnagraficaFornitoriEntity>(Entity.TemplateName);
                     }
                     break;
-                case TipoAnagrafica.Leads:
+                case TipoAnagrafica.Lead:
                     engine = CreateEngine<AnagraficaLeadsEngine>("AnagraficaLeads");
                         if (string.IsNullOrWhiteSpace(Entity.TemplateName))
                         {
@@ -140,7 +140,7 @@ namespace Pellarex.Anagrafiche
                             entity = engine.ExecuteReadFromTemplate<AnagraficaLeadsEntity>(Entity.TemplateName);
                         }
                     break;
-                case TipoAnagrafica.Agenti:
+                case TipoAnagrafica.Agente:
                     engine = CreateEngine<AnagraficaAgentiEngine>("AnagraficaAgenti");
                         if (string.IsNullOrWhiteSpace(Entity.TemplateName))
                         {
@@ -151,7 +151,7 @@ namespace Pellarex.Anagrafiche
                             entity = engine.ExecuteReadFromTemplate<AnagraficaAgentiEntity>(Entity.TemplateName);
                         }
                     break;
-                case TipoAnagrafica.Vettori:
+                case TipoAnagrafica.Vettore:
                     engine = CreateEngine<AnagraficaVettoriEngine>("AnagraficaVettori");
                         if (string.IsNullOrWhiteSpace(Entity.TemplateName))
                         {
@@ -179,19 +179,19 @@ namespace Pellarex.Anagrafiche
             _sb.Append("WHERE TemplateDefault = 1 ");
             switch (tipoAnagrafica)
             {
-                case TipoAnagrafica.Clienti:
+                case TipoAnagrafica.Cliente:
                     _sb.Append("AND ItemName = 'AnagraficaClienti' ");
                     break;
-                case TipoAnagrafica.Fornitori:
+                case TipoAnagrafica.Fornitore:
                     _sb.Append("AND ItemName = 'AnagraficaFornitori' ");
                     break;
-                case TipoAnagrafica.Leads:
+                case TipoAnagrafica.Lead:
                     _sb.Append("AND ItemName = 'AnagraficaLeads' ");
                     break;
-                case TipoAnagrafica.Agenti:
+                case TipoAnagrafica.Agente:
                     _sb.Append("AND ItemName = 'AnagraficaAgenti' ");
                     break;
-                case TipoAnagrafica.Vettori:
+                case TipoAnagrafica.Vettore:
                     _sb.Append("AND ItemName = 'AnagraficaVettori' ");
                     break;
             }
@@ -281,12 +281,12 @@ namespace Pellarex.Anagrafiche
             // Agents and carriers receive only the common fields.
             switch (Entity.TipoAnagrafica)
             {
-                case TipoAnagrafica.Clienti:
+                case TipoAnagrafica.Cliente:
                     ((AnagraficaClientiEntity)entity).E_mailPec = Entity.E_mailPec;
                     ((AnagraficaClientiEntity)entity).E_mailPecFatturazioneEl = Entity.E_mailPecFatturazioneEl;
                     ((AnagraficaClientiEntity)entity).AltriDati.EscludiDaInvioMail = Entity.EscludiDaInvioMail;
                     break;
-                case TipoAnagrafica.Fornitori:
+                case TipoAnagrafica.Fornitore:
                     ((AnagraficaFornitoriEntity)entity).E_mailPec = Entity.E_mailPec;
                     ((AnagraficaFornitoriEntity)entity).AltriDati.EscludiDaInvioMail = Entity.EscludiDaInvioMail;
                     // When Terzista is false, the subcontractor flag and both warehouses keep the
@@ -298,7 +298,7 @@ namespace Pellarex.Anagrafiche
                         ((AnagraficaFornitoriEntity)entity).AltriDati.DepositoAzienda = Entity.DepositoAzienda;
                     }
                     break;
-                case TipoAnagrafica.Leads:
+                case TipoAnagrafica.Lead:
                     ((AnagraficaLeadsEntity)entity).E_mailPec = Entity.E_mailPec;
                     ((AnagraficaLeadsEntity)entity).AltriDati.EscludiDaInvioMail = Entity.EscludiDaInvioMail;
                     break;

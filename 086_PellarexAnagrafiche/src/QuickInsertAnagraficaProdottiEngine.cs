@@ -429,7 +429,7 @@ namespace Pellarex.Anagrafiche
             nuovaAnagraficaArticoliEntity.NumeroVarianti = 0;
             nuovaAnagraficaArticoliEntity.GestioneCombinazioniArticoliDaGenerare = false;
             nuovaAnagraficaArticoliEntity.GestioneBarCodeVarianti = false;
-            nuovaAnagraficaArticoliEntity.TipoBarCodeVarianti = Enum.TipoBarCode.NonSpecificato;
+            nuovaAnagraficaArticoliEntity.TipoBarCodeVarianti = Enum.TipoBarCode.Nessuno;
             nuovaAnagraficaArticoliEntity.WarningOff = true;
             nuovaAnagraficaArticoliEntity.CategorieVarianti = new ObservableList<RigaVarianti>();
             nuovaAnagraficaArticoliEntity.RigheCombinazioniArtDaGenerare = new ObservableSlave1N<RigaCombinazioniArticoliDaGenerare>();

@@ -134,7 +134,7 @@ namespace Pellarex.Contabilita
 				var cruscottoparams = mServerCommand.GetEntity<CruscottoScadenzeEntity>("CruscottoScadenze");
 				cruscottoparams.IdAnagrafica = riga.IdAnagrafica;
 				// Any type other than Clienti maps to Fornitore.
-				cruscottoparams.TipoAnagrafica = Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Clienti ? TipoAnagraficaCruscotto.Cliente : TipoAnagraficaCruscotto.Fornitore;
+				cruscottoparams.TipoAnagrafica = Entity.TipoAnalisiRitardo == TipoAnalisiRitardo.Clienti ? TipoAnagraficaCruscotto.Clienti : TipoAnagraficaCruscotto.Fornitori;
 
 				cruscottoparams.DataDocumentoDal = Entity.DaDataDocumento;
 				cruscottoparams.DataDocumentoAl = Entity.ADataDocumento;
@@ -147,7 +147,7 @@ namespace Pellarex.Contabilita
 				// returned it.
 				if (cruscottoparams.IdAnagrafica != 0)
 				{
-					if (cruscottoparams.TipoAnagrafica == TipoAnagraficaCruscotto.Cliente)
+					if (cruscottoparams.TipoAnagrafica == TipoAnagraficaCruscotto.Clienti)
 					{
 						cruscottoparams.CodConto = AlbeTorCommon.GetAnagraficaCliente(mServerCommand.AlbeTor, cruscottoparams.IdAnagrafica).Conto;
 					}

@@ -198,7 +198,7 @@ namespace Pellarex.Contabilita
             OperazioniDistinta.ReadonlyValues.Add("NumeraDocumento");
             switch (Entity.StatoDistinta)
             {
-                case Enum.StatoDistinteAnticipi.Creata:
+                case Enum.StatoDistinteAnticipi.Aperta:
                     // With a transitional account the final posting is locked here, so only the
                     // provisional posting can be chosen.
                     if (Entity.UsaContoTransitorio)
@@ -215,14 +215,14 @@ namespace Pellarex.Contabilita
                     break;
                 // The provisional option stays editable only when the batch has no transitional
                 // account.
-                case Enum.StatoDistinteAnticipi.Transitorio:
+                case Enum.StatoDistinteAnticipi.Transitoria:
                     if (Entity.UsaContoTransitorio)
                     {
                         OperazioniDistinta.ReadonlyValues.Add("RegistraDocumentoTransitorio");
                     }
                     OperazioniDistinta.ReadonlyValues.Add("RegistraDocumentoDefinitivo");
                     break;
-                case Enum.StatoDistinteAnticipi.Definitivo:
+                case Enum.StatoDistinteAnticipi.Definitiva:
                 case Enum.StatoDistinteAnticipi.Annullata:
                     OperazioniDistinta.ReadonlyValues.Add("RegistraDocumentoTransitorio");
                     OperazioniDistinta.ReadonlyValues.Add("RegistraDocumentoDefinitivo");

@@ -294,20 +294,20 @@ namespace Pellarex.Contabilita
                 case DistinteAnticipiActionTypes.ImportaDocumenti:
                     // Import needs a loaded card, a slip still in preparation and a chosen bank. A
                     // bank code of 0 means none is set.
-                    return this.Entity.EntityState != CardEntityState.Empty && Entity.StatoDistinta == StatoDistinteAnticipi.InPreparazione && Entity.BancaDitta != 0;
+                    return this.Entity.EntityState != CardEntityState.Empty && Entity.StatoDistinta == StatoDistinteAnticipi.Aperta && Entity.BancaDitta != 0;
                 case DistinteAnticipiActionTypes.ApriPrimaNota:
                     return Entity.IdPrimaNota != 0;
                 case DistinteAnticipiActionTypes.ApriRptListaAnticipi:
                     return Entity.IdDistinta != 0;
                 case ActionTypes.Modify:
                     // Estinta and Insoluta slips can no longer be modified.
-                    return (Entity.StatoDistinta != StatoDistinteAnticipi.Estinta && Entity.StatoDistinta != StatoDistinteAnticipi.Insoluta);
+                    return (Entity.StatoDistinta != StatoDistinteAnticipi.Chiusa && Entity.StatoDistinta != StatoDistinteAnticipi.Insoluta);
                 case ActionTypes.Duplicate:
                     return false;
                 case DistinteAnticipiActionTypes.AnnullaPresentazione:
                     // Cancelling a submission is offered only when the card state is Empty and the
                     // slip is Emessa or TransitorioEmessa.
-                    return (this.Entity.EntityState == CardEntityState.Empty && (Entity.StatoDistinta == StatoDistinteAnticipi.Emessa || Entity.StatoDistinta == StatoDistinteAnticipi.TransitorioEmessa));
+                    return (this.Entity.EntityState == CardEntityState.Empty && (Entity.StatoDistinta == StatoDistinteAnticipi.Emessa || Entity.StatoDistinta == StatoDistinteAnticipi.Transitoria));
                 case ActionTypes.CMApriDocumento:
                     RigaDistintaAnticipi Riga = (RigheDistinta.CurrentItem as RigaDistintaAnticipi);
 
@@ -425,7 +425,7 @@ namespace Pellarex.Contabilita
             base.OnDataLoaded();
 
             // Rows can be edited only while the slip is in preparation or Emessa.
-            this.RigheDistinta.IsReadOnly = this.Entity.StatoDistinta != StatoDistinteAnticipi.InPreparazione && this.Entity.StatoDistinta != StatoDistinteAnticipi.Emessa;
+            this.RigheDistinta.IsReadOnly = this.Entity.StatoDistinta != StatoDistinteAnticipi.Aperta && this.Entity.StatoDistinta != StatoDistinteAnticipi.Emessa;
         }
         #endregion
         #region methods
@@ -518,7 +518,7 @@ namespace Pellarex.Contabilita
                 this.Entity.DataDocumentoPrimaNota = DBHelper.NullDateValue;
                 this.Entity.DataRegistrazionePrimaNota = DBHelper.NullDateValue;
                 this.Entity.IdPrimaNota = 0;
-                this.Entity.StatoDistinta = StatoDistinteAnticipi.InPreparazione;
+                this.Entity.StatoDistinta = StatoDistinteAnticipi.Aperta;
                 this.Entity.Riferimento = string.Empty;
                 this.Entity.DataPresentazione = DBHelper.NullDateValue;
                 this.Entity.PresentazioneTransitoria = false;

@@ -362,7 +362,7 @@ namespace Pellarex.Contabilita
             arg.Filters.ForceWherePattern = "TipoPresentazione AND (StatoDistintaPresDef OR StatoDistintaChiusPar) ";
 
             arg.Filters.Add(new DataParameter("TipoPresentazione", "TipoPresentazione", "COGDistinteAnticipiTeste", DataType.Int32, Operator.Equal, TipoPresentazioneAnticipi.DistintaAnticipi));
-            arg.Filters.Add(new DataParameter("StatoDistintaPresDef", "StatoDistinta", "COGDistinteAnticipiTeste", DataType.Int32, Operator.Equal, StatoDistinteAnticipi.Presentata));
+            arg.Filters.Add(new DataParameter("StatoDistintaPresDef", "StatoDistinta", "COGDistinteAnticipiTeste", DataType.Int32, Operator.Equal, StatoDistinteAnticipi.Definitiva));
             arg.Filters.Add(new DataParameter("StatoDistintaChiusPar", "StatoDistinta", "COGDistinteAnticipiTeste", DataType.Int32, Operator.Equal, StatoDistinteAnticipi.ChiusaParzialmente));
 
             // Both date bounds are inclusive, and each is applied only when it is set.

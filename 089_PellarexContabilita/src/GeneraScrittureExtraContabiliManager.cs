@@ -243,7 +243,7 @@ namespace Pellarex.Contabilita
         {
             // A non-periodic type locks and clears every recurrence field. Any other type unlocks
             // them.
-            if (Entity.TipoPeriodicita == Enum.PeriodicitaTipologiaScritturaExtra.NonPeriodico)
+            if (Entity.TipoPeriodicita == Enum.PeriodicitaTipologiaScritturaExtra.NonRicorrente)
             {
                 GestisciAbilitazioneNonPeriodico();
             }

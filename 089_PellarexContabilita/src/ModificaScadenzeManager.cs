@@ -192,7 +192,7 @@ namespace Pellarex.Contabilita
                 current.TipoDocumento = prev.TipoDocumento;
                 if (LicenseHelper.IsEnabled(ModuliGestionali.Collections))
                 {
-                    current.StatoAutorizzazioneScadenza = StatoAutorizzazioneScadenze.PERMISSION_ENABLED;
+                    current.StatoAutorizzazioneScadenza = StatoAutorizzazioneScadenze.DaAutorizzare;
                 }
 
                 // The field the user just typed is kept. Every other field is inherited from the
@@ -307,12 +307,12 @@ namespace Pellarex.Contabilita
             // Applies only with the Collections licence, on supplier rows, and when the status is
             // not NOT_AVAILABLE. Rows with only Avere compare AvereVB, all others compare DareVB.
             // With a threshold of 5000, 5000 or more enables the row and 4999 disables it.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Collections) && riga.StatoAutorizzazioneScadenza != StatoAutorizzazioneScadenze.NOT_AVAILABLE && riga.TipoAnagrafica == TipoAnagrafica.Fornitore)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Collections) && riga.StatoAutorizzazioneScadenza != StatoAutorizzazioneScadenze.Nessuno && riga.TipoAnagrafica == TipoAnagrafica.Fornitore)
             {
                 if (riga.AvereVB != decimal.Zero && riga.DareVB == decimal.Zero)
-                    riga.StatoAutorizzazioneScadenza = (riga.AvereVB >= Entity.SogliaAutorizzazione) ? StatoAutorizzazioneScadenze.PERMISSION_ENABLED : StatoAutorizzazioneScadenze.PERMISSION_DISABLED;
+                    riga.StatoAutorizzazioneScadenza = (riga.AvereVB >= Entity.SogliaAutorizzazione) ? StatoAutorizzazioneScadenze.DaAutorizzare : StatoAutorizzazioneScadenze.Autorizzata;
                 else
-                    riga.StatoAutorizzazioneScadenza = (riga.DareVB >= Entity.SogliaAutorizzazione) ? StatoAutorizzazioneScadenze.PERMISSION_ENABLED : StatoAutorizzazioneScadenze.PERMISSION_DISABLED;
+                    riga.StatoAutorizzazioneScadenza = (riga.DareVB >= Entity.SogliaAutorizzazione) ? StatoAutorizzazioneScadenze.DaAutorizzare : StatoAutorizzazioneScadenze.Autorizzata;
             }
         }
 

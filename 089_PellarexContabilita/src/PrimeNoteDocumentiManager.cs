@@ -116,7 +116,7 @@ namespace Pellarex.Contabilita
                     // E' una scadenza di cliente
                     if (scadenza.ImportoAvereVB >= Entity.SogliaAutorizzazioneSingolaRata)
                     {
-                        scadenza.StatoAutorizzScad = Pellarex.Enum.StatoAutorizzazioneScadenze.Richiesta;
+                        scadenza.StatoAutorizzScad = Pellarex.Enum.StatoAutorizzazioneScadenze.DaAutorizzare;
                     }
                     else
                     {
@@ -128,7 +128,7 @@ namespace Pellarex.Contabilita
                     // E' una scadenza di fornitore
                     if (scadenza.ImportoDareVB >= Entity.SogliaAutorizzazioneSingolaRata)
                     {
-                        scadenza.StatoAutorizzScad = Pellarex.Enum.StatoAutorizzazioneScadenze.Richiesta;
+                        scadenza.StatoAutorizzScad = Pellarex.Enum.StatoAutorizzazioneScadenze.DaAutorizzare;
                     }
                     else
                     {
@@ -2633,13 +2633,13 @@ namespace Pellarex.Contabilita
             switch (Entity.TipoControparte)
             {
                 case TipoAnagraficaOperativa.AnagraficaClienti:
-                    p.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Clienti;
+                    p.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Cliente;
                     break;
                 case TipoAnagraficaOperativa.AnagraficaFornitori:
-                    p.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Fornitori;
+                    p.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Fornitore;
                     break;
                 case TipoAnagraficaOperativa.AnagraficaLeads:
-                    p.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Leads;
+                    p.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Lead;
                     break;
             }
 

@@ -54,7 +54,7 @@ namespace Pellarex.Contabilita
         {
             base.OnDataLoaded();
             // The sign combo does not offer the "no sign" value.
-            Righe_Segno.HiddenValues.Add((int)Pellarex.Enum.Segno.ContoSenzaSegno);
+            Righe_Segno.HiddenValues.Add((int)Pellarex.Enum.Segno.Nessuno);
             // Previous-year account columns are shown only for a comparative balance sheet.
             if(Entity.Parametri.Comparato)
             {

@@ -120,7 +120,7 @@ namespace Pellarex.Contabilita
                     //sul segno di lettura dopo aver assegnato gli highlighted e read only 
                     if(TipoOperazione.IsReadOnly)
                     {
-                        Entity.Riga.TipoOperazione = Enum.Segno.ContoSenzaSegno;
+                        Entity.Riga.TipoOperazione = Enum.Segno.Nessuno;
                     }
                     if (TassonomiaXBRL.IsReadOnly)
                     {

@@ -102,7 +102,7 @@ namespace Pellarex.Magazzino
                 // The second code must move availability the other way from the first. An equal
                 // effect, or no effect (Nulla), is rejected.
                 if (Entity.FlagQtaDisponibile == Causale2.FlagQtaDisponibile
-                    || Causale2.FlagQtaDisponibile == Segno.Nulla)
+                    || Causale2.FlagQtaDisponibile == Segno.Nessuno)
                 {
                     messageList.Add(new MessageItem("L'azione sul disponibile della Seconda Causale di Magazzino non è congruente con l'azione sul disponibile della Prima Causale.", -1, MessageType.Error));
                 }

@@ -60,7 +60,7 @@ namespace Pellarex.Magazzino
 			if(Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
 				parameterNodes.Add(new DataParameter("TipoCliFor", "TipoCliFor", "MAGMovTeste", DataType.Int, Operator.Eq, (int)Entity.TipoAnagrafica));
 
-            if (Entity.TipoArticoloProduzione != TipoArticoloProduzione.Nessuno)
+            if (Entity.TipoArticoloProduzione != TipoArticoloProduzione.NoProduzione)
                 parameterNodes.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Eq, Entity.TipoArticoloProduzione));
 
             return parameterNodes;

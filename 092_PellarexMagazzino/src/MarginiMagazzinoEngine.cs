@@ -50,7 +50,7 @@ namespace Pellarex.Magazzino
 			}
 
 			// Nessun means no filter on production type.
-			if (Entity.TipoArticoloProduzione != TipoArticoloProduzione.Nessun)
+			if (Entity.TipoArticoloProduzione != TipoArticoloProduzione.NoProduzione)
 			{
 				dataParameters.Add(new DataParameter(ArticoliPropertyName.TipoArticoloProduzione, ArticoliPropertyName.TipoArticoloProduzione, TablesName.MAGAnagraficaArticoli, DataType.Short, Operator.Equal,
 					Entity.TipoArticoloProduzione));

@@ -261,7 +261,7 @@ namespace Pellarex.Magazzino
                 {
                     //Se il tipo di documento collegato è ordine di produzione, se il documento movimento 
                     //magazzino non è di carico movimenti analitici per commesse non viene generato
-                    if (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovimentoMagazzino && Entity.CausaleMagazzinoEDI.SegnoCausale == Segno.Dare)
+                    if (Entity.TipoDocumentoCollegato == TipologiaDocumento.MovimentoMagazzino && Entity.CausaleMagazzinoEDI.SegnoCausale == Segno.Positivo)
                     {
                         // For a Dare movement linked to a warehouse movement, both flags come from
                         // the production order header read through IdDocumentoCollegato. They
@@ -454,7 +454,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected override void DeletePreviousData(DataDB db, object primaryKeyValue)
         {
-            AggiornaRigheDocLink(db, Segno.Avere, false, Entity.DataRegistrazione, Entity.IdDocumento);
+            AggiornaRigheDocLink(db, Segno.Negativo, false, Entity.DataRegistrazione, Entity.IdDocumento);
 
             if (Entity.CausaleMagazzinoEDI != null)
             {
@@ -464,7 +464,7 @@ namespace Pellarex.Magazzino
                 {
                     if (Entity.CausaleMagazzinoEDI.AggiornaDatiClienteFornitore)
                     {
-                        UpdateProdottiClienteFornitore(db, Segno.Avere);
+                        UpdateProdottiClienteFornitore(db, Segno.Negativo);
                     }
                 }
 
@@ -478,7 +478,7 @@ namespace Pellarex.Magazzino
                         Entity.EntityState == CardEntityState.Deleting)
 
                     {
-                        AggiornaEvasioneOPI(db, Segno.Avere);
+                        AggiornaEvasioneOPI(db, Segno.Negativo);
                     }
                 }
             }
@@ -561,7 +561,7 @@ namespace Pellarex.Magazzino
 
             // Applies with Dare the link effects that DeletePreviousData takes back with Avere, so
             // every save applies them exactly once.
-            AggiornaRigheDocLink(db, Segno.Dare, false, Entity.DataRegistrazione, Entity.IdDocumento);
+            AggiornaRigheDocLink(db, Segno.Positivo, false, Entity.DataRegistrazione, Entity.IdDocumento);
 
             if (AlbeTorCommon.GetParametriAziendaProduzione(AlbeTor).CalcolaImpegnatoProduzioneDaRapportoFabbisogno)
             {
@@ -569,7 +569,7 @@ namespace Pellarex.Magazzino
                 // inserted.
                 if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento_Prodotto_Finito && Entity.EntityState == CardEntityState.Inserting)
                 {
-                    AggiornaEvasioneOPI(db, Segno.Dare);
+                    AggiornaEvasioneOPI(db, Segno.Positivo);
                 }
             }
 
@@ -578,7 +578,7 @@ namespace Pellarex.Magazzino
             {
                 if (!LinkedEngine || Entity.TipoDocumentoCollegato == Enum.TipologiaDocumento.ListaPrelievo)
                 {
-                    UpdateProdottiClienteFornitore(db, Segno.Dare);
+                    UpdateProdottiClienteFornitore(db, Segno.Positivo);
                 }
 
                 UpdateMagazzinoDaAggiornareEsercizioSuccessivo(db);
@@ -639,13 +639,13 @@ namespace Pellarex.Magazzino
             switch (Entity.TipologiaControparte)
             {
                 case TipoAnagraficaOperativa.Clienti:
-                    Entity.TipologiaAnagrafica = TipoAnagrafica.Clienti;
+                    Entity.TipologiaAnagrafica = TipoAnagrafica.Cliente;
                     break;
                 case TipoAnagraficaOperativa.Fornitori:
-                    Entity.TipologiaAnagrafica = TipoAnagrafica.Fornitori;
+                    Entity.TipologiaAnagrafica = TipoAnagrafica.Fornitore;
                     break;
                 default:
-                    Entity.TipologiaAnagrafica = TipoAnagrafica.Nessuna;
+                    Entity.TipologiaAnagrafica = TipoAnagrafica.Nessuno;
                     break;
             }
 
@@ -1141,7 +1141,7 @@ namespace Pellarex.Magazzino
         protected override void ImpostaNrDettaglioMovimentazioneLink(DataDB db, DataParameters pars, int nrDettaglio, RigaDettaglioMovimentazioneBase rigaClone)
         {
             if (Entity.TipoAvanzamento == TipoAvanzamento.Versamento_Prodotto_Finito && Entity.OrdineProduzioneCollegatoUsaPrelievo
-                    && rigaClone.FlagQtaDisponibile == Convert.ToInt32(Segno.Avere) && this.GetFlagQtaDisponibileCausaleMaterialeOrdineProduzioneCollegato(db, pars, nrDettaglio) == Segno.Dare)
+                    && rigaClone.FlagQtaDisponibile == Convert.ToInt32(Segno.Negativo) && this.GetFlagQtaDisponibileCausaleMaterialeOrdineProduzioneCollegato(db, pars, nrDettaglio) == Segno.Positivo)
             {
                 rigaClone.NrDettaglioMovimentazioneLink = rigaClone.NrDettaglioMovimentazione;
                 rigaClone.NrRigaDettaglioFiltrato = 1;
@@ -1880,7 +1880,7 @@ namespace Pellarex.Magazzino
             pars.Add(new DataParameter("PrecisioneQuantitaMagazzino", DataType.Integer, parMag.PrecisioneQuantitaMagazzino));
             // @segno is always Dare here. Whether quantities are added or removed is decided by
             // the branch taken below, not by the SQL.
-            pars.Add(new DataParameter("segno", DataType.Integer, Segno.Dare));
+            pars.Add(new DataParameter("segno", DataType.Integer, Segno.Positivo));
             pars.Add(new DataParameter("IdDoc", DataType.Integer, Entity.IdDocumentoCollegato));
             // Only row 1 of this movement supplies the load quantity; without a row 1, First
             // throws.
@@ -1897,7 +1897,7 @@ namespace Pellarex.Magazzino
             DataTable dtTotaleOPI = new DataTable();
             db.ExecuteRead(dtTotaleOPI, sqlTotaleOPI, pars);
                         
-            if (segno == Segno.Dare)
+            if (segno == Segno.Positivo)
             {
                 // Dare spreads each order row's quantity over its evasion rows in the order they
                 // were read and stops once the quantity is used up.

@@ -339,12 +339,12 @@ namespace Pellarex.Magazzino
             if (Entity.TipoImportazioneBarCode == TipoImportazioneBarCode.BarCode)
             {
                 dl = this.CreateDataLayer<ImportaFileDataLayer>("ImportaFileDataLayer");
-                dl.Init(mItemName, Entity.BarCode, schemaFile, TipoAnagrafica.Nessuna, 0, TipoImportazione.BuonoCarico, Entity.DataCalcolo);
+                dl.Init(mItemName, Entity.BarCode, schemaFile, TipoAnagrafica.Nessuno, 0, TipoImportazione.BuonoCarico, Entity.DataCalcolo);
             }
             else
             {
                 dl = this.CreateDataLayer<ImportaFileDataLayer>("ImportaFileDataLayer");
-                dl.Init(mItemName, Entity.TestoFile, schemaFile, TipoAnagrafica.Nessuna, 0, TipoImportazione.BuonoCarico, Entity.DataCalcolo);
+                dl.Init(mItemName, Entity.TestoFile, schemaFile, TipoAnagrafica.Nessuno, 0, TipoImportazione.BuonoCarico, Entity.DataCalcolo);
             }
 
             FileDaImportareResult importaFileResult = dl.FillFile<RigaArticoloImportatoMagazzino>( TipologiaDocumento.DocInventario);

@@ -158,7 +158,7 @@ namespace Pellarex.Magazzino
             {
                 switch (Entity.TipoBarCode)
                 {
-                    case Pellarex.Enum.TipoBarCode.BarCode_EAN8:
+                    case Pellarex.Enum.TipoBarCode.Ean8:
                         if (File.Exists(Path.Combine(ServerSettings.ExtensionsPath, "RptUser", "BarCode", String.Format("EAN8.{0}", linguaggio))))
                         {
                             return File.ReadAllText(Path.Combine(ServerSettings.ExtensionsPath, "RptUser", "BarCode", String.Format("EAN8.{0}", linguaggio)));
@@ -170,7 +170,7 @@ namespace Pellarex.Magazzino
                             return File.ReadAllText(Path.Combine(ServerSettings.ServerFilesPath, "BarCode", String.Format("EAN8.{0}", linguaggio)));
                         }
 
-                    case Pellarex.Enum.TipoBarCode.BarCode_EAN13:
+                    case Pellarex.Enum.TipoBarCode.Ean13:
                         if (File.Exists(Path.Combine(ServerSettings.ExtensionsPath, "RptUser", "BarCode", String.Format("EAN13.{0}", linguaggio))))
                         {
                             return File.ReadAllText(Path.Combine(ServerSettings.ExtensionsPath, "RptUser", "BarCode", String.Format("EAN13.{0}", linguaggio)));
@@ -190,7 +190,7 @@ namespace Pellarex.Magazzino
                             return File.ReadAllText(Path.Combine(ServerSettings.ServerFilesPath, "BarCode", String.Format("Code39.{0}", linguaggio)));
                         }
 
-                    case Pellarex.Enum.TipoBarCode.BarCode_Code128:
+                    case Pellarex.Enum.TipoBarCode.Code128:
                         if (File.Exists(Path.Combine(ServerSettings.ExtensionsPath, "RptUser", "BarCode", String.Format("Code128.{0}", linguaggio))))
                         {
                             return File.ReadAllText(Path.Combine(ServerSettings.ExtensionsPath, "RptUser", "BarCode", String.Format("Code128.{0}", linguaggio)));
@@ -210,7 +210,7 @@ namespace Pellarex.Magazzino
                             return File.ReadAllText(Path.Combine(ServerSettings.ServerFilesPath, "BarCode", String.Format("DataMatrix.{0}", linguaggio)));
                         }
 
-                    case Pellarex.Enum.TipoBarCode.BarCode_QRCode:
+                    case Pellarex.Enum.TipoBarCode.QRCode:
                         if (File.Exists(Path.Combine(ServerSettings.ExtensionsPath, "RptUser", "BarCode", String.Format("QRCode.{0}", linguaggio))))
                         {
                             return File.ReadAllText(Path.Combine(ServerSettings.ExtensionsPath, "RptUser", "BarCode", String.Format("QRCode.{0}", linguaggio)));
@@ -220,7 +220,7 @@ namespace Pellarex.Magazzino
                             return File.ReadAllText(Path.Combine(ServerSettings.ServerFilesPath, "BarCode", String.Format("QRCode.{0}", linguaggio)));
                         }
 
-                    case Pellarex.Enum.TipoBarCode.NoBarCode:
+                    case Pellarex.Enum.TipoBarCode.Nessuno:
                         if (File.Exists(Path.Combine(ServerSettings.ExtensionsPath, "RptUser", "BarCode", String.Format("NoBarcode.{0}", linguaggio))))
                         {
                             return File.ReadAllText(Path.Combine(ServerSettings.ExtensionsPath, "RptUser", "BarCode", String.Format("NoBarcode.{0}", linguaggio)));
@@ -253,7 +253,7 @@ namespace Pellarex.Magazzino
             // {BarCodeCollo} take the CodCollo value. ValoreUnitario uses decimal.Round, which
             // rounds half to even: 12.345 gives 12.34 and 12.355 gives 12.36. Decimal separator
             // and date format follow the current culture.
-            if (tipoBarCode == Pellarex.Enum.TipoBarCode.NoBarCode)
+            if (tipoBarCode == Pellarex.Enum.TipoBarCode.Nessuno)
             {
                 newFileText = newFileText + fileTemplateText.Replace("{CodiceArticolo}", DataTableHelper.GetField<string>(riga, "Articolo").TrimEnd())
                                     .Replace("{Descrizione}", DataTableHelper.GetField<string>(riga, "Descrizione").TrimEnd())
@@ -292,25 +292,25 @@ namespace Pellarex.Magazzino
         {
             switch (Entity.TipoBarCode)
             {
-                case Pellarex.Enum.TipoBarCode.BarCode_EAN8:
+                case Pellarex.Enum.TipoBarCode.Ean8:
                     return "01234565";
 
-                case Pellarex.Enum.TipoBarCode.BarCode_EAN13:
+                case Pellarex.Enum.TipoBarCode.Ean13:
                     return "0123456789012";
 
                 case Pellarex.Enum.TipoBarCode.BarCode_Code39:
                     return "BCTEXT";
 
-                case Pellarex.Enum.TipoBarCode.BarCode_Code128:
+                case Pellarex.Enum.TipoBarCode.Code128:
                     return "BCTEXT";
 
                 case Pellarex.Enum.TipoBarCode.BarCode_DataMatrix:
                     return "BCTEXT";
 
-                case Pellarex.Enum.TipoBarCode.BarCode_QRCode:
+                case Pellarex.Enum.TipoBarCode.QRCode:
                     return "BCTEXT";
 
-                case Pellarex.Enum.TipoBarCode.NoBarCode:
+                case Pellarex.Enum.TipoBarCode.Nessuno:
                     return "";
 
                 default:

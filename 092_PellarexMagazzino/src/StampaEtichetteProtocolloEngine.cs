@@ -166,7 +166,7 @@ namespace Pellarex.Magazzino
             }
             else
             {
-                if (Entity.TipoBarCode == Pellarex.Enum.TipoBarCode.NoBarCode)
+                if (Entity.TipoBarCode == Pellarex.Enum.TipoBarCode.Nessuno)
                 {
                     if (File.Exists(Path.Combine(ServerSettings.ExtensionsPath, "RptUser", "BarCode", String.Format("NoBarcode.{0}", linguaggio))))
                     {
@@ -195,7 +195,7 @@ namespace Pellarex.Magazzino
         {
             // Only the NoBarCode type appends a label; for any other type the text stays
             // unchanged.
-            if (tipoBarCode == Pellarex.Enum.TipoBarCode.NoBarCode)
+            if (tipoBarCode == Pellarex.Enum.TipoBarCode.Nessuno)
             {
                 string data = "";
                 // The date is day/month/year without zero padding, so day 5 of month 3 gives

@@ -66,7 +66,7 @@ namespace Pellarex.Common
                             Entity.ProvinciaOld = anagraficaAgente.Provincia;
                             Entity.PecOld = anagraficaAgente.EmailPec;
                             break;
-                        case TipoAnagrafica.Leads:
+                        case TipoAnagrafica.Lead:
                             AnagraficaLeads anagraficaLeads = AlbeTorCommon.GetAnagraficaLeads(AlbeTor, dati.IdAnagrafica);
                             Entity.RagioneSocialeOld = anagraficaLeads.RagioneSociale;
                             Entity.PartitaIvaOld = anagraficaLeads.PartitaIva;
@@ -158,7 +158,7 @@ namespace Pellarex.Common
             datiDestinazione.Add(new DataParameter("@Provincia", DataType.StringN, Entity.Provincia));
             datiDestinazione.Add(new DataParameter("@Cap", DataType.StringN, Entity.Cap));
             string queryUpdateAnagrafica = "";
-            if (Entity.TipoAnagrafica == TipoAnagrafica.Leads)
+            if (Entity.TipoAnagrafica == TipoAnagrafica.Lead)
             {
                 datiDestinazione.Add(new DataParameter("@EmailPec", DataType.StringN, Entity.Pec));
                 queryUpdateAnagrafica = @"UPDATE CRMAnagrafiche SET RagioneSociale = @RagioneSociale,  

@@ -128,7 +128,7 @@ namespace Pellarex.Common
 
 
 					RigaDocumentoBase rigaDoc = (from a in Entity.GetRigheDocumento<RigaDocumentoBase>() where a.IdRiga == riga.IdRiga select a).FirstOrDefault();
-					if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && ((nrDettaglioEvasioneCollegato == 1 && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Sommatoria) || (nrDettaglioEvasioneCollegato == 2 && rigaDoc.Causale2_FlagQtaDisponibile == Segno.Sommatoria)))
+					if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && ((nrDettaglioEvasioneCollegato == 1 && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Positivo) || (nrDettaglioEvasioneCollegato == 2 && rigaDoc.Causale2_FlagQtaDisponibile == Segno.Positivo)))
 					{
 
 						int nrDettScarico = 0;
@@ -161,7 +161,7 @@ namespace Pellarex.Common
 					// as the linked deposit uses are filled. Any other count leaves all four at 0.
 					if (Entity.TipoDocumento == TipologiaDocumento.DOCUMENTO_DI_TRASPORTO && tipoDocCollegato == TipologiaDocumento.RAPP_PROD_DPRPI)
 					{
-						if ((from a in Entity.GetRigheDocumento<RigaDocumentoBase>() where a.IdRiga == riga.IdRiga && a.Causale1_FlagQtaDisponibile == Segno.Sottrazione select a).FirstOrDefault() != null)
+						if ((from a in Entity.GetRigheDocumento<RigaDocumentoBase>() where a.IdRiga == riga.IdRiga && a.Causale1_FlagQtaDisponibile == Segno.Negativo select a).FirstOrDefault() != null)
 						{
 							rigaClone.IdCoordinataX = 0; rigaClone.IdCoordinataY = 0; rigaClone.IdCoordinataZ = 0; rigaClone.IdCoordinataW = 0;
 							short nrCoord = LeggiNrCoordinateDeposito(idDocumentoCollegato, idRigaCollegata);
@@ -224,7 +224,7 @@ namespace Pellarex.Common
 							RigaDettaglioMovimentazioneBase.NrDettaglioMovimentazione = ++maxNrDettaglioMovimentazioneOrigine;
 
 							RigaDocumentoBase rigaDoc = (from a in Entity.GetRigheDocumento<RigaDocumentoBase>() where a.IdRiga == riga.IdRiga select a).FirstOrDefault();
-							if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && ((nrDettaglioEvasioneCollegato == 1 && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Sommatoria) || (nrDettaglioEvasioneCollegato == 2 && rigaDoc.Causale2_FlagQtaDisponibile == Segno.Sommatoria)))
+							if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && ((nrDettaglioEvasioneCollegato == 1 && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Positivo) || (nrDettaglioEvasioneCollegato == 2 && rigaDoc.Causale2_FlagQtaDisponibile == Segno.Positivo)))
 							{
 								// On the loading side of a deposit-to-deposit movement the new row
 								// links to itself.
@@ -233,10 +233,10 @@ namespace Pellarex.Common
 
 							ImpostaNrDettaglioMovimentazioneLink(db, param, 1, RigaDettaglioMovimentazioneBase);
 
-							if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Sommatoria && riga.NrDettaglio == 1)
+							if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Positivo && riga.NrDettaglio == 1)
 								RigaDettaglioMovimentazioneBase.NrRigaDettaglioFiltrato = 1;
 
-							if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Sottrazione && riga.NrDettaglio == 2)
+							if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Negativo && riga.NrDettaglio == 2)
 								RigaDettaglioMovimentazioneBase.NrRigaDettaglioFiltrato = 1;
 
 							RigaDettaglioMovimentazioneBase.FattoreConversione = fattoreConv;
@@ -262,7 +262,7 @@ namespace Pellarex.Common
 						RigaDettaglioMovimentazioneBase.NrRigaDettaglioFiltrato = 1;
 
 						RigaDocumentoBase rigaDoc = (from a in Entity.GetRigheDocumento<RigaDocumentoBase>() where a.IdRiga == riga.IdRiga select a).FirstOrDefault();
-						if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && ((nrDettaglioEvasioneCollegato == 1 && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Sommatoria) || (nrDettaglioEvasioneCollegato == 2 && rigaDoc.Causale2_FlagQtaDisponibile == Segno.Sommatoria)))
+						if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && ((nrDettaglioEvasioneCollegato == 1 && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Positivo) || (nrDettaglioEvasioneCollegato == 2 && rigaDoc.Causale2_FlagQtaDisponibile == Segno.Positivo)))
 						{
 							RigaDettaglioMovimentazioneBase.NrDettaglioMovimentazioneLink = RigaDettaglioMovimentazioneBase.NrDettaglioMovimentazione;
 							ImpostaNrDettaglioMovimentazioneLink(db, param, 1, RigaDettaglioMovimentazioneBase);
@@ -272,10 +272,10 @@ namespace Pellarex.Common
 							ImpostaNrDettaglioMovimentazioneLink(db, param, 1, RigaDettaglioMovimentazioneBase);
 						}
 
-						if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Sommatoria && riga.NrDettaglio == 1)
+						if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Positivo && riga.NrDettaglio == 1)
 							RigaDettaglioMovimentazioneBase.NrRigaDettaglioFiltrato = 1;
 
-						if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Sottrazione && riga.NrDettaglio == 2)
+						if (rigaDoc != null && rigaDoc.Causale1_MovimentoDaDepositoADeposito && rigaDoc.Causale1_FlagQtaDisponibile == Segno.Negativo && riga.NrDettaglio == 2)
 							RigaDettaglioMovimentazioneBase.NrRigaDettaglioFiltrato = 1;
 
 						RigaDettaglioMovimentazioneBase.FattoreConversione = fattoreConv;

@@ -136,7 +136,7 @@ namespace Pellarex.Common
                         //Gestione movimenti tra depositi, TIPO MOVIMENTO ENTRATA/USCITA
                         if ((riga.Causale1_MovimentoDaDepositoADeposito) || (riga.Causale2_MovimentoDaDepositoADeposito))
                         {
-                            if (riga.Causale1_FlagQtaDisponibile == Segno.Meno)
+                            if (riga.Causale1_FlagQtaDisponibile == Segno.Negativo)
                             {
                                 nrDettaglioCarico = 2;
                                 nrDettaglioScarico = 1;
@@ -178,7 +178,7 @@ namespace Pellarex.Common
                 List<RigaDettaglioMovimentazioneBase> otherArtDettagli = Entity.DettagliMovimentazione.Where(a => (a.IdDocumento == 0 || a.IdDocumento == Entity.IdDocumento) && ( a.IdRiga != riga.IdRiga && a.Articolo == riga.Articolo)).ToList();
 
                 //Crema DettagliAutomatici
-                if (daCremaDettagli.Count() == 0 || (daCremaDettagli.Count() != 0 && daCremaDettagli.Where(a => !a.IsDettaglioFittizio).Count() == 0 && riga.Causale1_FlagQtaDisponibile == Segno.Meno && (riga.LottiScaricoAutomatico || riga.MatricoleScaricoAutomatico) && Entity.TipoDocumento != TipologiaDocumento.M30_MUOVIMENTIDEPOSITO))
+                if (daCremaDettagli.Count() == 0 || (daCremaDettagli.Count() != 0 && daCremaDettagli.Where(a => !a.IsDettaglioFittizio).Count() == 0 && riga.Causale1_FlagQtaDisponibile == Segno.Negativo && (riga.LottiScaricoAutomatico || riga.MatricoleScaricoAutomatico) && Entity.TipoDocumento != TipologiaDocumento.M30_MUOVIMENTIDEPOSITO))
                 {
                     // Reached when the line has no first-side details. It is also reached when it
                     // has only placeholder ones on an outgoing automatic-pick line outside M30.
@@ -187,7 +187,7 @@ namespace Pellarex.Common
                     {
                         switch (riga.Causale1_FlagQtaDisponibile)
                         {
-                            case Segno.Meno:
+                            case Segno.Negativo:
                                 if (riga.LottiScaricoAutomatico || riga.MatricoleScaricoAutomatico)
                                 {
                                     //Generazione dei parametri di ricerca
@@ -241,7 +241,7 @@ namespace Pellarex.Common
                                                     pars.VisualizzaVendibile = true;
                                                     break;
                                                 }
-                                            case TipoControlloDisponibilita.NessunTipo:
+                                            case TipoControlloDisponibilita.Nessuno:
                                             default:
                                                 break;
                                         }
@@ -251,7 +251,7 @@ namespace Pellarex.Common
                                 else if (!Entity.Impostazioni.DettagliMovimentazioneObbligatori)
                                     Entity.AggiungiDettagli(riga);
                                 break;
-                            case Segno.Piu:
+                            case Segno.Positivo:
                                 // An incoming line with no automatic lot or serial loading and
                                 // mandatory details gets no details here. It is left for the user
                                 // to complete.
@@ -262,7 +262,7 @@ namespace Pellarex.Common
                                     Entity.AggiungiDettagli(riga);
                                     break;
                                 }
-                            case Segno.Neutro:
+                            case Segno.Nessuno:
                                 Entity.AggiungiDettagli(riga);
                                 break;
                             default:
@@ -288,7 +288,7 @@ namespace Pellarex.Common
                     AggiornaIdDettagli(riga, aCremaDettagli);
                     if (riga.GestitoDettagli && riga.RigaImportata)
                     {
-                        if (riga.Causale1_FlagQtaDisponibile == (Segno)Enum.Segno.Piu && !riga.Causale1_MovimentoDaDepositoADeposito)
+                        if (riga.Causale1_FlagQtaDisponibile == (Segno)Enum.Segno.Positivo && !riga.Causale1_MovimentoDaDepositoADeposito)
                         {
                             // This applies only to imported, incoming, non-transfer lines. Empty
                             // lot or serial fields on placeholder details receive a preloaded
@@ -319,7 +319,7 @@ namespace Pellarex.Common
                         }
 
                         //AbilitaSovrascritturaDettagli
-                        if (!riga.Causale1_MovimentoDaDepositoADeposito && riga.Causale1_FlagQtaDisponibile == (Segno)Enum.Segno.Piu)
+                        if (!riga.Causale1_MovimentoDaDepositoADeposito && riga.Causale1_FlagQtaDisponibile == (Segno)Enum.Segno.Positivo)
                             RimuoviDettagliParzializzazione(riga);
                     }
 

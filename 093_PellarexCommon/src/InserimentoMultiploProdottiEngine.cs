@@ -196,7 +196,7 @@ namespace Pellarex.Common
         {
             // Details are built only for deposit-to-deposit moves or when availability is not
             // positive. A plain positive load gets none.
-            if (rigaResult.Causale1_MovimentoDaDepositoADeposito || rigaResult.Causale1_FlagQtaDisponibile != Enum.Segno.Postivo)
+            if (rigaResult.Causale1_MovimentoDaDepositoADeposito || rigaResult.Causale1_FlagQtaDisponibile != Enum.Segno.Positivo)
             {
                 DataDB db = DataDBFactory.DBCreate();
                 string sql = string.Format("SELECT TipoRiga, CodArt, CodUnMis, Qta, Disponibile, DisponibileBase, PresuntoDisponibile, PresuntoDisponibileBase, " +
@@ -243,7 +243,7 @@ namespace Pellarex.Common
                 rigaDettaglio.FlagQtaDisponibile = rigaResult.Causale1_FlagQtaDisponibile;
 
                 // On a transfer, the positive side links back to its movement index.
-                if (rigaResult.Causale1_MovimentoDaDepositoADeposito && rigaResult.Causale1_FlagQtaDisponibile == Enum.Segno.Postivo)
+                if (rigaResult.Causale1_MovimentoDaDepositoADeposito && rigaResult.Causale1_FlagQtaDisponibile == Enum.Segno.Positivo)
                 {
                     rigaDettaglio.NrRigaDettaglioFiltrato = 1;
                     rigaDettaglio.NrDettaglioMovimentazioneLink = nrDettaglioMovimentazione;
@@ -253,7 +253,7 @@ namespace Pellarex.Common
             {
                 rigaDettaglio.FlagQtaDisponibile = rigaResult.Causale2_FlagQtaDisponibile;
 
-                if (rigaResult.Causale1_MovimentoDaDepositoADeposito && rigaResult.Causale2_FlagQtaDisponibile == Enum.Segno.Postivo)
+                if (rigaResult.Causale1_MovimentoDaDepositoADeposito && rigaResult.Causale2_FlagQtaDisponibile == Enum.Segno.Positivo)
                 {
                     rigaDettaglio.NrRigaDettaglioFiltrato = 1;
                     rigaDettaglio.NrDettaglioMovimentazioneLink = nrDettaglioMovimentazione;

@@ -54,9 +54,9 @@ namespace Pellarex.Common
                     // Cost decides the sign when non-zero, otherwise revenue: cost -50 gives Meno,
                     // cost 0 with revenue 0 gives Più.
                     if (riga.CostoVB != 0)
-                        riga.SegnoImportoRigaOriginale = riga.CostoVB < 0 ? Segno.Meno : Segno.Più;
+                        riga.SegnoImportoRigaOriginale = riga.CostoVB < 0 ? Segno.Negativo : Segno.Positivo;
                     else
-                        riga.SegnoImportoRigaOriginale = riga.RicavoVB < 0 ? Segno.Meno : Segno.Più;
+                        riga.SegnoImportoRigaOriginale = riga.RicavoVB < 0 ? Segno.Negativo : Segno.Positivo;
 
 
                 }

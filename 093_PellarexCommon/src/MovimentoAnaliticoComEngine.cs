@@ -91,9 +91,9 @@ namespace Pellarex.Common
             foreach (RigaMovimentoAnaliticoComCollegatoEntity riga in Entity.MovimentoAnaliticoCollegato.Righe)
             {
                 if (riga.CostoVB != 0)
-                    riga.SegnoImportoRigaOriginale = riga.CostoVB < 0 ? Segno.Meno : Segno.Più;
+                    riga.SegnoImportoRigaOriginale = riga.CostoVB < 0 ? Segno.Negativo : Segno.Positivo;
                 else
-                    riga.SegnoImportoRigaOriginale = riga.RicavoVB < 0 ? Segno.Meno : Segno.Più;
+                    riga.SegnoImportoRigaOriginale = riga.RicavoVB < 0 ? Segno.Negativo : Segno.Positivo;
             }
             return Entity;
         }

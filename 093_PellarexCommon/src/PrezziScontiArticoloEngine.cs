@@ -238,51 +238,51 @@ namespace Pellarex.Common
                 case 1:
                     // Suppliers take the purchase discounts, while customers and carriers take the
                     // sales discounts.
-                    if (tipoAnagrafica == TipoAnagrafica.Fornitori)
+                    if (tipoAnagrafica == TipoAnagrafica.Fornitore)
                     {
                         prmValore.Value = sconti.ProdottoAcquistoSconto1;
                     }
-                    else if (tipoAnagrafica == TipoAnagrafica.Clienti || tipoAnagrafica == TipoAnagrafica.Vettori)
+                    else if (tipoAnagrafica == TipoAnagrafica.Cliente || tipoAnagrafica == TipoAnagrafica.Vettore)
                     {
                         prmValore.Value = sconti.ProdottoVenditaSconto1;
                     }
                     break;
                 case 2:
-                    if (tipoAnagrafica == TipoAnagrafica.Fornitori)
+                    if (tipoAnagrafica == TipoAnagrafica.Fornitore)
                     {
                         prmValore.Value = sconti.ProdottoAcquistoSconto2;
                     }
-                    else if (tipoAnagrafica == TipoAnagrafica.Clienti || tipoAnagrafica == TipoAnagrafica.Vettori)
+                    else if (tipoAnagrafica == TipoAnagrafica.Cliente || tipoAnagrafica == TipoAnagrafica.Vettore)
                     {
                         prmValore.Value = sconti.ProdottoVenditaSconto2;
                     }
                     break;
                 case 3:
-                    if (tipoAnagrafica == TipoAnagrafica.Fornitori)
+                    if (tipoAnagrafica == TipoAnagrafica.Fornitore)
                     {
                         prmValore.Value = sconti.ProdottoAcquistoSconto3;
                     }
-                    else if (tipoAnagrafica == TipoAnagrafica.Clienti || tipoAnagrafica == TipoAnagrafica.Vettori)
+                    else if (tipoAnagrafica == TipoAnagrafica.Cliente || tipoAnagrafica == TipoAnagrafica.Vettore)
                     {
                         prmValore.Value = sconti.ProdottoVenditaSconto3;
                     }
                     break;
                 case 4:
-                    if (tipoAnagrafica == TipoAnagrafica.Fornitori)
+                    if (tipoAnagrafica == TipoAnagrafica.Fornitore)
                     {
                         prmValore.Value = sconti.ProdottoAcquistoSconto4;
                     }
-                    else if (tipoAnagrafica == TipoAnagrafica.Clienti || tipoAnagrafica == TipoAnagrafica.Vettori)
+                    else if (tipoAnagrafica == TipoAnagrafica.Cliente || tipoAnagrafica == TipoAnagrafica.Vettore)
                     {
                         prmValore.Value = sconti.ProdottoVenditaSconto4;
                     }
                     break;
                 default:
-                    if (tipoAnagrafica == TipoAnagrafica.Fornitori)
+                    if (tipoAnagrafica == TipoAnagrafica.Fornitore)
                     {
                         prmValore.Value = sconti.ProdottoAcquistoScontoAValore;
                     }
-                    else if (tipoAnagrafica == TipoAnagrafica.Clienti || tipoAnagrafica == TipoAnagrafica.Vettori)
+                    else if (tipoAnagrafica == TipoAnagrafica.Cliente || tipoAnagrafica == TipoAnagrafica.Vettore)
                     {
                         prmValore.Value = sconti.ProdottoVenditaScontoAValore;
                     }

@@ -1698,7 +1698,7 @@ namespace Pellarex.Anagrafiche
                 {
                     Predicate = delegate (RigaDatiPerDeposito a)
                     {
-                        return a.TipoApprovigionamento != TipoApprovvigionamentoSottoscorta.NoApprovigionamento && a.ScortaMin <= 0;
+                        return a.TipoApprovigionamento != TipoApprovvigionamentoSottoscorta.NonRiordinare && a.ScortaMin <= 0;
                     },
 
                     Message = delegate (RigaDatiPerDeposito row, string pos)
@@ -1713,7 +1713,7 @@ namespace Pellarex.Anagrafiche
                 {
                     Predicate = delegate (RigaDatiPerDeposito a)
                     {
-                        return a.TipoApprovigionamento != TipoApprovvigionamentoSottoscorta.NoApprovigionamento && a.ScortaMin < 0;
+                        return a.TipoApprovigionamento != TipoApprovvigionamentoSottoscorta.NonRiordinare && a.ScortaMin < 0;
                     },
 
                     Message = delegate (RigaDatiPerDeposito row, string pos)
@@ -1926,12 +1926,12 @@ namespace Pellarex.Anagrafiche
             // error either way.
             if (ControlloSottoScortaObbligatorio)
             {
-                if (DatiProduzione.TipoApprovvigionamentoSottoscorta != TipoApprovvigionamentoSottoscorta.NoApprovigionamento && DatiProduzione.ScortaMinimaSottoscorta <= 0)
+                if (DatiProduzione.TipoApprovvigionamentoSottoscorta != TipoApprovvigionamentoSottoscorta.NonRiordinare && DatiProduzione.ScortaMinimaSottoscorta <= 0)
                 {
                     messageList.Add(new MessageItem("Impostare la Scorta Minima per il reintegro del Sottoscorta", -1, "ScortaMinimaSottoscorta", MessageType.Error));
                 }
             }
-            else if (DatiProduzione.TipoApprovvigionamentoSottoscorta != TipoApprovvigionamentoSottoscorta.NoApprovigionamento && DatiProduzione.ScortaMinimaSottoscorta < 0)
+            else if (DatiProduzione.TipoApprovvigionamentoSottoscorta != TipoApprovvigionamentoSottoscorta.NonRiordinare && DatiProduzione.ScortaMinimaSottoscorta < 0)
             {
                 messageList.Add(new MessageItem("Impostare la Scorta Minima per il reintegro del Sottoscorta", -1, "ScortaMinimaSottoscorta", MessageType.Error));
             }

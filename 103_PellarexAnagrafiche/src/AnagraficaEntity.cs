@@ -694,7 +694,7 @@ namespace Pellarex.Anagrafiche
 
             // Copying a lead keeps this record's own IdAnagrafica, so the lead's code is never
             // carried over.
-            if (anagraficaSelezionata.TipoAnagrafica == TipoAnagrafica.Leads)
+            if (anagraficaSelezionata.TipoAnagrafica == TipoAnagrafica.Lead)
             {
                 proprietaDaIgnorare.Add("IdAnagrafica");
             }
@@ -702,7 +702,7 @@ namespace Pellarex.Anagrafiche
             // If either the source or this record is a lead, the result is flagged as being
             // inserted and dirty. These assignments come after the copy, so they are the final
             // state regardless of what the copy's setters did.
-            if (anagraficaSelezionata.TipoAnagrafica == TipoAnagrafica.Leads || this.TipoAnagrafica == TipoAnagrafica.Leads)
+            if (anagraficaSelezionata.TipoAnagrafica == TipoAnagrafica.Lead || this.TipoAnagrafica == TipoAnagrafica.Lead)
             {
                 this.EntityState = CardEntityState.Inserting;
                 this.State = Pellarex.EstroAF.EntityState.Dirty;

@@ -39,7 +39,7 @@ namespace Pellarex.Anagrafiche
             // Any other card type gets only the base import.
             switch (anagraficaSelezionata.TipoAnagrafica)
             {
-                case TipoAnagrafica.Clienti:
+                case TipoAnagrafica.Cliente:
                     // If the cast fails, the extra data and contacts are skipped silently.
                     var cli = anagraficaSelezionata as AnagraficaClientiEntity;
                     if (cli != null)
@@ -60,7 +60,7 @@ namespace Pellarex.Anagrafiche
                         }
                     }
                     break;
-                case TipoAnagrafica.Fornitori:
+                case TipoAnagrafica.Fornitore:
                     var fornitore = anagraficaSelezionata as AnagraficaFornitoriEntity;
                     if (fornitore != null)
                     {
@@ -76,7 +76,7 @@ namespace Pellarex.Anagrafiche
                     };
                     break;
                 // Agents and carriers bring only AltriDati, with no contacts.
-                case TipoAnagrafica.Agenti:
+                case TipoAnagrafica.Agente:
                     var agente = anagraficaSelezionata as AnagraficaAgentiEntity;
                     if (agente != null)
                     {
@@ -84,7 +84,7 @@ namespace Pellarex.Anagrafiche
                         AltriDati.State = EntityState.Modify;
                     }
                     break;
-                case TipoAnagrafica.Vettori:
+                case TipoAnagrafica.Vettore:
                     var vettore = anagraficaSelezionata as AnagraficaVettoriEntity;
                     if (vettore != null)
                     {
@@ -104,7 +104,7 @@ namespace Pellarex.Anagrafiche
         {
             get
             {
-                return TipoAnagrafica.Leads;
+                return TipoAnagrafica.Lead;
             }
         }
 

@@ -54,7 +54,7 @@ namespace Pellarex.Anagrafiche
 						AltriDati.State = EntityState.New;
 					}
 					break;
-				case TipoAnagrafica.Leadds:
+				case TipoAnagrafica.Lead:
 					if (anagraficaSelezionata is AnagraficaLeadsEntity leads)
 					{
 						EntityMapper.Copy(leads.AltriDati, AltriDati);

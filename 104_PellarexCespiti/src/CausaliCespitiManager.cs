@@ -57,7 +57,7 @@ namespace Pellarex.Cespiti
                     }
                     else
                     {
-                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "CostoStorico").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Zero);
+                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "CostoStorico").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Nessuno);
                     }
                     break;
                 case "QuantitaAcquisizione":
@@ -70,8 +70,8 @@ namespace Pellarex.Cespiti
                     }
                     else
                     {
-                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "CostoStorico").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Zero);
-                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "Qta").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Zero);
+                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "CostoStorico").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Nessuno);
+                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "Qta").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Nessuno);
                     }
                     break;
                 case "Rivalutazioni":
@@ -81,7 +81,7 @@ namespace Pellarex.Cespiti
                     }
                     else
                     {
-                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "CostoStorico").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Zero);
+                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "CostoStorico").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Nessuno);
                     }
                     break;
                 case "Svalutazioni":
@@ -93,7 +93,7 @@ namespace Pellarex.Cespiti
                     }
                     else
                     {
-                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "CostoStorico").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Zero);
+                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "CostoStorico").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Nessuno);
                     }
                     break;
                 case "AmmodernamentoTrasformazione":
@@ -103,7 +103,7 @@ namespace Pellarex.Cespiti
                     }
                     else
                     {
-                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "CostoStorico").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Zero);
+                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "CostoStorico").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Nessuno);
                     }
                     break;
                 default:
@@ -130,8 +130,8 @@ namespace Pellarex.Cespiti
                     }
                     else
                     {
-                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "CostoStorico").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Zero);
-                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "Qta").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Zero);
+                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "CostoStorico").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Nessuno);
+                        Entity.OperazioniCausali.FirstOrDefault(a => a.ValoreDaAggiornare == "Qta").TipoAzione = Entity.ConvertiAzione(Pellarex.Enum.Segno.Nessuno);
                     }
                 }
                 if (op.ValoreDaAggiornare == "Qta")

@@ -339,7 +339,7 @@ namespace Pellarex.Cespiti
                     // to the fiscal one; an invalid causale leaves it as it is.
                     var causale = AlbeTorCommon.GetCausaleCespite(mServerCommand.AlbeTor, currRiga.Causale);
 
-                    if (causale.IsValid && causale.AzioneQuotaPersa != Segno.Piu)
+                    if (causale.IsValid && causale.AzioneQuotaPersa != Segno.Positivo)
                     {
                         currRiga.ValoreCivilistico = currRiga.ValoreFiscale;
                         break;
@@ -353,8 +353,8 @@ namespace Pellarex.Cespiti
 
                     // A row is a disposal or purchase row when the causale's sign for that
                     // quantity is Piu; the edit rules and the serial action read these flags.
-                    currRiga.RigaDismissione = causaleC.AzioneQuotaDismessa== Segno.Piu;
-                    currRiga.RigaAcquisto = causaleC.AzioneQtaAcquisto == Segno.Piu;                   
+                    currRiga.RigaDismissione = causaleC.AzioneQuotaDismessa== Segno.Positivo;
+                    currRiga.RigaAcquisto = causaleC.AzioneQtaAcquisto == Segno.Positivo;                   
                     currRiga.DescrizioneCausale = causaleC.Descrizione;
 
                     break;

@@ -570,7 +570,7 @@ namespace Pellarex.Listini
 
         private string LeggiIndirizzoAnagrafica(TipoAnagrafica tipoAnagrafica, int idAnangrafica)
         {
-            if (tipoAnagrafica == TipoAnagrafica.Leads)
+            if (tipoAnagrafica == TipoAnagrafica.Lead)
             {
                 AnagraficaLeads anagraficaLeads = AlbeTorCommon.GetAnagraficaLeads(AlbeTor, idAnangrafica);
                 return anagraficaLeads.Indirizzo + " " + anagraficaLeads.Citta;

@@ -42,11 +42,11 @@ namespace Pellarex.Listini
 
                 // The label follows TipoAnagrafica. Any type other than Supplier or Customer adds
                 // no line.
-                if (Entity.TipoAnagrafica == TipoAnagrafica.Supplier)
+                if (Entity.TipoAnagrafica == TipoAnagrafica.Fornitore)
                 {
                     listHeaderSelection.Add(new TextItem("Fornitore: {0}", -1, anagrafica.RagioneSociale));
                 }
-                if (Entity.TipoAnagrafica == TipoAnagrafica.Customer)
+                if (Entity.TipoAnagrafica == TipoAnagrafica.Cliente)
                 {
                     listHeaderSelection.Add(new TextItem("Cliente: {0}", -1, anagrafica.RagioneSociale));
                 }

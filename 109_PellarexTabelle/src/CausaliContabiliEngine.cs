@@ -135,7 +135,7 @@ namespace Pellarex.Tabelle
 			}
 			else
 			{
-				Entity.SegnoIVA = Segno.Nullo;
+				Entity.SegnoIVA = Segno.Nessuno;
 			}
 		}
 

@@ -131,7 +131,7 @@ namespace Pellarex.Tabelle
 
             // For groups and sub-accounts the same case is only informational, and the message
             // points the user to the master.
-            if (Entity.TipoConto == TipoConto.Gruppo||Entity.TipoConto == TipoConto.Sottoconto)
+            if (Entity.TipoConto == TipoConto.Gruppo||Entity.TipoConto == TipoConto.Normale)
             {
                 if (Entity.Natura == NaturaConto.Economico && Entity.SezioneBilancio == SezioneBilancio.DipendeDalSaldo)
                 {

@@ -175,9 +175,9 @@ namespace Pellarex.Tabelle
 
         private void Update_Modified(DataDB db)
         {
-            // Only TipoConto.Conto propagates. The LIKE includes the account itself, so "01"
+            // Only TipoConto.Normale propagates. The LIKE includes the account itself, so "01"
             // updates "01" and every code starting with "01".
-            if(Entity.TipoConto == TipoConto.Conto)
+            if(Entity.TipoConto == TipoConto.Normale)
             {
                 DataParameters dpr = new DataParameters();
                 dpr.Add(new DataParameter("@conto", DataType.Char, Entity.Conto + "%"));

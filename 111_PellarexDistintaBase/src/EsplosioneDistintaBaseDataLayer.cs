@@ -638,11 +638,11 @@ namespace Pellarex.DistintaBase
                             parameterResult.Quantita = Decimal.Round(righe.Quantita, precisioneQ);
                             parameterResult.Descrizione = righe.Descrizione;
                             ((RigaDocumentoVenditeParamEntity)parameterResult).Causale1 = "";
-                            ((RigaDocumentoVenditeParamEntity)parameterResult).Causale1_FlagQtaDisponibile = Segno.Positiva;
+                            ((RigaDocumentoVenditeParamEntity)parameterResult).Causale1_FlagQtaDisponibile = Segno.Positivo;
                             ((RigaDocumentoVenditeParamEntity)parameterResult).Causale1_MovimentoAValore = false;
                             ((RigaDocumentoVenditeParamEntity)parameterResult).Causale1_MovimentoDaDepositoADeposito = false;
                             ((RigaDocumentoVenditeParamEntity)parameterResult).Causale2 = "";
-                            ((RigaDocumentoVenditeParamEntity)parameterResult).Causale2_FlagQtaDisponibile = Segno.Positiva;
+                            ((RigaDocumentoVenditeParamEntity)parameterResult).Causale2_FlagQtaDisponibile = Segno.Positivo;
                             ((RigaDocumentoVenditeParamEntity)parameterResult).Causale2_MovimentoDaDepositoADeposito = false;
                             ((RigaDocumentoVenditeParamEntity)parameterResult).Deposito1 = righe.Deposito;
                             ((RigaDocumentoVenditeParamEntity)parameterResult).Deposito2 = "";
@@ -728,11 +728,11 @@ namespace Pellarex.DistintaBase
 
                             parameterResult.Descrizione = righe.Descrizione;
                             ((RigaDocumentoAcquistiParamEntity)parameterResult).Causale1 = "";
-                            ((RigaDocumentoAcquistiParamEntity)parameterResult).Causale1_FlagQtaDisponibile = Segno.Positiva;
+                            ((RigaDocumentoAcquistiParamEntity)parameterResult).Causale1_FlagQtaDisponibile = Segno.Positivo;
                             ((RigaDocumentoAcquistiParamEntity)parameterResult).Causale1_MovimentoAValore = false;
                             ((RigaDocumentoAcquistiParamEntity)parameterResult).Causale1_MovimentoDaDepositoADeposito = false;
                             ((RigaDocumentoAcquistiParamEntity)parameterResult).Causale2 = "";
-                            ((RigaDocumentoAcquistiParamEntity)parameterResult).Causale2_FlagQtaDisponibile = Segno.Positiva;
+                            ((RigaDocumentoAcquistiParamEntity)parameterResult).Causale2_FlagQtaDisponibile = Segno.Positivo;
                             ((RigaDocumentoAcquistiParamEntity)parameterResult).Causale2_MovimentoDaDepositoADeposito = false;
                             ((RigaDocumentoAcquistiParamEntity)parameterResult).Deposito1 = righe.Deposito;
                             ((RigaDocumentoAcquistiParamEntity)parameterResult).Deposito2 = "";
@@ -816,11 +816,11 @@ namespace Pellarex.DistintaBase
                             }
                             parameterResult.Descrizione = righe.Descrizione;
                             ((RigaMovimentoParamEntity)parameterResult).Causale1 = "";
-                            ((RigaMovimentoParamEntity)parameterResult).Causale1_FlagQtaDisponibile = Segno.Positiva;
+                            ((RigaMovimentoParamEntity)parameterResult).Causale1_FlagQtaDisponibile = Segno.Positivo;
                             ((RigaMovimentoParamEntity)parameterResult).Causale1_MovimentoAValore = false;
                             ((RigaMovimentoParamEntity)parameterResult).Causale1_MovimentoDaDepositoADeposito = false;
                             ((RigaMovimentoParamEntity)parameterResult).Causale2 = "";
-                            ((RigaMovimentoParamEntity)parameterResult).Causale2_FlagQtaDisponibile = Segno.Positiva;
+                            ((RigaMovimentoParamEntity)parameterResult).Causale2_FlagQtaDisponibile = Segno.Positivo;
                             ((RigaMovimentoParamEntity)parameterResult).Causale2_MovimentoDaDepositoADeposito = false;
                             ((RigaMovimentoParamEntity)parameterResult).Deposito1 = righe.Deposito;
                             ((RigaMovimentoParamEntity)parameterResult).Deposito2 = "";

@@ -289,7 +289,7 @@ namespace Pellarex.Trasporti
             if ((this.mSource == TipologiaDocumento.DDTInterno && (this.mDestination == TipologiaDocumento.BollaUscitaInterna || this.mDestination == TipologiaDocumento.CaricoSuPostazioneInterna))
                 || (this.mSource == TipologiaDocumento.DDTEmesso && (this.mDestination == TipologiaDocumento.FatturaEmessa || this.mDestination == TipologiaDocumento.NDCliente)))
             {
-                lRigaDettaglioMovimentazioneEntity.FlagQtaDisponibile = Segno.Invariato;
+                lRigaDettaglioMovimentazioneEntity.FlagQtaDisponibile = Segno.Nessuno;
             }
             dettaglioMovimentazione.Add(lRigaDettaglioMovimentazioneEntity);
         }

@@ -45,7 +45,7 @@ namespace Pellarex.Analitica
             listaCompleta.ForEach(a => a.Selezionato = true);
 
             // Only Conto-type accounts with no CodiceRipartoCdc are offered.
-            foreach (var conto in tuttiConti.Where(a => a.TipoContoContabile == TipoConto.Conto && string.IsNullOrWhiteSpace(a.CodiceRipartoCdc)))
+            foreach (var conto in tuttiConti.Where(a => a.TipoContoContabile == TipoConto.Normale && string.IsNullOrWhiteSpace(a.CodiceRipartoCdc)))
             {
                 if (righeGiaAbbinate.FirstOrDefault(a => a.CodConto == conto.Conto) == null)
                 {

@@ -144,7 +144,7 @@ namespace Pellarex.Analitica
             StringBuilder query = new();
             DataParameters parameters = Entity.GetDataParameters("Refresh");
 
-            parameters.Add(new DataParameter("@TipoContoSottoconto", DataType.Int32, TipoConto.Sottoconto));
+            parameters.Add(new DataParameter("@TipoContoSottoconto", DataType.Int32, TipoConto.Normale));
 
             query.Append("SELECT PDC.CodConto, PDC.Descrizione, PDC.TipoConto, PDC.Natura, PDC.SezioneBilancio, ");
             query.Append("MovAnaCdc = ISNULL(APDC.MovAnaCdc, 0), ");

@@ -65,7 +65,7 @@ namespace Pellarex.Consolidati
                 else
                 {
                     //Attribuisco le proprietà standard ISC
-                    contoAggregato.ImpostaDatiMastro(NaturaContoAggregato.NonDefinita, SezioneBilancioAggregato.Nessuna, CalcolaLivello(codConto, CurrentUserContext.MaskContoConsolidato(UserContext.Current)));
+                    contoAggregato.ImpostaDatiMastro(NaturaContoAggregato.Nessuna, SezioneBilancioAggregato.Nessuna, CalcolaLivello(codConto, CurrentUserContext.MaskContoConsolidato(UserContext.Current)));
                 }
             }
 

@@ -33,7 +33,7 @@ namespace Pellarex.Importatore
             
             // Documents whose StatoChiusura is NonValido are excluded, and every other closing
             // state remains selectable.
-            parametri.Add(new DataParameter("@StatoChiusura", DataType.Numerator, StatoChiusuraDocumento.NonValido));
+            parametri.Add(new DataParameter("@StatoChiusura", DataType.Numerator, StatoChiusuraDocumento.Chiuso));
             sqlQueryRigheWhereClause.Append("AND StatoChiusura <> @StatoChiusura ");
 
             //Filtro solo elementi righe emesse
@@ -147,7 +147,7 @@ namespace Pellarex.Importatore
 
             // This is the same closing-state rule as the lines-only query, so heads and lines are
             // selected from the same documents.
-            parametri.Add(new DataParameter("@StatoChiusura", DataType.Numerator, StatoChiusuraDocumento.NonValido));
+            parametri.Add(new DataParameter("@StatoChiusura", DataType.Numerator, StatoChiusuraDocumento.Chiuso));
             sqlQueryTestaWhereClause.Append("AND StatoChiusura <> @StatoChiusura ");
 
             //Filtro solo elementi righe emesse

@@ -119,7 +119,7 @@ namespace Pellarex.Importatore
                 RigaDettaglioMovimentazioneBase dettaglioMovimentazioneBase = Enumerable.First<RigaDettaglioMovimentazioneBase>(Enumerable.Where<RigaDettaglioMovimentazioneBase>((IEnumerable<RigaDettaglioMovimentazioneBase>)dettaglioMovimentazione, (Func<RigaDettaglioMovimentazioneBase, bool>)(a => a.IdDocumento == riga.IdDocumento && a.IdRiga == riga.IdRiga && a.NrDettaglio != riga.NrDettaglio && a.NrDettaglioMovimentazione == riga.NrDettaglioMovimentazioneLink)));
                 if (dettaglioMovimentazioneBase != null)
                 {
-                    dettaglioMovimentazioneBase.FlagQtaDisponibile = Segno.InDisponibilita;
+                    dettaglioMovimentazioneBase.FlagQtaDisponibile = Segno.Positivo;
                     dettaglioMovimentazioneBase.NrDettaglioMovimentazioneLink = riga.NrDettaglioMovimentazione;
                     dettaglioMovimentazioneBase.NrDettaglioMovOriginale = riga.NrDettaglioMovimentazione;
                     dettaglioMovimentazioneBase.NrRigaDettaglioFiltrato = riga.NrDettaglioMovimentazione;

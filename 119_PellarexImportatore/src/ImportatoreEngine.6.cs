@@ -253,7 +253,7 @@ namespace Pellarex.Importatore
             if (LicenseHelper.IsEnabled(ModuliGestionali.Qualita) && riga.IdClasseCollaudo != 0)
             {
                 ClasseCollaudi cdq = AlbeTorGestioneQualita.GetClasseCollaudo(AlbeTor, riga.IdClasseCollaudo);
-                if (cdq.IsValid && riga.Causale1_FlagQtaDisponibile == Segno.PositivoInEntrata)
+                if (cdq.IsValid && riga.Causale1_FlagQtaDisponibile == Segno.Positivo)
                 {
                     if (cdq.RigheCicliCollaudo.Any(a => a.ControlloIngresso))
                     {
@@ -285,7 +285,7 @@ namespace Pellarex.Importatore
                     if (riga.IdClasseCollaudo != 0)
                     {
                         ClasseCollaudi cdq = AlbeTorGestioneQualita.GetClasseCollaudo(AlbeTor, riga.IdClasseCollaudo);
-                        if (cdq.IsValid && riga.Causale1_FlagQtaDisponibile == Segno.PositivoInEntrata)
+                        if (cdq.IsValid && riga.Causale1_FlagQtaDisponibile == Segno.Positivo)
                         {
                             if (cdq.RigheCicliCollaudo.Any(a => a.ControlloIngresso))
                             {

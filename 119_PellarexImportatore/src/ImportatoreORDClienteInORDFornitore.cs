@@ -85,7 +85,7 @@ namespace Pellarex.Importatore
             StringBuilder rsqlWhere = resultSqlQuery[2];
 
             // Stato Chiusura
-            parametriValoriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Concluso));
+            parametriValoriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
             // Concluded documents are excluded, and only issued and registered ones are kept.
             rsqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
             rsqlWhere.Append("AND Emesso = 1 AND Registrato = 1 ");
@@ -170,7 +170,7 @@ namespace Pellarex.Importatore
             }
 
             // Stato Chiusura
-            parametriValoriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Concluso));
+            parametriValoriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
             rsqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
 
             // Data Evasione Documento in Testata

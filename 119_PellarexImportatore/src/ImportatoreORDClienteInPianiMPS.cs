@@ -93,7 +93,7 @@ namespace Pellarex.Importatore
             StringBuilder rsqlWhere = resultSqlQuery[2];
 
             // Stato Chiusura
-            parametriValoriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Concluso));
+            parametriValoriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
             // Every fragment begins with AND, so the builder from ComponiSQLTeste must already end
             // inside an open WHERE clause. Concluded documents are excluded, and only issued and
             // registered ones are kept.
@@ -174,7 +174,7 @@ namespace Pellarex.Importatore
             }
 
             // Stato Chiusura
-            parametriValoriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Concluso));
+            parametriValoriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
             rsqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
 
             // Data Evasione Documento in Testata

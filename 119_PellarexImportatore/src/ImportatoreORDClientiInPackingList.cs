@@ -44,7 +44,7 @@ namespace Pellarex.Importatore
 
             // Fully delivered orders are excluded. A null StatoChiusura makes the <> test unknown
             // in SQL, so such rows are dropped too.
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Evaso));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
 
             sqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
 
@@ -223,7 +223,7 @@ namespace Pellarex.Importatore
 
             StringBuilder sqlWhere = list[2];
 
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Evaso));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
 
             sqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
 

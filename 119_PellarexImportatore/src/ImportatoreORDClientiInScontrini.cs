@@ -43,7 +43,7 @@ namespace Pellarex.Importatore
             StringBuilder sqlWhere = list[2];
 
             // Fully delivered orders are excluded. A null StatoChiusura fails the <> test as well.
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Evaso));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
 
             sqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
 
@@ -202,7 +202,7 @@ namespace Pellarex.Importatore
 
             StringBuilder sqlWhere = list[2];
 
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Evaso));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
 
             sqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
 

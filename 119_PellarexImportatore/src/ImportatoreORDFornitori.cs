@@ -29,7 +29,7 @@ namespace Pellarex.Importatore
             StringBuilder sbSqlWhere = sqlList[(int)ImportatoreDataLayerBase.SqlComponentType.SqlWhere];
 
             // Rows with a NULL StatoChiusura also fail the <> test and are dropped.
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Completo));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Chiuso));
             sbSqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
 
             // Documento emesso e registrato
@@ -76,7 +76,7 @@ namespace Pellarex.Importatore
 
             StringBuilder sbSqlWhere = sqlList[(int)ImportatoreDataLayerBase.SqlComponentType.SqlWhere];
 
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Completo));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Chiuso));
             sbSqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");
 
             // Documento emesso e registrato

@@ -56,7 +56,7 @@ namespace Pellarex.Importatore
             }
             // This filter is always applied. Leads selects lead records, otherwise customer
             // records, so the two are never mixed.
-            parametriWhere.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Leads : TipoAnagrafica.Cliente));
+            parametriWhere.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Lead : TipoAnagrafica.Cliente));
             where.Append("AND T.TipoAnagrafica =  @TipoAnagrafica ");
 
             where.Append("ORDER BY T.DataDocumento DESC, T.NumeroDocumento DESC, R.NrRiga ASC ");
@@ -128,7 +128,7 @@ namespace Pellarex.Importatore
                 parametriWhere.Add(new DataParameter("@DataValidita", DataType.DateTime, DateTime.Now));
                 where.Append("AND ISNULL(O.DataFineVal,'2100-01-01') >= @DataValidita ");
             }
-            parametriWhere.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Leads : TipoAnagrafica.Cliente));
+            parametriWhere.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Lead : TipoAnagrafica.Cliente));
             where.Append("AND T.TipoAnagrafica =  @TipoAnagrafica ");
 
             where.Append("ORDER BY DataDocumento DESC, NumeroDocumento DESC");

@@ -47,7 +47,7 @@ namespace Pellarex.Importatore
 
             // Only the forced plafond closure is left out here. Quotes in any other closure state
             // still appear.
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.ChiusuraForzataPlafond));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
             where.Append("AND StatoChiusura <> @StatoChiusura ");
 
             if (!String.IsNullOrWhiteSpace(Entity.Numerazione))
@@ -131,7 +131,7 @@ namespace Pellarex.Importatore
                 where.Append($"OR StatoAutorizzazione = {(short)StatoAutorizzazione.AttesaAutorizzazione}) ");
             }
 
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.ChiusuraForzataPlafond));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
             where.Append("AND StatoChiusura <> @StatoChiusura ");
 
             if (!String.IsNullOrWhiteSpace(Entity.Numerazione))

@@ -62,7 +62,7 @@ namespace Pellarex.Importatore
 			queries = ComponiSQLTeste(tempTableRigheDocumento, ref parameters);
 			StringBuilder mainSqlStringBuilder = queries[2];
 			// Documents in the forced fully-ordered closing state are excluded.
-			parameters.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.ForzatoOrdinatoTotale));
+			parameters.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
 			mainSqlStringBuilder.Append("AND StatoChiusura <> @StatoChiusura ");
 			parameters.Add(new DataParameter("@Priorita", DataType.Int, Entity.Priorita));
 			// A null priority counts as 0. Only documents at or above the requested priority pass.
@@ -99,7 +99,7 @@ namespace Pellarex.Importatore
 
 			// This filter is always applied: prospects when Leads is set, ordinary registry
 			// entries otherwise.
-			parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Prospect : TipoAnagrafica.Ordinaria));
+			parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Lead : TipoAnagrafica.Ordinaria));
 			mainSqlStringBuilder.Append("AND T.TipoAnagrafica =  @TipoAnagrafica ");
 
 			// Highest priority first, then the latest documents.
@@ -124,7 +124,7 @@ namespace Pellarex.Importatore
 				parameters.Add(new DataParameter("@StatoOrdine", DataType.Int, Entity.StatoOrdine));
 				sqlQuery.Append("AND T.StatoOrdine = @StatoOrdine ");
 			}
-			parameters.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.ForzatoOrdinatoTotale));
+			parameters.Add(new DataParameter("@StatoChiusura", DataType.Int, StatoChiusuraDocumento.Chiuso));
 			sqlQuery.Append("AND StatoChiusura <> @StatoChiusura ");
 			// Applied only to a non-null date. The effective date is DataPresConsegna, falling
 			// back to DataPresConsegnaRichiesta, and lines with neither date are kept.
@@ -150,7 +150,7 @@ namespace Pellarex.Importatore
 				}     
 			}
 
-			parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Prospect : TipoAnagrafica.Ordinaria));
+			parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Lead : TipoAnagrafica.Ordinaria));
 			sqlQuery.Append("AND T.TipoAnagrafica =  @TipoAnagrafica ");
 
 			// Within a priority, the earliest delivery comes first, then document order and row

@@ -22,7 +22,7 @@ namespace Pellarex.Importatore
 
             StringBuilder sbSqlWhere = sqlList[(int) ImportatoreDataLayerBase.SqlComponentType.SqlWhere];
 
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Completo));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Chiuso));
             // DaFatturare false is the opposite of the invoice importer, which selects true, so an
             // order is offered to only one of the two.
             parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, false));
@@ -90,7 +90,7 @@ namespace Pellarex.Importatore
 
             StringBuilder sbSqlWhere = sqlList[(int) ImportatoreDataLayerBase.SqlComponentType.SqlWhere];
 
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Completo));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Chiuso));
             parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, false));
 
             sbSqlWhere.Append("AND StatoChiusura <> @StatoChiusura ");

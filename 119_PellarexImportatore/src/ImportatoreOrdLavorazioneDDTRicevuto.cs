@@ -21,7 +21,7 @@ namespace Pellarex.Importatore
 
             StringBuilder sbSqlWhere = sqlList[(int) ImportatoreDataLayerBase.SqlComponentType.SqlWhere];
 
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Completo));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Chiuso));
             parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, false));
             parametriWhere.Add(new DataParameter("@TipoRiga", DataType.Int, Enum.TipoRigaDocumento.Lavorazioni));
 
@@ -88,7 +88,7 @@ namespace Pellarex.Importatore
 
             StringBuilder sbSqlWhere = sqlList[(int) ImportatoreDataLayerBase.SqlComponentType.SqlWhere];
 
-            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Completo));
+            parametriWhere.Add(new DataParameter("@StatoChiusura", DataType.Int, Enum.StatoChiusuraDocumento.Chiuso));
             parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, false));
             parametriWhere.Add(new DataParameter("@TipoRiga", DataType.Int, Enum.TipoRigaDocumento.Lavorazioni));
 

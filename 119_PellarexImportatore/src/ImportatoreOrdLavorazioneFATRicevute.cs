@@ -24,7 +24,7 @@ namespace Pellarex.Importatore
             parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, true));
             // StatoFatturazione is compared with the Completo value of the closure enum. A NULL
             // StatoFatturazione also fails the <> test and drops the order.
-            parametriWhere.Add(new DataParameter("@StatoFatturazione", DataType.Int, Enum.StatoChiusuraDocumento.Completo));
+            parametriWhere.Add(new DataParameter("@StatoFatturazione", DataType.Int, Enum.StatoChiusuraDocumento.Chiuso));
 
             sbSqlWhere.Append("AND Registrato = 1 AND DaFatturare = @DaFatturare AND StatoFatturazione <> @StatoFatturazione ");
 
@@ -86,7 +86,7 @@ namespace Pellarex.Importatore
             StringBuilder sbSqlWhere = sqlList[(int) ImportatoreDataLayerBase.SqlComponentType.SqlWhere];
 
             parametriWhere.Add(new DataParameter("@DaFatturare", DataType.Boolean, true));
-            parametriWhere.Add(new DataParameter("@StatoFatturazione", DataType.Int, Enum.StatoChiusuraDocumento.Completo));
+            parametriWhere.Add(new DataParameter("@StatoFatturazione", DataType.Int, Enum.StatoChiusuraDocumento.Chiuso));
 
             sbSqlWhere.Append("AND Registrato = 1 AND DaFatturare = @DaFatturare AND StatoFatturazione <> @StatoFatturazione ");
 

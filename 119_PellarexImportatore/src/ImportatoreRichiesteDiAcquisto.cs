@@ -38,7 +38,7 @@ namespace Pellarex.Importatore
 
             // The closing state goes into the SQL text as the short value of the enum constant.
             // The line query passes the same check as a parameter. Both exclude CHIUSO.
-            buffWhere[2].Append("AND StatoChiusura <> " + (short)Enum.StatoChiusuraDocumento.CHIUSO + " ");
+            buffWhere[2].Append("AND StatoChiusura <> " + (short)Enum.StatoChiusuraDocumento.Chiuso + " ");
             buffWhere[2].Append("AND Emesso = 1 ");
 
             if (!string.IsNullOrWhiteSpace(this.Entity.Numerazione))
@@ -111,7 +111,7 @@ namespace Pellarex.Importatore
             buffWhere = this.ComponiSQLRighe(tempTableRigheDocumento, ref dataParameters);
 
             //mostro solo le righe che non sono complete
-            dataParameters.Add(new EstroAF.DataParameter("@StatoChiusura", EstroAF.DataType.Integer, Enum.StatoChiusuraDocumento.CHIUSO));
+            dataParameters.Add(new EstroAF.DataParameter("@StatoChiusura", EstroAF.DataType.Integer, Enum.StatoChiusuraDocumento.Chiuso));
             buffWhere[2].Append("AND StatoChiusura <> @StatoChiusura ");
 
             // aggiungo il filtro di emesso per bypassare la problematica unique index di Sql Server che genera 

@@ -36,7 +36,7 @@ namespace Pellarex.Importatore
 
             buffWhere = this.ComponiSQLTeste(tempTableRigheDocumento, ref dataParameters);
 
-            buffWhere[2].Append("AND StatoChiusura <> " + (short)Enum.StatoChiusuraDocumento.CHIUSO + " ");
+            buffWhere[2].Append("AND StatoChiusura <> " + (short)Enum.StatoChiusuraDocumento.Chiuso + " ");
             buffWhere[2].Append("AND Emesso = 1 ");
 
             // The authorization filter applies only when the order approval module is licensed;
@@ -94,7 +94,7 @@ namespace Pellarex.Importatore
             buffWhere = this.ComponiSQLRighe(tempTableRigheDocumento, ref dataParameters);
 
             //mostro solo le righe che non sono complete
-            dataParameters.Add(new EstroAF.DataParameter("@StatoChiusura", EstroAF.DataType.Integer, Enum.StatoChiusuraDocumento.CHIUSO));
+            dataParameters.Add(new EstroAF.DataParameter("@StatoChiusura", EstroAF.DataType.Integer, Enum.StatoChiusuraDocumento.Chiuso));
             buffWhere[2].Append("AND StatoChiusura <> @StatoChiusura ");
             // TipoRiga 2 lines are kept only when TIPORIGAPARCELLA is not 4 or 5; other row types
             // always pass. A TipoRiga 2 line with a null TIPORIGAPARCELLA makes NOT IN unknown, so

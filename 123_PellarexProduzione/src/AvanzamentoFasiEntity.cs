@@ -751,7 +751,7 @@ namespace Pellarex.Produzione
                 Deposito1_UbicazioniFacoltative = Deposito_UbicazioniFacoltative,
                 Causale2 = "",
                 Causale2_MovimentoDaDepositoADeposito = false,
-                Causale2_FlagQtaDisponibile = Segno.Nullo,
+                Causale2_FlagQtaDisponibile = Segno.Nessuno,
                 Deposito2 = "",
                 Deposito2_GestisceUbicazioni = false,
                 Deposito2_NumeroCoordinate = 0,

@@ -1484,7 +1484,7 @@ namespace Pellarex.Produzione
             parametri.Causale1 = rigaC.Causale1;
             // The first causal's flag is always set to PositivoGiacenza here, whatever the morphed
             // row carries. The second causal's flag is taken from the row as it is.
-            parametri.Causale1_FlagQtaDisponibile = Pellarex.Enum.Segno.PositivoGiacenza;
+            parametri.Causale1_FlagQtaDisponibile = Pellarex.Enum.Segno.Positivo;
 
             parametri.Deposito1 = rigaC.Deposito1;
             parametri.Deposito1_GestisceUbicazioni = rigaC.Deposito1_GestisceUbicazioni;
@@ -1578,7 +1578,7 @@ namespace Pellarex.Produzione
             // Only the first side of the movement gets settings in this overload. No second causal
             // or second deposit is assigned.
             parametri.Causale1_MovimentoDaDepositoADeposito = false;
-            parametri.Causale1_FlagQtaDisponibile = Pellarex.Enum.Segno.PositivoGiacenza;
+            parametri.Causale1_FlagQtaDisponibile = Pellarex.Enum.Segno.Positivo;
 
             // The load deposit is the entity-wide DepositoCaricoPF, not a deposit from the
             // selection row. Every finished-product row built here goes to the same deposit.

@@ -264,13 +264,13 @@ namespace Pellarex.Produzione
                     // detail number is set.
                     rowValidationDettagliTesta.Add(new RowValidationDettagli<RigaDocumentoDettagliata>
                     {
-                        Predicate = a => a.GestitoLotti == true && a.NrDettaglioMovimentazione == default(decimal) && !a.DaFatturare && !a.LottiCaricoAutomatico && a.Causale1_FlagQtaDisponibile == Segno.Scarico,
+                        Predicate = a => a.GestitoLotti == true && a.NrDettaglioMovimentazione == default(decimal) && !a.DaFatturare && !a.LottiCaricoAutomatico && a.Causale1_FlagQtaDisponibile == Segno.Negativo,
                         Message = (row) => new MessageItem("Impostare sul Prodotto Finito i dettagli", -1, MessageType.Error)
                     });
 
                     rowValidationDettagliTesta.Add(new RowValidationDettagli<RigaDocumentoDettagliata>
                     {
-                        Predicate = a => a.GestitoMatricole == true && a.NrDettaglioMovimentazione == default(decimal) && !a.DaFatturare && !a.MatricoleCaricoAutomatico && a.Causale1_FlagQtaDisponibile == Segno.Scarico,
+                        Predicate = a => a.GestitoMatricole == true && a.NrDettaglioMovimentazione == default(decimal) && !a.DaFatturare && !a.MatricoleCaricoAutomatico && a.Causale1_FlagQtaDisponibile == Segno.Negativo,
                         Message = (row) => new MessageItem("Impostare sul Prodotto Finito i dettagli", -1, MessageType.Error)
                     });
 
@@ -278,13 +278,13 @@ namespace Pellarex.Produzione
                     // NrDettaglio 0 or 1, and Deposito2 otherwise.
                     rowValidationDettagliTesta.Add(new RowValidationDettagli<RigaDocumentoDettagliata>
                     {
-                        Predicate = a => a.GestitoLotti == true && a.NrDettaglioMovimentazione != default(decimal) && !a.DaFatturare && !a.LottiCaricoAutomatico && a.IdLotto == default(int) && string.IsNullOrWhiteSpace(a.Lotto) && a.Causale1_FlagQtaDisponibile == Segno.Scarico,
+                        Predicate = a => a.GestitoLotti == true && a.NrDettaglioMovimentazione != default(decimal) && !a.DaFatturare && !a.LottiCaricoAutomatico && a.IdLotto == default(int) && string.IsNullOrWhiteSpace(a.Lotto) && a.Causale1_FlagQtaDisponibile == Segno.Negativo,
                         Message = (row) => new MessageItem("Impostare sul Prodotto Finito il lotto dell'articolo {0} relativo al dettaglio {1} nel deposito {2}", -1, MessageType.Error, row.Articolo, row.NrDettaglioMovimentazione == default(int) ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
                     });
 
                     rowValidationDettagliTesta.Add(new RowValidationDettagli<RigaDocumentoDettagliata>
                     {
-                        Predicate = a => a.GestitoMatricole == true && a.NrDettaglioMovimentazione != default(decimal) && !a.DaFatturare && !a.MatricoleCaricoAutomatico && a.IdMatricola == default(int) && string.IsNullOrWhiteSpace(a.Matricola) && a.Causale1_FlagQtaDisponibile == Segno.Scarico,
+                        Predicate = a => a.GestitoMatricole == true && a.NrDettaglioMovimentazione != default(decimal) && !a.DaFatturare && !a.MatricoleCaricoAutomatico && a.IdMatricola == default(int) && string.IsNullOrWhiteSpace(a.Matricola) && a.Causale1_FlagQtaDisponibile == Segno.Negativo,
                         Message = (row) => new MessageItem("Impostare sul Prodotto Finito la matricola dell'articolo {0} relativo al dettaglio {1} nel deposito {2}", -1, MessageType.Error, row.Articolo, row.NrDettaglioMovimentazione == default(int) ? 1.ToString() : row.NrDettaglioMovimentazione.ToString(), row.NrDettaglio == 1 || row.NrDettaglio == 0 ? row.Deposito1 : row.Deposito2)
                     });
 

@@ -47,7 +47,7 @@ namespace Pellarex.Produzione
 				parametriDettagli.Causale2 = "";
 				// Only side 1 is used, so every side 2 field is cleared.
 				parametriDettagli.Causale2_MovimentoDaDepositoADeposito = false;
-				parametriDettagli.Causale2_FlagQtaDisponibile = Segno.Nullo;
+				parametriDettagli.Causale2_FlagQtaDisponibile = Segno.Nessuno;
 				parametriDettagli.Deposito2 = "";
 				parametriDettagli.Deposito2_GestisceUbicazioni = false;
 				parametriDettagli.Deposito2_NumeroCoordinate = 0;
@@ -102,7 +102,7 @@ namespace Pellarex.Produzione
 				//su deposito testa di ordine produzione solo Deposito1 e Deposito1_GestisceUbicazioni sono popolate
 				Causale2 = "",
 				Causale2_MovimentoDaDepositoADeposito = false,
-				Causale2_FlagQtaDisponibile = Segno.Nullo,
+				Causale2_FlagQtaDisponibile = Segno.Nessuno,
 				Deposito2 = "",
 				Deposito2_GestisceUbicazioni = false,
 				Deposito2_NumeroCoordinate = 0,
@@ -174,7 +174,7 @@ namespace Pellarex.Produzione
 				//Tutto vuoto
 				Causale2 = "",
 				Causale2_MovimentoDaDepositoADeposito = false,
-				Causale2_FlagQtaDisponibile = Segno.Nullo,
+				Causale2_FlagQtaDisponibile = Segno.Nessuno,
 				Deposito2 = "",
 				Deposito2_GestisceUbicazioni = false,
 				Deposito2_NumeroCoordinate = 0,

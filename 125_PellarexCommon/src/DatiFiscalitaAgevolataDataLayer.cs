@@ -34,7 +34,7 @@ namespace Pellarex.Common
         public DatiFiscalitaAgevolata CalcolaDatiFiscalitaAgevolata(ParametriGenerazioneBlackList parametri)
         {
             DatiFiscalitaAgevolata datiFiscalita = new DatiFiscalitaAgevolata();
-            Pellarex.Enum.Segno segnoIva = Pellarex.Enum.Segno.NonDefinito;
+            Pellarex.Enum.Segno segnoIva = Pellarex.Enum.Segno.Nessuno;
             CausaliContabili causale = null;
 
             // Recupero i dati minimi obbligatori
@@ -46,7 +46,7 @@ namespace Pellarex.Common
             datiFiscalita.IdFiscalita = -1;
 
 
-            if (parametri.SegnoIVA == Pellarex.Enum.Segno.NonDefinito)
+            if (parametri.SegnoIVA == Pellarex.Enum.Segno.Nessuno)
             {
                 causale = AlbeTorCommon.GetCausaliContabili(AlbeTor, parametri.CodCausale);
                 segnoIva = causale.SegnoIVA;
@@ -56,7 +56,7 @@ namespace Pellarex.Common
                 segnoIva = parametri.SegnoIVA;
             }
 
-            if (segnoIva == Pellarex.Enum.Segno.Dare) // Nota di variazione
+            if (segnoIva == Pellarex.Enum.Segno.Positivo) // Nota di variazione
             {
                 datiFiscalita.ImportoNoteVariazione = parametri.RigheDocumento.Sum(a => a.ImponibileVB);
                 datiFiscalita.ImpostaNoteVariazione = parametri.RigheDocumento.Sum(a => a.ImpostaVB);

@@ -405,7 +405,7 @@ namespace Pellarex.Common
                                         // own causale sign differs from the header sign. Without a
                                         // CausaleContabile the register counts as Normale and the
                                         // VAT sign as NonDefinito.
-                                        riga.Importo = UtilityGestionale.AggiustaSegnoImporto(riga.SezioneBilancio, riga.Importo, riga.Saldo, parametri.CausaleContabile != null ? parametri.CausaleContabile.TipoRegistro : TipoRegistro.Normale, parametri.CausaleContabile != null ? parametri.CausaleContabile.SegnoIVA : Segno.NonDefinito, parametri.MovimentoAnaliticoCom.Testa.TipoRipartizione);
+                                        riga.Importo = UtilityGestionale.AggiustaSegnoImporto(riga.SezioneBilancio, riga.Importo, riga.Saldo, parametri.CausaleContabile != null ? parametri.CausaleContabile.TipoRegistro : TipoRegistro.Normale, parametri.CausaleContabile != null ? parametri.CausaleContabile.SegnoIVA : Segno.Nessuno, parametri.MovimentoAnaliticoCom.Testa.TipoRipartizione);
                                         this.AggiustaSegnoDaCausaleRiga(parametri, riga);
                                         totaleImporto += riga.Importo;
                                     }
@@ -464,7 +464,7 @@ namespace Pellarex.Common
                     {
                         // Rows whose causale sign is still NonDefinito get it resolved here; rows
                         // that already carry a sign keep it.
-                        foreach (ParametriDefaultRigaPerCom riga in parametri.DefaultRighe.Where(r => r.SegnoCausaleAnaliticaRiga == Segno.NonDefinito))
+                        foreach (ParametriDefaultRigaPerCom riga in parametri.DefaultRighe.Where(r => r.SegnoCausaleAnaliticaRiga == Segno.Nessuno))
                         {
                             SetSegnoCausaleAnaliticaRiga(riga);
                         }

@@ -172,7 +172,7 @@ namespace Pellarex.Common
                 case Enum.TipoDefaultContoAnaliticoManLav.CentroDiLavoro:
                     if (!string.IsNullOrWhiteSpace(centroDiLavoro))
                     {
-                        contoAnalitico = GetContoAnalitico(centroDiLavoro, Enum.TipoConsuntivazioneProduzione.CentroDiLavoro, tipoMovimentoAnalitico, tipoRiparto);
+                        contoAnalitico = GetContoAnalitico(centroDiLavoro, Enum.TipoConsuntivazioneProduzione.Centri, tipoMovimentoAnalitico, tipoRiparto);
                     }
                     break;
                 case Enum.TipoDefaultContoAnaliticoManLav.CategoriaLav:
@@ -199,7 +199,7 @@ namespace Pellarex.Common
                 case Enum.TipoDefaultContoAnaliticoManLav.Lavorazione:
                     if (!string.IsNullOrWhiteSpace(codLav))
                     {
-                        contoAnalitico = GetContoAnalitico(codLav, Enum.TipoConsuntivazioneProduzione.Lavorazione, tipoMovimentoAnalitico, tipoRiparto);
+                        contoAnalitico = GetContoAnalitico(codLav, Enum.TipoConsuntivazioneProduzione.Fasi, tipoMovimentoAnalitico, tipoRiparto);
                     }
                     break;
                 case Enum.TipoDefaultContoAnaliticoManLav.MacchinarioOPersonale:
@@ -207,17 +207,17 @@ namespace Pellarex.Common
                     // code is given.
                     if (!string.IsNullOrWhiteSpace(macchinario))
                     {
-                        contoAnalitico = GetContoAnalitico(macchinario, Enum.TipoConsuntivazioneProduzione.Macchinario, tipoRiparto);
+                        contoAnalitico = GetContoAnalitico(macchinario, Enum.TipoConsuntivazioneProduzione.Macchinari, tipoRiparto);
                     }
                     else if (!string.IsNullOrWhiteSpace(personale))
                     {
-                        contoAnalitico = GetContoAnalitico(personale, Enum.TipoConsuntivazioneProduzione.Personale, tipoRiparto);
+                        contoAnalitico = GetContoAnalitico(personale, Enum.TipoConsuntivazioneProduzione.Operai, tipoRiparto);
                     }
                     break;
                 case Enum.TipoDefaultContoAnaliticoManLav.Ruolo:
                     if (!string.IsNullOrWhiteSpace(ruolo))
                     {
-                        contoAnalitico = GetContoAnalitico(ruolo, Enum.TipoConsuntivazioneProduzione.Ruolo, tipoRiparto);
+                        contoAnalitico = GetContoAnalitico(ruolo, Enum.TipoConsuntivazioneProduzione.Ruoli, tipoRiparto);
                     }
                     break;
             }

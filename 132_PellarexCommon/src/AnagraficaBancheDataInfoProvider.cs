@@ -60,7 +60,7 @@ namespace Pellarex.Common
 					// below, but this query does not use it.
 					commandText = @"SELECT Abi, Cab, Descrizione FROM STDBancheDitta WHERE IdBanca = @idBanca AND IdBanca = @idBanca";
 					break;
-				case TipoAnagrafica.Clienti:
+				case TipoAnagrafica.Cliente:
 
 					// With IdBanca 0, the first bank of the customer is returned. IdBanca is
 					// selected so the caller learns which bank that was.
@@ -75,7 +75,7 @@ namespace Pellarex.Common
                                 LEFT JOIN STDNazioni ON STDBancheClienti.CodNazione = STDNazioni.CodNazione 
                                 WHERE IdAnagrafica = @idAnagrafica";
 					break;
-				case TipoAnagrafica.Fornitori:
+				case TipoAnagrafica.Fornitore:
 
 					// Suppliers follow the same rule as customers: an explicit IdBanca selects
 					// that bank, 0 takes the first one found.

@@ -42,7 +42,7 @@ namespace Pellarex.Common
     {
       StringBuilder sb = new StringBuilder("");
 
-      TipoBilancioConto tipoConti = TipoBilancioConto.Qualsiasi;
+      TipoBilancioConto tipoConti = TipoBilancioConto.Generale;
       TipoAnagraficaClienteFornitoreLeads tipoCliFor = TipoAnagraficaClienteFornitoreLeads.Qualsiasi;
 
       // Both filters are optional; when a parameter is missing, its Qualsiasi default adds no
@@ -61,7 +61,7 @@ namespace Pellarex.Common
       // Only rows with MovCont = 1 are ever returned, and every later condition is appended with
       // AND after this one.
       sb.Append("WHERE MovCont = 1 ");
-      if (tipoConti != TipoBilancioConto.Qualsiasi)
+      if (tipoConti != TipoBilancioConto.Generale)
       {
       //cambio il WHERE
         if (tipoConti == TipoBilancioConto.Economico)

@@ -159,11 +159,11 @@ namespace Pellarex.Common
                 // not match on them.
                 switch (mParametri.TipoAnagrafica)
                 {
-                    case TipoAnagrafica.Clienti:
-                    case TipoAnagrafica.Prospect:
+                    case TipoAnagrafica.Cliente:
+                    case TipoAnagrafica.Lead:
                         mCategoriaScontoProdotto = ((ProdottiOperativi) mProdottiOperativi).CategoriaScontoArticoloCliente;
                         break;
-                    case TipoAnagrafica.Fornitori:
+                    case TipoAnagrafica.Fornitore:
                         if (mParametri.TipoRiga != TipoRigaDocumento.Cespiti && mParametri.TipoRiga != TipoRigaDocumento.Costi)
                         {
                             mCategoriaScontoProdotto = ((ProdottiOperativi) mProdottiOperativi).CategoriaScontoArticoloFornitore;
@@ -306,7 +306,7 @@ namespace Pellarex.Common
                     // factor.
                     if (mParametri.TipoRiga == TipoRigaDocumento.Lavorazioni)
                     {
-                        if (mParametri.TipoAnagrafica == TipoAnagrafica.Fornitori)
+                        if (mParametri.TipoAnagrafica == TipoAnagrafica.Fornitore)
                         {
                             if (mParametri.UnitaMisura != ((ProdottiOperativi) mProdottiOperativi).UnitaMisuraAcquisto)
                             {
@@ -338,7 +338,7 @@ namespace Pellarex.Common
                     }
                     else if (mParametri.TipoRiga != TipoRigaDocumento.Cespiti)
                     {
-                        if (mParametri.TipoAnagrafica == TipoAnagrafica.Fornitori)
+                        if (mParametri.TipoAnagrafica == TipoAnagrafica.Fornitore)
                         {
                             if (((ProdottiOperativi)mProdottiOperativi).CostoAcquisto != 0)
                             {
@@ -389,7 +389,7 @@ namespace Pellarex.Common
                         || (mEntityInstance.TipoScontoLavorazioneSelezionato == TipoScontoLavorazione.NessunaImpostazione
                             && mParametri.TipoRiga == TipoRigaDocumento.Lavorazioni))
                     {
-                        if (mParametri.TipoAnagrafica == TipoAnagrafica.Fornitori)
+                        if (mParametri.TipoAnagrafica == TipoAnagrafica.Fornitore)
                         {
                             // A product discount is taken when the first percentage or the amount
                             // discount is non-zero. Discounts 2 to 4 alone do not count.
@@ -560,18 +560,18 @@ namespace Pellarex.Common
         {
             // Only clients and suppliers have a holder discount. Other holder types get zero
             // detail values.
-            if (mParametri.TipoAnagrafica == TipoAnagrafica.Clienti || mParametri.TipoAnagrafica == TipoAnagrafica.Fornitori)
+            if (mParametri.TipoAnagrafica == TipoAnagrafica.Cliente || mParametri.TipoAnagrafica == TipoAnagrafica.Fornitore)
             {
                 StringBuilder sql = new StringBuilder();
                 DataDB db = DataDBFactory.DBCreate();
                 DataParameter par = new DataParameter("@IDAnagrafica", DataType.Int, mParametri.IdAnagrafica);
 
                 sql.Append("SELECT PercSconto1, PercSconto2, PercSconto3, PercSconto4, ScontoAValore ");
-                if (mParametri.TipoAnagrafica == TipoAnagrafica.Fornitori)
+                if (mParametri.TipoAnagrafica == TipoAnagrafica.Fornitore)
                 {
                     sql.Append("FROM STDAnagraficaFornitori ");
                 }
-                else if (mParametri.TipoAnagrafica == TipoAnagrafica.Clienti)
+                else if (mParametri.TipoAnagrafica == TipoAnagrafica.Cliente)
                 {
                     sql.Append("FROM STDAnagraficaClienti ");
                 }
@@ -985,7 +985,7 @@ namespace Pellarex.Common
             {
                 // Prospects have no transaction history, so an empty instance is used instead of a
                 // lookup.
-                if (mParametri.TipoAnagrafica == TipoAnagrafica.Prospect)
+                if (mParametri.TipoAnagrafica == TipoAnagrafica.Lead)
                 {
                     mProdottiClientiFornitori = new ProdottiClientiFornitori();
                 }
@@ -1357,7 +1357,7 @@ namespace Pellarex.Common
             {
                 if (mParametri.TipoRiga != TipoRigaDocumento.Cespiti && mParametri.TipoRiga != TipoRigaDocumento.Costi)
                 {
-                    mCategoriaScontoProdotto = mParametri.TipoAnagrafica == TipoAnagrafica.Fornitori ? ((ProdottiOperativi) mProdottiOperativi).CategoriaScontoArticoloFornitore : ((ProdottiOperativi) mProdottiOperativi).CategoriaScontoArticoloCliente;
+                    mCategoriaScontoProdotto = mParametri.TipoAnagrafica == TipoAnagrafica.Fornitore ? ((ProdottiOperativi) mProdottiOperativi).CategoriaScontoArticoloFornitore : ((ProdottiOperativi) mProdottiOperativi).CategoriaScontoArticoloCliente;
                 }
                 else
                 {
@@ -1513,7 +1513,7 @@ namespace Pellarex.Common
             mEntityInstance.RagioneSocialeFornitoreAcquisto = AlbeTorCommon.GetAnagrafica(AlbeTor, mEntityInstance.IdFornitoreAcquisto).RagioneSociale;
             // The supplier's list is searched without a promotion (id 0), using the supplier
             // chosen above and the list it may have set.
-            DataRow rigaListinoAcquisto = mListinoDataLayer.DeterminaListino(mParametri.Prodotto, mEntityInstance.IdListinoAcquisto, mEntityInstance.TipoListinoAcquisto, TipoAnagrafica.Fornitori, mEntityInstance.IdFornitoreAcquisto, mParametri.DataListino, mParametri.UnitaMisura, mParametri.Quantita, mParametri.ValoreUnitarioIvato, mParametri.Divisa, 0, mFattoreConversione);
+            DataRow rigaListinoAcquisto = mListinoDataLayer.DeterminaListino(mParametri.Prodotto, mEntityInstance.IdListinoAcquisto, mEntityInstance.TipoListinoAcquisto, TipoAnagrafica.Fornitore, mEntityInstance.IdFornitoreAcquisto, mParametri.DataListino, mParametri.UnitaMisura, mParametri.Quantita, mParametri.ValoreUnitarioIvato, mParametri.Divisa, 0, mFattoreConversione);
 
             decimal prezzo = 0;
             decimal ricarico = 0;
@@ -1607,7 +1607,7 @@ namespace Pellarex.Common
 
             parameters.Add(new DataParameter("@DataRiferimento", DataType.DateTime, mParametri.DataListino));
             // Leads are looked up as prospects whatever TipoAnagrafica says.
-            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, mParametri.Leads ? TipoAnagrafica.Prospect : mParametri.TipoAnagrafica));
+            parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, mParametri.Leads ? TipoAnagrafica.Lead : mParametri.TipoAnagrafica));
             parameters.Add(new DataParameter("@IdAnagrafica", DataType.Int, mParametri.IdAnagrafica));
             parameters.Add(new DataParameter("@CodCatAnagrafica", DataType.Char, mParametri.Categoria));
             parameters.Add(new DataParameter("@CodArea", DataType.Char, mArea));

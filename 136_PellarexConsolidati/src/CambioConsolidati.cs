@@ -109,7 +109,7 @@ namespace Pellarex.Consolidati
 
             // Only ContoEconomico selects the economic rate. Every other nature uses the
             // patrimonial one.
-            if(naturaConto == Enum.NaturaContoAggregato.ContoEconomico)
+            if(naturaConto == Enum.NaturaContoAggregato.Economico)
             {
                 cambioCorrente = mCambioCorrenteEconomico;
             }
@@ -139,7 +139,7 @@ namespace Pellarex.Consolidati
         {
             decimal cambioCorrente = mCambioCorrentePatrimoniale;
 
-            if (naturaConto == Enum.NaturaContoAggregato.ContoEconomico)
+            if (naturaConto == Enum.NaturaContoAggregato.Economico)
             {
                 cambioCorrente = mCambioCorrenteEconomico;
             }
@@ -164,7 +164,7 @@ namespace Pellarex.Consolidati
         {
             decimal cambioCorrente = mCambioCorrentePatrimoniale;
 
-            if (naturaConto == Enum.NaturaContoAggregato.ContoEconomico)
+            if (naturaConto == Enum.NaturaContoAggregato.Economico)
             {
                 cambioCorrente = mCambioCorrenteEconomico;
             }

@@ -45,7 +45,7 @@ namespace Pellarex.Consolidati
             // Aggregazione is the type exempt from the parent check, so a new account starts
             // without needing a parent.
             TipoConto = TipologiaContoAggregato.Aggregazione;
-            Natura = NaturaContoAggregato.Economica;
+            Natura = NaturaContoAggregato.Economico;
             SezioneBilancio = SezioneBilancioAggregato.Conto;
         }
 

@@ -2777,14 +2777,14 @@ namespace Pellarex.Scadenziario
         }
 
         /// <summary>
-        /// With Segno.Uscita the closing's Avere minus Dare is added when the result exceeds the
+        /// With Segno.Negativo the closing's Avere minus Dare is added when the result exceeds the
         /// invoice amount and subtracted otherwise, then made absolute. Example: invoice Avere
         /// 1000, nothing closed, payment Dare 400: 0 + (-400) is not above 1000, so 0 - (-400) =
         /// 400 and the balance is 600.
         /// </summary>
         private static void SetImportoChiusuraFatturaFornitore(RigaScadenza rigaChiusura, RigaScadenza rigaEstratto)
         {
-            if (rigaEstratto.SegnoChiusura == Segno.Uscita)
+            if (rigaEstratto.SegnoChiusura == Segno.Negativo)
             {
                 if ((rigaEstratto.ImportoChiusura + (rigaChiusura.ImportoAvere - rigaChiusura.ImportoDare)) > rigaEstratto.ImportoAvere)
                 {
@@ -2825,7 +2825,7 @@ namespace Pellarex.Scadenziario
         /// </summary>
         private static void SetImportoChiusuraNotaDiCreditoFornitore(RigaScadenza rigaChiusura, RigaScadenza rigaEstratto)
         {
-            if (rigaEstratto.SegnoChiusura == Segno.Uscita)
+            if (rigaEstratto.SegnoChiusura == Segno.Negativo)
             {
                 if ((rigaEstratto.ImportoChiusura - (rigaChiusura.ImportoAvere - rigaChiusura.ImportoDare)) < rigaEstratto.ImportoDare)
                 {
@@ -2873,7 +2873,7 @@ namespace Pellarex.Scadenziario
 
         private static void SetImportoChiusuraFatturaFornitoreVB(RigaScadenza rigaChiusura, RigaScadenza rigaEstratto)
         {
-            if (rigaEstratto.SegnoChiusura == Segno.Uscita)
+            if (rigaEstratto.SegnoChiusura == Segno.Negativo)
             {
                 if ((rigaEstratto.ImportoChiusuraVB + (rigaChiusura.ImportoAvereVB - rigaChiusura.ImportoDareVB)) > rigaEstratto.ImportoAvereVB)
                 {
@@ -2910,7 +2910,7 @@ namespace Pellarex.Scadenziario
 
         private static void SetImportoChiusuraNotaDiCreditoFornitoreVB(RigaScadenza rigaChiusura, RigaScadenza rigaEstratto)
         {
-            if (rigaEstratto.SegnoChiusura == Segno.Uscita)
+            if (rigaEstratto.SegnoChiusura == Segno.Negativo)
             {
                 if ((rigaEstratto.ImportoChiusuraVB - (rigaChiusura.ImportoAvereVB - rigaChiusura.ImportoDareVB)) < rigaEstratto.ImportoDareVB)
                 {
@@ -2985,7 +2985,7 @@ namespace Pellarex.Scadenziario
 
         private static void SetImportoRitenuteNotaDiCreditoPercipiente(RigaScadenza rigaChiusura, RigaScadenza rigaEstratto)
         {
-            if (rigaEstratto.SegnoChiusura == Segno.Uscita)
+            if (rigaEstratto.SegnoChiusura == Segno.Negativo)
             {
                 if ((rigaEstratto.ImportoChiusura - (rigaChiusura.ImportoAvere - rigaChiusura.ImportoDare)) < rigaEstratto.ImportoDare)
                 {
@@ -3011,7 +3011,7 @@ namespace Pellarex.Scadenziario
 
         private static void SetImportoRitenuteFatturaPercipiente(RigaScadenza rigaChiusura, RigaScadenza rigaEstratto)
         {
-            if (rigaEstratto.SegnoChiusura == Segno.Uscita)
+            if (rigaEstratto.SegnoChiusura == Segno.Negativo)
             {
                 if ((rigaEstratto.ImportoChiusura + (rigaChiusura.ImportoAvere - rigaChiusura.ImportoDare)) > rigaEstratto.ImportoAvere)
                 {
@@ -3122,7 +3122,7 @@ namespace Pellarex.Scadenziario
 
         private static void SetImportoChiusuraNoProvvFatturaFornitore(RigaScadenza rigaChiusura, RigaScadenza rigaEstratto)
         {
-            if (rigaEstratto.SegnoChiusura == Segno.Uscita)
+            if (rigaEstratto.SegnoChiusura == Segno.Negativo)
             {
                 if ((rigaEstratto.ImportoChiusuraNoProvv + (rigaChiusura.ImportoAvere - rigaChiusura.ImportoDare)) > rigaEstratto.ImportoAvere)
                 {
@@ -3158,7 +3158,7 @@ namespace Pellarex.Scadenziario
 
         private static void SetImportoChiusuraNoProvvNotaDiCreditoFornitore(RigaScadenza rigaChiusura, RigaScadenza rigaEstratto)
         {
-            if (rigaEstratto.SegnoChiusura == Segno.Uscita)
+            if (rigaEstratto.SegnoChiusura == Segno.Negativo)
             {
                 if ((rigaEstratto.ImportoChiusuraNoProvv - (rigaChiusura.ImportoAvere - rigaChiusura.ImportoDare)) < rigaEstratto.ImportoDare)
                 {
@@ -3206,7 +3206,7 @@ namespace Pellarex.Scadenziario
 
         private static void SetImportoChiusuraNoProvvFatturaFornitoreVB(RigaScadenza rigaChiusura, RigaScadenza rigaEstratto)
         {
-            if (rigaEstratto.SegnoChiusura == Segno.Uscita)
+            if (rigaEstratto.SegnoChiusura == Segno.Negativo)
             {
                 if ((rigaEstratto.ImportoChiusuraNoProvvVB + (rigaChiusura.ImportoAvereVB - rigaChiusura.ImportoDareVB)) > rigaEstratto.ImportoAvereVB)
                 {
@@ -3242,7 +3242,7 @@ namespace Pellarex.Scadenziario
 
         private static void SetImportoChiusuraNoProvvNotaDiCreditoFornitoreVB(RigaScadenza rigaChiusura, RigaScadenza rigaEstratto)
         {
-            if (rigaEstratto.SegnoChiusura == Segno.Uscita)
+            if (rigaEstratto.SegnoChiusura == Segno.Negativo)
             {
                 if ((rigaEstratto.ImportoChiusuraNoProvvVB - (rigaChiusura.ImportoAvereVB - rigaChiusura.ImportoDareVB)) < rigaEstratto.ImportoDareVB)
                 {

@@ -475,7 +475,7 @@ namespace Pellarex.Distinte
 			{
 				riga.IdBanca = anagraficaFornitore.IdBancaCliente;
 				riga.Descrizione = AlbeTorCommon.GetAnagraficaBanche(mServerCommand.AlbeTor,
-					TipoAnagrafica.Fornitori, riga.IdAnagrafica, riga.IdBanca).Descrizione;
+					TipoAnagrafica.Fornitore, riga.IdAnagrafica, riga.IdBanca).Descrizione;
 			}
 		}
 

@@ -290,7 +290,7 @@ namespace Pellarex.Distinte
                 // An id of 0 means no client bank, so ABI and CAB are blanked.
                 if (riga.IdBancaCliente != 0)
                 {
-                    AnagraficaBanche banca = AlbeTorCommon.GetAnagraficaBanche(mServerCommand.AlbeTor, TipoAnagrafica.cliente,
+                    AnagraficaBanche banca = AlbeTorCommon.GetAnagraficaBanche(mServerCommand.AlbeTor, TipoAnagrafica.Cliente,
                          riga.IdAnagrafica, riga.IdBancaCliente);
 
                     riga.Abi = banca.Abi;

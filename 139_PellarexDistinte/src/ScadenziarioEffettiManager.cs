@@ -99,14 +99,14 @@ namespace Pellarex.Distinte
             if (this.Entity.Emesso && !this.Entity.DaEmettere)
             {
                 this.ControlliStato.ReadonlyValues.Remove(StatoEffetto.Effetto);
-                this.ControlliStato.ReadonlyValues.Remove(StatoEffetto.EffettoInsoluto);
+                this.ControlliStato.ReadonlyValues.Remove(StatoEffetto.Insoluto);
                 this.ControlliStato.ReadonlyValues.Remove(StatoEffetto.EffettoProtestato);
                 this.ControlliStato.ReadonlyValues.Remove(StatoEffetto.PagatoInContanti);
             }
             else
             {
                 this.ControlliStato.ReadonlyValues.Add(StatoEffetto.Effetto);
-                this.ControlliStato.ReadonlyValues.Add(StatoEffetto.EffettoInsoluto);
+                this.ControlliStato.ReadonlyValues.Add(StatoEffetto.Insoluto);
                 this.ControlliStato.ReadonlyValues.Add(StatoEffetto.EffettoProtestato);
                 this.ControlliStato.ReadonlyValues.Add(StatoEffetto.PagatoInContanti);
             }

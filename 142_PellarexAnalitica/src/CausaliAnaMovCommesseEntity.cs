@@ -26,7 +26,7 @@ namespace Pellarex.Analitica
 		{
 			// Assigned through the setter so that new reasons start on the DARE side. Without
 			// this, the field would hold the enum's zero member.
-			this.SegnoPrecompilazione = Enum.Segno.DARE;
+			this.SegnoPrecompilazione = Enum.Segno.Positivo;
 		}
 
 		protected override void OnIsValid(MessageList messageList)

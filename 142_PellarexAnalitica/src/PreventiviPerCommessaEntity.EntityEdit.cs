@@ -34,7 +34,7 @@ namespace Pellarex.Analitica
 						case TipoAnagrafica.Cliente:
 							messageList.Add(new MessageItem("Il cliente è un dato obbligatorio", -1, "IdAnagrafica", MessageType.Error));
 							break;
-						case TipoAnagrafica.Leads:
+						case TipoAnagrafica.Lead:
 							messageList.Add(new MessageItem("Il leads è un dato obbligatorio", -1, "IdAnagrafica", MessageType.Error));
 							break;
 					}

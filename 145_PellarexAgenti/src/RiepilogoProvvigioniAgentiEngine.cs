@@ -55,7 +55,7 @@ namespace Pellarex.Agenti
                     // Direct cast: when PerTipoDocumento is CLIENTE the entity must be a
                     // RiepilogoProvvigioniClienteEntity, otherwise an InvalidCastException is
                     // thrown.
-                    if (Entity.PerTipoDocumento == PerTipo.CLIENTE)
+                    if (Entity.PerTipoDocumento == PerTipo.Cliente)
                     {
                         RiepilogoProvvigioniClienteEntity cli = (RiepilogoProvvigioniClienteEntity)Entity;
                         paramsReport.Add(new DataParameter("StampareArticolo", DataType.Logical, cli.DettaglioArticoli));

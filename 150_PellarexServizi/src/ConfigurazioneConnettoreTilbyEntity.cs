@@ -63,7 +63,7 @@ namespace Pellarex.Servizi
             {
                 Predicate = a => a.TipoSincronizzazione != Enum.TipoSincronizzazioneConnettoreTilby.Nessuno
                 && a.Enabled == true
-                && a.Frequency == Enum.FrequenzaConnettoreTilby.Nessuna,
+                && a.Frequency == Enum.FrequenzaConnettoreTilby.Nessuno,
                 Message = (row, pos) => new MessageItem("Riga: {0} - Impostare la Frequenza.", -1, "RigheSincronizzazione", MessageType.Warning, pos)
             });
 

@@ -144,7 +144,7 @@ namespace Pellarex.Servizi
             base.OnIsValid(messageList);
             // Only TipoAnagrafica is checked. The ids and dates may stay unset, and a start date
             // later than the end date is not reported.
-            if (TipoAnagrafica == TipoAnagrafica.Undefined)
+            if (TipoAnagrafica == TipoAnagrafica.Nessuno)
             {
                 messageList.Add(new MessageItem("Impostare il tipo angrafica", -1, nameof(TipoAnagrafica), MessageType.Error));
             }

@@ -143,7 +143,7 @@ namespace Pellarex.Servizi
             {
                 messageList.Add(new MessageItem("Impostare l'anno", -1, nameof(Anno), MessageType.Error));
             }
-            if (TipoAnagrafica == TipoAnagrafica.Undefined)
+            if (TipoAnagrafica == TipoAnagrafica.Nessuno)
             {
                 messageList.Add(new MessageItem("Impostare il tipo angrafica", -1, nameof(TipoAnagrafica), MessageType.Error));
             }

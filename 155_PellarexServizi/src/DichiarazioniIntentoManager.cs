@@ -169,7 +169,7 @@ namespace Pellarex.Servizi
 			{
 				switch (Entity.TipoAnagrafica)
 				{
-					case TipoAnagrafica.Clienti:
+					case TipoAnagrafica.Cliente:
 						// The pattern was set just above, so the append branch is the one that
 						// runs; the else branch only matters if that assignment goes.
 						if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
@@ -184,7 +184,7 @@ namespace Pellarex.Servizi
 						arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.GreaterEqualThan, Entity.DataRegistrazione));
 						arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.Date, Operator.Matches, null));
 						break;
-					case TipoAnagrafica.Fornitori:
+					case TipoAnagrafica.Fornitore:
 						if (!string.IsNullOrWhiteSpace(arg.Filters.ForceWherePattern))
 						{
 							arg.Filters.ForceWherePattern += " AND (FineValidita OR FineValiditaNulla)";
@@ -360,7 +360,7 @@ namespace Pellarex.Servizi
             switch (action)
             {
                 case "GenerazioneDichiarazioni":
-                    return Entity.TipoAnagrafica == TipoAnagrafica.Fornitori;
+                    return Entity.TipoAnagrafica == TipoAnagrafica.Fornitore;
                 case "SbloccaDefinitivo":
                     if (Entity.EntityState == CardEntityState.Modify)
                         return Entity.Definitiva;
@@ -412,11 +412,11 @@ namespace Pellarex.Servizi
 					Controparte.IsReadOnly = true;
 					Controparte.ViewName = "AnagraficaClienti";
 					break;
-				case Enum.TipoAnagrafica.Fornitori:
+				case Enum.TipoAnagrafica.Fornitore:
 					Controparte.ViewName = "AnagraficaFornitori";
 					Controparte.IsReadOnly = false;
 					break;
-				case Enum.TipoAnagrafica.Clienti:
+				case Enum.TipoAnagrafica.Cliente:
 					Controparte.ViewName = "AnagraficaClienti";
 					Controparte.IsReadOnly = false;
 					break;

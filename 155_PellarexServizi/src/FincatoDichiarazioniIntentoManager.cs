@@ -34,7 +34,7 @@ namespace Pellarex.Servizi {
         private void ImpostaViewNameControparte() {
             // NONE locks the lookup; types not listed leave it unchanged.
             switch (Entity.TipoAnagrafica) {
-                case Pellarex.Enum.TipoAnagrafica.NONE:
+                case Pellarex.Enum.TipoAnagrafica.Nessuno:
                     Controparte.IsReadOnly = true;
                     Controparte.ViewName = "AnagraficaClienti";
                     break;

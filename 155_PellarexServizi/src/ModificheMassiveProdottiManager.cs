@@ -430,7 +430,7 @@ namespace Pellarex.Servizi
 					// Once the production type is enabled and the product has movements, the type
 					// can no longer be changed. A product that is NonAbilitato can still be
 					// enabled.
-					if (riga.TipoArticoloProduzione != TipoArticoloProduzione.NonAbilitato && riga.ProdottoMovimentato)
+					if (riga.TipoArticoloProduzione != TipoArticoloProduzione.NoProduzione && riga.ProdottoMovimentato)
 					{
 						arg.CancelMessage = cancelMessage;
 					}
@@ -438,7 +438,7 @@ namespace Pellarex.Servizi
 					break;
 				case ColumnModificheMassive.Provenienza:
 					// Provenance has no meaning until a production type is enabled.
-					if (riga.TipoArticoloProduzione == TipoArticoloProduzione.NonAbilitato)
+					if (riga.TipoArticoloProduzione == TipoArticoloProduzione.NoProduzione)
 					{
 						arg.CancelMessage = cancelMessage;
 					}

@@ -70,7 +70,7 @@ namespace Pellarex.Servizi
         {
             switch (this.Entity.TipoAnagrafica)
             {
-                case TipoAnagrafica.Nessuna:
+                case TipoAnagrafica.Nessuno:
                     this.Controparte.IsReadOnly = true;
                     this.Controparte.ViewName = "AnagraficaClienti";
                     break;

@@ -1677,7 +1677,7 @@ namespace Pellarex.Servizi
             Entity.RigheEffettiFiltered = new ObservableList<RigaEffetti>
                         (Entity.RigheEffettiTotale
                         .Where(a => (
-                                    (riga.TipoCausaleEffetto == TipoCausaleCBIEffetto.IncassoEffetto && a.StatoEffetto == StatoEffetto.Incassato)
+                                    (riga.TipoCausaleEffetto == TipoCausaleCBIEffetto.Incasso && a.StatoEffetto == StatoEffetto.Incassato)
                                     || riga.TipoCausaleEffetto == TipoCausaleCBIEffetto.IncassoSbf
                                    ) && (a.NrRigaEstrattoCollegata == 0 || a.NrRigaEstrattoCollegata == riga.NrRiga)
                                      && UtilityGestionale.ConfrontaDate(a.DataScadenza, riga.DataValuta, (int)Entity.GiorniTolleranza) == true)

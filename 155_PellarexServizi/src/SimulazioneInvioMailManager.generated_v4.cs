@@ -33,7 +33,7 @@ namespace Pellarex.Servizi
             TemplateMailControlDescriptor.ViewName = "ModelliInvioMail";
             TemplateMailControlDescriptor.BrowserFilter = MailTemplateBrowserFilter;
             // NESSUNO is hidden, so the user can only pick a real registry type.
-            TipoAnagraficaControlDescriptor.HiddenValues.Add((int)TipoAnagrafica.NESSUNO);
+            TipoAnagraficaControlDescriptor.HiddenValues.Add((int)TipoAnagrafica.Nessuno);
             // This starting view is replaced whenever TipoAnagrafica changes.
             AnagraficaControlDescriptor.ViewName = "AnagraficaClienti"; //VALIDO CLIENTI E POTENZIALI
         }
@@ -72,16 +72,16 @@ namespace Pellarex.Servizi
                     Entity.IdAnagrafica = 0;
                     switch (Entity.TipoAnagrafica)
                     {
-                        case TipoAnagrafica.CLIENTI:
+                        case TipoAnagrafica.Cliente:
                             AnagraficaControlDescriptor.ViewName = "AnagraficaClienti";
                             break;
-                        case TipoAnagrafica.FORNITORI:
+                        case TipoAnagrafica.Fornitore:
                             AnagraficaControlDescriptor.ViewName = "AnagraficaFornitori";
                             break;
-                        case TipoAnagrafica.LEAD:
+                        case TipoAnagrafica.Lead:
                             AnagraficaControlDescriptor.ViewName = "AnagraficaLeads";
                             break;
-                        case TipoAnagrafica.AGENTI:
+                        case TipoAnagrafica.Agente:
                             AnagraficaControlDescriptor.ViewName = "AnagraficaAgenti";
                             break;
                         default:

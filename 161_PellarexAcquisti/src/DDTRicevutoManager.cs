@@ -113,7 +113,7 @@ namespace Pellarex.Acquisti
 						// refuse a second transformation, because that requires NonEvaso.
 						if (result != null && result.MessageList.HasInfos)
 						{
-							this.Entity.StatoChiusura = StatoChiusuraDocumento.Evaso;
+							this.Entity.StatoChiusura = StatoChiusuraDocumento.Chiuso;
 							this.ClientCommand.ShowUserMessage(new TextItem("Operazione Terminata"), result.MessageList);
 						}
 						break;
@@ -263,7 +263,7 @@ namespace Pellarex.Acquisti
 					// Transformation needs a saved document (Editing) that is not yet fulfilled,
 					// already numbered, and with no row already in transformation.
 					if (this.Entity.EntityState == CardEntityState.Editing
-						&& this.Entity.StatoChiusura == StatoChiusuraDocumento.NonEvaso
+						&& this.Entity.StatoChiusura == StatoChiusuraDocumento.Aperto
 						&& this.Entity.NumerazioneGiaAssegnata
 						&& this.Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.InTrasformazione).Count() == 0)
 						return true;

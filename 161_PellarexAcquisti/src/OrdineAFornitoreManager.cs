@@ -121,7 +121,7 @@ namespace Pellarex.Acquisti
                     // manually closed, already numbered, and no row in transformation. With the
                     // planner module it also needs authorization granted or not requested.
                     if( Entity.EntityState != CardEntityState.Browse ||
-                        Entity.StatoChiusura != StatoChiusuraDocumento.NonChiusoManualmente ||
+                        Entity.StatoChiusura != StatoChiusuraDocumento.Aperto ||
                         !Entity.NumerazioneGiaAssegnata ||
                         Entity.GetRigheDocumento<RigaDocumentoAcquisto>().Where(a => a.InTrasformazione).Count() > 0 ||
                         ( LicenseHelper.IsEnabled(ModuliGestionali.GestionePianificatore) && 

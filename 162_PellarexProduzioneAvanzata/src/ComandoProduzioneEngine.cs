@@ -283,9 +283,9 @@ namespace Pellarex.ProduzioneAvanzata
                 {
                     case Enum.Esito.Attesa:
                         break;
-                    case Enum.Esito.OK:
+                    case Enum.Esito.Positivo:
                         break;
-                    case Enum.Esito.Errore:
+                    case Enum.Esito.Negativo:
                         break;
                     case Enum.Esito.OkConErrori:
                         break;

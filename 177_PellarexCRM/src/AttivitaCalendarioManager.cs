@@ -141,7 +141,7 @@ namespace Pellarex.CRM
                     if (!Entity.AttivitaCardEntity.AttivitaCalendario)
                     {
                         // A non-calendar activity carries no reminder and shows as free time.
-                        Entity.AttivitaCardEntity.ReminderAttivita = ReminderAttivita.None;
+                        Entity.AttivitaCardEntity.ReminderAttivita = ReminderAttivita.Nessuno;
                         Entity.AttivitaCardEntity.BusyStatus = MostraCome.Libero;
                     }
                     break;

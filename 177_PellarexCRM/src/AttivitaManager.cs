@@ -194,7 +194,7 @@ namespace Pellarex.CRM
           this.ImpostaAbilitazioneAttivitaCalendario();
           if (!this.Entity.AttivitaCalendario)
           {
-            this.Entity.ReminderAttivita = ReminderAttivita.NonImpostato;
+            this.Entity.ReminderAttivita = ReminderAttivita.Nessuno;
             this.Entity.BusyStatus = MostraCome.NonImpostato;
             break;
           }

@@ -103,19 +103,19 @@ namespace Pellarex.CRM
 			// table.
 			switch (tipoAnagrafica)
 			{
-				case Pellarex.Enum.TipoAnagrafica.CLIENTE:
+				case Pellarex.Enum.TipoAnagrafica.Cliente:
 					// ForceWherePattern joins the two parameters with OR, so fields of both the
 					// general and the type-specific table are offered.
 					arg.Filters.ForceWherePattern = "Anag OR AnagCli";
 					arg.Filters.Add(new DataParameter("Anag", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.EQUAL, "STDAnagrafiche"));
 					arg.Filters.Add(new DataParameter("AnagCli", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.EQUAL, "STDAnagraficaClienti"));
 					break;
-				case Pellarex.Enum.TipoAnagrafica.FORNITORE:
+				case Pellarex.Enum.TipoAnagrafica.Fornitore:
 					arg.Filters.ForceWherePattern = "Anag OR AnagForn";
 					arg.Filters.Add(new DataParameter("Anag", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.EQUAL, "STDAnagrafiche"));
 					arg.Filters.Add(new DataParameter("AnagForn", "NomeTabella", "CRMViewCampiFiltroRicerca", DataType.String, Operator.EQUAL, "STDAnagraficaFornitori"));
 					break;
-				case Pellarex.Enum.TipoAnagrafica.POTENZIALE:
+				case Pellarex.Enum.TipoAnagrafica.Lead:
 					// Prospects read the CRM tables but reuse the AnagCli parameter name so it
 					// matches the pattern.
 					arg.Filters.ForceWherePattern = "Anag OR AnagCli";

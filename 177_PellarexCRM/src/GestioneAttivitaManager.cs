@@ -222,7 +222,7 @@ namespace Pellarex.CRM {
                     // Deletion clears every new value so that no leftover change goes along with
                     // it.
                     if (Entity.TipoOperazione==Pellarex.Enum.TipoOperazione.CANCELLA) {
-                        Entity.ModificaPeriodoAttivita = Pellarex.Enum.ReminderAttivita.NESSUNO_SPOSTAMENTO;
+                        Entity.ModificaPeriodoAttivita = Pellarex.Enum.ReminderAttivita.Nessuno;
                         Entity.SpostaDataAttivita = DBHelper.NullDateValue;
                         Entity.NuovaEtichetta = string.Empty;
                         Entity.NuovaLabelID = 0;
@@ -235,7 +235,7 @@ namespace Pellarex.CRM {
                 case "ModificaPeriodoAttivita":
                     // A period shift and a fixed new date exclude each other. Choosing one clears
                     // and locks the other, and clearing it unlocks the other again.
-                    if (Entity.ModificaPeriodoAttivita!=Pellarex.Enum.ReminderAttivita.NESSUNO_SPOSTAMENTO) {
+                    if (Entity.ModificaPeriodoAttivita!=Pellarex.Enum.ReminderAttivita.Nessuno) {
                         SpostaDataAttivita.IsReadOnly = true;
                         Entity.SpostaDataAttivita = DBHelper.NullDateValue;
                     }
@@ -246,7 +246,7 @@ namespace Pellarex.CRM {
                 case "SpostaDataAttivita":
                     if (!DBHelper.IsNullDate(Entity.SpostaDataAttivita)) {
                         ModificaPeriodoAttivita.IsReadOnly = true;
-                        Entity.ModificaPeriodoAttivita = Pellarex.Enum.ReminderAttivita.NESSUNO_SPOSTAMENTO;
+                        Entity.ModificaPeriodoAttivita = Pellarex.Enum.ReminderAttivita.Nessuno;
                     }
                     else {
                         ModificaPeriodoAttivita.IsReadOnly = false;
@@ -355,13 +355,13 @@ namespace Pellarex.CRM {
                 if (entity != null) {
                     string cardName=string.Empty;
                     switch (entity.TipoAnagrafica) {
-                        case Pellarex.Enum.TipoAnagrafica.CLIENTE:
+                        case Pellarex.Enum.TipoAnagrafica.Cliente:
                             cardName = "AnagraficaClienti";
                             break;
-                        case Pellarex.Enum.TipoAnagrafica.FORNITORE:
+                        case Pellarex.Enum.TipoAnagrafica.Fornitore:
                             cardName = "AnagraficaFornitori";
                             break;
-                        case Pellarex.Enum.TipoAnagrafica.LEAD:
+                        case Pellarex.Enum.TipoAnagrafica.Lead:
                             cardName = "AnagraficaLeads";
                             break;
                     }

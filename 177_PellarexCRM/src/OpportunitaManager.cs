@@ -975,7 +975,7 @@ namespace Pellarex.CRM
         /// </summary>
         private TipoAnagrafica ConvertiTipoAnagrafica()
         {
-            TipoAnagrafica tipoAnagrafica = TipoAnagrafica.Nessuna;
+            TipoAnagrafica tipoAnagrafica = TipoAnagrafica.Nessuno;
 
             switch (this.Entity.TipoAnagrafica)
             {
@@ -986,7 +986,7 @@ namespace Pellarex.CRM
                     tipoAnagrafica = TipoAnagrafica.Fornitore;
                     break;
                 case TipoAnagraficaClienteFornitoreLeads.Lead:
-                    tipoAnagrafica = TipoAnagrafica.Leads;
+                    tipoAnagrafica = TipoAnagrafica.Lead;
                     break;
             }
             return tipoAnagrafica;
@@ -1416,7 +1416,7 @@ namespace Pellarex.CRM
             _ = this.RigheOpportunita.CurrentItem;
 
             // For browser keys 3 and 4 the list is limited to the opportunity's customer or lead.
-            // Without one, it filters on TipoAnagrafica.Nessuna.
+            // Without one, it filters on TipoAnagrafica.Nessuno.
             if (arg.CurrentKey == 3 || arg.CurrentKey == 4)
             {
                 if (this.Entity.IdAnagrafica != 0)
@@ -1425,7 +1425,7 @@ namespace Pellarex.CRM
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Pellarex.EstroAF.Operator.Equal, TipoAnagrafica.Nessuna));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IdAnagrafica", "STDAnagrafiche", DataType.Int, Pellarex.EstroAF.Operator.Equal, TipoAnagrafica.Nessuno));
                 }
             }
             else if(this.Entity.AbilitaGestioneDateValidita)

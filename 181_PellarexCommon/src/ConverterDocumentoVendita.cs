@@ -324,7 +324,7 @@ namespace Pellarex.Common
                     if (!String.IsNullOrWhiteSpace(mEntitySorgenteVendita.CodaDocumento.DatiVettore))
                         mEntityDestinazioneVendita.CodaDocumento.DatiVettore = mEntitySorgenteVendita.CodaDocumento.DatiVettore;
 
-                    if (mEntitySorgenteVendita.CodaDocumento.TipoCommittente != TipoAnagraficaSchedaTrasporto.NotDefined)
+                    if (mEntitySorgenteVendita.CodaDocumento.TipoCommittente != TipoAnagraficaSchedaTrasporto.Nessuno)
                         mEntityDestinazioneVendita.CodaDocumento.TipoCommittente = mEntitySorgenteVendita.CodaDocumento.TipoCommittente;
 
                     if (mEntitySorgenteVendita.CodaDocumento.Committente > 0)
@@ -333,7 +333,7 @@ namespace Pellarex.Common
                     if (!String.IsNullOrWhiteSpace(mEntitySorgenteVendita.CodaDocumento.DatiCommittente))
                         mEntityDestinazioneVendita.CodaDocumento.DatiCommittente = mEntitySorgenteVendita.CodaDocumento.DatiCommittente;
 
-                    if (mEntitySorgenteVendita.CodaDocumento.TipoCaricatore != TipoAnagraficaSchedaTrasporto.NotDefined)
+                    if (mEntitySorgenteVendita.CodaDocumento.TipoCaricatore != TipoAnagraficaSchedaTrasporto.Nessuno)
                         mEntityDestinazioneVendita.CodaDocumento.TipoCaricatore = mEntitySorgenteVendita.CodaDocumento.TipoCaricatore;
 
                     if (mEntitySorgenteVendita.CodaDocumento.Caricatore > 0)
@@ -342,7 +342,7 @@ namespace Pellarex.Common
                     if (!String.IsNullOrWhiteSpace(mEntitySorgenteVendita.CodaDocumento.DatiCaricatore))
                         mEntityDestinazioneVendita.CodaDocumento.DatiCaricatore = mEntitySorgenteVendita.CodaDocumento.DatiCaricatore;
 
-                    if (mEntitySorgenteVendita.CodaDocumento.TipoProprietarioMerce != TipoAnagraficaSchedaTrasporto.NotDefined)
+                    if (mEntitySorgenteVendita.CodaDocumento.TipoProprietarioMerce != TipoAnagraficaSchedaTrasporto.Nessuno)
                         mEntityDestinazioneVendita.CodaDocumento.TipoProprietarioMerce = mEntitySorgenteVendita.CodaDocumento.TipoProprietarioMerce;
 
                     if (mEntitySorgenteVendita.CodaDocumento.ProprietarioMerce > 0)

@@ -281,20 +281,20 @@ namespace Pellarex.TimeSheet
         case "LeadsCliente":
 
           // Each LeadsCliente action flips the type between Leads and Anagrafica.
-          if (this.Entity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+          if (this.Entity.TipologiaAnagrafica == TipoAnagrafica.Lead)
           {
             this.Entity.TipologiaAnagrafica = TipoAnagrafica.Anagrafica;
           }
           else
           {
-            this.Entity.TipologiaAnagrafica = TipoAnagrafica.Leads;
+            this.Entity.TipologiaAnagrafica = TipoAnagrafica.Lead;
           }
 
           // The selected id is cleared so an id picked from one list is not kept once the lookup
           // switches to the other.
           this.Entity.IdAnagrafica = 0;
 
-          if (this.Entity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+          if (this.Entity.TipologiaAnagrafica == TipoAnagrafica.Lead)
           {
             this.IdAnagrafica.ViewName = "AnagraficaLeads";
           }
@@ -473,7 +473,7 @@ namespace Pellarex.TimeSheet
       // set once the lookup points at the view matching TipologiaAnagrafica.
       var cod = this.Entity.IdAnagrafica;
       this.Entity.IdAnagrafica = 0;
-      if (this.Entity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+      if (this.Entity.TipologiaAnagrafica == TipoAnagrafica.Lead)
       {
         this.IdAnagrafica.ViewName = "AnagraficaLeads";
       }

@@ -86,7 +86,7 @@ namespace Pellarex.Produzione
 			// returned.
 			mEntityInstance.Causale2 = null;
 			mEntityInstance.Causale2_MovimentoDaDepositoADeposito = false;
-			mEntityInstance.Causale2_FlagQtaDisponibile = Segno.Nullo;
+			mEntityInstance.Causale2_FlagQtaDisponibile = Segno.Nessuno;
 			mEntityInstance.Deposito2 = null;
 			mEntityInstance.Deposito2_GestisceUbicazioni = false;
 			mEntityInstance.Deposito2_NumeroCoordinate = 0;

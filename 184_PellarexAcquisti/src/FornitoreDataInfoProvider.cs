@@ -111,11 +111,11 @@ namespace Pellarex.Acquisti
 				// With no document date, the declaration is looked up on the registration date.
 				if (controparteParamEntity.DataDocumento == DBHelper.NullDateValue)
 				{
-					dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(this.AlbeTor, TipoAnagrafica.Fornitori, forCliDefault.IdAnagrafica, controparteParamEntity.DataRegistrazione);
+					dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(this.AlbeTor, TipoAnagrafica.Fornitore, forCliDefault.IdAnagrafica, controparteParamEntity.DataRegistrazione);
 				}
 				else
 				{
-					dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(this.AlbeTor, TipoAnagrafica.Fornitori, forCliDefault.IdAnagrafica, controparteParamEntity.DataDocumento);
+					dichiarazioneIntento = AlbeTorCommon.GetDichiarazioneIntento(this.AlbeTor, TipoAnagrafica.Fornitore, forCliDefault.IdAnagrafica, controparteParamEntity.DataDocumento);
 				}
 				if (dichiarazioneIntento.IsValid)
 				{

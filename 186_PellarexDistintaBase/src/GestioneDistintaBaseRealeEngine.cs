@@ -587,7 +587,7 @@ namespace Pellarex.DistintaBase
             //Se non vuota allora deve essere un Prodotto FINITO
             ProdottiArticoli prodottiArticoli = AlbeTorCommon.GetProdottiArticoli(AlbeTor, Entity.CodiceDistinta);
 
-            if (!prodottiArticoli.IsValid || prodottiArticoli.TipoArticoloProduzione != TipoArticoloProduzione.PF)
+            if (!prodottiArticoli.IsValid || prodottiArticoli.TipoArticoloProduzione != TipoArticoloProduzione.ProdottoFinito)
             {
                 messageList.Add(new MessageItem("Codice Distinta Base non valido", -1));
             }
@@ -611,7 +611,7 @@ namespace Pellarex.DistintaBase
                             //Se non vuota allora deve essere solo un Prodotto FINITO o MATERIA PRIMA
                             ProdottiArticoli prodottiArticoli = AlbeTorCommon.GetProdottiArticoli(AlbeTor, rigaLegami.CodiceFiglio);
 
-                            if (!prodottiArticoli.IsValid || prodottiArticoli.TipoArticoloProduzione == TipoArticoloProduzione.SL)
+                            if (!prodottiArticoli.IsValid || prodottiArticoli.TipoArticoloProduzione == TipoArticoloProduzione.Semilavorato)
                             {
                                 messageList.Add(new MessageItem(string.Format("Codice Legame non valido alla sequenza {0}", rigaLegami.Sequenza), -1));
                             }
@@ -623,7 +623,7 @@ namespace Pellarex.DistintaBase
                             //Se non vuota allora deve essere solo un SEMI LAVORATO
                             ProdottiArticoli prodottiArticoli = AlbeTorCommon.GetProdottiArticoli(AlbeTor, rigaLegami.CodiceFiglio);
 
-                            if (!prodottiArticoli.IsValid || prodottiArticoli.TipoArticoloProduzione == TipoArticoloProduzione.PF)
+                            if (!prodottiArticoli.IsValid || prodottiArticoli.TipoArticoloProduzione == TipoArticoloProduzione.ProdottoFinito)
                             {
                                 messageList.Add(new MessageItem(string.Format("Codice Legame non valido alla sequenza {0}", rigaLegami.Sequenza), -1));
                             }

@@ -66,7 +66,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
 			parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
 			parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.Normale));
+			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.NoProduzione));
 			parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
 			parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
@@ -111,7 +111,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
 			parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
 			parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.Normale));
+			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.NoProduzione));
 			parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
 			parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
@@ -221,7 +221,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
 			parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
 			parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.Normale));
+			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.NoProduzione));
 			parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
 			parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));
@@ -280,7 +280,7 @@ namespace Pellarex.Magazzino
 			parameters.Add(new DataParameter("@ArticoloDa", DataType.String, codArt));
 			parameters.Add(new DataParameter("@ArticoloA", DataType.String, codArt));
 			parameters.Add(new DataParameter("@Descrizione", DataType.String, ""));
-			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.Normale));
+			parameters.Add(new DataParameter("@TipoArticoloProduzione", DataType.Int32, (int)TipoArticoloProduzione.NoProduzione));
 			parameters.Add(new DataParameter("@Deposito", DataType.String, codDep));
 			parameters.Add(new DataParameter("@CategoriaMerceologica", DataType.String, ""));
 			parameters.Add(new DataParameter("@CategoriaStatistica", DataType.String, ""));

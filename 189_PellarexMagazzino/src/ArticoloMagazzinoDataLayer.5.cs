@@ -228,7 +228,7 @@ namespace Pellarex.Magazzino
                 // index equal to quantitaScarico passes.
                 switch (tipoControlloDisponibilita)
                     {
-                    case TipoControlloDisponibilita.Disponibilita:
+                    case TipoControlloDisponibilita.Disponibile:
                         // Only this index is skipped for articles marked NoMagazzino. The presumed
                         // and saleable checks still apply to them.
                         if (indiciMagazzino.Disponibile < quantitaScarico && !art.NoMagazzino)

@@ -238,10 +238,10 @@ namespace Pellarex.Magazzino
 					decimal qtaDisponibile = 0;
 					switch (tipoControlloDisponibilita)
 					{
-						case TipoControlloDisponibilita.Reale:
+						case TipoControlloDisponibilita.Disponibile:
 							qtaDisponibile = riga.QtaDisponibile;
 							break;
-						case TipoControlloDisponibilita.Presunto:
+						case TipoControlloDisponibilita.PresuntoDisponibile:
 							qtaDisponibile = riga.QtaPresuntoDisponibile;
 							break;
 						case TipoControlloDisponibilita.Vendibile:
@@ -313,8 +313,8 @@ namespace Pellarex.Magazzino
 
 			switch (tipoControlloDisponibilita)
 			{
-				case TipoControlloDisponibilita.Reale: righeDisponibili = this.GetDisponibileDettagli(righeArticolo, DeterminaDataCalcolo(documentoEntity.DataDocumento, documentoEntity.DataRegistrazione)); break;
-				case TipoControlloDisponibilita.Presunto: righeDisponibili = this.GetPresuntoDisponibileDettagli(righeArticolo, DeterminaDataCalcolo(documentoEntity.DataDocumento, documentoEntity.DataRegistrazione)); break;
+				case TipoControlloDisponibilita.Disponibile: righeDisponibili = this.GetDisponibileDettagli(righeArticolo, DeterminaDataCalcolo(documentoEntity.DataDocumento, documentoEntity.DataRegistrazione)); break;
+				case TipoControlloDisponibilita.PresuntoDisponibile: righeDisponibili = this.GetPresuntoDisponibileDettagli(righeArticolo, DeterminaDataCalcolo(documentoEntity.DataDocumento, documentoEntity.DataRegistrazione)); break;
 				case TipoControlloDisponibilita.Vendibile: righeDisponibili = this.GetVendibileDettagli(righeArticolo, DeterminaDataCalcolo(documentoEntity.DataDocumento, documentoEntity.DataRegistrazione)); break;
 			}
 
@@ -330,7 +330,7 @@ namespace Pellarex.Magazzino
 			decimal qtaDisponibile = default(decimal);
 			switch (tipoControlloDisponibilita)
 			{
-				case TipoControlloDisponibilita.Reale:
+				case TipoControlloDisponibilita.Disponibile:
 					// se è un dettaglio fittizio lo trovo senza filtrarlo
 					if (rigaDettaglio.IsDettaglioFittizio)
 						qtaDisponibile = disponibileDettagli.Where(a => a.Articolo == rigaDettaglio.Articolo && a.Deposito == rigaDettaglio.Deposito1)
@@ -351,7 +351,7 @@ namespace Pellarex.Magazzino
 							qtaDisponibile = disponibileDettaglio.QtaDisponibile;
 					}
 					break;
-				case TipoControlloDisponibilita.Presunto:
+				case TipoControlloDisponibilita.PresuntoDisponibile:
 					// se è un dettaglio fittizio lo trovo senza filtrarlo
 					if (rigaDettaglio.IsDettaglioFittizio)
 						qtaDisponibile = disponibileDettagli.Where(a => a.Articolo == rigaDettaglio.Articolo && a.Deposito == rigaDettaglio.Deposito1)

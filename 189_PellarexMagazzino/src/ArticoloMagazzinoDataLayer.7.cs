@@ -22,14 +22,14 @@ namespace Pellarex.Magazzino
             // loading check.
             if ( ( !rigaDettaglio.MatricoleScaricoAutomatico || (rigaDettaglio.MatricoleScaricoAutomatico && rigaDettaglio.IdMatricola != 0) ) && rigaDettaglio.QuantitaDettaglioBase < 0 ) {
                 if ( ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaDisponibile ) <= 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.Disponibile ) ||
-                        ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaPresuntoDisponibile ) <= 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.QtaPresuntoDisponibile ) ||
-                        ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaVendibile ) <= 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.QtaVendibile ) ) {
+                        ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaPresuntoDisponibile ) <= 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.PresuntoDisponibile ) ||
+                        ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaVendibile ) <= 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.Vendibile ) ) {
                     // The generic warning is raised only when there are no rows at all or the
                     // warehouse sum is exactly zero. A negative sum skips it and relies on the
                     // per-row check below.
                     if ( righeDisponibileMatricola.Count() == 0 || ( ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaDisponibile ) == 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.Disponibile ) ||
-                            ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaPresuntoDisponibile ) == 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.QtaPresuntoDisponibile ) ||
-                            ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaVendibile ) == 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.QtaVendibile ) ) ) {
+                            ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaPresuntoDisponibile ) == 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.PresuntoDisponibile ) ||
+                            ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaVendibile ) == 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.Vendibile ) ) ) {
                         MessageItem message = this.GeneraMessaggioDettaglio ( tipoControlloDisponibilita, rigaDettaglio );
                         // A null message still sets the result, so the caller sees a problem even
                         // with no message added.
@@ -42,26 +42,26 @@ namespace Pellarex.Magazzino
                     // row in any warehouse with a negative quantity of the chosen kind gets its
                     // own warning.
                     RigaDisponibileDettaglio rigaDisponibileDettaglio = righeDisponibileMatricola.Where ( r => ( r.QtaDisponibile < 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.Disponibile ) ||
-                            ( r.QtaPresuntoDisponibile < 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.QtaPresuntoDisponibile ) ||
-                            ( r.QtaVendibile < 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.QtaVendibile ) ).FirstOrDefault ();
+                            ( r.QtaPresuntoDisponibile < 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.PresuntoDisponibile ) ||
+                            ( r.QtaVendibile < 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.Vendibile ) ).FirstOrDefault ();
                     if ( rigaDisponibileDettaglio != null ) {
-                        messageList.Add ( this.GeneraMessaggioDettaglioMatricola ( tipoControlloDisponibilita, rigaDettaglio, rigaDisponibileDettaglio, Segno.NonDefinito ) );
+                        messageList.Add ( this.GeneraMessaggioDettaglioMatricola ( tipoControlloDisponibilita, rigaDettaglio, rigaDisponibileDettaglio, Segno.Nessuno ) );
                         result = true;
                     }
                 }
             } else if ( ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaDisponibile ) >= 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.Disponibile ) ||
-                    ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaPresuntoDisponibile ) >= 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.QtaPresuntoDisponibile ) ||
-                    ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaVendibile ) >= 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.QtaVendibile ) ) {
+                    ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaPresuntoDisponibile ) >= 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.PresuntoDisponibile ) ||
+                    ( righeDisponibileMatricola.Where ( r => r.Deposito == rigaDettaglio.Deposito1 ).Sum ( r => r.QtaVendibile ) >= 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.Vendibile ) ) {
                 if ( !rigaDettaglio.MatricoleCaricoAutomatico || ( rigaDettaglio.MatricoleCaricoAutomatico && rigaDettaglio.IdMatricola != 0 ) ) {
                     if ( rigaDettaglio.QuantitaDettaglioBase > 0 ) {
                         // When loading, any row in any warehouse with positive stock means this
                         // serial number is already in stock, so only the first one found is
                         // reported.
                         RigaDisponibileDettaglio rigaDisponibileDettaglio = righeDisponibileMatricola.Where ( r => ( r.QtaDisponibile > 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.Disponibile ) ||
-                                ( r.QtaPresuntoDisponibile > 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.QtaPresuntoDisponibile ) ||
-                                ( r.QtaVendibile > 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.QtaVendibile ) ).FirstOrDefault ();
+                                ( r.QtaPresuntoDisponibile > 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.PresuntoDisponibile ) ||
+                                ( r.QtaVendibile > 0 && tipoControlloDisponibilita == TipoControlloDisponibilita.Vendibile ) ).FirstOrDefault ();
                         if ( rigaDisponibileDettaglio != null ) {
-                            messageList.Add ( this.GeneraMessaggioDettaglioMatricola ( tipoControlloDisponibilita, rigaDettaglio, rigaDisponibileDettaglio, Segno.Più ) );
+                            messageList.Add ( this.GeneraMessaggioDettaglioMatricola ( tipoControlloDisponibilita, rigaDettaglio, rigaDisponibileDettaglio, Segno.Positivo ) );
                             result = true;
                         }
                     }

@@ -71,12 +71,12 @@ namespace Pellarex.Magazzino
         {
             switch (tipoControlloDisponibilita)
             {
-                case TipoControlloDisponibilita.Disponibilita:
+                case TipoControlloDisponibilita.Disponibile:
                     if (numeroRiga > 0)
                         return new MessageItem("Attenzione, la disponibilità dell'articolo {0} è insufficiente nel deposito {1} alla riga {2}", -1, MessageType.Warning, articolo, articoloNonDisponibileInDeposito, numeroRiga.ToString());
                     else
                         return new MessageItem("Attenzione, la disponibilità dell'articolo {0} è insufficiente nel deposito {1}", -1, MessageType.Warning, articolo, articoloNonDisponibileInDeposito);
-                case TipoControlloDisponibilita.Presunta:
+                case TipoControlloDisponibilita.PresuntoDisponibile:
                     if (numeroRiga > 0)
                         return new MessageItem("Attenzione, la presunta disponibilità dell'articolo {0} è insufficiente nel deposito {1} alla riga {2}", -1, MessageType.Warning, articolo, articoloNonDisponibileInDeposito, numeroRiga.ToString());
                     else
@@ -150,7 +150,7 @@ namespace Pellarex.Magazzino
 
             switch (tipoControlloDisponibilita)
             {
-                case TipoControlloDisponibilita.Disponibilita:
+                case TipoControlloDisponibilita.Disponibile:
                     // Items flagged NoMagazzino get no actual availability warning (null). The
                     // expected and saleable checks below still warn for them.
                     if (!prodotto.NoMagazzino)
@@ -165,7 +165,7 @@ namespace Pellarex.Magazzino
                     }
                     else return null;
 
-                case TipoControlloDisponibilita.Presunta:
+                case TipoControlloDisponibilita.PresuntoDisponibile:
                     if (rigaDettaglio.IdLotto == 0 && rigaDettaglio.IdMatricola == 0 && !rigaDettaglio.GestisceUbicazioni && !rigaDettaglio.GestitoVarianti)
                         return new MessageItem("Attenzione, la presunta disponibilità dell'articolo {0} è insufficiente nel deposito {1}", -1, MessageType.Warning, rigaDettaglio.Articolo, rigaDettaglio.Deposito1);
                     else
@@ -184,7 +184,7 @@ namespace Pellarex.Magazzino
 
 
         /// <summary>
-        /// A serial number's quantity must stay between -1 and 1. Segno.Meno reports the lower
+        /// A serial number's quantity must stay between -1 and 1. Segno.Negativo reports the lower
         /// bound; any other sign reports the upper bound. These messages use MessageType.Attention
         /// instead of Warning. The row number is added only when it is greater than 0.
         /// </summary>
@@ -192,32 +192,32 @@ namespace Pellarex.Magazzino
         {
             switch (tipoControlloDisponibilita)
             {
-                case TipoControlloDisponibilita.Disponibilita:
+                case TipoControlloDisponibilita.Disponibile:
                     if (numeroRiga > 0)
                     {
-                        if (TipoQuantita == Segno.Meno)
+                        if (TipoQuantita == Segno.Negativo)
                             return new MessageItem("Attenzione, la disponibilità del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare minore di -1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
                         else
                             return new MessageItem("Attenzione, la disponibilità del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare maggiore di 1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
                     }
                     else
                     {
-                        if (TipoQuantita == Segno.Meno)
+                        if (TipoQuantita == Segno.Negativo)
                             return new MessageItem("Attenzione, la disponibilità del dettaglio {0} dell'articolo {1} non può diventare minore di -1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo);
                         else
                             return new MessageItem("Attenzione, la disponibilità del dettaglio {0} dell'articolo {1} non può diventare maggiore di 1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo);
                     }
-                case TipoControlloDisponibilita.Presunta:
+                case TipoControlloDisponibilita.PresuntoDisponibile:
                     if (numeroRiga > 0)
                     {
-                        if (TipoQuantita == Segno.Meno)
+                        if (TipoQuantita == Segno.Negativo)
                             return new MessageItem("Attenzione, la presunta disponibilità del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare minore di -1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
                         else
                             return new MessageItem("Attenzione, la presunta disponibilità del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare maggiore di 1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
                     }
                     else
                     {
-                        if (TipoQuantita == Segno.Meno)
+                        if (TipoQuantita == Segno.Negativo)
                             return new MessageItem("Attenzione, la presunta disponibilità del dettaglio {0} dell'articolo {1} non può diventare minore di -1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo);
                         else
                             return new MessageItem("Attenzione, la presunta disponibilità del dettaglio {0} dell'articolo {1} non può diventare maggiore di 1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo);
@@ -225,14 +225,14 @@ namespace Pellarex.Magazzino
                 case TipoControlloDisponibilita.Vendibile:
                     if (numeroRiga > 0)
                     {
-                        if (TipoQuantita == Segno.Meno)
+                        if (TipoQuantita == Segno.Negativo)
                             return new MessageItem("Attenzione, il vendibile del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare minore di -1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
                         else
                             return new MessageItem("Attenzione, il vendibile del dettaglio {0} dell'articolo {1} alla riga {2} non può diventare maggiore di 1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo, numeroRiga.ToString());
                     }
                     else
                     {
-                        if (TipoQuantita == Segno.Meno)
+                        if (TipoQuantita == Segno.Negativo)
                             return new MessageItem("Attenzione, il vendibile del dettaglio {0} dell'articolo {1} non può diventare minore di -1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo);
                         else
                             return new MessageItem("Attenzione, il vendibile del dettaglio {0} dell'articolo {1} non può diventare maggiore di 1", -1, MessageType.Attention, numeroDettaglioMovimentazione.ToString(), articolo);
@@ -276,20 +276,20 @@ namespace Pellarex.Magazzino
 
             switch (tipoControlloDisponibilita)
             {
-                case TipoControlloDisponibilita.Disponibilita:
-                    // Segno.Meno means the row would unload a serial that is already out. Any
+                case TipoControlloDisponibilita.Disponibile:
+                    // Segno.Negativo means the row would unload a serial that is already out. Any
                     // other sign means it would load one that is already in.
-                    if (TipoQuantita == Segno.Meno)
+                    if (TipoQuantita == Segno.Negativo)
                         return new MessageItem("Attenzione, la disponibilità della matricola {0} dell'articolo {1} non può diventare minore di -1." + Environment.NewLine + "Matricola già scaricata dal deposito {2}.", -1, MessageType.Attention, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
                     else
                         return new MessageItem("Attenzione, la disponibilità della matricola {0} dell'articolo {1} non può diventare maggiore di 1." + Environment.NewLine + "Matricola già caricata sul deposito {2}.", -1, MessageType.Attention, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
-                case TipoControlloDisponibilita.Presunta:
-                    if (TipoQuantita == Segno.Meno)
+                case TipoControlloDisponibilita.PresuntoDisponibile:
+                    if (TipoQuantita == Segno.Negativo)
                         return new MessageItem("Attenzione, la presunta disponibilità della matricola {0} dell'articolo {1} non può diventare minore di -1." + Environment.NewLine + "Matricola già scaricata dal deposito {2}.", -1, MessageType.Attention, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
                     else
                         return new MessageItem("Attenzione, la presunta disponibilità della matricola {0} dell'articolo {1} non può diventare maggiore di 1." + Environment.NewLine + "Matricola già caricata sul deposito {2}.", -1, MessageType.Attention, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
                 case TipoControlloDisponibilita.Vendibile:
-                    if (TipoQuantita == Segno.Meno)
+                    if (TipoQuantita == Segno.Negativo)
                         return new MessageItem("Attenzione, il vendibile della matricola {0} dell'articolo {1} non può diventare minore di -1." + Environment.NewLine + "Matricola già scaricata dal deposito {2}.", -1, MessageType.Attention, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);
                     else
                         return new MessageItem("Attenzione, il vendibile della matricola {0} dell'articolo {1} non può diventare maggiore di 1." + Environment.NewLine + "Matricola già caricata sul deposito {2}", -1, MessageType.Attention, dettaglio.ToString(), rigaDettaglio.Articolo, rigaDispobnibile.Deposito);

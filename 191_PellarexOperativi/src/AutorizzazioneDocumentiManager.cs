@@ -51,7 +51,7 @@ namespace Pellarex.Operativi
             /// This tracks which registry the LeadsCliente action shows next. It starts at
             /// EntrambeLeParti, so the first toggle moves to clients.
             /// </summary>
-            private TipoAnagrafica mTipoAngrafica = TipoAnagrafica.EntrambeLeParti;
+            private TipoAnagrafica mTipoAngrafica = TipoAnagrafica.ClientiEFornitori;
             private int mNumeroDocSelezionati;
         #endregion
 
@@ -224,15 +224,15 @@ namespace Pellarex.Operativi
                             // This toggles only for OffertaDaCliente. From EntrambeLeParti it
                             // switches to the client registry; from Clienti it switches back to
                             // leads and resets the state.
-                            if (mTipoAngrafica == TipoAnagrafica.EntrambeLeParti)
+                            if (mTipoAngrafica == TipoAnagrafica.ClientiEFornitori)
                             {
                                 Controparte.ViewName = "AnagraficaClienti";
-                                mTipoAngrafica = TipoAnagrafica.Clienti;
+                                mTipoAngrafica = TipoAnagrafica.Cliente;
                             }
                             else
                             {
                                 Controparte.ViewName = "AnagraficaLeads";
-                                mTipoAngrafica = TipoAnagrafica.EntrambeLeParti;
+                                mTipoAngrafica = TipoAnagrafica.ClientiEFornitori;
                             }
                         }
                         break;

@@ -32,7 +32,7 @@ namespace Pellarex.Operativi
         /// <summary>
         /// Starts as Leads, matching the AnagraficaLeads view that an Offerte type sets.
         /// </summary>
-        private Pellarex.Enum.TipoAnagrafica mTipoAngrafica = TipoAnagrafica.Leads;
+        private Pellarex.Enum.TipoAnagrafica mTipoAngrafica = TipoAnagrafica.Lead;
 
         public CancellazioneDocumentiManager()
         {
@@ -68,7 +68,7 @@ namespace Pellarex.Operativi
                     {
                         // Switches the counterparty lookup between leads and clients, but only for
                         // Offerte. mTipoAngrafica records which registry the last switch selected.
-                        if (mTipoAngrafica == TipoAnagrafica.Leads)
+                        if (mTipoAngrafica == TipoAnagrafica.Lead)
                         {
                             Controparte.ViewName = "AnagraficaClienti";
                             mTipoAngrafica = TipoAnagrafica.Cliente;
@@ -76,7 +76,7 @@ namespace Pellarex.Operativi
                         else
                         {
                             Controparte.ViewName = "AnagraficaLeads";
-                            mTipoAngrafica = TipoAnagrafica.Leads;
+                            mTipoAngrafica = TipoAnagrafica.Lead;
                         }
                     }
                     break;

@@ -234,7 +234,7 @@ namespace Pellarex.Operativi
         }
         private string LeggiIndirizzoAnagrafica()
         {
-            if (Entity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+            if (Entity.TipologiaAnagrafica == TipoAnagrafica.Lead)
             {
                 AnagraficaLeads vLeads = AlbeTorCommon.GetAnagraficaLeads(mServerCommand.AlbeTor, Entity.IdAnagrafica);
                 // Leads are read from the lead registry, every other counterparty from the general
@@ -456,7 +456,7 @@ namespace Pellarex.Operativi
                         arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.Date, Entity.DataRegistrazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "STDAnagraficaClienti", DataType.DateTime, Operator.Equal, null));
                         break;
-                    case TipoAnagrafica.Leads:
+                    case TipoAnagrafica.Lead:
                         arg.Filters.ForceWherePattern = "(FineValidita OR FineValiditaNulla)";
                         arg.Filters.Add(new DataParameter("FineValidita", "FineValidita", "CRMAnagraficaClienti", DataType.DateTime, Operator.Date, Entity.DataRegistrazione));
                         arg.Filters.Add(new DataParameter("FineValiditaNulla", "FineValidita", "CRMAnagraficaClienti", DataType.DateTime, Operator.Equal, null));

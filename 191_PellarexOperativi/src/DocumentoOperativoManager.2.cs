@@ -235,7 +235,7 @@ namespace Pellarex.Operativi
         {
             var currentRiga = RigheDocumento.CurrentItem as RigaDocumentoOperativo;
 
-            if (!String.IsNullOrWhiteSpace(currentRiga.Causale1) && (currentRiga.Causale1_FlagQtaDisponibile != Segno.Neutro))
+            if (!String.IsNullOrWhiteSpace(currentRiga.Causale1) && (currentRiga.Causale1_FlagQtaDisponibile != Segno.Nessuno))
             {
                 // The second causale must move available quantity with the opposite sign to the
                 // first, so a first-causale value of 1 becomes a filter value of -1. A missing or

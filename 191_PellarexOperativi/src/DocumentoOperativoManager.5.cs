@@ -180,7 +180,7 @@ namespace Pellarex.Operativi
 		private void Causale2_BrowserFilter(BrowserFilterArg arg)
 		{
 			if (!String.IsNullOrWhiteSpace(Entity.CausaleMagazzino) && Entity.CausaleMagazzinoEDI != null && Entity.CausaleMagazzinoEDI.IsValid
-				&& Entity.CausaleMagazzinoEDI.FlagQtaDisponibile != (Segno?)Segno.Zero)
+				&& Entity.CausaleMagazzinoEDI.FlagQtaDisponibile != (Segno?)Segno.Nessuno)
 			{
 				// The second reason must move availability the opposite way to the first one, so
 				// the filter asks for the first reason's sign times -1. A Zero sign or a missing

@@ -150,8 +150,8 @@ namespace Pellarex.Operativi
                                     causaleNonTrovata = Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito != oldSpostamentoInterno ? true : (!Entity.CausaleMagazzinoEDI.MovimentoDaDepositoADeposito && 
                                             ((Entity.TipoFamiglia == TipoFamigliaDocumento.TrasferimentoDiProdotti && famigliaDocumento == TipoFamigliaDocumento.SpesaDiTrasferimento) ||
                                             (Entity.TipoFamiglia == TipoFamigliaDocumento.SpesaDiTrasferimento && famigliaDocumento == TipoFamigliaDocumento.TrasferimentoDiProdotti))) || 
-                                            ((famigliaDocumento == TipoFamigliaDocumento.ProduzioneDiProdotti && !oldSpostamentoInterno) && (((oldFlagCarico == Segno.Meno || oldFlagCarico == Segno.Neutro) && Entity.CausaleMagazzinoEDI.FlagQtaDisponibile == Segno.Più) || 
-                                            ((oldFlagCarico == Segno.Neutro || oldFlagCarico == Segno.Più) && Entity.CausaleMagazzinoEDI.FlagQtaDisponibile == Segno.Meno)));
+                                            ((famigliaDocumento == TipoFamigliaDocumento.ProduzioneDiProdotti && !oldSpostamentoInterno) && (((oldFlagCarico == Segno.Negativo || oldFlagCarico == Segno.Nessuno) && Entity.CausaleMagazzinoEDI.FlagQtaDisponibile == Segno.Positivo) || 
+                                            ((oldFlagCarico == Segno.Nessuno || oldFlagCarico == Segno.Positivo) && Entity.CausaleMagazzinoEDI.FlagQtaDisponibile == Segno.Negativo)));
                                 }
                             }
                             // A missing JSON property leaves the field empty. The column is still

@@ -739,7 +739,7 @@ namespace Pellarex.Operativi
       {
         // Inventory shows only reasons with FlagQtaDisponibile NonAssegnato and a neutral
         // counterpart.
-        arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.NonAssegnato));
+        arg.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Integer, Operator.Equal, Segno.Nessuno));
         arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Integer, Operator.Equal, TipoControparte.Neutro));
       }
 

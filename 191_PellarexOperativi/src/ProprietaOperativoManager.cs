@@ -700,7 +700,7 @@ namespace Pellarex.Operativi
         private void CodContropartita_BrowserFilter(BrowserFilterArg filter)
         {
             // Only accounts whose TipoCliFor is ClienteFornitore.
-            filter.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Integer, Operator.Equal, TipoAnagrafica.ClienteFornitore));
+            filter.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Integer, Operator.Equal, TipoAnagrafica.ClientiEFornitori));
         }
 
         /// <summary>
@@ -907,52 +907,52 @@ namespace Pellarex.Operativi
                 switch (this.Entity.TipoDocumento)
                 {
                     case TipologiaDocumento.Fattura:
-                        sm = Segno.Dare;
+                        sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Vendite;
                         TMC = OperazioneContabile.Negazione;
                         break;
                     case TipologiaDocumento.Fattura_di_costo:
-                        sm = Segno.Dare;
+                        sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Vendite;
                         TMC = OperazioneContabile.Negazione;
                         break;
                     case TipologiaDocumento.Nota_di_credito:
-                        sm = Segno.Avere;
+                        sm = Segno.Negativo;
                         tipoReg = TipoRegistro.Vendite;
                         TMC = OperazioneContabile.Standard;
                         break;
                     case TipologiaDocumento.Nota_di_credito_costo:
-                        sm = Segno.Avere;
+                        sm = Segno.Negativo;
                         tipoReg = TipoRegistro.Vendite;
                         TMC = OperazioneContabile.Standard;
                         break;
                     case TipologiaDocumento.Ricevuta_fiscale:
-                        sm = Segno.Dare;
+                        sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Corrispettivi;
                         TMC = OperazioneContabile.Negazione;
                         break;
                     case TipologiaDocumento.Ricevuta_fiscale_di_costo:
-                        sm = Segno.Dare;
+                        sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Corrispettivi;
                         TMC = OperazioneContabile.Negazione;
                         break;
                     case TipologiaDocumento.Fattura_ricevuta:
-                        sm = Segno.Dare;
+                        sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Acquisti;
                         TMC = OperazioneContabile.Standard;
                         break;
                     case TipologiaDocumento.Fattura_ricevuta_di_vendita:
-                        sm = Segno.Dare;
+                        sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Acquisti;
                         TMC = OperazioneContabile.Standard;
                         break;
                     case TipologiaDocumento.Nota_di_credito_ricevuta:
-                        sm = Segno.Avere;
+                        sm = Segno.Negativo;
                         tipoReg = TipoRegistro.Acquisti;
                         TMC = OperazioneContabile.Negazione;
                         break;
                     case TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita:
-                        sm = Segno.Avere;
+                        sm = Segno.Negativo;
                         tipoReg = TipoRegistro.Acquisti;
                         TMC = OperazioneContabile.Negazione;
                         break;

@@ -686,7 +686,7 @@ namespace Pellarex.ProduzioneAvanzata
             // Every check runs whatever the earlier ones found, so one call reports all missing
             // fields together. A type still at Empty fails here, and because Empty is not one of
             // the four types below, it also skips the start-time check.
-            if (this.TipoComandoProduzione == Pellarex.Enum.TipoComandoProduzione.Empty)
+            if (this.TipoComandoProduzione == Pellarex.Enum.TipoComandoProduzione.Undef)
             {
                 msgList.Add(new MessageItem("Impostare il Tipo Comando Produzione", -1, MessageType.Error));
             }
@@ -712,8 +712,8 @@ namespace Pellarex.ProduzioneAvanzata
 
             // Only these four types need a start time. Every other type passes with OraInizio left
             // at zero.
-            if (this.TipoComandoProduzione == Pellarex.Enum.TipoComandoProduzione.IniFase ||
-                this.TipoComandoProduzione == Pellarex.Enum.TipoComandoProduzione.FinFase ||
+            if (this.TipoComandoProduzione == Pellarex.Enum.TipoComandoProduzione.ComandoInizioFase ||
+                this.TipoComandoProduzione == Pellarex.Enum.TipoComandoProduzione.ComandoFineFase ||
                 this.TipoComandoProduzione == Pellarex.Enum.TipoComandoProduzione.IniMov ||
                 this.TipoComandoProduzione == Pellarex.Enum.TipoComandoProduzione.FinMov)
             {

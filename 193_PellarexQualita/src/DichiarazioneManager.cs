@@ -342,7 +342,7 @@ namespace Pellarex.Qualita
 						else
 						{
 							//Se non ci sono righe o non sono tutte compilate l'esito è non eseguito
-							output.Esito = Pellarex.Enum.Esito.NonEseguito;
+							output.Esito = Pellarex.Enum.Esito.DaEffettuare;
 						}
 					}
 

@@ -187,7 +187,7 @@ namespace Pellarex.Qualita
                 // The confirmation modal is skipped for closed reports and for reports of type
                 // Controllo. It is also skipped when declarations exist but the overall result is
                 // still Vuoto. A report with no declarations asks whatever its result.
-                if (Entity.StatoRapporto != StatoRapporto.Chiusa && (DichiarazioneCompilate == false || Entity.Esito != Esito.Vuoto) && Entity.TipoCollaudo != TipoRapportoCollaudo.Controllo)
+                if (Entity.StatoRapporto != StatoRapporto.Chiusa && (DichiarazioneCompilate == false || Entity.Esito != Esito.Nessuno) && Entity.TipoCollaudo != TipoRapportoCollaudo.Controllo)
                 {
                     var confermaRapportoCollaudoEntity = mServerCommand.GetEntity<ConfermaRapportoCollaudoEntity>("ConfermaRapportoCollaudo");
                     confermaRapportoCollaudoEntity.EsitoRapporto = Entity.Esito;
@@ -396,7 +396,7 @@ namespace Pellarex.Qualita
                 var idModulo = tipoDichiarazione == TipoDichiarazione.Fornitura ? Entity.IdModuloFornitura : Entity.IdModuloCampione;
                 var dichiarazioneParamEntity = new DichiarazioneParamEntity();
                 dichiarazioneParamEntity.TipoDichiarazione = tipoDichiarazione;
-                dichiarazioneParamEntity.TipoChiamante = TipoChiamanteDichiarazione.Rapporto;
+                dichiarazioneParamEntity.TipoChiamante = TipoChiamanteDichiarazione.RapportoControllo;
                 dichiarazioneParamEntity.IdChiamante = Entity.IdRapporto;
                 dichiarazioneParamEntity.IdRigaChiamante = riga.IdRiga;
                 dichiarazioneParamEntity.IdModulo = idModulo;

@@ -101,7 +101,7 @@ namespace Pellarex.Vendite
                     // Price for the customer at the application date, not DataRegistrazione, for
                     // quantity 1 in the article's base unit and the base currency.
                     var prezziScontiProdottoRigaDocumento = AlbeTorCommon.GetPrezziScontiProdotto((EDIAbstractFactoryBase)AlbeTor, UserContext.Current.DataApplicazione, "PORD",
-                    Entity.Articolo, 1, prodottoArticolo.UnitaMisuraBase, Common.CurrentUserContext.DivisaBase(UserContext.Current), TipoAnagrafica.Clienti, Entity.IdAnagrafica,
+                    Entity.Articolo, 1, prodottoArticolo.UnitaMisuraBase, Common.CurrentUserContext.DivisaBase(UserContext.Current), TipoAnagrafica.Cliente, Entity.IdAnagrafica,
                     TipoFamigliaDocumento.Documenti, 1, false);
                     Entity.PrezzoVendita = prezziScontiProdottoRigaDocumento.ValoreUnitario;
                 }

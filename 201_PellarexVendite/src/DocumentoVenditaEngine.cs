@@ -170,7 +170,7 @@ namespace Pellarex.Vendite
 
             if (this.Entity.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
             {
-                if (this.Entity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+                if (this.Entity.TipologiaAnagrafica == TipoAnagrafica.Lead)
                 {
                     // A lead that no longer resolves is cleared. This keeps an offer from carrying
                     // an invalid lead id.
@@ -942,7 +942,7 @@ namespace Pellarex.Vendite
 
             if (this.Entity.Impostazioni.AbilitaGestioneDestini)
             {
-                if (this.Entity.TipoDocumento != TipologiaDocumento.ScontrinoAccompagnatorio && this.Entity.TipologiaAnagrafica != TipoAnagrafica.Leads)
+                if (this.Entity.TipoDocumento != TipologiaDocumento.ScontrinoAccompagnatorio && this.Entity.TipologiaAnagrafica != TipoAnagrafica.Lead)
                 {
                     if (Entity.CodaDocumento.IdAnagraficaRiferimento == 0)
                         messageList.Add(new MessageItem("Non è possibile inserire il documento senza indicare il cliente di fatturazione.", -1, "Entity.CodaDocumento.IdAnagraficaRiferimento", MessageType.Refused));

@@ -1090,7 +1090,7 @@ namespace Pellarex.Vendite
             // failed ends up reflecting only what earlier runs saved.
             foreach (var doc in documentiReso)
             {
-                StatoChiusuraDocumento stato = StatoChiusuraDocumento.NonEvaso;
+                StatoChiusuraDocumento stato = StatoChiusuraDocumento.Aperto;
                 DataParameters parameters = new DataParameters();
                 parameters.Add(new DataParameter("IdDocReso", DataType.Numeric, doc.IdDocReso));
                 var righe = db.ExecuteRead<List<global::RigaDocumentoReso>>("SELECT * FROM TRADocumentiResoRighe WHERE IdDocReso = @IdDocReso AND TipoRiga IN (1, 4)", parameters);
@@ -1104,7 +1104,7 @@ namespace Pellarex.Vendite
                     ((a.GeneraOrdineSostituzione && a.OrdineSostituzioneGenerato) || !a.GeneraOrdineSostituzione) &&
                     (((a.GeneraNC || a.GeneraNCProvvisoria) && (a.NCGenerata || a.NCProvvisoriaGenerata)) || (!a.GeneraNC && !a.GeneraNCProvvisoria))))
                 {
-                    stato = StatoChiusuraDocumento.Evaso;
+                    stato = StatoChiusuraDocumento.Chiuso;
                 }
                 else if (righe.Any(a =>
                     (a.GeneraDDTRicevutoCliente && a.DDTRicevutoClienteGenerato) ||

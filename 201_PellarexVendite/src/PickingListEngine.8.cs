@@ -150,7 +150,7 @@ namespace Pellarex.Vendite
                 {
                     ((DocumentoVenditaEntity)entityDestinazione).CodaDocumento.DatiVettore = ((CodaDocumentoVendita)codaSorgenteEntity).DatiVettore;
                 }
-                if (((CodaDocumentoVendita)codaSorgenteEntity).TipoCommittente != Pellarex.Enum.TipoAnagraficaSchedaTrasporto.Sconosciuto)
+                if (((CodaDocumentoVendita)codaSorgenteEntity).TipoCommittente != Pellarex.Enum.TipoAnagraficaSchedaTrasporto.Nessuno)
                 {
                     ((DocumentoVenditaEntity)entityDestinazione).CodaDocumento.TipoCommittente = ((CodaDocumentoVendita)codaSorgenteEntity).TipoCommittente;
                 }
@@ -162,7 +162,7 @@ namespace Pellarex.Vendite
                 {
                     ((DocumentoVenditaEntity)entityDestinazione).CodaDocumento.DatiCommittente = ((CodaDocumentoVendita)codaSorgenteEntity).DatiCommittente;
                 }
-                if (((CodaDocumentoVendita)codaSorgenteEntity).TipoCaricatore != Pellarex.Enum.TipoAnagraficaSchedaTrasporto.Sconosciuto)
+                if (((CodaDocumentoVendita)codaSorgenteEntity).TipoCaricatore != Pellarex.Enum.TipoAnagraficaSchedaTrasporto.Nessuno)
                 {
                     ((DocumentoVenditaEntity)entityDestinazione).CodaDocumento.TipoCaricatore = ((CodaDocumentoVendita)codaSorgenteEntity).TipoCaricatore;
                 }
@@ -174,7 +174,7 @@ namespace Pellarex.Vendite
                 {
                     ((DocumentoVenditaEntity)entityDestinazione).CodaDocumento.DatiCaricatore = ((CodaDocumentoVendita)codaSorgenteEntity).DatiCaricatore;
                 }
-                if (((CodaDocumentoVendita)codaSorgenteEntity).TipoProprietarioMerce != Pellarex.Enum.TipoAnagraficaSchedaTrasporto.Sconosciuto)
+                if (((CodaDocumentoVendita)codaSorgenteEntity).TipoProprietarioMerce != Pellarex.Enum.TipoAnagraficaSchedaTrasporto.Nessuno)
                 {
                     ((DocumentoVenditaEntity)entityDestinazione).CodaDocumento.TipoProprietarioMerce = ((CodaDocumentoVendita)codaSorgenteEntity).TipoProprietarioMerce;
                 }

@@ -170,7 +170,7 @@ namespace Pellarex.Vendite
                 // below, because the note must sit at the start of the order.
                 tipoPosizioneNote = LeggiPosizioneNote(mEntityDestinazione.IdAnagrafica);
 
-                if (mOffertaEntity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+                if (mOffertaEntity.TipologiaAnagrafica == TipoAnagrafica.Lead)
                     tipoPosizioneNote = TipoPosizioneNote.AggiungeRigheRiferimentoNotaArticoloInizio;
                 switch (tipoPosizioneNote)
                 {
@@ -215,7 +215,7 @@ namespace Pellarex.Vendite
 
                 // The lead becomes a customer inside the transaction. From here on IdAnagrafica is
                 // the new customer's id, and the account comes from that customer record.
-                if (mOffertaEntity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+                if (mOffertaEntity.TipologiaAnagrafica == TipoAnagrafica.Lead)
                 {
                     OfferteDataLayer dl = CreateDataLayer<OfferteDataLayer>("OfferteDataLayer");
                     mEntityDestinazione.IdAnagrafica = dl.TrasformaLeadsInCliente(db,result, mOffertaEntity.IdAnagrafica,false,mEntityDestinazione.Impostazioni.AbilitaGestioneDateValidita,mEntityDestinazione.DataRegistrazione);
@@ -270,7 +270,7 @@ namespace Pellarex.Vendite
                 // Re-points the lead's other records to the new customer. The account is read from
                 // the customer record, and it is written to the document headers only when one was
                 // found.
-                if (mOffertaEntity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+                if (mOffertaEntity.TipologiaAnagrafica == TipoAnagrafica.Lead)
                 {
                     StringBuilder builder;
                     DataParameters pars;
@@ -332,7 +332,7 @@ namespace Pellarex.Vendite
                 db.CommitTransaction();
                 // Attachments are copied after the commit, so this copy is not part of the
                 // transaction.
-                if (mOffertaEntity.TipologiaAnagrafica == TipoAnagrafica.Leads)
+                if (mOffertaEntity.TipologiaAnagrafica == TipoAnagrafica.Lead)
                 {
                     var dl = CreateDataLayer<OfferteDataLayer>("OfferteDataLayer");
                     dl.CopiaAllegatiLeads(mOffertaEntity.IdAnagrafica, mEntityDestinazione.IdAnagrafica);

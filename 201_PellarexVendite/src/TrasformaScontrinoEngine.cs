@@ -369,10 +369,10 @@ namespace Pellarex.Vendite {
 					// number: detail 2 when the causal decreases availability, detail 1 when it
 					// increases it.
 					if (rigaDocumento.Causale1_MovimentoDaDepositoADeposito) {
-						if (rigaDocumento.Causale1_FlagQtaDisponibile == Segno.Less && riga2.NrDettaglio == 2) {
+						if (rigaDocumento.Causale1_FlagQtaDisponibile == Segno.Negativo && riga2.NrDettaglio == 2) {
 							testataDettaglio.NrDettaglioMovimentazioneLink = nrDettaglioMovLocale;
 						}
-						if (rigaDocumento.Causale1_FlagQtaDisponibile == Segno.Plus && riga2.NrDettaglio == 1) {
+						if (rigaDocumento.Causale1_FlagQtaDisponibile == Segno.Positivo && riga2.NrDettaglio == 1) {
 							testataDettaglio.NrDettaglioMovimentazioneLink = nrDettaglioMovLocale;
 						}
 					}

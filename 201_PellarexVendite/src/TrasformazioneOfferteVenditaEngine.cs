@@ -804,7 +804,7 @@ namespace Pellarex.Vendite
             // converted; every other case returns idAnagrafica unchanged.
             base.ConvertiLeadsInCliente(db, result, idAnagrafica, tipoAnagraficaSorgente, soloControlli, abilitaGestioneDateValidita, dataControllo);
 
-            if (tipoAnagraficaSorgente == TipoAnagrafica.Leads)
+            if (tipoAnagraficaSorgente == TipoAnagrafica.Lead)
             {
                 if (CreateDataLayer<AnagraficheDataLayer>("AnagraficheDataLayer").IsLeads(db, idAnagrafica))
                 {

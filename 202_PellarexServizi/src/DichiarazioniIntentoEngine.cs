@@ -127,7 +127,7 @@ namespace Pellarex.Servizi
             }
             // Only warns: a supplier declaration may be saved without the revenue agency receipt
             // protocol, but XML generation needs it.
-            if (string.IsNullOrWhiteSpace(Entity.ProtocolloAgenziaEntrate) && Entity.TipoAnagrafica==TipoAnagrafica.Fornitori)
+            if (string.IsNullOrWhiteSpace(Entity.ProtocolloAgenziaEntrate) && Entity.TipoAnagrafica==TipoAnagrafica.Fornitore)
             {
                 messageList.Add(new MessageItem("Il campo Protocollo Ricevuta Agenzia Entrate non è stato compilato. Si tratta di un dato obbligatorio in fase di generazione del file xml.", -1, MessageType.Warning));
             }

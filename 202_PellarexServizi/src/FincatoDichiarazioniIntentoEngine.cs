@@ -40,7 +40,7 @@ namespace Pellarex.Servizi
             base.Read(param);
             // These values overwrite whatever base.Read loaded for the registry type and the
             // declaration type.
-            Entity.TipoAnagrafica = TipoAnagrafica.Fornitori;
+            Entity.TipoAnagrafica = TipoAnagrafica.Fornitore;
             Entity.TipoDichiarazione = TipoDichiarazioneIntento.Importazione;
 
             return Entity;

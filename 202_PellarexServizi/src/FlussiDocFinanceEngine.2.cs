@@ -93,7 +93,7 @@ namespace Pellarex.Servizi
                 Segno segno = GetSegnoImporto();
                 // Lines are matched on the same side only, so debit and credit amounts for the
                 // same registry, account and instalment kind accumulate on separate lines.
-                if (segno == Segno.Dare)
+                if (segno == Segno.Positivo)
                 {
                     rigaPN = mPrimaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().FirstOrDefault(a => a.IdAnagrafica == idAnagrafica
                                                                                                                    && a.TipoAnagrafica == tipoAnagrafica
@@ -497,7 +497,7 @@ namespace Pellarex.Servizi
 
             rigaScadenza.DataScadenza = this.mPrimaNotaContabileEntity.DataRegistrazione;
             rigaScadenza.DataDocumento = this.mPrimaNotaContabileEntity.DataDocumento;
-            if (segno == Segno.Dare)
+            if (segno == Segno.Positivo)
             {
                 rigaScadenza.ImportoDare = this.GetImportoDivisa();
                 rigaScadenza.ImportoDareVB = this.GetControvaloreVB();

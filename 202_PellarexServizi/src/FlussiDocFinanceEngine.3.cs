@@ -34,7 +34,7 @@ namespace Pellarex.Servizi
 
             // Example with segno Avere, 40 and 60: the percipient line gets Dare 40 and the
             // company line gets Avere 60.
-            if (segno == Segno.Avere)
+            if (segno == Segno.Negativo)
             {
                 riga.ImportoDareVB = importoCaricoPerc;
                 riga.ImportoDare = importoCaricoPerc;
@@ -71,8 +71,8 @@ namespace Pellarex.Servizi
             // Repeated calls therefore add into one line instead of creating duplicates.
             var rigaRA = mPrimaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>()
                 .FirstOrDefault(a => a.CodiceConto == codContoRitenutaAccontoAttivaDaAccertare
-                && ((segno == Segno.Avere && a.ImportoAvereVB!=0)
-                        || (segno == Segno.Dare && a.ImportoDareVB!=0)));
+                && ((segno == Segno.Negativo && a.ImportoAvereVB!=0)
+                        || (segno == Segno.Positivo && a.ImportoDareVB!=0)));
 
             if (rigaRA == null)
             {
@@ -89,7 +89,7 @@ namespace Pellarex.Servizi
             rigaRA.Commento = "Giroconto Ritenuta d'Acconto da Accertare";
             // Amounts are added, not assigned. Example: calls with 20 and then 30 on Avere leave
             // one line at Avere 50.
-            if (segno == Segno.Avere)
+            if (segno == Segno.Negativo)
             {
                 // The base-currency amount comes from importoRitenutaVB, while the other column
                 // takes importoRitenuta.
@@ -112,8 +112,8 @@ namespace Pellarex.Servizi
             // opposite to segno.
             var rigaRAA = mPrimaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>()
                 .FirstOrDefault(a => a.CodiceConto == codContoRitenutaAccontoAttivaAccertata
-                        && ((segno == Segno.Dare && a.ImportoAvereVB!=0) 
-                                || (segno == Segno.Avere && a.ImportoDareVB!=0)));
+                        && ((segno == Segno.Positivo && a.ImportoAvereVB!=0) 
+                                || (segno == Segno.Negativo && a.ImportoDareVB!=0)));
             
             if (rigaRAA == null)
             {
@@ -129,7 +129,7 @@ namespace Pellarex.Servizi
             // the line to be ascertained.
             ValorizzaDatiDivisaRigaContabile(rigaRAA);
             rigaRAA.Commento = "Giroconto Ritenuta d'Acconto Accertata";
-            if (segno == Segno.Dare)
+            if (segno == Segno.Positivo)
             {
                 rigaRAA.ImportoAvereVB += importoRitenutaVB;
                 rigaRAA.ImportoAvere += importoRitenuta;
@@ -151,7 +151,7 @@ namespace Pellarex.Servizi
 
             var riga = (PrimaNotaRigaContabile)mPrimaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
             mPrimaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().Add(riga);
-            if (segno == Segno.Avere)
+            if (segno == Segno.Negativo)
             {
                 riga.ImportoDareVB = importoRitenuta;
                 riga.ImportoDare = importoRitenuta;
@@ -185,7 +185,7 @@ namespace Pellarex.Servizi
                 riga.TipoAnagrafica = pdc.TipoAnagrafica;
             }
 
-            if (segno == Segno.Avere)
+            if (segno == Segno.Negativo)
             {
                 riga.ImportoDareVB = importoEnasarco;
                 riga.ImportoDare = importoEnasarco;
@@ -246,7 +246,7 @@ namespace Pellarex.Servizi
             // currency on Dare adds 92 to ImportoDareVB and 100 to ImportoDare.
             if (rigaPN.CodiceDivisa == Entity.CodIsoValutaBase)
             {
-                if (segno == Segno.Dare)
+                if (segno == Segno.Positivo)
                 {
                     // Amounts are added, so calling this twice on the same row doubles the
                     // posting.
@@ -261,7 +261,7 @@ namespace Pellarex.Servizi
             }
             else
             {
-                if (segno == Segno.Dare)
+                if (segno == Segno.Positivo)
                 {
                     rigaPN.ImportoDareVB += importoControvaloreVB;
                     rigaPN.ImportoDare += importoDivisa;

@@ -225,7 +225,7 @@ namespace Pellarex.Servizi
 
         private bool IsMovimentatoDare()
         {
-            return GetSegnoImporto() == Segno.Dare;
+            return GetSegnoImporto() == Segno.Positivo;
         }
 
         private bool IsContoPortafoglio()

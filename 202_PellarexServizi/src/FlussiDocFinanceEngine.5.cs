@@ -42,7 +42,7 @@ public partial class FlussiDocFinanceEngine : ActionViewEngineBase
                 var sezionale = AlbeTorCommon.GetSezionaleIva(AlbeTor, scadenza.TipoRegistroIva, (short)scadenza.DataRegistrazione.Year, scadenza.SezionaleIva);
                 if (sezionale.SplitPayment)
                 {
-                    if (scadenza.TipoAnagrafica == Enum.TipoAnagrafica.AnagraficaClienti)
+                    if (scadenza.TipoAnagrafica == Enum.TipoAnagrafica.Cliente)
                         isSplitPayment = AlbeTorCommon.GetAnagraficaCliente(AlbeTor, scadenza.IdAnagrafica).SoggettoSplitPayment;
                     else
                         isSplitPayment = AlbeTorCommon.GetAnagraficaFornitore(AlbeTor, scadenza.IdAnagrafica).NoSoggettoSplitPayment;
@@ -125,11 +125,11 @@ public partial class FlussiDocFinanceEngine : ActionViewEngineBase
 
             //Estrazione dell'anagrafica clienti
             if (this.Entity.AnagraficaClienti)
-                this.EstraiAnagrafica(outputFile, Enum.TipoAnagrafica.AnagraficaClienti);
+                this.EstraiAnagrafica(outputFile, Enum.TipoAnagrafica.Cliente);
 
             //Estrazione dell'anagrafica fornitori
             if (this.Entity.AnagraficaFornitori)
-                this.EstraiAnagrafica(outputFile, Enum.TipoAnagrafica.AnagraficaFornitori);
+                this.EstraiAnagrafica(outputFile, Enum.TipoAnagrafica.Fornitore);
         }
         finally
         {
@@ -181,7 +181,7 @@ public partial class FlussiDocFinanceEngine : ActionViewEngineBase
     private void EstraiAnagrafica(StreamWriter sw, Enum.TipoAnagrafica tipoAnagrafica)
     {
         var parameters = new DataParameters();
-        var dataUltimaExp = tipoAnagrafica == Enum.TipoAnagrafica.AnagraficaClienti ? this.Entity.DataUltimaImportazioneAC : this.Entity.DataUltimaImportazioneAF;
+        var dataUltimaExp = tipoAnagrafica == Enum.TipoAnagrafica.Cliente ? this.Entity.DataUltimaImportazioneAC : this.Entity.DataUltimaImportazioneAF;
         parameters.Add(new DataParameter("@dataUltimaExp", DataType.Date, dataUltimaExp));
 
         var query = this.GetQueryAnagrafica(tipoAnagrafica, dataUltimaExp);
@@ -212,7 +212,7 @@ public partial class FlussiDocFinanceEngine : ActionViewEngineBase
                     //Campo 2: CodConto -> TipoAnagrafica;IdAnagrafica
                     riga.Append(this.FormatField(((int)tipoAnagrafica).ToString() + ";" + anagrafica.IdAnagrafica.ToString(), 16));
                     //Campo 3: Tipo Anagrafica
-                    riga.Append(tipoAnagrafica == Enum.TipoAnagrafica.AnagraficaClienti ? "C" : "F");
+                    riga.Append(tipoAnagrafica == Enum.TipoAnagrafica.Cliente ? "C" : "F");
                     //Campo 4: Ragione Sociale
                     riga.Append(this.FormatField(anagrafica.RagioneSociale, 80));
                     //Campo 5: Primo Indirizzo SPAZIO (dimensione 6)
@@ -348,7 +348,7 @@ public partial class FlussiDocFinanceEngine : ActionViewEngineBase
     private string GetQueryAnagrafica(Enum.TipoAnagrafica tipoAnagrafica, DateTime dataUltimaExp)
     {
         StringBuilder query = new StringBuilder();
-        if (tipoAnagrafica == Enum.TipoAnagrafica.AnagraficaClienti)
+        if (tipoAnagrafica == Enum.TipoAnagrafica.Cliente)
         {
             query.Append(@"SELECT A.IdAnagrafica, AC.IdBancaDitta, AC.IdBancaDefault, A.RagioneSociale,A.Indirizzo,A.Citta,A.CAP,A.Provincia, 
 	                            CASE WHEN ISNULL(A.CodNazione,'') = '' THEN 'IT' ELSE N.CodIso END  AS IsoNazione, A.CodiceFiscale, A.E_mail, A.PartitaIva,  BD.NomeBancaDF, BD.RbnDF, AC.FineValidita, AC.RatingDF, 

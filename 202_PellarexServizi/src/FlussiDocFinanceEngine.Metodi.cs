@@ -136,7 +136,7 @@ public partial class  FlussiDocFinanceEngine : ActionViewEngineBase
 
             // The amount goes on the side opposite to segno, so Avere adds to the line's Dare and
             // any other sign adds to its Avere.
-            if (segno == Segno.Avere)
+            if (segno == Segno.Negativo)
             {
                 rigaPN.ImportoDareVB += cambio.ValutaDocumento.Arrotonda(mImportoConRitenuta);
                 rigaPN.ImportoDare += cambio.ValutaDocumento.Arrotonda(mImportoConRitenuta);
@@ -199,7 +199,7 @@ public partial class  FlussiDocFinanceEngine : ActionViewEngineBase
         ParametriAziendaPercipienti parametriPercipienti = AlbeTorCommon.GetParametriAziendaPercipienti(AlbeTor);
 
         mImportoConRitenuta = Math.Abs(cambio.ValutaDocumento.Arrotonda(totaliRitenuta.Rows[0].Field<decimal>("Saldo")));
-        if (segno == Segno.Avere)
+        if (segno == Segno.Negativo)
         {
             rigaPN.ImportoDareVB += mImportoConRitenuta;
             rigaPN.ImportoDare += mImportoConRitenuta;
@@ -222,7 +222,7 @@ public partial class  FlussiDocFinanceEngine : ActionViewEngineBase
             PrimaNotaRigaContabileBase rigaModifica = mPrimaNotaContabileEntity.GetRigheContabili().Where(r => r.CodiceConto == GetCodiceContoRitenuta()).FirstOrDefault();
             if (rigaModifica != null)
             {
-                if (segno == Segno.Avere)
+                if (segno == Segno.Negativo)
                     AggiornaRigaPercipiente(0, 0, totaliRitenuta.Rows[0].Field<decimal>("ImportoIrpef"), totaliRitenuta.Rows[0].Field<decimal>("ImportoIrpefVB"), rigaModifica);
                 else
                     AggiornaRigaPercipiente(totaliRitenuta.Rows[0].Field<decimal>("ImportoIrpef"), totaliRitenuta.Rows[0].Field<decimal>("ImportoIrpefVB"), 0, 0, rigaModifica);
@@ -268,7 +268,7 @@ public partial class  FlussiDocFinanceEngine : ActionViewEngineBase
                 // Otherwise it is left untouched and no new line is added.
                 if (ritenuta.EnasarcoAzienda != 0)
                 {
-                    if (segno == Segno.Avere)
+                    if (segno == Segno.Negativo)
                         AggiornaRigaPercipiente(0 , 0, ritenuta.EnasarcoPerc, ritenuta.EnasarcoPerc, rigaModifica);
                     else
                         AggiornaRigaPercipiente(ritenuta.EnasarcoPerc, ritenuta.EnasarcoPerc, 0, 0, rigaModifica);
@@ -286,7 +286,7 @@ public partial class  FlussiDocFinanceEngine : ActionViewEngineBase
                 // Nothing is posted when both are zero.
                 if (ritenuta.Inps != 0 || ritenuta.InpsAzienda != 0)
                 {
-                    if (segno == Segno.Avere)
+                    if (segno == Segno.Negativo)
                     {
                         AggiornaRigaPercipiente(0, 0, ritenuta.Inps, ritenuta.Inps, rigaModifica);
                         AggiornaRigaPercipiente(ritenuta.InpsAzienda, ritenuta.InpsAzienda, 0, 0, rigaModificaAzienda);
@@ -313,7 +313,7 @@ public partial class  FlussiDocFinanceEngine : ActionViewEngineBase
                 // This is the same netting as INPS, applied to the INAIL accounts.
                 if (ritenuta.Inail != 0 || ritenuta.InailAzienda != 0)
                 {
-                    if (segno == Segno.Avere)
+                    if (segno == Segno.Negativo)
                     {
                         AggiornaRigaPercipiente(0, 0, ritenuta.Inail, ritenuta.Inail, rigaModifica);
                         AggiornaRigaPercipiente(ritenuta.InailAzienda, ritenuta.InailAzienda, 0, 0, rigaModificaAzienda);
@@ -431,7 +431,7 @@ public partial class  FlussiDocFinanceEngine : ActionViewEngineBase
         decimal importoDivisa = Math.Abs(cambio.ValutaDocumento.Arrotonda(totaliRitenuta.Rows[0].Field<decimal>("SaldoNetto")));
         decimal importoDivisaVB = Math.Abs(cambio.ValutaDocumento.Arrotonda(totaliRitenuta.Rows[0].Field<decimal>("SaldoNettoVb")));
 
-        if (segno == Segno.Avere)
+        if (segno == Segno.Negativo)
         {
             rigaPN.ImportoDareVB += importoDivisaVB;
             rigaPN.ImportoDare += importoDivisa;
@@ -484,7 +484,7 @@ public partial class  FlussiDocFinanceEngine : ActionViewEngineBase
         decimal aggiornaImportoRitenuta = Math.Abs(cambio.ValutaDocumento.Arrotonda(totaliRitenuta.Rows[0].Field<decimal>("ImportoIrpef") * perc));
         decimal aggiornaImportoRitenutaVB = Math.Abs(cambio.ValutaDocumento.Arrotonda(totaliRitenuta.Rows[0].Field<decimal>("ImportoIrpefVB") * perc));
 
-        if (segno == Segno.Avere)
+        if (segno == Segno.Negativo)
         {
             rigaPN.ImportoDareVB += importoPagatoVB;
             rigaPN.ImportoDare += importoPagato;

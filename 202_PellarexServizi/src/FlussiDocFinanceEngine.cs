@@ -402,8 +402,8 @@ namespace Pellarex.Servizi
       PrimaNotaRigaContabile spV = mPrimaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().
                                                                     FirstOrDefault((PrimaNotaRigaContabile a) => a.CodiceConto == Entity.CodContoSplitPayment &&
                                                                                                                                 a.IdCliForSplitPayment == idCliFor &&
-                                                                                                                                ((mSegnoSplitPayment == Segno.Avere && a.ImportoAvereVB != 0) ||
-                                                                                                                                (mSegnoSplitPayment == Segno.Dare && a.ImportoDareVB != 0)));
+                                                                                                                                ((mSegnoSplitPayment == Segno.Negativo && a.ImportoAvereVB != 0) ||
+                                                                                                                                (mSegnoSplitPayment == Segno.Positivo && a.ImportoDareVB != 0)));
       if (spV == null)
       {
         spV = (PrimaNotaRigaContabile)mPrimaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().CreateRow();
@@ -419,7 +419,7 @@ namespace Pellarex.Servizi
       //Approfittiamo per gestire le righe in divisa
       ValorizzaDatiDivisaRigaContabile(spV);
 
-      if (mSegnoSplitPayment == Segno.Dare)
+      if (mSegnoSplitPayment == Segno.Positivo)
       {
         spV.ImportoDareVB += mTotaleImpostaSPVB;
         spV.ImportoDare += mTotaleImpostaSP;

@@ -192,7 +192,7 @@ namespace Pellarex.Servizi
             // later rows fall back to the flow amounts.
             if (mImportoConRitenuta != 0)
             {
-                if (segno == Segno.DARE)
+                if (segno == Segno.Positivo)
                 {
                     rigaScadenza.ImportoDare = mImportoConRitenuta;
                     rigaScadenza.ImportoDareVB = mImportoConRitenuta;
@@ -220,7 +220,7 @@ namespace Pellarex.Servizi
                 rigaScadenza.ImportoIrpef = ritenuta.Irpef;
                 rigaScadenza.ImportoIrpefVB = ritenuta.Irpef;
             }
-            else if (segno == Segno.DARE)
+            else if (segno == Segno.Positivo)
             {
                 rigaScadenza.ImportoDare = GetImportoDivisa();
                 rigaScadenza.ImportoDareVB = GetControvaloreVB();
@@ -317,7 +317,7 @@ namespace Pellarex.Servizi
 
                 // The VAT line is posted on the opposite side. The closure instalment and the
                 // journal row both grow by the same VAT, so they keep matching.
-                mSegnoSplitPayment = Segno.DARE;
+                mSegnoSplitPayment = Segno.Positivo;
                 rigaScadenza.ImportoAvere = rigaScadenza.ImportoAvere + this.mTotaleImpostaSP;
                 rigaScadenza.ImportoAvereVB = rigaScadenza.ImportoAvereVB + this.mTotaleImpostaSPVB;
                 rigaPN.ImportoAvere = rigaPN.ImportoAvere + this.mTotaleImpostaSP;
@@ -339,7 +339,7 @@ namespace Pellarex.Servizi
                     this.mTotaleImpostaSP = Math.Round(importoImpostaSPA, numeroDecimaliImporti);
                 }
 
-                mSegnoSplitPayment = Segno.AVERE;
+                mSegnoSplitPayment = Segno.Negativo;
                 rigaScadenza.ImportoDare = rigaScadenza.ImportoDare + this.mTotaleImpostaSP;
                 rigaScadenza.ImportoDareVB = rigaScadenza.ImportoDareVB + this.mTotaleImpostaSPVB;
                 rigaPN.ImportoDare = rigaPN.ImportoDare + this.mTotaleImpostaSP;

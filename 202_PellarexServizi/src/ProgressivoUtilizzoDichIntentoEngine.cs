@@ -64,7 +64,7 @@ namespace Pellarex.Servizi
             FormatInfo fi = CurrentUserContext.Data(UserContext.Current);
             List<TextItem> lstTextBreakRecord = base.GetHeaderSelection();
             // Any type other than Clienti prints as Fornitori.
-            lstTextBreakRecord.Add(new TextItem("Registro {0} ", -1, Entity.TipoAnagrafica == TipoAnagrafica.Clienti ? "Clienti" : "Fornitori"));
+            lstTextBreakRecord.Add(new TextItem("Registro {0} ", -1, Entity.TipoAnagrafica == TipoAnagrafica.Cliente ? "Clienti" : "Fornitori"));
 
 
             // A null date marks an unset bound, so only the bounds that are set are printed. With

@@ -937,7 +937,7 @@ namespace Pellarex.Servizi
             rigaScadenzaAperturaInsoluto.DataScadenza = rigaScadenzaAperturaInsoluto.DataScadenza;
             rigaScadenzaAperturaInsoluto.IdDistinta = 0;
             rigaScadenzaAperturaInsoluto.Partita = rigaScadenza.Partita;
-            rigaScadenzaAperturaInsoluto.StatoEffetto = StatoEffetto.Nessuno;
+            rigaScadenzaAperturaInsoluto.StatoEffetto = StatoEffetto.Da_Emettere;
 
             rigaScadenzaAperturaInsoluto.ImportoDare = rigaContabile.ImportoDare;
             rigaScadenzaAperturaInsoluto.ImportoDareVB = rigaContabile.ImportoDareVB;

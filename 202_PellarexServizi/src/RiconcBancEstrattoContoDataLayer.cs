@@ -272,14 +272,14 @@ namespace Pellarex.Servizi
                             break;
 
                         // Aggiorno lo Stato
-                        rigaSchedaContabileBanca.Stato = StatoRigaEstratto.Riconciliato;
+                        rigaSchedaContabileBanca.Stato = StatoRigaEstratto.RiconciliataTotalmente;
                         // This overwrites the link list with a single "NrRiga;" entry.
                         // SalvaRiconciliazioneBanca later parses this same format.
                         rigaSchedaContabileBanca.RigheEstrattoCollegate = rigaEstratto.NrRiga.ToString() + ";";
                         rigaSchedaContabileBanca.IsSelected = TempTableColumnIsSelected.Selected;
                         rigaSchedaContabileBanca.ImportoDaRiconciliareVideo = 0;
 
-                        rigaEstratto.Stato = StatoRigaEstratto.Riconciliato;
+                        rigaEstratto.Stato = StatoRigaEstratto.RiconciliataTotalmente;
                         rigaEstratto.IsSelected = TempTableColumnIsSelected.Selected;
                         rigaEstratto.ImportoDaRiconciliareVideo = 0;
 
@@ -298,7 +298,7 @@ namespace Pellarex.Servizi
         public void SalvaRiconciliazioneBanca(ObservableList<RigaSchedaContabileBanca> righeSchedaContabileBanca, ObservableList<RigaEstrattoContoBanca> righeEstrattoContoBanca)
         {
             // ciclo tutte le righe SchedaContabiileBanca
-            foreach (RigaSchedaContabileBanca rigaSC in righeSchedaContabileBanca.Where(r => r.Stato == StatoRigaEstratto.Effetto || r.Stato == StatoRigaEstratto.Riconciliato))
+            foreach (RigaSchedaContabileBanca rigaSC in righeSchedaContabileBanca.Where(r => r.Stato == StatoRigaEstratto.Effetto || r.Stato == StatoRigaEstratto.RiconciliataTotalmente))
             {
                 List<int> nrRight = new List<int>();
                 // The trailing ';' leaves an empty token, and TryParse skips it. Example: "12;15;"

@@ -41,7 +41,7 @@ namespace Pellarex.Servizi
 				Entity.EsercizioEDI = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.DataRegistrazione);
 			}
 
-			Entity.Stato = StatoRigaEstratto.Riconciliato_Parzialmente;
+			Entity.Stato = StatoRigaEstratto.ParzialmenteRiconciliata;
 
 			// Property DFPN and its definitive register are preset only when its document keeps
 			// the currency off the rows. Otherwise CodProprieta and Sezionale keep what base.Read

@@ -189,14 +189,14 @@ namespace Pellarex.Magazzino
 
             // A second reason set on the document takes priority over the one configured on the
             // primary reason. If its record is not loaded, the flags fall back to no
-            // deposit-to-deposit transfer and Segno.nessuno.
+            // deposit-to-deposit transfer and Segno.Nessuno.
             if (!string.IsNullOrWhiteSpace(documentoEntity.CausaleMagazzino2))
             {
                 parametriRigaMovimentoResult.Causale2 = documentoEntity.CausaleMagazzino2;
                 if (documentoEntity.CausaleMagazzino2EDI == null)
                 {
                     parametriRigaMovimentoResult.Causale2_MovimentoDaDepositoADeposito = false;
-                    parametriRigaMovimentoResult.Causale2_FlagQtaDisponibile = Segno.nessuno;
+                    parametriRigaMovimentoResult.Causale2_FlagQtaDisponibile = Segno.Nessuno;
                 }
                 else
                 {
@@ -213,7 +213,7 @@ namespace Pellarex.Magazzino
                 if (documentoEntity.CausaleMagazzinoEDI.CausaleMagazzino2 == null)
                 {
                     parametriRigaMovimentoResult.Causale2_MovimentoDaDepositoADeposito = false;
-                    parametriRigaMovimentoResult.Causale2_FlagQtaDisponibile = Segno.nessuno;
+                    parametriRigaMovimentoResult.Causale2_FlagQtaDisponibile = Segno.Nessuno;
                 }
                 else
                 {
@@ -262,7 +262,7 @@ namespace Pellarex.Magazzino
                 parametriRigaScontrinoResult.Causale2 = documentoEntity.CausaleMagazzinoEDI.Causale2;
                 parametriRigaScontrinoResult.Deposito2 = documentoEntity.CausaleMagazzinoEDI.Deposito2;
                 parametriRigaScontrinoResult.Causale2_MovimentoDaDepositoADeposito = documentoEntity.CausaleMagazzinoEDI.CausaleMagazzino2 != null && documentoEntity.CausaleMagazzinoEDI.CausaleMagazzino2.MovimentoDaDepositoADeposito;
-                parametriRigaScontrinoResult.Causale2_FlagQtaDisponibile = documentoEntity.CausaleMagazzinoEDI.CausaleMagazzino2 != null ? documentoEntity.CausaleMagazzinoEDI.CausaleMagazzino2.FlagQtaDisponibile : Segno.nessuno;
+                parametriRigaScontrinoResult.Causale2_FlagQtaDisponibile = documentoEntity.CausaleMagazzinoEDI.CausaleMagazzino2 != null ? documentoEntity.CausaleMagazzinoEDI.CausaleMagazzino2.FlagQtaDisponibile : Segno.Nessuno;
             }
             parametriRigaScontrinoResult.Deposito1 = documentoEntity.Deposito;
             parametriRigaScontrinoResult.TipoControparte = documentoEntity.TipologiaControparte;
@@ -473,7 +473,7 @@ namespace Pellarex.Magazzino
             param.Divisa = CurrentUserContext.DivisaBase(UserContext.Current);
             // With counterparty type Nessuna the id is sent as 0, so an id is never passed without
             // a type to go with it.
-            param.IdAnagrafica = entity.TipologiaAnagrafica == TipoAnagrafica.Nessuna ? 0 : entity.IdAnagrafica;
+            param.IdAnagrafica = entity.TipologiaAnagrafica == TipoAnagrafica.Nessuno ? 0 : entity.IdAnagrafica;
             param.IdListino = riga.IdListino;
             param.Prodotto = riga.Articolo;
             param.Proprieta = string.Empty;
@@ -541,7 +541,7 @@ namespace Pellarex.Magazzino
             param.Deposito = riga.Deposito1;
             param.Dettaglio = false;
             param.Divisa = CurrentUserContext.DivisaBase(UserContext.Current);
-            param.IdAnagrafica = entity.TipologiaAnagrafica == TipoAnagrafica.Nessuna ? 0 : entity.IdAnagrafica;
+            param.IdAnagrafica = entity.TipologiaAnagrafica == TipoAnagrafica.Nessuno ? 0 : entity.IdAnagrafica;
             param.IdListino = riga.IdListino;
             param.Prodotto = riga.Articolo;
             param.Proprieta = string.Empty;

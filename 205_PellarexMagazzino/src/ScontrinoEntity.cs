@@ -2267,8 +2267,8 @@ namespace Pellarex.Magazzino
                         righeValidations.Add(new RowValidation<RigaDocumentoScontrino>()
                         {
                             Predicate = (a) => (a.TipoRiga == TipoRigaDocumento.Normale || a.TipoRiga == TipoRigaDocumento.Promo || a.TipoRiga == TipoRigaDocumento.RigaComponente) && !string.IsNullOrWhiteSpace(a.Causale1) &&
-                                ((!a.Causale1_MovimentoDaDepositoADeposito && a.Causale1_FlagQtaDisponibile == Segno.Nullo) ||
-                                 (a.Causale1_MovimentoDaDepositoADeposito && a.Causale1_FlagQtaDisponibile != a.Causale2_FlagQtaDisponibile && a.Causale1_FlagQtaDisponibile == Segno.Nullo)),
+                                ((!a.Causale1_MovimentoDaDepositoADeposito && a.Causale1_FlagQtaDisponibile == Segno.Nessuno) ||
+                                 (a.Causale1_MovimentoDaDepositoADeposito && a.Causale1_FlagQtaDisponibile != a.Causale2_FlagQtaDisponibile && a.Causale1_FlagQtaDisponibile == Segno.Nessuno)),
                             Message = (row, pos) => new MessageItem("Riga: {0} - L'azione sul Disponibile della Prima Causale di Magazzino deve sommare o sottrarre", -1, MessageType.Error, pos)
                         });
                     }

@@ -38,7 +38,7 @@ namespace Pellarex.Magazzino
 			// demand a schema; every other barcode type passes without one.
 			if(string.IsNullOrWhiteSpace(SchemaImportazioneBarCode))
 			{
-				if(TipoBarCode == TipoBarCode.EAN_13 || TipoBarCode == TipoBarCode.EAN_8)
+				if(TipoBarCode == TipoBarCode.Ean13 || TipoBarCode == TipoBarCode.Ean8)
 				{
 					messageList.Add(new MessageItem("Impostare lo Schema Importazione BarCode", -1, "SchemaImportazioneBarCode", MessageType.Error));
 				}

@@ -263,7 +263,7 @@ namespace Pellarex.Operativi
         return;
       // This copy must run before the removal below, so incoming rows are tested against the
       // linked detail's quantities rather than their own.
-      foreach (RigaDettaglioMovimentazioneBase riga1 in this.mDettaglioMovimentazione.Where<RigaDettaglioMovimentazioneBase>((Func<RigaDettaglioMovimentazioneBase, bool>) (a => a.FlagQtaDisponibile == Segno.Entrata)))
+      foreach (RigaDettaglioMovimentazioneBase riga1 in this.mDettaglioMovimentazione.Where<RigaDettaglioMovimentazioneBase>((Func<RigaDettaglioMovimentazioneBase, bool>) (a => a.FlagQtaDisponibile == Segno.Positivo)))
       {
         // The linked detail sits on the same document row but under the other NrDettaglio: detail
         // 1 looks in detail 2, and any other detail looks in detail 1.

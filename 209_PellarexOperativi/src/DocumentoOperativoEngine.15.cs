@@ -120,7 +120,7 @@ namespace Pellarex.Operativi
             Entity.SetClasseAutorizzazione(classeAutorizz);
 
             // Impostazioni autorizzazioni sulle scadenze
-            Entity.IsScadenzePregresseAutorizzazioni = Entity.ScadenzeApertura != null && Entity.ScadenzeApertura.FirstOrDefault(x => x.StatoAutorizzScad == StatoAutorizzazioneScadenze.Bloccata) != null;
+            Entity.IsScadenzePregresseAutorizzazioni = Entity.ScadenzeApertura != null && Entity.ScadenzeApertura.FirstOrDefault(x => x.StatoAutorizzScad == StatoAutorizzazioneScadenze.DaAutorizzare) != null;
 
             // Singola scadenza
             if (Entity.ClasseAutorizzazione != null && !string.IsNullOrEmpty(Entity.ClasseAutorizzazione.CodClasse))

@@ -148,9 +148,9 @@ namespace Pellarex.Operativi
                     {
                         // A DDT fulfilling at least one customer quote line passes true, every
                         // other document passes false.
-                        if (Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.ClientePreventivo).Count() > 0) { AggiornaRigheDocLink(db, Segno.Entrata, true, Entity.IdDocumento); } else { AggiornaRigheDocLink(db, Segno.Entrata, false, Entity.IdDocumento); }
+                        if (Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == TipologiaDocumento.ClientePreventivo).Count() > 0) { AggiornaRigheDocLink(db, Segno.Positivo, true, Entity.IdDocumento); } else { AggiornaRigheDocLink(db, Segno.Positivo, false, Entity.IdDocumento); }
                     }
-                    else { AggiornaRigheDocLink(db, Segno.Entrata, false, Entity.IdDocumento); }
+                    else { AggiornaRigheDocLink(db, Segno.Positivo, false, Entity.IdDocumento); }
                     if (Entity.TipoDocumento == TipologiaDocumento.ClienteOrdine)
                     {
                         AggiornaStatoChiusuraRigheKit(db);
@@ -163,7 +163,7 @@ namespace Pellarex.Operativi
                         if ((Entity.TipoFamiglia == TipoFamigliaDocumento.Fornitore && Entity.Registrato)
                             || (Entity.TipoFamiglia == TipoFamigliaDocumento.Cliente && Entity.Emesso))
                         {
-                            UpdateProdottiClienteFornitore(db, Segno.Entrata);
+                            UpdateProdottiClienteFornitore(db, Segno.Positivo);
                         }
                     }
                     
@@ -402,7 +402,7 @@ namespace Pellarex.Operativi
             dataParam.Add(new DataParameter("@IdDichiarazione2", DataType.Int, Entity.IdDichiarazione2));
             // SegnoIva on each link row records the direction: Entrata for the consuming
             // documents, Uscita for the restoring ones.
-            dataParam.Add(new DataParameter("@Segno", DataType.Int, isFattura ? Segno.Entrata : Segno.Uscita));
+            dataParam.Add(new DataParameter("@Segno", DataType.Int, isFattura ? Segno.Positivo : Segno.Negativo));
             // Link rows in STDDichiarazioniIntentoPN are keyed on the document id through the
             // IdPrimaNota column. The reversal branch finds them with this same value.
             dataParam.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdDocumento));

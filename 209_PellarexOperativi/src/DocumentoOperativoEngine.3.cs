@@ -26,7 +26,7 @@ namespace Pellarex.Operativi {
                 lImportoDichiarazione = Entity.TotaleNonImponibileVB;
             lDataParameters.Add(new DataParameter("@Importo", DataType.Decimal, lImportoDichiarazione));
             lDataParameters.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdDocumento));
-            lDataParameters.Add(new DataParameter("@Segno", DataType.Int, isFattura ? Segno.DARE : Segno.AVERE));
+            lDataParameters.Add(new DataParameter("@Segno", DataType.Int, isFattura ? Segno.Positivo : Segno.Negativo));
 
             lStringBuilder.Clear();
             // For an invoice, storna subtracts and apply adds, and other documents do the reverse,

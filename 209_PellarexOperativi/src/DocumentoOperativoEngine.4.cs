@@ -94,17 +94,17 @@ namespace Pellarex.Operativi
             {
                 // Any() would give the same result without counting every match.
                 if (Entity.DettaglioEvasione.Where(a => a.TipoDocumentoCollegato == Enum.TipologiaDocumento.DL).Count() > 0)
-                    AggiornaRigheDocLink(db, Enum.Segno.Minus, true, Entity.IdDocumento);
+                    AggiornaRigheDocLink(db, Enum.Segno.Negativo, true, Entity.IdDocumento);
                 else
-                    AggiornaRigheDocLink(db, Enum.Segno.Minus, false, Entity.IdDocumento);
+                    AggiornaRigheDocLink(db, Enum.Segno.Negativo, false, Entity.IdDocumento);
             }
             else
-                AggiornaRigheDocLink(db, Enum.Segno.Minus, false, Entity.IdDocumento);
+                AggiornaRigheDocLink(db, Enum.Segno.Negativo, false, Entity.IdDocumento);
 
             base.DeletePreviousData(db, primaryKeyValue);
 
             if (Entity.ProprietaEDI.AggiornaProdottiControparte)
-                UpdateProdottiClienteFornitore(db, Enum.Segno.Minus);
+                UpdateProdottiClienteFornitore(db, Enum.Segno.Negativo);
 
             // Due dates are removed under both the linked-entity key and the document's own key.
             if (Entity.GeneraScadenze)

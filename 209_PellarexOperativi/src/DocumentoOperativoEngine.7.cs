@@ -216,7 +216,7 @@ namespace Pellarex.Operativi
             var log_token_11 = Logger.StartTime(" * CheckUpdateMaster Base - 6 * ", mItemName);
             // The missing-account check needs the Scadenziario licence. It skips DST recipients,
             // documents with no registry type and delivery documents.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenziario) && string.IsNullOrEmpty(Entity.ContoClienteFornitore) && Entity.TipologiaControparte != TipoAnagraficaOperativa.DestinatarioDiversoDST && Entity.TipologiaAnagrafica != TipoAnagrafica.Vuoto && Entity.TipoDocumento != TipologiaDocumento.DOCUMENTO_CONSEGNA)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.Scadenziario) && string.IsNullOrEmpty(Entity.ContoClienteFornitore) && Entity.TipologiaControparte != TipoAnagraficaOperativa.DestinatarioDiversoDST && Entity.TipologiaAnagrafica != TipoAnagrafica.Nessuno && Entity.TipoDocumento != TipologiaDocumento.DOCUMENTO_CONSEGNA)
             {
                 messageList.Add(new MessageItem("Compilare il conto contabile relativo all'anagrafica", -1, "ContoClienteFornitore", MessageType.Warning));
             }

@@ -329,11 +329,11 @@ namespace Pellarex.Operativi
 					foreach (var riga in Entity.GetRigheDocumento<RigaDocumentoOperativo>())
 					{
 						riga.Causale1 = string.Empty;
-						riga.Causale1_FlagQtaDisponibile = Segno.Zero;
+						riga.Causale1_FlagQtaDisponibile = Segno.Nessuno;
 						riga.Causale1_MovimentoAValore = false;
 						riga.Causale1_MovimentoDaDepositoADeposito = false;
 						riga.Causale2 = String.Empty;
-						riga.Causale2_FlagQtaDisponibile = Segno.Zero;
+						riga.Causale2_FlagQtaDisponibile = Segno.Nessuno;
 
 						riga.Deposito1 = String.Empty;
 						riga.Deposito1_GestisceUbicazioni = false;
@@ -642,7 +642,7 @@ namespace Pellarex.Operativi
 		{
 			DateTime data;
 
-			if (segno == Segno.Plus)
+			if (segno == Segno.Positivo)
 			{
 				if (Entity.ProprietaEDI.UtilizzaDataRegistrazioneInConsegna)
 				{

@@ -158,7 +158,7 @@ namespace Pellarex.Operativi
 
             // This is an inner join, so counterparts with no row in the chosen category table
             // never appear.
-            sb.AppendFormat("INNER JOIN {0} CAT ", Entity.TipoAnagrafica == TipoAnagrafica.Clienti ? "STDAnagraficaClienti" : "STDAnagraficaFornitori");
+            sb.AppendFormat("INNER JOIN {0} CAT ", Entity.TipoAnagrafica == TipoAnagrafica.Cliente ? "STDAnagraficaClienti" : "STDAnagraficaFornitori");
             sb.Append("ON STDAnagrafiche.IdAnagrafica = CAT.IdAnagrafica ");
 
             // Each condition switches itself off when its parameter is NULL, empty or 0. A blank

@@ -176,7 +176,7 @@ namespace Pellarex.Operativi
             switch (Entity.TipoDocumento)
             {
                 case TipologiaDocumento.OffertaCliente:
-                    if (Entity.TipoAnagrafica == TipoAnagrafica.Prospect)
+                    if (Entity.TipoAnagrafica == TipoAnagrafica.Lead)
                     {
                         TabellaAnagrafiche = "CRMAnagraficaClienti";
                     }
@@ -742,7 +742,7 @@ namespace Pellarex.Operativi
 
                 // The generic registry follows TipoAnagrafica alone, while the specific table
                 // (ANAG) follows TabellaAnagrafiche.
-                sql.AppendFormat("INNER JOIN {0} ANA ", (Entity.TipoAnagrafica == TipoAnagrafica.Prospect) ? "CRMAnagrafiche" : "STDAnagrafiche");
+                sql.AppendFormat("INNER JOIN {0} ANA ", (Entity.TipoAnagrafica == TipoAnagrafica.Lead) ? "CRMAnagrafiche" : "STDAnagrafiche");
                 sql.Append("ON TESTE.IdAnagrafica = ANA.IdAnagrafica ");
 
                 sql.AppendFormat("INNER JOIN {0} ANAG ", TabellaAnagrafiche);
@@ -751,7 +751,7 @@ namespace Pellarex.Operativi
             }
             else
             {
-                sql.AppendFormat("LEFT JOIN {0} ANA ", (Entity.TipoAnagrafica == TipoAnagrafica.Prospect) ? "CRMAnagrafiche" : "STDAnagrafiche");
+                sql.AppendFormat("LEFT JOIN {0} ANA ", (Entity.TipoAnagrafica == TipoAnagrafica.Lead) ? "CRMAnagrafiche" : "STDAnagrafiche");
                 sql.Append("ON TESTE.IdAnagrafica = ANA.IdAnagrafica ");
 
                 sql.AppendFormat("LEFT JOIN {0} ANAG ", TabellaAnagrafiche);
@@ -824,7 +824,7 @@ namespace Pellarex.Operativi
 
             // For POS tickets with no counterparty, the LEFT JOIN leaves ANAG.NumeroBlocco NULL,
             // so this condition excludes those tickets as well.
-            if (!Entity.IncludiControparteBloccata && Entity.TipoAnagrafica != TipoAnagrafica.Prospect)
+            if (!Entity.IncludiControparteBloccata && Entity.TipoAnagrafica != TipoAnagrafica.Lead)
             {
                 sql.Append("AND ANAG.NumeroBlocco = 0 ");
             }

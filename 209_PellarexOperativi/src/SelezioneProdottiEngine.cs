@@ -133,7 +133,7 @@ namespace Pellarex.Operativi
             rowParam.TipoDocumento = this.Entity.TipoDocumento;
             rowParam.Proprieta = this.Entity.Proprieta;
             rowParam.TipoFamiglia = this.Entity.TipoFamiglia;
-            rowParam.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Clienti;
+            rowParam.TipoAnagrafica = Pellarex.Enum.TipoAnagrafica.Cliente;
             rowParam.CambioDocumentoEDI = this.Entity.CambioDocumentoEDI;
             rowParam.Quantita = 1M;
             rowParam.ValoreUnitario = 0M;

@@ -321,7 +321,7 @@ namespace Pellarex.Common
             documentoEntity.SetNumerazioneDocumento(numerazioneDocumento, true, false);
 
             documentoEntity.AccontoInCassa = true;
-            documentoEntity.StatoChiusura = StatoChiusuraDocumento.EvasaNo;
+            documentoEntity.StatoChiusura = StatoChiusuraDocumento.Aperto;
             documentoEntity.CodaDocumento.ImballaggioAutomatico = true;
 
             // The EDI warehouse causal is applied first when set. The second call always runs
@@ -384,7 +384,7 @@ namespace Pellarex.Common
             documentoEntity.SetNumerazioneDocumento(numerazioneDocumento, true, false);
 
             documentoEntity.AccontoInCassa = true;
-            documentoEntity.StatoChiusura = StatoChiusuraDocumento.EvasaNo;
+            documentoEntity.StatoChiusura = StatoChiusuraDocumento.Aperto;
             documentoEntity.CodaDocumento.ImballaggioAutomatico = true;
 
             if (!string.IsNullOrWhiteSpace(documentoEntity.ProprietaEDI.CausaleMagazzino1))

@@ -334,7 +334,7 @@ namespace Pellarex.Common
 
             // Active rows go in avere. Other rows go in dare with ImportoAnticipato negated, so
             // -150.00 becomes dare 150.00.
-            if (rigaDistinta.Segno == Segno.Attivo)
+            if (rigaDistinta.Segno == Segno.Positivo)
             {
                 primaNotaRiga.ImportoAvere = rigaDistinta.ImportoAnticipato;
                 primaNotaRiga.ImportoAvereVB = rigaDistinta.ImportoAnticipato;
@@ -778,7 +778,7 @@ namespace Pellarex.Common
             decimal totaleImportoRigaCliente;
             totaleImportoRigaCliente = default(decimal);
 
-            if (rigaDistinta.Segno == Segno.Attivo)
+            if (rigaDistinta.Segno == Segno.Positivo)
             {
                 primaNotaRiga.ImportoAvere = rigaDistinta.ImportoAnticipato;
                 primaNotaRiga.ImportoAvereVB = rigaDistinta.ImportoAnticipato;
@@ -982,7 +982,7 @@ namespace Pellarex.Common
                     // Active rows add to the running IRPEF total and other rows subtract from it,
                     // so the total can end below zero. CreaRigheRitenutaAccontoAttiva swaps its
                     // sides on that sign.
-                    if (rigaDistinta.Segno == Segno.Attivo)
+                    if (rigaDistinta.Segno == Segno.Positivo)
                     {
                         mDatiPercipienti.TotaleIrpefVB += rigaApertura.ImportoIrpefVB;
                     }
@@ -1010,7 +1010,7 @@ namespace Pellarex.Common
                         percentuale = rigaChiusura.ImportoAvere / rigaApertura.ImportoDare;
                     }
 
-                    if (rigaDistinta.Segno == Segno.Attivo)
+                    if (rigaDistinta.Segno == Segno.Positivo)
                     {
                         mDatiPercipienti.TotaleIrpefVB += primaNotaContabileEntity.CambioEDI.ValutaDocumento.Arrotonda(rigaApertura.ImportoIrpef * percentuale);
                     }

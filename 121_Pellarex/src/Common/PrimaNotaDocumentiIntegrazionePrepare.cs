@@ -247,17 +247,17 @@ namespace Pellarex.Common
             string strCausale = string.Empty;
             if (intrastat)
             {
-                if (segnoIva == Enum.Segno.Avere) strCausale = infoProprietaCausa.CausaleFatturaIntrastat;
+                if (segnoIva == Enum.Segno.Negativo) strCausale = infoProprietaCausa.CausaleFatturaIntrastat;
                 else strCausale = infoProprietaCausa.CausaleNoteIntrastat;
             }
             else
             {
-                if (segnoIva == Enum.Segno.Avere) strCausale = infoProprietaCausa.CausaleFatturaReverseCharge;
+                if (segnoIva == Enum.Segno.Negativo) strCausale = infoProprietaCausa.CausaleFatturaReverseCharge;
                 else strCausale = infoProprietaCausa.CausaleNoteReverseCharge;
             }
             if (string.IsNullOrWhiteSpace(strCausale))
             {
-                if (segnoIva == Enum.Segno.Avere) strCausale = "AUFT";
+                if (segnoIva == Enum.Segno.Negativo) strCausale = "AUFT";
                 else strCausale = "AUNC";
             }
             return strCausale;
@@ -372,7 +372,7 @@ namespace Pellarex.Common
             }
             else if ((ivaIndetraibileVB > 0) || (ivaCostoVB > 0))
             {
-                if (mPrimaNotaDocumentoAcquistiEntity.CausaleEDI.SegnoIVA == Enum.Segno.Dare)
+                if (mPrimaNotaDocumentoAcquistiEntity.CausaleEDI.SegnoIVA == Enum.Segno.Positivo)
                 {
                     AggiungiRigaContabileIntegrazione(Enum.TipoRigaPrimaNota.Iva, Enum.TipoAnagraficaOperativa.Nessuno, codiceIvaDebito, imposta, impostaVB, 0, 0);
                 }

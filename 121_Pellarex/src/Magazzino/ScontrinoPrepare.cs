@@ -288,7 +288,7 @@ namespace Pellarex.Magazzino
             mScontrinoEntity.Impostazioni.SetParametriMagazzino(parametriAziendaMagazzino);
             mScontrinoEntity.Impostazioni.SetParametriDisponibileDettagli(parametriAziendaMagazzino);
             mScontrinoEntity.SetCambioDocumento(AlbeTorCommon.GetCambio(AlbeTor));
-            mScontrinoEntity.TipoControlloDisponibilita = Enum.TipoControlloDisponibilita.NoControllo;
+            mScontrinoEntity.TipoControlloDisponibilita = Enum.TipoControlloDisponibilita.Nessuno;
 
             ParametriAzienda parametriAziendaCnt = AlbeTorCommon.GetParametriAzienda(AlbeTor);
             mScontrinoEntity.Impostazioni.SetParametriScontoAValore(parametriAziendaCnt);

@@ -46,7 +46,7 @@ namespace Pellarex.Operativi
                     case TipoAnagrafica.Fornitore:
                         messageList.Add(new MessageItem("Il fornitore è un dato obbligatorio", -1, "IdAnagrafica", MessageType.Error));
                         break;
-                    case TipoAnagrafica.Leads:
+                    case TipoAnagrafica.Lead:
                         messageList.Add(new MessageItem("Il leads è un dato obbligatorio", -1, "IdAnagrafica", MessageType.Error));
                         break;
                 }
@@ -394,7 +394,7 @@ namespace Pellarex.Operativi
                 rule.Add(
                     new RowValidation<RigaDocumentoOperativo>()
                     {
-                        Predicate = a => !string.IsNullOrWhiteSpace(a.Causale1) && !a.Causale1_MovimentoAValore && (!a.Causale1_MovimentoDaDepositoADeposito && a.Causale1_FlagQtaDisponibile == Segno.ZERO || a.Causale1_MovimentoDaDepositoADeposito && a.Causale1_FlagQtaDisponibile != a.Causale2_FlagQtaDisponibile && a.Causale1_FlagQtaDisponibile == Segno.ZERO),
+                        Predicate = a => !string.IsNullOrWhiteSpace(a.Causale1) && !a.Causale1_MovimentoAValore && (!a.Causale1_MovimentoDaDepositoADeposito && a.Causale1_FlagQtaDisponibile == Segno.Nessuno || a.Causale1_MovimentoDaDepositoADeposito && a.Causale1_FlagQtaDisponibile != a.Causale2_FlagQtaDisponibile && a.Causale1_FlagQtaDisponibile == Segno.Nessuno),
                         Message = (row, pos) => new MessageItem("Riga: {0} - L'azione sul Disponibile della Prima Causale di Magazzino deve sommare o sottrarre", -1, MessageType.Error, pos)
                     }
                 );
@@ -403,7 +403,7 @@ namespace Pellarex.Operativi
                 rule.Add(
                     new RowValidation<RigaDocumentoOperativo>()
                     {
-                        Predicate = a => !string.IsNullOrWhiteSpace(a.Causale2) && (a.Causale1_MovimentoDaDepositoADeposito && a.Causale1_FlagQtaDisponibile != a.Causale2_FlagQtaDisponibile && a.Causale2_FlagQtaDisponibile == Segno.ZERO),
+                        Predicate = a => !string.IsNullOrWhiteSpace(a.Causale2) && (a.Causale1_MovimentoDaDepositoADeposito && a.Causale1_FlagQtaDisponibile != a.Causale2_FlagQtaDisponibile && a.Causale2_FlagQtaDisponibile == Segno.Nessuno),
                         Message = (row, pos) => new MessageItem("Riga: {0} - L'azione sul Disponibile della Seconda Causale di Magazzino deve sommare o sottrarre", -1, MessageType.Error, pos)
                     }
                 );

@@ -173,11 +173,11 @@ namespace Pellarex.Operativi
         /// </summary>
         public void RicalcolaSegniCDCDaCambioCausale(Segno segnoCausaleAnaliticaRigaOriginale, Segno segnoCausaleRigaNuova, RigaMovimentoAnaliticoCdcCollegatoEntity rigaMovimento)
         {
-            Segno segnoNewValue = Segno.Nothing;
+            Segno segnoNewValue = Segno.Nessuno;
             switch (this.TipoRipartoCausaleAnalitica)
             {
                 case TipoRipartoAnalitico.Costo:
-                    segnoNewValue = rigaMovimento.CostoVB < 0 ? Segno.Meno : Segno.Piu;
+                    segnoNewValue = rigaMovimento.CostoVB < 0 ? Segno.Negativo : Segno.Positivo;
 
                     if (segnoCausaleRigaNuova == segnoCausaleAnaliticaRigaOriginale)
                     {
@@ -189,7 +189,7 @@ namespace Pellarex.Operativi
                     }
                     break;
                 case TipoRipartoAnalitico.Ricavo:
-                    segnoNewValue = rigaMovimento.RicavoVB < 0 ? Segno.Meno : Segno.Piu;
+                    segnoNewValue = rigaMovimento.RicavoVB < 0 ? Segno.Negativo : Segno.Positivo;
 
                     if (segnoCausaleRigaNuova == segnoCausaleAnaliticaRigaOriginale)
                     {
@@ -208,11 +208,11 @@ namespace Pellarex.Operativi
         /// </summary>
         public void RicalcolaSegniCOMDaCambioCausale(Segno segnoCausaleAnaliticaRigaOriginale, Segno segnoCausaleRigaNuova, RigaMovimentoAnaliticoComCollegatoEntity rigaMovimento)
         {
-            Segno segnoNewValue = Segno.Nothing;
+            Segno segnoNewValue = Segno.Nessuno;
             switch (this.TipoRipartoCausaleAnalitica)
             {
                 case TipoRipartoAnalitico.Costo:
-                    segnoNewValue = rigaMovimento.CostoVB < 0 ? Segno.Meno : Segno.Piu;
+                    segnoNewValue = rigaMovimento.CostoVB < 0 ? Segno.Negativo : Segno.Positivo;
 
                     if (segnoCausaleRigaNuova == segnoCausaleAnaliticaRigaOriginale)
                     {
@@ -224,7 +224,7 @@ namespace Pellarex.Operativi
                     }
                     break;
                 case TipoRipartoAnalitico.Ricavo:
-                    segnoNewValue = rigaMovimento.RicavoVB < 0 ? Segno.Meno : Segno.Piu;
+                    segnoNewValue = rigaMovimento.RicavoVB < 0 ? Segno.Negativo : Segno.Positivo;
 
                     if (segnoCausaleRigaNuova == segnoCausaleAnaliticaRigaOriginale)
                     {
@@ -248,7 +248,7 @@ namespace Pellarex.Operativi
             Boolean causaleRigaGeneraCDC = false;
             MovimentoAnaliticoCdc analiticaValores = this.GetMovimentoAnaliticoCdc();
             MovimentoAnaliticoCom analiticaCommessa = this.GetMovimentoAnaliticoCom();
-            Segno segnoCausaleAnaliticaRiga = Segno.Nothing;
+            Segno segnoCausaleAnaliticaRiga = Segno.Nessuno;
 
             // The new causale's sign is compared with the original sign passed in, to decide
             // whether linked amounts flip.

@@ -305,7 +305,7 @@ namespace Pellarex.Operativi
             // instead of at the document.
             parametriBlackList.IdDocumento = Registrato ? IdPrimaNota : IdDocumento;
             parametriBlackList.DataRegistrazione = DataRegistrazione;
-            parametriBlackList.SegnoIVA = Segno.Dare;
+            parametriBlackList.SegnoIVA = Segno.Positivo;
             parametriBlackList.TipoDocumento = Registrato ?
                 (Provvisoria ? TipologiaDocumento.PrimaNotaProvvisoria : TipologiaDocumento.PrimaNota) :
                 TipoDocumento;

@@ -162,9 +162,9 @@ namespace Pellarex.Operativi
             rigaArticolo.UnitaMisuraBase = string.Empty;
             rigaArticolo.Quantita = 0;
             rigaArticolo.QuantitaBase = 0;
-            rigaArticolo.Causale1_FlagQtaDisponibile = Segno.Nullo;
+            rigaArticolo.Causale1_FlagQtaDisponibile = Segno.Nessuno;
             rigaArticolo.Causale1_MovimentoDaDepositoADeposito = false;
-            rigaArticolo.Causale2_FlagQtaDisponibile = Segno.Nullo;
+            rigaArticolo.Causale2_FlagQtaDisponibile = Segno.Nessuno;
             rigaArticolo.Causale2_MovimentoDaDepositoADeposito = false;
             rigaArticolo.ClasseNumerazioneLotti = string.Empty;
             rigaArticolo.ClasseNumerazioneMatricole = string.Empty;
@@ -226,7 +226,7 @@ namespace Pellarex.Operativi
             rigaArticolo.Sconto4 = 0;
             rigaArticolo.ScontoAValore = 0;
             rigaArticolo.SoggettoRAEE = false;
-            rigaArticolo.TipoArticoloProduzione = TipoArticoloProduzione.Nessuno;
+            rigaArticolo.TipoArticoloProduzione = TipoArticoloProduzione.NoProduzione;
             rigaArticolo.TipoDistinta = TipoDistintaBase.Nessuna;
             rigaArticolo.TipoListino = TipoListino.Nessuno;
             rigaArticolo.Totale = 0;

@@ -1085,7 +1085,7 @@ namespace Pellarex.ContabilitaCespiti
                 // Avere on this line.
                 if (sezioneBilancio == SezioneBilancio.Entrambe)
                 {
-                    sezioneBilancio = UtilityGestionale.GetSezioneBilancio(Enum.TipoRegistro.Chiuso, Enum.Segno.Avere,
+                    sezioneBilancio = UtilityGestionale.GetSezioneBilancio(Enum.TipoRegistro.Chiuso, Enum.Segno.Negativo,
                     importoDareVB - importoAvereVB);
                 }
                 // The totals start positive, since only one of Dare and Avere is non-zero, and
@@ -1187,7 +1187,7 @@ namespace Pellarex.ContabilitaCespiti
             decimal totale = decimal.Zero;
             if (sezioneBilancio == SezioneBilancio.Entrambe)
             {
-                sezioneBilancio = UtilityGestionale.GetSezioneBilancio(Enum.TipoRegistro.Chiuso, Enum.Segno.Avere, importoDare - importoAvere);
+                sezioneBilancio = UtilityGestionale.GetSezioneBilancio(Enum.TipoRegistro.Chiuso, Enum.Segno.Negativo, importoDare - importoAvere);
             }
             // Example: a Dare section with Dare 1000 under a Costo head is negated to -1000 here
             // and back to 1000 below. So CostoVB is 1000 times the causal's Segno.
@@ -1264,7 +1264,7 @@ namespace Pellarex.ContabilitaCespiti
             decimal totale = decimal.Zero;
             if (sezioneBilancio == SezioneBilancio.Entrambe)
             {
-                sezioneBilancio = UtilityGestionale.GetSezioneBilancio(Enum.TipoRegistro.Chiuso, Enum.Segno.Avere, importoDare - importoAvere);
+                sezioneBilancio = UtilityGestionale.GetSezioneBilancio(Enum.TipoRegistro.Chiuso, Enum.Segno.Negativo, importoDare - importoAvere);
             }
             if ((sezioneBilancio == SezioneBilancio.Dare && importoDare != decimal.Zero) || (sezioneBilancio != SezioneBilancio.Dare && importoAvere != decimal.Zero))
             {

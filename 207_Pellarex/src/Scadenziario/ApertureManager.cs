@@ -416,7 +416,7 @@ namespace Pellarex.Scadenziario
             }
 
             //Se il modulo AUTORIZZAZIONI RATE è attivo imposto lo stato in base alla soglia di autorizzazione impostata
-            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzRate) && riga.StatoAutorizzScad != StatoAutorizzazioneScadenze.NonRichiesta && riga.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AutorizzRate) && riga.StatoAutorizzScad != StatoAutorizzazioneScadenze.Nessuno && riga.TipoAnagrafica == TipoAnagraficaOperativa.Fornitore)
             {
                 // A row moved only in Avere is judged on its Avere VB amount, and any other row on
                 // Dare VB. The threshold is inclusive: with 5000, an amount of 5000.00 becomes

@@ -50,13 +50,13 @@ Categoria= string.Empty;
 //Causale1    VARCHAR(5)  No           (8)
 Causale1= string.Empty;
 //Causale1_FlagQtaDisponibile   NUMBER(1) NO 0  No           (9)
-Causale1_FlagQtaDisponibile= Segno.Zero;
+Causale1_FlagQtaDisponibile= Segno.Nessuno;
 //Causale1_MovimentoDaDepositoADeposito CHAR(1) NO 0    No           (10)
 Causale1_MovimentoDaDepositoADeposito=false;
 //Causale2    VARCHAR(5)  No           (11)
 Causale2= string.Empty;
 //Causale2_FlagQtaDisponibile   NUMBER(1) NO 0  No           (12)
-Causale2_FlagQtaDisponibile=Segno.Zero;
+Causale2_FlagQtaDisponibile=Segno.Nessuno;
 //Causale2_MovimentoDaDepositoADeposito CHAR(1) NO 0    No           (13)
 Causale2_MovimentoDaDepositoADeposito=false;
 //ContoContabile  VARCHAR(25) NO        No  No  (14)

@@ -138,7 +138,7 @@ namespace Pellarex.Importatore
                 AssegnaValoriEntity();
                 if (mDocumentoOperativo.TipoDocumento == TipologiaDocumento.OffertaDiVendita)
                 {
-                    Entity.Leads = mDocumentoOperativo.TipologiaAnagrafica == TipoAnagrafica.Leads;
+                    Entity.Leads = mDocumentoOperativo.TipologiaAnagrafica == TipoAnagrafica.Lead;
                 }
                 else
                 {
@@ -732,7 +732,7 @@ namespace Pellarex.Importatore
                 Entity.Destination != TipologiaDocumento.PackingList)
             {
                 // For a leads target the notes position is not changed here.
-                if (mDocumentoOperativo.TipologiaAnagrafica != TipoAnagrafica.Leads)
+                if (mDocumentoOperativo.TipologiaAnagrafica != TipoAnagrafica.Lead)
                 {
                     // Cross-side flows always put notes at the end of the document. Other flows
                     // follow the target document's importer settings.
@@ -858,7 +858,7 @@ namespace Pellarex.Importatore
                         }
                         // The counterpart browser follows the target offer's registry type: leads
                         // or customers.
-                        Controparte.ViewName = mDocumentoOperativo.TipologiaAnagrafica == TipoAnagrafica.Leads ? "AnagraficaLeads" : "AnagraficaClienti";
+                        Controparte.ViewName = mDocumentoOperativo.TipologiaAnagrafica == TipoAnagrafica.Lead ? "AnagraficaLeads" : "AnagraficaClienti";
                     }
                     Numerazione.ViewName = "CodClasseOfferteVendita";
 
