@@ -292,7 +292,7 @@ namespace Pellarex.Analitica
                 string anagrafica = "STDAnagraficaClienti";
                 // CRM customers are filtered on their own table. Every other registry type uses
                 // the standard customer table.
-                if (Entity.TipoAnagrafica == Pellarex.Enum.TipoAnagrafica.AnagraficaCRM)
+                if (Entity.TipoAnagrafica == Pellarex.Enum.TipoAnagrafica.CRM)
                     anagrafica = "CRMAnagraficaClienti";
 
                 // This replaces any earlier where pattern. A customer is offered when its validity

@@ -150,7 +150,7 @@ namespace Pellarex.Anagrafiche
                     spName = "STDAnagraficheFornitore_AllowAction";
                     break;
 
-                case TipoAnagrafica.LeadsAnagrafiche:
+                case TipoAnagrafica.Lead:
                     spName = "CRMAnagraficheCliente_AllowAction";
                     break;
 
@@ -346,7 +346,7 @@ namespace Pellarex.Anagrafiche
 
             switch (tipoAnagrafica)
             {
-                case TipoAnagrafica.LeadsAnagrafiche:
+                case TipoAnagrafica.Lead:
                     {
                         tabellaClienteFornitore = "CRMAnagraficaClienti";
                         break;
@@ -632,7 +632,7 @@ namespace Pellarex.Anagrafiche
             // The record's own id is excluded only in the table it belongs to: STDAnagrafiche for
             // everything except leads, and CRMAnagrafiche for leads (see the second query). A row
             // with the same id in the other table still counts as a match.
-            if (tipoAnagrafica != TipoAnagrafica.LeadsAnagrafiche)
+            if (tipoAnagrafica != TipoAnagrafica.Lead)
             {
                 sb.Append("AND IdAnagrafica <> @idAnagrafica");
             }
@@ -644,7 +644,7 @@ namespace Pellarex.Anagrafiche
             sb.Append("SELECT IdAnagrafica, " + campoRicerca + " ");
             sb.Append("FROM CRMAnagrafiche ");
             sb.Append("WHERE " + campoRicerca + " = @valoreCampoRicerca ");
-            if (tipoAnagrafica == TipoAnagrafica.LeadsAnagrafiche)
+            if (tipoAnagrafica == TipoAnagrafica.Lead)
             {
                 sb.Append("AND IdAnagrafica <> @idAnagrafica");
             }
@@ -677,7 +677,7 @@ namespace Pellarex.Anagrafiche
             sb.Append("WHERE " + campoRicerca + " = @valoreCampoRicerca ");
             // For a new item nothing is excluded in either table, since its id is not yet the one
             // stored there.
-            if (entityState != CardEntityState.NewItem && tipoAnagrafica != TipoAnagrafica.LeadsAnagrafiche)
+            if (entityState != CardEntityState.NewItem && tipoAnagrafica != TipoAnagrafica.Lead)
             {
                 sb.Append("AND IdAnagrafica <> @idAnagrafica");
             }
@@ -689,7 +689,7 @@ namespace Pellarex.Anagrafiche
             sb.Append("SELECT IdAnagrafica, " + campoRicerca + " ");
             sb.Append("FROM CRMAnagrafiche ");
             sb.Append("WHERE " + campoRicerca + " = @valoreCampoRicerca ");
-            if (entityState != CardEntityState.NewItem && tipoAnagrafica == TipoAnagrafica.LeadsAnagrafiche)
+            if (entityState != CardEntityState.NewItem && tipoAnagrafica == TipoAnagrafica.Lead)
             {
                 sb.Append("AND IdAnagrafica <> @idAnagrafica");
             }

@@ -2,15 +2,16 @@ namespace Pellarex.Enum
 {
     /// <summary>
     /// Outcome of a check (quality declarations and test reports) or of a production command.
-    /// Nessuno (no outcome yet) is 0; the others follow the order first met.
+    /// The SQL of the early unloading reads Esito 1 as a passed row, so Positivo is 1; Nessuno (no
+    /// outcome yet) is 0; the others follow the order first met.
     /// </summary>
     public enum Esito
     {
         Nessuno = 0,
 
-        Negativo = 1,
+        Positivo = 1,
 
-        Positivo = 2,
+        Negativo = 2,
 
         DaEffettuare = 3,
 

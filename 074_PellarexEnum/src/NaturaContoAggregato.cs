@@ -2,19 +2,20 @@ namespace Pellarex.Enum
 {
     /// <summary>
     /// Nature of an account of the aggregated (consolidated) chart of accounts, filtered on the column
-    /// Natura of CNSPianoDeiConti. Nessuna (not set) is 0; the others follow the order first met.
+    /// Natura of CNSPianoDeiConti. The SQL reads Natura 4 as a note account (NotaIntegrativa); Nessuna
+    /// (not set) is 0; the others follow the order first met.
     /// </summary>
     public enum NaturaContoAggregato
     {
         Nessuna = 0,
 
-        NotaIntegrativa = 1,
+        Economico = 1,
 
-        Economico = 2,
+        UtilePerditaPortatoANuovo = 2,
 
-        UtilePerditaPortatoANuovo = 3,
+        Patrimoniale = 3,
 
-        Patrimoniale = 4,
+        NotaIntegrativa = 4,
 
         Conto = 5,
 

@@ -22,86 +22,74 @@ namespace Pellarex.Enum
 
         Deposito = 6,
 
-        LeadsAnagrafiche = 7,
+        ClientiEFornitori = 7,
 
-        ClientiEFornitori = 8,
+        Contatto = 8,
 
-        Contatto = 9,
+        Utente = 9,
 
-        Utente = 10,
+        Tutti = 10,
 
-        Tutti = 11,
+        Fittizio = 11,
 
-        Fittizio = 12,
+        Conto = 12,
 
-        Conto = 13,
+        Generica = 13,
 
-        Generica = 14,
+        CRM = 14,
 
-        Ordinaria = 15,
+        Azienda = 15,
 
-        CRM = 16,
+        Voce = 16,
 
-        Ditta = 17,
+        OperatoreGestionale = 17,
 
-        Azienda = 18,
+        Subcliente = 18,
 
-        Voce = 19,
+        Vendite = 19,
 
-        AnagraficaCRM = 20,
+        IntercompanyAvanzata = 20,
 
-        OperatoreGestionale = 21,
+        Contabile = 21,
 
-        Subcliente = 22,
+        Cam = 22,
 
-        Vendite = 23,
+        Risorsa = 23,
 
-        IntercompanyAvanzata = 24,
+        NessunoSenzaSaldi = 24,
 
-        Contabile = 25,
+        TuttiGliIntestatari = 25,
 
-        Cam = 26,
+        UfficioIVA = 26,
 
-        Risorsa = 27,
+        AltroIndirizzo = 27,
 
-        NessunoSenzaSaldi = 28,
+        TerziLiquidatori = 28,
 
-        TuttiGliIntestatari = 29,
+        Banca = 29,
 
-        UfficioIVA = 30,
+        Agevolazione = 30,
 
-        AltroIndirizzo = 31,
+        Altro = 31,
 
-        TerziLiquidatori = 32,
+        UNITA_RILEVATRICE = 32,
 
-        Banca = 33,
+        REFERENTE = 33,
 
-        Agevolazione = 34,
+        RIFERITORE = 34,
 
-        Altro = 35,
+        Anonima = 35,
 
-        UNITA_RILEVATRICE = 36,
+        Anagrafica = 36,
 
-        REFERENTE = 37,
+        TrasportatoreCorriere = 37,
 
-        RIFERITORE = 38,
+        Varie = 38,
 
-        PersonaFisica = 39,
+        Persona = 39,
 
-        Anonima = 40,
+        AnagraficaCompleta = 40,
 
-        Anagrafica = 41,
-
-        TrasportatoreCorriere = 42,
-
-        AnagraficaGenerica = 43,
-
-        Varie = 44,
-
-        Persona = 45,
-
-        AnagraficaCompleta = 46,
-
-        ClienteVettore = 47,
+        ClienteVettore = 41,
     }
 }

@@ -99,7 +99,7 @@ namespace Pellarex.Importatore
 
 			// This filter is always applied: prospects when Leads is set, ordinary registry
 			// entries otherwise.
-			parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Lead : TipoAnagrafica.Ordinaria));
+			parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Lead : TipoAnagrafica.Cliente));
 			mainSqlStringBuilder.Append("AND T.TipoAnagrafica =  @TipoAnagrafica ");
 
 			// Highest priority first, then the latest documents.
@@ -150,7 +150,7 @@ namespace Pellarex.Importatore
 				}     
 			}
 
-			parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Lead : TipoAnagrafica.Ordinaria));
+			parameters.Add(new DataParameter("@TipoAnagrafica", DataType.Int, Entity.Leads ? TipoAnagrafica.Lead : TipoAnagrafica.Cliente));
 			sqlQuery.Append("AND T.TipoAnagrafica =  @TipoAnagrafica ");
 
 			// Within a priority, the earliest delivery comes first, then document order and row

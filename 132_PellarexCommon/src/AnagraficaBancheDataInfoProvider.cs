@@ -37,7 +37,7 @@ namespace Pellarex.Common
 		{
 			var DBOperator = DataDBFactory.DBCreate();
       // When the caller omits parameters, the type defaults to Ditta and both ids to 0.
-      TipoAnagrafica tipoAnagrafica = TipoAnagrafica.Ditta;
+      TipoAnagrafica tipoAnagrafica = TipoAnagrafica.Azienda;
 			int idAnagrafica = 0;
 			int idBanca = 0;
 			string commandText = string.Empty;
@@ -55,7 +55,7 @@ namespace Pellarex.Common
 			// commandText empty.
 			switch (tipoAnagrafica)
 			{
-				case TipoAnagrafica.Ditta:
+				case TipoAnagrafica.Azienda:
 					// Company banks are found by IdBanca alone. @idAnagrafica is still added
 					// below, but this query does not use it.
 					commandText = @"SELECT Abi, Cab, Descrizione FROM STDBancheDitta WHERE IdBanca = @idBanca AND IdBanca = @idBanca";

@@ -282,7 +282,7 @@ namespace Pellarex.Common
                 // only for destinations that are not natural persons, and only when they are set.
                 if (this.mEntitySorgente.TipoDocumento == Pellarex.Enum.TipologiaDocumento.PreventivoVendita && this.mEntityDestinazione.TipoDocumento == Pellarex.Enum.TipologiaDocumento.PreventivoVendita)
                 {
-                    if (this.mEntityDestinazione.TipologiaAnagrafica != TipoAnagrafica.PersonaFisica)
+                    if (this.mEntityDestinazione.TipologiaAnagrafica != TipoAnagrafica.Persona)
                     {
                         if (this.mEntitySorgenteVendita.CodaDocumento.IdAnagraficaRiferimento > 0)
                         { this.mEntityDestinazioneVendita.CodaDocumento.IdAnagraficaRiferimento = this.mEntitySorgenteVendita.CodaDocumento.IdAnagraficaRiferimento; }

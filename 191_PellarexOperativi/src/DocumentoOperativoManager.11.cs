@@ -525,7 +525,7 @@ namespace Pellarex.Operativi
                 case TipoAnagrafica.Agente:
                     pm.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.Agente;
                     break;
-                case TipoAnagrafica.AnagraficaGenerica:
+                case TipoAnagrafica.Generica:
                     pm.TipoAnagrafica = TipoAnagraficaClienteFornitoreLeads.AnagraficaGenerica;
                     break;
             }
