@@ -25,7 +25,7 @@ namespace Pellarex.Contabilita
         {
             this.mEntity = base.Read(param);
 
-            this.Entity.TipoPrimeNote = TipoPrimaNota.Definitive;
+            this.Entity.TipoPrimeNote = TipoPrimaNota.Definitiva;
             this.Entity.TipoConti = TipoBilancioConto.Generale;
             this.Entity.DataOraUtente = true;
             this.Entity.Ordinamento = TipoOrdinamento.Competenza;
@@ -195,12 +195,12 @@ namespace Pellarex.Contabilita
                 }
             }
 
-            if (this.Entity.TipoPrimeNote == TipoPrimaNota.Definitive)
+            if (this.Entity.TipoPrimeNote == TipoPrimaNota.Definitiva)
             {
                 lTexts.Add(new TextItem("Prime Note Definitive", -1));
             }
 
-            if (this.Entity.TipoPrimeNote == TipoPrimaNota.Provvisorie)
+            if (this.Entity.TipoPrimeNote == TipoPrimaNota.Provvisoria)
             {
                 lTexts.Add(new TextItem("Prime Note Provvisorie", -1));
             }
@@ -266,10 +266,10 @@ namespace Pellarex.Contabilita
                 switch (this.Entity.TipoConti)
                 {
                     case TipoBilancioConto.Patrimoniale:
-                        lparameters.Add(new DataParameter("TipoContoCalcolato", "TipoContoCalcolato", "_RPTTMPSezioniBil", DataType.Numeric, Operator.Equal, NaturaConto.Patrimoniale));
+                        lparameters.Add(new DataParameter("TipoContoCalcolato", "TipoContoCalcolato", "_RPTTMPSezioniBil", DataType.Decimal, Operator.Equal, NaturaConto.Patrimoniale));
                         break;
                     case TipoBilancioConto.Economico:
-                        lparameters.Add(new DataParameter("TipoContoCalcolato", "TipoContoCalcolato", "_RPTTMPSezioniBil", DataType.Numeric, Operator.Equal, NaturaConto.Economico));
+                        lparameters.Add(new DataParameter("TipoContoCalcolato", "TipoContoCalcolato", "_RPTTMPSezioniBil", DataType.Decimal, Operator.Equal, NaturaConto.Economico));
                         break;
                 }
             }

@@ -172,8 +172,8 @@ namespace Pellarex.Contabilita
             
             DataParameters parameters = new DataParameters
                 {
-                    new DataParameter("@IdPrimaNota", DataType.Integer, rigaVerificata.IdPrimaNota), 
-                    new DataParameter("@IdRiga", DataType.Integer,rigaVerificata.IdRiga)
+                    new DataParameter("@IdPrimaNota", DataType.Int, rigaVerificata.IdPrimaNota), 
+                    new DataParameter("@IdRiga", DataType.Int,rigaVerificata.IdRiga)
                 };
 
             dataDB.ExecuteRead(dataTable, queryBuilder.ToString(), parameters);
@@ -217,7 +217,7 @@ namespace Pellarex.Contabilita
                          OR (R.Verificata <> 0 AND NOT EXISTS (SELECT IdScrittura FROM COGScrittureVerificateRighe WHERE IdPrimaNota = R.IdPrimaNota ANd IdRiga = R.IdRiga))) ");
             DataParameters parameters = new DataParameters
                 {
-                    new DataParameter("@idPrimaNota", DataType.Integer, Entity.IdPrimaNota)
+                    new DataParameter("@idPrimaNota", DataType.Int, Entity.IdPrimaNota)
                 };
 
             dataDB.ExecuteRead(dataTable, queryBuilder.ToString(), parameters);
@@ -240,7 +240,7 @@ namespace Pellarex.Contabilita
                          WHERE R.IdPrimaNota = @idPrimaNota AND (R.ImportoDareVB <> S.ImportoDareVB OR R.ImportoAvereVB <> S.ImportoAvereVB OR R.CodConto <> S.CodConto) ");
             DataParameters parameters = new DataParameters
                 {
-                    new DataParameter("@idPrimaNota", DataType.Integer, Entity.IdPrimaNota)
+                    new DataParameter("@idPrimaNota", DataType.Int, Entity.IdPrimaNota)
                 };
 
             dataDB.ExecuteRead(dataTable, queryBuilder.ToString(), parameters);
@@ -299,7 +299,7 @@ namespace Pellarex.Contabilita
         {
             // Needs both the job-cost license module and GeneraMovimentoCommessa. Otherwise no
             // job-cost check runs, including the numbering check at the end.
-            if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica_Commesse) && Entity.GeneraMovimentoCommessa)
+            if (LicenseHelper.IsEnabled(ModuliGestionali.AnaliticaCommesse) && Entity.GeneraMovimentoCommessa)
             {
                 //Se non sono in contabilizzazione da causali, verifico eventuali modifiche fatte all'analitica E o alla prima nota
                 if (Entity.GetMovimentoAnaliticoCom() != null && !LinkedEngine)

@@ -204,7 +204,7 @@ namespace Pellarex.Analitica
 					ControlloFile(result);
 					break;
 				case "ExportPDF":
-					param = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.PDF, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
+					param = new SelezioneFileAnalisiRedditivitaParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.Esporta);
 					result = base.ClientCommand.ShowModal<string>("SelezioneFileAnalisiRedditivita", null, null, param);
 					ControlloFile(result);
 					break;
@@ -225,7 +225,7 @@ namespace Pellarex.Analitica
 		{
 			if (!string.IsNullOrWhiteSpace(Entity.CodCdc))
 			{
-				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.EqualTo, Entity.CodCdc));
+				arg.Filters.Add(new DataParameter("CodCdc", "CodCdc", "ANAMatriceCentriCosto", DataType.String, Operator.Equal, Entity.CodCdc));
 			}
 		}
 

@@ -44,7 +44,7 @@ namespace Pellarex.Cespiti
 			{
 				Entity.Esercizio = 0;
 			}
-			Entity.TipoCalcolo = TipoQuoteCespiti.Fiscale;
+			Entity.TipoCalcolo = TipoQuoteCespiti.Fiscali;
 			Entity.TipologiaAmmortamento = TipoAmmortamento.TuttiICespiti;
 			return Entity;
 		}
@@ -72,7 +72,7 @@ namespace Pellarex.Cespiti
 
 			// Shared by every selected-row query: a row counts as selected when IsSelected is
 			// anything but 0.
-			pars.Add(new DataParameter("@NonSelezionato", DataType.Integer, (short)0));
+			pars.Add(new DataParameter("@NonSelezionato", DataType.Int, (short)0));
 			switch (actionName) {
 				case "Refresh":
 					LeggiCespitiDaAmmortizzare(result, actionName);
@@ -100,7 +100,7 @@ namespace Pellarex.Cespiti
 				case "Save":
 					ControlloQuoteAmmortamento(result);
 					switch (Entity.TipoCalcolo) {
-						case TipoQuoteCespiti.Fiscale:
+						case TipoQuoteCespiti.Fiscali:
 							if (Entity.RigheQuoteFiscali != null) 
 							{
 								UpdateQuoteFiscali(db);
@@ -112,7 +112,7 @@ namespace Pellarex.Cespiti
 								UpdateQuoteCivilistiche(db);
 							}
 							break;
-						case TipoQuoteCespiti.Finanziaria:
+						case TipoQuoteCespiti.Finanziarie:
 							if (Entity.RigheQuoteFinanziarie != null)
 							{
 								UpdateQuoteFinanziarie(db);
@@ -188,7 +188,7 @@ namespace Pellarex.Cespiti
 		{
 			Boolean quoteNonImpostate = false;
 			switch (Entity.TipoCalcolo) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					if (Entity.RigheQuoteFiscali != null) {
 						foreach (RigaQuoteFiscali riga in Entity.RigheQuoteFiscali) {
 							if (riga.QuotaAmmortamentoOrdinario == 0 && !riga.AmmortamentoSospeso) {
@@ -208,7 +208,7 @@ namespace Pellarex.Cespiti
 						}
 					}
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					if (Entity.RigheQuoteFinanziarie != null) {
 						foreach (RigaQuoteFinanziarie riga in Entity.RigheQuoteFinanziarie) {
 							if (riga.QuotaAmmortamentoFinanziario == 0 && !riga.AmmortamentoSospeso) {
@@ -223,7 +223,7 @@ namespace Pellarex.Cespiti
 			}
 
 			if (quoteNonImpostate) {
-				result.MessageList.Add(new MessageItem("Salvataggio avvenuto con successo anche se ci sono righe senza l'indicazione della quota di ammortamento.", -1, MessageType.Success));
+				result.MessageList.Add(new MessageItem("Salvataggio avvenuto con successo anche se ci sono righe senza l'indicazione della quota di ammortamento.", -1, MessageType.Info));
 			}
 		}
 
@@ -234,7 +234,7 @@ namespace Pellarex.Cespiti
 		private void AzzeraQuote(ResultEntity result, DataDB db, DataParameters pars)
 		{
 			switch (Entity.TipoCalcolo) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					List<RigaQuoteFiscali> righeFiscali = db.ExecuteRead<List<RigaQuoteFiscali>>("SELECT * FROM " + Entity.RigheQuoteFiscali.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFiscali.Count > 0) {
 						// Suspended rows are skipped, so a reset never lifts a suspension; that is
@@ -275,7 +275,7 @@ namespace Pellarex.Cespiti
 					result.Data.Add(Entity.RigheQuoteCivilistiche);
 					result.Data.Add("TotaleCivilistiche", CalcolaTotaliQuoteCivilistiche(db));
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					List<RigaQuoteFinanziarie> righeFinanziarie = db.ExecuteRead<List<RigaQuoteFinanziarie>>("SELECT * FROM " + Entity.RigheQuoteFinanziarie.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFinanziarie.Count > 0) {
 						foreach (RigaQuoteFinanziarie rigaFin in from a in righeFinanziarie where a.TipologiaAmmortamento != TipoAmmortamento.AmmortamentoSospeso select a) {
@@ -307,7 +307,7 @@ namespace Pellarex.Cespiti
 			ParametriQuoteAmmortamento parametri;
 
 			switch (Entity.TipoCalcolo ) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					List<RigaQuoteFiscali> righeFiscali = db.ExecuteRead<List<RigaQuoteFiscali>>("SELECT * FROM " + Entity.RigheQuoteFiscali.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFiscali.Count > 0) {
 						foreach (RigaQuoteFiscali rigaFiscale in righeFiscali) {
@@ -371,7 +371,7 @@ namespace Pellarex.Cespiti
 					result.Data.Add(Entity.RigheQuoteCivilistiche);
 					result.Data.Add("TotaleCivilistiche", CalcolaTotaliQuoteCivilistiche(db));
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					List<RigaQuoteFinanziarie> righeFinanziarie = db.ExecuteRead<List<RigaQuoteFinanziarie>>("SELECT * FROM " + Entity.RigheQuoteFinanziarie.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFinanziarie.Count > 0) {
 						foreach (RigaQuoteFinanziarie rigafinanziaria in righeFinanziarie) {
@@ -408,7 +408,7 @@ namespace Pellarex.Cespiti
 			CespitiDataLayer cespitiDataLayer = CreateDataLayer<CespitiDataLayer>("CespitiDataLayer");
 
 			switch (Entity.TipoCalcolo ) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					List<RigaQuoteFiscali> righeFiscali = db.ExecuteRead<List<RigaQuoteFiscali>>("SELECT * FROM " + Entity.RigheQuoteFiscali.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFiscali.Count > 0) {
 
@@ -434,7 +434,7 @@ namespace Pellarex.Cespiti
 					result.Data.Add(Entity.RigheQuoteFiscali);
 					result.Data.Add("TotaleFiscale", CalcolaTotaliQuoteFiscali(db));
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					List<RigaQuoteFinanziarie> righeFinanziarie = db.ExecuteRead<List<RigaQuoteFinanziarie>>("SELECT * FROM " + Entity.RigheQuoteFinanziarie.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFinanziarie.Count > 0) {
 
@@ -487,7 +487,7 @@ namespace Pellarex.Cespiti
 			ParametriAziendaCespiti parAziendaCespiti = AlbeTorCommon.GetParametriAziendaCespiti(AlbeTor);
 
 			switch (Entity.TipoCalcolo ) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					List<RigaQuoteFiscali> righeFiscali = db.ExecuteRead<List<RigaQuoteFiscali>>("SELECT * FROM " + Entity.RigheQuoteFiscali.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFiscali.Count > 0) {
 
@@ -588,7 +588,7 @@ namespace Pellarex.Cespiti
 					result.Data.Add(Entity.RigheQuoteCivilistiche);
 					result.Data.Add("TotaleCivilistiche", CalcolaTotaliQuoteCivilistiche(db));
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					List<RigaQuoteFinanziarie> righeFinanziarie = db.ExecuteRead<List<RigaQuoteFinanziarie>>("SELECT * FROM " + Entity.RigheQuoteFinanziarie.TableName + " WHERE IsSelected <> @NonSelezionato ", pars);
 					if (righeFinanziarie.Count > 0) {
 
@@ -654,7 +654,7 @@ namespace Pellarex.Cespiti
 			CespitiDataLayer cespitiDataLayer = CreateDataLayer<CespitiDataLayer>("CespitiDataLayer");
 			// Only rows whose TempTableColumnState equals 2 are sent to the data layer. Rows not
 			// in that state are never saved.
-			List<QuoteAmmortamentoFiscali> righeQuoteFiscale = db.ExecuteRead<List<QuoteAmmortamentoFiscali>>("SELECT * FROM " + Entity.RigheQuoteFiscali.TableName + " WHERE TempTableColumnState = @RigaModificata ", new DataParameters(new DataParameter("@RigaModificata", DataType.Integer, (short)2)));
+			List<QuoteAmmortamentoFiscali> righeQuoteFiscale = db.ExecuteRead<List<QuoteAmmortamentoFiscali>>("SELECT * FROM " + Entity.RigheQuoteFiscali.TableName + " WHERE TempTableColumnState = @RigaModificata ", new DataParameters(new DataParameter("@RigaModificata", DataType.Int, (short)2)));
 			// With no such rows the data layer is not called at all.
 			if (righeQuoteFiscale.Count > 0) 
 			{
@@ -665,7 +665,7 @@ namespace Pellarex.Cespiti
 		private void UpdateQuoteFinanziarie(DataDB db)
 		{
 			CespitiDataLayer cespitiDataLayer = CreateDataLayer<CespitiDataLayer>("CespitiDataLayer");
-			List<QuoteAmmortamentoFinanziarie> righeQuoteFinanziarie = db.ExecuteRead<List<QuoteAmmortamentoFinanziarie>>("SELECT * FROM " + Entity.RigheQuoteFinanziarie.TableName + " WHERE TempTableColumnState = @RigaModificata ", new DataParameters(new DataParameter("@RigaModificata", DataType.Integer, (short)2)));
+			List<QuoteAmmortamentoFinanziarie> righeQuoteFinanziarie = db.ExecuteRead<List<QuoteAmmortamentoFinanziarie>>("SELECT * FROM " + Entity.RigheQuoteFinanziarie.TableName + " WHERE TempTableColumnState = @RigaModificata ", new DataParameters(new DataParameter("@RigaModificata", DataType.Int, (short)2)));
 			if (righeQuoteFinanziarie.Count > 0) {
 				cespitiDataLayer.UpdateQuoteAmmortamentoFinanziarie(db, righeQuoteFinanziarie, Entity.RigheQuoteFinanziarie.TableName);
 			}
@@ -674,7 +674,7 @@ namespace Pellarex.Cespiti
 		private void UpdateQuoteCivilistiche(DataDB db)
 		{
 			CespitiDataLayer cespitiDataLayer = CreateDataLayer<CespitiDataLayer>("CespitiDataLayer");
-			List<QuoteAmmortamentoCivilistiche> righeQuoteCivilistiche = db.ExecuteRead<List<QuoteAmmortamentoCivilistiche>>("SELECT * FROM " + Entity.RigheQuoteCivilistiche.TableName + " WHERE TempTableColumnState = @RigaModificata ", new DataParameters(new DataParameter("@RigaModificata", DataType.Integer, (short)2)));
+			List<QuoteAmmortamentoCivilistiche> righeQuoteCivilistiche = db.ExecuteRead<List<QuoteAmmortamentoCivilistiche>>("SELECT * FROM " + Entity.RigheQuoteCivilistiche.TableName + " WHERE TempTableColumnState = @RigaModificata ", new DataParameters(new DataParameter("@RigaModificata", DataType.Int, (short)2)));
 			if (righeQuoteCivilistiche.Count > 0) {
 				cespitiDataLayer.UpdateQuoteAmmortamentoCivilistiche(db, righeQuoteCivilistiche, Entity.RigheQuoteCivilistiche.TableName);
 			}
@@ -689,12 +689,12 @@ namespace Pellarex.Cespiti
 			DataParameters parameters = mEntity.GetDataParameters(actionName);
 			DataDB db = DataDBFactory.DBCreate();
 			TempTable esauriti = null;
-			parameters.Add(new DataParameter("@internalCall", DataType.Integer, 0));
+			parameters.Add(new DataParameter("@internalCall", DataType.Int, 0));
 			TempTable cespitiDaAmmtare;
 			decimal totaleAmmortamento;
 
 			switch (Entity.TipoCalcolo) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					cespitiDaAmmtare = LeggiCespitiFiscaliDaAmmortizzare(parameters, ref esauriti);
 					result.Data.Add(cespitiDaAmmtare);
 					result.Data.Add(esauriti);
@@ -724,7 +724,7 @@ namespace Pellarex.Cespiti
 						result.Data.Add("TotaleCivilistiche", totaleAmmortamento);
 					}
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					cespitiDaAmmtare = LeggiCespitiFinanziariDaAmmortizzare(parameters, ref esauriti);
 					result.Data.Add(cespitiDaAmmtare);
 					result.Data.Add(esauriti);
@@ -749,7 +749,7 @@ namespace Pellarex.Cespiti
 			StringBuilder query = new StringBuilder();
 			Esercizio esercizioCorrente = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.Esercizio);
 			// Quotas are determined at the end date of the selected fiscal year.
-			parameters.Add(new DataParameter("@DataFineEsercizio", DataType.DateTime, esercizioCorrente.DataFine));
+			parameters.Add(new DataParameter("@DataFineEsercizio", DataType.Date, esercizioCorrente.DataFine));
 
 			// The previous temp table is dropped before a new one is created, so repeated
 			// refreshes do not leave old tables behind.
@@ -770,7 +770,7 @@ namespace Pellarex.Cespiti
 		{
 			StringBuilder query = new StringBuilder();
 			Esercizio esercizioCorrente = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.Esercizio);
-			parameters.Add(new DataParameter("@DataFineEsercizio", DataType.DateTime, esercizioCorrente.DataFine));
+			parameters.Add(new DataParameter("@DataFineEsercizio", DataType.Date, esercizioCorrente.DataFine));
 
 			if (Entity.RigheQuoteFinanziarie != null) {
 				DropTempTable(Entity.RigheQuoteFinanziarie);
@@ -787,7 +787,7 @@ namespace Pellarex.Cespiti
 		{
 			StringBuilder query = new StringBuilder();
 			Esercizio esercizioCorrente = AlbeTorCommon.GetEsercizio(AlbeTor, Entity.Esercizio);
-			parameters.Add(new DataParameter("@DataFineEsercizio", DataType.DateTime, esercizioCorrente.DataFine));
+			parameters.Add(new DataParameter("@DataFineEsercizio", DataType.Date, esercizioCorrente.DataFine));
 			// Added only for the statutory read; the fiscal and financial reads never pass it.
 			parameters.Add(new DataParameter("@SoloAmmtoFiscaleDiverso", DataType.Boolean, true));
 
@@ -812,7 +812,7 @@ namespace Pellarex.Cespiti
 			DataTable dtRighe = new DataTable();
 			String tableName = string.Empty;
 			switch (Entity.TipoCalcolo) {
-				case TipoQuoteCespiti.Fiscale:
+				case TipoQuoteCespiti.Fiscali:
 					if (Entity.RigheQuoteFiscali != null) {
 						tableName = Entity.RigheQuoteFiscali.TableName;
 					}
@@ -822,7 +822,7 @@ namespace Pellarex.Cespiti
 						tableName = Entity.RigheQuoteCivilistiche.TableName;
 					}
 					break;
-				case TipoQuoteCespiti.Finanziaria:
+				case TipoQuoteCespiti.Finanziarie:
 					if (Entity.RigheQuoteFinanziarie != null) {
 						tableName = Entity.RigheQuoteFinanziarie.TableName;
 					}

@@ -31,7 +31,7 @@ namespace Pellarex.DistintaBase
             DistintaBaseInfoParamEntity iEDIParam = (DistintaBaseInfoParamEntity)EDIParam;
 
             DataParameters iParameters = new DataParameters();
-            iParameters.Add(new DataParameter("CodDistinta", DataType.Char, iEDIParam.Distinta));
+            iParameters.Add(new DataParameter("CodDistinta", DataType.String, iEDIParam.Distinta));
 
             int iIdRevisione = iEDIParam.IdRevisione;
 
@@ -140,7 +140,7 @@ namespace Pellarex.DistintaBase
                 iDistintaBaseInfo.IsDistintaBase = false;
                 iDistintaBaseInfo.IdRevisione = 1;
                 iDistintaBaseInfo.UnitaMisura = iProdottiArticoli.UnitaMisuraBase;
-                iDistintaBaseInfo.TipoValorizzazioneProdottoFinito = TipoValorizzazioneProdottoFinitoSemilavorati.Nessuna;
+                iDistintaBaseInfo.TipoValorizzazioneProdottoFinito = TipoValorizzazioneProdottoFinitoSemilavorati.Nessuno;
                 iDistintaBaseInfo.DistintaNeutra = iProdottiArticoli.ArticoloBaseVariante;
                 iDistintaBaseInfo.IdDistinta = 0;
                 iDistintaBaseInfo.Provenienza = TipoProvenienza.Standard;

@@ -884,7 +884,7 @@ namespace Pellarex.Anagrafiche
         {
             MessageList messages = base.OnBeforeAction(action);
 
-            if (action == "Save" && Entity.EntityState == CardEntityState.Modify)
+            if (action == "Save" && Entity.EntityState == CardEntityState.Modified)
             {
                 // The confirmation dialog appears only when the numbering mode really changed and
                 // serial numbers already exist. The && short-circuits, so no prompt is shown
@@ -942,7 +942,7 @@ namespace Pellarex.Anagrafiche
             RigaIndirizziAlternativi riga = arg.CurrentItem as RigaIndirizziAlternativi;
 
             // Rows not yet saved skip the server usage check and can always be deleted.
-            if (riga.State != EntityState.New)
+            if (riga.State != EntityState.Added)
             {
                 
                 CancellaIndirizzoCheck ret = mServerCommand.AlbeTor.GetCancellaIndirizzoCheck(RegAnaType.CliFor, riga.TipoIndirizzo, riga.IdIndirizzo);
@@ -1047,13 +1047,13 @@ namespace Pellarex.Anagrafiche
         private void CausaleTestaMovimentoInventario_BrowserFilter(BrowserFilterArg filter)
         {
             // Inventory head reasons have no counterparty and are not value-only movements.
-            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Double, Operator.Equal, TipoControparte.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Double, Operator.Equal, TipoControparte.Nessuno));
             filter.Filters.Add(new DataParameter("MovimentoAValore", "MovimentoAValore", null, DataType.Boolean, Operator.Equal, false));
         }
 
         private void CausaleCaricoRigheMovimentoInventario_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Double, Operator.Equal, TipoControparte.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Double, Operator.Equal, TipoControparte.Nessuno));
             // Load rows need a positive available-quantity sign; unload rows below need a negative
             // one.
             filter.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Double, Operator.Equal, Segno.Positivo));
@@ -1061,7 +1061,7 @@ namespace Pellarex.Anagrafiche
 
         private void CausaleScaricoRigheMovimentoInventario_BrowserFilter(BrowserFilterArg filter)
         {
-            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Double, Operator.Equal, TipoControparte.Nessuna));
+            filter.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Double, Operator.Equal, TipoControparte.Nessuno));
             filter.Filters.Add(new DataParameter("FlagQtaDisponibile", "FlagQtaDisponibile", null, DataType.Double, Operator.Equal, Segno.Negativo));
         }
 
@@ -1453,7 +1453,7 @@ namespace Pellarex.Anagrafiche
                     nameof(STDIva.FineValidita),
                     "STDIva",
                     DataType.Date,
-                    Operator.GreaterThanEqual,
+                    Operator.GreatEqual,
                     UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla",
                     nameof(STDIva.FineValidita),
@@ -1467,7 +1467,7 @@ namespace Pellarex.Anagrafiche
             // get a second one with the same name.
             if (!arg.Filters.Contains("TipoIvaNonImp"))
             {
-                arg.Filters.Add(new DataParameter("TipoIvaNonImp", nameof(STDIva.TipoIva), null, DataType.Long, Operator.NotEqual, TipoIva.NonImponibile));
+                arg.Filters.Add(new DataParameter("TipoIvaNonImp", nameof(STDIva.TipoIva), null, DataType.Int, Operator.NotEqual, TipoIva.NonImponibile));
             }
 
             if (!arg.Filters.Contains("ApplicaBolliAttiva"))
@@ -1485,7 +1485,7 @@ namespace Pellarex.Anagrafiche
                     nameof(STDIva.FineValidita),
                     "STDIva",
                     DataType.Date,
-                    Operator.GreaterThanEqual,
+                    Operator.GreatEqual,
                     UserContext.Current.DataApplicazione));
                 arg.Filters.Add(new DataParameter("FineValiditaNulla",
                     nameof(STDIva.FineValidita),

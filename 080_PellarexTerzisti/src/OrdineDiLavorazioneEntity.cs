@@ -595,7 +595,7 @@ namespace Pellarex.Terzisti
 
             // These rules are checked only on insert and modify; entities in any other state get
             // only the base checks.
-            if (EntityState == CardEntityState.Insert || EntityState == CardEntityState.Modify)
+            if (EntityState == CardEntityState.Added || EntityState == CardEntityState.Modified)
             {
                 if (string.IsNullOrWhiteSpace(this.ClasseOrdine))
                 {
@@ -657,7 +657,7 @@ namespace Pellarex.Terzisti
                 {
                     // When subcontractor job-cost generation is on, a generation mode other than
                     // Nessuno is required.
-                    if (TipoGenerazioneMovimentoAna == TipoGenerazioneMovimentoAna.Nessuno)
+                    if (TipoGenerazioneMovimentoAna == TipoGenerazioneMovimentoAna.Nessuna)
                     {
                         messageList.Add(new MessageItem("Indicare il tipo di generazione del movimento analitico per commessa", -1, "TipoGenerazioneMovimentoAna", MessageType.Error));
                     }

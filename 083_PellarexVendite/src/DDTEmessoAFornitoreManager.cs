@@ -62,11 +62,11 @@ namespace Pellarex.Vendite
         {
             if (Entity != null)
             {
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, Entity.DataRegistrazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, Entity.DataRegistrazione.Year));
             }
             else
             {
-                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+                filters.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
             }
         }
 
@@ -76,7 +76,7 @@ namespace Pellarex.Vendite
         /// </summary>
         private void OnDataChanged_CodBollettario()
         {
-            if (Entity.EntityState == CardEntityState.Inserting)
+            if (Entity.EntityState == CardEntityState.Added)
                 Entity.NumeroDocumento = GetNumeroDocumento();
         }
 
@@ -189,7 +189,7 @@ namespace Pellarex.Vendite
                     // Subcontractor orders can be imported only with the Terzista module licensed,
                     // and only while no supplier is chosen or the chosen supplier is a
                     // subcontractor.
-                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.Terzista) && (Entity.IdAnagrafica == 0 || Entity.Terzista);
+                    return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.Terzisti) && (Entity.IdAnagrafica == 0 || Entity.Terzista);
                 case "ImportatoreOrdClienteDDTEmessoAFornitore":
                     return base.OnAllowAction(action) && LicenseHelper.IsEnabled(ModuliGestionali.OrdiniCliente);
                 case "MovimentoAnaliticoCom":

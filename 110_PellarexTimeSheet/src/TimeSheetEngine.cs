@@ -211,10 +211,10 @@ namespace Pellarex.TimeSheet {
             string sqlEsisteTimesheet = "select IdTimeSheet from TSHTimesheetTeste where Anno = @Anno and mese = @Mese and CodOperaio = @CodOperaio and IdTimesheet <> @IdTimeSheet";
 
             DataParameters parameters = new DataParameters();
-            parameters.Add(new DataParameter("Anno",DataType.Integer, Entity.Anno));
-            parameters.Add(new DataParameter("Mese", DataType.Integer, (int)Entity.Mese));
-            parameters.Add(new DataParameter("CodOperaio", DataType.Char, Entity.Operaio));
-            parameters.Add(new DataParameter("IdTimeSheet", DataType.Integer, Entity.IdTimesheet));
+            parameters.Add(new DataParameter("Anno",DataType.Int, Entity.Anno));
+            parameters.Add(new DataParameter("Mese", DataType.Int, (int)Entity.Mese));
+            parameters.Add(new DataParameter("CodOperaio", DataType.String, Entity.Operaio));
+            parameters.Add(new DataParameter("IdTimeSheet", DataType.Int, Entity.IdTimesheet));
             dataDb.ExecuteRead(dt,sqlEsisteTimesheet,parameters);
             if (dt.Rows.Count > 0) {
                 messageList.Add(new MessageItem("Esiste già un TimeSheet per questo periodo",-1));
@@ -260,10 +260,10 @@ namespace Pellarex.TimeSheet {
                             // Reuses the movement already linked for this date and type if there
                             // is one, so each day keeps at most one commessa movement and one cost
                             // centre movement across saves.
-                            if (Entity.MovimentiAnaliticiCollegati.Count(a => a.TipoDocumento == TipologiaDocumento.Timesheet && a.Data.Equals(dataCorrente)) == 0) {
+                            if (Entity.MovimentiAnaliticiCollegati.Count(a => a.TipoDocumento == TipologiaDocumento.TimeSheet && a.Data.Equals(dataCorrente)) == 0) {
                                 movimentiCommesseEntity = movimentiCommesseEngine.ExecuteRead<MovimentoCommessaScollegatoEntity>();
                             } else {
-                                movimentiCommesseEntity = movimentiCommesseEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(Entity.MovimentiAnaliticiCollegati.Find(a => a.TipoDocumento == TipologiaDocumento.Timesheet && a.Data.Equals(dataCorrente)).IdMovimento);
+                                movimentiCommesseEntity = movimentiCommesseEngine.ExecuteReadRegenerate<MovimentoCommessaScollegatoEntity>(Entity.MovimentiAnaliticiCollegati.Find(a => a.TipoDocumento == TipologiaDocumento.TimeSheet && a.Data.Equals(dataCorrente)).IdMovimento);
                             }
                             // The rows were already filtered by this date, so this only tests
                             // whether the day has any hours. A day without hours gets its movement
@@ -338,7 +338,7 @@ namespace Pellarex.TimeSheet {
             DataDB db = DataDBFactory.DBCreate();
             StringBuilder sql = new StringBuilder();
 
-            // The constant tagging each branch must equal TipologiaDocumento.Timesheet for the
+            // The constant tagging each branch must equal TipologiaDocumento.TimeSheet for the
             // commessa rows and TipologiaDocumento.Timesheet_Cdc for the cost centre rows, because
             // GenerateLinkedEntity looks movements up by those members. Grouping reduces detail
             // rows to one entry per movement and date.
@@ -354,7 +354,7 @@ namespace Pellarex.TimeSheet {
 
             DataParameters parameters = new DataParameters();
 
-            parameters.Add(new DataParameter("IdDocumento", DataType.Integer, Entity.IdTimesheet));
+            parameters.Add(new DataParameter("IdDocumento", DataType.Int, Entity.IdTimesheet));
             Entity.MovimentiAnaliticiCollegati = db.ExecuteRead<List<MovimentiCollegatiTimesheet>>(sql.ToString(), parameters);
         }
 

@@ -35,8 +35,8 @@ namespace Pellarex.Scadenziario
 
         public Scadenze Read(TipologiaDocumento tipoDocumento, int idDocumento)
         {
-            List<RigaScadenza> apertureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Apertura);
-            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusura);
+            List<RigaScadenza> apertureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Aperture);
+            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusure);
             return new Scadenze { Aperture = apertureRate, Chiusure = chiusureRate };
         }
 
@@ -46,7 +46,7 @@ namespace Pellarex.Scadenziario
         /// </summary>
         public Scadenze ReadAperture(TipologiaDocumento tipoDocumento, int idDocumento, int idRiga)
         {
-            List<RigaScadenza> apertureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Apertura);
+            List<RigaScadenza> apertureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Aperture);
             if (idRiga == 0)
             {
                 return new Scadenze { Aperture = apertureRate.ToList(), Chiusure = new List<RigaScadenza>() };
@@ -60,7 +60,7 @@ namespace Pellarex.Scadenziario
 
         public Scadenze ReadAperture(int idScadenza, short idRigaScadenza)
         {
-            List<RigaScadenza> apertureRate = ReadScadenze(idScadenza, idRigaScadenza, TipoInterrogazioneScadenzari.Apertura);
+            List<RigaScadenza> apertureRate = ReadScadenze(idScadenza, idRigaScadenza, TipoInterrogazioneScadenzari.Aperture);
 
             return new Scadenze { Aperture = apertureRate.ToList(), Chiusure = new List<RigaScadenza>() };
         }
@@ -101,7 +101,7 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@TipoDocumento", DataType.Int, tipoDocumento));
             par.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
             par.Add(new DataParameter("@IdPNChiusura", DataType.Int, idPrimaNotaChiusura));
-            par.Add(new DataParameter("@DivisaDocumento", DataType.NChar, string.Empty));
+            par.Add(new DataParameter("@DivisaDocumento", DataType.String, string.Empty));
             par.Add(new DataParameter("@LinkScadenzaOriginale", DataType.Int, linkScadenzaOriginale));
 
             cmd.Append(@"SELECT Aperture.*, STDTipologiePagamento.Descrizione As DescrTipoPagamento,
@@ -269,8 +269,8 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@tipoDocumento", DataType.Int, (short)tipoDocumento));
             par.Add(new DataParameter("@idDocumento", DataType.Int, idDocumento));
             par.Add(new DataParameter("@numeroRata", DataType.Int, nrRata));
-            par.Add(new DataParameter("@codConto", DataType.NChar, codconto));
-            par.Add(new DataParameter("@codDivisa", DataType.NChar, divisa));
+            par.Add(new DataParameter("@codConto", DataType.String, codconto));
+            par.Add(new DataParameter("@codDivisa", DataType.String, divisa));
 
 
             DataDB db = DataDBFactory.DBCreate();
@@ -310,7 +310,7 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@idDocumento", DataType.Int, idDocumento));
             par.Add(new DataParameter("@tipoAnagrafica", DataType.Int, tipoAnagrafica));
             par.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
-            par.Add(new DataParameter("@codConto", DataType.NChar, codconto));
+            par.Add(new DataParameter("@codConto", DataType.String, codconto));
 
             DataDB db = DataDBFactory.DBCreate();
             DataTable result = new DataTable();
@@ -348,8 +348,8 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@idDocumento", DataType.Int, idDocumento));
             par.Add(new DataParameter("@tipoAnagrafica", DataType.Int, tipoAnagrafica));
             par.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
-            par.Add(new DataParameter("@partita", DataType.NChar, partita));
-            par.Add(new DataParameter("@codConto", DataType.NChar, codconto));
+            par.Add(new DataParameter("@partita", DataType.String, partita));
+            par.Add(new DataParameter("@codConto", DataType.String, codconto));
 
             DataDB db = DataDBFactory.DBCreate();
             DataTable result = new DataTable();
@@ -380,13 +380,13 @@ namespace Pellarex.Scadenziario
 
         public Scadenze ReadChiusure(TipologiaDocumento tipoDocumento, int idDocumento, int idScadenza)
         {
-            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusura);
+            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusure);
             return new Scadenze { Aperture = new List<RigaScadenza>(), Chiusure = chiusureRate.Where(a=> a.IdScadenza == idScadenza).ToList() };
         }
 
         public Scadenze ReadChiusure(TipologiaDocumento tipoDocumento, int idDocumento, TipoAnagraficaOperativa tipoAnagrafica, int idAnagrafica, string codiceConto)
         {
-            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusura, tipoAnagrafica, idAnagrafica, 0, 0, codiceConto);
+            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusure, tipoAnagrafica, idAnagrafica, 0, 0, codiceConto);
             return new Scadenze { Aperture = new List<RigaScadenza>(), Chiusure = chiusureRate.ToList() };
         }
 
@@ -395,7 +395,7 @@ namespace Pellarex.Scadenziario
         /// </summary>
         public Scadenze ReadChiusure(TipologiaDocumento tipoDocumento, int idDocumento, TipoAnagraficaOperativa tipoAnagrafica, int idAnagrafica, string partita, string codiceConto)
         {
-            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusura, tipoAnagrafica, idAnagrafica, 0, 0, codiceConto);
+            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusure, tipoAnagrafica, idAnagrafica, 0, 0, codiceConto);
             if (!String.IsNullOrWhiteSpace(partita))
             {
                 return new Scadenze { Aperture = new List<RigaScadenza>(), Chiusure = chiusureRate.Where(a => a.Partita == partita).ToList() };
@@ -430,7 +430,7 @@ namespace Pellarex.Scadenziario
         /// </summary>
         public Scadenze ReadChiusureDistinta(TipologiaDocumento tipoDocumento, int idDocumento, int nrRata, int idAnagrafica)
         {
-            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusura);
+            List<RigaScadenza> chiusureRate = ReadScadenze(tipoDocumento, idDocumento, TipoInterrogazioneScadenzari.Chiusure);
             return new Scadenze { Aperture = new List<RigaScadenza>(), Chiusure = chiusureRate.Where(a => a.NumeroRata == nrRata && a.IdAnagrafica == idAnagrafica).ToList() };
         }
 
@@ -545,18 +545,18 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@IdAna", DataType.Int, idAnagrafica));
             par.Add(new DataParameter("@TipoAna", DataType.Int, (short)tipoAnagrafica));
             par.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
-            par.Add(new DataParameter("@DivisaDocumento", DataType.NChar, codDivisa));
+            par.Add(new DataParameter("@DivisaDocumento", DataType.String, codDivisa));
             par.Add(new DataParameter("@tipoDocumento", DataType.Int, 0));
             par.Add(new DataParameter("@IdScadenza", DataType.Int, 0));
             par.Add(new DataParameter("@NrRata", DataType.Int, 0));
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
             {
-                par.Add(new DataParameter("@CodiceConto", DataType.NChar, codiceConto));
+                par.Add(new DataParameter("@CodiceConto", DataType.String, codiceConto));
             }
             else
             {
-                par.Add(new DataParameter("@CodiceConto", DataType.NChar, string.Empty));
+                par.Add(new DataParameter("@CodiceConto", DataType.String, string.Empty));
             }
 
             AggiungiParametroDaAutorizzare(tipoAnagrafica, par);
@@ -1173,7 +1173,7 @@ namespace Pellarex.Scadenziario
         {
             foreach (RigaScadenza ScadenzaChiusura in chiusure.Where(a => a.IdDistinta != 0).ToList())
             {
-                int numCollegati = ReadScadenze(ScadenzaChiusura.LinkApertura, ScadenzaChiusura.RataApertura, TipoInterrogazioneScadenzari.Apertura).Where(a => a.StatoEffetto != StatoEffettoScadenza.Nessuno).Count();
+                int numCollegati = ReadScadenze(ScadenzaChiusura.LinkApertura, ScadenzaChiusura.RataApertura, TipoInterrogazioneScadenzari.Aperture).Where(a => a.StatoEffetto != StatoEffettoScadenza.Nessuno).Count();
                 if (numCollegati > 0)
                 {
                     return true;
@@ -1210,7 +1210,7 @@ namespace Pellarex.Scadenziario
                     // The opening is first read from the database. If it is not found there, it is
                     // taken from the openings being saved in this call and changed in memory,
                     // because the caller writes that list afterwards.
-                    rigaApertura = ReadScadenze(scadenza.LinkApertura, scadenza.RataApertura, TipoInterrogazioneScadenzari.Apertura).FirstOrDefault();
+                    rigaApertura = ReadScadenze(scadenza.LinkApertura, scadenza.RataApertura, TipoInterrogazioneScadenzari.Aperture).FirstOrDefault();
                     if (rigaApertura == null)
                     {
                         rigaApertura = scadenzeApertura.Where(s => s.IdScadenza == scadenza.LinkApertura && s.NumeroRata == scadenza.RataApertura).FirstOrDefault();
@@ -1277,8 +1277,8 @@ namespace Pellarex.Scadenziario
             DataParameters pars = new DataParameters();
             pars.Add(new DataParameter("@idScadenza", DataType.Int, idScadenza));
             pars.Add(new DataParameter("@nrRata", DataType.Int, nrRata));
-            pars.Add(new DataParameter("@newPercentualeIncidenza", DataType.Numeric, oldPercentuale - newPercentuale));
-            pars.Add(new DataParameter("@newImportoProvvigioneVB", DataType.Numeric, oldImporto - newImporto));
+            pars.Add(new DataParameter("@newPercentualeIncidenza", DataType.Decimal, oldPercentuale - newPercentuale));
+            pars.Add(new DataParameter("@newImportoProvvigioneVB", DataType.Decimal, oldImporto - newImporto));
             pars.Add(new DataParameter("@idAnagrafica", DataType.Int, idAnagrafica));
             db.ExecuteCommand(sb.ToString(), pars);
         }
@@ -1439,17 +1439,17 @@ namespace Pellarex.Scadenziario
 
             if (scadenza.ImportoDareVB > scadenza.ImportoAvereVB)
             {
-                pars.Add(new DataParameter("@nuovoImportoDare", DataType.Numeric, Decimal.Zero));
-                pars.Add(new DataParameter("@nuovoImportoDareVB", DataType.Numeric, Decimal.Zero));
-                pars.Add(new DataParameter("@nuovoImportoAvere", DataType.Numeric, scadenza.ImportoChiusura));
-                pars.Add(new DataParameter("@nuovoImportoAvereVB", DataType.Numeric, scadenza.ImportoChiusuraVB));
+                pars.Add(new DataParameter("@nuovoImportoDare", DataType.Decimal, Decimal.Zero));
+                pars.Add(new DataParameter("@nuovoImportoDareVB", DataType.Decimal, Decimal.Zero));
+                pars.Add(new DataParameter("@nuovoImportoAvere", DataType.Decimal, scadenza.ImportoChiusura));
+                pars.Add(new DataParameter("@nuovoImportoAvereVB", DataType.Decimal, scadenza.ImportoChiusuraVB));
             }
             else
             {
-                pars.Add(new DataParameter("@nuovoImportoDare", DataType.Numeric, scadenza.ImportoChiusura));
-                pars.Add(new DataParameter("@nuovoImportoDareVB", DataType.Numeric, scadenza.ImportoChiusuraVB));
-                pars.Add(new DataParameter("@nuovoImportoAvere", DataType.Numeric, Decimal.Zero));
-                pars.Add(new DataParameter("@nuovoImportoAvereVB", DataType.Numeric, Decimal.Zero));
+                pars.Add(new DataParameter("@nuovoImportoDare", DataType.Decimal, scadenza.ImportoChiusura));
+                pars.Add(new DataParameter("@nuovoImportoDareVB", DataType.Decimal, scadenza.ImportoChiusuraVB));
+                pars.Add(new DataParameter("@nuovoImportoAvere", DataType.Decimal, Decimal.Zero));
+                pars.Add(new DataParameter("@nuovoImportoAvereVB", DataType.Decimal, Decimal.Zero));
             }
 
             db.ExecuteCommand(sb.ToString(), pars);
@@ -2229,17 +2229,17 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@tipoDocumento", DataType.Int, (short)tipoDocumento));
             par.Add(new DataParameter("@IdAna", DataType.Int, idAnagrafica));
             par.Add(new DataParameter("@TipoAna", DataType.Int, tipoAnagrafica));
-            par.Add(new DataParameter("@DivisaDocumento", DataType.NChar, string.Empty));
+            par.Add(new DataParameter("@DivisaDocumento", DataType.String, string.Empty));
             par.Add(new DataParameter("@idScadenza", DataType.Int, idScadenza));
             par.Add(new DataParameter("@nrRata", DataType.Int, idRigaScadenza));
 
             if (tipoInterrogazione != TipoInterrogazioneScadenzari.Estratto || (tipoInterrogazione == TipoInterrogazioneScadenzari.Estratto && LicenseHelper.IsEnabled(ModuliGestionali.Contabilita)))
             {
-                par.Add(new DataParameter("@CodiceConto", DataType.NChar, codiceConto));
+                par.Add(new DataParameter("@CodiceConto", DataType.String, codiceConto));
             }
             else
             {
-                par.Add(new DataParameter("@CodiceConto", DataType.NChar, string.Empty));
+                par.Add(new DataParameter("@CodiceConto", DataType.String, string.Empty));
             }
 
             AggiungiParametroDaAutorizzare(tipoAnagrafica, par);
@@ -2327,18 +2327,18 @@ namespace Pellarex.Scadenziario
             par.Add(new DataParameter("@IdAna", DataType.Int, idAnagrafica));
             par.Add(new DataParameter("@TipoAna", DataType.Int, (short)tipoAnagrafica));
             par.Add(new DataParameter("@IdDocumento", DataType.Int, idDocumento));
-            par.Add(new DataParameter("@DivisaDocumento", DataType.NChar, codDivisa));
+            par.Add(new DataParameter("@DivisaDocumento", DataType.String, codDivisa));
             par.Add(new DataParameter("@tipoDocumento", DataType.Int, 0));
             par.Add(new DataParameter("@IdScadenza", DataType.Int, 0));
             par.Add(new DataParameter("@NrRata", DataType.Int, 0));
 
             if (LicenseHelper.IsEnabled(ModuliGestionali.Contabilita))
             {
-                par.Add(new DataParameter("@CodiceConto", DataType.NChar, codiceConto));
+                par.Add(new DataParameter("@CodiceConto", DataType.String, codiceConto));
             }
             else
             {
-                par.Add(new DataParameter("@CodiceConto", DataType.NChar, string.Empty));
+                par.Add(new DataParameter("@CodiceConto", DataType.String, string.Empty));
             }
 
             AggiungiParametroDaAutorizzare(tipoAnagrafica, par);

@@ -140,7 +140,7 @@ namespace Pellarex.DistintaBase
                             // Plain Distinta bills are not revised by this wizard. The kind of
                             // change is forced to nessuna and the bill range and every filter stay
                             // locked.
-                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.nessuna;
+                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.Nessuna;
                             DistintaBaseDa.IsReadOnly = true;
                             DistintaBaseA.IsReadOnly = true;
                             TipoRigaLegame.IsReadOnly = true;
@@ -160,7 +160,7 @@ namespace Pellarex.DistintaBase
                             // a Semilavorato bill offers every kind of change. Distinta needs no
                             // clearing because it locks the whole control.
                             this.TipologiaModifica.ReadonlyValues.Clear();
-                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.nessuna;
+                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.Nessuna;
                             TipoRigaLegame.IsReadOnly = true;
                             Materiale.IsReadOnly = true;
                             TipoFase.IsReadOnly = true;
@@ -183,7 +183,7 @@ namespace Pellarex.DistintaBase
                             // Kit and Bundle bills cannot have their child code or phase changed,
                             // so that option stays visible but cannot be picked.
                             this.TipologiaModifica.ReadonlyValues.Add(((int)TipoModificaRevsioneDistinaBase.codice_figlio).ToString());
-                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.nessuna;
+                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.Nessuna;
                             TipoRigaLegame.IsReadOnly = true;
                             Materiale.IsReadOnly = true;
                             TipoFase.IsReadOnly = true;
@@ -207,7 +207,7 @@ namespace Pellarex.DistintaBase
                         case TipoDistintaBase.Bundle:
                             TipologiaModifica.IsReadOnly = false;
                             this.TipologiaModifica.ReadonlyValues.Add(((int)TipoModificaRevsioneDistinaBase.codice_figlio).ToString());
-                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.nessuna;
+                            Entity.TipoModifica = TipoModificaRevsioneDistinaBase.Nessuna;
                             TipoRigaLegame.IsReadOnly = true;
                             Materiale.IsReadOnly = true;
                             TipoFase.IsReadOnly = true;
@@ -239,8 +239,8 @@ namespace Pellarex.DistintaBase
                 // so every replacement input is locked again. They reopen only through the
                 // TipoOperazione case.
                 case nameof(RevisioneDistintaBaseEntity.TipoModifica):
-                    Entity.TipoOperazione = TipoOperazioneRevisioneDistintaBase.nessuna;
-                    Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.nessuna;                    
+                    Entity.TipoOperazione = TipoOperazioneRevisioneDistintaBase.Nessuna;
+                    Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.Nessuna;                    
                     TipoRigaLegameSostituzione.IsReadOnly = true;
                     MaterialeSostituzione.IsReadOnly = true;
                     IdRevisioneSostituzione.IsReadOnly = true;
@@ -252,7 +252,7 @@ namespace Pellarex.DistintaBase
 
                     switch (Entity.TipoModifica)
                     {
-                        case TipoModificaRevsioneDistinaBase.nessuna:
+                        case TipoModificaRevsioneDistinaBase.Nessuna:
                             TipoRigaLegame.IsReadOnly = true;
                             Materiale.IsReadOnly = true;
                             IdRevisioneCodiceFiglio.IsReadOnly = true;
@@ -262,7 +262,7 @@ namespace Pellarex.DistintaBase
 
                             break;
 
-                        case TipoModificaRevsioneDistinaBase.materiale:
+                        case TipoModificaRevsioneDistinaBase.Materiali:
                             TipoRigaLegame.IsReadOnly = false;
 
                             // A MATERIALE line type keeps the code field locked, matching
@@ -297,7 +297,7 @@ namespace Pellarex.DistintaBase
 
                             // A phase code can be picked only after a phase type is chosen. The
                             // TipoFase case below repeats this rule.
-                            if (Entity.TipoFase != TipoFaseProduzione.nessuna)
+                            if (Entity.TipoFase != TipoFaseProduzione.Nessuno)
                             {
                                 Fase.IsReadOnly = false;
                                
@@ -317,8 +317,8 @@ namespace Pellarex.DistintaBase
                 case nameof(RevisioneDistintaBaseEntity.TipoOperazione):
                     switch (Entity.TipoOperazione)
                     {
-                        case TipoOperazioneRevisioneDistintaBase.nessuna:
-                            Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.nessuna;
+                        case TipoOperazioneRevisioneDistintaBase.Nessuna:
+                            Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.Nessuna;
                             TipoRigaLegameSostituzione.IsReadOnly = true;
                             MaterialeSostituzione.IsReadOnly = true;
                             IdRevisioneSostituzione.IsReadOnly = true;
@@ -337,7 +337,7 @@ namespace Pellarex.DistintaBase
                             // MaterialeSostituzione opens when TipoFiglioSostituzione changes,
                             // through ImpostaRigaLegameSostituzione, and FaseSostituzione opens
                             // when TipoFaseSostituzione changes.
-                            if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.materiale)
+                            if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.Materiali)
                             {
                                 TipoRigaLegameSostituzione.IsReadOnly = false;
                                 MaterialeSostituzione.IsReadOnly = true;
@@ -364,7 +364,7 @@ namespace Pellarex.DistintaBase
                             // change together.
                             if (Entity.TipoSostituzione == TipoSostituzioneRevisioneDistintaBase.mantieni)
                             {
-                                if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.materiale ||
+                                if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.Materiali ||
                                    (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.codice_figlio &&
                                     Entity.TipoFase == TipoFaseProduzione.flusso &&
                                     Entity.TipoFaseSostituzione == TipoFaseProduzione.flusso))
@@ -384,7 +384,7 @@ namespace Pellarex.DistintaBase
                             break;
 
                         case TipoOperazioneRevisioneDistintaBase.cancellalinea:
-                            Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.nessuna;
+                            Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.Nessuna;
                             TipoRigaLegameSostituzione.IsReadOnly = true;
                             MaterialeSostituzione.IsReadOnly = true;
                             IdRevisioneSostituzione.IsReadOnly = true;
@@ -402,7 +402,7 @@ namespace Pellarex.DistintaBase
 
                     if (Entity.TipoSostituzione == TipoSostituzioneRevisioneDistintaBase.mantieni)
                     {
-                        if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.materiale ||
+                        if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.Materiali ||
                                    (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.codice_figlio &&
                                     Entity.TipoFase == TipoFaseProduzione.flusso &&
                                     Entity.TipoFaseSostituzione == TipoFaseProduzione.flusso))
@@ -442,7 +442,7 @@ namespace Pellarex.DistintaBase
                 case nameof(RevisioneDistintaBaseEntity.TipoFase):
                     // A code picked for the previous phase type no longer fits the new type.
                     Entity.CodiceFase = string.Empty;
-                    if (Entity.TipoFase == TipoFaseProduzione.nessuna)
+                    if (Entity.TipoFase == TipoFaseProduzione.Nessuno)
                     {
                         Fase.IsReadOnly = true;
                     }
@@ -455,7 +455,7 @@ namespace Pellarex.DistintaBase
 
                 case nameof(RevisioneDistintaBaseEntity.TipoFaseSostituzione):
                     Entity.CodiceFaseSostituzione = string.Empty;
-                    if (Entity.TipoFaseSostituzione == TipoFaseProduzione.nessuna)
+                    if (Entity.TipoFaseSostituzione == TipoFaseProduzione.Nessuno)
                     {
                         FaseSostituzione.IsReadOnly = true;
                     }
@@ -466,7 +466,7 @@ namespace Pellarex.DistintaBase
 
                     if (Entity.TipoSostituzione == TipoSostituzioneRevisioneDistintaBase.mantieni)
                     {
-                        if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.materiale ||
+                        if (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.Materiali ||
                                    (Entity.TipoModifica == TipoModificaRevsioneDistinaBase.codice_figlio &&
                                     Entity.TipoFase == TipoFaseProduzione.flusso &&
                                     Entity.TipoFaseSostituzione == TipoFaseProduzione.flusso))
@@ -554,7 +554,7 @@ namespace Pellarex.DistintaBase
                         if ((Entity.ListaControlloNegativo == null) || (Entity.ListaControlloNegativo.Master.IsEmpty))
                         {
                             MessageList ml = new MessageList();
-                            ml.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Information));
+                            ml.Add(new MessageItem("Lista di Controllo eseguita senza errori.", -1, MessageType.Info));
                             ClientCommand.ShowUserMessage(new TextItem("Revisione Distinta Base", -1), ml);
                         }
                         break;
@@ -713,20 +713,20 @@ namespace Pellarex.DistintaBase
             switch (Entity.TipoFiglio)
             {
                 case TipoRigaLegameDistintaBase.Semilavorato:
-                   arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.EqualTo, (int)TipoDistintaBase.Semilavorato));
-                   arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Bool, Operator.EqualTo, true));
+                   arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Semilavorato));
+                   arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, true));
                     break;
 
                 case TipoRigaLegameDistintaBase.PRODOTTO_FINITO:
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.EqualTo, (int)TipoDistintaBase.Semilavorato));
-                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Bool, Operator.EqualTo, false));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Semilavorato));
+                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, false));
                     break;
 
                 case TipoRigaLegameDistintaBase.MATERIALE:
                 case TipoRigaLegameDistintaBase.COMPONENTI:
                     if (Entity.TipoDistinta == TipoDistintaBase.Semilavorato)
                     {
-                        arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.EqualTo, (int)TipoArticoloProduzione.da_produrre));
+                        arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoArticoloProduzione.da_produrre));
                     }
                     break;
             }
@@ -740,20 +740,20 @@ namespace Pellarex.DistintaBase
             switch (Entity.TipoFiglioSostituzione)
             {
                 case TipoRigaLegameDistintaBase.Semilavorato:
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.EqualTo, (int)TipoDistintaBase.Semilavorato));
-                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Bool, Operator.EqualTo, true));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Semilavorato));
+                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, true));
                     break;
 
                 case TipoRigaLegameDistintaBase.PRODOTTO_FINITO:
-                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.EqualTo, (int)TipoDistintaBase.Semilavorato));
-                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Bool, Operator.EqualTo, false));
+                    arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Semilavorato));
+                    arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equal, false));
                     break;
 
                 case TipoRigaLegameDistintaBase.MATERIALE:
                 case TipoRigaLegameDistintaBase.COMPONENTI:
                     if (Entity.TipoDistinta == TipoDistintaBase.Semilavorato)
                     {
-                        arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.EqualTo, (int)TipoArticoloProduzione.da_produrre));
+                        arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "MAGAnagraficaArticoli", DataType.Int, Operator.Equal, (int)TipoArticoloProduzione.da_produrre));
                     }
                     break;
             }
@@ -765,12 +765,12 @@ namespace Pellarex.DistintaBase
         /// </summary>
         private void DistintaBaseDa_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.EqualTo, (int)Entity.TipoDistinta));
+            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)Entity.TipoDistinta));
         }
 
         private void DistintaBaseA_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.EqualTo, (int)Entity.TipoDistinta));
+            arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)Entity.TipoDistinta));
         }
 
         /// <summary>
@@ -778,7 +778,7 @@ namespace Pellarex.DistintaBase
         /// </summary>
         private void IdRevisioneSostituzione_BrowserFilter(BrowserFilterArg arg)
         {
-                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Char, Operator.EqualTo, Entity.CodiceFiglioSostituzione));
+                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.CodiceFiglioSostituzione));
         }
 
         /// <summary>
@@ -786,7 +786,7 @@ namespace Pellarex.DistintaBase
         /// </summary>
         private void IdRevisioneCodiceFiglio_BrowserFilter(BrowserFilterArg arg)
         {
-                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.Char, Operator.EqualTo, Entity.CodiceFiglio));
+                arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.CodiceFiglio));
         }
 
         /// <summary>
