@@ -230,7 +230,7 @@ namespace Pellarex.Contabilita
 			SezioneBilancio = infoRiga.PianoDeiContiEDI.SezioneBilancio;
 			GeneraScadenze = infoRiga.PianoDeiContiEDI.GeneraScadenze;
 			// True for every account type other than Sottoconto, not just for one particular type.
-			NotSottoconto = infoRiga.PianoDeiContiEDI.TipoContoContabile != TipoContoContabile.Sottoconto;
+			NotSottoconto = infoRiga.PianoDeiContiEDI.TipoContoContabile != TipoConto.Normale;
 			DataBlocco = infoRiga.PianoDeiContiEDI.DataBlocco;
 			DivisaContoContabile = infoRiga.PianoDeiContiEDI.CodDivisa;
 		}

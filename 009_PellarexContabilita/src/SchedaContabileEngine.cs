@@ -341,10 +341,10 @@ namespace Pellarex.Contabilita
                     case TipoAnagraficaOperativa.Cliente:
                         // Choosing customers also matches records typed as both customer and
                         // supplier. Choosing suppliers matches only pure suppliers.
-                        cliForList = new int[] { (int)TipoCliFor.Cliente, (int)TipoCliFor.ClienteFornitore };
+                        cliForList = new int[] { (int)TipoAnagrafica.Cliente, (int)TipoAnagrafica.ClientiEFornitori };
                         break;
                     case TipoAnagraficaOperativa.Fornitore:
-                        cliForList = new int[] { (int)TipoCliFor.Fornitore };
+                        cliForList = new int[] { (int)TipoAnagrafica.Fornitore };
                         break;
                 }
                 parameters.Add(new DataParameter("TipoCliFor", "TipoCliFor", tableName, DataType.Int, Operator.In, cliForList));

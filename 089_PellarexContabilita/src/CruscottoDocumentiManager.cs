@@ -551,7 +551,7 @@ namespace Pellarex.Contabilita
 
         private bool IsNotaDiCredito(RigaCruscottoDocumenti riga)
         {
-            return riga.SegnoIva == SegnoImporto.Minus;
+            return riga.SegnoIva == Segno.Negativo;
         }
 
         private void OnDataChanged_SaldaDocumento(RigaCruscottoDocumenti riga)

@@ -291,7 +291,7 @@ namespace Pellarex.Contabilita
                     // Closing is refused for a split payment document on the customer VAT register
                     // with credit sign, when the row is subject to split payment.
                     if (Entity.IsDocumentoSplitPayment && Entity.CausaleEDI.TipoRegistro == TipoRegistro.IVAClienti &&
-                        Entity.CausaleEDI.SegnoIVA == SegnoMovimento.Avere && riga.SoggettoSplitPayment)
+                        Entity.CausaleEDI.SegnoIVA == Segno.Negativo && riga.SoggettoSplitPayment)
                     {
                         ClientCommand.ShowUserMessage(new TextItem("Non è possibile chiudere le scadenze. Azienda Soggetta a Split Payment"));
                         return;

@@ -1410,8 +1410,8 @@ namespace Pellarex.Produzione
                     this.RigheLegami_TipoValorizzazione.HiddenValues.Remove((short)TipoValorizzazioneProdottoFinitoSemilavorati.CostoLavorazioni);
                     this.RigheLegami_TipoProvenienza.IsReadOnly = false;
                     this.RigheLegami_TipoProvenienza.HiddenValues.Clear();
-                    this.RigheLegami_TipoMovimentazione.HiddenValues.Remove((short)TipoMovimentazione.Carico);
-                    this.RigheLegami_TipoMovimentazione.HiddenValues.Remove((short)TipoMovimentazione.Scarico);
+                    this.RigheLegami_TipoMovimentazione.HiddenValues.Remove((short)TipoMovimentazioneSemilavorati.Carico);
+                    this.RigheLegami_TipoMovimentazione.HiddenValues.Remove((short)TipoMovimentazioneSemilavorati.Scarico);
                     this.RigheLegami_TipoQuantita.IsReadOnly = false;
                     break;
 
@@ -1432,10 +1432,10 @@ namespace Pellarex.Produzione
                     this.RigheLegami_TipoValorizzazione.HiddenValues.Add((short)TipoValorizzazioneProdottoFinitoSemilavorati.CostoLavorazioni);
                     this.RigheLegami_TipoProvenienza.IsReadOnly = false;
                     this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoDocumento.DistintaBaseKit);
-                    this.RigheLegami_TipoMovimentazione.HiddenValues.Add((short)TipoMovimentazione.Carico);
-                    this.RigheLegami_TipoMovimentazione.HiddenValues.Add((short)TipoMovimentazione.Scarico);
+                    this.RigheLegami_TipoMovimentazione.HiddenValues.Add((short)TipoMovimentazioneSemilavorati.Carico);
+                    this.RigheLegami_TipoMovimentazione.HiddenValues.Add((short)TipoMovimentazioneSemilavorati.Scarico);
                     this.RigheLegami_TipoProvenienza.IsReadOnly = false;
-                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoMovimentazione.Carico);
+                    this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoMovimentazioneSemilavorati.Carico);
                     this.RigheLegami_TipoProvenienza.HiddenValues.Add((short)TipoDocumento.DistintaBaseKit);
                     this.RigheLegami_TipoQuantita.IsReadOnly = false;
 

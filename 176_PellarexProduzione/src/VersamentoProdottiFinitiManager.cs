@@ -1296,12 +1296,12 @@ namespace Pellarex.Produzione
                 decimal sumDettagliModificati;
                 decimal sumDettagliModificatiBase;
 
-                // For a deposit-to-deposit movement, only lines flagged FlagSegno.Più count toward
+                // For a deposit-to-deposit movement, only lines flagged Segno.Positivo count toward
                 // the drawn quantity and its base.
                 if (mParametriDettagliMateriali.Causale1_MovimentoDaDepositoADeposito)
                 {
-                    sumDettagliModificati = dettagliInseriti.Where(a => a.FlagQtaDisponibile == FlagSegno.Più).Sum(a => a.QtaDettaglio);
-                    sumDettagliModificatiBase = dettagliInseriti.Where(a => a.FlagQtaDisponibile == FlagSegno.Più)
+                    sumDettagliModificati = dettagliInseriti.Where(a => a.FlagQtaDisponibile == Segno.Positivo).Sum(a => a.QtaDettaglio);
+                    sumDettagliModificatiBase = dettagliInseriti.Where(a => a.FlagQtaDisponibile == Segno.Positivo)
                         .Sum(a => a.QtaDettaglioBase);
                 }
                 else
