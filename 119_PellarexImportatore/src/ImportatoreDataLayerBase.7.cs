@@ -78,7 +78,7 @@ namespace Pellarex.Importatore
                 }
                 // Only rows flagged as selected in the temporary table count; the flag is compared
                 // by its numeric value.
-                sqlString.Append("WHERE TempTable.IsSelected <> " + (short)TipoSelezioneTransazioni.NonSelezionato + " ");
+                sqlString.Append("WHERE TempTable.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
                 sqlString.Append("GROUP BY ");
                 sqlString.Append(sqlGroupBy);
                 // The placeholder is resolved last. Every family other than Attivo, Parcella
@@ -478,7 +478,7 @@ namespace Pellarex.Importatore
                         sqlString.Append("SELECT Acconto = MAX(T.Acconto), Abbuono = MAX(T.Abbuono), Contrassegno = MAX(T.Contrassegno) ");
                         sqlString.Append("FROM " + righe.TableName + " L ");
                         sqlString.AppendFormat("INNER JOIN {0} T ON L.IdDoc = T.IdDoc ", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocTeste" : "PASDocTeste");
-                        sqlString.Append("WHERE L.IsSelected <> " + (short)TipoSelezioneTransazioni.NonSelezionato + " ");
+                        sqlString.Append("WHERE L.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
                         // Only rows that would be carried over count: rows of TipoRiga 3 when
                         // QtaDaEvadere is 0, and any other row when QtaDaEvadere is above 0. A
                         // document with no such row adds nothing to the totals.
@@ -576,7 +576,7 @@ namespace Pellarex.Importatore
                         sqlString.Append(", TotImpSconto = MAX(C.ImportoSconto), TotImpoMagg = MAX(C.ImportoMagg) ");
                         sqlString.Append("FROM " + righe.TableName + " L ");
                         sqlString.AppendFormat("INNER JOIN {0} C ON L.IdDoc = C.IdDoc ", this.Entity.TipoFamigliaSource == TipoFamigliaDocumento.Attivo ? "ATTDocCoda" : "PASDocCoda");
-                        sqlString.Append("WHERE L.IsSelected <> " + (short)TipoSelezioneTransazioni.NonSelezionato + " ");
+                        sqlString.Append("WHERE L.IsSelected <> " + (short)TempTableColumnIsSelected.Unselected + " ");
                         sqlString.Append("AND ((L.QtaDaEvadere = 0 AND L.TipoRiga = 3) OR (L.TipoRiga <> 3 AND L.QtaDaEvadere > 0))");
                         sqlString.Append("GROUP BY L.IdDoc) TMP");
 

@@ -126,8 +126,8 @@ namespace Pellarex.Operativi
                                     Operator.Equal,
                                     true));
                 var chiusuraLook = new List<int>();
-                chiusuraLook.Add((int)TipoCollegamento.Aperto);
-                chiusuraLook.Add((int)TipoCollegamento.ParzialmenteChiuso);
+                chiusuraLook.Add((int)StatoChiusuraDocumento.Aperto);
+                chiusuraLook.Add((int)StatoChiusuraDocumento.ParzialmenteEvaso);
                 param.Add(new DataParameter(
                                     "StatoChiusura",
                                     "StatoChiusura",

@@ -95,7 +95,7 @@ namespace Pellarex.Operativi
                         "TESTA",
                         DataType.Int,
                         Operator.NotEqual,
-                        (int)TipoCollegamento.Chiuso));
+                        (int)StatoChiusuraDocumento.Chiuso));
                     // Case 0 also drops closed lines, so a document that is not closed shows only
                     // its open lines.
                     param.Add(new DataParameter(
@@ -113,7 +113,7 @@ namespace Pellarex.Operativi
                         "TESTA",
                         DataType.Int,
                         Operator.Equal,
-                        (int)TipoCollegamento.Chiuso));
+                        (int)StatoChiusuraDocumento.Chiuso));
                     break;
                 case 2:
                     break;
