@@ -80,13 +80,13 @@ namespace Pellarex.Widgets
 			var result = TipoAnagraficaOperativa.Nessuna;
 			switch (this.Entity.TipoAnagrafica)
 			{
-				case TipoAnagrafica.Clienti:
+				case TipoAnagrafica.Cliente:
 					result = TipoAnagraficaOperativa.Cliente;
 					break;
-				case TipoAnagrafica.Fornitori:
+				case TipoAnagrafica.Fornitore:
 					result = TipoAnagraficaOperativa.Fornitore;
 					break;
-				case TipoAnagrafica.Leads:
+				case TipoAnagrafica.Lead:
 					result = TipoAnagraficaOperativa.Leads;
 					break;
 			}
