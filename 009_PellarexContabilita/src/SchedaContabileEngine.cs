@@ -140,7 +140,7 @@ namespace Pellarex.Contabilita
                 if (Entity.DettaglioCliFor)
                 {
                     //se ho selezionato cliente o fornitore ma non ho indicato il codice cli/for stampo comunque il totale come per i soggetti
-                    if(Entity.TipoAnagrafica != TipoAnagraficaOperativa.None && Entity.IdAnagrafica == 0)
+                    if(Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna && Entity.IdAnagrafica == 0)
                         parameters.Add(new DataParameter("@StampaTotConto", DataType.Boolean, false));
                     else
                         parameters.Add(new DataParameter("@StampaTotConto", DataType.Boolean, true));
@@ -333,7 +333,7 @@ namespace Pellarex.Contabilita
             if (!String.IsNullOrWhiteSpace(Entity.ContoAl))
                 parameters.Add(new DataParameter("ContoAl", "CodConto", tableName, DataType.String, Operator.LessEqual, Entity.ContoAl));
 
-            if (Entity.DettaglioCliFor && Entity.TipoAnagrafica != TipoAnagraficaOperativa.None)
+            if (Entity.DettaglioCliFor && Entity.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
             {
                 int[] cliForList = null;
                 switch (Entity.TipoAnagrafica)
@@ -341,10 +341,10 @@ namespace Pellarex.Contabilita
                     case TipoAnagraficaOperativa.Cliente:
                         // Choosing customers also matches records typed as both customer and
                         // supplier. Choosing suppliers matches only pure suppliers.
-                        cliForList = new int[] { (int)TipoCliFor.Cliente, (int)TipoCliFor.ClienteFornitore };
+                        cliForList = new int[] { (int)TipoAnagrafica.Cliente, (int)TipoAnagrafica.ClientiEFornitori };
                         break;
                     case TipoAnagraficaOperativa.Fornitore:
-                        cliForList = new int[] { (int)TipoCliFor.Fornitore };
+                        cliForList = new int[] { (int)TipoAnagrafica.Fornitore };
                         break;
                 }
                 parameters.Add(new DataParameter("TipoCliFor", "TipoCliFor", tableName, DataType.Int, Operator.In, cliForList));

@@ -1386,14 +1386,14 @@ namespace Pellarex.Servizi
                 case "RC":
                     if (tipoInvio == 3)//Se fatture passiva è processata
                     {
-                        return (int)StatoDocumentoPA.FatturaProcessata;
+                        return (int)StatoDocumentoPA.Consegnato;
                     }
                     break;
                 case "NS":
                     return (int)StatoDocumentoPA.Scartato;
                 case "AT":
                 case "MC":
-                    return (int)StatoDocumentoPA.Decorrenza;
+                    return (int)StatoDocumentoPA.MancataConsegna;
                 default:
                     return (int)StatoDocumentoPA.Inviato;
             }
@@ -1403,7 +1403,7 @@ namespace Pellarex.Servizi
                 return (int)StatoDocumentoPA.FatturaAccettata;
             }
 
-            return (int)StatoDocumentoPA.FatturaRifiutata;
+            return (int)StatoDocumentoPA.Rifiutato;
         }
 
         public BindingList<DocumentoEstrattoImportato> GetDocumentiImportati(string ragioneSociale, string partitaIva, DateTime dataDa, DateTime dataA, int statoDocumento, bool escludiInviati, bool soloContoTerzi)    
