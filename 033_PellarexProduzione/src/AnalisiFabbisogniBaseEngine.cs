@@ -1918,22 +1918,22 @@ namespace Pellarex.Produzione
 
         private bool TipoNettificaNessuna(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.TipoNettificaMateriePrime == TipoNettifica.Nessuna)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.Nessuna)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
         }
 
         private bool TipoNettificaDisponibile(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.TipoNettificaMateriePrime == TipoNettifica.Disponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.Disponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
         }
 
         private bool TipoNettificaPresuntoDisponibile(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.PresuntoDisponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.PresuntoDisponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.TipoNettificaMateriePrime == TipoNettifica.PresuntoDisponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.PresuntoDisponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.PresuntoDisponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.PresuntoDisponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
         }
 
         private bool TipoNettificaVendibile(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Vendibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Vendibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.TipoNettificaMateriePrime == TipoNettifica.Vendibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Vendibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Vendibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.Vendibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
         }
 
         /// <summary>
@@ -2145,7 +2145,7 @@ namespace Pellarex.Produzione
             // available 5, minimum 4, maximum 20, lot 6; 5 - 10 = -5 is below 4.
             if (((rigaPadre.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.ConsideraSottoscortaNelFabbisognoPF) ||
                     (rigaPadre.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.ConsideraSottoscortaNelFabbisognoSL) ||
-                    (rigaPadre.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime && Entity.ConsideraSottoscortaNelFabbisognoMP)) &&
+                    (rigaPadre.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.ConsideraSottoscortaNelFabbisognoMP)) &&
                 (disponibile - fabbisognoBase) < rigaPadre.ScortaMinima)
             {
                 // Criteria not listed leave the need unchanged.
@@ -2370,7 +2370,7 @@ namespace Pellarex.Produzione
 
                     break;
 
-                case TipoRigaLegameDistintaBase.MateriePrime:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                     pars.Add(new DataParameter("TipoNettifica", DataType.Int, Entity.TipoNettificaMateriePrime));
                     pars.Add(new DataParameter("IdRevisioneSL", DataType.Int, rigaStruttureDistinteBaseCorrente.IdRevisioneSemilavorato));
                     pars.Add(new DataParameter("TipoFiglio", DataType.Int, rigaStruttureDistinteBaseCorrente.TipoFiglio));

@@ -350,7 +350,7 @@ namespace Pellarex.Produzione
                         // Each material must be a raw material or an internal semi-finished item.
                         // Every other type adds one message, and any single message rejects the
                         // whole order.
-                        if (rigaDettaglioMov.TipoFiglio != TipoRigaLegameDistintaBase.MateriaPrima && rigaDettaglioMov.TipoFiglio != TipoRigaLegameDistintaBase.SemilavoratoInterno)
+                        if (rigaDettaglioMov.TipoFiglio != TipoRigaLegameDistintaBase.MateriaPrima && rigaDettaglioMov.TipoFiglio != TipoRigaLegameDistintaBase.Semilavorato)
                         {
                             messageList.Add(new MessageItem("L'articolo " + rigaDettaglioMov.Articolo + " impostato come materiale del preventivo " + rigaPF.NumeroPreventivo + " non è né una Materia Prima né un Semilavorato", -1));
                         }

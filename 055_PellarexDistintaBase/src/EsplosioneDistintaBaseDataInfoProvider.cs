@@ -74,12 +74,12 @@ namespace Pellarex.DistintaBase
                     iResult = iEsplosioneDistintaBaseDataLayer.EsplodiDistintaBase(iParamEntity);
 
                     break;
-                case TipoDistintaBase.Kit:
+                case TipoDistintaBase.DistintaBaseKit:
 
                     iResult = iEsplosioneDistintaBaseDataLayer.EsplodiDistintaBaseKit(iParamEntity);
 
                     break;
-                case TipoDistintaBase.Bundle:
+                case TipoDistintaBase.DistintaBaseBundle:
 
                     iResult = iEsplosioneDistintaBaseDataLayer.EsplodiDistintaBaseBundle(iParamEntity);
 

@@ -45,7 +45,7 @@ namespace Pellarex.DistintaBase
       int num2 = (int) dataParameters["IdRevisioneSL"].Value;
       // Quantity ratio of 1 unless a bill header supplies one.
       Decimal num3 = Decimal.One;
-      if (tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.Non_Definito)
+      if (tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.Nessuno)
         tipoRigaLegameDistintaBase1 = this.DeterminaTipoRiga(dataDb, dataParameters);
       // Re-run the type check after resolution, since the base code may be a sub-assembly or
       // ghost.
@@ -54,7 +54,7 @@ namespace Pellarex.DistintaBase
         str2 = this.DeterminaDistintaBaseNeutra(dataDb, str2, dataParameters);
         tipoRigaLegameDistintaBase1 = this.DeterminaTipoRiga(dataDb, dataParameters);
       }
-      if (tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.DistintaBase || tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.Ghost)
+      if (tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.DistintaBase || tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.DistintaGhost)
       {
         DataParameters pars = new DataParameters();
         DataTable dataTable;
@@ -96,7 +96,7 @@ namespace Pellarex.DistintaBase
             queryString.Append("ORDER BY DT.IdRevisione DESC ");
             pars.Add(new DataParameter("Figlio", DataType.String, (object) str2));
             pars.Add(new DataParameter("FiglioOLD", DataType.String, (object) str1));
-            pars.Add(new DataParameter("DistintaGhost", DataType.Boolean, tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.Ghost));
+            pars.Add(new DataParameter("DistintaGhost", DataType.Boolean, tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.DistintaGhost));
           }
           else
           {
@@ -119,7 +119,7 @@ namespace Pellarex.DistintaBase
         {
           // The bill's ghost flag overrides the article's production type.
           if (DataTableHelper.GetField<bool>(dataTable.Rows[0], "DistintaGhost"))
-            tipoRigaLegameDistintaBase1 = Enum.TipoRigaLegameDistintaBase.Ghost;
+            tipoRigaLegameDistintaBase1 = Enum.TipoRigaLegameDistintaBase.DistintaGhost;
           else
             tipoRigaLegameDistintaBase1 = DataTableHelper.GetField<Enum.TipoRigaLegameDistintaBase>(dataTable.Rows[0], "TipoFiglio");
           flag = DataTableHelper.GetField<bool>(dataTable.Rows[0], "IsCodiceDBNeutra");
@@ -130,11 +130,11 @@ namespace Pellarex.DistintaBase
       }
       // A bill row with no matching article yields Non_Definito, so the type is worked out again
       // from the article itself.
-      if (tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.Non_Definito)
+      if (tipoRigaLegameDistintaBase1 == Enum.TipoRigaLegameDistintaBase.Nessuno)
         tipoRigaLegameDistintaBase1 = this.DeterminaTipoRiga(dataDb, dataParameters);
       switch (tipoRigaLegameDistintaBase1)
       {
-        case Enum.TipoRigaLegameDistintaBase.Non_Definito:
+        case Enum.TipoRigaLegameDistintaBase.Nessuno:
         case Enum.TipoRigaLegameDistintaBase.GestioneCodice_DB_Neutra:
           queryString.Clear();
           queryString.Append("SELECT AA.CodArt AS CodFiglio, AA.Descrizione, @TipoRiga AS TipoFiglio, AA.CodUnMisBase AS CodUnMis, ");
@@ -149,7 +149,7 @@ namespace Pellarex.DistintaBase
           // Non_Definito and neutral lines are both reported with the neutral type.
           dataParameters.Add(new DataParameter("TipoRiga", DataType.Int, (object) Enum.TipoRigaLegameDistintaBase.GestioneCodice_DB_Neutra));
           break;
-        case Enum.TipoRigaLegameDistintaBase.Ghost:
+        case Enum.TipoRigaLegameDistintaBase.DistintaGhost:
         case Enum.TipoRigaLegameDistintaBase.DistintaBase:
           queryString.Clear();
           queryString.Append("SELECT AA.CodArt AS CodFiglio, AA.Descrizione, @TipoRiga AS TipoFiglio, AA.CodUnMisBase AS CodUnMis, ");

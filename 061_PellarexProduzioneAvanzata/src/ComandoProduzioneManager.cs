@@ -288,7 +288,7 @@ namespace Pellarex.ProduzioneAvanzata
                 {
                     // An external phase takes no work centre, machine, staff or times. Only the
                     // processed quantity may be entered, and only if the reason uses it.
-                    if (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.FaseEsterna)
+                    if (Entity.CausaleAvanzamento.TipoFase == TipoFaseProduzione.Esterna)
                     {
                         Centro.IsReadOnly = true;
                         Macchinario.IsReadOnly = true;

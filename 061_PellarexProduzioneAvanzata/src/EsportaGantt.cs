@@ -167,7 +167,7 @@ namespace Pellarex.ProduzioneAvanzata
             foreach (var rigaFabbisogniSemilavoratoAssociatoAdArticoloCliente in mRigheFabbisogni.Where(a => a.NumeroDistinta == numeroDistinta && a.Livello == livello)
                 .Where(a => (a.TipoProvenienza == TipoProvenienza.OrdineProduzione && mOrdiniProduzione ||
                                     a.TipoProvenienza == TipoProvenienza.OrdineTerzista && mOrdiniTerzista ||
-                                    a.TipoProvenienza == TipoProvenienza.OrdineAFornitore && mOrdiniFornitore) && (a.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito || a.TipoFiglio == TipoRigaLegameDistintaBase.SemilavoratoInterno)))
+                                    a.TipoProvenienza == TipoProvenienza.OrdineAFornitore && mOrdiniFornitore) && (a.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito || a.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato)))
             {
                 var listaIdTaskPredecessori = new List<int>();
 

@@ -1177,7 +1177,7 @@ namespace Pellarex.ProduzioneAvanzata
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa_OP))
 			{
 				arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_OP));
-				arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Distinta));
+				arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase));
 			}
 		}
 

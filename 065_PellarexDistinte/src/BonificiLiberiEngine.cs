@@ -245,7 +245,6 @@ namespace Pellarex.Distinte
 
                 case CardEntityState.Added:
                 case CardEntityState.None:
-                case CardEntityState.None:
                     db.ExecuteCommand(CancellaRigheBonifici(), deleteParameters);
                     db.ExecuteCommand(SalvaRigheBonifici(), deleteParameters);
                     break;

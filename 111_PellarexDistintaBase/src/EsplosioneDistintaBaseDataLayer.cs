@@ -38,7 +38,7 @@ namespace Pellarex.DistintaBase
                 {
                     // Only production and design bills have a revision and a valuation type to
                     // default from the bill.
-                    if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione)
+                    if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
                     {
                         // A zero revision means none was chosen, so the revision found on the bill
                         // is used.
@@ -230,7 +230,7 @@ namespace Pellarex.DistintaBase
 
             // Phases are read only for production and design bills. For kits and bundles the list
             // stays empty, so no phase rows are produced.
-            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione)
+            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
             {
                 righeEsplosioneFasiDistintaBaseEntities = DataDBFactory.DBCreate().ExecuteRead<List<RigaEsplosioneFasiDistintaBaseEntity>>(string.Format("SELECT * FROM {0} Order By OrdId", esplosioneDistintaBaseParamEntity.FasiDistintaBase.TableName));
             }
@@ -295,7 +295,7 @@ namespace Pellarex.DistintaBase
                         // The finished product becomes a descriptive row when
                         // TrasformaProdottoFinitoComeNota is set. This applies to production,
                         // design and bundle bills, but not kits.
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                         {
                             if (esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.TrasformaProdottoFinitoComeNota)
                             {
@@ -307,7 +307,7 @@ namespace Pellarex.DistintaBase
 
                         // Kit and bundle parents do not move stock; their components do. Other
                         // bill types keep the parent as a warehouse row.
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Kit || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseKit || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                         {
                             ((RigaDocumentoVenditaResult)rigaResult).IsRigaDiMagazzino = false;
                         }
@@ -318,7 +318,7 @@ namespace Pellarex.DistintaBase
 
                         // Only non-bundle parents are reopened here. A bundle parent keeps the
                         // closed flag it came with.
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase != TipoDistintaBase.Bundle)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase != TipoDistintaBase.DistintaBaseBundle)
                         {
                             ((RigaDocumentoVenditaResult)rigaResult).RigaChiusaManuale = false;
                         }
@@ -341,7 +341,7 @@ namespace Pellarex.DistintaBase
                         ((RigaDocumentoAcquistiParamEntity)parameterResult).EsplosioneDistintaBase = true;
                         rigaResult = AlbeTorAcquisti.GetRigaDocumentoAcquistoResult(AlbeTor, (RigaDocumentoAcquistiParamEntity)parameterResult);
 
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                         {
                             if (esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.TrasformaProdottoFinitoComeNota)
                             {
@@ -351,7 +351,7 @@ namespace Pellarex.DistintaBase
 
                         ((RigaDocumentoAcquistoResult)rigaResult).IdRevisioneSemilavorato = esplosioneDistintaBaseParamEntity.IdRevisione;
 
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Kit || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseKit || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                         {
                             ((RigaDocumentoAcquistoResult)rigaResult).IsRigaDiMagazzino = false;
                         }
@@ -360,7 +360,7 @@ namespace Pellarex.DistintaBase
                             ((RigaDocumentoAcquistoResult)rigaResult).IsRigaDiMagazzino = true;
                         }
 
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase != TipoDistintaBase.Bundle)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase != TipoDistintaBase.DistintaBaseBundle)
                         {
                             ((RigaDocumentoAcquistoResult)rigaResult).RigaChiusaManuale = false;
                         }
@@ -373,7 +373,7 @@ namespace Pellarex.DistintaBase
                         // A valued production or design bill sets the parent's unit value as the
                         // bill value per unit. For example, 150 over 3 gives 50. A zero quantity
                         // keeps the whole value to avoid dividing by zero.
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase)
                         {
                             if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                             {
@@ -393,7 +393,7 @@ namespace Pellarex.DistintaBase
 
                         // The costing type is copied only when the finished product is valued.
                         // Otherwise the factory's value stays.
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase)
                         {
                             if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                             {
@@ -419,7 +419,7 @@ namespace Pellarex.DistintaBase
                         ((RigaMovimentoResult)rigaResult).SottoCommessa = esplosioneDistintaBaseParamEntity.SottoCommessa;
                         ((RigaMovimentoResult)rigaResult).CausaleAnalitica = esplosioneDistintaBaseParamEntity.CausaleAnalitica;
 
-                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione)
+                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase)
                         {
                             if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                             {
@@ -516,7 +516,7 @@ namespace Pellarex.DistintaBase
 
                 // Value, costing type and revision are carried only for production and design
                 // bills. Kits and bundles leave them at their defaults.
-                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione)
+                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase)
                 {
                     if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                     {
@@ -573,14 +573,14 @@ namespace Pellarex.DistintaBase
             // is applied to every component row below.
             switch (esplosioneDistintaBaseParamEntity.TipoDistintaBase)
             {
-                case TipoDistintaBase.Produzione:
-                case TipoDistintaBase.Progettazione:
+                case TipoDistintaBase.DistintaBase:
+                case TipoDistintaBase.DistintaBaseNeutra:
                     esplosioneDistintaBaseParamEntity.NonStampa = esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.NonStampaElementiDistintaBase;
                     break;
-                case TipoDistintaBase.Kit:
+                case TipoDistintaBase.DistintaBaseKit:
                     esplosioneDistintaBaseParamEntity.NonStampa = esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.NonStampaElementiKit;
                     break;
-                case TipoDistintaBase.Bundle:
+                case TipoDistintaBase.DistintaBaseBundle:
                     esplosioneDistintaBaseParamEntity.NonStampa = esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.NonStampaElementiBundle;
                     break;
             }
@@ -656,7 +656,7 @@ namespace Pellarex.DistintaBase
                             // Kit components carry no price or discount, so the kit's price stays
                             // on the parent row. In customer orders and quotes they are also
                             // closed manually, so that they are not processed on their own.
-                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Kit)
+                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseKit)
                             {
                                 ((RigaDocumentoVenditaResult)rigaResult).PrezziProdotto.ValoreUnitario = 0;
                                 ((RigaDocumentoVenditaResult)rigaResult).PrezziProdotto.Sconto1 = 0;
@@ -678,7 +678,7 @@ namespace Pellarex.DistintaBase
 
                             // Bundle components are only flagged here. Their prices are set by the
                             // split after the loop, when enabled.
-                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                             {
                                 ((RigaDocumentoVenditaResult)rigaResult).ElementoDiBundle = true;
                             }
@@ -711,7 +711,7 @@ namespace Pellarex.DistintaBase
                             // link's unit value.
                             if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
                             {
-                                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione)
+                                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
                                 {
                                     ((RigaDocumentoAcquistiParamEntity)parameterResult).IdRevisioneDistintaBase = esplosioneDistintaBaseParamEntity.IdRevisione;
                                     ((RigaDocumentoAcquistiParamEntity)parameterResult).IdRevisioneSemilavorato = righe.IdRevisioneSemilavorato;
@@ -752,7 +752,7 @@ namespace Pellarex.DistintaBase
 
                             if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
                             {
-                                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione)
+                                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
                                 {
                                     // Internally sourced components are marked for invoicing in
                                     // supplier orders of production or design bills.
@@ -775,7 +775,7 @@ namespace Pellarex.DistintaBase
 
                             // In supplier orders and order requests, kit components are closed
                             // manually. In other purchase documents they are only flagged.
-                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Kit)
+                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseKit)
                             {
                                 ((RigaDocumentoAcquistoResult)rigaResult).ElementoDiKit = true;
 
@@ -785,7 +785,7 @@ namespace Pellarex.DistintaBase
                                 }
                             }
 
-                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                             {
                                 ((RigaDocumentoAcquistoResult)rigaResult).ElementoDiBundle = true;
                             }
@@ -807,7 +807,7 @@ namespace Pellarex.DistintaBase
 
                             // Only valued production or design bills pass the link value to the
                             // movement.
-                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione)
+                            if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase)
                             {
                                 if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                                 {
@@ -937,7 +937,7 @@ namespace Pellarex.DistintaBase
                 // The split runs after every component row exists and before any phase row is
                 // added. Phase rows only exist for production or design bills, so they never take
                 // part in a bundle split.
-                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                 {
                     if (esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.RipartisciPrezzoProdottoFinito)
                     {
@@ -988,19 +988,19 @@ namespace Pellarex.DistintaBase
                         rigaResultBase.GeneraDettagli = righe.GeneraDettagli;
                         // External phases take their unit cost from the phase cost, replacing the
                         // general unit cost set above.
-                        if (righe.TipoFase == TipoFaseProduzione.FaseEsterna)
+                        if (righe.TipoFase == TipoFaseProduzione.Esterna)
                         {
                             rigaResultBase.CostoUnitario = righe.CostoFaseUnitario;
                         }
                         // Labour and machining costs always come from the row. The master-record
                         // costs are added only for internal phases without hourly costs, and for
                         // setup phases.
-                        if ((righe.TipoFase == TipoFaseProduzione.FaseInterna || righe.TipoFase == TipoFaseProduzione.Attrezzaggio) && righe.CostiOrari)
+                        if ((righe.TipoFase == TipoFaseProduzione.Interna || righe.TipoFase == TipoFaseProduzione.Attrezzaggio) && righe.CostiOrari)
                         {
                             rigaResultBase.CostoManodopera = righe.CostoManodopera;
                             rigaResultBase.CostoLavorazione = righe.CostoLavorazione;
                         }
-                        else if (righe.TipoFase == TipoFaseProduzione.FaseInterna)
+                        else if (righe.TipoFase == TipoFaseProduzione.Interna)
                         {
                             rigaResultBase.CostoManodoperaAnagrafico = anagFase.CostoManodopera;
                             rigaResultBase.CostoLavorazioneAnagrafico = anagFase.CostoLavoroMacchina;
@@ -1036,7 +1036,7 @@ namespace Pellarex.DistintaBase
 
                     // Only production and design bills add phase rows to sales and purchase
                     // documents. Warehouse movements never get them.
-                    if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione)
+                    if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
                     {
                         if (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento != TipoFamigliaDocumento.Magazzino)
                         {
@@ -1077,7 +1077,7 @@ namespace Pellarex.DistintaBase
 
                                         rigaResult = AlbeTorVendite.GetRigaDocumentoVenditaResult(AlbeTor, (RigaDocumentoVenditeParamEntity)parameterResult);
 
-                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Kit)
+                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseKit)
                                         {
                                             ((RigaDocumentoVenditaResult)rigaResult).ElementoDiKit = true;
 
@@ -1087,7 +1087,7 @@ namespace Pellarex.DistintaBase
                                             }
                                         }
 
-                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                                         {
                                             ((RigaDocumentoVenditaResult)rigaResult).ElementoDiBundle = true;
                                             if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
@@ -1109,7 +1109,7 @@ namespace Pellarex.DistintaBase
                                         // Phase rows in valued production or design purchases take
                                         // the phase unit cost. Otherwise the shared entity's value
                                         // is whatever was written to it last.
-                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione)
+                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
                                         {
                                             if (esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito)
                                             {
@@ -1121,7 +1121,7 @@ namespace Pellarex.DistintaBase
 
                                         rigaResult = AlbeTorAcquisti.GetRigaDocumentoAcquistoResult(AlbeTor, (RigaDocumentoAcquistiParamEntity)parameterResult);
 
-                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Kit)
+                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseKit)
                                         {
                                             ((RigaDocumentoVenditaResult)rigaResult).ElementoDiKit = true;
 
@@ -1131,7 +1131,7 @@ namespace Pellarex.DistintaBase
                                             }
                                         }
 
-                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                                        if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                                         {
                                             ((RigaDocumentoVenditaResult)rigaResult).ElementoDiBundle = true;
                                             if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAlFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
@@ -1162,7 +1162,7 @@ namespace Pellarex.DistintaBase
 
                 // The result tells the caller whether to turn the finished product into a note.
                 // Kits never do.
-                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Progettazione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Produzione || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.Bundle)
+                if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                 {
                     result.TrasformaArticoloInNota = esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.TrasformaProdottoFinitoComeNota;
                 }
@@ -1191,7 +1191,7 @@ namespace Pellarex.DistintaBase
             {
                 if (riga.TipoFase == TipoFaseProduzione.Nessuno)
                 {
-                    return (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.ProgressivoOrdineDiLavoro && riga.TipoFase == TipoFaseProduzione.FaseInterna) && contoLavoro;
+                    return (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.ProgressivoOrdineDiLavoro && riga.TipoFase == TipoFaseProduzione.Interna) && contoLavoro;
                 }
                 return true;
             }
@@ -1199,11 +1199,11 @@ namespace Pellarex.DistintaBase
             {
                 // External phases are kept whatever the document type, because they are what gets
                 // bought or billed.
-                if (riga.TipoFase == TipoFaseProduzione.FaseEsterna)
+                if (riga.TipoFase == TipoFaseProduzione.Esterna)
                 {
                     return true;
                 }
-                return (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.ProgressivoOrdineDiLavoro && riga.TipoFase == TipoFaseProduzione.FaseInterna) && contoLavoro;
+                return (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.ProgressivoOrdineDiLavoro && riga.TipoFase == TipoFaseProduzione.Interna) && contoLavoro;
             }
         }
 

@@ -26,7 +26,7 @@ namespace Pellarex.DistintaBase
         public override TipoDistintaBase TipoDistintaBase {
             get
             {
-                return TipoDistintaBase.Bundle;
+                return TipoDistintaBase.DistintaBaseBundle;
             } 
         }
 

@@ -41,7 +41,7 @@ namespace Pellarex.DistintaBase
 
 		[DataMember]
 		[Column(Name = "TipoDistinta")]
-		public override TipoDistintaBase TipoDistintaBase { get { return TipoDistintaBase.Esplosione; } }
+		public override TipoDistintaBase TipoDistintaBase { get { return TipoDistintaBase.DistintaBase; } }
 
 		/// <summary>
 		/// Every setter in this class follows one pattern. It skips equal values, raises Changing

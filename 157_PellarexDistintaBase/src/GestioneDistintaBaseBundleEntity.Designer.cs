@@ -16,7 +16,7 @@ namespace Pellarex.DistintaBase
         {
             get
             {
-                return Pellarex.Enum.TipoDistintaBase.Bundle;
+                return Pellarex.Enum.TipoDistintaBase.DistintaBaseBundle;
             }
         }
         

@@ -40,7 +40,7 @@ namespace Pellarex.DistintaBase
         /// </summary>
         [EstroAF.Column(Name = "TipoDistinta")]
         [DataMember(Name = "T12")]
-        public override TipoDistintaBase TipoDistintaBase => TipoDistintaBase.ProdottoFinito;
+        public override TipoDistintaBase TipoDistintaBase => TipoDistintaBase.DistintaBase;
 
         #endregion Properties
 
@@ -200,13 +200,13 @@ namespace Pellarex.DistintaBase
 
                 switch (riga.TipoFase)
                 {
-                    case TipoFaseProduzione.FaseEsterna:
+                    case TipoFaseProduzione.Esterna:
                         riga.UnitaMisura = result.UnitaMisuraBase;
                         riga.Quantita = result.Quantita;
                         riga.CostoUnitario = result.CostoUnitario;
                         break;
-                    case TipoFaseProduzione.FaseInterna:
-                    case TipoFaseProduzione.FaseAttrezzaggio:
+                    case TipoFaseProduzione.Interna:
+                    case TipoFaseProduzione.Attrezzaggio:
                         riga.CentroLavoro = result.CentroLavoro;
                         riga.Macchina = result.Macchina;
                         riga.Personale = result.Operaio;
@@ -264,7 +264,7 @@ namespace Pellarex.DistintaBase
 
                 switch (riga.TipoFase)
                 {
-                    case TipoFaseProduzione.FaseEsterna:
+                    case TipoFaseProduzione.Esterna:
                         riga.UnitaMisura = result.UnitaMisuraBase;
 
                         // Cost is converted to the base unit only when the units differ and the
@@ -279,8 +279,8 @@ namespace Pellarex.DistintaBase
                             riga.CostoUnitario = valuta.ArrotondaValoreProduzione(result.CostoUnitario);
                         }
                         break;
-                    case TipoFaseProduzione.FaseInterna:
-                    case TipoFaseProduzione.FaseAttrezzaggio:
+                    case TipoFaseProduzione.Interna:
+                    case TipoFaseProduzione.Attrezzaggio:
                         riga.CentroLavoro = result.CentroLavoro;
                         riga.Macchina = result.Macchina;
                         riga.Personale = result.Operaio;
@@ -348,7 +348,7 @@ namespace Pellarex.DistintaBase
             }
             // Setup phases take the machine's setup time and cost; every other type takes its
             // processing values.
-            if (rigaFase.TipoFase == TipoFaseProduzione.FaseAttrezzaggio)
+            if (rigaFase.TipoFase == TipoFaseProduzione.Attrezzaggio)
             {
                 rigaFase.TempoLavorazione = macchinario.TempoAttrezzaggio;
                 rigaFase.CostoLavorazione = macchinario.CostoAttrezzaggio;

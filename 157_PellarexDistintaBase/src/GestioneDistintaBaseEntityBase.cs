@@ -423,9 +423,9 @@ namespace Pellarex.DistintaBase
         if ((TipoDistintaBase == TipoDistintaBase.ConfigurazioneCliente ||
           TipoDistintaBase == TipoDistintaBase.ConfigurazioneLavorazione) &&
           (result.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato ||
-          result.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrima ||
+          result.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima ||
           result.TipoFiglio == TipoRigaLegameDistintaBase.SemiLavTerzista))
-          riga.TipoFiglio = TipoRigaLegameDistintaBase.MateriePrima;
+          riga.TipoFiglio = TipoRigaLegameDistintaBase.MateriaPrima;
         else
           riga.TipoFiglio = result.TipoFiglio;
 
@@ -443,7 +443,7 @@ namespace Pellarex.DistintaBase
           case TipoRigaLegameDistintaBase.Semilavorato:
           case TipoRigaLegameDistintaBase.Variante:
           case TipoRigaLegameDistintaBase.SemiLavTerzista:
-          case TipoRigaLegameDistintaBase.MateriePrima:
+          case TipoRigaLegameDistintaBase.MateriaPrima:
             // Only DistintaBase and Lavorazione take the quantity type from company settings, so
             // ParametriDistintaBase must be set through SetParametriDistintaBase before this call.
             // Every other type is fixed to Quantita.
@@ -474,7 +474,7 @@ namespace Pellarex.DistintaBase
             }
             // Raw materials use the raw-material movement and valuation settings; every other
             // material-like type uses the semi-finished ones.
-            if (riga.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrima)
+            if (riga.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima)
             {
               riga.TipoMovimentazione = ParametriDistintaBase.TipoMovimentazioneMateriePrime;
               // A valuation on the item overrides the company setting, which is used only while

@@ -20,7 +20,7 @@ namespace Pellarex.DistintaBase
         [ColumnAttribute(Name = "TipoDistinta")]
         public override TipoDistintaBase TipoDistintaBase
         {
-            get { return TipoDistintaBase.Kit; }
+            get { return TipoDistintaBase.DistintaBaseKit; }
         }
 
         [DataMember()]

@@ -48,7 +48,7 @@ namespace Pellarex.DistintaBase
         /// </summary>
         [DataMember(Name = "T12")]
         [Column(Name = "TipoDistinta")]
-        public override TipoDistintaBase TipoDistintaBase { get { return TipoDistintaBase.Neutra; } }
+        public override TipoDistintaBase TipoDistintaBase { get { return TipoDistintaBase.DistintaBaseNeutra; } }
 
         /// <summary>
         /// Righe Legami

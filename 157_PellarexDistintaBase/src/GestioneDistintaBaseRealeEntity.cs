@@ -31,7 +31,7 @@ namespace Pellarex.DistintaBase
         /// </summary>
         [DataMember(Name = "T12")]
         [Column(Name = "TipoDistinta")]
-        public override TipoDistintaBase TipoDistintaBase { get { return TipoDistintaBase.Reale; } }
+        public override TipoDistintaBase TipoDistintaBase { get { return TipoDistintaBase.DistintaBase; } }
 
         /// <summary>
         /// Distinta Ghost

@@ -305,7 +305,7 @@ namespace Pellarex.DistintaBase
         /// </summary>
         private void VerificaFiltri(MessageList messageList)
         {
-            if(TipoDistinta == TipoDistintaBase.Undefined)
+            if(TipoDistinta == TipoDistintaBase.Nessuno)
             {
                 messageList.Add(new MessageItem("Indicare una Tipologia di Distinta Base.", -1, nameof(TipoDistinta), MessageType.Error));
             }

@@ -546,10 +546,10 @@ namespace Pellarex.DistintaBase
                         case TipoDistintaBase.MonoLivello:
                             base.ReportSources.SelectedItem = base.ReportSources["RptValorizzazioneDistinta"];
                             break;
-                        case TipoDistintaBase.Kit:
+                        case TipoDistintaBase.DistintaBaseKit:
                             base.ReportSources.SelectedItem = base.ReportSources["RptValorizzazioneDistintaKit"];
                             break;
-                        case TipoDistintaBase.Bundle:
+                        case TipoDistintaBase.DistintaBaseBundle:
                             base.ReportSources.SelectedItem = base.ReportSources["RptValorizzazioneDistintaBundle"];
                             break;
                     }
@@ -562,10 +562,10 @@ namespace Pellarex.DistintaBase
                         case TipoDistintaBase.MonoLivello:
                             base.ReportSources.SelectedItem = base.ReportSources["RptValorizzazioneDistintaDett"];
                             break;
-                        case TipoDistintaBase.Kit:
+                        case TipoDistintaBase.DistintaBaseKit:
                             base.ReportSources.SelectedItem = base.ReportSources["RptValorizzazioneDistintaKitDett"];
                             break;
-                        case TipoDistintaBase.Bundle:
+                        case TipoDistintaBase.DistintaBaseBundle:
                             base.ReportSources.SelectedItem = base.ReportSources["RptValorizzazioneDistintaBundleDett"];
                             break;
                     }

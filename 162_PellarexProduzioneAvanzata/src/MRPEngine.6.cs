@@ -269,7 +269,7 @@ namespace Pellarex.ProduzioneAvanzata
                 {
                     // leggo le prop. proposte di tipo orfine lav. proveniente dalla proposta di tipo OF con il dettaglio delle lavorazioni
                     var righeProposteDettagliLavorazioni = RiempiListaProposteLavorazioni(nuovoId);
-                    Enum.TipoFaseProduzione tipoFasePrecedente = Enum.TipoFaseProduzione.None;
+                    Enum.TipoFaseProduzione tipoFasePrecedente = Enum.TipoFaseProduzione.Nessuno;
                     int idTerzistaPrecedente = 0;
                     int tempoLavorazioniPrecedenti = 0;
                     int idProposta = 0;

@@ -94,7 +94,7 @@ namespace Pellarex.Produzione
             arg.Filters.Add(new DataParameter("TipoArticoloProduzione", "TipoArticoloProduzione", "PRDSemilavoratiDistinta", DataType.Int,
                 Operator.Equal, TipoArticoloProduzione.Semilavorato));
             arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int,
-                Operator.Equal, TipoDistintaBase.Produzione));
+                Operator.Equal, TipoDistintaBase.DistintaBase));
         }
 
         private void Sottocommessa_BrowserFilter(BrowserFilterArg arg)

@@ -719,7 +719,7 @@ namespace Pellarex.Produzione
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa))
 			{
 				arg.Filters.Add("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa);
-				arg.Filters.Add("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoFinito);
+				arg.Filters.Add("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase);
 			}
 		}
 
@@ -728,7 +728,7 @@ namespace Pellarex.Produzione
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa_IC))
 			{
 				arg.Filters.Add("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_IC);
-				arg.Filters.Add("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoFinito);
+				arg.Filters.Add("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase);
 			}
 		}
 
@@ -737,7 +737,7 @@ namespace Pellarex.Produzione
 			if (!string.IsNullOrWhiteSpace(Entity.ArticoloDa_MPS))
 			{
 				arg.Filters.Add("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ArticoloDa_MPS);
-				arg.Filters.Add("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoFinito);
+				arg.Filters.Add("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase);
 			}
 		}
 

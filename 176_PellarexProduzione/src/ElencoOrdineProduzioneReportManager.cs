@@ -169,7 +169,7 @@ namespace Pellarex.Produzione
              "PRDSemilavoratiDistinta",
              DataType.Int,
              Operator.Equal,
-             TipoDistintaBase.Produzione));
+             TipoDistintaBase.DistintaBase));
         }
 
 
@@ -212,7 +212,7 @@ namespace Pellarex.Produzione
              "PRDSemilavoratiDistinta",
              DataType.Int,
              Operator.Equal,
-             TipoDistintaBase.Produzione));
+             TipoDistintaBase.DistintaBase));
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace Pellarex.Produzione
                  "PRDDistintaTesta",
                  DataType.Int,
                  Operator.Equal,
-                 TipoDistintaBase.Produzione));
+                 TipoDistintaBase.DistintaBase));
             }
         }
 

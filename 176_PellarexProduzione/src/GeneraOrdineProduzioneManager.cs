@@ -137,7 +137,7 @@ namespace Pellarex.Produzione
             // parameter Names.
             arg.Filters.ForceWherePattern = "(TipoDistintaBase OR TipoDistintaBaseNeutra)";
             arg.Filters.Add(new DataParameter() { Name = "TipoDistintaBase", Value = (int)Entity.TipoDistintaBase, DataType = DataType.Int, SourceField = "TipoDistinta", SourceTable = "PRDSemilavoratiDistinta" });
-            arg.Filters.Add(new DataParameter() { Name = "TipoDistintaBaseNeutra", Value = TipoDistintaBase.Neutra, DataType = DataType.Int, SourceField = "TipoDistinta", SourceTable = "PRDSemilavoratiDistinta" });
+            arg.Filters.Add(new DataParameter() { Name = "TipoDistintaBaseNeutra", Value = TipoDistintaBase.DistintaBaseNeutra, DataType = DataType.Int, SourceField = "TipoDistinta", SourceTable = "PRDSemilavoratiDistinta" });
 
         }
 

@@ -143,7 +143,7 @@ namespace Pellarex.Produzione
              "PRDSemilavoratiDistinta",
              DataType.Int,
              Operator.Equal,
-             TipoDistintaBase.Produzione));
+             TipoDistintaBase.DistintaBase));
         }
 
         /// <summary>
@@ -168,7 +168,7 @@ namespace Pellarex.Produzione
                  "PRDDistintaTesta",
                  DataType.Int,
                  Operator.Equal,
-                 TipoDistintaBase.Produzione));
+                 TipoDistintaBase.DistintaBase));
             }
         }
 

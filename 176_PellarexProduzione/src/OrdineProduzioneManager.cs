@@ -539,7 +539,7 @@ namespace Pellarex.Produzione
                         case nameof(RigaLegamiDocumentoOrdineProduzione.Articolo):
                             this.ImpostaRigaLegame(rigaLegame);
 
-                            if (rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime ||
+                            if (rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima ||
                                 rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato ||
                                 rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.LavorazioneEsterna ||
                                 rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.Costo)
@@ -694,8 +694,8 @@ namespace Pellarex.Produzione
                             if (e.Property == nameof(RigaFaseOrdineProduzione.CodiceFase))
                             {
                                 if (rigaFase.TipoRiga == TipoFaseProduzione.Nessuno ||
-                                rigaFase.TipoRiga == TipoFaseProduzione.LavorazioneInterna ||
-                                rigaFase.TipoRiga == TipoFaseProduzione.LavoroEsterno ||
+                                rigaFase.TipoRiga == TipoFaseProduzione.Interna ||
+                                rigaFase.TipoRiga == TipoFaseProduzione.Esterna ||
                                 rigaFase.TipoRiga == TipoFaseProduzione.Controllo)
                                 {
                                     RigaFaseDistintaBaseResult result = AlbeTorProduzione.GetRigaFaseOrdineProduzioneResult(this.mServerCommand.AlbeTor, rigaFase.TipoRiga, rigaFase.CodiceFase);
@@ -797,7 +797,7 @@ namespace Pellarex.Produzione
                         return false;
                     }
                     else if (rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato ||
-                             rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime ||
+                             rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima ||
                              rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.Cliente)
                     {
                         return true;
@@ -1019,7 +1019,7 @@ namespace Pellarex.Produzione
                     this.RigheFasi_RelazioneFasi.IsReadOnly = true;
 
                     break;
-                case TipoFaseProduzione.LavorazioneInterna:
+                case TipoFaseProduzione.Interna:
                 case TipoFaseProduzione.Controllo:
                     this.RigheFasi_UnitaMisura.IsReadOnly = true;
                     this.RigheFasi_Quantita.IsReadOnly = true;
@@ -1039,7 +1039,7 @@ namespace Pellarex.Produzione
 
                     break;
 
-                case TipoFaseProduzione.LavoroEsterno:
+                case TipoFaseProduzione.Esterna:
                     this.RigheFasi_UnitaMisura.IsReadOnly = false;
                     this.RigheFasi_Quantita.IsReadOnly = false;
                     this.RigheFasi_CostoUnitario.IsReadOnly = false;
@@ -1415,7 +1415,7 @@ namespace Pellarex.Produzione
                     this.RigheLegami_TipoQuantita.IsReadOnly = false;
                     break;
 
-                case TipoRigaLegameDistintaBase.MateriePrime:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                 case TipoRigaLegameDistintaBase.LavorazioneEsterna:
                     //testata
                     this.RigheLegami_CodiceElemento.IsReadOnly = false;
@@ -1587,13 +1587,13 @@ namespace Pellarex.Produzione
                 case TipoDistintaBase.Prodotto:
                     this.ClientCommand.ShowCard("GestioneDistintaBase", idDistinta);
                     break;
-                case TipoDistintaBase.ProdottoKit:
+                case TipoDistintaBase.DistintaBaseKit:
                     this.ClientCommand.ShowCard("GestioneDistintaBaseKit", idDistinta);
                     break;
-                case TipoDistintaBase.ProdottoBundle:
+                case TipoDistintaBase.DistintaBaseBundle:
                     this.ClientCommand.ShowCard("GestioneDistintaBaseBundle", idDistinta);
                     break;
-                case TipoDistintaBase.ProdottoNeutra:
+                case TipoDistintaBase.DistintaBaseNeutra:
                     this.ClientCommand.ShowCard("GestioneDistintaBaseNeutra", idDistinta);
                     break;
             }
@@ -2037,7 +2037,7 @@ namespace Pellarex.Produzione
                 arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, this.Entity.ProdottoFinito));
                 arg.Filters.Add(new DataParameter("CodDistintaNeutra", "CodDistinta", "PRDDistintaTesta", DataType.String, Operator.Equal, this.Entity.ProdottoFinitoNeutra));
                 arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.Prodotto));
-                arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoNeutra));
+                arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDDistintaTesta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBaseNeutra));
             }
         }
 
@@ -2204,7 +2204,7 @@ namespace Pellarex.Produzione
 
             switch (rigaLegame.TipoFiglio)
             {
-                case TipoRigaLegameDistintaBase.MateriePrime:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                     if (arg.Property == nameof(RigaLegamiDocumentoOrdineProduzione.IdRevisioneSemilavorato) || arg.Property == nameof(RigaLegamiDocumentoOrdineProduzione.StopEsplosione))
                     {
                         arg.CancelMessage = new TextItem("Campo non editabile per le materie prime", -1);
@@ -2327,11 +2327,11 @@ namespace Pellarex.Produzione
                         // Semi-finished components may come from a product or a neutral bill of
                         // materials.
                         arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, (int)TipoDistintaBase.Prodotto));
-                        arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.ProdottoNeutra));
+                        arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBaseNeutra));
 
                         break;
                     }
-                case TipoRigaLegameDistintaBase.MateriePrime:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                 case TipoRigaLegameDistintaBase.LavorazioneEsterna:
                     {
                         // Raw materials and external work both browse raw-material articles that
@@ -2407,7 +2407,7 @@ namespace Pellarex.Produzione
             TipoFaseProduzione tipoFase = rigaFase.TipoRiga;
             switch (tipoFase)
             {
-                case TipoFaseProduzione.LavorazioneInterna:
+                case TipoFaseProduzione.Interna:
                 case TipoFaseProduzione.Controllo:
                     {
                         // Internal work and control phases take unit, quantity and unit cost from
@@ -2429,7 +2429,7 @@ namespace Pellarex.Produzione
 
                         break;
                     }
-                case TipoFaseProduzione.LavoroEsterno:
+                case TipoFaseProduzione.Esterna:
                     {
                         // External work has no machine, personnel, work centre, times or internal
                         // costs.

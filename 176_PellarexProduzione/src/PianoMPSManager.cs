@@ -383,7 +383,7 @@ namespace Pellarex.Produzione
 
                 case "CMDistintaBase":
                     // Always opens the finished-product BOM at the row's revision.
-                    ApriDistintaBase(TipoDistintaBase.DistintaBaseArticoloFinito, currentItem.Articolo, currentItem.IdRevisioneSemilavorato);
+                    ApriDistintaBase(TipoDistintaBase.DistintaBase, currentItem.Articolo, currentItem.IdRevisioneSemilavorato);
                     break;
 
                 case "CMConfiguratoreProdotto":
@@ -414,7 +414,7 @@ namespace Pellarex.Produzione
         {
             switch (tipoDistinta)
             {
-                case TipoDistintaBase.DistintaBaseArticoloFinito:
+                case TipoDistintaBase.DistintaBase:
                     ClientCommand.ShowCard("GestioneDistintaBase", idDistinta);
                     break;
 
@@ -422,7 +422,7 @@ namespace Pellarex.Produzione
                     ClientCommand.ShowCard("GestioneDistintaBaseKit", idDistinta);
                     break;
 
-                case TipoDistintaBase.DistintaBaseArticoloBundle:
+                case TipoDistintaBase.DistintaBaseBundle:
                     ClientCommand.ShowCard("GestioneDistintaBaseBundle", idDistinta);
                     break;
 
@@ -439,7 +439,7 @@ namespace Pellarex.Produzione
         {
             switch (tipoDistinta)
             {
-                case TipoDistintaBase.DistintaBaseArticoloFinito:
+                case TipoDistintaBase.DistintaBase:
                     // Only the finished-product BOM is looked up by revision. The kit and bundle
                     // branches look up by product alone.
                     DistintaBaseInfo infoRevisione = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo, idRevisioneSemilavorato);
@@ -455,7 +455,7 @@ namespace Pellarex.Produzione
                         ClientCommand.ShowCard("GestioneDistintaBaseKit", infoRevisione1.IdDistinta);
                     break;
 
-                case TipoDistintaBase.DistintaBaseArticoloBundle:
+                case TipoDistintaBase.DistintaBaseBundle:
                     DistintaBaseInfo infoRevisione2 = AlbeTorDistintaBase.GetRevisioneDistintaBase(mServerCommand.AlbeTor, articolo);
 
                     if (infoRevisione2.IsValid)
@@ -850,7 +850,7 @@ namespace Pellarex.Produzione
                     !string.IsNullOrWhiteSpace(riga.Articolo) &&
                     riga.IsDistintaBase)
                 {
-                    if (riga.TipoDistinta == TipoDistintaBase.DistintaBaseArticoloFinito ||
+                    if (riga.TipoDistinta == TipoDistintaBase.DistintaBase ||
                         riga.TipoDistinta == TipoDistintaBase.DistintaBaseNeutra)
                     {
                         if (righeArticolo.Count == 0)
@@ -1101,7 +1101,7 @@ namespace Pellarex.Produzione
             RigaDocumentoPianoMPS riga = RigheDocumento.CurrentItem as RigaDocumentoPianoMPS;
             // The revision list is filtered to the row's product only for finished-product BOMs.
             // For other rows it is not filtered.
-            if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.DistintaBaseArticoloFinito)
+            if (riga.IsDistintaBase && riga.TipoDistinta == TipoDistintaBase.DistintaBase)
                 arg.Filters.Add(
                     new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta",
                         DataType.String, Operator.Equal, riga.Articolo));

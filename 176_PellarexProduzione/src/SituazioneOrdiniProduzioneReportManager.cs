@@ -205,7 +205,7 @@ namespace Pellarex.Produzione
                 Operator.Equal, TipoArticoloProduzione.Semilavorato));
             //Tipologia distinta produzione
             arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int,
-                Operator.Equal, TipoDistintaBase.Produzione));
+                Operator.Equal, TipoDistintaBase.DistintaBase));
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace Pellarex.Produzione
                 Operator.Equal, TipoArticoloProduzione.Semilavorato));
             //Tipologia distinta produzione
             arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int,
-                Operator.Equal, TipoDistintaBase.Produzione));
+                Operator.Equal, TipoDistintaBase.DistintaBase));
         }
 
         /// <summary>
@@ -243,7 +243,7 @@ namespace Pellarex.Produzione
                 arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta", DataType.String,
                     Operator.Equal, Entity.ProdottoFinitoDa));
                 arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta", DataType.Int,
-                    Operator.Equal, TipoDistintaBase.Produzione));
+                    Operator.Equal, TipoDistintaBase.DistintaBase));
             }
         }
 

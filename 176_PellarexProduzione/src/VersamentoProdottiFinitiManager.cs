@@ -1383,7 +1383,7 @@ namespace Pellarex.Produzione
                     arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String,
                         Operator.NotEqual, rigaProdottiFiniti.Articolo));
                     arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDSemilavoratiDistinta",
-                        DataType.Int, Operator.Equal, (int)TipoDistintaBase.Produzione));
+                        DataType.Int, Operator.Equal, (int)TipoDistintaBase.DistintaBase));
 
                     break;
 
@@ -1755,7 +1755,7 @@ namespace Pellarex.Produzione
                 arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta",
                     DataType.String, Operator.Equal, Entity.ArticoloDa));
                 arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta",
-                    DataType.Int, Operator.Equal, TipoDistintaBase.Produzione));
+                    DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase));
             }
         }
 
@@ -1766,7 +1766,7 @@ namespace Pellarex.Produzione
                 arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta",
                     DataType.String, Operator.Equal, Entity.ArticoloDa_IC));
                 arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta",
-                    DataType.Int, Operator.Equal, TipoDistintaBase.Produzione));
+                    DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase));
             }
         }
 
@@ -1777,7 +1777,7 @@ namespace Pellarex.Produzione
                 arg.Filters.Add(new DataParameter("CodDistinta", "CodDistinta", "PRDDistintaTesta",
                     DataType.String, Operator.Equal, Entity.ArticoloDa_MPS));
                 arg.Filters.Add(new DataParameter("TipoDistinta", "TipoDistinta", "PRDDistintaTesta",
-                    DataType.Int, Operator.Equal, TipoDistintaBase.Produzione));
+                    DataType.Int, Operator.Equal, TipoDistintaBase.DistintaBase));
             }
         }
 

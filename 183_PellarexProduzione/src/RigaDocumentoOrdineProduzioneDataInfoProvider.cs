@@ -75,7 +75,7 @@ namespace Pellarex.Produzione
             {
                 case TipoRigaLegameDistintaBase.Articolo:
                 case TipoRigaLegameDistintaBase.Semilavorato:
-                case TipoRigaLegameDistintaBase.MateriePrime:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                     ProdottiArticoli pa = AlbeTorCommon.GetProdottiArticoli(AlbeTor, EDIInput.Articolo);
                     // For an item that cannot be found, the method returns early, and CreateEDI
                     // still returns the result with only its defaults set.
@@ -95,7 +95,7 @@ namespace Pellarex.Produzione
                                 EDI.TipoFiglio = TipoRigaLegameDistintaBase.Semilavorato;
                                 break;
                             case TipoArticoloProduzione.MateriaPrima:
-                                EDI.TipoFiglio = TipoRigaLegameDistintaBase.MateriePrime;
+                                EDI.TipoFiglio = TipoRigaLegameDistintaBase.MateriaPrima;
                                 break;
                             default:
                                 EDI.TipoFiglio = EDIInput.TipoFiglio;
@@ -340,7 +340,7 @@ namespace Pellarex.Produzione
                         ParametriEsplosioneDistintaBase parEspDistBase = AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(AlbeTor, "ORDP", TipoFamigliaDocumento.Produzione);
 
 
-                        if (EDIInput.TipoFiglio == TipoRigaLegameDistintaBase.MateriePrime)
+                        if (EDIInput.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima)
                         {
                             // Raw materials are valued at the WIP warehouse. Semi-finished parts
                             // are valued through their revision and the validity-date and scrap
@@ -380,7 +380,7 @@ namespace Pellarex.Produzione
                 case TipoRigaLegameDistintaBase.Fasi:
                 case TipoRigaLegameDistintaBase.Note:
                     break;
-                case TipoRigaLegameDistintaBase.TestoLibero:
+                case TipoRigaLegameDistintaBase.Nota:
                     EDI.TipoFiglio = EDIInput.TipoFiglio;
                     EDI.Descrizione = EDIInput.Descrizione;
                     break;

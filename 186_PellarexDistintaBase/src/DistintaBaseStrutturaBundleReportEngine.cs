@@ -19,7 +19,7 @@ namespace Pellarex.DistintaBase
         protected override AbstractReportEntity Read(GenericParamEntity param)
         {
             base.Read(param);
-            Entity.TipoDistinta = TipoDistintaBase.Bundle;
+            Entity.TipoDistinta = TipoDistintaBase.DistintaBaseBundle;
 
             Entity.Costi = false;
             Entity.Servizi = true;
@@ -31,7 +31,7 @@ namespace Pellarex.DistintaBase
         {
             // The filter is added before calling the base class, so the locations it builds are
             // restricted to bundles.
-            parameters.Add(new DataParameter("@TipoDistinta", DataType.Int, (int)TipoDistintaBase.Bundle));
+            parameters.Add(new DataParameter("@TipoDistinta", DataType.Int, (int)TipoDistintaBase.DistintaBaseBundle));
 
             return base.GetLocations(parameters);
         }

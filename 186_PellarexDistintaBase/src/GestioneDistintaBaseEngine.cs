@@ -158,7 +158,7 @@ namespace Pellarex.DistintaBase
                     }
                 }
 
-                List<RigaFaseDistintaBase> righeFasiTipo = righeFasi.Where(a => a.TipoFase == TipoFaseProduzione.NonImpostato).ToList();
+                List<RigaFaseDistintaBase> righeFasiTipo = righeFasi.Where(a => a.TipoFase == TipoFaseProduzione.Nessuno).ToList();
                 if (righeFasiTipo.Count() > 0)
                 {
                     righeFasiTipo.ForEach(a => { messageList.Add(new MessageItem("Fasi - Sequenza: {0} - Impostare il Tipo Fase", -1, MessageType.Error, a.Sequenza.ToString())); });
@@ -208,7 +208,7 @@ namespace Pellarex.DistintaBase
 
             query.Append("SELECT COUNT(IdRiga) FROM PRDDistintaFasi WHERE CodPadre = @Semilavorato AND IdRevisione = @IdRevisioneSL");
 
-            foreach (RigaLegameDistintaBase riga in this.Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.TipoFiglio == TipoRigaLegameDistintaBase.Ghost))
+            foreach (RigaLegameDistintaBase riga in this.Entity.GetRigheLegami<RigaLegameDistintaBase>().Where(a => a.TipoFiglio == TipoRigaLegameDistintaBase.DistintaGhost))
             {
                 DataParameters parameters = new DataParameters();
                 parameters.Add(new DataParameter("Semilavorato", DataType.String, riga.CodiceFiglio));

@@ -253,7 +253,7 @@ namespace Pellarex.DistintaBase
           }
         }
 
-        righeLegameError = righeLegame.Where(a => a.TipoFiglio == TipoRigaLegameDistintaBase.None).ToList();
+        righeLegameError = righeLegame.Where(a => a.TipoFiglio == TipoRigaLegameDistintaBase.Nessuno).ToList();
         if (righeLegameError.Count() > 0)
         {
           righeLegameError.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare il Tipo Riga", -1, MessageType.Error, a.Sequenza.ToString())));
@@ -267,7 +267,7 @@ namespace Pellarex.DistintaBase
           righeLegameError.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare il Codice Elemento", -1, MessageType.Error, a.Sequenza.ToString())));
         }
 
-        righeLegameError = righeLegame.Where(a => a.TipoFiglio == TipoRigaLegameDistintaBase.Testo && string.IsNullOrWhiteSpace(a.Descrizione)).ToList();
+        righeLegameError = righeLegame.Where(a => a.TipoFiglio == TipoRigaLegameDistintaBase.Nota && string.IsNullOrWhiteSpace(a.Descrizione)).ToList();
         if (righeLegameError.Count() > 0)
         {
           righeLegameError.ForEach(a => messageList.Add(new MessageItem("Legami - Sequenza: {0} - Impostare una Descrizione", -1, MessageType.Error, a.Sequenza.ToString())));

@@ -59,7 +59,7 @@ namespace Pellarex.DistintaBase
             // Figlio and Fitizio rows must use a quantity type of Specificata or Percentuale. Any
             // other value warns.
             var worklist1 = righelegami.Where(a =>
-                   (a.TipoFiglio is TipoRigaLegameDistintaBase.Figlio or TipoRigaLegameDistintaBase.Fitizio) &&
+                   (a.TipoFiglio is TipoRigaLegameDistintaBase.Figlio or TipoRigaLegameDistintaBase.DistintaGhost) &&
                    (a.TipoQuantita is not TipoQuantitaDistinta.Specificata and not TipoQuantitaDistinta.Percentuale))
                 .ToList<RigaLegameDistintaBase>();
             if (worklist1.Count() > 0)
@@ -70,7 +70,7 @@ namespace Pellarex.DistintaBase
             // Variante rows are checked on a zero Quantita rather than on the QuantitaCalcolo
             // formula.
             var worklist2 = righelegami.Where(a =>
-                ((a.TipoFiglio is TipoRigaLegameDistintaBase.Figlio or TipoRigaLegameDistintaBase.Fitizio) &&
+                ((a.TipoFiglio is TipoRigaLegameDistintaBase.Figlio or TipoRigaLegameDistintaBase.DistintaGhost) &&
                 (a.TipoQuantita == TipoQuantitaDistinta.Specificata && string.IsNullOrWhiteSpace(a.QuantitaCalcolo))) ||
                 (a.TipoFiglio == TipoRigaLegameDistintaBase.Variante && a.Quantita == decimal.Zero)).ToList<RigaLegameDistintaBase>();
             if (worklist2.Count() > 0)
@@ -81,7 +81,7 @@ namespace Pellarex.DistintaBase
             // A Percentuale row with both the percentage and the coefficient blank gets two
             // separate warnings, one from this check and one from the next.
             var worklist3 = righelegami.Where(a =>
-                (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.Fitizio) &&
+                (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.DistintaGhost) &&
                 (a.TipoQuantita == TipoQuantitaDistinta.Percentuale && string.IsNullOrWhiteSpace(a.QuantitaPercentualeCalcolo))).ToList<RigaLegameDistintaBase>();
             if (worklist3.Count() > 0)
             {
@@ -89,7 +89,7 @@ namespace Pellarex.DistintaBase
             }
 
             var worklist4 = righelegami.Where(a =>
-                (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.Fitizio) &&
+                (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.DistintaGhost) &&
                 (a.TipoQuantita == TipoQuantitaDistinta.Percentuale && string.IsNullOrWhiteSpace(a.CoefficienteCalcolo))).ToList<RigaLegameDistintaBase>();
             if (worklist4.Count() > 0)
             {
@@ -99,7 +99,7 @@ namespace Pellarex.DistintaBase
             // The source warehouse is required for Figlio and Fitizio rows whatever their quantity
             // type.
             var worklist5 = righelegami.Where(a =>
-                (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.Fitizio) &&
+                (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.DistintaGhost) &&
                 string.IsNullOrWhiteSpace(a.DepositoProvenienza)).ToList<RigaLegameDistintaBase>();
             if (worklist5.Count() > 0)
             {
@@ -141,7 +141,7 @@ namespace Pellarex.DistintaBase
                     .GetRigheLegami<RigaLegameDistintaBase>()
                 ).ToList()
                 .Where(a =>
-                    (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.Fitizio) &&
+                    (a.TipoFiglio == TipoRigaLegameDistintaBase.Figlio || a.TipoFiglio == TipoRigaLegameDistintaBase.DistintaGhost) &&
                     a.TipoProvenienza == TipoProvenienza.NonImpostata).ToList<RigaLegameDistintaBase>();
             if (worklist1.Count() > 0)
             {

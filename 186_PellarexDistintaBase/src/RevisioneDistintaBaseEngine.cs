@@ -254,9 +254,9 @@ namespace Pellarex.DistintaBase
                 switch (Entity.TipoDistinta)
                 {
                     // An unknown bill type falls back to the plain bill engine.
-                    case TipoDistintaBase.Distinta: gestioneDistintaBaseEngine = CreateEngine<GestioneDistintaBaseEngine>("GestioneDistintaBase"); break;
-                    case TipoDistintaBase.Kit: gestioneDistintaBaseEngine = CreateEngine<GestioneDistintaBaseEngine>("GestioneDistintaBaseKit"); break;
-                    case TipoDistintaBase.Bundle: gestioneDistintaBaseEngine = CreateEngine<GestioneDistintaBaseEngine>("GestioneDistintaBaseBundle"); break;
+                    case TipoDistintaBase.DistintaBase: gestioneDistintaBaseEngine = CreateEngine<GestioneDistintaBaseEngine>("GestioneDistintaBase"); break;
+                    case TipoDistintaBase.DistintaBaseKit: gestioneDistintaBaseEngine = CreateEngine<GestioneDistintaBaseEngine>("GestioneDistintaBaseKit"); break;
+                    case TipoDistintaBase.DistintaBaseBundle: gestioneDistintaBaseEngine = CreateEngine<GestioneDistintaBaseEngine>("GestioneDistintaBaseBundle"); break;
                     default: gestioneDistintaBaseEngine = CreateEngine<GestioneDistintaBaseEngine>("GestioneDistintaBase"); break;
                 }
 

@@ -20,14 +20,14 @@ namespace Pellarex.DistintaBase
         protected override AbstractReportEntity Read(GenericParamEntity param)
         {
             base.Read(param);
-            Entity.TipoDistinta = TipoDistintaBase.Bundle;
+            Entity.TipoDistinta = TipoDistintaBase.DistintaBaseBundle;
             return Entity;
         }
 
         protected override List<Location> GetLocations(DataParameters parameters)
         {
             // Added before calling the base class, so its locations are filtered to bundles.
-            parameters.Add(new DataParameter("@TipoDistinta", DataType.Int, (int)TipoDistintaBase.Bundle));
+            parameters.Add(new DataParameter("@TipoDistinta", DataType.Int, (int)TipoDistintaBase.DistintaBaseBundle));
 
             return base.GetLocations(parameters);
         }

@@ -20,14 +20,14 @@ namespace Pellarex.DistintaBase
         protected override AbstractReportEntity Read(GenericParamEntity param)
         {
             base.Read(param);
-            Entity.TipoDistinta = TipoDistintaBase.Kit;
+            Entity.TipoDistinta = TipoDistintaBase.DistintaBaseKit;
             return Entity;
         }
 
         protected override List<Location> GetLocations(DataParameters parameters)
         {
             // Added before calling the base class, so its locations are filtered to kits.
-            parameters.Add(new DataParameter("@TipoDistinta", DataType.Int, (int)TipoDistintaBase.Kit));
+            parameters.Add(new DataParameter("@TipoDistinta", DataType.Int, (int)TipoDistintaBase.DistintaBaseKit));
 
             return base.GetLocations(parameters);
         }

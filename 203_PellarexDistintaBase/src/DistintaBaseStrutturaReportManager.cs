@@ -54,7 +54,7 @@ namespace Pellarex.DistintaBase
 					IdRevisione.ViewName = "RevisioneDistintaBase";
 					break;
 
-				case TipoDistintaBase.KT:
+				case TipoDistintaBase.DistintaBaseKit:
 					DistintaBaseDa.ViewName = "AnagraficaKit";
 					DistintaBaseA.ViewName = "AnagraficaKit";
 					break;

@@ -206,7 +206,7 @@ namespace Pellarex.DistintaBase
                                 // Phase data is reloaded from the phase master only for these four
                                 // phase types. Any other type keeps its current values.
                                 if (rigaFase.TipoFase == TipoFaseProduzione.Interna || rigaFase.TipoFase == TipoFaseProduzione.Automatica
-                                    || rigaFase.TipoFase == TipoFaseProduzione.Esterna || rigaFase.TipoFase == TipoFaseProduzione.FaseAttrezzaggio)
+                                    || rigaFase.TipoFase == TipoFaseProduzione.Esterna || rigaFase.TipoFase == TipoFaseProduzione.Attrezzaggio)
                                 {
                                     //se modificherò il codice fase richiamo la QUERY pr avere il tipo fase nuovo
                                     var SingleResultLocal = AlbeTorDistintaBase.GetRigaFaseDistintaBaseResult(this.ClientCommand.AlbeTor, rigaFase.TipoFase, rigaFase.CodiceFase);
@@ -299,7 +299,7 @@ namespace Pellarex.DistintaBase
                     ImpostaRigaFase(currentRigaFase);
                     break;
                 case "SKTipoFaseAttrezzaggio":
-                    currentRigaFase.TipoFase = TipoFaseProduzione.FaseAttrezzaggio;
+                    currentRigaFase.TipoFase = TipoFaseProduzione.Attrezzaggio;
                     ImpostaRigaFase(currentRigaFase);
                     break;
 
@@ -381,9 +381,9 @@ namespace Pellarex.DistintaBase
                         // semi-finished document row is not copied as a component. It becomes a
                         // Nota row carrying only the description and validity dates, so only the
                         // rows below it bring real quantities.
-                        if ((rigaEsplosioneLegamiDistintaBaseEntity.TipoFiglio == TipoRigaLegameDistintaBase.ArticoloSemilavorato
+                        if ((rigaEsplosioneLegamiDistintaBaseEntity.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato
                             && rigaEsplosioneLegamiDistintaBaseEntity.TipoRigaDocumento == TipoRigaDocumento.Semilavorato)
-                            || (rigaEsplosioneLegamiDistintaBaseEntity.TipoFiglio == TipoRigaLegameDistintaBase.ArticoloMateriaPrima
+                            || (rigaEsplosioneLegamiDistintaBaseEntity.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima
                             && rigaEsplosioneLegamiDistintaBaseEntity.TipoRigaDocumento == TipoRigaDocumento.Semilavorato))
                         {
                             rigaLegame.CodicePadre = Entity.CodiceDistinta;
@@ -401,7 +401,7 @@ namespace Pellarex.DistintaBase
                             EntityMapper.Copy(rigaEsplosioneLegamiDistintaBaseEntity, rigaLegame, proprietaDaIgnorare);
                             rigaLegame.CodicePadre = Entity.CodiceDistinta;
                             rigaLegame.DepositoProvenienza = rigaEsplosioneLegamiDistintaBaseEntity.Deposito;
-                            if (rigaEsplosioneLegamiDistintaBaseEntity.TipoFiglio == TipoRigaLegameDistintaBase.ArticoloSemilavorato)
+                            if (rigaEsplosioneLegamiDistintaBaseEntity.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato)
                             {
                                 // A semi-finished child always gets a ratio of 1 to the bill,
                                 // whatever the source row held.
@@ -462,7 +462,7 @@ namespace Pellarex.DistintaBase
                     }
                     break;
                 case TipoFaseProduzione.Interna:
-                case TipoFaseProduzione.FaseAttrezzaggio:
+                case TipoFaseProduzione.Attrezzaggio:
                     {
                         if (arg.Property == "UnitaMisura")
                         {
@@ -657,7 +657,7 @@ namespace Pellarex.DistintaBase
                         }
                     }
                     break;
-                case TipoRigaLegameDistintaBase.ArticoloMateriaPrima:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                     {
                         if (arg.Property == "IdRevisioneSemilavorato")
                         {
@@ -704,7 +704,7 @@ namespace Pellarex.DistintaBase
                         }
                     }
                     break;
-                case TipoRigaLegameDistintaBase.ArticoloSemilavorato:
+                case TipoRigaLegameDistintaBase.Semilavorato:
                     {
                         if (rigaLegame.TipoQuantita == TipoQuantitaDistinta.Percentuale)
                         {
@@ -737,7 +737,7 @@ namespace Pellarex.DistintaBase
         void VisibilitaTipoFiglio(RigaLegameDistintaBase rigaLegame)
         {
             if (rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.DistintaBase
-                || rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.ArticoloSemilavorato)
+                || rigaLegame.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato)
             {
                 if (!string.IsNullOrWhiteSpace(rigaLegame.CodiceFiglio)
               || !string.IsNullOrWhiteSpace(rigaLegame.Descrizione)) //colonna obbligatoria
@@ -745,7 +745,7 @@ namespace Pellarex.DistintaBase
                     this.RigheLegami_TipoRigaLegame.HiddenValues.Clear();
                     this.RigheLegami_TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.Multispessore);
                     this.RigheLegami_TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.Costo);
-                    this.RigheLegami_TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.ArticoloMateriaPrima);
+                    this.RigheLegami_TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.MateriaPrima);
                     this.RigheLegami_TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.Nota);
                     this.RigheLegami_TipoRigaLegame.HiddenValues.Add(4);
                     return;
@@ -783,7 +783,7 @@ namespace Pellarex.DistintaBase
             RigheLegami_TipoProvenienza.HiddenValues.Clear();
             switch (rigaLegame.TipoFiglio)
             {
-                case TipoRigaLegameDistintaBase.ArticoloMateriaPrima:
+                case TipoRigaLegameDistintaBase.MateriaPrima:
                 case TipoRigaLegameDistintaBase.Multispessore:
                     this.RigheLegami_TipoMovimentazione.HiddenValues.Add(1);
                     this.RigheLegami_TipoMovimentazione.HiddenValues.Add(2);
@@ -795,7 +795,7 @@ namespace Pellarex.DistintaBase
                     break;
                 case TipoRigaLegameDistintaBase.Costo:
                     break;
-                case TipoRigaLegameDistintaBase.ArticoloSemilavorato:
+                case TipoRigaLegameDistintaBase.Semilavorato:
                     {
                         this.RigheLegami_TipoMovimentazione.HiddenValues.Remove(1);
                         this.RigheLegami_TipoMovimentazione.HiddenValues.Remove(2);
@@ -840,7 +840,7 @@ namespace Pellarex.DistintaBase
                     }
                     break;
                 case TipoFaseProduzione.Interna:
-                case TipoFaseProduzione.FaseAttrezzaggio:
+                case TipoFaseProduzione.Attrezzaggio:
                     {
                         this.RigheFasi_UnitaMisura.IsReadOnly = true;
                         this.RigheFasi_Quantita.IsReadOnly = true;

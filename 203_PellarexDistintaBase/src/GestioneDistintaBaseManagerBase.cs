@@ -282,7 +282,7 @@ namespace Pellarex.DistintaBase
             // layout refresh below.
             if (arg.Property == "TipoFiglio")
             {
-                if (rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Empty
+                if (rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Nessuno
                     && rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Semilavorato
                     && rigaLegame.TipoFiglio != TipoRigaLegameDistintaBase.Sottodistinta)
                 {
@@ -390,7 +390,7 @@ namespace Pellarex.DistintaBase
                     arg.Filters.Add(new DataParameter("CodArt", "CodArt", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEqual, Entity.CodiceDistinta));
                     arg.Filters.Add(new DataParameter("TipoDistintaBase", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equals, (int)TipoDistintaBase.Tecnica));
                     arg.Filters.Add(new DataParameter("CodArtBaseVariante", "CodArtBaseVariante", "PRDSemilavoratiDistinta", DataType.String, Operator.NotEqual, Entity.CodiceDistinta));
-                    arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equals, (int)TipoDistintaBase.Neutra));
+                    arg.Filters.Add(new DataParameter("TipoDistintaBaseNeutra", "TipoDistinta", "PRDSemilavoratiDistinta", DataType.Int, Operator.Equals, (int)TipoDistintaBase.DistintaBaseNeutra));
 
                     arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equals, false));
                     // Appended to the pattern set above, so validity narrows both branches.
@@ -420,7 +420,7 @@ namespace Pellarex.DistintaBase
                     arg.Filters.Add(new DataParameter("DistintaGhost", "DistintaGhost", "PRDSemilavoratiDistinta", DataType.Boolean, Operator.Equals, true));
                     break;
                 // Empty rows share the item lookup so a type can be inferred from the chosen code.
-                case TipoRigaLegameDistintaBase.Empty:
+                case TipoRigaLegameDistintaBase.Nessuno:
                 case TipoRigaLegameDistintaBase.Articolo:
                     if (Entity.AbilitaGestioneDateValidita)
                     {
@@ -490,7 +490,7 @@ namespace Pellarex.DistintaBase
                     RigheLegami_TipoProvenienza.HiddenValues.Clear();
                     break;
                 case TipoRigaLegameDistintaBase.Articolo:
-                case TipoRigaLegameDistintaBase.Empty:
+                case TipoRigaLegameDistintaBase.Nessuno:
                     RigheLegami_CodiceElemento.IsReadOnly = false;
                     RigheLegami_CodiceElemento.ViewName = "AnagraficaArticoli";
                     RigheLegami_TipoValorizzazione.IsReadOnly = Entity.EntityState == CardEntityState.None;
@@ -519,7 +519,7 @@ namespace Pellarex.DistintaBase
                     break;
                 // Service rows hide every valuation choice listed here, leaving only the ones not
                 // named.
-                case TipoRigaLegameDistintaBase.Servizi:
+                case TipoRigaLegameDistintaBase.Servizio:
                     RigheLegami_CodiceElemento.IsReadOnly = false;
                     RigheLegami_CodiceElemento.ViewName = "AnagraficaServizi";
                     RigheLegami_TipoValorizzazione.IsReadOnly = false;

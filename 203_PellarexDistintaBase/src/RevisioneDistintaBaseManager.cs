@@ -135,7 +135,7 @@ namespace Pellarex.DistintaBase
 
                     switch (Entity.TipoDistinta)
                     {
-                        case TipoDistintaBase.Distinta:
+                        case TipoDistintaBase.DistintaBase:
                             TipologiaModifica.IsReadOnly = true;
                             // Plain Distinta bills are not revised by this wizard. The kind of
                             // change is forced to nessuna and the bill range and every filter stay
@@ -178,7 +178,7 @@ namespace Pellarex.DistintaBase
  
                             break;
 
-                        case TipoDistintaBase.Kit:
+                        case TipoDistintaBase.DistintaBaseKit:
                             TipologiaModifica.IsReadOnly = false;
                             // Kit and Bundle bills cannot have their child code or phase changed,
                             // so that option stays visible but cannot be picked.
@@ -204,7 +204,7 @@ namespace Pellarex.DistintaBase
 
                             break;
 
-                        case TipoDistintaBase.Bundle:
+                        case TipoDistintaBase.DistintaBaseBundle:
                             TipologiaModifica.IsReadOnly = false;
                             this.TipologiaModifica.ReadonlyValues.Add(((int)TipoModificaRevsioneDistinaBase.codice_figlio).ToString());
                             Entity.TipoModifica = TipoModificaRevsioneDistinaBase.Nessuna;
@@ -592,7 +592,7 @@ namespace Pellarex.DistintaBase
             Materiale.IsReadOnly = false;
             TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.MANODOPERA);
 
-            if (Entity.TipoDistinta == TipoDistintaBase.Kit || Entity.TipoDistinta == TipoDistintaBase.Bundle)
+            if (Entity.TipoDistinta == TipoDistintaBase.DistintaBaseKit || Entity.TipoDistinta == TipoDistintaBase.DistintaBaseBundle)
             {
                 TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.LISTINO_COSTI);
                 TipoRigaLegame.HiddenValues.Add((int)TipoRigaLegameDistintaBase.PRODOTTO_FINITO);
@@ -618,7 +618,7 @@ namespace Pellarex.DistintaBase
                     // The lookup view is still set for MATERIALE even though the code field is
                     // locked.
                     Materiale.IsReadOnly = true;
-                    if (Entity.TipoDistinta == TipoDistintaBase.Kit)
+                    if (Entity.TipoDistinta == TipoDistintaBase.DistintaBaseKit)
                     {
                         // Kit bills may use services as well as articles on a MATERIALE line.
                         Materiale.ViewName = "AnagraficaArticoliServizi";
@@ -654,7 +654,7 @@ namespace Pellarex.DistintaBase
             IdRevisioneSostituzione.IsReadOnly = true;
             MaterialeSostituzione.IsReadOnly = false;
             TipoRigaLegameSostituzione.HiddenValues.Add((int)TipoRigaLegameDistintaBase.MANODOPERA);
-            if (Entity.TipoDistinta == TipoDistintaBase.Kit || Entity.TipoDistinta == TipoDistintaBase.Bundle)
+            if (Entity.TipoDistinta == TipoDistintaBase.DistintaBaseKit || Entity.TipoDistinta == TipoDistintaBase.DistintaBaseBundle)
             {
                 TipoRigaLegameSostituzione.HiddenValues.Add((int)TipoRigaLegameDistintaBase.LISTINO_COSTI);
                 TipoRigaLegameSostituzione.HiddenValues.Add((int)TipoRigaLegameDistintaBase.PRODOTTO_FINITO);
@@ -678,7 +678,7 @@ namespace Pellarex.DistintaBase
 
                 case TipoRigaLegameDistintaBase.MATERIALE:
                     MaterialeSostituzione.IsReadOnly = true;
-                    if (Entity.TipoDistinta == TipoDistintaBase.Kit)
+                    if (Entity.TipoDistinta == TipoDistintaBase.DistintaBaseKit)
                     {
                         MaterialeSostituzione.ViewName = "AnagraficaArticoliServizi";
                     }
@@ -804,13 +804,13 @@ namespace Pellarex.DistintaBase
 
                 switch (Entity.TipoDistinta)
                 {
-                    case TipoDistintaBase.Distinta:
+                    case TipoDistintaBase.DistintaBase:
                         ClientCommand.ShowCard("GestioneDistintaBase", distintaBase.IdDistinta);
                         break;
-                    case TipoDistintaBase.Kit:
+                    case TipoDistintaBase.DistintaBaseKit:
                         ClientCommand.ShowCard("GestioneDistintaBaseKit", distintaBase.IdDistinta);
                         break;
-                    case TipoDistintaBase.Bundle:
+                    case TipoDistintaBase.DistintaBaseBundle:
                         ClientCommand.ShowCard("GestioneDistintaBaseBundle", distintaBase.IdDistinta);
                         break;
 

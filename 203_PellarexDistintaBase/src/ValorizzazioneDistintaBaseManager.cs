@@ -63,7 +63,7 @@ namespace Pellarex.DistintaBase
 					IdRevisione.ViewName = "RevisioneDistintaBase";
 					break;
 
-				case TipoDistintaBase.KT:
+				case TipoDistintaBase.DistintaBaseKit:
 					DistintaBaseDa.ViewName = "AnagraficaKit";
 					DistintaBaseA.ViewName = "AnagraficaKit";
 					break;
@@ -96,7 +96,7 @@ namespace Pellarex.DistintaBase
 
 			// For kits and bundles, every listed finished-product valuation type is hidden. Only
 			// the values not in this list, such as DistintaBase, stay selectable.
-			if (Entity.TipoDistinta == TipoDistintaBase.KT || Entity.TipoDistinta == TipoDistintaBase.BD)
+			if (Entity.TipoDistinta == TipoDistintaBase.DistintaBaseKit || Entity.TipoDistinta == TipoDistintaBase.BD)
 			{
 				TipoValorizzazionePF.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavoratiReport.Costo);
 				TipoValorizzazionePF.HiddenValues.Add((int)TipoValorizzazioneProdottoFinitoSemilavoratiReport.Standard);
