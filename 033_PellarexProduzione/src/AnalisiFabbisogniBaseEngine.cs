@@ -293,7 +293,7 @@ namespace Pellarex.Produzione
                     tabellaRighe = "PRDDocRighe";
                     break;
 
-                case TipologiaDocumento.MasterProductionSchedule:
+                case TipologiaDocumento.Mps:
                     tabellaRighe = "PRDMPSRighe";
                     break;
             }
@@ -321,7 +321,7 @@ namespace Pellarex.Produzione
                     tabellaMovimentazione = "PRDDocDettaglioMovimentazione";
                     break;
 
-                case TipologiaDocumento.MasterProductionSchedule:
+                case TipologiaDocumento.Mps:
                     tabellaMovimentazione = "PRDMPSDettaglioMovimentazione";
                     break;
             }
@@ -364,7 +364,7 @@ namespace Pellarex.Produzione
                     }
                     break;
 
-                case TipologiaDocumento.MasterProductionSchedule:
+                case TipologiaDocumento.Mps:
                     tabellaEvasione = "PRDMPSDettaglioEvasione";
                     break;
             }
@@ -420,7 +420,7 @@ namespace Pellarex.Produzione
                     }
 
                     break;
-                case TipologiaDocumento.MasterProductionSchedule:
+                case TipologiaDocumento.Mps:
                     tabellaIntestazioni = "PRDMPSTeste";
                     tabellaRighe = "PRDMPSRighe";
                     tabellaDettagliRighe = "PRDMPSDettaglioRighe";
@@ -1400,7 +1400,7 @@ namespace Pellarex.Produzione
         private bool NonAncoraApprovvigionato(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente, List<RigaStruttureDistinteBaseAnalisiFabbisogni> righeStruttureDistinteBase)
         {
             var nonAncoraApprovvigionato = false;
-            if (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None)
+            if (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno)
             {
                 var db = DataDBFactory.DBCreate();
                 var sql = new StringBuilder();
@@ -1411,7 +1411,7 @@ namespace Pellarex.Produzione
                 sql.Append("TipoDocumento <> @TipoDocumento ");
                 pars.Add(new DataParameter("@CodFiglio", DataType.String, rigaStruttureDistinteBaseCorrente.CodiceFiglio));
                 pars.Add(new DataParameter("@Deposito", DataType.String, rigaStruttureDistinteBaseCorrente.DepositoProvenienza));
-                pars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.None));
+                pars.Add(new DataParameter("@TipoDocumento", DataType.Int, TipologiaDocumento.Nessuno));
                 // The query result replaces the contents of mRigheSelezionateAnalisiFabbisogni.
                 mRigheSelezionateAnalisiFabbisogni = db.ExecuteRead<List<RigaSelezioneAnalisiFabbisogni>>(sql.ToString(), pars);
                 nonAncoraApprovvigionato = mRigheSelezionateAnalisiFabbisogni.Count > 0;
@@ -1491,7 +1491,7 @@ namespace Pellarex.Produzione
             // Level-0 rows that come from a document take their lot, serial, variant and location
             // details from the selection. Every other row gets the single plain detail built
             // below.
-            if (rigaStruttureDistinteBaseCorrente.Livello == 0 && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None)
+            if (rigaStruttureDistinteBaseCorrente.Livello == 0 && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno)
             {
                 righeDettagliDistintaBase = mRigheSelezionateAnalisiFabbisogniDettagli.Where(a => a.TipoDocumento == rigaStruttureDistinteBaseCorrente.TipoImpegno && a.IdDocumento == rigaStruttureDistinteBaseCorrente.IdDocImpegno && a.IdRiga == rigaStruttureDistinteBaseCorrente.IdRigaImpegno).ToList();
             }
@@ -1503,7 +1503,7 @@ namespace Pellarex.Produzione
                 // Stock-only level-0 rows leave the detail quantity at 0, and Nettifica returns 0
                 // for a zero quantity. Their need therefore comes only from
                 // ApplicaPoliticaSottoscorta further down.
-                if (!(rigaStruttureDistinteBaseCorrente.Livello == 0 && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None))
+                if (!(rigaStruttureDistinteBaseCorrente.Livello == 0 && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno))
                 {
                     rigaDettagliDistintaBase.QtaDettaglio = rigaStruttureDistinteBaseCorrente.QuantitaTotaleBase;
                     rigaDettagliDistintaBase.QtaDettaglioBase = rigaStruttureDistinteBaseCorrente.QuantitaTotaleBase;
@@ -1672,7 +1672,7 @@ namespace Pellarex.Produzione
                 // share.
                 var disponibileBasePostNettifica = CalcolaDisponibileResiduo(rigaStruttureDistinteBaseCorrente, righeDisponibileDettagliAnalisiFabbisogni);
                 var nuovoDisponibile = 0m;
-                if (rigaStruttureDistinteBaseCorrente.Livello != 0 || rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None)
+                if (rigaStruttureDistinteBaseCorrente.Livello != 0 || rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno)
                 {
                     // Adding back the gross quantity and removing the uncovered need restores the
                     // stock seen before netting. For example, residual 2, gross 10 and net 3 give
@@ -1834,17 +1834,17 @@ namespace Pellarex.Produzione
                         return (a) => a.Disponibile;
                     }
 
-                    if (TipoNettificaDisponibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Disponibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None))
+                    if (TipoNettificaDisponibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Disponibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno))
                     {
                         return (a) => a.Disponibile;
                     }
 
-                    if (TipoNettificaPresuntoDisponibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.PresuntoDisponibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None))
+                    if (TipoNettificaPresuntoDisponibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.PresuntoDisponibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno))
                     {
                         return (a) => a.PresuntoDisponibile;
                     }
 
-                    if (TipoNettificaVendibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Vendibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None))
+                    if (TipoNettificaVendibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Vendibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno))
                     {
                         return (a) => a.Vendibile;
                     }
@@ -1888,17 +1888,17 @@ namespace Pellarex.Produzione
                         fabbisognoNettoBase = NettificaNessuna(qtaDettaglioBase, rigaDisponbileDettagli, rigaDettagliDistintaBaseCorrente, rigaStruttureDistinteBaseCorrente);
                 }
 
-                if (TipoNettificaDisponibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Disponibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None))
+                if (TipoNettificaDisponibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Disponibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno))
                 {
                     fabbisognoNettoBase = NettificaDisponibile(qtaDettaglioBase, rigaDisponbileDettagli, rigaDettagliDistintaBaseCorrente, rigaStruttureDistinteBaseCorrente);
                 }
 
-                if (TipoNettificaPresuntoDisponibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.PresuntoDisponibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None))
+                if (TipoNettificaPresuntoDisponibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.PresuntoDisponibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno))
                 {
                     fabbisognoNettoBase = NettificaPresunto(qtaDettaglioBase, rigaDisponbileDettagli, rigaDettagliDistintaBaseCorrente, rigaStruttureDistinteBaseCorrente);
                 }
 
-                if (TipoNettificaVendibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Vendibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None))
+                if (TipoNettificaVendibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Vendibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno))
                 {
                     fabbisognoNettoBase = NettificaVendibile(qtaDettaglioBase, rigaDisponbileDettagli, rigaDettagliDistintaBaseCorrente, rigaStruttureDistinteBaseCorrente);
                 }
@@ -1918,22 +1918,22 @@ namespace Pellarex.Produzione
 
         private bool TipoNettificaNessuna(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.Nessuna)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.Nessuna)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno);
         }
 
         private bool TipoNettificaDisponibile(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.Disponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.Disponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno);
         }
 
         private bool TipoNettificaPresuntoDisponibile(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.PresuntoDisponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.PresuntoDisponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.PresuntoDisponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.PresuntoDisponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.PresuntoDisponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.PresuntoDisponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno);
         }
 
         private bool TipoNettificaVendibile(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Vendibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Vendibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.Vendibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Vendibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Vendibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.Vendibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno);
         }
 
         /// <summary>
@@ -2400,7 +2400,7 @@ namespace Pellarex.Produzione
             // criterion. Both maximum-stock criteria use ScortaMassima, ApprovvigionaDifferenza
             // uses ScortaMinima, and anything else keeps QuantitaTotaleBase. The same figure goes
             // into both requested columns.
-            if (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None && rigaStruttureDistinteBaseCorrente.Livello == 0)
+            if (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno && rigaStruttureDistinteBaseCorrente.Livello == 0)
             {
                 var quantitaOPDaImpegnare = rigaStruttureDistinteBaseCorrente.QuantitaTotaleBase;
                 switch (rigaStruttureDistinteBaseCorrente.CriterioApprovigionamento)
@@ -2490,28 +2490,28 @@ namespace Pellarex.Produzione
             // Document rows use the setting for their TipoFiglio, and stock-only rows use
             // TipoNettificaApprovvigionamentoScorte. At most one branch matches; with no match or
             // no rows the result is 0.
-            if ((rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None && TipoNettificaNessuna(rigaStruttureDistinteBaseCorrente)) ||
-               (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None && this.Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Nessuna))
+            if ((rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno && TipoNettificaNessuna(rigaStruttureDistinteBaseCorrente)) ||
+               (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno && this.Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Nessuna))
             {
                 // Here the deposit must be equal, and a blank DepositoProvenienza is not a
                 // wildcard as it is in Fabbisogno.
                 qta = righeDisponibileDettagliAnalisiFabbisogni.Where(a => a.Articolo == rigaStruttureDistinteBaseCorrente.CodiceFiglio && a.Deposito == (Entity.CalcolaDisponibilitaSuTuttiDepositi || Entity.CalcolaDisponibilitaSuDepositiSelezionati ? null : rigaStruttureDistinteBaseCorrente.DepositoProvenienza)).Sum(a => a.QuantitaApprovvigionata);
             }
 
-            if ((rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None && TipoNettificaDisponibile(rigaStruttureDistinteBaseCorrente)) ||
-                (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None && this.Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Disponibile))
+            if ((rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno && TipoNettificaDisponibile(rigaStruttureDistinteBaseCorrente)) ||
+                (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno && this.Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Disponibile))
             {
                 qta = righeDisponibileDettagliAnalisiFabbisogni.Where(a => a.Articolo == rigaStruttureDistinteBaseCorrente.CodiceFiglio && a.Deposito == (Entity.CalcolaDisponibilitaSuTuttiDepositi || Entity.CalcolaDisponibilitaSuDepositiSelezionati ? null : rigaStruttureDistinteBaseCorrente.DepositoProvenienza)).Sum(a => a.Disponibile);
             }
 
-            if ((rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None && TipoNettificaPresuntoDisponibile(rigaStruttureDistinteBaseCorrente)) ||
-                 (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None && this.Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.PresuntoDisponibile))
+            if ((rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno && TipoNettificaPresuntoDisponibile(rigaStruttureDistinteBaseCorrente)) ||
+                 (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno && this.Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.PresuntoDisponibile))
             {
                 qta = righeDisponibileDettagliAnalisiFabbisogni.Where(a => a.Articolo == rigaStruttureDistinteBaseCorrente.CodiceFiglio && a.Deposito == (Entity.CalcolaDisponibilitaSuTuttiDepositi || Entity.CalcolaDisponibilitaSuDepositiSelezionati ? null : rigaStruttureDistinteBaseCorrente.DepositoProvenienza)).Sum(a => a.PresuntoDisponibile);
             }
 
-            if ((rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None && TipoNettificaVendibile(rigaStruttureDistinteBaseCorrente)) ||
-                (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.None && this.Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Vendibile))
+            if ((rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno && TipoNettificaVendibile(rigaStruttureDistinteBaseCorrente)) ||
+                (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno && this.Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Vendibile))
             {
                 qta = righeDisponibileDettagliAnalisiFabbisogni.Where(a => a.Articolo == rigaStruttureDistinteBaseCorrente.CodiceFiglio && a.Deposito == (Entity.CalcolaDisponibilitaSuTuttiDepositi || Entity.CalcolaDisponibilitaSuDepositiSelezionati ? null : rigaStruttureDistinteBaseCorrente.DepositoProvenienza)).Sum(a => a.Vendibile);
             }
@@ -2610,7 +2610,7 @@ namespace Pellarex.Produzione
             parameters.Add(new DataParameter("DettaglioFittizioDaImportazione", DataType.Boolean, rigaDettagliDistintaBaseCorrente.DettaglioFittizioDaImportazione));
             // Only level-0 rows of a document, or details belonging to a production order, keep a
             // link to the originating document line. All others are written with no link.
-            if (rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.None && (rigaStruttureDistinteBaseCorrente.Livello == 0 || rigaDettagliDistintaBaseCorrente.TipoDocumento == TipologiaDocumento.OrdineLavorazione))
+            if (rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno && (rigaStruttureDistinteBaseCorrente.Livello == 0 || rigaDettagliDistintaBaseCorrente.TipoDocumento == TipologiaDocumento.OrdineLavorazione))
             {
                 parameters.Add(new DataParameter("TipoDocumentoCollegato", DataType.Int, rigaDettagliDistintaBaseCorrente.TipoDocumento));
                 parameters.Add(new DataParameter("IdRigaDocumentoCollegata", DataType.Int, rigaDettagliDistintaBaseCorrente.IdRiga));
@@ -2620,7 +2620,7 @@ namespace Pellarex.Produzione
             }
             else
             {
-                parameters.Add(new DataParameter("TipoDocumentoCollegato", DataType.Int, (int)TipologiaDocumento.None));
+                parameters.Add(new DataParameter("TipoDocumentoCollegato", DataType.Int, (int)TipologiaDocumento.Nessuno));
                 parameters.Add(new DataParameter("IdRigaDocumentoCollegata", DataType.Int, 0));
                 parameters.Add(new DataParameter("IdDocumentoCollegato", DataType.Int, 0));
                 parameters.Add(new DataParameter("NrDettaglioCollegato", DataType.Int, 0));
@@ -2686,7 +2686,7 @@ namespace Pellarex.Produzione
                 // for this requirement.
                 var nrDettaglioMovimentazione = GetMaxNrDettaglioMovimentazioneFabbisogno(idFabbisogno) + 1;
                 parameters.Add(new DataParameter("IdFabbisogno", DataType.Int, idFabbisogno));
-                parameters.Add(new DataParameter("TipoDocumento", DataType.Int, TipologiaDocumento.None));
+                parameters.Add(new DataParameter("TipoDocumento", DataType.Int, TipologiaDocumento.Nessuno));
                 parameters.Add(new DataParameter("IdDoc", DataType.Int, 0));
                 parameters.Add(new DataParameter("IdRiga", DataType.Int, 0));
                 parameters.Add(new DataParameter("NrDettaglio", DataType.Int, 1));
@@ -2715,7 +2715,7 @@ namespace Pellarex.Produzione
                 parameters.Add(new DataParameter("Precompilato", DataType.Boolean, false));
                 parameters.Add(new DataParameter("DettaglioSostituzione", DataType.Boolean, false));
                 parameters.Add(new DataParameter("DettaglioFittizioDaImportazione", DataType.Boolean, false));
-                parameters.Add(new DataParameter("TipoDocumentoCollegato", DataType.Int, (int)TipologiaDocumento.None));
+                parameters.Add(new DataParameter("TipoDocumentoCollegato", DataType.Int, (int)TipologiaDocumento.Nessuno));
                 parameters.Add(new DataParameter("IdRigaDocumentoCollegata", DataType.Int, 0));
                 parameters.Add(new DataParameter("IdDocumentoCollegato", DataType.Int, 0));
                 parameters.Add(new DataParameter("NrDettaglioCollegato", DataType.Int, 0));

@@ -281,7 +281,7 @@ namespace Pellarex.Produzione
                     OrdineProduzioneDocumentiLink ordineDocumentoLink = new OrdineProduzioneDocumentiLink();
                     ordineDocumentoLink.IdDocumentoLink = rigaPF.IdPreventivo;
                     ordineDocumentoLink.IdRigaLink = rigaPF.IdRiga;
-                    ordineDocumentoLink.TipoDocumentoLink = TipologiaDocumento.PreventivoCommessa;
+                    ordineDocumentoLink.TipoDocumentoLink = TipologiaDocumento.Preventivo;
                     ordineProduzioneEntity.DocumentiLink.Add(ordineDocumentoLink);
 
                     List<RigaDettaglioMovimentazioneBase> righeDettaglioMovimentazioneLista = new List<RigaDettaglioMovimentazioneBase>();
@@ -295,7 +295,7 @@ namespace Pellarex.Produzione
                     //Creo la testata del documento di origine, già presente a disposizione
                     RigaDocumentoSelezioniMaster rigaDocumento = new RigaDocumentoSelezioniMaster()
                     {
-                        TipoDocumento = TipologiaDocumento.PreventivoCommessa,
+                        TipoDocumento = TipologiaDocumento.Preventivo,
                         IdDocumento = rigaPF.IdRiga,
                         Articolo = rigaPF.Articolo,
                         Descrizione = rigaPF.Descrizione,

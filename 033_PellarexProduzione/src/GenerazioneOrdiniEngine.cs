@@ -784,7 +784,7 @@ namespace Pellarex.Produzione
             var qtaDettagliBaseCalcoloQuantitaRighe = "";
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.PRD_OrdineProduzione:
+                case TipologiaDocumento.OrdineProduzione:
                     {
                         testaTableName = "ATTDocTeste";
                         righeTableName = "ATTDocRighe";
@@ -797,7 +797,7 @@ namespace Pellarex.Produzione
                         qtaDettagliBaseCalcoloQuantitaRighe = " (DM.QtaDettaglioBase - DE.QtaProdottaBase) ";
                         break;
                     }
-                case TipologiaDocumento.PRD_MPS:
+                case TipologiaDocumento.Mps:
                     {
                         testaTableName = "PRDMPSTeste";
                         righeTableName = "PRDMPSRighe";
@@ -980,12 +980,12 @@ namespace Pellarex.Produzione
 
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.PRD_OrdineProduzione:
+                case TipologiaDocumento.OrdineProduzione:
                     {
                         testaTableName = "ATTDocDettaglioEvasione";
                         break;
                     }
-                case TipologiaDocumento.PRD_MPS:
+                case TipologiaDocumento.Mps:
                     {
                         testaTableName = "PRDMPSDettaglioEvasione";
                         joinColumn = "IdMPS";

@@ -1923,7 +1923,7 @@ namespace Pellarex.Produzione
                 parameters.Add(new DataParameter("IdRigaLink", DataType.Int, dettaglioLink.IdRigaLink));
                 parameters.Add(new DataParameter("Segno", DataType.Int, (int)segno));
 
-                if (dettaglioLink.TipoDocumentoLink == TipologiaDocumento.OrdineCliente)
+                if (dettaglioLink.TipoDocumentoLink == TipologiaDocumento.OrdineDaCliente)
                 {
                     // With @Segno 1, the detail quantity is added only while the produced quantity
                     // is below it. With -1, it is subtracted only while the produced quantity is

@@ -51,7 +51,7 @@ namespace Pellarex.Qualita
             // code.
             StrutturaDocumento strutturaDocumento = new StrutturaDocumento();
             strutturaDocumento.TipoFamiglia = Enum.TipoFamigliaDocumento.Generico;
-            strutturaDocumento.TipoDocumento = Enum.TipologiaDocumento.SegnalazioneDifettiNonConformita;
+            strutturaDocumento.TipoDocumento = Enum.TipologiaDocumento.SegnalazioneDifetti;
             strutturaDocumento.DataRegistrazione = dataRegistrazione;
             strutturaDocumento.CodiceNumerazione = codiceNumerazione;
             DataDB db = DataDBFactory.DBCreate();
@@ -74,7 +74,7 @@ namespace Pellarex.Qualita
         {
             var strutturaDocumento = new StrutturaDocumento();
             strutturaDocumento.TipoFamiglia = Enum.TipoFamigliaDocumento.Generico;
-            strutturaDocumento.TipoDocumento = Enum.TipologiaDocumento.SegnalazioneDifettiNonConformita;
+            strutturaDocumento.TipoDocumento = Enum.TipologiaDocumento.SegnalazioneDifetti;
             // The report date decides which fiscal year's class row supplies the counter, so a
             // report dated in a new fiscal year uses that year's row.
             strutturaDocumento.DataRegistrazione = segnalazioneDifettiNonConformitaEntity.DataSegnalazione;

@@ -82,8 +82,8 @@ namespace Pellarex.ProduzioneAvanzata
                 case "CMVisualizzaMovimentoMagazzino":
                     // Stock movements may sit in either link slot, so the action is enabled if
                     // either one qualifies.
-                    return (currentItem != null && currentItem.TipoDocumentoLink1 == TipologiaDocumento.MovimentoMagazzino && currentItem.IdDocumentoLink1 != 0) ||
-                           (currentItem != null && currentItem.TipoDocumentoLink2 == TipologiaDocumento.MovimentoMagazzino && currentItem.IdDocumentoLink2 != 0);
+                    return (currentItem != null && currentItem.TipoDocumentoLink1 == TipologiaDocumento.MovimentoDiMagazzino && currentItem.IdDocumentoLink1 != 0) ||
+                           (currentItem != null && currentItem.TipoDocumentoLink2 == TipologiaDocumento.MovimentoDiMagazzino && currentItem.IdDocumentoLink2 != 0);
             }
 
             return base.OnAllowAction(action);
@@ -112,9 +112,9 @@ namespace Pellarex.ProduzioneAvanzata
                 case "CMVisualizzaMovimentoMagazzino":
                     // Both slots are checked independently, so a row with two stock movements
                     // opens two cards.
-                    if (currentItem.TipoDocumentoLink1 == TipologiaDocumento.MovimentoMagazzino)
+                    if (currentItem.TipoDocumentoLink1 == TipologiaDocumento.MovimentoDiMagazzino)
                         VisualizzaDocumento(currentItem.TipoDocumentoLink1, currentItem.IdDocumentoLink1);
-                    if (currentItem.TipoDocumentoLink2 == TipologiaDocumento.MovimentoMagazzino)
+                    if (currentItem.TipoDocumentoLink2 == TipologiaDocumento.MovimentoDiMagazzino)
                         VisualizzaDocumento(currentItem.TipoDocumentoLink2, currentItem.IdDocumentoLink2);
                     break;
             }
@@ -127,7 +127,7 @@ namespace Pellarex.ProduzioneAvanzata
         {
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.MovimentoMagazzino:
+                case TipologiaDocumento.MovimentoDiMagazzino:
                     this.ClientCommand.ShowCard("MovimentiMagazzino", idDocumento);
                     break;
                 case TipologiaDocumento.OrdineProduzione:

@@ -322,7 +322,7 @@ namespace Pellarex.ProduzioneAvanzata
                 case TipologiaDocumento.OrdineProduzione:
                     tipoMovimenoInput = "Ordine di produzione ";
                     break;
-                case TipologiaDocumento.OrdineAlFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     tipoMovimenoInput = "Approvigionamento scorte ";
                     break;
             }

@@ -1271,7 +1271,7 @@ namespace Pellarex.ProduzioneAvanzata
 					case TipologiaDocumento.OrdiniLavorazione:
 						ClientCommand.ShowCard("OrdineLavorazione", rigaEsitoPositivoMRP.IdDocumento);
 						break;
-					case TipologiaDocumento.RichiestaAcquisto:
+					case TipologiaDocumento.RichiestaDiAcquisto:
 						ClientCommand.ShowCard("RichiesteAcquisto", rigaEsitoPositivoMRP.IdDocumento);
 						break;
 				}

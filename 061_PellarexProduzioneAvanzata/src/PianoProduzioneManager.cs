@@ -158,12 +158,12 @@ namespace Pellarex.ProduzioneAvanzata
                     ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.ConfermaOrdineCliente), idDocumento);
                     break;
 
-                case Pellarex.Enum.TipologiaDocumento.OrdineFornitore:
-                    ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.OrdineFornitore), idDocumento);
+                case Pellarex.Enum.TipologiaDocumento.OrdineAFornitore:
+                    ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.OrdineAFornitore), idDocumento);
                     break;
 
-                case Pellarex.Enum.TipologiaDocumento.RichiestaAcquisto:
-                    ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.RichiestaAcquisto), idDocumento);
+                case Pellarex.Enum.TipologiaDocumento.RichiestaDiAcquisto:
+                    ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.RichiestaDiAcquisto), idDocumento);
                     break;
 
                 case Pellarex.Enum.TipologiaDocumento.OrdineProduzione:
@@ -174,8 +174,8 @@ namespace Pellarex.ProduzioneAvanzata
                     ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.PropostaLanciata), idDocumento);
                     break;
 
-                case Pellarex.Enum.TipologiaDocumento.OrdineContoLavoro:
-                    ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.OrdineContoLavoro), idDocumento);
+                case Pellarex.Enum.TipologiaDocumento.OrdineLavorazione:
+                    ClientCommand.ShowCard(Common.ItemName.GetItemName(Pellarex.Enum.TipologiaDocumento.OrdineLavorazione), idDocumento);
                     break;
             }
         }

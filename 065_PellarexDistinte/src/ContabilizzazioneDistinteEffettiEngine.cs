@@ -1233,7 +1233,7 @@ namespace Pellarex.Distinte
 			rigaScadenza.IdScadenza = -rigaContabile.IdRiga;
 			rigaScadenza.IdRiga = rigaContabile.IdRiga;
 			rigaScadenza.NumeroRata = nrRata;
-			rigaScadenza.TipoDocumento = Enum.TipologiaDocumento.PrimaNotaContabile;
+			rigaScadenza.TipoDocumento = Enum.TipologiaDocumento.PrimaNotaDefinitiva;
 			rigaScadenza.IdDocumento = rigaContabile.IdPrimaNota;
 			rigaScadenza.IdAnagrafica = idAnagrafica;
 			rigaScadenza.DataDocumento = primaNota.DataDocumento;
@@ -1318,7 +1318,7 @@ namespace Pellarex.Distinte
 			rigaScadenza.IdScadenza = -rigaApertura.IdRiga;
 			rigaScadenza.IdRiga = rigaApertura.IdRiga;
 			rigaScadenza.NumeroRata = 1;
-			rigaScadenza.TipoDocumento = Enum.TipologiaDocumento.PrimaNotaContabile;
+			rigaScadenza.TipoDocumento = Enum.TipologiaDocumento.PrimaNotaDefinitiva;
 			rigaScadenza.IdDocumento = rigaApertura.IdPrimaNota;
 			// The bank's portfolio payment type wins. The instalment's own type is used only when
 			// the bank has 0.
@@ -1447,7 +1447,7 @@ namespace Pellarex.Distinte
 				scadenzaChiusura.IdScadenza = -rigaContabile.IdRiga;
 				scadenzaChiusura.IdRiga = rigaContabile.IdRiga;
 				scadenzaChiusura.NumeroRata = numeroRata++;
-				scadenzaChiusura.TipoDocumento = Enum.TipologiaDocumento.PrimaNotaContabile;
+				scadenzaChiusura.TipoDocumento = Enum.TipologiaDocumento.PrimaNotaDefinitiva;
 				scadenzaChiusura.IdDocumento = rigaContabile.IdPrimaNota;
 				scadenzaChiusura.NumeroDocumento = primaNota.NumeroDocumento;
 				scadenzaChiusura.DataDocumento = primaNota.DataDocumento;
@@ -1477,7 +1477,7 @@ namespace Pellarex.Distinte
 		protected override void CreaTestaPrimaNota(decimal importo, PrimaNotaContabileEntity primaNota, DataRow rowTestaPrimaNota, string proprieta)
 		{
 			base.CreaTestaPrimaNota(importo, primaNota, rowTestaPrimaNota, proprieta);
-			NumerazioneDocumento documento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaContabile,
+			NumerazioneDocumento documento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.PrimaNotaDefinitiva,
 																					  rowTestaPrimaNota.GetField<DateTime>
 																						  ("DataRegistrazione"),
 																					  TipoFamigliaDocumento.Contabile, TipoRegistro.Nessuno, this.Entity.SezionaleContabile);

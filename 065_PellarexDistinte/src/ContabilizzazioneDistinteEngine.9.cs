@@ -74,11 +74,11 @@ namespace Pellarex.Distinte
 
                 PrimaNotaContabileEntity primanotaCont = null;
                 PrimaNotaEngine primanotaEngine = null;
-                TipologiaDocumento tipoDoc = TipologiaDocumento.PrimaNotaContabile;
+                TipologiaDocumento tipoDoc = TipologiaDocumento.PrimaNotaDefinitiva;
                 if (Entity.TipoPrimaNota == TipoPrimaNota.Contabile)
                 {
                     primanotaEngine = CreateEngine<PrimaNotaEngine>("PrimeNoteContabili");
-                    tipoDoc = TipologiaDocumento.PrimaNotaContabile;
+                    tipoDoc = TipologiaDocumento.PrimaNotaDefinitiva;
                 }
                 else
                 {

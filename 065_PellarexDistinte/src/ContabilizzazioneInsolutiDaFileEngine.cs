@@ -425,7 +425,7 @@ namespace Pellarex.Distinte
             scadenzaApertura.IdScadenza = -rigaContabile.IdRiga;
             scadenzaApertura.IdRiga = rigaContabile.IdRiga;
             scadenzaApertura.NumeroRata = nrRata;
-            scadenzaApertura.TipoDocumento = TipologiaDocumento.PrimaNota;
+            scadenzaApertura.TipoDocumento = TipologiaDocumento.PrimaNotaDefinitiva;
             scadenzaApertura.IdDocumento = rigaContabile.IdPrimaNota;
             scadenzaApertura.DataDocumento = primaNota.DataDocumento;
             // The new instalment falls due on the document date of the journal entry.

@@ -240,7 +240,7 @@ namespace Pellarex.Distinte
             // unchanged.
             if (tabTotali.Rows.Count > 0 && !Entity.DivisaSuRighe)
             {
-                if (Entity.TipoDocumento == TipologiaDocumento.DistinteIncassi)
+                if (Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi)
                 {
                     Entity.Totale = DataTableHelper.GetField<Decimal>(tabTotali.Rows[0], "ImportoIncassatoPagato");
                     // Incassi take Totale from the incassato amount and Rate from the closing
@@ -364,7 +364,7 @@ namespace Pellarex.Distinte
                         scad.DataScadenza = Entity.DataDistinta;
                         break;
 
-                    case TipologiaDocumento.DistinteIncassi:
+                    case TipologiaDocumento.DistintaIncassi:
                     case TipologiaDocumento.DistinteBonifici:
                         scad.IdScadenza = idNewScadenza;
                         scad.NumeroRata = ++nrRata;
@@ -534,7 +534,7 @@ namespace Pellarex.Distinte
 			sbSql.Append("CircuitoBancario = CASE Ape.TipoAnagrafica WHEN 1 THEN STDBancheClienti.CircuitoBancario ELSE STDBancheFornitori.CircuitoBancario END, ");
 			sbSql.Append("Ape.IdBancaditta, STDBancheDitta.Descrizione as BancaDitta, Ape.NumeroDocumento, Ape.DataDoc, Chiu.IdDistinta, Ape.ImportoDare as ImportoDareApertura,  Ape.ImportoAvere as ImportoAvereApertura,");
 			
-			if (Entity.TipoDocumento == TipologiaDocumento.DistinteIncassi)
+			if (Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi)
 			{
 				sbSql.Append("(Chiu.ImportoAvere - Chiu.ImportoDare) as ImportoChiusura, ");
 				sbSql.Append("(Chiu.ImportoAvere - Chiu.ImportoDare + Chiu.Arrotondamento) as ImportoIncassatoPagato, ");
@@ -671,7 +671,7 @@ namespace Pellarex.Distinte
 			sbSql.AppendFormat("INNER JOIN {0} ON {1}.IdAnagrafica = {0}.IdAnagrafica ", Entity.RigheScadenzeMS.Slave.TableName, Entity.RigheScadenzeMS.Master.TableName);
 			sbSql.AppendFormat("AND  {1}.Ordinamento = {0}.Ordinamento ", Entity.RigheScadenzeMS.Slave.TableName, Entity.RigheScadenzeMS.Master.TableName);
 
-			if (Entity.TipoDocumento == TipologiaDocumento.DistinteIncassi)
+			if (Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi)
 				sbSql.AppendFormat("AND {0}.TipoAnagrafica = 1 ", Entity.RigheScadenzeMS.Slave.TableName);
 			else
 				sbSql.AppendFormat("AND {0}.TipoAnagrafica = 2 ", Entity.RigheScadenzeMS.Slave.TableName);

@@ -221,7 +221,7 @@ namespace Pellarex.Terzisti
         [Column(Name = "TipoDocumento")]
         public override TipologiaDocumento TipoDocumento
         {
-            get { return TipologiaDocumento.OrdineDiLavorazione; }
+            get { return TipologiaDocumento.OrdineLavorazione; }
         }
 
         [Column(Name = "TipoAnagrafica")]

@@ -12,6 +12,6 @@ namespace Pellarex.Terzisti
         /// Fixed type so navigation treats this as a work order rather than a generic purchase
         /// document.
         /// </summary>
-        public override TipologiaDocumento TipoDocumento => TipologiaDocumento.OrdineDiLavorazione;
+        public override TipologiaDocumento TipoDocumento => TipologiaDocumento.OrdineLavorazione;
     }
 }

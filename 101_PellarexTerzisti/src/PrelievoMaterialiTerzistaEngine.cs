@@ -1306,8 +1306,8 @@ namespace Pellarex.Terzisti
             mParameters.Add(new DataParameter("@DataPresuntaConsegnaA", DataType.Date, DBHelper.NullDateValue));
             mParameters.Add(new DataParameter("@ReperisciFornitoriDaProdottiFornitori", DataType.Boolean, false));
             mParameters.Add(new DataParameter("@ConsideraFornitoreRigaOrdine", DataType.Boolean, false));
-            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione2", DataType.Int, TipologiaDocumento.NonDefinito));
-            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione3", DataType.Int, TipologiaDocumento.NonDefinito));
+            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione2", DataType.Int, TipologiaDocumento.Nessuno));
+            mParameters.Add(new DataParameter("@TipoDocumentoDestinazione3", DataType.Int, TipologiaDocumento.Nessuno));
             mParameters.Add(new DataParameter("@RepartoRDA", DataType.String, string.Empty));
             mParameters.Add(new DataParameter("@DataCalcoloMinorPrezzo", DataType.Date, DBHelper.NullDateValue));
             mParameters.Add(new DataParameter("@ChiusuraAValore", DataType.Boolean, false));

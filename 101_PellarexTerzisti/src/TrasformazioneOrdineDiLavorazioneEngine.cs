@@ -56,7 +56,7 @@ namespace Pellarex.Terzisti
             base.ImpostaTipiDocumento();
 
             Entity.TipoDocumentoDestinazione = TipologiaDocumento.DDTEmessiAFornitore;
-            Entity.TipoDocumentoPartenza = TipologiaDocumento.OrdineDiLavorazione;
+            Entity.TipoDocumentoPartenza = TipologiaDocumento.OrdineLavorazione;
         }
 
         protected override void CompilaTestaDestinazione()

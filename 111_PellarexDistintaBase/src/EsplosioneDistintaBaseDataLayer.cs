@@ -92,7 +92,7 @@ namespace Pellarex.DistintaBase
             // Scrap documents and supplier orders always carry values, because the explosion below
             // prices their component rows. This happens even when the explosion parameters say
             // otherwise.
-            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Sfrido || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Sfrido || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
             {
                 esplosioneDistintaBaseParamEntity.ValorizzaProdottoFinito = true;
             }
@@ -670,7 +670,7 @@ namespace Pellarex.DistintaBase
 
                                 // Only customer orders and quotes close kit rows. Other sales
                                 // documents leave them open.
-                                if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
+                                if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
                                 {
                                     ((RigaDocumentoVenditaResult)rigaResult).RigaChiusaManuale = true;
                                 }
@@ -709,7 +709,7 @@ namespace Pellarex.DistintaBase
                             // Supplier orders of production or design bills carry the bill and
                             // revision references on each component. Valued bills also carry the
                             // link's unit value.
-                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                             {
                                 if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
                                 {
@@ -744,13 +744,13 @@ namespace Pellarex.DistintaBase
                             // For supplier orders, the link's costing type and unit value override
                             // what the factory computed. PreparaDefaultEsplosioneDistintaBase
                             // always values these documents.
-                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                             {
                                 ((RigaDocumentoAcquistoResult)rigaResult).TipoValorizzazioneCosto = righe.TipoValorizzazione;
                                 ((RigaDocumentoAcquistoResult)rigaResult).ValoreUnitario = righe.ValoreLegameUnitario;
                             }
 
-                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineFornitore)
+                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore)
                             {
                                 if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBase || esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseNeutra)
                                 {
@@ -779,7 +779,7 @@ namespace Pellarex.DistintaBase
                             {
                                 ((RigaDocumentoAcquistoResult)rigaResult).ElementoDiKit = true;
 
-                                if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAlFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
+                                if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
                                 {
                                     ((RigaDocumentoAcquistoResult)rigaResult).RigaChiusaManuale = true;
                                 }
@@ -1081,7 +1081,7 @@ namespace Pellarex.DistintaBase
                                         {
                                             ((RigaDocumentoVenditaResult)rigaResult).ElementoDiKit = true;
 
-                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
+                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
                                             {
                                                 ((RigaDocumentoVenditaResult)rigaResult).RigaChiusaManuale = true;
                                             }
@@ -1090,7 +1090,7 @@ namespace Pellarex.DistintaBase
                                         if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                                         {
                                             ((RigaDocumentoVenditaResult)rigaResult).ElementoDiBundle = true;
-                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
+                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineDaCliente || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.Preventivo)
                                             {
                                                 ((RigaDocumentoVenditaResult)rigaResult).RigaChiusaManuale = true;
                                             }
@@ -1125,7 +1125,7 @@ namespace Pellarex.DistintaBase
                                         {
                                             ((RigaDocumentoVenditaResult)rigaResult).ElementoDiKit = true;
 
-                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAlFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
+                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
                                             {
                                                 ((RigaDocumentoAcquistoResult)rigaResult).RigaChiusaManuale = true;
                                             }
@@ -1134,7 +1134,7 @@ namespace Pellarex.DistintaBase
                                         if (esplosioneDistintaBaseParamEntity.TipoDistintaBase == TipoDistintaBase.DistintaBaseBundle)
                                         {
                                             ((RigaDocumentoVenditaResult)rigaResult).ElementoDiBundle = true;
-                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAlFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
+                                            if (esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.OrdineAFornitore || esplosioneDistintaBaseParamEntity.TipoDocumento == TipologiaDocumento.RichiestaOrdineAlFornitore)
                                             {
                                                 ((RigaDocumentoAcquistoResult)rigaResult).RigaChiusaManuale = true;
                                             }

@@ -1605,7 +1605,7 @@ namespace Pellarex.Produzione
 
             // No linked document is recorded. TipoDocumentoCollegato is None and the linked ids
             // are not assigned.
-            parametri.TipoDocumentoCollegato = Pellarex.Enum.TipologiaDocumento.None;
+            parametri.TipoDocumentoCollegato = Pellarex.Enum.TipologiaDocumento.Nessuno;
 
             return parametri;
         }
@@ -1723,7 +1723,7 @@ namespace Pellarex.Produzione
 
 
             // Component rows record no linked document.
-            parametri.TipoDocumentoCollegato = Pellarex.Enum.TipologiaDocumento.None;
+            parametri.TipoDocumentoCollegato = Pellarex.Enum.TipologiaDocumento.Nessuno;
 
             return parametri;
         }

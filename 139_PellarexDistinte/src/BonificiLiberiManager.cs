@@ -258,7 +258,7 @@ namespace Pellarex.Distinte
 					CalcolaFixing();
 					break;
 				case "ApriPrimaNota":
-					ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNota, TipoRegistro.Acquisti), Entity.IdPNGenerata);
+					ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.Acquisti), Entity.IdPNGenerata);
 					break;
 				case "ApriDistinta":
 					ClientCommand.ShowActiveCard(ItemName.GetItemName(TipologiaDocumento.DistintaPagamenti), Entity.IdDistintaGenerata);

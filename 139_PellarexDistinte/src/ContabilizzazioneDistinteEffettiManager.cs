@@ -271,7 +271,7 @@ namespace Pellarex.Distinte
             if (riga.IdPrimaNota == 0)
                 ClientCommand.ShowActiveCard(ItemName.GetItemName(TipologiaDocumento.DistintaEffetti), riga.IdDistinta);
             else
-                ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNota, TipoRegistro.PrimaNota), riga.IdPrimaNota);
+                ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.PrimaNota), riga.IdPrimaNota);
         }
 
         protected override void OnDataSlaveChanged(DataSlaveChangedEventArgs e)

@@ -173,7 +173,7 @@ namespace Pellarex.Distinte
 
             // A row with no ledger entry id opens nothing.
             if (riga.IdPrimaNota != 0)
-                base.ClientCommand.ShowCard(Common.ItemName.GetItemName(TipologiaDocumento.PrimaNota, TipoRegistro.GenericoNonValorizzato), riga.IdPrimaNota);
+                base.ClientCommand.ShowCard(Common.ItemName.GetItemName(TipologiaDocumento.PrimaNotaDefinitiva, TipoRegistro.GenericoNonValorizzato), riga.IdPrimaNota);
         }
 
         /// <summary>

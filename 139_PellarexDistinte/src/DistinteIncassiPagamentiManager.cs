@@ -299,7 +299,7 @@ namespace Pellarex.Distinte
 
                         decimal arrotondamentoOriginale = rigaSelezionata.Arrotondamento;
 
-                        if (Entity.TipoDocumento == TipologiaDocumento.IncassiDaDistinta)
+                        if (Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi)
                         {
                             // Collections: rounding = received - closing. Example: closing 100,
                             // received 99.50, rounding -0.50.
@@ -345,7 +345,7 @@ namespace Pellarex.Distinte
                         // The slip's base-currency rounding adds row changes for payments and
                         // subtracts them for collections. RigheDettaglio_BeforeDelete reverses
                         // rows with the same convention.
-                        if (Entity.TipoDocumento == TipologiaDocumento.PagamentiDaDistinta)
+                        if (Entity.TipoDocumento == TipologiaDocumento.DistintaPagamenti)
                         {
                             Entity.ArrotondamentoValutaBase += diffArrotondamentoVB;
                         }
@@ -383,7 +383,7 @@ namespace Pellarex.Distinte
                         // This is the inverse of the rule applied when the paid amount is edited:
                         // payments pay closing - rounding, and collections receive closing +
                         // rounding.
-                        if (Entity.TipoDocumento == TipologiaDocumento.PagamentiDaDistinta)
+                        if (Entity.TipoDocumento == TipologiaDocumento.DistintaPagamenti)
                         {
                             rigaSelezionata.ImportoIncassatoPagato = rigaSelezionata.ImportoChiusura - rigaSelezionata.Arrotondamento;
                         }
@@ -412,7 +412,7 @@ namespace Pellarex.Distinte
                         rigaRaggruppataSelezionata.ArrotondamentoVB = cambioLettura.ControvaloreVB(rigaRaggruppataSelezionata.Arrotondamento);
                         rigaRaggruppataSelezionata.ImportoIncassatoPagato += diffTotaleDistinta;
 
-                        if (Entity.TipoDocumento == TipologiaDocumento.PagamentiDaDistinta)
+                        if (Entity.TipoDocumento == TipologiaDocumento.DistintaPagamenti)
                         {
                             Entity.ArrotondamentoValutaBase += rigaSelezionata.ArrotondamentoVB - (decimal)e.OldValue;
                         }
@@ -511,7 +511,7 @@ namespace Pellarex.Distinte
 
                         // Any document type other than PrimaNota opens the provisional journal
                         // card.
-                        cc.ShowCard(ItemName.GetItemName(primanotaSelezionata.TipoDocumento == Pellarex.Enum.TipologiaDocumento.PrimaNota ? Pellarex.Enum.TipologiaDocumento.PrimaNota : Pellarex.Enum.TipologiaDocumento.PrimaNotaProvvisoria, TipoRegistro.None), primanotaSelezionata.IdPrimaNota);
+                        cc.ShowCard(ItemName.GetItemName(primanotaSelezionata.TipoDocumento == Pellarex.Enum.TipologiaDocumento.PrimaNotaDefinitiva ? Pellarex.Enum.TipologiaDocumento.PrimaNotaDefinitiva : Pellarex.Enum.TipologiaDocumento.PrimaNotaProvvisoria, TipoRegistro.None), primanotaSelezionata.IdPrimaNota);
                     }
                     break;
                 case "ImpostaInfoDivisa":
@@ -520,7 +520,7 @@ namespace Pellarex.Distinte
                     break;
                 case "ImportaScadenze":
                     string modal;
-                    if (Entity.TipoDocumento == TipologiaDocumento.IncassiDaDistinta)
+                    if (Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi)
                     {
                         modal = "DistinteIncassiImportaScadenze";
                     }
@@ -546,14 +546,14 @@ namespace Pellarex.Distinte
                         // Base-currency totals: collections add both. Payments with the currency
                         // on the rows add RateVB and replace TotaleVB. All other cases replace
                         // both.
-                        if (Entity.TipoDocumento == TipologiaDocumento.IncassiDaDistinta)
+                        if (Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi)
                         {
                             Entity.RateVB += Math.Abs(result.RateValutaBase);
                             Entity.TotaleVB += Math.Abs(result.TotaleValutaBase);
                         }
                         else
                         {
-                            if (Entity.TipoDocumento == TipologiaDocumento.PagamentiDaDistinta && Entity.DivisaSuRighe == true)
+                            if (Entity.TipoDocumento == TipologiaDocumento.DistintaPagamenti && Entity.DivisaSuRighe == true)
                             {
                                 Entity.RateVB += Math.Abs(result.RateValutaBase);
                                 Entity.TotaleVB = Math.Abs(result.TotaleValutaBase);
@@ -591,9 +591,9 @@ namespace Pellarex.Distinte
                         contabilizzazioneEntity.Fixing = Entity.Fixing;
                     }
                     contabilizzazioneEntity.DataFixing = Entity.DataFixing;
-                    contabilizzazioneEntity.TipoDistintaContabilizzare = Entity.TipoDocumento == TipologiaDocumento.IncassiDaDistinta ? TipoDistintaDaContabilizzare.Incassi : TipoDistintaDaContabilizzare.Pagamenti;
+                    contabilizzazioneEntity.TipoDistintaContabilizzare = Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi ? TipoDistintaDaContabilizzare.Incassi : TipoDistintaDaContabilizzare.Pagamenti;
                     // The causale is chosen by slip type: INC for collections, PAG for payments.
-                    contabilizzazioneEntity.CausaleContabile = Entity.TipoDocumento == TipologiaDocumento.IncassiDaDistinta ? "INC" : "PAG";
+                    contabilizzazioneEntity.CausaleContabile = Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi ? "INC" : "PAG";
                     ClientCommand.ShowWizard("ContabilizzazioneDistinte", contabilizzazioneEntity);
                     break;
 
@@ -629,7 +629,7 @@ namespace Pellarex.Distinte
             entityModale.NrScadenzeDistinta = Entity.NrScadenzeDistinta;
             entityModale.NrScadenzeSelezioneDistinta = Entity.NrScadenzeDistinta;
             // The collection bank is passed only for collections.
-            if (Entity.TipoDocumento == TipologiaDocumento.IncassiDaDistinta)
+            if (Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi)
             {
                 entityModale.BancaIncasso = Entity.BancaDitta;
             }
@@ -668,7 +668,7 @@ namespace Pellarex.Distinte
         private bool ControlloSovracchiusura(RigaScadenzaDistinteDettagliata rigaSelezionata, DataSlaveChangedEventArgs e)
         {
             bool isSovrachiuso;
-            if (Entity.TipoDocumento == TipologiaDocumento.IncassiDaDistinta)
+            if (Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi)
             {
                 if (rigaSelezionata.ImportoChiusura > 0)
                 {
@@ -993,7 +993,7 @@ namespace Pellarex.Distinte
 
             // The row's rounding is reversed with the same sign convention used when it was added:
             // plus for payments, minus for collections.
-            if (Entity.TipoDocumento == TipologiaDocumento.PagamentiDaDistinta)
+            if (Entity.TipoDocumento == TipologiaDocumento.DistintaPagamenti)
             {
                 Entity.ArrotondamentoValutaBase += -scadenzaDettDistp.ArrotondamentoVB;
             }
@@ -1018,8 +1018,8 @@ namespace Pellarex.Distinte
                     // type. Collections refuse rows with a dare amount, and payments refuse rows
                     // with an avere amount.
                     if (scadenzaDettDistp.TipoContabilizzazioneRiga != TipoStatoDistinteIncassiPagamenti.NonContabilizzato
-                    || (Entity.TipoDocumento == TipologiaDocumento.IncassiDaDistinta && scadenzaDettDistp.ImportoDare != 0)
-                    || (Entity.TipoDocumento == TipologiaDocumento.PagamentiDaDistinta && scadenzaDettDistp.ImportoAvere != 0))
+                    || (Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi && scadenzaDettDistp.ImportoDare != 0)
+                    || (Entity.TipoDocumento == TipologiaDocumento.DistintaPagamenti && scadenzaDettDistp.ImportoAvere != 0))
                     {
                         arg.CancelMessage = new TextItem("Impossibile modificare l'importo di chiusura per questa riga", -1);
                     }

@@ -191,7 +191,7 @@ namespace Pellarex.ProduzioneAvanzata
             // below-stock withdrawals, are processed. Used details are matched to the input
             // document's details on document, line, detail and movement detail numbers. The '\0'
             // separator keeps keys such as 1,23 and 12,3 apart.
-            foreach (RigaFabbisognoAnalisiFabbisogni rigaFabbisogno in righeFabbisogni.Where(a => a.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && a.TipoDocumento != TipologiaDocumento.None && a.TipoDocumento != TipologiaDocumento.PrelieviSottoScortaMpPf))
+            foreach (RigaFabbisognoAnalisiFabbisogni rigaFabbisogno in righeFabbisogni.Where(a => a.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && a.TipoDocumento != TipologiaDocumento.Nessuno && a.TipoDocumento != TipologiaDocumento.PrelieviSottoScortaMpPf))
             {
 
                 //leggo i dettagli del documento collegato che ha generato questa proposta
@@ -302,7 +302,7 @@ namespace Pellarex.ProduzioneAvanzata
             // The linked document type, id and line are taken from the first evasion row and
             // applied to all of them.
             if (evasioneDocumentoOutput != null && evasioneDocumentoOutput.Count() > 0
-                && evasioneDocumentoOutput.FirstOrDefault().TipoDocumentoCollegato != TipologiaDocumento.None)
+                && evasioneDocumentoOutput.FirstOrDefault().TipoDocumentoCollegato != TipologiaDocumento.Nessuno)
             {
                 bool usatoDoc = false;
 
@@ -426,7 +426,7 @@ namespace Pellarex.ProduzioneAvanzata
         {
             switch (tipoDocumento)
             {
-                case TipologiaDocumento.OrdineFornitore:
+                case TipologiaDocumento.OrdineAFornitore:
                     tabellaEvasione = "ATTDocDettaglioEvasione";
                     colonnaEvasione = "QtaProdotta";
                     break;

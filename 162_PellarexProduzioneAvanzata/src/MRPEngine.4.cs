@@ -125,10 +125,10 @@ namespace Pellarex.ProduzioneAvanzata
                             engineOrdineDiLavorazioneTerzista.ExecuteUpdate(dbP);
                             var righeDettagliMovimentazione = ordineProduzioneEntityTerzista.DettagliMovimentazione;
                             var righeDettagliEvasione = ordineProduzioneEntityTerzista.DettaglioEvasione;
-                            AggiornaDettagliDocumentoInputCollegato(dbP, righeFabbisogniCollegati, righeProposteDettagliNettificheCollegati, righeDettagliMovimentazione, righeDettagliEvasione, TipologiaDocumento.OrdineDiLavorazione);
+                            AggiornaDettagliDocumentoInputCollegato(dbP, righeFabbisogniCollegati, righeProposteDettagliNettificheCollegati, righeDettagliMovimentazione, righeDettagliEvasione, TipologiaDocumento.OrdineLavorazione);
                             // Must follow ExecuteUpdate so that IdDocumento holds the saved
                             // document's id when the proposals of this supplier are linked to it.
-                            AggiornaIdDocLinkProposte(dbP, TipologiaDocumento.OrdineDiLavorazione, 0, rigaProdottiFinitiRaggruppatePerFornitore.IdAnagraficaFornitore, ordineProduzioneEntityTerzista.IdDocumento);
+                            AggiornaIdDocLinkProposte(dbP, TipologiaDocumento.OrdineLavorazione, 0, rigaProdottiFinitiRaggruppatePerFornitore.IdAnagraficaFornitore, ordineProduzioneEntityTerzista.IdDocumento);
                             dbP.CommitTransaction();
                             // The outcome is recorded only after the commit. Index 0 always exists
                             // because the group's own representative row passes the filter above.
@@ -277,7 +277,7 @@ namespace Pellarex.ProduzioneAvanzata
 
                             var righeDettagliMovimentazione = ordineAFornitoreEntity.DettagliMovimentazione;
                             var righeDettagliEvasione = ordineAFornitoreEntity.DettaglioEvasione;
-                            AggiornaDettagliDocumentoInputCollegato(dbL, righeFabbisogniCollegati, righeProposteDettagliNettificheCollegati, righeDettagliMovimentazione, righeDettagliEvasione, TipologiaDocumento.OrdineDiLavorazione);
+                            AggiornaDettagliDocumentoInputCollegato(dbL, righeFabbisogniCollegati, righeProposteDettagliNettificheCollegati, righeDettagliMovimentazione, righeDettagliEvasione, TipologiaDocumento.OrdineLavorazione);
                             // Must follow ExecuteUpdate so the proposals get the saved order's id.
                             AggiornaIdDocLinkProposte(dbL, TipologiaDocumento.OrdineAFornitore, 0, rigaMaterialiRaggruppatePerFornitore.IdAnagraficaFornitore, ordineAFornitoreEntity.IdDocumento);
                             dbL.CommitTransaction();

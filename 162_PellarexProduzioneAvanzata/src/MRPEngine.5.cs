@@ -34,7 +34,7 @@ namespace Pellarex.ProduzioneAvanzata
             // written, not even a negative one.
             if (righeRda.Count > 0)
             {
-                DocumentoAcquistoEngine acquistoEngine = CreateEngine<DocumentoAcquistoEngine>(ItemName.GetItemName(TipologiaDocumento.RichiestaAcquisto));
+                DocumentoAcquistoEngine acquistoEngine = CreateEngine<DocumentoAcquistoEngine>(ItemName.GetItemName(TipologiaDocumento.RichiestaDiAcquisto));
                 var richiestaDiAcquistoEntity = acquistoEngine.ExecuteRead<RichiestaDiAcquistoEntity>();
                 // The planning date is formatted with the current user's date format, so the
                 // comment text depends on who runs the step.
@@ -130,7 +130,7 @@ namespace Pellarex.ProduzioneAvanzata
 
                             // For RichiestaAcquisto the UPDATE filters on TipoProvenienza only, so
                             // the proposal and supplier ids passed as 0 play no part.
-                            AggiornaIdDocLinkProposte(dataDB, TipologiaDocumento.RichiestaAcquisto, richiestaDiAcquistoEntity.IdDocumento);                            
+                            AggiornaIdDocLinkProposte(dataDB, TipologiaDocumento.RichiestaDiAcquisto, richiestaDiAcquistoEntity.IdDocumento);                            
        
                             dataDB.CommitTransaction();
 
@@ -224,7 +224,7 @@ namespace Pellarex.ProduzioneAvanzata
                     // rows for this supplier receive the document id.
                     queryString.Append("WHERE TipoProvenienza = 2 AND IdAnagraficaFornitore = @IdAnagraficaFornitore ");
                     break;
-                case TipologiaDocumento.RichiestaAcquisto:
+                case TipologiaDocumento.RichiestaDiAcquisto:
                     parameters.Add(new DataParameter("@TipoProvenienza", DataType.Int, TipoProvenienza.AnalisiFabbisogni));
                     queryString.Append("WHERE TipoProvenienza = @TipoProvenienza ");
                     break;

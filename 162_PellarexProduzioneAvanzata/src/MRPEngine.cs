@@ -342,11 +342,11 @@ namespace Pellarex.ProduzioneAvanzata
                     case TipoProvenienza.Testa_Proposta_TerzistaEsterno:
                         if (Entity.GeneraOrdiniFornitore)
                         {
-                            rigaOutputPianoProduzione.TipoDocumentoLink = TipologiaDocumento.OrdineFornitore;
+                            rigaOutputPianoProduzione.TipoDocumentoLink = TipologiaDocumento.OrdineAFornitore;
                         }
                         else
                         {
-                            rigaOutputPianoProduzione.TipoDocumentoLink = TipologiaDocumento.RichiestaAcquisto;
+                            rigaOutputPianoProduzione.TipoDocumentoLink = TipologiaDocumento.RichiestaDiAcquisto;
                         }
                         break;
                     case TipoProvenienza.Testa_Proposta_Terzista:
@@ -466,7 +466,7 @@ namespace Pellarex.ProduzioneAvanzata
         void AggiornaDataPresuntaConsegnaImpegniCliente(DataDB db, RigaPropostaAnalisiFabbisogniDettaglio rigaProdottiFinitiDettagli, string CodArt,
             DateTime DataPresuntaConsegna)
         {
-            if (rigaProdottiFinitiDettagli.TipoDocumentoCollegato == TipologiaDocumento.OrdineCliente)
+            if (rigaProdottiFinitiDettagli.TipoDocumentoCollegato == TipologiaDocumento.OrdineDaCliente)
             {
                 StringBuilder sql = new StringBuilder();
                 DataParameters parameters = new DataParameters();
@@ -543,7 +543,7 @@ namespace Pellarex.ProduzioneAvanzata
                 //da ordine di vendita o da programma di lavoro
                 IEnumerable<RigaFabbisognoAnalisiFabbisogni> righeFabbDocumentiOriginali = Entity.RigheFabbisogniList.Where(
                     a => a.IdFabbisogno != 0 &&
-                        (a.TipoDocumento == TipologiaDocumento.OrdineCliente ||
+                        (a.TipoDocumento == TipologiaDocumento.OrdineDaCliente ||
                         a.TipoDocumento == TipologiaDocumento.ProgrammaLavoro));
 
                 foreach (RigaFabbisognoAnalisiFabbisogni rigaFabbisogno in righeFabbDocumentiOriginali)

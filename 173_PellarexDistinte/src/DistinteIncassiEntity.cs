@@ -16,7 +16,7 @@ namespace Pellarex.Distinte
         {
             get
             {
-                return Enum.TipologiaDocumento.DistinteIncassi;
+                return Enum.TipologiaDocumento.DistintaIncassi;
             }
         }
 

@@ -284,7 +284,7 @@ namespace Pellarex.Distinte
             {
                 // Only DistinteIncassi uses the incassi flag; every other type, DistinteEffetti
                 // included, takes the pagamenti flag.
-                if (tipoDistinta == Enum.TipologiaDocumento.DistinteIncassi)
+                if (tipoDistinta == Enum.TipologiaDocumento.DistintaIncassi)
                     UsaContoCassaDefault = aziendaContabili.UsaContoCassaDefaultIncassi;
                 else
                     UsaContoCassaDefault = aziendaContabili.UsaContoCassaDefaultPagamenti;
@@ -298,7 +298,7 @@ namespace Pellarex.Distinte
                 // SezionaleDefault as they were: false and null on a new instance.
                 switch (tipoDistinta)
                 {
-                    case Enum.TipologiaDocumento.DistinteIncassi:
+                    case Enum.TipologiaDocumento.DistintaIncassi:
                         NumerazioneAutomatica = aziendaContabili.NumerazioneDistinteIncassiAutomatico;
                         SezionaleDefault = aziendaContabili.SezionaleDefaultDistinteIncassi;
                         break;

@@ -519,7 +519,7 @@ namespace Pellarex.Produzione
                 case "CMVisualizzaDocumentoSelezione":
                     switch (rigaSelezione.TipoDocumento)
                     {
-                        case TipologiaDocumento.OrdiniCliente:
+                        case TipologiaDocumento.OrdineDaCliente:
                             ClientCommand.ShowCard("OrdiniCliente", rigaSelezione.IdDocumento);
                             break;
                         case TipologiaDocumento.Mps:
@@ -535,7 +535,7 @@ namespace Pellarex.Produzione
                 case "CMVisualizzaDocumentoFabbisogno":
                     switch (rigaFabbisogno.TipoDocumento)
                     {
-                        case TipologiaDocumento.OrdiniCliente:
+                        case TipologiaDocumento.OrdineDaCliente:
                             ClientCommand.ShowCard("OrdiniCliente", rigaFabbisogno.IdDocumento);
                             break;
                         case TipologiaDocumento.Mps:

@@ -380,7 +380,7 @@ namespace Pellarex.Produzione
         {
             OperazioniDocumentiParamEntity operazioniDocumentoParam = new OperazioniDocumentiParamEntity()
             {
-                TipoDocumento = TipologiaDocumento.OrdineCliente,
+                TipoDocumento = TipologiaDocumento.OrdineDaCliente,
                 DocumentoEmesso = false,
                 DocumentoRegistrato = false,
                 DocumentoRegistratoMagazzino = false,

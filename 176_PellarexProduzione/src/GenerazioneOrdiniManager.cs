@@ -210,7 +210,7 @@ namespace Pellarex.Produzione
                     // Document types other than OrdineCliente and MPS do nothing.
                     switch (rigaCorrente.TipoDocumento)
                     {
-                        case TipologiaDocumento.OrdineCliente:
+                        case TipologiaDocumento.OrdineDaCliente:
                             ClientCommand.ShowCard ("OrdiniCliente", rigaCorrente.IdDocumento);
                             break;
 
