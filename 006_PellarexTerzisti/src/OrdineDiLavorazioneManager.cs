@@ -191,7 +191,7 @@ namespace Pellarex.Terzisti
                 //causale e deposito non editabili se: 
                 //riga scarico componenti evasa (DaFatturare=true)
                 //riga fase lavoro 
-                if (currenRow.TipoRiga == TipoRigaDocumento.Faselavoro ||
+                if (currenRow.TipoRiga == TipoRigaDocumento.Lavorazione ||
                     (currenRow.TipoRiga == TipoRigaDocumento.Materiale && currenRow.DaFatturare))
                 {
                     args.CancelMessage = new TextItem("Campo non editabile");
@@ -211,7 +211,7 @@ namespace Pellarex.Terzisti
 
             if (args.Property == "TipoValorizzazioneCosto")
             {
-                if (currenRow.TipoRiga == TipoRigaDocumento.Merce || currenRow.TipoRiga == TipoRigaDocumento.Faselavoro || currenRow.TipoRiga == TipoRigaDocumento.Commento)
+                if (currenRow.TipoRiga == TipoRigaDocumento.Merce || currenRow.TipoRiga == TipoRigaDocumento.Lavorazione || currenRow.TipoRiga == TipoRigaDocumento.Nota)
                 {
                     args.CancelMessage = new TextItem("Impossibile inserire un tipo di valorizzazione");
                 }
@@ -629,7 +629,7 @@ namespace Pellarex.Terzisti
                     RigheDocumento_Articolo.ViewName = "AnagraficaArticoli";
                     break;
 
-                case TipoRigaDocumento.Faselavoro:
+                case TipoRigaDocumento.Lavorazione:
                     RigheDocumento_Articolo.ViewName = "AnagraficaFasi";
                     break;
 
@@ -781,14 +781,14 @@ namespace Pellarex.Terzisti
             Protocollo.IsReadOnly = true;
 
             //nascondo elementi riga
-            RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Spesa);
+            RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.Costo);
             RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.UtilizzoCapacita);
             RigheDocumento_TipoRiga.HiddenValues.Add((int)TipoRigaDocumento.RegistrazioneTempi);
 
             // Finished-product and work-phase row types are made selectable even if the base class
             // hid them.
             RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.ProdottoFinito);
-            RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.Faselavoro);
+            RigheDocumento_TipoRiga.HiddenValues.Remove((int)TipoRigaDocumento.Lavorazione);
 
             // Both causals and the second depot are shown on rows, since the edit rules above
             // depend on them.

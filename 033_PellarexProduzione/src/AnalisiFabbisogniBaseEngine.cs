@@ -1323,7 +1323,7 @@ namespace Pellarex.Produzione
                 sql.Append("SELECT TipoFiglio, CodFiglio, Descrizione, IdRevisioneSL, ");
                 sql.Append("Deposito, TipoProvenienza, CodUnMis, SUM(QuantitaRichiesta), CodUnMisBase, SUM(QuantitaRichiestaBase), SUM(QuantitaFabbisogno), ");
                 sql.Append("QuantitaDisponibile = CASE WHEN TipoFiglio = 0 OR TipoFiglio = 1 THEN ");
-                if (Entity.TipoNettificaProdottiFiniti == TipoNettifica.Disponibile)
+                if (Entity.TipoNettificaProdottiFiniti == TipoNettifica.DisponibileReale)
                 {
                     sql.Append("D.QtaDisponibile ");
                 }
@@ -1338,13 +1338,13 @@ namespace Pellarex.Produzione
                     sql.Append("D.QtaVendibile ");
                 }
 
-                if (Entity.TipoNettificaProdottiFiniti == TipoNettifica.Nessuna)
+                if (Entity.TipoNettificaProdottiFiniti == TipoNettifica.NessunaNettifica)
                 {
                     sql.Append("CAST(0 AS DECIMAL(19,8)) ");
                 }
 
                 sql.Append("WHEN TipoFiglio = 2 THEN ");
-                if (Entity.TipoNettificaSemilavorati == TipoNettifica.Disponibile)
+                if (Entity.TipoNettificaSemilavorati == TipoNettifica.DisponibileReale)
                 {
                     sql.Append("D.QtaDisponibile ");
                 }
@@ -1359,13 +1359,13 @@ namespace Pellarex.Produzione
                     sql.Append("D.QtaVendibile ");
                 }
 
-                if (Entity.TipoNettificaSemilavorati == TipoNettifica.Nessuna)
+                if (Entity.TipoNettificaSemilavorati == TipoNettifica.NessunaNettifica)
                 {
                     sql.Append("CAST(0 AS DECIMAL(19,8)) ");
                 }
 
                 sql.Append("WHEN TipoFiglio = 3 THEN ");
-                if (Entity.TipoNettificaMateriePrime == TipoNettifica.Disponibile)
+                if (Entity.TipoNettificaMateriePrime == TipoNettifica.DisponibileReale)
                 {
                     sql.Append("D.QtaDisponibile ");
                 }
@@ -1380,7 +1380,7 @@ namespace Pellarex.Produzione
                     sql.Append("D.QtaVendibile ");
                 }
 
-                if (Entity.TipoNettificaMateriePrime == TipoNettifica.Nessuna)
+                if (Entity.TipoNettificaMateriePrime == TipoNettifica.NessunaNettifica)
                 {
                     sql.Append("CAST(0 AS DECIMAL(19,8)) ");
                 }
@@ -1834,7 +1834,7 @@ namespace Pellarex.Produzione
                         return (a) => a.Disponibile;
                     }
 
-                    if (TipoNettificaDisponibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Disponibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno))
+                    if (TipoNettificaDisponibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.DisponibileReale && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno))
                     {
                         return (a) => a.Disponibile;
                     }
@@ -1888,7 +1888,7 @@ namespace Pellarex.Produzione
                         fabbisognoNettoBase = NettificaNessuna(qtaDettaglioBase, rigaDisponbileDettagli, rigaDettagliDistintaBaseCorrente, rigaStruttureDistinteBaseCorrente);
                 }
 
-                if (TipoNettificaDisponibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Disponibile && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno))
+                if (TipoNettificaDisponibile(rigaStruttureDistinteBaseCorrente) || (Entity.ApprovvigionamentoScorte && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.DisponibileReale && rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno))
                 {
                     fabbisognoNettoBase = NettificaDisponibile(qtaDettaglioBase, rigaDisponbileDettagli, rigaDettagliDistintaBaseCorrente, rigaStruttureDistinteBaseCorrente);
                 }
@@ -1918,12 +1918,12 @@ namespace Pellarex.Produzione
 
         private bool TipoNettificaNessuna(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Nessuna) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.Nessuna)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.NessunaNettifica) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.NessunaNettifica) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.NessunaNettifica)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno);
         }
 
         private bool TipoNettificaDisponibile(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
         {
-            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.Disponibile) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.Disponibile)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno);
+            return (((rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.ProdottoFinito && Entity.TipoNettificaProdottiFiniti == TipoNettifica.DisponibileReale) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.Semilavorato && Entity.TipoNettificaSemilavorati == TipoNettifica.DisponibileReale) || (rigaStruttureDistinteBaseCorrente.TipoFiglio == TipoRigaLegameDistintaBase.MateriaPrima && Entity.TipoNettificaMateriePrime == TipoNettifica.DisponibileReale)) && rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno);
         }
 
         private bool TipoNettificaPresuntoDisponibile(RigaStruttureDistinteBaseAnalisiFabbisogni rigaStruttureDistinteBaseCorrente)
@@ -2491,7 +2491,7 @@ namespace Pellarex.Produzione
             // TipoNettificaApprovvigionamentoScorte. At most one branch matches; with no match or
             // no rows the result is 0.
             if ((rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno && TipoNettificaNessuna(rigaStruttureDistinteBaseCorrente)) ||
-               (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno && this.Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Nessuna))
+               (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno && this.Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.NessunaNettifica))
             {
                 // Here the deposit must be equal, and a blank DepositoProvenienza is not a
                 // wildcard as it is in Fabbisogno.
@@ -2499,7 +2499,7 @@ namespace Pellarex.Produzione
             }
 
             if ((rigaStruttureDistinteBaseCorrente.TipoImpegno != TipologiaDocumento.Nessuno && TipoNettificaDisponibile(rigaStruttureDistinteBaseCorrente)) ||
-                (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno && this.Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Disponibile))
+                (rigaStruttureDistinteBaseCorrente.TipoImpegno == TipologiaDocumento.Nessuno && this.Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.DisponibileReale))
             {
                 qta = righeDisponibileDettagliAnalisiFabbisogni.Where(a => a.Articolo == rigaStruttureDistinteBaseCorrente.CodiceFiglio && a.Deposito == (Entity.CalcolaDisponibilitaSuTuttiDepositi || Entity.CalcolaDisponibilitaSuDepositiSelezionati ? null : rigaStruttureDistinteBaseCorrente.DepositoProvenienza)).Sum(a => a.Disponibile);
             }

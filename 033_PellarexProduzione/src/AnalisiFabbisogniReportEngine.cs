@@ -83,7 +83,7 @@ namespace Pellarex.Produzione
             // the three netting types is Presunto.
             if (!DBHelper.IsNullDate(Entity.DataPresuntoDisponileAl)) 
             {
-                if (Entity.TipoNettificaProdottiFiniti == TipoNettifica.Presunto || Entity.TipoNettificaSemilavorati == TipoNettifica.Presunto || Entity.TipoNettificaMateriePrime == TipoNettifica.Presunto)
+                if (Entity.TipoNettificaProdottiFiniti == TipoNettifica.PresuntoDisponibile || Entity.TipoNettificaSemilavorati == TipoNettifica.PresuntoDisponibile || Entity.TipoNettificaMateriePrime == TipoNettifica.PresuntoDisponibile)
                     lst.Add(new TextItem("Data Pres. Disp.:{0}", -1, TypeExtensions.ToString(Entity.DataPresuntoDisponileAl, CurrentUserContext.Data(UserContext.Current))));
             }
             return lst;
@@ -101,7 +101,7 @@ namespace Pellarex.Produzione
                     return "Nessuna";
                 case TipoNettifica.DisponibileReale:
                     return "Disponibile Reale";
-                case TipoNettifica.Presunto:
+                case TipoNettifica.PresuntoDisponibile:
                     return "Presunto Disponibile";
             }
             return "Nessuna";

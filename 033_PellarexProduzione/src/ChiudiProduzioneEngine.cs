@@ -112,7 +112,7 @@ namespace Pellarex.Produzione
                                     AND R.IdRiga = @IdRiga
                                 GROUP  BY R.IdDoc, R.IdRiga, R.CodUnMis, AA.CodUnMisBase ");
 					break;
-				case TipoFamigliaDocumento.DocumentiDiProduzioneAOrdine:
+				case TipoFamigliaDocumento.Produzione:
 					// For the planning-list family, only this document type has a query.
 					if (Entity.TipoDocumento == TipologiaDocumento.ListaMPSModificaProgressivoDiPriorita)
 					{
@@ -228,7 +228,7 @@ namespace Pellarex.Produzione
                                 WHERE  DE.IdDoc = @IdDoc
                                     AND DE.IdRiga = @IdRiga");
 					break;
-				case TipoFamigliaDocumento.DocumentiDiProduzioneAOrdine:
+				case TipoFamigliaDocumento.Produzione:
 					// Planning-list fulfilment rows keep the produced quantity in Qta and QtaBase
 					// rather than QtaProdotta and QtaProdottaBase.
 					if (Entity.TipoDocumento == TipologiaDocumento.ListaMPSModificaProgressivoDiPriorita)
@@ -318,7 +318,7 @@ namespace Pellarex.Produzione
                                         ON CTE.IdMPS = MR.IdMPS AND CTE.IdRiga = MR.IdRiga ");
 					db.ExecuteCommand(strCMD.ToString(), parametri);
 					break;
-				case TipoFamigliaDocumento.DocumentiDiProduzioneAOrdine:
+				case TipoFamigliaDocumento.Produzione:
 					// A planning-list line locks only the production orders linked to it. No
 					// second statement is run for other planning lists.
 					if (Entity.TipoDocumento == TipologiaDocumento.ListaMPSModificaProgressivoDiPriorita)

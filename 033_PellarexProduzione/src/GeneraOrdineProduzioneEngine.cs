@@ -70,7 +70,7 @@ namespace Pellarex.Produzione
 
 			// Explosion options are always read for document type "ORDP" in the
 			// production-to-order family, whatever the source line's family.
-			ParametriEsplosioneDistintaBase parametriEsplosioneDistintaBase = AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(this.AlbeTor, "ORDP", TipoFamigliaDocumento.DocumentiDiProduzioneAOrdine);
+			ParametriEsplosioneDistintaBase parametriEsplosioneDistintaBase = AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(this.AlbeTor, "ORDP", TipoFamigliaDocumento.Produzione);
 			Entity.Semilavorati = parametriEsplosioneDistintaBase.Semilavorati;
 			Entity.MateriePrime = parametriEsplosioneDistintaBase.MateriePrime;
 			Entity.Costi = parametriEsplosioneDistintaBase.Costi;

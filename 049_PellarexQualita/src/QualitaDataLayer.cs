@@ -218,7 +218,7 @@ namespace Pellarex.Qualita
             // Quality reports are numbered as a sales document of type QLTRAPPORTOCOLLAUDO, with
             // the report class as numbering code and the report date choosing the fiscal year.
             StrutturaDocumento strutturaDocumento = new StrutturaDocumento();
-            strutturaDocumento.TipoFamiglia = Pellarex.Enum.TipoFamigliaDocumento.Vendite;
+            strutturaDocumento.TipoFamiglia = Pellarex.Enum.TipoFamigliaDocumento.CicloAttivo;
             strutturaDocumento.TipoDocumento = Pellarex.Enum.TipologiaDocumento.QLTRAPPORTOCOLLAUDO;
             strutturaDocumento.DataRegistrazione = rapportoCollaudoEntity.DataRapporto;
             strutturaDocumento.CodiceNumerazione = rapportoCollaudoEntity.CodClasse;

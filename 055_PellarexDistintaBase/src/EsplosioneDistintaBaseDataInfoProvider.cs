@@ -25,9 +25,9 @@ namespace Pellarex.DistintaBase
 
             switch (iEDIParam.TipoFamigliaDocumento)
             {
-                case TipoFamigliaDocumento.Vendita:
+                case TipoFamigliaDocumento.CicloAttivo:
                     return typeof(EsplosioneDistintaBaseEntityDataInfoVendita);
-                case TipoFamigliaDocumento.Acquisto:
+                case TipoFamigliaDocumento.CicloPassivo:
                     return typeof(EsplosioneDistintaBaseEntityDataInfoAcquisto);
                 case TipoFamigliaDocumento.Magazzino:
                     return typeof(EsplosioneDistintaBaseEntityDataInfoMagazzino);
@@ -107,10 +107,10 @@ namespace Pellarex.DistintaBase
 
             switch (iParamEntity.TipoFamigliaDocumento)
             {
-                case TipoFamigliaDocumento.Vendita:
+                case TipoFamigliaDocumento.CicloAttivo:
                     iEDIInstance = new EsplosioneDistintaBaseEntityDataInfoVendita();
                     break;
-                case TipoFamigliaDocumento.Acquisto:
+                case TipoFamigliaDocumento.CicloPassivo:
                     iEDIInstance = new EsplosioneDistintaBaseEntityDataInfoAcquisto();
                     break;
                 case TipoFamigliaDocumento.Magazzino:

@@ -770,7 +770,7 @@ namespace Pellarex.ProduzioneAvanzata
 			switch (rigaProposta.TipoProvenienza)
 			{
 				case TipoProvenienza.OrdiniFornitoreDaFabbisogni:
-					tipoFamiglia = TipoFamigliaDocumento.DocumentiDiAcquisto;
+					tipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
 					if (Entity.GeneraOrdiniFornitore)
 					{
 						codiceProprieta = Entity.CodiceProprieta_OF;
@@ -781,7 +781,7 @@ namespace Pellarex.ProduzioneAvanzata
 					}
 					break;
 				case TipoProvenienza.OrdiniLavorazioneDaFabbisogni:
-					tipoFamiglia = TipoFamigliaDocumento.DocumentiDiAcquisto;
+					tipoFamiglia = TipoFamigliaDocumento.CicloPassivo;
 					codiceProprieta = Entity.CodiceProprieta_OLT;
 					break;
 			}

@@ -421,7 +421,7 @@ namespace Pellarex.Distinte
 
             switch (tipoOperazione)
             {
-                case TipoOperazione.RichiamoEffetto:
+                case TipoOperazione.Richiamo:
                     rigaContabile.Commento = new TextItem("Richiamo effetto distinta {0}", -1, new string[] { numeroDistinta }).ToString();
                     break;
                 case TipoOperazione.Insoluto:
@@ -662,7 +662,7 @@ namespace Pellarex.Distinte
         {
             switch (tipoOperazione)
             {
-                case TipoOperazione.RichiamoEffetto:
+                case TipoOperazione.Richiamo:
                     if (tipoPresentazione == TipoAccreditoEffetti.PagamentoSolventi && VerificaDocumentoInSospensione(idScadenzaoriginale, rataOriginale) && VerificaInsolutiIvaChiusa(dataScadenza.AddDays(1)))
                         return true;
                     break;
@@ -965,7 +965,7 @@ namespace Pellarex.Distinte
                             rowCppRiferimenti["DataIva"] = Iconta.GetField<DateTime>("DataRegistrazione");
                         }
                         break;
-                    case TipoOperazione.RichiamoEffetto:
+                    case TipoOperazione.Richiamo:
                     case TipoOperazione.Insoluto:
                         if (tipoOperazione == TipoOperazione.Insoluto)
                         {

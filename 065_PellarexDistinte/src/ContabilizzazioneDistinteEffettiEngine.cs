@@ -128,7 +128,7 @@ namespace Pellarex.Distinte
 				{
 					switch (this.Entity.TipoOperazione)
 					{
-						case TipoOperazione.PresentazioneEffetti:
+						case TipoOperazione.Presentazione:
 						{
 							if (this.mConsentiSpese)
 							{
@@ -168,7 +168,7 @@ namespace Pellarex.Distinte
 
 							break;
 						}
-						case TipoOperazione.AccettazioneEffetti:
+						case TipoOperazione.Accettazione:
 						{
 							if (distinta2.TipoPresentazione == TipoAccreditoEffetti.Sbf)
 							{
@@ -223,7 +223,7 @@ namespace Pellarex.Distinte
 
 								this.AddFeedback("Aggiornamento stato effetto su scadenze");
 
-								if (this.Entity.TipoOperazione == TipoOperazione.PresentazioneEffetti)
+								if (this.Entity.TipoOperazione == TipoOperazione.Presentazione)
 								{
 									this.AggiornaStatoEffettoPresentazione(distinta2.TipoPresentazione, distinta2.IdDistinta, distinta2.BancaDitta, db);
 								}
@@ -277,7 +277,7 @@ namespace Pellarex.Distinte
 		private void CheckProvenienzaContabilizzazione(DistinteEffettiEntity distinta)
 		{
 			distinta.IsFromContabilizzazione = true;
-			distinta.IsIncassoRichiamoInsoluto = this.Entity.TipoOperazione == TipoOperazione.IncassoEffetti || this.Entity.TipoOperazione == TipoOperazione.RichiamoEffetti || this.Entity.TipoOperazione == TipoOperazione.Insoluti;
+			distinta.IsIncassoRichiamoInsoluto = this.Entity.TipoOperazione == TipoOperazione.Incasso || this.Entity.TipoOperazione == TipoOperazione.Richiamo || this.Entity.TipoOperazione == TipoOperazione.Insoluto;
 		}
 
 		private void EseguiContabilizzazioneRichiamoEsitazione(TempTable tblContabilizzate, TempTable1N tblEsitoNegativo, bool listaControllo)
@@ -305,7 +305,7 @@ namespace Pellarex.Distinte
 				parameters.Add("@TipoSelezione", DataType.Int, TempTableColumnIsSelected.Unselected);
 				parameters.Add("@idDistinta", DataType.Int, riga.GetField<int>("IdDistinta"));
 
-				if (this.Entity.TipoOperazione == TipoOperazione.Insoluti)
+				if (this.Entity.TipoOperazione == TipoOperazione.Insoluto)
 				{
 					parameters.Add("@statoEffetto", DataType.Int, riga.GetField<short>("StatoEffetto"));
 				}
@@ -332,7 +332,7 @@ namespace Pellarex.Distinte
 
 				MessageList messages = new MessageList();
 
-				if (distinta.DaDocFinance && this.Entity.TipoOperazione == TipoOperazione.IncassoEffetti)
+				if (distinta.DaDocFinance && this.Entity.TipoOperazione == TipoOperazione.Incasso)
 				{
 					this.AddFeedback("Valorizzazione dati effetti da DocFinance");
 
@@ -351,25 +351,25 @@ namespace Pellarex.Distinte
 				// bills.
 				if (this.Entity.WarningBloccanti)
 				{
-					if (this.Entity.TipoOperazione == TipoOperazione.Insoluti || this.Entity.TipoOperazione == TipoOperazione.IncassoEffetti)
+					if (this.Entity.TipoOperazione == TipoOperazione.Insoluto || this.Entity.TipoOperazione == TipoOperazione.Incasso)
 					{
 						this.VerificaScadenzeIvaChiusa(table2.TableName, messages);
 					}
 				}
-				if (this.Entity.TipoOperazione == TipoOperazione.Insoluti)
+				if (this.Entity.TipoOperazione == TipoOperazione.Insoluto)
 				{
 					this.VerificaScadenzeInsoluti(table2.TableName, messages);
 				}
 
 				// A DocFinance collection builds no journal entry and runs no entry check.
 				// messages stays empty, so this path goes on whatever primaNota.IsValidated holds.
-				if ((distinta.DaDocFinance && this.Entity.TipoOperazione == TipoOperazione.IncassoEffetti) || primaNota.IsValidated)
+				if ((distinta.DaDocFinance && this.Entity.TipoOperazione == TipoOperazione.Incasso) || primaNota.IsValidated)
 				{
 					if (!messages.HasErrors)
 					{
 						switch (this.Entity.TipoOperazione)
 						{
-							case TipoOperazione.RichiamoEffetti:
+							case TipoOperazione.Richiamo:
 								// These deltas were filled by CreaPrimaNotaContabile or
 								// ValorizzaDatiEffetti for this batch, so the build step must run
 								// first. Recall and unpaid bills move amounts out of
@@ -381,7 +381,7 @@ namespace Pellarex.Distinte
 								distinta.ImportoEffettiPagatiVB = distinta.ImportoEffettiPagatiVB - this.mImportoEffettiIncassatiDaStornareVB;
 								distinta.NrEffettiPagati = distinta.NrEffettiPagati - this.mNrEffettiIncassatiDaStornare;
 								break;
-							case TipoOperazione.IncassoEffetti:
+							case TipoOperazione.Incasso:
 								// Example: 1000 awaiting outcome and 400 collected over 2 bills
 								// gives paid +400, awaiting 600, paid count +2 and awaiting count
 								// -2.
@@ -390,7 +390,7 @@ namespace Pellarex.Distinte
 								distinta.NrEffettiPagati = distinta.NrEffettiPagati + this.mNrEffettiRichiamatiEsitati;
 								distinta.NrEffettiAttesaEsito = distinta.NrEffettiAttesaEsito - this.mNrEffettiRichiamatiEsitati;
 								break;
-							case TipoOperazione.Insoluti:
+							case TipoOperazione.Insoluto:
 								distinta.ImportoEffettiInsolutiVB = distinta.ImportoEffettiInsolutiVB + this.mImportoEffettiInsolutiVB;
 								distinta.NrEffettiInsoluti = distinta.NrEffettiInsoluti + this.mNrEffettiRichiamatiEsitati;
 								distinta.ImportoEffettiAttesaEsitoVB = distinta.ImportoEffettiAttesaEsitoVB - this.mImportoEffettiAttesaEsitoDaStornareVB;
@@ -435,7 +435,7 @@ namespace Pellarex.Distinte
 									// This equals "not a DocFinance collection". Those batches
 									// record their outcome through the overload taking batch
 									// number and presentation date, with no journal entry saved.
-									if ((!distinta.DaDocFinance) || (distinta.DaDocFinance && this.Entity.TipoOperazione != TipoOperazione.IncassoEffetti))
+									if ((!distinta.DaDocFinance) || (distinta.DaDocFinance && this.Entity.TipoOperazione != TipoOperazione.Incasso))
 									{
 										// Saves the journal entry only when its id differs from
 										// the one saved on the previous pass. Consecutive grouped
@@ -461,7 +461,7 @@ namespace Pellarex.Distinte
 										this.AggiornaEsito(tblContabilizzate, primaNota, distinta.IdDistinta, distinta.NumeroDistinta, distinta.DataPresentazione, db);
 									}
 
-									if (this.Entity.TipoOperazione == TipoOperazione.IncassoEffetti || this.Entity.TipoOperazione == TipoOperazione.Insoluti || this.Entity.TipoOperazione == TipoOperazione.RichiamoEffetti)
+									if (this.Entity.TipoOperazione == TipoOperazione.Incasso || this.Entity.TipoOperazione == TipoOperazione.Insoluto || this.Entity.TipoOperazione == TipoOperazione.Richiamo)
 									{
 										this.GeneraIncassoInSospensione(table2.TableName, this.Entity.TipoOperazione, db);
 									}
@@ -552,10 +552,10 @@ namespace Pellarex.Distinte
 
 				switch (this.Entity.TipoOperazione)
 				{
-					case TipoOperazione.RichiamoEffetti:
-					case TipoOperazione.Insoluti:
+					case TipoOperazione.Richiamo:
+					case TipoOperazione.Insoluto:
 					{
-						if (this.Entity.TipoOperazione == TipoOperazione.Insoluti)
+						if (this.Entity.TipoOperazione == TipoOperazione.Insoluto)
 						{
 							this.mImportoEffettiInsolutiVB = this.mImportoEffettiInsolutiVB + rowScadenza.GetField<decimal>("ImportoVB");
 						}
@@ -596,7 +596,7 @@ namespace Pellarex.Distinte
 						}
 						break;
 					}
-					case TipoOperazione.IncassoEffetti:
+					case TipoOperazione.Incasso:
 					{
 						this.mImportoEffettiPagatiVB = this.mImportoEffettiPagatiVB + rowScadenza.GetField<decimal>("ImportoVB");
 
@@ -747,18 +747,18 @@ namespace Pellarex.Distinte
 
 			switch (this.Entity.TipoOperazione)
 			{
-				case TipoOperazione.RichiamoEffetti:
+				case TipoOperazione.Richiamo:
 					{
 						parameters.Add("@StatoEffetto", DataType.Int, StatoEffetto.Richiamato);
 						break;
 					}
 
-				case TipoOperazione.IncassoEffetti:
+				case TipoOperazione.Incasso:
 					{
 						parameters.Add("@StatoEffetto", DataType.Int, StatoEffetto.Incassato);
 						break;
 					}
-				case TipoOperazione.Insoluti:
+				case TipoOperazione.Insoluto:
 					{
 						parameters.Add("@StatoEffetto", DataType.Int, StatoEffetto.Insoluto);
 						break;
@@ -827,7 +827,7 @@ namespace Pellarex.Distinte
 
 			switch (this.Entity.TipoOperazione)
 			{
-				case TipoOperazione.PresentazioneEffetti:
+				case TipoOperazione.Presentazione:
 				{
 					// When the portfolio account is kept by due date, each instalment opens its
 					// own portfolio record. Otherwise one row carries the whole total.
@@ -860,7 +860,7 @@ namespace Pellarex.Distinte
 
 					break;
 				}
-				case TipoOperazione.AccettazioneEffetti:
+				case TipoOperazione.Accettazione:
 				{
 					if (contoPortafoglioGeneraScadenze)
 					{
@@ -969,7 +969,7 @@ namespace Pellarex.Distinte
 					{
 						this.mImportoEffettiAttesaEsitoDaStornareVB = 0;
 					}
-					else if (this.Entity.TipoOperazione != TipoOperazione.Insoluti)
+					else if (this.Entity.TipoOperazione != TipoOperazione.Insoluto)
 					{
 						this.mImportoEffettiAttesaEsitoDaStornareVB = 0;
 					}
@@ -977,7 +977,7 @@ namespace Pellarex.Distinte
 					idBancaDitta = distinta.BancaDitta;
 					numeroDistinta = distinta.NumeroDistinta;
 
-					if (distinta.DaDocFinance && (TipoOperazione.Insoluti == this.Entity.TipoOperazione))
+					if (distinta.DaDocFinance && (TipoOperazione.Insoluto == this.Entity.TipoOperazione))
 					{
 						this.GetDatiContoTransitorio(out contoPortafoglio, out contoPortafoglioGeneraScadenze, out contoPortafoglioGeneraCdc,
 							out contoPortafoglioGeneraCom, out contoPortafoglioSezioneBilancio, out contoPortafoglioModelloRiparto);
@@ -999,7 +999,7 @@ namespace Pellarex.Distinte
 
 					switch (this.Entity.TipoOperazione)
 					{
-						case TipoOperazione.RichiamoEffetti:
+						case TipoOperazione.Richiamo:
 						{
 							if (!contoPortafoglioGeneraScadenze)
 							{
@@ -1011,7 +1011,7 @@ namespace Pellarex.Distinte
 						}
 
 
-						case TipoOperazione.IncassoEffetti:
+						case TipoOperazione.Incasso:
 						{
 							// Collection posts the whole amount to the bank account on the side
 							// opposite the portfolio release. The portfolio release below is also
@@ -1026,7 +1026,7 @@ namespace Pellarex.Distinte
 							}
 							break;
 						}
-						case TipoOperazione.Insoluti:
+						case TipoOperazione.Insoluto:
 
 							if (!contoPortafoglioGeneraScadenze)
 							{
@@ -1056,7 +1056,7 @@ namespace Pellarex.Distinte
 					{
 						isFirstRow = false;
 					}
-					else if (this.Entity.TipoOperazione != TipoOperazione.Insoluti)
+					else if (this.Entity.TipoOperazione != TipoOperazione.Insoluto)
 					{
 						isFirstRow = false;
 					}
@@ -1064,10 +1064,10 @@ namespace Pellarex.Distinte
 
 				switch (this.Entity.TipoOperazione)
 				{
-					case TipoOperazione.RichiamoEffetti:
-					case TipoOperazione.Insoluti:
+					case TipoOperazione.Richiamo:
+					case TipoOperazione.Insoluto:
 					{
-						if (this.Entity.TipoOperazione == TipoOperazione.Insoluti)
+						if (this.Entity.TipoOperazione == TipoOperazione.Insoluto)
 						{
 							// Unpaid bills pass true for the withholding rows, while collection
 							// and presentation pass false.
@@ -1127,7 +1127,7 @@ namespace Pellarex.Distinte
 													 this.Entity.TipoPresentazione);
 						break;
 					}
-					case TipoOperazione.IncassoEffetti:
+					case TipoOperazione.Incasso:
 					{
 						if (contoPortafoglioGeneraScadenze)
 						{
@@ -1507,7 +1507,7 @@ namespace Pellarex.Distinte
 
 				switch (this.Entity.TipoOperazione)
 				{
-					case TipoOperazione.PresentazioneEffetti:
+					case TipoOperazione.Presentazione:
 					{
 						if (banca.GestisceAccettazione)
 						{
@@ -1561,7 +1561,7 @@ namespace Pellarex.Distinte
 
 						break;
 					}
-					case TipoOperazione.AccettazioneEffetti:
+					case TipoOperazione.Accettazione:
 					{
 						if (tipoAccreditoDistinta == Enum.TipoAccreditoEffetti.Sbf)
 						{
@@ -1605,7 +1605,7 @@ namespace Pellarex.Distinte
 					}
 
 
-					case TipoOperazione.RichiamoEffetti:
+					case TipoOperazione.Richiamo:
 					{
 						// In recall, an acceptance bank uses the accepted-bills account when the
 						// batch is in the SBF-presentation-posted state. Otherwise SBF uses the
@@ -1701,7 +1701,7 @@ namespace Pellarex.Distinte
 
 						break;
 					}
-					case TipoOperazione.IncassoEffetti:
+					case TipoOperazione.Incasso:
 					{
 						contoIncasso = banca.CodiceContoContabile;
 						contoIncassoGeneraCdc = banca.ContoContabileGeneraCdc;
@@ -1727,7 +1727,7 @@ namespace Pellarex.Distinte
 
 						break;
 					}
-					case TipoOperazione.Insoluti:
+					case TipoOperazione.Insoluto:
 					{
 						// Unpaid bills still issued close the portfolio. Any other state reverses
 						// the bank account.
@@ -1916,7 +1916,7 @@ namespace Pellarex.Distinte
 
 			// Presentation and acceptance post one entry per batch. The other operations post from
 			// the selected instalments.
-			if (this.Entity.TipoOperazione == TipoOperazione.PresentazioneEffetti || this.Entity.TipoOperazione == TipoOperazione.AccettazioneEffetti)
+			if (this.Entity.TipoOperazione == TipoOperazione.Presentazione || this.Entity.TipoOperazione == TipoOperazione.Accettazione)
 			{
 				EseguiContabilizzazionePresentazioneAccettazione(tbl, tblEsitoNegativo, listaControllo);
 			}
@@ -1961,12 +1961,12 @@ namespace Pellarex.Distinte
 						// Acceptance banks are checked for the accepted-bills account only at
 						// presentation and acceptance. The portfolio check below applies to SBF
 						// batches outside unpaid bills and to instalments not already paid.
-						if (banca.GestisceAccettazione && (this.Entity.TipoOperazione == TipoOperazione.PresentazioneEffetti || this.Entity.TipoOperazione == TipoOperazione.AccettazioneEffetti))
+						if (banca.GestisceAccettazione && (this.Entity.TipoOperazione == TipoOperazione.Presentazione || this.Entity.TipoOperazione == TipoOperazione.Accettazione))
 						{
 							this.CheckAccettazione(message, riga, banca);
 						}
 						else if (riga.TipoPresentazione == TipoAccreditoEffetti.Sbf
-							&& this.Entity.TipoOperazione != TipoOperazione.Insoluti
+							&& this.Entity.TipoOperazione != TipoOperazione.Insoluto
 							&& riga.StatoEffetto != StatoEffetto.Incassato)
 						{
 							this.CheckContoPortafoglio(message, riga.Banca, banca);
@@ -2041,7 +2041,7 @@ namespace Pellarex.Distinte
 				message.Add(new MessageItem("La banca " + row.Banca + " non ha il codice conto effetti attivi", -1, MessageType.Error));
 			}
 
-			if (this.Entity.TipoOperazione == TipoOperazione.PresentazioneEffetti && row.Spese != 0)
+			if (this.Entity.TipoOperazione == TipoOperazione.Presentazione && row.Spese != 0)
 			{
 
 				message.Add(new MessageItem("La banca " + row.Banca + " gestisce l'accettazione. Non è possibile inserire delle spese", -1, MessageType.Error));
@@ -2052,9 +2052,9 @@ namespace Pellarex.Distinte
 		{
 			// Only operations that can carry fees need the fee account. Recall and collection
 			// prepare zero fees.
-			if (Entity.TipoOperazione == TipoOperazione.PresentazioneEffetti ||
-					Entity.TipoOperazione == TipoOperazione.AccettazioneEffetti ||
-						Entity.TipoOperazione == TipoOperazione.Insoluti)
+			if (Entity.TipoOperazione == TipoOperazione.Presentazione ||
+					Entity.TipoOperazione == TipoOperazione.Accettazione ||
+						Entity.TipoOperazione == TipoOperazione.Insoluto)
 			{
 				if (row.Spese != 0 && string.IsNullOrWhiteSpace(row.CodContoSpese))
 				{
@@ -2074,7 +2074,7 @@ namespace Pellarex.Distinte
 
 			switch (Entity.TipoOperazione)
 			{
-				case TipoOperazione.PresentazioneEffetti:
+				case TipoOperazione.Presentazione:
 				{
 					// The comment column is 50 characters. When batch number and date (style 105)
 					// would not fit, a shorter fixed text is used.
@@ -2100,7 +2100,7 @@ namespace Pellarex.Distinte
 
 					break;
 				}
-				case TipoOperazione.AccettazioneEffetti:
+				case TipoOperazione.Accettazione:
 				{
 					sb.Append("CASE WHEN LEN(@Commento + 'Distinta ' + NumeroDistinta + ' del ' + Convert(varchar, DataDistinta, 105)) > 50 ");
 					sb.Append("THEN Cast('Accettazione Effetti ' as varchar(50))");
@@ -2122,7 +2122,7 @@ namespace Pellarex.Distinte
 					sb.AppendFormat("CodContoSpese, Cast(@commentoSpese as varchar(50)) as CommentoSpese, NumeroDistinta, ImportoVB = (SELECT SUM(SaldoVB) From COGDistinteEffettiRaggruppate Where IdDistinta = {0}.iddistinta AND StatoEffetto <> @StatoEffetto), {0}.TipoPresentazione, Cast (0 as int) as StatoEffetto, {0}.StatoDistinta, ", Entity.DocumentiDaContabilizzare.TableName);
 					break;
 				}
-				case TipoOperazione.RichiamoEffetti:
+				case TipoOperazione.Richiamo:
 				{
 					sb.Append("CASE WHEN LEN(@Commento + 'Distinta ' + NumeroDistinta + ' del ' + Convert(varchar, DataDistinta, 105)) > 50 ");
 					sb.Append("THEN Cast(@Commento as varchar(50))  ");
@@ -2132,7 +2132,7 @@ namespace Pellarex.Distinte
 					sb.AppendFormat("Cast('' as varchar(15)) as NumeroDistinta, Sum({0}.ImportoVB) as ImportoVB,  {0}.TipoPresentazione, {0}.StatoEffetto, {0}.StatoDistinta, {0}.Infragruppo, ", Entity.DocumentiDaContabilizzare.TableName);
 					break;
 				}
-				case TipoOperazione.IncassoEffetti:
+				case TipoOperazione.Incasso:
 				{
 					sb.Append("CASE WHEN LEN(@Commento + 'Distinta ' + NumeroDistinta + ' del ' + Convert(varchar, DataDistinta, 105)) > 50 ");
 					sb.Append("THEN Cast(@Commento as varchar(50))  ");
@@ -2142,7 +2142,7 @@ namespace Pellarex.Distinte
 					sb.AppendFormat("Cast('' as varchar(15)) as NumeroDistinta, Sum({0}.ImportoVB) as ImportoVB,  {0}.TipoPresentazione, {0}.StatoEffetto, {0}.StatoDistinta, {0}.Infragruppo, ", Entity.DocumentiDaContabilizzare.TableName);
 					break;
 				}
-				case TipoOperazione.Insoluti:
+				case TipoOperazione.Insoluto:
 				{
 
 					sb.Append("CASE WHEN LEN(@Commento + 'Distinta ' + NumeroDistinta + ' del ' + Convert(varchar, DataDistinta, 105)) > 50 ");
@@ -2165,7 +2165,7 @@ namespace Pellarex.Distinte
 			sb.AppendFormat("WHERE IsSelected <> {0} ", (short)TempTableColumnIsSelected.Unselected);
 			// These operations sum the instalments into one head per batch, state and presentation
 			// type. A batch can yield several heads, one per instalment state.
-			if (Entity.TipoOperazione == TipoOperazione.RichiamoEffetti || Entity.TipoOperazione == TipoOperazione.IncassoEffetti || Entity.TipoOperazione == TipoOperazione.Insoluti)
+			if (Entity.TipoOperazione == TipoOperazione.Richiamo || Entity.TipoOperazione == TipoOperazione.Incasso || Entity.TipoOperazione == TipoOperazione.Insoluto)
 			{
 				sb.Append("GROUP BY STDBancheDitta.IdBanca, Banca, STDBancheDitta.Accettazione, STDBancheDitta.SpeseInsoluto, STDBancheDitta.CodContoSpese, ");
 				sb.Append("STDPianoDeiConti.GeneraMovCdc, STDPianoDeiConti.GeneraMovCom, STDPianoDeiConti.SezioneBilancio, STDPianoDeiConti.CodRipartoAna, STDPianoDeiConti.DataBlocco, ");
@@ -2196,32 +2196,32 @@ namespace Pellarex.Distinte
 
 			switch (Entity.TipoOperazione)
 			{
-				case TipoOperazione.PresentazioneEffetti:
+				case TipoOperazione.Presentazione:
 				{
 					pars.Add("@Commento", DataType.String, new TextItem("Presentazione ", -1).ToString());
 					pars.Add("@CommentoSpese", DataType.String, new TextItem("Addebito spese presentazione effetti ", -1).ToString());
 					break;
 				}
-				case TipoOperazione.AccettazioneEffetti:
+				case TipoOperazione.Accettazione:
 				{
 					pars.Add("@Commento", DataType.String, new TextItem("Accettazione ", -1).ToString());
 					pars.Add("@CommentoSpese", DataType.String, new TextItem("Addebito spese presentazione effetti ", -1).ToString());
 					pars.Add("StatoEffetto", DataType.Int, StatoEffetto.Richiamato);
 					break;
 				}
-				case TipoOperazione.RichiamoEffetti:
+				case TipoOperazione.Richiamo:
 				{
 					pars.Add("@Commento", DataType.String, new TextItem("Richiamo effetti ", -1).ToString());
 					pars.Add("@CommentoSpese", DataType.String, new TextItem(" ", -1).ToString());
 					break;
 				}
-				case TipoOperazione.IncassoEffetti:
+				case TipoOperazione.Incasso:
 				{
 					pars.Add("@Commento", DataType.String, new TextItem("Incasso effetti ", -1).ToString());
 					pars.Add("@CommentoSpese", DataType.String, new TextItem(" ", -1).ToString());
 					break;
 				}
-				case TipoOperazione.Insoluti:
+				case TipoOperazione.Insoluto:
 				{
 					pars.Add("@Commento", DataType.String, new TextItem("Insoluto effetti ", -1).ToString());
 					pars.Add("@CommentoSpese", DataType.String, new TextItem("Addebito spese insoluto effetti ", -1).ToString());
@@ -2261,14 +2261,14 @@ namespace Pellarex.Distinte
 
 			switch (this.Entity.TipoOperazione)
 			{
-				case TipoOperazione.PresentazioneEffetti:
+				case TipoOperazione.Presentazione:
 				{
 					this.CheckPresenzaRighe(messageList);
 					break;
 				}
-				case TipoOperazione.IncassoEffetti:
-				case TipoOperazione.Insoluti:
-				case TipoOperazione.RichiamoEffetti:
+				case TipoOperazione.Incasso:
+				case TipoOperazione.Insoluto:
+				case TipoOperazione.Richiamo:
 				{
 					this.CheckRateSelezionate(messageList, db);
 					break;
@@ -2334,7 +2334,7 @@ namespace Pellarex.Distinte
 
 		private string GetSqlDocumentiDaContabilizzare()
 		{
-			if (this.Entity.TipoOperazione == TipoOperazione.PresentazioneEffetti || Entity.TipoOperazione == TipoOperazione.AccettazioneEffetti)
+			if (this.Entity.TipoOperazione == TipoOperazione.Presentazione || Entity.TipoOperazione == TipoOperazione.Accettazione)
 			{
 				return this.GetSqlDistinteDaContabilizzare();
 			}
@@ -2394,12 +2394,12 @@ namespace Pellarex.Distinte
 
 			switch (Entity.TipoOperazione)
 			{
-				case TipoOperazione.PresentazioneEffetti:
+				case TipoOperazione.Presentazione:
 				{
 					strSql.Append("AND COGDistinte.StatoDistinta = 1 ");
 					break;
 				}
-				case TipoOperazione.AccettazioneEffetti:
+				case TipoOperazione.Accettazione:
 				{
 					strSql.Append("AND COGDistinte.StatoDistinta = 3 ");
 					break;
@@ -2407,7 +2407,7 @@ namespace Pellarex.Distinte
 			}
 
 			// Acceptance lists only batches of banks that handle acceptance.
-			if(Entity.TipoOperazione == TipoOperazione.AccettazioneEffetti)
+			if(Entity.TipoOperazione == TipoOperazione.Accettazione)
 			{
 				strSql.Append("AND Accettazione <> 0 ");
 			}
@@ -2419,7 +2419,7 @@ namespace Pellarex.Distinte
 
 		private string GetSqlScadenzeDaContabilizzare()
 		{
-			if (this.Entity.TipoOperazione == TipoOperazione.RichiamoEffetti)
+			if (this.Entity.TipoOperazione == TipoOperazione.Richiamo)
 			{
 				return this.GetSqlScadenzeDaContabilizzareRichiamo();
 			}

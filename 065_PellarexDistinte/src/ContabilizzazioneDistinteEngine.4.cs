@@ -77,7 +77,7 @@ namespace Pellarex.Distinte
                 if (primaNota.Impostazioni.DivisaSuRighe)
                 {
                     Cambio cambioRiga = AlbeTorCommon.GetCambio(AlbeTor, scadenza.GetField<string>("CodDivisa"), dataFixing);
-                    if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Attivi)
+                    if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
                     {
                         // The difference is the opening value in base currency minus today's base
                         // value of what is being closed. Example: opened at 1000.00, closing now
@@ -95,7 +95,7 @@ namespace Pellarex.Distinte
                 }
                 else
                 {
-                    if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Attivi)
+                    if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
                     {
                         importoDiffCambio = (scadenza.GetField<decimal>("ApertureDareVB") - cambio.ControvaloreVB(scadenza.GetField<decimal>("ChiusureAvere")));
                     }
@@ -129,7 +129,7 @@ namespace Pellarex.Distinte
             newRiga.CodiceDivisa = primaNota.Divisa;
             newRiga.Fixing = primaNota.CambioEDI.Fixing;
             var parContabilta = AlbeTorCommon.GetParametriAziendaConti(AlbeTor);
-            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Attivi)
+            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
             {
                 if (mDifferenzaCambi > 0)
                 {
@@ -224,7 +224,7 @@ namespace Pellarex.Distinte
             // difference smaller than half the last decimal becomes 0 and takes the else branch
             // with a zero amount.
             importoDiffCambio = Math.Round(importoDiffCambio, cambio.ValutaBase.FormatInfoValuta.DecimalNumber);
-            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Attivi)
+            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
             {
                 // On a receivables list a negative difference is a gain: the customer account is
                 // debited. On a payables list the sides are reversed. Either way mDifferenzaCambi
@@ -266,7 +266,7 @@ namespace Pellarex.Distinte
             var dtbScadChiusure = new DataTable();
             // Closing instalments are searched only among documents of the closing type matching
             // the list direction.
-            var docTypeChiusura = Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Attivi ? TipologiaDocumento.DistintaRiBAttiveChiusura : TipologiaDocumento.DistintaRiBPassiveChiusura;
+            var docTypeChiusura = Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi ? TipologiaDocumento.DistintaRiBAttiveChiusura : TipologiaDocumento.DistintaRiBPassiveChiusura;
             // The grouping rule decides which open instalments this line closes: all of the
             // customer/supplier, one instalment number, or one invoice. Any other value leaves the
             // table empty, and no closings are attached.
@@ -318,7 +318,7 @@ namespace Pellarex.Distinte
                 }
                 if (dtbScadChiusure.Rows.Count >= 1)
                 {
-                    if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Attivi)
+                    if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
                     {
                         // Each closing carries the difference of its own instalment, recomputed
                         // from its row with the line's rate. It does not carry the total passed
@@ -333,7 +333,7 @@ namespace Pellarex.Distinte
                 }
                 // The closing takes the same side as the line it belongs to: a gain on receivables
                 // closes in debit, a loss in credit.
-                if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Attivi)
+                if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
                 {
                     if (importoDiffCambio < 0)
                     {

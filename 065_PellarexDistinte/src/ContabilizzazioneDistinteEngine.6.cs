@@ -109,7 +109,7 @@ namespace Pellarex.Distinte
 			Scadenze scadenze = new Scadenze();
 			// Closures are read by batch type (collection or payment). The tipoDocumento parameter
 			// is only stamped on each closure.
-			TipologiaDocumento tipologiaDocumento = (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Incasso) ? TipologiaDocumento.Incasso : TipologiaDocumento.Pagamento;
+			TipologiaDocumento tipologiaDocumento = (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi) ? TipologiaDocumento.Incasso : TipologiaDocumento.Pagamento;
 			switch (Entity.CriterioRigaAnagrafica)
 			{
 			case TipoCriterioGenerazioneRiga.Anagrafica:
@@ -252,7 +252,7 @@ namespace Pellarex.Distinte
 
 		private List<RigaScadenza> GetScadenzeFiltrate(string codDivisa, Scadenze scadenzeDistinta)
 		{
-			if (LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeInValutaBase) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Pagamento)
+			if (LicenseHelper.IsEnabled(ModuliGestionali.ScadenzeInValutaBase) && Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti)
 			{
 				return (from a in scadenzeDistinta.Chiusure
 				where a.Divisa == codDivisa && (a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Autorizzata || a.StatoAutorizzScad == StatoAutorizzazioneScadenze.Nessuno)

@@ -180,7 +180,7 @@ namespace Pellarex.Distinte
 
 			// For a collection a positive amount is a debit to cash or bank and raises the
 			// difference. For a payment it is a credit and lowers it.
-			if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Incasso)
+			if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
 			{
 				if(importo > decimal.Zero)
 				{
@@ -227,7 +227,7 @@ namespace Pellarex.Distinte
 				else
 				{
 					// Collections read effect closings and payments read cheque closings.
-					foreach (RigaScadenza scad in GetScadenzeFiltrate(codDivisa, CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer").ReadChiusure(Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Incasso ? TipologiaDocumento.ChiusuraEffetto : TipologiaDocumento.ChiusuraAssegno, idDistinta, tipoAnagrafica, idAnagrafica, partita, codConto)))
+					foreach (RigaScadenza scad in GetScadenzeFiltrate(codDivisa, CreateDataLayer<ScadenzeDataLayer>("ScadenzeDataLayer").ReadChiusure(Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi ? TipologiaDocumento.ChiusuraEffetto : TipologiaDocumento.ChiusuraAssegno, idDistinta, tipoAnagrafica, idAnagrafica, partita, codConto)))
 					{
 						// The closing's full base-currency amount goes on the same side as the
 						// cash line, and the other side is zero.

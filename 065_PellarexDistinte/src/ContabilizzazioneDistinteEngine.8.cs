@@ -204,7 +204,7 @@ namespace Pellarex.Distinte
 			// Every filter in the generated statement is "<> @StatoRiga", so only selected rows
 			// are used.
 			parameters.Add(new DataParameter("@StatoRiga", DataType.Int, TempTableColumnIsSelected.Unselected));
-			if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Incasso)
+			if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
 			{
 				parameters.Add(new DataParameter("@Commento", DataType.String, new TextItem("Incasso distinta ", -1).ToString()));
 				// Collection lists get a blank expense comment. The statement converts it to
@@ -235,7 +235,7 @@ namespace Pellarex.Distinte
 		{
 			// Transfer fees apply only to payment lists, and only a non-zero fee requires an
 			// expense account.
-			if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Pagamento &&
+			if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti &&
 				row.SpeseBonifico != 0 && String.IsNullOrWhiteSpace(row.CodContoSpese))
 			{
 				AddFeedback("Controllo esistenza conto spese bonifico");
@@ -266,7 +266,7 @@ namespace Pellarex.Distinte
 			query.Append("LEFT JOIN COGScadenze S ON R.IdDistinta = S.IdDistinta AND R.IdAnagrafica = S.IdAnagrafica " +
 						"INNER JOIN COGPRIMENOTERCONT  ON  s.linkApertura = COGPRIMENOTERCONT.IdScadenza " +
 						"WHERE R.IdDistinta = @IdDistinta AND IsSelected <> @UnSelected and R.CodConto = COGPrimeNoteRCont.CodConto ");
-			if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Pagamento)
+			if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti)
 			{
 				query.Append("AND TipoDocumento = 24 ");
 				if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneScadenzeQualitativa))
@@ -278,7 +278,7 @@ namespace Pellarex.Distinte
 			{
 				query.Append("AND TipoDocumento = 23 ");
 			}
-			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneScadenzeQualitativa) && (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Pagamento))
+			if (LicenseHelper.IsEnabled(ModuliGestionali.GestioneScadenzeQualitativa) && (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti))
 			{
 				query.Append("AND R.StatoAutorizzScad = S.StatoAutorizzScad ");
 				query.Append("AND TipoDocumento = 24 ");
@@ -295,7 +295,7 @@ namespace Pellarex.Distinte
 				}
 				else
 				{
-					distinta.StatoDistinta = TipoStatoDistinteIncassiPagamenti.Contabilizzata_Parzialmente;
+					distinta.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale;
 				}
 			}
 			else
@@ -319,7 +319,7 @@ namespace Pellarex.Distinte
 					}
 					else if(scadenzeContabilizzate.Any(s => s.TipoDocumento == TipologiaDocumento.Fattura || s.TipoDocumento == TipologiaDocumento.Nota))
 					{
-						distinta.StatoDistinta = TipoStatoDistinteIncassiPagamenti.Contabilizzata_Parzialmente;
+						distinta.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale;
 					}
 					else
 					{
@@ -328,7 +328,7 @@ namespace Pellarex.Distinte
 				}
 				else
 				{
-					distinta.StatoDistinta = TipoStatoDistinteIncassiPagamenti.Contabilizzata_Parzialmente;
+					distinta.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale;
 				}
 			}
 		}

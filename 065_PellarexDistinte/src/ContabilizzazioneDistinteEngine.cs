@@ -160,7 +160,7 @@ namespace Pellarex.Distinte
             if (!abbuonoSegueRotturaCliente)
             {
                 string causale;
-                if (this.Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Incasso)
+                if (this.Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
                 {
                     TextItem temp = new TextItem("Incasso distinta {0}", -1, distintaDaContabilizzare.NumeroDistinta);
                     causale = temp.ToString();
@@ -298,7 +298,7 @@ namespace Pellarex.Distinte
 
                     if (DBHelper.IsNullDate(dataDoc))
                     {
-                        if (this.Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Incasso)
+                        if (this.Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
                         {
                             TextItem temp = new TextItem("Incasso distinta {0}", -1, distintaDaContabilizzare.NumeroDistinta);
                             causale = temp.ToString();
@@ -316,7 +316,7 @@ namespace Pellarex.Distinte
                     {
                         FormatInfo info = CurrentUserContext.Data(UserContext.Current);
 
-                        if (this.Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Incasso)
+                        if (this.Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
                         {
                             TextItem temp = new TextItem("Incasso doc. {0} del {1}", -1, DataTableHelper.GetField<string>(dr, "NumeroDocumento"), dataDoc.ToString(info));
                             causale = temp.ToString();
@@ -349,7 +349,7 @@ namespace Pellarex.Distinte
                     
                     totaleCreditoImpostaSP = 0;
                     totaleCreditoImpostaSPVB = 0;
-                    if (this.Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Pagamento)
+                    if (this.Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti)
                     {
                         this.CalcolaTotaliEnasarcoCompetenza(ref totaleImponibileEnasarco
                                                            , ref totaleImponibileEnasarcoVB
@@ -447,7 +447,7 @@ namespace Pellarex.Distinte
 
             // Bank charges apply only to payment slips drawn on a company bank with a nonzero
             // transfer fee. The charge line is written before its matching bank line.
-            if (this.Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Pagamento)
+            if (this.Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti)
             {
                 if (distintaDaContabilizzare.BancaDitta != 0)
                 {
@@ -550,7 +550,7 @@ namespace Pellarex.Distinte
             // Payments use the supplier split-payment account and fall back to the VAT credit
             // account when it is empty. Collections use the split-payment VAT account and fall
             // back to the VAT debit account.
-            if (this.Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Pagamento)
+            if (this.Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaPagamenti)
             {
                 ContoGiroconto = string.IsNullOrEmpty(this.Entity.ParametriAziendaEDI.ContoDebitoFornitoreSplitPayment) ?
                                                                                                    this.Entity.ParametriAziendaEDI.ContoIvaCredito :

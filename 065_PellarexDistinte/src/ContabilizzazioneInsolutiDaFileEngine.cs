@@ -139,7 +139,7 @@ namespace Pellarex.Distinte
                                     AggiornaEsito(tblContabilizzate, primaNotaContabile, distinta.IdDistinta, distinta.NumeroDistinta, distinta.DataPresentazione, db);
                                     primaNotaContabileTrattata = primaNotaContabile.IdPrimaNota;
                                 }
-                                GeneraIncassoInSospensione(tableScadenzeSelezionate.TableName, TipoOperazione.InsolitoEffetto, db);
+                                GeneraIncassoInSospensione(tableScadenzeSelezionate.TableName, TipoOperazione.Insoluto, db);
 
                                 db.CommitTransaction();
                             }
@@ -178,7 +178,7 @@ namespace Pellarex.Distinte
         }
         private string sqlScadenzeSelezionate(DataRow row, bool temporaneo)
         {
-            return sqlScadenzeSelezionate(row, temporaneo, TipoOperazione.InsolitoEffetto, false);
+            return sqlScadenzeSelezionate(row, temporaneo, TipoOperazione.Insoluto, false);
         }
         private void AggiornaStatoEffetto(TipoAccreditoEffetti tipoPresentazione, string tabellaScadenzeSelezionate, DataDB db)
         {
@@ -373,7 +373,7 @@ namespace Pellarex.Distinte
                 }
                
 
-                CreaRigaClienteApertura(primaNota, scadenza, bancaDitta, numeroDistinta, (string)rowScadenza["CodConto"], TipoOperazione.InsolitoEffetto, TipoAccreditoEffetti.Nessuno);
+                CreaRigaClienteApertura(primaNota, scadenza, bancaDitta, numeroDistinta, (string)rowScadenza["CodConto"], TipoOperazione.Insoluto, TipoAccreditoEffetti.Nessuno);
             }
             // Fee rows are written only when the last GetDatiBanca call found a valid bank and the
             // grouped Spese is not zero. They use the fee account from that call.

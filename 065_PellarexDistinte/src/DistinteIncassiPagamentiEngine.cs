@@ -296,7 +296,7 @@ namespace Pellarex.Distinte
 						// Only the journal entries are deleted here. By the comment in
 						// CancellaPrimeNoteContabilizzazione, deleting an entry also removes its
 						// instalments and their link to the distinta.
-						case TipoStatoDistinteIncassiPagamenti.ContabilizzazioneParziale:
+						case TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale:
 						case TipoStatoDistinteIncassiPagamenti.ContabilizzateTotalmente:
 						case TipoStatoDistinteIncassiPagamenti.Contabilizzazioneparziale_Totalmente:
 							// se la distinta è stata contabilizzata seppur parzialmente, bisogna cancellare le rispettive prime note 
@@ -441,7 +441,7 @@ namespace Pellarex.Distinte
 			if (nrRecords == nrRecordsDaLiquidare)
 				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.DaContabilizzare;
 			else if (nrRecords == nrRecordsDaContabilizzare)
-				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzazioneParziale;
+				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale;
 			else if (nrRecords == nrRecordsContabilizzate)
 				Entity.StatoDistinta = TipoStatoDistinteIncassiPagamenti.ContabilizzateTotalmente;
 			else if (nrRecords == nrRecordsDaContabilizzare + nrRecordsContabilizzate)

@@ -27,7 +27,7 @@ namespace Pellarex.Distinte
         protected override AbstractWizardEntity Read()
         {
             base.Read();
-            Entity.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.SEPAXMLBON;
+            Entity.TipoDistintaContabilizzare = TipoFileGenerazioneAmmistrazione.BONXML;
             return Entity;
         }
 
@@ -145,7 +145,7 @@ namespace Pellarex.Distinte
             StringBuilder dettaglioQuery = new StringBuilder();
             if (
                 ((GenerazioneFileBonificiEntity)Entity).TipoDistintaContabilizzare
-                == TipoFileGenerazioneAmmistrazione.SEPAXMLBON
+                == TipoFileGenerazioneAmmistrazione.BONXML
             )
             {
                 // One detail row per selected batch, with a fixed 'SUPP' bank reason. The comma
@@ -217,7 +217,7 @@ namespace Pellarex.Distinte
             // took the installment branch above.
             if (
                 ((GenerazioneFileBonificiEntity)Entity).TipoDistintaContabilizzare
-                == TipoFileGenerazioneAmmistrazione.SEPAXMLRID
+                == TipoFileGenerazioneAmmistrazione.RIDXML
             )
             {
                 dettaglioQuery.Append("AND COGScadenze.TipoRata = 0 ");
@@ -262,7 +262,7 @@ namespace Pellarex.Distinte
         {
             if (
                 ((GenerazioneFileBonificiEntity)Entity).TipoDistintaContabilizzare
-                    == TipoFileGenerazioneAmmistrazione.SEPAXMLRID
+                    == TipoFileGenerazioneAmmistrazione.RIDXML
                 && rigaDettagli.TipoIncasso != TipoIncassoRID.Unset
                 && rigaDistinte.TipoIncasso != TipoIncassoRID.Unset
                 && rigaDettagli.TipoIncasso != rigaDistinte.TipoIncasso
@@ -319,7 +319,7 @@ namespace Pellarex.Distinte
 
             if (
                 ((GenerazioneFileBonificiEntity)Entity).TipoDistintaContabilizzare
-                == TipoFileGenerazioneAmmistrazione.SEPAXMLBON
+                == TipoFileGenerazioneAmmistrazione.BONXML
             )
             {
                 if (paric.MetodoPagamento == TipoMetodoPagamento.Unset)
@@ -628,7 +628,7 @@ namespace Pellarex.Distinte
 
             if (
                 ((GenerazioneFileBonificiEntity)Entity).TipoDistintaContabilizzare
-                == TipoFileGenerazioneAmmistrazione.SEPAXMLBON
+                == TipoFileGenerazioneAmmistrazione.BONXML
             )
                 GeneraFileBonXML(result);
             else

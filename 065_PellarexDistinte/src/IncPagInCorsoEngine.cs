@@ -62,7 +62,7 @@ namespace Pellarex.Distinte
 					list.Add(new TextItem("Distinte Contabilizzate in Provvisorio", -1));
 					break;
 
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParzialmente: //4
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale: //4
 					list.Add(new TextItem("Distinte Contabilizzate Parzialmente", -1));
 					break;
 
@@ -107,7 +107,7 @@ namespace Pellarex.Distinte
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria: // 2
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 2 }));
 					break;
-				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParzialmente: //4
+				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale: //4
 					dataParams.Add(new DataParameter("StatoDistinta", "StatoDistinta", "COGDistinte", DataType.Int, Operator.In, new Int32[] { 4 }));
 					break;
 				case Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale: //5
@@ -122,7 +122,7 @@ namespace Pellarex.Distinte
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria,
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParzialmente,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale,
 						}));
 					break;
@@ -136,7 +136,7 @@ namespace Pellarex.Distinte
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.Numerata, 
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataDefinitiva,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataProvvisoria,
-							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParzialmente,
+							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale,
 							(int)Pellarex.Enum.TipoStatoDistinteIncassiPagamenti.ContabilizzataTotale,
 						}));
 					break;

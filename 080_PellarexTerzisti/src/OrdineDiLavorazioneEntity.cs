@@ -371,7 +371,7 @@ namespace Pellarex.Terzisti
                     rigaOrdineLavoro.Deposito1_UbicazioniFacoltative = true;
                     return;
                 }
-                else if (rigaOrdineLavoro.TipoRiga == TipoRigaDocumento.MateriePrime)
+                else if (rigaOrdineLavoro.TipoRiga == TipoRigaDocumento.MateriaPrima)
                 {
                     rigaOrdineLavoro.Causale1 = rigaDocumentoBaseResult.Causale1;
                     rigaOrdineLavoro.Causale1_FlagQtaDisponibile = rigaDocumentoBaseResult.Causale1_FlagQtaDisponibile;
@@ -392,7 +392,7 @@ namespace Pellarex.Terzisti
 
                 // Because of the early return above, only non-billable raw-material lines and
                 // non-billable finished-product lines reach this copy.
-                if (rigaOrdineLavoro.TipoRiga == TipoRigaDocumento.MateriePrime || rigaOrdineLavoro.TipoRiga == TipoRigaDocumento.ProdottoFinito)
+                if (rigaOrdineLavoro.TipoRiga == TipoRigaDocumento.MateriaPrima || rigaOrdineLavoro.TipoRiga == TipoRigaDocumento.ProdottoFinito)
                 {
                     rigaOrdineLavoro.TipoValorizzazioneCosto = ((RigaDocumentoAcquistoResult)rigaDocumentoBaseResult).TipoValorizzazioneCosto;
                     rigaOrdineLavoro.IdRevisioneDistintaBase = ((RigaDocumentoAcquistoResult)rigaDocumentoBaseResult).IdRevisioneDistintaBase;
@@ -431,7 +431,7 @@ namespace Pellarex.Terzisti
                         }
                         break;
                     }
-                case (TipoRigaDocumento.MateriePrime):
+                case (TipoRigaDocumento.MateriaPrima):
                     {
                         if (TipoGenerazioneMovimentoAna == TipoGenerazioneMovimentoAna.ComponenteConsegnatoEProdottoConcordato
                                 || (TipoGenerazioneMovimentoAna == TipoGenerazioneMovimentoAna.ProdottoConsegnato && ! rigaOrdineLavorazione.DaFatturare))
@@ -525,19 +525,19 @@ namespace Pellarex.Terzisti
             // Finished-product lines are left out here, so they never enter the VAT summary or the
             // totals, whatever their amounts. The loop walks a ToList snapshot, so rows added to
             // RigheDocumento during it are not visited and do not break the enumeration.
-            var righeProcessabili = from righeDocumento in this.RigheDocumento.Cast<RigaDocumentoOrdineDiLavorazione>() where righeDocumento.TipoRiga == TipoRigaDocumento.Base || righeDocumento.TipoRiga == TipoRigaDocumento.MateriePrime select righeDocumento;
+            var righeProcessabili = from righeDocumento in this.RigheDocumento.Cast<RigaDocumentoOrdineDiLavorazione>() where righeDocumento.TipoRiga == TipoRigaDocumento.Base || righeDocumento.TipoRiga == TipoRigaDocumento.MateriaPrima select righeDocumento;
 
             //Vanno calcolati solo il totale netto e quello da pagare ed è presente solo per le righe e null l'importo netto merce.
             foreach (RigaDocumentoOrdineDiLavorazione riga in righeProcessabili.ToList())
             {
-                if (riga.TipoRiga == TipoRigaDocumento.MateriePrime)
+                if (riga.TipoRiga == TipoRigaDocumento.MateriaPrima)
                 {
                     // Automatic packaging is worked out for every raw-material line, whether
                     // billable or not.
                     this.CalcolaImballaggiAutomatici(riga);
                 }
                
-                if (riga.TipoRiga == TipoRigaDocumento.MateriePrime || riga.TipoRiga == TipoRigaDocumento.Base)
+                if (riga.TipoRiga == TipoRigaDocumento.MateriaPrima || riga.TipoRiga == TipoRigaDocumento.Base)
                 {
 
                     // Only billable lines feed the VAT summary. Example: a raw-material line of 80
@@ -620,26 +620,26 @@ namespace Pellarex.Terzisti
 
                 rowValidations.Add(new RowValidation<RigaDocumentoOrdineDiLavorazione>()
                 {
-                    Predicate = (a => { return a.TipoRiga == TipoRigaDocumento.MateriePrime && string.IsNullOrWhiteSpace(a.Causale1) && !a.DaFatturare; }),
+                    Predicate = (a => { return a.TipoRiga == TipoRigaDocumento.MateriaPrima && string.IsNullOrWhiteSpace(a.Causale1) && !a.DaFatturare; }),
                     Message = (row, pos) => { return new MessageItem("Riga: {0} - Impostare la causale principale", -1, MessageType.Error, pos); }
                 });
 
                 rowValidations.Add(new RowValidation<RigaDocumentoOrdineDiLavorazione>()
                 {
-                    Predicate = (a => { return a.TipoRiga == TipoRigaDocumento.MateriePrime && string.IsNullOrWhiteSpace(a.Deposito1) && !a.DaFatturare; }),
+                    Predicate = (a => { return a.TipoRiga == TipoRigaDocumento.MateriaPrima && string.IsNullOrWhiteSpace(a.Deposito1) && !a.DaFatturare; }),
                     Message = (row, pos) => { return new MessageItem("Riga: {0} - Impostare il deposito di partenza", -1, MessageType.Error, pos); }
                 });
 
 
                 rowValidations.Add(new RowValidation<RigaDocumentoOrdineDiLavorazione>()
                 {
-                    Predicate = (a => { return a.TipoRiga == TipoRigaDocumento.MateriePrime && string.IsNullOrWhiteSpace(a.Causale2) && !a.DaFatturare && !a.RigaAutomaticaPicking; }),
+                    Predicate = (a => { return a.TipoRiga == TipoRigaDocumento.MateriaPrima && string.IsNullOrWhiteSpace(a.Causale2) && !a.DaFatturare && !a.RigaAutomaticaPicking; }),
                     Message = (row, pos) => { return new MessageItem("Riga: {0} - Impostare la causale secondaria", -1, MessageType.Error, pos); }
                 });
 
                 rowValidations.Add(new RowValidation<RigaDocumentoOrdineDiLavorazione>()
                 {
-                    Predicate = (a => { return a.TipoRiga == TipoRigaDocumento.MateriePrime && string.IsNullOrWhiteSpace(a.Deposito2) && !a.DaFatturare && !a.RigaAutomaticaPicking; }),
+                    Predicate = (a => { return a.TipoRiga == TipoRigaDocumento.MateriaPrima && string.IsNullOrWhiteSpace(a.Deposito2) && !a.DaFatturare && !a.RigaAutomaticaPicking; }),
                     Message = (row, pos) => { return new MessageItem("Riga: {0} - Impostare il deposito di destinazione", -1, MessageType.Error, pos); }
                 });
 

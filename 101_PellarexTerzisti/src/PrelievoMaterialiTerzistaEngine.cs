@@ -1255,7 +1255,7 @@ namespace Pellarex.Terzisti
             RigaDocumentoOperativo rigaDocumento = base.CreaRigaDocumentoSimulazione<R>(dr, cambioDocumento, impostazioni, qtaEvadibile, importoScontoTotale, quadraImpostaInValuta, tipoDocumentoDestinazione, qtaNonFatturata);
             // Fondamentale per il corretto calcolo del prezzo e dell'imposta
             AliquotaIva aliquotaIva = AlbeTorCommon.GetAliquotaIva(AlbeTor, DataTableHelper.GetField<string>(dr, "CodIva"));
-            AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendita, Entity.ProprietaDestinazione);
+            AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, Entity.ProprietaDestinazione);
             entityDestinazione.CalcolaTotaliRiga(rigaDocumento, cambioDocumento, impostazioni.NoScontoSuOmaggio, Entity.TipoDocumentoDestinazione, aliquotaIva, DataTableHelper.GetField<bool>(dr, "ValoreUnitarioIvato"), quadraImpostaInValuta, null, impostazioni.TipoScontoListino, impostazioni.ScontoAValoreUnitario);
 
             return rigaDocumento;
@@ -1270,7 +1270,7 @@ namespace Pellarex.Terzisti
             string classeOrdine = string.Empty;
             classeOrdine = "PORD";
 
-            ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Vendita, classeOrdine);
+            ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloAttivo, classeOrdine);
 
             mResult.Data.Add("ClasseNumerazioneDefault", proprieta.ClasseOrdine);
 
@@ -1524,7 +1524,7 @@ namespace Pellarex.Terzisti
             ParametriAziendaVendite parametriVendite = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
 
             string sezionaleIva = string.Empty;
-            ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.Acquisto, mPrelievoMaterialiTerzista.ProprietaDestinazione);
+            ProprietaDocumentoOperativo proprieta = AlbeTorCommon.GetProprietaDocumentoOperativo(AlbeTor, TipoFamigliaDocumento.CicloPassivo, mPrelievoMaterialiTerzista.ProprietaDestinazione);
 
             foreach (PrelievoMaterialiTerzistaDatiModificabili datiTrasporto in datiModificabiliPerDocumento)
             {

@@ -111,7 +111,7 @@ namespace Pellarex.Terzisti
         {
             // Only Materia1 rows not flagged DaFatturare go on the delivery note. Finished
             // products and billable rows are left out.
-            foreach (var riga in mEntitySorgente.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Where(a => a.TipoRiga == TipoRigaDocumento.Materia1 && !a.DaFatturare))
+            foreach (var riga in mEntitySorgente.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Where(a => a.TipoRiga == TipoRigaDocumento.MateriaPrima && !a.DaFatturare))
             {
                 CreaRigaDocumento<R>(riga);
             }

@@ -244,14 +244,14 @@ namespace Pellarex.DistintaBase
 
             switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
             {
-                case (TipoFamigliaDocumento.Vendite):
+                case (TipoFamigliaDocumento.CicloAttivo):
                     // Every branch yields the same empty list of the base type, since the typed
                     // source list is empty. Only the result object differs by family. The code
                     // below relies on the family being one of these five.
                     righeResult = (List<RigaDocumentoBaseResult>)new List<RigaDocumentoVenditaResult>().Cast<RigaDocumentoBaseResult>().ToList();
                     result = new EsplosioneDistintaBaseResultVendite();
                     break;
-                case (TipoFamigliaDocumento.Acquisti):
+                case (TipoFamigliaDocumento.CicloPassivo):
                     righeResult = (List<RigaDocumentoBaseResult>)new List<RigaDocumentoAcquistoResult>().Cast<RigaDocumentoBaseResult>().ToList();
                     result = new EsplosioneDistintaBaseResultAcquisto();
                     break;
@@ -286,7 +286,7 @@ namespace Pellarex.DistintaBase
 
                 switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                 {
-                    case (TipoFamigliaDocumento.Vendite):
+                    case (TipoFamigliaDocumento.CicloAttivo):
 
                         parameterResult = esplosioneDistintaBaseParamEntity.ParametriResultProdottoFinito;
                         ((RigaDocumentoVenditeParamEntity)parameterResult).TipoDocumentoPrepagati = esplosioneDistintaBaseParamEntity.TipoDocumentoPrepagati;
@@ -299,7 +299,7 @@ namespace Pellarex.DistintaBase
                         {
                             if (esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.TrasformaProdottoFinitoComeNota)
                             {
-                                ((RigaDocumentoVenditaResult)rigaResult).TipoRiga = TipoRigaDocumento.Descrittiva;
+                                ((RigaDocumentoVenditaResult)rigaResult).TipoRiga = TipoRigaDocumento.Nota;
                             }
                         }
 
@@ -331,7 +331,7 @@ namespace Pellarex.DistintaBase
                         ((RigaDocumentoVenditaResult)rigaResult).CausaleAnalitica = esplosioneDistintaBaseParamEntity.CausaleAnalitica;
 
                         break;
-                    case (TipoFamigliaDocumento.Acquisti):
+                    case (TipoFamigliaDocumento.CicloPassivo):
 
                         // The purchase factory receives the bill code, revision and explosion flag
                         // before the row is built, so these must be set before the call.
@@ -345,7 +345,7 @@ namespace Pellarex.DistintaBase
                         {
                             if (esplosioneDistintaBaseParamEntity.ParametriEsplosioneDistintaBase.TrasformaProdottoFinitoComeNota)
                             {
-                                ((RigaDocumentoAcquistoResult)rigaResult).TipoRiga = TipoRigaDocumento.Descrittiva;
+                                ((RigaDocumentoAcquistoResult)rigaResult).TipoRiga = TipoRigaDocumento.Nota;
                             }
                         }
 
@@ -593,7 +593,7 @@ namespace Pellarex.DistintaBase
             Deposito depositoC = new Deposito();
             // Purchase properties and the supplier record are loaded only for purchases. The casts
             // to ProprietaDocumentoAcquisto below are reached only in that family.
-            if (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento == TipoFamigliaDocumento.Acquisti)
+            if (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento == TipoFamigliaDocumento.CicloPassivo)
             {
                 proprieta = AlbeTorCommon.GetProprietaDocumentoAcquisto(AlbeTor, esplosioneDistintaBaseParamEntity.Proprieta);
                 // A zero IdAnagrafica skips the lookup, so the empty record stays invalid and no
@@ -624,7 +624,7 @@ namespace Pellarex.DistintaBase
                 {
                     switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                     {
-                        case (TipoFamigliaDocumento.Vendite):
+                        case (TipoFamigliaDocumento.CicloAttivo):
 
                             ((RigaDocumentoVenditeParamEntity)parameterResult).TipoRiga = righe.TipoRigaDocumento;
                             ((RigaDocumentoVenditeParamEntity)parameterResult).TipoDocumentoPrepagati = esplosioneDistintaBaseParamEntity.TipoDocumentoPrepagati;
@@ -685,7 +685,7 @@ namespace Pellarex.DistintaBase
 
                             ((RigaDocumentoVenditaResult)rigaResult).NonStampa = esplosioneDistintaBaseParamEntity.NonStampa;
                             break;
-                        case (TipoFamigliaDocumento.Acquisti):
+                        case (TipoFamigliaDocumento.CicloPassivo):
 
                             // In a conto lavoro progressive work order, a component from external
                             // provenance becomes a conto lavoro phase row instead of its own row
@@ -1043,7 +1043,7 @@ namespace Pellarex.DistintaBase
                             // Conto lavoro comes from the purchase properties. For sales it stays
                             // false, so FiltraFasi lets no internal phase through in that family.
                             bool contolavoro = false;
-                            if (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento == TipoFamigliaDocumento.Acquisti)
+                            if (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento == TipoFamigliaDocumento.CicloPassivo)
                             {
                                 contolavoro = ((ProprietaDocumentoAcquisto)proprieta).ContoLavoro;
                             }
@@ -1066,10 +1066,10 @@ namespace Pellarex.DistintaBase
 
                                 switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                                 {
-                                    case (TipoFamigliaDocumento.Vendite):
+                                    case (TipoFamigliaDocumento.CicloAttivo):
                                         parameterResult = esplosioneDistintaBaseParamEntity.ParametriResultProdottoFinito;
 
-                                        ((RigaDocumentoVenditeParamEntity)parameterResult).TipoRiga = TipoRigaDocumento.Fase;
+                                        ((RigaDocumentoVenditeParamEntity)parameterResult).TipoRiga = TipoRigaDocumento.Lavorazione;
                                         parameterResult.Articolo = righe.CodiceFase;
                                         parameterResult.UnitaMisura = righe.UnitaMisura;
                                         parameterResult.Quantita = Decimal.Round(righe.Quantita, precisioneQ);
@@ -1098,10 +1098,10 @@ namespace Pellarex.DistintaBase
 
                                         ((RigaDocumentoVenditaResult)rigaResult).NonStampa = esplosioneDistintaBaseParamEntity.NonStampa;
                                         break;
-                                    case (TipoFamigliaDocumento.Acquisti):
+                                    case (TipoFamigliaDocumento.CicloPassivo):
                                         parameterResult = esplosioneDistintaBaseParamEntity.ParametriResultProdottoFinito;
 
-                                        ((RigaDocumentoAcquistiParamEntity)parameterResult).TipoRiga = TipoRigaDocumento.Fase;
+                                        ((RigaDocumentoAcquistiParamEntity)parameterResult).TipoRiga = TipoRigaDocumento.Lavorazione;
                                         parameterResult.Articolo = righe.CodiceFase;
                                         parameterResult.UnitaMisura = righe.UnitaMisura;
                                         parameterResult.Quantita = Decimal.Round(righe.Quantita, precisioneQ);
@@ -1305,13 +1305,13 @@ namespace Pellarex.DistintaBase
 
             switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
             {
-                case TipoFamigliaDocumento.Vendite:
+                case TipoFamigliaDocumento.CicloAttivo:
                     // A row's weight is its unit price times its quantity per one parent unit. For
                     // example, with parent quantity 2, a row of 4 pieces at 10 gives 10 * (4 / 2)
                     // = 20, and a row of 2 pieces at 30 gives 30 * (2 / 2) = 30, so the sum is 50.
                     sommaPrezziTotali = righeResult.Sum(riga => ((RigaDocumentoVenditaResult)riga).PrezziProdotto.ValoreUnitario * (riga.Quantita / quantitaPadre));
                     break;
-                case TipoFamigliaDocumento.Acquisti:
+                case TipoFamigliaDocumento.CicloPassivo:
                     sommaPrezziTotali = righeResult.Sum(riga => ((RigaDocumentoAcquistoResult)riga).PrezziProdotto.ValoreUnitario * (riga.Quantita / quantitaPadre));
                     break;
 
@@ -1331,10 +1331,10 @@ namespace Pellarex.DistintaBase
 
                 switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                 {
-                    case TipoFamigliaDocumento.Vendite:
+                    case TipoFamigliaDocumento.CicloAttivo:
                         sommaQuantitaTotali = righeResult.Sum(riga => riga.Quantita / quantitaPadre);
                         break;
-                    case TipoFamigliaDocumento.Acquisti:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         sommaQuantitaTotali = righeResult.Sum(riga => riga.Quantita / quantitaPadre);
                         break;
                 }
@@ -1351,14 +1351,14 @@ namespace Pellarex.DistintaBase
                 {
                     switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                     {
-                        case TipoFamigliaDocumento.Vendite:
+                        case TipoFamigliaDocumento.CicloAttivo:
                             ((RigaDocumentoVenditaResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario = cambio.ValutaDocumento.ArrotondaValoreUnitario(valoreTemp);
                             // The running total adds the rounded line amount per parent unit, not
                             // the unrounded one. Any difference from rounding is left for the
                             // correction after the loop.
                             sommaRipartizioneTotale += cambio.ValutaDocumento.ArrotondaValoreUnitario(((RigaDocumentoVenditaResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario * (rigaDocumentoResult.Quantita / quantitaPadre));
                             break;
-                        case TipoFamigliaDocumento.Acquisti:
+                        case TipoFamigliaDocumento.CicloPassivo:
                             ((RigaDocumentoAcquistoResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario = cambio.ValutaDocumento.ArrotondaValoreUnitario(valoreTemp);
                             sommaRipartizioneTotale += cambio.ValutaDocumento.ArrotondaValoreUnitario(((RigaDocumentoAcquistoResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario * (rigaDocumentoResult.Quantita / quantitaPadre));
                             break;
@@ -1377,14 +1377,14 @@ namespace Pellarex.DistintaBase
                 {
                     switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                     {
-                        case TipoFamigliaDocumento.Vendite:
+                        case TipoFamigliaDocumento.CicloAttivo:
                             ((RigaDocumentoVenditaResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario = cambio.ValutaDocumento.ArrotondaValoreUnitario(((RigaDocumentoVenditaResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario * valoreTemp);
                             // The new unit price is rounded with the document currency's rule
                             // before it is added up. The sum therefore reflects what the document
                             // will actually show.
                             sommaRipartizioneTotale += cambio.ValutaDocumento.ArrotondaValoreUnitario(((RigaDocumentoVenditaResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario * (rigaDocumentoResult.Quantita / quantitaPadre));
                             break;
-                        case TipoFamigliaDocumento.Acquisti:
+                        case TipoFamigliaDocumento.CicloPassivo:
                             ((RigaDocumentoAcquistoResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario = cambio.ValutaDocumento.ArrotondaValoreUnitario(((RigaDocumentoAcquistoResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario * valoreTemp);
                             sommaRipartizioneTotale += cambio.ValutaDocumento.ArrotondaValoreUnitario(((RigaDocumentoAcquistoResult)rigaDocumentoResult).PrezziProdotto.ValoreUnitario * (rigaDocumentoResult.Quantita / quantitaPadre));
                             break;
@@ -1405,10 +1405,10 @@ namespace Pellarex.DistintaBase
             {
                 switch (esplosioneDistintaBaseParamEntity.TipoFamigliaDocumento)
                 {
-                    case TipoFamigliaDocumento.Vendite:
+                    case TipoFamigliaDocumento.CicloAttivo:
                         ((RigaDocumentoVenditaResult)righeResult.FirstOrDefault()).PrezziProdotto.ValoreUnitario += cambio.ValutaDocumento.ArrotondaValoreUnitario(valoreRestanteDaAggiungere / (((RigaDocumentoVenditaResult)righeResult.FirstOrDefault()).Quantita / quantitaPadre));
                         break;
-                    case TipoFamigliaDocumento.Acquisti:
+                    case TipoFamigliaDocumento.CicloPassivo:
                         ((RigaDocumentoAcquistoResult)righeResult.FirstOrDefault()).PrezziProdotto.ValoreUnitario += cambio.ValutaDocumento.ArrotondaValoreUnitario(valoreRestanteDaAggiungere / (((RigaDocumentoAcquistoResult)righeResult.FirstOrDefault()).Quantita / quantitaPadre));
                         break;
                 }

@@ -793,7 +793,7 @@ namespace Pellarex.Produzione
                 VisualizzaVendibile = false,
                 TipoIndiceScaricoAutomatico = TipoControlloDisponibilita.Nessuno,
                 IsReadOnly = (EntityState == CardEntityState.Modified || EntityState == CardEntityState.Added),
-                TipoFamiglia = TipoFamigliaDocumento.AvanzamentoProduzione,
+                TipoFamiglia = TipoFamigliaDocumento.Produzione,
                 TipoDocumento = TipoDocumento,
                 FromMorphing = false,
                 FromImportazione = false,

@@ -307,7 +307,7 @@ namespace Pellarex.Produzione
             get
             {
                 // The family is always ODP, which matches the fixed TipoDocumento above.
-                return TipoFamigliaDocumento.ODP;
+                return TipoFamigliaDocumento.Produzione;
             }
         }
 

@@ -103,7 +103,7 @@ namespace Pellarex.Distinte
 
             // Same client/supplier rule as OnDataChanged_TipoDistintaContabilizzare, but it does
             // not reset IdAnagrafica, so loaded data is kept.
-            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistinteIncasso)
+            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
                 IdAnagrafica.ViewName = "AnagraficaClienti";
             else
                 IdAnagrafica.ViewName = "AnagraficaFornitori";
@@ -141,7 +141,7 @@ namespace Pellarex.Distinte
         private void ShowDistinta(int idDistinta)
         {
             TipologiaDocumento tipoDocumento;
-            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistinteIncasso)
+            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
                 tipoDocumento = TipologiaDocumento.DistinteIncasso;
             else
                 tipoDocumento = TipologiaDocumento.DistinteBonificoRibaRid;
@@ -155,7 +155,7 @@ namespace Pellarex.Distinte
             GrdRigheSimulazione.HiddenColumns.Clear();
             // Expense columns show only for payment slips without a cash account. Collections, and
             // payments posted to cash, hide them.
-            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistinteIncasso ||
+            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi ||
                 (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistinteBonificoRibaRid && !string.IsNullOrWhiteSpace(Entity.ContoCassa)))
             {
                 GrdRigheSimulazione.HiddenColumns.Add("SpeseBonifico");
@@ -313,7 +313,7 @@ namespace Pellarex.Distinte
         private void OnDataChanged_TipoDistintaContabilizzare()
 		{
             #region equivalente di "cmbDinisteDaContabilizzare_CurSelChange()"
-            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistinteIncasso)
+            if (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
             {
                 Entity.CausaleContabile = "INC";
                 IdAnagrafica.ViewName = "AnagraficaClienti";

@@ -431,7 +431,7 @@ namespace Pellarex.Distinte
                     {
                         if (banca.GestisceAccettazione)
                         {
-                            entity.TipoOperazione = TipoOperazione.Accetta;
+                            entity.TipoOperazione = TipoOperazione.Accettazione;
                         }
                         else
                         {

@@ -138,7 +138,7 @@ namespace Pellarex.Distinte
                 case "DataDistinta":
                     // For a foreign-currency slip that is already partly posted, the date change
                     // is undone.
-                    if (Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.ContabilizzazioneParziale && Entity.DistintaInDivisa == true)
+                    if (Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale && Entity.DistintaInDivisa == true)
                     {
                         MessageList message = new MessageList();
                         message.Add(new MessageItem("Non è possibile cambiare la data distinta in una distinta in valuta già parzialmente contabilizzata", -1, MessageType.Warning));
@@ -168,7 +168,7 @@ namespace Pellarex.Distinte
 
                 case "NumeroDistinta":
                     // A duplicate number only raises a warning; the value is kept.
-                    if (AlbeTorCommon.GetDuplicatoDocumento(mServerCommand.AlbeTor, Entity.TipoDocumento, Entity.IdDistinta, Entity.DataDistinta, TipoFamigliaDocumento.None, "0", Entity.NumeroDistinta).IsValid)
+                    if (AlbeTorCommon.GetDuplicatoDocumento(mServerCommand.AlbeTor, Entity.TipoDocumento, Entity.IdDistinta, Entity.DataDistinta, TipoFamigliaDocumento.Nessuno, "0", Entity.NumeroDistinta).IsValid)
                     {
                         MessageList message = new MessageList();
                         message.Add(new MessageItem("Il documento è già stato inserito", -1));
@@ -463,7 +463,7 @@ namespace Pellarex.Distinte
                     {
                         if (Entity.BancaDitta != 0 || Entity.UsaContoCassa)
                         {
-                            if (Entity.Divisa != CurrentUserContext.DivisaBase(UserContext.Current) && Entity.StatoDistinta != TipoStatoDistinteIncassiPagamenti.ContabilizzazioneParziale)
+                            if (Entity.Divisa != CurrentUserContext.DivisaBase(UserContext.Current) && Entity.StatoDistinta != TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale)
                                 return (!Entity.DivisaSuRighe);
                         }
                     }
@@ -474,7 +474,7 @@ namespace Pellarex.Distinte
                 case "ImportaScadenze":
                     if (Entity.EntityState != CardEntityState.None)
                     {
-                        if (Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.NonContabilizzato || Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.ContabilizzazioneParziale)
+                        if (Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.NonContabilizzato || Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale)
                         {
                             if (!string.IsNullOrWhiteSpace(Entity.Divisa))
                             {
@@ -486,7 +486,7 @@ namespace Pellarex.Distinte
 
                 // Posting is offered only in View mode on a slip that has rows.
                 case "Contabilizza":
-                    if (Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.NonContabilizzato || Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.ContabilizzazioneParziale)
+                    if (Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.NonContabilizzato || Entity.StatoDistinta == TipoStatoDistinteIncassiPagamenti.ContabilizzataParziale)
                     {
                         if (!Entity.RigheScadenzeMS.Master.IsEmpty)
                         {
@@ -591,7 +591,7 @@ namespace Pellarex.Distinte
                         contabilizzazioneEntity.Fixing = Entity.Fixing;
                     }
                     contabilizzazioneEntity.DataFixing = Entity.DataFixing;
-                    contabilizzazioneEntity.TipoDistintaContabilizzare = Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi ? TipoDistintaDaContabilizzare.Incassi : TipoDistintaDaContabilizzare.Pagamenti;
+                    contabilizzazioneEntity.TipoDistintaContabilizzare = Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi ? TipoDistintaDaContabilizzare.DistintaIncassi : TipoDistintaDaContabilizzare.DistintaPagamenti;
                     // The causale is chosen by slip type: INC for collections, PAG for payments.
                     contabilizzazioneEntity.CausaleContabile = Entity.TipoDocumento == TipologiaDocumento.DistintaIncassi ? "INC" : "PAG";
                     ClientCommand.ShowWizard("ContabilizzazioneDistinte", contabilizzazioneEntity);

@@ -169,7 +169,7 @@ namespace Pellarex.Distinte
             // RiBa/RID, .xml for any other type.
             switch (Entity.TipoDistintaContabilizzare)
             {
-                case TipoFileGenerazioneAmmistrazione.FileBonifici:
+                case TipoFileGenerazioneAmmistrazione.BON:
                     t = "Bonifico files (*.bon)|*.bon";
                     break;
                 case TipoFileGenerazioneAmmistrazione.FileRibaRid:
@@ -223,7 +223,7 @@ namespace Pellarex.Distinte
                 return;
 
             TipologiaDocumento tipoDocumento;
-            if (Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.FileBonifici || Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.FileSEPA)
+            if (Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.BON || Entity.TipoDistintaContabilizzare == TipoFileGenerazioneAmmistrazione.FileSEPA)
             {
                 tipoDocumento = TipologiaDocumento.DistinteBonificoRibaRid;
             }

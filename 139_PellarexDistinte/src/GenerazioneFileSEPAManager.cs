@@ -139,7 +139,7 @@ namespace Pellarex.Distinte
 
             // BonificoEstero can be set only for Bonifici. Any other type locks it and forces it
             // back to false.
-            if (Entity.TipoDistintaContabilizzare != TipoFileGenerazioneAmmistrazione.Bonifici)
+            if (Entity.TipoDistintaContabilizzare != TipoFileGenerazioneAmmistrazione.BON)
             {
                 BonificoEstero.IsReadOnly = true;
                 Entity.BonificoEstero = false;
@@ -188,7 +188,7 @@ namespace Pellarex.Distinte
         {
             switch (Entity.TipoDistintaContabilizzare)
             {
-                case TipoFileGenerazioneAmmistrazione.Bonifici:
+                case TipoFileGenerazioneAmmistrazione.BON:
                     GrdRigheSimulazioneDistinte.HiddenColumns.Add("TipoIncasso");
                     if (Entity.BonificoEstero == true)
                     {
@@ -215,7 +215,7 @@ namespace Pellarex.Distinte
             {
                 // Transfers hide the receipt columns (due date, document, Dare/Avere) and show
                 // payment method, priority, purpose and bank reason. RiBa swaps the two sets.
-                case TipoFileGenerazioneAmmistrazione.Bonifici:
+                case TipoFileGenerazioneAmmistrazione.BON:
                     GrdRigheSimulazioneDettagli.HiddenColumns.Add("TipoIncasso");
                     GrdRigheSimulazioneDettagli.HiddenColumns.Add("DataScadenza");
                     GrdRigheSimulazioneDettagli.HiddenColumns.Add("RagioneSociale");

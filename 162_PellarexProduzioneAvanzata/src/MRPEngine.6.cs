@@ -209,10 +209,10 @@ namespace Pellarex.ProduzioneAvanzata
 
                     // A missing origin delivery date becomes DateTime.MaxValue.
                     var dataConsegna = DBHelper.IsNullDate(rigaFabbisognoProdottoFinito.DataPresuntaConsegnaOrigine) ? DateTime.MaxValue : rigaFabbisognoProdottoFinito.DataPresuntaConsegnaOrigine;
-                    ControllaCalendario(ref dataConsegna, Pellarex.Enum.TipologiaDeterminazioneTempi.Indietro);
+                    ControllaCalendario(ref dataConsegna, Pellarex.Enum.TipologiaDeterminazioneTempi.ARitroso);
 
                     var dataPianificazione = Entity.DataPianificazioneAl;
-                    ControllaCalendario(ref dataPianificazione, Pellarex.Enum.TipologiaDeterminazioneTempi.Indietro);
+                    ControllaCalendario(ref dataPianificazione, Pellarex.Enum.TipologiaDeterminazioneTempi.ARitroso);
 
                     CalcoloTempiInAvanti(rigaFabbisognoProdottoFinito.NumeroDistinta, livelloMassimo, dataPianificazione, dataConsegna);
                 }
@@ -285,7 +285,7 @@ namespace Pellarex.ProduzioneAvanzata
                             // Internal phases since the last external one are converted from
                             // seconds to working days and pushed forward before this external
                             // phase starts.
-                            ApplicaLeadTime(ref dataDataConsegnaFase, (decimal)HinGGxCalendario(tempoLavorazioniPrecedenti), Enum.TipologiaDeterminazioneTempi.Indietro);
+                            ApplicaLeadTime(ref dataDataConsegnaFase, (decimal)HinGGxCalendario(tempoLavorazioniPrecedenti), Enum.TipologiaDeterminazioneTempi.ARitroso);
                             DateTime dataDataConsegna;
                             // If all three lead-time criteria are NonTenerne, the external phase
                             // takes no time and is delivered on its start date.
@@ -308,7 +308,7 @@ namespace Pellarex.ProduzioneAvanzata
                                 dataDataConsegna = dataDataConsegnaFase;
                             }
 
-                            ControllaCalendario(ref dataDataConsegna, Enum.TipologiaDeterminazioneTempi.Indietro);
+                            ControllaCalendario(ref dataDataConsegna, Enum.TipologiaDeterminazioneTempi.ARitroso);
 
                             // A new proposal is opened unless grouping is on and the previous
                             // phase was external with the same supplier. The previous-phase fields
@@ -330,7 +330,7 @@ namespace Pellarex.ProduzioneAvanzata
                             // delivered. Internal time counted so far has already been used up, so
                             // it is reset.
                             dataDataConsegnaFase = dataDataConsegna.AddDays(1);
-                            ControllaCalendario(ref dataDataConsegnaFase, Enum.TipologiaDeterminazioneTempi.Indietro);
+                            ControllaCalendario(ref dataDataConsegnaFase, Enum.TipologiaDeterminazioneTempi.ARitroso);
                             tempoLavorazioniPrecedenti = 0;
 
                         }
@@ -475,12 +475,12 @@ namespace Pellarex.ProduzioneAvanzata
                 // cost two steps. With Avanti, Sunday moves to Saturday and then Saturday moves to
                 // Friday. With Indietro, Saturday moves to Sunday and then Sunday moves to Monday.
                 case Pellarex.Enum.TipoCalendarioProduzione.LunameMerdi:
-                    if ((direzione == Enum.TipologiaDeterminazioneTempi.Avanti && dataControllo.DayOfWeek == DayOfWeek.Sunday) || (direzione == Enum.TipologiaDeterminazioneTempi.Indietro && dataControllo.DayOfWeek == DayOfWeek.Saturday))
+                    if ((direzione == Enum.TipologiaDeterminazioneTempi.Avanti && dataControllo.DayOfWeek == DayOfWeek.Sunday) || (direzione == Enum.TipologiaDeterminazioneTempi.ARitroso && dataControllo.DayOfWeek == DayOfWeek.Saturday))
                     {
                         dataControllo = SottraiGiorniCalendario(dataControllo, direzione);
                     }
 
-                    if ((direzione == Enum.TipologiaDeterminazioneTempi.Avanti && dataControllo.DayOfWeek == DayOfWeek.Saturday) || (direzione == Enum.TipologiaDeterminazioneTempi.Indietro && dataControllo.DayOfWeek == DayOfWeek.Sunday))
+                    if ((direzione == Enum.TipologiaDeterminazioneTempi.Avanti && dataControllo.DayOfWeek == DayOfWeek.Saturday) || (direzione == Enum.TipologiaDeterminazioneTempi.ARitroso && dataControllo.DayOfWeek == DayOfWeek.Sunday))
                     {
                         dataControllo = SottraiGiorniCalendario(dataControllo, direzione);
                     }

@@ -750,7 +750,7 @@ namespace Pellarex.Distinte
 		if (TipoPrimaNota == TipoPrimaNota.Provvisoria)
 		{
 		    // Every batch type other than Incasso takes the payments section.
-		    if (TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Incasso)
+		    if (TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
 		    {
 			return ParametriAziendaEDI.SezionaleIncassiProvvisorio;
 		    }
@@ -761,7 +761,7 @@ namespace Pellarex.Distinte
 		}
 		else
 		{
-		    if (TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.Incasso)
+		    if (TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi)
 		    {
 			return ParametriAziendaEDI.SezionaleIncassiDefinitivo;
 		    }

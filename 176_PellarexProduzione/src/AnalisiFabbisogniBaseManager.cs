@@ -220,7 +220,7 @@ namespace Pellarex.Produzione
             // is NoNettifica or Nettifica and stock replenishment is Nettifica. Any other netting
             // value on any of them makes it editable. The same expression is repeated in
             // OnDataChanged, and both copies must stay identical.
-            DataPresuntoDisponileAl.IsReadOnly = (Entity.TipoNettificaProdottiFiniti == TipoNettifica.NoNettifica || Entity.TipoNettificaProdottiFiniti == TipoNettifica.Nettifica) && (Entity.TipoNettificaSemilavorati == TipoNettifica.NoNettifica || Entity.TipoNettificaSemilavorati == TipoNettifica.Nettifica) && (Entity.TipoNettificaMateriePrime == TipoNettifica.NoNettifica || Entity.TipoNettificaMateriePrime == TipoNettifica.Nettifica) && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Nettifica;
+            DataPresuntoDisponileAl.IsReadOnly = (Entity.TipoNettificaProdottiFiniti == TipoNettifica.NessunaNettifica || Entity.TipoNettificaProdottiFiniti == TipoNettifica.Nettifica) && (Entity.TipoNettificaSemilavorati == TipoNettifica.NessunaNettifica || Entity.TipoNettificaSemilavorati == TipoNettifica.Nettifica) && (Entity.TipoNettificaMateriePrime == TipoNettifica.NessunaNettifica || Entity.TipoNettificaMateriePrime == TipoNettifica.Nettifica) && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Nettifica;
 
             // The revision filters are assigned here on load, unlike the other lookups, which are
             // set in OnInit.
@@ -249,7 +249,7 @@ namespace Pellarex.Produzione
                 case "TipoNettificaMateriePrime":
                 case "TipoNettificaApprovvigionamentoScorte":
 
-                    DataPresuntoDisponileAl.IsReadOnly = (Entity.TipoNettificaProdottiFiniti == TipoNettifica.NoNettifica || Entity.TipoNettificaProdottiFiniti == TipoNettifica.Nettifica) && (Entity.TipoNettificaSemilavorati == TipoNettifica.NoNettifica || Entity.TipoNettificaSemilavorati == TipoNettifica.Nettifica) && (Entity.TipoNettificaMateriePrime == TipoNettifica.NoNettifica || Entity.TipoNettificaMateriePrime == TipoNettifica.Nettifica) && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Nettifica;
+                    DataPresuntoDisponileAl.IsReadOnly = (Entity.TipoNettificaProdottiFiniti == TipoNettifica.NessunaNettifica || Entity.TipoNettificaProdottiFiniti == TipoNettifica.Nettifica) && (Entity.TipoNettificaSemilavorati == TipoNettifica.NessunaNettifica || Entity.TipoNettificaSemilavorati == TipoNettifica.Nettifica) && (Entity.TipoNettificaMateriePrime == TipoNettifica.NessunaNettifica || Entity.TipoNettificaMateriePrime == TipoNettifica.Nettifica) && Entity.TipoNettificaApprovvigionamentoScorte == TipoNettifica.Nettifica;
                     // A change of netting type can clear both availability options, so their locks
                     // are recomputed here before the per-category stock controls.
                     AbilitaControlliCalcolaDisponibilitaSuDepositi();
@@ -701,7 +701,7 @@ namespace Pellarex.Produzione
         /// </summary>
         protected virtual void AbilitaControlliConsideraDisponibile()
         {
-            if (Entity.TipoNettificaProdottiFiniti == TipoNettifica.NoNettifica && Entity.TipoNettificaSemilavorati == TipoNettifica.NoNettifica && Entity.TipoNettificaMateriePrime == TipoNettifica.NoNettifica)
+            if (Entity.TipoNettificaProdottiFiniti == TipoNettifica.NessunaNettifica && Entity.TipoNettificaSemilavorati == TipoNettifica.NessunaNettifica && Entity.TipoNettificaMateriePrime == TipoNettifica.NessunaNettifica)
             {
                 CalcolaDisponibilitaSuTuttiDepositi.IsReadOnly = true;
                 CalcolaDisponibilitaSuDepositiSelezionati.IsReadOnly = true;
@@ -724,7 +724,7 @@ namespace Pellarex.Produzione
         /// </summary>
         protected virtual void AbilitaControlliCalcolaDisponibilitaSuDepositi()
         {
-            if (Entity.TipoNettificaProdottiFiniti == TipoNettifica.NoNettifica && Entity.TipoNettificaSemilavorati == TipoNettifica.NoNettifica && Entity.TipoNettificaMateriePrime == TipoNettifica.NoNettifica)
+            if (Entity.TipoNettificaProdottiFiniti == TipoNettifica.NessunaNettifica && Entity.TipoNettificaSemilavorati == TipoNettifica.NessunaNettifica && Entity.TipoNettificaMateriePrime == TipoNettifica.NessunaNettifica)
             {
                 CalcolaDisponibilitaSuTuttiDepositi.IsReadOnly = true;
                 CalcolaDisponibilitaSuDepositiSelezionati.IsReadOnly = true;
@@ -778,7 +778,7 @@ namespace Pellarex.Produzione
             }
             else
             {
-                if (Entity.TipoNettificaProdottiFiniti == TipoNettifica.NoNettifica)
+                if (Entity.TipoNettificaProdottiFiniti == TipoNettifica.NessunaNettifica)
                 {
 
                     ApprovvigionamentoScorte_PF.IsReadOnly = true;
@@ -802,15 +802,15 @@ namespace Pellarex.Produzione
                 ApprovvigionamentoScorte_SL.IsReadOnly = true;
                 Entity.ConsideraSottoscortaNelFabbisognoSL = true;
 
-                RiservaDettagliMaterialiUtilizzati.IsReadOnly = Entity.TipoNettificaSemilavorati == TipoNettifica.NoNettifica && Entity.TipoNettificaMateriePrime == TipoNettifica.NoNettifica;
+                RiservaDettagliMaterialiUtilizzati.IsReadOnly = Entity.TipoNettificaSemilavorati == TipoNettifica.NessunaNettifica && Entity.TipoNettificaMateriePrime == TipoNettifica.NessunaNettifica;
             }
             else
             {
-                if (Entity.TipoNettificaSemilavorati == TipoNettifica.NoNettifica)
+                if (Entity.TipoNettificaSemilavorati == TipoNettifica.NessunaNettifica)
                 {
                     ApprovvigionamentoScorte_SL.IsReadOnly = true;
                     Entity.ConsideraSottoscortaNelFabbisognoSL = false;
-                    if (Entity.TipoNettificaMateriePrime == TipoNettifica.NoNettifica)
+                    if (Entity.TipoNettificaMateriePrime == TipoNettifica.NessunaNettifica)
                     {
                         RiservaDettagliMaterialiUtilizzati.IsReadOnly = true;
                         Entity.RiservaDettagliMaterialiUtilizzati = false;
@@ -835,15 +835,15 @@ namespace Pellarex.Produzione
                 ApprovvigionamentoScorte_MP.IsReadOnly = true;
                 Entity.ConsideraSottoscortaNelFabbisognoMP = true;
 
-                RiservaDettagliMaterialiUtilizzati.IsReadOnly = Entity.TipoNettificaSemilavorati == TipoNettifica.NoNettifica && Entity.TipoNettificaMateriePrime == TipoNettifica.NoNettifica;
+                RiservaDettagliMaterialiUtilizzati.IsReadOnly = Entity.TipoNettificaSemilavorati == TipoNettifica.NessunaNettifica && Entity.TipoNettificaMateriePrime == TipoNettifica.NessunaNettifica;
             }
             else
             {
-                if (Entity.TipoNettificaMateriePrime == TipoNettifica.NoNettifica)
+                if (Entity.TipoNettificaMateriePrime == TipoNettifica.NessunaNettifica)
                 {
                     ApprovvigionamentoScorte_MP.IsReadOnly = true;
                     Entity.ConsideraSottoscortaNelFabbisognoMP = false;
-                    if (Entity.TipoNettificaSemilavorati == TipoNettifica.NoNettifica)
+                    if (Entity.TipoNettificaSemilavorati == TipoNettifica.NessunaNettifica)
                     {
                         RiservaDettagliMaterialiUtilizzati.IsReadOnly = true;
                         Entity.RiservaDettagliMaterialiUtilizzati = false;

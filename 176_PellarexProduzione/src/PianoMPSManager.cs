@@ -844,7 +844,7 @@ namespace Pellarex.Produzione
             if (riga != null)
             {
                 List<RigaDocumentoPianoMPS> righeArticolo = Entity.GetRigheDocumento<RigaDocumentoPianoMPS>().Where(a => a.RigaCollegata == riga.IdRiga && 
-                a.TipoRiga != TipoRigaDocumento.Commento).ToList();
+                a.TipoRiga != TipoRigaDocumento.Nota).ToList();
 
                 if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica_CommesseInterne) &&
                     !string.IsNullOrWhiteSpace(riga.Articolo) &&

@@ -48,7 +48,7 @@ namespace Pellarex.Produzione
 
                         // Explosion settings are read for "ORDP" production orders. Only the
                         // semi-finished branch uses them.
-                        Common.ParametriEsplosioneDistintaBase parametriEsplosioneDistintaBase = DistintaBase.AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(this.AlbeTor, "ORDP", Enum.TipoFamigliaDocumento.OrdineProduzione);
+                        Common.ParametriEsplosioneDistintaBase parametriEsplosioneDistintaBase = DistintaBase.AlbeTorDistintaBase.GetParametriEsplosioneDistintaBase(this.AlbeTor, "ORDP", Enum.TipoFamigliaDocumento.Produzione);
                         // Raw material is valued by article and warehouse. Finished and
                         // semi-finished items are valued by revision, honouring validity dates and
                         // scrap percentages.

@@ -696,7 +696,7 @@ namespace Pellarex.ProduzioneAvanzata
             RigaDocumentoBase rigaDocumentoBase = rigaOrdineControlloAvanzamentoProduzioneResult.RigaDocumento;
             parametriDettagli.DettagliMovimentazione = rigaOrdineControlloAvanzamentoProduzioneResult.DettagliMovimentazione;
             parametriDettagli.IsReadOnly = false;
-            parametriDettagli.TipoFamiglia = TipoFamigliaDocumento.DocumentoProduzione;
+            parametriDettagli.TipoFamiglia = TipoFamigliaDocumento.Produzione;
             parametriDettagli.FromMorphing = false;
             parametriDettagli.FromImportazione = false;
             parametriDettagli.TipoDocumento = TipologiaDocumento.DocumentoProduzioneVersamentoProdottiFiniti;

@@ -315,7 +315,7 @@ namespace Pellarex.DistintaBase
         private void EreditaLegamiDistintaBase()
         {
             mParametriDistinta = new EsplosioneDistintaBaseParamEntity();
-            mParametriDistinta.TipoFamigliaDocumento = TipoFamigliaDocumento.ElementiDistintaBase;
+            mParametriDistinta.TipoFamigliaDocumento = TipoFamigliaDocumento.DistintaBase;
             mParametriDistinta.TipoDocumento = TipologiaDocumento.ModuloEreditaElementiDistintaBase;
             mParametriDistinta.DataElaborazione = UserContext.Current.DataApplicazione;
             mParametriDistinta.ProdottoFinito = string.Empty;
