@@ -615,7 +615,7 @@ namespace Pellarex.Terzisti
 
             // The invoicing licence matters only when the criterion produces an immediate sales
             // invoice. Without it, registering is switched off and locked.
-            if (Entity.CriteriTrasformazioneEDI != null && Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.FatturaImmediataVendita)
+            if (Entity.CriteriTrasformazioneEDI != null && Entity.CriteriTrasformazioneEDI.TipoDocumentoDestinazione == TipologiaDocumento.FatturaEmessa)
                 if (!EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.Fatturazione))
                 {
                     RegistraDocumento.IsReadOnly = true;
@@ -667,7 +667,7 @@ namespace Pellarex.Terzisti
         }
         protected virtual void ImpostaViewNameDestinazione()
         {
-            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.PackingListVendita)
+            if (Entity.TipoDocumentoDestinazione == TipologiaDocumento.PackingList)
             {
                 ClasseNumerazione.ViewName = "CodBollettariVendita";
                 ClasseNumerazioneDefault.ViewName = "CodBollettariVendita";

@@ -37,6 +37,9 @@ namespace Pellarex.Terzisti
         [StringLen(5)]
         public String OraTrasporto { get; set; }
 
+        [Column(Name = "IdIndirizzoMerce")]
+        public Int32 IdIndirizzoMerce { get; set; }
+
         /// <summary>
         /// Vettore1 to Vettore3 hold ids, from columns IdVettore1 to IdVettore3, not codes.
         /// </summary>

@@ -51,7 +51,7 @@ namespace Pellarex.Terzisti
         {
             get
             {
-                return TipologiaDocumento.DDT_USC_ALTROFORMATO;
+                return TipologiaDocumento.DDTEmessoAFornitore;
             }
             set {}
         }

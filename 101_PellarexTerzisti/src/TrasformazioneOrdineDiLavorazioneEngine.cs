@@ -55,7 +55,7 @@ namespace Pellarex.Terzisti
         {
             base.ImpostaTipiDocumento();
 
-            Entity.TipoDocumentoDestinazione = TipologiaDocumento.DDTEmessiAFornitore;
+            Entity.TipoDocumentoDestinazione = TipologiaDocumento.DDTEmessoAFornitore;
             Entity.TipoDocumentoPartenza = TipologiaDocumento.OrdineLavorazione;
         }
 
