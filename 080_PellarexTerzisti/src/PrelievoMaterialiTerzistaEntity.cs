@@ -43,7 +43,7 @@ namespace Pellarex.Terzisti
 
         /// <summary>
         /// The destination type is fixed in the same way. Assignments are discarded, and the getter
-        /// always returns DDT_USC_ALTROFORMATO.
+        /// always returns DDTEmessoAFornitore.
         /// </summary>
         [DataMember]
         [DataParameter(Group = ParameterGroup.PARAM_GROUP_FILTRI, Name = Fields.TipoDocumentoDestinazione)]
