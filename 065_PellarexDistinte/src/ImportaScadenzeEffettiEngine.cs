@@ -217,9 +217,9 @@ namespace Pellarex.Distinte
             if (!ControlliOk(resultThisAction))
                 return resultThisAction;
 
-            // Any state other than None counts as selected. ISNULL gives 0 when no row qualifies.
+            // Any state other than Unselected counts as selected. ISNULL gives 0 when no row qualifies.
             var totaleSelezione = db.ExecuteScalar<decimal>(string.Format(@"SELECT ISNULL(SUM(SaldoVB),0) FROM {0} WHERE {0}.IsSelected <> {1}"
-                                                                                                          , Entity.Righe.TableName, (short)EditableState.None)
+                                                                                                          , Entity.Righe.TableName, (short)TempTableColumnIsSelected.Unselected)
                                                                                                           , null);
             Entity.TotaleSelezione = totaleSelezione;
             // The new totals are the batch's existing values plus this selection. Example: a batch
@@ -227,7 +227,7 @@ namespace Pellarex.Distinte
             // selected gives 11.
             Entity.TotaleSelezioneDistinta = Entity.TotaleDistinta + Entity.TotaleSelezione;
             var nrScadenzeSelezionate = db.ExecuteScalar<int>(string.Format(@"SELECT COUNT(*) FROM {0}  WHERE {0}.IsSelected <> {1}"
-                                                                                                              , Entity.Righe.TableName, (short)EditableState.None)
+                                                                                                              , Entity.Righe.TableName, (short)TempTableColumnIsSelected.Unselected)
                                                                                                               , null);
             Entity.NrScadenzeSelezionate = Entity.NrScadenzeDistinta + nrScadenzeSelezionate;
 
@@ -328,7 +328,7 @@ namespace Pellarex.Distinte
             query.Append("AND T.CodConto = R.CodConto) ");
             // Detail rows are copied one per selected instalment. Ordinamento stays blank until
             // SistemaCampoOrdinamentoSlave runs.
-            query.AppendFormat("WHERE R.IsSelected = {0}", (short)EditableState.Selected);
+            query.AppendFormat("WHERE R.IsSelected = {0}", (short)TempTableColumnIsSelected.Selected);
             db.ExecuteCommand(query.ToString());
         }
 
@@ -358,7 +358,7 @@ namespace Pellarex.Distinte
             // Inserts only groups with no matching master in the batch. Existing groups were
             // already increased by AggiornaSaldoRigheEsistenti. Each new master's SaldoVB is the
             // sum of its selected rows.
-            query.AppendFormat("WHERE T.IsSelected <> {0} AND IsNull(M.IdAnagrafica,0)=0 ", (short)EditableState.None);
+            query.AppendFormat("WHERE T.IsSelected <> {0} AND IsNull(M.IdAnagrafica,0)=0 ", (short)TempTableColumnIsSelected.Unselected);
             query.Append("GROUP BY T.DataScadenza, T.IdAnagrafica, T.RagioneSociale, T.StatoEffetto, T.BancaCliente, ");
             query.Append("T.IdBancaCliente, T.Abi, T.Cab, T.Ordinamento, T.IdDistinta, T.CodConto, T.SoggettoInfragruppo ");
             db.ExecuteCommand(query.ToString());
@@ -385,7 +385,7 @@ namespace Pellarex.Distinte
             query.AppendFormat("AND {0}.IdDistinta = {1}.IdDistinta ", Entity.RigheDistintaEsistenti.Master.TableName, Entity.Righe.TableName);
             // Adds the selected amounts of matching rows to each existing master. IsNull keeps the
             // saldo unchanged where nothing matches.
-            query.AppendFormat("AND {0}.IsSelected <> {1}),0) ", Entity.Righe.TableName, (short)EditableState.None);
+            query.AppendFormat("AND {0}.IsSelected <> {1}),0) ", Entity.Righe.TableName, (short)TempTableColumnIsSelected.Unselected);
             db.ExecuteCommand(query.ToString());
         }
 
@@ -419,7 +419,7 @@ namespace Pellarex.Distinte
             // Clears every selection first, so the automatic pick replaces any manual choice
             // rather than adding to it.
             query.AppendFormat("UPDATE {0} SET IsSelected = @StatoRiga", importaScadenzeEntity.Righe.TableName);
-            dataBase.ExecuteScalar(query.ToString(), new DataParameter("@StatoRiga", DataType.Int, (short)EditableState.None));
+            dataBase.ExecuteScalar(query.ToString(), new DataParameter("@StatoRiga", DataType.Int, (short)TempTableColumnIsSelected.Unselected));
 
             query.Clear();
             query.AppendFormat("SELECT * FROM {0} T ", importaScadenzeEntity.Righe.TableName);
@@ -452,7 +452,7 @@ namespace Pellarex.Distinte
                             }
                             else
                             {
-                                row["IsSelected"] = (int)EditableState.Selected;
+                                row["IsSelected"] = (int)TempTableColumnIsSelected.Selected;
                                 totaleRightImport += row.GetField<decimal>("SaldoVB");
                                 nrScadenzeImportate++;
                                 Entity.NrScadenzeSelezioneDistinta++;
@@ -593,7 +593,7 @@ namespace Pellarex.Distinte
         {
             var query = new StringBuilder();
             var db = DataDBFactory.DBCreate();
-            query.AppendFormat(@"SELECT IsSelected FROM {0} WHERE IsSelected <> {1}", tmpTableName, (short)EditableState.None);
+            query.AppendFormat(@"SELECT IsSelected FROM {0} WHERE IsSelected <> {1}", tmpTableName, (short)TempTableColumnIsSelected.Unselected);
             var table = new DataTable();
             db.ExecuteRead(table, query.ToString());
             return table.Rows.Count <= 0;

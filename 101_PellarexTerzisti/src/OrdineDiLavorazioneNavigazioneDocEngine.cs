@@ -100,7 +100,7 @@ namespace Pellarex.Terzisti
         protected virtual List<RecordNavigazioneDocumenti> LeggiImpegniCliente(List<RecordNavigazioneDocumenti> documenti)
         {
             List<RecordNavigazioneDocumenti> documentiPrecedenti = new List<RecordNavigazioneDocumenti>();
-            var minLivelloLink = documenti.Where(a => a.TipoDocumentoLink == (int)TipiDocumento.OrdineCliente).Min(a => a.LivelloLink);
+            var minLivelloLink = documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdineDaCliente).Min(a => a.LivelloLink);
 
             int idDoc = documenti.Where(a => a.LivelloLink == minLivelloLink).FirstOrDefault().IdDocLink;
 
@@ -119,7 +119,7 @@ namespace Pellarex.Terzisti
             documentiPrecedenti.AddRange(DataDBFactory.DBCreate().ExecuteRead<List<RecordNavigazioneDocumenti>>(sql, parameters));
 
 
-            foreach (var doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipiDocumento.PianoDiProduzione))
+            foreach (var doc in documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.Mps))
             {
                 minLivelloLink = doc.LivelloLink;
 
@@ -151,7 +151,7 @@ namespace Pellarex.Terzisti
         /// </summary>
         protected virtual List<RecordNavigazioneDocumenti> LeggiImpegniMPS(List<RecordNavigazioneDocumenti> documenti)
         {
-            var minLivelloLink = documenti.Where(a => a.TipoDocumentoLink == (int)TipiDocumento.OrdineCliente).Min(a => a.LivelloLink);
+            var minLivelloLink = documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdineDaCliente).Min(a => a.LivelloLink);
 
             int idDoc = documenti.Where(a => a.LivelloLink == minLivelloLink).FirstOrDefault().IdDocLink;
 
@@ -180,7 +180,7 @@ namespace Pellarex.Terzisti
             // leggo gli ordini produzione da aggiungere
             List<RecordNavigazioneDocumenti> odpPrecedentiLink = documenti.Where(a => a.TipoDocumentoLink == 93 && a.LivelloLink == -1).ToList();
             // leggo il primo ORL
-            var minLivelloLink = documenti.Where(a => a.TipoDocumentoLink == (int)TipiDocumento.OrdineCliente)
+            var minLivelloLink = documenti.Where(a => a.TipoDocumentoLink == (int)TipologiaDocumento.OrdineDaCliente)
                 .Min(a => a.LivelloLink);
 
             // The record at the lowest LivelloLink among OrdineCliente entries is taken as the
