@@ -424,7 +424,7 @@ namespace Pellarex.Qualita
         {
             // The switch has no case for NonSpecificato, so a form without a type gets only this
             // message and none of the row checks.
-            if (this.TipoModulo == TipoModulo.NonSpecificato)
+            if (this.TipoModulo == TipoModulo.Nessuno)
                 messageList.Add(new MessageItem("Impostare un Tipo Modulo", -1));
 
             switch (this.TipoModulo)

@@ -272,10 +272,10 @@ namespace Pellarex.Distinte
             // table empty, and no closings are attached.
             switch (Entity.CriterioRigaCambi)
             {
-                case TipoCriterioGenerazioneRiga.PerAnagrafica:
+                case TipoCriterioGenerazioneRiga.UnaRigaPerCliente:
                     dtbScadChiusure = dataLayer.ReadDifferenzaCambi(docTypeChiusura, idDistinta, row.GetField<TipoAnagraficaOperativa>("TipoAnagrafica"), row.GetField<int>("IdAnagrafica"), row.GetField<string>("CodConto"));
                     break;
-                case TipoCriterioGenerazioneRiga.PerRata:
+                case TipoCriterioGenerazioneRiga.UnaRigaPerRata:
                     // NrRata is stored as a short and widened here to match the overload taking an
                     // int.
                     int nrRata = row.GetField<short>("NrRata");

@@ -112,13 +112,13 @@ namespace Pellarex.Distinte
 			TipologiaDocumento tipologiaDocumento = (Entity.TipoDistintaContabilizzare == TipoDistintaDaContabilizzare.DistintaIncassi) ? TipologiaDocumento.Incasso : TipologiaDocumento.Pagamento;
 			switch (Entity.CriterioRigaAnagrafica)
 			{
-			case TipoCriterioGenerazioneRiga.Anagrafica:
+			case TipoCriterioGenerazioneRiga.UnaRigaPerCliente:
 				scadenze = scadenzeDataLayer.ReadChiusure(tipologiaDocumento, idDistinta, DataTableHelper.GetField<TipoAnagraficaOperativa>(row, "TipoAnagrafica"), DataTableHelper.GetField<int>(row, "IdAnagrafica"), DataTableHelper.GetField<string>(row, "CodConto"));
 				break;
-			case TipoCriterioGenerazioneRiga.Rata:
+			case TipoCriterioGenerazioneRiga.UnaRigaPerRata:
 				DataTableHelper.GetField<short>(row, "NrRata");
 				break;
-			case TipoCriterioGenerazioneRiga.Partita:
+			case TipoCriterioGenerazioneRiga.UnaRigaPerPartita:
 				scadenze = scadenzeDataLayer.ReadChiusure(tipologiaDocumento, idDistinta, DataTableHelper.GetField<TipoAnagraficaOperativa>(row, "TipoAnagrafica"), DataTableHelper.GetField<int>(row, "IdAnagrafica"), DataTableHelper.GetField<string>(row, "Partita"), DataTableHelper.GetField<string>(row, "CodConto"));
 				break;
 			}
@@ -127,7 +127,7 @@ namespace Pellarex.Distinte
 			short nrRiga = 1;
 			// By instalment, each row yields a single closure numbered 1, built from the row
 			// itself rather than from the closures read above.
-			if (Entity.CriterioRigaAnagrafica == TipoCriterioGenerazioneRiga.Rata)
+			if (Entity.CriterioRigaAnagrafica == TipoCriterioGenerazioneRiga.UnaRigaPerRata)
 			{
 				RigaScadenza rigaScadenza = new RigaScadenza
 				{
@@ -150,7 +150,7 @@ namespace Pellarex.Distinte
 				List<RigaScadenza> scadenzeFiltrate = GetScadenzeFiltrate(DataTableHelper.GetField<string>(row, "CodDivisa"), scadenze);
 				foreach (RigaScadenza item in scadenzeFiltrate)
 				{
-					if (Entity.CriterioRigaAnagrafica == TipoCriterioGenerazioneRiga.Anagrafica)
+					if (Entity.CriterioRigaAnagrafica == TipoCriterioGenerazioneRiga.UnaRigaPerCliente)
 					{
 						AddScadenza(primaNota, cambio, row, tipoDocumento, primaNotaRigaContabile, tipologiaDocumento, item, ref totaleImpostaSP, ref totaleImpostaSPVB, ref nrRiga);
 					}

@@ -855,7 +855,7 @@ namespace Pellarex.Produzione
             {
                 // Enum here resolves to the Pellarex.Enum namespace and not to System.Enum, because
                 // the enclosing Pellarex namespace is searched before the using directives.
-                TipoRipartoCausaleAnalitica = Enum.TipoRipartoAnalitico.NONE;
+                TipoRipartoCausaleAnalitica = Enum.TipoRipartoAnalitico.Nessuno;
             } 
             else
             {

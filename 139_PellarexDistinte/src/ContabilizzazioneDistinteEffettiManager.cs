@@ -117,7 +117,7 @@ namespace Pellarex.Distinte
                     switch (Entity.TipoOperazione)
                     {
                         case TipoOperazione.Presentazione:
-                            Entity.StatoEffetto = StatoEffettoContabilizzazione.Default;
+                            Entity.StatoEffetto = StatoEffettoContabilizzazione.Tutti;
                             Entity.DallaDataPresentazione = DBHelper.NullDateValue;
                             Entity.AllaDataPresentazione = DBHelper.NullDateValue;
                             Entity.DallaDataScadenza = DBHelper.NullDateValue;
@@ -128,7 +128,7 @@ namespace Pellarex.Distinte
                                 Entity.DataPresentazione = Entity.DataRegistrazione;
                             break;
                         case TipoOperazione.Richiamo:
-                            Entity.StatoEffetto = StatoEffettoContabilizzazione.Default;
+                            Entity.StatoEffetto = StatoEffettoContabilizzazione.Tutti;
                             // Richiamo preselects the whole month of the application date, from
                             // its first day to its last.
                             Entity.DallaDataPresentazione = DateUtility.PrimoGiornoMese(UserContext.Current.DataApplicazione);
@@ -143,7 +143,7 @@ namespace Pellarex.Distinte
                             if (Entity.TipoPresentazione == TipoAccreditoEffetti.Sbf)
                                 Entity.StatoEffetto = StatoEffettoContabilizzazione.Presentato;
                             else
-                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Default;
+                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Tutti;
 
                             Entity.DallaDataPresentazione = DBHelper.NullDateValue;
                             Entity.AllaDataPresentazione = DBHelper.NullDateValue;
@@ -161,7 +161,7 @@ namespace Pellarex.Distinte
                             break;
                         case TipoOperazione.SaldoConto:
                             Entity.TipoPresentazione = TipoAccreditoEffetti.Sconto;
-                            Entity.StatoEffetto = StatoEffettoContabilizzazione.Default;
+                            Entity.StatoEffetto = StatoEffettoContabilizzazione.Tutti;
                             Entity.DataPresentazione = DBHelper.NullDateValue;
                             break;
                     }
@@ -179,7 +179,7 @@ namespace Pellarex.Distinte
                         {
                             case TipoAccreditoEffetti.Sconto:
                             case TipoAccreditoEffetti.Sbf:
-                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Default;
+                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Tutti;
                                 break;
                             case TipoAccreditoEffetti.AprOdLoCassa:
                                 Entity.StatoEffetto = StatoEffettoContabilizzazione.Pagato;
@@ -194,7 +194,7 @@ namespace Pellarex.Distinte
                         switch (Entity.TipoPresentazione)
                         {
                             case TipoAccreditoEffetti.Sconto:
-                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Default;
+                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Tutti;
                                 SoloInsolutoRichiamo.IsReadOnly = true;
                                 break;
                             case TipoAccreditoEffetti.Sbf:
@@ -202,7 +202,7 @@ namespace Pellarex.Distinte
                                 SoloInsolutoRichiamo.IsReadOnly = true;
                                 break;
                             case TipoAccreditoEffetti.AprOdLoCassa:
-                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Default;
+                                Entity.StatoEffetto = StatoEffettoContabilizzazione.Tutti;
                                 SoloInsolutoRichiamo.IsReadOnly = false;
                                 break;
                         }

@@ -137,7 +137,7 @@ namespace Pellarex.DistintaBase
                 resultString = "";
                 // Every numeric formula must parse as a number and SoloSeCalcolo as a boolean.
                 // Each failing field adds its own error, so one row can produce several messages.
-                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numero, riga.QuantitaCalcolo, ref resultString))
+                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, riga.QuantitaCalcolo, ref resultString))
                 {
                     messageList.Add(new MessageItem("Riga: {0} - La Quantità contiene una formula non valida: {1} ",
                         -1, MessageType.Error, riga.Sequenza.ToString(), resultString));
@@ -151,33 +151,33 @@ namespace Pellarex.DistintaBase
                         -1, MessageType.Error, riga.Sequenza.ToString(),"{QtaLegame}"));
                 }
                 
-                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numero, riga.QuantitaPercentualeCalcolo, ref resultString))
+                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, riga.QuantitaPercentualeCalcolo, ref resultString))
                 {
                     messageList.Add(new MessageItem("Riga: {0} - La Quantità Percentuale contiene una formula non valida: {1}",
                         -1, MessageType.Error, riga.Sequenza.ToString(), resultString));
                 }
-                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numero, riga.CoefficienteCalcolo, ref resultString))
+                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, riga.CoefficienteCalcolo, ref resultString))
                 {
                     messageList.Add(new MessageItem("Riga: {0} - Il Coefficiente contiene una formula non valida: {1}",
                         -1, MessageType.Error, riga.Sequenza.ToString(), resultString));
                 }
-                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numero, riga.PercentualeScartoCalcolo, ref resultString))
+                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, riga.PercentualeScartoCalcolo, ref resultString))
                 {
                     messageList.Add(new MessageItem("Riga: {0} - La Percentuale Scarto contiene una formula non valida: {1}",
                         -1, MessageType.Error, riga.Sequenza.ToString(), resultString));
                 }
-                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numero, riga.PercentualeSfridoCalcolo, ref resultString))
+                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, riga.PercentualeSfridoCalcolo, ref resultString))
                 {
                     messageList.Add(new MessageItem("Riga: {0} - La Percentuale Sfrido contiene una formula non valida: {1}",
                         -1, MessageType.Error, riga.Sequenza.ToString(), resultString));
                 }
-                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numero, riga.CostoUnitarioCalcolo, ref resultString))
+                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, riga.CostoUnitarioCalcolo, ref resultString))
                 {
                     messageList.Add(new MessageItem("Riga: {0} - Il Costo Unitario contiene una formula non valida: {1}",
                         -1, MessageType.Error, riga.Sequenza.ToString(), resultString));
                 }
                 
-                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Booleano, riga.SoloSeCalcolo, ref resultString))
+                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.SoloFormula, riga.SoloSeCalcolo, ref resultString))
                 {
                     messageList.Add(new MessageItem("Riga: {0} - La campo Solo Se contiene una formula non valida: {1}",
                         -1, MessageType.Error, riga.Sequenza.ToString(), resultString));
@@ -187,14 +187,14 @@ namespace Pellarex.DistintaBase
             }
             foreach (RigaFaseDistintaBaseNeutra riga in this.GetRigheFasi<RigaFaseDistintaBaseNeutra>().ToList())
             {
-                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numero, riga.QuantitaCalcolo, ref resultString))
+                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, riga.QuantitaCalcolo, ref resultString))
                 {
                     messageList.Add(new MessageItem("Riga: {0} - La Quantità contiene una formula non valida: {1}",
                     -1, MessageType.Error, riga.Sequenza.ToString(), resultString));
                 }
                 
                 
-                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Booleano, riga.SoloSeCalcolo, ref resultString))
+                if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.SoloFormula, riga.SoloSeCalcolo, ref resultString))
                 {
                     messageList.Add(new MessageItem("Riga: {0} - La campo Solo Se contiene una formula non valida: {1}",
                         -1, MessageType.Error, riga.Sequenza.ToString(), resultString));

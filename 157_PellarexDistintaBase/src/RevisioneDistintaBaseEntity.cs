@@ -258,13 +258,13 @@ namespace Pellarex.DistintaBase
         {
             // An undefined operation gets an error but does not return early. The replacement
             // checks below are skipped anyway, because Undefined is not Sostituisci.
-            if (TipoOperazione == TipoOperazioneRevisioneDistintaBase.Undefined)
+            if (TipoOperazione == TipoOperazioneRevisioneDistintaBase.Nessuna)
             {
                 messageList.Add(new MessageItem("Indicare un'Operazione.", -1, nameof(TipoOperazione), MessageType.Error));
             }
-            if (TipoOperazione == TipoOperazioneRevisioneDistintaBase.Sostituisci)
+            if (TipoOperazione == TipoOperazioneRevisioneDistintaBase.Sostituzione)
             {
-                if (TipoSostituzione == TipoSostituzioneRevisioneDistintaBase.Undefined)
+                if (TipoSostituzione == TipoSostituzioneRevisioneDistintaBase.Nessuna)
                 {
                     messageList.Add(new MessageItem("Indicare un Tipo di Sostituzione.", -1, nameof(TipoSostituzione), MessageType.Error));
                 }
@@ -309,7 +309,7 @@ namespace Pellarex.DistintaBase
             {
                 messageList.Add(new MessageItem("Indicare una Tipologia di Distinta Base.", -1, nameof(TipoDistinta), MessageType.Error));
             }
-            if (TipoModifica == TipoModificaRevsioneDistinaBase.Undefined)
+            if (TipoModifica == TipoModificaRevsioneDistinaBase.Nessuna)
             {
                 messageList.Add(new MessageItem("Indicare una Tipologia di Modifica.", -1, nameof(TipoModifica), MessageType.Error));
             }

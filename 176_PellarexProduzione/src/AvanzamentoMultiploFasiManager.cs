@@ -402,7 +402,7 @@ namespace Pellarex.Produzione
 						// is Tutti or matches the causale's riparto (Costi with Costi, Ricavi with
 						// Ricavi). Any other pairing clears both. This is the same pairing that
 						// Commessa_BrowserFilter offers.
-						if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Tutti)
+						if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi)
 						{
 							if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Costi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo)
 							{
@@ -443,7 +443,7 @@ namespace Pellarex.Produzione
 								// commessa.
 								if (
 									Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Indefinito
-									&& Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Tutti
+									&& Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Entrambi
 									&&
 									(
 										Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Costi
@@ -637,7 +637,7 @@ namespace Pellarex.Produzione
 				arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
 				arg.Filters.Add("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal,
 					Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo ? TipoRipartoCdcCom.Costi : TipoRipartoCdcCom.Ricavi);
-				arg.Filters.Add("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti);
+				arg.Filters.Add("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi);
 			}
 		}
 

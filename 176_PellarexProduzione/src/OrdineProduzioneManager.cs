@@ -1184,7 +1184,7 @@ namespace Pellarex.Produzione
                 this.Entity.SetDefaultCausaleAnalitica(causaleMovimentoAnalitico);
 
                 // Se il riparto della commessa non è compatibile con quello della causale analitica svuoto le commesse/sottocommesse
-                if (!(this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Tutti || (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.SoloRiparto && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.UnitaProduzione) ||
+                if (!(this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Entrambi || (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.SoloRiparto && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.UnitaProduzione) ||
                      (this.Entity.TipoRipartoCommessa == TipoRipartoCdcCom.Commesse && this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Commesse)))
                 {
                     this.Entity.Commessa = string.Empty;
@@ -2545,14 +2545,14 @@ namespace Pellarex.Produzione
 
         private void Commessa_BrowserFilter(BrowserFilterArg arg)
         {
-            if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.NessunRiparto)
+            if (this.Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno)
             {
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
                 // The job browser shows jobs whose allocation fits the cause: SoloRiparto for
                 // UnitaProduzione causes, Commesse otherwise. Jobs allocated as Tutti are always
                 // shown.
                 arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.UnitaProduzione ? TipoRipartoCdcCom.SoloRiparto : TipoRipartoCdcCom.Commesse));
-                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Tutti));
+                arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Entrambi));
             }
         }
 

@@ -285,7 +285,7 @@ namespace Pellarex.Produzione
                         // Nessuno.
                         if (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Nessuno)
                         {
-                            if ((Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Riparto || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) && (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Provento || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Proventi))
+                            if ((Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Riparto || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) && (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Ricavi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
                             {
                                 Entity.Commessa = string.Empty;
                                 Entity.SottoCommessa = string.Empty;
@@ -316,7 +316,7 @@ namespace Pellarex.Produzione
                                 // riparto type.
                                 if (Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Nessuno && Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Nessuno)
                                 {
-                                    if ((Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Riparto || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) && (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Provento || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Proventi))
+                                    if ((Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Riparto || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Costo) && (Entity.TipoRipartoCommessa != TipoRipartoCdcCom.Ricavi || Entity.TipoRipartoCausaleAnalitica != TipoRipartoAnalitico.Ricavo))
                                     {
                                         Entity.Commessa = string.Empty;
                                         Entity.SottoCommessa = string.Empty;
@@ -451,7 +451,7 @@ namespace Pellarex.Produzione
                 // anything else to Provento) plus commesse with no riparto type. When the causale
                 // has type Nessuno, no filter is applied.
                 arg.Filters.ForceWherePattern = "(TipoRiparto OR TipoRipartoTutti)";
-                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo?TipoRipartoCdcCom.Riparto: TipoRipartoCdcCom.Provento));
+                arg.Filters.Add(new DataParameter("TipoRiparto", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, this.Entity.TipoRipartoCausaleAnalitica == TipoRipartoAnalitico.Costo?TipoRipartoCdcCom.Riparto: TipoRipartoCdcCom.Ricavi));
                 arg.Filters.Add(new DataParameter("TipoRipartoTutti", "TipoRiparto", "ANACommesse", DataType.Int, Operator.Equal, TipoRipartoCdcCom.Nessuno));
             }
         }

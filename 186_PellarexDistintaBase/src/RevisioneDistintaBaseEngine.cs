@@ -293,7 +293,7 @@ namespace Pellarex.DistintaBase
 
                             // If no row matches, the bill is still checked and, in save mode,
                             // updated and listed as modified.
-                            if (Entity.TipoOperazione == TipoOperazioneRevisioneDistintaBase.Elimina)
+                            if (Entity.TipoOperazione == TipoOperazioneRevisioneDistintaBase.Cancellazione)
                             {
                                 //Non devo toccare i dati del figlio perchè non cambio il contenuto
                                 listaRigaLegameDistintaBase.ForEach(a => a.State = EntityState.Deleted);
@@ -397,7 +397,7 @@ namespace Pellarex.DistintaBase
                             // by phase type and code.
                             List<RigaFaseDistintaBase> listaRigaFaseDistintaBase = gestioneDistintaBaseEntity.GetRigheFasi<RigaFaseDistintaBase>().Where(a => a.TipoFase == Entity.TipoFase && a.CodiceFase == Entity.CodiceFase).ToList();
 
-                            if (Entity.TipoOperazione == TipoOperazioneRevisioneDistintaBase.Elimina)
+                            if (Entity.TipoOperazione == TipoOperazioneRevisioneDistintaBase.Cancellazione)
                             {
                                 //Non devo toccare i dati della fase perchè non cambio il contenuto
                                 listaRigaFaseDistintaBase.ForEach(a => a.State = EntityState.Deleted);

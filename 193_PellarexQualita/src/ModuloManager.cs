@@ -246,7 +246,7 @@ namespace Pellarex.Qualita
                     // limited to those form types. The row's maximum score is copied from the
                     // chosen answer only when that answer is valid. Otherwise the previous score
                     // stays.
-                    if (Entity.TipoModulo == TipoModulo.QuestionarioCollaudo || Entity.TipoModulo == TipoModulo.CicloCollaudo) //Solo per modulo Questanario Collaudo o Ciclo Collaudo
+                    if (Entity.TipoModulo == TipoModulo.Questionario || Entity.TipoModulo == TipoModulo.CicloCollaudo) //Solo per modulo Questanario Collaudo o Ciclo Collaudo
                     {
                         RigaModuloAvanzatoBase currentItemAvanzato = e.CurrentItem as RigaModuloAvanzatoBase;
                         Risposta risposta = AlbeTorGestioneQualita.GetRisposta(mServerCommand.AlbeTor, currentItemAvanzato.CodRisposta);
@@ -280,7 +280,7 @@ namespace Pellarex.Qualita
             // row. Changing the type then would clear or hide rows already entered. The
             // AfterDelete handlers are what unlock it again.
             if (Entity.TipoModulo == TipoModulo.ListaAzioni && Entity.RigheModuloListaAzioni.Count > 0 ||
-                Entity.TipoModulo == TipoModulo.QuestionarioCollaudo && Entity.RigheModuloQuestionario.Count > 0 ||
+                Entity.TipoModulo == TipoModulo.Questionario && Entity.RigheModuloQuestionario.Count > 0 ||
                 Entity.TipoModulo == TipoModulo.CicloCollaudo && Entity.RigheModuloCicloCollaudo.Count > 0)
             {
                 TipoModuloCombo.IsReadOnly = true;
@@ -325,7 +325,7 @@ namespace Pellarex.Qualita
         {
             // A row cannot be edited until a form type is chosen, because the type decides which
             // answer types a row may have.
-            if (Entity.TipoModulo == TipoModulo.None)
+            if (Entity.TipoModulo == TipoModulo.Nessuno)
             {
                 arg.CancelMessage = new MessageItem("Impostare il Tipo Modulo.", -1, MessageType.Error);
             }
@@ -333,7 +333,7 @@ namespace Pellarex.Qualita
 
         private void RigheModuloCicloCollaudo_BeforeDataEdit(BeforeDataEditArg arg)
         {
-            if (Entity.TipoModulo == TipoModulo.None)
+            if (Entity.TipoModulo == TipoModulo.Nessuno)
             {
                 arg.CancelMessage = new MessageItem("Impostare il Tipo Modulo.", -1, MessageType.Error);
             }
@@ -341,7 +341,7 @@ namespace Pellarex.Qualita
 
         private void RigheModuloListaAzioni_BeforeDataEdit(BeforeDataEditArg arg)
         {
-            if (Entity.TipoModulo == TipoModulo.None)
+            if (Entity.TipoModulo == TipoModulo.Nessuno)
             {
                 arg.CancelMessage = new MessageItem("Impostare il Tipo Modulo.", -1, MessageType.Error);
             }
@@ -391,7 +391,7 @@ namespace Pellarex.Qualita
 
         private void RigheModuloQuestionario_AfterDelete(AfterDeleteArg arg)
         {
-            if (Entity.TipoModulo == TipoModulo.QuestionarioCollaudo && Entity.RigheModuloQuestionario.Count > 0) // Righe questionario
+            if (Entity.TipoModulo == TipoModulo.Questionario && Entity.RigheModuloQuestionario.Count > 0) // Righe questionario
             {
                 TipoModuloCombo.IsReadOnly = true;
             }
@@ -408,7 +408,7 @@ namespace Pellarex.Qualita
         {
             switch (Entity.TipoModulo)
             {
-                case TipoModulo.QuestionarioCollaudo:
+                case TipoModulo.Questionario:
                     Entity.RigheModuloCicloCollaudo.Clear();
                     break;
 
@@ -442,7 +442,7 @@ namespace Pellarex.Qualita
                     TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Testo_Libero);
                     break;
 
-                case TipoModulo.QuestionarioCollaudo: // non può avere TipoRisposta Solo_OK e Valori_Misurati_per_Record
+                case TipoModulo.Questionario: // non può avere TipoRisposta Solo_OK e Valori_Misurati_per_Record
                     TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Solo_OK);
                     TipoRispostaCombo.HiddenValues.Add((int)TipoRisposta.Valori_Misurati_per_Record);
                     break;
@@ -531,7 +531,7 @@ namespace Pellarex.Qualita
             // Each answer type keeps only the fields it uses. On a questionnaire, Testo_Libero
             // keeps TipoDatoInfo and TestoLibNumeriPunti keeps PunteggioMassimo. The other types
             // clear answer, score and data type.
-            if (Entity.TipoModulo == TipoModulo.QuestionarioCollaudo)
+            if (Entity.TipoModulo == TipoModulo.Questionario)
             {
                 RigaModuloQuestionario currentItemQuestionario = riga as RigaModuloQuestionario;
                 if (currentItemQuestionario != null)
@@ -646,9 +646,9 @@ namespace Pellarex.Qualita
             {
                 // With no type, action-list or questionnaire, only the questionnaire grid stays
                 // visible. Test controls are locked and the months of validity are editable.
-                case TipoModulo.None:
+                case TipoModulo.Nessuno:
                 case TipoModulo.ListaAzioni:
-                case TipoModulo.QuestionarioCollaudo:
+                case TipoModulo.Questionario:
                     DynamicContainers.HiddenContainers.Add("RigheListaAzioni");
                     DynamicContainers.HiddenContainers.Add("RigheCicloCollaudo");
                     MesiValidita.IsReadOnly = false;

@@ -97,7 +97,7 @@ namespace Pellarex.DistintaBase
 					switch (e.Property)
 					{
 						case GestioneDistintaBaseDescriptor.FLD_SOLOSECALCOLO_RIGALEGAMI:
-							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Solo1, RigaLegami.SoloSeCalcolo, out messaggioCheck))
+							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.SoloFormula, RigaLegami.SoloSeCalcolo, ref messaggioCheck))
 							{
 								msgs.Add(new MessageItem("Riga: {0} - Il campo Solo Se contiene una formula non valida: {1}", -1, MessageType.Error, new[] { RigaLegami.Sequenza.ToString(), messaggioCheck }));
 							}
@@ -105,7 +105,7 @@ namespace Pellarex.DistintaBase
 						case GestioneDistintaBaseDescriptor.FLD_QUANTITACALCOLO_RIGALEGAMI:
 							// Converto i decimali in punto o virgole a seconda del formato
 							RigaLegami.QuantitaCalcolo = ConvertiDecimalSeparator(RigaLegami.QuantitaCalcolo);
-							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numerico, RigaLegami.QuantitaCalcolo, out messaggioCheck))
+							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, RigaLegami.QuantitaCalcolo, ref messaggioCheck))
 							{
 								msgs.Add(new MessageItem("Riga: {0} - La Quantità contiene una formula non valida: {1}", -1, MessageType.Error, new[] { RigaLegami.Sequenza.ToString(), messaggioCheck }));
 							}
@@ -119,7 +119,7 @@ namespace Pellarex.DistintaBase
 							break;
 						case GestioneDistintaBaseDescriptor.FLD_COEFFICIENTECALCOLO_RIGALEGAMI:
 							RigaLegami.CoefficienteCalcolo = ConvertiDecimalSeparator(RigaLegami.CoefficienteCalcolo);
-							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numerico, RigaLegami.CoefficienteCalcolo, out messaggioCheck))
+							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, RigaLegami.CoefficienteCalcolo, ref messaggioCheck))
 							{
 								msgs.Add(new MessageItem("Riga: {0} - Il Coefficiente contiene una formula non valida:{1}", -1, MessageType.Error, new[] { RigaLegami.Sequenza.ToString(), messaggioCheck }));
 							}
@@ -128,7 +128,7 @@ namespace Pellarex.DistintaBase
 							break;
 						case GestioneDistintaBaseDescriptor.FLD_PERCENTUALESCARTOCALCOLO_RIGALEGAMI:
 							RigaLegami.PercentualeScartoCalcolo = ConvertiDecimalSeparator(RigaLegami.PercentualeScartoCalcolo);
-							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numerico, RigaLegami.PercentualeScartoCalcolo, out messaggioCheck))
+							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, RigaLegami.PercentualeScartoCalcolo, ref messaggioCheck))
 							{
 								msgs.Add(new MessageItem("Riga: {0} - La Percentuale Scarto contiene una formula non valida: {1}", -1, MessageType.Error, new[] { RigaLegami.Sequenza.ToString(), messaggioCheck }));
 							}
@@ -136,7 +136,7 @@ namespace Pellarex.DistintaBase
 							break;
 						case GestioneDistintaBaseDescriptor.FLD_PERCENTUALESFRIDOCALCOLO_RIGALEGAMI:
 							RigaLegami.PercentualeSfridoCalcolo = ConvertiDecimalSeparator(RigaLegami.PercentualeSfridoCalcolo);
-							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numerico, RigaLegami.PercentualeSfridoCalcolo, out messaggioCheck))
+							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, RigaLegami.PercentualeSfridoCalcolo, ref messaggioCheck))
 							{
 								msgs.Add(new MessageItem("Riga: {0} - La Percentuale Sfrido una formula non valida: {1}", -1, MessageType.Error, new[] { RigaLegami.Sequenza.ToString(), messaggioCheck }));
 							}
@@ -144,7 +144,7 @@ namespace Pellarex.DistintaBase
 							break;
 						case GestioneDistintaBaseDescriptor.FLD_QUANTITAPERCENTUALE_RIGALEGAMI:
 							RigaLegami.QuantitaPercentualeCalcolo = ConvertiDecimalSeparator(RigaLegami.QuantitaPercentualeCalcolo);
-							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numerico, RigaLegami.QuantitaPercentualeCalcolo, out messaggioCheck))
+							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, RigaLegami.QuantitaPercentualeCalcolo, ref messaggioCheck))
 							{
 								msgs.Add(new MessageItem("Riga: {0} - La Quantità Percentuale contiene una formula non valida: {1}", -1, MessageType.Error, new[] { RigaLegami.Sequenza.ToString(), messaggioCheck }));
 							}
@@ -152,7 +152,7 @@ namespace Pellarex.DistintaBase
 							break;
 						case GestioneDistintaBaseDescriptor.FLD_COSTOUNITARIO_RIGALEGAMI:
 							RigaLegami.CostoUnitarioCalcolo = ConvertiDecimalSeparator(RigaLegami.CostoUnitarioCalcolo);
-							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numerico, RigaLegami.CostoUnitarioCalcolo, out messaggioCheck))
+							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, RigaLegami.CostoUnitarioCalcolo, ref messaggioCheck))
 							{
 								msgs.Add(new MessageItem("Riga: {0} - Il Costo Unitario una formula non valida: {1}", -1, MessageType.Error, new[] { RigaLegami.Sequenza.ToString(), messaggioCheck }));
 							}
@@ -167,14 +167,14 @@ namespace Pellarex.DistintaBase
 						case GestioneDistintaBaseDescriptor.FLD_QUANTITACALCOLO_RIGAFASE:
 							// Converto i decimali in punto o virgole a seconda del formato
 							RigaFase.QuantitaCalcolo = ConvertiDecimalSeparator(RigaFase.QuantitaCalcolo);
-							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Numerico, RigaFase.QuantitaCalcolo, out messaggioCheck))
+							if (!FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Tutti, RigaFase.QuantitaCalcolo, ref messaggioCheck))
 							{
 								msgs.Add(new MessageItem("Riga: {0} - La Quantità contiene una formula non valida: {1}", -1, MessageType.Error, new[] { RigaFase.Sequenza.ToString(), messaggioCheck }));
 							}
 							Entity.SetRigaFaseQuantitaCalcolo(RigaFase);
 							break;
 						case GestioneDistintaBaseDescriptor.FLD_SOLOSECALCOLO_RIGAFASE:
-							if ( ! FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.Solo1, RigaFase.SoloSeCalcolo, out messaggioCheck))
+							if ( ! FormulaParser.CRLCheckParse(FormulaParser.TipoCheck.SoloFormula, RigaFase.SoloSeCalcolo, ref messaggioCheck))
 							{
 								msgs.Add(new MessageItem("Riga: {0} - Il campo Solo Se contiene una formula non valida: {1}", -1, MessageType.Error, new[] { RigaFase.Sequenza.ToString(), messaggioCheck }));
 							}

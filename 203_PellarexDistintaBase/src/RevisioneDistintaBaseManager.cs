@@ -331,7 +331,7 @@ namespace Pellarex.DistintaBase
 
                             break;
 
-                        case TipoOperazioneRevisioneDistintaBase.sostituzionelinea:
+                        case TipoOperazioneRevisioneDistintaBase.Sostituzione:
 
                             // Only the type selector for the replacement opens here.
                             // MaterialeSostituzione opens when TipoFiglioSostituzione changes,
@@ -383,7 +383,7 @@ namespace Pellarex.DistintaBase
 
                             break;
 
-                        case TipoOperazioneRevisioneDistintaBase.cancellalinea:
+                        case TipoOperazioneRevisioneDistintaBase.Cancellazione:
                             Entity.TipoSostituzione = TipoSostituzioneRevisioneDistintaBase.Nessuna;
                             TipoRigaLegameSostituzione.IsReadOnly = true;
                             MaterialeSostituzione.IsReadOnly = true;
