@@ -688,7 +688,7 @@ namespace Pellarex.ProduzioneAvanzata
         {
             if (!String.IsNullOrWhiteSpace(Entity.ProdottoFinito))
             {
-                arg.Filters.Add(new DataParameter(nameof(DistintaTesta.CodDistinta), nameof(DistintaTesta.CodDistinta), "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ProdottoFinito));
+                arg.Filters.Add(new DataParameter(nameof(TestaDistintaBase.CodDistinta), nameof(TestaDistintaBase.CodDistinta), "PRDDistintaTesta", DataType.String, Operator.Equal, Entity.ProdottoFinito));
             }
         }
 

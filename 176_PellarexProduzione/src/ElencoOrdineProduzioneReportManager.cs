@@ -225,7 +225,7 @@ namespace Pellarex.Produzione
             {
                 arg.Filters.Add(new DataParameter
                 ("CodDistinta",
-                 nameof(DistintaBaseTestaEntity.CodDistinta),
+                 nameof(TestaDistintaBase.CodDistinta),
                  "PRDDistintaTesta",
                  DataType.String,
                  Operator.Equal,
