@@ -113,13 +113,13 @@ namespace Pellarex.Qualita
             // Movements the report header links to through IdDocLink/TipoDocumentoLink. Each one's
             // own IdDoc and TipoDocumento are carried along as the record's source.
             string q = $@"SELECT   t.IdDoc, t.TipoDocumento, 0 As {nameof(RecordNavigazioneDocumenti.Livello)}, t.IdMovMag As {nameof(RecordNavigazioneDocumenti.IdDocLink)}, 
-									 {(short)MappaTipiDocCommon.MovimentiMagazzino}  As {nameof(RecordNavigazioneDocumenti.TipoDocumentoLink)}, 1 As {nameof(RecordNavigazioneDocumenti.IdRigaLink)}, NumeroDocumento = t.NumDoc, 
+									 {(short)TipologiaDocumento.MovimentoDiMagazzino}  As {nameof(RecordNavigazioneDocumenti.TipoDocumentoLink)}, 1 As {nameof(RecordNavigazioneDocumenti.IdRigaLink)}, NumeroDocumento = t.NumDoc, 
 									DataDocumento = t.DataReg,
 									td.Colore, td.Descrizione, -1 As {nameof(RecordNavigazioneDocumenti.LivelloLink)},
-									{nameof(RecordNavigazioneDocumenti.ItemName)} = '{NomiItem.MovimentiMagazzino}'                                                
+									{nameof(RecordNavigazioneDocumenti.ItemName)} = '{ItemName.MovimentoDiMagazzino}'                                                
                                 FROM {Entity.TabellaTeste} a
-                                INNER JOIN MAGMovTeste t ON a.IdDocLink = t.IdMovMag AND a.TipoDocumentoLink = {(short)MappaTipiDocCommon.MovimentiMagazzino}
-								INNER JOIN STDTipologieDocumento td on td.TipoDocumento = {(short)MappaTipiDocCommon.MovimentiMagazzino}
+                                INNER JOIN MAGMovTeste t ON a.IdDocLink = t.IdMovMag AND a.TipoDocumentoLink = {(short)TipologiaDocumento.MovimentoDiMagazzino}
+								INNER JOIN STDTipologieDocumento td on td.TipoDocumento = {(short)TipologiaDocumento.MovimentoDiMagazzino}
                                 WHERE a.IdRapporto = @IdDoc";
 
             List<RecordNavigazioneDocumenti> listaMovimentiMagazzino = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(q, dp);
@@ -138,8 +138,8 @@ namespace Pellarex.Qualita
 						            t.TipoDocumento As {nameof(RecordNavigazioneDocumenti.TipoDocumentoLink)}, 1 As {nameof(RecordNavigazioneDocumenti.IdRigaLink)}, t.NumeroDocumento, 
 						            DataDocumento = t.DataRegistrazione,
 						            td.Colore, td.Descrizione, -2 As {nameof(RecordNavigazioneDocumenti.LivelloLink)},
-						            ItemName = CASE WHEN t.TipoDocumento = {(short)MappaTipiDocCommon.DdtRicevuti} THEN '{NomiItem.DdtRicevuti}'
-                                                    WHEN t.TipoDocumento = {(short)MappaTipiDocCommon.DdtRicevutiDaCliente} THEN '{NomiItem.DdtRicevutiDaCliente}'
+						            ItemName = CASE WHEN t.TipoDocumento = {(short)TipologiaDocumento.DDTRicevuto} THEN '{ItemName.DDTRicevuto}'
+                                                    WHEN t.TipoDocumento = {(short)TipologiaDocumento.DDTRicevutoDaCliente} THEN '{ItemName.DDTRicevutoDaCliente}'
                                                     ELSE ''
                                                 END
                             FROM MAGMovTeste a
@@ -165,11 +165,11 @@ namespace Pellarex.Qualita
 						            t.TipoDocumento As {nameof(RecordNavigazioneDocumenti.TipoDocumentoLink)}, 1 As {nameof(RecordNavigazioneDocumenti.IdRigaLink)}, t.NumeroDocumento, 
 						            DataDocumento = t.DataRegistrazione,
 						            td.Colore, td.Descrizione, -2 As {nameof(RecordNavigazioneDocumenti.LivelloLink)},
-						            ItemName = '{NomiItem.OrdineProduzione}'
+						            ItemName = '{ItemName.OrdineProduzione}'
                             FROM MAGMovTeste a
                             INNER JOIN PRDDocTeste t ON a.IdDoc = t.IdDoc AND a.TipoDocumento = t.TipoDocumento
                             INNER JOIN STDTipologieDocumento td on t.TipoDocumento = td.TipoDocumento
-                            WHERE t.TipoDocumento = {(short)MappaTipiDocCommon.OrdineProduzione} AND a.IdMovMag = @IdMovMag";
+                            WHERE t.TipoDocumento = {(short)TipologiaDocumento.OrdineProduzione} AND a.IdMovMag = @IdMovMag";
 
                     ordiniProduzione.AddRange(db.ExecuteRead<List<RecordNavigazioneDocumenti>>(q, parametri));
                 }
@@ -194,14 +194,14 @@ namespace Pellarex.Qualita
 
             // Phase progress linked to the report. IdDoc takes the feedback's IdDocLink, typed as
             // a production order. The number is left empty.
-            string q = $@"SELECT   t.IdDocLink As {nameof(RecordNavigazioneDocumenti.IdDoc)}, {(short)MappaTipiDocCommon.OrdineProduzione} As {nameof(RecordNavigazioneDocumenti.TipoDocumento)}, 0 As {nameof(RecordNavigazioneDocumenti.Livello)}, t.IdFeedback As {nameof(RecordNavigazioneDocumenti.IdDocLink)}, 
-									{(short)MappaTipiDocPrd.AvanzamentoFasi} As {nameof(RecordNavigazioneDocumenti.TipoDocumentoLink)}, 1 As {nameof(RecordNavigazioneDocumenti.IdRigaLink)}, '' As {nameof(RecordNavigazioneDocumenti.NumeroDocumento)}, 
+            string q = $@"SELECT   t.IdDocLink As {nameof(RecordNavigazioneDocumenti.IdDoc)}, {(short)TipologiaDocumento.OrdineProduzione} As {nameof(RecordNavigazioneDocumenti.TipoDocumento)}, 0 As {nameof(RecordNavigazioneDocumenti.Livello)}, t.IdFeedback As {nameof(RecordNavigazioneDocumenti.IdDocLink)}, 
+									{(short)TipologiaDocumento.AvanzamentoFeedBack} As {nameof(RecordNavigazioneDocumenti.TipoDocumentoLink)}, 1 As {nameof(RecordNavigazioneDocumenti.IdRigaLink)}, '' As {nameof(RecordNavigazioneDocumenti.NumeroDocumento)}, 
 									DataDocumento = t.DataReg,
 									td.Colore, td.Descrizione, -1 As {nameof(RecordNavigazioneDocumenti.LivelloLink)},
 									{nameof(RecordNavigazioneDocumenti.ItemName)} = 'AvanzamentoFasi'                                                 
                                 FROM {Entity.TabellaTeste} a
-                                INNER JOIN PRDDocAvanzamentoFasi t ON a.IdDocLink = t.IdFeedback AND a.TipoDocumentoLink = {(short)MappaTipiDocPrd.AvanzamentoFasi}
-                                INNER JOIN STDTipologieDocumento td on td.TipoDocumento = {(short)MappaTipiDocPrd.AvanzamentoFasi}
+                                INNER JOIN PRDDocAvanzamentoFasi t ON a.IdDocLink = t.IdFeedback AND a.TipoDocumentoLink = {(short)TipologiaDocumento.AvanzamentoFeedBack}
+                                INNER JOIN STDTipologieDocumento td on td.TipoDocumento = {(short)TipologiaDocumento.AvanzamentoFeedBack}
                                 WHERE a.IdRapporto = @IdDoc";
 
             List<RecordNavigazioneDocumenti> listaAvanzamentoFasi = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(q, dp);
@@ -220,7 +220,7 @@ namespace Pellarex.Qualita
 						            t.TipoDocumento As {nameof(RecordNavigazioneDocumenti.TipoDocumentoLink)}, 1 As {nameof(RecordNavigazioneDocumenti.IdRigaLink)}, t.NumeroDocumento, 
 						            DataDocumento = t.DataRegistrazione,
 						            td.Colore, td.Descrizione, -2 As {nameof(RecordNavigazioneDocumenti.LivelloLink)},
-						            ItemName = '{NomiItem.OrdineProduzione}'                                                   
+						            ItemName = '{ItemName.OrdineProduzione}'                                                   
                             FROM PRDDocAvanzamentoFasi a
                             INNER JOIN PRDDocTeste t ON a.IdDocLink = t.IdDoc
                             INNER JOIN STDTipologieDocumento td ON td.TipoDocumento =  t.TipoDocumento
@@ -246,15 +246,15 @@ namespace Pellarex.Qualita
             // Movements whose source is this report, meaning IdDoc equals the report id and the
             // type is the report type. These include the early unload movements booked by
             // ScaricoAnticipatoDettagliEngine.
-            string q = $@"SELECT a.IdMovMag As {nameof(RecordNavigazioneDocumenti.IdDocLink)}, 1 As {nameof(RecordNavigazioneDocumenti.IdRigaLink)}, {(short)MappaTipiDocCommon.MovimentiMagazzino} As {nameof(RecordNavigazioneDocumenti.TipoDocumentoLink)},
+            string q = $@"SELECT a.IdMovMag As {nameof(RecordNavigazioneDocumenti.IdDocLink)}, 1 As {nameof(RecordNavigazioneDocumenti.IdRigaLink)}, {(short)TipologiaDocumento.MovimentoDiMagazzino} As {nameof(RecordNavigazioneDocumenti.TipoDocumentoLink)},
                                    a.IdDoc, a.TipoDocumento, 
 		                           NumeroDocumento = a.NumDoc, 
 		                           DataDocumento = a.DataReg,
 		                           td.Colore, td.Descrizione, 1 As {nameof(RecordNavigazioneDocumenti.LivelloLink)},
-		                           {nameof(RecordNavigazioneDocumenti.ItemName)} = '{NomiItem.MovimentiMagazzino}'                                                
+		                           {nameof(RecordNavigazioneDocumenti.ItemName)} = '{ItemName.MovimentoDiMagazzino}'                                                
                                 FROM MAGMovTeste a
-	                            INNER JOIN STDTipologieDocumento td on td.TipoDocumento = {(short)MappaTipiDocCommon.MovimentiMagazzino}
-                                WHERE a.IdDoc = @IdDoc AND a.TipoDocumento = {(short)MappaTipiDocQualita.Rapporto}";
+	                            INNER JOIN STDTipologieDocumento td on td.TipoDocumento = {(short)TipologiaDocumento.MovimentoDiMagazzino}
+                                WHERE a.IdDoc = @IdDoc AND a.TipoDocumento = {(short)TipologiaDocumento.RapportoCollaudo}";
 
             List<RecordNavigazioneDocumenti> listaMovimentiMagazzino = db.ExecuteRead<List<RecordNavigazioneDocumenti>>(q, dp);
 
@@ -271,11 +271,11 @@ namespace Pellarex.Qualita
             DataParameters dp = new DataParameters();
             dp.Add(new DataParameter("IdDoc", DataType.Int, idDoc));
 
-            string q = $@"SELECT t.IdRapporto As {nameof(RecordNavigazioneDocumenti.IdDocLink)}, {(short)MappaTipiDocQualita.Rapporto} As {nameof(RecordNavigazioneDocumenti.TipoDocumentoLink)}, 1 As {nameof(RecordNavigazioneDocumenti.IdRigaLink)}, NumeroRapporto As {nameof(RecordNavigazioneDocumenti.NumeroDocumento)}, t.DataRapporto As {nameof(RecordNavigazioneDocumenti.DataDocumento)}, td.Colore, td.Descrizione, 0 As {nameof(RecordNavigazioneDocumenti.LivelloLink)},
+            string q = $@"SELECT t.IdRapporto As {nameof(RecordNavigazioneDocumenti.IdDocLink)}, {(short)TipologiaDocumento.RapportoCollaudo} As {nameof(RecordNavigazioneDocumenti.TipoDocumentoLink)}, 1 As {nameof(RecordNavigazioneDocumenti.IdRigaLink)}, NumeroRapporto As {nameof(RecordNavigazioneDocumenti.NumeroDocumento)}, t.DataRapporto As {nameof(RecordNavigazioneDocumenti.DataDocumento)}, td.Colore, td.Descrizione, 0 As {nameof(RecordNavigazioneDocumenti.LivelloLink)},
                                    {nameof(RecordNavigazioneDocumenti.ItemName)} = 'RapportoCollaudo', 
                                    {nameof(RecordNavigazioneDocumenti.IdDoc)} = t.IdDocLink, {nameof(RecordNavigazioneDocumenti.TipoDocumento)} = t.TipoDocumentoLink
                             FROM  {Entity.TabellaTeste} t
-                            INNER JOIN STDTipologieDocumento td on td.TipoDocumento = {(short)MappaTipiDocQualita.Rapporto}
+                            INNER JOIN STDTipologieDocumento td on td.TipoDocumento = {(short)TipologiaDocumento.RapportoCollaudo}
                             WHERE t.IdRapporto = @IdDoc ";
 
             DataDB db = DataDBFactory.DBCreate();
