@@ -110,7 +110,7 @@ namespace Pellarex.ProduzioneAvanzata
             Ordine.BrowserStart = Ordine_BrowserStart;
             Ordine.BrowserFilter = Ordine_BrowserFilter;
 
-            Fase.ViewName = Common.ItemName.FasiLavorazione;
+            Fase.ViewName = Common.ItemName.AnagraficaLavorazioni;
             Fase.BrowserFilter = Fase_BrowserFilter;
 
             CausaleAvanzamento.ViewName = Common.ItemName.CausaliAvanzamentoFasi;

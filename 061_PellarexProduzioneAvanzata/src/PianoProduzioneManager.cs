@@ -80,9 +80,9 @@ namespace Pellarex.ProduzioneAvanzata
                         // Stock figures are computed at the application date of the current user
                         // context.
                         cruscottoParam.DataCalcolo = UserContext.Current.DataApplicazione;
-                        Magazzino.CruscottoArticoliEntity cruscottoEntity = this.mServerCommand.GetEntity<Magazzino.CruscottoArticoliEntity>(Common.ItemName.MonitorArticoli, cruscottoParam);
+                        Magazzino.CruscottoArticoliEntity cruscottoEntity = this.mServerCommand.GetEntity<Magazzino.CruscottoArticoliEntity>(Common.ItemName.CruscottoArticoli, cruscottoParam);
                         Deposito dep = Common.AlbeTorCommon.GetDeposito(this.mServerCommand.AlbeTor, rigaOutput.Deposito);
-                        this.ClientCommand.ShowDataView(Common.ItemName.MonitorArticoli, cruscottoEntity);
+                        this.ClientCommand.ShowDataView(Common.ItemName.CruscottoArticoli, cruscottoEntity);
                     }
                     break;
             }

@@ -432,6 +432,11 @@ namespace Pellarex.Common
       public const string ApriPrimaNotaEstrattoConto = "ApriPrimaNotaEstrattoConto";
       public const string AssegnaBancaDittaTipologiaPagamento = "AssegnaBancaDittaTipologiaPagamento";
       public const string CalcolaSpeseTrasporto = "CalcolaSpeseTrasporto";
+      public const string CausaliAvanzamentoFasi = "CausaliAvanzamentoFasi";
+      public const string CentriLavoro = "CentriLavoro";
+      public const string Macchinari = "Macchinari";
+      public const string RepartiAziendali = "RepartiAziendali";
+      public const string CodClasseRapportiCollaudo = "ClasseCollaudi";
       #endregion
 
       #region Navigation Keys
