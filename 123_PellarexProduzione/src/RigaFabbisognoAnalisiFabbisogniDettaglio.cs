@@ -24,6 +24,8 @@ namespace Pellarex.Produzione
 
         int mIdRiga;
 
+        int mNrDettaglio;
+
         int mNrDettaglioMov;
 
         int mIdLotto;
@@ -47,6 +49,18 @@ namespace Pellarex.Produzione
         int mIdVariante4;
 
         int mIdVariante5;
+
+        string mAttributo;
+
+        string mCommessa;
+
+        string mSottoCommessa;
+
+        decimal mQtaDettaglio;
+
+        decimal mQtaDettaglioBase;
+
+        decimal mFattoreConversione;
 
         #endregion
 
@@ -115,6 +129,22 @@ namespace Pellarex.Produzione
                     this.RaiseNotifyPropertyChanging("IdRiga");
                     this.mIdRiga = value;
                     this.RaiseNotifyPropertyChanged("IdRiga");
+                }
+            }
+        }
+
+        [DataMember]
+        [Column(Name = "NrDettaglio")]
+        public int NrDettaglio
+        {
+            get { return this.mNrDettaglio; }
+            set
+            {
+                if (this.mNrDettaglio != value)
+                {
+                    this.RaiseNotifyPropertyChanging("NrDettaglio");
+                    this.mNrDettaglio = value;
+                    this.RaiseNotifyPropertyChanged("NrDettaglio");
                 }
             }
         }
@@ -307,6 +337,102 @@ namespace Pellarex.Produzione
                     this.RaiseNotifyPropertyChanging("IdVariante5");
                     this.mIdVariante5 = value;
                     this.RaiseNotifyPropertyChanged("IdVariante5");
+                }
+            }
+        }
+
+        [DataMember]
+        [Column(Name = "Attributo")]
+        public string Attributo
+        {
+            get { return this.mAttributo; }
+            set
+            {
+                if (this.mAttributo != value)
+                {
+                    this.RaiseNotifyPropertyChanging("Attributo");
+                    this.mAttributo = value;
+                    this.RaiseNotifyPropertyChanged("Attributo");
+                }
+            }
+        }
+
+        [DataMember]
+        [Column(Name = "CodCommessa")]
+        public string Commessa
+        {
+            get { return this.mCommessa; }
+            set
+            {
+                if (this.mCommessa != value)
+                {
+                    this.RaiseNotifyPropertyChanging("Commessa");
+                    this.mCommessa = value;
+                    this.RaiseNotifyPropertyChanged("Commessa");
+                }
+            }
+        }
+
+        [DataMember]
+        [Column(Name = "CodSottoCommessa")]
+        public string SottoCommessa
+        {
+            get { return this.mSottoCommessa; }
+            set
+            {
+                if (this.mSottoCommessa != value)
+                {
+                    this.RaiseNotifyPropertyChanging("SottoCommessa");
+                    this.mSottoCommessa = value;
+                    this.RaiseNotifyPropertyChanged("SottoCommessa");
+                }
+            }
+        }
+
+        [DataMember]
+        [Column(Name = "QtaDettaglio")]
+        public decimal QtaDettaglio
+        {
+            get { return this.mQtaDettaglio; }
+            set
+            {
+                if (this.mQtaDettaglio != value)
+                {
+                    this.RaiseNotifyPropertyChanging("QtaDettaglio");
+                    this.mQtaDettaglio = value;
+                    this.RaiseNotifyPropertyChanged("QtaDettaglio");
+                }
+            }
+        }
+
+        [DataMember]
+        [Column(Name = "QtaDettaglioBase")]
+        public decimal QtaDettaglioBase
+        {
+            get { return this.mQtaDettaglioBase; }
+            set
+            {
+                if (this.mQtaDettaglioBase != value)
+                {
+                    this.RaiseNotifyPropertyChanging("QtaDettaglioBase");
+                    this.mQtaDettaglioBase = value;
+                    this.RaiseNotifyPropertyChanged("QtaDettaglioBase");
+                }
+            }
+        }
+
+        [DataMember]
+        [Column(Name = "FattoreConversione")]
+        public decimal FattoreConversione
+        {
+            get { return this.mFattoreConversione; }
+            set
+            {
+                if (this.mFattoreConversione != value)
+                {
+                    this.RaiseNotifyPropertyChanging("FattoreConversione");
+                    this.mFattoreConversione = value;
+                    this.RaiseNotifyPropertyChanged("FattoreConversione");
                 }
             }
         }

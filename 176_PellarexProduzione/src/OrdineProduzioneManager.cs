@@ -679,7 +679,7 @@ namespace Pellarex.Produzione
                     messages = new MessageList();
                     switch (e.Property)
                     {
-                        case nameof(RigaFaseOrdineProduzione.TipoFase):
+                        case nameof(RigaFaseOrdineProduzione.TipoRiga):
                             this.ImpostaRigaFase(rigaFase);
                             break;
 
@@ -2417,7 +2417,7 @@ namespace Pellarex.Produzione
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni interne", -1);
                         }
 
-                        if (arg.Property == nameof(RigaFaseOrdineProduzione.Quantita))
+                        if (arg.Property == nameof(RigaFaseOrdineProduzione.QuantitaDaLavorare))
                         {
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni interne", -1);
                         }
@@ -2458,12 +2458,12 @@ namespace Pellarex.Produzione
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni esterne", -1);
                         }
 
-                        if (arg.Property == nameof(RigaFaseOrdineProduzione.CostoLavorazione))
+                        if (arg.Property == nameof(RigaFaseOrdineProduzione.CostoLavorazionePreventivo))
                         {
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni esterne", -1);
                         }
 
-                        if (arg.Property == nameof(RigaFaseOrdineProduzione.CostoManodopera))
+                        if (arg.Property == nameof(RigaFaseOrdineProduzione.CostoManodoperaPreventivo))
                         {
                             arg.CancelMessage = new TextItem("Campo non editabile per le lavorazioni esterne", -1);
                         }
@@ -2473,7 +2473,7 @@ namespace Pellarex.Produzione
             }
 
             // The phase type is fixed once the row has a code or a description.
-            if (arg.Property == nameof(RigaFaseOrdineProduzione.TipoFase))
+            if (arg.Property == nameof(RigaFaseOrdineProduzione.TipoRiga))
             {
                 if (!string.IsNullOrWhiteSpace(rigaFase.CodiceFase) || !string.IsNullOrWhiteSpace(rigaFase.Descrizione))
                 {
