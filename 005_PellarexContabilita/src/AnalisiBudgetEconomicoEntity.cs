@@ -12,7 +12,7 @@ namespace Pellarex.Contabilita
     /// no Order on the DataMember attributes, the data contract writes members alphabetically by
     /// name, so renaming a property changes both its wire name and its position.
     /// </summary>
-    [DataContract(Namespace = Costanti.ServiceNameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AnalisiBudgetEconomicoEntity : AbstractDataViewEntity
 	{
 		/// <summary>

@@ -5,7 +5,7 @@ using Pellarex.EstroAF;
 
 namespace Pellarex.Contabilita
 {
-    [DataContract(Namespace = Pellarex.Config.entityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AttivitaSeparateEntity : AbstractCardEntity
     {
         private string mCodAttivita;

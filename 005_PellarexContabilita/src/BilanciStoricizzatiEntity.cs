@@ -7,7 +7,7 @@ namespace Pellarex.Contabilita
     /// <summary>
     /// Storicizzazione di un bilancio
     /// </summary>
-    [DataContract(Namespace = Pellarex.Config.entityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class BilanciStoricizzatiEntity : AbstractCardEntity
     {
         /// <summary>

@@ -8,7 +8,7 @@ using System.Runtime.Serialization;
 namespace Pellarex.Contabilita
 {
     [Serializable]
-    [DataContract(Namespace = PellarexInfo.ContratoDati)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class BilancioRiclassificatoEntity : InvioMailBaseReportEntity
     {
         #region Constructor
@@ -34,7 +34,7 @@ namespace Pellarex.Contabilita
         /// <summary>
         /// PrimeNoteProvvisorie
         /// </summary>
-        [DataMember, DataParameter(Name = "Provvisorie", Group = LocationParameters.Group), MapInputProperty(SourcePropertyName = "PrimeNoteProvvisorie")]
+        [DataMember, DataParameter(Name = "Provvisorie", Group = DataParameter.LocationParametersGroup), MapInputProperty(SourcePropertyName = "PrimeNoteProvvisorie")]
         public bool PrimeNoteProvvisorie
         {
             get { return mPrimeNoteProvvisorie; }
@@ -45,7 +45,7 @@ namespace Pellarex.Contabilita
         /// <summary>
         /// PrimeNoteDefinitive
         /// </summary>
-        [DataMember, DataParameter(Name = "Definitive", Group = LocationParameters.Group), MapInputProperty(SourcePropertyName = "PrimeNoteDefinitive")]
+        [DataMember, DataParameter(Name = "Definitive", Group = DataParameter.LocationParametersGroup), MapInputProperty(SourcePropertyName = "PrimeNoteDefinitive")]
         public bool PrimeNoteDefinitive
         {
             get { return mPrimeNoteDefinitive; }
@@ -60,7 +60,7 @@ namespace Pellarex.Contabilita
         public short IdBilancioRiclassificato { get { return mIdBilancioRiclassificato; } set { if (mIdBilancioRiclassificato != value) { this.RaiseNotifyPropertyChanging("IdBilancioRiclassificato"); mIdBilancioRiclassificato = value; this.RaiseNotifyPropertyChanged("IdBilancioRiclassificato"); } } }
         private short mIdBilancioRiclassificato;
 
-        [DataMember, DataParameter(Name = "DataCompetenzaECDal", Group = LocationParameters.Group), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.FirstDateCurrentPeriod), MapInputProperty(SourcePropertyName = "DataCompetenzaECDal")]
+        [DataMember, DataParameter(Name = "DataCompetenzaECDal", Group = DataParameter.LocationParametersGroup), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.FirstDateCurrentPeriod), MapInputProperty(SourcePropertyName = "DataCompetenzaECDal")]
         public System.DateTime DataCompetenzaECDal
         {
             get { return mDataCompetenzaECDal; }
@@ -68,7 +68,7 @@ namespace Pellarex.Contabilita
         }
         private System.DateTime mDataCompetenzaECDal;
 
-        [DataMember, DataParameter(Name = "DataCompetenzaECAl", Group = LocationParameters.Group), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.LastDateCurrentPeriod), MapInputProperty(SourcePropertyName = "DataCompetenzaECAl")]
+        [DataMember, DataParameter(Name = "DataCompetenzaECAl", Group = DataParameter.LocationParametersGroup), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.LastDateCurrentPeriod), MapInputProperty(SourcePropertyName = "DataCompetenzaECAl")]
         public System.DateTime DataCompetenzaECAl
         {
             get { return mDataCompetenzaECAl; }
@@ -80,15 +80,15 @@ namespace Pellarex.Contabilita
         /// The previous-period dates start as null dates. ImpostaDate fills them from the previous
         /// exercise, or the fill-in step in OnIsValid fills them from the other end.
         /// </summary>
-        [DataMember, DataParameter(Name = "DataCompetenzaEPDal", Group = LocationParameters.Group), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.Null), MapInputProperty(SourcePropertyName = "DataCompetenzaEPDal")]
+        [DataMember, DataParameter(Name = "DataCompetenzaEPDal", Group = DataParameter.LocationParametersGroup), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.Null), MapInputProperty(SourcePropertyName = "DataCompetenzaEPDal")]
         public DateTime DataCompetenzaEPDal { get { return mDataCompetenzaEPDal; } set { if (mDataCompetenzaEPDal != value) { this.RaiseNotifyPropertyChanging("DataCompetenzaEPDal"); mDataCompetenzaEPDal = value; this.RaiseNotifyPropertyChanged("DataCompetenzaEPDal"); } } }
         private DateTime mDataCompetenzaEPDal;
 
-        [DataMember, DataParameter(Name = "DataCompetenzaEPAl", Group = LocationParameters.Group), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.Null), MapInputProperty(SourcePropertyName = "DataCompetenzaEPAl")]
+        [DataMember, DataParameter(Name = "DataCompetenzaEPAl", Group = DataParameter.LocationParametersGroup), DynamicDate(DefaultValue = EstroAF.DynamicDateValues.Null), MapInputProperty(SourcePropertyName = "DataCompetenzaEPAl")]
         public DateTime DataCompetenzaEPAl { get { return mDataCompetenzaEPAl; } set { if (mDataCompetenzaEPAl != value) { this.RaiseNotifyPropertyChanging("DataCompetenzaEPAl"); mDataCompetenzaEPAl = value; this.RaiseNotifyPropertyChanged("DataCompetenzaEPAl"); } } }
         private DateTime mDataCompetenzaEPAl;
 
-        [DataMember, DataParameter(Name = "DettaglioConti", Group = LocationParameters.Group), MapInputProperty(SourcePropertyName = "DettaglioConti")]
+        [DataMember, DataParameter(Name = "DettaglioConti", Group = DataParameter.LocationParametersGroup), MapInputProperty(SourcePropertyName = "DettaglioConti")]
         public bool DettaglioConti
         {
             get { return mDettaglioConti; }
@@ -104,7 +104,7 @@ namespace Pellarex.Contabilita
         }
         private bool mAbilitaConservazioneSostitutiva;
 
-        [DataMember, DataParameter(Name = "Infrannuali", Group = LocationParameters.Group), MapInputProperty(SourcePropertyName = "Infrannuale")]
+        [DataMember, DataParameter(Name = "Infrannuali", Group = DataParameter.LocationParametersGroup), MapInputProperty(SourcePropertyName = "Infrannuale")]
         public bool Infrannuale
         {
             get { return mInfrannuale; }

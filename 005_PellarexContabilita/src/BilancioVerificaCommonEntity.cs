@@ -13,7 +13,7 @@ namespace Pellarex.Contabilita
 	/// FetchReportSource matches on them ("Comparato"). A property rename needs its strings renamed
 	/// too.
 	/// </summary>
-	[DataContract(Namespace = GlobalConstants.ENTITY_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public abstract class BilancioVerificaCommonEntity: InvioMailBaseReportEntity
 	{
 		private TipoPrimaNota mTipoPrimeNote;

@@ -8,7 +8,7 @@ using System.Runtime.Serialization;
 namespace Pellarex.Contabilita
 {
     [Serializable]
-    [DataContract(Namespace = PellarexInfo.ContratoDati)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ContiNonMovimentatiEntity : InvioMailBaseReportEntity
     {
         #region Constrctor
@@ -33,7 +33,7 @@ namespace Pellarex.Contabilita
         /// PerCompetenza has no backing field or setter. It is true only when Ordinamento is
         /// Competenza, so set Ordinamento to change this report parameter.
         /// </summary>
-        [DataParameter(Name = "PerCompetenza", Group = LocationParameters.Group)]
+        [DataParameter(Name = "PerCompetenza", Group = DataParameter.LocationParametersGroup)]
         public bool PerCompetenza
         {
             get { return this.Ordinamento == TipoOrdinamento.Competenza; }
@@ -47,7 +47,7 @@ namespace Pellarex.Contabilita
         }
         private TipoOrdinamento mOrdinamento;
 
-        [DataMember, DataParameter(Name = "TipoAnagrafica", Group = LocationParameters.Group)]
+        [DataMember, DataParameter(Name = "TipoAnagrafica", Group = DataParameter.LocationParametersGroup)]
         public TipoAnagraficaOperativa TipoAnagrafica
         {
             get { return mTipoAnagrafica; }
@@ -55,7 +55,7 @@ namespace Pellarex.Contabilita
         }
         private TipoAnagraficaOperativa mTipoAnagrafica;
 
-        [DataMember, DataParameter(Name = "DettaglioCliFor", Group = LocationParameters.Group)]
+        [DataMember, DataParameter(Name = "DettaglioCliFor", Group = DataParameter.LocationParametersGroup)]
         public bool DettaglioCliFor
         {
             get { return mDettaglioCliFor; }
@@ -63,7 +63,7 @@ namespace Pellarex.Contabilita
         }
         private bool mDettaglioCliFor;
 
-        [DataMember, DataParameter(Name = "IdAnagrafica", Group = LocationParameters.Group)]
+        [DataMember, DataParameter(Name = "IdAnagrafica", Group = DataParameter.LocationParametersGroup)]
         public override int IdAnagrafica { get { return mIdAnagrafica; }
             set { if (mIdAnagrafica != value) { this.RaiseNotifyPropertyChanging("IdAnagrafica"); mIdAnagrafica = value; this.RaiseNotifyPropertyChanged("IdAnagrafica"); } }
         }
@@ -73,7 +73,7 @@ namespace Pellarex.Contabilita
         /// DynamicDate defaults this to today. The check in OnIsValid still rejects a null date if
         /// one is assigned afterwards.
         /// </summary>
-        [DataMember, DataParameter(Name = "DataVerifica", Group = LocationParameters.Group), DynamicDate(DefaultValue = Pellarex.EstroAF.DynamicDateValues.Today)]
+        [DataMember, DataParameter(Name = "DataVerifica", Group = DataParameter.LocationParametersGroup), DynamicDate(DefaultValue = Pellarex.EstroAF.DynamicDateValues.Today)]
         public DateTime DataVerifica { get { return mDataVerifica; }
             set { if (mDataVerifica != value) { this.RaiseNotifyPropertyChanging("DataVerifica"); mDataVerifica = value; this.RaiseNotifyPropertyChanged("DataVerifica"); } }
         }

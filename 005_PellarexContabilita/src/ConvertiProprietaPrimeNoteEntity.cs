@@ -4,7 +4,7 @@ using Pellarex.EstroAF;
 
 namespace Pellarex.Contabilita
 {
-	[DataContract(Namespace = GlobalConstants.ENTITY_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class ConvertiProprietaPrimeNoteEntity : AbstractModalEntity
 	{
 		private string mCodiceProprieta;

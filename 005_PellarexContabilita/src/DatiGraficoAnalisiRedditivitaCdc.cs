@@ -7,7 +7,7 @@ namespace Pellarex.Contabilita
     /// One chart point. Its setters raise PropertyChanged only, with no PropertyChanging
     /// beforehand.
     /// </summary>
-    [DataContract(Namespace = Costanti.ServiceNameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class DatiGraficoAnalisiRedditivitaCdc : AbstractBindableEntity
     {
 		/// <summary>

@@ -11,7 +11,7 @@ namespace Pellarex.Contabilita
 	/// notifications only when the new value differs, so assigning the current value fires no
 	/// events.
 	/// </summary>
-	[DataContract(Namespace = UtilityContext.EntityNameSpace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class DistinteAnticipiReportBaseEntity : InvioMailBaseReportEntity
 	{
 		private DateTime mDataDistintaDa;
@@ -36,7 +36,7 @@ namespace Pellarex.Contabilita
         /// range that CheckDate compares.
         /// </summary>
         [DataMember]
-		[DataParameter(Group = DataParameterGroupNames.LocationParameters, Name = ParameterNames.DataDistintaDal)]
+		[DataParameter(Group = DataParameter.LocationParametersGroup, Name = ParameterNames.DataDistintaDal)]
 		[MapInputProperty(SourcePropertyName = "DataDistinta")]
 		[DynamicDate(DefaultValue = DynamicDateValues.FirstOfYear)]
 		public DateTime DataDistintaDa
@@ -56,7 +56,7 @@ namespace Pellarex.Contabilita
 		}
 
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.LocationParameters, Name = ParameterNames.DataDistintaAl)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup, Name = ParameterNames.DataDistintaAl)]
         [MapInputProperty(SourcePropertyName = "DataDistinta")]
         [DynamicDate(DefaultValue = DynamicDateValues.FirstOfYear)]
         public DateTime DataDistintaA
@@ -78,7 +78,7 @@ namespace Pellarex.Contabilita
         /// date ranges are validated.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.LocationParameters)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup)]
         [MapInputProperty(SourcePropertyName = "NumeroDistinta")]
         public  string NumeroDistintaDa
 		{
@@ -95,7 +95,7 @@ namespace Pellarex.Contabilita
         }
 
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.LocationParameters)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup)]
         [MapInputProperty(SourcePropertyName = "NumeroDistinta")]
         public  string NumeroDistintaA
         {
@@ -116,7 +116,7 @@ namespace Pellarex.Contabilita
         /// property ("DataPresentazione") and are checked as a pair.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.LocationParameters, Name = ParameterNames.DataPresentazioneDal)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup, Name = ParameterNames.DataPresentazioneDal)]
         [MapInputProperty(SourcePropertyName = "DataPresentazione")]
         [DynamicDate(DefaultValue = DynamicDateValues.FirstOfYear)]
         public DateTime DataPresentazioneDa
@@ -134,7 +134,7 @@ namespace Pellarex.Contabilita
         }
         
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.LocationParameters, Name = ParameterNames.DataPresentazioneAl)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup, Name = ParameterNames.DataPresentazioneAl)]
         [MapInputProperty(SourcePropertyName = "DataPresentazione")]
         [DynamicDate(DefaultValue = DynamicDateValues.FirstOfYear)]
         public DateTime DataPresentazioneA
@@ -152,7 +152,7 @@ namespace Pellarex.Contabilita
         }
 
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.LocationParameters, Name = ParameterNames.StatoDistinta)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup, Name = ParameterNames.StatoDistinta)]
         [MapInputProperty(SourcePropertyName = "StatoDistinta")]
         public StatoDistinteAnticipi StatoDistinta
 		{
@@ -173,7 +173,7 @@ namespace Pellarex.Contabilita
         /// the property's own name.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.LocationParameters, Name = ParameterNames.BancaDitta)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup, Name = ParameterNames.BancaDitta)]
         [MapInputProperty(SourcePropertyName = "BancaDitta")]
         public int BancaPresentazione
 		{
@@ -190,7 +190,7 @@ namespace Pellarex.Contabilita
         }
 
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.LocationParameters)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup)]
         public TipoPresentazioneAnticipi TipoPresentazione
 		{
 			get { return mTipoPresentazione; }
@@ -270,7 +270,7 @@ namespace Pellarex.Contabilita
 		}
 
 		[DataMember]
-		[DataParameter(Group = DataParameterGroupNames.LocationParameters, Name = ParameterNames.CodDivisa)]
+		[DataParameter(Group = DataParameter.LocationParametersGroup, Name = ParameterNames.CodDivisa)]
 		public string Divisa
 		{
 			get { return mDivisa; }
@@ -290,7 +290,7 @@ namespace Pellarex.Contabilita
 		/// parameter attribute.
 		/// </summary>
 		[DataMember]
-		[DataParameter(Group = DataParameterGroupNames.LocationParameters, Name = ParameterNames.IdTipologiaPagamento)]
+		[DataParameter(Group = DataParameter.LocationParametersGroup, Name = ParameterNames.IdTipologiaPagamento)]
 		public int TipologiePagamento
 		{
 			get { return mTipologiePagamento; }
@@ -358,7 +358,7 @@ namespace Pellarex.Contabilita
 	/// Adds no members. It is the concrete report type, with its own data contract over the shared
 	/// base.
 	/// </summary>
-	[DataContract(Namespace = UtilityContext.EntityNameSpace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class DistinteAnticipiReportEntity : DistinteAnticipiReportBaseEntity
 	{
 	}

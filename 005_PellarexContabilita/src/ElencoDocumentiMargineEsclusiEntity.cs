@@ -8,7 +8,7 @@ namespace Pellarex.Contabilita
     /// Filters for the list of documents excluded from the margin scheme. Validation requires a VAT
     /// section unless all sections are selected.
     /// </summary>
-    [DataContract(Namespace = UtilityContext.EntityNameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ElencoDocumentiMargineEsclusiEntity : InvioMailBaseReportEntity
     {
 	    private short mAnno;

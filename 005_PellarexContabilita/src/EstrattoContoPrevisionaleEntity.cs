@@ -10,7 +10,7 @@ namespace Pellarex.Contabilita
     /// Only TipoAnagrafica, Controparte and CategoriaAnagrafica belong to the Refresh parameter
     /// group. The month and year bounds are plain data members without a parameter role.
     /// </summary>
-    [DataContract(Namespace = Costanti.ServiceNameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class EstrattoContoPrevisionaleEntity : AbstractDataViewEntity
     {
 		private P.TipoControparte mTipoAnagrafica;

@@ -17,7 +17,7 @@ namespace Pellarex.Contabilita
     /// Budget accrual header, tied to a supplier (IdAnagrafica with TipoAnagrafica) or to a ledger
     /// account, with optional analytic codes and one row per year in RigheStanziamento.
     /// </summary>
-    [DataContract(Namespace = NameSpace.EntityNS)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class GestioneStanziamentoEntity : AbstractCardEntity
     {
         

@@ -10,7 +10,7 @@ namespace Pellarex.Contabilita
     /// Parameters for the inventory book report. OnIsValid requires an Esercizio. FetchReportSource
     /// picks one of three layouts from Contrapposto and SoloSaldiConti.
     /// </summary>
-    [DataContract(Namespace = UtilityContext.EntityNameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class LibroInventariEntity : InvioMailBaseReportEntity
     {
 	    private short mEsercizio;
@@ -39,7 +39,7 @@ namespace Pellarex.Contabilita
 	    /// Zero means no financial year was chosen and is rejected by OnIsValid.
 	    /// </summary>
 	    [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.Formulas)] 
+        [DataParameter(Group = DataParameter.FormulasGroup)] 
         public short Esercizio
         {
             get { return mEsercizio; }
@@ -87,7 +87,7 @@ namespace Pellarex.Contabilita
 
 
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.Formulas, Name = "NonFormattato")]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "NonFormattato")]
         public bool NonFormattato
         {
             get { return mNonFormattato; }
@@ -155,7 +155,7 @@ namespace Pellarex.Contabilita
         }
 	    
         [DataMember]
-	    [DataParameter(Group = DataParameterGroupNames.Formulas)] 
+	    [DataParameter(Group = DataParameter.FormulasGroup)] 
 	    public bool ElencoClienti
 		{
             get { return mElencoClienti; }
@@ -171,7 +171,7 @@ namespace Pellarex.Contabilita
 		}
 
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.Formulas)] 
+        [DataParameter(Group = DataParameter.FormulasGroup)] 
         public bool ElencoFornitori
 		{
             get { return mElencoFornitori; }
@@ -187,7 +187,7 @@ namespace Pellarex.Contabilita
 		}
 
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.Formulas)] 
+        [DataParameter(Group = DataParameter.FormulasGroup)] 
         public bool DatiCespiti
 		{
             get { return mDatiCespiti; }
@@ -203,7 +203,7 @@ namespace Pellarex.Contabilita
 		}
 
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.Formulas)] 
+        [DataParameter(Group = DataParameter.FormulasGroup)] 
         public string Note
         {
             get { return mNote; }
@@ -275,7 +275,7 @@ namespace Pellarex.Contabilita
         public TipoBilancio TipoBilancio => TipoBilancio.ContiGenerici;
 
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.Formulas)] 
+        [DataParameter(Group = DataParameter.FormulasGroup)] 
         public string MaskConto
         {
             get { return mMaskConto; }
@@ -306,7 +306,7 @@ namespace Pellarex.Contabilita
 		}
 
         [DataMember]
-        [DataParameter(Group = DataParameterGroupNames.Formulas)] 
+        [DataParameter(Group = DataParameter.FormulasGroup)] 
         public short MaxLivello
         {
             get { return mMaxLivello; }

@@ -13,7 +13,7 @@ namespace Pellarex.Contabilita
     /// Periodic VAT settlement. On top of the base settlement it adds interest for quarterly
     /// filers, the VAT variation rows and the automatic-posting settings.
     /// </summary>
-    [DataContract(Namespace = Constants.NameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class LiquidazioneIvaPeriodicaEntity : LiquidazioneIvaEntity
     {
         #region Constructors

@@ -12,7 +12,7 @@ namespace Pellarex.Contabilita
     /// formulas. OnIsValid requires at least one date range, and each range it uses must be
     /// complete.
     /// </summary>
-    [DataContract(Namespace = Entities.ENTITY_NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ListaContabileEntity: InvioMailBaseReportEntity
     {
         private ObservableList<RigaCausaleContabile> mCausaliContabiliElenco;

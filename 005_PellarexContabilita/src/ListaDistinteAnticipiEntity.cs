@@ -5,7 +5,7 @@ using Pellarex.EstroAF;
 using Pellarex.Enum;
 
 namespace Pellarex.Contabilita {
-    [DataContract(Namespace = DataContractNamespaceMapping.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ListaDistinteAnticipiEntity : DistinteAnticipiReportBaseEntity {
         public ListaDistinteAnticipiEntity() {
         }

@@ -5,7 +5,7 @@ using Pellarex.Enum;
 
 namespace Pellarex.Contabilita
 {
-	[DataContract(Namespace = GlobalConstants.ENTITY_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class LivelloContiMaskXML : EntityDataInfoBase
 	{
 		/// <summary>

@@ -10,7 +10,7 @@ namespace Pellarex.Contabilita
     /// Base for general ledger journal entries. It always uses the generic register, picks the
     /// provisional or definitive section by document type, and checks competence dates.
     /// </summary>
-    [DataContract(Namespace = Constants.NameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public abstract class PrimaNotaContabileEntity : PrimaNotaEntity
     {
         #region properties

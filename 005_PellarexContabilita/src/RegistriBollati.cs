@@ -8,7 +8,7 @@ namespace Pellarex.Contabilita
 /// notifications. No DataMember gives a Name, so each property name is also its wire name. Renaming
 /// a property changes the contract.
 /// </summary>
-[DataContract(Namespace = GlobalConstants.ENTITY_NAMESPACE)]
+[DataContract(Namespace = EntityHelper.NAMESPACE)]
 public class RegistriBollati : EntityDataInfoBase
 {
 

@@ -11,7 +11,7 @@ namespace Pellarex.Contabilita
     /// and the company data copied from ParametriAziendaContabili. OnIsValid adds the CheckDati
     /// rules to the base validation.
     /// </summary>
-    [DataContract(Namespace = Entities.ENTITY_NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RegistriBollatiEntity : InvioMailBaseReportEntity
     {
         private bool mIntestaBollato;

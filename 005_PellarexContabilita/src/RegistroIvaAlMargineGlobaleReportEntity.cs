@@ -9,7 +9,7 @@ namespace Pellarex.Contabilita {
     /// Print parameters for the margin-scheme VAT register. CheckDati and OnIsValid hold the input
     /// rules, and SetPeriodoTrimestrale derives the default period from the application date.
     /// </summary>
-    [DataContract(Namespace = DataContractNamespaceMapping.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RegistroIvaAlMargineGlobaleReportEntity : InvioMailBaseReportEntity {
         #region Constructor
 

@@ -8,7 +8,7 @@ namespace Pellarex.Contabilita
     /// Conti parameters use the shared entity namespace. The period and row classes below declare
     /// no namespace, so their contracts take the default one derived from the CLR namespace.
     /// </summary>
-    [DataContract(Namespace = UtilityContext.EntityNameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RiclassificazioneBilancioContiParamEntity : GenericParamEntity
     {
         public RiclassificazioneBilancioContiParamEntity()

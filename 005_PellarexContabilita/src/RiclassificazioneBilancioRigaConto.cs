@@ -10,7 +10,7 @@ namespace Pellarex.Contabilita
 	/// deserialization or the Column mapping. The wire names RB1 to RB13 are what peers match on,
 	/// not the property names. Keep them stable and unique when adding members.
 	/// </summary>
-	[DataContract(Namespace = GlobalConstants.ENTITY_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	[EDICachable(CardItemNames = new [] { "PianoDeiConti", "RiclassificazioneBilancio" })]
 	public class RiclassificazioneBilancioRigaConto : EntityDataInfoBase
 	{

@@ -9,7 +9,7 @@ namespace Pellarex.Contabilita {
     /// Parameters for the yearly VAT-rate summary by section. Layout choice depends on activity
     /// handling and StampaPerCompetenza, and the date range must stay within one year.
     /// </summary>
-    [DataContract(Namespace = DataContractNamespaceMapping.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RiepilogoAnnualeAliquoteSezionaliEntity : InvioMailBaseReportEntity {
         public RiepilogoAnnualeAliquoteSezionaliEntity() {
         }

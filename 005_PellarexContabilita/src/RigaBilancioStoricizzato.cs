@@ -9,7 +9,7 @@ namespace Pellarex.Contabilita
     /// BilanciStoricizzatiEntity.RigheBilanciStoricizzati. The class is sealed, so the property set
     /// below cannot be extended by subclassing.
     /// </summary>
-    [DataContract(Namespace = Pellarex.Config.entityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public sealed class RigaBilancioStoricizzato : AbstractUpdatableEntity
     {
         /// <summary>

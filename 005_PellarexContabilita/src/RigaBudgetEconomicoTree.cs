@@ -8,7 +8,7 @@ namespace Pellarex.Contabilita
     /// <summary>
     /// Entity che rapppresenta una riga di bdg o bic economico, con in più diversi campi per gestire una visualizzazione a fogli.
     /// </summary>
-    [DataContract(Namespace = Config.entityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaBudgetEconomicoTree : AbstractTempTableItem, IEquatable<RigaBudgetEconomicoTree>, IComparable<RigaBudgetEconomicoTree>
     {
         private bool mIsSelected;

@@ -7,7 +7,7 @@ namespace Pellarex.Contabilita
     /// One bank row of a temporary table. The mapping goes by each Column name, not by the property
     /// name, so a Column name must match the table column.
     /// </summary>
-    [DataContract(Namespace = Costanti.ServiceNameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaDatiBanca : AbstractTempTableItem
     {
         private int mBancaDitta;

@@ -7,7 +7,7 @@ namespace Pellarex.Contabilita
     /// <summary>
     /// Riga di estratto conto.
     /// </summary>
-    [DataContract(Namespace = Costanti.ServiceNameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaDatiEstrattoConto : AbstractTempTableItem
     {
         /// <summary>

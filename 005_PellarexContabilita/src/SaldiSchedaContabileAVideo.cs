@@ -8,7 +8,7 @@ namespace Pellarex.Contabilita
 	/// Dare and Avere, or Finale from Iniziale plus Periodo, so the values must already agree when
 	/// they arrive.
 	/// </summary>
-	[DataContract(Namespace = GlobalConstants.ENTITY_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class SaldiSchedaContabileAVideo : EntityDataInfoBase
 	{
 		public SaldiSchedaContabileAVideo()

@@ -4,7 +4,7 @@ using Pellarex.EstroAF;
 
 namespace Pellarex.Contabilita
 {
-	[DataContract(Namespace = UtilityContext.EntityNameSpace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class SelezioneFileAnalisiBudgetEconomicoParamEntity : GenericParamEntity
 	{
         public SelezioneFileAnalisiBudgetEconomicoParamEntity()

@@ -6,7 +6,7 @@ namespace Pellarex.Contabilita
     /// <summary>
     /// Budget adjustment type, identified by CodTipoRettifica and carrying a description.
     /// </summary>
-    [DataContract(Namespace = Pellarex.Config.entityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class TipoRettificaBDGEconomicoEntity : AbstractCardEntity
     {
         private string mCodTipoRettifica;

@@ -8,7 +8,7 @@ namespace Pellarex.Contabilita
     /// One VAT variation row of a periodic settlement. Debit and credit amounts are summed
     /// separately during recalculation, and a blank CodiceVariazione fails validation.
     /// </summary>
-    [DataContract(Namespace = Constants.NameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public sealed class VariazioniIvaRiga : AbstractUpdatableEntity
     {
         private int mIdLiquidazione;

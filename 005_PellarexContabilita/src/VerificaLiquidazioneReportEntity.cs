@@ -12,7 +12,7 @@ namespace Pellarex.Contabilita {
     /// Parameters for the VAT settlement check. Whether the settlement is quarterly is read per
     /// year from ParametriIvaTrimestrali instead of being stored.
     /// </summary>
-    [DataContract(Namespace = DataContractNamespaceMapping.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class VerificaLiquidazioneReportEntity : InvioMailBaseReportEntity {
         /// <summary>
         /// Defaults for a new instance: no settlement detail, purchase register, and an empty year

@@ -9,7 +9,7 @@ namespace Pellarex.Cespiti
 	/// Parameters for the asset register report: a range of asset codes plus category, class and
 	/// subclass filters. Every string field starts as string.Empty, not null.
 	/// </summary>
-	[DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class AnagraficaCespitiReportEntity : InvioMailBaseReportEntity
     {
         #region Data Member

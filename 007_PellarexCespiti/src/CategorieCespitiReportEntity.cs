@@ -9,7 +9,7 @@ namespace Pellarex.Cespiti
 	/// Parameters for the asset category report: a range of category codes, each bound limited to
 	/// 10 characters.
 	/// </summary>
-	[DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class CategorieCespitiReportEntity : InvioMailBaseReportEntity
     {
         #region Data Member

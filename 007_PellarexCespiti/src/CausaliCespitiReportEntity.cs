@@ -9,7 +9,7 @@ namespace Pellarex.Cespiti
 	/// Parameters for the movement reason report: a range of reason codes, each bound limited to 10
 	/// characters.
 	/// </summary>
-	[DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class CausaliCespitiReportEntity : InvioMailBaseReportEntity
     {
         #region Data Member

@@ -9,7 +9,7 @@ namespace Pellarex.Cespiti
 	/// Parameters for the report of assets being depreciated: a code range, three filters on
 	/// CSPCespitiInAmmortamento, and an acquisition year.
 	/// </summary>
-	[DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class CespitiInAmmortamentoReportEntity : InvioMailBaseReportEntity
     {
         #region Data Member

@@ -7,7 +7,7 @@ namespace Pellarex.Cespiti
 	/// <summary>
 	/// Asset class card. Its subclasses are held in SottoClasseRighe as slave rows.
 	/// </summary>
-	[DataContract(Namespace = EntityConstants.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class ClasseCespitiEntity : AbstractCardEntity 
 	{
 		private string mClasseCespite;

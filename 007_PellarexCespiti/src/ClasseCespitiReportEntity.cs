@@ -9,7 +9,7 @@ namespace Pellarex.Cespiti
 	/// Parameters for the asset class report: a range of class codes plus a summary-or-detailed
 	/// choice.
 	/// </summary>
-	[DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class ClasseCespitiReportEntity : InvioMailBaseReportEntity
     {
         #region Data Member

@@ -9,7 +9,7 @@ namespace Pellarex.Cespiti
 	/// Abstract base for the statutory-versus-tax comparison reports. Every concrete subclass must
 	/// supply TipoStampa.
 	/// </summary>
-	[DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public abstract class ConfrontoValoriCivilisticiFiscaliReportEntity : InvioMailBaseReportEntity
 		{
         #region Data Member

@@ -10,7 +10,7 @@ namespace Pellarex.Cespiti
 	/// Parameters for the yearly depreciation quota report. The layout is chosen from TipoCalcolo
 	/// in FetchReportSource.
 	/// </summary>
-	[DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class DeterminazioneQuoteReportEntity : InvioMailBaseReportEntity
     {
         #region Data Member

@@ -12,7 +12,7 @@ namespace Pellarex.Cespiti
 	/// Asset movement document. Its header fields are here, its lines are in RigheMovimento, and
 	/// the serial numbers retired by each line are in MatricoleCespiti.
 	/// </summary>
-	[DataContract(Namespace = EntityConstants.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class MovimentiCespitiEntity : DocumentoEntityBase 
 	{
 		private int mIdMovCespite;

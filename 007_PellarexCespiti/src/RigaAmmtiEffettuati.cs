@@ -9,7 +9,7 @@ namespace Pellarex.Cespiti
 	/// their columns, such as Ordinario for QuotaAmmortamento and Civilistico for
 	/// QuotaAmmortamentoBil, so rename a property freely but keep its Column name.
 	/// </summary>
-	[DataContract(Namespace = EntityConstants.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaAmmtiEffettuati : AbstractUpdatableEntity, ICloneable
 	{
 		[DataMember]

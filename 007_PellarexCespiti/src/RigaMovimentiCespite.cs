@@ -8,7 +8,7 @@ namespace Pellarex.Cespiti
 	/// One line of an asset movement, keyed by IdMovCespite plus IdRiga. These are plain
 	/// auto-properties, so changing them raises no property-change events.
 	/// </summary>
-	[DataContract(Namespace = EntityConstants.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public sealed class RigaMovimentiCespite : AbstractUpdatableEntity, ICloneable
 	{
 		[DataMember]

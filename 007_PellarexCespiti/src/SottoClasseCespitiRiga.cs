@@ -7,7 +7,7 @@ namespace Pellarex.Cespiti
 	/// <summary>
 	/// Subclass row of an asset class, linked to its parent through ClasseCespite.
 	/// </summary>
-	[DataContract(Namespace = EntityConstants.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public sealed class SottoClasseCespitiRiga : AbstractUpdatableEntity 
 	{
 		private string mClasseCespite;

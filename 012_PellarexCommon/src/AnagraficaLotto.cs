@@ -8,7 +8,7 @@ namespace Pellarex.Common
     /// <summary>
     /// Rappresenta i campi del layout standard.Nota:nome della classe diverso per motivi di compatibilità.
     /// </summary>
-    [DataContract(Namespace = Constants.Namespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AnagraficaLotto : EntityDataInfoBase
     {
         /// <summary>

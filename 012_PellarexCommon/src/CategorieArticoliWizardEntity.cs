@@ -7,7 +7,7 @@ namespace Pellarex.Common
     /// Item-category filter for wizards. Every category code is a string capped at 10 characters by
     /// StringLen.
     /// </summary>
-    [DataContract(Namespace = NameSpace.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class CategorieArticoliWizardEntity : AbstractWizardEntity, ICategorieArticoli
     {
         private string mCategoriaMerceologica;

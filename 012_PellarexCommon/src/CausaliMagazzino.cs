@@ -10,7 +10,7 @@ namespace Pellarex.Common
     /// every property has a protected setter, so values come from loading or from derived classes,
     /// not from callers.
     /// </summary>
-    [DataContract(Namespace = CoreEntity.ConstNamespaceDataContract)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames = new String[] { "CausaliMagazzino" })]
     public class CausaliMagazzino : EntityDataInfoBase
     {

@@ -10,7 +10,7 @@ namespace Pellarex.Common
     /// measure. These are plain auto-properties, so nothing raises change notifications, and every
     /// string starts as null.
     /// </summary>
-    [DataContract(Namespace = EntityConstants.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class CodiciVariantiArticolo
     {
         public CodiciVariantiArticolo()

@@ -8,7 +8,7 @@ namespace Pellarex.Common
     /// Header columns plus one entry per slave. Both lists start empty, so a template without
     /// slaves exports only header columns.
     /// </summary>
-    [DataContract(Namespace = EdiConstants.ContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ColonneDaEsportarePerTemplate
     {
         [DataMember]

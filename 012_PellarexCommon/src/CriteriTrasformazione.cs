@@ -11,7 +11,7 @@ namespace Pellarex.Common
     /// TipoDocumentoDestinazione. Righe lists the fields involved, and the instance is cached under
     /// "CriteriTrasformazione".
     /// </summary>
-    [DataContract(Namespace = CoreEntity.ConstNamespaceDataContract)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames = new String[] { "CriteriTrasformazione" })]
     public class CriteriTrasformazione : EntityDataInfoBase
     {
@@ -109,7 +109,7 @@ namespace Pellarex.Common
         #endregion
     }
 
-    [DataContract(Namespace = CoreEntity.ConstNamespaceDataContract)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class CriteriTrasformazioneRighe : EntityDataInfoBase
     {
         [DataMember]

@@ -10,7 +10,7 @@ namespace Pellarex.Common
     /// assigning a different value raises Changing, writes the field, then raises Changed.
     /// Assigning the same value does nothing.
     /// </summary>
-    [DataContract(Namespace = Constants.Namespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class DatiFiscalitaAgevolata : AbstractUpdatableEntity, ICloneable
     {
         public DatiFiscalitaAgevolata()

@@ -8,7 +8,7 @@ using Pellarex.Enum;
 
 namespace Pellarex.Common
 {
-    [DataContract(Namespace = Namespaces.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class DefinizioneDatiParcellaEntity : AbstractModalEntity
     {
 

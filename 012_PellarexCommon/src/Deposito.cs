@@ -9,7 +9,7 @@ namespace Pellarex.Common
     /// subclasses and deserialization can change the mapped values. The DataContractSerializer can
     /// write through non-public setters.
     /// </summary>
-    [DataContract(Namespace = Constants.Namespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames=new string[] {"Depositi"})]
     public class Deposito : EntityDataInfoBase 
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 namespace Pellarex.Common
 {
-    [DataContract(Namespace = EdiConstants.ContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class EsportazioneTemplateXlsEntity : AbstractModalEntity
     {
 

@@ -7,7 +7,7 @@ namespace Pellarex.Common
     /// Settings for the Excel export dialog. Only PercorsoNomeFile is marked Required, so
     /// NomeSchedaXls may stay null.
     /// </summary>
-    [DataContract(Namespace = EdiConstants.ContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class EsportazioneXlsEntity : AbstractModalEntity
     {
 

@@ -11,7 +11,7 @@ namespace Pellarex.Common
     /// DateTime.MinValue unless assigned. ProdottoBaseVariante and Variante1 to Variante5 are
     /// separate strings and are null when not set.
     /// </summary>
-    [DataContract(Namespace = CoreEntity.ConstNamespaceDataContract)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ProdottiParamEntity : GenericParamEntity
     {
         public ProdottiParamEntity()
@@ -55,7 +55,7 @@ namespace Pellarex.Common
     /// start false except CalcolaDisponibile, and DettagliMovimentazioneRiga is null until
     /// assigned.
     /// </summary>
-    [DataContract(Namespace = CoreEntity.ConstNamespaceDataContract)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaDocumentoBaseParamEntity : GenericParamEntity
     {
         public RigaDocumentoBaseParamEntity()

@@ -8,7 +8,7 @@ namespace Pellarex.Common
     /// State of the screen that lists signature cases. There is one paged list per state: to
     /// process, running, completed and in error, plus flags that lock the screen.
     /// </summary>
-    [DataContract(Namespace=EntityConstants.EntityNamespace)]
+    [DataContract(Namespace=EntityHelper.NAMESPACE)]
     public class GestionePraticheSignBookEntity : AbstractDataViewEntity
     {
         /// <summary>

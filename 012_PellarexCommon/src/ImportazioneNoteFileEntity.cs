@@ -8,7 +8,7 @@ namespace Pellarex.Common
     /// Only PercorsoNomeFile is Required. TestoFile and Estensione are optional and stay null until
     /// set.
     /// </summary>
-    [DataContract(Namespace = EdiConstants.ContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ImportazioneNoteFileEntity : AbstractModalEntity
     {
         private String mPercorsoNomeFile;

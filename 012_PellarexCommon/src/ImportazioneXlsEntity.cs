@@ -3,7 +3,7 @@ using System;
 using System.Runtime.Serialization;
 namespace Pellarex.Common
 {
-    [DataContract(Namespace = EdiConstants.ContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ImportazioneXlsEntity : AbstractModalEntity
     {
 

@@ -7,7 +7,7 @@ namespace Pellarex.Common
     /// <summary>
     /// Info di un'anagrafica che intersecano le prime note 
     /// </summary>
-    [DataContract(Namespace = Constants.Namespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class InfoAnagrafica : EntityDataInfoBase
     {
         /// <summary>

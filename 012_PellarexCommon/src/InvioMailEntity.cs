@@ -10,7 +10,7 @@ namespace Pellarex.Common
     /// Batch e-mail job passed between the wizard and services. It holds the filters, attachments,
     /// selection, simulation and result tables, and the templates.
     /// </summary>
-    [DataContract(Namespace = NameSpace.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class InvioMailEntity : AbstractWizardEntity
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace Pellarex.Common
     /// One counterparty header row in a temporary table. Every Column name matches its property
     /// name.
     /// </summary>
-    [DataContract(Namespace = NameSpace.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class InvioMailTestaControparte : AbstractTempTableItem
     {
         private string mRagioneSociale;

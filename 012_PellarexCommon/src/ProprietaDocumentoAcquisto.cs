@@ -9,7 +9,7 @@ namespace Pellarex.Common
 	/// Purchase-side settings. They add withholding-payee counter-account defaults and sourcing
 	/// options, serialized under PA names.
 	/// </summary>
-	[DataContract(Namespace = CostantiCommonEntity.XmlNameSpace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	[EDICachable(CardItemNames = new[] { "ProprietaDocRic","CausaliMagazzino","StatoOfferta","StatoRichiestaOffertaFornitore" })]
 	public class ProprietaDocumentoAcquisto : ProprietaDocumentoOperativo
 	{

@@ -11,7 +11,7 @@ namespace Pellarex.Common
 	/// ordinal name order, not declaration order. For example, "P040" comes before "PO01" because
 	/// '0' sorts before 'O', and "PO100" comes before "PO11".
 	/// </summary>
-	[DataContract(Namespace = CostantiCommonEntity.XmlNameSpace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	[EDICachable(CardItemNames = new[] { "ProprietaDocEme", "ProprietaDocRic" })]
 	public class ProprietaDocumentoOperativo : ProprietaDocumento
 	{

@@ -7,7 +7,7 @@ namespace Pellarex.Common
     /// Balance-sheet row taken from an import. Its properties are plain auto-properties, so setting
     /// them raises no change notification, unlike the monthly amounts on the budget row.
     /// </summary>
-    [DataContract(Namespace = Constants.Namespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaBilancioImportatoBase : RigaImportataBase
     {
         public RigaBilancioImportatoBase()

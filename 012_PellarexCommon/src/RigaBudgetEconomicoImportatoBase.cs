@@ -8,7 +8,7 @@ namespace Pellarex.Common
     /// monthly amounts and Totale raise a changing and a changed notification when their value
     /// moves.
     /// </summary>
-    [DataContract(Namespace = Constants.Namespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaBudgetEconomicoImportatoBase : RigaImportataBase
     {
         public RigaBudgetEconomicoImportatoBase()

@@ -12,7 +12,7 @@ namespace Pellarex.Common
     /// Otherwise it raises PropertyChanging before storing the value and PropertyChanged after, so
     /// listeners see the old value first and the new one second.
     /// </summary>
-    [DataContract(Namespace = CoreEntity.ConstNamespaceDataContract)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaCastelletto : AbstractUpdatableEntity, ICloneable
     {
         [DataMember]

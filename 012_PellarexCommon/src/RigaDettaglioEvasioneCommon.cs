@@ -10,7 +10,7 @@ namespace Pellarex.Common
     /// related document and holds the quantities involved. Each property maps to the column in its
     /// Column attribute, and that column name often differs from the property name.
     /// </summary>
-    [DataContract(Namespace = EntityConstants.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaDettaglioEvasioneCommon : AbstractUpdatableEntity, ICloneable
     {
         #region Constructors

@@ -1,3 +1,4 @@
+using Pellarex.EstroAF;
  using System.Runtime.Serialization;
 
 namespace Pellarex.Common

@@ -1,3 +1,4 @@
+using Pellarex.EstroAF;
  using System.Collections.Generic;
  using System.Runtime.Serialization;
 using Pellarex.Enum;

@@ -7,7 +7,7 @@ namespace Pellarex.Common
     /// <summary>
     /// Riga di DettaglioPraticaSignBook tabella delle informazioni dello stato di firma del documento 
     /// </summary>
-    [DataContract(Namespace = EdiConstants.ContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaDocumentoSignBook : AbstractUpdatableEntity
     {
 

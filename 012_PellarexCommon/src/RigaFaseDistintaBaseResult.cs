@@ -1,3 +1,4 @@
+using Pellarex.EstroAF;
  using System;
  using System.Runtime.Serialization;
 using Pellarex.Enum;

@@ -7,7 +7,7 @@ namespace Pellarex.Common
     /// One row of the temporary table of files to process. NrRigaTemporaneo numbers the row, and
     /// IdDoc points to its document.
     /// </summary>
-    [DataContract(Namespace=EntityConstants.EntityNamespace)]
+    [DataContract(Namespace=EntityHelper.NAMESPACE)]
     public class RigaFileDaProcessareSignBook : AbstractTempTableItem
     {
 		private int mNrRigaTemporaneo;

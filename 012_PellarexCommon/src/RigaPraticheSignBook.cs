@@ -8,7 +8,7 @@ namespace Pellarex.Common
     /// One signature case row in a temporary table. It holds the state, codes, link, first signer
     /// and any error text.
     /// </summary>
-    [DataContract(Namespace=EntityConstants.EntityNamespace)]
+    [DataContract(Namespace=EntityHelper.NAMESPACE)]
     public class RigaPraticheSignBook : AbstractTempTableItem
     {
         #region Dynamic

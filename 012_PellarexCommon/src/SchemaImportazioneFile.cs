@@ -11,7 +11,7 @@ namespace Pellarex.Common
     /// subclasses or deserialization fill it. Each Column maps a property to its stored column
     /// name, which may differ from the property name.
     /// </summary>
-    [DataContract(Namespace = NameSpace.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class SchemaImportazioneFile : EntityDataInfoBase
     {
         /// <summary>

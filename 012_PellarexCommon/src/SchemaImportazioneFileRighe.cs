@@ -6,7 +6,7 @@ namespace Pellarex.Common
     /// <summary>
     /// One column row of an import schema, joined to its header through CodSchema.
     /// </summary>
-    [DataContract(Namespace = NameSpace.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class SchemaImportazioneFileRighe : EntityDataInfoBase
     {
         [DataMember]

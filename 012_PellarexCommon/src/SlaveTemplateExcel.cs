@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 
 namespace Pellarex.Common
 {
-    [DataContract(Namespace = EdiConstants.ContractNamespace)]
+    [DataContract(Namespace = Pellarex.EstroAF.EntityHelper.NAMESPACE)]
     public class SlaveTemplateExcel
     {
         [DataMember]

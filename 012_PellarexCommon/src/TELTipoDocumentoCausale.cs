@@ -8,7 +8,7 @@ namespace Pellarex.Common
     /// Reference row for the configured reason table. Setters are protected, so code outside this
     /// type and its subclasses can read these values but not change them.
     /// </summary>
-    [DataContract(Namespace = EdiConstants.ContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class TELTipoDocumentoCausale : EntityDataInfoBase
         //Tabella di riferimento per CausaleConfigurata
     {

@@ -9,7 +9,7 @@ namespace Pellarex.Common
     /// Each Boolean grants one permission on its own. A new instance starts with every flag false,
     /// so it denies everything until a flag is set.
     /// </summary>
-    [DataContract(Namespace = EdiConstants.ContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames = new[] { "Anticipay" })]
     public class UtenteAutorizzatoAnticipay : EntityDataInfoBase
     {

@@ -8,7 +8,7 @@ namespace Pellarex.Common
     /// A VAT variation, cached under "VariazioniIva". Its three properties have protected setters
     /// and are filled by column mapping. Natura is stored as a short.
     /// </summary>
-    [DataContract(Namespace = CoreEntity.ConstNamespaceDataContract)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames = new String[] { "VariazioniIva" })]
     public class VariazioniIva : EntityDataInfoBase
     {

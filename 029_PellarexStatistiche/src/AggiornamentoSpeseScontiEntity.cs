@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 
 namespace Pellarex.Statistiche
 {
-    [DataContract(Namespace = EdiWcfNamespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public partial class AggiornamentoSpeseScontiEntity : AbstractWizardEntity
     {
         private const int LUNGHEZZA_CAMPO = 10;
@@ -213,7 +213,7 @@ namespace Pellarex.Statistiche
         public TipoFamigliaDocumento TipoFamiglia { get; set; }
     }
 
-    [DataContract(Namespace = EdiWcfNamespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public partial class AggiornamentoSpeseScontiEsitoPositivo : AbstractTempTableItem
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace Pellarex.Statistiche
     /// Settings for the budget-versus-actual analysis. The chart list and pivot table are filled
     /// locally and are not part of the data contract.
     /// </summary>
-    [DataContract(Namespace = EdiWcfNamespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AnalisiDinamicheBudgetEntity : AbstractDataViewEntity
     {
         private bool mIncludiFattureNumerata;
@@ -251,7 +251,7 @@ namespace Pellarex.Statistiche
     /// <summary>
     /// One chart point: argument, value and series are left as object so any type can be bound.
     /// </summary>
-    [DataContract(Namespace = EdiWcfNamespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class DatiGraficoAnalisiDinamicheBudget : AbstractBindableEntity
     {
         private object mArgument;

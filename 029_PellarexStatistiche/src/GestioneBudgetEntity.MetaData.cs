@@ -8,7 +8,7 @@ namespace Pellarex.Statistiche
     /// Parameters for the budget actions (create, compare, print, delete, import, export). Which
     /// fields are required depends on TipoMenu and the operation, as checked in OnIsValid.
     /// </summary>
-    [DataContract(Namespace = EdiWcfNamespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class GestioneBudgetEntity : AbstractActionViewEntity
     {
 

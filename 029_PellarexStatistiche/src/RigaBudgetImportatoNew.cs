@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 
 namespace Pellarex.Statistiche
 {
-    [DataContract(Namespace = EdiWcfNamespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public partial class RigaBudgetImportatoNew : RigaImportataBase
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace Pellarex.Vendite
     /// Parameters for opening or editing a customer-side document. They add credit-limit data and
     /// the transport-sheet parameters to the generic counterpart parameters.
     /// </summary>
-    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ClienteParamEntity : ControparteParamEntity
     {
         public ClienteParamEntity()

@@ -8,7 +8,7 @@ namespace Pellarex.Vendite
     /// <summary>
     /// Delivered-goods analysis for the sales side, over the issued-document tables.
     /// </summary>
-    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ConsegnatoEntity : ConsegnatoRicevutoEntity
     {
         #region Member Variables

@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 
 namespace Pellarex.Vendite
 {
-	[DataContract(Namespace = EntityNameSpace.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class DichiarazionePeriodicaConaiDettaglioEntity : DichiarazionePeriodicaConaiEntity
 	{
 		/// <summary>

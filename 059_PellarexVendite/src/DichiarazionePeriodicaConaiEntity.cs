@@ -9,7 +9,7 @@ namespace Pellarex.Vendite
 	/// <summary>
 	/// Parameters for the periodic CONAI packaging declaration print.
 	/// </summary>
-	[DataContract(Namespace = EntityNameSpace.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class DichiarazionePeriodicaConaiEntity : InvioMailBaseReportEntity
 	{
 		#region Member Variables

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 
 namespace Pellarex.Vendite
 {
-	[DataContract(Namespace = EntityNameSpace.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class DichiarazionePeriodicaConaiEsenzioneEntity : DichiarazionePeriodicaConaiEntity
 	{
 		/// <summary>

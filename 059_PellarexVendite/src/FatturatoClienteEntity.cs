@@ -9,7 +9,7 @@ namespace Pellarex.Vendite
     /// Turnover-per-customer selection. The table names point the inherited document queries at the
     /// customer document and customer registry tables.
     /// </summary>
-    [DataContract(Namespace = AppModulesNamespace.NamespaceEntity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class FatturatoClienteEntity : Operativi.FatturatoAcquistatoCliForEntity
     {
         public FatturatoClienteEntity() : base()

@@ -11,7 +11,7 @@ namespace Pellarex.Vendite
     /// Product turnover for the sales side: reads the issued-document tables and customer master
     /// data.
     /// </summary>
-    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class FatturatoProdottoEntity : FatturatoAcquistatoProdottoEntity
     {
         public FatturatoProdottoEntity()

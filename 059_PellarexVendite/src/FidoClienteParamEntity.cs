@@ -9,7 +9,7 @@ namespace Pellarex.Vendite
     /// Credit-limit data for one customer document: the previous and current totals, and the
     /// imported rows that count against the limit.
     /// </summary>
-    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class FidoClienteParamEntity : GenericParamEntity
     {
         public FidoClienteParamEntity()

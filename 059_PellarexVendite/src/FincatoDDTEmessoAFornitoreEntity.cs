@@ -7,7 +7,7 @@ using Pellarex.Operativi;
 
 namespace Pellarex.Vendite
 {
-    [DataContract( Namespace = EntityNameSpace.Namespace )]
+    [DataContract( Namespace = EntityHelper.NAMESPACE )]
     public class FincatoDDTEmessoAFornitoreEntity : FincatoDDTEmessoEntity
     {
         #region Constructor

@@ -13,7 +13,7 @@ namespace Pellarex.Vendite
     /// Print settings for issued delivery notes. This class derives from the sales base, not from
     /// FincatoDocumentiEmessiEntity, so it declares its own StatoMagazzino.
     /// </summary>
-    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class FincatoDDTEmessoEntity : FincatoDocumentiVenditaEntity
     {
         #region Member Variables

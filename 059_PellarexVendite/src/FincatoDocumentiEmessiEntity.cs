@@ -11,7 +11,7 @@ namespace Pellarex.Vendite
     /// Base print settings for issued sales documents. Each subclass constructor replaces the
     /// generic document type set here.
     /// </summary>
-    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public abstract class FincatoDocumentiEmessiEntity : FincatoDocumentiVenditaEntity
     {
         #region Member Variables

@@ -6,7 +6,7 @@ using Pellarex.Enum;
 
 namespace Pellarex.Vendite
 {
-    [DataContract( Namespace = EntityNameSpace.Namespace )]
+    [DataContract( Namespace = EntityHelper.NAMESPACE )]
     public class FincatoFatturaEmessaEntity : FincatoDocumentiEmessiEntity
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace Pellarex.Vendite
     /// <summary>
     /// Print settings for customer orders.
     /// </summary>
-    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class FincatoOrdineDaClienteEntity : FincatoDocumentiVenditaEntity
     {
         #region Member Variables

@@ -7,7 +7,7 @@ using Pellarex.Enum;
 
 namespace Pellarex.Vendite
 {
-    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class FincatoRicevutaFiscaleEntity : FincatoDocumentiEmessiEntity
     {
         #region Constructor

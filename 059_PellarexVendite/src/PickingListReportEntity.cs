@@ -11,7 +11,7 @@ namespace Pellarex.Vendite
     /// Print parameters for the picking list. Document rows and detail rows are carried as temp
     /// tables.
     /// </summary>
-    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class PickingListReportEntity : InvioMailBaseReportEntity
     {
         #region Member Variables

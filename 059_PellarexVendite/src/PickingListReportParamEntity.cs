@@ -9,7 +9,7 @@ namespace Pellarex.Vendite
     /// <summary>
     /// Carries the document and detail row tables for picking-list processing.
     /// </summary>
-    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class PickingListReportParamEntity : GenericParamEntity
     {
         [DataMember]

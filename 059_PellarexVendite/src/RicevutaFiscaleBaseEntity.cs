@@ -11,7 +11,7 @@ namespace Pellarex.Vendite
     /// Base for fiscal receipts. A receipt is always a sales document for a customer, and its
     /// numbering follows the VAT sectional.
     /// </summary>
-    [DataContract(Namespace = EntityNameSpace.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public abstract class RicevutaFiscaleBaseEntity : DocumentoVenditaEntity
     {
         #region Member Variables

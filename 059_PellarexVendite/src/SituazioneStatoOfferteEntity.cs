@@ -9,7 +9,7 @@ namespace Pellarex.Vendite
     /// Offer status selection. The constructor points the inherited queries at the customer
     /// document tables.
     /// </summary>
-    [DataContract(Namespace = AppModulesNamespace.NamespaceEntity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class SituazioneStatoOfferteEntity : Operativi.SituazioneStatoOfferteOperativiEntity
     {
         #region Constructor

@@ -9,7 +9,7 @@ namespace Pellarex.Vendite
     /// Delivery-date analysis. It adds line status, a requested delivery date range, a flag for
     /// differing dates and document number bounds to the dated order selection.
     /// </summary>
-    [DataContract(Namespace = AppModulesNamespace.NamespaceEntity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class StampeOrdiniClientiAnalisiDataConsegnaEntity : StampeOrdiniClientiDateEntity
     {
         #region StatoRigaOrdine

@@ -8,7 +8,7 @@ namespace Pellarex.Vendite
     /// <summary>
     /// Adds document-date and expected-delivery-date ranges to the customer order print selection.
     /// </summary>
-    [DataContract(Namespace = AppModulesNamespace.NamespaceEntity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class StampeOrdiniClientiDateEntity : StampeOrdiniClientiEntity
     {
         #region DataDocumentoDa

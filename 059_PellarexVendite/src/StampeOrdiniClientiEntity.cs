@@ -8,7 +8,7 @@ namespace Pellarex.Vendite
     /// Base selection for customer order prints: article range, customer, order class, order
     /// status, analytic cause and job.
     /// </summary>
-    [DataContract(Namespace = AppModulesNamespace.NamespaceEntity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class StampeOrdiniClientiEntity : Operativi.StampeOrdiniOperativiEntity
     {
         #region Articolo

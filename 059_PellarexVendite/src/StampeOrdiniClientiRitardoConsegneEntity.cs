@@ -7,7 +7,7 @@ namespace Pellarex.Vendite
     /// <summary>
     /// Late-delivery selection, in which orders are measured against a check date.
     /// </summary>
-    [DataContract(Namespace = AppModulesNamespace.NamespaceEntity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class StampeOrdiniClientiRitardoConsegneEntity : StampeOrdiniClientiEntity
     {
         private DateTime mDataControllo;

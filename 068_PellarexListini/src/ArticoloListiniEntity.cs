@@ -9,7 +9,7 @@ namespace Pellarex.Listini
 	/// Article price-list card. The list rows and their quantity rows travel together in
 	/// RigheListinoMS, as master and slave.
 	/// </summary>
-	[DataContract(Namespace = ConstBase.SERIALIZER_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class ArticoloListiniEntity : AbstractActiveCardEntity
 	{
 		#region Data Members Definition

@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 
 namespace Pellarex.Listini
 {
-    [DataContract(Namespace = Const.cDataContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class InvioAllegatoDMS : AbstractUpdatableEntity
     {
         [DataMember]

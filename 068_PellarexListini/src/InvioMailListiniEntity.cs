@@ -15,7 +15,7 @@ namespace Pellarex.Listini
     /// bound property raises Changing before the store and Changed after it, and only when the
     /// value differs, so assigning the same value raises nothing.
     /// </summary>
-    [DataContract(Namespace = Const.cDataContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class InvioMailListiniEntity : AbstractWizardEntity
     {
         #region Initialization

@@ -14,7 +14,7 @@ namespace Pellarex.Listini
     /// Setters notify only on an actual change, raising Changing before the store and Changed after
     /// it.
     /// </summary>
-    [DataContract(Namespace = Const.cDataContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class InvioMailListiniRiga : AbstractTempTableItem
     {
         private Int32 mIdAnagrafica;

@@ -13,7 +13,7 @@ namespace Pellarex.Listini
     /// Temp table row with a record id and two text columns. No StringLen is declared, so this type
     /// puts no width limit on Descrizione or Entita.
     /// </summary>
-    [DataContract(Namespace = Const.cDataContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class InvioMailListiniSimulazione : AbstractTempTableItem
     {
         private Int32 mIdAnagrafica;

@@ -9,7 +9,7 @@ namespace Pellarex.Listini
     /// Has no Equals or GetHashCode override, so as a Dictionary key it matches by instance, not by
     /// IdAnagrafica.
     /// </summary>
-    [DataContract(Namespace = Const.cDataContractNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class KeyMailListinoModificate
     {
         public KeyMailListinoModificate(Int32 idAnagrafica)

@@ -7,7 +7,7 @@ namespace Pellarex.Listini
 	/// Temporary-table row. Every property maps to a column of the same name and serializes under
 	/// its property name, so renaming a property changes the data contract.
 	/// </summary>
-	[DataContract(Namespace = ConstBase.SERIALIZER_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaErroreVariazione : AbstractTempTableItem
 	{
 		#region Data Members Definition

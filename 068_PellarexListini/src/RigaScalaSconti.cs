@@ -8,7 +8,7 @@ namespace Pellarex.Listini
 	/// Temporary-table row of a discount scale. DataMember has no Name here, so the serialized
 	/// names are the property names and a rename breaks data already written.
 	/// </summary>
-	[DataContract(Namespace = ConstBase.SERIALIZER_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaScalaSconti : AbstractTempTableItem
 	{
 		#region Data Members Definition

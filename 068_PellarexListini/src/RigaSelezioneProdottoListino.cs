@@ -8,7 +8,7 @@ namespace Pellarex.Listini
 	/// Most members serialize under short AL codes. A property can be renamed without changing
 	/// serialized data, but changing a Name breaks compatibility with data already written.
 	/// </summary>
-	[DataContract(Namespace = ConstBase.SERIALIZER_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaSelezioneProdottoListino : AbstractTempTableItem
 	{
 		#region Data Members Definition

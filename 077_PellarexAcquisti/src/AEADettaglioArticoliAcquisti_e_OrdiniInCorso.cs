@@ -12,7 +12,7 @@ namespace Pellarex.Acquisti
     /// Report entity for purchase lines and open orders over the EDI view. Each run sends the
     /// filters below as query parameters.
     /// </summary>
-    [DataContract(Namespace = AbstractMasterDetailEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AEADettaglioArticoliAcquisti_e_OrdiniInCorso : AbstractMasterDetailEntity
     {
         public override string SchemaName => "EDI";

@@ -9,7 +9,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// These rows share the customer order result shape.
     /// </summary>
-    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [Description("Risultato query per comporre Report Analisi")]
     [RepositorySubType(typeof(AEADettaglioArticoliAcquisti_e_OrdiniInCorso))]
     public class AEADettaglioArticoliAcquisti_e_OrdiniInCorsoResult : OrdineClienteResult

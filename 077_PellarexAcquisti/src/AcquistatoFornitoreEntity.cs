@@ -67,7 +67,7 @@ namespace Pellarex.Acquisti
         /// <summary>
         ///Periodo iniziale del riepilogo.
         /// </summary>
-        [DataParameter(Group = KnownGroups.RecordSelections, Name = KnownNames.DataRegistrazioneDa, TableName = "", FieldName = ColumnNames.DataRegistrazione, Operator = Operator.GreaterOrEquals, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, Name = KnownNames.DataRegistrazioneDa, TableName = "", FieldName = ColumnNames.DataRegistrazione, Operator = Operator.GreaterOrEquals, IgnoreIfDefault = true)]
         public DateTime PeriodoDa
         {
             get
@@ -81,7 +81,7 @@ namespace Pellarex.Acquisti
         /// <summary>
         ///Periodo finale del riepilogo.
         /// </summary>
-        [DataParameter(Group = KnownGroups.RecordSelections, Name = KnownNames.DataRegistrazioneA, TableName = "", FieldName = ColumnNames.DataRegistrazione, Operator = Operator.Less, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, Name = KnownNames.DataRegistrazioneA, TableName = "", FieldName = ColumnNames.DataRegistrazione, Operator = Operator.Less, IgnoreIfDefault = true)]
         public DateTime PeriodoA
         {
             get

@@ -9,7 +9,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Entity della scheda Acquistato/Prodotto degli Acquisti
     /// </summary>
-    [System.Runtime.Serialization.DataContract(Namespace = FactoryEntityBase.DEF_NAMESPACE_ISTITUTIONAL)]
+    [System.Runtime.Serialization.DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AcquistatoProdottoEntity : FatturatoAcquistatoProdottoEntity
     {
         #region Dichiarazioni

@@ -13,7 +13,7 @@ namespace Pellarex.Acquisti
     /// Report entity for a supplier's articles and purchases over the EDI view. It has the same
     /// filters as the purchase lines report, but only agents are excluded.
     /// </summary>
-    [DataContract(Namespace = AbstractMasterDetailEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ArticoliEAcquistiFornitore : AbstractMasterDetailEntity
     {
         public override string SchemaName => "EDI";

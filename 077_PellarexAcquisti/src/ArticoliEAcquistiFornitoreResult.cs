@@ -9,7 +9,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// These rows share the customer order result shape.
     /// </summary>
-    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [Description("Risultato query per comporre Report Articoli e Acquisti del Fornitore")]
     [RepositorySubType(typeof(ArticoliEAcquistiFornitore))]
     public class ArticoliEAcquistiFornitoreResult : OrdineClienteResult

@@ -7,7 +7,7 @@ namespace Pellarex.Acquisti
     /// KnownType registers the purchase row type with the DataContract serializer, so it can be
     /// read back where a member declares a base row type.
     /// </summary>
-    [System.Runtime.Serialization.DataContract(Namespace = FactoryEntityBase.DEF_NAMESPACE_ISTITUTIONAL)]
+    [System.Runtime.Serialization.DataContract(Namespace = Pellarex.EstroAF.EntityHelper.NAMESPACE)]
     [KnownType(typeof(RigaDocumentoAcquistoResult))]
     public class BarCodeRigaDocumentoAcquistiResult : BarCodeRigaResult
     {

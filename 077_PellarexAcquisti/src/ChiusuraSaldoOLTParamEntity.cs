@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 
 namespace Pellarex.Acquisti
 {
-    [DataContract(Namespace = EstroConstant.NamespaceEstro)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ChiusuraSaldoOLTParamEntity : GenericParamEntity
     {
         public ChiusuraSaldoOLTParamEntity ()
@@ -27,7 +27,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Collega una riga di un ddt (chi-uso per chiudere un ordine) con il relativo ordine
     /// </summary>
-    [DataContract(Namespace = EstroConstant.NamespaceEstro)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaMPOLT
     {
         /// <summary>

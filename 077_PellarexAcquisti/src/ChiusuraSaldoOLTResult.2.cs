@@ -8,7 +8,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Entity ResultExecute per la Chiusura a Saldo OLT.
     /// </summary>
-    [System.Runtime.Serialization.DataContract(Namespace = FactoryEntityBase.DEF_NAMESPACE_ISTITUTIONAL)]
+    [System.Runtime.Serialization.DataContract(Namespace = EntityHelper.NAMESPACE)]
     [KnownType(typeof(RigaDocumentoAcquistoResult))]
     public class ChiusuraSaldoOLTResult : EntityDataInfoBase
     {

@@ -6,7 +6,7 @@ using Pellarex.EstroAF;
 
 namespace Pellarex.Acquisti
 {
-    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [Description("Risultato query recupero elenco")]
     public class ChiusuraSaldoOLTResult : AbstractBindableEntity
     {

@@ -11,7 +11,7 @@ namespace Pellarex.Acquisti
     /// Supplier classification over the EDI view, ordered by ProgrSconto unless the caller asks
     /// otherwise.
     /// </summary>
-    [DataContract(Namespace = AbstractMasterDetailEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ClassificazioneFornitori : AbstractMasterDetailEntity
     {
         public override string SchemaName => "EDI";

@@ -6,7 +6,7 @@ using Pellarex.EstroAF;
 
 namespace Pellarex.Acquisti
 {
-    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [Description("Risultato query la classificazione degli anagrafici")]
     public class ClassificazioneFornitoriResult : AbstractBindableEntity
     {

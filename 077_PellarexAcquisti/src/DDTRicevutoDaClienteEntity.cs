@@ -16,7 +16,7 @@ namespace Pellarex.Acquisti
     /// X - visione e modifica completa
     ///  - niente per creazione, visione, salvataggio, clonatura e cancellazione
     /// </remarks>
-    [DataContract(Namespace = ConstDefinition.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class DDTRicevutoDaClienteEntity : DocumentoAcquistoEntity
     {
         /// <summary>

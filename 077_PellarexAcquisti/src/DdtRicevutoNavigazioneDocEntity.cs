@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 
 namespace Pellarex.Acquisti
 {
-    [DataContract(Namespace = EstroConstant.NamespaceEstro)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class DdtRicevutoNavigazioneDocEntity : DocumentoAcquistoNavigazioneDocEntity
     {
         /// <summary>

@@ -9,7 +9,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Entity result contenente i dettagli di una riga riordinabile del report del dettaglio degli Articoli da Riordinare (dettaglioArticoliDaRiordinare)
     /// </summary>
-    [System.Runtime.Serialization.DataContract(Namespace = FactoryEntityBase.DEF_NAMESPACE_ISTITUTIONAL)]
+    [System.Runtime.Serialization.DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class DettagliRigaRiordinoArticoliDaSottoScortaResult : EntityDataInfoBase
     {
         #region Proprietà

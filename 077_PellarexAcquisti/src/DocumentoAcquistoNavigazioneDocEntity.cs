@@ -8,7 +8,7 @@ namespace Pellarex.Acquisti
     /// All purchasing document types share these header, row and fulfilment-detail tables, so
     /// subclasses only supply TipoDocumento.
     /// </summary>
-    [DataContract(Namespace = EstroConstant.NamespaceEstro)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public abstract class DocumentoAcquistoNavigazioneDocEntity : DocumentoOperativoNavigazioneDocEntity
     {
         public override string TabellaTeste

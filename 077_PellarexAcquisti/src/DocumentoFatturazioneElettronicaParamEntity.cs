@@ -7,7 +7,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// No member is checked here, so zero ids and a null CodProprieta are passed on unchanged.
     /// </summary>
-    [DataContract(Namespace = EstroConstant.NamespaceEstro)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class DocumentoFatturazioneElettronicaParamEntity : GenericParamEntity
     {
         public DocumentoFatturazioneElettronicaParamEntity ()

@@ -9,7 +9,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Entity generata da codice per il documento di reso.
     /// </summary>
-    [DataContract(Namespace = ConstDefinition.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class DocumentoResoAcquistiEntity : DocumentoResoOperativoEntity
     {
         #region Costruttore

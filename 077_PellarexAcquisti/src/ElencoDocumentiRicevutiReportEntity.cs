@@ -9,7 +9,7 @@ namespace Pellarex.Acquisti
     /// Base filter for received-document lists. It uses the supplier registry table unless a
     /// subclass overrides it, as the customer delivery-note list does.
     /// </summary>
-    [DataContract(Namespace = EstroConstant.NamespaceEstro)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ElencoDocumentiRicevutiReportEntity : ElencoDocumentoOperativoReportEntity
     {
         #region field

@@ -4,7 +4,7 @@ using Pellarex.EstroAF;
 
 namespace Pellarex.Acquisti
 {
-    [DataContract(Namespace = EstroConstant.NamespaceEstro)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ElencoNoteDiCreditoRicevuteReportEntity : ElencoDocumentiRicevutiReportEntity
     {
         #region field

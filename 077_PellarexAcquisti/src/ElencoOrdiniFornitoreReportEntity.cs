@@ -8,7 +8,7 @@ namespace Pellarex.Acquisti
     /// Filter for the supplier order list. It reuses the received-documents base, so the supplier
     /// table and the purchasing family apply.
     /// </summary>
-    [DataContract(Namespace = EstroConstant.NamespaceEstro)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ElencoOrdiniFornitoreReportEntity : ElencoDocumentiRicevutiReportEntity
     {
         #region field
@@ -116,7 +116,7 @@ namespace Pellarex.Acquisti
         /// property name.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = Pellarex.Operativi.GroupParam.RECORD_SELECTIONS, Name = MetaData.BusinessObjects.ElencoOrdiniFornitoreReport.StatoOrdine.Name, TableName = DbConstant.PasDocTeste, FieldName = DbConstant.Field.StatoOrdine, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, Name = MetaData.BusinessObjects.ElencoOrdiniFornitoreReport.StatoOrdine.Name, TableName = DbConstant.PasDocTeste, FieldName = DbConstant.Field.StatoOrdine, IgnoreIfDefault = true)]
         public int StatoOrdine
         {
             get

@@ -9,7 +9,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Entity della Esplosione Distinta Base per l'Acquisto
     /// </summary>
-    [System.Runtime.Serialization.DataContract(Namespace = FactoryEntityBase.DEF_NAMESPACE_ISTITUTIONAL)]
+    [System.Runtime.Serialization.DataContract(Namespace = EntityHelper.NAMESPACE)]
     [KnownType(typeof(RigaDocumentoAcquistoResult))]
     public class EsplosioneDistintaBaseResultAcquisto : EsplosioneDistintaBaseResult
     {

@@ -17,7 +17,7 @@ namespace Pellarex.Acquisti
     /// X - visione e modifica completa
     ///  - niente per creazione, visione, salvataggio, clonatura e cancellazione
     /// </remarks>
-    [DataContract(Namespace = ConstDefinition.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public abstract class FatturaRicevutaBaseEntity : DocumentoAcquistoEntity
     {
         #region Costruttore

@@ -9,7 +9,7 @@ namespace Pellarex.Acquisti
     /// Only the fixed document type is defined here; the tables come from the purchasing base
     /// class.
     /// </summary>
-    [DataContract(Namespace = EstroConstant.NamespaceEstro)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class FatturaRicevutaNavigazioneDocEntity : DocumentoAcquistoNavigazioneDocEntity
     {
         public override Pellarex.Enum.TipologiaDocumento TipoDocumento

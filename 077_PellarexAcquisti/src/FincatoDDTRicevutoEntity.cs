@@ -40,7 +40,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         ///         
         [DataMember]
-        [DataParameter(Group = KnownGroups.LocationParameters, Name = KnownNames.StatoMagazzino)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup, Name = KnownNames.StatoMagazzino)]
         public Int32 StatoMagazzino
         {
             get

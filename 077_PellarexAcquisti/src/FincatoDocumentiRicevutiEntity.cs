@@ -41,7 +41,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         ///         
         [DataMember]
-        [DataParameter(Group = KnownGroups.LocationParameters, Name = KnownNames.StatoRegistrazione)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup, Name = KnownNames.StatoRegistrazione)]
         public Int32 StatoRegistrazione
         {
             // StatoRegistrazione and StatoMagazzino are published as location parameters under
@@ -66,7 +66,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         ///         
         [DataMember]
-        [DataParameter(Group = KnownGroups.LocationParameters, Name = KnownNames.StatoMagazzino)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup, Name = KnownNames.StatoMagazzino)]
         public Int32 StatoMagazzino
         {
             get

@@ -33,7 +33,7 @@ namespace Pellarex.Acquisti
         /// Stato dell'emissione dell'ordine
         ///</summary>
         [DataMember]
-        [DataParameter(Group = KnownGroups.LocationParameters, Name = KnownNames.StatoEmissione)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup, Name = KnownNames.StatoEmissione)]
         public Int32 StatoEmissione
         {
             // StatoEmissione is published as a location parameter; the inherited StatoDocumento is

@@ -32,7 +32,7 @@ namespace Pellarex.Acquisti
         /// </summary>
         ///         
         [DataMember]
-        [DataParameter(Group = KnownGroups.LocationParameters, Name = KnownNames.StatoEmissione)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup, Name = KnownNames.StatoEmissione)]
         public Int32 StatoEmissione
         {
             get

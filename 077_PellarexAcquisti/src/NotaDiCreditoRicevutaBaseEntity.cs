@@ -15,7 +15,7 @@ namespace Pellarex.Acquisti
     /// X - visione e modifica completa
     ///  - niente per creazione, visione, salvataggio, clonatura e cancellazione
     /// </remarks>
-    [DataContract(Namespace = ConstDefinition.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public abstract class NotaDiCreditoRicevutaBaseEntity : DocumentoAcquistoEntity
     {
         #region CLS_ESCLUDI_TEMPLATE - campi generati da codice

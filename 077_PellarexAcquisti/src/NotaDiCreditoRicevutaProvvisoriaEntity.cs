@@ -8,7 +8,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Entity generata da codice per la nota di credito ricevuta d'acquisto provvisoria.
     /// </summary>
-    [DataContract(Namespace = ConstDefinition.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class NotaDiCreditoRicevutaProvvisoriaEntity : NotaDiCreditoRicevutaBaseEntity
     {
         /// <summary>

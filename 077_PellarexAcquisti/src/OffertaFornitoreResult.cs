@@ -8,7 +8,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Row type for the supplier offer report. It adds nothing to the operating line result.
     /// </summary>
-    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [Description("Risultato query per comporre Report Offerta Fornitore")]
     [RepositorySubType(typeof(OffertaFornitore))]
     public class OffertaFornitoreResult : RigaDocumentoOperativoResult

@@ -12,7 +12,7 @@ namespace Pellarex.Acquisti
     /// Customer order report over the OrdCli view. It adds area manager and second agent filters on
     /// the document header.
     /// </summary>
-    [DataContract(Namespace = AbstractMasterDetailEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class OrdineCliente : DocumentoOperativoReportEntity
     {
         public override string SchemaName => "EDI";

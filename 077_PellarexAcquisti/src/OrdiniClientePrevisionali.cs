@@ -10,7 +10,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Forecast customer orders, ordered by order type unless the caller asks otherwise.
     /// </summary>
-    [DataContract(Namespace = AbstractMasterDetailEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class OrdiniClientePrevisionali : AbstractMasterDetailEntity
     {
         public override string SchemaName => "EDI";
@@ -51,7 +51,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Same filters and order as the parent, read from the classification view instead.
     /// </summary>
-    [DataContract(Namespace = AbstractMasterDetailEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class OrdiniClientePrevisionaliClassificazioni : OrdiniClientePrevisionali
     {
         public override string DbView => "OrdCliPrevClass_Sel";

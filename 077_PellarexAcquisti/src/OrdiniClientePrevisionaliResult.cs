@@ -7,7 +7,7 @@ using Pellarex.EstroAF;
 
 namespace Pellarex.Acquisti
 {
-    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [Description("Risultato query per ordini cliente con consegne previsionali")]
     public class OrdiniClientePrevisionaliResult : AbstractBindableEntity
     {

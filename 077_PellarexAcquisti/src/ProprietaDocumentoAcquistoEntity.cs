@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using Pellarex.Common;
+using Pellarex.EstroAF;
 using Pellarex.Operativi;
 
 namespace Pellarex.Acquisti

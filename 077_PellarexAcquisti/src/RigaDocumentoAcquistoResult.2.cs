@@ -8,7 +8,7 @@ namespace Pellarex.Acquisti
     /// <summary>    
     /// Classe di Tipo Entity per la suddivisione dei Campi di una Riga di Tipo Documento di Acquisti.
     /// </summary>
-    [System.Runtime.Serialization.DataContract(Namespace = FactoryEntityBase.DEF_NAMESPACE_ISTITUTIONAL)]
+    [System.Runtime.Serialization.DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaDocumentoAcquistoResult : Common.RigaDocumentoOperativoResult
     {
         #region Proprietà

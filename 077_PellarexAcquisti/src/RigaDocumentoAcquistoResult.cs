@@ -10,7 +10,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Purchase line result made of four result sections, all filled by one query.
     /// </summary>
-    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [Description("Risultato query per recupero dati riga documento acquisto")]
     [RepositorySubType(typeof(RigaDocumentoAcquistiParamEntity))]
     public class RigaDocumentoAcquistoResult : RigaDocumentoOperativoResult

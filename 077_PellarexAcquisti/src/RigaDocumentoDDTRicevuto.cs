@@ -8,7 +8,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Entity generata da codice per riga documento.
     /// </summary>
-    [DataContract(Namespace = ConstDefinition.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public sealed class RigaDocumentoDDTRicevuto : RigaDocumentoAcquisto
     {
         #region CLS_ESCLUDI_TEMPLATE - campi generati da codice

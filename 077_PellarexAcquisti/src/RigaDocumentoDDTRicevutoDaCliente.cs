@@ -7,7 +7,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Entity generata da codice per riga documento.
     /// </summary>
-    [DataContract(Namespace = ConstDefinition.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public sealed class RigaDocumentoDDTRicevutoDaCliente : RigaDocumentoAcquisto
     {
         /// <summary>

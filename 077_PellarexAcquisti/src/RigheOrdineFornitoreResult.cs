@@ -8,7 +8,7 @@ namespace Pellarex.Acquisti
     /// <summary>
     /// Row type for the supplier order lines report. Its shape is inherited unchanged.
     /// </summary>
-    [DataContract(Namespace = AbstractBindableEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [Description("Risultato query per comporre Report Righe Ordine Fornitore")]
     [RepositorySubType(typeof(RigheOrdineFornitore))]
     public class RigheOrdineFornitoreResult : RigaDocumentoOperativoResult

@@ -5,7 +5,7 @@ using Pellarex.EstroAF;
 
 namespace Pellarex.Acquisti
 {
-    [DataContract(Namespace = AbstractMasterDetailEntity.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class SchedaFornitore : SchedaClienteFornitore
     {
         /// <summary>

@@ -40,7 +40,7 @@ namespace Pellarex.Acquisti
         /// Se Vuota equivale alla Data di Applicazione
         /// </summary>
         [DataMember]
-        [DataParameter(Group = KnownGroups.RecordSelections, Name = "DataDocumentoDa", TableName = TABLENAME_DATADOCUMENTO, FieldName = COLUMNNAME_DATADOCUMENTO, Operator = Operator.GreaterOrEquals, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, Name = "DataDocumentoDa", TableName = TABLENAME_DATADOCUMENTO, FieldName = COLUMNNAME_DATADOCUMENTO, Operator = Operator.GreaterOrEquals, IgnoreIfDefault = true)]
         [DynamicDate(DefaultValue = DynamicDateValues.PrimoGiornoDelMese)]
         public DateTime DataDocumentoDa
         {
@@ -66,7 +66,7 @@ namespace Pellarex.Acquisti
         /// Se Vuota equivale alla Data di Applicazione
         /// </summary>
         [DataMember]
-        [DataParameter(Group = KnownGroups.RecordSelections, Name = "DataDocumentoA", TableName = TABLENAME_DATADOCUMENTO, FieldName = COLUMNNAME_DATADOCUMENTO, Operator = Operator.Less, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, Name = "DataDocumentoA", TableName = TABLENAME_DATADOCUMENTO, FieldName = COLUMNNAME_DATADOCUMENTO, Operator = Operator.Less, IgnoreIfDefault = true)]
         [DynamicDate(DefaultValue = DynamicDateValues.Oggi)]
         public DateTime DataDocumentoA
         {
@@ -89,8 +89,8 @@ namespace Pellarex.Acquisti
         ///  Data Presunta Consegna Da
         /// </summary>
         [DataMember]
-        [DataParameter(Group = KnownGroups.Formulas, Name = "DataPresuntaConsDa", IgnoreIfDefault = true)]
-        [DataParameter(Group = KnownGroups.Formulas, Name = "DataPresuntaConsegnaRichDa", IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "DataPresuntaConsDa", IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "DataPresuntaConsegnaRichDa", IgnoreIfDefault = true)]
         [DynamicDate(DefaultValue = DynamicDateValues.Nessuno)]
         public virtual DateTime DataPresuntaConsegnaDa
         {
@@ -115,8 +115,8 @@ namespace Pellarex.Acquisti
         /// Data Presunta Consegna A
         /// </summary>
         [DataMember]
-        [DataParameter(Group = KnownGroups.Formulas, Name = "DataPresuntaConsA", IgnoreIfDefault = true)]
-        [DataParameter(Group = KnownGroups.Formulas, Name = "DataPresuntaConsegnaRichA", IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "DataPresuntaConsA", IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "DataPresuntaConsegnaRichA", IgnoreIfDefault = true)]
         [DynamicDate(DefaultValue = DynamicDateValues.Nessuno)]
         public virtual DateTime DataPresuntaConsegnaA
         {

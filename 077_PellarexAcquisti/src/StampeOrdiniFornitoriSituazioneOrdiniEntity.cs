@@ -77,7 +77,7 @@ namespace Pellarex.Acquisti
         ///</summary>
         ///         
         [DataMember]
-        [DataParameter(Group = KnownGroups.Formulas, Name = KnownNames.StatoRigaOrdine)]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = KnownNames.StatoRigaOrdine)]
         public Int32 StatoRigaOrdine
         {
             get
@@ -101,7 +101,7 @@ namespace Pellarex.Acquisti
         /// Published to the report formulas and false by default.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = KnownGroups.Formulas, Name = KnownNames.VisualizzaDettagliRiga)]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = KnownNames.VisualizzaDettagliRiga)]
         public bool VisualizzaDettagliRiga
         {
             get
@@ -124,7 +124,7 @@ namespace Pellarex.Acquisti
         /// NoOrdCliCollegati; with the default false it is true. It has no DataMember, so it is
         /// never serialized and is always recomputed from the flag.
         /// </summary>
-        [DataParameter(Group = KnownGroups.Formulas, Name = KnownNames.NoOrdCliCollegati)]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = KnownNames.NoOrdCliCollegati)]
         public bool NoCliFornCollegati
         {
             get

@@ -13,7 +13,7 @@ namespace Pellarex.Terzisti
     /// and the transport inputs, and it builds the movement-detail parameters for each converted
     /// row.
     /// </summary>
-    [DataContract(Namespace = Namespaces.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class PrelievoMaterialiTerzistaEntity : DocumentMorphingEntity
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace Pellarex.Terzisti
     /// subcontractor quantities, the send date, the deposit and the job codes. Each Column
     /// attribute names its data column.
     /// </summary>
-    [DataContract(Namespace = Namespaces.EntityNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaDocumentoSelezioniPrelievoMaterialiTerzista : RigaDocumentoOrigine
     {
         private decimal mQuantitaDisponibileTerzista;

@@ -4,7 +4,7 @@ using Pellarex.Common;
 
 namespace Pellarex.Tabelle
 {
-	[DataContract(Namespace = EDIObjectDescription.DEFAULT_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class AreeReportEntity : InvioMailBaseReportEntity
 	{
 		#region Constructors

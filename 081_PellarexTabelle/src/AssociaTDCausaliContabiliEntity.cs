@@ -8,7 +8,7 @@ namespace Pellarex.Tabelle
     /// Link between a payment type and an accounting reason. Only the description is validated
     /// here. Neither the payment type code nor the reason code is checked by this record.
     /// </summary>
-    [DataContract(Namespace = Constant.NAMESPACE_ENTITY)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AssociaTDCausaliContabiliEntity : AbstractCardEntity
     {
 

@@ -8,7 +8,7 @@ namespace Pellarex.Tabelle
 	/// Filters on STDABICAB. Every field uses Contained rather than a from/to range, and each one
 	/// is set or left null on its own.
 	/// </summary>
-	[DataContract(Namespace = EDIObjectDescription.DEFAULT_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class BancheAbiCabReportEntity : InvioMailBaseReportEntity
 	{
 		#region Constructors

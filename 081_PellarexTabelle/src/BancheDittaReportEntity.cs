@@ -5,7 +5,7 @@ using Pellarex.Enum;
 
 namespace Pellarex.Tabelle
 {
-	[DataContract(Namespace = EDIObjectDescription.DEFAULT_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class BancheDittaReportEntity : InvioMailBaseReportEntity
 	{
 		#region Constructors

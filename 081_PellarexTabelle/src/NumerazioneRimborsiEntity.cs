@@ -10,7 +10,7 @@ namespace Pellarex.Tabelle
     /// value, then raises the changed notice, in that order. Assigning a value equal to the current
     /// one raises no notice.
     /// </summary>
-    [DataContract(Namespace = Constant.NAMESPACE_ENTITY)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class NumerazioneRimborsiEntity : AbstractCardEntity
     {
         #region Entity

@@ -11,7 +11,7 @@ namespace Pellarex.Tabelle
     /// pattern as the refund series: notices are raised only on an actual change, the changing
     /// notice before the store and the changed notice after.
     /// </summary>
-    [DataContract(Namespace = Common.Constant.NAMESPACE_ENTITY)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class NumerazioneRitiriEntity : AbstractCardEntity
     {
         #region Entity

@@ -10,7 +10,7 @@ namespace Pellarex.Tabelle
     /// Analytic chart-of-accounts entry. SetPianoDeiContiAnalitico must be called before OnIsValid
     /// or HasSottoconti, because both dereference PianoDeiContiAnaliticoEDI.
     /// </summary>
-    [DataContract(Namespace = Constant.NAMESPACE_ENTITY)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class PianoDeiContiAnaliticoEntity : PianoDeiContiEntity
     {
         #region Entity

@@ -9,7 +9,7 @@ namespace Pellarex.Tabelle
     /// Abstract base of chart-of-accounts entries. Subclasses supply the source data through
     /// SincronizzaCampi and HasSottoconti, and call VerificaTipoPadre from their own validation.
     /// </summary>
-    [DataContract(Namespace = Constant.NAMESPACE_ENTITY)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public abstract class PianoDeiContiEntity : AbstractCardEntity
     {
 

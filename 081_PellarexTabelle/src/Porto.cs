@@ -8,7 +8,7 @@ namespace Pellarex.Tabelle
     /// Cached under the "Porti" card item. CodPorto has the same name as the parameter GetPorto
     /// sends.
     /// </summary>
-    [DataContract(Namespace = EDIObjectDescription.DEFAULT_NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames = new String[] { "Porti" })]
     public class Porto : EntityDataInfoBase
 	{

@@ -8,7 +8,7 @@ namespace Pellarex.Tabelle
     /// Cached under "Regioni". The property is CodiceRegione, but its column and the GetRegione
     /// parameter are both CodRegione.
     /// </summary>
-    [DataContract(Namespace = EDIObjectDescription.DEFAULT_NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames = new String[] { "Regioni" })]
     public class Regione : EntityDataInfoBase
 	{

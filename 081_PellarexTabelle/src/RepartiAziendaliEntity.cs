@@ -8,7 +8,7 @@ namespace Pellarex.Tabelle
     /// Company department. No field is marked Required and OnIsValid adds no message, so this
     /// record itself imposes no rule on code, description or manager.
     /// </summary>
-    [DataContract(Namespace = Constant.NAMESPACE_ENTITY)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RepartiAziendaliEntity : AbstractCardEntity
     {
         #region Entity

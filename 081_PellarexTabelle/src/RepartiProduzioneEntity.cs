@@ -8,7 +8,7 @@ namespace Pellarex.Tabelle
     /// Production department. Descrizione is the only field marked Required. OnIsValid adds
     /// nothing, so no other rule is declared on this record.
     /// </summary>
-    [DataContract(Namespace = Constant.NAMESPACE_ENTITY)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RepartiProduzioneEntity : AbstractCardEntity
     {
 

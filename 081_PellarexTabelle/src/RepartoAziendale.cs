@@ -8,7 +8,7 @@ namespace Pellarex.Tabelle
     /// Cached under "RepartiAziendali". CodReparto has the same name as the parameter
     /// GetRepartoAziendale sends.
     /// </summary>
-    [DataContract(Namespace = EDIObjectDescription.DEFAULT_NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames = new String[] { "RepartiAziendali" })]
     public class RepartoAziendale : EntityDataInfoBase
     {

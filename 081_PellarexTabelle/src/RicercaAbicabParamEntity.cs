@@ -8,7 +8,7 @@ namespace Pellarex.Tabelle
 	/// Search parameters for the ABI/CAB lookup. It adds only a city to what GenericParamEntity
 	/// carries.
 	/// </summary>
-	[DataContract(Namespace = EDIObjectDescription.DEFAULT_NAMESPACE)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RicercaAbicabParamEntity : GenericParamEntity
     {
 		#region Constructors

@@ -9,7 +9,7 @@ namespace Pellarex.Tabelle
     /// Cached under two card items. IdStatoOfferta and TipoOfferta pair with the two parameters
     /// GetStatoOfferta sends.
     /// </summary>
-    [DataContract(Namespace = EDIObjectDescription.DEFAULT_NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames = new String[] { "StatoOfferta", "StatoRichiestaOffertaFornitore" })]
     public class StatoOfferta : EntityDataInfoBase
     {

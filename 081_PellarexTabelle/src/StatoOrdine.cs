@@ -9,7 +9,7 @@ namespace Pellarex.Tabelle
     /// The property Stato maps to column IdStato. GetStatoOrdine filters only on IdStato, not on
     /// TipoOrdine.
     /// </summary>
-    [DataContract(Namespace = EDIObjectDescription.DEFAULT_NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames = new String[] { "StatoOrdine" })]
     public class StatoOrdine : EntityDataInfoBase
     {

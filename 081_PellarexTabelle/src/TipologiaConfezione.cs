@@ -9,7 +9,7 @@ namespace Pellarex.Tabelle
     /// Tipologia maps to column CodTipologia, the same column name TipologiaFatturazione uses in a
     /// separate entity.
     /// </summary>
-    [DataContract(Namespace = EDIObjectDescription.DEFAULT_NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames = new String[] { "TipologieConfezioni" })]
     public class TipologiaConfezione : EntityDataInfoBase
     {

@@ -8,7 +8,7 @@ namespace Pellarex.Tabelle
     /// Cached under "TipologieFatturazione". GetTipologiaFatturazione sends its code as
     /// CodTipologia.
     /// </summary>
-    [DataContract(Namespace = EDIObjectDescription.DEFAULT_NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames = new String[] { "TipologieFatturazione" })]
     public class TipologiaFatturazione : EntityDataInfoBase
     {

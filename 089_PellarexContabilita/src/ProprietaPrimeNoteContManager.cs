@@ -1,3 +1,4 @@
+using System;
 using Pellarex.EstroAF;
 using Pellarex.Enum;
 

@@ -11,7 +11,7 @@ namespace Pellarex.Anagrafiche
     /// Wizard data for refreshing credit risk scores: the filters, the selected rows and the
     /// outcome tables.
     /// </summary>
-    [DataContract(Namespace = Edi.EntityNS)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AggiornaCreditScoreEntity : AbstractWizardEntity
     {
         private TipoAnagrafica mTipoAnagrafica;

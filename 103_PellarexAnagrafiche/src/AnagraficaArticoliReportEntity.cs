@@ -7,7 +7,7 @@ namespace Pellarex.Anagrafiche
     /// <summary>
     /// Article registry filters; the category filters come from CategorieArticoliRptEntity.
     /// </summary>
-    [DataContract(Namespace = Edi.EntityNS)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AnagraficaArticoliReportEntity : Pellarex.Common.CategorieArticoliRptEntity
     {
         private string mArticoloDa;

@@ -9,7 +9,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe AnagraficaCostiReportEntity</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "AnagraficaCostiReportEntity", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "AnagraficaCostiReportEntity", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class AnagraficaCostiReportEntity : Pellarex.Common.InvioMailBaseReportEntity
 {
     #region public fields

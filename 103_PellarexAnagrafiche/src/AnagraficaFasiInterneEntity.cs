@@ -6,7 +6,7 @@ namespace Pellarex.Anagrafiche
     /// <summary>
     /// Anagrafica Fasi Interne
     /// </summary>
-    [DataContract(Namespace = Costanti.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AnagraficaFasiInterneEntity : AbstractUpdatableEntity
     {
         #region Fields

@@ -10,7 +10,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe AnagraficaFasiReportEntity</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "AnagraficaFasiReportEntity", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "AnagraficaFasiReportEntity", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class AnagraficaFasiReportEntity : Pellarex.Common.InvioMailBaseReportEntity
 {
     #region public fields

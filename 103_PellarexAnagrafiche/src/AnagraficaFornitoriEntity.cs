@@ -7,7 +7,7 @@ namespace Pellarex.Anagrafiche
 	/// <summary>
 	/// Entita che rappresenta un fornitore.
 	/// </summary>
-	[DataContract(Namespace = Costanti.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	[KnownType(typeof(AltriDatiFornitore))]
 	public class AnagraficaFornitoriEntity : AnagraficaOperativaEntity
 	{

@@ -9,7 +9,7 @@ namespace Pellarex.Anagrafiche {
   /// Action entity for deleting historical contact versions of one TipoAnagrafica and IdAnagrafica
   /// between DallaData and AllaData. All four are Refresh parameters.
   /// </summary>
-  [DataContract(Namespace = Pellarex.EstroAF.GlobalManager.DEFAULT_DATACONTRACT_NAMESPACE)]
+  [DataContract(Namespace = EntityHelper.NAMESPACE)]
   public class CancellazioneStoricizzazioneEntity : AbstractActionViewEntity {
 
     private TipoAnagrafica mTipoAnagrafica;

@@ -9,7 +9,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe CreditCheckReportAnticipayResult</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "CreditCheckReportAnticipayResult", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "CreditCheckReportAnticipayResult", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class CreditCheckReportAnticipayResult : ResultEntity
 {
     #region public fields

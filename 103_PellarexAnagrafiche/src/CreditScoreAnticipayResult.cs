@@ -10,7 +10,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe CreditScoreAnticipayResult</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "CreditScoreAnticipayResult", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "CreditScoreAnticipayResult", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class CreditScoreAnticipayResult : ResultEntity
 {
     #region public fields

@@ -11,7 +11,7 @@ namespace Pellarex.Anagrafiche {
   /// Name given. That name can differ from the property name, as with CategoriaCli and
   /// CategoriaFor.
   /// </summary>
-  [DataContract(Namespace = Pellarex.EstroAF.GlobalManager.DEFAULT_DATACONTRACT_NAMESPACE)]
+  [DataContract(Namespace = EntityHelper.NAMESPACE)]
   public class CruscottoCreditScoreEntity : AbstractDataViewEntity {
     /// <summary>
     /// These four are auto-properties. Assigning them raises no change notification, and they are

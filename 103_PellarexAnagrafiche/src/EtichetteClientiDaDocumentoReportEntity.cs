@@ -9,7 +9,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe EtichetteClientiDaDocumentoReportEntity</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "EtichetteClientiDaDocumentoReportEntity", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "EtichetteClientiDaDocumentoReportEntity", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class EtichetteClientiDaDocumentoReportEntity : EtichetteClientiReportEntity
 {
     #region public fields

@@ -9,7 +9,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe EtichetteFornitoriDaDocumentoReportEntity</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "EtichetteFornitoriDaDocumentoReportEntity", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "EtichetteFornitoriDaDocumentoReportEntity", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class EtichetteFornitoriDaDocumentoReportEntity : EtichetteFornitoriReportEntity
 {
     #region public fields

@@ -9,7 +9,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe InformazioniAggiuntiveRubricaAziendaleParamEntity</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "InformazioniAggiuntiveRubricaAziendaleParamEntity", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "InformazioniAggiuntiveRubricaAziendaleParamEntity", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class InformazioniAggiuntiveRubricaAziendaleParamEntity : GenericParamEntity
 {
 

@@ -9,7 +9,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe InvioFileAnticipayResult</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "InvioFileAnticipayResult", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "InvioFileAnticipayResult", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class InvioFileAnticipayResult : ResultEntity
 {
     #region public fields

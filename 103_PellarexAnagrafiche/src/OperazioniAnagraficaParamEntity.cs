@@ -10,7 +10,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe OperazioniAnagraficaParamEntity</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "OperazioniAnagraficaParamEntity", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "OperazioniAnagraficaParamEntity", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class OperazioniAnagraficaParamEntity : GenericParamEntity
 {
 

@@ -7,7 +7,7 @@ namespace Pellarex.Anagrafiche
     /// <summary>
     /// Two independent flags; nothing here prevents both from being true.
     /// </summary>
-    [DataContract(Namespace = Edi.EntityNS)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class OperazioniAnagraficaResult : ResultEntity
     {
         [DataMember]

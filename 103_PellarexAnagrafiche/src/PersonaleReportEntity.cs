@@ -10,7 +10,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe PersonaleReportEntity</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "PersonaleReportEntity", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "PersonaleReportEntity", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class PersonaleReportEntity : Pellarex.Common.InvioMailBaseReportEntity
 {
     #region public fields

@@ -9,7 +9,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe RigaAnagraficaRuoliResult</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "RigaAnagraficaRuoliResult", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "RigaAnagraficaRuoliResult", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class RigaAnagraficaRuoliResult : EntityDataInfoBase
 {
     #region public fields

@@ -6,7 +6,7 @@ namespace Pellarex.Anagrafiche
 	/// <summary>
 	/// Riga delle Fasi presenti nell'Anagrafica delle Lingue.
 	/// </summary>
-	[DataContract(Namespace = Costanti.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public sealed class RigaLingueFase : RigaLingueBase
 	{
 		#region Fields

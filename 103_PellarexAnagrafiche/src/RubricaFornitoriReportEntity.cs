@@ -7,7 +7,7 @@ namespace Pellarex.Anagrafiche
     /// Supplier address-book filters; adds three supplier-table selections to those inherited from
     /// RubricheReportEntity.
     /// </summary>
-    [DataContract(Namespace = Edi.EntityNS)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RubricaFornitoriReportEntity : RubricheReportEntity
     {
         private string mCategoriaCliente;

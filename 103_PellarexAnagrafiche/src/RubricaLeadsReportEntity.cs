@@ -9,7 +9,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe RubricaLeadsReportEntity</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "RubricaLeadsReportEntity", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "RubricaLeadsReportEntity", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class RubricaLeadsReportEntity : Pellarex.Common.InvioMailBaseReportEntity
 {
     #region public fields

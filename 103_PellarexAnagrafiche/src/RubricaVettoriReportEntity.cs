@@ -9,7 +9,7 @@ namespace Pellarex.Anagrafiche
     /// RubricheReportEntity, so it has no RubricaSintetica, StampaRiferimenti or SoloValidi
     /// options.
     /// </summary>
-    [DataContract(Namespace = Edi.EntityNS)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RubricaVettoriReportEntity : InvioMailBaseReportEntity
     {
         int mIdAnagrafica;

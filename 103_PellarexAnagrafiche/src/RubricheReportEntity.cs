@@ -8,7 +8,7 @@ namespace Pellarex.Anagrafiche
     /// Shared base for address-book reports. RecordSelections properties filter the STDAnagrafiche
     /// table, and Formulas properties carry a separate Name in their attribute.
     /// </summary>
-    [DataContract(Namespace = Edi.EntityNS)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RubricheReportEntity : InvioMailBaseReportEntity
     {
         int mIdAnagrafica;

@@ -10,7 +10,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe TrasformazioneLeadsParamEntity</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "TrasformazioneLeadsParamEntity", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "TrasformazioneLeadsParamEntity", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class TrasformazioneLeadsParamEntity : GenericParamEntity
 {
 

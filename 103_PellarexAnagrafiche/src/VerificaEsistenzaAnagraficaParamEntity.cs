@@ -10,7 +10,7 @@ namespace Pellarex.Anagrafiche
 ////////////////////////////////////////////////////////////////////////////////////////////////////
 /// <summary>Rappresenta la classe VerificaEsistenzaAnagraficaParamEntity</summary>
 ////////////////////////////////////////////////////////////////////////////////////////////////////
-[DataContract(Name = "VerificaEsistenzaAnagraficaParamEntity", Namespace = VelrovikConfiguration.ENTITY_NAMESPACE)]
+[DataContract(Name = "VerificaEsistenzaAnagraficaParamEntity", Namespace = EntityHelper.MODELLO_DATI_VELROVIK)]
 public class VerificaEsistenzaAnagraficaParamEntity : GenericParamEntity
 {
 

@@ -7,7 +7,7 @@ namespace Pellarex.Trasporti
     /// Unlike the records above, this class raises no change notification. ValoreCampo is typed
     /// Object, so DataContractSerializer can write only primitive values or registered known types.
     /// </summary>
-    [DataContract(Namespace = DataContractNamespaces.ENTITY)]
+    [DataContract(Namespace = Pellarex.EstroAF.EntityHelper.NAMESPACE)]
     public class CampoTrasformazioneSorgenteCliente
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace Pellarex.Trasporti
 	/// <summary>
 	/// Classe di testata di C3_TrasportiXXX_ImportatoreCliente
 	/// </summary>
-	[DataContract(Namespace = DataContractNamespaces.ENTITY)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public abstract class TestaImportatoreCliente : AbstractTempTableItem
 	{
 		#region Proprietà

@@ -5,7 +5,7 @@ using Pellarex.Enum;
 
 namespace Pellarex.Produzione
 {
-    [DataContract(Namespace = Costanti.NameSpaceEntity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class CalendarioFabbricaEntity : AbstractCardEntity
     {
         string mCodiceCalendario;
@@ -251,7 +251,7 @@ namespace Pellarex.Produzione
             }
         }
     }
-    [DataContract(Namespace = Costanti.NameSpaceEntity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaEccezioni : AbstractUpdatableEntity
     {
         string mCodCalendario;
@@ -378,7 +378,7 @@ namespace Pellarex.Produzione
     /// Adds nothing to RigaEccezioni. The separate type lets inclusion rows have their own
     /// collection and their own typed validation rules.
     /// </summary>
-    [DataContract(Namespace = Costanti.NameSpaceEntity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public sealed class RigaInclusioni : RigaEccezioni
     {
     }

@@ -8,7 +8,7 @@ namespace Pellarex.Produzione
     /// Reason code used when recording progress on a production phase. Only TipoFase and
     /// UtilizzaQuantitaLavorata take part in validation, and the other flags are stored as given.
     /// </summary>
-    [DataContract(Namespace = Costanti.NameSpaceEntity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class CausaliAvanzamentoFasiEntity : AbstractCardEntity
     {
         string mCausale;

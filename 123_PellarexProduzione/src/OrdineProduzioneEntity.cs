@@ -6,7 +6,7 @@ using Pellarex.Common;
 
 namespace Pellarex.Produzione
 {
-    [DataContract(Namespace = NameSpaceClasse.NomeNamespaceEntity)]
+    [DataContract(Namespace = Pellarex.EstroAF.EntityHelper.NAMESPACE)]
     [KnownType(typeof(ImpostazioniProduzione))]
     [KnownType(typeof(RigaFaseDistintaBaseResult))]
     public partial class OrdineProduzioneEntity : DocumentoCommonEntity

@@ -5,7 +5,7 @@ using Pellarex.EstroAF;
 
 namespace Pellarex.Consolidati
 {
-    [DataContract(Namespace = Common.Namespace_Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AggiornaPerimetroAziendaleEntity : AbstractActionViewEntity
     {
         private const int LUNGHEZZA_CAMPO = 10;
@@ -107,7 +107,7 @@ namespace Pellarex.Consolidati
     /// Imported row for the set of consolidated companies. StringLen caps CodAzienda at 20,
     /// Descrizione at 40 and UtenteInserimento at 30 characters.
     /// </summary>
-    [DataContract(Namespace = Common.Namespace_Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaPerimetroImportatoBase : AbstractTempTableItem
     {
         [DataMember]

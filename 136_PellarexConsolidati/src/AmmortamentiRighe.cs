@@ -10,7 +10,7 @@ namespace Pellarex.Consolidati
     /// <summary>
     /// Righe Ammortamenti
     /// </summary>
-    [DataContract(Namespace = General.DATACONTRACT_NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AmmortamentiRighe : EntityDataInfoBase
     {
         

@@ -5,7 +5,7 @@ using DataContractAttribute = System.Runtime.Serialization.DataContractAttribute
 
 namespace Pellarex.Consolidati
 {
-    [DataContract(Namespace = General.DATACONTRACT_NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     [EDICachable(CardItemNames = new[] { "CambiGiornalieri", "Divise" })]
     public class CambioConsolidati : EntityDataInfoBase
     {

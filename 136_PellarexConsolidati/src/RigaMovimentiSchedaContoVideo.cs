@@ -6,7 +6,7 @@ namespace Pellarex.Consolidati
     /// <summary>
     /// Entità della riga che compone la videata Movimenti scheda conto
     /// </summary>
-    [DataContract(Namespace = General.DATACONTRACT_NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaMovimentiSchedaContoVideo : AbstractTempTableItem
     {
         #region Fields

@@ -11,7 +11,7 @@ using Pellarex.Enum;
 /// value fires nothing. Event names are literal strings and must be renamed together with their
 /// property.
 /// </summary>
-[DataContract(Namespace = Common.Namespace_Entity)]
+[DataContract(Namespace = EntityHelper.NAMESPACE)]
 public class RigaPartecipazioni : AbstractUpdatableEntity
 {
     #region Properties

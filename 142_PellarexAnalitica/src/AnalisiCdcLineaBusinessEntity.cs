@@ -17,7 +17,7 @@ namespace Pellarex.Analitica
         /// Renaming the property does not move the filter to another column.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodUnitaBusiness",
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodUnitaBusiness",
             TableName = "ANAMovCdcRighe", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public String LineaBusiness
         {

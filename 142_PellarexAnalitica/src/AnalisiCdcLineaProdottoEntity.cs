@@ -17,7 +17,7 @@ namespace Pellarex.Analitica
         /// a column of the same name on ANAMovCommessaRighe.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodLineaProdotto",
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodLineaProdotto",
             TableName = "ANAMovCdcRighe", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public String LineaProdotto
         {

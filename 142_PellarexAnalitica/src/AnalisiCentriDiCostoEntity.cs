@@ -38,7 +38,7 @@ namespace Pellarex.Analitica
         /// month here with end of month on the other bound.
         /// </summary>
         [DynamicDate(DefaultValue= DynamicDateValues.StartOfMonth)]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", TableName = "ANAMovCdcTesta", Operator = Operator.Range_Start, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "DataReg", TableName = "ANAMovCdcTesta", Operator = Operator.Range_Start, IgnoreIfDefault = true)]
         public override DateTime DallaDataRegistrazione
         {
             get
@@ -62,7 +62,7 @@ namespace Pellarex.Analitica
         }
         
         [DynamicDate(DefaultValue = DynamicDateValues.EndOfMonth)]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", TableName = "ANAMovCdcTesta", Operator = Operator.Range_End, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "DataReg", TableName = "ANAMovCdcTesta", Operator = Operator.Range_End, IgnoreIfDefault = true)]
         public override DateTime AllaDataRegistrazione
         {
             get
@@ -85,7 +85,7 @@ namespace Pellarex.Analitica
         /// The competence range reads the row table ANAMovCdcRighe, while the registration range
         /// reads the header table ANAMovCdcTesta. The two ranges therefore filter different tables.
         /// </summary>
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "DataCompetenza ", TableName = "ANAMovCdcRighe", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "DataCompetenza ", TableName = "ANAMovCdcRighe", 
             Operator = Operator.Range_Start, IgnoreIfDefault = true)]
         public override DateTime DallaDataCompetenza
         {
@@ -105,7 +105,7 @@ namespace Pellarex.Analitica
             }
         }
         
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "DataCompetenza ", TableName = "ANAMovCdcRighe", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "DataCompetenza ", TableName = "ANAMovCdcRighe", 
             Operator = Operator.Range_End, IgnoreIfDefault = true)]
         public override DateTime AllaDataCompetenza
         {
@@ -129,7 +129,7 @@ namespace Pellarex.Analitica
         /// This is the analytic-account range on the row column CodContoAnalitico.
         /// DalContoAnalitico is the start and AlContoAnalitico the end.
         /// </summary>
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodContoAnalitico", TableName = "ANAMovCdcRighe", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodContoAnalitico", TableName = "ANAMovCdcRighe", 
         Operator = Operator.Range_Start, IgnoreIfDefault = true)]
         public override String DalContoAnalitico
         {
@@ -151,7 +151,7 @@ namespace Pellarex.Analitica
             }
         }
 
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodContoAnalitico", TableName = "ANAMovCdcRighe", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodContoAnalitico", TableName = "ANAMovCdcRighe", 
             Operator = Operator.Range_End, IgnoreIfDefault = true)]
         public override String AlContoAnalitico
         {
@@ -176,7 +176,7 @@ namespace Pellarex.Analitica
         /// than a range.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodCdc", TableName = "ANAMovCdcRighe", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodCdc", TableName = "ANAMovCdcRighe", 
             Operator = Operator.Equal, IgnoreIfDefault = true)]
         public String CentroDiCosto
         {
@@ -201,7 +201,7 @@ namespace Pellarex.Analitica
         /// CentroDiCosto. One can be set without the other.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodSottoCdc", TableName = "ANAMovCdcRighe", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodSottoCdc", TableName = "ANAMovCdcRighe", 
             Operator = Operator.Equal, IgnoreIfDefault = true)]
         public String SottocentroDiCosto
         {
@@ -222,7 +222,7 @@ namespace Pellarex.Analitica
         }
         
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodCausaleAnalitica", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodCausaleAnalitica", 
             TableName = "ANAMovCdcRighe", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public String CausaleAnalitica
         {
@@ -247,7 +247,7 @@ namespace Pellarex.Analitica
         /// analytic-account range reads the rows.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodConto", TableName = "ANAMovCdcTesta", Operator = Operator.Range_Start, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodConto", TableName = "ANAMovCdcTesta", Operator = Operator.Range_Start, IgnoreIfDefault = true)]
         public String DalContoContabile
         {
             get
@@ -267,7 +267,7 @@ namespace Pellarex.Analitica
         }
         
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodConto", TableName = "ANAMovCdcTesta", Operator = Operator.Range_End, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodConto", TableName = "ANAMovCdcTesta", Operator = Operator.Range_End, IgnoreIfDefault = true)]
         public String AlContoContabile
         {
             get
@@ -290,7 +290,7 @@ namespace Pellarex.Analitica
         /// The getter always yields false and there is no setter, so this row selection cannot be
         /// changed from outside. Unlike the other selections it has no IgnoreIfDefault.
         /// </summary>
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "Rettifica", TableName = "ANAMovCdcRighe", Operator = Operator.Equal)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "Rettifica", TableName = "ANAMovCdcRighe", Operator = Operator.Equal)]
         public bool Rettifica
         {
             get
@@ -305,7 +305,7 @@ namespace Pellarex.Analitica
         /// Name does not.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(Formulas), Name = "Definitivi")]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "Definitivi")]
         public bool Definitivi
         {
             get
@@ -326,7 +326,7 @@ namespace Pellarex.Analitica
 
         
         [DataMember]
-        [DataParameter(Group = nameof(Formulas), Name= "Provvisori")]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name= "Provvisori")]
         public bool Provvisori
         {
             get
@@ -346,7 +346,7 @@ namespace Pellarex.Analitica
         }
         
         [DataMember]
-        [DataParameter(Group = nameof(Formulas), Name = "PNoteProvvisorie")]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "PNoteProvvisorie")]
         public bool PNoteProvvisorie
         {
             get
@@ -366,7 +366,7 @@ namespace Pellarex.Analitica
         }
         
         [DataMember]
-        [DataParameter(Group = nameof(Formulas), Name = "Extracontabili")]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "Extracontabili")]
         public bool Extracontabili
         {
             get
@@ -390,7 +390,7 @@ namespace Pellarex.Analitica
         /// MovimentiCommesseReportEntity.DocumentiParzialmenteChiusi uses the same formula name.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(Formulas), Name = "ChParziali")]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "ChParziali")]
         public bool ConsideraChiusureParziali
         {
             get

@@ -7,7 +7,7 @@ using Pellarex.Enum;
 
 namespace Pellarex.Analitica
 {
-	[DataContract(Namespace = ConstValue.Common.NS_ENTITY)]
+	[DataContract(Namespace = Pellarex.EstroAF.EntityHelper.NAMESPACE)]
 	public class MovimentiCentriDiCostoCollegatiEntity : MovimentoAnaliticoCentroDiCostoEntity
 	{
 		public MovimentiCentriDiCostoCollegatiEntity()

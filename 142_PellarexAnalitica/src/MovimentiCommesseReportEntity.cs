@@ -33,7 +33,7 @@ namespace Pellarex.Analitica
         /// </summary>
         [DataMember]
         [DynamicDate(DefaultValue = DynamicDateValues.StartOfMonth)]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "DataReg", 
             TableName = "ANAMovCommessaTeste", Operator = Operator.Range_Start, IgnoreIfDefault = true)]
         public DateTime DallaDataRegistrazione
         {
@@ -57,7 +57,7 @@ namespace Pellarex.Analitica
         
         [DataMember]
         [DynamicDate(DefaultValue = DynamicDateValues.EndOfMonth)]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "DataReg", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "DataReg", 
             TableName = "ANAMovCommessaTeste", Operator = Operator.Range_End, IgnoreIfDefault = true)]
         public DateTime AllaDataRegistrazione
         {
@@ -82,7 +82,7 @@ namespace Pellarex.Analitica
         /// range, which reads the header.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "DataCompetenza", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "DataCompetenza", 
             TableName = "ANAMovCommessaRighe", Operator = Operator.Range_Start, IgnoreIfDefault = true)]
         public DateTime DallaDataCompetenza
         {
@@ -103,7 +103,7 @@ namespace Pellarex.Analitica
         }
         
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "DataCompetenza", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "DataCompetenza", 
             TableName = "ANAMovCommessaRighe", Operator = Operator.Range_End, IgnoreIfDefault = true)]
         public DateTime AllaDataCompetenza
         {
@@ -128,7 +128,7 @@ namespace Pellarex.Analitica
         /// without the other.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodCommessa", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodCommessa", 
             TableName = "ANAMovCommessaRighe", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public String Commessa
         {
@@ -149,7 +149,7 @@ namespace Pellarex.Analitica
         }
         
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodSottocommessa", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodSottocommessa", 
             TableName = "ANAMovCommessaRighe", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public String Sottocommessa
         {
@@ -170,7 +170,7 @@ namespace Pellarex.Analitica
         }
         
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodCausaleAnalitica", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodCausaleAnalitica", 
             TableName = "ANAMovCommessaRighe", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public String CausaleAnalitica
         {
@@ -191,7 +191,7 @@ namespace Pellarex.Analitica
         }
         
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodLineaProdotto", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodLineaProdotto", 
             TableName = "ANAMovCommessaRighe", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public String LineaProdotto
         {
@@ -216,7 +216,7 @@ namespace Pellarex.Analitica
         /// column the cost-centre business-line filter uses.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(RecordSelections), FieldName = "CodUnitaBusiness", 
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodUnitaBusiness", 
             TableName = "ANAMovCommessaRighe", Operator = Operator.Equal, IgnoreIfDefault = true)]
         public String UnitaBusiness
         {
@@ -240,7 +240,7 @@ namespace Pellarex.Analitica
         /// Published to the report as formula ChAperti, not under the property name.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(Formulas), Name = "ChAperti")]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "ChAperti")]
         public bool DocumentiAperti
         {
             get
@@ -264,7 +264,7 @@ namespace Pellarex.Analitica
         /// uses the same name.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = nameof(Formulas), Name = "ChParziali")]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "ChParziali")]
         public bool DocumentiParzialmenteChiusi
         {
             get

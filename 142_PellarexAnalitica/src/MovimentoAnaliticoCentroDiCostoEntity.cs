@@ -13,7 +13,7 @@ namespace Pellarex.Analitica
 	/// Base for movements spread over cost centres. Its rows live in RigheMovimentoAnalitico, and
 	/// TipoDocumento is fixed to MovimentiAnaliticiCentriDiCosto.
 	/// </summary>
-	[DataContract(Namespace = ConstValue.Common.NS_ENTITY)]
+	[DataContract(Namespace = Pellarex.EstroAF.EntityHelper.NAMESPACE)]
 	public abstract class MovimentoAnaliticoCentroDiCostoEntity : MovimentoAnaliticoEntity
 	{
 		public MovimentoAnaliticoCentroDiCostoEntity(){}

@@ -8,7 +8,7 @@ namespace Pellarex.Analitica
     /// <summary>
     /// Testata dei piani ribaltamento costi
     /// </summary>
-    [DataContract(Namespace = RemoteServiceConstant.NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class PianiRibaltamentoEntity : AbstractCardEntity
     {
         #region CTOR

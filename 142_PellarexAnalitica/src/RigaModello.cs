@@ -12,7 +12,7 @@ namespace Pellarex.Analitica
 	/// Each mapped setter raises Changing/Changed only when the value really differs, so assigning
 	/// the same value again raises no notification.
 	/// </summary>
-	[DataContract(Namespace = ConstValue.Common.NS_ENTITY)]
+	[DataContract(Namespace = Pellarex.EstroAF.EntityHelper.NAMESPACE)]
 	public sealed class RigaModello : EE.AbstractUpdatableEntity
 	{
 		private string mCodRiparto;
@@ -189,7 +189,7 @@ namespace Pellarex.Analitica
 /// Account row of an allocation template. It is not sealed, and its template code maps to column
 /// "CodRipartoAna" rather than the "CodRiparto" used by RigaModello.
 /// </summary>
-[DataContract(Namespace = ConstValue.Common.NS_ENTITY)]
+[DataContract(Namespace = Pellarex.EstroAF.EntityHelper.NAMESPACE)]
 	public class RigaContiModello : EE.AbstractUpdatableEntity
 	{
 		private string mCodRiparto;

@@ -10,7 +10,7 @@ namespace Pellarex.Analitica
 	/// Row of a cost-centre movement. The owning movement requires CodiceCDC and CodContoAnalitico
 	/// on every row.
 	/// </summary>
-	[DataContract(Namespace = ConstValue.Common.NS_ENTITY)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public sealed class RigaMovimentoAnaliticoCentroDiCosto : RigaMovimentoAnalitico
 	{
 		private int mIdMovimentoAnalitico;

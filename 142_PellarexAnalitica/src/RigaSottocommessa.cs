@@ -6,7 +6,7 @@ namespace Pellarex.Analitica
     /// <summary>
     /// Entità per la gestione delle singole sottocommesse di ogni commessa
     /// </summary>
-    [DataContract(Namespace = RemoteServiceConstant.NAMESPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public sealed class RigaSottocommessa : AbstractUpdatableEntity
     {
         /// <summary>

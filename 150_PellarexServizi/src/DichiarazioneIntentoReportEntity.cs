@@ -28,7 +28,7 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta l'id anagrafica
         /// </summary>
         [DataMember]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "IdAnagrafica", Operator = Operator.Equal, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "IdAnagrafica", Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty]
         public Int32 IdAnagrafica
         {
@@ -50,7 +50,7 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta il tipo di anagrafica
         /// </summary>
         [DataMember]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "TipoAnagrafica", Operator = Operator.Equal, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "TipoAnagrafica", Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty]
         public TipoAnagraficaOperativa TipoAnagrafica
         {
@@ -72,7 +72,7 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta l'id della dichiarazione di impegno
         /// </summary>
         [DataMember]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "IdDichiarazione", Operator = Operator.Equal, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "IdDichiarazione", Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty]
         public Int32 IdDichiarazione
         {
@@ -93,7 +93,7 @@ namespace Pellarex.Servizi
         /// </summary>
         [DataMember]
         [DynamicDate(DefaultValue = DynamicDateValues.FirstDayMonth)]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "DataFineValidita", Operator = Operator.GreaterEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "DataFineValidita", Operator = Operator.GreaterEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataInizioValidita")]
         public DateTime DaDataDichiarazione
         {
@@ -120,7 +120,7 @@ namespace Pellarex.Servizi
         /// </summary>
         [DataMember]
         [DynamicDate(DefaultValue = DynamicDateValues.LastDayMonth)]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "DataInizioValidita", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "STDDichiarazioniIntento", FieldName = "DataInizioValidita", Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataFineValidita")]
         public DateTime ADataDichiarazione
         {

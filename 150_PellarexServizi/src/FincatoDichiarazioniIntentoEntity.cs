@@ -35,7 +35,7 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta l'index ordinato della dichiarazione d'intento
         /// </summary>
         [DataMember]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
             FieldName = nameof(DichiarazioniIntento.IdDichiarazione), Operator = Operator.Equal,
             IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "IdDichiarazione")]
@@ -60,7 +60,7 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta l'anno
         /// </summary>
         [DataMember]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
             FieldName = nameof(DichiarazioniIntento.Anno), Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Anno")]
         public Int16 Anno
@@ -82,7 +82,7 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta il codice iva
         /// </summary>
         [DataMember]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
             FieldName = nameof(DichiarazioniIntento.CodIva), Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Iva")]
         public String Iva
@@ -106,7 +106,7 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta il tipo di anagrafica
         /// </summary>
         [DataMember]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
             FieldName = nameof(DichiarazioniIntento.TipoAnagrafica), Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "TipoAnagrafica")]
         public TipoAnagrafica TipoAnagrafica
@@ -129,7 +129,7 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta l'id anagrafica
         /// </summary>
         [DataMember]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
             FieldName = nameof(DichiarazioniIntento.IdAnagrafica), Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "IdAnagrafica")]
         public override Int32 IdAnagrafica
@@ -152,7 +152,7 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta la data della dichiarazione
         /// </summary>
         [DataMember]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
             FieldName = nameof(DichiarazioniIntento.DataDichiarazione), Operator = Operator.Equal, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "DataDichiarazione")]
         public DateTime DataDichiarazione
@@ -174,7 +174,7 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta il tipo della dichiarazione d'intento
         /// </summary>
         [DataMember]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "STDDichiarazioniIntento",
             FieldName = nameof(DichiarazioniIntento.TipoDichiarazione), Operator = Operator.Equal,
             IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "TipoDichiarazione")]

@@ -14,7 +14,7 @@ namespace Pellarex.Servizi
     /// all.
     /// </summary>
     [Serializable()]
-    [DataContract(Namespace = LibreriaMessaggiErrori.NameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class FlussiDocFinanceEntity : AbstractActionViewEntity
     {
         /// <summary>

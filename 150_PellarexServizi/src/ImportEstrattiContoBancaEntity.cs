@@ -10,7 +10,7 @@ namespace Pellarex.Servizi
     /// assign, Changed order, so an equal value raises nothing.
     /// </summary>
     [Serializable()]
-    [DataContract(Namespace = LibreriaMessaggiErrori.NameSpace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ImportEstrattiContoBancaEntity : AbstractActionViewEntity
     {
 

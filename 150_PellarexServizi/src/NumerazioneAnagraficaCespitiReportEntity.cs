@@ -29,7 +29,7 @@ namespace Pellarex.Servizi
         /// </summary>
         [DataMember]
         [MapInputProperty(SourcePropertyName = "CodiceCespite")]
-        [DataParameter(Group = RecordSelectionsGroup, FieldName = nameof(AnagraficaArticoli.CodArt), TableName = "MAGAnagraficaArticoli",
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = nameof(AnagraficaArticoli.CodArt), TableName = "MAGAnagraficaArticoli",
             Operator = Operator.GreaterEqual, IgnoreIfDefault = true)]
         public string DalCodice
         {
@@ -53,7 +53,7 @@ namespace Pellarex.Servizi
         /// </summary>
         [DataMember]
         [MapInputProperty(SourcePropertyName = "CodiceCespite")]
-        [DataParameter(Group = RecordSelectionsGroup, FieldName = nameof(AnagraficaArticoli.CodArt), TableName = "MAGAnagraficaArticoli",
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = nameof(AnagraficaArticoli.CodArt), TableName = "MAGAnagraficaArticoli",
             Operator = Operator.LessEqual, IgnoreIfDefault = true)]
         public string AlCodice
         {

@@ -113,7 +113,7 @@ namespace Pellarex.Servizi
         ///     Recupera o imposta il tipo della distinta
         /// </summary>
         [DataMember]
-        [DataParameter(Group = RecordSelectionsGroup, TableName = "COGNumerazioniDistinte",
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "COGNumerazioniDistinte",
             FieldName = nameof(NumerazioniDistinte.TipoDocumento), Operator = Operator.Equal)]
         [MapInputProperty]
         public TipologiaDocumento TipoDocumento

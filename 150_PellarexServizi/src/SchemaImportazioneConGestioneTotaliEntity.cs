@@ -10,7 +10,7 @@ namespace Pellarex.Servizi
     /// Import schema for leads. Its mapping rows are held in Righe, and OnIsValid checks them
     /// before the schema is saved.
     /// </summary>
-    [DataContract(Namespace = Namespace.DEFAULT)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class SchemiImportazioneLeadsEntity : AbstractCardEntity
     {
         string mCodiceSchema;
@@ -225,7 +225,7 @@ namespace Pellarex.Servizi
     /// <summary>
     /// Adds nothing to the base row and exists as its own data contract type for Righe.
     /// </summary>
-    [DataContract(Namespace = Namespace.DEFAULT)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public sealed class RigaSchemaImportazioneLeads : RigaSchemaImportazione
     {
     }

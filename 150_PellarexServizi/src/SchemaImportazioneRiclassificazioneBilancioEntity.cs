@@ -10,7 +10,7 @@ namespace Pellarex.Servizi
     /// Import schema for the reclassified balance sheet. It runs the same checks as the leads
     /// schema, plus rules that depend on GestisciTotaliSuTitolo.
     /// </summary>
-    [DataContract(Namespace = Namespace.DEFAULT)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class SchemiImportazioneRiclassificazioneBilancioEntity : AbstractCardEntity
     {
         string mCodiceSchema;
@@ -202,7 +202,7 @@ namespace Pellarex.Servizi
     /// <summary>
     /// Adds nothing to the base row and exists as its own data contract type for Righe.
     /// </summary>
-    [DataContract(Namespace = Namespace.DEFAULT)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public sealed class RigaSchemaImportazioneRiclassificazioneBilancio : RigaSchemaImportazione
     {
 	}

@@ -12,7 +12,7 @@ namespace Pellarex.DistintaBase
     /// Explosion of a finished product's bill of materials. The settings flags and depth decide
     /// what is exploded, and the cost fields hold the results.
     /// </summary>
-    [DataContract(Namespace = DistintaBaseInfo.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class EsplosioneDistintaBaseEntity : EsplosioneDistintaBaseEntityBase
 	{
         #region [  Members  ]
@@ -206,7 +206,7 @@ namespace Pellarex.DistintaBase
     [KnownType(typeof(Vendite.RigaDocumentoVenditeParamEntity))]
     [KnownType(typeof(Magazzino.RigaMovimentoParamEntity))]
     [KnownType(typeof(Produzione.RigaOrdineProduzioneParamEntity))]
-    [DataContract(Namespace = DistintaBaseInfo.Namespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class EsplosioneDistintaBaseEntityBase : AbstractModalEntity
 	{
         #region [  Members  ]

@@ -10,7 +10,7 @@ namespace Pellarex.CRM
     /// the attributes: EMail maps to the E_Mail column, so the property and column names differ
     /// there.
     /// </summary>
-    [DataContract(Namespace = EntityNamespace.Base)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AnagrafichePianificazioneAttivita : AbstractTempTableItem
     {
         #region Properties

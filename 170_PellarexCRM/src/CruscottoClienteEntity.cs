@@ -13,7 +13,7 @@ namespace Pellarex.CRM
   /// dashboard. The overrides at the end fix TipoAnagrafica, TipoRegistro and the stored procedure
   /// name.
   /// </summary>
-  [DataContract(Namespace = AbstractEntity.NS_ED)]
+  [DataContract(Namespace = EntityHelper.NAMESPACE)]
   public class CruscottoClienteEntity : CruscottoControparteEntity
   {
     #region Costructor

@@ -10,7 +10,7 @@ namespace Pellarex.CRM
 	/// The five filter properties belong to the DataParameter group "Refresh". The two detail
 	/// tables are not in that group.
 	/// </summary>
-	[DataContract(Namespace = AbstractEntity.NamespaceNameEntity)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class CruscottoGestioneAssistenzaEntity : AbstractDataViewEntity
 	{
 		private DateTime mDataInizio;

@@ -9,7 +9,7 @@ namespace Pellarex.CRM
 	/// Unlike the other dashboard classes, these setters raise only PropertyChanged, never
 	/// PropertyChanging. DataMember has no Name, so the property names are the serialized names.
 	/// </summary>
-	[DataContract(Namespace = AbstractEntity.NamespaceNameEntity)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class DatiGraficoCruscottoControparteCRM: AbstractBindableEntity
 	{
 		private string mDescrizione;

@@ -8,7 +8,7 @@ namespace Pellarex.CRM
     /// its column by the Column attribute, not by its own name, so renaming a property leaves the
     /// mapped column unchanged.
     /// </summary>
-    [DataContract(Namespace = EntityNamespace.Base)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ImportazioneLeadsRigaEsitoNegativo : AbstractTempTableItem
     {
         #region Properties

@@ -9,7 +9,7 @@ namespace Pellarex.CRM
     /// Operatore to CodOperaio, and Etichetta to CodEtichetta. Keep those Column names when
     /// renaming the properties.
     /// </summary>
-    [DataContract(Namespace = EntityNamespace.Base)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class OperatoriPianificazioneAttivita : AbstractTempTableItem
     {
         #region Properties

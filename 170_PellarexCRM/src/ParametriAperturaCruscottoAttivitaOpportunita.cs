@@ -13,7 +13,7 @@ namespace Pellarex.CRM
 	/// These are plain auto-properties with no change notification. Unset dates stay
 	/// DateTime.MinValue, and nothing here orders DataInizio and DataFine.
 	/// </summary>
-	[DataContract(Namespace = AbstractEntity.NamespaceNameEntity)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class ParametriAperturaCruscottoAttivitaOpportunita
 	{
 		[DataMember]

@@ -13,7 +13,7 @@ namespace Pellarex.CRM
     /// <para>on il metodo SetEntityState, quindi lo stato che indica se lo userControl associato ha uno stato generico. </para>
     /// <para>Questa funzionalità è utile principalmente quando dobbiamo bloccare i campi lato view</para>
     /// </summary>
-    [DataContract(Namespace = EntityNamespace.Base)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class PianificazioneAttivitaEntity : FiltriCRMEntity
     {
         #region Contructors

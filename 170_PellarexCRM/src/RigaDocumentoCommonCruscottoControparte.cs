@@ -9,7 +9,7 @@ namespace Pellarex.CRM
     /// equal value and raises Changing before the write, so a listener sees the old value first,
     /// then the new one.
     /// </summary>
-    [DataContract(Namespace = Pellarex.CoreEntity.Namespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaDocumentoCommonCruscottoControparte : AbstractTempTableItem
     {
         private int mIdDocumento;

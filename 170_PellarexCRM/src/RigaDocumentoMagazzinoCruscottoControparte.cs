@@ -11,7 +11,7 @@ namespace Pellarex.CRM
 	/// <summary>
 	/// Classe specifica usata nel cruscotto del controparte
 	/// </summary>
-	[DataContract(Namespace = AbstractEntity.NamespaceNameEntity)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaDocumentoMagazzinoCruscottoControparte : RigaDocumentoCommonCruscottoControparte
 	{
 		/// <summary>

@@ -10,7 +10,7 @@ namespace Pellarex.CRM
 	/// This journal line derives from AbstractTempTableItem, not from the common dashboard line.
 	/// Its IdDocumento is not an override and cannot be reached through that base.
 	/// </summary>
-	[DataContract(Namespace = AbstractEntity.NamespaceNameEntity)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaPNDocumentoCruscottoControparte : AbstractTempTableItem
 	{
 		private int mIdDocumento;

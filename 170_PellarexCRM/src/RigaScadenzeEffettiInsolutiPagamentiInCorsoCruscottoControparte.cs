@@ -12,7 +12,7 @@ namespace Pellarex.CRM
 	/// IdDocumento overrides the member from ScadenzeCruscottoControparte and binds column
 	/// IdDistinta. Through the base type, the id read is the IdDistinta value.
 	/// </summary>
-	[DataContract(Namespace = AbstractEntity.NamespaceNameEntity)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaScadenzeEffettiInsolutiPagamentiInCorsoCruscottoControparte : ScadenzeCruscottoControparte
 	{
 		private int mIdDocumento;

@@ -9,7 +9,7 @@ namespace Pellarex.CRM
   /// Row of a profiling value. It is sealed and derives from AbstractUpdatableEntity rather than
   /// AbstractCardEntity. Unlike the card entities, it does not override OnIsValid.
   /// </summary>
-  [DataContract(Namespace = AbstractEntity.NS_ED)]
+  [DataContract(Namespace = EntityHelper.NAMESPACE)]
   public sealed class RigaValoriProfilazione : AbstractUpdatableEntity
   {
     #region Members

@@ -10,7 +10,7 @@ namespace Pellarex.CRM
     /// Setters raise Changing before and Changed after the write, and nothing when the value is
     /// equal.
     /// </summary>
-    [DataContract(Namespace = Pellarex.CoreEntity.Namespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ScadenzeCruscottoControparte : AbstractTempTableItem
     {
         private int mIdDocumento;

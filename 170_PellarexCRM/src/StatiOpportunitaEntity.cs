@@ -9,7 +9,7 @@ namespace Pellarex.CRM
   /// Opportunity state card. Each flag is stored exactly as assigned. The class enforces no link
   /// between ChiudiOpportunita, ChiusaConSuccesso and ProbabilitaChiusura.
   /// </summary>
-  [DataContract(Namespace = AbstractEntity.NS_ED)]
+  [DataContract(Namespace = EntityHelper.NAMESPACE)]
   public class StatiOpportunitaEntity : AbstractCardEntity
   {
     #region Members

@@ -10,7 +10,7 @@ namespace Pellarex.CRM
     /// pattern: nothing is raised when the value is unchanged, and Changing is raised before the
     /// field is written, so listeners still read the old value then.
     /// </summary>
-    [DataContract(Namespace = Pellarex.CoreEntity.Namespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class TestaDocumentoMagazzinoCruscottoControparte : TestaDocumentoCommonCruscottoControparte
     {
         private int mIdDocumento;

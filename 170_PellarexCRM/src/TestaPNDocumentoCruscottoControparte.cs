@@ -9,7 +9,7 @@ namespace Pellarex.CRM
     /// Header of an accounting entry in the partner overview. It uses the same notification pattern
     /// as the other records: unchanged values raise nothing, and Changing comes before the write.
     /// </summary>
-    [DataContract(Namespace = Pellarex.CoreEntity.Namespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class TestaPNDocumentoCruscottoControparte : TestaDocumentoCommonCruscottoControparte
     {
         private int mIdDocumento;

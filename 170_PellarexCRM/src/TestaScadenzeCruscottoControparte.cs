@@ -7,7 +7,7 @@ namespace Pellarex.CRM
     /// <summary>
     /// Header of an installment. It extends the installment row with document-level fields.
     /// </summary>
-    [DataContract(Namespace = Pellarex.CoreEntity.Namespaces.Entity)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class TestaScadenzeCruscottoControparte : ScadenzeCruscottoControparte
     {
         private int mIdDocumento;

@@ -8,7 +8,7 @@ namespace Pellarex.CRM
     /// CodOperaio, the same column names that OperatoriPianificazioneAttivita uses, so both Column
     /// names must stay as they are for the row to bind.
     /// </summary>
-    [DataContract(Namespace = EntityNamespace.Base)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class TestaSimulazionePianificazioneAttivita : AbstractTempTableItem
     {
         #region Properties

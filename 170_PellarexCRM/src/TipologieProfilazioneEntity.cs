@@ -8,7 +8,7 @@ namespace Pellarex.CRM
   /// <summary>
   /// Profiling category card. Its code lives in column "CodTipologia" and is exposed as Tipologia.
   /// </summary>
-  [DataContract(Namespace = AbstractEntity.NS_ED)]
+  [DataContract(Namespace = EntityHelper.NAMESPACE)]
   public class TipologieProfilazioneEntity : AbstractCardEntity
   {
     #region Members

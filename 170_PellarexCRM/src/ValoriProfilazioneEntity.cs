@@ -8,7 +8,7 @@ namespace Pellarex.CRM
   /// <summary>
   /// Profiling value card. It owns its value rows through RigheValoriProfilazione.
   /// </summary>
-  [DataContract(Namespace = AbstractEntity.NS_ED)]
+  [DataContract(Namespace = EntityHelper.NAMESPACE)]
   public class ValoriProfilazioneEntity : AbstractCardEntity
   {
     #region Members

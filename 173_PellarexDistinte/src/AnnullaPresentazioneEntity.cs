@@ -9,7 +9,7 @@ namespace Pellarex.Distinte
     /// marks the properties rather than the fields, so deserialization assigns through the setters
     /// and their equality checks.
     /// </summary>
-    [DataContract(Namespace = Constants.DefaultNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class AnnullaPresentazioneEntity : AbstractModalEntity
     {
         #region Parameter

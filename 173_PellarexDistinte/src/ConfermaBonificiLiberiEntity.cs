@@ -9,7 +9,7 @@ namespace Pellarex.Distinte
     /// serialization reads and writes the fields directly. A deserialized instance never goes
     /// through the setters and raises no change notifications.
     /// </summary>
-    [DataContract(Namespace = Constants.DefaultNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class ConfermaBonificiLiberiEntity : AbstractModalEntity
     {
         #region Parameter

@@ -11,7 +11,7 @@ namespace Pellarex.Distinte
     /// Wizard state for producing bank transfer files. Only members marked [DataMember] take part
     /// in data-contract serialization.
     /// </summary>
-    [DataContract(Namespace = EntityDictionary.ENTITY_NAME_SPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class GenerazioneFileBonificiEntity : AbstractWizardEntity
     {
         /// <summary>

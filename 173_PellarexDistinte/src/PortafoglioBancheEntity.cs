@@ -4,7 +4,7 @@ namespace Pellarex.Distinte
     using System.Runtime.Serialization;
     using Pellarex.EstroAF;
 
-    [DataContract(Namespace = Constants.DefaultNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class PortafoglioBancheEntity : AbstractModalEntity
     {
         #region Variabile

@@ -9,7 +9,7 @@ namespace Pellarex.Distinte
     /// value already held raises neither Changing nor Changed. Changing is raised before the field
     /// is written and Changed after it, so handlers see the old value and then the new one.
     /// </summary>
-    [DataContract(Namespace = EstroAF.Utilities.Constants.DefaultNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaBonificiLiberi : AbstractTempTableItem
     {
         private Int32 mIdBonifico;

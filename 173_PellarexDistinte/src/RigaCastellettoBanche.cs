@@ -9,7 +9,7 @@ namespace Pellarex.Distinte
     /// value is only stored. Nothing here recomputes an available amount when a limit or usage
     /// figure changes; each keeps whatever was last assigned.
     /// </summary>
-    [DataContract(Namespace = Constants.DefaultNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaCastellettoBanche : EstroAF.AbstractTempTableItem
     {
         #region Variables

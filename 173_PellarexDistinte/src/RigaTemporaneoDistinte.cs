@@ -9,7 +9,7 @@ namespace Pellarex.Distinte
     /// One temporary row per batch line. Rows map to columns by the Column attribute names, not by
     /// the property names.
     /// </summary>
-    [DataContract(Namespace = EntityDictionary.ENTITY_NAME_SPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaTemporaneoDistinte : AbstractTempTableItem
     {
 

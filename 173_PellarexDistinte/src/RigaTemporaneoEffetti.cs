@@ -7,7 +7,7 @@ namespace Pellarex.Distinte
     /// <summary>
     /// One temporary row of customer bank details. Its column names match the property names.
     /// </summary>
-    [DataContract(Namespace = EntityDictionary.ENTITY_NAME_SPACE)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class RigaTemporaneoEffetti : AbstractTempTableItem
     {
 

@@ -10,7 +10,7 @@ namespace Pellarex.ProduzioneAvanzata
     /// Base row of a bill of materials. The picking, returning and missing material rows derive
     /// from it and each adds its own quantity columns.
     /// </summary>
-    [DataContract(Namespace = Constants.DataContractDefaultNamespace)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaMateriali : AbstractTempTableItem
     {
         private int mIdDocumento;

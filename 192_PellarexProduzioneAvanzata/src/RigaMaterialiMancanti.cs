@@ -8,7 +8,7 @@ namespace Pellarex.ProduzioneAvanzata
 	/// Missing-material row. QuantitaMancante is stored, not derived: with Quantita 10 and
 	/// QuantitaDisponibile 4 it still reads 0 until it is set to 6.
 	/// </summary>
-	[DataContract(Namespace = Constants.DataContractDefaultNamespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaMaterialiMancanti : RigaMateriali
     {
 		private decimal mQuantitaDisponibile;

@@ -10,7 +10,7 @@ namespace Pellarex.ProduzioneAvanzata
 	/// Deserialization goes through the setters, so every non-default value raises change
 	/// notifications.
 	/// </summary>
-	[DataContract(Namespace = Constants.DataContractDefaultNamespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaTesteMovimentiMagazzino : AbstractTempTableItem
 	{
         private int mIdDocumento;

@@ -4,7 +4,7 @@ namespace Pellarex.ProduzioneAvanzata
 
 	using Pellarex.EstroAF;
 
-	[DataContract(Namespace = Constants.DataContractDefaultNamespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaVersamentoMateriali : RigaMateriali
 	{
         /// <summary>

@@ -12,7 +12,7 @@ namespace Pellarex.ProduzioneAvanzata
 	/// compare, raise the changing notice, store, then raise the changed notice. A value equal to
 	/// the current one is dropped and raises no notice.
 	/// </summary>
-	[DataContract(Namespace = Constants.DataContractDefaultNamespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class TestaOrdiniFornitore : TestaOrdiniProduzione
     {
 

@@ -9,7 +9,7 @@ namespace Pellarex.ProduzioneAvanzata
     /// <summary>
     /// Entità che rappresenta la visualizzazione della TestaOrdini in produzione avanzata
     /// </summary>
-    [DataContract(Namespace = PersistentData.NamespaceAssembly)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class TestaOrdiniProduzione : AbstractTempTableItem
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace Pellarex.ProduzioneAvanzata
     /// <summary>
     /// Entità che rappresenta il TestaOrdini con lo stato di materiali mancanti
     /// </summary>
-    [DataContract(Namespace = PersistentData.NamespaceAssembly)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class TestaOrdiniProduzioneMaterialiMancanti : TestaOrdiniProduzione
     {
         /// <summary>

@@ -6,7 +6,7 @@ namespace Pellarex.ProduzioneAvanzata
     /// <summary>
     /// Entità che rappresenta il TestaOrdini con la quantità producibile
     /// </summary>
-    [DataContract(Namespace = PersistentData.NamespaceAssembly)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class TestaOrdiniProduzioneReadyToMade : TestaOrdiniProduzione
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace Pellarex.ProduzioneAvanzata
     /// <summary>
     /// Rappresenta un ordine di materiali verso un terzista
     /// </summary>
-    [DataContract(Namespace = PersistentData.NamespaceAssembly)]
+    [DataContract(Namespace = EntityHelper.NAMESPACE)]
     public class TestaOrdiniTerzisti : TestaOrdiniProduzione
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace Pellarex.Magazzino
 	/// Result record for a counterpart check. Every member is a DataMember named after itself, so
 	/// renaming one changes the contract.
 	/// </summary>
-	[DataContract(Namespace = EntityConstants.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class ControparteMagazzinoResult : EntityDataInfoBase
 	{
 		[DataMember]

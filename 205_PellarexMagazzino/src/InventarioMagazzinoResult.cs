@@ -7,7 +7,7 @@ namespace Pellarex.Magazzino
 	/// <summary>
 	/// Result of an inventory run. The item rows travel as a TempTable.
 	/// </summary>
-	[DataContract(Namespace = EntityConstants.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class InventarioMagazzinoResult : ResultEntity
 	{
 		[DataMember]

@@ -12,7 +12,7 @@ namespace Pellarex.Magazzino
 	/// record selections or formulas; ArticoloDa/A, TipoArticoloProduzione and the dates carry no
 	/// such attribute here.
 	/// </summary>
-	[DataContract(Namespace = EntityConstants.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class ListaMovimentiPerDataEntity : CategorieArticoliRptEntity
 	{
 		private string mArticoloDa;

@@ -39,8 +39,8 @@ namespace Pellarex.Magazzino
         /// "TipoDettaglio".
         /// </summary>
         [DataMember]
-        [DataParameter(Group = CommonFormula.LocationParameters)]
-        [DataParameter(Group = CommonFormula.Formulas, Name = "TipoDettaglio")]
+        [DataParameter(Group = DataParameter.LocationParametersGroup)]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "TipoDettaglio")]
         public TipoDettaglio TipoDettaglio
         {
             get { return mTipoDettaglio; }
@@ -124,7 +124,7 @@ namespace Pellarex.Magazzino
         /// Also passed as a location parameter and limited to 50 characters.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = CommonFormula.LocationParameters)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup)]
         [StringLenAttribute(50)]
         public string Descrizione
         {
@@ -144,7 +144,7 @@ namespace Pellarex.Magazzino
         /// this property leaves the report parameter name unchanged.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = CommonFormula.LocationParameters, Name = "IdFornitore")]
+        [DataParameter(Group = DataParameter.LocationParametersGroup, Name = "IdFornitore")]
         public override int IdAnagrafica
         {
             get { return mIdAnagrafica; }

@@ -69,7 +69,7 @@ namespace Pellarex.Magazzino
         }
         [DataMember]
         [StringLen(1024)]
-        [DataParameter(Group = CommonFormula.LocationParameters)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup)]
         public string Descrizione
         {
             get { return mDescrizione; }
@@ -84,7 +84,7 @@ namespace Pellarex.Magazzino
             }
         }
         [DataMember]
-        [DataParameter(Group = CommonFormula.LocationParameters)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup)]
         public TipoArticoloProduzione TipoArticoloProduzione
         {
             get { return mTipoArticoloProduzione; }
@@ -104,7 +104,7 @@ namespace Pellarex.Magazzino
         [DataMember]
         [Required]
         [DynamicDate(DefaultValue = DynamicDateValues.FirstDayMonth)]
-        [DataParameter(Group = CommonFormula.LocationParameters)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup)]
         public DateTime DataRegistrazioneDa
         {
             get { return mDataRegistrazioneDa; }
@@ -124,7 +124,7 @@ namespace Pellarex.Magazzino
         [DataMember]
         [Required]
         [DynamicDate(DefaultValue = DynamicDateValues.CurrentDate)]
-        [DataParameter(Group = CommonFormula.LocationParameters)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup)]
         public DateTime DataRegistrazioneA
         {
             get { return mDataRegistrazioneA; }
@@ -140,7 +140,7 @@ namespace Pellarex.Magazzino
         }
         [DataMember]
         [StringLen(10)]
-        [DataParameter(Group = CommonFormula.LocationParameters)]
+        [DataParameter(Group = DataParameter.LocationParametersGroup)]
         public string Deposito
         {
             get { return mDeposito; }
@@ -159,7 +159,7 @@ namespace Pellarex.Magazzino
         /// the layout in FetchReportSource.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = CommonFormula.LocationParameters, Name = "RaggruppaPerDeposito")]
+        [DataParameter(Group = DataParameter.LocationParametersGroup, Name = "RaggruppaPerDeposito")]
         public bool VisualizzazioneDettagliata
         {
             get { return mVisualizzazioneDettagliata; }

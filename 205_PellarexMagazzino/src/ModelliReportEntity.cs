@@ -61,7 +61,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         [DataMember]
         [StringLen(10)]
-        [DataParameter(Group = CommonFormula.RecordSelections, TableName = "MAGModelli", FieldName = "CodMarca", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "MAGModelli", FieldName = "CodMarca", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
         public string CodiceMarca
         {
             get { return mCodiceMarca; }

@@ -79,7 +79,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         [DataMember]
         [StringLen(1024)]
-        [DataParameter(Group = CommonFormula.RecordSelections, TableName = "MAGAnagraficaArticoli", FieldName = "Descrizione", Operator = Operator.Like, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "MAGAnagraficaArticoli", FieldName = "Descrizione", Operator = Operator.Like, IgnoreIfDefault = true)]
         public string Descrizione
         {
             get { return mDescrizione; }
@@ -133,7 +133,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         [DataMember]
         [StringLen(10)]
-        [DataParameter(Group = CommonFormula.RecordSelections, TableName = "MAGMovDettaglioRighe", FieldName = "CodDep", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "MAGMovDettaglioRighe", FieldName = "CodDep", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Deposito")]
         public string Deposito
         {
@@ -150,7 +150,7 @@ namespace Pellarex.Magazzino
         }
         [DataMember]
         [StringLen(10)]
-        [DataParameter(Group = CommonFormula.RecordSelections, TableName = "MAGMovDettaglioRighe", FieldName = "CodCausale", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "MAGMovDettaglioRighe", FieldName = "CodCausale", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
         public string Causale
         {
             get { return mCausale; }
@@ -168,7 +168,7 @@ namespace Pellarex.Magazzino
         /// Filters on MAGMovTeste.IdAnagrafica, the movement header, not the detail rows.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = CommonFormula.RecordSelections, TableName = "MAGMovTeste", FieldName = "IdAnagrafica", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "MAGMovTeste", FieldName = "IdAnagrafica", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
         public override int IdAnagrafica
         {
             get { return mIdAnagrafica; }

@@ -59,7 +59,7 @@ namespace Pellarex.Magazzino
         /// Equality condition on MAGClasseArticoli.CodClasse, with IgnoreIfDefault set.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = CommonFormula.RecordSelections, FieldName = "CodClasse", TableName = "MAGClasseArticoli", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
+        [DataParameter(Group = DataParameter.RecordSelectionsGroup, FieldName = "CodClasse", TableName = "MAGClasseArticoli", Operator = Operator.EqualTo, IgnoreIfDefault = true)]
         [MapInputProperty(SourcePropertyName = "Classe")]
         public string Classe
         {
@@ -79,7 +79,7 @@ namespace Pellarex.Magazzino
         /// the property name.
         /// </summary>
         [DataMember]
-        [DataParameter(Group = CommonFormula.Formulas, Name = "cbkNoClasse")]
+        [DataParameter(Group = DataParameter.FormulasGroup, Name = "cbkNoClasse")]
         public bool SoloNatureScollegate
         {
             get { return mSoloNatureScollegate; }

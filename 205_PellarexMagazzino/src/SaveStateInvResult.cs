@@ -6,7 +6,7 @@ namespace Pellarex.Magazzino
 	/// <summary>
 	/// Returned when an inventory document is saved; it carries IdDocumento and NumeroCompleto.
 	/// </summary>
-	[DataContract(Namespace = EntityConstants.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class SaveStateInvResult : ResultEntity
 	{
 		[DataMember]

@@ -10,7 +10,7 @@ namespace Pellarex.Magazzino
 	/// Filter settings for the per-item movement card report. Most filters are passed as location
 	/// parameters rather than record selections.
 	/// </summary>
-	[DataContract(Namespace = EntityConstants.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class SchedaMovimentiArticoloEntity : CategorieArticoliRptEntity
 	{
     private string mArticoloDa;

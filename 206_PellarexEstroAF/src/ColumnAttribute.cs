@@ -9,6 +9,11 @@ namespace Pellarex.EstroAF
   {
     public string Name { set; get; }
 
+    /// <summary>
+    /// Whether the column takes part in a DISTINCT selection of the rows.
+    /// </summary>
+    public bool Distinct { set; get; }
+
     public ColumnAttribute()
     {
 

@@ -22,6 +22,25 @@ namespace Pellarex.EstroAF
     [DataContract]
     public class DataParameter
     {
+        #region "nomi dei gruppi"
+
+        /// <summary>
+        /// Group of the parameters a report engine passes on as record selections (the SQL filter).
+        /// </summary>
+        public const string RecordSelectionsGroup = "RecordSelections";
+
+        /// <summary>
+        /// Group of the parameters a report engine passes on as report formulas.
+        /// </summary>
+        public const string FormulasGroup = "Formulas";
+
+        /// <summary>
+        /// Group of the parameters a report engine hands to its location builders.
+        /// </summary>
+        public const string LocationParametersGroup = "LocationParameters";
+
+        #endregion
+
         #region "constructors"
 
         public DataParameter(string parameterName, DataType fieldType, object value)

@@ -42,6 +42,12 @@ namespace Pellarex.EstroAF
     public class TempTable : AbstractPagedData
     {
         /// <summary>
+        /// Contract namespace the table itself serializes under (the default one of its CLR
+        /// namespace); the row types of a temp table use it so that rows and table match.
+        /// </summary>
+        public const string NAMESPACE = "http://schemas.datacontract.org/2004/07/Pellarex.EstroAF";
+
+        /// <summary>
         /// realTableName is the database table. name is this set's own name.
         /// </summary>
         public TempTable(string realTableName, string name)

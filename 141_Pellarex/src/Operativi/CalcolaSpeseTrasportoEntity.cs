@@ -8,7 +8,7 @@ namespace Pellarex.Operativi
 	/// Confirmation dialog state, plus the document totals that the freight cost calculation works
 	/// from.
 	/// </summary>
-	[DataContract(Namespace = Statics.NSPL_DataContract)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class CalcolaSpeseTrasportoEntity : AbstractModalEntity
 	{
 		public CalcolaSpeseTrasportoEntity()

@@ -129,7 +129,7 @@ namespace Pellarex.Operativi
     /// targets the same TESTA field.
     /// </summary>
     [DataMember]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections)
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup
       , Name = "DataRegistrazioneDA", TableName = "TESTA", FieldName = "DataRegistrazione",
        Operator = Operator.Major, IgnoreIfDefault = true)]
     [DynamicDate(DefaultValue = DynamicDateValues.Min)]
@@ -147,7 +147,7 @@ namespace Pellarex.Operativi
       }
     }
     [DataMember]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections)
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup
       , Name = "DataRegistrazioneA", TableName = "TESTA", FieldName = "DataRegistrazione"
       , Operator = Operator.Minore, IgnoreIfDefault = true)]
     [DynamicDate(DefaultValue = DynamicDateValues.Max)]
@@ -168,7 +168,7 @@ namespace Pellarex.Operativi
     /// Overrides the base member to attach the selection on TESTA.IdAnagrafica.
     /// </summary>
     [DataMember]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections), TableName = "TESTA", FieldName = "IdAnagrafica", Operator = Operator.Igual, IgnoreIfDefault = true)]
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "TESTA", FieldName = "IdAnagrafica", Operator = Operator.Igual, IgnoreIfDefault = true)]
     public override int IdAnagrafica
     {
       get => mIdAnagrafica;
@@ -198,7 +198,7 @@ namespace Pellarex.Operativi
     }
     [DataMember]
     [StringLen(10)]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections), TableName = "ANAGRAFICA", FieldName = "CodCatCliente",
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "ANAGRAFICA", FieldName = "CodCatCliente",
        Operator = Operator.Igual, IgnoreIfDefault = true)]
     public String CategoriaAnagrafica
     {
@@ -215,7 +215,7 @@ namespace Pellarex.Operativi
     }
     [DataMember]
     [StringLen(10)]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections), TableName = "TESTA", FieldName = "CodArea",
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "TESTA", FieldName = "CodArea",
        Operator = Operator.Igual, IgnoreIfDefault = true)]
     public String Area
     {
@@ -281,7 +281,7 @@ namespace Pellarex.Operativi
     /// fields have no selection attribute.
     /// </summary>
     [DataMember]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections), Name = "IdIndirizzoMerce", TableName = "CODA",
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup, Name = "IdIndirizzoMerce", TableName = "CODA",
        FieldName = "IdIndirizzoMerce", Operator = Operator.Igual, IgnoreIfDefault = true)]
     public int IndirizzoSpedizioneMerce
     {

@@ -195,7 +195,7 @@ namespace Pellarex.Operativi
       }
     }
     [DataMember]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections)
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup
       , TableName = "TESTA", FieldName = "IdAnagrafica", Operator = Operator.Igual
       , IgnoreIfDefault = true)]
     public int Anagrafica
@@ -228,7 +228,7 @@ namespace Pellarex.Operativi
     }
     [DataMember]
     [StringLen(10)]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections)
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup
       , TableName = "ANAGRAFICACLIENTI", FieldName = "CodCatCliente"
       , Operator = Operator.Igual, IgnoreIfDefault = true)]
     public string CategoriaAnagrafica
@@ -246,7 +246,7 @@ namespace Pellarex.Operativi
     }
     [DataMember]
     [StringLen(10)]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections)
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup
       , TableName = "TESTA", FieldName = "CodArea"
       , Operator = Operator.Igual, IgnoreIfDefault = true)]
     public string Area

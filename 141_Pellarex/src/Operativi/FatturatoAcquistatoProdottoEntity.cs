@@ -80,7 +80,7 @@ namespace Pellarex.Operativi
     /// </summary>
     [DataMember]
     [StringLen(1024)]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections), TableName = "RIGHE", FieldName = "Descrizione", Operator = Operator.Like, IgnoreIfDefault = true)]
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup, TableName = "RIGHE", FieldName = "Descrizione", Operator = Operator.Like, IgnoreIfDefault = true)]
     public String Descrizione
     {
       get => mDescrizione;

@@ -6,7 +6,7 @@ namespace Pellarex.Operativi
 	/// <summary>
 	/// Filter parameters for picking records for electronic invoicing, by VAT number or tax code.
 	/// </summary>
-	[DataContract(Namespace = Statics.NSPL_DataContract)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class ParamSelezioneAnagraficheFattEle : GenericParamEntity
 	{
 		[DataMember]

@@ -8,7 +8,7 @@ namespace Pellarex.Operativi
 	/// One past order line in the price history. Property names differ from column names in several
 	/// places. Change notifications use the property name, not the column name.
 	/// </summary>
-	[DataContract(Namespace = Statics.NSPL_DataContract)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaOrdineStoricoPrezzi : AbstractTempTableItem
 	{
 		#region Fields

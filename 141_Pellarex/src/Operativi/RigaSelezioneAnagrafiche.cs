@@ -7,7 +7,7 @@ namespace Pellarex.Operativi
 	/// Grid row for picking a customer or supplier. Only Selezione has no Column mapping, so it is
 	/// never read from the table; it is still serialized as a DataMember.
 	/// </summary>
-	[DataContract(Namespace = Statics.NSPL_DataContract)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class RigaSelezioneAnagrafiche : AbstractTempTableItem
 	{
 		bool mSelezione = false;

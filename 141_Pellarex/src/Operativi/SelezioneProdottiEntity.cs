@@ -10,7 +10,7 @@ namespace Pellarex.Operativi
 	/// visit. The filter fields raise change notifications; the document context below them does
 	/// not.
 	/// </summary>
-	[DataContract(Namespace = Statics.NSPL_DataContract)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class SelezioneProdottiEntity : AbstractModalEntity
 	{
 		#region Field

@@ -9,7 +9,7 @@ namespace Pellarex.Operativi
 	/// Search form for past order prices of one product and unit of measure within a date range.
 	/// Matching rows go into Ordini.
 	/// </summary>
-	[DataContract(Namespace = Statics.NSPL_DataContract)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class StoricoPrezziEntity : AbstractModalEntity
 	{
 		#region Field

@@ -6,7 +6,7 @@ namespace Pellarex.Magazzino.ReportEntity
 	/// <summary>
 	/// OnIsValid is overridden with an empty body, so base validation never runs here.
 	/// </summary>
-	[DataContract(Namespace = EntityConstants.Namespace)]
+	[DataContract(Namespace = EntityHelper.NAMESPACE)]
 	public class StrutturaDistintaBaseReportEntity : Common.InvioMailBaseReportEntity
 	{
 		/// <inheritdoc />
