@@ -255,7 +255,7 @@ namespace Pellarex.Contabilita
 				bool risconti,
 				bool infrannuali, DataDB db)
 			{
-				var token = UtilityGestionale.Logger.StartTime();
+				var token = Logger.StartTime();
 
 				if (!mIdPrimaNotaToMovCdc.ContainsKey(idPrimaNota))
 				{
@@ -507,7 +507,7 @@ namespace Pellarex.Contabilita
 						new PropertyRelation("IdRelation", "IdRelation", DataType.Integer)));
 				}
 
-				UtilityGestionale.Logger.StopTime(token);
+				Logger.StopTime(token);
 			}
 
 			/// <summary>
@@ -531,7 +531,7 @@ namespace Pellarex.Contabilita
 				String codLineaProdotto = String.Empty;
 				String codUnitaBusiness = String.Empty;
 
-				var token = UtilityGestionale.Logger.StartTime();
+				var token = Logger.StartTime();
 
 				if (!mIdPrimaNotaToMovCdcDettagli.ContainsKey(idPrimaNota))
 				{
@@ -836,7 +836,7 @@ namespace Pellarex.Contabilita
 					}
 				}
 				
-				UtilityGestionale.Logger.StopTime(token);
+				Logger.StopTime(token);
 			}
 
 			/// <summary>
@@ -959,7 +959,7 @@ namespace Pellarex.Contabilita
 				String codUnitaMisura = String.Empty;
 				String categoriaMerceologica = String.Empty;
 
-				var token = UtilityGestionale.Logger.StartTime();
+				var token = Logger.StartTime();
 
 				if (!mIdPrimaNotaToMovCom.ContainsKey(idPrimaNota))
 				{
@@ -1202,7 +1202,7 @@ namespace Pellarex.Contabilita
 					SetScostamentoComm(movimentoAnaliticiCom.Testa.TipoRipartizione, scostamento, ultimaRigaChiusura, ultimaRigaApertura);
 				}
 
-				UtilityGestionale.Logger.StopTime(token);
+				Logger.StopTime(token);
 			}
 
 			/// <summary>
@@ -1269,14 +1269,14 @@ namespace Pellarex.Contabilita
 				// Only heads with ANADettaglio set are read here.
 				sqlCommand.Append("WHERE PN.IdPrimaNota = @idDoc AND TMovCdc.ANADettaglio <> 0  ");
 
-				var token = UtilityGestionale.Logger.StartTime();
+				var token = Logger.StartTime();
 
 				if (db == null)
 					db = DataDBFactory.DBCreate();
 
 				TestaMovimentoAnaliticoCdcCollegatoEntity testa = db.ExecuteRead<TestaMovimentoAnaliticoCdcCollegatoEntity>(sqlCommand.ToString(), dataParameter);
 
-				UtilityGestionale.Logger.StopTime(token);
+				Logger.StopTime(token);
 
 				return testa;
 			}
@@ -1311,14 +1311,14 @@ namespace Pellarex.Contabilita
 				sqlCommand.Append("INNER JOIN ANACausaliMovimenti CM ON (TMovCom.CodCausale = CM.CodCausale) ");
 				sqlCommand.Append("WHERE PN.IdPrimaNota = @idDoc ");
 
-				var token = UtilityGestionale.Logger.StartTime();
+				var token = Logger.StartTime();
 
 				if (db == null)
 					db = DataDBFactory.DBCreate();
 
 				TestaMovimentoAnaliticoComCollegatoEntity testa = db.ExecuteRead<TestaMovimentoAnaliticoComCollegatoEntity>(sqlCommand.ToString(), dataParameter);
 
-				UtilityGestionale.Logger.StopTime(token);
+				Logger.StopTime(token);
 
 				return testa;
 			}
@@ -1843,7 +1843,7 @@ namespace Pellarex.Contabilita
 				DataDB db = DataDBFactory.DBCreate();
 				db.Open();
 
-				var token = UtilityGestionale.Logger.StartTime("InizioLoopRigheContabili");
+				var token = Logger.StartTime("InizioLoopRigheContabili");
 				// Sorting by account plus company keeps equal pairs adjacent, so each flush at a
 				// change closes one group.
 				foreach (RigaRateoRiscontoContabilizzazione rigaDaContabilizzare in mRigheDaContabilizzare.OrderBy(a => a.CodContoContropartita + a.CodAzienda))
@@ -1897,7 +1897,7 @@ namespace Pellarex.Contabilita
 				// The last group of each kind is flushed after the loop.
 				AddRigaContropartita(TotalePerContropartita, codContoContropartita, attivi, string.Empty, generaMovimentiCdcContropartita, generaMovimentoComContropartita, sezioneBilancioContropartita, infragruppo, codAzienda);
 				AddRigaRR(TotalePerRR, codContoRR, attivi, generaMovimentiCdcRR, generaMovimentoComRR, sezioneBilancioRR);
-				UtilityGestionale.Logger.StopTime(token);
+				Logger.StopTime(token);
 				db.Close();
 			}
 		}

@@ -422,9 +422,9 @@ namespace Pellarex.Contabilita
 			// check list shows just those errors.
 			if (mEsitoNegativo.Master.IsEmpty)
 			{
-				long startTime = UtilityGestionale.Logger.StartTime("Lettura tbl temp");
+				long startTime = Logger.StartTime("Lettura tbl temp");
 				IEnumerable<RigaRateoRiscontoContabilizzazione> righeSimulazione = GetRigheSimulazione();
-				UtilityGestionale.Logger.StopTime(startTime);
+				Logger.StopTime(startTime);
 
 				Contabilizza(righeSimulazione, true);
 				AggiornaEsitoListaControllo();
@@ -509,7 +509,7 @@ namespace Pellarex.Contabilita
 
 		private void EffettuaContabilizzazione(IEnumerable<RigaRateoRiscontoContabilizzazione> righeSimulazione, bool listaControllo)
 		{
-			long startTime = UtilityGestionale.Logger.StartTime();
+			long startTime = Logger.StartTime();
 
 			AddFeedback("Contabilizzazione Ratei Attivi");
 			// Reset before every type because SplitRigheDaContabilizzare only ever raises the
@@ -528,7 +528,7 @@ namespace Pellarex.Contabilita
 			mNecessariaRottura = false;
 			Contabilizza(TipoRateoRisconto.RiscontoPassivo, righeSimulazione, listaControllo);
 
-			UtilityGestionale.Logger.StopTime(startTime);
+			Logger.StopTime(startTime);
 		}
 
 		#endregion
@@ -748,7 +748,7 @@ namespace Pellarex.Contabilita
 
 		private IEnumerable<IEnumerable<RigaRateoRiscontoContabilizzazione>> SplitRigheSimulazionePerDettagliCDC(IEnumerable<RigaRateoRiscontoContabilizzazione> righeSimulazione)
 		{
-			var token = UtilityGestionale.Logger.StartTime("SplitRigheSimulazionePerDettagliCDC");
+			var token = Logger.StartTime("SplitRigheSimulazionePerDettagliCDC");
 
 			// StopTime runs only if the caller enumerates to the end.
 			foreach (bool anaDettagliCdc in righeSimulazione.Select(r => r.DettagliCdc).Distinct())
@@ -756,27 +756,27 @@ namespace Pellarex.Contabilita
 				yield return righeSimulazione.Where(r => r.DettagliCdc == anaDettagliCdc);
 			}
 
-			UtilityGestionale.Logger.StopTime(token);
+			Logger.StopTime(token);
 		}
 
 		private IEnumerable<IEnumerable<RigaRateoRiscontoContabilizzazione>> SplitRigheSimulazionePerCausaleAnalitica(IEnumerable<RigaRateoRiscontoContabilizzazione> righeSimulazione)
 		{
-			var token = UtilityGestionale.Logger.StartTime("SplitRigheSimulazionePerCausaleAnalitica");
+			var token = Logger.StartTime("SplitRigheSimulazionePerCausaleAnalitica");
 
 			foreach (string causaleANACommessaCollegata in righeSimulazione.Select(r => r.CausaleANACommessaCollegata).Distinct())
 			{
 				yield return righeSimulazione.Where(r => r.CausaleANACommessaCollegata == causaleANACommessaCollegata);
 			}
-			UtilityGestionale.Logger.StopTime(token);
+			Logger.StopTime(token);
 		}
 
 		private void Contabilizza(TipoRateoRisconto tipoRateoRisconto, IEnumerable<RigaRateoRiscontoContabilizzazione> righeSimulazione, bool listaControllo)
 		{
-			long startTime = UtilityGestionale.Logger.StartTime("righeSimulazione.Where(r => r.TipoRateoRisconto == tipoRateoRisconto).ToList();");
+			long startTime = Logger.StartTime("righeSimulazione.Where(r => r.TipoRateoRisconto == tipoRateoRisconto).ToList();");
 			// Materialised once so the count and the later groupings do not re-filter the source
 			// each time.
 			righeSimulazione = righeSimulazione.Where(r => r.TipoRateoRisconto == tipoRateoRisconto).ToList();
-			UtilityGestionale.Logger.StopTime(startTime);
+			Logger.StopTime(startTime);
 
 			if (righeSimulazione.Count() == 0)
 			{
@@ -841,7 +841,7 @@ namespace Pellarex.Contabilita
 
 		private void ContabilizzaAccorpando(TipoRateoRisconto tipoRateoRisconto, IEnumerable<RigaRateoRiscontoContabilizzazione> righeDaContabilizzare, bool listaControllo)
 		{
-			long startTime = UtilityGestionale.Logger.StartTime("Creazione Coppia");
+			long startTime = Logger.StartTime("Creazione Coppia");
 
 			MovimentiAnaliticiCDCDataLayer movimentiAnaliticiCDCDataLayer = CreateDataLayer<MovimentiAnaliticiCDCDataLayer>("MovimentiAnaliticiCDCDataLayer");
 			MovimentiAnaliticiCDCDettagliDataLayer movimentiAnaliticiCDCDettagliDataLayer = CreateDataLayer<MovimentiAnaliticiCDCDettagliDataLayer>("MovimentiAnaliticiCDCDettagliDataLayer");
@@ -854,11 +854,11 @@ namespace Pellarex.Contabilita
 
 			coppiaPrimeNoteRettifica.CreaCoppiaPrimeNote();
 
-			UtilityGestionale.Logger.StopTime(startTime);
+			Logger.StopTime(startTime);
 
-			startTime = UtilityGestionale.Logger.StartTime("Contabilizza");
+			startTime = Logger.StartTime("Contabilizza");
 			Contabilizza(coppiaPrimeNoteRettifica, listaControllo);
-			UtilityGestionale.Logger.StopTime(startTime);
+			Logger.StopTime(startTime);
 		}
 
 		private void Contabilizza(AbstractCoppiaPrimeNoteRettifica coppiaPrimeNoteRettifica, bool listaControllo)

@@ -115,7 +115,7 @@ namespace Pellarex.Contabilita
 
 		protected override List<Pellarex.EstroAF.Engines.CardEngineBase> GenerateLinkedEntity()
 		{
-            var vLogger = Common.UtilityGestionale.Logger.StartTime(null, mItemName);
+            var vLogger = Common.Logger.StartTime(null, mItemName);
             // The base may return null, so start from an empty list.
             var vLinkedEntities = base.GenerateLinkedEntity() ?? new List<Pellarex.EstroAF.Engines.CardEngineBase>();
             if (this.CheckGenerazione())
@@ -123,7 +123,7 @@ namespace Pellarex.Contabilita
                 this.GenerateLinkedEntity_PrimaNotaContGirocontoIva(vLinkedEntities);
             }
 
-            Common.UtilityGestionale.Logger.StopTime(vLogger);
+            Common.Logger.StopTime(vLogger);
             return vLinkedEntities;
 		}
 
@@ -138,7 +138,7 @@ namespace Pellarex.Contabilita
 
         private void GenerateLinkedEntity_PrimaNotaContGirocontoIva(List<Pellarex.EstroAF.Engines.CardEngineBase> linkedEntities)
         {
-            var vLogger = Common.UtilityGestionale.Logger.StartTime(null, mItemName);
+            var vLogger = Common.Logger.StartTime(null, mItemName);
             PrimeNoteContabiliEngine pnEngine = null;
             pnEngine = this.CreateEngine<PrimeNoteContabiliEngine>("PrimeNoteContabili");
             // An existing linked entry is reread for regeneration; otherwise a new one is read.
@@ -169,7 +169,7 @@ namespace Pellarex.Contabilita
             // The engine is added in both branches, so its delete or save runs with the
             // settlement.
             linkedEntities.Add(pnEngine);
-            Common.UtilityGestionale.Logger.StopTime(vLogger);
+            Common.Logger.StopTime(vLogger);
         }
 
 		private void RiempiIvaTrimestrale()

@@ -16,7 +16,7 @@ namespace Pellarex.Contabilita
         private void CheckUpdatePrimaNota_AnaliticaCDC(MessageList messageList)
         {
             string tmpMethodName = this.mItemName;
-            long tickCount = Common.UtilityGestionale.Logger.StartTime(null, tmpMethodName);
+            long tickCount = Common.Logger.StartTime(null, tmpMethodName);
 
             // Nothing is checked without the licence or when the entry generates no cost-centre
             // movement. Timing is still logged.
@@ -161,7 +161,7 @@ namespace Pellarex.Contabilita
                 }
             }
 
-            Common.UtilityGestionale.Logger.StopTime(tickCount);
+            Common.Logger.StopTime(tickCount);
         }
         private void CheckUpdatePrimaNota_ClasseMovimentiCDC(MessageList messageList)
         {

@@ -209,7 +209,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void PrepareUpdatePrimaNota()
         {
-            Int64 st = UtilityGestionale.Logger.StartTime(null, mItemName);
+            Int64 st = Logger.StartTime(null, mItemName);
 
             PrepareUpdatePrimaNota_RateiRisconti();
 
@@ -259,7 +259,7 @@ namespace Pellarex.Contabilita
                 dalBudgetEconomico.PrepareRettificheBDGEconomico(Entity, Entity.RettificheBDGEconomico);
             }
 
-            UtilityGestionale.Logger.StopTime(st);
+            Logger.StopTime(st);
         }
 
         /// <summary>
@@ -310,7 +310,7 @@ namespace Pellarex.Contabilita
 
         private void PrepareUpdatePrimaNota_AnaliticaCom()
         {
-            Int64 st = UtilityGestionale.Logger.StartTime(null, mItemName);
+            Int64 st = Logger.StartTime(null, mItemName);
             if (LicenseHelper.IsEnabled(ModuliGestionali.AnalyticsCoS))
             {
                 // The job movement is updated before its parameters are generated, so the
@@ -321,12 +321,12 @@ namespace Pellarex.Contabilita
 
                 Entity.SetMovimentoAnaliticoCom(MovimentiAnaliticiComDAL.GeneraMovimentoAnalitico(parametriMovimentiAnalitici, true));
             }
-            UtilityGestionale.Logger.StopTime(st);
+            Logger.StopTime(st);
         }
 
         private void PrepareUpdatePrimaNota_AnaliticaCDC()
         {
-            Int64 st = UtilityGestionale.Logger.StartTime(null, mItemName);
+            Int64 st = Logger.StartTime(null, mItemName);
             if (LicenseHelper.IsEnabled(ModuliGestionali.AnalyticsCoS))
             {
                 // Detailed and summary cost-centre movements are alternatives. The same
@@ -351,7 +351,7 @@ namespace Pellarex.Contabilita
                     Entity.SetMovimentiAnaliticiCDC(MovimentiAnaliticiCDCDAL.GeneraMovimentiAnalitici(parametriMovimentiAnalitici, true));
                 }
             }
-            UtilityGestionale.Logger.StopTime(st);
+            Logger.StopTime(st);
         }
 
         /// <summary>

@@ -274,7 +274,7 @@ namespace Pellarex.Contabilita
 
         protected override AbstractCardEntity Read(object pkValue, bool onlyBrowsing)
         {
-            long start = UtilityGestionale.Logger.StartTime((string)null, mItemName);
+            long start = Logger.StartTime((string)null, mItemName);
             base.Read(pkValue, onlyBrowsing);
             ContabilitaDataLayer contabilitaDataLayer = CreateDataLayer<ContabilitaDataLayer>("ContabilitaDataLayer");
             Entity.DocumentoChiusoForzatamente = contabilitaDataLayer.DocumentoChiusoForzatamente(Entity.IdPrimaNota);
@@ -344,7 +344,7 @@ namespace Pellarex.Contabilita
             {
                 Entity.TotaleDichiarazioneIntento = decimal.Zero;
             }
-            UtilityGestionale.Logger.StopTime(start);
+            Logger.StopTime(start);
 
             ParametriAziendaVendite parametriAzienda = AlbeTorCommon.GetParametriAziendaVendite(AlbeTor);
             Entity.AziendaSoggettoRitenutaAccontoAttiva = parametriAzienda.SoggettoARitenutaAccontoAttiva;
@@ -387,7 +387,7 @@ namespace Pellarex.Contabilita
 
         protected override List<CardEngineBase> GenerateLinkedEntity()
         {
-            long num = Pellarex.Common.UtilityGestionale.Logger.StartTime((string)null, this.mItemName);
+            long num = Pellarex.Common.Logger.StartTime((string)null, this.mItemName);
             List<CardEngineBase> linkedEntities = base.GenerateLinkedEntity() ?? new List<CardEngineBase>();
 
             this.GenerateLinkedEntity_PrimaNotaIntegrazione(linkedEntities);
@@ -396,7 +396,7 @@ namespace Pellarex.Contabilita
             this.GenerateLinkedEntity_Cespiti(linkedEntities);
             this.GenerateLinkedEntity_SplitPayment(linkedEntities);
 
-            Pellarex.Common.UtilityGestionale.Logger.StopTime(num);
+            Pellarex.Common.Logger.StopTime(num);
             return linkedEntities;
         }
 
@@ -1698,7 +1698,7 @@ namespace Pellarex.Contabilita
         /// </summary>
         private void GenerateLinkedEntity_SplitPayment(List<CardEngineBase> linkedEntities)
         {
-            long start = UtilityGestionale.Logger.StartTime(null, mItemName);
+            long start = Logger.StartTime(null, mItemName);
 
             if (EffettuaGirocontoSplitPayment() && Entity.IsPrimaNotaSplitPayment(Entity.IsSezionaleIvaSplitPayment, Entity.TotaleImpostaVB))
             {
@@ -1726,7 +1726,7 @@ namespace Pellarex.Contabilita
                 linkedEntities.Add(primaNotaSplitPaymentEngine);
             }
 
-            UtilityGestionale.Logger.StopTime(start);
+            Logger.StopTime(start);
         }
 
         /// <summary>

@@ -480,10 +480,10 @@ namespace Pellarex.Acquisti
         /// </summary>
         protected override void CheckUpdateMaster(MessageList messageList)
         {
-            var l = Common.UtilityGestionale.Logger.StartTime(" * CheckUpdateMaster * ", mItemName);
+            var l = Common.Logger.StartTime(" * CheckUpdateMaster * ", mItemName);
 
             base.CheckUpdateMaster(messageList);
-            var l2 = Common.UtilityGestionale.Logger.StartTime(" * CheckUpdateMaster Pura * ", mItemName);
+            var l2 = Common.Logger.StartTime(" * CheckUpdateMaster Pura * ", mItemName);
 
             DocumentoGenerico duplicatoDocumento = new DocumentoGenerico();
 
@@ -635,8 +635,8 @@ namespace Pellarex.Acquisti
 
             CheckClasseQualificazione(messageList);
 
-            Common.UtilityGestionale.Logger.StopTime(l2);
-            Common.UtilityGestionale.Logger.StopTime(l);
+            Common.Logger.StopTime(l2);
+            Common.Logger.StopTime(l);
         }
 
         protected override void CheckUpdate_IvaAlMargineMetodoGlobale(MessageList messageList)
@@ -691,11 +691,11 @@ namespace Pellarex.Acquisti
 
         protected override void CheckUpdateSlaves(MessageList messageList)
         {
-            var l = Common.UtilityGestionale.Logger.StartTime(" * CheckUpdateSlaves * ", mItemName);
+            var l = Common.Logger.StartTime(" * CheckUpdateSlaves * ", mItemName);
 
             base.CheckUpdateSlaves(messageList);
 
-            var l2 = Common.UtilityGestionale.Logger.StartTime(" * CheckUpdateSlaves Pura * ", mItemName);
+            var l2 = Common.Logger.StartTime(" * CheckUpdateSlaves Pura * ", mItemName);
 
             bool dataPrevDefinita = false;
 
@@ -784,8 +784,8 @@ namespace Pellarex.Acquisti
             }
             CheckRigheClasseQualificazione(messageList);
 
-            Common.UtilityGestionale.Logger.StopTime(l2);
-            Common.UtilityGestionale.Logger.StopTime(l);
+            Common.Logger.StopTime(l2);
+            Common.Logger.StopTime(l);
 
         }
 

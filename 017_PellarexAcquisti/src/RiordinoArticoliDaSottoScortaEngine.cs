@@ -604,7 +604,7 @@ namespace Pellarex.Acquisti
             {
 
 
-                long SM999 = UtilityGestionale.Logger.StartTime(null, mItemName);
+                long SM999 = Logger.StartTime(null, mItemName);
                 // A purchase-order entity is read for each supplier only to price the rows for the
                 // simulation. It is not passed to ExecuteUpdate here.
                 var documentoAcquistoEngine = this.CreateEngine<DocumentoAcquistoEngine>(ItemName.GetItemName(TipologiaDocumento.DocRiordinoMateriali));
@@ -635,7 +635,7 @@ namespace Pellarex.Acquisti
 
                 foreach (DataRow dr1 in dt3.Rows)
                 {
-                    long SM997 = UtilityGestionale.Logger.StartTime("Articolo:   " + dr1.GetField<string>("CodArt"), mItemName);                
+                    long SM997 = Logger.StartTime("Articolo:   " + dr1.GetField<string>("CodArt"), mItemName);                
                     var rigaDocumentoOperativo = new RigaDocumentoOperativo();
 
                     rigaDocumentoOperativo.TipoRiga = TipoRigaDocumento.Articolo;
@@ -651,10 +651,10 @@ namespace Pellarex.Acquisti
                         GetCodiceIva(dr1.GetField<string>("CodIva"), ordineAFornitoreEntity.IdAnagrafica);
 
 
-                    long PPRD = UtilityGestionale.Logger.StartTime("prezziScontiProdottoRigaDocumento", mItemName);
+                    long PPRD = Logger.StartTime("prezziScontiProdottoRigaDocumento", mItemName);
                     var prezziScontiProdottoRigaDocumento =
                         AlbeTorOperativo.GetPrezziScontiProdottoRigaDocumento(this.AlbeTor, ordineAFornitoreEntity, rigaDocumentoOperativo);
-                    UtilityGestionale.Logger.StopTime(PPRD);
+                    Logger.StopTime(PPRD);
     
 
                     rigaDocumentoOperativo.ValoreUnitario = prezziScontiProdottoRigaDocumento.ValoreUnitario;
@@ -709,9 +709,9 @@ namespace Pellarex.Acquisti
 
                         db.ExecuteCommand(cmdSelect1.ToString(),
                                         parameters4);
-                        UtilityGestionale.Logger.StopTime(SM997);
+                        Logger.StopTime(SM997);
                 }
-                UtilityGestionale.Logger.StopTime(SM999);
+                Logger.StopTime(SM999);
             }
 
             // Refreshed after the direct UPDATEs on its tables, before it is returned and stored
@@ -761,9 +761,9 @@ namespace Pellarex.Acquisti
         /// </summary>
         private void EseguiToLastStateSimulazione(MessageItem message)
         {
-            long SM998 = UtilityGestionale.Logger.StartTime($"Simulazione", mItemName);
+            long SM998 = Logger.StartTime($"Simulazione", mItemName);
                 mResult = Simulazione(Entity);
-            UtilityGestionale.Logger.StopTime(SM998);
+            Logger.StopTime(SM998);
         }
 
         /// <summary>
@@ -801,7 +801,7 @@ namespace Pellarex.Acquisti
 
             foreach (var rigaSimulazioneMaster in db.ExecuteRead<List<TestaSimulazioneDocumentoRiordino>>(commandText.ToString()))
             {
-                long  SM999= UtilityGestionale.Logger.StartTime("---- Creazione Documento - IdAnagrafica: " + rigaSimulazioneMaster.IdAnagrafica.ToString() + " ----", mItemName);
+                long  SM999= Logger.StartTime("---- Creazione Documento - IdAnagrafica: " + rigaSimulazioneMaster.IdAnagrafica.ToString() + " ----", mItemName);
 
 
                 DocumentoAcquistoEngine documentoAcquistoEngine = CreateEngine<DocumentoAcquistoEngine>("OrdiniFornitore");
@@ -833,17 +833,17 @@ namespace Pellarex.Acquisti
 
 
 
-                long SM1000 = UtilityGestionale.Logger.StartTime(" - - CalcolaTotali - - ", mItemName);
+                long SM1000 = Logger.StartTime(" - - CalcolaTotali - - ", mItemName);
                 // Runs before ExecuteCheckEntity and ExecuteUpdate, so both the check and the
                 // saved document see totals that include every row added above.
                 ordineAFornitoreEntity.CalcolaTotali(false);
 
-                UtilityGestionale.Logger.StopTime(SM1000);
+                Logger.StopTime(SM1000);
 
 
 
 
-                long SM1002 = UtilityGestionale.Logger.StartTime(" XXXX CONTROLLO XXXX", mItemName);
+                long SM1002 = Logger.StartTime(" XXXX CONTROLLO XXXX", mItemName);
 
 
                 // In the check-list pass warnings are reported (WarningOff false). In the saving
@@ -861,7 +861,7 @@ namespace Pellarex.Acquisti
                 var messageList = documentoAcquistoEngine.ExecuteCheckEntity();
 
 
-                UtilityGestionale.Logger.StopTime(SM1002);
+                Logger.StopTime(SM1002);
 
 
 
@@ -910,7 +910,7 @@ namespace Pellarex.Acquisti
                 }
 
 
-                UtilityGestionale.Logger.StopTime(SM999);
+                Logger.StopTime(SM999);
             }
 
             Refresh(esitoPositivo);
@@ -1007,20 +1007,20 @@ namespace Pellarex.Acquisti
         /// </summary>
         private void CompilaRigaDestinazione(OrdineAFornitoreEntity ordineAFornitoreEntity, RigaArticoliSottoScorta rigaArticoliSottoScorta)
         {
-            long SM999 = UtilityGestionale.Logger.StartTime($"---- Creazione Riga Documento - CodArt: {rigaArticoliSottoScorta.Articolo}----", mItemName);
+            long SM999 = Logger.StartTime($"---- Creazione Riga Documento - CodArt: {rigaArticoliSottoScorta.Articolo}----", mItemName);
 
 
             var db = DataDBFactory.DBCreate();
 
             // Inserimento nuova riga
-            long RD24 = UtilityGestionale.Logger.StartTime("---- GetRigheDocumento ----", mItemName);
+            long RD24 = Logger.StartTime("---- GetRigheDocumento ----", mItemName);
             // The row is created and added before its fields are set. NumeroRiga is read after Add
             // and passed by ref to SetRigaDocumento.
             var rigaDocumentoAcquisto = (RigaDocumentoAcquisto)ordineAFornitoreEntity.GetRigheDocumento<RigaDocumentoAcquisto>().CreateRow();
             ordineAFornitoreEntity.GetRigheDocumento<RigaDocumentoAcquisto>().Add(rigaDocumentoAcquisto);
-            UtilityGestionale.Logger.StopTime(RD24);
+            Logger.StopTime(RD24);
 
-            long SRD24 = UtilityGestionale.Logger.StartTime("---- SetRigaDocumento ----", mItemName);
+            long SRD24 = Logger.StartTime("---- SetRigaDocumento ----", mItemName);
             rigaDocumentoAcquisto.TipoRiga = TipoRigaDocumento.Articolo;
             rigaDocumentoAcquisto.Articolo = rigaArticoliSottoScorta.Articolo;
             rigaDocumentoAcquisto.UnitaMisura = rigaArticoliSottoScorta.UnitaMisura;
@@ -1033,32 +1033,32 @@ namespace Pellarex.Acquisti
             rigaDocumentoAcquisto.FattoreConversioneVariabile = Entity.AbilitaFattoreConversioneVariabile;
 
  
-            long GRD10 = UtilityGestionale.Logger.StartTime($"---- GetRigaDocumentoAcquistoResult  ----", mItemName);
+            long GRD10 = Logger.StartTime($"---- GetRigaDocumentoAcquistoResult  ----", mItemName);
             var result = AlbeTorAcquisti.GetRigaDocumentoAcquistoResult(this.AlbeTor, rigaDocumentoAcquisto, ordineAFornitoreEntity, true);
-            UtilityGestionale.Logger.StopTime(GRD10);
+            Logger.StopTime(GRD10);
 
-            long GRD11 = UtilityGestionale.Logger.StartTime($"---- SetRigaDocumento Effettiva  ----", mItemName);
+            long GRD11 = Logger.StartTime($"---- SetRigaDocumento Effettiva  ----", mItemName);
             int length = rigaDocumentoAcquisto.NumeroRiga;
 
             ordineAFornitoreEntity.SetRigaDocumento(rigaDocumentoAcquisto, result, ref length);
-            UtilityGestionale.Logger.StopTime(GRD11);
-            UtilityGestionale.Logger.StopTime(SRD24);
+            Logger.StopTime(GRD11);
+            Logger.StopTime(SRD24);
 
-            long SCM1 = UtilityGestionale.Logger.StartTime($"---- SetCausale1Magazzino ----", mItemName);
+            long SCM1 = Logger.StartTime($"---- SetCausale1Magazzino ----", mItemName);
             // The row causale is taken from the head after SetRigaDocumento, so the head causale
             // must already be set by CompilaTestaDestinazione.
             rigaDocumentoAcquisto.Causale1 = ordineAFornitoreEntity.CausaleMagazzino;
             ordineAFornitoreEntity.SetCausale1Magazzino(rigaDocumentoAcquisto, ordineAFornitoreEntity.CausaleMagazzinoEDI);
-            UtilityGestionale.Logger.StopTime(SCM1);
+            Logger.StopTime(SCM1);
 
-            long SD1 = UtilityGestionale.Logger.StartTime($"---- SetDeposito1 ----", mItemName);
+            long SD1 = Logger.StartTime($"---- SetDeposito1 ----", mItemName);
             //Setto il Deposito da Rm
             rigaDocumentoAcquisto.Deposito1 = rigaArticoliSottoScorta.Deposito;
             var dep = AlbeTorCommon.GetDeposito(this.AlbeTor, rigaDocumentoAcquisto.Deposito1);
             ordineAFornitoreEntity.SetDeposito1(rigaDocumentoAcquisto, dep);
-            UtilityGestionale.Logger.StopTime(SD1);
+            Logger.StopTime(SD1);
 
-            long SCALC = UtilityGestionale.Logger.StartTime($"---- CalcolaTotaliRiga ----", mItemName);
+            long SCALC = Logger.StartTime($"---- CalcolaTotaliRiga ----", mItemName);
 
 
             ordineAFornitoreEntity.CalcolaTotaliRiga(rigaDocumentoAcquisto,
@@ -1069,10 +1069,10 @@ namespace Pellarex.Acquisti
                                                      (uint)Entity.ProprietaDocumentoAcquistoEDI.TipoValoreUnitario != 0, Entity.QuadraImpostaInValuta);
 
 
-            UtilityGestionale.Logger.StopTime(SCALC);
+            Logger.StopTime(SCALC);
 
 
-            long CD = UtilityGestionale.Logger.StartTime($"---- Creare i dettagli ----", mItemName);
+            long CD = Logger.StartTime($"---- Creare i dettagli ----", mItemName);
             var parametriAzienda = AlbeTorCommon.GetParametriAzienda(this.AlbeTor);
 
             var commandText1 = new StringBuilder();
@@ -1135,9 +1135,9 @@ namespace Pellarex.Acquisti
             }
 
 
-            UtilityGestionale.Logger.StopTime(CD);
+            Logger.StopTime(CD);
 
-            UtilityGestionale.Logger.StopTime(SM999);
+            Logger.StopTime(SM999);
 
 
 

@@ -1251,7 +1251,7 @@ namespace Pellarex.Operativi
                      -1, MessageType.Warning, mRigaDocumentoOperativoParamEntity.Articolo));
             }
 
-            UtilityGestionale.Logger.StopTime(startItemTime);
+            Logger.StopTime(startItemTime);
         }
     }
 }

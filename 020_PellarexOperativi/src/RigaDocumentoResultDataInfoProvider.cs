@@ -53,7 +53,7 @@ namespace Pellarex.Operativi
 
         protected override EntityDataInfoBase CreateEDI(string entityName)
         {
-            long starTime = Common.UtilityGestionale.Logger.StartTime(entityName, this.mItemName);
+            long starTime = Common.Logger.StartTime(entityName, this.mItemName);
 
             if (this.EDIParam != null && mRigaDocumentoOperativoParamEntity == null) mRigaDocumentoOperativoParamEntity = (RigaDocumentoOperativoParamEntity)this.EDIParam;
 
@@ -73,7 +73,7 @@ namespace Pellarex.Operativi
                     mRigaDocumentoOperativoParamEntity.TipoRiga = TipoRigaDocumento.SM_Varianti_Prodotti;
                 }
             }
-            long prodottiStartTime = Common.UtilityGestionale.Logger.StartTime("*** Edi Prodotti ***");
+            long prodottiStartTime = Common.Logger.StartTime("*** Edi Prodotti ***");
             switch (mRigaDocumentoOperativoParamEntity.TipoRiga)
             {
                 case TipoRigaDocumento.Merce:
@@ -106,7 +106,7 @@ namespace Pellarex.Operativi
                     mProdottiOperativi = new ProdottiBase();
                     break;
             }
-            Common.UtilityGestionale.Logger.StopTime(prodottiStartTime);
+            Common.Logger.StopTime(prodottiStartTime);
 
             if (mProdottiOperativi.IsValid)
             {
@@ -169,7 +169,7 @@ namespace Pellarex.Operativi
                 mEntityInstance.QuantitaTotale = mEntityInstance.PrezziProdotto.Dettaglio.PromozioneQuantitaTotale;
             }
 
-            Common.UtilityGestionale.Logger.StopTime(starTime);
+            Common.Logger.StopTime(starTime);
 
             return mEntityInstance;
         }

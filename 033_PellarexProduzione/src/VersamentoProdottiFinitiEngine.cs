@@ -500,18 +500,18 @@ namespace Pellarex.Produzione
         /// </summary>
         protected virtual void EseguiToLastStateSimulazione()
         {
-            UG.Logger.StopTime(UG.Logger.StartTime("Simulazione", mItemName));
+            Pellarex.Common.Logger.StopTime(Pellarex.Common.Logger.StartTime("Simulazione", mItemName));
 
             if (!mResultEntity.MessageList.HasErrors)
             {
-                long idTrace = UG.Logger.StartTime("Esito", mItemName);
+                long idTrace = Pellarex.Common.Logger.StartTime("Esito", mItemName);
 
                 // ListaControllo is cleared so that Esito posts instead of only checking.
                 Entity.ListaControllo = false;
 
                 mResultEntity = Esito();
 
-                UG.Logger.StopTime(idTrace);
+                Pellarex.Common.Logger.StopTime(idTrace);
             }
         }
 

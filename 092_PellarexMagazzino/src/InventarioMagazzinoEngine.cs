@@ -170,7 +170,7 @@ namespace Pellarex.Magazzino
             switch (mEntity.CurrentState)
             {
                 case "Impostazioni":
-                    long idLog = Pellarex.Common.UtilityGestionale.Logger.StartTime("Inventario Magazzino", this.mItemName);
+                    long idLog = Pellarex.Common.Logger.StartTime("Inventario Magazzino", this.mItemName);
 
                     // A reload replaces the rows, so the entity is no longer tied to a saved
                     // draft. DaRicalcolare false is returned so the flag clears after the reload.
@@ -181,7 +181,7 @@ namespace Pellarex.Magazzino
                         mResultEntity.Data.Add("DaRicalcolare", false);
                     }
 
-                    Pellarex.Common.UtilityGestionale.Logger.StopTime(idLog);
+                    Pellarex.Common.Logger.StopTime(idLog);
 
                     break;
                 case "Selezione":

@@ -404,7 +404,7 @@ namespace Pellarex.Magazzino
         /// </summary>
         protected override void PrepareUpdate()
         {
-            long customStart = Common.UtilityGestionale.Logger.StartTime(null, mItemName);
+            long customStart = Common.Logger.StartTime(null, mItemName);
             base.PrepareUpdate();
 
             CardEntityState state = Entity.EntityState;
@@ -445,7 +445,7 @@ namespace Pellarex.Magazzino
                 }
             }
             // Paired with the StartTime call at the top of the method.
-            Common.UtilityGestionale.Logger.StopTime(customStart);
+            Common.Logger.StopTime(customStart);
         }
 
         /// <summary>

@@ -329,7 +329,7 @@ namespace Pellarex.TimeSheet {
         /// The document numbering counter is advanced only when a new sheet is inserted.
         /// </summary>
         private void Update_Added(DataDB db) {
-            UtilityGestionale.Logger.StartTime(null, mItemName);
+            Logger.StartTime(null, mItemName);
             NumerazioneDocumentoDataLayer dl = CreateDataLayer<NumerazioneDocumentoDataLayer>("NumerazioneDocumentoDataLayer");
             dl.SetProssimoNumero(db, Entity.TipoDocumento, Entity.TipoFamiglia, Entity.DataDocumento, TipoRegistro.TimeSheet, Entity.Classe, Entity.NumeroDocumento);
         }

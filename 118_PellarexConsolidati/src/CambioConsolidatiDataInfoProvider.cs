@@ -26,7 +26,7 @@ namespace Pellarex.Consolidati
 
         protected override EntityDataInfoBase CreateEDI(string entityName)
         {
-            var startTime = UtilityGestionale.Logger.StartTime("**** Provider Cambio Consolidati", mItemName);
+            var startTime = Logger.StartTime("**** Provider Cambio Consolidati", mItemName);
             var valuta = AlbeTorCommon.GetValuta(this.AlbeTor);
 
             // Each missing parameter keeps its default: both fixings 1, no fixing period, no
@@ -88,7 +88,7 @@ namespace Pellarex.Consolidati
                 cambioCapo = new CambioConsolidati(valuta, divisa, 1, 1, null, divisa.Inverso);
             }
 
-            UtilityGestionale.Logger.StopTime(startTime);
+            Logger.StopTime(startTime);
 
             return cambioCapo;
         }

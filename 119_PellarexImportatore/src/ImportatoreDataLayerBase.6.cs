@@ -19,7 +19,7 @@ namespace Pellarex.Importatore
             // dt must carry LinkCodArtPadre, IdDoc, ElementoDiKit and ElementoDiBundle. Flags are
             // only ever set to true here and never cleared; rows with LinkCodArtPadre 0 are left
             // untouched.
-            long StartTime = Logger.StartTime("ImpostaElementoDiKitOrBundle", "ImportatoreDataLayer");
+            long StartTime = Pellarex.Common.Logger.StartTime("ImpostaElementoDiKitOrBundle", "ImportatoreDataLayer");
 
             StringBuilder sql = new StringBuilder();
             DataDB db = DataDBFactory.DBCreate();
@@ -95,7 +95,7 @@ namespace Pellarex.Importatore
                 idRigaPadre = dr.GetField<int>("LinkCodArtPadre");
             }
 
-            Logger.StopTime(StartTime);
+            Pellarex.Common.Logger.StopTime(StartTime);
         }
 
         protected virtual DataTable GetRigheAgentiSelezionate(string tempTableRighe, string tempTableRighePregresso)

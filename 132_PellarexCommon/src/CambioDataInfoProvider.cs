@@ -24,7 +24,7 @@ namespace Pellarex.Common
         /// </summary>
         protected override EntityDataInfoBase CreateEDI(String entityName)
         {
-            long ticks = UtilityGestionale.Logger.StartTime("**** Provider Cambio", mItemName);
+            long ticks = Logger.StartTime("**** Provider Cambio", mItemName);
             Valuta valutaBase = AlbeTorCommon.GetValuta(AlbeTor);
             Valuta valutaDocumento;
             // 9999 marks a rate that was neither supplied nor found. It becomes 1 before the
@@ -82,7 +82,7 @@ namespace Pellarex.Common
                 fixing = 1;
             }
             var cambio = new Cambio(valutaBase, valutaDocumento, fixing, dataFixing, inverso);
-            UtilityGestionale.Logger.StopTime(ticks);
+            Logger.StopTime(ticks);
             return cambio;
         }
 

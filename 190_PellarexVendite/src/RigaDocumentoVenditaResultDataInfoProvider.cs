@@ -11,7 +11,7 @@ using Pellarex.Operativi;
 using Pellarex.Vendite;
 using System;
 using System.Data;
-using Logger = Pellarex.Common.UtilityGestionale.Logger;
+using Logger = Pellarex.Common.Logger;
 
 namespace Pellarex.Vendite
 {

@@ -246,7 +246,7 @@ namespace Pellarex.Vendite
 
         protected override void Update(Pellarex.EstroAF.DataDB db)
         {
-            long startTime = Pellarex.Common.UtilityGestionale.Logger.StartTime((string)null, mItemName);
+            long startTime = Pellarex.Common.Logger.StartTime((string)null, mItemName);
 
             base.Update(db);
 
@@ -337,7 +337,7 @@ namespace Pellarex.Vendite
                     }
                 }
             }
-            Pellarex.Common.UtilityGestionale.Logger.StopTime(startTime);
+            Pellarex.Common.Logger.StopTime(startTime);
         }
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace Pellarex.Vendite
 
         private void GenerateLinkedEntity_CommesseMovimentoAcquisto(List<CardEngineBase> list)
         {
-            Pellarex.Common.UtilityGestionale.Logger.StartTime((string)null, mItemName);
+            Pellarex.Common.Logger.StartTime((string)null, mItemName);
 
             if (Pellarex.EstroAF.LicenseHelper.IsEnabled(ModuliGestionali.MovimentiAnaliticiCommesseExtracontabili) && this.GeneraMovimentoCostoAcquisto())
             {
@@ -478,7 +478,7 @@ namespace Pellarex.Vendite
         /// </summary>
         protected override void PrepareUpdate()
         {
-            long startTime = Pellarex.Common.UtilityGestionale.Logger.StartTime((string)null, mItemName);
+            long startTime = Pellarex.Common.Logger.StartTime((string)null, mItemName);
 
             base.PrepareUpdate();
 
@@ -537,7 +537,7 @@ namespace Pellarex.Vendite
             }
 
             this.PrepareUpdate_MargineGlobale();
-            Pellarex.Common.UtilityGestionale.Logger.StopTime(startTime);
+            Pellarex.Common.Logger.StopTime(startTime);
         }
 
         protected override void LeggiParametriAzienda()
@@ -732,7 +732,7 @@ namespace Pellarex.Vendite
         /// <param name="messageList"></param>
         protected override void CheckUpdateMaster(Pellarex.EstroAF.MessageList messageList)
         {
-            long startTime = Pellarex.Common.UtilityGestionale.Logger.StartTime((string)null, mItemName);
+            long startTime = Pellarex.Common.Logger.StartTime((string)null, mItemName);
 
             base.CheckUpdateMaster(messageList);
 
@@ -983,7 +983,7 @@ namespace Pellarex.Vendite
 
             }
 
-            Pellarex.Common.UtilityGestionale.Logger.StopTime(startTime);
+            Pellarex.Common.Logger.StopTime(startTime);
         }
 
         private void CheckIvaScorporo(MessageList messageList)
@@ -1156,7 +1156,7 @@ namespace Pellarex.Vendite
         /// <param name="messageList"></param>
         protected override void CheckUpdateSlaves(Pellarex.EstroAF.MessageList messageList)
         {
-            long startTime = Pellarex.Common.UtilityGestionale.Logger.StartTime((string)null, mItemName);
+            long startTime = Pellarex.Common.Logger.StartTime((string)null, mItemName);
 
             base.CheckUpdateSlaves(messageList);
 
@@ -1200,7 +1200,7 @@ namespace Pellarex.Vendite
                 Entity.GetRigheDocumento<RigaDocumentoVendita>().CheckValidationRules(rules, messageList);
             }
 
-            Pellarex.Common.UtilityGestionale.Logger.StopTime(startTime);
+            Pellarex.Common.Logger.StopTime(startTime);
         }
 
         protected override void CheckConti(MessageList messageList)

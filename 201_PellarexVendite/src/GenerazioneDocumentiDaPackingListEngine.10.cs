@@ -78,7 +78,7 @@ namespace Pellarex.Vendite
                 ParametriAziendaConti parametriAzienda = AlbeTorCommon.GetParametriAziendaConti(this.AlbeTor);
                 CreaEdi(out cambioBase, impostazioni, Entity.TipoDocumentoDestinazione, dtIdDoc.Rows[0], quadraImpostaInValuta);
                 Entity.ListaFormatInfo.Add(new FormatInfoDocumenti(idRottura, cambioBase.ValutaDocumento.FormatInfoValuta, cambioBase.ValutaDocumento.FormatInfoValoreUnitario));
-                var sw = Common.UtilityGestionale.Logger.StartTime("Inizio Documento " + ordinamentoRottura, mItemName);
+                var sw = Common.Logger.StartTime("Inizio Documento " + ordinamentoRottura, mItemName);
 
                 foreach (DataRow dr in dtIdDoc.Rows)
                 {
@@ -134,8 +134,8 @@ namespace Pellarex.Vendite
                          // notes.
                          this.ElaboraRigheCollo<R>(dbSlave, tmpIdDoc, idRottura, nrRiga, cambioBase, impostazioni, dr, quadraImpostaInValuta, LinkEvasioneDocumenti, parametriAzienda);
 
-                        Common.UtilityGestionale.Logger.StopTime(sw);
-                        sw = Common.UtilityGestionale.Logger.StartTime("Inizio Documento " + ordinamentoRottura, mItemName);
+                        Common.Logger.StopTime(sw);
+                        sw = Common.Logger.StartTime("Inizio Documento " + ordinamentoRottura, mItemName);
 
                         // The notes position, currency and formats are read again from the first
                         // row of the new document, since it can have a different customer or
@@ -367,7 +367,7 @@ namespace Pellarex.Vendite
                 // idRottura is then moved past this document for the caller.
                 this.ElaboraRigheCollo<R>(dbSlave, tmpIdDoc, idRottura, nrRiga, cambioBase, impostazioni, ultimoElemento, quadraImpostaInValuta, LinkEvasioneDocumenti, parametriAzienda);
                 idRottura++;
-                Common.UtilityGestionale.Logger.StopTime(sw);
+                Common.Logger.StopTime(sw);
             }
         }
 

@@ -2512,7 +2512,7 @@ namespace Pellarex.Vendite
 				int aRotturaArticolo = dtIdDoc.Rows[0].GetField<int>("RotturaArticolo");
 				int aRotturaDocumento = dtIdDoc.Rows[0].GetField<int>("OrdinamentoRottura");
 
-				long aTimer = UtilityGestionale.Logger.StartTime("Inizio Documento " + aRotturaDocumento.ToString(), mItemName);
+				long aTimer = Logger.StartTime("Inizio Documento " + aRotturaDocumento.ToString(), mItemName);
 
 				foreach (DataRow aRow in dtIdDoc.Rows)
 				{
@@ -2521,8 +2521,8 @@ namespace Pellarex.Vendite
 						// The first row opens the current document without moving the id.
 						if (!aPrimaRiga)
 						{
-							UtilityGestionale.Logger.StopTime(aTimer);
-							aTimer = UtilityGestionale.Logger.StartTime("Inizio Documento " + aRotturaDocumento.ToString(), mItemName);
+							Logger.StopTime(aTimer);
+							aTimer = Logger.StartTime("Inizio Documento " + aRotturaDocumento.ToString(), mItemName);
 							aPrimaRiga = true;
 							aNrRiga = 1;
 							idRottura = idRottura + 1;
@@ -2640,7 +2640,7 @@ namespace Pellarex.Vendite
 					aPrimaRiga = false;
 				}
 				idRottura = idRottura + 1;
-				UtilityGestionale.Logger.StopTime(aTimer);
+				Logger.StopTime(aTimer);
 			}
 		}
 

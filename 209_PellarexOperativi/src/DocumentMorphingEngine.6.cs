@@ -540,19 +540,19 @@ namespace Pellarex.Operativi
         /// </summary>
         void EseguiToLastStateSimulazione(MessageItem message)
         {
-            long timeIdSimulazione = UtilityGestionale.Logger.StartTime("Simulazione", mItemName);
+            long timeIdSimulazione = Logger.StartTime("Simulazione", mItemName);
             // mResult keeps the simulation result. When there are errors, the outcome step is
             // skipped and this result is what remains.
             mResult = Simulazione(Entity);
-            UtilityGestionale.Logger.StopTime(timeIdSimulazione);
+            Logger.StopTime(timeIdSimulazione);
 
             if (!mResult.MessageList.HasErrors)
             {
-                long timeIdEsito = UtilityGestionale.Logger.StartTime("Esito", mItemName);
+                long timeIdEsito = Logger.StartTime("Esito", mItemName);
                 // ListaControllo is cleared before the outcome step runs.
                 Entity.ListaControllo = false;
                 EseguiStateEsito(message);
-                UtilityGestionale.Logger.StopTime(timeIdEsito);
+                Logger.StopTime(timeIdEsito);
             }
         }
     }

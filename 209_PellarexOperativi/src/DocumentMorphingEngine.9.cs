@@ -91,7 +91,7 @@ namespace Pellarex.Operativi
                 this.Entity.ListaFormatInfo.Add(new FormatInfoDocumenti(idRottura, cambio.ValutaDocumento.FormatInfoValuta, cambio.ValutaDocumento.FormatInfoValoreUnitario));
 
 
-                long timerDetails = Pellarex.Common.UtilityGestionale.Logger.StartTime("Inizio Documento " + ordinamentoRottura.ToString(), this.mItemName);
+                long timerDetails = Pellarex.Common.Logger.StartTime("Inizio Documento " + ordinamentoRottura.ToString(), this.mItemName);
 
 
                 foreach (DataRow dw in dtIdDoc.Rows)
@@ -141,8 +141,8 @@ namespace Pellarex.Operativi
                             }
                         }
 
-                        Pellarex.Common.UtilityGestionale.Logger.StopTime(timerDetails);
-                        timerDetails = Pellarex.Common.UtilityGestionale.Logger.StartTime("Inizio Documento " + ordinamentoRottura.ToString(), this.mItemName);
+                        Pellarex.Common.Logger.StopTime(timerDetails);
+                        timerDetails = Pellarex.Common.Logger.StartTime("Inizio Documento " + ordinamentoRottura.ToString(), this.mItemName);
 
                         // The new destination document may belong to a different account, so its
                         // note position is read again.
@@ -396,7 +396,7 @@ namespace Pellarex.Operativi
                 // Moves idRottura one past the last document written, so the caller's next call
                 // continues the numbering.
                 idRottura = idRottura + 1;
-                Pellarex.Common.UtilityGestionale.Logger.StopTime(timerDetails);
+                Pellarex.Common.Logger.StopTime(timerDetails);
             }
         }
 

@@ -21,7 +21,7 @@ namespace Pellarex.Operativi
 
         protected override void Update(DataDB db)
         {
-            long tok = Pellarex.Common.UtilityGestionale.Logger.StartTime(null, mItemName);
+            long tok = Pellarex.Common.Logger.StartTime(null, mItemName);
             switch (Entity.EntityState)
             {
                 case CardEntityState.Append: case CardEntityState.Edit:
@@ -211,7 +211,7 @@ namespace Pellarex.Operativi
                     break;
             }
 
-            Pellarex.Common.UtilityGestionale.Logger.StopTime(tok);
+            Pellarex.Common.Logger.StopTime(tok);
 
         }
 

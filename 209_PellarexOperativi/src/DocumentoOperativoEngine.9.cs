@@ -309,7 +309,7 @@ namespace Pellarex.Operativi
 
         private void GenerateLinkedEntity_Commesse(List<CardEngineBase> list)
         {
-            var time = UtilityGestionale.Logger.StartTime(null, this.mItemName);          
+            var time = Logger.StartTime(null, this.mItemName);          
             // Everything in this method, including deletion of a linked job-order movement,
             // requires the Controllo Integrale module.
             if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_IL_Controllo_Integrale))
@@ -381,7 +381,7 @@ namespace Pellarex.Operativi
                 }
             }
             
-            UtilityGestionale.Logger.StopTime(time);
+            Logger.StopTime(time);
         }
 
         private void GenerateLinkedEntity_CentriDiCostoDettagliati(List<CardEngineBase> list)
@@ -443,7 +443,7 @@ namespace Pellarex.Operativi
 
         private void GenerateLinkedEntity_CentriDiCosto(List<CardEngineBase> list)
         {
-            var time = UtilityGestionale.Logger.StartTime(null, this.mItemName);
+            var time = Logger.StartTime(null, this.mItemName);
             if (LicenseHelper.IsEnabled(ModuliGestionali.Modulo_IL_Controllo_Integrale))
             {
                 // genero i movimenti analitici per centro di costo collegati al documento
@@ -468,7 +468,7 @@ namespace Pellarex.Operativi
                 }
             }
             
-            UtilityGestionale.Logger.StopTime(time);
+            Logger.StopTime(time);
         }
 
         /// <summary>

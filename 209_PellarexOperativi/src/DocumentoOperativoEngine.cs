@@ -240,7 +240,7 @@ namespace Pellarex.Operativi {
 		}
 
 		protected override void CheckUpdate(MessageList messageList) {
-			var time = UtilityGestionale.Logger.StartTime(null, this.mItemName);
+			var time = Logger.StartTime(null, this.mItemName);
 			base.CheckUpdate(messageList);
 			// Checks run only for new or modified documents; unchanged or deleted ones skip master
 			// and row validation.
@@ -251,13 +251,13 @@ namespace Pellarex.Operativi {
 					this.CheckUpdateSlaves(messageList);
 					break;
 			}
-			UtilityGestionale.Logger.StopTime(time);
+			Logger.StopTime(time);
 		}
 
 
 
 		protected override void PrepareUpdate() {
-			var time = UtilityGestionale.Logger.StartTime(null, this.mItemName);
+			var time = Logger.StartTime(null, this.mItemName);
 			base.PrepareUpdate();
 
 			switch (this.Entity.EntityState) {
@@ -458,7 +458,7 @@ namespace Pellarex.Operativi {
 					#endregion
 				break;
 			}
-			UtilityGestionale.Logger.StopTime(time);
+			Logger.StopTime(time);
 		}
 
 
