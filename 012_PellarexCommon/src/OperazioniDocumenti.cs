@@ -16,8 +16,8 @@ namespace Pellarex.Common
 		/// </summary>
 		public OperazioniDocumenti()
 		{
-			ReadOnlyValues= new OneItemList<string>();
-			HiddenValues = new OneItemList<string>();
+			ReadOnlyValues= new Pellarex.Produzione.OneItemList<string>();
+			HiddenValues = new Pellarex.Produzione.OneItemList<string>();
 		}
 		/// <summary>
 		/// Tipo di documento
@@ -93,12 +93,12 @@ namespace Pellarex.Common
 		/// Collezione di stringhe che rappresentano le operazioni da rendere readonly
 		/// </summary>
 		[DataMember]
-		public OneItemList<string> ReadOnlyValues { get; set; }
+		public Pellarex.Produzione.OneItemList<string> ReadOnlyValues { get; set; }
 		/// <summary>
 		/// Collezione di stringhe che rappresentano le operazioni da non visualizzare
 		/// </summary>
 		[DataMember]
-		public OneItemList<string> HiddenValues { get; set; }
+		public Pellarex.Produzione.OneItemList<string> HiddenValues { get; set; }
 		/// <summary>
 		/// Imposta le proprietà degli oggetti OperazioniDocumentiParamEntity e OperazioniDocumenti se il tipo documento è diverso da Undefined
 		/// </summary>
