@@ -1,0 +1,422 @@
+using Pellarex.Enum;
+using Pellarex.EstroAF;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+
+namespace Pellarex.Common
+{
+    /// <summary>
+    /// Helpers shared by the business modules: the family of a document type, fixed-width text
+    /// for bank and Intrastat files, times of day held as seconds, and the checks on e-mail,
+    /// phone number, VAT number, tax code, IBAN and EAN codes.
+    /// </summary>
+    public static class UtilityGestionale
+    {
+        #region Documenti
+
+        /// <summary>
+        /// Family of a document type. The numbers of TipologiaDocumento are grouped: sales 1 to 7
+        /// with their provisional forms 54 to 56 and sales returns (CicloAttivo), purchases 11 to
+        /// 18 with 63, 64 and purchase returns (CicloPassivo), journal entries and payment lists
+        /// 21 to 27 (Contabile), warehouse movements, inventory and opening stock (Magazzino),
+        /// expense reports, trips and time sheets (TimeSheet), MRP, production orders, progress
+        /// and MPS (Produzione), bills of materials (DistintaBase). Till receipts are sales.
+        /// Any other type has no family (Nessuno).
+        /// </summary>
+        public static TipoFamigliaDocumento TipoFamiglia(TipologiaDocumento tipoDocumento)
+        {
+            switch (tipoDocumento)
+            {
+                case TipologiaDocumento.OffertaDiVendita:
+                case TipologiaDocumento.OrdineDaCliente:
+                case TipologiaDocumento.DDTEmesso:
+                case TipologiaDocumento.FatturaEmessa:
+                case TipologiaDocumento.NotaDiCreditoEmessa:
+                case TipologiaDocumento.RicevutaFiscale:
+                case TipologiaDocumento.DDTEmessoAFornitore:
+                case TipologiaDocumento.FatturaEmessaProvvisoria:
+                case TipologiaDocumento.NotaDiCreditoEmessaProvvisoria:
+                case TipologiaDocumento.RicevutaFiscaleProvvisoria:
+                case TipologiaDocumento.ResoVendite:
+                case TipologiaDocumento.Scontrini:
+                    return TipoFamigliaDocumento.CicloAttivo;
+
+                case TipologiaDocumento.OrdineAFornitore:
+                case TipologiaDocumento.DDTRicevuto:
+                case TipologiaDocumento.FatturaRicevuta:
+                case TipologiaDocumento.NotaDiCreditoRicevuta:
+                case TipologiaDocumento.DDTRicevutoDaCliente:
+                case TipologiaDocumento.RichiestaDiAcquisto:
+                case TipologiaDocumento.OrdineLavorazione:
+                case TipologiaDocumento.RichiestaDiOffertaFornitore:
+                case TipologiaDocumento.FatturaRicevutaProvvisoria:
+                case TipologiaDocumento.NotaDiCreditoRicevutaProvvisoria:
+                case TipologiaDocumento.ResoAcquisti:
+                    return TipoFamigliaDocumento.CicloPassivo;
+
+                case TipologiaDocumento.PrimaNotaDefinitiva:
+                case TipologiaDocumento.PrimaNotaProvvisoria:
+                case TipologiaDocumento.PrimaNotaRettifica:
+                case TipologiaDocumento.DistintaAnticipi:
+                case TipologiaDocumento.DistintaIncassi:
+                case TipologiaDocumento.DistintaPagamenti:
+                case TipologiaDocumento.DistintaEffetti:
+                    return TipoFamigliaDocumento.Contabile;
+
+                case TipologiaDocumento.MovimentoDiMagazzino:
+                case TipologiaDocumento.InventarioDiMagazzino:
+                case TipologiaDocumento.SituazioneInizialeDepositi:
+                    return TipoFamigliaDocumento.Magazzino;
+
+                case TipologiaDocumento.NotaSpese:
+                case TipologiaDocumento.Trasferta:
+                case TipologiaDocumento.TimeSheet:
+                    return TipoFamigliaDocumento.TimeSheet;
+
+                case TipologiaDocumento.MRP:
+                case TipologiaDocumento.OrdineProduzione:
+                case TipologiaDocumento.AvanzamentoFeedBack:
+                case TipologiaDocumento.Mps:
+                    return TipoFamigliaDocumento.Produzione;
+
+                case TipologiaDocumento.DistintaBase:
+                    return TipoFamigliaDocumento.DistintaBase;
+
+                default:
+                    return TipoFamigliaDocumento.Nessuno;
+            }
+        }
+
+        /// <summary>
+        /// The same as TipoFamiglia.
+        /// </summary>
+        public static TipoFamigliaDocumento GetTipoFamigliaDocumento(TipologiaDocumento tipoDocumento)
+        {
+            return TipoFamiglia(tipoDocumento);
+        }
+
+        #endregion
+
+        #region Testo
+
+        /// <summary>
+        /// A value as a field of fixed width for record files: numbers right-aligned and filled
+        /// with zeros on the left (5 in 3 gives "005"), text left-aligned, filled with spaces and
+        /// cut to the width ("" in 6 gives six spaces). Numbers are written without separators
+        /// (invariant culture); a number longer than the width is left whole.
+        /// </summary>
+        public static string FormatoStringa<T>(this T valore, int lunghezza)
+        {
+            if (valore is string || valore == null)
+            {
+                string testo = (valore as string) ?? string.Empty;
+                return testo.Length > lunghezza ? testo.Substring(0, lunghezza) : testo.PadRight(lunghezza);
+            }
+
+            string numero = Convert.ToString(valore, CultureInfo.InvariantCulture);
+            if (numero.StartsWith("-"))
+            {
+                return "-" + numero.Substring(1).PadLeft(lunghezza - 1, '0');
+            }
+
+            return numero.PadLeft(lunghezza, '0');
+        }
+
+        /// <summary>
+        /// The text without its braces: "RC{AAAA}/" gives "RCAAAA/". Null stays null.
+        /// </summary>
+        public static string RemoveBraces(string testo)
+        {
+            if (testo == null)
+            {
+                return null;
+            }
+
+            return testo.Replace("{", string.Empty).Replace("}", string.Empty);
+        }
+
+        #endregion
+
+        #region Date e orari
+
+        /// <summary>
+        /// The date plus a time held as seconds (the framework keeps times of day as seconds after
+        /// midnight): a date at midnight and 30600 give 08:30 of that day; a start time plus a
+        /// duration gives the end.
+        /// </summary>
+        public static DateTime AssegnaOrario(DateTime data, int secondi)
+        {
+            return data.AddSeconds(secondi);
+        }
+
+        /// <summary>
+        /// Whether two dates lie no more than the given number of days apart, either way.
+        /// </summary>
+        public static bool ConfrontaDate(DateTime data1, DateTime data2, int giorniTolleranza)
+        {
+            return Math.Abs((data1.Date - data2.Date).TotalDays) <= giorniTolleranza;
+        }
+
+        #endregion
+
+        #region Proprietà
+
+        /// <summary>
+        /// Copies from source to target the public properties named in the list (those filled
+        /// from a spreadsheet, for instance). A name the target lacks or cannot write is skipped.
+        /// </summary>
+        public static void CopyProperties(object source, object target, IEnumerable<string> proprieta)
+        {
+            if (source == null || target == null || proprieta == null)
+            {
+                return;
+            }
+
+            foreach (string nome in proprieta)
+            {
+                PropertyInfo da = source.GetType().GetProperty(nome, BindingFlags.Public | BindingFlags.Instance);
+                PropertyInfo a = target.GetType().GetProperty(nome, BindingFlags.Public | BindingFlags.Instance);
+                if (da == null || a == null || !da.CanRead || !a.CanWrite || a.GetSetMethod() == null)
+                {
+                    continue;
+                }
+
+                a.SetValue(target, da.GetValue(source, null), null);
+            }
+        }
+
+        #endregion
+
+        #region Controlli
+
+        /// <summary>
+        /// An empty address passes (the field is optional); otherwise one address or several
+        /// separated by ';' must be well formed (EntityHelper.CheckEMail).
+        /// </summary>
+        public static bool CheckEmail(string email)
+        {
+            return string.IsNullOrWhiteSpace(email) || email.CheckEMail();
+        }
+
+        /// <summary>
+        /// A mobile number with its international prefix: '+', then 6 to 15 digits; spaces are
+        /// ignored ("+39 333 1234567").
+        /// </summary>
+        public static bool CheckPhoneNumber(string numero)
+        {
+            if (string.IsNullOrWhiteSpace(numero))
+            {
+                return false;
+            }
+
+            string testo = numero.Replace(" ", string.Empty);
+            if (!testo.StartsWith("+"))
+            {
+                return false;
+            }
+
+            string cifre = testo.Substring(1);
+            return cifre.Length >= 6 && cifre.Length <= 15 && cifre.All(char.IsDigit);
+        }
+
+        /// <summary>
+        /// An Italian VAT number: 11 digits whose last is the check digit of the first ten.
+        /// </summary>
+        public static bool IsPartitaIVAOk(string partitaIva)
+        {
+            if (string.IsNullOrWhiteSpace(partitaIva))
+            {
+                return false;
+            }
+
+            string pi = partitaIva.Trim();
+            if (pi.Length != 11 || !pi.All(char.IsDigit))
+            {
+                return false;
+            }
+
+            int somma = 0;
+            for (int i = 0; i < 10; i++)
+            {
+                int c = pi[i] - '0';
+                if (i % 2 == 1)
+                {
+                    c *= 2;
+                    if (c > 9)
+                    {
+                        c -= 9;
+                    }
+                }
+
+                somma += c;
+            }
+
+            return (10 - somma % 10) % 10 == pi[10] - '0';
+        }
+
+        /// <summary>
+        /// An Italian tax code: 16 characters with the check letter at the end, or, for a company,
+        /// 11 digits checked as a VAT number.
+        /// </summary>
+        public static bool IsCodiceFiscaleOk(string codiceFiscale)
+        {
+            if (string.IsNullOrWhiteSpace(codiceFiscale))
+            {
+                return false;
+            }
+
+            string cf = codiceFiscale.Trim().ToUpperInvariant();
+            if (cf.Length == 11)
+            {
+                return IsPartitaIVAOk(cf);
+            }
+
+            if (cf.Length != 16 || !cf.All(char.IsLetterOrDigit))
+            {
+                return false;
+            }
+
+            int[] dispari = { 1, 0, 5, 7, 9, 13, 15, 17, 19, 21, 2, 4, 18, 20, 11, 3, 6, 8, 12, 14, 16, 10, 22, 25, 24, 23 };
+            int somma = 0;
+            for (int i = 0; i < 15; i++)
+            {
+                char c = cf[i];
+                int valore = char.IsDigit(c) ? c - '0' : c - 'A';
+                if (valore < 0 || valore > 25)
+                {
+                    return false;
+                }
+
+                // Positions are counted from 1: odd ones go through the table, even ones count as
+                // they are.
+                somma += i % 2 == 0 ? dispari[valore] : valore;
+            }
+
+            return cf[15] == (char)('A' + somma % 26);
+        }
+
+        /// <summary>
+        /// An IBAN: country code, two check digits and the account, whose mod-97 check (ISO 13616)
+        /// gives 1. Spaces are ignored.
+        /// </summary>
+        public static bool IbanValido(string iban)
+        {
+            if (string.IsNullOrWhiteSpace(iban))
+            {
+                return false;
+            }
+
+            string codice = iban.Replace(" ", string.Empty).ToUpperInvariant();
+            if (codice.Length < 15 || codice.Length > 34 || !codice.All(char.IsLetterOrDigit))
+            {
+                return false;
+            }
+
+            string riordinato = codice.Substring(4) + codice.Substring(0, 4);
+            int resto = 0;
+            foreach (char c in riordinato)
+            {
+                int valore = char.IsDigit(c) ? c - '0' : c - 'A' + 10;
+                resto = (valore > 9 ? resto * 100 + valore : resto * 10 + valore) % 97;
+            }
+
+            return resto == 1;
+        }
+
+        /// <summary>
+        /// Check digit of an EAN-8 code given with (8 digits) or without (7 digits) its check
+        /// digit, computed from the first seven; -1 when the text is not such a code.
+        /// </summary>
+        public static int ChecksumEan8(string barCode)
+        {
+            return ChecksumEan(barCode, 7);
+        }
+
+        /// <summary>
+        /// Check digit of an EAN-13 code given with (13 digits) or without (12 digits) its check
+        /// digit, computed from the first twelve; -1 when the text is not such a code.
+        /// </summary>
+        public static int ChecksumEan13(string barCode)
+        {
+            return ChecksumEan(barCode, 12);
+        }
+
+        /// <summary>
+        /// An EAN-8 code whose check digit, when given (8 digits), is the right one; a 7-digit code
+        /// has none to be wrong.
+        /// </summary>
+        public static bool IsCorrectEAN8(string barCode)
+        {
+            return IsCorrectEan(barCode, 7);
+        }
+
+        /// <summary>
+        /// An EAN-13 code whose check digit, when given (13 digits), is the right one; a 12-digit
+        /// code has none to be wrong.
+        /// </summary>
+        public static bool IsCorrectEAN13(string barCode)
+        {
+            return IsCorrectEan(barCode, 12);
+        }
+
+        private static int ChecksumEan(string barCode, int cifre)
+        {
+            if (barCode == null)
+            {
+                return -1;
+            }
+
+            string codice = barCode.Trim();
+            if ((codice.Length != cifre && codice.Length != cifre + 1) || !codice.All(c => c >= '0' && c <= '9'))
+            {
+                return -1;
+            }
+
+            // From the right of the data digits, weights 3 and 1 alternate.
+            int somma = 0;
+            for (int i = 0; i < cifre; i++)
+            {
+                int peso = (cifre - i) % 2 == 1 ? 3 : 1;
+                somma += (codice[i] - '0') * peso;
+            }
+
+            return (10 - somma % 10) % 10;
+        }
+
+        private static bool IsCorrectEan(string barCode, int cifre)
+        {
+            int check = ChecksumEan(barCode, cifre);
+            if (check == -1)
+            {
+                return false;
+            }
+
+            string codice = barCode.Trim();
+            return codice.Length == cifre || codice[cifre] - '0' == check;
+        }
+
+        #endregion
+
+        #region Articoli
+
+        /// <summary>
+        /// The base article of a variant code: the text before the first separator ("ART-ROSSO"
+        /// with "-" gives "ART"); the whole code when the separator is empty or absent.
+        /// </summary>
+        public static string GetCodicaArticoloBaseVariante(string codiceArticolo, string separatore)
+        {
+            if (string.IsNullOrEmpty(codiceArticolo) || string.IsNullOrEmpty(separatore))
+            {
+                return codiceArticolo;
+            }
+
+            int pos = codiceArticolo.IndexOf(separatore, StringComparison.Ordinal);
+            return pos < 0 ? codiceArticolo : codiceArticolo.Substring(0, pos);
+        }
+
+        #endregion
+    }
+}
