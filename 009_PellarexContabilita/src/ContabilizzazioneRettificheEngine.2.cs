@@ -387,7 +387,7 @@ namespace Pellarex.Contabilita
 
 						// Row amounts follow the head's percentage: 150 at 40% gives 60.
 						// Percentages are rebuilt from the amounts when the heads are linked.
-						if (testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+						if (testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 							newRigaChiusura.CostoVB = newTestaChiusura.MovimentoVB * newRigaChiusura.Percentuale / 100;
 						else
 							newRigaChiusura.RicavoVB = newTestaChiusura.MovimentoVB * newRigaChiusura.Percentuale / 100;
@@ -408,7 +408,7 @@ namespace Pellarex.Contabilita
 
 							newRigaApertura.DataCompetenza = this.mEntityApertura.DataCompetenzaContabile;
 
-							if (testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+							if (testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 								newRigaApertura.CostoVB = newTestaApertura.MovimentoVB * newRigaApertura.Percentuale / 100;
 							else
 								newRigaApertura.RicavoVB = newTestaApertura.MovimentoVB * newRigaApertura.Percentuale / 100;
@@ -441,7 +441,7 @@ namespace Pellarex.Contabilita
 
 								if (rigaMovimentoAnaliticoPerTestaProvvisoria != null)
 								{
-									if (testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+									if (testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 										rigaMovimentoAnaliticoPerTestaProvvisoria.CostoVB += newRigaApertura.CostoVB;
 									else
 										rigaMovimentoAnaliticoPerTestaProvvisoria.RicavoVB += newRigaApertura.RicavoVB;
@@ -478,7 +478,7 @@ namespace Pellarex.Contabilita
 
 							if (rigaMovimentoAnaliticoPerTestaAperturaChiusura != null)
 							{
-								if (testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+								if (testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 									rigaMovimentoAnaliticoPerTestaAperturaChiusura.CostoVB += newRigaChiusura.CostoVB;
 								else
 									rigaMovimentoAnaliticoPerTestaAperturaChiusura.RicavoVB += newRigaChiusura.RicavoVB;
@@ -499,12 +499,12 @@ namespace Pellarex.Contabilita
 				// The rebuilt lists are set back on the entries, replacing the previous
 				// collections.
 				this.mEntityChiusura.SetMovimentiAnaliticiCDC(new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(testeAperturaChiusura, righeMovimentoAnaliticoAperturaChiusura,
-						new PropertyRelation("IdRelation", "IdRelation", DataType.Integer)));
+						new PropertyRelation("IdRelation", "IdRelation", DataType.Int)));
 
 				if (!infrannuali)
 				{
 					this.mEntityApertura.SetMovimentiAnaliticiCDC(new ObservableList1N<TestaMovimentoAnaliticoCdcCollegatoEntity, RigaMovimentoAnaliticoCdcCollegatoEntity>(testeChiusuraProvvisoria, righeMovimentoAnaliticoChiusuraProvvisoria,
-						new PropertyRelation("IdRelation", "IdRelation", DataType.Integer)));
+						new PropertyRelation("IdRelation", "IdRelation", DataType.Int)));
 				}
 
 				Logger.StopTime(token);
@@ -589,11 +589,11 @@ namespace Pellarex.Contabilita
 				// than ||, so each case is one whole conjunction.
 				if (!this.Entity.AnaSegueCOGE)
 				{
-					if ((((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavi) ||
-						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Costi)) &&
+					if ((((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavo) ||
+						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Costo)) &&
 						segnoRegistrazioneContabile != Segno.Avere ||
-						(((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Ricavi) ||
-						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)) &&
+						(((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Ricavo) ||
+						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)) &&
 						segnoRegistrazioneContabile == Segno.Avere)
 					{
 						importoRigaContabile = importoRigaContabile * -1;
@@ -643,8 +643,8 @@ namespace Pellarex.Contabilita
 							movimentoRigaFinale = (movimentoRiga);
 						}
 
-						if (((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavi) ||
-						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Costi))
+						if (((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavo) ||
+						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Costo))
 						{
 							movimentoRigaFinale = movimentoRigaFinale * -1;
 						}
@@ -671,7 +671,7 @@ namespace Pellarex.Contabilita
 					// head's allocation, multiplied by the head's Segno.
 					if (!this.Entity.AnaSegueCOGE)
 					{
-						if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+						if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 							newRigaChiusura.CostoVB = movimentoRigaFinale * (decimal)movimentoAnaliticoCdc.Testa.Segno;
 						else
 							newRigaChiusura.RicavoVB = movimentoRigaFinale * (decimal)movimentoAnaliticoCdc.Testa.Segno;
@@ -711,7 +711,7 @@ namespace Pellarex.Contabilita
 					{
 						if (!this.Entity.AnaSegueCOGE)
 						{
-							if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+							if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 								rigaMovimentoAnaliticoPerApertura.CostoVB += newRigaChiusura.CostoVB;
 							else
 								rigaMovimentoAnaliticoPerApertura.RicavoVB += newRigaChiusura.RicavoVB;
@@ -741,7 +741,7 @@ namespace Pellarex.Contabilita
 
 						if (!this.Entity.AnaSegueCOGE)
 						{
-							if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+							if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 								newRigaApertura.CostoVB = movimentoRigaFinaleAccorpata * (decimal)movimentoAnaliticoCdc.Testa.Segno;
 							else
 								newRigaApertura.RicavoVB = movimentoRigaFinaleAccorpata * (decimal)movimentoAnaliticoCdc.Testa.Segno;
@@ -773,7 +773,7 @@ namespace Pellarex.Contabilita
 						{
 							if (!this.Entity.AnaSegueCOGE)
 							{
-								if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+								if (movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 									rigaMovimentoAnaliticoPerChiusura.CostoVB += newRigaApertura.CostoVB;
 								else
 									rigaMovimentoAnaliticoPerChiusura.RicavoVB += newRigaApertura.RicavoVB;
@@ -853,7 +853,7 @@ namespace Pellarex.Contabilita
 			{
 				if (ultimaRigaChiusura != null)
 				{
-					if (tipoRipartizione == TipoRipartoAnalitico.Costi)
+					if (tipoRipartizione == TipoRipartoAnalitico.Costo)
 					{
 						//quando l'importo è in dare occorre addizionare la differenza, quando è in avere occorre sottrarla
 						if (ultimaRigaChiusura.CostoVB < 0)
@@ -899,7 +899,7 @@ namespace Pellarex.Contabilita
 
 				if (ultimaRigaChiusura != null)
 				{
-					if (tipoRipartizione == TipoRipartoAnalitico.Costi)
+					if (tipoRipartizione == TipoRipartoAnalitico.Costo)
 					{
 						//quando l'importo è in dare occorre addizionare la differenza, quando è in avere occorre sottrarla
 						if (ultimaRigaChiusura.CostoVB < 0)
@@ -1016,11 +1016,11 @@ namespace Pellarex.Contabilita
 
 				// Unlike the CDC detail case, this sign reversal applies whatever AnaSegueCOGE
 				// says.
-				if ((((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavi) ||
-					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Costi)) &&
+				if ((((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavo) ||
+					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Costo)) &&
 					segnoRegistrazioneContabile != Segno.Avere ||
-					(((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Ricavi) ||
-					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)) &&
+					(((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Ricavo) ||
+					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)) &&
 					segnoRegistrazioneContabile == Segno.Avere)
 				{
 					importoRigaContabile = importoRigaContabile * -1;
@@ -1071,15 +1071,15 @@ namespace Pellarex.Contabilita
 						movimentoRigaFinale = (movimentoRiga);
 					}
 
-					if (((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavi) ||
-					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Costi))
+					if (((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavo) ||
+					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Costo))
 					{
 						movimentoRigaFinale = movimentoRigaFinale * -1;
 					}
 
 					decimal movimentoRigaFinaleAccorpata = (-1) * (movimentoRigaFinale);
 
-					if (movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+					if (movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 					{
 						newRigaChiusura.CostoVB = movimentoRigaFinale * (decimal)movimentoAnaliticiCom.Testa.Segno;
 
@@ -1112,7 +1112,7 @@ namespace Pellarex.Contabilita
 
 					if (rigaMovimentoAnaliticoPerChiusura != null)
 					{
-						if (movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+						if (movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 						{
 							rigaMovimentoAnaliticoPerChiusura.CostoVB += movimentoRigaFinale * (decimal)movimentoAnaliticiCom.Testa.Segno;
 						}
@@ -1142,7 +1142,7 @@ namespace Pellarex.Contabilita
 
 						if (rigaMovimentoAnaliticoPerApertura != null)
 						{
-							if (movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costi)
+							if (movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
 							{
 								rigaMovimentoAnaliticoPerApertura.CostoVB += movimentoRigaFinaleAccorpata * (decimal)movimentoAnaliticiCom.Testa.Segno;
 							}
@@ -1224,7 +1224,7 @@ namespace Pellarex.Contabilita
 
 			protected virtual ObservableList<RigaMovimentoAnaliticoCdcCollegatoEntity> Read_PrimaNota_RigheDettagli(int idPrimaNota, DataDB db)
 			{
-				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Integer, idPrimaNota);
+				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Int, idPrimaNota);
 				String sqlCommand;
 
 				// Amounts, quantities and hours are summed per combination of the other columns,
@@ -1250,7 +1250,7 @@ namespace Pellarex.Contabilita
 
 			private TestaMovimentoAnaliticoCdcCollegatoEntity Read_PrimaNota_TestaDettagli(int idPrimaNota, DataDB db)
 			{
-				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Integer, idPrimaNota);
+				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Int, idPrimaNota);
 
 				StringBuilder sqlCommand = new StringBuilder();
 				sqlCommand.Append("SELECT TMovCdc.IdMovCdc, TMovCdc.CodCausale, TMovCdc.TipoRipartizione, Segno = CM.SegnoPrecompilazione, TMovCdc.DataComp, ");
@@ -1296,7 +1296,7 @@ namespace Pellarex.Contabilita
 
 			private TestaMovimentoAnaliticoComCollegatoEntity Read_PrimaNota_TestaCommesse(int idPrimaNota, DataDB db)
 			{
-				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Integer, idPrimaNota);
+				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Int, idPrimaNota);
 
 				StringBuilder sqlCommand = new StringBuilder();
 				sqlCommand.Append("SELECT TMovCom.IdMovCommessa, TMovCom.CodCausale, TMovCom.TipoRipartizione, Segno = CM.SegnoPrecompilazione, TMovCom.DataComp, ");
@@ -1326,7 +1326,7 @@ namespace Pellarex.Contabilita
 
 			private ObservableList<RigaMovimentoAnaliticoComCollegatoEntity> Read_PrimaNota_RigheCommesse(int idPrimaNota, DataDB db)
 			{
-				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Integer, idPrimaNota);
+				DataParameter dataParameter = new DataParameter("@idDoc", DataType.Int, idPrimaNota);
 				String sqlCommand;
 
 				// Only TipoDocumento 21 heads are read; unlike the CDC query, Ore is grouped, not
@@ -1753,15 +1753,15 @@ namespace Pellarex.Contabilita
 				sqlCommand.Append("VALUES (@IdRateoRisconto, @QuotaEsercizio, @NrGiorniEsercizio, @QuotaRestante, @NrGiorniRestanti, @TipoRateoRisconto, @RigaManuale, @DettaglioCdc, @CausaleAnaCommessaCollegata)");
 
 				DataParameters dataParameters = new DataParameters();
-				dataParameters.Add(new DataParameter("@IdRateoRisconto", DataType.Integer, rigaDaContabilizzare.IdRateoRisconto));
-				dataParameters.Add(new DataParameter("@QuotaEsercizio", DataType.Custom, rigaDaContabilizzare.QuotaEsercizio));
-				dataParameters.Add(new DataParameter("@NrGiorniEsercizio", DataType.Integer, rigaDaContabilizzare.NrGiorniEsercizio));
-				dataParameters.Add(new DataParameter("@QuotaRestante", DataType.Custom, rigaDaContabilizzare.QuotaRestante));
-				dataParameters.Add(new DataParameter("@NrGiorniRestanti", DataType.Integer, rigaDaContabilizzare.NrGiorniRestanti));
-				dataParameters.Add(new DataParameter("@TipoRateoRisconto", DataType.Integer, (int)rigaDaContabilizzare.TipoRateoRisconto));
+				dataParameters.Add(new DataParameter("@IdRateoRisconto", DataType.Int, rigaDaContabilizzare.IdRateoRisconto));
+				dataParameters.Add(new DataParameter("@QuotaEsercizio", DataType.Complex, rigaDaContabilizzare.QuotaEsercizio));
+				dataParameters.Add(new DataParameter("@NrGiorniEsercizio", DataType.Int, rigaDaContabilizzare.NrGiorniEsercizio));
+				dataParameters.Add(new DataParameter("@QuotaRestante", DataType.Complex, rigaDaContabilizzare.QuotaRestante));
+				dataParameters.Add(new DataParameter("@NrGiorniRestanti", DataType.Int, rigaDaContabilizzare.NrGiorniRestanti));
+				dataParameters.Add(new DataParameter("@TipoRateoRisconto", DataType.Int, (int)rigaDaContabilizzare.TipoRateoRisconto));
 				dataParameters.Add(new DataParameter("@RigaManuale", DataType.Boolean, rigaDaContabilizzare.RigaManuale));
 				dataParameters.Add(new DataParameter("@DettaglioCdc", DataType.Boolean, rigaDaContabilizzare.DettagliCdc));
-				dataParameters.Add(new DataParameter("@CausaleAnaCommessaCollegata", DataType.VarChar, rigaDaContabilizzare.CausaleANACommessaCollegata));
+				dataParameters.Add(new DataParameter("@CausaleAnaCommessaCollegata", DataType.String, rigaDaContabilizzare.CausaleANACommessaCollegata));
 
 				db.ExecuteCommand(sqlCommand.ToString(), dataParameters);
 			}

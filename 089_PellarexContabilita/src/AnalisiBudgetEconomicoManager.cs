@@ -195,13 +195,13 @@ namespace Pellarex.Contabilita
                     this.mServerCommand.ExecuteAction("Refresh", this.Entity);
                     break;
                 case "ExportXLS":
-                    param = new SelezioneFileAnalisiBudgetEconomicoParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.XLS, TipoOperazioneEsportazioneAnalisiDinamiche.Esportazione);
+                    param = new SelezioneFileAnalisiBudgetEconomicoParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Xls, TipoOperazioneEsportazioneAnalisiDinamiche.Esportazione);
                     // The chosen path may be null or blank; ControlloFile handles both.
                     File = this.ClientCommand.ShowModal<string>("SelezioneFileAnalisiBudgetEconomico", null, null, param, false);
                     this.ControlloFile(File);
                     break;
                 case "ExportPDF":
-                    param = new SelezioneFileAnalisiBudgetEconomicoParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.PDF, TipoOperazioneEsportazioneAnalisiDinamiche.Esportazione);
+                    param = new SelezioneFileAnalisiBudgetEconomicoParamEntity(TipoEstensioneEsportazioneAnalisiDinamiche.Pdf, TipoOperazioneEsportazioneAnalisiDinamiche.Esportazione);
                     File = this.ClientCommand.ShowModal<string>("SelezioneFileAnalisiBudgetEconomico", null, null, param, false);
                     this.ControlloFile(File);
                     break;
@@ -222,8 +222,8 @@ namespace Pellarex.Contabilita
                 // after the application date, or that have no end date. An account ending the day
                 // before the application date is hidden; one ending that same day is shown.
                 arg.Filters.ForceWherePattern = "(DataFineValidita OR DataFineValiditaNulla)";
-                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.DateTime, Operator.GreaterOrEqualThan, UserContext.Current.DataApplicazione));
-                arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.DateTime, Operator.Equal, null));
+                arg.Filters.Add(new DataParameter("DataFineValidita", "FineValidita", "ANAPianoConti", DataType.Date, Operator.GreatEqual, UserContext.Current.DataApplicazione));
+                arg.Filters.Add(new DataParameter("DataFineValiditaNulla", "FineValidita", "ANAPianoConti", DataType.Date, Operator.Equal, null));
             }
         }
 

@@ -60,14 +60,14 @@ namespace Pellarex.Magazzino
             {
                 // The detail type depends only on the item name. If the name matches neither
                 // value, TipoDettaglio keeps its previous value.
-                Entity.TipoDettaglio = TipoDettaglio.Lotto;
+                Entity.TipoDettaglio = TipoDettaglio.Lotti;
             }
 
             // These are two separate ifs, not else-if. They cannot both match, because the names
             // differ.
             if (mItemName == "RptSituazioneMatricole")
             {
-                Entity.TipoDettaglio = TipoDettaglio.Matricola;
+                Entity.TipoDettaglio = TipoDettaglio.Matricole;
             }
 
             //inialiizzo il magazzino
@@ -124,19 +124,19 @@ namespace Pellarex.Magazzino
                                                                                                                         "CodArt");
 
             //setto gli articoli tra x e y
-            parameters.Add(new EstroAF.DataParameter("@ArticoloDa", EstroAF.DataType.Text, articoli[0]));
+            parameters.Add(new EstroAF.DataParameter("@ArticoloDa", EstroAF.DataType.String, articoli[0]));
             // Index 0 is the lower item bound and index 1 the upper. A list with fewer than two
             // entries throws ArgumentOutOfRangeException here.
-            parameters.Add(new EstroAF.DataParameter("@ArticoloA", EstroAF.DataType.Text, articoli[1]));
+            parameters.Add(new EstroAF.DataParameter("@ArticoloA", EstroAF.DataType.String, articoli[1]));
 
             //setto il consider date validita
-            parameters.Add(new EstroAF.DataParameter("@ConsideraDateValidita", EstroAF.DataType.Bool, AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor).AbilitaGestioneDateValidita));
+            parameters.Add(new EstroAF.DataParameter("@ConsideraDateValidita", EstroAF.DataType.Boolean, AlbeTorCommon.GetParametriAziendaMagazzino(base.AlbeTor).AbilitaGestioneDateValidita));
 
             //inizializzo il dettaglio
             List<String> dettagli = null;
             // Any TipoDettaglio other than Lotto takes the serial-number branch, including an
             // unset one.
-            if (Entity.TipoDettaglio == TipoDettaglio.Lotto)
+            if (Entity.TipoDettaglio == TipoDettaglio.Lotti)
             {
                 AnagraficaLotto entityDa = AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioDa);
                 AnagraficaLotto entityA = AlbeTorCommon.GetAnagraficaLotto(base.AlbeTor, Entity.IdDettaglioA);
@@ -155,10 +155,10 @@ namespace Pellarex.Magazzino
                 dettagli = UtilityGestionale.CodiciDaA(entityDa.Matricola, entityA.Matricola, 50, true);
             }
             //setto il dettaglio
-            parameters.Add(new EstroAF.DataParameter("@DettaglioDa", EstroAF.DataType.Text, dettagli[0]));
+            parameters.Add(new EstroAF.DataParameter("@DettaglioDa", EstroAF.DataType.String, dettagli[0]));
             // Same two-element assumption as the item range: index 0 is "from" and index 1 is
             // "to".
-            parameters.Add(new EstroAF.DataParameter("@DettaglioA", EstroAF.DataType.Text, dettagli[1]));
+            parameters.Add(new EstroAF.DataParameter("@DettaglioA", EstroAF.DataType.String, dettagli[1]));
 
             //Aggiungo i dati di report
             locations.Add(new Location
@@ -189,7 +189,7 @@ namespace Pellarex.Magazzino
             string valoreDettaglioA = "";
 
             //inizializzo il dettaglio
-            if (Entity.TipoDettaglio == TipoDettaglio.Lotto)
+            if (Entity.TipoDettaglio == TipoDettaglio.Lotti)
             {
                 // The header shows the lot codes resolved from the ids, matching the values sent
                 // as @DettaglioDa/@DettaglioA.
@@ -218,7 +218,7 @@ namespace Pellarex.Magazzino
 
             // The label follows the same Lotto/other split as the code lookup above, so a non-lot
             // type is labelled as serial numbers.
-            if (Entity.TipoDettaglio == TipoDettaglio.Lotto)
+            if (Entity.TipoDettaglio == TipoDettaglio.Lotti)
             {
                 //Lotti
                 if (!string.IsNullOrWhiteSpace(valoreDettaglioDa))

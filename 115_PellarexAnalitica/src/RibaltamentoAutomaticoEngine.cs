@@ -654,7 +654,7 @@ namespace Pellarex.Analitica
             // not valid, NumeroRegistrazione keeps whatever it had.
             if (!String.IsNullOrWhiteSpace(movimentoComEntity.Classe))
             {
-                NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.MovimentoAnalitico, movimentoComEntity.DataRegistrazione, TipoFamigliaDocumento.Fiscale, TipoRegistro.Vendita, movimentoComEntity.Classe);
+                NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.MovimentoAnalitico, movimentoComEntity.DataRegistrazione, TipoFamigliaDocumento.Fiscale, TipoRegistro.Vendite, movimentoComEntity.Classe);
                 if (numerazioneDocumento.IsValid)
                 {
                     movimentoComEntity.NumeroRegistrazione = numerazioneDocumento.UltimoNumero;
@@ -703,11 +703,11 @@ namespace Pellarex.Analitica
             DataParameters parDigitalImage = new DataParameters();
 
 
-            parDigitalImage.Add(new DataParameter("@DataReg", DataType.DateTime, dataRegistrazione));
-            parDigitalImage.Add(new DataParameter("@NrReg", DataType.Int32, nrRegistrazione));
+            parDigitalImage.Add(new DataParameter("@DataReg", DataType.Date, dataRegistrazione));
+            parDigitalImage.Add(new DataParameter("@NrReg", DataType.Int, nrRegistrazione));
             parDigitalImage.Add(new DataParameter("@Descrizione", DataType.String, testo));
-            parDigitalImage.Add(new DataParameter("@IdMovCdc", DataType.Int32, idMovCdc));
-            parDigitalImage.Add(new DataParameter("@IdMovCommessa", DataType.Int32, idMovCommessa));
+            parDigitalImage.Add(new DataParameter("@IdMovCdc", DataType.Int, idMovCdc));
+            parDigitalImage.Add(new DataParameter("@IdMovCommessa", DataType.Int, idMovCommessa));
 
             StringBuilder sqlInserisciCausale = new StringBuilder();
             sqlInserisciCausale.AppendFormat("INSERT INTO {0} ", tblMovimenti);
@@ -769,7 +769,7 @@ namespace Pellarex.Analitica
             // numbering is valid.
             if (!String.IsNullOrWhiteSpace(movimentoCdcEntity.Classe))
             {
-                NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.MovimentoAnalitico, movimentoCdcEntity.DataRegistrazione, TipoFamigliaDocumento.Fiscale, TipoRegistro.Vendita, movimentoCdcEntity.Classe);
+                NumerazioneDocumento numerazioneDocumento = AlbeTorCommon.GetNumerazioneDocumento(AlbeTor, TipologiaDocumento.MovimentoAnalitico, movimentoCdcEntity.DataRegistrazione, TipoFamigliaDocumento.Fiscale, TipoRegistro.Vendite, movimentoCdcEntity.Classe);
                 if (numerazioneDocumento.IsValid)
                 {
                     movimentoCdcEntity.NumeroRegistrazione = numerazioneDocumento.UltimoNumero;

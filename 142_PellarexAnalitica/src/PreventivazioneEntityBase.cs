@@ -251,12 +251,12 @@ namespace Pellarex.Analitica
         }
         public virtual void SetRighePreventivoMaterialiCosto(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Materiali;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Materiale;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Costo;
         }
         public virtual void SetRighePreventivoMaterialiRicavo(RigaMovimentoAnaliticoPreventivo currentRow)
         {
-            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Materiali;
+            currentRow.TipologiaMovimento = TipoMovimentoAnalitico.Materiale;
             currentRow.TipoRipartizione = TipoRipartoAnalitico.Ricavo;
         }
         public virtual void SetRighePreventivoMaterialiRilevatiCosto(RigaMovimentoAnaliticoPreventivo currentRow)
@@ -309,8 +309,8 @@ namespace Pellarex.Analitica
         {
             switch (base.EntityState)
             {
-                case CardEntityState.New:
-                case CardEntityState.Edited:
+                case CardEntityState.Added:
+                case CardEntityState.Modified:
                     if (this.GeneraAnalitica)
                     {
                         // Both reasons are required when GeneraAnalitica is on. A blank or

@@ -13,7 +13,7 @@ namespace Pellarex.Servizi {
 		/// </summary>
 		protected override Pellarex.EstroAF.AbstractCardEntity Read() {
 			base.Read();
-			Entity.TipoFamiglia = Enum.TipoFamigliaSchemaImportazioneFile.LISTINO;
+			Entity.TipoFamiglia = Enum.TipoFamigliaSchemaImportazioneFile.Listino;
 			Entity.Estensione = Enum.TipoEstensioneFileImportazione.XLSX;
 			// Always true for schemas read by this engine.
 			Entity.Listini = true;
@@ -24,7 +24,7 @@ namespace Pellarex.Servizi {
 			// Adds a single ATTENTION message when any row lacks a field code; an empty row list
 			// adds nothing.
 			if(Entity.Righe.Count(a => String.IsNullOrWhiteSpace(a.CodiceCampo)) > 0)
-				messageList.Add(new MessageItem("Sono presenti righe nelle quali non è stato specificato il nome campo. \nI valori presenti in queste righe non verranno importati.", -1, MessageType.ATTENTION));
+				messageList.Add(new MessageItem("Sono presenti righe nelle quali non è stato specificato il nome campo. \nI valori presenti in queste righe non verranno importati.", -1, MessageType.Warning));
 		}
 	}
 }

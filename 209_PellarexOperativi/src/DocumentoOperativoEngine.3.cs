@@ -22,7 +22,7 @@ namespace Pellarex.Operativi {
             // flag pair leaves the amount at 0, and the statements still run.
             if ((Entity.EntityState == CardEntityState.Modified || Entity.EntityState == CardEntityState.Duplicated) && storna)
                 lImportoDichiarazione = Entity.TotaleDichiarazioneIntento;
-            if (((Entity.EntityState == CardEntityState.New || Entity.EntityState == CardEntityState.Modified) && !storna) || (Entity.EntityState == CardEntityState.Deleted && storna))
+            if (((Entity.EntityState == CardEntityState.Added || Entity.EntityState == CardEntityState.Modified) && !storna) || (Entity.EntityState == CardEntityState.Deleted && storna))
                 lImportoDichiarazione = Entity.TotaleNonImponibileVB;
             lDataParameters.Add(new DataParameter("@Importo", DataType.Decimal, lImportoDichiarazione));
             lDataParameters.Add(new DataParameter("@IdPrimaNota", DataType.Int, Entity.IdDocumento));
@@ -153,7 +153,7 @@ namespace Pellarex.Operativi {
                     NrDettaglioMovimentazione = a.a.a.dettaglioRighe.NrDettaglioMovimentazione,
                     IdDocumentoCollegato = a.dettaglioEvasione.IdDocumentoCollegato == 0 ? a.a.a.dettaglioRighe.IdDocumentoCollegato : a.dettaglioEvasione.IdDocumentoCollegato,
                     IdRigaDocumentoCollegato = a.dettaglioEvasione.IdRigaDocumentoCollegato == 0 ? a.a.a.dettaglioRighe.IdRigaDocumentoCollegata : a.dettaglioEvasione.IdRigaDocumentoCollegato,
-                    TipoDocumentoCollegato = a.dettaglioEvasione.TipoDocumentoCollegato == TipologiaDocumento.NESSUNO ? a.a.a.dettaglioRighe.TipoDocumentoCollegato : a.dettaglioEvasione.TipoDocumentoCollegato,
+                    TipoDocumentoCollegato = a.dettaglioEvasione.TipoDocumentoCollegato == TipologiaDocumento.Nessuno ? a.a.a.dettaglioRighe.TipoDocumentoCollegato : a.dettaglioEvasione.TipoDocumentoCollegato,
                     State = a.a.a.r.righeDocumento.State
                 })
                 .GroupBy(p => new { p.IdDocumento, p.IdRiga, p.NrDettaglio, p.GestitoMatricole, p.NrDettaglioMovimentazione, p.IdDocumentoCollegato, p.IdRigaDocumentoCollegato, p.TipoDocumentoCollegato, p.State })

@@ -134,9 +134,9 @@ namespace  Pellarex.Common
             base.CompilaRiga(rigaDocumento, rigaMaterialiDocumento);
             // Only article rows become finished-product rows; every other row type keeps the base
             // result.
-            if (rigaDocumento.TipoRiga == TipoRigaDocumento.ARTICOLO)
+            if (rigaDocumento.TipoRiga == TipoRigaDocumento.Articolo)
             {
-                rigaDocumento.TipoRiga = TipoRigaDocumento.PRODOTTO_FINITO;
+                rigaDocumento.TipoRiga = TipoRigaDocumento.ProdottoFinito;
                 rigaDocumento.IdRevisioneSemilavorato = rigaMaterialiDocumento.IdRevisioneSemilavorato;
                 ((RigaDocumentoOrdineDiLavorazione)rigaDocumento).IdRevisioneDistintaBase = rigaMaterialiDocumento.IdRevisione;
             }
@@ -219,8 +219,8 @@ namespace  Pellarex.Common
             Pellarex.EstroAF.DataDB datadb = Pellarex.EstroAF.DataDBFactory.DBCreate();
             Pellarex.EstroAF.DataParameters parameters = new Pellarex.EstroAF.DataParameters();
             int idRiga = 0;
-            parameters.Add(new Pellarex.EstroAF.DataParameter("@IdDoc", Pellarex.EstroAF.DataType.INTEGER, idDocOP));
-            parameters.Add(new Pellarex.EstroAF.DataParameter("@Sequenza", Pellarex.EstroAF.DataType.INTEGER, sequenza));
+            parameters.Add(new Pellarex.EstroAF.DataParameter("@IdDoc", Pellarex.EstroAF.DataType.Int, idDocOP));
+            parameters.Add(new Pellarex.EstroAF.DataParameter("@Sequenza", Pellarex.EstroAF.DataType.Int, sequenza));
             if (idDocOP != 0)
             {
                 strSelect.Clear();

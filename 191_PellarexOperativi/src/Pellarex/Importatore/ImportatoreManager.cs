@@ -113,12 +113,12 @@ namespace Pellarex.Importatore
             Entity.RigheDocumentoList = new List<RigaDocumentoImportatore>();
             // MPS, receipts and packing lists take this branch because they are not operational
             // documents. This branch must never touch mDocumentoOperativo.
-            if (mDocumentoCommon.TipoDocumento == TipologiaDocumento.MPS || mDocumentoCommon.TipoDocumento == TipologiaDocumento.Scontrino || mDocumentoCommon.TipoDocumento == TipologiaDocumento.PackingList)
+            if (mDocumentoCommon.TipoDocumento == TipologiaDocumento.Mps || mDocumentoCommon.TipoDocumento == TipologiaDocumento.Scontrini || mDocumentoCommon.TipoDocumento == TipologiaDocumento.PackingList)
             {
                 Entity.TipoFamigliaSource = UtilityGestionale.TipoFamiglia(this.Entity.Source);
                 Entity.Leads = false;
 
-                if (mDocumentoCommon.TipoDocumento == TipologiaDocumento.Scontrino)
+                if (mDocumentoCommon.TipoDocumento == TipologiaDocumento.Scontrini)
                 {
                     AssegnaValoriEntityDaScontrini();
                 }
@@ -189,7 +189,7 @@ namespace Pellarex.Importatore
                         {
                             if (Entity.SoloRighe || Entity.AggiornaSoloRighe)
                             {
-                                if (Entity.Destination != TipologiaDocumento.MPS && Entity.Destination != TipologiaDocumento.PackingList)
+                                if (Entity.Destination != TipologiaDocumento.Mps && Entity.Destination != TipologiaDocumento.PackingList)
                                 {
                                     return new MessageList()
                                     {
@@ -478,9 +478,9 @@ namespace Pellarex.Importatore
         /// </summary>
         private void CriterioTrasformazione_BrowserFilter(BrowserFilterArg arg)
         {
-            arg.Filters.Add(new DataParameter("DocumentoOrigine", "TipoDocumentoOrigine", "STDCriteriTrasformazioneTeste", DataType.Integer, Operator.Equal, Entity.Source));
-            arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Integer, Operator.Equal, Entity.Destination));
-            if (Entity.Destination != TipologiaDocumento.MPS)
+            arg.Filters.Add(new DataParameter("DocumentoOrigine", "TipoDocumentoOrigine", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.Source));
+            arg.Filters.Add(new DataParameter("DocumentoDestinazione", "TipoDocumentoDestinazione", "STDCriteriTrasformazioneTeste", DataType.Int, Operator.Equal, Entity.Destination));
+            if (Entity.Destination != TipologiaDocumento.Mps)
             {
                 arg.Filters.Add(new DataParameter("ProprietaDestinazione", "ProprietaDestinazione", "STDCriteriTrasformazioneTeste", DataType.String, Operator.Equal, Entity.ProprietaDestinazione));
             }
@@ -491,7 +491,7 @@ namespace Pellarex.Importatore
             // Work orders list only subcontracting suppliers.
             if (Entity.Source == TipologiaDocumento.OrdineDiLavorazione)
             {
-                arg.Filters.Add(new DataParameter("Terzista", "Terzista", "STDAnagraficaFornitori", DataType.Logical, Operator.Equal, true));
+                arg.Filters.Add(new DataParameter("Terzista", "Terzista", "STDAnagraficaFornitori", DataType.Boolean, Operator.Equal, true));
             }
         }
 
@@ -529,8 +529,8 @@ namespace Pellarex.Importatore
                 if (Entity.Destination == TipologiaDocumento.DDTEmesso || Entity.Destination == TipologiaDocumento.FatturaEmessa)
                 {
                     arg.Filters.ForceWherePattern = "(TipologiaDocumentoFatturazione1 OR TipologiaDocumentoFatturazione2)";
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Integer, Operator.Equal, Entity.Destination));
-                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Integer, Operator.Equal, TipologiaDocumento.None));
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione1", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, Entity.Destination));
+                    arg.Filters.Add(new DataParameter("TipologiaDocumentoFatturazione2", "TipologiaDocumentoFatturazione", "STDTipologieFatturazione", DataType.Int, Operator.Equal, TipologiaDocumento.None));
                 }
             }
 
@@ -549,11 +549,11 @@ namespace Pellarex.Importatore
             {
                 if (Numerazione.ViewName != "SezionaliContabiliProvv")
                 {
-                    arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+                    arg.Filters.Add(new DataParameter("Anno", "Anno", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
                 }
                 else
                 {
-                    arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Integer, Operator.Equal, UserContext.Current.DataApplicazione.Year));
+                    arg.Filters.Add(new DataParameter("CodEsercizio", "CodEsercizio", null, DataType.Int, Operator.Equal, UserContext.Current.DataApplicazione.Year));
                 }
             }
         }
@@ -572,14 +572,14 @@ namespace Pellarex.Importatore
             {
                 if (Entity.Controparte > 0)
                 {
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Integer, Operator.Equal, Entity.Controparte));
-                    arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Integer, Operator.Equal, TipoIndirizzo.Spedizione));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Int, Operator.Equal, Entity.Controparte));
+                    arg.Filters.Add(new DataParameter("TipoIndirizzo", "TipoIndirizzo", null, DataType.Int, Operator.Equal, TipoIndirizzo.Spedizione));
                 }
                 else
                 {
                     // With no counterpart the filter uses -1 rather than being dropped, which
                     // would list every counterpart's addresses.
-                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Integer, Operator.Equal, -1));
+                    arg.Filters.Add(new DataParameter("IdAnagrafica", "IDAnagrafica", null, DataType.Int, Operator.Equal, -1));
                 }
             }
         }
@@ -663,7 +663,7 @@ namespace Pellarex.Importatore
                 !(Entity.Source == TipologiaDocumento.OffertaDiVendita &&
                   Entity.Destination == TipologiaDocumento.RichiestaDOffertaFornitore) &&
                 !(Entity.Source == TipologiaDocumento.OrdineDaCliente &&
-                  Entity.Destination == TipologiaDocumento.MPS) &&
+                  Entity.Destination == TipologiaDocumento.Mps) &&
                 !(Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                   Entity.Destination == TipologiaDocumento.DDTEmessoAFornitore))
             {
@@ -682,8 +682,8 @@ namespace Pellarex.Importatore
 
             // Notes are on and editable for operational targets. For MPS and receipts they are off
             // and locked. A packing list starts with notes off but leaves the option editable.
-            if (Entity.Destination != TipologiaDocumento.MPS &&
-                Entity.Destination != TipologiaDocumento.Scontrino &&
+            if (Entity.Destination != TipologiaDocumento.Mps &&
+                Entity.Destination != TipologiaDocumento.Scontrini &&
                 Entity.Destination != TipologiaDocumento.PackingList)
             {
                 ConsideraNote.IsReadOnly = false;
@@ -701,7 +701,7 @@ namespace Pellarex.Importatore
                     ConsideraNote.IsReadOnly = true;
                 }
                 Entity.ConsideraNote = false;
-                if (Entity.Destination == TipologiaDocumento.Scontrino)
+                if (Entity.Destination == TipologiaDocumento.Scontrini)
                 {
                     // Receipts always use the base currency, never the currency of a source
                     // document.
@@ -727,8 +727,8 @@ namespace Pellarex.Importatore
             }
 
             Entity.AggiornaSoloRighe = false;
-            if (Entity.Destination != TipologiaDocumento.MPS &&
-                Entity.Destination != TipologiaDocumento.Scontrino &&
+            if (Entity.Destination != TipologiaDocumento.Mps &&
+                Entity.Destination != TipologiaDocumento.Scontrini &&
                 Entity.Destination != TipologiaDocumento.PackingList)
             {
                 // For a leads target the notes position is not changed here.
@@ -741,7 +741,7 @@ namespace Pellarex.Importatore
                     (Entity.Source == TipologiaDocumento.OffertaDiVendita &&
                      Entity.Destination == TipologiaDocumento.RichiestaDOffertaFornitore) ||
                     (Entity.Source == TipologiaDocumento.OrdineDaCliente &&
-                     Entity.Destination == TipologiaDocumento.MPS) ||
+                     Entity.Destination == TipologiaDocumento.Mps) ||
                     (Entity.Source == TipologiaDocumento.OrdineDaCliente &&
                      Entity.Destination == TipologiaDocumento.DDTEmessoAFornitore)
                     )
@@ -754,7 +754,7 @@ namespace Pellarex.Importatore
                     }
                 }
             }
-            else if (Entity.Destination == TipologiaDocumento.Scontrino || Entity.Destination == TipologiaDocumento.PackingList)
+            else if (Entity.Destination == TipologiaDocumento.Scontrini || Entity.Destination == TipologiaDocumento.PackingList)
             {
                 Entity.PosizioneNote = TipoPosizioneNote.CodaDocumento;
                 PosRiferimenti.IsReadOnly = true;
@@ -817,7 +817,7 @@ namespace Pellarex.Importatore
                     break;
             }
 
-            if (Entity.Destination == TipologiaDocumento.DDTEmesso || Entity.Destination == TipologiaDocumento.DDTRicevuto || Entity.Destination == TipologiaDocumento.Scontrino)
+            if (Entity.Destination == TipologiaDocumento.DDTEmesso || Entity.Destination == TipologiaDocumento.DDTRicevuto || Entity.Destination == TipologiaDocumento.Scontrini)
             {
                 NoCauDepRiga.IsReadOnly = true;
             }
@@ -1219,26 +1219,26 @@ namespace Pellarex.Importatore
         private DataParameters SetConverterParameters()
         {
             DataParameters par = new DataParameters();
-            par.Add(new DataParameter("AggiornaSoloRighe", DataType.Logical, Entity.AggiornaSoloRighe));
+            par.Add(new DataParameter("AggiornaSoloRighe", DataType.Boolean, Entity.AggiornaSoloRighe));
             // The converter parameter is named PosRiferimenti but carries the notes position.
-            par.Add(new DataParameter("PosRiferimenti", DataType.Integer, Entity.PosizioneNote));
-            par.Add(new DataParameter("CodiceNumerazioneInRiferimento", DataType.Logical, mImportatoreResult.CodiceNumerazioneInRiferimento));
-            par.Add(new DataParameter("DataDocumentoInRiferimento", DataType.Logical, mImportatoreResult.DataDocumentoInRiferimento));
-            par.Add(new DataParameter("NoCauDepRiga", DataType.Logical, Entity.NonImportareCausaleDepositoRiga));
+            par.Add(new DataParameter("PosRiferimenti", DataType.Int, Entity.PosizioneNote));
+            par.Add(new DataParameter("CodiceNumerazioneInRiferimento", DataType.Boolean, mImportatoreResult.CodiceNumerazioneInRiferimento));
+            par.Add(new DataParameter("DataDocumentoInRiferimento", DataType.Boolean, mImportatoreResult.DataDocumentoInRiferimento));
+            par.Add(new DataParameter("NoCauDepRiga", DataType.Boolean, Entity.NonImportareCausaleDepositoRiga));
             // Purchase requests always go to the converter as lines-only, whatever the screen
             // mode.
-            par.Add(new DataParameter("SoloRighe", DataType.Logical, Entity.SoloRighe || Entity.Source == TipologiaDocumento.RichiestaDiAcquisto));
-            par.Add(new DataParameter("RiassegnaLinkNote", DataType.Logical, Entity.RiassegnaLinkNote));
-            par.Add(new DataParameter("DDTProvenienteTerzista", DataType.Logical, Entity.DDTProvenienteTerzista));
-            par.Add(new DataParameter("AbilitaGestioneDestini", DataType.Logical, Entity.AbilitaGestioneDestini));
+            par.Add(new DataParameter("SoloRighe", DataType.Boolean, Entity.SoloRighe || Entity.Source == TipologiaDocumento.RichiestaDiAcquisto));
+            par.Add(new DataParameter("RiassegnaLinkNote", DataType.Boolean, Entity.RiassegnaLinkNote));
+            par.Add(new DataParameter("DDTProvenienteTerzista", DataType.Boolean, Entity.DDTProvenienteTerzista));
+            par.Add(new DataParameter("AbilitaGestioneDestini", DataType.Boolean, Entity.AbilitaGestioneDestini));
             // Without an EDI criterion, NCP cross-area fields are not imported.
             if (Entity.CriterioTrasformazioneEDI != null)
             {
-                par.Add(new DataParameter("ImportaCampiNCPCrossArea", DataType.Logical, Entity.CriterioTrasformazioneEDI.ImportaCampiNCPCrossArea));
+                par.Add(new DataParameter("ImportaCampiNCPCrossArea", DataType.Boolean, Entity.CriterioTrasformazioneEDI.ImportaCampiNCPCrossArea));
             }
             else
             {
-                par.Add(new DataParameter("ImportaCampiNCPCrossArea", DataType.Logical, false));
+                par.Add(new DataParameter("ImportaCampiNCPCrossArea", DataType.Boolean, false));
             }
             
             return par;
@@ -1266,7 +1266,7 @@ namespace Pellarex.Importatore
                     if (riga.NomeTabella.ToUpper() == "ATTDocTeste".ToUpper() ||
                         riga.NomeTabella.ToUpper() == "PASDocTeste".ToUpper())
                     {
-                        if (Entity.Destination == TipologiaDocumento.Scontrino)
+                        if (Entity.Destination == TipologiaDocumento.Scontrini)
                         {
                             // CodPagamento is never taken from a receipt or packing list header,
                             // even when the criterion maps it.
@@ -1407,9 +1407,9 @@ namespace Pellarex.Importatore
 
             // MPS targets get no totals recalculation. Receipts and packing lists use their own
             // totals, and operational documents use CalcolaTotali(false).
-            if (resultEntity.TipoDocumento != TipologiaDocumento.MPS)
+            if (resultEntity.TipoDocumento != TipologiaDocumento.Mps)
             {
-                if (resultEntity.TipoDocumento == TipologiaDocumento.Scontrino)
+                if (resultEntity.TipoDocumento == TipologiaDocumento.Scontrini)
                 {
                     ((ScontrinoEntity)resultEntity).CalcolaTotali();
                 }
@@ -1736,11 +1736,11 @@ namespace Pellarex.Importatore
                     converter = new ConverterORDLavorazione((RichiestaDiAcquistoEntity)entity, (OrdineDiLavorazioneEntity)mDocumentoOperativo);
                     entity = ((ConverterORDLavorazione)converter).Convert(converterParameter);
                     break;
-                case TipologiaDocumento.MPS:
+                case TipologiaDocumento.Mps:
                     converter = new ConverterMPS((OrdineDaClienteEntity)entity, (PianoMPSEntity)mDocumentoCommon);
                     entity = ((ConverterMPS)converter).Convert(converterParameter);
                     break;
-                case TipologiaDocumento.Scontrino:
+                case TipologiaDocumento.Scontrini:
                     converter = new ConverterScontrino((OrdineDaClienteEntity)entity, (ScontrinoEntity)mDocumentoCommon);
                     entity = ((ConverterScontrino)converter).Convert(converterParameter);
                     break;
