@@ -98,6 +98,28 @@ namespace Pellarex.Common
             return TipoFamiglia(tipoDocumento);
         }
 
+        /// <summary>
+        /// The document type whose view (ItemName.GetItemName) is the given item name; Nessuno
+        /// when no type opens that view.
+        /// </summary>
+        public static TipologiaDocumento GetTipoDocumentoFromItemName(string itemName)
+        {
+            if (string.IsNullOrEmpty(itemName))
+            {
+                return TipologiaDocumento.Nessuno;
+            }
+
+            foreach (TipologiaDocumento tipo in System.Enum.GetValues(typeof(TipologiaDocumento)))
+            {
+                if (ItemName.GetItemName(tipo) == itemName)
+                {
+                    return tipo;
+                }
+            }
+
+            return TipologiaDocumento.Nessuno;
+        }
+
         #endregion
 
         #region Testo

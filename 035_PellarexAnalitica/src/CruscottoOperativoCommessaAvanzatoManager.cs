@@ -557,7 +557,7 @@ namespace Pellarex.Analitica
 			{
 				// The card name is derived from the document type, so one handler serves labour,
 				// materials, services and processing rows.
-				ClientCommand.ShowCard(UtilityGestionale.GetItemNameFromTipoDocumento(riga.TipoDocumento), riga.IdDoc);
+				ClientCommand.ShowCard(Pellarex.Common.ItemName.GetItemName(riga.TipoDocumento), riga.IdDoc);
 			}
 		}
 

@@ -104,7 +104,7 @@ namespace Pellarex.Contabilita
             if (rigaScontrino != null)
             {
                 int idDocVis = tipologiaDocumento == TipologiaDocumento.FatturaVendita ? rigaScontrino.IdDoc : rigaScontrino.IdDocScontrino;
-                ClientCommand.ShowCard(UtilityGestionale.GetItemNameFromTipoDocumento(tipologiaDocumento), idDocVis);
+                ClientCommand.ShowCard(Pellarex.Common.ItemName.GetItemName(tipologiaDocumento), idDocVis);
             }
         }
 

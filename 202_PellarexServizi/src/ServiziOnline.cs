@@ -395,7 +395,7 @@ namespace Pellarex.Servizi
             int idDoc = (int)parameters.FindByName("IdDoc").Value;
             TipologiaDocumento tipoDocumento = (TipologiaDocumento)parameters.FindByName("TipoDocumento").Value;
             DMSEngine engineDMS = new DMSEngine();
-            List<DMSDocInfo> docInfos = engineDMS.ReadAttachmentList(Pellarex.Common.UtilityGestionale.GetItemNameFromTipoDocumento(tipoDocumento), idDoc.ToString());
+            List<DMSDocInfo> docInfos = engineDMS.ReadAttachmentList(Pellarex.Common.ItemName.GetItemName(tipoDocumento), idDoc.ToString());
                         
             if (docInfos == null || docInfos.Count == 0)
             {
@@ -451,10 +451,10 @@ namespace Pellarex.Servizi
         private ResultEntity SalvaAllegatoInDocumento(int idDoc, TipologiaDocumento tipoDocumento, string fileName, byte[] binaryPdf)
         {
             DMSEngine engineDMS = new DMSEngine();
-            List<DMSDocInfo> docInfos = engineDMS.ReadAttachmentList(Pellarex.Common.UtilityGestionale.GetItemNameFromTipoDocumento(tipoDocumento), idDoc.ToString());
+            List<DMSDocInfo> docInfos = engineDMS.ReadAttachmentList(Pellarex.Common.ItemName.GetItemName(tipoDocumento), idDoc.ToString());
             if (docInfos == null || docInfos.Count == 0)
             {
-                return engineDMS.SaveCardAttachment(Pellarex.Common.UtilityGestionale.GetItemNameFromTipoDocumento(tipoDocumento), idDoc.ToString(), fileName + ".pdf", binaryPdf, true, FeAttachmentType.NotSet, false);
+                return engineDMS.SaveCardAttachment(Pellarex.Common.ItemName.GetItemName(tipoDocumento), idDoc.ToString(), fileName + ".pdf", binaryPdf, true, FeAttachmentType.NotSet, false);
             }
             else
             {
@@ -465,7 +465,7 @@ namespace Pellarex.Servizi
                 }
                 else
                 {
-                    return engineDMS.SaveCardAttachment(Pellarex.Common.UtilityGestionale.GetItemNameFromTipoDocumento(tipoDocumento), idDoc.ToString(), fileName + ".pdf", binaryPdf, false, FeAttachmentType.NotSet, false);
+                    return engineDMS.SaveCardAttachment(Pellarex.Common.ItemName.GetItemName(tipoDocumento), idDoc.ToString(), fileName + ".pdf", binaryPdf, false, FeAttachmentType.NotSet, false);
                 }
             }
 
