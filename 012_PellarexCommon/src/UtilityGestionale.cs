@@ -120,6 +120,17 @@ namespace Pellarex.Common
             return TipologiaDocumento.Nessuno;
         }
 
+        /// <summary>
+        /// Whether an electronic invoice document type (the FatturaPA code) is one of the
+        /// simplified ones: TD07, TD08, TD09 (Costanti.TD_*_SEMPLIFICATA).
+        /// </summary>
+        public static bool IsFatturaElettronicaSemplificata(string tipoDocumentoPA)
+        {
+            return tipoDocumentoPA == Costanti.TD_FATTURA_SEMPLIFICATA
+                || tipoDocumentoPA == Costanti.TD_NOTA_CREDITO_SEMPLIFICATA
+                || tipoDocumentoPA == Costanti.TD_NOTA_DEBITO_SEMPLIFICATA;
+        }
+
         #endregion
 
         #region Testo
@@ -158,6 +169,82 @@ namespace Pellarex.Common
             }
 
             return testo.Replace("{", string.Empty).Replace("}", string.Empty);
+        }
+
+        #endregion
+
+        #region Intervalli
+
+        /// <summary>
+        /// The bounds of a code range for a Between filter, as UtilityGestionaleDataLayer.CodBetween
+        /// builds them but with no look-up in a table: an empty list when neither bound is given
+        /// (no filter), otherwise [from, to]. A missing upper bound is open ('z' repeated to the
+        /// length); a missing lower bound is null, or char 0 for a stored procedure, which also
+        /// gets the full range [char 0, 'z'...] when neither bound is given.
+        /// </summary>
+        public static List<string> CodiciDaA(string codiceDa, string codiceA, int lunghezza, bool toStoredProcedure)
+        {
+            string zero = ((char)0).ToString();
+            List<string> codici = new List<string>();
+            string da = codiceDa ?? string.Empty;
+            string a = codiceA ?? string.Empty;
+
+            if (string.IsNullOrWhiteSpace(da) && string.IsNullOrWhiteSpace(a))
+            {
+                if (toStoredProcedure)
+                {
+                    codici.Add(zero);
+                    codici.Add("z".PadRight(lunghezza, 'z'));
+                }
+
+                return codici;
+            }
+
+            if (string.IsNullOrWhiteSpace(a))
+            {
+                a = "z".PadRight(lunghezza, 'z');
+            }
+
+            if (string.IsNullOrWhiteSpace(da))
+            {
+                da = toStoredProcedure ? zero : null;
+            }
+
+            codici.Add(da);
+            codici.Add(a);
+            return codici;
+        }
+
+        /// <summary>
+        /// CodiciDaA for codes of up to 50 characters.
+        /// </summary>
+        public static List<string> CodiciDaA(string codiceDa, string codiceA, bool toStoredProcedure)
+        {
+            return CodiciDaA(codiceDa, codiceA, 50, toStoredProcedure);
+        }
+
+        /// <summary>
+        /// The bounds of a numeric range for a Between filter; 0 is "not given". An empty list
+        /// when neither bound is given (the full range for a stored procedure), otherwise
+        /// [from, to] with a missing bound open (int.MinValue, int.MaxValue).
+        /// </summary>
+        public static List<int> CodiciDaA(int codiceDa, int codiceA, bool toStoredProcedure = false)
+        {
+            List<int> codici = new List<int>();
+            if (codiceDa == 0 && codiceA == 0)
+            {
+                if (toStoredProcedure)
+                {
+                    codici.Add(int.MinValue);
+                    codici.Add(int.MaxValue);
+                }
+
+                return codici;
+            }
+
+            codici.Add(codiceDa == 0 ? int.MinValue : codiceDa);
+            codici.Add(codiceA == 0 ? int.MaxValue : codiceA);
+            return codici;
         }
 
         #endregion

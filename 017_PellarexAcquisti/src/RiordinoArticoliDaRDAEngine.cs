@@ -374,10 +374,10 @@ namespace Pellarex.Acquisti
 				testaSorgenteEntity.GetRigheDocumento<RigaDocumentoRichiestaDiAcquisto>().Add(rigaNew);
 
 				// The row number passed is 1-based (DataTable index + 1).
-				UtilityGestionale.FillEntityFromDataRow(rigaNew, riga, rows.Rows.IndexOf(riga) + 1, mProprietaEscluse);
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(rigaNew, riga, rows.Rows.IndexOf(riga) + 1, mProprietaEscluse);
 
 				RigaDocumentoTrasformazione rigaSimulazioneTrasformazione = new RigaDocumentoTrasformazione();
-				UtilityGestionale.FillEntityFromDataRow(rigaSimulazioneTrasformazione, riga, rows.Rows.IndexOf(riga) + 1,
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(rigaSimulazioneTrasformazione, riga, rows.Rows.IndexOf(riga) + 1,
 					mProprietaEscluse);
 
 				righeSimulazione.Add(rigaSimulazioneTrasformazione);

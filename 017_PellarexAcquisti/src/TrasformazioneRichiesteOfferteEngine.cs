@@ -439,10 +439,10 @@ namespace Pellarex.Acquisti
                 testaSorgenteEntity.GetRigheDocumento<RigaDocumentoRichiestaDiOffertaFornitore>().Add(rigaRichiestaTemp);
                 // Each data row adds a new line to the source entity. The 1-based position in the
                 // result is passed along as its row number.
-                UtilityGestionale.FillEntityFromDataRow(rigaRichiestaTemp, dataRow, dataTable.Rows.IndexOf(dataRow) + 1, mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(rigaRichiestaTemp, dataRow, dataTable.Rows.IndexOf(dataRow) + 1, mProprietaEscluse);
 
                 RigaDocumentoTrasformazione rigaTrasformazntemp = new RigaDocumentoTrasformazione();
-                UtilityGestionale.FillEntityFromDataRow(rigaTrasformazntemp, dataRow, dataTable.Rows.IndexOf(dataRow) + 1, mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(rigaTrasformazntemp, dataRow, dataTable.Rows.IndexOf(dataRow) + 1, mProprietaEscluse);
                 righeTrasformazioneTemp.Add(rigaTrasformazntemp);
             }
 

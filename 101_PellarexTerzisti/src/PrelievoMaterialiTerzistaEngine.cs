@@ -1107,9 +1107,9 @@ namespace Pellarex.Terzisti
             {
                 RigaDocumentoOrdineDiLavorazione riga = (RigaDocumentoOrdineDiLavorazione)testaSorgenteEntity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().CreateRow();
                 testaSorgenteEntity.GetRigheDocumento<RigaDocumentoOrdineDiLavorazione>().Add(riga);
-                UtilityGestionale.FillEntityFromDataRow(riga, dr, t.Rows.IndexOf(dr) + 1, mProprietaEscluse);                
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(riga, dr, t.Rows.IndexOf(dr) + 1, mProprietaEscluse);                
                 RigaDocumentoPrelievoMaterialeTerzista tmp = new RigaDocumentoPrelievoMaterialeTerzista();
-                UtilityGestionale.FillEntityFromDataRow(tmp, dr, t.Rows.IndexOf(dr) + 1, mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(tmp, dr, t.Rows.IndexOf(dr) + 1, mProprietaEscluse);
                 righeRead.Add(tmp);
             }
             List<int> righeConsolidateDocumento = new List<int>();

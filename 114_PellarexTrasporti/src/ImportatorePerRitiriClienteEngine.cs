@@ -188,7 +188,7 @@ namespace Pellarex.Trasporti
                         // families match. Read sets both families to Causale.
                         if (this.mFamiglia == this.mFamigliaSource)
                         {
-                            UtilityGestionale.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, lDataTables[2].Rows[0],1, this.mProprietaEscluse);
+                            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(this.mDocumentoOperativoEntity.CodaDocumento, lDataTables[2].Rows[0],1, this.mProprietaEscluse);
                         }
 
                         List<RigaDettaglioMovimentazioneBase> dettaglioMovimentazione = new List<RigaDettaglioMovimentazioneBase>();

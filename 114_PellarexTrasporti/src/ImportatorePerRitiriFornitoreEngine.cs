@@ -176,7 +176,7 @@ namespace Pellarex.Trasporti
                                 // at least one row.
                                 if (mFamiglia == mFamigliaSource)
                                 {
-                                    UtilityGestionale.FillEntityFromDataRow(mDocumentoOperativoEntity.CodaDocumento, dtDettagli[2].Rows[0], 1, mProprietaEscluse);
+                                    Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(mDocumentoOperativoEntity.CodaDocumento, dtDettagli[2].Rows[0], 1, mProprietaEscluse);
                                 }
 
                                 //Setto l'entity DocumentoOperativo - DettaglioMovimentazione

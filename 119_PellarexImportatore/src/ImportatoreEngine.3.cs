@@ -37,15 +37,15 @@ namespace Pellarex.Importatore
             // comes first.
             if (documentoOperativoEntity.TipoDocumento == TipologiaDocumento.OffertaVendita)
             {
-                UtilityGestionale.FillEntityFromDataRow(documentoOperativoEntity, dataRow, 1, this.mProprietaEscluseOfferta);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(documentoOperativoEntity, dataRow, 1, this.mProprietaEscluseOfferta);
             }
             else if (documentoOperativoEntity.Provvisoria)
             {
-                UtilityGestionale.FillEntityFromDataRow(documentoOperativoEntity, dataRow, 1, this.mProprietaEscluseProvvisoria);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(documentoOperativoEntity, dataRow, 1, this.mProprietaEscluseProvvisoria);
             }
             else
             {
-                UtilityGestionale.FillEntityFromDataRow(documentoOperativoEntity, dataRow, 1, this.mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(documentoOperativoEntity, dataRow, 1, this.mProprietaEscluse);
             }            
             bool flag = false;
             ControparteResult controparteResult = null;

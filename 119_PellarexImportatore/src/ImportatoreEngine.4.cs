@@ -24,7 +24,7 @@ namespace Pellarex.Importatore
         {
             RigaDocumentoOperativo geometry = null;
             geometry = CreaRigaEntity();
-            UtilityGestionale.FillEntityFromDataRow(geometry, r, indexOf, mProprietaEscluseOrdLav);
+            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(geometry, r, indexOf, mProprietaEscluseOrdLav);
             if (LicenseHelper.IsEnabled(ModuliGestionali.ContabilitaAnalitica))
             {
                 if (mDocumentoOperativoEntity.DettagliCdc)
@@ -176,7 +176,7 @@ namespace Pellarex.Importatore
             else
             {
                 // Properties in mProprietaEscluse are not copied from the row.
-                UtilityGestionale.FillEntityFromDataRow(geometry, r, indexOf, mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(geometry, r, indexOf, mProprietaEscluse);
                 ImpostaPesiColliArticoloDaImportazione(geometry, r);
                 // Volume is carried over only when the destination is DOC.
                 if (Entity.Destination == TipologiaDocumento.DOC)

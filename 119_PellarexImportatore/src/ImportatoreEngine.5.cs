@@ -92,7 +92,7 @@ namespace Pellarex.Importatore
         protected virtual void SetRigheAgentiEntity(List<RigaDettaglioAgenti> dettaglioAgenti, DataRow r, int indexOf)
         {
             var oRiga = new RigaDettaglioAgenti();
-            Common.UtilityGestionale.FillEntityFromDataRow(oRiga, r, indexOf, mProprietaEscluse);
+            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(oRiga, r, indexOf, mProprietaEscluse);
             dettaglioAgenti.Add(oRiga);
         }
 
@@ -103,7 +103,7 @@ namespace Pellarex.Importatore
             // IdDoc, IdRiga and NrRiga are excluded so the row keeps the identity given by
             // CreateRow and Add, not the one from the source row.
             var oPropertyToRemove = new List<string>(new string[] { "IdDoc", "IdRiga", "NrRiga" });
-            Common.UtilityGestionale.FillEntityFromDataRow(oRiga, r, indexOf, oPropertyToRemove);
+            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(oRiga, r, indexOf, oPropertyToRemove);
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace Pellarex.Importatore
         protected virtual void SetRigheDettaglioEvasioneEntity(List<RigaDettaglioEvasioneCommon> dettaglioEvasione, DataRow r, int indexOf)
         {
             var oRiga = new RigaDettaglioEvasioneCommon();
-            Common.UtilityGestionale.FillEntityFromDataRow(oRiga, r, indexOf, mProprietaEscluse);
+            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(oRiga, r, indexOf, mProprietaEscluse);
             dettaglioEvasione.Add(oRiga);
         }
 
@@ -128,7 +128,7 @@ namespace Pellarex.Importatore
         protected virtual void SetRigheDettaglioMovimentazioneEntity(List<RigaDettaglioMovimentazioneBase> dettaglioMovimentazione, DataRow r, int indexOf)
         {
             var oRiga = new RigaDettaglioMovimentazioneBase();
-            Common.UtilityGestionale.FillEntityFromDataRow(oRiga, r, indexOf, mProprietaEscluse);
+            Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(oRiga, r, indexOf, mProprietaEscluse);
             // For these source and destination pairs, the movement carries no sign on available
             // quantity.
             if ((mSource == TipologiaDocumento.ConfermaOrdineDaFornitore && (mDestination == TipologiaDocumento.DocumentoReso || mDestination == TipologiaDocumento.DocumentoResoTerzista)) ||

@@ -782,10 +782,10 @@ namespace Pellarex.Vendite
 				((DocumentoCommonEntity)testaSorgenteEntity).GetRigheDocumento<RigaDocumentoDDTEmesso>().Add(riga);
 				// Row numbers are 1-based positions in the result, the same for both objects built
 				// from this DataRow.
-				UtilityGestionale.FillEntityFromDataRow(riga, dr, dataTable.Rows.IndexOf(dr) + 1, mProprietaEscluse);
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(riga, dr, dataTable.Rows.IndexOf(dr) + 1, mProprietaEscluse);
 
 				RigaDocumentoFatturazioneDifferita righeFatturazioneDifferita = new RigaDocumentoFatturazioneDifferita();
-				UtilityGestionale.FillEntityFromDataRow(righeFatturazioneDifferita, dr, dataTable.Rows.IndexOf(dr) + 1, mProprietaEscluse);
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(righeFatturazioneDifferita, dr, dataTable.Rows.IndexOf(dr) + 1, mProprietaEscluse);
 
 				righeFatturazione.Add(righeFatturazioneDifferita);
 			}

@@ -908,9 +908,9 @@ namespace Pellarex.Vendite
 			{
 				RigaDocumentoIntervento rigaDocSorg = (RigaDocumentoIntervento) testaSorgenteEntity.GetRigheDocumento<RigaDocumentoIntervento>().CreateRow();
 				testaSorgenteEntity.GetRigheDocumento<RigaDocumentoIntervento>().Add(rigaDocSorg);
-				UtilityGestionale.FillEntityFromDataRow(rigaDocSorg, rigaSim, dt.Rows.IndexOf(rigaSim) + 1, mProprietaEscluse);
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(rigaDocSorg, rigaSim, dt.Rows.IndexOf(rigaSim) + 1, mProprietaEscluse);
 				RigaDocumentoFatturazioneDifferita rigaFatturazioneEnt = new RigaDocumentoFatturazioneDifferita();
-				UtilityGestionale.FillEntityFromDataRow(rigaFatturazioneEnt, rigaSim, dt.Rows.IndexOf(rigaSim) + 1, mProprietaEscluse);
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(rigaFatturazioneEnt, rigaSim, dt.Rows.IndexOf(rigaSim) + 1, mProprietaEscluse);
 				righeSimulazione.Add(rigaFatturazioneEnt);
 			}
 

@@ -583,9 +583,9 @@ namespace Pellarex.Vendite
                 RigaDocumentoOrdineDaCliente riga = (RigaDocumentoOrdineDaCliente)((DocumentoCommonEntity)testaSorgenteEntity).GetRigheDocumento<RigaDocumentoOrdineDaCliente>().CreateRow();
                 ((DocumentoCommonEntity)testaSorgenteEntity).GetRigheDocumento<RigaDocumentoOrdineDaCliente>().Add(riga);
                 // The row position passed is 1-based.
-                Common.UtilityGestionale.FillEntityFromDataRow(riga, dr, result.Rows.IndexOf(dr) + 1, mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(riga, dr, result.Rows.IndexOf(dr) + 1, mProprietaEscluse);
                 RigaDocumentoFatturazioneOrdini rigaSimulazione = new RigaDocumentoFatturazioneOrdini();
-                Common.UtilityGestionale.FillEntityFromDataRow(rigaSimulazione, dr, result.Rows.IndexOf(dr) + 1, mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(rigaSimulazione, dr, result.Rows.IndexOf(dr) + 1, mProprietaEscluse);
                 listaRigheSimulazione.Add(rigaSimulazione);
             }
 

@@ -127,9 +127,9 @@ namespace Pellarex.Vendite
                 RigheDocumentoExt.Add(testaSorgenteEntity.GetRigheDocumento<RigaDocumentoOrdineDaCliente>(), rigaFrom);
                 // The same data row fills both the source order row and its picking counterpart,
                 // with the one-based row position and the same excluded properties.
-                Pellarex.Common.UtilityGestionale.FillEntityFromDataRow(rigaFrom, drDataRow, table.Rows.IndexOf(drDataRow) + 1, mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(rigaFrom, drDataRow, table.Rows.IndexOf(drDataRow) + 1, mProprietaEscluse);
                 RigaDocumentoPicking temp = new RigaDocumentoPicking();
-                Pellarex.Common.UtilityGestionale.FillEntityFromDataRow(temp, drDataRow, table.Rows.IndexOf(drDataRow) + 1, mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(temp, drDataRow, table.Rows.IndexOf(drDataRow) + 1, mProprietaEscluse);
                 righePicking.Add(temp);
             }
 

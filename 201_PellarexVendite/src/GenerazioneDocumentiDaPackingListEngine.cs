@@ -598,7 +598,7 @@ namespace Pellarex.Vendite
 				List<String> ignoredProperties = new List<string>() { "IdDoc", "IdRiga", "NrRiga" };
 				// The row position, starting at 1, is passed as the line number, and the ids are
 				// ignored so that new ones are assigned.
-				UtilityGestionale.FillEntityFromDataRow(testaServTrasporto, dr, dt.Rows.IndexOf(dr) + 1, ignoredProperties);
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(testaServTrasporto, dr, dt.Rows.IndexOf(dr) + 1, ignoredProperties);
 			}
 			// Existing transport service rows on the destination are removed first, so they are
 			// replaced rather than appended.

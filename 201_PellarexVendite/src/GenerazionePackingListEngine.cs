@@ -816,11 +816,11 @@ namespace Pellarex.Vendite
 				testaSorgenteEntity.GetRigheDocumento<RigaDocumentoOrdineDaCliente>().Add(aNuovaRiga);
 
 				// The third argument is the 1-based position of the line in the query result.
-				UtilityGestionale.FillEntityFromDataRow(aNuovaRiga, aRow, aRigheSimulazione.Rows.IndexOf(aRow) + 1, mProprietaEscluse);
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(aNuovaRiga, aRow, aRigheSimulazione.Rows.IndexOf(aRow) + 1, mProprietaEscluse);
 
 				var aDestinazioneRiga = new RigaDocumentoGenerazionePackingList();
 				
-				UtilityGestionale.FillEntityFromDataRow(aDestinazioneRiga, aRow, aRigheSimulazione.Rows.IndexOf(aRow) + 1, mProprietaEscluse);
+				Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(aDestinazioneRiga, aRow, aRigheSimulazione.Rows.IndexOf(aRow) + 1, mProprietaEscluse);
 				aRigheDestinazioneAdd.Add(aDestinazioneRiga);
 			}
 

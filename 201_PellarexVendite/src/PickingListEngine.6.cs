@@ -140,9 +140,9 @@ namespace Pellarex.Vendite
                 RigaDocumentoOrdineDaCliente rigaDatabase = (RigaDocumentoOrdineDaCliente)testaSorgenteEntity.GetRigheDocumento<RigaDocumentoOrdineDaCliente>().CreateRow();
                 testaSorgenteEntity.GetRigheDocumento<RigaDocumentoOrdineDaCliente>().Add(rigaDatabase);
                 // The row number passed is one-based, so the first query row becomes 1.
-                UtilityGestionale.FillEntityFromDataRow(rigaDatabase, row, dataTable.Rows.IndexOf(row) + 1, mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(rigaDatabase, row, dataTable.Rows.IndexOf(row) + 1, mProprietaEscluse);
                 RigaDocumentoPicking righeDocumento = new RigaDocumentoPicking();
-                UtilityGestionale.FillEntityFromDataRow(righeDocumento, row, dataTable.Rows.IndexOf(row) + 1, mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(righeDocumento, row, dataTable.Rows.IndexOf(row) + 1, mProprietaEscluse);
                 righeDocumenti.Add(righeDocumento);
             }
             List<int> listaIdRigheDestinazioni = new List<int>();

@@ -482,10 +482,10 @@ namespace Pellarex.Vendite
             {
                 RigaDocumentoOfferteDiVendita rigaOfferta = (RigaDocumentoOfferteDiVendita)((DocumentoVenditaEntity)testaSorgenteEntity).GetRigheDocumento<RigaDocumentoOfferteDiVendita>().CreateRow();
                 ((DocumentoVenditaEntity)testaSorgenteEntity).GetRigheDocumento<RigaDocumentoOfferteDiVendita>().Add(rigaOfferta);
-                UtilityGestionale.FillEntityFromDataRow(rigaOfferta, dr, tableRigheSimulazione.Rows.IndexOf(dr) + 1, mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(rigaOfferta, dr, tableRigheSimulazione.Rows.IndexOf(dr) + 1, mProprietaEscluse);
 
                 RigaDocumentoTrasformazione rigaTrasformazione = new RigaDocumentoTrasformazione();
-                UtilityGestionale.FillEntityFromDataRow(rigaTrasformazione, dr, tableRigheSimulazione.Rows.IndexOf(dr) + 1, mProprietaEscluse);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(rigaTrasformazione, dr, tableRigheSimulazione.Rows.IndexOf(dr) + 1, mProprietaEscluse);
                 righeSimulazioneTrasformazione.Add(rigaTrasformazione);
             }
 

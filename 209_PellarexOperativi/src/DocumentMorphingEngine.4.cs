@@ -60,7 +60,7 @@ namespace Pellarex.Operativi
                 List<string> listaCampiDaSaltare = new List<string>(new string[] { "IdDoc", "IdRiga", "NrRiga" });
                 // The third argument is the 1-based position of the row in the result, so the
                 // first row gets 1.
-                Common.UtilityGestionale.FillEntityFromDataRow(rigaServizioTrasporto, rigaServizioDocumento, righeServizieTrasporto.Rows.IndexOf(rigaServizioDocumento) + 1, listaCampiDaSaltare);
+                Pellarex.Trasporti.ImportatorePerRitiriClienteEngine.FillEntityFromDataRow(rigaServizioTrasporto, rigaServizioDocumento, righeServizieTrasporto.Rows.IndexOf(rigaServizioDocumento) + 1, listaCampiDaSaltare);
             }
 
             // Compila testa destinazione
