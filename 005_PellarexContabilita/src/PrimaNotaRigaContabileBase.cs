@@ -230,7 +230,7 @@ namespace Pellarex.Contabilita
 			SezioneBilancio = infoRiga.PianoDeiContiEDI.SezioneBilancio;
 			GeneraScadenze = infoRiga.PianoDeiContiEDI.GeneraScadenze;
 			// True for every account type other than Sottoconto, not just for one particular type.
-			NotSottoconto = infoRiga.PianoDeiContiEDI.TipoContoContabile != TipoContoContabile.Sottoconto;
+			NotSottoconto = infoRiga.PianoDeiContiEDI.TipoContoContabile != TipoConto.Normale;
 			DataBlocco = infoRiga.PianoDeiContiEDI.DataBlocco;
 			DivisaContoContabile = infoRiga.PianoDeiContiEDI.CodDivisa;
 		}
@@ -259,7 +259,7 @@ namespace Pellarex.Contabilita
 		/// </summary>
 		private void CompletaDatiMancantiRigaContabile(RigaContabileResult infoRiga)
 		{
-			if (TipoAnagrafica == TipoAnagraficaOperativa.NonDefinita)
+			if (TipoAnagrafica == TipoAnagraficaOperativa.Nessuna)
 			{
 				Descrizione = DescrizioneContoContabile;
 				IdAnagrafica = 0;

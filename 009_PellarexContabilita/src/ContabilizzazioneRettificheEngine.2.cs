@@ -591,10 +591,10 @@ namespace Pellarex.Contabilita
 				{
 					if ((((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavo) ||
 						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione != TipoRipartoAnalitico.Costo)) &&
-						segnoRegistrazioneContabile != Segno.Avere ||
+						segnoRegistrazioneContabile != Segno.Negativo ||
 						(((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Ricavo) ||
 						((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticoCdc.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)) &&
-						segnoRegistrazioneContabile == Segno.Avere)
+						segnoRegistrazioneContabile == Segno.Negativo)
 					{
 						importoRigaContabile = importoRigaContabile * -1;
 					}
@@ -624,9 +624,9 @@ namespace Pellarex.Contabilita
 
 					// An undetermined section is resolved from the first row and then kept for the
 					// rest, because the parameter itself is overwritten.
-					if (sezioneBilancio == SezioneBilancio.Indeterminato)
+					if (sezioneBilancio == SezioneBilancio.Ambo)
 					{
-						sezioneBilancio = UtilityGestionale.GetSezioneBilancio(TipoRegistro.Vendite, Segno.Dare, ((attivi) ? movimento * -1 : movimento));
+						sezioneBilancio = UtilityGestionale.GetSezioneBilancio(TipoRegistro.Vendite, Segno.Positivo, ((attivi) ? movimento * -1 : movimento));
 					}
 
 					if (!this.Entity.AnaSegueCOGE)
@@ -1018,10 +1018,10 @@ namespace Pellarex.Contabilita
 				// says.
 				if ((((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Ricavo) ||
 					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione != TipoRipartoAnalitico.Costo)) &&
-					segnoRegistrazioneContabile != Segno.Avere ||
+					segnoRegistrazioneContabile != Segno.Negativo ||
 					(((sezioneBilancio == SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Ricavo) ||
 					((sezioneBilancio != SezioneBilancio.Attivo) && movimentoAnaliticiCom.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)) &&
-					segnoRegistrazioneContabile == Segno.Avere)
+					segnoRegistrazioneContabile == Segno.Negativo)
 				{
 					importoRigaContabile = importoRigaContabile * -1;
 				}
@@ -1057,9 +1057,9 @@ namespace Pellarex.Contabilita
 					// tengo cumulato la somma per confrontarla con la quotaVB in modo da apportare eventuali scostamenti
 					totalePerQuotaVBScarto += movimentoRiga;
 
-					if (sezioneBilancio == SezioneBilancio.Indeterminato)
+					if (sezioneBilancio == SezioneBilancio.Ambo)
 					{
-						sezioneBilancio = UtilityGestionale.GetSezioneBilancio(TipoRegistro.Vendite, Segno.Dare, ((attivi) ? movimento * -1 : movimento));
+						sezioneBilancio = UtilityGestionale.GetSezioneBilancio(TipoRegistro.Vendite, Segno.Positivo, ((attivi) ? movimento * -1 : movimento));
 					}
 
 					if (((sezioneBilancio == SezioneBilancio.Attivo) && !attivi) || ((sezioneBilancio != SezioneBilancio.Attivo) && (attivi != false)))
@@ -1693,7 +1693,7 @@ namespace Pellarex.Contabilita
 				String codContoRR = String.Empty;
 				bool generaMovimentiCdcRR = false;
 				bool generaMovimentoComRR = false; 
-				SezioneBilancio sezioneBilancioRR = SezioneBilancio.Indeterminato; 
+				SezioneBilancio sezioneBilancioRR = SezioneBilancio.Ambo; 
 				
 				DataDB db = DataDBFactory.DBCreate();
 				db.Open();
@@ -1829,13 +1829,13 @@ namespace Pellarex.Contabilita
 				String codContoContropartita = String.Empty;
 				bool generaMovimentiCdcContropartita = false;
 				bool generaMovimentoComContropartita = false;
-				SezioneBilancio sezioneBilancioContropartita = SezioneBilancio.Indeterminato;
+				SezioneBilancio sezioneBilancioContropartita = SezioneBilancio.Ambo;
 				String codAzienda = String.Empty;
 
 				String codContoRR = String.Empty;
 				bool generaMovimentiCdcRR = false;
 				bool generaMovimentoComRR = false;
-				SezioneBilancio sezioneBilancioRR = SezioneBilancio.Indeterminato;
+				SezioneBilancio sezioneBilancioRR = SezioneBilancio.Ambo;
 				decimal TotalePerRR = 0;
 				decimal quota;
 				bool infragruppo = false;

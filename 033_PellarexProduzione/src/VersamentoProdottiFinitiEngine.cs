@@ -74,7 +74,7 @@ namespace Pellarex.Produzione
 
             Entity.RigaMasterModificata = new ProprietaRigaMasterModificata();
             // The analytic split starts with the enum's no-value member.
-            Entity.TipoRipartoCausaleAnalitica = (TipoRipartoAnalitico)Enum.ENUM.NessunValore;
+            Entity.TipoRipartoCausaleAnalitica = TipoRipartoAnalitico.Nessuno;
 
             // The production order filter starts enabled on a new read.
             Entity.OrdiniProduzioneFiltro = true;
@@ -558,7 +558,7 @@ namespace Pellarex.Produzione
             sb.Append("WHERE IsSelected <> 0 GROUP BY IdDoc, CodCausaleCaricoPF, CodDepCaricoPF, NumeroDocumento, ValorizConsuntivo, ValorizConsuntivoFasi, CodCausaleAnaCom, CodCommessa, CodSottoCommessa, PrelievoWIP, GeneraAnaliticaComPrelVers, ");
             sb.Append("CodDepSfrido, CodDepSfrido_GestisceUbicazioni, CodDepSfrido_NumeroCoordinate, CodDepSfrido_UbicazioniFacoltative, CodCausaleSfrido, CodCausaleSfrido_FlagQtaDisponibile, CodCausaleSfrido_MovDaDepADep, TipoValorizzazioneAnalitica, MovimentoAnaliticoDettagliato, ForzaChiusura ");
 
-            DataParameter parTipoAvanzamento = new DataParameter("TipoAvanzamento", DataType.Int, TipoAvanzamento.AvanzamentoOrdineProduzione);
+            DataParameter parTipoAvanzamento = new DataParameter("TipoAvanzamento", DataType.Int, TipoAvanzamento.Ordine);
 
             foreach (MovimentoMagazzinoAvanzamentoOrdineProduzione movimentoMagazzinoAvanzamentoOrdineProduzione in dataDB.ExecuteRead<List<MovimentoMagazzinoAvanzamentoOrdineProduzione>>(sb.ToString(), parTipoAvanzamento))
             {

@@ -108,7 +108,7 @@ namespace Pellarex.Tabelle
         {
             if (LicenseHelper.IsEnabled(ModuliGestionali.Analitica) || LicenseHelper.IsEnabled(ModuliGestionali.Analitica))
             {
-                if (Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.NonImpostato)
+                if (Entity.ParametriAziendaAnaliticaEDI.TipoPianoContiAnalitica == TipoContoAnalitico.NonGestito)
                 {
                     return true;
                 }
@@ -175,9 +175,9 @@ namespace Pellarex.Tabelle
 
         private void Update_Modified(DataDB db)
         {
-            // Only TipoConto.Conto propagates. The LIKE includes the account itself, so "01"
+            // Only TipoConto.Normale propagates. The LIKE includes the account itself, so "01"
             // updates "01" and every code starting with "01".
-            if(Entity.TipoConto == TipoConto.Conto)
+            if(Entity.TipoConto == TipoConto.Normale)
             {
                 DataParameters dpr = new DataParameters();
                 dpr.Add(new DataParameter("@conto", DataType.String, Entity.Conto + "%"));

@@ -700,7 +700,7 @@ namespace Pellarex.Operativi
         private void CodContropartita_BrowserFilter(BrowserFilterArg filter)
         {
             // Only accounts whose TipoCliFor is ClienteFornitore.
-            filter.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, TipoAnagrafica.ClienteFornitore));
+            filter.Filters.Add(new Pellarex.EstroAF.DataParameter("TipoCliFor", "TipoCliFor", null, DataType.Int, Operator.Equal, TipoAnagrafica.ClientiEFornitori));
         }
 
         /// <summary>
@@ -722,7 +722,7 @@ namespace Pellarex.Operativi
                 {
                     // Ricevuta_fiscale takes the counterparty type from its accounting causale
                     // when one is loaded and names a type. Otherwise it falls back to Fornitore.
-                    if (this.Entity.CausaleContabileEDI != null && this.Entity.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.Nessuno)
+                    if (this.Entity.CausaleContabileEDI != null && this.Entity.CausaleContabileEDI.TipoAnagrafica != TipoAnagraficaOperativa.Nessuna)
                     {
                         arg.Filters.Add(new DataParameter("TipoControparte", "TipoControparte", null, DataType.Int, Operator.Equal, this.Entity.CausaleContabileEDI.TipoAnagrafica));
                     }
@@ -907,54 +907,54 @@ namespace Pellarex.Operativi
                 switch (this.Entity.TipoDocumento)
                 {
                     case TipologiaDocumento.Fattura:
-                        sm = Segno.Dare;
+                        sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Vendite;
-                        TMC = OperazioneContabile.Negazione;
+                        TMC = OperazioneContabile.Normale;
                         break;
                     case TipologiaDocumento.Fattura_di_costo:
-                        sm = Segno.Dare;
+                        sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Vendite;
-                        TMC = OperazioneContabile.Negazione;
+                        TMC = OperazioneContabile.Normale;
                         break;
                     case TipologiaDocumento.Nota_di_credito:
-                        sm = Segno.Avere;
+                        sm = Segno.Negativo;
                         tipoReg = TipoRegistro.Vendite;
-                        TMC = OperazioneContabile.Standard;
+                        TMC = OperazioneContabile.Storno;
                         break;
                     case TipologiaDocumento.Nota_di_credito_costo:
-                        sm = Segno.Avere;
+                        sm = Segno.Negativo;
                         tipoReg = TipoRegistro.Vendite;
-                        TMC = OperazioneContabile.Standard;
+                        TMC = OperazioneContabile.Storno;
                         break;
                     case TipologiaDocumento.RicevutaFiscale:
-                        sm = Segno.Dare;
+                        sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Corrispettivi;
-                        TMC = OperazioneContabile.Negazione;
+                        TMC = OperazioneContabile.Normale;
                         break;
                     case TipologiaDocumento.Ricevuta_fiscale_di_costo:
-                        sm = Segno.Dare;
+                        sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Corrispettivi;
-                        TMC = OperazioneContabile.Negazione;
+                        TMC = OperazioneContabile.Normale;
                         break;
                     case TipologiaDocumento.FatturaRicevuta:
-                        sm = Segno.Dare;
+                        sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Acquisti;
-                        TMC = OperazioneContabile.Standard;
+                        TMC = OperazioneContabile.Storno;
                         break;
                     case TipologiaDocumento.Fattura_ricevuta_di_vendita:
-                        sm = Segno.Dare;
+                        sm = Segno.Positivo;
                         tipoReg = TipoRegistro.Acquisti;
-                        TMC = OperazioneContabile.Standard;
+                        TMC = OperazioneContabile.Storno;
                         break;
                     case TipologiaDocumento.NotaDiCreditoRicevuta:
-                        sm = Segno.Avere;
+                        sm = Segno.Negativo;
                         tipoReg = TipoRegistro.Acquisti;
-                        TMC = OperazioneContabile.Negazione;
+                        TMC = OperazioneContabile.Normale;
                         break;
                     case TipologiaDocumento.Nota_di_credito_ricevuta_di_vendita:
-                        sm = Segno.Avere;
+                        sm = Segno.Negativo;
                         tipoReg = TipoRegistro.Acquisti;
-                        TMC = OperazioneContabile.Negazione;
+                        TMC = OperazioneContabile.Normale;
                         break;
                 }
                 filter.Filters.Add(new DataParameter("TipoRegIva", "TipoRegIva", "COGViewCausaliContabili", DataType.Int, Operator.Equal, tipoReg));

@@ -93,7 +93,7 @@ namespace Pellarex.Servizi
                 Segno segno = GetSegnoImporto();
                 // Lines are matched on the same side only, so debit and credit amounts for the
                 // same registry, account and instalment kind accumulate on separate lines.
-                if (segno == Segno.Dare)
+                if (segno == Segno.Positivo)
                 {
                     rigaPN = mPrimaNotaContabileEntity.GetRigheContabili<PrimaNotaRigaContabile>().FirstOrDefault(a => a.IdAnagrafica == idAnagrafica
                                                                                                                    && a.TipoAnagrafica == tipoAnagrafica
@@ -196,7 +196,7 @@ namespace Pellarex.Servizi
 
                 rigaPN.TipoRiga = TipoRigaPrimaNota.RigaManuale;
                 rigaPN.CodiceConto = GetCodiceConto();
-                rigaPN.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(base.AlbeTor, rigaPN.CodiceConto, TipoAnagraficaOperativa.any, 0, this.mPrimaNotaContabileEntity.DataCompetenzaContabile, this.mPrimaNotaContabileEntity.DataRegistrazione));
+                rigaPN.SetRigaContabileResult(AlbeTorContabilita.GetRigaContabileResult(base.AlbeTor, rigaPN.CodiceConto, TipoAnagraficaOperativa.Nessuna, 0, this.mPrimaNotaContabileEntity.DataCompetenzaContabile, this.mPrimaNotaContabileEntity.DataRegistrazione));
                 rigaPN.SetInfoAnalitica(AlbeTorCommon.GetPianoDeiConti(base.AlbeTor, rigaPN.CodiceConto), this.mPrimaNotaContabileEntity.GeneraMovimentoCommessa, this.mPrimaNotaContabileEntity.GeneraMovimentoCentroDiCosto);
                 this.ValorizzaDatiDivisaRigaContabile(rigaPN);
                 RitenutaDF ritenutaDF = new RitenutaDF();
@@ -497,7 +497,7 @@ namespace Pellarex.Servizi
 
             rigaScadenza.DataScadenza = this.mPrimaNotaContabileEntity.DataRegistrazione;
             rigaScadenza.DataDocumento = this.mPrimaNotaContabileEntity.DataDocumento;
-            if (segno == Segno.Dare)
+            if (segno == Segno.Positivo)
             {
                 rigaScadenza.ImportoDare = this.GetImportoDivisa();
                 rigaScadenza.ImportoDareVB = this.GetControvaloreVB();

@@ -100,7 +100,7 @@ namespace Pellarex.Magazzino
                     mScontrinoEntity.Deposito = mScontrinoEntity.Impostazioni.Cassa.Deposito;
                 else
                     mScontrinoEntity.Deposito = mScontrinoEntity.Impostazioni.CodDeposito;
-                mScontrinoEntity.TipologiaControparte = Enum.TipoAnagraficaOperativa.Undefined;
+                mScontrinoEntity.TipologiaControparte = Enum.TipoAnagraficaOperativa.Nessuna;
             }
             mScontrinoEntity.SetCambioDocumento(AlbeTorCommon.GetCambio(AlbeTor));
             // Only the first two payments are mapped, to the first and second payment fields. Any
@@ -288,7 +288,7 @@ namespace Pellarex.Magazzino
             mScontrinoEntity.Impostazioni.SetParametriMagazzino(parametriAziendaMagazzino);
             mScontrinoEntity.Impostazioni.SetParametriDisponibileDettagli(parametriAziendaMagazzino);
             mScontrinoEntity.SetCambioDocumento(AlbeTorCommon.GetCambio(AlbeTor));
-            mScontrinoEntity.TipoControlloDisponibilita = Enum.TipoControlloDisponibilita.NoControllo;
+            mScontrinoEntity.TipoControlloDisponibilita = Enum.TipoControlloDisponibilita.Nessuno;
 
             ParametriAzienda parametriAziendaCnt = AlbeTorCommon.GetParametriAzienda(AlbeTor);
             mScontrinoEntity.Impostazioni.SetParametriScontoAValore(parametriAziendaCnt);
