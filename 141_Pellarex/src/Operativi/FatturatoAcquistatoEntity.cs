@@ -195,7 +195,7 @@ namespace Pellarex.Operativi
       }
     }
     [DataMember]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections)
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup
       , TableName = "TESTA", FieldName = "IdAnagrafica", Operator = Operator.Equal
       , IgnoreIfDefault = true)]
     public int Anagrafica
@@ -228,7 +228,7 @@ namespace Pellarex.Operativi
     }
     [DataMember]
     [StringLen(10)]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections)
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup
       , TableName = "ANAGRAFICACLIENTI", FieldName = "CodCatCliente"
       , Operator = Operator.Equal, IgnoreIfDefault = true)]
     public string CategoriaAnagrafica
@@ -246,7 +246,7 @@ namespace Pellarex.Operativi
     }
     [DataMember]
     [StringLen(10)]
-    [DataParameter(Group = nameof(DataSelection.RecordSelections)
+    [DataParameter(Group = DataParameter.RecordSelectionsGroup
       , TableName = "TESTA", FieldName = "CodArea"
       , Operator = Operator.Equal, IgnoreIfDefault = true)]
     public string Area
