@@ -2,6 +2,7 @@ using Pellarex.Common;
 using Pellarex.Contabilita;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
+using Pellarex.EstroAF.Engines;
 using Pellarex.EstroAF.Factories;
 using Pellarex.Scadenziario;
 using System;
