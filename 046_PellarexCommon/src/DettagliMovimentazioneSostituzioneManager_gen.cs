@@ -11,7 +11,7 @@ namespace Pellarex.Common
         /// Typed view of mEntity. The explicit cast throws InvalidCastException if the manager
         /// holds any other entity type, and yields null while mEntity is null.
         /// </summary>
-        public Pellarex.Common.Entity.DettagliMovimentazioneSostituzioneModalEntity Entity
+        public Pellarex.Common.DettagliMovimentazioneSostituzioneModalEntity Entity
         {
             get
             {

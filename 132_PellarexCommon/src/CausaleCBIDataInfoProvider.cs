@@ -14,6 +14,11 @@ namespace Pellarex.Common
             return typeof(CausaleCBI);
         }
 
+        protected override Type GetGenericParameterType(string ediName)
+        {
+            return null;
+        }
+
         protected override EntityDataInfoBase CreateEDI(string entityName)
         {
             // The column list must match the CausaleCBI properties that are expected to be filled.

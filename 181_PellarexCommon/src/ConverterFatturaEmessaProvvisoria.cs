@@ -1,13 +1,8 @@
 using DocumentoVenditaEntity = Pellarex.Vendite.DocumentoVenditaEntity;
 using DDTClienteEntity = Pellarex.Vendite.DDTEmessoEntity;
 using FatturaEmessaProvvisoriaEntity = Pellarex.Vendite.FatturaEmessaProvvisoriaEntity;
-using ClienteEntity = Pellarex.Vendite.ClienteEntity;
 using OrdineDaClienteEntity = Pellarex.Vendite.OrdineDaClienteEntity;
 
-using CondPagamentoVenditeEntity = Pellarex.Vendite.CondPagamentoVenditeEntity;
-using ScadVenditaEntity = Pellarex.Vendite.ScadVenditaEntity;
-using RigaCondPagVenditaEntity = Pellarex.Vendite.RigaCondPagVenditaEntity;
-using RigaScadenzaEntity = Pellarex.Vendite.RigaScadenzaEntity;
 
 using RigaDocumentoFatturaEmessaProvvisoria = Pellarex.Vendite.RigaDocumentoFatturaEmessaProvvisoria;
 using RigaDocumentoRicevutaFiscale = Pellarex.Vendite.RigaDocumentoRicevutaFiscale;
@@ -18,7 +13,6 @@ using DocumentoAcquistoEntity = Pellarex.Acquisti.DocumentoAcquistoEntity;
 using OrdineAFornitoreEntity = Pellarex.Acquisti.OrdineAFornitoreEntity;
 
 using RigaDocumentoOrdineAFornitore = Pellarex.Acquisti.RigaDocumentoOrdineAFornitore;
-using RigaDocumentoAcquistoBase = Pellarex.Acquisti.RigaDocumentoAcquistoBase;
 using Pellarex.Operativi;
 using Pellarex.Enum;
 using Pellarex.EstroAF;

@@ -1,7 +1,6 @@
 using DocumentoAcquistoEntity = Pellarex.Acquisti.DocumentoAcquistoEntity;
 using OrdineAFornitoreEntity = Pellarex.Acquisti.OrdineAFornitoreEntity;
 using RichiestaDiOffertaFornitoreEntity = Pellarex.Acquisti.RichiestaDiOffertaFornitoreEntity;
-using RigaDocumentoAcquistoBase = Pellarex.Acquisti.RigaDocumentoAcquistoBase;
 using RigaDocumentoOrdineAFornitore = Pellarex.Acquisti.RigaDocumentoOrdineAFornitore;
 using DocumentoVenditaEntity = Pellarex.Vendite.DocumentoVenditaEntity;
 using OrdineDaClienteEntity = Pellarex.Vendite.OrdineDaClienteEntity;

@@ -1,7 +1,6 @@
 using DocumentoVenditaEntity = Pellarex.Vendite.DocumentoVenditaEntity;
 using DDTClienteEntity = Pellarex.Vendite.DDTEmessoEntity;
 using FatturaEmessaProvvisoriaEntity = Pellarex.Vendite.FatturaEmessaProvvisoriaEntity;
-using ClienteEntity = Pellarex.Vendite.ClienteEntity;
 using OrdineDaClienteEntity = Pellarex.Vendite.OrdineDaClienteEntity;
 using RicevutaFiscaleEntity = Pellarex.Vendite.RicevutaFiscaleEntity;
 using RicevutaFiscaleProvvisoriaEntity = Pellarex.Vendite.RicevutaFiscaleProvvisoriaEntity;
