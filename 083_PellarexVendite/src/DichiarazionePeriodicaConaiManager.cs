@@ -1,6 +1,7 @@
 using System;
 
 using Pellarex.EstroAF;
+using Pellarex.Common;
 using Pellarex.EstroAF.Core;
 using Pellarex.EstroAF.Factories;
 using Pellarex;

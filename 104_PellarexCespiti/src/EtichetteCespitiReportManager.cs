@@ -1,5 +1,6 @@
 using Pellarex.Enum;
 using Pellarex.EstroAF;
+using Pellarex.Common;
 
 namespace Pellarex.Cespiti
 {

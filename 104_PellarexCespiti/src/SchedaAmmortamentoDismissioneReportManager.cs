@@ -1,4 +1,5 @@
 using Pellarex.EstroAF;
+using Pellarex.Common;
 
 namespace Pellarex.Cespiti
 {

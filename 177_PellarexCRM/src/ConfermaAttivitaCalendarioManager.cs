@@ -1,5 +1,6 @@
 using System;
 using Pellarex.EstroAF;
+using Pellarex.Common;
 using Pellarex.CRM;
 
 namespace Pellarex.CRM;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Pellarex.EstroAF;
+using Pellarex.Common;
 using Pellarex.Analitica;
 
 namespace Pellarex.CRM;
