@@ -509,6 +509,60 @@ namespace Pellarex.Common
 
         #endregion
 
+        #region Piano dei conti
+
+        /// <summary>
+        /// The ledger (mastro) of an account code: its first level, the text before the first
+        /// dot ("01.05.003" gives "01"); a code without a dot is its own ledger.
+        /// </summary>
+        public static string GetMastro(string conto)
+        {
+            if (string.IsNullOrEmpty(conto))
+            {
+                return conto;
+            }
+
+            int pos = conto.IndexOf('.');
+            return pos < 0 ? conto : conto.Substring(0, pos);
+        }
+
+        /// <summary>
+        /// The account one level up: the code without its last level ("01.05.003" gives
+        /// "01.05"); empty for a ledger, which has none above it.
+        /// </summary>
+        public static string GetLivelloSuperioreConto(string conto)
+        {
+            if (string.IsNullOrEmpty(conto))
+            {
+                return string.Empty;
+            }
+
+            int pos = conto.LastIndexOf('.');
+            return pos < 0 ? string.Empty : conto.Substring(0, pos);
+        }
+
+        /// <summary>
+        /// Level of an account code under the chart-of-accounts mask ("99.99.999"): a code
+        /// without a dot is a ledger (Mastro), a code as long as the mask is an account of the
+        /// lowest level (Normale), any other is a group (Gruppo).
+        /// </summary>
+        public static TipoConto CalcolaLivello(string conto, string mask)
+        {
+            if (string.IsNullOrWhiteSpace(conto) || conto.IndexOf('.') < 0)
+            {
+                return TipoConto.Mastro;
+            }
+
+            if (mask != null && conto.Length == mask.Length)
+            {
+                return TipoConto.Normale;
+            }
+
+            return TipoConto.Gruppo;
+        }
+
+        #endregion
+
         #region Articoli
 
         /// <summary>
