@@ -262,6 +262,17 @@ namespace Pellarex.Common
         }
 
         /// <summary>
+        /// A production time held as seconds as the production screens show it, hours not limited
+        /// to a day ("123:30:15", ConvertHelper's ProcessingTime); a negative time, such as a
+        /// difference, gets a leading '-'.
+        /// </summary>
+        public static string ConvertToTempoProduzioneFormat(int secondi)
+        {
+            string testo = Pellarex.EstroAF.Core.ConvertHelper.ToString(Math.Abs(secondi), TimeInputFormat.ProcessingTime);
+            return secondi < 0 ? "-" + testo : testo;
+        }
+
+        /// <summary>
         /// Whether two dates lie no more than the given number of days apart, either way.
         /// </summary>
         public static bool ConfrontaDate(DateTime data1, DateTime data2, int giorniTolleranza)
@@ -295,6 +306,19 @@ namespace Pellarex.Common
 
                 a.SetValue(target, da.GetValue(source, null), null);
             }
+        }
+
+        #endregion
+
+        #region Moduli
+
+        /// <summary>
+        /// Whether the document management module (ModuleType.DMS) is active for the current
+        /// user, as the licence says.
+        /// </summary>
+        public static bool DMSIsActive()
+        {
+            return Pellarex.EstroAF.Core.UserContextCore.Current.IsModuleActive(Pellarex.EstroAF.Core.ModuleType.DMS);
         }
 
         #endregion
