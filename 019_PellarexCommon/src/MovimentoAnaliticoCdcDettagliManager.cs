@@ -288,7 +288,7 @@ namespace Pellarex.Common
         private void RigaMovimentoAnaliticoCdcCollegato_CodCdc_BrowserFilter(BrowserFilterArg arg)
         {
             //se la testa non è definita filtro su tutti
-            if (Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione == TipoRipartoAnalitico.NonDefinito)
+            if (Entity.MovimentoAnaliticoCollegato.Testa.TipoRipartizione == TipoRipartoAnalitico.Nessuno)
                 return;
 
             // The pattern ORs the two parameters by name: centres of the header's kind plus

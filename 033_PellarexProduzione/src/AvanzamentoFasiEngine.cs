@@ -1882,10 +1882,10 @@ namespace Pellarex.Produzione
                     {
                         switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriLotti>(AlbeTor, TipoDettaglio.Lotti, ClasseNumerazioneLotti).DataCaricoProposta)
                         {
-                            case DataCaricoProposta.Data_Applicazione:
+                            case DataCaricoProposta.DataApplicazione:
                                 dataCaricoApp = UserContext.Current.DataApplicazione;
                                 break;
-                            case DataCaricoProposta.Data_Documento:
+                            case DataCaricoProposta.DataDocumento:
                                 dataCaricoApp = !DBHelper.IsNullDate(mOrdineProduzioneEntity.DataDocumento) ? mOrdineProduzioneEntity.DataDocumento : mOrdineProduzioneEntity.DataRegistrazione;
                                 break;
                             default:
@@ -2055,10 +2055,10 @@ namespace Pellarex.Produzione
                     {
                         switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriMatricole>(AlbeTor, TipoDettaglio.Matricole, ClasseNumerazioneMatricole).DataCaricoProposta)
                         {
-                            case DataCaricoProposta.Data_Applicazione:
+                            case DataCaricoProposta.DataApplicazione:
                                 dataCaricoApp = UserContext.Current.DataApplicazione;
                                 break;
-                            case DataCaricoProposta.Data_Documento:
+                            case DataCaricoProposta.DataDocumento:
                                 dataCaricoApp = DBHelper.IsNullDate(mOrdineProduzioneEntity.DataDocumento) ? mOrdineProduzioneEntity.DataRegistrazione : mOrdineProduzioneEntity.DataDocumento;
                                 break;
                             default:

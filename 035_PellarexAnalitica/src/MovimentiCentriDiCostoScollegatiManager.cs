@@ -190,7 +190,7 @@ namespace Pellarex.Analitica
 					return;
 				}
 			}
-			else if (this.Entity.TipoRipartizione == TipoRipartoAnalitico.NonDefinito && string.IsNullOrWhiteSpace(this.Entity.CodRiparto))
+			else if (this.Entity.TipoRipartizione == TipoRipartoAnalitico.Nessuno && string.IsNullOrWhiteSpace(this.Entity.CodRiparto))
 			{
 				arg.CancelMessage = new TextItem("Non è possibile inserire valori di riga senza aver indicato un Modello di Riparto o un Tipo di Ripartizione", -1);
 				return;

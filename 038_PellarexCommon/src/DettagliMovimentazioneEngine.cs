@@ -263,7 +263,7 @@ namespace Pellarex.Common
 
                         switch (parametriLotti.DataCaricoProposta)
                         {
-                            case DataCaricoProposta.UtenzaCorrente:
+                            case DataCaricoProposta.DataApplicazione:
                                 Entity.Anno = UserContext.Current.DataApplicazione.Year;
                                 break;
                             case DataCaricoProposta.DataDocumento:
@@ -294,7 +294,7 @@ namespace Pellarex.Common
                     ParametriMatricole parametriLottiMatricole = (ParametriMatricole)AlbeTorCommon.GetParametriLottiMatricole<ParametriMatricole>(AlbeTor, TipoDettaglio.Matricole, Entity.ParametriDettagli.ClasseNumerazioneMatricole);
                     switch (parametriLottiMatricole.DataCaricoProposta)
                     {
-                        case DataCaricoProposta.UtenzaCorrente:
+                        case DataCaricoProposta.DataApplicazione:
                             Entity.Anno = UserContext.Current.DataApplicazione.Year;
                             break;
                         case DataCaricoProposta.DataDocumento:

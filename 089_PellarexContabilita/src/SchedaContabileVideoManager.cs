@@ -386,7 +386,7 @@ namespace Pellarex.Contabilita
 			switch (action)
 			{
 					case "NuovaPNC":
-						ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.ScritturaContabile, TipoRegistro.Normale));
+						ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.ScritturaContabile, TipoRegistro.Nessuno));
 						break;
 					case "NuovaPND":
 						ClientCommand.ShowCard(ItemName.GetItemName(TipologiaDocumento.ScritturaContabile, TipoRegistro.Storno));

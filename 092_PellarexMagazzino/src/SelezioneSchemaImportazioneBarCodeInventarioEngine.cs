@@ -192,11 +192,11 @@ namespace Pellarex.Magazzino
 
                             switch (parametriLotti.DataCaricoProposta)
                             {
-                                case DataCaricoProposta.AnnoSolare:
+                                case DataCaricoProposta.DataApplicazione:
                                     annataLotto = UserContext.Current.DataApplicazione.Year;
                                     break;
 
-                                case DataCaricoProposta.AnnoDocumento:
+                                case DataCaricoProposta.DataDocumento:
                                     annataLotto = DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataRegistrazione.Year : Entity.DataDocumento.Year;
                                     break;
                             }
@@ -273,11 +273,11 @@ namespace Pellarex.Magazzino
 
                             switch (parametriMatricole.DataCaricoProposta)
                             {
-                                case DataCaricoProposta.AnnoSolare:
+                                case DataCaricoProposta.DataApplicazione:
                                     annataMatricola = UserContext.Current.DataApplicazione.Year;
                                     break;
 
-                                case DataCaricoProposta.AnnoDocumento:
+                                case DataCaricoProposta.DataDocumento:
                                     annataMatricola = DBHelper.IsNullDate(Entity.DataDocumento) ? Entity.DataRegistrazione.Year : Entity.DataDocumento.Year;
                                     break;
                             }

@@ -90,10 +90,10 @@ namespace Pellarex.Common
                                 {
                                     switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriMatricole>(AlbeTor, TipoDettaglio.Matricole, cArticolo.ClasseNumerazioneMatricole).DataCaricoProposta)
                                     {
-                                        case DataCaricoProposta.Domani:
+                                        case DataCaricoProposta.DataApplicazione:
                                             anno = UserContext.Current.DataApplicazione.Year;
                                             break;
-                                        case DataCaricoProposta.DataRegistrazione:
+                                        case DataCaricoProposta.DataDocumento:
                                             anno = Entity.DataDocumento.IsNullDate() ? Entity.DataRegistrazione.Year : Entity.DataDocumento.Year;
                                             break;
                                     }

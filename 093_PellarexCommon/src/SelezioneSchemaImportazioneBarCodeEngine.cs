@@ -197,7 +197,7 @@ namespace Pellarex.Common
                     {
                         switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriLotti>((EDIAbstractFactoryBase)base.AlbeTor, TipoDettaglio.Lotti, prodottiArticoli.ClasseNumerazioneLotti).DataCaricoProposta)
                         {
-                            case DataCaricoProposta.Esercizio:
+                            case DataCaricoProposta.DataApplicazione:
                                 year = UserContext.Current.DataApplicazione.Year;
                                 break;
                             case DataCaricoProposta.DataDocumento:
@@ -265,7 +265,7 @@ namespace Pellarex.Common
                     {
                         switch (AlbeTorCommon.GetParametriLottiMatricole<ParametriMatricole>((EDIAbstractFactoryBase)base.AlbeTor, TipoDettaglio.Matricole, prodottiArticoli.ClasseNumerazioneMatricole).DataCaricoProposta)
                         {
-                            case DataCaricoProposta.Esercizio:
+                            case DataCaricoProposta.DataApplicazione:
                                 year = UserContext.Current.DataApplicazione.Year;
                                 break;
                             case DataCaricoProposta.DataDocumento:

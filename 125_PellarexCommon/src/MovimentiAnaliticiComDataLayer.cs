@@ -262,7 +262,7 @@ namespace Pellarex.Common
         public virtual void Prepare_Analitica_Commessa_Da_TimeSheet(string codOperaio, string codCausale, int idTimeSheet, DateTime dataRegistrazione, List<TimeSheet.RigaTimeSheet> righeMovimento, Analitica.MovimentoCommessaScollegatoEntity movimentoCommessaEntity)
         {
 
-            Prepare_Testa_Commessa_DaTimeSheet(movimentoCommessaEntity, codCausale, movimentoCommessaEntity.IdDocumento, idTimeSheet, GetTipologiaMovimento(TipologiaDocumento.TimeSheet, TipoRegistro.Normale, TipoRipartoAnalitico.NonDefinito, codOperaio), dataRegistrazione);
+            Prepare_Testa_Commessa_DaTimeSheet(movimentoCommessaEntity, codCausale, movimentoCommessaEntity.IdDocumento, idTimeSheet, GetTipologiaMovimento(TipologiaDocumento.TimeSheet, TipoRegistro.Nessuno, TipoRipartoAnalitico.Nessuno, codOperaio), dataRegistrazione);
             Prepare_Righe_Commessa_TimeSheet(movimentoCommessaEntity, righeMovimento, codOperaio, codCausale);
 
         }
@@ -270,7 +270,7 @@ namespace Pellarex.Common
         public virtual void Prepare_Analitica_Commessa_Da_NotaSpese(string codOperaio, string codCausale, int idTimeSheet, DateTime dataRegistrazione, List<TimeSheet.RigaNotaSpesa> righeMovimento, Analitica.MovimentoCommessaScollegatoEntity movimentoCommessaEntity)
         {
 
-            Prepare_Testa_Commessa_DaNotaSpese(movimentoCommessaEntity, codCausale, movimentoCommessaEntity.IdDocumento, idTimeSheet, GetTipologiaMovimento(TipologiaDocumento.NotaSpese, TipoRegistro.Normale, TipoRipartoAnalitico.NonDefinito, codOperaio), dataRegistrazione);
+            Prepare_Testa_Commessa_DaNotaSpese(movimentoCommessaEntity, codCausale, movimentoCommessaEntity.IdDocumento, idTimeSheet, GetTipologiaMovimento(TipologiaDocumento.NotaSpese, TipoRegistro.Nessuno, TipoRipartoAnalitico.Nessuno, codOperaio), dataRegistrazione);
             Prepare_Righe_Commessa_NotaSpese(movimentoCommessaEntity, righeMovimento, codOperaio, codCausale);
 
         }
@@ -282,14 +282,14 @@ namespace Pellarex.Common
         public virtual void Prepare_Analitica_Cdc_Da_TimeSheet(string codOperaio, int idTimeSheet, string codCausale, TipoRipartoAnalitico tipoRipartoAnalitico, DateTime dataRegistrazione, List<TimeSheet.RigaTimeSheet> righeMovimento, Analitica.MovimentiCentriDiCostoScollegatiEntity movimentoCdcEntity)
         {
 
-            Prepare_Testa_Cdc_DaTimeSheet(movimentoCdcEntity, codCausale, tipoRipartoAnalitico, movimentoCdcEntity.IdDocumento, idTimeSheet, GetTipologiaMovimento(TipologiaDocumento.TimeSheet, TipoRegistro.Normale, TipoRipartoAnalitico.NonDefinito, codOperaio), dataRegistrazione);
+            Prepare_Testa_Cdc_DaTimeSheet(movimentoCdcEntity, codCausale, tipoRipartoAnalitico, movimentoCdcEntity.IdDocumento, idTimeSheet, GetTipologiaMovimento(TipologiaDocumento.TimeSheet, TipoRegistro.Nessuno, TipoRipartoAnalitico.Nessuno, codOperaio), dataRegistrazione);
             Prepare_Righe_CdC_TimeSheet(movimentoCdcEntity, righeMovimento, codOperaio, codCausale);
 
         }
 
         public virtual void Prepare_Analitica_Cdc_Da_NotaSpese(string codOperaio, int idTimeSheet, string codCausale, TipoRipartoAnalitico tipoRipartoAnalitico, DateTime dataRegistrazione, List<TimeSheet.RigaNotaSpesa> righeMovimento, Analitica.MovimentiCentriDiCostoScollegatiEntity movimentoCdcEntity)
         {
-            Prepare_Testa_Cdc_DaNotaSpese(movimentoCdcEntity, codCausale, tipoRipartoAnalitico, movimentoCdcEntity.IdDocumento, idTimeSheet, GetTipologiaMovimento(TipologiaDocumento.NotaSpese, TipoRegistro.Normale, TipoRipartoAnalitico.NonDefinito, codOperaio), dataRegistrazione);
+            Prepare_Testa_Cdc_DaNotaSpese(movimentoCdcEntity, codCausale, tipoRipartoAnalitico, movimentoCdcEntity.IdDocumento, idTimeSheet, GetTipologiaMovimento(TipologiaDocumento.NotaSpese, TipoRegistro.Nessuno, TipoRipartoAnalitico.Nessuno, codOperaio), dataRegistrazione);
             Prepare_Righe_CdC_NotaSpese(movimentoCdcEntity, righeMovimento, codOperaio, codCausale);
         }
 
@@ -405,7 +405,7 @@ namespace Pellarex.Common
                                         // own causale sign differs from the header sign. Without a
                                         // CausaleContabile the register counts as Normale and the
                                         // VAT sign as NonDefinito.
-                                        riga.Importo = UtilityGestionale.AggiustaSegnoImporto(riga.SezioneBilancio, riga.Importo, riga.Saldo, parametri.CausaleContabile != null ? parametri.CausaleContabile.TipoRegistro : TipoRegistro.Normale, parametri.CausaleContabile != null ? parametri.CausaleContabile.SegnoIVA : Segno.Nessuno, parametri.MovimentoAnaliticoCom.Testa.TipoRipartizione);
+                                        riga.Importo = UtilityGestionale.AggiustaSegnoImporto(riga.SezioneBilancio, riga.Importo, riga.Saldo, parametri.CausaleContabile != null ? parametri.CausaleContabile.TipoRegistro : TipoRegistro.Nessuno, parametri.CausaleContabile != null ? parametri.CausaleContabile.SegnoIVA : Segno.Nessuno, parametri.MovimentoAnaliticoCom.Testa.TipoRipartizione);
                                         this.AggiustaSegnoDaCausaleRiga(parametri, riga);
                                         totaleImporto += riga.Importo;
                                     }
@@ -565,7 +565,7 @@ namespace Pellarex.Common
             // The quota is first signed by balance section, with a Normale register and Positivo
             // sign, and then multiplied by the header sign. It goes to CostoVB for a Costo header
             // and to RicavoVB for any other allocation type. The header must already exist.
-            decimal importo = UtilityGestionale.AggiustaSegnoImporto(sezioneBilancio, quota, quota, TipoRegistro.Normale, Segno.Positivo, movimento.Testa.TipoRipartizione);
+            decimal importo = UtilityGestionale.AggiustaSegnoImporto(sezioneBilancio, quota, quota, TipoRegistro.Nessuno, Segno.Positivo, movimento.Testa.TipoRipartizione);
 
             if (movimento.Testa.TipoRipartizione == TipoRipartoAnalitico.Costo)
             {
@@ -1222,7 +1222,7 @@ namespace Pellarex.Common
                 rigaMovimento.DataCompetenza = movimentoCommessaScollegatoEntity.DataCompetenza;
                 // The type depends only on codOperaio, so every row of a timesheet gets the same
                 // type as its header.
-                rigaMovimento.TipoMovimento = this.GetTipologiaMovimento(TipologiaDocumento.TimeSheet, TipoRegistro.Normale, TipoRipartoAnalitico.NonDefinito, codOperaio);
+                rigaMovimento.TipoMovimento = this.GetTipologiaMovimento(TipologiaDocumento.TimeSheet, TipoRegistro.Nessuno, TipoRipartoAnalitico.Nessuno, codOperaio);
                 rigaMovimento.Commento = riga.Commento;
             }
         }
@@ -1277,7 +1277,7 @@ namespace Pellarex.Common
                 rigaMovimento.CodContoAnalitico = riga.ContoAnaliticoCommessa;
 
                 rigaMovimento.DataCompetenza = movimentoCommessaScollegatoEntity.DataCompetenza;
-                rigaMovimento.TipoMovimento = this.GetTipologiaMovimento(TipologiaDocumento.NotaSpese, TipoRegistro.Normale, TipoRipartoAnalitico.NonDefinito, codOperaio);
+                rigaMovimento.TipoMovimento = this.GetTipologiaMovimento(TipologiaDocumento.NotaSpese, TipoRegistro.Nessuno, TipoRipartoAnalitico.Nessuno, codOperaio);
 
             }
         }
@@ -1525,7 +1525,7 @@ namespace Pellarex.Common
         /// Copies a linked movement header onto the entity that will be saved. The entity id is the
         /// movement id from testa, not the document id.
         /// </summary>
-        private void Prepare_Testa(Analitica.MovimentoAnaliticoCommessaEntity movimentoAnaliticoCommessaEntity, TestaMovimentoAnaliticoComCollegatoEntity testa, int idDoc, DateTime dataRegistrazione, DateTime dataCompetenza, TipologiaDocumento tipoDocumento, string classeDefaultMovimentoCom, bool costi = false, TipoRegistro tipoRegistro = TipoRegistro.Normale)
+        private void Prepare_Testa(Analitica.MovimentoAnaliticoCommessaEntity movimentoAnaliticoCommessaEntity, TestaMovimentoAnaliticoComCollegatoEntity testa, int idDoc, DateTime dataRegistrazione, DateTime dataCompetenza, TipologiaDocumento tipoDocumento, string classeDefaultMovimentoCom, bool costi = false, TipoRegistro tipoRegistro = TipoRegistro.Nessuno)
         {
             movimentoAnaliticoCommessaEntity.IdDocumento = testa.IdMovCommessa;
 
@@ -1635,13 +1635,13 @@ namespace Pellarex.Common
         /// depend on the worker: Esterno gives RimanenzaCostoManodopera, and any other type or an
         /// unknown worker gives CostoManodopera. Every other document type gives Default.
         /// </summary>
-        private Enum.TipoMovimentoAnalitico GetTipologiaMovimento(TipologiaDocumento tipoDocumento, TipoRegistro tipoRegistro = TipoRegistro.Normale, TipoRipartoAnalitico tipoRipartoCausale = TipoRipartoAnalitico.NonDefinito, string codOperaio = "")
+        private Enum.TipoMovimentoAnalitico GetTipologiaMovimento(TipologiaDocumento tipoDocumento, TipoRegistro tipoRegistro = TipoRegistro.Nessuno, TipoRipartoAnalitico tipoRipartoCausale = TipoRipartoAnalitico.Nessuno, string codOperaio = "")
         {
 
             switch (tipoDocumento)
             {
                 case TipologiaDocumento.PFEBill:
-                    if (tipoRegistro == TipoRegistro.Omaggio || tipoRegistro == TipoRegistro.Normale)
+                    if (tipoRegistro == TipoRegistro.Omaggio || tipoRegistro == TipoRegistro.Nessuno)
                     {
                         if (tipoRipartoCausale == TipoRipartoAnalitico.Costo)
                         {
@@ -1961,7 +1961,7 @@ namespace Pellarex.Common
                 // TipoMovimento is recomputed from the document type rather than copied from the
                 // read row. It is Rimanenza for OrdineProduzione, and Default for any type
                 // GetTipologiaMovimento does not list.
-                r.TipoMovimento = this.GetTipologiaMovimento(tipoDocumento, TipoRegistro.Normale, TipoRipartoAnalitico.NonDefinito);
+                r.TipoMovimento = this.GetTipologiaMovimento(tipoDocumento, TipoRegistro.Nessuno, TipoRipartoAnalitico.Nessuno);
 
                 movimentoAnaliticoCommessaEntity.RigheMovimentoAnalitico.Add(r);
             }
