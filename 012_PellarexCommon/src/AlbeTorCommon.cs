@@ -15,7 +15,7 @@ namespace Pellarex.Common
     /// "@". Renaming one changes what the entity receives. Several methods share one entity name
     /// and differ only in which keys they send.
     /// </summary>
-    public static class AlbeTorCommon
+    public static partial class AlbeTorCommon
     {
         #region Logged User Parameters
         /// <summary>

@@ -1,3 +1,4 @@
+using Pellarex.Common;
 using Pellarex.Enum;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Core;

@@ -345,7 +345,7 @@ namespace Pellarex.Common
                         
             if (!string.IsNullOrWhiteSpace(articolo.Famiglia))
             {
-                famigliaArticolo = Pellarex.Magazzino.AlbeTorCommon.GetFamiglieProdotto(AlbeTor, articolo.Famiglia);
+                famigliaArticolo = Pellarex.Common.AlbeTorCommon.GetFamiglieProdotto(AlbeTor, articolo.Famiglia);
             }
 
             // CheckAbilitazioneQuantitaNonFatturata also sets the enabling flags on Entity, and it

@@ -171,15 +171,15 @@ namespace Pellarex.Anagrafiche
                             case Pellarex.Enum.TipoClassificazioneArticoli.Nessuno:
                                 break;
                             case Pellarex.Enum.TipoClassificazioneArticoli.Famiglia:
-                                var famiglia = Pellarex.Magazzino.AlbeTorCommon.GetFamiglieProdotto(mServerCommand.AlbeTor, riga.Valore);
+                                var famiglia = Pellarex.Common.AlbeTorCommon.GetFamiglieProdotto(mServerCommand.AlbeTor, riga.Valore);
                                 riga.Descrizione = famiglia.Descrizione;
                                 break;
                             case Pellarex.Enum.TipoClassificazioneArticoli.Marca:
-                                var marca = Pellarex.Magazzino.AlbeTorCommon.GetMArcaArticolo(mServerCommand.AlbeTor, riga.Valore);
+                                var marca = Pellarex.Common.AlbeTorCommon.GetMArcaArticolo(mServerCommand.AlbeTor, riga.Valore);
                                 riga.Descrizione = marca.Descrizione;
                                 break;
                             case Pellarex.Enum.TipoClassificazioneArticoli.CategoriaMerceologica:
-                                var categoriaMerceologica = Pellarex.Magazzino.AlbeTorCommon.GetCategoriaMerceologica(mServerCommand.AlbeTor, riga.Valore);
+                                var categoriaMerceologica = Pellarex.Common.AlbeTorCommon.GetCategoriaMerceologica(mServerCommand.AlbeTor, riga.Valore);
                                 riga.Descrizione = categoriaMerceologica.Descrizione;
                                 break;
                         }

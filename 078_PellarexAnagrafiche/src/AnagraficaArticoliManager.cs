@@ -845,7 +845,7 @@ namespace Pellarex.Anagrafiche
 						Entity.Natura = string.Empty;
 						if (!string.IsNullOrWhiteSpace(Entity.Classe))
 						{
-							ClasseArticolo classe = Pellarex.Magazzino.AlbeTorCommon.GetClasseArticolo(mServerCommand.AlbeTor, Entity.Classe);
+							ClasseArticolo classe = Pellarex.Common.AlbeTorCommon.GetClasseArticolo(mServerCommand.AlbeTor, Entity.Classe);
 							Entity.Famiglia = classe.Famiglia;
 						}
 					}
@@ -855,7 +855,7 @@ namespace Pellarex.Anagrafiche
 					// hierarchy can also be filled from the bottom up.
 					if (Entity.GerarchiaFamigliaClasseNatura && !string.IsNullOrWhiteSpace(Entity.Natura))
 					{
-						NaturaArticolo natura = Pellarex.Magazzino.AlbeTorCommon.GetNaturaArticolo(mServerCommand.AlbeTor, Entity.Natura);
+						NaturaArticolo natura = Pellarex.Common.AlbeTorCommon.GetNaturaArticolo(mServerCommand.AlbeTor, Entity.Natura);
 						Entity.Famiglia = natura.Famiglia;
 						Entity.Classe = natura.Classe;
 					}
@@ -871,7 +871,7 @@ namespace Pellarex.Anagrafiche
 					// Choosing a model fills its brand.
 					if (Entity.GerarchiaMarcaModello && !string.IsNullOrWhiteSpace(Entity.Modello))
 					{
-						ModelloArticolo model = Pellarex.Magazzino.AlbeTorCommon.GetModelloArticolo(mServerCommand.AlbeTor, Entity.Modello);
+						ModelloArticolo model = Pellarex.Common.AlbeTorCommon.GetModelloArticolo(mServerCommand.AlbeTor, Entity.Modello);
 						Entity.Marca = model.Marca;
 					}
 					break;

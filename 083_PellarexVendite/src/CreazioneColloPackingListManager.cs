@@ -65,7 +65,7 @@ namespace Pellarex.Vendite
             base.OnDataChanged(e);
             if (e.Property == "Articolo")
             {
-                var IdentArt = Pellarex.Magazzino.AlbeTorCommon.GetTipologiaConfezioneArticolo(mServerCommand.AlbeTor, Entity.Articolo);
+                var IdentArt = Pellarex.Common.AlbeTorCommon.GetTipologiaConfezioneArticolo(mServerCommand.AlbeTor, Entity.Articolo);
                 // Fields are filled only when the packaging lookup is valid. Otherwise they keep
                 // their previous values.
                 if (IdentArt.IsValid)

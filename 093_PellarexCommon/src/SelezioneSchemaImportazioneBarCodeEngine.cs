@@ -148,14 +148,14 @@ namespace Pellarex.Common
                         {
                             parametriResultRighe = new RigaScontrinoParamEntity();
                             FillParametriResultRighe((RigaDocumentoCommonParamEntity)parametriResultRighe);
-                            righeDocumento = ((IEnumerable<RigaDocumentoCommonResult>)Pellarex.Magazzino.AlbeTorCommon.GetRigaScontrinoResultArray((EDIAbstractFactoryBase)base.AlbeTor, (RigaScontrinoParamEntity)parametriResultRighe)).ToList<RigaDocumentoCommonResult>();
+                            righeDocumento = ((IEnumerable<RigaDocumentoCommonResult>)Pellarex.Common.AlbeTorCommon.GetRigaScontrinoResultArray((EDIAbstractFactoryBase)base.AlbeTor, (RigaScontrinoParamEntity)parametriResultRighe)).ToList<RigaDocumentoCommonResult>();
                             result = new BarCodeRigaScontrinoResult();
                         }
                         else
                         {
                             parametriResultRighe = new RigaMovimentoParamEntity();
                             FillParametriResultRighe((RigaDocumentoCommonParamEntity)parametriResultRighe);
-                            righeDocumento = ((IEnumerable<RigaDocumentoCommonResult>)Pellarex.Magazzino.AlbeTorCommon.GetRigaMovimentoResultArray((EDIAbstractFactoryBase)base.AlbeTor, (RigaMovimentoParamEntity)parametriResultRighe)).ToList<RigaDocumentoCommonResult>();
+                            righeDocumento = ((IEnumerable<RigaDocumentoCommonResult>)Pellarex.Common.AlbeTorCommon.GetRigaMovimentoResultArray((EDIAbstractFactoryBase)base.AlbeTor, (RigaMovimentoParamEntity)parametriResultRighe)).ToList<RigaDocumentoCommonResult>();
                             result = new BarCodeRigaMovimentoResult();
                         }
                         break;

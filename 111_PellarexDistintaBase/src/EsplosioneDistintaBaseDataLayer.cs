@@ -407,7 +407,7 @@ namespace Pellarex.DistintaBase
 
                         parameterResult = esplosioneDistintaBaseParamEntity.ParametriResultProdottoFinito;
 
-                        rigaResult = Pellarex.Magazzino.AlbeTorCommon.GetRigaMovimentoResult(AlbeTor, (RigaMovimentoParamEntity)parameterResult);
+                        rigaResult = Pellarex.Common.AlbeTorCommon.GetRigaMovimentoResult(AlbeTor, (RigaMovimentoParamEntity)parameterResult);
 
                         // Warehouse movements round with the warehouse precision, not the document
                         // one.
@@ -828,7 +828,7 @@ namespace Pellarex.DistintaBase
                             ((RigaMovimentoParamEntity)parameterResult).Sottocommessa = esplosioneDistintaBaseParamEntity.SottoCommessa;
                             ((RigaMovimentoParamEntity)parameterResult).CausaleAnalitica = esplosioneDistintaBaseParamEntity.CausaleAnalitica;
 
-                            rigaResult = Pellarex.Magazzino.AlbeTorCommon.GetRigaMovimentoResult(AlbeTor, (RigaMovimentoParamEntity)parameterResult);
+                            rigaResult = Pellarex.Common.AlbeTorCommon.GetRigaMovimentoResult(AlbeTor, (RigaMovimentoParamEntity)parameterResult);
 
                             ((RigaMovimentoResult)rigaResult).TipoRigaLegameDistintaBase = righe.TipoFiglio;
 

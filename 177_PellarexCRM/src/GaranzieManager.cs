@@ -7,7 +7,7 @@ namespace Pellarex.CRM
 
   using Pellarex.Magazzino;
 
-  using AlbeTorMagazzino = Pellarex.Magazzino.AlbeTorCommon;
+  using AlbeTorMagazzino = Pellarex.Common.AlbeTorCommon;
 
   /// <summary>
   /// Card for warranties. Choosing a family fills in the product type, the family list is narrowed

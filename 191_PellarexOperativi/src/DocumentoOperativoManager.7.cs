@@ -108,7 +108,7 @@ namespace Pellarex.Operativi
                                 // does not.
                                 if (Entity.RestSource != "calcolatotali" && !string.IsNullOrWhiteSpace(xRigaDocumento.Causale1))
                                 {
-                                    var xCausaleMagazzinoResult = Pellarex.Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(mServerCommand.AlbeTor, xRigaDocumento.Causale1, xRigaDocumento.Articolo, Entity.DataRegistrazione, false);
+                                    var xCausaleMagazzinoResult = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(mServerCommand.AlbeTor, xRigaDocumento.Causale1, xRigaDocumento.Articolo, Entity.DataRegistrazione, false);
                                     OnDataSlaveChanged_Causale1(e.OldValue, xMessageList, xRigaDocumento, xCausaleMagazzinoResult);
                                     if (xMessageList.HasInfos)
                                         ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), xMessageList);
@@ -120,7 +120,7 @@ namespace Pellarex.Operativi
                             {
                                 if (Entity.RestSource != "calcolatotali" && !string.IsNullOrWhiteSpace(xRigaDocumento.Causale2))
                                 {
-                                    var xCausaleMagazzinoResult = Pellarex.Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(mServerCommand.AlbeTor, xRigaDocumento.Causale2, Entity.DataRegistrazione, false);
+                                    var xCausaleMagazzinoResult = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(mServerCommand.AlbeTor, xRigaDocumento.Causale2, Entity.DataRegistrazione, false);
                                     OnDataSlaveChanged_Causale2(e.OldValue, xMessageList, xRigaDocumento, xCausaleMagazzinoResult);
                                     if (xMessageList.HasInfos)
                                         ClientCommand.ShowUserMessage(new TextItem("Attenzione:"), xMessageList);

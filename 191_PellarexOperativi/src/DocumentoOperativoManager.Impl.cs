@@ -274,7 +274,7 @@ namespace Pellarex.Operativi
                     // Valorizzo le variabili
                     CausaleMagazzinoResult causaleMagazzino = null;
                     if (!string.IsNullOrWhiteSpace(resultModificaMassiva.Causale1))
-                        causaleMagazzino = Pellarex.Magazzino.AlbeTorCommon.GetCausaleMagazzinoResult(mServerCommand.AlbeTor, resultModificaMassiva.Causale1, Entity.DataRegistrazione);
+                        causaleMagazzino = Pellarex.Common.AlbeTorCommon.GetCausaleMagazzinoResult(mServerCommand.AlbeTor, resultModificaMassiva.Causale1, Entity.DataRegistrazione);
 
                     Deposito deposito = null;
                     if (!string.IsNullOrWhiteSpace(resultModificaMassiva.Deposito1))

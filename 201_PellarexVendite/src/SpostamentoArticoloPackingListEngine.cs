@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Pellarex.Common;
 using Pellarex.EstroAF;
 using Pellarex.EstroAF.Engines;
 using Pellarex.Magazzino;

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Pellarex.EstroAF;
-using Pellarex.Common;
+using Pellarex.Magazzino;
 using Pellarex.Enum;
 using Pellarex.EstroAF.Factories;
 using System.Runtime.Serialization;
 
-namespace Pellarex.Magazzino
+namespace Pellarex.Common
 {
     [KnownType(typeof(RigaDocumento))]
-    public static class AlbeTorCommon
+    public static partial class AlbeTorCommon
     {
         #region Entity Data Info
 

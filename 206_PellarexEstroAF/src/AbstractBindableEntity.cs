@@ -162,6 +162,14 @@ namespace Pellarex.EstroAF
             if (this.PropertyChanged != null)
                 this.PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
         }
+
+        /// <summary>
+        /// The property is named by a lambda, () => this.Property.
+        /// </summary>
+        protected void RaiseNotifyPropertyChanged<T>(System.Linq.Expressions.Expression<Func<T>> property)
+        {
+            RaiseNotifyPropertyChanged(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+        }
         #endregion
 
         #region INotifyPropertyChanging
@@ -171,6 +179,11 @@ namespace Pellarex.EstroAF
         {
             if (this.PropertyChanging != null)
                 this.PropertyChanging(this, new PropertyChangingEventArgs(propertyName));
+        }
+
+        protected void RaiseNotifyPropertyChanging<T>(System.Linq.Expressions.Expression<Func<T>> property)
+        {
+            RaiseNotifyPropertyChanging(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
         }
         #endregion               
 

@@ -172,7 +172,7 @@ namespace Pellarex.EstroAF
 
         public DataParameters(){}
 
-        public DataParameters(DataParameter[] pars)
+        public DataParameters(params DataParameter[] pars)
         {
             foreach (DataParameter d in pars)
             {
@@ -251,6 +251,16 @@ namespace Pellarex.EstroAF
             }
 
             mList.Add(parameter);
+        }
+
+        public void Add(string parameterName, DataType fieldType, object value)
+        {
+            Add(new DataParameter(parameterName, fieldType, value));
+        }
+
+        public void Add(string parameterName, string fieldName, string tableName, DataType fieldType, Operator opType, object value)
+        {
+            Add(new DataParameter(parameterName, fieldName, tableName, fieldType, opType, value));
         }
 
         public Boolean Contains(string name)

@@ -47,6 +47,51 @@ namespace Pellarex.EstroAF
         /// Data di applicazione (MachineState: App.Date)
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
-        AppDate = 7
+        AppDate = 7,
+        /// <summary>
+        /// Giorno precedente la data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        Yesterday = 8,
+        /// <summary>
+        /// Giorno successivo la data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        Tomorrow = 9,
+        /// <summary>
+        /// Una settimana dopo la data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        NextWeek = 10,
+        /// <summary>
+        /// Un mese dopo la data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        TodayPlusMonth = 11,
+        /// <summary>
+        /// Primo giorno del mese precedente la data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        PreviousMonthStart = 12,
+        /// <summary>
+        /// Primo giorno del mese successivo la data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        NextMonthStart = 13,
+        /// <summary>
+        /// Ultimo giorno del periodo (mese) precedente la data di applicazione
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        LastDayOfPreviousPeriod = 14,
+        /// <summary>
+        /// Prima data valida per il database (DBHelper.MinValidDate)
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MinDate = 15,
+        /// <summary>
+        /// Ultima data valida per il database (31/12/9999)
+        /// </summary>
+        [System.Runtime.Serialization.EnumMember]
+        MaxDate = 16
     }
 }

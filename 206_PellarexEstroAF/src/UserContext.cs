@@ -393,6 +393,24 @@ namespace Pellarex.EstroAF
                     return (DateTime)ResolveFormula("$annofine");
                 case DynamicDateValues.AppDate:
                     return DataApplicazione;
+                case DynamicDateValues.Yesterday:
+                    return DataApplicazione.Date.AddDays(-1);
+                case DynamicDateValues.Tomorrow:
+                    return DataApplicazione.Date.AddDays(1);
+                case DynamicDateValues.NextWeek:
+                    return DataApplicazione.Date.AddDays(7);
+                case DynamicDateValues.TodayPlusMonth:
+                    return DataApplicazione.Date.AddMonths(1);
+                case DynamicDateValues.PreviousMonthStart:
+                    return new DateTime(DataApplicazione.Year, DataApplicazione.Month, 1).AddMonths(-1);
+                case DynamicDateValues.NextMonthStart:
+                    return new DateTime(DataApplicazione.Year, DataApplicazione.Month, 1).AddMonths(1);
+                case DynamicDateValues.LastDayOfPreviousPeriod:
+                    return new DateTime(DataApplicazione.Year, DataApplicazione.Month, 1).AddDays(-1);
+                case DynamicDateValues.MinDate:
+                    return DBHelper.MinValidDate;
+                case DynamicDateValues.MaxDate:
+                    return System.Data.SqlTypes.SqlDateTime.MaxValue.Value.Date;
             }
             return DBHelper.NullDateValue;
         }

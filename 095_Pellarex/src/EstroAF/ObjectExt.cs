@@ -15,5 +15,13 @@ namespace Pellarex.EstroAF
         {
             return instance != null;
         }
+
+        /// <summary>
+        /// The instance as a sequence of one item, to chain with Concat.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<T> ToEnumerable<T>(this T instance)
+        {
+            yield return instance;
+        }
     }
 }
